@@ -1,0 +1,5 @@
+namespace UiPath.Orchestrator.Webhooks;
+
+internal sealed class WebhookEventData : Abp.Events.Bus.EventData
+{
+}

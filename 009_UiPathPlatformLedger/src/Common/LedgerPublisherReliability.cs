@@ -1,0 +1,11 @@
+namespace UiPath.Platform.Ledger.Common
+{
+    /// <summary>
+    /// Publisher modes: fire and forget, or wait.
+    /// </summary>
+    public enum LedgerPublisherReliability
+    {
+        FireAndForget,
+        Wait
+    }
+}

@@ -1,0 +1,23 @@
+using UiPath.Platform.Ledger.Common;
+using UiPath.Platform.Ledger.Interfaces;
+using UiPath.Platform.Ledger.SubscriberForwarders.Partitions;
+
+namespace UiPath.Platform.Ledger.SubscriberForwarders;
+
+/// <summary>
+/// This component coordinates the publishing of ledger messages to different target systems.
+/// </summary>
+public interface ILedgerForwarder : ILedgerExecutor
+{
+    /// <summary>
+    /// A partition strategy that will be used to send messages, e.g. <see cref="RoundRobinStrategy"/>.
+    /// </summary>
+    IPartitionKeyStrategy PartitionKeyStrategy { get; }
+    
+    /// <summary>
+    /// Sends a batch of messages to a target system, and returns a batch of published messages should be considered as successfully sent.
+    /// </summary>
+    Task<IEnumerable<LedgerMessage>> SendMessagesAsync(
+        IEnumerable<LedgerMessage> ledgerMessages,
+        CancellationToken cancellationToken = default);
+}

@@ -1,0 +1,18 @@
+using UiPath.Activities.Presentation.PropertyInspector;
+using UiPath.Excel.Activities.Business;
+using UiPath.Excel.Activities.Business.UpdateChartX;
+using UiPath.Shared.Activities.Design;
+
+namespace UiPath.Excel.Activities.Design.Business
+{
+    public partial class ChangeDataRangeDesigner
+    {
+        /// <summary>
+        /// The XAML declares no controls, so this only loads the designer.
+        /// </summary>
+        public ChangeDataRangeDesigner()
+        {
+            InitializeComponent();
+        }
+    }
+}

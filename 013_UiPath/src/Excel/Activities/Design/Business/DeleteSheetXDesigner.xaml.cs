@@ -1,0 +1,12 @@
+namespace UiPath.Excel.Activities.Design.Business;
+
+public partial class DeleteSheetXDesigner
+{
+    /// <summary>
+    /// Builds the designer from its XAML; this designer adds no code of its own.
+    /// </summary>
+    public DeleteSheetXDesigner()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,12 @@
+namespace UiPath.Excel.Activities.Design.Business
+{
+    public partial class InsertSheetXDesigner
+    {
+        public InsertSheetXDesigner()
+        {
+            // Layout and bindings come entirely from the XAML.
+            InitializeComponent();
+        }
+
+    }
+}

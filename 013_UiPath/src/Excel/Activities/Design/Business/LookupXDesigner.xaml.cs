@@ -1,0 +1,12 @@
+namespace UiPath.Excel.Activities.Design.Business
+{
+    public partial class LookupXDesigner
+    {
+        public LookupXDesigner()
+        {
+            // Layout and bindings come entirely from the XAML.
+            InitializeComponent();
+
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using UiPath.Activities.Presentation.PropertyInspector;
+using UiPath.Excel.Activities.Business;
+using UiPath.Excel.Activities.Business.UpdateChartX;
+using UiPath.Shared.Activities.Design;
+
+namespace UiPath.Excel.Activities.Design.Business
+{
+    public partial class ModifyChartTitleDesigner
+    {
+        /// <summary>
+        /// The XAML declares no controls, so the constructor only loads the designer.
+        /// </summary>
+        public ModifyChartTitleDesigner()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UiPath.Activities.Presentation.PropertyInspector;
+using UiPath.Excel.Activities.Business;
+using UiPath.Shared.Activities.Design;
+
+namespace UiPath.Excel.Activities.Design.Business
+{
+    public partial class SaveExcelFileXDesigner
+    {
+        /// <summary>
+        /// The XAML declares no controls, so this only loads the designer.
+        /// </summary>
+        public SaveExcelFileXDesigner()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Activities.Presentation.Model;
+using UiPath.Excel.Activities.Design.ViewModels;
+using System.Windows;
+
+namespace UiPath.Excel.Activities.Design.CSV;
+
+public partial class AppendCsvFileDesigner
+{
+    /// <summary>
+    /// Code-behind only loads the XAML layout.
+    /// </summary>
+    public AppendCsvFileDesigner()
+    {
+        InitializeComponent();
+    }
+}

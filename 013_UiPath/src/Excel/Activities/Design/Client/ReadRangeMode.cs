@@ -1,0 +1,13 @@
+namespace UiPath.Excel.Activities.Design.Client
+{
+    /// <summary>
+    /// Members go from address only up to header and data.
+    /// </summary>
+    public enum ReadRangeMode
+    {
+        AddressOnly,
+        ReadHeader,
+        ReadHeaderAndTypes,
+        ReadHeaderAndData
+    }
+}

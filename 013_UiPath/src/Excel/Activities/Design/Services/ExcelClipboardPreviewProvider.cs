@@ -1,0 +1,41 @@
+using System.Linq;
+using UiPath.Activities.Contracts.CodeAnalysis;
+using UiPath.Excel.Activities.Design.Properties;
+using UiPath.Shared.Activities.Design.CodeAnalysis;
+
+namespace UiPath.Excel.Activities.Design.Services;
+
+internal class ExcelClipboardPreviewProvider : ExpressionPreviewProvider
+{
+    private static readonly string[] RecognizedMembers =
+    {
+        "Value"
+    };
+
+    private const string ClipboardXClassName = "ExcelClipboardX";
+
+    internal const string GenericClipboardIcon = "ClipboardGenericIcon";
+
+    public override ExpressionPreview GetPreviewFor(UiPathExpression expression)
+    {
+        if (expression == null)
+        {
+            return null;
+        }
+
+        // Only exact raw forms match: Value, Value.ToString and Value.ToString(); any other
+        // spacing or member returns no preview.
+        if (RecognizedMembers.Any(c =>
+                expression.RawExpression is $"{ClipboardXClassName}.{c}" or
+                    $"{ClipboardXClassName}.{c}.ToString" or $"{ClipboardXClassName}.{c}.ToString()"))
+        {
+            return new ExcelExpressionPreviewResult
+            {
+                Preview = UiPath_Excel_Activities_Design.Clipboard_GenericText,
+                IconBrushUri = ExcelIconsMapper.GetUriForIcon(GenericClipboardIcon)
+            };
+        }
+
+        return null;
+    }
+}

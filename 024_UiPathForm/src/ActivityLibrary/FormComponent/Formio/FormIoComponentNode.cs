@@ -1,0 +1,3 @@
+namespace UiPath.Form.ActivityLibrary.FormComponent.Formio
+{
+}

@@ -1,0 +1,66 @@
+using System.Diagnostics;
+
+namespace UiPath.CodedWorkflowsApiGenerator.Utils;
+
+public static class ProcessUtils
+{
+    private const string CompilerExecutable = $"UiPath.ActivityCompiler.CommandLine.exe";
+
+    /// <summary>
+    /// The executable is taken from currentPath, which is also the working directory. The options
+    /// file path is quoted so paths containing spaces still work.
+    /// </summary>
+    public static async Task RunCompilerProcessAsync(string tempFile, string currentPath)
+    {
+        var workingDirectory = Path.Combine(currentPath, CompilerExecutable);
+
+        var arguments = $"studio --optionsFile \"{tempFile}\"";
+
+        var processStartInfo =
+            new ProcessStartInfo(workingDirectory)
+            {
+                Arguments = arguments,
+                WorkingDirectory = currentPath,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                StandardOutputEncoding = System.Text.Encoding.UTF8,
+                StandardErrorEncoding = System.Text.Encoding.UTF8,
+                CreateNoWindow = true,
+                UseShellExecute = false,
+            };
+
+        using (var process = new Process
+         {
+             EnableRaisingEvents = true,
+             StartInfo = processStartInfo
+         })
+        {
+            // The exit code is not checked here, so a failed compile does not raise an error.
+            await RunProcessAsync(process);
+        }
+    }
+
+    private static async Task<int> RunProcessAsync(Process process)
+    {
+        var tcs = new TaskCompletionSource<int>();
+
+        // The Exited handler depends on EnableRaisingEvents being set before Start.
+        process.Exited += (sender, args) =>
+        {
+            tcs.SetResult(process.ExitCode);
+        };
+
+        process.Start();
+        // Output is read asynchronously, which keeps the child from blocking on full pipes. No
+        // handlers are attached, so the text is discarded.
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+
+        var exitCode = await tcs.Task;
+
+        // WaitForExit also waits for the redirected streams to finish draining.
+        process.WaitForExit();
+
+        return exitCode;
+    }
+}

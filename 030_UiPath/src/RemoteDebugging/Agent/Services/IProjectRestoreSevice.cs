@@ -1,0 +1,15 @@
+using NuGet.Configuration;
+using UiPath.NuGet;
+
+namespace UiPath.RemoteDebugging.Agent.Services;
+
+/// <summary>
+/// Restores packages from the given feeds.
+/// </summary>
+public interface IProjectRestoreSevice
+{
+    /// <summary>
+    /// The second item lists packages that could not be resolved.
+    /// </summary>
+    Task<(InstallPackagesResult, IEnumerable<Package>)> RestoreNugetPackagesAsync(IEnumerable<PackageSource> feeds, CancellationToken cancellationToken = default);
+}

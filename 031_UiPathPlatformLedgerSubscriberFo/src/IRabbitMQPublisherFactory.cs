@@ -1,0 +1,6 @@
+namespace UiPath.Platform.Ledger.SubscriberForwarders.Sql.RabbitMQ;
+
+public interface IRabbitMQPublisherFactory
+{
+    IRabbitMQPublisher Create(string publisherName);
+}

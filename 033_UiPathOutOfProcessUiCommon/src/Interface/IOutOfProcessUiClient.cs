@@ -1,0 +1,9 @@
+using System;
+
+namespace UiPath.OutOfProcessUi.Common.Interface
+{
+    public interface IOutOfProcessUiClient : IUiStarter, IDisposable
+    {
+        int ProcessId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace UiPath.OutOfProcessUi.Common.Interface
+{
+    public interface IOutOfProcessUiCreator
+    {
+        IOutOfProcessFormClient GetFormClient(string[] additionalLookupFolders);
+    }
+}

@@ -1,0 +1,21 @@
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Plugin.Workflow.Services
+{
+    public static class AppDomainAwaitableExtensions
+    {
+        public static IAppDomainAwaitable<R> AsAwaitable<R>(this AppDomainAwaitable<R> appDomainAwaitable)
+        {
+            return new AppDomainAwaitableAdapter<R>(appDomainAwaitable);
+        }
+
+        /// <summary>
+        /// Awaiting here turns the cross-domain awaitable into an ordinary Task, so it works with
+        /// standard task code.
+        /// </summary>
+        public static async Task<R> AsTask<R>(this IAppDomainAwaitable<R> awaitable)
+        {
+            return await awaitable;
+        }
+    }
+}

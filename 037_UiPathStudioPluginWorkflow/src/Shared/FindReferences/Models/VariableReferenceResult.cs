@@ -1,0 +1,16 @@
+using System;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.DataBaseServer.Shared.Models.JobArgs;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.FindReferences.Models
+{
+    /// <summary>
+    /// Serializable so results can cross domain boundaries.
+    /// </summary>
+    [Serializable]
+    public class VariableReferenceResult : ReferenceResult, IVariableReferenceResult
+    {
+        public VariableReference Variable { get; set; }
+        public LocationReference Location { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Shared.Services.Activities;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+
+public interface IActivitiesServiceLoader
+{
+    /// <summary>
+    /// Reads activity services from the assemblies held by the given container.
+    /// </summary>
+    void Load(IAssemblyContainer assemblyContainer);
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UiPath.Studio.App.Assemblies;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
+{
+    /// <summary>
+    /// Each result array matches the paths passed in.
+    /// </summary>
+    public interface IAssemblyContainer : IDisposable
+    {
+        IReadOnlyCollection<IAssemblyInfo> Assemblies { get; }
+
+        /// <summary>
+        /// The second overload can be cancelled from across the app domain boundary.
+        /// </summary>
+        AssemblyLoadResult[] LoadAssemblies(string[] paths);
+
+        AssemblyLoadResult[] LoadAssemblies(string[] paths, IAppDomainCancellationToken cancellationToken);
+
+        bool AddAssembly(Assembly assembly);
+
+        bool IsDisposed { get; }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using UiPath.Project;
+using UiPath.Project.ProjectData;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
+{
+    /// <summary>
+    /// Workflow-specific project data. It hides the base OutputType and ExpressionLanguage with
+    /// workflow-typed versions.
+    /// </summary>
+    public interface IWorkflowProjectModel : IProject
+    {
+        IProjectItem ExceptionHandlerWorkflow { get; }
+
+        void SetExceptionHandler(string location);
+
+        new OutputType OutputType { get; }
+
+        new ExpressionLanguage ExpressionLanguage { get; }
+
+        ProjectProfile ProjectProfile { get; }
+
+        RuntimeOptions RuntimeOptions { get; }
+
+        DesignOptions DesignOptions { get; }
+
+        IWorkflowProject InternalProject { get; }
+
+        HashSet<string> IgnoredFiles { get; }
+
+        TemplateProjectData TemplateProjectData { get; }
+
+        PublishData PublishData { get; }
+        bool HasObjects { get; }
+    }
+
+    /// <summary>
+    /// Adds the HasObjectsNeeded event, which supplies a bool answer on request.
+    /// </summary>
+    public interface IWorkflowProjectModelEvents : IWorkflowProjectModel
+    {
+        event Func<bool> HasObjectsNeeded;
+    }
+}

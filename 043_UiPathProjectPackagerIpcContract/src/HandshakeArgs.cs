@@ -1,0 +1,9 @@
+namespace UiPath.ProjectPackager.IpcContracts;
+
+/// <summary>
+/// Carries no data; it serves only as the argument type for the connection handshake.
+/// </summary>
+public class HandshakeArgs
+{
+
+}

@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using UiPath.TestManagementHub.Reporting.Abstractions.BackgroundTasks;
+using UiPath.TestManagementHub.Reporting.Abstractions.DTOs;
+
+namespace UiPath.TestManagementHub.Reporting.Insights
+{
+    /// <summary>
+    /// Builds one section of an insights report from the request, sharing the handler's context.
+    /// </summary>
+    public interface IInsightsReportSectionBuilder
+    {
+        Task<InsightsReportSectionDto> BuildSectionAsync(InsightsRequestApiDto request, InsightsRequestContext context);
+    }
+}

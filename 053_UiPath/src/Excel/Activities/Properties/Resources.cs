@@ -1,0 +1,13 @@
+using System.Activities;
+using System.Windows;
+using UiPath.Shared.Activities.Utils;
+
+namespace UiPath.Excel.Activities.Properties
+{
+	internal class Resources : global::UiPath.Excel.Activities.Properties.UiPath_Excel_Activities
+	{
+		public Resources()
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Microsoft.AspNetCore.Identity;
+using Newtonsoft.Json;
+using UiPath.IdentityServer.Directory.Azure;
+using UiPath.IdentityServer.Directory.Configuration;
+
+namespace UiPath.IdentityServer.Directory.SCIM
+{
+    /// <summary>
+    /// Public fields, not properties, hold the user and group attribute mapping lists.
+    /// </summary>
+    public class ScimExternalConfiguration
+	{
+		public List<ScimAttributeMapping> UserMappings;
+		public List<ScimAttributeMapping> GroupMappings;
+	}
+}

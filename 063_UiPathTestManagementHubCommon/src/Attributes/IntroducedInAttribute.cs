@@ -1,0 +1,15 @@
+namespace UiPath.TestManagementHub.Common.Attributes;
+
+using System;
+
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, AllowMultiple = false)]
+public class IntroducedInAttribute : Attribute
+{
+    public IntroducedInAttribute(string version)
+    {
+        // Parsed the same way as DeprecatedIn, so "2.3" or "2.3.1" works and "2" throws.
+        this.Version = new System.Version(version);
+    }
+
+    public Version Version { get; }
+}

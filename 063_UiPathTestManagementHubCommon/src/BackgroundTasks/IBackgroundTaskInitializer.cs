@@ -1,0 +1,6 @@
+namespace UiPath.TestManagementHub.Common.BackgroundTasks;
+
+public interface IBackgroundTaskInitializer
+{
+    Task InitializeAsync(CancellationToken ct);
+}

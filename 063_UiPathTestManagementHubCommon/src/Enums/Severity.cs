@@ -1,0 +1,13 @@
+namespace UiPath.TestManagementHub.Common.Enums;
+
+public enum Severity
+{
+    /// <summary>
+    /// Lower numbers are more severe, so Sev0 is the most severe.
+    /// </summary>
+    Sev0 = 0,
+    Sev1 = 1,
+    Sev2 = 2,
+    Sev3 = 3,
+    Sev4 = 4
+}

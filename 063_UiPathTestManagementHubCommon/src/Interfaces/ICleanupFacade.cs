@@ -1,0 +1,6 @@
+namespace UiPath.TestManagementHub.Common.Interfaces;
+
+public interface ICleanupFacade
+{
+    Task CleanupAsync();
+}

@@ -1,0 +1,6 @@
+namespace UiPath.TestManagementHub.Common;
+
+public static class MaskingConstants
+{
+    public const string MaskedValue = "***";
+}

@@ -1,0 +1,8 @@
+namespace UiPath.TestManagementHub.Common.Security;
+
+public enum OAuthScopeModifiers
+{
+    Read,
+
+    Write,
+}

@@ -1,0 +1,6 @@
+namespace UiPath.TestManagementHub.Common;
+
+public static class TestManagerEntityNames
+{
+    public const string AttachmentExpirationInfo = "AttachmentExpirationInfo";
+}

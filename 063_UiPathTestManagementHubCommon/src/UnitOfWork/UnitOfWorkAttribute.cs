@@ -1,0 +1,17 @@
+using UiPath.Scheduler.Core.Transactions;
+
+namespace UiPath.TestManagementHub.Common.UnitOfWork;
+
+/// <summary>
+/// Defines whether this operation should run within an <see cref="IUnitOfWork"/></summary>
+public class UnitOfWorkAttribute:Attribute
+{
+    /// <param name="enabled">whether uow will be enabled</param>
+    /// <param name="reason">documents the reason for the value of enabled</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null)
+    {
+        // The reason text is only documentation and is not stored.
+        Enabled = enabled;
+    }
+    public bool Enabled { get; }
+}

@@ -1,0 +1,11 @@
+using UiPath.Scheduler.Core.BackgroundTasks;
+using System;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
+
+/// <summary>
+/// Schedule keyed by a nullable Guid.
+/// </summary>
+public class CoreBackgroundSchedule : ScheduleInfo<Guid?>
+{
+}

@@ -1,0 +1,11 @@
+using UiPath.Scheduler.Core.BackgroundTasks;
+using System;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
+
+/// <summary>
+/// Background task keyed by nullable Guids.
+/// </summary>
+public class CoreBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

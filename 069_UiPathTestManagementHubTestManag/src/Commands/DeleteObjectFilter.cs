@@ -1,0 +1,15 @@
+using System;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+
+public class DeleteObjectFilter : CommandBase
+{
+    [JsonProperty]
+    public Guid Id { get; set; }
+    public override string ToString()
+    {
+        return JsonConvert.SerializeObject(this);
+    }
+}

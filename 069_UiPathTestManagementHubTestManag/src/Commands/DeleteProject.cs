@@ -1,0 +1,11 @@
+using System;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+
+public class DeleteProject : CommandBase
+{
+    [JsonProperty]
+    public Guid Id { get; set; }
+}

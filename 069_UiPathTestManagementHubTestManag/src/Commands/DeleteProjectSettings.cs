@@ -1,0 +1,14 @@
+using System;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+
+public class DeleteProjectSettings : CommandBase
+{
+    [JsonProperty]
+    public Guid Id { get; set; }
+
+    [JsonProperty]
+    public Guid ProjectId { get; set; }
+}

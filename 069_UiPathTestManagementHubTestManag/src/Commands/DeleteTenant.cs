@@ -1,0 +1,9 @@
+using System;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+
+public class DeleteTenant : CommandBase
+{
+    public Guid Id { get; set; }
+}

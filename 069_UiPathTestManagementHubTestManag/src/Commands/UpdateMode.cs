@@ -1,0 +1,10 @@
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+
+/// <summary>
+/// Values are stored numerically, so keep them as they are.
+/// </summary>
+public enum UpdateMode
+{
+    OnCreateConfiguration = 0,
+    OnUpdateConfiguration = 1,
+}

@@ -1,0 +1,14 @@
+using System;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.TestManagement.Abstractions.Events;
+
+/// <summary>
+/// Event carrying only the id of a removed project.
+/// </summary>
+public class ProjectDeleted : EventBase
+{
+    [JsonProperty]
+    public Guid Id { get; set; }
+}

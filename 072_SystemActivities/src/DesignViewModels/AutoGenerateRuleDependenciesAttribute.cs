@@ -1,0 +1,4 @@
+namespace System.Activities.DesignViewModels;
+
+[AttributeUsage(AttributeTargets.Class)]
+public class AutoGenerateRuleDependenciesAttribute : Attribute;

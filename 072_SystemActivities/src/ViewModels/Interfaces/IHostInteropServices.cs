@@ -1,0 +1,9 @@
+namespace System.Activities.ViewModels.Interfaces;
+
+internal interface IHostInteropServices
+{
+    /// <summary>
+    /// Host expression services.
+    /// </summary>
+    IHostExpressionManagement ExpressionManagement { get; }
+}

@@ -1,0 +1,10 @@
+namespace UiPath.WebhookService.Domain
+{
+    internal enum EventCreationFailure
+    {
+        LedgerStateNotSupported,
+        LedgerEntityNotSupported,
+        LedgerMessagePayloadEmpty,
+        LedgerMessagePayloadUnknown
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiPath.WebhookService.Health
+{
+    public interface IServiceHealth
+    {
+        void RecordEventReceived();
+        void RecordEventProcessed(bool success);
+    }
+}

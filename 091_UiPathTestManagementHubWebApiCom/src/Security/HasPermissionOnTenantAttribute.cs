@@ -1,0 +1,19 @@
+using System;
+using UiPath.Platform.Rbac.Attributes;
+using UiPath.Platform.Rbac.Enums;
+using UiPath.TestManagementHub.Common.Enums;
+
+namespace UiPath.TestManagementHub.WebApiCommon.Security;
+
+[AttributeUsage(AttributeTargets.Method | AttributeTargets.Class)]
+public class HasPermissionOnTenantAttribute : HasAnyPermissionsAttribute
+{
+    /// <summary>
+    /// Tenant-wide check with a fixed resource and no key name, so no request value picks the
+    /// resource.
+    /// </summary>
+    public HasPermissionOnTenantAttribute(string permission)
+        : base(RoleResourceType.FolderTenant.ToString(), null, ResourceKeySource.Fixed, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace DataAccess.Ledger.Common
+{
+    /// <summary>
+    /// InOrder tracks one cursor per subscriber; AnyOrder tracks each delivered entry.
+    /// </summary>
+    public enum LedgerSubscriberDeliveryType
+    {
+        InOrder,
+        AnyOrder
+    }
+}

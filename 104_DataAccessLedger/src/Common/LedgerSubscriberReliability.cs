@@ -1,0 +1,12 @@
+namespace DataAccess.Ledger.Common
+{
+    /// <summary>
+    /// When an entry counts as acknowledged.
+    /// </summary>
+    public enum LedgerSubscriberReliability
+    {
+        NoAck,
+        AckOnSuccess,
+        AckOnDelivery
+    }
+}

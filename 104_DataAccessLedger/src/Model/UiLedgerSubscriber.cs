@@ -1,0 +1,32 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace DataAccess.Ledger.Model
+{
+    /// <summary>
+    /// Per subscriber and client read position: LedgerId and NextLedgerId mark progress, with a
+    /// lease and ack and read times.
+    /// </summary>
+    [Table("LedgerSubscribers")]
+    public class UiLedgerSubscriber
+    {
+        [Key]
+        public virtual long Id { get; set; }
+
+        public virtual long LedgerId { get; set; }
+
+        public virtual long NextLedgerId { get; set; }
+
+        [MaxLength(256)]
+        public virtual string SubscriberId { get; set; }
+
+        [MaxLength(256)]
+        public virtual string ClientId { get; set; }
+        public DateTime Lease { get; set; }
+        public DateTime LastAckTime { get; set; }
+        public DateTime LastReadTime { get; set; }
+        public DateTime VisibleAfter { get; set; }
+        public int Retries { get; set; }
+    }
+}

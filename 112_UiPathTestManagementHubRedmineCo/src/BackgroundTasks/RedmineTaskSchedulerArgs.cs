@@ -1,0 +1,8 @@
+namespace UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
+
+/// <summary>
+/// Holds no data.
+/// </summary>
+public class RedmineTaskSchedulerArgs
+{
+}

@@ -1,0 +1,18 @@
+using FluentMigrator;
+using System;
+using System.Diagnostics.CodeAnalysis;
+using UiPath.Scheduler.FluentMigrator.SqlServer;
+using UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Redmine.Connector.Persistence.Migrations;
+
+[ExcludeFromCodeCoverage]
+[Tags("V1")]
+[Tags(Microsoft.Extensions.Hosting.Environments.Development, Microsoft.Extensions.Hosting.Environments.Staging, Microsoft.Extensions.Hosting.Environments.Production)]
+[Migration(202202191100)]
+public class Migration_202202191100_AddRedmineBackgroundTasks : MigrationBackgroundTaskCreateTable<RedmineBackgroundTask, Guid?, Guid?>
+{
+    public Migration_202202191100_AddRedmineBackgroundTasks() : base("BackgroundTasks", "tmredmine")
+    {
+    }
+}

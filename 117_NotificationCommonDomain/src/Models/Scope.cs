@@ -1,0 +1,13 @@
+namespace Notification.Common.Domain.Models
+{
+    /// <summary>
+    /// Breadth of a recipient, from a single User up to a whole Account.
+    /// </summary>
+    public enum Scope
+    {
+        User,
+        UserGroup,
+        Tenant,
+        Account
+    }
+}

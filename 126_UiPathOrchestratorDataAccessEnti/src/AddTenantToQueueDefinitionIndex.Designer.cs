@@ -1,0 +1,27 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class AddTenantToQueueDefinitionIndex : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddTenantToQueueDefinitionIndex));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201701261233520_AddTenantToQueueDefinitionIndex"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

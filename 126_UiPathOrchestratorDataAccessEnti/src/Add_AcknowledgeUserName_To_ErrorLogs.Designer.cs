@@ -1,0 +1,23 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class Add_AcknowledgeUserName_To_ErrorLogs : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Add_AcknowledgeUserName_To_ErrorLogs));
+        
+        string IMigrationMetadata.Id {
+            get { return "201903221005319_Add_AcknowledgeUserName_To_ErrorLogs"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class Add_Asset_CredentialStore : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Add_Asset_CredentialStore));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201909031211408_Add_Asset_CredentialStore"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class Add_NoOfAbandonedTransaction_To_QueueProcessingRecords : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Add_NoOfAbandonedTransaction_To_QueueProcessingRecords));
+        
+        string IMigrationMetadata.Id {
+            get { return "201904041610003_Add_NoOfAbandonedTransaction_To_QueueProcessingRecords"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class Add_QueueItems_Reference_Index : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Add_QueueItems_Reference_Index));
+        
+        string IMigrationMetadata.Id {
+            get { return "201709211410576_Add_QueueItems_Reference_Index"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

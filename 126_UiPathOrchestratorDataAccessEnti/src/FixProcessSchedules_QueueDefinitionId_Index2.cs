@@ -1,0 +1,25 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class FixProcessSchedules_QueueDefinitionId_Index2 : DbMigration, IMigrationMetadata
+    {
+        public override void Up()
+        {
+            DropIndex("dbo.ProcessSchedules", "IX_QueueDefinitionId");
+            Sql("UPDATE dbo.ProcessSchedules SET QueueDefinitionId = NULL WHERE IsDeleted = 1");
+            Sql(Indexes.CreateIndex("dbo.ProcessSchedules", new[] { "QueueDefinitionId", "TenantId", "OrganizationUnitId", "IsDeleted" }, new[] { "ReleaseId" }, "QueueDefinitionId IS NOT NULL", true, "IX_QueueDefinitionId", false));
+        }
+        
+        public override void Down()
+        {
+            DropIndex("dbo.ProcessSchedules", "IX_QueueDefinitionId");
+            Sql(Indexes.CreateIndex("dbo.ProcessSchedules", new[] { "QueueDefinitionId", "TenantId", "OrganizationUnitId", "IsDeleted" }, null, "QueueDefinitionId IS NOT NULL", true, "IX_QueueDefinitionId", false));
+        }
+    }
+}

@@ -1,0 +1,27 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class Update_LicensingPermissions : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Update_LicensingPermissions));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201806071032196_Update_LicensingPermissions"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class Webhooks_Schema : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Webhooks_Schema));
+        string IMigrationMetadata.Id
+        {
+            get { return "201810220747191_Webhooks_Schema"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiPath.IdentityServer.Application.Settings
+{
+    public class DnsResolving
+    {
+        public bool EnableDnsResolving { get; set; } = true;
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace UiPath.IdentityServer.Application.Settings
+{
+    public class ExternalAuditSettings
+    {
+        public bool EnableExternalAudit { get; set; }
+    }
+}

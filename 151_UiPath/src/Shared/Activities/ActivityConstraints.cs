@@ -1,0 +1,76 @@
+using System;
+using System.Activities;
+using System.Activities.Statements;
+using System.Activities.Validation;
+
+namespace UiPath.Shared.Activities
+{
+    /// <summary>
+    /// Validation constraints that tie an activity to the kind of activity it must be placed
+    /// inside.
+    /// </summary>
+    public static class ActivityConstraints
+    {
+        /// <summary>
+        /// Matches by type, so a parent whose type derives from TParent also satisfies the
+        /// constraint.
+        /// </summary>
+        public static Constraint HasParentType<TActivity, TParent>(string validationMessage) where TActivity:Activity where TParent:Activity
+        => HasParent<TActivity>(p => typeof(TParent).IsAssignableFrom(p.GetType()),validationMessage);
+        
+        /// <summary>
+        /// Matches the parent's full type name, case-insensitively. This allows a check against a
+        /// type this assembly cannot reference.
+        /// </summary>
+        public static Constraint HasParentName<TActivity>(string parentClassName, string validationMessage) where TActivity : Activity
+        => HasParent<TActivity>(p => p.GetType().FullName.Equals(parentClassName, StringComparison.InvariantCultureIgnoreCase), validationMessage);
+
+        /// <summary>
+        /// Passes if at least one ancestor satisfies the condition. An activity with no parents,
+        /// such as the workflow root, always fails, and the validation message is reported.
+        /// </summary>
+        public static Constraint HasParent<TActivity>(Func<Activity, bool> condition, string validationMessage) where TActivity : Activity
+        {
+            var argumentValue = new DelegateInArgument<TActivity>();
+            var argumentValidationContext = new DelegateInArgument<ValidationContext> ();
+            // Starts at false, so the assertion fails unless the loop finds a match.
+            var elementVariable = new Variable<bool> ();
+            var parent = new DelegateInArgument<Activity>();
+
+            return new Constraint<TActivity> {
+                Body = new ActivityAction<TActivity, ValidationContext> {
+                    Argument1 = argumentValue,
+                    Argument2 = argumentValidationContext,
+                    Handler = new Sequence {
+                        Variables = {
+                            elementVariable
+                        },
+                        Activities = {
+                            new ForEach<Activity> {
+                                // Walks every ancestor and keeps going after the first match. Once
+                                // set to true, the flag is never cleared.
+                                Values = new GetParentChain {
+                                    ValidationContext = argumentValidationContext
+                                },
+                                Body = new ActivityAction<Activity> {
+                                    Argument = parent,
+                                    Handler = new If {
+                                        Condition = new InArgument<bool>(ctx => condition(parent.Get(ctx))),
+                                        Then = new Assign<bool> {
+                                            Value = true,
+                                            To = elementVariable
+                                        }
+                                    }
+                                }
+                            },
+                            new AssertValidation {
+                                Assertion = elementVariable, 
+                                Message = new InArgument<string> (validationMessage)
+                            }
+                        }
+                    }
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace Microsoft.CodeAnalysis
+{
+    internal sealed class EmbeddedAttribute : Attribute { }
+}

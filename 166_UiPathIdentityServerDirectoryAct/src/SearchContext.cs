@@ -1,0 +1,11 @@
+namespace UiPath.IdentityServer.Directory.Active;
+
+public enum SearchContext
+{
+    /// <summary>
+    /// Search both users and groups.
+    /// </summary>
+    All,
+    Users,
+    Groups
+}

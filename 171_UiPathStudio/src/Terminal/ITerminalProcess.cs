@@ -1,0 +1,32 @@
+namespace UiPath.Studio.Terminal;
+
+/// <summary>
+/// The only terminal type Application code sees. Keeps the terminal implementation
+/// behind a single contract so an alternative implementation can be slotted in later
+/// without rippling changes through the Application layer.
+/// </summary>
+public interface ITerminalProcess : IDisposable
+{
+    /// <summary>
+    /// The contract all terminal consumers use; GetExitCode has a default body, so implementers may
+    /// omit it.
+    /// </summary>
+    int ProcessId { get; }
+    bool HasExited { get; }
+    Stream InputStream { get; }
+    Stream OutputStream { get; }
+
+    void Resize(short columns, short rows);
+
+    string GetCurrentDirectory();
+
+    /// <summary>Whether any child process is running under the terminal session.</summary>
+    bool HasRunningChildProcess();
+
+    /// <summary>
+    /// Exit code of the foreground process for the still-open session, or
+    /// <c>null</c> when the session has no reliable exit code. Implementations
+    /// without an exit code source leave the default. (#369552)
+    /// </summary>
+    int? GetExitCode() => null;
+}

@@ -1,0 +1,47 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Data.SqlClient;
+using System;
+
+namespace UiPath.Platform.Ledger.Core.Common
+{
+    /// <summary>
+    /// Opens a transaction only when none is active, and commits only a transaction it opened.
+    /// </summary>
+    public class LedgerTransactionWrapper : IDisposable
+    {
+        private DbContext _context;
+        private bool _ownTrans;
+
+        public LedgerTransactionWrapper(DbContext context)
+        {
+            _context = context;
+            if (context.Database.CurrentTransaction == null)
+            {
+                _ownTrans = true;
+                context.Database.BeginTransaction();
+            }
+            else
+            {
+                // An outer transaction is left for its owner to commit or roll back.
+                _ownTrans = false;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (_ownTrans)
+            {
+                // Note that this is a unique example for MS Sql Server where transaction should be commited or rolled back    
+                try
+                {
+                    // Only a SqlException leads to rollback; other exceptions escape from Dispose.
+                    _context.Database.CurrentTransaction.Commit();
+                }
+                catch (SqlException)
+                {
+                    _context.Database.CurrentTransaction.Rollback();
+                }
+            }
+        }
+    }
+}

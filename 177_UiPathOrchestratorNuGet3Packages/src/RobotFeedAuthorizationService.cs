@@ -1,0 +1,49 @@
+using UiPath.Orchestrator.Application.Interfaces;
+using UiPath.Orchestrator.Core.Services;
+using UiPath.Orchestrator.NuGet3.Server;
+using UiPath.Orchestrator.Packages;
+using System.Threading.Tasks;
+
+namespace UiPath.Orchestrator.NuGet3.Packages
+{
+    /// <summary>
+    /// On process, personal and starter feeds, a robot session may read a package only when a
+    /// release ties that package to the robot.
+    /// </summary>
+    internal sealed class RobotFeedAuthorizationService : FeedAuthorizationService
+    {
+        private readonly ReleasesManager _releaseManager;
+        private readonly IUiSession _uiSession;
+
+        public RobotFeedAuthorizationService(IFeedPermissionChecker permissionChecker, IUiSession uiSession, ReleasesManager releaseManager)
+            : base(permissionChecker)
+        {
+            _releaseManager = releaseManager;
+            _uiSession = uiSession;
+        }
+
+        public override async Task<bool> IsAuthorizedAsync(InternalFeedInfo feed, FeedPermission permission, string packageId = null)
+        {
+            // The base permission check must pass first; this class can only narrow access, never
+            // widen it.
+            bool isAuthorized = await base.IsAuthorizedAsync(feed, permission, packageId);
+            if (!isAuthorized)
+            {
+                return false;
+            }
+
+            if (feed.Purpose == FeedType.Processes || feed.Purpose == FeedType.Personal || feed.Purpose == FeedType.Starter)
+            {
+                string robotKey = _uiSession.RobotKey;
+                // Only reads made with a robot key are narrowed; users and write permissions keep
+                // the base result.
+                if (permission == FeedPermission.Read && robotKey != null)
+                {
+                    return await _releaseManager.AnyWithProcessAndRobotAsync(packageId, robotKey);
+                }
+            }
+
+            return true;
+        }
+    }
+}

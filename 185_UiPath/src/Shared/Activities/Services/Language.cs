@@ -1,0 +1,1 @@
+namespace UiPath.Shared.Activities.Services { public enum Language { VisualBasic, CSharp } }

@@ -1,0 +1,10 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.XRay.Connector.BackgroundTasks
+{
+    /// <summary>
+    /// Both type arguments are nullable Guids.
+    /// </summary>
+    public class XRayBackgroundTask : BackgroundTaskInfo<Guid?, Guid?> { }
+}

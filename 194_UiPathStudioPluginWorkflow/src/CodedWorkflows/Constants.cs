@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using ActiproSoftware.Text.Languages.DotNet.Ast.Implementation;
+using System;
+
+namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows
+{
+    internal static class Constants
+    {
+        /// <summary>
+        /// Maps each declaration node type to the body node type it contains.
+        /// </summary>
+        public static readonly IImmutableDictionary<Type, Type> DeclarationNodes = new Dictionary<Type, Type>()
+        {
+            { typeof(MethodDeclaration), typeof(MethodBody) },
+            { typeof(PropertyDeclaration), typeof(PropertyBody) },
+            { typeof(OperatorDeclaration), typeof(OperatorBody) },
+            { typeof(ConstructorDeclaration), typeof(ConstructorBody) },
+        }.ToImmutableDictionary();
+    }
+}

@@ -1,0 +1,16 @@
+using Microsoft.CodeAnalysis;
+
+namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Models;
+
+/// <summary>
+/// Keeps a source file's path, whether it needs parsing again, and its Roslyn syntax tree.
+/// </summary>
+internal record SourceSyntaxTree(string Path, bool IsDirty, SyntaxTree SyntaxTree)
+{
+    /// <summary>
+    /// A new entry holds only its path: marked dirty, with no syntax tree yet.
+    /// </summary>
+    public SourceSyntaxTree(string path) : this(path, true, null)
+    {
+    }
+}

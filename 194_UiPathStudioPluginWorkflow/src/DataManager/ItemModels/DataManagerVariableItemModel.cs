@@ -1,0 +1,17 @@
+using System.Activities.Presentation.Model;
+using System.Windows.Media;
+
+namespace UiPath.Studio.Plugin.Workflow.DataManager.ItemModels
+{
+    /// <summary>
+    /// Variable entry; its display name is set from the constructor.
+    /// </summary>
+    public class DataManagerVariableItemModel : DataManagerItemModel
+    {
+        public DataManagerVariableItemModel(DrawingImage icon, string name, ModelItem sourceModelItem) :
+            base(icon, sourceModelItem)
+        {
+            Name = name;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace UiPath.Studio.Plugin.Workflow.Presentation
+{
+    internal interface IExpressionType
+    {
+        Type ExpressionType { get; }
+    }
+}

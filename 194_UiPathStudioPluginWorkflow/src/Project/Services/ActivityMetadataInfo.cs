@@ -1,0 +1,17 @@
+using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
+
+namespace UiPath.Studio.Plugin.Workflow.Project.Services
+{
+    /// <summary>
+    /// Groups an activity's metadata with its assembly's metadata and the assembly it came from.
+    /// </summary>
+    internal struct ActivityMetadataInfo
+    {
+        public ActivityInformation ActivityMetadata { get; set; }
+
+        public ActivitiesAssemblyInformation AssemblyMetadata { get; set; }
+
+        public IAssemblyInfo OriginAssembly { get; set; }
+    }
+}

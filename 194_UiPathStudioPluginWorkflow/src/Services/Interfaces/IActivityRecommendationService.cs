@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using UiPath.Studio.Plugin.Workflow.Contracts.Search;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
+using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+
+namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
+{
+    /// <summary>
+    /// The tuple pairs recommended type names with one extra string.
+    /// </summary>
+    interface IActivityRecommendationService
+    {
+        Task<Tuple<IEnumerable<string>, string>> GetRecommendation(ActivityLocation activityLocation, IDesignerOwner designerOwner, CancellationToken ct);
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
+{
+    /// <summary>
+    /// Tracks documents: the active document, saving all of them, and finding a document id from a
+    /// workflow path.
+    /// </summary>
+    public interface ISimpleDocumentService
+    {
+        event EventHandler<string> ActiveDocumentChanged;
+        string GetActiveDocumentId();
+        Task<bool> SaveAll();
+        Task<string> GetDocumentIdByWorkflowPath(string workflowPath);
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+
+namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
+{
+    public class SimpleDocumentServiceProxy : MarshalByRefServiceProxyBase<ISimpleDocumentServiceProxy>, ISimpleDocumentService
+    {
+        private readonly IDocumentService _documentService;
+
+        public event EventHandler<string> ActiveDocumentChanged
+        {
+            add { }
+            remove { }
+        }
+        
+        public SimpleDocumentServiceProxy(IAppDomainController appDomainController, IDocumentService documentService) : base(appDomainController) => _documentService = documentService;
+        
+        public string GetActiveDocumentId() => (_documentService.ActiveDocument as IWorkflowDocument)?.WorkflowId;
+
+        protected override void OnAfterConnectToInnerService()
+        {
+            // Subscribes first. If the inner service is not duplex, the exception leaves this
+            // handler still attached.
+            _documentService.ActiveDocumentChanged += DocumentService_ActiveDocumentChanged;
+            var duplexService = InnerService as IDuplexService<ISimpleDocumentService>;
+            if (duplexService == null)
+                throw new NotSupportedException();
+
+            duplexService.Connect(this);
+        }
+
+        private void DocumentService_ActiveDocumentChanged(object sender, ChangeEventArgs<IDocument> e)
+        {
+            // Moves the StateChanged subscription to the new active document, so state changes on
+            // a document that is no longer active are not forwarded.
+            if (e.OldValue != null)
+            {
+                e.OldValue.StateChanged -= ActiveDocument_StateChanged;
+            }
+            if (e.NewValue != null)
+            {
+                e.NewValue.StateChanged += ActiveDocument_StateChanged;
+            }
+
+            // Sends a null id when the new document is not a workflow document or there is none.
+            InnerService?.RaiseActiveDocumentChanged((e.NewValue as IWorkflowDocument)?.WorkflowId);
+        }
+         
+        private void ActiveDocument_StateChanged(object sender, EventArgs e) => InnerService?.RaiseActiveDocumentChanged((sender as IWorkflowDocument)?.WorkflowId);
+
+        protected override void OnBeforeDisconnectFromInnerService() => _documentService.ActiveDocumentChanged -= DocumentService_ActiveDocumentChanged;
+
+        public AppDomainAwaitable<bool> SaveAll()
+        {
+            // Wraps the asynchronous save so the result can cross the domain boundary. It reports
+            // true once the save finishes, and a failed save propagates instead of returning
+            // false.
+            return new AppDomainAwaitable<bool>(async _ =>
+            {
+                await _documentService.SaveAll();
+                return true;
+            });
+        }
+    }
+}

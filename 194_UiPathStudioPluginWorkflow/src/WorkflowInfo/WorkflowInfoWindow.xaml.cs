@@ -1,0 +1,15 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using UiPath.Studio.App.Desktop.Windows;
+
+namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo
+{
+    [ExcludeFromCodeCoverage]
+    public partial class WorkflowInfoWindow : BaseWindow
+    {
+        public WorkflowInfoWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

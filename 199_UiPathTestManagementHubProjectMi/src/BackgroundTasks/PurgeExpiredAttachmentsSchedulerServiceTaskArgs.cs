@@ -1,0 +1,8 @@
+namespace UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
+
+/// <summary>
+/// Carries no data; the purge task needs no arguments.
+/// </summary>
+public class PurgeExpiredAttachmentsSchedulerServiceTaskArgs
+{
+}

@@ -1,0 +1,33 @@
+namespace UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
+
+/// <summary>
+/// Job lifecycle; Completed, Failed and Cancelled are final states, and None marks "not set" in
+/// update commands.
+/// </summary>
+public enum MigrationJobStatus
+{
+    None = 0,
+    Created = 1,
+    /// <summary>
+    /// The files of the migration package are being uploaded
+    /// </summary>
+    Uploading = 2,
+    /// <summary>
+    /// The migration package is uploaded and can be queued for processing
+    /// </summary>
+    Ready = 3,
+    /// <summary>
+    /// The migration package has been enqueued for processing
+    /// </summary>
+    Queued = 4,
+    /// <summary>
+    /// The migration package is being processed
+    /// </summary>
+    Processing = 5,
+    /// <summary>
+    /// The migration package was processed successfully
+    /// </summary>
+    Completed = 6,
+    Failed = 7,
+    Cancelled = 8
+}

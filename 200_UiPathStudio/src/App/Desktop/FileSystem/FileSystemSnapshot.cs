@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Abstractions;
+using System.Linq;
+
+namespace UiPath.Studio.App.Desktop.FileSystem
+{
+    /// <summary>
+    /// Maps full directory paths to their direct subdirectories and files. Keys use ordinal,
+    /// case-sensitive comparison, so a lookup needs the same spelling as FullName.
+    /// </summary>
+    public sealed class FileSystemSnapshot
+    {
+        private readonly Dictionary<string, IReadOnlyCollection<DirectoryInfoBase>> _dirMap = new Dictionary<string, IReadOnlyCollection<DirectoryInfoBase>>();
+        private readonly Dictionary<string, IReadOnlyCollection<FileInfoBase>> _filesMap = new Dictionary<string, IReadOnlyCollection<FileInfoBase>>();
+
+        internal IReadOnlyCollection<DirectoryInfoBase> GetDirectories(string directory)
+        {
+            _dirMap.TryGetValue(directory, out var subDirs);
+
+            // An unknown directory yields an empty collection, never null.
+            return subDirs ?? Array.Empty<DirectoryInfoBase>();
+        }
+
+        internal IReadOnlyCollection<FileInfoBase> GetFiles(string directory)
+        {
+            _filesMap.TryGetValue(directory, out var files);
+
+            return files ?? Array.Empty<FileInfoBase>();
+        }
+
+        internal void SetDirectories(string dirPath, DirectoryInfoBase[] subDirs)
+        {
+            _dirMap[dirPath] = subDirs;
+        }
+
+        internal void SetFiles(string dirPath, FileInfoBase[] files)
+        {
+            _filesMap[dirPath] = files;
+        }
+
+        internal string[] GetAllFiles()
+        {
+            return _filesMap.SelectMany(kv => kv.Value)
+                .Select(f => f.FullName)
+                .ToArray();
+        }
+
+        /// <summary>
+        /// Hidden files are filtered here because the scan skips only hidden directories.
+        /// </summary>
+        internal string[] GetAllVisibleFiles()
+        {
+            return _filesMap.SelectMany(kv => kv.Value)
+                .Where(f => !f.Attributes.HasFlag(FileAttributes.Hidden))
+                .Select(f => f.FullName)
+                .ToArray();
+        }
+    }
+}

@@ -1,0 +1,65 @@
+namespace UiPath.TorvaVio.PDF.Properties
+{
+    [global::System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCode]
+    internal class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources()
+        {
+        }
+
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                {
+                    resourceMan = new global::System.Resources.ResourceManager("UiPath.TorvaVio.PDF.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
+        {
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+
+        internal static byte[] bin
+        {
+            get
+            {
+                return (byte[])ResourceManager.GetObject("bin", resourceCulture);
+            }
+        }
+
+        internal static string Key
+        {
+            get
+            {
+                return ResourceManager.GetString("Key");
+            }
+        }
+
+        internal static string ppk
+        {
+            get
+            {
+                return ResourceManager.GetString("ppk", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+namespace UiPath.Studio.SourceControl.Contracts.Interfaces
+{
+    /// <summary>
+    /// One changed item; OriginalItemPath may be empty, in which case ResolveOriginalPath uses
+    /// LocalItemPath.
+    /// </summary>
+    public interface IChange
+    {
+        string Description { get; }
+
+        string LocalItemPath { get; }
+
+        string OriginalItemPath { get; }
+
+        Status Status { get; }
+    }
+
+    /// <summary>
+    /// The status of an item in the source control provider
+    /// </summary>
+    public enum Status
+    {
+        /// <summary>
+        /// The values are set explicitly, so renumbering them changes the meaning of any stored or
+        /// compared integer values.
+        /// </summary>
+        Not_Included = 0,
+        Ignored = 1,
+        Unmodified = 2,
+        UnmodifiedLocked = 3,
+        Added = 4,
+        Edited = 5,
+        Deleted = 6,
+        Renamed = 7,
+        Conflicted = 8,
+    }
+
+    /// <summary>
+    /// Operation performed on the items
+    /// </summary>
+    public enum OperationType
+    {
+        Add = 0,
+        Remove = 1,
+        Move = 2,
+        Commit = 3,
+        Undo = 4,
+        Get = 5,
+        Lock = 6,
+        Unlock = 7,
+        ContentModified = 8
+    }
+}

@@ -1,0 +1,45 @@
+using System.CommandLine.Builder;
+using System.Globalization;
+using System;
+using System.CommandLine.Parsing;
+using System.CommandLine.Invocation;
+
+namespace UiPath.TestManager.Provisioner.Cli.Extensions
+{
+	public static class CommandLineBuilderExtensions
+	{
+		public static void AddLanguageHandler(this CommandLineBuilder commandLineBuilder)
+		{
+			// Sets both formatting and resource-lookup culture before the command runs, so the
+			// error texts come out in the chosen language.
+			commandLineBuilder.UseMiddleware(async (context, next) =>
+			{
+				// global option --language
+				if (context.ParseResult.HasOption("language"))
+				{
+					// validate culture
+					int langId = context.ParseResult.ValueForOption<int>("language");
+
+					try
+					{
+						// Unknown culture ids throw here and become the language error. Because
+						// next runs inside this try, exceptions from the command itself are also
+						// reported as that error.
+						CultureInfo cultureInfo = CultureInfo.GetCultureInfo(langId);
+						CultureInfo.CurrentCulture = cultureInfo;
+						CultureInfo.CurrentUICulture = cultureInfo;
+						await next(context);
+					}
+					catch (Exception e)
+					{
+						context.ResultCode = new ErrorCodeException(ErrorCodes.ARG_ERR_LANG_ID_NOT_FOUND, e).WriteOutputAndReturn();
+					}
+				}
+				else
+				{
+					await next(context);
+				}
+			});
+		}
+	}
+}

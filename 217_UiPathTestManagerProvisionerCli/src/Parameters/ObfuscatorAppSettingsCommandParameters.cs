@@ -1,0 +1,9 @@
+namespace UiPath.TestManager.Provisioner.Cli.Parameters;
+
+public class ObfuscatorAppSettingsCommandParameters : RootCommandParameters
+{
+    /// <summary>
+    /// Path to the settings file.
+    /// </summary>
+    public string AppSettingsPath { get; set; }
+}

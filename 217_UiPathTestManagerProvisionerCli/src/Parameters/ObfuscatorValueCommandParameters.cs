@@ -1,0 +1,9 @@
+namespace UiPath.TestManager.Provisioner.Cli.Parameters;
+
+public class ObfuscatorValueCommandParameters : RootCommandParameters
+{
+    /// <summary>
+    /// Single value to process.
+    /// </summary>
+    public string Value { get; set; }
+}

@@ -1,0 +1,10 @@
+using System;
+using UiPath.TestManager.Provisioner.Cli.Helpers;
+
+namespace UiPath.TestManager.Provisioner.Cli.Services.Interfaces
+{
+    public interface ITaskCaptureService
+    {
+        (Guid guid1, Guid guid2) GenerateAuthData();
+    }
+}

@@ -1,0 +1,6 @@
+namespace UiPath.Excel.Contract;
+
+public interface IFindReplaceOperations
+{
+    string FindOrReplace(FindReplaceOptions option, FindOrReplaceParams parameters);
+}

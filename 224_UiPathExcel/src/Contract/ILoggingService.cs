@@ -1,0 +1,9 @@
+using System.Diagnostics;
+
+namespace UiPath.Excel.Contract
+{
+    public interface ILoggingService
+    {
+        void Log(string message, TraceEventType eventType);
+    }
+}

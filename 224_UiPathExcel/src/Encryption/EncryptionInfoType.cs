@@ -1,0 +1,7 @@
+namespace UiPath.Excel.Encryption;
+
+internal enum EncryptionInfoType
+{
+    Agile,
+    Standard
+}

@@ -1,0 +1,13 @@
+namespace UiPath.Excel;
+
+/// <summary>
+/// Comments name the object each range type stands for.
+/// </summary>
+public enum ExcelRangeType
+{
+    Range,        // Excel.Range
+    Table,        // Excel.ListObject
+    PivotTable,   // Excel.PivotTable
+    Sheet,        // Excel.WorkSheet
+    DataTable     // System.Data.DataTable
+}

@@ -1,0 +1,14 @@
+using UiPath.Excel.Localization;
+
+namespace UiPath.Excel
+{
+    public enum FindReplaceOptions
+    {
+        [LocalizedDisplayName(nameof(Resources.FindReplaceOptions_Find))]
+        Find,
+        [LocalizedDisplayName(nameof(Resources.FindReplaceOptions_Replace))]
+        Replace,
+        [LocalizedDisplayName(nameof(Resources.FindReplaceOptions_ReplaceAll))]
+        ReplaceAll
+    }
+}

@@ -1,0 +1,14 @@
+namespace UiPath.Excel.Helpers;
+
+/// <summary>
+/// Outcome of searching instances for a workbook.
+/// </summary>
+internal class ExcelAnalyzerResult
+{
+    public ExcelInstanceDetails ExcelInstance { get; set; }
+    public WorkbookDetails FoundWorkbook { get; set; }
+    /// <summary>
+    /// Whether the searched document was found open.
+    /// </summary>
+    public bool DocumentIsOpen { get; set; }
+}

@@ -1,0 +1,16 @@
+using UiPath.Excel.Helpers.ExcelAttach;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace UiPath.Excel.Helpers
+{
+    /// <summary>
+    /// Starts or attaches to the spreadsheet application; wasAlreadyRunning reports whether an
+    /// existing instance was reused.
+    /// </summary>
+    internal interface IExcelInstanceManager
+    {
+        Excel.Application StartOrAttach(out bool wasAlreadyRunning, ExcelStartOptions options);
+        Excel.Application Attach();
+        void Release();
+    }
+}

@@ -1,0 +1,7 @@
+namespace UiPath.Excel;
+
+public interface IExcelLabelObject
+{
+    string LabelId { get; set; }
+    string Justification { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace UiPath.Excel;
+
+internal interface IExcelProcessFactory
+{
+    IExcelProcess GetProcess(ExcelStartOptions excelStartOptions, ExcelProcessOptions excelProcessOptions);
+}

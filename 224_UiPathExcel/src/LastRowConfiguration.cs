@@ -1,0 +1,13 @@
+using UiPath.Excel.Localization;
+
+namespace UiPath.Excel
+{
+    public enum LastRowConfiguration
+    {
+        [LocalizedDisplayName(nameof(Resources.General_LastPopulatedRow))]
+        LastPopulatedRow,
+
+        [LocalizedDisplayName(nameof(Resources.General_FirstEmptyRow))]
+        FirstEmptyRow
+    }
+}

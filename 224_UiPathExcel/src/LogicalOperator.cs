@@ -1,0 +1,8 @@
+namespace UiPath.Excel
+{
+    public enum LogicalOperator
+    {
+        And,
+        Or
+    }
+}

@@ -1,0 +1,14 @@
+using UiPath.Excel.Localization;
+
+namespace UiPath.Excel
+{
+    public enum LookInOptions
+    {
+#pragma warning disable CA1712 // remove the enum name before each member
+        [LocalizedDisplayName(nameof(Resources.FindReplace_LookInOptions_Values))]
+        Values,
+        [LocalizedDisplayName(nameof(Resources.FindReplace_LookInOptions_Formulas))]
+        Formulas
+#pragma warning restore CA1712
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiPath.Excel
+{
+    public enum OrderType
+    {
+        Ascending,
+        Descending
+    }
+}

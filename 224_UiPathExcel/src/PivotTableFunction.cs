@@ -1,0 +1,17 @@
+namespace UiPath.Excel
+{
+    public enum PivotTableFunction
+    {
+        Sum,
+        Count,
+        Average,
+        Max,
+        Min,
+        Product,
+        CountNumbers,
+        StdDev,
+        StdDevp,
+        Var,
+        Varp
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.Excel
+{
+    public enum PivotTableLayoutRowType
+    {
+        Compact,
+        Tabular,
+        Outline
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiPath.Excel
+{
+    internal enum ProcessScopeKind
+    {
+        Global,
+        ProcessScopeActivity
+    }
+}

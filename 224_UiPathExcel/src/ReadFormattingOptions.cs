@@ -1,0 +1,25 @@
+using UiPath.Excel.Localization;
+
+namespace UiPath.Excel
+{
+    public enum ReadFormattingOptions
+    {
+        [LocalizedDisplayName(nameof(Resources.ReadFormattingOptions_Default))]
+        Default = 0,
+
+        [LocalizedDisplayName(nameof(Resources.ReadFormattingOptions_RawValue))]
+        RawValue = 1,
+
+        [LocalizedDisplayName(nameof(Resources.ReadFormattingOptions_DisplayValue))]
+        DisplayValue = 2,
+    }
+
+    /// <summary>
+    /// Kept outside the public enum and numbered at 100 so it can never collide with a
+    /// user-selectable value.
+    /// </summary>
+    public enum InternalReadFormattingOptions
+    {
+        SemanticDisplayValue = 100,
+    }
+}

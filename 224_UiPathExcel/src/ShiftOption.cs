@@ -1,0 +1,9 @@
+namespace UiPath.Excel;
+
+public enum ShiftOption
+{
+    ShiftUp,
+    ShiftLeft,
+    EntireRow,
+    EntireColumn
+}

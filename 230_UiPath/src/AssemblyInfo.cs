@@ -1,0 +1,8 @@
+[assembly: System.Reflection.AssemblyVersion("1.21.0.0")]
+[assembly: System.Reflection.AssemblyTitle("UiPath.Word")]
+[assembly: System.Reflection.AssemblyProduct("UiPath.Word")]
+[assembly: System.Reflection.AssemblyDescription("")]
+[assembly: System.Reflection.AssemblyCopyright("UiPath 2023")]
+[assembly: System.Resources.NeutralResourcesLanguage("en")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("UiPath.Word.Design, PublicKey=00240000048000009400000006020000002400005253413100040000010001005d21d123ab1ade14ba8f66f44e5bb1b8e80b33fbd68b051a69a4466bec3d3f8a87519c1634ac7640736bc16ccaf1823c44c8044916074a4dc21e01ce8a05ca40462a073a3eb440b9cf61e238fef08d7a231eb8b3380c0f2babaf32b1cf6984cf64b5fc8c714e16f19dac0a4ab95a428057e99ef6edde3c01b32ae161e11acb0")]
+[assembly: System.Runtime.Versioning.TargetFramework(".NETCoreApp,Version=v6.0", FrameworkDisplayName="")]

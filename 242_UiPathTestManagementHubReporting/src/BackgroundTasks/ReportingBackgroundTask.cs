@@ -1,0 +1,11 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Reporting.Abstractions.BackgroundTasks;
+
+/// <summary>
+/// Both type arguments are nullable ids.
+/// </summary>
+public class ReportingBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

@@ -1,0 +1,34 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(StringTagConstants.V1)]
+[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Migration(202212221000)]
+[ExcludeFromCodeCoverage]
+public class Migration_202212221000_AddAndUpdateColumnTenantId_To_TenantMoveSteps : Migration
+{
+    public override void Up()
+    {
+        // The Guid.Empty default lets the NOT NULL column be added while rows already exist; the
+        // update below then overwrites it from the parent move.
+        Create.Column(nameof(TenantMoveStep.TenantId)).OnTable("TenantMoveSteps").InSchema("tmcore").AsGuid().WithDefaultValue(Guid.Empty).NotNullable();
+
+        // Steps whose TenantMoveId matches no TenantMoves row are skipped by the inner join and
+        // keep Guid.Empty.
+        var updateTenantIdSqlQuery = $@"
+                UPDATE [TMS]    
+                SET [TMS].[TenantId] = [TM].[TenantId]
+                FROM [tmcore].[{nameof(TenantMoveStep)}s] AS TMS
+                INNER JOIN [tmcore].[{nameof(TenantMove)}s] AS TM
+                ON [TMS].[TenantMoveId] = [TM].[Id]";
+
+        Execute.Sql(updateTenantIdSqlQuery);
+    }
+
+    public override void Down()
+    {
+        Delete.Column(nameof(TenantMoveStep.TenantId)).FromTable("TenantMoveSteps").InSchema("tmcore");
+    }
+}

@@ -1,0 +1,24 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(StringTagConstants.V1)]
+[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Migration(202301051150)]
+[ExcludeFromCodeCoverage]
+public class Migration_202301051150_AddColumnHasAttachmentTestCaseLogAssertions : Migration
+{
+    public override void Up()
+    {
+        // A default of 0 marks every existing assertion as having no attachment and lets the NOT
+        // NULL column be added.
+        Create.Column(nameof(TestCaseLogAssertion.HasAttachment)).OnTable("TestCaseLogAssertions")
+           .InSchema("tmcore").AsBoolean().NotNullable().WithDefaultValue(0);
+    }
+
+    public override void Down()
+    {
+        Delete.Column(nameof(TestCaseLogAssertion.HasAttachment)).FromTable("TestCaseLogAssertions").InSchema("tmcore");
+    }
+}

@@ -1,0 +1,24 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+using UiPath.TestManagementHub.Common.Entities;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(StringTagConstants.V1)]
+[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Migration(202302021553)]
+public class Migration_202302021553_AddSyncCompleteColumnToTestCaseLogsTable : Migration
+{
+    public override void Up()
+    {
+        // Nullable with a false default, so existing rows read false and later inserts may still
+        // store null explicitly.
+        Create.Column(nameof(TestCaseLog.SynchronizationComplete)).OnTable("TestCaseLogs")
+           .InSchema("tmcore").AsBoolean().Nullable().WithDefaultValue(false);
+    }
+
+    public override void Down()
+    {
+        Delete.Column(nameof(TestCaseLog.SynchronizationComplete)).FromTable("TestCaseLogs").InSchema("tmcore");
+    }
+}

@@ -1,0 +1,30 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+using UiPath.TestManagementHub.Common.Entities;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(StringTagConstants.V1)]
+[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Migration(202302041050)]
+[ExcludeFromCodeCoverage]
+public class Migration_202302041050_AddColumnRunIdToTestExecutionsAndTestCaseLogs : Migration
+{
+    public override void Up()
+    {
+        // Both tables start existing rows at RunId 1 so that the NOT NULL columns can be added to
+        // populated tables.
+        Create.Column(nameof(TestExecution.RunId)).OnTable("TestExecutions")
+           .InSchema("tmcore").AsInt32().NotNullable().WithDefaultValue(1);
+
+        Create.Column(nameof(TestCaseLog.RunId)).OnTable("TestCaseLogs")
+           .InSchema("tmcore").AsInt32().NotNullable().WithDefaultValue(1);
+    }
+
+    public override void Down()
+    {
+        // The RunId values in both tables are lost and are not recovered by running Up again.
+        Delete.Column(nameof(TestExecution.RunId)).FromTable("TestExecutions").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLog.RunId)).FromTable("TestCaseLogs").InSchema("tmcore");
+    }
+}

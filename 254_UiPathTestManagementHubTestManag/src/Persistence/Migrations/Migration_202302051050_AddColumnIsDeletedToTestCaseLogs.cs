@@ -1,0 +1,24 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+using UiPath.TestManagementHub.Common.Entities;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(StringTagConstants.V1)]
+[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Migration(202302051050)]
+[ExcludeFromCodeCoverage]
+public class Migration_202302051050_AddColumnIsDeletedToTestCaseLogs : Migration
+{
+    public override void Up()
+    {
+        // A default of 0 keeps every existing log undeleted and lets the NOT NULL column be added.
+        Create.Column(nameof(TestCaseLog.IsDeleted)).OnTable("TestCaseLogs")
+           .InSchema("tmcore").AsBoolean().NotNullable().WithDefaultValue(0);
+    }
+
+    public override void Down()
+    {
+        Delete.Column(nameof(TestCaseLog.IsDeleted)).FromTable("TestCaseLogs").InSchema("tmcore");
+    }
+}

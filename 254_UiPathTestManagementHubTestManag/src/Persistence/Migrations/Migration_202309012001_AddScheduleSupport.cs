@@ -1,0 +1,18 @@
+using System.Diagnostics.CodeAnalysis;
+using FluentMigrator;
+using UiPath.Scheduler.FluentMigrator.SqlServer;
+using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
+
+[Tags(nameof(MigrationTag.V1))]
+[Tags(nameof(MigrationTag.Development), nameof(MigrationTag.Staging), nameof(MigrationTag.Production))]
+[Migration(202309012001)]
+[ExcludeFromCodeCoverage]
+public class Migration_202309012001_AddScheduleSupport : MigrationBackgroundTaskAddScheduleSupport<CoreBackgroundTask, Guid?, Guid?>
+{
+    public Migration_202309012001_AddScheduleSupport()
+        : base("BackgroundTasks", "tmcore")
+    {
+    }
+}

@@ -1,0 +1,92 @@
+using AutoMapper;
+using AutoMapper.QueryableExtensions;
+using FluentValidation;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Services;
+using UiPath.TestManagementHub.Common.UnitOfWork;
+using UiPath.TestManagementHub.Common.Validators;
+using UiPath.TestManagementHub.Common.Validators.Interfaces;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
+using UiPath.TestManagementHub.Rbac.Services;
+using UiPath.TestManagementHub.Search.Abstractions.Services;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.TestManagement.Domain;
+using UiPath.TestManagementHub.TestManagement.Extensions;
+using UiPath.TestManagementHub.TestManagement.Exceptions;
+using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.WebApiCommon.Service.Filters;
+
+namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
+
+[UnitOfWork]
+public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
+    ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
+{
+    /// <summary>
+    /// Looks up by test case Id and returns that test case's AutomationId. Null means either no
+    /// such test case or no linked automation.
+    /// </summary>
+    public async Task<Guid?> FindIdByAutomationId(Guid id)
+    {
+        return await GetQueryable()
+            .Where(tc => tc.Id == id)
+            .Select(tc => tc.AutomationId)
+            .SingleOrDefaultAsync(cancellationToken: CancellationToken);
+    }
+
+    public async Task<IEnumerable<TestCaseDto>> GetBatchAsync(List<Guid> testCaseIds)
+    {
+        _logger.LogDebug("{Method}() - {TestCaseIds}", nameof(GetBatchAsync), string.Join(',', testCaseIds?.ToArray()));
+
+        // Contains becomes an SQL IN list. Unknown ids are skipped, duplicate ids give one row
+        // each, and the result order is whatever the database returns.
+        var testCases = await GetQueryable()
+            .Where(ts => testCaseIds.Contains(ts.Id))
+            .ToListAsync(cancellationToken: CancellationToken);
+
+        var testCasesDto = _mapper.Map<IEnumerable<TestCaseDto>>(testCases);
+
+        return testCasesDto;
+    }
+
+    public async Task<TestCaseDto?> FindByAutomationIdAsync(Guid automationId, bool throwNotFound = false)
+    {
+        // Several test cases may share an automation. FirstOrDefault has no ordering, so which one
+        // is returned is not fixed.
+        var testCaseEntity = await GetQueryable()
+            .Where(tc => tc.AutomationId == automationId)
+            .FirstOrDefaultAsync(CancellationToken);
+
+        if (testCaseEntity is null && throwNotFound)
+        {
+            throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>("automationId", automationId));
+        }
+
+        // When nothing is found and throwNotFound is false, mapping null returns null.
+        return _mapper.Map<TestCaseDto>(testCaseEntity);
+    }
+
+    public async Task<IEnumerable<TestCaseDto>> GetByAutomationIdsAsync(Guid projectId, IList<Guid> automationIds)
+    {
+        // An empty list can match nothing, so the database call is skipped.
+        if (automationIds.Count == 0)
+        {
+            return Enumerable.Empty<TestCaseDto>();
+        }
+
+        // The null check keeps the .Value read limited to linked test cases. Only test cases in
+        // the given project match.
+        var mappedItems = GetQueryable()
+            .Where(testCase => testCase.ProjectId == projectId && testCase.AutomationId != null && automationIds.Contains(testCase.AutomationId!.Value));
+
+        // ProjectTo builds the DTO in the SQL select, so no entities are tracked.
+        var mappedTestCases = await _mapper.ProjectTo<TestCaseDto>(mappedItems).ToListAsync(CancellationToken);
+
+        return mappedTestCases;
+    }
+}

@@ -1,0 +1,19 @@
+using FluentValidation;
+using UiPath.TestManagementHub.Common.Validators;
+using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
+
+namespace UiPath.TestManagementHub.TestManagement.Validators
+{
+    /// <summary>
+    /// A test set filter is capped at ten labels, and Labels must not be null.
+    /// </summary>
+    public class TestSetsFilterApiLabelsValidator : AbstractValidator<TestSetsFilterRequestModel>
+    {
+        public TestSetsFilterApiLabelsValidator()
+        {
+            RuleFor(x => x.Labels.Length)
+                .LessThanOrEqualTo(10)
+                .WithMessage(string.Format(ErrorCodes.Validation_Filters_Too_Many_Labels, 10)); ;
+        }
+    }
+}

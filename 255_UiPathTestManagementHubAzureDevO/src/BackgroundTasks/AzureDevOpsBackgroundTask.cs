@@ -1,0 +1,11 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.AzureDevOps.Connector.BackgroundTasks;
+
+/// <summary>
+/// Task info shared by this connector's background tasks, with nullable Guid type arguments.
+/// </summary>
+public class AzureDevOpsBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

@@ -1,0 +1,10 @@
+namespace UiPath.Orchestrator.Configuration
+{
+    /// <summary>
+    /// Reports what the connected database supports.
+    /// </summary>
+    public interface IDatabaseFeatures
+    {
+        bool DataMaskingSupported();
+    }
+}

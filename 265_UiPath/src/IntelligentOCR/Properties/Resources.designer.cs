@@ -1,0 +1,9 @@
+namespace UiPath.IntelligentOCR.Properties
+{
+    internal class Resources : UiPath_IntelligentOCR
+    {
+        public Resources()
+        {
+        }
+    }
+}

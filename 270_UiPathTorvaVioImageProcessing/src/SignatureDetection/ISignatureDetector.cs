@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace UiPath.TorvaVio.ImageProcessing.SignatureDetection
+{
+    internal interface ISignatureDetector
+    {
+        (bool? signature, float score) DetectSignature(Bitmap image);
+    }
+}

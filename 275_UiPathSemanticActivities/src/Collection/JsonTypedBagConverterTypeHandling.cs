@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UiPath.Semantic.Activities.Infrastructure;
+
+namespace UiPath.Semantic.Activities.Collection
+{
+    /// <summary>
+    /// Chooses whether all types or only decorated ones get type handling.
+    /// </summary>
+    internal enum JsonTypedBagConverterTypeHandling
+    {
+        All,
+        OnlyDecorated
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.Semantic.Activities.Enums;
+
+/// <summary>
+/// Currently holds a single kind of config data.
+/// </summary>
+internal enum ConfigDataType
+{
+    ExtractData
+}

@@ -1,0 +1,17 @@
+namespace UiPath.Semantic.Activities.Enums;
+
+#pragma warning disable CA1069
+/// <summary>
+/// Values are implicit, so new actions should be appended at the end.
+/// </summary>
+internal enum ExecuteOperationAction
+{
+    Copy,
+    CopyRegion,
+    CopyExtractTable,
+    Paste,
+    PasteWithMapper,
+    FixInMapper,
+    OpenMapper
+}
+#pragma warning restore

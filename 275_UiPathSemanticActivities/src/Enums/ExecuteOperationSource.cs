@@ -1,0 +1,11 @@
+namespace UiPath.Semantic.Activities.Enums;
+
+/// <summary>
+/// Identifies where an operation was started from.
+/// </summary>
+internal enum ExecuteOperationSource
+{
+    Toolbar,
+    DynamicIsland,
+    KeyboardShortcut
+}

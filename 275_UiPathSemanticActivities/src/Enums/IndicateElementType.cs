@@ -1,0 +1,11 @@
+namespace UiPath.Semantic.Activities.Enums;
+
+/// <summary>
+/// Indicate is the default value.
+/// </summary>
+internal enum IndicateElementType
+{
+    Indicate,
+    Clipboard,
+    GlobalShortcut
+}

@@ -1,0 +1,13 @@
+namespace UiPath.Semantic.Activities.Exceptions
+{
+    /// <summary>
+    /// Base type for this add-on's errors, so callers can catch them together.
+    /// </summary>
+    internal class SemaException : Exception
+    {
+        public SemaException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace UiPath.Semantic.Activities.Models
+{
+    /// <summary>
+    /// Telemetry for a paired source and destination analysis.
+    /// </summary>
+    internal class AnalysisAggregationTelemetryRequest
+    {
+        public Schema SourceSchema { get; init; }
+        public Schema DestinationSchema { get; init; }
+
+        public double AnalysisTime { get; init; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Drawing;
+
+namespace UiPath.Semantic.Activities.Models
+{
+    internal record ImageInfo
+    {
+        /// <summary>
+        /// The size is stored beside the encoded image so callers need not decode it.
+        /// </summary>
+        public string Base64 { get; init; }
+        public Size Size { get; init; }
+    }
+}

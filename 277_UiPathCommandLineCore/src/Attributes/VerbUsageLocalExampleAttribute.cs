@@ -1,0 +1,18 @@
+using System;
+
+namespace UiPath.CommandLine.Core.Attributes
+{
+    /// <summary>
+    /// Holds the sample command lines that VerbSamplesText prints under "Minimal command examples".
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class VerbUsageLocalExampleAttribute : Attribute
+    {
+        public string[] UsageExamples { get; }
+
+        public VerbUsageLocalExampleAttribute(params string[] usageExamples)
+        {
+            UsageExamples = usageExamples;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Activities.DesignViewModels;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace UiPath.Core.Activities;
+
+internal class PostponeTransactionItemViewModel : BaseOrchestratorClientActivityViewModel
+{
+    public DesignInArgument<QueueItem> TransactionItem { get; set; }
+    public DesignInArgument<DateTime> DeferDate { get; set; }
+    public DesignInArgument<DateTime> DueDate { get; set; }
+
+    public override async ValueTask InitializeAsync(IEnumerable<DisplayPropertyValue> activityProperties = null)
+    {
+        await base.InitializeAsync(activityProperties);
+
+        var i = 1;
+
+        FolderPath.OrderIndex = i++;
+        TransactionItem.OrderIndex = i++;
+        DeferDate.OrderIndex = i++;
+        DueDate.OrderIndex = i++;
+        TimeoutMS.OrderIndex = i++;
+        ContinueOnError.OrderIndex = i++;
+    }
+}

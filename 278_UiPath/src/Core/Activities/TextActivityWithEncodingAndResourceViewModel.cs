@@ -1,0 +1,27 @@
+using System.Activities.DesignViewModels;
+using System.Diagnostics.CodeAnalysis;
+using UiPath.Activities.System.Properties;
+using UiPath.Platform.ResourceHandling;
+
+namespace UiPath.Core.Activities
+{
+    /// <summary>
+    /// Lets the file be given either as a resource or as a local path, with only one visible at a
+    /// time.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    internal abstract class TextActivityWithEncodingAndResourceViewModel : TaskAsyncCodeActivityWithEncodingViewModel
+    {
+        public DesignInArgument<IResource> File { get; set; }
+
+        protected override void InitializeModel()
+        {
+            base.InitializeModel();
+
+            // Order of properties and labels must match; File comes first and becomes the default
+            // when neither holds a value.
+            new MenuActionsService(ModelItem, new DesignProperty[] { File, FileName },
+                new[] { UiPath_System_Activities.MenuActionResource, UiPath_System_Activities.MenuActionLocalPath });
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace UiPath.TestManagementHub.TenantDecommission.Abstractions.BackgroundTasks
+{
+    using UiPath.Scheduler.Core.BackgroundTasks;
+
+    /// <summary>
+    /// Tenant decommission background task info.
+    /// </summary>
+    public class TenantDecommissionBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+    {
+    }
+}

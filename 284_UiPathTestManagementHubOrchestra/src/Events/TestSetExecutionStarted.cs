@@ -1,0 +1,27 @@
+using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
+
+namespace UiPath.TestManagementHub.Orchestrator.Abstractions.Events
+{
+    /// <summary>
+    /// Bus event for a started test-set execution; EndTime is normally still null here.
+    /// </summary>
+    public class TestSetExecutionStarted : EventBase
+    {
+        public long TestSetExecutionId { get; set; }
+
+        public Guid BatchExecutionKey { get; set; }
+
+        public Guid TestSetKey { get; set; }
+
+        public DateTime? StartTime { get; set; }
+
+        public DateTime? EndTime { get; set; }
+
+        public TestExecutionStatus Status { get; set; }
+
+        public CoverageStatus CoverageStatus { get; set; }
+
+        public int RunId { get; set; }
+    }
+}

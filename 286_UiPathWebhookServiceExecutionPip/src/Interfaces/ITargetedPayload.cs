@@ -1,0 +1,7 @@
+namespace UiPath.WebhookService.ExecutionPipeline.Interfaces
+{
+	public interface ITargetedPayload
+	{
+		IWebhookSubscriber Target { get; }
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using UiPath.Shared.Activities.Design.Attributes;
+
+namespace UiPath.Shared.Activities.Design.Services.Interfaces
+{
+    public interface IEnumService
+    {
+        /// <summary>
+        /// Returns the enum value as an int, or null when the text cannot be parsed.
+        /// </summary>
+        int? ParseExpression(Type enumType, string expressionText);
+
+        string GetExpressionTextFromLiteral(Type enumType, object literal);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+using UiPath.Shared;
+namespace UiPath.Word.Activities.Design
+{
+    /// <summary>
+    /// Same filter as EnumsForCombobox.PositionStartAndEndOnly, kept separate for this activity.
+    /// </summary>
+    static class EnumsForInsertHyperlinkComboBox
+    {
+        public static readonly IEnumerable<LocalizedEnum> PositionStartAndEndOnly
+            = LocalizedEnum<Position>.GetLocalizedValues()
+                .Where(le => (Position)le.Value == Position.StartOfText
+                    || (Position)le.Value == Position.EndOfText);
+    }
+}

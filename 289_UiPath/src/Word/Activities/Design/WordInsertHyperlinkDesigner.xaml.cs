@@ -1,0 +1,71 @@
+using System;
+using System.Activities.Presentation.Model;
+using UiPath.Shared;
+using UiPath.Word.Properties;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace UiPath.Word.Activities.Design
+{
+    public partial class WordInsertHyperlinkDesigner
+    {
+        public InsertHyperlinkRelativeToType InsertRelativeTo { get; set; }
+
+        public WordInsertHyperlinkDesigner()
+        {
+            InitializeComponent();
+            InitComboBoxes();
+        }
+
+        protected override void OnModelItemChanged(object newItem)
+        {
+            base.OnModelItemChanged(newItem);
+            InitFromModelItem(newItem as ModelItem);
+        }
+
+        /// <summary>
+        /// A set TextToSearchFor means OtherText mode. Anything else starts at
+        /// BeginningOfSelection.
+        /// </summary>
+        private void InitFromModelItem(ModelItem mi)
+        {
+            if (mi?.Properties["TextToSearchFor"]?.IsSet == true)
+            {
+                InsertRelativeTo = InsertHyperlinkRelativeToType.OtherText;
+            }
+            else
+            {
+                InsertRelativeTo = InsertHyperlinkRelativeToType.BeginningOfSelection;
+            }
+        }
+        /// <summary>
+        /// Only BeginningOfSelection clears the search text. Other modes keep whatever was entered.
+        /// </summary>
+        protected void InsertRelativeToComboBox_SelectionChanged(object sender, System.EventArgs eventArgs)
+        {
+            base.ModelItem?.Properties["InsertRelativeTo"]?.SetValue(InsertRelativeTo);
+            if (InsertRelativeTo == InsertHyperlinkRelativeToType.BeginningOfSelection)
+            {
+                base.ModelItem?.Properties["TextToSearchFor"]?.SetValue(null);
+            }
+        }
+
+        private void InitComboBoxes()
+        {
+            // Only the relative-to box gets items here. PositionComboBox gets its display and
+            // value paths but is populated elsewhere.
+            SetLocalizationRelatedValues(new[] { InsertRelativeToComboBox, PositionComboBox });
+            InsertRelativeToComboBox.ItemsSource = LocalizedEnum<InsertHyperlinkRelativeToType>.GetLocalizedValues();
+        }
+
+        private void SetLocalizationRelatedValues(Selector[] selectors)
+        {
+            foreach (var selector in selectors)
+            {
+                selector.DisplayMemberPath = nameof(LocalizedEnum.Name);
+                selector.SelectedValuePath = nameof(LocalizedEnum.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Windows.Input;
+
+namespace UiPath.Shared.Activities.Design
+{
+	/// <summary>
+	/// A null canExecute means the command can always run. A null execute makes Execute only raise
+	/// CanExecuteChanged.
+	/// </summary>
+	public class Command : ICommand
+	{
+		private readonly Action _executeAction;
+		private readonly Func<bool> _canExecuteFunc;
+
+		public Command(Action execute, Func<bool> canExecute = null)
+		{
+			_executeAction = execute;
+			_canExecuteFunc = canExecute;
+		}
+
+		public event EventHandler CanExecuteChanged;
+
+		public bool CanExecute(object parameter)
+		{
+			if (_canExecuteFunc == null)
+			{
+				return true;
+			}
+			return _canExecuteFunc.Invoke();
+		}
+
+		public void Execute(object parameter)
+		{
+			if (!CanExecute(parameter))
+			{
+				return;
+			}
+
+			_executeAction?.Invoke();
+			// This is raised after every run so bound controls query CanExecute again.
+			RaiseCanExecuteChanged();
+		}
+
+		public void RaiseCanExecuteChanged()
+		{
+			CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	/// <summary>
+	/// Command that passes a typed parameter to its execute and can-execute delegates
+	/// </summary>
+	/// <typeparam name="T">Type of the command parameter</typeparam>
+	public class Command<T> : ICommand
+	{
+		private readonly Action<T> _executeAction;
+		private readonly Func<T, bool> _canExecuteFunc;
+
+		public Command(Action<T> execute, Func<T, bool> canExecute = null)
+		{
+			_executeAction = execute;
+			_canExecuteFunc = canExecute;
+		}
+
+		public event EventHandler CanExecuteChanged;
+
+		/// <summary>
+		/// When a delegate is present, the parameter is cast to T without a check. A wrong type, or
+		/// null for a value-type T, throws.
+		/// </summary>
+		public bool CanExecute(object parameter) => _canExecuteFunc?.Invoke((T)parameter) ?? true;
+
+		public void Execute(object parameter)
+		{
+			if (!CanExecute(parameter))
+			{
+				return;
+			}
+
+			_executeAction?.Invoke((T)parameter);
+			RaiseCanExecuteChanged();
+		}
+
+		public void RaiseCanExecuteChanged()
+		{
+			CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Orchestrator.Domain;
+
+/// <summary>
+/// Background task info whose two type arguments are both nullable Guids.
+/// </summary>
+public class OrchestratorBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

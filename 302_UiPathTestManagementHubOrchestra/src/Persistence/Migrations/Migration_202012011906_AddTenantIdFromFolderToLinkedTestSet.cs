@@ -1,0 +1,30 @@
+using FluentMigrator;
+using UiPath.TestManagementHub.Common.Database;
+
+namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
+
+[Tags("V1")]
+[Tags("Development", "Staging", "Production")]
+
+// Update the date part of the timestamp to correspond to the release date in the following format: YYYYMMDD 
+// and append a sequence number to it: XXXX
+// The following migration number is [20201201][1906]
+
+[Migration(202012011906L)]
+public class Migration_202012011906_AddTenantIdFromFolderToLinkedTestSet : AddTenantIdFromSourceMigrationBase
+{
+    /// <summary>
+    /// The tenant id is copied from Folders by matching LinkedTestSets.FolderId to Folders.Id.
+    /// </summary>
+    protected override string TableName => Constants.TableLinkedTestSets;
+
+    protected override string SchemaName => Constants.Schema;
+
+    protected override string JoinColumnName => "FolderId";
+
+    protected override string SourceSchemaName => Constants.Schema;
+
+    protected override string SourceTableName => Constants.TableFolders;
+
+    protected override string SourceJoinColumnName => "Id";
+}

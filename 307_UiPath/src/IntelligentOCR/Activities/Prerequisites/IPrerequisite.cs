@@ -1,0 +1,7 @@
+namespace UiPath.IntelligentOCR.Activities.Prerequisites
+{
+    internal interface IPrerequisite
+    {
+        void Initialize();
+    }
+}

@@ -1,0 +1,11 @@
+namespace UiPath.Shared.Anchor2
+{
+    /// <summary>
+    /// Kinds of anchor, required or optional.
+    /// </summary>
+    internal enum AnchorType
+    {
+        Required,
+        Optional,
+    }
+}

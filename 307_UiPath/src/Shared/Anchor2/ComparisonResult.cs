@@ -1,0 +1,12 @@
+namespace UiPath.Shared.Anchor2
+{
+    /// <summary>
+    /// Result of comparing one candidate match with another.
+    /// </summary>
+    internal enum ComparisonResult
+    {
+        Better,
+        Inferior,
+        Equivalent
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+namespace UiPath.TestManagementHub.Qtest.Connector.BackgroundTasks;
+
+/// <summary>
+/// Shared task type for the connector's handlers; its two type arguments are nullable Guids.
+/// </summary>
+public class QtestBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Drawing.Imaging;
+
+namespace UiPath.PDF
+{
+    internal static class ImageExtensionExtensions
+    {
+        public static readonly Dictionary<ImageExtension, ImageFormat> ExtensionToFormat = new Dictionary<ImageExtension, ImageFormat>()
+        {
+            { ImageExtension.PNG, ImageFormat.Png },
+            { ImageExtension.JPEG, ImageFormat.Jpeg },
+            { ImageExtension.TIFF, ImageFormat.Tiff },
+            { ImageExtension.BMP, ImageFormat.Bmp },
+            { ImageExtension.GIF, ImageFormat.Gif }
+        };
+        
+        /// <summary>
+        /// Unknown extensions fall back to PNG instead of failing.
+        /// </summary>
+        public static ImageFormat ToImageFormat(this ImageExtension imageExtension)
+        {
+            return ExtensionToFormat.GetValueOrDefault(imageExtension, ImageFormat.Png);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using TelemetryClient.Contracts.Model;
+using static UiPath.Service.Api.TelemetryHelpers;
+
+namespace UiPath.Service.Core.Telemetry;
+
+public sealed class RobotTelemetryEvent : TelemetryEvent, IRobotTelemetry
+{
+    private readonly RobotTelemetryBase _telemetryData;
+
+    /// <summary>
+    /// The payload is computed on each read, not when the event is created.
+    /// </summary>
+    public object TelemetryPayload => _telemetryData.GetPayload();
+
+    public RobotTelemetryEvent(string name, RobotTelemetryBase telemetryData)
+        : base(name, RobotContainerName)
+    {
+        _telemetryData = telemetryData;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Jira.Connector.BackgroundTasks;
+
+/// <summary>
+/// Background task info whose two type arguments are both nullable Guid.
+/// </summary>
+public class JiraBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

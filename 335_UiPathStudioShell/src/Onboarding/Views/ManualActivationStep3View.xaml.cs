@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace UiPath.Studio.Shell.Onboarding.Views
+{
+    /// <summary>
+    /// Interaction logic for ManualActivationStep3View.xaml
+    /// </summary>
+    public partial class ManualActivationStep3View : UserControl, IPageControl
+    {
+        /// <summary>
+        /// Page of the manual activation flow; all logic lives in XAML and its view model.
+        /// </summary>
+        public ManualActivationStep3View()
+        {
+            InitializeComponent();
+        }
+    }
+}

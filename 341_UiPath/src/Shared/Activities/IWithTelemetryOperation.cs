@@ -1,0 +1,6 @@
+namespace UiPath.Shared.Activities;
+
+internal interface IWithTelemetryOperation
+{
+    ITelemetryOperationWrapper GetTelemetryOperation();
+}

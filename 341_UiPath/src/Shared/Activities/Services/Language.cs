@@ -1,0 +1,7 @@
+namespace UiPath.Shared.Activities.Services;
+
+public enum Language
+{
+    VisualBasic,
+    CSharp
+}

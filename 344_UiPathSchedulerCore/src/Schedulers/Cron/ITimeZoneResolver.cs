@@ -1,0 +1,11 @@
+using System;
+
+namespace UiPath.Scheduler.Core.Schedulers.Cron;
+
+public interface ITimeZoneResolver
+{
+    /// <summary>
+    /// Maps a time zone identifier from cron configuration to TimeZoneInfo.
+    /// </summary>
+    TimeZoneInfo GetTimeZoneInfo(string timeZoneId);
+}

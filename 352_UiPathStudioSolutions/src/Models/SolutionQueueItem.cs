@@ -1,0 +1,17 @@
+using UiPath.Studio.Contracts.Desktop.Solutions;
+
+namespace UiPath.Studio.Solutions.Models;
+
+internal class SolutionQueueItem : SolutionResourceItem
+{
+    public SolutionQueueItem(SolutionResource solutionResource)
+        : base(solutionResource)
+    {
+    }
+
+    /// <summary>
+    /// The shown name is the resource name unchanged; Kind tags the node as a queue.
+    /// </summary>
+    public override string DisplayName => _solutionResource.Name;
+    public override ResourceNodeKind Kind => ResourceNodeKind.Queue;
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using Abp.Domain.Entities.Auditing;
+
+namespace UiPath.Orchestrator.Core.Model.Queues
+{
+    /// <summary>
+    /// Same columns as the base record, stored in a separate QueueProcessingRecordsOld table.
+    /// </summary>
+    [Table("QueueProcessingRecordsOld")]
+    public class UiQueueProcessingRecordOld : UiQueueProcessingRecordBase
+    {
+        public UiQueueProcessingRecordOld()
+        {
+        }
+    }
+}

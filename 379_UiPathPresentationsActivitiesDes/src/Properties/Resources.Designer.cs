@@ -1,0 +1,6 @@
+namespace UiPath.Presentations.Activities.Design.Properties
+{
+    internal class Resources : UiPath_Presentations_Activities_Design
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using UiPath.Shared.Activities;
+using UiPath.Shared.Activities.Design.View;
+using UiPath.Presentations.Activities.Design.ViewModels;
+using System.Activities.Presentation.PropertyEditing;
+using UiPath.Shared.Activities.Design.Services;
+using UiPath.Shared.Activities.Design;
+using UiPath.Shared.Activities.Localization;
+using UiPath.Activities.Contracts;
+using UiPath.Core;
+
+namespace UiPath.Presentations.Activities.Design;
+public partial class SavePresentationAsPdfDesigner
+{
+	/// <summary>
+	/// Designer for saving as PDF; only the XAML components are initialized here.
+	/// </summary>
+	public SavePresentationAsPdfDesigner()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,31 @@
+namespace UiPath.TestManagementHub.ServiceNow.Connector.Persistence.Migrations
+{
+    using FluentMigrator;
+
+    using UiPath.TestManagementHub.Common.Database;
+
+    /// <summary>
+    /// Copies the tenant id onto TestCases from Connections, so it must run after the Connections
+    /// tenant migration.
+    /// </summary>
+    [Tags("Development", "Staging", "Production")]
+    [Tags("V1")]
+    [Migration(202012311201, TransactionBehavior.Default)]
+    public class Migration_202012311201_AddTenantIdFromConnectionToTestCase : AddTenantIdFromSourceMigrationBase
+    {
+        protected override string TableName => "TestCases";
+
+        protected override string SchemaName => "tmsnow";
+
+        /// <summary>
+        /// TestCases.ConnectionId is matched against Connections.Id.
+        /// </summary>
+        protected override string JoinColumnName => "ConnectionId";
+
+        protected override string SourceSchemaName => "tmsnow";
+
+        protected override string SourceTableName => "Connections";
+
+        protected override string SourceJoinColumnName => "Id";
+    }
+}

@@ -1,0 +1,10 @@
+namespace UiPath.TestManagementHub.Heatmap.Abstractions.Enums
+{
+    public enum HeatmapColors
+    {
+        Passed,
+        Failed,
+        NoTestCaseAssigned,
+        ModuleColor
+    }
+}

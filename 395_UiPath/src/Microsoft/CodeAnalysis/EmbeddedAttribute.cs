@@ -1,0 +1,10 @@
+using System;
+
+namespace Microsoft.CodeAnalysis
+{
+    /// <summary>
+    /// Specifies that this type is defined in source code directly within a project.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+    internal sealed class EmbeddedAttribute : Attribute { }
+}

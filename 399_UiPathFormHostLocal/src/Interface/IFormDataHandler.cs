@@ -1,0 +1,8 @@
+namespace UiPath.Form.Host.Local.Interface
+{
+    public interface IFormDataHandler
+    {
+        string GetUpdatedFormDataToRenderer(string outOfProcessId);
+        void SetFormSubmissionData(string formData, string outOfProcessId);
+    }
+}

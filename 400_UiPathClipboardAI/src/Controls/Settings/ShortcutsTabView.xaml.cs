@@ -1,0 +1,14 @@
+namespace UiPath.ClipboardAI.Controls.Settings;
+
+using UiPath.ClipboardAI.PresentationFramework.InputGestures;
+
+internal partial class ShortcutsTabView
+{
+    /// <summary>
+    /// Settings tab for shortcuts, defined by its XAML.
+    /// </summary>
+    public ShortcutsTabView()
+    {
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,17 @@
+namespace UiPath.ClipboardAI.Controls.Tutorial;
+
+using UiPath.ClipboardAI.PresentationFramework.InputGestures;
+
+/// <summary>
+/// Interaction logic for CheckoutVideoControl.xaml
+/// </summary>
+internal partial class CheckoutVideoControl
+{
+    /// <summary>
+    /// Tutorial panel whose behaviour is defined in its XAML.
+    /// </summary>
+    public CheckoutVideoControl()
+    {
+        InitializeComponent();
+    }
+}

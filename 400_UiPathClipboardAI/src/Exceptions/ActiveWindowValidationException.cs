@@ -1,0 +1,12 @@
+using UiPath.Semantic.Activities.Exceptions;
+
+namespace UiPath.ClipboardAI.Exceptions;
+
+/// <summary>
+/// No message text; the type alone tells what failed.
+/// </summary>
+[Serializable]
+public class ActiveWindowValidationException : SemaException
+{
+    public ActiveWindowValidationException() : base(string.Empty) { }
+}

@@ -1,0 +1,14 @@
+using UiPath.ClipboardAI.Models;
+
+namespace UiPath.ClipboardAI.Services.Contracts;
+
+/// <summary>
+/// Service that submits feedback to the backend.
+/// </summary>
+internal interface IJiraService
+{
+    /// <summary>
+    /// Send the feedback to UiPath server.
+    /// </summary>
+    Task SendJiraRequestAsync(JiraRequest request, CancellationToken token);
+}

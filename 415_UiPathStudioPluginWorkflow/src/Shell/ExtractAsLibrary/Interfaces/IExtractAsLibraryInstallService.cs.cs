@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+using UiPath.Studio.Contracts.Packaging;
+
+namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Interfaces
+{
+    internal interface IExtractAsLibraryInstallService
+    {
+        /// <summary>
+        /// Gives false when the given name and version could not be installed.
+        /// </summary>
+        Task<(bool, ProjectPackage)> InstallLibraryPackage(string packageName, string packageVersion);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Attachment.Abstractions.BackgroundTasks;
+
+/// <summary>
+/// Attachment background task arguments
+/// </summary>
+public class AttachmentBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+{
+}

@@ -1,0 +1,15 @@
+namespace UiPath.TestManagementHub.Attachment.Abstractions.Enums;
+
+/// <summary>
+/// This is used to signal the source of the attachment
+/// </summary>
+public enum AttachmentSource
+{
+    /// <summary>
+    /// Values start at 1, so 0 is not a defined source; the rest follow as 2, 3 and 4.
+    /// </summary>
+    TaskCapture = 1,
+    UserBased,
+    Studio,
+    Orchestrator
+}

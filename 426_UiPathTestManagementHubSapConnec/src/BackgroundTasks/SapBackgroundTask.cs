@@ -1,0 +1,15 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.Sap.Connector.BackgroundTasks
+{
+    /// <summary>
+    /// Both type arguments are nullable Guids.
+    /// </summary>
+    public class SapBackgroundTask : BackgroundTaskInfo<Guid?, Guid?>
+    {
+        public SapBackgroundTask()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace UiPath.DocumentUnderstanding.Digitizer
+{
+    /// <summary>
+    /// Image format used for digitizer output.
+    /// </summary>
+    public enum DigitizerImageFormat
+    {
+        Jpg,
+        Tiff
+    }
+}

@@ -1,0 +1,7 @@
+namespace Notification.Common.Domain.Models;
+
+public enum EntitySyncOperation
+{
+    Add = 0,
+    Delete = 1
+}

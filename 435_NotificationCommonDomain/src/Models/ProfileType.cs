@@ -1,0 +1,7 @@
+namespace Notification.Common.Domain.Models;
+
+public enum ProfileType
+{
+    User = 0,
+    UserGroup = 1
+}

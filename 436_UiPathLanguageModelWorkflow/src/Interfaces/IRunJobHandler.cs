@@ -1,0 +1,8 @@
+namespace UiPath.LanguageModel.Workflow.Interfaces;
+
+/// <summary>
+/// Marker interface that lets the RunJob handler be requested on its own.
+/// </summary>
+internal interface IRunJobHandler : IActivityModelHandler
+{
+}

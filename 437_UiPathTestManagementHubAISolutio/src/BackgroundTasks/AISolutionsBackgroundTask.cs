@@ -1,0 +1,10 @@
+using System;
+using UiPath.Scheduler.Core.BackgroundTasks;
+
+namespace UiPath.TestManagementHub.AISolutions.Abstractions.BackgroundTasks
+{
+    /// <summary>
+    /// Both type arguments are nullable Guids.
+    /// </summary>
+    public class AISolutionsBackgroundTask : BackgroundTaskInfo<Guid?, Guid?> { }
+}

@@ -1,0 +1,14 @@
+using UiPath.CodeGenerator;
+using UiPath.CodeGenerator.Annotations.GeneratorSettings;
+
+namespace UiPath.Code.Shared.RemoteRequests
+{
+    /// <summary>
+    /// Placeholder naming the C++ CPoint type; no C++ class is generated for it.
+    /// </summary>
+    [TypeMapping(GenLanguage.Cpp, "CPoint")]
+    [GeneratorIgnore]
+    class CPoint
+    {
+    }
+}

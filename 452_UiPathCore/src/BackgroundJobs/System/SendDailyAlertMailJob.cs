@@ -1,0 +1,18 @@
+using Abp.BackgroundJobs;
+using Abp.Configuration;
+using Abp.Dependency;
+using Abp.Threading;
+using UiPath.Core.Services.Alerts;
+
+namespace UiPath.Core.BackgroundJobs.System
+{
+    public class SendDailyAlertMailJob : BaseSystemJob, ITransientDependency
+    {
+        public AlertsManager AlertsManager { get; set; }
+
+        public override void Execute(string args)
+        {
+            RunSafeAsyncOperation(AlertsManager.SendDailyMailAsync(), "SendDailyAlertMail");
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace UiPath.Core.Enums
+{
+    /// <summary>
+    /// Kinds of messages pushed to robots about processes.
+    /// </summary>
+    public enum NotificationType
+    {
+        ProcessPackageUpdated, ProcessAdded, ProcessDeleted, StartProcess, StopProcess, None
+    }
+}

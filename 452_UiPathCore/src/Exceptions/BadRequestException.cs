@@ -1,0 +1,10 @@
+namespace UiPath.Core.Exceptions
+{
+    public class BadRequestException: BusinessFaultException
+    {
+        public BadRequestException(string message)
+            : base(ErrorCode.InvalidRequest, message)
+        {
+        }
+    }
+}
