@@ -1,5 +1,5 @@
 using System.Data.Entity;
-using UiPath.Platform.DatabaseOperations.DataMigration.DataAccess;
+using UiPath.DatabaseOperations.DataMigration.DataAccess;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.EntityFramework
 {
