@@ -203,7 +203,7 @@ namespace DataAccess.Ledger
             // Resolved before the class type check, so a mismatched type discards this instance
             // and returns null.
             var pubSub = _serviceProvider.GetService<LedgerPubSub>();
-            if (component.LedgerComponentClassType == LedgerComponentClassType.LedgerPubSub)
+            if (component.LedgerComponentClassType == LedgerComponentClassType.LedgerCompositePubSub)
             {
                 pubSub.Enabled= component.Enabled ;
                 pubSub.ComponentId=component.ComponentId ;

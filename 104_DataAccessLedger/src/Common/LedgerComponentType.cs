@@ -5,10 +5,10 @@ namespace DataAccess.Ledger.Common
     /// </summary>
     public enum LedgerComponentType
     {
-        Subscriber,
-        Publisher,
-        Provider,
-        PubSub,
-        SubProv
+        LedgerSubscriber,
+        LedgerPublisher,
+        LedgerProvider,
+        LedgerPubSub,
+        LedgerSubProv
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using DataAccess.Ledger.ChangeTracker;
 using DataAccess.Ledger.Common;
 using DataAccess.Ledger.Interfaces;
 using Microsoft.EntityFrameworkCore;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using DataAccess.Ledger.ChangeTracker;
 using DataAccess.Ledger.Common;
 using DataAccess.Ledger.Interfaces;
 

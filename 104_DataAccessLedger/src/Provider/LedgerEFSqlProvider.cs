@@ -3,7 +3,6 @@ using DataAccess.Ledger.Config;
 using DataAccess.Ledger.Config.Interfaces;
 using DataAccess.Ledger.Interfaces;
 using DataAccess.Ledger.Model;
-using DataAccess.Ledger.Stats;
 using DataAccess.Ledger.Subscribers;
 using Microsoft.Extensions.Logging;
 using System.Collections.Concurrent;

@@ -3,6 +3,7 @@ namespace DataAccess.Ledger.Core.Common
     using System;
     using System.Linq;
     using System.Reflection;
+    using Microsoft.EntityFrameworkCore;
     using Microsoft.EntityFrameworkCore.Diagnostics;
     using Microsoft.EntityFrameworkCore.Infrastructure;
     using Microsoft.EntityFrameworkCore.Infrastructure.Internal;
