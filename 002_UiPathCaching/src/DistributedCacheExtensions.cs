@@ -23,8 +23,9 @@ public static class DistributedCacheExtensions
     public async static Task<T> GetRecordAsync<T>(this IDistributedCache cache, string key)
     {
         var jsonData = await cache.GetStringAsync(key);
-        // A missing key yields null JSON, which Deserialize rejects by throwing instead of
-        // returning default.
+        // A missing key yields no JSON and reads as default.
+        if (jsonData is null)
+            return default;
         return JsonSerializer.Deserialize<T>(jsonData);
     }
 }

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore;
+
+namespace DataMigrator.Orchestrator.Models;
+
+/// <summary>
+/// The source Orchestrator database that the migrator reads; the provider and connection come
+/// from the options its callers build.
+/// </summary>
+public class OrchestratorDbContext : DbContext
+{
+    public OrchestratorDbContext(DbContextOptions<OrchestratorDbContext> options)
+        : base(options)
+    {
+    }
+}
