@@ -91,6 +91,9 @@ namespace DataAccess.Ledger
                     b => b.MigrationsAssembly(migrationsAssembly)
                     .MigrationsHistoryTable(MigrationTable, ledgerConfig.Schema))
                     .ReplaceService<IMigrationsAssembly, Core.Common.LedgerDbSchemaAwareMigrationAssembly>()
+                    // The snapshot carries no indexes, so the model always differs from it; that
+                    // must not stop Migrate below.
+                    .ConfigureWarnings(w => w.Ignore(Microsoft.EntityFrameworkCore.Diagnostics.RelationalEventId.PendingModelChangesWarning))
                     );
             // Rebuilding here replaces the provider built by ConfigureLedgerTypes, so call
             // ConfigureLedgerTypes first on the same collection to keep those types resolvable.

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,7 +14,9 @@ using DataAccess.Ledger.Provider;
 using DataAccess.Ledger.PubSub;
 using DataAccess.Ledger.Publishers;
 using DataAccess.Ledger.Subscribers;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
@@ -118,8 +122,8 @@ namespace Enterprise.Tests.P104
         {
             using var host = LedgerHost.Build(LedgerHost.Config());
             var factory = host.GetRequiredService<LedgerFactory>();
-            using var connection = LedgerHost.OpenDatabase();
-            using var target = new LedgerDBContext(new DbContextOptionsBuilder<LedgerDBContext>().UseSqlite(connection).Options);
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            using var target = new LedgerDBContext(new DbContextOptionsBuilder<LedgerDBContext>().UseSqlite("Data Source=" + file).Options);
             target.Database.EnsureCreated();
             var subProv = factory.GetNewLedgerSubProv("subprov");
             ((LedgerEFSqlProvider)subProv.Provider).SetDBContext(target);
@@ -131,12 +135,19 @@ namespace Enterprise.Tests.P104
 
             Assert.Equal(LedgerTaskStatus.Success, await publisher.PublishAsync(new LedgerMessage { Entity = new UiLedger { LedgerId = id, EntityId = "1", EntityName = "Order", State = LedgerState.Create, CreationTime = DateTime.UtcNow } }));
 
+            // Read through a second connection: the subscriber writes on its own thread.
+            using var reader = new SqliteConnection("Data Source=" + file);
+            reader.Open();
+            var query = reader.CreateCommand();
+            query.CommandText = "SELECT COUNT(*) FROM Ledger WHERE LedgerId = " + id;
             var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (!await target.LedgerEntities.AsNoTracking().AnyAsync(x => x.LedgerId == id) && DateTime.UtcNow < deadline)
+            while ((long)query.ExecuteScalar() == 0 && DateTime.UtcNow < deadline)
                 await Task.Delay(50);
-            Assert.True(await target.LedgerEntities.AsNoTracking().AnyAsync(x => x.LedgerId == id));
+            Assert.Equal(1L, (long)query.ExecuteScalar());
             await subProv.StopAsync(CancellationToken.None);
             await publisher.StopAsync(CancellationToken.None);
+            SqliteConnection.ClearAllPools();
+            File.Delete(file);
         }
 
         [Fact]
@@ -164,6 +175,19 @@ namespace Enterprise.Tests.P104
 
             Assert.Equal(LedgerTaskStatus.Fail, await subscriber.StartAsync(CancellationToken.None));
             await Assert.ThrowsAsync<LedgerInvalidOperation>(() => subscriber.StopAsync(CancellationToken.None));
+        }
+
+        [Fact]
+        public void ConfigureLedgerDatabase_MigratesUpToTheServerDespiteTheSnapshot()
+        {
+            // No SQL Server here: the migration must get past EF's model check to the connection.
+            var services = new ServiceCollection();
+            var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["LedgerConfiguration:Schema"] = "ledger" }).Build();
+            var connectionString = "Server=127.0.0.1,1;Database=ledger;User Id=u;Password=p;TrustServerCertificate=true;Connect Timeout=1";
+
+            Assert.ThrowsAny<DbException>(() => LedgerFactory.ConfigureLedgerDatabase(services, config, connectionString));
+            using var context = services.BuildServiceProvider().GetRequiredService<LedgerDBContext>();
+            Assert.ThrowsAny<DbException>(() => context.Database.Migrate());
         }
 
         [Fact]
