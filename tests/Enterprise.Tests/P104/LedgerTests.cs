@@ -191,6 +191,37 @@ namespace Enterprise.Tests.P104
         }
 
         [Fact]
+        public async Task PubSub_ForwardsSqlLedgerRowsToRedis()
+        {
+            using var host = LedgerHost.Build(LedgerHost.Config());
+            var factory = host.GetRequiredService<LedgerFactory>();
+            var first = Random.Shared.NextInt64(1, long.MaxValue - 2);
+            var topics = new[] { new LedgerTopic { TopicName = "Order", EntityType = "Order" } };
+            var forwarded = new System.Collections.Concurrent.ConcurrentDictionary<long, bool>();
+            var listener = factory.GetNewLedgerSubscriber("sub");
+            listener.Subscribe(topics, m =>
+            {
+                forwarded[m.Entity.LedgerId] = true;
+                return Task.FromResult(true);
+            });
+            await listener.StartAsync(CancellationToken.None);
+            var manager = new QueueSqlManager(first, first + 1);
+            var pubSub = factory.GetNewLedgerPubSub("pubsub");
+            pubSub.Subscriber = new LedgerSubscriberSql(manager, NullLogger<LedgerSubscriberSql>.Instance) { Enabled = true, ComponentId = "sql", LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess };
+            pubSub.Subscriber.Subscribe(topics, m => Task.FromResult(false));
+
+            Assert.Equal(LedgerTaskStatus.Success, await pubSub.StartAsync(CancellationToken.None));
+
+            Assert.Equal(first + 1, await manager.Acked.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!(forwarded.ContainsKey(first) && forwarded.ContainsKey(first + 1)) && DateTime.UtcNow < deadline)
+                await Task.Delay(50);
+            Assert.True(forwarded.ContainsKey(first) && forwarded.ContainsKey(first + 1));
+            Assert.Equal(LedgerTaskStatus.Success, await pubSub.StopAsync(CancellationToken.None));
+            await listener.StopAsync(CancellationToken.None);
+        }
+
+        [Fact]
         public async Task SqlSubscriber_InOrder_AcksUpToTheFirstUnhandledMessage()
         {
             var manager = new QueueSqlManager(5, 6, 7, 8);
