@@ -8,4 +8,10 @@ using System;
 [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 public class ThirdPartyUsageAttribute : Attribute
 {
+    public ThirdPartyUsageAttribute(string description = null)
+    {
+        Description = description;
+    }
+
+    public string Description { get; }
 }

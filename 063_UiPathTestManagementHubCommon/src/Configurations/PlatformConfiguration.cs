@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using FluentValidation;
 using Newtonsoft.Json;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Validators;

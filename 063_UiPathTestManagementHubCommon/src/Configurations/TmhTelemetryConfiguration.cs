@@ -69,7 +69,7 @@ namespace UiPath.TestManagementHub.Common.Configurations
         public TelemetryProviderType ProviderType
             => Enum.TryParse<TelemetryProviderType>(Provider, out var type)
                ? type
-               : TelemetryProviderType.ApplicationInsights;
+               : TelemetryProviderType.AppInsights;
 
         /// <summary>
         /// NullValueHandling.Ignore skips null on write and keeps the current value when the JSON

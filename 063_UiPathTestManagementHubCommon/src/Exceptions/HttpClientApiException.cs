@@ -1,3 +1,5 @@
+using System.Net;
+
 namespace UiPath.TestManagementHub.Common.Exceptions
 {
     /// <summary>

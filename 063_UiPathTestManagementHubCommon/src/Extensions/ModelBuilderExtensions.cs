@@ -10,7 +10,7 @@ namespace UiPath.TestManagementHub.Common.Extensions;
 
 public static class ModelBuilderExtensions
 {
-    public static void AddQueryFilter<TInterface>(IMutableEntityType entityType, Expression<Func<TInterface, bool>> expression)
+    public static void AddQueryFilter<TInterface>(this IMutableEntityType entityType, Expression<Func<TInterface, bool>> expression)
     {
         if (!typeof(TInterface).IsAssignableFrom(entityType.ClrType)) return;
 

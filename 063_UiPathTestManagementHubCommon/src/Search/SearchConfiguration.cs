@@ -7,7 +7,7 @@ public static class SearchConfiguration
     /// <summary>
     /// Object types that search covers.
     /// </summary>
-    public static readonly ObjectType[] SearchClasses = { ObjectType.TestCase,ObjectType.Requirement,ObjectType.TestSet};
+    public static readonly ObjectType[] SearchClasses = { Enums.ObjectType.TestCase,Enums.ObjectType.Requirement,Enums.ObjectType.TestSet};
     
     // wildcard *
     // see: https://lucene.apache.org/core/5_5_0/queryparser/org/apache/lucene/queryparser/classic/package-summary.html.

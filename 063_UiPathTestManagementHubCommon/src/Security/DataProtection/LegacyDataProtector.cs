@@ -21,7 +21,7 @@ public class LegacyDataProtector(IDataProtectionProvider dataProtectionProvider)
 
         // The purpose must match the purpose used when the value was protected, or Unprotect
         // throws.
-        IDataProtector protector = _dataProtectionProvider.CreateProtector(purpose);
+        var protector = _dataProtectionProvider.CreateProtector(purpose);
         return protector.Unprotect(protectedPassword);
     }
 }

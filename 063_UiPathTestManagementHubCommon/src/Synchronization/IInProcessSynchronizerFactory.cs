@@ -1,0 +1,8 @@
+namespace UiPath.TestManagementHub.Common.Synchronization;
+
+/// <summary>
+/// A synchronizer factory whose locks hold within this process only.
+/// </summary>
+public interface IInProcessSynchronizerFactory : ISynchronizerFactory
+{
+}
