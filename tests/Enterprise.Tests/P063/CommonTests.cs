@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using UiPath.TestManagementHub.Common.FeatureFlags;
+using UiPath.TestManagementHub.Common.Helper;
+using UiPath.TestManagementHub.Common.Sorting;
+using UiPath.TestManagementHub.Common.TaskCapture;
+using Xunit;
+
+namespace Enterprise.Tests.P063;
+
+public class CommonTests
+{
+    private sealed record Item(string Name, int Rank);
+
+    private static readonly IQueryable<Item> Items = new[] { new Item("b", 2), new Item("a", 3), new Item("c", 1) }.AsQueryable();
+
+    [Theory]
+    [InlineData("Rank desc", "a,b,c")]
+    [InlineData("Name", "a,b,c")]
+    [InlineData("Rank ASC", "c,b,a")]
+    public void Sort_TakesTheODataForm(string query, string expected)
+    {
+        Assert.Equal(expected, string.Join(",", Items.Sort(query).Select(i => i.Name)));
+    }
+
+    [Fact]
+    public void Sort_RejectsTheLegacyFormAndUnknownProperties()
+    {
+        Assert.Throws<ArgumentException>(() => Items.Sort("desc(Rank)"));
+        Assert.ThrowsAny<ArgumentException>(() => Items.Sort("Missing desc"));
+    }
+
+#pragma warning disable CS0618
+    [Fact]
+    public void SortLegacy_TakesTheDirectionBeforeTheProperty()
+    {
+        Assert.Equal("a,b,c", string.Join(",", Items.SortLegacy("desc(Rank)").Select(i => i.Name)));
+        Assert.Throws<ArgumentException>(() => Items.SortLegacy("Rank desc"));
+    }
+#pragma warning restore CS0618
+
+    [Fact]
+    public void Feature_FromName_IgnoresCaseAndRejectsUnknownNames()
+    {
+        Assert.Same(Feature.SignalR, Feature.FromName("signalr"));
+        Assert.Throws<ArgumentException>(() => Feature.FromName("NoSuchFeature"));
+    }
+
+    [Fact]
+    public async Task Retry_IfThrowsAsync_RetriesUntilSuccessAndRethrowsTheLastFailure()
+    {
+        var calls = 0;
+        var result = await Retry.IfThrowsAsync(async () => { await Task.Yield(); if (++calls < 3) throw new InvalidOperationException(); return calls; }, delayMilliseconds: 1);
+        Assert.Equal(3, result);
+
+        calls = 0;
+        await Assert.ThrowsAsync<TimeoutException>(() => Retry.IfThrowsAsync<int>(() => { calls++; throw new TimeoutException(); }, delayMilliseconds: 1));
+        Assert.Equal(3, calls);
+    }
+
+    [Fact]
+    public void ExtractStepDetails_TurnsEncodedHtmlIntoPlainText()
+    {
+        var step = new TaskCaptureStep
+        {
+            Variables = new List<TaskCaptureVariable>
+            {
+                new() { Name = "StepTitle", Value = Uri.EscapeDataString("<p>Open &amp; log in</p>") },
+                new() { Name = "StepDescription", Value = Uri.EscapeDataString("<div>Type <b>user</b><br/>Press Enter</div>") }
+            }
+        };
+
+        var (title, description) = step.ExtractStepDetails();
+
+        Assert.Equal("Open & log in", title);
+        Assert.Equal("Type user" + Environment.NewLine + "Press Enter", description);
+    }
+}
