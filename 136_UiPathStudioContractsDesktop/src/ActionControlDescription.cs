@@ -1,0 +1,13 @@
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>
+    /// Describes an action offered to the user (a menu entry or button): its text and whether it
+    /// can be used now.
+    /// </summary>
+    public class ActionControlDescription
+    {
+        public string Text { get; set; }
+
+        public bool IsEnabled { get; set; } = true;
+    }
+}

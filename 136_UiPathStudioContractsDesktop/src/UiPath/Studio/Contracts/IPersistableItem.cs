@@ -1,0 +1,10 @@
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>
+    /// An item that is saved to a file; FilePath is null until it has one.
+    /// </summary>
+    public interface IPersistableItem
+    {
+        string FilePath { get; }
+    }
+}
