@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
 using UiPath.Shared;
-using UiPath.Studio.Contracts.Project;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Entities.Models;
 
 namespace UiPath.Studio.Entities.Services

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UiPath.Project.ProjectData;
+
+namespace UiPath.Project
+{
+    /// <summary>
+    /// A workflow project as its services see it: here, the entities stores its project file lists.
+    /// </summary>
+    public interface IWorkflowProject
+    {
+        IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores { get; }
+
+        /// <summary>
+        /// Adds the store, or replaces the one with the same service document.
+        /// </summary>
+        void AddEntitiesStore(ProjectEntitiesStoreData store);
+
+        /// <summary>
+        /// Removes the store of the service document and returns it; null when there is none.
+        /// </summary>
+        ProjectEntitiesStoreData RemoveEntitiesStore(string serviceDocument);
+    }
+}

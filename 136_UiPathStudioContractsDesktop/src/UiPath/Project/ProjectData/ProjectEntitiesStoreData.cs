@@ -1,0 +1,12 @@
+namespace UiPath.Project.ProjectData
+{
+    /// <summary>
+    /// An entities store as the project file records it.
+    /// </summary>
+    public class ProjectEntitiesStoreData
+    {
+        public string ServiceDocument { get; set; }
+
+        public string UniqueReference { get; set; }
+    }
+}
