@@ -1,0 +1,9 @@
+namespace UiPath.Workflow.Operations.Handling
+{
+    /// <summary>
+    /// The operations on a workflow's text expressions.
+    /// </summary>
+    public interface ITextExpressionClassMethods
+    {
+    }
+}
