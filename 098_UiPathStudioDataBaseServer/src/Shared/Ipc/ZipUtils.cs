@@ -16,7 +16,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
                         zs.CopyTo(ms);
                     }
                     ms.Seek(0, SeekOrigin.Begin);
-                    return ms.GetBuffer();
+                    return ms.ToArray();
                 }
             }
         }
@@ -32,7 +32,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
                         memoryStream.CopyTo(zs);
                     }
                     ms.Seek(0, SeekOrigin.Begin);
-                    return ms.GetBuffer();
+                    return ms.ToArray();
                 }
             }
         }

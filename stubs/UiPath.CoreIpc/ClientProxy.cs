@@ -1,0 +1,115 @@
+// Stand-in for the IPC library's named-pipe client, the proxy of NamedPipeClientBuilder. Each call on the built proxy connects to the
+// pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
+// reads lines until the reply with its Id; callback lines that come first are run on the callback
+// instance. CancellationToken and plain Message parameters are not sent.
+using System;
+using System.IO;
+using System.IO.Pipes;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UiPath.CoreIpc.NamedPipe
+{
+    internal sealed class ClientProxy : RealProxy
+    {
+        private static int _lastId;
+        private readonly Type _contract;
+        private readonly string _pipeName;
+        private readonly object _callback;
+
+        public ClientProxy(Type contract, string pipeName, object callback) : base(contract)
+        {
+            _contract = contract;
+            _pipeName = pipeName;
+            _callback = callback;
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            var method = (MethodInfo)call.MethodBase;
+            var args = call.InArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)));
+            var request = new JObject
+            {
+                ["Id"] = Interlocked.Increment(ref _lastId),
+                ["Endpoint"] = _contract.Name,
+                ["Method"] = method.Name,
+                ["Args"] = new JArray(args.Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a)))
+            };
+            var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
+            var reply = Task.Run(() => CallAsync(request, resultType));
+            object result = resultType == null
+                ? reply
+                : typeof(ClientProxy).GetMethod(nameof(Cast), BindingFlags.NonPublic | BindingFlags.Static)
+                    .MakeGenericMethod(resultType).Invoke(null, new object[] { reply });
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+
+        private static async Task<T> Cast<T>(Task<object> reply)
+        {
+            return (T)await reply;
+        }
+
+        private async Task<object> CallAsync(JObject request, Type resultType)
+        {
+            using (var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
+            {
+                await pipe.ConnectAsync();
+                using (var reader = new StreamReader(pipe))
+                using (var writer = new StreamWriter(pipe) { AutoFlush = true })
+                {
+                    await writer.WriteLineAsync(request.ToString(Formatting.None));
+                    string line;
+                    while ((line = await reader.ReadLineAsync()) != null)
+                    {
+                        var reply = JObject.Parse(line);
+                        if (reply["Callback"] != null)
+                        {
+                            await RunCallback(reply);
+                            continue;
+                        }
+
+                        if ((int)reply["Id"] != (int)request["Id"])
+                        {
+                            continue;
+                        }
+
+                        if (reply["Error"] != null)
+                        {
+                            throw new UiPath.CoreIpc.RemoteException((string)reply["Error"]);
+                        }
+
+                        var result = reply["Result"];
+                        return resultType == null || result == null || result.Type == JTokenType.Null ? null : result.ToObject(resultType);
+                    }
+                }
+            }
+
+            throw new IOException("The server closed the connection before it answered.");
+        }
+
+        private async Task RunCallback(JObject line)
+        {
+            var method = _callback?.GetType().GetMethod((string)line["Callback"]);
+            if (method == null)
+            {
+                return;
+            }
+
+            var args = (JArray)line["Args"];
+            var values = method.GetParameters()
+                .Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : (p.HasDefaultValue ? p.DefaultValue : null))
+                .ToArray();
+            if (method.Invoke(_callback, values) is Task task)
+            {
+                await task;
+            }
+        }
+    }
+}

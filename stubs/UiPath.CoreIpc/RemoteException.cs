@@ -1,0 +1,15 @@
+// Stand-in for the IPC library's error of a failed remote call.
+using System;
+
+namespace UiPath.CoreIpc
+{
+    /// <summary>
+    /// The server's call failed; the message names the server's exception.
+    /// </summary>
+    public class RemoteException : Exception
+    {
+        public RemoteException(string message) : base(message)
+        {
+        }
+    }
+}
