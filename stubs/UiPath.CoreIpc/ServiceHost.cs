@@ -84,7 +84,7 @@ namespace UiPath.CoreIpc
                 var endpoint = _endpoints.FirstOrDefault(e => endpointName == null || e.Contract.Name == endpointName);
                 if (endpoint.Service == null)
                     throw new InvalidOperationException($"Unknown endpoint {endpointName}.");
-                var method = endpoint.Contract.GetMethod((string)request["Method"])
+                var method = new[] { endpoint.Contract }.Concat(endpoint.Contract.GetInterfaces()).Select(t => t.GetMethod((string)request["Method"])).FirstOrDefault(m => m != null)
                     ?? throw new InvalidOperationException($"Unknown method {request["Method"]}.");
                 var args = (JArray)request["Args"] ?? new JArray();
                 using (var timeout = new CancellationTokenSource(_settings.RequestTimeout))

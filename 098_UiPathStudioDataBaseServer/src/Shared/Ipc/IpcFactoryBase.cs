@@ -85,7 +85,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
         {
             var binariesLocation = Assembly.GetExecutingAssembly().Location;
             var directory = _fileSystem.Path.GetDirectoryName(binariesLocation);
-            var exeFile = _fileSystem.DirectoryInfo.FromDirectoryName(directory).GetFiles(AppName).FirstOrDefault();
+            var exeFile = _fileSystem.DirectoryInfo.New(directory).GetFiles(AppName).FirstOrDefault();
             return exeFile?.FullName;
         }
 
