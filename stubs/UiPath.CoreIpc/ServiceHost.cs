@@ -98,7 +98,12 @@ namespace UiPath.CoreIpc
                         else if (parameter.ParameterType == typeof(CancellationToken))
                             values.Add(timeout.Token);
                         else if (next < args.Count)
-                            values.Add(args[next++].ToObject(parameter.ParameterType));
+                        {
+                            var value = args[next++].ToObject(parameter.ParameterType);
+                            if (value is Message message)
+                                message.CallbackFactory = type => CallbackProxy.Create(type, send);
+                            values.Add(value);
+                        }
                         else
                             values.Add(parameter.HasDefaultValue ? parameter.DefaultValue : null);
                     }

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using UiPath.CoreIpc;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.DataBaseServer.Shared.Ipc;
+using UiPath.Studio.DataBaseServer.Shared.Ipc.Wrappers;
 using UiPath.Studio.DataBaseServer.Shared.Models.JobArgs;
 using Xunit;
 
@@ -17,6 +18,7 @@ namespace Enterprise.Tests.P098
 
     public interface IHandshakeCallback
     {
+        Task Welcome(string serverName);
     }
 
     public class DataBaseServerIpcTests
@@ -84,7 +86,8 @@ namespace Enterprise.Tests.P098
             var service = new HandshakeService();
             var server = new Server(service);
             var running = server.RunServer(endpoint);
-            var factory = new Factory("Studio designer", "unused.exe");
+            var callback = new HandshakeCallback();
+            var factory = new Factory("Studio designer", "unused.exe", callback);
 
             var proxy = await factory.CreateProxy(endpoint, ownsRemoteProcess: false);
             var answer = await proxy.Handshake(new Message<HandshakeArgs>(new HandshakeArgs { ClientFriendlyName = "again" }));
@@ -92,6 +95,7 @@ namespace Enterprise.Tests.P098
             Assert.True(answer);
             Assert.Equal(new[] { "Studio designer", "again" }, service.Clients.ToArray());
             Assert.Null(service.ParentProcessId);
+            Assert.Equal(new[] { "db server", "db server" }, callback.Welcomes.ToArray());
 
             server.Dispose();
             Assert.Same(running, await Task.WhenAny(running, Task.Delay(10000)));
@@ -106,7 +110,19 @@ namespace Enterprise.Tests.P098
             {
                 Clients.Enqueue(message.Payload.ClientFriendlyName);
                 ParentProcessId = message.Payload.ParentProcessId;
-                return Task.FromResult(true);
+                return new CoreIpcMessageWrapper<HandshakeArgs>(message).GetCallback<IHandshakeCallback>().Welcome("db server")
+                    .ContinueWith(_ => true);
+            }
+        }
+
+        public sealed class HandshakeCallback : IHandshakeCallback
+        {
+            public System.Collections.Concurrent.ConcurrentQueue<string> Welcomes { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+            public Task Welcome(string serverName)
+            {
+                Welcomes.Enqueue(serverName);
+                return Task.CompletedTask;
             }
         }
 
@@ -121,7 +137,7 @@ namespace Enterprise.Tests.P098
         {
             private readonly string _appName;
 
-            public Factory(string friendlyName, string appName) : base(friendlyName, null, null, new FileSystem())
+            public Factory(string friendlyName, string appName, IHandshakeCallback callback = null) : base(friendlyName, callback, null, new FileSystem())
             {
                 _appName = appName;
             }
