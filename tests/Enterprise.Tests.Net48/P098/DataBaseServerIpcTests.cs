@@ -74,7 +74,7 @@ namespace Enterprise.Tests.P098
         [Fact]
         public void ProxyWithoutServerProgramIsNotCreated()
         {
-            var factory = new Factory("Studio", "NoSuchServer.exe");
+            var factory = new Factory("shell", "NoSuchServer.exe");
 
             Assert.Null(factory.CreateProxy("p098-none").Result);
         }
@@ -87,13 +87,13 @@ namespace Enterprise.Tests.P098
             var server = new Server(service);
             var running = server.RunServer(endpoint);
             var callback = new HandshakeCallback();
-            var factory = new Factory("Studio designer", "unused.exe", callback);
+            var factory = new Factory("workflow designer", "unused.exe", callback);
 
             var proxy = await factory.CreateProxy(endpoint, ownsRemoteProcess: false);
             var answer = await proxy.Handshake(new Message<HandshakeArgs>(new HandshakeArgs { ClientFriendlyName = "again" }));
 
             Assert.True(answer);
-            Assert.Equal(new[] { "Studio designer", "again" }, service.Clients.ToArray());
+            Assert.Equal(new[] { "workflow designer", "again" }, service.Clients.ToArray());
             Assert.Null(service.ParentProcessId);
             Assert.Equal(new[] { "db server", "db server" }, callback.Welcomes.ToArray());
 
