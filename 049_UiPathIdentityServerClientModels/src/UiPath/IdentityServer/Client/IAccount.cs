@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Account operations.
+    /// </summary>
+    public partial interface IAccount
+    {
+    }
+}

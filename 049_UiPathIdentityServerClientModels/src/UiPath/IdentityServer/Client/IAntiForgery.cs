@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// AntiForgery operations.
+    /// </summary>
+    public partial interface IAntiForgery
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// ApiResource operations.
+    /// </summary>
+    public partial interface IApiResourceOperations
+    {
+    }
+}

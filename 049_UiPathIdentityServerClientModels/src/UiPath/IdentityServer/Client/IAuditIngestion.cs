@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// The AuditIngestion API accessor.
+    /// </summary>
+    public interface IAuditIngestion : IAuditIngestionAsync
+    {
+    }
+}

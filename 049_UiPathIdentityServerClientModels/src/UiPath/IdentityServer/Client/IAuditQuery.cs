@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// AuditQuery operations.
+    /// </summary>
+    public partial interface IAuditQuery
+    {
+    }
+}

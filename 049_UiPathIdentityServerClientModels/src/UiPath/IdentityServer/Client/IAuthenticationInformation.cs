@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// AuthenticationInformation operations.
+    /// </summary>
+    public partial interface IAuthenticationInformation
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// AuthenticationSetting operations.
+    /// </summary>
+    public partial interface IAuthenticationSetting
+    {
+    }
+}

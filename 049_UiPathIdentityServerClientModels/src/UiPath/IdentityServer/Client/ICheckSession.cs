@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// CheckSession operations.
+    /// </summary>
+    public partial interface ICheckSession
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// CisKmsConfig operations.
+    /// </summary>
+    public partial interface ICisKmsConfig
+    {
+    }
+}

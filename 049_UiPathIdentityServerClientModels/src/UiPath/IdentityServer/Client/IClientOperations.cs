@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Client operations.
+    /// </summary>
+    public partial interface IClientOperations
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// ClientSecret operations.
+    /// </summary>
+    public partial interface IClientSecret
+    {
+    }
+}

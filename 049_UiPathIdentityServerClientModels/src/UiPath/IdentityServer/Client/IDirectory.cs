@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Directory operations.
+    /// </summary>
+    public partial interface IDirectory
+    {
+    }
+}

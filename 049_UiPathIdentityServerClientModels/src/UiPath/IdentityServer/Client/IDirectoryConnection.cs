@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// DirectoryConnection operations.
+    /// </summary>
+    public partial interface IDirectoryConnection
+    {
+    }
+}

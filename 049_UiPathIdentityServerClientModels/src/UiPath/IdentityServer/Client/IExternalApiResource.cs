@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// ExternalApiResource operations.
+    /// </summary>
+    public partial interface IExternalApiResource
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Group operations.
+    /// </summary>
+    public partial interface IGroup
+    {
+    }
+}

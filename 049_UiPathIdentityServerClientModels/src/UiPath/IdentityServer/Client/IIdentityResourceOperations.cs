@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// IdentityResource operations.
+    /// </summary>
+    public partial interface IIdentityResourceOperations
+    {
+    }
+}

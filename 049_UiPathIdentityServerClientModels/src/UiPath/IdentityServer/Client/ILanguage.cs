@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Language operations.
+    /// </summary>
+    public partial interface ILanguage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// MessageTemplate operations.
+    /// </summary>
+    public partial interface IMessageTemplate
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Organization operations.
+    /// </summary>
+    public partial interface IOrganization
+    {
+    }
+}

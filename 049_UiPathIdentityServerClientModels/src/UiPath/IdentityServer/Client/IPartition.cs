@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Partition operations.
+    /// </summary>
+    public partial interface IPartition
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// RobotAccount operations.
+    /// </summary>
+    public partial interface IRobotAccount
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// RobotProperties operations.
+    /// </summary>
+    public partial interface IRobotProperties
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Rule operations.
+    /// </summary>
+    public partial interface IRule
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// The ScimGroups API accessor.
+    /// </summary>
+    public interface IScimGroups : IScimGroupsAsync
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// The ScimUsers API accessor.
+    /// </summary>
+    public interface IScimUsers : IScimUsersAsync
+    {
+    }
+}

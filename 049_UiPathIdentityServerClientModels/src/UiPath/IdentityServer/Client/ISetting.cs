@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Setting operations.
+    /// </summary>
+    public partial interface ISetting
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// SigningCredential operations.
+    /// </summary>
+    public partial interface ISigningCredential
+    {
+    }
+}

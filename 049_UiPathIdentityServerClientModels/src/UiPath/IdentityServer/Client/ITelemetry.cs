@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// Telemetry operations.
+    /// </summary>
+    public partial interface ITelemetry
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// TokenEndpoint operations.
+    /// </summary>
+    public partial interface ITokenEndpoint
+    {
+    }
+}

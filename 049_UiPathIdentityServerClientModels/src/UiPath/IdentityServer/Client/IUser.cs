@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// User operations.
+    /// </summary>
+    public partial interface IUser
+    {
+    }
+}

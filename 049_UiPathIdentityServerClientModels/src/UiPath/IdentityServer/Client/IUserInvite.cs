@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// UserInvite operations.
+    /// </summary>
+    public partial interface IUserInvite
+    {
+    }
+}

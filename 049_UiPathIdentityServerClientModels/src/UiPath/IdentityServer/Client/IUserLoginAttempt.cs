@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// UserLoginAttempt operations.
+    /// </summary>
+    public partial interface IUserLoginAttempt
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// UserOrgs operations.
+    /// </summary>
+    public partial interface IUserOrgs
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace UiPath.IdentityServer.Client
+{
+    /// <summary>
+    /// UserPartition operations.
+    /// </summary>
+    public partial interface IUserPartition
+    {
+    }
+}
