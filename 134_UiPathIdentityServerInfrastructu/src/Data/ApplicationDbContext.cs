@@ -63,13 +63,13 @@ namespace UiPath.IdentityServer.Infrastructure.Data
 
             builder.Entity<Tenant>(option =>
             {
-                option.HasIndex(col => col.TenancyName)
+                option.HasIndex(col => new { col.PartitionId, col.NormalizedName })
                 .IsUnique();
             });
 
             builder.Entity<Partition>(option =>
             {
-                option.HasIndex(col => new { col.TenantId, col.PartitionName })
+                option.HasIndex(col => col.GlobalId)
                 .IsUnique();
             });
 
@@ -174,6 +174,8 @@ namespace UiPath.IdentityServer.Infrastructure.Data
 
             builder.Entity<Group>(option =>
             {
+                option.HasKey(col => new { col.PartitionId, col.Id });
+                option.HasQueryFilter(col => !col.IsDeleted);
             });
 
             builder.Entity<DirectoryConnection>(option =>
