@@ -7,7 +7,7 @@ namespace UiPath.Platform.Ledger.Interfaces
     /// <summary>
     /// Publishing contract; both overloads report status instead of throwing on send failure.
     /// </summary>
-    public interface ILedgerPublisher: ILedgerComponent
+    public partial interface ILedgerPublisher: ILedgerComponent
     {
         /// <summary>
         /// Publish a single message asynchronously

@@ -7,8 +7,7 @@ namespace UiPath.Platform.Ledger.Interfaces
     /// <summary>
     /// Publishes one message and reports the outcome as a status.
     /// </summary>
-    public interface ILedgerPublisher : ILedgerComponent, ILedgerExecutor, IComponentConfig, ILedgerPublisherConfiguration
+    public partial interface ILedgerPublisher : ILedgerComponent, ILedgerExecutor, IComponentConfig, ILedgerPublisherConfiguration
     {
-        Task<LedgerTaskStatus> PublishAsync(LedgerMessage message);
     }
 }

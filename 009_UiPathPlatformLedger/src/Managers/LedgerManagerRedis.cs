@@ -173,7 +173,7 @@ namespace UiPath.Platform.Ledger.Managers
         {
             _logger.LogDebug("LedgerManagerRedis::OnNewRedisMessage - component id := {0} instance id := {1} ", Config.ComponentId, Config.InstanceId);
             LedgerSerializer<LedgerMessage> serializer = new LedgerSerializer<LedgerMessage>(_logger);
-            LedgerMessage message = serializer.DeSerialize(value);
+            LedgerMessage message = serializer.Deserialize(value);
             // Received messages are stamped with this component and instance ids, replacing
             // whatever the sender set.
             message.SubscriberId = Config.ComponentId;

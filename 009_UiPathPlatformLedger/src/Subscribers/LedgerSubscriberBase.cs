@@ -204,7 +204,7 @@ namespace UiPath.Platform.Ledger.Subscribers
             {
                 _logger.LogError("LedgerSubscriberBase::Subscribe - no callback function specified component id := {0} instance id := {1} ", ComponentId, InstanceId);
                 throw new LedgerInvalidOperation("LedgerSubscriberBase::Subscribe - no callback function specified component id := {0} instance id := {1}",
-                    isBatch ? LedgerInvalidOperationCode.SubscriberBatchChangeTopicsWhileRunning : LedgerInvalidOperationCode.SubscriberChangeTopicsWhileRunning, ComponentId, InstanceId);
+                    isBatch ? LedgerInvalidOperationCode.SubscriberNoBatchCallbackHandler : LedgerInvalidOperationCode.SubscriberNoCallbackHandler, ComponentId, InstanceId);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace UiPath.Platform.Ledger.Subscribers
             
             // The handler is wired before subscribing so no message arriving right after
             // SubscribeAsync finds it unset.
-            _redisManager.OnMessageReceived = OnMessageReceived;
+            _redisManager.OnMessageReceived = async message => { await OnMessageReceived(message, default); return true; };
 
             LedgerTaskStatus result = await _redisManager.InitializeAsync();
 
