@@ -9,6 +9,7 @@ using UiPath.Platform.Ledger.Managers;
 using UiPath.Platform.Ledger.Model;
 using UiPath.Platform.Ledger.PubSub;
 using UiPath.Platform.Ledger.Publishers;
+using UiPath.Platform.Ledger.SubProv;
 using UiPath.Platform.Ledger.Subscribers;
 using Xunit;
 
@@ -96,6 +97,27 @@ namespace Enterprise.Tests.P009
         }
 
         [Fact]
+        public async Task SubProv_commits_each_received_entity_through_its_provider()
+        {
+            var entityId = Guid.NewGuid().ToString();
+            var provider = new Provider(entityId);
+            var subProv = new LedgerSubProv(NullLogger<LedgerSubProv>.Instance) { Enabled = true, Provider = provider, Subscriber = Subscriber(entityId, new TaskCompletionSource<LedgerMessage>()) };
+            var sender = new LedgerRedisPublisher(NullLogger<LedgerRedisPublisher>.Instance, new LedgerManagerRedis(NullLogger<LedgerManagerRedis>.Instance))
+            {
+                ConnectionString = Redis,
+                Enabled = true,
+                LedgerPublisherReliability = LedgerPublisherReliability.Wait,
+            };
+
+            Assert.Equal(LedgerTaskStatus.Success, await subProv.StartAsync());
+            await sender.StartAsync();
+            await sender.PublishAsync(Message(entityId));
+
+            Assert.Equal(7, (await provider.Committed.Task.WaitAsync(TimeSpan.FromSeconds(10))).LedgerId);
+            Assert.Equal(LedgerTaskStatus.Success, await subProv.StopAsync());
+        }
+
+        [Fact]
         public async Task Components_refuse_to_start_disabled_and_pub_sub_fails_without_both_sides()
         {
             var publisher = new LedgerRedisPublisher(NullLogger<LedgerRedisPublisher>.Instance, new LedgerManagerRedis(NullLogger<LedgerManagerRedis>.Instance)) { ConnectionString = Redis };
@@ -121,6 +143,34 @@ namespace Enterprise.Tests.P009
             Assert.Equal(LedgerInvalidOperationCode.SubscriberNoCallbackHandler, Code(() => subscriber.Subscribe(topics, null)));
             Assert.Equal(LedgerInvalidOperationCode.SubscriberNoBatchCallbackHandler, Code(() => subscriber.BatchSubscribe(topics, null)));
             Assert.Null(subscriber.Topics);
+        }
+
+        private sealed class Provider : ILedgerProvider
+        {
+            private readonly string _entityId;
+            public readonly TaskCompletionSource<UiLedger> Committed = new TaskCompletionSource<UiLedger>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+            public Provider(string entityId) => _entityId = entityId;
+
+            public bool Enabled { get; set; } = true;
+            public string ComponentId { get; set; }
+            public string InstanceId { get; } = "provider";
+            public string ConnectionString { get; set; }
+
+            public void AddEntityToLedger(UiLedger entity) => throw new NotSupportedException();
+
+            public void AddEntitiesToLedger(IEnumerable<UiLedger> entities) => throw new NotSupportedException();
+
+            public Task<int> CommitAsync(UiLedger entity)
+            {
+                if (entity.EntityId == _entityId)
+                    Committed.TrySetResult(entity);
+                return Task.FromResult(1);
+            }
+
+            public Task<LedgerTaskStatus> StartAsync(CancellationToken cancellationToken) => Task.FromResult(LedgerTaskStatus.Success);
+
+            public Task<LedgerTaskStatus> StopAsync(CancellationToken cancellationToken) => Task.FromResult(LedgerTaskStatus.Success);
         }
 
         private sealed class Recorder : ILedgerPublisher
