@@ -7,7 +7,7 @@ namespace UiPath.Platform.Ledger.Config;
 /// Shared subscriber settings. Enabled and EnabledDeadLetterQueue both default to false, and
 /// UseEventNameAsTopicName defaults to false.
 /// </summary>
-public class LedgerSubscriberConfig : ILedgerSubscriberConfiguration
+public class LedgerSubscriberConfig : ILedgerSubscriberConfiguration, IComponentConfig
 {
     public bool Enabled { get; set; } = false;
     public bool EnabledDeadLetterQueue { get; set; } = false;

@@ -4,6 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging.Abstractions;
 using UiPath.Platform.Ledger.Common;
+using UiPath.Platform.Ledger.Config;
+using UiPath.Platform.Ledger.Extensions;
 using UiPath.Platform.Ledger.Interfaces;
 using UiPath.Platform.Ledger.Managers;
 using UiPath.Platform.Ledger.Model;
@@ -45,11 +47,13 @@ namespace Enterprise.Tests.P009
             new LedgerMessage { Entity = new UiLedger { LedgerId = 7, EntityId = entityId, EntityName = "Order", EventName = "OrderCreated", State = LedgerState.Create } };
 
         [Fact]
-        public async Task Published_messages_reach_the_subscriber_stamped_with_its_ids()
+        public async Task Published_messages_reach_the_subscriber_started_with_its_options()
         {
             var entityId = Guid.NewGuid().ToString();
             var received = new TaskCompletionSource<LedgerMessage>(TaskCreationOptions.RunContinuationsAsynchronously);
             var subscriber = Subscriber(entityId, received);
+            subscriber.Enabled = false;
+            subscriber.ComponentId = null;
             var publisher = new LedgerRedisPublisher(NullLogger<LedgerRedisPublisher>.Instance, new LedgerManagerRedis(NullLogger<LedgerManagerRedis>.Instance))
             {
                 ComponentId = "orders-publisher",
@@ -58,7 +62,16 @@ namespace Enterprise.Tests.P009
                 LedgerPublisherReliability = LedgerPublisherReliability.Wait,
             };
 
-            Assert.Equal(LedgerTaskStatus.Success, await subscriber.StartAsync());
+            var options = new LedgerSubscriberConfig
+            {
+                Enabled = true,
+                ComponentId = "orders-subscriber",
+                ConnectionString = Redis,
+                LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess,
+            };
+
+            Assert.Equal(LedgerTaskStatus.Success, await subscriber.StartWithOptionsAsync(options, CancellationToken.None));
+            Assert.Contains("\"ComponentId\":\"orders-subscriber\"", subscriber.Context);
             Assert.Equal(LedgerTaskStatus.Success, await publisher.StartAsync());
             Assert.Equal(LedgerTaskStatus.Success, await publisher.PublishAsync(new[] { Message(entityId) }));
 
