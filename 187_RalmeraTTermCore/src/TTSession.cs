@@ -324,7 +324,7 @@ namespace Ralmera.TTermCore
         public TTResult InsertKeyMacro(string text, MacroParserOptions options)
         {
             // Asynchronous or synchronous.
-            if (m_kbdMacroMode == KbdMacroModes.kmmAsync)
+            if (m_kbdMacroMode == KbdMacroModes.KBDMACRO_ASYNC)
             {
                 return InsertKeyMacroAsync(text, options);
             }
@@ -1251,13 +1251,13 @@ namespace Ralmera.TTermCore
             TTermMgr.doEvents(m_sessionId);
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            while ((sw.ElapsedMilliseconds < timeout) && (m_keyboardState != KeyboardState.kbReady))
+            while ((sw.ElapsedMilliseconds < timeout) && (m_keyboardState != KeyboardState.KB_READY))
             {
                 // Wait.
                 TTermMgr.doEvents(m_sessionId);
                 Thread.Sleep(10); // Don't consume so much CPU.
             }
-            if (m_keyboardState != KeyboardState.kbReady)
+            if (m_keyboardState != KeyboardState.KB_READY)
             {
                 rc = TTResult.TE_TIMEOUT;
             }
