@@ -149,6 +149,6 @@ public sealed class DefaultDesignPropertiesViewModel : DesignPropertiesBaseViewM
     {
         if (_lazyPropertiesByName?.IsValueCreated == false) { return; }
         // Duplicate property names make this throw on the first lookup, not at initialization.
-        _lazyPropertiesByName = new(() => Properties.ToDictionary(x => x.Name, x => x).AsReadOnly());
+        _lazyPropertiesByName = new(() => DictionaryExtensions.AsReadOnly(Properties.ToDictionary(x => x.Name, x => x)));
     }
 }

@@ -255,7 +255,7 @@ namespace System.Activities.DesignViewModels
                 }
                 dict[property.Name] = property;
             }
-            return dict.AsReadOnly();
+            return Activities.ViewModels.Utils.DictionaryExtensions.AsReadOnly(dict);
         }
 
         /// <summary>
@@ -411,17 +411,13 @@ namespace System.Activities.DesignViewModels
             {
                 throw new ArgumentNullException(nameof(source));
             }
-            else if (source is not INotifyPropertyChanged notifyPropertyChanged)
+            if (source is not INotifyPropertyChanged notifyPropertyChanged)
             {
                 // A source that does not raise PropertyChanged is skipped without error, so no
                 // rule is registered for it.
                 return;
             }
-            var key = new NotificationSource
-            {
-                Source = notifyPropertyChanged,
-                PropertyName = propertyName
-            };
+            var key = new NotificationSource(notifyPropertyChanged, propertyName);
             if (!_notifications.TryGetValue(key, out var rules))
             {
                 rules = new HashSet<string>();

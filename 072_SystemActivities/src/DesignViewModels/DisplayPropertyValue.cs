@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 namespace System.Activities.DesignViewModels;
 
 [ExcludeFromCodeCoverage]
-public record DisplayPropertyValue : PropertyValue
+public record DisplayPropertyValue(string Name, object? Value) : PropertyValue(Name, Value)
 {
 	public string? Category { get; set; }
 	public string? DisplayName { get; set; }

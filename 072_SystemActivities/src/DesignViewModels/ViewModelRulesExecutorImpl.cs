@@ -1,3 +1,5 @@
+using Utils = System.Activities.ViewModels.Utils;
+using System.Activities.ViewModels.Utils;
 using System.Collections.Immutable;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -89,7 +91,7 @@ internal class ViewModelRulesExecutorImpl : IViewModelRulesExecutor
                 // Adding to the dictionary first means a duplicate name throws before the list is
                 // touched, so both collections stay in step.
                 _dict.Add(name, asyncAction);
-                _rules.Add(new RuleRegistration() { RuleName = name, AsyncAction = asyncAction, RunOnInit = runOnInit });
+                _rules.Add(new RuleRegistration(name, asyncAction, runOnInit));
             }
             catch (ArgumentException e)
             {
@@ -222,7 +224,7 @@ internal class ViewModelRulesExecutorImpl : IViewModelRulesExecutor
                 currentRules = Interlocked.Exchange(ref _dirtyRules, ImmutableHashSet<string>.Empty);
             } while (!currentRules.IsEmpty);
 
-            _ = Interlocked.Exchange(ref _executionDepth, 0);
+            Interlocked.Exchange(ref _executionDepth, 0);
         }
         finally
         {

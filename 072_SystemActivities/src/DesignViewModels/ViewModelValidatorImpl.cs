@@ -1,3 +1,4 @@
+using Utils = System.Activities.ViewModels.Utils;
 using System.Activities.ViewModels.Utils;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -152,7 +153,7 @@ internal class ViewModelValidatorImpl : IViewModelValidator
         {
             // Runs even on failure, so a partial set of errors replaces the old set rather than
             // leaving stale results.
-            _ = Interlocked.Exchange(ref _internalErrors, errors);
+            Interlocked.Exchange(ref _internalErrors, errors);
         }
     }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Reflection;
-using UiPath.Studio.Activities.Contracts;
 
 namespace System.Activities.ViewModels
 {

@@ -26,7 +26,7 @@ namespace System.Activities.ViewModels.Utils
         /// <summary>
         /// Dispose the result to log the elapsed time. A null profiler returns a no-op disposable.
         /// </summary>
-        public static IDisposable Operation(this Profiler profiler, Type type, string methodName, string details = null)
+        public static IDisposable Operation(this Profiler profiler, Type type, [System.Runtime.CompilerServices.CallerMemberName] string methodName = null, string details = null)
         {
             if (profiler == null)
             {
