@@ -1,4 +1,3 @@
-using UiPath.Platform.FeatureFlags.Contract;
 
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;

@@ -53,6 +53,12 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
                 return false;
             }
 
+            // Clause values come as an array; any element may match.
+            if (ffValue.GetType().IsArray)
+            {
+                return ((System.Collections.IEnumerable)ffValue).Cast<object>().Any(value => ApplyOpStartsWith(execContextValue, value));
+            }
+
             // Comparison is by text, ignoring case, so "ABC-1" starts with "abc".
             return Convert.ToString(execContextValue)!.StartsWith(Convert.ToString(ffValue)!, StringComparison.InvariantCultureIgnoreCase);
         }
@@ -62,6 +68,12 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
             if (execContextValue == null || b == null)
             {
                 return false;
+            }
+
+            // Clause values come as an array; any element may match.
+            if (b.GetType().IsArray)
+            {
+                return ((System.Collections.IEnumerable)b).Cast<object>().Any(value => ApplyOpEndsWith(execContextValue, value));
             }
 
             return Convert.ToString(execContextValue)!.EndsWith(Convert.ToString(b)!, StringComparison.InvariantCultureIgnoreCase);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace UiPath.Platform.FeatureFlags.Contract;
+namespace UiPath.Platform.FeatureFlags;
 
 public interface IFeatureProvider
 {

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace UiPath.Platform.FeatureFlags.Contract
+namespace UiPath.Platform.FeatureFlags
 {
     public interface ITargetingService
     {

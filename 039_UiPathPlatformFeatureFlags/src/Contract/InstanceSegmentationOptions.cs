@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace UiPath.Platform.FeatureFlags.Contract;
+namespace UiPath.Platform.FeatureFlags;
 
 /// <summary>
 /// Describes the deployment instance; every string defaults to empty rather than null.

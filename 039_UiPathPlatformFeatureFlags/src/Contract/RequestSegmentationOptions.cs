@@ -6,7 +6,7 @@ public enum FFValueType {
         Float
     }
 
-namespace UiPath.Platform.FeatureFlags.Contract
+namespace UiPath.Platform.FeatureFlags
 {
 /// <summary>
 /// Holds exactly one typed value; ValueType tells which property is set, and the other two stay
@@ -43,6 +43,18 @@ public class UiPathFFValue
         FloatValue = value;
         ValueType = FFValueType.Float;
     }
+
+    /// <summary>
+    /// The held value as text, which the config-map operators compare and parse.
+    /// </summary>
+    public override string ToString() => StringValue ?? IntValue?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? FloatValue?.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>
+    /// Equal to another value or to a clause value with the same text, ignoring case.
+    /// </summary>
+    public override bool Equals(object obj) => obj != null && string.Equals(ToString(), System.Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture), System.StringComparison.InvariantCultureIgnoreCase);
+
+    public override int GetHashCode() => System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(ToString() ?? string.Empty);
 }
 
 public class RequestSegmentationOptions

@@ -1,4 +1,4 @@
-namespace UiPath.Platform.FeatureFlags.Contract;
+namespace UiPath.Platform.FeatureFlags;
 
 /// <summary>
 /// Property names must match flag keys for binding to set them; unmatched properties stay false.

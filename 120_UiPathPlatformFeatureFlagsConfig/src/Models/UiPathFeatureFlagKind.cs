@@ -2,7 +2,6 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models;
 
 using Newtonsoft.Json;
 
-using UiPath.Platform.FeatureFlags.Abstractions;
 using UiPath.Platform.FeatureFlags.ConfigMap.Converters;
 
 /// Enum used to identify the feature flag type.
