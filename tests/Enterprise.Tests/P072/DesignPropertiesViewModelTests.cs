@@ -1,0 +1,71 @@
+using System;
+using System.Activities.DesignViewModels;
+using System.Linq;
+using System.Threading.Tasks;
+using System.ComponentModel.DataAnnotations;
+using Xunit;
+
+namespace Enterprise.Tests.P072
+{
+    public class DesignPropertiesViewModelTests
+    {
+        /// <summary>An activity's view model as a designer writes it: properties and one rule.</summary>
+        public class GreetingViewModel : DesignPropertiesViewModel
+        {
+            public GreetingViewModel() : base(null) { }
+
+            [Required]
+            public DesignProperty<string> Name { get; set; } = new DesignProperty<string>();
+
+            public DesignProperty<string> Greeting { get; set; } = new DesignProperty<string>();
+
+            protected override void InitializeRules()
+            {
+                Rule(nameof(Name), () => Greeting.Value = "Hello " + Name.Value);
+            }
+        }
+
+        [Fact]
+        public async Task Initialize_loads_stored_values_and_runs_rules()
+        {
+            var vm = new GreetingViewModel();
+            await vm.InitializeAsync(new[] { new DisplayPropertyValue(nameof(GreetingViewModel.Name), "Ann") });
+
+            // Base type properties come first, then the declared order.
+            Assert.Equal(new[] { "DisplayName", "Name", "Greeting" }, vm.Properties.Select(p => p.Name));
+            Assert.Equal("Hello Ann", vm.Greeting.Value);
+        }
+
+        [Fact]
+        public async Task Accepting_an_edit_reruns_the_dependent_rule_and_reports_changed_properties()
+        {
+            var vm = new GreetingViewModel();
+            await vm.InitializeAsync(new[] { new DisplayPropertyValue(nameof(GreetingViewModel.Name), "Ann") });
+
+            vm.Name.Value = "Bob";
+            var result = await vm.AcceptChangesAsync();
+
+            Assert.Equal("Hello Bob", vm.Greeting.Value);
+            Assert.Contains("Name", result.ChangedPropertyNames);
+            Assert.Contains("Greeting", result.ChangedPropertyNames);
+        }
+
+        [Fact]
+        public async Task A_required_property_without_value_is_a_validation_error()
+        {
+            var vm = new GreetingViewModel();
+            await vm.InitializeAsync();
+
+            Assert.Contains(vm.ValidationErrors, e => e.MemberNames.Contains("Name"));
+        }
+
+        [Fact]
+        public async Task Duplicate_stored_values_are_rejected()
+        {
+            var vm = new GreetingViewModel();
+            var values = new[] { new DisplayPropertyValue("Name", "a"), new DisplayPropertyValue("Name", "b") };
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => vm.InitializeAsync(values).AsTask());
+        }
+    }
+}
