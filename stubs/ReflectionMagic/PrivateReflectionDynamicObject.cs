@@ -13,7 +13,9 @@ namespace ReflectionMagic
     {
         public static dynamic AsDynamic(this object o)
         {
-            return PrivateReflectionDynamicObject.Wrap(o);
+            // The object itself is always wrapped, so that an enum or a primitive reaches its own
+            // methods (HasFlag, CompareTo) with the arguments' run-time types.
+            return o is null or PrivateReflectionDynamicObject ? o : new PrivateReflectionDynamicObject(o);
         }
     }
 
@@ -23,7 +25,7 @@ namespace ReflectionMagic
 
         private readonly object _instance;
 
-        private PrivateReflectionDynamicObject(object instance)
+        internal PrivateReflectionDynamicObject(object instance)
         {
             _instance = instance;
         }
