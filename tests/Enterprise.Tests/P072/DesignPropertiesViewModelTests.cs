@@ -25,6 +25,23 @@ namespace Enterprise.Tests.P072
             }
         }
 
+        public class BrokenViewModel : DesignPropertiesViewModel
+        {
+            public BrokenViewModel() : base(null) { }
+
+            public DesignProperty<int> Count { get; set; } = new DesignProperty<int>();
+
+            public bool RegisterTwice { get; set; }
+
+            protected override void InitializeRules()
+            {
+                Rule("Fails", () => throw new InvalidOperationException("rule broke"));
+                Rule(nameof(Count), () => Count.Value = 7);
+                if (RegisterTwice)
+                    Rule(nameof(Count), () => { });
+            }
+        }
+
         [Fact]
         public async Task Initialize_loads_stored_values_and_runs_rules()
         {
@@ -66,6 +83,25 @@ namespace Enterprise.Tests.P072
             var values = new[] { new DisplayPropertyValue("Name", "a"), new DisplayPropertyValue("Name", "b") };
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => vm.InitializeAsync(values).AsTask());
+        }
+    
+        [Fact]
+        public async Task A_failing_rule_is_reported_and_the_other_rules_still_run()
+        {
+            var vm = new BrokenViewModel();
+            await vm.InitializeAsync();
+
+            Assert.Equal(7, vm.Count.Value);
+            Assert.Contains(vm.ValidationErrors, e => e.ErrorMessage.Contains("rule broke"));
+        }
+
+        [Fact]
+        public async Task Two_rules_of_one_name_are_refused()
+        {
+            var vm = new BrokenViewModel { RegisterTwice = true };
+
+            var ex = await Assert.ThrowsAsync<ArgumentException>(() => vm.InitializeAsync().AsTask());
+            Assert.Contains("duplicate rule name: Count", ex.Message);
         }
     }
 }
