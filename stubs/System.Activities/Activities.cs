@@ -1,45 +1,31 @@
-// Stand-in for the workflow runtime's activity and argument types: plain holders, no runtime.
+// Stand-in for the workflow runtime's activity and argument types: plain holders of an
+// argument's expression, with no runtime behind them.
 namespace System.Activities
 {
-    public abstract class Activity
-    {
-        public string DisplayName { get; set; }
-    }
+    public abstract class Activity { }
 
-    public abstract class ActivityWithResult : Activity
-    {
-        public abstract Type ResultType { get; }
-    }
+    public abstract class ActivityWithResult : Activity { }
 
     public abstract class Argument
     {
-        public Type ArgumentType { get; protected set; } = typeof(object);
         public ActivityWithResult Expression { get; set; }
     }
 
     public abstract class InArgument : Argument { }
     public class InArgument<T> : InArgument
     {
-        public InArgument() => ArgumentType = typeof(T);
-        public InArgument(T value) : this() => Expression = new Expressions.Literal<T>(value);
-        public InArgument(ActivityWithResult expression) : this() => Expression = expression;
+        public InArgument() { }
+
+        /// <summary>An argument whose expression is the constant value.</summary>
+        public InArgument(T value) => Expression = new Expressions.Literal<T>(value);
     }
 
     public abstract class OutArgument : Argument { }
-    public class OutArgument<T> : OutArgument
-    {
-        public OutArgument() => ArgumentType = typeof(T);
-    }
+    public class OutArgument<T> : OutArgument { }
 
     public abstract class InOutArgument : Argument { }
-    public class InOutArgument<T> : InOutArgument
-    {
-        public InOutArgument() => ArgumentType = typeof(T);
-    }
-}
+    public class InOutArgument<T> : InOutArgument { }
 
-namespace System.Activities
-{
     public sealed class DelegateInArgument<T> : Argument
     {
         public string Name { get; set; }
@@ -55,10 +41,8 @@ namespace System.Activities.Expressions
 {
     public class Literal<T> : ActivityWithResult
     {
-        public Literal() { }
         public Literal(T value) => Value = value;
         public T Value { get; set; }
-        public override Type ResultType => typeof(T);
     }
 }
 
@@ -70,9 +54,5 @@ namespace System.Activities.Validation
 namespace System.Activities.XamlIntegration
 {
     /// <summary>An expression that can be written back as its source text.</summary>
-    public interface IValueSerializableExpression
-    {
-        bool CanConvertToString(object context);
-        string ConvertToString(object context);
-    }
+    public interface IValueSerializableExpression { }
 }

@@ -27,6 +27,8 @@ namespace Enterprise.Tests.P068
             Assert.Equal(TerminalResultCode.InvalidProviderInstance, await service.WaitText(field, "x", false, options));
             Assert.Equal(TerminalResultCode.ConnectionNotEstablished, await service.Disconnect(options));
             Assert.Equal(Color.Black, await service.GetColorAtPosition(1, 1, options));
+            // Every call restarts the idle clock that the host's auto-close setting is checked against.
+            Assert.False(HostService.IsIdle());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Activities;
 using System.Activities.DesignViewModels;
 using System.Linq;
 using System.Threading.Tasks;
@@ -102,6 +103,17 @@ namespace Enterprise.Tests.P072
 
             var ex = await Assert.ThrowsAsync<ArgumentException>(() => vm.InitializeAsync().AsTask());
             Assert.Contains("duplicate rule name: Count", ex.Message);
+        }
+    
+        [Fact]
+        public void An_argument_holding_a_literal_gives_its_value()
+        {
+            var count = new DesignInArgument<int> { Value = new InArgument<int>(3) };
+            var empty = new DesignInArgument<int>();
+
+            Assert.True(count.TryGetLiteralValue(out var value));
+            Assert.Equal(3, value);
+            Assert.False(empty.TryGetLiteralValue(out _));
         }
     }
 }
