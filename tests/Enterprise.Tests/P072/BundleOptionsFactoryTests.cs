@@ -37,6 +37,17 @@ namespace Enterprise.Tests.P072
         }
 
         [Fact]
+        public async Task A_complex_schema_resolves_references_and_cuts_cycles()
+        {
+            var schema = "{\"type\":\"object\",\"definitions\":{\"node\":{\"type\":\"object\",\"properties\":{\"label\":{\"type\":\"string\"},\"next\":{\"$ref\":\"#/definitions/node\"}}}},"
+                + "\"properties\":{\"head\":{\"$ref\":\"#/definitions/node\"},\"count\":{\"type\":\"integer\"}}}";
+            var options = Factory.FromString(schema, new BundleOptionsFactoryParameters("List", JsonSourceTypes.ComplexJsonSchema));
+
+            // The self reference inside node is cut to an untyped value.
+            Assert.Equal("List: count=Nullable`1, head=node | node: label=String, next=Object", Describe(await options.CreateBundle()));
+        }
+
+        [Fact]
         public void The_hash_follows_the_shape_not_the_values()
         {
             Assert.Equal(Factory.FromString("{\"name\":\"Ann\"}", Json("Person")).Hash, Factory.FromString("{\"name\":\"Bob\"}", Json("Person")).Hash);
