@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UiPath.CVLocalServer.Core;
+using Xunit;
+
+namespace Enterprise.Tests.P409
+{
+    public class CVLocalServerCoreTests
+    {
+        [Fact]
+        public void SplitRequest_SlicesTheImageAndTheLastPartTakesTheRemainder()
+        {
+            var request = new CVLocalServerInputRequest { DetectOCR = true, DetectTables = true };
+            request.PrepareForTransmission(Enumerable.Range(0, 10).Select(i => (byte)i).ToArray());
+
+            var split = new CVLocalServerInputSplitRequest(request, 3);
+            var slices = new List<byte[]>();
+            for (var i = 0; i < split.NumberOfSplits; i++)
+            {
+                split.PopulateInput(request);
+                Assert.True(split.DetectOCR && split.DetectTables && !split.DetectCells);
+                slices.Add(split.ImageDataSplit);
+            }
+
+            Assert.Equal(new[] { 3, 3, 4 }, slices.Select(s => s.Length));
+            Assert.Equal(request.ImageData, slices.SelectMany(s => s));
+            Assert.Equal(10, split.FullImageDataLenth);
+        }
+
+        [Fact]
+        public void Annotation_ToRectangle_GivesTheBoundsOfThePolygon()
+        {
+            var annotation = new LocalEntityAnnotation
+            {
+                BoundingPoly = new BoundingPoly { Vertices = new List<Vertex> { new(10.7f, 5), new(40, 2.2f), new(25, 30.9f) } }
+            };
+
+            Assert.Equal(System.Drawing.Rectangle.FromLTRB(10, 2, 40, 30), annotation.ToRectangle());
+            Assert.Throws<InvalidOperationException>(() => new LocalEntityAnnotation { BoundingPoly = new BoundingPoly { Vertices = new List<Vertex>() } }.ToRectangle());
+        }
+
+        [Fact]
+        public void OneTimeSequentialReadStream_ReadsAcrossChunksOnceOnly()
+        {
+            var stream = (Stream)Activator.CreateInstance(typeof(Utils).Assembly.GetType("UiPath.CVLocalServer.Core.OneTimeSequentialReadStream")!, true)!;
+            var data = Enumerable.Range(0, 1024 * 1024 + 100).Select(i => (byte)(i % 251)).ToArray();
+            stream.Write(data, 0, data.Length);
+            stream.Position = 0;
+
+            var read = new byte[data.Length + 10];
+            var total = 0;
+            int n;
+            while ((n = stream.Read(read, total, 4096)) > 0)
+            {
+                total += n;
+            }
+
+            Assert.Equal(data.Length, total);
+            Assert.Equal(data, read.Take(total));
+            stream.Position = 0;
+            Assert.Throws<Exception>(() => stream.Read(read, 0, 1));
+        }
+    }
+}
