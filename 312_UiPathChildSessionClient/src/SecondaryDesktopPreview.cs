@@ -19,6 +19,33 @@ namespace UiPath.ChildSession.Client
         private bool _callGetDpiForWindow = true;
 
         /// <summary>
+        /// Screenshot of the calling thread's desktop, at the size of the primary screen: the
+        /// visible windows are listed front to back and drawn back to front.
+        /// </summary>
+        public Bitmap GetPreviewBitmap(System.Threading.CancellationToken ct)
+        {
+            var screen = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
+            var windows = new System.Collections.Generic.List<VisibleWindow>();
+            using (var visibleRegion = new Region(screen))
+            {
+                PInvokeHelper.EnumDesktopWindows(IntPtr.Zero, (windowHandle, _) =>
+                {
+                    if (ShouldDrawWindow(windowHandle, visibleRegion, out var windowRect))
+                        windows.Add(new VisibleWindow(windowHandle, windowRect));
+                    return !ct.IsCancellationRequested;
+                }, IntPtr.Zero);
+            }
+            var bitmap = new Bitmap(screen.Width, screen.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            using (var desktopGraphics = Graphics.FromImage(bitmap))
+            {
+                desktopGraphics.TranslateTransform(-screen.Left, -screen.Top);
+                for (var index = windows.Count - 1; index >= 0 && !ct.IsCancellationRequested; index--)
+                    DrawWindow(windows[index].windowHandle, windows[index].windowRect, desktopGraphics);
+            }
+            return bitmap;
+        }
+
+        /// <summary>
         /// Callers pass windows front to back, because each drawn window is cut out of
         /// visibleRegion and fully covered windows further back are skipped.
         /// </summary>

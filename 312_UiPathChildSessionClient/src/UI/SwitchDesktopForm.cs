@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Nito.AsyncEx;
 using UiPath.ChildSession.Client.Helpers;
 using UiPath.Robot.Core;
+using UiPath.Shared;
 using UiPath.Shared.Threading;
 using Resources = UiPath.Robot.Core.Properties.Resources;
 using Task = System.Threading.Tasks.Task;
@@ -43,7 +44,7 @@ namespace UiPath.ChildSession.Client.UI
             _scheduler = scheduler;
             // A missing, non-numeric or non-positive flag value leaves the adaptive delay in
             // OnLoad in effect.
-            if (int.TryParse(FeatureFlags.UiPathPipPreviewSleep, out var sleep))
+            if (int.TryParse(Environment.GetEnvironmentVariable("UIPATH_PIP2_PREVIEW_SLEEP_MSEC"), out var sleep))
                 _configSleepMsec = sleep;
             InitSettings("SecondaryDesktop_v2.json", false);
             InitializeComponent();

@@ -1,0 +1,13 @@
+namespace UiPath.Models
+{
+    public enum TargetSession
+    {
+        CurrentSession,
+        UserChildSession,
+    }
+
+    /// <summary>
+    /// What to start and in which session.
+    /// </summary>
+    public record StartProcessParameters(string FileName, string Arguments, TargetSession TargetSession);
+}
