@@ -11,6 +11,10 @@ namespace UiPath.Callout.Interface
     {
         event FormResultHandler FormResult;
 
+        event ThemeAppliedHandler ThemeApplied;
+
+        event System.EventHandler FormLoaded, FirstLoadDone, FormLoading;
+
         void LoadForm(string formSchema, FormViewStyles formStyles, string inputDataJson, string inputDropdownData = "", string formioI18nstrings = null);
 
         /// <summary>

@@ -1,0 +1,33 @@
+// Stand-in for the WPF browser control: an empty control that keeps its address, its handlers and
+// the objects registered for the page; no page is loaded or shown, and script sent to its frame is
+// only kept.
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+namespace CefSharp.Wpf
+{
+    public class CefSettings : CefSettingsBase
+    {
+    }
+
+    public class ChromiumWebBrowser : Control, IWebBrowser
+    {
+        private readonly Browser _browser = new Browser();
+
+        public string Address { get; set; }
+        public IContextMenuHandler MenuHandler { get; set; }
+        public JavascriptObjectRepository JavascriptObjectRepository { get; } = new JavascriptObjectRepository();
+
+        public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
+
+        public IBrowser GetBrowser() => _browser;
+
+        private sealed class Browser : IBrowser, IFrame
+        {
+            public List<string> Scripts { get; } = new List<string>();
+            public IFrame FocusedFrame => this;
+            public void ExecuteJavaScriptAsync(string code) => Scripts.Add(code);
+        }
+    }
+}
