@@ -1,8 +1,12 @@
 namespace UiPath.Models
 {
+    /// <summary>
+    /// The session a process starts in (the names that part 106's callers use).
+    /// </summary>
     public enum TargetSession
     {
-        CurrentSession,
+        Console,
+        Background,
         UserChildSession,
     }
 
