@@ -49,7 +49,7 @@ namespace Enterprise.Tests.P312
         }
 
         [Fact]
-        public async Task ClosingTheConnectedSessionWindowDisconnectsAndSavesItsPlace()
+        public async Task ClosingTheConnectedSessionWindowSavesItsPlace()
         {
             var path = _fixture.SettingsFile("ChildSession.json");
             var closed = new TaskCompletionSource<bool>();
