@@ -9,7 +9,7 @@ namespace UiPath.TestManagementHub.SimpleServiceBus
     /// Subscribes itself to the bus once for each IHandle&lt;T&gt; interface the concrete type
     /// implements, found by reflection.
     /// </summary>
-    public abstract class BaseEventHandler
+    public abstract class BaseEventHandler : ISubscriberRegistrar
     {
         /// <summary>
         /// The open generic Subscribe&lt;T&gt;(object) is looked up once and closed per event type

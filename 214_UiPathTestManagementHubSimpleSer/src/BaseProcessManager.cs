@@ -9,7 +9,7 @@ namespace UiPath.TestManagementHub.SimpleServiceBus;
 /// Like BaseEventHandler, but discovers ICommandHandler&lt;T&gt; interfaces, so each command type
 /// it handles is subscribed.
 /// </summary>
-public abstract class BaseProcessManager
+public abstract class BaseProcessManager : ISubscriberRegistrar
 {
     private static readonly MethodInfo _subscribeMethodInfo = typeof(ISimpleServiceBus).GetMethod("Subscribe", [typeof(object)]);
     private static readonly MethodInfo _unsubscribeMethodInfo = typeof(ISimpleServiceBus).GetMethod("Unsubscribe", [typeof(object)]);
