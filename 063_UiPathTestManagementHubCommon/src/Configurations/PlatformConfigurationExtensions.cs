@@ -13,4 +13,11 @@ public static class PlatformConfigurationExtensions
     /// </summary>
     public static bool IsPlatformLicensingEnabled(this PlatformConfiguration configuration)
         => configuration.IsPlatformIntegrationEnabled();
+
+    /// <summary>
+    /// Joined to the platform, requests come through its gateway, which forwards the account and
+    /// tenant.
+    /// </summary>
+    public static bool IsGatewayEnabled(this PlatformConfiguration configuration)
+        => configuration.IsPlatformIntegrationEnabled();
 }

@@ -6,7 +6,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Telemetry;
 

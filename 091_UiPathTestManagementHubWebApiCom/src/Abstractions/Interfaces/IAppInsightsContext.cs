@@ -1,4 +1,4 @@
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Abstractions.Interfaces;
 

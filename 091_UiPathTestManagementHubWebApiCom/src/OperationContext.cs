@@ -1,0 +1,58 @@
+using System;
+using System.Threading;
+using UiPath.TestManagementHub.Common.Messaging;
+
+namespace UiPath.TestManagementHub.WebApiCommon
+{
+    /// <summary>
+    /// The ambient context of one operation (request, message or background run): who it runs for
+    /// and under which correlation id. The With* methods change this instance and return it.
+    /// </summary>
+    public class OperationContext
+    {
+        public Guid CorrelationId { get; set; } = Guid.NewGuid();
+
+        public Guid? AccountKey { get; private set; }
+
+        public string AccountName { get; private set; }
+
+        public Guid? TenantKey { get; private set; }
+
+        public string TenantName { get; private set; }
+
+        public UserContext UserContext { get; private set; }
+
+        public CancellationToken CancellationToken { get; set; }
+
+        public OperationContext WithAccount(Guid? accountKey, string accountName)
+        {
+            AccountKey = accountKey;
+            AccountName = accountName;
+            return this;
+        }
+
+        public OperationContext WithTenant(Guid? tenantKey, string tenantName)
+        {
+            TenantKey = tenantKey;
+            TenantName = tenantName;
+            return this;
+        }
+
+        public OperationContext WithUserContext(UserContext userContext)
+        {
+            UserContext = userContext;
+            return this;
+        }
+
+        public OperationContext Clone() => new OperationContext
+        {
+            CorrelationId = CorrelationId,
+            AccountKey = AccountKey,
+            AccountName = AccountName,
+            TenantKey = TenantKey,
+            TenantName = TenantName,
+            UserContext = (UserContext)UserContext?.Clone(),
+            CancellationToken = CancellationToken,
+        };
+    }
+}
