@@ -24,6 +24,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
 
         public CancellationToken CancellationToken { get; set; }
 
+        /// <summary>
+        /// Turns off the tenant query filter, for lookups that run before the tenant is known.
+        /// </summary>
+        public bool TenantFilterDisabled { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -44,6 +49,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
+        public OperationContext WithTenantFilteringDisabled()
+        {
+            TenantFilterDisabled = true;
+            return this;
+        }
+
         public OperationContext Clone() => new OperationContext
         {
             CorrelationId = CorrelationId,
@@ -53,6 +64,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             TenantName = TenantName,
             UserContext = (UserContext)UserContext?.Clone(),
             CancellationToken = CancellationToken,
+            TenantFilterDisabled = TenantFilterDisabled,
         };
     }
 }
