@@ -1,4 +1,6 @@
 using System.Threading;
+using Microsoft.AspNetCore.Mvc.Filters;
+using UiPath.Platform.Rbac.DTOs;
 
 namespace UiPath.Platform.Rbac;
 
@@ -13,4 +15,9 @@ public interface IRbacContext
     Guid AccountId { get; }
     Guid TenantId { get; }
     Guid UserId { get; }
+
+    /// <summary>
+    /// True when the request is let through without the role or permission check.
+    /// </summary>
+    Task<bool> ShouldBypassAuthorization(AuthorizationFilterContext context, RbacValidationRequest request);
 }

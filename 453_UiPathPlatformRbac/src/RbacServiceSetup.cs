@@ -1,10 +1,10 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.Platform.Rbac.Persistance;
-using UiPath.Platform.Rbac.Service;
-using UiPath.Platform.Rbac.Service.Impl;
-using UiPath.Platform.Rbac.Service.Mapping;
+using UiPath.Platform.Rbac.Persistence;
+using UiPath.Platform.Rbac.Services;
+using UiPath.Platform.Rbac.Services.Impl;
+using UiPath.Platform.Rbac.Services.Mapping;
 
 namespace UiPath.Platform.Rbac;
 
@@ -33,6 +33,12 @@ public static class RbacServiceSetup
         services.AddTransient<IRolesService, RolesService>();
         
         services.AddTransient<IRbacService, RbacService>();
+
+        services.AddTransient<HasRoleValidator>();
+        services.AddTransient<HasAnyPermissionsValidator>();
+        services.AddTransient<AccessValidatorResolver>(s => validateWithPermission => validateWithPermission
+            ? s.GetRequiredService<HasAnyPermissionsValidator>()
+            : s.GetRequiredService<HasRoleValidator>());
     }
     
     public static void AddMappingProfiles(IMapperConfigurationExpression mc)
@@ -43,7 +49,7 @@ public static class RbacServiceSetup
     public static IServiceCollection AddDbContext(IServiceCollection services, DbContextOptions dbContextOptions)
     {
         // Each resolution creates a new context over the same shared options instance.
-        services.AddTransient(s => new RbacDbContext(dbContextOptions));
+        services.AddTransient(s => new RbacDbContext(s.GetRequiredService<IRbacContext>(), dbContextOptions));
         return services;
     }
 }

@@ -11,4 +11,9 @@ public enum ExecutionType
     /// a manual or an automated one. Should be used for DTSE.
     /// </summary>
     None,
+
+    /// <summary>
+    /// Runs that Studio or an import reports.
+    /// </summary>
+    Uac,
 }

@@ -11,7 +11,7 @@ public class MaintenanceDrain : CommandBase
     public DateTime? DrainedAt { get; set; }
 
     /// <summary>
-    /// State is computed and fixed to Drain, so it cannot be set from the payload.
+    /// State is computed and fixed to Draining, so it cannot be set from the payload.
     /// </summary>
-    public MaintenanceState State => MaintenanceState.Drain;
+    public MaintenanceState State => MaintenanceState.Draining;
 }

@@ -11,7 +11,7 @@ public class MaintenanceEnd : CommandBase
     public DateTime? EndedAt { get; set; }
 
     /// <summary>
-    /// State is always End, and EndedAt is null when no time is given.
+    /// State is always None (maintenance over), and EndedAt is null when no time is given.
     /// </summary>
-    public MaintenanceState State => MaintenanceState.End;
+    public MaintenanceState State => MaintenanceState.None;
 }

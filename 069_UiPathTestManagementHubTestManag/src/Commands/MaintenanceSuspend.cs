@@ -11,7 +11,7 @@ public class MaintenanceSuspend : CommandBase
     public DateTime? SuspendedAt { get; set; }
 
     /// <summary>
-    /// State is always Suspend, whatever the payload holds.
+    /// State is always Suspended, whatever the payload holds.
     /// </summary>
-    public MaintenanceState State => MaintenanceState.Suspend;
+    public MaintenanceState State => MaintenanceState.Suspended;
 }

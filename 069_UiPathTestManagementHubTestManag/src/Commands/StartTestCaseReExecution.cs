@@ -14,7 +14,7 @@ public class StartTestCaseReExecution : CommandBase
     public IEnumerable<Guid> TestCaseLogIds { get; set; }
     public Guid ProjectId { get; set; }
     /// <summary>
-    /// Falls back to ExecutionType.Default when not given.
+    /// Falls back to the enum default (Manual) when not given.
     /// </summary>
-    public ExecutionType ExecutionType { get; set; } = ExecutionType.Default;
+    public ExecutionType ExecutionType { get; set; } = default;
 }

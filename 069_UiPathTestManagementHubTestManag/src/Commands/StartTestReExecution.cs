@@ -13,5 +13,5 @@ public class StartTestReExecution : CommandBase
 
     public Guid ProjectId { get; set; }
 
-    public ExecutionType ExecutionType { get; set; } = ExecutionType.Default;
+    public ExecutionType ExecutionType { get; set; } = default;
 }

@@ -21,9 +21,9 @@ namespace UiPath.TestManagementHub.UserManagement.Abstractions.Extensions
             // a user.
             return objectType switch
             {
-                DirectoryUserType.Group or DirectoryUserType.GroupExternal
-                    => directorySource.ToLower() == Local ? UiPath.Platform.Rbac.Enums.IdentityObjectType.Group : UiPath.Platform.Rbac.Enums.IdentityObjectType.GroupExternal,
-                _ => directorySource.ToLower() == Local ? UiPath.Platform.Rbac.Enums.IdentityObjectType.User : UiPath.Platform.Rbac.Enums.IdentityObjectType.UserExternal
+                DirectoryUserType.LocalGroup or DirectoryUserType.DirectoryGroup
+                    => directorySource.ToLower() == Local ? UiPath.Platform.Rbac.Enums.IdentityObjectType.LocalGroup : UiPath.Platform.Rbac.Enums.IdentityObjectType.DirectoryGroup,
+                _ => directorySource.ToLower() == Local ? UiPath.Platform.Rbac.Enums.IdentityObjectType.User : UiPath.Platform.Rbac.Enums.IdentityObjectType.DirectoryUser
             };
         }
     }

@@ -1,6 +1,6 @@
 using newton=Newtonsoft.Json;
 using newtonconverters=Newtonsoft.Json.Converters;
-using UiPath.Platform.Rbac.Abstractions.Enums;
+using UiPath.Platform.Rbac.Enums;
 
 namespace UiPath.Platform.Rbac.DTOs;
 

@@ -18,4 +18,16 @@ public class RoleDto : BaseDto
     /// </summary>
     [newton.JsonProperty("description")]
     public string Description { get; set; }
+
+    /// <summary>
+    /// Resource type the role applies to.
+    /// </summary>
+    [newton.JsonProperty("resourceType")]
+    public string ResourceType { get; set; }
+
+    /// <summary>
+    /// Permission names held by the role.
+    /// </summary>
+    [newton.JsonProperty("permissions")]
+    public IEnumerable<string> Permissions { get; set; }
 }

@@ -1,5 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using UiPath.Platform.Rbac.Abstractions.Enums;
+using UiPath.Platform.Rbac.Enums;
 
 namespace UiPath.Platform.Rbac.Domain
 {

@@ -24,4 +24,10 @@ public class RoleEntity : BaseEntity, IMaybeTenantAware
     /// </summary>
     [Column("TenantId")]
     public Guid? TenantId { get; set; }
+
+    /// <summary>
+    /// Resource type the role applies to
+    /// </summary>
+    [Column("ResourceType")]
+    public string ResourceType { get; set; }
 }

@@ -12,5 +12,6 @@ public enum ErrorCodes
     /// <summary>
     /// Explicit value, so the number stays stable if other members are added ahead of it.
     /// </summary>
-    ItemNotFound = 100
+    ItemNotFound = 100,
+    NoAccess
 }

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using UiPath.Platform.Rbac.Abstractions.Enums;
+using UiPath.Platform.Rbac.Enums;
 
 namespace UiPath.Platform.Rbac.Service.DTOs
 {

@@ -227,7 +227,7 @@ namespace UiPath.Platform.Rbac.Service.Impl
                 groupQuery = groupQuery.Where(x => x.ResourceType == dto.ResourceType);
 
             var allGroupIds = await groupQuery
-                .Where(x => x.UserType == UserType.Group || x.UserType == UserType.Directory)
+                .Where(x => x.UserType == IdentityObjectType.LocalGroup || x.UserType == IdentityObjectType.DirectoryGroup)
                 .Where(x => x.TenantId == dto.TenantId)
                 .Select(x => x.UserOrGroupId)
                 .ToListAsync(CancellationToken);

@@ -332,7 +332,8 @@ public class RbacService : RbacBaseEntityService<ResourceUserRoleEntity, Resourc
     /// </summary>
     private Task<IEnumerable<Guid>> GetUserGroupIds(ResourceUserRoleDto dto)
     {
-        return GetUserGroupIds(dto, dto.RoleId == Guid.Empty ? [] : [dto.RoleId]);
+        return GetUserGroupIds(new ResourceUserDto { ResourceType = dto.ResourceType, ResourceId = dto.ResourceId, UserOrGroupId = dto.UserOrGroupId, UserType = dto.UserType, TenantId = dto.TenantId },
+            dto.RoleId == Guid.Empty ? [] : [dto.RoleId]);
     }
 
     /// <summary>
