@@ -13,7 +13,7 @@ public class HasPermissionOnProjectAttribute : HasAnyPermissionsAttribute
     /// throws.
     /// </summary>
     public HasPermissionOnProjectAttribute(string permission)
-        : base(ObjectType.Project.ToString(), "projectId", ResourceKeySource.UrlPathParameter, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
+        : base(ObjectType.Project.ToString(), "projectId", ResourceKeySource.Route, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
     {
     }
 
@@ -23,7 +23,7 @@ public class HasPermissionOnProjectAttribute : HasAnyPermissionsAttribute
     /// </summary>
     public HasPermissionOnProjectAttribute(
         string resourceKeyName = "projectId",
-        ResourceKeySource resourceKeySource = ResourceKeySource.UrlPathParameter,
+        ResourceKeySource resourceKeySource = ResourceKeySource.Route,
         string permission = null)
         : base(ObjectType.Project.ToString(), resourceKeyName, resourceKeySource, new[] { permission })
     {
@@ -34,7 +34,7 @@ public class HasPermissionOnProjectAttribute : HasAnyPermissionsAttribute
     /// name.
     /// </summary>
     public HasPermissionOnProjectAttribute(string resourceKeyName, string permission)
-        : base(ObjectType.Project.ToString(), resourceKeyName, ResourceKeySource.UrlPathParameter, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
+        : base(ObjectType.Project.ToString(), resourceKeyName, ResourceKeySource.Route, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
     {
     }
 }

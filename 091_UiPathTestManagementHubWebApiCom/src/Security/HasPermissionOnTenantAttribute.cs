@@ -13,7 +13,7 @@ public class HasPermissionOnTenantAttribute : HasAnyPermissionsAttribute
     /// resource.
     /// </summary>
     public HasPermissionOnTenantAttribute(string permission)
-        : base(RoleResourceType.FolderTenant.ToString(), null, ResourceKeySource.Fixed, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
+        : base(RoleResourceType.Tenant.ToString(), null, ResourceKeySource.RbacContext, new[] { permission ?? throw new ArgumentNullException(nameof(permission)) })
     {
     }
 }
