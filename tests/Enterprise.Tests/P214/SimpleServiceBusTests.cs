@@ -50,7 +50,7 @@ public class SimpleServiceBusTests
         var bus = SimpleServiceBusImpl.CreateSimpleServiceBus();
         var first = new Listener(bus);
         var second = new Listener(bus);
-        new HandlerRegistrationHostedService(new ISubscriberRegistrar[] { first, second }).StartAsync(default).Wait();
+        await new HandlerRegistrationHostedService(new ISubscriberRegistrar[] { first, second }).StartAsync(default);
 
         await bus.Publish(new Happened { What = "a" });
         await bus.Publish(new Other());
