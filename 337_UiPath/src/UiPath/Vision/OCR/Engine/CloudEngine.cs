@@ -1,0 +1,9 @@
+namespace UiPath.Vision.OCR.Engine
+{
+    /// <summary>
+    /// Base of the engines that send the image to a hosted service.
+    /// </summary>
+    public abstract class CloudEngine : BaseEngine
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace UiPath.Vision.OCR
+{
+    public enum OCRProfile
+    {
+        Default,
+        Neutral,
+        Performance,
+        Precision,
+        SingleLine,
+        CharacterMatrix,
+    }
+}

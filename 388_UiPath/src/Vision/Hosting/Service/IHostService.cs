@@ -1,0 +1,27 @@
+using System.ServiceModel;
+using System.Threading.Tasks;
+using UiPath.Vision.OCR;
+
+namespace UiPath.Vision.Hosting.Service
+{
+    /// <summary>
+    /// What a host process offers over its pipe.
+    /// </summary>
+    [ServiceContract]
+    public interface IHostService
+    {
+        [OperationContract]
+        Task<OCROutput> ScrapeAsync(OCRInput ocrInput);
+
+        /// <summary>Ends the host process.</summary>
+        [OperationContract(IsOneWay = true)]
+        void Shutdown();
+
+        [OperationContract]
+        bool Ping();
+
+        /// <summary>Folders the host loads missing assemblies from.</summary>
+        [OperationContract]
+        void InitDependencies(string[] paths);
+    }
+}
