@@ -13,8 +13,8 @@ namespace UiPath.Vision.Hosting.Service
         [OperationContract]
         Task<OCROutput> ScrapeAsync(OCRInput ocrInput);
 
-        /// <summary>Ends the host process.</summary>
-        [OperationContract(IsOneWay = true)]
+        /// <summary>Ends the host process; the caller sees the connection close.</summary>
+        [OperationContract]
         void Shutdown();
 
         [OperationContract]
