@@ -1,5 +1,6 @@
 using Microsoft.ProjectOxford.Vision.Contract;
 using NLog;
+using UiPath.OCR.Core;
 using UiPath.Vision.Helpers;
 using UiPath.Vision.OCR;
 using UiPath.Vision.OCR.Engine;

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Xml;
 using NLog;
 using Tesseract;
+using UiPath.OCR.Core;
 using UiPath.Vision.OCR;
 using UiPath.Vision.OCR.Engine;
 
