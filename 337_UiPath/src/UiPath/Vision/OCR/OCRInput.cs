@@ -27,12 +27,16 @@ namespace UiPath.Vision.OCR
             }
         }
 
-        /// <summary>A new bitmap decoded from the PNG; the caller owns it.</summary>
+        /// <summary>A new bitmap decoded from the PNG, with its resolution; the caller owns it.</summary>
         public Bitmap GetImage()
         {
             using (var ms = new MemoryStream(ImagePng))
             using (var bmp = new Bitmap(ms))
-                return new Bitmap(bmp);
+            {
+                var image = new Bitmap(bmp);
+                image.SetResolution(bmp.HorizontalResolution, bmp.VerticalResolution);
+                return image;
+            }
         }
 
         public void Dispose()

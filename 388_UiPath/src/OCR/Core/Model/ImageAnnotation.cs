@@ -98,7 +98,8 @@ namespace UiPath.OCR.Core.Model
 
     public class AnnotateImageResponse
     {
-        [JsonProperty("textAnnotations")] public RepeatedField<EntityAnnotation> TextAnnotations { get; set; }
+        /// <summary>Empty, never null, when the service found no text.</summary>
+        [JsonProperty("textAnnotations")] public RepeatedField<EntityAnnotation> TextAnnotations { get; set; } = new RepeatedField<EntityAnnotation>();
         [JsonProperty("error")] public Status Error { get; set; }
     }
 
