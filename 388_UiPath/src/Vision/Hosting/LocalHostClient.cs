@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using NLog;
 using UiPath.Vision.Hosting.Service;
 
@@ -16,6 +17,7 @@ namespace UiPath.Vision.Hosting
         private readonly string _serviceHostProcess;
         private readonly LocalHostConnectionManager _connectionManager = new LocalHostConnectionManager();
         private readonly object _syncObject = new object();
+        private static readonly TimeSpan PingTimeout = TimeSpan.FromSeconds(1);
 
         public LocalHostClient(string serviceHostProcess)
         {
@@ -29,7 +31,7 @@ namespace UiPath.Vision.Hosting
             while (_connectionManager.TryTakeAvailableConnection(out var id))
             {
                 var proxy = new LocalHostServiceProxy(id, _connectionManager);
-                if (proxy.Ping())
+                if (Answers(proxy))
                     return proxy;
 
                 // A host that no longer answers is forgotten rather than handed back.
@@ -41,6 +43,16 @@ namespace UiPath.Vision.Hosting
                 return StartHost();
         }
 
+        /// <summary>
+        /// Pings the host, giving up after a second: a connection to a host that is not
+        /// listening yet can wait rather than fail.
+        /// </summary>
+        private static bool Answers(HostServiceProxy proxy)
+        {
+            var ping = Task.Run(() => proxy.Ping());
+            return ping.Wait(PingTimeout) && ping.Result;
+        }
+
         internal void ReleaseProxy(HostServiceProxy proxy)
         {
             proxy.Dispose();
@@ -49,7 +61,8 @@ namespace UiPath.Vision.Hosting
         private HostServiceProxy StartHost()
         {
             var id = Guid.NewGuid();
-            var baseDirectory = Path.GetDirectoryName(typeof(LocalHostClient).Assembly.Location);
+            // CodeBase, not Location: a shadow copy of this assembly has no host beside it.
+            var baseDirectory = Path.GetDirectoryName(new Uri(typeof(LocalHostClient).Assembly.CodeBase).LocalPath);
             var startInfo = new ProcessStartInfo(Path.Combine(baseDirectory, _serviceHostProcess), $"\"{baseDirectory}\" {id}")
             {
                 UseShellExecute = false,
@@ -63,14 +76,16 @@ namespace UiPath.Vision.Hosting
             while (stopwatch.Elapsed < ServiceConfig.StartTimeout)
             {
                 var proxy = new LocalHostServiceProxy(id, _connectionManager);
-                if (proxy.Ping())
+                if (Answers(proxy))
                     return proxy;
-                proxy.Dispose();
-                _connectionManager.UnregisterConnection(id);
+                // The unanswered proxy is let go in the background: its connection may still be
+                // waiting for a pipe that was not there yet.
+                Task.Run(() => proxy.Dispose());
                 if (process.HasExited)
                     break;
                 Thread.Sleep(200);
             }
+            _connectionManager.UnregisterConnection(id);
 
             throw new InvalidOperationException("Host process " + _serviceHostProcess + " did not start.");
         }
