@@ -13,8 +13,9 @@ namespace UiPath.Vision.OCR.Engine
         {
             get
             {
-                var location = typeof(ContentFolderResolver).Assembly.Location;
-                return string.IsNullOrEmpty(location) ? AppDomain.CurrentDomain.BaseDirectory : Path.GetDirectoryName(location);
+                // CodeBase, not Location: a shadow copy of the assembly has no content beside it.
+                var codeBase = typeof(ContentFolderResolver).Assembly.CodeBase;
+                return string.IsNullOrEmpty(codeBase) ? AppDomain.CurrentDomain.BaseDirectory : Path.GetDirectoryName(new Uri(codeBase).LocalPath);
             }
         }
     }
