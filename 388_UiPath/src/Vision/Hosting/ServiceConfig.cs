@@ -8,8 +8,8 @@ namespace UiPath.Vision.Hosting
     /// </summary>
     public static class ServiceConfig
     {
-        private const string ServiceHostEndpointAddressFormat = "net.pipe://localhost/UiPath.Vision.Host_{0}_{1}";
-        private const string SyncMutexPrefix = "UiPath.Vision.Host_Mutex_";
+        private static readonly string ServiceHostEndpointAddressFormat = "net.pipe://localhost/" + typeof(ServiceConfig).Namespace + "_{0}_{1}";
+        private static readonly string SyncMutexPrefix = typeof(ServiceConfig).Namespace + "_Mutex_";
 
         public static readonly TimeSpan CommunicationTimeout = TimeSpan.FromMinutes(10);
 
