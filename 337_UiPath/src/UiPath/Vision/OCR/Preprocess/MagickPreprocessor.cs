@@ -63,8 +63,8 @@ namespace UiPath.Vision.OCR.Preprocess
 
             var det = SkewAngleDetector.DetectSkewAngle(_magickImage);
             _magickImage.Rotate(det);
-            // Rotation enlarges the canvas and leaves a page offset, which RePage resets to zero.
-            _magickImage.RePage();
+            // Rotation enlarges the canvas and leaves a page offset, which ResetPage resets to zero.
+            _magickImage.ResetPage();
         }
 
         public override void Grayscale()
@@ -90,8 +90,8 @@ namespace UiPath.Vision.OCR.Preprocess
 
             // Casting truncates, so 1001 px scaled by 1.5 gives 1501 px.
             _magickImage.InterpolativeResize(
-                (int) (_magickImage.Width * scaleValue),
-                (int) (_magickImage.Height * scaleValue),
+                (uint) (_magickImage.Width * scaleValue),
+                (uint) (_magickImage.Height * scaleValue),
                 PixelInterpolateMethod.Catrom);
         }
 
