@@ -60,7 +60,7 @@ namespace UiPath.Platform.Telemetry.AppInsights
         internal ITelemetryOperation GetTelemetryOperation<T>(OperationOptions operationOptions)
             where T : OperationTelemetry, new()
         {
-            if (CurrentOperation.Value == null || operationOptions.TelemetryScope == TelemetryOperationScope.Independent)
+            if (CurrentOperation.Value == null || operationOptions.TelemetryScope == TelemetryOperationScope.New)
             {
                 return StartNewOperation<T>(operationOptions);
             }

@@ -36,7 +36,7 @@ namespace UiPath.Platform.Telemetry.AppInsights
                     operation = (_telemetryProvider as AppInsightsProvider)?.GetTelemetryOperation<Microsoft.ApplicationInsights.DataContracts.DependencyTelemetry>(new OperationOptions()
                     {
                         OperationName = name,
-                        TelemetryScope = TelemetryOperationScope.Dependent
+                        TelemetryScope = TelemetryOperationScope.Nested
                     });
                 }
 
@@ -45,7 +45,7 @@ namespace UiPath.Platform.Telemetry.AppInsights
                     _telemetryProvider.TrackEvent(name);
                 }
 
-                if (attribute.Kind.HasFlag(InstrumentationKinds.Timer))
+                if (attribute.Kind.HasFlag(InstrumentationKinds.Metric))
                 {
                     timer = Stopwatch.StartNew();
                 }
