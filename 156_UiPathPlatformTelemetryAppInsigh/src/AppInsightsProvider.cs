@@ -54,7 +54,7 @@ namespace UiPath.Platform.Telemetry.AppInsights
         }
 
         /// <summary>
-        /// A new operation starts when there is none in the flow or Independent scope is asked for;
+        /// A new operation starts when there is none in the flow or the New scope is asked for;
         /// otherwise the call is timed inside the current one.
         /// </summary>
         internal ITelemetryOperation GetTelemetryOperation<T>(OperationOptions operationOptions)
