@@ -22,7 +22,7 @@ public static class ConfigurationUtil
                 // Only an existing key is masked: token[key] is null when absent, so no property
                 // is created. Going through Parent replaces the value in place inside the caller's
                 // tree.
-                if (value.ValueType == ConfigurationValueType.Password)
+                if (value.ValueType == ConfigurationValueType.Secret)
                     if (token[entry.Key]?.Parent is JProperty p)
                         p.Value = PasswordPlaceholder;
             }
@@ -43,7 +43,7 @@ public static class ConfigurationUtil
         {
             if (entry is ConfigurationValue value)
             {
-                if (value.ValueType == ConfigurationValueType.Password)
+                if (value.ValueType == ConfigurationValueType.Secret)
                 {
                     string? oldValue = null;
                     if (oldToken[entry.Key]?.Parent is JProperty op && op.Value.Type == JTokenType.String)
