@@ -38,4 +38,6 @@ public class HttpDependencyTelemetryConfiguration : IHttpDependencyTelemetryConf
     /// Defaults to empty rather than null, so consumers can enumerate without a null check.
     /// </summary>
     public IEnumerable<string> UrisToLogUnconditionally { get; set; } = Enumerable.Empty<string>();
+    TimeSpan? IHttpDependencyTelemetryConfiguration.Duration => DurationThresholdMSecs;
+    IEnumerable<string> IHttpDependencyTelemetryConfiguration.ExcludedUris => UrisToLogUnconditionally;
 }

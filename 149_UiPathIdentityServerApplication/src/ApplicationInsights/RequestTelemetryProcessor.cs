@@ -17,6 +17,8 @@ public class RequestTelemetryConfiguration : IRequestTelemetryConfiguration
     /// Defaults to an empty sequence, so nothing is excluded unless configured.
     /// </summary>
     public IEnumerable<string> UrisToExclude { get; set; } = Enumerable.Empty<string>();
+    TimeSpan? IRequestTelemetryConfiguration.Duration => DurationThresholdMSecs;
+    IEnumerable<string> IRequestTelemetryConfiguration.Uris => UrisToExclude;
 }
 
 public class RequestTelemetryProcessorFactory : ITelemetryProcessorFactory

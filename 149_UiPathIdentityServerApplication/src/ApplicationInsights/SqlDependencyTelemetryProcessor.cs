@@ -31,4 +31,5 @@ public class SqlDependencyTelemetryConfiguration : ISqlDependencyTelemetryConfig
     /// Nullable TimeSpan; left unset, no threshold is configured.
     /// </summary>
     public TimeSpan? DurationThresholdMSecs { get; set; }
+    TimeSpan? ISqlDependencyTelemetryConfiguration.Duration => DurationThresholdMSecs;
 }

@@ -3,6 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Text;
+using IdentityServer4.EntityFramework.Entities;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
+using UiPath.IdentityServer.Application.Settings;
+using Setting = UiPath.IdentityServer.Infrastructure.Data.Entities.Setting;
 
 namespace UiPath.IdentityServer.Application.ExtensionMethods
 {
@@ -73,5 +80,101 @@ namespace UiPath.IdentityServer.Application.ExtensionMethods
             return dictionary;
         }
 
+        public static string NullIfWhiteSpace(this string obj)
+        {
+            return string.IsNullOrWhiteSpace(obj) ? null : obj;
+        }
+
+        /// <summary>
+        /// Names of clients and resources are stored in lower case, whatever the culture.
+        /// </summary>
+        public static string ToLowerNameInvariant(this string name)
+        {
+            return name?.ToLowerInvariant();
+        }
+
+        public static bool IsCloud(this IHostEnvironment hostEnvironment)
+        {
+            return hostEnvironment.IsEnvironment("Cloud");
+        }
+
+        public static bool IsSensitiveSetting(this Setting setting)
+        {
+            return SettingsCollections.SensitiveSettings.Contains(setting.Key);
+        }
+
+        public static bool HasValue(this Setting setting)
+        {
+            return !string.IsNullOrEmpty(setting.Value);
+        }
+
+        /// <summary>
+        /// Cache entries hold the JSON of the value in UTF-8.
+        /// </summary>
+        public static byte[] SerializeToByteArray<T>(this T obj)
+        {
+            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(obj));
+        }
+
+        public static T Deserialize<T>(this byte[] data)
+        {
+            return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(data));
+        }
+
+        /// <summary>
+        /// Tells whether an item matches and hands out the first one that does.
+        /// </summary>
+        public static bool Any<T>(this IEnumerable<T> source, Func<T, bool> predicate, out T match)
+        {
+            foreach (var item in source)
+            {
+                if (predicate(item))
+                {
+                    match = item;
+                    return true;
+                }
+            }
+
+            match = default;
+            return false;
+        }
+
+        public static IEnumerable<T> Union<T>(this IEnumerable<T> first, IEnumerable<T> second, Func<T, T, bool> equals, Func<T, int> getHashCode)
+        {
+            return first.Union(second, new DelegateEqualityComparer<T>(equals, getHashCode));
+        }
+
+        /// <summary>
+        /// Clients with all their collections, so that updates and copies see every value.
+        /// </summary>
+        public static IQueryable<Client> GetQueryableWithPropertiesEagerLoaded(this IQueryable<Client> clients)
+        {
+            return clients
+                .Include(c => c.AllowedGrantTypes)
+                .Include(c => c.RedirectUris)
+                .Include(c => c.PostLogoutRedirectUris)
+                .Include(c => c.AllowedScopes)
+                .Include(c => c.ClientSecrets)
+                .Include(c => c.Claims)
+                .Include(c => c.IdentityProviderRestrictions)
+                .Include(c => c.AllowedCorsOrigins)
+                .Include(c => c.Properties);
+        }
+
+        private sealed class DelegateEqualityComparer<T> : IEqualityComparer<T>
+        {
+            private readonly Func<T, T, bool> _equals;
+            private readonly Func<T, int> _getHashCode;
+
+            public DelegateEqualityComparer(Func<T, T, bool> equals, Func<T, int> getHashCode)
+            {
+                _equals = equals;
+                _getHashCode = getHashCode;
+            }
+
+            public bool Equals(T x, T y) => _equals(x, y);
+
+            public int GetHashCode(T obj) => _getHashCode(obj);
+        }
     }
 }

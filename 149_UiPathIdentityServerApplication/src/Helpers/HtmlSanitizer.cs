@@ -5,7 +5,7 @@ namespace UiPath.IdentityServer.Application.Helpers
     /// </summary>
     public static class HtmlSanitizer
     {
-        private static Ganss.XSS.HtmlSanitizer _sanitizer;
+        private static Ganss.Xss.HtmlSanitizer _sanitizer;
 
         private static readonly string[] AllowedTags = new string[]
         {
@@ -26,7 +26,14 @@ namespace UiPath.IdentityServer.Application.Helpers
         /// </summary>
         static HtmlSanitizer()
         {
-            _sanitizer = new Ganss.XSS.HtmlSanitizer(AllowedTags, AllowedSchemes, AllowedAttributes);
+            // Library defaults stay for CSS properties, at-rules and URL attributes.
+            _sanitizer = new Ganss.Xss.HtmlSanitizer();
+            _sanitizer.AllowedTags.Clear();
+            _sanitizer.AllowedTags.UnionWith(AllowedTags);
+            _sanitizer.AllowedSchemes.Clear();
+            _sanitizer.AllowedSchemes.UnionWith(AllowedSchemes);
+            _sanitizer.AllowedAttributes.Clear();
+            _sanitizer.AllowedAttributes.UnionWith(AllowedAttributes);
         }
 
         public static string Sanitize(string htmlInput)

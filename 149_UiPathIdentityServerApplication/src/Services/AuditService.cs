@@ -139,14 +139,14 @@ namespace UiPath.IdentityServer.Application.Services
                 {
                     // Success when the user was created no later than 30 seconds after the
                     // attempt, e.g. attempt at 10:00:00 and user created 10:00:25 gives Success,
-                    // created 10:00:40 gives UnactivatedUserName.
+                    // created 10:00:40 gives UnknownExternalLogin.
                     userLoginAttempt.Result = user.CreationTime.CompareTo(userLoginAttempt.CreationTime.AddSeconds(30)) <= 0
                         ? LoginAttemptResult.Success
-                        : LoginAttemptResult.UnactivatedUserName;
+                        : LoginAttemptResult.UnknownExternalLogin;
                 }
                 else
                 {
-                    userLoginAttempt.Result = LoginAttemptResult.UnactivatedUserName;
+                    userLoginAttempt.Result = LoginAttemptResult.UnknownExternalLogin;
                 }
             }
 
@@ -191,7 +191,7 @@ namespace UiPath.IdentityServer.Application.Services
         {
             if (user == null)
             {
-                return LoginAttemptResult.InvalidUserNameOrEmailAddress;
+                return LoginAttemptResult.InvalidUserNameTenancyName;
             }
 
             if (result.Succeeded)
@@ -206,7 +206,7 @@ namespace UiPath.IdentityServer.Application.Services
 
             if (result.IsNotAllowed)
             {
-                return LoginAttemptResult.NotAllowed;
+                return LoginAttemptResult.UserIsNotActive;
             }
 
             // A sign-in stopped only to force a password change on first login counts as
@@ -221,16 +221,16 @@ namespace UiPath.IdentityServer.Application.Services
 
         private LoginAttemptResult GetExternalResult(SignInResult result, ApplicationUser user)
         {
-            // An external login that succeeded with no local user is recorded as an unactivated
-            // name, not as a failure.
+            // An external login that succeeded with no local user is recorded as an unknown
+            // external login, not as a failure.
             if (user == null && !result.Succeeded)
             {
-                return LoginAttemptResult.InvalidExternalLogin;
+                return LoginAttemptResult.ExternalFailedAuthentication;
             }
 
             if (user == null && result.Succeeded)
             {
-                return LoginAttemptResult.UnactivatedUserName;
+                return LoginAttemptResult.UnknownExternalLogin;
             }
 
             if (result.Succeeded)
@@ -238,7 +238,7 @@ namespace UiPath.IdentityServer.Application.Services
                 return LoginAttemptResult.Success;
             }
 
-            return LoginAttemptResult.InvalidExternalLogin;
+            return LoginAttemptResult.ExternalFailedAuthentication;
         }
 
         /// <summary>

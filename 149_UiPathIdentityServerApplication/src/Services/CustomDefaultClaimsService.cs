@@ -26,7 +26,7 @@ namespace UiPath.IdentityServer.Application.Services
             _partitionService = partitionService;
         }
 
-        public override async Task<IEnumerable<Claim>> GetAccessTokenClaimsAsync(ClaimsPrincipal subject, Resources resources, ValidatedRequest request)
+        public override async Task<IEnumerable<Claim>> GetAccessTokenClaimsAsync(ClaimsPrincipal subject, IdentityServer4.Models.Resources resources, ValidatedRequest request)
         {
             var defaultClaims = await base.GetAccessTokenClaimsAsync(subject, resources, request);
             // The extra claims come first in the list, followed by the default ones.

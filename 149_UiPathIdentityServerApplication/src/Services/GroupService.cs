@@ -6,7 +6,7 @@ using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Logging;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Common;
-using UiPath.IdentityServer.Common.Constants;
+using static UiPath.IdentityServer.Common.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using UiPath.IdentityServer.Infrastructure.Repositories;
@@ -46,7 +46,7 @@ namespace UiPath.IdentityServer.Application.Services
             // therefore yields no groups, while null yields all of them.
             var all = await _groupStore.GetGroupsAsync(
                 partitionId: partitionId,
-                outerToken: CancellationTokenProvider.Current);
+                ct: CancellationTokenProvider.Current);
 
             if (groupIds == null)
             {

@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using IdentityModel;
 using SendGrid;
 using SendGrid.Helpers.Mail;

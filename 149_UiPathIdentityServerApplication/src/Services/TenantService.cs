@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.DataProtection;
 using UiPath.IdentityServer.Application.Services.Interfaces;
-using UiPath.IdentityServer.Common.Constants;
+using static UiPath.IdentityServer.Common.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using Microsoft.EntityFrameworkCore;

@@ -57,7 +57,7 @@ namespace UiPath.IdentityServer.Application.Services
             var token = CancellationTokenProvider.Current;
 
             // Only active, non-deleted users who accepted their invitation count, and only when
-            // their master partition is a created organization; the partition's GlobalId is
+            // their master partition is an active organization; the partition's GlobalId is
             // returned, not its database Id.
             var result = await _dbContext.Users
                 .Join(
@@ -70,8 +70,8 @@ namespace UiPath.IdentityServer.Application.Services
                     h.users.IsActive &&
                     !h.users.IsDeleted &&
                     h.users.InvitationAccepted &&
-                    h.partition.Status == Partition.PartitionStatus.Created &&
-                    h.partition.Type == Partition.PartitionType.Organization)
+                    h.partition.Status == PartitionStatus.Active &&
+                    h.partition.Type == PartitionType.Organization)
                 .Select(h => h.partition.GlobalId).ToListAsync(token);
 
             _logger.LogDebug("GetUserOrgIdsByEmail retrieved org Ids {@res}", result);

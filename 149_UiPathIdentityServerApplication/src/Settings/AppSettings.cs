@@ -47,7 +47,7 @@ namespace UiPath.IdentityServer.Application.Settings
 
         public bool SecureSameSiteNoneCookies { get; set; } = false;
 
-        public PartitionType UserMasterPartitionType { get; set; } = PartitionType.Global;
+        public PartitionType UserMasterPartitionType { get; set; } = PartitionType.Host;
 
         /// <summary>
         /// The unit is not stated here, so check the code that reads this value.

@@ -1,4 +1,3 @@
-using UiPath.IdentityServer.Application.Services.Notification.Interfaces;
 using UiPath.IdentityServer.Resources;
 
 namespace UiPath.IdentityServer.Application.Services.Models

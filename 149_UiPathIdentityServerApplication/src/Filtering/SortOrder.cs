@@ -1,0 +1,8 @@
+namespace UiPath.IdentityServer.Application.Filtering
+{
+    public enum SortOrder
+    {
+        Asc,
+        Desc,
+    }
+}
