@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Hosting;
@@ -61,7 +62,9 @@ namespace UiPath.IdentityServer.Application
             services.AddScoped<ITokenGeneratorService, TokenGeneratorService>();
             services.AddScoped<ITranslationService, TranslationService>();
             services.AddScoped<IUserPartitionService, UserPartitionService>();
-            services.AddHttpClient<IUserOrgsMappingService, UserOrgsMappingService>();
+            // Organization names come from the location service at the configured address.
+            services.AddHttpClient<IUserOrgsMappingService, UserOrgsMappingService>(client =>
+                client.BaseAddress = new Uri(settings.LocationServiceAddress));
 
             return services;
         }
