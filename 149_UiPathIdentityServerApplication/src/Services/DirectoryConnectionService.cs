@@ -151,7 +151,9 @@ namespace UiPath.IdentityServer.Application.Services
 
             var configEntries = directoryAdapter.GetConfiguration();
             var mergedJson = JObject.Parse(newConnection.Configuration);
-            var oldJson = JObject.Parse(oldConnection.Configuration);
+            // GetConnectionAsync redacts the tracked entity in place, so the secrets are merged from
+            // the stored configuration, not from the redacted one.
+            var oldJson = JObject.Parse(_dbContext.Entry(oldConnection).Property(c => c.Configuration).OriginalValue);
 
             if(mergedJson != null && oldJson != null)
             {
