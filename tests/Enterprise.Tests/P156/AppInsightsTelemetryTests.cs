@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.ApplicationInsights;
+using Microsoft.ApplicationInsights.AspNetCore;
+using Microsoft.ApplicationInsights.Channel;
+using Microsoft.ApplicationInsights.DataContracts;
+using Microsoft.ApplicationInsights.Extensibility;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using UiPath.IdentityServer.Application.ApplicationInsights;
+using UiPath.Platform.Telemetry.Abstractions;
+using UiPath.Platform.Telemetry.AppInsights;
+using Xunit;
+
+namespace Enterprise.Tests.P156
+{
+    /// <summary>
+    /// AddTelemetry with the identity server's processor factories, as a web program registers
+    /// them: what the processor chain lets through to the channel.
+    /// </summary>
+    public class AppInsightsTelemetryTests : IDisposable
+    {
+        private readonly CapturingChannel _channel = new CapturingChannel();
+        private readonly IHost _host;
+
+        public AppInsightsTelemetryTests()
+        {
+            var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["TelemetrySettings:Enabled"] = "true",
+                ["TelemetrySettings:Key"] = Guid.NewGuid().ToString(),
+                ["TelemetrySettings:ApplicationName"] = "identity",
+                ["TelemetrySettings:FilteredTypes"] = "metric"
+            }).Build();
+            _host = new HostBuilder().ConfigureWebHost(web => web.UseTestServer().Configure(app => { }).ConfigureServices(services =>
+            {
+                services.AddTelemetry(configuration,
+                    new RequestTelemetryProcessorFactory(new RequestTelemetryConfiguration { UrisToExclude = new[] { "/health" } }),
+                    new HttpDependencyTelemetryProcessorFactory(new HttpDependencyTelemetryConfiguration
+                    {
+                        DurationThresholdMSecs = TimeSpan.FromSeconds(1),
+                        UrisToLogUnconditionally = new[] { "location" }
+                    }),
+                    new SqlDependencyTelemetryProcessorFactory(new SqlDependencyTelemetryConfiguration { DurationThresholdMSecs = TimeSpan.FromSeconds(1) }));
+                services.AddSingleton<ITelemetryChannel>(_channel);
+            })).Start();
+        }
+
+        public void Dispose() => _host.Dispose();
+
+        private TelemetryClient Client => _host.Services.GetRequiredService<TelemetryClient>();
+
+        private static DependencyTelemetry Dependency(string type, string data, double seconds, bool success) =>
+            new DependencyTelemetry { Type = type, Data = data, Duration = TimeSpan.FromSeconds(seconds), Success = success, Name = data };
+
+        [Fact]
+        public void ProviderEventsReachTheChannel_WithTheApplicationName()
+        {
+            _host.Services.GetRequiredService<ITelemetryProvider>().TrackEvent("UserLoggedIn");
+
+            var sent = Assert.IsType<EventTelemetry>(Assert.Single(_channel.Items));
+            Assert.Equal("UserLoggedIn", sent.Name);
+            Assert.Equal("identity", sent.Context.Cloud.RoleName);
+        }
+
+        [Fact]
+        public void FastSuccessfulHttpCallsAreDropped_UnlessSlowFailedOrAlwaysLogged()
+        {
+            Client.TrackDependency(Dependency("Http", "https://api.test/users", 0.1, true));
+            Client.TrackDependency(Dependency("Http", "https://api.test/slow", 2, true));
+            Client.TrackDependency(Dependency("Http", "https://api.test/failed", 0.1, false));
+            Client.TrackDependency(Dependency("Http", "https://location.test/orgNames", 0.1, true));
+
+            Assert.Equal(new[] { "https://api.test/slow", "https://api.test/failed", "https://location.test/orgNames" },
+                _channel.Items.OfType<DependencyTelemetry>().Select(d => d.Data));
+        }
+
+        [Fact]
+        public void FastSuccessfulSqlCallsAreDropped()
+        {
+            Client.TrackDependency(Dependency("SQL", "SELECT 1", 0.1, true));
+            Client.TrackDependency(Dependency("SQL", "SELECT 2", 3, true));
+
+            Assert.Equal("SELECT 2", Assert.Single(_channel.Items.OfType<DependencyTelemetry>()).Data);
+        }
+
+        [Fact]
+        public void SuccessfulRequestsToExcludedUrisAndFilteredTypesAreDropped()
+        {
+            Client.TrackRequest(new RequestTelemetry { Name = "health", Url = new Uri("https://id.test/health"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
+            Client.TrackRequest(new RequestTelemetry { Name = "token", Url = new Uri("https://id.test/connect/token"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
+            Client.TrackMetric(new MetricTelemetry("Identity.Logins", 1));
+
+            Assert.Equal("token", Assert.IsType<RequestTelemetry>(Assert.Single(_channel.Items)).Name);
+        }
+
+        [Fact]
+        public void DisabledTelemetryRegistersTheNullProvider()
+        {
+            var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["TelemetrySettings:Enabled"] = "false"
+            }).Build();
+
+            var provider = new ServiceCollection().AddTelemetry(configuration).BuildServiceProvider();
+
+            Assert.IsType<NullTelemetryProvider>(provider.GetRequiredService<ITelemetryProvider>());
+        }
+
+        private sealed class CapturingChannel : ITelemetryChannel
+        {
+            public ConcurrentQueue<ITelemetry> Queue { get; } = new ConcurrentQueue<ITelemetry>();
+
+            public IEnumerable<ITelemetry> Items => Queue.ToArray();
+
+            public bool? DeveloperMode { get; set; }
+
+            public string EndpointAddress { get; set; }
+
+            public void Send(ITelemetry item) => Queue.Enqueue(item);
+
+            public void Flush()
+            {
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}
