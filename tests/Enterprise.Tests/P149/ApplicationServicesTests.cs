@@ -13,6 +13,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using UiPath.DataProtection;
 using UiPath.IdentityServer.Application;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -55,6 +56,7 @@ namespace Enterprise.Tests.P149
                 services.AddMemoryCache();
                 services.AddHttpContextAccessor();
                 services.AddSingleton<ILookupNormalizer, UpperInvariantLookupNormalizer>();
+                services.AddSingleton<IUiPathDataProtectionProvider, PartitionProtection>();
                 services.AddHttpClient<IUserOrgsMappingService, UserOrgsMappingService>()
                     .ConfigurePrimaryHttpMessageHandler(() => _locationService);
             }).Build();
@@ -238,6 +240,63 @@ namespace Enterprise.Tests.P149
 
             Assert.NotNull(await resources.GetAsync("orchestrator"));
             Assert.True(await resources.DeleteAsync("ORCHESTRATOR"));
+        }
+
+        [Fact]
+        public async Task SensitiveSettingsAreStoredProtected_AndAnEmptyValueKeepsTheStoredOne()
+        {
+            var db = Get<ApplicationDbContext>();
+            db.Partitions.Add(new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Host });
+            await db.SaveChangesAsync();
+            var organization = await CreateOrganizationAsync();
+            var settings = Get<ISettingService>();
+
+            Setting[] Smtp(string password) => new[]
+            {
+                new Setting { Key = "Email.Smtp.Host", Value = "smtp.test" },
+                new Setting { Key = "Email.Smtp.Port", Value = "25" },
+                new Setting { Key = "Email.Smtp.UserName", Value = "mailer" },
+                new Setting { Key = "Email.Smtp.FromEmail", Value = "id@example.com" },
+                new Setting { Key = "Email.Smtp.Password", Value = password }
+            };
+
+            await settings.CreateOrUpdateSettingsAsync(Smtp("secret"), organization.GlobalId);
+            await settings.CreateOrUpdateSettingsAsync(Smtp(""), organization.GlobalId);
+            await Assert.ThrowsAsync<ArgumentException>(() => settings.CreateOrUpdateSettingsAsync(Smtp("x").Take(2), organization.GlobalId));
+
+            Assert.Equal($"protected[{organization.Id}]:secret", (await settings.GetAsync("Email.Smtp.Password", organization.Id)).Value);
+            Assert.Equal("smtp.test", (await settings.GetAsync("Email.Smtp.Host", organization.Id)).Value);
+        }
+
+        [Fact]
+        public async Task InvalidSettingValuesAreRejected()
+        {
+            var db = Get<ApplicationDbContext>();
+            db.Partitions.Add(new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Host });
+            await db.SaveChangesAsync();
+            var organization = await CreateOrganizationAsync();
+
+            await Assert.ThrowsAsync<ArgumentException>(() => Get<ISettingService>().CreateOrUpdateSettingsAsync(
+                new[] { new Setting { Key = "Auth.CookieExpireMinutes", Value = "soon" } }, organization.GlobalId));
+        }
+
+        /// <summary>
+        /// Plays the data protection of the web program: marks a value with its partition.
+        /// </summary>
+        private sealed class PartitionProtection : IUiPathDataProtectionProvider
+        {
+            public Task<IUiPathDataProtector> CreateProtectorAsync(int partitionId) => Task.FromResult<IUiPathDataProtector>(new Protector(partitionId));
+
+            private sealed class Protector : IUiPathDataProtector
+            {
+                private readonly int _partitionId;
+
+                public Protector(int partitionId) => _partitionId = partitionId;
+
+                public string Protect(string plainText) => $"protected[{_partitionId}]:{plainText}";
+
+                public string Unprotect(string encryptedText) => encryptedText.Substring(encryptedText.IndexOf(':') + 1);
+            }
         }
 
         /// <summary>
