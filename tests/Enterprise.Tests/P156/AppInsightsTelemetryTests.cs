@@ -7,6 +7,7 @@ using Microsoft.ApplicationInsights.AspNetCore;
 using Microsoft.ApplicationInsights.Channel;
 using Microsoft.ApplicationInsights.DataContracts;
 using Microsoft.ApplicationInsights.Extensibility;
+using Microsoft.ApplicationInsights.Extensibility.Implementation;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.TestHost;
@@ -56,6 +57,13 @@ namespace Enterprise.Tests.P156
 
         private TelemetryClient Client => _host.Services.GetRequiredService<TelemetryClient>();
 
+        /// <summary>
+        /// Names of the items of this test: the web host also collects the process's other
+        /// requests and HTTP calls.
+        /// </summary>
+        private IEnumerable<string> Sent<T>(string marker) where T : OperationTelemetry =>
+            _channel.Items.OfType<T>().Select(t => t is DependencyTelemetry d ? d.Data : t.Name).Where(n => n != null && n.Contains(marker)).ToList();
+
         private static DependencyTelemetry Dependency(string type, string data, double seconds, bool success) =>
             new DependencyTelemetry { Type = type, Data = data, Duration = TimeSpan.FromSeconds(seconds), Success = success, Name = data };
 
@@ -64,7 +72,7 @@ namespace Enterprise.Tests.P156
         {
             _host.Services.GetRequiredService<ITelemetryProvider>().TrackEvent("UserLoggedIn");
 
-            var sent = Assert.IsType<EventTelemetry>(Assert.Single(_channel.Items));
+            var sent = Assert.Single(_channel.Items.OfType<EventTelemetry>());
             Assert.Equal("UserLoggedIn", sent.Name);
             Assert.Equal("identity", sent.Context.Cloud.RoleName);
         }
@@ -77,8 +85,7 @@ namespace Enterprise.Tests.P156
             Client.TrackDependency(Dependency("Http", "https://api.test/failed", 0.1, false));
             Client.TrackDependency(Dependency("Http", "https://location.test/orgNames", 0.1, true));
 
-            Assert.Equal(new[] { "https://api.test/slow", "https://api.test/failed", "https://location.test/orgNames" },
-                _channel.Items.OfType<DependencyTelemetry>().Select(d => d.Data));
+            Assert.Equal(new[] { "https://api.test/slow", "https://api.test/failed", "https://location.test/orgNames" }, Sent<DependencyTelemetry>(".test/"));
         }
 
         [Fact]
@@ -87,17 +94,18 @@ namespace Enterprise.Tests.P156
             Client.TrackDependency(Dependency("SQL", "SELECT 1", 0.1, true));
             Client.TrackDependency(Dependency("SQL", "SELECT 2", 3, true));
 
-            Assert.Equal("SELECT 2", Assert.Single(_channel.Items.OfType<DependencyTelemetry>()).Data);
+            Assert.Equal("SELECT 2", Assert.Single(Sent<DependencyTelemetry>("SELECT")));
         }
 
         [Fact]
         public void SuccessfulRequestsToExcludedUrisAndFilteredTypesAreDropped()
         {
-            Client.TrackRequest(new RequestTelemetry { Name = "health", Url = new Uri("https://id.test/health"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
-            Client.TrackRequest(new RequestTelemetry { Name = "token", Url = new Uri("https://id.test/connect/token"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
+            Client.TrackRequest(new RequestTelemetry { Name = "id.test health", Url = new Uri("https://id.test/health"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
+            Client.TrackRequest(new RequestTelemetry { Name = "id.test token", Url = new Uri("https://id.test/connect/token"), Success = true, Duration = TimeSpan.FromMilliseconds(5) });
             Client.TrackMetric(new MetricTelemetry("Identity.Logins", 1));
 
-            Assert.Equal("token", Assert.IsType<RequestTelemetry>(Assert.Single(_channel.Items)).Name);
+            Assert.Equal("id.test token", Assert.Single(Sent<RequestTelemetry>("id.test")));
+            Assert.Empty(_channel.Items.OfType<MetricTelemetry>().Where(m => m.Name == "Identity.Logins"));
         }
 
         [Fact]

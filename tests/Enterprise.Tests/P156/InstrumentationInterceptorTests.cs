@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
@@ -83,6 +84,8 @@ namespace Enterprise.Tests.P156
         public async Task AsyncCallIsTimedWhenItsTaskCompletes()
         {
             await _container.Resolve<IPoster>().PostAsync();
+            // The interceptor records the call in a continuation of the returned task.
+            SpinWait.SpinUntil(() => _sent.OfType<DependencyTelemetry>().Any(d => d.Name == "Poster.PostAsync"), TimeSpan.FromSeconds(5));
             _provider.Flush();
 
             Assert.True(_sent.OfType<DependencyTelemetry>().Single(d => d.Name == "Poster.PostAsync").Success);
