@@ -85,8 +85,11 @@ namespace Enterprise.Tests.P156
         {
             await _container.Resolve<IPoster>().PostAsync();
             // The interceptor records the call in a continuation of the returned task.
-            SpinWait.SpinUntil(() => _sent.OfType<DependencyTelemetry>().Any(d => d.Name == "Poster.PostAsync"), TimeSpan.FromSeconds(5));
-            _provider.Flush();
+            SpinWait.SpinUntil(() =>
+            {
+                _provider.Flush();
+                return _sent.OfType<MetricTelemetry>().Any(m => m.Name == "Poster.PostAsync");
+            }, TimeSpan.FromSeconds(5));
 
             Assert.True(_sent.OfType<DependencyTelemetry>().Single(d => d.Name == "Poster.PostAsync").Success);
             Assert.Contains(_sent.OfType<MetricTelemetry>(), m => m.Name == "Poster.PostAsync");
