@@ -1,8 +1,8 @@
 namespace UiPath.Orchestrator.DataContracts;
 
 /// <summary>
-/// State of an Orchestrator job. The members and their order are those of the robot's own model
-/// of the job state (UiPath.Models.JobState), so both sides read the same numbers.
+/// State of a job. The members and their order are those of the robot's own model of the job
+/// state (part 014's JobState), so both sides read the same numbers.
 /// </summary>
 public enum JobState
 {

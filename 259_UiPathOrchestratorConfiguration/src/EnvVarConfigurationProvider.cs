@@ -6,7 +6,8 @@ namespace UiPath.Orchestrator.Configuration
 {
     /// <summary>
     /// Reads the environment variables whose names start with the prefix (any case) into the
-    /// section: "UiPath:Orchestrator:Dev:appSettings:Key" becomes "appSettings:Key".
+    /// section: with the prefix "P:Dev:appSettings:", "P:Dev:appSettings:Key" becomes
+    /// "appSettings:Key".
     /// </summary>
     public class EnvVarConfigurationProvider : ConfigurationProvider
     {

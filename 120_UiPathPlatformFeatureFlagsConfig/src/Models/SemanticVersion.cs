@@ -32,10 +32,5 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models
         {
             return other == null ? 1 : _version.ComparePrecedenceTo(other._version);
         }
-
-        public override string ToString()
-        {
-            return _version.ToString();
-        }
     }
 }

@@ -13,6 +13,6 @@ namespace UiPath.EventBus.Events
             PublisherName = publisherName;
         }
 
-        public string PublisherName { get; set; }
+        public string PublisherName { get; }
     }
 }

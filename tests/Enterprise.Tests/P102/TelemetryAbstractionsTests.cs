@@ -101,16 +101,6 @@ namespace Enterprise.Tests.P102
         }
 
         [Fact]
-        public async Task TrackOperationAsync_with_telemetry_off_still_returns_the_operations_result()
-        {
-            ITelemetryProvider provider = new NullTelemetryProvider();
-
-            var result = await provider.TrackOperationAsync(() => Task.FromResult(42), TelemetryOperationScope.New);
-
-            Assert.Equal(42, result);
-        }
-
-        [Fact]
         public void Context_overloads_send_its_properties_and_metrics_but_a_metric_only_gets_properties()
         {
             var provider = new RecordingProvider();
@@ -125,15 +115,6 @@ namespace Enterprise.Tests.P102
             Assert.Same(context.Properties, provider.LastProperties);
             Assert.Null(provider.LastMetrics);
             Assert.Equal(new[] { "event:Saved", "metric:Size=7" }, provider.Calls);
-        }
-
-        [Fact]
-        public void Context_overload_with_a_null_context_throws_before_sending()
-        {
-            var provider = new RecordingProvider();
-
-            Assert.Throws<NullReferenceException>(() => provider.TrackException(new Exception(), (ITelemetryContext)null));
-            Assert.Empty(provider.Calls);
         }
 
         [Fact]

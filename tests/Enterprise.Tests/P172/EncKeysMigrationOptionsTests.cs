@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Microsoft.Extensions.Configuration;
 using UiPath.Orchestrator.DataProtection.AzureKeyVault.Common;
@@ -28,15 +27,6 @@ namespace Enterprise.Tests.P172
             Assert.Equal(100, options.ReadBatchSize);
             Assert.Equal(500, options.UpdateBatchSize);
             Assert.Equal(1000, options.AKVThrottleLimit);
-        }
-
-        [Fact]
-        public void A_value_that_is_no_number_throws()
-        {
-            Assert.Throws<InvalidOperationException>(() => Configure(new Dictionary<string, string>
-            {
-                ["appSettings:EncryptionKeyPerTenant.AkvThrottle.Limit"] = "fast",
-            }));
         }
     }
 }

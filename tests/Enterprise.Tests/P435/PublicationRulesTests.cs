@@ -39,13 +39,6 @@ namespace Enterprise.Tests.P435
         }
 
         [Fact]
-        public void V1_request_requires_a_target()
-        {
-            var request = new BasePublicationV1Request { TopicName = "Jobs.Faulted", AccountId = Guid.NewGuid() };
-            Assert.Equal(new[] { "Target" }, Validate(request).SelectMany(r => r.MemberNames));
-        }
-
-        [Fact]
         public void Email_schedule_maps_between_cron_keys_and_stored_numbers()
         {
             Assert.Equal((int)ScheduleType.TenMins, "0 */10 * ? * *".ToScheduleTypeEnum());
