@@ -13,7 +13,7 @@ public enum ExecutionType
     None,
 
     /// <summary>
-    /// Runs that Studio or an import reports.
+    /// Runs reported from the desktop client or by an import.
     /// </summary>
     Uac,
 }

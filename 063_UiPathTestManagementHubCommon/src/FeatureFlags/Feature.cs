@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UiPath.TestManagementHub.Common.FeatureFlags;
@@ -45,8 +44,6 @@ public sealed class Feature : IEquatable<Feature>
     }
 
     public string Name { get; }
-
-    public static IReadOnlyCollection<Feature> List() => All;
 
     public static Feature FromName(string name)
     {

@@ -3,7 +3,7 @@ using Microsoft.EntityFrameworkCore;
 namespace DataMigrator.Orchestrator.Models;
 
 /// <summary>
-/// The source Orchestrator database that the migrator reads; the provider and connection come
+/// The source database that the migrator reads; the provider and connection come
 /// from the options its callers build.
 /// </summary>
 public class OrchestratorDbContext : DbContext

@@ -38,7 +38,12 @@ public class StorageClientTests
             Objects[Key(location)] = buffer.ToArray();
             return Task.CompletedTask;
         }
-        public Task CopyObjectAsync(StorageLocation oldLocation, StorageLocation newLocation, CancellationToken cancellationToken = default) { Objects[Key(newLocation)] = Objects[Key(oldLocation)]; return Task.CompletedTask; }
+        public Task CopyObjectAsync(StorageLocation oldLocation, StorageLocation newLocation, CancellationToken cancellationToken = default)
+        {
+            if (!Buckets.Contains(newLocation.Bucket.Name)) throw new StorageException("no bucket", StorageExceptionCode.BucketNotFound, null);
+            Objects[Key(newLocation)] = Objects[Key(oldLocation)];
+            return Task.CompletedTask;
+        }
         public Task DeleteObjectAsync(StorageLocation location, CancellationToken cancellationToken = default) { Objects.Remove(Key(location)); return Task.CompletedTask; }
         public Task<StorageBlobProperties> GetObjectPropertiesAsync(StorageLocation location, CancellationToken cancellationToken = default) => throw new NotSupportedException();
         public Task<GetItemsResponse> GetItemsAsync(GetItemsRequest request, CancellationToken cancellationToken = default) => throw new NotSupportedException();
@@ -105,5 +110,23 @@ public class StorageClientTests
 
         Assert.Equal(new[] { StorageTransactionState.RollbackedSuccess, StorageTransactionState.Committed }, states);
         Assert.Equal(new[] { "b:kept" }, store.Objects.Keys);
+    }
+
+    [Fact]
+    public async Task Transactional_write_and_copy_create_the_missing_bucket_of_their_target()
+    {
+        var store = new MemoryStore();
+        var source = new StorageLocation { Bucket = new StorageBucket("a"), Key = "x" };
+        var target = new StorageLocation { Bucket = new StorageBucket("b"), Key = "y" };
+
+        using (var transaction = store.CreateTransactional())
+        {
+            await transaction.WriteObjectAsync(source, Text("1"));
+            await transaction.CopyObjectAsync(source, target);
+            await transaction.CommitAsync();
+        }
+
+        Assert.Equal(new[] { "a", "b" }, store.Buckets.OrderBy(b => b));
+        Assert.Equal("1", Encoding.UTF8.GetString(store.Objects["b:y"]));
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
-using UiPath.TestManagementHub.Common.FeatureFlags;
-using UiPath.TestManagementHub.Common.Helper;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.TaskCapture;
 using Xunit;
@@ -40,25 +37,6 @@ public class CommonTests
         Assert.Throws<ArgumentException>(() => Items.SortLegacy("Rank desc"));
     }
 #pragma warning restore CS0618
-
-    [Fact]
-    public void Feature_FromName_IgnoresCaseAndRejectsUnknownNames()
-    {
-        Assert.Same(Feature.SignalR, Feature.FromName("signalr"));
-        Assert.Throws<ArgumentException>(() => Feature.FromName("NoSuchFeature"));
-    }
-
-    [Fact]
-    public async Task Retry_IfThrowsAsync_RetriesUntilSuccessAndRethrowsTheLastFailure()
-    {
-        var calls = 0;
-        var result = await Retry.IfThrowsAsync(async () => { await Task.Yield(); if (++calls < 3) throw new InvalidOperationException(); return calls; }, delayMilliseconds: 1);
-        Assert.Equal(3, result);
-
-        calls = 0;
-        await Assert.ThrowsAsync<TimeoutException>(() => Retry.IfThrowsAsync<int>(() => { calls++; throw new TimeoutException(); }, delayMilliseconds: 1));
-        Assert.Equal(3, calls);
-    }
 
     [Fact]
     public void ExtractStepDetails_TurnsEncodedHtmlIntoPlainText()

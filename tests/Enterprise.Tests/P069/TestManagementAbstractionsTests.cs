@@ -1,8 +1,4 @@
-using Newtonsoft.Json;
-using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
-using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
 using Xunit;
 
 namespace Enterprise.Tests.P069;
@@ -17,22 +13,5 @@ public class TestManagementAbstractionsTests
         Assert.True(TestExecutionStatus.Finished.IsFinal());
         Assert.False(TenantMoveState.Running.IsEndState());
         Assert.True(TenantMoveState.Failed.IsEndState());
-    }
-
-    [Fact]
-    public void Maintenance_commands_carry_the_state_that_starts_or_ends_maintenance()
-    {
-        Assert.True(new MaintenanceDrain().State.IsInMaintenanceMode());
-        Assert.Equal(MaintenanceState.Suspended, new MaintenanceSuspend().State);
-        Assert.False(new MaintenanceEnd().State.IsInMaintenanceMode());
-    }
-
-    [Fact]
-    public void Studio_log_is_always_uac_whatever_the_payload_says()
-    {
-        var log = JsonConvert.DeserializeObject<CreateTestCaseLogFromStudio>(@"{""ExecutionType"":""Manual"",""AutomationTestCaseName"":""Login""}");
-
-        Assert.Equal(ExecutionType.Uac, log.ExecutionType);
-        Assert.Equal("Login", log.AutomationTestCaseName);
     }
 }

@@ -36,10 +36,10 @@ public class ApplicationRoutingServiceTests
         var request = new DefaultHttpContext();
         request.Request.Scheme = "https";
         request.Request.Host = new HostString("cloud.example");
-        request.Request.PathBase = "/org/tenant/testmanager_";
+        request.Request.PathBase = "/org/tenant/svc_";
 
-        Assert.Equal("https://cloud.example/org/tenant/testmanager_/api/x", Routing(platform, request).GetBackendAbsoluteUrl("/api/x"));
+        Assert.Equal("https://cloud.example/org/tenant/svc_/api/x", Routing(platform, request).GetBackendAbsoluteUrl("/api/x"));
         Assert.Equal("https://id.example", Routing(platform).GetFrontendAbsoluteUrl());
-        Assert.Equal("https://api.example/org/tenant/testmanager_/api/x", Routing(platform, request, "https://api.example").GetBackendAbsoluteUrl("/api/x"));
+        Assert.Equal("https://api.example/org/tenant/svc_/api/x", Routing(platform, request, "https://api.example").GetBackendAbsoluteUrl("/api/x"));
     }
 }

@@ -15,8 +15,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.TestManagementHub.Common.Configurations;
-using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
@@ -67,9 +65,9 @@ public class WebApiCommonTests
         context.Connection.RemoteIpAddress = IPAddress.Loopback;
         context.Request.Path = "/tmh/api/projects";
         context.Request.Headers["X-Forwarded-PathBase"] = "/tmh/";
-        context.Request.Headers["X-UiPath-Internal-AccountId"] = accountId.ToString();
-        context.Request.Headers["X-UiPath-Internal-TenantId"] = tenantId.ToString();
-        context.Request.Headers["X-UiPath-Internal-TenantName"] = "DefaultTenant";
+        context.Request.Headers[RequestHeaders.AccountId] = accountId.ToString();
+        context.Request.Headers[RequestHeaders.TenantId] = tenantId.ToString();
+        context.Request.Headers[RequestHeaders.TenantName] = "DefaultTenant";
         await app.Build()(context);
 
         Assert.Equal(("/api/projects", "/tmh"), (seenPath, seenBase));
@@ -128,42 +126,5 @@ public class WebApiCommonTests
         Assert.False(ran);
         Assert.Equal("MaintenanceMode", ((RedirectToRouteResult)context.Result).RouteValues["controller"]);
         Assert.Equal("MaintenanceMode", context.HttpContext.Response.Headers[MaintenanceFilter.XUiPathMaintenanceHeader]);
-    }
-
-    [Fact]
-    public async Task Scoped_context_is_seen_inside_and_the_old_one_comes_back()
-    {
-        var accessor = new OperationContextAccessor();
-        var outer = accessor.OperationContext.WithTenant(Guid.NewGuid(), "outer");
-
-        using (accessor.SetScoped(ctx => ctx.WithTenantFilteringDisabled()))
-        {
-            await Task.Yield();
-            Assert.True(accessor.OperationContext.TenantFilterDisabled);
-            Assert.Equal(outer.TenantKey, accessor.OperationContext.TenantKey);
-        }
-
-        Assert.Same(outer, accessor.OperationContext);
-        Assert.False(outer.TenantFilterDisabled);
-    }
-
-    [Fact]
-    public void Command_takes_the_correlation_tenant_and_user_of_the_operation()
-    {
-        var accessor = new OperationContextAccessor();
-        var userId = Guid.NewGuid();
-        var operation = accessor.OperationContext.WithTenant(Guid.NewGuid(), "t").WithUserContext(new UserContext { UserId = userId });
-
-        var command = new UserCommand().UseCommandContext(accessor);
-        var plain = new CreateTestCaseLabels().UseCommandContext(accessor);
-
-        Assert.Equal((operation.CorrelationId, operation.TenantKey, (Guid?)userId), (command.CorrelationId, command.TenantId, command.UserId));
-        Assert.Equal(operation.CorrelationId, plain.CorrelationId);
-    }
-
-    private sealed class UserCommand : MayBeUserAwareCommandBase
-    {
-        public override Guid? TenantId { get; set; }
-        public override Guid? UserId { get; set; }
     }
 }

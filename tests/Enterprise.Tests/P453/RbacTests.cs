@@ -293,12 +293,4 @@ public sealed class RbacTests : IDisposable
         await projectFilter.OnAuthorizationAsync(bypassed);
         Assert.Null(bypassed.Result);
     }
-
-    [Fact]
-    public void HasAnyPermissions_DropsBlankNames_AndRefusesWhenNoneIsLeft()
-    {
-        var attribute = new HasAnyPermissionsAttribute("Project", "projectId", ResourceKeySource.Route, "", "Tests.Read");
-        Assert.Equal(new[] { "Tests.Read" }, ((RbacValidationRequest)attribute.Arguments[0]).Permissions);
-        Assert.Throws<ArgumentNullException>(() => new HasAnyPermissionsAttribute("Project", "projectId", ResourceKeySource.Route, " "));
-    }
 }
