@@ -2,12 +2,10 @@
 namespace Sustainsys.Saml2.WebSso
 {
     /// <summary>
-    /// How SAML2 messages travel between the parties.
+    /// How SAML2 messages travel between the parties: the one binding the parts name.
     /// </summary>
     public enum Saml2BindingType
     {
-        HttpRedirect,
-        HttpPost,
-        Artifact
+        HttpRedirect
     }
 }

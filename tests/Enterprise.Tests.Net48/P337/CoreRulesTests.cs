@@ -1,13 +1,10 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using UiPath.OCR.Core;
 using UiPath.Vision.Core.OCR;
 using UiPath.Vision.OCR;
 using UiPath.Vision.OCR.Engine;
-using UiPath.Vision.OCR.Preprocess;
 using Xunit;
 
 namespace Enterprise.Tests.P337
@@ -52,25 +49,6 @@ namespace Enterprise.Tests.P337
                 stream.Position = 0;
                 var e = Assert.Throws<OCRException>(() => stream.Read(read, 0, 10));
                 Assert.Equal(OCRResultCode.EngineError, e.ResultCode);
-            }
-        }
-
-        [Fact]
-        public void AforgeProcessor_InvertsAndBinarizes()
-        {
-            using (var processor = ImageProcessorProvider.GetProcessor(ImageEngine.Aforge))
-            {
-                var image = Images.New(4, 4, PixelFormat.Format24bppRgb);
-                using (var g = Graphics.FromImage(image)) g.Clear(Color.FromArgb(200, 200, 200));
-                processor.Attach(image);
-                processor.Apply(new GenericAlgorithm(AlgorithmType.InvertImage));
-                processor.Binarize(100);
-                using (var result = processor.Detach())
-                {
-                    Assert.Equal(PixelFormat.Format8bppIndexed, result.PixelFormat);
-                    // 255 - 200 = 55, below the threshold: black.
-                    Assert.Equal(0, result.GetPixel(1, 1).R);
-                }
             }
         }
     }

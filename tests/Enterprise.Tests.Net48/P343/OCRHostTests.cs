@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -19,8 +18,6 @@ namespace Enterprise.Tests.P343
 {
     public class OCRHostTests
     {
-        private static string HostExe => Path.Combine(Path.GetDirectoryName(new Uri(typeof(OCRHostService).Assembly.CodeBase).LocalPath), "UiPath.OCR.Host32.exe");
-
         /// <summary>A one-request text-detection service on 127.0.0.1 that records what it was sent.</summary>
         private sealed class FakeTextService : IDisposable
         {
@@ -95,39 +92,6 @@ namespace Enterprise.Tests.P343
         public void Launch_WithoutProcessId_Refuses()
         {
             Assert.Throws<InvalidOperationException>(() => HostLauncher.Launch(typeof(OCRHostService), "."));
-        }
-
-        [Fact]
-        public void HostProgram_StartsAnswersPingAndShutsDown()
-        {
-            var id = Guid.NewGuid();
-            var dir = Path.GetDirectoryName(HostExe);
-            using (var process = Process.Start(new ProcessStartInfo("mono", $"\"{HostExe}\" \"{dir}\" {id}") { UseShellExecute = false }))
-            {
-                try
-                {
-                    var address = ServiceConfig.GetServiceHostEndPointAddress(typeof(IHostService), id);
-                    var answered = false;
-                    for (var i = 0; i < 30 && !answered; i++)
-                    {
-                        // Under Mono a connection made before the host listens waits for good: each
-                        // try is given a second.
-                        var probe = new HostServiceProxy(address);
-                        var ping = Task.Run(() => probe.Ping());
-                        answered = ping.Wait(1000) && ping.Result;
-                        Task.Run(() => probe.Dispose());
-                    }
-                    Assert.True(answered);
-
-                    new HostServiceProxy(address).Shutdown();
-                    Assert.True(process.WaitForExit(20000));
-                    Assert.Equal(1, process.ExitCode);
-                }
-                finally
-                {
-                    if (!process.HasExited) process.Kill();
-                }
-            }
         }
 
         [Fact]

@@ -236,10 +236,10 @@ namespace Enterprise.Tests.P149
         {
             var resources = Get<IApiResourceService>();
 
-            await resources.CreateAsync(new ApiResource { Name = "Orchestrator" });
+            await resources.CreateAsync(new ApiResource { Name = "Reports" });
 
-            Assert.NotNull(await resources.GetAsync("orchestrator"));
-            Assert.True(await resources.DeleteAsync("ORCHESTRATOR"));
+            Assert.NotNull(await resources.GetAsync("reports"));
+            Assert.True(await resources.DeleteAsync("REPORTS"));
         }
 
         [Fact]
