@@ -7,7 +7,7 @@ namespace AForge.Imaging
 {
     public class DocumentSkewChecker
     {
-        public double MaxSkewToDetect { get; set; } = 30;
+        private const double MaxSkewToDetect = 30;
 
         /// <summary>
         /// Angle in degrees, counter-clockwise, of the text lines: the angle whose row projection of

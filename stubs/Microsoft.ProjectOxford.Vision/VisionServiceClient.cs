@@ -11,13 +11,13 @@ namespace Microsoft.ProjectOxford.Vision
 {
     public class VisionServiceClient
     {
-        public const string DefaultApiRoot = "https://westus.api.cognitive.microsoft.com";
+        private const string DefaultApiRoot = "https://westus.api.cognitive.microsoft.com";
 
         private readonly ComputerVisionClient _client;
 
-        public VisionServiceClient(string subscriptionKey, string apiRoot = DefaultApiRoot)
+        public VisionServiceClient(string subscriptionKey)
         {
-            _client = new ComputerVisionClient(new ApiKeyServiceClientCredentials(subscriptionKey)) { Endpoint = apiRoot };
+            _client = new ComputerVisionClient(new ApiKeyServiceClientCredentials(subscriptionKey)) { Endpoint = DefaultApiRoot };
         }
 
         /// <summary>Printed-text OCR of the image; "unk" as the language lets the service detect it.</summary>

@@ -7,11 +7,11 @@ using System.IO;
 
 namespace Tesseract
 {
-    public enum EngineMode { TesseractOnly, LstmOnly, TesseractAndLstm, Default }
+    public enum EngineMode { Default }
 
-    public enum PageSegMode { OsdOnly, AutoOsd, AutoOnly, Auto, SingleColumn, SingleBlockVertText, SingleBlock, SingleLine, SingleWord, CircleWord, SingleChar, SparseText, SparseTextOsd, RawLine }
+    public enum PageSegMode { SingleBlock }
 
-    public enum PageIteratorLevel { Block, Para, TextLine, Word, Symbol }
+    public enum PageIteratorLevel { Word, Symbol }
 
     public enum Orientation { PageUp, PageRight, PageDown, PageLeft }
 

@@ -63,7 +63,7 @@ namespace UiPath.IdentityServer.Infrastructure.Data
 
             builder.Entity<Tenant>(option =>
             {
-                option.HasIndex(col => new { col.PartitionId, col.NormalizedName })
+                option.HasIndex(col => col.NormalizedName)
                 .IsUnique();
             });
 
