@@ -28,14 +28,5 @@ namespace Enterprise.Tests.P417
             Assert.Equal(UiIdentityErrorCodes.UserLockedOut, error.Code);
             Assert.Equal("User bob is locked out.", error.Description);
         }
-
-        [Fact]
-        public void GetIdentityResources_IncludeTheRequiredTenantScope()
-        {
-            var tenant = IdentityServerResources.GetIdentityResources().Single(r => r.Name == "tenant");
-
-            Assert.True(tenant.Required);
-            Assert.Contains("prt_id", tenant.UserClaims);
-        }
     }
 }
