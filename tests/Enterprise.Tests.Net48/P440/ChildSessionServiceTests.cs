@@ -38,6 +38,9 @@ namespace Enterprise.Tests.P440
                 if (_firstStart != null)
                     return _firstStart;
                 _firstStartMarker = Path.Combine(_fixture.ConfigFolder, "started.txt");
+                // Under Mono the pipe is a socket file; the service of an earlier test run ends
+                // with the test process and leaves it behind, and a new server can't take it over.
+                File.Delete(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + Communication.RobotChildSessionServicesPipeName));
                 var client = new ChildSessionClient(_fixture.FormsHost.Scheduler);
                 _firstStart = client.StartProcessInChildSession(
                     new StartProcessParameters("/bin/sh", $"-c \"echo started > '{_firstStartMarker}'\"", TargetSession.UserChildSession),

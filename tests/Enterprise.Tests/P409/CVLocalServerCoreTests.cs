@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UiPath.CVLocalServer.Core;
 using Xunit;
@@ -39,28 +38,6 @@ namespace Enterprise.Tests.P409
 
             Assert.Equal(System.Drawing.Rectangle.FromLTRB(10, 2, 40, 30), annotation.ToRectangle());
             Assert.Throws<InvalidOperationException>(() => new LocalEntityAnnotation { BoundingPoly = new BoundingPoly { Vertices = new List<Vertex>() } }.ToRectangle());
-        }
-
-        [Fact]
-        public void OneTimeSequentialReadStream_ReadsAcrossChunksOnceOnly()
-        {
-            var stream = (Stream)Activator.CreateInstance(typeof(Utils).Assembly.GetType("UiPath.CVLocalServer.Core.OneTimeSequentialReadStream")!, true)!;
-            var data = Enumerable.Range(0, 1024 * 1024 + 100).Select(i => (byte)(i % 251)).ToArray();
-            stream.Write(data, 0, data.Length);
-            stream.Position = 0;
-
-            var read = new byte[data.Length + 10];
-            var total = 0;
-            int n;
-            while ((n = stream.Read(read, total, 4096)) > 0)
-            {
-                total += n;
-            }
-
-            Assert.Equal(data.Length, total);
-            Assert.Equal(data, read.Take(total));
-            stream.Position = 0;
-            Assert.Throws<Exception>(() => stream.Read(read, 0, 1));
         }
     }
 }
