@@ -1,7 +1,9 @@
-// Stand-in for the IPC library's named-pipe client, the proxy of NamedPipeClientBuilder. Each call on the built proxy connects to the
+// Stand-in for the IPC library's named-pipe client, the proxy of NamedPipeClientBuilder and of
+// NamedPipeClient.CreateProxy. Each call on the built proxy connects to the
 // pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
 // reads lines until the reply with its Id; callback lines that come first are run on the callback
-// instance. CancellationToken and plain Message parameters are not sent.
+// instance. CancellationToken and plain Message parameters are not sent; the call's token, and the
+// connect timeout where one is given, end the wait for the pipe.
 using System;
 using System.IO;
 using System.IO.Pipes;
@@ -22,18 +24,21 @@ namespace UiPath.CoreIpc.NamedPipe
         private readonly Type _contract;
         private readonly string _pipeName;
         private readonly object _callback;
+        private readonly int _connectTimeout;
 
-        public ClientProxy(Type contract, string pipeName, object callback) : base(contract)
+        public ClientProxy(Type contract, string pipeName, object callback, int connectTimeout = Timeout.Infinite) : base(contract)
         {
             _contract = contract;
             _pipeName = pipeName;
             _callback = callback;
+            _connectTimeout = connectTimeout;
         }
 
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
             var method = (MethodInfo)call.MethodBase;
+            var ct = call.InArgs.OfType<CancellationToken>().FirstOrDefault();
             var args = call.InArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)));
             var request = new JObject
             {
@@ -43,7 +48,7 @@ namespace UiPath.CoreIpc.NamedPipe
                 ["Args"] = new JArray(args.Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a)))
             };
             var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
-            var reply = Task.Run(() => CallAsync(request, resultType));
+            var reply = Task.Run(() => CallAsync(request, resultType, ct));
             object result = resultType == null
                 ? reply
                 : typeof(ClientProxy).GetMethod(nameof(Cast), BindingFlags.NonPublic | BindingFlags.Static)
@@ -56,11 +61,11 @@ namespace UiPath.CoreIpc.NamedPipe
             return (T)await reply;
         }
 
-        private async Task<object> CallAsync(JObject request, Type resultType)
+        private async Task<object> CallAsync(JObject request, Type resultType, CancellationToken ct)
         {
             using (var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
             {
-                await pipe.ConnectAsync();
+                await pipe.ConnectAsync(_connectTimeout, ct);
                 using (var reader = new StreamReader(pipe))
                 using (var writer = new StreamWriter(pipe) { AutoFlush = true })
                 {

@@ -99,7 +99,7 @@ namespace Enterprise.Tests.P440
             await FirstStartThroughTheClient();
             var service = NamedPipeClient.CreateProxy<IChildSessionService>(Communication.RobotChildSessionServicesPipe());
 
-            var error = await Assert.ThrowsAsync<RemoteException>(() => service.StartProcess("/nonexistent/program", ""));
+            var error = await Assert.ThrowsAsync<UiPath.CoreIpc.RemoteException>(() => service.StartProcess("/nonexistent/program", ""));
             Assert.Contains("Win32Exception", error.Message);
         }
     }
