@@ -34,9 +34,10 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
         public IEnumerable<KeyValuePair<string, string>> GetFeatureFlagsSnapshot(RequestSegmentationOptions requestOptions)
         {
             var snapshot = new List<KeyValuePair<string, string>>();
+            var context = CreateContext(requestOptions);
             foreach (var flag in _flags.Values)
             {
-                var value = Evaluate(flag, requestOptions);
+                var value = Evaluate(flag, context);
                 if (value != null)
                 {
                     snapshot.Add(new KeyValuePair<string, string>(flag.key, value is JToken token ? token.ToString(Formatting.None) : Convert.ToString(value, CultureInfo.InvariantCulture)!));
@@ -55,7 +56,7 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
             => Get<JToken?>(key, requestOptions, null)?.ToString(Formatting.None) ?? defaultValue;
 
         private T Get<T>(string key, RequestSegmentationOptions requestOptions, T defaultValue)
-            => _flags.TryGetValue(key, out var flag) && Evaluate(flag, requestOptions) is T value ? value : defaultValue;
+            => _flags.TryGetValue(key, out var flag) && Evaluate(flag, CreateContext(requestOptions)) is T value ? value : defaultValue;
 
         private void Load(string? path)
         {
@@ -85,9 +86,8 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
             }
         }
 
-        private object? Evaluate(UiPathFeatureFlagBase flag, RequestSegmentationOptions? requestOptions)
+        private object? Evaluate(UiPathFeatureFlagBase flag, FeatureContext context)
         {
-            var context = CreateContext(requestOptions ?? new RequestSegmentationOptions());
             _eventLogger.Log(LogLevel.Debug, flag.key, context, EventLoggerAction.StartFeatureEvaluation);
             try
             {
@@ -137,8 +137,9 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
             return clause.negate ? !result : result;
         }
 
-        private FeatureContext CreateContext(RequestSegmentationOptions requestOptions)
+        private FeatureContext CreateContext(RequestSegmentationOptions? requestOptions)
         {
+            requestOptions ??= new RequestSegmentationOptions();
             var context = new FeatureContext
             {
                 OrganizationId = requestOptions.OrganizationId,
