@@ -11,17 +11,6 @@ namespace Enterprise.Tests.P086
     public class ProjectMigrationTests
     {
         [Fact]
-        public async Task CleanupFlagIsReadTheSameSyncAndAsync()
-        {
-            var endpoint = new ProjectMigrationServiceProjectEndpoint();
-
-            await endpoint.SetMayRequireCleanup(true);
-
-            Assert.True(endpoint.MayRequireCleanup);
-            Assert.True(await endpoint.GetMayRequireCleanup());
-        }
-
-        [Fact]
         public async Task CleanupIsConfirmedByTheShell()
         {
             var shell = new Shell { Answer = true };

@@ -39,20 +39,19 @@ public class CommonTests
 #pragma warning restore CS0618
 
     [Fact]
-    public void ExtractStepDetails_TurnsEncodedHtmlIntoPlainText()
+    public void ExtractStepDetails_TakesTheStepVariablesByName_UrlDecodedAndTrimmed()
     {
         var step = new TaskCaptureStep
         {
             Variables = new List<TaskCaptureVariable>
             {
-                new() { Name = "StepTitle", Value = Uri.EscapeDataString("<p>Open &amp; log in</p>") },
-                new() { Name = "StepDescription", Value = Uri.EscapeDataString("<div>Type <b>user</b><br/>Press Enter</div>") }
+                new() { Name = "StepDescription", Value = " " },
+                new() { Name = "Application", Value = "Browser" },
+                new() { Name = "StepTitle", Value = Uri.EscapeDataString("<p>Open the login page</p>") }
             }
         };
 
-        var (title, description) = step.ExtractStepDetails();
-
-        Assert.Equal("Open & log in", title);
-        Assert.Equal("Type user" + Environment.NewLine + "Press Enter", description);
+        Assert.Equal(("Open the login page", string.Empty), step.ExtractStepDetails());
+        Assert.Equal((string.Empty, string.Empty), new TaskCaptureStep().ExtractStepDetails());
     }
 }

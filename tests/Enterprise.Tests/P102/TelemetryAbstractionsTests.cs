@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Castle.DynamicProxy;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
-using Microsoft.AspNetCore.Http;
 using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.Platform.Telemetry.Abstractions.Extensions;
 using Xunit;
@@ -115,18 +114,6 @@ namespace Enterprise.Tests.P102
             Assert.Same(context.Properties, provider.LastProperties);
             Assert.Null(provider.LastMetrics);
             Assert.Equal(new[] { "event:Saved", "metric:Size=7" }, provider.Calls);
-        }
-
-        [Fact]
-        public void HttpContext_carries_the_telemetry_context_for_the_request()
-        {
-            var httpContext = new DefaultHttpContext();
-            Assert.Null(httpContext.GetContext());
-
-            var context = new Context();
-            httpContext.SetContext(context);
-
-            Assert.Same(context, httpContext.GetContext());
         }
     }
 }

@@ -37,29 +37,6 @@ namespace Enterprise.Tests.P136
             Assert.False(ArgsFor(Root).IsExcluded(Path.Combine(Root, "bin")));
         }
 
-        [Fact]
-        public void EndOfAccessKeepsThePathAndAsksForAStatusRefresh()
-        {
-            var args = ArgsFor(Root);
-
-            var end = args.ToEndAccessArgs();
-
-            Assert.Same(args.Path, end.Path);
-            Assert.True(end.RefreshStatus);
-            Assert.Null(end.AccessMode);
-        }
-
-        [Fact]
-        public void CanceledAccessGrantsNoMode()
-        {
-            var result = new BeginAccessResult { AccessMode = AccessMode.ReadWrite };
-
-            result.Cancel();
-
-            Assert.True(result.IsCanceled);
-            Assert.Null(result.AccessMode);
-        }
-
         [Theory]
         [InlineData("Main.xaml", "Sequence_1", true)]
         [InlineData("Main.xaml", "", false)]

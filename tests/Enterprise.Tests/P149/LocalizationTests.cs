@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using UiPath.IdentityServer.Application.Services;
 using UiPath.IdentityServer.Application.Settings;
+using UiPath.IdentityServer.Resources.Client;
 using Xunit;
 
 namespace Enterprise.Tests.P149
@@ -24,11 +25,11 @@ namespace Enterprise.Tests.P149
         }
 
         [Fact]
-        public void ClientTranslationsComeFromTheClientResources()
+        public void ClientTranslationsOfACultureWithoutItsOwnTextsAreTheNeutralClientResources()
         {
-            var texts = new TranslationService().GetClientTranslations("en");
+            var texts = new TranslationService().GetClientTranslations("fr");
 
-            Assert.Equal("Access token generate token", texts["access_token_generate_token"]);
+            Assert.Equal(Resource_Client.access_token_generate_token, texts["access_token_generate_token"]);
         }
 
         [Fact]

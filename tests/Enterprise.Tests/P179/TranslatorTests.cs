@@ -9,15 +9,15 @@ namespace Enterprise.Tests.P179
         private static readonly CultureInfo French = CultureInfo.GetCultureInfo("fr-FR");
 
         [Fact]
-        public void GetTranslatedMessage_FormatsTheTemplateWithTheArguments()
+        public void A_culture_without_its_own_texts_finds_the_key_in_the_neutral_ones_formatted_only_with_arguments()
         {
-            Assert.Equal("User bob is locked out.", Translator.GetTranslatedMessage(French, "LockedOut", "bob"));
-        }
+            var template = Translator.GetTranslatedMessage(French, "LockedOut");
+            var message = Translator.GetTranslatedMessage(French, "LockedOut", "bob");
 
-        [Fact]
-        public void GetTranslatedMessage_WithoutArguments_ReturnsTheRawTemplate()
-        {
-            Assert.Equal("User {0} is locked out.", Translator.GetTranslatedMessage(French, "LockedOut"));
+            Assert.NotNull(template);
+            Assert.Equal(Translator.GetTranslatedMessage(CultureInfo.InvariantCulture, "LockedOut"), template);
+            Assert.Equal(string.Format(template, "bob"), message);
+            Assert.Contains("bob", message);
         }
 
         [Fact]
