@@ -1,5 +1,5 @@
-// Stand-in for the browser library's process-wide set-up: records the settings once; no browser
-// process is started.
+// Stand-in for the browser library's process-wide set-up: initializes once per process; no
+// browser process is started.
 using System.Collections.Generic;
 
 namespace CefSharp
@@ -50,8 +50,7 @@ namespace CefSharp
 
     public static class Cef
     {
-        public static bool IsInitialized { get; private set; }
-        public static CefSettingsBase Settings { get; private set; }
+        private static bool s_initialized;
 
         public static void EnableHighDPISupport()
         {
@@ -60,10 +59,9 @@ namespace CefSharp
         /// <summary>Once per process: a second call answers false.</summary>
         public static bool Initialize(CefSettingsBase settings, bool performDependencyCheck, IBrowserProcessHandler browserProcessHandler)
         {
-            if (IsInitialized)
+            if (s_initialized)
                 return false;
-            Settings = settings;
-            IsInitialized = true;
+            s_initialized = true;
             return true;
         }
     }

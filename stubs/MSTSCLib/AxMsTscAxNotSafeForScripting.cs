@@ -96,7 +96,6 @@ namespace AxMSTSCLib
             public string PluginDlls { get; set; }
 
             public void set_Property(string propertyName, ref object value) => _properties[propertyName] = value;
-            public object get_Property(string propertyName) => _properties.TryGetValue(propertyName, out var value) ? value : null;
         }
     }
 }

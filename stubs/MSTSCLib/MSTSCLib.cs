@@ -27,6 +27,5 @@ namespace MSTSCLib
     public interface IMsRdpExtendedSettings
     {
         void set_Property(string propertyName, ref object value);
-        object get_Property(string propertyName);
     }
 }

@@ -24,8 +24,3 @@ namespace System.Activities.Presentation.Model
         Collections.IEnumerator Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
-namespace System.Activities.Presentation.Metadata { internal static class Placeholder { } }
-namespace System.Activities.Presentation.PropertyEditing { internal static class Placeholder { } }
-namespace System.Activities.Presentation.View { internal static class Placeholder { } }
-namespace System.Activities.Presentation.ViewModel { internal static class Placeholder { } }
-namespace System.Activities.Presentation.Services { internal static class Placeholder { } }

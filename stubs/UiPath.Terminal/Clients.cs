@@ -1,6 +1,7 @@
 // Stand-in for the terminal library's clients. The emulators of other vendors are programs that
-// this machine does not have: their clients answer ProviderNotAvailable. The TT client drives
-// the terminal engine of Ralmera.TTermCore.
+// this machine does not have: every call of their clients answers ProviderNotAvailable (a read
+// that has no result code fails with it). The TT client drives the terminal engine of
+// Ralmera.TTermCore.
 using System;
 using Color = System.Drawing.Color;
 using Ralmera.TTermCore;
@@ -23,18 +24,28 @@ namespace UiPath.Terminal
         Color GetColor(int row, int column);
     }
 
+    /// <summary>A client call that can only answer with a value fails with this result code.</summary>
+    public class TerminalException : Exception
+    {
+        public TerminalException(TerminalResultCode resultCode) : base("The terminal answered " + resultCode + ".") => ResultCode = resultCode;
+
+        public TerminalResultCode ResultCode { get; }
+    }
+
     /// <summary>Plain stand-in for a client whose emulator is not installed.</summary>
     public abstract class UnavailableTerminal : ITerminalClient
     {
-        public TerminalResultCode Connect(ConnectionData connectionData, CommandOptions options) => TerminalResultCode.ProviderNotAvailable;
-        public TerminalResultCode Disconnect(CommandOptions options) => TerminalResultCode.ConnectionNotEstablished;
-        public ScreenData GetScreen() => new ScreenData { Error = TerminalResultCode.ConnectionNotEstablished };
-        public string GetText(int row, int column, int length) => throw new InvalidOperationException("Not connected.");
-        public TerminalResultCode SetText(int row, int column, string text) => TerminalResultCode.ConnectionNotEstablished;
-        public TerminalResultCode MoveCursor(int row, int column) => TerminalResultCode.ConnectionNotEstablished;
-        public TerminalResultCode SendKeys(string keys) => TerminalResultCode.ConnectionNotEstablished;
-        public TerminalResultCode SendControlKey(ControlKey key) => TerminalResultCode.ConnectionNotEstablished;
-        public Color GetColor(int row, int column) => Color.Black;
+        private const TerminalResultCode NotAvailable = TerminalResultCode.ProviderNotAvailable;
+
+        public TerminalResultCode Connect(ConnectionData connectionData, CommandOptions options) => NotAvailable;
+        public TerminalResultCode Disconnect(CommandOptions options) => NotAvailable;
+        public ScreenData GetScreen() => new ScreenData { Error = NotAvailable };
+        public string GetText(int row, int column, int length) => throw new TerminalException(NotAvailable);
+        public TerminalResultCode SetText(int row, int column, string text) => NotAvailable;
+        public TerminalResultCode MoveCursor(int row, int column) => NotAvailable;
+        public TerminalResultCode SendKeys(string keys) => NotAvailable;
+        public TerminalResultCode SendControlKey(ControlKey key) => NotAvailable;
+        public Color GetColor(int row, int column) => throw new TerminalException(NotAvailable);
     }
 
     public class UiPathTerminalTT : ITerminalClient

@@ -43,8 +43,9 @@ namespace UiPath.Terminal.Service
     }
 
     /// <summary>
-    /// Runs the service calls on one terminal client; a client that throws is answered with
-    /// Failure, and the callback hears how the connection went.
+    /// Runs the service calls on one terminal client; a client that throws is answered with the
+    /// result code that it fails with, else Failure, and the callback hears how the connection
+    /// went. A color that can't be read fails the call.
     /// </summary>
     public class TerminalServiceImpl
     {
@@ -75,14 +76,14 @@ namespace UiPath.Terminal.Service
 
         public TerminalResultCode GetScreenArea(TerminalField criteria, CommandOptions options, out string text) => ReadText(() => _client.GetText(criteria.Row, criteria.Column, criteria.Length), out text);
 
-        public TerminalResultCode GetText(CommandOptions options, out string text) => ReadText(() => _client.GetScreen().Text, out text);
+        public TerminalResultCode GetText(CommandOptions options, out string text) => ReadText(ScreenText, out text);
 
         public TerminalResultCode GetTextAtPosition(TerminalField criteria, int? length, CommandOptions options, out string text) => ReadText(() => _client.GetText(criteria.Row, criteria.Column, length ?? criteria.Length), out text);
 
         public ScreenData GetScreen(CommandOptions options)
         {
             try { return _client.GetScreen(); }
-            catch (Exception ex) { Log.Instance.Error("GetScreen failed: {0}", ex); return new ScreenData { Error = TerminalResultCode.Failure }; }
+            catch (Exception ex) { Log.Instance.Error("GetScreen failed: {0}", ex); return new ScreenData { Error = ResultOf(ex) }; }
         }
 
         public TerminalResultCode MoveCursor(CursorPosition cursor, CommandOptions options) => Run(() => _client.MoveCursor(cursor.Row, cursor.Column));
@@ -100,7 +101,7 @@ namespace UiPath.Terminal.Service
             var watch = Stopwatch.StartNew();
             while (true)
             {
-                var result = ReadText(() => criteria == null ? _client.GetScreen().Text : _client.GetText(criteria.Row, criteria.Column, criteria.Length), out var current);
+                var result = ReadText(() => criteria == null ? ScreenText() : _client.GetText(criteria.Row, criteria.Column, criteria.Length), out var current);
                 if (result != TerminalResultCode.Success)
                     return result;
                 if (current != null && current.IndexOf(text ?? string.Empty, comparison) >= 0)
@@ -111,26 +112,31 @@ namespace UiPath.Terminal.Service
             }
         }
 
-        public Color GetColorAtPosition(int row, int column, CommandOptions options)
-        {
-            try { return _client.GetColor(row, column); }
-            catch (Exception ex) { Log.Instance.Error("GetColorAtPosition failed: {0}", ex); return Color.Black; }
-        }
+        public Color GetColorAtPosition(int row, int column, CommandOptions options) => _client.GetColor(row, column);
 
         public static TerminalResultCode Shutdown(CommandOptions options) => TerminalResultCode.Success;
 
         private static TerminalResultCode Run(Func<TerminalResultCode> call)
         {
             try { return call(); }
-            catch (Exception ex) { Log.Instance.Error("Terminal call failed: {0}", ex); return TerminalResultCode.Failure; }
+            catch (Exception ex) { Log.Instance.Error("Terminal call failed: {0}", ex); return ResultOf(ex); }
         }
 
         private static TerminalResultCode ReadText(Func<string> read, out string text)
         {
             text = string.Empty;
             try { text = read() ?? string.Empty; return TerminalResultCode.Success; }
-            catch (Exception ex) { Log.Instance.Error("Terminal read failed: {0}", ex); return TerminalResultCode.Failure; }
+            catch (Exception ex) { Log.Instance.Error("Terminal read failed: {0}", ex); return ResultOf(ex); }
         }
+
+        /// <summary>The text of the screen; a screen that the client could not read fails with its error.</summary>
+        private string ScreenText()
+        {
+            var screen = _client.GetScreen();
+            return screen.Error == TerminalResultCode.Success ? screen.Text : throw new TerminalException(screen.Error);
+        }
+
+        private static TerminalResultCode ResultOf(Exception ex) => (ex as TerminalException)?.ResultCode ?? TerminalResultCode.Failure;
     }
 }
 

@@ -1,9 +1,4 @@
-using System.Activities.Presentation.Metadata;
-using System.Activities.Presentation.PropertyEditing;
-using System.Activities.Presentation.View;
-using System.Activities.Presentation.ViewModel;
 using System.Activities.Presentation.Model;
-using System.Activities.Presentation.Services;
 
 namespace System.Activities.DesignViewModels
 {

@@ -13,7 +13,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Activities.ViewModels.Helpers;
-using System.Activities.Presentation.Services;
 
 namespace System.Activities.DesignViewModels
 {
