@@ -61,7 +61,7 @@ namespace UiPath.AutomationGateway.Helper.GatewayClient
         /// Each pair replaces both the optional and required forms of its placeholder; a null value
         /// drops the segment and its leading slash.
         /// </summary>
-        public string FillInEndpointParams(string endpoint, IEnumerable<(string name, string value)> parameterValuePairs)
+        public string FillInEndpointParams(string endpoint, params IEnumerable<(string name, string value)> parameterValuePairs)
         {
             foreach (var (name, value) in parameterValuePairs)
             {

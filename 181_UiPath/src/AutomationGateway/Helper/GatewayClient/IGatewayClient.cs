@@ -12,7 +12,7 @@ namespace UiPath.AutomationGateway.Helper.GatewayClient
         Task<string> GetRawResultAsync(string relativeEndpoint, string requestBody = null);
         Task<IInspectionResult<T>> GetFullResultAsync<T>(string relativeEndpoint, string requestBody = null);
         Task<T> GetSimpleResultAsync<T>(string relativeEndpoint, string requestBody = null);
-        string FillInEndpointParams(string endpoint, IEnumerable<(string name, string value)> parameterValuePairs);
+        string FillInEndpointParams(string endpoint, params IEnumerable<(string name, string value)> parameterValuePairs);
         /// <summary>
         /// Must leave an already prefixed endpoint unchanged so calls can be chained.
         /// </summary>
