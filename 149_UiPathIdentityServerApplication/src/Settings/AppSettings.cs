@@ -54,6 +54,8 @@ namespace UiPath.IdentityServer.Application.Settings
         /// </summary>
         public int MaximumDiscoveryDocumentCachingTime { get; set; } = 48;
 
+        public int RemoteDiscoveryDocumentRetryCount { get; set; }
+
         public string PortalBaseURL { get; set; }
 
         public int CookieValidationInterval { get; set; } = 60;
