@@ -124,7 +124,7 @@ namespace UiPath.Web.Client18_4
             /// </param>
             /// <param name='setTransactionParameters'>
             /// </param>
-            public static void SetTransactionResultById(this UiPath.Web.Client18_4.IQueues operations, long id, UiPath.Web.Client18_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client18_4.Models.SetTransactionParameters))
+            public static void SetTransactionResultById(this UiPath.Web.Client18_4.IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters))
             {
                 // Nothing is returned, so success is signalled only by the absence of an
                 // exception. The id identifies the transaction whose result is being recorded; it
@@ -148,7 +148,7 @@ namespace UiPath.Web.Client18_4
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this UiPath.Web.Client18_4.IQueues operations, long id, UiPath.Web.Client18_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client18_4.Models.SetTransactionParameters), System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this UiPath.Web.Client18_4.IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
             {
                 (await operations.SetTransactionResultByIdWithHttpMessagesAsync(id, setTransactionParameters, null, cancellationToken).ConfigureAwait(false)).Dispose();
             }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Microsoft.Rest;
 using Newtonsoft.Json;
 using UiPath.Web.Client18_4.Models;
+using HeartbeatPayload = UiPath.Web.Client20_10.Models.HeartbeatPayload;
 
 namespace UiPath.Web.Client18_4
 {

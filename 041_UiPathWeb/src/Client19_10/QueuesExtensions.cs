@@ -169,7 +169,7 @@ namespace UiPath.Web.Client19_10
             /// <param name='xUIPATHOrganizationUnitId'>
             /// OrganiizationUnit access
             /// </param>
-            public static void SetTransactionResultById(this IQueues operations, long id, UiPath.Web.Client19_10.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client19_10.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?))
+            public static void SetTransactionResultById(this IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?))
             {
                 // There is no body to return, so the blocking form discards the task result and
                 // only surfaces exceptions. GetAwaiter().GetResult() rethrows the original
@@ -195,7 +195,7 @@ namespace UiPath.Web.Client19_10
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this IQueues operations, long id, UiPath.Web.Client19_10.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client19_10.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
             {
                 (await operations.SetTransactionResultByIdWithHttpMessagesAsync(id, setTransactionParameters, xUIPATHOrganizationUnitId, null, cancellationToken).ConfigureAwait(false)).Dispose();
             }

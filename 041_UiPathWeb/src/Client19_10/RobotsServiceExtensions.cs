@@ -9,6 +9,7 @@ namespace UiPath.Web.Client19_10
     using System.Net.Http.Headers;
     using System.Threading;
     using System.Threading.Tasks;
+    using HeartbeatPayload = UiPath.Web.Client20_10.Models.HeartbeatPayload;
 
     /// <summary>
     /// Extension methods for RobotsService.

@@ -205,7 +205,7 @@ namespace UiPath.Web.Client19_4
             /// <param name='setTransactionParameters'>
             /// Request parameters for transaction operation.
             /// </param>
-            public static void SetTransactionResultById(this IQueues operations, long id, UiPath.Web.Client19_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client19_4.Models.SetTransactionParameters))
+            public static void SetTransactionResultById(this IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters))
             {
                 // This form has no result to return; it exists only to block until the request
                 // completes or throws. The id is a long and is passed through unchanged.
@@ -235,7 +235,7 @@ namespace UiPath.Web.Client19_4
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this IQueues operations, long id, UiPath.Web.Client19_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client19_4.Models.SetTransactionParameters), CancellationToken cancellationToken = default(CancellationToken))
+            public static async System.Threading.Tasks.Task SetTransactionResultByIdAsync(this IQueues operations, long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), CancellationToken cancellationToken = default(CancellationToken))
             {
                 (await operations.SetTransactionResultByIdWithHttpMessagesAsync(id, setTransactionParameters, null, cancellationToken).ConfigureAwait(false)).Dispose();
             }

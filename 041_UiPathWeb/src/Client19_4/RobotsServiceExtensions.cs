@@ -8,6 +8,7 @@ namespace UiPath.Web.Client19_4
     using System.Threading.Tasks;
     using System;
     using System.IO;
+    using HeartbeatPayload = UiPath.Web.Client20_10.Models.HeartbeatPayload;
 
     /// <summary>
     /// Extension methods for RobotsService.

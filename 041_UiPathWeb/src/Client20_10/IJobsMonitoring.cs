@@ -4,6 +4,7 @@ namespace UiPath.Web.Client20_10
     using Models;
     using System.Threading;
     using System.Threading.Tasks;
+    using RunningJobsEvolution = UiPath.Web.Client20_4.Models.RunningJobsEvolution;
 
     /// <summary>
     /// JobsMonitoring operations.

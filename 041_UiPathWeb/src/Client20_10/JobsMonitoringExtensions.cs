@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Web.Client20_10.Models;
 using Newtonsoft.Json;
+using RunningJobsEvolution = UiPath.Web.Client20_4.Models.RunningJobsEvolution;
 
 namespace UiPath.Web.Client20_10
 {

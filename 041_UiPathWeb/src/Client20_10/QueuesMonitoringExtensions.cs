@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Web.Client20_10.Models;
+using QueueRetryRate = UiPath.Web.Client20_4.Models.QueueRetryRate;
+using QueuesMonitoringFilters = UiPath.Web.Client20_4.Models.QueuesMonitoringFilters;
 
 
 namespace UiPath.Web.Client20_10

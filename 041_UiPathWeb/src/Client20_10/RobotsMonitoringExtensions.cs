@@ -12,6 +12,9 @@ namespace UiPath.Web.Client20_10
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
+    using RobotsMonitoringFilters = UiPath.Web.Client20_4.Models.RobotsMonitoringFilters;
+    using RobotsStateCounts = UiPath.Web.Client20_4.Models.RobotsStateCounts;
+    using RuntimesCounts = UiPath.Web.Client20_4.Models.RuntimesCounts;
 
     /// <summary>
     /// Extension methods for RobotsMonitoring.

@@ -26,7 +26,7 @@ namespace UiPath.Web.Client20_4
             /// <param name='operations'>
             /// The operations group for this extension method.
             /// </param>
-            public static System.Collections.Generic.IList<UiPath.Web.Client20_4.Models.TableDto> GetTables(this IManagement operations)
+            public static System.Collections.Generic.IList<UiPath.Web.Client20_10.Models.TableDto> GetTables(this IManagement operations)
             {
                 // Blocks the calling thread until the request finishes. The async call uses
                 // ConfigureAwait(false), so its continuation does not need the caller's
@@ -46,7 +46,7 @@ namespace UiPath.Web.Client20_4
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async Task<System.Collections.Generic.IList<UiPath.Web.Client20_4.Models.TableDto>> GetTablesAsync(this IManagement operations, CancellationToken cancellationToken = default(CancellationToken))
+            public static async Task<System.Collections.Generic.IList<UiPath.Web.Client20_10.Models.TableDto>> GetTablesAsync(this IManagement operations, CancellationToken cancellationToken = default(CancellationToken))
             {
                 // Null passes no custom headers. The using block disposes the HTTP response
                 // wrapper once the deserialized body is taken out, so the returned list does not
@@ -68,7 +68,7 @@ namespace UiPath.Web.Client20_4
             /// <param name='operations'>
             /// The operations group for this extension method.
             /// </param>
-            public static UiPath.Web.Client20_4.Models.Version GetToolVersion(this IManagement operations)
+            public static UiPath.Web.Client20_10.Models.ToolVersionDto GetToolVersion(this IManagement operations)
             {
                 // Sync wrapper over GetToolVersionAsync. Any exception from the request surfaces
                 // here directly rather than wrapped in an AggregateException, because GetResult is
@@ -88,7 +88,7 @@ namespace UiPath.Web.Client20_4
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async Task<UiPath.Web.Client20_4.Models.Version> GetToolVersionAsync(this IManagement operations, CancellationToken cancellationToken = default(CancellationToken))
+            public static async Task<UiPath.Web.Client20_10.Models.ToolVersionDto> GetToolVersionAsync(this IManagement operations, CancellationToken cancellationToken = default(CancellationToken))
             {
                 // The response wrapper is disposed right after its body is read, as in
                 // GetTablesAsync. Null means no extra request headers.

@@ -73,7 +73,7 @@ namespace UiPath.Web.Client20_4
             /// </param>
             /// <param name='file'>
             /// </param>
-            public static UiPath.Web.Client20_4.Models.MediaFileDto UploadFile(this IMedia operations, System.IO.Stream file)
+            public static UiPath.Web.Client20_10.Models.MediaFileDto UploadFile(this IMedia operations, System.IO.Stream file)
             {
                 // Blocks until the upload finishes and the server's file description is parsed.
                 // The passed stream stays owned by the caller.
@@ -94,7 +94,7 @@ namespace UiPath.Web.Client20_4
             /// <param name='cancellationToken'>
             /// The cancellation token.
             /// </param>
-            public static async Task<UiPath.Web.Client20_4.Models.MediaFileDto> UploadFileAsync(this IMedia operations, System.IO.Stream file, CancellationToken cancellationToken = default(CancellationToken))
+            public static async Task<UiPath.Web.Client20_10.Models.MediaFileDto> UploadFileAsync(this IMedia operations, System.IO.Stream file, CancellationToken cancellationToken = default(CancellationToken))
             {
                 // The file stream is sent as the request content. The response wrapper is disposed
                 // after the returned MediaFileDto is read from it.

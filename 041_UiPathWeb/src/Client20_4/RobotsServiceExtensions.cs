@@ -8,6 +8,7 @@ namespace UiPath.Web.Client20_4
     using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
+    using HeartbeatPayload = UiPath.Web.Client20_10.Models.HeartbeatPayload;
 
     /// <summary>
     /// Each call has a blocking form that waits on its Async counterpart, and the Async form

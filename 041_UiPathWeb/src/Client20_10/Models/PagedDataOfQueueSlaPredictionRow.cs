@@ -3,6 +3,7 @@ namespace UiPath.Web.Client20_10.Models
     using Microsoft.Rest;
     using Newtonsoft.Json;
     using System.Collections.Generic;
+    using QueueSlaPredictionRow = UiPath.Web.Client20_4.Models.QueueSlaPredictionRow;
 
     public partial class PagedDataOfQueueSlaPredictionRow
     {

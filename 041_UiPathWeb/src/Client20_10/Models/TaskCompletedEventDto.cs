@@ -4,6 +4,7 @@ namespace UiPath.Web.Client20_10.Models
     using Newtonsoft.Json;
     using System.Collections;
     using System.Collections.Generic;
+    using WebhookTaskCompletedDto = UiPath.Web.Client20_4.Models.WebhookTaskCompletedDto;
 
     /// <summary>
     /// Webhook payload that reports completed tasks. Timestamp is a non-nullable DateTime, so the

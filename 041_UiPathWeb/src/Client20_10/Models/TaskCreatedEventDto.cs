@@ -4,6 +4,7 @@ namespace UiPath.Web.Client20_10.Models
     using Newtonsoft.Json;
     using System.Collections;
     using System.Collections.Generic;
+    using WebhookTaskCreatedDto = UiPath.Web.Client20_4.Models.WebhookTaskCreatedDto;
 
     /// <summary>
     /// Webhook payload that reports created tasks. Its shape matches TaskCompletedEventDto except

@@ -786,6 +786,7 @@ namespace UiPath.Web.Client20_10.Models
     using System;
     using System.Collections;
     using System.Collections.Generic;
+    using WebhookTaskAssignmentChangedDto = UiPath.Web.Client20_4.Models.WebhookTaskAssignmentChangedDto;
 
     public partial class TaskAssignmentChangedEventDto
     {

@@ -2,6 +2,7 @@ namespace UiPath.Web.Client20_4.Models
 {
     using Microsoft.Rest;
     using Newtonsoft.Json;
+    using FormTaskCreateRequestPriority = UiPath.Web.Client19_10.Models.FormTaskCreateRequestPriority;
 
     /// <summary>
     /// Request to create a form task. Title is required, and the other fields are optional.

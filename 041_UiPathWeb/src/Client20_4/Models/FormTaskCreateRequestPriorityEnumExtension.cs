@@ -1,5 +1,6 @@
 namespace UiPath.Web.Client20_4.Models
 {
+    using FormTaskCreateRequestPriority = UiPath.Web.Client19_10.Models.FormTaskCreateRequestPriority;
     /// <summary>
     /// Converts task priority to and from its wire text: Low, Medium, High or Critical.
     /// </summary>

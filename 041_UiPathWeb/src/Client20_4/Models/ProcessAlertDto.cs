@@ -3,6 +3,7 @@ namespace UiPath.Web.Client20_4.Models
     using Microsoft.Rest;
     using Newtonsoft.Json;
     using System;
+    using ProcessAlertDtoSeverity = UiPath.Web.Client20_10.Models.ProcessAlertDtoSeverity;
 
     /// <summary>
     /// Represents a process alert model.

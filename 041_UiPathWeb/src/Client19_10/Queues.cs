@@ -1,0 +1,61 @@
+namespace UiPath.Web.Client19_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The Queues operations, sent through the Client19_10 client.
+    /// </summary>
+    internal partial class Queues : IServiceOperations<WebApiClient>, IQueues
+    {
+        public Queues(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_10.Models.StartTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/StartTransaction")
+                .WithBody(startTransactionParameters)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<UiPath.Web.Client19_10.Models.QueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_10.Models.QueueItemParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/AddQueueItem")
+                .WithBody(queueItemParameters)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<UiPath.Web.Client19_10.Models.QueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (bulkAddQueueItemsParameters == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "bulkAddQueueItemsParameters");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/BulkAddQueueItems")
+                .WithBody(bulkAddQueueItemsParameters)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<UiPath.Web.Client19_10.Models.BulkOperationResponseDtoFailedQueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues({id})/SetTransactionResult")
+                .Path("id", id)
+                .WithBody(setTransactionParameters)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+    }
+}

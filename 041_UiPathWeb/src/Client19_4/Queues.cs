@@ -1,0 +1,57 @@
+namespace UiPath.Web.Client19_4
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The Queues operations, sent through the Client19_4 client.
+    /// </summary>
+    internal partial class Queues : IServiceOperations<WebApiClient>, IQueues
+    {
+        public Queues(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_4.Models.StartTransactionParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/StartTransaction")
+                .WithBody(startTransactionParameters);
+            return Client.SendAsync<UiPath.Web.Client19_4.Models.QueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_4.Models.QueueItemParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/AddQueueItem")
+                .WithBody(queueItemParameters);
+            return Client.SendAsync<UiPath.Web.Client19_4.Models.QueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (bulkAddQueueItemsParameters == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "bulkAddQueueItemsParameters");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/BulkAddQueueItems")
+                .WithBody(bulkAddQueueItemsParameters);
+            return Client.SendAsync<UiPath.Web.Client19_4.Models.BulkOperationResponseDtoFailedQueueItemDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "odata/Queues({id})/SetTransactionResult")
+                .Path("id", id)
+                .WithBody(setTransactionParameters);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+    }
+}

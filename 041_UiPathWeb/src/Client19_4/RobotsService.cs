@@ -1,0 +1,191 @@
+namespace UiPath.Web.Client19_4
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using HeartbeatPayload = UiPath.Web.Client20_10.Models.HeartbeatPayload;
+
+    /// <summary>
+    /// The RobotsService operations, sent through the Client19_4 client.
+    /// </summary>
+    internal partial class RobotsService : IServiceOperations<WebApiClient>, IRobotsService
+    {
+        public RobotsService(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HeartbeatResponse>> HeartbeatWithHttpMessagesAsync(HeartbeatPayload payload, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (payload == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "payload");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/Heartbeat")
+                .WithBody(payload);
+            return Client.SendAsync<HeartbeatResponse>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SubmitJobStateWithHttpMessagesAsync(IList<HeartbeatDto> heartbeats, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (heartbeats == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "heartbeats");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/SubmitJobState")
+                .WithBody(heartbeats);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<PublishedProcess>>> GetProcessesWithHttpMessagesAsync(RobotIdentifier identifier, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (identifier == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "identifier");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/GetProcesses")
+                .WithBody(identifier);
+            return Client.SendAsync<IList<PublishedProcess>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<RobotServiceResponse>> StartServiceWithHttpMessagesAsync(RobotServicePayload payload, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (payload == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "payload");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/StartService")
+                .WithBody(payload);
+            return Client.SendAsync<RobotServiceResponse>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> StopServiceWithHttpMessagesAsync(HeartbeatPayload payload, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (payload == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "payload");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/StopService")
+                .WithBody(payload);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<RobotDetailsDto>> BeginSessionWithHttpMessagesAsync(RobotIdentifier identifier, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (identifier == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "identifier");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/BeginSession")
+                .WithBody(identifier);
+            return Client.SendAsync<RobotDetailsDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> EndSessionWithHttpMessagesAsync(RobotIdentifier identifier, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (identifier == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "identifier");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/EndSession")
+                .WithBody(identifier);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<ConnectionData>> GetConnectionDataWithHttpMessagesAsync(int tenantId, string domainName = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/RobotsService/GetConnectionData")
+                .Query("tenantId", tenantId)
+                .Query("domainName", domainName);
+            return Client.SendAsync<ConnectionData>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> UploadScreenshotWithHttpMessagesAsync(Stream file, string robotKey, string jobKey, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (file == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "file");
+            }
+            if (robotKey == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "robotKey");
+            }
+            if (jobKey == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "jobKey");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/UploadScreenshot")
+                .Form("file", file)
+                .Form("robotKey", robotKey)
+                .Form("jobKey", jobKey);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<RobotCommand>>> SubmitHeartbeatWithHttpMessagesAsync(IList<HeartbeatDto> hbts, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (hbts == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "hbts");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/SubmitHeartbeat")
+                .WithBody(hbts);
+            return Client.SendAsync<IList<RobotCommand>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<PublishedProcess>>> GetAssociatedProcessesWithHttpMessagesAsync(string robotKey, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (robotKey == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "robotKey");
+            }
+            var request = new WebApiRequest(HttpMethod.Get, "api/RobotsService/GetAssociatedProcesses")
+                .Query("robotKey", robotKey);
+            return Client.SendAsync<IList<PublishedProcess>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<RobotDetailsDto>>> GetRobotMappingsWithHttpMessagesAsync(string licenseKey, string machineName, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (licenseKey == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "licenseKey");
+            }
+            if (machineName == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "machineName");
+            }
+            var request = new WebApiRequest(HttpMethod.Get, "api/RobotsService/GetRobotMappings")
+                .Query("licenseKey", licenseKey)
+                .Query("machineName", machineName);
+            return Client.SendAsync<IList<RobotDetailsDto>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> AcquireLicenseWithHttpMessagesAsync(RobotIdentifier identifier, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (identifier == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "identifier");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/AcquireLicense")
+                .WithBody(identifier);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> ReleaseLicenseWithHttpMessagesAsync(RobotIdentifier identifier, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (identifier == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "identifier");
+            }
+            var request = new WebApiRequest(HttpMethod.Post, "api/RobotsService/ReleaseLicense")
+                .WithBody(identifier);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+    }
+}

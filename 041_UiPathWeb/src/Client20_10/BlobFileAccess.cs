@@ -1,0 +1,42 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The BlobFileAccess operations, sent through the Client20_10 client.
+    /// </summary>
+    internal partial class BlobFileAccess : IServiceOperations<WebApiClient>, IBlobFileAccess
+    {
+        public BlobFileAccess(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<System.IO.Stream>> GetWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/BlobFileAccess/Get")
+                .Query("t", t)
+                .Query("r", r)
+                .Query("s", s);
+            return Client.SendAsync<System.IO.Stream>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> PutWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Put, "api/BlobFileAccess/Put")
+                .Query("t", t)
+                .Query("r", r)
+                .Query("s", s);
+            return Client.SendAsync(request, customHeaders, cancellationToken);
+        }
+    }
+}

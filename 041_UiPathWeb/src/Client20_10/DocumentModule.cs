@@ -1,0 +1,41 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The DocumentModule operations, sent through the Client20_10 client.
+    /// </summary>
+    internal partial class DocumentModule : IServiceOperations<WebApiClient>, IDocumentModule
+    {
+        public DocumentModule(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.ExtractionResult>> ProcessExtractedDataWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ValidatedExtractedData body = default(UiPath.Web.Client20_10.Models.ValidatedExtractedData), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "api/DocumentModule/ProcessExtractedData")
+                .WithBody(body)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<UiPath.Web.Client20_10.Models.ExtractionResult>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.SubmitOperationResultOfExceptionReport>> SubmitExceptionReportWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ExceptionReport body = default(UiPath.Web.Client20_10.Models.ExceptionReport), long? taskId = default(long?), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Post, "api/DocumentModule/SubmitExceptionReport")
+                .WithBody(body)
+                .Query("taskId", taskId)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<UiPath.Web.Client20_10.Models.SubmitOperationResultOfExceptionReport>(request, customHeaders, cancellationToken);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The JobTriggers operations, sent through the Client20_10 client.
+    /// </summary>
+    internal partial class JobTriggers : IServiceOperations<WebApiClient>, IJobTriggers
+    {
+        public JobTriggers(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<Models.ODataValueOfIEnumerableOfJobTriggerDto>> GetWithHttpMessagesAsync(string expand = default(string), string filter = default(string), string select = default(string), string orderby = default(string), int? top = default(int?), int? skip = default(int?), bool? count = default(bool?), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "odata/JobTriggers")
+                .Query("$expand", expand)
+                .Query("$filter", filter)
+                .Query("$select", select)
+                .Query("$orderby", orderby)
+                .Query("$top", top)
+                .Query("$skip", skip)
+                .Query("$count", count)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<Models.ODataValueOfIEnumerableOfJobTriggerDto>(request, customHeaders, cancellationToken);
+        }
+    }
+}

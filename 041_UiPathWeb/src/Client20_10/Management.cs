@@ -1,0 +1,50 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The Management operations, sent through the Client20_10 client.
+    /// </summary>
+    internal partial class Management : IServiceOperations<WebApiClient>, IManagement
+    {
+        public Management(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<BackgroundTasksDescriptorDto>>> GetBackgroundTasksDescriptorsWithHttpMessagesAsync(int? tenantId = default(int?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/Management/GetBackgroundTasksDescriptors")
+                .Query("tenantId", tenantId);
+            return Client.SendAsync<IList<BackgroundTasksDescriptorDto>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<OptionalServiceTablesDto>> GetOptionalServiceTablesWithHttpMessagesAsync(OptionalServiceName? optionalServiceName = default(OptionalServiceName?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/Management/GetOptionalServiceTables")
+                .Query("optionalServiceName", optionalServiceName);
+            return Client.SendAsync<OptionalServiceTablesDto>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<TableDto>>> GetTablesWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/Management/GetTables");
+            return Client.SendAsync<IList<TableDto>>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<ToolVersionDto>> GetToolVersionWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/Management/GetToolVersion");
+            return Client.SendAsync<ToolVersionDto>(request, customHeaders, cancellationToken);
+        }
+    }
+}

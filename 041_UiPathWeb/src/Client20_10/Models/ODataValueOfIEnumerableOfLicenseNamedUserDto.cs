@@ -1,0 +1,27 @@
+namespace UiPath.Web.Client20_10.Models
+{
+    using Newtonsoft.Json;
+    using System.Collections.Generic;
+
+    public partial class ODataValueOfIEnumerableOfLicenseNamedUserDto
+    {
+        public ODataValueOfIEnumerableOfLicenseNamedUserDto()
+        {
+            CustomInit();
+        }
+
+        public ODataValueOfIEnumerableOfLicenseNamedUserDto(IList<LicenseNamedUserDto> value = default(IList<LicenseNamedUserDto>))
+        {
+            Value = value;
+            CustomInit();
+        }
+
+        /// <summary>
+        /// An initialization method that performs custom operations like setting defaults
+        /// </summary>
+        partial void CustomInit();
+
+        [JsonProperty(PropertyName = "value")]
+        public IList<LicenseNamedUserDto> Value { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace UiPath.Web.Client20_10.Models
+{
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Defines values for SortDirection; the members are those its serialization extension names.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum SortDirection
+    {
+        [EnumMember(Value = "Asc")]
+        Asc,
+        [EnumMember(Value = "Desc")]
+        Desc
+    }
+}

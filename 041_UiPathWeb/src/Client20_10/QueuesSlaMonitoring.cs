@@ -1,0 +1,58 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The QueuesSlaMonitoring operations, sent through the Client20_10 client.
+    /// </summary>
+    internal partial class QueuesSlaMonitoring : IServiceOperations<WebApiClient>, IQueuesSlaMonitoring
+    {
+        public QueuesSlaMonitoring(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HealthStateDataOfQueueSlaStatusOverviewRow>> GetQueueSlaPredictionOverviewsWithHttpMessagesAsync(bool? filtersincludeSubfolders = default(bool?), int? filterstimeFrameMinutes = default(int?), IList<long?> filtersentityIds = default(IList<long?>), QueueSlaPredictionSortableColumn? pagingorderBy = default(QueueSlaPredictionSortableColumn?), SortDirection? pagingdirection = default(SortDirection?), string pagingsearchParam = default(string), int? pagingpageSize = default(int?), int? pagingpageNo = default(int?), int? pagingtimeFrameMinutes = default(int?), IList<long?> pagingentityIds = default(IList<long?>), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/QueuesSlaMonitoring/GetQueueSlaPredictionOverviews")
+                .Query("filters.includeSubfolders", filtersincludeSubfolders)
+                .Query("filters.timeFrameMinutes", filterstimeFrameMinutes)
+                .Query("filters.entityIds", filtersentityIds)
+                .Query("paging.orderBy", pagingorderBy)
+                .Query("paging.direction", pagingdirection)
+                .Query("paging.searchParam", pagingsearchParam)
+                .Query("paging.pageSize", pagingpageSize)
+                .Query("paging.pageNo", pagingpageNo)
+                .Query("paging.timeFrameMinutes", pagingtimeFrameMinutes)
+                .Query("paging.entityIds", pagingentityIds)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<HealthStateDataOfQueueSlaStatusOverviewRow>(request, customHeaders, cancellationToken);
+        }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<PagedDataOfQueueSlaPredictionRow>> GetQueueSlaPredictionsWithHttpMessagesAsync(bool? filtersincludeSubfolders = default(bool?), int? filterstimeFrameMinutes = default(int?), IList<long?> filtersentityIds = default(IList<long?>), QueueSlaPredictionSortableColumn? pagingorderBy = default(QueueSlaPredictionSortableColumn?), SortDirection? pagingdirection = default(SortDirection?), string pagingsearchParam = default(string), int? pagingpageSize = default(int?), int? pagingpageNo = default(int?), int? pagingtimeFrameMinutes = default(int?), IList<long?> pagingentityIds = default(IList<long?>), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            var request = new WebApiRequest(HttpMethod.Get, "api/QueuesSlaMonitoring/GetQueueSlaPredictions")
+                .Query("filters.includeSubfolders", filtersincludeSubfolders)
+                .Query("filters.timeFrameMinutes", filterstimeFrameMinutes)
+                .Query("filters.entityIds", filtersentityIds)
+                .Query("paging.orderBy", pagingorderBy)
+                .Query("paging.direction", pagingdirection)
+                .Query("paging.searchParam", pagingsearchParam)
+                .Query("paging.pageSize", pagingpageSize)
+                .Query("paging.pageNo", pagingpageNo)
+                .Query("paging.timeFrameMinutes", pagingtimeFrameMinutes)
+                .Query("paging.entityIds", pagingentityIds)
+                .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
+            return Client.SendAsync<PagedDataOfQueueSlaPredictionRow>(request, customHeaders, cancellationToken);
+        }
+    }
+}

@@ -1,0 +1,80 @@
+namespace UiPath.Web.Client20_10
+{
+    using Microsoft.Rest;
+    using System;
+    using System.Net.Http;
+
+    /// <summary>
+    /// The client of this API version: each operation group is a property, and every request goes
+    /// to <see cref="WebApiClientBase{TClient}.BaseUri"/> with the given credentials.
+    /// </summary>
+    public partial class WebApiClient : WebApiClientBase<WebApiClient>
+    {
+        public WebApiClient(Uri baseUri, ServiceClientCredentials credentials = null, params DelegatingHandler[] handlers) : base(baseUri, credentials, handlers)
+        {
+            BlobFileAccess = new BlobFileAccess(this);
+            DocumentModule = new DocumentModule(this);
+            ErrorLogsMonitoring = new ErrorLogsMonitoring(this);
+            FormatModule = new FormatModule(this);
+            JobTriggers = new JobTriggers(this);
+            JobsMonitoring = new JobsMonitoring(this);
+            LicensesNamedUser = new LicensesNamedUser(this);
+            Licensing = new Licensing(this);
+            Logs = new Logs(this);
+            MLSkillVersions = new MLSkillVersions(this);
+            MachinesMonitoring = new MachinesMonitoring(this);
+            Maintenance = new Maintenance(this);
+            Management = new Management(this);
+            Media = new Media(this);
+            QueuesMonitoring = new QueuesMonitoring(this);
+            QueuesSlaMonitoring = new QueuesSlaMonitoring(this);
+            RobotsMonitoring = new RobotsMonitoring(this);
+            RobotsService = new RobotsService(this);
+            TestSupport = new TestSupport(this);
+            Token = new Token(this);
+            Translations = new Translations(this);
+        }
+
+        public virtual IBlobFileAccess BlobFileAccess { get; private set; }
+
+        public virtual IDocumentModule DocumentModule { get; private set; }
+
+        public virtual IErrorLogsMonitoring ErrorLogsMonitoring { get; private set; }
+
+        public virtual IFormatModule FormatModule { get; private set; }
+
+        public virtual IJobTriggers JobTriggers { get; private set; }
+
+        public virtual IJobsMonitoring JobsMonitoring { get; private set; }
+
+        public virtual ILicensesNamedUser LicensesNamedUser { get; private set; }
+
+        public virtual ILicensing Licensing { get; private set; }
+
+        public virtual ILogs Logs { get; private set; }
+
+        public virtual IMLSkillVersions MLSkillVersions { get; private set; }
+
+        public virtual IMachinesMonitoring MachinesMonitoring { get; private set; }
+
+        public virtual IMaintenance Maintenance { get; private set; }
+
+        public virtual IManagement Management { get; private set; }
+
+        public virtual IMedia Media { get; private set; }
+
+        public virtual IQueuesMonitoring QueuesMonitoring { get; private set; }
+
+        public virtual IQueuesSlaMonitoring QueuesSlaMonitoring { get; private set; }
+
+        public virtual IRobotsMonitoring RobotsMonitoring { get; private set; }
+
+        public virtual IRobotsService RobotsService { get; private set; }
+
+        public virtual ITestSupport TestSupport { get; private set; }
+
+        public virtual IToken Token { get; private set; }
+
+        public virtual ITranslations Translations { get; private set; }
+    }
+}

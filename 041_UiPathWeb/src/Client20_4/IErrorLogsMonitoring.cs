@@ -1,0 +1,19 @@
+namespace UiPath.Web.Client20_4
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    public partial interface IErrorLogsMonitoring
+    {
+        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<ErrorLog>>> GetErrorLogsForRobotsWithHttpMessagesAsync(int? filtersrobotType = default(int?), long? filtersenvironmentId = default(long?), int? filterstimeFrameMinutes = default(int?), IList<long?> filtersentityIds = default(IList<long?>), System.DateTime? pagingafterTimeStamp = default(System.DateTime?), long? pagingafterId = default(long?), System.DateTime? pagingbeforeTimeStamp = default(System.DateTime?), long? pagingbeforeId = default(long?), int? paginglimit = default(int?), int? pagingtimeFrameMinutes = default(int?), IList<long?> pagingentityIds = default(IList<long?>), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<ErrorLog>>> GetErrorLogsForProcessesWithHttpMessagesAsync(long? filtersenvironmentId = default(long?), bool? filtersincludeSubfolders = default(bool?), int? filterstimeFrameMinutes = default(int?), IList<long?> filtersentityIds = default(IList<long?>), System.DateTime? pagingafterTimeStamp = default(System.DateTime?), long? pagingafterId = default(long?), System.DateTime? pagingbeforeTimeStamp = default(System.DateTime?), long? pagingbeforeId = default(long?), int? paginglimit = default(int?), int? pagingtimeFrameMinutes = default(int?), IList<long?> pagingentityIds = default(IList<long?>), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<ErrorLog>>> GetErrorLogsForQueuesWithHttpMessagesAsync(bool? filtersincludeSubfolders = default(bool?), int? filterstimeFrameMinutes = default(int?), IList<long?> filtersentityIds = default(IList<long?>), System.DateTime? pagingafterTimeStamp = default(System.DateTime?), long? pagingafterId = default(long?), System.DateTime? pagingbeforeTimeStamp = default(System.DateTime?), long? pagingbeforeId = default(long?), int? paginglimit = default(int?), int? pagingtimeFrameMinutes = default(int?), IList<long?> pagingentityIds = default(IList<long?>), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<BulkOperationResponseDtoInt64>> DismissErrorsBulkWithHttpMessagesAsync(IList<long?> entityIds, long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+    }
+}

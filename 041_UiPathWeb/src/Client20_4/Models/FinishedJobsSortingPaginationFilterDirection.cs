@@ -1,0 +1,18 @@
+namespace UiPath.Web.Client20_4.Models
+{
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Defines values for FinishedJobsSortingPaginationFilterDirection; the members are those its serialization extension names.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum FinishedJobsSortingPaginationFilterDirection
+    {
+        [EnumMember(Value = "Asc")]
+        Asc,
+        [EnumMember(Value = "Desc")]
+        Desc
+    }
+}

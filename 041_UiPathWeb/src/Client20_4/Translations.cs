@@ -1,0 +1,35 @@
+namespace UiPath.Web.Client20_4
+{
+    using Microsoft.Rest;
+    using System;
+    using Models;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// The Translations operations, sent through the Client20_4 client.
+    /// </summary>
+    internal partial class Translations : IServiceOperations<WebApiClient>, ITranslations
+    {
+        public Translations(WebApiClient client)
+        {
+            Client = client ?? throw new System.ArgumentNullException(nameof(client));
+        }
+
+        public WebApiClient Client { get; private set; }
+
+        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IDictionary<string, string>>> GetTranslationsWithHttpMessagesAsync(string lang, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        {
+            if (lang == null)
+            {
+                throw new ValidationException(ValidationRules.CannotBeNull, "lang");
+            }
+            var request = new WebApiRequest(HttpMethod.Get, "api/Translations/GetTranslations")
+                .Query("lang", lang);
+            return Client.SendAsync<IDictionary<string, string>>(request, customHeaders, cancellationToken);
+        }
+    }
+}
