@@ -222,7 +222,7 @@ namespace UiPath.Web
                 {
                     if (item != null)
                     {
-                        query.Add(Uri.EscapeDataString(value.Key) + "=" + Uri.EscapeDataString(Format(item, settings)));
+                        query.Add(value.Key + "=" + Uri.EscapeDataString(Format(item, settings)));
                     }
                 }
             }

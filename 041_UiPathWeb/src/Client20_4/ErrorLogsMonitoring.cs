@@ -81,7 +81,7 @@ namespace UiPath.Web.Client20_4
                 throw new ValidationException(ValidationRules.CannotBeNull, "entityIds");
             }
             var request = new WebApiRequest(HttpMethod.Post, "api/ErrorLogsMonitoring/DismissErrorsBulk")
-                .Query("entityIds", entityIds)
+                .WithBody(entityIds)
                 .Header("X-UIPATH-OrganizationUnitId", xUIPATHOrganizationUnitId);
             return Client.SendAsync<BulkOperationResponseDtoInt64>(request, customHeaders, cancellationToken);
         }

@@ -39,7 +39,7 @@ namespace UiPath.Web.Client20_4
                 throw new ValidationException(ValidationRules.CannotBeNull, "logEntries");
             }
             var request = new WebApiRequest(HttpMethod.Post, "api/Logs/SubmitLogs")
-                .Query("logEntries", logEntries);
+                .WithBody(logEntries);
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
     }
