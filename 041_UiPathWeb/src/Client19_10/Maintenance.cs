@@ -21,13 +21,13 @@ namespace UiPath.Web.Client19_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<MaintenanceSetting>> GetWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<MaintenanceSetting>> GetWithHttpMessagesAsync(Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/Maintenance/Get");
             return Client.SendAsync<MaintenanceSetting>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> StartWithHttpMessagesAsync(string phase, System.Nullable<bool> force = default(System.Nullable<bool>), System.Nullable<bool> killJobs = default(System.Nullable<bool>), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> StartWithHttpMessagesAsync(string phase, System.Nullable<bool> force = default(System.Nullable<bool>), System.Nullable<bool> killJobs = default(System.Nullable<bool>), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (phase == null)
             {
@@ -40,7 +40,7 @@ namespace UiPath.Web.Client19_10
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> EndWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> EndWithHttpMessagesAsync(Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/Maintenance/End");
             return Client.SendAsync(request, customHeaders, cancellationToken);

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client19_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_10.Models.StartTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_10.Models.StartTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/StartTransaction")
                 .WithBody(startTransactionParameters)
@@ -29,7 +29,7 @@ namespace UiPath.Web.Client19_10
             return Client.SendAsync<UiPath.Web.Client19_10.Models.QueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_10.Models.QueueItemParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_10.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_10.Models.QueueItemParameters), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/AddQueueItem")
                 .WithBody(queueItemParameters)
@@ -37,7 +37,7 @@ namespace UiPath.Web.Client19_10
             return Client.SendAsync<UiPath.Web.Client19_10.Models.QueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_10.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_10.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_10.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (bulkAddQueueItemsParameters == null)
             {
@@ -49,7 +49,7 @@ namespace UiPath.Web.Client19_10
             return Client.SendAsync<UiPath.Web.Client19_10.Models.BulkOperationResponseDtoFailedQueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues({id})/SetTransactionResult")
                 .Path("id", id)

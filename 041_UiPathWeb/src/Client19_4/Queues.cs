@@ -21,21 +21,21 @@ namespace UiPath.Web.Client19_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_4.Models.StartTransactionParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> StartTransactionWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.StartTransactionParameters startTransactionParameters = default(UiPath.Web.Client19_4.Models.StartTransactionParameters), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/StartTransaction")
                 .WithBody(startTransactionParameters);
             return Client.SendAsync<UiPath.Web.Client19_4.Models.QueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_4.Models.QueueItemParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_4.Models.QueueItemDto>> AddQueueItemWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.QueueItemParameters queueItemParameters = default(UiPath.Web.Client19_4.Models.QueueItemParameters), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues/AddQueueItem")
                 .WithBody(queueItemParameters);
             return Client.SendAsync<UiPath.Web.Client19_4.Models.QueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client19_4.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client19_4.Models.BulkOperationResponseDtoFailedQueueItemDto>> BulkAddQueueItemsWithHttpMessagesAsync(UiPath.Web.Client19_4.Models.BulkAddQueueItemsParameters bulkAddQueueItemsParameters, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (bulkAddQueueItemsParameters == null)
             {
@@ -46,7 +46,7 @@ namespace UiPath.Web.Client19_4
             return Client.SendAsync<UiPath.Web.Client19_4.Models.BulkOperationResponseDtoFailedQueueItemDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> SetTransactionResultByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.SetTransactionParameters setTransactionParameters = default(UiPath.Web.Client20_4.Models.SetTransactionParameters), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "odata/Queues({id})/SetTransactionResult")
                 .Path("id", id)

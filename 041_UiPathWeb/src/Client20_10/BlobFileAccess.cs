@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<System.IO.Stream>> GetWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<System.IO.Stream>> GetWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/BlobFileAccess/Get")
                 .Query("t", t)
@@ -30,7 +30,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<System.IO.Stream>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> PutWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> PutWithHttpMessagesAsync(string t = default(string), string r = default(string), string s = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Put, "api/BlobFileAccess/Put")
                 .Query("t", t)

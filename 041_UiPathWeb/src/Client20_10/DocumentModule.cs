@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.ExtractionResult>> ProcessExtractedDataWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ValidatedExtractedData body = default(UiPath.Web.Client20_10.Models.ValidatedExtractedData), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.ExtractionResult>> ProcessExtractedDataWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ValidatedExtractedData body = default(UiPath.Web.Client20_10.Models.ValidatedExtractedData), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/DocumentModule/ProcessExtractedData")
                 .WithBody(body)
@@ -29,7 +29,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<UiPath.Web.Client20_10.Models.ExtractionResult>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.SubmitOperationResultOfExceptionReport>> SubmitExceptionReportWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ExceptionReport body = default(UiPath.Web.Client20_10.Models.ExceptionReport), long? taskId = default(long?), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.SubmitOperationResultOfExceptionReport>> SubmitExceptionReportWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ExceptionReport body = default(UiPath.Web.Client20_10.Models.ExceptionReport), long? taskId = default(long?), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/DocumentModule/SubmitExceptionReport")
                 .WithBody(body)

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedAddressWithHttpMessagesAsync(string text = "", long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedAddressWithHttpMessagesAsync(string text = "", long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/FormatModule/GetFormattedAddress")
                 .Query("text", text)
@@ -29,7 +29,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<IList<DerivedValueResult>>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedDateWithHttpMessagesAsync(string language = default(string), string format = "", string text = "", long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedDateWithHttpMessagesAsync(string language = default(string), string format = "", string text = "", long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/FormatModule/GetFormattedDate")
                 .Query("language", language)
@@ -39,7 +39,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<IList<DerivedValueResult>>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedNameWithHttpMessagesAsync(string text = "", long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedNameWithHttpMessagesAsync(string text = "", long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/FormatModule/GetFormattedName")
                 .Query("text", text)
@@ -47,7 +47,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<IList<DerivedValueResult>>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedNumberWithHttpMessagesAsync(string language = default(string), string text = "", long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<DerivedValueResult>>> GetFormattedNumberWithHttpMessagesAsync(string language = default(string), string text = "", long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/FormatModule/GetFormattedNumber")
                 .Query("language", language)

@@ -11,7 +11,7 @@ namespace UiPath.Web.Client20_10
 
     public partial interface ILicensing
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> AcquireWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> ReleaseWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> AcquireWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> ReleaseWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -11,7 +11,7 @@ namespace UiPath.Web.Client20_10
 
     public partial interface ILogs
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> PostWithHttpMessagesAsync(object body = default(object), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> SubmitLogsWithHttpMessagesAsync(IList<string> body = default(IList<string>), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse> PostWithHttpMessagesAsync(object body = default(object), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse> SubmitLogsWithHttpMessagesAsync(IList<string> body = default(IList<string>), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -11,6 +11,6 @@ namespace UiPath.Web.Client20_10
 
     public partial interface IMachinesMonitoring
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HealthStateDataOfMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters body = default(MachinesMonitoringFilters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<HealthStateDataOfMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters body = default(MachinesMonitoringFilters), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -21,14 +21,14 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> AcquireWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> AcquireWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/Licensing/Acquire")
                 .WithBody(body);
             return Client.SendAsync<UiPath.Web.Client20_10.Models.LicenseResultDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> ReleaseWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_10.Models.LicenseResultDto>> ReleaseWithHttpMessagesAsync(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto body = default(UiPath.Web.Client20_10.Models.ConsumptionLicenseDto), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/Licensing/Release")
                 .WithBody(body);

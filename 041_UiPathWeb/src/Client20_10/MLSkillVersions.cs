@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<Models.ODataValueOfIEnumerableOfMLSkillVersionDto>> GetMLSkillVersionsByMlskillidWithHttpMessagesAsync(string mlSkillId, string expand = default(string), string filter = default(string), string select = default(string), string orderby = default(string), int? top = default(int?), int? skip = default(int?), bool? count = default(bool?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<HttpOperationResponse<Models.ODataValueOfIEnumerableOfMLSkillVersionDto>> GetMLSkillVersionsByMlskillidWithHttpMessagesAsync(string mlSkillId, string expand = default(string), string filter = default(string), string select = default(string), string orderby = default(string), int? top = default(int?), int? skip = default(int?), bool? count = default(bool?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (mlSkillId == null)
             {

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HealthStateDataOfMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters body = default(MachinesMonitoringFilters), long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<HealthStateDataOfMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters body = default(MachinesMonitoringFilters), long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/MachinesMonitoring/GetMachinesHealthState")
                 .WithBody(body)

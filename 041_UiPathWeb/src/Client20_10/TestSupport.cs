@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<long?>> EnqueueBackgroundTasksWithHttpMessagesAsync(string handlerName = default(string), int? tenantId = default(int?), BackgroundTaskQueueName? backgroundTaskQueue = default(BackgroundTaskQueueName?), string argsJson = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<long?>> EnqueueBackgroundTasksWithHttpMessagesAsync(string handlerName = default(string), int? tenantId = default(int?), BackgroundTaskQueueName? backgroundTaskQueue = default(BackgroundTaskQueueName?), string argsJson = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/EnqueueBackgroundTasks")
                 .Query("handlerName", handlerName)
@@ -31,14 +31,14 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<long?>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> PauseSystemJobWithHttpMessagesAsync(string jobId = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> PauseSystemJobWithHttpMessagesAsync(string jobId = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/PauseSystemJob")
                 .Query("jobId", jobId);
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> ClearPermissionsCacheWithHttpMessagesAsync(int? tenantId = default(int?), long? userId = default(long?), int? roleId = default(int?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> ClearPermissionsCacheWithHttpMessagesAsync(int? tenantId = default(int?), long? userId = default(long?), int? roleId = default(int?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/ClearPermissionsCache")
                 .Query("tenantId", tenantId)
@@ -47,21 +47,21 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> RunSystemJobWithHttpMessagesAsync(string jobId = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> RunSystemJobWithHttpMessagesAsync(string jobId = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/RunSystemJob")
                 .Query("jobId", jobId);
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> RunUserJobWithHttpMessagesAsync(string jobId = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> RunUserJobWithHttpMessagesAsync(string jobId = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/RunUserJob")
                 .Query("jobId", jobId);
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<int?>> RunBackgroundTasksForServiceInstanceIdWithHttpMessagesAsync(System.Guid? serviceInstanceId = default(System.Guid?), BackgroundTaskQueueName? backgroundTaskQueue = default(BackgroundTaskQueueName?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<int?>> RunBackgroundTasksForServiceInstanceIdWithHttpMessagesAsync(System.Guid? serviceInstanceId = default(System.Guid?), BackgroundTaskQueueName? backgroundTaskQueue = default(BackgroundTaskQueueName?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/RunBackgroundTasksForServiceInstanceId")
                 .Query("serviceInstanceId", serviceInstanceId)
@@ -69,7 +69,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<int?>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<long?>> SendPlainNotificationDefferedWithHttpMessagesAsync(string message = default(string), long? userId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<long?>> SendPlainNotificationDefferedWithHttpMessagesAsync(string message = default(string), long? userId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/SendPlainNotificationDeffered")
                 .Query("message", message)
@@ -77,7 +77,7 @@ namespace UiPath.Web.Client20_10
             return Client.SendAsync<long?>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> ResumeSystemJobWithHttpMessagesAsync(string jobId = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> ResumeSystemJobWithHttpMessagesAsync(string jobId = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/TestSupport/ResumeSystemJob")
                 .Query("jobId", jobId);

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IDictionary<string, string>>> GetTranslationsWithHttpMessagesAsync(string lang = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IDictionary<string, string>>> GetTranslationsWithHttpMessagesAsync(string lang = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/Translations/GetTranslations")
                 .Query("lang", lang);

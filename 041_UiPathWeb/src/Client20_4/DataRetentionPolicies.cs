@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableDataRetentionPolicyDto>> GetWithHttpMessagesAsync(string expand = default(string), string filter = default(string), string select = default(string), string orderby = default(string), int? top = default(int?), int? skip = default(int?), bool? count = default(bool?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableDataRetentionPolicyDto>> GetWithHttpMessagesAsync(string expand = default(string), string filter = default(string), string select = default(string), string orderby = default(string), int? top = default(int?), int? skip = default(int?), bool? count = default(bool?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "odata/DataRetentionPolicies")
                 .Query("$expand", expand)
@@ -34,7 +34,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<UiPath.Web.Client20_4.Models.ODataValueIEnumerableDataRetentionPolicyDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>> PostWithHttpMessagesAsync(UiPath.Web.Client20_4.Models.DataRetentionPolicyDto dataRetentionPolicyDto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>> PostWithHttpMessagesAsync(UiPath.Web.Client20_4.Models.DataRetentionPolicyDto dataRetentionPolicyDto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (dataRetentionPolicyDto == null)
             {
@@ -45,7 +45,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>> GetByIdWithHttpMessagesAsync(long id, string expand = default(string), string select = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>> GetByIdWithHttpMessagesAsync(long id, string expand = default(string), string select = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "odata/DataRetentionPolicies({id})")
                 .Path("id", id)
@@ -54,7 +54,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<UiPath.Web.Client20_4.Models.DataRetentionPolicyDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> PutByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.DataRetentionPolicyDto dataRetentionPolicyDto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> PutByIdWithHttpMessagesAsync(long id, UiPath.Web.Client20_4.Models.DataRetentionPolicyDto dataRetentionPolicyDto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (dataRetentionPolicyDto == null)
             {
@@ -66,7 +66,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> DeleteByIdWithHttpMessagesAsync(long id, string ifMatch = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> DeleteByIdWithHttpMessagesAsync(long id, string ifMatch = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Delete, "odata/DataRetentionPolicies({id})")
                 .Path("id", id)

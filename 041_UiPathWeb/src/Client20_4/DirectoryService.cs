@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryObjectDto>>> SearchForUsersAndGroupsWithHttpMessagesAsync(string searchContext, string domain, string prefix, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryObjectDto>>> SearchForUsersAndGroupsWithHttpMessagesAsync(string searchContext, string domain, string prefix, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (searchContext == null)
             {
@@ -42,13 +42,13 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<IList<UiPath.Web.Client20_4.Models.DirectoryObjectDto>>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DomainDto>>> GetDomainsWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DomainDto>>> GetDomainsWithHttpMessagesAsync(Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/DirectoryService/GetDomains");
             return Client.SendAsync<IList<UiPath.Web.Client20_4.Models.DomainDto>>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryPermissionDto>>> GetDirectoryPermissionsWithHttpMessagesAsync(string username, string domain = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryPermissionDto>>> GetDirectoryPermissionsWithHttpMessagesAsync(string username, string domain = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (username == null)
             {

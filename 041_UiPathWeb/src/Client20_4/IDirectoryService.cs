@@ -11,8 +11,8 @@ namespace UiPath.Web.Client20_4
 
     public partial interface IDirectoryService
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryObjectDto>>> SearchForUsersAndGroupsWithHttpMessagesAsync(string searchContext, string domain, string prefix, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DomainDto>>> GetDomainsWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryPermissionDto>>> GetDirectoryPermissionsWithHttpMessagesAsync(string username, string domain = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryObjectDto>>> SearchForUsersAndGroupsWithHttpMessagesAsync(string searchContext, string domain, string prefix, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DomainDto>>> GetDomainsWithHttpMessagesAsync(Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse<IList<UiPath.Web.Client20_4.Models.DirectoryPermissionDto>>> GetDirectoryPermissionsWithHttpMessagesAsync(string username, string domain = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -11,8 +11,8 @@ namespace UiPath.Web.Client20_4
 
     public partial interface IFeatures
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<ODataValueIEnumerableFeatureDefinitionDto>> GetFeatureDefinitionsWithHttpMessagesAsync(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> UpdateFeaturesBulkWithHttpMessagesAsync(UpdateBulkFeaturesParameters updateBulkFeaturesParameters = default(UpdateBulkFeaturesParameters), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<ODataValueIEnumerableFeatureValuesPerTenantDto>> GetFeatureValuesPerTenantBulkWithHttpMessagesAsync(FeatureSettingsGetBulk featureSettingsGetBulk, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<ODataValueIEnumerableFeatureDefinitionDto>> GetFeatureDefinitionsWithHttpMessagesAsync(Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse> UpdateFeaturesBulkWithHttpMessagesAsync(UpdateBulkFeaturesParameters updateBulkFeaturesParameters = default(UpdateBulkFeaturesParameters), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse<ODataValueIEnumerableFeatureValuesPerTenantDto>> GetFeatureValuesPerTenantBulkWithHttpMessagesAsync(FeatureSettingsGetBulk featureSettingsGetBulk, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

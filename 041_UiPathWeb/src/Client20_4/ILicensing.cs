@@ -11,7 +11,7 @@ namespace UiPath.Web.Client20_4
 
     public partial interface ILicensing
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<LicenseResult>> AcquireWithHttpMessagesAsync(ConsumptionLicenseDto dto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<LicenseResult>> ReleaseWithHttpMessagesAsync(ConsumptionLicenseDto dto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<LicenseResult>> AcquireWithHttpMessagesAsync(ConsumptionLicenseDto dto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
+        Task<HttpOperationResponse<LicenseResult>> ReleaseWithHttpMessagesAsync(ConsumptionLicenseDto dto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -11,6 +11,6 @@ namespace UiPath.Web.Client20_4
 
     public partial interface IMachinesMonitoring
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HealthStateDataMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters filters, long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<HealthStateDataMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters filters, long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

@@ -11,6 +11,6 @@ namespace UiPath.Web.Client20_4
 
     public partial interface ITranslations
     {
-        System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<IDictionary<string, string>>> GetTranslationsWithHttpMessagesAsync(string lang, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken));
+        Task<HttpOperationResponse<IDictionary<string, string>>> GetTranslationsWithHttpMessagesAsync(string lang, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken));
     }
 }

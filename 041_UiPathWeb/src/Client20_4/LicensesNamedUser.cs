@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableLicenseNamedUserDto>> GetLicensesNamedUserByRobottypeWithHttpMessagesAsync(string robotType, string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableLicenseNamedUserDto>> GetLicensesNamedUserByRobottypeWithHttpMessagesAsync(string robotType, string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (robotType == null)
             {

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<LicenseResult>> AcquireWithHttpMessagesAsync(ConsumptionLicenseDto dto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<LicenseResult>> AcquireWithHttpMessagesAsync(ConsumptionLicenseDto dto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (dto == null)
             {
@@ -32,7 +32,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<LicenseResult>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<LicenseResult>> ReleaseWithHttpMessagesAsync(ConsumptionLicenseDto dto, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<LicenseResult>> ReleaseWithHttpMessagesAsync(ConsumptionLicenseDto dto, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (dto == null)
             {

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<HealthStateDataMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters filters, long? xUIPATHOrganizationUnitId = default(long?), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<HealthStateDataMachineHealthStateData>> GetMachinesHealthStateWithHttpMessagesAsync(MachinesMonitoringFilters filters, long? xUIPATHOrganizationUnitId = default(long?), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (filters == null)
             {

@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableQueueItemEventDto>> GetWithHttpMessagesAsync(string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), long? xUIPATHOrganizationUnitId = default(long? ), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableQueueItemEventDto>> GetWithHttpMessagesAsync(string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), long? xUIPATHOrganizationUnitId = default(long? ), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "odata/QueueItemEvents")
                 .Query("$expand", expand)
@@ -35,7 +35,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<UiPath.Web.Client20_4.Models.ODataValueIEnumerableQueueItemEventDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.QueueItemEventDto>> GetByIdWithHttpMessagesAsync(long id, string expand = null, string select = null, long? xUIPATHOrganizationUnitId = default(long? ), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.QueueItemEventDto>> GetByIdWithHttpMessagesAsync(long id, string expand = null, string select = null, long? xUIPATHOrganizationUnitId = default(long? ), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "odata/QueueItemEvents({id})")
                 .Path("id", id)
@@ -45,7 +45,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync<UiPath.Web.Client20_4.Models.QueueItemEventDto>(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableQueueItemEventDto>> GetQueueItemEventsHistoryByQueueitemidWithHttpMessagesAsync(long queueItemId, long? xUIPATHOrganizationUnitId = default(long? ), string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
+        public Task<HttpOperationResponse<UiPath.Web.Client20_4.Models.ODataValueIEnumerableQueueItemEventDto>> GetQueueItemEventsHistoryByQueueitemidWithHttpMessagesAsync(long queueItemId, long? xUIPATHOrganizationUnitId = default(long? ), string expand = null, string filter = null, string select = null, string orderby = null, int? top = default(int? ), int? skip = default(int? ), bool? count = default(bool? ), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "odata/QueueItemEvents/GetQueueItemEventsHistoryByQueueitemid")
                 .Query("queueItemId", queueItemId)

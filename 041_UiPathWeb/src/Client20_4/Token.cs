@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_4
 
         public WebApiClient Client { get; private set; }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse> GetWithHttpMessagesAsync(string responseType = default(string), string redirectUri = default(string), string clientId = default(string), string loginHint = default(string), string nonce = default(string), string state = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse> GetWithHttpMessagesAsync(string responseType = default(string), string redirectUri = default(string), string clientId = default(string), string loginHint = default(string), string nonce = default(string), string state = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Get, "api/Token/Get")
                 .Query("responseType", responseType)
@@ -33,7 +33,7 @@ namespace UiPath.Web.Client20_4
             return Client.SendAsync(request, customHeaders, cancellationToken);
         }
 
-        public System.Threading.Tasks.Task<Microsoft.Rest.HttpOperationResponse<AccessToken>> PostWithHttpMessagesAsync(string clientId = default(string), string clientSecret = default(string), string grantType = default(string), string scope = default(string), System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> customHeaders = null, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public Task<HttpOperationResponse<AccessToken>> PostWithHttpMessagesAsync(string clientId = default(string), string clientSecret = default(string), string grantType = default(string), string scope = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/Token/Post")
                 .Query("clientId", clientId)
