@@ -36,10 +36,10 @@ namespace UiPath.Web.Client20_4
         public Task<HttpOperationResponse<AccessToken>> PostWithHttpMessagesAsync(string clientId = default(string), string clientSecret = default(string), string grantType = default(string), string scope = default(string), Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default(CancellationToken))
         {
             var request = new WebApiRequest(HttpMethod.Post, "api/Token/Post")
-                .Query("clientId", clientId)
-                .Query("clientSecret", clientSecret)
-                .Query("grantType", grantType)
-                .Query("scope", scope);
+                .Form("clientId", clientId)
+                .Form("clientSecret", clientSecret)
+                .Form("grantType", grantType)
+                .Form("scope", scope);
             return Client.SendAsync<AccessToken>(request, customHeaders, cancellationToken);
         }
     }

@@ -251,7 +251,8 @@ namespace Enterprise.Tests.P041
 
             Assert.Equal("Bearer secret", handler.Header("Authorization"));
             Assert.Equal("abc", handler.Header("X-Trace"));
-            Assert.Equal("?clientId=robot&clientSecret=s3&grantType=client_credentials&scope=OR.Robots", handler.Request.RequestUri.Query);
+            Assert.Equal("", handler.Request.RequestUri.Query);
+            Assert.Contains("name=clientSecret\r\n\r\ns3", handler.RequestBody);
             Assert.Equal("t0k", response.Body.AdditionalProperties["access_token"].ToString());
         }
 
