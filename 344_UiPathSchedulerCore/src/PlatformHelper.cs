@@ -1,5 +1,6 @@
 using System;
 using NLog;
+using UiPath.Scheduler.Core.Extensions;
 
 namespace UiPath.Scheduler.Core
 {

@@ -1,4 +1,3 @@
-using UiPath.Scheduler.Core.BackgroundTasks.Operations;
 
 namespace UiPath.Scheduler.Core.BackgroundTasks;
 

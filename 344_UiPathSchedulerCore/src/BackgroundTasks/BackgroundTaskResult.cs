@@ -107,8 +107,8 @@ public class BackgroundTaskResult : AsyncResult
     /// <param name="isCanceled">Flag for <see cref="AsyncResult.Canceled{T}"/> result.</param>
     /// <param name="shouldRetry">Indicates that the attempt can be retried afterwards.</param>
     /// <returns>Erroneous result.</returns>
-    public static BackgroundTaskResult Faulted(Exception exception, bool isCanceled = false, bool shouldRetry = false) =>
-        new BackgroundTaskResult(exception, isCanceled, shouldRetry);
+    public static BackgroundTaskResult Faulted(Exception exception, bool isCanceled = false, bool shouldRetry = false, bool isTimeout = false) =>
+        new BackgroundTaskResult(exception, isCanceled, shouldRetry) { IsTimeout = isTimeout };
 
     /// <summary>
     /// Background task execution result.

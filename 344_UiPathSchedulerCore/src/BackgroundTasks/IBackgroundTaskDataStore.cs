@@ -31,4 +31,11 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         /// </summary>
         bool ShouldPersist(string handlerType);
     }
+
+    /// <summary>
+    /// The task data store of the queue whose tasks are stored as TTask.
+    /// </summary>
+    public interface IBackgroundTaskDataStore<TTask> : IBackgroundTaskDataStore
+    {
+    }
 }

@@ -178,4 +178,11 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         /// <param name="ct">A cancellation token.</param>
         Task<IList<IBackgroundTaskInfo>> GetScheduledTasksAsync(Guid scheduleId, CancellationToken ct = default);
     }
+
+    /// <summary>
+    /// The queue store of the queue whose tasks are stored as T.
+    /// </summary>
+    public interface IBackgroundTaskQueueStore<T> : IBackgroundTaskQueueStore
+    {
+    }
 }

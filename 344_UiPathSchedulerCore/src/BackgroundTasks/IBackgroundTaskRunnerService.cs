@@ -23,4 +23,11 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         /// </summary>
         Task<AsyncResult<bool>> TrySetCompleteAsync(BackgroundTaskExecutionContext context);
     }
+
+    /// <summary>
+    /// The runner of the queue whose tasks are stored as T.
+    /// </summary>
+    public interface IBackgroundTaskRunnerService<T> : IBackgroundTaskRunnerService
+    {
+    }
 }

@@ -114,4 +114,11 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         /// <param name="ct">A cancellation token.</param>
         Task<IList<IBackgroundTaskInfo>> GetScheduledTasksAsync(Guid scheduleId, CancellationToken ct = default);
     }
+
+    /// <summary>
+    /// The task service of the queue whose tasks are stored as T.
+    /// </summary>
+    public interface IBackgroundTaskService<T> : IBackgroundTaskService
+    {
+    }
 }

@@ -1,3 +1,5 @@
+using UiPath.Scheduler.Core.Schedules;
+
 using System;
 
 namespace UiPath.Scheduler.Core.BackgroundTasks;

@@ -22,6 +22,12 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         Guid? TaskFlowId { get; }
         TaskResultStatus? ResultStatus { get; }
         string Result { get; }
+
+        /// <summary>
+        /// The awaiter through which this task triggered the continuation.
+        /// </summary>
+        Guid AwaiterId { get; }
+        TaskFlows.AwaiterType AwaiterType { get; }
     }
 
     /// <summary>

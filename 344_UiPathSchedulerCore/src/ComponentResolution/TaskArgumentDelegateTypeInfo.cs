@@ -1,4 +1,5 @@
 using UiPath.Scheduler.Core.Extensions;
+using UiPath.Scheduler.Core.TaskFlows;
 
 namespace UiPath.Scheduler.Core.ComponentResolution;
 

@@ -25,4 +25,11 @@ namespace UiPath.Scheduler.Core.Schedules
         /// </summary>
         Task<bool> AcquireLockAsync(Guid scheduleId, CancellationToken ct = default);
     }
+
+    /// <summary>
+    /// The schedule store whose schedules are stored as T.
+    /// </summary>
+    public interface IBackgroundTaskScheduleStore<T> : IBackgroundTaskScheduleStore
+    {
+    }
 }

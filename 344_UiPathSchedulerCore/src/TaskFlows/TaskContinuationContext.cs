@@ -29,7 +29,7 @@ namespace UiPath.Scheduler.Core.TaskFlows
         public async Task<IList<ITaskResultInfo>> GetTriggeringTasksAsync(CancellationToken ct = default(CancellationToken))
         {
             return _triggeringTasks ??
-                   (_triggeringTasks = await _awaiterStore.GetTriggeringTasksAsync(_taskInfo.Id, ct));
+                   (_triggeringTasks = await _awaiterStore.GetTriggeringTasksAsync(_taskInfo.Id, _taskInfo.TenantKey, ct));
         }
     }
 }

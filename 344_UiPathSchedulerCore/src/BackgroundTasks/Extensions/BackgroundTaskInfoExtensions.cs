@@ -32,9 +32,8 @@ public static class BackgroundTaskInfoExtensions {
    /// <param name="task">The background task.</param>
    /// <returns>The task options for given background task.</returns>
    public static TaskOptions? ToTaskOptions(this IBackgroundTaskInfo task) {
-      // Null timeouts map to TimeSpan.Zero. GetAcquiredTimeout treats a zero lease length as null
-      // on the way back.
-      return new TaskOptions(task.TenantKey) { UniqueId = task.UniqueId, CorrelationId = task.CorrelationId, AcquiredBy = task.AcquiredBy, AcquiredTimeout = task.GetAcquiredTimeout() ?? TimeSpan.Zero, TaskFlowId = task.TaskFlowId, Timeout = task.GetTimeout() ?? TimeSpan.Zero, RequiresTransaction = task.RequiresTransaction };
+      // Only the options a task record keeps: a task without a timeout keeps none.
+      return new TaskOptions { Priority = task.Priority, Timeout = task.GetTimeout(), MaxRetries = task.MaxRetries, RequiresTransaction = task.RequiresTransaction };
    }
 
    public static TimeSpan? GetAcquiredTimeout(this IBackgroundTaskInfo task) {
@@ -46,6 +45,17 @@ public static class BackgroundTaskInfoExtensions {
       }
       return null;
    }
+
+   /// <summary>
+   /// A task queued by a schedule carries the schedule's id.
+   /// </summary>
+   public static bool IsScheduledTask(this IBackgroundTaskRuntimeInfo task) => task.ScheduleId.HasValue;
+
+   /// <summary>
+   /// Name of the database lock that serializes the de-duplicated enqueues of one handler and
+   /// de-duplication scope.
+   /// </summary>
+   public static string GetDeduplicationResourceName(this IBackgroundTaskInfo task) => $"{task.HandlerType}:{task.DeduplicationScope}";
 
    public static TimeSpan? GetTimeout(this IBackgroundTaskInfo task) => task.TimeoutSeconds != null ? TimeSpan.FromSeconds(task.TimeoutSeconds.GetValueOrDefault()) : null;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Scheduler.Core.BackgroundTasks.Interceptors;
+using UiPath.Scheduler.Core.BackgroundTasks.Extensions;
 using UiPath.Scheduler.Core.Extensions;
 using UiPath.Scheduler.Core.Services;
 using UiPath.Scheduler.Core.Threading;

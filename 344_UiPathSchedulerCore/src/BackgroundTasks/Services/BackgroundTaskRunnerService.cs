@@ -257,7 +257,7 @@ namespace UiPath.Scheduler.Core.BackgroundTasks.Services
             // Errors return a null type here, so argument resolution is skipped and Arguments
             // stays null rather than throwing during completion.
             var resolvedHandlerType = _services.HandlerFactory.GetHandlerRegisteredType(resolutionArgs,
-                                                                                        returnNullOnError: true);
+                                                                                        throwNotRegistered: false);
 
             if (resolvedHandlerType != null)
             {
@@ -285,7 +285,7 @@ namespace UiPath.Scheduler.Core.BackgroundTasks.Services
                 {
                     var interceptorResult = BackgroundTaskActionResult.Execute;
 
-                    methodName = nameof(IBackgroundTaskInterceptor.HandleTaskStartingAsync);
+                    methodName = nameof(IBackgroundTaskInterceptor<T>.HandleTaskStartingAsync);
                     await RunInterceptorsAsync(executionContext, async interceptor =>
                     {
                         // Once one interceptor returns a non-Execute action, later interceptors

@@ -186,8 +186,8 @@ namespace UiPath.Scheduler.Core.DataAccess.Queries
         private void BuildQueries()
         {
             // A task counts as finished once ResultStatus is set to anything other than
-            // InProgress.
-            _qResultStatusFinal = $"td.ResultStatus IS NOT NULL AND td.ResultStatus <> {(int)TaskResultStatus.InProgress}";
+            // Continue.
+            _qResultStatusFinal = $"td.ResultStatus IS NOT NULL AND td.ResultStatus <> {(int)TaskResultStatus.Continue}";
 
             _qGetById = $@"SELECT * FROM {AwaitersTableName} WHERE Id = @Id";
 
@@ -205,7 +205,7 @@ SET
     [Status] = @AwaiterStatus,
     CompletionTime =
         CASE
-            WHEN @AwaiterStatus = {(int)AwaiterStatus.Completed} OR @AwaiterStatus =  {(int)AwaiterStatus.Cancelled} THEN @SystemNow
+            WHEN @AwaiterStatus = {(int)AwaiterStatus.Completed} OR @AwaiterStatus =  {(int)AwaiterStatus.Canceled} THEN @SystemNow
             ELSE CompletionTime
     END
 OUTPUT INSERTED.*
@@ -234,17 +234,17 @@ SET
     [Status] =
         CASE
             WHEN {AliasT}.ContinuationTaskId IS NULL AND {AliasT}.GroupId IS NOT NULL
-                AND (({AliasT}.ContinuationOptions = {(int)ContinuationOptions.NoContinuationOptions} AND @ContinuationOptionsFlag <> @NoContinuationOptionsFlag) OR ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = @ContinuationOptionsFlag)
+                AND (({AliasT}.ContinuationOptions = {(int)ContinuationOptionsExtensions.NoContinuationOptions} AND @ContinuationOptionsFlag <> @NoContinuationOptionsFlag) OR ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = @ContinuationOptionsFlag)
                     THEN {(int)AwaiterStatus.Completed}
             WHEN ({AliasT}.ContinuationTaskId IS NOT NULL OR {AliasT}.GroupId IS NOT NULL)
-                AND (({AliasT}.ContinuationOptions = {(int)ContinuationOptions.NoContinuationOptions} AND @ContinuationOptionsFlag <> @NoContinuationOptionsFlag) OR ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = @ContinuationOptionsFlag)
+                AND (({AliasT}.ContinuationOptions = {(int)ContinuationOptionsExtensions.NoContinuationOptions} AND @ContinuationOptionsFlag <> @NoContinuationOptionsFlag) OR ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = @ContinuationOptionsFlag)
                     THEN {(int)AwaiterStatus.Ready}
             ELSE
-                {(int)AwaiterStatus.Cancelled}
+                {(int)AwaiterStatus.Canceled}
         END,
     CompletionTime =
         CASE
-            WHEN {AliasT}.ContinuationTaskId IS NULL OR (({AliasT}.ContinuationOptions <> {(int)ContinuationOptions.NoContinuationOptions} OR @ContinuationOptionsFlag = @NoContinuationOptionsFlag) AND ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = 0)
+            WHEN {AliasT}.ContinuationTaskId IS NULL OR (({AliasT}.ContinuationOptions <> {(int)ContinuationOptionsExtensions.NoContinuationOptions} OR @ContinuationOptionsFlag = @NoContinuationOptionsFlag) AND ({AliasT}.ContinuationOptions & @ContinuationOptionsFlag) = 0)
                 THEN @SystemNow
             ELSE
                 CompletionTime
@@ -285,13 +285,13 @@ WHERE aw.GroupId = @GroupId AND aw.GroupId <> aw.AwaitedId
 SELECT @NewStatus =
     CASE
         WHEN EXISTS (SELECT 1 FROM @AwaiterStatuses other WHERE other.[Status] = {(int)AwaiterStatus.Pending}) THEN {(int)AwaiterStatus.Pending}
-        WHEN EXISTS (SELECT 1 FROM @AwaiterStatuses other WHERE other.[Status] = {(int)AwaiterStatus.Cancelled}) THEN {(int)AwaiterStatus.Cancelled}
+        WHEN EXISTS (SELECT 1 FROM @AwaiterStatuses other WHERE other.[Status] = {(int)AwaiterStatus.Canceled}) THEN {(int)AwaiterStatus.Canceled}
         ELSE {(int)AwaiterStatus.Ready}
     END
 
 IF (@NewStatus <> {(int)AwaiterStatus.Pending})
     UPDATE ga
-    SET [Status] = @NewStatus, CompletionTime = CASE WHEN @NewStatus = {(int)AwaiterStatus.Cancelled} THEN @SystemNow ELSE CompletionTime END
+    SET [Status] = @NewStatus, CompletionTime = CASE WHEN @NewStatus = {(int)AwaiterStatus.Canceled} THEN @SystemNow ELSE CompletionTime END
     OUTPUT INSERTED.*
     FROM
         {AwaitersTableName} ga
@@ -321,12 +321,12 @@ SELECT @NewStatus =
     CASE
         WHEN EXISTS (SELECT 1 FROM @AwaiterStatuses other WHERE other.[Status] = {(int)AwaiterStatus.Ready} OR other.[Status] = {(int)AwaiterStatus.Completed}) THEN {(int)AwaiterStatus.Ready}
         WHEN EXISTS (SELECT 1 FROM @AwaiterStatuses other WHERE other.[Status] = {(int)AwaiterStatus.Pending}) THEN {(int)AwaiterStatus.Pending}
-        ELSE {(int)AwaiterStatus.Cancelled}
+        ELSE {(int)AwaiterStatus.Canceled}
     END
 
 IF (@NewStatus <> {(int)AwaiterStatus.Pending})
     UPDATE ga
-    SET [Status] = @NewStatus, CompletionTime = CASE WHEN @NewStatus = {(int)AwaiterStatus.Cancelled} THEN @SystemNow ELSE CompletionTime END
+    SET [Status] = @NewStatus, CompletionTime = CASE WHEN @NewStatus = {(int)AwaiterStatus.Canceled} THEN @SystemNow ELSE CompletionTime END
     OUTPUT INSERTED.*
     FROM
         {AwaitersTableName} ga
@@ -353,7 +353,7 @@ FROM
     {AwaitersTableName} a
     JOIN {TaskDataTableName} td ON a.ContinuationTaskId = td.Id
     LEFT JOIN {TaskDataTableName} awtd ON a.AwaitedId = awtd.Id
-WHERE a.Id = @AwaiterId AND (td.ResultStatus IS NULL OR td.ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE a.Id = @AwaiterId AND (td.ResultStatus IS NULL OR td.ResultStatus = {(int)TaskResultStatus.Continue})";
 
             // Finds the awaiter whose continuation is @TaskId. The {0} slot scopes it to the
             // tenant, {1} scopes the reference lookup, and {2} scopes the id lookups, appearing
@@ -477,7 +477,7 @@ FROM
     {AwaitersTableName} a
     JOIN {TaskDataTableName} td ON a.ContinuationTaskId = td.Id
     LEFT JOIN {TaskDataTableName} awtd ON a.AwaitedId = awtd.Id
-WHERE a.TaskFlowId = @TaskFlowId AND a.AwaiterType = {(int)AwaiterType.Single} AND a.[Status] = {(int)AwaiterStatus.Pending} AND (td.ResultStatus IS NULL OR td.ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE a.TaskFlowId = @TaskFlowId AND a.AwaiterType = {(int)AwaiterType.FlowInitializer} AND a.[Status] = {(int)AwaiterStatus.Pending} AND (td.ResultStatus IS NULL OR td.ResultStatus = {(int)TaskResultStatus.Continue})";
         }
         #endregion
     }

@@ -184,7 +184,7 @@ UPDATE {TaskDataTableName}
 SET
     StartTime =
         CASE
-            WHEN ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress} THEN ISNULL(StartTime, @SystemNow)
+            WHEN ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue} THEN ISNULL(StartTime, @SystemNow)
             ELSE StartTime
         END
 OUTPUT INSERTED.*
@@ -195,30 +195,30 @@ WHERE Id = @Id";
             _qUpdateResult = $@"
 UPDATE {TaskDataTableName}
 SET ResultStatus = @ResultStatus, ResultValue = @ResultValue, StartTime = ISNULL(StartTime, @SystemNow), EndTime = @SystemNow
-WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             // Arguments, Reference and TaskFlowId can each be changed only while the task is
             // unfinished.
             _qUpdateArguments = $@"
 UPDATE {TaskDataTableName}
 SET Arguments = @Arguments
-WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             _qUpdateReference = $@"
 UPDATE {TaskDataTableName}
 SET Reference = @Reference
-WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             _qUpdateTaskFlowId = $@"
 UPDATE {TaskDataTableName}
 SET TaskFlowId = @TaskFlowId
-WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             // The IsCancellationRequested = 0 guard makes a repeated request affect no rows.
             _qSetCancellationRequested = $@"
 UPDATE {TaskDataTableName}
 SET IsCancellationRequested = 1
-WHERE Id = @Id AND IsCancellationRequested = 0 AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+WHERE Id = @Id AND IsCancellationRequested = 0 AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             // Upserts by reference within the tenant. When no row exists, a row is inserted
             // already final, with creation, start and end time all set to now. Otherwise the
@@ -239,7 +239,7 @@ ELSE
     OUTPUT INSERTED.Id
     FROM
         {TaskDataTableName} td
-    WHERE td.Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.InProgress})";
+    WHERE td.Id = @Id AND (ResultStatus IS NULL OR ResultStatus = {(int)TaskResultStatus.Continue})";
 
             // The null-tenant variant uses IS NULL, because "TenantId = NULL" never matches.
             _qSetExternalTaskCompleteWithTenant = string.Format(_qSetExternalTaskCompleteTemplate, $"TenantId = @TenantId");

@@ -32,7 +32,7 @@ internal static class UtilityQueries
     /// Maps each requested column to its actual database type, so parameters can match DATETIME or
     /// DATETIME2 precision.
     /// </summary>
-    public static async Task<IDictionary<string, IDbTypeInfo>> DetermineDateTimeColumnTypesAsync(ISqlQueryExecutor queryExecutor, string tableName, string[] dateTimeColumns, CancellationToken ct = default)
+    public static async Task<IDictionary<string, IDbTypeInfo>> DetermineDateTimeColumnTypesAsync(this ISqlQueryExecutor queryExecutor, string tableName, string[] dateTimeColumns, CancellationToken ct = default)
     {
 
         var result = new Dictionary<string, IDbTypeInfo>();

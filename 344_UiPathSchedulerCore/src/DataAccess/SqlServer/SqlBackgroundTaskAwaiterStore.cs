@@ -102,7 +102,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     awaiter.SetId(id ?? Guid.Empty);
                     return awaiter.Id;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -116,7 +115,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             return (IAwaiterInfo)await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TAwaiter>(query, ct),
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -145,7 +143,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             var result = await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadListAsync<TAwaiter, IAwaiterInfo>(query, ct),
-                throwOnError: true,
                 ct: ct);
 
             return result;
@@ -168,7 +165,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             return (IAwaiterInfo)await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TAwaiter>(query, ct),
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -183,7 +179,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<ITaskContinuationInfo>(query, _continuationTypeInfoType, ct),
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -211,7 +206,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             return (ITaskDataInfo)await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TTaskData>(query, ct),
-                throwOnError: true,
                 ct: ct);
         }
 

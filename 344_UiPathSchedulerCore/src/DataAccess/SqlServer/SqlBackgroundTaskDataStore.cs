@@ -88,7 +88,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             var query = queries.CreateQuery(taskData);
             var id = await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.ExecuteScalarAsync<Guid>(query, ct),
-                throwOnError: true,
                 ct: ct);
 
             // Unlike the awaiter store, a missing id from the insert is an error, so taskData
@@ -114,7 +113,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             var query = taskDataQueries.TrySetStartedQuery(id);
             return (ITaskDataInfo) await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TTaskData>(query, ct),
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -134,7 +132,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     // no row matched the id, or none met the query's condition.
                     return 0 < modified;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -148,7 +145,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     int modified = await _queryExecutor.ExecuteNonQueryAsync(query, ct);
                     return 0 < modified;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -162,7 +158,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     int modified = await _queryExecutor.ExecuteNonQueryAsync(query, ct);
                     return 0 < modified;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -176,7 +171,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     int modified = await _queryExecutor.ExecuteNonQueryAsync(query, ct);
                     return 0 < modified;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -190,7 +184,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                     int modified = await _queryExecutor.ExecuteNonQueryAsync(query, ct);
                     return 0 < modified;
                 },
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -214,7 +207,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.ExecuteScalarAsync<Guid>(query, ct),
-                throwOnError: true,
                 ct: ct);
         }
 
@@ -226,7 +218,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             // Deletion runs in its own transaction; false means nothing was removed.
             int modified = await _executionStrategy.ExecuteWithTransactionAsync(
                                async _ => await _queryExecutor.ExecuteNonQueryAsync(query, ct),
-                               throwOnError: true,
                                ct: ct);
 
             return 0 < modified;
@@ -249,7 +240,6 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
 
             var guid = await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.ExecuteScalarAsync<Guid>(query, ct),
-                throwOnError: true,
                 ct: ct);
 
             return guid ?? Guid.NewGuid();
@@ -266,7 +256,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
                 handlerType,
                 ht => _services.HandlerFactory.GetHandlerRegisteredType(
                     new ComponentResolutionArgs(ht, null),
-                    raiseWhenComponentIsUnavailable: false));
+                    throwNotRegistered: false));
 
             return backgroundTaskHandlerRegistration?.TaskDataPersist ?? true;
         }

@@ -352,7 +352,7 @@ public class SqlBackgroundTaskQueueStore<T> : IBackgroundTaskQueueStore<T>
             var queries = await _taskQueueQueries;
             // A retry takes precedence over a timeout; only a task that will not be retried is
             // marked TimedOut.
-            query = queries.SetFaultedOrCanceledQuery(task, isTimeout ? BackgroundTaskStatus.TimedOut /* Retry has priority */ : BackgroundTaskStatus.Faulted);
+            query = queries.SetFaultedOrCanceledQuery(task, isTimeout ? BackgroundTaskStatus.Timeout /* Retry has priority */ : BackgroundTaskStatus.Faulted);
         }
 
         var affected = await _executionStrategy.ExecuteWithTransactionAsync((_) => _queryExecutor.LoadAsync<T>(query, ct), true, ct: ct);

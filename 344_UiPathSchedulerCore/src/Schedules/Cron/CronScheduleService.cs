@@ -8,6 +8,7 @@ using UiPath.Scheduler.Core.Exceptions;
 using UiPath.Scheduler.Core.Extensions;
 using UiPath.Scheduler.Core.Model;
 using UiPath.Scheduler.Core.Schedules.Model;
+using Quartz;
 using System.Threading;
 using System;
 using TimeZoneInfo = System.TimeZoneInfo;

@@ -148,7 +148,7 @@ public class
             }
 
             var schedule = await _schedulesStore.GetAsync(executionContext.TaskInfo.ScheduleId.Value, false,
-                cancellationToken: executionContext.CompletionCancellationToken);
+                ct: executionContext.CompletionCancellationToken);
             // When NonConcurrentScheduleNextOnlyOnCompletingSuccessful is set, the next run is
             // queued only if the completing step recorded true; a missing flag (null) counts as
             // not successful.
@@ -177,7 +177,7 @@ public class
                     if (disable)
                     {
                         await _scheduleService.SetEnabledAsync(executionContext.TaskInfo.ScheduleId.Value, false,
-                            cancellationToken: executionContext.CompletionCancellationToken);
+                            ct: executionContext.CompletionCancellationToken);
                         return;
                     }
                 }

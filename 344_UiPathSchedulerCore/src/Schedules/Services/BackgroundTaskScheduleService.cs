@@ -64,7 +64,7 @@ public class BackgroundTaskScheduleService<TTask, TSchedule> : IBackgroundTaskSc
 
         // Rejects an unregistered schedule type or a configuration it cannot accept, before the
         // schedule is built.
-        SchedulerTypeInfo.CheckConfiguration(_services.SchedulerFactory.GetSchedulerRegisteredType(options.ScheduleType, checkExists: true),
+        SchedulerTypeInfo.CheckConfiguration(_services.SchedulerFactory.GetSchedulerType(options.ScheduleType, throwNotRegistered: true),
                 options.ScheduleType, options.Configuration);
         string serializedArgs = SerializationHelper.Serialize(args);
 
@@ -248,9 +248,9 @@ public class BackgroundTaskScheduleService<TTask, TSchedule> : IBackgroundTaskSc
 
             foreach (var deleteTask in deleteTasks)
             {
-                // Only Pending, Ready and Acquired tasks are deleted; other states are left in
+                // Only WaitingForCorrelation, Ready and Acquired tasks are deleted; other states are left in
                 // place.
-                if (deleteTask.Status is not (BackgroundTaskStatus.Pending or BackgroundTaskStatus.Ready or BackgroundTaskStatus.Acquired))
+                if (deleteTask.Status is not (BackgroundTaskStatus.WaitingForCorrelation or BackgroundTaskStatus.Ready or BackgroundTaskStatus.Acquired))
                 {
                     if (deleteTask.Status == BackgroundTaskStatus.Running && deleteTask.IsScheduledTask())
                     {

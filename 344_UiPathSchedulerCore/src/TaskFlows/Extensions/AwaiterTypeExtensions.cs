@@ -23,7 +23,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Extensions
             {
                 return taskType == TaskItemType.TaskFlow;
             }
-            return taskType == TaskItemType.BackgroundWorkItem || taskType == TaskItemType.TaskFlow;
+            return taskType == TaskItemType.Task || taskType == TaskItemType.TaskFlow;
         }
 
         /// <summary>

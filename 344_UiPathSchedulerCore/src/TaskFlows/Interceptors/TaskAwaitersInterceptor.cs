@@ -100,7 +100,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Interceptors
                 new AwaiterOptions
                 {
                     TenantId = executionContext.TaskInfo.TenantKey,
-                    AwaiterType = awaitedType == TaskItemType.External ? AwaiterType.Result : AwaiterType.ResultTask,
+                    AwaiterType = awaitedType == TaskItemType.External ? AwaiterType.SetTaskResultFromExternalTask : AwaiterType.SetTaskResultFromChildTaskOrFlow,
                     AwaitedId = awaitedType == TaskItemType.External ? null : Guid.Parse(awaitedIdentifier),
                     AwaitedReference = awaitedType == TaskItemType.External ? awaitedIdentifier : null,
                     ContinuationOptions = ContinuationOptions.None,

@@ -49,5 +49,10 @@ namespace UiPath.Scheduler.Core.TaskFlows.Model
         
         /// <inheritdoc cref="ITaskResultInfo.AwaiterType"/>
         public AwaiterType AwaiterType { get; set; }
+
+        TaskType ITaskResultInfo.TaskType => (TaskType)TaskType;
+        string ITaskResultInfo.HandlerType => Name;
+        string ITaskResultInfo.ExternalReference => Reference;
+        string ITaskResultInfo.Result => ResultValue;
     }
 }

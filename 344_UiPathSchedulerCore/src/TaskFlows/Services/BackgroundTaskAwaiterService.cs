@@ -309,7 +309,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Services
             // A background task that waits only on an external result is cancelled directly. Any
             // other background task returns true with only the request flag set, and is expected
             // to stop on its own.
-            if (taskData.TaskType == TaskItemType.BackgroundTask)
+            if (taskData.TaskType == TaskItemType.Task)
             {
                 var triggeringTasks = await _awaiterStore.GetTriggeringTasksAsync(taskData.Id, taskData.TenantKey, ct);
 
@@ -442,7 +442,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Services
 
             // A background task whose cancellation was requested while it waited is finalized as
             // Canceled instead of being run.
-            if (task.IsCancellationRequested && task.TaskType == TaskItemType.BackgroundTask)
+            if (task.IsCancellationRequested && task.TaskType == TaskItemType.Task)
             {
                 return await TryUpdateTaskResultAsync(task.Id, taskFlow, TaskResultStatus.Canceled, ct: ct);
             }

@@ -1,6 +1,6 @@
 using System;
 
-namespace UiPath.Scheduler.Core.Schedulers.Cron;
+namespace UiPath.Scheduler.Core.Schedules.Cron;
 
 public interface ITimeZoneResolver
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace UiPath.Scheduler.Core.BackgroundTasks;
+namespace UiPath.Scheduler.Core.Schedules;
 
 public interface IScheduleOptions
 {
