@@ -1,3 +1,4 @@
+using UiPath.Scheduler.Core.Components;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
