@@ -1,4 +1,5 @@
-// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty).
+// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty) and
+// the designer metadata that activity packages register.
 namespace System.Activities.Presentation.Model
 {
     public abstract class ModelItem
@@ -22,5 +23,14 @@ namespace System.Activities.Presentation.Model
         public abstract ModelProperty this[string name] { get; }
         public abstract Collections.Generic.IEnumerator<ModelProperty> GetEnumerator();
         Collections.IEnumerator Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}
+
+namespace System.Activities.Presentation.Metadata
+{
+    /// <summary>Exported by an activity package to register its designer metadata.</summary>
+    public interface IRegisterMetadata
+    {
+        void Register();
     }
 }

@@ -73,7 +73,7 @@ namespace UiPath.Activities.Api.Workflow.PackageBindings
                 var packageBindings = new SortedDictionary<string, IEnumerable<PackageBindingMetadata>>(
                     _packageBindingsMetadataCache.ToDictionary(
                         kvp => kvp.Key,
-                        kvp => kvp.Value.Select(a => a).OrderBy(a => a.BindingType)));
+                        kvp => kvp.Value.Select(a => a).OrderBy(a => a.BindingType).AsEnumerable()));
 
                 _fileSystem.File.WriteAllText(packageBindingsMetadataFile, JsonConvert.SerializeObject(packageBindings));
             }

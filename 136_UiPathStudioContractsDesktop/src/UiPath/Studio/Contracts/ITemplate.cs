@@ -33,5 +33,9 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public interface IProject
     {
+        /// <summary>
+        /// The folder that holds the project file.
+        /// </summary>
+        string Directory { get; }
     }
 }

@@ -1,0 +1,63 @@
+// Stand-in for the activities API package: the design API that the studio hands to activity
+// packages, the registrations that packages export, and the services the studio implements.
+using System.Threading.Tasks;
+using UiPath.Studio.Activities.Api.Analyzer;
+
+namespace UiPath.Studio.Activities.Api
+{
+    public interface IWorkflowDesignApi
+    {
+        /// <summary>Where packages add their analyzer rules; null when the host has none.</summary>
+        IAnalyzerConfigurationService WorkflowAnalyzerConfigService { get; }
+    }
+
+    /// <summary>Exported by an activity package to receive the design API.</summary>
+    public interface IRegisterWorkflowDesignApi
+    {
+        void Initialize(IWorkflowDesignApi api);
+    }
+
+    /// <summary>Exported by an activity package to configure the workflow analyzer.</summary>
+    public interface IRegisterAnalyzerConfiguration
+    {
+        void Initialize(IAnalyzerConfigurationService workflowAnalyzerConfigService);
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Analyzer
+{
+    public interface IAnalyzerConfigurationService
+    {
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Licensing
+{
+    public class Entitlement
+    {
+        public bool IsSet { get; set; }
+
+        public string MetadataJson { get; set; }
+    }
+
+    public interface IEntitlementsService
+    {
+        Task<Entitlement> GetEntitlement(string entitlement);
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.PackageBindings
+{
+    /// <summary>What an activity type binds to (a connection, a queue, ...).</summary>
+    public class PackageBindingMetadata
+    {
+        public string ActivityType { get; set; }
+
+        public string BindingType { get; set; }
+    }
+
+    public interface IPackageBindingsService
+    {
+        void AddPackageBindingMetadata(PackageBindingMetadata packageBindingMetadata);
+    }
+}
