@@ -19,6 +19,9 @@ namespace UiPath.Activities.Api.Workflow.Controls.Wrappers
                 case ToggleDescription toggleDescription:
                     return new ToggleDescriptionWrapper(toggleDescription);
 
+                case CheckBoxDescription checkBoxDescription:
+                    return new CheckBoxDescriptionWrapper(checkBoxDescription);
+
                 case TextBoxDescription textBoxDescription:
                     return new TextBoxDescriptionWrapper(textBoxDescription);
 

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using UiPath.Activities.Api.Workflow;
+using UiPath.Studio.OnlineServices.Models;
+using UiPath.Studio.OnlineServices.Services;
+using Xunit;
+
+namespace Enterprise.Tests.P431
+{
+    public class EntitlementsServiceTests
+    {
+        [Fact]
+        public async Task EntitlementIsFetchedFromTheOrganizationsAddressOnceAndCached()
+        {
+            var client = new CloudClient();
+            var service = new EntitlementsService(client, new ConnectionSettingsService());
+
+            var first = await service.GetEntitlement("Autopilot");
+            var second = await service.GetEntitlement("Autopilot");
+
+            Assert.Equal(new[] { "https://cloud.test/org-1/entitlements/org-1/Autopilot" }, client.Requests);
+            Assert.True(first.IsSet);
+            Assert.Equal("{\"tier\":\"pro\"}", first.MetadataJson);
+            Assert.Same(first, second);
+        }
+
+        [Fact]
+        public async Task GoneIsCachedAsUnsetUntilTheConnectionChanges()
+        {
+            var client = new CloudClient { Failure = new CloudHttpException(HttpStatusCode.Gone, "Gone") };
+            var connection = new ConnectionSettingsService();
+            var service = new EntitlementsService(client, connection);
+
+            var first = await service.GetEntitlement("Autopilot");
+            await service.GetEntitlement("Autopilot");
+            Assert.False(first.IsSet);
+            Assert.Null(first.MetadataJson);
+            Assert.Single(client.Requests);
+
+            client.Failure = null;
+            connection.Change();
+
+            Assert.True((await service.GetEntitlement("Autopilot")).IsSet);
+            Assert.Equal(2, client.Requests.Count);
+        }
+
+        [Fact]
+        public async Task OtherFailuresAreNotCachedAndTheNextCallAsksAgain()
+        {
+            var client = new CloudClient { Failure = new CloudHttpException(HttpStatusCode.ServiceUnavailable, "Unavailable") };
+            var service = new EntitlementsService(client, new ConnectionSettingsService());
+
+            Assert.False((await service.GetEntitlement("Autopilot")).IsSet);
+            client.Failure = new HttpRequestException("no route");
+            Assert.False((await service.GetEntitlement("Autopilot")).IsSet);
+            client.Failure = null;
+
+            Assert.True((await service.GetEntitlement("Autopilot")).IsSet);
+            Assert.Equal(3, client.Requests.Count);
+        }
+
+        private sealed class ConnectionSettings : IOnlineServicesConnectionSettings
+        {
+            public string OrganizationId => "org-1";
+            public OnlineServicesUrls OnlineServicesUrls { get; } = new OnlineServicesUrls { EntitlementsApiUrl = "entitlements/{0}/{1}" };
+            public string GetAppUrl(string relativeUrl) => "https://cloud.test/" + OrganizationId + "/" + relativeUrl;
+        }
+
+        private sealed class ConnectionSettingsService : IConnectionSettingsService
+        {
+            public event EventHandler<ConnectionStatusEventArgs> ConnectionChanged;
+            public Task<IOnlineServicesConnectionSettings> GetCurrentSettings() => Task.FromResult<IOnlineServicesConnectionSettings>(new ConnectionSettings());
+            public void Change() => ConnectionChanged?.Invoke(this, new ConnectionStatusEventArgs());
+        }
+
+        private sealed class CloudClient : ICloudApiClient
+        {
+            public List<string> Requests { get; } = new List<string>();
+            public Exception Failure { get; set; }
+
+            public Task<HttpResponseMessage> GetAsync(string url)
+            {
+                Requests.Add(url);
+                if (Failure != null)
+                    throw Failure;
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"tier\":\"pro\"}") });
+            }
+        }
+    }
+}

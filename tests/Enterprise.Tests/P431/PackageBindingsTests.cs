@@ -1,0 +1,91 @@
+using System;
+using System.IO.Abstractions.TestingHelpers;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UiPath.Activities.Api.Workflow.PackageBindings;
+using UiPath.Studio.Activities.Api.PackageBindings;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using Xunit;
+
+namespace Enterprise.Tests.P431
+{
+    public class PackageBindingsTests
+    {
+        private const string ProjectDirectory = "/projects/Invoices";
+        private const string MetadataFile = "/projects/Invoices/.project/PackageBindingsMetadata.json";
+
+        [Fact]
+        public void OpeningAProjectWritesItsBindingsSortedByActivityAndBindingType()
+        {
+            var fileSystem = new MockFileSystem();
+            var projectEndpoint = new PackageBindingsService(fileSystem);
+            projectEndpoint.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Queue.Add", BindingType = "queue" });
+            projectEndpoint.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Mail.Send", BindingType = "folder" });
+            projectEndpoint.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Mail.Send", BindingType = "connection" });
+            var projectService = new ProjectService();
+            new PackageBindingsServiceProxy(new ProcessController(projectEndpoint), projectService);
+
+            projectService.Open();
+
+            var written = JObject.Parse(fileSystem.File.ReadAllText(MetadataFile));
+            Assert.Equal(new[] { "Mail.Send", "Queue.Add" }, written.Properties().Select(p => p.Name));
+            Assert.Equal(new[] { "connection", "folder" }, written["Mail.Send"].Select(b => (string)b["BindingType"]));
+        }
+
+        [Fact]
+        public void ChangedDependenciesReplaceTheWrittenFile()
+        {
+            var fileSystem = new MockFileSystem();
+            var projectEndpoint = new PackageBindingsService(fileSystem);
+            var projectService = new ProjectService();
+            new PackageBindingsServiceProxy(new ProcessController(projectEndpoint), projectService);
+            projectService.Open();
+            Assert.Equal("{}", fileSystem.File.ReadAllText(MetadataFile));
+
+            projectEndpoint.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Queue.Add", BindingType = "queue" });
+            projectService.ChangeDependencies();
+
+            Assert.Equal("queue", (string)JObject.Parse(fileSystem.File.ReadAllText(MetadataFile))["Queue.Add"][0]["BindingType"]);
+        }
+
+        [Fact]
+        public void ApiServiceGroupsMetadataByActivityTypeAndRejectsNull()
+        {
+            var service = new PackageBindingsApiService();
+            service.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Mail.Send", BindingType = "connection" });
+            service.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Mail.Send", BindingType = "folder" });
+            service.AddPackageBindingMetadata(new PackageBindingMetadata { ActivityType = "Queue.Add", BindingType = "queue" });
+
+            var groups = service.EnumerateMetadata().ToDictionary(g => g.Item1, g => g.Item2.Select(b => b.BindingType).OrderBy(t => t).ToArray());
+
+            Assert.Equal(new[] { "connection", "folder" }, groups["Mail.Send"]);
+            Assert.Equal(new[] { "queue" }, groups["Queue.Add"]);
+            Assert.Throws<ArgumentNullException>(() => service.AddPackageBindingMetadata(null));
+            Assert.Throws<ArgumentNullException>(() => new PackageBindingsService(new MockFileSystem()).AddPackageBindingMetadata(null));
+        }
+
+        private sealed class Project : IProject
+        {
+            public string Directory => ProjectDirectory;
+        }
+
+        private sealed class ProjectService : IProjectService
+        {
+            public IProject CurrentProject { get; } = new Project();
+            public event EventHandler ProjectOpenSecondStageCompleted;
+            public event EventHandler DependenciesChanged;
+            public void Open() => ProjectOpenSecondStageCompleted?.Invoke(this, EventArgs.Empty);
+            public void ChangeDependencies() => DependenciesChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private sealed class ProcessController : IProjectProcessController
+        {
+            private readonly object _projectEndpoint;
+            public ProcessController(object projectEndpoint) => _projectEndpoint = projectEndpoint;
+            public TService GetService<TService>() => (TService)_projectEndpoint;
+            public void Dispose() { }
+        }
+    }
+}
