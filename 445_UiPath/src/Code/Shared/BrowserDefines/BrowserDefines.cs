@@ -1,0 +1,7 @@
+namespace UiPath.Code.Shared.BrowserDefines
+{
+    internal enum BrowserType
+    {
+        Chrome = 0
+    }
+}
