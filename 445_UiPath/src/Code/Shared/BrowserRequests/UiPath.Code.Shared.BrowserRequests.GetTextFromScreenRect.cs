@@ -42,11 +42,8 @@ namespace UiPath.Code.Shared.BrowserRequests
         {
         }
 
-        /// <summary>
-        /// This constructor passes no id, flags or timeout to the base; those come from the base
-        /// default constructor.
-        /// </summary>
         public GetTextFromRectangleRequest(CommonDefines.Bounds bounds)
+            : base(BrowserNative.ENativeMessage.GetTextFromScreenRect, MetadataFlags.NeedsPositionData, 60_000UL)
         {
             Bounds = bounds;
         }
