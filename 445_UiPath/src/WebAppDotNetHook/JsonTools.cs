@@ -22,7 +22,7 @@ namespace UiPath.WebAppDotNetHook
                 value = System.Text.Json.JsonSerializer.Deserialize<T>(json);
                 return value != null;
             }
-            catch (Exception ex) when (ex is System.Text.Json.JsonException || ex is NotSupportedException)
+            catch (System.Text.Json.JsonException)
             {
                 return false;
             }
