@@ -11,7 +11,6 @@ using UiPath.LanguageModel.Workflow.Models;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
-using Microsoft.CodeAnalysis.Formatting;
 using System.ComponentModel;
 using System;
 using System.Linq;

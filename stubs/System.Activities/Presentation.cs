@@ -1,4 +1,5 @@
-// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty).
+// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty), its
+// editing context and the view-state ids it attaches to activities.
 namespace System.Activities.Presentation.Model
 {
     public abstract class ModelItem
@@ -29,3 +30,32 @@ namespace System.Activities.Presentation.PropertyEditing { internal static class
 namespace System.Activities.Presentation.View { internal static class Placeholder { } }
 namespace System.Activities.Presentation.ViewModel { internal static class Placeholder { } }
 namespace System.Activities.Presentation.Services { internal static class Placeholder { } }
+
+namespace System.Activities.Presentation
+{
+    /// <summary>The designer's shared context of services and items; no designer is here.</summary>
+    public class EditingContext : IDisposable
+    {
+        public void Dispose() { }
+    }
+}
+
+namespace System.Activities.Presentation.ViewState
+{
+    using System.Xaml;
+
+    /// <summary>Designer data attached to workflow objects: the id that names an activity across edits.</summary>
+    public static class WorkflowViewState
+    {
+        public static readonly AttachableMemberIdentifier IdRefProperty = new(typeof(WorkflowViewState), "IdRef");
+
+        public static string GetIdRef(object instance) =>
+            AttachablePropertyServices.TryGetProperty(instance, IdRefProperty, out string id) ? id : null;
+
+        public static void SetIdRef(object instance, string value)
+        {
+            if (value is null) AttachablePropertyServices.RemoveProperty(instance, IdRefProperty);
+            else AttachablePropertyServices.SetProperty(instance, IdRefProperty, value);
+        }
+    }
+}

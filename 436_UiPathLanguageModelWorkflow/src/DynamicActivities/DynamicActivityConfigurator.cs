@@ -243,9 +243,9 @@ internal partial class DynamicActivityConfigurator : IDynamicActivityConfigurato
             // entries instead of the plain path.
             var isFileResource = field[DapConstants.PropertyType]?.ToString() == "FILE";
 
-            if (paramModel is not ValueParameterModel valueParameterModel)
+            if (paramModel is not IValueParameterModel valueParameterModel)
             {
-                throw new InvalidOperationException($"The model of the argument should be a {nameof(ValueParameterModel)}. \nThe value of the argument is: {paramModel}");
+                throw new InvalidOperationException($"The model of the argument should be a {nameof(IValueParameterModel)}. \nThe value of the argument is: {paramModel}");
             }
 
             var trimmedKey = DapInference.CreateTrimmedArgumentKey(fieldId);
@@ -287,7 +287,7 @@ internal partial class DynamicActivityConfigurator : IDynamicActivityConfigurato
             SetFieldAdditionalProperties(field);
             dynArgField.Location = TypeUtils.Deserialize<FieldLocation>(field[DapConstants.NameFieldLocation]?.ToString());
             dynArgField.Field = TypeUtils.FromJObject(field, TypeUtils.ClrTypeFromFieldJObject(field));
-            dynArgField.TypeName = field[DapConstants.NameType]?.ToString();
+            dynArgField.TypeName = field[DapConstants.NameTypeName]?.ToString();
             dynArgField.CLRTypeString = field[DapConstants.NameClrTypeString]?.ToString();
 
             argumentCollection.Add(dynArgField);

@@ -8,5 +8,12 @@ namespace UiPath.LanguageModel.Workflow.Interfaces;
 internal interface IActivityModelHandler
 {
 	IActivityModelHandler NextHandler { set; }
-	void Handle(ActivityModel model, WorkflowGeneratorContext context, ref Type result);
+	void Handle(ActivityModel model, WorkflowGeneratorContext context, ref Type result) =>
+		throw new NotSupportedException($"{GetType().Name} is a link of the deserializer's chain.");
+
+	/// <summary>
+	/// The deserializer's form of the link: it reports the inferred type through the result holder.
+	/// </summary>
+	Task Handle(ActivityModel model, WorkflowDeserializerContext context, TypeInferrerResult result) =>
+		throw new NotSupportedException($"{GetType().Name} is a link of the workflow generator's chain.");
 }

@@ -44,3 +44,10 @@ public class ParameterListParamModel : ParameterModel
         return new ParameterListParamModel() { Values = paramList };
     }
 }
+
+/// <summary>
+/// A node of a workflow's text model: an activity, an object, a list, a literal or an expression.
+/// </summary>
+public interface ParameterModel
+{
+}

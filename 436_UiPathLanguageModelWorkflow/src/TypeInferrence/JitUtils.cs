@@ -5,7 +5,6 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Text;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.Robot.Activities.Api;
 
 namespace UiPath.LanguageModel.Workflow.TypeInferrence;
 

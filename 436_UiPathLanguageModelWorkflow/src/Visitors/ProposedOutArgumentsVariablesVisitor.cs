@@ -22,7 +22,7 @@ internal class ProposedOutArgumentsVariablesVisitor : IActivityModelVisitor
         _activitiesWithProposedOutVars = activitiesWithProposedOutVars;
     }
 
-    public Task VisitAsync(Activity activity, ActivityModel activityModel, LMYamlSerializerContext context)
+    public Task VisitAsync(Activity activity, ActivityModel activityModel, LMYamlSerializerContext context, LMYamlModel? model = null)
     {
         var activityIdRef = WorkflowViewState.GetIdRef(activity);
         if (!string.IsNullOrEmpty(activityIdRef) &&

@@ -1,0 +1,192 @@
+// Stand-in for the workflow's expression activities: literals, references to variables and
+// delegate arguments, and expressions kept as source text in Visual Basic or C#. Nothing is
+// compiled or evaluated.
+using System.Collections.Generic;
+using System.Reflection;
+using System.Xaml;
+
+namespace System.Activities.Expressions
+{
+    public sealed class Literal<T> : CodeActivity<T>, XamlIntegration.IValueSerializableExpression
+    {
+        public Literal() { }
+        public Literal(T value) => Value = value;
+        public T Value { get; set; }
+
+        public bool CanConvertToString(object context) => Value is null || Value is string || Value.GetType().IsPrimitive || Value is Enum;
+        public string ConvertToString(object context) => Value?.ToString();
+        public override string ToString() => Value?.ToString() ?? "null";
+    }
+
+    public sealed class VariableValue<T> : CodeActivity<T>
+    {
+        public VariableValue() { }
+        public VariableValue(Variable variable) => Variable = variable;
+        public Variable Variable { get; set; }
+    }
+
+    public sealed class VariableReference<T> : CodeActivity<Location<T>>
+    {
+        public VariableReference() { }
+        public VariableReference(Variable variable) => Variable = variable;
+        public Variable Variable { get; set; }
+    }
+
+    public sealed class DelegateArgumentValue<T> : CodeActivity<T>
+    {
+        public DelegateArgumentValue() { }
+        public DelegateArgumentValue(DelegateArgument delegateArgument) => DelegateArgument = delegateArgument;
+        public DelegateArgument DelegateArgument { get; set; }
+    }
+
+    public sealed class DelegateArgumentReference<T> : CodeActivity<Location<T>>
+    {
+        public DelegateArgumentReference() { }
+        public DelegateArgumentReference(DelegateArgument delegateArgument) => DelegateArgument = delegateArgument;
+        public DelegateArgument DelegateArgument { get; set; }
+    }
+
+    /// <summary>An expression written as source text in a language the workflow compiles.</summary>
+    public interface ITextExpression
+    {
+        string ExpressionText { get; }
+        string Language { get; }
+        bool RequiresCompilation { get; }
+        Linq.Expressions.Expression GetExpressionTree();
+    }
+
+    public class AssemblyReference
+    {
+        private Assembly _assembly;
+        private AssemblyName _assemblyName;
+
+        public Assembly Assembly
+        {
+            get => _assembly;
+            set
+            {
+                _assembly = value;
+                if (value is not null && _assemblyName is null) _assemblyName = value.GetName();
+            }
+        }
+
+        public AssemblyName AssemblyName
+        {
+            get => _assemblyName;
+            set => _assemblyName = value;
+        }
+
+        public static implicit operator AssemblyReference(Assembly assembly) => new() { Assembly = assembly };
+        public static implicit operator AssemblyReference(AssemblyName assemblyName) => new() { AssemblyName = assemblyName };
+
+        public override string ToString() => _assemblyName?.Name ?? string.Empty;
+    }
+
+    /// <summary>The namespaces and assemblies that a workflow's text expressions are compiled with, attached to its root.</summary>
+    public static class TextExpression
+    {
+        public static readonly AttachableMemberIdentifier NamespacesForImplementationProperty = new(typeof(TextExpression), "NamespacesForImplementation");
+        public static readonly AttachableMemberIdentifier ReferencesForImplementationProperty = new(typeof(TextExpression), "ReferencesForImplementation");
+        public static readonly AttachableMemberIdentifier NamespacesProperty = new(typeof(TextExpression), "Namespaces");
+        public static readonly AttachableMemberIdentifier ReferencesProperty = new(typeof(TextExpression), "References");
+
+        public static IList<string> GetNamespacesForImplementation(object target) => Get<string>(target, NamespacesForImplementationProperty);
+        public static void SetNamespacesForImplementation(object target, IList<string> namespaces) => Set(target, NamespacesForImplementationProperty, namespaces);
+        public static IList<AssemblyReference> GetReferencesForImplementation(object target) => Get<AssemblyReference>(target, ReferencesForImplementationProperty);
+        public static void SetReferencesForImplementation(object target, IList<AssemblyReference> references) => Set(target, ReferencesForImplementationProperty, references);
+        public static IList<string> GetNamespaces(object target) => Get<string>(target, NamespacesProperty);
+        public static void SetNamespaces(object target, IList<string> namespaces) => Set(target, NamespacesProperty, namespaces);
+        public static IList<AssemblyReference> GetReferences(object target) => Get<AssemblyReference>(target, ReferencesProperty);
+        public static void SetReferences(object target, IList<AssemblyReference> references) => Set(target, ReferencesProperty, references);
+
+        private static IList<T> Get<T>(object target, AttachableMemberIdentifier property)
+        {
+            // An ActivityBuilder and the DynamicActivity built from it share one list: it is kept on
+            // whichever of them it was set on.
+            if (AttachablePropertyServices.TryGetProperty(target, property, out IList<T> list) && list is not null) return list;
+            list = new List<T>();
+            AttachablePropertyServices.SetProperty(target, property, list);
+            return list;
+        }
+
+        private static void Set<T>(object target, AttachableMemberIdentifier property, IList<T> value)
+        {
+            if (value is null || value.Count == 0) AttachablePropertyServices.RemoveProperty(target, property);
+            else AttachablePropertyServices.SetProperty(target, property, value);
+        }
+    }
+}
+
+namespace System.Activities.XamlIntegration
+{
+    /// <summary>An expression that can be written back as its source text.</summary>
+    public interface IValueSerializableExpression
+    {
+        bool CanConvertToString(object context);
+        string ConvertToString(object context);
+    }
+
+    public static class ActivityXamlServices
+    {
+        /// <summary>A reader that makes the loader return the workflow's design-time builder; it hands on the XAML it wraps.</summary>
+        public static System.Xaml.XamlReader CreateBuilderReader(System.Xaml.XamlReader innerReader) => innerReader;
+    }
+}
+
+namespace Microsoft.VisualBasic.Activities
+{
+    using System;
+    using System.Activities;
+    using System.Activities.Expressions;
+
+    public sealed class VisualBasicValue<TResult> : CodeActivity<TResult>, ITextExpression
+    {
+        public VisualBasicValue() { }
+        public VisualBasicValue(string expressionText) => ExpressionText = expressionText;
+        public string ExpressionText { get; set; }
+        public string Language => "VB";
+        public bool RequiresCompilation => true;
+        public System.Linq.Expressions.Expression GetExpressionTree() => throw new NotSupportedException("Expressions are not compiled in this build.");
+        public override string ToString() => ExpressionText;
+    }
+
+    public sealed class VisualBasicReference<TResult> : CodeActivity<Location<TResult>>, ITextExpression
+    {
+        public VisualBasicReference() { }
+        public VisualBasicReference(string expressionText) => ExpressionText = expressionText;
+        public string ExpressionText { get; set; }
+        public string Language => "VB";
+        public bool RequiresCompilation => true;
+        public System.Linq.Expressions.Expression GetExpressionTree() => throw new NotSupportedException("Expressions are not compiled in this build.");
+        public override string ToString() => ExpressionText;
+    }
+}
+
+namespace Microsoft.CSharp.Activities
+{
+    using System;
+    using System.Activities;
+    using System.Activities.Expressions;
+
+    public class CSharpValue<TResult> : CodeActivity<TResult>, ITextExpression
+    {
+        public CSharpValue() { }
+        public CSharpValue(string expressionText) => ExpressionText = expressionText;
+        public string ExpressionText { get; set; }
+        public string Language => "C#";
+        public bool RequiresCompilation => true;
+        public System.Linq.Expressions.Expression GetExpressionTree() => throw new NotSupportedException("Expressions are not compiled in this build.");
+        public override string ToString() => ExpressionText;
+    }
+
+    public class CSharpReference<TResult> : CodeActivity<Location<TResult>>, ITextExpression
+    {
+        public CSharpReference() { }
+        public CSharpReference(string expressionText) => ExpressionText = expressionText;
+        public string ExpressionText { get; set; }
+        public string Language => "C#";
+        public bool RequiresCompilation => true;
+        public System.Linq.Expressions.Expression GetExpressionTree() => throw new NotSupportedException("Expressions are not compiled in this build.");
+        public override string ToString() => ExpressionText;
+    }
+}
