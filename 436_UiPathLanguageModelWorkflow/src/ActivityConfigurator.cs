@@ -210,7 +210,7 @@ namespace UiPath.LanguageModel.Workflow
         /// Argument1, Argument2 and so on. For example, ActivityFunc&lt;int,string&gt; gives
         /// Argument and Result, and ActivityAction&lt;int,int&gt; gives Argument1 and Argument2.
         /// </summary>
-        private static void ProcessDelegateArguments(PropertyInfo targetProperty, ActivityDelegate targetDelegate, Dictionary<string, Type> innerTypes, VariableModel[] parsedArguments, Type[] genericArguments, WorkflowGeneratorContext context)
+        internal static void ProcessDelegateArguments(PropertyInfo targetProperty, ActivityDelegate targetDelegate, Dictionary<string, Type> innerTypes, VariableModel[] parsedArguments, Type[] genericArguments, WorkflowGeneratorContext context)
         {
             var isActivityFunc = targetProperty.PropertyType.Name.StartsWith("ActivityFunc");
             for (int i = 0; i < genericArguments.Length; i++)

@@ -99,7 +99,7 @@ namespace UiPath.LanguageModel.Workflow
             return result;
         }
 
-        public IEnumerable<(string packageName, string version)> GetPackageDependencies(string yamlString)
+        public IEnumerable<(string Name, string Version)> GetPackageDependencies(string yamlString)
         {
             var dependencies = _modelGenerator.DeserializeDependencies(yamlString);
             var packages = new List<(string packageName, string version)>();

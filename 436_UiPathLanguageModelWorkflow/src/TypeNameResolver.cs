@@ -140,7 +140,7 @@ internal class TypeNameResolver : ITypeNameResolver
 
     private Type GetTypeFromContainer(string typeName, IEnumerable<string> assemblies)
     {
-        var s= _assemblyContainer.GetAssemblies();
+        IEnumerable<System.Reflection.Assembly> s= _assemblyContainer.GetAssemblies();
         s = s.Where(a => !string.IsNullOrEmpty(a?.FullName) 
             && !_blacklistedAssemblies.Contains(a?.FullName ?? "") 
             && (assemblies == null || assemblies.Where(filterAssembly => a !=null && a.FullName.Contains(filterAssembly)  ).Any()  ));

@@ -9,6 +9,7 @@ using System.Linq.Expressions;
 using System.Xaml;
 using ICSharpCode.CodeConverter.Common;
 using Microsoft.CSharp;
+using UiPath.Shared.Extensions;
 using UiPath.LanguageModel.Workflow.Interfaces;
 using UiPath.LanguageModel.Workflow.Models;
 using UiPath.LanguageModel.Workflow.Utils;

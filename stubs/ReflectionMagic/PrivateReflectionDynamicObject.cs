@@ -1,6 +1,7 @@
 // Stand-in for the ReflectionMagic library: AsDynamic() reaches an object's members, public or
 // not, through reflection. Member values come back wrapped the same way, except null, primitives,
 // strings and enums; a wrapper converts back to its object's type and compares by its object.
+// AsDynamicType() reaches a type's static members the same way.
 using System;
 using System.Dynamic;
 using System.Linq;
@@ -17,17 +18,30 @@ namespace ReflectionMagic
             // methods (HasFlag, CompareTo) with the arguments' run-time types.
             return o is null or PrivateReflectionDynamicObject ? o : new PrivateReflectionDynamicObject(o);
         }
+
+        public static dynamic AsDynamicType(this Type type)
+        {
+            return new PrivateReflectionDynamicObject(type);
+        }
     }
 
     internal sealed class PrivateReflectionDynamicObject : DynamicObject
     {
-        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private readonly BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         private readonly object _instance;
+        private readonly Type _type;
 
         internal PrivateReflectionDynamicObject(object instance)
         {
             _instance = instance;
+            _type = instance.GetType();
+        }
+
+        private PrivateReflectionDynamicObject(Type staticType)
+        {
+            _type = staticType;
+            Flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         }
 
         internal static object Wrap(object o)
@@ -48,7 +62,7 @@ namespace ReflectionMagic
 
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
-            for (var type = _instance.GetType(); type != null; type = type.BaseType)
+            for (var type = _type; type != null; type = type.BaseType)
             {
                 var property = type.GetProperty(binder.Name, Flags | BindingFlags.DeclaredOnly);
                 if (property != null && property.GetIndexParameters().Length == 0)
@@ -65,13 +79,13 @@ namespace ReflectionMagic
                 }
             }
 
-            throw new MissingMemberException(_instance.GetType().FullName, binder.Name);
+            throw new MissingMemberException(_type.FullName, binder.Name);
         }
 
         public override bool TryInvokeMember(InvokeMemberBinder binder, object[] args, out object result)
         {
             var values = args.Select(Unwrap).ToArray();
-            for (var type = _instance.GetType(); type != null; type = type.BaseType)
+            for (var type = _type; type != null; type = type.BaseType)
             {
                 var method = type.GetMethods(Flags | BindingFlags.DeclaredOnly)
                     .Where(m => m.Name == binder.Name && !m.IsGenericMethodDefinition)
@@ -83,7 +97,7 @@ namespace ReflectionMagic
                 }
             }
 
-            throw new MissingMethodException(_instance.GetType().FullName, binder.Name);
+            throw new MissingMethodException(_type.FullName, binder.Name);
         }
 
         public override bool TryConvert(ConvertBinder binder, out object result)

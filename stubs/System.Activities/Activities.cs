@@ -46,7 +46,6 @@ namespace System.Activities
         protected override Type ResultTypeCore => typeof(TResult);
         protected override OutArgument ResultCore { get => Result; set => Result = (OutArgument<TResult>)value; }
 
-        public static implicit operator Activity<TResult>(TResult constValue) => new Expressions.Literal<TResult>(constValue);
         public static implicit operator Activity<TResult>(Variable variable) => new Expressions.VariableValue<TResult>(variable);
     }
 

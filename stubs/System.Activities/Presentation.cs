@@ -33,6 +33,14 @@ namespace System.Activities.Presentation.Services { internal static class Placeh
 
 namespace System.Activities.Presentation
 {
+    /// <summary>Names the type argument that the designer gives a generic activity when it is dropped.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DefaultTypeArgumentAttribute : Attribute
+    {
+        public DefaultTypeArgumentAttribute(Type type) => Type = type;
+        public Type Type { get; }
+    }
+
     /// <summary>The designer's shared context of services and items; no designer is here.</summary>
     public class EditingContext : IDisposable
     {

@@ -87,7 +87,7 @@ namespace UiPath.Platform.DynamicActivities
         public object SampleValue { get; set; }
     }
 
-    /// <summary>The value a dynamic activity's field is bound to.</summary>
+    /// <summary>The value a dynamic activity's field is bound to, as its Arguments collection holds it.</summary>
     public class DynamicActivityFieldArgument
     {
         public DynamicActivityFieldArgument() { }
@@ -100,6 +100,13 @@ namespace UiPath.Platform.DynamicActivities
 
         public string Id { get; set; }
         public Argument Argument { get; set; }
+        public string Name { get; set; }
+        public string Identifier { get; set; }
+        public string ActivityParameterName { get; set; }
+        public Enum Location { get; set; }
+        public object Field { get; set; }
+        public string TypeName { get; set; }
+        public string CLRTypeString { get; set; }
     }
 
     public class DynamicActivityDetails

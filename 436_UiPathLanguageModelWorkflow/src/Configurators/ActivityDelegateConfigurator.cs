@@ -135,7 +135,7 @@ internal partial class ActivityDelegateConfigurator : IActivityDelegateConfigura
                         _deserializationOptions.AbortOnParameterError, context.Errors);
                 }
 
-                ProcessDelegateArguments(propertyInfo, targetDelegate, newVariables, variableModels, targetDelegateArgumentTypes, context);
+                ActivityConfigurator.ProcessDelegateArguments(propertyInfo, targetDelegate, newVariables, variableModels, targetDelegateArgumentTypes, context);
             }
 
             var handlerModel = model.Properties["Handler"];

@@ -210,7 +210,7 @@ internal class CoreActivityConfigurator : ICoreActivityConfigurator
 
         var targetProp = TypeUtils.GetPropertyInfo(
             target, propName,
-            targetType: targetType);
+            varType: targetType);
 
         if (targetProp == null)
         {
@@ -1097,7 +1097,7 @@ internal class CoreActivityConfigurator : ICoreActivityConfigurator
             try
             {
                 await DeserializerUtils.GetExpressionReturnTypeAsync(expressionStr,
-                    _context, validateOnly: true, _metadataProvider);
+                    _context, true, _metadataProvider);
             }
             catch (Exception)
             {

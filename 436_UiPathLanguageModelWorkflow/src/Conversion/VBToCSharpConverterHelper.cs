@@ -65,7 +65,7 @@ End Namespace";
             cryptoKeyFile: null,
             cryptoPublicKey: default,
             delaySign: null,
-            platform: Platform.AnyCpu,
+            platform: Microsoft.CodeAnalysis.Platform.AnyCpu,
             generalDiagnosticOption: ReportDiagnostic.Default,
             specificDiagnosticOptions: null,
             publicSign: false,

@@ -25,6 +25,39 @@ namespace UiPath.LanguageModel.Workflow.DynamicActivities
 
         public const string FieldArgument = "Argument";
 
+        // The reserved parameters of a dynamic activity's model and the activity properties they set.
+        public const string ParamConfiguration = Configuration;
+
+        public const string ParamUiPathActivityTypeId = UiPathActivityTypeId;
+
+        public const string ParamConnectionId = ConnectionId;
+
+        public const string NameArguments = Arguments;
+
+        // Keys of the configuration JSON: the container of the fields and arguments, and the keys
+        // of one field.
+        public const string FieldsContainerProperty = "FieldsContainer";
+
+        public const string PropertyFields = "Fields";
+
+        public const string PropertyArguments = "Arguments";
+
+        public const string PropertyType = "Type";
+
+        public const string PropertyFieldLocation = "FieldLocation";
+
+        public const string PropertyIsJitArray = "IsJitArray";
+
+        public const string NameType = PropertyType;
+
+        public const string NameTypeName = "TypeName";
+
+        public const string NameClrTypeString = "ClrTypeString";
+
+        public const string NameIdentifier = "Identifier";
+
+        public const string NameFieldLocation = PropertyFieldLocation;
+
         /// <summary>
         /// Maps a dynamic activity's full type name to the full name of its factory type; lookups
         /// are exact and case-sensitive.

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using UiPath.Platform;
+using UiPath.Platform.Autopilot;
 using UiPath.Platform.DynamicActivities;
 
 namespace UiPath.LanguageModel.Workflow.DynamicActivities;
@@ -43,6 +44,16 @@ internal class PlatformHelper
     {
         // Returns null when no services container is registered.
         return ServiceResolver.Default.Resolve<IActivityServivcesContainer>()?.Resolve<IDynamicActivitiesService>(key);
+    }
+
+    /// <summary>
+    /// The activity package's service that closes the generic activity type named by the key;
+    /// null when no services container is registered.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static IAutopilotActivityTypeResolver ResolveActivityTypeResolverUnsafe(string key)
+    {
+        return ServiceResolver.Default.Resolve<IActivityServivcesContainer>()?.Resolve<IAutopilotActivityTypeResolver>(key);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

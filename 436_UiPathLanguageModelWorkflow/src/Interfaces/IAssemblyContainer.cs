@@ -1,4 +1,5 @@
 using System.Reflection;
+using UiPath.LanguageModel.Workflow.Models;
 
 namespace UiPath.LanguageModel.Workflow.Interfaces;
 
@@ -8,4 +9,10 @@ namespace UiPath.LanguageModel.Workflow.Interfaces;
 public interface IAssemblyContainer
 {
     IReadOnlyCollection<Assembly> GetAssemblies();
+
+    /// <summary>
+    /// References of assemblies that exist only in memory (such as generated types), by assembly
+    /// name; a container without any gives none.
+    /// </summary>
+    IEnumerable<MetadataReferenceDetails> GetMetadataReferences() => Array.Empty<MetadataReferenceDetails>();
 }

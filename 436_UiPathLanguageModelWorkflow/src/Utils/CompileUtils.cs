@@ -56,7 +56,7 @@ internal static class CompileUtils
         }
     }
 
-    public static IReadOnlyCollection<Assembly> GetRequiredAssemblies(IDictionary<string, Assembly> currentAssemblies, ActivityBuilder activityBuilder)
+    public static IReadOnlyCollection<Assembly> GetRequiredAssemblies(this IDictionary<string, Assembly> currentAssemblies, ActivityBuilder activityBuilder)
     {
         var required = new Dictionary<string, Assembly>();
 
@@ -90,7 +90,7 @@ internal static class CompileUtils
         return required.Values;
     }
 
-    public static ICollection<Assembly> GetRequiredAssemblies(IDictionary<string, Assembly> currentAssemblies, IEnumerable<Type> usedTypes)
+    public static ICollection<Assembly> GetRequiredAssemblies(this IDictionary<string, Assembly> currentAssemblies, IEnumerable<Type> usedTypes)
     {
         // One type per assembly is enough to seed the walk, but generic arguments are still
         // visited, so List<Foo> brings in Foo's assembly as well.
@@ -131,7 +131,7 @@ internal static class CompileUtils
         return usedAssemblies.Distinct();
     }
 
-    public static IEnumerable<MetadataReference> GetRefs(IEnumerable<Assembly> requiredAssemblies, IMetadataReferenceProvider metadataProvider)
+    public static IEnumerable<MetadataReference> GetRefs(this IEnumerable<Assembly> requiredAssemblies, IMetadataReferenceProvider metadataProvider)
     {
         var metadata = new Dictionary<string, MetadataReference>();
         foreach (var assembly in requiredAssemblies)

@@ -123,7 +123,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
         /// target "5" becomes an int and "true" a bool; other text stays a string. Throws
         /// InvalidCastException when nothing converts.
         /// </summary>
-        public static object ConvertStringToType(string blob, Type blobType)
+        public static object ConvertStringToType(this string blob, Type blobType)
         {
             if (blobType.IsEnum)
             {
@@ -313,7 +313,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
         }
 
 
-        public static string ReplaceVariableReferences(string expression, WorkflowGeneratorContext context)
+        public static string ReplaceVariableReferences(this string expression, WorkflowGeneratorContext context)
         {
             // Only the single renamed identifier reported by the context is replaced, at every
             // occurrence, including inside longer names that contain it.
@@ -365,7 +365,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
             return Regex.Match(expression, $"{varName}(?=\\(|\\)|\\.|\\s|$|]|\\[)").Success;
         }
 
-        public static string GetDisplayName(object target)
+        public static string GetDisplayName(this object target)
         {
             return target is Activity activity ? activity.DisplayName : target.GetType().ToString();
         }

@@ -155,8 +155,8 @@ namespace UiPath.LanguageModel.Workflow.Utils
                 {
                     if (expressionType == visualBasicValueType || expressionType == visualBasicReanType)
                     {
-                        codeConvertor.QueueForVbToCSharpConversion(visualBasicExpression: expressionModel,
-                            updatedModel: paramModel, serializerContext: context);
+                        codeConvertor.QueueForVbToCSharpConversion(expressionModel,
+                            paramModel, context);
                     }
                 }
 
@@ -182,7 +182,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
         /// List`1[String]. With split, short names are split before capitals and the opening
         /// bracket is dropped, for example "Dictionary String Int32&gt;".
         /// </summary>
-        public static string GetClosedGenericTypeName(Type type, bool split = false)
+        public static string GetClosedGenericTypeName(this Type type, bool split = false)
         {
             if (!type.IsGenericType)
             {

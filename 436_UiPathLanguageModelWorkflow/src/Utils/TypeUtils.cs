@@ -3,6 +3,9 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UiPath.Platform.DynamicActivities;
 namespace UiPath.LanguageModel.Workflow.Utils
 {
     /// <summary>
@@ -117,5 +120,40 @@ namespace UiPath.LanguageModel.Workflow.Utils
 
             return targetObject.GetType().GetProperty(propName);
         }
-    }
+    
+        /// <summary>
+        /// The public property of a type named as a model names it (its first letter upper-cased).
+        /// </summary>
+        public static PropertyInfo GetPropertyInfo(this Type type, string propertyName)
+        {
+            var propName = char.ToUpper(propertyName[0]) + (propertyName.Length > 1 ? propertyName[1..] : "");
+            return type.GetProperty(propName);
+        }
+
+        /// <summary>
+        /// Reads a value of a configuration: an enum from its name or number (any case), anything
+        /// else from its JSON; an empty text gives the default.
+        /// </summary>
+        public static T Deserialize<T>(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return default;
+            }
+
+            if (typeof(T).IsEnum)
+            {
+                return (T)Enum.Parse(typeof(T), text.Trim('"'), ignoreCase: true);
+            }
+
+            return JsonConvert.DeserializeObject<T>(text);
+        }
+
+        /// <summary>
+        /// The CLR type that models a dynamic activity's field JSON.
+        /// </summary>
+        public static Type ClrTypeFromFieldJObject(JObject field) => typeof(DynamicActivityField);
+
+        public static object FromJObject(JObject jObject, Type type) => jObject?.ToObject(type);
+}
 }

@@ -126,7 +126,7 @@ internal static class WorkflowUtils
         return true;
     }
 
-    public static bool IsSupportedArgumentType(Type type) =>
+    public static bool IsSupportedArgumentType(this Type type) =>
         typeof(InArgument).IsAssignableFrom(type) ||
         typeof(OutArgument).IsAssignableFrom(type) ||
         typeof(InOutArgument).IsAssignableFrom(type);
@@ -238,7 +238,7 @@ internal static class WorkflowUtils
     /// True only for a non-empty sequence whose every item is a non-null activity that is not a
     /// text expression; an empty sequence gives false.
     /// </summary>
-    public static bool IsWorkflowActivityEnumerable(object propValue) =>
+    public static bool IsWorkflowActivityEnumerable(this object propValue) =>
         propValue is IEnumerable<object> objList
         && objList.Any()
         && objList.All(value =>
@@ -250,12 +250,12 @@ internal static class WorkflowUtils
     /// Expression activities derive from Activity too, so they are excluded here to keep only real
     /// workflow steps.
     /// </summary>
-    public static bool IsWorkflowActivity(Type propType) =>
+    public static bool IsWorkflowActivity(this Type propType) =>
         propType.IsAssignableTo(typeof(Activity))
         && !propType.IsAssignableTo(typeof(ITextExpression))
         && !propType.IsAssignableTo(typeof(IValueSerializableExpression));
 
-    public static bool IsOrWrapsExpression(Type type) =>
+    public static bool IsOrWrapsExpression(this Type type) =>
         type.IsAssignableTo(typeof(Argument))
         || type.IsAssignableTo(typeof(ITextExpression))
         || type.IsAssignableTo(typeof(IValueSerializableExpression));

@@ -1,0 +1,15 @@
+namespace ICSharpCode.CodeConverter.Common { class Tmp1 {} }
+namespace ICSharpCode.CodeConverter.Util { class Tmp1 {} }
+namespace ICSharpCode.CodeConverter.Util.FromRoslyn { class Tmp1 {} }
+namespace UiPath.CodeConverter { class Tmp1 {} }
+namespace UiPath.CodeConverter.Domain { class Tmp1 {} }
+namespace UiPath.CodeConverter.Shared.Common { class Tmp1 {} }
+namespace UiPath.CodeConverter.Shared.VB { class Tmp1 {} }
+namespace AgileObjects.NetStandardPolyfills { class Tmp1 {} }
+namespace AgileObjects.ReadableExpressions.Extensions { class Tmp1 {} }
+namespace UiPath.Workflow.Activities { class Tmp1 {} }
+namespace UiPath.Workflow.Activities.Dynamic { class Tmp1 {} }
+namespace UiPath.Shared { class Tmp1 {} }
+namespace UiPath.LanguageModel.Workflow.Dtx { class Tmp1 {} }
+namespace UiPath.LanguageModel.Workflow.Models.Common { class Tmp1 {} }
+namespace System.Activities.Presentation.Expressions { class Tmp1 {} }
