@@ -204,60 +204,6 @@ namespace UiPath.LanguageModel.Workflow
             }
         }
 
-        /// <summary>
-        /// Maps generic argument positions to delegate properties. For an ActivityFunc the last
-        /// argument is "Result". A single argument is "Argument". Otherwise the names are
-        /// Argument1, Argument2 and so on. For example, ActivityFunc&lt;int,string&gt; gives
-        /// Argument and Result, and ActivityAction&lt;int,int&gt; gives Argument1 and Argument2.
-        /// </summary>
-        internal static void ProcessDelegateArguments(PropertyInfo targetProperty, ActivityDelegate targetDelegate, Dictionary<string, Type> innerTypes, VariableModel[] parsedArguments, Type[] genericArguments, WorkflowGeneratorContext context)
-        {
-            var isActivityFunc = targetProperty.PropertyType.Name.StartsWith("ActivityFunc");
-            for (int i = 0; i < genericArguments.Length; i++)
-            {
-                var isLastDelegateArgument = isActivityFunc && i == genericArguments.Length - 1;
-                var isActivityActionArgument = !isActivityFunc && i == 0 && genericArguments.Length == 1;
-                var isActivityFuncSingleInArgument = isActivityFunc && i == 0 && genericArguments.Length == 2;
-                string propertyName =
-                    isLastDelegateArgument ? "Result" :
-                    isActivityActionArgument ? "Argument" :
-                    isActivityFuncSingleInArgument ? "Argument" :
-                    $"Argument{i + 1}";
-                var targetArgumentProperty = targetDelegate.GetType().GetProperty(propertyName);
-                // An argument already present on the delegate keeps its own name and type. The
-                // model's name for it is not added to innerTypes, so handler steps that use that
-                // name see no type for it.
-                if (targetArgumentProperty.GetValue(targetDelegate) == null)
-                {
-                    var parsedArgument = parsedArguments[i];
-                    if (isLastDelegateArgument)
-                    {
-                        var delegateOutArgument = (DelegateOutArgument)Activator.CreateInstance(
-                            typeof(DelegateOutArgument<>).MakeGenericType(genericArguments[i]));
-                        delegateOutArgument.Name = parsedArgument.Name;
-
-                        targetArgumentProperty.SetValue(targetDelegate, delegateOutArgument);
-                        // Add throws if two arguments share a name.
-                        innerTypes.Add(parsedArgument.Name, genericArguments[i]);
-                    }
-                    else
-                    {
-                        var delegateInArgument = (DelegateInArgument)Activator.CreateInstance(
-                            typeof(DelegateInArgument<>).MakeGenericType(genericArguments[i]));
-                        delegateInArgument.Name = parsedArgument.Name;
-
-                        targetArgumentProperty.SetValue(targetDelegate, delegateInArgument);
-                        innerTypes.Add(parsedArgument.Name, genericArguments[i]);
-                    }
-                }
-                else
-                {
-                    context.Errors.Add(
-                        $"Variable renaming is not supported yet, e.g. when the model uses a different variable name than the one the instantiated activity uses inside a scoped block.");
-                }
-            }
-        }
-
         private void SetNewActivityFromModel(
             ParameterModel newParam,
             Activity targetActivity,

@@ -14,8 +14,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
-using UiPath.CodeConverter.Shared.Common;
-using UiPath.CodeConverter.Shared.VB;
 using UiPath.LanguageModel.Workflow.Extensions;
 using UiPath.LanguageModel.Workflow.Interfaces;
 using UiPath.LanguageModel.Workflow.Utils;

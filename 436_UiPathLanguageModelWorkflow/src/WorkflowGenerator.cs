@@ -7,7 +7,6 @@ using System.Reflection;
 using System.CodeDom.Compiler;
 using System.Linq.Expressions;
 using System.Xaml;
-using ICSharpCode.CodeConverter.Common;
 using Microsoft.CSharp;
 using UiPath.Shared.Extensions;
 using UiPath.LanguageModel.Workflow.Interfaces;

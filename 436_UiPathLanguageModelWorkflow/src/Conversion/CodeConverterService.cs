@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using ICSharpCode.CodeConverter;
 using Microsoft.CodeAnalysis;
-using UiPath.CodeConverter;
 using UiPath.LanguageModel.Workflow.Interfaces;
 using UiPath.LanguageModel.Workflow.Models;
 using UiPath.LanguageModel.Workflow.Utils;

@@ -17,8 +17,6 @@ using UiPath.LanguageModel.Workflow.Models;
 using UiPath.LanguageModel.Workflow.Utils;
 using UiPath.Platform.DynamicActivities;
 using UiPath.Platform.ResourceHandling;
-using UiPath.Workflow.Activities;
-using UiPath.Workflow.Activities.Dynamic;
 
 namespace UiPath.LanguageModel.Workflow.DynamicActivities;
 

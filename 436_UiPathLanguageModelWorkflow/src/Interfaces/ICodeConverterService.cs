@@ -1,6 +1,5 @@
 using System.Activities.Expressions;
 using System.Reflection;
-using UiPath.CodeConverter.Domain;
 using UiPath.LanguageModel.Workflow.Conversion;
 using UiPath.LanguageModel.Workflow.Models;
 

@@ -8,7 +8,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using System.Reflection;
 using System.Activities;
 using System.Activities.Expressions;
-using System.Activities.Presentation.Expressions;
 using Microsoft.CodeAnalysis;
 using UiPath.LanguageModel.Workflow.Interfaces;
 

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using UiPath.LanguageModel.Workflow.Interfaces;
 using UiPath.LanguageModel.Workflow.Models;
-using UiPath.LanguageModel.Workflow.Models.Common;
 using YamlDotNet.Serialization;
 using YamlDotNet.Serialization.NamingConventions;
 
