@@ -1,7 +1,6 @@
 using System.Activities;
 using System.Activities.Expressions;
 using System.Activities.Presentation.Model;
-using System.Activities.Presentation.View;
 using System.Activities.Presentation.ViewState;
 using System.Activities.Statements;
 using System.Activities.XamlIntegration;
@@ -14,8 +13,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
-using UiPath.CodeConverter.Shared.Common;
-using UiPath.CodeConverter.Shared.VB;
 using UiPath.LanguageModel.Workflow.Extensions;
 using UiPath.LanguageModel.Workflow.Interfaces;
 using UiPath.LanguageModel.Workflow.Utils;

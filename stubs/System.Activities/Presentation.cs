@@ -1,5 +1,5 @@
-// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty) and
-// the designer metadata that activity packages register.
+// Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty), its
+// editing context and the view-state ids it attaches to activities.
 namespace System.Activities.Presentation.Model
 {
     public abstract class ModelItem
@@ -32,5 +32,42 @@ namespace System.Activities.Presentation.Metadata
     public interface IRegisterMetadata
     {
         void Register();
+    }
+}
+
+namespace System.Activities.Presentation
+{
+    /// <summary>Names the type argument that the designer gives a generic activity when it is dropped.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DefaultTypeArgumentAttribute : Attribute
+    {
+        public DefaultTypeArgumentAttribute(Type type) => Type = type;
+        public Type Type { get; }
+    }
+
+    /// <summary>The designer's shared context of services and items; no designer is here.</summary>
+    public class EditingContext : IDisposable
+    {
+        public void Dispose() { }
+    }
+}
+
+namespace System.Activities.Presentation.ViewState
+{
+    using System.Xaml;
+
+    /// <summary>Designer data attached to workflow objects: the id that names an activity across edits.</summary>
+    public static class WorkflowViewState
+    {
+        public static readonly AttachableMemberIdentifier IdRefProperty = new(typeof(WorkflowViewState), "IdRef");
+
+        public static string GetIdRef(object instance) =>
+            AttachablePropertyServices.TryGetProperty(instance, IdRefProperty, out string id) ? id : null;
+
+        public static void SetIdRef(object instance, string value)
+        {
+            if (value is null) AttachablePropertyServices.RemoveProperty(instance, IdRefProperty);
+            else AttachablePropertyServices.SetProperty(instance, IdRefProperty, value);
+        }
     }
 }
