@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Schedules.Model;
 namespace UiPath.Scheduler.FluentMigrator.SqlServer
 {
     public static class BackgroundTaskScheduleMigrationValidator

@@ -1,5 +1,5 @@
 using FluentMigrator;
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Schedules.Model;
 using UiPath.Scheduler.Core.DataAccess;
 namespace UiPath.Scheduler.FluentMigrator.SqlServer
 {

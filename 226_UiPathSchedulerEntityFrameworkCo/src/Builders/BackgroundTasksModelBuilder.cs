@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Schedules.Model;
 using UiPath.Scheduler.EntityFrameworkCore.Extensions;
 
 namespace UiPath.Scheduler.EntityFrameworkCore.Builders

@@ -1,6 +1,6 @@
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Schedules.Model;
 
 namespace UiPath.Scheduler.EntityFrameworkCore.Builders
 {

@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using System;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.Scheduler.Core.Extensions;
 using UiPath.Scheduler.EntityFrameworkCore.Builders;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;

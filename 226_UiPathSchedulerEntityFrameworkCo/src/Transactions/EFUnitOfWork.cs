@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore.Storage;
 using UiPath.Scheduler.Core.Transactions;
 
@@ -19,6 +20,20 @@ public class EFUnitOfWork : UnitOfWork, IEFUnitOfWork
     /// <inheritdoc/>
     /// </summary>
     protected internal readonly Dictionary<DbContextKey, DbContextData> _dbContexts = new();
+
+    /// <summary>
+    /// Connections that no DbContext hands in are opened as SQL Server connections; the config is
+    /// kept as the "EFUnitOfWorkConfig" property, where IsReusableForDbContext reads it.
+    /// </summary>
+    public EFUnitOfWork(ITransactionStrategy transactionStrategy,
+        IUnitOfWorkOptions options,
+        IDbContextFactory? dbContextFactory = null,
+        EFUnitOfWorkConfig? config = null)
+        : base(SqlClientFactory.Instance, transactionStrategy, options,
+            new Dictionary<string, object?> { ["EFUnitOfWorkConfig"] = config })
+    {
+        _dbContextFactory = dbContextFactory!;
+    }
 
     /// <summary>
     /// <inheritdoc cref="IUnitOfWork.GetDbContextAsync{TDbContext}(string, CancellationToken)"/>

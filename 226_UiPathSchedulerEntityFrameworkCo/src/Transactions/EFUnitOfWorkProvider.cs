@@ -32,7 +32,7 @@ public class EFUnitOfWorkProvider : IUnitOfWorkProvider
     public UnitOfWorkOptions DefaultOptions { get; }
     public virtual IUnitOfWork? Current => UnitOfWork.CurrentUow;
 
-    public virtual IUnitOfWork Create(UnitOfWorkOptions? options = null)
+    public virtual IUnitOfWork Create(IUnitOfWorkOptions? options = null)
     {
         return new EFUnitOfWork(_transactionStrategyFactory(), options ?? DefaultOptions, _dbContextFactory, Config);
     }
