@@ -18,6 +18,6 @@ public static class BackgroundTasksExtensions
     /// </summary>
     public static bool IsTaskStatusFinal(this BackgroundTaskExecutionContext executionContext) =>
         executionContext.Result != null &&
-        executionContext.Result.Status != BackgroundTaskResultStatus.Succeeded &&
-        (executionContext.Result.Status != BackgroundTaskResultStatus.Failed || !executionContext.Result.ShouldRetry);
+        executionContext.Result.Status != TaskResultStatus.Success &&
+        (executionContext.Result.Status != TaskResultStatus.Faulted || !executionContext.Result.ShouldRetry);
 }

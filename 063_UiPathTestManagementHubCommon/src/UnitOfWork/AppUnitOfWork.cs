@@ -20,7 +20,7 @@ public class AppUnitOfWork : EFUnitOfWork, IAppUnitOfWork
         string connectionString,
         IContextPropertiesProvider contextPropertiesProvider,
         ITransactionStrategy transactionStrategy,
-        UnitOfWorkOptions options) : base(transactionStrategy, options)
+        IUnitOfWorkOptions options) : base(transactionStrategy, options)
     {
         _connectionString = connectionString;
         _contextPropertiesProvider = contextPropertiesProvider;

@@ -30,6 +30,6 @@ public class AppUnitOfWorkProvider : EFUnitOfWorkProvider
     /// <summary>
     /// Each unit of work gets a new transaction strategy from the factory.
     /// </summary>
-    public override IUnitOfWork Create(UnitOfWorkOptions options = null)
+    public override IUnitOfWork Create(IUnitOfWorkOptions options = null)
         => new AppUnitOfWork(_connectionString, _contextPropertiesProvider, _transactionStrategyFactory(), options ?? DefaultOptions);
 }

@@ -28,7 +28,7 @@ public class NoOpUnitOfWork : IAppUnitOfWork
         remove => _onDisposed -= value;
     }
 
-    public UnitOfWorkOptions Options => _options;
+    public IUnitOfWorkOptions Options => _options;
     public bool IsActive => false;
     public bool IsCompleted => false;
     public IUnitOfWork OuterUow => null;
