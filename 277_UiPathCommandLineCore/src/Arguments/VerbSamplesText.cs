@@ -23,13 +23,13 @@ namespace UiPath.CommandLine.Core.Arguments
                 Console.WriteLine($"  Usage:\r\n    uipcli {groupName ?? string.Empty} {usagePattern.UsagePattern}");
             }
 
-            var usageExamples = verbType.GetCustomAttribute<VerbUsageLocalExampleAttribute>();
-            if (usageExamples != null)
+            var usageExamples = verbType.GetCustomAttributes<VerbUsageLocalExampleAttribute>().SelectMany(a => a.UsageExamples).ToArray();
+            if (usageExamples.Length > 0)
             {
                 Console.WriteLine("");
                 Console.WriteLine("");
                 Console.WriteLine("  Minimal command examples:");
-                foreach (var examples in usageExamples.UsageExamples)
+                foreach (var examples in usageExamples)
                 {
                     Console.WriteLine("");
                     Console.WriteLine($@"    uipcli {groupName ?? string.Empty} {examples}");

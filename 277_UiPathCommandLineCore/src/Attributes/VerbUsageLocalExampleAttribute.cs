@@ -5,7 +5,7 @@ namespace UiPath.CommandLine.Core.Attributes
     /// <summary>
     /// Holds the sample command lines that VerbSamplesText prints under "Minimal command examples".
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class VerbUsageLocalExampleAttribute : Attribute
     {
         public string[] UsageExamples { get; }

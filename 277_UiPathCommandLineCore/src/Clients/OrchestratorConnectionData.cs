@@ -121,7 +121,7 @@ namespace UiPath.CommandLine.Core.Clients
             var ou = (await foldersClient.GetAsync(filter: filter)).Body.Value[0];
 
             _folderId = ou.Id.Value;
-            _destinationType = ou.ProvisionType.GetValueOrDefault() == RobotProvisionType.Automatic ? OrchestratorDestination.Folder : OrchestratorDestination.ClassicFolder;
+            _destinationType = ou.ProvisionType.GetValueOrDefault() == RobotProvisionType.Automatic ? OrchestratorDestination.ModernFolder : OrchestratorDestination.ClassicFolder;
         }
 
         private async Task FetchFeedId()

@@ -1,5 +1,4 @@
 using UiPath.CommandLine.Core.Arguments.Package;
-using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Publish;
 using UiPath.Project;
 using UiPath.Studio.Contracts.Packaging;

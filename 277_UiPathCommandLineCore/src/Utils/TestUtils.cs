@@ -1,8 +1,8 @@
 using Microsoft.Rest;
 using Newtonsoft.Json;
-using NuGet.Commands;
 using UiPath.CommandLine.Core.Arguments;
 using UiPath.CommandLine.Core.Clients;
+using UiPath.CommandLine.Core.Exceptions;
 using UiPath.CommandLine.Core.IdentityHandlers.Utils;
 using UiPath.CommandLine.Core.Models.Reporting;
 using UiPath.CommandLine.Core.Properties;

@@ -6,7 +6,7 @@ namespace UiPath.CommandLine.Core.Utils;
 
 internal static class TraceListenerUtils
 {
-    public static SourceLevels EventTypeToSourceLevel(TraceEventType traceLevel)
+    public static SourceLevels EventTypeToSourceLevel(this TraceEventType traceLevel)
     {
         return traceLevel switch
         {
@@ -22,7 +22,7 @@ internal static class TraceListenerUtils
     /// Removes the double-backtick markers and keeps the enclosed text, for output shown to the
     /// user.
     /// </summary>
-    public static string UnwrapPiiText(string message)
+    public static string UnwrapPiiText(this string message)
     {
         // The lazy match pairs each opening marker with the nearest closing marker. Text spanning
         // a line break is not matched because RegexOptions.None is used.

@@ -5,6 +5,7 @@ namespace UiPath.CommandLine.Core.Utils
     using System.Threading.Tasks;
     using Extensions;
     using Exceptions;
+    using UiPath.CommandLine.Core.Exceptions;
     using Models;
     using Properties;
     using TraceSources;
@@ -97,7 +98,7 @@ namespace UiPath.CommandLine.Core.Utils
             Guid? feedId = null;
             // For a tenant destination feedId stays null and the lookup goes to the tenant feed.
             // Otherwise the folder's feed is resolved first.
-            if (await _orchestratorConnectionData.DestinationType() != OrchestratorDestinationType.Tenant)
+            if (await _orchestratorConnectionData.DestinationType() != OrchestratorDestination.Tenant)
             {
                 var folderId = await _orchestratorConnectionData.FolderId();
                 var response = await _packageFeedsClient.GetFolderFeedAsync(folderId);

@@ -14,7 +14,7 @@ internal sealed class DependenciesTraceService : IDependenciesTraceService
     public DependenciesTraceService(DependenciesTraceListener traceListener)
     {
         _traceListener = traceListener;
-        Trace.Listeners.Add(_traceListener);
+        System.Diagnostics.Trace.Listeners.Add(_traceListener);
     }
 
     /// <summary>
@@ -23,8 +23,8 @@ internal sealed class DependenciesTraceService : IDependenciesTraceService
     /// </summary>
     public void Dispose()
     {
-        Trace.Flush();
-        Trace.Listeners.Remove(_traceListener);
+        System.Diagnostics.Trace.Flush();
+        System.Diagnostics.Trace.Listeners.Remove(_traceListener);
         _traceListener.Dispose();
     }
 }

@@ -68,7 +68,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             // If the file cannot be parsed, its errors are traced and 1 is returned without
             // touching the server.
-            if (!_assetsParser.GetAssetsFromFile(options.AssetsFile, out IList<AssetModel> assets, out IList<string> errors, isJsonFile: true))
+            if (!_assetsParser.GetAssetsFromFile(options.AssetsFile, out IList<AssetModel> assets, out IList<string> errors, requiresAllColumns: true))
             {
                 foreach (var error in errors)
                 {

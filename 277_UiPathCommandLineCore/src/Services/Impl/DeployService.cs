@@ -96,7 +96,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             // Without a folder, libraries and tests can still be uploaded, but a process package
             // would have nowhere to live, so the command fails instead of silently skipping it.
-            if (destinationType == OrchestratorDestination.NoFolder)
+            if (destinationType == OrchestratorDestination.Tenant)
             {
                 // Where never returns null, so only the Any check decides.
                 var anyProcesses = uploadedPackages.Where(x => x.Type == PackageType.Process);

@@ -158,7 +158,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
                 // Trace sinks are configured here, after WithBusinessTraces has been built but
                 // before any wrapper runs, so the configuration is in place when the business
                 // trace service is resolved at call time.
-                if (parsedOptions.TraceLevel != global::UiPath.CommandLine.Core.Trace.TraceLevel.Off)
+                if (parsedOptions.TraceLevel != global::UiPath.CommandLine.Core.Trace.TracingLevel.None)
                 {
                     traceConfiguration.ConfigureDependenciesTrace(parsedOptions.TraceLevel);
                     traceConfiguration.ConfigureBusinessTrace(parsedOptions.TraceLevel);

@@ -130,7 +130,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             }
             catch (Exception e)
             {
-                _ = _businessTraceSource.TraceInformation(
+                _businessTraceSource.TraceInformation(
                     Resources.RemoveReadOnlyAttributeExceptionMessage,
                     e.Message.WrapPii());
             }
@@ -152,7 +152,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             }
             catch (Exception e)
             {
-                _ = _businessTraceSource.TraceInformation(
+                _businessTraceSource.TraceInformation(
                     Resources.AddReadOnlyAttributeExceptionMessage,
                     e.Message.WrapPii());
             }
@@ -166,7 +166,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             // those files are relocked later. The HashSet keeps each path once even if it is
             // reported twice.
             var filesModifiedAttributes = new HashSet<string>();
-            _ = _businessTraceSource.TraceInformation(Resources.PackStarted, projectPath.WrapPii());
+            _businessTraceSource.TraceInformation(Resources.PackStarted, projectPath.WrapPii());
             // The output folder is created before any project is packed, so the packager can
             // always write into it.
             _pathUtilService.EnsureDirectoryExists(o.DestinationFolder);
@@ -190,7 +190,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
         private async Task PackProjectJson(string projectJsonPath, PackOptions options, HashSet<string> filesModifiedAttributes)
         {
-            _ = _businessTraceSource.TraceInformation("Packing project: " + projectJsonPath.WrapPii());
+            _businessTraceSource.TraceInformation("Packing project: " + projectJsonPath.WrapPii());
             // The read-only flag is removed before packing because the packager may rewrite
             // project.json, for example to update the version. Only files that were actually
             // unlocked here are recorded.
@@ -221,7 +221,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             if (!string.IsNullOrEmpty(disabledNugetSourceMessage))
             {
-                _ = _businessTraceSource.TraceInformation(disabledNugetSourceMessage);
+                _businessTraceSource.TraceInformation(disabledNugetSourceMessage);
             }
 
             // The TryParse result is ignored. An unparsable project version leaves
@@ -300,7 +300,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
                         // Every other step maps to null and writes nothing.
                         var text = GetTextForStep(p.CurrentStep);
                         if (text != null)
-                            _ = _businessTraceSource.TraceInlineInformation(text);
+                            _businessTraceSource.TraceInlineInformation(text);
                     }),
                     onLog: (e) => _businessTraceSource.TraceInlineWarning(Environment.NewLine + e.FormattedMessage),
                     restoreContext: new PackageRestoreContext(packageSources.ToList()),
@@ -327,7 +327,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
                     await MergeAndUpdateProjectJsonFor18xProjects(projectPath, projectModel, result);
                 }
 
-                _ = _businessTraceSource.TraceInformation(
+                _businessTraceSource.TraceInformation(
                     string.Format(
                         Resources.PackagedProject,
                         result.BuildPackageResult.NuGetPackage.Id.WrapPii(),
@@ -336,7 +336,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             }
             catch (ArgumentException e)
             {
-                _ = _businessTraceSource.TraceInformation(Environment.NewLine);
+                _businessTraceSource.TraceInformation(Environment.NewLine);
                 // An ArgumentException whose message is exactly "publishSettings" is reported as
                 // an output-type error. Any other ArgumentException is rethrown unchanged, not
                 // wrapped.
@@ -350,7 +350,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             }
             catch (Exception e)
             {
-                _ = _businessTraceSource.TraceInformation(Environment.NewLine);
+                _businessTraceSource.TraceInformation(Environment.NewLine);
                 throw new CommandException(message: e.ToString());
             }
             finally
@@ -368,13 +368,13 @@ namespace UiPath.CommandLine.Core.Services.Impl
             bool readSucceeded = ProjectJson.Read(projectPath, out projectModel, out string[] messages);
             if (!readSucceeded)
             {
-                foreach (var message in messages) _ = _businessTraceSource.TraceInformation(
+                foreach (var message in messages) _businessTraceSource.TraceInformation(
                     string.Format(Resources.ProjectJsonReadWarning, message));
 
                 return false;
             }
 
-            _ = _businessTraceSource.TraceInformation(
+            _businessTraceSource.TraceInformation(
                 string.Format(Resources.DetectedSchemaVersion, projectModel.SchemaVersion));
             return true;
         }
@@ -382,7 +382,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
         private async Task MergeAndUpdateProjectJsonFor18xProjects(
             string projectPath, ProjectModel projectModel, PackResult result)
         {
-            _ = _businessTraceSource.TraceInformation(Resources.SchemaVersionLowerThan4);
+            _businessTraceSource.TraceInformation(Resources.SchemaVersionLowerThan4);
             var projectJsonInPackage = await ProjectJson.ReadFromPackage(result.BuildPackageResult.NuGetFilePath);
             var packVersion = projectJsonInPackage.GetValue("projectVersion").Value<string>();
 

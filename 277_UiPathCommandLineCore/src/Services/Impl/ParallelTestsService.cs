@@ -703,7 +703,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
                     orchestratorTenant.WrapPii());
             }
 
-            var uploadResponse = await processesClient.UploadPackageAsync(feedId, apiVersion, packageFile: packageFileParameter.FileParameter);
+            var uploadResponse = await processesClient.UploadPackageAsync(feedId, apiVersion, file: packageFileParameter.FileParameter);
 
             var uploadedPackage = uploadResponse.Body.Value.FirstOrDefault();
             // The package file stream is released only after the upload response has been read. If

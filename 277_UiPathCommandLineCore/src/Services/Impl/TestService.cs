@@ -20,7 +20,6 @@ using UiPath.CommandLine.Core.Telemetry.Data.Operation;
 using UiPath.CommandLine.Core.TraceSources;
 using UiPath.CommandLine.Core.Utils;
 using UiPath.CommandLine.Core.Utils.Contracts;
-using UiPath.CommandLine.Core.Validation;
 using UiPath.Orchestrator.Web.ClientV3;
 using UiPath.Project;
 using UiPath.Studio.Contracts.Packaging;
@@ -288,7 +287,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             switch (type)
             {
-                case ConversionType.UiPath:
+                case ConversionType.Uipath:
                     _businessTraceSource.TraceInformation(UiPath_Extensions_CommandLine_Core.TestResultsWrite, options.TestReportType, testResultsFilePath.WrapPii());
                     File.Copy(tempTestResultsPath, testResultsFilePath, true);
                     return GetReportExecutionResult(reportRoot);
@@ -510,7 +509,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             // Modern folders take no environment set; classic folders deploy to the single given
             // environment.
-            var createdReleases = await _deployService.DeployPackage(options, package, destinationType, destinationType == OrchestratorDestination.ModernFolder ? null : new HashSet<string> { environmentName });
+            var createdReleases = await _deployService.DeployPackage(options, package, destinationType, destinationType == OrchestratorDestination.ModernFolder ? null : new HashSet<string> { environmentName }, null);
             // Picks the release marked as latest, or the first one whose process version equals
             // the uploaded package version; null leads to a deployment error in the caller.
             return createdReleases.FirstOrDefault(r => (r.IsLatestVersion.HasValue && r.IsLatestVersion.Value) || r.ProcessVersion == package.Version)?.Id;

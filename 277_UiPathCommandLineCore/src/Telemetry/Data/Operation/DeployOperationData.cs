@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using UiPath.CommandLine.Core.Telemetry.Data.Enums;
-using UiPath.Studio.Contracts;
 
 namespace UiPath.CommandLine.Core.Telemetry.Data.Operation
 {
