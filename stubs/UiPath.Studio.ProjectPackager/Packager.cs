@@ -145,7 +145,8 @@ namespace UiPath.Studio.ProjectPackager.Packager.Services
         }
 
         /// <summary>
-        /// Each dependency of project.json is taken from the first local-folder source that holds
+        /// Each dependency of project.json is taken from the first local-folder source (of the
+        /// restore context, then of the NuGet.Config file's packageSources) that holds
         /// ID.VERSION.nupkg (the lower bound of a version range) and unpacked into
         /// RESTORE_FOLDER/ID/VERSION. False when one of them is found nowhere.
         /// </summary>
@@ -153,7 +154,10 @@ namespace UiPath.Studio.ProjectPackager.Packager.Services
         {
             var projectJsonPath = Directory.Exists(args.ProjectPath) ? Path.Combine(args.ProjectPath, "project.json") : args.ProjectPath;
             var dependencies = JObject.Parse(File.ReadAllText(projectJsonPath))["dependencies"] as JObject ?? new JObject();
-            var folders = args.RestoreContext.PackageSources.Select(s => s.Source).Where(Directory.Exists).ToList();
+            var configSources = args.NugetConfigFilePath is not null && File.Exists(args.NugetConfigFilePath)
+                ? System.Xml.Linq.XDocument.Load(args.NugetConfigFilePath).Descendants("packageSources").SelectMany(p => p.Elements("add")).Select(e => (string)e.Attribute("value"))
+                : [];
+            var folders = args.RestoreContext.PackageSources.Select(s => s.Source).Concat(configSources).Where(Directory.Exists).ToList();
 
             foreach (var dependency in dependencies.Properties())
             {
