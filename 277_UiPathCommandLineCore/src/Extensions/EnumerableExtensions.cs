@@ -9,6 +9,11 @@ namespace UiPath.CommandLine.Core.Extensions
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// True for a null sequence and for one without items.
+        /// </summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> items) => items is null || !items.Any();
+
+        /// <summary>
         /// Runs at most numberOfObjectsInParallel calls at a time, and each batch finishes before
         /// the next starts.
         /// </summary>

@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using UiPath.CommandLine.Core.Exceptions;
+using Xunit;
+
+namespace Enterprise.Tests.P277
+{
+    /// <summary>
+    /// The commands that talk to the server, run against a local server that answers their routes.
+    /// </summary>
+    public class ServerCommandTests : IDisposable
+    {
+        private readonly CliHarness _cli = new();
+        private readonly FakeServer _server = new();
+
+        public ServerCommandTests()
+        {
+            _server.On("GET", "odata/Folders", _ => (200, @"{""value"":[{""Id"":7,""FullyQualifiedName"":""Shared"",""ProvisionType"":""Automatic""}]}"));
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            _cli.Dispose();
+        }
+
+        [Fact]
+        public async Task PackageDeploy_UploadsThePackageAndCreatesItsProcessInTheModernFolder()
+        {
+            var packages = Path.Combine(_cli.Dir, "packages");
+            Assert.Equal(0, await CliHarness.Run("package", "pack", _cli.Project(version: "1.0.4"), "-o", packages, "--disableBuiltInNugetFeeds"));
+            _server
+                .On("GET", "api/PackageFeeds/GetFolderFeed", _ => (200, "null"))
+                .On("POST", "odata/Processes/UploadPackage", _ => (200, @"{""value"":[{""Key"":""Proj:1.0.4"",""Status"":""Success""}]}"))
+                .On("GET", "odata/Processes/GetProcessVersions", _ => (200, @"{""value"":[{""Key"":""Proj:1.0.4"",""Version"":""1.0.4""}]}"))
+                .On("GET", "odata/Processes/GetPackageEntryPoints", _ => (200, @"{""value"":[]}"))
+                .On("GET", "odata/Releases", _ => (200, @"{""value"":[]}"))
+                .On("POST", "odata/Releases", _ => (201, @"{""Id"":11,""Key"":""k-11"",""Name"":""Proj""}"));
+
+            Assert.Equal(0, await CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
+
+            var release = JObject.Parse(_server.Bodies("POST", "odata/Releases").Single());
+            Assert.Equal("Proj", release["ProcessKey"]!.ToString());
+            Assert.Equal("1.0.4", release["ProcessVersion"]!.ToString());
+            Assert.Null(release["ResourceOverwrites"]);
+            Assert.Single(_server.Bodies("POST", "odata/Processes/UploadPackage"));
+        }
+
+        [Fact]
+        public async Task PackageDeploy_ProcessWithoutFolder_IsUploadedButFails()
+        {
+            var packages = Path.Combine(_cli.Dir, "packages");
+            Assert.Equal(0, await CliHarness.Run("package", "pack", _cli.Project(), "-o", packages, "--disableBuiltInNugetFeeds"));
+            _server.On("POST", "odata/Processes/UploadPackage", _ => (200, @"{""value"":[{""Key"":""Proj:1.0.0"",""Status"":""Success""}]}"));
+
+            await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw"));
+            Assert.Single(_server.Bodies("POST", "odata/Processes/UploadPackage"));
+        }
+
+        [Fact]
+        public async Task ServerError_IsReportedWithItsStatusAndAddress()
+        {
+            var packages = Path.Combine(_cli.Dir, "packages");
+            Assert.Equal(0, await CliHarness.Run("package", "pack", _cli.Project(), "-o", packages, "--disableBuiltInNugetFeeds"));
+            _server.On("GET", "api/PackageFeeds/GetFolderFeed", _ => (403, @"{""message"":""forbidden""}"));
+
+            var e = await Assert.ThrowsAsync<ServerOperationFailedException>(() => CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
+            Assert.Equal(System.Net.HttpStatusCode.Forbidden, e.StatusCode);
+            Assert.Contains("GetFolderFeed", e.RequestUrl);
+        }
+
+        [Fact]
+        public async Task JobRun_StartsTheProcessJobsWithTheSignedInToken()
+        {
+            _server
+                .On("GET", "odata/Releases", _ => (200, @"{""value"":[{""Id"":2,""Key"":""rel-key"",""Name"":""Invoice""}]}"))
+                .On("POST", "odata/Jobs/StartJobs", _ => (200, @"{""value"":[{""Id"":51,""State"":""Pending""},{""Id"":52,""State"":""Pending""}]}"));
+
+            Assert.Equal(0, await CliHarness.Run("job", "run", "Invoice", _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared", "-j", "2", "-P", "High", "-w", "false"));
+
+            var start = JObject.Parse(_server.Bodies("POST", "odata/Jobs/StartJobs").Single())["StartInfo"]!;
+            Assert.Equal("rel-key", start["ReleaseKey"]!.ToString());
+            Assert.Equal("ModernJobsCount", start["Strategy"]!.ToString());
+            Assert.Equal(2, (int)start["JobsCount"]!);
+            Assert.Equal("High", start["JobPriority"]!.ToString());
+            Assert.Contains(_server.Requests, r => r.PathAndQuery.Contains("Name eq 'Invoice'"));
+        }
+
+        [Fact]
+        public async Task AssetDeploy_UpdatesAnExistingAssetAndCreatesANewOne()
+        {
+            var csv = Path.Combine(_cli.Dir, "assets.csv");
+            File.WriteAllText(csv, "name,type,value,description\nExisting,text,fresh,d1\nCounter,integer,42,d2\n");
+            _server
+                .On("GET", "odata/Assets/GetFiltered", path => path.Contains("'Existing'")
+                    ? (200, @"{""value"":[{""Id"":3,""Name"":""Existing"",""ValueType"":""Text"",""StringValue"":""old""}]}")
+                    : (200, @"{""value"":[]}"))
+                .On("PUT", "odata/Assets(3)", _ => (200, "{}"))
+                .On("POST", "odata/Assets", _ => (201, @"{""Id"":4,""Name"":""Counter""}"));
+
+            Assert.Equal(0, await CliHarness.Run("asset", "deploy", csv, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
+
+            Assert.Equal("fresh", JObject.Parse(_server.Bodies("PUT", "odata/Assets(3)").Single())["StringValue"]!.ToString());
+            var created = JObject.Parse(_server.Bodies("POST", "odata/Assets").Single());
+            Assert.Equal(42, (int)created["IntValue"]!);
+            Assert.Equal("Integer", created["ValueType"]!.ToString());
+        }
+
+        [Fact]
+        public async Task AssetDelete_DeletesTheFoundAssetAndFailsForAMissingOne()
+        {
+            var csv = Path.Combine(_cli.Dir, "assets.csv");
+            File.WriteAllText(csv, "name\nExisting\nGone\n");
+            _server
+                .On("GET", "odata/Assets/GetFiltered", path => path.Contains("'Existing'")
+                    ? (200, @"{""value"":[{""Id"":3,""Name"":""Existing""}]}")
+                    : (200, @"{""value"":[]}"))
+                .On("DELETE", "odata/Assets(3)", _ => (204, ""));
+
+            Assert.Equal(1, await CliHarness.Run("asset", "delete", csv, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
+
+            Assert.Single(_server.Requests, r => r.Method == "DELETE");
+        }
+    }
+}
