@@ -135,7 +135,7 @@ namespace Enterprise.Tests.P277
                 .On("POST", "api/TestAutomation/StartTestSetExecution", _ => (200, "55"))
                 .On("GET", "odata/TestSetExecutions(55)", _ => (200, @"{""Id"":55,""Name"":""Smoke"",""Status"":""Failed"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:03Z"",""TestCaseExecutions"":[" + testCase + "]}"));
             var report = Path.Combine(_cli.Dir, "report.xml");
-            var tempFiles = Directory.GetFiles(Path.GetTempPath()).ToHashSet();
+            var tempFiles = Directory.GetFiles(Path.GetTempPath(), "????????.???").ToHashSet();
 
             // The command keeps its raw results in a file of the temporary folder and leaves it there.
             try
@@ -144,7 +144,7 @@ namespace Enterprise.Tests.P277
             }
             finally
             {
-                foreach (var file in Directory.GetFiles(Path.GetTempPath()).Where(f => !tempFiles.Contains(f) && File.ReadAllText(f).Contains("Tests/Login.xaml")))
+                foreach (var file in Directory.GetFiles(Path.GetTempPath(), "????????.???").Where(f => !tempFiles.Contains(f) && File.ReadAllText(f).Contains("Tests/Login.xaml")))
                 {
                     File.Delete(file);
                 }
