@@ -63,7 +63,7 @@ namespace UiPath.Bootstrapper.CommandExecuter.Commands
             canSign = true;
             LocalizedString errorMessage = default;
             // Looks in the LocalMachine Personal (My) store.
-            var certificate = CertificateHelper.GetBySubjectOrThumbprint(Options.SigningCertificateThumbprint, StoreLocation.LocalMachine, StoreName.My, ref errorMessage);
+            var certificate = CertificateHelper.GetBySubjectOrThumbprint(Options.SigningCertificateThumbprint, StoreLocation.LocalMachine, StoreName.My, out errorMessage);
             if (certificate == null)
             {
                 _log.Error(errorMessage.InvariantValue);
@@ -96,7 +96,7 @@ namespace UiPath.Bootstrapper.CommandExecuter.Commands
                 // The requested thumbprint is echoed back as given, not read from the certificate
                 // found.
                 certificateThumbprint = Options.TrustCertificateThumbprint;
-                certificate = CertificateHelper.GetBySubjectOrThumbprint(Options.TrustCertificateThumbprint, StoreLocation.LocalMachine, StoreName.My, ref errMessage);
+                certificate = CertificateHelper.GetBySubjectOrThumbprint(Options.TrustCertificateThumbprint, StoreLocation.LocalMachine, StoreName.My, out errMessage);
                 if (certificate == null)
                 {
                     _log.Error(errMessage.InvariantValue);
