@@ -1,11 +1,12 @@
 namespace UiPath.Common
 {
     /// <summary>
-    /// A message in the user's language, kept beside its invariant (English) text for logs.
+    /// A message in the current culture together with its English text, as the resource class
+    /// builds it.
     /// </summary>
     public class LocalizedString
     {
-        public static LocalizedString EmptyString { get; } = new LocalizedString(string.Empty, string.Empty);
+        public static readonly LocalizedString EmptyString = new LocalizedString(string.Empty, string.Empty);
 
         public LocalizedString(string localizedValue, string invariantValue)
         {
@@ -16,6 +17,8 @@ namespace UiPath.Common
         public string LocalizedValue { get; }
 
         public string InvariantValue { get; }
+
+        public bool IsEmpty => string.IsNullOrEmpty(LocalizedValue) && string.IsNullOrEmpty(InvariantValue);
 
         public override string ToString() => LocalizedValue;
     }
