@@ -1,4 +1,3 @@
-using System = global::System;
 namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
 {
     #pragma warning disable 1591

@@ -8,3 +8,12 @@ public interface ICommandHandler<in TCommand>
 {
     Task HandleAsync(TCommand command, CancellationToken cancellationToken = default);
 }
+
+/// <summary>
+/// Handles a command that returns a TResult, which ICommand binds to the command type.
+/// </summary>
+public interface ICommandHandler<in TCommand, TResult>
+    where TCommand : ICommand<TResult>
+{
+    Task<TResult> HandleAsync(TCommand command, CancellationToken cancellationToken = default);
+}
