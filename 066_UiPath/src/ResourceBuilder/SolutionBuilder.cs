@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 using UiPath.ResourceBuilder.Clients.AutomationSolutions;
-using UiPath.ResourceBuilder.Clients.Orchestrator.Limits;
 using UiPath.ResourceBuilder.Exceptions;
 using UiPath.ResourceBuilder.Extensions;
 using UiPath.ResourceBuilder.Handlers.Bindings;
@@ -24,13 +23,11 @@ using UiPath.ResourceBuilder.Models.Request;
 using UiPath.ResourceBuilder.Models.Response;
 using UiPath.ResourceBuilder.Services;
 using UiPath.ResourceBuilder.Services.Bindings;
-using UiPath.ResourceBuilder.Services.Folders;
-using UiPath.ResourceBuilder.Services.Limits;
-using UiPath.ResourceBuilder.Services.Modules;
 using UiPath.Solutions.Core.Abstractions;
 using UiPath.Solutions.Core.Abstractions.Bindings;
 
 using static UiPath.Solutions.Core.Validation;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
 
 namespace UiPath.ResourceBuilder;
 
@@ -410,7 +407,7 @@ public sealed class SolutionBuilder : ISolutionBuilder
         // The source solution is opened read-only and addressed by its key as the solution name;
         // any attempt to mutate it through its own checks will fail.
         var sourceImportSolutionContext = await _serviceProvider.GetRequiredService<ISolutionContextFactory>().CreateAsync(
-            solutionName: sourceImportSolutionKey.ToString(),
+            path: sourceImportSolutionKey.ToString(),
             isReadOnly: true,
             cancellationToken: cancellationToken);
 
@@ -767,7 +764,7 @@ public sealed class SolutionBuilder : ISolutionBuilder
             // The importing solution is opened read-only, keyed by its Guid rendered as a string,
             // so only the target context can be changed.
             importSolutionContext = await _serviceProvider.GetRequiredService<ISolutionContextFactory>().CreateAsync(
-                solutionName: importSolutionKey.ToString(),
+                path: importSolutionKey.ToString(),
                 isReadOnly: true,
                 cancellationToken: cancellationToken);
         }
@@ -833,7 +830,7 @@ public sealed class SolutionBuilder : ISolutionBuilder
         {
             List<ValidationFailure> validationFailures =
             [
-                Failure("Bindings", code: "1006", LocalizableMessage.CreateString(nameof(Strings.FailedDeserializeBindingsFile)))
+                Failure("Bindings", errorCode: "1006", LocalizableMessage.CreateString(nameof(Resource.FailedDeserializeBindingsFile)))
             ];
             // Raised as a ValidationException carrying a single localized failure on the Bindings
             // property, so callers can handle it like other validation errors.

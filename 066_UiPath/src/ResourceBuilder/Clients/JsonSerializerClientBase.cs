@@ -32,4 +32,15 @@ public class JsonSerializerClientBase : ClientBase
     {
         ClientBase.ProcessResponse(client, response);
     }
+
+    protected Task<ObjectResponseResult<T>> ReadObjectResponseAsync<T>(HttpResponseMessage response,
+        IReadOnlyDictionary<string, IEnumerable<string>> headers, CancellationToken cancellationToken)
+    {
+        return GeneratedClientSupport.ReadObjectResponseAsync<T>(JsonSerializer, response, cancellationToken);
+    }
+
+    protected static string ConvertToString(object value, System.Globalization.CultureInfo cultureInfo)
+    {
+        return GeneratedClientSupport.ConvertToString(value, cultureInfo);
+    }
 }

@@ -30,6 +30,7 @@ using UiPath.ResourceBuilder.Services.Metadata;
 using UiPath.Solutions.Core;
 using UiPath.Solutions.Core.Abstractions;
 using UiPath.Solutions.Core.Abstractions.Mediator;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
 
 namespace UiPath.ResourceBuilder.Config;
 
@@ -40,6 +41,12 @@ namespace UiPath.ResourceBuilder.Config;
 public class ConfigurationBuilder : IConfigurationBuilder
 {
     private readonly List<Action<IConfigurationBuilder>> _callbacks = [];
+
+    public ConfigurationBuilder(IServiceCollection services, IConfiguration configuration)
+    {
+        Services = services;
+        Configuration = configuration;
+    }
 
     public IServiceCollection Services { get; }
 

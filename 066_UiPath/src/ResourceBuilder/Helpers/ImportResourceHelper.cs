@@ -69,7 +69,7 @@ public class ImportResourceHelper : IImportResourceHelper
         if (serviceName is null)
         {
             _logger.LogError("Resource kind {Kind} or type {Type} are invalid solution resource metadata identifiers", resourceReference.Kind, resourceReference.Type);
-            throw new BadRequestException("2014", LocalizableMessage.CreateString(nameof(LocalizationKeys.Messages.InvalidResourceMetadataIdentifier)));
+            throw new BadRequestException("2014", LocalizableMessage.CreateString(nameof(Resource.InvalidResourceMetadataIdentifier)));
         }
 
         var exportResourceResult = await ExportResourceAsync(resourceReference, serviceName, cancellationToken);
@@ -204,7 +204,7 @@ public class ImportResourceHelper : IImportResourceHelper
         if (solutionResources.Resources.Count == 0)
         {
             _logger.LogInformation("ExportResourceAsync: No resources found when exporting resource {ResourceReferenceKey} from {ServiceName}", resourceReference.Key, serviceName);
-            throw new NotFoundException("1002", LocalizableMessage.CreateString(nameof(LocalizationKeys.Messages.SolutionResourceKeyNotFound), resourceReference.Key));
+            throw new NotFoundException("1002", LocalizableMessage.CreateString(nameof(Resource.SolutionResourceKeyNotFound), resourceReference.Key));
         }
 
         // Dependencies without a name are dropped before the dependency walk, so they are never

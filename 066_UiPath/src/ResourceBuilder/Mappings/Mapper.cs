@@ -11,6 +11,9 @@ using UiPath.ResourceBuilder.Models.Internal;
 using UiPath.ResourceBuilder.Models.Response;
 using UiPath.Solutions.Core.Abstractions;
 using UiPath.Solutions.Core.Abstractions.Models;
+using DeploymentResource = UiPath.ResourceBuilder.Models.Response.DeploymentResource;
+using FolderType = UiPath.ResourceBuilder.Clients.ResourceCatalog.FolderType;
+using SolutionResources = UiPath.ResourceBuilder.Clients.FirstPartyService.SolutionResources;
 
 namespace UiPath.ResourceBuilder.Mappings;
 
@@ -60,7 +63,7 @@ public static class Mapper
     /// <summary>
     ///     Converts ResourceDefinition to SolutionResource (for listing) with mapped folders
     /// </summary>
-    public static SolutionResource MapToSolutionResource(ResourceDefinition resourceDefinition,
+    public static SolutionResource MapToSolutionResource(this ResourceDefinition resourceDefinition,
         SolutionDefinition solutionDefinition)
     {
         var solutionResource = MapToSolutionResource(resourceDefinition);
@@ -174,7 +177,7 @@ public static class Mapper
         };
     }
 
-    public static Handlers.Overwrites.Models.ResourceOverwrite Map(ResourceOverwriteModel source,
+    public static Handlers.Overwrites.Models.ResourceOverwrite Map(this ResourceOverwriteModel source,
         Handlers.Overwrites.Models.ResourceOverwrite destination)
     {
         destination.SolutionResourceKey = source.SolutionResourceKey;
@@ -204,7 +207,7 @@ public static class Mapper
         return destination;
     }
 
-    public static Handlers.Overwrites.Models.ResourceOverwrite Map(ResourceOverwriteModel source)
+    public static Handlers.Overwrites.Models.ResourceOverwrite Map(this ResourceOverwriteModel source)
     {
         // Starts from a new model with ReprovisioningIndex at its default, so a null
         // source.Overwrite leaves the result one above that default rather than at it.
@@ -219,7 +222,7 @@ public static class Mapper
     /// <summary>
     ///     Converts FPS solution resource to ResourceDefinition
     /// </summary>
-    public static ResourceDefinition Map(FpsSolutionResourceOfDictionaryOfStringAndObject source)
+    public static ResourceDefinition Map(this FpsSolutionResourceOfDictionaryOfStringAndObject source)
     {
         return new ResourceDefinition
         {
@@ -243,7 +246,7 @@ public static class Mapper
         };
     }
 
-    public static FileDefinition Map(Solutions.Core.Abstractions.Models.SolutionFile source)
+    public static FileDefinition Map(this Solutions.Core.Abstractions.Models.SolutionFile source)
     {
         return new FileDefinition
         {
@@ -523,18 +526,18 @@ public static class Mapper
     public static Solutions.Core.Abstractions.SpecPropertyCategory? Map(
         Clients.AutomationSolutions.SpecPropertyCategory? source)
     {
-        // Null or unmatched categories both become Unknown, so the result is never null and
+        // Null or unmatched categories both become Undefined, so the result is never null and
         // callers cannot tell a missing category from an unrecognised one.
         return Enum.TryParse<Solutions.Core.Abstractions.SpecPropertyCategory>(source?.ToString(), true,
             out var result)
             ? result
-            : Solutions.Core.Abstractions.SpecPropertyCategory.Unknown;
+            : Solutions.Core.Abstractions.SpecPropertyCategory.Undefined;
     }
 
     /// <summary>
     ///     Converts ImportResourceIdentifier to ExportResourceIdentifier for export
     /// </summary>
-    public static ExportResourceIdentifier Map(ImportResourceIdentifier source)
+    public static ExportResourceIdentifier Map(this ImportResourceIdentifier source)
     {
         return new ExportResourceIdentifier
         {
@@ -550,7 +553,7 @@ public static class Mapper
     /// <summary>
     /// Converts SolutionResources (FPS SDK) to FpsSolutionResources
     /// </summary>
-    public static FpsSolutionResources Map(SolutionResources source)
+    public static FpsSolutionResources Map(this SolutionResources source)
     {
         return new FpsSolutionResources
         {
@@ -613,7 +616,7 @@ public static class Mapper
     ///     Converts FolderEntityModelCursorPaginationResult (RCS SDK) to
     ///     FolderEntityModelCursorPaginationResultDto (internal model)
     /// </summary>
-    public static FolderEntityModelCursorPaginationResultDto? Map(FolderEntityModelCursorPaginationResult? source)
+    public static FolderEntityModelCursorPaginationResultDto? Map(this FolderEntityModelCursorPaginationResult? source)
     {
         if (source == null)
         {

@@ -1,7 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
-using UiPath.ResourceBuilder.Models.ValueObjects;
-using UiPath.ResourceBuilder.Sdk;
 using UiPath.Solutions.Core.Abstractions;
 using UiPath.Solutions.Core.Abstractions.Domain.ValueObjects;
 

@@ -11,6 +11,10 @@ namespace UiPath.ResourceBuilder.Models;
 /// </summary>
 public class ServiceTranslations
 {
+    public ServiceTranslations()
+    {
+    }
+
     public ServiceTranslations(string key, string value)
     {
         ResourceKey = key;

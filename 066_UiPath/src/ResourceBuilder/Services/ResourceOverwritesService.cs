@@ -19,6 +19,9 @@ using UiPath.ResourceBuilder.Models;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
 using UiPath.ResourceBuilder.Services.Metadata;
 using UiPath.Solutions.Core.Abstractions;
+using ResourceOverwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.ResourceOverwrite;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
+using OverwriteType = UiPath.ResourceBuilder.Handlers.Overwrites.Models.OverwriteType;
 
 namespace UiPath.ResourceBuilder.Services
 {
@@ -594,7 +597,7 @@ namespace UiPath.ResourceBuilder.Services
             // built with the target's resource name.
             error ??= new OverwriteValidationError()
             {
-                Message = LocalizableMessage.CreateString(nameof(ResourcesDebugLabels.ResourceNotFoundInRCS),
+                Message = LocalizableMessage.CreateString(nameof(Resource.ResourceNotFoundInRCS),
                     resourceOverwrite.Overwrite.ResourceName),
                 Severity = ValidationSeverity.Critical
             };

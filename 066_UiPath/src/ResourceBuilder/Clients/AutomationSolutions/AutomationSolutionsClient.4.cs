@@ -1,4 +1,3 @@
-using System = global::System;
 
 #pragma warning disable 108 // Disable "CS0108 '{derivedDto}.ToJson()' hides inherited member '{dtoBase}.ToJson()'. Use the new keyword if hiding was intended."
 #pragma warning disable 114 // Disable "CS0114 '{derivedDto}.RaisePropertyChanged(String)' hides inherited member 'dtoBase.RaisePropertyChanged(String)'. To make the current member override that implementation, add the override keyword. Otherwise add the new keyword."
@@ -14,7 +13,7 @@ using System = global::System;
 
 namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
 {
-    public partial class AutomationSolutionsClient : UiPath.Solutions.Core.JsonSerializerClientBase, UiPath.ResourceBuilder.Clients.AutomationSolutions.IAutomationSolutionsClient
+    public partial class AutomationSolutionsClient : JsonSerializerClientBase, UiPath.ResourceBuilder.Clients.AutomationSolutions.IAutomationSolutionsClient
     {
         /// <summary>
         /// Gets the folder context for one folder of one deployment. Both keys go into the path, so

@@ -1,3 +1,5 @@
+using UiPath.ResourceBuilder.Models;
+
 namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
 {
     #pragma warning disable 108 // Disable "CS0108 '{derivedDto}.ToJson()' hides inherited member '{dtoBase}.ToJson()'. Use the new keyword if hiding was intended."

@@ -3,6 +3,7 @@ using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Handlers.Projects;
 using UiPath.ResourceBuilder.Models;
 using UiPath.ResourceBuilder.Models.Response;
+using UiPath.ResourceBuilder.Services;
 
 namespace UiPath.ResourceBuilder.Clients.AutomationSolutions;
 
@@ -47,7 +48,7 @@ public interface IAutomationSolutionsClientProxy
     /// <summary>
     /// Reads the debug overwrites stored for the projects of the given context.
     /// </summary>
-    Task<IList<ResourceOverwrite>> SolutionProjectsGetDebugOverwritesAsync(
+    Task<IList<Handlers.Overwrites.Models.ResourceOverwrite>> SolutionProjectsGetDebugOverwritesAsync(
         ISolutionContext context,
         CancellationToken cancellationToken = default);
 
@@ -59,6 +60,6 @@ public interface IAutomationSolutionsClientProxy
         Guid packageVersionKey,
         Guid? InstallationFolderKey,
         string folderFQN,
-        List<ResourceOverwrite> overwrites,
+        List<Handlers.Overwrites.Models.ResourceOverwrite> overwrites,
         CancellationToken cancellationToken = default);
 }

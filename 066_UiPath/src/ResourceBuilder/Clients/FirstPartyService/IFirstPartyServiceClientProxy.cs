@@ -181,7 +181,7 @@ public class FirstPartyServiceClientProxy : IFirstPartyServiceClientProxy
 public class FpsSolutionResources
 {
     public List<FpsSolutionResourceOfDictionaryOfStringAndObject> Resources { get; set; } = [];
-    public List<SolutionFile>? Files { get; set; }
+    public List<Solutions.Core.Abstractions.Models.SolutionFile>? Files { get; set; }
 }
 
 public class FpsSolutionResourceOfDictionaryOfStringAndObject
@@ -191,7 +191,7 @@ public class FpsSolutionResourceOfDictionaryOfStringAndObject
     public string Kind { get; set; }
     public string Key { get; set; }
     public string Type { get; set; }
-    public List<Dependency> Dependencies { get; set; }
+    public List<Solutions.Core.Abstractions.Models.Dependency> Dependencies { get; set; }
     public List<RuntimeDependency> RuntimeDependencies { get; set; }
     public List<Guid> FolderKeys { get; set; } = [];
 }

@@ -68,6 +68,17 @@ public class JsonFirstPartyServiceClientBase
             }
         }
     }
+
+    protected Task<ObjectResponseResult<T>> ReadObjectResponseAsync<T>(HttpResponseMessage response,
+        IReadOnlyDictionary<string, IEnumerable<string>> headers, CancellationToken cancellationToken)
+    {
+        return GeneratedClientSupport.ReadObjectResponseAsync<T>(JsonSerializer, response, cancellationToken);
+    }
+
+    protected static string ConvertToString(object value, System.Globalization.CultureInfo cultureInfo)
+    {
+        return GeneratedClientSupport.ConvertToString(value, cultureInfo);
+    }
 }
 
 #pragma warning restore 1591

@@ -57,16 +57,14 @@ public class ResourceCatalogClientProxy : IResourceCatalogClientProxy
                 FolderType.Standard];
 
             return (await rcsClient.Entities_SearchFolderEntitiesAsync(
-                    accountKey: await GetAccountKey(cancellationToken),
-                    search: request.SearchTerm,
+                    x_UiPath_Internal_AccountId: await GetAccountKey(cancellationToken),
+                    name: request.SearchTerm,
                     pageCursor: request.PageCursor,
                     pageSize: request.PageSize,
-                    types: entityTypes,
+                    entityTypes: entityTypes,
                     entitySubTypes: entitySubtypes,
                     folderTypes: folderTypes,
-                    sources: null,
-                    expand: null,
-                    tenantKey: await GetTenantKey(cancellationToken),
+                    x_UiPath_Internal_TenantId: await GetTenantKey(cancellationToken),
                     cancellationToken: cancellationToken))
                 .Map();
         }
@@ -91,11 +89,9 @@ public class ResourceCatalogClientProxy : IResourceCatalogClientProxy
         try
         {
             return await rcsClient.Entities_GetEntitiesByKeysAsync(
-                accountKey: await GetAccountKey(cancellationToken),
-                folderKey: null,
-                folderFQN: null,
-                tenantKey: await GetTenantKey(cancellationToken),
-                withKeys: resourceKeys,
+                x_UiPath_Internal_AccountId: await GetAccountKey(cancellationToken),
+                x_UiPath_Internal_TenantId: await GetTenantKey(cancellationToken),
+                body: resourceKeys,
                 cancellationToken: cancellationToken);
         }
         catch (Exception ex)
@@ -134,19 +130,14 @@ public class ResourceCatalogClientProxy : IResourceCatalogClientProxy
         try
         {
             var entityResults = await rcsClient.Entities_SearchAsync(
-                accountKey: await GetAccountKey(cancellationToken),
-                search: resourceName,
+                x_UiPath_Internal_AccountId: await GetAccountKey(cancellationToken),
+                name: resourceName,
                 skip: null,
                 take: null,
-                types: null,
-                entitySubTypes: null,
-                folderTypes: null,
-                sources: null,
-                tenantKey: await GetTenantKey(cancellationToken),
-                expand: null,
-                folderPath: folderPath,
-                folderFQN: null,
-                propertiesNames: null,
+                entityTypes: null,
+                entitySubType: null,
+                x_UiPath_Internal_TenantId: await GetTenantKey(cancellationToken),
+                x_UIPATH_FolderPath: folderPath,
                 cancellationToken: cancellationToken);
 
             if (entityResults.Count == 0)
@@ -282,11 +273,9 @@ public class ResourceCatalogClientProxy : IResourceCatalogClientProxy
         try
         {
             var resources = await rcsClient.Entities_GetEntitiesByKeysAsync(
-                accountKey: await GetAccountKey(cancellationToken),
-                folderKey: null,
-                folderFQN: null,
-                tenantKey: await GetTenantKey(cancellationToken),
-                withKeys: entityKeys.Select(Guid.Parse),
+                x_UiPath_Internal_AccountId: await GetAccountKey(cancellationToken),
+                x_UiPath_Internal_TenantId: await GetTenantKey(cancellationToken),
+                body: entityKeys.Select(Guid.Parse),
                 cancellationToken: cancellationToken);
             return resources ?? [];
         }
@@ -320,17 +309,12 @@ public class ResourceCatalogClientProxy : IResourceCatalogClientProxy
         try
         {
             var entities = await rcsClient.Entities_GetAsync(
-                accountKey: await GetAccountKey(cancellationToken),
+                x_UiPath_Internal_AccountId: await GetAccountKey(cancellationToken),
                 skip: request.Skip,
                 take: request.Take,
-                types: request.EntityTypes,
-                paginable: null,
-                sources: null,
-                folderTypes: null,
-                tenantKey: await GetTenantKey(cancellationToken),
-                expand: null,
-                count: null,
-                folderKey: request.FolderKey,
+                entityTypes: request.EntityTypes,
+                x_UiPath_Internal_TenantId: await GetTenantKey(cancellationToken),
+                x_UIPATH_FolderKey: request.FolderKey,
                 cancellationToken: cancellationToken);
 
             // Count is the catalog's total across all pages, not this page's size; a missing total

@@ -44,7 +44,7 @@ public class ProjectResourcesDescriptorFactory : IProjectResourcesDescriptorFact
             {
                 Kind = metadata.Kind,
                 Type = metadata.Type,
-                ProvisionType = version.SupportsInLineCreation ? ProjectResourceProvisionType.InLine : ProjectResourceProvisionType.External,
+                ProvisionType = version.SupportsInLineCreation ? ProjectResourceProvisionType.Inline : ProjectResourceProvisionType.DeepLink,
                 ServiceName = serviceName,
                 Version = version.Version.Uri,
                 ResourceKindDisplayName = ServiceTranslations.GetResourceKindDisplayName(translations, serviceName, metadata.Kind),

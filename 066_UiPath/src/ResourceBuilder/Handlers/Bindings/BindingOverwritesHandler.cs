@@ -44,7 +44,7 @@ namespace UiPath.ResourceBuilder.Handlers.Bindings
             // itself, not a copy.
             RemoveTimeTriggerBindings(request.Bindings);
 
-            var resourceMappingResult = await serviceProvider.SendRequestAsync(new BindingOverwritesMappingRequest(request.Context, request.Bindings), cancellationToken);
+            var resourceMappingResult = await serviceProvider.SendRequestAsync<BindingOverwritesMappingRequest, BindingOverwritesMappingResult>(new BindingOverwritesMappingRequest(request.Context, request.Bindings), cancellationToken);
 
             var resourceMappings = resourceMappingResult.BindingResources;
 
@@ -92,7 +92,7 @@ namespace UiPath.ResourceBuilder.Handlers.Bindings
         {
             RemoveTimeTriggerBindings(command.Bindings);
 
-            var resourceMappingResult = await serviceProvider.SendRequestAsync(new BindingOverwritesMappingRequest(command.Context, command.Bindings), cancellationToken);
+            var resourceMappingResult = await serviceProvider.SendRequestAsync<BindingOverwritesMappingRequest, BindingOverwritesMappingResult>(new BindingOverwritesMappingRequest(command.Context, command.Bindings), cancellationToken);
 
             var failures = resourceMappingResult.Failures;
 

@@ -3,6 +3,9 @@ using UiPath.ResourceBuilder.Clients.AutomationSolutions;
 using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Services;
 using UiPath.Solutions.Core.Abstractions.Mediator;
+using ResourceOverwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.ResourceOverwrite;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
+using OverwriteType = UiPath.ResourceBuilder.Handlers.Overwrites.Models.OverwriteType;
 
 namespace UiPath.ResourceBuilder.Handlers.Deployments;
 

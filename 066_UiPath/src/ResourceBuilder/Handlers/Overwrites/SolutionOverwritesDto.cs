@@ -59,7 +59,7 @@ public class ResourceOverwritesDto
         {
             resourceOverwriteDto.ValidationError = new OverwriteValidationError
             {
-                Message = LocalizableMessage.CreateString(nameof(Localization.UiPath.ResourceBuilder.Handlers.Overwrites.Messages.ResourceOverwriteRequired), solutionResource.Name),
+                Message = LocalizableMessage.CreateString(nameof(Resource.ResourceOverwriteRequired), solutionResource.Name),
                 Severity = ValidationSeverity.Critical,
             };
         }

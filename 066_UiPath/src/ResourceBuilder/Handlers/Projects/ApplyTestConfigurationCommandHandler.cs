@@ -11,6 +11,8 @@ using UiPath.ResourceBuilder.Models.FileDefinitions;
 using UiPath.ResourceBuilder.Services;
 using UiPath.Solutions.Core.Abstractions.Bindings;
 using UiPath.Solutions.Core.Abstractions.Mediator;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
+using OverwriteType = UiPath.ResourceBuilder.Handlers.Overwrites.Models.OverwriteType;
 
 namespace UiPath.ResourceBuilder.Handlers.Projects;
 

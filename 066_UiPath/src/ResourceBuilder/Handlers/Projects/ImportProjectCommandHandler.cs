@@ -46,11 +46,11 @@ internal class ImportProjectCommandHandler(
 
         var sourceImportSolutionOverwrites = await _resourceOverwritesService.GetTenantResourceOverwritesDictionaryAsync(
             context: command.SourceImportContext,
-            overwriteType: OverwriteType.Reference,
+            type: OverwriteType.Reference,
             cancellationToken: cancellationToken);
 
         // Keys of the resources that the project bindings map to in the source solution.
-        var bindingResourceKeys = (await _serviceProvider.SendRequestAsync(new BindingOverwritesMappingRequest(command.SourceImportContext, command.ProjectBindings),
+        var bindingResourceKeys = (await _serviceProvider.SendRequestAsync<BindingOverwritesMappingRequest, BindingOverwritesMappingResult>(new BindingOverwritesMappingRequest(command.SourceImportContext, command.ProjectBindings),
             cancellationToken)).BindingResources.Select(x => x.ResourceKey).ToHashSet();
 
         var projectResources = await GetProjectResourcesAsync(solution, sourceImportSolution, command,
@@ -112,10 +112,10 @@ internal class ImportProjectCommandHandler(
 
             // The package name is changed before Name is overwritten below, so when no new project
             // name is given the resource's original name is used.
-            if (resourceDefinition.IsProcessArtefact())
+            if (ResourceDefinitionExtensions.IsProcessArtefact(resourceDefinition))
             {
                 packageNameHelper.ChangePackageName(resourceDefinition, command.NewSolutionName, command.NewProjectName ?? resourceDefinition.Name,
-                    command.SourceImportSolutionName, importedProjectWorkflowFileName: null);
+                    command.SourceImportSolutionName);
             }
 
             // A null or empty new name leaves both Name and the spec's "name" entry as they were

@@ -56,7 +56,7 @@ internal class ProjectCreateCommandHandler(
         {
             _logger.LogError("Project name {projectName} already exists in solution {solution}", command.ProjectName, command.Context);
             // This runs before any changes, so a name conflict leaves the solution untouched.
-            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Strings.ProjectNameAlreadyExists)));
+            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Resource.ProjectNameAlreadyExists)));
         }
 
         if (existingProjectResources.Count == 0)
@@ -101,7 +101,7 @@ internal class ProjectCreateCommandHandler(
         {
             _logger.LogInformation("Generate artefact resources for project {projectName} ({projectKey}", command.ProjectName, command.ProjectKey);
 
-            var artefactResources = await _serviceProvider.SendCommandAsync(new GenerateArtefactResourcesCommand(
+            var artefactResources = await _serviceProvider.SendCommandAsync<GenerateArtefactResourcesCommand, IEnumerable<ResourceDefinition>>(new GenerateArtefactResourcesCommand(
                 command.Context, command.ProjectName, command.ProjectType, command.ProjectKey), cancellationToken);
 
             // Only non-artefact resources are checked here, with the same name, ignoring case, and
@@ -115,7 +115,7 @@ internal class ProjectCreateCommandHandler(
             if (foundResource != null)
             {
                 _logger.LogError("Solution {solutionKey} already contains a {kind} resource with key {resource}", command.Context, foundResource.Kind, foundResource.Key);
-                throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Strings.Solution_ResourceNameConflict), foundResource.Kind, foundResource.Name));
+                throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Resource.Solution_ResourceNameConflict), foundResource.Kind, foundResource.Name));
             }
 
             foreach (var artefactResource in artefactResources)
@@ -125,7 +125,7 @@ internal class ProjectCreateCommandHandler(
                 if (artefactResource.Kind.Equals("process", StringComparison.OrdinalIgnoreCase))
                 {
                     _packageNameHelper.ChangePackageName(artefactResource, command.SolutionName, command.ProjectName,
-                        command.SolutionName, importedProjectWorkflowFileName: null);
+                        command.SolutionName);
                 }
 
                 solution.AddResource(artefactResource);

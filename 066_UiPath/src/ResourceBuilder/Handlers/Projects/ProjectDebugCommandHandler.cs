@@ -6,8 +6,8 @@ using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
 using UiPath.ResourceBuilder.Services;
 using UiPath.ResourceBuilder.Services.Metadata;
-using UiPath.ResourceBuilder.Utils;
 using UiPath.Solutions.Core.Abstractions.Mediator;
+using ResourceOverwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.ResourceOverwrite;
 
 namespace UiPath.ResourceBuilder.Handlers.Projects;
 
@@ -121,7 +121,7 @@ public class ProjectDebugCommandHandler(
     private async Task<ResourceDefinition> SetSecretValuesAsync(ResourceDefinition resourceDefinition, CancellationToken cancellationToken)
     {
         var resourceIdentifier = resourceDefinition.ToResourceIdentifier(false, false);
-        Dictionary<string, Solutions.Core.Abstractions.ResourcePropertyMetadata> propertiesMetadata = await metadataReader.GetPropertyMetadataAsDictionaryAsync(resourceIdentifier, cancellationToken);
+        Dictionary<string, UiPath.Solutions.Core.Abstractions.ResourcePropertyMetadata> propertiesMetadata = await metadataReader.GetPropertyMetadataAsDictionaryAsync(resourceIdentifier, cancellationToken);
 
         foreach (KeyValuePair<string, object?> definitionSpec in resourceDefinition.Spec)
         {

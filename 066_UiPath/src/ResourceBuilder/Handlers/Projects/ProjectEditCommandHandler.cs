@@ -19,7 +19,7 @@ public class ProjectEditCommandHandler(
         if (string.IsNullOrWhiteSpace(command.ProjectDetails.Name))
         {
             logger.LogError("New project name is null or empty");
-            throw new BadRequestException("2002", LocalizableMessage.CreateString(nameof(SolutionLocalization.InvalidProjectName)));
+            throw new BadRequestException("2002", LocalizableMessage.CreateString(nameof(Resource.InvalidProjectName)));
         }
         var solution = await command.Context.LoadAsync(cancellationToken);
         var projectResources = solution.Resources
@@ -37,7 +37,7 @@ public class ProjectEditCommandHandler(
         if (solution.Resources.Any(r => r.IsArtefactResource && r.ProjectKey != command.ProjectKey && string.Equals(r.Name, newProjectName, StringComparison.OrdinalIgnoreCase)))
         {
             logger.LogError("Project name already exists");
-            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(SolutionLocalization.ProjectNameAlreadyExists)));
+            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Resource.ProjectNameAlreadyExists)));
         }
         // Also rejects a non-artefact resource with the new name when its kind matches any kind
         // this project uses.
@@ -45,7 +45,7 @@ public class ProjectEditCommandHandler(
         if (existingProject != null)
         {
             logger.LogError("Solution already contains resource of kind {kind} with same name", existingProject.Kind);
-            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(SolutionLocalization.Solution_ResourceNameConflict), existingProject.Kind, existingProject.Name));
+            throw new BadRequestException("2004", LocalizableMessage.CreateString(nameof(Resource.Solution_ResourceNameConflict), existingProject.Kind, existingProject.Name));
         }
         // The old name is taken from the first resource, assuming all resources of the project
         // share one name.

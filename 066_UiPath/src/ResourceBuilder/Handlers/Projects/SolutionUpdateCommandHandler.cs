@@ -35,7 +35,7 @@ internal class SolutionUpdateCommandHandler(ILogger<SolutionUpdateCommandHandler
         var resources = await command.Context.LoadAsync(cancellationToken);
         // Only process artefacts carry package names that depend on the solution name; other
         // resources are left alone.
-        var resourceDefinitions = resources.Resources.Where(x => x.IsProcessArtefact()).ToList();
+        var resourceDefinitions = resources.Resources.Where(ResourceDefinitionExtensions.IsProcessArtefact).ToList();
 
         if (resourceDefinitions.Count == 0)
         {

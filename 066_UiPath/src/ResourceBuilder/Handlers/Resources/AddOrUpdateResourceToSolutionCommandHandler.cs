@@ -700,8 +700,7 @@ internal class AddOrUpdateResourceToSolutionCommandHandler : ICommandHandler<Add
 						.ToList(),
 					StringComparer.OrdinalIgnoreCase);
 
-			throw new ResourceDependencyNotFoundException([.. missingResources], projectReferencedResourcesByKind,
-				packageReferencedResourcesByKind: null);
+			throw new ResourceDependencyNotFoundException([.. missingResources], projectReferencedResourcesByKind);
 		}
 
 		if (missingFiles.Count > 0)

@@ -51,14 +51,14 @@ public class GetArtefactResourcesForProjectRequestHandler : IRequestHandler<GetA
             solution.Resources = (await _resourceService.FilterVisibleAsync(solution.Resources, cancellationToken)).ToHashSet();
 
         var resourceMetadataVersionsDict = await _metadataReader.GetResourcesMetadataAsync(
-            solution.Resources.Select(r => r.ToResourceIdentifier(isProcessApp: false, isProcess: false)),
+            solution.Resources.Select(r => r.ToResourceIdentifier()),
             cancellationToken);
 
         var resourcesMapped = Mapper.MapToSolutionEntities(solution);
 
         // Runs on the mapped entities, not the definitions, so the properties set here are the
         // ones that reach the response.
-        resourcesMapped.Resources.ForEach(x => _resourceService.SetResourceProperties(x, resourceMetadataVersionsDict, translations, resourceID: null));
+        resourcesMapped.Resources.ForEach(x => _resourceService.SetResourceProperties(x, resourceMetadataVersionsDict, translations));
 
         return resourcesMapped;
     }

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using UiPath.ResourceBuilder.Handlers.Pipeline.Export;
 using UiPath.ResourceBuilder.Helpers;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
 using UiPath.ResourceBuilder.Models.Response;

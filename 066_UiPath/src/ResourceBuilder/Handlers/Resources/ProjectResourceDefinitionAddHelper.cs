@@ -7,7 +7,7 @@ using UiPath.ResourceBuilder.Models.Helpers;
 
 namespace UiPath.ResourceBuilder.Handlers.Resources;
 
-internal class ProjectResourceDefinitionAddHelper(Solutions.Core.Abstractions.ISerializerProxy serializerProxy)
+internal class ProjectResourceDefinitionAddHelper(UiPath.Solutions.Core.Abstractions.ISerializerProxy serializerProxy)
 {
 	/// <summary>
 	/// Returns false with the existing resource when an equal one exists; otherwise adds, renaming
@@ -75,7 +75,7 @@ internal class ProjectResourceDefinitionAddHelper(Solutions.Core.Abstractions.IS
 		return (true, resource);
 	}
 
-	public bool CompareResourceSpecs(ResourceDefinition resource1, ResourceDefinition resource2, Solutions.Core.Abstractions.ResourceMetadataVersion metadata)
+	public bool CompareResourceSpecs(ResourceDefinition resource1, ResourceDefinition resource2, UiPath.Solutions.Core.Abstractions.ResourceMetadataVersion metadata)
 	{
 		// Extract reference/secret properties using LINQ
 		var excludedProperties = metadata.Spec.Where(x => (x.IsAnyReferenceProperty && !x.IsFileReferenceProperty) || x.IsSecretProperty)
@@ -176,7 +176,7 @@ internal class ProjectResourceDefinitionAddHelper(Solutions.Core.Abstractions.IS
 			return je;
 		}
 
-		return JsonSerializer.SerializeToElement(value, Solutions.Core.Abstractions.AppJsonSerializerOptions.Default);
+		return JsonSerializer.SerializeToElement(value, UiPath.Solutions.Core.Abstractions.AppJsonSerializerOptions.Default);
 	}
 
 	private bool CompareArrays(JsonElement array1, JsonElement array2, HashSet<string> excludedProperties)

@@ -15,7 +15,6 @@ using UiPath.ResourceBuilder.Models.Request;
 using UiPath.ResourceBuilder.Models.Response;
 using UiPath.ResourceBuilder.Services;
 using UiPath.Solutions.Core.Abstractions;
-using UiPath.Solutions.Core.Abstractions.Helper;
 using UiPath.Solutions.Core.Abstractions.Mediator;
 using UiPath.Solutions.Core.Extensions;
 

@@ -4,7 +4,6 @@ using FluentValidation.Results;
 using Microsoft.Extensions.Logging;
 using UiPath.ResourceBuilder.Clients.AutomationSolutions;
 using UiPath.ResourceBuilder.Commands;
-using UiPath.ResourceBuilder.Contracts;
 using UiPath.ResourceBuilder.Extensions;
 using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Helpers;
@@ -87,7 +86,7 @@ public class UpdateResourceConfigurationCommandHandler(
 					}
 
 					var resourceProperty = new UiPath.Solutions.Core.Abstractions.ResourceProperty(metadata.Property, prop.ConfiguredValue);
-					var propertyErrors = ResourcePropertyValidationHelper.ValidatePropertyAgainstMetadata(resourceProperty, metadata, Solutions.Core.Abstractions.ResourceValidationOptions.ConfigTime);
+					var propertyErrors = ResourcePropertyValidationHelper.ValidatePropertyAgainstMetadata(resourceProperty, metadata, UiPath.Solutions.Core.Abstractions.ResourceValidationOptions.ConfigTime);
 					if (propertyErrors.Count > 0)
 					{
 						errors.AddRange(propertyErrors);
@@ -126,7 +125,7 @@ public class UpdateResourceConfigurationCommandHandler(
 
 		return configuration;
 
-		async Task HandleSecretProperty(Dictionary<string, object> currentConfiguration, ConfigurationProperty prop, Solutions.Core.Abstractions.ResourcePropertyMetadata metadata)
+		async Task HandleSecretProperty(Dictionary<string, object> currentConfiguration, ConfigurationProperty prop, UiPath.Solutions.Core.Abstractions.ResourcePropertyMetadata metadata)
 		{
 			string secretValue = prop.ConfiguredValue?.ToString() ?? string.Empty;
 			// The existing spec value is the secret key from an earlier update, parsed as a Guid
@@ -135,7 +134,7 @@ public class UpdateResourceConfigurationCommandHandler(
 
 			string? existingKeyValue = existingKey != null ? existingKey.ToString() : null;
 
-			var secretKey = await serviceProvider.SendCommandAsync(new UpsertResourceSecretCommand(
+			var secretKey = await serviceProvider.SendCommandAsync<UpsertResourceSecretCommand, Guid?>(new UpsertResourceSecretCommand(
 				command.Context,
 				secretValue,
 				string.IsNullOrEmpty(existingKeyValue) ? null : new Guid(existingKeyValue.ToString()!)), cancellationToken);
@@ -151,7 +150,7 @@ public class UpdateResourceConfigurationCommandHandler(
 			updated = updated || isSecretUpdated;
 		}
 
-		void ValidateResourceNameProperty(ResourceDefinition resource, object name, Solutions.Core.Abstractions.ResourcePropertyMetadata metadata)
+		void ValidateResourceNameProperty(ResourceDefinition resource, object name, UiPath.Solutions.Core.Abstractions.ResourcePropertyMetadata metadata)
 		{
 			string? newName = name?.ToString();
 			// Keeping the current name exactly is not checked; a case-only rename is, and then
@@ -169,7 +168,7 @@ public class UpdateResourceConfigurationCommandHandler(
 
 			if (sameResources.Any())
 			{
-				errors.Add(Solutions.Core.Validation.Failure("name", "2004", Localization.LocalizableMessage.Create("Resources_DuplicateResourceName").ToString()));
+				errors.Add(UiPath.Solutions.Core.Validation.Failure("name", "2004", Localization.LocalizableMessage.Create("Resources_DuplicateResourceName").ToString()));
 				return;
 			}
 

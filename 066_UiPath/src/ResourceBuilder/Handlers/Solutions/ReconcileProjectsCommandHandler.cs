@@ -6,6 +6,7 @@ using UiPath.ResourceBuilder.Handlers.Resources;
 using UiPath.ResourceBuilder.Models.Enums;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
 using UiPath.ResourceBuilder.Models.Request;
+using UiPath.Solutions.Core.Abstractions;
 
 namespace UiPath.ResourceBuilder.Handlers.Solutions;
 
@@ -150,10 +151,10 @@ public class ReconcileProjectsCommandHandler(
             if (!string.Equals(project.Value.SubType, workflowActionAppType, System.StringComparison.OrdinalIgnoreCase) ||
                 !string.Equals(x.Kind, WellKnownKinds.App.ToString(), System.StringComparison.OrdinalIgnoreCase))
             {
-                return templateResources.Contains(x.ToResourceIdentifier(isArtefactResource: true));
+                return templateResources.Contains(new ResourceIdentifier(x.Kind, x.Type));
             }
 
-            return templateResources.Contains(x.ToResourceIdentifier(isArtefactResource: true, isArtefactWorkflowAction: true));
+            return templateResources.Contains(new ResourceIdentifier(x.Kind, x.Type));
         }));
 
         return [.. mapped];

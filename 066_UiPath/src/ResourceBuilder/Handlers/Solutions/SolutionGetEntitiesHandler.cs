@@ -57,7 +57,7 @@ public class SolutionGetEntitiesHandler : IRequestHandler<SolutionGetEntitiesReq
         // reads it to decide visibility.
         var resourceMetadataVersionsDict = await _metadataReader.GetResourcesMetadataAsync(
             solution.Resources.Select(
-                    r => r.ToResourceIdentifier(addVersionTag: false, allowSystemResources: false))
+                    r => r.ToResourceIdentifier())
                 .ToList(), cancellationToken);
 
         // Reassigned with a new collection so only the copied definition changes, never the

@@ -39,7 +39,7 @@ public class SolutionGetExportableItemsRequestHandler
 
         var resourceMetadataVersionsDict = await _metadataReader.GetResourcesMetadataAsync(
             solution.Resources.Select(
-                    r => r.ToResourceIdentifier(addVersionTag: false, allowSystemResources: false))
+                    r => r.ToResourceIdentifier())
                 .ToList(), cancellationToken);
 
         // Visibility filtering needs the metadata, so it must come after the metadata call and

@@ -24,5 +24,6 @@ public enum WellKnownKinds
     BusinessRule,
     Index,
     MCPServer,
-    MemorySpace
+    MemorySpace,
+    IntegrationService
 }

@@ -96,7 +96,7 @@ public class ResourceDefinition : ExtensibleEntity<string>, IResource
 
         if (trimVersion)
         {
-            string apiVersion = resourceIdentifier.SplitVersion().version;
+            string apiVersion = resourceIdentifier.SplitVersion().SubKind;
             // If SplitVersion finds no version, the identifier is rebuilt with no version rather
             // than with the full ApiVersion.
             resourceIdentifier = apiVersion is not null

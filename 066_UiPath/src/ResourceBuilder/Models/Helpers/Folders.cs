@@ -19,7 +19,7 @@ public static class Folders
     /// <summary>
     /// The parent of "A/B/C" is "A/B". A name with no "/" has an empty parent.
     /// </summary>
-    public static string GetParentFqn(string fqn)
+    public static string GetParentFqn(this string fqn)
     {
         return GetParentFromDelimitedString(fqn, FullyQualifiedNameDelimiter);
     }

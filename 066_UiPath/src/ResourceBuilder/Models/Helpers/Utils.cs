@@ -14,7 +14,7 @@ public static class Utils
     /// </summary>
     /// <param name="apiVersion"></param>
     /// <returns></returns>
-    public static string GetNamespace(string apiVersion)
+    public static string GetNamespace(this string apiVersion)
     {
         ArgumentNullException.ThrowIfNull(apiVersion);
 

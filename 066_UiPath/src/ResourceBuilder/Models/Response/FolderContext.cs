@@ -10,7 +10,7 @@ public class FolderContext : FolderInfo
 {
     public List<FolderReference> Children { get; set; } = new List<FolderReference>();
 
-    public FolderContext(string fullyQualifiedName, Guid? folderKey) : base(fullyQualifiedName, folderKey)
+    public FolderContext(string fullyQualifiedName, Guid? folderKey = null) : base(fullyQualifiedName, folderKey)
     {
     }
 }

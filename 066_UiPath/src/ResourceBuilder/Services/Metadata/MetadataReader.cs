@@ -1,12 +1,9 @@
 using Microsoft.Extensions.Logging;
 using UiPath.ResourceBuilder.Exceptions;
 using UiPath.ResourceBuilder.Localization;
-using UiPath.ResourceBuilder.Models.CLI.Init;
 using UiPath.ResourceBuilder.Models.Enums;
 using UiPath.ResourceBuilder.Models.Helpers.Extensions;
 using UiPath.ResourceBuilder.Models.Response;
-using UiPath.ResourceBuilder.Services.Analysis.Models;
-using UiPath.ResourceBuilder.Services.Analysis.Models.MissingResources;
 using UiPath.Solutions.Core.Abstractions;
 namespace UiPath.ResourceBuilder.Services.Metadata;
 

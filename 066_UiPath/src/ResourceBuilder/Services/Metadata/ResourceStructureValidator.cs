@@ -4,6 +4,7 @@ using UiPath.ResourceBuilder.Exceptions;
 using UiPath.ResourceBuilder.Localization;
 using UiPath.Solutions.Core.Abstractions.Models;
 using UiPath.Solutions.Core.Extensions;
+using SolutionFile = UiPath.Solutions.Core.Abstractions.Models.SolutionFile;
 
 namespace UiPath.ResourceBuilder.Services.Metadata;
 

@@ -10,7 +10,7 @@ public static class ChoiceExtensions
     /// </summary>
     public static object CastValueToChoiceType(this Choice choice, ChoiceType choiceType)
     {
-        if (choiceType is ChoiceType.Bool)
+        if (choiceType is ChoiceType.BooleanType)
         {
             switch (choice.Value)
             {

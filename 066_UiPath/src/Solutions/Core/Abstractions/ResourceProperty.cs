@@ -108,7 +108,7 @@ public class ResourceProperty : IEquatable<ResourceProperty>
                 // Choices parse whenever a choice type is given; only Bool is read, so other
                 // choice types return true with a null value.
                 isValueParsed = choiceType is not null;
-                if (isValueParsed && choiceType is ChoiceType.Bool)
+                if (isValueParsed && choiceType is ChoiceType.BooleanType)
                 {
                     isValueParsed = this.IsBoolean();
                     value = isValueParsed ? this.Value.GetBoolean() : null;

@@ -20,5 +20,6 @@ public enum RcsFolderType
     /// <summary>
     /// Adding a member anywhere but the end would shift the numeric values of the members after it.
     /// </summary>
-    DebugSolution
+    DebugSolution,
+    None
 }

@@ -9,5 +9,6 @@ namespace UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 public enum OverwriteType
 {
     Install,
-    Reference
+    Reference,
+    ExistingFolder
 }

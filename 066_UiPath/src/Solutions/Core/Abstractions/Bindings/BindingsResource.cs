@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Serialization;
 
-using UiPath.Solutions.Core.Abstractions.Solution;
 
 namespace UiPath.Solutions.Core.Abstractions.Bindings;
 
