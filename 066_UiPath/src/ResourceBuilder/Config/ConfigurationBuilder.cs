@@ -17,6 +17,7 @@ using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Handlers.Projects;
 using UiPath.ResourceBuilder.Handlers.Resources;
 using UiPath.ResourceBuilder.Handlers.Solutions;
+using UiPath.ResourceBuilder.ExternalProviders;
 using UiPath.ResourceBuilder.Helpers;
 using UiPath.ResourceBuilder.Models;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
@@ -151,6 +152,8 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddScoped<IAutomationSolutionsClientProxy, AutomationSolutionsClientProxy>();
         Services.TryAddSingleton<IAutomationSolutionsClientFactory, AutomationSolutionsClientFactory>();
         Services.TryAddScoped<IFirstPartyServiceClientProxy, FirstPartyServiceClientProxy>();
+        // Without a host's own provider, requests carry no IP range bypass secret.
+        Services.TryAddSingleton<IIpRangeBypassSecretProvider, NullIpRangeBypassSecretProvider>();
 
         // AddHttpClient is not a TryAdd, but it adds its core services idempotently. This makes it
         // safe to call when the host has already set up IHttpClientFactory.
@@ -214,6 +217,11 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddTransient<ICommandHandler<
             AddResourceDefinitionsCommand>,
             AddResourceDefinitionsCommandHandler>();
+
+        Services.TryAddTransient<ICommandHandler<
+            AddResourceToSolutionCommand,
+            SolutionResource>,
+            AddResourceToSolutionCommandHandler>();
 
         Services.TryAddTransient<ICommandHandler<
             DeleteSolutionResourceCommand>,
