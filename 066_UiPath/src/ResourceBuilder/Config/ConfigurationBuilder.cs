@@ -138,6 +138,7 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddScoped<IBindingsMetadataSerializer, BindingsMetadataSerializer>();
 
         Services.TryAddScoped<IAgnosticObjectSerializer, DefaultAgnosticObjectSerializer>();
+        Services.TryAddScoped<IFileService, FileService>();
 
         AddCommandHandlers();
         AddRequestHandlers();
