@@ -75,6 +75,11 @@ public sealed class ResourceBuilderHost : IDisposable
     public Task<ISolutionBuilder> OpenAsync(Guid solutionKey, bool readOnly = false)
         => Services.GetRequiredService<ISolutionBuilderFactory>().CreateAsync(solutionKey.ToString(), readOnly);
 
+    /// <summary>
+    /// The solutions service's answer for a solution without debug overwrites.
+    /// </summary>
+    public void ServeNoDebugOverwrites() => Serve("GET", "/projects/debug/overwrites$", new { resources = Array.Empty<object>() });
+
     public MemoryStorage Storage(Guid solutionKey) => Storages.GetOrAdd(solutionKey.ToString(), _ => new MemoryStorage());
 
     /// <summary>
