@@ -42,6 +42,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
     /// <summary>
     /// Same names as the internal overwrite type; the mapper converts between them by name.
     /// </summary>
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum OverwriteType
     {
         Install,
@@ -49,6 +50,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
         ExistingFolder
     }
 
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum ResourceOverwriteType
     {
         Install,
@@ -239,6 +241,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
     /// The next four enums carry the names of their internal counterparts, which the mapper
     /// converts by name.
     /// </summary>
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum ReplaceOption
     {
         None,
@@ -248,6 +251,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
         SameType
     }
 
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum ResourceScope
     {
         Folder,
@@ -255,6 +259,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
         FolderAndTenant
     }
 
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum LookupStrategy
     {
         None,
@@ -264,6 +269,7 @@ namespace UiPath.ResourceBuilder.Clients.AutomationSolutions
         SolutionAndTarget
     }
 
+    [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum SpecPropertyCategory
     {
         Undefined,
