@@ -80,6 +80,22 @@ public sealed class ResourceBuilderHost : IDisposable
     /// </summary>
     public void ServeNoDebugOverwrites() => Serve("GET", "/projects/debug/overwrites$", new { resources = Array.Empty<object>() });
 
+    /// <summary>
+    /// Makes the orchestrator a first-party service (through the solutions service's settings)
+    /// whose export answers with the given resources.
+    /// </summary>
+    public void ServeOrchestratorExport(params object[] resources)
+    {
+        Serve("GET", "solutions.test/api/settings", new Dictionary<string, object>
+        {
+            ["firstPartyServices"] = new[]
+            {
+                new { serviceName = "orchestrator", apiServiceName = "orchestrator", solutionsBaseApiRoute = "api/solutions", apiVersion = "1.0", openIdScopes = new[] { "OR.Solutions" } }
+            }
+        });
+        Serve("POST", "orchestrator.test/api/solutions/export$", new { resources, files = Array.Empty<object>() });
+    }
+
     public MemoryStorage Storage(Guid solutionKey) => Storages.GetOrAdd(solutionKey.ToString(), _ => new MemoryStorage());
 
     /// <summary>
