@@ -102,6 +102,9 @@ internal class ImportProjectCommandHandler(
 
     private static void PrepareArtefacts(SolutionDefinition solution, List<ResourceDefinition> resourceDefinitions, ImportProjectCommand command, PackageNameHelper packageNameHelper)
     {
+        // The project's resources name each other in their dependencies, so a dependency on one of
+        // them follows its rename below.
+        var projectResourceNames = resourceDefinitions.Select(r => (r.Kind, r.Name)).ToHashSet();
         foreach (var resourceDefinition in resourceDefinitions)
         {
             // A key already present in the target solution is swapped for a fresh GUID, so
@@ -129,6 +132,11 @@ internal class ImportProjectCommandHandler(
                 if (resourceDefinition.Spec.ContainsKey("name"))
                 {
                     resourceDefinition.Spec["name"] = command.NewProjectName;
+                }
+
+                foreach (var dependency in resourceDefinition.Dependencies.Where(d => projectResourceNames.Contains((d.Kind, d.Name))))
+                {
+                    dependency.Name = command.NewProjectName;
                 }
             }
         }
