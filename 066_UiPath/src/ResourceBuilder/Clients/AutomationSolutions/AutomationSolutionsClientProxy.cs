@@ -1,6 +1,7 @@
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using UiPath.ResourceBuilder.Exceptions;
+using UiPath.ResourceBuilder.Extensions;
 using UiPath.ResourceBuilder.ExternalProviders;
 using UiPath.ResourceBuilder.Handlers.Deployments;
 using UiPath.ResourceBuilder.Handlers.Projects;
@@ -68,7 +69,7 @@ public class AutomationSolutionsClientProxy : IAutomationSolutionsClientProxy
         var client = await GetClientAsync(cancellationToken);
         var result = await client.SolutionProjects_DebugSolutionAsync(
             tenantKey ?? await GetTenantKeyAsync(cancellationToken),
-            SolutionKey(context),
+            context.GetSolutionKey(),
             installationFolderKey,
             solutionRootFolderName,
             debugSessionId,
@@ -104,7 +105,7 @@ public class AutomationSolutionsClientProxy : IAutomationSolutionsClientProxy
     public async Task SolutionProjectsDeleteAsync(ISolutionContext context, CancellationToken cancellationToken = default)
     {
         var client = await GetClientAsync(cancellationToken);
-        await client.SolutionProjects_DeleteAsync(await GetTenantKeyAsync(cancellationToken), SolutionKey(context), cancellationToken);
+        await client.SolutionProjects_DeleteAsync(await GetTenantKeyAsync(cancellationToken), context.GetSolutionKey(), cancellationToken);
     }
 
     public async Task<IList<PublishLocationDto>> PackagesGetPublishLocationsAsync(CancellationToken cancellationToken = default)
@@ -116,7 +117,7 @@ public class AutomationSolutionsClientProxy : IAutomationSolutionsClientProxy
     public async Task<IList<Handlers.Overwrites.Models.ResourceOverwrite>> SolutionProjectsGetDebugOverwritesAsync(ISolutionContext context, CancellationToken cancellationToken = default)
     {
         var client = await GetClientAsync(cancellationToken);
-        var result = await client.SolutionProjects_GetDebugOverwritesAsync(await GetTenantKeyAsync(cancellationToken), SolutionKey(context), cancellationToken);
+        var result = await client.SolutionProjects_GetDebugOverwritesAsync(await GetTenantKeyAsync(cancellationToken), context.GetSolutionKey(), cancellationToken);
         return [.. (result?.Resources ?? []).Select(Mapper.Map)];
     }
 
@@ -154,11 +155,6 @@ public class AutomationSolutionsClientProxy : IAutomationSolutionsClientProxy
     private async Task<Guid> GetTenantKeyAsync(CancellationToken cancellationToken)
         => await _resourceBuilderAccessProvider.GetTenantKeyAsync(cancellationToken)
            ?? throw new InvalidOperationException("Tenant key must be set.");
-
-    /// <summary>
-    /// A solution is addressed by the key that its context path holds.
-    /// </summary>
-    private static Guid SolutionKey(ISolutionContext context) => Guid.Parse(context.Path);
 
     private static FileParameter? ToFileParameter(DisposableFileParameter? parameter)
         => parameter is null ? null : new FileParameter(parameter.Data, parameter.FileName, parameter.ContentType);
