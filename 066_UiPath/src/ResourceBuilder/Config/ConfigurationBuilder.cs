@@ -17,6 +17,7 @@ using UiPath.ResourceBuilder.Handlers.Overwrites.Models;
 using UiPath.ResourceBuilder.Handlers.Projects;
 using UiPath.ResourceBuilder.Handlers.Resources;
 using UiPath.ResourceBuilder.Handlers.Solutions;
+using UiPath.ResourceBuilder.ExternalProviders;
 using UiPath.ResourceBuilder.Helpers;
 using UiPath.ResourceBuilder.Models;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
@@ -30,6 +31,7 @@ using UiPath.ResourceBuilder.Services.Metadata;
 using UiPath.Solutions.Core;
 using UiPath.Solutions.Core.Abstractions;
 using UiPath.Solutions.Core.Abstractions.Mediator;
+using Overwrite = UiPath.ResourceBuilder.Handlers.Overwrites.Models.Overwrite;
 
 namespace UiPath.ResourceBuilder.Config;
 
@@ -40,6 +42,12 @@ namespace UiPath.ResourceBuilder.Config;
 public class ConfigurationBuilder : IConfigurationBuilder
 {
     private readonly List<Action<IConfigurationBuilder>> _callbacks = [];
+
+    public ConfigurationBuilder(IServiceCollection services, IConfiguration configuration)
+    {
+        Services = services;
+        Configuration = configuration;
+    }
 
     public IServiceCollection Services { get; }
 
@@ -130,6 +138,7 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddScoped<IBindingsMetadataSerializer, BindingsMetadataSerializer>();
 
         Services.TryAddScoped<IAgnosticObjectSerializer, DefaultAgnosticObjectSerializer>();
+        Services.TryAddScoped<IFileService, FileService>();
 
         AddCommandHandlers();
         AddRequestHandlers();
@@ -144,6 +153,8 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddScoped<IAutomationSolutionsClientProxy, AutomationSolutionsClientProxy>();
         Services.TryAddSingleton<IAutomationSolutionsClientFactory, AutomationSolutionsClientFactory>();
         Services.TryAddScoped<IFirstPartyServiceClientProxy, FirstPartyServiceClientProxy>();
+        // Without a host's own provider, requests carry no IP range bypass secret.
+        Services.TryAddSingleton<IIpRangeBypassSecretProvider, NullIpRangeBypassSecretProvider>();
 
         // AddHttpClient is not a TryAdd, but it adds its core services idempotently. This makes it
         // safe to call when the host has already set up IHttpClientFactory.
@@ -207,6 +218,11 @@ public class ConfigurationBuilder : IConfigurationBuilder
         Services.TryAddTransient<ICommandHandler<
             AddResourceDefinitionsCommand>,
             AddResourceDefinitionsCommandHandler>();
+
+        Services.TryAddTransient<ICommandHandler<
+            AddResourceToSolutionCommand,
+            SolutionResource>,
+            AddResourceToSolutionCommandHandler>();
 
         Services.TryAddTransient<ICommandHandler<
             DeleteSolutionResourceCommand>,

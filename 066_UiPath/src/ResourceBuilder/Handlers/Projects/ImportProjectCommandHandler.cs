@@ -46,11 +46,11 @@ internal class ImportProjectCommandHandler(
 
         var sourceImportSolutionOverwrites = await _resourceOverwritesService.GetTenantResourceOverwritesDictionaryAsync(
             context: command.SourceImportContext,
-            overwriteType: OverwriteType.Reference,
+            type: OverwriteType.Reference,
             cancellationToken: cancellationToken);
 
         // Keys of the resources that the project bindings map to in the source solution.
-        var bindingResourceKeys = (await _serviceProvider.SendRequestAsync(new BindingOverwritesMappingRequest(command.SourceImportContext, command.ProjectBindings),
+        var bindingResourceKeys = (await _serviceProvider.SendRequestAsync<BindingOverwritesMappingRequest, BindingOverwritesMappingResult>(new BindingOverwritesMappingRequest(command.SourceImportContext, command.ProjectBindings),
             cancellationToken)).BindingResources.Select(x => x.ResourceKey).ToHashSet();
 
         var projectResources = await GetProjectResourcesAsync(solution, sourceImportSolution, command,
@@ -102,6 +102,9 @@ internal class ImportProjectCommandHandler(
 
     private static void PrepareArtefacts(SolutionDefinition solution, List<ResourceDefinition> resourceDefinitions, ImportProjectCommand command, PackageNameHelper packageNameHelper)
     {
+        // The project's resources name each other in their dependencies, so a dependency on one of
+        // them follows its rename below.
+        var projectResourceNames = resourceDefinitions.Select(r => (r.Kind, r.Name)).ToHashSet();
         foreach (var resourceDefinition in resourceDefinitions)
         {
             // A key already present in the target solution is swapped for a fresh GUID, so
@@ -112,10 +115,10 @@ internal class ImportProjectCommandHandler(
 
             // The package name is changed before Name is overwritten below, so when no new project
             // name is given the resource's original name is used.
-            if (resourceDefinition.IsProcessArtefact())
+            if (ResourceDefinitionExtensions.IsProcessArtefact(resourceDefinition))
             {
                 packageNameHelper.ChangePackageName(resourceDefinition, command.NewSolutionName, command.NewProjectName ?? resourceDefinition.Name,
-                    command.SourceImportSolutionName, importedProjectWorkflowFileName: null);
+                    command.SourceImportSolutionName);
             }
 
             // A null or empty new name leaves both Name and the spec's "name" entry as they were
@@ -129,6 +132,11 @@ internal class ImportProjectCommandHandler(
                 if (resourceDefinition.Spec.ContainsKey("name"))
                 {
                     resourceDefinition.Spec["name"] = command.NewProjectName;
+                }
+
+                foreach (var dependency in resourceDefinition.Dependencies.Where(d => projectResourceNames.Contains((d.Kind, d.Name))))
+                {
+                    dependency.Name = command.NewProjectName;
                 }
             }
         }
