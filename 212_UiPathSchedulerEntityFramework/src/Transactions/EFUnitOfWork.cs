@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.SqlClient;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Scheduler.Core.Transactions;
@@ -11,7 +12,22 @@ namespace UiPath.Scheduler.EntityFramework.Transactions
     {
         private readonly IDbContextFactory _dbContextFactory;
 
-        protected internal readonly Dictionary<DbContextKey, DbContextData> _dbContexts;
+        protected internal readonly Dictionary<DbContextKey, DbContextData> _dbContexts = new Dictionary<DbContextKey, DbContextData>();
+
+        /// <summary>
+        /// Connections that no DbContext hands in are opened as SQL Server connections; without a
+        /// factory, contexts come from DefaultDbContextFactory. The config is kept as the
+        /// "EFUnitOfWorkConfig" property, where IsReusableForDbContext reads it.
+        /// </summary>
+        public EFUnitOfWork(ITransactionStrategy transactionStrategy,
+            IUnitOfWorkOptions options,
+            IDbContextFactory dbContextFactory = null,
+            EFUnitOfWorkConfig config = null)
+            : base(SqlClientFactory.Instance, transactionStrategy, options,
+                new Dictionary<string, object> { [nameof(EFUnitOfWorkConfig)] = config })
+        {
+            _dbContextFactory = dbContextFactory ?? new DefaultDbContextFactory();
+        }
 
         /// <summary>
         /// Returns the cached context for this connection string and type, creating one on first
