@@ -1,0 +1,37 @@
+// Stand-in for the robot service's client API: the agent operations that a client process calls
+// (access tokens, SignalR connection settings) and their messages. The robot service implements
+// the operations; nothing here answers them.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UiPath.Service.Api
+{
+    public interface IStudioAgentOperations
+    {
+        Task<string> GetAccessToken(GetAccessTokenStudioArgs args, CancellationToken cancellationToken = default);
+
+        Task<SignalRConnectionSettings> GetSignalRConnectionSettings(ClientProcessMessage message, CancellationToken cancellationToken = default);
+    }
+
+    /// <summary>A call made on behalf of the client process that sends it.</summary>
+    public class ClientProcessMessage
+    {
+    }
+
+    public class GetAccessTokenStudioArgs
+    {
+        /// <summary>Asks for a new token instead of the cached one.</summary>
+        public bool Refresh { get; set; }
+        /// <summary>The scopes, separated by spaces.</summary>
+        public string Scope { get; set; }
+        public Guid MasterJobId { get; set; }
+    }
+
+    public class SignalRConnectionSettings
+    {
+        /// <summary>The transports allowed, as the flags of the SignalR client's transport type.</summary>
+        public int Transports { get; set; }
+        public bool SkipNegotiation { get; set; }
+    }
+}
