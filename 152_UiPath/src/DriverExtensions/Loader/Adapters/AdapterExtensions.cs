@@ -34,12 +34,12 @@ namespace UiPath.DriverExtensions.Loader.Adapters
             return new InstallationStatusAdapter(adaptee);
         }
 
-        public static InstallMethodAdapter Adapt(this DriverExtensions.InstallMethod adaptee)
+        public static IInstallMethod Adapt(this DriverExtensions.InstallMethod adaptee)
         {
             return new InstallMethodAdapter(adaptee);
         }
 
-        public static WarningAdapter Adapt(this DriverExtensions.Warning adaptee)
+        public static IWarning Adapt(this DriverExtensions.Warning adaptee)
         {
             return new WarningAdapter(adaptee);
         }

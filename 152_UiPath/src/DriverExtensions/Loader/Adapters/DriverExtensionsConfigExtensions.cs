@@ -1,5 +1,3 @@
-using UiPath.DriverExtensions.Loader.Helpers;
-
 namespace UiPath.DriverExtensions.Loader.Adapters
 {
     /// <summary>
