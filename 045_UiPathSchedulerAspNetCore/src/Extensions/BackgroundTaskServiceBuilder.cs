@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 
 using UiPath.Scheduler.AspNetCore.Hosting;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.BackgroundTasks.DataAccess;
 using UiPath.Scheduler.Core.DataAccess;
 
 namespace UiPath.Scheduler.AspNetCore.Extensions

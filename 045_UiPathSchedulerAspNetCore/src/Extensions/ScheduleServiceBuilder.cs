@@ -2,7 +2,6 @@ using System;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.BackgroundTasks.DataAccess;
 using UiPath.Scheduler.Core.DataAccess;
 
 namespace UiPath.Scheduler.AspNetCore.Extensions
