@@ -43,6 +43,18 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
+        public OperationContext WithCorrelationId(Guid correlationId)
+        {
+            CorrelationId = correlationId;
+            return this;
+        }
+
+        public OperationContext WithCancellationToken(CancellationToken cancellationToken)
+        {
+            CancellationToken = cancellationToken;
+            return this;
+        }
+
         public OperationContext WithUserContext(UserContext userContext)
         {
             UserContext = userContext;

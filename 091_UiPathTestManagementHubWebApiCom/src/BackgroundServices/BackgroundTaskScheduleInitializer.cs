@@ -3,7 +3,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Schedulers;
+using UiPath.Scheduler.Core.Schedules;
+using UiPath.Scheduler.Core.Schedules.Cron;
 using UiPath.Scheduler.Core.Serialization;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Synchronization;
@@ -69,19 +70,19 @@ public class BackgroundTaskScheduleInitializer<THandler, TArgs, TTask, TSchedule
             var synchronizer = _synchronizerFactory.GetSynchronizer(Properties.ScheduleWellKnownName);
             await synchronizer.LockAsync(async cancellationToken =>
             {
-                var schedule = await _scheduleService.GetAsync(Properties.ScheduleWellKnownId, cancellationToken);
+                var schedule = await _scheduleService.GetAsync(Properties.ScheduleWellKnownId, ct: cancellationToken);
                 if (schedule == null)
                 {
                     _serviceUtilities.Logger.LogInformation("Creating schedule {PropertiesScheduleWellKnownName}", Properties.ScheduleWellKnownName);
                     await _scheduleService.CreateAsync<THandler>(
-                        arguments: Properties.ScheduleArgs,
+                        args: Properties.ScheduleArgs,
                         options: new CronScheduleOptions()
                         {
                             Id = Properties.ScheduleWellKnownId,
                             Name = Properties.ScheduleWellKnownName,
                             Configuration = expectedConfiguration
                         },
-                        cancellationToken: cancellationToken);
+                        ct: cancellationToken);
                 }
                 else
                 {
@@ -104,7 +105,7 @@ public class BackgroundTaskScheduleInitializer<THandler, TArgs, TTask, TSchedule
                 // Completing inside the lock commits before the lock is released, so the next
                 // holder sees the created or updated row.
                 await uow.CompleteAsync(cancellationToken);
-            }, retryDelayMs: 500);
+            }, timeOutMs: 500);
         }
         catch (LockAcquireException ex)
         {

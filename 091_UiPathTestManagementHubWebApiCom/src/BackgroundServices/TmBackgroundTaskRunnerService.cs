@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Services;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -28,7 +29,7 @@ public sealed class TmBackgroundTaskRunnerService<T> : BackgroundTaskRunnerServi
     /// </summary>
     public override async Task<BackgroundTaskResult> ExecuteAsync(BackgroundTaskExecutionContext executionContext)
     {
-        var tenantId = executionContext.TaskInfo.TenantKey;
+        Guid? tenantId = executionContext.TaskInfo.TenantKey;
         TenantDto tenant = null;
 
         // A task without a TenantKey runs with null tenant and account fields. If the lookup

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Services;
 using UiPath.TestManagementHub.Common.Configurations;
 
 namespace UiPath.TestManagementHub.WebApiCommon.BackgroundServices;

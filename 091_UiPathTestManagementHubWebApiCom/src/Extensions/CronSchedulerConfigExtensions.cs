@@ -1,4 +1,4 @@
-using UiPath.Scheduler.Core.Schedulers;
+using UiPath.Scheduler.Core.Schedules.Cron;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Extensions;
 

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using UiPath.Scheduler.Core;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Queues;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
+using MaintenanceModeState = UiPath.TestManagementHub.WebApiCommon.Maintenance.Common.MaintenanceModeState;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Maintenance.BackgroundTasks;
 
@@ -24,7 +25,7 @@ public class MaintenanceBackgroundTaskExecutionFilter : IMaintenanceAwareBackgro
         
     public Task<IEnumerable<KeyValue>> GetTenantIdsDisabledForExecutionAsync(BackgroundTaskServiceState serviceState)
     {
-        return Task.FromResult<IEnumerable<KeyValue>>(_state.MaintenanceActiveTenantKeys);
+        return Task.FromResult(_state.MaintenanceActiveTenantKeys.Select(tenantKey => (KeyValue)tenantKey));
     }
 
     public Task<BackgroundTaskActionResult> CanExecuteTaskAsync(BackgroundTaskServiceState serviceState, IBackgroundTaskRuntimeInfo backgroundTask)

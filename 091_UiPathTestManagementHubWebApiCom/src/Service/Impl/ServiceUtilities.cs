@@ -14,6 +14,7 @@ namespace UiPath.TestManagementHub.WebApiCommon.Service.Impl;
 /// unit of work.
 /// </summary>
 public class ServiceUtilities<TService> : IServiceUtilities<TService>, IServiceUtilities
+    where TService : class
 {
     /// <summary>
     /// Connects to the database in a transaction uow or not depending on the <see cref="UnitOfWorkAttribute"/> on the service.
@@ -43,7 +44,9 @@ public class ServiceUtilities<TService> : IServiceUtilities<TService>, IServiceU
 
     public IMapper Mapper { get; }
 
-    public ILogger Logger { get; }
+    public ILogger<TService> Logger { get; }
+
+    ILogger IServiceUtilities.Logger => Logger;
 
     public IUnitOfWorkProvider UnitOfWorkProvider { get; }
 
@@ -62,12 +65,12 @@ public class ServiceUtilities<TService> : IServiceUtilities<TService>, IServiceU
         }
 
         // An enabled attribute requires a new or existing transaction. Without it, a unit of work
-        // already in progress is still joined through Inherit.
+        // already in progress is still joined through None, which inherits the outer option.
         if (_useUnitOfWork == true || UnitOfWorkProvider.Current != null)
         {
             return UnitOfWorkProvider.Create(_useUnitOfWork == true
                 ? TransactionOption.Required
-                : TransactionOption.Inherit);
+                : TransactionOption.None);
         }
 
         // With no attribute and no current unit of work, the plain context is wrapped so callers

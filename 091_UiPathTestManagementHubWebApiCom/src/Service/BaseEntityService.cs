@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using AutoMapper;
+using Microsoft.EntityFrameworkCore;
+using UiPath.Scheduler.Core.Transactions;
+using UiPath.TestManagementHub.Common.Domain;
+using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Common.Validators;
+
+namespace UiPath.TestManagementHub.WebApiCommon.Service;
+
+/// <summary>
+/// Base for services that keep one entity type in a DbContext and hand it out as DTOs. Creates and
+/// deletes run in the unit of work that the service utilities open for the context.
+/// </summary>
+public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
+    where TEntity : class, new()
+    where TContext : DbContext
+{
+    private readonly IDbContextProvider<TContext> _dbContextProvider;
+    private readonly IServiceUtilities _serviceUtilities;
+    protected readonly IMapper _mapper;
+    protected readonly IOperationContextAccessor _operationContextAccessor;
+
+    protected BaseEntityService(IDbContextProvider<TContext> dbContextProvider, IServiceUtilities serviceUtilities)
+    {
+        _dbContextProvider = dbContextProvider ?? throw new ArgumentNullException(nameof(dbContextProvider));
+        _serviceUtilities = serviceUtilities ?? throw new ArgumentNullException(nameof(serviceUtilities));
+        _mapper = serviceUtilities.Mapper;
+        _operationContextAccessor = serviceUtilities.OperationContextAccessor;
+    }
+
+    /// <summary>
+    /// The error code of the not-found error that lookups and deletes throw.
+    /// </summary>
+    protected virtual string ErrorMessageNotFound => ErrorCodes.Generic_ResponseError_NotFound;
+
+    protected abstract Expression<Func<TEntity, bool>> GetEntityIdPredicate(TKey id);
+
+    protected TContext GetDbContext() => _dbContextProvider.GetDbContext();
+
+    protected virtual IQueryable<TEntity> GetQueryable() => GetDbContext().Set<TEntity>();
+
+    protected IUnitOfWork CreateTransactionUow() => _serviceUtilities.CreateTransactionUow(_dbContextProvider);
+
+    protected TDto MapToDto(TEntity entity) => _mapper.Map<TDto>(entity);
+
+    /// <summary>
+    /// Null for a missing id unless throwNotFound is set, which throws the not-found error instead.
+    /// </summary>
+    protected async Task<TEntity> FindEntityByIdAsync(TKey id, bool throwNotFound = true)
+    {
+        var entity = await GetQueryable().FirstOrDefaultAsync(GetEntityIdPredicate(id), _operationContextAccessor.CancellationToken);
+        if (entity == null && throwNotFound)
+        {
+            throw new CustomNotFoundException(ErrorMessageNotFound, new KeyValuePair<string, object>("id", id));
+        }
+
+        return entity;
+    }
+
+    /// <summary>
+    /// Maps the command to a new entity, gives a tenant-aware entity the current tenant, and saves it.
+    /// </summary>
+    protected async Task<TEntity> CreateEntityAsync(ICommand command)
+    {
+        using var uow = CreateTransactionUow();
+
+        var entity = _mapper.Map<TEntity>(command);
+        if (entity is ITenantAware tenantAware && _operationContextAccessor.OperationContext.TenantKey is Guid tenantKey)
+        {
+            tenantAware.TenantId = tenantKey;
+        }
+
+        await OnBeforeCreate(entity, command);
+        GetDbContext().Set<TEntity>().Add(entity);
+
+        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        return entity;
+    }
+
+    protected virtual Task OnBeforeCreate(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    /// <summary>
+    /// Removes the entity with the given id; a missing one throws the not-found error unless
+    /// throwNotFound is false, when nothing happens.
+    /// </summary>
+    protected async Task DeleteEntityAsync(ICommand command, TKey id, bool throwNotFound = true)
+    {
+        using var uow = CreateTransactionUow();
+
+        var entity = await FindEntityByIdAsync(id, throwNotFound);
+        if (entity == null)
+        {
+            return;
+        }
+
+        GetDbContext().Set<TEntity>().Remove(entity);
+        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+    }
+}
