@@ -1,4 +1,4 @@
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Schedules.Model;
 using System;
 
 namespace UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;

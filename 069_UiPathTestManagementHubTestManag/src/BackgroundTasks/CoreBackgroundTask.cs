@@ -1,4 +1,4 @@
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using System;
 
 namespace UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;

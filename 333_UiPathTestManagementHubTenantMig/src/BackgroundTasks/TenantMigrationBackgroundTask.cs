@@ -1,5 +1,5 @@
 using System;
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using TenantMigrationMaintenanceArgsType = System.Nullable<System.Guid>;
 using TenantMigrationMaintenanceResultType = System.Nullable<System.Guid>;
 
