@@ -15,19 +15,26 @@ namespace Enterprise.Tests.P344;
 // Test helpers: the core's only stores speak T-SQL to SQL Server, so these keep the rows in memory
 // and record the state changes that the core asks for.
 
-internal sealed class InMemoryQueueStore : IBackgroundTaskQueueStore<BackgroundTaskInfo>
+internal sealed class InMemoryQueueStore : InMemoryQueueStore<BackgroundTaskInfo>
+{
+    public InMemoryQueueStore(IBackgroundTaskQueueConfig queueConfig) : base(queueConfig)
+    {
+    }
+}
+
+internal class InMemoryQueueStore<T> : IBackgroundTaskQueueStore<T> where T : BackgroundTaskInfo<Guid?, Guid?>
 {
     private long _nextId;
 
     public InMemoryQueueStore(IBackgroundTaskQueueConfig queueConfig) => QueueConfig = queueConfig;
 
     public IBackgroundTaskQueueConfig QueueConfig { get; }
-    public List<BackgroundTaskInfo> Tasks { get; } = new();
+    public List<T> Tasks { get; } = new();
     public List<(long TaskId, bool IsTimeout, bool ShouldRetry, TimeSpan RetryAfter)> Faults { get; } = new();
 
     public Task<long> EnqueueAsync(IBackgroundTaskInfo task, CancellationToken ct = default)
     {
-        var row = (BackgroundTaskInfo)task;
+        var row = (T)task;
         row.Id = ++_nextId;
         Tasks.Add(row);
         return Task.FromResult(row.Id);
@@ -67,7 +74,7 @@ internal sealed class InMemoryQueueStore : IBackgroundTaskQueueStore<BackgroundT
     public Task<bool> UpdateScheduledTimeAsync(long taskId, DateTime scheduledTimeUtc, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<IList<IBackgroundTaskInfo>> AcquireForExecutionAsync(int batchSize, KeyValue[] excludeTenantKeys = null, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<IList<IBackgroundTaskInfo>> AcquireForExecutionAsync(IEnumerable<long> taskIds, Guid? serviceInstanceId = null, CancellationToken ct = default) => throw new NotSupportedException();
-    public Task<bool> ReleaseAcquiredForExecutionAsync(IBackgroundTaskInfo task, DateTime? scheduledTime = null, CancellationToken ct = default) => throw new NotSupportedException();
+    public Task<bool> ReleaseAcquiredForExecutionAsync(IBackgroundTaskInfo task, DateTime? scheduledTime = null, CancellationToken ct = default) => Move(task, BackgroundTaskStatus.Acquired, BackgroundTaskStatus.Ready);
     public Task<int> ReleaseAcquiredForExecutionAsync(IEnumerable<long> taskIds, Guid serviceInstanceId, DateTime? scheduledTime = null, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<int> ReleaseAcquiredForExecutionAsync(IEnumerable<long> taskIds, DateTime? scheduledTime = null, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<bool> ReleaseRunningAsync(IBackgroundTaskInfo task, DateTime? scheduledTime = null, CancellationToken ct = default) => throw new NotSupportedException();
