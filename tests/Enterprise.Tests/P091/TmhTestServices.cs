@@ -36,10 +36,24 @@ internal static class TmhTestServices
             .AddSingleton(new MapperConfiguration(mc => mapping?.Invoke(mc)).CreateMapper())
             .AddSingleton<IUnitOfWorkProvider>(new UnitOfWorkProvider(SqliteFactory.Instance, () => new DbTransactionStrategy()))
             .AddSingleton<IProjectStatusProvider, NoDeletedProjects>()
+            .AddSingleton<IContextPropertiesProvider, OperationContextProperties>()
             .AddSingleton<ISynchronizerFactory, SemaphoreSlimSynchronizerFactory>()
             .AddTransient(typeof(IDbContextProvider<>), typeof(DbContextProvider<>))
             .AddTransient(typeof(IServiceUtilities<>), typeof(ServiceUtilities<>));
         return services;
+    }
+
+    /// <summary>
+    /// The current tenant and its filter switch come from the operation context.
+    /// </summary>
+    private sealed class OperationContextProperties(IOperationContextAccessor accessor) : IContextPropertiesProvider
+    {
+        public bool TenantFilterDisabled => accessor.OperationContext.TenantFilterDisabled;
+        public bool ProjectFilterDisabled => false;
+        public bool SoftDeleteFilterDisabled => false;
+        public Guid? GetCurrentTenantKey() => accessor.OperationContext.TenantKey;
+        public Guid? GetCurrentProjectId() => null;
+        public Guid GetDefaultTenantKey() => Guid.Empty;
     }
 
     private sealed class NoDeletedProjects : IProjectStatusProvider
