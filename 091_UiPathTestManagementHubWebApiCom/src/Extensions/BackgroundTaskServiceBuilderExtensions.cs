@@ -5,7 +5,7 @@ using UiPath.Scheduler.AspNetCore.Config;
 using UiPath.Scheduler.AspNetCore.Extensions;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.DataAccess;
-using UiPath.Scheduler.Core.Schedulers;
+using UiPath.Scheduler.Core.Schedules;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Synchronization;
