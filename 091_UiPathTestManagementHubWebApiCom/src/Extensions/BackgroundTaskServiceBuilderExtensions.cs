@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using System;
-using UiPath.Scheduler.AspNetCore.Config;
 using UiPath.Scheduler.AspNetCore.Extensions;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.DataAccess;
