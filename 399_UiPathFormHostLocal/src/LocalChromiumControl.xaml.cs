@@ -16,6 +16,7 @@ using UiPath.Form.ActivityLibrary.Contracts;
 using UiPath.Form.Host.Local.JsBindingModule;
 using UiPath.Form.Host.Local.Utilities;
 using Microsoft.Web.WebView2.Wpf;
+using FormOptions = UiPath.Form.ActivityLibrary.Contracts.FormOptions;
 
 namespace UiPath.Form.Host.Local
 {

@@ -19,11 +19,19 @@ namespace CefSharp
     public interface IBrowser
     {
         IFrame FocusedFrame { get; }
+        IFrame MainFrame { get; }
     }
 
     public interface IWebBrowser
     {
         IBrowser GetBrowser();
+    }
+
+    public static class WebBrowserExtensions
+    {
+        /// <summary>Runs the script in the page's main frame without waiting for it.</summary>
+        public static void ExecuteScriptAsync(this IWebBrowser browser, string script) =>
+            browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync(script);
     }
 
     public interface IResourceHandler
@@ -38,14 +46,59 @@ namespace CefSharp
     /// <summary>A response body and its mime type.</summary>
     public class ResourceHandler : IResourceHandler
     {
+        private static readonly IDictionary<string, string> MimeTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { ".html", "text/html" }, { ".htm", "text/html" }, { ".js", "text/javascript" }, { ".css", "text/css" },
+            { ".json", "application/json" }, { ".xaml", "application/xaml+xml" }, { ".png", "image/png" },
+            { ".jpg", "image/jpeg" }, { ".gif", "image/gif" }, { ".svg", "image/svg+xml" }, { ".woff", "font/woff" },
+            { ".woff2", "font/woff2" }, { ".txt", "text/plain" },
+        };
+
         public Stream Stream { get; private set; }
         public string MimeType { get; private set; }
 
-        public static ResourceHandler FromString(string text, string fileExtension) =>
-            new ResourceHandler { Stream = new MemoryStream(Encoding.UTF8.GetBytes(text ?? "")), MimeType = fileExtension };
+        /// <summary>The mime type of a file extension ("application/octet-stream" when unknown).</summary>
+        public static string GetMimeType(string extension)
+        {
+            if (string.IsNullOrEmpty(extension))
+                return "application/octet-stream";
+            if (!extension.StartsWith("."))
+                extension = "." + extension;
+            return MimeTypes.TryGetValue(extension, out var mimeType) ? mimeType : "application/octet-stream";
+        }
 
-        public static ResourceHandler FromByteArray(byte[] data, string mimeType) =>
-            new ResourceHandler { Stream = new MemoryStream(data ?? new byte[0]), MimeType = mimeType };
+        public static ResourceHandler FromString(string text, string fileExtension) =>
+            new ResourceHandler { Stream = new MemoryStream(Encoding.UTF8.GetBytes(text ?? "")), MimeType = GetMimeType(fileExtension) };
+
+        public static ResourceHandler FromByteArray(byte[] data, string mimeType, string fileExtension = null) =>
+            new ResourceHandler { Stream = new MemoryStream(data ?? new byte[0]), MimeType = mimeType ?? GetMimeType(fileExtension) };
+
+        /// <summary>Opens the file now; a missing file throws.</summary>
+        public static ResourceHandler FromFilePath(string filePath, string mimeType, bool autoDisposeStream = false) =>
+            new ResourceHandler { Stream = File.OpenRead(filePath), MimeType = mimeType };
+    }
+
+    public class DownloadItem
+    {
+        public string SuggestedFileName { get; set; }
+        public string FullPath { get; set; }
+        public bool IsComplete { get; set; }
+    }
+
+    public interface IBeforeDownloadCallback : IDisposable
+    {
+        bool IsDisposed { get; }
+        void Continue(string downloadPath, bool showDialog);
+    }
+
+    public interface IDownloadItemCallback : IDisposable
+    {
+    }
+
+    public interface IDownloadHandler
+    {
+        void OnBeforeDownload(IWebBrowser chromiumWebBrowser, IBrowser browser, DownloadItem downloadItem, IBeforeDownloadCallback callback);
+        void OnDownloadUpdated(IWebBrowser chromiumWebBrowser, IBrowser browser, DownloadItem downloadItem, IDownloadItemCallback callback);
     }
 
     public class LoadingStateChangedEventArgs : EventArgs

@@ -27,6 +27,7 @@ namespace CefSharp.Wpf
         {
             public List<string> Scripts { get; } = new List<string>();
             public IFrame FocusedFrame => this;
+            public IFrame MainFrame => this;
             public void ExecuteJavaScriptAsync(string code) => Scripts.Add(code);
         }
     }

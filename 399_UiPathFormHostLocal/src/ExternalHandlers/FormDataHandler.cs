@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using UiPath.Form.Host.Local.Interface;
 using UiPath.Form.Host.Local.Utilities;
-using UiPath.Form.Utilities;
+using Constants = UiPath.OutOfProcessUi.Common.ServiceConfig;
 
 namespace UiPath.Form.Host.Local.ExternalHandlers
 {

@@ -9,7 +9,7 @@ namespace UiPath.Form.Host.Local.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    public class FileResources {
+    public partial class FileResources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
