@@ -2,6 +2,7 @@
 // message received and writes messages to the server.
 using System;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using H.Formatters;
 using H.Pipes.Args;
@@ -40,11 +41,11 @@ namespace H.Pipes
         public event EventHandler<ExceptionEventArgs> ExceptionOccurred;
 
         /// <summary>Completes once connected; messages are then read in the background.</summary>
-        public async Task ConnectAsync()
+        public async Task ConnectAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
             var stream = new NamedPipeClientStream(ServerName, PipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
             var milliseconds = Timeout.HasValue ? (int)Timeout.Value.TotalMilliseconds : System.Threading.Timeout.Infinite;
-            await Task.Run(() => stream.Connect(milliseconds)).ConfigureAwait(false);
+            await stream.ConnectAsync(milliseconds, cancellationToken).ConfigureAwait(false);
 
             _connection = new PipeConnection<T>(stream, _formatter);
             Connected?.Invoke(this, new ConnectionEventArgs<T>(PipeName));
