@@ -1,0 +1,34 @@
+using System.IO;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace UiPath.TorvaVio.Utils
+{
+    /// <summary>
+    /// JSON form of the objects that are stored or exchanged: the text form, and the same text
+    /// written to a stream as UTF-8.
+    /// </summary>
+    internal static class SerializationUtils
+    {
+        public static string SerializeToString(this object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+
+        public static T DeserializeFromString<T>(this string jsonString)
+        {
+            return JsonConvert.DeserializeObject<T>(jsonString);
+        }
+
+        /// <summary>
+        /// Writes the object at the stream's position; the stream stays open.
+        /// </summary>
+        public static void Serialize(Stream stream, object obj)
+        {
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 1024, leaveOpen: true))
+            {
+                JsonSerializer.CreateDefault().Serialize(writer, obj);
+            }
+        }
+    }
+}

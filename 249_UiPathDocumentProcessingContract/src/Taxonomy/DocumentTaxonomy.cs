@@ -1,0 +1,9 @@
+namespace UiPath.DocumentProcessing.Contracts.Taxonomy
+{
+    /// <summary>
+    /// The taxonomy (document types and their fields) that extraction results refer to.
+    /// </summary>
+    public class DocumentTaxonomy
+    {
+    }
+}
