@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using UiPath.Activities.Contracts;
 using UiPath.Api;
 using UiPath.Robot.Activities.Api;
 using Resources = UiPath.DocumentUnderstanding.Persistence.Properties.UiPath_DocumentUnderstanding_Persistence;
