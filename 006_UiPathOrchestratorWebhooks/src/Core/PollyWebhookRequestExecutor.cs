@@ -120,7 +120,7 @@ namespace UiPath.Orchestrator.Webhooks.Core
             PolicyBuilder<HttpResponseMessage> errorPolicy = Policy
                 .Handle<HttpRequestException>()
                 .Or<TaskCanceledException>()
-                .OrResult(resp => resp.IsTransientHttpError());
+                .OrResult<HttpResponseMessage>(resp => resp.IsTransientHttpError());
 
 
             // With no retry delays configured, each request gets exactly one attempt.
