@@ -25,9 +25,11 @@ namespace UiPath.Orchestrator.Webhooks.Core
                 throw new ArgumentNullException(nameof(webhooksConfig));
             }
 
-            // The capacity bounds the queue; Append never waits for free space.
-            _queue = new BlockingCollection<WebhookEventDto>(
-                webhooksConfig.MaxQueueCapacity);
+            // The capacity bounds the queue (zero leaves it unbounded); Append never waits for
+            // free space.
+            _queue = webhooksConfig.MaxQueueCapacity > 0
+                ? new BlockingCollection<WebhookEventDto>(webhooksConfig.MaxQueueCapacity)
+                : new BlockingCollection<WebhookEventDto>();
         }
 
         /// <inheritdoc/>
