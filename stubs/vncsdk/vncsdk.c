@@ -12,8 +12,9 @@
  * message and flags. Callbacks run on one internal event thread.
  *
  * Not rebuilt: screen capture and the remote framebuffer, the capture agent, audio, clipboard
- * transfer to the host, encryption, the cloud service (a cloud listener reports that it can't reach
- * it), proxies, the Windows registry store, and add-on codes (always refused).
+ * transfer to the host, encryption, blacklisting and idle timeouts (their settings are only kept),
+ * the cloud service (a cloud listener reports that it can't reach it), proxies, the Windows registry
+ * store, and add-on codes (always refused).
  */
 #define _GNU_SOURCE
 #include <arpa/inet.h>
@@ -795,7 +796,7 @@ static void handle_conn(Conn *c, short revents)
   if (n <= 0) { close_conn(c, "ConnectionLost"); return; }
   c->rlen += n;
   size_t off = 0;
-  while (!c->dead && c->rlen - off >= 5) {
+  while (!c->dead && !c->closing && c->rlen - off >= 5) {
     const unsigned char *f = c->rbuf + off;
     size_t flen = (size_t)(uint32_t)get_int(f + 1);
     if (c->rlen - off < 5 + flen) break;
