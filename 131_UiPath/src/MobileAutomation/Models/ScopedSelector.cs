@@ -2,7 +2,6 @@ using UiPath.MobileAutomation.Extensions;
 using UiPath.MobileAutomation.Models;
 using UiPath.MobileAutomation.Models.Selectors;
 
-using UiPath.Shared.Extensions;
 
 namespace UiPath.MobileAutomation.Models
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.MobileAutomation.Models;
 using UiPath.MobileAutomation.Models.Selectors;
-using UiPath.Shared.Extensions;
 
 namespace UiPath.MobileAutomation.DesignTime.Selectors.Native
 {

@@ -1,0 +1,9 @@
+namespace UiPath.MobileAutomation.Models
+{
+    /// <summary>
+    /// A node that holds a WebView tab.
+    /// </summary>
+    public class WebViewNode
+    {
+    }
+}
