@@ -6,8 +6,8 @@ using UiPath.MobileAutomation.Logger;
 namespace UiPath.MobileAutomation.Runtime.WebDriverProxy.Logging
 {
 	/// <summary>
-	/// Logs controller action exceptions through the injected trace logger. It does not handle them
-	/// and then defers to the base behaviour.
+	/// Logs controller action exceptions through the injected trace logger, once each. It does not
+	/// handle them.
 	/// </summary>
 	internal class LogExceptionFilter : ExceptionFilterAttribute
 	{
@@ -36,7 +36,8 @@ namespace UiPath.MobileAutomation.Runtime.WebDriverProxy.Logging
 				_traceLogger.Log(System.Diagnostics.TraceLevel.Error, $"{context.Request?.Method} {context.Request?.RequestUri} {context.Response?.StatusCode} {System.Environment.NewLine} {context.Exception}");
 			}
 
-			return base.OnExceptionAsync(context, cancellationToken);
+			// The base would call OnException, which logs the same exception again.
+			return Task.FromResult(0);
 		}
 	}
 }
