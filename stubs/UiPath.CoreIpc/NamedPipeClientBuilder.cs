@@ -29,4 +29,27 @@ namespace UiPath.CoreIpc.NamedPipe
             return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback).GetTransparentProxy();
         }
     }
+
+    /// <summary>A client without callbacks; its request timeout also bounds the wait for the pipe.</summary>
+    public class NamedPipeClientBuilder<TInterface> where TInterface : class
+    {
+        private readonly string _pipeName;
+        private TimeSpan _requestTimeout = TimeSpan.FromSeconds(40);
+
+        public NamedPipeClientBuilder(string pipeName)
+        {
+            _pipeName = pipeName;
+        }
+
+        public NamedPipeClientBuilder<TInterface> RequestTimeout(TimeSpan timeout)
+        {
+            _requestTimeout = timeout;
+            return this;
+        }
+
+        public TInterface Build()
+        {
+            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
+        }
+    }
 }

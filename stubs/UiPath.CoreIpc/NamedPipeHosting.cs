@@ -18,7 +18,7 @@ namespace UiPath.CoreIpc
         /// <summary>An endpoint without callbacks.</summary>
         public static ServiceHostBuilder AddEndpoint<TContract>(this ServiceHostBuilder builder) where TContract : class
         {
-            builder.Endpoints.Add((typeof(TContract), null));
+            builder.Endpoints.Add((typeof(TContract), null, null));
             return builder;
         }
 

@@ -10,13 +10,20 @@ namespace UiPath.CoreIpc
     {
         internal IServiceProvider ServiceProvider { get; }
         internal NamedPipeSettings Settings { get; set; }
-        internal List<(Type Contract, Type Callback)> Endpoints { get; } = new List<(Type, Type)>();
+        internal List<(Type Contract, Type Callback, object Service)> Endpoints { get; } = new List<(Type, Type, object)>();
 
         public ServiceHostBuilder(IServiceProvider serviceProvider) => ServiceProvider = serviceProvider;
 
         public ServiceHostBuilder AddEndpoint<TContract, TCallback>() where TContract : class where TCallback : class
         {
-            Endpoints.Add((typeof(TContract), typeof(TCallback)));
+            Endpoints.Add((typeof(TContract), typeof(TCallback), null));
+            return this;
+        }
+
+        /// <summary>An endpoint served by the given instance, else by the contract's registration.</summary>
+        public ServiceHostBuilder AddEndpoint(EndpointSettings settings)
+        {
+            Endpoints.Add((settings.Contract, null, settings.ServiceInstance));
             return this;
         }
 
@@ -25,10 +32,24 @@ namespace UiPath.CoreIpc
             if (Settings == null)
                 throw new InvalidOperationException("No transport: call UseNamedPipes first.");
             var endpoints = new List<(object, Type, Type)>();
-            foreach (var (contract, callback) in Endpoints)
-                endpoints.Add((ServiceProvider.GetRequiredService(contract), contract, callback));
+            foreach (var (contract, callback, service) in Endpoints)
+                endpoints.Add((service ?? ServiceProvider.GetRequiredService(contract), contract, callback));
             return new ServiceHost(Settings, endpoints);
         }
+    }
+
+    public class EndpointSettings
+    {
+        public EndpointSettings(Type contract, object serviceInstance = null, Type serviceType = null)
+        {
+            Contract = contract;
+            ServiceInstance = serviceInstance;
+            ServiceType = serviceType;
+        }
+
+        public Type Contract { get; }
+        public object ServiceInstance { get; }
+        public Type ServiceType { get; }
     }
 
     public static class IpcServiceCollectionExtensions
