@@ -9,6 +9,12 @@ namespace UiPath.Studio.Activities.Api
     {
         /// <summary>Where packages add their analyzer rules; null when the host has none.</summary>
         IAnalyzerConfigurationService WorkflowAnalyzerConfigService { get; }
+
+        /// <summary>The signed-in user's access to the cloud services.</summary>
+        UiPath.Activities.Api.Base.IAccessProvider AccessProvider { get; }
+
+        /// <summary>The values of the open project's settings.</summary>
+        Settings.IDesignSettingsService Settings { get; }
     }
 
     /// <summary>Exported by an activity package to receive the design API.</summary>

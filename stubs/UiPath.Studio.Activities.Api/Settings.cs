@@ -7,6 +7,12 @@ using UiPath.Studio.Api.Shared.Controls.Interfaces.Base;
 
 namespace UiPath.Studio.Activities.Api.Settings
 {
+    /// <summary>Reads the open project's setting values by key.</summary>
+    public interface IDesignSettingsService
+    {
+        bool TryGetValue<T>(string key, out T value);
+    }
+
     public abstract class SettingDescriptionBase
     {
         public string Key { get; set; }

@@ -52,6 +52,10 @@ namespace Enterprise.Tests.P431
         private sealed class DesignApi : IWorkflowDesignApi
         {
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService { get; set; }
+
+            public UiPath.Activities.Api.Base.IAccessProvider AccessProvider => null;
+
+            public UiPath.Studio.Activities.Api.Settings.IDesignSettingsService Settings => null;
         }
 
         private sealed class AnalyzerService : IAnalyzerConfigurationService

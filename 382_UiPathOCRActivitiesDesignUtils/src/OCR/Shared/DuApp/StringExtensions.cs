@@ -1,0 +1,6 @@
+namespace UiPath.OCR.Shared.DuApp;
+
+internal static class StringExtensions
+{
+    public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
+}
