@@ -64,7 +64,17 @@ namespace Enterprise.Tests.P445
         [Fact]
         public void BrowserRequestsAgreeWithTheirGeneratedConstructorValues()
         {
-            var requestTypes = typeof(BaseRequest).Assembly.GetTypes()
+            Type[] types;
+            try
+            {
+                types = typeof(BaseRequest).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Mono has no WPF: the element tools' types don't load, the requests do.
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            var requestTypes = types
                 .Where(t => t.Namespace == typeof(BaseRequest).Namespace && typeof(BaseRequest).IsAssignableFrom(t) && t.GetCustomAttributes<CppConstructorValueAttribute>().Any())
                 .ToList();
             Assert.Equal(17, requestTypes.Count);
