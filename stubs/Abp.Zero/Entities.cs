@@ -247,6 +247,10 @@ namespace Abp.Application.Editions
         public virtual string DisplayName { get; set; }
     }
 
+}
+
+namespace Abp.Application.Features
+{
     public class EditionFeatureSetting : MultiTenancy.FeatureSetting
     {
         public virtual int EditionId { get; set; }

@@ -235,6 +235,28 @@ namespace Abp.Authorization.Users
     }
 }
 
+namespace Abp.Authorization
+{
+    using Abp.Authorization.Roles;
+    using Abp.Authorization.Users;
+    using Abp.MultiTenancy;
+
+    /// <summary>
+    /// Checks a user's permissions through the user manager.
+    /// </summary>
+    public abstract class PermissionChecker<TTenant, TRole, TUser> : ITransientDependency
+        where TTenant : AbpTenant<TUser>
+        where TRole : AbpRole<TUser>, new()
+        where TUser : AbpUser<TUser>
+    {
+        protected PermissionChecker(AbpUserManager<TRole, TUser> userManager) { UserManager = userManager; }
+
+        protected AbpUserManager<TRole, TUser> UserManager { get; }
+
+        public IAbpSession AbpSession { get; set; } = NullAbpSession.Instance;
+    }
+}
+
 namespace Abp.Authorization.Roles
 {
     using Abp.Authorization.Users;

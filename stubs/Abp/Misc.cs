@@ -57,6 +57,16 @@ namespace Abp.BackgroundJobs
     }
 }
 
+namespace Abp.Threading.BackgroundWorkers
+{
+    public interface IBackgroundWorker
+    {
+        void Start();
+        void Stop();
+        void WaitToStop();
+    }
+}
+
 namespace Abp.Auditing
 {
     public class AuditInfo

@@ -1,7 +1,6 @@
 using System.IO;
 using Castle.Core.Configuration;
 using RazorEngine.Templating;
-using RazorEngine.Configuration;
 using RazorEngine;
 using System.Web.Hosting;
 

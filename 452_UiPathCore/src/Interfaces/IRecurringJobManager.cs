@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UiPath.Core.BackgroundJobs.System;
+using UiPath.Core.Model;
 using UiPath.Core.Services;
 
 namespace UiPath.Core.Interfaces

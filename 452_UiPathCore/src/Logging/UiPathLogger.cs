@@ -88,6 +88,8 @@ namespace UiPath.Core.Logging
 
         public bool IsDebugEnabled => _genericLogger.IsDebugEnabled;
 
+        public bool IsTraceEnabled => _genericLogger.IsTraceEnabled;
+
         public string Name => _loggerName;
 
         public IEnumerable<string> Filters => _filters;
@@ -161,6 +163,42 @@ namespace UiPath.Core.Logging
         public virtual Castle.Core.Logging.ILogger CreateChildLogger(string name)
         {
             return Factory.Create(_loggerName + "." + name);
+        }
+
+        public void Trace(string message)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, message);
+        }
+
+        public void Trace(Func<string> messageFactory)
+        {
+            if (!IsTraceEnabled) return;
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, messageFactory());
+        }
+
+        public void Trace(string message, Exception exception)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, message, exception);
+        }
+
+        public void TraceFormat(string format, params object[] args)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, format, args);
+        }
+
+        public void TraceFormat(Exception exception, string format, params object[] args)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, exception, format, args);
+        }
+
+        public void TraceFormat(IFormatProvider formatProvider, string format, params object[] args)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, formatProvider, format, args);
+        }
+
+        public void TraceFormat(Exception exception, IFormatProvider formatProvider, string format, params object[] args)
+        {
+            Log(GetImplicitLoggingContext(), LogLevel.Trace, exception, formatProvider, format, args);
         }
 
         public void Debug(string message)

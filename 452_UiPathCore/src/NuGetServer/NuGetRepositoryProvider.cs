@@ -6,6 +6,7 @@ using Abp.MultiTenancy;
 using NuGet;
 using NuGet.Server.Core.Infrastructure;
 using Castle.Core.Logging;
+using ILogger = Castle.Core.Logging.ILogger;
 using UiPath.Core.Extensions;
 using UiPath.Core.Model.MultiTenancy;
 using UiPath.Core.Coordination;

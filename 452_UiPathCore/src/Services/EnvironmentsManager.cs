@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Abp.Domain.Repositories;
-using Abp.Linq.Expressions;
 using Abp.UI;
 using UiPath.Core.Interfaces.Repositories;
 using UiPath.Core.Model;

@@ -1,6 +1,5 @@
 using Abp.Domain.Entities;
 using Abp.Domain.Repositories;
-using Abp.EntityFramework.Extensions;
 using Abp.Extensions;
 using Abp.UI;
 using System;

@@ -1,5 +1,6 @@
 using System;
 using System.Activities;
+using ActivityContext = System.Activities.ActivityContext;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;

@@ -35,9 +35,16 @@ namespace UiPath.Core.Interfaces.Repositories
     }
 
     /// <summary>
+    /// The repository of an entity keyed by a long id.
+    /// </summary>
+    public interface IUiPathRepository<TEntity> : IUiPathRepository<TEntity, long> where TEntity : class, IEntity<long>
+    {
+    }
+
+    /// <summary>
     /// Tenant repository whose AddRoles works from a tenant id alone.
     /// </summary>
-    public interface IUiTenantRepository : IRepository<Model.MultiTenancy.UiTenant>, ITransientDependency
+    public interface IUiTenantRepository : IRepository<Core.Model.MultiTenancy.UiTenant>, ITransientDependency
     {
         void AddRoles(int tenantId);
     }
