@@ -10,7 +10,7 @@ namespace UiPath.Core.Activities
     /// Copies the selection of the foreground window through the clipboard and restores the
     /// previous clipboard text afterwards.
     /// </summary>
-    public class CopySelectedText : TaskAsyncCodeActivity<string>
+    public class CopySelectedText : TaskAsyncCodeActivityWithResult<string>
     {
         #region Properties
 

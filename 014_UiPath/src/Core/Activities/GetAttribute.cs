@@ -97,7 +97,7 @@ namespace UiPath.Core.Activities
 	/// A worker used only by GetAttribute. It reads the attribute on a background task so the
 	/// workflow thread is not blocked.
 	/// </summary>
-	class GetElementAttribute : TaskAsyncCodeActivity<object>
+	class GetElementAttribute : TaskAsyncCodeActivityWithResult<object>
 	{
 		public OutArgument Result { get; set; }
 		public InArgument<string> Attribute { get; set; }

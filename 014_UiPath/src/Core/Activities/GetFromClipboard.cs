@@ -9,7 +9,7 @@ namespace UiPath.Core.Activities
     /// <summary>
     /// Retrieves the current content of the clipboard
     /// </summary>
-    public class GetFromClipboard : TaskAsyncCodeActivity<string>
+    public class GetFromClipboard : TaskAsyncCodeActivityWithResult<string>
     {
         ClipboardWrapper _clipboard = new ClipboardWrapper();
 

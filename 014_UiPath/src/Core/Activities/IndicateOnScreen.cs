@@ -12,7 +12,7 @@ namespace UiPath.Core.Activities
     /// <summary>
     ///     Obtain a UiElement from the screen by moving the mouse over the wanted area and use a custom hotkey to confirm.
     /// </summary>
-    public class IndicateOnScreen : TaskAsyncCodeActivity<UiElement>
+    public class IndicateOnScreen : TaskAsyncCodeActivityWithResult<UiElement>
     {
         /// <summary>
         ///     Manually specify the screen area that needs to be captured to identify the element.

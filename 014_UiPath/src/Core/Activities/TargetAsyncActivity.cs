@@ -8,7 +8,7 @@ namespace UiPath.Core.Activities
     /// Base for async targeted activities. Target starts as a new instance, and setting it to null
     /// is reported as a validation error.
     /// </summary>
-    public abstract class TargetAsyncActivity<T> : TaskAsyncCodeActivity<T>, ITargetActivity
+    public abstract class TargetAsyncActivity<T> : TaskAsyncCodeActivityWithResult<T>, ITargetActivity
     {
         #region Properties
 

@@ -10,7 +10,7 @@ namespace UiPath.Core.Activities
     /// Adapts a result-less task to the object-typed base; the result is always null and is never
     /// output.
     /// </summary>
-    public abstract class TaskAsyncCodeActivity : TaskAsyncCodeActivity<object>
+    public abstract class TaskAsyncCodeActivity : TaskAsyncCodeActivityWithResult<object>
     {
         /// <summary>
         /// Hides the base ExecuteAsync, so derived classes implement this task-only form instead.
