@@ -7,7 +7,7 @@ namespace UiPath.Core.Activities
 	/// <summary>
 	/// Logic for generating a customizable input box
 	/// </summary>
-	public partial class InputDialogWindow : Window, System.ComponentModel.INotifyPropertyChanged
+	public partial class InputDialogWindow : System.Windows.Window, System.ComponentModel.INotifyPropertyChanged
 	{
 		#region Properties
 

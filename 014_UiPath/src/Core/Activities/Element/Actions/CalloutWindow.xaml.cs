@@ -7,7 +7,7 @@ namespace UiPath.Core.Activities.Element.Actions
     /// <summary>
     /// Interaction logic for CalloutWindow.xaml
     /// </summary>
-    public partial class CalloutWindow : Window
+    public partial class CalloutWindow : System.Windows.Window
     {
         private Timer _closeTimer;
 
