@@ -13,6 +13,8 @@ using Point = System.Drawing.Point;
 
 namespace UiPath.Core
 {
+    // The server side of this assembly has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Properties.Resources;
     /// <summary>
     /// UI Automation framework setup and options
     /// </summary>

@@ -5,13 +5,19 @@ namespace UiPath.Core
     public enum EventMode
     {
         EVENT_FORWARD,
-        EVENT_BLOCK
+        EVENT_BLOCK,
+        // Names that the activities use.
+        Asynchronous = EVENT_FORWARD,
+        Synchronous = EVENT_BLOCK,
+        Up = 2
     }
 
     public enum EventType
     {
         EVENT_ASYNCHRONOUS,
         EVENT_SYNCHRONOUS,
+        // Names that the activities use.
+        Mouse_Down = 2
     }
 
     [Flags]
@@ -32,7 +38,10 @@ namespace UiPath.Core
         WND_ONLY,
         UIA,
         UIA_ONLY,
-        AUTO
+        AUTO,
+        // Names that the activities use.
+        Default = DEFAULT,
+        Auto = AUTO
     }
 
     public enum SelectorOptions
@@ -47,7 +56,12 @@ namespace UiPath.Core
         FIND_DESCENDANTS,
         FIND_TOP_LEVELS,
         FIND_PROCESS,
-        FIND_THREAD
+        FIND_THREAD,
+        // Names that the activities use.
+        Direct = FIND_TOP_LEVELS,
+        TOP_LEVEL = FIND_TOP_LEVELS,
+        Children = FIND_DESCENDANTS,
+        DIRECT_CHILD = FIND_CHILDREN
     }
 
     public enum MouseButton
@@ -72,7 +86,10 @@ namespace UiPath.Core
     {
         SYNTHESIZE_INPUT,
         WINDOW_MESSAGES,
-        API
+        API,
+        // Names that the activities use.
+        Default = SYNTHESIZE_INPUT,
+        None = 3
     }
     public enum ScreenshotInputMethod
     {
@@ -142,7 +159,11 @@ namespace UiPath.Core
         AUTOMATIC,
         NATIVE,
         FULLTEXT,               // Optimized for speed, no color infos
-        OCR
+        OCR,
+        // Names that the activities use.
+        Visible = NATIVE,
+        Score = FULLTEXT,
+        OCRFast = OCR
     }
 
     public enum BrowserName
@@ -173,14 +194,18 @@ namespace UiPath.Core
     {
         Node,
         Region,
-        Window
+        Window,
+        // Names that the activities use.
+        UiElement = Node
     }
 
     public enum WaitForReady
     {
         NONE,
         INTERACTIVE,
-        COMPLETE
+        COMPLETE,
+        // Names that the activities use.
+        Interactive = INTERACTIVE
     }
 
     public enum OCREngine
@@ -212,13 +237,18 @@ namespace UiPath.Core
         /// Explicit values; 0, the default of this enum, has no named member.
         /// </summary>
         Successful = 3,
-        Failed = 2
+        Failed = 2,
+        // Names that the activities use.
+        Postpone = 4
     }
 
     public enum ProcessingExceptionType
     {
         ApplicationException,
-        BusinessException
+        BusinessException,
+        // Names that the activities use.
+        ApplicationError = ApplicationException,
+        BusinessError = BusinessException
     }
 
     public enum QueueItemPriority
@@ -236,7 +266,9 @@ namespace UiPath.Core
         Successful,
         Abandoned,
         Retried,
-        Deleted
+        Deleted,
+        // Names that the activities use.
+        Deferred = 7
     }
 
     [Flags]
@@ -274,7 +306,14 @@ namespace UiPath.Core
         RIGHT,
         BOTTOM,
         RECTANGLE,
-        TRANSLATE
+        TRANSLATE,
+        // Names that the activities use.
+        Left = LEFT,
+        Up = TOP,
+        Right = RIGHT,
+        Down = BOTTOM,
+        All = RECTANGLE,
+        Translate = TRANSLATE
     }
 
     public enum FindStringMethod

@@ -51,6 +51,13 @@ namespace UiPath.Core {
                 }
                 return this._cachedSelector;
             }
+
+            set {
+                // The node is bound to the selector; the element is looked for when it is used.
+                this.uiNode.FromSelector(value.ToString());
+                this._cachedSelector = value;
+                this._cachedAttributes.Clear();
+            }
         }
 
         public Region ClippingRegion {
@@ -197,6 +204,106 @@ namespace UiPath.Core {
             }
             catch {
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Binds this element to the desktop, the root of every top-level window.
+        /// </summary>
+        public void FromDesktop() {
+            this.uiNode.FromDesktop();
+            this._cachedSelector = null;
+            this._cachedAttributes.Clear();
+        }
+
+        /// <summary>
+        /// The first element under this one that the selector matches, looked for again every
+        /// 100 ms until Timeout (ms) has elapsed or Cancel says stop; then SelectorNotFoundException.
+        /// </summary>
+        public UiElement FindFirst(FindScope scope, Selector selector) {
+            Stopwatch stopWatch = Stopwatch.StartNew();
+            while(true) {
+                try {
+                    UiNode found = this.uiNode.FindFirst(scope, selector.ToString());
+                    if(found != null) {
+                        return new UiElement(this.uiNode.strategy) { uiNode = found, Timeout = this.Timeout };
+                    }
+                }
+                catch(COMException e) {
+                    if(e.ErrorCode == E_UINODE_INVALID_ELEMENT) {
+                        throw new InvalidUiElementException(e);
+                    }
+                    else if(e.ErrorCode == E_UINODE_UNINITIALIZED_ELEMENT) {
+                        throw new UninitializedNodeException(e);
+                    }
+                    else if(e.ErrorCode != E_UINODE_NO_ELEMENT_FOUND) {
+                        throw new SelectorOperationException(e.Message, e);
+                    }
+                }
+                bool cancel;
+                uiNode_Cancel(out cancel);
+                if(cancel || stopWatch.ElapsedMilliseconds >= this.Timeout) {
+                    throw new SelectorNotFoundException("Cannot find the UI element corresponding to this selector: " + selector);
+                }
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// Every element under this one that the selector matches, at once; none gives an empty
+        /// array.
+        /// </summary>
+        public UiElement[] FindAll(FindScope scope, Selector selector) {
+            try {
+                return this.uiNode.FindAll(scope, selector.ToString())
+                    .Select(found => new UiElement(this.uiNode.strategy) { uiNode = found, Timeout = this.Timeout })
+                    .ToArray();
+            }
+            catch(COMException e) {
+                if(e.ErrorCode == E_UINODE_INVALID_ELEMENT) {
+                    throw new InvalidUiElementException(e);
+                }
+                else if(e.ErrorCode == E_UINODE_UNINITIALIZED_ELEMENT) {
+                    throw new UninitializedNodeException(e);
+                }
+                else {
+                    throw new SelectorOperationException(e.Message, e);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Where the image appears in this element's capture, in screen coordinates when asked, or
+        /// null when it does not appear.
+        /// </summary>
+        public Region FindImage(Image image, double accuracy, bool screenCoordinates) {
+            Rectangle position = GetAbsolutePosition(true);
+            using(Image nodeImage = new Image(position)) {
+                Region found = nodeImage.Find(image, accuracy);
+                if(found.IsEmpty()) {
+                    return null;
+                }
+                return screenCoordinates ? found.Offset(position.Location) : found;
+            }
+        }
+
+        /// <summary>
+        /// The element at an offset from a corner or the center of this one, as the Position
+        /// names it.
+        /// </summary>
+        public UiElement FromRelativePoint(int offsetX, int offsetY, Position position) {
+            Rectangle rect = GetAbsolutePosition(true);
+            int x = position == Position.TopRight || position == Position.BottomRight ? rect.Right
+                : position == Position.Center ? rect.Left + rect.Width / 2 : rect.Left;
+            int y = position == Position.BottomLeft || position == Position.BottomRight ? rect.Bottom
+                : position == Position.Center ? rect.Top + rect.Height / 2 : rect.Top;
+            try {
+                return new UiElement(this.uiNode.strategy) {
+                    uiNode = UiFactory.Instance.NewUiNode().FromScreenPoint(x + offsetX, y + offsetY)
+                };
+            }
+            catch(COMException e) {
+                throw new ElementOperationException(e.Message, e);
             }
         }
 

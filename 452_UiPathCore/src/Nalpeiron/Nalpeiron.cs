@@ -119,7 +119,7 @@ namespace UiPath.Core.Nalpeiron
     [XmlIgnore]
     public string ConfigFile { get; set; }
 
-    static string DefaultWorkingFolder { get; set; }
+    internal static string DefaultWorkingFolder { get; set; }
 
     static NalpeironConfiguration()
     {
@@ -893,6 +893,34 @@ namespace UiPath.Core.Nalpeiron
         return Encoding.UTF8.GetBytes(data);
       }
       return null;
+    }
+
+    /// <summary>
+    /// Deletes the files that the library keeps in the default license folder (cache, lease,
+    /// logs); refused while the library is open.
+    /// </summary>
+    public bool ClearFiles()
+    {
+      if (_initialized || NalpeironConfiguration.DefaultWorkingFolder == null)
+      {
+        return false;
+      }
+      try
+      {
+        if (Directory.Exists(NalpeironConfiguration.DefaultWorkingFolder))
+        {
+          foreach (string file in Directory.GetFiles(NalpeironConfiguration.DefaultWorkingFolder))
+          {
+            File.Delete(file);
+          }
+        }
+        return true;
+      }
+      catch (Exception ex)
+      {
+        Trace.TraceError("Error clearing the license files: {0}", ex.ToString());
+        return false;
+      }
     }
 
     private bool ResetCertificateRequest(string licenseCode)

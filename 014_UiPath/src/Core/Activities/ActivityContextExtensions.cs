@@ -9,6 +9,8 @@ using UiPath.Core.Activities.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Extensions methods for activities
     /// </summary>

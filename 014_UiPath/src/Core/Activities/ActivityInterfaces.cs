@@ -32,7 +32,9 @@ namespace UiPath.Core.Activities
         /// <summary>
         /// Both methods together are 3.
         /// </summary>
-        Keyboard = 1, Mouse = 1 << 1
+        Keyboard = 1, Mouse = 1 << 1,
+        // No input: the trigger's validation rejects it.
+        None = 0
     }
 
     public interface IDesignInfo

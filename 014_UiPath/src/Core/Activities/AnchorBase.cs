@@ -5,6 +5,8 @@ using UiPath.Core.Activities.Properties;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
 	/// <summary>
 	/// Resolves an anchor element through AnchorProvider, then runs Action with that anchor in
 	/// scope.

@@ -14,6 +14,8 @@ using System.Net.Http.Headers;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     public abstract class BaseQueueActivity : AsyncNativeActivity
     {
         private const string QueuesSvcUrl = "QueuesSvcUrl";

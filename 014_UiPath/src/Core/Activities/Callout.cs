@@ -8,6 +8,8 @@ using UiPath.Core.Activities.Properties;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
 	/// <summary>
 	/// Displays a dialog box that contains a border and a arrow
 	/// </summary>

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using UiPath.Core.Activities.Properties;
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     ///     Execute a series of steps within the scope of the UiElement.
     /// </summary>

@@ -108,7 +108,7 @@ namespace UiPath.Core.Activities
                 // MicrosoftOCR gets a screen capture padded by 40 by 40 in white, and its
                 // FilterRegion is set to the rectangle that capture reports.
                 image = Image.CreateFromScreen(element.GetAbsolutePosition(), new System.Drawing.Size(40, 40), System.Drawing.Color.White,
-                    ref filterRectangle);
+                    out filterRectangle);
 
                 (OCREngine.Handler as MicrosoftOCR).FilterRegion = new Region
                 {

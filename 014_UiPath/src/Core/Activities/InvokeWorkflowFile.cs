@@ -19,6 +19,8 @@ using UiPath.Shared;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Runs another workflow file and copies its outputs back into the bound arguments. It runs in
     /// process on the WPF dispatcher, or out of process through an agent when isolated or

@@ -16,6 +16,8 @@ using UiPath.OrchestratorClient.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     public class OrchestratorHttpRequest : BaseOrchestratorClientActivity<string>
     {
         /// <summary>

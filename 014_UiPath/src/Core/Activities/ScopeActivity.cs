@@ -8,6 +8,8 @@ using System.Threading;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Base class for scope type activities.
     /// </summary>

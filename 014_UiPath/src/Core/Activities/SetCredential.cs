@@ -12,6 +12,8 @@ using UiPath.OrchestratorClient.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Replaces the username and password of an existing credential asset on the server.
     /// </summary>

@@ -14,6 +14,8 @@ using OrchestratorJob = UiPath.Models.OrchestratorJob;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Stops a job by its Id using the chosen strategy.
     /// </summary>

@@ -7,6 +7,8 @@ using UiPath.Orchestrator.Client.Utilities;
 
 namespace UiPath.Core.Activities.Utilities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     public class OrchestratorClientFactory
     {
         private const string RobotId = "RobotId";

@@ -18,5 +18,19 @@ namespace UiPath.Vision.OCR
         [DataMember] public double? Scale { get; set; }
         [DataMember] public Rectangle? FilterRegion { get; set; }
         [DataMember] public string EngineOptions { get; set; }
+        /// <summary>The engine that reads the image.</summary>
+        [DataMember] public Engines Engine { get; set; }
+
+        /// <summary>Options for the engine, with its default settings and the given language.</summary>
+        public static OCROptions Create(Engines engine, string language = null)
+        {
+            return new OCROptions { Engine = engine, Language = language, Profile = OCRProfile.Default };
+        }
+
+        /// <summary>The engine's own settings, read from <see cref="EngineOptions"/>.</summary>
+        public T GetEngineOptions<T>() where T : BaseEngineOptions, new()
+        {
+            return EngineOptionsHelper.Deserialize<T>(EngineOptions);
+        }
     }
 }

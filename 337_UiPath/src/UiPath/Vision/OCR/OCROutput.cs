@@ -15,6 +15,8 @@ namespace UiPath.Vision.OCR
         [DataMember] public ICollection<TextInfo> Words { get; set; }
         [DataMember] public ICollection<VisionCharacter> Characters { get; set; }
         [DataMember] public float Confidence { get; set; }
+        /// <summary>The words under the name that older callers use.</summary>
+        [IgnoreDataMember] public ICollection<TextInfo> TextInfo => Words;
 
         public OCROutput()
             : this(string.Empty)

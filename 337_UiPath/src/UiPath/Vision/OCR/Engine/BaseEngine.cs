@@ -96,6 +96,12 @@ namespace UiPath.Vision.OCR.Engine
 
         protected abstract Task<OCROutput> RecognizeAsync(CancellationToken ct);
 
+        /// <summary>The languages that the engine reads.</summary>
+        public string[] GetLanguages()
+        {
+            return LanguageProvider?.GetLanguages() ?? new string[0];
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -8,5 +8,14 @@ namespace UiPath.Vision.OCR.Engine
     [DataContract]
     public abstract class BaseEngineOptions
     {
+        /// <summary>The JSON form that <see cref="EngineOptionsHelper.Deserialize{T}"/> reads back.</summary>
+        public string Serialize()
+        {
+            using (var ms = new System.IO.MemoryStream())
+            {
+                new System.Runtime.Serialization.Json.DataContractJsonSerializer(GetType()).WriteObject(ms, this);
+                return System.Text.Encoding.UTF8.GetString(ms.ToArray());
+            }
+        }
     }
 }

@@ -14,6 +14,8 @@ namespace UiPath.Vision.OCR.Engine
         [DataMember] public RectangleF Box { get; set; }
         [DataMember] public PointF[] Polygon { get; set; }
         [DataMember] public int Confidence { get; set; }
+        /// <summary>The box in whole pixels.</summary>
+        [IgnoreDataMember] public Rectangle Rectangle => Rectangle.Round(Box);
 
         public TextInfo(string text, RectangleF box, int confidence)
         {
