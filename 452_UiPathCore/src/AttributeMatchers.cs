@@ -138,8 +138,24 @@ namespace UiPath.Core
         }
     }
 
-    internal static class Utils
+    public static class Utils
     {
+        public static bool IsNullOrEmpty(string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+
+        public static bool IsNullOrWhiteSpace(string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        /// <summary>True for no sequence or an empty one.</summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> values)
+        {
+            return values == null || !values.Any();
+        }
+
         public static bool IsApproximatelyEqual(double a, double b, double epsilon)
         {
             return Math.Abs(a - b) <= epsilon;

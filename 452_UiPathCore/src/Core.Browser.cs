@@ -15,7 +15,7 @@ namespace UiPath.Core
         internal UiBrowser uiBrowser { get; set; }
 
         /// <summary>The kind of browser to open or find.</summary>
-        public BrowserType BrowserName { get; set; }
+        public BrowserName BrowserName { get; set; }
 
         /// <summary>Milliseconds that Find waits for the browser.</summary>
         public int Timeout { get; set; } = 30000;

@@ -155,6 +155,16 @@ namespace UiPath.Core
             }
         }
 
+        public static implicit operator System.Drawing.Image(Image image)
+        {
+            return image?._bitmap;
+        }
+
+        public static implicit operator Image(System.Drawing.Image image)
+        {
+            return image == null ? null : new Image(image, 0);
+        }
+
         public void Dispose()
         {
             _bitmap?.Dispose();

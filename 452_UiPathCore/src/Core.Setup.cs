@@ -13,8 +13,6 @@ using Point = System.Drawing.Point;
 
 namespace UiPath.Core
 {
-    // The server side of this assembly has a UiPath.Core.Resources namespace, which would hide this class.
-    using Resources = UiPath.Core.Properties.Resources;
     /// <summary>
     /// UI Automation framework setup and options
     /// </summary>
@@ -333,10 +331,10 @@ namespace UiPath.Core
                     // The JRE path is read before asking the user, so a failed read ends the
                     // method before any prompt.
                     var jrePath = (string)node.Get("jrepath", false);
-                    if (NativeMessageBox.ShowQuestion(Resources.InstallJavaBridgeMessage, "Question", null))
+                    if (NativeMessageBox.ShowQuestion(Properties.Resources.InstallJavaBridgeMessage, "Question", null))
                     {
                         InstallJavaAccBridge(jrePath);
-                        NativeMessageBox.ShowInfo(Resources.InstallJavaBridgeResult, "Info", null);
+                        NativeMessageBox.ShowInfo(Properties.Resources.InstallJavaBridgeResult, "Info", null);
                         return true;
                     }
                 }
@@ -357,15 +355,15 @@ namespace UiPath.Core
                     //check Silverlight and Flash -> use IE instead
                     if (node.IsFlashOrSilverlight() && app != "iexplore.exe")
                     {
-                        NativeMessageBox.ShowInfo(Resources.UseIE, "Info", null);
+                        NativeMessageBox.ShowInfo(Properties.Resources.UseIE, "Info", null);
                         return true;
                     }
 
                     // Any browser that is not Chrome gets the Firefox extension link.
                     if (!bool.Parse(node.Get("isbrowserextensionavailable", false).ToString()))
                     {
-                        var url = app == "chrome.exe" ? Resources.EnableChromeExtensionLink : Resources.EnableFirefoxExtensionLink;
-                        NativeMessageBox.ShowInfo(Resources.BrowserExtensionMessage, "Info", null);
+                        var url = app == "chrome.exe" ? Properties.Resources.EnableChromeExtensionLink : Properties.Resources.EnableFirefoxExtensionLink;
+                        NativeMessageBox.ShowInfo(Properties.Resources.BrowserExtensionMessage, "Info", null);
                         // UseShellExecute lets the default browser open the link.
                         var proc = new Process { StartInfo = { UseShellExecute = true, FileName = url } };
                         proc.Start();

@@ -239,7 +239,7 @@ namespace UiPath.Core
         Successful = 3,
         Failed = 2,
         // Names that the activities use.
-        Postpone = 4
+        Postpone = 7
     }
 
     public enum ProcessingExceptionType

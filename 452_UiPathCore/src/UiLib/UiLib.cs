@@ -233,14 +233,14 @@ namespace UiPath.Core
     public class UiBrowser
     {
         public UiNode node { get; set; }
-        public BrowserType type { get; set; }
+        public BrowserName type { get; set; }
         public string url { get; set; }
         readonly List<string> _history = new List<string>();
         int _position = -1;
         string _home;
 
         /// <summary>Opens the browser at the address; there is no browser program here.</summary>
-        public void Open(BrowserType browserType, string address, bool isPrivate, bool hidden, bool newSession)
+        public void Open(BrowserName browserType, string address, bool isPrivate, bool hidden, bool newSession)
         {
             throw UiLibErrors.Invalid("The browser " + browserType + " is not available on this machine.");
         }

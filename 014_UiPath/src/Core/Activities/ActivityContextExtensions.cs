@@ -154,6 +154,14 @@ namespace UiPath.Core.Activities
         /// </summary>
         private const int _defaultTimeout = 300000;
 
+        /// <summary>
+        /// The same, called on the argument.
+        /// </summary>
+        public static T GetValueOrDefault<T>(this InArgument<T> source, ActivityContext context, T defaultValue)
+        {
+            return context.GetValueOrDefault(source, defaultValue);
+        }
+
         public static T GetValueOrDefault<T>(this ActivityContext context, InArgument<T> source, T defaultValue)
         {
             T value = defaultValue;

@@ -16,6 +16,7 @@ using UiPath.Core.Activities.Properties;
 using UiPath.Core.Workflow;
 using UiPath.Models;
 using UiPath.Shared;
+using Activity = System.Activities.Activity;
 
 namespace UiPath.Core.Activities
 {

@@ -74,7 +74,7 @@ namespace UiPath.Core.Activities
             QueueItem queueItem = TransactionItem.Get(context);
             // The in-memory item is updated only after a response arrives, so a failed request
             // leaves its Status unchanged.
-            queueItem.Status = Status;
+            queueItem.Status = (QueueItemStatus)Status;
             var executorContext = context.GetExtension<Dictionary<string, object>>();
 
             // With no recorded start time the output data is never set, so the variable it is
