@@ -253,7 +253,7 @@ namespace UiPath.Core {
         /// Every element under this one that the selector matches, at once; none gives an empty
         /// array.
         /// </summary>
-        public UiElement[] FindAll(FindScope scope, Selector selector) {
+        public IEnumerable<UiElement> FindAll(FindScope scope, Selector selector) {
             try {
                 return this.uiNode.FindAll(scope, selector.ToString())
                     .Select(found => new UiElement(this.uiNode.strategy) { uiNode = found, Timeout = this.Timeout })
@@ -424,7 +424,7 @@ namespace UiPath.Core {
             
         }
 
-        public void Click(ClickType clickType, MouseButton mouseButton, InputMethod inputMethod) {
+        public void Click(ClickType clickType = ClickType.CLICK_SINGLE, MouseButton mouseButton = MouseButton.BTN_LEFT, InputMethod inputMethod = InputMethod.SYNTHESIZE_INPUT) {
             Click(0, 0, clickType, mouseButton, inputMethod, Position.Center);
         }
 
@@ -510,7 +510,7 @@ namespace UiPath.Core {
         }
 
        
-        public void WriteText(string text, InputMethod method) {
+        public void WriteText(string text, InputMethod method = InputMethod.SYNTHESIZE_INPUT) {
             try {
                 // Null or empty text is a no-op, so it never reaches the node.
                 if(!string.IsNullOrEmpty(text)) {
