@@ -253,7 +253,7 @@ namespace UiPath.Core {
         /// Every element under this one that the selector matches, at once; none gives an empty
         /// array.
         /// </summary>
-        public IEnumerable<UiElement> FindAll(FindScope scope, Selector selector) {
+        public UiElement[] FindAll(FindScope scope, Selector selector) {
             try {
                 return this.uiNode.FindAll(scope, selector.ToString())
                     .Select(found => new UiElement(this.uiNode.strategy) { uiNode = found, Timeout = this.Timeout })

@@ -45,7 +45,7 @@ namespace UiPath.Core.Activities
             // element uses to match its children.
             var filter = Filter.Get(context);
             // The result is the collection FindAll returns, passed on unchanged to Children.
-            return Target.GetElementAsync(context, cancellationToken).Then(element => element.FindAll(Scope, new Selector(filter)));
+            return Target.GetElementAsync(context, cancellationToken).Then(element => (IEnumerable<UiElement>)element.FindAll(Scope, new Selector(filter)));
         }
     }
 }
