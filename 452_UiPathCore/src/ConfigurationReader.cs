@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using UiPath.Core.Authorization;
 using UiPath.Core.Caching;
-using UiPath.Core.Util;
 
 namespace UiPath.Core
 {
@@ -145,5 +144,30 @@ namespace UiPath.Core
         /// </summary>
         /// <value><c>true</c> if [disable background jobs]; otherwise, <c>false</c>.</value>
         public static bool DisableBackgroundJobs => ReadBool("LoadBalancer.DisableBackgroundJobs");
+
+        /// <summary>
+        /// Gets the edition name of the installation ("Community" for the community edition).
+        /// </summary>
+        public static string Edition => ReadKey("Edition");
+
+        /// <summary>
+        /// Gets the folder of the activities feed, relative to the application when it starts with "~".
+        /// </summary>
+        public static string ActivitiesFolderPath => ReadKey("NuGet.Activities.Path") ?? "~/Activities";
+
+        /// <summary>
+        /// Gets the folder of the tenants' package feeds, relative to the application when it starts with "~".
+        /// </summary>
+        public static string PackagesFolderPath => ReadKey("NuGet.Packages.Path") ?? "~/Packages";
+
+        /// <summary>
+        /// Gets a value indicating whether the package feeds watch their folders for changes.
+        /// </summary>
+        public static bool EnableFileSystemMonitoring => ReadBool("NuGet.FileSystemMonitoring.Enabled");
+
+        /// <summary>
+        /// Gets a value indicating whether the package feeds write to the log.
+        /// </summary>
+        public static bool EnableNugetServerLogging => ReadBool("NuGet.Logging.Enabled");
     }
 }

@@ -825,7 +825,7 @@ namespace UiPath.Core {
         /// Entire nodes, regions or anchors can be identified.</param>
         /// <param name="showErrors">Should error messages be displayed. Error messages are displayed by default.</param>
         public static UiElement SelectNode(SelectionType selectionType = SelectionType.Node, bool showErrors = true) {
-            return SelectNode(selectionType, showErrors, Settings.UIStrategy);
+            return SelectNode(selectionType, showErrors, UiPath.Core.Activities.Settings.UIStrategy);
         }
 
         public static UiElement SelectNode(SelectorStrategy strategy, SelectionType selectionType = SelectionType.Node, bool showErrors = true) {

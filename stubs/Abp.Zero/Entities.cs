@@ -24,6 +24,7 @@ namespace Abp.Authorization.Users
         public virtual string Surname { get; set; }
         public virtual string EmailAddress { get; set; }
         public virtual string Password { get; set; }
+        public virtual string SecurityStamp { get; set; }
         public virtual bool IsEmailConfirmed { get; set; }
         public virtual bool IsActive { get; set; }
         public virtual DateTime? LastLoginTime { get; set; }
@@ -182,18 +183,6 @@ namespace Abp.Authorization.Roles
         public virtual TUser LastModifierUser { get; set; }
         public virtual TUser DeleterUser { get; set; }
     }
-
-    public class StaticRoleDefinition
-    {
-        public StaticRoleDefinition(string roleName, MultiTenancySides side)
-        {
-            RoleName = roleName;
-            Side = side;
-        }
-
-        public string RoleName { get; }
-        public MultiTenancySides Side { get; }
-    }
 }
 
 namespace Abp.MultiTenancy
@@ -324,5 +313,36 @@ namespace Abp.Auditing
                 CustomData = auditInfo.CustomData
             };
         }
+    }
+}
+
+namespace Abp.Zero.Configuration
+{
+    using Abp.MultiTenancy;
+
+    public class StaticRoleDefinition
+    {
+        public StaticRoleDefinition(string roleName, MultiTenancySides side)
+        {
+            RoleName = roleName;
+            Side = side;
+        }
+
+        public string RoleName { get; }
+        public MultiTenancySides Side { get; }
+    }
+}
+
+namespace Abp.Configuration
+{
+    /// <summary>
+    /// A stored setting value: of the application, of a tenant or of a user.
+    /// </summary>
+    public class Setting : AuditedEntity<long>, IMayHaveTenant
+    {
+        public virtual int? TenantId { get; set; }
+        public virtual long? UserId { get; set; }
+        public virtual string Name { get; set; }
+        public virtual string Value { get; set; }
     }
 }

@@ -337,6 +337,8 @@ namespace Abp.MultiTenancy
 
         public virtual Task<TTenant> FindByIdAsync(int id) => TenantRepository.FirstOrDefaultAsync(id);
 
+        public virtual TTenant FindById(int id) => TenantRepository.FirstOrDefault(id);
+
         public virtual async Task<TTenant> GetByIdAsync(int id)
         {
             return await FindByIdAsync(id) ?? throw new AbpException("There is no tenant with id: " + id);

@@ -23,6 +23,7 @@ namespace Abp.Dependency
     public interface IIocManager : IIocResolver
     {
         IWindsorContainer IocContainer { get; }
+        void RegisterAssemblyByConvention(Assembly assembly);
     }
 
     public interface IDisposableDependencyObjectWrapper<out T> : IDisposable

@@ -62,6 +62,11 @@ namespace Abp.Runtime.Caching
         {
             return new TypedCache<TKey, TValue>(cacheManager.GetCache(name));
         }
+
+        public static TValue Get<TKey, TValue>(this ITypedCache<TKey, TValue> cache, TKey key, Func<TValue> factory)
+        {
+            return cache.Get(key, k => factory());
+        }
     }
 
     /// <summary>

@@ -65,13 +65,10 @@ namespace NuGet.Server.Core.Infrastructure
         public ServerPackage Package { get; }
     }
 
-    public interface IServerPackageRepository
+    public interface IServerPackageRepository : IPackageRepository
     {
         event EventHandler<PackageChangedEventArgs> PackageAdded;
         event EventHandler<PackageChangedEventArgs> PackageRemoved;
-        string Source { get; }
-        IEnumerable<ServerPackage> GetPackages();
-        void AddPackage(IPackage package);
         void RemovePackage(ServerPackage package);
         void AddPackageMetadata(ServerPackage package);
         void RemovePackageMetadata(string packageId, SemanticVersion version);
@@ -105,10 +102,31 @@ namespace NuGet.Server.Core.Infrastructure
 
         public string Source { get; }
 
-        public IEnumerable<ServerPackage> GetPackages()
+        public PackageSaveModes PackageSaveMode
         {
+            get => _files.PackageSaveMode;
+            set => _files.PackageSaveMode = value;
+        }
+
+        public bool SupportsPrereleasePackages => true;
+
+        /// <summary>
+        /// The packages of the folder that the index holds (its own and those that other nodes
+        /// announced).
+        /// </summary>
+        public IQueryable<IPackage> GetPackages()
+        {
+            List<ServerPackage> index;
             lock (_sync)
-                return _index.ToList();
+                index = _index.ToList();
+            return _files.GetPackages().ToList()
+                .Where(p => index.Any(s => string.Equals(s.Id, p.Id, StringComparison.OrdinalIgnoreCase) && s.Version == p.Version))
+                .AsQueryable();
+        }
+
+        public void RemovePackage(IPackage package)
+        {
+            RemovePackage(new ServerPackage { Id = package.Id, Version = package.Version });
         }
 
         public void AddPackage(IPackage package)

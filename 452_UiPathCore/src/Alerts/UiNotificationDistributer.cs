@@ -1,7 +1,9 @@
 using Abp;
 using Abp.Domain.Services;
 using Abp.Domain.Uow;
+using Abp.Domain.Repositories;
 using Abp.Notifications;
+using Abp.Threading;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -24,19 +26,46 @@ namespace UiPath.Core.Alerts
     {
         private readonly INotificationStore _notificationStore;
         private readonly UserManager _userManager;
+        private readonly IRepository<NotificationInfo, Guid> _notificationRepository;
 
         public IRealTimeNotifier RealTimeNotifier { get; set; }
 
         public UiNotificationDistributer(
             INotificationStore notificationStore,
-            UserManager userManager)
+            UserManager userManager,
+            IRepository<NotificationInfo, Guid> notificationRepository)
         {
             _notificationStore = notificationStore;
             _userManager = userManager;
+            _notificationRepository = notificationRepository;
             // Defaults to a no-op notifier so distribution works even when no real-time notifier
             // is injected.
             RealTimeNotifier = NullRealTimeNotifier.Instance;
         }
+        /// <summary>
+        /// One pass of the distribution job: every stored notification, oldest first, is
+        /// distributed in a unit of work of its own; one that fails is logged and the rest go on.
+        /// </summary>
+        public virtual void Distribute()
+        {
+            var notificationIds = _notificationRepository.GetAll().OrderBy(n => n.CreationTime).Select(n => n.Id).ToList();
+            foreach (var notificationId in notificationIds)
+            {
+                try
+                {
+                    using (var uow = UnitOfWorkManager.Begin(System.Transactions.TransactionScopeOption.RequiresNew))
+                    {
+                        AsyncHelper.RunSync(() => DistributeAsync(notificationId));
+                        uow.Complete();
+                    }
+                }
+                catch (Exception exception)
+                {
+                    Logger.Error(exception.ToString());
+                }
+            }
+        }
+
         [UnitOfWork(System.Transactions.TransactionScopeOption.Suppress)]
         public virtual async Task DistributeAsync(Guid notificationId)
         {
@@ -147,7 +176,7 @@ namespace UiPath.Core.Alerts
             }
             return userNotifications;
         }
-        private bool IsValidEmail(string emailAddress)
+        internal static bool IsValidEmail(string emailAddress)
         {
             // Addresses ending in "@autogen.com" are treated as having no real mailbox and get no
             // mail.

@@ -5,6 +5,9 @@ namespace UiPath.Core.Enums
     /// </summary>
     public enum JobState
     {
-        Pending, Running, Canceling, Terminating, Faulted, Successful, Canceled
+        Pending, Running, Canceling, Terminating, Faulted, Successful, Canceled,
+
+        // The names that the robot's side and the commands manager use for the same states.
+        Stopping = Canceling, Stopped = Canceled
     }
 }

@@ -5,6 +5,6 @@ namespace UiPath.Core.Enums
     /// </summary>
     public enum NotificationType
     {
-        ProcessPackageUpdated, ProcessAdded, ProcessDeleted, StartProcess, StopProcess, None
+        ProcessPackageUpdated, ProcessAdded, ProcessDeleted, StartProcess, StopProcess, None, RetrieveCommands, RetrieveConfiguration
     }
 }

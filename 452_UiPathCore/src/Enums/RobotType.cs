@@ -12,7 +12,15 @@ namespace UiPath.Core.Enums
         [Display(Name = "Front Office")]
         FrontOffice,
         [Display(Name = "Back Office")]
-        BackOffice
+        BackOffice,
+
+        // The licence's names: front office robots are attended, back office ones unattended,
+        // dev-test ones non-production; development robots are counted apart.
+        Attended = FrontOffice,
+        Unattended = BackOffice,
+        NonProduction = DevTest,
+        [Display(Name = "Development")]
+        Development = 3
     }
     public enum StartStrategy
     {

@@ -7,6 +7,7 @@ namespace UiPath.Core.Exceptions
     {
         InvalidRequest = 1000,
         NameAlreadyUsed = 1001,
-        ItemNotFound = 1002
+        ItemNotFound = 1002,
+        ServerConflict = 1003
     }
 }

@@ -49,7 +49,7 @@ namespace UiPath.Core.Helpers
 
                 this._connection.Open();
 
-                var command = new SqlCommand("sp_getapplock", this._connection) { CommandType = CommandType.StoredProcedure };
+                var command = new SqlCommand("sp_getapplock", this._connection) { CommandType = System.Data.CommandType.StoredProcedure };
                 var returnValue = command.Parameters.Add("@returnValue", SqlDbType.Int);
                 returnValue.Direction = ParameterDirection.ReturnValue;
                 command.Parameters.Add(new SqlParameter("@Resource", $"{this._resource}"));

@@ -14,5 +14,7 @@ namespace UiPath.Core.Model
         public RobotState RobotState { get; set; }
 
         public string Info { get; set; }
+
+        public System.DateTime ReportingTime { get; set; }
     }
 }

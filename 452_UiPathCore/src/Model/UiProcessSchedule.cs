@@ -23,6 +23,9 @@ namespace UiPath.Core.Model
 
         public bool Enabled { get; set; }
 
+        [MaxLength(128)]
+        public string Name { get; set; }
+
         public long OrganizationUnitId { get; set; }
 
         public int TenantId { get; set; }

@@ -122,7 +122,7 @@ namespace UiPath.Core.Services
                 var crtPackageInfo = new UiProcess(packageVersion);
                 var packages =
                     GetNugetPackageRepository()
-                        .FindPackages(crtPackageInfo.Id)?.ToList()
+                        .FindPackagesById(crtPackageInfo.Id)?.ToList()
                         .OrderBy(p => p.Id).ThenBy(p => p.Version);
 
                 if (packages != null && packages.Any())

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
-using UiPath.Common.Business.Logic;
 using UiPath.Core.Enums;
 using UiPath.Core.Interfaces.Repositories;
 using UiPath.Core.Model;

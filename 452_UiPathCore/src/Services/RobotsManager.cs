@@ -7,7 +7,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using UiPath.Common.Business.Logic;
 using UiPath.Core.Interfaces.Repositories;
 using UiPath.Core.Model;
 using UiPath.Core.Model.MultiTenancy;
@@ -71,7 +70,7 @@ namespace UiPath.Core.Services
 
         public UiTenant GetTenant(string robotKey)
         {
-            return FindAll(includeItems: null, noTracking: true)
+            return FindAll(includePaths: null, noTracking: true)
                 .Where(r => r.Key == robotKey)
                 .Join(_tenantRepository.GetAll(), robot => robot.TenantId, tenant => tenant.Id, (robot, tenant) => tenant)
                 .FirstOrDefault();
@@ -83,7 +82,7 @@ namespace UiPath.Core.Services
         /// </summary>
         public UiTenant GetTenant(IEnumerable<string> robotKeys)
         {
-            return FindAll(includeItems: null, noTracking: true)
+            return FindAll(includePaths: null, noTracking: true)
                 .Where(r => robotKeys.Contains(r.Key))
                 .Join(_tenantRepository.GetAll(), robot => robot.TenantId, tenant => tenant.Id, (robot, tenant) => tenant)
                 .FirstOrDefault();
@@ -91,7 +90,7 @@ namespace UiPath.Core.Services
 
         public UiTenant GetTenantByLicenseKey(string licenseKey)
         {
-            return FindAll(includeItems: null, noTracking: true)
+            return FindAll(includePaths: null, noTracking: true)
                .Where(r => r.LicenseKey == licenseKey)
                .Join(_tenantRepository.GetAll(), robot => robot.TenantId, tenant => tenant.Id, (robot, tenant) => tenant)
                .FirstOrDefault();

@@ -7,5 +7,10 @@ namespace UiPath
         /// this module.
         /// </summary>
         public const string LocalizationSourceName = "UiPath";
+
+        /// <summary>
+        /// Name of the cache that holds each tenant's stored licence text, keyed by tenant id.
+        /// </summary>
+        public const string PerTenantLicenseCacheName = "PerTenantLicense";
     }
 }

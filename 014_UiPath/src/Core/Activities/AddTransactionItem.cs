@@ -5,7 +5,6 @@ using System.Activities.Statements;
 using System.ComponentModel;
 using System.Collections.Generic;
 
-using UiPath.Activities.System.Logging;
 
 namespace UiPath.Core.Activities
 {

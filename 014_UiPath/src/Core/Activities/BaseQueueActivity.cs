@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core.Activities.Properties;
-using UiPath.OrchestratorClient.Helpers;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 using System.Text;

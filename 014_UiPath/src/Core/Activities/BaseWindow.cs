@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using UiPath.Core.Activities.Storage;
 namespace UiPath.Core.Activities
 {
     /// <summary>

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities;
 using UiPath.Core;
 

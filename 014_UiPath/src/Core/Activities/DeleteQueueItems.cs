@@ -8,7 +8,6 @@ using UiPath.OrchestratorClient.Utilities;
 using UiPath.Orchestrator.Client.Models;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.OrchestratorClient.Helpers;
 
 namespace UiPath.Core.Activities
 {

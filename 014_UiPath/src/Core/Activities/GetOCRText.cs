@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Client.Activities;
 using UiPath.Vision.OCR.Engine;
 
 namespace UiPath.Core.Activities

@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.OrchestratorClient.Helpers;
 using UiPath.Core.Activities.Utilities;
 using UiPath.OrchestratorClient.Utilities;
-using UiPath.OrchestratorClient.Models;
 
 namespace UiPath.Core.Activities
 {

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UiPath.Core.Activities.Orchestrator;
 using UiPath.Core.Activities.Properties;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client;
 using UiPath.OrchestratorClient.Utilities;

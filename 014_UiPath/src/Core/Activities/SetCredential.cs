@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core.Activities.Orchestrator;
 using UiPath.Core.Activities.Properties;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client.Models;
 using UiPath.OrchestratorClient.Utilities;

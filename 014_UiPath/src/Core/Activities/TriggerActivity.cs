@@ -2,7 +2,6 @@ using System.Activities;
 using System.Activities.Persistence;
 using System.Windows;
 
-using UiPath.Core.Activities.Events;
 using UiPath.Core.Activities.Utilities;
 
 namespace UiPath.Core.Activities

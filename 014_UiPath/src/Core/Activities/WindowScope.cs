@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core;
-using UiPath.Core.Activities.Storage;
 
 namespace UiPath.Core.Activities
 {

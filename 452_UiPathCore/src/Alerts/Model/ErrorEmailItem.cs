@@ -30,6 +30,8 @@ namespace UiPath.Core.Alerts.Model
                 
                 if (notification == null) return;
 
+                // The message has no public setter, so it is not read from the JSON: it is built again.
+                notification.CreateMessage();
                 _message = notification.Message;
             }
             finally

@@ -1,5 +1,6 @@
 using Abp.Domain.Entities;
 using Abp.Notifications;
+using Newtonsoft.Json;
 using RazorEngine;
 using RazorEngine.Templating;
 using System;
@@ -33,6 +34,17 @@ namespace UiPath.Core.Alerts.Model
 
         public abstract string GetEmailBody();
 
+        /// <summary>
+        /// Reads a stored notification's data back as the alert type recorded with it, with its
+        /// message built; null when the data is no alert.
+        /// </summary>
+        public static NotificationWithMessageData FromEntity(NotificationInfo notificationInfo)
+        {
+            var type = notificationInfo.DataTypeName == null ? null : System.Type.GetType(notificationInfo.DataTypeName);
+            var data = type == null ? null : JsonConvert.DeserializeObject(notificationInfo.Data, type) as NotificationWithMessageData;
+            data?.CreateMessage();
+            return data;
+        }
 
         /// <summary>
         /// Compiles the template from ~/Views/Templates/&lt;name&gt;.cshtml on first use and caches

@@ -18,10 +18,10 @@ namespace UiPath.Core.Interfaces.Repositories
     /// </summary>
     public interface IUiPathRepository<TEntity, TPrimaryKey> : IRepository<TEntity, TPrimaryKey>, ITransientDependency where TEntity : class, IEntity<TPrimaryKey>
     {
-        IQueryable<TEntity> GetQuery(string[] includedPaths, bool noTracking);
+        IQueryable<TEntity> GetQuery(string[] includedPaths = null, bool noTracking = true);
         TEntity Get(TPrimaryKey id, string[] includePaths, bool noTracking);
         TEntity Get<TProperty>(TPrimaryKey id, Expression<Func<TEntity, TProperty>> includePath);
-        Task<TEntity> GetAsync(TPrimaryKey id, string[] includedPaths, bool noTracking);
+        Task<TEntity> GetAsync(TPrimaryKey id, string[] includedPaths, bool noTracking = true);
         Task<IEnumerable<TEntity>> FindAsync(Expression<Func<TEntity, bool>> predicate, string[] includedPaths, bool noTracking);
         /// <summary>
         /// Inserts a whole set of entities in one call rather than one insert per entity.

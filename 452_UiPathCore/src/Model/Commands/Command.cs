@@ -5,6 +5,8 @@ using UiPath.Core.Enums;
 
 namespace UiPath.Core.Model.Commands
 {
+    using CommandType = UiPath.Core.Enums.CommandType;
+
     public abstract class Command
     {
         protected Command(CommandType type)

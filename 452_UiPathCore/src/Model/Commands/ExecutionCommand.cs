@@ -3,6 +3,8 @@ using UiPath.Core.Enums;
 
 namespace UiPath.Core.Model.Commands
 {
+    using CommandType = UiPath.Core.Enums.CommandType;
+
     public abstract class ExecutionCommand: Command
     {
         protected ExecutionCommand(CommandType type): base(type)

@@ -2,6 +2,8 @@ using UiPath.Core.Enums;
 
 namespace UiPath.Core.Model.Commands
 {
+    using CommandType = UiPath.Core.Enums.CommandType;
+
     /// <summary>
     /// Command whose type is None; it carries only the base execution command data.
     /// </summary>

@@ -2,6 +2,8 @@ using UiPath.Core.Enums;
 
 namespace UiPath.Core.Model.Commands
 {
+    using CommandType = UiPath.Core.Enums.CommandType;
+
     public class StartProcessCommand : ExecutionCommand
     {
         public string PackageId { get; set; }

@@ -2,6 +2,8 @@ using UiPath.Core.Enums;
 
 namespace UiPath.Core.Model.Commands
 {
+    using CommandType = UiPath.Core.Enums.CommandType;
+
     /// <summary>
     /// Execution command that asks a robot to stop a process; the stop strategy says how the stop
     /// is carried out.

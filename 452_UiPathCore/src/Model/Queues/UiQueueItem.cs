@@ -10,7 +10,8 @@ using Abp.Timing;
 namespace UiPath.Core.Model.Queues
 {
     /// <summary>
-    /// Tenant-scoped only; unlike the queue definition it has no organization unit.
+    /// Tenant-scoped; it carries the organization unit of its queue definition, which its events
+    /// take over.
     /// </summary>
     [Table("QueueItems")]
     public class UiQueueItem : AuditedEntity<long>, IMustHaveTenant
@@ -26,6 +27,10 @@ namespace UiPath.Core.Model.Queues
         public ProcessingStatus Status { get; set; }
 
         public ReviewStatus ReviewStatus { get; set; }
+
+        public long OrganizationUnitId { get; set; }
+
+        public long? ReviewerUserId { get; set; }
 
         public long? RobotId { get; set; }
         [ForeignKey("RobotId")]

@@ -27,7 +27,7 @@ namespace UiPath.Core.Services.Audit
 
         public void BulkInsert(IEnumerable<UiAuditLogEntity> entities)
         {
-            _auditLogEntitiesRepository.BulkInsert(entities);
+            _auditLogEntitiesRepository.BatchInsert(entities);
         }
 
     }

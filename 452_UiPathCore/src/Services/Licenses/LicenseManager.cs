@@ -262,7 +262,7 @@ namespace UiPath.Core.Services.Licenses
 
         private static LicenseModel DeserializeLicense(string encryptedLicenseInfo)
         {
-            var licenseJson = encryptedLicenseInfo.Deobfuscate('U');
+            var licenseJson = encryptedLicenseInfo.Deobfuscate();
             return JsonConvert.DeserializeObject<LicenseModel>(licenseJson);
         }
     }

@@ -31,9 +31,8 @@ namespace UiPath.Core.Services.Queues
             IEnumerable<long> queueItemIds;
             if (recursive)
             {
-                var ancestorsQuery = await _queueItemsRepository.GetAncestorsAsync(queueItemId);
                 // Ancestor ids are loaded up front so the final query filters on a fixed id list.
-                var items = await this.ExecuteQueryAsync(ancestorsQuery);
+                var items = await _queueItemsRepository.GetAncestors(queueItemId);
                 queueItemIds = items.Select(i => i.Id);
             }
             else

@@ -47,7 +47,8 @@ namespace UiPath.Core.Services.Queues
                 ReviewerUserId = item.ReviewerUserId,
             };
 
-            return await CreateAsync(ev);
+            await CreateAsync(ev);
+            return ev;
         }
 
         public IQueryable<UiQueueItemEvent> FindAll()
@@ -63,8 +64,7 @@ namespace UiPath.Core.Services.Queues
             IEnumerable<long> queueItemIds;
             if (recursive)
             {
-                var ancestorsQuery = await _queueItemsRepository.GetAncestorsAsync(queueItemId);
-                var items = await this.ExecuteQueryAsync(ancestorsQuery);
+                var items = await _queueItemsRepository.GetAncestors(queueItemId);
                 queueItemIds = items.Select(i => i.Id);
             }
             else

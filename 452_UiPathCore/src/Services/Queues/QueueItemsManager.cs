@@ -7,7 +7,6 @@ using UiPath.Core.Interfaces.Repositories;
 using UiPath.Core.Model.Queues;
 using Abp.Configuration;
 using Abp.Timing;
-using UiPath.Core.Common;
 
 namespace UiPath.Core.Services.Queues
 {
