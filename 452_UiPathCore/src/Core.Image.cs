@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UiPath.Vision;
 using UiPath.Vision.OCR;
@@ -101,6 +103,16 @@ namespace UiPath.Core
         /// </summary>
         public Region Find(Image image, double accuracy)
         {
+            return FindAll(image, accuracy).FirstOrDefault() ?? new Region();
+        }
+
+        /// <summary>
+        /// Every place where <paramref name="image"/> appears, in scan order; a match that overlaps
+        /// one found before it is left out.
+        /// </summary>
+        public IEnumerable<Region> FindAll(Image image, double accuracy)
+        {
+            var found = new List<Rectangle>();
             int[] haystack = Pixels(_bitmap), needle = Pixels(image._bitmap);
             int width = _bitmap.Width, height = _bitmap.Height, w = image._bitmap.Width, h = image._bitmap.Height;
             int allowedMisses = (int)((1 - Math.Max(0, Math.Min(1, accuracy))) * w * h);
@@ -119,13 +131,14 @@ namespace UiPath.Core
                             }
                         }
                     }
-                    if (misses <= allowedMisses)
+                    var match = new Rectangle(x, y, w, h);
+                    if (misses <= allowedMisses && !found.Any(f => f.IntersectsWith(match)))
                     {
-                        return new Region(new Rectangle(x, y, w, h));
+                        found.Add(match);
+                        yield return new Region(match);
                     }
                 }
             }
-            return new Region();
         }
 
         static bool Close(int a, int b)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UiPath.Shared
 {
@@ -32,6 +33,16 @@ namespace UiPath.Shared
         public static T SimpleDeserializeObject<T>(string json)
         {
             return JsonConvert.DeserializeObject<T>(json);
+        }
+
+        /// <summary>
+        /// A value read from plain JSON (a number, a string or a JSON object or array) as the
+        /// argument type that it stands for.
+        /// </summary>
+        public static object DeserializeArgument(this object value, Type argumentType)
+        {
+            var token = value as JToken ?? JToken.FromObject(value);
+            return token.ToObject(argumentType);
         }
 
         /// <summary>The full JSON form as a UTF-8 stream, as the service's StartJob reads it.</summary>

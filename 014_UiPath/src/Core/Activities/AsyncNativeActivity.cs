@@ -67,6 +67,16 @@ namespace UiPath.Core.Activities
 
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
+            CacheOwnMetadata(metadata);
+            base.CacheMetadata(metadata);
+        }
+
+        /// <summary>
+        /// The variables and extension of the asynchronous run alone, for an activity that
+        /// registers its own arguments instead of having them found by reflection.
+        /// </summary>
+        protected virtual void CacheOwnMetadata(NativeActivityMetadata metadata)
+        {
             _noPersistHandle = new Variable<NoPersistHandle>();
             _bookmark = new Variable<Bookmark>();
             CancellationToken = new Variable<CancellationTokenSource>();
@@ -77,8 +87,6 @@ namespace UiPath.Core.Activities
 
             metadata.RequireExtension<BookmarkResumptionHelper>();
             metadata.AddDefaultExtensionProvider(() => new BookmarkResumptionHelper());
-
-            base.CacheMetadata(metadata);
         }
 
         protected override void Cancel(NativeActivityContext context)
@@ -96,5 +104,16 @@ namespace UiPath.Core.Activities
     {
         [Category("Output")]
         public OutArgument<T> Result { get; set; }
+
+        /// <summary>
+        /// The result is an argument of this base class, so it is registered with its own metadata.
+        /// </summary>
+        protected override void CacheOwnMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheOwnMetadata(metadata);
+            var resultArgument = new RuntimeArgument("Result", typeof(T), ArgumentDirection.Out);
+            metadata.Bind(Result, resultArgument);
+            metadata.AddArgument(resultArgument);
+        }
     }
 }

@@ -72,7 +72,7 @@ namespace UiPath.Core.Activities
                                     {
                                         Attribute = "checked",
                                         Element = targetElement,
-                                        Result = check,
+                                        Result = new OutArgument<bool>(check),
                                     },
                                     new Assign<bool>()
                                     {

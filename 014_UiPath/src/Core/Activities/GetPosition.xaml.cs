@@ -40,7 +40,7 @@ namespace UiPath.Core.Activities
                         {
                             Attribute = "position",
                             Element = targetElement,
-                            Result = position
+                            Result = new OutArgument<Region>(position)
                         },
                         new If
                         {

@@ -31,7 +31,7 @@ namespace UiPath.Core.Activities
         /// The OCR engine to use
         /// </summary>
         [Browsable(false)]
-        public ActivityFunc<Image, IEnumerable<KeyValuePair<Rectangle, string>>> OCREngine { get; set; }
+        public ActivityFunc<System.Drawing.Image, IEnumerable<KeyValuePair<Rectangle, string>>> OCREngine { get; set; }
 
         protected override void CacheMetadata(ActivityMetadata metadata)
         {

@@ -77,7 +77,7 @@ namespace UiPath.Core.Activities
                 {
                     TargetImageBase64 = this.Image.TargetImageBase64,
                     Image = this.Image != null && this.Image.Image != null
-                        ? new InArgument<System.Drawing.Image>(this.Image.Image.Expression)
+                        ? new InArgument<Image>(this.Image.Image.Expression)
                         : null,
                     Accuracy = this.Image != null && this.Image.Accuracy != null
                         ? new InArgument<double>(this.Image.Accuracy.Expression)

@@ -1,0 +1,58 @@
+using System.Activities;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UiPath.Core.Activities
+{
+    /// <summary>
+    ///     Moves the mouse over the target element at the cursor position.
+    /// </summary>
+    public class Hover : TargetAsyncActivity
+    {
+        /// <summary>
+        ///     Delay period (milliseconds) after action.
+        /// </summary>
+        [Category("Common")]
+        [DisplayName("DelayAfter")]
+        public InArgument<int> DelayMS { get; set; }
+
+        /// <summary>
+        ///     Delay period (miliseconds) before the required action is performed.
+        /// </summary>
+        [Category("Common")]
+        public InArgument<int> DelayBefore { get; set; }
+
+        [Category("Input")]
+        public CursorPosition CursorPosition { get; set; }
+
+        [Category("Options")]
+        public bool SendWindowMessages { get; set; }
+
+        public Hover()
+        {
+            CursorPosition = new CursorPosition();
+        }
+
+        protected override void CacheMetadata(CodeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            CursorPosition?.CacheMetadata(metadata);
+        }
+
+        protected override Task ExecuteAsync(AsyncCodeActivityContext context, CancellationToken cancellationToken)
+        {
+            var delayBefore = DelayBefore.GetValueOrDefault(context, 200);
+            var delayAfter = DelayMS.GetValueOrDefault(context, 300);
+            var offsetX = CursorPosition?.OffsetX == null ? 0 : CursorPosition.OffsetX.Get(context);
+            var offsetY = CursorPosition?.OffsetY == null ? 0 : CursorPosition.OffsetY.Get(context);
+            var position = CursorPosition?.Position ?? Position.Center;
+            var method = SendWindowMessages ? InputMethod.WINDOW_MESSAGES : InputMethod.SYNTHESIZE_INPUT;
+            return Target.GetElementAsync(context, cancellationToken, delayBefore).Then(element =>
+            {
+                element.Hover(offsetX, offsetY, method, element.Timeout, position);
+                Thread.Sleep(delayAfter);
+            });
+        }
+    }
+}
