@@ -454,3 +454,36 @@ namespace Abp.Organizations
         }
     }
 }
+
+namespace Abp.Notifications
+{
+    /// <summary>
+    /// Keeps notifications, their tenant copies and the users' notifications in the framework's
+    /// repositories.
+    /// </summary>
+    public class NotificationStore : INotificationStore, ITransientDependency
+    {
+        private readonly IRepository<NotificationInfo, Guid> _notificationRepository;
+        private readonly IRepository<TenantNotificationInfo, Guid> _tenantNotificationRepository;
+        private readonly IRepository<UserNotificationInfo, Guid> _userNotificationRepository;
+
+        public NotificationStore(IRepository<NotificationInfo, Guid> notificationRepository,
+            IRepository<TenantNotificationInfo, Guid> tenantNotificationRepository,
+            IRepository<UserNotificationInfo, Guid> userNotificationRepository)
+        {
+            _notificationRepository = notificationRepository;
+            _tenantNotificationRepository = tenantNotificationRepository;
+            _userNotificationRepository = userNotificationRepository;
+        }
+
+        public Task InsertNotificationAsync(NotificationInfo notification) => _notificationRepository.InsertAsync(notification);
+
+        public Task<NotificationInfo> GetNotificationOrNullAsync(Guid notificationId) => _notificationRepository.FirstOrDefaultAsync(notificationId);
+
+        public Task InsertUserNotificationAsync(UserNotificationInfo userNotification) => _userNotificationRepository.InsertAsync(userNotification);
+
+        public Task InsertTenantNotificationAsync(TenantNotificationInfo tenantNotificationInfo) => _tenantNotificationRepository.InsertAsync(tenantNotificationInfo);
+
+        public Task DeleteNotificationAsync(NotificationInfo notification) => _notificationRepository.DeleteAsync(notification);
+    }
+}

@@ -24,9 +24,9 @@ using UiPath.Core.Services.Users;
 namespace UiPath.Core.Services.Alerts
 {
     /// <summary>
-    /// The alert jobs: robots that stopped reporting become "not responding" alerts; the alerts of
-    /// the last day are mailed as a summary, and the error alerts of the last period as a list, to
-    /// the users of the tenant who may view alerts.
+    /// The alert jobs: robots that stopped reporting become "not responding" alerts; to each user
+    /// who may view alerts, the alerts distributed to them in the last day are mailed as a summary,
+    /// and the error alerts of the last period as a list.
     /// </summary>
     public class AlertsManager : DomainServiceBase
     {
@@ -37,17 +37,20 @@ namespace UiPath.Core.Services.Alerts
 
         private readonly IUiPathRepository<UiSession> _sessionsRepository;
         private readonly IRepository<TenantNotificationInfo, Guid> _tenantNotificationsRepository;
+        private readonly IRepository<UserNotificationInfo, Guid> _userNotificationsRepository;
         private readonly INotificationPublisher _notificationPublisher;
         private readonly UserManager _userManager;
 
         public AlertsManager(
             IUiPathRepository<UiSession> sessionsRepository,
             IRepository<TenantNotificationInfo, Guid> tenantNotificationsRepository,
+            IRepository<UserNotificationInfo, Guid> userNotificationsRepository,
             INotificationPublisher notificationPublisher,
             UserManager userManager)
         {
             _sessionsRepository = sessionsRepository;
             _tenantNotificationsRepository = tenantNotificationsRepository;
+            _userNotificationsRepository = userNotificationsRepository;
             _notificationPublisher = notificationPublisher;
             _userManager = userManager;
         }
@@ -92,7 +95,8 @@ namespace UiPath.Core.Services.Alerts
         }
 
         /// <summary>
-        /// Each tenant that had alerts in the last day gets the day's counts, when alert mails are on.
+        /// Each user who may view alerts gets the counts of their alerts of the last day, when alert
+        /// mails are on.
         /// </summary>
         public virtual async Task SendDailyMailAsync()
         {
@@ -102,11 +106,9 @@ namespace UiPath.Core.Services.Alerts
             using (var uow = UnitOfWorkManager.Begin())
             using (CurrentUnitOfWork.DisableFilter(AbpDataFilters.MustHaveTenant, AbpDataFilters.MayHaveTenant))
             {
-                var since = Clock.Now.AddDays(-1);
-                foreach (var tenantId in GetTenantsWithAlerts(since))
+                foreach (var user in GetMailRecipients())
                 {
-                    var body = RenderTemplate("DailyAlerts", GetDailySummary(tenantId));
-                    await SendToRecipientsAsync(tenantId, "Daily alerts summary", body);
+                    await SendMailAsync(user, "Daily alerts summary", RenderTemplate("DailyAlerts", GetDailySummary(user.Id)));
                 }
 
                 await uow.CompleteAsync();
@@ -114,8 +116,8 @@ namespace UiPath.Core.Services.Alerts
         }
 
         /// <summary>
-        /// Each tenant that had error or fatal alerts in the last period gets them listed, when
-        /// alert mails are on.
+        /// Each user who may view alerts and had error or fatal alerts in the last period gets them
+        /// listed, when alert mails are on.
         /// </summary>
         public virtual async Task SendPeriodicErrorMailAsync()
         {
@@ -127,12 +129,11 @@ namespace UiPath.Core.Services.Alerts
             {
                 var endDate = Clock.Now;
                 var startDate = endDate - ErrorMailPeriod;
-                foreach (var tenantId in GetTenantsWithAlerts(startDate))
+                foreach (var user in GetMailRecipients())
                 {
-                    var summary = GetErrorSummary(tenantId, startDate, endDate);
-                    if (summary.Count == 0)
-                        continue;
-                    await SendToRecipientsAsync(tenantId, "Error alerts", RenderTemplate("ErrorAlerts", summary));
+                    var summary = GetErrorSummary(user.Id, startDate, endDate);
+                    if (summary.Count > 0)
+                        await SendMailAsync(user, "Error alerts", RenderTemplate("ErrorAlerts", summary));
                 }
 
                 await uow.CompleteAsync();
@@ -140,26 +141,25 @@ namespace UiPath.Core.Services.Alerts
         }
 
         /// <summary>
-        /// The tenant's alerts of the last day, counted by title.
+        /// The user's alerts of the last day, counted by title.
         /// </summary>
-        public AlertsSummary GetDailySummary(int tenantId)
+        public AlertsSummary GetDailySummary(long userId)
         {
             var since = Clock.Now.AddDays(-1);
-            var stats = _tenantNotificationsRepository.GetAll()
-                .Where(n => n.TenantId == tenantId && n.CreationTime >= since)
+            var stats = GetUserAlerts(userId)
+                .Where(n => n.CreationTime >= since)
                 .GroupBy(n => n.NotificationName)
                 .ToDictionary(g => g.Key, g => g.Count());
             return new AlertsSummary(stats);
         }
 
         /// <summary>
-        /// The tenant's error and fatal alerts from startDate up to endDate, newest first.
+        /// The user's error and fatal alerts from startDate up to endDate, newest first.
         /// </summary>
-        public ErrorEmailSummary GetErrorSummary(int tenantId, DateTime startDate, DateTime endDate)
+        public ErrorEmailSummary GetErrorSummary(long userId, DateTime startDate, DateTime endDate)
         {
-            var items = _tenantNotificationsRepository.GetAll()
-                .Where(n => n.TenantId == tenantId && n.CreationTime >= startDate && n.CreationTime < endDate
-                            && n.Severity >= NotificationSeverity.Error)
+            var items = GetUserAlerts(userId)
+                .Where(n => n.CreationTime >= startDate && n.CreationTime < endDate && n.Severity >= NotificationSeverity.Error)
                 .OrderByDescending(n => n.CreationTime)
                 .ToList()
                 .Select(n => new ErrorEmailItem { Data = n.Data, DataTypeName = n.DataTypeName, CreationTime = n.CreationTime, Severity = n.Severity })
@@ -167,12 +167,21 @@ namespace UiPath.Core.Services.Alerts
             return new ErrorEmailSummary { Items = items, Count = items.Count, StartDate = startDate, EndDate = endDate };
         }
 
-        private List<int> GetTenantsWithAlerts(DateTime since)
+        /// <summary>
+        /// The alerts that were distributed to the user.
+        /// </summary>
+        private IQueryable<TenantNotificationInfo> GetUserAlerts(long userId)
         {
-            return _tenantNotificationsRepository.GetAll()
-                .Where(n => n.TenantId != null && n.CreationTime >= since)
-                .Select(n => n.TenantId.Value)
-                .Distinct()
+            return from userNotification in _userNotificationsRepository.GetAll()
+                   where userNotification.UserId == userId
+                   join notification in _tenantNotificationsRepository.GetAll() on userNotification.TenantNotificationId equals notification.Id
+                   select notification;
+        }
+
+        private List<UiUser> GetMailRecipients()
+        {
+            return _userManager.GetUsersWithPermission(ApplicationPermissionNames.AlertsView)
+                .Where(u => UiNotificationDistributer.IsValidEmail(u.EmailAddress))
                 .ToList();
         }
 
@@ -183,19 +192,16 @@ namespace UiPath.Core.Services.Alerts
                 .ToList();
         }
 
-        private async Task SendToRecipientsAsync(int tenantId, string subject, string body)
+        private async Task SendMailAsync(UiUser user, string subject, string body)
         {
-            foreach (var user in GetRecipients(tenantId).Where(u => UiNotificationDistributer.IsValidEmail(u.EmailAddress)))
+            try
             {
-                try
-                {
-                    await TenantSmtpEmailSender.GetForTenant(tenantId).SendAsync(user.EmailAddress, subject, body);
-                }
-                catch (Exception exception)
-                {
-                    // One failed mail does not stop the others.
-                    Logger.DebugFormat("Sending alert mail failed with ex: {0}", exception);
-                }
+                await TenantSmtpEmailSender.GetForTenant(user.TenantId ?? 0).SendAsync(user.EmailAddress, subject, body);
+            }
+            catch (Exception exception)
+            {
+                // One failed mail does not stop the others.
+                Logger.DebugFormat("Sending alert mail failed with ex: {0}", exception);
             }
         }
 
