@@ -1,5 +1,6 @@
 using System;
 using System.Activities;
+using ActivityContext = System.Activities.ActivityContext;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
@@ -8,6 +9,8 @@ using UiPath.Core.Activities.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Extensions methods for activities
     /// </summary>
@@ -150,6 +153,14 @@ namespace UiPath.Core.Activities
         /// 300000 ms is 5 minutes.
         /// </summary>
         private const int _defaultTimeout = 300000;
+
+        /// <summary>
+        /// The same, called on the argument.
+        /// </summary>
+        public static T GetValueOrDefault<T>(this InArgument<T> source, ActivityContext context, T defaultValue)
+        {
+            return context.GetValueOrDefault(source, defaultValue);
+        }
 
         public static T GetValueOrDefault<T>(this ActivityContext context, InArgument<T> source, T defaultValue)
         {

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core.Activities.Properties;
-using UiPath.OrchestratorClient.Helpers;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 using System.Text;
@@ -14,6 +13,8 @@ using System.Net.Http.Headers;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     public abstract class BaseQueueActivity : AsyncNativeActivity
     {
         private const string QueuesSvcUrl = "QueuesSvcUrl";

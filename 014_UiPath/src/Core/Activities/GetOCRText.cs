@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Client.Activities;
 using UiPath.Vision.OCR.Engine;
 
 namespace UiPath.Core.Activities
@@ -108,7 +107,7 @@ namespace UiPath.Core.Activities
                 // MicrosoftOCR gets a screen capture padded by 40 by 40 in white, and its
                 // FilterRegion is set to the rectangle that capture reports.
                 image = Image.CreateFromScreen(element.GetAbsolutePosition(), new System.Drawing.Size(40, 40), System.Drawing.Color.White,
-                    ref filterRectangle);
+                    out filterRectangle);
 
                 (OCREngine.Handler as MicrosoftOCR).FilterRegion = new Region
                 {

@@ -16,9 +16,12 @@ using UiPath.Core.Activities.Properties;
 using UiPath.Core.Workflow;
 using UiPath.Models;
 using UiPath.Shared;
+using Activity = System.Activities.Activity;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Runs another workflow file and copies its outputs back into the bound arguments. It runs in
     /// process on the WPF dispatcher, or out of process through an agent when isolated or

@@ -9,13 +9,14 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UiPath.Core.Activities.Orchestrator;
 using UiPath.Core.Activities.Properties;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client;
 using UiPath.OrchestratorClient.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     public class OrchestratorHttpRequest : BaseOrchestratorClientActivity<string>
     {
         /// <summary>

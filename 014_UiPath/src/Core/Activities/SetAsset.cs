@@ -5,13 +5,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core.Activities.Orchestrator;
 using UiPath.Core.Activities.Properties;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client.Models;
 using UiPath.OrchestratorClient.Utilities;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Sets the value of an existing non-credential asset; credentials go through SetCredential
     /// instead.

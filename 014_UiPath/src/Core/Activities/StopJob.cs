@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Core.Activities.Orchestrator;
 using UiPath.Core.Activities.Properties;
-using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client.Models;
 using UiPath.OrchestratorClient.Utilities;
@@ -14,6 +13,8 @@ using OrchestratorJob = UiPath.Models.OrchestratorJob;
 
 namespace UiPath.Core.Activities
 {
+    // Part 452 (same assembly) has a UiPath.Core.Resources namespace, which would hide this class.
+    using Resources = UiPath.Core.Activities.Properties.Resources;
     /// <summary>
     /// Stops a job by its Id using the chosen strategy.
     /// </summary>
