@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using Abp.Logging;
 using Abp.UI;
-using Resources = UiPath.Orchestrator.Resources.Server;
+using ServerResources = UiPath.Orchestrator.Resources.Server;
 using UiPath.Orchestrator.Resources.Enums;
 
 namespace UiPath.Orchestrator.Core.Exceptions
@@ -59,16 +59,16 @@ namespace UiPath.Orchestrator.Core.Exceptions
             // found'", with the labels themselves localized.
             var message = new StringBuilder(string.Format(
                 "{0} - {1}, {2} - '{3}'",
-                Resources.Resource.ErrorCode,
+                ServerResources.Resource.ErrorCode,
                 (int)Code,
-                Resources.Resource.Message,
+                ServerResources.Resource.Message,
                 userFriendlyMessage));
 #pragma warning restore CA1307 // Add a StringComparison parameter (or equivalent) to make the intent clear
 
             if (!string.IsNullOrEmpty(Details))
             {
 #pragma warning disable CA1307 // Add a StringComparison parameter (or equivalent) to make the intent clear
-                message.Append(", " + Resources.Resource.Details + " - '" + Details + "'");
+                message.Append(", " + ServerResources.Resource.Details + " - '" + Details + "'");
 #pragma warning restore CA1307 // Add a StringComparison parameter (or equivalent) to make the intent clear
             }
 
@@ -86,13 +86,13 @@ namespace UiPath.Orchestrator.Core.Exceptions
             if (string.IsNullOrEmpty(message))
             {
                 message = LocalizableMessage.ToString(CultureInfo.InvariantCulture);
-                LogHelper.LogException(new Exception(string.Format(Resources.Resource.TranslationNotFound, LocalizableMessage.Resource, cultureInfo.Name)));
+                LogHelper.LogException(new Exception(string.Format(ServerResources.Resource.TranslationNotFound, LocalizableMessage.Resource, cultureInfo.Name)));
             }
 
             if (string.IsNullOrEmpty(message))
             {
-                message = string.Format(Resources.Resource.TranslationErrorMessage, LocalizableMessage.Resource);
-                LogHelper.LogException(new Exception(string.Format(Resources.Resource.TranslationNotFound, LocalizableMessage.Resource, CultureInfo.InvariantCulture.Name)));
+                message = string.Format(ServerResources.Resource.TranslationErrorMessage, LocalizableMessage.Resource);
+                LogHelper.LogException(new Exception(string.Format(ServerResources.Resource.TranslationNotFound, LocalizableMessage.Resource, CultureInfo.InvariantCulture.Name)));
             }
             return message;
         }

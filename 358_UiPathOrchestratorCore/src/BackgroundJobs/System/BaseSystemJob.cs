@@ -1,0 +1,31 @@
+using System;
+using System.Threading.Tasks;
+using Castle.Core.Logging;
+using Quartz;
+
+namespace UiPath.Orchestrator.Core.BackgroundJobs.System
+{
+    /// <summary>
+    /// Base of the system jobs that the scheduler runs: each run calls ExecuteInternalAsync; a
+    /// failure is logged and handed back to the scheduler.
+    /// </summary>
+    public abstract class BaseSystemJob : IJob
+    {
+        public ILogger Logger { get; set; } = NullLogger.Instance;
+
+        public async Task Execute(IJobExecutionContext context)
+        {
+            try
+            {
+                await ExecuteInternalAsync();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error($"System job {GetType().Name} failed.", ex);
+                throw new JobExecutionException(ex);
+            }
+        }
+
+        protected abstract Task ExecuteInternalAsync();
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace UiPath.Orchestrator.Core.Extensions.Queryable
+{
+    /// <summary>
+    /// Asynchronous query operators over any query provider: a source that can be enumerated
+    /// asynchronously (such as an EF Core query) is read that way, any other source synchronously.
+    /// </summary>
+    public static class AsyncQueryableExtensions
+    {
+        public static async Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> source, Expression<Func<T, bool>> predicate)
+        {
+            var query = System.Linq.Queryable.Take(System.Linq.Queryable.Where(source, predicate), 1);
+            if (query is IAsyncEnumerable<T> asyncQuery)
+            {
+                await foreach (var item in asyncQuery)
+                {
+                    return item;
+                }
+
+                return default;
+            }
+
+            return query.FirstOrDefault();
+        }
+
+        public static async Task<T> MaxAsync<T>(this IQueryable<T> source)
+        {
+            if (source is IAsyncEnumerable<T> asyncQuery)
+            {
+                var items = new List<T>();
+                await foreach (var item in asyncQuery)
+                {
+                    items.Add(item);
+                }
+
+                return items.Max();
+            }
+
+            return source.Max();
+        }
+    }
+}

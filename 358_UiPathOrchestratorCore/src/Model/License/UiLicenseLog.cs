@@ -1,0 +1,12 @@
+using Abp.Domain.Entities;
+
+namespace UiPath.Orchestrator.Core.Model.License
+{
+    /// <summary>
+    /// A tenant's license event row; its id grows with each new event.
+    /// </summary>
+    public class UiLicenseLog : Entity<long>, IMustHaveTenant
+    {
+        public int TenantId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace UiPath.Orchestrator.Resources.Enums
+{
+    /// <summary>
+    /// Error codes that the server's exceptions carry to clients. The numbers of the codes are not
+    /// in the sources; only the codes used here are listed.
+    /// </summary>
+    public enum ErrorCode
+    {
+        OperationFailed,
+    }
+}

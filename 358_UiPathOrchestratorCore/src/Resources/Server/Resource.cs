@@ -1,0 +1,87 @@
+using System.Globalization;
+using System.Resources;
+
+namespace UiPath.Orchestrator.Resources.Server
+{
+    /// <summary>
+    /// The server's localized texts (Resource.resx beside this file; only the texts used here).
+    /// </summary>
+    public class Resource
+    {
+        private static ResourceManager _resourceManager;
+
+        public static ResourceManager ResourceManager =>
+            _resourceManager ??= new ResourceManager("UiPath.Orchestrator.Resources.Server.Resource", typeof(Resource).Assembly);
+
+        /// <summary>
+        /// The culture the texts are read in; null reads them in the current UI culture.
+        /// </summary>
+        public static CultureInfo Culture { get; set; }
+
+        public static string AnalyticsQueryNone => ResourceManager.GetString("AnalyticsQueryNone", Culture);
+
+        public static string AnalyticsQueryUnknown => ResourceManager.GetString("AnalyticsQueryUnknown", Culture);
+
+        public static string AnalyticsQueryPriorityHigh => ResourceManager.GetString("AnalyticsQueryPriorityHigh", Culture);
+
+        public static string AnalyticsQueryPriorityNormal => ResourceManager.GetString("AnalyticsQueryPriorityNormal", Culture);
+
+        public static string AnalyticsQueryPriorityLow => ResourceManager.GetString("AnalyticsQueryPriorityLow", Culture);
+
+        public static string AnalyticsQueryProcessingExceptionTypeApplicationException => ResourceManager.GetString("AnalyticsQueryProcessingExceptionTypeApplicationException", Culture);
+
+        public static string AnalyticsQueryProcessingExceptionTypeBusinessException => ResourceManager.GetString("AnalyticsQueryProcessingExceptionTypeBusinessException", Culture);
+
+        public static string AnalyticsQueryProcessingStatusNew => ResourceManager.GetString("AnalyticsQueryProcessingStatusNew", Culture);
+
+        public static string AnalyticsQueryProcessingStatusInProgress => ResourceManager.GetString("AnalyticsQueryProcessingStatusInProgress", Culture);
+
+        public static string AnalyticsQueryProcessingStatusFailed => ResourceManager.GetString("AnalyticsQueryProcessingStatusFailed", Culture);
+
+        public static string AnalyticsQueryProcessingStatusSuccessful => ResourceManager.GetString("AnalyticsQueryProcessingStatusSuccessful", Culture);
+
+        public static string AnalyticsQueryProcessingStatusAbandoned => ResourceManager.GetString("AnalyticsQueryProcessingStatusAbandoned", Culture);
+
+        public static string AnalyticsQueryProcessingStatusRetried => ResourceManager.GetString("AnalyticsQueryProcessingStatusRetried", Culture);
+
+        public static string AnalyticsQueryProcessingStatusDeleted => ResourceManager.GetString("AnalyticsQueryProcessingStatusDeleted", Culture);
+
+        public static string AnalyticsQueryReviewStatusInReview => ResourceManager.GetString("AnalyticsQueryReviewStatusInReview", Culture);
+
+        public static string AnalyticsQueryReviewStatusVerified => ResourceManager.GetString("AnalyticsQueryReviewStatusVerified", Culture);
+
+        public static string AnalyticsQueryReviewStatusRetried => ResourceManager.GetString("AnalyticsQueryReviewStatusRetried", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelTrace => ResourceManager.GetString("AnalyticsQueryRobotLogLevelTrace", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelDebug => ResourceManager.GetString("AnalyticsQueryRobotLogLevelDebug", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelInfo => ResourceManager.GetString("AnalyticsQueryRobotLogLevelInfo", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelWarning => ResourceManager.GetString("AnalyticsQueryRobotLogLevelWarning", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelError => ResourceManager.GetString("AnalyticsQueryRobotLogLevelError", Culture);
+
+        public static string AnalyticsQueryRobotLogLevelFatal => ResourceManager.GetString("AnalyticsQueryRobotLogLevelFatal", Culture);
+
+        public static string AnalyticsQueryRobotTypeNonProduction => ResourceManager.GetString("AnalyticsQueryRobotTypeNonProduction", Culture);
+
+        public static string AnalyticsQueryRobotTypeAttended => ResourceManager.GetString("AnalyticsQueryRobotTypeAttended", Culture);
+
+        public static string AnalyticsQueryRobotTypeUnattended => ResourceManager.GetString("AnalyticsQueryRobotTypeUnattended", Culture);
+
+        public static string AnalyticsQueryRobotTypeDevelopment => ResourceManager.GetString("AnalyticsQueryRobotTypeDevelopment", Culture);
+
+        public static string AnalyticsQueryRobotTypeOther => ResourceManager.GetString("AnalyticsQueryRobotTypeOther", Culture);
+
+        public static string Details => ResourceManager.GetString("Details", Culture);
+
+        public static string ErrorCode => ResourceManager.GetString("ErrorCode", Culture);
+
+        public static string Message => ResourceManager.GetString("Message", Culture);
+
+        public static string TranslationErrorMessage => ResourceManager.GetString("TranslationErrorMessage", Culture);
+
+        public static string TranslationNotFound => ResourceManager.GetString("TranslationNotFound", Culture);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+using UiPath.Orchestrator.Core.Model.MultiTenancy;
+
+namespace UiPath.Orchestrator.Core.Services.MultiTenancy
+{
+    /// <summary>
+    /// The orchestrator's tenants.
+    /// </summary>
+    public interface ITenantManager
+    {
+        /// <summary>
+        /// The tenant with the id, or null.
+        /// </summary>
+        Task<UiTenant> GetByIdAsync(int id);
+    }
+}

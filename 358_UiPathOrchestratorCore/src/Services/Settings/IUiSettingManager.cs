@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+using Abp.Configuration;
+
+namespace UiPath.Orchestrator.Core.Services.Settings
+{
+    /// <summary>
+    /// Setting manager that also reads a setting for a given tenant.
+    /// </summary>
+    public interface IUiSettingManager : ISettingManager
+    {
+        /// <summary>
+        /// The tenant's value of the setting (the application's when the tenant is null); with
+        /// fallbackToDefault, the setting's default when no value is stored.
+        /// </summary>
+        Task<string> GetSettingValueAsync(string name, int? tenantId, bool fallbackToDefault);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+using UiPath.Orchestrator.Core.Model.Authentication;
+
+namespace UiPath.Orchestrator.Core.Services.Users
+{
+    /// <summary>
+    /// The orchestrator's users.
+    /// </summary>
+    public interface IUserManager
+    {
+        /// <summary>
+        /// The user with the id, or null.
+        /// </summary>
+        Task<UiUser> GetUserByIdAsync(long id);
+    }
+}
