@@ -1,8 +1,8 @@
 namespace UiPath.Orchestrator.Resources.Enums
 {
     /// <summary>
-    /// Error codes that the server reports with a failed request; only the codes that the parts in
-    /// the build name are here.
+    /// Error codes that the server's exceptions carry to clients. The numbers of the codes are not
+    /// in the sources; only the codes used here are listed.
     /// </summary>
     public enum ErrorCode
     {
@@ -14,6 +14,6 @@ namespace UiPath.Orchestrator.Resources.Enums
         TaskAlreadyCompletedBySameUser,
         TaskAlreadyCompletedByAnotherUser,
         TaskAlreadyAssignedToSameUser,
-        TaskAlreadyAssignedToAnotherUser
+        TaskAlreadyAssignedToAnotherUser,
     }
 }
