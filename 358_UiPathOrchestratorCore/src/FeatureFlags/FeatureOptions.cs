@@ -10,5 +10,15 @@ namespace UiPath.Orchestrator.Core.FeatureFlags
         /// Webhook events go to the events ledger instead of the in-process event buffer.
         /// </summary>
         public bool WebhookLedgerIntegrationEnabled { get; set; }
+
+        /// <summary>
+        /// The automation ops module registers its governance client and governance change handler.
+        /// </summary>
+        public bool AutomationOpsGovernanceModuleEnabled { get; set; }
+
+        /// <summary>
+        /// The automation ops module registers its pipelines client.
+        /// </summary>
+        public bool AutomationOpsPipelinesModuleEnabled { get; set; }
     }
 }
