@@ -1,0 +1,28 @@
+extern alias Tasks198;
+
+using Xunit;
+using ErrorCode = Tasks198::UiPath.Orchestrator.Resources.Enums.ErrorCode;
+using TaskActionValidationResult = Tasks198::UiPath.Orchestrator.Tasks.Services.TaskActionValidationResult;
+
+namespace Enterprise.Tests.P198
+{
+    public class TaskActionValidationResultTests
+    {
+        [Fact]
+        public void Already_completed_and_already_assigned_pick_the_same_or_other_user_result_with_its_code_and_text()
+        {
+            var completedBySameUser = TaskActionValidationResult.TaskAlreadyCompleted(bySameUser: true);
+            var assignedToAnotherUser = TaskActionValidationResult.TaskAlreadyAssigned(toSameUser: false);
+
+            Assert.Same(completedBySameUser, TaskActionValidationResult.TaskAlreadyCompleted(true));
+            Assert.Equal((false, ErrorCode.TaskAlreadyCompletedBySameUser, "TaskAlreadyCompletedBySameUser", "You have already completed this task."),
+                (completedBySameUser.IsSuccess, completedBySameUser.ErrorCode, completedBySameUser.ErrorMessageKey, completedBySameUser.ErrorMessage));
+            Assert.Equal((ErrorCode.TaskAlreadyAssignedToAnotherUser, "The task is already assigned to another user."),
+                (assignedToAnotherUser.ErrorCode, assignedToAnotherUser.ErrorMessage));
+            Assert.NotSame(assignedToAnotherUser, TaskActionValidationResult.TaskAlreadyAssigned(true));
+            Assert.True(TaskActionValidationResult.Success.IsSuccess);
+            Assert.Equal((ErrorCode.ResourceNotFound, "The user to assign the task to was not found."),
+                (TaskActionValidationResult.TaskAssigneeNotAvailable.ErrorCode, TaskActionValidationResult.TaskAssigneeNotAvailable.ErrorMessage));
+        }
+    }
+}
