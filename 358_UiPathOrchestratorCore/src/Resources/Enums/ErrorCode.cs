@@ -7,5 +7,14 @@ namespace UiPath.Orchestrator.Resources.Enums
     public enum ErrorCode
     {
         OperationFailed,
+        ResourceNotFound,
+        TaskAssigneeNotPermitted,
+        TaskAssignerNotPermitted,
+        DuplicateTaskAssignment,
+        TaskNotAlreadyAssigned,
+        TaskAlreadyCompletedBySameUser,
+        TaskAlreadyCompletedByAnotherUser,
+        TaskAlreadyAssignedToSameUser,
+        TaskAlreadyAssignedToAnotherUser,
     }
 }

@@ -9,6 +9,13 @@ namespace UiPath.Orchestrator.Resources.Util
     public static class Translator
     {
         /// <summary>
+        /// The resource's text in the current UI culture, formatted with the parameters; null when
+        /// the resource has no text.
+        /// </summary>
+        public static string Translate(string resource, params object[] parameters)
+            => TranslateToCulture(CultureInfo.CurrentUICulture, resource, parameters);
+
+        /// <summary>
         /// The resource's text in the culture, formatted with the parameters; null when the
         /// resource has no text.
         /// </summary>
