@@ -1,0 +1,11 @@
+using System.Net.Http;
+
+namespace UiPath.Oidc;
+
+/// <summary>
+/// Settings of the sign-in client; the handler, when given, carries its HTTP requests.
+/// </summary>
+public class OidcSettings
+{
+    public HttpMessageHandler? HttpMessageHandler { get; set; }
+}
