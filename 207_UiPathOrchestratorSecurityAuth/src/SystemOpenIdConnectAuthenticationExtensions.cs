@@ -171,6 +171,12 @@ namespace UiPath.Orchestrator.Security.Auth
             string endSessionEndpointUri = (await redirectContext.Options.ConfigurationManager
                     .GetConfigurationAsync(redirectContext.HttpContext.RequestAborted))
                 .EndSessionEndpoint;
+            // This fallback is reached only when the metadata has no end-session endpoint.
+            if (string.IsNullOrWhiteSpace(endSessionEndpointUri))
+            {
+                endSessionEndpointUri = $"{redirectContext.Options.Authority.TrimEnd('/')}/connect/endsession";
+            }
+
             string idTokenHint = GetIdTokenFromEncrytedCookie(redirectContext);
             if (idTokenHint != null)
             {
@@ -179,12 +185,6 @@ namespace UiPath.Orchestrator.Security.Auth
                 endSessionEndpointUri = AddParameters(endSessionEndpointUri, idTokenHint,
                     redirectContext.Options.SignedOutRedirectUri ??
                     GetCurrentUrl(redirectContext.Request));
-            }
-
-            // This fallback is reached only when the metadata has no end-session endpoint.
-            if (string.IsNullOrWhiteSpace(endSessionEndpointUri))
-            {
-                endSessionEndpointUri = $"{redirectContext.Options.Authority.TrimEnd('/')}/connect/endsession";
             }
 
             // The URL goes back in a header and HandleResponse suppresses the default 302.
