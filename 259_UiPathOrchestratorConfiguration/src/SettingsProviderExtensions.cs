@@ -14,6 +14,15 @@ namespace UiPath.Orchestrator.Configuration
             provider.GetAppSettingsValue(key) ?? defaultValue;
 
         /// <summary>
+        /// The value converted to T (invariant culture); a missing key returns defaultValue.
+        /// </summary>
+        public static T Get<T>(this ISettingsProvider provider, string key, T defaultValue = default(T))
+        {
+            var value = provider.Get(key);
+            return value == null ? defaultValue : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// If the value is missing or fails to parse, defaultValue is returned. bool.TryParse
         /// accepts only "true" or "false", ignoring case.
         /// </summary>
