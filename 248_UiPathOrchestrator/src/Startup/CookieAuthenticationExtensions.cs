@@ -91,7 +91,7 @@ namespace UiPath.Orchestrator.Startup
         private static Task ApplicationCookieOnRefreshingPrincipal(SecurityStampRefreshingPrincipalContext refreshingPrincipalContext)
         {
             ((System.Security.Claims.ClaimsIdentity)refreshingPrincipalContext.NewPrincipal.Identity).AddClaims(
-                refreshingPrincipalContext.CurrentPrincipal.Claims.Where(x => !refreshingPrincipalContext.NewPrincipal.Claims.Select(a => a.Type).Contains(x.Type)));
+                refreshingPrincipalContext.CurrentPrincipal.Claims.Where(x => !refreshingPrincipalContext.NewPrincipal.Claims.Select(a => a.Type).Contains(x.Type)).ToList());
 
             return Task.CompletedTask;
 
