@@ -18,6 +18,8 @@ namespace UiPath.Orchestrator.Resources.Server
         /// </summary>
         public static CultureInfo Culture { get; set; }
 
+        public static string Auth_PasswordsDontMatch => ResourceManager.GetString("Auth_PasswordsDontMatch", Culture);
+
         public static string AnalyticsQueryNone => ResourceManager.GetString("AnalyticsQueryNone", Culture);
 
         public static string AnalyticsQueryUnknown => ResourceManager.GetString("AnalyticsQueryUnknown", Culture);

@@ -12,5 +12,10 @@ namespace UiPath.Orchestrator.Core.Services.MultiTenancy
         /// The tenant with the id, or null.
         /// </summary>
         Task<UiTenant> GetByIdAsync(int id);
+
+        /// <summary>
+        /// Whether the tenant with the id is active.
+        /// </summary>
+        Task<bool> IsActiveAsync(int tenantId);
     }
 }
