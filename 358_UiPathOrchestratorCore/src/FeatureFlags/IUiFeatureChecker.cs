@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+
+namespace UiPath.Orchestrator.Core.FeatureFlags
+{
+    /// <summary>
+    /// Answers whether a feature flag is on.
+    /// </summary>
+    public interface IUiFeatureChecker
+    {
+        /// <summary>
+        /// Application-wide value of the flag, whatever the current tenant.
+        /// </summary>
+        Task<bool> IsApplicationFeatureEnabledAsync(string featureName);
+    }
+}
