@@ -8,10 +8,10 @@ namespace UiPath.Orchestrator.NuGet3.Server.Stores
     /// </summary>
     public sealed class PackageSearchResult
     {
-        public PackageSearchResult(ILookup<string, UiPackageDefinition> packages, int totalCount)
+        public PackageSearchResult(ILookup<string, UiPackageDefinition> packages, int totalHits)
         {
             Packages = packages;
-            TotalCount = totalCount;
+            TotalCount = totalHits;
         }
 
         public int TotalCount { get; }

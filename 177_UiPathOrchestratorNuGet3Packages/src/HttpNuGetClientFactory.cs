@@ -1,0 +1,6 @@
+namespace UiPath.Orchestrator.NuGet3.Packages
+{
+    public sealed class HttpNuGetClientFactory
+    {
+    }
+}

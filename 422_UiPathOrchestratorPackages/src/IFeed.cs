@@ -1,0 +1,7 @@
+namespace UiPath.Orchestrator.Packages
+{
+    public interface IFeed
+    {
+        FeedInfo FeedInfo { get; }
+    }
+}

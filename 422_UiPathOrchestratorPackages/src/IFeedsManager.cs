@@ -1,0 +1,21 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UiPath.Orchestrator.Packages
+{
+    /// <summary>
+    /// Finds feeds; each lookup gives null when no feed matches.
+    /// </summary>
+    public interface IFeedsManager
+    {
+        Task<IFeed> GetFeedAsync(Guid feedId, CancellationToken token = default);
+
+        /// <summary>
+        /// A null tenant id looks among the host's feeds.
+        /// </summary>
+        Task<IFeed> FindFeedAsync(int? tenantId, string feedName, CancellationToken token = default);
+
+        Task<IFeed> FindFeedAsync(string tenantName, string feedName, CancellationToken token = default);
+    }
+}

@@ -1,0 +1,12 @@
+namespace UiPath.Orchestrator.Packages.Storage
+{
+    /// <summary>
+    /// What names a package version's stored content.
+    /// </summary>
+    public interface IPackageDefinitionEntity
+    {
+        string Identifier { get; }
+
+        string NormalizedVersion { get; }
+    }
+}
