@@ -186,13 +186,18 @@ namespace Enterprise.Tests.P218
         public readonly List<UiPackageDefinition> Rows = new List<UiPackageDefinition>();
         private long _nextId = 1;
 
+        /// <summary>
+        /// Makes inserts break the unique index, as a writer that got in first would.
+        /// </summary>
+        public bool InsertsConflict { get; set; }
+
         public override IQueryable<UiPackageDefinition> GetAll() => Rows.Where(x => !x.IsDeleted).ToList().AsQueryable();
 
         public override Task<IQueryable<UiPackageDefinition>> GetAllAsync() => Task.FromResult(GetAll());
 
         public override UiPackageDefinition Insert(UiPackageDefinition entity)
         {
-            if (Rows.Any(x => !x.IsDeleted && x.FeedId == entity.FeedId && x.NormalizedId == entity.NormalizedId && x.NormalizedVersion == entity.NormalizedVersion))
+            if (InsertsConflict || Rows.Any(x => !x.IsDeleted && x.FeedId == entity.FeedId && x.NormalizedId == entity.NormalizedId && x.NormalizedVersion == entity.NormalizedVersion))
                 throw new UniquenessViolationException();
             entity.Id = _nextId++;
             Rows.Add(entity);
