@@ -129,13 +129,13 @@ namespace UiPath.Orchestrator.NuGet3.Server
 			if (packages.Count == 0)
 				throw Errors.PackageNotFound(Feed, packageId);
 
-			// Lower and Upper read the store order directly, unlike the index page, so the bounds
-			// come out swapped when the store lists newest first.
+			// The store lists newest first, so the oldest version is the last one: the lower bound,
+			// as on the index page.
 			var page = new RegistrationPage()
 			{
 				Count = packages.Count,
-				Lower = new NuGetVersion(packages[0].Version),
-				Upper = new NuGetVersion(packages[packages.Count - 1].Version),
+				Lower = new NuGetVersion(packages[packages.Count - 1].Version),
+				Upper = new NuGetVersion(packages[0].Version),
 				Items = packages.Reverse().Where(x => x.Version.ToNuGetVersion() >= lower && x.Version.ToNuGetVersion() <= upper).Select(x => ToRegistrationPageItem(x)).ToList()
 			};
 

@@ -40,6 +40,10 @@ namespace Enterprise.Tests.P218
             Assert.Equal("Other.Lib", Assert.Single(group.Dependencies).Id);
             Assert.Equal(new Uri("http://feeds.test/acme/main/flatcontainer/contoso.tools/1.10.0/contoso.tools.1.10.0.nupkg"), entry.PackageContent);
 
+            var bounded = await host.Request(() => protocol.GetRegistrationPageAsync("contoso.tools", NuGetVersion.Parse("1.0.0"), NuGetVersion.Parse("1.9.5")));
+            Assert.Equal(("1.9.0", "1.10.0"), (bounded.Lower.ToNormalizedString(), bounded.Upper.ToNormalizedString()));
+            Assert.Equal("1.9.0", Assert.Single(bounded.Items).CatalogEntry.Version.ToNormalizedString());
+
             var leaf = await host.Request(() => protocol.GetRegistrationLeafAsync("contoso.tools", NuGetVersion.Parse("1.9.0")));
             Assert.True(leaf.Listed);
             Assert.Equal("http://feeds.test/acme/main/registration/contoso.tools/1.9.0.json", leaf.RegistrationLeafUrl);
