@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UiPath.Orchestrator.Core.Extensions.Queryable
 {
     /// <summary>
     /// Asynchronous query operators over any query provider: a source that can be enumerated
-    /// asynchronously (such as an EF Core query) is read that way, any other source synchronously.
+    /// asynchronously (such as an EF Core query) is read that way, any other source in place.
     /// </summary>
     public static class AsyncQueryableExtensions
     {
@@ -42,6 +43,39 @@ namespace UiPath.Orchestrator.Core.Extensions.Queryable
             }
 
             return source.Max();
+        }
+
+        public static async Task<List<T>> ToListAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+        {
+            token.ThrowIfCancellationRequested();
+
+            if (source is IAsyncEnumerable<T> asyncSource)
+            {
+                var list = new List<T>();
+                await foreach (var item in asyncSource.WithCancellation(token).ConfigureAwait(false))
+                {
+                    list.Add(item);
+                }
+
+                return list;
+            }
+
+            return source.ToList();
+        }
+
+        public static async Task<T[]> ToArrayAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+            => (await source.ToListAsync(token).ConfigureAwait(false)).ToArray();
+
+        public static async Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+            => (await source.Take(1).ToListAsync(token).ConfigureAwait(false)).FirstOrDefault();
+
+        public static async Task<bool> AnyAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+            => (await source.Select(x => 1).Take(1).ToListAsync(token).ConfigureAwait(false)).Count > 0;
+
+        public static Task<int> CountAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+        {
+            token.ThrowIfCancellationRequested();
+            return Task.FromResult(source.Count());
         }
     }
 }
