@@ -5,14 +5,8 @@ using Castle.MicroKernel.Registration;
 using UiPath.Orchestrator.Application;
 using UiPath.Orchestrator.Application.Dto.Logging;
 using UiPath.Orchestrator.Application.Interfaces.Logs;
-using UiPath.Orchestrator.Application.Services.Logs;
-using UiPath.Orchestrator.Application.Settings.Patchable;
-using UiPath.Orchestrator.Application.Validation.Validators.Machines;
-using UiPath.Orchestrator.Application.Web;
 using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.DataContracts;
-using UiPath.Orchestrator.Domain.Entities;
-using UiPath.Orchestrator.Domain.Entities.Robots;
 using NLog.Mongo;
 
 namespace UiPath.Orchestrator.Logs.MongoDb

@@ -1,0 +1,32 @@
+using System;
+using Abp.Application.Services.Dto;
+using UiPath.Orchestrator.DataContracts;
+
+namespace UiPath.Orchestrator.Application.Dto.Logging
+{
+    /// <summary>
+    /// A robot log entry as the logs API lists it.
+    /// </summary>
+    public class LogDto : EntityDto<long>
+    {
+        public LogLevel Level { get; set; }
+
+        public string WindowsIdentity { get; set; }
+
+        public string ProcessName { get; set; }
+
+        public DateTime TimeStamp { get; set; }
+
+        public string Message { get; set; }
+
+        public Guid? JobKey { get; set; }
+
+        public string RawMessage { get; set; }
+
+        public string RobotName { get; set; }
+
+        public string HostMachineName { get; set; }
+
+        public long? MachineId { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace UiPath.Orchestrator.Application.Dto
+{
+    /// <summary>
+    /// One page of a list and the number of all its matches, which can exceed the page.
+    /// </summary>
+    public class QueryResult<T>
+    {
+        public QueryResult(IEnumerable<T> data, int totalEntitiesNumber)
+        {
+            Data = data;
+            TotalEntitiesNumber = totalEntitiesNumber;
+        }
+
+        public IEnumerable<T> Data { get; }
+
+        public int TotalEntitiesNumber { get; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using Abp.Domain.Uow;
+
+namespace UiPath.Orchestrator.Core.Extensions
+{
+    public static class UnitOfWorkManagerExtensions
+    {
+        /// <summary>
+        /// Defers the action until the current unit of work completes (it never runs if the unit
+        /// fails), or runs it at once when no unit of work is open.
+        /// </summary>
+        public static void RunOnUowCompleted(this IUnitOfWorkManager unitOfWorkManager, Action action)
+        {
+            var current = unitOfWorkManager.Current;
+
+            if (current == null)
+            {
+                action();
+                return;
+            }
+
+            current.Completed += (sender, args) => action();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the module-zero library of the application framework (not served here): the tenant
+// cache contract; the host's module registers its implementation.
+namespace Abp.MultiTenancy
+{
+    public interface ITenantCache
+    {
+        /// <summary>
+        /// The cached tenant with this id.
+        /// </summary>
+        TenantCacheItem Get(int tenantId);
+    }
+}
