@@ -133,9 +133,9 @@ namespace UiPath.Orchestrator.Logs.MongoDb
             {
                 if (filter.Value is DateTimeOffset dateTimeOffset)
                 {
-                    // Dates are compared as Unix milliseconds in UTC, e.g. 1970-01-01T00:00:01Z
-                    // becomes 1000.
-                    filter.Value = dateTimeOffset.ToUniversalTime().ToUnixTimeMilliseconds();
+                    // Dates are compared as UTC dates, the type of the stored Date element (a
+                    // number would never match it).
+                    filter.Value = dateTimeOffset.UtcDateTime;
                 }
                 else
                 {

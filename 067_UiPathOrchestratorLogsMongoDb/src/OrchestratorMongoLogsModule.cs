@@ -58,7 +58,11 @@ namespace UiPath.Orchestrator.Logs.MongoDb
                 Component.For<ILogsReader>()
                     .ImplementedBy<MongoLogsReader>()
                     .IsDefault()
-                    .LifestyleSingleton());
+                    .LifestyleSingleton(),
+
+                // Registering the handler subscribes it to the licence events on the event bus.
+                Component.For<RobotLicenseLogsEventHandler>()
+                    .LifestyleTransient());
             }
         }
 
