@@ -1,5 +1,6 @@
 using Abp.AutoMapper;
 using Abp.Modules;
+using Microsoft.AspNetCore.OData.Query;
 
 namespace UiPath.Orchestrator.Application
 {
@@ -10,5 +11,11 @@ namespace UiPath.Orchestrator.Application
     [DependsOn(typeof(AbpAutoMapperModule))]
     public class UiPathApplicationModule : AbpModule
     {
+        public override void PreInitialize()
+        {
+            // The services take a request's OData query options; the validation of service
+            // arguments must not walk from them into the request.
+            Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
+        }
     }
 }

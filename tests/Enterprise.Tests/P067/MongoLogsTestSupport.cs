@@ -41,7 +41,7 @@ namespace Enterprise.Tests.P067
             Bootstrapper = AbpBootstrapper.Create<OrchestratorMongoLogsModule>(options => options.IocManager = new IocManager());
             Bootstrapper.IocManager.IocContainer.Register(
                 Component.For<LogReaderConfiguration>().Instance(new LogReaderConfiguration { ReadTarget = readTarget }),
-                Component.For<ILogger>().Instance(Logger),
+                Component.For<ILogger, IUiPathLogger>().Instance(Logger),
                 Component.For<ITenantStore>().Instance(TenantStore),
                 Component.For<ITenantCache>().Instance(TenantCache));
             Bootstrapper.Initialize();
