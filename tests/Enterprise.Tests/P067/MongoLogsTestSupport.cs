@@ -99,7 +99,17 @@ namespace Enterprise.Tests.P067
 
         public List<(string Message, Exception Exception)> Errors { get; } = new List<(string, Exception)>();
 
-        public void WriteLog(RequestContextData contextData) => Written.Add(contextData);
+        public Func<RequestContextData, bool> FailWhen { get; set; } = entry => false;
+
+        public void WriteLog(RequestContextData contextData)
+        {
+            if (FailWhen(contextData))
+            {
+                throw new InvalidOperationException("the log can't be written");
+            }
+
+            Written.Add(contextData);
+        }
 
         public override ILogger CreateChildLogger(string loggerName) => this;
 
