@@ -24,13 +24,19 @@ namespace Enterprise.Tests.P067
             CollectionName = "robotLogs"
         };
 
+        /// <summary>
+        /// The filter built from the query; built twice from the same options, as a page and its
+        /// count are, it must come out the same.
+        /// </summary>
         private static BsonDocument Filter(string filter, int? tenantId = null, TenantCache tenantCache = null)
         {
             var store = new MongoLogsStore(new Session { TenantId = tenantId }, tenantCache ?? new TenantCache(), Settings);
-            var definition = (FilterDefinition<MongoUiLog>)typeof(MongoLogsStore)
-                .GetMethod("BuildFilterDefinition", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(store, new object[] { QueryOptions<LogDto>.Filter(filter).Extract() });
-            return definition.Render(RenderArgs());
+            var options = QueryOptions<LogDto>.Filter(filter).Extract();
+            var build = typeof(MongoLogsStore).GetMethod("BuildFilterDefinition", BindingFlags.NonPublic | BindingFlags.Instance);
+            var first = ((FilterDefinition<MongoUiLog>)build.Invoke(store, new object[] { options })).Render(RenderArgs());
+            var second = ((FilterDefinition<MongoUiLog>)build.Invoke(store, new object[] { options })).Render(RenderArgs());
+            Assert.Equal(first, second);
+            return first;
         }
 
         private static BsonDocument Sort(string orderBy)
