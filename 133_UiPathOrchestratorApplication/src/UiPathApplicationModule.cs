@@ -1,0 +1,21 @@
+using Abp.AutoMapper;
+using Abp.Modules;
+using Microsoft.AspNetCore.OData.Query;
+
+namespace UiPath.Orchestrator.Application
+{
+    /// <summary>
+    /// The application layer's module; modules that add services or mappings depend on it, and
+    /// through it on the object-mapping module that builds the mapper from their configurators.
+    /// </summary>
+    [DependsOn(typeof(AbpAutoMapperModule))]
+    public class UiPathApplicationModule : AbpModule
+    {
+        public override void PreInitialize()
+        {
+            // The services take a request's OData query options; the validation of service
+            // arguments must not walk from them into the request.
+            Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
+        }
+    }
+}
