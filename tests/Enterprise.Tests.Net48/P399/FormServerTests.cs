@@ -46,7 +46,8 @@ namespace Enterprise.Tests.P399
                 var next = Task.Run(() => server.TakeDataMessage());
                 await client.WriteAsync(new FormRealTimeDataModel { Data = "{\"name\":\"Grace\"}", RunDoBlockFirst = true });
                 Assert.Equal("{\"name\":\"Grace\"}", await next);
-                Assert.True(server.RunDoBlockFirst);
+                // The flag is set after the data is queued, on the pipe's thread.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => server.RunDoBlockFirst, Wait));
 
                 // A form loaded hidden waits for the show request.
                 var show = Task.Run(() => server.WaitForFormShow());
