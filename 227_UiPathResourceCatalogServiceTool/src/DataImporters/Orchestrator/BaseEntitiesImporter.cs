@@ -23,7 +23,9 @@ public class BaseEntitiesImporter : BaseOrchestratorImporter
         // database and is merged below.
         var orchestratorResults = await ExecuteOnOrchestratorConnectionStringsAsync(async connection =>
             await SqlHelpers.RawSqlQueryToDictionaryAsync(connection,
-                query,
+                // The queries leave the search state as a placeholder ({0}, {1} for packages):
+                // imported entities are searchable.
+                string.Format(query, (int)EntitySearchState.Indexed, (int)EntitySearchState.Indexed),
                 x => new Entity
                 {
                     EntityKey = (Guid)x[0],

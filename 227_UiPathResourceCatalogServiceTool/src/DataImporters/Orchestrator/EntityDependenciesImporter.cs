@@ -184,9 +184,11 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                 ));
             });
 
-            Logger.LogInformation("Orchestrator: Entity dependencies count {}", entityDependenciesListList[0].Count);
+            var orcEntityDependencies = entityDependenciesListList.SelectMany(x => x).ToList();
 
-            return await GetEntityDependencies(entitiesDbContext, entityDependenciesListList[0]);
+            Logger.LogInformation("Orchestrator: Entity dependencies count {}", orcEntityDependencies.Count);
+
+            return await GetEntityDependencies(entitiesDbContext, orcEntityDependencies);
         }
 
         /// <summary>

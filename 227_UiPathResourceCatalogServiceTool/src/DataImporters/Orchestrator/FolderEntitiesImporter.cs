@@ -52,9 +52,9 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                 var rcsFolderEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Loading {entityQuery.Key} folder link(s)",
                     async () => await GetResourceCatalogFolderEntitiesAsync(tagsDbContext, entityQuery.Key));
                 var orchEntities = await LoggingHelpers.TimedExecution(Logger, $"Orchestrator: Getting {entityQuery.Key} entities",
-                    async () => await GetOrchestratorEntitiesAsync(entityQuery.Value.entityQuery, entityQuery.Key, EntityScope.Folder, duplicatedTenants));
+                    async () => await GetOrchestratorEntitiesAsync(entityQuery.Value.EntityQuery, entityQuery.Key, EntityScope.Folder, duplicatedTenants));
                 var orchFolderEntities = await LoggingHelpers.TimedExecution(Logger, $"Orchestrator: Getting {entityQuery.Key} entities folder links",
-                    async () => await GetOrchestratorFolderLinksAsync(entityQuery.Value.folderQuery, entityQuery.Key, duplicatedTenants));
+                    async () => await GetOrchestratorFolderLinksAsync(entityQuery.Value.FolderLinkQuery, entityQuery.Key, duplicatedTenants));
 
                 await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Adding {entityQuery.Key} folder entities", async () =>
                 {
