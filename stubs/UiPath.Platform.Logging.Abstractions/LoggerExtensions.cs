@@ -12,6 +12,9 @@ namespace UiPath.Platform.Logging.Abstractions
         public static void LogDebug<T>(this IUiPathLogger<T> logger, string message, params object[] args)
             => MsLoggerExtensions.LogDebug(logger, message, args);
 
+        public static void LogInformation<T>(this IUiPathLogger<T> logger, string message, params object[] args)
+            => MsLoggerExtensions.LogInformation(logger, message, args);
+
         public static void LogError<T>(this IUiPathLogger<T> logger, string message, params object[] args)
             => MsLoggerExtensions.LogError(logger, message, args);
 

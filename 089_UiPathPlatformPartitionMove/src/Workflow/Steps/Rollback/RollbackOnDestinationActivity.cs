@@ -58,12 +58,12 @@ public class RollbackOnDestinationActivity : TaskActivity<BaseArgs, string>
                 // Excluded tables are skipped, and PartitionIdColumns gives the column used per
                 // table to find the partition's rows.
                 await scope.ServiceProvider.GetRequiredService<ISqlDatabaseCleaner>().CleanAsync(
-                    connectionString: connectionString,
-                    migrationCorrelationId: input.MigrationCorrelationId,
+                    connectionStringSource: connectionString,
+                    operationId: input.MigrationCorrelationId,
                     partitionId: input.PartitionId,
-                    context: dbContext,
+                    dbContext: dbContext,
                     excludedTables: _configuration.ExcludedTables,
-                    partitionIdColumns: _configuration.PartitionIdColumns,
+                    partitionIdColumn: _configuration.PartitionIdColumns,
                     cancellationToken: CancellationTokenProvider.Current);
             }
         }
