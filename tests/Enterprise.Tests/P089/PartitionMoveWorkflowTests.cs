@@ -146,13 +146,18 @@ public class PartitionMoveWorkflowTests
     }
 
     [Fact]
-    public async Task A_peer_connection_string_under_another_key_fails_the_copy()
+    public async Task Peer_properties_without_a_connection_string_fail_the_copy_before_any_database_is_opened()
     {
         using var host = new PartitionMoveTestHost(s => s.Configure<DataMoveOnDestinationConfiguration>(c =>
-            c.PropertiesApiEncryptionKey = PartitionMoveTestHost.EncryptionKey));
-        var otherKey = Convert.ToBase64String(Enumerable.Range(100, 32).Select(b => (byte)b).ToArray());
+        {
+            c.PropertiesApiEncryptionKey = PartitionMoveTestHost.EncryptionKey;
+            c.PartitionIdColumns = new Dictionary<string, string>();
+        }));
 
-        await Assert.ThrowsAnyAsync<Exception>(() => host.RunActivityAsync<DataMoveOnDestinationActivity>(Args(new DataMoveOnDestinationArgs { PeerProperties = PeerProperties(otherKey) })));
+        var error = await Assert.ThrowsAsync<TaskFailureException>(() => host.RunActivityAsync<DataMoveOnDestinationActivity>(Args(new DataMoveOnDestinationArgs { PeerProperties = new Dictionary<string, string>() })));
+
+        Assert.IsType<KeyNotFoundException>(error.InnerException);
+        Assert.Empty(host.Contexts.ConnectionStrings);
         Assert.Empty(host.Replicator.Copies);
     }
 
