@@ -231,7 +231,7 @@ public class SqlQueryExecutor : ISqlQueryExecutor
             // closed connection.
             await connectionData.OpenAsync(ct);
             await doExecute(connectionData, ct);
-        }, UnitOfWorkOptionsValues.None, requiresNew: true, ct);
+        }, UnitOfWorkOptionsValues.None, requiresNew: true, ct: ct);
     }
 
     protected static DbCommand BuildCommandFromQuery(SqlQuery query, DbConnectionData connectionData)

@@ -22,8 +22,15 @@ public class DefaultUnitOfWorkExecutionStrategy : IUnitOfWorkExecutionStrategy
     /// <inheritdoc/>
     public async Task<T> ExecuteWithUowAsync<T>(Func<IUnitOfWork, Task<T>> func,
         IUnitOfWorkOptions? options = null, bool autoComplete = true,
-        CancellationToken ct = default)
+        CancellationToken ct = default, bool requiresNew = false)
     {
+        // A unit of work that is already current is joined as it is: its creator completes and
+        // disposes it.
+        if (!requiresNew && UnitOfWorkProvider.Current is { } current)
+        {
+            return await func(current);
+        }
+
         // When no options are given the unit of work requires a transaction. Only the transaction
         // option is passed to the provider.
         var uow = UnitOfWorkProvider.Create(options?.TransactionOption ?? TransactionOption.Required);
@@ -51,12 +58,12 @@ public class DefaultUnitOfWorkExecutionStrategy : IUnitOfWorkExecutionStrategy
     /// <inheritdoc/>
     public Task ExecuteWithUowAsync(Func<IUnitOfWork, Task> func,
         IUnitOfWorkOptions? options = null, bool autoComplete = true,
-        CancellationToken ct = default)
+        CancellationToken ct = default, bool requiresNew = false)
     {
         return ExecuteWithUowAsync<object?>(async uow =>
         {
             await func(uow);
             return null;
-        }, options, autoComplete, ct);
+        }, options, autoComplete, ct, requiresNew);
     }
 }
