@@ -239,6 +239,21 @@ public sealed class SqlQueryExecutorTests : IDisposable
         Assert.Equal(new[] { "completed" }, await NamesAsync());
     }
 
+    /// <summary>
+    /// Column types come from the declared type names, in any case; unknown names give Object.
+    /// (The sized names, such as nvarchar(50) from SQL Server's byte sizes, need SQL Server.)
+    /// </summary>
+    [Fact]
+    public async Task ColumnTypesAreReadFromTheResultSchema()
+    {
+        await _executor.ExecuteNonQueryAsync(new SqlQuery("CREATE TABLE Typed(A BIGINT, B uniqueidentifier, C money, D mystery)"));
+
+        var types = await _executor.GetColumnTypesAsync(new SqlQuery("SELECT * FROM Typed"));
+
+        Assert.Equal(new[] { DbType.Int64, DbType.Guid, DbType.Decimal, DbType.Object }, new[] { "A", "B", "C", "D" }.Select(c => types[c].DbType));
+        Assert.Equal("BIGINT", types["A"].ToString());
+    }
+
     [Fact]
     public async Task UnitOfWorkTakesOneConnectionPerConnectionString()
     {
