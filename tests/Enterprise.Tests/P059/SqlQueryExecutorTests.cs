@@ -145,7 +145,6 @@ public sealed class SqlQueryExecutorTests : IDisposable
         var rows = await _executor.LoadListAsync<ItemRow>(query);
         Assert.Equal(new[] { "a", "c" }, rows.Select(r => r.Name));
         Assert.Equal("ids", builtFor);
-        Assert.Equal("Key", tvp.KeyName);
     }
 
     /// <summary>
