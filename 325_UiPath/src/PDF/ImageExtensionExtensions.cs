@@ -19,7 +19,7 @@ namespace UiPath.PDF
         /// </summary>
         public static ImageFormat ToImageFormat(this ImageExtension imageExtension)
         {
-            return ExtensionToFormat.GetValueOrDefault(imageExtension, ImageFormat.Png);
+            return ExtensionToFormat.TryGetValue(imageExtension, out var format) ? format : ImageFormat.Png;
         }
     }
 }

@@ -1,0 +1,48 @@
+using System.Drawing;
+
+namespace BitMiracle.Docotic.Pdf
+{
+    public enum PdfDrawFormat
+    {
+        Png,
+        Jpeg
+    }
+
+    /// <summary>How a page is drawn into an image: zoom in percent, resolution in dots per inch, background and format.</summary>
+    public sealed class PdfDrawOptions
+    {
+        private PdfDrawOptions(double zoom)
+        {
+            Zoom = zoom;
+        }
+
+        public static PdfDrawOptions Create() => new PdfDrawOptions(100);
+
+        public static PdfDrawOptions CreateZoom(double zoom) => new PdfDrawOptions(zoom);
+
+        internal double Zoom { get; }
+
+        public double HorizontalResolution { get; set; } = 72;
+
+        public double VerticalResolution { get; set; } = 72;
+
+        public PdfColor BackgroundColor { get; set; } = new PdfRgbColor(System.Drawing.Color.White);
+
+        public PdfDrawFormat Format { get; set; } = PdfDrawFormat.Png;
+    }
+
+    public abstract class PdfColor
+    {
+        internal abstract Color Color { get; }
+    }
+
+    public sealed class PdfRgbColor : PdfColor
+    {
+        public PdfRgbColor(Color color)
+        {
+            Color = color;
+        }
+
+        internal override Color Color { get; }
+    }
+}

@@ -1,0 +1,69 @@
+namespace BitMiracle.Docotic.Pdf
+{
+    public enum PdfRotation
+    {
+        None,
+        Rotate90,
+        Rotate180,
+        Rotate270
+    }
+
+    public sealed class PdfTextExtractionOptions
+    {
+        /// <summary>Keeps the words' places on their lines (with spaces) instead of plain text in reading order.</summary>
+        public bool WithFormatting { get; set; }
+    }
+
+    /// <summary>A page box in PDF units, measured from the bottom left corner.</summary>
+    public sealed class PdfBox
+    {
+        internal PdfBox(double left, double bottom, double width, double height)
+        {
+            Left = left;
+            Bottom = bottom;
+            Width = width;
+            Height = height;
+        }
+
+        public double Left { get; }
+        public double Bottom { get; }
+        public double Width { get; }
+        public double Height { get; }
+
+        /// <summary>The box measured from the top left corner of a page of the given height.</summary>
+        public PdfRectangle ToRectangle(double pageHeight) => new PdfRectangle(Left, pageHeight - Bottom - Height, Width, Height);
+    }
+
+    public sealed class PdfRectangle
+    {
+        public PdfRectangle(double left, double top, double width, double height)
+        {
+            Left = left;
+            Top = top;
+            Width = width;
+            Height = height;
+        }
+
+        public double Left { get; }
+        public double Top { get; }
+        public double Width { get; }
+        public double Height { get; }
+    }
+
+    public sealed class PdfCanvas
+    {
+        /// <summary>Units per inch of the page's coordinates.</summary>
+        public float Resolution => 72;
+    }
+
+    public sealed class PdfPermissions
+    {
+        internal PdfPermissions(bool isOwner)
+        {
+            IsOwner = isOwner;
+        }
+
+        /// <summary>The document is not protected, or was opened with its owner password.</summary>
+        public bool IsOwner { get; }
+    }
+}
