@@ -34,4 +34,9 @@ namespace UiPath.Service.Api
         public int Transports { get; set; }
         public bool SkipNegotiation { get; set; }
     }
+
+    /// <summary>Where a job faulted; the robot keeps it in the exception's data.</summary>
+    public class FaultedDetails
+    {
+    }
 }

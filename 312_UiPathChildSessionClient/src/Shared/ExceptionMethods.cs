@@ -22,5 +22,7 @@ namespace UiPath.Shared
     public static class StringMethods
     {
         public static bool EndsWithOrdinal(this string text, string value) => text.EndsWith(value, StringComparison.Ordinal);
+
+        public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
     }
 }

@@ -24,6 +24,6 @@ public static class SessionTimeout
     /// <summary>
     /// Evaluated once on first access of the class; later feature-flag changes are not picked up.
     /// </summary>
-    public static TimeSpan LogonTimeout { get; } = GetTimeout(FeatureFlags.UiPathSessionTimeout, TimeSpan.FromSeconds(60));
-    public static TimeSpan PiPLogonTimeout { get; } = GetTimeout(FeatureFlags.UiPathPipSessionTimeout, TimeSpan.FromSeconds(180));
+    public static TimeSpan LogonTimeout { get; } = GetTimeout(LocalEnvironment.Instance.GetEnvironmentVariable(FeatureFlags.Constants.UiPathSessionTimeout), TimeSpan.FromSeconds(60));
+    public static TimeSpan PiPLogonTimeout { get; } = GetTimeout(LocalEnvironment.Instance.GetEnvironmentVariable(FeatureFlags.Constants.UiPathPipSessionTimeout), TimeSpan.FromSeconds(180));
 }

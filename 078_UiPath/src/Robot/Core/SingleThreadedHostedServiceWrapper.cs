@@ -1,5 +1,4 @@
 using UiPath.OpenTelemetry;
-using UiPath.Processes;
 using UiPath.Shared.Threading;
 
 namespace UiPath.Robot.Core;

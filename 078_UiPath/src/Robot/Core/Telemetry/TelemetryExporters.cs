@@ -1,6 +1,7 @@
 using OpenTelemetry;
 using System.Diagnostics;
 using UiPath.OpenTelemetry.ApplicationInsights;
+using UiPath.Robot.Core.TestHelpers;
 using UiPath.Shared;
 
 namespace UiPath.Robot.Core.Telemetry;
@@ -24,6 +25,8 @@ public static class TelemetryExporters
                 aiOptions.ConnectionString = UiPathTelemetry.IsDebugTelemetryEnabled
                     ? properties?.DevConnectionString // use dev instance if debug flag is enabled
                     : properties?.ConnectionString;
+                // While tests run, the items go to the telemetry file instead.
+                FileTelemetryProcessor.WithTestProcessorIfTests(aiOptions);
 
                 return ApplicationInsightsExporter.Create(aiOptions);
             case ExporterType.TestExporter:

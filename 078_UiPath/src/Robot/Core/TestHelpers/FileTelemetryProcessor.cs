@@ -2,6 +2,7 @@ using Microsoft.ApplicationInsights.Channel;
 using Microsoft.ApplicationInsights.DataContracts;
 using Newtonsoft.Json;
 using UiPath.OpenTelemetry.ApplicationInsights;
+using UiPath.Robot.Core.Utilities;
 
 namespace UiPath.Robot.Core.TestHelpers;
 
@@ -14,7 +15,12 @@ internal static class FileTelemetryProcessor
 {
     private static readonly string DirPath = Path.Combine(Constants.TestFilesRootDirectory, "Telemetry");
 
-    private static readonly string FilePath = Path.Combine(DirPath, "telemetry.ndjson");
+    internal static readonly string FilePath = Path.Combine(DirPath, "telemetry.ndjson");
+
+    /// <summary>
+    /// Held by the processes of the machine while one of them creates the telemetry file.
+    /// </summary>
+    internal static readonly Mutex Mutex = SystemOperations.CreateMutexForEveryone(@"Global\RobotTestTelemetryFile", out _);
 
     /// <summary>
     /// A private LogFactory keeps this file target separate from the process-wide NLog

@@ -1,0 +1,8 @@
+namespace UiPath.Models;
+
+/// <summary>
+/// The job as the executor receives it (see <see cref="ChildExecutorMessage"/>).
+/// </summary>
+public class ExecutorJobModel
+{
+}
