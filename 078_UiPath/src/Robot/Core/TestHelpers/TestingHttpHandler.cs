@@ -4,7 +4,7 @@ namespace UiPath.Robot.Core.TestHelpers;
 
 internal class TestingHttpHandler : DelegatingHandler
 {
-    private readonly TestingHttpRules _httpRules;
+    private readonly TestingHttpRules _httpRules = TestingHttpRules.Instance;
 
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
     {
