@@ -64,7 +64,7 @@ namespace UiPath.OpenTelemetry.ApplicationInsights
             }
             else if (activity.Kind == ActivityKind.Server || activity.Kind == ActivityKind.Consumer)
             {
-                item = new RequestTelemetry(activity.DisplayName, activity.StartTimeUtc, activity.Duration, success ? "0" : "1", success);
+                item = new RequestTelemetry(activity.DisplayName, activity.StartTimeUtc, activity.Duration, activity.Status.ToString(), success);
             }
             else
             {
