@@ -6,6 +6,11 @@ namespace UiPath.Platform.Telemetry.Abstractions
         /// Nested joins the current operation; New starts a separate one.
         /// </summary>
         Nested,
-        New
+        New,
+
+        /// <summary>
+        /// The operation asks for no scope of its own: the provider tracks it as it sees fit.
+        /// </summary>
+        None
     }
 }
