@@ -1,5 +1,6 @@
 using System;
 using NuGet.Common;
+using NuGet.Configuration;
 
 namespace UiPath.NuGet
 {
@@ -9,6 +10,12 @@ namespace UiPath.NuGet
     /// </summary>
     public class InstallPackageCommand
     {
+        /// <summary>
+        /// The folder packages are installed into: NuGet's global packages folder (NUGET_PACKAGES
+        /// when set, else the user's .nuget/packages).
+        /// </summary>
+        public static string DefaultPackagesFolder { get; } = SettingsUtility.GetGlobalPackagesFolder(NullSettings.Instance);
+
         public ILogger Logger { get; set; } = NullLogger.Instance;
 
         /// <summary>

@@ -1,0 +1,13 @@
+namespace UiPath.Studio.Contracts.Configuration
+{
+    /// <summary>
+    /// Folders of the installed product.
+    /// </summary>
+    public interface IPathConstants
+    {
+        /// <summary>
+        /// The folder of the packages deployed with the product.
+        /// </summary>
+        string LocalPackagesFolder { get; }
+    }
+}

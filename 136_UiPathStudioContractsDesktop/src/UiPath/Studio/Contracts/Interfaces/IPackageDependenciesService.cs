@@ -1,0 +1,9 @@
+namespace UiPath.Studio.Contracts.Interfaces
+{
+    /// <summary>
+    /// The project's package dependencies, as the package explorer registers them.
+    /// </summary>
+    public interface IPackageDependenciesService
+    {
+    }
+}

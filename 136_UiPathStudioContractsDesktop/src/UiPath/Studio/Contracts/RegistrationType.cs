@@ -1,0 +1,20 @@
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>
+    /// How long a registered service's instance lives.
+    /// </summary>
+    public enum RegistrationType
+    {
+        /// <summary>One instance for the container.</summary>
+        Singleton,
+
+        /// <summary>A new instance on every resolve.</summary>
+        Transient,
+
+        /// <summary>A new instance for each resolution; the services resolved with it share it.</summary>
+        PerResolve,
+
+        /// <summary>One instance per context (such as a project's container).</summary>
+        ContextSpecificSingleton,
+    }
+}
