@@ -43,6 +43,7 @@ namespace UiPath.PackageExplorer.Core.Configuration
             serviceLocator.RegisterType<IPredefinedFeedsService, PredefinedFeedsService>();
             serviceLocator.RegisterType<IFeedPersistanceService, FeedPersistanceService>(RegistrationType.PerResolve);
             serviceLocator.RegisterType<IFeedService, FeedService>();
+            serviceLocator.RegisterType<IFeedSearchCapabilityService, FeedSearchCapabilityService>();
             serviceLocator.RegisterType<IPackageInstaller, PackageInstaller>();
 
             serviceLocator.RegisterType<GovernanceFeedsProvider>();

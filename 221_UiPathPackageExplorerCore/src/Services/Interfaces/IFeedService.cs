@@ -1,0 +1,20 @@
+namespace UiPath.PackageExplorer.Core.Services.Interfaces
+{
+    /// <summary>
+    /// The configured feeds.
+    /// </summary>
+    public interface IFeedService
+    {
+        /// <summary>
+        /// Raised when the feeds are loaded or saved.
+        /// </summary>
+        event EventHandler FeedsUpdated;
+
+        IEnumerable<IFeed> GetAllEnabled();
+
+        /// <summary>
+        /// Stores the feeds and loads them back.
+        /// </summary>
+        void Save(IEnumerable<IFeed> feeds);
+    }
+}
