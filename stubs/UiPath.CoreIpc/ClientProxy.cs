@@ -45,7 +45,7 @@ namespace UiPath.CoreIpc.NamedPipe
                 ["Id"] = Interlocked.Increment(ref _lastId),
                 ["Endpoint"] = _contract.Name,
                 ["Method"] = method.Name,
-                ["Args"] = new JArray(args.Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a)))
+                ["Args"] = new JArray(args.Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a, ServiceHost.Json)))
             };
             var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
             var reply = Task.Run(() => CallAsync(request, resultType, ct));
@@ -91,7 +91,7 @@ namespace UiPath.CoreIpc.NamedPipe
                         }
 
                         var result = reply["Result"];
-                        return resultType == null || result == null || result.Type == JTokenType.Null ? null : result.ToObject(resultType);
+                        return resultType == null || result == null || result.Type == JTokenType.Null ? null : result.ToObject(resultType, ServiceHost.Json);
                     }
                 }
             }
@@ -109,7 +109,7 @@ namespace UiPath.CoreIpc.NamedPipe
 
             var args = (JArray)line["Args"];
             var values = method.GetParameters()
-                .Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : (p.HasDefaultValue ? p.DefaultValue : null))
+                .Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType, ServiceHost.Json) : (p.HasDefaultValue ? p.DefaultValue : null))
                 .ToArray();
             if (method.Invoke(_callback, values) is Task task)
             {

@@ -2,7 +2,7 @@
 // a request {"Id":1,"Endpoint":"ITerminalService","Method":"GetText","Args":[...]} is answered by
 // {"Id":1,"Result":...} or {"Id":1,"Error":"..."}; a callback that the service raises reaches the
 // client as {"Callback":"ConnectionChanged","Args":[...]}. Message and CancellationToken
-// parameters are not sent: the host fills them in.
+// parameters are not sent: the host fills them in. Versions travel as strings ("1.2.3").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,9 @@ namespace UiPath.CoreIpc
         private readonly NamedPipeSettings _settings;
         private readonly List<(object Service, Type Contract, Type Callback)> _endpoints;
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
+
+        /// <summary>The serializer of the values on both ends of the pipe.</summary>
+        internal static readonly JsonSerializer Json = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new Newtonsoft.Json.Converters.VersionConverter() } });
 
         internal ServiceHost(NamedPipeSettings settings, List<(object, Type, Type)> endpoints)
         {
@@ -99,7 +102,7 @@ namespace UiPath.CoreIpc
                             values.Add(timeout.Token);
                         else if (next < args.Count)
                         {
-                            var value = args[next++].ToObject(parameter.ParameterType);
+                            var value = args[next++].ToObject(parameter.ParameterType, Json);
                             if (value is Message message)
                                 message.CallbackFactory = type => CallbackProxy.Create(type, send);
                             values.Add(value);
@@ -112,7 +115,7 @@ namespace UiPath.CoreIpc
                         throw new TimeoutException($"{method.Name} timed out after {_settings.RequestTimeout}.");
                     await task;
                     var result = task.GetType().IsGenericType ? task.GetType().GetProperty("Result").GetValue(task) : null;
-                    reply["Result"] = result == null ? JValue.CreateNull() : JToken.FromObject(result);
+                    reply["Result"] = result == null ? JValue.CreateNull() : JToken.FromObject(result, Json);
                 }
             }
             catch (Exception ex)
@@ -140,7 +143,7 @@ namespace UiPath.CoreIpc
                 var line = new JObject
                 {
                     ["Callback"] = call.MethodName,
-                    ["Args"] = new JArray(call.InArgs.Where(a => !(a is CancellationToken)).Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a)))
+                    ["Args"] = new JArray(call.InArgs.Where(a => !(a is CancellationToken)).Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a, Json)))
                 };
                 var sent = _send(line);
                 var returnType = ((MethodInfo)call.MethodBase).ReturnType;
