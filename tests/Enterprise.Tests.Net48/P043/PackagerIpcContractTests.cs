@@ -33,7 +33,7 @@ namespace Enterprise.Tests.P043
             public Task<AnalyzeProjectIpcResult> AnalyzeProject(AnalyzeProjectIpcArgs args, CancellationToken ct = default)
             {
                 Analyzed = args;
-                return Task.FromResult(new AnalyzeProjectIpcResult(false, new List<AnalyzeIpcMessage> { new AnalyzeIpcMessage(TraceLevel.Error, "ST-NMG-001") }, "rules broken"));
+                return Task.FromResult(new AnalyzeProjectIpcResult(false, new List<AnalyzeIpcMessage> { new AnalyzeIpcMessage(TraceLevel.Error, "variable name too long") }, "rules broken"));
             }
 
             public Task<PackProjectIpcResult> PackProject(PackProjectIpcArgs args, CancellationToken ct = default)
