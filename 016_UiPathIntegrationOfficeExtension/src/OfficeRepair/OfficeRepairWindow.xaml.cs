@@ -35,7 +35,7 @@ namespace UiPath.Integration.OfficeExtensions.OfficeRepair
             // Must run after InitializeComponent, because the named controls are null until then.
             InitAppTypeToUiElementsMap();
 
-            Title = Resources.OfficeRepairWindow_Window_Title;
+            Title = Properties.Resources.OfficeRepairWindow_Window_Title;
             _appInfos = officeAppInfos;
             _logWriter = logWriter;
             _officeAppLookup = officeAppLookup;
@@ -234,7 +234,7 @@ namespace UiPath.Integration.OfficeExtensions.OfficeRepair
 
         private void LogException(Exception ex)
         {
-            _consoleLogger.Trace(Resources.OfficeRepairWindow_MessageError_Title + ": " + Environment.NewLine + " " + ex.ToString());
+            _consoleLogger.Trace(Properties.Resources.OfficeRepairWindow_MessageError_Title + ": " + Environment.NewLine + " " + ex.ToString());
         }
 
         private void FilePathTextChanged(object sender, TextChangedEventArgs e)

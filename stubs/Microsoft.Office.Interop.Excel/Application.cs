@@ -1,0 +1,24 @@
+// Stand-in for Excel's application interface: the members that part 016 calls on an Excel started
+// through COM. Excel is a host program and is not rebuilt here; no Excel starts on this machine,
+// so these are only filled by a running Excel or by a caller's own implementation.
+using Microsoft.Office.Core;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public interface Application
+    {
+        string Version { get; }
+        string Path { get; }
+        bool DisplayAlerts { get; set; }
+        bool Visible { get; set; }
+        COMAddIns COMAddIns { get; }
+        void Quit();
+    }
+
+    /// <summary>
+    /// An Excel add-in entry.
+    /// </summary>
+    public interface AddIn
+    {
+    }
+}
