@@ -10,6 +10,8 @@ namespace Enterprise.Tests.P016
     /// user's under HOME, the machine's in the folder that MONO_REGISTRY_PATH names; each run gets its
     /// own, and its own LOCALAPPDATA for the logs. No Excel can start here.
     /// </summary>
+    [CollectionDefinition(nameof(ProgramTests), DisableParallelization = true)]
+    [Collection(nameof(ProgramTests))]
     public class ProgramTests : IDisposable
     {
         private static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.Integration.OfficeExtensions.exe");
