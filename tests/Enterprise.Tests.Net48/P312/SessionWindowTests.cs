@@ -71,7 +71,7 @@ namespace Enterprise.Tests.P312
         }
 
         [Fact]
-        public void DraggingAnEdgeKeepsTheScreensAspectRatio()
+        public Task DraggingAnEdgeKeepsTheScreensAspectRatio() => _fixture.FormsHost.Scheduler.Run(() =>
         {
             using (var form = new Form())
             {
@@ -86,6 +86,6 @@ namespace Enterprise.Tests.P312
                 Assert.Equal(410, rc.Right - rc.Left);
                 Assert.Equal((int)(400 / ((double)screen.Width / screen.Height)) + 40, rc.Bottom - rc.Top);
             }
-        }
+        });
     }
 }

@@ -1,16 +1,26 @@
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using Enterprise.Tests.P312;
+using UiPath.Shared.Threading;
 using UiPath.WebAppDotNetHook;
 using Xunit;
 
 namespace Enterprise.Tests.P445
 {
     /// <summary>
-    /// The WinForms side of the framework tools (WPF and the Win32 window walk don't run here).
+    /// The WinForms side of the framework tools (WPF and the Win32 window walk don't run here). The
+    /// controls are made on the one forms thread of the test run: Mono's WinForms hangs when two
+    /// threads drive it.
     /// </summary>
+    [Collection("ChildSession")]
     public class FrameworkToolsTests
     {
+        private readonly ChildSessionFixture _fixture;
+
+        public FrameworkToolsTests(ChildSessionFixture fixture) => _fixture = fixture;
+
         [Fact]
-        public void RawElementsBecomeWinFormsVisualsWhenOnlyWinFormsIsLoaded()
+        public Task RawElementsBecomeWinFormsVisualsWhenOnlyWinFormsIsLoaded() => _fixture.FormsHost.Scheduler.Run(() =>
         {
             using (var button = new Button())
             {
@@ -21,10 +31,10 @@ namespace Enterprise.Tests.P445
                 Assert.Same(button, Assert.IsType<WinFormsVisual>(visual).RawElement);
             }
             Assert.Null(FrameworkToolsFactory.CreateVisualFromRaw("not a control"));
-        }
+        });
 
         [Fact]
-        public void FindElementSearchesTheControlsBreadthFirst()
+        public Task FindElementSearchesTheControlsBreadthFirst() => _fixture.FormsHost.Scheduler.Run(() =>
         {
             using (var form = new Form())
             {
@@ -41,6 +51,6 @@ namespace Enterprise.Tests.P445
                 Assert.Null(tools.FindElement(v => v.RawElement is ListBox));
                 Assert.Null(tools.GetElementPosition(new WinFormsVisual(deep)));
             }
-        }
+        });
     }
 }
