@@ -1,7 +1,6 @@
 using Abp.Localization;
 using Abp.Notifications;
 using UiPath.Orchestrator.Core.Alerts.Model;
-using UiPath.Orchestrator.Core.Resources;
 
 namespace UiPath.Orchestrator.Core.Alerts
 {

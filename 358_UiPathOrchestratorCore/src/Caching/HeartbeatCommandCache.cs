@@ -1,11 +1,8 @@
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Microsoft.Extensions.Caching.Distributed;
-using UiPath.Orchestrator.Common.Distributed.Caching;
-using UiPath.Orchestrator.Common.String;
 using UiPath.Orchestrator.Core.BackgroundWorkers;
 using UiPath.Orchestrator.Core.Model.Heartbeat;
-using UiPath.Orchestrator.DataContracts.Extensions;
 
 namespace UiPath.Orchestrator.Core.Caching
 {

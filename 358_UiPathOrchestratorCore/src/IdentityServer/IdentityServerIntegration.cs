@@ -152,7 +152,7 @@ namespace UiPath.Orchestrator.Core.IdentityServer
                 Surname = user.Surname,
                 Password = user.Password,
                 PartitionGlobalId = GetGuidOrNull(tenantKey),
-                Type = user.Type,
+                Type = (UiPath.IdentityServer.Client.Models.UserType)user.Type,
                 BypassBasicAuthRestriction = user.BypassBasicAuthRestriction,
                 UserLogins = logins
             };
@@ -201,7 +201,7 @@ namespace UiPath.Orchestrator.Core.IdentityServer
             var since = offset?.UtcDateTime;
             // A null desc sends no sort order, leaving the server default; true maps to Descending
             // and false to Ascending.
-            var sortOrder = desc == null ? (SortOrderDto?)null : (desc == true ? SortOrderDto.Descending : SortOrderDto.Ascending);
+            var sortOrder = desc == null ? (SortOrderDto?)null : (desc == true ? SortOrderDto.Desc : SortOrderDto.Asc);
 
             return await AutorestClientHelpers.InvokeMethodAsync(() => Api.UserLoginAttempt.GetLoginAttemptsWithHttpMessagesAsync(user.Key, userSid, top, skip, sortBy, sortOrder, since, null, UiCancellationTokenProvider.Current), false);
         }

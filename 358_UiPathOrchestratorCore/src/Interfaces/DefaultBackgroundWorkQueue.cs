@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Castle.Core.Logging;
+using Microsoft.Extensions.Hosting;
 
 namespace UiPath.Orchestrator.Core.Interfaces
 {

@@ -35,8 +35,10 @@ namespace UiPath.Orchestrator.Core.Settings
             ICacheManager cacheManager,
             ILogger logger,
             IMultiTenancyConfig multiTenancyConfig,
-            ITenantStore tenantStore)
-            : base(settingDefinitionManager, cacheManager, multiTenancyConfig, tenantStore)
+            ITenantStore tenantStore,
+            ISettingEncryptionService settingEncryptionService,
+            Abp.Domain.Uow.IUnitOfWorkManager unitOfWorkManager)
+            : base(settingDefinitionManager, cacheManager, multiTenancyConfig, tenantStore, settingEncryptionService, unitOfWorkManager)
         {
             // No ambient session is used, so callers always pass the tenant or user explicitly.
             AbpSession = Abp.Runtime.Session.NullAbpSession.Instance;

@@ -2,8 +2,6 @@ using System.Net.Mail;
 using Abp.Domain.Entities;
 using Abp.Notifications;
 using UiPath.Orchestrator.Core.Alerts;
-using UiPath.Orchestrator.Core.Alerts.Interface;
-using UiPath.Orchestrator.Core.Authorization.Config;
 
 namespace UiPath.Orchestrator.Core.Alerts.Model
 {

@@ -3,17 +3,12 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Orchestrator.Core.Alerts.Model;
-using UiPath.Orchestrator.Core.EntityFramework.Models;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.CredentialStore;
-using UiPath.Orchestrator.Core.Model.Personalization;
 using UiPath.Orchestrator.Core.Model.Robot;
-using UiPath.Orchestrator.Core.Model.Webhooks;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Core.Model.Authorization;
-using UiPath.Orchestrator.Core.Authorization.Config;
-using UiPath.Orchestrator.Core.Model.Traces;
 
 namespace UiPath.Orchestrator.Core.Audit.Configuration
 {

@@ -1,7 +1,6 @@
 using Abp.Domain.Entities;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
-using UiPath.Orchestrator.Core.Model.Tenants;
 
 namespace UiPath.Orchestrator.Core.Model.Authentication
 {

@@ -1,14 +1,19 @@
-using Abp.Domain.Entities;
+using System;
+using Abp.Authorization.Users;
+using UiPath.Orchestrator.DataContracts;
 
 namespace UiPath.Orchestrator.Core.Model.Authentication
 {
     /// <summary>
-    /// A user of the orchestrator; a host user has no tenant.
+    /// A user of the orchestrator (a person, a directory user or a directory group); a host user has
+    /// no tenant. Key is the user's global id, which the identity service knows it by.
     /// </summary>
-    public class UiUser : Entity<long>, IMayHaveTenant
+    public class UiUser : AbpUserBase
     {
-        public int? TenantId { get; set; }
+        public Guid Key { get; set; }
 
-        public string EmailAddress { get; set; }
+        public UserType Type { get; set; }
+
+        public bool? BypassBasicAuthRestriction { get; set; }
     }
 }

@@ -16,5 +16,17 @@ namespace UiPath.Orchestrator.Resources.Enums
         TaskAlreadyCompletedByAnotherUser,
         TaskAlreadyAssignedToSameUser,
         TaskAlreadyAssignedToAnotherUser,
+        InvalidArgument,
+        MissingArgumentFormat,
+        AD_UnknownUser,
+        InvalidExpression,
+        NotFoundError,
+        NotFound,
+        Disabled,
+        InvalidDataRequest,
+        Identity_DefaultError,
+        DuplicateResourceKey,
+        DuplicateReference,
+        SettingDefinitionDoesNotExist,
     }
 }

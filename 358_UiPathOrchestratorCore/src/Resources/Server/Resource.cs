@@ -85,5 +85,7 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string TranslationErrorMessage => ResourceManager.GetString("TranslationErrorMessage", Culture);
 
         public static string TranslationNotFound => ResourceManager.GetString("TranslationNotFound", Culture);
+
+        public static string PluginAlreadyRegistered => ResourceManager.GetString("PluginAlreadyRegistered", Culture);
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
-using UiPath.Orchestrator.Commmon.DataProtectionService;
+using UiPath.Orchestrator.Core.DataProtection.Interfaces;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Extensions.Queryable;

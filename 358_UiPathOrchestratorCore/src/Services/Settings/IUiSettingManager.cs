@@ -13,5 +13,10 @@ namespace UiPath.Orchestrator.Core.Services.Settings
         /// fallbackToDefault, the setting's default when no value is stored.
         /// </summary>
         Task<string> GetSettingValueAsync(string name, int? tenantId, bool fallbackToDefault);
+
+        /// <summary>
+        /// The tenant's value of the setting (or its fallback), converted to the type.
+        /// </summary>
+        Task<T> GetSettingValueAsync<T>(string name, int? tenantId) where T : struct;
     }
 }

@@ -55,6 +55,7 @@ namespace UiPath.IdentityServer.Client
         ISetting Setting { get; }
         ISigningCredential SigningCredential { get; }
         ITelemetry Telemetry { get; }
+        ITenantOperations Tenant { get; }
         ITokenEndpoint TokenEndpoint { get; }
         IUser User { get; }
         IUserInvite UserInvite { get; }

@@ -86,6 +86,8 @@ namespace UiPath.IdentityServer.Client
 
         public virtual ITelemetry Telemetry { get; private set; }
 
+        public virtual ITenantOperations Tenant { get; private set; }
+
         public virtual ITokenEndpoint TokenEndpoint { get; private set; }
 
         public virtual IUser User { get; private set; }
@@ -146,6 +148,7 @@ namespace UiPath.IdentityServer.Client
             Setting = new Setting(this);
             SigningCredential = new SigningCredential(this);
             Telemetry = new Telemetry(this);
+            Tenant = new TenantOperations(this);
             TokenEndpoint = new TokenEndpoint(this);
             User = new User(this);
             UserInvite = new UserInvite(this);

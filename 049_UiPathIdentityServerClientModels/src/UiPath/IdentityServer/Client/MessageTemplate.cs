@@ -1,4 +1,10 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Rest;
+using UiPath.IdentityServer.Client.Models;
+using static System.Uri;
 
 namespace UiPath.IdentityServer.Client
 {
@@ -13,5 +19,11 @@ namespace UiPath.IdentityServer.Client
         }
 
         public IdentityServerApi Client { get; private set; }
+
+        public Task<HttpOperationResponse<MessageTemplateDto>> GetTemplateWithHttpMessagesAsync(string name, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default)
+            => Client.InvokeAsync<MessageTemplateDto>(HttpMethod.Get, $"api/MessageTemplate?name={EscapeDataString(name)}", null, customHeaders, cancellationToken);
+
+        public async Task<HttpOperationResponse> UpdateTemplateWithHttpMessagesAsync(long templateId, UpdateMessageTemplateCommand body = default, Dictionary<string, List<string>> customHeaders = null, CancellationToken cancellationToken = default)
+            => await Client.InvokeAsync<object>(HttpMethod.Put, $"api/MessageTemplate/{templateId}", body, customHeaders, cancellationToken).ConfigureAwait(false);
     }
 }

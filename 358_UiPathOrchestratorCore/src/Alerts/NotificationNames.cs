@@ -1,0 +1,15 @@
+namespace UiPath.Orchestrator.Core.Alerts
+{
+    /// <summary>
+    /// The names the alerts are published under (an alert's title): all of them, and those users
+    /// are subscribed to.
+    /// </summary>
+    public static class NotificationNames
+    {
+        public const string InsightsSisenseCustomTableCountOverThreshold = "Insights.SisenseCustomTableCountOverThreshold";
+
+        public static readonly string[] All = { InsightsSisenseCustomTableCountOverThreshold };
+
+        public static readonly string[] AllSubscribable = { InsightsSisenseCustomTableCountOverThreshold };
+    }
+}

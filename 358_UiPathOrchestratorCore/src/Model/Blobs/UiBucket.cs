@@ -1,0 +1,10 @@
+using Abp.Domain.Entities.Auditing;
+
+namespace UiPath.Orchestrator.Core.Model.Blobs;
+
+/// <summary>
+/// A storage bucket of a folder.
+/// </summary>
+public class UiBucket : FullAuditedEntity<long>
+{
+}

@@ -1,0 +1,11 @@
+using Abp.Domain.Entities.Auditing;
+
+namespace UiPath.Orchestrator.Core.Model.Robot
+{
+    /// <summary>
+    /// A robot that runs processes.
+    /// </summary>
+    public class UiRobot : FullAuditedEntity<long>
+    {
+    }
+}

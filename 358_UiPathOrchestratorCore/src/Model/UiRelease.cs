@@ -1,0 +1,11 @@
+using Abp.Domain.Entities.Auditing;
+
+namespace UiPath.Orchestrator.Core.Model
+{
+    /// <summary>
+    /// A process: a package version deployed to a folder.
+    /// </summary>
+    public class UiRelease : FullAuditedEntity<long>
+    {
+    }
+}
