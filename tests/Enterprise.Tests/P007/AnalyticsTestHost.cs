@@ -19,6 +19,7 @@ using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Common;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Requests;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Responses;
 using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Jobs;
@@ -171,6 +172,20 @@ internal sealed class ListRepository<T> : AbpRepositoryBase<T, long>, IUiPathAna
     public override void Delete(T entity) => Rows.Remove(entity);
 
     public override void Delete(long id) => Rows.RemoveAll(row => row.Id == id);
+
+    public IQueryable<T> GetQuery(string[] includedPaths = null, bool noTracking = true, bool disableGlobalFilter = false) => GetAll();
+
+    public Task<T> GetAsync(long id, string[] includedPaths, bool noTracking = true) => GetAsync(id);
+
+    public Task<IEnumerable<T>> BulkInsertAsync(IEnumerable<T> entities, BulkInsertOperationOptions options = null)
+        => Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
+
+    public Task BulkSoftDeleteAsync(IEnumerable<T> entities, bool isAudited = true, bool triggerEvents = false)
+    {
+        foreach (var entity in entities.ToList())
+            Delete(entity);
+        return Task.CompletedTask;
+    }
 }
 
 /// <summary>

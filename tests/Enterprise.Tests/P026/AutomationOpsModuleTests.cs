@@ -1,4 +1,3 @@
-extern alias AutomationOps026;
 
 using System;
 using System.Collections.Generic;
@@ -18,11 +17,11 @@ using UiPath.Orchestrator.AutomationOps.Governance;
 using UiPath.Orchestrator.Core.Interfaces;
 using UiPath.Platform.Telemetry.Abstractions;
 using Xunit;
-using AutomationOpsCore = AutomationOps026::UiPath.Orchestrator.AutomationOps.Core;
-using Core = AutomationOps026::UiPath.Orchestrator.Core;
-using IGovernanceCache = AutomationOps026::UiPath.Orchestrator.Core.Interfaces.IGovernanceCache;
-using ServiceBus = AutomationOps026::UiPath.Orchestrator.ServiceBus.Core;
-using OrchestratorTelemetry = AutomationOps026::UiPath.Orchestrator.Telemetry.Abstractions;
+using AutomationOpsCore = UiPath.Orchestrator.AutomationOps.Core;
+using Core = UiPath.Orchestrator.Core;
+using IGovernanceCache = UiPath.Orchestrator.Core.Interfaces.IGovernanceCache;
+using ServiceBus = UiPath.Orchestrator.ServiceBus.Core;
+using OrchestratorTelemetry = UiPath.Orchestrator.Telemetry.Abstractions;
 
 namespace Enterprise.Tests.P026
 {

@@ -1,8 +1,7 @@
-extern alias Tasks198;
 
 using Xunit;
-using ErrorCode = Tasks198::UiPath.Orchestrator.Resources.Enums.ErrorCode;
-using TaskActionValidationResult = Tasks198::UiPath.Orchestrator.Tasks.Services.TaskActionValidationResult;
+using ErrorCode = UiPath.Orchestrator.Resources.Enums.ErrorCode;
+using TaskActionValidationResult = UiPath.Orchestrator.Tasks.Services.TaskActionValidationResult;
 
 namespace Enterprise.Tests.P198
 {

@@ -1,9 +1,8 @@
-extern alias Orchestrator248;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Newtonsoft.Json;
-using Orchestrator248::UiPath.Orchestrator.Models.Account;
+using UiPath.Orchestrator.Models.Account;
 using Xunit;
 
 namespace Enterprise.Tests.P248

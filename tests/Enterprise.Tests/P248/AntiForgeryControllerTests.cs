@@ -1,4 +1,3 @@
-extern alias Orchestrator248;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -12,11 +11,11 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Controllers;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Controllers;
 using UiPath.Orchestrator.Core;
-using Orchestrator248::UiPath.Orchestrator.Core;
-using Orchestrator248::UiPath.Orchestrator.Core.Authorization;
+using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Authorization;
 using Xunit;
 
 namespace Enterprise.Tests.P248

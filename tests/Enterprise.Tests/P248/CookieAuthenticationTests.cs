@@ -1,4 +1,3 @@
-extern alias Orchestrator248;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,13 +21,13 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Core.Services.MultiTenancy;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.Services.MultiTenancy;
 using UiPath.Orchestrator.Security.Auth;
-using Orchestrator248::UiPath.Orchestrator.Security.Auth;
+using UiPath.Orchestrator.Security.Auth;
 using UiPath.Orchestrator.Security.Auth.Common.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Security.Auth.Common.Configuration;
-using Orchestrator248::UiPath.Orchestrator.Startup;
+using UiPath.Orchestrator.Security.Auth.Common.Configuration;
+using UiPath.Orchestrator.Startup;
 using Xunit;
 
 namespace Enterprise.Tests.P248
@@ -69,7 +68,7 @@ namespace Enterprise.Tests.P248
             public IUnitOfWorkManager UnitOfWork { get; set; }
             public List<(int Tenant, bool MayHaveTenantFilter)> Asked { get; } = new List<(int, bool)>();
 
-            public Task<Orchestrator248::UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => throw new NotSupportedException();
+            public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => throw new NotSupportedException();
 
             public Task<bool> IsActiveAsync(int tenantId)
             {

@@ -1,4 +1,3 @@
-extern alias Orchestrator248;
 using System;
 using System.IO;
 using System.Net.Http;
@@ -9,9 +8,9 @@ using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
-using Orchestrator248::UiPath.Orchestrator.AutomationSolutions;
-using Orchestrator248::UiPath.Orchestrator.Helpers;
-using Orchestrator248::UiPath.Orchestrator.Startup;
+using UiPath.Orchestrator.AutomationSolutions;
+using UiPath.Orchestrator.Helpers;
+using UiPath.Orchestrator.Startup;
 using UiPath.Services.ClientAuthenticationModule;
 using Xunit;
 
