@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Abp;
+using Abp.Configuration;
+using Abp.Dependency;
+using Abp.Domain.Entities;
+using Abp.Domain.Repositories;
+using Abp.Modules;
+using Abp.MultiTenancy;
+using Castle.MicroKernel.Registration;
+using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Interfaces.Model;
+using UiPath.Orchestrator.Core.Interfaces.Repositories;
+using UiPath.Orchestrator.Core.Services.MultiTenancy;
+
+namespace Enterprise.Tests.P358;
+
+// Test helpers: the core module started as the host starts it (ABP bootstrapper, the core's
+// conventional registrations), with what the data layer (part 126, not in the build) would register
+// kept in memory.
+
+[DependsOn(typeof(UiPathCoreModule))]
+public class CoreTestModule : AbpModule
+{
+    public override void PreInitialize() => Configuration.Settings.Providers.Add<TestSettingProvider>();
+
+    public override void Initialize() => IocManager.Register<TestSettingProvider>();
+}
+
+public class TestSettingProvider : SettingProvider
+{
+    public override IEnumerable<SettingDefinition> GetSettingDefinitions(SettingDefinitionProviderContext context) => new[]
+    {
+        new SettingDefinition("Alerts.Email.Enabled", "false", scopes: SettingScopes.Application | SettingScopes.Tenant | SettingScopes.User),
+        new SettingDefinition("Jobs.MaxRetries", "3", scopes: SettingScopes.Application | SettingScopes.Tenant),
+    };
+}
+
+internal sealed class CoreTestHost : IDisposable
+{
+    private readonly AbpBootstrapper _bootstrapper;
+
+    public CoreTestHost(Action<IIocManager> register = null)
+    {
+        _bootstrapper = AbpBootstrapper.Create<CoreTestModule>(options => options.IocManager = new IocManager());
+        _bootstrapper.IocManager.IocContainer.Register(
+            Component.For<IUiSettingRepository, IRepository<Setting, long>>().Instance(Settings),
+            Component.For<ITenantManager>().Instance(new TenantManagerStub()),
+            Component.For<ITenantStore>().Instance(new TenantStoreStub()),
+            Component.For<Castle.Core.Logging.ILogger>().Instance(Castle.Core.Logging.NullLogger.Instance));
+        register?.Invoke(_bootstrapper.IocManager);
+        _bootstrapper.Initialize();
+    }
+
+    public MemorySettingRepository Settings { get; } = new MemorySettingRepository();
+
+    public T Resolve<T>() => _bootstrapper.IocManager.Resolve<T>();
+
+    public void Dispose() => _bootstrapper.Dispose();
+
+    private sealed class TenantManagerStub : ITenantManager
+    {
+        public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => Task.FromResult(new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = id });
+
+        public Task<bool> IsActiveAsync(int tenantId) => Task.FromResult(true);
+    }
+
+    private sealed class TenantStoreStub : ITenantStore
+    {
+        public TenantInfo Find(int tenantId) => new TenantInfo(tenantId, "tenant" + tenantId);
+
+        public TenantInfo Find(string tenancyName) => null;
+    }
+}
+
+/// <summary>
+/// Rows kept in a list; ids are given in order.
+/// </summary>
+internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRepository<T, TKey>
+    where T : class, IEntity<TKey>
+{
+    public List<T> Rows { get; } = new List<T>();
+
+    public override IQueryable<T> GetAll() => Rows.AsQueryable();
+
+    public override Task<IQueryable<T>> GetAllAsync() => Task.FromResult(GetAll());
+
+    public override T Insert(T entity)
+    {
+        if (typeof(TKey) == typeof(long) || typeof(TKey) == typeof(int))
+        {
+            entity.Id = (TKey)Convert.ChangeType(Rows.Count + 1, typeof(TKey));
+        }
+
+        Rows.Add(entity);
+        return entity;
+    }
+
+    public override T Update(T entity) => entity;
+
+    public override void Delete(T entity) => Rows.Remove(entity);
+
+    public override void Delete(TKey id) => Rows.RemoveAll(row => EqualityComparer<TKey>.Default.Equals(row.Id, id));
+
+    public IQueryable<T> GetQuery(string[] includedPaths = null, bool noTracking = true, bool disableGlobalFilter = false) => GetAll();
+
+    public Task<T> GetAsync(TKey id, string[] includedPaths, bool noTracking = true) => GetAsync(id);
+
+    public Task<IEnumerable<T>> BulkInsertAsync(IEnumerable<T> entities, BulkInsertOperationOptions options = null)
+        => Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
+
+    public Task BulkSoftDeleteAsync(IEnumerable<T> entities, bool isAudited = true, bool triggerEvents = false)
+    {
+        foreach (var entity in entities.ToList())
+        {
+            Delete(entity);
+        }
+
+        return Task.CompletedTask;
+    }
+}
+
+internal sealed class MemoryRepository<T> : MemoryRepository<T, long>, IUiPathRepository<T>
+    where T : class, IEntity<long>
+{
+}
+
+internal sealed class MemorySettingRepository : MemoryRepository<Setting, long>, IUiSettingRepository
+{
+    public Task<IDictionary<long, string>> GetSettingForUsersAsync(string name, int? tenantId, ICollection<long> userIds)
+        => Task.FromResult<IDictionary<long, string>>(Rows
+            .Where(s => s.Name == name && s.TenantId == tenantId && s.UserId.HasValue && userIds.Contains(s.UserId.Value))
+            .ToDictionary(s => s.UserId.Value, s => s.Value));
+
+    public Task<IReadOnlyDictionary<int, string>> GetSettingPerTenantAsync(string name)
+        => Task.FromResult<IReadOnlyDictionary<int, string>>(Rows
+            .Where(s => s.Name == name && s.TenantId.HasValue && s.UserId == null)
+            .ToDictionary(s => s.TenantId.Value, s => s.Value));
+
+    public Task<IReadOnlyDictionary<UserIdentifier, string>> GetSettingPerUserAsync(string name)
+        => Task.FromResult<IReadOnlyDictionary<UserIdentifier, string>>(Rows
+            .Where(s => s.Name == name && s.UserId.HasValue)
+            .ToDictionary(s => new UserIdentifier(s.TenantId, s.UserId.Value), s => s.Value));
+}
+
+/// <summary>
+/// Answers every request with one function and keeps the requests (with their bodies).
+/// </summary>
+internal sealed class RecordingHandler : HttpMessageHandler
+{
+    private readonly Func<HttpRequestMessage, HttpResponseMessage> _answer;
+
+    public RecordingHandler(Func<HttpRequestMessage, HttpResponseMessage> answer = null)
+        => _answer = answer ?? (_ => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{}") });
+
+    public List<(HttpMethod Method, string Path, string Body)> Requests { get; } = new();
+
+    protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+    {
+        Requests.Add((request.Method, request.RequestUri.PathAndQuery, request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken)));
+        return _answer(request);
+    }
+}
