@@ -151,7 +151,7 @@ internal sealed class MemorySettingRepository : MemoryRepository<Setting, long>,
 /// <summary>
 /// Answers every request with one function and keeps the requests (with their bodies).
 /// </summary>
-internal sealed class RecordingHandler : HttpMessageHandler
+internal sealed class RecordingHandler : DelegatingHandler
 {
     private readonly Func<HttpRequestMessage, HttpResponseMessage> _answer;
 
