@@ -129,6 +129,38 @@ public class IdentityServerTests
         await Call(HttpStatusCode.NoContent);
     }
 
+    [Fact]
+    public async Task PasswordSignIn_GetsAUserTokenInTheTenant_FromTheDiscoveredTokenEndpoint_AndNoneWhenRefused()
+    {
+        string Answer(HttpRequestMessage request) => request.RequestUri.AbsolutePath switch
+        {
+            "/.well-known/openid-configuration" => "{\"issuer\":\"https://identity.test\",\"token_endpoint\":\"https://identity.test/connect/token\",\"jwks_uri\":\"https://identity.test/jwks\"}",
+            "/jwks" => "{\"keys\":[]}",
+            _ => request.Content.ReadAsStringAsync().Result.Contains("password=good") ? "{\"access_token\":\"token-1\"}" : "{\"error\":\"invalid_grant\"}"
+        };
+        var handler = new RecordingHandler(request => new HttpResponseMessage(request.RequestUri.AbsolutePath == "/connect/token" && !request.Content.ReadAsStringAsync().Result.Contains("password=good") ? HttpStatusCode.BadRequest : HttpStatusCode.OK)
+        {
+            Content = new StringContent(Answer(request), System.Text.Encoding.UTF8, "application/json")
+        });
+        var factory = new ClientFactory(handler);
+        var configuration = Options.Create(new IdentityServerConfiguration { Authority = "https://identity.test", RopcClientId = "Orchestrator.Ropc", RopcClientSecret = "s" });
+        var client = new IdentityServerRopcClient(configuration, Microsoft.Extensions.Logging.Abstractions.NullLogger<IdentityServerRopcClient>.Instance,
+            new IdentityServerDiscoveryClient(configuration, factory), factory);
+
+        Assert.Equal("token-1", await client.GetUserToken("ann", "good", TenantKey.ToString()));
+        Assert.Null(await client.GetUserToken("ann", "bad", TenantKey.ToString()));
+        Assert.Contains("acr_values=tenant%3A" + TenantKey, handler.Requests.First(r => r.Path == "/connect/token").Body);
+    }
+
+    private sealed class ClientFactory : IHttpClientFactory
+    {
+        private readonly HttpMessageHandler _handler;
+
+        public ClientFactory(HttpMessageHandler handler) => _handler = handler;
+
+        public HttpClient CreateClient(string name) => new HttpClient(_handler, false);
+    }
+
     private sealed class TenantCacheStub : ITenantCache
     {
         private readonly TenantCacheItem _item;
