@@ -156,6 +156,20 @@ namespace TelemetryClient.Util
         /// The SHA-256 of the text as lower-case hex; null and empty text are given back as they are.
         /// </summary>
         public static string HashOut(this string text)
-            => string.IsNullOrEmpty(text) ? text : Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+            => string.IsNullOrEmpty(text) ? text : BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();
+    }
+
+    public static class EnumerableExtensionMethods
+    {
+        /// <summary>
+        /// Runs the action on each item in turn.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
     }
 }

@@ -1,7 +1,39 @@
-// Stand-in for the data service client models that part 072's data transfer objects carry.
+// Stand-in for the data service client models that part 072's data transfer objects carry and
+// that the designer reads from the service's entity list (`api/Entity/all`).
 namespace UiPath.DataService.Core.Models
 {
-    public class Entity { }
+    public class Entity
+    {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string Description { get; set; }
+
+        public int RecordCount { get; set; }
+
+        public List<EntityField> Fields { get; set; } = new List<EntityField>();
+    }
+
+    public class EntityField
+    {
+        public string Name { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string Description { get; set; }
+
+        /// <summary>The column type that the service stores the field in.</summary>
+        public FieldSqlType SqlType { get; set; }
+    }
+
+    public class FieldSqlType
+    {
+        /// <summary>The SQL type name, such as NVARCHAR, INT or UNIQUEIDENTIFIER.</summary>
+        public string Name { get; set; }
+    }
 
     public class ChoiceSet { }
 

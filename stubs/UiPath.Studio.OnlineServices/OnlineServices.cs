@@ -1,9 +1,13 @@
 // Stand-in for the online services client: the settings of the signed-in cloud connection, the
-// service that reports them, and the client that calls the cloud APIs. The studio implements the
-// services (sign-in is not rebuilt here); these are their contracts.
+// service that reports them, the repository of the cloud services refreshed with them, the user
+// operations, and the client that calls the cloud APIs. The studio implements the services
+// (sign-in is not rebuilt here); these are their contracts, with the settings and the repository.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.OnlineServices.Models;
 
@@ -14,6 +18,9 @@ namespace UiPath.Studio.OnlineServices.Models
     {
         /// <summary>Takes the organization id ({0}) and the entitlement name ({1}).</summary>
         public string EntitlementsApiUrl { get; set; }
+
+        /// <summary>The web designer's application under the organization.</summary>
+        public string StudioWebUrl { get; set; }
     }
 
     public interface IOnlineServicesConnectionSettings
@@ -24,9 +31,100 @@ namespace UiPath.Studio.OnlineServices.Models
 
         /// <summary>The absolute address of a relative API address under this connection.</summary>
         string GetAppUrl(string relativeUrl);
+
+        /// <summary>True when the settings name a server to connect to.</summary>
+        bool HasData { get; }
+
+        /// <summary>The tenant's address on the server (organization, then tenant, as the last segments).</summary>
+        string ServerUrl { get; }
+
+        bool IsCloud { get; }
+
+        string BearerToken { get; }
+
+        string Organization { get; }
+
+        string TenantId { get; }
+
+        string Tenant { get; }
+    }
+
+    public class OnlineServicesConnectionSettings : IOnlineServicesConnectionSettings
+    {
+        public string ServerUrl { get; set; }
+
+        public string BearerToken { get; set; }
+
+        public string OrganizationId { get; set; }
+
+        public string Organization { get; set; }
+
+        public string TenantId { get; set; }
+
+        public string Tenant { get; set; }
+
+        public bool IsCloud { get; set; }
+
+        public OnlineServicesUrls OnlineServicesUrls { get; set; } = new OnlineServicesUrls();
+
+        public bool HasData => !string.IsNullOrEmpty(ServerUrl);
+
+        /// <summary>
+        /// The application address under the organization: the server address without its last
+        /// segment (the tenant), then the relative address.
+        /// </summary>
+        public string GetAppUrl(string relativeUrl)
+        {
+            var tenantUrl = (ServerUrl ?? string.Empty).TrimEnd('/');
+            var lastSlash = tenantUrl.LastIndexOf('/');
+            var organizationUrl = lastSlash > tenantUrl.IndexOf("//", StringComparison.Ordinal) + 1 ? tenantUrl.Substring(0, lastSlash) : tenantUrl;
+            return GetResourceUrl(organizationUrl, relativeUrl);
+        }
+
+        /// <summary>
+        /// Joins a base address and a relative path with one slash between them; an empty path gives
+        /// the base address.
+        /// </summary>
+        public static string GetResourceUrl(string baseUrl, string relativePath)
+        {
+            var trimmedBase = (baseUrl ?? string.Empty).TrimEnd('/');
+            if (string.IsNullOrEmpty(relativePath))
+            {
+                return trimmedBase;
+            }
+
+            return trimmedBase + "/" + relativePath.TrimStart('/');
+        }
+    }
+
+    public enum ConnectionStatus
+    {
+        NotConfigured,
+        NotConnected,
+        Connected,
+        Ready,
+        ServiceUnavailable,
+        RobotError
     }
 
     public class ConnectionStatusEventArgs : EventArgs
+    {
+        public ConnectionStatusEventArgs()
+        {
+        }
+
+        public ConnectionStatusEventArgs(ConnectionStatus status, string exceptionMessage)
+        {
+            Status = status;
+            ExceptionMessage = exceptionMessage;
+        }
+
+        public ConnectionStatus Status { get; }
+
+        public string ExceptionMessage { get; }
+    }
+
+    public class UserOperationsEventArgs : EventArgs
     {
     }
 
@@ -48,12 +146,110 @@ namespace UiPath.Studio.OnlineServices.Services
     {
         event EventHandler<ConnectionStatusEventArgs> ConnectionChanged;
 
-        Task<IOnlineServicesConnectionSettings> GetCurrentSettings();
+        event EventHandler<ConnectionStatusEventArgs> StatusChanged;
+
+        ConnectionStatus Status { get; }
+
+        Task<IOnlineServicesConnectionSettings> GetCurrentSettings(CancellationToken cancellationToken = default);
+
+        /// <summary>The settings last read, without reading them again.</summary>
+        Task<IOnlineServicesConnectionSettings> GetSettingsAsync();
+
+        /// <summary>
+        /// Reads the settings again. When the server address changed, <paramref name="confirmNewServerUrl"/>
+        /// is asked whether to switch; its false keeps the previous settings.
+        /// </summary>
+        Task<IOnlineServicesConnectionSettings> RefreshAsync(Func<bool> confirmNewServerUrl = null, CancellationToken cancellationToken = default);
+    }
+
+    /// <summary>A service whose data comes from the cloud connection.</summary>
+    public interface ICloudService
+    {
+        Task RefreshAsync(IOnlineServicesConnectionSettings connectionSettings, CancellationToken cancellationToken = default);
+    }
+
+    public interface ICloudServicesRepository
+    {
+        void RegisterService(ICloudService service);
+
+        /// <summary>Refreshes every registered service with the settings, one after the other.</summary>
+        Task RefreshAllAsync(IOnlineServicesConnectionSettings connectionSettings, CancellationToken cancellationToken = default);
+
+        /// <summary>The first registered service of the type; null when there is none.</summary>
+        T GetService<T>() where T : class;
+    }
+
+    public class CloudServicesRepository : ICloudServicesRepository
+    {
+        private readonly List<ICloudService> _services = new List<ICloudService>();
+
+        public void RegisterService(ICloudService service)
+        {
+            lock (_services)
+            {
+                if (service != null && !_services.Contains(service))
+                {
+                    _services.Add(service);
+                }
+            }
+        }
+
+        public async Task RefreshAllAsync(IOnlineServicesConnectionSettings connectionSettings, CancellationToken cancellationToken = default)
+        {
+            ICloudService[] services;
+            lock (_services)
+            {
+                services = _services.ToArray();
+            }
+
+            foreach (var service in services)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                await service.RefreshAsync(connectionSettings, cancellationToken);
+            }
+        }
+
+        public T GetService<T>() where T : class
+        {
+            lock (_services)
+            {
+                return _services.OfType<T>().FirstOrDefault();
+            }
+        }
+    }
+
+    public enum UserInfoState
+    {
+        LoggedOut,
+        Loading,
+        LoggedIn
+    }
+
+    public class UserInfoWrapper
+    {
+        public UserInfoState State { get; set; }
+    }
+
+    public interface IUserOperationsService
+    {
+        event EventHandler<UserOperationsEventArgs> UserOperationsReceived;
+
+        /// <summary>The signed-in user's information; null before any was received.</summary>
+        UserInfoWrapper UserInfoWrapper { get; }
+
+        bool HasLoggedInUser();
     }
 
     public interface ICloudApiClient
     {
         /// <summary>Throws <see cref="CloudHttpException"/> when the response is not a success.</summary>
         Task<HttpResponseMessage> GetAsync(string url);
+
+        /// <summary>
+        /// Sends the request with the signed-in user's token and the headers given, and reads the
+        /// JSON answer as <typeparamref name="T"/>; a zero timeout keeps the client's own.
+        /// Throws <see cref="CloudHttpException"/> when the response is not a success.
+        /// </summary>
+        Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default);
     }
 }

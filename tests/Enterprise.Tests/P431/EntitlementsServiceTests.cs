@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Activities.Api.Workflow;
 using UiPath.Studio.OnlineServices.Models;
@@ -67,12 +68,23 @@ namespace Enterprise.Tests.P431
             public string OrganizationId => "org-1";
             public OnlineServicesUrls OnlineServicesUrls { get; } = new OnlineServicesUrls { EntitlementsApiUrl = "entitlements/{0}/{1}" };
             public string GetAppUrl(string relativeUrl) => "https://cloud.test/" + OrganizationId + "/" + relativeUrl;
+            public bool HasData => true;
+            public string ServerUrl => "https://cloud.test/" + OrganizationId + "/tenant";
+            public bool IsCloud => true;
+            public string BearerToken => null;
+            public string Organization => OrganizationId;
+            public string TenantId => null;
+            public string Tenant => "tenant";
         }
 
         private sealed class ConnectionSettingsService : IConnectionSettingsService
         {
             public event EventHandler<ConnectionStatusEventArgs> ConnectionChanged;
-            public Task<IOnlineServicesConnectionSettings> GetCurrentSettings() => Task.FromResult<IOnlineServicesConnectionSettings>(new ConnectionSettings());
+            public event EventHandler<ConnectionStatusEventArgs> StatusChanged;
+            public ConnectionStatus Status => ConnectionStatus.Connected;
+            public Task<IOnlineServicesConnectionSettings> GetCurrentSettings(CancellationToken cancellationToken = default) => Task.FromResult<IOnlineServicesConnectionSettings>(new ConnectionSettings());
+            public Task<IOnlineServicesConnectionSettings> GetSettingsAsync() => GetCurrentSettings();
+            public Task<IOnlineServicesConnectionSettings> RefreshAsync(Func<bool> confirmNewServerUrl = null, CancellationToken cancellationToken = default) => GetCurrentSettings();
             public void Change() => ConnectionChanged?.Invoke(this, new ConnectionStatusEventArgs());
         }
 
@@ -88,6 +100,9 @@ namespace Enterprise.Tests.P431
                     throw Failure;
                 return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"tier\":\"pro\"}") });
             }
+
+            public Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default)
+                => throw new NotSupportedException();
         }
     }
 }

@@ -1,0 +1,62 @@
+// Stand-in for the robot service's client API: the operations the designer calls on the local
+// robot service (robot information, disconnecting from the server) and the callback it raises when
+// the robot's connection to the server changes. The robot service implements them; nothing here
+// answers them.
+using System;
+using System.Threading.Tasks;
+
+namespace UiPath.Service.Api
+{
+    public interface IStudioOperations
+    {
+        /// <summary>The robot's information as the service holds it, without asking the server.</summary>
+        Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message);
+
+        Task<RobotInfo> GetRobotInfo(ClientProcessMessage message);
+    }
+
+    public interface ISettingsOperations
+    {
+        Task DisconnectFromServer();
+    }
+
+    public interface ICloudStatusCallback
+    {
+        event EventHandler<RobotInfoChangedArgs> CloudStatusChanged;
+
+        /// <summary>The status last received; null until the first one arrives.</summary>
+        RobotInfo LastStatus { get; }
+    }
+
+    public class RobotInfo
+    {
+        /// <summary>True while the robot is not connected to the server.</summary>
+        public bool Offline { get; set; }
+
+        /// <summary>The kind of licence the robot holds; null while it holds none.</summary>
+        public RobotType? RobotType { get; set; }
+    }
+
+    public class RobotInfoChangedArgs : EventArgs
+    {
+        public RobotInfoChangedArgs(RobotInfo robotInfo)
+        {
+            RobotInfo = robotInfo;
+        }
+
+        public RobotInfo RobotInfo { get; }
+    }
+
+    public enum RobotType
+    {
+        NonProduction,
+        Attended,
+        Unattended,
+        Development,
+        Studio,
+        StudioX,
+        StudioPro,
+        HeadlessProduction,
+        HeadlessDevelopment
+    }
+}
