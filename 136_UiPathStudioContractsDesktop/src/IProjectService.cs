@@ -1,4 +1,5 @@
 using System;
+using UiPath.Shared;
 
 namespace UiPath.Studio.Contracts.Desktop
 {
@@ -18,5 +19,10 @@ namespace UiPath.Studio.Contracts.Desktop
         event EventHandler ProjectOpenSecondStageCompleted;
 
         event EventHandler DependenciesChanged;
+
+        /// <summary>
+        /// Raised, and awaited, before a project file is opened.
+        /// </summary>
+        event AsyncEventHandler<FileInfoArgs> ProjectOpening;
     }
 }

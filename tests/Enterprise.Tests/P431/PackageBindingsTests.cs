@@ -76,6 +76,7 @@ namespace Enterprise.Tests.P431
             public IProject CurrentProject { get; } = new Project();
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
+            public event UiPath.Shared.AsyncEventHandler<FileInfoArgs> ProjectOpening;
             public void Open() => ProjectOpenSecondStageCompleted?.Invoke(this, EventArgs.Empty);
             public void ChangeDependencies() => DependenciesChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -1,0 +1,13 @@
+namespace UiPath.Studio.Contracts.GettingStarted
+{
+    /// <summary>
+    /// The first-run wizard: signing in and connecting to a server.
+    /// </summary>
+    public interface IGettingStartedWizard
+    {
+        /// <summary>Opens the wizard at the sign-in page.</summary>
+        void Open();
+
+        void ShowConnectToOrchestratorDialog();
+    }
+}
