@@ -37,7 +37,7 @@ namespace UiPath.Studio.Orchestrator.Cloud.ViewModels
                 return null;
             }
 
-            var viewModel = _entitiesStoreViewModelFactory();
+            var viewModel = _entitiesStoreViewModelFactory(null);
             // The store node points at the store root, so an empty path is passed instead of an
             // entity id.
             viewModel.Url = OnlineServicesConnectionSettings.GetResourceUrl(context.StoreUrl, string.Empty);

@@ -31,7 +31,7 @@ namespace UiPath.Studio.Orchestrator.Common.Services
             _dispatcherService = dispatcherService;
         }
 
-        public async Task<(IOnlineServicesConnectionSettings data, bool isServerUrlNew)> UpdateAsync(string confirmationMessage)
+        public async Task<(IOnlineServicesConnectionSettings NewSettings, bool IsUpdated)> UpdateAsync(string confirmationMessage)
         {
             // Reset per call: it stays null when the settings service never invokes the
             // confirmation, meaning the URL did not change.

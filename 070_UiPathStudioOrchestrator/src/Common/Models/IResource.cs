@@ -1,0 +1,12 @@
+namespace UiPath.Studio.Orchestrator.Common.Models
+{
+    /// <summary>
+    /// A resource of the server shown in the resources tree.
+    /// </summary>
+    public interface IResource
+    {
+        string Name { get; }
+
+        string Description { get; }
+    }
+}

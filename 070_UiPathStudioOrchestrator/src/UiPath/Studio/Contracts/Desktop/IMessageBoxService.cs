@@ -1,0 +1,16 @@
+using UiPath.Studio.Contracts.Desktop.MVVM;
+
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>
+    /// The studio's message boxes.
+    /// </summary>
+    public interface IMessageBoxService
+    {
+        /// <summary>Shows the message as an error with an OK button.</summary>
+        void ShowError(string message);
+
+        /// <summary>An error message box to set up before it is shown.</summary>
+        IMessageBoxBuilder Error(string message);
+    }
+}

@@ -1,0 +1,17 @@
+using UiPath.Studio.App.Desktop.MVVM.Commands;
+
+namespace UiPath.Studio.App.Desktop.Analytics
+{
+    public static class CommandAnalyticsExtensions
+    {
+        /// <summary>
+        /// Reports each execution of the command to analytics under the action name.
+        /// </summary>
+        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName)
+            where TCommand : CommandBase
+        {
+            command.AnalyticsActionName = actionName;
+            return command;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace UiPath.Studio.App.Desktop.Controls
+{
+    /// <summary>
+    /// Search box of the tool windows: runs its search command with the text each time the text
+    /// changes (an empty text clears the search).
+    /// </summary>
+    public class SearchControl : TextBox
+    {
+        public static readonly DependencyProperty SearchCommandProperty =
+            DependencyProperty.Register(nameof(SearchCommand), typeof(ICommand), typeof(SearchControl));
+
+        public ICommand SearchCommand
+        {
+            get => (ICommand)GetValue(SearchCommandProperty);
+            set => SetValue(SearchCommandProperty, value);
+        }
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (SearchCommand?.CanExecute(Text) == true)
+            {
+                SearchCommand.Execute(Text);
+            }
+        }
+    }
+}

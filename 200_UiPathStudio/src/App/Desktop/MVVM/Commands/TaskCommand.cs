@@ -1,0 +1,74 @@
+using System;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.App.Desktop.MVVM.Commands
+{
+    /// <summary>
+    /// A command whose work is a task. Executed through ICommand, the task is started and not
+    /// awaited; a failure of it is traced.
+    /// </summary>
+    public class TaskCommand : CommandBase
+    {
+        private readonly Func<Task> _execute;
+        private readonly Func<bool> _canExecute;
+
+        public TaskCommand(Func<Task> execute, Func<bool> canExecute = null, Action<string> trackAction = null)
+            : base(trackAction)
+        {
+            _execute = execute;
+            _canExecute = canExecute;
+        }
+
+        public bool CanExecute() => _canExecute?.Invoke() ?? true;
+
+        public Task ExecuteAsync()
+        {
+            TrackExecution();
+            return _execute();
+        }
+
+        public override bool CanExecute(object parameter) => CanExecute();
+
+        public override void Execute(object parameter) => TaskCommandRunner.Run(ExecuteAsync);
+    }
+
+    public class TaskCommand<T> : CommandBase
+    {
+        private readonly Func<T, Task> _execute;
+        private readonly Func<T, bool> _canExecute;
+
+        public TaskCommand(Func<T, Task> execute, Func<T, bool> canExecute = null, Action<string> trackAction = null)
+            : base(trackAction)
+        {
+            _execute = execute;
+            _canExecute = canExecute;
+        }
+
+        public bool CanExecute(T parameter) => _canExecute?.Invoke(parameter) ?? true;
+
+        public Task ExecuteAsync(T parameter)
+        {
+            TrackExecution();
+            return _execute(parameter);
+        }
+
+        public override bool CanExecute(object parameter) => CanExecute(ToParameter<T>(parameter));
+
+        public override void Execute(object parameter) => TaskCommandRunner.Run(() => ExecuteAsync(ToParameter<T>(parameter)));
+    }
+
+    internal static class TaskCommandRunner
+    {
+        public static async void Run(Func<Task> execute)
+        {
+            try
+            {
+                await execute();
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.TraceError(e.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.App.ServiceLocator
+{
+    public static class ServiceLocatorExtensions
+    {
+        /// <summary>
+        /// Registers the implementation under both interfaces: each resolves the implementation, so a
+        /// singleton serves both with one instance.
+        /// </summary>
+        public static void RegisterType<TInterface1, TInterface2, TImplementation>(this IServiceLocator serviceLocator, RegistrationType registrationType = RegistrationType.Transient)
+            where TImplementation : TInterface1, TInterface2
+        {
+            serviceLocator.RegisterType<TImplementation>(registrationType);
+            serviceLocator.RegisterType<TInterface1>(locator => locator.ResolveType<TImplementation>());
+            serviceLocator.RegisterType<TInterface2>(locator => locator.ResolveType<TImplementation>());
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Windows;
+using System.Windows.Media;
+using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Contracts.Desktop;
+
+namespace UiPath.Studio.Shared.ViewModels
+{
+    /// <summary>
+    /// Base of the tool windows: the content shown, its icon, and where the window starts.
+    /// </summary>
+    public abstract class ToolWindowBase : NotifyPropertyChangedImpl, IToolWindow
+    {
+        private FrameworkElement _windowContent;
+        private Brush _iconBrush;
+
+        public abstract string DisplayName { get; }
+
+        public FrameworkElement WindowContent
+        {
+            get => _windowContent;
+            protected set => SetIfChanged(value, ref _windowContent);
+        }
+
+        public Brush IconBrush
+        {
+            get => _iconBrush;
+            protected set => SetIfChanged(value, ref _iconBrush);
+        }
+
+        /// <summary>The content's data context.</summary>
+        public object ViewModel => WindowContent?.DataContext;
+
+        public LayoutType InitialLayout { get; private set; }
+
+        public ToolWindowState InitialState { get; private set; }
+
+        /// <summary>Where the window is docked, and in which state, when it is first shown.</summary>
+        protected void SetInitialState(LayoutType layout, ToolWindowState state)
+        {
+            InitialLayout = layout;
+            InitialState = state;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace UiPath.Studio.Analytics.Contracts
+{
+    /// <summary>
+    /// The events that the studio reports; a name's underscores become dots when sent (see
+    /// EventHelpers.ToAnalyticsName).
+    /// </summary>
+    public enum AnalyticsEvents
+    {
+        /// <summary>A user action, named by the ActionName property.</summary>
+        Action_Executed
+    }
+
+    public enum AnalyticsEventsProperties
+    {
+        ActionName
+    }
+}
