@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using UiPath.Service.Api;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.OnlineServices.Models;
+using UiPath.Studio.OnlineServices.Services;
+
+namespace Enterprise.Tests.P070
+{
+    /// <summary>The studio's connection settings service: hands out the settings it is given.</summary>
+    internal sealed class ConnectionSettingsService : IConnectionSettingsService
+    {
+        public IOnlineServicesConnectionSettings Settings { get; set; }
+
+        /// <summary>When set, a refresh reports a new server address and asks for the confirmation.</summary>
+        public bool ServerUrlChanges { get; set; }
+
+        public bool? Confirmed { get; private set; }
+
+        public event EventHandler<ConnectionStatusEventArgs> ConnectionChanged;
+        public event EventHandler<ConnectionStatusEventArgs> StatusChanged;
+        public ConnectionStatus Status { get; set; } = ConnectionStatus.Connected;
+        public Task<IOnlineServicesConnectionSettings> GetCurrentSettings(CancellationToken cancellationToken = default) => Task.FromResult(Settings);
+        public Task<IOnlineServicesConnectionSettings> GetSettingsAsync() => Task.FromResult(Settings);
+
+        public Task<IOnlineServicesConnectionSettings> RefreshAsync(Func<bool> confirmNewServerUrl = null, CancellationToken cancellationToken = default)
+        {
+            if (ServerUrlChanges && confirmNewServerUrl != null)
+            {
+                Confirmed = confirmNewServerUrl();
+            }
+
+            return Task.FromResult(Settings);
+        }
+
+        public void RaiseStatus(ConnectionStatus status) => StatusChanged?.Invoke(this, new ConnectionStatusEventArgs(status, "boom"));
+    }
+
+    internal sealed class Profile : IProfile
+    {
+        public string ProfileKey { get; set; } = "Development";
+        public HashSet<string> Flags { get; } = new HashSet<string>();
+        public bool GetFlag(string flagName) => Flags.Contains(flagName);
+    }
+
+    internal sealed class UserOperations : IUserOperationsService
+    {
+        public bool LoggedIn { get; set; } = true;
+        public event EventHandler<UserOperationsEventArgs> UserOperationsReceived;
+        public UserInfoWrapper UserInfoWrapper => null;
+        public bool HasLoggedInUser() => LoggedIn;
+    }
+
+    internal sealed class StudioOperations : IStudioOperations
+    {
+        public RobotInfo Info { get; set; } = new RobotInfo { RobotType = RobotType.StudioPro };
+        public Exception Failure { get; set; }
+        public Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message) => Failure != null ? throw Failure : Task.FromResult(Info);
+        public Task<RobotInfo> GetRobotInfo(ClientProcessMessage message) => GetRobotInfoCore(message);
+    }
+
+    /// <summary>The cloud API client: records each request and answers with the object it is given.</summary>
+    internal sealed class CloudApiClient : ICloudApiClient
+    {
+        public List<(Uri Uri, IDictionary<string, string> Headers)> Requests { get; } = new List<(Uri, IDictionary<string, string>)>();
+        public object Answer { get; set; }
+
+        public Task<HttpResponseMessage> GetAsync(string url) => throw new NotSupportedException();
+
+        public Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default)
+        {
+            Requests.Add((uri, headers));
+            return Task.FromResult((T)Answer);
+        }
+    }
+
+    internal sealed class BusyService : IBusyService
+    {
+        public List<string> Messages { get; } = new List<string>();
+        public int Open { get; private set; }
+
+        public IDisposable Begin(string message)
+        {
+            Messages.Add(message);
+            Open++;
+            return new Scope(() => Open--);
+        }
+
+        private sealed class Scope : IDisposable
+        {
+            private readonly Action _end;
+            public Scope(Action end) => _end = end;
+            public void Dispose() => _end();
+        }
+    }
+
+    internal static class Settings
+    {
+        public static OnlineServicesConnectionSettings For(string serverUrl) => new OnlineServicesConnectionSettings
+        {
+            ServerUrl = serverUrl,
+            BearerToken = "token-1",
+            Organization = "org",
+            OrganizationId = "org-id",
+            Tenant = "tenant",
+            TenantId = "tenant-id",
+            OnlineServicesUrls = new OnlineServicesUrls { StudioWebUrl = "studio_" }
+        };
+    }
+}
