@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using Enterprise.Tests.P316;
 using UiPath.RestAPI;
 using UiPath.Studio.Entities.Models;
+using UiPath.Studio.OnlineServices.Services;
+using UiPath.Studio.Orchestrator.Common.Services;
 using UiPath.Studio.Orchestrator.Entities.Services;
 using Xunit;
 
@@ -33,6 +35,24 @@ namespace Enterprise.Tests.P070
                 Assert.Equal("Invoice", raised.Entities.Single().Name);
                 Assert.Equal(server.Url + "org/tenant/dataservice_/entities", raised.StoreUrl);
                 Assert.Equal(EntitiesJson, ((EntitiesContext)raised).EntitiesJson);
+            }
+        }
+
+        [Fact]
+        public async Task A_refresh_of_its_own_takes_the_settings_from_the_connection_update()
+        {
+            using (var server = new FakeServer(r => FakeServer.Json(200, EntitiesJson)))
+            {
+                var profile = new Profile();
+                profile.Flags.Add("EnableEntities");
+                var settingsService = new ConnectionSettingsService { Settings = Settings.For(server.Url + "org/tenant") };
+                var updater = new ConnectionSettingsUpdater(new CloudServicesRepository(), settingsService, null, null);
+                var service = new EntitiesService(updater, profile, new RestApi());
+
+                await service.RefreshAsync();
+
+                Assert.Equal("/org/tenant/dataservice_/api/Entity/all", server.Requests.Single().Path);
+                Assert.True(service.SupportsEntities);
             }
         }
 
