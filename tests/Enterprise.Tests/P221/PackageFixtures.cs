@@ -185,6 +185,7 @@ namespace Enterprise.Tests.P221
     internal sealed class TestProfile : IProfile
     {
         public HashSet<string> Flags { get; } = new();
+        public string ProfileKey => "Development";
         public bool GetFlag(string name) => Flags.Contains(name);
     }
 
