@@ -8,8 +8,7 @@ namespace UiPath.Studio.Terminal;
 public interface ITerminalProcess : IDisposable
 {
     /// <summary>
-    /// The contract all terminal consumers use; GetExitCode has a default body, so implementers may
-    /// omit it.
+    /// The contract all terminal consumers use.
     /// </summary>
     int ProcessId { get; }
     bool HasExited { get; }
@@ -26,7 +25,7 @@ public interface ITerminalProcess : IDisposable
     /// <summary>
     /// Exit code of the foreground process for the still-open session, or
     /// <c>null</c> when the session has no reliable exit code. Implementations
-    /// without an exit code source leave the default. (#369552)
+    /// without an exit code source return null. (#369552)
     /// </summary>
-    int? GetExitCode() => null;
+    int? GetExitCode();
 }

@@ -113,7 +113,7 @@ namespace UiPath.Studio.Terminal
             _isDarkTheme = isDarkTheme;
             _clipboardPaste = new ClipboardPasteService(
                 terminalExists: id => FindEntry(id) != null,
-                writePaste: PasteTextTo,
+                pasteTextToTerminal: PasteTextTo,
                 toShellPath: (id, path) => TerminalPathHelpers.ToShellPath(FindEntry(id)?.ShellId ?? "", path),
                 quoteForShell: (id, path) => TerminalPathHelpers.QuoteForShell(FindEntry(id)?.ShellId ?? "", path));
 
@@ -773,8 +773,8 @@ namespace UiPath.Studio.Terminal
                 terminalId,
                 Sanitize(title, 120),
                 Sanitize(body, 300),
-                focused: _activeId == terminalId,
-                userRequested: true));
+                isActiveTerminal: _activeId == terminalId,
+                isExplicitSignal: true));
         }
 
         // Strips the control characters so escape input can't reach the notification, then
@@ -878,7 +878,7 @@ namespace UiPath.Studio.Terminal
                 // Attention is raised only when the finish changed state and left the tab needing
                 // attention.
                 if (_activity.ActivityOf(id) == TerminalActivity.Attention)
-                    AttentionRequested?.Invoke(this, new TerminalAttentionEventArgs(id, "", "", focused: _activeId == id, userRequested: false));
+                    AttentionRequested?.Invoke(this, new TerminalAttentionEventArgs(id, "", "", isActiveTerminal: _activeId == id, isExplicitSignal: false));
             }
             
             SyncActivitySweep();
@@ -898,7 +898,7 @@ namespace UiPath.Studio.Terminal
             {
                 // Escalated ids whose tab has since closed raise no notification.
                 if (FindEntry(id) is not null)
-                    AttentionRequested?.Invoke(this, new TerminalAttentionEventArgs(id, "", "", focused: _activeId == id, userRequested: false));
+                    AttentionRequested?.Invoke(this, new TerminalAttentionEventArgs(id, "", "", isActiveTerminal: _activeId == id, isExplicitSignal: false));
             }
             
             // The sweep may have ended all work, so the timer is re-synced and stopped when
