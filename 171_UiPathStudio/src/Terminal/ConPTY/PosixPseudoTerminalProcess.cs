@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Text;
-using Microsoft.Win32.SafeHandles;
 
 namespace UiPath.Studio.Terminal.ConPTY
 {
@@ -30,8 +29,8 @@ namespace UiPath.Studio.Terminal.ConPTY
         {
             _primary = primary;
             ProcessId = processId;
-            OutputStream = new FileStream(new SafeFileHandle((IntPtr)primary, ownsHandle: true), FileAccess.Read, 1);
-            InputStream = new FileStream(new SafeFileHandle((IntPtr)Check(dup(primary)), ownsHandle: true), FileAccess.Write, 1);
+            OutputStream = new DescriptorStream(primary);
+            InputStream = new DescriptorStream(Check(dup(primary)));
         }
 
         public int ProcessId { get; }
@@ -216,6 +215,88 @@ namespace UiPath.Studio.Terminal.ConPTY
                 throw new Win32Exception(error);
         }
 
+        /// <summary>Reads and writes a file descriptor directly.</summary>
+        private sealed class DescriptorStream : Stream
+        {
+            private const int EINTR = 4;
+            private const int EIO = 5;
+            private int _fd;
+
+            public DescriptorStream(int fd) => _fd = fd;
+
+            public override bool CanRead => true;
+            public override bool CanWrite => true;
+            public override bool CanSeek => false;
+            public override long Length => throw new NotSupportedException();
+            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                while (true)
+                {
+                    var read = Transfer(read_fd, buffer, offset, count);
+                    if (read >= 0)
+                        return (int)read;
+
+                    var error = Marshal.GetLastWin32Error();
+                    // The primary end reads EIO once no process holds the secondary end open.
+                    if (error == EIO)
+                        return 0;
+                    if (error != EINTR)
+                        throw new IOException(new Win32Exception(error).Message);
+                }
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                while (count > 0)
+                {
+                    var written = Transfer(write_fd, buffer, offset, count);
+                    if (written < 0)
+                    {
+                        var error = Marshal.GetLastWin32Error();
+                        if (error == EINTR)
+                            continue;
+                        throw new IOException(new Win32Exception(error).Message);
+                    }
+
+                    offset += (int)written;
+                    count -= (int)written;
+                }
+            }
+
+            private long Transfer(Func<int, IntPtr, IntPtr, IntPtr> call, byte[] buffer, int offset, int count)
+            {
+                var pinned = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+                try
+                {
+                    return call(Descriptor, pinned.AddrOfPinnedObject() + offset, (IntPtr)count).ToInt64();
+                }
+                finally
+                {
+                    pinned.Free();
+                }
+            }
+
+            private int Descriptor => _fd >= 0 ? _fd : throw new ObjectDisposedException(nameof(DescriptorStream));
+
+            public override void Flush()
+            {
+            }
+
+            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+
+            public override void SetLength(long value) => throw new NotSupportedException();
+
+            protected override void Dispose(bool disposing)
+            {
+                var fd = Interlocked.Exchange(ref _fd, -1);
+                if (fd >= 0)
+                    close(fd);
+                base.Dispose(disposing);
+            }
+        }
+
         [StructLayout(LayoutKind.Sequential)]
         private struct WinSize
         {
@@ -232,6 +313,8 @@ namespace UiPath.Studio.Terminal.ConPTY
         [DllImport("libc", SetLastError = true)] private static extern int ioctl(int fd, ulong request, ref WinSize size);
         [DllImport("libc", SetLastError = true)] private static extern int dup(int fd);
         [DllImport("libc")] private static extern int close(int fd);
+        [DllImport("libc", EntryPoint = "read", SetLastError = true)] private static extern IntPtr read_fd(int fd, IntPtr buffer, IntPtr count);
+        [DllImport("libc", EntryPoint = "write", SetLastError = true)] private static extern IntPtr write_fd(int fd, IntPtr buffer, IntPtr count);
         [DllImport("libc")] private static extern int tcgetpgrp(int fd);
         [DllImport("libc")] private static extern int kill(int pid, int signal);
         [DllImport("libc")] private static extern int waitpid(int pid, out int status, int options);
