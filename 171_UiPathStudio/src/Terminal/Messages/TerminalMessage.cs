@@ -10,10 +10,16 @@ namespace UiPath.Studio.Terminal.Messages
     /// </summary>
     internal abstract class TerminalMessage
     {
-        private static readonly Dictionary<string, Type> TypesByName = typeof(TerminalMessage).Assembly
-            .GetTypes()
-            .Where(t => !t.IsAbstract && typeof(TerminalMessage).IsAssignableFrom(t))
-            .ToDictionary(NameOf, StringComparer.Ordinal);
+        /// <summary>The messages the page sends, by their wire type.</summary>
+        private static readonly Dictionary<string, Type> TypesByName = new[]
+        {
+            typeof(ReadyMessage), typeof(NewTerminalMessage), typeof(ActivateMessage), typeof(CloseMessage),
+            typeof(ClearPtyMessage), typeof(EditableFocusMessage), typeof(InputMessage), typeof(ResizeMessage),
+            typeof(CopyMessage), typeof(RequestPasteMessage), typeof(ReorderMessage), typeof(RenameMessage),
+            typeof(SetColorMessage), typeof(DuplicateMessage), typeof(ExportTextMessage), typeof(CloseOthersMessage),
+            typeof(CloseRightMessage), typeof(CloseLeftMessage), typeof(OpenUrlMessage), typeof(OpenPathMessage),
+            typeof(AttentionMessage),
+        }.ToDictionary(NameOf, StringComparer.Ordinal);
 
         [JsonPropertyName("type")]
         public string Type => NameOf(GetType());
