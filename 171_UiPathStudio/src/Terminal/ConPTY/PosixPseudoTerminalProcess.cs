@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -132,16 +133,44 @@ namespace UiPath.Studio.Terminal.ConPTY
         }
 
         /// <summary>
-        /// Whether a job holds the terminal's foreground: at a prompt the shell's own process group
-        /// does.
+        /// Whether any process names the shell as its parent (Linux); elsewhere, whether a job holds
+        /// the terminal's foreground, which at a prompt the shell's own process group does.
         /// </summary>
         public bool HasRunningChildProcess()
         {
             if (_disposed || HasExited)
                 return false;
 
-            var group = tcgetpgrp(_primary);
-            return group > 0 && group != ProcessId;
+            if (IsMac)
+            {
+                var group = tcgetpgrp(_primary);
+                return group > 0 && group != ProcessId;
+            }
+
+            var parent = ProcessId.ToString(CultureInfo.InvariantCulture);
+            foreach (var directory in Directory.EnumerateDirectories("/proc"))
+            {
+                if (!int.TryParse(Path.GetFileName(directory), out _))
+                    continue;
+
+                try
+                {
+                    // "pid (name) state ppid ...": the name may hold spaces or parentheses itself.
+                    var stat = File.ReadAllText(Path.Combine(directory, "stat"));
+                    var fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+                    if (fields.Length > 1 && fields[1] == parent)
+                        return true;
+                }
+                catch (IOException)
+                {
+                    // The process ended while the list was read.
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+
+            return false;
         }
 
         public int? GetExitCode() => null;

@@ -31,10 +31,12 @@ function Global:prompt {
     "$marks$(__TerminalOsc '133;A')$text$(__TerminalOsc '133;B')"
 }
 
-# The command starts once the line is read; a blank line runs nothing.
-if (Get-Module PSReadLine) {
+# The command starts once the line is read (the line editor's own reader is wrapped); a blank line
+# runs nothing.
+if (Test-Path Function:\PSConsoleHostReadLine) {
+    $Global:__TerminalOriginalReadLine = $function:PSConsoleHostReadLine
     function Global:PSConsoleHostReadLine {
-        $line = [Microsoft.PowerShell.PSConsoleReadLine]::ReadLine($Host.Runspace, $ExecutionContext)
+        $line = & $Global:__TerminalOriginalReadLine
         if ($line.Trim().Length -gt 0) {
             $Global:__TerminalCommandRan = $true
             [Console]::Write((__TerminalOsc '133;C'))
