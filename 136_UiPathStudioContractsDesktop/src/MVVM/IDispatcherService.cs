@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace UiPath.Studio.Contracts.Desktop.MVVM
 {
@@ -8,9 +9,17 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
     public interface IDispatcherService
     {
         /// <summary>
+        /// Runs the action and waits for it. With <paramref name="traceExceptions"/>, an exception of the
+        /// action is traced instead of passed on.
+        /// </summary>
+        void Invoke(Action action, bool traceExceptions = false);
+
+        /// <summary>
         /// Queues the action on the dispatcher thread; with onlyBeginInvokeWhenNoAccess, a caller
         /// already on that thread runs it at once.
         /// </summary>
         void BeginInvoke(Action action, bool onlyBeginInvokeWhenNoAccess = true);
+
+        Task InvokeAsync(Action action);
     }
 }
