@@ -337,6 +337,10 @@ namespace System.Activities
 
     public abstract class Constraint : NativeActivity { }
 
+    /// <summary>Marks an argument that a caller must bind.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class RequiredArgumentAttribute : Attribute { }
+
     /// <summary>Walks an activity tree through the public members that hold activities.</summary>
     public static class WorkflowInspectionServices
     {

@@ -1,5 +1,5 @@
 // Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty), its
-// editing context and the view-state ids it attaches to activities.
+// editing context, the view-state ids and the annotation texts it attaches to workflow objects.
 namespace System.Activities.Presentation.Model
 {
     public abstract class ModelItem
@@ -68,6 +68,26 @@ namespace System.Activities.Presentation.ViewState
         {
             if (value is null) AttachablePropertyServices.RemoveProperty(instance, IdRefProperty);
             else AttachablePropertyServices.SetProperty(instance, IdRefProperty, value);
+        }
+    }
+}
+
+namespace System.Activities.Presentation.Annotations
+{
+    using System.Xaml;
+
+    /// <summary>The annotation text that the designer attaches to a workflow object (an activity, an argument).</summary>
+    public static class Annotation
+    {
+        public static readonly AttachableMemberIdentifier AnnotationTextProperty = new(typeof(Annotation), "AnnotationText");
+
+        public static string GetAnnotationText(object instance) =>
+            AttachablePropertyServices.TryGetProperty(instance, AnnotationTextProperty, out string text) ? text : null;
+
+        public static void SetAnnotationText(object instance, string value)
+        {
+            if (value is null) AttachablePropertyServices.RemoveProperty(instance, AnnotationTextProperty);
+            else AttachablePropertyServices.SetProperty(instance, AnnotationTextProperty, value);
         }
     }
 }

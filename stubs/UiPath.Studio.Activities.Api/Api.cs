@@ -67,3 +67,23 @@ namespace UiPath.Studio.Activities.Api.PackageBindings
         void AddPackageBindingMetadata(PackageBindingMetadata packageBindingMetadata);
     }
 }
+
+namespace UiPath.Studio.Activities.Api.Locations
+{
+    using System;
+    using System.Activities;
+
+    /// <summary>An argument of a workflow that an activity invokes, with its default expression.</summary>
+    public class ArgumentInfo
+    {
+        public string Name { get; set; }
+
+        public Type Type { get; set; }
+
+        public ArgumentDirection Direction { get; set; }
+
+        public bool IsRequired { get; set; }
+
+        public ActivityWithResult Default { get; set; }
+    }
+}

@@ -7,10 +7,19 @@ using UiPath.Studio.Api.Shared.Controls.Interfaces.Base;
 
 namespace UiPath.Studio.Activities.Api.Settings
 {
-    /// <summary>Reads the open project's setting values by key.</summary>
+    /// <summary>
+    /// The open project's settings: reads their values by key; a package adds its category, the sections
+    /// in it and the editors in each section, which the studio shows in the project settings.
+    /// </summary>
     public interface IDesignSettingsService
     {
         bool TryGetValue<T>(string key, out T value);
+
+        void AddCategory(SettingsCategory category);
+
+        void AddSection(SettingsCategory category, SettingsSection section);
+
+        void AddSetting(SettingsSection section, SettingDescriptionBase setting);
     }
 
     public abstract class SettingDescriptionBase

@@ -184,6 +184,7 @@ namespace Enterprise.Tests.P141
         {
             private readonly List<ProjectEntitiesStoreData> _stores = new List<ProjectEntitiesStoreData>();
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => _stores;
+            public ProjectArguments Arguments { get; set; }
 
             public void AddEntitiesStore(ProjectEntitiesStoreData store)
             {

@@ -4,11 +4,17 @@ using UiPath.Project.ProjectData;
 namespace UiPath.Project
 {
     /// <summary>
-    /// A workflow project as its services see it: here, the entities stores its project file lists.
+    /// A workflow project as its services see it: here, the entities stores its project file lists and the
+    /// arguments it records.
     /// </summary>
     public interface IWorkflowProject
     {
         IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores { get; }
+
+        /// <summary>
+        /// The main workflow's arguments as the project file records them; null when it records none.
+        /// </summary>
+        ProjectArguments Arguments { get; set; }
 
         /// <summary>
         /// Adds the store, or replaces the one with the same service document.

@@ -1,0 +1,11 @@
+namespace UiPath.Project
+{
+    /// <summary>
+    /// The language a project's expressions are written in.
+    /// </summary>
+    public enum ExpressionLanguage
+    {
+        VisualBasic,
+        CSharp
+    }
+}
