@@ -1,5 +1,6 @@
 // Stand-in for the robot's activities API: the contracts of the workflow and executor runtimes that
-// the robot registers as workflow extensions. The robot implements them; nothing here does.
+// the robot registers as workflow extensions (with the project's settings and the studio's run
+// options). The robot implements them; nothing here does.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -13,6 +14,18 @@ namespace UiPath.Robot.Activities.Api
         IRobotSettings RobotSettings { get; }
 
         IOrchestratorSettings OrchestratorSettings { get; }
+
+        /// <summary>The studio's run options when the studio started the run; null otherwise.</summary>
+        IStudioSettings StudioSettings { get; }
+    }
+
+    public interface IStudioSettings
+    {
+        /// <summary>Whether the elements that the steps act on are highlighted.</summary>
+        bool HighlightElements { get; }
+
+        /// <summary>Whether the run is a debugging session.</summary>
+        bool DebugMode { get; }
     }
 
     public interface IRobotSettings
@@ -33,6 +46,15 @@ namespace UiPath.Robot.Activities.Api
     public interface IExecutorRuntime
     {
         IRunningJobAccessProvider AccessProvider { get; }
+
+        /// <summary>The running project's settings.</summary>
+        IExecutorSettings Settings { get; }
+    }
+
+    /// <summary>The running project's setting values by key.</summary>
+    public interface IExecutorSettings
+    {
+        bool TryGetValue<T>(string key, out T value);
     }
 
     /// <summary>Hands out access tokens for a resource on behalf of the running job.</summary>

@@ -21,6 +21,8 @@ namespace Enterprise.Tests.P316
 
             public IRunningJobAccessProvider AccessProvider => this;
 
+            public IExecutorSettings Settings => null;
+
             public bool HasFeature(string feature) => Array.IndexOf(_features, feature) >= 0;
 
             public Task<string> GetAccessToken(string resourceType, bool forceRefresh)
@@ -40,6 +42,7 @@ namespace Enterprise.Tests.P316
         {
             public IRobotSettings RobotSettings => this;
             public IOrchestratorSettings OrchestratorSettings => null;
+            public IStudioSettings StudioSettings => null;
             public Guid RobotId { get; } = Guid.Parse("0f0e0d0c-0b0a-4908-8706-050403020100");
         }
 
