@@ -1,4 +1,5 @@
 using System;
+using UiPath.Project;
 using UiPath.Shared;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared
