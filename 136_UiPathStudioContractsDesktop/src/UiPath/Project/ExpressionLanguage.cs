@@ -1,4 +1,4 @@
-namespace UiPath.Shared
+namespace UiPath.Project
 {
     /// <summary>
     /// The language a project's expressions are written in.
