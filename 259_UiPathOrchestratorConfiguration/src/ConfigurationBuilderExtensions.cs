@@ -19,9 +19,26 @@ namespace UiPath.Orchestrator.Configuration
         public static IConfigurationBuilder AddConfigurations(this IConfigurationBuilder builder, string configFile = null)
         {
             configFile = configFile ?? AppDomain.CurrentDomain.GetData("APP_CONFIG_FILE") as string;
+            return builder.AddAppConfigSections(configFile).AddFlavorConfiguration();
+        }
+
+        /// <summary>
+        /// Adds the sections of the given app/web config file; a blank or missing file adds nothing.
+        /// </summary>
+        public static IConfigurationBuilder AddAppConfigSections(this IConfigurationBuilder builder, string configFile)
+        {
             if (!string.IsNullOrWhiteSpace(configFile) && File.Exists(configFile))
                 builder.AddInMemoryCollection(ReadConfigSections(XmlUtility.SafeLoadXmlFile(configFile)));
 
+            return builder;
+        }
+
+        /// <summary>
+        /// Adds, for each section, the current flavor's values from the flavors JSON file and from
+        /// environment variables.
+        /// </summary>
+        public static IConfigurationBuilder AddFlavorConfiguration(this IConfigurationBuilder builder)
+        {
             var flavor = FlavorDiscoverer.GetFlavor();
             foreach (var section in Sections)
             {

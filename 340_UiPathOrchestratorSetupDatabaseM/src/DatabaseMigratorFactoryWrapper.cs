@@ -1,13 +1,10 @@
 using System;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Helpers;
-using UiPath.Orchestrator.Scheduling.EntityFramework.Migrations;
 using Microsoft.Extensions.Configuration;
 using System.IO;
 using UiPath.Orchestrator.Setup.DatabaseMigration.Configuration;
-using System.Data.Entity;
 using System.Threading;
-using Configuration = UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Configuration;
 
 namespace UiPath.Orchestrator.Setup.DatabaseMigration
 {

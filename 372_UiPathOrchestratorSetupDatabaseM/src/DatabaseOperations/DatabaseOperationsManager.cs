@@ -120,11 +120,11 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration.DatabaseOperations
         }
 
         /// <summary>
-        /// Only the DatabaseMissing state stops an operation; every other state lets it continue.
+        /// Only the Missing state stops an operation; every other state lets it continue.
         /// </summary>
         private static void EnsureDatabaseExists(Helpers.IDatabaseMigrator migrator)
         {
-            if (migrator.GetDatabaseState() == DatabaseState.DatabaseMissing)
+            if (migrator.GetDatabaseState() == DatabaseState.Missing)
             {
                 throw new InvalidOperationException("Database not found");
             }

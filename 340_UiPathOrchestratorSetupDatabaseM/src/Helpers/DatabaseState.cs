@@ -1,0 +1,9 @@
+namespace UiPath.Orchestrator.Setup.DatabaseMigration.Helpers
+{
+    public enum DatabaseState
+    {
+        Missing,
+        Empty,
+        NotEmpty,
+    }
+}
