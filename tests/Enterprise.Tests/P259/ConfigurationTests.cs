@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Enterprise.Tests.P259
 {
+    [Collection(Enterprise.Tests.P372.FlavorSettingsCollection.Name)]
     public class ConfigurationTests
     {
         private sealed class Features : IDatabaseFeatures, IDatabaseFeaturesFactory
