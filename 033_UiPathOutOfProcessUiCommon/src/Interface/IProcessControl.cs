@@ -1,8 +1,13 @@
+using System.ServiceModel;
+
 namespace UiPath.OutOfProcessUi.Common.Interface
 {
+    [ServiceContract]
     public interface IProcessControl
     {
+        [OperationContract]
         void InitializeProcess(string[] nugetPaths, int studioProcessId);
+        [OperationContract]
         void Shutdown();
     }
 }
