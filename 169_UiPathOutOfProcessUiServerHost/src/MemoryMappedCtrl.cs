@@ -10,7 +10,7 @@ using UiPath.Form;
 using UiPath.Form.ActivityLibrary;
 using UiPath.Form.ActivityLibrary.Contracts;
 using UiPath.Form.Host.Local;
-using UiPath.Form.Utilities;
+using UiPath.Form.Host.Local.Utilities;
 
 namespace UiPath.OutOfProcessUi.ServerHost
 {
