@@ -10,7 +10,7 @@ using UiPath.DataOperations.Core.DataAccess.Bulk;
 using UiPath.DataOperations.Core.Entities;
 using UiPath.DataOperations.Core.Model;
 using UiPath.DataOperations.Core.Model.Tvps;
-using UiPath.DataOperations.Core.Transactions;
+using UiPath.Platform.DatabaseOperations.Core.Transactions;
 using UiPath.DataOperations.EntityFrameworkCore.Entities;
 using UiPath.DataOperations.SqlClient.DataAccess.Bulk.Extensions;
 using UiPath.DataOperations.SqlClient.Tvps;

@@ -12,4 +12,10 @@ public class OrchestratorDbContext : DbContext
         : base(options)
     {
     }
+
+    public virtual DbSet<Tenants> Tenants { get; set; }
+
+    public virtual DbSet<Users> Users { get; set; }
+
+    public virtual DbSet<UserLogins> UserLogins { get; set; }
 }
