@@ -1,4 +1,4 @@
-using Microsoft.AspNet.OData.Builder;
+using Microsoft.OData.ModelBuilder;
 using UiPath.Orchestrator.AiFabric.Model;
 
 namespace UiPath.Orchestrator.AiFabric

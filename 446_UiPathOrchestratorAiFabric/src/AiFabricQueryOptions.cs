@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Microsoft.AspNet.OData.Query;
+using Microsoft.AspNetCore.OData.Query;
 using Microsoft.OData.UriParser;
 using UiPath.Orchestrator.AiFabric.Model;
 
@@ -30,22 +30,22 @@ namespace UiPath.Orchestrator.AiFabric
 
         public string SortOrder { get; protected set; } = SortOrderAscending;
 
-        public AiFabricQueryOptions(Microsoft.AspNet.OData.Query.ODataQueryOptions<MLSkillDto> queryOptions)
+        public AiFabricQueryOptions(Microsoft.AspNetCore.OData.Query.ODataQueryOptions<MLSkillDto> queryOptions)
         {
             SetQueryOptionValues(queryOptions);
         }
 
-        public AiFabricQueryOptions(Microsoft.AspNet.OData.Query.ODataQueryOptions<MLSkillVersionDto> queryOptions)
+        public AiFabricQueryOptions(Microsoft.AspNetCore.OData.Query.ODataQueryOptions<MLSkillVersionDto> queryOptions)
         {
             SetQueryOptionValues(queryOptions);
         }
 
-        public AiFabricQueryOptions(Microsoft.AspNet.OData.Query.ODataQueryOptions<MLPackageVersionDto> queryOptions)
+        public AiFabricQueryOptions(Microsoft.AspNetCore.OData.Query.ODataQueryOptions<MLPackageVersionDto> queryOptions)
         {
             SetQueryOptionValues(queryOptions);
         }
 
-        public AiFabricQueryOptions(Microsoft.AspNet.OData.Query.ODataQueryOptions<MLPackageDto> queryOptions)
+        public AiFabricQueryOptions(Microsoft.AspNetCore.OData.Query.ODataQueryOptions<MLPackageDto> queryOptions)
         {
             SetQueryOptionValues(queryOptions);
         }

@@ -1,4 +1,5 @@
 using Microsoft.AspNet.OData.Builder;
+using Microsoft.OData.ModelBuilder;
 using Microsoft.AspNetCore.Mvc;
 
 namespace UiPath.Orchestrator.AiFabric

@@ -17,6 +17,7 @@ namespace UiPath.Orchestrator.AiFabric.Model
         public string MlPackageVersionId { get; set; }
         public string Name { get; set; }
         public string Processor { get; set; }
+        public bool UsingPublicPackage { get; set; }
     }
 
     /// <summary>

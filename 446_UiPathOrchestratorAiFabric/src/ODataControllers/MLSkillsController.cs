@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNet.OData;
-using Microsoft.AspNet.OData.Query;
+using Microsoft.AspNetCore.OData.Formatter;
+using Microsoft.AspNetCore.OData.Results;
+using Microsoft.AspNetCore.OData.Query;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Annotations;
 using UiPath.Orchestrator.AiFabric.Model;
 using UiPath.Orchestrator.AiFabric.Services;
 using Abp.Domain.Uow;
 using NSwag.Annotations;
+using SwaggerResponseAttribute = Swashbuckle.AspNetCore.Annotations.SwaggerResponseAttribute;
 using UiPath.Orchestrator.Core.Providers;
 using UiPath.Orchestrator.Web.Common.Attributes;
 using UiPath.Orchestrator.Web.Common.Authorization;

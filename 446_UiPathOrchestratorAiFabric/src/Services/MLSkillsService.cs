@@ -23,7 +23,7 @@ namespace UiPath.Orchestrator.AiFabric.Services
             _aiFabricService = aiFabricService;
         }
         
-        public async Task<(IList<MLSkillDto>, long? TotalCount)> GetMLSkillsAsync(IAiFabricQueryOptions queryOptions, CancellationToken cancellationToken = default)
+        public async Task<(IList<MLSkillDto>, long?)> GetMLSkillsAsync(IAiFabricQueryOptions queryOptions, CancellationToken cancellationToken = default)
         {
             // Name filter, page number, page size and sort come from the query options; the other
             // arguments are sent as empty strings or null.
@@ -70,7 +70,7 @@ namespace UiPath.Orchestrator.AiFabric.Services
         /// Unlike the skill list, a null response is passed on as a null list and a null count; the
         /// controller replaces the list with an empty one.
         /// </summary>
-        public async Task<(IList<MLSkillVersionDto>, long? TotalCount)> GetMLSkillVersionsAsync(string mlSkillId, IAiFabricQueryOptions queryOptions, CancellationToken cancellationToken = default)
+        public async Task<(IList<MLSkillVersionDto>, long?)> GetMLSkillVersionsAsync(string mlSkillId, IAiFabricQueryOptions queryOptions, CancellationToken cancellationToken = default)
         {
             var mlSkillVersionsResultModel = await _aiFabricClient.MLSkillsAPIs.GetMLSkillVersionsUsingGETAsync(
                 string.Empty,
