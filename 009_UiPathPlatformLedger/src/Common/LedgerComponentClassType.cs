@@ -10,6 +10,7 @@ namespace UiPath.Platform.Ledger.Common
         LedgerSubscriberSql,
         LedgerSubscriberRedis,
         LedgerRedisPublisher,
-        LedgerEFSqlProvider
+        LedgerEFSqlProvider,
+        LedgerProvider
     }
 }

@@ -11,6 +11,7 @@ namespace UiPath.Platform.Ledger.Common
         Publisher,
         Provider,
         PubSub,
-        SubProv
+        SubProv,
+        Executor
     }
 }

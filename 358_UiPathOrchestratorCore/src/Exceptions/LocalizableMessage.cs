@@ -23,6 +23,11 @@ namespace UiPath.Orchestrator.Core.Exceptions
             _parameters = parameters;
         }
 
+        public LocalizableMessage(string resource)
+            : this(resource, null)
+        {
+        }
+
         public string Resource { get; }
 
         /// <summary>

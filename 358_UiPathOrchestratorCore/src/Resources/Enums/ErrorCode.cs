@@ -28,5 +28,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         DuplicateResourceKey,
         DuplicateReference,
         SettingDefinitionDoesNotExist,
+        OrganizationUnitRequired,
+        SingleOrganizationUnitOnSessionPermitted,
     }
 }
