@@ -5,7 +5,6 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
     using System.Data.Entity.Migrations.Infrastructure;
     using System.Resources;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class Add_ProvisionType_To_Users_And_Robots : DbMigration, IMigrationMetadata
     {
         public override void Up()

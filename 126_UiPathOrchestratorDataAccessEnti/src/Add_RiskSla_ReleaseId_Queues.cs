@@ -1,5 +1,5 @@
 using System.Data.Entity.Migrations;
-using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
+using static UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
 
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
 {

@@ -5,7 +5,7 @@ using System.Resources;
 
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
 {
-    using Clauses.TSql;
+    using static Clauses.TSql;
 
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class FixProcessSchedules_QueueDefinitionId_Index : DbMigration, IMigrationMetadata

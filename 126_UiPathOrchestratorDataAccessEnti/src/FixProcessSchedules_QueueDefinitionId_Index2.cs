@@ -4,9 +4,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     using System.Resources;
-    using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
+    using static UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class FixProcessSchedules_QueueDefinitionId_Index2 : DbMigration, IMigrationMetadata
     {
         public override void Up()

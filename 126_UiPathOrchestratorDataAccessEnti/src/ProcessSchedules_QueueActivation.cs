@@ -5,7 +5,7 @@ using EntityFramework.DynamicFilters;
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
 {
     using System.Data.Entity.Migrations;
-    using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
+    using static UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Clauses.TSql;
     
     public partial class ProcessSchedules_QueueActivation : DbMigration
     {

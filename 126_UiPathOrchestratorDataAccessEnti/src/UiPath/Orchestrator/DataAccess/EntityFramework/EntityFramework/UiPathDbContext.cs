@@ -1,0 +1,77 @@
+using System.Data.Common;
+using System.Data.Entity;
+using Abp.Notifications;
+using Abp.Zero.EntityFramework;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.Model.Authentication;
+using UiPath.Orchestrator.Core.Model.Authorization.Roles;
+using UiPath.Orchestrator.Core.Model.MultiTenancy;
+using UiPath.Orchestrator.Core.Model.Queues;
+using UiPath.Orchestrator.Core.Model.Templates;
+using UiPath.Orchestrator.DataAccess.Common;
+
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
+{
+    /// <summary>
+    /// The orchestrator's database. Its schema comes from the migrations, so the context creates
+    /// no database; queries are scoped to the session's folders (organization units) and added
+    /// entities get the current folder.
+    /// </summary>
+    public class UiPathDbContext : AbpZeroDbContext<UiTenant, UiRole, UiUser>
+    {
+        static UiPathDbContext() => Database.SetInitializer<UiPathDbContext>(null);
+
+        public UiPathDbContext(string nameOrConnectionString)
+            : base(nameOrConnectionString)
+        {
+        }
+
+        public UiPathDbContext(DbConnection existingConnection, bool contextOwnsConnection)
+            : base(existingConnection, contextOwnsConnection)
+        {
+        }
+
+        public ISettingsProvider SettingsProvider { get; private set; }
+
+        public virtual DbSet<UiMessageTemplate> MessageTemplates { get; set; }
+
+        public virtual DbSet<NotificationSubscriptionInfo> NotificationSubscriptions { get; set; }
+
+        public virtual DbSet<UiQueueItemView> QueueItemsView { get; set; }
+
+        public static UiPathDbContext Create(string connectionString, ISettingsProvider settingsProvider)
+            => new UiPathDbContext(connectionString) { SettingsProvider = settingsProvider };
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            this.InitializeOrganizationUnitFilters();
+        }
+
+        public override int SaveChanges()
+        {
+            this.ApplyOrganizationUnit();
+            return base.SaveChanges();
+        }
+
+        public override System.Threading.Tasks.Task<int> SaveChangesAsync(System.Threading.CancellationToken cancellationToken)
+        {
+            this.ApplyOrganizationUnit();
+            return base.SaveChangesAsync(cancellationToken);
+        }
+
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        {
+            base.OnModelCreating(modelBuilder);
+            modelBuilder.CreateOrganizationUnitFilters();
+
+            // The tables as the migrations name them.
+            modelBuilder.Entity<UiTenant>().ToTable("Tenants");
+            modelBuilder.Entity<UiRole>().ToTable("Roles");
+            modelBuilder.Entity<UiUser>().ToTable("Users");
+            modelBuilder.Entity<UiMessageTemplate>().ToTable("MessageTemplates");
+            modelBuilder.Entity<NotificationSubscriptionInfo>().ToTable("NotificationSubscriptions");
+            modelBuilder.Entity<UiQueueItemView>().ToTable("QueueItems");
+        }
+    }
+}
