@@ -82,7 +82,7 @@ namespace EntityFramework.DynamicFilters
 
         /// <summary>
         /// A collection parameter travels as one text of its items between commas (",1,2,"),
-        /// which the tree searches for ",item,".
+        /// which the tree matches against "%,item,%".
         /// </summary>
         private static object StoreValue(object value, Type declaredType)
         {
@@ -220,8 +220,8 @@ namespace EntityFramework.DynamicFilters
 
                         var text = PrimitiveUsage(typeof(string)).Parameter(DynamicFilterDefinition.StoreParameterName(_filter.FilterName, listParameter.Name));
                         var itemText = Visit(item).CastTo(PrimitiveUsage(typeof(string)));
-                        var needle = EdmFunctions.Concat(EdmFunctions.Concat(DbExpression.FromString(","), itemText), DbExpression.FromString(","));
-                        return EdmFunctions.Contains(text, needle);
+                        var pattern = EdmFunctions.Concat(EdmFunctions.Concat(DbExpression.FromString("%,"), itemText), DbExpression.FromString(",%"));
+                        return text.Like(pattern);
                 }
 
                 throw new NotSupportedException($"The filter '{_filter.FilterName}' uses an expression that can't be written into a query: {expression}");

@@ -36,6 +36,20 @@ public class SqliteEf6Configuration : DbConfiguration
         SetProviderFactory("System.Data.SQLite.EF6", SQLiteProviderFactory.Instance);
         SetProviderServices("System.Data.SQLite",
             (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+        // A context made from a bare connection string (a program's own factory) gets SQLite.
+        SetDefaultConnectionFactory(new SqliteConnectionFactory());
+    }
+
+    /// <summary>
+    /// One DbConfiguration per process: set before any test class uses EF6, so that every EF6
+    /// context of the test run (whatever its assembly) shares it.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Load() => SetConfiguration(new SqliteEf6Configuration());
+
+    private sealed class SqliteConnectionFactory : IDbConnectionFactory
+    {
+        public DbConnection CreateConnection(string nameOrConnectionString) => new SQLiteConnection(nameOrConnectionString);
     }
 }
 

@@ -11,4 +11,6 @@ public class UiMessageTemplate : Entity<long>, IMayHaveTenant
     public int? TenantId { get; set; }
 
     public string Name { get; set; }
+
+    public string Value { get; set; }
 }

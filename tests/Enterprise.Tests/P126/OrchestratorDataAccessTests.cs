@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.Entity.Core.Metadata.Edm;
+using System.Data.Entity.Infrastructure;
+using System.Data.SQLite;
+using System.Linq;
+using Abp.Dependency;
+using Abp.EntityFramework;
+using Abp.MultiTenancy;
+using Abp.Organizations;
+using Abp.Runtime.Session;
+using Castle.MicroKernel.Registration;
+using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
+using UiPath.Orchestrator.Analytics.EntityFramework.Migrations;
+using UiPath.Orchestrator.Application.Interfaces;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.Exceptions;
+using UiPath.Orchestrator.Core.Model;
+using UiPath.Orchestrator.Core.Model.Templates;
+using UiPath.Orchestrator.DataAccess.Common;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
+using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Factory;
+using Xunit;
+
+namespace Enterprise.Tests.P126;
+
+/// <summary>
+/// Connection strings and settings as the host's configuration gives them.
+/// </summary>
+public sealed class SettingsProvider : ISettingsProvider
+{
+    public Dictionary<string, string> ConnectionStrings { get; } = new();
+    public Dictionary<string, string> AppSettings { get; } = new();
+    public string GetAppSettingsValue(string key) => AppSettings.TryGetValue(key, out var v) ? v : null;
+    public string GetSecureAppSettingsValue(string key) => GetAppSettingsValue(key);
+    public string GetConnectionString(string name) => ConnectionStrings.TryGetValue(name, out var v) ? v : null;
+    public IEnumerable<KeyValuePair<string, string>> GetAppSettings() => AppSettings;
+}
+
+/// <summary>
+/// A signed-in user's session with its selected folders.
+/// </summary>
+public sealed class FolderSession : IUiSession
+{
+    public long? UserId { get; set; }
+    public int? TenantId { get; set; }
+    public MultiTenancySides MultiTenancySide => TenantId.HasValue ? MultiTenancySides.Tenant : MultiTenancySides.Host;
+    public long? ImpersonatorUserId => null;
+    public int? ImpersonatorTenantId => null;
+    public IDisposable Use(int? tenantId, long? userId) => throw new NotSupportedException();
+    public long? OrganizationUnitId => OrganizationUnitIds.Count == 1 ? OrganizationUnitIds.First() : null;
+    public IReadOnlyCollection<long> OrganizationUnitIds { get; set; } = Array.Empty<long>();
+    public string RobotKey => null;
+    public string UserKey => null;
+    public string AccountName => null;
+    public string AccountId => null;
+    public string TenantName => null;
+    public string TenantKey => null;
+    public IDisposable UseOrganizationUnit(long organizationUnitId) => throw new NotSupportedException();
+    public UiExecutionContext GetExecutionContext() => null;
+}
+
+/// <summary>
+/// A row of a folder-scoped table.
+/// </summary>
+public class FolderNote : IMayHaveOrganizationUnit
+{
+    public long Id { get; set; }
+    public string Text { get; set; }
+    public long? OrganizationUnitId { get; set; }
+}
+
+/// <summary>
+/// A program's context over a folder-scoped table, joined to the folder filters of part 035 as
+/// the orchestrator's own context joins them.
+/// </summary>
+public class FolderNotesContext : AbpDbContext
+{
+    static FolderNotesContext() => Database.SetInitializer<FolderNotesContext>(null);
+
+    public FolderNotesContext(string connectionString) : base(connectionString) { }
+
+    public DbSet<FolderNote> Notes { get; set; }
+
+    public override void Initialize()
+    {
+        base.Initialize();
+        this.InitializeOrganizationUnitFilters();
+    }
+
+    public override int SaveChanges()
+    {
+        this.ApplyOrganizationUnit();
+        return base.SaveChanges();
+    }
+
+    protected override void OnModelCreating(DbModelBuilder modelBuilder)
+    {
+        base.OnModelCreating(modelBuilder);
+        modelBuilder.CreateOrganizationUnitFilters();
+    }
+}
+
+/// <summary>
+/// The orchestrator's context over SQLite: SQLite has no row-version column type, so the queue
+/// items' row version (a SQL Server rowversion) is left out of the model.
+/// </summary>
+public class SqliteOrchestratorContext : UiPathDbContext
+{
+    static SqliteOrchestratorContext() => Database.SetInitializer<SqliteOrchestratorContext>(null);
+
+    public SqliteOrchestratorContext(string connectionString) : base(connectionString) { }
+
+    protected override void OnModelCreating(DbModelBuilder modelBuilder)
+    {
+        base.OnModelCreating(modelBuilder);
+        modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Queues.UiQueueItemView>().Ignore(q => q.RowVersion);
+    }
+}
+
+public sealed class OrchestratorDataAccessTests : IDisposable
+{
+    // A named in-memory database that lives while this connection is open; each context opens
+    // its own connection to it.
+    private readonly string _connectionString = $"FullUri=file:p126-{Guid.NewGuid():N}?mode=memory&cache=shared";
+    private readonly SQLiteConnection _keepAlive;
+    private readonly SettingsProvider _settings = new();
+
+    public OrchestratorDataAccessTests()
+    {
+        _keepAlive = new SQLiteConnection(_connectionString);
+        _keepAlive.Open();
+        _settings.ConnectionStrings["Default"] = _connectionString;
+        _settings.ConnectionStrings["Insights"] = _connectionString;
+    }
+
+    public void Dispose() => _keepAlive.Dispose();
+
+    /// <summary>
+    /// The SQLite provider writes no DDL: the tables come from the context's store model.
+    /// </summary>
+    private static void CreateTables(DbContext db)
+    {
+        var sets = ((IObjectContextAdapter)db).ObjectContext.MetadataWorkspace
+            .GetItems<EntityContainer>(DataSpace.SSpace).SelectMany(c => c.EntitySets);
+        foreach (var set in sets)
+        {
+            var type = set.ElementType;
+            // SQLite's identity column is an "integer primary key".
+            var columns = type.Properties.Select(p => type.KeyMembers.Count == 1 && type.KeyMembers.Contains(p)
+                ? $"[{p.Name}] {(p.IsStoreGeneratedIdentity ? "integer PRIMARY KEY AUTOINCREMENT" : p.TypeName + " PRIMARY KEY")}"
+                : $"[{p.Name}] {p.TypeName}");
+            db.Database.ExecuteSqlCommand($"CREATE TABLE IF NOT EXISTS [{set.Table}] ({string.Join(", ", columns)})");
+        }
+    }
+
+    private T CreateThroughFactory<T, TContext>() where T : DbContextFactory<TContext>, new() where TContext : DbContext
+    {
+        var iocManager = new IocManager();
+        iocManager.IocContainer.Register(Component.For<ISettingsProvider>().Instance(_settings));
+        DbContextFactory<TContext>.LocalIocManager = iocManager;
+        return new T();
+    }
+
+    [Fact]
+    public void Context_factory_binds_the_default_connection_and_a_message_template_is_read_back_for_its_tenant_only()
+    {
+        var factory = CreateThroughFactory<UiPathDbContextFactory, UiPathDbContext>();
+
+        using (var created = factory.Create())
+        {
+            Assert.IsType<UiPathDbContext>(created);
+            Assert.Equal(_connectionString, created.Database.Connection.ConnectionString);
+        }
+
+        using (var db = new SqliteOrchestratorContext(_connectionString))
+        {
+            CreateTables(db);
+            db.AbpSession = new FolderSession { TenantId = 1, UserId = 5 };
+            db.Initialize();
+            db.MessageTemplates.Add(new UiMessageTemplate { Name = "Templates.LoginLayout", Value = "<p/>" });
+            db.SaveChanges();
+            db.AbpSession = new FolderSession { TenantId = 2, UserId = 6 };
+            db.Initialize();
+            db.MessageTemplates.Add(new UiMessageTemplate { Name = "Templates.LoginLayout", Value = "<div/>" });
+            db.SaveChanges();
+        }
+
+        using (var db = new SqliteOrchestratorContext(_connectionString))
+        {
+            db.AbpSession = new FolderSession { TenantId = 2, UserId = 6 };
+            db.Initialize();
+            var template = db.MessageTemplates.AsNoTracking().Single(t => t.Name == "Templates.LoginLayout");
+            Assert.Equal("<div/>", template.Value);
+            Assert.Equal(2, template.TenantId);
+        }
+    }
+
+    [Fact]
+    public void Folder_filters_show_the_users_folders_and_stamp_added_rows()
+    {
+        using (var db = new FolderNotesContext(_connectionString))
+        {
+            CreateTables(db);
+            db.AbpSession = new FolderSession { UserId = 1, OrganizationUnitIds = new long[] { 10 } };
+            db.Initialize();
+            db.Notes.Add(new FolderNote { Text = "mine" });
+            db.Notes.Add(new FolderNote { Text = "other", OrganizationUnitId = 20 });
+            db.SaveChanges();
+        }
+
+        using (var db = new FolderNotesContext(_connectionString))
+        {
+            db.AbpSession = new FolderSession { UserId = 1, OrganizationUnitIds = new long[] { 10 } };
+            db.Initialize();
+            var note = Assert.Single(db.Notes.AsNoTracking().ToList());
+            Assert.Equal(("mine", 10L), (note.Text, note.OrganizationUnitId.Value));
+        }
+
+        // With no signed-in user both filters are off, and every row is seen.
+        using (var db = new FolderNotesContext(_connectionString))
+        {
+            db.AbpSession = new FolderSession();
+            db.Initialize();
+            Assert.Equal(2, db.Notes.AsNoTracking().Count());
+        }
+    }
+
+    [Fact]
+    public void Unfoldered_rows_are_seen_only_by_users_without_folders_and_two_folders_refuse_a_new_row()
+    {
+        using (var db = new FolderNotesContext(_connectionString))
+        {
+            CreateTables(db);
+            db.AbpSession = new FolderSession { UserId = 1 };
+            db.Initialize();
+            db.Notes.Add(new FolderNote { Text = "no folder" });
+            db.SaveChanges();
+            Assert.Null(db.Notes.AsNoTracking().Single().OrganizationUnitId);
+        }
+
+        using (var db = new FolderNotesContext(_connectionString))
+        {
+            db.AbpSession = new FolderSession { UserId = 1, OrganizationUnitIds = new long[] { 10, 20 } };
+            db.Initialize();
+            Assert.Empty(db.Notes.AsNoTracking().ToList());
+            db.Notes.Add(new FolderNote { Text = "where?" });
+            Assert.Throws<BadRequestException>(() => db.SaveChanges());
+        }
+    }
+
+    [Fact]
+    public void Analytics_factory_creates_its_context_over_the_insights_connection()
+    {
+        var factory = CreateThroughFactory<UiPathAnalyticsDbContextFactory, UiPathAnalyticsDbContext>();
+        _settings.ConnectionStrings["Default"] = "unused";
+
+        using var db = factory.Create();
+
+        Assert.Equal(_connectionString, db.Database.Connection.ConnectionString);
+        Assert.False(ApplicationContext.DataMaskingEnabled("Default"));
+        CreateTables(db);
+        db.IngestionMarkers.Add(new UiPath.Orchestrator.Analytics.Core.Model.UiIngestionMarker { TenantId = 3, Value = 7 });
+        db.SaveChanges();
+        Assert.Equal(7, db.IngestionMarkers.AsNoTracking().Single().Value);
+    }
+}
