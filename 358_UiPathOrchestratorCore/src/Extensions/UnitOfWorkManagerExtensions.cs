@@ -21,5 +21,12 @@ namespace UiPath.Orchestrator.Core.Extensions
 
             current.Completed += (sender, args) => action();
         }
+
+        /// <summary>
+        /// Switches the tenant filters off on the unit of work until the returned object is
+        /// disposed, so its queries see every tenant's rows.
+        /// </summary>
+        public static IDisposable DisableTenantFilters(this IActiveUnitOfWork unitOfWork)
+            => unitOfWork.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant);
     }
 }

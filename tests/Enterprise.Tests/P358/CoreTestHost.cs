@@ -114,6 +114,12 @@ internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRe
     public Task<IEnumerable<T>> BulkInsertAsync(IEnumerable<T> entities, BulkInsertOperationOptions options = null)
         => Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
 
+    public Task BulkUpdateAsync(IEnumerable<T> entities, BulkUpdateOperationOptions options)
+    {
+        foreach (var entity in entities) Update(entity);
+        return Task.CompletedTask;
+    }
+
     public Task BulkSoftDeleteAsync(IEnumerable<T> entities, bool isAudited = true, bool triggerEvents = false)
     {
         foreach (var entity in entities.ToList())

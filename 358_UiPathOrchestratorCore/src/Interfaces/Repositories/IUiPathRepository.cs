@@ -34,6 +34,8 @@ namespace UiPath.Orchestrator.Core.Interfaces.Repositories
         /// Marks the entities deleted in one statement; isAudited also records who deleted them and
         /// when, triggerEvents raises the entity deleted events.
         /// </summary>
+        Task BulkUpdateAsync(IEnumerable<TEntity> entities, BulkUpdateOperationOptions options);
+
         Task BulkSoftDeleteAsync(IEnumerable<TEntity> entities, bool isAudited = true, bool triggerEvents = false);
     }
 
