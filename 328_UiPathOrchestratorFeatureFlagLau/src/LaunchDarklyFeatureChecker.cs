@@ -111,6 +111,9 @@ namespace UiPath.Orchestrator.FeatureFlag.LaunchDarkly
             return _launchDarklyClient.BoolVariation(featureName, defaultValue);
         }
 
+        public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) =>
+            Task.FromResult(IsApplicationFeatureEnabled(featureName));
+
         public IAbpSession AbpSession { get; set; }
     }
 }

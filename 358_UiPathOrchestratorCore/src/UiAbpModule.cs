@@ -1,4 +1,5 @@
 using Abp.Modules;
+using UiPath.Orchestrator.Configuration;
 
 namespace UiPath.Orchestrator.Core
 {
@@ -7,5 +8,9 @@ namespace UiPath.Orchestrator.Core
     /// </summary>
     public abstract class UiAbpModule : AbpModule
     {
+        /// <summary>
+        /// The host's configuration settings, set by the container when the module is created.
+        /// </summary>
+        public ISettingsProvider SettingsProvider { get; set; }
     }
 }

@@ -8,5 +8,10 @@ namespace Abp.MultiTenancy
         /// The cached tenant with this id.
         /// </summary>
         TenantCacheItem Get(int tenantId);
+
+        /// <summary>
+        /// The cached tenant with this id, or null when there is none.
+        /// </summary>
+        TenantCacheItem GetOrNull(int tenantId);
     }
 }

@@ -142,6 +142,8 @@ namespace Enterprise.Tests.P067
         public Dictionary<int, TenantCacheItem> Items { get; } = new Dictionary<int, TenantCacheItem>();
 
         public TenantCacheItem Get(int tenantId) => Items.TryGetValue(tenantId, out var item) ? item : null;
+
+        public TenantCacheItem GetOrNull(int tenantId) => Get(tenantId);
     }
 
     internal sealed class Session : IAbpSession

@@ -15,6 +15,11 @@ namespace UiPath.Orchestrator.Core.Services.Settings
         Task<string> GetSettingValueAsync(string name, int? tenantId, bool fallbackToDefault);
 
         /// <summary>
+        /// The synchronous form of <see cref="GetSettingValueAsync(string, int?, bool)"/>.
+        /// </summary>
+        string GetSettingValue(string name, int? tenantId, bool fallbackToDefault);
+
+        /// <summary>
         /// The tenant's value of the setting (or its fallback), converted to the type.
         /// </summary>
         Task<T> GetSettingValueAsync<T>(string name, int? tenantId) where T : struct;
