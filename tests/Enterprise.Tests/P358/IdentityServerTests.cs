@@ -168,6 +168,8 @@ public class IdentityServerTests
         public TenantCacheStub(TenantCacheItem item) => _item = item;
 
         public TenantCacheItem Get(int tenantId) => _item;
+
+        public TenantCacheItem GetOrNull(int tenantId) => _item;
     }
 
     private sealed class UnitOfWorkManagerStub : IUnitOfWorkManager
