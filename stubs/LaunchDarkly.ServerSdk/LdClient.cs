@@ -22,8 +22,7 @@ namespace LaunchDarkly.Client
         public bool Initialized() => _configuration.Offline && !_disposed;
 
         /// <summary>
-        /// The flag's value for the user; the default when the client is offline, disposed or has no
-        /// data for the flag, or when the user has no key.
+        /// The flag's value for the user; with no flag data here, the caller's default.
         /// </summary>
         public virtual bool BoolVariation(string key, User user, bool defaultValue) => defaultValue;
 
