@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Extensions;
 using Abp.RealTime;
@@ -117,6 +118,20 @@ namespace UiPath.Orchestrator.Redis.RealTime
 
             return GetLazyListOfOnlineClients(connIds);
         }
+
+        public Task AddAsync(IOnlineClient client)
+        {
+            Add(client);
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> RemoveAsync(string connectionId) => Task.FromResult(Remove(connectionId));
+
+        public Task<IOnlineClient> GetByConnectionIdOrNullAsync(string connectionId) => Task.FromResult(GetByConnectionIdOrNull(connectionId));
+
+        public Task<IReadOnlyList<IOnlineClient>> GetAllClientsAsync() => Task.FromResult(GetAllClients());
+
+        public Task<IReadOnlyList<IOnlineClient>> GetAllByUserIdAsync(IUserIdentifier user) => Task.FromResult(GetAllByUserId(user));
 
         private static string GetUsersNamespace(UserIdentifier userId)
         {
