@@ -11,5 +11,10 @@ namespace UiPath.Orchestrator.Core.FeatureFlags
         /// Application-wide value of the flag, whatever the current tenant.
         /// </summary>
         Task<bool> IsApplicationFeatureEnabledAsync(string featureName);
+
+        /// <summary>
+        /// Value of the flag for the current tenant.
+        /// </summary>
+        Task<bool> IsEnabledAsync(string featureName);
     }
 }

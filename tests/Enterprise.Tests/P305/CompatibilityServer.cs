@@ -66,6 +66,8 @@ namespace Enterprise.Tests.P305
         {
             public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) =>
                 Task.FromResult(enabled && featureName == "Scalability.SignalR.AspNetSignalRCompatibility.Enabled");
+
+            public Task<bool> IsEnabledAsync(string featureName) => throw new NotSupportedException();
         }
 
         private sealed class RobotAuthenticator : IRobotAuthenticator

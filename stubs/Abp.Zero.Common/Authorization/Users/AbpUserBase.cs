@@ -18,6 +18,8 @@ namespace Abp.Authorization.Users
 
         public virtual string EmailAddress { get; set; }
 
+        public virtual string FullName => Name + " " + Surname;
+
         public virtual string Password { get; set; }
 
         public virtual bool IsActive { get; set; } = true;
