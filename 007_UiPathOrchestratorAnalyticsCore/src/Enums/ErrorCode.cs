@@ -11,5 +11,11 @@ namespace UiPath.Orchestrator.Analytics.Core.Enums
         AdminEmailProhibited,
         NotAuthorized,
         TenantNotProvisioned,
+
+        // The names the web controllers read for the same codes.
+        UserNotInDb = UserNotFound,
+        HostUserLogin = UserIsHostUser,
+        UserWithoutEmail = UserHasNoEmail,
+        UserWithoutInsightPermissions = NotAuthorized,
     }
 }

@@ -36,7 +36,7 @@ namespace UiPath.Orchestrator.Analytics.Controllers
         }
 
         [HttpGet]
-        [SwaggerResponse(200, typeof(string))]
+        [SwaggerResponse(200, null, typeof(string))]
         public async Task<string> GetJwtToken()
         {
             string url;

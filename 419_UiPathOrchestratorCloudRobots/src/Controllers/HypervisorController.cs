@@ -76,9 +76,9 @@ namespace UiPath.Orchestrator.CloudRobots.Controllers
             // without shutdown.
             await _cache.RequestMaintenanceAsync(machine.Id, parameters.request.HostMachineNames, parameters.request.Shutdown != false);
 
-            // Running jobs are killed only for the KillJob strategy, and only after the
+            // Running jobs are killed only for the Kill strategy, and only after the
             // maintenance request has been recorded in the cache.
-            if (parameters.request.JobStopStrategy == Hypervisor.Client.Models.JobStopStrategy.KillJob)
+            if (parameters.request.JobStopStrategy == Hypervisor.Client.Models.JobStopStrategy.Kill)
             {
                 await _autoScaleDataAccessor.KillRunningJobsOnMachineAsync(machine.Id, machine.TenantId);
             }

@@ -1,11 +1,21 @@
+using Abp.Domain.Entities;
 using Abp.Domain.Entities.Auditing;
+using UiPath.Orchestrator.DataContracts;
 
 namespace UiPath.Orchestrator.Core.Model.Jobs
 {
     /// <summary>
     /// One run of a process.
     /// </summary>
-    public class UiJob : FullAuditedEntity<long>
+    public class UiJob : FullAuditedEntity<long>, IMustHaveTenant
     {
+        public int TenantId { get; set; }
+
+        /// <summary>
+        /// The machine the job runs on.
+        /// </summary>
+        public long? MachineId { get; set; }
+
+        public JobState State { get; set; }
     }
 }

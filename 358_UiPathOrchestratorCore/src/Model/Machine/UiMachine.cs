@@ -1,3 +1,5 @@
+using System;
+using Abp.Domain.Entities;
 using Abp.Domain.Entities.Auditing;
 
 namespace UiPath.Orchestrator.Core.Model.Machine
@@ -5,7 +7,13 @@ namespace UiPath.Orchestrator.Core.Model.Machine
     /// <summary>
     /// A machine (or machine template) that robots run on.
     /// </summary>
-    public class UiMachine : FullAuditedEntity<long>
+    public class UiMachine : FullAuditedEntity<long>, IMustHaveTenant
     {
+        public int TenantId { get; set; }
+
+        /// <summary>
+        /// The key of the cloud pool that hosts the machine's robots, for a cloud machine template.
+        /// </summary>
+        public Guid? ExternalPoolKey { get; set; }
     }
 }

@@ -28,5 +28,12 @@ namespace UiPath.Orchestrator.Resources.Enums
         DuplicateResourceKey,
         DuplicateReference,
         SettingDefinitionDoesNotExist,
+        Unknown,
+        AnalyticsNotAuthorized,
+        AnalyticsTenantNotProvisioned,
+        AnalyticsUserIsHostUser,
+        AnalyticsUserHasNoEmail,
+        AnalyticsUserWithoutInsightsPermissions,
+        AnalyticsAdminEmailProhibited,
     }
 }

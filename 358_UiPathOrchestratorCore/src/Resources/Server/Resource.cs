@@ -20,6 +20,10 @@ namespace UiPath.Orchestrator.Resources.Server
 
         public static string Auth_PasswordsDontMatch => ResourceManager.GetString("Auth_PasswordsDontMatch", Culture);
 
+        public static string AlertMessages_InsightsSisenseCustomTableCount_NearThreshold => ResourceManager.GetString("AlertMessages_InsightsSisenseCustomTableCount_NearThreshold", Culture);
+
+        public static string AlertMessages_InsightsSisenseCustomTableCount_OverThreshold => ResourceManager.GetString("AlertMessages_InsightsSisenseCustomTableCount_OverThreshold", Culture);
+
         public static string AnalyticsQueryNone => ResourceManager.GetString("AnalyticsQueryNone", Culture);
 
         public static string AnalyticsQueryUnknown => ResourceManager.GetString("AnalyticsQueryUnknown", Culture);
