@@ -44,15 +44,15 @@ public class AnalyticsControllersTests
 
         Assert.Equal("ana@acme.test", new JwtSecurityTokenHandler().ReadJwtToken(token).Subject);
         Assert.Equal(ServerErrorCode.AnalyticsNotAuthorized, refusal.Code);
-        Assert.Contains("You are not authorized to use Insights.", refusal.Message);
+        Assert.Contains("You are not authorized to use analytics.", refusal.Message);
     }
 
     [Theory]
-    [InlineData(ErrorCode.UserIsHostUser, ServerErrorCode.AnalyticsUserIsHostUser, "Host users cannot sign in to Insights.")]
-    [InlineData(ErrorCode.UserHasNoEmail, ServerErrorCode.AnalyticsUserHasNoEmail, "Your user has no email address, which Insights needs.")]
-    [InlineData(ErrorCode.TenantNotProvisioned, ServerErrorCode.AnalyticsTenantNotProvisioned, "Insights is not set up for this tenant.")]
+    [InlineData(ErrorCode.UserIsHostUser, ServerErrorCode.AnalyticsUserIsHostUser, "Host users cannot sign in to analytics.")]
+    [InlineData(ErrorCode.UserHasNoEmail, ServerErrorCode.AnalyticsUserHasNoEmail, "Your user has no email address, which analytics needs.")]
+    [InlineData(ErrorCode.TenantNotProvisioned, ServerErrorCode.AnalyticsTenantNotProvisioned, "Analytics is not set up for this tenant.")]
     [InlineData(ErrorCode.AdminEmailProhibited, ServerErrorCode.AnalyticsAdminEmailProhibited, "cannot be used to sign in")]
-    [InlineData(ErrorCode.NotAuthorized, ServerErrorCode.AnalyticsUserWithoutInsightsPermissions, "You are not authorized to use Insights.")]
+    [InlineData(ErrorCode.NotAuthorized, ServerErrorCode.AnalyticsUserWithoutInsightsPermissions, "You are not authorized to use analytics.")]
     public async Task GetJwtToken_TurnsEachRefusalIntoItsServerCode(ErrorCode refusal, ServerErrorCode expected, string text)
     {
         var controller = new ApiAuthenticationController(Proxy.Of<ISiSenseManager>(_ => throw new AnalyticsException(refusal)))
@@ -82,9 +82,9 @@ public class AnalyticsControllersTests
 
     [Theory]
     [InlineData(8, "")]
-    [InlineData(9, "The tenant is close to its limit of custom tables in Insights.")]
-    [InlineData(10, "The tenant has reached its limit of custom tables in Insights.")]
-    [InlineData(11, "The tenant has reached its limit of custom tables in Insights.")]
+    [InlineData(9, "The tenant is close to its limit of custom analytics tables.")]
+    [InlineData(10, "The tenant has reached its limit of custom analytics tables.")]
+    [InlineData(11, "The tenant has reached its limit of custom analytics tables.")]
     public async Task GetTableCountInfo_WarnsFromNinetyPercentOfTheThreshold(int tables, string message)
     {
         using var host = new AnalyticsTestHost(h =>
