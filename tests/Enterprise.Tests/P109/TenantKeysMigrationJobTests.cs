@@ -49,6 +49,8 @@ public sealed class TenantKeysMigrationJobTests
     private sealed class Features : IUiFeatureChecker
     {
         public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) => Task.FromResult(featureName == "EncryptionKeyPerTenant.Migration.Enabled");
+
+        public Task<bool> IsEnabledAsync(string featureName) => throw new NotSupportedException();
     }
 
     private sealed class NoConnectionSettings : IDbConnectionSettingsProvider

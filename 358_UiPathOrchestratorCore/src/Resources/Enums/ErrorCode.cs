@@ -30,5 +30,12 @@ namespace UiPath.Orchestrator.Resources.Enums
         SettingDefinitionDoesNotExist,
         OrganizationUnitRequired,
         SingleOrganizationUnitOnSessionPermitted,
+        Unknown,
+        AnalyticsNotAuthorized,
+        AnalyticsTenantNotProvisioned,
+        AnalyticsUserIsHostUser,
+        AnalyticsUserHasNoEmail,
+        AnalyticsUserWithoutInsightsPermissions,
+        AnalyticsAdminEmailProhibited,
     }
 }
