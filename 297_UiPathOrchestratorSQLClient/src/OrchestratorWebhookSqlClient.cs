@@ -32,7 +32,7 @@ namespace UiPath.Orchestrator.SQL.Client
             _mapper = mapper;
         }
 
-        public void Process(Webhooks source, Web.Client20191.Models.WebhookDto destination)
+        public void Process(Webhooks source, Web.Client20191.Models.WebhookDto destination, ResolutionContext context)
         {
             // When events were not loaded, Events keeps whatever the destination already held.
             if (source.WebhookEvents is null)
