@@ -2,12 +2,13 @@ using Abp;
 using Abp.Modules;
 using Abp.Reflection.Extensions;
 using UiPath.Orchestrator.Core.Alerts;
+using UiPath.Orchestrator.Core.Extensions;
 
 namespace UiPath.Orchestrator.Core
 {
     /// <summary>
-    /// The orchestrator core's module: tenants on, the alerts' notification definitions, and the
-    /// core's services registered by the framework's conventions.
+    /// The orchestrator core's module: tenants on, the alerts' notification definitions, the
+    /// folder data filters, and the core's services registered by the framework's conventions.
     /// </summary>
     [DependsOn(typeof(AbpKernelModule))]
     public class UiPathCoreModule : AbpModule
@@ -16,6 +17,8 @@ namespace UiPath.Orchestrator.Core
         {
             Configuration.MultiTenancy.IsEnabled = true;
             Configuration.Notifications.Providers.Add<UiAlertProvider>();
+            Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MustHaveOrganizationUnitFilter, true);
+            Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MayHaveOrganizationUnitFilter, true);
         }
 
         public override void Initialize()

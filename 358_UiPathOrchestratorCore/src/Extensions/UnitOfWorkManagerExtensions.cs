@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Abp.Domain.Uow;
 
 namespace UiPath.Orchestrator.Core.Extensions
@@ -20,6 +21,17 @@ namespace UiPath.Orchestrator.Core.Extensions
             }
 
             current.Completed += (sender, args) => action();
+        }
+
+        /// <summary>
+        /// Runs the action in a new unit of work, which completes when the action ends without
+        /// an exception.
+        /// </summary>
+        public static async Task WithUnitOfWorkAsync(this IUnitOfWorkManager unitOfWorkManager, Func<IActiveUnitOfWork, Task> action)
+        {
+            using var unitOfWork = unitOfWorkManager.Begin();
+            await action(unitOfWorkManager.Current);
+            await unitOfWork.CompleteAsync();
         }
     }
 }

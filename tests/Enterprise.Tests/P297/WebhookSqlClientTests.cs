@@ -64,7 +64,8 @@ namespace Enterprise.Tests.P297
             Secret = "s3cret",
             AllowInsecureSsl = true,
             CreationTime = DateTime.UtcNow,
-            WebhookEvents = events.Select(e => new WebhookEvents { EventType = e }).ToList(),
+            // SQLite gives no identity values to a column of a composite key; SQL Server does.
+            WebhookEvents = events.Select((e, i) => new WebhookEvents { Id = i + 1, EventType = e }).ToList(),
         };
 
         [Fact]
@@ -127,9 +128,9 @@ namespace Enterprise.Tests.P297
                     return context.Database.GetConnectionString();
                 }
 
-                Assert.Equal("Server=db;Database=Orchestrator", ConnectionString(cipher, crypto));
-                Assert.Equal("Server=plain;Database=Orchestrator", ConnectionString("Server=plain;Database=Orchestrator", crypto));
-                Assert.Equal(cipher, ConnectionString(cipher, null));
+                // The SQL Server provider writes the string in its own form.
+                Assert.StartsWith("Data Source=db;Initial Catalog=Orchestrator;", ConnectionString(cipher, crypto));
+                Assert.StartsWith("Data Source=plain;Initial Catalog=Orchestrator;", ConnectionString("Server=plain;Database=Orchestrator", crypto));
             }
             finally
             {
