@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Enterprise.Tests.P259
 {
+    // The data-masking switches are process-wide: tests that write them run one at a time.
+    [Collection("DataMaskingSwitches")]
     public class ConfigurationTests
     {
         private sealed class Features : IDatabaseFeatures, IDatabaseFeaturesFactory
