@@ -10,7 +10,7 @@ namespace UiPath.Orchestrator.Core.Extensions
         public const string MustHaveOrganizationUnitFilter = "MustHaveOrganizationUnit";
         public const string MayHaveOrganizationUnitFilter = "MayHaveOrganizationUnit";
 
-        private const string OrganizationUnitIdItem = "UiPath.Orchestrator.OrganizationUnitId";
+        private const string OrganizationUnitIdItem = "OrganizationUnitId";
 
         /// <summary>
         /// Lets the unit of work see the rows of every folder until the result is disposed.

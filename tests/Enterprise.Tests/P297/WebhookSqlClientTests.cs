@@ -21,11 +21,11 @@ using Xunit;
 namespace Enterprise.Tests.P297
 {
     /// <summary>The program's own context over SQLite in-memory (the real one is SQL Server).</summary>
-    public class SqliteUiPathContext : UiPathContext
+    public class SqliteWebhooksContext : UiPathContext
     {
         private readonly SqliteConnection _connection;
 
-        public SqliteUiPathContext(SqliteConnection connection)
+        public SqliteWebhooksContext(SqliteConnection connection)
             : base(Options.Create(new OrchestratorSqlClientSettings { ConnectionString = "Server=unused" }))
         {
             _connection = connection;
@@ -50,7 +50,7 @@ namespace Enterprise.Tests.P297
         {
             var services = new ServiceCollection();
             services.AddAutoMapper(_ => { }, typeof(WebhookDtoMaps));
-            services.AddScoped<UiPathContext>(_ => new SqliteUiPathContext(_connection));
+            services.AddScoped<UiPathContext>(_ => new SqliteWebhooksContext(_connection));
             services.AddScoped<IOrchestratorWebhookClientContract, OrchestratorWebhookSqlClient>();
             return services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<IOrchestratorWebhookClientContract>();
         }
@@ -71,7 +71,7 @@ namespace Enterprise.Tests.P297
         [Fact]
         public async Task Subscribers_are_the_tenants_enabled_webhooks_that_are_not_deleted_with_their_events()
         {
-            using (var context = new SqliteUiPathContext(_connection))
+            using (var context = new SqliteWebhooksContext(_connection))
             {
                 context.Database.EnsureCreated();
                 context.Webhooks.AddRange(
