@@ -6,8 +6,9 @@ using Xunit;
 
 namespace Enterprise.Tests.P372
 {
-    // The flavor settings live in the AppDomain's data, which part 259's tests set too.
-    [CollectionDefinition(Name)]
+    // The flavor settings live in the AppDomain's data, which part 259's tests set too; the program's
+    // run swaps the process's console, so the collection runs alone.
+    [CollectionDefinition(Name, DisableParallelization = true)]
     public class FlavorSettingsCollection
     {
         public const string Name = "Orchestrator flavor settings";
