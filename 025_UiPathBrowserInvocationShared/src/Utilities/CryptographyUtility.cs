@@ -65,5 +65,15 @@ namespace UiPath.BrowserInvocation.Shared.Utilities
 
             return decryptedData;
         }
+
+        /// <summary>
+        /// Machine scope lets any account of this machine decrypt (a service reading what a user's
+        /// process wrote); otherwise only the current user can.
+        /// </summary>
+        public static string Encrypt(string data, bool machineScope) =>
+            Encrypt(data, machineScope ? DataProtectionScope.LocalMachine : DataProtectionScope.CurrentUser);
+
+        public static string Decrypt(string data, bool machineScope) =>
+            Decrypt(data, machineScope ? DataProtectionScope.LocalMachine : DataProtectionScope.CurrentUser);
     }
 }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using UiPath.BrowserInvocation.Shared.Utilities;
 
 namespace UiPath.RobotJS.Shared;
 

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using UiPath.BrowserInvocation.Shared.Interfaces;
 using UiPath.RobotJS.Shared.Interfaces;
 
 namespace UiPath.RobotJS.UserHost.Interfaces
