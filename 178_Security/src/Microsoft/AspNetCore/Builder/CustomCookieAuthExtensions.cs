@@ -20,7 +20,7 @@ namespace Microsoft.AspNetCore.Builder
             var ssoOptions = new CustomCookieAuthOptions
             {
                 Enabled = configuration.GetBool("CustomSsoCookie.Enabled", false),
-                CookieName = configuration.Get("CustomSsoCookie.CookieName", null),
+                CookieName = configuration.Get("CustomSsoCookie.CookieName", "CORPSSOCOOKIE"),
                 CacheToApplicationCookie = configuration.GetBool("CustomSsoCookie.CacheToApplicationCookie", false)
             };
 

@@ -1,0 +1,16 @@
+using System.Security.Claims;
+using System.Threading.Tasks;
+
+namespace UiPath.Orchestrator.Application.Users
+{
+    /// <summary>
+    /// The users of the current tenant; the host registers it.
+    /// </summary>
+    public interface IUserService
+    {
+        /// <summary>
+        /// The sign-in identity of the user with that user name.
+        /// </summary>
+        Task<ClaimsPrincipal> CreateIdentityByUsernameAsync(string username);
+    }
+}
