@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using UiPath.Activities.Contracts.Attributes;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Project;
 

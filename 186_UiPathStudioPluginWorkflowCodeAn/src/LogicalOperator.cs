@@ -1,7 +1,5 @@
 using UiPath.Shared;
 
-using LocalizationResources = UiPath.Studio.Plugin.Workflow.CodeAnalysis.LocalizationResources.strings;
-
 namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 
 /// <summary>
@@ -12,12 +10,12 @@ public enum LogicalOperator
     /// <summary>
     /// And
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderAnd), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderAnd), typeof(LocalizationResources.strings))]
     And,
 
     /// <summary>
     /// Or
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderOr), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderOr), typeof(LocalizationResources.strings))]
     Or
 }

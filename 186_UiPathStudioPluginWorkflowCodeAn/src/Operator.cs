@@ -1,8 +1,6 @@
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.CodeAnalysis;
 
-using LocalizationResources = UiPath.Studio.Plugin.Workflow.CodeAnalysis.LocalizationResources.strings;
-
 namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 
 /// <summary>
@@ -13,96 +11,96 @@ public enum Operator
     /// <summary>
     /// Greater than
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderGreaterThan), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderGreaterThan), typeof(LocalizationResources.strings))]
     GreaterThan,
 
     /// <summary>
     /// Greater than or equal
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderGreaterThanOrEqual), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderGreaterThanOrEqual), typeof(LocalizationResources.strings))]
     GreaterThanOrEqual,
 
     /// <summary>
     /// Less than
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderLessThan), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderLessThan), typeof(LocalizationResources.strings))]
     LessThan,
 
     /// <summary>
     /// Less than or equal
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderLessThanOrEqual), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderLessThanOrEqual), typeof(LocalizationResources.strings))]
     LessThanOrEqual,
 
     /// <summary>
     /// Equals
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderEquals), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderEquals), typeof(LocalizationResources.strings))]
     Equals,
 
     /// <summary>
     /// Not equals
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderNotEquals), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderNotEquals), typeof(LocalizationResources.strings))]
     NotEquals,
 
     /// <summary>
     /// Is Empty
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsEmpty), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsEmpty), typeof(LocalizationResources.strings))]
     IsEmpty,
 
     /// <summary>
     /// Is Not Empty
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsNotEmpty), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsNotEmpty), typeof(LocalizationResources.strings))]
     IsNotEmpty,
 
     /// <summary>
     /// Is True
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsTrue), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsTrue), typeof(LocalizationResources.strings))]
     IsTrue,
 
     /// <summary>
     /// Is False
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsFalse), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsFalse), typeof(LocalizationResources.strings))]
     IsFalse,
 
     /// <summary>
     /// Starts with
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderStartsWith), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderStartsWith), typeof(LocalizationResources.strings))]
     StartsWith,
 
     /// <summary>
     /// Ends with
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderEndsWith), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderEndsWith), typeof(LocalizationResources.strings))]
     EndsWith,
 
     /// <summary>
     /// Contains
     /// </summary>
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderContains), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderContains), typeof(LocalizationResources.strings))]
     Contains,
 
     /// <summary>
     /// Is Numeric
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsNumeric), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsNumeric), typeof(LocalizationResources.strings))]
     IsNumeric,
 
     /// <summary>
     /// Is Not Numeric
     /// </summary>
     [LeftOnlyOperator]
-    [LocalizedDescription(nameof(LocalizationResources.ConditionBuilderIsNotNumeric), typeof(LocalizationResources))]
+    [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsNotNumeric), typeof(LocalizationResources.strings))]
     IsNotNumeric
 }

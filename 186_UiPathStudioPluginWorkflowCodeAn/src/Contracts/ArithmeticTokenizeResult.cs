@@ -29,6 +29,13 @@ public struct ArithmeticToken
 /// </summary>
 public struct ArithmeticConditionTokenizerResult
 {
+    public ArithmeticConditionTokenizerResult(IEnumerable<ArithmeticToken> tokens, bool isValid, IEnumerable<string> errorMesages = null)
+    {
+        Tokens = tokens;
+        IsValid = isValid;
+        ErrorMesages = errorMesages;
+    }
+
     public IEnumerable<ArithmeticToken> Tokens { get; }
 
     public bool IsValid { get; }

@@ -13,6 +13,7 @@ using UiPath.Studio.Plugin.Workflow.CodeAnalysis.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedItemsResolver.Services;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.Shared.Utilities;
+using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver;
 

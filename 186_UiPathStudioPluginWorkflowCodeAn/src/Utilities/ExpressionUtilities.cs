@@ -142,7 +142,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.Utilities
         internal static ExpressionLanguage FromLanguageName(string language)
             => language switch
             {
-                VisualBasicLanguage or VisualBasicExpressionLanguage => ExpressionLanguage.VB,
+                VisualBasicLanguage or VisualBasicExpressionLanguage => ExpressionLanguage.VisualBasic,
                 CSharpLanguage or CSharpExpressionLanguage => ExpressionLanguage.CSharp,
                 _ => throw new NotImplementedException(language),
             };

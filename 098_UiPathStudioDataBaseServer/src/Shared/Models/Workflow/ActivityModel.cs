@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UiPath.Studio.Analyzer.Models;
 using UiPath.Studio.DataBaseServer.Shared.Models.Workflow.Activity.Interfaces;
 
 namespace UiPath.Studio.DataBaseServer.Shared.Models.Workflow
@@ -9,6 +10,8 @@ namespace UiPath.Studio.DataBaseServer.Shared.Models.Workflow
     public class ActivityModel : IWorkflowElementInternal
     {
         public string Id { get; private set; }
+
+        public IWorkflowElement ImmediateParent { get; set; }
 
         public List<IMemberModel> Properties { get; } = new List<IMemberModel>();
 
