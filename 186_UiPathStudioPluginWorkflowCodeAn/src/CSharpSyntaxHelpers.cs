@@ -77,7 +77,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
             // When using "String.Something(...)" - only when using "String"
             var predefTypes = invok.Expression.ChildNodes().OfType<PredefinedTypeSyntax>().FirstOrDefault();
             var allIndentifiers = invok.Expression.ChildNodes().OfType<IdentifierNameSyntax>().ToArray();
-            string firstIndentifier = allIndentifiers.FirstOrDefault()?.Identifier.ValueText;
+            string firstIndentifier = allIndentifiers.LastOrDefault()?.Identifier.ValueText;
             // IsNumeric is matched on the last identifier, so both "IsNumeric(x)" and
             // "Something.IsNumeric(x)" are caught, and it overrides the first identifier.
             if (allIndentifiers.LastOrDefault()?.Identifier.ValueText == "IsNumeric")
@@ -166,7 +166,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
         {
             return tokens.Count(a => a.RawKind == 8651 /* ArrayCreationExpression */) == 1
                 && tokens.Count(a => a.RawKind == 8623) == 1
-                && tokens.Count(a => a.RawKind == 8645) == 1;
+                && tokens.Count(a => a.RawKind == 8646) == 1;
         }
 
         public static bool IsList(IEnumerable<SyntaxNode> tokens)

@@ -106,7 +106,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
             var idstart = ids.FirstOrDefault();
             var idend = ids.LastOrDefault();
 
-            var method = idstart?.Identifier.ValueText;
+            var method = idend?.Identifier.ValueText;
             if (idend?.Identifier.ValueText == "IsNumeric")
             {
                 method = "IsNumeric";

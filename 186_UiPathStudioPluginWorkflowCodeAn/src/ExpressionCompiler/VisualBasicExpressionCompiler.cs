@@ -18,7 +18,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
     public sealed class VisualBasicExpressionCompiler : ExpressionCompilerBase
     {
         protected override string ExpressionTemplate =>
-            @"<namespaces: { namespace | 'Imports <namespace>" + Environment.NewLine + @"' }>
+            @"<namespaces: { namespace | Imports <namespace>" + Environment.NewLine + @" }>
 Module ValidationModule
     Sub ValidationMethod
         <variables>
@@ -27,7 +27,7 @@ Module ValidationModule
 End Module";
 
         protected override string Template =>
-@"<namespaces: { namespace | 'Imports <namespace>" + Environment.NewLine + @"' }>
+@"<namespaces: { namespace | Imports <namespace>" + Environment.NewLine + @" }>
 Module ValidationModule
 <workflows: { workflow | <workflow> }>
 End Module" + Environment.NewLine;
