@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using UiPath.Studio.Analytics.Contracts;
 using System.Text;
-using UiPath.Studio.App.Analytics;
 using UiPath.Studio;
 
 namespace UiPath.Studio

@@ -38,7 +38,7 @@ namespace UiPath.Studio
                 if (string.IsNullOrEmpty(fileName)) return string.Empty;
                 var fileId = GetFileId(fileName, projectId, projectDirectory, factoryId);
                 // Shifting by 10 gives whole kilobytes, rounded down: 3000 bytes gives 2.
-                return $"{fileId}; KB: {fileSystem.FileInfo.FromFileName(fileName).Length >> 10}";
+                return $"{fileId}; KB: {fileSystem.FileInfo.New(fileName).Length >> 10}";
             }
             catch (Exception e)
             {

@@ -1,96 +1,6 @@
-// Stand-in for the desktop designer's contracts that its project packager takes: project
-// versions, publish settings, package sources and feeds, packing progress and logs.
-using System.Text.RegularExpressions;
-
-namespace UiPath.Project
-{
-    public enum ProjectVersionMode
-    {
-        /// <summary>Major.Minor.Patch: the patch is the field that moves.</summary>
-        Semver,
-        /// <summary>The minor field moves and the patch starts again at zero.</summary>
-        Minor,
-    }
-
-    public enum ProjectVersionUpdateType
-    {
-        Auto,
-        Increment,
-        Decrement,
-    }
-
-    /// <summary>
-    /// A project's version: Major.Minor.Patch with an optional fourth field and an optional
-    /// prerelease label. Two versions with the same fields are equal.
-    /// </summary>
-    public sealed record ProjectVersion(int Major, int Minor, int Patch, int? Revision = null, string Prerelease = null)
-    {
-        private const string PrereleaseLabel = "alpha";
-        private static readonly Regex Pattern = new(@"^(\d+)\.(\d+)(?:\.(\d+))?(?:\.(\d+))?(?:-([0-9A-Za-z.-]+))?$");
-
-        public bool IsPrerelease => !string.IsNullOrEmpty(Prerelease);
-
-        public static bool TryParse(string text, out ProjectVersion version)
-        {
-            version = null;
-            var match = text is null ? null : Pattern.Match(text.Trim());
-            if (match is null || !match.Success)
-            {
-                return false;
-            }
-
-            version = new ProjectVersion(
-                int.Parse(match.Groups[1].Value),
-                int.Parse(match.Groups[2].Value),
-                match.Groups[3].Success ? int.Parse(match.Groups[3].Value) : 0,
-                match.Groups[4].Success ? int.Parse(match.Groups[4].Value) : null,
-                match.Groups[5].Success ? match.Groups[5].Value : null);
-            return true;
-        }
-
-        /// <summary>
-        /// The version after the given one: the chosen field moves up by one (down by one for
-        /// Decrement, never below zero) and the fields after it start again at zero. A missing
-        /// version counts as 1.0.0.
-        /// </summary>
-        public static ProjectVersion NextVersion(ProjectVersion current, ProjectVersionMode mode = ProjectVersionMode.Semver, ProjectVersionUpdateType updateType = ProjectVersionUpdateType.Auto)
-        {
-            current ??= new ProjectVersion(1, 0, 0);
-            var step = updateType == ProjectVersionUpdateType.Decrement ? -1 : 1;
-            return mode == ProjectVersionMode.Minor
-                ? new ProjectVersion(current.Major, Math.Max(0, current.Minor + step), 0)
-                : new ProjectVersion(current.Major, current.Minor, Math.Max(0, current.Patch + step));
-        }
-
-        public static ProjectVersion SetIsPrerelease(ProjectVersion version, bool isPrerelease)
-            => version with { Prerelease = isPrerelease ? PrereleaseLabel : null };
-
-        public override string ToString()
-            => $"{Major}.{Minor}.{Patch}{(Revision.HasValue ? "." + Revision : string.Empty)}{(IsPrerelease ? "-" + Prerelease : string.Empty)}";
-    }
-}
-
-namespace UiPath.Studio.Contracts.Publish
-{
-    using UiPath.Project;
-
-    public enum PublishOutputType
-    {
-        OutputTypeOfTheProject,
-        Process,
-        Library,
-        Tests,
-        Objects,
-        OutputFolder,
-    }
-
-    public class PublishSettings
-    {
-        public ProjectVersion CurrentVersion { get; set; }
-        public ProjectVersion NewVersion { get; set; }
-        public PublishOutputType PublishOutputType { get; set; }
-    }
-}
+// Stand-in for the desktop designer's contracts that its project packager takes: package
+// sources, packing progress and logs (project versions, publish settings and feeds are the
+// contracts of part 136).
 
 namespace UiPath.Studio.Plugin.Workflow.Contracts.Publish
 {
@@ -106,23 +16,6 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Publish
         public string RepositoryBranch { get; set; }
         public string RepositoryType { get; set; }
         public string ProjectUrl { get; set; }
-        public string ReleaseNotes { get; set; }
-    }
-}
-
-namespace UiPath.Models.NuGetFeed
-{
-    public enum PackagePublishMethod
-    {
-        NuGet,
-    }
-
-    public class FeedModel
-    {
-        public string FeedUrl { get; set; }
-        public string FeedId { get; set; }
-        public string ApiKey { get; set; }
-        public PackagePublishMethod PublishMethod { get; set; }
     }
 }
 

@@ -17,6 +17,11 @@ namespace UiPath.Studio.Contracts
         /// </summary>
         void RegisterType<T>(Func<IServiceLocator, T> factory, RegistrationType registrationType = RegistrationType.Singleton);
 
+        /// <summary>
+        /// Registers an object that is already built: every resolve of T gives it.
+        /// </summary>
+        void RegisterInstance<T>(T instance) where T : class;
+
         T ResolveType<T>();
     }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using UiPath.Studio.Contracts.Packaging;
+
 namespace UiPath.Studio.Contracts
 {
     /// <summary>
@@ -37,5 +40,21 @@ namespace UiPath.Studio.Contracts
         /// The folder that holds the project file.
         /// </summary>
         string Directory { get; }
+
+        /// <summary>The path of the project file.</summary>
+        string FilePath { get; }
+
+        /// <summary>The project's name as it is shown.</summary>
+        string DisplayName { get; }
+
+        /// <summary>The file that runs when the project runs; null when there is none.</summary>
+        IProjectItem DefaultEntryPoint { get; set; }
+
+        IEnumerable<ProjectPackage> ReferencedPackages { get; }
+
+        IEnumerable<IWebServiceReference> ReferencedWebServices { get; }
+
+        /// <summary>Reads the project's web service references again.</summary>
+        void ReloadWebServices();
     }
 }

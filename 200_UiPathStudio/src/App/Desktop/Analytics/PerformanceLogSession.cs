@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using TelemetryClient.Contracts.Attributes;
 using TelemetryClient.Contracts.Model;
-using UiPath.Studio.App.Analytics;
 using UiPath.Studio.App.Dispose;
 using UiPath.Service.Api;
 

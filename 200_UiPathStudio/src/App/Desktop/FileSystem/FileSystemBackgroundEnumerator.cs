@@ -56,14 +56,14 @@ namespace UiPath.Studio.App.Desktop.FileSystem
             FireRefreshInternal();
         }
 
-        public IReadOnlyCollection<DirectoryInfoBase> GetDirectories(string directory)
+        public IReadOnlyCollection<IDirectoryInfo> GetDirectories(string directory)
         {
             // A null snapshot means no refresh has completed since Setup or Clear. A directory
             // absent from a cached snapshot yields an empty collection, not a disk read.
             return _currentSnapshot?.GetDirectories(directory) ?? GetDirectoriesSync(directory);
         }
 
-        public IReadOnlyCollection<FileInfoBase> GetFiles(string directory)
+        public IReadOnlyCollection<IFileInfo> GetFiles(string directory)
         {
             return _currentSnapshot?.GetFiles(directory) ?? GetFilesSync(directory);
         }
@@ -95,7 +95,7 @@ namespace UiPath.Studio.App.Desktop.FileSystem
         /// <summary>
         /// On failure the directory gets no entry, so the snapshot reports it as having no files.
         /// </summary>
-        private static void AddFiles(DirectoryInfoBase directory, FileSystemSnapshot newSnapshot, string dirPath)
+        private static void AddFiles(IDirectoryInfo directory, FileSystemSnapshot newSnapshot, string dirPath)
         {
             try
             {
@@ -111,9 +111,9 @@ namespace UiPath.Studio.App.Desktop.FileSystem
         /// <summary>
         /// Returns an empty array on failure, which stops the walk below this directory.
         /// </summary>
-        private static DirectoryInfoBase[] AddFolders(DirectoryInfoBase directory, FileSystemSnapshot newSnapshot, string dirPath)
+        private static IDirectoryInfo[] AddFolders(IDirectoryInfo directory, FileSystemSnapshot newSnapshot, string dirPath)
         {
-            var subDirectories = Array.Empty<DirectoryInfoBase>();
+            var subDirectories = Array.Empty<IDirectoryInfo>();
 
             try
             {
@@ -131,7 +131,7 @@ namespace UiPath.Studio.App.Desktop.FileSystem
         /// <summary>
         /// Returns null when the attributes cannot be read, and the caller treats null like hidden.
         /// </summary>
-        private static bool? IsHidden(DirectoryInfoBase directory)
+        private static bool? IsHidden(IDirectoryInfo directory)
         {
             try
             {
@@ -145,7 +145,7 @@ namespace UiPath.Studio.App.Desktop.FileSystem
             return null;
         }
 
-        private static bool TryGetFullPath(DirectoryInfoBase directory, out string dirPath)
+        private static bool TryGetFullPath(IDirectoryInfo directory, out string dirPath)
         {
             dirPath = null;
 
@@ -170,7 +170,7 @@ namespace UiPath.Studio.App.Desktop.FileSystem
         {
             var newSnapshot = new FileSystemSnapshot();
 
-            void EnumerateDirectory(DirectoryInfoBase directory)
+            void EnumerateDirectory(IDirectoryInfo directory)
             {
                 if (ct.IsCancellationRequested)
                 {
@@ -200,7 +200,7 @@ namespace UiPath.Studio.App.Desktop.FileSystem
                 }
             }
 
-            EnumerateDirectory(_fileSystem.DirectoryInfo.FromDirectoryName(_rootDirectory));
+            EnumerateDirectory(_fileSystem.DirectoryInfo.New(_rootDirectory));
 
             return newSnapshot;
         }
@@ -280,14 +280,14 @@ namespace UiPath.Studio.App.Desktop.FileSystem
             await (FilesChanged?.InvokeAsync(this, filesChangedArgs) ?? Task.CompletedTask);
         }
 
-        private DirectoryInfoBase[] GetDirectoriesSync(string directory)
+        private IDirectoryInfo[] GetDirectoriesSync(string directory)
         {
-            return _fileSystem.DirectoryInfo.FromDirectoryName(directory).GetDirectories();
+            return _fileSystem.DirectoryInfo.New(directory).GetDirectories();
         }
 
-        private FileInfoBase[] GetFilesSync(string directory)
+        private IFileInfo[] GetFilesSync(string directory)
         {
-            return _fileSystem.DirectoryInfo.FromDirectoryName(directory).GetFiles();
+            return _fileSystem.DirectoryInfo.New(directory).GetFiles();
         }
     }
 }

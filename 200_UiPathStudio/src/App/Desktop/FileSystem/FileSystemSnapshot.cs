@@ -12,30 +12,30 @@ namespace UiPath.Studio.App.Desktop.FileSystem
     /// </summary>
     public sealed class FileSystemSnapshot
     {
-        private readonly Dictionary<string, IReadOnlyCollection<DirectoryInfoBase>> _dirMap = new Dictionary<string, IReadOnlyCollection<DirectoryInfoBase>>();
-        private readonly Dictionary<string, IReadOnlyCollection<FileInfoBase>> _filesMap = new Dictionary<string, IReadOnlyCollection<FileInfoBase>>();
+        private readonly Dictionary<string, IReadOnlyCollection<IDirectoryInfo>> _dirMap = new Dictionary<string, IReadOnlyCollection<IDirectoryInfo>>();
+        private readonly Dictionary<string, IReadOnlyCollection<IFileInfo>> _filesMap = new Dictionary<string, IReadOnlyCollection<IFileInfo>>();
 
-        internal IReadOnlyCollection<DirectoryInfoBase> GetDirectories(string directory)
+        internal IReadOnlyCollection<IDirectoryInfo> GetDirectories(string directory)
         {
             _dirMap.TryGetValue(directory, out var subDirs);
 
             // An unknown directory yields an empty collection, never null.
-            return subDirs ?? Array.Empty<DirectoryInfoBase>();
+            return subDirs ?? Array.Empty<IDirectoryInfo>();
         }
 
-        internal IReadOnlyCollection<FileInfoBase> GetFiles(string directory)
+        internal IReadOnlyCollection<IFileInfo> GetFiles(string directory)
         {
             _filesMap.TryGetValue(directory, out var files);
 
-            return files ?? Array.Empty<FileInfoBase>();
+            return files ?? Array.Empty<IFileInfo>();
         }
 
-        internal void SetDirectories(string dirPath, DirectoryInfoBase[] subDirs)
+        internal void SetDirectories(string dirPath, IDirectoryInfo[] subDirs)
         {
             _dirMap[dirPath] = subDirs;
         }
 
-        internal void SetFiles(string dirPath, FileInfoBase[] files)
+        internal void SetFiles(string dirPath, IFileInfo[] files)
         {
             _filesMap[dirPath] = files;
         }

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.App.Desktop.Extensions;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.ProjectItems;
 
 namespace UiPath.Studio.App.Desktop.ProjectItems
@@ -132,6 +135,22 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         public virtual string ProjectItemId
         {
             get;
+        }
+
+        /// <summary>Called once a view of the item is created; nothing to do by default.</summary>
+        public virtual void OnCreated(IProjectService projectService)
+        {
+        }
+
+        /// <summary>The opacity of the item's icon; null keeps the view's own.</summary>
+        public virtual double? GetIconOpacity(IProjectService projectService) => null;
+
+        /// <summary>The opacity of the item's name; null keeps the view's own.</summary>
+        public virtual double? GetDisplayNameOpacity(IProjectService projectService) => null;
+
+        /// <summary>Adds the item's own entries to its context menu; none by default.</summary>
+        public virtual void AddActions(IProjectService projectService, ObservableCollection<IContextMenuItemViewModel> menuItems)
+        {
         }
     }
 }

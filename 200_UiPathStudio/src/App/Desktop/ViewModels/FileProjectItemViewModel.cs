@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows.Media;
+using UiPath.Project;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.ProjectItems;

@@ -9,5 +9,10 @@ namespace UiPath.Studio.Contracts.Configuration
         /// The folder of the packages deployed with the product.
         /// </summary>
         string LocalPackagesFolder { get; }
+
+        /// <summary>
+        /// The folder that new projects are created in unless the user picks another.
+        /// </summary>
+        string DefaultProjectFolder { get; }
     }
 }

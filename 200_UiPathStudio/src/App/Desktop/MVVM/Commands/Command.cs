@@ -18,6 +18,11 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         public override void Execute(object parameter)
         {
+            if (!OnExecuting(parameter))
+            {
+                return;
+            }
+
             TrackExecution();
             _execute();
         }
@@ -45,6 +50,12 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         public override bool CanExecute(object parameter) => CanExecute(ToParameter<T>(parameter));
 
-        public override void Execute(object parameter) => Execute(ToParameter<T>(parameter));
+        public override void Execute(object parameter)
+        {
+            if (OnExecuting(parameter))
+            {
+                Execute(ToParameter<T>(parameter));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using UiPath.Studio.Contracts.MVVM.Commands;
 
 namespace UiPath.Studio.App.Desktop.MVVM.Commands
 {
@@ -18,6 +19,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         public event EventHandler CanExecuteChanged;
 
+        /// <summary>Raised before each execution; a handler that sets Cancel stops it.</summary>
+        public event EventHandler<CommandCanceledEventArgs> Executing;
+
         /// <summary>The name that each execution is reported to analytics under; null reports nothing.</summary>
         public string AnalyticsActionName { get; set; }
 
@@ -29,6 +33,14 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         public abstract bool CanExecute(object parameter);
 
         public abstract void Execute(object parameter);
+
+        /// <summary>Raises Executing; false when a handler cancelled the execution.</summary>
+        protected bool OnExecuting(object parameter)
+        {
+            var args = new CommandCanceledEventArgs(parameter);
+            Executing?.Invoke(this, args);
+            return !args.Cancel;
+        }
 
         protected void TrackExecution()
         {

@@ -7,7 +7,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
     /// A command whose work is a task. Executed through ICommand, the task is started and not
     /// awaited; a failure of it is traced.
     /// </summary>
-    public class TaskCommand : CommandBase
+    public class TaskCommand : CommandBase, IAsyncCommandBase
     {
         private readonly Func<Task> _execute;
         private readonly Func<bool> _canExecute;
@@ -29,7 +29,13 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         public override bool CanExecute(object parameter) => CanExecute();
 
-        public override void Execute(object parameter) => TaskCommandRunner.Run(ExecuteAsync);
+        public override void Execute(object parameter)
+        {
+            if (OnExecuting(parameter))
+            {
+                TaskCommandRunner.Run(ExecuteAsync);
+            }
+        }
     }
 
     public class TaskCommand<T> : CommandBase
@@ -54,7 +60,13 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         public override bool CanExecute(object parameter) => CanExecute(ToParameter<T>(parameter));
 
-        public override void Execute(object parameter) => TaskCommandRunner.Run(() => ExecuteAsync(ToParameter<T>(parameter)));
+        public override void Execute(object parameter)
+        {
+            if (OnExecuting(parameter))
+            {
+                TaskCommandRunner.Run(() => ExecuteAsync(ToParameter<T>(parameter)));
+            }
+        }
     }
 
     internal static class TaskCommandRunner

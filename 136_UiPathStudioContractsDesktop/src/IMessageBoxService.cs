@@ -10,6 +10,9 @@ namespace UiPath.Studio.Contracts.Desktop
         /// <summary>Shows the message as an error with an OK button.</summary>
         void ShowError(string message);
 
+        /// <summary>Asks the question with Yes and No buttons: true for Yes, false for No, null when closed.</summary>
+        bool? ShowQuestion(string message);
+
         /// <summary>An error message box to set up before it is shown.</summary>
         IMessageBoxBuilder Error(string message);
     }

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>
+    /// The studio's file and folder dialogs. Each returns true when the user confirms, false when
+    /// they cancel and null when the dialog is closed.
+    /// </summary>
+    public interface IDialogService
+    {
+        bool? ShowSelectFolderDialog(string title, string selectionPath, out string selectedPath);
+
+        /// <summary>
+        /// Asks for files of the offered kinds; <paramref name="selectedOptions"/> is the kind picked.
+        /// </summary>
+        bool? ShowOpenDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string[] files, string initialDirectory = null);
+    }
+}

@@ -1,0 +1,18 @@
+namespace UiPath.Studio.Contracts.ProjectItems
+{
+    /// <summary>
+    /// What a node of the project tree stands for.
+    /// </summary>
+    public enum ProjectItemType
+    {
+        Root,
+        Folder,
+        File,
+        /// <summary>The node that lists the project's package dependencies.</summary>
+        ReferenceRootCollection,
+        Dependency,
+        /// <summary>The node that lists the project's web service references.</summary>
+        WorkflowServiceRootCollection,
+        WorkflowService
+    }
+}

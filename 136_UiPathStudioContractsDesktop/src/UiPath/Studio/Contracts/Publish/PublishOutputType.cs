@@ -1,0 +1,12 @@
+namespace UiPath.Studio.Contracts.Publish
+{
+    public enum PublishOutputType
+    {
+        OutputTypeOfTheProject,
+        Process,
+        Library,
+        Tests,
+        Objects,
+        OutputFolder,
+    }
+}

@@ -1,0 +1,8 @@
+namespace UiPath.Studio.Contracts
+{
+    public enum ThemeTypes
+    {
+        Light,
+        Dark
+    }
+}

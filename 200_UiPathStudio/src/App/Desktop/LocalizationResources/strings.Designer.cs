@@ -1,0 +1,241 @@
+namespace UiPath.Studio.App.Desktop.LocalizationResources {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class strings {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        internal strings() {
+        }
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("UiPath.Studio.App.Desktop.LocalizationResources.strings", typeof(strings).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Certificates.
+        /// </summary>
+        public static string CertificateFilter_Description {
+            get {
+                return ResourceManager.GetString("CertificateFilter_Description", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        public static string ProjectExplorer_DeleteContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_DeleteContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open.
+        /// </summary>
+        public static string ProjectExplorer_OpenContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_OpenContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open File Location.
+        /// </summary>
+        public static string ProjectExplorer_OpenFileLocationContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_OpenFileLocationContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Rename.
+        /// </summary>
+        public static string ProjectExplorer_RenameContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_RenameContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select the folder to publish to.
+        /// </summary>
+        public static string PublishWindow_FolderDialogTitle {
+            get {
+                return ResourceManager.GetString("PublishWindow_FolderDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Packages must be signed on this machine and no certificate is set. Publish the package unsigned?.
+        /// </summary>
+        public static string PublishWindow_NoCertificate_Confirmation {
+            get {
+                return ResourceManager.GetString("PublishWindow_NoCertificate_Confirmation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Package name.
+        /// </summary>
+        public static string PublishWindow_PublishPackageName {
+            get {
+                return ResourceManager.GetString("PublishWindow_PublishPackageName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate cannot be opened with this password..
+        /// </summary>
+        public static string Validation_CertificateInvalid {
+            get {
+                return ResourceManager.GetString("Validation_CertificateInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate file does not exist..
+        /// </summary>
+        public static string Validation_CertificateNotFound {
+            get {
+                return ResourceManager.GetString("Validation_CertificateNotFound", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate needs a password..
+        /// </summary>
+        public static string Validation_CertificatePasswordRequired {
+            get {
+                return ResourceManager.GetString("Validation_CertificatePasswordRequired", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The feed must be a web address or a folder..
+        /// </summary>
+        public static string Validation_FeedUrlInvalid {
+            get {
+                return ResourceManager.GetString("Validation_FeedUrlInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The feed address is required..
+        /// </summary>
+        public static string Validation_FeedUrlRequired {
+            get {
+                return ResourceManager.GetString("Validation_FeedUrlRequired", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} is required..
+        /// </summary>
+        public static string Validation_FieldRequired {
+            get {
+                return ResourceManager.GetString("Validation_FieldRequired", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} cannot be longer than {1} characters..
+        /// </summary>
+        public static string Validation_FieldTooLong {
+            get {
+                return ResourceManager.GetString("Validation_FieldTooLong", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A folder or file with this name already exists here..
+        /// </summary>
+        public static string Validation_FolderExists {
+            get {
+                return ResourceManager.GetString("Validation_FolderExists", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The name cannot be empty..
+        /// </summary>
+        public static string Validation_NameEmpty {
+            get {
+                return ResourceManager.GetString("Validation_NameEmpty", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The name holds characters that a file name cannot hold..
+        /// </summary>
+        public static string Validation_NameInvalidCharacters {
+            get {
+                return ResourceManager.GetString("Validation_NameInvalidCharacters", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} can hold only letters, digits and single '.', '-' or '_' between them..
+        /// </summary>
+        public static string Validation_PackageIdInvalid {
+            get {
+                return ResourceManager.GetString("Validation_PackageIdInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The timestamp server must be a web address..
+        /// </summary>
+        public static string Validation_TimestamperInvalid {
+            get {
+                return ResourceManager.GetString("Validation_TimestamperInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The version must be Major.Minor.Patch, with an optional fourth number and prerelease label..
+        /// </summary>
+        public static string Validation_VersionInvalid {
+            get {
+                return ResourceManager.GetString("Validation_VersionInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The version is required..
+        /// </summary>
+        public static string Validation_VersionRequired {
+            get {
+                return ResourceManager.GetString("Validation_VersionRequired", resourceCulture);
+            }
+        }
+    }
+}

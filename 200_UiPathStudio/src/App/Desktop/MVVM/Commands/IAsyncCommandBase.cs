@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace UiPath.Studio.App.Desktop.MVVM.Commands
+{
+    /// <summary>
+    /// A command whose work is a task that the caller can await.
+    /// </summary>
+    public interface IAsyncCommandBase : ICommand
+    {
+        bool CanExecute();
+
+        Task ExecuteAsync();
+    }
+}

@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using System.Windows.Media;
+using UiPath.Studio.App.Desktop.ContextMenu;
+using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Contracts.Desktop;
+
+namespace UiPath.Studio.App.Desktop.ProjectItems
+{
+    /// <summary>
+    /// Base of the project tree's node view models: the node's model, its icon and name opacity, its
+    /// context menu (built on first use), and what it does when opened, renamed, deleted or dropped on
+    /// (nothing by default).
+    /// </summary>
+    public abstract class ProjectItemViewModelBase : NotifyPropertyChangedImpl
+    {
+        protected IProjectService _projectService;
+        private readonly IResourceIconsService _resourceIconsService;
+        private ObservableCollection<IContextMenuItemViewModel> _menuItems;
+        private bool _isDistinct;
+        private double _iconOpacity = 1;
+        private double _displayNameOpacity = 1;
+        private DrawingImage _icon;
+
+        protected ProjectItemViewModelBase(ProjectItemViewModelBase parent, ProjectItemBase model, IProjectService projectService, IResourceIconsService resourceIconsService = null)
+        {
+            Parent = parent;
+            Model = model;
+            _projectService = projectService;
+            _resourceIconsService = resourceIconsService;
+        }
+
+        public ProjectItemViewModelBase Parent { get; }
+
+        public ProjectItemBase Model { get; }
+
+        public string DisplayName => Model.Name;
+
+        /// <summary>Shown apart from the other nodes, such as the project's entry point.</summary>
+        public bool IsDistinct
+        {
+            get => _isDistinct;
+            set => SetIfChanged(value, ref _isDistinct);
+        }
+
+        public double IconOpacity
+        {
+            get => _iconOpacity;
+            set => SetIfChanged(value, ref _iconOpacity);
+        }
+
+        public double DisplayNameOpacity
+        {
+            get => _displayNameOpacity;
+            set => SetIfChanged(value, ref _displayNameOpacity);
+        }
+
+        public DrawingImage Icon
+        {
+            get => _icon;
+            private set => SetIfChanged(value, ref _icon);
+        }
+
+        public ObservableCollection<IContextMenuItemViewModel> MenuItems
+        {
+            get
+            {
+                if (_menuItems == null)
+                {
+                    _menuItems = new ObservableCollection<IContextMenuItemViewModel>();
+                    AddMenuItems(_menuItems);
+                }
+
+                return _menuItems;
+            }
+        }
+
+        /// <summary>What a double click or Enter on the node does.</summary>
+        public virtual void Execute()
+        {
+        }
+
+        public virtual void Delete()
+        {
+        }
+
+        public virtual void Rename()
+        {
+        }
+
+        public virtual Task UpdateIsDistinct() => Task.CompletedTask;
+
+        public virtual Task UpdateIconAsync()
+        {
+            Icon = GetIcon();
+            return Task.CompletedTask;
+        }
+
+        public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
+
+        public virtual bool CanAcceptDrop(ProjectItemViewModelBase draggedObject) => false;
+
+        public virtual Task AcceptDrop(IEnumerable<ProjectItemViewModelBase> droppedObjects) => Task.CompletedTask;
+
+        public virtual bool CanAcceptDropFiles(string[] draggedFiles) => false;
+
+        public virtual Task AcceptDropFiles(string[] droppedFiles, bool allowDuplicates = false) => Task.CompletedTask;
+
+        protected virtual void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
+        {
+        }
+
+        /// <summary>
+        /// Adds an entry running the command with the parameter; at <paramref name="position"/> when it
+        /// is within the menu, else at its end.
+        /// </summary>
+        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, ICommand command, object commandParameter, ImageSource icon, string toolTip = null, bool isEnabled = true, int position = -1)
+        {
+            var item = new ContextMenuItemViewModel
+            {
+                Header = header,
+                Command = command,
+                CommandParameter = commandParameter,
+                Icon = icon,
+                ToolTip = toolTip,
+                IsEnabled = isEnabled
+            };
+
+            if (position >= 0 && position <= menuItems.Count)
+            {
+                menuItems.Insert(position, item);
+            }
+            else
+            {
+                menuItems.Add(item);
+            }
+        }
+
+        protected virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);
+
+        /// <summary>The icon under the key; null when there is no key or no such icon.</summary>
+        protected DrawingImage GetIcon(string iconUri)
+            => string.IsNullOrEmpty(iconUri) ? null : _resourceIconsService?.GetDrawingImageFromKey(iconUri);
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UiPath.Studio.Contracts.Publish;
+using UiPath.Studio.Shared.Publish.Models;
+
+namespace UiPath.Studio.App.Publish.Services
+{
+    /// <summary>
+    /// What was chosen in earlier publishes, per kind of package; the host keeps it in the user's settings.
+    /// </summary>
+    public interface IPublishSettingsHistoryService
+    {
+        string LastCertificatePath { get; set; }
+
+        /// <summary>The folder that the feed folder picker opened last.</summary>
+        string LastPublishBrowseInitialFolder { get; set; }
+
+        IEnumerable<string> GetPackageNames(PublishOutputType publishOutputType);
+
+        void AddPackageName(string packageName, PublishOutputType publishOutputType);
+
+        void ClearPackageNames(PublishOutputType publishOutputType);
+
+        /// <summary>The custom feeds published to, latest first.</summary>
+        IReadOnlyCollection<PublishUriEntry> GetCustomPublishLocations(PublishOutputType publishOutputType);
+
+        void AddPublishCustomLocation(PublishUriEntry entry, PublishOutputType publishOutputType);
+
+        void ClearPublishCustomLocations(PublishOutputType publishOutputType);
+
+        void SetLastUsedPublishTarget(FeedModel feed, PublishOutputType publishOutputType);
+    }
+}

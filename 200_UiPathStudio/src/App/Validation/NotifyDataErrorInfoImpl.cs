@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Linq.Expressions;
+using UiPath.Studio.Contracts.BaseClasses;
+
+namespace UiPath.Studio.App.Validation
+{
+    /// <summary>
+    /// Base of the view models that validate their values: rules are added with the properties whose
+    /// change runs them and the properties that show their errors; a change of such a property runs
+    /// the rules again and raises ErrorsChanged for the properties whose errors changed.
+    /// </summary>
+    public abstract class NotifyDataErrorInfoImpl : NotifyPropertyChangedImpl, INotifyDataErrorInfo
+    {
+        private readonly List<(IValidationRule Rule, IList<string> Triggers, IList<string> ErrorProperties)> _rules = new List<(IValidationRule, IList<string>, IList<string>)>();
+        private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
+
+        public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
+
+        public bool HasErrors => _errors.Count > 0;
+
+        /// <summary>Whether no rule reports an error.</summary>
+        public virtual bool IsValid => !HasErrors;
+
+        /// <summary>What a rule that gives no result counts as.</summary>
+        protected virtual IValidationResult DefaultResult => ValidationResult.EmptyResult;
+
+        public IEnumerable GetErrors(string propertyName)
+            => propertyName != null && _errors.TryGetValue(propertyName, out var errors) ? errors : Enumerable.Empty<string>();
+
+        /// <summary>
+        /// Adds a rule run when one of <paramref name="triggers"/> changes; its errors show on
+        /// <paramref name="errorProperties"/>, or on the triggers when none are given.
+        /// </summary>
+        public void AddRule(IValidationRule rule, IList<string> triggers, IList<string> errorProperties = null)
+        {
+            _rules.Add((rule, triggers, errorProperties ?? triggers));
+        }
+
+        public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, IList<string> errorProperties = null)
+        {
+            foreach (var rule in rules)
+            {
+                AddRule(rule, triggers, errorProperties);
+            }
+        }
+
+        /// <summary>
+        /// Runs again every rule that shows its errors where a rule triggered by the property does.
+        /// </summary>
+        public void Validate(string propertyName)
+        {
+            var errorProperties = _rules.Where(r => r.Triggers.Contains(propertyName)).SelectMany(r => r.ErrorProperties).Distinct().ToList();
+            if (errorProperties.Count == 0)
+            {
+                return;
+            }
+
+            var values = GetPropertiesValues();
+            foreach (var errorProperty in errorProperties)
+            {
+                var errors = _rules.Where(r => r.ErrorProperties.Contains(errorProperty))
+                    .Select(r => r.Rule.ApplyRule(values) ?? DefaultResult)
+                    .Where(result => !result.IsValid)
+                    .Select(result => result.ToString())
+                    .ToList();
+                SetErrors(errorProperty, errors);
+            }
+        }
+
+        /// <summary>The values the rules read, by property name.</summary>
+        protected virtual Dictionary<string, object> GetPropertiesValues() => new Dictionary<string, object>();
+
+        protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            Validate(propertyName);
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> property)
+            => OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
+
+        private void SetErrors(string propertyName, List<string> errors)
+        {
+            _errors.TryGetValue(propertyName, out var previous);
+            if ((previous ?? new List<string>()).SequenceEqual(errors))
+            {
+                return;
+            }
+
+            if (errors.Count == 0)
+            {
+                _errors.Remove(propertyName);
+            }
+            else
+            {
+                _errors[propertyName] = errors;
+            }
+
+            ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
+        }
+    }
+}

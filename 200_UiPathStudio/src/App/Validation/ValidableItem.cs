@@ -1,0 +1,12 @@
+using UiPath.Studio.Contracts.BaseClasses;
+
+namespace UiPath.Studio.App.Validation
+{
+    /// <summary>
+    /// Base of the items that the studio validates and shows, such as the project tree's nodes:
+    /// they tell their views when a value changes.
+    /// </summary>
+    public abstract class ValidableItem : NotifyPropertyChangedImpl
+    {
+    }
+}

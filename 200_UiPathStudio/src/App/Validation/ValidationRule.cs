@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+
+namespace UiPath.Studio.App.Validation
+{
+    /// <summary>
+    /// A check of a view model's values, handed them by property name.
+    /// </summary>
+    public interface IValidationRule
+    {
+        IValidationResult ApplyRule(Dictionary<string, object> propertiesValues);
+    }
+
+    /// <summary>
+    /// A rule made of a check, which reads its arguments (property names) from the values.
+    /// </summary>
+    public class ValidationRule : IValidationRule
+    {
+        private readonly Func<Dictionary<string, object>, IValidationResult> _check;
+
+        protected ValidationRule()
+        {
+        }
+
+        public ValidationRule(Func<Dictionary<string, object>, IValidationResult> check)
+        {
+            _check = check;
+        }
+
+        /// <summary>The names of the properties the rule reads, in the order it reads them.</summary>
+        public IReadOnlyList<string> Arguments { get; private set; } = Array.Empty<string>();
+
+        /// <summary>A copy of the rule that reads the given properties; a null name is a value the rule does without.</summary>
+        public ValidationRule WithArguments(params string[] arguments)
+        {
+            var rule = (ValidationRule)MemberwiseClone();
+            rule.Arguments = arguments ?? Array.Empty<string>();
+            return rule;
+        }
+
+        public virtual IValidationResult ApplyRule(Dictionary<string, object> propertiesValues)
+            => _check?.Invoke(propertiesValues) ?? ValidationResult.EmptyResult;
+
+        /// <summary>The value of the argument at the index; null when it is not given.</summary>
+        protected object GetArgument(Dictionary<string, object> propertiesValues, int index)
+            => index < Arguments.Count && Arguments[index] != null && propertiesValues.TryGetValue(Arguments[index], out var value) ? value : null;
+    }
+}

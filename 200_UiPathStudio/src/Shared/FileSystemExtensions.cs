@@ -1,0 +1,25 @@
+using System.IO.Abstractions;
+
+namespace UiPath.Studio.Shared
+{
+    public static class FileSystemExtensions
+    {
+        /// <summary>
+        /// Copies the folder with its files and subfolders; the destination and its subfolders are
+        /// created as needed.
+        /// </summary>
+        public static void DirectoryCopy(this IFileSystem fileSystem, string source, string destination)
+        {
+            fileSystem.Directory.CreateDirectory(destination);
+            foreach (var file in fileSystem.Directory.GetFiles(source))
+            {
+                fileSystem.File.Copy(file, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(file)));
+            }
+
+            foreach (var directory in fileSystem.Directory.GetDirectories(source))
+            {
+                fileSystem.DirectoryCopy(directory, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(directory)));
+            }
+        }
+    }
+}

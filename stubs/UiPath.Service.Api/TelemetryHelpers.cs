@@ -1,0 +1,12 @@
+// Stand-in for the telemetry names of the robot service's client library: the containers that events are filed under.
+namespace UiPath.Service.Api
+{
+    /// <summary>
+    /// Names that the products' telemetry events are filed under.
+    /// </summary>
+    public static class TelemetryHelpers
+    {
+        /// <summary>The container of the desktop designer's events.</summary>
+        public const string StudioContainerName = "Studio";
+    }
+}
