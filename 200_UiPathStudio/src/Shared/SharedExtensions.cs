@@ -6,11 +6,12 @@ namespace UiPath.Studio.Shared
     public static class ExceptionExtensions
     {
         /// <summary>
-        /// Writes the exception to the trace listeners as an error, after the label when one is given.
+        /// Writes the exception to the trace listeners as an error (UiPath.Shared.ExceptionMethods
+        /// takes a label).
         /// </summary>
-        public static void Trace(this Exception exception, string label = null)
+        public static void Trace(this Exception exception)
         {
-            System.Diagnostics.Trace.TraceError(string.IsNullOrEmpty(label) ? exception.ToString() : label + ": " + exception);
+            System.Diagnostics.Trace.TraceError(exception.ToString());
         }
     }
 
