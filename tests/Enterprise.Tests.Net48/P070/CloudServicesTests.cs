@@ -165,6 +165,7 @@ namespace Enterprise.Tests.P070
             public List<string> Errors { get; } = new List<string>();
             public void ShowError(string message) => Errors.Add(message);
             public IMessageBoxBuilder Error(string message) => throw new NotSupportedException();
+            public bool? ShowQuestion(string message) => throw new NotSupportedException();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UiPath.Studio.App.Desktop.FileSystem.Interfaces;
 using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
@@ -23,9 +24,11 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         public IEnumerable<IProjectItem> GetChildren(IProjectItem parent, IProjectItemFactory factory)
         {
             var folders = _fileSystemEnumerator.GetDirectories(parent.Location)
+                .Where(d => !d.Attributes.HasFlag(FileAttributes.Hidden))
                 .OrderBy(d => d.Name, StringComparer.CurrentCultureIgnoreCase)
                 .Select(d => (IProjectItem)factory.CreateFolderProjectItem(parent, d.FullName));
             var files = _fileSystemEnumerator.GetFiles(parent.Location)
+                .Where(f => !f.Attributes.HasFlag(FileAttributes.Hidden))
                 .OrderBy(f => f.Name, StringComparer.CurrentCultureIgnoreCase)
                 .Select(f => (IProjectItem)factory.CreateFileProjectItem(parent, f.FullName));
             return folders.Concat(files);
