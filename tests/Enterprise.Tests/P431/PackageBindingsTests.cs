@@ -69,6 +69,12 @@ namespace Enterprise.Tests.P431
         private sealed class Project : IProject
         {
             public string Directory => ProjectDirectory;
+            public string FilePath => null;
+            public string DisplayName => null;
+            public IProjectItem DefaultEntryPoint { get; set; }
+            public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => null;
+            public System.Collections.Generic.IEnumerable<IWebServiceReference> ReferencedWebServices => null;
+            public void ReloadWebServices() { }
         }
 
         private sealed class ProjectService : IProjectService
