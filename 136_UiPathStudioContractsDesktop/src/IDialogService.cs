@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.Contracts.Desktop
 {
