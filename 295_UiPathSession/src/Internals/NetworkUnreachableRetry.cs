@@ -61,7 +61,7 @@ internal static class NetworkUnreachableRetry
             var result = await Policy
                 .Handle<Exception>(ex => ex.IsNetworkUnreachable())
                 .WaitAndRetryAsync(MaxAttempts - 1, attempt => BaseDelay * Math.Pow(2, attempt - 1),
-                    (ex, delay, attempt, ctx) => {})
+                    (ex, delay, attempt, ctx) => retries.Failed(ex))
                 .ExecuteAsync(action, ct);
             // Reached only when an attempt returns without throwing.
             retries.LogonSucceeded();
