@@ -127,6 +127,7 @@ namespace UiPath.Studio.CodedWorkflows.Analyzer
                 }
             }
 
+            fileSystemWatcher.Created += OnChanged;
             fileSystemWatcher.Changed += OnChanged;
             fileSystemWatcher.Deleted += OnDeleted;
             fileSystemWatcher.Renamed += OnRenamed;
