@@ -151,6 +151,7 @@ namespace Enterprise.Tests.P098
         {
             public bool EnableRaisingEvents { get; set; }
             public bool Killed { get; private set; }
+            public string MainModuleFileName => "server.exe";
             public event EventHandler Exited;
             public void Kill() => Killed = true;
             public void Exit() => Exited?.Invoke(this, EventArgs.Empty);

@@ -209,6 +209,7 @@ namespace Enterprise.Tests.P221
     internal sealed class FixedPathConstants : IPathConstants
     {
         public string LocalPackagesFolder { get; set; }
+        public string EntitlementsStorageFolder { get; set; }
     }
 
     /// <summary>The user's answer to the licence question, with the packages it was asked about.</summary>

@@ -41,6 +41,8 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
                 set => _process.EnableRaisingEvents = value;
             }
 
+            public string MainModuleFileName => _process.MainModule?.FileName;
+
             public event EventHandler Exited
             {
                 add => _process.Exited += value;

@@ -9,6 +9,11 @@ namespace UiPath.Studio.Contracts
     {
         bool EnableRaisingEvents { get; set; }
 
+        /// <summary>
+        /// The full path of the process's main module.
+        /// </summary>
+        string MainModuleFileName { get; }
+
         event EventHandler Exited;
 
         void Kill();

@@ -9,5 +9,10 @@ namespace UiPath.Studio.Contracts.Configuration
         /// The folder of the packages deployed with the product.
         /// </summary>
         string LocalPackagesFolder { get; }
+
+        /// <summary>
+        /// The folder where the entitlements granted to the user are cached between runs.
+        /// </summary>
+        string EntitlementsStorageFolder { get; }
     }
 }
