@@ -14,5 +14,10 @@ namespace UiPath.Studio.Contracts.Configuration
         /// The folder that new projects are created in unless the user picks another.
         /// </summary>
         string DefaultProjectFolder { get; }
+
+        /// <summary>
+        /// The folder where the entitlements granted to the user are cached between runs.
+        /// </summary>
+        string EntitlementsStorageFolder { get; }
     }
 }
