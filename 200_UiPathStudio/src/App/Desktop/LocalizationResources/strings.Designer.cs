@@ -113,6 +113,15 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Object library.
+        /// </summary>
+        public static string PublishWizard_ObjectBrowserPage_Caption {
+            get {
+                return ResourceManager.GetString("PublishWizard_ObjectBrowserPage_Caption", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The certificate cannot be opened with this password..
         /// </summary>
         public static string Validation_CertificateInvalid {

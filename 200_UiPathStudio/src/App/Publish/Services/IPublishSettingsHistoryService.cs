@@ -28,5 +28,12 @@ namespace UiPath.Studio.App.Publish.Services
         void ClearPublishCustomLocations(PublishOutputType publishOutputType);
 
         void SetLastUsedPublishTarget(FeedModel feed, PublishOutputType publishOutputType);
+
+        /// <summary>The versions chosen for each object library published before.</summary>
+        IEnumerable<PublishObjectLibraryEntry> GetObjectLibraryEntries();
+
+        void AddObjectLibraryEntry(PublishObjectLibraryEntry entry);
+
+        void ClearObjectLibraryEntries();
     }
 }

@@ -1,0 +1,38 @@
+using UiPath.Studio.Contracts.BaseClasses;
+
+namespace UiPath.Studio.App.Desktop.Wizards
+{
+    /// <summary>
+    /// One page of a wizard: its title, the title shown in the wizard's side bar, and whether its
+    /// input lets the wizard go on.
+    /// </summary>
+    public interface IWizardPageModel
+    {
+        string Title { get; }
+
+        string SideBarTitle { get; }
+    }
+
+    public abstract class BaseWizardPageModel : NotifyPropertyChangedImpl, IWizardPageModel
+    {
+        private string _title;
+        private string _sideBarTitle;
+
+        public string Title
+        {
+            get => _title;
+            set => SetIfChanged(value, ref _title);
+        }
+
+        public string SideBarTitle
+        {
+            get => _sideBarTitle;
+            set => SetIfChanged(value, ref _sideBarTitle);
+        }
+
+        /// <summary>
+        /// A page is valid unless it says otherwise.
+        /// </summary>
+        public virtual bool IsValid => true;
+    }
+}
