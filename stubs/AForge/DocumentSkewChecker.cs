@@ -25,18 +25,18 @@ namespace AForge.Imaging
             double best = 0, bestScore = double.MinValue;
             for (var a = -MaxSkewToDetect; a <= MaxSkewToDetect + 1e-9; a += 0.5)
             {
-                var rad = a * Math.PI / 180;
-                double sin = Math.Sin(rad), cos = Math.Cos(rad);
+                var rad = a * System.Math.PI / 180;
+                double sin = System.Math.Sin(rad), cos = System.Math.Cos(rad);
                 var rows = new Dictionary<int, int>();
                 foreach (var pt in points)
                 {
-                    var r = (int)Math.Round(pt.Y * cos - pt.X * sin);
+                    var r = (int)System.Math.Round(pt.Y * cos - pt.X * sin);
                     rows.TryGetValue(r, out var n);
                     rows[r] = n + 1;
                 }
                 double score = 0;
                 foreach (var n in rows.Values) score += (double)n * n;
-                if (score > bestScore + 1e-9 || (Math.Abs(score - bestScore) <= 1e-9 && Math.Abs(a) < Math.Abs(best)))
+                if (score > bestScore + 1e-9 || (System.Math.Abs(score - bestScore) <= 1e-9 && System.Math.Abs(a) < System.Math.Abs(best)))
                 {
                     bestScore = score;
                     best = a;

@@ -50,7 +50,7 @@ namespace AForge.Imaging.Filters
             var p = Pixels.Read(image);
             for (var y = 0; y < p.Height; y++)
                 for (var x = 0; x < p.Width; x++)
-                    for (var c = 0; c < Math.Min(3, p.Bpp); c++)
+                    for (var c = 0; c < System.Math.Min(3, p.Bpp); c++)
                     {
                         var i = y * p.Stride + x * p.Bpp + c;
                         p.Data[i] = (byte)(255 - p.Data[i]);
@@ -68,10 +68,10 @@ namespace AForge.Imaging.Filters
 
         public Bitmap Apply(Bitmap image)
         {
-            var rad = _angle * Math.PI / 180;
-            double cos = Math.Abs(Math.Cos(rad)), sin = Math.Abs(Math.Sin(rad));
-            var w = (int)Math.Ceiling(image.Width * cos + image.Height * sin);
-            var h = (int)Math.Ceiling(image.Width * sin + image.Height * cos);
+            var rad = _angle * System.Math.PI / 180;
+            double cos = System.Math.Abs(System.Math.Cos(rad)), sin = System.Math.Abs(System.Math.Sin(rad));
+            var w = (int)System.Math.Ceiling(image.Width * cos + image.Height * sin);
+            var h = (int)System.Math.Ceiling(image.Width * sin + image.Height * cos);
             using (var src = Pixels.ToColor(image, PixelFormat.Format24bppRgb))
             using (var result = new Bitmap(w, h, PixelFormat.Format24bppRgb))
             {
@@ -118,14 +118,14 @@ namespace AForge.Imaging.Filters
         {
             _kernel = new double[5];
             double sum = 0;
-            for (var i = 0; i < 5; i++) sum += _kernel[i] = Math.Exp(-(i - 2) * (i - 2) / (2 * sigma * sigma));
+            for (var i = 0; i < 5; i++) sum += _kernel[i] = System.Math.Exp(-(i - 2) * (i - 2) / (2 * sigma * sigma));
             for (var i = 0; i < 5; i++) _kernel[i] /= sum;
         }
 
         public void ApplyInPlace(Bitmap image)
         {
             var p = Pixels.Read(image);
-            var channels = Math.Min(3, p.Bpp);
+            var channels = System.Math.Min(3, p.Bpp);
             var result = (byte[])p.Data.Clone();
             for (var y = 0; y < p.Height; y++)
                 for (var x = 0; x < p.Width; x++)
@@ -135,12 +135,12 @@ namespace AForge.Imaging.Filters
                         for (var ky = 0; ky < 5; ky++)
                             for (var kx = 0; kx < 5; kx++)
                             {
-                                var sx = Math.Min(p.Width - 1, Math.Max(0, x + kx - 2));
-                                var sy = Math.Min(p.Height - 1, Math.Max(0, y + ky - 2));
+                                var sx = System.Math.Min(p.Width - 1, System.Math.Max(0, x + kx - 2));
+                                var sy = System.Math.Min(p.Height - 1, System.Math.Max(0, y + ky - 2));
                                 blur += _kernel[kx] * _kernel[ky] * p.Data[sy * p.Stride + sx * p.Bpp + c];
                             }
                         var i = y * p.Stride + x * p.Bpp + c;
-                        result[i] = (byte)Math.Min(255, Math.Max(0, Math.Round(2 * p.Data[i] - blur)));
+                        result[i] = (byte)System.Math.Min(255, System.Math.Max(0, System.Math.Round(2 * p.Data[i] - blur)));
                     }
             p.Data = result;
             p.Write(image);

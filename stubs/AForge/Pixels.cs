@@ -76,7 +76,7 @@ namespace AForge.Imaging
                     for (var x = 0; x < src.Width; x++)
                     {
                         var g = source.Palette.Entries.Length > 0 ? source.Palette.Entries[src.Data[y * src.Stride + x]].G : src.Data[y * src.Stride + x];
-                        for (var c = 0; c < Math.Min(3, dst.Bpp); c++) dst.Data[y * dst.Stride + x * dst.Bpp + c] = g;
+                        for (var c = 0; c < System.Math.Min(3, dst.Bpp); c++) dst.Data[y * dst.Stride + x * dst.Bpp + c] = g;
                         if (dst.Bpp == 4) dst.Data[y * dst.Stride + x * 4 + 3] = 255;
                     }
                 dst.Write(result);

@@ -1,0 +1,14 @@
+// Stand-in for the AForge.NET math library: the histogram that the intensity statistics hand out.
+namespace AForge.Math
+{
+    public class Histogram
+    {
+        public Histogram(int[] values)
+        {
+            Values = values;
+        }
+
+        /// <summary>The count of each bin.</summary>
+        public int[] Values { get; }
+    }
+}
