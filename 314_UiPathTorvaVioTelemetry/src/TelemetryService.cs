@@ -4,6 +4,7 @@ using System.Diagnostics;
 using TelemetryClient.Contracts;
 using TelemetryClient.Contracts.Model;
 using UiPath.TorvaVio.Telemetry.Events;
+using TelemetryClientBuilder = TelemetryClient.Implementations.Configuration.TelemetryClientBuilder;
 using TelemetryClient.Implementations.Configuration.Model;
 using UiPath.Activities.Contracts;
 

@@ -1,0 +1,15 @@
+// Stand-in for the activities contracts: the runtime that the robot hands to activities as a workflow
+// extension, with the telemetry proxy that carries serialized telemetry to the studio. The robot
+// implements them; nothing here does.
+namespace UiPath.Activities.Contracts
+{
+    public interface IWorkflowRuntime
+    {
+        ITelemetryProxy TelemetryProxy { get; }
+    }
+
+    public interface ITelemetryProxy
+    {
+        void Send(string serializedTelemetry);
+    }
+}
