@@ -12,5 +12,21 @@ namespace UiPath.TorvaVio.Utils.FileSystem
         {
             return Path.ChangeExtension(path, ".zip");
         }
+
+        /// <summary>
+        /// A path under the current directory becomes relative to it; any other path is given
+        /// back as it is.
+        /// </summary>
+        public static string TryMakePathRelativeToCurrentDirectory(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !Path.IsPathRooted(path))
+                return path;
+
+            var current = Path.GetFullPath(Directory.GetCurrentDirectory()).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var fullPath = Path.GetFullPath(path);
+            return fullPath.StartsWith(current, System.StringComparison.OrdinalIgnoreCase)
+                ? fullPath.Substring(current.Length)
+                : path;
+        }
     }
 }

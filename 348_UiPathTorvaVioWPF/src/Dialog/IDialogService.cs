@@ -5,6 +5,18 @@ using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.WPF.Dialog
 {
+    internal interface IDialogService
+    {
+        /// <summary>
+        /// Asks a yes/no question; runs the action of the answer and returns true for yes.
+        /// </summary>
+        bool ShowYesNo(string caption, string text, Action yesAction, Action noAction = null, Window owner = null);
+
+        void ShowMessage(string text, Window owner = null);
+
+        bool TryGetFilePath(out string filePath, FileDialogOptions options = null);
+    }
+
     internal static class DialogServiceExtensions
     {
         /// <summary>
