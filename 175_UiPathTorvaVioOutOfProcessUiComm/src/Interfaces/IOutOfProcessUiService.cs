@@ -18,6 +18,14 @@ namespace UiPath.TorvaVio.OutOfProcessUi.Common.Interfaces
         void Shutdown();
     }
 
+    /// <summary>
+    /// The contract that the host serves: its lifecycle and the windows it opens.
+    /// </summary>
+    [ServiceContract]
+    internal interface IOutOfProcessUiService : IUiStarter, IProcessControl
+    {
+    }
+
     [ServiceContract]
     internal interface IUiStarter
     {
