@@ -18,7 +18,7 @@ namespace UiPath.TorvaVio.WPF
         /// 1280 DIPs, times 0.9 gives 1152 DIPs. The result never drops below MinWidth or
         /// MinHeight. Errors are only traced.
         /// </summary>
-        internal static void TrySetWindowProportionalToScreenSize(Window childWindow, double heightFactor = DefaultScreenHeightFactor, double widthFactor = DefaultScreenWidthFactor)
+        internal static void TrySetWindowProportionalToScreenSize(this Window childWindow, double heightFactor = DefaultScreenHeightFactor, double widthFactor = DefaultScreenWidthFactor)
         {
             try
             {

@@ -67,6 +67,15 @@ namespace CefSharp
             return MimeTypes.TryGetValue(extension, out var mimeType) ? mimeType : "application/octet-stream";
         }
 
+        public int StatusCode { get; private set; } = 200;
+
+        /// <summary>An HTML page holding the message, answered with the status code.</summary>
+        public static ResourceHandler ForErrorMessage(string error, System.Net.HttpStatusCode statusCode) =>
+            new ResourceHandler { Stream = new MemoryStream(Encoding.UTF8.GetBytes("<html><body><h1>" + System.Net.WebUtility.HtmlEncode(error) + "</h1></body></html>")), MimeType = "text/html", StatusCode = (int)statusCode };
+
+        public static ResourceHandler FromStream(Stream stream, string mimeType, bool autoDisposeStream) =>
+            new ResourceHandler { Stream = stream, MimeType = mimeType };
+
         public static ResourceHandler FromString(string text, string fileExtension) =>
             new ResourceHandler { Stream = new MemoryStream(Encoding.UTF8.GetBytes(text ?? "")), MimeType = GetMimeType(fileExtension) };
 
@@ -145,5 +154,18 @@ namespace CefSharp
         bool OnContextMenuCommand(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, CefMenuCommand commandId, CefEventFlags eventFlags);
         void OnContextMenuDismissed(IWebBrowser browserControl, IBrowser browser, IFrame frame);
         bool RunContextMenu(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model, IRunContextMenuCallback callback);
+    }
+
+    public enum KeyType
+    {
+        RawKeyDown,
+        KeyUp,
+        Char,
+    }
+
+    public interface IKeyboardHandler
+    {
+        bool OnPreKeyEvent(IWebBrowser browserControl, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey, ref bool isKeyboardShortcut);
+        bool OnKeyEvent(IWebBrowser browserControl, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey);
     }
 }

@@ -29,6 +29,7 @@ namespace CefSharp
         public string BrowserSubprocessPath { get; set; }
         public LogSeverity LogSeverity { get; set; }
         public string CachePath { get; set; }
+        public string Locale { get; set; }
         public IDictionary<string, string> CefCommandLineArgs { get; } = new Dictionary<string, string>();
         public IList<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
 

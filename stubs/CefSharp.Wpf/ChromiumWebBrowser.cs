@@ -17,6 +17,19 @@ namespace CefSharp.Wpf
 
         public string Address { get; set; }
         public IContextMenuHandler MenuHandler { get; set; }
+        public IKeyboardHandler KeyboardHandler { get; set; }
+
+        /// <summary>No browser engine starts here, so the browser never becomes initialized.</summary>
+        public bool IsBrowserInitialized => false;
+        public event System.Windows.DependencyPropertyChangedEventHandler IsBrowserInitializedChanged;
+        public bool CanExecuteJavascriptInMainFrame => false;
+
+        /// <summary>Keeps the page's address; nothing is shown.</summary>
+        public bool LoadHtml(string html, string url)
+        {
+            Address = url;
+            return true;
+        }
         public JavascriptObjectRepository JavascriptObjectRepository { get; } = new JavascriptObjectRepository();
 
         public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
