@@ -8,9 +8,9 @@ namespace UiPath.TorvaVio.Utils
     internal static class AssemblyFolderFinder
     {
         /// <summary>
-        /// The folder that holds this assembly.
+        /// The folder that holds this assembly (where it was loaded from, not a shadow copy).
         /// </summary>
-        public static string AssemblyFolder => Path.GetDirectoryName(typeof(AssemblyFolderFinder).Assembly.Location);
+        public static string AssemblyFolder => Path.GetDirectoryName(new System.Uri(typeof(AssemblyFolderFinder).Assembly.CodeBase).LocalPath);
 
         /// <summary>
         /// The relative path (written with backslashes) under the assembly's folder.

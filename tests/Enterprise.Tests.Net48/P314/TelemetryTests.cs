@@ -11,7 +11,7 @@ namespace Enterprise.Tests.P314
 {
     public class TelemetryTests
     {
-        private sealed class Runtime : IWorkflowRuntime, ITelemetryProxy
+        public sealed class Runtime : IWorkflowRuntime, ITelemetryProxy
         {
             public List<string> Sent { get; } = new List<string>();
             public ITelemetryProxy TelemetryProxy => this;
