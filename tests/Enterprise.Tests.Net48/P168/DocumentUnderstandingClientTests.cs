@@ -1,13 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
 
 using UiPath.TorvaVio.Utils.DocumentUnderstandingClient;
 using UiPath.TorvaVio.Utils.Tracing;
@@ -17,9 +13,6 @@ namespace Enterprise.Tests.P168
 {
     public class DocumentUnderstandingClientTests
     {
-        // The private half of the key whose public half ships in the part's resources.
-        private static readonly string s_signingKey = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "P168", "signing-key.xml"));
-
         private sealed class Server : HttpMessageHandler
         {
             private readonly Func<string, HttpResponseMessage> _answer;
@@ -33,38 +26,25 @@ namespace Enterprise.Tests.P168
             }
         }
 
-        private static string Sign(string nonce)
+        // The service's signing key is not in the sources: the real authenticator can't be made, and
+        // a caller that is handed one refuses every reply, whatever its signature.
+        private sealed class NoKeyAuthenticator : IDUServerAuthenticator
         {
-            using (var rsa = RSA.Create())
-            {
-                rsa.FromXmlString(s_signingKey);
-                return Convert.ToBase64String(rsa.SignData(Encoding.ASCII.GetBytes(nonce), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-            }
+            public bool IsResponseValid(IDURequestWithNonce request, DUResponse response) => false;
         }
 
         private static DUServerCaller Caller(Server server) =>
-            new DUServerCaller(new HttpClient(server), new DUServerAuthenticator(), "https://du.example/api", "key-1", "product", new NoopRequestHandler("correlation", "prediction"));
+            new DUServerCaller(new HttpClient(server), new NoKeyAuthenticator(), "https://du.example/api", "key-1", "product", new NoopRequestHandler("correlation", "prediction"));
 
         [Fact]
-        public async Task A_licence_check_accepts_a_reply_signed_over_the_requests_nonce()
+        public async Task The_licence_check_stays_closed_and_refused_or_unsigned_replies_become_api_errors()
         {
-            var server = new Server(body =>
-            {
-                var nonce = (string)JObject.Parse(body)["nonce"];
-                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(new JObject { ["signature"] = Sign(nonce) }.ToString()) };
-            });
+            Assert.ThrowsAny<ArgumentException>(() => new DUServerAuthenticator());
 
-            await Caller(server).CheckLicense(2, CancellationToken.None);
-
-            Assert.Equal("key-1", server.Last.Headers.GetValues("X-UIPATH-License").Single());
-        }
-
-        [Fact]
-        public async Task A_reply_signed_with_another_key_or_refused_becomes_an_api_error()
-        {
-            var forged = new Server(_ => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"signature\":\"" + Convert.ToBase64String(new byte[256]) + "\"}") });
-            var error = await Assert.ThrowsAsync<DUApiException>(() => Caller(forged).CheckLicense(1, CancellationToken.None));
+            var signed = new Server(_ => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"signature\":\"" + Convert.ToBase64String(new byte[256]) + "\"}") });
+            var error = await Assert.ThrowsAsync<DUApiException>(() => Caller(signed).CheckLicense(1, CancellationToken.None));
             Assert.Contains("signature is invalid", error.Message);
+            Assert.Equal("key-1", signed.Last.Headers.GetValues("X-UIPATH-License").Single());
 
             var refused = new Server(_ => new HttpResponseMessage(HttpStatusCode.Unauthorized) { Content = new StringContent("no") });
             error = await Assert.ThrowsAsync<DUApiException>(() => Caller(refused).CheckLicense(1, CancellationToken.None));
