@@ -24,5 +24,26 @@ namespace UiPath.Studio.Contracts.Desktop
         /// Raised, and awaited, before a project file is opened.
         /// </summary>
         event AsyncEventHandler<FileInfoArgs> ProjectOpening;
+
+        event EventHandler<ProjectEventArgs> ProjectOpened;
+
+        /// <summary>
+        /// Raised before the open project is changed in place (e.g. a new version is taken); ProjectUpdated follows.
+        /// </summary>
+        event EventHandler<ProjectEventArgs> ProjectUpdating;
+
+        event EventHandler<ProjectEventArgs> ProjectUpdated;
+
+        event EventHandler<ProjectEventArgs> ProjectClosed;
+    }
+
+    public class ProjectEventArgs : EventArgs
+    {
+        public ProjectEventArgs(IProject project)
+        {
+            Project = project;
+        }
+
+        public IProject Project { get; }
     }
 }

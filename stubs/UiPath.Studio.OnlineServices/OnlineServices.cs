@@ -138,6 +138,28 @@ namespace UiPath.Studio.OnlineServices.Models
 
         public HttpStatusCode StatusCode { get; }
     }
+
+    public static class CloudHttpExceptionExtensions
+    {
+        /// <summary>True when the exception, or one it wraps, is a 503 answer of a cloud API; false for null.</summary>
+        public static bool IsServiceUnavailable(this Exception exception) => HasStatus(exception, HttpStatusCode.ServiceUnavailable);
+
+        /// <summary>True when the exception, or one it wraps, is a 401 answer of a cloud API; false for null.</summary>
+        public static bool IsUnauthorized(this Exception exception) => HasStatus(exception, HttpStatusCode.Unauthorized);
+
+        private static bool HasStatus(Exception exception, HttpStatusCode statusCode)
+        {
+            for (var e = exception; e != null; e = e.InnerException)
+            {
+                if (e is CloudHttpException cloudException && cloudException.StatusCode == statusCode)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+    }
 }
 
 namespace UiPath.Studio.OnlineServices.Services

@@ -8,7 +8,6 @@ using UiPath.Studio.App.FileSystem;
 using UiPath.Studio.App.FileSystem.Interfaces;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Shared.Services;
 using UiPath.Studio.Shared.Utilities;
 using UiPath.Studio.WebProjects.Models;
 

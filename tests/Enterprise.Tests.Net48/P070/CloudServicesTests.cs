@@ -157,6 +157,7 @@ namespace Enterprise.Tests.P070
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event UiPath.Shared.AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event EventHandler<ProjectEventArgs> ProjectOpened, ProjectUpdating, ProjectUpdated, ProjectClosed;
             public Task Open() => UiPath.Shared.AsyncEventInvoker.SafeInvokeAsync(ProjectOpening, this, new FileInfoArgs(new FileInfo("project.json")));
         }
 

@@ -31,6 +31,7 @@ namespace Enterprise.Tests.P221
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event EventHandler<ProjectEventArgs> ProjectOpened, ProjectUpdating, ProjectUpdated, ProjectClosed;
         }
 
         private static MockFileSystem Packages()

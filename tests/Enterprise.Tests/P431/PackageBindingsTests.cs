@@ -83,6 +83,7 @@ namespace Enterprise.Tests.P431
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event UiPath.Shared.AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event EventHandler<ProjectEventArgs> ProjectOpened, ProjectUpdating, ProjectUpdated, ProjectClosed;
             public void Open() => ProjectOpenSecondStageCompleted?.Invoke(this, EventArgs.Empty);
             public void ChangeDependencies() => DependenciesChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -33,6 +33,35 @@ namespace UiPath.Project
             return Normalize(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// The path relative to basePath, without a leading separator (the path itself when it is
+        /// not under basePath).
+        /// </summary>
+        public static string MakeRelative(this string path, string basePath)
+        {
+            var relative = path.GetPartialPathRelativeTo(basePath);
+            return relative == "\\" ? string.Empty : relative;
+        }
+
+        /// <summary>
+        /// The part of the path below basePath, without a leading separator; a single backslash for basePath
+        /// itself; the path itself when it is not under basePath.
+        /// </summary>
+        public static string GetPartialPathRelativeTo(this string path, string basePath)
+        {
+            if (path.IsPathEqual(basePath))
+            {
+                return "\\";
+            }
+
+            if (!basePath.IsPathBaseOf(path))
+            {
+                return path;
+            }
+
+            return Normalize(path).Substring(Normalize(basePath).Length).TrimStart(Path.DirectorySeparatorChar);
+        }
+
         private static string Normalize(string path)
         {
             return Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar))

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Shared;
-using UiPath.Studio.App.Desktop.FileSystem.Interfaces;
+using UiPath.Studio.App.FileSystem.Interfaces;
 using UiPath.Studio.App.FileSystem;
 
 namespace UiPath.Studio.App.Desktop.FileSystem
@@ -72,6 +72,12 @@ namespace UiPath.Studio.App.Desktop.FileSystem
         {
             // snapshot contains only the visible files and directories
             return _currentSnapshot?.GetAllVisibleFiles() ?? Array.Empty<string>();
+        }
+
+        public IReadOnlyCollection<string> GetProjectDirectoriesAsList()
+        {
+            var root = _rootDirectory?.TrimEnd('\\', '/');
+            return _currentSnapshot?.GetAllDirectories().Where(d => d.TrimEnd('\\', '/') != root).ToArray() ?? Array.Empty<string>();
         }
 
         /// <summary>

@@ -40,6 +40,14 @@ namespace UiPath.Studio.App.Desktop.FileSystem
             _filesMap[dirPath] = files;
         }
 
+        /// <summary>
+        /// The directories that the scan entered (hidden ones are not entered).
+        /// </summary>
+        internal string[] GetAllDirectories()
+        {
+            return _dirMap.Keys.ToArray();
+        }
+
         internal string[] GetAllFiles()
         {
             return _filesMap.SelectMany(kv => kv.Value)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UiPath.Studio.App.Desktop.FileSystem.Interfaces;
+using UiPath.Studio.App.FileSystem.Interfaces;
 using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
 using UiPath.Studio.Contracts;
 

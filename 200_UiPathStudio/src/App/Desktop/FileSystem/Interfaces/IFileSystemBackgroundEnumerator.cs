@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.App.FileSystem;
 
-namespace UiPath.Studio.App.Desktop.FileSystem.Interfaces
+namespace UiPath.Studio.App.FileSystem.Interfaces
 {
     /// <summary>
     /// A cached view of the visible folders and files under the project's folder, read again in the
@@ -33,5 +33,19 @@ namespace UiPath.Studio.App.Desktop.FileSystem.Interfaces
         IReadOnlyCollection<IFileInfo> GetFiles(string directory);
 
         IReadOnlyCollection<string> GetAllCachedVisibleFilesPaths();
+
+        /// <summary>The visible folders under the root in the cached view (the root left out).</summary>
+        IReadOnlyCollection<string> GetProjectDirectoriesAsList();
+    }
+
+    public static class ProjectFileSystemExtensions
+    {
+        /// <summary>
+        /// The background view of the project's folder, served by the project; null when it serves none.
+        /// </summary>
+        public static IFileSystemBackgroundEnumerator GetFileSystemEnumerator(this UiPath.Studio.Contracts.IProject project)
+        {
+            return (project as System.IServiceProvider)?.GetService(typeof(IFileSystemBackgroundEnumerator)) as IFileSystemBackgroundEnumerator;
+        }
     }
 }

@@ -1,0 +1,25 @@
+using System;
+
+namespace UiPath.Shared.Events
+{
+    internal static class EventHandlerExtensions
+    {
+        /// <summary>
+        /// Calls each subscriber in turn; a subscriber's exception is traced and the others still run.
+        /// </summary>
+        public static void SafeInvoke<TEventArgs>(this EventHandler<TEventArgs> handler, object sender, TEventArgs args)
+        {
+            foreach (EventHandler<TEventArgs> subscriber in handler.GetInvocationList())
+            {
+                try
+                {
+                    subscriber(sender, args);
+                }
+                catch (Exception e)
+                {
+                    e.Trace();
+                }
+            }
+        }
+    }
+}
