@@ -22,6 +22,9 @@ namespace System.Activities
         /// <summary>The activity's place in its tree ("1", "1.2", ...), set when its metadata is cached.</summary>
         public string Id { get; internal set; }
 
+        /// <summary>The root of the tree the activity was prepared in, set with <see cref="Id"/>.</summary>
+        internal Activity RootActivity { get; set; }
+
         public override string ToString() => Id is null ? DisplayName : $"{Id}: {DisplayName}";
 
         internal static string GetDefaultDisplayName(Type type)
@@ -368,17 +371,18 @@ namespace System.Activities
         public static void CacheMetadata(Activity rootActivity)
         {
             ArgumentNullException.ThrowIfNull(rootActivity);
-            AssignIds(rootActivity, "1", new HashSet<Activity>(ReferenceEqualityComparer.Instance));
+            AssignIds(rootActivity, rootActivity, "1", new HashSet<Activity>(ReferenceEqualityComparer.Instance));
         }
 
-        private static void AssignIds(Activity activity, string id, HashSet<Activity> visited)
+        private static void AssignIds(Activity root, Activity activity, string id, HashSet<Activity> visited)
         {
             if (!visited.Add(activity)) return;
             activity.Id = id;
+            activity.RootActivity = root;
             var index = 1;
             foreach (var child in GetActivities(activity))
             {
-                AssignIds(child, id + "." + index++, visited);
+                AssignIds(root, child, id + "." + index++, visited);
             }
         }
 

@@ -99,6 +99,20 @@ namespace System.Activities.Expressions
         public static IList<AssemblyReference> GetReferences(object target) => Get<AssemblyReference>(target, ReferencesProperty);
         public static void SetReferences(object target, IList<AssemblyReference> references) => Set(target, ReferencesProperty, references);
 
+        /// <summary>The namespaces of the workflow that the activity was prepared in: those of its root's implementation, else of its root.</summary>
+        public static IList<string> GetNamespacesInScope(Activity activity) => InScope(activity, GetNamespacesForImplementation, GetNamespaces);
+
+        /// <summary>The references of the workflow that the activity was prepared in: those of its root's implementation, else of its root.</summary>
+        public static IList<AssemblyReference> GetReferencesInScope(Activity activity) => InScope(activity, GetReferencesForImplementation, GetReferences);
+
+        private static IList<T> InScope<T>(Activity activity, Func<object, IList<T>> forImplementation, Func<object, IList<T>> own)
+        {
+            ArgumentNullException.ThrowIfNull(activity);
+            var root = activity.RootActivity ?? activity;
+            var list = forImplementation(root);
+            return list.Count > 0 ? list : own(root);
+        }
+
         private static IList<T> Get<T>(object target, AttachableMemberIdentifier property)
         {
             // An ActivityBuilder and the DynamicActivity built from it share one list: it is kept on
