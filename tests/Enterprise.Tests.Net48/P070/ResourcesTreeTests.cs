@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.DataService.Core.Models;
 using UiPath.Studio.Entities.Desktop.Installer.Services;
 using UiPath.Studio.Entities.Models;
@@ -130,8 +131,12 @@ namespace Enterprise.Tests.P070
 
         private sealed class EntitiesManager : IEntitiesManager
         {
-            public ICommand AddCommand => null;
-            public ICommand InstallCommand => null;
+            public ICommandBase AddCommand => null;
+            public ICommandBase RemoveCommand => null;
+            public ICommandBase InstallCommand => null;
+            public ICommandBase UninstallCommand => null;
+            public ICommandBase RepairCommand => null;
+            public ButtonDescription ImportButtonDescription => null;
         }
     }
 }

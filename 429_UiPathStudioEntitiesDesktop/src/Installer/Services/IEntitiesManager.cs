@@ -1,4 +1,5 @@
-using System.Windows.Input;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Entities.Desktop.Installer.Services
 {
@@ -8,9 +9,17 @@ namespace UiPath.Studio.Entities.Desktop.Installer.Services
     public interface IEntitiesManager
     {
         /// <summary>Adds the named entities (a string array) to the project.</summary>
-        ICommand AddCommand { get; }
+        ICommandBase AddCommand { get; }
+
+        ICommandBase RemoveCommand { get; }
 
         /// <summary>Opens the installation of the store's entities; takes the names to preselect.</summary>
-        ICommand InstallCommand { get; }
+        ICommandBase InstallCommand { get; }
+
+        ICommandBase UninstallCommand { get; }
+
+        ICommandBase RepairCommand { get; }
+
+        ButtonDescription ImportButtonDescription { get; }
     }
 }

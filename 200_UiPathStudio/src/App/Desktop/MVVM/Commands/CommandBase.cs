@@ -8,7 +8,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
     /// Base of the studio's commands: re-query of CanExecute on demand, and the action name that
     /// an execution is reported under, when one is set.
     /// </summary>
-    public abstract class CommandBase : ICommand
+    public abstract class CommandBase : UiPath.Studio.Contracts.ICommandBase
     {
         private readonly Action<string> _trackAction;
 
