@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using UiPath.CV.Client;
 using UiPath.CV.Models;
 using UiPath.Core;
+using TextInfo = UiPath.Core.TextInfo;
 
 namespace UiPath.CV.Services
 {
