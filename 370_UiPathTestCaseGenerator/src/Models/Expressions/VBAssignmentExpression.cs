@@ -1,0 +1,31 @@
+using Microsoft.CodeAnalysis.VisualBasic.Syntax;
+using Microsoft.Z3;
+
+namespace UiPath.TestCaseGenerator.Models.Expressions
+{
+    /// <summary>
+    /// A Visual Basic assignment: its syntax, the solver term of the assigned value, the workflow of the
+    /// assigned variable, and whether the variable also appears in the assigned value.
+    /// </summary>
+    public class VBAssignmentExpression
+    {
+        public VBAssignmentExpression(ExpressionSyntax expressionSyntax, Expr expr, SmtWorkflow workflow, string assignedVariableName, bool assignedVariableUsedInAssignment)
+        {
+            ExpressionSyntax = expressionSyntax;
+            Expr = expr;
+            Workflow = workflow;
+            AssignedVariableName = assignedVariableName;
+            AssignedVariableUsedInAssignment = assignedVariableUsedInAssignment;
+        }
+
+        public ExpressionSyntax ExpressionSyntax { get; }
+
+        public Expr Expr { get; }
+
+        public SmtWorkflow Workflow { get; }
+
+        public string AssignedVariableName { get; }
+
+        public bool AssignedVariableUsedInAssignment { get; }
+    }
+}
