@@ -15,6 +15,24 @@ namespace UiPath.Studio.Activities.Api
 
         /// <summary>The values of the open project's settings.</summary>
         Settings.IDesignSettingsService Settings { get; }
+
+        /// <summary>Where a package hands in its mocking of activities; null when the host has none.</summary>
+        Mocking.IMockActivityService MockActivityService { get; }
+
+        /// <summary>The open project's properties.</summary>
+        IProjectPropertiesService ProjectPropertiesService { get; }
+    }
+
+    public interface IProjectPropertiesService
+    {
+        ExpressionLanguage GetExpressionLanguage();
+    }
+
+    /// <summary>The language of the open project's expressions.</summary>
+    public enum ExpressionLanguage
+    {
+        VisualBasic,
+        CSharp
     }
 
     /// <summary>Exported by an activity package to receive the design API.</summary>
@@ -85,5 +103,21 @@ namespace UiPath.Studio.Activities.Api.Locations
         public bool IsRequired { get; set; }
 
         public ActivityWithResult Default { get; set; }
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Mocking
+{
+    /// <summary>
+    /// The designer's mocking: a package sets how an activity is surrounded with a mock, how the mocks of a
+    /// workflow are listed (mocked activity's id to its mock) and the type of its mock activity.
+    /// </summary>
+    public interface IMockActivityService
+    {
+        System.Action<System.Activities.Presentation.Model.ModelItem, System.Activities.Activity> OnSurroundWithMock { get; set; }
+
+        System.Func<System.Activities.Activity, System.Collections.Generic.Dictionary<string, System.Activities.Activity>> OnGetMockActivityInfo { get; set; }
+
+        System.Type MockActivityType { get; set; }
     }
 }

@@ -11,10 +11,14 @@ namespace UiPath.Studio.Activities.Api.Settings
     /// The open project's settings: reads their values by key; a package adds its category, the sections
     /// in it and the editors in each section, which the studio shows in the project settings.
     /// </summary>
-    public interface IDesignSettingsService
+    public interface IDesignSettingsService : IActivitiesSettingsService
     {
         bool TryGetValue<T>(string key, out T value);
+    }
 
+    /// <summary>Where a package adds its settings: a category, the sections in it and the editors in each section.</summary>
+    public interface IActivitiesSettingsService
+    {
         void AddCategory(SettingsCategory category);
 
         void AddSection(SettingsCategory category, SettingsSection section);
@@ -22,9 +26,14 @@ namespace UiPath.Studio.Activities.Api.Settings
         void AddSetting(SettingsSection section, SettingDescriptionBase setting);
     }
 
-    public abstract class SettingDescriptionBase
+    /// <summary>A settings element, found by its key.</summary>
+    public abstract class SettingsElement
     {
         public string Key { get; set; }
+    }
+
+    public abstract class SettingDescriptionBase : SettingsElement
+    {
 
         public string Label { get; set; }
 
@@ -68,9 +77,8 @@ namespace UiPath.Studio.Activities.Api.Settings
         public Func<string, string> GetDisplayValue { get; set; }
     }
 
-    public abstract class SettingsControlBase
+    public abstract class SettingsControlBase : SettingsElement
     {
-        public string Key { get; set; }
 
         public bool IsDesignTime { get; set; }
 

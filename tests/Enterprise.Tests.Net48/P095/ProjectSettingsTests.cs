@@ -23,6 +23,8 @@ namespace Enterprise.Tests.P095
             public readonly List<SettingDescriptionBase> Editors = new List<SettingDescriptionBase>();
 
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
+            public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
+            public IProjectPropertiesService ProjectPropertiesService => null;
             public IAccessProvider AccessProvider => null;
             public IDesignSettingsService Settings => this;
 

@@ -60,6 +60,8 @@ namespace Enterprise.Tests.P382
             }
 
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
+            public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
+            public IProjectPropertiesService ProjectPropertiesService => null;
 
             public IAccessProvider AccessProvider => this;
 

@@ -52,6 +52,8 @@ namespace Enterprise.Tests.P431
         private sealed class DesignApi : IWorkflowDesignApi
         {
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService { get; set; }
+            public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
+            public UiPath.Studio.Activities.Api.IProjectPropertiesService ProjectPropertiesService => null;
 
             public UiPath.Activities.Api.Base.IAccessProvider AccessProvider => null;
 
