@@ -65,8 +65,8 @@ namespace UiPath.TestCaseGenerator.Services
                         regexOperationType = RegexOperationType.Union;
                         break;
                     default:
-                        regexQueue.Enqueue(_context.MkToReFromChar(regexArray[index]));
                         index++;
+                        regexQueue.Enqueue(BuildEndingRestriction(ref index, regexArray, _context.MkToReFromChar(regexArray[index - 1])));
                         break;
                 }
             }
