@@ -1,9 +1,12 @@
 namespace UiPath.Orchestrator.DataContracts;
 
 /// <summary>
-/// Action recorded by an audit entry. No part in the build names a member yet; members come with
-/// the parts that name them.
+/// Action recorded by an audit entry; members come with the parts that name them.
 /// </summary>
 public enum AuditAction
 {
+    None,
+    Create,
+    Update,
+    Delete,
 }

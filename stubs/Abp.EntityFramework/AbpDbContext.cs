@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using Abp.Domain.Entities;
 using Abp.Domain.Entities.Auditing;
 using Abp.Domain.Uow;
+using Abp.Events.Bus.Entities;
 using Abp.Runtime.Session;
 using Abp.Timing;
 using EntityFramework.DynamicFilters;
@@ -33,6 +34,8 @@ namespace Abp.EntityFramework
         public IAbpSession AbpSession { get; set; } = NullAbpSession.Instance;
 
         public ICurrentUnitOfWorkProvider CurrentUnitOfWorkProvider { get; set; }
+
+        public IEntityChangeEventHelper EntityChangeEventHelper { get; set; } = NullEntityChangeEventHelper.Instance;
 
         /// <summary>
         /// Turns the context's filters on or off as the current unit of work has them, and gives

@@ -15,6 +15,8 @@ namespace UiPath.Platform.Ledger.Common
         [Description("deleted")]
         Delete,
         [Description("updated")]
-        Update
+        Update,
+        // The name the orchestrator's bulk deletes give the deleted state.
+        Deleted = Delete
     }
 }

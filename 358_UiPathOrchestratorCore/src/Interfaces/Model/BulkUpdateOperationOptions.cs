@@ -5,7 +5,7 @@ namespace UiPath.Orchestrator.Core.Interfaces.Model
     /// <summary>
     /// How a bulk update writes its rows: the columns it sets, and whether it is audited.
     /// </summary>
-    public class BulkUpdateOperationOptions
+    public class BulkUpdateOperationOptions : BulkOperationOptions
     {
         public BulkUpdateOperationOptions(bool nonAuditable = false, bool securityCritical = false)
         {
@@ -13,10 +13,13 @@ namespace UiPath.Orchestrator.Core.Interfaces.Model
             SecurityCritical = securityCritical;
         }
 
-        public bool IsAudited { get; set; }
-
         public bool SecurityCritical { get; set; }
 
         public List<string> UpdateColumns { get; set; }
+
+        /// <summary>
+        /// Extra conditions on the updated table's columns, joined with AND.
+        /// </summary>
+        public List<string> WhereClauses { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-using Abp.Domain.Entities;
+using Abp.MultiTenancy;
 
 namespace UiPath.Orchestrator.Core.Model.MultiTenancy
 {
@@ -6,14 +6,8 @@ namespace UiPath.Orchestrator.Core.Model.MultiTenancy
     /// A tenant of the orchestrator; Key is its global id, which the identity service and stores
     /// outside the database know it by.
     /// </summary>
-    public class UiTenant : Entity<int>, IPassivable
+    public class UiTenant : AbpTenantBase
     {
-        public string Name { get; set; }
-
-        public string TenancyName { get; set; }
-
         public string Key { get; set; }
-
-        public bool IsActive { get; set; } = true;
     }
 }

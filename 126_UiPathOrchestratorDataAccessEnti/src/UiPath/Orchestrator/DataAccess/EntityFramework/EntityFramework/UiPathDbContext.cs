@@ -1,5 +1,6 @@
 using System.Data.Common;
 using System.Data.Entity;
+using Abp.Events.Bus.Entities;
 using Abp.Notifications;
 using Abp.Zero.EntityFramework;
 using UiPath.Orchestrator.Configuration;
@@ -9,6 +10,7 @@ using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Model.Queues;
 using UiPath.Orchestrator.Core.Model.Templates;
 using UiPath.Orchestrator.DataAccess.Common;
+using UiPath.Orchestrator.DataAccess.Common.Abstractions;
 
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 {
@@ -17,7 +19,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
     /// no database; queries are scoped to the session's folders (organization units) and added
     /// entities get the current folder.
     /// </summary>
-    public class UiPathDbContext : AbpZeroDbContext<UiTenant, UiRole, UiUser>
+    public class UiPathDbContext : AbpZeroDbContext<UiTenant, UiRole, UiUser>, IBulkOperationContext
     {
         static UiPathDbContext() => Database.SetInitializer<UiPathDbContext>(null);
 
@@ -41,6 +43,12 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public static UiPathDbContext Create(string connectionString, ISettingsProvider settingsProvider)
             => new UiPathDbContext(connectionString) { SettingsProvider = settingsProvider };
+
+        /// <summary>
+        /// Raises the change events of rows written by bulk statements, which the change tracker
+        /// never saw.
+        /// </summary>
+        public void TriggerEntityChangeEvents(EntityChangeReport changeReport) => EntityChangeEventHelper.TriggerEvents(changeReport);
 
         public override void Initialize()
         {

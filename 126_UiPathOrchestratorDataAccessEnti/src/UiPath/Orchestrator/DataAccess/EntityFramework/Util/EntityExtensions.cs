@@ -109,7 +109,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util
 
         public static PropertyInfo[] GetEntityProperties<TEntity>() => GetEntityProperties(typeof(TEntity));
 
-        public static PropertyInfo[] GetEntityProperties(Type entityType)
+        public static PropertyInfo[] GetEntityProperties(this Type entityType)
         {
             // Only public instance properties that are not navigation properties count as columns.
             return entityType.GetProperties(BindingFlags.Public | BindingFlags.Instance)

@@ -16,7 +16,7 @@ using UiPath.Orchestrator.DataAccess.Common;
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Repositories
 {
     /// <inheritdoc/>
-    public class UiPathRepositoryBase<TDbContext, TEntity, TPrimaryKey> : EfRepositoryBase<TDbContext, TEntity, TPrimaryKey>, IUiPathRepositoryBase<TEntity, TPrimaryKey>
+    public partial class UiPathRepositoryBase<TDbContext, TEntity, TPrimaryKey> : EfRepositoryBase<TDbContext, TEntity, TPrimaryKey>, IUiPathRepositoryBase<TEntity, TPrimaryKey>
         where TDbContext : DbContext
         where TEntity : class, IEntity<TPrimaryKey>
     {

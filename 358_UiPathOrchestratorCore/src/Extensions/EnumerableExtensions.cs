@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UiPath.Orchestrator.Core.Extensions
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// True for a null or empty sequence.
+        /// </summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => source == null || !source.Any();
+
+        /// <summary>
+        /// Splits the sequence into consecutive batches of at most batchSize items, in order.
+        /// </summary>
+        public static IEnumerable<IEnumerable<T>> Batch<T>(this IEnumerable<T> source, int batchSize)
+        {
+            if (batchSize <= 0)
+            {
+                throw new ArgumentOutOfRangeException(nameof(batchSize));
+            }
+
+            return source.Chunk(batchSize);
+        }
+    }
+}

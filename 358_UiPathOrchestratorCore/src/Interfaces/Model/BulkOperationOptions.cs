@@ -1,0 +1,15 @@
+namespace UiPath.Orchestrator.Core.Interfaces.Model
+{
+    /// <summary>
+    /// How a bulk statement runs: rows per statement (all at once when null), whether the rows it
+    /// touched are audited, and whether their entity change events are raised.
+    /// </summary>
+    public class BulkOperationOptions
+    {
+        public int? BatchSize { get; set; }
+
+        public bool IsAudited { get; set; } = true;
+
+        public bool TriggerEvents { get; set; }
+    }
+}
