@@ -10,5 +10,11 @@ namespace UiPath.Orchestrator.Core.Settings
         /// sources; entries come with the parts that name them.
         /// </summary>
         public static readonly IReadOnlyDictionary<string, string> TenantAndApplicationSettings = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Settings that only the application (host) keeps; entries come with the parts that name
+        /// them.
+        /// </summary>
+        public static readonly IReadOnlyCollection<string> ApplicationSettings = new List<string>();
     }
 }
