@@ -40,7 +40,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util
                 case SqlDbType.VarBinary:
                 case SqlDbType.VarChar:
                 case SqlDbType.NVarChar:
-                    return $"{parameter.SqlDbType.ToString().ToLowerInvariant()}({(parameter.Size > 0 ? parameter.Size.ToString(CultureInfo.InvariantCulture) : "max")})";
+                    // One statement may be built per row, so the declared size never limits a value.
+                    return $"{parameter.SqlDbType.ToString().ToLowerInvariant()}(max)";
                 default:
                     return parameter.SqlDbType.ToString().ToLowerInvariant();
             }

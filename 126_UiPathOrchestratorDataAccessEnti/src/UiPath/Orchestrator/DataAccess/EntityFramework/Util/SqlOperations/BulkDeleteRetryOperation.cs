@@ -45,7 +45,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
                     var rowsAffected = await ExecuteInternalAsync(condition, parameters);
                     totalDeletedEntries += rowsAffected;
 
-                    if (rowsAffected < _options.BatchSize)
+                    // Without a batch size one statement deletes every matching row.
+                    if (!_options.BatchSize.HasValue || rowsAffected < _options.BatchSize)
                     {
                         return totalDeletedEntries;
                     }
