@@ -198,6 +198,35 @@ public sealed class OrchestratorDataAccessTests : IDisposable
     }
 
     [Fact]
+    public async System.Threading.Tasks.Task Repository_reads_without_tracking_finds_ids_and_reports_a_missing_entity()
+    {
+        using (var db = new SqliteOrchestratorContext(_connectionString))
+        {
+            CreateTables(db);
+            db.AbpSession = new FolderSession { TenantId = 1, UserId = 5 };
+            db.Initialize();
+            db.MessageTemplates.Add(new UiMessageTemplate { Name = "a", Value = "1" });
+            db.MessageTemplates.Add(new UiMessageTemplate { Name = "b", Value = "2" });
+            db.SaveChanges();
+        }
+
+        using (var db = new SqliteOrchestratorContext(_connectionString))
+        {
+            db.AbpSession = new FolderSession { TenantId = 1, UserId = 5 };
+            db.Initialize();
+            var repository = new UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Repositories.UiPathRepository<UiMessageTemplate>(
+                new SimpleDbContextProvider<UiPathDbContext>(db));
+
+            var ids = await repository.FindIdsAsync(t => t.Name == "b", null, true);
+            var found = await repository.GetAsync(Assert.Single(ids), null, true);
+
+            Assert.Equal("2", found.Value);
+            Assert.Empty(db.ChangeTracker.Entries());
+            await Assert.ThrowsAsync<NotFoundException>(() => repository.GetAsync(999, null, true));
+        }
+    }
+
+    [Fact]
     public void Folder_filters_show_the_users_folders_and_stamp_added_rows()
     {
         using (var db = new FolderNotesContext(_connectionString))
