@@ -227,6 +227,45 @@ public sealed class OrchestratorDataAccessTests : IDisposable
     }
 
     [Fact]
+    public void Seed_creates_the_host_admin_and_service_account_once_and_the_default_tenant_admin_with_its_roles()
+    {
+        var arguments = new UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData.InitialSeedArguments
+        {
+            HostAdminPassword = "Host-pass1",
+            IsHostPassOneTime = true,
+            DefaultTenantAdminPassword = "Tenant-pass1",
+        };
+
+        using (var db = new SqliteOrchestratorContext(_connectionString))
+        {
+            CreateTables(db);
+            new UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData.HostRoleAndUserCreator(db, arguments).Create();
+            new UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData.HostRoleAndUserCreator(db, arguments).Create();
+            // As the tenant seed does: its lookups must see the tenant's rows.
+            EntityFramework.DynamicFilters.DynamicFilterExtensions.DisableAllFilters(db);
+            var adminId = new UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData.TenantRoleAndUserBuilder(db, arguments, _settings, 1, "Default", modernRoles: false).Create();
+
+            var hostUsers = db.Users.Where(u => u.TenantId == null).ToList();
+            Assert.Equal(new[] { "ServiceAccount_08da82db-70b7-4", "admin" }, hostUsers.Select(u => u.UserName).OrderBy(n => n, StringComparer.Ordinal));
+            var hostAdmin = hostUsers.Single(u => u.UserName == "admin");
+            Assert.True(hostAdmin.IsFirstLogin);
+            Assert.Equal("ADMIN", hostAdmin.NormalizedUserName);
+            Assert.NotEqual(Microsoft.AspNetCore.Identity.PasswordVerificationResult.Failed,
+                new Microsoft.AspNetCore.Identity.PasswordHasher<UiPath.Orchestrator.Core.Model.Authentication.UiUser>().VerifyHashedPassword(hostAdmin, hostAdmin.Password, "Host-pass1"));
+            Assert.Single(db.Roles.Where(r => r.TenantId == null && r.Name == "Administrator" && r.IsStatic));
+
+            var tenantAdmin = db.Users.Single(u => u.Id == adminId);
+            Assert.Equal(1, tenantAdmin.TenantId);
+            Assert.Equal(new Guid("c9f640a1-033d-4485-b8c5-3202d0b038bf"), tenantAdmin.Key);
+            var tenantRoles = db.Roles.Where(r => r.TenantId == 1).Select(r => r.Name).OrderBy(n => n).ToList();
+            Assert.Equal(new[] { "Administrator", "Robot" }, tenantRoles);
+            var adminRoleId = db.Roles.Single(r => r.TenantId == 1 && r.Name == "Administrator").Id;
+            Assert.Equal(new[] { adminRoleId }, db.UserRoles.Where(ur => ur.UserId == adminId).Select(ur => ur.RoleId).ToList());
+            Assert.NotEmpty(db.NotificationSubscriptions.Where(n => n.UserId == adminId).ToList());
+        }
+    }
+
+    [Fact]
     public void Folder_filters_show_the_users_folders_and_stamp_added_rows()
     {
         using (var db = new FolderNotesContext(_connectionString))
