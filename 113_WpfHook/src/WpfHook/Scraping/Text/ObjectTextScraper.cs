@@ -8,7 +8,7 @@ namespace WpfHook.Scraping.Text
     /// Flattens an object's text through reflection, down to a fixed depth, joining parts with
     /// spaces.
     /// </summary>
-    class ObjectTextScraper
+    class ObjectTextScraper : ITextScraper
     {
         private const string Separator = " ";
 
