@@ -1,12 +1,13 @@
 namespace UiPath.Orchestrator.DataContracts;
 
 /// <summary>
-/// Whether a job was started by a user or by a schedule (as part 452's JobSource).
+/// Whether a job was started by a user, a schedule (as part 452's JobSource) or the agent.
 /// </summary>
 public enum JobSource
 {
     Manual,
-    Schedule
+    Schedule,
+    Agent
 }
 
 /// <summary>

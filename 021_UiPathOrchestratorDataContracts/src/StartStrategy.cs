@@ -1,13 +1,15 @@
 namespace UiPath.Orchestrator.DataContracts;
 
 /// <summary>
-/// Which robots a process start goes to (as part 452's StartStrategy).
+/// Which robots a process start goes to (part 452's StartStrategy, and the job-count strategies).
 /// </summary>
 public enum StartStrategy
 {
     All,
     Specific,
-    RobotCount
+    RobotCount,
+    JobsCount,
+    ModernJobsCount
 }
 
 /// <summary>
