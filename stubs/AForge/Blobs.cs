@@ -86,6 +86,7 @@ namespace AForge.Imaging
         public int ObjectsCount => _blobs.Count;
 
         private List<Blob> _blobs = new List<Blob>();
+        private int _imageWidth;
 
         public void ProcessImage(Bitmap image)
         {
@@ -135,7 +136,34 @@ namespace AForge.Imaging
                 kept = kept.Select((b, i) => new Blob(i + 1, b.Rectangle, b.Area)).ToList();
             }
             ObjectLabels = labels;
+            _imageWidth = p.Width;
             _blobs = kept;
+        }
+
+        /// <summary>The blob's outline: the leftmost and rightmost pixel of each of its rows and the topmost and bottommost of each column.</summary>
+        public List<IntPoint> GetBlobsEdgePoints(Blob blob)
+        {
+            var points = new HashSet<IntPoint>();
+            var r = blob.Rectangle;
+            for (var y = r.Top; y < r.Bottom; y++)
+            {
+                int first = -1, last = -1;
+                for (var x = r.Left; x < r.Right; x++)
+                    if (ObjectLabels[y * _imageWidth + x] == blob.ID) { if (first < 0) first = x; last = x; }
+                if (first < 0) continue;
+                points.Add(new IntPoint(first, y));
+                points.Add(new IntPoint(last, y));
+            }
+            for (var x = r.Left; x < r.Right; x++)
+            {
+                int first = -1, last = -1;
+                for (var y = r.Top; y < r.Bottom; y++)
+                    if (ObjectLabels[y * _imageWidth + x] == blob.ID) { if (first < 0) first = y; last = y; }
+                if (first < 0) continue;
+                points.Add(new IntPoint(x, first));
+                points.Add(new IntPoint(x, last));
+            }
+            return points.ToList();
         }
 
         private bool Keep(Blob blob)

@@ -27,7 +27,7 @@ namespace AForge.Imaging.Filters
         }
     }
 
-    /// <summary>Converts a color image to 8bpp grayscale.</summary>
+    /// <summary>Converts a color image to 8bpp grayscale, weighting red, green and blue by the coefficients (BT.709 by default).</summary>
     public class Grayscale
     {
         public static class CommonAlgorithms
@@ -35,11 +35,24 @@ namespace AForge.Imaging.Filters
             public static readonly Grayscale Y = new Grayscale();
         }
 
+        private readonly double _red, _green, _blue;
+
+        public Grayscale() : this(0.2125, 0.7154, 0.0721)
+        {
+        }
+
+        public Grayscale(double cr, double cg, double cb)
+        {
+            _red = cr;
+            _green = cg;
+            _blue = cb;
+        }
+
         public Bitmap Apply(Bitmap image)
         {
             if (image.PixelFormat == PixelFormat.Format8bppIndexed)
                 throw new ArgumentException("Source pixel format is not supported by the filter.");
-            return Pixels.ToGray(image);
+            return Pixels.ToGray(image, _red, _green, _blue);
         }
     }
 
@@ -85,6 +98,136 @@ namespace AForge.Imaging.Filters
                 }
                 return image.PixelFormat == PixelFormat.Format8bppIndexed ? Pixels.ToGray(result) : new Bitmap(result);
             }
+        }
+    }
+
+    /// <summary>
+    /// Rotates by the angle in degrees (counter-clockwise) about the centre with bicubic interpolation; with
+    /// keepSize the canvas keeps the image's size (corners are cut), else it grows to fit.
+    /// </summary>
+    public class RotateBicubic
+    {
+        private readonly double _angle;
+        private readonly bool _keepSize;
+        public Color FillColor { get; set; } = Color.Black;
+        public RotateBicubic(double angle, bool keepSize) { _angle = angle; _keepSize = keepSize; }
+
+        public Bitmap Apply(Bitmap image)
+        {
+            var rad = _angle * System.Math.PI / 180;
+            double cos = System.Math.Abs(System.Math.Cos(rad)), sin = System.Math.Abs(System.Math.Sin(rad));
+            var w = _keepSize ? image.Width : (int)System.Math.Ceiling(image.Width * cos + image.Height * sin);
+            var h = _keepSize ? image.Height : (int)System.Math.Ceiling(image.Width * sin + image.Height * cos);
+            using (var src = Pixels.ToColor(image, PixelFormat.Format24bppRgb))
+            using (var result = new Bitmap(w, h, PixelFormat.Format24bppRgb))
+            {
+                using (var g = Graphics.FromImage(result))
+                {
+                    g.Clear(FillColor);
+                    g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                    g.TranslateTransform(w / 2f, h / 2f);
+                    g.RotateTransform((float)-_angle);
+                    g.DrawImage(src, -image.Width / 2f, -image.Height / 2f, image.Width, image.Height);
+                }
+                return image.PixelFormat == PixelFormat.Format8bppIndexed ? Pixels.ToGray(result) : new Bitmap(result);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Hit-and-miss transform of an 8bpp binary image with a 3x3 structuring element: 1 must be white
+    /// (foreground), 0 black, -1 either. Pixels where the element matches become white (HitAndMiss keeps only
+    /// them), are added (Thickening) or removed (Thinning). Border pixels never match.
+    /// </summary>
+    public class HitAndMiss
+    {
+        public enum Modes
+        {
+            HitAndMiss,
+            Thinning,
+            Thickening
+        }
+
+        private readonly short[,] _se;
+        private readonly Modes _mode;
+
+        public HitAndMiss(short[,] se, Modes mode)
+        {
+            _se = se;
+            _mode = mode;
+        }
+
+        public void ApplyInPlace(Bitmap image)
+        {
+            if (image.PixelFormat != PixelFormat.Format8bppIndexed)
+                throw new ArgumentException("Source pixel format is not supported by the filter.");
+            var p = Pixels.Read(image);
+            var result = (byte[])p.Data.Clone();
+            int rows = _se.GetLength(0), cols = _se.GetLength(1);
+            for (var y = rows / 2; y < p.Height - rows / 2; y++)
+                for (var x = cols / 2; x < p.Width - cols / 2; x++)
+                {
+                    var match = true;
+                    for (var i = 0; i < rows && match; i++)
+                        for (var j = 0; j < cols && match; j++)
+                        {
+                            var e = _se[i, j];
+                            if (e == -1) continue;
+                            var v = p.Data[(y + i - rows / 2) * p.Stride + x + j - cols / 2];
+                            match = e == 1 ? v == 255 : v == 0;
+                        }
+                    var index = y * p.Stride + x;
+                    if (_mode == Modes.HitAndMiss)
+                        result[index] = match ? (byte)255 : (byte)0;
+                    else if (match)
+                        result[index] = _mode == Modes.Thickening ? (byte)255 : (byte)0;
+                }
+            if (_mode == Modes.HitAndMiss)
+                for (var y = 0; y < p.Height; y++)
+                    for (var x = 0; x < p.Width; x++)
+                        if (y < rows / 2 || y >= p.Height - rows / 2 || x < cols / 2 || x >= p.Width - cols / 2)
+                            result[y * p.Stride + x] = 0;
+            p.Data = result;
+            p.Write(image);
+        }
+    }
+
+    /// <summary>Binary erosion of an 8bpp image: a pixel stays white only if all its 3x3 neighbours inside the image are white.</summary>
+    public class BinaryErosion3x3
+    {
+        public void ApplyInPlace(Bitmap image) => Morphology.Apply(image, erode: true);
+    }
+
+    /// <summary>Binary dilatation of an 8bpp image: a pixel becomes white if any of its 3x3 neighbours is white.</summary>
+    public class BinaryDilatation3x3
+    {
+        public void ApplyInPlace(Bitmap image) => Morphology.Apply(image, erode: false);
+    }
+
+    internal static class Morphology
+    {
+        public static void Apply(Bitmap image, bool erode)
+        {
+            if (image.PixelFormat != PixelFormat.Format8bppIndexed)
+                throw new ArgumentException("Source pixel format is not supported by the filter.");
+            var p = Pixels.Read(image);
+            var result = (byte[])p.Data.Clone();
+            for (var y = 0; y < p.Height; y++)
+                for (var x = 0; x < p.Width; x++)
+                {
+                    var value = erode ? 255 : 0;
+                    for (var dy = -1; dy <= 1; dy++)
+                        for (var dx = -1; dx <= 1; dx++)
+                        {
+                            int nx = x + dx, ny = y + dy;
+                            if (nx < 0 || ny < 0 || nx >= p.Width || ny >= p.Height) continue;
+                            var v = p.Data[ny * p.Stride + nx];
+                            value = erode ? System.Math.Min(value, v) : System.Math.Max(value, v);
+                        }
+                    result[y * p.Stride + x] = (byte)value;
+                }
+            p.Data = result;
+            p.Write(image);
         }
     }
 

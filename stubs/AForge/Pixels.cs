@@ -52,14 +52,22 @@ namespace AForge.Imaging
             return bmp;
         }
 
-        public static Bitmap ToGray(Bitmap source)
+        public static Bitmap ToGray(Bitmap source) => ToGray(source, 0.2125, 0.7154, 0.0721);
+
+        /// <summary>An 8bpp copy whose gray value weights red, green and blue by the coefficients.</summary>
+        public static Bitmap ToGray(Bitmap source, double red, double green, double blue)
         {
             var src = Read(source);
             var result = NewGray(source.Width, source.Height);
             var dst = Read(result);
             for (var y = 0; y < src.Height; y++)
                 for (var x = 0; x < src.Width; x++)
-                    dst.Data[y * dst.Stride + x] = src.Gray(x, y);
+                {
+                    var i = y * src.Stride + x * src.Bpp;
+                    dst.Data[y * dst.Stride + x] = src.Bpp == 1
+                        ? src.Data[i]
+                        : (byte)System.Math.Min(255, red * src.Data[i + 2] + green * src.Data[i + 1] + blue * src.Data[i]);
+                }
             dst.Write(result);
             return result;
         }

@@ -42,6 +42,15 @@ namespace BitMiracle.Docotic.Pdf
             _ = Reader;
         }
 
+        /// <summary>Opens the document read from the stream; the buffers are plain byte arrays here.</summary>
+        public PdfDocument(Stream stream, PdfConfigurationOptions configuration)
+        {
+            using var copy = new MemoryStream();
+            stream.CopyTo(copy);
+            _data = copy.ToArray();
+            _ = Reader;
+        }
+
         private PdfDocument(byte[] data)
         {
             _data = data;
@@ -139,6 +148,12 @@ namespace BitMiracle.Docotic.Pdf
             });
             return extracted;
         }
+
+        /// <summary>Removes pageCount pages from the zero-based startPage and returns them as a new document.</summary>
+        public PdfDocument ExtractPages(int startPage, int pageCount) =>
+            ExtractPages(Enumerable.Range(startPage, pageCount).ToArray());
+
+        public PdfPage GetPage(int index) => new PdfPage(this, index);
 
         public void Save(string fileName)
         {

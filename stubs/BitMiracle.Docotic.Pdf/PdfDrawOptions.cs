@@ -5,7 +5,8 @@ namespace BitMiracle.Docotic.Pdf
     public enum PdfDrawFormat
     {
         Png,
-        Jpeg
+        Jpeg,
+        Tiff
     }
 
     /// <summary>How a page is drawn into an image: zoom in percent, resolution in dots per inch, background and format.</summary>
@@ -29,6 +30,24 @@ namespace BitMiracle.Docotic.Pdf
         public PdfColor BackgroundColor { get; set; } = new PdfRgbColor(System.Drawing.Color.White);
 
         public PdfDrawFormat Format { get; set; } = PdfDrawFormat.Png;
+
+        /// <summary>Setting the compression chooses the image format it names.</summary>
+        public ImageCompressionOptions Compression
+        {
+            set => Format = value.Format;
+        }
+    }
+
+    public sealed class ImageCompressionOptions
+    {
+        private ImageCompressionOptions(PdfDrawFormat format)
+        {
+            Format = format;
+        }
+
+        internal PdfDrawFormat Format { get; }
+
+        public static ImageCompressionOptions CreateTiff() => new ImageCompressionOptions(PdfDrawFormat.Tiff);
     }
 
     public abstract class PdfColor

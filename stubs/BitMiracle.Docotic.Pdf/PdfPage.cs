@@ -26,6 +26,9 @@ namespace BitMiracle.Docotic.Pdf
 
         public PdfBox CropBox => ToBox(Page.CropBox.Bounds);
 
+        /// <summary>Width of the crop box, in points.</summary>
+        public double Width => Page.CropBox.Bounds.Width;
+
         /// <summary>Height of the crop box, in points.</summary>
         public double Height => Page.CropBox.Bounds.Height;
 

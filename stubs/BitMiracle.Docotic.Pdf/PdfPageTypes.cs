@@ -5,7 +5,13 @@ namespace BitMiracle.Docotic.Pdf
         None,
         Rotate90,
         Rotate180,
-        Rotate270
+        Rotate270,
+
+        // The names part 204 uses for the same turns.
+        NoRotation = None,
+        Deg90 = Rotate90,
+        Deg180 = Rotate180,
+        Deg270 = Rotate270
     }
 
     public sealed class PdfTextExtractionOptions

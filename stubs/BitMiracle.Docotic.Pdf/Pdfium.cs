@@ -61,7 +61,7 @@ namespace BitMiracle.Docotic.Pdf
                             image.UnlockBits(bits);
                         }
 
-                        image.Save(output, options.Format == PdfDrawFormat.Jpeg ? ImageFormat.Jpeg : ImageFormat.Png);
+                        image.Save(output, options.Format == PdfDrawFormat.Jpeg ? ImageFormat.Jpeg : options.Format == PdfDrawFormat.Tiff ? ImageFormat.Tiff : ImageFormat.Png);
                     }
                 }
                 finally

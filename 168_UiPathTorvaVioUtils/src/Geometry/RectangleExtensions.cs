@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Linq;
 
 namespace UiPath.TorvaVio.Utils.Geometry
 {
@@ -16,6 +18,18 @@ namespace UiPath.TorvaVio.Utils.Geometry
             var p3 = new PointF(rectangle.Right, rectangle.Top);
             var p4 = new PointF(rectangle.Right, rectangle.Bottom);
             return new[] { p1, p2, p3, p4 };
+        }
+
+        /// <summary>
+        /// The smallest rectangle holding all the points, each edge rounded on its own.
+        /// </summary>
+        internal static Rectangle ToRectangle(this PointF[] points)
+        {
+            var left = points.Min(p => p.X);
+            var right = points.Max(p => p.X);
+            var top = points.Min(p => p.Y);
+            var bottom = points.Max(p => p.Y);
+            return Rectangle.FromLTRB((int)Math.Round(left), (int)Math.Round(top), (int)Math.Round(right), (int)Math.Round(bottom));
         }
     }
 }

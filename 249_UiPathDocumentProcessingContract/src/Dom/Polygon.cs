@@ -1,0 +1,23 @@
+using System;
+using System.Drawing;
+
+namespace UiPath.DocumentProcessing.Contracts.Dom
+{
+    /// <summary>
+    /// The four corners of a word's outline, which may be rotated.
+    /// </summary>
+    public sealed class Polygon
+    {
+        public PointF[] Points { get; }
+
+        public Polygon(PointF[] points)
+        {
+            if (points == null || points.Length != 4)
+            {
+                throw new ArgumentException("A polygon needs four points", nameof(points));
+            }
+
+            Points = points;
+        }
+    }
+}
