@@ -18,7 +18,7 @@ namespace UiPath.TorvaVio.OCR.OMR
         /// </summary>
         public static Bitmap Fill(Bitmap bitmap, Blob[] blobsOfOriginalImage, int[] blobObjectLabels)
         {
-            using (var bitmapCopy = bitmap.Clone(new Rectangle(0, 0, bitmap.Width, bitmap.Height), PixelFormat.Format24bppRgb))
+            using (var bitmapCopy = AForge.Imaging.Image.Clone(bitmap, PixelFormat.Format24bppRgb))
             {
                 foreach (var blob in blobsOfOriginalImage)
                 {
