@@ -15,9 +15,9 @@ namespace Injection.Shared
             var ass = AppDomain.CurrentDomain.GetAssemblies();
             Assembly _ass = null;
             // The path match ignores case, and the first match wins if the same location appears
-            // more than once.
+            // more than once; a dynamic assembly has no location (reading it throws), so it is passed over.
             foreach(var a in ass)
-                if (a.Location.ToLower() == assemblyPath.ToLower())
+                if (!a.IsDynamic && a.Location.ToLower() == assemblyPath.ToLower())
                 {
                     _ass = a;
                     break;
