@@ -8,7 +8,17 @@ namespace UiPath.Studio.Contracts.Desktop
     {
         Left,
         Right,
-        Bottom
+        Bottom,
+        Basic,
+        Minimalist,
+        RightPane
+    }
+
+    /// <summary>The panels that layouts address by name.</summary>
+    public enum PanelName
+    {
+        None,
+        SolutionExplorer
     }
 
     /// <summary>The state a tool window starts in.</summary>
@@ -19,7 +29,14 @@ namespace UiPath.Studio.Contracts.Desktop
         /// <summary>Shown only as a tab at the side until opened.</summary>
         public bool IsMinimized { get; private set; }
 
+        /// <summary>The panel the state is given for; None when it names no panel.</summary>
+        public PanelName PanelName { get; private set; }
+
         public static ToolWindowState CreateRightMinimized() => new ToolWindowState { Layout = LayoutType.Right, IsMinimized = true };
+
+        public static ToolWindowState CreateLeft(PanelName panelName) => new ToolWindowState { Layout = LayoutType.Left, PanelName = panelName };
+
+        public static ToolWindowState CreateLeftMinimized(PanelName panelName) => new ToolWindowState { Layout = LayoutType.Left, IsMinimized = true, PanelName = panelName };
     }
 
     /// <summary>

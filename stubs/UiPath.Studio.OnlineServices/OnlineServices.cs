@@ -21,6 +21,9 @@ namespace UiPath.Studio.OnlineServices.Models
 
         /// <summary>The web designer's application under the organization.</summary>
         public string StudioWebUrl { get; set; }
+
+        /// <summary>The solutions service under the organization.</summary>
+        public string SolutionsUrl { get; set; }
     }
 
     public interface IOnlineServicesConnectionSettings
@@ -273,5 +276,12 @@ namespace UiPath.Studio.OnlineServices.Services
         /// Throws <see cref="CloudHttpException"/> when the response is not a success.
         /// </summary>
         Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default);
+    }
+
+    public static class CloudApiClientExtensions
+    {
+        /// <summary>Sends the request as <see cref="ICloudApiClient.RequestAsync{T}"/> does, leaving its answer unread.</summary>
+        public static Task RequestAsync(this ICloudApiClient client, Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default) =>
+            client.RequestAsync<object>(uri, method, content, timeout, headers, cancellationToken);
     }
 }

@@ -43,6 +43,7 @@ namespace UiPath.Studio.WebProjects.Models
     {
         public string Id { get; set; }
         public string Name { get; set; }
+        public string Description { get; set; }
         public DateTime LastModifiedTime { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using UiPath.Studio.WebProjects.Models;
 
@@ -15,5 +16,8 @@ namespace UiPath.Studio.WebProjects.Services
         Task<ProjectLockDto> GetProjectLockAsync(WebProject webProject, bool forced);
 
         Task ReleaseProjectLockAsync(WebProject webProject);
+
+        /// <summary>The solution and those of its projects whose ids are given.</summary>
+        Task<WebSolutionDto> GetSolutionAsync(string solutionId, IEnumerable<string> projectIds);
     }
 }

@@ -1,5 +1,4 @@
 using UiPath.Studio.Contracts.Interfaces;
-using UiPath.Studio.Contracts.Models;
 
 namespace UiPath.Studio.Solutions.Models {
     /// <summary>

@@ -217,6 +217,8 @@ namespace Enterprise.Tests.P326
                 Releases++;
                 return Task.CompletedTask;
             }
+
+            public Task<WebSolutionDto> GetSolutionAsync(string solutionId, IEnumerable<string> projectIds) => throw new NotSupportedException();
         }
     }
 }

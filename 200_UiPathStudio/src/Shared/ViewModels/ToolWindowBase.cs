@@ -34,11 +34,20 @@ namespace UiPath.Studio.Shared.ViewModels
 
         public ToolWindowState InitialState { get; private set; }
 
+        /// <summary>False for the panels that the user may only minimize.</summary>
+        public bool AllowClose { get; protected set; } = true;
+
         /// <summary>Where the window is docked, and in which state, when it is first shown.</summary>
         protected void SetInitialState(LayoutType layout, ToolWindowState state)
         {
             InitialLayout = layout;
             InitialState = state;
+        }
+
+        /// <summary>Where the window is docked when it is first shown, in its default state.</summary>
+        protected void SetInitialState(LayoutType layout)
+        {
+            InitialLayout = layout;
         }
     }
 }

@@ -1,0 +1,33 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+
+namespace UiPath.Studio.App.Desktop.TreeNodes
+{
+    /// <summary>
+    /// A node of a tree panel over a model of type <typeparamref name="T"/>.
+    /// </summary>
+    public interface ITreeNodeViewModel<T> : INotifyPropertyChanged
+    {
+        T Model { get; }
+
+        /// <summary>Null for a top node.</summary>
+        ITreeNodeViewModel<T> Parent { get; }
+
+        string DisplayName { get; }
+
+        ObservableCollection<ITreeNodeViewModel<T>> Children { get; }
+
+        bool IsExpanded { get; set; }
+
+        bool IsSelected { get; set; }
+
+        /// <summary>False while a search hides the node.</summary>
+        bool IsVisible { get; set; }
+
+        /// <summary>
+        /// Shows the node when its name holds the text (ignoring case) or one of its children is
+        /// shown; an empty text shows every node. Returns whether the node is shown.
+        /// </summary>
+        bool ApplyFilter(string searchText);
+    }
+}

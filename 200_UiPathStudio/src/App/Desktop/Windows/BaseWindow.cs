@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace UiPath.Studio.App.Desktop.Windows
+{
+    /// <summary>
+    /// Base of the studio's dialogs and windows; its callers use only what a WPF window offers.
+    /// </summary>
+    public class BaseWindow : Window
+    {
+    }
+}
