@@ -7,7 +7,9 @@ namespace ActiproSoftware.Windows.Data.Filtering
     public enum DataFilterResult
     {
         Match,
-        NoMatch
+        NoMatch,
+        Pass = Match,
+        Fail = NoMatch
     }
 
     public interface IDataFilter

@@ -24,6 +24,13 @@ namespace UiPath.Studio.OnlineServices.Models
 
         /// <summary>The solutions service under the organization.</summary>
         public string SolutionsUrl { get; set; }
+
+        /// <summary>The server's pages of a folder's assets, queues and processes; they take the folder id ({0}).</summary>
+        public string AssetsPageUrl { get; set; }
+
+        public string QueuesPageUrl { get; set; }
+
+        public string ProcessesPageUrl { get; set; }
     }
 
     public interface IOnlineServicesConnectionSettings
@@ -50,6 +57,9 @@ namespace UiPath.Studio.OnlineServices.Models
         string TenantId { get; }
 
         string Tenant { get; }
+
+        /// <summary>The state of the connection when the settings were read.</summary>
+        ConnectionStatus Status { get; }
     }
 
     public class OnlineServicesConnectionSettings : IOnlineServicesConnectionSettings
@@ -65,6 +75,8 @@ namespace UiPath.Studio.OnlineServices.Models
         public string TenantId { get; set; }
 
         public string Tenant { get; set; }
+
+        public ConnectionStatus Status { get; set; }
 
         public bool IsCloud { get; set; }
 
@@ -276,6 +288,12 @@ namespace UiPath.Studio.OnlineServices.Services
         /// Throws <see cref="CloudHttpException"/> when the response is not a success.
         /// </summary>
         Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default);
+    }
+
+    public static class ConnectionSettingsServiceExtensions
+    {
+        /// <summary>The settings read again from the connection, not the ones last read.</summary>
+        public static Task<IOnlineServicesConnectionSettings> GetFreshSettings(this IConnectionSettingsService service) => service.RefreshAsync();
     }
 
     public static class CloudApiClientExtensions

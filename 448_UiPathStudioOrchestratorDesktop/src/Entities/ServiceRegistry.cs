@@ -1,6 +1,7 @@
 using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Entities.Cloud.Services;
+using UiPath.Studio.Entities.Desktop.Common.Services;
+using UiPath.Studio.Orchestrator.Entities.Services;
 using UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels;
 using UiPath.Studio.Orchestrator.Desktop.Entities.ViewModels;
 

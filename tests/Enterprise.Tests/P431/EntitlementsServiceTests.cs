@@ -73,6 +73,7 @@ namespace Enterprise.Tests.P431
             public bool IsCloud => true;
             public string BearerToken => null;
             public string Organization => OrganizationId;
+            public ConnectionStatus Status => ConnectionStatus.Connected;
             public string TenantId => null;
             public string Tenant => "tenant";
         }

@@ -8,5 +8,8 @@ namespace UiPath.Studio.Orchestrator.Common.Models
         string Name { get; }
 
         string Description { get; }
+
+        /// <summary>The path of the folder that holds the resource (a folder's own path for a folder).</summary>
+        string FolderPath { get; }
     }
 }

@@ -23,6 +23,8 @@ namespace UiPath.Studio.Orchestrator.Folders.Models
 
         public string Name => DisplayName;
 
+        public string FolderPath => FullyQualifiedName;
+
         public IList<AssetResource> Assets { get; set; }
 
         public IList<QueueResource> Queues { get; set; }
@@ -35,6 +37,8 @@ namespace UiPath.Studio.Orchestrator.Folders.Models
         public string Name { get; set; }
 
         public string Description { get; set; }
+
+        public string FolderPath { get; set; }
     }
 
     public class QueueResource : IResource
@@ -42,6 +46,8 @@ namespace UiPath.Studio.Orchestrator.Folders.Models
         public string Name { get; set; }
 
         public string Description { get; set; }
+
+        public string FolderPath { get; set; }
     }
 
     public class ProcessResource : IResource
@@ -54,5 +60,7 @@ namespace UiPath.Studio.Orchestrator.Folders.Models
         public string ProcessKey { get; set; }
 
         public string ProcessVersion { get; set; }
+
+        public string FolderPath { get; set; }
     }
 }

@@ -61,6 +61,9 @@ namespace UiPath.Studio.Orchestrator.Folders.Services
                         currentFolder.Assets = await GetAsync<AssetResource>(connectionSettings, AssetsPath, cancellationToken);
                         currentFolder.Queues = await GetAsync<QueueResource>(connectionSettings, QueuesPath, cancellationToken);
                         currentFolder.Processes = await GetAsync<ProcessResource>(connectionSettings, ProcessesPath, cancellationToken);
+                        foreach (var resource in currentFolder.Assets) resource.FolderPath = currentFolder.FullyQualifiedName;
+                        foreach (var resource in currentFolder.Queues) resource.FolderPath = currentFolder.FullyQualifiedName;
+                        foreach (var resource in currentFolder.Processes) resource.FolderPath = currentFolder.FullyQualifiedName;
                     }
 
                     context = new FoldersContext(connectionSettings, folders, currentFolder);

@@ -9,6 +9,6 @@ namespace UiPath.Studio.Shared.Interfaces
         /// Starts the file or address; with <paramref name="useShellExecute"/> the system picks the
         /// program (a web address opens in the browser).
         /// </summary>
-        void LaunchProcess(string fileName, bool useShellExecute, string arguments);
+        void LaunchProcess(string fileName, bool useShellExecute = true, string arguments = null);
     }
 }

@@ -6,7 +6,10 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels;
 using UiPath.Studio.Orchestrator.Desktop.Cloud.Views;
+using UiPath.Studio.Orchestrator.Cloud.ViewModels.Interfaces;
+using UiPath.Studio.Orchestrator.Desktop.Common.Services;
 using UiPath.Studio.Orchestrator.Desktop.Folders.ViewModels;
+using UiPath.Studio.Orchestrator.Folders.ViewModels;
 using UiPath.Studio.OnlineServices.Services;
 
 namespace UiPath.Studio.Orchestrator.Desktop.Cloud.Services

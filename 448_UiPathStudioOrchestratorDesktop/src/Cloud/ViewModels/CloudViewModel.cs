@@ -6,20 +6,20 @@ using System.Windows;
 using ActiproSoftware.Windows.Data.Filtering;
 using UiPath.Shared;
 using UiPath.Shared.EnumerableExtensions;
-using UiPath.Studio.Entities.Cloud.Services;
+using UiPath.Studio.Orchestrator.Entities.Services;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.App.Desktop.MVVM.Commands.ExtensionMethods;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Entities.Models;
-using UiPath.Studio.Orchestrator.Desktop.Analytics;
+using UiPath.Studio.Orchestrator.Analytics;
 using UiPath.Studio.Orchestrator.Desktop.Common;
+using UiPath.Studio.Orchestrator.Common.Services;
 using UiPath.Studio.Orchestrator.Desktop.Common.Services;
 using UiPath.Studio.Orchestrator.Desktop.Common.ViewModels;
-using UiPath.Studio.Orchestrator.Desktop.Entities.Services;
 using UiPath.Studio.Orchestrator.Desktop.Entities.ViewModels;
 using UiPath.Studio.Orchestrator.Desktop.Folders.ViewModels;
 using UiPath.Studio.Orchestrator.Folders.Models;
@@ -27,6 +27,7 @@ using UiPath.Studio.Orchestrator.Folders.Services;
 using UiPath.Studio.OnlineServices.Models;
 using UiPath.Studio.OnlineServices.Services;
 using UiPath.Studio.Shared.Interfaces;
+using IFolderSelectorViewModel = UiPath.Studio.Orchestrator.Folders.ViewModels.IFolderSelectorViewModel;
 
 namespace UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels
 {

@@ -1,6 +1,7 @@
 using System.Windows;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Orchestrator.Desktop.Folders.ViewModels;
+using IFolderSelectorViewModel = UiPath.Studio.Orchestrator.Folders.ViewModels.IFolderSelectorViewModel;
 
 namespace UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels
 {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using UiPath.Shared.ViewModels;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels;
