@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Enterprise.Tests.P316;
 using UiPath.RestAPI;
+using UiPath.Studio.Orchestrator.Common.Models;
 using UiPath.Studio.Orchestrator.Folders.Models;
 using UiPath.Studio.Orchestrator.Folders.Services;
 using Xunit;
@@ -46,6 +47,7 @@ namespace Enterprise.Tests.P070
                 Assert.Equal("Asset of 2", raised.CurrentItem.Assets.Single().Name);
                 Assert.Equal("Incoming", raised.CurrentItem.Queues.Single().Description);
                 Assert.Equal("Billing.Package", raised.CurrentItem.Processes.Single().ProcessKey);
+                Assert.Equal(new[] { "Parent/Shared" }, raised.CurrentItem.Assets.Concat<IResource>(raised.CurrentItem.Queues).Concat(raised.CurrentItem.Processes).Select(r => r.FolderPath).Distinct());
                 Assert.Same(settings, raised.ConnectionSettings);
                 Assert.All(server.Requests, r => Assert.Equal("Bearer token-1", r.Headers["Authorization"]));
 
