@@ -11,6 +11,15 @@ namespace UiPath.Orchestrator.Core.Model.Machine
     {
         public int TenantId { get; set; }
 
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The key that a host gives to connect as this machine.
+        /// </summary>
+        public string LicenseKey { get; set; }
+
+        public global::UiPath.Orchestrator.DataContracts.MachineType Type { get; set; }
+
         /// <summary>
         /// The key of the cloud pool that hosts the machine's robots, for a cloud machine template.
         /// </summary>

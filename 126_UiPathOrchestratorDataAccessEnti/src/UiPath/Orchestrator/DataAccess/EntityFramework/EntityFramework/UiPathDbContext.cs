@@ -5,12 +5,16 @@ using Abp.Notifications;
 using Abp.Zero.EntityFramework;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core.Model.Authentication;
+using UiPath.Orchestrator.Core.Model.Authorization.Folders;
 using UiPath.Orchestrator.Core.Model.Authorization.Roles;
+using UiPath.Orchestrator.Core.Model.Folders;
+using UiPath.Orchestrator.Core.Model.Machine;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Model.Queues;
 using UiPath.Orchestrator.Core.Model.Templates;
 using UiPath.Orchestrator.DataAccess.Common;
 using UiPath.Orchestrator.DataAccess.Common.Abstractions;
+using UiPath.Orchestrator.Packages.Feeds;
 
 namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 {
@@ -40,6 +44,14 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
         public virtual DbSet<NotificationSubscriptionInfo> NotificationSubscriptions { get; set; }
 
         public virtual DbSet<UiQueueItemView> QueueItemsView { get; set; }
+
+        public virtual DbSet<UiOrganizationUnit> OrganizationUnits { get; set; }
+
+        public virtual DbSet<UiUserOrganizationUnitRole> UserOrganizationUnits { get; set; }
+
+        public virtual DbSet<UiMachine> Machines { get; set; }
+
+        public virtual DbSet<UiPackageFeed> PackageFeeds { get; set; }
 
         public static UiPathDbContext Create(string connectionString, ISettingsProvider settingsProvider)
             => new UiPathDbContext(connectionString) { SettingsProvider = settingsProvider };
@@ -80,6 +92,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiMessageTemplate>().ToTable("MessageTemplates");
             modelBuilder.Entity<NotificationSubscriptionInfo>().ToTable("NotificationSubscriptions");
             modelBuilder.Entity<UiQueueItemView>().ToTable("QueueItems");
+            modelBuilder.Entity<UiOrganizationUnit>().ToTable("OrganizationUnits");
+            modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
+            modelBuilder.Entity<UiMachine>().ToTable("Machines");
+            modelBuilder.Entity<UiPackageFeed>().ToTable("PackageFeeds");
         }
     }
 }

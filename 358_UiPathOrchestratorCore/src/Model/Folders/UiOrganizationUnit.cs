@@ -1,0 +1,15 @@
+using Abp.Organizations;
+
+namespace UiPath.Orchestrator.Core.Model.Folders
+{
+    /// <summary>
+    /// A folder of a tenant.
+    /// </summary>
+    public class UiOrganizationUnit : OrganizationUnit
+    {
+        /// <summary>
+        /// The folder's path from the root, its ancestors' names joined by slashes.
+        /// </summary>
+        public string FullyQualifiedName { get; set; }
+    }
+}
