@@ -21,6 +21,8 @@ using UiPath.Orchestrator.Core.Model.Templates;
 using UiPath.Orchestrator.DataAccess.Common;
 using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Factory;
+using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData;
+using UiPath.Orchestrator.Packages;
 using Xunit;
 
 namespace Enterprise.Tests.P126;
@@ -263,6 +265,64 @@ public sealed class OrchestratorDataAccessTests : IDisposable
             Assert.Equal(new[] { adminRoleId }, db.UserRoles.Where(ur => ur.UserId == adminId).Select(ur => ur.RoleId).ToList());
             Assert.NotEmpty(db.NotificationSubscriptions.Where(n => n.UserId == adminId).ToList());
         }
+    }
+
+    [Fact]
+    public void Tenant_seed_gives_the_default_tenant_its_admin_modern_roles_default_folder_feeds_and_machine_template_once()
+    {
+        var arguments = new InitialSeedArguments { DefaultTenantAdminPassword = "Tenant-pass1" };
+        var tenant = new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = 1, TenancyName = "default" };
+
+        using var db = new SqliteOrchestratorContext(_connectionString);
+        CreateTables(db);
+        new InitialTenantDbBuilder(db, arguments, tenant, _settings).Create();
+        new InitialTenantDbBuilder(db, arguments, tenant, _settings).Create();
+
+        var adminId = db.Users.Single(u => u.TenantId == 1 && u.UserName == "admin").Id;
+        var roles = db.Roles.Where(r => r.TenantId == 1).ToList();
+        Assert.Equal(new[] { "Administrator", "Allow to be Automation User", "Allow to be Folder Administrator", "Automation User", "Folder Administrator", "Orchestrator Administrator", "Tenant Administrator" },
+            roles.Select(r => r.Name).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.True(roles.Single(r => r.Name == "Folder Administrator").IsStatic);
+        var folder = db.OrganizationUnits.Single(o => o.TenantId == 1);
+        Assert.Equal(("Default", "Default"), (folder.DisplayName, folder.FullyQualifiedName));
+        var membership = db.UserOrganizationUnits.Single();
+        Assert.Equal((adminId, folder.Id, roles.Single(r => r.Name == "Folder Administrator").Id), (membership.UserId, membership.OrganizationUnitId, membership.RoleId.Value));
+
+        var feeds = db.PackageFeeds.Where(f => f.TenantId == 1).OrderBy(f => f.Name).ToList();
+        Assert.Equal(new[] { "Libraries", "Processes" }, feeds.Select(f => f.Name));
+        var settings = db.Settings.Where(s => s.TenantId == 1).ToDictionary(s => s.Name, s => s.Value);
+        Assert.Equal(feeds.Single(f => f.Purpose == UiPath.Orchestrator.Packages.Feeds.FeedType.Processes).ApiKey, settings["NuGet.Packages.ApiKey"]);
+        Assert.Equal(feeds.Single(f => f.Purpose == UiPath.Orchestrator.Packages.Feeds.FeedType.Library).ApiKey, settings["NuGet.Activities.ApiKey"]);
+        Assert.Equal("false", settings[SeedHelper.ClassicFoldersSettingName]);
+        var template = db.Machines.Single(m => m.TenantId == 1);
+        Assert.Equal(UiPath.Orchestrator.DataContracts.MachineType.Template, template.Type);
+        Assert.True(Guid.TryParse(template.LicenseKey, out _));
+    }
+
+    [Fact]
+    public void Tenant_seed_keeps_a_tenants_classic_folders_reads_external_feed_settings_and_leaves_other_tenants_alone()
+    {
+        _settings.AppSettings["Deployment.Libraries.Internal"] = "False";
+        _settings.AppSettings["Deployment.Libraries.Url"] = "https://feeds.example.test/libraries";
+        _settings.AppSettings["Deployment.Processes.AuthenticationType"] = "windowsauthentication";
+        var arguments = new InitialSeedArguments { DefaultTenantAdminPassword = "Tenant-pass1" };
+
+        using var db = new SqliteOrchestratorContext(_connectionString);
+        CreateTables(db);
+        db.Settings.Add(new Abp.Configuration.Setting(1, null, SeedHelper.ClassicFoldersSettingName, "true"));
+        db.SaveChanges();
+        new InitialTenantDbBuilder(db, arguments, new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = 1, TenancyName = "Default" }, _settings).Create();
+        new InitialTenantDbBuilder(db, arguments, new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = 2, TenancyName = "Other" }, _settings).Create();
+
+        Assert.Equal(new[] { "Administrator", "Robot" }, db.Roles.Where(r => r.TenantId == 1).Select(r => r.Name).OrderBy(n => n).ToList());
+        Assert.Null(db.UserOrganizationUnits.Single().RoleId);
+        var processes = db.PackageFeeds.Single(f => f.Name == "Processes");
+        Assert.Equal((FeedAuthenticationType.WindowsAuthentication, false, false), (processes.AuthenticationType, processes.IsPublic, processes.IsExternal));
+        var libraries = db.PackageFeeds.Single(f => f.Name == "Libraries");
+        Assert.Equal((true, "https://feeds.example.test/libraries", null), (libraries.IsExternal, libraries.ExternalUrl, libraries.ApiKey));
+        Assert.False(db.Settings.Any(s => s.Name == "NuGet.Activities.ApiKey"));
+        Assert.Equal("true", db.Settings.Single(s => s.TenantId == 1 && s.Name == SeedHelper.ClassicFoldersSettingName).Value);
+        Assert.False(db.Users.Any(u => u.TenantId == 2) || db.OrganizationUnits.Any(o => o.TenantId == 2) || db.Machines.Any(m => m.TenantId == 2));
     }
 
     [Fact]
