@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Exceptions;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Ipc.Shared.Interfaces;
 using UiPath.Studio.Ipc.Shared.Services;

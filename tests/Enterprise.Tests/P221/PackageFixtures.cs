@@ -204,6 +204,7 @@ namespace Enterprise.Tests.P221
             Tracked.Add(methodName);
             return new MemoryStream();
         }
+        public IPerformanceLog GetLog(string logName) => this;
     }
 
     internal sealed class FixedPathConstants : IPathConstants

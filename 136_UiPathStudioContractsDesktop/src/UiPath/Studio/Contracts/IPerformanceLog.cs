@@ -11,5 +11,10 @@ namespace UiPath.Studio.Contracts
         /// Starts timing; disposing the result ends the interval and logs it.
         /// </summary>
         IDisposable TrackInterval(string context = null, string methodName = null);
+
+        /// <summary>
+        /// The log of that name (see KnownPerformanceLogs).
+        /// </summary>
+        IPerformanceLog GetLog(string logName);
     }
 }

@@ -1,0 +1,19 @@
+using System;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>
+    /// An error that the user can recover from: it is shown with its message (under the title when
+    /// one is given) rather than reported as a crash.
+    /// </summary>
+    public class RecoverableException : Exception
+    {
+        public RecoverableException(string message, string title = null, Exception inner = null)
+            : base(message, inner)
+        {
+            Title = title;
+        }
+
+        public string Title { get; }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Threading.Tasks;
+using UiPath.CoreIpc.NamedPipe;
+using UiPath.Studio.Ipc.Shared.Interfaces;
+
+namespace UiPath.Studio.Ipc.Shared.Services
+{
+    /// <summary>
+    /// Starts the helper program like IpcFactoryBase and connects to the further services that it
+    /// hosts on their own pipes.
+    /// </summary>
+    public abstract class MultiServiceIpcFactoryBase<TService, TCallback> : IpcFactoryBase<TService, TCallback>, IMultiServiceIpcFactory<TService, TCallback>
+        where TService : class, IIpcHandshake
+        where TCallback : class
+    {
+        protected MultiServiceIpcFactoryBase(string friendlyName, TCallback callback, IProcessObserver processObserver, IpcFactoryBaseServices services)
+            : base(friendlyName, callback, processObserver, services)
+        {
+        }
+
+        public Task<T> ConnectService<T>(string endpoint) where T : class
+        {
+            return Task.FromResult(new NamedPipeClientBuilder<T>(endpoint).Build());
+        }
+    }
+}
