@@ -4,7 +4,6 @@ using UiPath.CoreIpc;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Plugin.Workflow.BusyService;
-using UiPath.Studio.Plugin.Workflow.BusyService.PresentationObjects;
 using UiPath.Studio.Project.Client.Ipc.Services;
 
 namespace UiPath.Studio.Project.BusyService

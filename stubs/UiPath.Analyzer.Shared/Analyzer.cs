@@ -1,0 +1,46 @@
+// Stand-in for the workflow analyzer's shared contracts: the analyzer that runs in its own
+// process, the factory that gives it, and the callbacks it reports to.
+using System;
+using System.Threading.Tasks;
+
+namespace UiPath.Analyzer.Shared
+{
+    /// <summary>The analyzer, reached through its proxy.</summary>
+    public interface IWorkflowAnalyzer
+    {
+        Task Shutdown();
+    }
+
+    /// <summary>Gives the analyzer of the open project.</summary>
+    public interface IAnalyzerFactory : IDisposable, IAsyncDisposable
+    {
+        Task<IWorkflowAnalyzer> CreateWorkflowAnalyzer();
+    }
+
+    /// <summary>What the analyzer reports to, on the studio's side.</summary>
+    public interface IStudioAnalyzerCallback : Interfaces.IWorkflowAnalyzerCallback
+    {
+    }
+}
+
+namespace UiPath.Analyzer.Shared.Interfaces
+{
+    /// <summary>What the analyzer calls back while it works.</summary>
+    public interface IWorkflowAnalyzerCallback
+    {
+    }
+}
+
+namespace UiPath.Analyzer.Shared.Service
+{
+    /// <summary>Starts the analyzer process and connects a proxy to it.</summary>
+    public interface IAnalyzerProxyFactory : IDisposable
+    {
+        /// <summary>The database server that the analyzer reads the project from.</summary>
+        void SetDataBaseServerEndpoint(string endpoint);
+
+        Task<IWorkflowAnalyzer> CreateProxy(string endpoint, string exeLocation = null, bool ownsRemoteProcess = true);
+
+        void ShutDownProxy();
+    }
+}
