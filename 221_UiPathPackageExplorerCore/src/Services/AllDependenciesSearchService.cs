@@ -32,5 +32,16 @@ namespace UiPath.PackageExplorer.Core.Services
 
             return null;
         }
+
+        public async IAsyncEnumerable<IEnumerable<IPackageInfo>> GetPackageVersionsAsync(string packageId, TargetFramework? targetFramework, bool includePrerelease,
+            [System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken ct = default)
+        {
+            var searches = _searchServices.OfType<ISingleFeedSearchService>()
+                .Select(searchService => searchService.GetPackageVersionsAsync(packageId, targetFramework, includePrerelease, ct));
+            await foreach (var search in TaskEx.Interleaved(searches, ct))
+            {
+                yield return await search;
+            }
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace Enterprise.Tests.P200
             public IProjectItem DefaultEntryPoint { get; set; }
             public List<ProjectPackage> Packages { get; } = new List<ProjectPackage>();
             public IEnumerable<ProjectPackage> ReferencedPackages => Packages;
+            public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public List<IWebServiceReference> Services { get; } = new List<IWebServiceReference>();
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Services;
             public int Reloads { get; private set; }

@@ -184,6 +184,7 @@ namespace Enterprise.Tests.P326
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => Array.Empty<ProjectPackage>();
+            public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }
         }

@@ -21,6 +21,7 @@ namespace Enterprise.Tests.P221
             public string DisplayName => "Project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages { get; set; }
+            public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }
         }

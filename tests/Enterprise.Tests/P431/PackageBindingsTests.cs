@@ -73,6 +73,7 @@ namespace Enterprise.Tests.P431
             public string DisplayName => null;
             public IProjectItem DefaultEntryPoint { get; set; }
             public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => null;
+            public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public System.Collections.Generic.IEnumerable<IWebServiceReference> ReferencedWebServices => null;
             public void ReloadWebServices() { }
         }

@@ -15,7 +15,7 @@ namespace UiPath.Studio.App.Validation
     /// </summary>
     public abstract class NotifyDataErrorInfoImpl : NotifyPropertyChangedImpl, INotifyDataErrorInfo
     {
-        private readonly List<(IValidationRule Rule, IList<string> Triggers, IList<string> ErrorProperties)> _rules = new List<(IValidationRule, IList<string>, IList<string>)>();
+        private readonly List<(IValidationRule Rule, IList<string> Triggers, IList<string> ErrorProperties, bool RaiseCommands)> _rules = new List<(IValidationRule, IList<string>, IList<string>, bool)>();
         private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
 
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
@@ -37,7 +37,16 @@ namespace UiPath.Studio.App.Validation
         /// </summary>
         public void AddRule(IValidationRule rule, IList<string> triggers, IList<string> errorProperties = null)
         {
-            _rules.Add((rule, triggers, errorProperties ?? triggers));
+            _rules.Add((rule, triggers, errorProperties ?? triggers, false));
+        }
+
+        /// <summary>
+        /// Adds a rule whose errors show on its triggers; with <paramref name="raiseCommandsCanExecuteChanged"/>,
+        /// each run of it asks the view model's commands to check again whether they can run.
+        /// </summary>
+        public void AddRule(IValidationRule rule, IList<string> triggers, bool raiseCommandsCanExecuteChanged)
+        {
+            _rules.Add((rule, triggers, triggers, raiseCommandsCanExecuteChanged));
         }
 
         public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, IList<string> errorProperties = null)
@@ -69,6 +78,16 @@ namespace UiPath.Studio.App.Validation
                     .ToList();
                 SetErrors(errorProperty, errors);
             }
+
+            if (_rules.Any(r => r.RaiseCommands && r.Triggers.Contains(propertyName)))
+            {
+                RaiseCommandsCanExecuteChanged();
+            }
+        }
+
+        /// <summary>Asks the view model's commands to check again whether they can run.</summary>
+        protected virtual void RaiseCommandsCanExecuteChanged()
+        {
         }
 
         /// <summary>The values the rules read, by property name.</summary>

@@ -10,6 +10,15 @@ namespace UiPath.Studio.App.Validation
         string ErrorMessage { get; }
     }
 
+    /// <summary>
+    /// How a validation ended; anything but Valid is shown with its message and fails the check.
+    /// </summary>
+    public enum ValidationStatus
+    {
+        Valid,
+        Warning
+    }
+
     public class ValidationResult : IValidationResult
     {
         /// <summary>A valid result with no message.</summary>
@@ -19,6 +28,11 @@ namespace UiPath.Studio.App.Validation
         {
             IsValid = isValid;
             ErrorMessage = errorMessage;
+        }
+
+        public ValidationResult(ValidationStatus status, string errorMessage = null)
+            : this(status == ValidationStatus.Valid, errorMessage)
+        {
         }
 
         public bool IsValid { get; }

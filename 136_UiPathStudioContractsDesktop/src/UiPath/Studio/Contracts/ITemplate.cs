@@ -52,6 +52,9 @@ namespace UiPath.Studio.Contracts
 
         IEnumerable<ProjectPackage> ReferencedPackages { get; }
 
+        /// <summary>The framework the project targets.</summary>
+        UiPath.Shared.TargetFramework TargetFramework { get; }
+
         IEnumerable<IWebServiceReference> ReferencedWebServices { get; }
 
         /// <summary>Reads the project's web service references again.</summary>

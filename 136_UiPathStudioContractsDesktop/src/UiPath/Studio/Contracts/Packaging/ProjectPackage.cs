@@ -16,6 +16,10 @@ namespace UiPath.Studio.Contracts.Packaging
     /// </summary>
     public class ProjectPackage
     {
+        public ProjectPackage()
+        {
+        }
+
         public ProjectPackage(string id, string version = null, RuntimeBehavior runtimeBehavior = RuntimeBehavior.NotSet)
         {
             Id = id;
@@ -23,12 +27,12 @@ namespace UiPath.Studio.Contracts.Packaging
             RuntimeBehavior = runtimeBehavior;
         }
 
-        public string Id { get; }
+        public string Id { get; set; }
 
         /// <summary>The lowest version the project asks for.</summary>
-        public string Version { get; }
+        public string Version { get; set; }
 
-        public RuntimeBehavior RuntimeBehavior { get; }
+        public RuntimeBehavior RuntimeBehavior { get; set; }
 
         /// <summary>False when the package could not be read, or its id or version is missing.</summary>
         public bool IsValid { get; set; } = true;
