@@ -15,5 +15,8 @@ namespace UiPath.Studio.Contracts.Desktop
 
         /// <summary>An error message box to set up before it is shown.</summary>
         IMessageBoxBuilder Error(string message);
+
+        /// <summary>A message box with the text and caption, to be shaped and shown by the caller.</summary>
+        IMessageBoxBuilder GetBuilder(string message, string caption);
     }
 }

@@ -166,6 +166,7 @@ namespace Enterprise.Tests.P070
             public List<string> Errors { get; } = new List<string>();
             public void ShowError(string message) => Errors.Add(message);
             public IMessageBoxBuilder Error(string message) => throw new NotSupportedException();
+            public IMessageBoxBuilder GetBuilder(string message, string caption) => throw new NotSupportedException();
             public bool? ShowQuestion(string message) => throw new NotSupportedException();
         }
     }

@@ -66,6 +66,7 @@ namespace Enterprise.Tests.P170
             public void ShowError(string message) => Errors.Add(message);
             public bool? ShowQuestion(string message) => throw new NotSupportedException();
             public IMessageBoxBuilder Error(string message) => null;
+            public IMessageBoxBuilder GetBuilder(string message, string caption) => null;
         }
 
         private sealed class Context : IPublishContext

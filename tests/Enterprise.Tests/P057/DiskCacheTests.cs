@@ -18,6 +18,7 @@ namespace Enterprise.Tests.P057
             public string LocalPackagesFolder => "/packages";
             public string DefaultProjectFolder => "/projects";
             public string EntitlementsStorageFolder => Folder;
+            public string ProjectTemplatesFolder => Folder;
         }
 
         private sealed class Processes : IProcessService, IProcess

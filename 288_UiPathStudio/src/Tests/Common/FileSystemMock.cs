@@ -45,7 +45,7 @@ namespace UiPath.Studio.Tests.Common
             {
                 // Registered on the factory only when asked for, so that several infos for one
                 // path do not override each other.
-                DirectInfoFactoryMock.Setup(s => s.FromDirectoryName(directory)).Returns(mock.Object);
+                DirectInfoFactoryMock.Setup(s => s.New(directory)).Returns(mock.Object);
             }
 
             return mock;

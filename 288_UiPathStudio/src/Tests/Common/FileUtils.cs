@@ -17,7 +17,7 @@ namespace UiPath.Studio.Tests.Common
                 // Errors during deletion are swallowed so cleanup never fails a test.
                 if (Directory.Exists(folder))
                 {
-                    _fileSystem.DirectoryInfo.FromDirectoryName(folder).DeleteWithReadOnlyContent();
+                    _fileSystem.DirectoryInfo.New(folder).DeleteWithReadOnlyContent();
                 }
             }
             catch (System.Exception)
@@ -48,6 +48,6 @@ namespace UiPath.Studio.Tests.Common
         /// <summary>
         /// The first two characters are dropped, for a path given as ".\name" or "./name".
         /// </summary>
-        public static string ReadFileContentFromCodeBasePath(string relativeFilePath) => File.ReadAllText(Path.Combine(GetAssemblyCodeBaseLocalPath(), relativeFilePath[2..]));
+        public static string ReadFileContentFromCodeBasePath(string relativeFilePath) => File.ReadAllText(Path.Combine(GetAssemblyCodeBaseLocalPath(), relativeFilePath.Substring(2)));
     }
 }

@@ -4,7 +4,6 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Desktop.UserControls.CustomMessageBox;
 using System.Windows;
-using UiPath.Studio.Analytics.Models;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Shared.MVVM.Services;

@@ -6,8 +6,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Shared.MVVM.Services;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.Contracts.Logging;
-using UiPath.Studio.Analytics.Services;
 
 namespace UiPath.Studio.Tests.Common
 {

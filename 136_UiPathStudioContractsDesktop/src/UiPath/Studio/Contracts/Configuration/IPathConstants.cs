@@ -19,5 +19,8 @@ namespace UiPath.Studio.Contracts.Configuration
         /// The folder where the entitlements granted to the user are cached between runs.
         /// </summary>
         string EntitlementsStorageFolder { get; }
+
+        /// <summary>The folder that holds the project templates.</summary>
+        string ProjectTemplatesFolder { get; }
     }
 }

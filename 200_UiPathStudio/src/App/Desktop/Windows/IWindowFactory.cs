@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace UiPath.Studio.App.Desktop.Windows
+{
+    /// <summary>
+    /// Shows the studio's dialogs: a window of the given type over the view model, owned by the main window.
+    /// </summary>
+    public interface IWindowFactory
+    {
+        /// <summary>The view model's result once the dialog is closed.</summary>
+        TResult ShowDialog<TResult, TWindow>(TResult viewModel) where TWindow : Window, new();
+    }
+}

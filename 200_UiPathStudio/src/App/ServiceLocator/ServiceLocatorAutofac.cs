@@ -1,0 +1,65 @@
+using System;
+using Autofac;
+using Autofac.Builder;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.App.ServiceLocator
+{
+    /// <summary>
+    /// The studio's service locator over an Autofac container: registrations go to the builder, and the
+    /// container is built on the first resolve (or handed in once built elsewhere).
+    /// </summary>
+    public sealed class ServiceLocatorAutofac : IServiceLocator, IDisposable
+    {
+        private readonly ContainerBuilder _builder;
+        private IContainer _container;
+
+        public ServiceLocatorAutofac() : this(new ContainerBuilder())
+        {
+        }
+
+        public ServiceLocatorAutofac(ContainerBuilder builder)
+        {
+            _builder = builder;
+        }
+
+        /// <summary>Resolves from a container built from the builder elsewhere.</summary>
+        public ServiceLocatorAutofac WithContainer(IContainer container)
+        {
+            _container = container;
+            return this;
+        }
+
+        public void RegisterType<TInterface, TImplementation>(RegistrationType registrationType = RegistrationType.Singleton)
+            where TImplementation : TInterface
+            => Lifetime(_builder.RegisterType<TImplementation>().As<TInterface>(), registrationType);
+
+        public void RegisterType<T>(RegistrationType registrationType = RegistrationType.Singleton)
+            => Lifetime(_builder.RegisterType<T>().AsSelf(), registrationType);
+
+        public void RegisterType<T>(Func<IServiceLocator, T> factory, RegistrationType registrationType = RegistrationType.Singleton)
+            => Lifetime(_builder.Register(_ => factory(this)).As<T>(), registrationType);
+
+        public void RegisterInstance<T>(T instance) where T : class => _builder.RegisterInstance(instance).As<T>();
+
+        public T ResolveType<T>() => (_container ??= _builder.Build()).Resolve<T>();
+
+        public void Dispose() => _container?.Dispose();
+
+        private static void Lifetime<TLimit, TActivatorData, TStyle>(IRegistrationBuilder<TLimit, TActivatorData, TStyle> registration, RegistrationType registrationType)
+        {
+            switch (registrationType)
+            {
+                case RegistrationType.Singleton:
+                    registration.SingleInstance();
+                    break;
+                case RegistrationType.ContextSpecificSingleton:
+                    registration.InstancePerLifetimeScope();
+                    break;
+                default:
+                    registration.InstancePerDependency();
+                    break;
+            }
+        }
+    }
+}
