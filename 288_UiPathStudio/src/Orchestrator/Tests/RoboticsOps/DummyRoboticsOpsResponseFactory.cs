@@ -1,4 +1,4 @@
-using UiPath.Studio.Governance.RoboticsOps.Model;
+using UiPath.Studio.Orchestrator.RoboticsOps.Model;
 using Newtonsoft.Json;
 
 namespace UiPath.Studio.Orchestrator.Tests.RoboticsOps
