@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using UiPath.Core;
 
+using UiPath.Core.Activities.Design.Helpers;
+
 namespace UiPath.Core.Activities.Design
 {
     /// <summary>
@@ -237,7 +239,7 @@ namespace UiPath.Core.Activities.Design
                 return;
             }
             _imgPopup = new ImagePopup();
-            _imgPopup.Owner = (Window)PresentationSource.FromVisual(this).RootVisual;
+            _imgPopup.Owner = (System.Windows.Window)PresentationSource.FromVisual(this).RootVisual;
             _imgPopup.InformativeScreenshotBase64 = img;
 
             // ClippingRegion is read only if the activity defines it; HasClippingRegion is false

@@ -21,6 +21,7 @@ namespace UiPath.Core.Activities.Design
             HierarchyAndTagNumberMismatch,
             Ok,
             Invalid,
+            InvalidLiveElement,
         }
         
         internal class SelectorChangeInfo
@@ -312,6 +313,12 @@ namespace UiPath.Core.Activities.Design
 
         public ValidationStatus ValidateLiveElement()
         {
+            // Without a live element's hierarchy there is nothing to validate against.
+            if (Hierarchy == null || Hierarchy.Length == 0)
+            {
+                return ValidationStatus.InvalidLiveElement;
+            }
+
             // Works on copies so the stored hierarchy stays untouched if validation fails.
             var h = Hierarchy.Select(h_ => new HierarchyElement {Element = h_.Element, Tag = h_.Tag}).ToArray();
             var sel = Selector.Clone().SetIsTopLevel(false);

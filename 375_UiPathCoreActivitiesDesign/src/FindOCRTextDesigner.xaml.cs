@@ -11,9 +11,7 @@ using System.Windows.Shapes;
 using Microsoft.VisualBasic.Activities;
 using UiPath.Core;
 using UiPath.Core.Activities;
-using UiPath.Core.Activities.OCR;
 using UiPath.Core.Activities.Design;
-using UiPath.Core.Activities.Design.Base.Interfaces;
 using UiPath.Core.Activities.Design.Helpers;
 using UiPath.Core.Activities.Properties;
 

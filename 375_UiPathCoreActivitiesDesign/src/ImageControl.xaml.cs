@@ -7,6 +7,8 @@ using Microsoft.Win32;
 using UiPath.Core;
 
 // ReSharper disable once CheckNamespace
+using UiPath.Core.Activities.Design.Helpers;
+
 namespace UiPath.Core.Activities.Design
 {
     public partial class ImageControl
@@ -174,7 +176,7 @@ namespace UiPath.Core.Activities.Design
             var ip = new ImagePopup();
             // The popup is owned by the hosting window; the cast expects that root visual to be a
             // Window.
-            ip.Owner = (Window)PresentationSource.FromVisual(this).RootVisual;
+            ip.Owner = (System.Windows.Window)PresentationSource.FromVisual(this).RootVisual;
 
             if (ModelItem.Properties["Image"].Value.Properties["TargetImageBase64"].ComputedValue != null)
             {

@@ -52,7 +52,7 @@ namespace UiPath.Core.Activities.Design
         public static string ImagesFolder()
         {
             // The path depends on the process's current directory at call time.
-            return Path.Combine(Directory.GetCurrentDirectory(), Resources.ImageFolder);
+            return Path.Combine(Directory.GetCurrentDirectory(), Properties.Resources.ImageFolder);
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using UiPath.Core;
 using UiPath.Core.Activities;
 using UiPath.Core.Activities.Design;
-using UiPath.Core.Activities.Design.Base.Interfaces;
 using UiPath.Core.Activities.Design.Helpers;
 using UiPath.Core.Activities.Properties;
 

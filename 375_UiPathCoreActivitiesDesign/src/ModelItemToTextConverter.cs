@@ -4,6 +4,8 @@ using System.Activities.Presentation.Model;
 using System.Globalization;
 using System.Windows.Data;
 
+using UiPath.Core.Activities.Design.Helpers;
+
 namespace UiPath.Core.Activities.Design
 {
     public class ModelItemToTextConverter : IValueConverter

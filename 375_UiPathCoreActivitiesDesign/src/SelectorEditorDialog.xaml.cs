@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 
+using UiPath.Core.Activities.Design.Helpers;
+
 namespace UiPath.Core.Activities.Design
 {
     public partial class SelectorEditorDialog : WorkflowElementDialog

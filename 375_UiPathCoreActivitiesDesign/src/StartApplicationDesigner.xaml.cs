@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using UiPath.Core;
-using UiPath.Core.Activities.Design.Base.Interfaces;
 using UiPath.Core.Activities.Design.Helpers;
 using UiPath.Core.Activities.Properties;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Activities;
 using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
 using ICSharpCode.AvalonEdit;
 using System.Text;
 using System.Windows;

@@ -63,6 +63,99 @@ namespace UiPath.Core
             _bitmap = bitmap;
         }
 
+        /// <summary>An empty image, to be filled by <see cref="LoadFile"/>.</summary>
+        public Image()
+        {
+        }
+
+        /// <summary>Replaces the image with a copy of the image file's first frame.</summary>
+        public void LoadFile(string path)
+        {
+            using (var loaded = System.Drawing.Image.FromFile(path))
+            {
+                var copy = new Bitmap(loaded);
+                _bitmap?.Dispose();
+                _bitmap = copy;
+            }
+        }
+
+        /// <summary>Writes the image to the file, in the format that its extension names (PNG otherwise).</summary>
+        public void SaveFile(string path)
+        {
+            _bitmap.Save(path, FormatOfExtension(Path.GetExtension(path)));
+        }
+
+        /// <summary>The MD5 of the image's PNG bytes, as 32 lowercase hexadecimal digits: the image's file name.</summary>
+        public string Hash
+        {
+            get
+            {
+                using (var stream = new MemoryStream())
+                using (var md5 = System.Security.Cryptography.MD5.Create())
+                {
+                    _bitmap.Save(stream, ImageFormat.Png);
+                    return string.Concat(md5.ComputeHash(stream.ToArray()).Select(b => b.ToString("x2")));
+                }
+            }
+        }
+
+        /// <summary>Writes the image as PNG into the folder (created if missing), named by its <see cref="Hash"/>.</summary>
+        public void SaveFileByHashName(string folder)
+        {
+            Directory.CreateDirectory(folder);
+            _bitmap.Save(Path.Combine(folder, Hash + ".png"), ImageFormat.Png);
+        }
+
+        /// <summary>
+        /// The part of the image inside <paramref name="area"/>, further limited to the clipping region (relative to the
+        /// area); with <paramref name="expand"/> a margin of half the part's size is kept around it. The whole image when
+        /// the area is null or lies outside the image.
+        /// </summary>
+        public Image CropImage(Region area, Region clippingRegion, bool expand = false)
+        {
+            var bounds = new Rectangle(Point.Empty, _bitmap.Size);
+            if (area == null || !area.Rectangle.HasValue)
+            {
+                return new Image(new Bitmap(_bitmap));
+            }
+            var crop = area.Rectangle.Value;
+            if (clippingRegion != null && clippingRegion.Rectangle.HasValue)
+            {
+                var clip = clippingRegion.Rectangle.Value;
+                clip.Offset(crop.Location);
+                crop.Intersect(clip);
+            }
+            if (expand)
+            {
+                crop.Inflate(crop.Width / 2, crop.Height / 2);
+            }
+            crop.Intersect(bounds);
+            if (crop.Width <= 0 || crop.Height <= 0)
+            {
+                return new Image(new Bitmap(_bitmap));
+            }
+            return new Image(_bitmap.Clone(crop, _bitmap.PixelFormat));
+        }
+
+        static ImageFormat FormatOfExtension(string extension)
+        {
+            switch ((extension ?? string.Empty).ToLowerInvariant())
+            {
+                case ".jpg":
+                case ".jpeg":
+                    return ImageFormat.Jpeg;
+                case ".bmp":
+                    return ImageFormat.Bmp;
+                case ".gif":
+                    return ImageFormat.Gif;
+                case ".tif":
+                case ".tiff":
+                    return ImageFormat.Tiff;
+                default:
+                    return ImageFormat.Png;
+            }
+        }
+
         /// <summary>The image as Base64 PNG text.</summary>
         public string Base64
         {

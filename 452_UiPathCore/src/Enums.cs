@@ -28,7 +28,10 @@ namespace UiPath.Core
         /// <summary>
         /// ID = 3 includes the Xml bit, so a flag test for Xml is also true for ID.
         /// </summary>
-        ID = 3           // backwards compat
+        ID = 3,          // backwards compat
+        // Names that the designers use.
+        Compact = 1 << 13,
+        EncodeSpecialChars = 1 << 14
     }
 
     public enum SelectorStrategy
@@ -41,7 +44,10 @@ namespace UiPath.Core
         AUTO,
         // Names that the activities use.
         Default = DEFAULT,
-        Auto = AUTO
+        Auto = AUTO,
+        // Names that the designers use.
+        Runtime = DEFAULT,
+        Full = DEFAULT
     }
 
     public enum SelectorOptions
@@ -196,7 +202,11 @@ namespace UiPath.Core
         Region,
         Window,
         // Names that the activities use.
-        UiElement = Node
+        UiElement = Node,
+        // Names that the designers use.
+        SelectElement = Node,
+        SelectRegion = Region,
+        SelectWindow = Window
     }
 
     public enum WaitForReady

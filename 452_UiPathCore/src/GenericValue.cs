@@ -68,4 +68,22 @@ namespace UiPath.Core
         public string DisplayName { get { return "Date and time"; } }
         public object GetFormat(Type formatType) { return CultureInfo.CurrentCulture.GetFormat(formatType); }
     }
+
+    /// <summary>Shows numbers as percentages with two decimals ("P2").</summary>
+    [Serializable]
+    public class PercentageNumberFormatProvider : GenericValueFormatProvider
+    {
+        public string Pattern { get { return "P2"; } }
+        public string DisplayName { get { return "Percentage"; } }
+        public object GetFormat(Type formatType) { return CultureInfo.CurrentCulture.GetFormat(formatType); }
+    }
+
+    /// <summary>Shows numbers as currency amounts with two decimals ("C2").</summary>
+    [Serializable]
+    public class CurrencyNumberFormatProvider : GenericValueFormatProvider
+    {
+        public string Pattern { get { return "C2"; } }
+        public string DisplayName { get { return "Currency"; } }
+        public object GetFormat(Type formatType) { return CultureInfo.CurrentCulture.GetFormat(formatType); }
+    }
 }

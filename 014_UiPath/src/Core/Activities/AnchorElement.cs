@@ -11,6 +11,22 @@ namespace UiPath.Core.Activities
     /// </summary>
     internal static class AnchorElement
     {
+        /// <summary>
+        /// The filter that an anchor action's selector becomes: its last tag (the element's own), without its index, so
+        /// that every candidate of that kind under the base element matches; the selector itself when it has no tag.
+        /// </summary>
+        internal static Selector MakeAnchorFilter(Selector selector)
+        {
+            var count = selector.GetTagCount();
+            if (count == 0)
+            {
+                return selector;
+            }
+            var tag = selector.GetTag(count - 1).Copy();
+            tag.RemoveAttribute("idx");
+            return new Selector(tag);
+        }
+
         internal static UiElement FindByAnchor(UiElement baseElement, UiElement anchor, Selector filter, AnchorPosition position)
         {
             var candidates = baseElement.FindAll(FindScope.FIND_DESCENDANTS, filter);
