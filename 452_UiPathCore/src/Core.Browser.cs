@@ -61,6 +61,7 @@ namespace UiPath.Core
         public void GoBack() { Run(() => Native.GoBack()); }
         public void GoForward() { Run(() => Native.GoForward()); }
         public void GoHome() { Run(() => Native.GoHome()); }
+        public void Refresh() { Run(() => Native.Refresh()); }
         public void Close() { Run(() => Native.Close()); }
 
         UiBrowser Native

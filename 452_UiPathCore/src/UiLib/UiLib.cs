@@ -258,6 +258,8 @@ namespace UiPath.Core
         public void GoBack() { CheckOpen(); if (_position > 0) url = _history[--_position]; }
         public void GoForward() { CheckOpen(); if (_position < _history.Count - 1) url = _history[++_position]; }
         public void GoHome() { CheckOpen(); if (_home != null) Navigate(_home); }
+        /// <summary>Loads the current page again: the address stays.</summary>
+        public void Refresh() { CheckOpen(); }
         public void Close() { CheckOpen(); node = null; }
 
         void CheckOpen()
