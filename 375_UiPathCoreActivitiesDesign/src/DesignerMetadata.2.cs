@@ -10,7 +10,6 @@ using UiPath.Core;
 using UiPath.Core.Activities;
 using UiPath.Core.Activities.Design;
 using UiPath.Core.Activities.Design.Factories;
-using UiPath.Core.Activities.Storage;
 
 namespace UiPath.Core.Activities.Design
 {
