@@ -12,8 +12,8 @@ namespace UiPath.Core.Activities
     internal static class AnchorElement
     {
         /// <summary>
-        /// The filter that an anchor action's selector becomes: its last tag (the element's own), without its index, so
-        /// that every candidate of that kind under the base element matches; the selector itself when it has no tag.
+        /// The filter that an anchor action's selector becomes: its last tag (the element's own), relative and without its
+        /// index, so that every candidate of that kind under the base element matches; the selector itself when it has no tag.
         /// </summary>
         internal static Selector MakeAnchorFilter(Selector selector)
         {
@@ -22,9 +22,9 @@ namespace UiPath.Core.Activities
             {
                 return selector;
             }
-            var tag = selector.GetTag(count - 1).Copy();
+            var tag = selector.GetTag(count - 1).Copy().SetIsTopLevel(false);
             tag.RemoveAttribute("idx");
-            return new Selector(tag);
+            return new Selector().AddTag(tag);
         }
 
         internal static UiElement FindByAnchor(UiElement baseElement, UiElement anchor, Selector filter, AnchorPosition position)
