@@ -4,7 +4,6 @@ using UiPath.CodedWorkflowsApiGenerator.ActivitiesMetadata;
 using UiPath.CodedWorkflowsApiGenerator.Interfaces;
 using UiPath.CodedWorkflowsApiGenerator.Services;
 using UiPath.Studio.Contracts;
-using UiPath.Workflow.Interfaces;
 using UiPath.Workflow.Operations.Serializer.Services;
 
 using IFileSystem = System.IO.Abstractions.IFileSystem;

@@ -344,6 +344,9 @@ namespace System.Activities
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class RequiredArgumentAttribute : Attribute { }
 
+    /// <summary>The context an activity runs in; no runtime creates one in this build.</summary>
+    public class ActivityContext { }
+
     /// <summary>Walks an activity tree through the public members that hold activities.</summary>
     public static class WorkflowInspectionServices
     {
@@ -427,5 +430,50 @@ namespace System.Activities
 
 namespace System.Activities.Validation
 {
-    public class ValidationResults { }
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+
+    public class ValidationError
+    {
+        public ValidationError(string message) => Message = message;
+        public string Message { get; }
+    }
+
+    public class ValidationResults
+    {
+        public ValidationResults(IEnumerable<ValidationError> errors) => Errors = errors.ToList().AsReadOnly();
+        public ValidationResults() : this(Array.Empty<ValidationError>()) { }
+        public IReadOnlyCollection<ValidationError> Errors { get; }
+    }
+
+    /// <summary>
+    /// Checks an activity tree without running it: every argument property marked required must hold an
+    /// argument with an expression.
+    /// </summary>
+    public static class ActivityValidationServices
+    {
+        public static ValidationResults Validate(Activity toValidate)
+        {
+            var errors = new List<ValidationError>();
+            var seen = new HashSet<Activity>();
+            var pending = new Stack<Activity>();
+            pending.Push(toValidate);
+            while (pending.Count > 0)
+            {
+                var activity = pending.Pop();
+                if (activity == null || !seen.Add(activity)) continue;
+                foreach (var property in activity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    if (property.GetCustomAttribute<RequiredArgumentAttribute>() == null || !typeof(Argument).IsAssignableFrom(property.PropertyType)) continue;
+                    if (property.GetValue(activity) is not Argument { Expression: not null })
+                    {
+                        errors.Add(new ValidationError($"Value for a required activity argument '{property.Name}' was not supplied."));
+                    }
+                }
+                foreach (var child in WorkflowInspectionServices.GetActivities(activity)) pending.Push(child);
+            }
+            return new ValidationResults(errors);
+        }
+    }
 }

@@ -60,6 +60,11 @@ namespace System.Activities.Expressions
         private Assembly _assembly;
         private AssemblyName _assemblyName;
 
+        public AssemblyReference() { }
+
+        /// <summary>A reference by assembly name (simple or full).</summary>
+        public AssemblyReference(string assemblyName) => _assemblyName = new AssemblyName(assemblyName);
+
         public Assembly Assembly
         {
             get => _assembly;
@@ -144,6 +149,32 @@ namespace System.Activities.XamlIntegration
     {
         /// <summary>A reader that makes the loader return the workflow's design-time builder; it hands on the XAML it wraps.</summary>
         public static System.Xaml.XamlReader CreateBuilderReader(System.Xaml.XamlReader innerReader) => innerReader;
+
+        /// <summary>Loads a workflow through the XAML services, which refuse loading in this build.</summary>
+        public static Activity Load(System.Xaml.XamlReader xamlReader, ActivityXamlServicesSettings settings) =>
+            (Activity)System.Xaml.XamlServices.Load(xamlReader);
+    }
+
+    public class ActivityXamlServicesSettings
+    {
+        public bool CompileExpressions { get; set; }
+    }
+}
+
+namespace System.Activities.Presentation.Expressions
+{
+    using System.Xaml;
+
+    /// <summary>The expression language that an activity's expressions are edited in, attached to it.</summary>
+    public static class ExpressionActivityEditor
+    {
+        public static readonly AttachableMemberIdentifier ExpressionActivityEditorProperty = new(typeof(ExpressionActivityEditor), "ExpressionActivityEditor");
+
+        public static string GetExpressionActivityEditor(object target) =>
+            AttachablePropertyServices.TryGetProperty<string>(target, ExpressionActivityEditorProperty, out var value) ? value : null;
+
+        public static void SetExpressionActivityEditor(object target, string name) =>
+            AttachablePropertyServices.SetProperty(target, ExpressionActivityEditorProperty, name);
     }
 }
 
@@ -152,6 +183,31 @@ namespace Microsoft.VisualBasic.Activities
     using System;
     using System.Activities;
     using System.Activities.Expressions;
+    using System.Collections.Generic;
+    using System.Xaml;
+
+    /// <summary>The Visual Basic imports of a workflow, attached to its root.</summary>
+    public class VisualBasicSettings
+    {
+        public ISet<VisualBasicImportReference> ImportReferences { get; } = new HashSet<VisualBasicImportReference>();
+    }
+
+    public class VisualBasicImportReference
+    {
+        public string Assembly { get; set; }
+        public string Import { get; set; }
+    }
+
+    public static class VisualBasic
+    {
+        public static readonly AttachableMemberIdentifier SettingsProperty = new(typeof(VisualBasic), "Settings");
+
+        public static VisualBasicSettings GetSettings(object target) =>
+            AttachablePropertyServices.TryGetProperty<VisualBasicSettings>(target, SettingsProperty, out var value) ? value : null;
+
+        public static void SetSettings(object target, VisualBasicSettings settings) =>
+            AttachablePropertyServices.SetProperty(target, SettingsProperty, settings);
+    }
 
     public sealed class VisualBasicValue<TResult> : CodeActivity<TResult>, ITextExpression
     {

@@ -88,6 +88,10 @@ namespace System.Xaml
     /// <summary>Holds the XAML text of a stream for a loader.</summary>
     public class XamlXmlReader : XamlReader
     {
+        public XamlXmlReader(Stream stream, XamlXmlReaderSettings settings) : this(stream) => Settings = settings;
+
+        public XamlXmlReaderSettings Settings { get; }
+
         public XamlXmlReader(Stream stream)
         {
             using var reader = new StreamReader(stream, leaveOpen: true);
@@ -95,6 +99,12 @@ namespace System.Xaml
         }
 
         public string Text { get; }
+    }
+
+    public class XamlXmlReaderSettings
+    {
+        /// <summary>The assembly that XAML types without an assembly name resolve from.</summary>
+        public System.Reflection.Assembly LocalAssembly { get; set; }
     }
 
     public static class XamlServices

@@ -12,4 +12,10 @@ namespace UiPath.Activities.Contracts
     {
         void Send(string serializedTelemetry);
     }
+
+    /// <summary>The workflow executor extensions of the runtime, which generated coded-workflow services
+    /// import; the robot provides them.</summary>
+    public static class WorflowExecutorExtensions
+    {
+    }
 }

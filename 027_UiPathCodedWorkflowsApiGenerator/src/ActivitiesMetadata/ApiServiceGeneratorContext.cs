@@ -1,7 +1,6 @@
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using System.Activities.Expressions;
 using System.Reflection;
-using System.Xaml.Schema;
 using UiPath.CodedWorkflowsApiGenerator.Interfaces;
 using UiPath.CodedWorkflowsApiGenerator.Utils;
 using UiPath.Activities.Contracts;

@@ -12,7 +12,7 @@ public static class ActivityExtensions
     /// Wraps the activity in a DynamicActivity loaded from the template workflow, so it can be
     /// serialized as a standalone workflow.
     /// </summary>
-    public static DynamicActivity BuildActivity(Activity activityInstance)
+    public static DynamicActivity BuildActivity(this Activity activityInstance)
     {
         // Marks the activity's expressions as C# before it is placed in the template.
         ExpressionActivityEditor.SetExpressionActivityEditor(activityInstance, "C#");

@@ -2,8 +2,6 @@ using System.Activities.Expressions;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-using UiPath.Workflow.Interfaces;
-using UiPath.Workflow.Operations.Mutators;
 
 namespace UiPath.CodedWorkflowsApiGenerator.Utils;
 

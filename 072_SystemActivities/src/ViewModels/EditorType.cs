@@ -7,5 +7,6 @@ public enum EditorType
 {
     All,
     StudioWeb,
-    Studio
+    Studio,
+    Designer
 }

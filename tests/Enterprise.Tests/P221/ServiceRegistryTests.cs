@@ -35,6 +35,13 @@ namespace Enterprise.Tests.P221
 
             public T ResolveType<T>() => (_container ??= _builder.Build()).Resolve<T>();
 
+            public void RegisterInstance<T>(T instance, params Type[] types) where T : class => _builder.RegisterInstance(instance).As(types);
+
+            public T ResolveType<T>(params object[] arguments) =>
+                (_container ??= _builder.Build()).Resolve<T>(arguments.Select(a => new TypedParameter(a.GetType(), a)));
+
+            public IServiceLocator CreateNew(Func<IServiceLocator, bool> registrations) => throw new NotSupportedException();
+
             private static void Lifetime<TActivatorData, TStyle>(IRegistrationBuilder<object, TActivatorData, TStyle> registration, RegistrationType registrationType)
             {
                 if (registrationType == RegistrationType.Singleton)

@@ -22,6 +22,22 @@ namespace UiPath.Studio.Contracts
         /// </summary>
         void RegisterInstance<T>(T instance) where T : class;
 
+        /// <summary>
+        /// Registers an object that is already built under each of the given types.
+        /// </summary>
+        void RegisterInstance<T>(T instance, params Type[] types) where T : class;
+
         T ResolveType<T>();
+
+        /// <summary>
+        /// Resolves T, handing the given values to its constructor before resolving the rest.
+        /// </summary>
+        T ResolveType<T>(params object[] arguments);
+
+        /// <summary>
+        /// Creates a child locator: the registrations made on it by the callback stay in it, and what it
+        /// doesn't hold is resolved from this locator.
+        /// </summary>
+        IServiceLocator CreateNew(Func<IServiceLocator, bool> registrations);
     }
 }

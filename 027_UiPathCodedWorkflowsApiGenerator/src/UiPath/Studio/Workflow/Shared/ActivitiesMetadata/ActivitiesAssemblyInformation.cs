@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+
+namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
+{
+    /// <summary>
+    /// The activities metadata that an activities assembly embeds (its "*.ActivitiesMetadata.json").
+    /// </summary>
+    public class ActivitiesAssemblyInformation
+    {
+        public string ResourceManagerName { get; set; }
+
+        public List<ActivityInformation> Activities { get; set; } = new List<ActivityInformation>();
+    }
+
+    /// <summary>
+    /// One activity of the metadata: its type, short name, view model and described properties.
+    /// </summary>
+    public class ActivityInformation
+    {
+        public string FullName { get; set; }
+
+        public string ShortName { get; set; }
+
+        public string DisplayNameKey { get; set; }
+
+        public string ViewModelType { get; set; }
+
+        public List<PropertyInformation> Properties { get; set; }
+    }
+
+    /// <summary>
+    /// A described property; an unset flag or order means the metadata says nothing about it.
+    /// </summary>
+    public class PropertyInformation
+    {
+        public string Name { get; set; }
+
+        public string DisplayNameKey { get; set; }
+
+        public string PlaceholderKey { get; set; }
+
+        public bool? IsRequired { get; set; }
+
+        public bool IsPrincipal { get; set; }
+
+        public bool IsVisible { get; set; }
+
+        public int? OrderIndex { get; set; }
+
+        public int? ColumnOrder { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the coded workflows runtime: only the types that the parts name.
+using System;
+using System.Collections.Generic;
+
+namespace UiPath.CodedWorkflows
+{
+    /// <summary>What an activity package exports to coded workflows: namespaces and short-named types to import.</summary>
+    public interface ICodedWorkflowsServiceRegistry
+    {
+        IEnumerable<string> AutoImportedNamespaces { get; }
+
+        IDictionary<string, Type> AutoImportedTypes { get; }
+    }
+
+    /// <summary>Marks an assembly with the registry type that it exports.</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class CodedWorkflowsServiceRegistryAttribute : Attribute
+    {
+        public CodedWorkflowsServiceRegistryAttribute(Type registryType)
+        {
+            RegistryType = registryType;
+        }
+
+        public Type RegistryType { get; }
+    }
+}
