@@ -150,9 +150,24 @@ namespace System.Activities.XamlIntegration
         /// <summary>A reader that makes the loader return the workflow's design-time builder; it hands on the XAML it wraps.</summary>
         public static System.Xaml.XamlReader CreateBuilderReader(System.Xaml.XamlReader innerReader) => innerReader;
 
-        /// <summary>Loads a workflow through the XAML services, which refuse loading in this build.</summary>
-        public static Activity Load(System.Xaml.XamlReader xamlReader, ActivityXamlServicesSettings settings) =>
-            (Activity)System.Xaml.XamlServices.Load(xamlReader);
+        /// <summary>
+        /// Loads a workflow with no body (an Activity root, its x:Class as the name) as a dynamic activity;
+        /// any other XAML goes to the XAML services, which refuse loading in this build.
+        /// </summary>
+        public static Activity Load(System.Xaml.XamlReader xamlReader, ActivityXamlServicesSettings settings)
+        {
+            if (xamlReader is System.Xaml.XamlXmlReader { Text: { } text })
+            {
+                var root = System.Xml.Linq.XDocument.Parse(text).Root;
+                if (root.Name == System.Xml.Linq.XName.Get("Activity", "http://schemas.microsoft.com/netfx/2009/xaml/activities")
+                    && !root.HasElements)
+                {
+                    return new DynamicActivity { Name = (string)root.Attribute(System.Xml.Linq.XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml")) };
+                }
+            }
+
+            return (Activity)System.Xaml.XamlServices.Load(xamlReader);
+        }
     }
 
     public class ActivityXamlServicesSettings

@@ -9,7 +9,7 @@ namespace UiPath.CodedWorkflowsApiGenerator.Utils
         /// Resolved against the process working directory once, when the class is first used.
         /// </summary>
         public static readonly string TemplateWorkflowPath =
-            Path.GetFullPath("Utils\\WorkflowTemplates\\TemplateWorkflow.xaml");
+            Path.GetFullPath(Path.Combine("Utils", "WorkflowTemplates", "TemplateWorkflow.xaml"));
 
         public static string GetWorkflowContentFromPath(string workflowPath)
         {

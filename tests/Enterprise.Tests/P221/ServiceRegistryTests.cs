@@ -1,5 +1,6 @@
 using System;
 using System.IO.Abstractions;
+using System.Linq;
 using Autofac;
 using Autofac.Builder;
 using UiPath.PackageExplorer.Core.Configuration;

@@ -140,11 +140,15 @@ public class WorkflowXamlSerializer
         return element;
     }
 
+    /// <summary>The workflow library's own namespaces are the default XAML namespace.</summary>
+    private static bool IsActivitiesType(Type type) =>
+        type.Assembly == typeof(Activity).Assembly && type.Namespace?.StartsWith(typeof(Activity).Namespace, StringComparison.Ordinal) == true;
+
     private static string ElementName(Type type) => type.IsGenericType ? type.Name.Substring(0, type.Name.IndexOf('`')) : type.Name;
 
     private static XNamespace Namespace(Type type, Dictionary<string, string> prefixes)
     {
-        if (type.Namespace == typeof(Activity).Namespace)
+        if (IsActivitiesType(type))
         {
             return ActivitiesNs;
         }
@@ -166,7 +170,7 @@ public class WorkflowXamlSerializer
             return "x:" + languageName;
         }
 
-        var name = type.Namespace == typeof(Activity).Namespace ? ElementName(type) : $"{PrefixOf(type, prefixes)}:{ElementName(type)}";
+        var name = IsActivitiesType(type) ? ElementName(type) : $"{PrefixOf(type, prefixes)}:{ElementName(type)}";
         return type.IsGenericType ? $"{name}({string.Join(", ", type.GetGenericArguments().Select(t => TypeName(t, prefixes)))})" : name;
     }
 
