@@ -222,7 +222,17 @@ namespace Enterprise.Tests.P308
 
             public void RegisterInstance<T>(T instance) where T : class => _factories[typeof(T)] = () => instance;
 
+            public void RegisterInstance<T>(T instance, params Type[] types) where T : class
+            {
+                foreach (var type in types)
+                    _factories[type] = () => instance;
+            }
+
             public T ResolveType<T>() => _factories.TryGetValue(typeof(T), out var factory) ? (T)factory() : Activator.CreateInstance<T>();
+
+            public T ResolveType<T>(params object[] arguments) => ResolveType<T>();
+
+            public IServiceLocator CreateNew(Func<IServiceLocator, bool> registrations) => throw new NotSupportedException();
         }
     }
 }

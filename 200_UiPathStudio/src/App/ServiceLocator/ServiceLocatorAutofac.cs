@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Autofac;
 using Autofac.Builder;
 using UiPath.Studio.Contracts;
@@ -12,7 +13,7 @@ namespace UiPath.Studio.App.ServiceLocator
     public sealed class ServiceLocatorAutofac : IServiceLocator, IDisposable
     {
         private readonly ContainerBuilder _builder;
-        private IContainer _container;
+        private ILifetimeScope _container;
 
         public ServiceLocatorAutofac() : this(new ContainerBuilder())
         {
@@ -42,7 +43,25 @@ namespace UiPath.Studio.App.ServiceLocator
 
         public void RegisterInstance<T>(T instance) where T : class => _builder.RegisterInstance(instance).As<T>();
 
-        public T ResolveType<T>() => (_container ??= _builder.Build()).Resolve<T>();
+        public void RegisterInstance<T>(T instance, params Type[] types) where T : class => _builder.RegisterInstance(instance).As(types);
+
+        public T ResolveType<T>() => Scope.Resolve<T>();
+
+        /// <summary>The values handed in reach the constructor's parameters of their types.</summary>
+        public T ResolveType<T>(params object[] arguments)
+            => Scope.Resolve<T>((arguments ?? Array.Empty<object>()).Select(argument => new TypedParameter(argument.GetType(), argument)));
+
+        /// <summary>A child locator: its own registrations first, then this one's.</summary>
+        public IServiceLocator CreateNew(Func<IServiceLocator, bool> registrations)
+        {
+            ServiceLocatorAutofac child = null;
+            var scope = Scope.BeginLifetimeScope(builder => registrations?.Invoke(child = new ServiceLocatorAutofac(builder)));
+            child ??= new ServiceLocatorAutofac();
+            child._container = scope;
+            return child;
+        }
+
+        private ILifetimeScope Scope => _container ??= _builder.Build();
 
         public void Dispose() => _container?.Dispose();
 
