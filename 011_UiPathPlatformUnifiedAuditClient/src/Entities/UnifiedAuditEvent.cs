@@ -10,11 +10,11 @@ namespace UiPath.Platform.UnifiedAudit.Client.EntityFrameworkCore.Entities
     public class UnifiedAuditEvent : AuditEventBase
     {
         /// <summary>
-        /// New events default to the Signalr format unless a caller sets another version.
+        /// New events default to the first version unless a caller sets another version.
         /// </summary>
         public UnifiedAuditEvent()
         {
-            Version = AuditEventVersion.Signalr;
+            Version = AuditEventVersion.V1;
         }
 
         [Required]
