@@ -7,5 +7,7 @@ namespace UiPath.Platform.Ledger.Common
     {
         Fail,
         Success,
+        Created,
+        Running,
     }
 }

@@ -15,9 +15,9 @@ public interface ILedgerForwarder : ILedgerExecutor
     IPartitionKeyStrategy PartitionKeyStrategy { get; }
     
     /// <summary>
-    /// Sends a batch of messages to a target system, and returns a batch of published messages should be considered as successfully sent.
+    /// Sends a batch of messages to a target system, and returns the ledger ids of the messages that should be considered as successfully sent.
     /// </summary>
-    Task<IEnumerable<LedgerMessage>> SendMessagesAsync(
+    Task<List<long>> SendMessagesAsync(
         IEnumerable<LedgerMessage> ledgerMessages,
         CancellationToken cancellationToken = default);
 }
