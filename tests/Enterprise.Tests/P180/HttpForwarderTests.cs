@@ -51,7 +51,8 @@ namespace Enterprise.Tests.P180
             Assert.Equal(new long[] { 1, 2 }, await queue.ForwardAsync(forwarder));
 
             var post = Assert.Single(receiver.Posts);
-            Assert.Equal(("/api/ledger/events", new long[] { 1, 2 }), (post.Path, post.Ids));
+            Assert.Equal("/api/ledger/events", post.Path);
+            Assert.Equal(new long[] { 1, 2 }, post.Ids);
         }
 
         [Fact]
