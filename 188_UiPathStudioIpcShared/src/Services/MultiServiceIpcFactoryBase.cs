@@ -1,4 +1,6 @@
+using System.Threading;
 using System.Threading.Tasks;
+using CommandLine;
 using UiPath.CoreIpc.NamedPipe;
 using UiPath.Studio.Ipc.Shared.Interfaces;
 
@@ -16,6 +18,12 @@ namespace UiPath.Studio.Ipc.Shared.Services
             : base(friendlyName, callback, processObserver, services)
         {
         }
+
+        /// <summary>
+        /// The helper program takes the endpoint and this process's UI culture as options.
+        /// </summary>
+        protected override string FormatArguments(string endpoint) =>
+            Parser.Default.FormatCommandLine(new BaseCliOptions { Culture = Thread.CurrentThread.CurrentUICulture.Name, Endpoint = endpoint });
 
         public Task<T> ConnectService<T>(string endpoint) where T : class
         {

@@ -1,0 +1,8 @@
+using UiPath.Studio.Ipc.Shared.Interfaces;
+
+namespace UiPath.Studio.Tests.Common.Net6Windows.IsolationUtils
+{
+    public interface ITestHostFactory : IMultiServiceIpcFactory<IIsolationHost, IIsolationHostCallback>
+    {
+    }
+}
