@@ -19,5 +19,11 @@ namespace UiPath.Form.ActivityLibrary.Contracts.FormOptions
         public int? FormWidth { get; set; }
 
         public string LocalCSSFilePath { get; set; }
+
+        /// <summary>The controls the designer's palette shows; null for the default list.</summary>
+        public System.Collections.Generic.IList<FormControls> VisibleFormControls { get; set; }
+
+        /// <summary>The buttons a new form gets in place of the default submit button.</summary>
+        public System.Collections.Generic.List<FormAutoButton> FormAutoButtons { get; set; }
     }
 }
