@@ -1,3 +1,5 @@
+using UiPath.Platform.Telemetry.Abstractions;
+
 namespace UiPath.IdentityServer.Infrastructure.Telemetry;
 
 public interface ITelemetryRecorder

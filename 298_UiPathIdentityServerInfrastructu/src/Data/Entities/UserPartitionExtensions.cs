@@ -1,3 +1,4 @@
+using Infrastructure.Data.Entities;
 using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Infrastructure.Data.Entities.Ledger;
 
