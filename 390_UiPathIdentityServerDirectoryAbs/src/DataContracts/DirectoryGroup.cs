@@ -8,6 +8,8 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
         public override string ObjectType => "DirectoryGroup";
 
         public override string DisplayName { get; set; }
+
+        public string Email { get; set; }
     }
 
 }

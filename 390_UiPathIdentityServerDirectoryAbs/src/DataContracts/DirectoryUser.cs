@@ -10,6 +10,18 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
 
         public string LastName { get; set; }
 
+        public string Email { get; set; }
+
+        public string JobTitle { get; set; }
+
+        public string Department { get; set; }
+
+        public string City { get; set; }
+
+        public string CompanyName { get; set; }
+
+        public bool IsActive { get; set; }
+
         public override string DisplayName
         {
             get

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Identity;
 using Newtonsoft.Json;
 using UiPath.IdentityServer.Directory.Azure;
-using UiPath.IdentityServer.Directory.Configuration;
 
 namespace UiPath.IdentityServer.Directory.SCIM
 {

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Identity;
 using Newtonsoft.Json;
 using UiPath.IdentityServer.Directory.Azure;
-using UiPath.IdentityServer.Directory.Configuration;
 
 namespace UiPath.IdentityServer.Directory.SCIM
 {

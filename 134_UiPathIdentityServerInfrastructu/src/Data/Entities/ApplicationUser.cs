@@ -27,6 +27,13 @@ namespace UiPath.IdentityServer.Infrastructure.Data.Entities
         public DateTime? LastPasswordChangeTime { get; set; }
         public bool BypassBasicAuthRestriction { get; set; }
         public bool InvitationAccepted { get; set; }
+        public string DirectoryId { get; set; }
+        public string DirectoryUsername { get; set; }
+        public string DisplayName { get; set; }
+        public string JobTitle { get; set; }
+        public string Department { get; set; }
+        public string City { get; set; }
+        public string CompanyName { get; set; }
         /// <summary>
         /// Navigation properties are left out of data-contract serialization, which avoids pulling
         /// related graphs into serialized output.

@@ -1,14 +1,12 @@
 using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using UiPath.IdentityServer.Directory.Abstractions.Services;
 using UiPath.IdentityServer.Directory.SCIM;
 using UiPath.IdentityServer.Directory.SCIM.Commands;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using Microsoft.AspNetCore.Identity;
 using UiPath.IdentityServer.Directory.Abstractions.DataContracts;
 using System.Collections.Generic;
-using UiPath.Platform.Configuration.Abstractions.Services;
 
 namespace UiPath.IdentityServer.Application.Services.Interfaces
 {

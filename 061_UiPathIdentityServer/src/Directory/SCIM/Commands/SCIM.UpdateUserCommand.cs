@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using UiPath.IdentityServer.Directory.Configuration;
 
 namespace UiPath.IdentityServer.Directory.SCIM.Commands
 {
