@@ -1,5 +1,5 @@
-using Duende.IdentityServer.EntityFramework.DbContexts;
-using Duende.IdentityServer.EntityFramework.Options;
+using IdentityServer4.EntityFramework.DbContexts;
+using IdentityServer4.EntityFramework.Options;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using System.Reflection;
@@ -19,11 +19,7 @@ namespace UiPath.IdentityServer.PartitionMerge
             var contextOptions = new DbContextOptionsBuilder<ApplicationDbContext>()
                 .UseSqlServerWithMigrations(connectionString, typeof(ApplicationDbContext).GetTypeInfo().Assembly.GetName().Name)
                 .Options;
-            // An empty configuration is passed because the context constructor asks for one; this
-            // path reads no settings from it.
-            IConfigurationManager configurationManager = new ConfigurationManager();
-
-            return new ApplicationDbContext(contextOptions, configurationManager);
+            return new ApplicationDbContext(contextOptions);
         }
         public virtual IdentityServerConfigurationDbContext BuildAndGetIdentityServerConfigurationDbContext(string connectionString)
         {
@@ -33,11 +29,7 @@ namespace UiPath.IdentityServer.PartitionMerge
             // Store tables are in the identity schema, which matches the schema the merger
             // queries.
             var storeOptions = new ConfigurationStoreOptions { DefaultSchema = "identity" };
-            IConfigurationManager configurationManager = new ConfigurationManager();
-
-            // The last argument is passed as false to the context constructor, as the constructor
-            // asks for it.
-            return new IdentityServerConfigurationDbContext(contextOptions, storeOptions, configurationManager, false);
+            return new IdentityServerConfigurationDbContext(contextOptions, storeOptions);
         }
         public virtual PersistedGrantDbContext BuildAndGetPersistedGrantDbContext(string connectionString)
         {
@@ -45,12 +37,7 @@ namespace UiPath.IdentityServer.PartitionMerge
                 .UseSqlServerWithMigrations(connectionString, typeof(PersistedGrantDbContext).GetTypeInfo().Assembly.GetName().Name)
                 .Options;
 
-            var context = new PersistedGrantDbContext(contextOptions);
-            // The schema is set after construction because this constructor takes only the
-            // options.
-            context.StoreOptions = new OperationalStoreOptions { DefaultSchema = "identity" };
-
-            return context;
+            return new PersistedGrantDbContext(contextOptions, new OperationalStoreOptions { DefaultSchema = "identity" });
         }
     }
 }

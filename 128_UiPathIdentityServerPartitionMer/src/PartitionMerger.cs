@@ -3,7 +3,7 @@ using System.Diagnostics;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
-using UiPath.IdentityServer.Common.Constants;
+using static UiPath.IdentityServer.Common.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using UiPath.IdentityServer.PartitionMerge.Entities;

@@ -4,7 +4,11 @@ using Microsoft.Extensions.Logging;
 
 namespace UiPath.Platform.Logging.Abstractions
 {
-    public interface IUiPathLogger<out T> : ILogger<T>
+    public interface IUiPathLogger : ILogger
+    {
+    }
+
+    public interface IUiPathLogger<out T> : IUiPathLogger, ILogger<T>
     {
     }
 }

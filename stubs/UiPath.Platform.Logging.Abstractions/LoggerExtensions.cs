@@ -9,16 +9,16 @@ namespace UiPath.Platform.Logging.Abstractions
 {
     public static class LoggerExtensions
     {
-        public static void LogDebug<T>(this IUiPathLogger<T> logger, string message, params object[] args)
+        public static void LogDebug(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogDebug(logger, message, args);
 
-        public static void LogInformation<T>(this IUiPathLogger<T> logger, string message, params object[] args)
+        public static void LogInformation(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogInformation(logger, message, args);
 
-        public static void LogError<T>(this IUiPathLogger<T> logger, string message, params object[] args)
+        public static void LogError(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogError(logger, message, args);
 
-        public static void LogError<T>(this IUiPathLogger<T> logger, Exception exception, string message, params object[] args)
+        public static void LogError(this IUiPathLogger logger, Exception exception, string message, params object[] args)
             => MsLoggerExtensions.LogError(logger, exception, message, args);
 
         public const string Redacted = "[PII]";

@@ -35,5 +35,15 @@ namespace UiPath.IdentityServer.Common
         };
 
         public static readonly ISet<Guid> WellKnownGroupIdsSet = new HashSet<Guid>(WellKnownGroupIds.Values);
+
+        /// <summary>
+        /// What a partition merge may do after comparing the users of the two organizations.
+        /// </summary>
+        public enum CheckUserConflictResult
+        {
+            Continue,
+            LetCustomerStopOrContinue,
+            BlockByConflict
+        }
     }
 }
