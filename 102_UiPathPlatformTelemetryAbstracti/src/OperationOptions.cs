@@ -7,5 +7,10 @@ namespace UiPath.Platform.Telemetry.Abstractions
         /// </summary>
         public TelemetryOperationScope TelemetryScope { get; set; } = TelemetryOperationScope.Nested;
         public string OperationName { get; set; }
+
+        /// <summary>
+        /// An activity whose operation name names the operation, in place of OperationName.
+        /// </summary>
+        public System.Diagnostics.Activity OperationActivity { get; set; }
     }
 }

@@ -9,6 +9,11 @@ namespace UiPath.Platform.Telemetry.Abstractions
         New,
 
         /// <summary>
+        /// The name the New Relic provider reads for New.
+        /// </summary>
+        NewOperation = New,
+
+        /// <summary>
         /// The operation asks for no scope of its own: the provider tracks it as it sees fit.
         /// </summary>
         None
