@@ -12,6 +12,8 @@ namespace UiPath.Platform.Ledger.Common
         RedisManagerInitializedMissingConfiguration,
         SubscriberNoBatchCallbackHandler,
         DeferralIdCannotBeEmpty,
-        PartitionIdCannotBeEmpty
+        PartitionIdCannotBeEmpty,
+        // The name the EF6 provider gives a disabled component.
+        Disabled = ComponentDisabled
     }
 }

@@ -17,6 +17,11 @@ namespace UiPath.Platform.Ledger.Common
         [Description("updated")]
         Update,
         // The name the orchestrator's bulk deletes give the deleted state.
-        Deleted = Delete
+        Deleted = Delete,
+        // The names the ledger's EF6 and EF Core layers give the states of a tracked entity.
+        Added = Create,
+        New = Create,
+        Modified = Update,
+        Unchanged = Unknown
     }
 }
