@@ -6,6 +6,8 @@ namespace UiPath.Platform.Ledger.Common
     public enum LedgerPublisherReliability
     {
         FireAndForget,
-        Wait
+        Wait,
+        // The name the EF Core ledger context gives the waiting mode.
+        ExactlyOnce = Wait
     }
 }

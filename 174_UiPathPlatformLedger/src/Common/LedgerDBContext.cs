@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.Platform.Ledger.Core;
 using UiPath.Platform.Ledger.Core.Common;
-using UiPath.Platform.Ledger.Data.EntityFrameworkCore;
 using UiPath.Platform.Ledger.Interfaces;
 using UiPath.Platform.Ledger.Model;
 
