@@ -48,6 +48,7 @@ namespace UiPath.OutOfProcessUi.Common
 
         public static string RenderFormDefaultName = "RenderForm";
         public static string DesignFormDefaultName = "DesignForm";
+        public static string MemoryMappedDefaultName = "MemoryMapped";
         public static string AssemblyPath = "AssemblyPath";
         public static string FullyQualifiedClassName = "FullyQualifiedClassName";
         public static string MethodName = "MethodName";

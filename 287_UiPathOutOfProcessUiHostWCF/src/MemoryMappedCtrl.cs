@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Newtonsoft.Json;
-using UiPath.Form.Utilities;
+using UiPath.Form.Host.Local.Utilities;
 using UiPath.OutOfProcessUi.Common;
 
 namespace UiPath.OutOfProcessUi.Host.WCF
