@@ -21,5 +21,10 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
         void BeginInvoke(Action action, bool onlyBeginInvokeWhenNoAccess = true);
 
         Task InvokeAsync(Action action);
+
+        /// <summary>
+        /// Runs the function on the dispatcher thread and hands back its result.
+        /// </summary>
+        Task<T> InvokeAsync<T>(Func<T> func);
     }
 }

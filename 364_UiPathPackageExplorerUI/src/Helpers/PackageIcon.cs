@@ -52,6 +52,12 @@ namespace UiPath.PackageExplorer.UI.Helpers
         public static readonly DependencyProperty TargetPropertyProperty = DependencyProperty.RegisterAttached(nameof(TargetProperty),
             typeof(DependencyProperty), typeof(PackageIconAsyncHelper), new FrameworkPropertyMetadata(Image.SourceProperty, FrameworkPropertyMetadataOptions.Inherits));
 
+        public System.Uri SourceUri
+        {
+            get => (System.Uri)GetValue(SourceUriProperty);
+            set => SetValue(SourceUriProperty, value);
+        }
+
         public DependencyProperty TargetProperty
         {
             get => (DependencyProperty)GetValue(TargetPropertyProperty);

@@ -18,6 +18,7 @@ namespace UiPath.Studio.App.Desktop.Behaviors
             AssociatedObject = element;
             element.Loaded += OnLoaded;
             element.Unloaded += OnUnloaded;
+            OnAttached();
             if (element.IsLoaded)
             {
                 OnLoaded(element, null);
@@ -35,6 +36,13 @@ namespace UiPath.Studio.App.Desktop.Behaviors
             AssociatedObject.Loaded -= OnLoaded;
             AssociatedObject.Unloaded -= OnUnloaded;
             AssociatedObject = null;
+        }
+
+        /// <summary>
+        /// Runs once the element is set, before it is loaded.
+        /// </summary>
+        protected virtual void OnAttached()
+        {
         }
 
         protected virtual void Initialize()

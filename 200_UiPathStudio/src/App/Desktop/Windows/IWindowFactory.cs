@@ -9,5 +9,8 @@ namespace UiPath.Studio.App.Desktop.Windows
     {
         /// <summary>The view model's result once the dialog is closed.</summary>
         TResult ShowDialog<TResult, TWindow>(TResult viewModel) where TWindow : Window, new();
+
+        /// <summary>The window's dialog result once it is closed.</summary>
+        bool? ShowDialog<TWindow>(object viewModel) where TWindow : Window, new();
     }
 }
