@@ -51,7 +51,7 @@ namespace Enterprise.Tests.P305
         {
             using var host = await CompatibilityServer.StartAsync(options: options =>
             {
-                options.LongPollingTimeout = TimeSpan.FromMilliseconds(500);
+                options.LongPollingTimeout = TimeSpan.FromSeconds(2);
                 options.LongPollingTimeoutDeviation = TimeSpan.Zero;
                 options.KeepAliveTimeout = TimeSpan.FromMilliseconds(100);
             });
