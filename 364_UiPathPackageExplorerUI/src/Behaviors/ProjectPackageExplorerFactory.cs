@@ -1,0 +1,6 @@
+namespace UiPath.PackageExplorer.UI.Behaviors
+{
+    public sealed class ProjectPackageExplorerFactory : IProjectPackageExplorerFactory
+    {
+    }
+}
