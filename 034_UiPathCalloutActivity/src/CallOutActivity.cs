@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Media;
 using Microsoft.Win32;
+using Newtonsoft.Json;
 using UiPath.Activities.Contracts;
 using UiPath.Callout.CalloutForm;
 using UiPath.Callout.CallOutWindow;
@@ -220,12 +221,12 @@ namespace UiPath.Callout.Activity
                 // the data is null, empty or whitespace.
                 if (string.IsNullOrWhiteSpace(calloutInputData))
                 {
-                    calloutInputData = _formLibrary.GetJsonFromInputCollection(CalloutFieldsCollection, context);
+                    calloutInputData = JsonConvert.SerializeObject(_formLibrary.GetInputValuesFromContext(CalloutFieldsCollection, context));
                 }
 
                 // Unlike the input data, the drop-down JSON always comes from the fields
                 // collection.
-                calloutDropDownData = _formLibrary.GetDropDownJsonFromInputCollection(CalloutFieldsCollection, context);
+                calloutDropDownData = JsonConvert.SerializeObject(_formLibrary.GetDropDownJsonFromInputCollection(CalloutFieldsCollection, context));
 
                 var formioI18nstrings = _formLibrary.GetFormioDisplayStrings();
 

@@ -30,6 +30,20 @@ namespace UiPath.Callout
             new WindowInteropHelper(window).Owner = ownerWindowHandle;
         }
 
+        /// <summary>
+        /// Places the child window directly above the parent window in the z-order, without moving,
+        /// sizing or activating either.
+        /// </summary>
+        public static void PositionWindowChildAboveParent(IntPtr parentWindowHandle, IntPtr childWindowHandle)
+        {
+            SetWindowPos(parentWindowHandle, childWindowHandle, 0, 0, 0, 0, SWP_NOSIZE | SWP_NOMOVE | SWP_NOACTIVATE);
+        }
+
+        private const uint SWP_NOSIZE = 0x1, SWP_NOMOVE = 0x2, SWP_NOACTIVATE = 0x10;
+
+        [DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr windowHandle, IntPtr insertAfterHandle, int x, int y, int width, int height, uint flags);
+
         [DllImport("user32.dll")]
         private static extern int GetWindowLong(IntPtr windowHandle, int index);
 
