@@ -12,13 +12,13 @@ namespace Enterprise.Tests.P111
     {
         /// <summary>
         /// The program runs in a terminal (script gives it one), as Ctrl+C reaches a console
-        /// program only there.
+        /// program only there; exec leaves no shell between to take it.
         /// </summary>
         [Fact]
         public void Service_host_runs_the_robot_service_in_the_console_until_ctrl_c()
         {
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.Service.Host.exe");
-            var start = new ProcessStartInfo("script", $"-qfec \"mono '{exe}'\" /dev/null")
+            var start = new ProcessStartInfo("script", $"-qfec \"exec mono '{exe}'\" /dev/null")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
