@@ -1,6 +1,7 @@
 using System.IO.Abstractions;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.FileSystem;
 
 namespace UiPath.Studio.SourceControl.Contracts.Interfaces
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.FileSystem;
 
 namespace UiPath.Studio.SourceControl.Contracts.Interfaces
 {

@@ -1,5 +1,4 @@
-using UiPath.Studio.SourceControl.Contracts.Desktop.Services;
-using UiPath.Studio.SourceControl.Contracts.Desktop.ViewModels;
+using UiPath.Studio.SourceControl.Contracts.Interfaces;
 
 namespace UiPath.Studio.SourceControl.Shared.Desktop.Services;
 

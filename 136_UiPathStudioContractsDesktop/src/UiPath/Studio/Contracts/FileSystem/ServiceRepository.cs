@@ -16,4 +16,15 @@ namespace UiPath.Studio.Contracts.FileSystem
     public interface IServiceRepository
     {
     }
+
+    /// <summary>
+    /// A service that registers itself with the service repositories at the given priority and
+    /// removes itself again.
+    /// </summary>
+    public interface IServiceRepositoryRegistration
+    {
+        void Register(ServicePriority priority);
+
+        void Unregister();
+    }
 }
