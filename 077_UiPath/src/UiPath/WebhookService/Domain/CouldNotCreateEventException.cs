@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using UiPath.DataAccess.Ledger.Interfaces;
+using DataAccess.Ledger.Interfaces;
 
 namespace UiPath.WebhookService.Domain
 {

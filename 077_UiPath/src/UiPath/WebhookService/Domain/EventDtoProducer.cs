@@ -3,7 +3,7 @@ using UiPath.WebhookService.Model;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Logging;
 using UiPath.WebhookService.Telemetry;
-using UiPath.DataAccess.Ledger.Model;
+using DataAccess.Ledger.Model;
 
 namespace UiPath.WebhookService.Domain
 {

@@ -1,4 +1,4 @@
-using UiPath.DataAccess.Ledger.Model;
+using DataAccess.Ledger.Model;
 using UiPath.WebhookService.Telemetry;
 
 namespace UiPath.WebhookService.Domain

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using UiPath.DataAccess.Ledger.Interfaces;
+using DataAccess.Ledger.Interfaces;
 
 namespace UiPath.WebhookService.Domain
 {

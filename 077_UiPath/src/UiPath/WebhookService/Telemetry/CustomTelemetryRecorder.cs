@@ -20,7 +20,7 @@ namespace UiPath.WebhookService.Telemetry
             {
                 // An ArgumentException from a duplicate property key is dropped, so the event is
                 // lost but the delivery path keeps running.
-                _client.TrackEvent(telemetryData.EventType, telemetryData.Telemetry);
+                _client.TrackEvent(telemetryData.EventType, telemetryData.Telemetry.ToDictionary(x => x.Key, x => x.Value?.ToString()));
             }
             catch (ArgumentException)
             {
@@ -28,12 +28,12 @@ namespace UiPath.WebhookService.Telemetry
             }
         }
 
-        void ITelemetryRecorder.RecordServiceMetric(string name, double value, IEventTelemetry telemetryData)
+        void ITelemetryRecorder.RecordServiceMetric(string name, object value, IEventTelemetry telemetryData)
         {
             try
             {
                 // Null telemetryData sends the metric with no properties instead of throwing.
-                _client.TrackMetric(name, value, telemetryData?.Telemetry);
+                _client.TrackMetric(name, Convert.ToDouble(value), telemetryData?.Telemetry.ToDictionary(x => x.Key, x => x.Value?.ToString()));
             }
             catch (ArgumentException)
             {
