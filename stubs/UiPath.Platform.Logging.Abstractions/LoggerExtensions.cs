@@ -9,6 +9,9 @@ namespace UiPath.Platform.Logging.Abstractions
 {
     public static class LoggerExtensions
     {
+        public static void LogTrace(this IUiPathLogger logger, string message, params object[] args)
+            => MsLoggerExtensions.LogTrace(logger, message, args);
+
         public static void LogDebug(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogDebug(logger, message, args);
 
