@@ -266,7 +266,7 @@ namespace UiPath.Storage.Azure
                     });
                 // Listing by prefix is flat, so every blob under the location is found at any
                 // depth and handed to the delete block.
-                await foreach (var blob in container.GetBlobsAsync(prefix: path, cancellationToken: cancellationToken))
+                await foreach (var blob in container.GetBlobsAsync(BlobTraits.None, BlobStates.None, prefix: path, cancellationToken: cancellationToken))
                 {
                     // SendAsync waits while the block holds BoundedCapacity items, so listing
                     // cannot run far ahead of the deletes.
@@ -376,7 +376,7 @@ namespace UiPath.Storage.Azure
 
         private async Task ListBlobsHierarchicallyUtilAsync(BlobContainerClient container, GetItemsRequest request, string prefix, Func<string, bool> filter, IList<BlobItem> results, CancellationToken cancellationToken = default)
         {           
-            await foreach (var blob in container.GetBlobsByHierarchyAsync(prefix: prefix, delimiter: "/"))
+            await foreach (var blob in container.GetBlobsByHierarchyAsync(BlobTraits.None, BlobStates.None, prefix: prefix, delimiter: "/", cancellationToken: default))
             {
                 cancellationToken.ThrowIfCancellationRequested();
 
