@@ -73,8 +73,8 @@ namespace UiPath.Storage.Copy.Azure
         {
             // Pages are capped at MaxProducerCapacity blobs, so one page never holds more items
             // than that setting allows.
-            await foreach (var blobPage in _blobContainerClient.GetBlobsAsync(prefix: _location.ToPath('/'), cancellationToken: ct)
-                .AsPages(maxPageSize: _options.MaxProducerCapacity).WithCancellation(ct))
+            await foreach (var blobPage in _blobContainerClient.GetBlobsAsync(BlobTraits.None, BlobStates.None, prefix: _location.ToPath('/'), cancellationToken: ct)
+                .AsPages(pageSizeHint: _options.MaxProducerCapacity).WithCancellation(ct))
             {
                 foreach (var blobs in blobPage.Values)
                 {
