@@ -22,7 +22,7 @@ namespace UiPath.Storage.AWS
     /// serves all calls, and a second client is built only when presigned links need an external
     /// address.
     /// </summary>
-    public sealed class AmazonS3StorageClient : IStorageClient, IStorageOffload
+    public sealed class AmazonS3StorageClient : IStorageClient, IStorageOffload, IDisposable
     {
         /// <summary>
         /// S3 rejects multipart parts below 5 MiB except the last, so this is both the buffer size
