@@ -330,7 +330,10 @@ namespace UiPath.Storage.Azure
             // bucket.
             await container.CreateIfNotExistsAsync(PublicAccessType.None, null, null, cancellationToken);
 
-            var blob = container.GetBlobClient(location.ToAzureLocation());
+            // A location without a key (the bucket or a folder in it) is signed for its container:
+            // the copy jobs list and write blobs through that link.
+            var forContainer = string.IsNullOrEmpty(location.Key);
+            var blob = forContainer ? null : container.GetBlobClient(location.ToAzureLocation());
             Uri sasUri;
 
             // Without account key credentials, for example with managed or workload identity, the
@@ -342,7 +345,7 @@ namespace UiPath.Storage.Azure
                 Response<UserDelegationKey> userDelegationKey = await _azureClient.GetUserDelegationKeyAsync(builder.StartsOn, builder.ExpiresOn, cancellationToken);
                 var sasQueryParameters = builder.ToSasQueryParameters(userDelegationKey, _azureClient.AccountName);
                 
-                var uriBuilder = new BlobUriBuilder(blob.Uri)
+                var uriBuilder = new BlobUriBuilder(forContainer ? container.Uri : blob.Uri)
                 {
                     Sas = sasQueryParameters
                 };
@@ -350,7 +353,7 @@ namespace UiPath.Storage.Azure
             }
             else
             {
-                sasUri = blob.GenerateSasUri(policy.ToBlobSasBuilder(location));
+                sasUri = forContainer ? container.GenerateSasUri(policy.ToBlobSasBuilder(location)) : blob.GenerateSasUri(policy.ToBlobSasBuilder(location));
             }
 
             StorageAccessInfo storageAccessInfo = new StorageAccessInfo

@@ -10,12 +10,13 @@ namespace UiPath.Storage.Azure
     {
         internal static BlobSasBuilder ToBlobSasBuilder(this StorageAccessPolicy policy, StorageLocation location)
         {
-            // The SAS targets a single blob ("b"), not a container.
+            // The SAS targets a single blob ("b"), or the container ("c") for a location without a key.
+            var forContainer = string.IsNullOrEmpty(location.Key);
             BlobSasBuilder builder = new BlobSasBuilder()
             {
                 BlobContainerName = location.Bucket.ToAzureBucket(),
-                BlobName = location.ToAzureLocation(),
-                Resource = "b",
+                BlobName = forContainer ? null : location.ToAzureLocation(),
+                Resource = forContainer ? "c" : "b",
                 StartsOn = policy.SharedAccessStartTime ?? DateTimeOffset.UtcNow.AddMinutes(-20),
                 ExpiresOn = policy.SharedAccessExpiryTime ?? DateTimeOffset.UtcNow.AddHours(1),
             };

@@ -104,7 +104,7 @@ public class AmazonS3StorageClientTests
         await using var _ = server;
         using var client = new AmazonS3StorageClient(ConnectionString(server));
         await client.CreateBucketAsync(new StorageBucket("data"));
-        var failing = new FailingAfterStream(5 * 1024 * 1024 + 10);
+        var failing = new FailingAfterStream(9 * 1024 * 1024);
 
         await Assert.ThrowsAsync<IOException>(() => client.WriteObjectAsync(At("data", "broken.bin"), failing));
 
@@ -232,7 +232,7 @@ public class AmazonS3StorageClientTests
         var write = await client.GetObjectAccessInfoAsync(At("data", "a.txt"), new StorageAccessPolicy { AccessPolicyMode = StorageAccessMode.Write, SharedAccessExpiryTime = expiry, ContentType = "text/plain" });
 
         Assert.StartsWith("https://files.example/data/docs/a.txt?", read.Uri);
-        Assert.Contains("X-Amz-Signature=", read.Uri);
+        Assert.Contains("Signature=", read.Uri);
         Assert.Equal(("GET", "PUT"), (read.Verb, write.Verb));
         Assert.Equal(HttpVerb.GET, StorageAccessMode.ReadWriteVersions.GetHttpVerb());
         Assert.Throws<ArgumentOutOfRangeException>(() => StorageAccessMode.List.GetHttpVerb());

@@ -84,15 +84,15 @@ internal sealed class FakeS3Server
                     return;
                 }
                 lock (objects) objects[key] = sourceObject with { Modified = DateTime.UtcNow };
-                await XmlAsync(context, new XElement(Ns + "CopyObjectResult", new XElement(Ns + "ETag", "\"e\""), new XElement(Ns + "LastModified", "2024-01-01T00:00:00.000Z")));
+                await XmlAsync(context, new XElement(Ns + "CopyObjectResult", new XElement(Ns + "ETag", ETag(sourceObject.Data)), new XElement(Ns + "LastModified", "2024-01-01T00:00:00.000Z")));
                 return;
             case "PUT" when query.ContainsKey("uploadId"):
                 Uploads[query["uploadId"]!][int.Parse(query["partNumber"]!)] = body;
-                context.Response.Headers.ETag = "\"" + Convert.ToHexString(MD5.HashData(body)) + "\"";
+                context.Response.Headers.ETag = ETag(body);
                 return;
             case "PUT":
                 lock (objects) objects[key] = new S3Object(body, request.ContentType, DateTime.UtcNow);
-                context.Response.Headers.ETag = "\"" + Convert.ToHexString(MD5.HashData(body)) + "\"";
+                context.Response.Headers.ETag = ETag(body);
                 return;
             case "POST" when query.ContainsKey("uploads"):
                 var uploadId = Guid.NewGuid().ToString("N");
@@ -134,7 +134,7 @@ internal sealed class FakeS3Server
                 context.Response.ContentType = found.ContentType ?? "binary/octet-stream";
                 context.Response.ContentLength = found.Data.Length;
                 context.Response.Headers.LastModified = found.Modified.ToString("R");
-                context.Response.Headers.ETag = "\"e\"";
+                context.Response.Headers.ETag = ETag(found.Data);
                 if (request.Method == "GET")
                 {
                     await context.Response.Body.WriteAsync(found.Data);
@@ -251,6 +251,8 @@ internal sealed class FakeS3Server
                 new XElement(Ns + "StorageClass", "STANDARD"))),
             page.Where(e => e.Value == null).Select(e => new XElement(Ns + "CommonPrefixes", new XElement(Ns + "Prefix", e.Key)))));
     }
+
+    private static string ETag(byte[] data) => "\"" + Convert.ToHexString(MD5.HashData(data)).ToLowerInvariant() + "\"";
 
     private static async Task<byte[]> ReadBodyAsync(HttpRequest request)
     {

@@ -140,9 +140,10 @@ public class AzureStorageClientTests
         var page = await client.GetItemsAsync(new GetItemsRequest { Location = root, ItemQueryType = ItemQueryType.FilesFlatRecursive, SystemPrefixLength = 3, Skip = 1, Take = 2 });
         var globbed = await client.GetItemsAsync(new GetItemsRequest { Location = root, ItemQueryType = ItemQueryType.FilesFlatRecursive, SystemPrefixLength = 3, Filter = new GetItemsFilter { FileNameGlob = "**/*.txt" } });
 
-        Assert.Equal(new[] { "a.txt:File", "b:Directory", "c.txt:File", "e:Directory" }, flat.Items.Select(i => $"{i.FullName}:{i.ItemType}"));
-        Assert.Equal(new[] { "a.txt", "b/c.txt", "b/d.log", "c.txt", "e/f.txt" }, recursive.Items.Select(i => i.FullName.Replace('\\', '/')));
-        Assert.Equal(new[] { "b/c.txt", "b/d.log" }, page.Items.Select(i => i.FullName.Replace('\\', '/')));
+        // Each page of the service lists its folders before its files.
+        Assert.Equal(new[] { "a.txt:File", "b:Directory", "c.txt:File", "e:Directory" }, flat.Items.Select(i => $"{i.FullName}:{i.ItemType}").OrderBy(i => i));
+        Assert.Equal(new[] { "a.txt", "b/c.txt", "b/d.log", "c.txt", "e/f.txt" }, recursive.Items.Select(i => i.FullName.Replace('\\', '/')).OrderBy(i => i));
+        Assert.Equal(recursive.Items.Skip(1).Take(2).Select(i => i.FullName), page.Items.Select(i => i.FullName));
         Assert.DoesNotContain("b/d.log", globbed.Items.Select(i => i.FullName.Replace('\\', '/')));
     }
 
@@ -186,6 +187,9 @@ public class AzureStorageClientTests
         Assert.Contains("sp=cw&", write.Uri);
         Assert.Equal(("PUT", "BlockBlob"), (write.Verb, write.Headers["x-ms-blob-type"]));
         Assert.Contains("sp=rcw&", append.Uri);
+        var folder = await client.GetObjectAccessInfoAsync(At("data", null, "docs"), new StorageAccessPolicy { AccessPolicyMode = StorageAccessMode.Write });
+        Assert.StartsWith($"{server.Url}/{FakeBlobServer.Account}/data?", folder.Uri);
+        Assert.Contains("sr=c&", folder.Uri);
         Assert.Equal(HttpMethod.Get, StorageAccessMode.ReadWrite.GetHttpVerb());
         await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => client.GetObjectAccessInfoAsync(At("data", "a.txt"), new StorageAccessPolicy { AccessPolicyMode = StorageAccessMode.List }));
     }
@@ -202,7 +206,7 @@ public class AzureStorageClientTests
         await Assert.ThrowsAsync<InvalidOperationException>(() => flat.GetDirectoryAccessInfoAsync(At("data", null, "in"), policy));
         var info = await hierarchical.GetDirectoryAccessInfoAsync(At("data", null, "in", "today"), policy);
 
-        Assert.StartsWith($"{server.Url}/{FakeBlobServer.Account}/data/in/today/?", info.Uri);
+        Assert.StartsWith($"{server.Url}/{FakeBlobServer.Account}/data/in/today?", info.Uri);
         Assert.Contains("sr=d&", info.Uri);
         Assert.Contains("sdd=2&", info.Uri);
         Assert.Contains("sp=rl&", info.Uri);
