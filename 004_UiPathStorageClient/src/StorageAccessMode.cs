@@ -9,5 +9,7 @@ namespace UiPath.Storage.Client
         Write,
         List,
         ReadWrite,
+        ReadWriteVersions,
+        Append,
     }
 }

@@ -18,6 +18,22 @@ namespace UiPath.Platform.DatabaseOperations.DatabaseExplorer.Extensions
         /// Self and other associations split on the full "[schema].[name]", so together they cover
         /// every association exactly once.
         /// </summary>
+        /// <summary>
+        /// All the key columns of the table, in column order (several for a composite key).
+        /// </summary>
+        public static IEnumerable<ColumnDescription> PrimaryKeys(this TableDescription table)
+        {
+            return table?.Columns?.Where(x => x.IsKey) ?? Enumerable.Empty<ColumnDescription>();
+        }
+
+        /// <summary>
+        /// The key column of that name, or null.
+        /// </summary>
+        public static ColumnDescription PrimaryKey(this TableDescription table, string columnName)
+        {
+            return table.PrimaryKeys().FirstOrDefault(x => x.Name == columnName);
+        }
+
         public static IEnumerable<AssociationDescription> AssociationsToSelf(this TableDescription table)
         {
             return table.Associations.Where(a => a.Reference.FullTableName == table.FullTableName);

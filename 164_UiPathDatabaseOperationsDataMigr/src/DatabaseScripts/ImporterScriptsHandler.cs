@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
-using UiPath.DatabaseOperations.Core.DataAccess;
+using UiPath.Platform.DatabaseOperations.Core.DataAccess;
 
 namespace UiPath.DatabaseOperations.DataMigration.DatabaseScripts
 {

@@ -1,8 +1,8 @@
 using System.Data;
 using System.Data.Common;
 using UiPath.DatabaseOperations.DataMigration.Abstractions;
-using UiPath.DatabaseOperations.Core.DataAccess;
-using UiPath.DatabaseOperations.Core.Transactions;
+using UiPath.Platform.DatabaseOperations.Core.DataAccess;
+using UiPath.Platform.DatabaseOperations.Core.Transactions;
 using UiPath.DatabaseOperations.DataMigration.Metadata;
 using UiPath.DatabaseOperations.DataMigration.QueryGenerator;
 
@@ -10,7 +10,7 @@ using UiPath.DatabaseOperations.DataMigration.Storage;
 using Microsoft.Extensions.Logging;
 using UiPath.Storage.Client;
 using UiPath.DatabaseOperations.DataMigration.Streaming;
-using UiPath.DatabaseOperations.DatabaseExplorer.Extensions;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Extensions;
 using Newtonsoft.Json;
 
 namespace UiPath.DatabaseOperations.DataMigration.Exporter;

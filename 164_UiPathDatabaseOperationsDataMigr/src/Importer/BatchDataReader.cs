@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using UiPath.DatabaseOperations.DataMigration.Utility;
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 
 namespace UiPath.DatabaseOperations.DataMigration.Importer
 {

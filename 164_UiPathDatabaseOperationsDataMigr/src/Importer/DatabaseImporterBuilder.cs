@@ -4,8 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
-using UiPath.DatabaseOperations.Core.DataAccess;
-using UiPath.DatabaseOperations.Core.Transactions;
+using UiPath.Platform.DatabaseOperations.Core.DataAccess;
+using UiPath.Platform.DatabaseOperations.Core.Transactions;
 using UiPath.DatabaseOperations.DataMigration.Metadata;
 using UiPath.DatabaseOperations.DataMigration.Storage;
 

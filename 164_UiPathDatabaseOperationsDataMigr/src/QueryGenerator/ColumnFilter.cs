@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 
 namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UiPath.DatabaseOperations.Core.DataAccess;
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
-using UiPath.DatabaseOperations.DatabaseExplorer.Extensions;
+using UiPath.Platform.DatabaseOperations.Core.DataAccess;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Extensions;
 using UiPath.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator

@@ -1,4 +1,4 @@
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 
 namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 {

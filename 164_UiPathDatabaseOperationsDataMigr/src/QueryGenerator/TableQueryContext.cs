@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.DatabaseOperations.DataMigration.Utility;
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 {
     /// <summary>

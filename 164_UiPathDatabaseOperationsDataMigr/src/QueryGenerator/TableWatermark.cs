@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.DatabaseOperations.DatabaseExplorer.Explorer;
-using UiPath.DatabaseOperations.DatabaseExplorer.Extensions;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Extensions;
 namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 {
     /// <summary>

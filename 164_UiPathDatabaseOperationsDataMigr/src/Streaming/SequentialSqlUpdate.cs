@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.DatabaseOperations.Core.DataAccess;
+using UiPath.Platform.DatabaseOperations.Core.DataAccess;
 using UiPath.DatabaseOperations.DataMigration.QueryGenerator;
 
 namespace UiPath.DatabaseOperations.DataMigration.Streaming;
