@@ -6,8 +6,9 @@ namespace UiPath.Studio.Contracts.Desktop
     {
         Task SaveDocumentsAsync();
         /// <summary>
-        /// Saving the project first is the default; pass false to reload without saving.
+        /// Saving the project first is the default; pass false to reload without saving. Reloading from
+        /// disk reads the project file again instead of the open copy.
         /// </summary>
-        Task ReloadAsync(bool saveProject = true);
+        Task ReloadAsync(bool saveProject = true, bool reloadFromDisk = false);
     }
 }

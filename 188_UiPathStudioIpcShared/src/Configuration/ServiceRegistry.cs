@@ -7,7 +7,7 @@ namespace UiPath.Studio.Ipc.Shared.Configuration
     /// What a process needs to start a helper process of service TService (calling back through
     /// TCallback) and connect to it: the services that the IPC factories are built with.
     /// </summary>
-    public static class ServiceRegistry
+    public static partial class ServiceRegistry
     {
         public static void RegisterClientServices<TService, TCallback>(IServiceLocator serviceLocator)
             where TService : class

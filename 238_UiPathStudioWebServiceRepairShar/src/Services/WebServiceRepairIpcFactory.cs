@@ -43,6 +43,6 @@ namespace UiPath.Studio.WebServiceRepair.Shared.Services
         /// Index 0 or 1 keeps the bare endpoint; higher indexes get a suffix, e.g. "pipe" with 3
         /// gives "pipe-3".
         /// </summary>
-        public static string FormatEndpoint(string endpoint, uint index) => index < 2 ? endpoint : $"{endpoint}-{index}";
+        public static string FormatEndpoint(string endpoint, uint index = 0) => index < 2 ? endpoint : $"{endpoint}-{index}";
     }
 }

@@ -29,6 +29,9 @@ namespace Enterprise.Tests.P200
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Services;
             public int Reloads { get; private set; }
             public void ReloadWebServices() => Reloads++;
+            public string LocalDataDirectory => null;
+            public IWebServiceReference RemoveWebService(string serviceNamespace) => null;
+            public void AddWebService(IWebServiceReference webService) { }
         }
 
         private sealed class Service : IWebServiceReference
@@ -36,6 +39,11 @@ namespace Enterprise.Tests.P200
             public string Namespace { get; set; }
             public string WebDocumentUri { get; set; }
             public string UniqueReference { get; set; }
+            public System.Collections.Generic.List<string> Operations { get; set; }
+            public string ServiceType { get; set; }
+            public string RawDocument { get; set; }
+            public bool LinkedResources { get; set; }
+            public int Version { get; set; }
         }
 
         private sealed class Dependencies : IPackageDependenciesService

@@ -237,7 +237,7 @@ namespace Enterprise.Tests.P141
             private readonly List<string> _log;
             public Reloader(List<string> log) => _log = log;
             public Task SaveDocumentsAsync() { _log.Add("save documents"); return Task.CompletedTask; }
-            public Task ReloadAsync(bool saveProject = true) { _log.Add("reload"); return Task.CompletedTask; }
+            public Task ReloadAsync(bool saveProject = true, bool reloadFromDisk = false) { _log.Add("reload"); return Task.CompletedTask; }
         }
     }
 }

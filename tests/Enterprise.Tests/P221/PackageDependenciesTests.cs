@@ -24,6 +24,9 @@ namespace Enterprise.Tests.P221
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }
+            public string LocalDataDirectory => null;
+            public IWebServiceReference RemoveWebService(string serviceNamespace) => null;
+            public void AddWebService(IWebServiceReference webService) { }
         }
 
         private sealed class ProjectService : IProjectService

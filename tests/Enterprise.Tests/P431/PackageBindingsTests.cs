@@ -76,6 +76,9 @@ namespace Enterprise.Tests.P431
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public System.Collections.Generic.IEnumerable<IWebServiceReference> ReferencedWebServices => null;
             public void ReloadWebServices() { }
+            public string LocalDataDirectory => null;
+            public IWebServiceReference RemoveWebService(string serviceNamespace) => null;
+            public void AddWebService(IWebServiceReference webService) { }
         }
 
         private sealed class ProjectService : IProjectService

@@ -10,7 +10,9 @@ namespace UiPath.Studio.App.ServiceLocator
     /// The studio's service container: types, factories and instances registered by interface; a type
     /// is built through its constructor with the most parameters, each resolved from the container
     /// (the locator itself for IServiceLocator) unless the caller hands in a value of that type. A child
-    /// made by CreateNew resolves from its own registrations first, then from its parent.
+    /// made by CreateNew resolves from its own registrations first, then from its parent. A delegate
+    /// type that is not registered (a Func or a factory delegate) resolves its return type with the
+    /// delegate's arguments handed in.
     /// </summary>
     public class ServiceLocator : IServiceLocator
     {
@@ -90,6 +92,11 @@ namespace UiPath.Studio.App.ServiceLocator
             var registration = Find(type);
             if (registration == null)
             {
+                if (typeof(Delegate).IsAssignableFrom(type) && !type.IsAbstract)
+                {
+                    return Factory(type);
+                }
+
                 if (type.IsInterface || type.IsAbstract)
                 {
                     throw new InvalidOperationException($"No registration for {type.FullName}.");
@@ -113,6 +120,19 @@ namespace UiPath.Studio.App.ServiceLocator
             }
 
             return registration.Create(this, arguments);
+        }
+
+        private Delegate Factory(Type delegateType)
+        {
+            var invoke = delegateType.GetMethod("Invoke");
+            var parameters = invoke.GetParameters().Select(p => System.Linq.Expressions.Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+            var arguments = System.Linq.Expressions.Expression.NewArrayInit(typeof(object),
+                parameters.Select(p => System.Linq.Expressions.Expression.Convert(p, typeof(object))));
+            var resolve = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Constant(this),
+                typeof(ServiceLocator).GetMethod(nameof(Resolve), BindingFlags.NonPublic | BindingFlags.Instance),
+                System.Linq.Expressions.Expression.Constant(invoke.ReturnType), arguments);
+            return System.Linq.Expressions.Expression.Lambda(delegateType,
+                System.Linq.Expressions.Expression.Convert(resolve, invoke.ReturnType), parameters).Compile();
         }
 
         private object Build(Type type, object[] arguments)

@@ -5,7 +5,7 @@ namespace UiPath.Studio.Contracts
     /// <summary>
     /// The host's service container, handed to each part's service registry.
     /// </summary>
-    public interface IServiceLocator
+    public interface IServiceLocator : IServiceResolver
     {
         void RegisterType<TInterface, TImplementation>(RegistrationType registrationType = RegistrationType.Singleton)
             where TImplementation : TInterface;
@@ -27,7 +27,7 @@ namespace UiPath.Studio.Contracts
         /// </summary>
         void RegisterInstance<T>(T instance, params Type[] types) where T : class;
 
-        T ResolveType<T>();
+        new T ResolveType<T>();
 
         /// <summary>
         /// Resolves T, handing the given values to its constructor before resolving the rest.

@@ -59,5 +59,14 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Reads the project's web service references again.</summary>
         void ReloadWebServices();
+
+        /// <summary>The project's local data folder, where generated assemblies are kept.</summary>
+        string LocalDataDirectory { get; }
+
+        /// <summary>Removes the web service of the namespace and returns it; null when there is none.</summary>
+        IWebServiceReference RemoveWebService(string serviceNamespace);
+
+        /// <summary>Adds the web service reference to the project.</summary>
+        void AddWebService(IWebServiceReference webService);
     }
 }

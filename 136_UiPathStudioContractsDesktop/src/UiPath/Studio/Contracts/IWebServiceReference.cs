@@ -13,5 +13,18 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Tells apart two references of the same service.</summary>
         string UniqueReference { get; }
+
+        /// <summary>The ids of the operations that activities are generated for; empty for all.</summary>
+        System.Collections.Generic.List<string> Operations { get; }
+
+        /// <summary>The name of the document's service type.</summary>
+        string ServiceType { get; }
+
+        /// <summary>The description document's text, kept so that it can be read again offline.</summary>
+        string RawDocument { get; }
+
+        bool LinkedResources { get; }
+
+        int Version { get; }
     }
 }

@@ -16,5 +16,8 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>One instance per context (such as a project's container).</summary>
         ContextSpecificSingleton,
+
+        /// <summary>A new instance each time it is asked for, as from a factory.</summary>
+        Factory,
     }
 }

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using UiPath.Studio.Contracts.Project;
+using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.ProjectPackager.Packager.Services
 {

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Serialization;
+using UiPath.Project.ProjectData;
+
+namespace UiPath.Project
+{
+    /// <summary>
+    /// A workflow project as its project file (project.json) holds it.
+    /// </summary>
+    public class WorkflowProject : IWorkflowProject
+    {
+        public string Name { get; set; }
+
+        public List<ProjectWebServiceData> WebServices { get; set; } = new List<ProjectWebServiceData>();
+
+        [JsonPropertyName("entitiesStores")]
+        public List<ProjectEntitiesStoreData> EntitiesStoreList { get; set; } = new List<ProjectEntitiesStoreData>();
+
+        public ProjectArguments Arguments { get; set; }
+
+        /// <summary>The path the project was read from.</summary>
+        [JsonIgnore]
+        public string FilePath { get; set; }
+
+        [JsonIgnore]
+        public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => EntitiesStoreList;
+
+        public void AddEntitiesStore(ProjectEntitiesStoreData store)
+        {
+            RemoveEntitiesStore(store.ServiceDocument);
+            EntitiesStoreList.Add(store);
+        }
+
+        public ProjectEntitiesStoreData RemoveEntitiesStore(string serviceDocument)
+        {
+            var store = EntitiesStoreList.FirstOrDefault(s => s.ServiceDocument == serviceDocument);
+            EntitiesStoreList.Remove(store);
+            return store;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Reflection;
+
+namespace UiPath.Studio.Contracts.Wrappers
+{
+    /// <summary>
+    /// The current application domain: its base folder and loaded assemblies.
+    /// </summary>
+    public interface IAppDomain
+    {
+        string BaseDirectory { get; }
+
+        Assembly[] GetAssemblies();
+
+        event ResolveEventHandler AssemblyResolve;
+    }
+}

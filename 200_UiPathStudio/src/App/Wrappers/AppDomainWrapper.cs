@@ -1,0 +1,19 @@
+using System;
+using System.Reflection;
+using UiPath.Studio.Contracts.Wrappers;
+
+namespace UiPath.Studio.App.Wrappers
+{
+    public sealed class AppDomainWrapper : IAppDomain
+    {
+        public string BaseDirectory => AppDomain.CurrentDomain.BaseDirectory;
+
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+
+        public event ResolveEventHandler AssemblyResolve
+        {
+            add => AppDomain.CurrentDomain.AssemblyResolve += value;
+            remove => AppDomain.CurrentDomain.AssemblyResolve -= value;
+        }
+    }
+}

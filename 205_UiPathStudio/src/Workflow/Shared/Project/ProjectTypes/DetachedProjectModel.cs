@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UiPath.Project;
+using UiPath.Project.ProjectData;
+using UiPath.Shared;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
+{
+    /// <summary>
+    /// A project read from its file outside the studio: its web services are changed in memory only,
+    /// and its local data is the ".local" folder beside the project file.
+    /// </summary>
+    public class DetachedProjectModel : IProject
+    {
+        private readonly WorkflowProject _project;
+        private readonly List<IWebServiceReference> _webServices;
+
+        public DetachedProjectModel(IWorkflowProject project)
+        {
+            _project = (WorkflowProject)project;
+            _webServices = _project.WebServices.Cast<IWebServiceReference>().ToList();
+        }
+
+        public string FilePath => _project.FilePath;
+
+        public string Directory => Path.GetDirectoryName(_project.FilePath);
+
+        public string LocalDataDirectory => Path.Combine(Directory, ".local");
+
+        public string DisplayName => _project.Name;
+
+        public IProjectItem DefaultEntryPoint { get; set; }
+
+        public IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => Enumerable.Empty<UiPath.Studio.Contracts.Packaging.ProjectPackage>();
+
+        public TargetFramework TargetFramework => default;
+
+        public IEnumerable<IWebServiceReference> ReferencedWebServices => _webServices;
+
+        /// <summary>The assemblies the project's code is compiled against besides its packages.</summary>
+        public IReadOnlyCollection<string> AdditionalReferencedAssemblies { get; private set; } = new string[0];
+
+        public void SetAdditionalReferencedAssemblies(string[] assemblies)
+        {
+            AdditionalReferencedAssemblies = assemblies ?? new string[0];
+        }
+
+        public void ReloadWebServices()
+        {
+            _webServices.Clear();
+            _webServices.AddRange(_project.WebServices);
+        }
+
+        public IWebServiceReference RemoveWebService(string serviceNamespace)
+        {
+            var service = _webServices.FirstOrDefault(s => s.Namespace == serviceNamespace);
+            _webServices.Remove(service);
+            return service;
+        }
+
+        public void AddWebService(IWebServiceReference webService) => _webServices.Add(webService);
+    }
+}
