@@ -17,4 +17,9 @@ public class BulkConfig
     public bool EnableStreaming { get; set; }
 
     public bool WithHoldlock { get; set; } = true;
+
+    /// <summary>
+    /// Properties that updates leave as they are stored.
+    /// </summary>
+    public List<string> PropertiesToExclude { get; set; }
 }

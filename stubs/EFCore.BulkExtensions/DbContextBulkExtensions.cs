@@ -12,6 +12,7 @@ public static class DbContextBulkExtensions
     {
         Insert,
         InsertOrUpdate,
+        Update,
         Delete,
     }
 
@@ -23,6 +24,13 @@ public static class DbContextBulkExtensions
     /// </summary>
     public static Task BulkInsertOrUpdateAsync<T>(this DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig = null, Action<decimal> progress = null) where T : class
         => WriteAsync(context, entities, bulkConfig, progress, Operation.InsertOrUpdate);
+
+    /// <summary>
+    /// Rows whose primary key is found are updated (but for BulkConfig.PropertiesToExclude); the
+    /// others are passed over.
+    /// </summary>
+    public static Task BulkUpdateAsync<T>(this DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig = null, Action<decimal> progress = null) where T : class
+        => WriteAsync(context, entities, bulkConfig, progress, Operation.Update);
 
     /// <summary>
     /// Rows are deleted by primary key; keys not found are passed over.
@@ -40,7 +48,7 @@ public static class DbContextBulkExtensions
             var trackedBefore = context.ChangeTracker.Entries().Select(e => e.Entity).ToHashSet(ReferenceEqualityComparer.Instance);
             foreach (var entity in batch)
             {
-                await StageAsync(context, entity, operation);
+                await StageAsync(context, entity, operation, bulkConfig?.PropertiesToExclude);
             }
 
             await context.SaveChangesAsync();
@@ -55,7 +63,7 @@ public static class DbContextBulkExtensions
         }
     }
 
-    private static async Task StageAsync<T>(DbContext context, T entity, Operation operation) where T : class
+    private static async Task StageAsync<T>(DbContext context, T entity, Operation operation, List<string> propertiesToExclude) where T : class
     {
         var entry = context.Entry(entity);
         if (operation == Operation.Insert)
@@ -73,6 +81,7 @@ public static class DbContextBulkExtensions
             else
             {
                 entry.State = EntityState.Modified;
+                propertiesToExclude?.ForEach(name => entry.Property(name).IsModified = false);
             }
 
             return;
@@ -89,9 +98,11 @@ public static class DbContextBulkExtensions
         }
         else if (existing is not null)
         {
-            context.Entry(existing).CurrentValues.SetValues(entity);
+            var existingEntry = context.Entry(existing);
+            existingEntry.CurrentValues.SetValues(entity);
+            propertiesToExclude?.ForEach(name => existingEntry.Property(name).CurrentValue = existingEntry.Property(name).OriginalValue);
         }
-        else
+        else if (operation != Operation.Update)
         {
             context.Add(entity);
         }

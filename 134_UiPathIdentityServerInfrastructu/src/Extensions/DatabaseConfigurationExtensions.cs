@@ -47,11 +47,19 @@ namespace UiPath.IdentityServer.Infrastructure.Extensions
 
         /// <summary>
         /// When migrationsAssembly is null, MigrationsAssembly receives null, and EF Core then
-        /// looks for migrations in the context's own assembly.
+        /// looks for migrations in the context's own assembly. A command timeout below zero keeps
+        /// the provider's default; otherwise it is given in minutes.
         /// </summary>
-        public static DbContextOptionsBuilder<T> UseSqlServerWithMigrations<T>(this DbContextOptionsBuilder<T> options, string connectionString, string migrationsAssembly = null) where T : DbContext
+        public static DbContextOptionsBuilder<T> UseSqlServerWithMigrations<T>(this DbContextOptionsBuilder<T> options, string connectionString, string migrationsAssembly = null, int commandTimeoutInMins = -1) where T : DbContext
         {
-            return options.UseSqlServer(connectionString, GetSqlDatabaseOptionsAction<T>(migrationsAssembly));
+            var sqlOptions = GetSqlDatabaseOptionsAction<T>(migrationsAssembly);
+            return options.UseSqlServer(connectionString, commandTimeoutInMins < 0
+                ? sqlOptions
+                : optsBuilder =>
+                {
+                    sqlOptions(optsBuilder);
+                    optsBuilder.CommandTimeout((int)TimeSpan.FromMinutes(commandTimeoutInMins).TotalSeconds);
+                });
         }
 
         public static Action<SqlServerDbContextOptionsBuilder> GetSqlDatabaseOptionsAction<T>(string migrationsAssembly) where T : DbContext

@@ -113,6 +113,13 @@ namespace UiPath.IdentityServer.Common
             public static readonly Guid OrchestratorRopc = new Guid("4D7F2BF2-9093-4959-9D52-B4A660F1485F");
 
             /// <summary>
+            /// The orchestrator's user sign-in client with PKCE: the orchestrator OpenId client above.
+            /// No file gives an id of the orchestrator's API explorer client; this one is fixed here.
+            /// </summary>
+            public static readonly Guid OrchestratorPKCEOpenId = OrchestratorOpenId;
+            public static readonly Guid OrchestratorSwagger = new Guid("1F93C11D-1FCD-445F-86B4-DF0FC3A9B6CC");
+
+            /// <summary>
             /// Each ID here pairs with the constant of the same name in WellKnownClientNames; keep
             /// the two classes in step when adding an entry.
             /// </summary>

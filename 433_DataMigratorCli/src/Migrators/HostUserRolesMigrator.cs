@@ -2,7 +2,6 @@ using EFCore.BulkExtensions;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
-using UiPath.IdentityServer.Infrastructure.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 

@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Serilog;
-using UiPath.IdentityServer.Infrastructure.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 

@@ -224,14 +224,14 @@ namespace DataMigrator.Cli.Seeders
 
             // The client is built before the existence check because the update path needs its
             // redirect URIs and scopes as well as the insert path.
-            var orchestratorOpenIdClient = GenerateOrchestratorOpenIdConnectClient(config.OrchestratorOpenIdClient);
-            if (!await _dbContext.Clients.AnyAsync(cl => cl.ClientName == config.OrchestratorOpenIdClient.ClientName))
+            var orchestratorOpenIdClient = GenerateOrchestratorOpenIdConnectClient(config.OrchestratorPKCEOpenIdClient);
+            if (!await _dbContext.Clients.AnyAsync(cl => cl.ClientName == config.OrchestratorPKCEOpenIdClient.ClientName))
             {
                 await _dbContext.Clients.AddAsync(orchestratorOpenIdClient.ToEntity());
             }
             else
             {
-                config.OrchestratorOpenIdClient = null;
+                config.OrchestratorPKCEOpenIdClient = null;
                 // Existing orchestrator clients are matched by name, because their ClientId comes
                 // from config and may differ between runs.
                 await UpsertClientRedirectUrisAndScopes(orchestratorOpenIdClient, false);

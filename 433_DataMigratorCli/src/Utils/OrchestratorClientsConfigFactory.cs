@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.IdentityServer.Common;
+using static UiPath.IdentityServer.Common.IdentityServerResources;
 
 namespace DataMigrator.Cli.Utils
 {

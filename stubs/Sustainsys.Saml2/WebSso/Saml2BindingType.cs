@@ -2,10 +2,12 @@
 namespace Sustainsys.Saml2.WebSso
 {
     /// <summary>
-    /// How SAML2 messages travel between the parties: the one binding the parts name.
+    /// How SAML2 messages travel between the parties: the bindings that the parts name or read
+    /// from a configuration.
     /// </summary>
     public enum Saml2BindingType
     {
-        HttpRedirect
+        HttpRedirect,
+        HttpPost
     }
 }
