@@ -19,10 +19,16 @@ public static class SeederHelper
 
     /// <summary>
     /// Sets a partition-wide setting (one with no user) of the host partition, adding it when
-    /// missing.
+    /// missing. A missing value (a key the configuration lacks) leaves the setting as it is.
     /// </summary>
     public static async Task SetHostSettingAsync(ApplicationDbContext dbContext, Partition hostPartition, string key, string value, ILogger logger)
     {
+        if (value == null)
+        {
+            logger.Information("No value for host setting {key}; left as it is", key);
+            return;
+        }
+
         var setting = dbContext.Settings.Local.FirstOrDefault(s => s.PartitionId == hostPartition.Id && s.Key == key && s.UserId == null)
             ?? await dbContext.Settings.FirstOrDefaultAsync(s => s.PartitionId == hostPartition.Id && s.Key == key && s.UserId == null);
         if (setting == null)
