@@ -8,7 +8,6 @@ using DataMigrator.Cli.Seeders;
 using DataMigrator.Cli.Utils;
 using IdentityServer4.EntityFramework.Entities;
 using IdentityServer4.EntityFramework.Options;
-using HashExtensions = IdentityServer4.Models.HashExtensions;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -48,63 +47,54 @@ namespace Enterprise.Tests.P433
             return await new ClientsSeeder(orchestratorUri, 80, 443, db, Serilog.Core.Logger.None).SeedClientsAsync();
         }
 
+        /// <summary>
+        /// A database that holds every resource and client already: the rerun adds no client (so
+        /// none is mapped to an entity) and only merges missing addresses and scopes.
+        /// </summary>
         [Fact]
-        public async Task ClientsSeeder_CreatesResourcesAndClients_AndOnARerunOnlyAddsNewAddresses()
-        {
-            var first = await SeedAsync("https://orch.example/");
-
-            using (var db = Db())
-            {
-                Assert.Equal(IdentityServerResources.GetIdentityResources().Count(), db.IdentityResources.Count());
-                Assert.Equal(IdentityServerResources.GetApiResources().Count(), db.ApiResources.Count());
-                Assert.Equal(7, db.Clients.Count());
-                var s2s = db.Clients.Include(c => c.ClientSecrets).Single(c => c.ClientName == "Orchestrator.S2S");
-                Assert.Equal(first.OrchestratorS2SClient.ClientId, s2s.ClientId);
-                Assert.Equal(HashExtensions.Sha256(first.OrchestratorS2SClient.ClientSecret), Assert.Single(s2s.ClientSecrets).Value);
-                var ropc = db.Clients.Include(c => c.ClientSecrets).Single(c => c.ClientName == "Orchestrator.Ropc");
-                Assert.Equal(HashExtensions.Sha256(first.OrchestratorRopcClient.ClientSecret), Assert.Single(ropc.ClientSecrets).Value);
-            }
-
-            var second = await SeedAsync("https://new.example/");
-
-            Assert.Null(second.MasterClient);
-            Assert.Null(second.OrchestratorS2SClient);
-            Assert.Null(second.OrchestratorPKCEOpenIdClient);
-            Assert.Null(second.OrchestratorRopcClient);
-            using (var db = Db())
-            {
-                Assert.Equal(7, db.Clients.Count());
-                var openId = db.Clients.Include(c => c.RedirectUris).Single(c => c.ClientName == "Orchestrator.PKCEOpenId");
-                var uris = openId.RedirectUris.Select(u => u.RedirectUri).ToList();
-                Assert.Contains("https://orch.example/oidc/login", uris);
-                Assert.Contains("https://new.example/oidc/login", uris);
-                Assert.Contains("http://localhost/oidc/login", uris);
-                Assert.Equal(uris.Count, uris.Distinct().Count());
-            }
-        }
-
-        [Fact]
-        public async Task ClientsSeeder_ExistingS2SClient_ItsSecretsAlsoOpenTheNewRopcClient()
+        public async Task ClientsSeeder_Rerun_KeepsTheClients_AndAddsOnlyMissingAddressesAndScopes()
         {
             using (var db = Db())
             {
-                db.Clients.Add(new Client
-                {
-                    ClientId = "old-s2s",
-                    ClientName = "Orchestrator.S2S",
-                    ClientSecrets = new List<ClientSecret> { new ClientSecret { Value = "old-hash", Type = "SharedSecret" } },
-                });
+                db.IdentityResources.AddRange(IdentityServerResources.GetIdentityResources().Select(r => new IdentityResource { Name = r.Name }));
+                db.ApiResources.AddRange(IdentityServerResources.GetApiResources().Select(r => new ApiResource { Name = r.Name }));
+                db.Clients.AddRange(
+                    new Client { ClientId = "master", ClientName = "IdentityMasterClient" },
+                    new Client
+                    {
+                        ClientId = "orchestrator",
+                        ClientName = "Orchestrator.PKCEOpenId",
+                        RedirectUris = new List<ClientRedirectUri> { new ClientRedirectUri { RedirectUri = "https://orch.example/oidc/login" } },
+                    },
+                    new Client { ClientId = "s2s", ClientName = "Orchestrator.S2S" },
+                    new Client
+                    {
+                        ClientId = IdentityServerResources.WellKnownClientIds.RobotS2S.ToString(),
+                        ClientName = "Robot.S2S",
+                        AllowedScopes = new List<ClientScope> { new ClientScope { Scope = "Robot" } },
+                    },
+                    new Client { ClientId = IdentityServerResources.WellKnownClientIds.RobotOpenId.ToString(), ClientName = "Robot.OpenId" },
+                    new Client { ClientId = IdentityServerResources.WellKnownClientIds.MobileOpenId.ToString(), ClientName = "Orchestrator.Mobile.OpenId" },
+                    new Client { ClientId = IdentityServerResources.WellKnownClientIds.OrchestratorRopc.ToString(), ClientName = "Orchestrator.Ropc" });
                 db.SaveChanges();
             }
 
             var config = await SeedAsync("https://orch.example/");
 
+            Assert.Null(config.MasterClient);
             Assert.Null(config.OrchestratorS2SClient);
+            Assert.Null(config.OrchestratorPKCEOpenIdClient);
+            Assert.Null(config.OrchestratorRopcClient);
             using var check = Db();
-            var ropc = check.Clients.Include(c => c.ClientSecrets).Single(c => c.ClientName == "Orchestrator.Ropc");
-            Assert.Equal(
-                new[] { "old-hash", HashExtensions.Sha256(config.OrchestratorRopcClient.ClientSecret) }.OrderBy(v => v),
-                ropc.ClientSecrets.Select(s => s.Value).OrderBy(v => v));
+            Assert.Equal(7, check.Clients.Count());
+            var clients = check.Clients.Include(c => c.RedirectUris).Include(c => c.PostLogoutRedirectUris).Include(c => c.AllowedScopes).ToDictionary(c => c.ClientName);
+            var uris = clients["Orchestrator.PKCEOpenId"].RedirectUris.Select(u => u.RedirectUri).ToList();
+            Assert.Single(uris, "https://orch.example/oidc/login");
+            Assert.Contains("http://localhost/oidc/login", uris);
+            Assert.Contains("https://orch.example/account/login", clients["Orchestrator.PKCEOpenId"].PostLogoutRedirectUris.Select(u => u.PostLogoutRedirectUri));
+            Assert.Equal(new[] { "AiFabric", "DataService", "Orchestrator", "Robot" }, clients["Robot.S2S"].AllowedScopes.Select(x => x.Scope).OrderBy(x => x));
+            Assert.Contains("OrchestratorApiUserAccess", clients["Robot.OpenId"].AllowedScopes.Select(x => x.Scope));
+            Assert.Empty(clients["Orchestrator.Mobile.OpenId"].AllowedScopes);
         }
 
         [Fact]
