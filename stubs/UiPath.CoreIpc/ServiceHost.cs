@@ -140,6 +140,10 @@ namespace UiPath.CoreIpc
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
+                // Object's own methods (the container compares handed-in values with Equals) are
+                // answered here, as the proxy itself, not sent to the client.
+                if (call.MethodBase.DeclaringType == typeof(object))
+                    return new ReturnMessage(call.MethodName == nameof(Equals) ? ReferenceEquals(GetTransparentProxy(), call.InArgs[0]) : call.MethodBase.Invoke(this, call.InArgs), null, 0, call.LogicalCallContext, call);
                 var line = new JObject
                 {
                     ["Callback"] = call.MethodName,

@@ -43,7 +43,7 @@ namespace Enterprise.Tests.P205
 
         private static string AssemblyPath(string folder) => Path.Combine(folder, ".local", "WebServices", "Weather.dll");
 
-        [Fact(Skip = "Open: the started program answers the handshake with a NullReferenceException when the callback is a pipe proxy (the same handshake in-process passes)")]
+        [Fact]
         public async Task The_program_serves_the_repair_and_generates_the_missing_service_assembly()
         {
             var project = WriteProject("[]");
