@@ -53,6 +53,17 @@ namespace Emgu.CV
             return _data + offset;
         }
 
+        /// <summary>Writes the matrix as an image file (format from the extension, PNG otherwise).</summary>
+        public void Save(string fileName)
+        {
+            using (var bitmap = this.ToBitmap())
+            {
+                bitmap.Save(fileName, fileName.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase)
+                    ? System.Drawing.Imaging.ImageFormat.Jpeg
+                    : System.Drawing.Imaging.ImageFormat.Png);
+            }
+        }
+
         public static Mat Zeros(int rows, int cols, DepthType type, int channels) => new Mat(rows, cols, type, channels);
 
         public Mat Row(int y) => new Mat(1, Cols, Depth, NumberOfChannels, _data + y * Step, Step);

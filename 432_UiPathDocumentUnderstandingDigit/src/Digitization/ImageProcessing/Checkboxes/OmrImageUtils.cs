@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using Emgu.CV;
 using UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Blobs;
-using UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Linearization;
 using UiPath.DocumentUnderstanding.Digitizer.Utils;
 
 namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Checkboxes

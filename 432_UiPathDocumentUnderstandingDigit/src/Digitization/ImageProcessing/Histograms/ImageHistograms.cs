@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Filters;
-using UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.PdfProcessing;
 using UiPath.DocumentUnderstanding.Digitizer.Utils;
 namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Histograms
 {
