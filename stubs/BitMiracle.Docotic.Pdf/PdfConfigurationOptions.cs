@@ -17,7 +17,7 @@ namespace BitMiracle.Docotic.Pdf
             StreamProvider = streamProvider;
         }
 
-        internal IPdfStreamProvider StreamProvider { get; }
+        public IPdfStreamProvider StreamProvider { get; }
 
         public static PdfConfigurationOptions CreateWithStreamProvider(IPdfStreamProvider streamProvider) =>
             new PdfConfigurationOptions(streamProvider);

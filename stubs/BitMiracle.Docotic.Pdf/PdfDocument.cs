@@ -43,12 +43,32 @@ namespace BitMiracle.Docotic.Pdf
         }
 
         /// <summary>Opens the document read from the stream; the buffers are plain byte arrays here.</summary>
-        public PdfDocument(Stream stream, PdfConfigurationOptions configuration)
+        public PdfDocument(Stream stream, PdfConfigurationOptions configuration) : this(stream, null, configuration)
+        {
+        }
+
+        /// <summary>
+        /// Opens the (protected) document read from the stream; a document that can't be read, or whose
+        /// password is wrong, throws <see cref="PdfException"/> (<see cref="PdfIncorrectPasswordException"/>).
+        /// </summary>
+        public PdfDocument(Stream stream, string password, PdfConfigurationOptions configuration)
         {
             using var copy = new MemoryStream();
             stream.CopyTo(copy);
             _data = copy.ToArray();
-            _ = Reader;
+            _password = password;
+            try
+            {
+                _ = Reader;
+            }
+            catch (PdfDocumentEncryptedException ex)
+            {
+                throw new PdfIncorrectPasswordException("The password is incorrect.", ex);
+            }
+            catch (Exception ex) when (!(ex is OutOfMemoryException))
+            {
+                throw new PdfException("The stream holds no readable PDF document.", ex);
+            }
         }
 
         private PdfDocument(byte[] data)
@@ -153,7 +173,53 @@ namespace BitMiracle.Docotic.Pdf
         public PdfDocument ExtractPages(int startPage, int pageCount) =>
             ExtractPages(Enumerable.Range(startPage, pageCount).ToArray());
 
+        /// <summary>A new document with copies of pageCount pages from the zero-based startPage.</summary>
+        public PdfDocument CopyPages(int startPage, int pageCount) =>
+            CopyPages(Enumerable.Range(startPage, pageCount).ToArray());
+
         public PdfPage GetPage(int index) => new PdfPage(this, index);
+
+        /// <summary>Inserts an empty page (of the default size) before the zero-based index.</summary>
+        public PdfPage InsertPage(int index)
+        {
+            Edit(document => document.InsertPage(index));
+            return GetPage(index);
+        }
+
+        public void RemovePage(int index) => Edit(document => document.Pages.RemoveAt(index));
+
+        /// <summary>An image to draw on the pages (see <see cref="PdfCanvas.DrawImage"/>), read from the stream.</summary>
+        public PdfImage AddImage(Stream imageStream) => new PdfImage(imageStream);
+
+        /// <summary>Drops the logical structure (tagging) of the document and of its pages.</summary>
+        public void RemoveStructureInformation() => Edit(document =>
+        {
+            document.Internals.Catalog.Elements.Remove("/StructTreeRoot");
+            document.Internals.Catalog.Elements.Remove("/MarkInfo");
+            foreach (var page in document.Pages)
+            {
+                page.Elements.Remove("/StructParents");
+            }
+        });
+
+        /// <summary>Drops the permissions that signatures set (the catalog's /Perms).</summary>
+        public void RemoveSignaturePermissions() => Edit(document => document.Internals.Catalog.Elements.Remove("/Perms"));
+
+        /// <summary>The fonts that the pages' resources name, each once.</summary>
+        public IEnumerable<PdfFont> GetFonts()
+        {
+            using var document = PdfSharpReader.Open(new MemoryStream(_data), _password, PdfDocumentOpenMode.Modify);
+            return document.Pages.Cast<PdfSharp.Pdf.PdfPage>()
+                .Select(page => page.Elements.GetDictionary("/Resources")?.Elements.GetDictionary("/Font"))
+                .Where(fonts => fonts != null)
+                .SelectMany(fonts => fonts.Elements.Keys.Select(key => fonts.Elements.GetDictionary(key)?.Elements.GetName("/BaseFont")))
+                .Where(name => name != null)
+                .Distinct()
+                .Select(name => new PdfFont(name.TrimStart('/')))
+                .ToList();
+        }
+
+        public PdfInfo Info => new PdfInfo(this);
 
         public void Save(string fileName)
         {
@@ -182,7 +248,7 @@ namespace BitMiracle.Docotic.Pdf
             _reader = null;
         }
 
-        private void Edit(Action<PdfSharpDocument> change)
+        internal void Edit(Action<PdfSharpDocument> change)
         {
             using var document = PdfSharpReader.Open(new MemoryStream(_data), _password, PdfDocumentOpenMode.Modify);
             change(document);
@@ -196,5 +262,62 @@ namespace BitMiracle.Docotic.Pdf
             document.Save(stream, false);
             return stream.ToArray();
         }
+    }
+
+    /// <summary>A font of the document.</summary>
+    public sealed class PdfFont
+    {
+        internal PdfFont(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        /// <summary>
+        /// Would drop the glyphs that no text uses. Subsetting an embedded font program is not rebuilt in this
+        /// stand-in: the font is kept whole.
+        /// </summary>
+        public void RemoveUnusedGlyphs()
+        {
+        }
+    }
+
+    /// <summary>The document's information dictionary (title, author, producer, dates...).</summary>
+    public sealed class PdfInfo
+    {
+        private readonly PdfDocument _document;
+
+        internal PdfInfo(PdfDocument document)
+        {
+            _document = document;
+        }
+
+        /// <summary>Removes every entry; with <paramref name="removeMetadata"/> the XMP metadata of the document too.</summary>
+        public void Clear(bool removeMetadata) => _document.Edit(document =>
+        {
+            document.Info.Elements.Clear();
+            if (removeMetadata)
+            {
+                document.Internals.Catalog.Elements.Remove("/Metadata");
+            }
+        });
+    }
+
+    public enum PdfCompression
+    {
+        None,
+        Flate
+    }
+
+    /// <summary>How a document is written.</summary>
+    public sealed class PdfSaveOptions
+    {
+        public PdfCompression Compression { get; set; }
+        public bool UseObjectStreams { get; set; }
+        public bool RemoveUnusedObjects { get; set; }
+        public bool OptimizeIndirectObjects { get; set; }
+        public bool WriteWithoutFormatting { get; set; }
+        public bool Linearize { get; set; }
     }
 }

@@ -21,6 +21,14 @@ namespace BitMiracle.Docotic.Pdf
 
         public static PdfDrawOptions CreateZoom(double zoom) => new PdfDrawOptions(zoom);
 
+        /// <summary>The page is drawn to fill the size in pixels (its proportions kept when asked).</summary>
+        public static PdfDrawOptions CreateFitSize(PdfSize size, bool keepAspectRatio) =>
+            new PdfDrawOptions(100) { FitSize = size, KeepAspectRatio = keepAspectRatio };
+
+        internal PdfSize FitSize { get; private set; }
+
+        internal bool KeepAspectRatio { get; private set; }
+
         internal double Zoom { get; }
 
         public double HorizontalResolution { get; set; } = 72;
@@ -60,6 +68,10 @@ namespace BitMiracle.Docotic.Pdf
         public PdfRgbColor(Color color)
         {
             Color = color;
+        }
+
+        public PdfRgbColor(int red, int green, int blue) : this(Color.FromArgb(red, green, blue))
+        {
         }
 
         internal override Color Color { get; }

@@ -11,7 +11,12 @@ namespace BitMiracle.Docotic.Pdf
         NoRotation = None,
         Deg90 = Rotate90,
         Deg180 = Rotate180,
-        Deg270 = Rotate270
+        Deg270 = Rotate270,
+
+        // The names part 432 uses.
+        R90 = Rotate90,
+        R180 = Rotate180,
+        R270 = Rotate270
     }
 
     public sealed class PdfTextExtractionOptions
@@ -54,12 +59,14 @@ namespace BitMiracle.Docotic.Pdf
         public double Top { get; }
         public double Width { get; }
         public double Height { get; }
-    }
+        public double Right => Left + Width;
+        public double Bottom => Top + Height;
 
-    public sealed class PdfCanvas
-    {
-        /// <summary>Units per inch of the page's coordinates.</summary>
-        public float Resolution => 72;
+        /// <summary>True when the rectangles share some area (edges that only touch don't count).</summary>
+        public bool IntersectsWith(PdfRectangle other) =>
+            Left < other.Right && other.Left < Right && Top < other.Bottom && other.Top < Bottom;
+
+        public System.Drawing.RectangleF ToRectangleF() => new System.Drawing.RectangleF((float)Left, (float)Top, (float)Width, (float)Height);
     }
 
     public sealed class PdfPermissions

@@ -43,8 +43,21 @@ namespace BitMiracle.Docotic.Pdf
                 try
                 {
                     var scale = options.Zoom / 100.0 / 72.0;
-                    var width = Math.Max(1, (int)Math.Round(FPDF_GetPageWidthF(page) * scale * options.HorizontalResolution));
-                    var height = Math.Max(1, (int)Math.Round(FPDF_GetPageHeightF(page) * scale * options.VerticalResolution));
+                    var pageWidth = FPDF_GetPageWidthF(page);
+                    var pageHeight = FPDF_GetPageHeightF(page);
+                    var width = Math.Max(1, (int)Math.Round(pageWidth * scale * options.HorizontalResolution));
+                    var height = Math.Max(1, (int)Math.Round(pageHeight * scale * options.VerticalResolution));
+                    if (options.FitSize != null)
+                    {
+                        var fitX = options.FitSize.Width / pageWidth;
+                        var fitY = options.FitSize.Height / pageHeight;
+                        if (options.KeepAspectRatio)
+                            fitX = fitY = Math.Min(fitX, fitY);
+                        width = Math.Max(1, (int)Math.Round(pageWidth * fitX));
+                        height = Math.Max(1, (int)Math.Round(pageHeight * fitY));
+                        options.HorizontalResolution = 72 * fitX;
+                        options.VerticalResolution = 72 * fitY;
+                    }
                     using (var image = new Bitmap(width, height, PixelFormat.Format32bppArgb))
                     {
                         image.SetResolution((float)options.HorizontalResolution, (float)options.VerticalResolution);

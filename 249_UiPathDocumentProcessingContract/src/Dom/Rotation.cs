@@ -5,6 +5,14 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
     /// </summary>
     public enum Rotation
     {
-        Rotation000
+        Rotation000,
+
+        // The turns that part 432 names: none, a quarter clockwise, a half, a quarter counter-clockwise,
+        // and a turn that is none of those.
+        None = Rotation000,
+        CW,
+        Flip,
+        CCW,
+        Invalid
     }
 }

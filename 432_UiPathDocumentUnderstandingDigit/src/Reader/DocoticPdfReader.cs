@@ -121,7 +121,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Reader
         /// Images are produced lazily page by page; each item is decoded only when enumeration
         /// reaches it.
         /// </summary>
-        public IEnumerable<(Image img, int pageIdx, int pageLocalImgIdx, int pageLocalMaskIdx)> GetImageAssets()
+        public IEnumerable<(Image image, int pageNumber, int assetX, int assetY)> GetImageAssets()
         {
             int maskCount = 0;
             for (int pageIdx = 0; pageIdx < _pdfDoc.PageCount; pageIdx++)

@@ -57,5 +57,44 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Utils
             var top = polygon.Points.Min(p => p.Y);
             return Box.CreateUnchecked(top, left, polygon.Points.Max(p => p.X) - left, polygon.Points.Max(p => p.Y) - top);
         }
+
+        /// <summary>
+        /// The axis-aligned box around the four corners of the box moved by the matrix.
+        /// </summary>
+        public static Box Transform(this Box box, Matrix matrix)
+        {
+            var points = new[]
+            {
+                new PointF((float)box.Left, (float)box.Top), new PointF((float)box.Right, (float)box.Top),
+                new PointF((float)box.Left, (float)box.Bottom), new PointF((float)box.Right, (float)box.Bottom)
+            };
+            matrix.TransformPoints(points);
+            var left = points.Min(p => p.X);
+            var top = points.Min(p => p.Y);
+            return Box.CreateUnchecked(top, left, points.Max(p => p.X) - left, points.Max(p => p.Y) - top);
+        }
+
+        public static Box Translate(this Box box, double dx, double dy) =>
+            Box.CreateUnchecked(box.Top + dy, box.Left + dx, box.Width, box.Height);
+
+        /// <summary>
+        /// Maps a box on an unturned page of the given size to where it is on the page as displayed when the
+        /// page shows turned by the rotation (a page turned a quarter clockwise in the document shows as
+        /// <see cref="Rotation.CCW"/> content): width and height swap for quarter turns.
+        /// </summary>
+        public static Box DeRotate(this Box box, Rotation rotation, double pageWidth, double pageHeight)
+        {
+            switch (rotation)
+            {
+                case Rotation.CCW:
+                    return Box.CreateUnchecked(box.Left, pageHeight - box.Bottom, box.Height, box.Width);
+                case Rotation.Flip:
+                    return Box.CreateUnchecked(pageHeight - box.Bottom, pageWidth - box.Right, box.Width, box.Height);
+                case Rotation.CW:
+                    return Box.CreateUnchecked(pageWidth - box.Right, box.Top, box.Height, box.Width);
+                default:
+                    return box;
+            }
+        }
     }
 }

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using PdfSharp.Pdf.IO;
+
+namespace BitMiracle.Docotic.Pdf
+{
+    public enum PdfWidgetType
+    {
+        TextBox,
+        ComboBox,
+        ListBox,
+        CheckBox,
+        RadioButton,
+        PushButton,
+        Signature,
+        Other
+    }
+
+    /// <summary>
+    /// A form field's widget on a page (read through PDFsharp), by its place in the page's annotations.
+    /// </summary>
+    public class PdfControl
+    {
+        private const int HiddenFlag = 2;
+        private readonly PdfPage _page;
+        private readonly int _annotationIndex;
+
+        internal PdfControl(PdfPage page, int annotationIndex, PdfWidgetType type, PdfRectangle boundingBox, bool hidden)
+        {
+            _page = page;
+            _annotationIndex = annotationIndex;
+            Type = type;
+            BoundingBox = boundingBox;
+            Hidden = hidden;
+        }
+
+        public PdfWidgetType Type { get; }
+
+        /// <summary>The widget's rectangle, measured from the page's top left corner.</summary>
+        public PdfRectangle BoundingBox { get; }
+
+        public bool Hidden { get; }
+
+        internal static PdfCollection<PdfControl> ReadControls(PdfPage page)
+        {
+            var controls = new List<PdfControl>();
+            using (var document = PdfReader.Open(new System.IO.MemoryStream(page.Document.Data), page.Document.Password, PdfDocumentOpenMode.Modify))
+            {
+                var annotations = document.Pages[page.Index].Elements.GetArray("/Annots");
+                for (var index = 0; annotations != null && index < annotations.Elements.Count; index++)
+                {
+                    var widget = annotations.Elements.GetDictionary(index);
+                    if (widget?.Elements.GetName("/Subtype") != "/Widget")
+                        continue;
+                    var rectangle = widget.Elements.GetRectangle("/Rect");
+                    var box = new PdfRectangle(rectangle.X1, page.Height - rectangle.Y2, rectangle.Width, rectangle.Height);
+                    var hidden = (widget.Elements.GetInteger("/F") & HiddenFlag) != 0;
+                    var type = GetType(widget, out var flags);
+                    controls.Add(type == PdfWidgetType.TextBox ? new PdfTextBox(page, index, box, hidden)
+                        : type == PdfWidgetType.ComboBox ? new PdfComboBox(page, index, box, hidden)
+                        : new PdfControl(page, index, type, box, hidden));
+                }
+            }
+
+            return new PdfCollection<PdfControl>(controls);
+        }
+
+        /// <summary>The field type of the widget or the nearest parent field that names one.</summary>
+        private static PdfWidgetType GetType(PdfDictionary widget, out int flags)
+        {
+            var field = widget;
+            while (field != null && !field.Elements.ContainsKey("/FT"))
+                field = field.Elements.GetDictionary("/Parent");
+            flags = field?.Elements.GetInteger("/Ff") ?? 0;
+            switch (field?.Elements.GetName("/FT"))
+            {
+                case "/Tx": return PdfWidgetType.TextBox;
+                case "/Ch": return (flags & (1 << 17)) != 0 ? PdfWidgetType.ComboBox : PdfWidgetType.ListBox;
+                case "/Btn": return (flags & (1 << 16)) != 0 ? PdfWidgetType.PushButton : (flags & (1 << 15)) != 0 ? PdfWidgetType.RadioButton : PdfWidgetType.CheckBox;
+                case "/Sig": return PdfWidgetType.Signature;
+                default: return PdfWidgetType.Other;
+            }
+        }
+
+        /// <summary>
+        /// Makes the widget's appearance part of the page's content (its normal appearance drawn as a form
+        /// XObject at the widget's place) and hides the widget, so the field no longer takes input.
+        /// </summary>
+        protected void FlattenWidget() => _page.Document.Edit(document =>
+        {
+            var page = document.Pages[_page.Index];
+            var widget = page.Elements.GetArray("/Annots").Elements.GetDictionary(_annotationIndex);
+            var appearance = widget.Elements.GetDictionary("/AP")?.Elements.GetDictionary("/N");
+            if (appearance?.Stream != null)
+            {
+                appearance.Elements.SetName("/Type", "/XObject");
+                appearance.Elements.SetName("/Subtype", "/Form");
+                if (appearance.Reference == null)
+                    document.Internals.AddObject(appearance);
+                var resources = page.Elements.GetDictionary("/Resources");
+                if (resources == null)
+                    page.Elements["/Resources"] = resources = new PdfDictionary(document);
+                var xobjects = resources.Elements.GetDictionary("/XObject");
+                if (xobjects == null)
+                    resources.Elements["/XObject"] = xobjects = new PdfDictionary(document);
+                var name = "/Flat" + _annotationIndex;
+                xobjects.Elements[name] = appearance.Reference;
+                var rectangle = widget.Elements.GetRectangle("/Rect");
+                var bounds = appearance.Elements.GetRectangle("/BBox");
+                var operators = string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                    "q 1 0 0 1 {0} {1} cm {2} Do Q\n", rectangle.X1 - bounds.X1, rectangle.Y1 - bounds.Y1, name);
+                page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes(operators));
+            }
+
+            widget.Elements.SetInteger("/F", widget.Elements.GetInteger("/F") | HiddenFlag);
+        });
+    }
+
+    public sealed class PdfTextBox : PdfControl
+    {
+        internal PdfTextBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden)
+            : base(page, annotationIndex, PdfWidgetType.TextBox, boundingBox, hidden)
+        {
+        }
+
+        public void Flatten() => FlattenWidget();
+    }
+
+    public sealed class PdfComboBox : PdfControl
+    {
+        internal PdfComboBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden)
+            : base(page, annotationIndex, PdfWidgetType.ComboBox, boundingBox, hidden)
+        {
+        }
+
+        public void Flatten() => FlattenWidget();
+    }
+}
