@@ -34,7 +34,9 @@ namespace BitMiracle.Docotic.Pdf
         /// Renders the page at the resolution and zoom given (a page of W points is W / 72 * dpi * zoom / 100
         /// pixels wide; the page's rotation is applied) over the background colour, and writes it as PNG or JPEG.
         /// </summary>
-        public static void RenderPage(byte[] data, string password, int pageIndex, PdfDrawOptions options, Stream output) =>
+        public static void RenderPage(byte[] data, string password, int pageIndex, PdfDrawOptions options, Stream output)
+        {
+            CopyBesideAssembly();
             WithDocument(data, password, document =>
             {
                 var page = FPDF_LoadPage(document, pageIndex);
@@ -84,6 +86,21 @@ namespace BitMiracle.Docotic.Pdf
 
                 return true;
             });
+        }
+
+        /// <summary>
+        /// A test runner may run a shadow copy of this assembly, away from the libpdfium.so copied beside it
+        /// (where the runtime looks for it): the library is then copied beside the shadow copy too, before
+        /// the first method that calls into it is compiled.
+        /// </summary>
+        private static void CopyBesideAssembly()
+        {
+            var assembly = typeof(Pdfium).Assembly;
+            var origin = Path.Combine(Path.GetDirectoryName(new Uri(assembly.CodeBase).LocalPath) ?? ".", "libpdfium.so");
+            var beside = Path.Combine(Path.GetDirectoryName(assembly.Location) ?? ".", "libpdfium.so");
+            if (File.Exists(origin) && !File.Exists(beside))
+                File.Copy(origin, beside);
+        }
 
         private static T WithDocument<T>(byte[] data, string password, Func<IntPtr, T> action)
         {

@@ -72,7 +72,6 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Utils
             var result = new Bitmap(size.Width, size.Height, pixelFormat);
             try
             {
-                result.SetResolution(original.HorizontalResolution, original.VerticalResolution);
                 using (var graphics = Graphics.FromImage(result))
                 {
                     graphics.FillRectangle(Brushes.White, 0, 0, size.Width, size.Height);
