@@ -137,6 +137,7 @@ namespace Enterprise.Tests.P432
         {
             var input = TempPdf(TextPdf((612, "Invoice 42"), (612, "Total 99")));
             var extracted = Path.ChangeExtension(input, ".part.pdf");
+            var protectedFile = Path.ChangeExtension(input, ".protected.pdf");
             try
             {
                 using (var reader = new DocoticPdfReader(input))
@@ -155,7 +156,7 @@ namespace Enterprise.Tests.P432
                     using (var protectedCopy = new MemoryStream())
                     {
                         reader.SaveChanges(protectedCopy);
-                        File.WriteAllBytes(input, protectedCopy.ToArray());
+                        File.WriteAllBytes(protectedFile, protectedCopy.ToArray());
                     }
                 }
 
@@ -166,8 +167,8 @@ namespace Enterprise.Tests.P432
                     Assert.Contains("Invoice", copy.GetPageText(3));
                 }
 
-                Assert.IsType<PdfException>(Assert.ThrowsAny<PdfException>(() => new DocoticPdfReader(input)));
-                using (var asUser = new DocoticPdfReader(input, "user"))
+                Assert.IsType<PdfException>(Assert.ThrowsAny<PdfException>(() => new DocoticPdfReader(protectedFile, "wrong")));
+                using (var asUser = new DocoticPdfReader(protectedFile, "user"))
                 {
                     Assert.Contains("Invoice", asUser.GetPageText(1));
                     Assert.False(asUser.IsOwner());
@@ -177,6 +178,7 @@ namespace Enterprise.Tests.P432
             {
                 File.Delete(input);
                 File.Delete(extracted);
+                File.Delete(protectedFile);
             }
         }
 
@@ -214,6 +216,7 @@ namespace Enterprise.Tests.P432
             using (var second = splitter.GetPageFromStream(new MemoryStream(pdf), "application/pdf", 1))
             {
                 Assert.Contains("Second", PageText(second));
+                second.Seek(0, SeekOrigin.Begin);
                 Assert.Equal(1, splitter.GetPageCount(second, "application/pdf"));
             }
 
