@@ -34,7 +34,9 @@ namespace BitMiracle.Docotic.Pdf
         /// Renders the page at the resolution and zoom given (a page of W points is W / 72 * dpi * zoom / 100
         /// pixels wide; the page's rotation is applied) over the background colour, and writes it as PNG or JPEG.
         /// </summary>
-        public static void RenderPage(byte[] data, string password, int pageIndex, PdfDrawOptions options, Stream output) =>
+        public static void RenderPage(byte[] data, string password, int pageIndex, PdfDrawOptions options, Stream output)
+        {
+            CopyBesideAssembly();
             WithDocument(data, password, document =>
             {
                 var page = FPDF_LoadPage(document, pageIndex);
@@ -43,8 +45,21 @@ namespace BitMiracle.Docotic.Pdf
                 try
                 {
                     var scale = options.Zoom / 100.0 / 72.0;
-                    var width = Math.Max(1, (int)Math.Round(FPDF_GetPageWidthF(page) * scale * options.HorizontalResolution));
-                    var height = Math.Max(1, (int)Math.Round(FPDF_GetPageHeightF(page) * scale * options.VerticalResolution));
+                    var pageWidth = FPDF_GetPageWidthF(page);
+                    var pageHeight = FPDF_GetPageHeightF(page);
+                    var width = Math.Max(1, (int)Math.Round(pageWidth * scale * options.HorizontalResolution));
+                    var height = Math.Max(1, (int)Math.Round(pageHeight * scale * options.VerticalResolution));
+                    if (options.FitSize != null)
+                    {
+                        var fitX = options.FitSize.Width / pageWidth;
+                        var fitY = options.FitSize.Height / pageHeight;
+                        if (options.KeepAspectRatio)
+                            fitX = fitY = Math.Min(fitX, fitY);
+                        width = Math.Max(1, (int)Math.Round(pageWidth * fitX));
+                        height = Math.Max(1, (int)Math.Round(pageHeight * fitY));
+                        options.HorizontalResolution = 72 * fitX;
+                        options.VerticalResolution = 72 * fitY;
+                    }
                     using (var image = new Bitmap(width, height, PixelFormat.Format32bppArgb))
                     {
                         image.SetResolution((float)options.HorizontalResolution, (float)options.VerticalResolution);
@@ -71,6 +86,21 @@ namespace BitMiracle.Docotic.Pdf
 
                 return true;
             });
+        }
+
+        /// <summary>
+        /// A test runner may run a shadow copy of this assembly, away from the libpdfium.so copied beside it
+        /// (where the runtime looks for it): the library is then copied beside the shadow copy too, before
+        /// the first method that calls into it is compiled.
+        /// </summary>
+        private static void CopyBesideAssembly()
+        {
+            var assembly = typeof(Pdfium).Assembly;
+            var origin = Path.Combine(Path.GetDirectoryName(new Uri(assembly.CodeBase).LocalPath) ?? ".", "libpdfium.so");
+            var beside = Path.Combine(Path.GetDirectoryName(assembly.Location) ?? ".", "libpdfium.so");
+            if (File.Exists(origin) && !File.Exists(beside))
+                File.Copy(origin, beside);
+        }
 
         private static T WithDocument<T>(byte[] data, string password, Func<IntPtr, T> action)
         {
