@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http.Headers;
 using PartitionMerge.Helper;
 using UiPath.IdentityServer.Common;
+using static UiPath.IdentityServer.Common.IdentityServerResources;
 using UiPath.IdentityServer.PartitionMerge.Entities;
 using UiPath.Platform.Logging.Abstractions;
 
