@@ -26,7 +26,12 @@ namespace UiPath.OCR.Contracts
         /// <summary>
         /// Out of the degree range, so it cannot clash with a real right-angle rotation.
         /// </summary>
-        Other = 1000
+        Other = 1000,
+        Rotate0 = None,
+        Rotate90 = Rotated90,
+        Rotate180 = Rotated180,
+        Rotate270 = Rotated270,
+        Unknown = Other
     }
 }
 

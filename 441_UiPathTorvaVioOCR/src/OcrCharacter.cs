@@ -16,7 +16,7 @@ namespace UiPath.TorvaVio.OCR
         public readonly int WordIndex;
         public readonly OcrContext Context;
 
-        public OcrCharacter(char @char, float top, float left, float width, float height, int wordIndex, OcrContext context)
+        public OcrCharacter(char @char, float top, float left, float width, float height, int wordIndex, OcrContext context = null)
         {
             Char = @char;
             Top = top;
@@ -24,7 +24,7 @@ namespace UiPath.TorvaVio.OCR
             Width = width;
             Height = height;
             WordIndex = wordIndex;
-            Context = context;
+            Context = context ?? OcrContext.None;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace UiPath.TorvaVio.OCR
         public readonly float SkewAngle;
         public readonly float Width;
 
-        public OcrResult(ImmutableArray<OcrCharacter> characters, ImmutableArray<OcrWord> words, float confidence, float width, float height, float skewAngle)
+        public OcrResult(ImmutableArray<OcrCharacter> characters, ImmutableArray<OcrWord> words, float score, float width, float height, float rotation)
         {
             Check.NotNull(characters, nameof(characters));
             // A default words array is replaced by an empty one so callers can enumerate it
@@ -29,10 +29,10 @@ namespace UiPath.TorvaVio.OCR
 
             Words = words;
             Characters = characters;
-            Confidence = confidence;
+            Confidence = score;
             Width = width;
             Height = height;
-            SkewAngle = skewAngle;
+            SkewAngle = rotation;
         }
     }
 }

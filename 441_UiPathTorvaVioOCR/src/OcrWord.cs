@@ -1,5 +1,6 @@
+using System.Linq;
+using System.Drawing;
 using UiPath.DocumentProcessing.Contracts;
-using UiPath.DocumentProcessing.Contracts.Dom;
 
 namespace UiPath.TorvaVio.OCR
 {
@@ -17,6 +18,16 @@ namespace UiPath.TorvaVio.OCR
             Text = text;
             Box = box;
             Polygon = polygon;
+        }
+
+        /// <summary>
+        /// Divides the box and the polygon by the factors, as <see cref="OcrCharacter.Scale"/> does.
+        /// </summary>
+        public OcrWord Scale(float horizontalFactor, float verticalFactor)
+        {
+            var box = Box.CreateUnchecked(Box.Top / verticalFactor, Box.Left / horizontalFactor, Box.Width / horizontalFactor, Box.Height / verticalFactor);
+            var polygon = Polygon == null ? null : new Polygon(Polygon.Points.Select(p => new PointF(p.X / horizontalFactor, p.Y / verticalFactor)).ToArray());
+            return new OcrWord(Text, box, polygon);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace UiPath.DocumentProcessing.Contracts.Dom
+namespace UiPath.DocumentProcessing.Contracts
 {
     /// <summary>
     /// The four corners of a word's outline, which may be rotated.
