@@ -56,7 +56,7 @@ namespace UiPath.TorvaVio.TableProcessing
                 using (var croppedBitmap = Preprocessing.CropAndPreprocess(image, tableArea))
                 {
                     string correlationId = $"{image.Id}.{tableAreaIndex}";
-                    var histograms = ImageHistograms.Create(croppedBitmap, invertBinaryImage: false, discardHugeSpaces: false);
+                    var histograms = ImageHistograms.Create(croppedBitmap);
 
                     var tableDebugRender = new HistogramDebugRender(croppedBitmap, $"TableProcessor.{correlationId}");
                     var tableDebugRender2 = new HistogramDebugRender(croppedBitmap, $"LineTableProcessor.{correlationId}");

@@ -1,5 +1,6 @@
 using System.Drawing;
 using AForge.Imaging;
+using UiPath.DocumentProcessing.Contracts.Dom;
 
 namespace UiPath.TorvaVio.ImageProcessing
 {
@@ -12,6 +13,20 @@ namespace UiPath.TorvaVio.ImageProcessing
         public static float Detect(Bitmap image)
         {
             return (float)new DocumentSkewChecker().GetSkewAngle(image);
+        }
+
+        /// <summary>
+        /// Words read from a words or document model JSON already come with their angle, so the page
+        /// is taken as straight (0); recognized images are measured.
+        /// </summary>
+        public static float Detect(Bitmap image, ProcessingSource processingSource)
+        {
+            if (processingSource == ProcessingSource.BasicTextJson || processingSource == ProcessingSource.DocumentModelJson)
+            {
+                return 0.0f;
+            }
+
+            return Detect(image);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace AForge.Imaging.Filters
         public static class CommonAlgorithms
         {
             public static readonly Grayscale Y = new Grayscale();
+            public static readonly Grayscale BT709 = new Grayscale(0.2125, 0.7154, 0.0721);
         }
 
         private readonly double _red, _green, _blue;
@@ -287,6 +288,54 @@ namespace AForge.Imaging.Filters
                     }
             p.Data = result;
             p.Write(image);
+        }
+    }
+
+    /// <summary>Cuts the rectangle (clipped to the image) out of an 8bpp, 24bpp or 32bpp image into a new one.</summary>
+    public class Crop
+    {
+        private readonly Rectangle _rectangle;
+        public Crop(Rectangle rectangle) { _rectangle = rectangle; }
+
+        public Bitmap Apply(Bitmap image)
+        {
+            var area = Rectangle.Intersect(_rectangle, new Rectangle(0, 0, image.Width, image.Height));
+            if (area.Width <= 0 || area.Height <= 0)
+                throw new ArgumentException("The rectangle lies outside the image.");
+            var src = Pixels.Read(image);
+            var result = src.Bpp == 1 ? Pixels.NewGray(area.Width, area.Height) : new Bitmap(area.Width, area.Height, image.PixelFormat);
+            var dst = Pixels.Read(result);
+            for (var y = 0; y < area.Height; y++)
+                Array.Copy(src.Data, (area.Y + y) * src.Stride + area.X * src.Bpp, dst.Data, y * dst.Stride, area.Width * src.Bpp);
+            dst.Write(result);
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// Binarizes an 8bpp grayscale image at the threshold given by simple image statistics: the mean of the
+    /// pixels weighted by their gradient (the larger of the horizontal and vertical differences of the
+    /// neighbours); pixels at or above it become white. A flat image gives threshold 0 (all white).
+    /// </summary>
+    public class SISThreshold
+    {
+        public void ApplyInPlace(Bitmap image)
+        {
+            if (image.PixelFormat != PixelFormat.Format8bppIndexed)
+                throw new ArgumentException("Source pixel format is not supported by the filter.");
+            var p = Pixels.Read(image);
+            double weightTotal = 0, total = 0;
+            for (var y = 1; y < p.Height - 1; y++)
+                for (var x = 1; x < p.Width - 1; x++)
+                {
+                    var i = y * p.Stride + x;
+                    var ex = System.Math.Abs(p.Data[i + 1] - p.Data[i - 1]);
+                    var ey = System.Math.Abs(p.Data[i + p.Stride] - p.Data[i - p.Stride]);
+                    var weight = System.Math.Max(ex, ey);
+                    weightTotal += weight;
+                    total += weight * p.Data[i];
+                }
+            new Threshold(weightTotal == 0 ? 0 : (int)(total / weightTotal)).ApplyInPlace(image);
         }
     }
 }

@@ -10,5 +10,8 @@ namespace AForge.Math
 
         /// <summary>The count of each bin.</summary>
         public int[] Values { get; }
+
+        /// <summary>The sum of all bins.</summary>
+        public long TotalCount => System.Linq.Enumerable.Sum(Values, v => (long)v);
     }
 }
