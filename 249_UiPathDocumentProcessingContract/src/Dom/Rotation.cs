@@ -1,18 +1,24 @@
 namespace UiPath.DocumentProcessing.Contracts.Dom
 {
     /// <summary>
-    /// The rotation of a page element, in degrees.
+    /// The rotation of a page element, in degrees; Unknown where the engine could not tell.
     /// </summary>
     public enum Rotation
     {
         Rotation000,
-
         // The turns that part 432 names: none, a quarter clockwise, a half, a quarter counter-clockwise,
         // and a turn that is none of those.
         None = Rotation000,
         CW,
         Flip,
         CCW,
-        Invalid
+        Invalid,
+
+        // The same turns under the names that part 265 uses.
+        Rotate0 = Rotation000,
+        Rotate90 = CW,
+        Rotate180 = Flip,
+        Rotate270 = CCW,
+        Unknown = Invalid
     }
 }
