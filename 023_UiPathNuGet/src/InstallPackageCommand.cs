@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using NuGet.Common;
 using NuGet.Configuration;
+using UiPath.Shared;
 
 namespace UiPath.NuGet
 {
@@ -10,11 +13,39 @@ namespace UiPath.NuGet
     /// </summary>
     public class InstallPackageCommand
     {
+        public InstallPackageCommand()
+        {
+        }
+
+        /// <summary>
+        /// Install the packages, with their dependencies for the target framework, from the sources
+        /// into the destination folder; the project name tells whom the install is for.
+        /// </summary>
+        public InstallPackageCommand(TargetFramework targetFramework, string projectName, string destinationFolder,
+            IEnumerable<PackageSource> sources, IEnumerable<Package> packages)
+        {
+            TargetFramework = targetFramework;
+            ProjectName = projectName;
+            DestinationFolder = destinationFolder;
+            Sources = sources.ToList();
+            Packages = packages.ToList();
+        }
+
         /// <summary>
         /// The folder packages are installed into: NuGet's global packages folder (NUGET_PACKAGES
         /// when set, else the user's .nuget/packages).
         /// </summary>
         public static string DefaultPackagesFolder { get; } = SettingsUtility.GetGlobalPackagesFolder(NullSettings.Instance);
+
+        public TargetFramework TargetFramework { get; }
+
+        public string ProjectName { get; }
+
+        public string DestinationFolder { get; }
+
+        public IReadOnlyList<PackageSource> Sources { get; } = Array.Empty<PackageSource>();
+
+        public IReadOnlyList<Package> Packages { get; } = Array.Empty<Package>();
 
         public ILogger Logger { get; set; } = NullLogger.Instance;
 

@@ -13,6 +13,8 @@ namespace UiPath.PackageExplorer.Core.Services
 
         public event EventHandler FeedsUpdated;
 
+        public bool IsInitialized => _feeds != null;
+
         public FeedService(IFeedPersistanceService feedPersistanceService)
         {
             _feedPersistanceService = feedPersistanceService;

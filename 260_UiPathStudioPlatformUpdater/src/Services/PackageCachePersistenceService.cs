@@ -86,7 +86,7 @@ public sealed class PackageCachePersistenceService(
                 return null;
             }
 
-            return _fileSystem.FileInfo.FromFileName(checkFilePath).LastWriteTimeUtc;
+            return _fileSystem.FileInfo.New(checkFilePath).LastWriteTimeUtc;
         }
         catch (Exception ex)
         {

@@ -19,6 +19,7 @@ namespace Enterprise.Tests.P057
             public string DefaultProjectFolder => "/projects";
             public string EntitlementsStorageFolder => Folder;
             public string ProjectTemplatesFolder => Folder;
+            public string ProductFolder => "/product";
         }
 
         private sealed class Processes : IProcessService, IProcess

@@ -213,6 +213,7 @@ namespace Enterprise.Tests.P221
         public string DefaultProjectFolder { get; set; }
         public string EntitlementsStorageFolder { get; set; }
         public string ProjectTemplatesFolder { get; set; }
+        public string ProductFolder { get; set; }
     }
 
     /// <summary>The user's answer to the licence question, with the packages it was asked about.</summary>

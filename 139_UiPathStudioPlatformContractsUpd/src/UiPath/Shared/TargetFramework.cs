@@ -1,12 +1,16 @@
 namespace UiPath.Shared
 {
     /// <summary>
-    /// The framework a project targets.
+    /// The framework a project targets; Net5, Net6 and NetFramework name the frameworks that the
+    /// platform packages are kept for.
     /// </summary>
     public enum TargetFramework
     {
         Legacy,
         Windows,
-        Portable
+        Portable,
+        Net5,
+        Net6,
+        NetFramework
     }
 }

@@ -15,5 +15,22 @@ namespace UiPath.Studio.App.ServiceLocator
             serviceLocator.RegisterType<TInterface1>(locator => locator.ResolveType<TImplementation>());
             serviceLocator.RegisterType<TInterface2>(locator => locator.ResolveType<TImplementation>());
         }
+
+        /// <summary>
+        /// Registers the implementation when asked to; otherwise the interface resolves to null, so its
+        /// users can tell that the service is not offered.
+        /// </summary>
+        public static void RegisterOptionalType<TInterface, TImplementation>(this IServiceLocator serviceLocator, bool register, RegistrationType registrationType = RegistrationType.Singleton)
+            where TImplementation : TInterface
+        {
+            if (register)
+            {
+                serviceLocator.RegisterType<TInterface, TImplementation>(registrationType);
+            }
+            else
+            {
+                serviceLocator.RegisterType<TInterface>(_ => default, registrationType);
+            }
+        }
     }
 }

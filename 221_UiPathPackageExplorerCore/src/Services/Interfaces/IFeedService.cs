@@ -10,6 +10,11 @@ namespace UiPath.PackageExplorer.Core.Services.Interfaces
         /// </summary>
         event EventHandler FeedsUpdated;
 
+        /// <summary>
+        /// Whether the feeds have been loaded.
+        /// </summary>
+        bool IsInitialized { get; }
+
         IEnumerable<IFeed> GetAllEnabled();
 
         /// <summary>

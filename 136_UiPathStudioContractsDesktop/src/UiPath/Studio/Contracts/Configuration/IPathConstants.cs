@@ -22,5 +22,8 @@ namespace UiPath.Studio.Contracts.Configuration
 
         /// <summary>The folder that holds the project templates.</summary>
         string ProjectTemplatesFolder { get; }
+
+        /// <summary>The product's folder in the user's local application data.</summary>
+        string ProductFolder { get; }
     }
 }

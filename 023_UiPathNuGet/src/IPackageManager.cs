@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace UiPath.NuGet
+{
+    public interface IPackageManager
+    {
+        Task<InstallPackagesResult> InstallPackages(InstallPackageCommand command);
+    }
+}

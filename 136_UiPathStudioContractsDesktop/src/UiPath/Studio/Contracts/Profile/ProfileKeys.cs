@@ -1,0 +1,10 @@
+namespace UiPath.Studio.Contracts.Profile
+{
+    public static class ProfileKeys
+    {
+        public const string Console = "Console";
+
+        /// <summary>Whether the profile is the command-line one, which has no user interface.</summary>
+        public static bool IsConsole(IProfile profile) => profile?.ProfileKey == Console;
+    }
+}

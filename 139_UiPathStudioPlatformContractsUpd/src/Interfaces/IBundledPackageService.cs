@@ -1,0 +1,9 @@
+namespace UiPath.Studio.Platform.Contracts.Updater.Interfaces
+{
+    /// <summary>
+    /// The platform packages shipped with the program, per target framework.
+    /// </summary>
+    public interface IBundledPackageService : IPackageInfoService
+    {
+    }
+}
