@@ -7,7 +7,6 @@ using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Infrastructure.Data;
 using DataMigrator.Cli.Utils;
 using IdentityServer4.EntityFramework.Entities;
-using IdentityServer4.EntityFramework.Mappers;
 using IdentityServer4.Models;
 using Microsoft.EntityFrameworkCore;
 using Serilog;

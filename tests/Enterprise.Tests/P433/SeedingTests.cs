@@ -48,6 +48,43 @@ namespace Enterprise.Tests.P433
         }
 
         /// <summary>
+        /// An empty database: the first run adds every resource and client, mapped to entities with
+        /// their settings, and returns the new clients' ids and secrets (stored only hashed).
+        /// </summary>
+        [Fact]
+        public async Task ClientsSeeder_FirstRun_AddsTheResourcesAndClientsWithTheirSettings()
+        {
+            var config = await SeedAsync("https://orch.example/");
+
+            using var db = Db();
+            var tenant = db.IdentityResources.Include(r => r.UserClaims).Single(r => r.Name == "tenant");
+            Assert.True(tenant.Required);
+            Assert.Equal("prt_id", Assert.Single(tenant.UserClaims).Type);
+            Assert.Equal(4, db.IdentityResources.Count());
+            var api = db.ApiResources.Include(r => r.Scopes).Include(r => r.UserClaims).Single(r => r.Name == "IdentityServerApi");
+            Assert.Equal("IdentityServerApi", Assert.Single(api.Scopes).Name);
+            Assert.Equal("prt_id", Assert.Single(api.UserClaims).Type);
+            Assert.Equal(IdentityServerResources.GetApiResources().Count(), db.ApiResources.Count());
+            var clients = db.Clients.Include(c => c.ClientSecrets).Include(c => c.AllowedGrantTypes).Include(c => c.AllowedScopes)
+                .Include(c => c.RedirectUris).Include(c => c.Properties).ToDictionary(c => c.ClientName);
+            Assert.Equal(7, clients.Count);
+            var master = clients["IdentityMasterClient"];
+            Assert.Equal(config.MasterClient.ClientId, master.ClientId);
+            Assert.Equal(IdentityServer4.Models.HashExtensions.Sha256(config.MasterClient.ClientSecret), Assert.Single(master.ClientSecrets).Value);
+            Assert.Equal("client_credentials", Assert.Single(master.AllowedGrantTypes).GrantType);
+            var orchestrator = clients["Orchestrator.PKCEOpenId"];
+            Assert.Contains("https://orch.example/oidc/login", orchestrator.RedirectUris.Select(u => u.RedirectUri));
+            Assert.Equal("True", Assert.Single(orchestrator.Properties, p => p.Key == "SupportsWindowsGroups").Value);
+            var robot = clients["Robot.OpenId"];
+            Assert.Equal(7200, robot.AccessTokenLifetime);
+            Assert.True(robot.RequirePkce);
+            Assert.False(robot.RequireClientSecret);
+            Assert.Equal((int)IdentityServer4.Models.TokenExpiration.Sliding, robot.RefreshTokenExpiration);
+            var ropcSecrets = clients["Orchestrator.Ropc"].ClientSecrets.Select(s => s.Value).ToList();
+            Assert.Equal(new[] { IdentityServer4.Models.HashExtensions.Sha256(config.OrchestratorRopcClient.ClientSecret) }, ropcSecrets);
+        }
+
+        /// <summary>
         /// A database that holds every resource and client already: the rerun adds no client (so
         /// none is mapped to an entity) and only merges missing addresses and scopes.
         /// </summary>
