@@ -1,0 +1,23 @@
+using System.Threading;
+using System.Threading.Tasks;
+using CloudNative.CloudEvents;
+
+namespace UiPath.ResourceCatalogService.MessageBus.Forwarder
+{
+    /// <summary>
+    /// Creates the publisher of one message bus topic, calling the bus through the named HTTP client
+    /// with a token of the given scope. The host registers it.
+    /// </summary>
+    public interface IMessageBusPublisherFactory
+    {
+        IMessageBusPublisher Create(string topic, string scope, string httpClientName);
+    }
+
+    /// <summary>
+    /// Publishes events to one topic of the message bus; a failed publish throws.
+    /// </summary>
+    public interface IMessageBusPublisher
+    {
+        Task PublishAsync(CloudEvent cloudEvent, TenantInfo tenantInfo, CancellationToken cancellationToken);
+    }
+}
