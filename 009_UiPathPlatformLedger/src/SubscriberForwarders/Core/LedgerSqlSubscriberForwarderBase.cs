@@ -35,13 +35,13 @@ public abstract class LedgerSqlSubscriberForwarderBase : ILedgerSubscriberForwar
     /// </summary>
     protected ILedgerForwarder Forwarder { get; set; }
 
-    public async Task<LedgerTaskStatus> StartAsync(CancellationToken cancellationToken)
+    public virtual async Task<LedgerTaskStatus> StartAsync(CancellationToken cancellationToken)
     {
         await Forwarder.StartAsync(cancellationToken);
         return await _subscriber.StartWithOptionsAsync(_configuration, cancellationToken);
     }
 
-    public async Task<LedgerTaskStatus> StopAsync(CancellationToken cancellationToken)
+    public virtual async Task<LedgerTaskStatus> StopAsync(CancellationToken cancellationToken)
     {
         var status = await _subscriber.StopAsync(cancellationToken);
         await Forwarder.StopAsync(cancellationToken);
