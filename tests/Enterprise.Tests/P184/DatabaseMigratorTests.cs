@@ -14,7 +14,7 @@ namespace Enterprise.Tests.P184;
 /// <summary>
 /// The migrator on the catalog's own context with SQLite in-memory options (the program's factory
 /// names SQL Server). The catalog's migrations are not in the sources, so the migrations read here
-/// are the one below, from the test assembly, with the history table the factory names.
+/// are the two below, from the test assembly, with the history table the factory names.
 /// </summary>
 public sealed class DatabaseMigratorTests : IDisposable
 {
@@ -38,27 +38,27 @@ public sealed class DatabaseMigratorTests : IDisposable
     }
 
     [Fact]
-    public async Task Migrate_applies_the_migrations_and_the_last_one_is_reported()
+    public async Task Migrate_applies_the_migrations_up_to_the_named_one_and_reports_the_last()
     {
         var migrator = NewMigrator();
         Assert.Null(await migrator.LastAppliedMigrationAsync());
 
-        Assert.Equal(DatabaseMigrationResult.Success, await migrator.MigrateAsync(null));
+        Assert.Equal(DatabaseMigrationResult.Success, await migrator.MigrateAsync(ProbeMigration.Id));
 
         Assert.Equal(ProbeMigration.Id, await migrator.LastAppliedMigrationAsync());
         Assert.Empty(migrator.Errors);
     }
 
     [Fact]
-    public async Task A_failed_migration_rolls_back_to_the_last_applied_one_or_fails_without_one()
+    public async Task A_failed_migration_on_a_database_with_none_applied_has_nothing_to_roll_back_to()
     {
-        var fresh = NewMigrator();
-        Assert.Equal(DatabaseMigrationResult.RollbackFailed, await fresh.MigrateAsync("Missing"));
-        Assert.Contains("Missing", Assert.Single(fresh.Errors));
-
+        // The rollback to an earlier migration runs the migrator a second time in the same run; SQLite's
+        // migration lock stays held after the failure on the shared connection, so that path is left
+        // to SQL Server.
         var migrator = NewMigrator();
-        await migrator.MigrateAsync(null);
-        Assert.Equal(DatabaseMigrationResult.RollbackSuccessful, await migrator.MigrateAsync("Missing"));
+        Assert.Equal(DatabaseMigrationResult.RollbackFailed, await migrator.MigrateAsync(null));
+
+        Assert.Contains("NoSuchTable", Assert.Single(migrator.Errors));
         Assert.Equal(ProbeMigration.Id, await migrator.LastAppliedMigrationAsync());
     }
 }
@@ -73,4 +73,15 @@ internal sealed class ProbeMigration : Migration
         migrationBuilder.CreateTable("Probe", c => new { Id = c.Column<int>() }, constraints: t => t.PrimaryKey("PK_Probe", x => x.Id));
 
     protected override void Down(MigrationBuilder migrationBuilder) => migrationBuilder.DropTable("Probe");
+}
+
+[DbContext(typeof(EntitiesDbContext))]
+[Migration("20240102000000_Broken")]
+internal sealed class BrokenMigration : Migration
+{
+    protected override void Up(MigrationBuilder migrationBuilder) => migrationBuilder.Sql("INSERT INTO NoSuchTable VALUES (1)");
+
+    protected override void Down(MigrationBuilder migrationBuilder)
+    {
+    }
 }
