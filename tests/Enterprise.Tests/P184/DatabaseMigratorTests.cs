@@ -50,16 +50,17 @@ public sealed class DatabaseMigratorTests : IDisposable
     }
 
     [Fact]
-    public async Task A_failed_migration_on_a_database_with_none_applied_has_nothing_to_roll_back_to()
+    public async Task A_failed_migration_rolls_back_to_the_last_applied_one_or_fails_without_one()
     {
-        // The rollback to an earlier migration runs the migrator a second time in the same run; SQLite's
-        // migration lock stays held after the failure on the shared connection, so that path is left
-        // to SQL Server.
         var migrator = NewMigrator();
         Assert.Equal(DatabaseMigrationResult.RollbackFailed, await migrator.MigrateAsync(null));
 
         Assert.Contains("NoSuchTable", Assert.Single(migrator.Errors));
         Assert.Equal(ProbeMigration.Id, await migrator.LastAppliedMigrationAsync());
+
+        var again = NewMigrator();
+        Assert.Equal(DatabaseMigrationResult.RollbackSuccessful, await again.MigrateAsync(null));
+        Assert.Equal(ProbeMigration.Id, await again.LastAppliedMigrationAsync());
     }
 }
 
