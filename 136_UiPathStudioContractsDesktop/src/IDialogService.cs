@@ -14,5 +14,10 @@ namespace UiPath.Studio.Contracts.Desktop
         /// Asks for files of the offered kinds; <paramref name="selectedOptions"/> is the kind picked.
         /// </summary>
         bool? ShowOpenDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string[] files, string initialDirectory = null);
+
+        /// <summary>
+        /// Asks where to save a file of the offered kinds, starting from <paramref name="initialPath"/>.
+        /// </summary>
+        bool? ShowSaveDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string savePath, string initialPath = null);
     }
 }

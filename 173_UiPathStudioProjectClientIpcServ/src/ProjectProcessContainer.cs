@@ -64,7 +64,7 @@ namespace UiPath.Studio.Project.Client.Ipc.Services
             }
             catch (TimeoutException e)
             {
-                throw new RecoverableException(strings.ProjectProcessTimeoutError, inner: e);
+                throw new RecoverableException(strings.ProjectProcessTimeoutError, exception: e);
             }
 
 
@@ -90,7 +90,7 @@ namespace UiPath.Studio.Project.Client.Ipc.Services
             }
             catch (TimeoutException e)
             {
-                throw new RecoverableException(strings.ProjectProcessTimeoutError, inner: e);
+                throw new RecoverableException(strings.ProjectProcessTimeoutError, exception: e);
             }
         }
 

@@ -8,8 +8,8 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public class RecoverableException : Exception
     {
-        public RecoverableException(string message, string title = null, Exception inner = null)
-            : base(message, inner)
+        public RecoverableException(string message, string title = null, Exception exception = null)
+            : base(message, exception)
         {
             Title = title;
         }

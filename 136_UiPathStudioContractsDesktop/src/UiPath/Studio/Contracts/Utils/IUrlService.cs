@@ -1,0 +1,14 @@
+namespace UiPath.Studio.Contracts.Utils
+{
+    /// <summary>
+    /// Opens the studio's web pages; the host implements it.
+    /// </summary>
+    public interface IUrlService
+    {
+        /// <summary>
+        /// Opens a documentation page: a full address, or a format that the host fills with its
+        /// documentation site.
+        /// </summary>
+        void OpenDocumentation(string url);
+    }
+}

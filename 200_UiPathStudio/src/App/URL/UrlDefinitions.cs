@@ -1,0 +1,10 @@
+namespace UiPath.Studio.App.URL
+{
+    /// <summary>
+    /// Documentation pages, as formats that the url service fills with its documentation site.
+    /// </summary>
+    public static class UrlDefinitions
+    {
+        public const string GovernanceHelpUrlFormat = "{0}/studio/docs/governance";
+    }
+}
