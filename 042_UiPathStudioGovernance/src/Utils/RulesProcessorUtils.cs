@@ -35,7 +35,7 @@ namespace UiPath.Studio.Governance.Utils
             return rule != null && !string.IsNullOrEmpty(rule.ToString()) ? rule?.ToObject<bool>() : null;
         }
 
-        public static void MergeValueIn(JObject root, string key, bool? value)
+        public static void MergeValueIn(this JObject root, string key, bool? value)
         {
             var jsonObject = new JObject();
             // Setting through a fresh object and merging replaces the key's value in root, or adds
@@ -44,14 +44,14 @@ namespace UiPath.Studio.Governance.Utils
             root.Merge(jsonObject, _mergeSettings);
         }
 
-        public static void MergeValueIn(JObject root, string key, bool value)
+        public static void MergeValueIn(this JObject root, string key, bool value)
         {
             var jsonObject = new JObject();
             jsonObject[key] = value;
             root.Merge(jsonObject, _mergeSettings);
         }
 
-        public static void MergeValueIn(JObject root, string key, string value)
+        public static void MergeValueIn(this JObject root, string key, string value)
         {
             var jsonObject = new JObject();
             jsonObject[key] = value;
