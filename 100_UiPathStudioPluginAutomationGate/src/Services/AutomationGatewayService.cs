@@ -9,6 +9,7 @@ using System.Runtime.Loader;
 using Nancy.Hosting.Self;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Studio.Core.Plugins;
 using UiPath.Studio.Plugin.AutomationGateway.Contracts;
@@ -59,7 +60,7 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Services
             _host?.Stop();
             DisposeSatellites();
             _host?.Dispose();
-            _satelliteServiceLocator?.Dispose();
+            (_satelliteServiceLocator as IDisposable)?.Dispose();
 
             _host = null;
             _satelliteServiceLocator = null;
@@ -100,7 +101,7 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Services
             }
         }
 
-        private IEnumerable<FileInfoBase> GetPotentialSatelliteFiles()
+        private IEnumerable<IFileInfo> GetPotentialSatelliteFiles()
         {
             try
             {
@@ -110,17 +111,17 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Services
                                             Assembly.GetExecutingAssembly().Location;
                 var currentDirectory = _fileSystem.Path.GetDirectoryName(entryAssemblyLocation);
                 var extensionsDirectory = _fileSystem.Path.Combine(currentDirectory);
-                return _fileSystem.DirectoryInfo.FromDirectoryName(extensionsDirectory).GetFiles($"*{SatelliteExtension}.dll");
+                return _fileSystem.DirectoryInfo.New(extensionsDirectory).GetFiles($"*{SatelliteExtension}.dll");
             }
             catch (Exception e)
             {
                 Trace.TraceError(e.ToString());
                 // An unreadable directory yields no satellites instead of aborting start-up.
-                return Array.Empty<FileInfoBase>();
+                return Array.Empty<IFileInfo>();
             }
         }
         
-        private void LoadAssembliesFrom(IEnumerable<FileInfoBase> dllFiles)
+        private void LoadAssembliesFrom(IEnumerable<IFileInfo> dllFiles)
         {
             foreach (var file in dllFiles)
             {
