@@ -43,7 +43,7 @@ internal class FormSerializerService : IFormFileSerializer
     {
         // FileShare.Read lets other readers open the file while metadata is read, but blocks
         // writers.
-        using var stream = _fileSystem.FileStream.Create(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+        using var stream = _fileSystem.FileStream.New(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         using var reader = new StreamReader(stream, Encoding.UTF8);
         return ReadMetadataFromStream(reader);
     }

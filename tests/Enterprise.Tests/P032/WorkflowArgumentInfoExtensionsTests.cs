@@ -20,6 +20,7 @@ namespace Enterprise.Tests.P032
         {
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => Array.Empty<ProjectEntitiesStoreData>();
             public ProjectArguments Arguments { get; set; }
+            public string ExecutionInstallDirectory => null;
             public void AddEntitiesStore(ProjectEntitiesStoreData store) { }
             public ProjectEntitiesStoreData RemoveEntitiesStore(string serviceDocument) => null;
         }

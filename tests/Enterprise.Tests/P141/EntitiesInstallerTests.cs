@@ -185,6 +185,7 @@ namespace Enterprise.Tests.P141
             private readonly List<ProjectEntitiesStoreData> _stores = new List<ProjectEntitiesStoreData>();
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => _stores;
             public ProjectArguments Arguments { get; set; }
+            public string ExecutionInstallDirectory => null;
 
             public void AddEntitiesStore(ProjectEntitiesStoreData store)
             {

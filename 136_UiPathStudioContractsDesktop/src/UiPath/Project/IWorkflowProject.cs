@@ -16,6 +16,9 @@ namespace UiPath.Project
         /// </summary>
         ProjectArguments Arguments { get; set; }
 
+        /// <summary>The folder the project is built into to run.</summary>
+        string ExecutionInstallDirectory { get; }
+
         /// <summary>
         /// Adds the store, or replaces the one with the same service document.
         /// </summary>

@@ -23,6 +23,10 @@ namespace UiPath.Project
         [JsonIgnore]
         public string FilePath { get; set; }
 
+        /// <summary>Set by the host that opens the project.</summary>
+        [JsonIgnore]
+        public string ExecutionInstallDirectory { get; set; }
+
         [JsonIgnore]
         public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => EntitiesStoreList;
 

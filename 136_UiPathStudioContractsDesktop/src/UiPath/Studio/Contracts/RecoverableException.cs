@@ -15,5 +15,10 @@ namespace UiPath.Studio.Contracts
         }
 
         public string Title { get; }
+
+        /// <summary>More about the error, shown on request beside its message.</summary>
+        public string ErrorDetails { get; private set; }
+
+        public void SetErrorDetails(string errorDetails) => ErrorDetails = errorDetails;
     }
 }
