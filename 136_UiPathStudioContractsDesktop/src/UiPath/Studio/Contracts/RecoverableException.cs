@@ -8,12 +8,17 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public class RecoverableException : Exception
     {
-        public RecoverableException(string message, string title = null, Exception inner = null)
-            : base(message, inner)
+        public RecoverableException(string message, string title = null, Exception exception = null)
+            : base(message, exception)
         {
             Title = title;
         }
 
         public string Title { get; }
+
+        /// <summary>More about the error, shown on request beside its message.</summary>
+        public string ErrorDetails { get; private set; }
+
+        public void SetErrorDetails(string errorDetails) => ErrorDetails = errorDetails;
     }
 }
