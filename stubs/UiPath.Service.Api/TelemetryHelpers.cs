@@ -8,5 +8,8 @@ namespace UiPath.Service.Api
     {
         /// <summary>The container of the desktop designer's events.</summary>
         public const string StudioContainerName = "Studio";
+
+        /// <summary>The container of the robot service's events.</summary>
+        public const string RobotContainerName = "Robot";
     }
 }

@@ -11,4 +11,10 @@ public static class UiPathTelemetry
 #else
         false;
 #endif
+
+    /// <summary>
+    /// The environment that telemetry is filed under: the development instance for debug
+    /// builds, production otherwise.
+    /// </summary>
+    public static string EnvironmentTag => IsDebugTelemetryEnabled ? "Development" : "Production";
 }

@@ -38,7 +38,7 @@ namespace UiPath.Service.Utils
             var logs = new List<string>();
             // Failures during deletion are collected into the list rather than thrown, so they are
             // logged below.
-            _ = global::NuGet.Common.LocalResourceUtils.DeleteDirectoryTree(folder, logs);
+            global::NuGet.Common.LocalResourceUtils.DeleteDirectoryTree(folder, logs);
 
             if (logs.Count > 0)
             {

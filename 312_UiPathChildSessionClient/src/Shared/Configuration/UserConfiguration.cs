@@ -14,5 +14,12 @@ namespace UiPath.Shared.Configuration
         /// </summary>
         public static string ProductFolderForRoamingUser =>
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), typeof(UserConfiguration).Namespace.Split('.')[0]);
+
+        /// <summary>
+        /// Where the robot service keeps the logs that wait to be sent to the server, under the
+        /// local application data of the user it runs as.
+        /// </summary>
+        public static string BatchedLogsPath =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), typeof(UserConfiguration).Namespace.Split('.')[0], "BatchedLogs");
     }
 }

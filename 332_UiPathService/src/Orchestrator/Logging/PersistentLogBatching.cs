@@ -45,7 +45,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
 
     private string _databasePath;
     private LiteDatabase _database;
-    private LiteCollection<T> _table;
+    private ILiteCollection<T> _table;
 
     private Task _storageTask;
     private Task _consumerTask;
@@ -64,7 +64,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
         _databasePath = GetDatabasePath(_persistentLogSettings.LogsDatabaseKey);
         // Exclusive mode keeps the file open to this process only, which is why it must be
         // disposed before it can be moved aside.
-        _database = new LiteDatabase(new ConnectionString { Filename = _databasePath, Mode = LiteDB.FileMode.Exclusive });
+        _database = new LiteDatabase(new ConnectionString { Filename = _databasePath, Connection = LiteDB.ConnectionType.Direct });
         _table = _database.GetCollection<T>("LogMessage");
 
         // The consumer starts before the storage loop, but both share one scheduler, so neither
@@ -161,7 +161,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
     private void DeleteEntries(IList<ObjectId> consumed)
     {
         // ids are of BsonType.ObjectId, convert them to BsonValue and delete them all at once
-        _table.Delete(Query.In("_id", new BsonArray(consumed.Select(item => new BsonValue(item)))));
+        _table.DeleteMany(Query.In("_id", new BsonArray(consumed.Select(item => new BsonValue(item)))));
     }
 
     private void ShrinkOnConsumed(int consumed)
@@ -182,7 +182,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
         // shrink database when it becomes larger than 10MB
         if (new FileInfo(_databasePath).Length > 10_000_000)
         {
-            _database.Shrink();
+            _database.Rebuild();
             Trace.TraceWarning("Logging database shrunk");
         }
     }

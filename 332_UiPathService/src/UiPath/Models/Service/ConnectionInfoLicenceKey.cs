@@ -26,5 +26,17 @@ namespace UiPath.Models.Service
 		}
 
 		public string BaseServiceUrl { get; set; }
+
+		/// <summary>
+		/// A licence key connection has no client secret or pre-issued token: it is the same only
+		/// when neither is given, the key is equal (ordinal) and the URL is equal ignoring case and
+		/// a trailing slash.
+		/// </summary>
+		public bool IsTheSameAs(string orchestratorUrl, string machineKey, string clientSecret, string preIssuedMachineAccessToken)
+		{
+			if (!string.IsNullOrEmpty(clientSecret) || !string.IsNullOrEmpty(preIssuedMachineAccessToken) || LicenceKey != machineKey)
+				return false;
+			return string.Equals(ServerUrl?.TrimEnd('/'), orchestratorUrl?.TrimEnd('/'), System.StringComparison.OrdinalIgnoreCase);
+		}
 	}
 }

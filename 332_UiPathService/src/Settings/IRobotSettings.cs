@@ -1,0 +1,31 @@
+namespace UiPath.Service.Settings
+{
+    /// <summary>
+    /// The robot service's own settings.
+    /// </summary>
+    public interface IRobotSettings
+    {
+        /// <summary>
+        /// Traces of the executors go down to Information instead of Error.
+        /// </summary>
+        bool LowLevelTracing { get; }
+
+        bool LoginToConsoleDefault { get; }
+
+        IConnectionSettings ConnectionSettings { get; }
+    }
+}
+
+namespace UiPath.Service
+{
+    /// <summary>
+    /// How the robot is joined to the server: by machine (licence) key and server address, by a
+    /// connection string, or not at all.
+    /// </summary>
+    public enum ConnectionType
+    {
+        Undefined,
+        LicenseKey,
+        ConnectionString
+    }
+}
