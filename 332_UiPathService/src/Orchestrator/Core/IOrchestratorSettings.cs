@@ -23,6 +23,16 @@ namespace UiPath.Service.Orchestrator.Core
     /// </summary>
     public interface IOrchestratorClient
     {
+        /// <summary>
+        /// The server's settings for this robot, read when the client connected.
+        /// </summary>
+        IOrchestratorSettings Settings { get; }
+
         Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default);
+
+        /// <summary>
+        /// Sends a zip of a job's screenshots for the robot.
+        /// </summary>
+        Task UploadScreenshotsAsync(System.IO.Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default);
     }
 }
