@@ -17,6 +17,8 @@ namespace Enterprise.Tests.P332
     {
         private sealed class Client : IOrchestratorClient
         {
+            public IOrchestratorSettings Settings => null;
+            public Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default) => Task.CompletedTask;
             public int Calls;
             public bool Fail;
             public Guid AskedFor;
