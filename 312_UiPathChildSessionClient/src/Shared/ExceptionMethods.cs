@@ -24,5 +24,7 @@ namespace UiPath.Shared
         public static bool EndsWithOrdinal(this string text, string value) => text.EndsWith(value, StringComparison.Ordinal);
 
         public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
+
+        public static bool IsNullOrWhiteSpace(this string text) => string.IsNullOrWhiteSpace(text);
     }
 }

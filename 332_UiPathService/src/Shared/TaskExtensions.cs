@@ -3,6 +3,11 @@ namespace UiPath.Shared.Threading
     public static class TaskExtensions
     {
         /// <summary>
+        /// Traces the task's failure, if any, without waiting for it.
+        /// </summary>
+        public static Task TraceError(this Task task, string label = null) => ExceptionMethods.TraceError(task, label);
+
+        /// <summary>
         /// Waits for the task at most the given time; past it a TimeoutException is thrown and the
         /// task goes on by itself.
         /// </summary>
