@@ -1,24 +1,34 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UiPath.NuGet
 {
     /// <summary>
-    /// What an install put in place: each package (id and installed version), under
-    /// RootDestinationFolder/id/version, and the paths of the assemblies chosen for the framework.
+    /// What an install put in place: the paths of the assemblies chosen for the framework, each package
+    /// (id and installed version) under RootDestinationFolder/id/version, and whether every package went in.
     /// </summary>
-    public sealed class InstallPackagesResult
+    public class InstallPackagesResult
     {
-        public InstallPackagesResult(string rootDestinationFolder, IReadOnlyCollection<Package> packages, IReadOnlyCollection<string> assemblies)
+        public InstallPackagesResult(IReadOnlyCollection<string> assemblies, IReadOnlyCollection<Package> packages, string rootDestinationFolder, bool success = true)
         {
-            RootDestinationFolder = rootDestinationFolder;
-            Packages = packages;
             Assemblies = assemblies;
+            Packages = packages ?? new Package[0];
+            RootDestinationFolder = rootDestinationFolder;
+            Success = success;
         }
 
-        public string RootDestinationFolder { get; }
+        public IReadOnlyCollection<string> Assemblies { get; }
 
         public IReadOnlyCollection<Package> Packages { get; }
 
-        public IReadOnlyCollection<string> Assemblies { get; }
+        public string RootDestinationFolder { get; }
+
+        public bool Success { get; }
+
+        /// <summary>
+        /// The same result without the given package (same id and version, ignoring case).
+        /// </summary>
+        public InstallPackagesResult ExcludingPackage(Package package) =>
+            new InstallPackagesResult(Assemblies, Packages.Where(p => !p.Equals(package)).ToArray(), RootDestinationFolder, Success);
     }
 }

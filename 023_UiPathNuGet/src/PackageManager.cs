@@ -49,7 +49,7 @@ namespace UiPath.NuGet
                 }
             }
 
-            return new InstallPackagesResult(command.DestinationFolder, packages, assemblies);
+            return new InstallPackagesResult(assemblies, packages, command.DestinationFolder);
         }
 
         private static async Task<IEnumerable<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,

@@ -1,0 +1,38 @@
+namespace UiPath.Service.Orchestrator.Core
+{
+    /// <summary>
+    /// What the server told the robot about itself when it connected.
+    /// </summary>
+    public interface IOrchestratorSettings
+    {
+        string ConfigurationUrl { get; }
+        bool IsOrchestratorCommunityEdition { get; }
+        IPersistentLogSettings PersistentLogSettings { get; }
+    }
+
+    /// <summary>
+    /// Hands out an access token for a scope, fetched again when refresh is asked for.
+    /// </summary>
+    public interface IAccessTokenProvider
+    {
+        Task<string> GetAccessToken(string scope, bool refresh = false, CancellationToken ct = default);
+    }
+
+    /// <summary>
+    /// The robot's calls to the server.
+    /// </summary>
+    public interface IOrchestratorClient
+    {
+        /// <summary>
+        /// The server's settings for this robot, read when the client connected.
+        /// </summary>
+        IOrchestratorSettings Settings { get; }
+
+        Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default);
+
+        /// <summary>
+        /// Sends a zip of a job's screenshots for the robot.
+        /// </summary>
+        Task UploadScreenshotsAsync(System.IO.Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default);
+    }
+}
