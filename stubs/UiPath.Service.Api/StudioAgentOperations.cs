@@ -36,7 +36,7 @@ namespace UiPath.Service.Api
     }
 
     /// <summary>Where a job faulted; the robot keeps it in the exception's data.</summary>
-    public class FaultedDetails
+    public partial class FaultedDetails
     {
     }
 }

@@ -18,6 +18,8 @@ namespace UiPath.Service.Api
     public interface ISettingsOperations
     {
         Task DisconnectFromServer();
+
+        Task<string> GetOrchestratorUrl();
     }
 
     public interface ICloudStatusCallback

@@ -11,5 +11,5 @@ public interface IProjectRestoreSevice
     /// <summary>
     /// The second item lists packages that could not be resolved.
     /// </summary>
-    Task<(InstallPackagesResult, IEnumerable<Package>)> RestoreNugetPackagesAsync(IEnumerable<PackageSource> feeds, CancellationToken cancellationToken = default);
+    Task<(InstallPackagesResult Result, IEnumerable<Package> extraPackages)> RestoreNugetPackagesAsync(IEnumerable<PackageSource> feeds, CancellationToken cancellationToken = default);
 }

@@ -17,6 +17,7 @@ using UiPath.RemoteDebugging.Agent.Services;
 using UiPath.Service.Api;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
+using Timer = System.Timers.Timer;
 
 namespace UiPath.RemoteDebugging.Agent.SignalR
 {

@@ -1,0 +1,11 @@
+// Stand-in for the activities contracts' error action: what the debugger does with a faulted
+// activity when the run goes on.
+namespace UiPath.Activities.Contracts
+{
+    public enum ErrorAction
+    {
+        Continue,
+        Ignore,
+        Retry,
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for the robot service's client API (not served here): the log levels of its models, a
+// job's result, the settings operations and the proxies of the agent and settings operations that a
+// client process gets. No robot service runs here: a proxy's call fails with the service's
+// "not reachable" error.
+using System;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace UiPath.Models
+{
+    public enum LogLevel
+    {
+        Trace,
+        Verbose,
+        Info,
+        Warn,
+        Error,
+        FatalError,
+    }
+}
+
+namespace UiPath.Service.Api
+{
+    public partial class FaultedDetails
+    {
+        public string WorkflowFile { get; set; }
+    }
+
+    /// <summary>The result of a job that the robot ran.</summary>
+    public class RunJobResult
+    {
+        public string Status { get; set; }
+        public string Exception { get; set; }
+        public FaultedDetails FaultedDetails { get; set; }
+        public string SerializedOutput { get; set; }
+        public Guid SuspendedId { get; set; }
+    }
+
+    /// <summary>Proxies of the robot service's operations for this process.</summary>
+    public static class StudioAgentOperationsProxyFactory
+    {
+        public static IStudioAgentOperations Create() => RobotServiceProxy<IStudioAgentOperations>.Create();
+    }
+
+    public static class SettingsProxyFactory
+    {
+        public static ISettingsOperations Create() => RobotServiceProxy<ISettingsOperations>.Create();
+    }
+
+    public class RobotServiceProxy<T> : DispatchProxy
+    {
+        public static T Create() => DispatchProxy.Create<T, RobotServiceProxy<T>>();
+
+        protected override object Invoke(MethodInfo targetMethod, object[] args) =>
+            throw new InvalidOperationException($"The robot service is not reachable ({typeof(T).Name}.{targetMethod.Name}).");
+    }
+}
