@@ -76,7 +76,12 @@ namespace UiPath.CoreIpc.NamedPipe
                         var reply = JObject.Parse(line);
                         if (reply["Callback"] != null)
                         {
-                            await RunCallback(reply);
+                            var answer = await RunCallback(reply);
+                            if (reply["CallbackId"] != null)
+                            {
+                                await writer.WriteLineAsync(answer.ToString(Formatting.None));
+                            }
+
                             continue;
                         }
 
@@ -99,22 +104,37 @@ namespace UiPath.CoreIpc.NamedPipe
             throw new IOException("The server closed the connection before it answered.");
         }
 
-        private async Task RunCallback(JObject line)
+        /// <summary>Runs a callback line on the callback instance; the answer to send back where it carries a CallbackId.</summary>
+        private async Task<JObject> RunCallback(JObject line)
         {
+            var answer = new JObject { ["CallbackId"] = line["CallbackId"] };
             var method = _callback?.GetType().GetMethod((string)line["Callback"]);
             if (method == null)
             {
-                return;
+                answer["Error"] = $"Unknown callback {line["Callback"]}.";
+                return answer;
             }
 
             var args = (JArray)line["Args"];
             var values = method.GetParameters()
                 .Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType, ServiceHost.Json) : (p.HasDefaultValue ? p.DefaultValue : null))
                 .ToArray();
-            if (method.Invoke(_callback, values) is Task task)
+            try
             {
-                await task;
+                if (method.Invoke(_callback, values) is Task task)
+                {
+                    await task;
+                    var result = task.GetType().IsGenericType ? task.GetType().GetProperty("Result").GetValue(task) : null;
+                    answer["Result"] = result == null ? JValue.CreateNull() : JToken.FromObject(result, ServiceHost.Json);
+                }
             }
+            catch (Exception ex) when (line["CallbackId"] != null)
+            {
+                var inner = ex is TargetInvocationException tie && tie.InnerException != null ? tie.InnerException : ex;
+                answer["Error"] = inner.GetType().Name + ": " + inner.Message;
+            }
+
+            return answer;
         }
     }
 }

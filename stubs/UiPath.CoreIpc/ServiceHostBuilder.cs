@@ -1,15 +1,15 @@
-// Stand-in for the IPC library's host builder: collects the endpoints of one named-pipe host.
+// Stand-in for the IPC library's host builder: collects the endpoints of one host and its transport
+// (UseNamedPipes or UseTcp).
 using System;
 using System.Collections.Generic;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.CoreIpc.NamedPipe;
 
 namespace UiPath.CoreIpc
 {
     public class ServiceHostBuilder
     {
         internal IServiceProvider ServiceProvider { get; }
-        internal NamedPipeSettings Settings { get; set; }
+        internal Listener Listener { get; set; }
         internal List<(Type Contract, Type Callback, object Service)> Endpoints { get; } = new List<(Type, Type, object)>();
 
         public ServiceHostBuilder(IServiceProvider serviceProvider) => ServiceProvider = serviceProvider;
@@ -29,12 +29,12 @@ namespace UiPath.CoreIpc
 
         public ServiceHost Build()
         {
-            if (Settings == null)
-                throw new InvalidOperationException("No transport: call UseNamedPipes first.");
+            if (Listener == null)
+                throw new InvalidOperationException("No transport: call UseNamedPipes or UseTcp first.");
             var endpoints = new List<(object, Type, Type)>();
             foreach (var (contract, callback, service) in Endpoints)
                 endpoints.Add((service ?? ServiceProvider.GetRequiredService(contract), contract, callback));
-            return new ServiceHost(Settings, endpoints);
+            return new ServiceHost(Listener, endpoints);
         }
     }
 
