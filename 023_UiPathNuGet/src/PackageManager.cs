@@ -14,7 +14,7 @@ using UiPath.Shared;
 
 namespace UiPath.NuGet
 {
-    public class InstallPackagesResult
+    public readonly struct InstallPackagesResult
     {
         public InstallPackagesResult(IReadOnlyCollection<string> assemblies, IReadOnlyCollection<Package> packages, string rootDestinationFolder, bool success)
         {

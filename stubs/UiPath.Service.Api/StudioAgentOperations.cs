@@ -12,6 +12,21 @@ namespace UiPath.Service.Api
         Task<string> GetAccessToken(GetAccessTokenStudioArgs args, CancellationToken cancellationToken = default);
 
         Task<SignalRConnectionSettings> GetSignalRConnectionSettings(ClientProcessMessage message, CancellationToken cancellationToken = default);
+
+        /// <summary>The activity feeds of the server that the robot is connected to.</summary>
+        Task<ServiceFeed[]> GetActivityFeeds(StudioAgentMessage message, CancellationToken cancellationToken = default);
+    }
+
+    /// <summary>A call made for a job that the robot runs.</summary>
+    public class StudioAgentMessage : ClientProcessMessage
+    {
+        public Guid MasterJobId { get; set; }
+    }
+
+    public class ServiceFeed
+    {
+        public string Name { get; set; }
+        public string Url { get; set; }
     }
 
     /// <summary>A call made on behalf of the client process that sends it.</summary>

@@ -8,5 +8,8 @@ namespace UiPath.Service.Api
     {
         /// <summary>The container of the desktop designer's events.</summary>
         public const string StudioContainerName = "Studio";
+
+        /// <summary>The name the remote debugging agent's requests go out under.</summary>
+        public const string RemoteDebuggingApplicationName = "RemoteDebuggingAgent";
     }
 }

@@ -23,10 +23,6 @@ namespace UiPath.Shared
             JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(Convert.FromBase64String(base64)));
     }
 
-    internal static class ExceptionExtensions
-    {
-        public static void Trace(this Exception exception) => System.Diagnostics.Trace.TraceError(exception?.ToString());
-    }
 }
 
 namespace UiPath.Shared.Extensions
@@ -36,6 +32,21 @@ namespace UiPath.Shared.Extensions
         /// <summary>True for a rooted Unix path, a drive path or a UNC path, whatever machine reads it.</summary>
         public static bool IsPathAbsolute(this string path) =>
             !string.IsNullOrEmpty(path) && (path[0] == '/' || path[0] == '\\' || (path.Length > 2 && path[1] == ':' && (path[2] == '\\' || path[2] == '/')));
+
+        /// <summary>True when path lies beneath basePath (either separator, case ignored); a path is not its own base.</summary>
+        public static bool IsPathBaseOf(this string basePath, string path)
+        {
+            if (string.IsNullOrEmpty(basePath) || path == null)
+                return false;
+            var root = Unify(basePath).TrimEnd('/') + "/";
+            return Unify(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The part of path below basePath, without a leading separator, in path's own separators.</summary>
+        public static string GetPathRelativeTo(this string path, string basePath) =>
+            basePath.IsPathBaseOf(path) ? path.Substring(Unify(basePath).TrimEnd('/').Length).TrimStart('/', '\\') : path;
+
+        private static string Unify(string path) => path.Replace('\\', '/');
     }
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UiPath.Shared
@@ -11,6 +12,35 @@ namespace UiPath.Shared
     {
         public static void Trace(this Exception exception, string label = null) =>
             System.Diagnostics.Trace.TraceError(label == null ? exception.ToString() : label + ": " + exception);
+
+        /// <summary>
+        /// Runs the action, trying again after a pause while it throws, up to retryCount tries; the
+        /// last failure is traced when traceFailure is set, and thrown when throwOnFailure is.
+        /// </summary>
+        public static void ExecuteWithRetry(Action action, int retryCount, int retryDelayMilliseconds, bool throwOnFailure = true, bool traceFailure = false)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    action();
+                    return;
+                }
+                catch (Exception ex) when (attempt < retryCount)
+                {
+                    System.Diagnostics.Trace.TraceInformation($"Attempt {attempt} failed: {ex.Message}");
+                }
+                catch (Exception ex)
+                {
+                    if (traceFailure)
+                        ex.Trace();
+                    if (throwOnFailure)
+                        throw;
+                    return;
+                }
+                Thread.Sleep(retryDelayMilliseconds);
+            }
+        }
 
         /// <summary>
         /// Traces the fault of a task that runs unobserved; the returned task never faults.

@@ -29,7 +29,7 @@ public static class ServiceRegistry
     /// Returns the built provider together with the collection so callers can inspect or reuse the
     /// registrations. options is only read for SignalR agents and must not be null there.
     /// </summary>
-    public static (ServiceProvider, IServiceCollection) RegisterServices(AgentType agentType, SignalrDebugOptions options = null)
+    public static (ServiceProvider Services, IServiceCollection Collection) RegisterServices(AgentType agentType, SignalrDebugOptions options = null)
     {
         // Interfaces mapped with a factory to a concrete singleton (JobConverter,
         // RobotExecutorProxy) resolve to that single instance, so state is shared between the

@@ -52,7 +52,7 @@ public class RobotExecutorProxyClient : IDisposable
         }
     }
 
-    protected async Task StopExecutorAsync(Exception? ex)
+    protected async Task StopExecutorAsync(Exception? ex = null)
     {
         if (ex != null)
         {
@@ -64,7 +64,7 @@ public class RobotExecutorProxyClient : IDisposable
         await _executor.StopAsync();
     }
 
-    protected async Task SetupProjectAsync(ExecutionStartOptionsSlim startOptions, IProjectDownloadService? downloadService)
+    protected async Task SetupProjectAsync(ExecutionStartOptionsSlim startOptions, IProjectDownloadService? downloadService = null)
     {
         // Requires GenerateCancellationToken to have run first, or the token source is null.
         await _projectSetupService.SetupAsync(startOptions, downloadService, _startCancellationTokenSource!.Token);

@@ -331,6 +331,21 @@ namespace UiPath.RemoteDebugging.Agent.SignalR
             return _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Stop, jsonCommand, () => StopExecutorAsync());
         }
 
+        private Task ResumeAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Resume, jsonCommand, () => _executor.ResumeAsync());
+
+        private Task StepIntoAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepInto, jsonCommand, () => _executor.StepIntoAsync());
+
+        private Task StepOverAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepOver, jsonCommand, () => _executor.StepOverAsync());
+
+        private Task StepOutAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepOut, jsonCommand, () => _executor.StepOutAsync());
+
+        private Task BreakAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Break, jsonCommand, () => _executor.BreakAsync());
+
         private async Task CancelSuspendedAsync(string jsonCommand)
         {
             var command = JsonConvert.DeserializeObject<ExecutorCommand<Guid>>(jsonCommand);

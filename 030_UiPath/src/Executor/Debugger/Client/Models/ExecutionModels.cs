@@ -40,17 +40,46 @@ namespace UiPath.Executor.Debugger.Client.Models
         public ActivityRecord Record { get; set; }
     }
 
+    /// <summary>The track notification as protocol 1.0.1 clients read it: the record alone.</summary>
+    public class TrackReceivedArgsV1
+    {
+        public TrackReceivedArgsV1()
+        {
+        }
+
+        public TrackReceivedArgsV1(TrackReceivedArgs args) => Record = args?.Record;
+
+        public ActivityRecord Record { get; set; }
+    }
+
+    /// <summary>The activity that faulted, with the exception's text.</summary>
+    public class ExceptionRecord : ActivityRecord
+    {
+        public string Exception { get; set; }
+    }
+
     public class ExceptionReceivedArgs
     {
-        public ActivityRecord Record { get; set; }
+        public ExceptionRecord Record { get; set; }
         public string Exception { get; set; }
+    }
+
+    public enum LocalValueType
+    {
+        Variable,
+        Property,
+        Argument,
+    }
+
+    /// <summary>The values in scope, by kind: name to value text.</summary>
+    public class LocalsDictionary : Dictionary<LocalValueType, Dictionary<string, string>>
+    {
     }
 
     public class LocalsArgs
     {
         public ActivityRecord PreviousActivity { get; set; }
-        public Dictionary<string, string> Variables { get; set; }
-        public Dictionary<string, string> Arguments { get; set; }
+        public LocalsDictionary Locals { get; set; }
     }
 
     /// <summary>Pauses the run at the given activity of a workflow file.</summary>
@@ -99,6 +128,7 @@ namespace UiPath.Executor.Debugger.Client.Models
     public class ProjectStorage
     {
         public string ProjectId { get; set; }
+        public string BuildVersion { get; set; }
     }
 
     public class InstrumentedExecutionContext
