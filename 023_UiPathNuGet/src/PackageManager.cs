@@ -66,7 +66,7 @@ namespace UiPath.NuGet
 
     /// <summary>
     /// Finds each package (and, when asked, its dependencies at their lowest allowed version) in the
-    /// command's feeds, in order, and extracts it under "packages" in the project folder. The result
+    /// command's feeds, local folders first, then the others in order, and extracts it under "packages" in the project folder. The result
     /// lists the packages found and the assemblies of their lib folders; it fails when one is missing.
     /// </summary>
     public class PackageManager : IPackageManager
@@ -92,7 +92,8 @@ namespace UiPath.NuGet
                         success = false;
                         continue;
                     }
-                    installed.Add(package);
+                    // The version found, as the folder names it (a range such as "[1.0.0]" resolves to "1.0.0").
+                    installed.Add(new Package(package.Id, Path.GetFileName(folder)));
                     using (var reader = new PackageFolderReader(folder))
                     {
                         assemblies.AddRange(reader.GetFiles("lib").Where(f => f.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)).Select(f => Path.Combine(folder, f)));
@@ -110,7 +111,7 @@ namespace UiPath.NuGet
             if (package.Version == null || !NuGetVersion.TryParse(package.Version.Trim('[', ']', '(', ')').Split(',')[0], out var version))
                 return null;
             var folder = Path.Combine(root, package.Id.ToLowerInvariant(), version.ToNormalizedString());
-            foreach (var source in install.Sources)
+            foreach (var source in install.Sources.OrderBy(s => !s.IsLocal))
             {
                 install.CancellationToken.ThrowIfCancellationRequested();
                 try

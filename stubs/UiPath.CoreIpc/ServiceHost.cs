@@ -257,11 +257,12 @@ namespace UiPath.CoreIpc
         /// never reach the client.</summary>
         private class CallbackProxy : DispatchProxy
         {
+            private static readonly MethodInfo CreateMethod = typeof(DispatchProxy).GetMethods().First(m => m.Name == nameof(DispatchProxy.Create) && m.IsGenericMethodDefinition);
             private Connection _connection;
 
             public static object Create(Type type, Connection connection)
             {
-                var proxy = typeof(DispatchProxy).GetMethod(nameof(DispatchProxy.Create)).MakeGenericMethod(type, typeof(CallbackProxy)).Invoke(null, null);
+                var proxy = CreateMethod.MakeGenericMethod(type, typeof(CallbackProxy)).Invoke(null, null);
                 ((CallbackProxy)proxy)._connection = connection;
                 return proxy;
             }

@@ -62,7 +62,14 @@ namespace UiPath.Executor.Debugger.Client.Services
         public event AsyncEventHandler<ExecutorNotification<ExecutionStartedArgs>> ExecutionStarted;
         public event AsyncEventHandler<ExecutorNotification<RunJobResult>> ExecutionCompleted;
 
-        public async Task StartAsync(ExecutionStartOptionsSlim startOptions)
+        /// <summary>Returns once the job is started; setup and completion follow, as the executor's run would.</summary>
+        public Task StartAsync(ExecutionStartOptionsSlim startOptions)
+        {
+            Task.Run(() => RunAsync(startOptions));
+            return Task.CompletedTask;
+        }
+
+        private async Task RunAsync(ExecutionStartOptionsSlim startOptions)
         {
             RunJobResult result;
             try
