@@ -26,6 +26,9 @@ namespace Enterprise.Tests.P157
 
             public Task<SignalRConnectionSettings> GetSignalRConnectionSettings(ClientProcessMessage message, CancellationToken cancellationToken = default) =>
                 throw new NotSupportedException();
+
+            public Task<ServiceFeed[]> GetActivityFeeds(StudioAgentMessage message, CancellationToken cancellationToken = default) =>
+                throw new NotSupportedException();
         }
 
         [Fact]

@@ -41,6 +41,9 @@ namespace Enterprise.Tests.P157
 
             public Task<SignalRConnectionSettings> GetSignalRConnectionSettings(ClientProcessMessage message, System.Threading.CancellationToken cancellationToken = default) =>
                 Task.FromResult(Settings);
+
+            public Task<ServiceFeed[]> GetActivityFeeds(StudioAgentMessage message, System.Threading.CancellationToken cancellationToken = default) =>
+                throw new NotSupportedException();
         }
 
         private class HubClient : IDebugHubClient
