@@ -7,11 +7,11 @@ namespace UiPath.NuGet
     /// What an install put in place: the paths of the assemblies chosen for the framework, each package
     /// (id and installed version) under RootDestinationFolder/id/version, and whether every package went in.
     /// </summary>
-    public class InstallPackagesResult
+    public readonly struct InstallPackagesResult
     {
         public InstallPackagesResult(IReadOnlyCollection<string> assemblies, IReadOnlyCollection<Package> packages, string rootDestinationFolder, bool success = true)
         {
-            Assemblies = assemblies;
+            Assemblies = assemblies ?? new string[0];
             Packages = packages ?? new Package[0];
             RootDestinationFolder = rootDestinationFolder;
             Success = success;
@@ -30,5 +30,11 @@ namespace UiPath.NuGet
         /// </summary>
         public InstallPackagesResult ExcludingPackage(Package package) =>
             new InstallPackagesResult(Assemblies, Packages.Where(p => !p.Equals(package)).ToArray(), RootDestinationFolder, Success);
+
+        /// <summary>
+        /// The same result with the given assemblies added to its own.
+        /// </summary>
+        public InstallPackagesResult IncludingAssemblies(IEnumerable<string> assemblies) =>
+            new InstallPackagesResult(Assemblies.Union(assemblies).ToList(), Packages, RootDestinationFolder, Success);
     }
 }

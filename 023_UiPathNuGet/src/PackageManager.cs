@@ -18,7 +18,8 @@ namespace UiPath.NuGet
     /// <summary>
     /// Installs packages and their dependencies from the command's sources: for each package the
     /// lowest version that its version or range allows, from the first source that has one, is
-    /// extracted into DestinationFolder/id/version; the first version chosen for an id is kept.
+    /// extracted into DestinationFolder/id/version; the first version chosen for an id is kept. The
+    /// install fails when a package is in no source; a project's command may leave dependencies out.
     /// </summary>
     public sealed class PackageManager : IPackageManager
     {
@@ -29,6 +30,8 @@ namespace UiPath.NuGet
             var packages = new List<Package>();
             var assemblies = new List<string>();
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var success = true;
+            var includeDependencies = !(command is UiPathUtils.ConfigurationInstallPackageCommand project) || project.IncludeDependencies;
             var pending = new Queue<(string Id, VersionRange Range)>(command.Packages.Select(p => (p.Id, VersionRange.Parse(p.Version))));
 
             using (var cacheContext = new SourceCacheContext())
@@ -42,14 +45,15 @@ namespace UiPath.NuGet
                     }
 
                     var dependencies = await Install(command, repositories, cacheContext, framework, id, range, packages, assemblies);
-                    foreach (var dependency in dependencies)
+                    success &= dependencies != null;
+                    foreach (var dependency in includeDependencies ? dependencies ?? Enumerable.Empty<PackageDependency>() : Enumerable.Empty<PackageDependency>())
                     {
                         pending.Enqueue((dependency.Id, dependency.VersionRange));
                     }
                 }
             }
 
-            return new InstallPackagesResult(assemblies, packages, command.DestinationFolder);
+            return new InstallPackagesResult(assemblies, packages, command.DestinationFolder, success);
         }
 
         private static async Task<IEnumerable<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,
@@ -103,7 +107,7 @@ namespace UiPath.NuGet
             }
 
             command.Logger.LogWarning($"{command.ProjectName}: no source has {id} {range}");
-            return Enumerable.Empty<PackageDependency>();
+            return null;
         }
 
         private static string ExtractFile(string sourceFile, string targetPath, Stream fileStream)

@@ -11,5 +11,8 @@ namespace UiPath.Service.Api
 
         /// <summary>The container of the robot service's events.</summary>
         public const string RobotContainerName = "Robot";
+
+        /// <summary>The name the remote debugging agent's requests go out under.</summary>
+        public const string RemoteDebuggingApplicationName = "RemoteDebuggingAgent";
     }
 }

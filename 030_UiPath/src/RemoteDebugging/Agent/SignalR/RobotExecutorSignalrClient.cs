@@ -17,6 +17,7 @@ using UiPath.RemoteDebugging.Agent.Services;
 using UiPath.Service.Api;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
+using Timer = System.Timers.Timer;
 
 namespace UiPath.RemoteDebugging.Agent.SignalR
 {
@@ -329,6 +330,21 @@ namespace UiPath.RemoteDebugging.Agent.SignalR
             // text directly.
             return _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Stop, jsonCommand, () => StopExecutorAsync());
         }
+
+        private Task ResumeAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Resume, jsonCommand, () => _executor.ResumeAsync());
+
+        private Task StepIntoAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepInto, jsonCommand, () => _executor.StepIntoAsync());
+
+        private Task StepOverAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepOver, jsonCommand, () => _executor.StepOverAsync());
+
+        private Task StepOutAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.StepOut, jsonCommand, () => _executor.StepOutAsync());
+
+        private Task BreakAsync(string jsonCommand) =>
+            _commandExecutor.ExecuteForwardExceptionAsync(ExecutorCommandType.Break, jsonCommand, () => _executor.BreakAsync());
 
         private async Task CancelSuspendedAsync(string jsonCommand)
         {

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using NuGet.Configuration;
+using UiPath.Shared;
+
+namespace UiPath.NuGet
+{
+    /// <summary>
+    /// The package sources of the NuGet settings in use, and the install command of a project.
+    /// </summary>
+    public static class UiPathUtils
+    {
+        /// <summary>
+        /// The sources of the user's and the machine-wide NuGet configuration files, enabled or not.
+        /// </summary>
+        public static IEnumerable<PackageSource> GetConfiguredSources() =>
+            new PackageSourceProvider(Utils.DefaultSettings()).LoadPackageSources().ToList();
+
+        /// <summary>
+        /// Installs a project's packages from the given feeds into the "packages" folder of the project.
+        /// </summary>
+        public class ConfigurationInstallPackageCommand : InstallPackageCommand
+        {
+            public ConfigurationInstallPackageCommand(TargetFramework? targetFramework, string projectName, string projectFolder,
+                IEnumerable<PackageSource> sources, IEnumerable<Package> packages, bool includeDependencies)
+                : base(targetFramework ?? TargetFramework.Legacy, projectName, Path.Combine(projectFolder, "packages"),
+                    sources ?? Enumerable.Empty<PackageSource>(), packages ?? Enumerable.Empty<Package>())
+            {
+                ProjectFolder = projectFolder;
+                IncludeDependencies = includeDependencies;
+            }
+
+            public string ProjectFolder { get; }
+
+            public bool IncludeDependencies { get; }
+
+            public CancellationToken CancellationToken { get; set; }
+        }
+    }
+}
