@@ -5,12 +5,18 @@ namespace UiPath.DocumentProcessing.Contracts
     /// </summary>
     public sealed class Box
     {
+        /// <summary>
+        /// The one box that stands for "no area"; callers compare against it by reference.
+        /// </summary>
+        public static readonly Box None = new Box(0, 0, 0, 0);
+
         public double Top { get; }
         public double Left { get; }
         public double Width { get; }
         public double Height { get; }
         public double Right => Left + Width;
         public double Bottom => Top + Height;
+        public double Area => Width * Height;
 
         private Box(double top, double left, double width, double height)
         {
@@ -24,6 +30,14 @@ namespace UiPath.DocumentProcessing.Contracts
         /// Creates the box as given, without checking that the values are positive.
         /// </summary>
         public static Box CreateUnchecked(double top, double left, double width, double height)
+        {
+            return new Box(top, left, width, height);
+        }
+
+        /// <summary>
+        /// Creates the box as given, keeping fractions (scaled boxes must not snap to whole units).
+        /// </summary>
+        public static Box CreateUncheckedWithNoRounding(double top, double left, double width, double height)
         {
             return new Box(top, left, width, height);
         }

@@ -19,5 +19,10 @@ namespace UiPath.DocumentProcessing.Contracts
 
             Points = points;
         }
+
+        public Polygon(System.Collections.Generic.IEnumerable<PointF> points)
+            : this(System.Linq.Enumerable.ToArray(points))
+        {
+        }
     }
 }

@@ -19,6 +19,10 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Rotate90 = CW,
         Rotate180 = Flip,
         Rotate270 = CCW,
-        Unknown = Invalid
+        Unknown = Invalid,
+
+        CCW90 = CCW,
+        CCW180 = Flip,
+        CCW270 = CW
     }
 }
