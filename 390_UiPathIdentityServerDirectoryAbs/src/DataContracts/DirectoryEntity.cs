@@ -11,6 +11,8 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
 
         public string Identifier { get; set; }
 
+        public string Domain { get; set; }
+
         public string Name { get; set; }
 
         public abstract string DisplayName { get; set; }

@@ -18,5 +18,9 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
         public string Email { get; set; }
 
         public DirectoryEntityType Type { get; set; }
+
+        public string Domain { get; set; }
+
+        public string ObjectType { get; set; }
     }
 }

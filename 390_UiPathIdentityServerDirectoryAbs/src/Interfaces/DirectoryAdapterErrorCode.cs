@@ -5,6 +5,25 @@ namespace UiPath.IdentityServer.Directory.Abstractions.Interfaces
     /// </summary>
     public enum DirectoryAdapterErrorCode
     {
-        None = 0
+        None = 0,
+        InvalidParameters,
+        InvalidFormat,
+        InvalidConfiguration,
+        UnknownEntity,
+        NotFound,
+        SearchError,
+        RetrieveUserError,
+        RetrieveGroupError,
+        MultipleMatchesError,
+        DuplicateUsername,
+        DuplicateGroupName,
+        SeveralGroupsForName,
+        GroupAttributesMissing,
+        MissingId,
+        MissingName,
+        MissingUsersFilter,
+        MissingScimEndpoint,
+        InvalidScimEndpoint,
+        MissingScimAuthSettings
     }
 }
