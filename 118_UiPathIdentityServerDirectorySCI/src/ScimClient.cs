@@ -6,7 +6,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Web;
 
-using UiPath.IdentityServer.Common.Services;
 using UiPath.IdentityServer.Directory.Abstractions.Interfaces;
 using UiPath.Platform.Logging.Abstractions;
 
@@ -59,6 +58,12 @@ public class ScimClient : IScimClient
         // The id is percent-encoded as a single path segment, so a slash in an id cannot change
         // the route.
         return ReadScimResourceAsync<Core2UserExtendedSchema>($"Users/{Uri.EscapeDataString(id)}", string.Empty, ct);
+    }
+
+    public Task<IEnumerable<Core2UserExtendedSchema>> ReadUsersByNameAsync(string name, CancellationToken ct)
+    {
+        ValidateFilter(name, DirectoryAdapterErrorCode.MissingName);
+        return ReadScimResourceListAsync<Core2UserExtendedSchema>("Users", $"filter=userName eq \"{EscapeFilterValue(name)}\"", UserGroupsPageSize, ct);
     }
 
     public Task<IEnumerable<ExtendedCore2Group>> ReadGroupsWithFilterAsync(string filter, int pageSize, CancellationToken ct)
@@ -217,6 +222,24 @@ public class ScimClient : IScimClient
             catch (InvalidOperationException ex)
             {
                 throw new DirectoryAdapterException(DirectoryAdapterErrorCode.SeveralGroupsForName, ex);
+            }
+        }
+
+        return map;
+    }
+
+    public async Task<IDictionary<string, Core2UserExtendedSchema>> BulkReadUsersByNameAsync(IEnumerable<string> names, CancellationToken ct)
+    {
+        var bulkFilter = BuildBulkNameFilter(names, nameFields: "userName");
+        var results = await ReadScimResourceListAsync<Core2UserExtendedSchema>("Users", $"filter={bulkFilter}", BulkResolveByNamePageSize, ct);
+
+        IDictionary<string, Core2UserExtendedSchema> map = new Dictionary<string, Core2UserExtendedSchema>();
+        foreach (var name in names.Distinct(StringComparer.OrdinalIgnoreCase))
+        {
+            var user = results.FirstOrDefault(u => string.Equals(u.UserName, name, StringComparison.OrdinalIgnoreCase));
+            if (user is not null)
+            {
+                map.TryAdd(name, user);
             }
         }
 

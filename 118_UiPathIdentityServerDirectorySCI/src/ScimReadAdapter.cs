@@ -57,7 +57,7 @@ public class ScimReadAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
               DisplayName = Resources.UsernameLabel, 
               IsMandatory = false 
             },
-            new ConfigurationValue(ConfigurationValueType.SecureString) { 
+            new ConfigurationValue(ConfigurationValueType.Secret) { 
               Key = SecretKey, 
               DisplayName = Resources.SecretLabel, 
               IsMandatory = false 
@@ -291,6 +291,27 @@ public class ScimReadAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
         throw new System.NotSupportedException("Tenants not supported by SCIM Read adapter.");
     }
 
+
+    // This version's adapter contract (no cancellation tokens, an entity type for searches, a
+    // validation result) goes through the members above.
+    async Task<bool> IDirectoryAdapterConfiguration.ValidateConfigurationAsync(string adapterConfiguration)
+    {
+        await ValidateConfigurationAsync(adapterConfiguration);
+        return true;
+    }
+
+    Task IDirectoryAdapterConfiguration.InitializeAsync(string adapterConfiguration) => InitializeAsync(adapterConfiguration);
+
+    Task<IEnumerable<DirectoryEntityInfo>> IDirectoryAdapter.SearchAsync(string term, DirectoryEntityType? type, int pageSize)
+        => SearchAsync(term, type.ToSourceFilter(), pageSize);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveAsync(string entityId, DirectoryEntityType type) => ResolveAsync(entityId, type);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveByNameAsync(string entityName, DirectoryEntityType type) => ResolveByNameAsync(entityName, type);
+
+    Task<IEnumerable<string>> IDirectoryAdapter.GetGroupIdsMembershipAsync(string userId, string[] groupIds) => GetGroupIdsMembershipAsync(userId, groupIds);
+
+    Task<IEnumerable<DirectoryGroup>> IDirectoryAdapter.GetGroupMembershipAsync(string userId, string[] groupIds) => GetGroupMembershipAsync(userId, groupIds);
 
     private ScimClientSettings ParseConfiguration(string configuration)
     {

@@ -98,13 +98,13 @@ public class LdapADAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
     {
         return new List<ConfigurationEntry>
         {
-            new ConfigurationValue(ConfigurationValueType.SingleLine)
+            new ConfigurationValue(ConfigurationValueType.String)
             {
                 Key = DomainKey,
                 DisplayName = Resources.Domain,
                 IsMandatory = false
             },
-            new ConfigurationValue(ConfigurationValueType.SingleLine)
+            new ConfigurationValue(ConfigurationValueType.String)
             {
                 Key = UsernameKey,
                 DisplayName = Resources.Username,

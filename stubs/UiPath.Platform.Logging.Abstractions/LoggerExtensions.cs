@@ -18,6 +18,12 @@ namespace UiPath.Platform.Logging.Abstractions
         public static void LogInformation(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogInformation(logger, message, args);
 
+        public static void LogWarning(this IUiPathLogger logger, string message, params object[] args)
+            => MsLoggerExtensions.LogWarning(logger, message, args);
+
+        public static void LogWarning(this IUiPathLogger logger, Exception exception, string message, params object[] args)
+            => MsLoggerExtensions.LogWarning(logger, exception, message, args);
+
         public static void LogError(this IUiPathLogger logger, string message, params object[] args)
             => MsLoggerExtensions.LogError(logger, message, args);
 

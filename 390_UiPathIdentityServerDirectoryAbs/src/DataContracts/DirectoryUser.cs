@@ -22,6 +22,8 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
 
         public bool IsActive { get; set; }
 
+        public string ExternalId { get; set; }
+
         public override string DisplayName
         {
             get

@@ -16,6 +16,11 @@ namespace UiPath.IdentityServer.Directory.Abstractions.Interfaces
         /// The message is the error code's name, passed through to the base exception along with
         /// the inner exception.
         /// </summary>
+        /// <summary>
+        /// The message is the error code's name followed by the detail (the name or value at fault).
+        /// </summary>
+        public DirectoryAdapterException(DirectoryAdapterErrorCode errorCode, string detail) : base($"{errorCode}: {detail}") => ErrorCode = errorCode;
+
         public DirectoryAdapterException(DirectoryAdapterErrorCode errorCode, Exception inner) : base(errorCode.ToString(), inner) => ErrorCode = errorCode;
     }
 }
