@@ -495,6 +495,27 @@ public class LdapADAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
         throw new NotSupportedException();
     }
 
+    // This version's adapter contract (no cancellation tokens, an entity type for searches, a
+    // validation result) goes through the members above.
+    async Task<bool> IDirectoryAdapterConfiguration.ValidateConfigurationAsync(string adapterConfiguration)
+    {
+        await ValidateConfigurationAsync(adapterConfiguration);
+        return true;
+    }
+
+    Task IDirectoryAdapterConfiguration.InitializeAsync(string adapterConfiguration) => InitializeAsync(adapterConfiguration);
+
+    Task<IEnumerable<DirectoryEntityInfo>> IDirectoryAdapter.SearchAsync(string term, DirectoryEntityType? type, int pageSize)
+        => SearchAsync(term, type.ToSourceFilter(), pageSize);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveAsync(string entityId, DirectoryEntityType type) => ResolveAsync(entityId, type);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveByNameAsync(string entityName, DirectoryEntityType type) => ResolveByNameAsync(entityName, type);
+
+    Task<IEnumerable<string>> IDirectoryAdapter.GetGroupIdsMembershipAsync(string userId, string[] groupIds) => GetGroupIdsMembershipAsync(userId, groupIds);
+
+    Task<IEnumerable<DirectoryGroup>> IDirectoryAdapter.GetGroupMembershipAsync(string userId, string[] groupIds) => GetGroupMembershipAsync(userId, groupIds);
+
     internal virtual bool IsWinPlatform()
     {
         return RuntimeInformation.IsOSPlatform(OSPlatform.Windows);

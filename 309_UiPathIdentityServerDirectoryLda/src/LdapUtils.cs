@@ -14,7 +14,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
         /// <summary>
         /// Converts SID from byte[] to string
         /// </summary>
-        public static string ConvertSidToStringSid(byte[] sid, bool getSidAuthority = false)
+        public static string ConvertSidToStringSid(this byte[] sid, bool getSidAuthority = false)
         {
             // Binary SID layout: revision (1 byte), sub-authority count (1), identifier authority
             // (6, big-endian), then count × 4-byte little-endian sub-authorities. The input must
@@ -78,7 +78,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
         /// <summary>
         /// Retrieves Domain Name from the LDAP DN properties
         /// </summary>
-        public static string GetDomainFromDN(string dn)
+        public static string GetDomainFromDN(this string dn)
         {
             if (string.IsNullOrEmpty(dn))
             {

@@ -30,6 +30,12 @@ namespace UiPath.Platform.Logging.Abstractions
         public static void LogError(this IUiPathLogger logger, Exception exception, string message, params object[] args)
             => MsLoggerExtensions.LogError(logger, exception, message, args);
 
+        public static void LogCritical(this IUiPathLogger logger, string message, params object[] args)
+            => MsLoggerExtensions.LogCritical(logger, message, args);
+
+        public static void LogCritical(this IUiPathLogger logger, Exception exception, string message, params object[] args)
+            => MsLoggerExtensions.LogCritical(logger, exception, message, args);
+
         public const string Redacted = "[PII]";
 
         public static object AsPii<T>(this T value) => new PiiValue(value == null);

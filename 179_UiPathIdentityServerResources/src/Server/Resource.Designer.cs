@@ -680,5 +680,17 @@ namespace UiPath.IdentityServer.Resources.Server {
                 return ResourceManager.GetString("UsersCollectionEmpty", resourceCulture);
             }
         }
+        
+        public static string DomainUnreachable {
+            get {
+                return ResourceManager.GetString("DomainUnreachable", resourceCulture);
+            }
+        }
+        
+        public static string InvalidADConfig {
+            get {
+                return ResourceManager.GetString("InvalidADConfig", resourceCulture);
+            }
+        }
     }
 }

@@ -13,6 +13,10 @@ namespace UiPath.IdentityServer.Directory.Abstractions.DataContracts
 
         public string Domain { get; set; }
 
+        public string AccountName { get; set; }
+
+        public string DistinguishedName { get; set; }
+
         public string Name { get; set; }
 
         public abstract string DisplayName { get; set; }
