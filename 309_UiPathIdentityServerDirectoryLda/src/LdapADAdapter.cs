@@ -98,13 +98,13 @@ public class LdapADAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
     {
         return new List<ConfigurationEntry>
         {
-            new ConfigurationValue(ConfigurationValueType.SingleLine)
+            new ConfigurationValue(ConfigurationValueType.String)
             {
                 Key = DomainKey,
                 DisplayName = Resources.Domain,
                 IsMandatory = false
             },
-            new ConfigurationValue(ConfigurationValueType.SingleLine)
+            new ConfigurationValue(ConfigurationValueType.String)
             {
                 Key = UsernameKey,
                 DisplayName = Resources.Username,
@@ -494,6 +494,27 @@ public class LdapADAdapter : IDirectoryAdapterConfiguration, IDirectoryAdapter
         // backend no longer uses this method hence it has been left unimplemented.
         throw new NotSupportedException();
     }
+
+    // This version's adapter contract (no cancellation tokens, an entity type for searches, a
+    // validation result) goes through the members above.
+    async Task<bool> IDirectoryAdapterConfiguration.ValidateConfigurationAsync(string adapterConfiguration)
+    {
+        await ValidateConfigurationAsync(adapterConfiguration);
+        return true;
+    }
+
+    Task IDirectoryAdapterConfiguration.InitializeAsync(string adapterConfiguration) => InitializeAsync(adapterConfiguration);
+
+    Task<IEnumerable<DirectoryEntityInfo>> IDirectoryAdapter.SearchAsync(string term, DirectoryEntityType? type, int pageSize)
+        => SearchAsync(term, type.ToSourceFilter(), pageSize);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveAsync(string entityId, DirectoryEntityType type) => ResolveAsync(entityId, type);
+
+    Task<DirectoryEntity> IDirectoryAdapter.ResolveByNameAsync(string entityName, DirectoryEntityType type) => ResolveByNameAsync(entityName, type);
+
+    Task<IEnumerable<string>> IDirectoryAdapter.GetGroupIdsMembershipAsync(string userId, string[] groupIds) => GetGroupIdsMembershipAsync(userId, groupIds);
+
+    Task<IEnumerable<DirectoryGroup>> IDirectoryAdapter.GetGroupMembershipAsync(string userId, string[] groupIds) => GetGroupMembershipAsync(userId, groupIds);
 
     internal virtual bool IsWinPlatform()
     {

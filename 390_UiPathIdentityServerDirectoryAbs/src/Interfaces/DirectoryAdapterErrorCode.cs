@@ -5,6 +5,42 @@ namespace UiPath.IdentityServer.Directory.Abstractions.Interfaces
     /// </summary>
     public enum DirectoryAdapterErrorCode
     {
-        None = 0
+        None = 0,
+        AdapterConfigurationNull,
+        CredentialsInvalid,
+        DuplicateGroupName,
+        DuplicateUsername,
+        EmptyResult,
+        Forbidden,
+        GenericError,
+        GroupAttributesMissing,
+        InvalidAdDomainEnvVaraible,
+        InvalidConfiguration,
+        InvalidFormat,
+        InvalidPageSize,
+        InvalidParameters,
+        InvalidScimEndpoint,
+        LdapAdAdapterEventCanceled,
+        LdapConnectionCreationFailed,
+        MissingId,
+        MissingName,
+        MissingScimAuthSettings,
+        MissingScimEndpoint,
+        MissingUsersFilter,
+        MultipleMatchesError,
+        NoValidDomainCNIsFound,
+        NotFound,
+        ReadProviderError,
+        ResolveByNameNotPlatformFriendlyName,
+        ResolveEntityTypeNotSupported,
+        ResolveGroupEntityNotFound,
+        ResolveUserEntityNotFound,
+        RetrieveGroupError,
+        RetrieveUserError,
+        SearchError,
+        SearchTermNull,
+        SeveralGroupsForName,
+        UnknownEntity,
+        UserManagerNotInitialized
     }
 }
