@@ -108,7 +108,9 @@ namespace UiPath.Studio.Contracts.Desktop
   public enum AccessMode
   {
     ReadWrite,
-    ReadOnly
+    ReadOnly,
+    Write = ReadWrite,
+    Read = ReadOnly
   }
 
   /// <summary>

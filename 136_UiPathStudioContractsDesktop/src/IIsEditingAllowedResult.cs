@@ -9,4 +9,11 @@ namespace UiPath.Studio.Contracts.Desktop
         bool IsEditingAllowed { get; }
         string Reason { get; }
     }
+
+    public class IsEditingAllowedResult : IIsEditingAllowedResult
+    {
+        public ActionControlDescription BeginEditControlDescription { get; set; }
+        public bool IsEditingAllowed { get; set; }
+        public string Reason { get; set; }
+    }
 }

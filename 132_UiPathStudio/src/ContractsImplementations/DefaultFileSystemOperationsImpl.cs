@@ -72,7 +72,7 @@ namespace UiPath.Studio.ContractsImplementations
 
             if (!result.IsEditingAllowed)
             {
-                result.Reason = string.Format(LocalizationResources.strings.FileIsReadOnly, path.Name);
+                result.Reason = string.Format(Core.LocalizationResources.strings.FileIsReadOnly, path.Name);
             }
 
             yield return result;

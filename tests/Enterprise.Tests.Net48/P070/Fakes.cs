@@ -45,6 +45,7 @@ namespace Enterprise.Tests.P070
         public string ProfileKey { get; set; } = "Development";
         public HashSet<string> Flags { get; } = new HashSet<string>();
         public bool GetFlag(string flagName) => Flags.Contains(flagName);
+        public bool IsAvailable { get; set; } = true;
     }
 
     internal sealed class UserOperations : IUserOperationsService

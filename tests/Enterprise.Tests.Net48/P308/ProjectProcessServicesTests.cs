@@ -202,6 +202,7 @@ namespace Enterprise.Tests.P308
             public Profile(string key) => ProfileKey = key;
             public string ProfileKey { get; }
             public bool GetFlag(string flagName) => false;
+            public bool IsAvailable => true;
         }
 
         /// <summary>The host's service locator, played by a dictionary of factories; concrete types resolve unregistered.</summary>

@@ -187,6 +187,7 @@ namespace Enterprise.Tests.P221
         public HashSet<string> Flags { get; } = new();
         public string ProfileKey => "Development";
         public bool GetFlag(string name) => Flags.Contains(name);
+        public bool IsAvailable => true;
     }
 
     internal sealed class MemorySettingsService : ISettingsService

@@ -34,6 +34,7 @@ namespace Enterprise.Tests.P260
         {
             public string ProfileKey => key;
             public bool GetFlag(string flagName) => false;
+            public bool IsAvailable => true;
         }
 
         private static string CacheDir(UpdaterFixture f, string moniker) => Path.Combine(f.Paths.ProductFolder, "Platform", "v1", moniker);

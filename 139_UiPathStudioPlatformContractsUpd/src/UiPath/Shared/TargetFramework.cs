@@ -2,7 +2,7 @@ namespace UiPath.Shared
 {
     /// <summary>
     /// The framework a project targets; Net5, Net6 and NetFramework name the frameworks that the
-    /// platform packages are kept for.
+    /// platform packages are kept for; NET and NETCore are the plug-ins' frameworks.
     /// </summary>
     public enum TargetFramework
     {
@@ -11,6 +11,8 @@ namespace UiPath.Shared
         Portable,
         Net5,
         Net6,
-        NetFramework
+        NetFramework,
+        NET,
+        NETCore
     }
 }
