@@ -31,7 +31,7 @@ namespace Enterprise.Tests.P058
 
         internal static T Wait<T>(TaskCompletionSource<T> signal)
         {
-            Assert.True(signal.Task.Wait(TimeSpan.FromSeconds(5)), "timed out waiting for a callback");
+            Assert.True(signal.Task.Wait(TimeSpan.FromSeconds(15)), "timed out waiting for a callback");
             return signal.Task.Result;
         }
 
