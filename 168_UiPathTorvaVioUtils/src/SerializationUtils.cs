@@ -21,6 +21,18 @@ namespace UiPath.TorvaVio.Utils
         }
 
         /// <summary>
+        /// Reads one object from the stream's UTF-8 JSON; the stream stays open.
+        /// </summary>
+        public static T Deserialize<T>(this Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, leaveOpen: true))
+            using (var jsonReader = new JsonTextReader(reader))
+            {
+                return JsonSerializer.CreateDefault().Deserialize<T>(jsonReader);
+            }
+        }
+
+        /// <summary>
         /// Writes the object at the stream's position; the stream stays open.
         /// </summary>
         public static void Serialize(Stream stream, object obj)

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.DocumentUnderstanding.Contracts.Format;
+using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.Contracts;
 using UiPath.TorvaVio.ValidationStation.Contracts;
 using UiPath.TorvaVio.ValidationStation.DTO.Format;

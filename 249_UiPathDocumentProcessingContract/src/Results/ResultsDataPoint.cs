@@ -1,3 +1,5 @@
+using UiPath.DocumentProcessing.Contracts.Taxonomy;
+
 namespace UiPath.DocumentProcessing.Contracts.Results
 {
     /// <summary>
@@ -5,6 +7,31 @@ namespace UiPath.DocumentProcessing.Contracts.Results
     /// </summary>
     public class ResultsDataPoint
     {
+        public ResultsDataPoint()
+        {
+        }
+
+        public ResultsDataPoint(string fieldId, string fieldName, FieldType fieldType, ResultsDataSource dataSource, ResultsValue[] values, int dataVersion)
+        {
+            FieldId = fieldId;
+            FieldName = fieldName;
+            FieldType = fieldType;
+            DataSource = dataSource;
+            Values = values;
+            DataVersion = dataVersion;
+        }
+
         public string FieldId { get; set; }
+        public string FieldName { get; set; }
+        public FieldType FieldType { get; set; }
+        public ResultsDataSource DataSource { get; set; }
+        public ResultsValue[] Values { get; set; }
+        public int DataVersion { get; set; }
+        public bool OperatorConfirmed { get; set; }
+
+        /// <summary>
+        /// A field marked as missing from the document.
+        /// </summary>
+        public bool IsMissing => DataSource == ResultsDataSource.Missing;
     }
 }

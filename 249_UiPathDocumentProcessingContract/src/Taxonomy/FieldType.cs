@@ -14,6 +14,8 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
         Set,
         Boolean,
         Table = 9,
-        Internal
+        Internal,
+        TableRow,
+        Lines
     }
 }

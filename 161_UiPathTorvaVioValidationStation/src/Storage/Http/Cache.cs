@@ -1,3 +1,4 @@
+using UiPath.DocumentProcessing.Contracts.Classification;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
 using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.DocumentModel;
@@ -27,5 +28,7 @@ namespace UiPath.TorvaVio.ValidationStation.Storage.Http
         public DocumentTaxonomy Taxonomy { get; set; }
 
         public ExceptionReport ExceptionReport { get; set; }
+
+        public ClassifierResult ClassifierResults { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Runtime.Caching;
 using System.Threading.Tasks;
+using UiPath.DocumentProcessing.Contracts.Classification;
 using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
 using UiPath.TorvaVio.Data;
@@ -114,6 +115,40 @@ namespace UiPath.TorvaVio.ValidationStation.Storage.Http
             }
 
             content.ExceptionReport = exceptionReport;
+            return Task.CompletedTask;
+        }
+
+        public Task<ClassifierResult> GetClassifierResults(OperationContext context)
+        {
+            return LoadItem(c => c.ClassifierResults, context.DocumentId);
+        }
+
+        public Task<string> GetCustomSerializedData(OperationContext context)
+        {
+            return LoadItem(c => c.CustomSerializedData, context.DocumentId);
+        }
+
+        public Task StoreClassifierResults(ClassifierResult data, OperationContext context)
+        {
+            var content = _memoryCache.Get(context.DocumentId) as Cache;
+            if (content == null)
+            {
+                throw new InvalidOperationException($"Data for {context.DocumentId} not loaded");
+            }
+
+            content.ClassifierResults = data;
+            return Task.CompletedTask;
+        }
+
+        public Task StoreCustomSerializedData(string data, OperationContext context)
+        {
+            var content = _memoryCache.Get(context.DocumentId) as Cache;
+            if (content == null)
+            {
+                throw new InvalidOperationException($"Data for {context.DocumentId} not loaded");
+            }
+
+            content.CustomSerializedData = data;
             return Task.CompletedTask;
         }
 

@@ -1,0 +1,89 @@
+using System.Linq;
+using UiPath.DocumentProcessing.Contracts.Dom;
+
+namespace UiPath.DocumentProcessing.Contracts.Results
+{
+    /// <summary>
+    /// One value of a data point: its text, where it stands in the document, its derived parts and its components.
+    /// </summary>
+    public class ResultsValue
+    {
+        public ResultsValue()
+        {
+        }
+
+        public ResultsValue(string value, string unformattedValue, ResultsDataPoint[] components, ResultsContentReference reference, ResultsDerivedField[] derivedFields, float confidence, float ocrConfidence, bool operatorConfirmed)
+        {
+            Value = value;
+            UnformattedValue = unformattedValue;
+            Components = components;
+            Reference = reference;
+            DerivedFields = derivedFields;
+            Confidence = confidence;
+            OcrConfidence = ocrConfidence;
+            OperatorConfirmed = operatorConfirmed;
+        }
+
+        public string Value { get; set; }
+        public string UnformattedValue { get; set; }
+        public ResultsDataPoint[] Components { get; set; }
+        public ResultsContentReference Reference { get; set; }
+        public ResultsDerivedField[] DerivedFields { get; set; }
+        public float Confidence { get; set; }
+        public float OcrConfidence { get; set; }
+        public bool OperatorConfirmed { get; set; }
+        public TextType TextType { get; set; }
+
+        /// <summary>
+        /// The derived field named "Value" (a number's parsed value), or null.
+        /// </summary>
+        public string DerivedValue => DerivedFields?.FirstOrDefault(f => f.FieldId == "Value")?.Value;
+    }
+
+    public class ResultsContentReference
+    {
+        public int TextStartIndex { get; set; }
+        public int TextLength { get; set; }
+        public ResultsValueTokens[] Tokens { get; set; }
+    }
+
+    public class ResultsValueTokens
+    {
+        public ResultsValueTokens()
+        {
+        }
+
+        public ResultsValueTokens(int textStartIndex, int textLength, int page, float pageWidth, float pageHeight, Box[] boxes)
+        {
+            TextStartIndex = textStartIndex;
+            TextLength = textLength;
+            Page = page;
+            PageWidth = pageWidth;
+            PageHeight = pageHeight;
+            Boxes = boxes;
+        }
+
+        public int TextStartIndex { get; set; }
+        public int TextLength { get; set; }
+        public int Page { get; set; }
+        public float PageWidth { get; set; }
+        public float PageHeight { get; set; }
+        public Box[] Boxes { get; set; }
+    }
+
+    public class ResultsDerivedField
+    {
+        public ResultsDerivedField()
+        {
+        }
+
+        public ResultsDerivedField(string fieldId, string value)
+        {
+            FieldId = fieldId;
+            Value = value;
+        }
+
+        public string FieldId { get; set; }
+        public string Value { get; set; }
+    }
+}
