@@ -30,7 +30,7 @@ namespace UiPath.TorvaVio.Data
             get { return s_validContentTypes; }
         }
 
-        public static bool IsValidImageType(string contentType)
+        public static bool IsValidImageType(this string contentType)
         {
             Check.NotEmpty(contentType, "contentType");
             // Prefix match, so parameters such as "image/png; charset=x" still count as a valid
@@ -136,7 +136,7 @@ namespace UiPath.TorvaVio.Data
                     string.Join(", ", s_validImageTypes) + ")");
         }
 
-        public static bool IsPdfType(string contentType)
+        public static bool IsPdfType(this string contentType)
         {
             // Throws on a null content type, unlike the other checks, which go through
             // Check.NotEmpty.
