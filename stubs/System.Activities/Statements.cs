@@ -122,4 +122,18 @@ namespace System.Activities.Statements
         public Activity Action { get; set; }
         public State To { get; set; }
     }
+
+    /// <summary>Whether a collection holds an item.</summary>
+    public sealed class ExistsInCollection<T> : CodeActivity<bool>
+    {
+        public InArgument<ICollection<T>> Collection { get; set; }
+        public InArgument<T> Item { get; set; }
+    }
+
+    /// <summary>Removes an item from a collection; the result says whether it was there.</summary>
+    public sealed class RemoveFromCollection<T> : CodeActivity<bool>
+    {
+        public InArgument<ICollection<T>> Collection { get; set; }
+        public InArgument<T> Item { get; set; }
+    }
 }

@@ -14,3 +14,16 @@ namespace UiPath.Activities.Api.Base
         Task<string> GetAccessToken(string scope, bool force = false);
     }
 }
+
+namespace UiPath.Activities.Api.Base
+{
+    public static class AccessProviderExtensions
+    {
+        /// <summary>The address of the service that the scope names, unless the caller has given up.</summary>
+        public static Task<string> GetResourceUrl(this IAccessProvider accessProvider, string scope, System.Threading.CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return accessProvider.GetResourceUrl(scope);
+        }
+    }
+}

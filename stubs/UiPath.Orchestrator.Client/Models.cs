@@ -227,3 +227,69 @@ namespace UiPath.Orchestrator.Client.Models
         public ProcessAlertDto Alert { get; set; }
     }
 }
+
+namespace UiPath.Orchestrator.Client.Models
+{
+    // The folder, bucket, settings and typed list contracts that the system activities' designers read.
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum FolderDtoFeedType { Undefined, Processes, PersonalWorkspace, FolderHierarchy }
+
+    public class FolderDto
+    {
+        public long? Id { get; set; }
+        public string DisplayName { get; set; }
+        public string FullyQualifiedName { get; set; }
+        public bool? IsPersonal { get; set; }
+        public FolderDtoFeedType? FeedType { get; set; }
+        public long? ParentId { get; set; }
+    }
+
+    public class ExtendedFolderDto : FolderDto
+    {
+    }
+
+    public class BucketDto
+    {
+        public long? Id { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string Identifier { get; set; }
+    }
+
+    public class BlobFileDto
+    {
+        public string FullPath { get; set; }
+        public string ContentType { get; set; }
+        public long? Size { get; set; }
+        public bool? IsDirectory { get; set; }
+    }
+
+    public class NameValueDto
+    {
+        public NameValueDto() { }
+
+        public NameValueDto(string name = null, string value = null)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+
+    public class ResponseDictionaryDto
+    {
+        public IList<NameValueDto> Items { get; set; }
+    }
+
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum StartProcessDtoJobPriority { Low, Normal, High }
+
+    public class ODataResponseListAssetDto : ODataResponseList<AssetDto> { }
+    public class ODataResponseListReleaseDto : ODataResponseList<ReleaseDto> { }
+    public class ODataResponseListQueueDefinitionDto : ODataResponseList<QueueDefinitionDto> { }
+    public class ODataResponseListFolderDto : ODataResponseList<FolderDto> { }
+    public class ODataResponseListBucketDto : ODataResponseList<BucketDto> { }
+    public class ODataResponseListBlobFileDto : ODataResponseList<BlobFileDto> { }
+}

@@ -14,4 +14,24 @@ namespace UiPath.Platform
 namespace UiPath.Platform.ResourceHandling
 {
     public interface IResource { }
+
+    /// <summary>A file or folder on this machine.</summary>
+    public interface ILocalResource : IResource
+    {
+        string LocalPath { get; }
+    }
+
+    /// <summary>An entry that a resource browser lists: a file or a folder.</summary>
+    public class BrowserItem
+    {
+        public string ID { get; set; }
+        public string FullName { get; set; }
+        public bool IsFolder { get; set; }
+    }
+
+    /// <summary>Lists the entries under a parent (the top level when none) for the designer's resource picker.</summary>
+    public interface IBrowserService
+    {
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<BrowserItem>> GetChildrenAsync(BrowserItem parent = null, string filter = null, System.Threading.CancellationToken ct = default);
+    }
 }

@@ -73,3 +73,25 @@ namespace UiPath.Api
         bool HasFeature(string feature);
     }
 }
+
+namespace UiPath.Robot.Activities.Api
+{
+    /// <summary>Where the running job shows its windows.</summary>
+    public enum PictureInPictureMode { Main, PictureInPictureSession, PictureInPictureDesktop }
+
+    /// <summary>What the executor tells about the job that it runs.</summary>
+    public interface IRunningJobInformation
+    {
+        string ProcessName { get; }
+        string ProcessVersion { get; }
+        string WorkflowFilePath { get; }
+        string RobotName { get; }
+        PictureInPictureMode PictureInPictureMode { get; }
+    }
+
+    /// <summary>The executor's running job (the executor runtime implements it beside IExecutorRuntime).</summary>
+    public interface IRunningJobInformationProvider
+    {
+        IRunningJobInformation RunningJobInformation { get; }
+    }
+}

@@ -1,5 +1,7 @@
 // Stand-in for the activities API package: the design API that the studio hands to activity
 // packages, the registrations that packages export, and the services the studio implements.
+using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using UiPath.Studio.Activities.Api.Analyzer;
 
@@ -21,6 +23,24 @@ namespace UiPath.Studio.Activities.Api
 
         /// <summary>The open project's properties.</summary>
         IProjectPropertiesService ProjectPropertiesService { get; }
+#if NET
+        // Members that newer hosts offer; a host that doesn't answers no feature and no service.
+
+        /// <summary>Whether the host offers a feature (a named, versioned service of this API).</summary>
+        bool HasFeature(string feature) => false;
+
+        /// <summary>The server folder of the open project; null when the host has none.</summary>
+        IOrchestratorFolderService OrchestratorFolderService => null;
+
+        /// <summary>The open project's workflow files; null when the host has none.</summary>
+        Workflow.IWorkflowOperationsService WorkflowOperationsService => null;
+#endif
+    }
+
+    public interface IOrchestratorFolderService
+    {
+        /// <summary>The id of the server folder that the open project runs in; null when none is set.</summary>
+        Task<long?> GetCurrentOrchestratorFolderId();
     }
 
     public interface IProjectPropertiesService
@@ -119,5 +139,24 @@ namespace UiPath.Studio.Activities.Api.Mocking
         System.Func<System.Activities.Activity, System.Collections.Generic.Dictionary<string, System.Activities.Activity>> OnGetMockActivityInfo { get; set; }
 
         System.Type MockActivityType { get; set; }
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Workflow
+{
+    /// <summary>The open project's workflow files: their paths and arguments, opening one, and changes to them.</summary>
+    public interface IWorkflowOperationsService
+    {
+        /// <summary>The project's workflow files, by path relative to the project.</summary>
+        Task<IEnumerable<string>> GetWorkflowsFilePathsAsync();
+
+        /// <summary>The arguments of a workflow file.</summary>
+        Task<IEnumerable<Locations.ArgumentInfo>> GetArgumentsAsync(string workflowFilePath);
+
+        /// <summary>Opens a workflow file in the designer; false when it can't.</summary>
+        Task<bool> TryOpenAsync(string workflowFilePath);
+
+        /// <summary>Raised when a workflow file changes, with what changed by name.</summary>
+        event Func<Dictionary<string, object>, Task> OnWorkflowFileChanged;
     }
 }

@@ -1,0 +1,104 @@
+using System.Globalization;
+using System.Resources;
+
+namespace UiPath.Activities.System.Properties
+{
+    /// <summary>
+    /// The system activities' texts (UiPath_System_Activities.resx), by name.
+    /// </summary>
+    public class UiPath_System_Activities
+    {
+        private static ResourceManager resourceMan;
+
+        internal UiPath_System_Activities()
+        {
+        }
+
+        public static ResourceManager ResourceManager =>
+            resourceMan ??= new ResourceManager("UiPath.Activities.System.Properties.UiPath_System_Activities", typeof(UiPath_System_Activities).Assembly);
+
+        public static CultureInfo Culture { get; set; }
+
+        public static string Activity_BuildCollection_MenuAction_UseItems => ResourceManager.GetString(nameof(Activity_BuildCollection_MenuAction_UseItems), Culture);
+        public static string Activity_BuildCollection_MenuAction_UseNextItems => ResourceManager.GetString(nameof(Activity_BuildCollection_MenuAction_UseNextItems), Culture);
+        public static string Activity_QueueItem_Property_QueueName_Description => ResourceManager.GetString(nameof(Activity_QueueItem_Property_QueueName_Description), Culture);
+        public static string Activity_RemoveFromCollection_Property_ActionType_All_DisplayName => ResourceManager.GetString(nameof(Activity_RemoveFromCollection_Property_ActionType_All_DisplayName), Culture);
+        public static string Activity_RemoveFromCollection_Property_ActionType_Index_DisplayName => ResourceManager.GetString(nameof(Activity_RemoveFromCollection_Property_ActionType_Index_DisplayName), Culture);
+        public static string Activity_RemoveFromCollection_Property_ActionType_Item_DisplayName => ResourceManager.GetString(nameof(Activity_RemoveFromCollection_Property_ActionType_Item_DisplayName), Culture);
+        public static string Activity_RepeatNumberOfTimesX_Property_CurrentIndex_Name => ResourceManager.GetString(nameof(Activity_RepeatNumberOfTimesX_Property_CurrentIndex_Name), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Friday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Friday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Monday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Monday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Saturday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Saturday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Sunday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Sunday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Thursday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Thursday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Tuesday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Tuesday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_DayOfWeek_Wednesday_DisplayName => ResourceManager.GetString(nameof(Activity_TimeTrigger_DayOfWeek_Wednesday_DisplayName), Culture);
+        public static string Activity_TimeTrigger_Frequency_CronExpression => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_CronExpression), Culture);
+        public static string Activity_TimeTrigger_Frequency_Daily => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_Daily), Culture);
+        public static string Activity_TimeTrigger_Frequency_Hourly => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_Hourly), Culture);
+        public static string Activity_TimeTrigger_Frequency_MinuteByMinute => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_MinuteByMinute), Culture);
+        public static string Activity_TimeTrigger_Frequency_Monthly => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_Monthly), Culture);
+        public static string Activity_TimeTrigger_Frequency_SpecificDays => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_SpecificDays), Culture);
+        public static string Activity_TimeTrigger_Frequency_Weekly => ResourceManager.GetString(nameof(Activity_TimeTrigger_Frequency_Weekly), Culture);
+        public static string Activity_TimeTrigger_TimeZone_UseTenantTimezone => ResourceManager.GetString(nameof(Activity_TimeTrigger_TimeZone_UseTenantTimezone), Culture);
+        public static string AddActivityDisplayName => ResourceManager.GetString(nameof(AddActivityDisplayName), Culture);
+        public static string AddDataRowArrayRowDisplayName => ResourceManager.GetString(nameof(AddDataRowArrayRowDisplayName), Culture);
+        public static string AddDataRowDataRowDisplayName => ResourceManager.GetString(nameof(AddDataRowDataRowDisplayName), Culture);
+        public static string AdvancedOperationName => ResourceManager.GetString(nameof(AdvancedOperationName), Culture);
+        public static string AnyQuantifierName => ResourceManager.GetString(nameof(AnyQuantifierName), Culture);
+        public static string AnyWordCharacterOperationName => ResourceManager.GetString(nameof(AnyWordCharacterOperationName), Culture);
+        public static string AnythingOperationName => ResourceManager.GetString(nameof(AnythingOperationName), Culture);
+        public static string AtLeastOneQuantifierName => ResourceManager.GetString(nameof(AtLeastOneQuantifierName), Culture);
+        public static string BetweenXAndYQuantifierName => ResourceManager.GetString(nameof(BetweenXAndYQuantifierName), Culture);
+        public static string CreateFileNameDescription => ResourceManager.GetString(nameof(CreateFileNameDescription), Culture);
+        public static string CreateFilePathDescription => ResourceManager.GetString(nameof(CreateFilePathDescription), Culture);
+        public static string CredentialNamePasswordMenuAction => ResourceManager.GetString(nameof(CredentialNamePasswordMenuAction), Culture);
+        public static string CredentialNameSecurePasswordMenuAction => ResourceManager.GetString(nameof(CredentialNameSecurePasswordMenuAction), Culture);
+        public static string DeserializationException => ResourceManager.GetString(nameof(DeserializationException), Culture);
+        public static string DigitOperationName => ResourceManager.GetString(nameof(DigitOperationName), Culture);
+        public static string EmailOperationName => ResourceManager.GetString(nameof(EmailOperationName), Culture);
+        public static string EndsWithOperationName => ResourceManager.GetString(nameof(EndsWithOperationName), Culture);
+        public static string ExactlyQuantifierName => ResourceManager.GetString(nameof(ExactlyQuantifierName), Culture);
+        public static string FilePlaceholder => ResourceManager.GetString(nameof(FilePlaceholder), Culture);
+        public static string FindDayOfWeekDateModification => ResourceManager.GetString(nameof(FindDayOfWeekDateModification), Culture);
+        public static string FolderPath => ResourceManager.GetString(nameof(FolderPath), Culture);
+        public static string FolderPathPlaceholder => ResourceManager.GetString(nameof(FolderPathPlaceholder), Culture);
+        public static string GetQueueItemsDurationPlaceholder => ResourceManager.GetString(nameof(GetQueueItemsDurationPlaceholder), Culture);
+        public static string LiteralOperationName => ResourceManager.GetString(nameof(LiteralOperationName), Culture);
+        public static string Log => ResourceManager.GetString(nameof(Log), Culture);
+        public static string LogLevelPlaceholder => ResourceManager.GetString(nameof(LogLevelPlaceholder), Culture);
+        public static string LogPlaceholder => ResourceManager.GetString(nameof(LogPlaceholder), Culture);
+        public static string MenuActionLocalPath => ResourceManager.GetString(nameof(MenuActionLocalPath), Culture);
+        public static string MenuActionResource => ResourceManager.GetString(nameof(MenuActionResource), Culture);
+        public static string MissingPermissionsAccessForbidden => ResourceManager.GetString(nameof(MissingPermissionsAccessForbidden), Culture);
+        public static string ModifyDate_AddSubtractTimePeriod => ResourceManager.GetString(nameof(ModifyDate_AddSubtractTimePeriod), Culture);
+        public static string ModifyDate_FindStartEnd => ResourceManager.GetString(nameof(ModifyDate_FindStartEnd), Culture);
+        public static string NotOneOfOperationName => ResourceManager.GetString(nameof(NotOneOfOperationName), Culture);
+        public static string OneOfOperationName => ResourceManager.GetString(nameof(OneOfOperationName), Culture);
+        public static string Options => ResourceManager.GetString(nameof(Options), Culture);
+        public static string Output => ResourceManager.GetString(nameof(Output), Culture);
+        public static string QueueName => ResourceManager.GetString(nameof(QueueName), Culture);
+        public static string RemoveDataRowRowDisplayName => ResourceManager.GetString(nameof(RemoveDataRowRowDisplayName), Culture);
+        public static string RemoveDataRowRowIndexDisplayName => ResourceManager.GetString(nameof(RemoveDataRowRowIndexDisplayName), Culture);
+        public static string RobotEmptyApiVersionsException => ResourceManager.GetString(nameof(RobotEmptyApiVersionsException), Culture);
+        public static string SerializationException => ResourceManager.GetString(nameof(SerializationException), Culture);
+        public static string SortDataTableColumnIndexDisplayName => ResourceManager.GetString(nameof(SortDataTableColumnIndexDisplayName), Culture);
+        public static string SortDataTableColumnNameDisplayName => ResourceManager.GetString(nameof(SortDataTableColumnNameDisplayName), Culture);
+        public static string SortDataTableDataColumnDisplayName => ResourceManager.GetString(nameof(SortDataTableDataColumnDisplayName), Culture);
+        public static string StartsWithOperationName => ResourceManager.GetString(nameof(StartsWithOperationName), Culture);
+        public static string TextToLeftRight_ColonSeparator => ResourceManager.GetString(nameof(TextToLeftRight_ColonSeparator), Culture);
+        public static string TextToLeftRight_CommaSeparator => ResourceManager.GetString(nameof(TextToLeftRight_CommaSeparator), Culture);
+        public static string TextToLeftRight_EqualsSignSeparator => ResourceManager.GetString(nameof(TextToLeftRight_EqualsSignSeparator), Culture);
+        public static string TextToLeftRight_NewLineSeparator => ResourceManager.GetString(nameof(TextToLeftRight_NewLineSeparator), Culture);
+        public static string TextToLeftRight_SemiColonSeparator => ResourceManager.GetString(nameof(TextToLeftRight_SemiColonSeparator), Culture);
+        public static string TextToLeftRight_SpaceSeparator => ResourceManager.GetString(nameof(TextToLeftRight_SpaceSeparator), Culture);
+        public static string TextToLeftRight_TabSeparator => ResourceManager.GetString(nameof(TextToLeftRight_TabSeparator), Culture);
+        public static string USDateOperationName => ResourceManager.GetString(nameof(USDateOperationName), Culture);
+        public static string USPhoneOperationName => ResourceManager.GetString(nameof(USPhoneOperationName), Culture);
+        public static string UiPath_Metadata_ForEach_Item_DisplayName => ResourceManager.GetString(nameof(UiPath_Metadata_ForEach_Item_DisplayName), Culture);
+        public static string UiPath_Metadata_ForEach_Item_InvalidName => ResourceManager.GetString(nameof(UiPath_Metadata_ForEach_Item_InvalidName), Culture);
+        public static string UrlOperationName => ResourceManager.GetString(nameof(UrlOperationName), Culture);
+        public static string WhitespaceOperationName => ResourceManager.GetString(nameof(WhitespaceOperationName), Culture);
+        public static string ZeroOrOneQuantifierName => ResourceManager.GetString(nameof(ZeroOrOneQuantifierName), Culture);
+    }
+}

@@ -1,0 +1,13 @@
+namespace UiPath.Shared.Activities.Services {}
+namespace UiPath.Activities.System.Helpers {}
+namespace UiPath.Shared.Activities.Utilities {}
+namespace UiPath.Shared.Runtime.Extensions {}
+namespace UiPath.Shared.Activities.Storage {}
+namespace UiPath.Core.Activities.Api {}
+namespace UiPath.Activities.System.Workflow.ViewModels.Service.Capabilities {}
+namespace UiPath.Activities.System.Workflow.Presentation.Model {}
+namespace UiPath.Activities.Api.Models {}
+namespace System.Activities.ViewModels.DynamicDataSource {}
+namespace System.Activities.ViewModels.Factories {}
+namespace System.Activities.ViewModels.ArgumentEditor {}
+namespace System.Activities.Presentation.OrchestratorIntegration {}
