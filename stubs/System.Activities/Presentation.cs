@@ -16,11 +16,17 @@ namespace System.Activities.Presentation.Model
         public abstract bool IsBrowsable { get; }
         public abstract ComponentModel.AttributeCollection Attributes { get; }
         public abstract ModelItem Value { get; }
+        /// <summary>The property's value itself (not its model item).</summary>
+        public abstract object ComputedValue { get; }
+        /// <summary>Sets the property's value; gives the new value's model item.</summary>
+        public abstract ModelItem SetValue(object value);
     }
 
     public abstract class ModelPropertyCollection : Collections.Generic.IEnumerable<ModelProperty>
     {
         public abstract ModelProperty this[string name] { get; }
+        /// <summary>The property of that name; null when the item has none.</summary>
+        public ModelProperty Find(string name) => Linq.Enumerable.FirstOrDefault(this, p => p.Name == name);
         public abstract Collections.Generic.IEnumerator<ModelProperty> GetEnumerator();
         Collections.IEnumerator Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -61,6 +61,14 @@ namespace UiPath.Orchestrator.Client.Models
         public string ProcessKey { get; set; }
         public string ProcessVersion { get; set; }
         public string EnvironmentName { get; set; }
+        public ArgumentMetadata Arguments { get; set; }
+    }
+
+    /// <summary>A process's arguments: JSON arrays of the input and output arguments.</summary>
+    public class ArgumentMetadata
+    {
+        public string Input { get; set; }
+        public string Output { get; set; }
     }
 
     public class QueueDefinitionDto
@@ -68,6 +76,9 @@ namespace UiPath.Orchestrator.Client.Models
         public long? Id { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
+        public string SpecificDataJsonSchema { get; set; }
+        public string OutputDataJsonSchema { get; set; }
+        public string AnalyticsDataJsonSchema { get; set; }
     }
 
     [JsonConverter(typeof(StringEnumConverter))]

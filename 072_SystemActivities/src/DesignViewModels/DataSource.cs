@@ -120,7 +120,7 @@ public class DataSource<T> : IDataSource, INotifyPropertyChanged
         return ((IDataSource)this).FindSingleSelection(ids[0]);
     }
 
-    IReadOnlyList<DataSourceItem> IDataSource.CurrentSelection(object propertyValue)
+    public IReadOnlyList<DataSourceItem> CurrentSelection(object propertyValue)
     {
         return propertyValue is not null
             ? _config.ParsePropertyValue(propertyValue).Select(ConvertItem).ToArray()

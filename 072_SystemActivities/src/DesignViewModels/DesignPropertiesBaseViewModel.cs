@@ -142,6 +142,10 @@ namespace System.Activities.DesignViewModels
         private readonly IInternalDynamicDataSourceLoggerProxy _dynamicDataSourceLogger;
 
 
+        protected DesignPropertiesBaseViewModel() : this(null)
+        {
+        }
+
         protected DesignPropertiesBaseViewModel(IDesignServices services)
         {
             Services = services;

@@ -42,6 +42,10 @@ namespace System.Activities.DesignViewModels
         /// This constructor sets the services, instantiates the rules executor and sets properties.
         /// </summary>
         /// <param name="services">Design services.</param>
+        protected DesignPropertiesViewModel() : this(null)
+        {
+        }
+
         protected DesignPropertiesViewModel(IDesignServices? services)
             : base(services)
         {

@@ -100,5 +100,19 @@ namespace UiPath.Activities.System.Properties
         public static string UrlOperationName => ResourceManager.GetString(nameof(UrlOperationName), Culture);
         public static string WhitespaceOperationName => ResourceManager.GetString(nameof(WhitespaceOperationName), Culture);
         public static string ZeroOrOneQuantifierName => ResourceManager.GetString(nameof(ZeroOrOneQuantifierName), Culture);
+        public static string LiteralExplanation => ResourceManager.GetString(nameof(LiteralExplanation), Culture);
+        public static string DigitExplanation => ResourceManager.GetString(nameof(DigitExplanation), Culture);
+        public static string OneOfExplanation => ResourceManager.GetString(nameof(OneOfExplanation), Culture);
+        public static string NotOneOfExplanation => ResourceManager.GetString(nameof(NotOneOfExplanation), Culture);
+        public static string AnythingExplanation => ResourceManager.GetString(nameof(AnythingExplanation), Culture);
+        public static string AnyWordCharacterExplanation => ResourceManager.GetString(nameof(AnyWordCharacterExplanation), Culture);
+        public static string WhitespaceExplanation => ResourceManager.GetString(nameof(WhitespaceExplanation), Culture);
+        public static string StartsWithExplanation => ResourceManager.GetString(nameof(StartsWithExplanation), Culture);
+        public static string EndsWithExplanation => ResourceManager.GetString(nameof(EndsWithExplanation), Culture);
+        public static string AdvancedExplanation => ResourceManager.GetString(nameof(AdvancedExplanation), Culture);
+        public static string EmailExplanation => ResourceManager.GetString(nameof(EmailExplanation), Culture);
+        public static string UrlExplanation => ResourceManager.GetString(nameof(UrlExplanation), Culture);
+        public static string USDateExplanation => ResourceManager.GetString(nameof(USDateExplanation), Culture);
+        public static string USPhoneExplanation => ResourceManager.GetString(nameof(USPhoneExplanation), Culture);
     }
 }

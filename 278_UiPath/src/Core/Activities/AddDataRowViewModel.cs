@@ -1,7 +1,6 @@
 using System.Activities;
 using System.Activities.ViewModels;
 using System.Activities.DesignViewModels;
-using System.Activities.ViewModels.ArgumentEditor;
 using System.Data;
 using UiPath.Activities.System.Properties;
 using System.Diagnostics.CodeAnalysis;

@@ -3,7 +3,6 @@ using System;
 using System.Activities;
 using System.Activities.DesignViewModels;
 using System.Activities.ViewModels;
-using System.Activities.ViewModels.Factories;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

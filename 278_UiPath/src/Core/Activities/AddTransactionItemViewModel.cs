@@ -1,6 +1,5 @@
 using System.Activities;
 using System.Activities.DesignViewModels;
-using System.Activities.ViewModels.Factories;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;

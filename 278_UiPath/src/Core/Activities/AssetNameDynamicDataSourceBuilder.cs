@@ -26,7 +26,7 @@ namespace UiPath.Core.Activities
 
         public AssetNameDynamicDataSourceBuilder(IAccessProvider tokenProvider, 
             IDesignServices designServices = null, string folderPath = null, Func<AssetDto, bool> assetFilter = null)
-            : base(tokenProvider, designServices, enableGettingFolderIdFromFolderPath: true)
+            : base(tokenProvider, designServices)
         {
             FolderPath = folderPath;
             _assetFilter = assetFilter;

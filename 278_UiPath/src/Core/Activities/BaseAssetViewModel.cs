@@ -1,7 +1,6 @@
 using System;
 using System.Activities;
 using System.Activities.DesignViewModels;
-using System.Activities.Presentation.OrchestratorIntegration;
 using System.Activities.ViewModels.Interfaces;
 using System.Net;
 using System.Runtime.ExceptionServices;
@@ -15,6 +14,14 @@ namespace UiPath.Core.Activities
 {
     internal class BaseAssetViewModel : BaseOrchestratorClientActivityViewModel
     {
+        public BaseAssetViewModel(IDesignServices services) : base(services)
+        {
+        }
+
+        protected BaseAssetViewModel()
+        {
+        }
+
         protected Func<AssetDto, bool> _assetFilter;
         protected AssetNameDynamicDataSourceBuilder _assetNameDynamicDataSourceBuilder;
 

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using System.Activities.DesignViewModels;
 using System.Activities.ViewModels;
-using System.Activities.ViewModels.DynamicDataSource;
 using System.Activities.ViewModels.Interfaces;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,7 +12,6 @@ using UiPath.Activities.System.Properties;
 using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client.Models;
-using UiPath.Shared.Activities.Utilities;
 
 namespace UiPath.Core.Activities
 {
@@ -99,6 +97,10 @@ namespace UiPath.Core.Activities
 
     internal class BaseOrchestratorClientActivityViewModel<T> : BaseOrchestratorClientActivityViewModel
     {
+        protected BaseOrchestratorClientActivityViewModel()
+        {
+        }
+
         public BaseOrchestratorClientActivityViewModel(IDesignServices services) : base(services)
         {
             ;

@@ -87,6 +87,9 @@ namespace UiPath.Core.Activities
             return FolderDataSource;
         }
 
+        /// <summary>Every match of the search text, unpaged.</summary>
+        public ValueTask<IDataSource> GetDynamicDataSourceAsync(string searchText) => GetDynamicDataSourceAsync(searchText, int.MaxValue, 0);
+
         [Obsolete("Please use the override that supports pagination!")]
         public virtual async ValueTask<IDataSource> GetDynamicDataSourceAsync(string searchText, int limit, CancellationToken ct = default)
         {

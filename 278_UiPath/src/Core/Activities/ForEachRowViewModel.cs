@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using UiPath.Activities.System.Properties;
-using UiPath.Activities.System.Workflow.Presentation.Model;
 using UiPath.Activities.System.Workflow.ViewModels;
 
 namespace UiPath.Core.Activities

@@ -2,19 +2,16 @@ using Microsoft.Extensions.DependencyInjection;
 using System.Activities;
 using System.Activities.DesignViewModels;
 using System.Activities.ViewModels;
-using System.Activities.ViewModels.DynamicDataSource;
 using System.Activities.ViewModels.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Net.Http;
 using System.Threading.Tasks;
-using UiPath.Activities.System.Helpers;
 using UiPath.Activities.System.Properties;
 using UiPath.Core.Activities.Storage;
 using UiPath.Core.Activities.Utilities;
 using UiPath.Orchestrator.Client.Models;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Utilities;
 
 namespace UiPath.Core.Activities
 {

@@ -7,9 +7,7 @@ using System.Activities.DesignViewModels;
 using System.Activities.ViewModels;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.Activities.Api.Models;
 using UiPath.Shared.Activities.Services;
-using UiPath.Shared.Runtime.Extensions;
 
 namespace UiPath.Core.Activities
 {

@@ -12,6 +12,10 @@ namespace UiPath.Core.Activities
     {
         public DesignInArgument<bool> ContinueOnError { get; set; } = new ();
 
+        protected TaskAsyncCodeActivityViewModel()
+        {
+        }
+
         public TaskAsyncCodeActivityViewModel(IDesignServices services) : base(services)
         {
         }

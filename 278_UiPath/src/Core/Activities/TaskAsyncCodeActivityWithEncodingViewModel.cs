@@ -21,6 +21,14 @@ namespace UiPath.Core.Activities
     [ExcludeFromCodeCoverage]
     internal abstract class TaskAsyncCodeActivityWithEncodingViewModel : TaskAsyncCodeActivityViewModel
     {
+        protected TaskAsyncCodeActivityWithEncodingViewModel(IDesignServices services) : base(services)
+        {
+        }
+
+        protected TaskAsyncCodeActivityWithEncodingViewModel()
+        {
+        }
+
         public DesignInArgument<string> Encoding { get; set; }
 
         public DesignInArgument<string> FileName { get; set; }

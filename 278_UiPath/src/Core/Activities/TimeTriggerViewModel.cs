@@ -89,7 +89,7 @@ namespace UiPath.Core.Activities
             // stored as a zone.
             TimeZone.Widget = new DefaultWidget
             {
-                Type = CommonWidgetType.AutoComplete,
+                Type = ViewModelWidgetType.AutoComplete,
                 Metadata = new Dictionary<string, string>
                 {
                     { WellKnownWidgetMetadataKeys.SupportOnlyDataSourceValues, true.ToString() },
@@ -110,7 +110,7 @@ namespace UiPath.Core.Activities
 
             // Daily repeat has no upper bound, so only the minimum of 1 applies.
             DailyRepeat.Widget = CreateIntegerPlainNumberWidget(1);
-            DailyStartingTime.Widget = new DefaultWidget { Type = CommonWidgetType.Time };
+            DailyStartingTime.Widget = new DefaultWidget { Type = ViewModelWidgetType.Time };
 
             WeeklyDaysToRunOn.DataSource = DataSourceBuilder<DayOfWeek>
                 .WithId(d => d.ToString())
@@ -120,8 +120,8 @@ namespace UiPath.Core.Activities
                     value => value)
                 .WithData(GetDaysOfWeek())
                 .Build();
-            WeeklyDaysToRunOn.Widget = new DefaultWidget { Type = CommonWidgetType.MultiSelect };
-            WeeklyStartingTime.Widget = new DefaultWidget { Type = CommonWidgetType.Time };
+            WeeklyDaysToRunOn.Widget = new DefaultWidget { Type = ViewModelWidgetType.MultiSelect };
+            WeeklyStartingTime.Widget = new DefaultWidget { Type = ViewModelWidgetType.Time };
 
             MonthlyRepeat.Widget = CreateIntegerPlainNumberWidget(1, 12);
             MonthlyDaysToRunOn.DataSource = DataSourceBuilder<DayOfWeek>
@@ -132,8 +132,8 @@ namespace UiPath.Core.Activities
                     value => value)
                 .WithData(GetDaysOfWeek())
                 .Build();
-            MonthlyDaysToRunOn.Widget = new DefaultWidget { Type = CommonWidgetType.MultiSelect };
-            MonthlyStartingTime.Widget = new DefaultWidget { Type = CommonWidgetType.Time };
+            MonthlyDaysToRunOn.Widget = new DefaultWidget { Type = ViewModelWidgetType.MultiSelect };
+            MonthlyStartingTime.Widget = new DefaultWidget { Type = ViewModelWidgetType.Time };
         }
 
         protected override void ManualRegisterDependencies()
@@ -216,7 +216,7 @@ namespace UiPath.Core.Activities
         {
             var widget = new DefaultWidget
             {
-                Type = CommonWidgetType.PlainNumber,
+                Type = ViewModelWidgetType.PlainNumber,
                 Metadata = new Dictionary<string, string>
                 {
                     { WellKnownWidgetMetadataKeys.Min, min.ToString() },

@@ -18,6 +18,14 @@ namespace UiPath.Activities.System.Workflow.ViewModels
     /// </summary>
     internal class BaseStorageActivityViewModel : BaseOrchestratorClientActivityViewModel
     {
+        public BaseStorageActivityViewModel(IDesignServices services) : base(services)
+        {
+        }
+
+        protected BaseStorageActivityViewModel()
+        {
+        }
+
         private StorageBucketDynamicDataSourceBuilder _storageBucketDynamicDataSourceBuilder;
 
         public DesignInArgument<string> StorageBucketName { get; set; }

@@ -20,6 +20,14 @@ namespace UiPath.Activities.System.Workflow.ViewModels
     /// </summary>
     internal class BaseStorageWithFileActivityViewModel : BaseStorageActivityViewModel
     {
+        public BaseStorageWithFileActivityViewModel(IDesignServices services) : base(services)
+        {
+        }
+
+        protected BaseStorageWithFileActivityViewModel()
+        {
+        }
+
         private StorageFileDynamicDataSourceBuilder _storageFileDynamicDataSourceBuilder;
         protected string _storageBucketName;
         public DesignInArgument<string> Path { get; set; }

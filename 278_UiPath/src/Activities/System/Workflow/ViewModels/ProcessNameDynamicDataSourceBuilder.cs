@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Activities.Api.Base;
 using UiPath.Core.Activities;
-using UiPath.Core.Activities.Api;
 using UiPath.Orchestrator.Client;
 using UiPath.Orchestrator.Client.Models;
 using UiPath.Shared.Activities;

@@ -1,0 +1,42 @@
+namespace UiPath.Core.Activities
+{
+    // The system activities that the designers read names from.
+
+    /// <summary>Runs its body for each row of a data table.</summary>
+    public class ForEachRow
+    {
+        public const string CurrentRowVariableName = "CurrentRow";
+    }
+
+    /// <summary>Runs its body a number of times.</summary>
+    public class RepeatNumberOfTimesX
+    {
+        public const string CurrentItemVariableName = "currentIndex";
+    }
+
+    /// <summary>Runs a workflow file with the arguments given by name.</summary>
+    public class InvokeWorkflowFile
+    {
+        public System.Collections.Generic.Dictionary<string, System.Activities.Argument> Arguments { get; set; }
+    }
+
+    /// <summary>The design API's features that the view models ask for by name.</summary>
+    public enum IWorkflowDesignApiFeatures
+    {
+        WorkflowOperationsV2
+    }
+}
+
+namespace UiPath.Core.Activities.DateModifications
+{
+    // The modifications that Modify Date offers.
+
+    /// <summary>Moves a date to the start or the end of its day, week, month or year.</summary>
+    public class FindStartEndDateModification { }
+
+    /// <summary>Moves a date to a day of the week.</summary>
+    public class FindDayOfWeekDateModification { }
+
+    /// <summary>Adds or subtracts a time period.</summary>
+    public class AddSubtractTimePeriodDateModification { }
+}
