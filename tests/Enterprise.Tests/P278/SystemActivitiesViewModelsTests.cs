@@ -1,0 +1,212 @@
+using System;
+using System.Activities;
+using System.Activities.DesignViewModels;
+using System.Activities.Statements;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Designer.BackEnd;
+using UiPath.Activities.Api.Base;
+using UiPath.Activities.System.CredentialManager.OrchestratorClient;
+using UiPath.Activities.System.Programming.String;
+using UiPath.Activities.System.Statements.Factories;
+using UiPath.Core.Activities;
+using UiPath.Orchestrator.Api;
+using UiPath.Orchestrator.Client.Models;
+using UiPath.Shared.Orchestrator;
+using Xunit;
+
+namespace Enterprise.Tests.P278
+{
+    public class SystemActivitiesViewModelsTests
+    {
+        /// <summary>A server on this machine that answers each request with the handler's status, headers and body.</summary>
+        private sealed class Server : IDisposable
+        {
+            private readonly HttpListener _listener = new HttpListener();
+            public readonly List<(string Method, string Url, string Authorization, string Folder, string Body)> Requests = new();
+
+            public Server(Func<HttpListenerRequest, (int Status, string Body, string Header)> handler)
+            {
+                var socket = new TcpListener(IPAddress.Loopback, 0);
+                socket.Start();
+                Url = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}";
+                socket.Stop();
+                _listener.Prefixes.Add(Url + "/");
+                _listener.Start();
+                Task.Run(async () =>
+                {
+                    while (_listener.IsListening)
+                    {
+                        var context = await _listener.GetContextAsync();
+                        var body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                        lock (Requests)
+                            Requests.Add((context.Request.HttpMethod, context.Request.RawUrl, context.Request.Headers["Authorization"], context.Request.Headers["X-UIPATH-OrganizationUnitId"], body));
+                        var (status, answer, header) = handler(context.Request);
+                        context.Response.StatusCode = status;
+                        if (header != null)
+                            context.Response.Headers.Add("api-supported-versions", header);
+                        var bytes = Encoding.UTF8.GetBytes(answer ?? "");
+                        context.Response.ContentType = "application/json";
+                        await context.Response.OutputStream.WriteAsync(bytes);
+                        context.Response.Close();
+                    }
+                });
+            }
+
+            public string Url { get; }
+
+            public void Dispose() => _listener.Close();
+        }
+
+        private sealed class AccessProvider : IAccessProvider
+        {
+            private readonly string _url;
+            public AccessProvider(string url) => _url = url;
+            public Task<string> GetResourceUrl(string scope) => Task.FromResult(scope == "orchestrator" ? _url : null);
+            public Task<string> GetAccessToken(string scope, bool force = false) => Task.FromResult(force ? "fresh" : "cached");
+        }
+
+        private sealed class NoServices : IDesignServices
+        {
+            public T GetService<T>() => default;
+        }
+
+        private const string Folders = "{\"Count\":3,\"PageItems\":[" +
+            "{\"Id\":3,\"DisplayName\":\"Sales\",\"FullyQualifiedName\":\"Shared/Sales\"}," +
+            "{\"Id\":1,\"DisplayName\":\"Ann's workspace\",\"FullyQualifiedName\":\"Ann's workspace\",\"IsPersonal\":true}," +
+            "{\"Id\":2,\"DisplayName\":\"Finance\",\"FullyQualifiedName\":\"Shared/Finance\"}]}";
+
+        [Fact]
+        public async Task Editing_the_separator_picks_its_name_or_custom()
+        {
+            var vm = new TextToLeftRightViewModel();
+            await vm.InitializeAsync();
+
+            vm.Separator.Value = new InArgument<string>(",");
+            await vm.AcceptChangesAsync();
+            Assert.Equal(TextToLeftRight.DefaultSeparators.Comma, vm.SeparatorKey.Value);
+
+            vm.Separator.Value = new InArgument<string>("#");
+            await vm.AcceptChangesAsync();
+            Assert.Equal(TextToLeftRight.DefaultSeparators.Custom, vm.SeparatorKey.Value);
+        }
+
+        [Fact]
+        public async Task Separator_suggestions_match_names_or_the_character_and_store_the_character()
+        {
+            var builder = new SeparatorDynamicDataSourceBuilder(null);
+
+            await builder.GetDynamicDataSourceAsync("com", 10, 0);
+            Assert.Equal(new[] { "Comma" }, builder.SeparatorDataSource.Data);
+            await builder.GetDynamicDataSourceAsync(";", 10, 0);
+            Assert.Equal(new[] { "SemiColon" }, builder.SeparatorDataSource.Data);
+            await builder.GetDynamicDataSourceAsync("", 2, 1);
+            Assert.Equal(new[] { "Space", "Tab" }, builder.SeparatorDataSource.Data);
+
+            var item = builder.SeparatorDataSource.CurrentSelection(new InArgument<string>("\t")).Single();
+            Assert.Equal("Tab", item.Value);
+        }
+
+        [Fact]
+        public async Task Folder_picker_lists_the_users_folders_sorted_and_finds_the_personal_workspace()
+        {
+            using var server = new Server(r => (200, Folders, null));
+            var builder = new FolderPathDynamicDataSourceBuilder(new AccessProvider(server.Url), new NoServices());
+
+            await builder.GetDynamicDataSourceAsync("shared", 10, 0);
+            Assert.Equal(new[] { "Shared/Finance", "Shared/Sales" }, builder.FolderDataSource.Data.Select(f => f.FullyQualifiedName));
+            await builder.GetDynamicDataSourceAsync("my work", 10, 0);
+            Assert.Equal("Ann's workspace", builder.FolderDataSource.Data.Single().FullyQualifiedName);
+
+            // No folder path: the personal workspace; a path names its folder exactly.
+            Assert.Equal(1L, await builder.GetFolderIdFromFolderPath(null));
+            Assert.Equal(2L, await builder.GetFolderIdFromFolderPath("Shared/Finance"));
+            Assert.Null(await builder.GetFolderIdFromFolderPath("shared/finance"));
+            Assert.StartsWith("/api/FoldersNavigation/GetAllFoldersForCurrentUser", server.Requests[0].Url);
+            Assert.Equal("Bearer cached", server.Requests[0].Authorization);
+        }
+
+        [Fact]
+        public async Task Asset_picker_asks_the_folder_for_its_assets_and_knows_their_types()
+        {
+            using var server = new Server(r => r.RawUrl.StartsWith("/odata/Assets")
+                ? (200, "{\"value\":[{\"Name\":\"Token\",\"ValueType\":\"Text\"},{\"Name\":\"Login\",\"ValueType\":\"Credential\"},{\"Name\":\"Limit\",\"ValueType\":\"Integer\"}]}", null)
+                : (200, Folders, null));
+            var builder = new AssetNameDynamicDataSourceBuilder(new AccessProvider(server.Url), new NoServices(), "Shared/Sales", a => a.ValueType != AssetDtoValueType.Credential);
+
+            await builder.GetDynamicDataSourceAsync("", 10, 0);
+
+            Assert.Equal(new[] { "Limit", "Token" }, builder.AssetNameDataSource.Data.Select(a => a.Name));
+            Assert.Equal(AssetDtoValueType.Credential, builder.GetAssetType("Login"));
+            Assert.Equal("3", server.Requests.Single(r => r.Url.StartsWith("/odata/Assets")).Folder);
+        }
+
+        [Fact]
+        public async Task A_server_that_is_down_gives_an_empty_list()
+        {
+            var builder = new FolderPathDynamicDataSourceBuilder(new AccessProvider("http://127.0.0.1:1"), new NoServices());
+
+            await builder.GetDynamicDataSourceAsync("", 10, 0);
+
+            Assert.Empty(builder.FolderDataSource.Data);
+        }
+
+        [Fact]
+        public async Task Signed_requests_ask_for_a_new_token_once_when_refused()
+        {
+            using var server = new Server(r => r.Headers["Authorization"] == "Bearer fresh" ? (200, "{}", null) : (401, "", null));
+            var context = new OrchestratorRequestContext { AccessProvider = new AccessProviderFactory().CreateAccessProvider(new AccessProvider(server.Url)) };
+            using var client = HttpClientFactory.Create(5000, context);
+
+            var response = await client.GetAsync(server.Url + "/odata/Folders");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal(new[] { "Bearer cached", "Bearer fresh" }, server.Requests.Select(r => r.Authorization));
+        }
+
+        [Fact]
+        public async Task Robot_asset_is_asked_for_by_name_and_robot_key_in_the_body()
+        {
+            using var server = new Server(r => (200, "{\"Name\":\"Token\"}", null));
+            var strategy = new GetAssetWithBody(new OrchestratorRequestContext { OrchestratorUri = server.Url, RobotKey = "robot-1" });
+
+            var response = await strategy.Retrieve("Token", CancellationToken.None);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            var request = server.Requests.Single();
+            Assert.Equal(("POST", "/odata/Assets/UiPath.Server.Configuration.OData.GetRobotAssetByNameForRobotKey"), (request.Method, request.Url));
+            Assert.Contains("\"assetName\": \"Token\"", request.Body);
+            Assert.Contains("\"robotKey\": \"robot-1\"", request.Body);
+        }
+
+        [Fact]
+        public async Task Supported_api_versions_come_from_the_servers_header()
+        {
+            using var server = new Server(r => (200, "", r.RawUrl == "/odata/$metadata" ? "15.0, 16.0" : null));
+            var getter = new OrchestratorVersionGetter();
+
+            Assert.Equal(new[] { new Version(15, 0), new Version(16, 0) }, await getter.GetSupportedApiVersions(server.Url, 0, CancellationToken.None));
+
+            using var refusing = new Server(r => (500, "{\"message\":\"down\"}", "15.0"));
+            Assert.Null(await getter.GetSupportedApiVersions(refusing.Url, 0, CancellationToken.None));
+        }
+
+        [Fact]
+        public void Remove_from_collection_factory_takes_collections_and_builds_the_activity_for_their_items()
+        {
+            var factory = new RemoveFromCollectionFactory((value, type) => new InArgument<ICollection<int>>(new List<int> { int.Parse(value) }));
+            var required = factory.GetRequiredProperties().Single();
+
+            Assert.True(required.IsTypeCompatible(typeof(List<int>)));
+            Assert.False(required.IsTypeCompatible(typeof(string)));
+            var activity = factory.Create(new CreateActivityContext(new[] { ("4", typeof(List<int>)) }));
+            Assert.IsType<RemoveFromCollection<int>>(activity);
+        }
+    }
+}
