@@ -74,7 +74,39 @@ namespace Enterprise.Tests.P278
 
         private sealed class NoServices : IDesignServices
         {
-            public T GetService<T>() => default;
+            private readonly object _service;
+            public NoServices(object service = null) => _service = service;
+            public T GetService<T>() => _service is T service ? service : default;
+        }
+
+        /// <summary>An activity in the designer: its properties' values by name.</summary>
+        private sealed class Model : System.Activities.Presentation.Model.ModelItem
+        {
+            public readonly Dictionary<string, object> Values = new();
+            public override Type ItemType => typeof(object);
+            public override System.Activities.Presentation.Model.ModelPropertyCollection Properties => new PropertyCollection(this);
+            public override object GetCurrentValue() => this;
+
+            private sealed class PropertyCollection : System.Activities.Presentation.Model.ModelPropertyCollection
+            {
+                private readonly Model _model;
+                public PropertyCollection(Model model) => _model = model;
+                public override System.Activities.Presentation.Model.ModelProperty this[string name] => new Property(_model, name);
+                public override IEnumerator<System.Activities.Presentation.Model.ModelProperty> GetEnumerator() => _model.Values.Keys.Select(k => this[k]).GetEnumerator();
+            }
+
+            private sealed class Property : System.Activities.Presentation.Model.ModelProperty
+            {
+                private readonly Model _model;
+                public Property(Model model, string name) { _model = model; Name = name; }
+                public override string Name { get; }
+                public override Type PropertyType => typeof(object);
+                public override bool IsBrowsable => true;
+                public override System.ComponentModel.AttributeCollection Attributes => System.ComponentModel.AttributeCollection.Empty;
+                public override System.Activities.Presentation.Model.ModelItem Value => null;
+                public override object ComputedValue => _model.Values.GetValueOrDefault(Name);
+                public override System.Activities.Presentation.Model.ModelItem SetValue(object value) { _model.Values[Name] = value; return null; }
+            }
         }
 
         private const string Folders = "{\"Count\":3,\"PageItems\":[" +
@@ -95,6 +127,26 @@ namespace Enterprise.Tests.P278
             vm.Separator.Value = new InArgument<string>("#");
             await vm.AcceptChangesAsync();
             Assert.Equal(TextToLeftRight.DefaultSeparators.Custom, vm.SeparatorKey.Value);
+        }
+
+        [Fact]
+        public async Task Time_trigger_builds_the_cron_expression_of_the_chosen_schedule_and_stores_the_time_zone()
+        {
+            using var server = new Server(r => (200, "{\"Items\":[{\"Name\":\"UTC\",\"Value\":\"UTC\"}]}", null));
+            var model = new Model();
+            var vm = new TimeTriggerViewModel(new NoServices(new AccessProvider(server.Url))) { ModelItem = model };
+            await vm.InitializeAsync();
+            Assert.Equal(TimeTriggerViewModel.TenantTimeZoneId, vm.TimeZone.Value);
+            Assert.Equal("/odata/Settings/UiPath.Server.Configuration.OData.GetTimezones", server.Requests.Single().Url);
+
+            vm.Frequency.Value = TimeTrigger.TimeFrequency.Daily;
+            vm.DailyRepeat.Value = 2;
+            vm.DailyStartingTime.Value = new DateTime(2024, 1, 1, 14, 30, 0);
+            vm.TimeZone.Value = "UTC";
+            await vm.AcceptChangesAsync();
+
+            Assert.Equal("0 30 14 */2 * ? *", model.Values["CronExpression"]);
+            Assert.Equal("UTC", model.Values["TimeZone"]);
         }
 
         [Fact]
