@@ -25,9 +25,6 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement
     [DataContract]
     public abstract class TypedItem
     {
-        [DataMember(Name = "type", EmitDefaultValue = false)]
-        public string ItemType { get; set; }
-
         [DataMember(Name = "primary", EmitDefaultValue = false)]
         public bool Primary { get; set; }
     }
@@ -47,31 +44,13 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement
     [DataContract]
     public class Address : TypedItem
     {
-        [DataMember(Name = "formatted", EmitDefaultValue = false)]
-        public string Formatted { get; set; }
-
-        [DataMember(Name = "streetAddress", EmitDefaultValue = false)]
-        public string StreetAddress { get; set; }
-
         [DataMember(Name = "locality", EmitDefaultValue = false)]
         public string Locality { get; set; }
-
-        [DataMember(Name = "region", EmitDefaultValue = false)]
-        public string Region { get; set; }
-
-        [DataMember(Name = "postalCode", EmitDefaultValue = false)]
-        public string PostalCode { get; set; }
-
-        [DataMember(Name = "country", EmitDefaultValue = false)]
-        public string Country { get; set; }
     }
 
     [DataContract]
     public class Name
     {
-        [DataMember(Name = "formatted", EmitDefaultValue = false)]
-        public string Formatted { get; set; }
-
         [DataMember(Name = "familyName", EmitDefaultValue = false)]
         public string FamilyName { get; set; }
 
@@ -82,14 +61,8 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement
     [DataContract]
     public class ExtensionAttributeEnterpriseUser2
     {
-        [DataMember(Name = "employeeNumber", EmitDefaultValue = false)]
-        public string EmployeeNumber { get; set; }
-
         [DataMember(Name = "organization", EmitDefaultValue = false)]
         public string Organization { get; set; }
-
-        [DataMember(Name = "division", EmitDefaultValue = false)]
-        public string Division { get; set; }
 
         [DataMember(Name = "department", EmitDefaultValue = false)]
         public string Department { get; set; }
@@ -112,9 +85,6 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement
 
         [DataMember(Name = "department", EmitDefaultValue = false)]
         public string Department { get; set; }
-
-        [DataMember(Name = "active", EmitDefaultValue = false)]
-        public bool Active { get; set; }
 
         [DataMember(Name = "emails", EmitDefaultValue = false)]
         public IEnumerable<ElectronicMailAddress> ElectronicMailAddresses { get; set; }
@@ -154,9 +124,6 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement
         [DataMember(Name = "itemsPerPage")]
         public int ItemsPerPage { get; set; }
 
-        [DataMember(Name = "startIndex")]
-        public int? StartIndex { get; set; }
-
         [DataMember(Name = "Resources")]
         public IEnumerable<TResource> Resources { get; set; }
     }
@@ -175,7 +142,5 @@ namespace Microsoft.SystemForCrossDomainIdentityManagement.Schemas
     public static class SchemaIdentifiers
     {
         public const string Core2EnterpriseUser = "urn:ietf:params:scim:schemas:extension:enterprise:2.0:User";
-        public const string Core2User = "urn:ietf:params:scim:schemas:core:2.0:User";
-        public const string Core2Group = "urn:ietf:params:scim:schemas:core:2.0:Group";
     }
 }

@@ -90,8 +90,6 @@ namespace Nancy
             set => _values[name] = value;
         }
 
-        public IEnumerable<string> Keys => _values.Keys;
-
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
             result = this[binder.Name];

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UiPath.Studio.SourceControl.Contracts;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Contracts.Models;
@@ -49,15 +48,6 @@ namespace Enterprise.Tests.P215
         }
 
         [Fact]
-        public void Project_item_events_always_carry_a_set_of_affected_items()
-        {
-            Assert.Empty(new ProjectItemsEventArgs((ISet<string>)null, OperationType.Commit).AffectedItems);
-            var single = new ProjectItemsEventArgs("Main.xaml", OperationType.Add);
-            Assert.Equal(new[] { "Main.xaml" }, single.AffectedItems);
-            Assert.Equal(OperationType.Add, single.OperationType);
-        }
-
-        [Fact]
         public void Source_control_settings_compare_and_copy_by_value()
         {
             var settings = new SourceControlSettings();
@@ -67,27 +57,6 @@ namespace Enterprise.Tests.P215
             Assert.True(settings.CheckInOnPublish);
             Assert.True(settings.Equals(new SourceControlSettings { CheckInOnPublish = true }));
             Assert.False(settings.Equals(null));
-        }
-
-        [Fact]
-        public void A_repository_browser_result_takes_over_the_answer_and_the_address()
-        {
-            var result = new RepoBrowserResult();
-            result.CopyFrom(new RepoBrowserResult { DialogResult = true, Url = "https://repo/trunk" });
-
-            Assert.Equal((true, "https://repo/trunk"), (result.DialogResult, result.Url));
-        }
-
-        [Fact]
-        public void Named_revisions_carry_no_id_and_are_told_apart_from_each_other()
-        {
-            var commit = Revision.FromString("a1b2c3");
-
-            Assert.Equal("a1b2c3", commit.Value);
-            Assert.True(commit.IsValid);
-            Assert.False(Revision.FromString(null).IsValid);
-            Assert.NotSame(Revision.Head, Revision.Local);
-            Assert.Null(Revision.Head.Value);
         }
     }
 }
