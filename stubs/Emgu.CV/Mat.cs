@@ -42,7 +42,6 @@ namespace Emgu.CV
         public int NumberOfChannels { get; private set; }
         public int Step { get; private set; }
         public int ElementSize => DepthSize(Depth) * NumberOfChannels;
-        public bool IsEmpty => _data == IntPtr.Zero || Rows == 0 || Cols == 0;
         public IntPtr DataPointer => _data;
 
         public IntPtr GetDataPointer(params int[] indices)
