@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.App.Desktop.Utilities;
+using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Shared;
 using UiPath.Shared.Events;
 
@@ -16,7 +16,8 @@ namespace UiPath.Studio.ContractsImplementations
     /// Routes file operations to the registered IFileSystemOperations handlers and raises access
     /// and move events around them.
     /// </summary>
-    internal class ExtendedFileSystem : IExtendedFileSystem
+    internal class ExtendedFileSystem : IExtendedFileSystem, IFileSystemAccessNotification, IFileSystemOperationsInfo,
+        IServiceRepository
     {
         private readonly IServiceRepository _serviceRepository;
         private readonly FileSystemServiceSelector _serviceSelector;
@@ -40,7 +41,7 @@ namespace UiPath.Studio.ContractsImplementations
                 ServicePriority.Default);
         }
 
-        public DirectoryBase Directory =>
+        public IDirectory Directory =>
             _directory ?? (_directory = new ExtendedDirectory(_fileSystem, _serviceSelector));
 
         public IDirectoryInfoFactory DirectoryInfo =>
@@ -55,7 +56,7 @@ namespace UiPath.Studio.ContractsImplementations
         /// File is a plain wrapper, unlike Directory, so file calls made through it bypass the
         /// registered handlers.
         /// </summary>
-        public FileBase File =>
+        public IFile File =>
             _file ?? (_file = new FileWrapper(_fileSystem));
 
         public IFileInfoFactory FileInfo => _fileInfoFactory ?? (_fileInfoFactory =
@@ -63,7 +64,9 @@ namespace UiPath.Studio.ContractsImplementations
 
         public IFileStreamFactory FileStream => _fileSystem.FileStream;
 
-        public PathBase Path => _path ?? (_path = new PathWrapper(_fileSystem));
+        public IFileVersionInfoFactory FileVersionInfo => _fileSystem.FileVersionInfo;
+
+        public IPath Path => _path ?? (_path = new PathWrapper(_fileSystem));
 
         public bool HasDefaultFileSystemOperations { get; private set; }
 

@@ -4,6 +4,21 @@ namespace UiPath.Shared.Events
 {
     internal static class EventHandlerExtensions
     {
+        public static void SafeInvoke(this EventHandler handler, object sender)
+        {
+            foreach (EventHandler subscriber in handler.GetInvocationList())
+            {
+                try
+                {
+                    subscriber(sender, EventArgs.Empty);
+                }
+                catch (Exception e)
+                {
+                    e.Trace();
+                }
+            }
+        }
+
         /// <summary>
         /// Calls each subscriber in turn; a subscriber's exception is traced and the others still run.
         /// </summary>

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UiPath.Studio.Contracts.FileSystem
 {
     /// <summary>
@@ -15,6 +19,40 @@ namespace UiPath.Studio.Contracts.FileSystem
     /// </summary>
     public interface IServiceRepository
     {
+        IEnumerable<ServiceType> EnumerateRegisteredServices<ServiceType>() where ServiceType : class;
+
+        void RegisterService<ServiceType>(ServiceType service, ServicePriority priority = ServicePriority.Default)
+            where ServiceType : class;
+
+        void UnregisterService<ServiceType>(ServiceType service) where ServiceType : class;
+    }
+
+    /// <summary>
+    /// The services by type, the higher priority first, then in the order they were registered.
+    /// </summary>
+    public class ServiceRepository : IServiceRepository
+    {
+        private readonly List<(object Service, ServicePriority Priority)> _services = new List<(object, ServicePriority)>();
+
+        public IEnumerable<ServiceType> EnumerateRegisteredServices<ServiceType>() where ServiceType : class
+        {
+            lock (_services)
+                return _services.Where(s => s.Service is ServiceType).OrderByDescending(s => s.Priority)
+                    .Select(s => (ServiceType)s.Service).ToList();
+        }
+
+        public void RegisterService<ServiceType>(ServiceType service, ServicePriority priority = ServicePriority.Default)
+            where ServiceType : class
+        {
+            lock (_services)
+                _services.Add((service ?? throw new ArgumentNullException(nameof(service)), priority));
+        }
+
+        public void UnregisterService<ServiceType>(ServiceType service) where ServiceType : class
+        {
+            lock (_services)
+                _services.RemoveAll(s => ReferenceEquals(s.Service, service));
+        }
     }
 
     /// <summary>
