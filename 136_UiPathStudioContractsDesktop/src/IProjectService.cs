@@ -13,6 +13,9 @@ namespace UiPath.Studio.Contracts.Desktop
         /// </summary>
         IProject CurrentProject { get; }
 
+        /// <summary>The project node of the document's file; null when the project has none.</summary>
+        IProjectItem GetProjectItemForDocument(IDocument document);
+
         /// <summary>
         /// Raised once an opened project is fully loaded.
         /// </summary>

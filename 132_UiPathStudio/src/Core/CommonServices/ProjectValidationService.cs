@@ -23,6 +23,8 @@ using UiPath.Studio.Core;
 using UiPath.Studio.Core.CommonServices;
 namespace UiPath.Studio.Core.CommonServices;
 
+using IPerformanceLog = UiPath.Studio.Contracts.IPerformanceLog;
+
 /// <summary>
 /// Saves documents, runs validators behind a loading form, raises ValidationCompleted and refreshes
 /// the item tree.

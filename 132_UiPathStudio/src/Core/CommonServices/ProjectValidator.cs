@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Models;
+using UiPath.Project;
 using UiPath.Shared;
 using UiPath.Shared.Extensions;
 using UiPath.Shared.EnumerableExtensions;
@@ -15,6 +16,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Core.CommonServices;
+using UiPath.Studio.Shell.Validation;
 namespace UiPath.Studio.Core.CommonServices;
 
 /// <summary>

@@ -7,7 +7,7 @@ namespace UiPath.Studio.Contracts
     /// <summary>
     /// Tells a loading form how far the work has come.
     /// </summary>
-    public delegate void ProgressChangedDelegate(int percentage, string message);
+    public delegate void ProgressChangedDelegate(double percentage, string message);
 
     /// <summary>
     /// Shows a loading form while a piece of work runs.
@@ -15,5 +15,10 @@ namespace UiPath.Studio.Contracts
     public interface ILoadingFormService
     {
         Task<TResult> ShowLoadingForm<TResult>(string title, Func<ProgressChangedDelegate, Task<TResult>> executeAction, CancellationTokenSource cancellationTokenSource, bool requiresProgressUpdates);
+
+        /// <summary>
+        /// The form shows a cancel button when isCancellableForm; pressing it cancels the source only when isCancellable.
+        /// </summary>
+        Task<TResult> ShowLoadingForm<TResult>(string title, Func<ProgressChangedDelegate, Task<TResult>> executeAction, CancellationTokenSource cancellationTokenSource, bool isCancellableForm, bool isCancellable);
     }
 }

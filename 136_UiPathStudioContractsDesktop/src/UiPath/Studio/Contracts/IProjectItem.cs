@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.ProjectItems;
@@ -8,7 +9,7 @@ namespace UiPath.Studio.Contracts
     /// <summary>
     /// A node of the project tree: a file, a folder, a dependency, a service or a collection of them.
     /// </summary>
-    public interface IProjectItem : ITreeModel<IProjectItem>
+    public interface IProjectItem : ITreeModel<IProjectItem>, IValidable
     {
         string Name { get; }
 
@@ -43,5 +44,30 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Renames the node; false when it cannot be renamed.</summary>
         Task<bool> Rename(string newName);
+    }
+
+    public static class ProjectItemExtensions
+    {
+        /// <summary>
+        /// The item and all the nodes below it that the predicate accepts, depth first; the nodes of a
+        /// rejected node are still searched.
+        /// </summary>
+        public static Task<IEnumerable<IProjectItem>> GetAllProjectItems(this IProjectItem root, System.Func<IProjectItem, bool> predicate)
+        {
+            var items = new List<IProjectItem>();
+            var pending = new Stack<IProjectItem>();
+            if (root != null)
+                pending.Push(root);
+            while (pending.Count > 0)
+            {
+                var item = pending.Pop();
+                if (predicate(item))
+                    items.Add(item);
+                foreach (var child in (item.Children ?? (IEnumerable<IProjectItem>)new IProjectItem[0]).Reverse())
+                    pending.Push(child);
+            }
+
+            return Task.FromResult<IEnumerable<IProjectItem>>(items);
+        }
     }
 }

@@ -1,27 +1,141 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace UiPath.Studio.Contracts
 {
     /// <summary>A document open in the studio.</summary>
-    public interface IDocument
+    public interface IDocument : IValidable
     {
+        string FilePath { get; }
     }
 
     /// <summary>Something whose items can be queued for the next validation pass.</summary>
     public interface IValidable
     {
+        /// <summary>The validator of the item; null when the item is not validated.</summary>
+        IValidator GetValidator();
+    }
+
+    /// <summary>Validates one item.</summary>
+    public interface IValidator
+    {
+        bool CanValidate(ValidationSettings validationSettings);
+
+        Task<ItemValidationResult> Validate(ValidationSettings validationSettings, CancellationToken cancellationToken);
+    }
+
+    /// <summary>When the errors panel is brought forward after a validation that logs its errors.</summary>
+    public enum FocusErrors
+    {
+        None,
+        Always,
+        IfSucceeded
     }
 
     /// <summary>How a validation pass runs.</summary>
     public class ValidationSettings
     {
+        /// <summary>Whether each error is written to the output log.</summary>
+        public bool LogErrors { get; set; }
+
+        public FocusErrors FocusErrors { get; set; }
+
+        /// <summary>Whether the project tree is refreshed before and after the pass.</summary>
+        public bool RefreshProjectItems { get; set; }
+
+        /// <summary>Whether ignored items are validated too.</summary>
+        public bool ValidateAllItems { get; set; }
+
+        public bool IsCancellable { get; set; } = true;
     }
 
-    public enum ValidationOperationResult
+    /// <summary>An error found in a file.</summary>
+    public class ErrorSource
     {
-        Valid,
-        Invalid,
+        public ErrorSource(string description, string file = null)
+        {
+            Description = description;
+            File = file;
+        }
+
+        public string Description { get; }
+
+        public string File { get; }
+    }
+
+    public enum ValidationOperationStatus
+    {
+        /// <summary>Every item was validated; the errors found are in the result.</summary>
+        Succeeded,
+        Failed,
+        Canceled
+    }
+
+    /// <summary>The outcome of a validation pass.</summary>
+    public class ValidationOperationResult
+    {
+        public static ValidationOperationResult Valid { get; } = new ValidationOperationResult(ValidationOperationStatus.Succeeded, null);
+
+        public ValidationOperationResult(ValidationOperationStatus validationOperationStatus, IEnumerable<ErrorSource> errors)
+        {
+            ValidationOperationStatus = validationOperationStatus;
+            Errors = (errors ?? Enumerable.Empty<ErrorSource>()).ToList();
+        }
+
+        public ValidationOperationStatus ValidationOperationStatus { get; }
+
+        public IReadOnlyCollection<ErrorSource> Errors { get; }
+
+        /// <summary>Whether the whole project was validated, not only some of its items.</summary>
+        public bool IsProjectValidated { get; set; }
+    }
+
+    /// <summary>The outcome of validating an item; several results are appended into one, from parallel workers.</summary>
+    public class ItemValidationResult
+    {
+        private readonly object _lock = new object();
+
+        public ItemValidationResult(bool canBeValidated, string validationErrorMessage = null, bool canceled = false)
+        {
+            IsValid = canBeValidated;
+            ValidationErrorMessage = validationErrorMessage;
+            Canceled = canceled;
+        }
+
+        public bool IsValid { get; set; }
+
+        public string ValidationErrorMessage { get; set; }
+
+        public bool Canceled { get; set; }
+
+        public ConcurrentBag<ErrorSource> Errors { get; set; } = new ConcurrentBag<ErrorSource>();
+
+        /// <summary>Valid only while every appended result is; canceled once one is; the errors and messages add up.</summary>
+        public void AppendResult(ItemValidationResult other)
+        {
+            if (other == null)
+                return;
+            lock (_lock)
+            {
+                IsValid &= other.IsValid;
+                Canceled |= other.Canceled;
+                if (!string.IsNullOrEmpty(other.ValidationErrorMessage))
+                    ValidationErrorMessage = string.IsNullOrEmpty(ValidationErrorMessage)
+                        ? other.ValidationErrorMessage
+                        : ValidationErrorMessage + Environment.NewLine + other.ValidationErrorMessage;
+                foreach (var error in other.Errors ?? Enumerable.Empty<ErrorSource>())
+                    Errors.Add(error);
+            }
+        }
+
+        /// <summary>The pass's result with this result's errors and the given ones.</summary>
+        public ValidationOperationResult AsValidationOperationResult(IEnumerable<ErrorSource> additionalErrors)
+            => new ValidationOperationResult(Canceled ? ValidationOperationStatus.Canceled : ValidationOperationStatus.Succeeded,
+                (Errors ?? Enumerable.Empty<ErrorSource>()).Concat(additionalErrors ?? Enumerable.Empty<ErrorSource>()));
     }
 
     /// <summary>

@@ -41,6 +41,9 @@ namespace UiPath.Studio.Contracts
         /// </summary>
         string Directory { get; }
 
+        /// <summary>The root node of the project tree.</summary>
+        IProjectItem Root { get; }
+
         /// <summary>The path of the project file.</summary>
         string FilePath { get; }
 

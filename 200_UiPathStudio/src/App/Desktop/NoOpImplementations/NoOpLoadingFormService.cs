@@ -15,5 +15,8 @@ namespace UiPath.Studio.App.Desktop.NoOpImplementations
             // unused.
             return executeAction(delegate { });
         }
+
+        public Task<TResult> ShowLoadingForm<TResult>(string title, Func<Studio.Contracts.ProgressChangedDelegate, Task<TResult>> executeAction, CancellationTokenSource cancellationTokenSource, bool isCancellableForm, bool isCancellable)
+            => executeAction(delegate { });
     }
 }

@@ -7,5 +7,17 @@ namespace UiPath.Studio.Contracts.Logs
     /// </summary>
     public class LogEventArgs : EventArgs
     {
+        public LogEventArgs(DateTime timestamp, string message, UiPath.Models.LogLevel logLevel)
+        {
+            Timestamp = timestamp;
+            Message = message;
+            LogLevel = logLevel;
+        }
+
+        public DateTime Timestamp { get; }
+
+        public string Message { get; }
+
+        public UiPath.Models.LogLevel LogLevel { get; }
     }
 }

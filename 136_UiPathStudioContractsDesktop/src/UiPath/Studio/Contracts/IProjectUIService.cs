@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>
+    /// The project tree as it is shown (the shell implements it).
+    /// </summary>
+    public interface IProjectUIService
+    {
+        /// <summary>Reads the project's items again.</summary>
+        Task RefreshAsync();
+
+        /// <summary>Shows the items' changed state.</summary>
+        Task RefreshItemsAsync(IEnumerable<IProjectItem> items);
+    }
+}
