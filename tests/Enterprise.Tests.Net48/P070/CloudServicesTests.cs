@@ -153,6 +153,8 @@ namespace Enterprise.Tests.P070
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject => null;
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;

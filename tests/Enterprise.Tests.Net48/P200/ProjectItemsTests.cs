@@ -18,6 +18,8 @@ namespace Enterprise.Tests.P200
     {
         private sealed class Project : IProject
         {
+            public IProjectItem Root => null;
+
             public string Directory => "/project";
             public string FilePath => "/project/project.json";
             public string DisplayName => "Invoices";

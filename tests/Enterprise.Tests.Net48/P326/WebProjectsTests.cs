@@ -173,6 +173,8 @@ namespace Enterprise.Tests.P326
 
         private sealed class Project : IProject, IServiceProvider
         {
+            public IProjectItem Root => null;
+
             private readonly IFileSystemBackgroundEnumerator _enumerator;
 
             public Project(IFileSystemBackgroundEnumerator enumerator) => _enumerator = enumerator;
@@ -194,6 +196,8 @@ namespace Enterprise.Tests.P326
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject { get; set; }
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;

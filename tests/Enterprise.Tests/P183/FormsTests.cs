@@ -47,6 +47,8 @@ namespace Enterprise.Tests.P183
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject { get; set; }
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
@@ -127,6 +129,8 @@ namespace Enterprise.Tests.P183
 
         private sealed class Other : IProject
         {
+            public IProjectItem Root => null;
+
             public string Directory => "/other";
             public string FilePath => null;
             public string DisplayName => null;

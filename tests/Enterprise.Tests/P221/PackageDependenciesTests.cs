@@ -16,6 +16,8 @@ namespace Enterprise.Tests.P221
     {
         private sealed class Project : IProject
         {
+            public IProjectItem Root => null;
+
             public string Directory => "/project";
             public string FilePath => "/project/project.json";
             public string DisplayName => "Project";
@@ -31,6 +33,8 @@ namespace Enterprise.Tests.P221
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject { get; set; }
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;

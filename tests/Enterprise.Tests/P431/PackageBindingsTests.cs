@@ -68,6 +68,8 @@ namespace Enterprise.Tests.P431
 
         private sealed class Project : IProject
         {
+            public IProjectItem Root => null;
+
             public string Directory => ProjectDirectory;
             public string FilePath => null;
             public string DisplayName => null;
@@ -83,6 +85,8 @@ namespace Enterprise.Tests.P431
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject { get; } = new Project();
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;

@@ -33,6 +33,9 @@ namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
 
         public IProjectItem DefaultEntryPoint { get; set; }
 
+        /// <summary>A detached project has no project tree.</summary>
+        public IProjectItem Root => null;
+
         public IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => Enumerable.Empty<UiPath.Studio.Contracts.Packaging.ProjectPackage>();
 
         public TargetFramework TargetFramework => default;
