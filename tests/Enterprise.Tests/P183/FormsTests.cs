@@ -27,6 +27,7 @@ namespace Enterprise.Tests.P183
         private sealed class WorkflowProject : IWorkflowProjectModel, IWorkflowProject
         {
             public string Directory { get; set; } = "/work/project";
+            public IProjectItem Root => null;
             public string FilePath => Directory + "/project.json";
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
