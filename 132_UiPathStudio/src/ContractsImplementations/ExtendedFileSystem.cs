@@ -16,7 +16,7 @@ namespace UiPath.Studio.ContractsImplementations
     /// Routes file operations to the registered IFileSystemOperations handlers and raises access
     /// and move events around them.
     /// </summary>
-    internal class ExtendedFileSystem : IExtendedFileSystem, IFileSystemAccessNotification, IFileSystemOperationsInfo,
+    public class ExtendedFileSystem : IExtendedFileSystem, IFileSystemAccessNotification, IFileSystemOperationsInfo,
         IServiceRepository
     {
         private readonly IServiceRepository _serviceRepository;
