@@ -27,6 +27,7 @@ namespace Enterprise.Tests.P183
         private sealed class WorkflowProject : IWorkflowProjectModel, IWorkflowProject
         {
             public string Directory { get; set; } = "/work/project";
+            public IProjectItem Root => null;
             public string FilePath => Directory + "/project.json";
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
@@ -47,6 +48,8 @@ namespace Enterprise.Tests.P183
 
         private sealed class ProjectService : IProjectService
         {
+            public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+
             public IProject CurrentProject { get; set; }
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
@@ -127,6 +130,8 @@ namespace Enterprise.Tests.P183
 
         private sealed class Other : IProject
         {
+            public IProjectItem Root => null;
+
             public string Directory => "/other";
             public string FilePath => null;
             public string DisplayName => null;
