@@ -59,7 +59,7 @@ namespace UiPath.NuGet
         private static async Task<IEnumerable<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,
             SourceCacheContext cacheContext, NuGetFramework framework, string id, VersionRange range, List<Package> packages, List<string> assemblies)
         {
-            foreach (var repository in repositories)
+            foreach (var repository in repositories.Where(r => command.SourceServes(r.PackageSource, id)))
             {
                 try
                 {
@@ -84,10 +84,16 @@ namespace UiPath.NuGet
                             var identity = reader.GetIdentity();
                             var folder = Path.Combine(command.DestinationFolder, identity.Id, identity.Version.ToNormalizedString());
                             reader.CopyFiles(folder, reader.GetFiles(), ExtractFile, command.Logger, CancellationToken.None);
+                            var nupkg = InstallPackageCommand.GetNupkgFileName(folder, identity.Id, identity.Version.ToNormalizedString());
+                            File.WriteAllBytes(nupkg, stream.ToArray());
+                            using (var sha512 = System.Security.Cryptography.SHA512.Create())
+                            {
+                                File.WriteAllText(nupkg + ".sha512", Convert.ToBase64String(sha512.ComputeHash(stream.ToArray())));
+                            }
 
                             var libGroups = reader.GetLibItems().ToList();
                             var nearestLib = new FrameworkReducer().GetNearest(framework, libGroups.Select(g => g.TargetFramework));
-                            assemblies.AddRange(libGroups.Where(g => g.TargetFramework.Equals(nearestLib))
+                            assemblies.AddRange(libGroups.Where(g => !command.ContentOnly && g.TargetFramework.Equals(nearestLib))
                                 .SelectMany(g => g.Items)
                                 .Where(item => item.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
                                 .Select(item => Path.Combine(folder, item.Replace('/', Path.DirectorySeparatorChar))));

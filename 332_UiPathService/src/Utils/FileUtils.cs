@@ -33,6 +33,19 @@ namespace UiPath.Service.Utils
             }
         }
 
+        public static void CreateEmptyFile(string path)
+        {
+            File.WriteAllBytes(path, Array.Empty<byte>());
+        }
+
+        public static void DeleteFile(string path)
+        {
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+        }
+
         public static void DeleteDirectoryTree(string folder)
         {
             var logs = new List<string>();

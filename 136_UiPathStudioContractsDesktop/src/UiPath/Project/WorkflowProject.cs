@@ -19,6 +19,9 @@ namespace UiPath.Project
 
         public ProjectArguments Arguments { get; set; }
 
+        /// <summary>Every dependency is installed again when the project is restored.</summary>
+        public bool MustRestoreAllDependencies { get; set; }
+
         /// <summary>The path the project was read from.</summary>
         [JsonIgnore]
         public string FilePath { get; set; }

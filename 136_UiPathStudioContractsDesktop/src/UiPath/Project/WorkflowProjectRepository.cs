@@ -41,5 +41,14 @@ namespace UiPath.Project
             project.FilePath = path;
             return project;
         }
+
+        /// <summary>
+        /// Reads the project file at the path (through the file system given, else the disk's).
+        /// </summary>
+        public WorkflowProject OpenProjectFromPath(string path)
+        {
+            var text = _fileSystem != null ? _fileSystem.File.ReadAllText(path) : File.ReadAllText(path);
+            return OpenProjectFromText(text, path, false);
+        }
     }
 }
