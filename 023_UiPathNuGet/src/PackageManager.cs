@@ -19,7 +19,7 @@ namespace UiPath.NuGet
     /// Installs packages and their dependencies from the command's sources: for each package the
     /// lowest version that its version or range allows, from the first source that has one, is
     /// extracted into DestinationFolder/id/version; the first version chosen for an id is kept. The
-    /// install fails when a package is in no source; a project's command may leave dependencies out.
+    /// install fails when a package is in no source; a source mapped to package ids serves only those.
     /// </summary>
     public sealed class PackageManager : IPackageManager
     {
@@ -31,7 +31,6 @@ namespace UiPath.NuGet
             var assemblies = new List<string>();
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var success = true;
-            var includeDependencies = !(command is UiPathUtils.ConfigurationInstallPackageCommand project) || project.IncludeDependencies;
             var pending = new Queue<(string Id, VersionRange Range)>(command.Packages.Select(p => (p.Id, VersionRange.Parse(p.Version))));
 
             using (var cacheContext = new SourceCacheContext())
@@ -46,7 +45,7 @@ namespace UiPath.NuGet
 
                     var dependencies = await Install(command, repositories, cacheContext, framework, id, range, packages, assemblies);
                     success &= dependencies != null;
-                    foreach (var dependency in includeDependencies ? dependencies ?? Enumerable.Empty<PackageDependency>() : Enumerable.Empty<PackageDependency>())
+                    foreach (var dependency in dependencies ?? Enumerable.Empty<PackageDependency>())
                     {
                         pending.Enqueue((dependency.Id, dependency.VersionRange));
                     }

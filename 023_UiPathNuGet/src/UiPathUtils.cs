@@ -19,24 +19,34 @@ namespace UiPath.NuGet
             new PackageSourceProvider(Utils.DefaultSettings()).LoadPackageSources().ToList();
 
         /// <summary>
-        /// Installs a project's packages from the given feeds into the "packages" folder of the project.
+        /// Installs a project's packages from the given feeds into the "packages" folder of the project;
+        /// with includeConfiguredSources, the enabled sources of the NuGet settings follow the given ones.
         /// </summary>
         public class ConfigurationInstallPackageCommand : InstallPackageCommand
         {
             public ConfigurationInstallPackageCommand(TargetFramework? targetFramework, string projectName, string projectFolder,
-                IEnumerable<PackageSource> sources, IEnumerable<Package> packages, bool includeDependencies)
+                IEnumerable<PackageSource> sources, IEnumerable<Package> packages, bool includeConfiguredSources)
                 : base(targetFramework ?? TargetFramework.Legacy, projectName, Path.Combine(projectFolder, "packages"),
-                    sources ?? Enumerable.Empty<PackageSource>(), packages ?? Enumerable.Empty<Package>())
+                    WithConfiguredSources(sources ?? Enumerable.Empty<PackageSource>(), includeConfiguredSources),
+                    packages ?? Enumerable.Empty<Package>())
             {
                 ProjectFolder = projectFolder;
-                IncludeDependencies = includeDependencies;
+                IncludeConfiguredSources = includeConfiguredSources;
             }
 
             public string ProjectFolder { get; }
 
-            public bool IncludeDependencies { get; }
+            public bool IncludeConfiguredSources { get; }
 
             public CancellationToken CancellationToken { get; set; }
+
+            private static IEnumerable<PackageSource> WithConfiguredSources(IEnumerable<PackageSource> sources, bool includeConfiguredSources)
+            {
+                var given = sources.ToList();
+                return includeConfiguredSources
+                    ? given.Concat(GetConfiguredSources().Where(s => s.IsEnabled && given.All(g => g.Source != s.Source)))
+                    : given;
+            }
         }
     }
 }
