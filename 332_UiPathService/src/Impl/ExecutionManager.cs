@@ -10,7 +10,6 @@ using UiPath.Robot.Core.Properties;
 using UiPath.Service.Api;
 using UiPath.Service.Api.Configuration;
 using UiPath.Service.Core;
-using UiPath.Service.Core.Exceptions;
 using UiPath.Service.Core.Impl.Media;
 using UiPath.Service.Core.Persistence;
 using UiPath.Service.Core.Telemetry;

@@ -7,6 +7,12 @@ namespace UiPath.Robot.Core;
 public static class TraceUtils
 {
     /// <summary>
+    /// A step whose timing matters (a job's start, a connection), traced as information.
+    /// </summary>
+    public static void TracePerformanceEvent(string message) =>
+        System.Diagnostics.Trace.TraceInformation($"{DateTime.UtcNow:O} {message}");
+
+    /// <summary>
     /// Creates the directory (and its parents) if it is missing; on Windows everyone gets full
     /// control of it, so processes of other accounts can write their files there.
     /// </summary>

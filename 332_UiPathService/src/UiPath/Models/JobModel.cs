@@ -12,6 +12,33 @@ namespace UiPath.Models
         public string ProjectName { get; set; }
 
         public WorkflowFileInfo WorkflowFile { get; set; }
+
+        /// <summary>The process the job runs; null for a job that names no process.</summary>
+        public ProcessModel Process { get; set; }
+
+        /// <summary>Who asked for the job (the server, the assistant, a trigger...).</summary>
+        public string InitiatedBy { get; set; }
+
+        /// <summary>A studio job that runs child jobs under it.</summary>
+        public bool IsStudioMasterJob { get; set; }
+
+        public UiPath.Shared.TargetFramework TargetFramework { get; set; }
+
+        public string NameAndId => $"{ProjectName} ({Id})";
+    }
+
+    /// <summary>
+    /// A process as a job names it: its key, its package (id and version) and the feed that serves it.
+    /// </summary>
+    public class ProcessModel
+    {
+        public string ProcessKey { get; set; }
+
+        public string PackageId { get; set; }
+
+        public string PackageVersion { get; set; }
+
+        public string FeedUrl { get; set; }
     }
 
     /// <summary>

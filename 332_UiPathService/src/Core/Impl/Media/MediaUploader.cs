@@ -1,0 +1,13 @@
+namespace UiPath.Service.Core.Impl.Media
+{
+    /// <summary>
+    /// Uploads the media that jobs record (screenshots) over the server connection; jobs are handed it
+    /// when they start.
+    /// </summary>
+    public class MediaUploader
+    {
+        public MediaUploader(UiPath.Service.Impl.ScreenshotUploader screenshotUploader) => ScreenshotUploader = screenshotUploader;
+
+        public UiPath.Service.Impl.ScreenshotUploader ScreenshotUploader { get; }
+    }
+}

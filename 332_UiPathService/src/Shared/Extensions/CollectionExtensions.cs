@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace UiPath.Shared.Extensions
+{
+    public static class CollectionExtensions
+    {
+        public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) =>
+            dictionary.TryGetValue(key, out var value) ? value : default;
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
+    }
+}
