@@ -11,9 +11,10 @@ namespace UiPath.Shared
     public static class AsyncEventHandlerExtensions
     {
         /// <summary>
-        /// Runs every subscriber with the arguments; the task ends when all of theirs have ended.
+        /// Runs every subscriber with the arguments; the task ends when all of theirs have ended (at once
+        /// when the event has none).
         /// </summary>
         public static Task InvokeAsync<TEventArgs>(this AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs e)
-            => Task.WhenAll(handler.GetInvocationList().Cast<AsyncEventHandler<TEventArgs>>().Select(subscriber => subscriber(sender, e)));
+            => handler == null ? Task.CompletedTask : Task.WhenAll(handler.GetInvocationList().Cast<AsyncEventHandler<TEventArgs>>().Select(subscriber => subscriber(sender, e)));
     }
 }

@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Enterprise.Tests.P221;
+using UiPath.Models;
+using UiPath.NuGet;
+using UiPath.Robot.Core;
+using UiPath.Service.Api.Configuration;
+using UiPath.Service.Core;
+using UiPath.Service.Core.Persistence;
+using UiPath.Service.Impl;
+using Xunit;
+
+namespace Enterprise.Tests.P332
+{
+    public class ExecutionManagerTests
+    {
+        /// <summary>An executor that the test ends; it records the job it was made for.</summary>
+        private sealed class TestExecutor : IExecutor
+        {
+            public Guid Id { get; } = Guid.NewGuid();
+            public JobModel Job;
+            public StopStrategy? StoppedWith;
+            public event EventHandler<JobResult> Exited;
+            public Task Start() => Task.CompletedTask;
+            public void Stop(StopStrategy strategy)
+            {
+                StoppedWith = strategy;
+                Exit(new JobResult { JobId = Job.Id, Error = new Exception("stopped") });
+            }
+            public Task<bool> Pause() => Task.FromResult(true);
+            public Task<bool> Resume() => Task.FromResult(true);
+            public void Exit(JobResult result) => Exited?.Invoke(this, result);
+        }
+
+        private sealed class TestExecutorFactory : IExecutorFactory
+        {
+            public readonly TaskCompletionSource<TestExecutor> Created = new TaskCompletionSource<TestExecutor>(TaskCreationOptions.RunContinuationsAsynchronously);
+            public IExecutor Create(CreateExecutorArgs args)
+            {
+                var executor = new TestExecutor { Job = args.JobModel };
+                Created.SetResult(executor);
+                return executor;
+            }
+        }
+
+        private static (ExecutionManager Manager, TestExecutorFactory Factory) Manager(TempFolder temp)
+        {
+            var factory = new TestExecutorFactory();
+            var packages = new PackageService(new ProjectInstaller(new PackageManager(), null), temp.Sub("installed"));
+            var manager = new ExecutionManager(null, factory, packages, new PersistenceBlobManager(temp.Sub("persistence")),
+                null, null, new EnvironmentImpl(), null);
+            return (manager, factory);
+        }
+
+        private static JobModel Job(string feed, string package = "Invoice") => new JobModel
+        {
+            Id = Guid.NewGuid(),
+            ProjectName = package,
+            TargetFramework = UiPath.Shared.TargetFramework.Net6,
+            Process = new ProcessModel { ProcessKey = "key", PackageId = package, PackageVersion = "1.0.0", FeedUrl = feed },
+        };
+
+        private static StartJobArgs Args(JobModel job) =>
+            new StartJobArgs(job, new PasswordCredential(UserIdentity.Current, null));
+
+        private static async Task WaitFor(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+            {
+                await Task.Delay(25);
+            }
+        }
+
+        [Fact]
+        public async Task StartJob_InstallsTheProcessRunsItsExecutorAndKeepsTheEndedStatus()
+        {
+            using var temp = new TempFolder();
+            var feed = temp.Sub("feed");
+            ProjectInstallerTests.MakeProcess(feed, "Invoice", "1.0.0", "Helpers.Lib");
+            Nupkg.Make(feed, "Helpers.Lib", "1.0.0", framework: "net6.0");
+            var (manager, factory) = Manager(temp);
+            var job = Job(feed);
+            IJob handled = null;
+
+            manager.StartJob(new StartJobArgs(job, new PasswordCredential(UserIdentity.Current, null), setHandlers: j => handled = j));
+            var executor = await factory.Created.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.Same(handled, manager.GetJob(job.Id));
+            Assert.EndsWith(System.IO.Path.Combine("Invoice", "1.0.0", "content"), executor.Job.WorkflowFile.Directory);
+            Assert.Equal(JobState.Running, manager.GetJobStatus(job.Id).State);
+            Assert.Single(manager.GetRunningJobs(UserIdentity.Current));
+
+            executor.Exit(JobResult.CompletedResult(job.Id, null));
+
+            Assert.Empty(manager.GetAllJobs());
+            Assert.Equal(JobState.Successful, manager.GetJobStatus(job.Id).State);
+            Assert.Throws<InvalidOperationException>(() => manager.GetJob(job.Id));
+        }
+
+        [Fact]
+        public async Task AJobWhoseProcessCannotBeInstalledEndsFaulted()
+        {
+            using var temp = new TempFolder();
+            var (manager, factory) = Manager(temp);
+            var job = Job(temp.Sub("empty-feed"));
+
+            manager.StartJob(Args(job));
+            await WaitFor(() => !manager.GetAllJobs().Any());
+
+            var status = manager.GetJobStatus(job.Id);
+            Assert.Equal(JobState.Faulted, status.State);
+            Assert.False(factory.Created.Task.IsCompleted);
+        }
+
+        [Fact]
+        public async Task StopJobAndShutdown_StopTheRunningJobsAndRefuseNewOnes()
+        {
+            using var temp = new TempFolder();
+            var feed = temp.Sub("feed");
+            ProjectInstallerTests.MakeProcess(feed, "Invoice", "1.0.0", "Helpers.Lib");
+            Nupkg.Make(feed, "Helpers.Lib", "1.0.0", framework: "net6.0");
+            var (manager, factory) = Manager(temp);
+            var job = Job(feed);
+            manager.StartJob(Args(job));
+            var executor = await factory.Created.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            // A second start of the same id is ignored; Cancel refuses while a job runs.
+            manager.StartJob(Args(job));
+            Assert.Single(manager.GetAllJobs());
+            await Assert.ThrowsAsync<InvalidOperationException>(() => manager.HandleRunningJobs(RunningJobHandling.Cancel));
+
+            await ((ISingleThreadedHostedService)manager).StopAsync(CancellationToken.None);
+
+            Assert.Equal(StopStrategy.CancelThenKill, executor.StoppedWith);
+            Assert.Equal(JobState.Faulted, manager.GetJobStatus(job.Id).State);
+            Assert.False(manager.AcceptNewJobs);
+            Assert.Throws<NotSupportedException>(() => manager.StartJob(Args(Job(feed))));
+        }
+    }
+}
