@@ -3,7 +3,7 @@ using UiPath.Service.Settings;
 
 namespace UiPath.Service.Core
 {
-    public class CoreWfExecutorProxy : Impl.ExecutorProxy
+    public class CoreWfExecutorProxy : Service.Impl.ExecutorProxy
     {
         public CoreWfExecutorProxy(Settings.IRobotSettings settings, IMessageDispatcher dispatcher, Guid id)
             : base(dispatcher, id)
