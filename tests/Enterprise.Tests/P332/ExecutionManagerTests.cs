@@ -10,6 +10,7 @@ using UiPath.Service.Api.Configuration;
 using UiPath.Service.Core;
 using UiPath.Service.Core.Persistence;
 using UiPath.Service.Impl;
+using UiPath.Service.Messages;
 using Xunit;
 
 namespace Enterprise.Tests.P332
@@ -45,11 +46,20 @@ namespace Enterprise.Tests.P332
             }
         }
 
-        private static (ExecutionManager Manager, TestExecutorFactory Factory) Manager(TempFolder temp)
+        private sealed class CoreWfFactory : IExecutorFactory, UiPath.Service.Settings.IRobotSettings
+        {
+            public bool LowLevelTracing => false;
+            public bool LoginToConsoleDefault => false;
+            public UiPath.Service.Settings.IConnectionSettings ConnectionSettings => null;
+            public IExecutor Create(CreateExecutorArgs args) =>
+                new CoreWfExecutorProxy(this, new MessageDispatcher(), args.JobModel.Id);
+        }
+
+        private static (ExecutionManager Manager, TestExecutorFactory Factory) Manager(TempFolder temp, IExecutorFactory executorFactory = null)
         {
             var factory = new TestExecutorFactory();
             var packages = new PackageService(new ProjectInstaller(new PackageManager(), null), temp.Sub("installed"));
-            var manager = new ExecutionManager(null, factory, packages, new PersistenceBlobManager(temp.Sub("persistence")),
+            var manager = new ExecutionManager(null, executorFactory ?? factory, packages, new PersistenceBlobManager(temp.Sub("persistence")),
                 null, null, new EnvironmentImpl(), null);
             return (manager, factory);
         }
@@ -112,6 +122,25 @@ namespace Enterprise.Tests.P332
             var status = manager.GetJobStatus(job.Id);
             Assert.Equal(JobState.Faulted, status.State);
             Assert.False(factory.Created.Task.IsCompleted);
+        }
+
+        [Fact]
+        public async Task AJobWhoseExecutorProcessFailsEndsFaultedWithItsExitCode()
+        {
+            using var temp = new TempFolder();
+            var feed = temp.Sub("feed");
+            ProjectInstallerTests.MakeProcess(feed, "Invoice", "1.0.0", "Helpers.Lib");
+            Nupkg.Make(feed, "Helpers.Lib", "1.0.0", framework: "net6.0");
+            var (manager, _) = Manager(temp, new CoreWfFactory());
+            var job = Job(feed);
+
+            // The executor program does not ship beside the tests, so dotnet ends with an error.
+            manager.StartJob(Args(job));
+            await WaitFor(() => !manager.GetAllJobs().Any());
+
+            var status = manager.GetJobStatus(job.Id);
+            Assert.Equal(JobState.Faulted, status.State);
+            Assert.Contains("exit code", status.Info);
         }
 
         [Fact]
