@@ -143,6 +143,66 @@ namespace Enterprise.Tests.P332
             Assert.Contains("exit code", status.Info);
         }
 
+        /// <summary>The service's side of console executors: it hands out the jobs and keeps their logs.</summary>
+        private sealed class ConsoleHost : IExecutorFactory
+        {
+            public readonly MessageDispatcher Dispatcher = new MessageDispatcher();
+            public readonly System.Collections.Concurrent.ConcurrentQueue<string> Logs = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            private readonly System.Collections.Concurrent.ConcurrentDictionary<Guid, JobModel> _jobs = new System.Collections.Concurrent.ConcurrentDictionary<Guid, JobModel>();
+
+            public ConsoleHost() => Dispatcher.RegisterHandler(this);
+
+            public IExecutor Create(CreateExecutorArgs args)
+            {
+                _jobs[args.JobModel.Id] = args.JobModel;
+                return new ConsoleExecutorProxy(Dispatcher, args.JobModel.Id);
+            }
+
+            [MessageHandler]
+            private Task OnAvailable(AvailableMsg message, CancellationToken ct)
+            {
+                message.Response = _jobs[message.JobId];
+                return Task.CompletedTask;
+            }
+
+            [MessageHandler]
+            private Task OnLog(ExecutorLogMsg message, CancellationToken ct)
+            {
+                Logs.Enqueue(message.Value);
+                return Task.CompletedTask;
+            }
+        }
+
+        [Fact]
+        public async Task AConsoleJobSendsItsExecutorsOutputAsJsonLogsOfTheJob()
+        {
+            using var temp = new TempFolder();
+            var feed = temp.Sub("feed");
+            ProjectInstallerTests.MakeProcess(feed, "Invoice", "1.0.0", "Helpers.Lib");
+            Nupkg.Make(feed, "Helpers.Lib", "1.0.0", framework: "net6.0");
+            var host = new ConsoleHost();
+            try
+            {
+                var (manager, _) = Manager(temp, host);
+                var job = Job(feed);
+
+                // The made package holds no program, so dotnet reports it on its error output and fails.
+                manager.StartJob(Args(job));
+                await WaitFor(() => !manager.GetAllJobs().Any());
+                await WaitFor(() => host.Logs.Count > 1);
+
+                Assert.Equal(JobState.Faulted, manager.GetJobStatus(job.Id).State);
+                var logs = host.Logs.Select(Newtonsoft.Json.Linq.JObject.Parse).ToList();
+                Assert.All(logs, log => Assert.Equal(job.Id.ToString(), (string)log["jobId"]));
+                Assert.Contains(logs, log => (string)log["level"] == "Error" && ((string)log["message"]).Length > 0);
+                Assert.Contains(logs, log => ((string)log["message"]).StartsWith("Job started Invoice"));
+            }
+            finally
+            {
+                host.Dispatcher.Shutdown();
+            }
+        }
+
         [Fact]
         public async Task StopJobAndShutdown_StopTheRunningJobsAndRefuseNewOnes()
         {
