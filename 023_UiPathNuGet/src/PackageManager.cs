@@ -19,7 +19,7 @@ namespace UiPath.NuGet
     /// Installs packages and their dependencies from the command's sources: for each package the
     /// lowest version that its version or range allows, from the first source that has one, is
     /// extracted into DestinationFolder/id/version; the first version chosen for an id is kept. The
-    /// install fails when a package is in no source; a project's command may leave dependencies out.
+    /// install fails when a package is in no source; a source mapped to package ids serves only those.
     /// </summary>
     public sealed class PackageManager : IPackageManager
     {
@@ -31,7 +31,6 @@ namespace UiPath.NuGet
             var assemblies = new List<string>();
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var success = true;
-            var includeDependencies = !(command is UiPathUtils.ConfigurationInstallPackageCommand project) || project.IncludeDependencies;
             var pending = new Queue<(string Id, VersionRange Range)>(command.Packages.Select(p => (p.Id, VersionRange.Parse(p.Version))));
 
             using (var cacheContext = new SourceCacheContext())
@@ -46,7 +45,7 @@ namespace UiPath.NuGet
 
                     var dependencies = await Install(command, repositories, cacheContext, framework, id, range, packages, assemblies);
                     success &= dependencies != null;
-                    foreach (var dependency in includeDependencies ? dependencies ?? Enumerable.Empty<PackageDependency>() : Enumerable.Empty<PackageDependency>())
+                    foreach (var dependency in dependencies ?? Enumerable.Empty<PackageDependency>())
                     {
                         pending.Enqueue((dependency.Id, dependency.VersionRange));
                     }
@@ -59,7 +58,7 @@ namespace UiPath.NuGet
         private static async Task<IEnumerable<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,
             SourceCacheContext cacheContext, NuGetFramework framework, string id, VersionRange range, List<Package> packages, List<string> assemblies)
         {
-            foreach (var repository in repositories)
+            foreach (var repository in repositories.Where(r => command.SourceServes(r.PackageSource, id)))
             {
                 try
                 {
@@ -84,10 +83,16 @@ namespace UiPath.NuGet
                             var identity = reader.GetIdentity();
                             var folder = Path.Combine(command.DestinationFolder, identity.Id, identity.Version.ToNormalizedString());
                             reader.CopyFiles(folder, reader.GetFiles(), ExtractFile, command.Logger, CancellationToken.None);
+                            var nupkg = InstallPackageCommand.GetNupkgFileName(folder, identity.Id, identity.Version.ToNormalizedString());
+                            File.WriteAllBytes(nupkg, stream.ToArray());
+                            using (var sha512 = System.Security.Cryptography.SHA512.Create())
+                            {
+                                File.WriteAllText(nupkg + ".sha512", Convert.ToBase64String(sha512.ComputeHash(stream.ToArray())));
+                            }
 
                             var libGroups = reader.GetLibItems().ToList();
                             var nearestLib = new FrameworkReducer().GetNearest(framework, libGroups.Select(g => g.TargetFramework));
-                            assemblies.AddRange(libGroups.Where(g => g.TargetFramework.Equals(nearestLib))
+                            assemblies.AddRange(libGroups.Where(g => !command.ContentOnly && g.TargetFramework.Equals(nearestLib))
                                 .SelectMany(g => g.Items)
                                 .Where(item => item.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
                                 .Select(item => Path.Combine(folder, item.Replace('/', Path.DirectorySeparatorChar))));
