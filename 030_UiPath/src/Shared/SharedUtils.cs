@@ -17,6 +17,29 @@ namespace UiPath.Shared
         }
     }
 
+    /// <summary>
+    /// Raises an async event: awaits each subscriber in turn; one that throws is traced and the
+    /// others still run.
+    /// </summary>
+    internal static class AsyncEventInvoker
+    {
+        public static async System.Threading.Tasks.Task SafeInvokeAsync<TArgs>(UiPath.Executor.Debugger.Client.Services.AsyncEventHandler<TArgs> handler, object sender, TArgs args)
+        {
+            if (handler == null) return;
+            foreach (UiPath.Executor.Debugger.Client.Services.AsyncEventHandler<TArgs> subscriber in handler.GetInvocationList())
+            {
+                try
+                {
+                    await subscriber(sender, args);
+                }
+                catch (Exception e)
+                {
+                    System.Diagnostics.Trace.TraceError(e.ToString());
+                }
+            }
+        }
+    }
+
     internal static class JsonParser
     {
         public static T DeserializeFromBase64<T>(string base64) =>
