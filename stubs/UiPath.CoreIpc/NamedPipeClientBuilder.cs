@@ -12,6 +12,7 @@ namespace UiPath.CoreIpc.NamedPipe
     {
         private readonly string _pipeName;
         private object _callback;
+        private TimeSpan _requestTimeout = TimeSpan.FromSeconds(40);
 
         public NamedPipeClientBuilder(string pipeName, IServiceProvider serviceProvider)
         {
@@ -24,9 +25,20 @@ namespace UiPath.CoreIpc.NamedPipe
             return this;
         }
 
+        /// <summary>Also bounds the wait for the pipe.</summary>
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> RequestTimeout(TimeSpan timeout)
+        {
+            _requestTimeout = timeout;
+            return this;
+        }
+
         public TInterface Build()
         {
-            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback).GetTransparentProxy();
+#if NET48
+            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
+#else
+            return (TInterface)ClientProxy.Create(typeof(TInterface), _pipeName, _callback, (int)_requestTimeout.TotalMilliseconds);
+#endif
         }
     }
 
@@ -49,7 +61,11 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public TInterface Build()
         {
+#if NET48
             return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
+#else
+            return (TInterface)ClientProxy.Create(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds);
+#endif
         }
     }
 }

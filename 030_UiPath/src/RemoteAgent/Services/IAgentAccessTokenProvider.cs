@@ -1,4 +1,4 @@
-using UiPath.OrchestratorSignalrHub.Client.Services;
+using UiPath.Executor.Debugger.Client.Services;
 
 namespace UiPath.RemoteAgent.Services;
 

@@ -188,7 +188,7 @@ namespace UiPath.RemoteDebugging.Agent
             return env.Trim().Equals("1", StringComparison.OrdinalIgnoreCase);
         }
 
-        private static void ConfigureConsoleLogging(bool verbose)
+        internal static void ConfigureConsoleLogging(bool verbose)
         {
             // The environment variable forces console output even when --verbose is absent or, for
             // SignalR, always false.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UiPath.ProjectPackager.IpcContracts;
 using UiPath.ProjectPackager.IpcContracts.Common;
+using UiPath.RemoteAgent.Analytics.Models;
 
 namespace UiPath.RemoteAgent.Packager.Models;
 
@@ -41,6 +42,13 @@ public class PackJobResult
     public bool Success => ErrorCode == Models.ErrorCode.Success;
     public AnalyzeIpcMessage[] AnalyzerResults { get; set; }
     public List<IpcNugetPackage> Packages { get; set; }
+
+    /// <summary>Marks the operation successful as this result is, and hands the result on.</summary>
+    public PackJobResult WithinTelemetryScope(TelemetryOperationScope scope)
+    {
+        scope.Success = Success;
+        return this;
+    }
 
     public static PackJobResult SuccessResult => new(Models.ErrorCode.Success, (string)null);
 

@@ -12,7 +12,10 @@ using UiPath.RemoteAgent.Packager.Models;
 
 using UiPath.RemoteAgent.Services;
 
+using UiPath.Executor.Debugger.Client.Services;
+using UiPath.RemoteDebugging.Agent.Common;
 using UiPath.RemoteDebugging.Agent.Services;
+using IAgentProtocolVersionChecker = UiPath.RemoteDebugging.Agent.Services.IDebugProtocolVersionChecker;
 
 using UiPath.Service.Api;
 
@@ -40,7 +43,7 @@ internal class PackagerCommandHandler : IAgentCommandHandler
         IPackagerWebProjectSetupService projectSetupService,
         ITelemetryProvider telemetryProvider,
         ISettingsOperations settingsOperations,
-        OrchestratorSignalrHub.Client.Services.IAccessTokenProvider accessTokenProvider)
+        IAccessTokenProvider accessTokenProvider)
     {
         _options = options;
         _packagerClient = packagerClient;

@@ -1,5 +1,6 @@
 using System;
 using UiPath.Executor.Debugger.Client.Services;
+using UiPath.RemoteAgent.Services;
 using UiPath.Service.Api;
 
 namespace UiPath.RemoteDebugging.Agent.Services;
@@ -8,9 +9,9 @@ namespace UiPath.RemoteDebugging.Agent.Services;
 /// Adds the master job id to every token request; until SetMasterJobId is called, requests carry
 /// Guid.Empty.
 /// </summary>
-public class AgentAccessTokenProvider : AccessTokenProvider
+public class AgentAccessTokenProvider : AccessTokenProvider, IAgentAccessTokenProvider
 {
-    private Guid _masterJobId;
+    protected Guid _masterJobId;
 
     public AgentAccessTokenProvider(IStudioAgentOperations studioOperations) : base(studioOperations)
     {
