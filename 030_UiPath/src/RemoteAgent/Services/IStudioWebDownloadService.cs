@@ -1,6 +1,7 @@
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Models;
-using UiPath.OrchestratorSignalrHub.Client.Models;
+using UiPath.RemoteDebugging.Agent.Models;
+using SignalrOptions = UiPath.Executor.Debugger.Client.SignalR.Models.SignalrDebugOptions;
 using UiPath.RemoteAgent.Models;
 
 namespace UiPath.RemoteAgent.Services;

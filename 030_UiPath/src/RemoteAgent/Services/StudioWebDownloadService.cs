@@ -17,8 +17,9 @@ using System.IO.Abstractions;
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Executor.Debugger.Client.Utils;
-using UiPath.OrchestratorSignalrHub.Client.Models;
-using UiPath.RemoteAgent.LocalizationResources;
+using UiPath.RemoteDebugging.Agent.LocalizationResources;
+using UiPath.RemoteDebugging.Agent.Models;
+using SignalrOptions = UiPath.Executor.Debugger.Client.SignalR.Models.SignalrDebugOptions;
 using UiPath.RemoteAgent.Models;
 
 namespace UiPath.RemoteAgent.Services;

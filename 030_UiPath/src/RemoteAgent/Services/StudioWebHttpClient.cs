@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using UiPath.Service.Api;
-using UiPath.Service.Api.Contracts;
+using UiPath.RemoteDebugging.Agent.SignalR;
 
 namespace UiPath.RemoteAgent.Services;
 

@@ -185,6 +185,12 @@ namespace UiPath.RemoteDebugging.Agent.LocalizationResources {
         /// <summary>
         ///   Looks up a localized string similar to Failed to get build [{0}] from Orchestrator..
         /// </summary>
+        internal static string Agent_StudioWeb_FailedToGetProject {
+            get {
+                return ResourceManager.GetString("Agent_StudioWeb_FailedToGetProject", resourceCulture);
+            }
+        }
+
         internal static string Agent_StudioWeb_FailedToGetBuildTemplate {
             get {
                 return ResourceManager.GetString("Agent_StudioWeb_FailedToGetBuildTemplate", resourceCulture);

@@ -3,8 +3,15 @@ using System.Collections.Generic;
 
 namespace UiPath.Executor.Debugger.Client.SignalR.Models
 {
+    /// <summary>The addresses of the web designer's backend and type cache.</summary>
+    public interface IStudioWebOptions
+    {
+        string BackendUrl { get; }
+        string TypeCacheUrl { get; }
+    }
+
     /// <summary>Studio Web's addresses and feeds for a session whose project is built there.</summary>
-    public class StudioWebOptions
+    public class StudioWebOptions : IStudioWebOptions
     {
         public string BackendUrl { get; set; }
         public string TypeCacheUrl { get; set; }
