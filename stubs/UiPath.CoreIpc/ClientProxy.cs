@@ -9,10 +9,8 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
-#if NET48
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-#endif
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -20,7 +18,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UiPath.CoreIpc.NamedPipe
 {
-#if NET48
     internal sealed class ClientProxy : RealProxy
     {
         private static int _lastId;
@@ -40,55 +37,9 @@ namespace UiPath.CoreIpc.NamedPipe
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
-            return new ReturnMessage(Call((MethodInfo)call.MethodBase, call.InArgs), null, 0, call.LogicalCallContext, call);
-        }
-#else
-    /// <summary>A proxy built by NamedPipeClientBuilder; its Connection tells when the server went away.</summary>
-    public class IpcProxy : DispatchProxy, IDisposable
-    {
-        public Connection Connection { get; } = new Connection();
-
-        protected override object Invoke(MethodInfo targetMethod, object[] args) => throw new NotSupportedException();
-
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>The link to the server; Closed is raised when the server closes it before it answers.</summary>
-    public class Connection
-    {
-        public event EventHandler Closed;
-
-        internal void OnClosed() => Closed?.Invoke(this, EventArgs.Empty);
-    }
-
-    public class ClientProxy : IpcProxy
-    {
-        private static int _lastId;
-        private static readonly MethodInfo CreateMethod = typeof(DispatchProxy).GetMethods().First(m => m.Name == nameof(DispatchProxy.Create) && m.IsGenericMethodDefinition);
-        private Type _contract;
-        private string _pipeName;
-        private object _callback;
-        private int _connectTimeout;
-
-        internal static object Create(Type contract, string pipeName, object callback, int connectTimeout = Timeout.Infinite)
-        {
-            var proxy = (ClientProxy)CreateMethod.MakeGenericMethod(contract, typeof(ClientProxy)).Invoke(null, null);
-            proxy._contract = contract;
-            proxy._pipeName = pipeName;
-            proxy._callback = callback;
-            proxy._connectTimeout = connectTimeout;
-            return proxy;
-        }
-
-        protected override object Invoke(MethodInfo targetMethod, object[] args) => Call(targetMethod, args ?? new object[0]);
-#endif
-
-        private object Call(MethodInfo method, object[] inArgs)
-        {
-            var ct = inArgs.OfType<CancellationToken>().FirstOrDefault();
-            var args = inArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)));
+            var method = (MethodInfo)call.MethodBase;
+            var ct = call.InArgs.OfType<CancellationToken>().FirstOrDefault();
+            var args = call.InArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)));
             var request = new JObject
             {
                 ["Id"] = Interlocked.Increment(ref _lastId),
@@ -98,10 +49,11 @@ namespace UiPath.CoreIpc.NamedPipe
             };
             var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
             var reply = Task.Run(() => CallAsync(request, resultType, ct));
-            return resultType == null
+            object result = resultType == null
                 ? reply
                 : typeof(ClientProxy).GetMethod(nameof(Cast), BindingFlags.NonPublic | BindingFlags.Static)
                     .MakeGenericMethod(resultType).Invoke(null, new object[] { reply });
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
 
         private static async Task<T> Cast<T>(Task<object> reply)
@@ -149,9 +101,6 @@ namespace UiPath.CoreIpc.NamedPipe
                 }
             }
 
-#if !NET48
-            Connection.OnClosed();
-#endif
             throw new IOException("The server closed the connection before it answered.");
         }
 

@@ -10,9 +10,5 @@ namespace UiPath.CoreIpc
         {
             return new ServiceCollection().AddIpc().BuildServiceProvider();
         }
-
-        /// <summary>A proxy of the contract whose calls go to the service host on the settings' pipe.</summary>
-        public static TContract CreateProxy<TContract>(NamedPipe.NamedPipeSettings settings) where TContract : class =>
-            NamedPipe.NamedPipeClient.CreateProxy<TContract>(settings);
     }
 }

@@ -5,10 +5,6 @@ namespace UiPath.CoreIpc.NamedPipe
     public static class NamedPipeClient
     {
         public static TContract CreateProxy<TContract>(NamedPipeSettings settings) where TContract : class =>
-#if NET48
             (TContract)new ClientProxy(typeof(TContract), settings.PipeName, null, (int)settings.RequestTimeout.TotalMilliseconds).GetTransparentProxy();
-#else
-            (TContract)ClientProxy.Create(typeof(TContract), settings.PipeName, null, (int)settings.RequestTimeout.TotalMilliseconds);
-#endif
     }
 }

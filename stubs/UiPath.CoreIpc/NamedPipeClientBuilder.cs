@@ -12,7 +12,6 @@ namespace UiPath.CoreIpc.NamedPipe
     {
         private readonly string _pipeName;
         private object _callback;
-        private TimeSpan _requestTimeout = TimeSpan.FromSeconds(40);
 
         public NamedPipeClientBuilder(string pipeName, IServiceProvider serviceProvider)
         {
@@ -25,20 +24,9 @@ namespace UiPath.CoreIpc.NamedPipe
             return this;
         }
 
-        /// <summary>Also bounds the wait for the pipe.</summary>
-        public NamedPipeClientBuilder<TInterface, TCallbackInterface> RequestTimeout(TimeSpan timeout)
-        {
-            _requestTimeout = timeout;
-            return this;
-        }
-
         public TInterface Build()
         {
-#if NET48
-            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
-#else
-            return (TInterface)ClientProxy.Create(typeof(TInterface), _pipeName, _callback, (int)_requestTimeout.TotalMilliseconds);
-#endif
+            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback).GetTransparentProxy();
         }
     }
 
@@ -61,11 +49,7 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public TInterface Build()
         {
-#if NET48
             return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
-#else
-            return (TInterface)ClientProxy.Create(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds);
-#endif
         }
     }
 }
