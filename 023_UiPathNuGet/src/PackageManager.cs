@@ -81,13 +81,15 @@ namespace UiPath.NuGet
                         using (var reader = new PackageArchiveReader(stream))
                         {
                             var identity = reader.GetIdentity();
-                            var folder = Path.Combine(command.DestinationFolder, identity.Id, identity.Version.ToNormalizedString());
+                            var package = new Package(identity.Id, identity.Version.ToNormalizedString());
+                            var folder = InstallPackageCommand.GetPackageFolder(package, command.DestinationFolder);
                             reader.CopyFiles(folder, reader.GetFiles(), ExtractFile, command.Logger, CancellationToken.None);
-                            var nupkg = InstallPackageCommand.GetNupkgFileName(folder, identity.Id, identity.Version.ToNormalizedString());
-                            File.WriteAllBytes(nupkg, stream.ToArray());
+                            var nupkg = InstallPackageCommand.GetNupkgFileName(folder, package.Id, package.Version);
+                            var bytes = stream.ToArray();
+                            File.WriteAllBytes(nupkg, bytes);
                             using (var sha512 = System.Security.Cryptography.SHA512.Create())
                             {
-                                File.WriteAllText(nupkg + ".sha512", Convert.ToBase64String(sha512.ComputeHash(stream.ToArray())));
+                                File.WriteAllText(nupkg + ".sha512", Convert.ToBase64String(sha512.ComputeHash(bytes)));
                             }
 
                             var libGroups = reader.GetLibItems().ToList();
@@ -96,7 +98,7 @@ namespace UiPath.NuGet
                                 .SelectMany(g => g.Items)
                                 .Where(item => item.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
                                 .Select(item => Path.Combine(folder, item.Replace('/', Path.DirectorySeparatorChar))));
-                            packages.Add(new Package(identity.Id, identity.Version.ToNormalizedString()));
+                            packages.Add(package);
                             command.Logger.LogInformation($"{command.ProjectName}: installed {identity} from {repository.PackageSource.Source}");
 
                             var dependencyGroups = reader.GetPackageDependencies().ToList();

@@ -31,12 +31,9 @@ namespace UiPath.NuGet
                     packages ?? Enumerable.Empty<Package>())
             {
                 ProjectFolder = projectFolder;
-                IncludeConfiguredSources = includeConfiguredSources;
             }
 
             public string ProjectFolder { get; }
-
-            public bool IncludeConfiguredSources { get; }
 
             public CancellationToken CancellationToken { get; set; }
 
