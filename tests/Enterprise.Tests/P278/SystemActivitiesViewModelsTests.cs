@@ -6,11 +6,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Designer.BackEnd;
+using Enterprise.Tests.P036;
+using Microsoft.AspNetCore.Http;
 using UiPath.Activities.Api.Base;
 using UiPath.Activities.System.CredentialManager.OrchestratorClient;
 using UiPath.Activities.System.Programming.String;
@@ -26,42 +27,33 @@ namespace Enterprise.Tests.P278
     public class SystemActivitiesViewModelsTests
     {
         /// <summary>A server on this machine that answers each request with the handler's status, headers and body.</summary>
-        private sealed class Server : IDisposable
+        private sealed class Server : IAsyncDisposable
         {
-            private readonly HttpListener _listener = new HttpListener();
+            private LoopbackHttpServer _server;
             public readonly List<(string Method, string Url, string Authorization, string Folder, string Body)> Requests = new();
 
-            public Server(Func<HttpListenerRequest, (int Status, string Body, string Header)> handler)
+            public static async Task<Server> StartAsync(Func<HttpRequest, (int Status, string Body, string Header)> handler)
             {
-                var socket = new TcpListener(IPAddress.Loopback, 0);
-                socket.Start();
-                Url = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}";
-                socket.Stop();
-                _listener.Prefixes.Add(Url + "/");
-                _listener.Start();
-                Task.Run(async () =>
+                var server = new Server();
+                server._server = await LoopbackHttpServer.StartAsync(async context =>
                 {
-                    while (_listener.IsListening)
-                    {
-                        var context = await _listener.GetContextAsync();
-                        var body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                        lock (Requests)
-                            Requests.Add((context.Request.HttpMethod, context.Request.RawUrl, context.Request.Headers["Authorization"], context.Request.Headers["X-UIPATH-OrganizationUnitId"], body));
-                        var (status, answer, header) = handler(context.Request);
-                        context.Response.StatusCode = status;
-                        if (header != null)
-                            context.Response.Headers.Add("api-supported-versions", header);
-                        var bytes = Encoding.UTF8.GetBytes(answer ?? "");
-                        context.Response.ContentType = "application/json";
-                        await context.Response.OutputStream.WriteAsync(bytes);
-                        context.Response.Close();
-                    }
+                    var request = context.Request;
+                    var body = await new StreamReader(request.Body).ReadToEndAsync();
+                    lock (server.Requests)
+                        server.Requests.Add((request.Method, request.Path + request.QueryString, request.Headers["Authorization"], request.Headers["X-UIPATH-OrganizationUnitId"], body));
+                    var (status, answer, header) = handler(request);
+                    context.Response.StatusCode = status;
+                    if (header != null)
+                        context.Response.Headers["api-supported-versions"] = header;
+                    context.Response.ContentType = "application/json";
+                    await context.Response.WriteAsync(answer ?? "");
                 });
+                return server;
             }
 
-            public string Url { get; }
+            public string Url => _server.Url;
 
-            public void Dispose() => _listener.Close();
+            public ValueTask DisposeAsync() => _server.DisposeAsync();
         }
 
         private sealed class AccessProvider : IAccessProvider
@@ -132,7 +124,7 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Time_trigger_builds_the_cron_expression_of_the_chosen_schedule_and_stores_the_time_zone()
         {
-            using var server = new Server(r => (200, "{\"Items\":[{\"Name\":\"UTC\",\"Value\":\"UTC\"}]}", null));
+            await using var server = await Server.StartAsync(r => (200, "{\"Items\":[{\"Name\":\"UTC\",\"Value\":\"UTC\"}]}", null));
             var model = new Model();
             var vm = new TimeTriggerViewModel(new NoServices(new AccessProvider(server.Url))) { ModelItem = model };
             await vm.InitializeAsync();
@@ -168,7 +160,7 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Folder_picker_lists_the_users_folders_sorted_and_finds_the_personal_workspace()
         {
-            using var server = new Server(r => (200, Folders, null));
+            await using var server = await Server.StartAsync(r => (200, Folders, null));
             var builder = new FolderPathDynamicDataSourceBuilder(new AccessProvider(server.Url), new NoServices());
 
             await builder.GetDynamicDataSourceAsync("shared", 10, 0);
@@ -187,7 +179,7 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Asset_picker_asks_the_folder_for_its_assets_and_knows_their_types()
         {
-            using var server = new Server(r => r.RawUrl.StartsWith("/odata/Assets")
+            await using var server = await Server.StartAsync(r => r.Path.Value.StartsWith("/odata/Assets")
                 ? (200, "{\"value\":[{\"Name\":\"Token\",\"ValueType\":\"Text\"},{\"Name\":\"Login\",\"ValueType\":\"Credential\"},{\"Name\":\"Limit\",\"ValueType\":\"Integer\"}]}", null)
                 : (200, Folders, null));
             var builder = new AssetNameDynamicDataSourceBuilder(new AccessProvider(server.Url), new NoServices(), "Shared/Sales", a => a.ValueType != AssetDtoValueType.Credential);
@@ -212,7 +204,7 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Signed_requests_ask_for_a_new_token_once_when_refused()
         {
-            using var server = new Server(r => r.Headers["Authorization"] == "Bearer fresh" ? (200, "{}", null) : (401, "", null));
+            await using var server = await Server.StartAsync(r => r.Headers["Authorization"] == "Bearer fresh" ? (200, "{}", null) : (401, "", null));
             var context = new OrchestratorRequestContext { AccessProvider = new AccessProviderFactory().CreateAccessProvider(new AccessProvider(server.Url)) };
             using var client = HttpClientFactory.Create(5000, context);
 
@@ -225,7 +217,7 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Robot_asset_is_asked_for_by_name_and_robot_key_in_the_body()
         {
-            using var server = new Server(r => (200, "{\"Name\":\"Token\"}", null));
+            await using var server = await Server.StartAsync(r => (200, "{\"Name\":\"Token\"}", null));
             var strategy = new GetAssetWithBody(new OrchestratorRequestContext { OrchestratorUri = server.Url, RobotKey = "robot-1" });
 
             var response = await strategy.Retrieve("Token", CancellationToken.None);
@@ -240,12 +232,12 @@ namespace Enterprise.Tests.P278
         [Fact]
         public async Task Supported_api_versions_come_from_the_servers_header()
         {
-            using var server = new Server(r => (200, "", r.RawUrl == "/odata/$metadata" ? "15.0, 16.0" : null));
+            await using var server = await Server.StartAsync(r => (200, "", r.Path.Value == "/odata/$metadata" ? "15.0, 16.0" : null));
             var getter = new OrchestratorVersionGetter();
 
             Assert.Equal(new[] { new Version(15, 0), new Version(16, 0) }, await getter.GetSupportedApiVersions(server.Url, 0, CancellationToken.None));
 
-            using var refusing = new Server(r => (500, "{\"message\":\"down\"}", "15.0"));
+            await using var refusing = await Server.StartAsync(r => (500, "{\"message\":\"down\"}", "15.0"));
             Assert.Null(await getter.GetSupportedApiVersions(refusing.Url, 0, CancellationToken.None));
         }
 
