@@ -6,5 +6,6 @@ namespace UiPath.Licensing.Library.Extended;
 public enum LicenseStorageType
 {
     User,
-    Machine
+    Machine,
+    Temporary
 }

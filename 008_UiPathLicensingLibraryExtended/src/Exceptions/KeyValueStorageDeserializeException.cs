@@ -29,7 +29,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// <param name="e">internal exception</param>
         public KeyValueStorageDeserializeException(Exception e) : base(ExceptionMessage, e)
         {
-            OperationStatus = OperationStatus.LicenseRetrieveFailedDeserializationIssue;
+            OperationStatus = OperationStatus.LicenseFileCorrupt;
         }
     }
 }

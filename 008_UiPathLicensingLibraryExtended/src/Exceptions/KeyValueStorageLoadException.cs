@@ -28,7 +28,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// <param name="e">internal exception</param>
         public KeyValueStorageLoadException(Exception e) : base(ExceptionMessage, e)
         {
-            OperationStatus = OperationStatus.LocalLicenseRecoveryFailedStoreIsUnavailable;
+            OperationStatus = OperationStatus.LicenseFileLoadFailure;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// </summary>
         public KeyValueStorageSaveException(Exception e) : base(ExceptionMessage, e)
         {
-            OperationStatus = OperationStatus.LockServiceFilePersistenceCannotSaveData;
+            OperationStatus = OperationStatus.LicenseFileSaveFailure;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// </summary>
         public KeyValueStorageSerializeException(Exception e) : base(ExceptionMessage, e)
         {
-            OperationStatus = OperationStatus.LockServiceFilePersistenceCannotSerializeData;
+            OperationStatus = OperationStatus.DataSerializationError;
         }
     }
 }

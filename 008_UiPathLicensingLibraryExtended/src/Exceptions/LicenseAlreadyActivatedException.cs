@@ -23,7 +23,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// </summary>
         public LicenseAlreadyActivatedException() : base (ExceptionMessage)
         {
-            OperationStatus = OperationStatus.LicenseKeyAlreadyActivated;
+            OperationStatus = OperationStatus.LicenseAlreadyActivated;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// </summary>
         public LicenseSignatureValidationException(string message) : base(ExceptionMessage + ":" + message)
         {
-            OperationStatus = OperationStatus.CorruptedLicenseCertificateSignatureFailed;
+            OperationStatus = OperationStatus.LicenseSignatureValidationFailed;
         }
         
         /// <summary>
@@ -29,7 +29,7 @@ namespace UiPath.Licensing.Library.Extended.Exceptions
         /// </summary>
         public LicenseSignatureValidationException(Exception e) : base (ExceptionMessage, e)
         {
-            OperationStatus = OperationStatus.CorruptedLicenseCertificateSignatureFailed;
+            OperationStatus = OperationStatus.LicenseSignatureValidationFailed;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Threading.Tasks;
 using UiPath.Licensing.Library.Core;
 using UiPath.Licensing.Library.Core.Exceptions;
@@ -8,7 +7,6 @@ using UiPath.Licensing.Library.Core.Models;
 using UiPath.Licensing.Library.Core.OperationStatus;
 using UiPath.Licensing.Library.Extended.Exceptions;
 using UiPath.Licensing.Library.Extended.Models;
-using UiPath.Licensing.Library.Extended.Services;
 
 namespace UiPath.Licensing.Library.Extended.Implementation
 {
@@ -23,48 +21,48 @@ namespace UiPath.Licensing.Library.Extended.Implementation
         private readonly ILicensingModelDataProvider _licensingModelDataProvider;
 
         /// <summary>
-        /// Keyed by (server state, local date state). A server Expired, HardwareIdMismatch or
-        /// Disabled wins over any local result. A server BeforeStartDate defers to the local
-        /// result, so a start date reached locally gives Valid. Otherwise the more restrictive of
-        /// the two is kept. Pairs not listed here fall back to Valid in GetRegistrationState.
+        /// Keyed by (server state, local date state). A server LicenseExpired, InvalidLicense or
+        /// LicenseDisabled wins over any local result. A server BeforeStartDate defers to the local
+        /// result, so a start date reached locally gives ActiveLicense. Otherwise the more restrictive of
+        /// the two is kept. Pairs not listed here fall back to ActiveLicense in GetRegistrationState.
         /// </summary>
         private static readonly IDictionary<Tuple<RegistrationState, RegistrationState>, RegistrationState> LibraryRegistrationStates = new Dictionary<Tuple<RegistrationState, RegistrationState>, RegistrationState>
         {
-            {Tuple.Create(RegistrationState.Valid,RegistrationState.Valid), RegistrationState.Valid},
-            {Tuple.Create(RegistrationState.Valid,RegistrationState.GracePeriod), RegistrationState.GracePeriod},
-            {Tuple.Create(RegistrationState.Valid,RegistrationState.Expired), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.Valid,RegistrationState.BeforeStartDate), RegistrationState.BeforeStartDate},
-            {Tuple.Create(RegistrationState.Valid,RegistrationState.SystemDateTimeInvalid), RegistrationState.SystemDateTimeInvalid},
+            {Tuple.Create(RegistrationState.ActiveLicense,RegistrationState.ActiveLicense), RegistrationState.ActiveLicense},
+            {Tuple.Create(RegistrationState.ActiveLicense,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.ActiveLicenseInGracePeriod},
+            {Tuple.Create(RegistrationState.ActiveLicense,RegistrationState.LicenseExpired), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.ActiveLicense,RegistrationState.BeforeStartDate), RegistrationState.BeforeStartDate},
+            {Tuple.Create(RegistrationState.ActiveLicense,RegistrationState.SystemTimeTampering), RegistrationState.SystemTimeTampering},
 
-            {Tuple.Create(RegistrationState.GracePeriod,RegistrationState.Valid), RegistrationState.GracePeriod},
-            {Tuple.Create(RegistrationState.GracePeriod,RegistrationState.GracePeriod), RegistrationState.GracePeriod},
-            {Tuple.Create(RegistrationState.GracePeriod,RegistrationState.Expired), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.GracePeriod,RegistrationState.BeforeStartDate), RegistrationState.BeforeStartDate},
-            {Tuple.Create(RegistrationState.GracePeriod,RegistrationState.SystemDateTimeInvalid), RegistrationState.SystemDateTimeInvalid},
+            {Tuple.Create(RegistrationState.ActiveLicenseInGracePeriod,RegistrationState.ActiveLicense), RegistrationState.ActiveLicenseInGracePeriod},
+            {Tuple.Create(RegistrationState.ActiveLicenseInGracePeriod,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.ActiveLicenseInGracePeriod},
+            {Tuple.Create(RegistrationState.ActiveLicenseInGracePeriod,RegistrationState.LicenseExpired), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.ActiveLicenseInGracePeriod,RegistrationState.BeforeStartDate), RegistrationState.BeforeStartDate},
+            {Tuple.Create(RegistrationState.ActiveLicenseInGracePeriod,RegistrationState.SystemTimeTampering), RegistrationState.SystemTimeTampering},
 
-            {Tuple.Create(RegistrationState.Expired,RegistrationState.Valid), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.Expired,RegistrationState.GracePeriod), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.Expired,RegistrationState.Expired), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.Expired,RegistrationState.BeforeStartDate), RegistrationState.Expired},
-            {Tuple.Create(RegistrationState.Expired,RegistrationState.SystemDateTimeInvalid), RegistrationState.Expired},
+            {Tuple.Create(RegistrationState.LicenseExpired,RegistrationState.ActiveLicense), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.LicenseExpired,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.LicenseExpired,RegistrationState.LicenseExpired), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.LicenseExpired,RegistrationState.BeforeStartDate), RegistrationState.LicenseExpired},
+            {Tuple.Create(RegistrationState.LicenseExpired,RegistrationState.SystemTimeTampering), RegistrationState.LicenseExpired},
 
-            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.Valid), RegistrationState.Valid},
-            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.GracePeriod), RegistrationState.GracePeriod},
-            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.Expired), RegistrationState.Expired},
+            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.ActiveLicense), RegistrationState.ActiveLicense},
+            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.ActiveLicenseInGracePeriod},
+            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.LicenseExpired), RegistrationState.LicenseExpired},
             {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.BeforeStartDate), RegistrationState.BeforeStartDate},
-            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.SystemDateTimeInvalid), RegistrationState.SystemDateTimeInvalid},
+            {Tuple.Create(RegistrationState.BeforeStartDate,RegistrationState.SystemTimeTampering), RegistrationState.SystemTimeTampering},
 
-            {Tuple.Create(RegistrationState.HardwareIdMismatch,RegistrationState.Valid), RegistrationState.HardwareIdMismatch},
-            {Tuple.Create(RegistrationState.HardwareIdMismatch,RegistrationState.GracePeriod), RegistrationState.HardwareIdMismatch},
-            {Tuple.Create(RegistrationState.HardwareIdMismatch,RegistrationState.Expired), RegistrationState.HardwareIdMismatch},
-            {Tuple.Create(RegistrationState.HardwareIdMismatch,RegistrationState.BeforeStartDate), RegistrationState.HardwareIdMismatch},
-            {Tuple.Create(RegistrationState.HardwareIdMismatch,RegistrationState.SystemDateTimeInvalid), RegistrationState.HardwareIdMismatch},
+            {Tuple.Create(RegistrationState.InvalidLicense,RegistrationState.ActiveLicense), RegistrationState.InvalidLicense},
+            {Tuple.Create(RegistrationState.InvalidLicense,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.InvalidLicense},
+            {Tuple.Create(RegistrationState.InvalidLicense,RegistrationState.LicenseExpired), RegistrationState.InvalidLicense},
+            {Tuple.Create(RegistrationState.InvalidLicense,RegistrationState.BeforeStartDate), RegistrationState.InvalidLicense},
+            {Tuple.Create(RegistrationState.InvalidLicense,RegistrationState.SystemTimeTampering), RegistrationState.InvalidLicense},
 
-            {Tuple.Create(RegistrationState.Disabled,RegistrationState.Valid), RegistrationState.Disabled},
-            {Tuple.Create(RegistrationState.Disabled,RegistrationState.GracePeriod), RegistrationState.Disabled},
-            {Tuple.Create(RegistrationState.Disabled,RegistrationState.Expired), RegistrationState.Disabled},
-            {Tuple.Create(RegistrationState.Disabled,RegistrationState.BeforeStartDate), RegistrationState.Disabled},
-            {Tuple.Create(RegistrationState.Disabled,RegistrationState.SystemDateTimeInvalid), RegistrationState.Disabled},
+            {Tuple.Create(RegistrationState.LicenseDisabled,RegistrationState.ActiveLicense), RegistrationState.LicenseDisabled},
+            {Tuple.Create(RegistrationState.LicenseDisabled,RegistrationState.ActiveLicenseInGracePeriod), RegistrationState.LicenseDisabled},
+            {Tuple.Create(RegistrationState.LicenseDisabled,RegistrationState.LicenseExpired), RegistrationState.LicenseDisabled},
+            {Tuple.Create(RegistrationState.LicenseDisabled,RegistrationState.BeforeStartDate), RegistrationState.LicenseDisabled},
+            {Tuple.Create(RegistrationState.LicenseDisabled,RegistrationState.SystemTimeTampering), RegistrationState.LicenseDisabled},
         };
 
         public LicenseHandler(TenantConfig tenantConfig,
@@ -92,14 +90,14 @@ namespace UiPath.Licensing.Library.Extended.Implementation
             catch (LicenseException ex)
             {
                 _logger.Error(ex.Message, ex);
-                // Every load or decode failure is reported as HardwareIdMismatch, so
+                // Every load or decode failure is reported as InvalidLicense, so
                 // IsRegisteredAsync returns false instead of throwing.
-                return RegistrationState.HardwareIdMismatch;
+                return RegistrationState.InvalidLicense;
             }
             catch (Exception ex)
             {
                 _logger.Error(UnexpectedExceptionMessage, ex);
-                return RegistrationState.HardwareIdMismatch;
+                return RegistrationState.InvalidLicense;
             }
         }
 
@@ -109,14 +107,14 @@ namespace UiPath.Licensing.Library.Extended.Implementation
             // skipped.
             if (!licenseData.ContainsKey(ContentKey))
             {
-                return RegistrationState.UnregisteredOrNotActivated;
+                return RegistrationState.NoLicenseAvailable;
             }
 
             var serverRegistrationState = ComputeServerRegistrationState(licenseData);
             var libraryRegistrationState = ComputeLibraryRegistrationState(licenseData);
 
-            // A missing pair, such as a local UnregisteredOrNotActivated, yields Valid.
-            return LibraryRegistrationStates.TryGetValue(Tuple.Create(serverRegistrationState, libraryRegistrationState), out var state) ? state : RegistrationState.Valid;
+            // A missing pair, such as a local NoLicenseAvailable, yields ActiveLicense.
+            return LibraryRegistrationStates.TryGetValue(Tuple.Create(serverRegistrationState, libraryRegistrationState), out var state) ? state : RegistrationState.ActiveLicense;
         }
 
         private RegistrationState ComputeLibraryRegistrationState(
@@ -142,20 +140,20 @@ namespace UiPath.Licensing.Library.Extended.Implementation
 
                 if (DateTime.UtcNow.Date > gracePeriodEndDate)
                 {
-                    return RegistrationState.Expired;
+                    return RegistrationState.LicenseExpired;
                 }
 
-                return RegistrationState.GracePeriod;
+                return RegistrationState.ActiveLicenseInGracePeriod;
             }
 
             // The clock check is reached only when today falls between the start and end dates.
             // Date-based states take priority over a clock failure.
-            if (StartDateService.ValidateLocalStartDate(licenseData) != OperationStatus.Success)
+            if (StartDateService.ValidateLocalStartDate(licenseData) != OperationStatus.Ok)
             {
-                return RegistrationState.SystemDateTimeInvalid;
+                return RegistrationState.SystemTimeTampering;
             }
 
-            return RegistrationState.Valid;
+            return RegistrationState.ActiveLicense;
         }
 
         private RegistrationState ComputeServerRegistrationState(
@@ -171,26 +169,26 @@ namespace UiPath.Licensing.Library.Extended.Implementation
                         return RegistrationState.BeforeStartDate;
 
                     case "EXPIRED":
-                        return RegistrationState.Expired;
+                        return RegistrationState.LicenseExpired;
 
                     case "DISABLED":
-                        return RegistrationState.Disabled;
+                        return RegistrationState.LicenseDisabled;
 
                     case "VALID":
-                        return RegistrationState.Valid;
+                        return RegistrationState.ActiveLicense;
 
                     case "GRACE_PERIOD":
-                        return RegistrationState.GracePeriod;
+                        return RegistrationState.ActiveLicenseInGracePeriod;
 
                     default:
-                        return RegistrationState.Valid;
+                        return RegistrationState.ActiveLicense;
                 }
             }
             catch (Exception)
             {
-                // Any failure to decode the stored licence maps to HardwareIdMismatch. The table
+                // Any failure to decode the stored licence maps to InvalidLicense. The table
                 // lets that state override every local result.
-                return RegistrationState.HardwareIdMismatch;
+                return RegistrationState.InvalidLicense;
             }
         }
 
@@ -204,14 +202,14 @@ namespace UiPath.Licensing.Library.Extended.Implementation
             switch (registrationState)
             {
                 case RegistrationState.BeforeStartDate:
-                case RegistrationState.Expired:
-                case RegistrationState.GracePeriod:
-                case RegistrationState.SystemDateTimeInvalid:
-                case RegistrationState.Valid:
+                case RegistrationState.LicenseExpired:
+                case RegistrationState.ActiveLicenseInGracePeriod:
+                case RegistrationState.SystemTimeTampering:
+                case RegistrationState.ActiveLicense:
                     return true;
 
-                case RegistrationState.HardwareIdMismatch:
-                case RegistrationState.UnregisteredOrNotActivated:
+                case RegistrationState.InvalidLicense:
+                case RegistrationState.NoLicenseAvailable:
                     return false;
 
                 default:

@@ -31,7 +31,7 @@ namespace UiPath.Licensing.Library.Extended.Implementation
         {
             _logger = tenantConfig.Logger;
             _proxySettings = tenantConfig.ProxySettings;
-            var licenseLibrary = new LicenseLibrary(SecurityKeyProvider.Instance, tenantConfig.Logger);
+            var licenseLibrary = new LicenseLibrary(new LicensingLibraryConfig { IgnoreSupportedBundles = true }, SecurityKeyProvider.Instance, tenantConfig.Logger);
             _licenseHandler = new LicenseHandler(tenantConfig, licenseLibrary);
             _offlineLoader = new OfflineLoader(licenseLibrary, _licenseHandler, tenantConfig);
             _onlineLoader = new OnlineLoader(licenseLibrary, _licenseHandler, tenantConfig);

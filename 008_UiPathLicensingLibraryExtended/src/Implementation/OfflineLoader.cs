@@ -57,7 +57,7 @@ namespace UiPath.Licensing.Library.Extended.Implementation
 
             _logger.Info("Handled offline import.");
 
-            return OperationStatus.Success;
+            return OperationStatus.Ok;
         }
 
         public async Task<string> GetOfflineDeactivationRequestAsync()

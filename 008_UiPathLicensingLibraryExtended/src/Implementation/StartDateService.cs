@@ -26,7 +26,7 @@ namespace UiPath.Licensing.Library.Extended.Implementation
         public static void UpdateStartDate(IDictionary<string, string> licenseData)
         {
             if (licenseData.ContainsKey(StartDateKey) &&
-                ValidateLocalStartDate(licenseData) == OperationStatus.Success)
+                ValidateLocalStartDate(licenseData) == OperationStatus.Ok)
                 licenseData[LastStartDateKey] = licenseData[StartDateKey];
 
             licenseData[StartDateKey] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
@@ -44,9 +44,9 @@ namespace UiPath.Licensing.Library.Extended.Implementation
             long.TryParse(licenseData[StartDateKey], out var startDate);
             long.TryParse(licenseData[StartDateKey], out var lastStartDate);
             if (startDate - lastStartDate < ValidationThreshold)
-                return OperationStatus.Success;
+                return OperationStatus.Ok;
 
-            return OperationStatus.StartDateValidationFailed;
+            return OperationStatus.StartDateTampered;
         }
     }
 }

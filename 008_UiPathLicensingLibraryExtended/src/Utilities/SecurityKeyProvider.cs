@@ -22,6 +22,11 @@ namespace UiPath.Licensing.Library.Extended.Utilities
             try
             {
                 stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("UiPath.Licensing.Library.Extended.Resources.license-signing.cer");
+                // The signing certificate is not in the sources: with no key, every signature check fails.
+                if (stream == null)
+                {
+                    return;
+                }
 
                 using (var reader = new StreamReader(stream))
                 {

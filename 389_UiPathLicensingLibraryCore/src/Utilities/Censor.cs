@@ -6,7 +6,7 @@ namespace UiPath.Licensing.Library.Core.Utilities
     {
         private const string Empty = "[empty]";
 
-        public static string CensorLicenseCode(string licenseCode)
+        public static string CensorLicenseCode(this string licenseCode)
         {
             // Keeps at most the first 12 characters and adds a fixed masked suffix, so
             // "ABCD-EFGH-IJKL-MNOP" is logged as "ABCD-EFGH-IJ-****-****".
