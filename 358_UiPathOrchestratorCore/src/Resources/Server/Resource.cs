@@ -91,5 +91,51 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string TranslationNotFound => ResourceManager.GetString("TranslationNotFound", Culture);
 
         public static string PluginAlreadyRegistered => ResourceManager.GetString("PluginAlreadyRegistered", Culture);
+
+        public static string Alerts_LicenseExpirationEmailTitle => ResourceManager.GetString("Alerts_LicenseExpirationEmailTitle", Culture);
+
+        public static string Alerts_PeriodicErrorEmailTitle => ResourceManager.GetString("Alerts_PeriodicErrorEmailTitle", Culture);
+
+        public static string Alerts_PeriodicErrorEmailNumberOfErrors => ResourceManager.GetString("Alerts_PeriodicErrorEmailNumberOfErrors", Culture);
+
+        public static string Alerts_PeriodicErrorEmailMoreItemsAvailable => ResourceManager.GetString("Alerts_PeriodicErrorEmailMoreItemsAvailable", Culture);
+
+        public static string ConfirmationEmailTitle => ResourceManager.GetString("ConfirmationEmailTitle", Culture);
+
+        public static string ConfirmationEmailActionRequest => ResourceManager.GetString("ConfirmationEmailActionRequest", Culture);
+
+        public static string ConfirmEmail => ResourceManager.GetString("ConfirmEmail", Culture);
+
+        public static string ConfirmationEmailReason => ResourceManager.GetString("ConfirmationEmailReason", Culture);
+
+        public static string ResetPasswordEmailTitle => ResourceManager.GetString("ResetPasswordEmailTitle", Culture);
+
+        public static string ResetPasswordEmailActionRequest => ResourceManager.GetString("ResetPasswordEmailActionRequest", Culture);
+
+        public static string ResetPassword => ResourceManager.GetString("ResetPassword", Culture);
+
+        public static string ResetPasswordEmailReason => ResourceManager.GetString("ResetPasswordEmailReason", Culture);
+
+        public static string LicenseExpirationEmailMessage => ResourceManager.GetString("LicenseExpirationEmailMessage", Culture);
+
+        public static string LicenseExpirationEmailForTenantMessage => ResourceManager.GetString("LicenseExpirationEmailForTenantMessage", Culture);
+
+        public static string SmtpSettingsTestEmailSubject => ResourceManager.GetString("SmtpSettingsTestEmailSubject", Culture);
+
+        public static string SmtpSettingsTestEmailMessage => ResourceManager.GetString("SmtpSettingsTestEmailMessage", Culture);
+
+        public static string EmailGreeting => ResourceManager.GetString("EmailGreeting", Culture);
+
+        public static string EmailThanks => ResourceManager.GetString("EmailThanks", Culture);
+
+        public static string EmailTeamSignature => ResourceManager.GetString("EmailTeamSignature", Culture);
+
+        public static string EmailClosing => ResourceManager.GetString("EmailClosing", Culture);
+
+        public static string ContactUs => ResourceManager.GetString("ContactUs", Culture);
+
+        public static string EmailDateFormat => ResourceManager.GetString("EmailDateFormat", Culture);
+
+        public static string EmailDateTimeFormat => ResourceManager.GetString("EmailDateTimeFormat", Culture);
     }
 }
