@@ -345,7 +345,11 @@ namespace System.Activities
     public sealed class RequiredArgumentAttribute : Attribute { }
 
     /// <summary>The context an activity runs in; no runtime creates one in this build.</summary>
-    public class ActivityContext { }
+    public class ActivityContext
+    {
+        /// <summary>A workflow extension of the run; there is no runtime here, so a context has none.</summary>
+        public T GetExtension<T>() where T : class => null;
+    }
 
     /// <summary>Walks an activity tree through the public members that hold activities.</summary>
     public static class WorkflowInspectionServices

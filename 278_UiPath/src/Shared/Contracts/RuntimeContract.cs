@@ -1,4 +1,5 @@
 using System;
+using System.Activities;
 using UiPath.Api;
 using UiPath.Robot.Activities.Api;
 
@@ -17,6 +18,12 @@ namespace UiPath.Shared.Contracts
         {
             _runtime = runtime;
             _featureName = featureName;
+        }
+
+        /// <summary>The executor runtime that the activity's context has as an extension.</summary>
+        public RuntimeContract(ActivityContext context, string featureName = null)
+            : this(context?.GetExtension<IExecutorRuntime>(), featureName)
+        {
         }
 
         public bool IsAvailable => _runtime != null && (_featureName == null || (_runtime as IHasFeature)?.HasFeature(_featureName) == true);

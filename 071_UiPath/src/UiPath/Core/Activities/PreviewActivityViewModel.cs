@@ -41,7 +41,7 @@ namespace UiPath.Core.Activities
             Preview.IsVisible = true;
             Preview.IsPrincipal = true;
             Preview.IsReadOnly = true;
-            Preview.Widget = new DefaultWidget { Type = WidgetCatalog.Text, Metadata = new Dictionary<string, string> { { "multiline", "true" } } };
+            Preview.Widget = new DefaultWidget { Type = ViewModelWidgetType.Text, Metadata = new Dictionary<string, string> { { "multiline", "true" } } };
             // A high order index puts the preview after the other properties.
             Preview.OrderIndex = 10000;
         }

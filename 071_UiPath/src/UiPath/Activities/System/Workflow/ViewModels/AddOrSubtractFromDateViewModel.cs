@@ -9,14 +9,10 @@ using UiPath.Core.Activities.DateTimeUtilities;
 using UiPath.Core.Activities.Storage;
 using UiPath.Activities.System.Date;
 using UiPath.Activities.System.Properties;
-using UiPath.Orchestrator.Client.Enums;
 using UiPath.Robot.Activities.Api;
-using UiPath.Robot.Activities.Api.Models;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Services;
 using UiPath.Shared.Contracts;
-using UiPath.Shared.Contracts.Models;
-using UiPath.Shared.Contracts.Models.Storage;
 using UiPath.Shared.Contracts.Private;
 
 namespace UiPath.Activities.System.Workflow.ViewModels

@@ -7,8 +7,6 @@ using UiPath.Core.Activities.Storage;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Services;
 using UiPath.Shared.Contracts;
-using UiPath.Shared.Contracts.Models;
-using UiPath.Shared.Contracts.Models.Storage;
 using UiPath.Shared.Contracts.Private;
 using UiPath.Activities.System.Text;
 using System.Linq;
@@ -37,6 +35,11 @@ namespace UiPath.Activities.System.Workflow.ViewModels
         public DesignProperty<SeparatorOptions> SeparatorKey { get; set; }
 
         private const string SeparatorChangedRuleName = "SeparatorChanged";
+
+        public CombineTextViewModel(IDesignServices services) : base(services)
+        {
+            InitializeSeparatorDataSource();
+        }
     
         public override async ValueTask InitializeAsync(IEnumerable<DisplayPropertyValue> activityProperties = null)
         {

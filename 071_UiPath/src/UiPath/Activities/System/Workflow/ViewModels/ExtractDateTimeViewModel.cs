@@ -58,7 +58,7 @@ namespace UiPath.Activities.System.Workflow.ViewModels
                 Format.DataSource = DateTimeFormatDataSourceBuilder.ConfigureFormatDataSource(LocalizationCode.Value);
                 // Forces the format value to be re-evaluated even if it is unchanged, so the
                 // editor picks up the new suggestion list.
-                Format.Value = DesignProperty.AlwaysUpdate;
+                ((DesignProperty)Format).Value = DesignProperty.AlwaysUpdate;
             });
         }
 

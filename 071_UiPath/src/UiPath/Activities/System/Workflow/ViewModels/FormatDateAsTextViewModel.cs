@@ -51,7 +51,7 @@ namespace UiPath.Activities.System.Workflow.ViewModels
                 Format.DataSource = DateTimeFormatDataSourceBuilder.ConfigureFormatDataSource(LocalizationCode.Value);
                 // Forces a refresh of the format value so the editor shows suggestions for the new
                 // culture.
-                Format.Value = DesignProperty.AlwaysUpdate;
+                ((DesignProperty)Format).Value = DesignProperty.AlwaysUpdate;
             });
         }
 

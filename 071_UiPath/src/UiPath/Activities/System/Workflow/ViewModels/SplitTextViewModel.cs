@@ -26,6 +26,11 @@ namespace UiPath.Activities.System.Workflow.ViewModels
 
         public DesignOutArgument<IEnumerable<string>> Results { get; set; }
 
+        public SplitTextViewModel(IDesignServices services) : base(services)
+        {
+            InitializeSeparatorDataSource();
+        }
+
         public override async ValueTask InitializeAsync(IEnumerable<DisplayPropertyValue>? activityProperties = null)
         {
             await base.InitializeAsync(activityProperties);
@@ -36,8 +41,7 @@ namespace UiPath.Activities.System.Workflow.ViewModels
                 Metadata = new Dictionary<string, string>()
             };
 
-            // This reads the static field, so it stays null unless InitializeSeparatorDataSource
-            // has already run.
+            // The static data source, built by the first view model's constructor.
             Separator.DataSource = _separatorDataSource;
         }
 
