@@ -9,9 +9,7 @@ namespace UiPath.Activities.System.Text
         {
             if (texts == null)
                 return string.Empty;
-            var separatorText = separatorKey == SeparatorOptions.NewLine && (separator == null || separator == separatorKey.ToString())
-                ? global::System.Environment.NewLine
-                : SplitText.GetSeparator(separator, separatorKey);
+            var separatorText = SplitText.GetSeparator(separator, separatorKey);
             return string.Join(separatorText ?? string.Empty, texts);
         }
     }

@@ -23,26 +23,28 @@ namespace UiPath.Activities.System.Text
         public static readonly string[] NewLineSeparatorArray = { "\r\n", "\n", "\r" };
 
         /// <summary>
-        /// The separator text of a key: a named separator's own text, else the text typed by the
-        /// user (also when the typed text is a separator's name).
+        /// The separator's text: a typed separator that names an option (as the option list writes
+        /// it) stands for that option's text, any other typed text for itself; with none typed
+        /// (an expression), the key's text.
         /// </summary>
         internal static string GetSeparator(string separator, SeparatorOptions separatorKey)
         {
-            if (SeparatorOptionsDictionary.TryGetValue(separatorKey, out var text) && (separator == null || separator == separatorKey.ToString() || separator == text))
-                return text;
-            return separator;
+            if (separator == null)
+                return SeparatorOptionsDictionary.TryGetValue(separatorKey, out var keyText) ? keyText : null;
+            return !int.TryParse(separator, out _) && Enum.TryParse(separator, out SeparatorOptions named) && SeparatorOptionsDictionary.TryGetValue(named, out var namedText)
+                ? namedText
+                : separator;
         }
 
         public static List<string> SplitTextBySeparator(string input, string separator, SeparatorOptions separatorKey)
         {
             if (input == null)
                 return new List<string>();
-            if (separatorKey == SeparatorOptions.NewLine)
-                return input.Split(NewLineSeparatorArray, StringSplitOptions.None).ToList();
             var separatorText = GetSeparator(separator, separatorKey);
             if (string.IsNullOrEmpty(separatorText))
                 return new List<string> { input };
-            return input.Split(new[] { separatorText }, StringSplitOptions.None).ToList();
+            var separators = NewLineSeparatorArray.Contains(separatorText) ? NewLineSeparatorArray : new[] { separatorText };
+            return input.Split(separators, StringSplitOptions.None).ToList();
         }
     }
 }

@@ -137,9 +137,10 @@ namespace UiPath.Activities.System.ViewModels.ViewModels
         private static IReadOnlyList<UnitsOfTime> GetOrderedUnitsOfTime()
         {
             // Units are listed in enum declaration order, so reordering the enum reorders the
-            // dropdown.
+            // dropdown; Quarters has no label here.
             return Enum.GetValues(typeof(UnitsOfTime))
                 .Cast<UnitsOfTime>()
+                .Where(u => u != UnitsOfTime.Quarters)
                 .ToList();
         }
 

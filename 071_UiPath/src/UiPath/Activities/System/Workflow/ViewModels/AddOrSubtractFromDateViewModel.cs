@@ -57,13 +57,14 @@ namespace UiPath.Activities.System.Workflow.ViewModels
 		}
 
 		/// <summary>
-		/// Keeps enum declaration order but drops Quarters, which GetTimeUnitTranslation has no
-		/// case for and would throw on.
+		/// Keeps enum declaration order but drops Quarters and DayOfTheWeek, which
+		/// GetTimeUnitTranslation has no case for and would throw on.
 		/// </summary>
 		private static IReadOnlyList<UnitsOfTime> GetOrderedUnitsOfTime()
 		{
 			var set = Enum.GetValues(typeof(UnitsOfTime)).Cast<UnitsOfTime>().ToList();
 			set.Remove(UnitsOfTime.Quarters);
+			set.Remove(UnitsOfTime.DayOfTheWeek);
 			return set;
 		}
 
