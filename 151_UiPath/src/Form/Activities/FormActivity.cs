@@ -19,6 +19,7 @@ using UiPath.Form.ActivityLibrary.Interface;
 using UiPath.ContactCenter.Shared.Telemetry;
 using System.Activities.Tracking;
 using TelemetryClient.Contracts;
+using FormOptions = UiPath.Form.ActivityLibrary.Contracts.FormOptions;
 
 namespace UiPath.Form.Activities
 {
