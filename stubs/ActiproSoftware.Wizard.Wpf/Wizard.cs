@@ -1,10 +1,46 @@
 // Stand-in for the wizard control: its pages are its items; the selected page is the one shown.
+// The next and previous page commands move the selection (to the page that a page names as its
+// next one, else the one after it).
+using System;
+using System.Linq;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace ActiproSoftware.Windows.Controls.Wizard
 {
     public class Wizard : System.Windows.Controls.Primitives.Selector
     {
+        public Wizard()
+        {
+            CommandBindings.Add(new CommandBinding(WizardCommands.NextPage, (s, e) => GoToNextPage(e.Parameter as WizardPage ?? SelectedItem as WizardPage)));
+            CommandBindings.Add(new CommandBinding(WizardCommands.PreviousPage, (s, e) => SelectedIndex = Math.Max(0, SelectedIndex - 1)));
+        }
+
+        public void GoToPage(WizardPage page)
+        {
+            if (page != null && Items.Contains(page))
+            {
+                SelectedItem = page;
+            }
+        }
+
+        public void SetSelectedIndex(int index, WizardPageSelectionFlags flags) => SelectedIndex = index;
+
+        private void GoToNextPage(WizardPage current)
+        {
+            var named = string.IsNullOrEmpty(current?.NextPage)
+                ? null
+                : Items.OfType<WizardPage>().FirstOrDefault(p => p.Name == current.NextPage);
+            if (named != null)
+            {
+                SelectedItem = named;
+            }
+            else if (SelectedIndex + 1 < Items.Count)
+            {
+                SelectedIndex++;
+            }
+        }
+
         protected override bool IsItemItsOwnContainerOverride(object item) => item is WizardPage;
 
         protected override System.Windows.DependencyObject GetContainerForItemOverride() => new WizardPage();
@@ -13,5 +49,25 @@ namespace ActiproSoftware.Windows.Controls.Wizard
     /// <summary>A page of a wizard, known by its name.</summary>
     public class WizardPage : ContentControl
     {
+        public bool BackButtonEnabled { get; set; } = true;
+
+        public bool BackButtonVisible { get; set; } = true;
+
+        /// <summary>The name of the page that comes after this one, when it is not the next item.</summary>
+        public string NextPage { get; set; }
+    }
+
+    public static class WizardCommands
+    {
+        public static RoutedUICommand NextPage { get; } = new RoutedUICommand("Next", nameof(NextPage), typeof(WizardCommands));
+
+        public static RoutedUICommand PreviousPage { get; } = new RoutedUICommand("Back", nameof(PreviousPage), typeof(WizardCommands));
+    }
+
+    [Flags]
+    public enum WizardPageSelectionFlags
+    {
+        None = 0,
+        UpdatePreviousPageIfAlreadyFullyVisited = 1
     }
 }

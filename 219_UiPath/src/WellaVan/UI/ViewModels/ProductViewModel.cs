@@ -710,6 +710,16 @@ namespace WellaVan.UI.ViewModels
         protected abstract bool ValidatePrerequisites();
 
         /// <summary>
+        /// Validation before an msi action: the prerequisites first when asked, then the fields;
+        /// an install checks every field, an upgrade or change (skipSelection) only those marked
+        /// for upgrade. skipSkip is not read.
+        /// </summary>
+        protected bool IsValid(bool skipSkip, bool validatePrerequisites, bool skipSelection)
+        {
+            return (!validatePrerequisites || ValidatePrerequisites()) && IsValid(forInstall: !skipSelection);
+        }
+
+        /// <summary>
         /// Get the intalled location of this product, if both installed and detected.
         /// </summary>
         /// <returns>The installed location, or null.</returns>
@@ -1117,15 +1127,15 @@ namespace WellaVan.UI.ViewModels
         }
 
         /// <summary>
-        /// True if InstalledPackageState is not None.
+        /// True if InstalledPackageState is not Absent.
         /// </summary>
         public virtual bool IsInstalled
         {
             get
             {
-                // Every state other than None counts as installed, including the higher, lower and
+                // Every state other than Absent counts as installed, including the higher, lower and
                 // incompatible versions.
-                return InstalledPackageState != InstalledPackageState.None;
+                return InstalledPackageState != InstalledPackageState.Absent;
             }
         }
 
@@ -1136,7 +1146,7 @@ namespace WellaVan.UI.ViewModels
         {
             get
             {
-                return InstalledPackageState == InstalledPackageState.None && !IsExecuting;
+                return InstalledPackageState == InstalledPackageState.Absent && !IsExecuting;
             }
         }
 

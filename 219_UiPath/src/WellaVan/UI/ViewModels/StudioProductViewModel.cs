@@ -417,7 +417,7 @@ namespace WellaVan.UI.ViewModels
         /// A fresh install is blocked while an older server product is present.
         /// </summary>
         public override bool InstallDisabled =>
-            this.InstalledPackageState == InstalledPackageState.NotInstalled &&
+            this.InstalledPackageState == InstalledPackageState.Absent &&
             this._orchestratorState == InstalledPackageState.Lower18_2VersionInstalled;
 
         public override string InstallDisabledReason => GetStringForSelectedCulture(nameof(Resources.UpradeOrchestratorFirst));

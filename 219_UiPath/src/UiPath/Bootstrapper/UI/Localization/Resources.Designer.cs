@@ -1193,6 +1193,12 @@ namespace UiPath.Bootstrapper.UI.Localization {
             }
         }
         
+        public static string SqlConnectionError {
+            get {
+                return ResourceManager.GetString("SqlConnectionError", resourceCulture);
+            }
+        }
+        
         public static string SqlServerAuthentication {
             get {
                 return ResourceManager.GetString("SqlServerAuthentication", resourceCulture);

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Text.RegularExpressions;
 using System.Windows;
+using UiPath.Bootstrapper.UI.Extensions;
 using UiPath.Bootstrapper.UI.Interfaces;
 using UiPath.Bootstrapper.UI.Localization;
 using UiPath.Bootstrapper.UI.Validations;

@@ -172,9 +172,9 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 ExecuteLongOperation(() =>
                 {
                     LocalizedString errorMessage = default(LocalizedString);
-                    DatabaseState state = new SqlValidator().GetDatabaseState(DatabaseConnectionString, ref errorMessage, null);
+                    DatabaseState state = new SqlValidator().GetDatabaseState(DatabaseConnectionString, out errorMessage, null);
 
-                    if (state == DatabaseState.NotAccessible)
+                    if (state == DatabaseState.Error)
                     {
                         ValidationErrors.Add(errorMessage.LocalizedValue);
                         return;
@@ -182,7 +182,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                     // A database with a higher version is accepted only when it is the
                     // Orchestrator database itself. Any other such database is rejected with the
                     // validator's message.
-                    if (state == DatabaseState.VersionHigher)
+                    if (state == DatabaseState.NotEmpty)
                     {
                         if (OrchestratorDatabaseName != DatabaseName)
                         {
@@ -201,7 +201,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 if (Authentication == ApplicationPoolAuthentication.CustomAccount && !string.IsNullOrWhiteSpace(Username) && !string.IsNullOrWhiteSpace(Password) && AreSettingsVisibleAtUpgrade)
                 {
                     LocalizedString appPoolError = default(LocalizedString);
-                    if (!IisValidator.ValidateAppPoolUserCredentials(Username, Password, ref appPoolError))
+                    if (!IisValidator.ValidateAppPoolUserCredentials(Username, Password, out appPoolError))
                     {
                         ValidationErrors.Add(appPoolError.LocalizedValue);
                     }
@@ -229,7 +229,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 else
                 {
                     CertificateWasValidated = PlatformIisValidator.ValidateCertificateComplex(this.SigningCertificateIdentifier, out validateCertifProblem, out validateCertifWarnings)
-                                       && IisValidator.ValidatePublicUrlAgainstCertificate(OrchestratorCertificateIdentifier, OrchestratorPublicUrl, ref validateCertifProblem, ref validateCertifWarnings)
+                                       && IisValidator.ValidatePublicUrlAgainstCertificate(OrchestratorCertificateIdentifier, OrchestratorPublicUrl, out validateCertifProblem, out validateCertifWarnings)
                                        && PlatformIisValidator.ValidateSigningByThumbprint(this.SigningCertificateIdentifier, UiPathBA.BootstrapperTempDirectory, out validateCertifProblem);
                 }
 

@@ -147,10 +147,10 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 ExecuteLongOperation(() =>
                 {
                     LocalizedString errorMessage = default(LocalizedString);
-                    DatabaseState state = new SqlValidator().GetDatabaseState(DatabaseConnectionString, ref errorMessage, null);
+                    DatabaseState state = new SqlValidator().GetDatabaseState(DatabaseConnectionString, out errorMessage, null);
 
                     // Unlike the identity page, a higher database version is always rejected here.
-                    if (state == DatabaseState.NotAccessible || state == DatabaseState.VersionHigher)
+                    if (state == DatabaseState.Error || state == DatabaseState.NotEmpty)
                     {
                         ValidationErrors.Add(errorMessage.LocalizedValue);
                         return;

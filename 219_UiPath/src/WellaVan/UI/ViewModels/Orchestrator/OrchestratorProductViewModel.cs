@@ -23,7 +23,7 @@ using UiPath.Common.Helpers;
 
 namespace WellaVan.UI.ViewModels.Orchestrator
 {
-    public class OrchestratorProductViewModel : UiPath.Bootstrapper.UI.ProductViewModel
+    public class OrchestratorProductViewModel : ProductViewModel
     {
         #region constants
 
@@ -202,7 +202,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
         #region constructors
 
         public OrchestratorProductViewModel(string itemName, string description, string headerText, InstalledPackageState installedPackageState, string version, string releaseNotesLink, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.BootstrapperApplication bootstrapper, InstallManager installManager, IInteractionService interactionService, MainWindowViewModel mainWindowViewModel, CultureInfo currentCulture)
-            : base(itemName: itemName, itemImageName: ImageName, description: description, headerText: headerText, msiFileName: MsiFileName, installedPackageState: installedPackageState, version: version, releaseNotesLink: releaseNotesLink, bootstrapper: bootstrapper, installManager: installManager, interactionService: interactionService, mainWindowViewModel: mainWindowViewModel, currentCulture: currentCulture)
+            : base(productName: itemName, image: ImageName, description: description, headerText: headerText, msiName: MsiFileName, installState: installedPackageState, version: version, releaseNotesLink: releaseNotesLink, bootstrapper: bootstrapper, installManager: installManager, interactionService: interactionService, mainWindowViewModel: mainWindowViewModel, currentCulture: currentCulture)
         {
             ProductCategory = ProductCategory.Product;
             MsiName = MsiFileName;
@@ -1065,7 +1065,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
             // Only the exact text "APPPOOLIDENTITY" selects the pool identity. Any other value,
             // including a missing key, falls back to a custom account, matching the "USER" value
             // written on export.
-            ApplicationPoolSettings.Authentication = (properties.TryGetStringValue(ApplicationPoolAuthenticationPropertyName) == "APPPOOLIDENTITY" ? ApplicationPoolAuthentication.ApplicationPoolIdentity : ApplicationPoolAuthentication.CustomAccount);
+            ApplicationPoolSettings.Authentication = (properties.TryGetStringValue(ApplicationPoolAuthenticationPropertyName) == "APPPOOLIDENTITY" ? ApplicationPoolAuthentication.Identity : ApplicationPoolAuthentication.CustomAccount);
             ApplicationPoolSettings.Username = properties.TryGetStringValue(ApplicationPoolUsernamePropertyName);
             ApplicationPoolSettings.Password = properties.TryGetStringValue(ApplicationPoolPasswordPropertyName);
             SqlServerSettings.HostName = properties.TryGetStringValue(SqlServerHostNamePropertyName);
@@ -1084,7 +1084,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
             // The identity site reuses the app pool identity keys from the file. The export can
             // overwrite these keys with the identity settings when AreSettingsVisibleAtUpgrade is
             // set, so the imported values may come from either source.
-            IdentityServerSettings.Authentication = (properties.TryGetStringValue(ApplicationPoolAuthenticationPropertyName) == "APPPOOLIDENTITY" ? ApplicationPoolAuthentication.ApplicationPoolIdentity : ApplicationPoolAuthentication.CustomAccount);
+            IdentityServerSettings.Authentication = (properties.TryGetStringValue(ApplicationPoolAuthenticationPropertyName) == "APPPOOLIDENTITY" ? ApplicationPoolAuthentication.Identity : ApplicationPoolAuthentication.CustomAccount);
             IdentityServerSettings.Username = properties.TryGetStringValue(ApplicationPoolUsernamePropertyName);
             IdentityServerSettings.Password = properties.TryGetStringValue(ApplicationPoolPasswordPropertyName);
             IdentityServerSettings.ValidateDatabaseState = false;
@@ -1196,7 +1196,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 data[AddFirewallRulesForPortPropertyName] = IISSettings.AddFirewallRulesForPort ? "1" : "0";
                 data[SSLCertificateSubjectPropertyName] = IISSettings.SSLCertificateIdentifier;
                 data[ApplicationPoolNamePropertyName] = ApplicationPoolSettings.Name;
-                data[ApplicationPoolAuthenticationPropertyName] = (ApplicationPoolSettings.Authentication == ApplicationPoolAuthentication.ApplicationPoolIdentity ? "APPPOOLIDENTITY" : "USER");
+                data[ApplicationPoolAuthenticationPropertyName] = (ApplicationPoolSettings.Authentication == ApplicationPoolAuthentication.Identity ? "APPPOOLIDENTITY" : "USER");
                 data[ApplicationPoolUsernamePropertyName] = ApplicationPoolSettings.Username;
                 data[ApplicationPoolPasswordPropertyName] = ApplicationPoolSettings.Password;
                 data[SqlServerHostNamePropertyName] = SqlServerSettings.HostName;
@@ -1248,7 +1248,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                 data[IdentitySigningCertificateSubjectPropertyName] = IdentityServerSettings.SigningCertificateIdentifier;
                 if (IdentityServerSettings.AreSettingsVisibleAtUpgrade)
                 {
-                    data[ApplicationPoolAuthenticationPropertyName] = (IdentityServerSettings.Authentication == ApplicationPoolAuthentication.ApplicationPoolIdentity ? "APPPOOLIDENTITY" : "USER");
+                    data[ApplicationPoolAuthenticationPropertyName] = (IdentityServerSettings.Authentication == ApplicationPoolAuthentication.Identity ? "APPPOOLIDENTITY" : "USER");
                     data[ApplicationPoolUsernamePropertyName] = IdentityServerSettings.Username;
                     data[ApplicationPoolPasswordPropertyName] = IdentityServerSettings.Password;
                 }

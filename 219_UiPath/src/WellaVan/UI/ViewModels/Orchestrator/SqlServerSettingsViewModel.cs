@@ -139,7 +139,7 @@ namespace WellaVan.UI.ViewModels.Orchestrator
 
             // Only these two states count as failures; every other state the validator reports is
             // accepted.
-            if (databaseState == DatabaseState.CannotAccessOrStart || databaseState == DatabaseState.InvalidCredentials)
+            if (databaseState == DatabaseState.Error)
             {
                 ValidationErrors.Add(Resources.SqlConnectionError);
             }

@@ -255,11 +255,12 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                         {
                             // An empty database is the expected case and adds neither an error nor
                             // a warning.
-                            case DatabaseState.NotInstalled:
+                            case DatabaseState.Missing:
+                            case DatabaseState.Empty:
                                 break;
                             // Existing data only adds a warning, which the user may choose to
                             // ignore, followed by the ignore-choice text after a blank gap.
-                            case DatabaseState.InstalledWithData:
+                            case DatabaseState.NotEmpty:
                                 StringBuilder sb = new StringBuilder();
                                 sb.AppendLine(getDatabaseStateError.LocalizedValue);
                                 sb.AppendLine(Environment.NewLine);

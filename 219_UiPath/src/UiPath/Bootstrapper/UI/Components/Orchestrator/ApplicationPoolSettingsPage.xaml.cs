@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Wizard;
 using UiPath.Bootstrapper.UI.Enums;
 
