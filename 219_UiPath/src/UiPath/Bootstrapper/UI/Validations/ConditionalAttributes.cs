@@ -201,7 +201,7 @@ namespace UiPath.Bootstrapper.UI.Validations
                 .Where(pair => !string.IsNullOrWhiteSpace(pair))
                 .All(pair => pair.IndexOf('=') > 0 && !string.IsNullOrWhiteSpace(pair.Substring(0, pair.IndexOf('='))));
 
-            return wellFormed ? ValidationResult.Success : Fail(Resources.InvalidParameterFormat);
+            return wellFormed ? ValidationResult.Success : Fail(string.Format(Resources.InvalidParameterFormat, validationContext.DisplayName));
         }
     }
 
