@@ -714,9 +714,10 @@ namespace WellaVan.UI.ViewModels
         /// an install checks every field, an upgrade or change (skipSelection) only those marked
         /// for upgrade. skipSkip is not read.
         /// </summary>
-        protected bool IsValid(bool skipSkip, bool validatePrerequisites, bool skipSelection)
+        protected bool IsValid(bool skipSkip, bool validatePrerequisites, bool skipSelection, bool showMessageBoxes = true)
         {
-            return (!validatePrerequisites || ValidatePrerequisites()) && IsValid(forInstall: !skipSelection);
+            return (!validatePrerequisites || ValidatePrerequisites())
+                && IsValid(!skipSelection, showMessageBoxes, showMessageBoxes);
         }
 
         /// <summary>
