@@ -28,7 +28,43 @@ namespace UiPath.Studio.Analyzer.Models
         IEnumerable<IExpressionContainer> GetChildExpressionContainers();
     }
 
-    public interface IActivityModel : IExpressionContainer
+    /// <summary>What a rule inspects: an activity or a workflow, shown by its display name.</summary>
+    public interface IInspectionObject
+    {
+        string DisplayName { get; }
+    }
+
+    /// <summary>Where the inspected activity sits: its project.</summary>
+    public interface IInspectionContext
+    {
+        IProjectSummary Project { get; }
+    }
+
+    /// <summary>A property of an activity that holds arguments or nested properties.</summary>
+    public interface IPropertyModel
+    {
+        string DisplayName { get; }
+
+        string DefinedExpression { get; }
+
+        IReadOnlyCollection<IArgumentModel> Arguments { get; }
+
+        IReadOnlyCollection<IPropertyModel> Properties { get; }
+    }
+
+    /// <summary>A case of a switch.</summary>
+    public interface ICaseModel
+    {
+        string CaseExpression { get; }
+    }
+
+    /// <summary>A switch activity with its cases.</summary>
+    public interface ISwitchModel : IActivityModel
+    {
+        IReadOnlyCollection<ICaseModel> Cases { get; }
+    }
+
+    public interface IActivityModel : IExpressionContainer, IInspectionObject
     {
         /// <summary>The activity's assembly-qualified type name.</summary>
         string Type { get; }
@@ -40,6 +76,19 @@ namespace UiPath.Studio.Analyzer.Models
         IReadOnlyCollection<IVariableModel> DelegateArguments { get; }
 
         IReadOnlyCollection<IArgumentModel> Arguments { get; }
+#if NET
+        // Members that newer hosts fill; a model without them has no name, properties or context.
+        string IInspectionObject.DisplayName => null;
+
+        IReadOnlyCollection<IPropertyModel> Properties => null;
+
+        IInspectionContext Context => null;
+#else
+
+        IReadOnlyCollection<IPropertyModel> Properties { get; }
+
+        IInspectionContext Context { get; }
+#endif
     }
 
     /// <summary>A node of a flowchart.</summary>
@@ -79,9 +128,18 @@ namespace UiPath.Studio.Analyzer.Models
     {
         /// <summary>"VisualBasic" or "CSharp".</summary>
         string ExpressionLanguage { get; }
+#if NET
+
+        /// <summary>The project's files that other projects may not invoke.</summary>
+        IEnumerable<string> IgnoredFiles => null;
+#else
+
+        /// <summary>The project's files that other projects may not invoke.</summary>
+        IEnumerable<string> IgnoredFiles { get; }
+#endif
     }
 
-    public interface IWorkflowModel
+    public interface IWorkflowModel : IInspectionObject
     {
         IActivityModel Root { get; }
 
@@ -90,11 +148,108 @@ namespace UiPath.Studio.Analyzer.Models
         IReadOnlyCollection<string> ImportedNamespaces { get; }
 
         IProjectSummary Project { get; }
+#if NET
+
+        string IInspectionObject.DisplayName => null;
+#endif
     }
 
     /// <summary>A code source file of the project (a coded workflow).</summary>
     public interface ICodeSourceFileModel
     {
         string SourceCode { get; }
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Analyzer.Rules
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using UiPath.Studio.Analyzer.Models;
+
+    /// <summary>A rule of the workflow analyzer: its id, name, level and texts.</summary>
+    public abstract class Rule
+    {
+        private TraceLevel? _errorLevel;
+
+        protected Rule(string localizedName, string id)
+        {
+            LocalizedName = localizedName;
+            Id = id;
+        }
+
+        public string Id { get; }
+
+        public string LocalizedName { get; }
+
+        public string RecommendationMessage { get; set; }
+
+        public string DocumentationLink { get; set; }
+
+        public TraceLevel DefaultErrorLevel { get; set; } = TraceLevel.Warning;
+
+        /// <summary>The level the user chose; the default level until one is chosen.</summary>
+        public TraceLevel ErrorLevel
+        {
+            get => _errorLevel ?? DefaultErrorLevel;
+            set => _errorLevel = value;
+        }
+
+        public Dictionary<string, Parameter> Parameters { get; } = new Dictionary<string, Parameter>();
+
+        /// <summary>The kinds of project the rule applies to; null for all.</summary>
+        public List<string> ApplicableScopes { get; set; }
+    }
+
+    /// <summary>A rule that inspects objects of one kind.</summary>
+    public class Rule<T> : Rule where T : IInspectionObject
+    {
+        public Rule(string localizedName, string id, Func<T, Rule, InspectionResult> inspector)
+            : base(localizedName, id)
+        {
+            Inspector = inspector;
+        }
+
+        public Func<T, Rule, InspectionResult> Inspector { get; }
+    }
+
+    /// <summary>A setting of a rule that the user can change.</summary>
+    public class Parameter
+    {
+        public string Key { get; set; }
+
+        public string LocalizedDisplayName { get; set; }
+
+        public string DefaultValue { get; set; }
+
+        public string Value { get; set; }
+    }
+
+    /// <summary>What a rule found.</summary>
+    public class InspectionResult
+    {
+        public bool HasErrors { get; set; }
+
+        public TraceLevel ErrorLevel { get; set; }
+
+        public string RecommendationMessage { get; set; }
+
+        public string DocumentationLink { get; set; }
+
+        public List<string> Messages { get; set; } = new List<string>();
+
+        public List<InspectionMessage> InspectionMessages { get; set; } = new List<InspectionMessage>();
+    }
+
+    public class InspectionMessage
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>A message that points at one activity.</summary>
+    public class ActivityMessage : InspectionMessage
+    {
+        public string ActivityId { get; set; }
     }
 }

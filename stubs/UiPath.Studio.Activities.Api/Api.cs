@@ -7,7 +7,7 @@ using UiPath.Studio.Activities.Api.Analyzer;
 
 namespace UiPath.Studio.Activities.Api
 {
-    public interface IWorkflowDesignApi
+    public interface IWorkflowDesignApi : UiPath.Api.IHasFeature
     {
         /// <summary>Where packages add their analyzer rules; null when the host has none.</summary>
         IAnalyzerConfigurationService WorkflowAnalyzerConfigService { get; }
@@ -23,11 +23,19 @@ namespace UiPath.Studio.Activities.Api
 
         /// <summary>The open project's properties.</summary>
         IProjectPropertiesService ProjectPropertiesService { get; }
+#if !NET
+
+        /// <summary>Where a package registers activities made from a name (an asset, a queue, a process).</summary>
+        IActivityFactoryService ActivityFactory { get; }
+#endif
 #if NET
         // Members that newer hosts offer; a host that doesn't answers no feature and no service.
 
         /// <summary>Whether the host offers a feature (a named, versioned service of this API).</summary>
-        bool HasFeature(string feature) => false;
+        bool UiPath.Api.IHasFeature.HasFeature(string feature) => false;
+
+        /// <summary>Where a package registers activities made from a name; null when the host has none.</summary>
+        IActivityFactoryService ActivityFactory => null;
 
         /// <summary>The server folder of the open project; null when the host has none.</summary>
         IOrchestratorFolderService OrchestratorFolderService => null;
@@ -35,6 +43,13 @@ namespace UiPath.Studio.Activities.Api
         /// <summary>The open project's workflow files; null when the host has none.</summary>
         Workflow.IWorkflowOperationsService WorkflowOperationsService => null;
 #endif
+    }
+
+    /// <summary>Activities that the studio creates from a name that the user picks (an asset, a queue, a process).</summary>
+    public interface IActivityFactoryService
+    {
+        /// <summary>Adds a factory under a group's display name.</summary>
+        void Register(Func<string, System.Activities.Activity> factory, string displayName);
     }
 
     public interface IOrchestratorFolderService
@@ -72,6 +87,8 @@ namespace UiPath.Studio.Activities.Api.Analyzer
 {
     public interface IAnalyzerConfigurationService
     {
+        /// <summary>Adds a rule that the analyzer runs on each object of its kind.</summary>
+        void AddRule<T>(Rules.Rule<T> rule) where T : UiPath.Studio.Analyzer.Models.IInspectionObject;
     }
 }
 

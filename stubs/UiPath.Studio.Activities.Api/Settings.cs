@@ -101,6 +101,9 @@ namespace UiPath.Studio.Activities.Api.Settings
         public string Description { get; set; }
 
         public bool IsExpanded { get; set; }
+
+        /// <summary>Whether the section stands at the category's top level.</summary>
+        public bool IsRootSection { get; set; }
     }
 
     public class SettingsCategory : SettingsControlBase

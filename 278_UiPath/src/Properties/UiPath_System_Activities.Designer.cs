@@ -15,7 +15,7 @@ namespace UiPath.Activities.System.Properties
         }
 
         public static ResourceManager ResourceManager =>
-            resourceMan ??= new ResourceManager("UiPath.Activities.System.Properties.UiPath_System_Activities", typeof(UiPath_System_Activities).Assembly);
+            resourceMan ??= new ResourceManager("UiPath.Activities.System.Properties.UiPath.System.Activities", typeof(UiPath_System_Activities).Assembly);
 
         public static CultureInfo Culture { get; set; }
 
@@ -114,5 +114,18 @@ namespace UiPath.Activities.System.Properties
         public static string UrlExplanation => ResourceManager.GetString(nameof(UrlExplanation), Culture);
         public static string USDateExplanation => ResourceManager.GetString(nameof(USDateExplanation), Culture);
         public static string USPhoneExplanation => ResourceManager.GetString(nameof(USPhoneExplanation), Culture);
+        public static string AllowDBNull => ResourceManager.GetString(nameof(AllowDBNull), Culture);
+        public static string AutoIncrement => ResourceManager.GetString(nameof(AutoIncrement), Culture);
+        public static string MaxLength => ResourceManager.GetString(nameof(MaxLength), Culture);
+        public static string Unique => ResourceManager.GetString(nameof(Unique), Culture);
+        public static string Encoding => ResourceManager.GetString(nameof(Encoding), Culture);
+        public static string FilterRowsMode => ResourceManager.GetString(nameof(FilterRowsMode), Culture);
+        public static string Timeout => ResourceManager.GetString(nameof(Timeout), Culture);
+        public static string Level => ResourceManager.GetString(nameof(Level), Culture);
+        public static string Buttons => ResourceManager.GetString(nameof(Buttons), Culture);
+        public static string TopMost => ResourceManager.GetString(nameof(TopMost), Culture);
+        public static string RelativeEndpoint => ResourceManager.GetString(nameof(RelativeEndpoint), Culture);
+        public static string NumberOfRetries => ResourceManager.GetString(nameof(NumberOfRetries), Culture);
+        public static string RetryInterval => ResourceManager.GetString(nameof(RetryInterval), Culture);
     }
 }

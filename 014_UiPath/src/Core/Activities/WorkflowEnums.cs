@@ -16,6 +16,8 @@ namespace UiPath.Core.Activities
     public enum ButtonOptions : uint
     {
         Ok = 0,
+        /// <summary>The later version's name of Ok.</summary>
+        OkOnly = Ok,
         YesNo = 4,
         YesNoCancel = 3,
         OkCancel = 1

@@ -34,8 +34,9 @@ namespace UiPath.Shared.Contracts
         /// <param name="title">Title (HTML allowed)</param>
         /// <param name="description">Description</param>
         /// <param name="isExpanded">Whether section is expanded by default</param>
+        /// <param name="isRootSection">Whether the section stands at the category's top level</param>
         /// <returns><see cref="SettingsSection"/></returns>
-        internal virtual SettingsSection CreateCategorySection(string key, string title, string description = null, bool isExpanded = false)
+        internal virtual SettingsSection CreateCategorySection(string key, string title, string description = null, bool isExpanded = false, bool isRootSection = false)
         {
             return new SettingsSection
             {
@@ -43,6 +44,7 @@ namespace UiPath.Shared.Contracts
                 Title = title,
                 Description = description,
                 IsExpanded = isExpanded,
+                IsRootSection = isRootSection,
             };
         }
 

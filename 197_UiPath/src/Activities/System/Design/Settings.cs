@@ -7,6 +7,7 @@ namespace UiPath.Activities.System.Design
     using UiPath.Activities.System.Design.Properties;
     using UiPath.Activities.System.Properties;
     using UiPath.Core.Activities;
+    using LogLevel = UiPath.Core.Activities.CurentLogLevel;
 
     internal static class Settings
     {

@@ -24,7 +24,7 @@ using UiPath.Core.Activities.Design.ViewModels;
 
 namespace UiPath.Core.Activities.Design
 {
-    public partial class RegExBuilderDialog : Window, INotifyPropertyChanged
+    public partial class RegExBuilderDialog : System.Windows.Window, INotifyPropertyChanged
     {
         private ModelItem _activityModel;
         private string _inputText => new TextRange(rtbViewer.Document.ContentStart, rtbViewer.Document.ContentEnd).Text;

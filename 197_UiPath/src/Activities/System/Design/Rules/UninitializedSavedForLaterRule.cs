@@ -3,6 +3,7 @@ namespace UiPath.Activities.System.Design.Rules
     using global::System.Collections.Generic;
     using global::System.Linq;
     using Api;
+    using UiPath.Api;
     using Studio.Activities.Api.Analyzer.Rules;
     using Studio.Analyzer.Models;
     using Helpers;
