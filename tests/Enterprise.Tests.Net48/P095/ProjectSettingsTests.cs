@@ -24,6 +24,8 @@ namespace Enterprise.Tests.P095
 
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
             public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
+            public IActivityFactoryService ActivityFactory => null;
+            public bool HasFeature(string feature) => false;
             public IProjectPropertiesService ProjectPropertiesService => null;
             public IAccessProvider AccessProvider => null;
             public IDesignSettingsService Settings => this;

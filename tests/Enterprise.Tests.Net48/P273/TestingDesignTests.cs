@@ -25,6 +25,8 @@ namespace Enterprise.Tests.P273
 
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
             public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
+            public IActivityFactoryService ActivityFactory => null;
+            public bool HasFeature(string feature) => false;
             public IProjectPropertiesService ProjectPropertiesService => this;
             public IAccessProvider AccessProvider => null;
             public IDesignSettingsService Settings => this;

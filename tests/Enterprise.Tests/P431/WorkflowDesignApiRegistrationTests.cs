@@ -62,6 +62,7 @@ namespace Enterprise.Tests.P431
 
         private sealed class AnalyzerService : IAnalyzerConfigurationService
         {
+            public void AddRule<T>(UiPath.Studio.Activities.Api.Analyzer.Rules.Rule<T> rule) where T : UiPath.Studio.Analyzer.Models.IInspectionObject { }
         }
 
         private sealed class ApiMetadata : IRegisterMetadata, IRegisterWorkflowDesignApi
