@@ -32,6 +32,15 @@ namespace UiPath.NuGet
         }
 
         /// <summary>
+        /// The same request with the sources given by their addresses or folders.
+        /// </summary>
+        public InstallPackageCommand(TargetFramework targetFramework, string projectName, string destinationFolder,
+            IEnumerable<string> sources, IEnumerable<Package> packages)
+            : this(targetFramework, projectName, destinationFolder, sources.Select(source => new PackageSource(source)), packages)
+        {
+        }
+
+        /// <summary>
         /// The folder packages are installed into: NuGet's global packages folder (NUGET_PACKAGES
         /// when set, else the user's .nuget/packages).
         /// </summary>

@@ -108,7 +108,7 @@ namespace UiPath.CodedWorkflowsApiGenerator.CommandLine
             _fileSystem.Directory.CreateDirectory(tempPackagesDir);
             // The copy does not overwrite, but the folder is new for every call, so no existing
             // file is in the way.
-            _fileSystem.File.Copy(packagePath, $"{tempPackagesDir}\\{options.PackageName}.{options.PackageVersion}.nupkg");
+            _fileSystem.File.Copy(packagePath, Path.Combine(tempPackagesDir, $"{options.PackageName}.{options.PackageVersion}.nupkg"));
             var package = new Package(options.PackageName, options.PackageVersion);
             var codedWorkflowsPackage = new Package("UiPath.CodedWorkflows", "23.2.0-alpha.3474491");
 

@@ -19,6 +19,9 @@ namespace UiPath.WorkflowProcessor.Common.Logging
 
         public LoggingScopeOptions Options { get; }
 
+        /// <summary>Where the scope's messages go.</summary>
+        public Logger Logger { get; } = new Logger();
+
         public LoggingScope Execute(Action<LoggingScope> action)
         {
             action(this);
