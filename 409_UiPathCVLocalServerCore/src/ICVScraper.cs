@@ -23,5 +23,7 @@ public enum LocalServerError
 {
     None,
     AVX2NotSupported,
-    MaxOCR
+    MaxOCR,
+    /// <summary>The host's name for AVX2NotSupported: the processor can't run the models.</summary>
+    InvalidCpu = AVX2NotSupported
 }

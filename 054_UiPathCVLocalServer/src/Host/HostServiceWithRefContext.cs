@@ -132,6 +132,9 @@ internal abstract class HostServiceWithRefContext : IHostService
 
     public Task<CVAndOCRResult> ScrapeAsyncSplit(CVLocalServerInputSplitRequest cvLocalServerInputSplitRequest)
     {
+        // The client sends every part but the last through SendScrapeRequestAsync; the last one
+        // comes with this call and joins them.
+        SendScrapeRequestAsync(cvLocalServerInputSplitRequest);
         var cvLocalServerInputRequest = CreateRequestFromSplit(cvLocalServerInputSplitRequest);
         return ScrapeAsync(cvLocalServerInputRequest);
     }
