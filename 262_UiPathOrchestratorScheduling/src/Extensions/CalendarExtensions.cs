@@ -25,7 +25,7 @@ namespace UiPath.Orchestrator.Scheduling.Extensions
         /// Quartz keeps only the date part of each excluded day and stores each day once. Times and
         /// duplicates do not survive the round trip.
         /// </summary>
-        public static HolidayCalendar ToHolidayCalendar(this Core.Scheduling.Calendar calendar)
+        public static HolidayCalendar ToHolidayCalendar(this ICalendar calendar)
         {
             var result = new HolidayCalendar
             {

@@ -28,7 +28,7 @@ namespace UiPath.Orchestrator.Scheduling.Jobs
                 // The overload is picked by the runtime type of the unwrapped data, and it must
                 // return Task<BackgroundJobAction> for the cast below.
                 var asyncBackgroundJob = backgroundJobType
-                    .GetMethod(nameof(IBackgroundJob<object>.ExecuteAsync), new[] { backgroundJobData.GetType() });
+                    .GetMethod(nameof(IAsyncBackgroundJob<object>.ExecuteAsync), new[] { backgroundJobData.GetType() });
                 var taskResult = await (Task<BackgroundJobAction>)asyncBackgroundJob.Invoke(backgroundJobObj, new object[] { backgroundJobData });
 
                 if (taskResult == BackgroundJobAction.Delete)

@@ -1,4 +1,6 @@
-using Abp.BackgroundJobs;
+using BackgroundJobPriority = Abp.BackgroundJobs.BackgroundJobPriority;
+using IBackgroundJobConfiguration = Abp.BackgroundJobs.IBackgroundJobConfiguration;
+using IBackgroundJobManager = Abp.BackgroundJobs.IBackgroundJobManager;
 using Abp.Dependency;
 using Abp.Quartz;
 using Abp.Threading;
@@ -27,7 +29,7 @@ using UiPath.Orchestrator.Resources.Enums;
 
 namespace UiPath.Orchestrator.Scheduling.Manager
 {
-    public class QuartzRecurringJobManager : QuartzScheduleJobManager, IRecurringJobManager, IExplicitBackgroundWorker
+    public class QuartzRecurringJobManager : QuartzScheduleJobManager, IRecurringJobManager, IExplicitBackgroundWorker, IBackgroundJobManager
     {
         private const string BackgroundJobsGroup = "BACKGROUND_JOB";
         private readonly IScheduler _scheduler;
@@ -181,7 +183,7 @@ namespace UiPath.Orchestrator.Scheduling.Manager
             }
         }
 
-        public async Task<string> EnqueueAsync<TJob, TArgs>(TArgs args, BackgroundJobPriority priority = BackgroundJobPriority.Normal, TimeSpan? delay = null) where TJob : IBackgroundJob<TArgs>
+        public async Task<string> EnqueueAsync<TJob, TArgs>(TArgs args, BackgroundJobPriority priority = BackgroundJobPriority.Normal, TimeSpan? delay = null) where TJob : Abp.BackgroundJobs.IBackgroundJobBase<TArgs>
         {
             var jobName = typeof(TJob).Name;
             // The fire time is the current clock plus the delay; a null delay means the job starts
@@ -212,7 +214,7 @@ namespace UiPath.Orchestrator.Scheduling.Manager
             return string.Empty; // Returns an empty string as jobId because, since we're using Quartz, it is not needed anymore.
         }
 
-        public string Enqueue<TJob, TArgs>(TArgs args, BackgroundJobPriority priority = BackgroundJobPriority.Normal, TimeSpan? delay = null) where TJob : IBackgroundJob<TArgs> =>
+        public string Enqueue<TJob, TArgs>(TArgs args, BackgroundJobPriority priority = BackgroundJobPriority.Normal, TimeSpan? delay = null) where TJob : Abp.BackgroundJobs.IBackgroundJobBase<TArgs> =>
             AsyncHelper.RunSync(() => EnqueueAsync<TJob, TArgs>(args, priority, delay));
 
         public async Task ExecuteRecurringJobAsync(string jobKey)

@@ -1,10 +1,12 @@
 namespace UiPath.Orchestrator.Core.BackgroundJobs
 {
     /// <summary>
-    /// What the scheduler does with a recurring job after a run. No part in the build names a
-    /// member yet; members come with the parts that name them.
+    /// What the scheduler does with a recurring job after a run: nothing, or delete the trigger
+    /// that fired it.
     /// </summary>
     public enum BackgroundJobAction
     {
+        None,
+        Delete,
     }
 }

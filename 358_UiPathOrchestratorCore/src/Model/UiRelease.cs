@@ -7,5 +7,6 @@ namespace UiPath.Orchestrator.Core.Model
     /// </summary>
     public class UiRelease : FullAuditedEntity<long>
     {
+        public string Name { get; set; }
     }
 }

@@ -3,7 +3,17 @@ using System.Collections.Generic;
 
 namespace UiPath.Orchestrator.Core.Scheduling
 {
-    public class Calendar
+    /// <summary>
+    /// A holiday calendar: the days it excludes, read in its time zone.
+    /// </summary>
+    public interface ICalendar
+    {
+        IList<DateTime> Dates { get; }
+
+        TimeZoneInfo TimeZone { get; set; }
+    }
+
+    public class Calendar : ICalendar
     {
         public IList<DateTime> Dates { get; private set; } = new List<DateTime>();
 

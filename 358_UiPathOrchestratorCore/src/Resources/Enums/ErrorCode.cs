@@ -37,5 +37,11 @@ namespace UiPath.Orchestrator.Resources.Enums
         AnalyticsUserHasNoEmail,
         AnalyticsUserWithoutInsightsPermissions,
         AnalyticsAdminEmailProhibited,
+        CalendarConflict,
+        InvalidCron,
+        ScheduleEndDateBeforeStartDate,
+        GenericInvalidData,
+        UnknownError,
+        InternalError,
     }
 }

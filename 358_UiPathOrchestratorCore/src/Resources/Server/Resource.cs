@@ -18,6 +18,14 @@ namespace UiPath.Orchestrator.Resources.Server
         /// </summary>
         public static CultureInfo Culture { get; set; }
 
+        public static string CantCreateJob => ResourceManager.GetString("CantCreateJob", Culture);
+
+        public static string CantDeleteJob => ResourceManager.GetString("CantDeleteJob", Culture);
+
+        public static string SystemTriggerMisfired => ResourceManager.GetString("SystemTriggerMisfired", Culture);
+
+        public static string StartProcessTriggerMisfired => ResourceManager.GetString("StartProcessTriggerMisfired", Culture);
+
         public static string Auth_PasswordsDontMatch => ResourceManager.GetString("Auth_PasswordsDontMatch", Culture);
 
         public static string AlertMessages_InsightsSisenseCustomTableCount_NearThreshold => ResourceManager.GetString("AlertMessages_InsightsSisenseCustomTableCount_NearThreshold", Culture);
