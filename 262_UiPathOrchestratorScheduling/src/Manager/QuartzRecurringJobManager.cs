@@ -196,14 +196,14 @@ namespace UiPath.Orchestrator.Scheduling.Manager
             ITrigger trigger = TriggerBuilder.Create()
                 .StartAt(triggerFireDate)
                 .WithPriority(_priorityMap[priority])
-                .WithIdentity(BackgroundJobsGroup, Guid.NewGuid().ToString())
+                .WithIdentity(Guid.NewGuid().ToString(), BackgroundJobsGroup)
                 .WithDescription(description)
                 .Build();
 
             JobDataMap map = QuartzJobDataWrapper.WrapJobData<TJob, TArgs>(args);
 
             IJobDetail job = JobBuilder.Create<QuartzJob>()
-                .WithIdentity(BackgroundJobsGroup, Guid.NewGuid().ToString())
+                .WithIdentity(Guid.NewGuid().ToString(), BackgroundJobsGroup)
                 .SetJobData(map)
                 .Build();
 

@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using IBackgroundJobConfiguration = Abp.BackgroundJobs.IBackgroundJobConfiguration;
+using Abp.Configuration.Startup;
+using Abp.Dependency;
+using Castle.Core.Logging;
+using Quartz;
+using Quartz.Impl;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.BackgroundJobs;
+using UiPath.Orchestrator.Core.Exceptions;
+using UiPath.Orchestrator.Core.Model;
+using UiPath.Orchestrator.Core.Scheduling;
+using UiPath.Orchestrator.Resources.Enums;
+using UiPath.Orchestrator.Scheduling.Configuration;
+using UiPath.Orchestrator.Scheduling.Jobs;
+using UiPath.Orchestrator.Scheduling.Listeners;
+using UiPath.Orchestrator.Scheduling.Manager;
+using UiPath.Orchestrator.Scheduling.Validators;
+using Xunit;
+using Calendar = UiPath.Orchestrator.Core.Scheduling.Calendar;
+
+namespace Enterprise.Tests.P262;
+
+public class RecordingArgs
+{
+    public string Value { get; set; }
+}
+
+// Also a framework background job, as the jobs that are enqueued are.
+public class RecordingJob : IAsyncBackgroundJob<RecordingArgs>, Abp.BackgroundJobs.IBackgroundJob<RecordingArgs>
+{
+    void Abp.BackgroundJobs.IBackgroundJob<RecordingArgs>.Execute(RecordingArgs args) => ExecuteAsync(args).GetAwaiter().GetResult();
+
+    public static readonly ConcurrentQueue<string> Runs = new();
+
+    public static BackgroundJobAction Action { get; set; } = BackgroundJobAction.None;
+
+    public Task<BackgroundJobAction> ExecuteAsync(RecordingArgs args)
+    {
+        Runs.Enqueue(args.Value);
+        return Task.FromResult(Action);
+    }
+}
+
+internal sealed class QuartzConfiguration : IUiPathAbpQuartzConfiguration
+{
+    public IScheduler Scheduler { get; } = NewScheduler();
+
+    public IScheduler SystemScheduler { get; } = NewScheduler();
+
+    // In-memory job store, under a name of its own so that tests don't share a scheduler.
+    private static IScheduler NewScheduler() => new StdSchedulerFactory(new NameValueCollection
+    {
+        ["quartz.scheduler.instanceName"] = Guid.NewGuid().ToString(),
+        ["quartz.threadPool.threadCount"] = "1",
+    }).GetScheduler().GetAwaiter().GetResult();
+}
+
+internal sealed class JobConfiguration : IBackgroundJobConfiguration
+{
+    public bool IsJobExecutionEnabled { get; set; } = true;
+    public int? CleanUserTokenPeriod { get; set; }
+    public TimeSpan? UserTokenExpirationPeriod { get; set; }
+    public int MaxWaitingJobToProcessPerPeriod { get; set; }
+    public IAbpStartupConfiguration AbpConfiguration => null;
+}
+
+internal sealed class SettingsProvider : ISettingsProvider
+{
+    public Dictionary<string, string> ConnectionStrings { get; } = new();
+    public string GetAppSettingsValue(string key) => null;
+    public string GetSecureAppSettingsValue(string key) => null;
+    public string GetConnectionString(string connectionStringName) => ConnectionStrings[connectionStringName];
+    public IEnumerable<KeyValuePair<string, string>> GetAppSettings() => Array.Empty<KeyValuePair<string, string>>();
+}
+
+public sealed class SchedulingTests : IDisposable
+{
+    private readonly QuartzConfiguration _quartz = new();
+    private readonly IocManager _ioc = new();
+    private readonly QuartzRecurringJobManager _jobs;
+
+    public SchedulingTests()
+    {
+        _ioc.Register<QuartzJob>(DependencyLifeStyle.Transient);
+        _ioc.Register<RecordingJob>(DependencyLifeStyle.Transient);
+        _jobs = new QuartzRecurringJobManager(_quartz, new JobConfiguration(), NullLogger.Instance, _ioc);
+    }
+
+    public void Dispose()
+    {
+        _quartz.Scheduler.Shutdown(false).GetAwaiter().GetResult();
+        _quartz.SystemScheduler.Shutdown(false).GetAwaiter().GetResult();
+        _ioc.Dispose();
+    }
+
+    private static TriggerArgs Daily(string calendar = null) => new()
+    {
+        CronExpression = "0 0 12 * * ?",
+        TimeZone = TimeZoneInfo.Utc,
+        CalendarName = calendar,
+        Description = "daily",
+    };
+
+    [Fact]
+    public async Task AddRecurringJob_StoresACronJobAndComputesItsNextOccurrence()
+    {
+        var key = await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs { Value = "a" }, Daily(), "schedule-1");
+
+        Assert.Equal("schedule-1", key);
+        var trigger = Assert.IsAssignableFrom<ICronTrigger>((await _quartz.Scheduler.GetTriggersOfJob(new JobKey(key))).Single());
+        Assert.Equal("0 0 12 * * ?", trigger.CronExpressionString);
+        Assert.Equal(MisfireInstruction.CronTrigger.DoNothing, trigger.MisfireInstruction);
+        Assert.True((await _quartz.Scheduler.GetJobDetail(new JobKey(key))).Durable);
+
+        var next = await _jobs.GetCronNextOccurrenceAsync(Daily());
+        Assert.NotNull(next);
+        Assert.Equal(12, next.Value.Hour);
+        Assert.True(next.Value > DateTime.UtcNow && next.Value <= DateTime.UtcNow.AddDays(1));
+    }
+
+    [Fact]
+    public async Task AddRecurringJob_RefusesAnInvalidCronOrAPastEnd()
+    {
+        var invalid = await Assert.ThrowsAsync<BadRequestException>(() => _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(
+            new RecordingArgs(), new TriggerArgs { CronExpression = "not a cron", TimeZone = TimeZoneInfo.Utc }));
+        Assert.Equal(ErrorCode.InvalidCron, invalid.Code);
+
+        var ended = Daily();
+        ended.EndAt = DateTimeOffset.UtcNow.AddDays(-1);
+        var past = await Assert.ThrowsAsync<BadRequestException>(() => _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), ended));
+        Assert.Equal(ErrorCode.ScheduleEndDateBeforeStartDate, past.Code);
+
+        Assert.Null(await _jobs.GetCronNextOccurrenceAsync(ended));
+        Assert.Empty(await _quartz.Scheduler.GetJobGroupNames());
+    }
+
+    [Fact]
+    public async Task AnEndBeforeTheNextFire_RunsAQueueScheduleOnceAtItsEnd_AndRefusesOtherSchedules()
+    {
+        var end = DateTimeOffset.UtcNow.AddMinutes(10);
+        var queue = new QueueTriggerArgs { CronExpression = "0 0 0 1 1 ? 2099", TimeZone = TimeZoneInfo.Utc, EndAt = end };
+        var key = await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), queue);
+
+        var trigger = Assert.IsAssignableFrom<ISimpleTrigger>((await _quartz.Scheduler.GetTriggersOfJob(new JobKey(key))).Single());
+        Assert.InRange(trigger.StartTimeUtc, end.AddMinutes(-1), end.AddMinutes(1));
+
+        var other = new TriggerArgs { CronExpression = queue.CronExpression, TimeZone = TimeZoneInfo.Utc, EndAt = end };
+        var refused = await Assert.ThrowsAsync<BadRequestException>(() => _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), other));
+        Assert.Equal(ErrorCode.ScheduleEndDateBeforeStartDate, refused.Code);
+    }
+
+    [Fact]
+    public async Task UpdateAndDeleteRecurringJobs()
+    {
+        await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), Daily(), "k1");
+        await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), Daily(), "k2");
+
+        var weekly = new TriggerArgs { CronExpression = "0 0 8 ? * MON", TimeZone = TimeZoneInfo.Utc };
+        await _jobs.UpdateRecurringJobAsync<RecordingJob, RecordingArgs>("k1", new RecordingArgs { Value = "new" }, weekly);
+        var trigger = (ICronTrigger)(await _quartz.Scheduler.GetTriggersOfJob(new JobKey("k1"))).Single();
+        Assert.Equal("0 0 8 ? * MON", trigger.CronExpressionString);
+
+        var missing = await Assert.ThrowsAsync<LocalizedException>(() => _jobs.UpdateRecurringJobAsync<RecordingJob, RecordingArgs>("none", new RecordingArgs(), weekly));
+        Assert.Equal(ErrorCode.InternalError, missing.Code);
+
+        await _jobs.DeleteRecurringJobAsync("k1");
+        await _jobs.DeleteRecurringJobAsync("k1");
+        await _jobs.DeleteRecurringJobsAsync(new[] { "k2", "gone" });
+        Assert.False(await _quartz.Scheduler.CheckExists(new JobKey("k1")));
+        Assert.False(await _quartz.Scheduler.CheckExists(new JobKey("k2")));
+    }
+
+    [Fact]
+    public async Task RunRecurringJob_RunsTheWrappedJobWithItsArguments()
+    {
+        var value = Guid.NewGuid().ToString();
+        await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs { Value = value }, Daily(), "run-me");
+
+        await _jobs.RunRecurringJobAsync("run-me");
+
+        Assert.Contains(value, RecordingJob.Runs);
+        await Assert.ThrowsAsync<NotFoundException>(() => _jobs.RunRecurringJobAsync("unknown"));
+    }
+
+    [Fact]
+    public async Task AJobAskingForDeletion_UnschedulesTheTriggerThatFiredIt()
+    {
+        var key = await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs { Value = "delete" }, Daily());
+        var trigger = (await _quartz.Scheduler.GetTriggersOfJob(new JobKey(key))).Single();
+        var job = _ioc.Resolve<QuartzJob>();
+        RecordingJob.Action = BackgroundJobAction.Delete;
+        try
+        {
+            var context = new SyncJobExecutionContext { JobDetail = await _quartz.Scheduler.GetJobDetail(new JobKey(key)), Scheduler = _quartz.Scheduler, Trigger = trigger };
+            await job.Execute(context);
+            Assert.Null(context.Result);
+        }
+        finally
+        {
+            RecordingJob.Action = BackgroundJobAction.None;
+        }
+
+        Assert.Null(await _quartz.Scheduler.GetTrigger(trigger.Key));
+    }
+
+    [Fact]
+    public async Task Enqueue_SchedulesAOneOffJobInTheBackgroundJobGroup()
+    {
+        var id = await _jobs.EnqueueAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), delay: TimeSpan.FromHours(1));
+
+        Assert.Equal(string.Empty, id);
+        var jobKey = (await _quartz.Scheduler.GetJobKeys(Quartz.Impl.Matchers.GroupMatcher<JobKey>.GroupEquals("BACKGROUND_JOB"))).Single();
+        var trigger = (await _quartz.Scheduler.GetTriggersOfJob(jobKey)).Single();
+        Assert.InRange(trigger.StartTimeUtc, DateTimeOffset.Now.AddMinutes(59), DateTimeOffset.Now.AddMinutes(61));
+    }
+
+    [Fact]
+    public async Task Calendars_AreCreatedOnUse_KeepHolidays_AndCantBeDeletedWhileUsed()
+    {
+        var calendars = new QuartzCalendarManager(_quartz);
+        var holiday = new DateTime(2099, 12, 25);
+        await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), Daily("holidays"));
+        Assert.Empty((await calendars.GetHolidaysAsync("holidays")).Dates);
+
+        await calendars.SetHolidaysAsync("holidays", new Calendar(TimeZoneInfo.Utc, new[] { holiday }));
+        Assert.Equal(new[] { holiday }, (await calendars.GetHolidaysAsync("holidays")).Dates);
+        Assert.False(await _jobs.IsTimeIncluded(Daily("holidays"), new DateTimeOffset(holiday.AddHours(12), TimeSpan.Zero)));
+        Assert.True(await _jobs.IsTimeIncluded(Daily("holidays"), new DateTimeOffset(holiday.AddDays(1), TimeSpan.Zero)));
+        Assert.True(await _jobs.IsTimeIncluded(Daily(), new DateTimeOffset(holiday, TimeSpan.Zero)));
+
+        var zone = TimeZoneInfo.CreateCustomTimeZone("plus2", TimeSpan.FromHours(2), "plus2", "plus2");
+        await calendars.UpdateTimeZoneForCalendarsAsync(zone, new[] { "holidays", "unknown" });
+        Assert.Equal(zone.BaseUtcOffset, (await calendars.GetHolidaysAsync("holidays")).TimeZone.BaseUtcOffset);
+
+        var conflict = await Assert.ThrowsAsync<BusinessConflictException>(() => calendars.DeleteCalendarAsync("holidays"));
+        Assert.Equal(ErrorCode.CalendarConflict, conflict.Code);
+        Assert.False(await calendars.DeleteCalendarAsync("unknown"));
+    }
+
+    [Fact]
+    public async Task SystemJobs_AreScheduledPausedResumedAndRunOnTheDedicatedScheduler()
+    {
+        var systemJobs = new QuartzSystemJobsManager(_quartz, new JobConfiguration(), new SettingsProvider(), _ioc);
+        var value = Guid.NewGuid().ToString();
+        await systemJobs.ScheduleAsync<QuartzJob>(
+            job => job.WithIdentity("SystemJob", "ORCHESTRATOR_INTERNAL").SetJobData(Abp.Quartz.QuartzJobDataWrapper.WrapJobData<RecordingJob, RecordingArgs>(new RecordingArgs { Value = value })),
+            trigger => trigger.WithIdentity("SystemJob", "ORCHESTRATOR_INTERNAL").WithCronSchedule("0 0 3 * * ?"));
+        var triggerKey = new TriggerKey("SystemJob", "ORCHESTRATOR_INTERNAL");
+
+        await systemJobs.PauseSystemJobAsync("SystemJob");
+        Assert.Equal(TriggerState.Paused, await _quartz.SystemScheduler.GetTriggerState(triggerKey));
+        await systemJobs.ResumeSystemJobAsync("SystemJob");
+        Assert.Equal(TriggerState.Normal, await _quartz.SystemScheduler.GetTriggerState(triggerKey));
+
+        await systemJobs.RunSystemJobAsync("SystemJob");
+        Assert.Contains(value, RecordingJob.Runs);
+
+        await Assert.ThrowsAsync<NotFoundException>(() => systemJobs.PauseSystemJobAsync("Unknown"));
+        await Assert.ThrowsAsync<NotFoundException>(() => systemJobs.ResumeSystemJobAsync("Unknown"));
+        await Assert.ThrowsAsync<NotFoundException>(() => systemJobs.RunSystemJobAsync("Unknown"));
+        Assert.False(await _quartz.Scheduler.CheckExists(new JobKey("SystemJob", "ORCHESTRATOR_INTERNAL")));
+
+        await systemJobs.UnscheduleAsync(triggerKey);
+        Assert.Null(await _quartz.SystemScheduler.GetTrigger(triggerKey));
+    }
+
+    [Fact]
+    public void CronValidator_AcceptsOnlySchedulerCrons()
+    {
+        var validator = new CronExpressionValidator();
+        Assert.True(validator.IsValid("0 0/5 * * * ?"));
+        Assert.False(validator.IsValid("* * * * *"));
+        Assert.False(validator.IsValid(null));
+    }
+
+    [Fact]
+    public void FinalizedTriggers_DisableScheduleUnlessAQueueScheduleHasNotEnded()
+    {
+        Assert.True(SchedulerListener.ShouldDisableScheduleForFinalizedTrigger(new UiProcessSchedule()));
+        Assert.False(SchedulerListener.ShouldDisableScheduleForFinalizedTrigger(new UiProcessSchedule { QueueDefinitionId = 1 }));
+        Assert.True(SchedulerListener.ShouldDisableScheduleForFinalizedTrigger(new UiProcessSchedule
+        {
+            QueueDefinitionId = 1, StopProcessDate = DateTime.UtcNow.AddDays(-1), TimeZoneId = "UTC",
+        }));
+        Assert.False(SchedulerListener.ShouldDisableScheduleForFinalizedTrigger(new UiProcessSchedule
+        {
+            QueueDefinitionId = 1, StopProcessDate = DateTime.UtcNow.AddDays(1), TimeZoneId = "UTC",
+        }));
+    }
+
+    [Fact]
+    public async Task FileConfiguration_BuildsNamedSchedulersWithTheNamedConnectionString()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"quartz-{Guid.NewGuid()}.config");
+        var settings = new SettingsProvider();
+        settings.ConnectionStrings["Default"] = "Server=127.0.0.1;Database=none";
+        try
+        {
+            File.WriteAllText(path, """
+                <?xml version="1.0" encoding="utf-8"?>
+                <configuration>
+                  <configSections>
+                    <section name="quartz" type="System.Configuration.NameValueSectionHandler, System.Configuration.ConfigurationManager" />
+                  </configSections>
+                  <quartz>
+                    <add key="quartz.threadPool.threadCount" value="1" />
+                    <add key="quartz.dataSource.default.provider" value="SqlServer" />
+                    <add key="quartz.dataSource.default.connectionStringName" value="Default" />
+                  </quartz>
+                </configuration>
+                """);
+            var configuration = new FileAbpQuartzConfiguration(settings, path, "node1");
+
+            Assert.Equal("UiPathQuartzScheduler", configuration.Scheduler.SchedulerName);
+            Assert.Equal("node1-UiPathQuartzScheduler", configuration.Scheduler.SchedulerInstanceId);
+            Assert.Same(configuration.Scheduler, configuration.Scheduler);
+            Assert.Equal("node1-UiPathQuartzSchedulerSystem", configuration.SystemScheduler.SchedulerInstanceId);
+            await configuration.Scheduler.Shutdown();
+            await configuration.SystemScheduler.Shutdown();
+
+            File.WriteAllText(path, "<?xml version=\"1.0\"?><configuration />");
+            Assert.Throws<ConfigurationErrorsException>(() => new FileAbpQuartzConfiguration(settings, path).Scheduler);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
