@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using IBackgroundJobConfiguration = Abp.BackgroundJobs.IBackgroundJobConfiguration;
+using IBackgroundJobManager = Abp.BackgroundJobs.IBackgroundJobManager;
 using Abp.Configuration.Startup;
 using Abp.Dependency;
 using Castle.Core.Logging;
@@ -332,6 +333,57 @@ public sealed class SchedulingTests : IDisposable
         finally
         {
             File.Delete(path);
+        }
+    }
+}
+
+[Abp.Modules.DependsOn(typeof(UiPath.Orchestrator.Scheduling.UiPathAbpQuartzModule))]
+public class SchedulingTestModule : Abp.Modules.AbpModule
+{
+}
+
+public class SchedulingModuleTests
+{
+    [Fact]
+    public async Task TheModule_RegistersTheJobManagers_WiresTheListeners_AndStartsBothSchedulers()
+    {
+        var quartz = new QuartzConfiguration();
+        var bootstrapper = Abp.AbpBootstrapper.Create<SchedulingTestModule>(options => options.IocManager = new IocManager());
+        // What the host registers: the schedulers' configuration, its settings, a logger and the
+        // container's lazy loader (the listeners take their managers as Lazy<T>).
+        bootstrapper.IocManager.IocContainer.Register(
+            Castle.MicroKernel.Registration.Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<Castle.MicroKernel.Resolvers.LazyOfTComponentLoader>(),
+            Castle.MicroKernel.Registration.Component.For<IUiPathAbpQuartzConfiguration>().Instance(quartz),
+            Castle.MicroKernel.Registration.Component.For<ISettingsProvider>().Instance(new SettingsProvider()),
+            Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
+        try
+        {
+            bootstrapper.Initialize();
+            var ioc = bootstrapper.IocManager;
+
+            var recurring = ioc.Resolve<IRecurringJobManager>();
+            Assert.IsType<QuartzRecurringJobManager>(recurring);
+            Assert.Same(recurring, ioc.Resolve<IBackgroundJobManager>());
+            Assert.IsType<QuartzSystemJobsManager>(ioc.Resolve<UiPath.Orchestrator.Core.Interfaces.ISystemJobsManager>());
+            Assert.IsType<QuartzCalendarManager>(ioc.Resolve<IQuartzCalendarManager>());
+
+            foreach (var scheduler in new[] { quartz.Scheduler, quartz.SystemScheduler })
+            {
+                Assert.NotNull(scheduler.ListenerManager.GetTriggerListener("Orchestrator trigger listener"));
+            }
+
+            Assert.True(quartz.Scheduler.IsStarted);
+            for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
+            {
+                await Task.Delay(20);
+            }
+            Assert.True(quartz.SystemScheduler.IsStarted);
+        }
+        finally
+        {
+            bootstrapper.Dispose();
+            await quartz.Scheduler.Shutdown(false);
+            await quartz.SystemScheduler.Shutdown(false);
         }
     }
 }
