@@ -1,5 +1,6 @@
 using System.Security.Claims;
 using System.Threading.Tasks;
+using UiPath.Orchestrator.Application.MultiTenancy.Dto;
 
 namespace UiPath.Orchestrator.Application.Users
 {
@@ -12,5 +13,10 @@ namespace UiPath.Orchestrator.Application.Users
         /// The sign-in identity of the user with that user name.
         /// </summary>
         Task<ClaimsPrincipal> CreateIdentityByUsernameAsync(string username);
+
+        /// <summary>
+        /// The tenant of the user who holds that external login, or null.
+        /// </summary>
+        Task<TenantDto> GetTenantByExternalLogin(string loginProvider, string providerKey);
     }
 }

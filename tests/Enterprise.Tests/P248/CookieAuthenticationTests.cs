@@ -70,6 +70,8 @@ namespace Enterprise.Tests.P248
 
             public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => throw new NotSupportedException();
 
+            public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> FindByTenantNameAsync(string tenantName) => throw new NotSupportedException();
+
             public Task<bool> IsActiveAsync(int tenantId)
             {
                 Asked.Add((tenantId, UnitOfWork.Current.IsFilterEnabled(AbpDataFilters.MayHaveTenant)));

@@ -68,6 +68,8 @@ internal sealed class CoreTestHost : IDisposable
         public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => Task.FromResult(new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = id });
 
         public Task<bool> IsActiveAsync(int tenantId) => Task.FromResult(true);
+
+        public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> FindByTenantNameAsync(string tenantName) => Task.FromResult<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant>(null);
     }
 
     private sealed class TenantStoreStub : ITenantStore

@@ -105,6 +105,8 @@ namespace Enterprise.Tests.P446
             public Task<UiTenant> GetByIdAsync(int id) => Task.FromResult(id == 2 ? new UiTenant { Id = 2, Name = "Default", Key = "6f1e2d3c-tenant" } : null);
 
             public Task<bool> IsActiveAsync(int tenantId) => Task.FromResult(true);
+
+            public Task<UiTenant> FindByTenantNameAsync(string tenantName) => throw new NotSupportedException();
         }
 
         private sealed class Users : IUserManager

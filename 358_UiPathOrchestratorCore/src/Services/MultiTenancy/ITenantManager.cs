@@ -17,5 +17,10 @@ namespace UiPath.Orchestrator.Core.Services.MultiTenancy
         /// Whether the tenant with the id is active.
         /// </summary>
         Task<bool> IsActiveAsync(int tenantId);
+
+        /// <summary>
+        /// The tenant with the name, or null.
+        /// </summary>
+        Task<UiTenant> FindByTenantNameAsync(string tenantName);
     }
 }
