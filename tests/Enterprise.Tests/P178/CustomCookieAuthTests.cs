@@ -119,6 +119,8 @@ namespace Enterprise.Tests.P178
 
             public bool Fail { get; set; }
 
+            public Task<UiPath.Orchestrator.Application.MultiTenancy.Dto.TenantDto> GetTenantByExternalLogin(string loginProvider, string providerKey) => throw new NotSupportedException();
+
             public Task<ClaimsPrincipal> CreateIdentityByUsernameAsync(string username)
             {
                 Asked.Add(username);

@@ -387,3 +387,98 @@ public class SchedulingModuleTests
         }
     }
 }
+
+public class SchedulingListenerTests
+{
+    private readonly List<UiProcessSchedule> _schedules = new();
+    private readonly List<string> _calls = new();
+
+    private (Abp.Domain.Uow.IUnitOfWorkManager, Lazy<UiPath.Orchestrator.Core.Services.ProcessSchedulesManager>) Fixture()
+    {
+        var handle = Enterprise.Tests.P007.Proxy.Of<Abp.Domain.Uow.IUnitOfWorkCompleteHandle>(call =>
+            call.Method.Name == nameof(Abp.Domain.Uow.IUnitOfWorkCompleteHandle.CompleteAsync) ? Task.CompletedTask : null);
+        var unitOfWork = Enterprise.Tests.P007.Proxy.Of<Abp.Domain.Uow.IUnitOfWorkManager>(call => handle);
+        var repository = Enterprise.Tests.P007.Proxy.Of<UiPath.Orchestrator.Core.Interfaces.Repositories.IUiPathRepository<UiProcessSchedule>>(call =>
+        {
+            _calls.Add(call.Method.Name);
+            return call.Method.Name switch
+            {
+                "GetQuery" => _schedules.AsQueryable(),
+                "GetAsync" => Task.FromResult(_schedules.Single(s => s.Id == (long)call.Arguments[0])),
+                "UpdateAsync" => Task.FromResult((UiProcessSchedule)call.Arguments[0]),
+                _ => null,
+            };
+        });
+        var jobs = Enterprise.Tests.P007.Proxy.Of<IRecurringJobManager>(call =>
+        {
+            _calls.Add($"{call.Method.Name}:{call.Arguments[0]}");
+            return Task.CompletedTask;
+        });
+        return (unitOfWork, new Lazy<UiPath.Orchestrator.Core.Services.ProcessSchedulesManager>(() => new(repository, jobs)));
+    }
+
+    private static async Task WaitFor(Func<bool> condition)
+    {
+        for (var i = 0; i < 100 && !condition(); i++)
+        {
+            await Task.Delay(20);
+        }
+    }
+
+    private static ITrigger Trigger(string jobName, string group = "DEFAULT") =>
+        TriggerBuilder.Create().ForJob(jobName, group).WithDescription("trigger").StartNow().Build();
+
+    [Fact]
+    public async Task AMisfiredScheduleTrigger_RaisesTheWebhookEventAndPublishesAnAlert()
+    {
+        _schedules.Add(new UiProcessSchedule { Id = 4, Name = "Nightly", TenantId = 2, OrganizationUnitId = 9, ExternalJobKey = "job-4", Release = new UiRelease { Name = "Invoices" } });
+        var (unitOfWork, schedules) = Fixture();
+        var failed = new ConcurrentQueue<(UiProcessSchedule, string)>();
+        var webhooks = Enterprise.Tests.P007.Proxy.Of<UiPath.Orchestrator.Core.Webhooks.ITypedWebhookEvents>(call =>
+        {
+            failed.Enqueue(((UiProcessSchedule)call.Arguments[0], (string)call.Arguments[1]));
+            return null;
+        });
+        var published = new ConcurrentQueue<object[]>();
+        var publisher = Enterprise.Tests.P007.Proxy.Of<Abp.Notifications.INotificationPublisher>(call =>
+        {
+            published.Enqueue(call.Arguments);
+            return Task.CompletedTask;
+        });
+        var alerts = new Lazy<UiPath.Orchestrator.Core.Services.Alerts.AlertsManager>(() => new(publisher));
+        var listener = new TriggerListener(unitOfWork, schedules, alerts, new Lazy<UiPath.Orchestrator.Core.Webhooks.ITypedWebhookEvents>(() => webhooks), NullLogger.Instance);
+
+        await listener.TriggerMisfired(Trigger("job-4"));
+        await WaitFor(() => !published.IsEmpty);
+
+        var (schedule, reason) = Assert.Single(failed);
+        Assert.Equal(4, schedule.Id);
+        Assert.Equal("Trigger misfired", reason);
+        var arguments = Assert.Single(published);
+        Assert.Equal("BackgroundJob.Execution.Misfired", arguments[0]);
+        var data = Assert.IsType<UiPath.Orchestrator.Core.Alerts.Model.BackgroundJobNotificationData>(arguments[1]);
+        Assert.Equal("DEFAULT_job-4", data.ExternalJobId);
+        Assert.Equal("Invoices", data.ReleaseName);
+        Assert.Equal(9L, data["OrganizationUnitId"]);
+        Assert.Equal(new int?[] { 2 }, (int?[])arguments[6]);
+
+        await listener.TriggerMisfired(Trigger("SystemJob", "ORCHESTRATOR_INTERNAL"));
+        await Task.Delay(100);
+        Assert.Single(published);
+    }
+
+    [Fact]
+    public async Task AFinalizedScheduleTrigger_DisablesTheScheduleAndDeletesItsJob()
+    {
+        _schedules.Add(new UiProcessSchedule { Id = 5, Enabled = true, ExternalJobKey = "job-5" });
+        var (unitOfWork, schedules) = Fixture();
+        var listener = new SchedulerListener(unitOfWork, schedules, NullLogger.Instance);
+
+        await listener.TriggerFinalized(Trigger("job-5"));
+        await WaitFor(() => !_schedules[0].Enabled);
+
+        Assert.False(_schedules[0].Enabled);
+        Assert.Contains("DeleteRecurringJobAsync:job-5", _calls);
+        Assert.Contains("UpdateAsync", _calls);
+    }
+}
