@@ -34,6 +34,14 @@ namespace UiPath.CoreIpc.NamedPipe
             _connectTimeout = connectTimeout;
         }
 
+        /// <summary>The callback interface; its methods are found there (an explicit implementation too).</summary>
+        public Type CallbackContract { get; set; }
+
+        public Func<CancellationToken, Task> OnConnecting { get; set; }
+
+        /// <summary>Where callbacks run; null runs them on the pipe's thread.</summary>
+        public TaskScheduler Scheduler { get; set; }
+
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
@@ -65,6 +73,10 @@ namespace UiPath.CoreIpc.NamedPipe
         {
             using (var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
             {
+                if (OnConnecting != null)
+                {
+                    await OnConnecting(ct);
+                }
                 await pipe.ConnectAsync(_connectTimeout, ct);
                 using (var reader = new StreamReader(pipe))
                 using (var writer = new StreamWriter(pipe) { AutoFlush = true })
@@ -108,7 +120,7 @@ namespace UiPath.CoreIpc.NamedPipe
         private async Task<JObject> RunCallback(JObject line)
         {
             var answer = new JObject { ["CallbackId"] = line["CallbackId"] };
-            var method = _callback?.GetType().GetMethod((string)line["Callback"]);
+            var method = _callback == null ? null : (CallbackContract ?? _callback.GetType()).GetMethod((string)line["Callback"]);
             if (method == null)
             {
                 answer["Error"] = $"Unknown callback {line["Callback"]}.";
@@ -121,7 +133,10 @@ namespace UiPath.CoreIpc.NamedPipe
                 .ToArray();
             try
             {
-                if (method.Invoke(_callback, values) is Task task)
+                var invoked = Scheduler == null
+                    ? method.Invoke(_callback, values)
+                    : await Task.Factory.StartNew(() => method.Invoke(_callback, values), CancellationToken.None, TaskCreationOptions.DenyChildAttach, Scheduler);
+                if (invoked is Task task)
                 {
                     await task;
                     var result = task.GetType().IsGenericType ? task.GetType().GetProperty("Result").GetValue(task) : null;

@@ -1,6 +1,8 @@
-// Stand-in for the IPC library's helpers: the service provider a client is built with.
+// Stand-in for the IPC library's helpers: the service provider a client is built with, and a
+// named-pipe proxy with callbacks configured by the caller.
 using System;
 using Microsoft.Extensions.DependencyInjection;
+using UiPath.CoreIpc.NamedPipe;
 
 namespace UiPath.CoreIpc
 {
@@ -9,6 +11,15 @@ namespace UiPath.CoreIpc
         public static IServiceProvider BasicIpcServiceProvider()
         {
             return new ServiceCollection().AddIpc().BuildServiceProvider();
+        }
+
+        public static TInterface CreateProxy<TInterface, TCallbackInterface>(NamedPipeSettings settings,
+            Func<NamedPipeClientBuilder<TInterface, TCallbackInterface>, NamedPipeClientBuilder<TInterface, TCallbackInterface>> configure = null)
+            where TInterface : class
+            where TCallbackInterface : class
+        {
+            var builder = new NamedPipeClientBuilder<TInterface, TCallbackInterface>(settings.PipeName, BasicIpcServiceProvider());
+            return (configure == null ? builder : configure(builder)).Build();
         }
     }
 }

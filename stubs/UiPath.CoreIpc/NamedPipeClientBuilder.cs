@@ -1,8 +1,11 @@
 // Stand-in for the IPC library's named-pipe client. Each call on the built proxy connects to the
 // pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
 // reads lines until the reply with its Id; callback lines that come first are run on the callback
-// instance. CancellationToken and plain Message parameters are not sent.
+// instance (on the given task scheduler, where one is set). CancellationToken and plain Message
+// parameters are not sent. A connecting hook runs before each connection.
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UiPath.CoreIpc.NamedPipe
 {
@@ -12,6 +15,8 @@ namespace UiPath.CoreIpc.NamedPipe
     {
         private readonly string _pipeName;
         private object _callback;
+        private Func<CancellationToken, Task> _onConnecting;
+        private TaskScheduler _scheduler;
 
         public NamedPipeClientBuilder(string pipeName, IServiceProvider serviceProvider)
         {
@@ -24,9 +29,26 @@ namespace UiPath.CoreIpc.NamedPipe
             return this;
         }
 
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> OnConnecting(Func<CancellationToken, Task> onConnecting)
+        {
+            _onConnecting = onConnecting;
+            return this;
+        }
+
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> TaskScheduler(TaskScheduler scheduler)
+        {
+            _scheduler = scheduler;
+            return this;
+        }
+
         public TInterface Build()
         {
-            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback).GetTransparentProxy();
+            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback)
+            {
+                CallbackContract = typeof(TCallbackInterface),
+                OnConnecting = _onConnecting,
+                Scheduler = _scheduler,
+            }.GetTransparentProxy();
         }
     }
 

@@ -20,6 +20,14 @@ namespace UiPath.Service.Api
         Task DisconnectFromServer();
 
         Task<string> GetOrchestratorUrl();
+
+        Task ConnectToServer(ConnectToServerParameters parameters, System.Threading.CancellationToken ct = default);
+
+        Task<string> GetMachineKey();
+
+        Task<UiPath.Models.LogLevel> GetLogLevel();
+
+        Task SetLogLevel(SetValueParameters<UiPath.Models.LogLevel> parameters);
     }
 
     public interface ICloudStatusCallback

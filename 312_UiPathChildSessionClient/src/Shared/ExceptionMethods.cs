@@ -14,6 +14,16 @@ namespace UiPath.Shared
             System.Diagnostics.Trace.TraceError(label == null ? exception.ToString() : label + ": " + exception);
 
         /// <summary>
+        /// The innermost cause: the last inner exception of the chain, or the exception itself.
+        /// </summary>
+        public static Exception GetInnermostException(this Exception exception)
+        {
+            while (exception.InnerException != null)
+                exception = exception.InnerException;
+            return exception;
+        }
+
+        /// <summary>
         /// Runs the action, trying again after a pause while it throws, up to retryCount tries; the
         /// last failure is traced when traceFailure is set, and thrown when throwOnFailure is.
         /// </summary>
@@ -52,6 +62,12 @@ namespace UiPath.Shared
     public static class StringMethods
     {
         public static bool EndsWithOrdinal(this string text, string value) => text.EndsWith(value, StringComparison.Ordinal);
+
+        /// <summary>
+        /// Whether the text holds the value, ignoring case (invariant culture).
+        /// </summary>
+        public static bool InvariantContains(this string text, string value) =>
+            System.Globalization.CultureInfo.InvariantCulture.CompareInfo.IndexOf(text, value, System.Globalization.CompareOptions.IgnoreCase) >= 0;
 
         public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
 

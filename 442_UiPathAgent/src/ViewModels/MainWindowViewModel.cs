@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using NLog;
 using NLog.Config;
-using UiPath.Agent.Models.Client;
 using UiPath.Agent.Properties;
 using UiPath.Agent.Services;
 using UiPath.Agent.Utilities;

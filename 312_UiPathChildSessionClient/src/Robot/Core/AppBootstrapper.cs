@@ -18,7 +18,7 @@ namespace UiPath.Robot.Core
         /// <summary>
         /// Runs OnStartup on the calling thread; the task is complete when it returns.
         /// </summary>
-        public Task Execute()
+        public virtual Task Execute()
         {
             Trace.Listeners.Add(new ConsoleTraceListener(useErrorStream: true));
             AppDomain.CurrentDomain.UnhandledException += (_, e) => (e.ExceptionObject as Exception)?.Trace(AppName);

@@ -1,4 +1,9 @@
 extern alias CoreIpc;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using CoreIpc::UiPath.CoreIpc.NamedPipe;
 
 namespace UiPath.Service.Api
@@ -11,8 +16,38 @@ namespace UiPath.Service.Api
         public const string RobotChildSessionServicesPipeName = "RobotChildSessionServices";
 
         /// <summary>
+        /// The program that serves the robot's services for the signed-in user (part 106).
+        /// </summary>
+        public const string UserHostProcessName = "UiPath.Service.UserHost";
+
+        /// <summary>
         /// The pipe that the child session service serves and the child session client calls.
         /// </summary>
         public static NamedPipeSettings RobotChildSessionServicesPipe() => new NamedPipeSettings(RobotChildSessionServicesPipeName);
+
+        /// <summary>
+        /// The user's own pipe to the robot's services (agent, settings, designer operations).
+        /// </summary>
+        public static string UserServicesPipeName => "RobotUserServices_" + Environment.UserName;
+
+        public static NamedPipeSettings UserServicesPipe() => new NamedPipeSettings(UserServicesPipeName);
+
+        /// <summary>
+        /// Run before a client connects to the user's pipe from outside the service: starts the
+        /// user host from the program's folder when none of it runs; the connection then waits
+        /// for its pipe.
+        /// </summary>
+        public static Task EnsureUserHost(CancellationToken cancellationToken)
+        {
+            var running = Process.GetProcessesByName(UserHostProcessName);
+            foreach (var process in running)
+                process.Dispose();
+            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UserHostProcessName + ".exe");
+            if (running.Length == 0 && File.Exists(path))
+            {
+                Process.Start(path)?.Dispose();
+            }
+            return Task.CompletedTask;
+        }
     }
 }
