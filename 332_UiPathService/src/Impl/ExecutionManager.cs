@@ -18,6 +18,7 @@ using UiPath.Shared;
 using UiPath.Shared.Extensions;
 using UiPath.Shared.Threading;
 using IHostApplicationLifetime = Microsoft.Extensions.Hosting.IHostApplicationLifetime;
+using JobStatus = UiPath.Service.Core.JobStatus;
 
 namespace UiPath.Service.Impl
 {
