@@ -39,7 +39,10 @@ namespace UiPath.Service.Api
         Task OnRobotStatusChanged(RobotStatusChangedEventArgs args);
     }
 
-    public class RefreshStatusParameters
+    /// <summary>
+    /// Also registers the caller's callback, which then receives the service's events.
+    /// </summary>
+    public class RefreshStatusParameters : Message
     {
         /// <summary>Asks the service to read the process list from the server again.</summary>
         public bool ForceProcessListUpdate { get; set; }

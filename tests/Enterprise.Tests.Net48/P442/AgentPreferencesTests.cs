@@ -10,8 +10,9 @@ using Xunit;
 namespace Enterprise.Tests.P442
 {
     /// <summary>
-    /// The agent's settings file goes to a folder of this test class (the roaming folder follows
-    /// XDG_CONFIG_HOME under Mono), removed at the end.
+    /// The agent's settings file goes to a folder of the agent's tests (the roaming folder follows
+    /// XDG_CONFIG_HOME under Mono), removed at the end. The settings fix their file at first use
+    /// (the tray tooltip reads the version), so every agent test class joins this collection.
     /// </summary>
     public sealed class AgentSettingsFixture : IDisposable
     {
@@ -28,6 +29,11 @@ namespace Enterprise.Tests.P442
             if (Directory.Exists(Folder))
                 Directory.Delete(Folder, true);
         }
+    }
+
+    [CollectionDefinition("Agent")]
+    public class AgentCollection : ICollectionFixture<AgentSettingsFixture>
+    {
     }
 
     internal sealed class FakeHotKeysService : IGlobalHotKeysService
@@ -47,7 +53,8 @@ namespace Enterprise.Tests.P442
         public void ApplyTheme() { }
     }
 
-    public class AgentPreferencesTests : IClassFixture<AgentSettingsFixture>
+    [Collection("Agent")]
+    public class AgentPreferencesTests
     {
         private readonly AgentSettingsFixture _fixture;
 

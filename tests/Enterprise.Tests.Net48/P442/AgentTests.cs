@@ -69,6 +69,7 @@ namespace Enterprise.Tests.P442
         public void Exit() { }
     }
 
+    [Collection("Agent")]
     public class AgentMainWindowTests
     {
         private readonly FakeRobotProxy _proxy = new FakeRobotProxy();
