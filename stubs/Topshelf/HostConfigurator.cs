@@ -1,5 +1,6 @@
 // Stand-in for the Topshelf service-hosting library: what a host is told about its service.
 using System;
+using Topshelf.Runtime;
 
 namespace Topshelf.HostConfigurators
 {
@@ -17,6 +18,9 @@ namespace Topshelf.HostConfigurators
         public bool StartsAutomaticallyDelayed { get; private set; }
 
         public bool ShutdownEnabled { get; private set; }
+
+        /// <summary>What the installed service does with an unhandled exception; the console host only keeps it.</summary>
+        public UnhandledExceptionPolicyCode UnhandledExceptionPolicy { get; set; }
 
         internal Action<Exception> ExceptionCallback { get; private set; }
 
@@ -36,6 +40,8 @@ namespace Topshelf.HostConfigurators
         public void SetServiceName(string serviceName) => ServiceName = serviceName;
 
         public void RunAsLocalSystem() => Account = "LocalSystem";
+
+        public void RunAsLocalService() => Account = "LocalService";
 
         public void StartAutomaticallyDelayed() => StartsAutomaticallyDelayed = true;
 

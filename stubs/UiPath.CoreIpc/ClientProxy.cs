@@ -92,7 +92,7 @@ namespace UiPath.CoreIpc.NamedPipe
 
                         if (reply["Error"] != null)
                         {
-                            throw new UiPath.CoreIpc.RemoteException((string)reply["Error"]);
+                            throw new UiPath.CoreIpc.RemoteException((string)reply["Error"], (string)reply["ErrorType"]);
                         }
 
                         var result = reply["Result"];
@@ -132,6 +132,7 @@ namespace UiPath.CoreIpc.NamedPipe
             {
                 var inner = ex is TargetInvocationException tie && tie.InnerException != null ? tie.InnerException : ex;
                 answer["Error"] = inner.GetType().Name + ": " + inner.Message;
+                answer["ErrorType"] = inner.GetType().FullName;
             }
 
             return answer;

@@ -8,8 +8,12 @@ namespace UiPath.CoreIpc
     /// </summary>
     public class RemoteException : Exception
     {
-        public RemoteException(string message) : base(message)
+        public RemoteException(string message, string type = null) : base(message)
         {
+            Type = type;
         }
+
+        /// <summary>The full name of the server's exception type, when the reply names it.</summary>
+        public string Type { get; }
     }
 }

@@ -137,6 +137,7 @@ namespace UiPath.CoreIpc
             {
                 var inner = ex is TargetInvocationException tie && tie.InnerException != null ? tie.InnerException : ex;
                 reply["Error"] = inner.GetType().Name + ": " + inner.Message;
+                reply["ErrorType"] = inner.GetType().FullName;
             }
             return reply;
         }
@@ -216,7 +217,7 @@ namespace UiPath.CoreIpc
                 if (!_pending.TryRemove((int)reply["CallbackId"], out var answer))
                     return;
                 if (reply["Error"] != null)
-                    answer.TrySetException(new RemoteException((string)reply["Error"]));
+                    answer.TrySetException(new RemoteException((string)reply["Error"], (string)reply["ErrorType"]));
                 else
                     answer.TrySetResult(reply["Result"]);
             }

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using UiPath.BrowserInvocation.Shared.Interfaces;
 using UiPath.RobotJS.Shared.Interfaces;
 
 namespace UiPath.RobotJS.UserHost.Interfaces

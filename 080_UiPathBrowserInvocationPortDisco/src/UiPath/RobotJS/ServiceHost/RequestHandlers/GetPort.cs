@@ -24,7 +24,7 @@ namespace UiPath.RobotJS.ServiceHost.RequestHandlers
             var domain = context.GetDomain();
             var consentCode = context.GetConsentCode();
             var token = context.GetUiPathToken();
-            var userName = UserTokenHelpers.ExtractUserName(token);
+            var userName = ConsentTokenHelpers.ExtractUserName(token);
             var portNumber = 0;
 
             if (string.IsNullOrEmpty(consentCode))
