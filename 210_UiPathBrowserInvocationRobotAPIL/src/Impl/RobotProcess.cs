@@ -93,7 +93,7 @@ namespace UiPath.BrowserInvocation.RobotAPI.Listener.Impl
 
         private List<RobotJob> GetExecutingJob(string processId)
         {
-            var jobs = _jobs.Values.Where(j => j.State == JobState.Running && string.Equals(j.ProcessKey, processId));
+            var jobs = _jobs.Values.Where(j => j.State == System.Activities.ActivityInstanceState.Executing && string.Equals(j.ProcessKey, processId));
             return jobs?.ToList();
         }
         /// <summary>
