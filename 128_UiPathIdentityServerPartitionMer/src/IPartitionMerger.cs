@@ -10,5 +10,5 @@ public interface IPartitionMerger
 {
     Task<MergeResultDto> RunMergeForOrganizationsAsync(Guid sourceOrganizationId, Guid targetOrganizationId, string connectionString, CancellationToken cancellationToken = default);
 
-    (IDictionary<Guid, List<string>>, IDictionary<Guid, IDictionary<string, List<string>>>, IDictionary<Guid, List<string>>, IDictionary<Guid, List<string>>, UiPath.IdentityServer.Common.Constants.CheckUserConflictResult) CheckIfUsersHaveConflict(string connectionString, List<Guid> sourceOrganizationGuids, List<Guid> targetOrganizationGuids, Serilog.ILogger logger);
+    (IDictionary<Guid, List<string>>, IDictionary<Guid, IDictionary<string, List<string>>>, IDictionary<Guid, List<string>>, IDictionary<Guid, List<string>>, UiPath.IdentityServer.Common.Constants.CheckUserConflictResult IsUserConflict) CheckIfUsersHaveConflict(string connectionString, List<Guid> sourceOrganizationGuids, List<Guid> targetOrganizationGuids, Serilog.ILogger logger);
 }

@@ -131,8 +131,8 @@ public class PartitionMerger : IPartitionMerger
     ///     1. Check users in two organizations if they have same email.
     ///     2. Check users in two organizations if they are same username, but one is without email.
     /// </summary>
-    public ValueTuple<IDictionary<Guid, List<string>>, IDictionary<Guid, IDictionary<string, List<string>>>, IDictionary
-            <Guid, List<string>>, IDictionary<Guid, List<string>>, CheckUserConflictResult>
+    public (IDictionary<Guid, List<string>>, IDictionary<Guid, IDictionary<string, List<string>>>, IDictionary
+            <Guid, List<string>>, IDictionary<Guid, List<string>>, CheckUserConflictResult IsUserConflict)
         CheckIfUsersHaveConflict(string connectionString, List<Guid> sourceOrganizationGuids,
             List<Guid> targetOrganizationGuids,
             ILogger logger)

@@ -14,7 +14,7 @@ using UiPath.IdentityServer.Application.Services;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Application.Settings;
 using UiPath.IdentityServer.Common;
-using UiPath.IdentityServer.Common.Constants;
+using static UiPath.IdentityServer.Common.Constants;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Extensions;
 using UiPath.IdentityServer.PartitionMerge.Clients;
@@ -421,13 +421,13 @@ public class Program
             // built above, which goes only to the service registration.
             var checkUserConflictResult = partitionMerger.CheckIfUsersHaveConflict(mergeOptions.DestinationIdentityConnectionString, sourceOrganizationGuids, destinationOrganizationGuids, Logger).IsUserConflict;
             // A conflict proceeds without prompting only when ContinueWithUserConflict is set.
-            // Otherwise the operator must confirm at the console. An Error result stops the run,
+            // Otherwise the operator must confirm at the console. A blocking conflict stops the run,
             // and any other result passes.
             switch (checkUserConflictResult)
             {
-                case CheckUserConflictResult.Error:
+                case CheckUserConflictResult.BlockByConflict:
                     return false;
-                case CheckUserConflictResult.UserConflict:
+                case CheckUserConflictResult.LetCustomerStopOrContinue:
 
                     if (mergeOptions.ContinueWithUserConflict)
                     {

@@ -14,9 +14,30 @@ namespace UiPath.IdentityServer.Infrastructure.Data
 
         public DbSet<ClientProperty> ClientProperties { get; set; }
 
+        private readonly bool _logWarningForMissingMigration = true;
+
         public IdentityServerConfigurationDbContext(DbContextOptions<IdentityServerConfigurationDbContext> options, ConfigurationStoreOptions storeOptions)
             : base(options, storeOptions)
         {
+        }
+
+        /// <summary>
+        /// With logWarningForMissingMigration false, the warning that the model has changes no
+        /// migration holds is not raised for this context.
+        /// </summary>
+        public IdentityServerConfigurationDbContext(DbContextOptions<IdentityServerConfigurationDbContext> options, ConfigurationStoreOptions storeOptions, bool logWarningForMissingMigration)
+            : base(options, storeOptions)
+        {
+            _logWarningForMissingMigration = logWarningForMissingMigration;
+        }
+
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            base.OnConfiguring(optionsBuilder);
+            if (!_logWarningForMissingMigration)
+            {
+                optionsBuilder.ConfigureWarnings(w => w.Ignore(Microsoft.EntityFrameworkCore.Diagnostics.RelationalEventId.PendingModelChangesWarning));
+            }
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
