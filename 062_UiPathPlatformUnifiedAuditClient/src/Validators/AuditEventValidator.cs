@@ -56,10 +56,10 @@ public static class AuditEventValidator
     /// </summary>
     private static List<AuditEventSource> InitializeAuditEventSources()
     {
-        Common.EventMetadata.EventMetadata.Initialize();
+        global::UiPath.Platform.UnifiedAudit.Common.EventMetadata.EventMetadata.Initialize();
         var sources = new List<AuditEventSource>();
-        sources.AddRange(Common.EventMetadata.EventMetadata.TenantSources.Select(x => x.Value));
-        sources.AddRange(Common.EventMetadata.EventMetadata.OrgSources.Select(x => x.Value));
+        sources.AddRange(global::UiPath.Platform.UnifiedAudit.Common.EventMetadata.EventMetadata.TenantSources.Select(x => x.Value));
+        sources.AddRange(global::UiPath.Platform.UnifiedAudit.Common.EventMetadata.EventMetadata.OrgSources.Select(x => x.Value));
 
         return sources;
     }
