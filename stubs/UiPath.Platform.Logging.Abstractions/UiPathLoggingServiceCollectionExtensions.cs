@@ -11,7 +11,7 @@ namespace UiPath.Platform.Logging.Abstractions
         public bool ShowPii { get; set; }
     }
 
-    public static class ServiceCollectionExtensions
+    public static class UiPathLoggingServiceCollectionExtensions
     {
         public static IServiceCollection AddUiPathLogging(this IServiceCollection services, Action<UiPathLoggingOptions> configure)
         {
