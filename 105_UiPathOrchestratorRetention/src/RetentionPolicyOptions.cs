@@ -9,6 +9,6 @@ namespace UiPath.Orchestrator.Retention
 
         public int MaxPeriod { get; set; } = 180;
 
-        public int DefaultDeletePeriod { get; set; } = 30;
+        public virtual int? DefaultDeletePeriod { get; set; } = 30;
     }
 }

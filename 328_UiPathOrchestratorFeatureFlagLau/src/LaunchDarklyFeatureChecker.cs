@@ -114,6 +114,9 @@ namespace UiPath.Orchestrator.FeatureFlag.LaunchDarkly
         public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) =>
             Task.FromResult(IsApplicationFeatureEnabled(featureName));
 
+        public async Task<int> GetApplicationFeatureValueAsync(string featureName) =>
+            int.TryParse(await GetValueAsync(-1, featureName), out var value) ? value : 0;
+
         public IAbpSession AbpSession { get; set; }
     }
 }

@@ -1,10 +1,9 @@
 namespace UiPath.Orchestrator.Retention.Queues
 {
     /// <summary>
-    /// Holds only a transfer batch size, defaulting to 1000.
+    /// The queues' deletion options: the shared retention options and their defaults.
     /// </summary>
-    public class RetentionDeletionOptions
+    public class RetentionDeletionOptions : Abstractions.RetentionOptions
     {
-        public int TransferBatchSize { get; set; } = 1000;
     }
 }

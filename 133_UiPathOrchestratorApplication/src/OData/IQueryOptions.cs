@@ -10,4 +10,11 @@ namespace UiPath.Orchestrator.Application.OData
     {
         ODataQueryOptions<TEntity> ODataQueryOptions { get; }
     }
+
+    /// <summary>
+    /// The OData query of a list of TEntity keyed by long ids.
+    /// </summary>
+    public interface IQueryOptions<TEntity> : IQueryOptions<TEntity, long>
+    {
+    }
 }

@@ -32,5 +32,7 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         High = 0,
         Normal = 5,
         Low = 10,
+        VeryLow = 15,
+        LowestPriority = 20,
     }
 }

@@ -8,7 +8,11 @@ namespace UiPath.Orchestrator.Core.Alerts
     {
         public const string InsightsSisenseCustomTableCountOverThreshold = "Insights.SisenseCustomTableCountOverThreshold";
 
-        public static readonly string[] All = { InsightsSisenseCustomTableCountOverThreshold };
+        public const string QueueRetentionFailed = "Queues.RetentionFailed";
+
+        public const string ReleaseRetentionFailed = "Processes.RetentionFailed";
+
+        public static readonly string[] All = { InsightsSisenseCustomTableCountOverThreshold, QueueRetentionFailed, ReleaseRetentionFailed };
 
         public static readonly string[] AllSubscribable = { InsightsSisenseCustomTableCountOverThreshold };
     }

@@ -40,5 +40,34 @@ namespace UiPath.Orchestrator.Core.Extensions
             await action(unitOfWorkManager.Current);
             await unitOfWork.CompleteAsync();
         }
+
+        /// <summary>
+        /// Runs the function in a unit of work of its own (a new one, even inside another, when
+        /// asked) and hands back its result once the unit completes.
+        /// </summary>
+        public static Task<T> WithUnitOfWorkAsync<T>(this IUnitOfWorkManager unitOfWorkManager, Func<Task<T>> func, bool requiresNew)
+            => unitOfWorkManager.WithUnitOfWorkAsync(func, new UnitOfWorkOptions
+            {
+                Scope = requiresNew ? System.Transactions.TransactionScopeOption.RequiresNew : System.Transactions.TransactionScopeOption.Required,
+            });
+
+        /// <summary>
+        /// Runs a read in a unit of work that writes nothing back (not transactional).
+        /// </summary>
+        public static Task<T> ExecuteInReadScope<T>(this IUnitOfWorkManager unitOfWorkManager, Func<Task<T>> func)
+            => unitOfWorkManager.WithUnitOfWorkAsync(func, new UnitOfWorkOptions { IsTransactional = false });
+    }
+
+    public static class UnitOfWorkManagerTransactionExtensions
+    {
+        /// <summary>
+        /// Runs the function in a unit of work whose transaction flows across awaits (so that it
+        /// may become a distributed one) when asked, and hands back its result.
+        /// </summary>
+        public static Task<T> WithUnitOfWorkAsync<T>(this IUnitOfWorkManager unitOfWorkManager, Func<Task<T>> func, bool enableDistributedTransaction)
+            => unitOfWorkManager.WithUnitOfWorkAsync(func, new UnitOfWorkOptions
+            {
+                AsyncFlowOption = enableDistributedTransaction ? System.Transactions.TransactionScopeAsyncFlowOption.Enabled : null,
+            });
     }
 }

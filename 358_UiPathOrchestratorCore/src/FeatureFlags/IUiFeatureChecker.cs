@@ -16,5 +16,10 @@ namespace UiPath.Orchestrator.Core.FeatureFlags
         /// Value of the flag for the current tenant.
         /// </summary>
         Task<bool> IsEnabledAsync(string featureName);
+
+        /// <summary>
+        /// Application-wide numeric value of a feature (e.g. a phase); 0 when it holds no number.
+        /// </summary>
+        Task<int> GetApplicationFeatureValueAsync(string featureName);
     }
 }

@@ -7,5 +7,10 @@ namespace UiPath.Orchestrator.Core.Model
     /// </summary>
     public class UiRelease : FullAuditedEntity<long>
     {
+        public Guid Key { get; set; }
+
+        public string Name { get; set; }
+
+        public long? OrganizationUnitId { get; set; }
     }
 }

@@ -51,6 +51,8 @@ public sealed class TenantKeysMigrationJobTests
         public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) => Task.FromResult(featureName == "EncryptionKeyPerTenant.Migration.Enabled");
 
         public Task<bool> IsEnabledAsync(string featureName) => throw new NotSupportedException();
+
+        public Task<int> GetApplicationFeatureValueAsync(string featureName) => throw new NotSupportedException();
     }
 
     private sealed class NoConnectionSettings : IDbConnectionSettingsProvider

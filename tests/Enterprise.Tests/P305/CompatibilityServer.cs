@@ -68,6 +68,8 @@ namespace Enterprise.Tests.P305
                 Task.FromResult(enabled && featureName == "Scalability.SignalR.AspNetSignalRCompatibility.Enabled");
 
             public Task<bool> IsEnabledAsync(string featureName) => throw new NotSupportedException();
+
+            public Task<int> GetApplicationFeatureValueAsync(string featureName) => throw new NotSupportedException();
         }
 
         private sealed class RobotAuthenticator : IRobotAuthenticator

@@ -7,6 +7,7 @@ using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.DataAccess.Comon.Util;
 using UiPath.Orchestrator.Retention.Abstractions;
@@ -183,7 +184,7 @@ public class QueueArchiveRetentionPolicyTaskHandler : ITenantBackgroundTaskHandl
             async () =>
             {
                 await _database.BulkOperations
-                    .BulkDeleteAsync(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
+                    .BulkDeleteAsync<UiArchivableQueueItem>(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
 
                 await _auditor.AuditCleanupAsync(retention);
             });

@@ -15,6 +15,7 @@ using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.DataAccess.Comon.Util;
 using UiPath.Scheduler.Core.BackgroundTasks;
@@ -206,7 +207,7 @@ namespace UiPath.Orchestrator.Retention.Queues.Workers
             await _unitOfWorkManager.WithUnitOfWorkAsync(async () =>
             {
                 // Only Ids are passed, since the entities were read untracked.
-                await _database.BulkOperations.BulkDeleteAsync(entities.Select(x => x.Id), new BulkOperationOptions(false));
+                await _database.BulkOperations.BulkDeleteAsync<UiArchivableQueueItem>(entities.Select(x => x.Id), new BulkOperationOptions(false));
 
                 await _auditor.AuditCleanupAsync(retention);
             });

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.DataAccess.Comon.Util;
 using UiPath.Orchestrator.Retention.Abstractions;
@@ -174,7 +175,7 @@ public class QueueDeleteRetentionPolicyTaskHandler : ITenantBackgroundTaskHandle
             async () =>
             {
                 await _database.BulkOperations
-                    .BulkDeleteAsync(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
+                    .BulkDeleteAsync<UiDeletableQueueItem>(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
 
                 await _auditor.AuditCleanupAsync(retention);
             });

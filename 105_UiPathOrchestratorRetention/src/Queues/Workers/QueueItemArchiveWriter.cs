@@ -5,7 +5,7 @@ using Abp.Dependency;
 using Abp.Domain.Uow;
 using Newtonsoft.Json;
 using UiPath.Orchestrator.Application.Reports;
-using UiPath.Orchestrator.Commmon.DataProtectionService;
+using UiPath.Orchestrator.Core.DataProtection.Interfaces;
 using UiPath.Orchestrator.Core.Buckets;
 using UiPath.Orchestrator.Core.Model.Blobs;
 using UiPath.Orchestrator.Core.Services.Blobs;

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Abp.Domain.Uow;
 using Abp.Runtime.Session;
 using Castle.Core.Logging;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;

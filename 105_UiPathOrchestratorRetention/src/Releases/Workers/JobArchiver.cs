@@ -6,12 +6,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Abp.Domain.Uow;
 using Abp.Runtime.Session;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.DataAccess.Common.Helpers;
 using UiPath.Orchestrator.Retention.Abstractions;
 using UiPath.Orchestrator.Retention.Abstractions.Models;
+using Castle.Core.Logging;
+using Microsoft.Extensions.Options;
+using UiPath.Orchestrator.Core.BackgroundTasks;
+using UiPath.Orchestrator.Core.Extensions;
 
 namespace UiPath.Orchestrator.Retention.Releases.Workers;
 
@@ -80,6 +84,126 @@ GROUP BY event.[JobId]";
     private readonly IAbpSession _session;
 
     private readonly IUiFeatureChecker _featureChecker;
+
+    /// <summary>
+    /// Stages the finished jobs of processes whose setting archives them (older than the setting's
+    /// period) into ArchivableJobs with their histories and media locations, then deletes their
+    /// events and media, then the jobs, marking the staged rows Completed batch by batch.
+    /// </summary>
+    public JobArchiver(IOptionsMonitor<RetentionArchivingOptions> archivingOptions, IOptionsMonitor<ReleaseRetentionPolicyOptions> policyOptions, IReleaseRetentionTables database, IUnitOfWorkManager unitOfWorkManager, IUiFeatureChecker featureChecker, IAbpSession session, ILogger logger, IUiBackgroundTaskService<UiRetentionBackgroundTask> backgroundTaskService)
+        : base(archivingOptions.GetReleasesOptions(), logger, backgroundTaskService)
+    {
+        _archivingOptions = archivingOptions.GetReleasesOptions();
+        _policyOptions = policyOptions.GetReleasesOptions();
+        _database = database;
+        _unitOfWorkManager = unitOfWorkManager;
+        _featureChecker = featureChecker;
+        _session = session;
+
+        _queryToPopulateIntermediaryTable = $@"
+DECLARE @ids TABLE(Id BIGINT);
+
+WITH
+    xr AS (
+        SELECT rs.[ReleaseId], rs.[Id] AS [RetentionSettingId], DATEADD(DAY, -ISNULL(rs.[Period], @defaultDeletePeriod), GETUTCDATE()) AS [CutoffTime]
+        FROM [dbo].[RetentionSettings] rs
+        WHERE rs.[Discriminator] = 'Release' AND rs.[IsDeleted] = 0 AND rs.[TenantId] = @tenantId
+        AND rs.[Action] = 1)
+INSERT INTO @ids
+SELECT TOP(@take) j.[Id]
+FROM [dbo].[Jobs] j
+JOIN xr ON j.[ReleaseId] = xr.[ReleaseId]
+WHERE
+j.[TenantId] = @tenantId AND
+j.[State] IN (4, 5, 6) AND
+j.[EndTime] < xr.[CutoffTime];
+
+WITH history AS ({_queryToConstructHistoryWithAgg})
+INSERT INTO [dbo].[ArchivableJobs](
+    [Timestamp],
+    [TenantId],
+    [ReleaseId],
+    [RetentionSettingId],
+    [JobId],
+    [JobKey],
+    [Reference],
+    [State],
+    [History],
+    [CreationTime],
+    [StartTime],
+    [EndTime],
+    [ExecutionMediaStorageLocation],
+    [RetentionStatus]
+)
+SELECT
+    GETUTCDATE(),
+    j.[TenantId],
+    j.[ReleaseId],
+    rs.[Id],
+    j.[Id],
+    j.[Key],
+    j.[Reference],
+    j.[State],
+    h.[History],
+    j.[CreationTime],
+    j.[StartTime],
+    j.[EndTime],
+    sl.[StorageLocations],
+    0
+FROM [dbo].[Jobs] j
+JOIN @ids x ON x.[Id] = j.[Id]
+LEFT JOIN [dbo].[RetentionSettings] rs ON rs.[Discriminator] = 'Release' AND rs.[ReleaseId] = j.[ReleaseId] AND rs.[IsDeleted] = 0 AND rs.[TenantId] = @tenantId
+LEFT JOIN history h ON h.[JobId] = j.[Id]
+LEFT JOIN (
+    SELECT media.[JobId] AS JobId, STRING_AGG(media.[StorageLocation], '|') AS StorageLocations
+    FROM [dbo].[ExecutionMedia] media
+    GROUP BY media.[JobId]) sl ON sl.[JobId] = j.[Id];
+
+SELECT COUNT(1) FROM @ids;";
+
+        _queryToDeleteDependencies = @"
+DECLARE @batchsize int = 4000;
+DECLARE @ids TABLE(Id BIGINT);
+DECLARE @deleted int = 1;
+
+INSERT INTO @ids SELECT [JobId] FROM [dbo].[ArchivableJobs] WHERE [RetentionStatus] = 0 AND [TenantId] = @tenantId;
+
+WHILE @deleted > 0
+BEGIN
+    DELETE TOP (@batchsize) [dbo].[JobEvents] WHERE [JobId] IN (SELECT * FROM @ids);
+    SET @deleted = @@ROWCOUNT;
+    WAITFOR DELAY '00:00:00.50';
+END
+
+SET @deleted = 1;
+
+WHILE @deleted > 0
+BEGIN
+    DELETE TOP (@batchsize) [dbo].[ExecutionMedia] WHERE [JobId] IN (SELECT * FROM @ids);
+    SET @deleted = @@ROWCOUNT;
+    WAITFOR DELAY '00:00:00.50';
+END";
+
+        _queryToDeleteJobs = @"
+DECLARE @ids TABLE(Id BIGINT);
+DECLARE @batchSize int = 4000;
+DECLARE @deleted int = 1;
+
+WHILE @deleted > 0
+BEGIN
+    INSERT INTO @ids SELECT TOP (@batchSize) [JobId] FROM [dbo].[ArchivableJobs]
+        WHERE [RetentionStatus] = 0 AND [TenantId] = @tenantId;
+
+    BEGIN TRANSACTION;
+        DELETE [dbo].[Jobs] WHERE [Id] IN (SELECT * FROM @ids);
+        SET @deleted = @@ROWCOUNT;
+        UPDATE [dbo].[ArchivableJobs] SET [RetentionStatus] = 1 WHERE [JobId] IN (SELECT * FROM @ids);
+        DELETE FROM @ids;
+    COMMIT TRANSACTION;
+
+    WAITFOR DELAY '00:00:00.50';
+END";
+    }
 
     protected override Task<List<ResourceIdentifier>> GetResourcesAsync(CancellationToken cancellationToken)
     {

@@ -13,6 +13,7 @@ using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.Core.Model.Blobs;
 using UiPath.Orchestrator.DataAccess.Comon.Util;
@@ -251,7 +252,7 @@ public class ReleaseArchiveRetentionPolicyTaskHandler : ITenantBackgroundTaskHan
         await _unitOfWorkManager.WithUnitOfWorkAsync(async () =>
         {
             // after flipping the retention status, we're good to directly delete the entities
-            await _database.BulkOperations.BulkDeleteAsync(entities.Select(x => x.Id), new BulkOperationOptions(false));
+            await _database.BulkOperations.BulkDeleteAsync<UiArchivableJob>(entities.Select(x => x.Id), new BulkOperationOptions(false));
             // The cleanup audit shares the bulk delete's unit of work.
             await _auditor.AuditCleanupAsync(retention);
         });

@@ -13,9 +13,9 @@ using Newtonsoft.Json;
 using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.Core.Model;
-using UiPath.Orchestrator.Core.Model.Assets;
 using UiPath.Orchestrator.Core.Model.Blobs;
 using UiPath.Orchestrator.DataAccess.Comon.Util;
 using UiPath.Orchestrator.Retention.Abstractions;
@@ -236,7 +236,7 @@ namespace UiPath.Orchestrator.Retention.Releases.Workers
             // together.
             await _unitOfWorkManager.WithUnitOfWorkAsync(async () =>
             {
-                await _database.BulkOperations.BulkDeleteAsync(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
+                await _database.BulkOperations.BulkDeleteAsync<UiDeletableJob>(entities.Select(x => x.Id), new BulkOperationOptions(false, null, false));
                 await _auditor.AuditCleanupAsync(retention);
             });
         }

@@ -6,6 +6,17 @@ namespace UiPath.Orchestrator.Core.Interfaces.Model
     /// </summary>
     public class BulkOperationOptions
     {
+        public BulkOperationOptions()
+        {
+        }
+
+        public BulkOperationOptions(bool isAudited, int? batchSize = null, bool triggerEvents = false)
+        {
+            IsAudited = isAudited;
+            BatchSize = batchSize;
+            TriggerEvents = triggerEvents;
+        }
+
         public int? BatchSize { get; set; }
 
         public bool IsAudited { get; set; } = true;

@@ -37,5 +37,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         AnalyticsUserHasNoEmail,
         AnalyticsUserWithoutInsightsPermissions,
         AnalyticsAdminEmailProhibited,
+        FeatureNotFound,
+        InvalidRequest,
     }
 }

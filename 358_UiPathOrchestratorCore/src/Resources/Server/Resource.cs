@@ -91,5 +91,57 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string TranslationNotFound => ResourceManager.GetString("TranslationNotFound", Culture);
 
         public static string PluginAlreadyRegistered => ResourceManager.GetString("PluginAlreadyRegistered", Culture);
+
+        public static string QueueItemId => ResourceManager.GetString("QueueItemId", Culture);
+
+        public static string QueueItemKey => ResourceManager.GetString("QueueItemKey", Culture);
+
+        public static string Reference => ResourceManager.GetString("Reference", Culture);
+
+        public static string Status => ResourceManager.GetString("Status", Culture);
+
+        public static string Priority => ResourceManager.GetString("Priority", Culture);
+
+        public static string Deadline => ResourceManager.GetString("Deadline", Culture);
+
+        public static string Postpone => ResourceManager.GetString("Postpone", Culture);
+
+        public static string History => ResourceManager.GetString("History", Culture);
+
+        public static string Comments => ResourceManager.GetString("Comments", Culture);
+
+        public static string Revision => ResourceManager.GetString("Revision", Culture);
+
+        public static string ReviewerName => ResourceManager.GetString("ReviewerName", Culture);
+
+        public static string Robot => ResourceManager.GetString("Robot", Culture);
+
+        public static string Started => ResourceManager.GetString("Started", Culture);
+
+        public static string Ended => ResourceManager.GetString("Ended", Culture);
+
+        public static string Exception => ResourceManager.GetString("Exception", Culture);
+
+        public static string ProcessingExceptionReason => ResourceManager.GetString("ProcessingExceptionReason", Culture);
+
+        public static string TransactionExecutionTime => ResourceManager.GetString("TransactionExecutionTime", Culture);
+
+        public static string RetryNumber => ResourceManager.GetString("RetryNumber", Culture);
+
+        public static string SpecificData => ResourceManager.GetString("SpecificData", Culture);
+
+        public static string OutputData => ResourceManager.GetString("OutputData", Culture);
+
+        public static string Created => ResourceManager.GetString("Created", Culture);
+
+        public static string JobId => ResourceManager.GetString("JobId", Culture);
+
+        public static string JobKey => ResourceManager.GetString("JobKey", Culture);
+
+        public static string State => ResourceManager.GetString("State", Culture);
+
+        public static string InvalidRequest => ResourceManager.GetString("InvalidRequest", Culture);
+
+
     }
 }
