@@ -88,11 +88,6 @@ public abstract class BaseRetentionPolicyWriter<TModel, TSetting, TEntity>
             Key = target.FileName,
         };
 
-        if (!await client.BucketExistsAsync(location.Bucket))
-        {
-            await client.CreateBucketAsync(location.Bucket);
-        }
-
         await client.WriteObjectAsync(location, fileStream);
         return target;
     }

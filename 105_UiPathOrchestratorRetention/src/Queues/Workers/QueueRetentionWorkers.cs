@@ -1,5 +1,4 @@
 using System.Data.Entity;
-using Abp.Dependency;
 using Abp.Notifications;
 using UiPath.Orchestrator.Core.Alerts;
 using UiPath.Orchestrator.Core.Audit;
@@ -11,7 +10,7 @@ namespace UiPath.Orchestrator.Retention.Queues.Workers;
 /// <summary>
 /// Audits the retention steps of a queue.
 /// </summary>
-public class QueueRetentionAuditor : BaseRetentionAuditor<UiQueueRetentionSetting>, IQueueRetentionAuditor, ITransientDependency
+public class QueueRetentionAuditor : BaseRetentionAuditor<UiQueueRetentionSetting>, IQueueRetentionAuditor
 {
     public QueueRetentionAuditor(IAuditorProvider auditorProvider)
         : base(auditorProvider)
@@ -30,7 +29,7 @@ public class QueueRetentionAuditor : BaseRetentionAuditor<UiQueueRetentionSettin
 /// Alerts the tenant that retention failed for a queue: the queue's name and folder, the action and
 /// the failure's text.
 /// </summary>
-public class QueueRetentionAlertPublisher : IRetentionAlertPublisher, IQueueRetentionAlertPublisher, ITransientDependency
+public class QueueRetentionAlertPublisher : IRetentionAlertPublisher, IQueueRetentionAlertPublisher
 {
     private readonly IQueueRetentionTables _database;
     private readonly IOrganizationUnitCache _organizationUnitCache;

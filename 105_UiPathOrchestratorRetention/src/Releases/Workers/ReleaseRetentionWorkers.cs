@@ -1,5 +1,4 @@
 using System.Data.Entity;
-using Abp.Dependency;
 using Abp.Notifications;
 using UiPath.Orchestrator.Core.Alerts;
 using UiPath.Orchestrator.Core.Audit;
@@ -11,7 +10,7 @@ namespace UiPath.Orchestrator.Retention.Releases.Workers;
 /// <summary>
 /// Audits the retention steps of a process.
 /// </summary>
-public class ReleaseRetentionAuditor : BaseRetentionAuditor<UiReleaseRetentionSetting>, ITransientDependency
+public class ReleaseRetentionAuditor : BaseRetentionAuditor<UiReleaseRetentionSetting>
 {
     public ReleaseRetentionAuditor(IAuditorProvider auditorProvider)
         : base(auditorProvider)
@@ -43,7 +42,7 @@ public class ReleaseRetentionAlert : NotificationData
 /// Alerts the tenant that retention failed for a process: its name and folder, the action and the
 /// failure's text.
 /// </summary>
-public class ReleaseRetentionAlertPublisher : IRetentionAlertPublisher, ITransientDependency
+public class ReleaseRetentionAlertPublisher : IRetentionAlertPublisher
 {
     private readonly IReleaseRetentionTables _database;
     private readonly IOrganizationUnitCache _organizationUnitCache;

@@ -30,11 +30,6 @@ namespace UiPath.Orchestrator.Core.Services.Blobs
         {
             var location = GetLocation(bucket, path);
             var client = await _storageManager.GetTenantClientAsync(bucket.UiBucket?.TenantId ?? bucket.SystemBucket?.TenantId);
-            if (!await client.BucketExistsAsync(location.Bucket))
-            {
-                await client.CreateBucketAsync(location.Bucket);
-            }
-
             await client.WriteObjectAsync(location, content);
         }
 
