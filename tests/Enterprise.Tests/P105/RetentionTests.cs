@@ -304,4 +304,25 @@ public sealed class RetentionTests : IDisposable
         _host.Features.Enabled["Features.QueuesDataArchivingPhase2.Enabled"] = true;
         await QueueFeatureExtensions.EnsureRetentionFeatureActiveAsync(_host.Features);
     }
+
+    [Fact]
+    public async Task A_queues_retention_setting_is_set_read_and_unset_within_the_policys_range()
+    {
+        var mapper = new AutoMapper.MapperConfiguration(cfg => cfg.AddProfile<QueueRetentionMapping>()).CreateMapper();
+        var service = new QueueRetentionService(_host.Context, _host.Features, mapper, Abp.Runtime.Session.NullAbpSession.Instance, _host.Resolve<Microsoft.Extensions.Options.IOptionsMonitor<QueueRetentionPolicyOptions>>());
+        var queue = AddQueue("Orders");
+
+        await Assert.ThrowsAsync<NotFoundException>(() => service.GetAsync(queue.Id));
+        _host.Features.Enabled["Features.QueuesDataArchiving.Enabled"] = true;
+        await service.SetAsync(queue.Id, new QueueRetentionSettingDto { Action = RetentionAction.Archive, Period = 90, BucketId = 4 });
+        _host.Context.SaveChanges();
+        await Assert.ThrowsAsync<BadRequestException>(() => service.SetAsync(queue.Id, new QueueRetentionSettingDto { Period = 181 }));
+
+        var stored = await service.GetAsync(queue.Id);
+        Assert.Equal((queue.Id, RetentionAction.Archive, (int?)90, (long?)4), (stored.QueueDefinitionId, stored.Action, stored.Period, stored.BucketId));
+        await service.UnsetAsync(queue.Id);
+        _host.Context.SaveChanges();
+        var fallback = await service.GetAsync(queue.Id);
+        Assert.Equal((RetentionAction.Delete, (int?)30), (fallback.Action, fallback.Period));
+    }
 }
