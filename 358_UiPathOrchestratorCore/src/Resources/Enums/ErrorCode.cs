@@ -43,5 +43,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         GenericInvalidData,
         UnknownError,
         InternalError,
+        FeatureNotFound,
+        InvalidRequest,
     }
 }
