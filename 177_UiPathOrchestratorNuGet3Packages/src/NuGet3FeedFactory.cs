@@ -35,11 +35,14 @@ namespace UiPath.Orchestrator.NuGet3.Packages
             {
                 FeedInfo = feedInfo;
                 Client = client;
+                Packages = new NuGet3ClientWrapper(client);
             }
 
             public FeedInfo FeedInfo { get; }
 
             public INuGetClient Client { get; }
+
+            public IPackageClient Packages { get; }
         }
     }
 }

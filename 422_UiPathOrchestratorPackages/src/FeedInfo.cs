@@ -1,5 +1,6 @@
 using System;
 using Abp.MultiTenancy;
+using UiPath.Orchestrator.Packages.Feeds;
 
 namespace UiPath.Orchestrator.Packages
 {
@@ -13,5 +14,12 @@ namespace UiPath.Orchestrator.Packages
         public string Name { get; set; }
 
         public TenantInfo Tenant { get; set; }
+
+        public FeedType Purpose { get; set; }
+
+        /// <summary>
+        /// Set for the process folder feed of a user's personal workspace.
+        /// </summary>
+        public bool IsPersonalWorkspace { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using Abp.Authorization;
 using Abp.Domain.Repositories;
 using Abp.Runtime.Session;
 using Nito.AsyncEx;
+using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Core.Caching;
 using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Orchestrator.Core.Model.Folders;
@@ -70,10 +71,10 @@ namespace UiPath.Orchestrator.Packages
             // permissions into their folder equivalents first, and any other purpose throws.
             return feed.Purpose switch
             {
-                FeedType.Tenant => IsGrantedOnStandardFeedAsync(permissionName),
+                FeedType.Library => IsGrantedOnStandardFeedAsync(permissionName),
                 FeedType.Processes => IsGrantedOnStandardFeedAsync(permissionName),
-                FeedType.TenantFolder => IsGrantedOnFolderFeedAsync(feed.Id, MapFolderPermission(permissionName)),
-                FeedType.ProcessesFolder => IsGrantedOnFolderFeedAsync(feed.Id, MapFolderPermission(permissionName)),
+                FeedType.LibraryFolder => IsGrantedOnFolderFeedAsync(feed.Id, MapFolderPermission(permissionName)),
+                FeedType.ProcessFolder => IsGrantedOnFolderFeedAsync(feed.Id, MapFolderPermission(permissionName)),
                 var _ => throw new ArgumentException($"Unknown feed purpose {feed.Purpose}.")
             };
         }

@@ -73,6 +73,16 @@ namespace UiPath.Orchestrator.Packages
             return await CreateFeedInstanceAsync(entity);
         }
 
+        public virtual async Task<IFeed> GetDefaultProcessesFeedAsync()
+        {
+            return await GetFeedAsync(await Store.GetProcessesFeedForFolderOrDefaultAsync());
+        }
+
+        public virtual Task<IFeed> GetDefaultLibrariesFeedAsync()
+        {
+            return FindFeedAsync(StandardFeeds.Libraries);
+        }
+
         public async Task<IDictionary<long, IFeed>> GetFolderFeedsAsync(long[] folderIds, CancellationToken token = default)
         {
             IEnumerable<OrganizationUnitCacheItem> folders = await _organizationUnitCache.GetAsync(folderIds);
@@ -168,7 +178,7 @@ namespace UiPath.Orchestrator.Packages
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                return FindFeedAsync(null, feedName, token);
+                return FindFeedAsync((int?)null, feedName, token);
             }
 
             var tenant = _tenantCache.GetOrNull(tenantName);

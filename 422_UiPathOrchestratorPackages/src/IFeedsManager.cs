@@ -17,5 +17,20 @@ namespace UiPath.Orchestrator.Packages
         Task<IFeed> FindFeedAsync(int? tenantId, string feedName, CancellationToken token = default);
 
         Task<IFeed> FindFeedAsync(string tenantName, string feedName, CancellationToken token = default);
+
+        /// <summary>
+        /// The processes feed of the current folder, else the tenant's.
+        /// </summary>
+        Task<IFeed> GetDefaultProcessesFeedAsync();
+
+        /// <summary>
+        /// The tenant's libraries feed, or the host's when libraries are shared.
+        /// </summary>
+        Task<IFeed> GetDefaultLibrariesFeedAsync();
+
+        /// <summary>
+        /// The folder (or personal workspace) whose feed this is; null for a tenant feed.
+        /// </summary>
+        Task<long?> GetFolderIdByFeedAsync(Guid feedId, long userId);
     }
 }

@@ -15,6 +15,11 @@ namespace UiPath.Orchestrator.Packages
         /// </summary>
         public string ApiKey { get; set; }
 
+        /// <summary>
+        /// Whether the feed is read without authentication (its API key is then given out).
+        /// </summary>
+        public bool IsPublic { get; set; }
+
         public bool AllowPackageOverwrites { get; set; }
 
         /// <summary>

@@ -4,7 +4,6 @@ using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Metadata;
 using UiPath.Orchestrator.Packages.Metadata.Arguments;
-using UiPath.Orchestrator.Packages.Metadata.V1;
 using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using UiPath.Orchestrator.Packages.Settings;
 

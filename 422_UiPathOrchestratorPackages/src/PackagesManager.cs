@@ -100,7 +100,7 @@ namespace UiPath.Orchestrator.Packages
             var feed = await GetFeedOrDefaultAsync(feedId);
             await feed.Packages.DeleteAsync(packageKey, UiCancellationTokenProvider.Current);
             // The audit runs after the delete, so a failed delete leaves no entry.
-            await AddToAuditAsync(AuditAction.Deleted, packageKey, feedId);
+            await AddToAuditAsync(AuditAction.Delete, packageKey, feedId);
         }
 
         public async Task DownloadPackageAsync(PackageKey packageKey, Guid? feedId, Stream output)
@@ -158,7 +158,7 @@ namespace UiPath.Orchestrator.Packages
                 {
                     await PackageMetadataManager.SetPackageMetadataAsync(feed.FeedInfo.Id, package, pkgPrjMetadata);
                 }
-                await AddToAuditAsync(AuditAction.Created, packageFile.Key, feedId);
+                await AddToAuditAsync(AuditAction.Create, packageFile.Key, feedId);
                 await uow.CompleteAsync();
             }
             catch

@@ -5,6 +5,7 @@ using UiPath.Orchestrator.Core.Audit;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Services.OrganizationUnits;
+using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Metadata;
 using UiPath.Orchestrator.Resources.Enums;
 using Abp.Domain.Uow;

@@ -12,6 +12,11 @@ namespace UiPath.Orchestrator.Core.Extensions
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => source == null || !source.Any();
 
         /// <summary>
+        /// True when the value equals one of the given values.
+        /// </summary>
+        public static bool In<T>(this T value, params T[] values) => values.Contains(value);
+
+        /// <summary>
         /// Splits the sequence into consecutive batches of at most batchSize items, in order.
         /// </summary>
         public static IEnumerable<IEnumerable<T>> Batch<T>(this IEnumerable<T> source, int batchSize)

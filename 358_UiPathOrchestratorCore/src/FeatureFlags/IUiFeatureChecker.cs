@@ -13,6 +13,11 @@ namespace UiPath.Orchestrator.Core.FeatureFlags
         Task<bool> IsApplicationFeatureEnabledAsync(string featureName);
 
         /// <summary>
+        /// Application-wide value of the flag, waited for.
+        /// </summary>
+        bool IsApplicationFeatureEnabled(string featureName) => IsApplicationFeatureEnabledAsync(featureName).GetAwaiter().GetResult();
+
+        /// <summary>
         /// Value of the flag for the current tenant.
         /// </summary>
         Task<bool> IsEnabledAsync(string featureName);

@@ -48,9 +48,17 @@ namespace UiPath.Orchestrator.Core.Services
         /// <summary>
         /// The lazy query of the entities, without change tracking by default.
         /// </summary>
-        public virtual IQueryable<T> FindAll(string[] includePaths = null, bool noTracking = true, bool disableGlobalFilter = false)
+        public virtual IQueryable<T> FindAll(string[] includePaths = null, bool asNoTracking = true, bool disableGlobalFilter = false)
         {
-            return MainRepo.GetQuery(includePaths, noTracking, disableGlobalFilter);
+            return MainRepo.GetQuery(includePaths, asNoTracking, disableGlobalFilter);
+        }
+
+        /// <summary>
+        /// The first entity that matches; null when none does.
+        /// </summary>
+        public virtual Task<T> GetInstanceAsync(System.Linq.Expressions.Expression<Func<T, bool>> predicate, string[] includedPaths = null, bool noTracking = true)
+        {
+            return UiPath.Orchestrator.Core.Extensions.Queryable.AsyncQueryableExtensions.FirstOrDefaultAsync(MainRepo.GetQuery(includedPaths, noTracking).Where(predicate));
         }
     }
 }

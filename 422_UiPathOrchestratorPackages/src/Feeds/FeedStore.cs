@@ -150,7 +150,7 @@ namespace UiPath.Orchestrator.Packages.Feeds
             var librariesTenantId = sharedLibraries ? (int?)null : processesTenantId;
             var query = _packageFeedRepository.GetAll().Where(feed =>
                 (feed.Purpose == FeedType.Processes && feed.TenantId == processesTenantId) ||
-                (feed.Purpose == FeedType.Libraries && feed.TenantId == librariesTenantId));
+                (feed.Purpose == FeedType.Library && feed.TenantId == librariesTenantId));
 
             // The tenant filter is off here so that tenant-less library feeds (TenantId null) can
             // match. The explicit TenantId conditions in the query are then the only tenant

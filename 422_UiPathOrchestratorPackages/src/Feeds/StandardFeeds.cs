@@ -7,5 +7,11 @@ namespace UiPath.Orchestrator.Packages.Feeds
     {
         public const string Processes = "Processes";
         public const string Libraries = "Libraries";
+
+        /// <summary>
+        /// The names as stored in <see cref="UiPackageFeed.NormalizedName"/>.
+        /// </summary>
+        public static readonly string ProcessesNormalized = UiPackageFeed.NormalizeFeedName(Processes);
+        public static readonly string LibrariesNormalized = UiPackageFeed.NormalizeFeedName(Libraries);
     }
 }

@@ -28,6 +28,17 @@ namespace UiPath.Orchestrator.Packages.Feeds
 
         public string ApiKey { get; set; }
 
+        public string BasicUserName { get; set; }
+
+        /// <summary>
+        /// Kept protected; read through the data protection service.
+        /// </summary>
+        public string BasicPassword { get; set; }
+
+        public bool AllowPackageOverwrites { get; set; }
+
+        public bool AllowPackageDeletion { get; set; }
+
         /// <summary>
         /// The name as lookups compare it (upper case, culture-invariant).
         /// </summary>

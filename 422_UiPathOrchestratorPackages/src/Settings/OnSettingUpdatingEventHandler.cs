@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Abp.Configuration;
 using Abp.Domain.Uow;
@@ -8,6 +9,7 @@ using Abp.Events.Bus.Handlers;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
+using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Storage;
 
 namespace UiPath.Orchestrator.Packages.Settings

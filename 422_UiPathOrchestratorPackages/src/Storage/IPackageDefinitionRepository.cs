@@ -17,6 +17,11 @@ namespace UiPath.Orchestrator.Packages.Storage
         /// Moves the four latest-version flags of the package's versions onto the versions that
         /// now hold them.
         /// </summary>
+        /// <summary>
+        /// Marks every package version of the feed deleted.
+        /// </summary>
+        Task SoftDeleteByFeedIdAsync(Guid feedId);
+
         Task UpdateLatestAsync(UiPackageDefinition package, CancellationToken token = default);
     }
 }

@@ -13,5 +13,10 @@ namespace Abp.MultiTenancy
         /// The cached tenant with this id, or null when there is none.
         /// </summary>
         TenantCacheItem GetOrNull(int tenantId);
+
+        /// <summary>
+        /// The cached tenant with this name, or null when there is none.
+        /// </summary>
+        TenantCacheItem GetOrNull(string tenancyName);
     }
 }

@@ -7,5 +7,7 @@ namespace Abp.MultiTenancy
         public int Id { get; set; }
 
         public string TenancyName { get; set; }
+
+        public bool IsActive { get; set; }
     }
 }

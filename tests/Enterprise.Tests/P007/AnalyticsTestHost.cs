@@ -193,6 +193,15 @@ internal sealed class ListRepository<T> : AbpRepositoryBase<T, long>, IUiPathAna
             Delete(entity);
         return Task.CompletedTask;
     }
+    public Task BulkDeleteAsync(IEnumerable<T> entities) => BulkSoftDeleteAsync(entities);
+
+    public Task DeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant => Task.CompletedTask;
+
+    public Task SoftDeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant, Abp.Domain.Entities.Auditing.IDeletionAudited => Task.CompletedTask;
+
+    public void AttachToCurrentContext<TAttached>(IEnumerable<TAttached> entities) where TAttached : class
+    {
+    }
 }
 
 /// <summary>

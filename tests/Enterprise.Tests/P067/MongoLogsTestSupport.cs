@@ -144,6 +144,7 @@ namespace Enterprise.Tests.P067
         public TenantCacheItem Get(int tenantId) => Items.TryGetValue(tenantId, out var item) ? item : null;
 
         public TenantCacheItem GetOrNull(int tenantId) => Get(tenantId);
+        public TenantCacheItem GetOrNull(string tenancyName) => null;
     }
 
     internal sealed class Session : IAbpSession

@@ -162,6 +162,12 @@ namespace Enterprise.Tests.P218
 
         public Task<IFeed> FindFeedAsync(string tenantName, string feedName, CancellationToken token = default)
             => Find(x => x.Tenant?.TenancyName == tenantName && x.Name == feedName);
+
+        public Task<IFeed> GetDefaultProcessesFeedAsync() => Find(x => x.Name == UiPath.Orchestrator.Packages.Feeds.StandardFeeds.Processes);
+
+        public Task<IFeed> GetDefaultLibrariesFeedAsync() => Find(x => x.Name == UiPath.Orchestrator.Packages.Feeds.StandardFeeds.Libraries);
+
+        public Task<long?> GetFolderIdByFeedAsync(Guid feedId, long userId) => Task.FromResult<long?>(null);
     }
 
     internal sealed class Permissions : IFeedAuthorizationService
@@ -220,6 +226,12 @@ namespace Enterprise.Tests.P218
             }
 
             return Task.FromResult(row);
+        }
+
+        public Task SoftDeleteByFeedIdAsync(Guid feedId)
+        {
+            Rows.Where(x => x.FeedId == feedId).ToList().ForEach(x => x.IsDeleted = true);
+            return Task.CompletedTask;
         }
 
         public Task UpdateLatestAsync(UiPackageDefinition package, CancellationToken token = default)

@@ -129,6 +129,37 @@ internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRe
 
         return Task.CompletedTask;
     }
+
+    public Task BulkDeleteAsync(IEnumerable<T> entities)
+    {
+        foreach (var entity in entities.ToList())
+        {
+            Delete(entity);
+        }
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The tenant-wide deletes asked for: the entity type, the tenant and whether it was soft.
+    /// </summary>
+    public List<(Type Type, int TenantId, bool Soft)> TenantDeletes { get; } = new List<(Type, int, bool)>();
+
+    public Task DeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant
+    {
+        TenantDeletes.Add((typeof(TRow), tenantId, false));
+        return Task.CompletedTask;
+    }
+
+    public Task SoftDeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant, Abp.Domain.Entities.Auditing.IDeletionAudited
+    {
+        TenantDeletes.Add((typeof(TRow), tenantId, true));
+        return Task.CompletedTask;
+    }
+
+    public void AttachToCurrentContext<TAttached>(IEnumerable<TAttached> entities) where TAttached : class
+    {
+    }
 }
 
 internal sealed class MemoryRepository<T> : MemoryRepository<T, long>, IUiPathRepository<T>

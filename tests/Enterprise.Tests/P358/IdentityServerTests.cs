@@ -170,6 +170,7 @@ public class IdentityServerTests
         public TenantCacheItem Get(int tenantId) => _item;
 
         public TenantCacheItem GetOrNull(int tenantId) => _item;
+        public TenantCacheItem GetOrNull(string tenancyName) => _item;
     }
 
     private sealed class UnitOfWorkManagerStub : IUnitOfWorkManager

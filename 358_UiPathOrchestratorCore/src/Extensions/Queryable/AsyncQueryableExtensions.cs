@@ -13,6 +13,21 @@ namespace UiPath.Orchestrator.Core.Extensions.Queryable
     /// </summary>
     public static class AsyncQueryableExtensions
     {
+        public static async Task<Dictionary<TKey, T>> ToDictionaryAsync<T, TKey>(this IQueryable<T> source, Func<T, TKey> keySelector, CancellationToken token = default)
+            => (await source.ToListAsync(token).ConfigureAwait(false)).ToDictionary(keySelector);
+
+        public static async Task<Dictionary<TKey, TValue>> ToDictionaryAsync<T, TKey, TValue>(this IQueryable<T> source, Func<T, TKey> keySelector, Func<T, TValue> valueSelector, CancellationToken token = default)
+            => (await source.ToListAsync(token).ConfigureAwait(false)).ToDictionary(keySelector, valueSelector);
+
+        public static async Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> source, Expression<Func<T, bool>> predicate, CancellationToken token)
+            => (await System.Linq.Queryable.Take(System.Linq.Queryable.Where(source, predicate), 1).ToListAsync(token).ConfigureAwait(false)).FirstOrDefault();
+
+        /// <summary>
+        /// The one element, or default when there is none; throws when there are more.
+        /// </summary>
+        public static async Task<T> SingleOrDefaultAsync<T>(this IQueryable<T> source, CancellationToken token = default)
+            => (await System.Linq.Queryable.Take(source, 2).ToListAsync(token).ConfigureAwait(false)).SingleOrDefault();
+
         public static async Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> source, Expression<Func<T, bool>> predicate)
         {
             var query = System.Linq.Queryable.Take(System.Linq.Queryable.Where(source, predicate), 1);

@@ -37,6 +37,26 @@ namespace UiPath.Orchestrator.Core.Interfaces.Repositories
         Task BulkUpdateAsync(IEnumerable<TEntity> entities, BulkUpdateOperationOptions options);
 
         Task BulkSoftDeleteAsync(IEnumerable<TEntity> entities, bool isAudited = true, bool triggerEvents = false);
+
+        /// <summary>
+        /// Deletes the entities in one statement.
+        /// </summary>
+        Task BulkDeleteAsync(IEnumerable<TEntity> entities);
+
+        /// <summary>
+        /// Deletes the tenant's rows of another entity (whatever filters are on).
+        /// </summary>
+        Task DeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant;
+
+        /// <summary>
+        /// Marks the tenant's rows of another entity deleted.
+        /// </summary>
+        Task SoftDeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant, Abp.Domain.Entities.Auditing.IDeletionAudited;
+
+        /// <summary>
+        /// Makes entities written by a bulk operation known to the unit of work as unchanged.
+        /// </summary>
+        void AttachToCurrentContext<TAttached>(IEnumerable<TAttached> entities) where TAttached : class;
     }
 
     public interface IUiPathRepository<TEntity, TPrimaryKey> : IUiPathRepositoryBase<TEntity, TPrimaryKey> where TEntity : class, IEntity<TPrimaryKey>

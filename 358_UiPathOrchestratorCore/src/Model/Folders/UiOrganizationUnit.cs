@@ -11,5 +11,10 @@ namespace UiPath.Orchestrator.Core.Model.Folders
         /// The folder's path from the root, its ancestors' names joined by slashes.
         /// </summary>
         public string FullyQualifiedName { get; set; }
+
+        /// <summary>
+        /// The user whose personal workspace this folder is; null for other folders.
+        /// </summary>
+        public long? OwnerId { get; set; }
     }
 }

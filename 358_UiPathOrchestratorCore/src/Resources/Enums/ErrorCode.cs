@@ -37,5 +37,17 @@ namespace UiPath.Orchestrator.Resources.Enums
         AnalyticsUserHasNoEmail,
         AnalyticsUserWithoutInsightsPermissions,
         AnalyticsAdminEmailProhibited,
+        BadRequest,
+        ValidationError,
+        UnableToExtractValuesFromJson,
+        UnableToValidateArguments,
+        UnableToExtractDefinitionsFromJson,
+        PackageMetadaExtractError,
+        PackageArgumentsAlreadyExists,
+        UniqueIdOfEntryPointAlreadyUsed,
+        ProjectTypeCannotBeChanged,
+        PackageNotFound,
+        NotSupportedByExternalFeed,
+        FeedNotFound,
     }
 }

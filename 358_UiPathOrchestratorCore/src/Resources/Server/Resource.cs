@@ -91,5 +91,11 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string TranslationNotFound => ResourceManager.GetString("TranslationNotFound", Culture);
 
         public static string PluginAlreadyRegistered => ResourceManager.GetString("PluginAlreadyRegistered", Culture);
+
+        public static string ArgumentMetadataInvalidJson => ResourceManager.GetString("ArgumentMetadataInvalidJson", Culture);
+
+        public static string ArgumentValidationTypeError => ResourceManager.GetString("ArgumentValidationTypeError", Culture);
+
+        public static string ArgumentValidationValueError => ResourceManager.GetString("ArgumentValidationValueError", Culture);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -9,6 +10,13 @@ namespace UiPath.Orchestrator.Core.Services.OrganizationUnits
     public interface IOrganizationUnitCache
     {
         Task<IEnumerable<OrganizationUnitCacheItem>> GetAsync(IEnumerable<long> organizationUnitIds);
+
+        Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId);
+
+        /// <summary>
+        /// The folder of the given tenant; null when it has none by that id.
+        /// </summary>
+        Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId, int tenantId);
     }
 
     public class OrganizationUnitCacheItem
@@ -17,5 +25,13 @@ namespace UiPath.Orchestrator.Core.Services.OrganizationUnits
 
         /// <summary>The folder's path from the root, e.g. "Finance/Invoices".</summary>
         public string FullyQualifiedName { get; set; }
+
+        /// <summary>The owner of a personal workspace; null for other folders.</summary>
+        public long? OwnerId { get; set; }
+
+        /// <summary>The folder's own package feed and its kind (none when it uses the tenant's).</summary>
+        public Guid FeedId { get; set; }
+
+        public UiPath.Orchestrator.Packages.Feeds.FeedType? FeedType { get; set; }
     }
 }

@@ -53,6 +53,29 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
             return (Task)operation.ExecuteAsync((dynamic)entities);
         }
 
+        public Task BulkDeleteAsync(IEnumerable<TEntity> entities)
+        {
+            return new BulkDeleteOperation<TEntity, TPrimaryKey>(BulkContext).ExecuteAsync(entities);
+        }
+
+        public async Task DeleteByTenantIdAsync<T, TKey>(int tenantId) where T : class, Abp.Domain.Entities.IEntity<TKey>, Abp.Domain.Entities.IMayHaveTenant
+        {
+            var rows = await TenantRowsAsync<T>(tenantId);
+            await new BulkDeleteOperation<T, TKey>(BulkContext).ExecuteAsync(rows);
+        }
+
+        public async Task SoftDeleteByTenantIdAsync<T, TKey>(int tenantId) where T : class, Abp.Domain.Entities.IEntity<TKey>, Abp.Domain.Entities.IMayHaveTenant, IDeletionAudited
+        {
+            var rows = await TenantRowsAsync<T>(tenantId);
+            await new BulkSoftDeleteOperation<T, TKey>(BulkContext).ExecuteAsync(rows);
+        }
+
+        private Task<List<T>> TenantRowsAsync<T>(int tenantId) where T : class, Abp.Domain.Entities.IMayHaveTenant
+        {
+            Context.DisableAllFilters();
+            return System.Data.Entity.QueryableExtensions.ToListAsync(Context.Set<T>().AsNoTracking().Where(x => x.TenantId == tenantId));
+        }
+
         private IBulkOperationContext BulkContext => Context as IBulkOperationContext
             ?? throw new InvalidOperationException($"{typeof(TDbContext).Name} does not run bulk operations.");
     }

@@ -1,0 +1,35 @@
+using UiPath.Orchestrator.Packages.Feeds;
+
+namespace UiPath.Orchestrator.Packages
+{
+    public static class FeedExtensions
+    {
+        /// <summary>
+        /// Whether this server stores the feed's packages itself.
+        /// </summary>
+        public static bool IsInternal(this IFeed feed) => feed.FeedInfo is InternalFeedInfo;
+
+        /// <summary>
+        /// The address a client gives to reach the feed: an external feed's own URL, else the
+        /// server's NuGet endpoint for the feed's id under the given root URL.
+        /// </summary>
+        public static string GetFeedAddress(this IFeed feed, string rootUrl)
+        {
+            if (feed.FeedInfo is ExternalFeedInfo external)
+            {
+                return external.Url.AbsoluteUri;
+            }
+
+            return $"{rootUrl?.TrimEnd('/')}/nuget/{feed.FeedInfo.Id}/";
+        }
+
+        /// <summary>
+        /// Whether the feed belongs to a folder (a personal workspace's feed is one too).
+        /// </summary>
+        public static bool IsFolderHierarchyFeed(this FeedInfo feedInfo) =>
+            feedInfo.Purpose == FeedType.ProcessFolder || feedInfo.Purpose == FeedType.LibraryFolder;
+
+        public static bool IsPersonalWorkspaceFeed(this FeedInfo feedInfo) =>
+            feedInfo.Purpose == FeedType.ProcessFolder && feedInfo.IsPersonalWorkspace;
+    }
+}
