@@ -1,6 +1,7 @@
 // Stand-in for AutoMapper's expression-mapping extension (not served here): rewrites a lambda
-// written over a source type onto the destination type that the wanted delegate names; members are
-// taken by the same name on the destination type (the mapper's default convention).
+// written over a source type onto the destination type that the wanted delegate names; a member is
+// replaced by what the mapper's configured map gives it from the other type (its MapFrom
+// expression or source member), else by the member of the same name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace AutoMapper.Extensions.ExpressionMapping
                 Collect(sourceTypes[i], destTypes[i], map);
             }
 
-            return (TDestDelegate)new TypeReplacer(map).Visit(expression);
+            return (TDestDelegate)new TypeReplacer(map, mapper.ConfigurationProvider).Visit(expression);
         }
 
         private static void Collect(Type source, Type dest, Dictionary<Type, Type> map)
@@ -55,11 +56,13 @@ namespace AutoMapper.Extensions.ExpressionMapping
         private sealed class TypeReplacer : ExpressionVisitor
         {
             private readonly Dictionary<Type, Type> _map;
+            private readonly IConfigurationProvider _configuration;
             private readonly Dictionary<ParameterExpression, ParameterExpression> _parameters = new();
 
-            public TypeReplacer(Dictionary<Type, Type> map)
+            public TypeReplacer(Dictionary<Type, Type> map, IConfigurationProvider configuration)
             {
                 _map = map;
+                _configuration = configuration;
             }
 
             private Type Replace(Type type)
@@ -94,7 +97,7 @@ namespace AutoMapper.Extensions.ExpressionMapping
             {
                 var parameters = node.Parameters.Select(p => (ParameterExpression)VisitParameter(p)).ToArray();
                 var body = Visit(node.Body);
-                return Expression.Lambda(body, parameters);
+                return Expression.Lambda(Replace(node.Type), body, parameters);
             }
 
             protected override Expression VisitMember(MemberExpression node)
@@ -103,6 +106,19 @@ namespace AutoMapper.Extensions.ExpressionMapping
                 if (inner == null || inner.Type == node.Expression.Type)
                 {
                     return node.Update(inner);
+                }
+
+                var propertyMap = AutoMapper.Internal.InternalApi.Internal(_configuration)
+                    .FindTypeMapFor(inner.Type, node.Member.DeclaringType)?.PropertyMaps
+                    .FirstOrDefault(x => x.DestinationName == node.Member.Name);
+                if (propertyMap?.CustomMapExpression is LambdaExpression mapFrom)
+                {
+                    return new ParameterReplacer(mapFrom.Parameters[0], inner).Visit(mapFrom.Body);
+                }
+
+                if (propertyMap?.SourceMember != null)
+                {
+                    return Expression.MakeMemberAccess(inner, propertyMap.SourceMember);
                 }
 
                 var member = inner.Type.GetMember(node.Member.Name, MemberTypes.Property | MemberTypes.Field, BindingFlags.Public | BindingFlags.Instance).FirstOrDefault()
@@ -135,6 +151,20 @@ namespace AutoMapper.Extensions.ExpressionMapping
             }
 
             private static Expression Unquote(Expression e) => e;
+        }
+
+        private sealed class ParameterReplacer : ExpressionVisitor
+        {
+            private readonly ParameterExpression _parameter;
+            private readonly Expression _replacement;
+
+            public ParameterReplacer(ParameterExpression parameter, Expression replacement)
+            {
+                _parameter = parameter;
+                _replacement = replacement;
+            }
+
+            protected override Expression VisitParameter(ParameterExpression node) => node == _parameter ? _replacement : node;
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.ComponentModel.DataAnnotations;
-using Microsoft.AspNet.OData;
+using Microsoft.AspNetCore.OData.Formatter;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Resources.Enums;
 

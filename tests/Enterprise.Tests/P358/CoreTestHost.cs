@@ -111,8 +111,13 @@ internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRe
 
     public Task<T> GetAsync(TKey id, string[] includedPaths, bool noTracking = true) => GetAsync(id);
 
+    /// <summary>
+    /// Makes bulk inserts fail, as a broken connection would.
+    /// </summary>
+    public bool BulkInsertFails { get; set; }
+
     public Task<IEnumerable<T>> BulkInsertAsync(IEnumerable<T> entities, BulkInsertOperationOptions options = null)
-        => Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
+        => BulkInsertFails ? throw new InvalidOperationException("The bulk insert failed.") : Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
 
     public Task BulkUpdateAsync(IEnumerable<T> entities, BulkUpdateOperationOptions options)
     {

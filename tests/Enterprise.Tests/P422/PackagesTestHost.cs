@@ -96,7 +96,7 @@ internal sealed class PackagesTestHost : IDisposable
                 GrantedPermissions = RolePermissions.TryGetValue((int)call.Arguments[0], out var granted) ? granted : new HashSet<string>(),
             }))),
             Component.For<IPermissionChecker>().Instance(Proxy.Of<IPermissionChecker>(call => Task.FromResult(TenantPermissions.Contains((string)call.Arguments.Last())))).IsDefault(),
-            Component.For<IAuditorProvider>().Instance(Proxy.Of<IAuditorProvider>(call => call.Method.Name == "get_Current" ? Auditor : null)),
+            Component.For<IAuditorProvider>().Instance(new AuditorProvider { Current = Auditor }),
             Component.For<IUiFeatureChecker>().Instance(Proxy.Of<IUiFeatureChecker>(call => call.Method.Name.EndsWith("Async") ? Task.FromResult(true) : true)));
         _bootstrapper.Initialize();
         Feeds.UnitOfWorkManager = Resolve<IUnitOfWorkManager>();
@@ -232,6 +232,11 @@ internal sealed class FolderCacheStub : IOrganizationUnitCache
     public Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId) => Task.FromResult(Items.FirstOrDefault(x => x.Id == organizationUnitId));
 
     public Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId, int tenantId) => GetAsync(organizationUnitId);
+}
+
+internal sealed class AuditorProvider : IAuditorProvider
+{
+    public IAuditor Current { get; set; }
 }
 
 internal sealed class RecordingAuditor : IAuditor

@@ -49,5 +49,8 @@ namespace UiPath.Orchestrator.Resources.Enums
         PackageNotFound,
         NotSupportedByExternalFeed,
         FeedNotFound,
+        ValueTypeMissing,
+        ValueTypeTargetInvalid,
+        InvalidOperation,
     }
 }

@@ -97,5 +97,9 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string ArgumentValidationTypeError => ResourceManager.GetString("ArgumentValidationTypeError", Culture);
 
         public static string ArgumentValidationValueError => ResourceManager.GetString("ArgumentValidationValueError", Culture);
+
+        public static string InvalidRequest => ResourceManager.GetString("InvalidRequest", Culture);
+
+        public static string Auth_NotAuthorized => ResourceManager.GetString("Auth_NotAuthorized", Culture);
     }
 }
