@@ -53,7 +53,7 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.BackgroundTasks
 					// Exceptions are turned into a failed result rather than rethrown, so
 					// telemetry always gets a success value and the caller receives a result
 					// instead of an exception.
-					result = BackgroundTaskResult.Failed(ex, ct.IsCancellationRequested, true);
+					result = BackgroundTaskResult.Faulted(ex, ct.IsCancellationRequested, true);
 				}
 
 				// Success is set before the operation is disposed, because disposal sends the

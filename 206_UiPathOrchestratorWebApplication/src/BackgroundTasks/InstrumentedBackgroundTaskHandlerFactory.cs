@@ -8,6 +8,7 @@ using Microsoft.ApplicationInsights;
 
 using UiPath.Orchestrator.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.ComponentResolution;
 
 namespace UiPath.Orchestrator.Web.ApplicationInsights.BackgroundTasks
 {
