@@ -113,8 +113,13 @@ internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRe
 
     public Task<T> GetAsync(TKey id, string[] includedPaths, bool noTracking = true) => GetAsync(id);
 
+    /// <summary>
+    /// Makes bulk inserts fail, as a broken connection would.
+    /// </summary>
+    public bool BulkInsertFails { get; set; }
+
     public Task<IEnumerable<T>> BulkInsertAsync(IEnumerable<T> entities, BulkInsertOperationOptions options = null)
-        => Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
+        => BulkInsertFails ? throw new InvalidOperationException("The bulk insert failed.") : Task.FromResult<IEnumerable<T>>(entities.Select(Insert).ToList());
 
     public Task BulkUpdateAsync(IEnumerable<T> entities, BulkUpdateOperationOptions options)
     {
@@ -130,6 +135,37 @@ internal class MemoryRepository<T, TKey> : AbpRepositoryBase<T, TKey>, IUiPathRe
         }
 
         return Task.CompletedTask;
+    }
+
+    public Task BulkDeleteAsync(IEnumerable<T> entities)
+    {
+        foreach (var entity in entities.ToList())
+        {
+            Delete(entity);
+        }
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The tenant-wide deletes asked for: the entity type, the tenant and whether it was soft.
+    /// </summary>
+    public List<(Type Type, int TenantId, bool Soft)> TenantDeletes { get; } = new List<(Type, int, bool)>();
+
+    public Task DeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant
+    {
+        TenantDeletes.Add((typeof(TRow), tenantId, false));
+        return Task.CompletedTask;
+    }
+
+    public Task SoftDeleteByTenantIdAsync<TRow, TRowKey>(int tenantId) where TRow : class, IEntity<TRowKey>, Abp.Domain.Entities.IMayHaveTenant, Abp.Domain.Entities.Auditing.IDeletionAudited
+    {
+        TenantDeletes.Add((typeof(TRow), tenantId, true));
+        return Task.CompletedTask;
+    }
+
+    public void AttachToCurrentContext<TAttached>(IEnumerable<TAttached> entities) where TAttached : class
+    {
     }
 }
 
