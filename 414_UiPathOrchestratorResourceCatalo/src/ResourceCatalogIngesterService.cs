@@ -73,7 +73,7 @@ public class ResourceCatalogIngesterService : IHostedService
             _ledgerSubscriber!.BatchSubscribe(topics, OnMessageReceivedAsync);
 
             var startStatus = await _ledgerSubscriber.StartWithOptionsAsync(_config.Value, cancellationToken);
-            if (startStatus != LedgerTaskStatus.Completed)
+            if (startStatus != LedgerTaskStatus.Success)
             {
                 // A start status other than Completed is only logged; the host keeps running
                 // without ingestion.

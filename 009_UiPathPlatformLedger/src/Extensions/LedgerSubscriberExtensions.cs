@@ -28,5 +28,21 @@ namespace UiPath.Platform.Ledger.Extensions
             subcriber.Context = LedgerSerializer.Serialize(options);
             return subcriber.StartAsync(cancellationToken);
         }
+
+        /// <summary>
+        /// Batch subscription whose handler returns the ledger ids it processed: those messages are
+        /// completed (so acked on success), the others are left for a later delivery.
+        /// </summary>
+        public static void BatchSubscribe(this ILedgerSubscriber subscriber, IEnumerable<LedgerTopic> topics, Func<IEnumerable<LedgerMessage>, Task<IEnumerable<long>>> onMessagesReceived)
+        {
+            subscriber.BatchSubscribe(topics, async (messages, _) =>
+            {
+                var processedIds = new HashSet<long>(await onMessagesReceived(messages));
+                foreach (var message in messages.Where(m => processedIds.Contains(m.Entity.LedgerId)))
+                {
+                    message.Complete();
+                }
+            });
+        }
     }
 }

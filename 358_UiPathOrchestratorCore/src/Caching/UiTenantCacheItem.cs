@@ -9,5 +9,7 @@ namespace UiPath.Orchestrator.Core.Caching
     public class UiTenantCacheItem : TenantCacheItem
     {
         public string Key { get; set; }
+
+        public string AccountId { get; set; }
     }
 }

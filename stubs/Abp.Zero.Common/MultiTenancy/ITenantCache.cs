@@ -18,5 +18,7 @@ namespace Abp.MultiTenancy
         /// The cached tenant with this name, or null when there is none.
         /// </summary>
         TenantCacheItem GetOrNull(string tenancyName);
+
+        System.Threading.Tasks.Task<TenantCacheItem> GetAsync(int tenantId) => System.Threading.Tasks.Task.FromResult(Get(tenantId));
     }
 }

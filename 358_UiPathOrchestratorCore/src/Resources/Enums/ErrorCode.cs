@@ -22,6 +22,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         InvalidExpression,
         NotFoundError,
         NotFound,
+        ModelNotFound,
         Disabled,
         InvalidDataRequest,
         Identity_DefaultError,

@@ -1,0 +1,7 @@
+namespace UiPath.Orchestrator.ResourceCatalog.Client
+{
+    public interface IResourceCatalogServiceClientFactory
+    {
+        IResourceCatalogServiceClient GetClient(ClientInfo clientInfo);
+    }
+}
