@@ -25,5 +25,10 @@ namespace UiPath.WebhookService.ExecutionPipeline
 		public int MaxParallelRequests { get; set; } = 100 * Environment.ProcessorCount;
 
 		public int MaxQueuedRequests { get; set; } = 1000;
+
+		/// <summary>
+		/// How long a subscriber's circuit breaker stays open; 0 turns circuit breaking off.
+		/// </summary>
+		public int SubscriberCircuitBreakerExpirationSeconds { get; set; }
 	}
 }
