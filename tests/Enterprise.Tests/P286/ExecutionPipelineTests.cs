@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using UiPath.Orchestrator.Web.Client20191.Models;
+using UiPath.Orchestrator.Webhook.Client;
+using UiPath.Orchestrator.Webhooks.Serialization;
+using UiPath.WebhookService.Domain;
+using UiPath.WebhookService.ExecutionPipeline;
+using UiPath.WebhookService.ExecutionPipeline.Interfaces;
+using UiPath.WebhookService.Health;
+using UiPath.WebhookService.Model;
+using UiPath.WebhookService.Telemetry;
+using Xunit;
+
+namespace Enterprise.Tests.P286
+{
+    /// <summary>
+    /// Part 286: the webhook service's pipeline: subscribers from the server (filtered, cached),
+    /// the bounded event buffer, the worker that hands events to the request executor, signed
+    /// deliveries with retries, and the per-subscriber circuit breaker.
+    /// </summary>
+    public class ExecutionPipelineTests
+    {
+        private static IOptions<WebhookServiceConfig> Config(Action<WebhookServiceConfig> set = null)
+        {
+            var config = new WebhookServiceConfig { RetryAfter = new[] { TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero }, MaxRetryRequests = 2 };
+            set?.Invoke(config);
+            return Options.Create(config);
+        }
+
+        private static WebhookEvent Event(int tenantId = 3, string type = "job.created") =>
+            new WebhookEvent(new EventDto { Type = type, EventId = "e1", TenantId = tenantId, Timestamp = DateTime.UtcNow },
+                new WebhookEventTelemetry("e1", "sub", type, new NullTelemetryRecorder(), new ServiceHealthDto()));
+
+        private sealed class Recorder : HttpMessageHandler
+        {
+            public readonly List<(HttpRequestMessage Request, string Body)> Requests = new List<(HttpRequestMessage, string)>();
+            public Func<int, HttpStatusCode> Status = _ => HttpStatusCode.OK;
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
+            {
+                var body = request.Content == null ? null : await request.Content.ReadAsStringAsync(ct);
+                lock (Requests) Requests.Add((request, body));
+                return new HttpResponseMessage(Status(Requests.Count)) { RequestMessage = request };
+            }
+        }
+
+        private static (PollyWebhookRequestExecutor Executor, NullWebhookRequestStore Store) Executor(Recorder handler, IOptions<WebhookServiceConfig> config)
+        {
+            var factory = new DefaultHttpClientFactory(new DefaultHttpClient(new HttpClient(handler), config), new UnsecureHttpClient(new HttpClient(handler), config));
+            var store = new NullWebhookRequestStore();
+            return (new PollyWebhookRequestExecutor(config, factory, new JsonPayloadSerializer(), store, NullLogger<PollyWebhookRequestExecutor>.Instance), store);
+        }
+
+        private sealed class Server : IOrchestratorWebhookClientContract
+        {
+            public int Calls;
+            public Func<IReadOnlyList<WebhookDto>> Answer;
+
+            public Task<IReadOnlyList<WebhookDto>> GetSubscribersAsync(long TenantId, CancellationToken cancellationToken)
+            {
+                Calls++;
+                return Task.FromResult(Answer());
+            }
+        }
+
+        [Fact]
+        public async Task Subscribers_are_the_enabled_webhooks_of_the_event_type_and_are_cached_per_tenant_and_type()
+        {
+            var server = new Server
+            {
+                Answer = () => new List<WebhookDto>
+                {
+                    new WebhookDto { Id = 1, Url = "http://127.0.0.1/all", Enabled = true, SubscribeToAllEvents = true, Secret = "s" },
+                    new WebhookDto { Id = 2, Url = "http://127.0.0.1/jobs", Enabled = true, Events = new List<WebhookEventDto> { new WebhookEventDto { EventType = "job.created" } } },
+                    new WebhookDto { Id = 3, Url = "http://127.0.0.1/queues", Enabled = true, Events = new List<WebhookEventDto> { new WebhookEventDto { EventType = "queue.created" } } },
+                    new WebhookDto { Id = 4, Url = "http://127.0.0.1/off", Enabled = false, SubscribeToAllEvents = true },
+                }
+            };
+            var cache = new EventSubscribersCache(new MemoryCache(new MemoryCacheOptions()));
+            var store = new DefaultEventSubscribersStore(server, cache, NullLogger<DefaultEventSubscribersStore>.Instance);
+
+            var subscribers = (await store.GetSubscribersAsync(3, "job.created", null, default)).ToList();
+            await store.GetSubscribersAsync(3, "job.created", null, default);
+
+            Assert.Equal(new[] { "1", "2" }, subscribers.Select(s => s.Id));
+            Assert.Equal(1, server.Calls);
+            Assert.IsType<RequestSignatureAuthenticationHandler>(subscribers[0].Authentication);
+            Assert.IsNotType<RequestSignatureAuthenticationHandler>(subscribers[1].Authentication);
+
+            cache.Remove(3, new[] { "job.created" });
+            await store.GetSubscribersAsync(3, "job.created", null, default);
+            Assert.Equal(2, server.Calls);
+        }
+
+        [Fact]
+        public async Task A_server_error_gives_no_subscribers()
+        {
+            var server = new Server { Answer = () => throw new OrchestratorClientException("down", null) };
+            var store = new DefaultEventSubscribersStore(server, new EventSubscribersCache(new MemoryCache(new MemoryCacheOptions())), NullLogger<DefaultEventSubscribersStore>.Instance);
+
+            Assert.Empty(await store.GetSubscribersAsync(3, "job.created", null, default));
+        }
+
+        [Fact]
+        public void The_buffer_drops_events_past_its_capacity_and_keeps_its_count_once_disposed()
+        {
+            var buffer = new InMemoryWebhookEventBuffer(Config(c => c.MaxQueueCapacity = 1));
+            var first = Event();
+
+            Assert.True(buffer.Append(first));
+            Assert.False(buffer.Append(Event()));
+            Assert.Equal(1, buffer.DroppedEventsCount);
+            Assert.Same(first, buffer.Take());
+
+            buffer.Append(Event());
+            buffer.Dispose();
+            Assert.Equal((1, 0, 1L), (buffer.Count, buffer.MaxBufferSize, buffer.DroppedEventsCount));
+        }
+
+        [Fact]
+        public async Task A_delivery_is_signed_retried_on_transient_errors_and_counted()
+        {
+            var handler = new Recorder { Status = n => n < 3 ? HttpStatusCode.ServiceUnavailable : HttpStatusCode.OK };
+            var (executor, store) = Executor(handler, Config());
+            var webhookEvent = Event();
+            var subscriber = new EventSubscriber("1", "http://127.0.0.1/hook", false, "secret");
+
+            var requests = await executor.SendRequestsAsync(new[] { subscriber }, webhookEvent);
+
+            Assert.True(await webhookEvent.Completion);
+            Assert.Equal(WebhookRequestOutcome.Successful, requests.Single().Outcome);
+            Assert.Equal(1, store.SuccessfulRequests);
+            Assert.Equal(3, handler.Requests.Count);
+            Assert.False(handler.Requests[0].Request.Headers.Contains(CustomHttpHeaders.RetryCount));
+            Assert.Equal("2", handler.Requests[2].Request.Headers.GetValues(CustomHttpHeaders.RetryCount).Single());
+            var (request, body) = handler.Requests[2];
+            Assert.Equal(HttpMethod.Post, request.Method);
+            Assert.Equal("application/json", request.Content.Headers.ContentType.MediaType);
+            Assert.Contains("\"EventId\":\"e1\"", body);
+            var signature = Convert.ToBase64String(new HMACSHA256(Encoding.UTF8.GetBytes("secret")).ComputeHash(Encoding.UTF8.GetBytes(body)));
+            Assert.Equal(signature, request.Headers.GetValues(CustomHttpHeaders.RequestSignature).Single());
+        }
+
+        [Fact]
+        public async Task A_subscriber_that_keeps_failing_is_counted_as_failed_and_an_oversized_payload_is_skipped()
+        {
+            var handler = new Recorder { Status = _ => HttpStatusCode.InternalServerError };
+            var (executor, store) = Executor(handler, Config());
+
+            var requests = await executor.SendRequestsAsync(new[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) }, Event());
+            Assert.Equal(WebhookRequestOutcome.Failed, requests.Single().Outcome);
+            Assert.Equal((3, 1L), (handler.Requests.Count, store.FailedRequests));
+            Assert.False(handler.Requests[0].Request.Headers.Contains(CustomHttpHeaders.RequestSignature));
+
+            var (small, _) = Executor(handler, Config(c => c.MaxPayloadSize = 10));
+            var skipped = Event();
+            Assert.Empty(await small.SendRequestsAsync(new[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) }, skipped));
+            Assert.True(await skipped.Completion);
+            Assert.Equal(3, handler.Requests.Count);
+        }
+
+        [Fact]
+        public void The_client_is_chosen_by_the_subscribers_ssl_setting()
+        {
+            var services = new ServiceCollection();
+            services.AddSingleton(Config());
+            services.SetupDefaultHttpClient();
+            services.SetupUnsecureHttpClient();
+            services.AddSingleton<IWebhookHttpClientFactory, DefaultHttpClientFactory>();
+            using var provider = services.BuildServiceProvider();
+            var factory = provider.GetRequiredService<IWebhookHttpClientFactory>();
+
+            var secure = factory.GetHttpClient(new EventSubscriber("1", "https://127.0.0.1/", false, null));
+            var insecure = factory.GetHttpClient(new EventSubscriber("2", "https://127.0.0.1/", true, null));
+
+            Assert.NotSame(secure, insecure);
+            Assert.Equal(TimeSpan.FromSeconds(15), secure.Timeout);
+            Assert.Contains("Webhooks", secure.DefaultRequestHeaders.UserAgent.ToString());
+        }
+
+        private sealed class Executed : IWebhookRequestExecutor
+        {
+            public readonly TaskCompletionSource<IEnumerable<IWebhookSubscriber>> Sent = new TaskCompletionSource<IEnumerable<IWebhookSubscriber>>();
+
+            public Task<WebhookRequest[]> SendRequestsAsync(IEnumerable<IWebhookSubscriber> subscribers, IEvent webhookEvent, CancellationToken cancellationToken = default)
+            {
+                Sent.TrySetResult(subscribers.ToList());
+                webhookEvent.Complete();
+                return Task.FromResult(Array.Empty<WebhookRequest>());
+            }
+        }
+
+        private sealed class Subscribers : IEventSubscribersStore
+        {
+            public IWebhookSubscriber[] List = Array.Empty<IWebhookSubscriber>();
+
+            public Task<IEnumerable<IWebhookSubscriber>> GetSubscribersAsync(int tenantId, string eventType, long? eventSourceId, CancellationToken cancellationToken) =>
+                Task.FromResult<IEnumerable<IWebhookSubscriber>>(List);
+        }
+
+        [Fact]
+        public async Task The_worker_sends_each_buffered_event_to_its_subscribers_and_completes_one_that_has_none()
+        {
+            var config = Config();
+            var subscribers = new Subscribers();
+            var executor = new Executed();
+            using var buffer = new InMemoryWebhookEventBuffer(config);
+            using var worker = new DefaultWebhookWorker(subscribers, buffer, executor, NullLogger<DefaultWebhookWorker>.Instance, config);
+            await worker.StartAsync(default);
+            await Assert.ThrowsAsync<InvalidOperationException>(() => worker.StartAsync(default));
+
+            var noSubscribers = Event();
+            buffer.Append(noSubscribers);
+            Assert.True(await noSubscribers.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.False(executor.Sent.Task.IsCompleted);
+
+            subscribers.List = new IWebhookSubscriber[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) };
+            var sent = Event();
+            buffer.Append(sent);
+            Assert.Equal("1", (await executor.Sent.Task.WaitAsync(TimeSpan.FromSeconds(5))).Single().Id);
+            Assert.True(await sent.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
+
+            await worker.StopAsync(default);
+            worker.WaitToStop();
+            Assert.False(worker.IsRunning);
+        }
+
+        [Fact]
+        public async Task A_subscriber_lookup_error_fails_the_event()
+        {
+            var config = Config();
+            using var buffer = new InMemoryWebhookEventBuffer(config);
+            using var worker = new DefaultWebhookWorker(null, buffer, new Executed(), NullLogger<DefaultWebhookWorker>.Instance, config);
+            await worker.StartAsync(default);
+
+            var failed = Event();
+            buffer.Append(failed);
+
+            Assert.False(await failed.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
+            await worker.StopAsync(default);
+        }
+
+        [Theory]
+        [InlineData(60, true)]
+        [InlineData(0, false)]
+        [InlineData(3601, false)]
+        public void An_opened_circuit_skips_its_subscriber_while_the_window_is_valid(int seconds, bool opens)
+        {
+            var breaker = new SubscriberCircuitBreaker(new MemoryCache(new MemoryCacheOptions()),
+                Config(c => c.SubscriberCircuitBreakerExpirationSeconds = seconds), NullLogger<SubscriberCircuitBreaker>.Instance);
+            var subscriber = new EventSubscriber("1", "http://127.0.0.1/hook", false, null);
+
+            Assert.False(breaker.IsOpen(subscriber));
+            breaker.Open(subscriber);
+
+            Assert.Equal(opens, breaker.IsOpen(subscriber));
+            Assert.False(breaker.IsOpen(new EventSubscriber("2", "http://127.0.0.1/other", false, null)));
+        }
+    }
+}
