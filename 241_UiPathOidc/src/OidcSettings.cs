@@ -8,4 +8,7 @@ namespace UiPath.Oidc;
 public class OidcSettings
 {
     public HttpMessageHandler? HttpMessageHandler { get; set; }
+
+    /// <summary>Signs in without loading the user's profile.</summary>
+    public bool LoadProfileDisabled { get; set; }
 }
