@@ -20,6 +20,29 @@ namespace UiPath.DatabaseOperations.DataMigration
         /// </summary>
         public static HashAlgorithm HashAlgorithm => MD5.Create();
 
+        /// <summary>
+        /// The hash algorithms a checksum may be built with, by name; MD5 unless another is chosen.
+        /// </summary>
+        public static class Hashing
+        {
+            public const string HashingAlgorithmName = "MD5";
+
+            public static bool IsSupported(string name) => Create(name) != null;
+
+            /// <summary>
+            /// A new instance of the named algorithm (MD5, SHA1, SHA256, SHA384, SHA512; any case), or null.
+            /// </summary>
+            public static HashAlgorithm Create(string name) => name?.ToUpperInvariant() switch
+            {
+                "MD5" => MD5.Create(),
+                "SHA1" => SHA1.Create(),
+                "SHA256" => SHA256.Create(),
+                "SHA384" => SHA384.Create(),
+                "SHA512" => SHA512.Create(),
+                _ => null,
+            };
+        }
+
         public static class Location
         {
             /// <summary>

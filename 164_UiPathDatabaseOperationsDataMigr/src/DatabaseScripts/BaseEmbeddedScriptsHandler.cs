@@ -8,10 +8,10 @@ using System.Threading.Tasks;
 namespace UiPath.DatabaseOperations.DataMigration.DatabaseScripts
 {
     /// <summary>
-    /// Base for handlers that load SQL script templates embedded as manifest resources in this
-    /// assembly.
+    /// Base for handlers that load SQL script templates embedded as manifest resources in the
+    /// assembly of the concrete handler.
     /// </summary>
-    internal abstract class BaseEmbeddedScriptsHandler
+    public abstract class BaseEmbeddedScriptsHandler
     {
         private readonly Lazy<List<string>> _resourcesFullNames;
 
@@ -38,8 +38,6 @@ namespace UiPath.DatabaseOperations.DataMigration.DatabaseScripts
                 throw new MissingManifestResourceException($"{scriptName} not found in the assembly resources");
             }
 
-            // The stream is opened from the concrete type's assembly, while the names come from
-            // the assembly of this base class.
             using var stream = GetType().Assembly.GetManifestResourceStream(resourceName);
 
             if (stream == null)
@@ -51,9 +49,9 @@ namespace UiPath.DatabaseOperations.DataMigration.DatabaseScripts
             return await reader.ReadToEndAsync();
         }
 
-        private static List<string> GetEmbeddedResourcesNames()
+        private List<string> GetEmbeddedResourcesNames()
         {
-            return typeof(BaseEmbeddedScriptsHandler).Assembly.GetManifestResourceNames().ToList();
+            return GetType().Assembly.GetManifestResourceNames().ToList();
         }
     }
 }

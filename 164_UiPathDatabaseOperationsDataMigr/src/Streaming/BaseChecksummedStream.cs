@@ -1,14 +1,23 @@
 using System;
+using System.Text;
 
 namespace UiPath.DatabaseOperations.DataMigration.Streaming
 {
   public abstract class BaseChecksummedStream : BaseReadonlyStream
   {
+    private readonly string _hashAlgorithmName;
+    private readonly Encoding _encoding;
     private ChecksumBuilder _builder;
 
-    protected BaseChecksummedStream()
+    protected BaseChecksummedStream() : this(DefaultValues.Hashing.HashingAlgorithmName, DefaultValues.Encoding)
     {
-      _builder = new ChecksumBuilder();
+    }
+
+    protected BaseChecksummedStream(string hashAlgorithmName, Encoding encoding)
+    {
+      _hashAlgorithmName = hashAlgorithmName;
+      _encoding = encoding;
+      _builder = new ChecksumBuilder(hashAlgorithmName, encoding);
     }
 
     /// <summary>
@@ -35,7 +44,7 @@ namespace UiPath.DatabaseOperations.DataMigration.Streaming
     internal override void Reset(byte[] consumedBytes)
     {
       _builder?.Dispose();
-      _builder = new ChecksumBuilder();
+      _builder = new ChecksumBuilder(_hashAlgorithmName, _encoding);
       base.Reset(consumedBytes);
     }
 

@@ -19,10 +19,15 @@ namespace UiPath.DatabaseOperations.DataMigration.Streaming
     private bool _isDisposed;
     private bool _isClosed;
 
-    public ChecksumBuilder()
+    public ChecksumBuilder() : this(DefaultValues.Hashing.HashingAlgorithmName, DefaultValues.Encoding)
     {
-      _hashHandler = DefaultValues.HashAlgorithm;
-      _encoding = DefaultValues.Encoding;
+    }
+
+    public ChecksumBuilder(string hashAlgorithmName, Encoding encoding)
+    {
+      _hashHandler = DefaultValues.Hashing.Create(hashAlgorithmName)
+        ?? throw new NotSupportedException("Hashing algorithm is not supported");
+      _encoding = encoding ?? throw new ArgumentNullException(nameof(encoding));
 
       _isDisposed = false;
       _isClosed = false;

@@ -2,6 +2,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using UiPath.DatabaseOperations.DataMigration.DatabaseScripts;
 using UiPath.Platform.DatabaseOperations.Core.DataAccess;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.DatabaseScripts;

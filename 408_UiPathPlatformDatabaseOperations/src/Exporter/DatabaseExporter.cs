@@ -9,6 +9,7 @@ using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers;
 using UiPath.Platform.DatabaseOperations.DataMigration.QueryGenerator;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter;

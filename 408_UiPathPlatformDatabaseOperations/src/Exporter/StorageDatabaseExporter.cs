@@ -5,11 +5,11 @@ using System.Text;
 using UiPath.Platform.DatabaseOperations.Core.DataAccess;
 using UiPath.Platform.DatabaseOperations.Core.Transactions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
-using UiPath.Platform.DatabaseOperations.DataMigration.Configuration;
 using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Extensions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers;
 using UiPath.Platform.DatabaseOperations.DataMigration.QueryGenerator;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 using UiPath.Storage.Client;
 using Newtonsoft.Json;
@@ -96,7 +96,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                 do
                 {
                     // prepare the unit of work if needed to pass a transaction down to the sql executor
-                    IUnitOfWork uow = _unitOfWorkProvider.Create(TransactionOption.UseParent);
+                    IUnitOfWork uow = _unitOfWorkProvider.Create(TransactionOption.None);
                     // retrieve the batch to export alongside any inline columns (and transform any external values into external blobs)
                     records = await ReadNextBatchAsync(exportIdentifier, table, tableExport, cancellationToken);
                     if (!records.Any())

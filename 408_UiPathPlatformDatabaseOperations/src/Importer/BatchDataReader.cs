@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.DatabaseOperations.DataMigration;
+using UiPath.DatabaseOperations.DataMigration.Utility;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Importer

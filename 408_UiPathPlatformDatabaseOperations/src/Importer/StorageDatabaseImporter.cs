@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.Core.DataAccess;
 using UiPath.Platform.DatabaseOperations.Core.Transactions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
@@ -418,7 +419,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Importer
 
         private async Task<ExportMetadata> GetMetadataAsync(string exportIdentifier, CancellationToken cancellationToken)
         {
-            var metadataLocation = Utility.DefaultValues.Location.GetDefaultDatabaseExportLocation(
+            var metadataLocation = DefaultValues.Location.GetDefaultDatabaseExportLocation(
                 _configuration.ContainerName,
                 exportIdentifier);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UiPath.DatabaseOperations.DataMigration.QueryGenerator;
 using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.QueryGenerator

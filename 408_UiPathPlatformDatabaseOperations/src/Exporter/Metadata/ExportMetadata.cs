@@ -1,5 +1,7 @@
 using System.Text;
 using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
+using UiPath.DatabaseOperations.DataMigration;
+using UiPath.DatabaseOperations.DataMigration.Streaming;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;

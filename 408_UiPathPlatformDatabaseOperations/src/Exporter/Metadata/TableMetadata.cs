@@ -1,4 +1,6 @@
 using System.Text;
+using UiPath.DatabaseOperations.DataMigration;
+using UiPath.DatabaseOperations.DataMigration.Streaming;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;

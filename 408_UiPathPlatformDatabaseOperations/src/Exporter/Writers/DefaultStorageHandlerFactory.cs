@@ -1,6 +1,7 @@
 using System.Text;
 using UiPath.Storage.Client;
 using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 using UiPath.Storage.Azure;
 using UiPath.Storage.AWS;

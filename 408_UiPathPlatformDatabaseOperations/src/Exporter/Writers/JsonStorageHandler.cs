@@ -66,7 +66,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers
             await using var blobStream = await _client.GetObjectStreamAsync(location, cancellationToken);
             // Wrapping the blob stream computes the checksum while deserializing, so callers can
             // compare it with the recorded value.
-            await using var streamWrapper = new RawDataStream(blobStream, hashAlgorithmName: _hashAlgorithmName, encoding: _encoding);
+            await using var streamWrapper = new RawDataStream(blobStream, initialContent: null, hashAlgorithmName: _hashAlgorithmName, encoding: _encoding);
             using var streamReader = new StreamReader(streamWrapper);
             using var jsonReader = new JsonTextReader(streamReader);
 

@@ -1,6 +1,7 @@
 using System.Text;
 using Newtonsoft.Json;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers;
@@ -98,12 +99,12 @@ public class MetadataSerializer : SequentialJsonSerializer
         AddWriterAction(x => x.WriteStartObject());
         AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageLocation.Bucket)));
         AddWriterAction(x => x.WriteStartObject());
-        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.Bucket.Name)));
+        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageBucket.Name)));
         AddWriterAction(x => x.WriteValue(location.Bucket.Name));
         AddWriterAction(x => x.WriteEndObject());
         AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageLocation.ContentPrefix)));
         AddWriterAction(x => x.WriteStartObject());
-        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.ContentPrefix.Levels)));
+        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageContentPrefix.Levels)));
         AddWriterAction(x => x.WriteStartArray());
 
         foreach (var level in location.ContentPrefix.Levels)
@@ -112,7 +113,7 @@ public class MetadataSerializer : SequentialJsonSerializer
         }
 
         AddWriterAction(x => x.WriteEndArray());
-        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.ContentPrefix.IsEmpty)));
+        AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageContentPrefix.IsEmpty)));
         AddWriterAction(x => x.WriteValue(location.ContentPrefix.IsEmpty));
         AddWriterAction(x => x.WriteEndObject());
         AddWriterAction(x => x.WritePropertyName(nameof(Storage.Client.StorageLocation.Key)));

@@ -1,5 +1,6 @@
 using System.Text;
 using Newtonsoft.Json;
+using UiPath.DatabaseOperations.DataMigration;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 
 namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers;
