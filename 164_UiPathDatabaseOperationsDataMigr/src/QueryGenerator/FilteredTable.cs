@@ -45,6 +45,22 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
             return sqlQuery;
         }
 
+        /// <summary>
+        /// Every filtered row at once, in primary-key order.
+        /// </summary>
+        public SqlQuery GenerateSelectQuery()
+        {
+            var stringBuilder = new StringBuilder("SELECT ");
+            stringBuilder.Append(string.Join(", ", TargetTable.Columns.Select(c => $"{QueryGeneratorConstants.TargetTableAlias}.[{c.Name}]")));
+            stringBuilder.Append($" FROM {TargetTable.FullTableName} AS {QueryGeneratorConstants.TargetTableAlias} ");
+            GenerateAssociations(stringBuilder);
+            GenerateFilters(stringBuilder);
+            GenerateStableOrder(stringBuilder);
+            var sqlQuery = new SqlQuery(stringBuilder.ToString());
+            sqlQuery.CommandParams.AddRange(GenerateQueryParameters());
+            return sqlQuery;
+        }
+
         public SqlQuery GenerateBatchSelectQuery(TableWatermark startAfter, int batchSize)
         {
             var stringBuilder = new StringBuilder($"SELECT TOP({batchSize}) ");
