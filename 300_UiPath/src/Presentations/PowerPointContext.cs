@@ -66,7 +66,7 @@ namespace UiPath.Presentations
             }
         }
 
-        internal static string GetMessage(COMException e, PowerPointContext context, params object[] contextParams)
+        internal static string GetMessage(this COMException e, PowerPointContext context, params object[] contextParams)
         {
             // Reads the ContextAttribute entries on the enum field named by context, so context
             // must be a defined member and not a combined or undefined value.

@@ -345,11 +345,11 @@ internal sealed class PresentationApplication : IPresentation, IDisposable
             }
         }
     }
-    internal void ApplyForShapeByName(int slideIndex, string shapeName, Action<Shape, Shapes> action, Predicate<Shape> extraCondition = null)
+    internal void ApplyForShapeByName(int slideIndex, string shapeName, Action<Shape, Shapes> actionOnMatchingShape, Predicate<Shape> extraCondition = null)
     {
         ApplyForShapeByName<object>(slideIndex, shapeName, (s, ss) =>
         {
-            action(s, ss);
+            actionOnMatchingShape(s, ss);
             return null;
         }, extraCondition);
     }

@@ -5,12 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using UiPath.Presentations.Contracts.Types.Enums;
 using UiPath.Presentations.Extensions;
 using UiPath.Presentations.Helpers;
-using UiPath.Presentations.Sdk.Extensions;
-using UiPath.Presentations.Sdk.Services.Abstractions;
-using UiPath.Presentations.SmallHelpers;
 using UiPath.Presentations.Windows.Models;
 using Point = System.Drawing.Point;
 
@@ -34,7 +30,7 @@ namespace UiPath.Presentations
                     // AddSlide puts the slide at insertPosition, and the slides after it move up
                     // by one.
                     using (_application.CurrentPresentation.Slides.DisposeWithReleaseComObject(out var slides))
-                        using (slides.AddSlide(insertPosition, layout)) { _application.AutoSavePresentation(); }
+                        using (slides.AddSlide(insertPosition, layout).DisposeWithReleaseComObject()) { _application.AutoSavePresentation(); }
                 });
             _application.AutoSavePresentation();
         }

@@ -18,6 +18,11 @@ static class ConversionHelpers
         return value ? MsoTriState.msoTrue : MsoTriState.msoFalse;
     }
 
+    public static bool ToBool(this MsoTriState value)
+    {
+        return value == MsoTriState.msoTrue || value == MsoTriState.msoCTrue;
+    }
+
 }
 
 static class MarshalHelpers

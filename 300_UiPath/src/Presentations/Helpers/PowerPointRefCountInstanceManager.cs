@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using UiPath.Shared;
 using UiPath.Shared.Desktop;
 using Pptx = Microsoft.Office.Interop.PowerPoint;
 using UiPath.Presentations.Windows.Models;

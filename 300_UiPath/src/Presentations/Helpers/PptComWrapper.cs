@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Pptx = Microsoft.Office.Interop.PowerPoint;
+using UiPath.Shared;
 using UiPath.Shared.Desktop;
 
 namespace UiPath.Presentations.Helpers

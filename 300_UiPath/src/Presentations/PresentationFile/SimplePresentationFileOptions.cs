@@ -1,3 +1,5 @@
+using UiPath.Presentations.Extensions;
+
 namespace UiPath.Presentations.PresentationFile
 {
     internal class SimplePresentationFileOptions

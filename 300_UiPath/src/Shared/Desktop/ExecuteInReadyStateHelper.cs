@@ -15,7 +15,7 @@ namespace UiPath.Shared.Desktop
         /// Tries once at once, then polls until the timeout passes. On timeout the message argument
         /// is null unless retryForAllErrors is set.
         /// </summary>
-        public static void ExecuteInReadyState<TException>(Func<bool> isReady, Action actionToExecuteWhenReady, Func<string, TException> exceptionOnTimeout, long timeoutMilliseconds = DefaultReadyStateTimeoutMilliseconds, bool retryForAllErrors = false)
+        public static void ExecuteInReadyState<TException>(Func<bool> isReady, Action actionToExecuteWhenReady, Func<string, TException> createException, long timeoutMilliseconds = DefaultReadyStateTimeoutMilliseconds, bool retryForAllErrors = false)
             where TException : Exception
         {
             var hresults = new List<int>();
@@ -55,7 +55,7 @@ namespace UiPath.Shared.Desktop
                     return;
             }
 
-            throw exceptionOnTimeout(GetHResults());
+            throw createException(GetHResults());
         }
 
         private static bool TryExecuteAction<TException>(Func<bool> isReady, Action actionToExecuteWhenReady, bool retryForAllErrors, IList<int> hresults) where TException : Exception
