@@ -102,18 +102,18 @@ namespace UiPath.Presentations
                     ExceptionProperties.PptDocument_Error_InvalidDocument_PresentationPartNull, _presentationPath));
             }
 
-            // Create new slide part
-            var newSlide = new DocumentFormat.OpenXml.Presentation.Slide();
-            // The slide part is created and saved first so that CloneSlideLayout can add the
-            // layout relationship and write into its Slide.
-            var newSlidePart = presentationPart.AddNewPart<SlidePart>();
-            newSlide.Save(newSlidePart);
-
             // Get slide master part
             var selectedSlideMasterPart = GetSlideMasterPart(slideMaster);
 
             // Get selected slide layout 
             var selectedSlideLayoutPart = GetSlideLayout(selectedSlideMasterPart, slideLayout);
+
+            // Create new slide part (once the layout is found, so that a failed insert leaves no slide part)
+            var newSlide = new DocumentFormat.OpenXml.Presentation.Slide();
+            // The slide part is created and saved first so that CloneSlideLayout can add the
+            // layout relationship and write into its Slide.
+            var newSlidePart = presentationPart.AddNewPart<SlidePart>();
+            newSlide.Save(newSlidePart);
 
             // Get Id of selected Layout
             var relSlideLayoutpartId = selectedSlideMasterPart.GetIdOfPart(selectedSlideLayoutPart);
@@ -173,7 +173,8 @@ namespace UiPath.Presentations
             }
 
             presentation.Save();
-            return new PptOpenXmlSlide(this, _presentationPath, newSlide, createdSlideReference);
+            // The part's own slide: the one saved into it above is not attached to the part.
+            return new PptOpenXmlSlide(this, _presentationPath, newSlidePart.Slide, createdSlideReference);
         }
 
         /// <summary>

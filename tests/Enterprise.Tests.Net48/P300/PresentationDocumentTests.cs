@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using UiPath.Presentations;
+using UiPath.Presentations.PresentationFile;
+using UiPath.Presentations.PresentationFile.Models;
+using Xunit;
+
+namespace Enterprise.Tests.P300
+{
+    /// <summary>
+    /// The presentation-file jobs that run without the application: editing a .pptx through the Open XML SDK, and the
+    /// design-time named items of a file.
+    /// </summary>
+    public class PresentationDocumentTests
+    {
+        [Fact]
+        public void AddTextToShape_IsSavedToTheFile()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using (var document = new PptOpenXmlDocument(path))
+                {
+                    document.GetSlideByPosition(1).AddTextToShape("Title 1", "Quarterly results", clearExisting: true);
+                    document.SaveChages();
+                }
+
+                using (var document = new PptOpenXmlDocument(path))
+                {
+                    Assert.Equal("Quarterly results", document.GetSlideByPosition(1).GetTextFromShape("Title 1"));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ReplaceTextInPresentation_CountsTheReplacements()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using var document = new PptOpenXmlDocument(path);
+
+                Assert.Equal(1, document.ReplaceTextInPresentation("world", "Team", matchCase: false, wholeWordsOnly: true, replaceAll: true));
+                Assert.Equal(0, document.ReplaceTextInPresentation("world", "Team", matchCase: true, wholeWordsOnly: true, replaceAll: true));
+                Assert.Equal("Hello Team", document.GetSlideByPosition(1).GetTextFromShape("Title 1"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void InsertAndDeleteSlide_FollowTheLayoutAndPosition()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using var document = new PptOpenXmlDocument(path);
+
+                var inserted = document.InsertSlide(null, "(default)", "Blank");
+                Assert.Equal(2, document.CountSlides());
+                Assert.Equal(2, inserted.SlidePosition);
+                Assert.Equal("Office Theme\\Blank", inserted.GetLayoutName());
+
+                document.DeleteSlide(0); // counted from 0 here
+                Assert.Equal(1, document.CountSlides());
+                Assert.Equal("Office Theme\\Blank", document.GetSlideByPosition(1).GetLayoutName());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void MissingLayoutOrShape_IsReportedWithItsName()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using var document = new PptOpenXmlDocument(path);
+
+                var layoutError = Assert.Throws<PptOpenXmlException>(() => document.InsertSlide(null, null, "Two Content"));
+                Assert.Contains("Two Content", layoutError.Message);
+                Assert.ThrowsAny<System.Exception>(() => document.GetSlideByPosition(1).GetTextFromShape("Subtitle 2"));
+                Assert.Equal(1, document.CountSlides());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void DesignTimeFile_ListsTheNamedItemsOfALocalFile()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using var file = SimplePresentationFileFactory.Create(new SimplePresentationFileOptions { FilePath = path }, DesignTimeProcessManager.Instance);
+
+                Assert.Equal(path, file.FilePath);
+                var shape = Assert.Single(file.NamedItems.GetShapesNamedItems(1));
+                Assert.Equal("Title 1", shape.Name);
+                Assert.Equal(PresentationNamedItemType.Shape, shape.ItemType);
+                Assert.Equal(new[] { "Blank", "Title Slide" }, file.NamedItems.GetLayoutsNamedItems().Select(x => x.Name).OrderBy(x => x));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void DesignTimeFile_RefusesMissingAndUnsupportedFiles()
+        {
+            var missing = Path.Combine(Path.GetTempPath(), "p300-missing.pptx");
+            Assert.Throws<PowerPointException>(() => SimplePresentationFileFactory.Create(new SimplePresentationFileOptions { FilePath = missing }, DesignTimeProcessManager.Instance));
+
+            var text = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(text, "not a presentation");
+                Assert.Throws<System.NotSupportedException>(() => SimplePresentationFileFactory.Create(new SimplePresentationFileOptions { FilePath = text }, DesignTimeProcessManager.Instance));
+            }
+            finally
+            {
+                File.Delete(text);
+            }
+        }
+    }
+}
