@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using Microsoft.Office.Interop.Word;
 using UiPath.Shared.Activities.Business;
+using UiPath.Shared.Desktop;
 using UiPath.Word.Properties;
 using UiPath.Word.Utilities;
 using UiPath.Word.Windows.Models;

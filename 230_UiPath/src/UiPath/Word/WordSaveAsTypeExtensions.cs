@@ -68,5 +68,15 @@ namespace UiPath.Word
         {
             return WordSaveAsTypeToExtension[saveAsType];
         }
+
+        /// <summary>
+        /// The save format of a file's extension (without case); an extension not in the map gets the default
+        /// document format.
+        /// </summary>
+        public static WdSaveFormat GetWdSaveFormatFromExtension(string path)
+        {
+            var extension = System.IO.Path.GetExtension(path)?.TrimStart('.').ToLowerInvariant() ?? string.Empty;
+            return ExtensionToWdSaveFormat.TryGetValue(extension, out var format) ? format : wdFormatDocumentDefault;
+        }
     }
 }

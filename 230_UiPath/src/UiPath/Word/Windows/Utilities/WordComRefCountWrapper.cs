@@ -1,3 +1,4 @@
+using UiPath.Shared;
 using UiPath.Shared.Desktop;
 
 namespace UiPath.Word.Windows.Utilities

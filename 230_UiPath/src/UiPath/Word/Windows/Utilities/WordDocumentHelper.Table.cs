@@ -6,6 +6,7 @@ using UiPath.Word.Utilities;
 using Microsoft.Office.Interop.Word;
 
 using Word = Microsoft.Office.Interop.Word;
+using Range = Microsoft.Office.Interop.Word.Range;
 
 namespace UiPath.Word.Windows.Utilities
 {
@@ -89,7 +90,7 @@ namespace UiPath.Word.Windows.Utilities
         /// The returned text keeps Word's end-of-cell marker characters; TrimEndOfLine removes
         /// them.
         /// </summary>
-        internal static string? GetTableCell(Table table, int row, int column)
+        internal static string? GetTableCell(this Table table, int row, int column)
         {
             using (table.Cell(row, column).DisposeWithReleaseComObject(out Cell cell))
             using (cell.Range.DisposeWithReleaseComObject(out Range cellRange))

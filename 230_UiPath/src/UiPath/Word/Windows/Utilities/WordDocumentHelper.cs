@@ -4,6 +4,7 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
 
 using Word = Microsoft.Office.Interop.Word;
+using Range = Microsoft.Office.Interop.Word.Range;
 using UiPath.Word.Properties;
 using UiPath.Word.Utilities;
 

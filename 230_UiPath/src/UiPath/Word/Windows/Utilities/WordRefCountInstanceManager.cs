@@ -2,6 +2,7 @@ using Microsoft.Office.Interop.Word;
 using System;
 using System.Diagnostics;
 using System.Linq;
+using UiPath.Shared;
 using UiPath.Shared.Desktop;
 using UiPath.Word.Utilities;
 using ComApp = UiPath.Word.Windows.Utilities.ComApp;

@@ -1,10 +1,8 @@
-using System;
-using System.Data;
 using System.Globalization;
 
-namespace UiPath.Presentations
+namespace System.Data
 {
-    internal static class DataTableExtensions
+    internal static class SharedDataTableExtensions
     {
         /// <summary>
         /// True when the columns are named Column1, Column2, ... in order (the names a table gets when its data came
@@ -21,6 +19,16 @@ namespace UiPath.Presentations
                     return false;
 
             return true;
+        }
+
+        /// <summary>
+        /// Gives a table without a name the default one, so that it can be serialized; returns the same table.
+        /// </summary>
+        internal static DataTable WithDefaultName(this DataTable dataTable)
+        {
+            if (string.IsNullOrEmpty(dataTable.TableName))
+                dataTable.TableName = "DataTable";
+            return dataTable;
         }
     }
 }
