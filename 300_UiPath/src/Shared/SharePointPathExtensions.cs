@@ -19,13 +19,19 @@ namespace UiPath.Shared
     internal static class SharePointPathExtensions
     {
         /// <summary>
-        /// True for a local or network file path; false for an http(s) address. A path that is neither throws.
+        /// True for a local or network file path; false for an http(s) address. Anything else (another scheme, a
+        /// path that is not valid) throws.
         /// </summary>
         public static bool IsPathLocalOfficeFile(this string path)
         {
-            if (Uri.TryCreate(path, UriKind.Absolute, out var uri) && IsWebAddress(uri))
+            if (Uri.TryCreate(path, UriKind.Absolute, out var uri) && !uri.IsFile)
             {
-                return false;
+                if (IsWebAddress(uri))
+                {
+                    return false;
+                }
+                // Another scheme (ftp:, mailto: ...) names no file that Office opens.
+                throw new ArgumentException(path);
             }
             // Throws for a path that is not valid (bad characters, empty).
             Path.GetFullPath(path);
