@@ -24,5 +24,7 @@ namespace UiPath.MobileAutomation.Properties
         internal static string PropertyTimeoutDescription => ResourceManager.GetString(nameof(PropertyTimeoutDescription), Culture);
 
         internal static string TargetEmptyValidationMessage => ResourceManager.GetString(nameof(TargetEmptyValidationMessage), Culture);
+
+        internal static string CopiedToClipboardLabel => ResourceManager.GetString(nameof(CopiedToClipboardLabel), Culture);
     }
 }

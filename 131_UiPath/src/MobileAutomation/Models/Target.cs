@@ -9,7 +9,7 @@ namespace UiPath.MobileAutomation.Models
     /// A target element as a step keeps it: selectors, anchors, and the object-library entry it comes
     /// from; kept in the library as mobile target content.
     /// </summary>
-    public class BaseTarget : IObjectReference
+    public class BaseTarget : IObjectReference, IBaseTarget
     {
         public static ObjectSerializationInfo SerializationInfo { get; } = new ObjectSerializationInfo("MobileTarget");
 

@@ -1,3 +1,7 @@
+using System.Activities;
+using Microsoft.CSharp.Activities;
+using Microsoft.VisualBasic.Activities;
+
 namespace UiPath.Shared.Activities.Services
 {
     /// <summary>
@@ -12,5 +16,15 @@ namespace UiPath.Shared.Activities.Services
         {
             ProjectLanguage = language == (int)Language.CSharp ? Language.CSharp : Language.VisualBasic;
         }
+
+        public static InArgument<string> CreateLiteralArgument(string value) => new InArgument<string>(value);
+
+        /// <summary>
+        /// An argument whose value is the expression's text in the project language.
+        /// </summary>
+        public static InArgument<T> CreateValueArgument<T>(string expression) =>
+            ProjectLanguage == Language.CSharp
+                ? new InArgument<T>(new CSharpValue<T>(expression))
+                : new InArgument<T>(new VisualBasicValue<T>(expression));
     }
 }

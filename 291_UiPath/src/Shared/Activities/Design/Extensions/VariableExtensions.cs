@@ -26,6 +26,30 @@ namespace UiPath.Shared.Activities.Design.Extensions
             return success;
         }
 
+        /// <summary>
+        /// The default value of a workflow argument: the literal or constant expression that its
+        /// argument holds.
+        /// </summary>
+        public static bool TryGetDefaultValue(this DynamicActivityProperty property, out object value)
+        {
+            value = null;
+            if (!(property?.Value is Argument argument) || argument.Expression == null)
+            {
+                return false;
+            }
+
+            var method = typeof(ActivityWithResultExtensions).GetMethod(nameof(ActivityWithResultExtensions.TryGetDefaultExpressionValue)).MakeGenericMethod(argument.ArgumentType);
+            var parameters = new object[] { argument.Expression, null };
+
+            var success = (bool)method.Invoke(null, parameters);
+            if (success)
+            {
+                value = parameters[1];
+            }
+
+            return success;
+        }
+
         public static bool TryGetDefaultValueWithType<T>(this Variable variable, out T value)
         {
             value = default(T);

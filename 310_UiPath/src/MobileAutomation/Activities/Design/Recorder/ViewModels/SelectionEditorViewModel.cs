@@ -198,7 +198,7 @@ namespace UiPath.MobileAutomation.Activities.Design.Recorder.ViewModels
             TargetDescriptor = targetInfo?.Element as ITargetDescriptorElement;
             // Only a Models.Target gets controls; for any other element the descriptor stays set
             // but the panel stays empty.
-            if (!(TargetDescriptor?.Element is Models.Target))
+            if (!(TargetDescriptor?.Element is MobileAutomation.Models.Target))
             {
                 return;
             }

@@ -1,0 +1,11 @@
+using UiPath.Shared.Recorder;
+
+namespace UiPath.MobileAutomation.Models.Descriptor
+{
+    /// <summary>
+    /// An element or window of the device's screen as the interaction service describes it.
+    /// </summary>
+    internal class MobileReferenceDescriptorElement : IDescriptorElement
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+
+namespace UiPath.Shared.Recorder.Design.Windows.Contracts
+{
+    /// <summary>
+    /// A selection's helper window as the recorder moves, shows and closes it.
+    /// </summary>
+    internal interface IWindow
+    {
+        event EventHandler SourceInitialized;
+        event EventHandler LocationChanged;
+        event EventHandler Closed;
+
+        bool Topmost { get; set; }
+        double Left { get; set; }
+        double Top { get; set; }
+        double ActualWidth { get; }
+        double ActualHeight { get; }
+        bool IsVisible { get; }
+
+        void EnsureHandle();
+        void Show();
+        void Hide();
+        bool Activate();
+        void Close();
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace UiPath.Shared.Recorder.Extensions
+{
+    internal static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
+    }
+}
