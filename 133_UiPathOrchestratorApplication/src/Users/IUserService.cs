@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using System.Threading.Tasks;
 using UiPath.Orchestrator.Application.MultiTenancy.Dto;
+using UiPath.Orchestrator.Core.Model.Authentication;
 
 namespace UiPath.Orchestrator.Application.Users
 {
@@ -18,5 +19,15 @@ namespace UiPath.Orchestrator.Application.Users
         /// The tenant of the user who holds that external login, or null.
         /// </summary>
         Task<TenantDto> GetTenantByExternalLogin(string loginProvider, string providerKey);
+
+        /// <summary>
+        /// The signed-in user of the session, or null.
+        /// </summary>
+        Task<UiUser> GetCurrentUser();
+
+        /// <summary>
+        /// The user of the tenant who holds that external login, or null.
+        /// </summary>
+        Task<UiUser> GetByExternalLoginAsync(int? tenantId, string loginProvider, string providerKey);
     }
 }

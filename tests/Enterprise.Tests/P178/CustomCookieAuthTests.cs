@@ -121,6 +121,10 @@ namespace Enterprise.Tests.P178
 
             public Task<UiPath.Orchestrator.Application.MultiTenancy.Dto.TenantDto> GetTenantByExternalLogin(string loginProvider, string providerKey) => throw new NotSupportedException();
 
+            public Task<UiPath.Orchestrator.Core.Model.Authentication.UiUser> GetCurrentUser() => throw new NotSupportedException();
+
+            public Task<UiPath.Orchestrator.Core.Model.Authentication.UiUser> GetByExternalLoginAsync(int? tenantId, string loginProvider, string providerKey) => throw new NotSupportedException();
+
             public Task<ClaimsPrincipal> CreateIdentityByUsernameAsync(string username)
             {
                 Asked.Add(username);

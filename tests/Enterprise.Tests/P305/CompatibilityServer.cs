@@ -76,6 +76,8 @@ namespace Enterprise.Tests.P305
         {
             public Task<RobotAuthorizationResult> AuthorizeAsync(string licenseKey) =>
                 Task.FromResult(new RobotAuthorizationResult { Success = licenseKey == LicenseKey });
+
+            public Task<UiPath.Orchestrator.Core.Model.Sessions.RobotLoginContext> GetLoginContextAsync(string licenseKey) => throw new NotSupportedException();
         }
     }
 }

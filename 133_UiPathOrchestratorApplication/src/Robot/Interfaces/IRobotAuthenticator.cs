@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using UiPath.Orchestrator.Core.Model.Sessions;
 
 namespace UiPath.Orchestrator.Application.Robot.Interfaces
 {
@@ -8,5 +9,10 @@ namespace UiPath.Orchestrator.Application.Robot.Interfaces
     public interface IRobotAuthenticator
     {
         Task<RobotAuthorizationResult> AuthorizeAsync(string licenseKey);
+
+        /// <summary>
+        /// The tenant that the robot with that key signs in to, or null for an unknown key.
+        /// </summary>
+        Task<RobotLoginContext> GetLoginContextAsync(string licenseKey);
     }
 }

@@ -61,5 +61,6 @@ namespace UiPath.Orchestrator.Resources.Enums
         ValueTypeMissing,
         ValueTypeTargetInvalid,
         InvalidOperation,
+        KibanaIntegrationMisconfigured,
     }
 }
