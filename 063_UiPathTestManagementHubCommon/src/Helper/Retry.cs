@@ -24,4 +24,13 @@ public static class Retry
             }
         }
     }
+
+    public static Task IfThrowsAsync(Func<Task> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
+    {
+        return IfThrowsAsync(async () =>
+        {
+            await action();
+            return true;
+        }, logger, maxAttempts, delayMilliseconds);
+    }
 }
