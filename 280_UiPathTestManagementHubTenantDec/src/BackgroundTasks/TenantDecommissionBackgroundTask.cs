@@ -1,6 +1,7 @@
 namespace UiPath.TestManagementHub.TenantDecommission.Abstractions.BackgroundTasks
 {
     using UiPath.Scheduler.Core.BackgroundTasks;
+    using UiPath.Scheduler.Core.BackgroundTasks.Model;
 
     /// <summary>
     /// Tenant decommission background task info.
