@@ -16,9 +16,4 @@ public enum ExecutionType
     /// Runs reported from the desktop client or by an import.
     /// </summary>
     Uac,
-
-    /// <summary>
-    /// The earlier name of <see cref="Uac"/>, which the design tool's run commands still use.
-    /// </summary>
-    Studio = Uac,
 }

@@ -13,8 +13,8 @@ public class CreateTestCaseExecution : CommandBase
     /// <summary>
     /// Get-only, so every command of this type stays a Studio execution.
     /// </summary>
-    [DefaultValue(ExecutionType.Studio)]
-    public ExecutionType ExecutionType { get;} = ExecutionType.Studio;
+    [DefaultValue(ExecutionType.Uac)]
+    public ExecutionType ExecutionType { get;} = ExecutionType.Uac;
     public Guid AutomationId { get; set; }
     public DateTime ExecutionEnd { get; set; }
     public DateTime ExecutionStart { get; set; }

@@ -15,8 +15,8 @@ public class CreateTestSetExecution : BaseEntityCommand, IProjectAware
     /// <summary>
     /// Get-only, so this type is always a Studio execution.
     /// </summary>
-    [DefaultValue(ExecutionType.Studio)]
-    public ExecutionType ExecutionType { get; } = ExecutionType.Studio;
+    [DefaultValue(ExecutionType.Uac)]
+    public ExecutionType ExecutionType { get; } = ExecutionType.Uac;
     public DateTime ExecutionFinished { get; set; }
     public TestSetExecutionResult? ExecutionResult { get; set; }
     public DateTime ExecutionStart { get; set; }

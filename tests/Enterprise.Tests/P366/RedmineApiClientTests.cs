@@ -32,6 +32,7 @@ public class RedmineApiClientTests
     {
         public Task<string> ProtectAsync(string plainText) => Task.FromResult(new string(plainText.Reverse().ToArray()));
         public Task<string> UnprotectAsync(string protectedString) => Task.FromResult(new string(protectedString.Reverse().ToArray()));
+        public Task<string> UnprotectLegacyAsync(string purpose, string protectedString, bool useLegacyEncryption) => throw new NotSupportedException();
     }
 
     private sealed record Seen(string Method, string PathAndQuery, string Authorization, string Body);
@@ -122,7 +123,7 @@ public class RedmineApiClientTests
         Assert.Equal(new[] { 1, 3, 5, 7, 9 }, created);
         Assert.Equal(new[] { 2, 4, 6, 8, 10, 11 }, updated);
         var requests = seen.Select(r => r.PathAndQuery).ToArray();
-        Assert.Equal("/issues.json?project_id=5&tracker_id=1|3&created_on=%3E%3D2026-01-01T00:00:00Z&limit=10&offset=0", requests[0]);
+        Assert.Equal("/issues.json?project_id=5&tracker_id=1%7C3&created_on=%3E%3D2026-01-01T00:00:00Z&limit=10&offset=0", requests[0]);
         Assert.EndsWith("&limit=10&offset=10", requests[1]);
         Assert.Contains("updated_on=%3E%3D", requests[2]);
         Assert.Equal(4, requests.Length);

@@ -32,7 +32,7 @@ public class PromptOptionsTests
             new TestStepLogDto { Description = "Open cart", ExpectedResult = "Cart shows", Comment = "Empty page", ClipboardData = "secret" },
         });
         var step = (JObject)JArray.Parse(manual.UserPromptProperties["TestStepLogs"])[0];
-        Assert.Equal(new[] { "Comment", "Description", "ExpectedResult" }, step.Properties().Select(p => p.Name).OrderBy(n => n));
+        Assert.Equal(new[] { "comment", "description", "expectedResult" }, step.Properties().Select(p => p.Name).OrderBy(n => n));
         Assert.Equal("ManualTestCaseLogErrorAnalysis", manual.Prompt.SubCategory);
 
         var generate = new GenerateTestCasesPromptOptions("Users sign in", "spec.txt");
