@@ -29,6 +29,12 @@ namespace UiPath.Orchestrator.Packages
         public static bool IsFolderHierarchyFeed(this FeedInfo feedInfo) =>
             feedInfo.Purpose == FeedType.ProcessFolder || feedInfo.Purpose == FeedType.LibraryFolder;
 
+        /// <summary>
+        /// Whether the feed is the host's (shared) libraries feed.
+        /// </summary>
+        public static bool IsHostLibrariesFeed(FeedInfo feedInfo) =>
+            feedInfo.Tenant == null && feedInfo.Purpose == FeedType.Library;
+
         public static bool IsPersonalWorkspaceFeed(this FeedInfo feedInfo) =>
             feedInfo.Purpose == FeedType.ProcessFolder && feedInfo.IsPersonalWorkspace;
     }

@@ -28,5 +28,7 @@ namespace UiPath.Orchestrator.Core.Extensions
 
             return source.Chunk(batchSize);
         }
+
+        public static IEnumerable<T> EmptyIfNull<T>(this IEnumerable<T> source) => source ?? Enumerable.Empty<T>();
     }
 }

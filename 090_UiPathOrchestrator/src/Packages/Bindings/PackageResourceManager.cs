@@ -35,7 +35,7 @@ namespace UiPath.Orchestrator.Packages.Bindings
 
             if (resourcesToDelete.Any())
             {
-                await _packageResourcesRepository.BulkDeleteAsync(resourcesToDelete, null);
+                await _packageResourcesRepository.BulkDeleteAsync(resourcesToDelete);
             }
 
             // probably there are no bindings -> simply return
@@ -55,7 +55,7 @@ namespace UiPath.Orchestrator.Packages.Bindings
             {
                 // Resources inherit tenant and creator from the package metadata so they stay
                 // scoped to the same tenant.
-                packageResource.TenantId = packageMetadata.TenantId;
+                packageResource.TenantId = packageMetadata.TenantId.GetValueOrDefault();
                 packageResource.CreatorUserId = packageMetadata.CreatorUserId;
                 packageResource.PackageMetadataId = packageMetadata.Id;
             }

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Feeds;
 
 namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
 {

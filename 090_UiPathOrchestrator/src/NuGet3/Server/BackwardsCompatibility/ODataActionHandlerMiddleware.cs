@@ -10,6 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Orchestrator.Core.Model;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Storage;
 
 namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
 {
@@ -137,7 +138,7 @@ namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
             var searchTerm = ((string)q["searchTerm"])?.Trim('\'');
             var includePrerelease = string.Equals((string) q["includePrerelease"], "true", StringComparison.OrdinalIgnoreCase);
 
-            IQueryable<UiPackageDefinition> dbQuery = nugetClient.GetRawQuery(includePrerelease);
+            IQueryable<UiPackageDefinition> dbQuery = (IQueryable<UiPackageDefinition>)nugetClient.GetRawQuery(includePrerelease);
 
             if (!String.IsNullOrEmpty(searchTerm))
             {
