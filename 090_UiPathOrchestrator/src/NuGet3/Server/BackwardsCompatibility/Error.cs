@@ -33,7 +33,8 @@ namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
         public Task WriteAsync(HttpContext httpContext)
         {
             var sb = new StringBuilder();
-            using (var writer = XmlWriter.Create(sb))
+            // A StringBuilder writer would declare utf-16, but the body is sent as UTF-8.
+            using (var writer = XmlWriter.Create(sb, new XmlWriterSettings { OmitXmlDeclaration = true }))
             {
                 writer.WriteStartDocument();
                 writer.WriteStartElement("error");
