@@ -35,24 +35,33 @@ namespace EntityFramework.DynamicFilters
             => AddFilter(filterName, predicate, () => value0(), () => value1());
 
         public static void EnableFilter(this DbContext context, string filterName)
-            => GetState(context).Disabled.TryRemove(filterName, out _);
+            => GetState(context).Disabled[filterName] = false;
 
         public static void DisableFilter(this DbContext context, string filterName)
             => GetState(context).Disabled[filterName] = true;
 
         public static void EnableAllFilters(this DbContext context)
-            => GetState(context).Disabled.Clear();
+        {
+            var state = GetState(context);
+            state.AllDisabled = false;
+            state.Disabled.Clear();
+        }
 
+        /// <summary>
+        /// Disables every filter for the context, also those that a context model declares later.
+        /// </summary>
         public static void DisableAllFilters(this DbContext context)
         {
-            foreach (var name in Filters.Keys)
-            {
-                DisableFilter(context, name);
-            }
+            var state = GetState(context);
+            state.Disabled.Clear();
+            state.AllDisabled = true;
         }
 
         public static bool IsFilterEnabled(this DbContext context, string filterName)
-            => !GetState(context).Disabled.ContainsKey(filterName);
+        {
+            var state = GetState(context);
+            return state.Disabled.TryGetValue(filterName, out var disabled) ? !disabled : !state.AllDisabled;
+        }
 
         /// <summary>
         /// Sets the value that the context's queries give the filter's parameter; until it is
@@ -87,6 +96,8 @@ namespace EntityFramework.DynamicFilters
         private sealed class FilterState
         {
             public ConcurrentDictionary<string, bool> Disabled { get; } = new(StringComparer.Ordinal);
+
+            public bool AllDisabled { get; set; }
 
             public ConcurrentDictionary<(string, string), object> Values { get; } = new();
         }

@@ -15,6 +15,7 @@ using Abp.Modules;
 using Abp.MultiTenancy;
 using Abp.Notifications;
 using Castle.MicroKernel.Registration;
+using EntityFramework.DynamicFilters;
 using Enterprise.Tests.P007;
 using Enterprise.Tests.P212;
 using Enterprise.Tests.P218;
@@ -51,6 +52,9 @@ public class RetentionTestContext : DbContext, IQueueRetentionTables, IReleaseRe
     public RetentionTestContext(SQLiteConnection connection)
         : base(connection, false)
     {
+        // The folder and tenant filters that other tests' contexts declare are process-wide; the
+        // host's unit of work decides them, and this test's tables take none.
+        this.DisableAllFilters();
     }
 
     public DbSet<UiQueueRetentionSetting> QueueRetentionSettings { get; set; }
