@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using UiPath.Form.Activities.Design.Properties;
 using UiPath.Form.ActivityLibrary;
 using UiPath.Form.ActivityLibrary.Contracts;
+using FormOptions = UiPath.Form.ActivityLibrary.Contracts.FormOptions;
 using UiPath.Form.Utilities;
 using UiPath.Activities.Contracts;
 using Newtonsoft.Json;

@@ -27,6 +27,9 @@ namespace UiPath.Studio.Activities.Api
 
         /// <summary>Where a package registers activities made from a name (an asset, a queue, a process).</summary>
         IActivityFactoryService ActivityFactory { get; }
+
+        /// <summary>The studio's main window; null when the host has none.</summary>
+        IWindowOperationsService WindowOperations { get; }
 #endif
 #if NET
         // Members that newer hosts offer; a host that doesn't answers no feature and no service.
@@ -43,6 +46,16 @@ namespace UiPath.Studio.Activities.Api
         /// <summary>The open project's workflow files; null when the host has none.</summary>
         Workflow.IWorkflowOperationsService WorkflowOperationsService => null;
 #endif
+    }
+
+    /// <summary>What a package may do to the studio's main window while it shows its own.</summary>
+    public interface IWindowOperationsService
+    {
+        void DisableMainWindow();
+        void EnableMainWindow();
+        void MinimizeMainWindow();
+        void RestoreMainWindow();
+        IntPtr GetMainWindowHandle();
     }
 
     /// <summary>Activities that the studio creates from a name that the user picks (an asset, a queue, a process).</summary>

@@ -25,6 +25,7 @@ namespace Enterprise.Tests.P095
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
             public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
             public IActivityFactoryService ActivityFactory => null;
+            public IWindowOperationsService WindowOperations => null;
             public bool HasFeature(string feature) => false;
             public IProjectPropertiesService ProjectPropertiesService => null;
             public IAccessProvider AccessProvider => null;

@@ -103,6 +103,7 @@ namespace Enterprise.Tests.P197
         {
             // The activity factory is not offered: its activities need System.Activities, which Mono lacks.
             public IActivityFactoryService ActivityFactory => null;
+            public IWindowOperationsService WindowOperations => null;
 
             private readonly string[] _features;
             public readonly List<Rule> Rules = new List<Rule>();

@@ -26,6 +26,7 @@ namespace Enterprise.Tests.P273
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
             public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
             public IActivityFactoryService ActivityFactory => null;
+            public IWindowOperationsService WindowOperations => null;
             public bool HasFeature(string feature) => false;
             public IProjectPropertiesService ProjectPropertiesService => this;
             public IAccessProvider AccessProvider => null;

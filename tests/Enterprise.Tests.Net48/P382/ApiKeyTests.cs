@@ -62,6 +62,7 @@ namespace Enterprise.Tests.P382
             public IAnalyzerConfigurationService WorkflowAnalyzerConfigService => null;
             public UiPath.Studio.Activities.Api.Mocking.IMockActivityService MockActivityService => null;
             public IActivityFactoryService ActivityFactory => null;
+            public IWindowOperationsService WindowOperations => null;
             public IProjectPropertiesService ProjectPropertiesService => null;
 
             public IAccessProvider AccessProvider => this;
