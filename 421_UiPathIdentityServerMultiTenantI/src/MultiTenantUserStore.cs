@@ -168,7 +168,7 @@ namespace UiPath.IdentityServer.MultiTenant.Identity
             {
                 // The active-status filter uses the master partition even when a partitionId was
                 // given, so a user whose master partition is inactive is dropped here.
-                query = query.Where(s => s.MasterPartition.Status == Data.Entities.PartitionStatus.Active);
+                query = query.Where(s => s.MasterPartition.Status == PartitionStatus.Active);
             }
 
             return await query.ToArrayAsync(cancellationToken);
@@ -185,7 +185,7 @@ namespace UiPath.IdentityServer.MultiTenant.Identity
 
             if (onlyActivePartitions)
             {
-                query = query.Where(s => s.MasterPartition.Status == Data.Entities.PartitionStatus.Active);
+                query = query.Where(s => s.MasterPartition.Status == PartitionStatus.Active);
             }
 
             return await query.ToArrayAsync(cancellationToken);
@@ -202,7 +202,7 @@ namespace UiPath.IdentityServer.MultiTenant.Identity
 
             if (onlyActivePartitions)
             {
-                query = query.Where(s => s.MasterPartition.Status == Data.Entities.PartitionStatus.Active);
+                query = query.Where(s => s.MasterPartition.Status == PartitionStatus.Active);
             }
 
             return await query.ToArrayAsync(cancellationToken);

@@ -44,7 +44,7 @@ namespace UiPath.IdentityServer.Application.ExtensionMethods
         /// Replaces the provided error codes with new ones, which can be customized by the developers if needed,
         /// since errors are now internationalized.
         /// </summary>
-        public static void TranslateErrorCode(IdentityResult result)
+        public static void TranslateErrorCode(this IdentityResult result)
         {
             // A null result or one with no errors is left as it is.
             if (result == null || result.Errors.IsNullOrEmpty())
