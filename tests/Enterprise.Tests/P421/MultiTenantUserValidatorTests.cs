@@ -1,0 +1,60 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using UiPath.IdentityServer.Infrastructure.Data;
+using UiPath.IdentityServer.Infrastructure.Data.Entities;
+using UiPath.IdentityServer.MultiTenant.Identity;
+using UiPath.IdentityServer.MultiTenant.Identity.Identity;
+using Xunit;
+
+namespace Enterprise.Tests.P421
+{
+    /// <summary>The multi-tenant user store and validator over the program's own context, on SQLite in memory.</summary>
+    public class MultiTenantUserValidatorTests : IDisposable
+    {
+        private readonly SqliteConnection _connection = new SqliteConnection("DataSource=:memory:");
+        private readonly ApplicationDbContext _db;
+        private readonly Partition _first = new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Organization };
+        private readonly Partition _second = new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Organization };
+
+        public MultiTenantUserValidatorTests()
+        {
+            _connection.Open();
+            _db = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UseSqlite(_connection).Options);
+            _db.Database.EnsureCreated();
+            _db.Partitions.AddRange(_first, _second);
+            _db.SaveChanges();
+            var alice = new ApplicationUser { UserName = "alice", NormalizedUserName = "ALICE", MasterPartitionId = _first.Id, IsActive = true };
+            _db.Users.Add(alice);
+            _db.UserPartitions.Add(new UserPartition { UserId = alice.Id, PartitionId = _first.Id });
+            _db.SaveChanges();
+        }
+
+        public void Dispose()
+        {
+            _db.Dispose();
+            _connection.Dispose();
+        }
+
+        [Fact]
+        public async Task UserNames_AreUniqueWithinAPartitionOnly()
+        {
+            var store = new MultiTenantUserStore(_db);
+            var validator = new MultiTenantUserValidator(store);
+            var manager = new UserManager<ApplicationUser>(store, Options.Create(new IdentityOptions()), new PasswordHasher<ApplicationUser>(),
+                null, null, new UpperInvariantLookupNormalizer(), new IdentityErrorDescriber(), null, NullLogger<UserManager<ApplicationUser>>.Instance);
+
+            var sameTenant = await validator.ValidateAsync(manager, new ApplicationUser { UserName = "Alice", MasterPartitionId = _first.Id });
+            var otherTenant = await validator.ValidateAsync(manager, new ApplicationUser { UserName = "Alice", MasterPartitionId = _second.Id });
+            var badName = await validator.ValidateAsync(manager, new ApplicationUser { UserName = "a b", MasterPartitionId = _second.Id });
+
+            Assert.Equal("DuplicateUserName", Assert.Single(sameTenant.Errors).Code);
+            Assert.True(otherTenant.Succeeded);
+            Assert.Equal("InvalidUserName", Assert.Single(badName.Errors).Code);
+        }
+    }
+}
