@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Infrastructure.Data.Entities;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
