@@ -214,6 +214,11 @@ namespace Enterprise.Tests.P332
             var job = Job(feed);
             manager.StartJob(Args(job));
             var executor = await factory.Created.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            // The job takes the executor after the factory hands it out: stop it once it runs.
+            for (var i = 0; i < 200 && manager.GetJobStatus(job.Id).State != JobState.Running; i++)
+            {
+                await Task.Delay(50);
+            }
 
             // A second start of the same id is ignored; Cancel refuses while a job runs.
             manager.StartJob(Args(job));
