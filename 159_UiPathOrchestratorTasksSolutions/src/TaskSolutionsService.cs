@@ -16,7 +16,6 @@ using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Model.AutomationSolutions;
 using UiPath.Orchestrator.Core.Model.BackgroundTasks;
-using UiPath.Orchestrator.Core.Services.Tasks;
 using UiPath.Orchestrator.Resources.Enums;
 using UiPath.Orchestrator.Tasks.Solutions.Resources;
 using UiPath.Orchestrator.Tasks.Solutions.Services.Exports;

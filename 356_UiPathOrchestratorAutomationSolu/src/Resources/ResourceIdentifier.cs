@@ -5,4 +5,5 @@ namespace UiPath.Orchestrator.AutomationSolutions.Core.Resources;
 /// </summary>
 public class ResourceIdentifier : BaseResourceIdentifier
 {
+    public Kind Kind { get; set; }
 }

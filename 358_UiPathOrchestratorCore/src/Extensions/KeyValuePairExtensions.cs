@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UiPath.Orchestrator.Core.Extensions
 {
@@ -11,6 +12,15 @@ namespace UiPath.Orchestrator.Core.Extensions
         {
             key = kvp.Key;
             value = kvp.Value;
+        }
+
+        /// <summary>
+        /// Lets a group of a lookup be split the same way, as in foreach (var (key, items) in lookup).
+        /// </summary>
+        public static void Deconstruct<TKey, TElement>(this IGrouping<TKey, TElement> grouping, out TKey key, out IEnumerable<TElement> elements)
+        {
+            key = grouping.Key;
+            elements = grouping;
         }
     }
 }

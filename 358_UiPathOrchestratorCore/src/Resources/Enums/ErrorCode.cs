@@ -62,5 +62,6 @@ namespace UiPath.Orchestrator.Resources.Enums
         ValueTypeTargetInvalid,
         InvalidOperation,
         KibanaIntegrationMisconfigured,
+        InvalidInput,
     }
 }
