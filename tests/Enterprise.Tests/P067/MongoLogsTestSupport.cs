@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Abp;
 using Abp.Dependency;
+using Abp.Modules;
 using Abp.MultiTenancy;
 using Abp.Runtime.Session;
 using Castle.Core.Logging;
@@ -38,7 +39,7 @@ namespace Enterprise.Tests.P067
     {
         public MongoLogsHost(Target readTarget)
         {
-            Bootstrapper = AbpBootstrapper.Create<OrchestratorMongoLogsModule>(options => options.IocManager = new IocManager());
+            Bootstrapper = AbpBootstrapper.Create<MongoLogsTestModule>(options => options.IocManager = new IocManager());
             Bootstrapper.IocManager.IocContainer.Register(
                 Component.For<LogReaderConfiguration>().Instance(new LogReaderConfiguration { ReadTarget = readTarget }),
                 Component.For<ILogger, IUiPathLogger>().Instance(Logger),
@@ -65,6 +66,16 @@ namespace Enterprise.Tests.P067
         };
 
         public void Dispose() => Bootstrapper.Dispose();
+    }
+
+    /// <summary>
+    /// The MongoDB logs module with an event bus of the host's own: the framework's default bus is
+    /// one for the whole process, which the other tests' hosts would share.
+    /// </summary>
+    [DependsOn(typeof(OrchestratorMongoLogsModule))]
+    public sealed class MongoLogsTestModule : AbpModule
+    {
+        public override void PreInitialize() => Configuration.EventBus.UseDefaultEventBus = false;
     }
 
     /// <summary>
