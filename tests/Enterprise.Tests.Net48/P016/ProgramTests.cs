@@ -30,7 +30,7 @@ namespace Enterprise.Tests.P016
 
         private string AddinKeyFolder => Path.Combine(_dir, "home", ".mono", "registry", "CurrentUser", "software", "microsoft", "office", "excel", "addins", "uipath.integration.exceladdin");
 
-        private string Run(string args)
+        private string Run(string args) => MonoExit.Twice(() =>
         {
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : Exe, (mono ? "\"" + Exe + "\" " : "") + args)
@@ -44,12 +44,12 @@ namespace Enterprise.Tests.P016
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (var process = Process.Start(start))
             {
-                var output = process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(20000));
+                var output = process.StandardOutput.ReadToEndAsync();
+                MonoExit.Exited(process, 20000);
                 Assert.Equal(0, process.ExitCode);
-                return output.Trim();
+                return output.Result.Trim();
             }
-        }
+        });
 
         [Fact]
         public void Without_a_run_type_the_program_prints_one_error_message()

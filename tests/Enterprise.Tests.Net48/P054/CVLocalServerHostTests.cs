@@ -36,16 +36,16 @@ namespace Enterprise.Tests.P054
         }
 
         [Fact]
-        public void The_host_refuses_to_start_without_a_process_id()
+        public void The_host_refuses_to_start_without_a_process_id() => MonoExit.Twice(() =>
         {
             var host = Start("not-a-guid");
-            Assert.True(host.WaitForExit(20000), "the host did not exit");
+            MonoExit.Exited(host, 20000);
             Assert.NotEqual(0, host.ExitCode);
             Assert.Contains("Expected process id", host.StandardError.ReadToEnd() + host.StandardOutput.ReadToEnd());
-        }
+        });
 
         [Fact]
-        public void The_host_answers_pings_joins_split_images_and_exits_on_shutdown()
+        public void The_host_answers_pings_joins_split_images_and_exits_on_shutdown() => MonoExit.Twice(() =>
         {
             var processId = Guid.NewGuid();
             var host = Start(processId);
@@ -79,7 +79,7 @@ namespace Enterprise.Tests.P054
                     writer.WriteLine(new JObject { ["Id"] = 5, ["Endpoint"] = "IHostService", ["Method"] = "Shutdown", ["Args"] = new JArray() }.ToString(Newtonsoft.Json.Formatting.None));
                 }
 
-                Assert.True(host.WaitForExit(20000), "the host did not exit");
+                MonoExit.Exited(host, 20000);
                 Assert.Equal(1, host.ExitCode);
             }
             finally
@@ -89,6 +89,6 @@ namespace Enterprise.Tests.P054
                     host.Kill();
                 }
             }
-        }
+        });
     }
 }

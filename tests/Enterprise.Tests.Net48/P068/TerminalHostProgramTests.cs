@@ -67,7 +67,7 @@ namespace Enterprise.Tests.P068
         }
 
         [Fact]
-        public void The_host_serves_terminal_calls_and_reports_the_connection_through_callbacks()
+        public void The_host_serves_terminal_calls_and_reports_the_connection_through_callbacks() => MonoExit.Twice(() =>
         {
             var host = Start("\"" + AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + "\"");
             try
@@ -91,22 +91,22 @@ namespace Enterprise.Tests.P068
 
                     client.Call("Shutdown", new { });
                 }
-                Assert.True(host.WaitForExit(20000));
+                MonoExit.Exited(host, 20000);
             }
             finally
             {
                 if (!host.HasExited)
                     host.Kill();
             }
-        }
+        });
 
         [Fact]
-        public void Without_dependency_folders_the_host_exits_with_an_error()
+        public void Without_dependency_folders_the_host_exits_with_an_error() => MonoExit.Twice(() =>
         {
             var host = Start("");
             try
             {
-                Assert.True(host.WaitForExit(20000));
+                MonoExit.Exited(host, 20000);
                 Assert.Equal(1, host.ExitCode);
             }
             finally
@@ -114,6 +114,6 @@ namespace Enterprise.Tests.P068
                 if (!host.HasExited)
                     host.Kill();
             }
-        }
+        });
     }
 }

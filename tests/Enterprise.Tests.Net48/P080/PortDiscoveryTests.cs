@@ -127,7 +127,7 @@ namespace Enterprise.Tests.P080
         /// only there. It listens on the port of its settings.
         /// </summary>
         [Fact]
-        public void Program_serves_port_requests_until_ctrl_c()
+        public void Program_serves_port_requests_until_ctrl_c() => MonoExit.Twice(() =>
         {
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.BrowserInvocation.PortDiscoveryService.exe");
             var start = new ProcessStartInfo("script", $"-qfec \"exec mono '{exe}'\" /dev/null")
@@ -162,10 +162,9 @@ namespace Enterprise.Tests.P080
 
                 process.StandardInput.Write("\u0003");
                 process.StandardInput.Flush();
-                Assert.True(process.WaitForExit(30000));
-                process.WaitForExit();
+                MonoExit.Exited(process, 30000);
                 Assert.Equal((int)TopshelfExitCode.Ok, process.ExitCode);
             }
-        }
+        });
     }
 }

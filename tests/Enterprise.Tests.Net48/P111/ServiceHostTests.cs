@@ -15,7 +15,7 @@ namespace Enterprise.Tests.P111
         /// program only there; exec leaves no shell between to take it.
         /// </summary>
         [Fact]
-        public void Service_host_runs_the_robot_service_in_the_console_until_ctrl_c()
+        public void Service_host_runs_the_robot_service_in_the_console_until_ctrl_c() => MonoExit.Twice(() =>
         {
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.Service.Host.exe");
             var start = new ProcessStartInfo("script", $"-qfec \"exec mono '{exe}'\" /dev/null")
@@ -41,8 +41,7 @@ namespace Enterprise.Tests.P111
                 process.StandardInput.Write("\u0003");
                 process.StandardInput.Flush();
 
-                Assert.True(process.WaitForExit(30000));
-                process.WaitForExit();
+                MonoExit.Exited(process, 30000);
                 Assert.Equal(0, process.ExitCode);
             }
             lock (output)
@@ -50,7 +49,7 @@ namespace Enterprise.Tests.P111
                 Assert.Contains("UiPathServiceHost starting", output.ToString());
                 Assert.Contains("UiRobotSvc stopped", output.ToString());
             }
-        }
+        });
 
         [Fact]
         public void Robot_service_can_be_stopped_twice()

@@ -29,7 +29,7 @@ namespace Enterprise.Tests.P160
         /// <summary>The log that the program writes for <see cref="LogFile"/>.</summary>
         private string Log => File.ReadAllText(Path.Combine(_dir, "setup_CommandExecuter.log"));
 
-        private int Run(string args, string path = null)
+        private int Run(string args, string path = null) => MonoExit.Twice(() =>
         {
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : Exe, (mono ? "\"" + Exe + "\" " : "") + args)
@@ -42,11 +42,12 @@ namespace Enterprise.Tests.P160
                 start.EnvironmentVariables["PATH"] = path + Path.PathSeparator + start.EnvironmentVariables["PATH"];
             using (var process = Process.Start(start))
             {
-                Errors = process.StandardError.ReadToEnd();
-                Assert.True(process.WaitForExit(20000));
+                var errors = process.StandardError.ReadToEndAsync();
+                MonoExit.Exited(process, 20000);
+                Errors = errors.Result;
                 return process.ExitCode & 0xFF;
             }
-        }
+        });
 
         private string Errors;
 

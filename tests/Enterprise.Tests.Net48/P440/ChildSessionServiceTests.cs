@@ -54,18 +54,18 @@ namespace Enterprise.Tests.P440
         }
 
         [Fact]
-        public void StartedWithoutTheClientTheServiceExits()
+        public void StartedWithoutTheClientTheServiceExits() => MonoExit.Twice(() =>
         {
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.ChildSession.Service.exe");
             var start = new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false, RedirectStandardError = true };
             using (var process = Process.Start(start))
             {
-                var errors = process.StandardError.ReadToEnd();
-                Assert.True(process.WaitForExit(30000));
+                var errors = process.StandardError.ReadToEndAsync();
+                MonoExit.Exited(process, 30000);
                 Assert.Equal(255, process.ExitCode);
-                Assert.Contains("not initiated by client", errors);
+                Assert.Contains("not initiated by client", errors.Result);
             }
-        }
+        });
 
         [Fact]
         public async Task ClientStartsAProcessInTheChildSessionThroughTheService()
