@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Plugin;
@@ -28,7 +29,11 @@ namespace UiPath.Studio.SourceControl.Shared
         /// <summary>
         /// Makes the provider known to the source-control service when the add-in starts.
         /// </summary>
-        protected override void Initialize() => _sourceControlService.RegisterSourceControlProvider(_sourceControlProvider);
+        protected override Task Initialize()
+        {
+            _sourceControlService.RegisterSourceControlProvider(_sourceControlProvider);
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// Registers a command-line handler only when running from the command line. Resolution or

@@ -13,7 +13,7 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree;
-using UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree.Nodes;
+//TMP using UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree.Nodes;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
 using static UiPath.Shared.ExceptionMethods;
 using ActionControlDescription = UiPath.Studio.Contracts.Desktop.ActionControlDescription;

@@ -11,6 +11,9 @@ namespace UiPath.Studio.Shared.ViewModels
     {
         protected readonly ICommandFactory _commandFactory;
         private bool? _dialogResult;
+        private string _title;
+        private string _okCommandTooltip;
+        private string _okCommandCaption;
 
         protected DialogViewModelBase(ICommandFactory commandFactory)
         {
@@ -28,6 +31,40 @@ namespace UiPath.Studio.Shared.ViewModels
         {
             get => _dialogResult;
             set => SetIfChanged(value, ref _dialogResult);
+        }
+
+        public string Title
+        {
+            get => _title;
+            set => SetIfChanged(value, ref _title);
+        }
+
+        /// <summary>Why OK is disabled, set by the view model's checks.</summary>
+        public string OkCommandTooltip
+        {
+            get => _okCommandTooltip;
+            set => SetIfChanged(value, ref _okCommandTooltip);
+        }
+
+        /// <summary>The text of the OK button; null keeps the view's own.</summary>
+        public string OkCommandCaption
+        {
+            get => _okCommandCaption;
+            set => SetIfChanged(value, ref _okCommandCaption);
+        }
+
+        /// <summary>Called once the dialog's window is closed, with its result (null when closed otherwise).</summary>
+        public void OnClosing(bool? dialogResult) => OnClosingInternal(dialogResult);
+
+        protected virtual void OnClosingInternal(bool? dialogResult)
+        {
+        }
+
+        /// <summary>Asks the OK button again whether it can run.</summary>
+        protected void InvalidateOkCommand()
+        {
+            OkCommandTooltip = null;
+            OkCommand?.RaiseCanExecuteChanged();
         }
 
         protected virtual bool OkCommand_CanExecute(object parameter) => true;

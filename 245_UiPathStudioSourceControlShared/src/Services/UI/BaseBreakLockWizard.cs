@@ -1,5 +1,6 @@
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using System.Windows;
 

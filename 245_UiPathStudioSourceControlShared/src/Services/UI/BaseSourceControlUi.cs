@@ -296,7 +296,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
             yield return DisconnectProjectUiService.GetDisconnectButtonDescription();
         }
 
-        public virtual IEnumerable<(IStatusBarItemViewModel ViewModel, string Convention)> EnumerateStatusBarItems()
+        public virtual IEnumerable<(IStatusBarItemViewModel viewModel, string priority)> EnumerateStatusBarItems()
         {
             return _sourceControlStatusBarService.GetStatusBarItemViewModels();
         }

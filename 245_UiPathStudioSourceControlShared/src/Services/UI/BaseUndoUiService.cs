@@ -1,5 +1,5 @@
-using UiPath.Shared.Interfaces;
-using UiPath.Studio.Analytics.Events.SourceControl;
+//TMP using UiPath.Shared.Interfaces;
+//TMP using UiPath.Studio.Analytics.Events.SourceControl;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;

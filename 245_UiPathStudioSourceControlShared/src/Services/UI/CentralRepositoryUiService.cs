@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Windows;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.App.Desktop.Services;
+//TMP using UiPath.Studio.App.Desktop.Services;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
-using UiPath.Studio.Activities.ViewModels;
-using UiPath.Studio.Contracts.Debugger;
+//TMP using UiPath.Studio.Activities.ViewModels;
+//TMP using UiPath.Studio.Contracts.Debugger;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI

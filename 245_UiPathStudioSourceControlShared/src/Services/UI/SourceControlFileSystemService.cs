@@ -8,7 +8,7 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
-using UiPath.Studio.SourceControl.Shared.Utils;
+//TMP using UiPath.Studio.SourceControl.Shared.Utils;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI
 {

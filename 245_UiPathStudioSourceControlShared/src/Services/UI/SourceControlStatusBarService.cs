@@ -27,7 +27,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         private readonly SourceControlChangesNumberViewModel<TSourceControl> _changesNumberStatusBarButton;
 
         /// <inheritdoc />
-        public virtual IEnumerable<(IStatusBarItemViewModel viewModel, string key)> GetStatusBarItemViewModels()
+        public virtual IEnumerable<(IStatusBarItemViewModel viewModel, string priority)> GetStatusBarItemViewModels()
         {
             // Items come back in this order, changes count first and then working directory. The
             // keys are fixed strings.

@@ -20,7 +20,7 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.SourceControl.Shared.Contracts;
+//TMP using UiPath.Studio.SourceControl.Shared.Contracts;
 
 namespace UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree
 {

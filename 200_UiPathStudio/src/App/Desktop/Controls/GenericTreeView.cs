@@ -9,7 +9,7 @@ namespace UiPath.Studio.App.Desktop.Controls
     /// <see cref="Trees.IGenericTreeViewModel"/>: the tree shows its Nodes (each with DisplayName,
     /// Children, IsExpanded, IsSelected, IsVisible) and the box runs its SearchCommand.
     /// </summary>
-    public class GenericTreeView : UserControl
+    public class GenericTreeView : UserControl, UiPath.Studio.Contracts.Desktop.IInfoBarService
     {
         private readonly SearchControl _searchControl;
 

@@ -246,5 +246,40 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_VersionRequired", resourceCulture);
             }
         }
+            /// <summary>
+        ///   Looks up a localized string similar to Copying {0} to {1}....
+        /// </summary>
+        public static string CopyProjectBusyMessage {
+            get {
+                return ResourceManager.GetString("CopyProjectBusyMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Local.
+        /// </summary>
+        public static string Diff_Local {
+            get {
+                return ResourceManager.GetString("Diff_Local", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Check in before publishing.
+        /// </summary>
+        public static string EnforceCheckInOnPublishLabel {
+            get {
+                return ResourceManager.GetString("EnforceCheckInOnPublishLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading....
+        /// </summary>
+        public static string LoadingBusyMessage {
+            get {
+                return ResourceManager.GetString("LoadingBusyMessage", resourceCulture);
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Media;
 using UiPath.Studio.Contracts.BaseClasses;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
@@ -16,6 +17,16 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Parent = parent;
             Model = model;
         }
+
+        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, DrawingImage icon)
+            : this(parent, model)
+        {
+            Icon = icon;
+        }
+
+        public DrawingImage Icon { get; set; }
+
+        public string Tooltip { get; set; }
 
         public T Model { get; }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace UiPath.Studio.Contracts.FileSystem
+namespace UiPath.Studio.Contracts
 {
     /// <summary>
     /// The order in which the file-system services registered with the extended file system are asked.
@@ -14,6 +14,20 @@ namespace UiPath.Studio.Contracts.FileSystem
         High
     }
 
+    /// <summary>
+    /// A service that registers itself with the service repositories at the given priority and
+    /// removes itself again.
+    /// </summary>
+    public interface IServiceRepositoryRegistration
+    {
+        void Register(ServicePriority priority);
+
+        void Unregister();
+    }
+}
+
+namespace UiPath.Studio.Contracts.FileSystem
+{
     /// <summary>
     /// The services registered with the extended file system, by type.
     /// </summary>
@@ -53,16 +67,5 @@ namespace UiPath.Studio.Contracts.FileSystem
             lock (_services)
                 _services.RemoveAll(s => ReferenceEquals(s.Service, service));
         }
-    }
-
-    /// <summary>
-    /// A service that registers itself with the service repositories at the given priority and
-    /// removes itself again.
-    /// </summary>
-    public interface IServiceRepositoryRegistration
-    {
-        void Register(ServicePriority priority);
-
-        void Unregister();
     }
 }

@@ -21,7 +21,7 @@ namespace UiPath.Studio.Contracts.Plugin
 
         protected abstract Task Initialize();
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Dispose(true);
             GC.SuppressFinalize(this);

@@ -1,0 +1,12 @@
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>
+    /// The start screen (dashboard) of the ribbon: shows one of its pages or hides it.
+    /// </summary>
+    public interface IRibbonManagementService
+    {
+        void ShowDashboardPage(string pageKey);
+
+        void HideDashboard();
+    }
+}

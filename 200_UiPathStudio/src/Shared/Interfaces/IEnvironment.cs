@@ -1,0 +1,10 @@
+namespace UiPath.Studio.Shared.Interfaces
+{
+    /// <summary>
+    /// The process environment.
+    /// </summary>
+    public interface IEnvironment
+    {
+        string CurrentDirectory { get; }
+    }
+}
