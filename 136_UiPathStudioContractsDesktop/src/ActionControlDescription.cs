@@ -9,5 +9,9 @@ namespace UiPath.Studio.Contracts.Desktop
         public string Text { get; set; }
 
         public bool IsEnabled { get; set; } = true;
+
+        public ICommandBase Command { get; set; }
+
+        public object CommandParameter { get; set; }
     }
 }

@@ -5,5 +5,12 @@ namespace UiPath.Studio.Contracts.Desktop
     /// </summary>
     public class ButtonDescription : ActionControlDescription
     {
+        public bool IsVisible { get; set; } = true;
+
+        public string Label { get; set; }
+
+#if NETFRAMEWORK
+        public System.Windows.Media.Brush IconBrush { get; set; }
+#endif
     }
 }

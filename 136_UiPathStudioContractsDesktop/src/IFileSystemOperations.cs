@@ -110,7 +110,10 @@ namespace UiPath.Studio.Contracts.Desktop
     ReadWrite,
     ReadOnly,
     Write = ReadWrite,
-    Read = ReadOnly
+    Read = ReadOnly,
+    FullAccess = ReadWrite,
+    Edit = ReadWrite,
+    ReadOnlyAccess = ReadOnly
   }
 
   /// <summary>

@@ -6,8 +6,14 @@ namespace UiPath.Studio.Contracts.Desktop
     /// <summary>
     /// The project open in the studio, and what happens to it.
     /// </summary>
-    public interface IProjectService
+    public interface IProjectService : UiPath.Studio.Contracts.FileSystem.IServiceRepository
     {
+        /// <summary>The project file in the directory, null when it holds none.</summary>
+        string LookupProjectFile(string directory);
+
+        /// <summary>Raised after an operation on the project's items (such as a commit) has run.</summary>
+        event EventHandler<EventArgs> OperationExecuted;
+
         /// <summary>
         /// The open project; null while none is open.
         /// </summary>

@@ -10,6 +10,9 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         /// </summary>
         Global,
         WhileUnversionedProjectOpened,
-        WhileVersionedProjectOpened
+        WhileVersionedProjectOpened,
+        Project,
+        GlobalOnly,
+        GlobalAndProjectContext
     }
 }

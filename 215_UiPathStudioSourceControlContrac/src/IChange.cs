@@ -33,6 +33,19 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Deleted = 6,
         Renamed = 7,
         Conflicted = 8,
+        Unversioned = 9,
+        NotControlled = 10,
+        CheckedOut = 11,
+        LocalEdited = 12,
+        LocalLock = 13,
+        ControlledHidden = 14,
+        Changed = 15,
+        MovedAndChanged = 16,
+        Unchanged = 17,
+        NoChange = 18,
+        Untracked = 19,
+        Undefined = 20,
+        None = 21,
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UiPath.Project;
 using UiPath.Shared;
 using UiPath.Studio.App.Dispose;
 using UiPath.Studio.Shared;

@@ -16,6 +16,8 @@ namespace UiPath.Models
         Warn,
         Error,
         FatalError,
+        Success,
+        Information = Info,
     }
 }
 

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using UiPath.Studio.Contracts.Desktop.UserControls.CustomMessageBox;
 
-namespace UiPath.Studio.Contracts.Desktop.MVVM
+namespace UiPath.Studio.Contracts.Desktop
 {
     /// <summary>
     /// A message box being set up: its buttons and their captions, then shown.
@@ -50,5 +50,9 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
         public string Ok { get; set; }
 
         public string Cancel { get; set; }
+
+        public string Yes { get; set; }
+
+        public string No { get; set; }
     }
 }

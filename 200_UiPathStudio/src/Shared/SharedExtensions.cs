@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Linq;
 
 namespace UiPath.Studio.Shared
 {
@@ -18,6 +19,12 @@ namespace UiPath.Studio.Shared
     public static class StringExtensions
     {
         public static string RemoveTrailingSlash(this string text) => text?.TrimEnd('/');
+
+        /// <summary>The text without any white space (null stays null).</summary>
+        public static string StripWhitespaces(this string text) => text == null ? null : new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());
+
+        /// <summary>The date and time in the current culture's short date and time format.</summary>
+        public static string ToLocalizedString(this System.DateTime dateTime) => dateTime.ToString("g", System.Globalization.CultureInfo.CurrentCulture);
 
         /// <summary>Whether the text can name a type or namespace part in code.</summary>
         public static bool IsValidIdentifier(this string text) => CodeGenerator.IsValidLanguageIndependentIdentifier(text);

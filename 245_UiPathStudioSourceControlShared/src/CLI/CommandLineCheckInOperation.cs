@@ -80,7 +80,7 @@ namespace UiPath.Studio.SourceControl.Shared.CLI
             {
                 // Central-repository providers close with openWorking set to false, so the folder
                 // is not reopened after a command-line run.
-                await centralSourceControl.CloseWorkingFolder(openWorking: false);
+                await centralSourceControl.CloseWorkingFolder(clearLocks: false);
             }
             else
             {

@@ -3,7 +3,7 @@ using JetBrains.Annotations;
 using UiPath.Studio.App.Desktop.Browser.Models;
 using UiPath.Studio.App.Desktop.Browser.ViewModels;
 using UiPath.Studio.App.Desktop.TreeNodes;
-//TMP using UiPath.Studio.App.Credentials;
+using UiPath.Studio.App.Credentials;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Plugin;
 using UiPath.Studio.Contracts.Profile;

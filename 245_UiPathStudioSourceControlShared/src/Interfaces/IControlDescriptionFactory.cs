@@ -8,6 +8,6 @@ namespace UiPath.Studio.SourceControl.Shared.Interfaces
         /// <summary>
         /// The icon key should name a resource such as those in IconKeys.
         /// </summary>
-        ActionControlDescription CreateCommandDescription(string label, ICommandBase command, object parameter, string iconKey);
+        ActionControlDescription CreateCommandDescription(string label, ICommandBase command, object parameter, string iconKey = null);
     }
 }

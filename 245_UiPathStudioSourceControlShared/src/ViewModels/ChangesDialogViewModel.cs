@@ -13,7 +13,6 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree;
-//TMP using UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree.Nodes;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
 using static UiPath.Shared.ExceptionMethods;
 using ActionControlDescription = UiPath.Studio.Contracts.Desktop.ActionControlDescription;
@@ -161,7 +160,7 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels
             }
             catch (Exception e)
             {
-                Trace(e);
+                e.Trace();
             }
         }
     }

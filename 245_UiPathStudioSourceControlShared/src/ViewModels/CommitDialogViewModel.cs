@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-//TMP using UiPath.Shared.Threading;
+using UiPath.Shared.Threading;
 using UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;

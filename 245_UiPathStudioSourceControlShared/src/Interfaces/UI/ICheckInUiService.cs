@@ -17,7 +17,7 @@ namespace UiPath.Studio.SourceControl.Shared.Interfaces.UI
 
         Task CheckInAsync(ICheckInCommandArgs args);
 
-        ActionControlDescription CreateCheckInControl(ICheckInCommandArgs args);
+        ActionControlDescription CreateCheckInControl(ICheckInCommandArgs args = null);
 
         /// <summary>
         /// Builds the arguments passed to the check-in command.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using UiPath.Project;
 using UiPath.Studio.Shared;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;

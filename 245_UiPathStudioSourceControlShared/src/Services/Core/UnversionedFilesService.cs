@@ -42,15 +42,15 @@ namespace UiPath.Studio.SourceControl.Shared.Services.Core
             // at a time, never in parallel.
             async Task ReadUnversionedFiles(DirectoryInfoBase dirInfo)
             {
-                foreach(var f in dirInfo.EnumerateFiles().Where(f => !UnversionFilesCommon.ShouldIgnore(f)))
+                foreach(var f in dirInfo.EnumerateFiles().Cast<FileInfoBase>().Where(f => !UnversionFilesCommon.ShouldIgnore(f)))
                 {
                     // A null status from the provider is what marks a file as unversioned.
-                    if (await _sourceControl.GetFileStatusAsync(f.FullName) == null)
+                    if (await _sourceControl.GetItemStatusAsync(f.FullName) == null)
                         unversionedFiles.Add(f);
                 }
                 // Subdirectories are walked regardless of attributes, so hidden folders are still
                 // scanned while hidden files in them are skipped.
-                foreach(var dir in dirInfo.EnumerateDirectories())
+                foreach(var dir in dirInfo.EnumerateDirectories().Cast<DirectoryInfoBase>())
                 {
                     await ReadUnversionedFiles(dir);
                 }

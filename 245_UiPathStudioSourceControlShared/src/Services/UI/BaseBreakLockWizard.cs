@@ -1,6 +1,5 @@
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using System.Windows;
 

@@ -27,6 +27,8 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
     {
         protected TaskCommand<ICheckInCommandArgs> _checkInCommand;
         protected readonly TSourceControl _sourceControl;
+
+        protected TSourceControl SourceControl => _sourceControl;
         private readonly IBusyService _busyService;
         private readonly ICommandFactory _commandFactory;
         private readonly IControlDescriptionFactory _controlDescriptionFactory;
@@ -67,7 +69,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
                 param => CheckInCommandCanExecute()
             ));
 
-        public virtual ActionControlDescription CreateCheckInControl(ICheckInCommandArgs args)
+        public virtual ActionControlDescription CreateCheckInControl(ICheckInCommandArgs args = null)
             => _controlDescriptionFactory.CreateCommandDescription(
                 Resources.CheckInLauncher,
                 CheckInCommand,
@@ -176,10 +178,10 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         {
             // This status result is not used below; only local and unversioned changes are
             // returned.
-            var currentStatuses = await _sourceControl.GetStatusAsync();
+            var currentStatuses = await _sourceControl.GetItemStatusAsync(_sourceControl.WorkingFolder, refreshCache: true);
             var nonVersionedChanges = (await _unversionedFilesService.GetUnversionedFiles()).Select(
                 f => new UnversionedFileChange(f.FullName));
-            var localChanges = await _sourceControl.GetLocalChangesAsync();
+            var localChanges = await _sourceControl.GetChangesAsync();
             // Local changes come first, followed by unversioned files wrapped by their full path.
             var allChanges = localChanges.Concat(nonVersionedChanges).ToArray();
             return allChanges;

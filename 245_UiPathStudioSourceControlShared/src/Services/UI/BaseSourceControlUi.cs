@@ -225,13 +225,13 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         /// </summary>
         public async Task<ImageSource> GetBadgeAsync(string path)
         {
-            var status = await _sourceControl.GetStatusAsync(path);
+            var status = await _sourceControl.GetItemStatusAsync(path);
 
             // When status is not Undefined, status.Value is read, so GetStatusAsync is taken to
             // return a value in that case.
             var icon = status == Status.Undefined || IsEmptyDirectory(path, status.Value)
                 ? null
-                : _statusIconService.GetStatusIcon(new SourceControlIconParams(status.Value));
+                : _statusIconService.GetProjectExplorerIcon(status.Value);
 
             return icon;
         }
@@ -240,7 +240,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         {
             // The status result is not used; the call only queries the provider before subscribers
             // are told the refresh is complete.
-            var status = await _sourceControl.GetStatusAsync(@"");
+            var status = await _sourceControl.GetItemStatusAsync(@"", refreshCache: true);
             await OnBadgeRefreshComplete.InvokeAsync(this, EventArgs.Empty);
         }
 

@@ -1,5 +1,3 @@
-//TMP using UiPath.Shared.Interfaces;
-//TMP using UiPath.Studio.Analytics.Events.SourceControl;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;

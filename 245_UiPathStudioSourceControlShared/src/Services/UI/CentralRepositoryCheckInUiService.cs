@@ -8,7 +8,6 @@ using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
-//TMP using UiPath.Studio.SourceControl.Shared.Services.LoggingService;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI
 {

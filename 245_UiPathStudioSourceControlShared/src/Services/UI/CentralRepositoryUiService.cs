@@ -2,14 +2,11 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Windows;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-//TMP using UiPath.Studio.App.Desktop.Services;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
-//TMP using UiPath.Studio.Activities.ViewModels;
-//TMP using UiPath.Studio.Contracts.Debugger;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI

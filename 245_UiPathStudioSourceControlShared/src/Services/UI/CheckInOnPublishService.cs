@@ -9,7 +9,6 @@ using UiPath.Studio.App.Desktop.LocalizationResources;
 using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
-//TMP using UiPath.Studio.SourceControl.Shared.Services.LoggingService;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI
 {

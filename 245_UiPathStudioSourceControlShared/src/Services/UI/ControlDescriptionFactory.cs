@@ -16,7 +16,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         /// <summary>
         /// Builds an always enabled, visible button; a null icon key gives a button with no icon.
         /// </summary>
-        public ActionControlDescription CreateCommandDescription(string label, ICommandBase command, object parameter, string iconKey)
+        public ActionControlDescription CreateCommandDescription(string label, ICommandBase command, object parameter, string iconKey = null)
         {
             return new ButtonDescription
             {

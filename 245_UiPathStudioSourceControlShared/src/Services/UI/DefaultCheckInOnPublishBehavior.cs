@@ -32,7 +32,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
             var checkInCommand = _checkinUiService.CreateCheckInControl();
             // Edit access to the project is requested before the dialog opens so the check-in can
             // proceed.
-            await _sourceControl.BeginEditProjectAsync();
+            await _sourceControl.BeginEditItemAsync(new BeginAccessArgs(_fileSystem.DirectoryInfo.FromDirectoryName(_sourceControl.WorkingFolder), AccessMode.Edit));
             ProjectItemsEventArgs commitArgs = null;
             // The handler keeps only commit operations; the captured args are not read again in
             // this method.

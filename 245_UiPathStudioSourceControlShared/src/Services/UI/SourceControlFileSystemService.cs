@@ -8,7 +8,7 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.LocalizationResources;
-//TMP using UiPath.Studio.SourceControl.Shared.Utils;
+using UiPath.Studio.SourceControl.Shared.Utils;
 
 namespace UiPath.Studio.SourceControl.Shared.Services.UI
 {

@@ -20,7 +20,6 @@ using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Contracts.Desktop;
-//TMP using UiPath.Studio.SourceControl.Shared.Contracts;
 
 namespace UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree
 {

@@ -8,6 +8,7 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree
         /// <summary>
         /// Resolves against the keys in IconKeys or LockIconKeys.
         /// </summary>
+        string Name { get; }
         string IconKey { get; }
         Status Status { get; }
         string Tooltip { get; }

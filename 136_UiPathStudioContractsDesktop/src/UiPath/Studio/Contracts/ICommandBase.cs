@@ -9,4 +9,33 @@ namespace UiPath.Studio.Contracts
     {
         void RaiseCanExecuteChanged();
     }
+
+    /// <summary>
+    /// A command whose run can be awaited.
+    /// </summary>
+    public interface IAsyncCommand
+    {
+        System.Threading.Tasks.Task ExecuteAsync(object parameter);
+    }
+}
+
+namespace UiPath.Studio.Contracts.Desktop
+{
+    public static class CommandBaseExtensions
+    {
+        /// <summary>
+        /// Runs the command and gives its run to await; a command that can't be awaited is run
+        /// and the task is already complete.
+        /// </summary>
+        public static System.Threading.Tasks.Task ExecuteAsync(this ICommandBase command, object parameter)
+        {
+            if (command is IAsyncCommand asyncCommand)
+            {
+                return asyncCommand.ExecuteAsync(parameter);
+            }
+
+            command.Execute(parameter);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+    }
 }

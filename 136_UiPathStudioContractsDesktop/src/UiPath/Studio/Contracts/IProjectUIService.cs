@@ -13,5 +13,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Shows the items' changed state.</summary>
         Task RefreshItemsAsync(IEnumerable<IProjectItem> items);
+
+        /// <summary>Raised when a refresh of the project panel has ended.</summary>
+        event System.EventHandler RefreshCompleted;
+
+        /// <summary>Raised when the items' badges have been drawn again.</summary>
+        event System.EventHandler BadgesUpdated;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -64,7 +65,13 @@ namespace UiPath.Studio.App.Desktop.Trees
 
         public async void Refresh() => await RefreshAsync();
 
-        public Task RefreshAsync() => OnRefresh();
+        public async Task RefreshAsync()
+        {
+            await OnRefresh();
+            RefreshCompleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        public event EventHandler RefreshCompleted;
 
         /// <summary>
         /// Adds the child nodes of the top nodes in <see cref="TreeItems"/>, then filters them.

@@ -7,5 +7,17 @@ namespace UiPath.Studio.App.Desktop.Windows
     /// </summary>
     public class BaseWindow : Window
     {
+        protected BaseWindowBehavior _windowBehavior;
+
+        public BaseWindow()
+            : this(new BaseWindowBehavior())
+        {
+        }
+
+        protected BaseWindow(BaseWindowBehavior windowBehavior)
+        {
+            _windowBehavior = windowBehavior;
+            _windowBehavior.Attach(this);
+        }
     }
 }

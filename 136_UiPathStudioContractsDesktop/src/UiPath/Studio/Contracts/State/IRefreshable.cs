@@ -7,6 +7,12 @@ namespace UiPath.Studio.Contracts.State
     /// </summary>
     public interface IRefreshable
     {
+        /// <summary>Starts a refresh without waiting for it.</summary>
+        void Refresh();
+
         Task RefreshAsync();
+
+        /// <summary>Raised when a refresh has ended.</summary>
+        event System.EventHandler RefreshCompleted;
     }
 }

@@ -7,7 +7,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
     /// A command whose work is a task. Executed through ICommand, the task is started and not
     /// awaited; a failure of it is traced.
     /// </summary>
-    public class TaskCommand : CommandBase, IAsyncCommandBase
+    public class TaskCommand : CommandBase, IAsyncCommandBase, UiPath.Studio.Contracts.IAsyncCommand
     {
         private readonly Func<Task> _execute;
         private readonly Func<bool> _canExecute;
@@ -27,6 +27,8 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             return _execute();
         }
 
+        Task UiPath.Studio.Contracts.IAsyncCommand.ExecuteAsync(object parameter) => ExecuteAsync();
+
         public override bool CanExecute(object parameter) => CanExecute();
 
         public override void Execute(object parameter)
@@ -38,7 +40,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         }
     }
 
-    public class TaskCommand<T> : CommandBase
+    public class TaskCommand<T> : CommandBase, UiPath.Studio.Contracts.IAsyncCommand
     {
         private readonly Func<T, Task> _execute;
         private readonly Func<T, bool> _canExecute;
@@ -57,6 +59,8 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             TrackExecution();
             return _execute(parameter);
         }
+
+        Task UiPath.Studio.Contracts.IAsyncCommand.ExecuteAsync(object parameter) => ExecuteAsync(ToParameter<T>(parameter));
 
         public override bool CanExecute(object parameter) => CanExecute(ToParameter<T>(parameter));
 

@@ -8,6 +8,6 @@ namespace UiPath.Studio.Contracts.Desktop.Wrappers
     public interface IIconTools
     {
         /// <summary>The icon of the file's type, or null when none is known.</summary>
-        ImageSource GetFileIcon(string path);
+        DrawingImage GetFileIcon(string path);
     }
 }

@@ -1,0 +1,12 @@
+using System;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Contracts.Desktop.MVVM
+{
+    public static class DispatcherServiceExtensions
+    {
+        /// <summary>Queues the action on the UI thread; the task ends once it has run.</summary>
+        public static Task BeginInvokeAsync(this IDispatcherService dispatcherService, Action action)
+            => dispatcherService.InvokeAsync(action);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows;
+
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>
+    /// The usual message boxes, built with the service's builder.
+    /// </summary>
+    public static class MessageBoxServiceExtensions
+    {
+        /// <summary>A Yes/No question; true for Yes, false for No, null when closed.</summary>
+        public static bool? ShowQuestion(this IMessageBoxService service, string message, string caption)
+            => service.Question(message, caption).Show();
+
+        public static IMessageBoxBuilder Question(this IMessageBoxService service, string message, string caption = null)
+            => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Question).WithButtonSet(MessageBoxButton.YesNo);
+
+        public static IMessageBoxBuilder Information(this IMessageBoxService service, string message, string caption = null)
+            => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Information);
+
+        public static void ShowInformation(this IMessageBoxService service, string message, string caption = null)
+            => service.Information(message, caption).Show();
+
+        public static void ShowWarning(this IMessageBoxService service, string message, string caption = null)
+            => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Warning).Show();
+
+        public static IMessageBoxBuilder GetBuilder(this IMessageBoxService service, string message)
+            => service.GetBuilder(message, null);
+    }
+}
