@@ -78,8 +78,8 @@ namespace UiPath.Studio.SourceControl.Shared.CLI
 
             if (_sourceControl is ICentralRepositorySourceControlProvider centralSourceControl)
             {
-                // Central-repository providers close with openWorking set to false, so the folder
-                // is not reopened after a command-line run.
+                // Central-repository providers close with clearLocks set to false, so the locks
+                // taken for editing stay after a command-line run.
                 await centralSourceControl.CloseWorkingFolder(clearLocks: false);
             }
             else

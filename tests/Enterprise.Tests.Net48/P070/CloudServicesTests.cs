@@ -151,9 +151,11 @@ namespace Enterprise.Tests.P070
             public Task RefreshAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
         }
 
-        private sealed class ProjectService : IProjectService
+        private sealed class ProjectService : UiPath.Studio.Contracts.FileSystem.ServiceRepository, IProjectService
         {
             public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+            public string LookupProjectFile(string directory) => null;
+            public event EventHandler<EventArgs> OperationExecuted;
 
             public IProject CurrentProject => null;
             public event EventHandler ProjectOpenSecondStageCompleted;

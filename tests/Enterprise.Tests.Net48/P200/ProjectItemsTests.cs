@@ -85,6 +85,10 @@ namespace Enterprise.Tests.P200
 
         private sealed class Files : MockFileSystem, IExtendedFileSystem
         {
+            private readonly UiPath.Studio.Contracts.FileSystem.ServiceRepository _services = new UiPath.Studio.Contracts.FileSystem.ServiceRepository();
+            public System.Collections.Generic.IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
+            public void RegisterService<T>(T service, UiPath.Studio.Contracts.ServicePriority priority = UiPath.Studio.Contracts.ServicePriority.Default) where T : class => _services.RegisterService(service, priority);
+            public void UnregisterService<T>(T service) where T : class => _services.UnregisterService(service);
         }
 
         [Fact]

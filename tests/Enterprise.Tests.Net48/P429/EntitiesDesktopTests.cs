@@ -55,6 +55,10 @@ namespace Enterprise.Tests.P429
 
         private sealed class AccessFileSystem : FileSystem, IExtendedFileSystem, IFileSystemOperations
         {
+            private readonly UiPath.Studio.Contracts.FileSystem.ServiceRepository _services = new UiPath.Studio.Contracts.FileSystem.ServiceRepository();
+            public System.Collections.Generic.IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
+            public void RegisterService<T>(T service, UiPath.Studio.Contracts.ServicePriority priority = UiPath.Studio.Contracts.ServicePriority.Default) where T : class => _services.RegisterService(service, priority);
+            public void UnregisterService<T>(T service) where T : class => _services.UnregisterService(service);
             public AccessMode Granted { get; set; }
             public bool Canceled { get; set; }
             public IBeginAccessArgs Asked { get; private set; }

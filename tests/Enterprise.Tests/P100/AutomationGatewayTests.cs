@@ -70,6 +70,10 @@ public sealed class ProbeSatellite : IAutomationSatellite
 
         private sealed class ExtendedFileSystem : FileSystem, IExtendedFileSystem
         {
+            private readonly UiPath.Studio.Contracts.FileSystem.ServiceRepository _services = new UiPath.Studio.Contracts.FileSystem.ServiceRepository();
+            public System.Collections.Generic.IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
+            public void RegisterService<T>(T service, UiPath.Studio.Contracts.ServicePriority priority = UiPath.Studio.Contracts.ServicePriority.Default) where T : class => _services.RegisterService(service, priority);
+            public void UnregisterService<T>(T service) where T : class => _services.UnregisterService(service);
         }
 
         /// <summary>The studio's container as far as the plug-in uses it.</summary>

@@ -46,9 +46,11 @@ namespace Enterprise.Tests.P183
             public UiPath.Project.ProjectData.ProjectEntitiesStoreData RemoveEntitiesStore(string serviceDocument) => null;
         }
 
-        private sealed class ProjectService : IProjectService
+        private sealed class ProjectService : UiPath.Studio.Contracts.FileSystem.ServiceRepository, IProjectService
         {
             public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+            public string LookupProjectFile(string directory) => null;
+            public event EventHandler<EventArgs> OperationExecuted;
 
             public IProject CurrentProject { get; set; }
             public event EventHandler ProjectOpenSecondStageCompleted;

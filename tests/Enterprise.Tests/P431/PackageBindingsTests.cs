@@ -83,9 +83,11 @@ namespace Enterprise.Tests.P431
             public void AddWebService(IWebServiceReference webService) { }
         }
 
-        private sealed class ProjectService : IProjectService
+        private sealed class ProjectService : UiPath.Studio.Contracts.FileSystem.ServiceRepository, IProjectService
         {
             public IProjectItem GetProjectItemForDocument(IDocument document) => null;
+            public string LookupProjectFile(string directory) => null;
+            public event EventHandler<EventArgs> OperationExecuted;
 
             public IProject CurrentProject { get; } = new Project();
             public event EventHandler ProjectOpenSecondStageCompleted;
