@@ -96,6 +96,15 @@ namespace Enterprise.Tests.P245
         }
 
         [Fact]
+        public async Task The_working_directory_is_taken_as_it_is_spelt_on_disk()
+        {
+            await _operation.Execute(new Arguments { WorkingDirectory = "/REPO", Files = new[] { "main.xaml" }, CommitMessage = "m" }, _context);
+
+            Assert.Equal("open " + Root, _provider.Calls.First());
+            Assert.Equal(Path("Main.xaml"), _provider.CheckedIn.Value.Changes.Single().LocalItemPath);
+        }
+
+        [Fact]
         public async Task A_folder_that_the_provider_does_not_hold_is_refused_before_it_is_opened()
         {
             _provider.ConfiguredFolder = "/other";
