@@ -1,5 +1,3 @@
-using UiPath.Shared.Interfaces;
-using UiPath.Studio.Analytics.Events.SourceControl;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
