@@ -1,5 +1,7 @@
 // Stand-in for the workflow object model: activities, arguments, variables and delegates as plain
-// holders of their parts, so a workflow can be built, walked and written out. Nothing executes.
+// holders of their parts, so a workflow can be built, walked, validated and written out. Nothing
+// executes: a context only holds the values set on arguments, and an activity's metadata step only
+// reports its validation errors.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -26,6 +28,12 @@ namespace System.Activities
         internal Activity RootActivity { get; set; }
 
         public override string ToString() => Id is null ? DisplayName : $"{Id}: {DisplayName}";
+
+        /// <summary>The activity's validation constraints, kept as data (no runtime evaluates them here).</summary>
+        protected Collection<Constraint> Constraints { get; } = new();
+
+        /// <summary>Runs the activity's own metadata step, which reports its validation errors.</summary>
+        internal virtual void CollectValidationErrors(List<Validation.ValidationError> errors) { }
 
         internal static string GetDefaultDisplayName(Type type)
         {
@@ -54,7 +62,12 @@ namespace System.Activities
 
     public abstract class CodeActivity : Activity { }
     public abstract class CodeActivity<TResult> : Activity<TResult> { }
-    public abstract class NativeActivity : Activity { }
+    public abstract class NativeActivity : Activity
+    {
+        protected virtual void CacheMetadata(NativeActivityMetadata metadata) { }
+        protected virtual void Execute(NativeActivityContext context) { }
+        internal override void CollectValidationErrors(List<Validation.ValidationError> errors) => CacheMetadata(new NativeActivityMetadata(errors));
+    }
     public abstract class NativeActivity<TResult> : Activity<TResult> { }
 
     public enum ArgumentDirection { In, Out, InOut }
@@ -78,6 +91,9 @@ namespace System.Activities
             };
             return (Argument)Activator.CreateInstance(open.MakeGenericType(type));
         }
+
+        public object Get(ActivityContext context) => context.GetValueCore<object>(this);
+        public void Set(ActivityContext context, object value) => context.SetValue(this, value);
 
         public static Argument CreateReference(Argument argumentToReference, string referencedArgumentName) =>
             throw new NotSupportedException("Argument references need the workflow runtime.");
@@ -105,6 +121,11 @@ namespace System.Activities
             set => base.Expression = value;
         }
 
+        public InArgument(Linq.Expressions.Expression<Func<ActivityContext, T>> expression) : this() => Expression = new Expressions.LambdaValue<T>(expression);
+
+        /// <summary>The argument's value in the context: what the context holds for it, else its literal value.</summary>
+        public new T Get(ActivityContext context) => context.GetValue(this);
+
         public static implicit operator InArgument<T>(T constValue) => new(constValue);
         public static implicit operator InArgument<T>(Activity<T> expression) => new(expression);
         public static implicit operator InArgument<T>(Variable variable) => new(variable);
@@ -128,6 +149,9 @@ namespace System.Activities
             get => (Activity<Location<T>>)base.Expression;
             set => base.Expression = value;
         }
+
+        public new T Get(ActivityContext context) => context.GetValue(this);
+        public void Set(ActivityContext context, T value) => context.SetValue(this, value);
 
         public static implicit operator OutArgument<T>(Activity<Location<T>> expression) => new(expression);
         public static implicit operator OutArgument<T>(Variable variable) => new(variable);
@@ -242,6 +266,8 @@ namespace System.Activities
         public DelegateInArgument() { }
         public DelegateInArgument(string name) => Name = name;
         protected override Type TypeCore => typeof(T);
+
+        public T Get(ActivityContext context) => context.GetValueCore<T>(this);
     }
 
     public abstract class DelegateOutArgument : DelegateArgument
@@ -333,22 +359,140 @@ namespace System.Activities
         public string Name { get; set; }
         public Collection<Attribute> Attributes { get; } = new();
         public KeyedCollection<string, DynamicActivityProperty> Properties { get; } = new DynamicActivityPropertyCollection();
-        public Collection<Constraint> Constraints { get; } = new();
+        public new Collection<Constraint> Constraints { get; } = new();
         public Version ImplementationVersion { get; set; }
         public Func<Activity> Implementation { get; set; }
     }
 
     public abstract class Constraint : NativeActivity { }
 
+    /// <summary>A check of an activity of type T, written as a body that gets the activity and the validation context.</summary>
+    public sealed class Constraint<T> : Constraint
+    {
+        public ActivityAction<T, Validation.ValidationContext> Body { get; set; }
+    }
+
     /// <summary>Marks an argument that a caller must bind.</summary>
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class RequiredArgumentAttribute : Attribute { }
 
-    /// <summary>The context an activity runs in; no runtime creates one in this build.</summary>
+    /// <summary>
+    /// The context an activity runs in; no runtime creates one in this build. It holds the values set on
+    /// arguments; an argument that was not set gives its literal value.
+    /// </summary>
     public class ActivityContext
     {
+        private readonly Dictionary<object, object> _values = new(ReferenceEqualityComparer.Instance);
+
         /// <summary>A workflow extension of the run; there is no runtime here, so a context has none.</summary>
         public T GetExtension<T>() where T : class => null;
+
+        public Guid WorkflowInstanceId { get; } = Guid.NewGuid();
+
+        /// <summary>The variables and delegate arguments in scope, as properties.</summary>
+        public WorkflowDataContext DataContext { get; } = new();
+
+        public T GetValue<T>(InArgument<T> argument) => GetValueCore<T>(argument);
+
+        public T GetValue<T>(OutArgument<T> argument) => GetValueCore<T>(argument);
+
+        public void SetValue<T>(OutArgument<T> argument, T value) => SetValue((Argument)argument, value);
+
+        /// <summary>Sets the value of an argument or delegate argument in this context.</summary>
+        public void SetValue(object argument, object value)
+        {
+            ArgumentNullException.ThrowIfNull(argument);
+            _values[argument] = value;
+        }
+
+        internal T GetValueCore<T>(object argument)
+        {
+            if (argument is null) return default;
+            if (_values.TryGetValue(argument, out var value)) return (T)value;
+            return argument is Argument { Expression: var expression } ? expression switch
+            {
+                null => default,
+                Expressions.Literal<T> literal => literal.Value,
+                _ when expression.GetType().IsGenericType && expression.GetType().GetGenericTypeDefinition() == typeof(Expressions.Literal<>) =>
+                    (T)expression.GetType().GetProperty(nameof(Expressions.Literal<T>.Value)).GetValue(expression),
+                _ => throw new NotSupportedException("Evaluating an expression needs the workflow runtime.")
+            } : default;
+        }
+    }
+
+    /// <summary>The data in scope of an activity (variables and delegate arguments) as named properties.</summary>
+    public sealed class WorkflowDataContext : ComponentModel.CustomTypeDescriptor
+    {
+        public override ComponentModel.PropertyDescriptorCollection GetProperties() => new(Array.Empty<ComponentModel.PropertyDescriptor>());
+    }
+
+    public class CodeActivityContext : ActivityContext { }
+
+    public sealed class AsyncCodeActivityContext : CodeActivityContext
+    {
+        public bool IsCancellationRequested { get; internal set; }
+        public bool IsCanceled { get; private set; }
+        public void MarkCanceled() => IsCanceled = true;
+    }
+
+    public class NativeActivityContext : ActivityContext
+    {
+        internal NativeActivityContext() { }
+
+        public ActivityInstance ScheduleAction<T>(ActivityAction<T> activityAction, T argument, CompletionCallback onCompleted = null, FaultCallback onFaulted = null) =>
+            throw new NotSupportedException("Scheduling a child needs the workflow runtime.");
+    }
+
+    public sealed class NativeActivityFaultContext : NativeActivityContext
+    {
+        internal NativeActivityFaultContext() { }
+
+        public void CancelChildren() => throw new NotSupportedException("Cancelling children needs the workflow runtime.");
+    }
+
+    /// <summary>A run of an activity, which the runtime hands to completion and fault callbacks.</summary>
+    public sealed class ActivityInstance
+    {
+        internal ActivityInstance(Activity activity) => Activity = activity;
+        public Activity Activity { get; }
+    }
+
+    public delegate void CompletionCallback(NativeActivityContext context, ActivityInstance completedInstance);
+    public delegate void FaultCallback(NativeActivityFaultContext faultContext, Exception propagatedException, ActivityInstance propagatedFrom);
+
+    /// <summary>The metadata step of a code activity: where it reports its validation errors.</summary>
+    public readonly struct CodeActivityMetadata
+    {
+        private readonly List<Validation.ValidationError> _errors;
+        internal CodeActivityMetadata(List<Validation.ValidationError> errors) => _errors = errors;
+        public void AddValidationError(string validationErrorMessage) => AddValidationError(new Validation.ValidationError(validationErrorMessage));
+        public void AddValidationError(Validation.ValidationError validationError) => _errors.Add(validationError);
+    }
+
+    /// <summary>The metadata step of a native activity: where it reports its validation errors.</summary>
+    public readonly struct NativeActivityMetadata
+    {
+        private readonly List<Validation.ValidationError> _errors;
+        internal NativeActivityMetadata(List<Validation.ValidationError> errors) => _errors = errors;
+        public void AddValidationError(string validationErrorMessage) => AddValidationError(new Validation.ValidationError(validationErrorMessage));
+        public void AddValidationError(Validation.ValidationError validationError) => _errors.Add(validationError);
+    }
+
+    /// <summary>An activity whose work runs in the Begin/End pattern while the workflow goes on.</summary>
+    public abstract class AsyncCodeActivity : Activity
+    {
+        protected virtual void CacheMetadata(CodeActivityMetadata metadata) { }
+        protected abstract IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state);
+        protected abstract void EndExecute(AsyncCodeActivityContext context, IAsyncResult result);
+        internal override void CollectValidationErrors(List<Validation.ValidationError> errors) => CacheMetadata(new CodeActivityMetadata(errors));
+    }
+
+    /// <summary>Names the group of arguments that belong together; arguments of different groups exclude each other.</summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
+    public sealed class OverloadGroupAttribute : Attribute
+    {
+        public OverloadGroupAttribute(string groupName) => GroupName = groupName;
+        public string GroupName { get; }
     }
 
     /// <summary>Walks an activity tree through the public members that hold activities.</summary>
@@ -441,7 +585,27 @@ namespace System.Activities.Validation
     public class ValidationError
     {
         public ValidationError(string message) => Message = message;
+        public ValidationError(string message, bool isWarning) : this(message) => IsWarning = isWarning;
         public string Message { get; }
+        public bool IsWarning { get; }
+    }
+
+    /// <summary>What a constraint is checked in.</summary>
+    public sealed class ValidationContext { }
+
+    /// <summary>The activities that hold the checked activity, nearest first.</summary>
+    public sealed class GetParentChain : CodeActivity<IEnumerable<Activity>>
+    {
+        public InArgument<ValidationContext> ValidationContext { get; set; }
+    }
+
+    /// <summary>Reports Message as a validation error (or warning) when Assertion is false.</summary>
+    public sealed class AssertValidation : CodeActivity
+    {
+        public InArgument<bool> Assertion { get; set; }
+        public InArgument<string> Message { get; set; }
+        public InArgument<bool> IsWarning { get; set; }
+        public InArgument<string> PropertyName { get; set; }
     }
 
     public class ValidationResults
@@ -453,7 +617,8 @@ namespace System.Activities.Validation
 
     /// <summary>
     /// Checks an activity tree without running it: every argument property marked required must hold an
-    /// argument with an expression.
+    /// argument with an expression, and each activity's metadata step reports its own errors. Constraints
+    /// are not evaluated (that needs the runtime).
     /// </summary>
     public static class ActivityValidationServices
     {
@@ -467,6 +632,7 @@ namespace System.Activities.Validation
             {
                 var activity = pending.Pop();
                 if (activity == null || !seen.Add(activity)) continue;
+                activity.CollectValidationErrors(errors);
                 foreach (var property in activity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
                     if (property.GetCustomAttribute<RequiredArgumentAttribute>() == null || !typeof(Argument).IsAssignableFrom(property.PropertyType)) continue;

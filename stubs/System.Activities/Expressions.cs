@@ -18,6 +18,13 @@ namespace System.Activities.Expressions
         public override string ToString() => Value?.ToString() ?? "null";
     }
 
+    /// <summary>An expression written as a lambda over the activity context; kept, not compiled.</summary>
+    public sealed class LambdaValue<TResult> : CodeActivity<TResult>
+    {
+        public LambdaValue(Linq.Expressions.Expression<Func<ActivityContext, TResult>> lambdaValue) => LambdaExpression = lambdaValue;
+        public Linq.Expressions.Expression<Func<ActivityContext, TResult>> LambdaExpression { get; }
+    }
+
     public sealed class VariableValue<T> : CodeActivity<T>
     {
         public VariableValue() { }

@@ -19,6 +19,20 @@ namespace UiPath.Platform.ResourceHandling
     public interface ILocalResource : IResource
     {
         string LocalPath { get; }
+
+        /// <summary>Makes LocalPath ready to be read (a copy of a remote file is fetched first).</summary>
+        System.Threading.Tasks.Task ResolveAsync();
+    }
+
+    public static class ResourceExtensions
+    {
+        /// <summary>The resource as a file on this machine: a local resource is itself; fetching a remote one needs the platform.</summary>
+        public static ILocalResource ToLocalResource(this IResource resource) => resource switch
+        {
+            null => null,
+            ILocalResource local => local,
+            _ => throw new System.NotSupportedException("A remote resource needs the platform to fetch a local copy.")
+        };
     }
 
     /// <summary>An entry that a resource browser lists: a file or a folder.</summary>

@@ -17,6 +17,18 @@ namespace UiPath.Robot.Activities.Api
 
         /// <summary>The studio's run options when the studio started the run; null otherwise.</summary>
         IStudioSettings StudioSettings { get; }
+
+        /// <summary>Writes a message to the robot's log for the workflow instance.</summary>
+        void Log(LogMessage message, Guid workflowInstanceId);
+    }
+
+    /// <summary>One entry of the robot's log.</summary>
+    public class LogMessage
+    {
+        public System.Diagnostics.TraceEventType EventType { get; set; }
+        /// <summary>Whether the workflow's author wrote it (a log activity) rather than an activity itself.</summary>
+        public bool IsUserLog { get; set; }
+        public string Message { get; set; }
     }
 
     public interface IStudioSettings
@@ -31,6 +43,9 @@ namespace UiPath.Robot.Activities.Api
     public interface IRobotSettings
     {
         Guid RobotId { get; }
+
+        /// <summary>The fields that the robot adds to each log entry it writes.</summary>
+        IDictionary<string, object> LogFields { get; }
     }
 
     public interface IOrchestratorSettings

@@ -3,7 +3,6 @@ using System.Activities;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Enums;
 using UiPath.Word.Utilities;

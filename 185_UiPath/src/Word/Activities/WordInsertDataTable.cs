@@ -3,7 +3,6 @@ using System.Activities;
 using System.Data;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Enums;
 
@@ -13,8 +12,8 @@ namespace UiPath.Word.Activities
 	/// Inserts a DataTable into the scoped document. PositionalWordActivity handles where it is
 	/// placed.
 	/// </summary>
-	[LocalizedDisplayName(nameof(Resources.WordInsertDataTable_DisplayName))]
-	[LocalizedDescription(nameof(Resources.WordInsertDataTable_Description))]
+	[LocalizedDisplayName(nameof(Resources.WordInsertDataTableDisplayName))]
+	[LocalizedDescription(nameof(Resources.WordInsertDataTableDescription))]
 	public class WordInsertDataTable : PositionalWordActivity
 	{
 		#region Properties

@@ -2,17 +2,17 @@ using System;
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Enums;
 using UiPath.Word.Properties;
+using Resources = UiPath.Word.Activities.Properties.Resources;
 
 namespace UiPath.Word.Activities
 {
 	/// <summary>
 	/// Insert Hyperlink in Word Application. Allow insertion of new hyperlinks in Word Application in given text
 	/// </summary>
-	[LocalizedDisplayName(nameof(Resources.WordInsertHyperlinkDisplayName))]
+	[LocalizedDisplayName(nameof(Resources.WordInsertHyperlink_DisplayName))]
 	[LocalizedDescription(nameof(Resources.WordInsertHyperlink_Description))]
 	public class WordInsertHyperlink : WordInteropActivity
 	{

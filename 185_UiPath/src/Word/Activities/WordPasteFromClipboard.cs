@@ -2,10 +2,10 @@ using System;
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Enums;
 using UiPath.Word.Properties;
+using Resources = UiPath.Word.Activities.Properties.Resources;
 using UiPath.Word.Utilities;
 
 namespace UiPath.Word.Activities

@@ -2,13 +2,12 @@ using System;
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 
 namespace UiPath.Word.Activities
 {
-	[LocalizedDisplayName(nameof(Resources.WordReadText_DisplayName))]
-	[LocalizedDescription(nameof(Resources.WordReadText_Description))]
+	[LocalizedDisplayName(nameof(Resources.ReadTextDisplayName))]
+	[LocalizedDescription(nameof(Resources.WordReadTextDescription))]
 	public class WordReadText : WordInteropActivity
 	{
 		#region Properties

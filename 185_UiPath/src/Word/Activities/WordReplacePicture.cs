@@ -2,14 +2,13 @@ using System;
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Windows.Utilities;
 
 namespace UiPath.Word.Activities
 {
-	[LocalizedDisplayName(nameof(Resources.WordReplacePicture_DisplayName))]
-	[LocalizedDescription(nameof(Resources.WordReplacePicture_Description))]
+	[LocalizedDisplayName(nameof(Resources.ReplacePictureDisplayName))]
+	[LocalizedDescription(nameof(Resources.WordReplacePictureDescription))]
 	public class WordReplacePicture : WordInteropActivity
 	{
 		#region Properties

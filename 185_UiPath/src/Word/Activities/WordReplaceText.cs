@@ -2,7 +2,6 @@ using System;
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Windows.Utilities;
 

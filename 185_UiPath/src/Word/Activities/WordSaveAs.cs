@@ -6,15 +6,14 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Enums;
 using UiPath.Word.Utilities;
 
 namespace UiPath.Word.Activities
 {
-    [LocalizedDisplayName(nameof(Resources.WordSaveAs_DisplayName))]
-    [LocalizedDescription(nameof(Resources.WordSaveAs_Description))]
+    [LocalizedDisplayName(nameof(Resources.WordSaveAsDisplayName))]
+    [LocalizedDescription(nameof(Resources.WordSaveAsDescription))]
     public class WordSaveAs : WordInteropActivity
     {
         #region Properties

@@ -1,7 +1,6 @@
 using System.Activities;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Word.Activities.Properties;
 using UiPath.Word.Windows.Utilities;
 
@@ -10,8 +9,8 @@ namespace UiPath.Word.Activities
 	/// <summary>
 	/// Set the content of a Word bookmark in the document. Can be called only inside a Word Application Scope.
 	/// </summary>
-	[LocalizedDisplayName(nameof(Resources.WordSetBookmarkContent_DisplayName))]
-	[LocalizedDescription(nameof(Resources.WordSetBookmarkContent_Description))]
+	[LocalizedDisplayName(nameof(Resources.SetBookmarkContentDisplayName))]
+	[LocalizedDescription(nameof(Resources.SetBookmarkContentDescription))]
 	public class WordSetBookmarkContent : WordInteropActivity
 	{
 		#region Properties

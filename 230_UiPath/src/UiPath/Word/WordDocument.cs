@@ -5,6 +5,7 @@ using System.IO;
 using Microsoft.Office.Interop.Word;
 using UiPath.Shared.Activities.Business;
 using UiPath.Shared.Desktop;
+using UiPath.Shared.Text;
 using UiPath.Word.Properties;
 using UiPath.Word.Utilities;
 using UiPath.Word.Windows.Models;
@@ -456,6 +457,41 @@ namespace UiPath.Word
             var localPath = Directory.GetCurrentDirectory();
             document.InlineShapes.AddPicture(Path.Combine(localPath, imagePath), linkToFile, saveWithDocument, missing);
             AutoSaveDocument();
+        }
+
+        /// <summary>
+        /// Puts the picture at picturePath in place of the first inline picture whose alternative text matches the
+        /// pattern (wildcards * and ?); the new picture keeps that alternative text. False when none matches.
+        /// </summary>
+        public bool ReplacePicture(string altTextPattern, string picturePath)
+        {
+            using (Document.InlineShapes.DisposeWithReleaseComObject(out var shapes))
+            {
+                for (var i = 1; i <= shapes.Count; i++)
+                {
+                    using (shapes[i].DisposeWithReleaseComObject(out var shape))
+                    {
+                        var altText = shape.AlternativeText;
+                        if (!TextMatcher.IsWildcardMatch(altTextPattern, altText))
+                            continue;
+
+                        using (shape.Range.DisposeWithReleaseComObject(out var range))
+                        {
+                            shape.Delete();
+                            object linkToFile = false;
+                            object saveWithDocument = true;
+                            object at = range;
+                            using (shapes.AddPicture(Path.Combine(Directory.GetCurrentDirectory(), picturePath), ref linkToFile, ref saveWithDocument, ref at).DisposeWithReleaseComObject(out var picture))
+                            {
+                                picture.AlternativeText = altText;
+                            }
+                        }
+                        AutoSaveDocument();
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         /// <summary>

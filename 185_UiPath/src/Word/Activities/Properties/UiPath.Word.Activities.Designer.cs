@@ -1056,6 +1056,24 @@ namespace UiPath.Word.Activities.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Replaces text in a Microsoft Word document..
+        /// </summary>
+        public static string WordReplaceText_Description {
+            get {
+                return ResourceManager.GetString("WordReplaceText_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replace text.
+        /// </summary>
+        public static string WordReplaceText_DisplayName {
+            get {
+                return ResourceManager.GetString("WordReplaceText_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Directory does not exist at the specified path. Please check that: 1. The drive is mounted 2. The file has the correct extension (.docm for macro-enabled files, .docx for the rest).
         /// </summary>
         public static string WordSaveAs_DirectoryDoesnotexistException {
