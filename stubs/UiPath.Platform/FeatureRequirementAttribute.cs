@@ -1,5 +1,6 @@
 // Stand-in for the activities platform library: the marker of a host feature that a member
-// needs, and the resource type that file arguments hold.
+// needs, and the resource type that file arguments hold (a local one is its own file; fetching a
+// remote one needs the platform).
 namespace UiPath.Platform
 {
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]

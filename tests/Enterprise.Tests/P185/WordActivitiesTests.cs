@@ -71,6 +71,15 @@ namespace Enterprise.Tests.P185
         }
 
         [Fact]
+        public void Activities_ShowTheirLocalizedNames()
+        {
+            static string DisplayName(Type activity) => System.ComponentModel.TypeDescriptor.GetAttributes(activity).OfType<System.ComponentModel.DisplayNameAttribute>().Single().DisplayName;
+
+            Assert.Equal("Save as", DisplayName(typeof(WordSaveAs)));
+            Assert.Equal("Replace text", DisplayName(typeof(WordReplaceText)));
+        }
+
+        [Fact]
         public void PositionalInsert_RunTimeChecks()
         {
             PositionalWordActivity.CheckParams("Total", null, Occurrence.ByIndex, Position.After, 1);
