@@ -44,6 +44,8 @@ namespace Enterprise.Tests.P316
             public IOrchestratorSettings OrchestratorSettings => null;
             public IStudioSettings StudioSettings => null;
             public Guid RobotId { get; } = Guid.Parse("0f0e0d0c-0b0a-4908-8706-050403020100");
+            public IDictionary<string, object> LogFields => null;
+            public void Log(LogMessage message, Guid workflowInstanceId) { }
         }
 
         [Fact]
