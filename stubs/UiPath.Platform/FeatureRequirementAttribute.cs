@@ -1,5 +1,6 @@
 // Stand-in for the activities platform library: the marker of a host feature that a member
-// needs, and the resource type that file arguments hold.
+// needs, and the resource type that file arguments hold (a local one is its own file; fetching a
+// remote one needs the platform).
 namespace UiPath.Platform
 {
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -19,6 +20,20 @@ namespace UiPath.Platform.ResourceHandling
     public interface ILocalResource : IResource
     {
         string LocalPath { get; }
+
+        /// <summary>Makes LocalPath ready to be read (a copy of a remote file is fetched first).</summary>
+        System.Threading.Tasks.Task ResolveAsync();
+    }
+
+    public static class ResourceExtensions
+    {
+        /// <summary>The resource as a file on this machine: a local resource is itself; fetching a remote one needs the platform.</summary>
+        public static ILocalResource ToLocalResource(this IResource resource) => resource switch
+        {
+            null => null,
+            ILocalResource local => local,
+            _ => throw new System.NotSupportedException("A remote resource needs the platform to fetch a local copy.")
+        };
     }
 
     /// <summary>An entry that a resource browser lists: a file or a folder.</summary>
