@@ -10,6 +10,7 @@ using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Services.Authorization;
 using UiPath.Orchestrator.Core.Settings;
+using UiPath.Orchestrator.Core.UiPathSession;
 
 namespace UiPath.Orchestrator.Application.Filters
 {

@@ -70,7 +70,7 @@ namespace UiPath.Orchestrator.Application.Interfaces
         /// <param name="feedId">Id of the feed where the package should be uploaded</param>
         /// <param name="files">A list of tuples in the form (file name, file stream)</param>
         /// <returns>A list of per-package upload results</returns>
-        Task<IEnumerable<BulkItemDto<string>>> UploadPackagesAsync(Guid? feedId, IEnumerable<(string FileName, Stream FileStream)> files);
+        Task<IEnumerable<BulkItemDto<string>>> UploadPackagesAsync(Guid? feedId, IEnumerable<(string fileName, Stream fileStream)> files);
 
         /// <summary>
         /// Deletes a specific package.
