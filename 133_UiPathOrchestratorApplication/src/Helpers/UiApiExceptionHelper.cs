@@ -163,12 +163,12 @@ namespace UiPath.Orchestrator.Application.Helpers
                 case LocalizedException localizedException:
                     return localizedException.Code;
                 case ServerCommunicationException serverCommunicationException:
-                    return serverCommunicationException.OperationStatus;
+                    return (ErrorCode)serverCommunicationException.OperationStatus;
                 case LicenseStatusException licenseStatusException:
-                    return licenseStatusException.OperationStatus;
+                    return (ErrorCode)licenseStatusException.OperationStatus;
             }
 
-            return ErrorCode.UNKNOWN_ERROR;
+            return ErrorCode.UnknownError;
         }
 
         private static bool IsDebugMode()
