@@ -34,7 +34,7 @@ public static class TableExtensions
     /// Expects exactly one dot, with a bracketed name of at least one character after it. For
     /// example, [dbo].[Jobs] gives Jobs, while dbo.Jobs and [dbo].[] throw.
     /// </summary>
-    public static string ExtractTableName(string name)
+    public static string ExtractTableName(this string name)
     {
         var matches = name.Split('.');
         if (matches.Length != 2)

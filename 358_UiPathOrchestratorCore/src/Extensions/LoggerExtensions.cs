@@ -7,6 +7,12 @@ namespace UiPath.Orchestrator.Core.Extensions
     public static class LoggerExtensions
     {
         /// <summary>
+        /// Logs the exception at error severity.
+        /// </summary>
+        public static void LogException(this ILogger logger, Exception exception) =>
+            logger.LogException(LogSeverity.Error, exception);
+
+        /// <summary>
         /// Logs the exception, with its message as the entry's text, at the given severity.
         /// </summary>
         public static void LogException(this ILogger logger, LogSeverity severity, Exception exception)

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Abp.Domain.Uow;
 using Castle.Core.Logging;
 using Quartz;
 
@@ -12,6 +13,11 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
     public abstract class BaseSystemJob : IJob
     {
         public ILogger Logger { get; set; } = NullLogger.Instance;
+
+        /// <summary>
+        /// Set by the container; the jobs open their own units of work with it.
+        /// </summary>
+        public IUnitOfWorkManager UnitOfWorkManager { get; set; }
 
         public async Task Execute(IJobExecutionContext context)
         {

@@ -63,5 +63,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         InvalidOperation,
         KibanaIntegrationMisconfigured,
         InvalidInput,
+        AUTH_TOKEN_INVALID,
+        NotAuthorized,
     }
 }

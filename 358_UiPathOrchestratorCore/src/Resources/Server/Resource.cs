@@ -204,5 +204,9 @@ namespace UiPath.Orchestrator.Resources.Server
 
 
         public static string Auth_NotAuthorized => ResourceManager.GetString("Auth_NotAuthorized", Culture);
+
+        public static string GenericErrorMessage => ResourceManager.GetString("GenericErrorMessage", Culture);
+
+        public static string InvalidArgument => ResourceManager.GetString("InvalidArgument", Culture);
     }
 }
