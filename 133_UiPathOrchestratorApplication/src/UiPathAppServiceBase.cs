@@ -7,6 +7,7 @@ using UiPath.Orchestrator.Core.Logging;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Services.MultiTenancy;
+using UiPath.Orchestrator.Core.Services.Settings;
 using UiPath.Orchestrator.Core.Services.Users;
 
 namespace UiPath.Orchestrator.Application
@@ -27,6 +28,8 @@ namespace UiPath.Orchestrator.Application
         public ITenantManager TenantManager { get; set; }
 
         public IUserManager UserManager { get; set; }
+
+        public new IUiSettingManager SettingManager { get; set; }
 
         /// <summary>
         /// The tenant of the session; throws when the session has none.

@@ -17,4 +17,10 @@ namespace UiPath.Orchestrator.Application.Dto
 
         public int TotalEntitiesNumber { get; }
     }
+
+    public static class QueryResult
+    {
+        public static QueryResult<T> Create<T>(IEnumerable<T> data, long totalEntitiesNumber) =>
+            new QueryResult<T>(data, (int)totalEntitiesNumber);
+    }
 }

@@ -9,6 +9,16 @@ namespace UiPath.Orchestrator.Application.OData
     public interface IQueryOptions<TEntity, TKey>
     {
         ODataQueryOptions<TEntity> ODataQueryOptions { get; }
+
+        /// <summary>
+        /// The $top of the query, if it has one.
+        /// </summary>
+        int? Top => ODataQueryOptions?.Top?.Value;
+
+        /// <summary>
+        /// The $skip of the query, if it has one.
+        /// </summary>
+        int? Skip => ODataQueryOptions?.Skip?.Value;
     }
 
     /// <summary>

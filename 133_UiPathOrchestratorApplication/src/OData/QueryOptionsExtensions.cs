@@ -1,14 +1,64 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.OData.Query;
 using Microsoft.OData;
 using Microsoft.OData.Edm;
 using Microsoft.OData.UriParser;
+using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Orchestrator.Core.OData;
 
 namespace UiPath.Orchestrator.Application.OData
 {
     public static class QueryOptionsExtensions
     {
+        /// <summary>
+        /// The query with the request's $filter, $orderby, $skip and $top applied ($select and
+        /// $expand left out, so the elements keep their type).
+        /// </summary>
+        public static IQueryable GetPlainListQuery<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable query) =>
+            queryOptions.ODataQueryOptions?.ApplyTo(query, AllowedQueryOptions.Select | AllowedQueryOptions.Expand) ?? query;
+
+        /// <summary>
+        /// The query with the request's $filter alone applied: what the total count counts.
+        /// </summary>
+        public static IQueryable GetPlainCountQuery<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable query) =>
+            queryOptions.ODataQueryOptions?.ApplyTo(query, AllowedQueryOptions.All & ~AllowedQueryOptions.Filter) ?? query;
+
+        public static List<TEntity> GetList<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable<TEntity> query) =>
+            ((IQueryable<TEntity>)queryOptions.GetPlainListQuery(query)).ToList();
+
+        public static Task<List<TEntity>> GetListAsync<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable<TEntity> query) =>
+            ((IQueryable<TEntity>)queryOptions.GetPlainListQuery(query)).ToListAsync();
+
+        public static int GetCount<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable<TEntity> query) =>
+            ((IQueryable<TEntity>)queryOptions.GetPlainCountQuery(query)).Count();
+
+        public static Task<int> GetCountAsync<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions, IQueryable<TEntity> query) =>
+            ((IQueryable<TEntity>)queryOptions.GetPlainCountQuery(query)).CountAsync();
+
+        /// <summary>
+        /// The names of the navigation properties that $expand asks for; empty without $expand.
+        /// </summary>
+        public static string[] GetExpandProperties<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions) =>
+            queryOptions.ODataQueryOptions?.SelectExpand?.SelectExpandClause?.SelectedItems
+                .OfType<ExpandedNavigationSelectItem>()
+                .Select(item => item.PathToNavigationProperty.FirstSegment.Identifier)
+                .ToArray() ?? Array.Empty<string>();
+
+        public static bool HasOrderByQueryOption<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions) =>
+            queryOptions.ODataQueryOptions?.OrderBy != null;
+
+        public static OrderByClause GetOrderByClause<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions) =>
+            queryOptions.ODataQueryOptions?.OrderBy?.OrderByClause;
+
+        public static bool HasFilterQueryOption<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions) =>
+            queryOptions.ODataQueryOptions?.Filter != null;
+
+        public static FilterClause GetFilterClause<TEntity, TKey>(this IQueryOptions<TEntity, TKey> queryOptions) =>
+            queryOptions.ODataQueryOptions?.Filter?.FilterClause;
+
         /// <summary>
         /// Takes the query apart for a store that doesn't run LINQ: $skip and $top, the first
         /// $orderby key, and a $filter made of comparisons of a property with a constant joined by

@@ -7,6 +7,7 @@ using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.Metadata;
+using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using UiPath.Orchestrator.Packages.Settings;
 using UiPath.Orchestrator.Resources.Enums;
 
@@ -77,8 +78,8 @@ namespace UiPath.Orchestrator.Application.Services
         /// </summary>
         private async Task<bool> IsTenantAccessingSharedFeedAsync()
         {
-            return AbpSession.TenantId.HasValue && (await PackagesManager.GetFeedOrDefaultAsync(null)).FeedInfo
-                .IsSharedLibrariesFeed();
+            return AbpSession.TenantId.HasValue && FeedExtensions.IsHostLibrariesFeed(
+                (await PackagesManager.GetFeedOrDefaultAsync(null)).FeedInfo);
         }
     }
 }

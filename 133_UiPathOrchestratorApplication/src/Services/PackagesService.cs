@@ -14,6 +14,7 @@ using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Application.OData;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.Metadata;
+using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using UiPath.Orchestrator.Resources.Enums;
 
 namespace UiPath.Orchestrator.Application.Services
@@ -41,14 +42,14 @@ namespace UiPath.Orchestrator.Application.Services
 			var filter = CreatePackageQueryFilter(queryOptions);
             var packages = await PackagesManager.FindAllAsync(filter, feedId);
 
-            return QueryResult.Create(FormatDtos(packages), packages.Total);
+            return QueryResult.Create(FormatDtos(packages), packages.TotalCount);
         }
 
         public virtual async Task<QueryResult<TDto>> GetPackageVersionsAsync(Guid? feedId, string processId, IQueryOptions<TDto, string> queryOptions)
         {
             var packages = await PackagesManager.GetVersionsAsync(processId, feedId, queryOptions.Top, queryOptions.Skip);
 
-            return QueryResult.Create(FormatDtos(packages), packages.Total);
+            return QueryResult.Create(FormatDtos(packages), packages.TotalCount);
         }
         public virtual async Task<IEnumerable<TDto>> GetPackageVersionsAsync(string processId, Guid? feedId)
         {

@@ -17,6 +17,7 @@ using UiPath.Orchestrator.Core.Services;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.EntryPoints;
 using UiPath.Orchestrator.Packages.Metadata;
+using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using UiPath.Orchestrator.Resources;
 using UiPath.Orchestrator.Resources.Enums;
 

@@ -65,5 +65,8 @@ namespace UiPath.Orchestrator.Resources.Enums
         InvalidInput,
         AUTH_TOKEN_INVALID,
         NotAuthorized,
+        PackageInvalidExtension,
+        CannotUploadOnSharedFeed,
+        CannotPublishToSharedFeed,
     }
 }
