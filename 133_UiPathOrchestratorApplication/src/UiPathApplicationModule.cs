@@ -1,4 +1,5 @@
 using Abp.AutoMapper;
+using Abp.Reflection.Extensions;
 using Abp.Modules;
 using Microsoft.AspNetCore.OData.Query;
 
@@ -16,6 +17,13 @@ namespace UiPath.Orchestrator.Application
             // The services take a request's OData query options; the validation of service
             // arguments must not walk from them into the request.
             Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
+        }
+
+        public override void Initialize()
+        {
+            // The application services, caches and handlers of this assembly, by the framework's
+            // conventions.
+            IocManager.RegisterAssemblyByConvention(typeof(UiPathApplicationModule).GetAssembly());
         }
     }
 }

@@ -6,5 +6,7 @@ namespace UiPath.Orchestrator.Core.Caching
     public static class UiCacheNames
     {
         public const string HeartbeatCommands = "HeartbeatCommands-{0}";
+
+        public const string Webhooks = "Webhooks-{0}";
     }
 }

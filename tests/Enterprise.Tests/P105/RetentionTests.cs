@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Abp.Events.Bus.Entities;
 using Enterprise.Tests.P007;
 using Newtonsoft.Json.Linq;
-using Retention105::UiPath.Orchestrator.Application.Reports;
+using UiPath.Orchestrator.Application.Reports;
 using Retention105::UiPath.Orchestrator.Retention;
 using Retention105::UiPath.Orchestrator.Retention.Abstractions;
 using Retention105::UiPath.Orchestrator.Retention.Orchestrator.Retention.Core.Releases.Models;

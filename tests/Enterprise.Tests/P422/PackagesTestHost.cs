@@ -64,9 +64,9 @@ internal sealed class PackagesTestHost : IDisposable
 {
     private readonly AbpBootstrapper _bootstrapper;
 
-    public PackagesTestHost()
+    public PackagesTestHost(Type startupModule = null)
     {
-        _bootstrapper = AbpBootstrapper.Create<PackagesTestModule>(options => options.IocManager = new IocManager());
+        _bootstrapper = AbpBootstrapper.Create(startupModule ?? typeof(PackagesTestModule), options => options.IocManager = new IocManager());
         _bootstrapper.IocManager.IocContainer.Register(
             Component.For<IAbpSession>().Instance(Session).IsDefault(),
             Component.For<IUiSettingRepository, IRepository<Setting, long>>().Instance(Settings),

@@ -4,6 +4,7 @@ using Abp.Application.Services.Dto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Metadata;
 
 namespace UiPath.Orchestrator.Application.Dto.Package

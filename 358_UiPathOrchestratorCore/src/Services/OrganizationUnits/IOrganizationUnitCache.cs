@@ -23,6 +23,9 @@ namespace UiPath.Orchestrator.Core.Services.OrganizationUnits
     {
         public long Id { get; set; }
 
+        /// <summary>The folder's key (its system bucket is named by it).</summary>
+        public Guid Key { get; set; }
+
         /// <summary>The folder's path from the root, e.g. "Finance/Invoices".</summary>
         public string FullyQualifiedName { get; set; }
 
