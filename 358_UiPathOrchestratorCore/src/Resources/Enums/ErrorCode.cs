@@ -63,5 +63,10 @@ namespace UiPath.Orchestrator.Resources.Enums
         InvalidOperation,
         KibanaIntegrationMisconfigured,
         InvalidInput,
+        AUTH_TOKEN_INVALID,
+        NotAuthorized,
+        PackageInvalidExtension,
+        CannotUploadOnSharedFeed,
+        CannotPublishToSharedFeed,
     }
 }
