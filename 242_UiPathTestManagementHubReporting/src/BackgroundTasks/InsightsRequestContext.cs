@@ -88,7 +88,7 @@ public sealed class InsightsRequestContext : IDisposable
                 AccumulatedTestCaseResults.Passed++;
                 TestCaseResultsByTestCaseId[testCaseLog.TestCaseId].Passed++;
                 break;
-            case Result.NoResult:
+            case Result.None:
                 AccumulatedTestCaseResults.NoResult++;
                 TestCaseResultsByTestCaseId[testCaseLog.TestCaseId].NoResult++;
                 break;
