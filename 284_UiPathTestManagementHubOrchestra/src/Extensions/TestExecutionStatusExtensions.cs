@@ -14,13 +14,13 @@ namespace UiPath.TestManagementHub.Orchestrator.Abstractions.Extensions
                        or TestExecutionStatus.Cancelled;
 
         /// <summary>
-        /// Maps to the test-management status. Pending becomes Created, and every value not listed,
+        /// Maps to the test-management status. Pending stays Pending, and every value not listed,
         /// including Passed and Failed, falls through to Finished.
         /// </summary>
         public static TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus ToTestExecutionStatus(this TestExecutionStatus status)
             => status switch
             {
-                TestExecutionStatus.Pending => TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus.Created,
+                TestExecutionStatus.Pending => TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus.Pending,
                 TestExecutionStatus.Running => TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus.Running,
                 TestExecutionStatus.Cancelling => TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus.Cancelling,
                 TestExecutionStatus.Cancelled => TestManagementHub.TestManagement.Abstractions.Enums.TestExecutionStatus.Cancelled,
@@ -29,14 +29,14 @@ namespace UiPath.TestManagementHub.Orchestrator.Abstractions.Extensions
 
         /// <summary>
         /// Only Passed and Failed carry a verdict; every other status, including Cancelled, yields
-        /// Undefined.
+        /// None.
         /// </summary>
         public static Result ToResult(this TestExecutionStatus source)
             => source switch
             {
                 TestExecutionStatus.Passed => Result.Passed,
                 TestExecutionStatus.Failed => Result.Failed,
-                _ => Result.Undefined
+                _ => Result.None
             };
     }
 }
