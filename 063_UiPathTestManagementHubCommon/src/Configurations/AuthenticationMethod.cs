@@ -10,4 +10,9 @@ public enum AuthenticationMethod
     ClientCredentialsFlow = 2,
 
     Auto = 3,
+
+    /// <summary>
+    /// Set by installation: the service signs in to the orchestrator itself.
+    /// </summary>
+    Active = 4,
 }

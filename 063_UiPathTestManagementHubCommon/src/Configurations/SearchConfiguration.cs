@@ -5,13 +5,15 @@ using Newtonsoft.Json.Converters;
 namespace UiPath.TestManagementHub.Common.Configurations;
 
 /// <summary>
-/// With StringEnumConverter this is written as the name, "None" or "Elastic". Renaming a member
-/// breaks existing JSON.
+/// With StringEnumConverter this is written as the name, "None", "Elastic", "Built_in" or "Sql".
+/// Renaming a member breaks existing JSON.
 /// </summary>
 public enum SearchProvider
 {
     None,
-    Elastic
+    Elastic,
+    Built_in,
+    Sql
 }
 
 public class SearchConfiguration

@@ -2,7 +2,6 @@ using System;
 using System.CommandLine;
 using System.IO.Abstractions;
 using System.Threading.Tasks;
-using UiPath.TestManagementHub.WebApiCommon.Filters;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManager.Provisioner.Cli.Commands.Interfaces;
 using UiPath.TestManager.Provisioner.Cli.Commands.Options;
@@ -145,7 +144,7 @@ public class DatabaseCommand : ICommandProvider
 
         var appSettingsConfig = _appSettingsService.ReadAppSettingsFromFile<DTOs.AppSettings>(parameters.AppSettingsPath);
 
-        if (appSettingsConfig.Search.SearchProvider != SearchProvider.SqlFullText)
+        if (appSettingsConfig.Search.SearchProvider != SearchProvider.Sql)
         {
             return;
         }

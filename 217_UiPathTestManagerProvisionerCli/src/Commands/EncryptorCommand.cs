@@ -1,6 +1,5 @@
 using System;
 using System.CommandLine;
-using UiPath.TestManagementHub.WebApiCommon.Filters;
 using UiPath.TestManager.Provisioner.Cli.Commands.Interfaces;
 using UiPath.TestManager.Provisioner.Cli.Commands.Options;
 using UiPath.TestManager.Provisioner.Cli.DTOs;

@@ -6,7 +6,6 @@ using UiPath.TestManager.Provisioner.Cli.Commands.Interfaces;
 using UiPath.TestManager.Provisioner.Cli.Commands.Options;
 using UiPath.TestManager.Provisioner.Cli.Parameters;
 using UiPath.TestManager.Provisioner.Cli.Services.Interfaces;
-using UiPath.TestManager.Provisioner.Cli.Validators;
 
 namespace UiPath.TestManager.Provisioner.Cli.Commands;
 

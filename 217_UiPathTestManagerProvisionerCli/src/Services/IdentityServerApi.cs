@@ -316,7 +316,7 @@ public class IdentityServerApi : Interfaces.IIdentityServerApi
         var clientName = string.IsNullOrEmpty(requestedClientName) ? clientId : requestedClientName;
         
         // Determine which scopes can be added to the client, based on the requested scopes and the scopes recognized by TestManager.
-        var recognizedScopes = OAuthScopeNames.GetAllScopes();
+        var recognizedScopes = OAuthScopeNames.GetAllScopes(includeModifiers: true);
         
         // Requested scopes that TestManager does not recognize are dropped without notice. The
         // comparison is exact.

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using UiPath.Storage.Client;
-using UiPath.Storage.Client.Exceptions;
 using UiPath.TestManagementHub.Attachment.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
 

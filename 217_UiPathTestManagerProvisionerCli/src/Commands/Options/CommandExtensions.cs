@@ -26,12 +26,12 @@ namespace UiPath.TestManager.Provisioner.Cli.Commands.Options
             return cmd;
         }
 
-        public static Command WithAppSettingsPath(this Command cmd, bool isRequired = false)
+        public static Command WithAppSettingsPath(this Command cmd, bool required = false)
         {
             cmd.AddOption(new Option(new[] { "--appSettingsPath", "-asp" }, "The absolute path to the app settings configuration file.")
             {
                 Argument = new Argument<string>(),
-                IsRequired = isRequired
+                IsRequired = required
             });
 
             return cmd;

@@ -20,7 +20,7 @@ public interface IDatabaseService
     /// <summary>
     /// A null version means migrating to the newest one.
     /// </summary>
-    void Update(string connectionString, Guid? tenantGuid, long? version);
+    void Update(string connectionString, Guid? tenantId, long? version);
 
     void Rollback(string connectionString, long version);
 

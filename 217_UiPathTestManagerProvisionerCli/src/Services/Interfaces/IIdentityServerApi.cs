@@ -13,19 +13,19 @@ namespace UiPath.TestManager.Provisioner.Cli.Services.Interfaces
         /// <summary>
         /// A null secret lets the server side choose one; the returned pair is the one to store.
         /// </summary>
-        Task<(string clientId, string clientSecret)> RegisterOrUpdateInteractiveClientAsync(string identityUrl, string identityInstallationToken, string testManagerUrl, string oidcClientSecret = null);
+        Task<(string ClientId, string Secret)> RegisterOrUpdateInteractiveClientAsync(string identityUrl, string identityInstallationToken, string testManagerUrl, string oidcClientSecret = null);
         Task RegisterOrUpdateSapSolmanInteractiveClientAsync(string identityUrl, string identityInstallationToken);
         Task RegisterOrUpdateSapSolmanLegacyInteractiveClientAsync(string identityUrl, string identityInstallationToken);
         /// <summary>
         /// Same as for the interactive client: pass null to have a secret chosen, and store the
         /// returned pair.
         /// </summary>
-        Task<(string clientId, string clientSecret)> RegisterOrUpdateTestManagerS2SClientAsync(string identityUrl , string identityInstallationToken, string s2sClientSecret = null);
+        Task<(string ClientId, string S2SClientSecret)> RegisterOrUpdateTestManagerS2SClientAsync(string identityUrl , string identityInstallationToken, string s2sClientSecret = null);
         Task RegisterApiResourceAsync(string identityUrl, string identityInstallationToken);
         /// <summary>
-        /// The returned scopes may differ from the ones requested, so use the returned value.
+        /// The returned id, name and secret are the ones given, or the ones generated for those left out.
         /// </summary>
-        Task<(string clientId, string clientSecret, string scopes)> RegisterThirdPartyS2SClientAsync(string identityUrl, string identityInstallationToken, List<string> requestedScopes, string requestedClientName = null, string requestedClientId = null, string requestedClientSecret = null);
+        Task<(string ClientId, string ClientName, string ClientSecret)> RegisterThirdPartyS2SClientAsync(string identityUrl, string identityInstallationToken, List<string> requestedScopes, string requestedClientName = null, string requestedClientId = null, string requestedClientSecret = null);
         Task<ApiResource> GetApiResourceAsync(string identityUrl, string identityInstallationToken, string ressourceName);
         /// <summary>
         /// Swaps the master client credentials for the installation token the other calls need.

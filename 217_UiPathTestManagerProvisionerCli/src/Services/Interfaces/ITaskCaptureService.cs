@@ -1,5 +1,4 @@
 using System;
-using UiPath.TestManager.Provisioner.Cli.Helpers;
 
 namespace UiPath.TestManager.Provisioner.Cli.Services.Interfaces
 {

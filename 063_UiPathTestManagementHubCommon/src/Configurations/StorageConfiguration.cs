@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UiPath.TestManagementHub.Common.Configurations;
+
+/// <summary>
+/// The "Storage" section: the local folder that attachments are kept in and the bucket that they
+/// are moved to. Keys that this class does not model are kept as read, so a settings file written
+/// back keeps them.
+/// </summary>
+public class StorageConfiguration
+{
+    public string Location { get; set; }
+
+    public string BucketName { get; set; }
+
+    [JsonExtensionData]
+    public IDictionary<string, JToken> OtherSettings { get; set; } = new Dictionary<string, JToken>();
+}
