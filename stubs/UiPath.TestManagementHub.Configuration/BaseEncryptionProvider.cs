@@ -1,7 +1,6 @@
 // Stand-in for the maker's settings-encryption library: the providers that encrypt and decrypt one
 // secret value of a settings file. Written from part 217's callers only.
 using System;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.AspNetCore.DataProtection;
@@ -55,18 +54,13 @@ namespace UiPath.TestManagementHub.Configuration.Encryption
     }
 
     /// <summary>
-    /// Machine-scoped protection: the framework's data protection with its key ring in the
-    /// given folder (on Windows the keys are themselves protected with DPAPI).
+    /// Protection bound to this machine's key ring: the framework's data protection with its
+    /// default key store (on Windows the keys are themselves protected with DPAPI).
     /// </summary>
     public class DpapiMachineEncryptionProvider : BaseEncryptionProvider
     {
-        private readonly IDataProtector _protector;
-
-        public DpapiMachineEncryptionProvider(string keyFolder)
-        {
-            _protector = DataProtectionProvider.Create(new DirectoryInfo(keyFolder))
-                .CreateProtector("UiPath.TestManagementHub.Configuration.AppSettings");
-        }
+        private readonly IDataProtector _protector = DataProtectionProvider.Create("UiPath.TestManagementHub.Configuration")
+            .CreateProtector("UiPath.TestManagementHub.Configuration.AppSettings");
 
         public override EncryptionType EncryptionType => EncryptionType.DpapiMachine;
 

@@ -15,10 +15,10 @@ namespace UiPath.TestManager.Provisioner.Cli.Extensions
 			commandLineBuilder.UseMiddleware(async (context, next) =>
 			{
 				// global option --language
-				if (context.ParseResult.HasOption("language"))
+				if (context.ParseResult.HasOption("--language"))
 				{
 					// validate culture
-					int langId = context.ParseResult.ValueForOption<int>("language");
+					int langId = context.ParseResult.ValueForOption<int>("--language");
 
 					try
 					{
