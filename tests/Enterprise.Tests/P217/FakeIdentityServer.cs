@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
+namespace Enterprise.Tests.P217;
+
+/// <summary>
+/// The identity server's client and API resource endpoints on a loopback port, keeping what is
+/// posted in memory; a missing item answers 404 with an error body.
+/// </summary>
+internal sealed class FakeIdentityServer : IDisposable
+{
+    private readonly HttpListener _listener = new();
+
+    public FakeIdentityServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Url = $"http://127.0.0.1:{port}";
+        _listener.Prefixes.Add(Url + "/");
+        _listener.Start();
+        _ = Task.Run(ServeAsync);
+    }
+
+    public string Url { get; }
+
+    public ConcurrentDictionary<string, JObject> Clients { get; } = new(StringComparer.OrdinalIgnoreCase);
+
+    public ConcurrentDictionary<string, JObject> ApiResources { get; } = new(StringComparer.OrdinalIgnoreCase);
+
+    public ConcurrentBag<string> Authorizations { get; } = new();
+
+    public void Dispose() => _listener.Close();
+
+    private async Task ServeAsync()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await _listener.GetContextAsync();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+
+            Authorizations.Add(context.Request.Headers["Authorization"]);
+            var segments = context.Request.Url!.AbsolutePath.Trim('/').Split('/');
+            var store = segments.Length > 1 && segments[1] == "Client" ? Clients : ApiResources;
+            var key = segments.Length > 2 ? Uri.UnescapeDataString(segments[2]) : null;
+            var body = new StreamReader(context.Request.InputStream).ReadToEnd();
+
+            (int status, string response) = context.Request.HttpMethod switch
+            {
+                "GET" when key != null && store.TryGetValue(key, out var item) => (200, item.ToString()),
+                "GET" => (404, "{\"StatusCode\":404,\"Message\":\"Not found\"}"),
+                "POST" or "PUT" => Store(store, JObject.Parse(body)),
+                _ => (405, "{}")
+            };
+
+            var bytes = Encoding.UTF8.GetBytes(response);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            await context.Response.OutputStream.WriteAsync(bytes);
+            context.Response.Close();
+        }
+    }
+
+    private (int, string) Store(ConcurrentDictionary<string, JObject> store, JObject item)
+    {
+        store[(string)(item["ClientId"] ?? item["clientId"] ?? item["Name"] ?? item["name"])!] = item;
+        return (200, "{}");
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Enterprise.Tests.P217;
+
+public sealed class ProvisionerProgramTests : IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("p217-").FullName;
+    private readonly string _appSettingsPath;
+    private readonly string _protectedPath;
+
+    public ProvisionerProgramTests()
+    {
+        _appSettingsPath = Path.Combine(_folder, "appsettings.json");
+        _protectedPath = Path.Combine(_folder, "appsettings.protected.json");
+        File.WriteAllText(_appSettingsPath, """
+            {
+              "Orchestrator": { "Url": "https://orchestrator.test", "ClientSecret": "orchestrator-secret" },
+              "Database": { "ConnectionStrings": { "testmanagementhub": "Server=db;Database=tm;Encrypt=false" } },
+              "Storage": { "Location": "/data", "UploadSizeLimit": 10 },
+              "Security": { "DataEncryptionKey": "data-key" }
+            }
+            """);
+        File.WriteAllText(_protectedPath, "{}");
+    }
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    private (int ExitCode, string Output, string Error) Run(params string[] args) => ProvisionerCli.Run(_folder, args);
+
+    private JObject AppSettings => JObject.Parse(File.ReadAllText(_appSettingsPath));
+
+    private JObject Protected => JObject.Parse(File.ReadAllText(_protectedPath));
+
+    [Fact]
+    public void EncryptorMovesTheSecretsEncryptedIntoTheProtectedFileAndBack()
+    {
+        Assert.Equal(0, Run("encryptor", "encrypt", _appSettingsPath).ExitCode);
+
+        Assert.Equal("DpapiMachine", (string)AppSettings["EncryptionType"]);
+        Assert.Null(AppSettings["Orchestrator"]!["ClientSecret"]);
+        Assert.Null(AppSettings["Database"]);
+        Assert.Equal(10, (int)AppSettings["Storage"]!["UploadSizeLimit"]!);
+        var encryptedSecret = (string)Protected["Orchestrator"]!["ClientSecret"];
+        Assert.False(string.IsNullOrEmpty(encryptedSecret));
+        Assert.NotEqual("orchestrator-secret", encryptedSecret);
+        Assert.Equal(17, Run("encryptor", "encrypt", _appSettingsPath).ExitCode);
+
+        Assert.Equal(0, Run("encryptor", "decrypt", _appSettingsPath).ExitCode);
+
+        Assert.Equal("orchestrator-secret", (string)Protected["Orchestrator"]!["ClientSecret"]);
+        Assert.Equal("Server=db;Database=tm;Encrypt=false", (string)Protected["Database"]!["ConnectionStrings"]!["testmanagementhub"]);
+        Assert.Equal("data-key", (string)Protected["Security"]!["DataEncryptionKey"]);
+        Assert.Equal(18, Run("encryptor", "decrypt", _appSettingsPath).ExitCode);
+    }
+
+    [Fact]
+    public void ObfuscatorSelfEncryptsTheSettingsAndItsTextsComeBack()
+    {
+        Assert.Equal(0, Run("obfuscator", "obfuscate", "appsettings", _appSettingsPath).ExitCode);
+
+        Assert.Equal("SelfEncrypted", (string)AppSettings["EncryptionType"]);
+        Assert.NotEqual("data-key", (string)Protected["Security"]!["DataEncryptionKey"]);
+        Assert.Equal(17, Run("obfuscator", "obfuscate", "appsettings", _appSettingsPath).ExitCode);
+        Assert.Equal(18, Run("encryptor", "decrypt", _appSettingsPath).ExitCode);
+
+        Assert.Equal(0, Run("obfuscator", "deobfuscate", "appsettings", _appSettingsPath).ExitCode);
+        Assert.Equal("data-key", (string)Protected["Security"]!["DataEncryptionKey"]);
+
+        var obfuscated = Run("obfuscator", "obfuscate", "text", "p@ss wörd").Output.Trim().Split('\n')[^1].Trim();
+        Assert.NotEqual("p@ss wörd", obfuscated);
+        Assert.EndsWith("p@ss wörd", Run("obfuscator", "deobfuscate", "text", obfuscated).Output.Trim());
+    }
+
+    [Fact]
+    public void MissingSettingsFilesAndBadArgumentsGiveTheirErrorCodes()
+    {
+        var missing = Path.Combine(_folder, "missing.json");
+
+        Assert.Equal(1, Run("install", "--appSettingsPath", missing, "-iu", "https://id.test", "-ou", "https://o.test", "-tmu", "https://tm.test").ExitCode);
+        Assert.Equal(1, Run("update", "--appSettingsPath", missing).ExitCode);
+        Assert.Equal(1, Run("encryptor", "encrypt", missing).ExitCode);
+        Assert.Equal(3, Run("register", "third-party-s2sclient", "--identityUrl", "not a url", "--clientScopes", "TM.Projects", "-iit", "token").ExitCode);
+        var languageError = Run("encryptor", "encrypt", _appSettingsPath, "--language", "-3");
+        Assert.Equal(21, languageError.ExitCode);
+        Assert.Contains("ARG_ERR_LANG_ID_NOT_FOUND", languageError.Error);
+        Assert.Null(AppSettings["EncryptionType"]);
+    }
+
+    [Fact]
+    public void DatabaseCommandsTakeExactlyOneConnectionSource()
+    {
+        var connectionStringFile = Path.Combine(_folder, "connection.txt");
+
+        Assert.Equal(14, Run("database", "get-lastmigration").ExitCode);
+        Assert.Equal(22, Run("database", "get-lastmigration", "-cs", "Server=db", "--appSettingsPath", _appSettingsPath).ExitCode);
+        Assert.Equal(30, Run("database", "update", "--connectionStringFile", connectionStringFile).ExitCode);
+        File.WriteAllText(connectionStringFile, "Server=db");
+        Assert.Equal(29, Run("database", "update", "-csf", connectionStringFile, "-cs", "Server=db").ExitCode);
+
+        // A server that can't be reached: the command's own catch-all error (11000, which the
+        // system cuts to its low byte as an exit code).
+        var unreachable = Run("database", "get-lastmigration", "-cs", "Server=127.0.0.1,1;Database=tm;Connect Timeout=1;Encrypt=false");
+        Assert.Equal(11000 & 0xFF, unreachable.ExitCode);
+        Assert.Contains("Error 11000 (ERR_UNCAUGHT)", unreachable.Error);
+        Assert.Contains("Uncaught exception", unreachable.Output);
+    }
+}
