@@ -107,4 +107,26 @@ public sealed class ProvisionerProgramTests : IDisposable
         Assert.Contains("Error 11000 (ERR_UNCAUGHT)", unreachable.Error);
         Assert.Contains("Uncaught exception", unreachable.Output);
     }
+
+    [Fact]
+    public void RegisterProvisionsTheIdentityResourcesAndThirdPartyClients()
+    {
+        using var identityServer = new FakeIdentityServer();
+
+        var resources = Run("register", "identity-resources", "-iu", identityServer.Url, "-tmu", "https://tm.test",
+            "-iit", "install-token", "-tms2scsecret", "s2s-secret");
+
+        Assert.Equal(0, resources.ExitCode);
+        Assert.True(identityServer.ApiResources.ContainsKey("TestManager"));
+        Assert.Equal(new[] { "s2s-secret" }, identityServer.Clients["389BA8E9-3699-41C0-9747-CB58472DFA4D"]["ClientSecrets"]!.Values<string>());
+        Assert.Equal(new[] { "https://tm.test/api/signin-oidc" }, identityServer.Clients["853E322B-88F0-4B3C-9D72-63C76DF690AD"]["RedirectUris"]!.Values<string>());
+        Assert.True(identityServer.Clients.ContainsKey("2127CA87-FA6C-4200-85D2-8567FF536C8E"));
+
+        var thirdParty = Run("register", "third-party-s2sclient", "-iu", identityServer.Url, "--clientScopes", "TM.Projects",
+            "-cid", "reporting", "-csecret", "reporting-secret", "-iit", "install-token");
+        Assert.Equal(0, thirdParty.ExitCode);
+        Assert.Contains("ClientSecret: reporting-secret", thirdParty.Output);
+        Assert.Equal(23, Run("register", "third-party-s2sclient", "-iu", identityServer.Url, "--clientScopes", "TM.Projects",
+            "-cid", "reporting", "-iit", "install-token").ExitCode);
+    }
 }
