@@ -42,7 +42,7 @@ public class CoreExecutorFactory : IExecutorFactory
     /// </summary>
     public virtual IProcessStartHelper GetProcessStartHelper(CreateExecutorArgs args)
     {
-        return new UserModeProcessStartHelper();
+        return new UnattendedUserModeStartHelper();
     }
 
     /// <summary>

@@ -9,5 +9,10 @@ namespace UiPath.Service.Core
         /// How the server names the robot in its calls.
         /// </summary>
         string Identifier();
+
+        /// <summary>
+        /// The cloud user the robot is signed in with; null for none.
+        /// </summary>
+        string CloudUserId => null;
     }
 }

@@ -60,6 +60,21 @@ namespace UiPath.Service.Impl
         }
 
         /// <summary>
+        /// Starts Executable with Arguments through the helper, as its user; the exit is followed as
+        /// Start follows it, also when the process has already ended.
+        /// </summary>
+        protected async Task StartThrough(IProcessStartHelper processStartHelper)
+        {
+            _executorProcess = await processStartHelper.Start(Executable, Arguments, CancellationToken.None);
+            _executorProcess.EnableRaisingEvents = true;
+            _executorProcess.Exited += OnProcessExited;
+            if (_executorProcess.HasExited)
+            {
+                OnProcessExited(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
         /// The process is ended at once: no channel to the executor asks it to stop first.
         /// </summary>
         public virtual void Stop(StopStrategy strategy)
