@@ -38,6 +38,15 @@ namespace UiPath.CoreIpc
             _endpoints = endpoints;
         }
 
+        private TaskScheduler _scheduler = TaskScheduler.Default;
+
+        /// <summary>As RunAsync(), with the services' calls run on the given scheduler.</summary>
+        public Task RunAsync(TaskScheduler scheduler)
+        {
+            _scheduler = scheduler ?? TaskScheduler.Default;
+            return RunAsync();
+        }
+
         /// <summary>Starts listening at once; the returned task runs until the host is disposed.</summary>
         public Task RunAsync()
         {
@@ -79,7 +88,7 @@ namespace UiPath.CoreIpc
                         if (message["CallbackId"] != null && message["Method"] == null)
                             connection.Answer(message);
                         else
-                            _ = Task.Run(async () => await connection.Send(await Invoke(message, connection)));
+                            _ = Task.Run(async () => await connection.Send(await Task.Factory.StartNew(() => Invoke(message, connection), CancellationToken.None, TaskCreationOptions.None, _scheduler).Unwrap()));
                     }
                 }
                 catch (IOException)

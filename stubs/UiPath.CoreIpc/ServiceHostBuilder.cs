@@ -20,6 +20,12 @@ namespace UiPath.CoreIpc
             return this;
         }
 
+        public ServiceHostBuilder AddEndpoint<TContract, TCallback>(TContract service) where TContract : class where TCallback : class
+        {
+            Endpoints.Add((typeof(TContract), typeof(TCallback), service));
+            return this;
+        }
+
         /// <summary>An endpoint served by the given instance, else by the contract's registration.</summary>
         public ServiceHostBuilder AddEndpoint(EndpointSettings settings)
         {

@@ -93,7 +93,7 @@ namespace Enterprise.Tests.P332
         [Fact]
         public void ConnectionInfo_ValidatesAndComparesSettings()
         {
-            var info = new ConnectionInfoMachineKey("key", "https://Server/orchestrator/", "secret");
+            var info = new ConnectionInfo("key", "https://Server/orchestrator/", "secret");
             Assert.True(info.UseClientCredentials);
             Assert.False(info.UsePreIssuedMachineAccessToken);
             Assert.True(info.IsTheSameAs("https://server/Orchestrator", "key", "secret", null));
@@ -101,7 +101,7 @@ namespace Enterprise.Tests.P332
             Assert.False(info.IsTheSameAs("https://server/orchestrator", "key", null, null));
             Assert.False(info.IsTheSameAs("https://other/orchestrator", "key", "secret", null));
 
-            Assert.Throws<InvalidOperationException>(() => new ConnectionInfoMachineKey("key", " ").Validate());
+            Assert.Throws<InvalidOperationException>(() => new ConnectionInfo("key", " ").Validate());
             Assert.Throws<InvalidOperationException>(() => new ConnectionInfoConnectionString(null).Validate());
             Assert.False(new ConnectionInfoConnectionString("cs").IsTheSameAs("https://s", "k", null, null));
 

@@ -3,11 +3,10 @@ using UiPath.CoreIpc;
 using UiPath.Robot.Api.Models.Serverless;
 using UiPath.Robot.Api.Serverless;
 using UiPath.Robot.Core;
-using UiPath.Robot.Core.Models;
-using UiPath.Robot.Core.Models.Jobs;
+using UiPath.Service.Api.Configuration;
 using UiPath.Service.Api;
 using UiPath.Service.Orchestrator;
-using UiPath.Service.Core.Orchestrator.Models;
+using UiPath.CoreIpc.NamedPipe;
 using UiPath.Service.Core.Telemetry;
 using UiPath.Shared.Threading;
 
@@ -91,7 +90,7 @@ public sealed class ServerlessController : ISingleThreadedHostedService, IServer
             // Running work is terminated on disconnect so the robot is free for the next StartJob
             // before the client learns the job ended.
             await _orchestratorController
-                .DisconnectFromServer(RunningJobHandling.Terminate);
+                .DisconnectFromServer(RunningJobHandling.Abort);
 
             if (_callback is not null)
             {
@@ -110,7 +109,7 @@ public sealed class ServerlessController : ISingleThreadedHostedService, IServer
         }
     }
 
-    public Task<bool> Register(UiPath.CoreIpc.Message message)
+    public Task<bool> Register(Message message)
     {
         Trace.TraceInformation($"{nameof(ServerlessController)}: " + $"Serverless client callback registered.");
         _callback = message.GetCallback<IServerlessClientCallback>();

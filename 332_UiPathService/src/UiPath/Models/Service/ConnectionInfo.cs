@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UiPath.Shared;
 using SrvRes = UiPath.Service.Api.Properties.Resources;
 
@@ -8,17 +9,30 @@ namespace UiPath.Models.Service
     /// Connection described by a machine key (or client id) and server URL, optionally
     /// authenticated by client secret or a pre-issued token.
     /// </summary>
-    public sealed class ConnectionInfoMachineKey : IConnectionInfo
+    public sealed class ConnectionInfo : IConnectionInfo
     {
         public string ServerUrl { get; }
         public string MachineKey { get; }
         public string BaseServiceUrl { get; set; }
         public string ClientSecret { get; }
-        public string PreIssuedMachineAccessToken { get; }
+        public string PreIssuedMachineAccessToken { get; init; }
+        public string ApiVersionsOverride { get; init; }
+
+        /// <summary>
+        /// The serverless job that this connection is made for; null for a robot's own connection.
+        /// </summary>
+        public Guid? ServerlessJobId { get; init; }
+        public string UnattendedUserToken { get; init; }
+        public bool DisableSignalR { get; init; }
+
+        /// <summary>
+        /// Server addresses to reach under another address: each key is replaced by its value.
+        /// </summary>
+        public Dictionary<string, string> RewriteUrls { get; init; }
         public bool UseClientCredentials => !ClientSecret.IsNullOrWhiteSpace();
         public bool UsePreIssuedMachineAccessToken => !PreIssuedMachineAccessToken.IsNullOrWhiteSpace();
 
-        public ConnectionInfoMachineKey(string machineKey, string serverUrl, string clientSecret = null, string preIssuedMachineAccessToken = null)
+        public ConnectionInfo(string machineKey, string serverUrl, string clientSecret = null, string preIssuedMachineAccessToken = null)
         {
             MachineKey = machineKey;
             ServerUrl = serverUrl;
