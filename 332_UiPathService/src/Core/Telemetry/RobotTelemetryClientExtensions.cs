@@ -53,6 +53,7 @@ namespace UiPath.Service.Core.Telemetry
         {
             return services
                 .AddSingleton<TelemetryIdentityProvider>()
+                .AddSingleton<ITelemetryIdentityProvider>(s => s.GetRequiredService<TelemetryIdentityProvider>())
                 .AddSingleton(_ => RobotServiceTelemetry.Instance())
                 .AddHostedSingleton<RobotTelemetryHosting>()
                 .AddSingleton<IRobotTelemetryClient, RobotTelemetryClient>();
