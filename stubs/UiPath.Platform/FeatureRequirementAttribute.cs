@@ -1,5 +1,6 @@
 // Stand-in for the activities platform library: the marker of a host feature that a member
-// needs, and the resource type that file arguments hold.
+// needs, and the resource type that file arguments hold (local files only: no remote storage is
+// reached from here).
 namespace UiPath.Platform
 {
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -19,6 +20,16 @@ namespace UiPath.Platform.ResourceHandling
     public interface ILocalResource : IResource
     {
         string LocalPath { get; }
+
+        /// <summary>Makes the file or folder ready at <see cref="LocalPath"/> (a local one already is).</summary>
+        System.Threading.Tasks.Task ResolveAsync(bool force = false, System.Threading.CancellationToken cancellationToken = default);
+    }
+
+    public static class ResourceExtensions
+    {
+        /// <summary>The resource as a file or folder on this machine; only local resources are known here.</summary>
+        public static ILocalResource ToLocalResource(this IResource resource)
+            => resource as ILocalResource ?? throw new NotSupportedException($"The resource {resource.GetType().FullName} is not on this machine.");
     }
 
     /// <summary>An entry that a resource browser lists: a file or a folder.</summary>

@@ -166,5 +166,31 @@ namespace UiPath.Platform.Activities.DataMapping
     public sealed class DataMappingPocoActivity<T> : CodeActivity<T>, IDataMappingPocoActivity
     {
         public List<MappingInput> MappingInputs { get; set; } = new();
+#if NETFRAMEWORK
+
+        /// <summary>The object, each mapped property set from its argument's value.</summary>
+        protected override T Execute(CodeActivityContext context)
+        {
+            var result = Activator.CreateInstance<T>();
+            foreach (var input in MappingInputs)
+            {
+                typeof(T).GetProperty(input.PropertyName)?.SetValue(result, input.Value?.Get(context));
+            }
+
+            return result;
+        }
+
+        protected override void CacheMetadata(CodeActivityMetadata metadata)
+        {
+            foreach (var input in MappingInputs)
+            {
+                if (input.Value == null)
+                    continue;
+                var runtimeArgument = new RuntimeArgument(input.PropertyName, input.Value.ArgumentType, ArgumentDirection.In);
+                metadata.Bind(input.Value, runtimeArgument);
+                metadata.AddArgument(runtimeArgument);
+            }
+        }
+#endif
     }
 }

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Presentations.Activities.Constraints;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using Resources = UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities;
 
 namespace UiPath.Presentations.Activities

@@ -3,7 +3,6 @@ using System.Activities;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Localization;
 using Resources = UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities;
 
 namespace UiPath.Presentations.Activities

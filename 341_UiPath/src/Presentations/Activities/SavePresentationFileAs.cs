@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using UiPath.Presentations.Activities.Constraints;
 using UiPath.Presentations.Activities.Properties;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Utils;
 
 namespace UiPath.Presentations.Activities
 {

@@ -1,0 +1,112 @@
+using System;
+using System.Activities;
+using System.Activities.Expressions;
+using System.IO;
+using UiPath.Shared;
+
+namespace UiPath.Shared.Activities
+{
+    /// <summary>
+    /// Reads the activities' arguments with their checks (each failure throws with the caller's
+    /// message), writes their results, and checks and resolves the paths they hold.
+    /// </summary>
+    internal static class ActivityArgumentHelper
+    {
+        public static T GetNotNullOrThrow<T>(this InArgument<T> argument, ActivityContext context, string errorMessage)
+        {
+            var value = argument == null ? default : argument.Get(context);
+            if (value == null)
+                throw new ArgumentNullException(null, errorMessage);
+            return value;
+        }
+
+        public static string GetNotNullOrEmptyOrThrow(this InArgument<string> argument, ActivityContext context, string errorMessage)
+        {
+            var value = argument?.Get(context);
+            if (string.IsNullOrEmpty(value))
+                throw new ArgumentException(errorMessage);
+            return value;
+        }
+
+        /// <summary>A value of one or more (a 1-based position); zero and below throw.</summary>
+        public static int GetPositiveIntegerOrThrow(this InArgument<int> argument, ActivityContext context, string errorMessage)
+        {
+            var value = argument == null ? 0 : argument.Get(context);
+            if (value <= 0)
+                throw new ArgumentException(errorMessage);
+            return value;
+        }
+
+        /// <summary>
+        /// The full path that the argument names. An empty path throws with <paramref name="emptyPathMessage"/>
+        /// (unless <paramref name="allowEmpty"/>: then it comes back as it is), a path that is not valid
+        /// with <paramref name="invalidCharactersMessage"/>, a folder that doesn't exist with
+        /// <paramref name="folderNotFoundMessage"/>, and, when <paramref name="checkFileExists"/>, a file
+        /// that doesn't exist with <paramref name="fileNotFoundMessage"/>.
+        /// </summary>
+        public static string GetValidAbsolutePath(this InArgument<string> argument, ActivityContext context, string emptyPathMessage,
+            string folderNotFoundMessage, string invalidCharactersMessage, string fileNotFoundMessage = null, bool checkFileExists = false, bool allowEmpty = false)
+        {
+            var path = argument?.Get(context);
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                if (allowEmpty)
+                    return path;
+                throw new ArgumentException(emptyPathMessage);
+            }
+
+            string fullPath;
+            try
+            {
+                fullPath = Path.GetFullPath(path);
+            }
+            catch (Exception e) when (e is ArgumentException || e is NotSupportedException || e is PathTooLongException)
+            {
+                throw new ArgumentException(invalidCharactersMessage, e);
+            }
+
+            if (!Directory.Exists(Path.GetDirectoryName(fullPath)))
+                throw new DirectoryNotFoundException(folderNotFoundMessage);
+            if (checkFileExists && !File.Exists(fullPath))
+                throw new FileNotFoundException(fileNotFoundMessage, fullPath);
+            return fullPath;
+        }
+
+        /// <summary>
+        /// At design time: a path written as a literal that holds characters no path may hold gets
+        /// the validation error. Expressions are checked when they run.
+        /// </summary>
+        public static void AddPathValidationErrorIfNeeded(this InArgument<string> argument, Action<string> addValidationError, string errorMessage)
+        {
+            var path = argument.GetArgumentLiteralValue();
+            if (!string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+                addValidationError(errorMessage);
+        }
+
+        /// <summary>A local path through <paramref name="getAbsolutePath"/>, a shared-site address through <paramref name="resolveSharepointUrl"/>.</summary>
+        public static string GetValidPath(this string path, Func<string> getAbsolutePath, Func<string> resolveSharepointUrl)
+            => path.IsPathLocalOfficeFile() ? getAbsolutePath() : resolveSharepointUrl();
+
+        /// <summary>The literal value that the argument holds; the type's default for an expression or nothing.</summary>
+        public static T GetArgumentLiteralValue<T>(this InArgument<T> argument)
+            => argument?.Expression is Literal<T> literal ? literal.Value : default;
+
+        public static T GetInArgumentValue<T>(this InArgument<T> argument) where T : class
+            => argument.GetArgumentLiteralValue();
+
+        /// <summary>An output that the workflow leaves unbound is skipped.</summary>
+        public static void SetArgumentResult<T>(this OutArgument<T> argument, ActivityContext context, T value)
+            => argument?.Set(context, value);
+
+        public static void SetArgumentResult(this OutArgument argument, ActivityContext context, object value)
+            => argument?.Set(context, value);
+
+        /// <summary>Binds an argument of no fixed type (which the metadata's reflection leaves out) under <paramref name="name"/>.</summary>
+        public static void AddNonGenericArgumentToMetadata(this Argument argument, string name, NativeActivityMetadata metadata, ArgumentDirection direction)
+        {
+            var runtimeArgument = new RuntimeArgument(name, argument?.ArgumentType ?? typeof(object), direction);
+            metadata.Bind(argument, runtimeArgument);
+            metadata.AddArgument(runtimeArgument);
+        }
+    }
+}
