@@ -15,6 +15,8 @@ namespace Enterprise.Tests.P034
         {
             public List<string> Sent { get; } = new List<string>();
             public ITelemetryProxy TelemetryProxy => this;
+            public IRobotSettings RobotSettings => null;
+            public void Log(LogMessage message, System.Guid workflowInstanceId) { }
             public void Send(string serializedTelemetry) => Sent.Add(serializedTelemetry);
         }
 

@@ -118,7 +118,7 @@ namespace UiPath.Presentations.Activities
                 InsertPositionType.SpecifiedIndex => insertPosition,
                 InsertPositionType.Beginning => 1,
                 InsertPositionType.End => presentation.NumberOfSlides + 1,
-                _ => throw new ArgumentException($"Type {insertPosition} is not supported."),
+                _ => throw new ArgumentException($"Type {insertPositionType} is not supported."),
             };
         }
 
