@@ -3,19 +3,13 @@ using System.Data;
 using System;
 using UiPath.CodedWorkflows;
 using UiPath.Presentations.Activities.API.Models;
-using UiPath.Presentations.Activities.JsonConverters;
 using UiPath.Presentations.Activities.Properties;
-using UiPath.Presentations.Activities.UI;
 using System.Collections;
 using System.Activities.Expressions;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Presentation;
-using Requests = UiPath.Presentations.Activities.API.Models.Requests;
-using UiPath.Presentations.Activities.Presentations.SensitivityLabels;
-using UiPath.Presentations.Activities.Helpers;
 using UiPath.Shared.Activities;
 using UiPath.Presentations.Activities;
-using UiPath.Presentations.Activities.Presentations;
 using Resources = UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities;
 
 namespace UiPath.Presentations.Activities.API
@@ -55,7 +49,7 @@ namespace UiPath.Presentations.Activities.API
         /// Overload with no explicit position: the index is computed from slide 1 and addAs, then
         /// returned to the caller.
         /// </summary>
-        public static int AddNewSlide(this IPresentation presentation, string layout, InsertPositionType addAs = InsertPositionType.After, string slideMaster = "(default)")
+        public static int AddNewSlide(this IPresentation presentation, string layout, InsertPositionType addAs = InsertPositionType.End, string slideMaster = "(default)")
 
         {
             // Master and layout are checked before the presentation, so an empty name is reported
@@ -78,7 +72,7 @@ namespace UiPath.Presentations.Activities.API
         /// The raw position is validated first; the computed index is then inserted at and
         /// returned.
         /// </summary>
-        public static int AddNewSlide(this IPresentation presentation, string layout, int insertPosition, InsertPositionType addAs = InsertPositionType.After, string slideMaster = "(default)")
+        public static int AddNewSlide(this IPresentation presentation, string layout, int insertPosition, InsertPositionType addAs = InsertPositionType.End, string slideMaster = "(default)")
         {
             slideMaster.ValidateNotNullOrEmptyOrThrow(Resources.InsertSlide_SlideMasterNeeded);
             layout.ValidateNotNullOrEmptyOrThrow(Resources.InsertSlide_LayoutNameNeeded);

@@ -3,15 +3,10 @@ using System.Data;
 using System;
 using UiPath.CodedWorkflows;
 using UiPath.Presentations.Activities.API.Models;
-using UiPath.Presentations.Activities.JsonConverters;
 using UiPath.Presentations.Activities.Properties;
-using UiPath.Presentations.Activities.UI;
 using System.Activities.Expressions;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Presentation;
-using Requests = UiPath.Presentations.Activities.API.Models.Requests;
-using UiPath.Presentations.Activities.Presentations.SensitivityLabels;
-using UiPath.Presentations.Activities.Helpers;
 using UiPath.Shared.Activities;
 using Resources = UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities;
 
@@ -57,7 +52,7 @@ namespace UiPath.Presentations.Activities.API
         /// </summary>
         public static int? AddNewSlide(this IPresentationDocumentHandle presentation,
                                        string layout,
-                                       InsertPositionType addAs = InsertPositionType.After,
+                                       InsertPositionType addAs = InsertPositionType.End,
                                        string slideMaster = "(default)")
         {
             layout.ValidateNotNullOrEmptyOrThrow(Resources.InsertSlide_LayoutNameNeeded);
@@ -75,7 +70,7 @@ namespace UiPath.Presentations.Activities.API
         public static int? AddNewSlide(this IPresentationDocumentHandle presentation,
                                        int? insertPosition,
                                        string layout,
-                                       InsertPositionType addAs = InsertPositionType.After,
+                                       InsertPositionType addAs = InsertPositionType.End,
                                        string slideMaster = "(default)")
         {
             layout.ValidateNotNullOrEmptyOrThrow(Resources.InsertSlide_LayoutNameNeeded);

@@ -3,6 +3,9 @@ using UiPath.Presentations.Activities.API.Models;
 using System.Collections.Generic;
 using System.Activities;
 
+// The robot finds the package's registry through this attribute.
+[assembly: CodedWorkflowsServiceRegistry(typeof(UiPath.Presentations.Activities.API.PresentationsRegistry))]
+
 namespace UiPath.Presentations.Activities.API
 {
     /// <summary>

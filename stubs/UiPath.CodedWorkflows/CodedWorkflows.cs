@@ -12,6 +12,12 @@ namespace UiPath.CodedWorkflows
         IDictionary<string, Type> AutoImportedTypes { get; }
     }
 
+    /// <summary>Where a package's registry maps its services; the robot resolves them for the coded workflow.</summary>
+    public interface ICodedWorkflowsServiceLocator
+    {
+        void RegisterType<TService, TImplementation>() where TImplementation : class, TService;
+    }
+
     /// <summary>Marks an assembly with the registry type that it exports.</summary>
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class CodedWorkflowsServiceRegistryAttribute : Attribute

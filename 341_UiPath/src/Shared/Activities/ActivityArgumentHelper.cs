@@ -13,64 +13,19 @@ namespace UiPath.Shared.Activities
     internal static class ActivityArgumentHelper
     {
         public static T GetNotNullOrThrow<T>(this InArgument<T> argument, ActivityContext context, string errorMessage)
-        {
-            var value = argument == null ? default : argument.Get(context);
-            if (value == null)
-                throw new ArgumentNullException(null, errorMessage);
-            return value;
-        }
+            => (argument == null ? default : argument.Get(context)).ValidateNotNullOrThrow(errorMessage);
 
         public static string GetNotNullOrEmptyOrThrow(this InArgument<string> argument, ActivityContext context, string errorMessage)
-        {
-            var value = argument?.Get(context);
-            if (string.IsNullOrEmpty(value))
-                throw new ArgumentException(errorMessage);
-            return value;
-        }
+            => (argument?.Get(context)).ValidateNotNullOrEmptyOrThrow(errorMessage);
 
         /// <summary>A value of one or more (a 1-based position); zero and below throw.</summary>
         public static int GetPositiveIntegerOrThrow(this InArgument<int> argument, ActivityContext context, string errorMessage)
-        {
-            var value = argument == null ? 0 : argument.Get(context);
-            if (value <= 0)
-                throw new ArgumentException(errorMessage);
-            return value;
-        }
+            => (argument == null ? 0 : argument.Get(context)).ValidatePositiveIntegerOrThrow(errorMessage);
 
-        /// <summary>
-        /// The full path that the argument names. An empty path throws with <paramref name="emptyPathMessage"/>
-        /// (unless <paramref name="allowEmpty"/>: then it comes back as it is), a path that is not valid
-        /// with <paramref name="invalidCharactersMessage"/>, a folder that doesn't exist with
-        /// <paramref name="folderNotFoundMessage"/>, and, when <paramref name="checkFileExists"/>, a file
-        /// that doesn't exist with <paramref name="fileNotFoundMessage"/>.
-        /// </summary>
+        /// <summary>The full path that the argument names, checked as <see cref="PathExtensions.GetValidAbsolutePath"/> checks it.</summary>
         public static string GetValidAbsolutePath(this InArgument<string> argument, ActivityContext context, string emptyPathMessage,
             string folderNotFoundMessage, string invalidCharactersMessage, string fileNotFoundMessage = null, bool checkFileExists = false, bool allowEmpty = false)
-        {
-            var path = argument?.Get(context);
-            if (string.IsNullOrWhiteSpace(path))
-            {
-                if (allowEmpty)
-                    return path;
-                throw new ArgumentException(emptyPathMessage);
-            }
-
-            string fullPath;
-            try
-            {
-                fullPath = Path.GetFullPath(path);
-            }
-            catch (Exception e) when (e is ArgumentException || e is NotSupportedException || e is PathTooLongException)
-            {
-                throw new ArgumentException(invalidCharactersMessage, e);
-            }
-
-            if (!Directory.Exists(Path.GetDirectoryName(fullPath)))
-                throw new DirectoryNotFoundException(folderNotFoundMessage);
-            if (checkFileExists && !File.Exists(fullPath))
-                throw new FileNotFoundException(fileNotFoundMessage, fullPath);
-            return fullPath;
-        }
+            => (argument?.Get(context)).GetValidAbsolutePath(emptyPathMessage, folderNotFoundMessage, invalidCharactersMessage, fileNotFoundMessage, checkFileExists, allowEmpty);
 
         /// <summary>
         /// At design time: a path written as a literal that holds characters no path may hold gets
