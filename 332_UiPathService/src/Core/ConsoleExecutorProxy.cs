@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 using UiPath.Activities.Contracts;
 using UiPath.Executor;
-using UiPath.Executor.Contracts;
 using UiPath.Models;
 using UiPath.NuGet;
 using UiPath.Service.Core;

@@ -1,21 +1,8 @@
 using System;
 using System.Diagnostics;
 using Newtonsoft.Json;
-using UiPath.Executor.Contracts;
+using UiPath.Activities.Contracts;
 using UiPath.Models;
-
-namespace UiPath.Executor.Contracts
-{
-    /// <summary>
-    /// One line that an executor logs, with its level.
-    /// </summary>
-    public class LogMessage
-    {
-        public TraceEventType EventType { get; set; }
-
-        public string Message { get; set; }
-    }
-}
 
 namespace UiPath.Executor
 {
