@@ -21,8 +21,8 @@ namespace UiPath.Platform.ResourceHandling
     {
         string LocalPath { get; }
 
-        /// <summary>Makes LocalPath ready to be read (a copy of a remote file is fetched first).</summary>
-        System.Threading.Tasks.Task ResolveAsync();
+        /// <summary>Makes the file or folder ready at <see cref="LocalPath"/> (a local one already is).</summary>
+        System.Threading.Tasks.Task ResolveAsync(bool force = false, System.Threading.CancellationToken cancellationToken = default);
     }
 
     public static class ResourceExtensions
