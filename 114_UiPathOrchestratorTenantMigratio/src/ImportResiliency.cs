@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Text;
 using Abp.EntityFramework;
-using UiPath.Orchestrator.DataAccess.DatabaseContexts.Extensions;
 using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Platform.DatabaseOperations.DatabaseExplorer.Explorer;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Metadata;

@@ -19,6 +19,16 @@ namespace Abp.EntityFramework
         TDbContext GetDbContext();
     }
 
+    public static class DbContextProviderExtensions
+    {
+        /// <summary>
+        /// The context of the current unit of work, for asynchronous callers.
+        /// </summary>
+        public static Task<TDbContext> GetDbContextAsync<TDbContext>(this IDbContextProvider<TDbContext> provider)
+            where TDbContext : DbContext
+            => Task.FromResult(provider.GetDbContext());
+    }
+
     /// <summary>
     /// Always hands out the one context it was given (for work outside a unit of work).
     /// </summary>

@@ -65,7 +65,7 @@ public sealed class DbTransactionStrategy : ITransactionStrategy
         // own.
         return _options!.TransactionOption switch
         {
-            TransactionOption.None => true,
+            TransactionOption.None or TransactionOption.DisabledForeignKeys => true,
             TransactionOption.Required => connectionData.Transaction != null,
             TransactionOption.RequiresNew => connectionData.Transaction != null && connectionData.OwnTransaction,
             TransactionOption.Suppress => connectionData.Transaction == null,

@@ -8,6 +8,12 @@ namespace UiPath.Platform.DatabaseOperations.Core.Transactions
         None,
         Required,
         RequiresNew,
-        Suppress
+        Suppress,
+
+        /// <summary>
+        /// No transaction of its own, as None: the units inside it own theirs. Named for the data
+        /// import that runs inside it with foreign keys disabled.
+        /// </summary>
+        DisabledForeignKeys
     }
 }

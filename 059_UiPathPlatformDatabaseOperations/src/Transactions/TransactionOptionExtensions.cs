@@ -19,7 +19,7 @@ public static class TransactionOptionExtensions
     {
         return option switch
         {
-            TransactionOption.None => null,
+            TransactionOption.None or TransactionOption.DisabledForeignKeys => null,
             TransactionOption.Required => TransactionScopeOption.Required,
             TransactionOption.RequiresNew => TransactionScopeOption.RequiresNew,
             TransactionOption.Suppress => TransactionScopeOption.Suppress,
@@ -35,10 +35,10 @@ public static class TransactionOptionExtensions
     {
         return option switch
         {
-            TransactionOption.None => true,
+            TransactionOption.None or TransactionOption.DisabledForeignKeys => true,
             TransactionOption.Required => ambientOption is TransactionOption.Required or TransactionOption.RequiresNew,
             TransactionOption.RequiresNew => false,
-            TransactionOption.Suppress => ambientOption is TransactionOption.None or TransactionOption.Suppress,
+            TransactionOption.Suppress => ambientOption is TransactionOption.None or TransactionOption.DisabledForeignKeys or TransactionOption.Suppress,
             _ => throw new NotImplementedException()
         };
     }
@@ -51,7 +51,7 @@ public static class TransactionOptionExtensions
     {
         return option switch
         {
-            TransactionOption.None => true,
+            TransactionOption.None or TransactionOption.DisabledForeignKeys => true,
             TransactionOption.Required => true,
             TransactionOption.RequiresNew => outerConnectionData.Transaction == null,
             TransactionOption.Suppress => outerConnectionData.Transaction == null,

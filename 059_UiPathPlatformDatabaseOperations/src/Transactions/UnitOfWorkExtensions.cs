@@ -19,7 +19,7 @@ public static class UnitOfWorkExtensions
 
         var ambientUowOption = tmp.Options.TransactionOption;
 
-        while (ambientUowOption == TransactionOption.None && (tmp = tmp.OuterUow) != null)
+        while (ambientUowOption is TransactionOption.None or TransactionOption.DisabledForeignKeys && (tmp = tmp.OuterUow) != null)
         {
             ambientUowOption = tmp.Options.TransactionOption;
         }

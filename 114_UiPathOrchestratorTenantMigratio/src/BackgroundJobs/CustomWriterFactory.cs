@@ -2,11 +2,11 @@ using System.Text;
 using Azure.Storage.Blobs;
 using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter.Writers;
-using UiPath.Platform.DatabaseOperations.DataMigration.Importer.Readers;
 using UiPath.Platform.DatabaseOperations.DataMigration.Utility;
 using UiPath.Storage.Azure;
 using UiPath.Storage.Client;
 using UiPath.Storage.FileSystem;
+using UiPath.DatabaseOperations.DataMigration;
 
 namespace UiPath.Orchestrator.TenantMigrations.BackgroundJobs;
 

@@ -17,6 +17,7 @@ using UiPath.Platform.DatabaseOperations.DataMigration.Abstractions;
 using UiPath.Platform.DatabaseOperations.DataMigration.Exporter;
 using UiPath.Platform.DatabaseOperations.DataMigration.QueryGenerator;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using SimpleColumnFilters = UiPath.DatabaseOperations.DataMigration.QueryGenerator.SimpleColumnFilters;
 
 namespace UiPath.Orchestrator.TenantMigrations.BackgroundJobs;
 

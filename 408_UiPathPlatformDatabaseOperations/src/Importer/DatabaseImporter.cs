@@ -49,7 +49,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Importer
             return this;
         }
 
-        public async Task ImportDataAsync(string exportIdentifier, IOrderedTables targetTables, IEnumerable<ImportMapping> initialMappings, CancellationToken cancellationToken)
+        public async Task ImportDataAsync(string exportIdentifier, IOrderedTables targetTables, IEnumerable<ImportMapping> initialMappings, CancellationToken cancellationToken = default)
         {
             // A new inner importer is built on every call, so collaborators set between calls take
             // effect on the next import.
