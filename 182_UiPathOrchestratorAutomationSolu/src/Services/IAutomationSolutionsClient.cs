@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Json;
-using UiPath.Orchestrator.Core.Constants;
 
 namespace UiPath.Orchestrator.AutomationSolutions.Services;
 

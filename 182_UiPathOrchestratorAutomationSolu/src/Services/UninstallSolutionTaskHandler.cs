@@ -1,9 +1,9 @@
 using System.Threading;
 using Abp.Domain.Uow;
-using UiPath.Orchestrator.Application.Exceptions;
 using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.AutomationSolutions.Dtos;
 using UiPath.Orchestrator.Core.BackgroundTasks;
+using UiPath.Orchestrator.Core.Extensions;
 using UiPath.Orchestrator.Core.Interfaces;
 using UiPath.Scheduler.Core.BackgroundTasks;
 

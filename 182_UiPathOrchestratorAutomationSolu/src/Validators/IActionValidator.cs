@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
-using UiPath.Orchestrator.Core.Controllers.Validation;
 using UiPath.Orchestrator.Core.Exceptions;
 
 namespace UiPath.Orchestrator.AutomationSolutions.Validators;

@@ -51,6 +51,11 @@ public class BackgroundTaskResult : AsyncResult
     public bool IsTimeout { get; internal set; }
 
     /// <summary>
+    /// False when the handler has dealt with the failure itself, so the runner does not log it.
+    /// </summary>
+    public bool LogException { get; private set; } = true;
+
+    /// <summary>
     /// Value of the result in case is a <see cref="TaskResultStatus.Success"/>
     /// </summary>
     public object Value { get; private set; }
@@ -206,6 +211,12 @@ public class BackgroundTaskResult : AsyncResult
         };
     
     // result sucessfully indicating that the background task should be deleted (expected behaviour) 
+    /// <summary>
+    /// A failed run, retried only when asked; logException false keeps the runner from logging it.
+    /// </summary>
+    public static BackgroundTaskResult Failed(Exception exception, bool shouldRetry = false, bool logException = true) =>
+        new BackgroundTaskResult(exception, false, shouldRetry) { LogException = logException };
+
     public static BackgroundTaskResult Ok { get; } = new();
     /// <summary>
     /// Null for any result that is not produced by an Await factory.

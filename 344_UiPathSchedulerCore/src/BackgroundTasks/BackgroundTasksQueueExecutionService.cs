@@ -293,11 +293,11 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
                     .TryInvokeAsync()
                     .LogErrorIfFailed(_logger, $"{GetServiceInfo()} failed while invoking SetFaultedAsync");
 
-                if (taskResult.ShouldRetry)
+                if (taskResult.ShouldRetry && taskResult.LogException)
                 {
                     _logger.Exception(taskResult.Exception, $"Task execution failed {(executionContext.IsTimeoutCancellation ? "with timeout " : string.Empty)}and was retried ({taskLogInfo})");
                 }
-                else
+                else if (taskResult.LogException)
                 {
                     _logger.Exception(taskResult.Exception, $"Task execution failed {(executionContext.IsTimeoutCancellation ? "with timeout " : string.Empty)}({taskLogInfo})");
                 }

@@ -56,7 +56,7 @@ public class QueueExportHandler : IResourceExportHandler, ITransientDependency
             {
                 var queueRetention = await _queueRetentionService.GetAsync(queueDefinition.Id);
                 mappedQueueDefinition.RetentionAction = queueRetention.Action.ToString();
-                mappedQueueDefinition.RetentionPeriod = queueRetention.Period;
+                mappedQueueDefinition.RetentionPeriod = queueRetention.Period.GetValueOrDefault();
             }
 
             return new SolutionResource<SolutionResourceDto>(apiVersion.Version, SupportedKind, mappedQueueDefinition);

@@ -1,0 +1,36 @@
+using System;
+
+namespace UiPath.Orchestrator.Application.Dto.Queues
+{
+    /// <summary>
+    /// A queue definition as the application services hand it out and take it in.
+    /// </summary>
+    public class QueueDefinitionDto
+    {
+        public long Id { get; set; }
+
+        public Guid Key { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public int MaxNumberOfRetries { get; set; }
+
+        public bool AcceptAutomaticallyRetry { get; set; }
+
+        public bool EnforceUniqueReference { get; set; }
+
+        public bool Encrypted { get; set; }
+
+        public string SpecificDataJsonSchema { get; set; }
+
+        public string OutputDataJsonSchema { get; set; }
+
+        public string AnalyticsDataJsonSchema { get; set; }
+
+        public int SlaInMinutes { get; set; }
+
+        public int RiskSlaInMinutes { get; set; }
+    }
+}
