@@ -19,6 +19,8 @@ namespace Abp.MultiTenancy
         /// </summary>
         TenantCacheItem GetOrNull(string tenancyName);
 
+        TenantCacheItem Get(string tenancyName) => GetOrNull(tenancyName) ?? throw new AbpException("There is no tenant with given tenancy name: " + tenancyName);
+
         System.Threading.Tasks.Task<TenantCacheItem> GetAsync(int tenantId) => System.Threading.Tasks.Task.FromResult(Get(tenantId));
     }
 }
