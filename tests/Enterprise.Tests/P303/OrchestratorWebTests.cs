@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Abp.Application.Features;
 using Abp.Authorization;
@@ -12,7 +13,14 @@ using Abp.Runtime.Session;
 using Enterprise.Tests.P007;
 using Enterprise.Tests.P358;
 using Microsoft.AspNetCore.Http;
+using Abp.Events.Bus;
+using Abp.Web.Models;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.AspNetCore.Routing;
+using UiPath.Orchestrator.Web.Common.Authorization;
+using UiPath.Orchestrator.Web.Common.Controllers;
 using UiPath.Orchestrator.Application.MultiTenancy.Dto;
 using UiPath.Orchestrator.Core.Caching;
 using UiPath.Orchestrator.Core.Extensions;
@@ -99,6 +107,66 @@ namespace Enterprise.Tests.P303
             await Assert.ThrowsAsync<AbpAuthorizationException>(() => Helper(new Session { UserId = 1, TenantId = 2 }, enabled: true).AuthorizeAsync(export, typeof(Reports)));
             await Helper(new Session { UserId = 1, TenantId = 2 }, enabled: true, "Features.Reports").AuthorizeAsync(export, typeof(Reports));
             await Helper(new Session { UserId = 1 }, enabled: true).AuthorizeAsync(export, typeof(Reports));
+        }
+
+        public class QueuesApiController : ControllerBase
+        {
+            public void Get()
+            {
+            }
+        }
+
+        public class HomeController : BaseMvcController
+        {
+            public void Index()
+            {
+            }
+        }
+
+        private static AuthorizationFilterContext Filtered<TController>(string action, bool signedIn)
+        {
+            var http = new DefaultHttpContext();
+            if (signedIn)
+            {
+                http.User = new System.Security.Claims.ClaimsPrincipal(new System.Security.Claims.ClaimsIdentity("Bearer"));
+            }
+
+            var descriptor = new ControllerActionDescriptor { MethodInfo = typeof(TController).GetMethod(action), ControllerTypeInfo = typeof(TController).GetTypeInfo() };
+            return new AuthorizationFilterContext(new ActionContext(http, new RouteData(), descriptor), new List<IFilterMetadata>());
+        }
+
+        private static UiAuthorizationFilter Filter(System.Exception failure) => new(
+            Proxy.Of<IAuthorizationHelper>(call => failure is null ? Task.CompletedTask : throw failure),
+            Proxy.Of<IErrorInfoBuilder>(call => new ErrorInfo("Something broke.")),
+            Proxy.Of<IEventBus>(call => null),
+            Proxy.Of<IS2SAccessTokenApiAuthorizationHelper>(call => null),
+            Proxy.Of<ILocalizationManager>(call => Proxy.Of<ILocalizationSource>(c => "text:" + c.Arguments[0])));
+
+        [Fact]
+        public async Task A_refused_api_call_gets_401_or_403_with_an_error_body_a_page_is_challenged_and_an_unexpected_failure_is_a_500()
+        {
+            var anonymous = Filtered<QueuesApiController>("Get", signedIn: false);
+            var signedIn = Filtered<QueuesApiController>("Get", signedIn: true);
+            var page = Filtered<HomeController>("Index", signedIn: false);
+            var broken = Filtered<QueuesApiController>("Get", signedIn: true);
+            var skipped = Filtered<QueuesApiController>("Get", signedIn: false);
+            skipped.HttpContext.Items[UiAuthorizationHelper.ShouldAuthorizeRequestKey] = false;
+
+            foreach (var context in new[] { anonymous, signedIn, page, skipped })
+            {
+                await Filter(new AbpAuthorizationException("no")).OnAuthorizationAsync(context);
+            }
+
+            await Filter(new System.InvalidOperationException("boom")).OnAuthorizationAsync(broken);
+
+            var unauthorized = Assert.IsType<ObjectResult>(anonymous.Result);
+            var body = Assert.IsType<UiAjaxResponse>(unauthorized.Value);
+            Assert.Equal((401, true, "text:DefaultError401"), (unauthorized.StatusCode, body.UnAuthorizedRequest, body.Error.Message));
+            Assert.Equal(403, Assert.IsType<ObjectResult>(signedIn.Result).StatusCode);
+            Assert.IsType<ChallengeResult>(page.Result);
+            var failed = Assert.IsType<ObjectResult>(broken.Result);
+            Assert.Equal((500, "Something broke."), (failed.StatusCode, ((UiAjaxResponse)failed.Value).Error.Message));
+            Assert.Null(skipped.Result);
         }
 
         /// <summary>The host's accessor, without the framework's process-wide holder.</summary>
