@@ -14,5 +14,8 @@ namespace UiPath.Service.Api
 
         /// <summary>The name the remote debugging agent's requests go out under.</summary>
         public const string RemoteDebuggingApplicationName = "RemoteDebuggingAgent";
+
+        /// <summary>The name the later remote agent's requests go out under.</summary>
+        public const string RemoteAgentApplicationName = "RemoteAgent";
     }
 }

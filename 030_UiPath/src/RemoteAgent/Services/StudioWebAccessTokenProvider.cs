@@ -1,6 +1,6 @@
-using UiPath.OrchestratorSignalrHub.Client.Services;
+using UiPath.RemoteDebugging.Agent.Services;
+using UiPath.RemoteDebugging.Agent.SignalR;
 using UiPath.Service.Api;
-using UiPath.Service.Api.Contracts;
 
 namespace UiPath.RemoteAgent.Services
 {

@@ -3,6 +3,7 @@ using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Executor.Debugger.Client.Services;
+using UiPath.RemoteDebugging.Agent.SignalR;
 using UiPath.Service.Api;
 
 namespace UiPath.RemoteAgent.Executor.Signalr.Services
