@@ -3,14 +3,17 @@
 // pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
 // reads lines until the reply with its Id; callback lines that come first are run on the callback
 // instance. CancellationToken and plain Message parameters are not sent; the call's token, and the
-// connect timeout where one is given, end the wait for the pipe.
+// connect timeout where one is given, end the wait for the pipe. On .NET Framework a remoting proxy;
+// elsewhere a DispatchProxy, which is also an IpcProxy whose Connection tells when a call's pipe closes.
 using System;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
+#if NETFRAMEWORK
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+#endif
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -18,6 +21,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UiPath.CoreIpc.NamedPipe
 {
+#if NETFRAMEWORK
     internal sealed class ClientProxy : RealProxy
     {
         private static int _lastId;
@@ -34,6 +38,61 @@ namespace UiPath.CoreIpc.NamedPipe
             _connectTimeout = connectTimeout;
         }
 
+        public static T Create<T>(string pipeName, object callback, int connectTimeout = Timeout.Infinite, Action<ClientProxy> configure = null)
+        {
+            var proxy = new ClientProxy(typeof(T), pipeName, callback, connectTimeout);
+            configure?.Invoke(proxy);
+            return (T)proxy.GetTransparentProxy();
+        }
+#else
+    public class ClientProxy : IpcProxy
+    {
+        private static int _lastId;
+        private Type _contract;
+        private string _pipeName;
+        private object _callback;
+        private int _connectTimeout;
+
+        public static T Create<T>(string pipeName, object callback, int connectTimeout = Timeout.Infinite, Action<ClientProxy> configure = null)
+        {
+            var proxy = Create<T, ClientProxy>();
+            var client = (ClientProxy)(object)proxy;
+            client._contract = typeof(T);
+            client._pipeName = pipeName;
+            client._callback = callback;
+            client._connectTimeout = connectTimeout;
+            configure?.Invoke(client);
+            return proxy;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] callArgs)
+        {
+            if (method.DeclaringType == typeof(IDisposable))
+            {
+                return null;
+            }
+
+            callArgs = callArgs ?? new object[0];
+            var ct = callArgs.OfType<CancellationToken>().FirstOrDefault();
+            var request = Request(method, callArgs);
+            var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
+            var reply = Task.Run(() => CallAsync(request, resultType, ct));
+            return resultType == null
+                ? reply
+                : typeof(ClientProxy).GetMethod(nameof(Cast), BindingFlags.NonPublic | BindingFlags.Static)
+                    .MakeGenericMethod(resultType).Invoke(null, new object[] { reply });
+        }
+#endif
+
+        private JObject Request(MethodInfo method, object[] inArgs) => new JObject
+        {
+            ["Id"] = Interlocked.Increment(ref _lastId),
+            ["Endpoint"] = _contract.Name,
+            ["Method"] = method.Name,
+            ["Args"] = new JArray(inArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)))
+                .Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a, ServiceHost.Json)))
+        };
+
         /// <summary>The callback interface; its methods are found there (an explicit implementation too).</summary>
         public Type CallbackContract { get; set; }
 
@@ -42,19 +101,13 @@ namespace UiPath.CoreIpc.NamedPipe
         /// <summary>Where callbacks run; null runs them on the pipe's thread.</summary>
         public TaskScheduler Scheduler { get; set; }
 
+#if NETFRAMEWORK
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
             var method = (MethodInfo)call.MethodBase;
             var ct = call.InArgs.OfType<CancellationToken>().FirstOrDefault();
-            var args = call.InArgs.Where(a => !(a is CancellationToken) && !(a != null && a.GetType() == typeof(Message)));
-            var request = new JObject
-            {
-                ["Id"] = Interlocked.Increment(ref _lastId),
-                ["Endpoint"] = _contract.Name,
-                ["Method"] = method.Name,
-                ["Args"] = new JArray(args.Select(a => a == null ? JValue.CreateNull() : JToken.FromObject(a, ServiceHost.Json)))
-            };
+            var request = Request(method, call.InArgs);
             var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
             var reply = Task.Run(() => CallAsync(request, resultType, ct));
             object result = resultType == null
@@ -63,6 +116,7 @@ namespace UiPath.CoreIpc.NamedPipe
                     .MakeGenericMethod(resultType).Invoke(null, new object[] { reply });
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
+#endif
 
         private static async Task<T> Cast<T>(Task<object> reply)
         {
@@ -113,8 +167,13 @@ namespace UiPath.CoreIpc.NamedPipe
                 }
             }
 
+            OnPipeClosed();
             throw new IOException("The server closed the connection before it answered.");
         }
+
+#if NETFRAMEWORK
+        private void OnPipeClosed() { }
+#endif
 
         /// <summary>Runs a callback line on the callback instance; the answer to send back where it carries a CallbackId.</summary>
         private async Task<JObject> RunCallback(JObject line)

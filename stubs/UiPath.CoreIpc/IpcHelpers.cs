@@ -13,6 +13,10 @@ namespace UiPath.CoreIpc
             return new ServiceCollection().AddIpc().BuildServiceProvider();
         }
 
+        /// <summary>A proxy without callbacks.</summary>
+        public static TInterface CreateProxy<TInterface>(NamedPipeSettings settings) where TInterface : class =>
+            NamedPipeClient.CreateProxy<TInterface>(settings);
+
         public static TInterface CreateProxy<TInterface, TCallbackInterface>(NamedPipeSettings settings,
             Func<NamedPipeClientBuilder<TInterface, TCallbackInterface>, NamedPipeClientBuilder<TInterface, TCallbackInterface>> configure = null)
             where TInterface : class

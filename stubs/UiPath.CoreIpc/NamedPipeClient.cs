@@ -5,6 +5,6 @@ namespace UiPath.CoreIpc.NamedPipe
     public static class NamedPipeClient
     {
         public static TContract CreateProxy<TContract>(NamedPipeSettings settings) where TContract : class =>
-            (TContract)new ClientProxy(typeof(TContract), settings.PipeName, null, (int)settings.RequestTimeout.TotalMilliseconds).GetTransparentProxy();
+            ClientProxy.Create<TContract>(settings.PipeName, null, (int)settings.RequestTimeout.TotalMilliseconds);
     }
 }

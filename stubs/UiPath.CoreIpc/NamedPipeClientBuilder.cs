@@ -17,6 +17,7 @@ namespace UiPath.CoreIpc.NamedPipe
         private object _callback;
         private Func<CancellationToken, Task> _onConnecting;
         private TaskScheduler _scheduler;
+        private int _connectTimeout = Timeout.Infinite;
 
         public NamedPipeClientBuilder(string pipeName, IServiceProvider serviceProvider)
         {
@@ -35,6 +36,13 @@ namespace UiPath.CoreIpc.NamedPipe
             return this;
         }
 
+        /// <summary>Also bounds the wait for the pipe.</summary>
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> RequestTimeout(TimeSpan timeout)
+        {
+            _connectTimeout = (int)timeout.TotalMilliseconds;
+            return this;
+        }
+
         public NamedPipeClientBuilder<TInterface, TCallbackInterface> TaskScheduler(TaskScheduler scheduler)
         {
             _scheduler = scheduler;
@@ -43,12 +51,12 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public TInterface Build()
         {
-            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, _callback)
+            return ClientProxy.Create<TInterface>(_pipeName, _callback, _connectTimeout, proxy =>
             {
-                CallbackContract = typeof(TCallbackInterface),
-                OnConnecting = _onConnecting,
-                Scheduler = _scheduler,
-            }.GetTransparentProxy();
+                proxy.CallbackContract = typeof(TCallbackInterface);
+                proxy.OnConnecting = _onConnecting;
+                proxy.Scheduler = _scheduler;
+            });
         }
     }
 
@@ -71,7 +79,7 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public TInterface Build()
         {
-            return (TInterface)new ClientProxy(typeof(TInterface), _pipeName, null, (int)_requestTimeout.TotalMilliseconds).GetTransparentProxy();
+            return ClientProxy.Create<TInterface>(_pipeName, null, (int)_requestTimeout.TotalMilliseconds);
         }
     }
 }

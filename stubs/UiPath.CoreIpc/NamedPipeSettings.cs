@@ -13,7 +13,9 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public string PipeName { get; }
         public TimeSpan RequestTimeout { get; set; } = TimeSpan.FromSeconds(40);
+#if NETFRAMEWORK
         public Action<PipeSecurity> AccessControl { get; set; }
+#endif
     }
 
     public static class NamedPipeExtensions
@@ -24,12 +26,14 @@ namespace UiPath.CoreIpc.NamedPipe
             return builder;
         }
 
+#if NETFRAMEWORK
         /// <summary>Grants the current user full control of the pipe.</summary>
         public static void AllowCurrentUser(this PipeSecurity security)
         {
             var user = System.Security.Principal.WindowsIdentity.GetCurrent().User;
             security.AddAccessRule(new PipeAccessRule(user, PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
         }
+#endif
     }
 
     /// <summary>Each client gets a pipe instance of its own.</summary>

@@ -18,6 +18,9 @@ namespace UiPath.Models
         FatalError,
         Success,
         Information = Info,
+        Debug,
+        Fatal,
+        Off,
     }
 }
 

@@ -3,7 +3,6 @@ using System.IO.Abstractions;
 using System.Net.Http;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.CoreIpc;
-using UiPath.CoreIpc.Http;
 using UiPath.CoreIpc.NamedPipe;
 using UiPath.Executor.Debugger.Client;
 using UiPath.Executor.Debugger.Client.BreakEvaluator.Services;
@@ -14,30 +13,47 @@ using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Services;
 using UiPath.Executor.Debugger.Client.Tcp.Services;
 using UiPath.NuGet;
-using UiPath.OrchestratorSignalrHub.Client.Services;
-using UiPath.ProjectPackager;
 using UiPath.RemoteAgent.Analytics;
 using UiPath.RemoteAgent.Analytics.Services;
-using UiPath.RemoteAgent.Executor;
-using UiPath.RemoteAgent.Executor.Common;
-using UiPath.RemoteAgent.Executor.Signalr.ProtocolAdapters;
-using UiPath.RemoteAgent.Executor.Signalr.Services;
-using UiPath.RemoteAgent.Executor.Tcp;
-using UiPath.RemoteAgent.Executor.Tcp.Services;
-using UiPath.RemoteAgent.Executor.Tcp.Services.Interfaces;
 using UiPath.RemoteAgent.Models;
 using UiPath.RemoteAgent.Packager.Models;
 using UiPath.RemoteAgent.Packager.Services;
 using UiPath.RemoteAgent.Services;
 using UiPath.RemoteDebugging.Agent.Services;
+using UiPath.RemoteDebugging.Agent.Tcp;
+using UiPath.RemoteDebugging.Agent.Tcp.Services;
 using UiPath.Robot.Api.Shared;
 using UiPath.Service.Api;
-using UiPath.Studio.Analytics;
+// The later agent's names of the program's executor classes (RemoteDebugging.Agent).
+using IAgentProtocolVersionChecker = UiPath.RemoteDebugging.Agent.Services.IDebugProtocolVersionChecker;
+using AgentProtocolVersionChecker = UiPath.RemoteDebugging.Agent.Services.DebugProtocolVersionChecker;
+using IProjectRestoreService = UiPath.RemoteDebugging.Agent.Services.IProjectRestoreSevice;
+using ProjectRestoreService = UiPath.RemoteDebugging.Agent.Services.ProjectRestoreSevice;
+using IExecutorProjectSetupService = UiPath.Executor.Debugger.Client.Services.IProjectSetupService;
+using ExecutorProjectSetupService = UiPath.RemoteDebugging.Agent.Services.ProjectSetupService;
+using ExecutorWebProjectSetupService = UiPath.RemoteDebugging.Agent.SignalR.StudioWebProjectSetupService;
+using SignalrDebugAgent = UiPath.RemoteDebugging.Agent.SignalR.SignalrAgent;
+using ISignalrProfilingService = UiPath.RemoteDebugging.Agent.SignalR.ISignalrProfilingService;
+using SignalrProfilingService = UiPath.RemoteDebugging.Agent.SignalR.SignalrProfilingService;
+using NoOpSignalrProfilingService = UiPath.RemoteDebugging.Agent.SignalR.NoOpSignalrProfilingService;
+using ProjectDownloadService = UiPath.RemoteDebugging.Agent.SignalR.ProjectDownloadService;
+using IRobotExecutorSignalrClient = UiPath.RemoteDebugging.Agent.SignalR.IRobotExecutorSignalrClient;
+using RobotExecutorSignalrClient = UiPath.RemoteDebugging.Agent.SignalR.RobotExecutorSignalrClient;
+using IStudioWebAccessTokenProvider = UiPath.RemoteDebugging.Agent.SignalR.IStudioWebAccessTokenProvider;
+using IDebugSignalrProtocolAdapterFactory = UiPath.RemoteDebugging.Agent.SignalR.IDebugSignalrProtocolAdapterFactory;
+using DebugSignalrProtocolAdapterFactory = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterFactory;
+using DebugSignalrProtocolAdapterV1 = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterV1;
+using DebugSignalrProtocolAdapterV2 = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterV2;
+using DebugSignalrProtocolAdapterV21 = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterV21;
+using DebugSignalrProtocolAdapterV22 = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterLatest;
+using DebugSignalrProtocolAdapterLatest = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterLatest;
+using ISignalrCommandNameResolver = UiPath.Robot.Activities.Api.ISignalrCommandNameResolver;
+using SignalrDebugCommandHandler = UiPath.RemoteAgent.Executor.Signalr.Services.SignalrDebugCommandHandler;
 
 namespace UiPath.RemoteAgent;
 public static class ServiceRegistry
 {
-    public static (ServiceProvider, IServiceCollection) RegisterPackagerServices(PackagerOptions packagerOptions) => RegisterServices(AgentType.Packager, null, packagerOptions);
+    public static (ServiceProvider serviceProvider, IServiceCollection services) RegisterPackagerServices(PackagerOptions packagerOptions) => RegisterServices(AgentType.Packager, null, packagerOptions);
 
     public static (ServiceProvider, IServiceCollection) RegisterServices(AgentType agentType, SignalrDebugOptions? options = null) => RegisterServices(agentType, options, packagerOptions: null);
 
@@ -203,15 +219,15 @@ public static class ServiceRegistry
     private static IServiceCollection AddDebugProtocolAdapters(this IServiceCollection services) =>
         services.AddSingleton<IDebugSignalrProtocolAdapterFactory, DebugSignalrProtocolAdapterFactory>()
                 .AddSingleton<DebugSignalrProtocolAdapterV1>()
-                .AddSingleton(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV1>())
+                .AddSingleton<Func<DebugSignalrProtocolAdapterV1>>(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV1>())
                 .AddSingleton<DebugSignalrProtocolAdapterV2>()
-                .AddSingleton(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV2>())
+                .AddSingleton<Func<DebugSignalrProtocolAdapterV2>>(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV2>())
                 .AddSingleton<DebugSignalrProtocolAdapterV21>()
-                .AddSingleton(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV21>())
+                .AddSingleton<Func<DebugSignalrProtocolAdapterV21>>(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV21>())
                 .AddSingleton<DebugSignalrProtocolAdapterV22>()
-                .AddSingleton(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV22>())
+                .AddSingleton<Func<DebugSignalrProtocolAdapterV22>>(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterV22>())
                 .AddSingleton<DebugSignalrProtocolAdapterLatest>()
-                .AddSingleton(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterLatest>());
+                .AddSingleton<Func<DebugSignalrProtocolAdapterLatest>>(s => () => s.GetRequiredService<DebugSignalrProtocolAdapterLatest>());
 
     private static IServiceCollection AddTelemetryServices(this IServiceCollection services) =>
         services

@@ -71,6 +71,18 @@ namespace UiPath.Shared.Extensions
 
         private static string Unify(string path) => path.Replace('\\', '/');
     }
+
+    internal static class EnumerableExtensions
+    {
+        /// <summary>Runs the action on each item in turn, each awaited before the next.</summary>
+        public static async Task ForEachAsync<T>(this IEnumerable<T> items, Func<T, Task> action)
+        {
+            foreach (var item in items)
+            {
+                await action(item);
+            }
+        }
+    }
 }
 
 namespace UiPath.Shared.Threading

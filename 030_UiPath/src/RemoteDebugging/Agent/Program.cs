@@ -216,6 +216,14 @@ namespace UiPath.RemoteDebugging.Agent
 
             command.Handler = CommandHandler.Create<string, Guid, long>(async (jobArgs, jobId, folderId) =>
             {
+                // Job arguments that carry a packager command start the packaging job; its result
+                // code is the exit code.
+                var packagerHandler = UiPath.RemoteAgent.Packager.Services.PackagerCommandHandler.Create(jobArgs, jobId);
+                if (packagerHandler != null)
+                {
+                    return await packagerHandler.ExecuteAsync();
+                }
+
                 // The job arguments arrive as base64-encoded JSON; folderId is accepted but not
                 // used.
                 var debugOptions = JsonParser.DeserializeFromBase64<SignalrDebugOptions>(jobArgs);
@@ -223,6 +231,7 @@ namespace UiPath.RemoteDebugging.Agent
                 // settings.
                 debugOptions.MasterJobId = jobId;
                 await HandleSignalrAgentCommand(debugOptions);
+                return 0;
             });
             return command;
         }

@@ -38,6 +38,8 @@ public class PackJobResult
 
     public int ErrorCode { get; set; }
     public string Message { get; set; }
+    /// <summary>The job's failure; its message is the result's message, so the result's JSON leaves it out.</summary>
+    [Newtonsoft.Json.JsonIgnore]
     public Exception Exception { get; set; }
     public bool Success => ErrorCode == Models.ErrorCode.Success;
     public AnalyzeIpcMessage[] AnalyzerResults { get; set; }

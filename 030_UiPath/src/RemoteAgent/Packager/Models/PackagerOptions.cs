@@ -1,20 +1,19 @@
 using System;
-using System.Collections.Generic;
+using UiPath.Executor.Debugger.Client.SignalR.Models;
 
 namespace UiPath.RemoteAgent.Packager.Models;
 
 /// <summary>
-/// The job arguments of a packaging job (base64 JSON): the command, the project, the protocol
-/// versions the caller speaks and the server that hosts the job.
+/// The job arguments of a packaging job (base64 JSON): the command, the project, the session's hub
+/// options (versions the caller speaks, job, culture) and the web backend that holds the project.
 /// </summary>
-public class PackagerOptions
+public class PackagerOptions : SignalrDebugOptions, IStudioWebOptions
 {
     public string Command { get; set; }
     public string ProjectId { get; set; }
-    public Guid MasterJobId { get; set; }
-    public string Culture { get; set; }
-    public IEnumerable<string> SupportedProtocolVersions { get; set; }
     public bool EnableRobotLogging { get; set; }
+    public string BackendUrl { get; set; }
+    public string TypeCacheUrl { get; set; }
 
     /// <summary>The version both sides speak; set by the handler once the versions are checked.</summary>
     public Version ProtocolVersion { get; set; }

@@ -1,4 +1,4 @@
-using UiPath.OrchestratorSignalrHub.Client.Models;
+using SignalrSettings = UiPath.Executor.Debugger.Client.SignalR.Models.SignalrDebugSettings;
 
 namespace UiPath.RemoteAgent.Packager.Models;
 

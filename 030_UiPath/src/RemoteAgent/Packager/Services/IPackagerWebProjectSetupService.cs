@@ -1,5 +1,6 @@
 using UiPath.RemoteAgent.Packager.Models;
-using UiPath.RemoteDebugging.Agent.Services;
+using UiPath.Executor.Debugger.Client.Models;
+using UiPath.Executor.Debugger.Client.Services;
 
 namespace UiPath.RemoteAgent.Packager.Services;
 
@@ -9,4 +10,6 @@ namespace UiPath.RemoteAgent.Packager.Services;
 public interface IPackagerWebProjectSetupService : IProjectSetupService
 {
     void SetOptions(PackagerOptions options);
+
+    Task SetupAsync(IExecutionStartOptions startOptions, CancellationToken cancellationToken = default);
 }

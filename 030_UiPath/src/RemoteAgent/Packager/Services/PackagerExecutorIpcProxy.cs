@@ -194,6 +194,14 @@ public class PackagerExecutorIpcProxy : PackagerExecutorProxy, IPackagerIpcCallb
         return base.StopAsync(jobResult);
     }
 
+    protected override string PackagerExecutableName => "UiPath.Studio.ProjectPackager";
+
+    protected override string ExecutableFilePath => GetPackagerPath();
+
+    protected override string GetPackagerPath() => Path.Combine(AppContext.BaseDirectory, PackagerExecutableName);
+
+    protected override string GetPackagerArgs(StartPackagerOptions args) => PreparePackArgs(args).ToString();
+
     protected override StringBuilder PreparePackArgs(StartPackagerOptions args)
     {
         var builder = new StringBuilder();

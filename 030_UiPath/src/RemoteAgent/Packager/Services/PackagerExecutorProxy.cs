@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Text;
+using FileSys = System.IO.Abstractions;
 
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.Services;
@@ -19,6 +21,19 @@ namespace UiPath.RemoteAgent.Packager.Services
         /// any kind draws from this one counter.
         /// </summary>
         protected int _nextNotificationIndex = -1;
+
+        private readonly IGovernancePolicyService _governancePolicyService;
+        private readonly FileSys.IFileSystem _fileSystem;
+
+        protected PackagerExecutorProxy()
+        {
+        }
+
+        protected PackagerExecutorProxy(IGovernancePolicyService governancePolicyService, FileSys.IFileSystem fileSystem)
+        {
+            _governancePolicyService = governancePolicyService;
+            _fileSystem = fileSystem;
+        }
 
         protected abstract string PackagerExecutableName { get; }
         protected abstract string ExecutableFilePath { get; }
@@ -51,6 +66,28 @@ namespace UiPath.RemoteAgent.Packager.Services
         }
 
         protected abstract string GetPackagerArgs(StartPackagerOptions args);
+
+        /// <summary>The packing program's arguments, which a derived class builds.</summary>
+        protected virtual StringBuilder PreparePackArgs(StartPackagerOptions args) => new();
+
+        protected Task OnLog(string message, LogLevel logLevel) => LogAsync(message, logLevel);
+
+        /// <summary>
+        /// Writes the job's governance policy to a file for the analyzer and returns its path; an
+        /// empty path when no policy applies.
+        /// </summary>
+        protected async Task<string> GeneratePolicyFileAsync(StartPackagerOptions startOptions, CancellationToken cancellationToken)
+        {
+            var policy = await _governancePolicyService.GetPolicyAsync(startOptions, cancellationToken);
+            if (string.IsNullOrEmpty(policy))
+            {
+                return string.Empty;
+            }
+
+            var path = _fileSystem.Path.Combine(_fileSystem.Path.GetTempPath(), $"governance_{startOptions.MasterJobId:N}.json");
+            await _fileSystem.File.WriteAllTextAsync(path, policy, cancellationToken);
+            return path;
+        }
 
         protected abstract string GetPackagerPath();
 

@@ -5,7 +5,8 @@ using UiPath.Executor.Debugger.Client.Services;
 using UiPath.RemoteAgent.Packager.Models;
 using UiPath.RemoteAgent.Services;
 using UiPath.RemoteDebugging.Agent.Services;
-using UiPath.Robot.Api.Models;
+using IProjectRestoreService = UiPath.RemoteDebugging.Agent.Services.IProjectRestoreSevice;
+using LocalizationResources = UiPath.RemoteDebugging.Agent.LocalizationResources;
 
 namespace UiPath.RemoteAgent.Packager.Services;
 
@@ -29,7 +30,7 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
         ILocalProjectStorageService projectStorageService,
         IExecutorLogger executorLogger,
         IProjectRestoreService projectRestoreSevice)
-        : base(projectRestoreSevice, executorLogger, projectStorageService)
+        : base(projectRestoreSevice, executorLogger)
     {
         _downloadService = downloadService;
         _feedsProvider = feedsProvider;
@@ -46,6 +47,10 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
         _startOptions = startOptions;
     }
 
+    /// <summary>The program's form of the setup call: the start options' project, without a download service.</summary>
+    public Task SetupAsync(ExecutionStartOptionsSlim startOptions, IProjectDownloadService downloadService = null, CancellationToken cancellationToken = default) =>
+        SetupAsync((IExecutionStartOptions)startOptions, cancellationToken);
+
     // Delete projec temp folder after pack job
     public void Cleanup()
     {
@@ -54,7 +59,7 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
 
     private async Task DownloadProjectAsync(ProjectStorage projectStorage, CancellationToken cancellationToken)
     {
-        await LogSetupStepAsync("Downloading project to " + _projectStorageService.TempFolderPath);
+        await LogSetupStepAsync("Downloading project to " + _projectStorageService.LocalProjectFolder);
 
         _downloadService.SetProjectDetails(projectStorage);
         using var projectZipStream = await _downloadService.GetProjectArchiveAsync(cancellationToken);

@@ -171,7 +171,7 @@ namespace UiPath.Executor.Debugger.Client.Models
         public InstallPackagesResult InstallResult { get; set; }
     }
 
-    public class ExecutionStartOptionsSlim
+    public class ExecutionStartOptionsSlim : IExecutionStartOptions
     {
         public Guid MasterJobId { get; set; }
         public JobModelSlim JobModel { get; set; }
