@@ -234,6 +234,30 @@ public class RemoteDebuggingAgentTests : IDisposable
     }
 
     [Fact]
+    public void Robot_agent_runs_a_packaging_job_whose_checks_give_its_result_code_and_result_line()
+    {
+        (int Code, JObject Result) Run(object jobArgs)
+        {
+            var encoded = Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(jobArgs)));
+            var agent = Start("robot", "--jobArgs", encoded, "--jobId", Guid.NewGuid().ToString());
+            var output = agent.StandardOutput.ReadToEndAsync();
+            agent.StandardError.ReadToEnd();
+            Assert.True(agent.WaitForExit(20000));
+            return (agent.ExitCode, JObject.Parse(output.Result.Trim().Split('\n').Last()));
+        }
+
+        var missingProject = Run(new { Command = "Pack" });
+        Assert.Equal((101, "The packaging job has no project id."), (missingProject.Code, (string)missingProject.Result["Message"]));
+        Assert.Equal(102, Run(new { Command = "Pack", ProjectId = "p1" }).Code);
+        var incompatible = Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "9.9" } });
+        Assert.Equal((103, "None of the protocol versions 9.9 is supported by this agent."), (incompatible.Code, (string)incompatible.Result["Message"]));
+        // No robot service runs here: a job that passes the checks stops at asking it for the server.
+        var unreachable = Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "1.0" } });
+        Assert.Equal((110, false), (unreachable.Code, (bool)unreachable.Result["Success"]));
+        Assert.Contains("ISettingsOperations.GetOrchestratorUrl", (string)unreachable.Result["Message"]);
+    }
+
+    [Fact]
     public void Assembly_paths_under_the_project_become_relative_forward_slash_paths()
     {
         Assert.Equal("lib/net6.0/a.dll", DebugSignalrProtocolAdapterLatest.NormalizeAssemblyPath(@"C:\proj\lib\net6.0\a.dll", @"C:\proj"));
