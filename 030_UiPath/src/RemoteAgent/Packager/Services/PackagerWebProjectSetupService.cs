@@ -59,6 +59,8 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
 
     private async Task DownloadProjectAsync(ProjectStorage projectStorage, CancellationToken cancellationToken)
     {
+        // A new project folder for this job, as the program's other setup services make.
+        _projectStorageService.Setup();
         await LogSetupStepAsync("Downloading project to " + _projectStorageService.LocalProjectFolder);
 
         _downloadService.SetProjectDetails(projectStorage);
