@@ -13,7 +13,7 @@ namespace UiPath.CoreIpc.NamedPipe
 
         public string PipeName { get; }
         public TimeSpan RequestTimeout { get; set; } = TimeSpan.FromSeconds(40);
-#if NET48
+#if NETFRAMEWORK
         public Action<PipeSecurity> AccessControl { get; set; }
 #endif
     }
@@ -26,7 +26,7 @@ namespace UiPath.CoreIpc.NamedPipe
             return builder;
         }
 
-#if NET48
+#if NETFRAMEWORK
         /// <summary>Grants the current user full control of the pipe.</summary>
         public static void AllowCurrentUser(this PipeSecurity security)
         {
