@@ -16,6 +16,15 @@ namespace UiPath.OpenTelemetry
         public static Activity StartOperation(ActivitySource source, string operationName) =>
             source.StartActivity(operationName, ActivityKind.Internal);
 
+        /// <summary>
+        /// Ends the operation (none where nothing listens) as succeeded.
+        /// </summary>
+        public static void StopWithOk(this Activity operation)
+        {
+            operation?.SetStatus(ActivityStatusCode.Ok);
+            operation?.Stop();
+        }
+
         public static void TrackCustomEvent(this ActivitySource source, string eventName, ActivityContext parentContext = default, IEnumerable<KeyValuePair<string, object>> fields = null)
         {
             var tags = new List<KeyValuePair<string, object>>(fields ?? new KeyValuePair<string, object>[0])

@@ -1,31 +1,15 @@
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
-using UiPath.Model.ErrorInfo;
 using UiPath.Oidc.ClientCredentials;
 using UiPath.Robot.Core;
-using UiPath.Robot.Core.Orchestrator;
-using UiPath.Robot.Core.Settings;
-using UiPath.Shared.EventBus.Events;
 using UiPath.Robot.Core.Telemetry;
 using UiPath.Service.Api;
-using UiPath.Service.Api.Interfaces;
-using UiPath.Service.Api.Models;
 using UiPath.Service.Core;
 using UiPath.Service.Core.CredentialsProxy;
 using UiPath.Service.Core.Impl.Media;
-using UiPath.Service.Core.Monitoring;
-using UiPath.Service.Core.Monitoring.Performance;
-using UiPath.Service.Core.Monitoring.Performance.Tracing;
 using UiPath.Service.Core.Orchestrator;
 using UiPath.Service.Core.Orchestrator.Access;
-using UiPath.Service.Core.Orchestrator.Api;
-using UiPath.Service.Core.Orchestrator.WebSockets;
 using UiPath.Service.Core.Persistence;
-using UiPath.Service.Core.Settings;
-using UiPath.Service.Core.SignalR;
-using UiPath.Service.Core.Unattended;
-using UiPath.Service.Core.Unattended.Interfaces;
-using UiPath.Service.Core.Unattended.Robot;
 using UiPath.Service.Orchestrator.Clients;
 using UiPath.Service.Orchestrator.Core;
 using UiPath.Service.Orchestrator.Impl;
@@ -33,7 +17,6 @@ using UiPath.Service.Orchestrator.Interfaces;
 using UiPath.Service.Orchestrator.Logging;
 using UiPath.Service.Orchestrator.Notifications;
 using UiPath.Service.Settings;
-using UiPath.Service.Settings.Model;
 using UiPath.Service.Utils;
 using UiPath.Shared;
 using UiPath.Shared.RequestHandling;
@@ -46,20 +29,11 @@ using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Concurrent;
 using static UiPath.Service.Utils.ServiceUtils;
 using UiPath.Oidc;
-using UiPath.Robot.Core.Attributes;
-using UiPath.Oidc.ClientCredentials.Data;
 using UiPath.Service.Core.Utils;
-using UiPath.Service.Api.Communication;
 using UiPath.Service.Api.Configuration;
-using UiPath.Model.Attended;
-using UiPath.Service.Core.Interfaces;
 using UiPath.OpenTelemetry;
-using UiPath.Service.Core.Monitoring.ConnectionStatus;
-using UiPath.Service.Core.Orchestrator.Platform;
+using static UiPath.Shared.Threading.TaskSchedulerExtensions;
 using UiPath.Service.Core.Telemetry;
-using UpgradeStatus = UiPath.Models.Service.Orchestrator.UpgradeStatus;
-using UiPath.Robot.Core.IpcContracts;
-using UiPath.Shared.Threading;
 
 namespace UiPath.Service.Orchestrator
 {
@@ -84,6 +58,8 @@ namespace UiPath.Service.Orchestrator
 		private readonly IEnvironment _environment;
 		private readonly HttpClient _httpClient;
 
+		private IOrchestratorSettings _orchestratorSettings;
+		private IMessageBatching _orchestratorLogger;
 		private SignalRProvider _signalRProvider;
 		private HeartbeatGenerator _heartbeatGenerator;
 		private NotificationProcessor _notificationProcessor;
@@ -146,7 +122,7 @@ namespace UiPath.Service.Orchestrator
 			_scheduler.Run(async
 				() =>
 			{
-				Activity.Current = _robotServiceTelemetry?.RootOperation;
+				Activity.Current = _robotServiceTelemetry?.ParentOperation;
 
 				while (true)
 				{

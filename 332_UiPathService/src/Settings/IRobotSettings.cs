@@ -12,7 +12,7 @@ namespace UiPath.Service.Settings
 
         bool LoginToConsoleDefault { get; }
 
-        IConnectionSettings ConnectionSettings { get; }
+        ConnectionSettings ConnectionSettings { get; set; }
     }
 }
 

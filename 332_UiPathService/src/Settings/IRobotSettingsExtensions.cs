@@ -10,6 +10,16 @@ namespace UiPath.Service.Settings
 			return settings.LowLevelTracing ? SourceLevels.Information : SourceLevels.Error;
 		}
 
+		public static ConnectionInfo GetConnectionInfo(this IRobotSettings settings)
+		{
+			var connection = settings.ConnectionSettings;
+			return new ConnectionInfo(connection.MachineKey, connection.OrchestratorUrl, connection.ClientSecret, connection.PreIssuedMachineAccessToken)
+			{
+				BaseServiceUrl = connection.BaseServiceUrl,
+				ApiVersionsOverride = connection.ApiVersionsOverride
+			};
+		}
+
 		public static ConnectionType GetConnectionType(this IConnectionSettings settings)
 		{
 			// Key plus URL is checked first, so when a connection string is also set the type is

@@ -50,7 +50,7 @@ namespace Enterprise.Tests.P332
         {
             public bool LowLevelTracing => false;
             public bool LoginToConsoleDefault => false;
-            public UiPath.Service.Settings.IConnectionSettings ConnectionSettings => null;
+            public UiPath.Service.Settings.ConnectionSettings ConnectionSettings { get; set; }
             public IExecutor Create(CreateExecutorArgs args) =>
                 new CoreWfExecutorProxy(this, new MessageDispatcher(), args.JobModel.Id);
         }

@@ -20,7 +20,7 @@ namespace Enterprise.Tests.P332
         {
             public bool LowLevelTracing => false;
             public bool LoginToConsoleDefault => false;
-            public IConnectionSettings ConnectionSettings => null;
+            public ConnectionSettings ConnectionSettings { get; set; }
         }
 
         [Fact]

@@ -258,5 +258,7 @@ namespace UiPath.Service.Api.Configuration
         Cancel,
         Abort,
         Wait,
+        Stop = Abort,
+        WaitForCompletion = Wait,
     }
 }

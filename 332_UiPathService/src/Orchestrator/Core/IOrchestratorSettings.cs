@@ -28,6 +28,21 @@ namespace UiPath.Service.Orchestrator.Core
         /// </summary>
         IOrchestratorSettings Settings { get; }
 
+        OrchestratorFeatures Features { get; }
+
+        Task ConnectAsync(CancellationToken ct);
+
+        Task DisconnectAsync(CancellationToken ct);
+
+        /// <summary>
+        /// Tells the server that the robot is alive; false when the server no longer knows this machine.
+        /// </summary>
+        Task<bool> HeartbeatAsync(CancellationToken ct);
+
+        Task SubmitLogsWithMachineToken(IEnumerable<string> logs, CancellationToken ct);
+
+        Task SubmitLogsWithRobotKey(IEnumerable<string> logs, Guid robotKey, CancellationToken ct);
+
         Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default);
 
         /// <summary>

@@ -9,5 +9,10 @@ namespace UiPath.Service.Core.Impl.Media
         public MediaUploader(UiPath.Service.Impl.ScreenshotUploader screenshotUploader) => ScreenshotUploader = screenshotUploader;
 
         public UiPath.Service.Impl.ScreenshotUploader ScreenshotUploader { get; }
+
+        /// <summary>
+        /// Jobs await their uploads as they end, so nothing waits here to be sent.
+        /// </summary>
+        public Task Flush(bool logsSkipped) => Task.CompletedTask;
     }
 }

@@ -27,5 +27,13 @@ namespace UiPath.Robot.Core.Properties
         internal static string Robot_ShutdownInProgress => ResourceManager.GetString("Robot_ShutdownInProgress", Culture);
 
         internal static string Robot_CannotPerformAction_RunningProcesses => ResourceManager.GetString("Robot_CannotPerformAction_RunningProcesses", Culture);
+
+        internal static string Robot_OrchestratorAlreadyConnected => ResourceManager.GetString("Robot_OrchestratorAlreadyConnected", Culture);
+
+        internal static string ClientCredentialNotSupported => ResourceManager.GetString("ClientCredentialNotSupported", Culture);
+
+        internal static string Robot_ConnectToOrchestratorWhileJobRunning => ResourceManager.GetString("Robot_ConnectToOrchestratorWhileJobRunning", Culture);
+
+        internal static string OrchestratorController_FlushLogsNotConnected => ResourceManager.GetString("OrchestratorController_FlushLogsNotConnected", Culture);
     }
 }

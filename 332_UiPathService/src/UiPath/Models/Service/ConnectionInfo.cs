@@ -50,6 +50,9 @@ namespace UiPath.Models.Service
             }
         }
 
+        public bool IsTheSameAs(ConnectionInfo other) =>
+            IsTheSameAs(other.ServerUrl, other.MachineKey, other.ClientSecret, other.PreIssuedMachineAccessToken);
+
         /// <summary>
         /// Secrets and key compare ordinally and case-sensitively, and null only matches null; the
         /// URL is compared last because building a Uri throws on a null or relative value.
