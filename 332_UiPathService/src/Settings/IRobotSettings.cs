@@ -12,6 +12,11 @@ namespace UiPath.Service.Settings
 
         bool LoginToConsoleDefault { get; }
 
+        /// <summary>
+        /// How long a user's session is kept after its job ends.
+        /// </summary>
+        TimeSpan SessionCacheDuration { get; }
+
         ConnectionSettings ConnectionSettings { get; set; }
     }
 }

@@ -51,6 +51,7 @@ namespace Enterprise.Tests.P332
             public bool LowLevelTracing => false;
             public bool LoginToConsoleDefault => false;
             public UiPath.Service.Settings.ConnectionSettings ConnectionSettings { get; set; }
+            public TimeSpan SessionCacheDuration => TimeSpan.Zero;
             public IExecutor Create(CreateExecutorArgs args) =>
                 new CoreWfExecutorProxy(this, new MessageDispatcher(), args.JobModel.Id);
         }

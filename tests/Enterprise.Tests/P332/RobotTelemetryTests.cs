@@ -21,6 +21,7 @@ namespace Enterprise.Tests.P332
             public bool LowLevelTracing => false;
             public bool LoginToConsoleDefault => false;
             public ConnectionSettings ConnectionSettings { get; set; }
+            public TimeSpan SessionCacheDuration => TimeSpan.Zero;
         }
 
         [Fact]

@@ -74,6 +74,13 @@ namespace UiPath.Models
     }
 
     /// <summary>
+    /// The service's side of the executor connection.
+    /// </summary>
+    public interface IExecutorContract
+    {
+    }
+
+    /// <summary>
     /// What the service asks of a running executor.
     /// </summary>
     public interface IExecutorContractCallback
