@@ -26,6 +26,12 @@ namespace Enterprise.Tests.P332
         {
             public List<(string Robot, Guid Job, string[] Entries)> Uploads { get; } = new();
             public IOrchestratorSettings Settings => null;
+            public OrchestratorFeatures Features => null;
+            public Task ConnectAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task DisconnectAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task<bool> HeartbeatAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task SubmitLogsWithMachineToken(IEnumerable<string> logs, CancellationToken ct) => throw new NotSupportedException();
+            public Task SubmitLogsWithRobotKey(IEnumerable<string> logs, Guid robotKey, CancellationToken ct) => throw new NotSupportedException();
             public Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default) => Task.FromResult("");
 
             public Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,6 +19,12 @@ namespace Enterprise.Tests.P332
         private sealed class Client : IOrchestratorClient
         {
             public IOrchestratorSettings Settings => null;
+            public OrchestratorFeatures Features => null;
+            public Task ConnectAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task DisconnectAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task<bool> HeartbeatAsync(CancellationToken ct) => throw new NotSupportedException();
+            public Task SubmitLogsWithMachineToken(IEnumerable<string> logs, CancellationToken ct) => throw new NotSupportedException();
+            public Task SubmitLogsWithRobotKey(IEnumerable<string> logs, Guid robotKey, CancellationToken ct) => throw new NotSupportedException();
             public Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default) => Task.CompletedTask;
             public int Calls;
             public bool Fail;
