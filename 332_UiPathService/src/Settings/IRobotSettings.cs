@@ -12,7 +12,12 @@ namespace UiPath.Service.Settings
 
         bool LoginToConsoleDefault { get; }
 
-        IConnectionSettings ConnectionSettings { get; }
+        /// <summary>
+        /// How long a user's session is kept after its job ends.
+        /// </summary>
+        TimeSpan SessionCacheDuration { get; }
+
+        ConnectionSettings ConnectionSettings { get; set; }
     }
 }
 
