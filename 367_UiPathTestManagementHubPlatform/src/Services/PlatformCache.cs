@@ -38,7 +38,7 @@ public class PlatformCache : IPlatformCache
     /// </summary>
     public async ValueTask<string> GetTokenForServiceAsync(
         string serviceName,
-        Func<Task<(string token, DateTime tokenExpiresAt)>> fetchTokenInfo)
+        Func<Task<(string token, DateTime expires)>> fetchTokenInfo)
     {
         string tokenCacheKey = TokenCacheKey(serviceName);
 

@@ -1,0 +1,28 @@
+using Microsoft.Extensions.Configuration;
+
+namespace UiPath.TestManagementHub.Common.Extensions;
+
+/// <summary>
+/// Reads a settings class from its section of the application settings: the class name without
+/// its "Configuration" ending ("Basic" for BasicConfiguration), else that name with "Config" or
+/// "Settings" after it ("UserConfig"), else the full class name. A missing section gives the
+/// class's defaults.
+/// </summary>
+public static class ConfigurationExtensions
+{
+    public static T GetConfig<T>(this IConfiguration configuration) where T : class, new()
+    {
+        var name = typeof(T).Name;
+        var baseName = name.EndsWith("Configuration", StringComparison.Ordinal) ? name[..^"Configuration".Length] : name;
+        foreach (var sectionName in new[] { baseName, baseName + "Config", baseName + "Settings", name })
+        {
+            var section = configuration.GetSection(sectionName);
+            if (section.Exists())
+            {
+                return section.Get<T>() ?? new T();
+            }
+        }
+
+        return new T();
+    }
+}
