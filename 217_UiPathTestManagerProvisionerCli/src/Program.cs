@@ -3,6 +3,7 @@ using System.CommandLine.Builder;
 using System.CommandLine.Parsing;
 using System.IO.Abstractions;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Internal;
 using UiPath.TestManager.Provisioner.Cli.Commands;
 using UiPath.TestManager.Provisioner.Cli.Commands.Interfaces;
 using UiPath.TestManager.Provisioner.Cli.Extensions;
@@ -17,6 +18,9 @@ using UiPath.TestManagementHub.Common.Extensions.Obfuscator;
 using UiPath.TestManagementHub.Common.Security.DataProtection;
 using UiPath.TestManagementHub.Configuration;
 using UiPath.TestManagementHub.Configuration.Encryption;
+using UiPath.TestManagementHub.Platform.Abstractions.Services;
+using UiPath.TestManagementHub.Platform.Services;
+using UiPath.TestManagementHub.WebApiCommon;
 
 namespace UiPath.TestManager.Provisioner.Cli;
 
@@ -48,6 +52,10 @@ public static class Program
         .AddSingleton<IDatabaseUtils, DatabaseUtils>()
         .AddSingleton<IDatabaseService, DatabaseService>()
         .AddSingleton<IFeatureService<SqlFullTextSearchFeatureCommandParameters>, SqlFullTextSearchFeatureService>()
+        .AddSingleton<IFeatureService<IdentityResources_21_4_FeatureCommandParameters>, IdentityResources_21_4_FeatureService>()
+        .AddSingleton<IOperationContextAccessor, OperationContextAccessor>()
+        .AddSingleton<ISystemClock, SystemClock>()
+        .AddSingleton<IPlatformCache, PlatformCache>()
         .AddSingleton<IIdentityServerApi, IdentityServerApi>()
         .AddSingleton<ITaskCaptureService, TaskCaptureService>()
         .AddSingleton<IKeyProvider, ConfigFileKeyProvider>()

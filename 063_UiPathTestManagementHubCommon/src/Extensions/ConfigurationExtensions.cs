@@ -5,8 +5,9 @@ namespace UiPath.TestManagementHub.Common.Extensions;
 /// <summary>
 /// Reads a settings class from its section of the application settings: the class name without
 /// its "Configuration" ending ("Basic" for BasicConfiguration), else that name with "Config" or
-/// "Settings" after it ("UserConfig"), else the full class name. A missing section gives the
-/// class's defaults.
+/// "Settings" after it ("UserConfig"), else that name under the product's prefix
+/// ("UiPath.TestManagementHub.IdentityServer"), else the full class name. A missing section gives
+/// the class's defaults.
 /// </summary>
 public static class ConfigurationExtensions
 {
@@ -14,7 +15,7 @@ public static class ConfigurationExtensions
     {
         var name = typeof(T).Name;
         var baseName = name.EndsWith("Configuration", StringComparison.Ordinal) ? name[..^"Configuration".Length] : name;
-        foreach (var sectionName in new[] { baseName, baseName + "Config", baseName + "Settings", name })
+        foreach (var sectionName in new[] { baseName, baseName + "Config", baseName + "Settings", "UiPath.TestManagementHub." + baseName, name })
         {
             var section = configuration.GetSection(sectionName);
             if (section.Exists())

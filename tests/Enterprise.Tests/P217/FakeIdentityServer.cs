@@ -12,7 +12,9 @@ namespace Enterprise.Tests.P217;
 
 /// <summary>
 /// The identity server's client and API resource endpoints on a loopback port, keeping what is
-/// posted in memory; a missing item answers 404 with an error body.
+/// posted in memory; a missing item answers 404 with an error body. Its token endpoint issues a
+/// client-credentials token while IssuesTokens is set, and an Orchestrator folders feed on the
+/// same port accepts only that token.
 /// </summary>
 internal sealed class FakeIdentityServer : IDisposable
 {
@@ -38,6 +40,10 @@ internal sealed class FakeIdentityServer : IDisposable
 
     public ConcurrentBag<string> Authorizations { get; } = new();
 
+    public bool IssuesTokens { get; set; } = true;
+
+    private const string S2SToken = "s2s-token";
+
     public void Dispose() => _listener.Close();
 
     private async Task ServeAsync()
@@ -60,8 +66,15 @@ internal sealed class FakeIdentityServer : IDisposable
             var key = segments.Length > 2 ? Uri.UnescapeDataString(segments[2]) : null;
             var body = new StreamReader(context.Request.InputStream).ReadToEnd();
 
+            var path = context.Request.Url.AbsolutePath.Trim('/');
             (int status, string response) = context.Request.HttpMethod switch
             {
+                "POST" when path == "connect/token" => IssuesTokens
+                    ? (200, $"{{\"access_token\":\"{S2SToken}\",\"token_type\":\"Bearer\",\"expires_in\":3600}}")
+                    : (400, "{\"error\":\"invalid_client\"}"),
+                "GET" when path == "odata/Folders" => context.Request.Headers["Authorization"] == $"Bearer {S2SToken}"
+                    ? (200, "{\"value\":[]}")
+                    : (401, "{}"),
                 "GET" when key != null && store.TryGetValue(key, out var item) => (200, item.ToString()),
                 "GET" => (404, "{\"StatusCode\":404,\"Message\":\"Not found\"}"),
                 "POST" or "PUT" => Store(store, JObject.Parse(body)),

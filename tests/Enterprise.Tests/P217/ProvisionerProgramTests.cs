@@ -129,4 +129,30 @@ public sealed class ProvisionerProgramTests : IDisposable
         Assert.Equal(23, Run("register", "third-party-s2sclient", "-iu", identityServer.Url, "--clientScopes", "TM.Projects",
             "-cid", "reporting", "-iit", "install-token").ExitCode);
     }
+
+    [Theory]
+    [InlineData(true, "S2S")]
+    [InlineData(false, "NoAuthentication")]
+    public void IdentityResources214FeatureRegistersTheClientsAndProbesOrchestratorForS2S(bool issuesTokens, string authenticationMethod)
+    {
+        using var identityServer = new FakeIdentityServer { IssuesTokens = issuesTokens };
+        File.WriteAllText(_appSettingsPath, $$"""
+            {
+              "Basic": { "FrontendUrl": "https://tm.test" },
+              "UiPath.TestManagementHub.IdentityServer": { "Authority": "{{identityServer.Url}}" },
+              "Orchestrator": { "Url": "{{identityServer.Url}}", "AuthenticationMethod": "Active" }
+            }
+            """);
+
+        var result = Run("feature", "identity-resources-21-4", "enable", "-asp", _appSettingsPath, "-iit", "install-token");
+
+        Assert.True(result.ExitCode == 0, result.Output + result.Error);
+        Assert.True(identityServer.ApiResources.ContainsKey("TestManager"));
+        var settings = AppSettings;
+        Assert.Equal("389BA8E9-3699-41C0-9747-CB58472DFA4D", (string)settings["Orchestrator"]!["ClientId"]);
+        Assert.False(string.IsNullOrEmpty((string)settings["Orchestrator"]!["ClientSecret"]));
+        Assert.Equal("853E322B-88F0-4B3C-9D72-63C76DF690AD", (string)settings["UiPath.TestManagementHub.IdentityServer"]!["IdentityServerClientId"]);
+        Assert.Equal(authenticationMethod, (string)settings["Orchestrator"]!["AuthenticationMethod"]);
+        Assert.Equal(0, Run("feature", "identity-resources-21-4", "disable", "-asp", _appSettingsPath, "-iit", "install-token").ExitCode);
+    }
 }
