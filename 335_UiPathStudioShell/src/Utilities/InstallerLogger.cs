@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using Splat;
 using UiPath.Studio.Contracts.Profile;
@@ -36,5 +37,12 @@ namespace UiPath.Studio.Shell.Utilities
                     break;
             }
         }
+
+        // The logging library's other forms of Write: the type is not written; an exception follows the message.
+        public void Write(Exception exception, string message, LogLevel logLevel) => Write(message + " " + exception, logLevel);
+
+        public void Write(string message, Type type, LogLevel logLevel) => Write(message, logLevel);
+
+        public void Write(Exception exception, string message, Type type, LogLevel logLevel) => Write(exception, message, logLevel);
     }
 }

@@ -5,8 +5,12 @@ namespace UiPath.Studio.Shell.WebProjects.Services;
 
 public interface IStudioWebParseService : IParseArgumentsHandler<StudioWebArgs>
 {
+}
+
+public static class StudioWebParseSelector
+{
     /// <summary>
-    /// The argument selector this handler responds to.
+    /// The argument selector this handler responds to (an interface holds no constant on .NET Framework).
     /// </summary>
     public const string Selector = "open-project";
 }
