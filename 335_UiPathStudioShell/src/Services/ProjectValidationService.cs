@@ -10,7 +10,6 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Shell.Validation;
 
-using Project = UiPath.Studio.Shell.LocalizationResources.Project;
 
 namespace UiPath.Studio.Shell.Services
 {

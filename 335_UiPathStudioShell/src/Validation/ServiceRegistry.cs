@@ -10,6 +10,6 @@ public static class ServiceRegistry
         serviceLocator.RegisterType<IProjectValidationService, ProjectValidationService>();
         // The validator is registered as a single instance, while the validation service gets the
         // container's default lifetime.
-        serviceLocator.RegisterType<IProjectValidator, ProjectValidator>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<IProjectValidator, ProjectValidator>(RegistrationType.Singleton);
     }
 }

@@ -17,6 +17,16 @@ namespace UiPath.Studio.App.ServiceLocator
         }
 
         /// <summary>
+        /// Registers the implementation under three interfaces, as the form with two does.
+        /// </summary>
+        public static void RegisterType<TInterface1, TInterface2, TInterface3, TImplementation>(this IServiceLocator serviceLocator, RegistrationType registrationType = RegistrationType.Transient)
+            where TImplementation : TInterface1, TInterface2, TInterface3
+        {
+            serviceLocator.RegisterType<TInterface1, TInterface2, TImplementation>(registrationType);
+            serviceLocator.RegisterType<TInterface3>(locator => locator.ResolveType<TImplementation>());
+        }
+
+        /// <summary>
         /// Registers the implementation when asked to; otherwise the interface resolves to null, so its
         /// users can tell that the service is not offered.
         /// </summary>
