@@ -1,0 +1,10 @@
+using System;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>What the studio reads of its process's environment, so that it can be given other values.</summary>
+    public interface IEnvironment
+    {
+        string GetFolderPath(Environment.SpecialFolder folder);
+    }
+}

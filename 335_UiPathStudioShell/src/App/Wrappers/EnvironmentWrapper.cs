@@ -1,0 +1,11 @@
+using System;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.App.Wrappers
+{
+    /// <summary>The process's own environment.</summary>
+    public sealed class EnvironmentWrapper : IEnvironment
+    {
+        public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
+    }
+}
