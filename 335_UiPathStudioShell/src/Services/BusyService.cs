@@ -80,6 +80,8 @@ namespace UiPath.Studio.Shell.Services
             return BeginInternal(status, null, cts);
         }
 
+        IDisposable IBusyService.Begin(string message) => Begin(message);
+
         public IBusyScope Begin(string status, string uiElementName, CancellationTokenSource cts = null)
         {
             return BeginInternal(status, uiElementName, cts);
