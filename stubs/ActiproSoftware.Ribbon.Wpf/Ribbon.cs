@@ -1,0 +1,27 @@
+// Stand-in for the ribbon itself: a plain control that holds the quick access toolbar's items
+// (buttons shown above the tabs) and says whether the toolbar's customize button shows; and the
+// ribbon's text box, a plain WPF text box. The XAML namespace of the ribbon maps to these.
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/ribbon", "ActiproSoftware.Windows.Controls.Ribbon")]
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/ribbon", "ActiproSoftware.Windows.Controls.Ribbon.Controls")]
+
+namespace ActiproSoftware.Windows.Controls.Ribbon
+{
+    public class Ribbon : Control
+    {
+        public ObservableCollection<UIElement> QuickAccessToolBarItems { get; } = new ObservableCollection<UIElement>();
+
+        public bool IsQuickAccessToolBarCustomizeButtonVisible { get; set; } = true;
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
+{
+    public class TextBox : System.Windows.Controls.TextBox
+    {
+    }
+}
