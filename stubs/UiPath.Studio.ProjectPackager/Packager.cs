@@ -171,7 +171,16 @@ namespace UiPath.Studio.ProjectPackager.Packager.Services
 
                 var target = Path.Combine(args.RestoreFolder, dependency.Name.ToLowerInvariant(), version);
                 Directory.CreateDirectory(target);
-                ZipFile.ExtractToDirectory(package, target, overwriteFiles: true);
+                // Each entry in turn, over what an earlier restore left (both frameworks have this form).
+                using (var archive = ZipFile.OpenRead(package))
+                {
+                    foreach (var entry in archive.Entries.Where(e => e.Name.Length > 0))
+                    {
+                        var destination = Path.Combine(target, entry.FullName);
+                        Directory.CreateDirectory(Path.GetDirectoryName(destination));
+                        entry.ExtractToFile(destination, overwrite: true);
+                    }
+                }
                 File.Copy(package, Path.Combine(target, fileName.ToLowerInvariant()), overwrite: true);
             }
 

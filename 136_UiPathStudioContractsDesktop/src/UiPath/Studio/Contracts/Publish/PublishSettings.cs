@@ -7,7 +7,7 @@ namespace UiPath.Studio.Contracts.Publish
     /// <summary>
     /// What a publish is asked to do: the package, its versions, where it goes and how it is signed.
     /// </summary>
-    public class PublishSettings
+    public class PublishSettings : IPublishSettings
     {
         public string PackageName { get; set; }
         public ProjectVersion CurrentVersion { get; set; }

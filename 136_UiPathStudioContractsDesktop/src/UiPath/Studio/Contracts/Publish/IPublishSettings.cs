@@ -1,0 +1,10 @@
+namespace UiPath.Studio.Contracts.Publish
+{
+    /// <summary>What a publish was asked for: the kind of package and the feed it goes to.</summary>
+    public interface IPublishSettings
+    {
+        PublishOutputType PublishOutputType { get; }
+
+        FeedModel FeedModel { get; }
+    }
+}

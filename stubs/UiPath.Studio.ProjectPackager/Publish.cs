@@ -1,0 +1,53 @@
+// Stand-in for the packager's publish events (part 335, the shell, listens to them): the publish
+// service raises PreviewPublishCompleted before it shows its own message (a listener that shows
+// one of its own sets Handled), then PublishCompleted. A NuGet publish's result carries the inner
+// result: the publish message and the built package.
+using System;
+using UiPath.Shared;
+using UiPath.Studio.Contracts.Publish;
+using UiPath.Studio.ProjectPackager.Packager.Models;
+
+namespace UiPath.Studio.ProjectPackager.Publish.Services.Interfaces
+{
+    public interface IPublishEventsService
+    {
+        event EventHandler<PublishCompletedArgs> PublishCompleted;
+
+        event AsyncEventHandler<PreviewPublishCompletedArgs> PreviewPublishCompleted;
+    }
+
+    public class PublishCompletedArgs : EventArgs
+    {
+        public bool Success { get; set; }
+
+        public IPublishSettings Settings { get; set; }
+
+        public object Result { get; set; }
+    }
+
+    public class PreviewPublishCompletedArgs : EventArgs
+    {
+        public PreviewPublishCompletedArgs(PublishCompletedArgs completedArgs)
+        {
+            CompletedArgs = completedArgs;
+        }
+
+        public PublishCompletedArgs CompletedArgs { get; }
+
+        public string Details { get; set; }
+
+        public bool Handled { get; set; }
+    }
+
+    public interface INugetPublishResult
+    {
+        NugetPublishInnerResult InnerResult { get; }
+    }
+
+    public class NugetPublishInnerResult
+    {
+        public string PublishMessage { get; set; }
+
+        public BuildPackageResult PackResult { get; set; }
+    }
+}
