@@ -294,15 +294,15 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
 			RegistrationState? registrationState = license?.RegistrationState;
 			switch (registrationState)
 			{
-			case RegistrationState.Invalid:
+			case RegistrationState.InvalidLicense:
 				// An Invalid licence may carry its own message, which takes precedence over the
 				// generic text.
 				return license.ErrorMessage ?? LocalizationResources.ExceptionMessages.LicenseErrorInvalidLicense;
 			case RegistrationState.SystemTimeTampering:
 				return LocalizationResources.ExceptionMessages.LicenseErrorSystemTimeTampering;
-			case RegistrationState.BeforeValidityStart:
+			case RegistrationState.BeforeStartDate:
 				return LocalizationResources.ExceptionMessages.LicenseErrorBeforeStartDate;
-			case RegistrationState.Expired:
+			case RegistrationState.LicenseExpired:
 				return LocalizationResources.ExceptionMessages.LicenseErrorLicenseExpired;
 			default:
 				return LocalizationResources.ExceptionMessages.LicenseErrorUnknownReason;

@@ -4,6 +4,7 @@ using UiPath.Project;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.ProjectPackager.Publish.Services.Interfaces;
+using UiPath.Studio.ProjectPackager.Packager.Models;
 using UiPath.Studio.Shell.Templates.ViewModel;
 using UiPath.Studio.Shell.Templates.ViewModels.Interfaces;
 using UiPath.Studio.Templates.Settings;
