@@ -7,6 +7,7 @@ using UiPath.Project;
 using UiPath.Shared;
 using UiPath.Studio.App.FileSystem;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.App.Desktop.Commands;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 using UiPath.Studio.Shared;

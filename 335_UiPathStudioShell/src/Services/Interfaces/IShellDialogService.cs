@@ -1,0 +1,10 @@
+using UiPath.Studio.Shell.ViewModels;
+
+namespace UiPath.Studio.Shell.Services.Interfaces
+{
+    /// <summary>The shell's own dialogs: each gives true when confirmed, false or null when not.</summary>
+    public interface IShellDialogService
+    {
+        bool? ShowRenameDialog(RenameDialogViewModel viewModel);
+    }
+}
