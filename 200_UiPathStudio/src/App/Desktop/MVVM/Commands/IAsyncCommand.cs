@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace UiPath.Studio.App.Desktop.MVVM.Commands
+{
+    /// <summary>A command with a parameter of type T whose work is awaited.</summary>
+    public interface IAsyncCommand<T> : ICommand
+    {
+        bool CanExecute(T parameter);
+
+        Task ExecuteAsync(T parameter);
+    }
+}
