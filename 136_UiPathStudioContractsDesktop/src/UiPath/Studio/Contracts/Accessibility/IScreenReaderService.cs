@@ -3,6 +3,8 @@ namespace UiPath.Studio.Contracts.Desktop.Accessibility
     /// <summary>How soon a screen reader reads a notification out.</summary>
     public enum ScreenReaderNotificationPriority
     {
+        /// <summary>Not announced unless the reader is idle.</summary>
+        Passive,
         Low,
         Normal,
         High,
