@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using UiPath.Service.Api;
-using UiPath.Studio.Contracts.Licensing;
+using UiPath.Studio.App.License;
 
 namespace UiPath.Studio.Shell.Licensing
 {

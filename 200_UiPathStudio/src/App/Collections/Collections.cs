@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -30,26 +29,5 @@ namespace UiPath.Studio.App.Collections
     /// <summary>A list whose changes are notified, as a view binds to it.</summary>
     public class NotifyCollectionChangedList<T> : ExtendedObservableCollection<T>
     {
-    }
-
-    /// <summary>
-    /// A bag that many tasks add to at once (search results); ItemsAdded tells of each addition.
-    /// </summary>
-    public class NotifiableConcurrentBag<T> : ConcurrentBag<T>
-    {
-        public event System.EventHandler<IReadOnlyCollection<T>> ItemsAdded;
-
-        public new void Add(T item) => AddRange(new[] { item });
-
-        public void AddRange(IEnumerable<T> items)
-        {
-            var added = new List<T>(items);
-            foreach (var item in added)
-            {
-                base.Add(item);
-            }
-
-            ItemsAdded?.Invoke(this, added);
-        }
     }
 }

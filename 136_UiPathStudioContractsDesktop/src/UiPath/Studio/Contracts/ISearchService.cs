@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>What identifies a search result within the location that found it.</summary>
+    [Serializable]
+    public class SearchResultId
+    {
+        public string Id { get; set; }
+    }
+
+    /// <summary>
+    /// A result of a search: what it is, its text and description, its kinds (tags), the location
+    /// that found it (which runs it), and how well it matched.
+    /// </summary>
+    public class SearchResult
+    {
+        public SearchResult(SearchResultId id, string name, string description, string[] tags, string locationId, double weight)
+        {
+            Id = id;
+            Name = name;
+            Description = description;
+            Tags = tags ?? new string[0];
+            LocationId = locationId;
+            Weight = weight;
+        }
+
+        public SearchResultId Id { get; }
+
+        public string Name { get; }
+
+        public string Description { get; }
+
+        public string[] Tags { get; }
+
+        public string LocationId { get; }
+
+        public double Weight { get; }
+    }
+
+    /// <summary>What is searched for, and the kinds of results wanted (none: every kind).</summary>
+    public class SearchParameters
+    {
+        public string SearchString { get; set; }
+
+        public string[] SearchTags { get; set; } = new string[0];
+    }
+
+    /// <summary>A place that search looks in (activities, the open workflows, ...); it runs its own results.</summary>
+    public interface ISearchLocation
+    {
+        string Id { get; }
+
+        IEnumerable<string> SupportedResultTags { get; }
+
+        Task GetSearchResults(SearchParameters searchParameters, NotifiableConcurrentBag<SearchResult> results, CancellationToken ct);
+
+        Task<bool> ExecuteResult(SearchResultId searchResultId, object context);
+    }
+
+    /// <summary>The studio's search: it asks every location that offers the kinds wanted.</summary>
+    public interface ISearchService
+    {
+        void AddLocation<TLocation>(TLocation location) where TLocation : ISearchLocation;
+
+        void RemoveLocation<TLocation>(TLocation location) where TLocation : ISearchLocation;
+
+        Task Search(SearchParameters searchParameters, NotifiableConcurrentBag<SearchResult> results, CancellationToken ct);
+
+        IEnumerable<ISearchLocation> GetSearchLocations();
+
+        Task<bool> ExecuteResult(SearchResult searchResult, object context = null);
+    }
+}
