@@ -1,5 +1,5 @@
 using System;
-using UiPath.Studio.Contracts;
+using UiPath.Studio.Shared.Interfaces;
 
 namespace UiPath.Studio.App.Wrappers
 {

@@ -4,7 +4,6 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Shell.Licensing;
 using UiPath.Studio.Shell.LocalizationResources;
-using UiPath.Studio.Shell.Onboarding.Events;
 using UiPath.Studio.Shell.Onboarding.Views;
 using UiPath.Studio.Shell.Profile;
 using UiPath.Studio.App.License;

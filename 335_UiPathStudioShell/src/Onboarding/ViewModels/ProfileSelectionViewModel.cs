@@ -7,7 +7,6 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Core.Profile;
 using UiPath.Studio.Shell.Licensing;
 using UiPath.Studio.Shell.LocalizationResources;
-using UiPath.Studio.Shell.Onboarding.Events;
 using UiPath.Studio.Shell.Onboarding.Views;
 using UiPath.Studio.Shell.Profile;
 using rs = UiPath.Studio.Shell.LocalizationResources.strings;

@@ -14,7 +14,6 @@ using UiPath.Studio.Contracts.Services.Platform;
 using UiPath.Studio.OnlineServices.Services;
 using UiPath.Studio.Shell.Licensing;
 using UiPath.Studio.Shell.LocalizationResources;
-using UiPath.Studio.Shell.Onboarding.Events;
 using UiPath.Studio.Shell.Onboarding.Services;
 using UiPath.Studio.Shell.Onboarding.Views;
 using static UiPath.Shared.ExceptionMethods;

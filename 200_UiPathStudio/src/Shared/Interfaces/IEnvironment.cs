@@ -1,6 +1,6 @@
 using System;
 
-namespace UiPath.Studio.Contracts
+namespace UiPath.Studio.Shared.Interfaces
 {
     /// <summary>What the studio reads of its process's environment, so that it can be given other values.</summary>
     public interface IEnvironment
