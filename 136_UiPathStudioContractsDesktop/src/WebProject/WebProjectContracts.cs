@@ -1,14 +1,7 @@
 using System.Threading.Tasks;
-using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.Contracts.Desktop.WebProject
 {
-    /// <summary>Tells whether a project is linked to a project of the web designer.</summary>
-    public interface IWebProjectDiscoveryService
-    {
-        bool IsWebProject(IProject project);
-    }
-
     /// <summary>What an SAP integration asks to save in the cloud: the package it publishes as.</summary>
     public sealed class SaveInCloudForSapArgs
     {
