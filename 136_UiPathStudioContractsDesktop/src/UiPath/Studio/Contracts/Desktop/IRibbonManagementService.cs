@@ -5,6 +5,7 @@ namespace UiPath.Studio.Contracts.Desktop
     /// </summary>
     public interface IRibbonManagementService
     {
+        /// <summary>Opens the dashboard on the page with this key.</summary>
         void ShowDashboardPage(string pageKey);
 
         void HideDashboard();

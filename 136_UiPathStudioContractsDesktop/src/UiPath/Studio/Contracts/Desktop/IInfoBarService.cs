@@ -1,9 +1,0 @@
-namespace UiPath.Studio.Contracts.Desktop
-{
-    /// <summary>
-    /// A panel that can show an information bar above its content.
-    /// </summary>
-    public interface IInfoBarService
-    {
-    }
-}
