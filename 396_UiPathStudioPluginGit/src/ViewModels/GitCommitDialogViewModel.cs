@@ -1,7 +1,5 @@
 using System.Linq;
-using UiPath.Studio.Contracts.Activities.Enums;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.Enums;
 using UiPath.Studio.Contracts.Features;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;
 using UiPath.Studio.Plugin.Git.Interfaces.UI;

@@ -35,7 +35,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
             _unpushedCommitsViewModel = unpushedCommitsViewModel();
         }
 
-        public override IEnumerable<(IStatusBarItemViewModel statusBarItem, string automationKey)> GetStatusBarItemViewModels()
+        public override IEnumerable<(IStatusBarItemViewModel viewModel, string priority)> GetStatusBarItemViewModels()
         {
             // The null-conditional guards only the ToList call; if the base returns null,
             // viewModels is null and the Insert on the next line throws.

@@ -63,7 +63,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
             yield return _signatureUiService.GetChangeSignatureButtonDescription();
         }
 
-        public override IEnumerable<(IStatusBarItemViewModel statusBarItem, string automationKey)> EnumerateStatusBarItems()
+        public override IEnumerable<(IStatusBarItemViewModel viewModel, string priority)> EnumerateStatusBarItems()
         {
             return _gitStatusBarService.GetStatusBarItemViewModels();
         }

@@ -6,7 +6,6 @@ using UiPath.Studio.App.Desktop.StatusBar.ViewModels;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;
 using UiPath.Studio.Plugin.Git.Interfaces.UI;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.App.Desktop.MVVM.Commands.Decorators;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using Resources = UiPath.Studio.Plugin.Git.LocalizationResources.Resources;
