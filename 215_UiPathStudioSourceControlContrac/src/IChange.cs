@@ -61,6 +61,8 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Get = 5,
         Lock = 6,
         Unlock = 7,
-        ContentModified = 8
+        ContentModified = 8,
+        Checkout = 9,
+        PostCheckout = 10
     }
 }

@@ -725,5 +725,31 @@ namespace UiPath.Studio.SourceControl.Shared.LocalizationResources {
                 return ResourceManager.GetString("UserNameRequired", resourceCulture);
             }
         }
+            /// <summary>
+        ///   Looks up a localized string similar to Disconnect
+        /// </summary>
+        public static string Disconnect {
+            get {
+                return ResourceManager.GetString("Disconnect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Disconnect the current project from {0}.
+        /// </summary>
+        public static string DisconnectProjectButtonDescription {
+            get {
+                return ResourceManager.GetString("DisconnectProjectButtonDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Disconnect from {0}.
+        /// </summary>
+        public static string DisconnectProjectButtonTitle {
+            get {
+                return ResourceManager.GetString("DisconnectProjectButtonTitle", resourceCulture);
+            }
+        }
     }
 }

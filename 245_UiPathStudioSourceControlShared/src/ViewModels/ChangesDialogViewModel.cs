@@ -65,6 +65,13 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels
         public IChangesTreeViewModel Tree { get; set; }
 
         public IInfoBarService Infobar { get; set; }
+
+        /// <summary>
+        /// Called once the dialog's changes view is loaded and <see cref="Infobar"/> is set.
+        /// </summary>
+        public virtual void OnShown()
+        {
+        }
         
         /// <summary>
         /// Copies the args' changes into a new list on every call, so the tree never holds the

@@ -78,6 +78,7 @@ namespace UiPath.Studio.SourceControl.Shared.Views
             }
 
             model.Infobar = treeObjects;
+            model.OnShown();
 
             model.Tree.Refresh();
         }

@@ -41,7 +41,7 @@ namespace UiPath.Studio.Plugin.Git.Views
         /// </summary>
         protected override void Vm_OnClose(object sender, bool? dialogResult)
         {
-            if (_window.DataContext is CloneDialogViewModel vm && _window is CloneDialog dialog)
+            if (Window.DataContext is CloneDialogViewModel vm && Window is CloneDialog dialog)
             {
                 var pwdBox = dialog.AuthenticationControl.GetFirstChildOfType<PasswordBox>();
                 // No password box inside the content control means no password is passed on.

@@ -6,5 +6,7 @@ namespace UiPath.Studio.Shared.Interfaces
     public interface IEnvironment
     {
         string CurrentDirectory { get; }
+
+        string GetFolderPath(System.Environment.SpecialFolder folder);
     }
 }

@@ -1,3 +1,4 @@
+using IGetChangesService = UiPath.Studio.Plugin.Git.Interfaces.Core.IGetChangesService;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO.Abstractions;

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LibGit2Sharp;
 using UiPath.Shared;
+using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Git.Extensions;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;
 using UiPath.Studio.SourceControl.Shared;

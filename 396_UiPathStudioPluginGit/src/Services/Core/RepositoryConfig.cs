@@ -4,6 +4,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
     using System.IO.Abstractions;
 
     using Contracts;
+    using UiPath.Studio.Shared.Interfaces;
 
     using Interfaces.Core;
 

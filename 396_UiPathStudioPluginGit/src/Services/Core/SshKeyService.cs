@@ -11,6 +11,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
     using SourceControl.Shared.Services.UI;
 
     using UiPath.Shared;
+    using UiPath.Studio.App.Credentials;
     using UiPath.Studio.Contracts;
     using UiPath.Studio.Shared.Utilities;
 

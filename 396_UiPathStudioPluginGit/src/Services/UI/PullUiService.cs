@@ -161,7 +161,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
                     r => _compareCommitsService.EnumerateChangedFiles(
                         r, r.Lookup<LibGit2Sharp.Commit>(referenceCommit.Id), r.Head.Tip).ToList());
 
-                _sourceControl.NotifyContentUpdated(new Studio.SourceControl.Contracts.Interfaces.ProjectItemsEventArgs(changedFiles.ToHashSet(), OperationType.GetLatest));
+                _sourceControl.NotifyContentUpdated(new Studio.SourceControl.Contracts.Interfaces.ProjectItemsEventArgs(changedFiles.ToHashSet(), OperationType.Get));
 
                 _outputLoggerService.Log(new LogEventArgs(DateTime.Now, string.Format(SCLocalizationResources.GetLatestChangesSuccess, session.WorkingDirectory), LogLevel.Info));
             }

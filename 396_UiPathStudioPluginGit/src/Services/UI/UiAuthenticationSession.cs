@@ -6,6 +6,7 @@ using System.Windows;
 using LibGit2Sharp;
 using LibGit2Sharp.Core;
 using LibGit2Sharp.Handlers;
+using UiPath.Studio.App.Credentials;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;

@@ -1,3 +1,4 @@
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;
 using UiPath.Studio.Plugin.Git.Interfaces.UI;
 using UiPath.Studio.Contracts.Desktop;

@@ -1,3 +1,4 @@
+using UiPath.Studio.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,6 +17,13 @@ namespace UiPath.Studio.Contracts
     {
         System.Threading.Tasks.Task ExecuteAsync(object parameter);
     }
+
+    /// <summary>
+    /// An awaitable studio command whose parameter is of the given type.
+    /// </summary>
+    public interface IAsyncCommand<T> : ICommandBase, IAsyncCommand
+    {
+    }
 }
 
 namespace UiPath.Studio.Contracts.Desktop

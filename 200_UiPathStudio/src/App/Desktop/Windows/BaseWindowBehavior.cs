@@ -14,6 +14,37 @@ namespace UiPath.Studio.App.Desktop.Windows
         public virtual void Attach(Window window)
         {
             Window = window;
+            window.DataContextChanged += (_, e) =>
+            {
+                if (e.OldValue is DialogViewModelBase oldDialog)
+                {
+                    oldDialog.PropertyChanged -= Dialog_PropertyChanged;
+                }
+
+                if (e.NewValue is DialogViewModelBase newDialog)
+                {
+                    newDialog.PropertyChanged += Dialog_PropertyChanged;
+                }
+            };
+        }
+
+        /// <summary>
+        /// Called when the dialog's view model gets its result: closes the window with it.
+        /// </summary>
+        protected virtual void Vm_OnClose(object sender, bool? dialogResult)
+        {
+            if (dialogResult.HasValue && Window != null && Window.IsVisible)
+            {
+                Window.DialogResult = dialogResult;
+            }
+        }
+
+        private void Dialog_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(DialogViewModelBase.DialogResult) && sender is DialogViewModelBase dialog && dialog.DialogResult.HasValue)
+            {
+                Vm_OnClose(sender, dialog.DialogResult);
+            }
         }
 
         /// <summary>

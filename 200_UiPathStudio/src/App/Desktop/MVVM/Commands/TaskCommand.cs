@@ -40,7 +40,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         }
     }
 
-    public class TaskCommand<T> : CommandBase, UiPath.Studio.Contracts.IAsyncCommand
+    public class TaskCommand<T> : CommandBase, UiPath.Studio.Contracts.IAsyncCommand<T>
     {
         private readonly Func<T, Task> _execute;
         private readonly Func<T, bool> _canExecute;
