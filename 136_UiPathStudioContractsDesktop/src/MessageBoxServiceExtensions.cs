@@ -14,6 +14,9 @@ namespace UiPath.Studio.Contracts.Desktop
         public static IMessageBoxBuilder Question(this IMessageBoxService service, string message, string caption = null)
             => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Question).WithButtonSet(MessageBoxButton.YesNo);
 
+        public static IMessageBoxBuilder Error(this IMessageBoxService service, string message, string caption) =>
+            service.GetBuilder(message, caption).WithImage(System.Windows.MessageBoxImage.Error);
+
         public static IMessageBoxBuilder Information(this IMessageBoxService service, string message, string caption = null)
             => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Information);
 

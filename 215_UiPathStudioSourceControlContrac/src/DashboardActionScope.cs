@@ -13,6 +13,10 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         WhileVersionedProjectOpened,
         Project,
         GlobalOnly,
-        GlobalAndProjectContext
+        GlobalAndProjectContext,
+        /// <summary>
+        /// Shown where a project is created or opened (with or without one open).
+        /// </summary>
+        CreateProject
     }
 }

@@ -46,6 +46,8 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Untracked = 19,
         Undefined = 20,
         None = 21,
+        Modified = 22,
+        ChangesStaged = 23,
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace UiPath.Studio.SourceControl.Shared
             // Busy while the flag is set or at least one scope is still open, so nested scopes
             // keep the session busy until the outermost one is disposed.
             get => _isBusy || _busyScope.Count > 0;
-            internal set => _isBusy = value;
+            protected internal set => _isBusy = value;
         }
 
         /// <summary>

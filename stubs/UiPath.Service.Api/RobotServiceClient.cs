@@ -18,6 +18,7 @@ namespace UiPath.Models
         FatalError,
         Success,
         Information = Info,
+        Warning = Warn,
     }
 }
 

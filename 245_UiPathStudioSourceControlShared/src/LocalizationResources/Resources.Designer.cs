@@ -751,5 +751,86 @@ namespace UiPath.Studio.SourceControl.Shared.LocalizationResources {
                 return ResourceManager.GetString("DisconnectProjectButtonTitle", resourceCulture);
             }
         }
+            /// <summary>
+        ///   Looks up a localized string similar to Checking out {0}...
+        /// </summary>
+        public static string CheckingOut {
+            get {
+                return ResourceManager.GetString("CheckingOut", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Solve conflicts: {0} ({1} of {2})
+        /// </summary>
+        public static string SolveConflictsTitle {
+            get {
+                return ResourceManager.GetString("SolveConflictsTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Retrieving the latest changes in {0}...
+        /// </summary>
+        public static string RetrievingBusyMessage {
+            get {
+                return ResourceManager.GetString("RetrievingBusyMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The latest changes were retrieved in {0}.
+        /// </summary>
+        public static string GetLatestChangesSuccess {
+            get {
+                return ResourceManager.GetString("GetLatestChangesSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Authentication failed
+        /// </summary>
+        public static string AuthenticationFailed {
+            get {
+                return ResourceManager.GetString("AuthenticationFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Access denied: you have no {0} rights on the repository.
+        /// </summary>
+        public static string AccessDeniedErrorFormat {
+            get {
+                return ResourceManager.GetString("AccessDeniedErrorFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to write
+        /// </summary>
+        public static string AccessDeniedWrite {
+            get {
+                return ResourceManager.GetString("AccessDeniedWrite", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to read
+        /// </summary>
+        public static string AccessDeniedRead {
+            get {
+                return ResourceManager.GetString("AccessDeniedRead", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Use credentials
+        /// </summary>
+        public static string UseCredentials {
+            get {
+                return ResourceManager.GetString("UseCredentials", resourceCulture);
+            }
+        }
+
     }
 }

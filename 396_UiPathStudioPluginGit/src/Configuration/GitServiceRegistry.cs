@@ -14,6 +14,7 @@ using UiPath.Studio.SourceControl.Shared.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Interfaces.UI;
 using UiPath.Studio.SourceControl.Shared.Services.UI;
 using UiPath.Studio.SourceControl.Shared.ViewModels.StatusBarItems;
+using IGetChangesService = UiPath.Studio.Plugin.Git.Interfaces.Core.IGetChangesService;
 using IRepository = LibGit2Sharp.IRepository;
 using Repository = LibGit2Sharp.Repository;
 

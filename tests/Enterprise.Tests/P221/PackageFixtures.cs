@@ -195,6 +195,8 @@ namespace Enterprise.Tests.P221
         private readonly Dictionary<Type, object> _values = new();
         public T GetSettingObject<T>() where T : class => _values.TryGetValue(typeof(T), out var value) ? (T)value : null;
         public void SetSettingObject<T>(T value) where T : class => _values[typeof(T)] = value;
+        public T GetSettingObject<T>(string key) where T : class => key == null ? GetSettingObject<T>() : throw new NotSupportedException();
+        public void SetSettingObject<T>(T value, string key) where T : class { if (key != null) throw new NotSupportedException(); SetSettingObject(value); }
     }
 
     internal sealed class NoPerformanceLog : IPerformanceLog

@@ -7,7 +7,7 @@ namespace UiPath.Studio.Shared.ViewModels
     /// Base of the dialogs' view models: OK closes the dialog with a true result once the view model is
     /// valid, Cancel with a false one.
     /// </summary>
-    public abstract class DialogViewModelBase : NotifyDataErrorInfoImpl
+    public abstract class DialogViewModelBase : NotifyDataErrorInfoImpl, UiPath.Studio.Contracts.Desktop.IDialogResult
     {
         protected readonly ICommandFactory _commandFactory;
         private bool? _dialogResult;

@@ -9,6 +9,6 @@ namespace UiPath.Studio.SourceControl.Shared.Services.Core
         /// Only the Hidden attribute decides; hidden directories are not filtered by the caller,
         /// only hidden files.
         /// </summary>
-        public static bool ShouldIgnore(FileSystemInfoBase info) => (info.Attributes & FileAttributes.Hidden) != 0;
+        public static bool ShouldIgnore(this IFileSystemInfo info) => (info.Attributes & FileAttributes.Hidden) != 0;
     }
 }

@@ -8,7 +8,7 @@ namespace UiPath.Studio.SourceControl.Shared.Services.Core
     /// <summary>
     /// Represents a file outside version control as a change with no original path and Status.None.
     /// </summary>
-    internal class UnversionedFileChange : IChange
+    public class UnversionedFileChange : IChange
     {
         public UnversionedFileChange(string path)
         {

@@ -33,6 +33,9 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels.Authentication
             }
         }
 
+        /// <summary>The passphrase typed in the dialog's password box.</summary>
+        public void SetPassword(SecureString password) => Passphrase = password;
+
         public override ILogin Login => Model;
 
         public override string Error => string.IsNullOrWhiteSpace(Model.PrivateKeyPath) ? Resources.PrivateKeyRequired : null;

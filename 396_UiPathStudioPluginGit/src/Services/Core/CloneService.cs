@@ -27,9 +27,9 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
             var options = new CloneOptions
             {
                 Checkout = true,
-                CredentialsProvider = authenticationSession?.CredentialsProvider,
-                CertificateCheck = authenticationSession?.CertificateCheck
             };
+            options.FetchOptions.CredentialsProvider = authenticationSession?.CredentialsProvider;
+            options.FetchOptions.CertificateCheck = authenticationSession?.CertificateCheck;
 
             // The session is dereferenced here even though the options above tolerate a null
             // session, so a null session throws at this point.

@@ -86,7 +86,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
             {
                 // Opening for exclusive write fails when another process holds the file, which is
                 // the in-use probe; nothing is written.
-                using (_fileSystem.FileStream.Create(fullPath, FileMode.Open, FileAccess.Write, FileShare.None))
+                using (_fileSystem.FileStream.New(fullPath, FileMode.Open, FileAccess.Write, FileShare.None))
                 {
                 }
             }

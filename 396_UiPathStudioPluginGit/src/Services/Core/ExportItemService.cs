@@ -14,7 +14,7 @@ using UiPath.Studio.SourceControl.Contracts.Models;
 
 namespace UiPath.Studio.Plugin.Git.Services.Core
 {
-    public class ExportItemService : IGitExportItemService
+    public class ExportItemService : IGitExportItemService, IExportItemService
     {
         private readonly IFileSystem _fileSystem;
         private readonly IGitSourceControl _sourceControl;

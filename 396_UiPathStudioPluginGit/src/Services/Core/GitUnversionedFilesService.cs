@@ -51,7 +51,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
                 var workingDir = session.WorkingDirectory;
                 var unversionedFiles = new List<FileInfoBase>();
 
-                void GetUnversionedFilesRecursive(DirectoryInfoBase dirInfo)
+                void GetUnversionedFilesRecursive(IDirectoryInfo dirInfo)
                 {
                     // Files are checked one by one against the status service with staged-cache
                     // use allowed; only Untracked counts, ignored and modified files do not.

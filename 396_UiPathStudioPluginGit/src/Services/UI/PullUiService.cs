@@ -3,6 +3,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
     using System;
     using System.Linq;
     using System.Threading.Tasks;
+    using LibGit2Sharp;
 
     using UiPath.Models;
     using UiPath.Shared;

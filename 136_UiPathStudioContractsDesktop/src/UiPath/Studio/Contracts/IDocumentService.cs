@@ -13,5 +13,8 @@ namespace UiPath.Studio.Contracts
         Task<IDocument> SaveDocumentAsync(string filePath);
 
         Task SaveAll();
+
+        /// <summary>The open documents.</summary>
+        System.Collections.Generic.IEnumerable<IDocument> Documents { get; }
     }
 }

@@ -11,6 +11,9 @@ namespace UiPath.Studio.Contracts
     public interface IDocument : IValidable
     {
         string FilePath { get; }
+
+        /// <summary>True while the document has changes that are not saved.</summary>
+        bool IsDirty { get; }
     }
 
     /// <summary>Something whose items can be queued for the next validation pass.</summary>

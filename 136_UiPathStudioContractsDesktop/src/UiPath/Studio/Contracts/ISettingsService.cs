@@ -11,5 +11,12 @@ namespace UiPath.Studio.Contracts
         T GetSettingObject<T>() where T : class;
 
         void SetSettingObject<T>(T value) where T : class;
+
+        /// <summary>
+        /// The stored object of this type under the key (null: the type's own entry), or null.
+        /// </summary>
+        T GetSettingObject<T>(string key) where T : class;
+
+        void SetSettingObject<T>(T value, string key) where T : class;
     }
 }

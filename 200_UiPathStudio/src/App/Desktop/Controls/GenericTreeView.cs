@@ -12,6 +12,9 @@ namespace UiPath.Studio.App.Desktop.Controls
     public class GenericTreeView : UserControl, UiPath.Studio.Contracts.Desktop.IInfoBarService
     {
         private readonly SearchControl _searchControl;
+        private readonly DockPanel _infoBar;
+        private readonly TextBlock _infoBarText;
+        private readonly Button _infoBarClose;
 
         public GenericTreeView()
         {
@@ -32,10 +35,37 @@ namespace UiPath.Studio.App.Desktop.Controls
             var tree = new TreeView { ItemTemplate = itemTemplate, ItemContainerStyle = itemStyle };
             tree.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("Nodes"));
 
+            _infoBarText = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(4) };
+            _infoBarClose = new Button { Content = "\u2715", Margin = new Thickness(4) };
+            _infoBarClose.Click += (_, __) => _infoBar.Visibility = Visibility.Collapsed;
+            DockPanel.SetDock(_infoBarClose, Dock.Right);
+            _infoBar = new DockPanel { Visibility = Visibility.Collapsed };
+            _infoBar.Children.Add(_infoBarClose);
+            _infoBar.Children.Add(_infoBarText);
+            DockPanel.SetDock(_infoBar, Dock.Top);
+
             var panel = new DockPanel();
+            panel.Children.Add(_infoBar);
             panel.Children.Add(_searchControl);
             panel.Children.Add(tree);
             Content = panel;
+        }
+
+        /// <summary>
+        /// Shows the message in a bar above the search box (one at a time; the close button, when
+        /// the message asks for it, hides the bar).
+        /// </summary>
+        public string ShowInfoBar(UiPath.Studio.Contracts.Desktop.InfoBarMessage message)
+        {
+            _infoBarText.Text = message.Message;
+            _infoBarClose.Visibility = message.CloseButton ? Visibility.Visible : Visibility.Collapsed;
+            _infoBar.Visibility = Visibility.Visible;
+            if (message.Log)
+            {
+                System.Diagnostics.Trace.TraceInformation(message.Message);
+            }
+
+            return System.Guid.NewGuid().ToString();
         }
 
         public void FocusSearchControl()

@@ -281,5 +281,23 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("LoadingBusyMessage", resourceCulture);
             }
         }
+            /// <summary>
+        ///   Looks up a localized string similar to Remote
+        /// </summary>
+        public static string Diff_Remote {
+            get {
+                return ResourceManager.GetString("Diff_Remote", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Retry
+        /// </summary>
+        public static string Retry {
+            get {
+                return ResourceManager.GetString("Retry", resourceCulture);
+            }
+        }
+
     }
 }

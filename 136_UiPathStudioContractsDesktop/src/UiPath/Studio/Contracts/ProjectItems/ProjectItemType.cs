@@ -13,6 +13,12 @@ namespace UiPath.Studio.Contracts.ProjectItems
         Dependency,
         /// <summary>The node that lists the project's web service references.</summary>
         WorkflowServiceRootCollection,
-        WorkflowService
+        WorkflowService,
+        /// <summary>The project's folder.</summary>
+        ProjectDirectory,
+        /// <summary>The project.json file.</summary>
+        ProjectJson,
+        /// <summary>A UI project node.</summary>
+        UiProject
     }
 }

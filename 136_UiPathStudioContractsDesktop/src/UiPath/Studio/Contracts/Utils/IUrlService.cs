@@ -10,5 +10,8 @@ namespace UiPath.Studio.Contracts.Utils
         /// documentation site.
         /// </summary>
         void OpenDocumentation(string url);
+
+        /// <summary>The full address of a documentation page given by its path.</summary>
+        string GetHelpUrl(string path);
     }
 }

@@ -10,7 +10,7 @@ namespace UiPath.Studio.App.Desktop.StatusBar.ViewModels
     /// A button of the status bar: label, icon, tooltip and command; visible and enabled unless set
     /// otherwise.
     /// </summary>
-    public class StatusBarButtonViewModel : NotifyPropertyChangedImpl, IStatusBarItem
+    public class StatusBarButtonViewModel : NotifyPropertyChangedImpl, IStatusBarItem, UiPath.Studio.Contracts.IStatusBarItemViewModel
     {
         private bool _isVisible = true;
         private bool _isEnabled = true;
