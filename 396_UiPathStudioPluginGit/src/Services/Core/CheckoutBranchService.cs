@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LibGit2Sharp;
+using LibGit2Sharp.Core;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Git.Extensions;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;

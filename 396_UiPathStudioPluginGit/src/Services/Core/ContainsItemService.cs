@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Git.Interfaces.Core;
+using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.SourceControl.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Git.Services.Core

@@ -1,3 +1,4 @@
+using UiPath.Project;
 using System;
 using System.IO;
 using System.IO.Abstractions;

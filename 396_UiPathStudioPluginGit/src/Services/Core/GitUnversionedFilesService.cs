@@ -60,7 +60,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
                         var status = session.ItemStatusService.GetItemStatusCore(workingDir, file.FullName, _getStatusOptions);
                         if (status == Status.Untracked)
                         {
-                            unversionedFiles.Add(file);
+                            unversionedFiles.Add((FileInfoBase)file);
                         }
                     }
                     // Ignored directories are not descended into, so nothing beneath them is

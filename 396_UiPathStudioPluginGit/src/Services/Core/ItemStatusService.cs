@@ -1,3 +1,4 @@
+using UiPath.Project;
 using System;
 using System.Collections.Generic;
 using System.IO.Abstractions;

@@ -5,6 +5,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
     using Interfaces.Core;
 
     using LibGit2Sharp;
+    using LibGit2Sharp.Core;
 
     using LocalizationResources;
 

@@ -1,3 +1,4 @@
+using UiPath.Project;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts;

@@ -4,6 +4,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
     using System.Linq;
     using System.Threading.Tasks;
     using LibGit2Sharp;
+    using LogLevel = UiPath.Models.LogLevel;
 
     using UiPath.Models;
     using UiPath.Shared;

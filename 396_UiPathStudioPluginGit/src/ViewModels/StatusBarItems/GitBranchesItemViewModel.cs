@@ -16,6 +16,7 @@ using UiPath.Studio.Plugin.Git.Interfaces.UI;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using Resources = UiPath.Studio.Plugin.Git.LocalizationResources.Resources;
 using UiPath.Shared.EnumerableExtensions;
+using UiPath.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Git.ViewModels.StatusBarItems
 {
