@@ -44,6 +44,8 @@ namespace Enterprise.Tests.P245
         private sealed class Environment : IEnvironment
         {
             public string CurrentDirectory => Root;
+
+            public string GetFolderPath(System.Environment.SpecialFolder folder) => Root;
         }
 
         private static readonly string Root = "/repo";
