@@ -72,6 +72,22 @@ namespace Enterprise.Tests.P396
     {
         private static readonly IFileSystem FileSystem = new FileSystem();
 
+        public GitPluginTests()
+        {
+            // The runner loads the assemblies from a shadow copy, where Mono looks for the native
+            // Git library beside them: the plug-in's build puts it beside the originals.
+            var shadowFolder = Path.GetDirectoryName(typeof(Repository).Assembly.Location);
+            var buildFolder = Path.GetDirectoryName(new Uri(typeof(GitPluginTests).Assembly.CodeBase).LocalPath);
+            foreach (var library in Directory.EnumerateFiles(buildFolder, "libgit2-*.so"))
+            {
+                var target = Path.Combine(shadowFolder, Path.GetFileName(library));
+                if (!File.Exists(target))
+                {
+                    File.Copy(library, target);
+                }
+            }
+        }
+
         private static GitSession OpenSession(string root, string profileFolder)
         {
             var statusService = new RepositoryStatusService(path => new Repository(path));
