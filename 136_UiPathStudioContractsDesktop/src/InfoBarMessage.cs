@@ -3,21 +3,29 @@ using UiPath.Studio.Contracts.Desktop.Accessibility;
 namespace UiPath.Studio.Contracts.Desktop
 {
     /// <summary>
-    /// A message in the bar above the documents: its text, an action that it offers, whether it
-    /// is also written to the output log, and how a screen reader announces it.
+    /// A message in the bar above the documents: its text, the actions offered beside it (shown
+    /// when asked), whether it has a close button, whether it is also written to the output log,
+    /// and how a screen reader announces it.
     /// </summary>
     public class InfoBarMessage
     {
-        public InfoBarMessage(string message, ActionControlDescription command = null, bool log = false)
+        public InfoBarMessage(string message, object actions = null, bool showActionControl = false, bool closeButton = false, bool log = false)
         {
             Message = message;
-            Command = command;
+            Actions = actions;
+            ShowActionControl = showActionControl;
+            CloseButton = closeButton;
             Log = log;
         }
 
         public string Message { get; }
 
-        public ActionControlDescription Command { get; }
+        /// <summary>One action (an <see cref="ActionControlDescription"/>) or several.</summary>
+        public object Actions { get; }
+
+        public bool ShowActionControl { get; }
+
+        public bool CloseButton { get; }
 
         public bool Log { get; }
 

@@ -46,6 +46,8 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Untracked = 19,
         Undefined = 20,
         None = 21,
+        Modified = 22,
+        ChangesStaged = 23,
     }
 
     /// <summary>
@@ -61,6 +63,8 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Get = 5,
         Lock = 6,
         Unlock = 7,
-        ContentModified = 8
+        ContentModified = 8,
+        Checkout = 9,
+        PostCheckout = 10
     }
 }

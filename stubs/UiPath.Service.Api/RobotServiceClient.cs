@@ -17,10 +17,11 @@ namespace UiPath.Models
         Error,
         FatalError,
         Success,
-        Information = Info,
         Debug,
         Fatal,
         Off,
+        Information = Info,
+        Warning = Warn,
     }
 }
 

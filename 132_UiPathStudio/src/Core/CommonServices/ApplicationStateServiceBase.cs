@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Core.CommonServices;

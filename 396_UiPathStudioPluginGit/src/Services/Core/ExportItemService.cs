@@ -1,3 +1,4 @@
+using UiPath.Project;
 using System;
 using System.IO;
 using System.IO.Abstractions;
@@ -14,7 +15,7 @@ using UiPath.Studio.SourceControl.Contracts.Models;
 
 namespace UiPath.Studio.Plugin.Git.Services.Core
 {
-    public class ExportItemService : IGitExportItemService
+    public class ExportItemService : IGitExportItemService, IExportItemService
     {
         private readonly IFileSystem _fileSystem;
         private readonly IGitSourceControl _sourceControl;

@@ -3,6 +3,8 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
     using System;
     using System.Linq;
     using System.Threading.Tasks;
+    using LibGit2Sharp;
+    using LogLevel = UiPath.Models.LogLevel;
 
     using UiPath.Models;
     using UiPath.Shared;
@@ -161,7 +163,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
                     r => _compareCommitsService.EnumerateChangedFiles(
                         r, r.Lookup<LibGit2Sharp.Commit>(referenceCommit.Id), r.Head.Tip).ToList());
 
-                _sourceControl.NotifyContentUpdated(new Studio.SourceControl.Contracts.Interfaces.ProjectItemsEventArgs(changedFiles.ToHashSet(), OperationType.GetLatest));
+                _sourceControl.NotifyContentUpdated(new Studio.SourceControl.Contracts.Interfaces.ProjectItemsEventArgs(changedFiles.ToHashSet(), OperationType.Get));
 
                 _outputLoggerService.Log(new LogEventArgs(DateTime.Now, string.Format(SCLocalizationResources.GetLatestChangesSuccess, session.WorkingDirectory), LogLevel.Info));
             }

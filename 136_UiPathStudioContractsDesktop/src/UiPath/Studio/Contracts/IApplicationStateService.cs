@@ -1,11 +1,23 @@
+using System.ComponentModel;
+using System.Threading.Tasks;
+
 namespace UiPath.Studio.Contracts
 {
     /// <summary>
-    /// The state of the application that decides which operations are allowed now.
+    /// What the studio allows now: file operations (none while a run holds the project), edits
+    /// (none either under a restricted licence), and whether the open project can be edited;
+    /// the properties raise change notifications.
     /// </summary>
-    public interface IApplicationStateService
+    public interface IApplicationStateService : INotifyPropertyChanged
     {
-        /// <summary>False while the project may not be changed (for example while it runs).</summary>
+        bool IsRestricted { get; }
+
+        bool AllowFileOperations { get; }
+
         bool AllowEditOperations { get; }
+
+        bool CanEditProject();
+
+        Task Shutdown();
     }
 }
