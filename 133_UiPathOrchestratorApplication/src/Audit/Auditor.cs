@@ -76,15 +76,15 @@ namespace UiPath.Orchestrator.Application.Audit
             {
                 // A later delete of an already recorded entity is dropped, keeping the earlier
                 // entry and its values unchanged.
-                if (entry.Action == AuditAction.Deleted)
+                if (entry.Action == AuditAction.Delete)
                 {
                     return;
                 }
-                else if (entry.Action == AuditAction.Updated)
+                else if (entry.Action == AuditAction.Update)
                 {
                     // Created followed by Updated stays Created; only a non-Created earlier action
                     // is overwritten by Updated.
-                    existingEntry.Action = AuditAction.Updated;
+                    existingEntry.Action = AuditAction.Update;
                 }
 
                 // Incoming values overwrite same-named keys, so the merged entry holds the latest

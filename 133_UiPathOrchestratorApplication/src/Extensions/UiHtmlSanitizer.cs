@@ -27,7 +27,7 @@ namespace UiPath.Orchestrator.Application.Extensions
         /// Builds a new sanitizer on each call, so the shared allow-lists are read but never
         /// changed. Tags, attributes and schemes outside the lists are removed by HtmlSanitizer.
         /// </summary>
-        public static string Sanitize(string htmlInput)
+        public static string Sanitize(this string htmlInput)
         {
             var sanitizer = new HtmlSanitizer(new HtmlSanitizerOptions
             {

@@ -80,7 +80,7 @@ namespace UiPath.Orchestrator.Application.Services
 
             // The identity server receives the sanitized value before the local save; if the save
             // fails, the two copies differ.
-            await _identityServerClient.UpdateMessageTemplateAsync(name, entity.Value);
+            await _identityServerClient.UpdateIdentityServerMessageTemplateAsync(name, entity.Value);
 
             await _templatesManager.UpdateAsync(entity);
         }

@@ -106,12 +106,12 @@ namespace UiPath.Orchestrator.Application.Services
                 LoginAttemptResult.Success => AbpLoginResultType.Success,
                 LoginAttemptResult.InvalidPassword => AbpLoginResultType.InvalidPassword,
                 LoginAttemptResult.UserIsNotActive => AbpLoginResultType.UserIsNotActive,
-                LoginAttemptResult.InvalidUserNameOrEmailAddress => AbpLoginResultType.InvalidUserNameOrEmailAddress,
+                LoginAttemptResult.InvalidUserNameTenancyName => AbpLoginResultType.InvalidUserNameOrEmailAddress,
                 LoginAttemptResult.TenantIsNotActive => AbpLoginResultType.TenantIsNotActive,
                 LoginAttemptResult.UserEmailIsNotConfirmed => AbpLoginResultType.UserEmailIsNotConfirmed,
                 LoginAttemptResult.UnknownExternalLogin => AbpLoginResultType.UnknownExternalLogin,
                 LoginAttemptResult.LockedOut => AbpLoginResultType.LockedOut,
-                LoginAttemptResult.InvalidExternalLogin => AbpLoginResultType.UnknownExternalLogin,
+                LoginAttemptResult.ExternalFailedAuthentication => AbpLoginResultType.UnknownExternalLogin,
                 _ => throw new ArgumentOutOfRangeException(nameof(loginAttemptResult))
             };
 

@@ -26,7 +26,7 @@ using UiPath.Orchestrator.Resources.Extensions;
 
 namespace UiPath.Orchestrator.Core.IdentityServer
 {
-    public class IdentityServerIntegration : IIdentityServerUserClient, IIdentityServerTenantClient, IIdentityServerSettingClient, IIdentityServerRobotClient, IIdentityServerMessageTemplateClient
+    public class IdentityServerIntegration : IIdentityServerClient, IIdentityServerUserClient, IIdentityServerTenantClient, IIdentityServerSettingClient, IIdentityServerRobotClient, IIdentityServerMessageTemplateClient
     {
         private readonly ITenantCache _tenantCache;
         private readonly IAbpSession _abpSession;

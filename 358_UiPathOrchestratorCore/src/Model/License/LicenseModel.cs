@@ -8,5 +8,12 @@ namespace UiPath.Orchestrator.Core.Model.License
     public class LicenseModel
     {
         public List<string> HostLicensedFeatures { get; set; } = new List<string>();
+
+        /// <summary>
+        /// True while no license has been registered.
+        /// </summary>
+        public bool Unregistred { get; set; } = true;
+
+        public bool IsExpired { get; set; }
     }
 }

@@ -68,5 +68,9 @@ namespace UiPath.Orchestrator.Resources.Enums
         PackageInvalidExtension,
         CannotUploadOnSharedFeed,
         CannotPublishToSharedFeed,
+        FeatureDisabled,
+        EntityDoesNotExist,
+        CannotUpdateMessageTemplateName,
+        UserNotFound,
     }
 }

@@ -208,5 +208,13 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string GenericErrorMessage => ResourceManager.GetString("GenericErrorMessage", Culture);
 
         public static string InvalidArgument => ResourceManager.GetString("InvalidArgument", Culture);
+
+        public static string EntityDoesNotExist => ResourceManager.GetString("EntityDoesNotExist", Culture);
+
+        public static string CannotUpdateMessageTemplateName => ResourceManager.GetString("CannotUpdateMessageTemplateName", Culture);
+
+        public static string UserNotFound => ResourceManager.GetString("UserNotFound", Culture);
+
+        public static string KibanaIntegration_FeatureDisabled => ResourceManager.GetString("KibanaIntegration_FeatureDisabled", Culture);
     }
 }

@@ -12,5 +12,10 @@ namespace UiPath.Orchestrator.Core.Services.Features
         /// The ids of the tenants whose value of the named feature is the given one.
         /// </summary>
         Task<IList<int>> GetTenantIdsByFeatureValueAsync(string featureName, string value);
+
+        /// <summary>
+        /// Sets the tenant's value of the feature.
+        /// </summary>
+        Task SetTenantFeatureValueAsync(int tenantId, string featureName, string value);
     }
 }
