@@ -14,5 +14,10 @@ namespace UiPath.Orchestrator.Core
         /// Cache of users' directory security groups, keyed by user and domain.
         /// </summary>
         public const string ActiveDirectoryAuthorizationGroupsCacheName = "ActiveDirectoryAuthorizationGroups";
+
+        /// <summary>
+        /// Cache of the robot state last sent in a webhook, keyed by session id.
+        /// </summary>
+        public const string WebhookSessionLastSeenStatusCache = "WebhookSessionLastSeenStatus";
     }
 }

@@ -12,12 +12,9 @@ using UiPath.Orchestrator.Application.Extensions;
 using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.Core.Events;
 using UiPath.Orchestrator.Core.Model;
-using UiPath.Orchestrator.Core.Model.Credential;
 using UiPath.Orchestrator.Core.Model.Jobs;
 using UiPath.Orchestrator.Core.Model.Machine;
-using UiPath.Orchestrator.Core.Model.QueueProcessingRecord;
 using UiPath.Orchestrator.Core.Model.Queues;
-using UiPath.Orchestrator.Core.Model.Releases;
 using UiPath.Orchestrator.Core.Model.Robot;
 using UiPath.Orchestrator.Core.Model.Sessions;
 using UiPath.Orchestrator.Core.Scheduling;
@@ -79,7 +76,7 @@ namespace UiPath.Orchestrator.Application.Webhooks
                 var context = grouping.First();
 
                 var eventPayload = new QueueItemsAbandonedEventDto(
-                    _mapper.Project<UiQueueItem, QueueItemDto>(grouping, nameof(UiQueueItem.QueueDefinition)));
+                    _mapper.Project<UiQueueItem, QueueItemDto>(grouping, nameof(UiQueueItem.Metadata)));
 
                 _eventBus.Trigger(eventPayload.WithContext(context));
             }

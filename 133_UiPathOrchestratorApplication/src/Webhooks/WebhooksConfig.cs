@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Orchestrator.Application.Configuration;
 using UiPath.Orchestrator.Application.Dto.Events;
-using UiPath.Orchestrator.Common.Extensions;
-using UiPath.Orchestrator.Common.Helpers;
+using UiPath.Orchestrator.Core.Helpers;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Webhooks;
 

@@ -20,5 +20,9 @@ namespace UiPath.Orchestrator.Core.FeatureFlags
         /// The automation ops module registers its pipelines client.
         /// </summary>
         public bool AutomationOpsPipelinesModuleEnabled { get; set; }
+
+        public bool TasksModuleEnabled { get; set; }
+
+        public bool LongRunningEnabled { get; set; }
     }
 }

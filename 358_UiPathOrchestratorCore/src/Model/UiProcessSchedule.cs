@@ -42,5 +42,21 @@ namespace UiPath.Orchestrator.Core.Model
         /// The key of the schedule's job in the scheduler.
         /// </summary>
         public string ExternalJobKey { get; set; }
+
+        public string StartProcessCron { get; set; }
+
+        /// <summary>
+        /// The robots to start on: -1 all, 0 the executor robots, a positive number that many robots
+        /// (see <see cref="Scheduling.StartProcessArgs.GetStartStrategy"/>).
+        /// </summary>
+        public int StartStrategy { get; set; }
+
+        public DataContracts.StopStrategy? StopStrategy { get; set; }
+
+        public Guid? ExternalJobKeyScheduler { get; set; }
+
+        public long? CalendarId { get; set; }
+
+        public string InputArguments { get; set; }
     }
 }

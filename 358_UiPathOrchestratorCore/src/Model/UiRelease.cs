@@ -12,5 +12,11 @@ namespace UiPath.Orchestrator.Core.Model
         public string Name { get; set; }
 
         public long? OrganizationUnitId { get; set; }
+
+        public string ProcessKey { get; set; }
+
+        public long? EnvironmentId { get; set; }
+
+        public virtual UiEnvironment Environment { get; set; }
     }
 }

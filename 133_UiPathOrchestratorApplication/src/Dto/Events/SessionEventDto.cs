@@ -8,7 +8,7 @@ using UiPath.Orchestrator.Webhooks.Dto;
 namespace UiPath.Orchestrator.Application.Dto.Events
 {
     [WebhookEvent("robot.status")]
-    public class SessionEventDto : EventDto
+    public class SessionEventDto : WebhookEventDto
     {
         public SessionEventDto(SessionUpdatedEventData eventData)
         {

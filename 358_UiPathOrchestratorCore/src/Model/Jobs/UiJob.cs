@@ -17,5 +17,15 @@ namespace UiPath.Orchestrator.Core.Model.Jobs
         public long? MachineId { get; set; }
 
         public JobState State { get; set; }
+
+        public long? OrganizationUnitId { get; set; }
+
+        public long? ReleaseId { get; set; }
+
+        public virtual UiRelease Release { get; set; }
+
+        public long? RobotId { get; set; }
+
+        public virtual Robot.UiRobot Robot { get; set; }
     }
 }

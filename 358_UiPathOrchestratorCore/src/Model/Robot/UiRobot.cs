@@ -7,5 +7,8 @@ namespace UiPath.Orchestrator.Core.Model.Robot
     /// </summary>
     public class UiRobot : FullAuditedEntity<long>
     {
+        public string Name { get; set; }
+
+        public virtual Machine.UiMachine Machine { get; set; }
     }
 }

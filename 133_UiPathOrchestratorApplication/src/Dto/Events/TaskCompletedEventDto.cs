@@ -1,0 +1,20 @@
+using UiPath.Orchestrator.Application.Webhooks;
+using UiPath.Orchestrator.Webhooks.Configuration;
+using UiPath.Orchestrator.Webhooks.Dto;
+
+namespace UiPath.Orchestrator.Application.Dto.Events
+{
+    /// <summary>
+    /// A task event (offered only with the tasks module enabled).
+    /// </summary>
+    [WebhookEvent(WebhookEvents.TaskCompleted)]
+    public class TaskCompletedEventDto : WebhookEventDto
+    {
+        public TaskCompletedEventDto(BaseWebhookTaskDto task)
+        {
+            Task = task;
+        }
+
+        public BaseWebhookTaskDto Task { get; }
+    }
+}
