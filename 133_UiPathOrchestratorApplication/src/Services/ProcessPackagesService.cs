@@ -119,12 +119,12 @@ namespace UiPath.Orchestrator.Application.Services
             bool exists = await PackagesManager.ExistsAsync(key);
             if (!exists)
             {
-                throw new BadRequestException(ErrorCode.PackageNotFound, nameof(LocalizedResource.PackageNotFound));
+                throw new BadRequestException(ErrorCode.PackageNotFound, nameof(Resources.Server.Resource.PackageNotFound));
             }
 
             _packageMetadataValidator.ValidateArguments(arguments);
 
-            await PackageMetadataManager.SetArgumentsAsync(key, arguments);
+            await PackageMetadataManager.SetArgumentsAsync(key, arguments, overwrite: true);
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace UiPath.Orchestrator.Application.Services
             // PackageKey.Parse throws on a malformed key before any release lookup happens.
             if (!robotKey.IsNullOrEmpty() && !await _releasesManager.AnyWithProcessAndRobotAsync(packageKey.Id, robotKey))
             {
-                throw new AuthorizationException(ErrorCode.NotAllowedToDownloadPackage, nameof(LocalizedResource.NotAllowedToDownloadPackage));
+                throw new AuthorizationException(ErrorCode.NotAllowedToDownloadPackage, nameof(Resources.Server.Resource.NotAllowedToDownloadPackage));
             }
         }
 
@@ -157,7 +157,7 @@ namespace UiPath.Orchestrator.Application.Services
 
             // A missing feed is reported as not accessible, the same as a denied permission.
             IFeed feed = await _feedsManager.GetFeedAsync(feedId.Value)
-                     ?? throw new AuthorizationException(ErrorCode.FeedNotAccessibleToUser, nameof(LocalizedResource.FeedNotAccessibleToUser));
+                     ?? throw new AuthorizationException(ErrorCode.FeedNotAccessibleToUser, nameof(Resources.Server.Resource.FeedNotAccessibleToUser));
 
             // Tenant default feed is authorized against global permissions
             if (feed.FeedInfo.IsDefaultProcessesFeed())
@@ -179,7 +179,7 @@ namespace UiPath.Orchestrator.Application.Services
 
             if (!await _feedPermissionChecker.IsGrantedAsync(feed.FeedInfo, permissionName))
             {
-                throw new AuthorizationException(ErrorCode.FeedNotAccessibleToUser, nameof(LocalizedResource.FeedNotAccessibleToUser));
+                throw new AuthorizationException(ErrorCode.FeedNotAccessibleToUser, nameof(Resources.Server.Resource.FeedNotAccessibleToUser));
             }
         }
 

@@ -8,5 +8,7 @@ namespace UiPath.Orchestrator.Core.Model
     public class UiEnvironment : FullAuditedEntity<long>
     {
         public string Name { get; set; }
+
+        public virtual System.Collections.Generic.ICollection<Robot.UiRobot> Robots { get; set; } = new System.Collections.Generic.List<Robot.UiRobot>();
     }
 }

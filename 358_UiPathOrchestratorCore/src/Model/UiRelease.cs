@@ -15,6 +15,8 @@ namespace UiPath.Orchestrator.Core.Model
 
         public string ProcessKey { get; set; }
 
+        public string ProcessVersion { get; set; }
+
         public long? EnvironmentId { get; set; }
 
         public virtual UiEnvironment Environment { get; set; }

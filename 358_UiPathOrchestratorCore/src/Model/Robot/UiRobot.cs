@@ -9,6 +9,11 @@ namespace UiPath.Orchestrator.Core.Model.Robot
     {
         public string Name { get; set; }
 
+        /// <summary>
+        /// The robot's key, as its sessions carry it.
+        /// </summary>
+        public string LicenseKey { get; set; }
+
         public virtual Machine.UiMachine Machine { get; set; }
     }
 }

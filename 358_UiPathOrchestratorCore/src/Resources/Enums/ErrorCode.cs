@@ -72,5 +72,7 @@ namespace UiPath.Orchestrator.Resources.Enums
         EntityDoesNotExist,
         CannotUpdateMessageTemplateName,
         UserNotFound,
+        NotAllowedToDownloadPackage,
+        FeedNotAccessibleToUser,
     }
 }

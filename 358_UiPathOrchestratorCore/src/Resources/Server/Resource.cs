@@ -216,5 +216,11 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string UserNotFound => ResourceManager.GetString("UserNotFound", Culture);
 
         public static string KibanaIntegration_FeatureDisabled => ResourceManager.GetString("KibanaIntegration_FeatureDisabled", Culture);
+
+        public static string PackageNotFound => ResourceManager.GetString("PackageNotFound", Culture);
+
+        public static string NotAllowedToDownloadPackage => ResourceManager.GetString("NotAllowedToDownloadPackage", Culture);
+
+        public static string FeedNotAccessibleToUser => ResourceManager.GetString("FeedNotAccessibleToUser", Culture);
     }
 }
