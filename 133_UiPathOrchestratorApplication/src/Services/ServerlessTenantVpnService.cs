@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Abp.Runtime.Session;
-using UiPath.Orchestrator.Application.Exceptions;
 using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.Model.Serverless;

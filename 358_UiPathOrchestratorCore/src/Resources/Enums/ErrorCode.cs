@@ -74,5 +74,8 @@ namespace UiPath.Orchestrator.Resources.Enums
         UserNotFound,
         NotAllowedToDownloadPackage,
         FeedNotAccessibleToUser,
+        ServerlessVPNInvalidCidr,
+        ServerlessVPNStateNotDetached,
+        ServerlessVPNNotFound,
     }
 }
