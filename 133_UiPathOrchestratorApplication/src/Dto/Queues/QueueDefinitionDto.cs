@@ -1,14 +1,14 @@
 using System;
+using Abp.Application.Services.Dto;
 
 namespace UiPath.Orchestrator.Application.Dto.Queues
 {
     /// <summary>
-    /// A queue definition as the application services hand it out and take it in.
+    /// A queue definition and its processing rules, as the application services hand it out and
+    /// take it in.
     /// </summary>
-    public class QueueDefinitionDto
+    public class QueueDefinitionDto : EntityDto<long>
     {
-        public long Id { get; set; }
-
         public Guid Key { get; set; }
 
         public string Name { get; set; }

@@ -68,5 +68,14 @@ namespace UiPath.Orchestrator.Resources.Enums
         PackageInvalidExtension,
         CannotUploadOnSharedFeed,
         CannotPublishToSharedFeed,
+        FeatureDisabled,
+        EntityDoesNotExist,
+        CannotUpdateMessageTemplateName,
+        UserNotFound,
+        NotAllowedToDownloadPackage,
+        FeedNotAccessibleToUser,
+        ServerlessVPNInvalidCidr,
+        ServerlessVPNStateNotDetached,
+        ServerlessVPNNotFound,
     }
 }
