@@ -29,8 +29,8 @@ public static class DbContextBulkExtensions
     /// Rows whose primary key is found are updated (but for BulkConfig.PropertiesToExclude); the
     /// others are passed over.
     /// </summary>
-    public static Task BulkUpdateAsync<T>(this DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig = null, Action<decimal> progress = null) where T : class
-        => WriteAsync(context, entities, bulkConfig, progress, Operation.Update);
+    public static Task BulkUpdateAsync<T>(this DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig = null, Action<decimal> progress = null, CancellationToken cancellationToken = default) where T : class
+        => WriteAsync(context, entities, bulkConfig, progress, Operation.Update, cancellationToken);
 
     /// <summary>
     /// Rows are deleted by primary key; keys not found are passed over.
@@ -38,7 +38,7 @@ public static class DbContextBulkExtensions
     public static Task BulkDeleteAsync<T>(this DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig = null, Action<decimal> progress = null) where T : class
         => WriteAsync(context, entities, bulkConfig, progress, Operation.Delete);
 
-    private static async Task WriteAsync<T>(DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig, Action<decimal> progress, Operation operation) where T : class
+    private static async Task WriteAsync<T>(DbContext context, IEnumerable<T> entities, BulkConfig bulkConfig, Action<decimal> progress, Operation operation, CancellationToken cancellationToken = default) where T : class
     {
         var rows = entities.ToList();
         var batchSize = bulkConfig?.BatchSize > 0 ? bulkConfig.BatchSize : 2000;
@@ -51,7 +51,7 @@ public static class DbContextBulkExtensions
                 await StageAsync(context, entity, operation, bulkConfig?.PropertiesToExclude);
             }
 
-            await context.SaveChangesAsync();
+            await context.SaveChangesAsync(cancellationToken);
 
             foreach (var entry in context.ChangeTracker.Entries().Where(e => !trackedBefore.Contains(e.Entity)).ToList())
             {

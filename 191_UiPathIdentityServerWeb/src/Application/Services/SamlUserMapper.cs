@@ -63,10 +63,10 @@ namespace UiPath.IdentityServer.Web.Application.Services
             {
                 switch (settings.ExternalAuthUserMappingStrategy)
                 {
-                    case ExternalUserMappingStrategy.Email:
+                    case ExternalUserMappingStrategy.ByUserEmail:
                         mappedUsers = await _userMapByEmailService.TryMapExternalUserAsync(claims, partition);
                         break;
-                    case ExternalUserMappingStrategy.Username:
+                    case ExternalUserMappingStrategy.ByUserName:
                         mappedUsers = await _userMapByUsernameService.TryMapExternalUserAsync(claims, partition, settings.ExternalAuthUserIdentifierClaim);
                         break;
                 }

@@ -8,9 +8,9 @@ namespace UiPath.IdentityServer.Web.Services.UserMapping
     {
         /// <summary>
         /// A missing partition does not count as invalid; only one whose status is not
-        /// ActiveAutoLogin does.
+        /// Active does.
         /// </summary>
         protected bool IsPartitionInvalid(Partition partition) => 
-            partition != null && partition.Status != PartitionStatus.ActiveAutoLogin;
+            partition != null && partition.Status != PartitionStatus.Active;
     }
 }
