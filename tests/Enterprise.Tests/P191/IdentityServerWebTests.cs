@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Claims;
+using System.Threading;
+using System.Threading.Tasks;
+using Enterprise.Tests.P007;
+using Infrastructure.Data.Entities;
+using IdentityServer4.Models;
+using IdentityServer4.Validation;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using UiPath.IdentityServer.Application.Services.Interfaces;
+using UiPath.IdentityServer.Infrastructure.Data;
+using UiPath.IdentityServer.Infrastructure.Data.Entities;
+using UiPath.IdentityServer.MultiTenant.Identity;
+using UiPath.IdentityServer.Web.Application.Services;
+using UiPath.IdentityServer.Web.Application.Services.Interfaces;
+using UiPath.IdentityServer.Web.Application.Services.UserMapping;
+using UiPath.IdentityServer.Web.Services.IdentityServer;
+using UiPath.IdentityServer.Web.Services.UserMapping;
+using UiPath.IdentityServer.Web.Services.WindowsTempLogin;
+using Xunit;
+
+namespace Enterprise.Tests.P191
+{
+    /// <summary>The token interceptors, the external-user mappers over the program's own context on SQLite in memory, and the auto-provision client.</summary>
+    public class IdentityServerWebTests : IDisposable
+    {
+        private readonly SqliteConnection _connection = new SqliteConnection("DataSource=:memory:");
+        private readonly ApplicationDbContext _db;
+        private readonly Partition _active = new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Tenant, Status = PartitionStatus.Active };
+        private readonly Partition _inactive = new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Tenant, Status = PartitionStatus.Inactive };
+        private readonly ApplicationUser _alice;
+        private readonly MultiTenantUserManager _userManager;
+
+        public IdentityServerWebTests()
+        {
+            _connection.Open();
+            _db = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UseSqlite(_connection).Options);
+            _db.Database.EnsureCreated();
+            _db.Partitions.AddRange(_active, _inactive);
+            _db.SaveChanges();
+            _alice = new ApplicationUser { UserName = "alice", NormalizedUserName = "ALICE", MasterPartitionId = _active.Id, IsActive = true };
+            _db.Users.Add(_alice);
+            _db.UserPartitions.Add(new UserPartition { UserId = _alice.Id, PartitionId = _active.Id });
+            _db.UserLogins.Add(new IdentityUserLogin<Guid> { LoginProvider = "Windows.Scheme", ProviderKey = "S-1-5-21", UserId = _alice.Id });
+            _db.SaveChanges();
+            _userManager = new MultiTenantUserManager(new MultiTenantUserStore(_db), Options.Create(new IdentityOptions()), new PasswordHasher<ApplicationUser>(),
+                Array.Empty<IUserValidator<ApplicationUser>>(), Array.Empty<IPasswordValidator<ApplicationUser>>(), new UpperInvariantLookupNormalizer(),
+                new IdentityErrorDescriber(), null, NullLogger<UserManager<ApplicationUser>>.Instance, null);
+        }
+
+        public void Dispose()
+        {
+            _db.Dispose();
+            _connection.Dispose();
+        }
+
+        private static CustomTokenRequestValidationContext TokenRequest(string grantType, Client client, params string[] codeScopes) => new CustomTokenRequestValidationContext
+        {
+            Result = new TokenRequestValidationResult(new ValidatedTokenRequest
+            {
+                GrantType = grantType,
+                Client = client,
+                AuthorizationCode = codeScopes.Length == 0 ? null : new AuthorizationCode { RequestedScopes = codeScopes },
+            }),
+        };
+
+        [Fact]
+        public async Task ClientCredentialsInterceptor_RejectsClientsWithoutRequiredSecret()
+        {
+            var interceptor = new ClientCredentialsFlowTokenRequestInterceptor();
+            var open = TokenRequest(GrantType.ClientCredentials, new Client { RequireClientSecret = false });
+            var secret = TokenRequest(GrantType.ClientCredentials, new Client { RequireClientSecret = true });
+
+            Assert.True(interceptor.ShouldIntercept(open));
+            Assert.False(interceptor.ShouldIntercept(TokenRequest(GrantType.AuthorizationCode, new Client())));
+            await interceptor.InterceptAsync(open);
+            await interceptor.InterceptAsync(secret);
+
+            Assert.True(open.Result.IsError);
+            Assert.False(secret.Result.IsError);
+        }
+
+        [Fact]
+        public async Task ImplicitFlowInterceptor_WidensOnlyBareOpenIdCodesToTheClientScopes()
+        {
+            var interceptor = new ImplicitFlowAddAllScopesTokenRequestInterceptor();
+            var client = new Client { AllowedScopes = { "openid", "profile", "Orchestrator" }, AllowOfflineAccess = true };
+            var bare = TokenRequest(GrantType.AuthorizationCode, client, "openid", "profile", "offline_access");
+
+            Assert.True(interceptor.ShouldIntercept(bare));
+            Assert.False(interceptor.ShouldIntercept(TokenRequest(GrantType.AuthorizationCode, client, "openid", "profile", "email")));
+            await interceptor.InterceptAsync(bare);
+
+            Assert.Equal(new[] { "openid", "profile", "Orchestrator", "offline_access" }, bare.Result.ValidatedRequest.AuthorizationCode.RequestedScopes);
+        }
+
+        [Fact]
+        public void DirectoryUtils_ReadsTheDomainOfAWindowsNameAndRefusesOtherForms()
+        {
+            ExternalLoginInfo Login(string name) => new ExternalLoginInfo(
+                new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, name) })), "Windows.Scheme", "S-1-5-21", "Windows");
+
+            Assert.Equal("CORP", Login(" CORP \\ jdoe ").GetDomainName());
+            Assert.Throws<ArgumentException>(() => Login("jdoe").GetDomainName());
+            Assert.Throws<ArgumentException>(() => Login("CORP\\").GetDomainName());
+        }
+
+        [Fact]
+        public async Task UsernameMapping_FindsTheUserInThePartitionFromTheFallbackClaims()
+        {
+            var mapper = new ExternalUserMappingByUsername(_userManager, NullLogger<ExternalUserMappingByUsername>.Instance);
+            var claims = new[] { new Claim("upn", " "), new Claim(ClaimTypes.Name, "alice") };
+
+            Assert.Equal(_alice.Id, Assert.Single(await mapper.TryMapExternalUserAsync(claims, _active, "upn")).Id);
+            Assert.Equal(_alice.Id, Assert.Single(await mapper.TryMapExternalUserAsync(claims, null, "upn")).Id);
+            Assert.Empty(await mapper.TryMapExternalUserAsync(claims, _inactive, "upn"));
+            Assert.Empty(await mapper.TryMapExternalUserAsync(new[] { new Claim("upn", "bob") }, _active, "upn"));
+        }
+
+        [Fact]
+        public async Task MappingFactory_GivesEachProviderItsMapper_AndWindowsLoginsMapThroughLinkedLogins()
+        {
+            var byEmail = Proxy.Of<IExternalUserMappingServiceByEmail>(_ => Task.FromResult(new[] { _alice }));
+            var factory = new UserMappingFactory(_userManager, byEmail, null, null, NullLogger<UserMappingFactory>.Instance);
+            var windows = new ExternalLoginInfo(new ClaimsPrincipal(new ClaimsIdentity()), "Windows.Scheme", "S-1-5-21", "Windows");
+
+            Assert.IsType<OAuthUserMapper>(factory.GetExternalUserMappingService("google"));
+            Assert.IsType<SamlUserMapper>(factory.GetExternalUserMappingService("Saml2"));
+            Assert.Throws<ArgumentException>(() => factory.GetExternalUserMappingService("Google"));
+            var directory = factory.GetExternalUserMappingService("Windows.Scheme");
+
+            Assert.Equal(_alice.Id, Assert.Single(await directory.TryMapExternalUserAsync(windows, _active)).Id);
+            Assert.Empty(await directory.TryMapExternalUserAsync(windows, _inactive));
+            Assert.Empty(await factory.GetExternalUserMappingService("oidc").TryMapExternalUserAsync(windows, _inactive));
+        }
+
+        [Fact]
+        public async Task AutoProvision_ListsTenantsAndMapsLoginsWithAClientToken()
+        {
+            var requests = new List<HttpRequestMessage>();
+            var handler = new Handler(request =>
+            {
+                requests.Add(request);
+                return request.RequestUri!.AbsolutePath.EndsWith("GetTenants")
+                    ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("[{\"Name\":\"Default\",\"Key\":\"k1\"}]") }
+                    : new HttpResponseMessage(HttpStatusCode.BadRequest);
+            });
+            var tokens = Proxy.Of<ITokenGeneratorService>(_ => Task.FromResult("token"));
+            var service = new OrchestratorAutoProvisionService(new HttpClient(handler) { BaseAddress = new Uri("http://127.0.0.1/") }, tokens, NullLogger<UiPath.IdentityServer.Application.Services.UserOrgsMappingService>.Instance);
+
+            var tenants = await service.GetTenantsAsync("CORP", "a b");
+            var mapped = await service.MapLoginAsync("CORP", "a b", "Default");
+
+            Assert.Equal("Default", Assert.Single(tenants).Name);
+            Assert.Equal("?domain=CORP&identifier=a+b", requests[0].RequestUri!.Query);
+            Assert.Equal("Bearer token", requests[0].Headers.Authorization!.ToString());
+            Assert.False(mapped);
+        }
+
+        private sealed class Handler : HttpMessageHandler
+        {
+            private readonly Func<HttpRequestMessage, HttpResponseMessage> _answer;
+
+            public Handler(Func<HttpRequestMessage, HttpResponseMessage> answer) => _answer = answer;
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) => Task.FromResult(_answer(request));
+        }
+    }
+}
