@@ -18,6 +18,13 @@ using Microsoft.Extensions.Options;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
+using UiPath.IdentityServer.MultiTenant;
+using UiPath.IdentityServer.Application.Services;
+using IdentityServer4.Events;
+using IdentityServer4.Services;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Http;
+using System.Collections.Specialized;
 using UiPath.IdentityServer.MultiTenant.Identity;
 using UiPath.IdentityServer.Web.Application.Services;
 using UiPath.IdentityServer.Web.Application.Services.Interfaces;
@@ -163,6 +170,45 @@ namespace Enterprise.Tests.P191
             Assert.Equal("?domain=CORP&identifier=a+b", requests[0].RequestUri!.Query);
             Assert.Equal("Bearer token", requests[0].Headers.Authorization!.ToString());
             Assert.False(mapped);
+        }
+
+        [Fact]
+        public async Task PasswordGrant_SignsInOnlyUsersOfTheNamedTenant()
+        {
+            _alice.PasswordHash = new PasswordHasher<ApplicationUser>().HashPassword(_alice, "Secret1!");
+            _alice.SecurityStamp = Guid.NewGuid().ToString();
+            _db.SaveChanges();
+            var events = new List<Event>();
+            var eventService = Proxy.Of<IEventService>(call => { events.Add((Event)call.Arguments[0]); return Task.CompletedTask; });
+            var tenantGlobalId = Guid.NewGuid();
+            var tenants = Proxy.Of<ITenantService>(call => Task.FromResult((Guid)call.Arguments[0] == tenantGlobalId ? new Tenant { PartitionId = _active.Id } : null));
+            var users = Proxy.Of<IUserService>(_ => Task.FromResult(true));
+            var signIn = new MultiTenantSignInManager(_userManager, new HttpContextAccessor { HttpContext = new DefaultHttpContext() },
+                new UserClaimsPrincipalFactory<ApplicationUser>(_userManager, Options.Create(new IdentityOptions())), Options.Create(new IdentityOptions()),
+                NullLogger<MultiTenantSignInManager>.Instance, new AuthenticationSchemeProvider(Options.Create(new AuthenticationOptions())), null, null,
+                new DefaultUserConfirmation<ApplicationUser>());
+            var validator = new ResourceOwnerPasswordValidator(_userManager, NullLogger<ResourceOwnerPasswordValidator>.Instance, eventService, signIn,
+                tenants, new UrlSplitterService(NullLogger<UrlSplitterService>.Instance), users, null);
+            ResourceOwnerPasswordValidationContext Request(string tenant, string password) => new ResourceOwnerPasswordValidationContext
+            {
+                UserName = "alice",
+                Password = password,
+                Request = new ValidatedTokenRequest { Raw = new NameValueCollection { ["acr_values"] = "tenant:" + tenant } },
+            };
+
+            var good = Request(tenantGlobalId.ToString(), "Secret1!");
+            var otherTenant = Request(Guid.NewGuid().ToString(), "Secret1!");
+            var noTenant = Request("not-a-guid", "Secret1!");
+            await validator.ValidateAsync(good);
+            await validator.ValidateAsync(otherTenant);
+            await validator.ValidateAsync(noTenant);
+
+            Assert.False(good.Result.IsError);
+            Assert.Equal(_alice.Id.ToString(), good.Result.Subject.FindFirst("sub").Value);
+            Assert.True(otherTenant.Result.IsError);
+            Assert.True(noTenant.Result.IsError);
+            Assert.IsType<UserLoginSuccessEvent>(events[0]);
+            Assert.All(events.Skip(1), e => Assert.IsType<UserLoginFailureEvent>(e));
         }
 
         private sealed class Handler : HttpMessageHandler
