@@ -32,6 +32,8 @@ using UiPath.IdentityServer.Web.Application.Services.UserMapping;
 using UiPath.IdentityServer.Web.Services.IdentityServer;
 using UiPath.IdentityServer.Web.Services.UserMapping;
 using UiPath.IdentityServer.Web.Services.WindowsTempLogin;
+using UiPath.IdentityServer.Application.Settings;
+using System.IdentityModel.Tokens.Jwt;
 using Xunit;
 
 namespace Enterprise.Tests.P191
@@ -209,6 +211,57 @@ namespace Enterprise.Tests.P191
             Assert.True(noTenant.Result.IsError);
             Assert.IsType<UserLoginSuccessEvent>(events[0]);
             Assert.All(events.Skip(1), e => Assert.IsType<UserLoginFailureEvent>(e));
+        }
+
+        [Fact]
+        public async Task DelegationGrant_IssuesForTheTokenSubjectOnlyToTheDelegatedClient()
+        {
+            var validated = 0;
+            var validator = Proxy.Of<ITokenValidator>(call =>
+            {
+                validated++;
+                return Task.FromResult(new TokenValidationResult { IsError = false, Claims = new[] { new Claim("sub", _alice.Id.ToString()) } });
+            });
+            var grant = new AccessTokenExtensionGrant(validator, NullLogger<AccessTokenExtensionGrant>.Instance);
+            var token = new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(claims: new[] { new Claim("client_id", "Portal") }));
+            ExtensionGrantValidationContext Request(string delegationClientId, string tokenValue) => new ExtensionGrantValidationContext
+            {
+                Request = new ValidatedTokenRequest
+                {
+                    Client = new Client { Properties = { ["DelegationClientId"] = delegationClientId } },
+                    Raw = new NameValueCollection { ["token"] = tokenValue },
+                },
+            };
+
+            var good = Request("portal", token);
+            var otherClient = Request("robot", token);
+            var missing = Request("portal", null);
+            await grant.ValidateAsync(good);
+            await grant.ValidateAsync(otherClient);
+            await grant.ValidateAsync(missing);
+
+            Assert.Equal(_alice.Id.ToString(), good.Result.Subject.FindFirst("sub").Value);
+            Assert.Equal("invalid_grant", otherClient.Result.Error);
+            Assert.Equal("invalid_grant", missing.Result.Error);
+            Assert.Equal(1, validated);
+        }
+
+        [Fact]
+        public async Task UserService_MapsExternalUsersInTheGivenPartition_AndRestrictsBasicAuthentication()
+        {
+            var partitions = Proxy.Of<IPartitionService>(call => Task.FromResult(
+                call.Method.Name == nameof(IPartitionService.GetHostPartitionAsync) || (Guid)call.Arguments[0] == _active.GlobalId ? _active : null));
+            var factory = new UserMappingFactory(_userManager, null, null, null, NullLogger<UserMappingFactory>.Instance);
+            UserService Service(AppSettings settings) => new UserService(_userManager, NullLogger<UserService>.Instance, null, null, null, null, partitions, factory,
+                null, _db, null, null, null, null, Options.Create(settings), null);
+            var service = Service(new AppSettings { RestrictBasicAuthentication = true });
+            var windows = new ExternalLoginInfo(new ClaimsPrincipal(new ClaimsIdentity()), "Windows.Scheme", "S-1-5-21", "Windows");
+
+            Assert.Equal(_alice.Id, Assert.Single(await service.MapExternalUserAuthAsync(windows, _active.GlobalId)).Id);
+            await Assert.ThrowsAsync<InvalidOperationException>(() => service.MapExternalUserAuthAsync(windows, Guid.NewGuid()));
+            Assert.False(await service.CanUserLoginWithBasicAuthenticationAsync(_alice));
+            Assert.True(await Service(new AppSettings { RestrictBasicAuthentication = true, EnableBasicAuthenticationForHostTenant = true }).CanUserLoginWithBasicAuthenticationAsync(_alice));
+            Assert.True(await Service(new AppSettings()).CanUserLoginWithBasicAuthenticationAsync(_alice));
         }
 
         private sealed class Handler : HttpMessageHandler
