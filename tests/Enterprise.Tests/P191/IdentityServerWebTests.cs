@@ -29,6 +29,7 @@ using UiPath.IdentityServer.MultiTenant.Identity;
 using UiPath.IdentityServer.Web.Application.Services;
 using UiPath.IdentityServer.Web.Application.Services.Interfaces;
 using UiPath.IdentityServer.Web.Application.Services.UserMapping;
+using UiPath.IdentityServer.Web.Services;
 using UiPath.IdentityServer.Web.Services.IdentityServer;
 using UiPath.IdentityServer.Web.Services.UserMapping;
 using UiPath.IdentityServer.Web.Services.WindowsTempLogin;
@@ -55,7 +56,7 @@ namespace Enterprise.Tests.P191
             _db.Database.EnsureCreated();
             _db.Partitions.AddRange(_active, _inactive);
             _db.SaveChanges();
-            _alice = new ApplicationUser { UserName = "alice", NormalizedUserName = "ALICE", MasterPartitionId = _active.Id, IsActive = true };
+            _alice = new ApplicationUser { UserName = "alice", NormalizedUserName = "ALICE", MasterPartitionId = _active.Id, IsActive = true, SecurityStamp = Guid.NewGuid().ToString() };
             _db.Users.Add(_alice);
             _db.UserPartitions.Add(new UserPartition { UserId = _alice.Id, PartitionId = _active.Id });
             _db.UserLogins.Add(new IdentityUserLogin<Guid> { LoginProvider = "Windows.Scheme", ProviderKey = "S-1-5-21", UserId = _alice.Id });
@@ -178,7 +179,6 @@ namespace Enterprise.Tests.P191
         public async Task PasswordGrant_SignsInOnlyUsersOfTheNamedTenant()
         {
             _alice.PasswordHash = new PasswordHasher<ApplicationUser>().HashPassword(_alice, "Secret1!");
-            _alice.SecurityStamp = Guid.NewGuid().ToString();
             _db.SaveChanges();
             var events = new List<Event>();
             var eventService = Proxy.Of<IEventService>(call => { events.Add((Event)call.Arguments[0]); return Task.CompletedTask; });
@@ -262,6 +262,36 @@ namespace Enterprise.Tests.P191
             Assert.False(await service.CanUserLoginWithBasicAuthenticationAsync(_alice));
             Assert.True(await Service(new AppSettings { RestrictBasicAuthentication = true, EnableBasicAuthenticationForHostTenant = true }).CanUserLoginWithBasicAuthenticationAsync(_alice));
             Assert.True(await Service(new AppSettings()).CanUserLoginWithBasicAuthenticationAsync(_alice));
+        }
+
+        [Fact]
+        public async Task ProfileService_IssuesTheStoredUsersClaims_AndCountsMissingUsersInactive()
+        {
+            var service = new ProfileService(_userManager, new UserClaimsPrincipalFactory<ApplicationUser>(_userManager, Options.Create(new IdentityOptions())));
+            ClaimsPrincipal Subject(Guid id) => new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, id.ToString()) }));
+            var profile = new ProfileDataRequestContext { Subject = Subject(_alice.Id) };
+            var known = new IsActiveContext(Subject(_alice.Id), new Client(), "test");
+            var gone = new IsActiveContext(Subject(Guid.NewGuid()), new Client(), "test");
+
+            await service.GetProfileDataAsync(profile);
+            await service.IsActiveAsync(known);
+            await service.IsActiveAsync(gone);
+
+            Assert.Contains(profile.IssuedClaims, c => c.Type == ClaimTypes.Name && c.Value == "alice");
+            Assert.True(known.IsActive);
+            Assert.False(gone.IsActive);
+        }
+
+        [Fact]
+        public async Task LoadExceptionStore_KeepsTheLastSetOfProviderErrors()
+        {
+            var store = new ExternalIdentityProviderLoadExceptionStore(Options.Create(new AppSettings()), null);
+
+            await store.SetProviderExceptionAsync(new Dictionary<string, string> { ["Saml2"] = "bad certificate" });
+            await store.SetProviderExceptionAsync(new Dictionary<string, string> { ["oidc"] = "no authority" });
+
+            Assert.Equal("no authority", await store.GetProvidersLoadExceptionsAsync("oidc"));
+            Assert.Null(await store.GetProvidersLoadExceptionsAsync("Saml2"));
         }
 
         private sealed class Handler : HttpMessageHandler
