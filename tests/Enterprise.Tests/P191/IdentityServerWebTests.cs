@@ -29,6 +29,7 @@ using UiPath.IdentityServer.MultiTenant.Identity;
 using UiPath.IdentityServer.Web.Application.Services;
 using UiPath.IdentityServer.Web.Application.Services.Interfaces;
 using UiPath.IdentityServer.Web.Application.Services.UserMapping;
+using UiPath.IdentityServer.Infrastructure.Repositories;
 using UiPath.IdentityServer.Web.Services;
 using UiPath.IdentityServer.Web.Services.IdentityServer;
 using UiPath.IdentityServer.Web.Services.UserMapping;
@@ -292,6 +293,24 @@ namespace Enterprise.Tests.P191
 
             Assert.Equal("no authority", await store.GetProvidersLoadExceptionsAsync("oidc"));
             Assert.Null(await store.GetProvidersLoadExceptionsAsync("Saml2"));
+        }
+
+        [Fact]
+        public async Task BulkSoftDelete_FlagsOnlyTheUsersOfThePartitionAndDropsTheirMemberships()
+        {
+            var carol = new ApplicationUser { UserName = "carol", NormalizedUserName = "CAROL", MasterPartitionId = _inactive.Id, IsActive = true };
+            _db.Users.Add(carol);
+            _db.SaveChanges();
+            var service = new UserService(_userManager, NullLogger<UserService>.Instance, null, null, null, null, null, null, null, _db, null,
+                new UserPartitionService(_db, NullLogger<UserPartitionService>.Instance, new UpperInvariantLookupNormalizer()), new UserGroupStore(_db), null,
+                Options.Create(new AppSettings()), null);
+
+            await service.BulkSoftDeleteUsersAsync(new[] { _alice.Id, carol.Id }, _active.Id);
+
+            var stored = _db.Users.IgnoreQueryFilters().AsNoTracking().ToDictionary(u => u.Id);
+            Assert.True(stored[_alice.Id].IsDeleted);
+            Assert.False(stored[carol.Id].IsDeleted);
+            Assert.Empty(_db.UserPartitions.IgnoreQueryFilters().AsNoTracking().Where(p => p.UserId == _alice.Id));
         }
 
         private sealed class Handler : HttpMessageHandler
