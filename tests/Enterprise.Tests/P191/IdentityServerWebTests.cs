@@ -313,6 +313,26 @@ namespace Enterprise.Tests.P191
             Assert.Empty(_db.UserPartitions.IgnoreQueryFilters().AsNoTracking().Where(p => p.UserId == _alice.Id));
         }
 
+        [Fact]
+        public async Task SamlMapping_UsesTheConfiguredStrategy_AndAddsUsersLinkedToTheLogin()
+        {
+            var other = new Partition { GlobalId = Guid.NewGuid(), Type = PartitionType.Tenant, Status = PartitionStatus.Active };
+            _db.Partitions.Add(other);
+            _db.SaveChanges();
+            var carol = new ApplicationUser { UserName = "carol", NormalizedUserName = "CAROL", MasterPartitionId = other.Id, IsActive = true };
+            _db.Users.Add(carol);
+            _db.UserLogins.Add(new IdentityUserLogin<Guid> { LoginProvider = "Saml2", ProviderKey = "idp-alice", UserId = carol.Id });
+            _db.SaveChanges();
+            var settings = "{\"ExternalAuthUserMappingStrategy\":1,\"ExternalAuthUserIdentifierClaim\":\"uid\"}";
+            var providers = Proxy.Of<IExternalIdentityProviderService>(_ => Task.FromResult(new ExternalIdentityProvider { Settings = settings }));
+            var byUsername = new ExternalUserMappingByUsername(_userManager, NullLogger<ExternalUserMappingByUsername>.Instance);
+            var mapper = new UserMappingFactory(_userManager, null, byUsername, providers, NullLogger<UserMappingFactory>.Instance).GetExternalUserMappingService("Saml2");
+            var login = new ExternalLoginInfo(new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("uid", "alice") })), "Saml2", "idp-alice", "SAML");
+
+            Assert.Equal(_alice.Id, Assert.Single(await mapper.TryMapExternalUserAsync(login, _active)).Id);
+            Assert.Equal(new[] { carol.Id, _alice.Id }, (await mapper.TryMapExternalUserAsync(login, null)).Select(u => u.Id));
+        }
+
         private sealed class Handler : HttpMessageHandler
         {
             private readonly Func<HttpRequestMessage, HttpResponseMessage> _answer;
