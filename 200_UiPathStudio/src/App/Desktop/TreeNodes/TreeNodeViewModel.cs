@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Windows.Media;
 using UiPath.Studio.Contracts.BaseClasses;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
@@ -18,13 +17,15 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Model = model;
         }
 
-        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, DrawingImage icon)
+        /// <param name="icon">The node's icon (a WPF image). It is typed object so that the generic
+        /// node loads where WPF's assemblies don't (the view models' tests under Mono).</param>
+        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, object icon)
             : this(parent, model)
         {
             Icon = icon;
         }
 
-        public DrawingImage Icon { get; set; }
+        public object Icon { get; set; }
 
         public string Tooltip { get; set; }
 
