@@ -41,7 +41,7 @@ using Xunit;
 namespace Enterprise.Tests.P191
 {
     /// <summary>The token interceptors, the external-user mappers over the program's own context on SQLite in memory, and the auto-provision client.</summary>
-    public class IdentityServerWebTests : IDisposable
+    public partial class IdentityServerWebTests : IDisposable
     {
         private readonly SqliteConnection _connection = new SqliteConnection("DataSource=:memory:");
         private readonly ApplicationDbContext _db;
