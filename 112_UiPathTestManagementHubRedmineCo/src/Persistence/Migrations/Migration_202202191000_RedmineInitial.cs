@@ -5,7 +5,7 @@ using UiPath.TestManagementHub.Common.Database;
 namespace UiPath.TestManagementHub.Redmine.Connector.Persistence.Migrations;
 [ExcludeFromCodeCoverage]
 [Tags("V1")]
-[Tags(Microsoft.Extensions.Hosting.Environments.Development, Microsoft.Extensions.Hosting.Environments.Staging, Microsoft.Extensions.Hosting.Environments.Production)]
+[Tags("Development", "Staging", "Production")]
 [Migration(202202191000)]
 public class Migration_202202191000_RedmineInitial : Migration
 {

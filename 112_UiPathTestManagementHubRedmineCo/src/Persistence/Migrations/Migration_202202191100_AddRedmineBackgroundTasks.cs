@@ -8,7 +8,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Persistence.Migrations;
 
 [ExcludeFromCodeCoverage]
 [Tags("V1")]
-[Tags(Microsoft.Extensions.Hosting.Environments.Development, Microsoft.Extensions.Hosting.Environments.Staging, Microsoft.Extensions.Hosting.Environments.Production)]
+[Tags("Development", "Staging", "Production")]
 [Migration(202202191100)]
 public class Migration_202202191100_AddRedmineBackgroundTasks : MigrationBackgroundTaskCreateTable<RedmineBackgroundTask, Guid?, Guid?>
 {

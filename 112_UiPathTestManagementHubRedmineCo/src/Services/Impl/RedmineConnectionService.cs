@@ -7,7 +7,6 @@ using UiPath.TestManagementHub.Redmine.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.Redmine.Connector.Payloads.DTOs;
 using UiPath.TestManagementHub.Redmine.Connector.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.Redmine.Connector.Constants;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Authorization;

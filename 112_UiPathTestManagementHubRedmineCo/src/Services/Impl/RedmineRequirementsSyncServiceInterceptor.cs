@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
-using UiPath.TestManagementHub.RedmineApi.Serialization.Exceptions;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 
