@@ -44,10 +44,10 @@ namespace UiPath.Presentations.Activities.Design
                 case FormatSlideContentModificationType.ChangeShapeName:
                     AddChildActivity(new ChangeShapeNameSlideContentModification());
                     break;
-                case FormatSlideContentModificationType.ChangeZIndex:
+                case FormatSlideContentModificationType.ZIndex:
                     AddChildActivity(new ZIndexFormatSlideModification());
                     break;
-                case FormatSlideContentModificationType.ChangeFontSize:
+                case FormatSlideContentModificationType.FontSize:
                     AddChildActivity(new FontSizeFormatSlideContentModification());
                     break;
             }

@@ -34,7 +34,7 @@ public partial class PptDocumentFormatSlideContentDesigner
 				case PptDocumentSlideContentModificationType.FontSize:
 					AddChildActivity(new ShapeFontSizeSlideContentModification());
 					break;
-				case PptDocumentSlideContentModificationType.ChangeName:
+				case PptDocumentSlideContentModificationType.ChangeShapeName:
 					AddChildActivity(new ShapeChangeNameSlideContentModification());
 					break;
 			}
