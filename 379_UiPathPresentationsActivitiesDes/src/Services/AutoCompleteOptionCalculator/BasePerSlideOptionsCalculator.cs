@@ -3,7 +3,6 @@ using System.Activities.Presentation.Model;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Activities.Contracts.Services;
-using UiPath.Activities.Contracts.Services.AutoCompleteService;
 using UiPath.Presentations.Activities.Design.Services.Helpers;
 using UiPath.Presentations.PresentationFile.Models;
 using UiPath.Shared.Activities.Business;

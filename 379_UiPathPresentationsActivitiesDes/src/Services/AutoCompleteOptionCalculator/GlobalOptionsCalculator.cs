@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Activities.Contracts.Services;
-using UiPath.Activities.Contracts.Services.AutoCompleteService;
 
 namespace UiPath.Presentations.Activities.Design.Services.AutoCompleteOptionCalculator
 {

@@ -1,7 +1,6 @@
 using System.Activities.Presentation.Model;
 using System.Collections.Concurrent;
 using UiPath.Activities.Contracts.Services;
-using UiPath.Presentations.Activities.Design.Services.AutoCompleteService;
 using UiPath.Presentations.PresentationFile.Models;
 using UiPath.Shared.Activities.Business;
 

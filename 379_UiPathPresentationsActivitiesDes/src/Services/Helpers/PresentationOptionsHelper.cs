@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Activities.Contracts.Services;
-using UiPath.Activities.Contracts.Services.AutoCompleteService;
 using UiPath.Presentations.PresentationFile;
 
 namespace UiPath.Presentations.Activities.Design.Services.Helpers

@@ -1,0 +1,132 @@
+// Stand-in for the studio's business-package contracts of the activities contracts package (not served
+// here): the services that an activity package hands to the studio (auto-complete options, injected
+// actions, package categories, scope contexts). Written from the activity packages' callers only; the
+// studio calls them, so nothing here runs them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace UiPath.Activities.Contracts.Services
+{
+    /// <summary>One option that the studio offers while an expression is typed.</summary>
+    public class AutoCompleteOption
+    {
+        public string Label { get; set; }
+        public string Expression { get; set; }
+        public Type ExpressionType { get; set; }
+        public string IconBrushUri { get; set; }
+        public bool IsAbsolute { get; set; }
+        public IEnumerable<AutoCompleteOption> Children { get; set; }
+    }
+
+    /// <summary>Gives the options of the auto-complete types that it supports.</summary>
+    public abstract class AutoCompleteService
+    {
+        /// <summary>The keys of the context that the studio hands to the services.</summary>
+        public static class ContextKeys
+        {
+            public const string DataSource = nameof(DataSource);
+            public const string DataSourceResolverFunction = nameof(DataSourceResolverFunction);
+            public const string InnerPropertyType = nameof(InnerPropertyType);
+            public const string ModelPropertyKey = nameof(ModelPropertyKey);
+            public const string StringExpanderFunction = nameof(StringExpanderFunction);
+            public const string SelectionExpression = nameof(SelectionExpression);
+            public const string SecondaryLinkedPropertyValue = nameof(SecondaryLinkedPropertyValue);
+            public const string IsLoop = nameof(IsLoop);
+            public const string MaxDepth = nameof(MaxDepth);
+            public const string AutoCompleteLocation = nameof(AutoCompleteLocation);
+            public const string PropertyEditorLocation = nameof(PropertyEditorLocation);
+            public const string TextComposerLocation = nameof(TextComposerLocation);
+        }
+
+        public abstract bool IsTypeSupported(Type autocompleteType);
+
+        public abstract IEnumerable<AutoCompleteOption> GetOptions(Type autocompleteType, Dictionary<string, object> context,
+            Type targetType, string memberName, params object[] memberNameArguments);
+
+        public virtual bool HasStudioSupport() => false;
+    }
+
+    /// <summary>An action that the studio shows beside a property (such as opening the file).</summary>
+    public abstract class InjectedAction
+    {
+        public abstract string Label { get; }
+        public abstract string IconBrushUri { get; }
+        public abstract Task Execute { get; }
+    }
+
+    public abstract class InjectedActionsService
+    {
+        public abstract IEnumerable<InjectedAction> GetActions(Dictionary<string, object> context);
+    }
+
+    /// <summary>A category of the package's activities.</summary>
+    public class ActivityCategory
+    {
+        public string Id { get; set; }
+        public string Label { get; set; }
+        public string Description { get; set; }
+        public string Color { get; set; }
+        public string IconBrushUri { get; set; }
+    }
+
+    public abstract class PackageInfoService
+    {
+        public abstract IEnumerable<ActivityCategory> ActivityCategories { get; }
+    }
+
+    /// <summary>What an activity package hands to the studio's business features.</summary>
+    public abstract class BusinessPackageDescriptorBase
+    {
+        public virtual PackageInfoService PackageInfoService => null;
+        public virtual IEnumerable<AutoCompleteService> AutoCompleteServices => Enumerable.Empty<AutoCompleteService>();
+        public virtual IEnumerable<InjectedActionsService> InjectedActionsServices => Enumerable.Empty<InjectedActionsService>();
+        public virtual IEnumerable<CommonScenarios.ContextDefinition> ContextDefinitions => Enumerable.Empty<CommonScenarios.ContextDefinition>();
+    }
+}
+
+namespace UiPath.Activities.Contracts.CommonScenarios
+{
+    public enum ActivityContextType
+    {
+        Design,
+        Execution
+    }
+
+    /// <summary>An argument that an activity exposes to the activities inside it.</summary>
+    public class ContextArgument
+    {
+        public ContextArgument(string argumentName, string propertyPath, Type type = null, string typeMetadata = null)
+        {
+            ArgumentName = argumentName;
+            PropertyPath = propertyPath;
+            Type = type;
+            TypeMetadata = typeMetadata;
+        }
+
+        public string ArgumentName { get; }
+        public string PropertyPath { get; }
+        public Type Type { get; }
+        public string TypeMetadata { get; }
+    }
+
+    /// <summary>Tells which arguments an activity exposes to the activities inside it.</summary>
+    public abstract class ContextDefinition
+    {
+        public abstract bool IsSupported(object activity);
+
+        public abstract IEnumerable<ContextArgument> GetArguments(object activity, ActivityContextType contextType);
+    }
+
+    /// <summary>The context of one activity type.</summary>
+    public abstract class ContextDefinition<TActivity> : ContextDefinition
+    {
+        public override bool IsSupported(object activity) => activity is TActivity;
+
+        public override IEnumerable<ContextArgument> GetArguments(object activity, ActivityContextType contextType) =>
+            IsSupported(activity) ? GetActivityArguments(contextType) : Enumerable.Empty<ContextArgument>();
+
+        protected abstract IEnumerable<ContextArgument> GetActivityArguments(ActivityContextType contextType);
+    }
+}
