@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Activities.Contracts.Services;
+using static UiPath.Activities.Contracts.Services.AutoCompleteService;
 using UiPath.Presentations.PresentationFile;
 
 namespace UiPath.Presentations.Activities.Design.Services.Helpers
