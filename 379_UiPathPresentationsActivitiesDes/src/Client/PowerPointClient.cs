@@ -29,7 +29,7 @@ namespace UiPath.Presentations.Activities.Design.Client
 			var presentation = new PresentationApplicationFactory(new PresentationArguments()
 			{ AutoSave = false, CreateIfNotExists = false, ReadOnly = false, CloseDocumentOnDispose = true, Path = pptFilePath, Visible = false, CreateWindow = false },
 			UiPath.Presentations.Helpers.PowerPointRefCountInstanceManager.InstanceManager)
-			.Create();
+			.Create(onlyIfFileIsOpened: false, attachToAnyPresentation: false);
             // This alias gives the factory result a using scope, so it is disposed at the end of
             // the method.
             using var presentationTemp = presentation;
@@ -140,7 +140,7 @@ namespace UiPath.Presentations.Activities.Design.Client
 			var presentation = new PresentationApplicationFactory(new PresentationArguments()
 			{ AutoSave = false, CreateIfNotExists = false, ReadOnly = false, CloseDocumentOnDispose = false, WindowHandle = hwnd },
 			new UiPath.Presentations.Helpers.PowerPointDefaultComInstanceManager())
-			.Create(active: true);
+			.Create(onlyIfFileIsOpened: true, attachToAnyPresentation: false);
 
 			return presentation;
 		}
