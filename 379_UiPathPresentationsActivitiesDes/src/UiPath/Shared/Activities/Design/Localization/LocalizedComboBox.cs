@@ -18,7 +18,7 @@ namespace UiPath.Shared.Activities.Design.Localization
         /// </summary>
         /// <typeparam name="T">The enum type</typeparam>
         /// <param name="selector">The selector to configure</param>
-        internal static void SetDescriptions<T>(Selector selector) where T : struct
+        internal static void SetDescriptions<T>(this Selector selector) where T : struct
         {
             var selected = LocalizedEnum<T>.GetLocalizedValues();
             selector.ItemsSource = selected;
