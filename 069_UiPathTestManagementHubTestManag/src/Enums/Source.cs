@@ -12,5 +12,6 @@ public enum Source
     TestManager = 1,
     Orchestrator = 2,
     ThirdParty = 3,
-    Studio = 4
+    Studio = 4,
+    Manual = 5
 }

@@ -1,5 +1,5 @@
 using System;
-using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 
 namespace UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 /// <summary>

@@ -15,5 +15,7 @@ public enum SyncStatus
 
     Failed = 2,
 
-    InProgress = 3
+    InProgress = 3,
+
+    Connected = 4
 }
