@@ -1,9 +1,11 @@
 namespace UiPath.Orchestrator.DataContracts;
 
 /// <summary>
-/// Area of the product that an audit entry belongs to. No part in the build names a member yet;
+/// Area of the product that an audit entry belongs to;
 /// members come with the parts that name them.
 /// </summary>
 public enum AuditComponent
 {
+    MessageTemplate,
+    CredentialStoreHosts,
 }

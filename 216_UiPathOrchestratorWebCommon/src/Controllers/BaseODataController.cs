@@ -1,4 +1,8 @@
 #if !ODATA7
+using System.Collections.Generic;
+using Abp.Runtime.Session;
+using Microsoft.AspNetCore.OData.Extensions;
+using Microsoft.AspNetCore.OData.Query;
 using Microsoft.AspNetCore.OData.Routing.Controllers;
 #endif
 
@@ -14,5 +18,24 @@ namespace UiPath.Orchestrator.Web.Common.Controllers
     public abstract class BaseODataController : ODataController
 #endif
     {
+#if !ODATA7
+        /// <summary>
+        /// The caller's session; the container sets it.
+        /// </summary>
+        public IAbpSession AbpSession { get; set; } = NullAbpSession.Instance;
+
+        /// <summary>
+        /// Has the response write the members that the request's $expand names, as the data holds
+        /// them (the query was run by the service, not applied to the data here).
+        /// </summary>
+        protected void PreserveOdataExpandMembers<T>(ODataQueryOptions<T> queryOptions, IEnumerable<T> data)
+        {
+            var clause = queryOptions?.SelectExpand?.SelectExpandClause;
+            if (clause != null && data != null)
+            {
+                HttpContext.ODataFeature().SelectExpandClause = clause;
+            }
+        }
+#endif
     }
 }

@@ -10,7 +10,9 @@ using Application.Interfaces;
 using Application.OData;
 using DataContracts;
 using Microsoft.AspNet.OData;
-using Microsoft.AspNet.OData.Query;
+using Microsoft.AspNetCore.OData.Formatter;
+using Microsoft.AspNetCore.OData.Query;
+using Microsoft.AspNetCore.OData.Results;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Annotations;
 using UiPath.Orchestrator.Web.Common.Attributes;
@@ -40,7 +42,7 @@ public class MessageTemplatesController : BaseODataController
     {
         // Templates are keyed by string, so the OData options are converted with a string key
         // type.
-        var result = await this._templatesService.FindAllAsync(this.QueryOptions<MessageTemplateDto, string>(queryOptions));
+        var result = await this._templatesService.FindAllAsync(new QueryOptions<MessageTemplateDto, string>(queryOptions));
         // Keeps requested $expand members on the returned data so they are serialized in the page.
         this.PreserveOdataExpandMembers(queryOptions, result.Data);
         return result.ToPageResult();

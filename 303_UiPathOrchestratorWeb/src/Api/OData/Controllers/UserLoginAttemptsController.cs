@@ -7,9 +7,12 @@ using Abp.Authorization;
 using Application;
 using Application.Dto.UserLoginAttempts;
 using Application.Interfaces;
+using Application.OData;
 using DataContracts;
 using Microsoft.AspNet.OData;
-using Microsoft.AspNet.OData.Query;
+using Microsoft.AspNetCore.OData.Formatter;
+using Microsoft.AspNetCore.OData.Query;
+using Microsoft.AspNetCore.OData.Results;
 using Swashbuckle.AspNetCore.Annotations;
 using UiPath.Orchestrator.Web.Common.Authorization;
 using UiPath.Orchestrator.Web.Common.Controllers;
@@ -44,7 +47,7 @@ public class UserLoginAttemptsController : BaseODataController
             await _permissionChecker.AuthorizeAsync("Users.View");
         }
 
-        var result = await _loginAttemptsService.FindAllByUserIdAsync(key, QueryOptions<UserLoginAttemptDto, long>(queryOptions));
+        var result = await _loginAttemptsService.FindAllByUserIdAsync(key, new QueryOptions<UserLoginAttemptDto, long>(queryOptions));
         PreserveOdataExpandMembers(queryOptions, result.Data);
         // Builds the page by hand with no next-page link; the total count comes from the service.
         return new PageResult<UserLoginAttemptDto>(result.Data, null, result.TotalEntitiesNumber);
