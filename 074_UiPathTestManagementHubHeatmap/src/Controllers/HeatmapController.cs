@@ -31,7 +31,6 @@ namespace UiPath.TestManagementHub.Heatmap.Controllers;
 [UiAuthorize(new[] { "IsLicensedUser" })]
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/heatmap")]
-[EndpointSeverityAttribute(Common.Enums.Severity.Level1, true)]
 public class HeatmapController : AuthorizableControllerBase<HeatmapController>
 {
     private static readonly string[] AllowedUploadFileTypesDefaultValue = new[] { ".csv" };

@@ -20,7 +20,6 @@ using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Heatmap.Persistence;
 using UiPath.TestManagementHub.Heatmap.Abstractions.DTOs;
-using UiPath.TestManagementHub.Heatmap.Abstractions.Services;
 using UiPath.TestManagementHub.Heatmap.Domain;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using System.Text;
@@ -35,7 +34,6 @@ using UiPath.TestManagementHub.Heatmap.Abstractions.SAP.Models;
 using UiPath.TestManagementHub.Heatmap.Abstractions.SAP.Abstracts;
 using SapCo2.Wrapper.Exception;
 using SapCo2.Wrapper.Enumeration;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.Heatmap.Helper;
 
