@@ -27,5 +27,6 @@ public enum ObjectType
     TestCases,
     TestSets,
     Tc,
-    Ts
+    Ts,
+    DocumentUnderstandingProject
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -15,6 +16,16 @@ namespace UiPath.TestManagementHub.Common.Helper
             {
                 ContractResolver = new ExcludingContractResolver(propertiesToExclude?.ToList() ?? new List<string>())
             });
+
+        /// <summary>
+        /// Reads a JSON document from the stream into T; the stream is left open.
+        /// </summary>
+        public static T Deserialize<T>(Stream stream)
+        {
+            using var reader = new StreamReader(stream, System.Text.Encoding.UTF8, true, 1024, leaveOpen: true);
+            using var jsonReader = new JsonTextReader(reader);
+            return JsonSerializer.CreateDefault().Deserialize<T>(jsonReader);
+        }
 
         private sealed class ExcludingContractResolver : DefaultContractResolver
         {

@@ -78,8 +78,8 @@ public class HeatmapController : AuthorizableControllerBase<HeatmapController>
         var sapHeatmap = new CreateHeatmap
         {
             ProjectId = projectId,
-            DataSource = DataSourceType.CsvUpload,
-            RangeType = DateRangeType.Weekly,
+            DataSource = DataSourceType.CSV,
+            RangeType = DateRangeType.WEEK,
             Stream = fileStream
         }.UseCommandContext(_operationContextAccessor);
         // The service returns a list of HeatmapDto, which is passed through as the body unchanged.

@@ -23,7 +23,7 @@ public class HeatmapKey : ILogicCompositeKey<HeatmapEntity>
     {
         // CSV uploads match on data source alone, so a new upload of any range type replaces the
         // earlier one. Other sources must also match on range type.
-        if (this.DataSource == DataSourceType.CsvUpload)
+        if (this.DataSource == DataSourceType.CSV)
         {
             return entity => ((int)entity.DataSource == ((int)this.DataSource));
         }

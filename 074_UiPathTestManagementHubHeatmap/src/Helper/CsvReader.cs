@@ -135,13 +135,13 @@ public static class CsvReader
         switch (periodType)
         {
             case "D":
-                periodTypeEnum = DateRangeType.Daily;
+                periodTypeEnum = DateRangeType.DAY;
                 break;
             case "W":
-                periodTypeEnum = DateRangeType.Weekly;
+                periodTypeEnum = DateRangeType.WEEK;
                 break;
             case "M":
-                periodTypeEnum = DateRangeType.Monthly;
+                periodTypeEnum = DateRangeType.MONTH;
                 break;
             default:
                 throw new CustomInvalidOperationException(ApplicationErrorCode.GeneralBadRequest, $":Periodtype {periodType} is not supported.");

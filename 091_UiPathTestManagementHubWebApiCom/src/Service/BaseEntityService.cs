@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
@@ -21,8 +22,9 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     where TEntity : class, new()
     where TContext : DbContext
 {
-    private readonly IDbContextProvider<TContext> _dbContextProvider;
-    private readonly IServiceUtilities _serviceUtilities;
+    protected readonly IDbContextProvider<TContext> _dbContextProvider;
+    protected readonly IServiceUtilities _serviceUtilities;
+    protected readonly ILogger _logger;
     protected readonly IMapper _mapper;
     protected readonly IOperationContextAccessor _operationContextAccessor;
 
@@ -31,6 +33,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         _dbContextProvider = dbContextProvider ?? throw new ArgumentNullException(nameof(dbContextProvider));
         _serviceUtilities = serviceUtilities ?? throw new ArgumentNullException(nameof(serviceUtilities));
         _mapper = serviceUtilities.Mapper;
+        _logger = serviceUtilities.Logger;
         _operationContextAccessor = serviceUtilities.OperationContextAccessor;
     }
 
@@ -44,6 +47,8 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected TContext GetDbContext() => _dbContextProvider.GetDbContext();
 
     protected virtual IQueryable<TEntity> GetQueryable() => GetDbContext().Set<TEntity>();
+
+    protected DbSet<TEntity> GetEntitySet() => GetDbContext().Set<TEntity>();
 
     protected IUnitOfWork CreateTransactionUow() => _serviceUtilities.CreateTransactionUow(_dbContextProvider);
 
@@ -101,5 +106,19 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
         GetDbContext().Set<TEntity>().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+    }
+
+    /// <summary>
+    /// Maps the command onto the entity with the given id (not-found error when there is none) and saves it.
+    /// </summary>
+    protected async Task<TEntity> UpdateEntityAsync(ICommand command, TKey id)
+    {
+        using var uow = CreateTransactionUow();
+
+        var entity = await FindEntityByIdAsync(id);
+        _mapper.Map(command, entity);
+
+        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        return entity;
     }
 }

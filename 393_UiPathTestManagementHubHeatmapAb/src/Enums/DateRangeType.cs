@@ -7,5 +7,6 @@ public enum DateRangeType
 {
     DAY = 0,
     WEEK = 1,
-    MONTH = 2
+    MONTH = 2,
+    SIX_MONTHS = 3
 }

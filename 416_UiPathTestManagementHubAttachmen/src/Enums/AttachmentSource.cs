@@ -11,5 +11,6 @@ public enum AttachmentSource
     TaskCapture = 1,
     UserBased,
     Studio,
-    Orchestrator
+    Orchestrator,
+    Json
 }

@@ -19,7 +19,7 @@ public interface IAttachmentService
     /// allowedFileTypes limits the accepted file types; objProjectId defaults to null when no
     /// project is given.
     /// </summary>
-    public Task<AttachmentDto> HandleStreamAsync(CreateAttachment cmd, string[] allowedFileTypes, Guid? objProjectId = null);
+    public Task<AttachmentDto> HandleStreamAsync(CreateAttachment cmd, string[] allowedFileTypes = null, Guid? objProjectId = null);
 
     public Task<AttachmentDto> CopyAsync(CopyAttachment cmd);
 

@@ -55,7 +55,7 @@ public class SapRfcManager : ISapRfcManager
         // below. The same happens when the directory is null or empty.
         switch (rangeType)
         {
-            case DateRangeType.Day:
+            case DateRangeType.DAY:
                 componentName = heatmapAggregatesRfcResponse.DayDirectory?.LastOrDefault()
                     ?.Component;
                 periodStart = heatmapAggregatesRfcResponse.DayDirectory?.LastOrDefault()
@@ -63,7 +63,7 @@ public class SapRfcManager : ISapRfcManager
                 periodEnd = heatmapAggregatesRfcResponse.DayDirectory?.LastOrDefault()
                     ?.LastRecDy;
                 break;
-            case DateRangeType.Week:
+            case DateRangeType.WEEK:
                 componentName = heatmapAggregatesRfcResponse.WeekDirectory?.LastOrDefault()
                     ?.Component;
                 periodStart = heatmapAggregatesRfcResponse.WeekDirectory?.LastOrDefault()
@@ -71,7 +71,7 @@ public class SapRfcManager : ISapRfcManager
                 periodEnd = heatmapAggregatesRfcResponse.WeekDirectory?.LastOrDefault()
                     ?.LastRecDy;
                 break;
-            case DateRangeType.Month:
+            case DateRangeType.MONTH:
                 componentName = heatmapAggregatesRfcResponse.MonthDirectory?.LastOrDefault()
                     ?.Component;
                 periodStart = heatmapAggregatesRfcResponse.MonthDirectory?.LastOrDefault()
@@ -112,7 +112,7 @@ public class SapRfcManager : ISapRfcManager
         // The retry wraps only the RFC execution; the client and the input are built once and
         // reused on every attempt.
         await Retry.IfThrowsAsync(
-            attempt: async () =>
+            action: async () =>
             {
                 response = await sapClient.ExecuteRfcAsync<HeatmapRfcRequestParameters, GetHeatmapRfcOutputParameter>(
                     "/UIPATH/GET_D_W_M_AGGR_RFC", 
@@ -144,7 +144,7 @@ public class SapRfcManager : ISapRfcManager
         };
 
         await Retry.IfThrowsAsync(
-            attempt: async () =>
+            action: async () =>
             {
                 response = await sapClient.ExecuteRfcAsync<SapTransportDetailsRfcRequestParameters, SapTransportDetailsRfcOutputParameter>(
                     "/UIPATH/TRANS_ANALYZED_YES_NO", 
@@ -180,7 +180,7 @@ public class SapRfcManager : ISapRfcManager
         };
 
         await Retry.IfThrowsAsync(
-            attempt: async () =>
+            action: async () =>
             {
                 response = await sapClient.ExecuteRfcAsync<SapAnalyseTransportRfcRequestParameters, SapAnalyseTransportRfcOutputParameter>(
                     "/UIPATH/GET_TRANSPORT_ANALYSIS", 
@@ -204,13 +204,13 @@ public class SapRfcManager : ISapRfcManager
 
         switch (rangeType)
         {
-            case DateRangeType.Day:
+            case DateRangeType.DAY:
                 sapPeriodType = "D";
                 break;
-            case DateRangeType.Week:
+            case DateRangeType.WEEK:
                 sapPeriodType = "W";
                 break;
-            case DateRangeType.Month:
+            case DateRangeType.MONTH:
                 sapPeriodType = "M";
                 break;
         }

@@ -109,11 +109,11 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
         List<HeatmapEntity> savedEntityList = new();
         switch (heatmapCommand.DataSource)
         {
-            case DataSourceType.File:
+            case DataSourceType.CSV:
                 savedEntityList = await IngestCsvDataAsync(entityList, heatmapCommand);
                 break;
 
-            case DataSourceType.Rfc:
+            case DataSourceType.RFC:
                 try
                 {
                     HeatmapAggregatesRfcOutputParameter heatmapAggregatesRfcResponse = await _sapRfcManager.FetchSapAggregatesInformationAsync(heatmapCommand.SapRfcRequest);
@@ -139,8 +139,8 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
         // Both sources are cleared without an explicit unit of work. Row deletion relies on the
         // class-level UnitOfWork attribute to commit, while attachment deletes happen right away.
         List<HeatmapEntity> entityList = await FetchHeatmapEntity();
-        await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.Rfc);
-        await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.File);
+        await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.RFC);
+        await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.CSV);
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
         IEnumerable<ConnectorDto> connectors = await _connectorService.GetAllByProjectIdAsync(heatmapRequestDto.ProjectId);
         // Heatmap data is served only while the project has a SapHeatmap connector, even when
         // stored entities still exist.
-        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.SapHeatmap.ToString()))
+        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.Sap.ToString()))
         {
             throw new CustomNotFoundException(ErrorCodes.NotFound_Connector, new KeyValuePair<string, object>("projectId", heatmapRequestDto.ProjectId));
         }
@@ -167,19 +167,19 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
         // File data takes priority and ignores the requested range, since only one file heatmap
         // exists. The chosen source is written back into the request DTO, so the not-found error
         // below reports it.
-        if (entityList.Any(x => x.DataSource == DataSourceType.File))
+        if (entityList.Any(x => x.DataSource == DataSourceType.CSV))
         {
-            heatmapRequestDto.DataSource = DataSourceType.File;
+            heatmapRequestDto.DataSource = DataSourceType.CSV;
             // This takes the first entity of any source. That is correct only while the file and
             // RFC sources stay exclusive, which both ingest paths enforce.
             entity = entityList.FirstOrDefault();
         }
         else
         {
-            heatmapRequestDto.DataSource = DataSourceType.Rfc;
+            heatmapRequestDto.DataSource = DataSourceType.RFC;
             // RFC heatmaps are stored one per range (six months, month, week), so the requested
             // RangeType picks one.
-            entity = entityList.FirstOrDefault(x => x.DataSource == DataSourceType.Rfc && x.RangeType == heatmapRequestDto.RangeType);
+            entity = entityList.FirstOrDefault(x => x.DataSource == DataSourceType.RFC && x.RangeType == heatmapRequestDto.RangeType);
         }
         if (entity == null)
         {
@@ -198,10 +198,10 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
         // FinalRating descending first, so ties keep their stored order.
         switch (heatmapRequestDto.TopTransactions)
         {
-            case TopTransactionType.Top10:
+            case TopTransactionType.Ten:
                 sapDataModelLite = sapDataModelLite.OrderByDescending(x => x.FinalRating).Take(10).ToList();
                 break;
-            case TopTransactionType.Top20:
+            case TopTransactionType.Twenty:
                 sapDataModelLite = sapDataModelLite.OrderByDescending(x => x.FinalRating).Take(20).ToList();
                 break;
         }
@@ -247,7 +247,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
     public async Task<List<SapTransportDetailsResponseDto>> GetTransportDetailsAsync(SapTransportDetailsQueryRequestDto sapTransportDetailsQueryRequestDto, HeatmapSapRfcRequestDto heatmapSapRfcRequestDto)
     {
         IEnumerable<ConnectorDto> connectors = await _connectorService.GetAllByProjectIdAsync(sapTransportDetailsQueryRequestDto.ProjectId);
-        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.SapHeatmap.ToString()))
+        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.Sap.ToString()))
         {
             throw new CustomNotFoundException(ErrorCodes.NotFound_Connector, new KeyValuePair<string, object>("projectId", sapTransportDetailsQueryRequestDto.ProjectId));
         }
@@ -273,7 +273,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
     public async Task<List<SapAnalyseTransportResponseDto>> AnalyseTransportsAsync(Guid projectId, IEnumerable<string> transports, HeatmapSapRfcRequestDto heatmapSapRfcRequestDto)
     {
         IEnumerable<ConnectorDto> connectors = await _connectorService.GetAllByProjectIdAsync(projectId);
-        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.SapHeatmap.ToString()))
+        if (!connectors.Any(x => x.TypeAsString == Common.Enums.ConnectorType.Sap.ToString()))
         {
             throw new CustomNotFoundException(ErrorCodes.NotFound_Connector, new KeyValuePair<string, object>("id", heatmapSapRfcRequestDto.ConnectorId));
         }
@@ -386,15 +386,15 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
     private async Task<List<HeatmapEntity>> IngestRfcDataAsync(List<HeatmapEntity> entityList, CreateHeatmap heatmapCommand, HeatmapAggregatesRfcOutputParameter heatmapAggregatesRfcResponse)
     {
         List<HeatmapEntity> savedEntityList = new();
-        List<HeatmapEntity> rfcEntityList = entityList.Where(x => x.DataSource == DataSourceType.Rfc).ToList();
+        List<HeatmapEntity> rfcEntityList = entityList.Where(x => x.DataSource == DataSourceType.RFC).ToList();
         // The connector id is copied so that exception translation on failure reports the
         // connector used for this request.
         heatmapCommand.ConnectionId = heatmapCommand.SapRfcRequest.ConnectorId;
         List<DateRangeType> rangeTypeList = new()
         {
-            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.SixMonths,
-            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.Month,
-            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.Week
+            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.SIX_MONTHS,
+            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.MONTH,
+            UiPath.TestManagementHub.Heatmap.Abstractions.Enums.DateRangeType.WEEK
         };
 
         // The three range fetches run concurrently, so results land in a thread-safe bag in
@@ -464,7 +464,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
             // Delete the Heatmap file upload.
             if (entityList.Any())
             {
-                await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.File);
+                await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.CSV);
             }
 
             await uow.CompleteAsync();
@@ -485,7 +485,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
     private async Task<List<HeatmapEntity>> IngestCsvDataAsync(List<HeatmapEntity> entityList, CreateHeatmap heatmapCommand)
     {
         List<HeatmapEntity> savedEntityList = new();
-        HeatmapEntity entity = entityList.FirstOrDefault(x => x.DataSource == DataSourceType.File);
+        HeatmapEntity entity = entityList.FirstOrDefault(x => x.DataSource == DataSourceType.CSV);
         (var sapHeatmapList, HeatmapMetaDataInfo rangeAndStartPeriod) = await CsvReader.ReadSapDataLiteAsync(heatmapCommand.Stream);
         // An empty CSV makes no change and returns the existing entities unchanged, including RFC
         // ones, even though the caller expects saved entities.
@@ -529,7 +529,7 @@ public class HeatmapService : BaseEntityService<HeatmapDbContext, HeatmapEntity,
             // Delete the Heatmap connector.
             if (entityList.Any())
             {
-                await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.Rfc);
+                await DeleteEntityAndAttachmentBySourceTypeAsync(entityList, DataSourceType.RFC);
             }
 
             await uow.CompleteAsync();

@@ -36,7 +36,7 @@ public class HeatmapUiFacade : IHeatmapUiFacade
         plotlyHeatmapModel.Labels.Add(Root);
         plotlyHeatmapModel.Parents.Add(string.Empty);
         plotlyHeatmapModel.Values.Add(0);
-        plotlyHeatmapModel.Colors.Add(HeatmapColors.LightGrey.ToString());
+        plotlyHeatmapModel.Colors.Add(HeatmapColors.ModuleColor.ToString());
         // Module nodes are added before any transaction, so each module label is already present
         // when a leaf names it as parent.
         CreateProgramBlocks(dataList, labelSet, ref totalTransactionDialogSteps, plotlyHeatmapModel);
@@ -71,22 +71,22 @@ public class HeatmapUiFacade : IHeatmapUiFacade
                 {
                     switch (heatmapTestExecutionMap[transactionId])
                     {
-                        case TestManagement.Abstractions.DTOs.Result.Pass:
-                            plotlyHeatmapModel.Colors.Add(HeatmapColors.Green.ToString());
+                        case TestManagement.Abstractions.DTOs.Result.Passed:
+                            plotlyHeatmapModel.Colors.Add(HeatmapColors.Passed.ToString());
                             break;
-                        case TestManagement.Abstractions.DTOs.Result.Fail:
-                            plotlyHeatmapModel.Colors.Add(HeatmapColors.Red.ToString());
+                        case TestManagement.Abstractions.DTOs.Result.Failed:
+                            plotlyHeatmapModel.Colors.Add(HeatmapColors.Failed.ToString());
                             break;
                         // Any result other than Pass or Fail is shown grey, the same as a
                         // transaction with no result at all.
                         default:
-                            plotlyHeatmapModel.Colors.Add(HeatmapColors.Grey.ToString());
+                            plotlyHeatmapModel.Colors.Add(HeatmapColors.NoTestCaseAssigned.ToString());
                             break;
                     }
                 }
                 else
                 {
-                    plotlyHeatmapModel.Colors.Add(HeatmapColors.Grey.ToString());
+                    plotlyHeatmapModel.Colors.Add(HeatmapColors.NoTestCaseAssigned.ToString());
                 }
 
                 plotlyHeatmapModel.Values.Add(transaction.FinalRating);
@@ -149,7 +149,7 @@ public class HeatmapUiFacade : IHeatmapUiFacade
             {
                 plotlyHeatmapModel.Labels.Add(moduleName);
                 plotlyHeatmapModel.Parents.Add(Root);
-                plotlyHeatmapModel.Colors.Add(HeatmapColors.LightGrey.ToString());
+                plotlyHeatmapModel.Colors.Add(HeatmapColors.ModuleColor.ToString());
                 plotlyHeatmapModel.Values.Add(0);
                 labelSet.Add(moduleName);
             }

@@ -1,0 +1,11 @@
+using System.Globalization;
+
+namespace UiPath.TestManagementHub.Common.Validators;
+
+/// <summary>
+/// The culture that parses and formats values exchanged with other systems (dates, numbers), whatever the server's culture.
+/// </summary>
+public static class CultureProvider
+{
+    public static readonly CultureInfo DefaultCulture = CultureInfo.InvariantCulture;
+}
