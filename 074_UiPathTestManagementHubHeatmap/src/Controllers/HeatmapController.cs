@@ -31,7 +31,6 @@ namespace UiPath.TestManagementHub.Heatmap.Controllers;
 [UiAuthorize(new[] { "IsLicensedUser" })]
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/heatmap")]
-[EndpointSeverityAttribute(Common.Enums.Severity.Level1, true)]
 public class HeatmapController : AuthorizableControllerBase<HeatmapController>
 {
     private static readonly string[] AllowedUploadFileTypesDefaultValue = new[] { ".csv" };
@@ -79,8 +78,8 @@ public class HeatmapController : AuthorizableControllerBase<HeatmapController>
         var sapHeatmap = new CreateHeatmap
         {
             ProjectId = projectId,
-            DataSource = DataSourceType.CsvUpload,
-            RangeType = DateRangeType.Weekly,
+            DataSource = DataSourceType.CSV,
+            RangeType = DateRangeType.WEEK,
             Stream = fileStream
         }.UseCommandContext(_operationContextAccessor);
         // The service returns a list of HeatmapDto, which is passed through as the body unchanged.

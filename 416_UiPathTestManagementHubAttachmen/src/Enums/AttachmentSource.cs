@@ -12,5 +12,6 @@ public enum AttachmentSource
     UserBased,
     Studio,
     Orchestrator,
-    LocalStorageProvider
+    LocalStorageProvider,
+    Json
 }
