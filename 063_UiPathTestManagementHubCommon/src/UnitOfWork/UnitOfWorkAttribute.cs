@@ -8,10 +8,13 @@ public class UnitOfWorkAttribute:Attribute
 {
     /// <param name="enabled">whether uow will be enabled</param>
     /// <param name="reason">documents the reason for the value of enabled</param>
-    public UnitOfWorkAttribute(bool enabled = true, string reason = null)
+    /// <param name="readOnly">marks a service whose unit of work only reads</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false)
     {
         // The reason text is only documentation and is not stored.
         Enabled = enabled;
+        ReadOnly = readOnly;
     }
     public bool Enabled { get; }
+    public bool ReadOnly { get; }
 }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
+using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Domain;
@@ -49,6 +51,29 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
     protected TDto MapToDto(TEntity entity) => _mapper.Map<TDto>(entity);
 
+    protected T Map<T>(object source) => _mapper.Map<T>(source);
+
+    protected CancellationToken CancellationToken => _operationContextAccessor.CancellationToken;
+
+    /// <summary>
+    /// Values that a before-hook keeps for the after-hook of the same call.
+    /// </summary>
+    private readonly Dictionary<string, object> _contextData = new();
+
+    protected void SetContextData(string key, object value) => _contextData[key] = value;
+
+    protected T GetContextDataOrDefault<T>(string key, T defaultValue) =>
+        _contextData.TryGetValue(key, out var value) && value is T typed ? typed : defaultValue;
+
+    /// <summary>
+    /// The entity mapped to its DTO; null for a missing id unless throwNotFound is set.
+    /// </summary>
+    protected async Task<TDto> GetEntityAsDtoByIdAsync(TKey id, bool throwNotFound = true)
+    {
+        var entity = await FindEntityByIdAsync(id, throwNotFound);
+        return entity == null ? default : MapToDto(entity);
+    }
+
     /// <summary>
     /// Null for a missing id unless throwNotFound is set, which throws the not-found error instead.
     /// </summary>
@@ -80,10 +105,70 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         GetDbContext().Set<TEntity>().Add(entity);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        await OnAfterCreate(entity, command);
         return entity;
     }
 
     protected virtual Task OnBeforeCreate(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    protected virtual Task OnAfterCreate(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    /// <summary>
+    /// Maps the command onto the stored entity and saves it; a missing one throws the not-found
+    /// error unless throwNotFound is false, when null is returned.
+    /// </summary>
+    protected async Task<TEntity> UpdateEntityAsync(ICommand command, TKey id, bool throwNotFound = true)
+    {
+        using var uow = CreateTransactionUow();
+
+        var entity = await FindEntityByIdAsync(id, throwNotFound);
+        if (entity == null)
+        {
+            return null;
+        }
+
+        await OnBeforeUpdateAndMap(entity, command);
+        _mapper.Map(command, entity);
+        await OnBeforeUpdate(entity, command);
+
+        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        await OnAfterUpdate(entity, command);
+        return entity;
+    }
+
+    protected virtual Task OnBeforeUpdateAndMap(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    protected virtual Task OnBeforeUpdate(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    protected virtual Task OnAfterUpdate(TEntity entity, ICommand command) => Task.CompletedTask;
+
+    /// <summary>
+    /// Applies the patch to the stored entity and saves it; a missing one as in UpdateEntityAsync.
+    /// </summary>
+    protected async Task<TEntity> PatchEntityAsync(ICommand command, JsonPatchDocument<TEntity> patch, TKey id, bool throwNotFound = true)
+    {
+        using var uow = CreateTransactionUow();
+
+        var entity = await FindEntityByIdAsync(id, throwNotFound);
+        if (entity == null)
+        {
+            return null;
+        }
+
+        await OnBeforePatchAndMap(entity, command, patch);
+        patch.ApplyTo(entity);
+        await OnBeforePatch(entity, command, patch);
+
+        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        await OnAfterPatch(entity, command, patch);
+        return entity;
+    }
+
+    protected virtual Task OnBeforePatchAndMap(TEntity entity, ICommand command, JsonPatchDocument<TEntity> patch) => Task.CompletedTask;
+
+    protected virtual Task OnBeforePatch(TEntity entity, ICommand command, JsonPatchDocument<TEntity> patch) => Task.CompletedTask;
+
+    protected virtual Task OnAfterPatch(TEntity entity, ICommand command, JsonPatchDocument<TEntity> patch) => Task.CompletedTask;
 
     /// <summary>
     /// Removes the entity with the given id; a missing one throws the not-found error unless

@@ -14,7 +14,7 @@ namespace UiPath.TestManagementHub.UserManagement.Persistence.Migrations
         /// Each entry gives the table, the name of its existing default constraint, and whether
         /// that default uses a procedure.
         /// </summary>
-        protected override Dictionary<string, (string dfName, bool usesProcedure)> Tables => new Dictionary<string, (string dfName, bool usesProcedure)>
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables => new Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)>
         {
             { "Users", ("DF_UserAuth_id", false) },
             { "UserData", ("DF_UserManagement_id", true) }

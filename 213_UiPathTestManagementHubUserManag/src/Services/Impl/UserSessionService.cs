@@ -146,7 +146,7 @@ public sealed class UserSessionService : BaseEntityWithIdService<UserManagementD
     /// Returns how many batch rounds ran and how many rows were deleted in total; the loop gives up
     /// after _maximumSkippedCounter skipped rounds.
     /// </summary>
-    public ValueTask<(int rounds, int deleted)> DeleteExpiredSessions(DateTime expiration, int batchSize, CancellationToken ct)
+    public ValueTask<(int, int)> DeleteExpiredSessions(DateTime expiration, int batchSize, CancellationToken ct)
     {
         return ReadUncommitedPreferredDataService.DeleteEntitiesAsync(
             _sqlCommandExecutor,
