@@ -9,5 +9,11 @@ public enum Severity
     Sev1 = 1,
     Sev2 = 2,
     Sev3 = 3,
-    Sev4 = 4
+    Sev4 = 4,
+
+    /// <summary>
+    /// Named severities that endpoints give; telemetry records the name.
+    /// </summary>
+    Important = 5,
+    Subpar = 6
 }

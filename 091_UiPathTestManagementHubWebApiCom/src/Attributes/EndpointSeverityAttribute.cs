@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;
-using UiPath.Platform.Telemetry.AspNetCore;
+using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.TestManagementHub.Common.Enums;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Attributes;
@@ -14,7 +14,7 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     /// With executeAction false, the attribute still marks the endpoint but writes nothing to
     /// telemetry.
     /// </summary>
-    public EndpointSeverityAttribute(Severity severity = Severity.Error, bool executeAction = true)
+    public EndpointSeverityAttribute(Severity severity, bool executeAction = true)
     {
         Severity = severity;
         ExecuteAction = executeAction;

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common.Attributes;
+using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.UserManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
