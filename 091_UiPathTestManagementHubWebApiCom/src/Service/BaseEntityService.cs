@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
@@ -27,6 +28,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     private readonly IServiceUtilities _serviceUtilities;
     protected readonly IMapper _mapper;
     protected readonly IOperationContextAccessor _operationContextAccessor;
+    protected readonly ILogger _logger;
 
     protected BaseEntityService(IDbContextProvider<TContext> dbContextProvider, IServiceUtilities serviceUtilities)
     {
@@ -34,6 +36,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         _serviceUtilities = serviceUtilities ?? throw new ArgumentNullException(nameof(serviceUtilities));
         _mapper = serviceUtilities.Mapper;
         _operationContextAccessor = serviceUtilities.OperationContextAccessor;
+        _logger = serviceUtilities.Logger;
     }
 
     /// <summary>
@@ -52,6 +55,12 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected TDto MapToDto(TEntity entity) => _mapper.Map<TDto>(entity);
 
     protected T Map<T>(object source) => _mapper.Map<T>(source);
+
+    /// <summary>
+    /// Maps the source to the event and publishes it on the service bus.
+    /// </summary>
+    protected Task PublishFromAsync<TEvent>(object source) where TEvent : IEvent
+        => _serviceUtilities.ServiceBus.Publish<TEvent>(_mapper.Map<TEvent>(source));
 
     protected CancellationToken CancellationToken => _operationContextAccessor.CancellationToken;
 

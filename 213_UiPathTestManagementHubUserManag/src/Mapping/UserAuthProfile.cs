@@ -34,7 +34,7 @@ namespace UiPath.TestManagementHub.UserManagement.Mapping
                 .ForMember(dt => dt.LocalIdentifier, opt => opt.MapFrom(src => src.Id))
                 .ForMember(dt => dt.Identifier, opt => opt.MapFrom(src => src.IdentityProviderId))
                 .ForMember(dt => dt.IdentityName, opt => opt.MapFrom(src => src.UserName))
-                .ForMember(dt => dt.DisplayName, opt => opt.MapFrom(src => string.Join(" ", src.FirstName, src.LastName).Trim()))
+                .ForMember(dt => dt.DisplayName, opt => opt.MapFrom(src => string.Join(" ", new[] { src.FirstName, src.LastName }).Trim()))
                 .ForMember(dt => dt.Source, opt => opt.Ignore());
 
             // Users created from a directory entry always start active; the object type is derived
