@@ -6,5 +6,6 @@ namespace UiPath.TestManagementHub.Notification.Abstractions.Commands;
 public enum EmailTextFormat
 {
     Html = 1,
-    PlainText = 2
+    PlainText = 2,
+    Markdown = 3
 }
