@@ -29,7 +29,6 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected readonly ILogger _logger;
     protected readonly IMapper _mapper;
     protected readonly IOperationContextAccessor _operationContextAccessor;
-    protected readonly ILogger _logger;
 
     protected BaseEntityService(IDbContextProvider<TContext> dbContextProvider, IServiceUtilities serviceUtilities)
     {
@@ -38,7 +37,6 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         _mapper = serviceUtilities.Mapper;
         _logger = serviceUtilities.Logger;
         _operationContextAccessor = serviceUtilities.OperationContextAccessor;
-        _logger = serviceUtilities.Logger;
     }
 
     /// <summary>
@@ -201,17 +199,4 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
     }
 
-    /// <summary>
-    /// Maps the command onto the entity with the given id (not-found error when there is none) and saves it.
-    /// </summary>
-    protected async Task<TEntity> UpdateEntityAsync(ICommand command, TKey id)
-    {
-        using var uow = CreateTransactionUow();
-
-        var entity = await FindEntityByIdAsync(id);
-        _mapper.Map(command, entity);
-
-        await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
-        return entity;
-    }
 }
