@@ -48,7 +48,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
     protected TContext GetDbContext() => _dbContextProvider.GetDbContext();
 
-    protected virtual IQueryable<TEntity> GetQueryable() => GetDbContext().Set<TEntity>();
+    protected virtual IQueryable<TEntity> GetQueryable() => GetEntitySet();
 
     protected DbSet<TEntity> GetEntitySet() => GetDbContext().Set<TEntity>();
 
@@ -113,7 +113,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         }
 
         await OnBeforeCreate(entity, command);
-        GetDbContext().Set<TEntity>().Add(entity);
+        GetEntitySet().Add(entity);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
         await OnAfterCreate(entity, command);
@@ -195,7 +195,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
             return;
         }
 
-        GetDbContext().Set<TEntity>().Remove(entity);
+        GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
     }
 
