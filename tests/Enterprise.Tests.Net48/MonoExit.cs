@@ -26,8 +26,12 @@ namespace Enterprise.Tests
             try
             {
                 process.Kill();
+                process.WaitForExit(10000);
             }
             catch (InvalidOperationException)
+            {
+            }
+            catch (System.ComponentModel.Win32Exception)
             {
             }
             throw new HungException();

@@ -13,8 +13,7 @@ namespace Enterprise.Tests.P312
     {
         public ChildSessionFixture()
         {
-            ConfigFolder = Path.Combine(Path.GetTempPath(), "p312-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigFolder);
+            ConfigFolder = Enterprise.Tests.ConfigFolder.Path;
             FormsHost = new WindowsFormsApplicationHost();
         }
 

@@ -10,25 +10,13 @@ using Xunit;
 namespace Enterprise.Tests.P442
 {
     /// <summary>
-    /// The agent's settings file goes to a folder of the agent's tests (the roaming folder follows
-    /// XDG_CONFIG_HOME under Mono), removed at the end. The settings fix their file at first use
+    /// The agent's settings file goes to the tests' settings folder (the roaming folder follows
+    /// XDG_CONFIG_HOME under Mono). The settings fix their file at first use
     /// (the tray tooltip reads the version), so every agent test class joins this collection.
     /// </summary>
-    public sealed class AgentSettingsFixture : IDisposable
+    public sealed class AgentSettingsFixture
     {
-        public AgentSettingsFixture()
-        {
-            Folder = Path.Combine(Path.GetTempPath(), "p442-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Folder);
-        }
-
-        public string Folder { get; }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(Folder))
-                Directory.Delete(Folder, true);
-        }
+        public string Folder { get; } = ConfigFolder.Path;
     }
 
     [CollectionDefinition("Agent")]
