@@ -4,6 +4,7 @@ using UiPath.Orchestrator.Application;
 using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.NuGet3.Server;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

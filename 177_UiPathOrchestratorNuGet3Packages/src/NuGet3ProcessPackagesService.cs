@@ -7,6 +7,7 @@ using UiPath.Orchestrator.Application.OData;
 using UiPath.Orchestrator.Application.Services;
 using UiPath.Orchestrator.Core.Services;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.NuGet.Model.Filtering;
 using UiPath.Orchestrator.Packages.Metadata;
 
 namespace UiPath.Orchestrator.NuGet3.Packages

@@ -2,13 +2,14 @@ using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Core.Services;
 using UiPath.Orchestrator.NuGet3.Server;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Feeds;
 using System.Threading.Tasks;
 
 namespace UiPath.Orchestrator.NuGet3.Packages
 {
     /// <summary>
-    /// On process, personal and starter feeds, a robot session may read a package only when a
-    /// release ties that package to the robot.
+    /// On process feeds, the tenant's or a folder's (a personal workspace's feed is a process folder
+    /// feed), a robot session may read a package only when a release ties that package to the robot.
     /// </summary>
     internal sealed class RobotFeedAuthorizationService : FeedAuthorizationService
     {
@@ -32,12 +33,12 @@ namespace UiPath.Orchestrator.NuGet3.Packages
                 return false;
             }
 
-            if (feed.Purpose == FeedType.Processes || feed.Purpose == FeedType.Personal || feed.Purpose == FeedType.Starter)
+            if (feed.Purpose == FeedType.Processes || feed.Purpose == FeedType.ProcessFolder)
             {
                 string robotKey = _uiSession.RobotKey;
                 // Only reads made with a robot key are narrowed; users and write permissions keep
                 // the base result.
-                if (permission == FeedPermission.Read && robotKey != null)
+                if ((permission == FeedPermission.Metadata || permission == FeedPermission.Download) && robotKey != null)
                 {
                     return await _releaseManager.AnyWithProcessAndRobotAsync(packageId, robotKey);
                 }

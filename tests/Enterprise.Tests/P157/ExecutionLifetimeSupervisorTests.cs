@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Threading.Tasks;
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Services;
@@ -15,17 +16,17 @@ namespace Enterprise.Tests.P157
             var stops = new ConcurrentQueue<Exception>();
             using var supervisor = new ExecutionLifetimeSupervisor(e => { stops.Enqueue(e); return Task.CompletedTask; });
 
-            await supervisor.ResetTimerAsync(600, "Peer not available");
-            await Task.Delay(400);
+            await supervisor.ResetTimerAsync(2000, "Peer not available");
+            await Task.Delay(1000);
+            var sinceReset = Stopwatch.StartNew();
             await supervisor.ResetTimerAsync("Peer inactive timeout.");
-            // Past the first deadline, before the second.
-            await Task.Delay(400);
-            Assert.Empty(stops);
 
-            for (var waited = 0; stops.IsEmpty && waited < 3000; waited += 50)
+            for (var waited = 0; stops.IsEmpty && waited < 10000; waited += 50)
             {
                 await Task.Delay(50);
             }
+            // Not before the timeout counted from the last reset.
+            Assert.True(sinceReset.ElapsedMilliseconds >= 1900, sinceReset.ElapsedMilliseconds.ToString());
             var stop = Assert.Single(stops);
             Assert.IsType<CommunicationException>(stop);
             Assert.Equal("Peer inactive timeout.", stop.Message);

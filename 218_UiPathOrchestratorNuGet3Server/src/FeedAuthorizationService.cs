@@ -1,0 +1,32 @@
+using System.Threading.Tasks;
+using UiPath.Orchestrator.Packages;
+
+namespace UiPath.Orchestrator.NuGet3.Server
+{
+    /// <summary>
+    /// Grants a feed permission when the signed-in user holds the package permission behind it on
+    /// the feed: reads need Packages.View, an upload Packages.Create, a relist Packages.Edit and a
+    /// delete Packages.Delete (folder feeds translate them to their folder names).
+    /// </summary>
+    public class FeedAuthorizationService : IFeedAuthorizationService
+    {
+        private readonly IFeedPermissionChecker _permissionChecker;
+
+        public FeedAuthorizationService(IFeedPermissionChecker permissionChecker)
+        {
+            _permissionChecker = permissionChecker;
+        }
+
+        public virtual Task<bool> IsAuthorizedAsync(InternalFeedInfo feed, FeedPermission permission, string packageId = null)
+        {
+            string permissionName = permission switch
+            {
+                FeedPermission.Upload => "Packages.Create",
+                FeedPermission.Relist => "Packages.Edit",
+                FeedPermission.Delete => "Packages.Delete",
+                _ => "Packages.View",
+            };
+            return _permissionChecker.IsGrantedAsync(feed, permissionName);
+        }
+    }
+}
