@@ -1,5 +1,6 @@
 // Stand-in for the workflow designer's model of an edited activity (ModelItem, ModelProperty), its
-// editing context, the view-state ids and the annotation texts it attaches to workflow objects.
+// editing context, the view-state ids and the annotation texts it attaches to workflow objects, the
+// attribute tables that packages register their designer metadata in, and the property grid's entry.
 namespace System.Activities.Presentation.Model
 {
     public abstract class ModelItem
@@ -20,6 +21,8 @@ namespace System.Activities.Presentation.Model
         public abstract object ComputedValue { get; }
         /// <summary>Sets the property's value; gives the new value's model item.</summary>
         public abstract ModelItem SetValue(object value);
+        /// <summary>Whether the property holds a value of its own.</summary>
+        public virtual bool IsSet => ComputedValue != null;
     }
 
     public abstract class ModelPropertyCollection : Collections.Generic.IEnumerable<ModelProperty>
@@ -38,6 +41,66 @@ namespace System.Activities.Presentation.Metadata
     public interface IRegisterMetadata
     {
         void Register();
+    }
+
+    /// <summary>Collects the designer attributes of types and of their members.</summary>
+    public class AttributeTableBuilder
+    {
+        private readonly AttributeTable _table = new AttributeTable();
+
+        public void AddCustomAttributes(Type type, params Attribute[] attributes) => _table.Add(type, null, attributes);
+
+        public void AddCustomAttributes(Type ownerType, string memberName, params Attribute[] attributes) =>
+            _table.Add(ownerType, memberName, attributes);
+
+        /// <summary>The attributes added so far.</summary>
+        public AttributeTable CreateTable() => _table.Copy();
+    }
+
+    /// <summary>Designer attributes of types (member name null) and of their members, in the order added.</summary>
+    public sealed class AttributeTable
+    {
+        private readonly Collections.Generic.Dictionary<(Type, string), Collections.Generic.List<Attribute>> _attributes = new();
+
+        internal void Add(Type type, string member, Attribute[] attributes)
+        {
+            if (!_attributes.TryGetValue((type, member), out var list)) _attributes[(type, member)] = list = new();
+            list.AddRange(attributes);
+        }
+
+        internal AttributeTable Copy()
+        {
+            var copy = new AttributeTable();
+            foreach (var entry in _attributes) copy.Add(entry.Key.Item1, entry.Key.Item2, entry.Value.ToArray());
+            return copy;
+        }
+
+        public Collections.Generic.IEnumerable<Type> AttributedTypes => Linq.Enumerable.Distinct(Linq.Enumerable.Select(_attributes.Keys, k => k.Item1));
+
+        public Collections.IEnumerable GetCustomAttributes(Type type) => GetCustomAttributes(type, null);
+
+        public Collections.IEnumerable GetCustomAttributes(Type ownerType, string memberName) =>
+            _attributes.TryGetValue((ownerType, memberName), out var list) ? list.ToArray() : Array.Empty<Attribute>();
+    }
+
+    /// <summary>The designer's store of attribute tables, which it reads the designers, names and editors from.</summary>
+    public static class MetadataStore
+    {
+        private static readonly Collections.Generic.List<AttributeTable> Tables = new();
+
+        public static void AddAttributeTable(AttributeTable table)
+        {
+            lock (Tables) Tables.Add(table);
+        }
+    }
+}
+
+namespace System.Activities.Presentation.PropertyEditing
+{
+    /// <summary>A property as the designer's property grid shows it.</summary>
+    public abstract class PropertyEntry
+    {
+        public abstract string PropertyName { get; }
     }
 }
 

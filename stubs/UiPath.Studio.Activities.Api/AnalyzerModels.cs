@@ -154,6 +154,12 @@ namespace UiPath.Studio.Analyzer.Models
 #endif
     }
 
+    /// <summary>The project as a whole, with its parsed workflows.</summary>
+    public interface IProjectModel : IInspectionObject
+    {
+        IReadOnlyCollection<IWorkflowModel> Workflows { get; }
+    }
+
     /// <summary>A code source file of the project (a coded workflow).</summary>
     public interface ICodeSourceFileModel
     {
@@ -251,5 +257,70 @@ namespace UiPath.Studio.Activities.Api.Analyzer.Rules
     public class ActivityMessage : InspectionMessage
     {
         public string ActivityId { get; set; }
+    }
+}
+
+namespace UiPath.Studio.Activities.Api.Analyzer.Rules
+{
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>A collector of project metadata (not a rule: it finds no fault), known by its id and name.</summary>
+    public abstract class Metadata
+    {
+        protected Metadata(string name, string id)
+        {
+            Name = name;
+            Id = id;
+        }
+
+        public string Name { get; }
+
+        public string Id { get; }
+
+        /// <summary>The analyzer scopes it runs in ("DevelopmentRule", "BusinessRule").</summary>
+        public List<string> ApplicableScopes { get; set; } = new List<string>();
+    }
+
+    /// <summary>A metadata collector run on each object of kind T.</summary>
+    public class Metadata<T> : Metadata
+    {
+        public Metadata(string name, string id, Func<T, Metadata, MetadataResult> inspect) : base(name, id) => Inspect = inspect;
+
+        public Func<T, Metadata, MetadataResult> Inspect { get; }
+    }
+
+    public class MetadataResult
+    {
+        public ICollection<MetadataMessage> MetadataMessages { get; set; } = new List<MetadataMessage>();
+    }
+
+    public enum MetadataType
+    {
+        UseApplication,
+        RuntimeApplication
+    }
+
+    public class MetadataMessage
+    {
+        public MetadataType MetadataType { get; set; }
+    }
+
+    /// <summary>An application that the project's workflows open: its kind, program and arguments.</summary>
+    public class UseApplicationMessage : MetadataMessage
+    {
+        public string ApplicationType { get; set; }
+
+        public UseAplicationResource ExecutablePath { get; set; }
+
+        public UseAplicationResource Arguments { get; set; }
+    }
+
+    /// <summary>A value of the message: a literal or an expression's text.</summary>
+    public class UseAplicationResource
+    {
+        public string Value { get; set; }
+
+        public bool IsExpression { get; set; }
     }
 }

@@ -45,7 +45,33 @@ namespace UiPath.Studio.Activities.Api
 
         /// <summary>The open project's workflow files; null when the host has none.</summary>
         Workflow.IWorkflowOperationsService WorkflowOperationsService => null;
+
+        /// <summary>Expands the variables and arguments of a design-time expression into a plain text (feature
+        /// DesignTimeExpressionExpanderServiceV1); null when the host has none.</summary>
+        IDesignTimeExpressionExpanderService DesignTimeExpressionExpanderService => null;
 #endif
+    }
+
+    /// <summary>The host's expander of design-time expressions (a file path built from variables).</summary>
+    public interface IDesignTimeExpressionExpanderService
+    {
+        /// <summary>The expression's text with what the host knows expanded; unchanged where it knows nothing.</summary>
+        string ExpandString(string originalExpression);
+    }
+
+    /// <summary>The names of the features that a host reports through HasFeature, by the version that brought them.</summary>
+    public static class Features
+    {
+        public static class V17
+        {
+            public const string WorkflowAnalyzerV17 = "WorkflowAnalyzerV17";
+        }
+
+        public static class V18
+        {
+            public const string ProjectPropertiesV2 = "ProjectPropertiesV2";
+            public const string StudioDesignSettingsV2 = "StudioDesignSettingsV2";
+        }
     }
 
     /// <summary>What a package may do to the studio's main window while it shows its own.</summary>
@@ -74,6 +100,11 @@ namespace UiPath.Studio.Activities.Api
     public interface IProjectPropertiesService
     {
         ExpressionLanguage GetExpressionLanguage();
+#if NET
+
+        /// <summary>The open project's target framework ("Windows", "Portable", ...); null when the host doesn't say.</summary>
+        string GetTargetFramework() => null;
+#endif
     }
 
     /// <summary>The language of the open project's expressions.</summary>
@@ -102,6 +133,12 @@ namespace UiPath.Studio.Activities.Api.Analyzer
     {
         /// <summary>Adds a rule that the analyzer runs on each object of its kind.</summary>
         void AddRule<T>(Rules.Rule<T> rule) where T : UiPath.Studio.Analyzer.Models.IInspectionObject;
+#if NET
+
+        /// <summary>Adds a metadata collector that the analyzer runs on each object of its kind; a host without
+        /// metadata collection keeps none.</summary>
+        void AddMetadata<T>(Rules.Metadata<T> metadata) { }
+#endif
     }
 }
 

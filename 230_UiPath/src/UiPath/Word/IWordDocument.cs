@@ -30,7 +30,7 @@ namespace UiPath.Word
     /// <summary>
     /// The selection-level calls on the document that the designer makes.
     /// </summary>
-    internal interface IWordDocumentInternal
+    internal interface IWordDocumentInternal : IWordDocument
     {
         Dictionary<string, object> GetInfo();
         void InsertText(string text);

@@ -13,7 +13,6 @@ using UiPath.Studio.Activities.Api;
 using UiPath.Word.Activities;
 using UiPath.Word.Activities.Design.ApiRegistration;
 using UiPath.Word.Activities.Design.Business;
-using UiPath.Word.Activities.Design.Designers;
 using UiPath.Word.Activities.Design.Services;
 using UiPath.Word.Activities.Design.Services.Helpers;
 using Resources = UiPath.Word.Activities.Design.Properties.UiPath_Word_Activities_Design;

@@ -34,13 +34,13 @@ namespace UiPath.Word.Activities.Design
 
         /// <summary>
         /// Text takes precedence over Bookmark. When neither is set, the mode defaults to
-        /// BeforeOrAfterSelection, so a null model item also lands there.
+        /// None, so a null model item also lands there.
         /// </summary>
         private void InitFromModelItem(ModelItem mi)
         {
             if (mi?.Properties["Text"]?.IsSet == true)
             {
-                InsertRelativeTo = InsertRelativeType.FindText;
+                InsertRelativeTo = InsertRelativeType.Text;
             }
             else if (mi?.Properties["Bookmark"]?.IsSet == true)
             {
@@ -48,7 +48,7 @@ namespace UiPath.Word.Activities.Design
             }
             else
             {
-                InsertRelativeTo = InsertRelativeType.BeforeOrAfterSelection;
+                InsertRelativeTo = InsertRelativeType.None;
             }
         }
 
@@ -68,7 +68,7 @@ namespace UiPath.Word.Activities.Design
         }
 
         /// <summary>
-        /// Switching mode clears the settings that don't apply to it. Between FindText and Bookmark
+        /// Switching mode clears the settings that don't apply to it. Between Text and Bookmark
         /// the entered value is carried over instead of lost.
         /// </summary>
         private void InsertRelativeToCombobox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
@@ -77,12 +77,12 @@ namespace UiPath.Word.Activities.Design
 
             switch (InsertRelativeTo)
             {
-                case InsertRelativeType.BeforeOrAfterSelection:
+                case InsertRelativeType.None:
                     ModelItem?.Properties["Bookmark"]?.SetValue(null);
                     ModelItem?.Properties["Text"]?.SetValue(null);
                     ModelItem?.Properties["Occurrence"]?.SetValue(Occurrence.All);
                     break;
-                case InsertRelativeType.FindText:
+                case InsertRelativeType.Text:
                     // RemovedItems holds the previous choice. The Bookmark value moves into Text
                     // only when the user comes directly from Bookmark.
                     if (e.RemovedItems.Cast<LocalizedEnum>().Any(le => InsertRelativeType.Bookmark.Equals(le.Value)))
@@ -92,7 +92,7 @@ namespace UiPath.Word.Activities.Design
                     }
                     break;
                 case InsertRelativeType.Bookmark:
-                    if (e.RemovedItems.Cast<LocalizedEnum>().Any(le => InsertRelativeType.FindText.Equals(le.Value)))
+                    if (e.RemovedItems.Cast<LocalizedEnum>().Any(le => InsertRelativeType.Text.Equals(le.Value)))
                     {
                         ModelItem?.Properties["Bookmark"]?.SetValue(ModelItem?.Properties["Text"]?.Value);
                         ModelItem?.Properties["Text"]?.SetValue(null);

@@ -2,6 +2,7 @@ using System;
 using System.Activities.Presentation.Model;
 using UiPath.Shared;
 using UiPath.Word.Properties;
+using UiPath.Word.Enums;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -25,27 +26,27 @@ namespace UiPath.Word.Activities.Design
         }
 
         /// <summary>
-        /// A set TextToSearchFor means OtherText mode. Anything else starts at
-        /// BeginningOfSelection.
+        /// A set TextToSearchFor means the relative-to-text mode. Anything else starts at
+        /// relative to the document.
         /// </summary>
         private void InitFromModelItem(ModelItem mi)
         {
             if (mi?.Properties["TextToSearchFor"]?.IsSet == true)
             {
-                InsertRelativeTo = InsertHyperlinkRelativeToType.OtherText;
+                InsertRelativeTo = InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToText;
             }
             else
             {
-                InsertRelativeTo = InsertHyperlinkRelativeToType.BeginningOfSelection;
+                InsertRelativeTo = InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToDocument;
             }
         }
         /// <summary>
-        /// Only BeginningOfSelection clears the search text. Other modes keep whatever was entered.
+        /// Only the relative-to-document mode clears the search text. Other modes keep whatever was entered.
         /// </summary>
         protected void InsertRelativeToComboBox_SelectionChanged(object sender, System.EventArgs eventArgs)
         {
             base.ModelItem?.Properties["InsertRelativeTo"]?.SetValue(InsertRelativeTo);
-            if (InsertRelativeTo == InsertHyperlinkRelativeToType.BeginningOfSelection)
+            if (InsertRelativeTo == InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToDocument)
             {
                 base.ModelItem?.Properties["TextToSearchFor"]?.SetValue(null);
             }

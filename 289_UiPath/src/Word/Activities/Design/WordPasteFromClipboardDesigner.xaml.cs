@@ -1,5 +1,6 @@
 using UiPath.Shared;
 using UiPath.Word.Properties;
+using UiPath.Word.Enums;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
@@ -14,8 +15,8 @@ namespace UiPath.Word.Activities.Design
         }
 
         /// <summary>
-        /// Keeps Position consistent with the chosen paste anchor: beginning maps to Before and end
-        /// maps to After.
+        /// Keeps Position valid for the chosen paste anchor: relative to the document it starts at the
+        /// document's start, relative to a text after the text.
         /// </summary>
         private void PasteRelativeToComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
@@ -26,10 +27,10 @@ namespace UiPath.Word.Activities.Design
             PasteRelativeToType value = (PasteRelativeToType)PasteRelativeToComboBox.SelectedValue;
             switch (value)
             {
-                case PasteRelativeToType.BeginningOfSelection:
-                    PositionComboBox.SelectedValue = Position.Before;
+                case PasteRelativeToType.PasteFromClipboardRelativeToDocument:
+                    PositionComboBox.SelectedValue = Position.Start;
                     break;
-                case PasteRelativeToType.EndOfSelection:
+                case PasteRelativeToType.PasteFromClipboardRelativeToText:
                     PositionComboBox.SelectedValue = Position.After;
                     break;
                 // Any other anchor value is rejected with a localized error, which surfaces in the

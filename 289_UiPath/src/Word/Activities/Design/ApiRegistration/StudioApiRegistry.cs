@@ -28,7 +28,7 @@ namespace UiPath.Word.Activities.Design.ApiRegistration
                 throw new NotSupportedException($"Unknown API registration: {typeof(T)}");
             }
 
-            return (T)Registrations.Get(typeof(T));
+            return (T)Registrations[typeof(T)];
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace UiPath.Word.Activities.Design.Business
             // Only the expression type of the current project language is read, so an expression
             // of the other type yields null text.
             var expressionText =
-                ArgumentFactoryHelper.ProjectLanguage == Language.VB
+                ArgumentFactoryHelper.ProjectLanguage == Language.VisualBasic
                     ? (expression as VisualBasicValue<string>)?.ExpressionText
                     : (expression as CSharpValue<string>)?.ExpressionText;
 

@@ -235,7 +235,7 @@ namespace UiPath.Word.Activities.Design.Client
                     result = WordDocumentFactory.CreateDesignTimeWordDocument(new WordArguments { WindowHandle = windowHandle, AutoSave = false }, AttachMode.WindowHandle) as WordDocument;
                 },
                 _ => new WordException(UiPath_Word.WordNotFound),
-                timeout: FindDocumentTimeout);
+                timeoutMilliseconds: FindDocumentTimeout);
 
             return result;
         }

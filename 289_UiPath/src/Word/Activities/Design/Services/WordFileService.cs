@@ -14,7 +14,7 @@ namespace UiPath.Word.Activities.Design.Services
                 CreateIfNotExists = false,
                 ReadOnly = false,
                 CloseDocumentOnDispose = false
-            });
+            }, AttachMode.StartOrAttach);
 
             (document as WordDocument)!.BringToFront();
         }

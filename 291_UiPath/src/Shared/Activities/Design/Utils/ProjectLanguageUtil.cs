@@ -33,7 +33,7 @@ namespace UiPath.Shared.Activities.Design.Utils
 		{
 			try
 			{
-				ArgumentFactoryHelper.SetProjectLanguage(api.ProjectPropertiesService.GetExpressionLanguage());
+				ArgumentFactoryHelper.SetProjectLanguage((int)api.ProjectPropertiesService.GetExpressionLanguage());
 				// This is assigned only after SetProjectLanguage succeeds, so a failure leaves the
 				// previous value.
 				ProjectLanguage = ArgumentFactoryHelper.ProjectLanguage;

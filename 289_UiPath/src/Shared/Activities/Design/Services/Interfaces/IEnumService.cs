@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using UiPath.Shared.Activities.Design.Attributes;
 
 namespace UiPath.Shared.Activities.Design.Services.Interfaces
 {

@@ -1,0 +1,12 @@
+namespace UiPath.Shared.Activities.Design.Models.Interfaces
+{
+    /// <summary>
+    /// The check box that a message may show under its text (such as "don't show again"): its text and state.
+    /// </summary>
+    internal class MessageCheckOptions
+    {
+        public string Text { get; set; }
+
+        public bool IsChecked { get; set; }
+    }
+}

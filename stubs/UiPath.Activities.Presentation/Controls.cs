@@ -1,0 +1,37 @@
+// Stand-in for the maker's shared designer controls: a file activity's designer base (its FilePath argument), the
+// file path picker and the routed event it raises with the chosen path. No file dialog is shown here.
+using System.Activities.Presentation;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace UiPath.Activities.Presentation
+{
+    /// <summary>Designer of an activity that works on a file named by its FilePath argument.</summary>
+    public class GenericBaseDesigner : ActivityDesigner
+    {
+        /// <summary>The path shown by the designer.</summary>
+        public string FilePath { get; set; }
+    }
+
+    /// <summary>Raised by the file path picker when the user has chosen a file.</summary>
+    public class FileSelectedRoutedEventArgs : RoutedEventArgs
+    {
+        public FileSelectedRoutedEventArgs(RoutedEvent routedEvent, string path) : base(routedEvent) => Path = path;
+
+        /// <summary>The chosen file's path.</summary>
+        public string Path { get; }
+    }
+
+    /// <summary>The box with a browse button in which a designer's file path is picked.</summary>
+    public class FilePathControl : Control
+    {
+        public static readonly RoutedEvent FileSelectedEvent = EventManager.RegisterRoutedEvent(
+            "FileSelected", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(FilePathControl));
+
+        public event RoutedEventHandler FileSelected
+        {
+            add => AddHandler(FileSelectedEvent, value);
+            remove => RemoveHandler(FileSelectedEvent, value);
+        }
+    }
+}
