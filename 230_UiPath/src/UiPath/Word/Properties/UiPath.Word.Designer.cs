@@ -384,7 +384,7 @@ namespace UiPath.Word.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Document: &apos;{0}&apos;  ({1} of {2}).
+        ///   Looks up a localized string similar to Document: &apos;{0}&apos;.
         /// </summary>
         public static string WordApplicationScope_UiAutomationProvider_WordDocumentInfo {
             get {
