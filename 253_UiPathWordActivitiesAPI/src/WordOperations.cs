@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using UiPath.Word.Activities;
 using UiPath.Word.Activities.API.Models;
+using UiPath.Word.Enums;
 
 namespace UiPath.Word.Activities.API
 {
@@ -98,9 +99,9 @@ namespace UiPath.Word.Activities.API
         /// <returns>The result is true if the hyperlink was added; false if the insert operation is not possible.</returns>
         public static bool AddHyperlinkToDocument(this IWordDocument wordDocument, string textToDisplay, string address)
         {
-            // Inserts relative to the start of the file, after it, with no search text, so only
-            // the display text and address matter here.
-            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.StartOfFile, Position.After, null);
+            // Inserts at the start of the file, with no search text, so only the display text and
+            // address matter here.
+            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToDocument, Position.Start, null);
         }
 
         /// <summary>
@@ -113,9 +114,8 @@ namespace UiPath.Word.Activities.API
         /// <returns>The result is true if the hyperlink was added; false if the insert operation is not possible.</returns>
         public static bool AddHyperlinkToDocument(this IWordDocument wordDocument, string textToDisplay, string address, Position positionWhereToInsert)
         {
-            // Still anchored to the start of the file; only the before or after position is chosen
-            // by the caller.
-            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.StartOfFile, positionWhereToInsert, null);
+            // Still relative to the document; the caller chooses its start or its end.
+            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToDocument, positionWhereToInsert, null);
         }
 
         /// <summary>
@@ -129,9 +129,9 @@ namespace UiPath.Word.Activities.API
         /// <returns>The result is true if the hyperlink was added; false if the insert operation is not possible.</returns>
         public static bool AddHyperlinkToDocument(this IWordDocument wordDocument, string textToDisplay, string address, Position positionWhereToInsert, string textToSearchFor)
         {
-            // Switches the anchor to Text, so textToSearchFor must name text present in the
+            // Switches the anchor to a text, so textToSearchFor must name text present in the
             // document for the insert to succeed.
-            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.Text, positionWhereToInsert, textToSearchFor);
+            return AddHyperlinkToDocument(wordDocument, textToDisplay, address, InsertHyperlinkRelativeToType.InsertHyperlinkRelativeToText, positionWhereToInsert, textToSearchFor);
         }
 
         /// <summary>

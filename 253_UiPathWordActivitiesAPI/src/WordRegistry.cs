@@ -6,6 +6,9 @@ using UiPath.CodedWorkflows;
 using UiPath.Word.Activities.API;
 using System;
 
+// The robot finds the package's registry through this attribute.
+[assembly: CodedWorkflowsServiceRegistry(typeof(UiPath.Word.Activities.API.WordRegistry))]
+
 namespace UiPath.Word.Activities.API
 {
 	internal class WordRegistry: ICodedWorkflowsServiceRegistry

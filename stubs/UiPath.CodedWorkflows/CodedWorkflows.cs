@@ -16,6 +16,16 @@ namespace UiPath.CodedWorkflows
     public interface ICodedWorkflowsServiceLocator
     {
         void RegisterType<TService, TImplementation>() where TImplementation : class, TService;
+
+        /// <summary>Maps the service, with its lifetime: one instance for the workflow, or a new one each time.</summary>
+        void RegisterType<TService, TImplementation>(CodeServiceRegistrationType registrationType) where TImplementation : class, TService;
+    }
+
+    /// <summary>The lifetime of a registered service.</summary>
+    public enum CodeServiceRegistrationType
+    {
+        Singleton,
+        Transient
     }
 
     /// <summary>Marks an assembly with the registry type that it exports.</summary>
