@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace UiPath.TestManagementHub.Common.Extensions;
 
@@ -13,17 +14,25 @@ public static class ConfigurationExtensions
 {
     public static T GetConfig<T>(this IConfiguration configuration) where T : class, new()
     {
+        var section = FindSection<T>(configuration);
+        return section == null ? new T() : section.Get<T>() ?? new T();
+    }
+
+    /// <summary>
+    /// Registers IOptions&lt;T&gt; bound to the section that GetConfig reads.
+    /// </summary>
+    public static IServiceCollection AddConfig<T>(this IServiceCollection services, IConfiguration configuration) where T : class, new()
+    {
+        var section = FindSection<T>(configuration);
+        return section == null ? services.AddOptions<T>().Services : services.Configure<T>(section);
+    }
+
+    private static IConfigurationSection FindSection<T>(IConfiguration configuration)
+    {
         var name = typeof(T).Name;
         var baseName = name.EndsWith("Configuration", StringComparison.Ordinal) ? name[..^"Configuration".Length] : name;
-        foreach (var sectionName in new[] { baseName, baseName + "Config", baseName + "Settings", "UiPath.TestManagementHub." + baseName, name })
-        {
-            var section = configuration.GetSection(sectionName);
-            if (section.Exists())
-            {
-                return section.Get<T>() ?? new T();
-            }
-        }
-
-        return new T();
+        return new[] { baseName, baseName + "Config", baseName + "Settings", "UiPath.TestManagementHub." + baseName, name }
+            .Select(configuration.GetSection)
+            .FirstOrDefault(section => section.Exists());
     }
 }
