@@ -100,7 +100,7 @@ public sealed class UserAuthService : BaseEntityWithIdService<UserManagementDbCo
                         ?? throw new CustomUnauthorizedException(ApplicationErrorCode.User, "The tenant of the sign-in is not known");
 
         var user = await GetQueryable().FirstOrDefaultAsync(u => u.IdentityProviderId == identityProviderId, CancellationToken)
-                   ?? await GetQueryable().FirstOrDefaultAsync(u => u.IdentityProviderId == null && u.UserName == principalData.UserName, CancellationToken);
+                   ?? await GetQueryable().FirstOrDefaultAsync(u => (u.IdentityProviderId == null || u.IdentityProviderId == Guid.Empty) && u.UserName == principalData.UserName, CancellationToken);
 
         UserDto userDto;
         if (user is null)
