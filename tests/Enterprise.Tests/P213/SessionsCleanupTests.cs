@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.BackgroundTasks.Model;
+using UiPath.Scheduler.Core.ComponentResolution;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Synchronization;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
@@ -48,6 +49,9 @@ public class SessionsCleanupTests
         var initializer = new UserSessionsCleanupTasksInitializer(tasks, new SemaphoreSlimSynchronizerFactory(), Configs);
 
         await initializer.InitializeAsync(default);
+        // The queue stores the handler's registered name, the one that the interceptor looks for.
+        Assert.Equal(UserSessionsCleanupBackgroundTaskHandler.HandlerName, BackgroundTaskHandlerTypeInfo.CheckArguments(
+            typeof(UserSessionsCleanupBackgroundTaskHandler), "tmcore", new UserSessionsCleanupBackgroundTaskArgs(), typeof(CoreBackgroundTask)).Name);
         var (handler, options) = Assert.Single(((TaskService)(object)tasks).Queued);
         Assert.Equal(nameof(UserSessionsCleanupBackgroundTaskHandler), handler);
         Assert.Equal(UserSessionsCleanupTasksInitializer.CleanupTaskCorrelationId, options.CorrelationId);
