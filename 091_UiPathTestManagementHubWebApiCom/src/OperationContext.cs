@@ -36,7 +36,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
-        public OperationContext WithTenant(Guid? tenantKey, string tenantName)
+        public OperationContext WithTenant(Guid? tenantKey, string tenantName = null)
         {
             TenantKey = tenantKey;
             TenantName = tenantName;

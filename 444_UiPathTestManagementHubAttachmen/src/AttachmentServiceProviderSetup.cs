@@ -65,15 +65,15 @@ namespace UiPath.TestManagementHub.Attachment
         }
 
         /// <summary>
-        /// Each factory builds a client from a connection string. For Filesystem the string is
+        /// Each factory builds a client from a connection string. For FileSystem the string is
         /// wrapped as "RootPath=&lt;string&gt;", so "/data" becomes "RootPath=/data". Both S3
         /// variants use the same client type.
         /// </summary>
         public static StorageProviderRegistry GetStorageProviderRegistry()
         {
             return new StorageProviderRegistry()
-                .Register(StorageProvider.Filesystem, connectionString => new FileSystemStorageClient($"RootPath={connectionString}", string.Empty))
-                .Register(StorageProvider.Azure, connectionString => new AzureStorageClient(connectionString))
+                .Register(StorageProvider.FileSystem, connectionString => new FileSystemStorageClient($"RootPath={connectionString}", string.Empty))
+                .Register(StorageProvider.AzureStorage, connectionString => new AzureStorageClient(connectionString))
                 .Register(StorageProvider.Minio, connectionString => new MinioStorageClient(connectionString))
                 .Register(StorageProvider.AmazonS3, connectionString => new AmazonS3StorageClient(connectionString))
                 .Register(StorageProvider.AmazonS3Versioning, connectionString => new AmazonS3StorageClient(connectionString));

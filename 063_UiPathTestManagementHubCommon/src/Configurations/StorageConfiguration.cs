@@ -15,6 +15,27 @@ public class StorageConfiguration
 
     public string BucketName { get; set; }
 
+    /// <summary>
+    /// The settings below are left out of a file written back while they keep their defaults.
+    /// </summary>
+    [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+    public StorageProvider Provider { get; set; }
+
+    [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+    public bool IsExternalStorage { get; set; }
+
+    [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+    public int UploadSizeLimit { get; set; }
+
+    [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+    public AzureExternalStorageConfiguration AzureExternalStorageSettings { get; set; }
+
+    [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+    public S3ExternalStorageConfiguration S3ExternalStorageSettings { get; set; }
+
+    [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+    public CephS3StorageConfiguration CephS3StorageSettings { get; set; }
+
     [JsonExtensionData]
     public IDictionary<string, JToken> OtherSettings { get; set; } = new Dictionary<string, JToken>();
 }

@@ -9,5 +9,6 @@ public enum StorageProvider
     AzureStorage,
     Minio,
     AmazonS3,
-    CephS3
+    CephS3,
+    AmazonS3Versioning
 }

@@ -14,4 +14,27 @@ public class TaskCaptureConfiguration
     public IDictionary<string, JToken> Settings { get; set; } = new Dictionary<string, JToken>();
 
     public bool IsEmptyOrDefault() => Settings == null || Settings.Count == 0;
+
+    /// <summary>
+    /// The settings that the attachment service reads from the section; the settings file writer
+    /// keeps them among the keys above.
+    /// </summary>
+    [JsonIgnore] public string AppUrlPrefix { get; set; }
+    [JsonIgnore] public int MaxUrlLength { get; set; }
+    [JsonIgnore] public string PublishEndpointTemplate { get; set; }
+    [JsonIgnore] public string PublishApproach { get; set; }
+    [JsonIgnore] public bool PublishEncodeHeaders { get; set; }
+    [JsonIgnore] public string DownloadEndpointTemplate { get; set; }
+    [JsonIgnore] public string DownloadApproach { get; set; }
+    [JsonIgnore] public string LicenceStatus { get; set; }
+    /// <summary>Days from now until the licence that the capture tool is given ends.</summary>
+    [JsonIgnore] public int EndDate { get; set; }
+    [JsonIgnore] public string SubscriptionCode { get; set; }
+    [JsonIgnore] public string ClientName { get; set; }
+    [JsonIgnore] public string ProductName { get; set; }
+    [JsonIgnore] public bool AllowDecisionBranching { get; set; }
+    [JsonIgnore] public string[] AllowedUploadFileTypes { get; set; }
+    [JsonIgnore] public string BaseFileName { get; set; }
+    [JsonIgnore] public string FileEnding { get; set; }
+    [JsonIgnore] public bool DeleteZipAfterExtraction { get; set; }
 }

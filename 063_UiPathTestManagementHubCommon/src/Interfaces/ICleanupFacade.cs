@@ -4,3 +4,10 @@ public interface ICleanupFacade
 {
     Task CleanupAsync();
 }
+
+/// <summary>
+/// The cleanup of one kind of entity, registered under the facade's own type.
+/// </summary>
+public interface ICleanupFacade<T> : ICleanupFacade
+{
+}

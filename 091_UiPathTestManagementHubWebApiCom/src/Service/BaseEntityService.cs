@@ -64,6 +64,16 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected Task PublishFromAsync<TEvent>(object source) where TEvent : IEvent
         => _serviceUtilities.ServiceBus.Publish<TEvent>(_mapper.Map<TEvent>(source));
 
+    /// <summary>
+    /// As above, with the mapped event completed by <paramref name="initialize"/> before it goes out.
+    /// </summary>
+    protected Task PublishFromAsync<TEvent>(object source, Action<TEvent> initialize) where TEvent : IEvent
+    {
+        var evt = _mapper.Map<TEvent>(source);
+        initialize(evt);
+        return _serviceUtilities.ServiceBus.Publish<TEvent>(evt);
+    }
+
     protected CancellationToken CancellationToken => _operationContextAccessor.CancellationToken;
 
     /// <summary>
@@ -73,7 +83,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
     protected void SetContextData(string key, object value) => _contextData[key] = value;
 
-    protected T GetContextDataOrDefault<T>(string key, T defaultValue) =>
+    protected T GetContextDataOrDefault<T>(string key, T defaultValue = default) =>
         _contextData.TryGetValue(key, out var value) && value is T typed ? typed : defaultValue;
 
     /// <summary>
@@ -181,6 +191,8 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
     protected virtual Task OnAfterPatch(TEntity entity, ICommand command, JsonPatchDocument<TEntity> patch) => Task.CompletedTask;
 
+    protected virtual Task OnAfterDelete(TEntity entity, ICommand command) => Task.CompletedTask;
+
     /// <summary>
     /// Removes the entity with the given id; a missing one throws the not-found error unless
     /// throwNotFound is false, when nothing happens.
@@ -197,6 +209,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
 
         GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        await OnAfterDelete(entity, command);
     }
 
 }

@@ -27,4 +27,14 @@ public class CopyAttachment : CommandBase
     public string FileName { get; set; }
 
     public IEnumerable<string> Tags { get; set; }
+
+    /// <summary>
+    /// Where the copy is read from and written to, as the attachment service's copy reads them.
+    /// </summary>
+    public AttachmentSource SourceAttachmentSource { get; set; }
+    public ObjectType SourceObjectType { get; set; }
+    public ObjectType TargetObjectType { get; set; }
+    public Guid TargetObjectId { get; set; }
+    public string FileExtension { get; set; }
+    public DateTime? LastUpdateTimestamp { get; set; }
 }

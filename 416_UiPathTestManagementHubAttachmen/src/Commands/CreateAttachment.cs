@@ -51,4 +51,9 @@ public class CreateAttachment : CommandBase
     /// import.
     /// </summary>
     public bool CreatedFromProjectImport { get; set; } = false;
+
+    /// <summary>
+    /// When the copied attachment was last changed, given by a copy.
+    /// </summary>
+    public DateTime? LastUpdateTimestamp { get; set; }
 }

@@ -13,5 +13,7 @@ public enum AttachmentSource
     Studio,
     Orchestrator,
     LocalStorageProvider,
-    Json
+    Json,
+    FileStore,
+    ServiceProject
 }

@@ -8,5 +8,10 @@ public enum StorageClientProviderType
     /// <summary>
     /// Values are 0, 1 and 2 in this order; reordering changes their numbers.
     /// </summary>
-    Legacy, File, TenantAware
+    Legacy, File, TenantAware,
+
+    /// <summary>
+    /// The names that the attachment service and its migrations give; they follow as 3 to 8.
+    /// </summary>
+    Default, StorageV1, StorageV2, Tcsp, Storage, Platform
 }

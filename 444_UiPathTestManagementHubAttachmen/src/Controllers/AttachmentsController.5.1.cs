@@ -84,7 +84,7 @@ public class AttachmentsController : AttachmentsControllerBase
         [FromRoute(Name = nameof(objectType))] ObjectType objectType,
         [FromRoute(Name = nameof(projectId))] Guid projectId,
         [FromBody] ObjectIdsDto objectIdsDto,
-        [FromQuery] AttachmentSource? source = AttachmentSource.Editor,
+        [FromQuery] AttachmentSource? source = AttachmentSource.FileStore,
         [FromQuery] bool includeHidden = false)
     {
         // This key check must come before the indexer below. Indexing a Dictionary with a missing

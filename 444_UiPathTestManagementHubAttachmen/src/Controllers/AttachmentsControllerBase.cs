@@ -62,7 +62,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     }
 
     [HttpGet, Route("object/{id}/all")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/all", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/all", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     [Produces(MediaTypeNames.Application.Json)]
     [ProducesResponseType(200)]
@@ -82,7 +82,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     }
 
     [HttpPost, Route("objects")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/objects", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/objects", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     [Produces(MediaTypeNames.Application.Json)]
     [ProducesResponseType(200)]
@@ -106,7 +106,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     }
 
     [HttpGet, Route("{id}/download")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/download", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/download", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     [Produces(MediaTypeNames.Application.Octet)]
     [ProducesResponseType(typeof(FileStreamResult), 200)]
@@ -134,7 +134,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     }
 
     [HttpDelete, Route("{id}")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
@@ -153,7 +153,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     }
 
     [HttpPatch, Route("{id}")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     [ProducesResponseType(200)]
     [ProducesResponseType(404)]
@@ -181,7 +181,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     /// </summary>
     /// <param name="msg">This is the actual binary file</param>
     [HttpPost, Route("object/{id}/upload")]
-    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/upload", deprecated: true)]
+    [SwaggerOperation("", "Use this endpoint instead :- /api/v2/{projectId}/attachments/{objectType}/{id}/upload", isDeprecated: true)]
     [TypeFilter(typeof(ApiSunsetFilterAttribute), Arguments = new object[] { SunsetTimeCloud, SunsetTimeOnPremises })]
     // [FromForm] is needed to handle the binary file else says unsupported media type
     // 100 MB

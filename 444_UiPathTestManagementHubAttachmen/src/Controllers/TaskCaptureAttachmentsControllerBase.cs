@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using System.Text;
 using UiPath.TestManagementHub.Attachment.Abstractions.Commands;
 using UiPath.TestManagementHub.Attachment.Abstractions.DTOs;
+using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Attachment.Validators;
 using UiPath.TestManagementHub.Common.Attributes;
@@ -20,6 +21,7 @@ using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using Severity = UiPath.TestManagementHub.Common.Enums.Severity;
 
 namespace UiPath.TestManagementHub.Attachment.Controllers;
 
@@ -27,7 +29,7 @@ namespace UiPath.TestManagementHub.Attachment.Controllers;
 [ApiExplorerSettings(IgnoreApi = true)]
 [ProducesResponseType(401)]
 [ProducesResponseType(500)]
-[EndpointSeverity(Severity.INFO, enableHealthCheckDebugLogs: true)]
+[EndpointSeverity(Severity.Informative)]
 public abstract class TaskCaptureAttachmentsControllerBase : ControllerBase
 {
     private readonly ILogger<TaskCaptureAttachmentsControllerBase> _logger;

@@ -5,7 +5,6 @@ using UiPath.TestManagementHub.Attachment.Abstractions.Events;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Attachment.Services;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.UsageTracking;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.WebApiCommon;
@@ -17,7 +16,6 @@ using AutoMapper;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Services;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Utils;
 
 /// <summary>
 /// Handles attachment changes and owner deletions: reports modifications of the owning object, runs
@@ -29,6 +27,7 @@ public class AttachmentHandler
     , IHandle<AttachmentDeleted>
     , IHandle<RequirementDeleted>
     , IHandle<TestSetDeleted>
+    , ISubscriberRegistrar
 {
     private readonly IServiceScopeFactory _serviceScopeFactory;
     private readonly IMapper _mapper;

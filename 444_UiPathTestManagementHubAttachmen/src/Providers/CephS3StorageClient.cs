@@ -30,11 +30,11 @@ public sealed class CephS3StorageClient : IStorageClient
         }
         catch (AmazonS3Exception e) when (e.BucketAlreadyOwned())
         {
-            throw StorageException.BucketAlreadyOwned(e, bucket.Name);
+            throw new StorageException($"Bucket {bucket.Name} is already owned.", e);
         }
         catch (AmazonS3Exception e) when (e.InvalidBucketName())
         {
-            throw StorageException.InvalidBucketName(e, bucket.Name);
+            throw StorageException.InvalidResourceName(e, bucket);
         }
     }
     /// <summary>
@@ -66,7 +66,7 @@ public sealed class CephS3StorageClient : IStorageClient
         }
         catch (AmazonS3Exception e) when (e.NoSuchKey())
         {
-            throw StorageException.KeyNotFound(e, location.Key);
+            throw StorageException.LocationNotFound(e, location);
         }
     }
 
@@ -85,6 +85,28 @@ public sealed class CephS3StorageClient : IStorageClient
                 InputStream = new MemoryStream(fileBytes),
                 Key = location.ToS3Location(),
                 BucketName = location.Bucket.ToS3Bucket(),
+                AutoCloseStream = false
+            };
+            await _amazonClient.PutObjectAsync(request, cancellationToken);
+        }
+        catch (AmazonS3Exception e) when (e.NoSuchBucket())
+        {
+            throw StorageException.BucketNotFound(e, location.Bucket);
+        }
+    }
+    /// <summary>
+    /// As above, with the object stored under the given content type.
+    /// </summary>
+    public async Task WriteObjectAsync(StorageLocation location, Stream stream, string contentType, CancellationToken cancellationToken = default)
+    {
+        try
+        {
+            var request = new PutObjectRequest
+            {
+                InputStream = new MemoryStream(await stream.ToArrayBytes()),
+                Key = location.ToS3Location(),
+                BucketName = location.Bucket.ToS3Bucket(),
+                ContentType = contentType,
                 AutoCloseStream = false
             };
             await _amazonClient.PutObjectAsync(request, cancellationToken);

@@ -20,13 +20,13 @@ public class StorageConfigurationValidator : ConfigurationValidator<StorageConfi
         When(storageConfiguration => storageConfiguration.IsExternalStorage, ValidateExternalStorageConfiguration);
         // Ceph is checked whatever IsExternalStorage says, so its settings are required whenever
         // it is the provider.
-        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.Ceph, ValidateCephStorageConfiguration);
+        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.CephS3, ValidateCephStorageConfiguration);
     }
 
     private void ValidateExternalStorageConfiguration()
     {
-        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.S3, ValidateS3ExternalStorageConfiguration);
-        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.Azure, ValidateAzureExternalStorageConfiguration);
+        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.AmazonS3, ValidateS3ExternalStorageConfiguration);
+        When(storageConfiguration => storageConfiguration.Provider == StorageProvider.AzureStorage, ValidateAzureExternalStorageConfiguration);
     }
 
     private void ValidateAzureExternalStorageConfiguration()

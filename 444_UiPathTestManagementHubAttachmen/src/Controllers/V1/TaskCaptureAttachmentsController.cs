@@ -31,7 +31,7 @@ namespace UiPath.TestManagementHub.Attachment.Controllers.V1
             IOptions<TaskCaptureConfiguration> taskCaptureConfiguration,
             IValidationService validationService,
             IOperationContextAccessor operationContextAccessor,
-            ITenantKeyProvider tenantKeyProvider,
+            IContextPropertiesProvider tenantKeyProvider,
             IApplicationRoutingService applicationRoutingService) :
             base(logger, attachmentService, taskCaptureConfiguration, validationService, operationContextAccessor, tenantKeyProvider, applicationRoutingService)
         {

@@ -6,7 +6,7 @@ namespace UiPath.TestManagementHub.Attachment.Persistence.Migrations
 {
     /// <summary>
     /// The base class works on each table entry; the tuple gives the name of the id default
-    /// constraint and false for creating a primary key constraint.
+    /// constraint and false, so the FastGuid default is created.
     /// </summary>
     [Tags("V1")]
     [Tags("Development", "Staging", "Production")]
@@ -15,7 +15,7 @@ namespace UiPath.TestManagementHub.Attachment.Persistence.Migrations
     {
         protected override string SchemaName => "tmatt";
 
-        protected override Dictionary<string, (string DefaultConstraintName, bool CreatePrimaryKeyConstraint)> Tables =>
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables =>
             new()
             {
                 { "Attachments", ("DF_Attachments_id", false) },

@@ -106,7 +106,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
 
             if (assertionAttachment == null)
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_Assertion_Attachment, new(nameof(assertionId), assertionId));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_Assertion_Attachment, new KeyValuePair<string, object>(nameof(assertionId), assertionId));
             }
 
             return await GetObjectStreamAsync(assertionAttachment);
@@ -127,7 +127,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
             // keeping the requested Top.
             if (assertionIds.IsNullOrEmpty())
             {
-                return new PagingModel<AssertionAttachmentDto>(total: 0, request.Top, page: 1, Enumerable.Empty<AssertionAttachmentDto>());
+                return new PagingModel<AssertionAttachmentDto>(totalItems: 0, request.Top, currentPage: 1, Enumerable.Empty<AssertionAttachmentDto>());
             }
 
             var query = GetQueryable().Where(elem => assertionIds.Contains(elem.AssertionId));

@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.WebApiCommon.Model;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.Attachment.Services.Impl;

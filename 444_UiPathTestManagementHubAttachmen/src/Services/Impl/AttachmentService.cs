@@ -34,7 +34,6 @@ using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Services;
 using unitofwork = UiPath.TestManagementHub.Common.UnitOfWork;
 using transactions = UiPath.Scheduler.Core.Transactions;
 
@@ -60,7 +59,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
 
         private static readonly IReadOnlyDictionary<AttachmentSource, HashSet<ObjectType>> _validObjectTypes = new Dictionary<AttachmentSource, HashSet<ObjectType>>
         {
-            [AttachmentSource.Testsuite] = new HashSet<ObjectType>(new[] { ObjectType.TestCase, ObjectType.TestExecution, ObjectType.TestExecutionItem, ObjectType.TestAttachment }),
+            [AttachmentSource.FileStore] = new HashSet<ObjectType>(new[] { ObjectType.TestCase, ObjectType.TestExecution, ObjectType.TestExecutionItem, ObjectType.TestAttachment }),
             [AttachmentSource.TaskCapture] = new HashSet<ObjectType>(new[] { ObjectType.TestCase }),
             [AttachmentSource.ServiceProject] = new HashSet<ObjectType>(new[] { ObjectType.ServiceTestCase })
         };

@@ -33,7 +33,7 @@ public class AttachmentTagService
 
         // SaveChangesAsync runs inside this unit of work, and the deletion is only committed by
         // CompleteAsync.
-        await using var uow = CreateTransactionUow();
+        using var uow = CreateTransactionUow();
         _logger.LogDebug("Bulk deleting attachment tags: {Ids}", attachmentTags.Select(tag => tag.Id));
 
         var db = GetDbContext();

@@ -30,7 +30,7 @@ public abstract class BaseAttachmentService<TContext, TEntity, TDto> : BaseEntit
     {
         // The removal is committed only if CompleteAsync is reached. An exception from
         // SaveChangesAsync leaves the transaction uncommitted when uow is disposed.
-        await using var uow = CreateTransactionUow();
+        using var uow = CreateTransactionUow();
         _logger.LogDebug("Bulk deleting attachments: {Ids}", attachments.Select(att => att.Id));
 
         var db = GetDbContext();

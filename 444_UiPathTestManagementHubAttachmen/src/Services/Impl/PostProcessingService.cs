@@ -26,7 +26,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
     /// Storage calls in ProcessTaskCaptureAttachment run inside a transaction unit of work that the
     /// method opens itself, so the surrounding unit of work stays non-transactional.
     /// </summary>
-    [UnitOfWork(isTransactional:false, reason:"Disabled because of attachments post processing inside ProcessAsync is communicating with storageClientProvider in the scope of the transaction.")]
+    [UnitOfWork(enabled:false, reason:"Disabled because of attachments post processing inside ProcessAsync is communicating with storageClientProvider in the scope of the transaction.")]
     public class PostProcessingService : BaseEntityWithIdService<AttachmentDbContext, AttachmentEntity, UiPath.TestManagementHub.Attachment.Abstractions.DTOs.AttachmentDto>, IPostProcessingService
     {
         private readonly TaskCaptureConfiguration _taskCaptureConfiguration;
@@ -89,7 +89,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
             {
                 // An unknown attachment id throws before any transaction or storage client is
                 // created.
-                throw new CustomNotFoundException(ErrorCodes.Attachments_Attachment_Not_Found, new("id", message.Id));
+                throw new CustomNotFoundException(ErrorCodes.Attachments_Attachment_Not_Found, new KeyValuePair<string, object>("id", message.Id));
             }
 
             // The storage writes and database changes below are committed together by
