@@ -81,6 +81,26 @@ public class AttachmentJobsTests
             new UpdateAttachmentRequestValidator().Validate(new UpdateAttachmentRequest { NewFileName = "a/b.txt" }).Errors.Single().ErrorMessage);
     }
 
+    [Fact]
+    public async Task Copied_attachment_belongs_to_the_target_object_with_the_same_content()
+    {
+        using var host = new AttachmentTestHost();
+        var tenant = Guid.NewGuid();
+        var (source, target) = (Guid.NewGuid(), Guid.NewGuid());
+        using var scope = host.Accessor.SetScoped(c => c.WithTenant(tenant));
+        await host.Get<IAttachmentService>().HandleStreamAsync(Upload(source, "plan.txt"));
+
+        var copy = await host.Get<IAttachmentService>().CopyAsync(new CopyAttachment
+        {
+            SourceAttachmentSource = AttachmentSource.FileStore, SourceObjectType = ObjectType.TestCase, ObjectId = source, FileName = "plan.txt",
+            AttachmentSource = AttachmentSource.FileStore, TargetObjectType = ObjectType.TestCase, TargetObjectId = target, FileExtension = ".txt", FileSize = 7
+        });
+
+        Assert.Equal((target, "plan.txt"), (copy.ObjectId, copy.FileName));
+        Assert.Equal("content", File.ReadAllText(Path.Combine(host.StorageRoot, tenant.ToString(), "FileStore", "TestCase", target.ToString(), "plan.txt")));
+        Assert.Single(await host.Get<IAttachmentService>().GetAttachmentsForObjectIdAsync(source, null));
+    }
+
     /// <summary>
     /// A deleted requirement takes its attachments along; their delete events say that the object
     /// itself went.
