@@ -195,8 +195,11 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
             return;
         }
 
+        await OnBeforeDelete(entity, command);
         GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
     }
+
+    protected virtual Task OnBeforeDelete(TEntity entity, ICommand command) => Task.CompletedTask;
 
 }

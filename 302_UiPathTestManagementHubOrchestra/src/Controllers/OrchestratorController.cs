@@ -35,7 +35,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Controllers;
 [ApiController]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-[EndpointSeverity(Severity.Failure, isCritical: true)]
+[EndpointSeverity(Severity.Failure)]
 public abstract class OrchestratorControllerBase : AuthorizableControllerBase<OrchestratorControllerBase>
 {
     protected readonly IOrchestratorFacade _orchestratorFacade;

@@ -5,7 +5,7 @@ using UiPath.TestManagementHub.Orchestrator.Api.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.DTOs;
 
-namespace UiPath.TestManagementHub.Orchestrator.Domain;
+namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 
 /// <summary>
 /// Keeps track of various entities in the loop <seealso cref="IOrchestratorSynchronizationService.FetchDetailsOfExecutedTestsFromOrchestrator"/>.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace UiPath.TestManagementHub.Orchestrator.Domain;
+namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 
 /// <summary>
 /// Keeps track of various entities in the loop <seealso cref="IOrchestratorSynchronizationService.FetchDetailsOfExecutedTestsFromOrchestrator"/>.

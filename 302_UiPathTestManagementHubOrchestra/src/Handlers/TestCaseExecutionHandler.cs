@@ -19,7 +19,7 @@ using UiPath.TestManagementHub.WebApiCommon;
 
 namespace UiPath.TestManagementHub.Orchestrator.Handlers
 {
-    public class TestCaseExecutionHandler : BaseEventHandler,
+    public class TestCaseExecutionHandler : BaseEventHandler, ISubscriberRegistrar,
         IHandle<TestCaseExecutionCreated>,
         IHandle<TestCaseExecutionStarted>,
         IHandle<TestCaseExecutionFinished>

@@ -8,7 +8,6 @@ using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Events;
-using UiPath.TestManagementHub.Orchestrator.Common.Extensions;
 using UiPath.TestManagementHub.Orchestrator.Domain;
 using UiPath.TestManagementHub.Orchestrator.Extensions;
 using UiPath.TestManagementHub.Orchestrator.Services;
@@ -17,6 +16,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.Orchestrator.BackgroundServices;
+using TestSetDeleted = UiPath.TestManagementHub.Orchestrator.Abstractions.Events.TestSetDeleted;
+using TestSetUpdated = UiPath.TestManagementHub.Orchestrator.Abstractions.Events.TestSetUpdated;
 
 
 namespace UiPath.TestManagementHub.Orchestrator.Handlers;

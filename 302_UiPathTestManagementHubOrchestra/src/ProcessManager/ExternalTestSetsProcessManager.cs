@@ -16,6 +16,7 @@ namespace UiPath.TestManagementHub.Orchestrator.ProcessManager;
 /// </summary>
 public class ExternalTestSetsProcessManager :
     BaseProcessManager,
+    ISubscriberRegistrar,
     ICommandHandler<StartExecuteExternal>,
     ICommandHandler<SynchronizeExternalTestSets>,
     ICommandHandler<DeleteExternalTestSet>,

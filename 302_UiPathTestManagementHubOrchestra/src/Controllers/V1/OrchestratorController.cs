@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.WebApiCommon;
 using System.Net;
 using System.Collections.Generic;
 using UiPath.TestManagementHub.Orchestrator.Api;
-using UiPath.TestManagementHub.Orchestrator.DataModels;
 
 namespace UiPath.TestManagementHub.Orchestrator.Controllers.V1
 {

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using FluentMigrator;
 using FluentMigrator.SqlServer;
-using UiPath.TestManagementHub.Orchestrator.Domain.Entities;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations
 {

@@ -1,6 +1,5 @@
 using FluentMigrator;
 using UiPath.TestManagementHub.Common.Database;
-using UiPath.TestManagementHub.Orchestrator.Domain.Entities;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 

@@ -1,5 +1,4 @@
 using FluentMigrator;
-using UiPath.TestManagementHub.Orchestrator.Domain.Entities;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 

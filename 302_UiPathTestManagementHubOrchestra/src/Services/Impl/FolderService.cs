@@ -11,7 +11,7 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 
-[UnitOfWork(commit: true)]
+[UnitOfWork(true)]
 public class FolderService : BaseEntityWithIdService<OrchestratorDbContext, FolderEntity, FolderDto>, IFolderService
 {
     public FolderService(IDbContextProvider<OrchestratorDbContext> dbContextProvider, IServiceUtilities<FolderService> serviceUtilities) : base(dbContextProvider, serviceUtilities) { }

@@ -1,11 +1,7 @@
 using Microsoft.EntityFrameworkCore;
-using UiPath.TestManagementHub.Common.EntityServices;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.LueTranlatorServices;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.Tenancy;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.Common.Validations;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.Orchestrator.Domain;

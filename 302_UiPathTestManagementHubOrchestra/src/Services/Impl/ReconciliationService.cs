@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using UiPath.TestManagementHub.Common.Abstractions.EntityPagedList;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.UnitOfWork;

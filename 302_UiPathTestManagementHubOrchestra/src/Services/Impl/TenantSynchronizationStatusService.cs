@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 using System.Linq.Expressions;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Exceptions;
-using UiPath.TestManagementHub.Orchestrator.Api.Contracts.Responses;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.Common.Validators;
 

@@ -86,12 +86,12 @@ namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
             return MapToDto(entity);
         }
 
-        public async Task<(TestCaseExecutionDto testCaseExecution, bool wasUpdated)> TryUpdateTestCaseExecutionAsync(UpdateTestCaseExecution updateTestCaseExecutionStatus)
+        public async Task<(TestCaseExecutionDto, bool)> TryUpdateTestCaseExecutionAsync(UpdateTestCaseExecution updateTestCaseExecutionStatus)
         {
             return await UpdateSafe(updateTestCaseExecutionStatus.JobKey, targetStatus: updateTestCaseExecutionStatus.Status, command: updateTestCaseExecutionStatus);
         }
 
-        public async Task<(TestCaseExecutionDto testCaseExecution, bool wasUpdated)> TryUpdateTestCaseExecutionStatusAsync(UpdateTestCaseExecutionStatus updateTestCaseExecutionStatus)
+        public async Task<(TestCaseExecutionDto, bool)> TryUpdateTestCaseExecutionStatusAsync(UpdateTestCaseExecutionStatus updateTestCaseExecutionStatus)
         {
             return await UpdateSafe(updateTestCaseExecutionStatus.JobKey, targetStatus: updateTestCaseExecutionStatus.Status, command: updateTestCaseExecutionStatus);
         }

@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UiPath.TestManagementHub.Attachment.Abstractions.Commands;
-using UiPath.TestManagementHub.Attachment.Abstractions.Queries;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Entities;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 

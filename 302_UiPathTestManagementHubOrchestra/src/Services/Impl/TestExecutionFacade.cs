@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.Entities;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Extensions;
 using UiPath.TestManagementHub.Orchestrator.Extensions;

@@ -18,6 +18,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using CreateTestExecution = UiPath.TestManagementHub.Orchestrator.Abstractions.Commands.CreateTestExecution;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 

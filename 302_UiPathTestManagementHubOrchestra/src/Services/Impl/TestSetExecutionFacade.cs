@@ -84,7 +84,7 @@ public class TestSetExecutionFacade : ITestSetExecutionFacade
         }
     }
 
-    public async Task<(bool StatusUpdated, TestSetExecutionDto TestSetExecution)> UpdateTestSetExecutionStatusAsync(UpdateTestSetExecutionStatus updateTestSetExecutionStatus)
+    public async Task<(bool success, TestSetExecutionDto testSetExecution)> UpdateTestSetExecutionStatusAsync(UpdateTestSetExecutionStatus updateTestSetExecutionStatus)
     {
         try
         {

@@ -147,10 +147,10 @@ public class TestSetExecutionService(IDbContextProvider<OrchestratorDbContext> d
         return new TestSetExecutionIdWithFolderKeysDto(result.TestSetExecutionId, folder);
     }
 
-    public async Task<(bool Success, TestSetExecutionDto? EntityAfterOperation)> TryUpdateTestSetExecutionAsync(UpdateTestSetExecution updateTestSetExecution)
+    public async Task<(bool success, TestSetExecutionDto testSetExecution)> TryUpdateTestSetExecutionAsync(UpdateTestSetExecution updateTestSetExecution)
         => await UpdateSafe(updateTestSetExecution.BatchExecutionKey, updateTestSetExecution.Status, updateTestSetExecution);
 
-    public async Task<(bool Success, TestSetExecutionDto? EntityAfterOperation)> TryUpdateTestSetExecutionStatusAsync(
+    public async Task<(bool success, TestSetExecutionDto testSetExecution)> TryUpdateTestSetExecutionStatusAsync(
         UpdateTestSetExecutionStatus updateTestSetExecutionStatus)
         => await UpdateSafe(
             updateTestSetExecutionStatus.BatchExecutionKey, updateTestSetExecutionStatus.Status, updateTestSetExecutionStatus);
