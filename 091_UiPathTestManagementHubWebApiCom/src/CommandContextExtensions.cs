@@ -22,5 +22,14 @@ namespace UiPath.TestManagementHub.WebApiCommon
             }
             return command;
         }
+
+        /// <summary>
+        /// Attaches the current operation's correlation id to the event and returns the same event.
+        /// </summary>
+        public static T UseEventContext<T>(this T eventMessage, IOperationContextAccessor operationContextAccessor) where T : EventBase
+        {
+            eventMessage.CorrelationId = operationContextAccessor.OperationContext.CorrelationId;
+            return eventMessage;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using UiPath.TestManagementHub.Common.Messaging;
 
@@ -28,6 +29,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// Turns off the tenant query filter, for lookups that run before the tenant is known.
         /// </summary>
         public bool TenantFilterDisabled { get; private set; }
+
+        /// <summary>
+        /// Values that a job hands down to the code it calls within this context, by key.
+        /// </summary>
+        public Dictionary<string, object> ContextData { get; private set; } = new();
 
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
@@ -77,6 +83,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             UserContext = (UserContext)UserContext?.Clone(),
             CancellationToken = CancellationToken,
             TenantFilterDisabled = TenantFilterDisabled,
+            ContextData = new Dictionary<string, object>(ContextData),
         };
     }
 }

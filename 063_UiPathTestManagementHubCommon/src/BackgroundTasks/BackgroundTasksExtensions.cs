@@ -8,7 +8,7 @@ public static class BackgroundTasksExtensions
     /// <summary>
     /// True only when all four counters are zero; a negative counter could also make the sum zero.
     /// </summary>
-    public static bool HasNoTasks(this BackgroundTaskCount taskCount) =>
+    public static bool HasNoTasks(this UiPath.Scheduler.Core.BackgroundTasks.Model.BackgroundTaskCount taskCount) =>
         taskCount.WaitingForCorrelationCount + taskCount.ReadyCount + taskCount.AcquiredCount + taskCount.RunningCount ==
         0;
 

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace UiPath.TestManagementHub.Common.Extensions;
 
@@ -13,6 +14,20 @@ public static class ConfigurationExtensions
 {
     public static T GetConfig<T>(this IConfiguration configuration) where T : class, new()
     {
+        return FindSection<T>(configuration)?.Get<T>() ?? new T();
+    }
+
+    /// <summary>
+    /// Registers the settings class as options, bound from the same section that GetConfig reads.
+    /// </summary>
+    public static IServiceCollection AddConfig<T>(this IServiceCollection services, IConfiguration configuration) where T : class, new()
+    {
+        services.AddOptions<T>().Configure(options => FindSection<T>(configuration)?.Bind(options));
+        return services;
+    }
+
+    private static IConfigurationSection FindSection<T>(IConfiguration configuration)
+    {
         var name = typeof(T).Name;
         var baseName = name.EndsWith("Configuration", StringComparison.Ordinal) ? name[..^"Configuration".Length] : name;
         foreach (var sectionName in new[] { baseName, baseName + "Config", baseName + "Settings", "UiPath.TestManagementHub." + baseName, name })
@@ -20,10 +35,10 @@ public static class ConfigurationExtensions
             var section = configuration.GetSection(sectionName);
             if (section.Exists())
             {
-                return section.Get<T>() ?? new T();
+                return section;
             }
         }
 
-        return new T();
+        return null;
     }
 }

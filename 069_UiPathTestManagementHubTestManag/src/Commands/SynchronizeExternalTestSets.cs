@@ -15,5 +15,5 @@ public class SynchronizeExternalTestSets : CommandBase
     public Guid ProjectId { get; set; }
 
     [JsonProperty("externalTestSetIds")]
-    public IEnumerable<(Guid, Source)> ExternalTestSetIds { get; set; }
+    public IEnumerable<(Guid Id, Source Source)> ExternalTestSetIds { get; set; }
 }

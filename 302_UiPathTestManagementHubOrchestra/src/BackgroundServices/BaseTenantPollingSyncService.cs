@@ -4,8 +4,9 @@ using Microsoft.Extensions.Options;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.Scheduler.Core.Transactions;
+using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Orchestrator.Services;
@@ -72,9 +73,9 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
                 appInsightsContext.Type = "PollingSync";
             }
 
-            await telemetry.TrackOperationAsync(new OperationOptions { TelemetryScope = OperationScope.Dependency, OperationName = operationName }, async () =>
+            await telemetry.TrackOperationAsync(new OperationOptions { TelemetryScope = TelemetryOperationScope.Nested, OperationName = operationName }, async () =>
             {
-                var tenants = await tenantService.GetAllAsync();
+                var tenants = await tenantService.GetAllTenantsAsync();
                 foreach (var tenant in tenants)
                 {
                     if (ShouldNotPollTenantData(tenant))
@@ -97,7 +98,7 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
                     // Each tenant gets its own unit of work. If PollTenantDataAsync throws,
                     // CompleteAsync is skipped, that tenant's work is disposed uncompleted, and
                     // the exception ends the loop for all remaining tenants.
-                    using var unitOfWork = uowProvider.Create(TransactionOption.Normal);
+                    using var unitOfWork = uowProvider.Create(TransactionOption.Required);
                     await PollTenantDataAsync(orchestratorFacade);
 
                     await unitOfWork.CompleteAsync();

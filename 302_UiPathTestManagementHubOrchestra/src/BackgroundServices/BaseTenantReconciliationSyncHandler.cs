@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Configurations;
@@ -73,7 +73,7 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
             var orchestratorFacade = serviceProvider.GetRequiredService<IOrchestratorFacade>();
             var tenantService = serviceProvider.GetRequiredService<IServiceProxy<ITenantService>>().Service;
             var telemetry = serviceProvider.GetRequiredService<ITmhTelemetry>();
-            return await telemetry.TrackOperationAsync(new OperationOptions { TelemetryScope = OperationScope.Dependency, OperationName = $"Reconcile.{GetType().Name}" }, async () =>
+            return await telemetry.TrackOperationAsync(new OperationOptions { TelemetryScope = TelemetryOperationScope.Nested, OperationName = $"Reconcile.{GetType().Name}" }, async () =>
             {
                 var tenant = await tenantService.GetByIdAsync(tenantId);
                 if (await ShouldNotReconcileTenantData(tenant))
@@ -91,7 +91,7 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
                                                .WithCancellationToken(ct));
 
                 var uowProvider = serviceProvider.GetRequiredService<IUnitOfWorkProvider>();
-                using var unitOfWork = uowProvider.Create(TransactionOption.Normal);
+                using var unitOfWork = uowProvider.Create(TransactionOption.Required);
                 // The subclass result is returned only after CompleteAsync succeeds. If the
                 // subclass throws, nothing is committed.
                 var taskResult = await ReconcileTenantDataAsync(orchestratorFacade, tenantId, args);

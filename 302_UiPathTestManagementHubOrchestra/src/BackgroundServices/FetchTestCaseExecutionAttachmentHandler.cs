@@ -71,7 +71,7 @@ public class FetchTestCaseExecutionAttachmentHandler :
 
             // When the test case log is gone, the sync task record is deleted in its own new
             // transaction and the task ends as Ok, so the attachment is never fetched.
-            using (var unitOfWork = uowProvider.Create(TransactionOption.New))
+            using (var unitOfWork = uowProvider.Create(TransactionOption.RequiresNew))
             {
                 await orSyncTaskService.DeleteAsync(new()
                 {
@@ -96,7 +96,7 @@ public class FetchTestCaseExecutionAttachmentHandler :
             // Storing the attachment and deleting the sync task record share one new transaction.
             // Either both are committed or neither is, so a failed store leaves the record for a
             // later retry.
-            using (var unitOfWork = uowProvider.Create(TransactionOption.New))
+            using (var unitOfWork = uowProvider.Create(TransactionOption.RequiresNew))
             {
                 await testCaseLogAttachmentFacade.Service.CreateAsync(new CreateTestCaseLogAttachment()
                 {
@@ -107,7 +107,7 @@ public class FetchTestCaseExecutionAttachmentHandler :
                     Tags = args.Tags,
                     Created = args.CreationTime,
                     FileSize = contentLength ?? 0,
-                }, source: AttachmentSource.OrchestratorSync);
+                }, source: AttachmentSource.Orchestrator);
 
                 await orSyncTaskService.DeleteAsync(new()
                 {

@@ -87,7 +87,7 @@ public class FetchTestCaseExecutionDetailsHandler
             return BackgroundTaskResult.Failed(
                 new Exception(
                     "Task canceled, since it exceeded the timeout of 72 hours"),
-                stopRetry: true);
+                shouldRetry: false);
         }
         
         // A fresh scope per run keeps scoped services and the unit of work from outliving one
@@ -111,7 +111,7 @@ public class FetchTestCaseExecutionDetailsHandler
             throw new CustomNotFoundException("Orchestrator Synchronization Task does not exist");
         }
 
-        if (tceDetailsTask.Status == OrchestratorSynchronizationTaskStatus.Created)
+        if (tceDetailsTask.Status == OrchestratorSynchronizationTaskStatus.NEW)
         {
             _logger.LogInformation(
                 "TestCaseExecution sync: TestCaseExecutionId={TestCaseExecutionId}",
@@ -121,7 +121,7 @@ public class FetchTestCaseExecutionDetailsHandler
             // transaction open.
             var orchestratorTestCaseExecutionFromApi = await GetOrTestCaseExecutionAsync(serviceProvider, args);
             
-            using (var unitOfWork = uowProvider.Create(TransactionOption.Transactional))
+            using (var unitOfWork = uowProvider.Create(TransactionOption.Required))
             {
                 // Check if TestCaseLog exist
                 var testCaseLog = await testCaseLogQueryService.Service.GetTestCaseLogByAllIds(args.TestCaseId,
@@ -177,7 +177,7 @@ public class FetchTestCaseExecutionDetailsHandler
                 await orSyncTaskService.UpdateAsync(new UpdateOrchestratorSynchronizationTask
                 {
                     TaskId = backgroundTask.Id,
-                    Status = OrchestratorSynchronizationTaskStatus.Running,
+                    Status = OrchestratorSynchronizationTaskStatus.IN_PROGRESS,
                     LastUpdated = DateTime.Now
                 });
 
@@ -198,7 +198,7 @@ public class FetchTestCaseExecutionDetailsHandler
             // on its first poll.
             if (activeChildCount == 0)
             {
-                using (var unitOfWork = uowProvider.Create(TransactionOption.Transactional))
+                using (var unitOfWork = uowProvider.Create(TransactionOption.Required))
                 {
                     // Deleting the record and marking both run and log as synchronized commit
                     // together, so a failure leaves the task to be polled again.
@@ -296,7 +296,7 @@ public class FetchTestCaseExecutionDetailsHandler
                     TaskId = task.Id,
                     ParentTaskId = backgroundTask.Id,
                     TestSetExecutionId = orchestratorTestCaseExecution.TestSetExecutionId,
-                    Status = OrchestratorSynchronizationTaskStatus.Created,
+                    Status = OrchestratorSynchronizationTaskStatus.NEW,
                     TenantId = backgroundTask.TenantId.Value,
                     LastUpdated = DateTime.UtcNow
                 });
@@ -376,7 +376,7 @@ public class FetchTestCaseExecutionDetailsHandler
                 TaskId = task.Id,
                 ParentTaskId = backgroundTask.Id,
                 TestSetExecutionId = orchestratorTestCaseExecution.TestSetExecutionId,
-                Status = OrchestratorSynchronizationTaskStatus.Created,
+                Status = OrchestratorSynchronizationTaskStatus.NEW,
                 TenantId = backgroundTask.TenantId.Value,
                 LastUpdated = DateTime.UtcNow
             });

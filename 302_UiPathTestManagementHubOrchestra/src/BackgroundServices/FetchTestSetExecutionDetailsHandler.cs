@@ -75,7 +75,7 @@ public class FetchTestSetExecutionDetailsHandler : IBackgroundTaskHandler<FetchT
 
         // Only a Newborn record does the attachment work; any other status means attachments were
         // already handled and this run only checks whether the sibling tasks are done.
-        if (tseDetailsTask.Status == OrchestratorSynchronizationTaskStatus.Newborn)
+        if (tseDetailsTask.Status == OrchestratorSynchronizationTaskStatus.NEW)
         {
             _logger.LogInformation("TestSetExecution sync: TestSetExecutionId={}, CoverageEnabled={}",
                 args.TestSetExecutionId, args.CoverageEnabled);
@@ -91,7 +91,7 @@ public class FetchTestSetExecutionDetailsHandler : IBackgroundTaskHandler<FetchT
                     new UpdateOrchestratorSynchronizationTask
                     {
                         TaskId = backgroundTask.Id,
-                        Status = OrchestratorSynchronizationTaskStatus.Finished,
+                        Status = OrchestratorSynchronizationTaskStatus.COMPLETED,
                         LastUpdated = DateTime.Now
                     });
 
@@ -112,7 +112,7 @@ public class FetchTestSetExecutionDetailsHandler : IBackgroundTaskHandler<FetchT
             var orchestratorTestSetExecution = await GetTestSetExecutionsWithAttachments(args.TestSetExecutionId, orchestratorRestService, folder.FolderKeys());
             // Any status other than Available leaves the record Newborn, so the whole first pass
             // repeats in 10 seconds until coverage appears or the 72 hour limit hits.
-            if (orchestratorTestSetExecution.CoverageStatus != CoverageStatus.Available)
+            if (orchestratorTestSetExecution.CoverageStatus != CoverageStatus.Completed)
             {
                 _logger.LogInformation("TestSetExecution sync: TestSetExecutionId={TestSetExecutionId}, CoverageStatus={CoverageStatus}",
                     args.TestSetExecutionId, orchestratorTestSetExecution.CoverageStatus);
@@ -151,7 +151,7 @@ public class FetchTestSetExecutionDetailsHandler : IBackgroundTaskHandler<FetchT
                     // runs give 6 links.
                     createCommand.ProjectIdsAndTestExecutionIds = projectIdsAndTestExecutionIdTuples;
                     await testExecutionAttachmentFacade.Service.AddSameAttachmentForMultipleTestExecutionsAsync(
-                        createCommand, AttachmentSource.Ci);
+                        createCommand, AttachmentSource.Orchestrator);
                 }
 
                 // The status change shares the unit of work with the attachments, so either both
@@ -160,7 +160,7 @@ public class FetchTestSetExecutionDetailsHandler : IBackgroundTaskHandler<FetchT
                     new UpdateOrchestratorSynchronizationTask
                     {
                         TaskId = backgroundTask.Id,
-                        Status = OrchestratorSynchronizationTaskStatus.Finished,
+                        Status = OrchestratorSynchronizationTaskStatus.COMPLETED,
                         LastUpdated = DateTime.Now
                     });
 

@@ -45,7 +45,7 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
 
             // Under any other authentication method nothing is probed and the configured method
             // stays as it is.
-            if (orchestratorConfig.AuthenticationMethod == AuthenticationMethod.PAT)
+            if (orchestratorConfig.AuthenticationMethod == AuthenticationMethod.Auto)
             {
                 var orchestratorSharedService = scope.ServiceProvider.GetRequiredService<IOrchestratorSharedService>()
                     ?? throw new ArgumentNullException("IOrchestratorSharedService");

@@ -164,7 +164,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Handlers
             // With the sync flag on and a known status, details come from the data sync instead of
             // this message, so the status update and change-impact analysis below run only when
             // the flag is off or the status is Unknown.
-            if (featureFlagService.IsEnabled(Feature.EnableOrchestratorDataSync) && message.Status != TestExecutionStatus.Unknown)
+            if (featureFlagService.IsEnabled(Feature.EnableOrchestratorDataSync) && Enum.IsDefined(message.Status))
             {
                 // The sync needs the folder-aware DTO; a plain TestSetExecutionDto cached by an
                 // earlier event is evicted so the reload below replaces it in the shared cache as

@@ -8,6 +8,8 @@ using UiPath.TestManagementHub.Orchestrator.BackgroundServices;
 using UiPath.TestManagementHub.Orchestrator.Domain;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
+using TestSetDeleted = UiPath.TestManagementHub.Orchestrator.Abstractions.Events.TestSetDeleted;
+using TestSetUpdated = UiPath.TestManagementHub.Orchestrator.Abstractions.Events.TestSetUpdated;
 
 namespace UiPath.TestManagementHub.Orchestrator.Mapping;
 

@@ -40,7 +40,7 @@ public class ExternalTestSetsProcessManager :
     {
         // Only ids whose source is TestAutomation are invalidated; a command with no such ids
         // returns without creating a scope.
-        var externalTestSetIds = command.ExternalTestSetIds.Where(ts => ts.Source == Source.TestAutomation).Select(ts => ts.Id).ToArray();
+        var externalTestSetIds = command.ExternalTestSetIds.Where(ts => ts.Source == Source.Orchestrator).Select(ts => ts.Id).ToArray();
         if (!externalTestSetIds.Any())
         {
             return;
@@ -55,7 +55,7 @@ public class ExternalTestSetsProcessManager :
     {
         // A default ExternalTestSetId is treated like a foreign source and ignored, so the facade
         // never receives an empty id.
-        if (command.Source != Source.TestAutomation || command.ExternalTestSetId == default)
+        if (command.Source != Source.Orchestrator || command.ExternalTestSetId == default)
         {
             // we are only handling commands from Test Manager
             return;
@@ -98,7 +98,7 @@ public class ExternalTestSetsProcessManager :
     {
         // Same filter as StartExecuteExternal: deletes from other sources or with an empty id are
         // skipped.
-        if (command.Source != Source.TestAutomation || command.ExternalTestSetId == default)
+        if (command.Source != Source.Orchestrator || command.ExternalTestSetId == default)
         {
             // we are only handling commands from Test Manager
             return;

@@ -13,6 +13,7 @@ using UiPath.TestManagementHub.WebApiCommon;
 using System.Net;
 using System.Collections.Generic;
 using UiPath.TestManagementHub.Orchestrator.Api;
+using UiPath.TestManagementHub.Common.FeatureFlags;
 
 namespace UiPath.TestManagementHub.Orchestrator.Controllers.V1
 {
@@ -25,7 +26,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Controllers.V1
     [ServiceFilter(typeof(ApiSunsetFilterAttribute))]
     public class OrchestratorController : OrchestratorControllerBase
     {
-        public OrchestratorController(ILogger<OrchestratorController> logger, IOrchestratorFacade orchestratorFacade, IOperationContextAccessor operationContextAccessor) : base(logger, orchestratorFacade, operationContextAccessor)
+        public OrchestratorController(ILogger<OrchestratorController> logger, IOrchestratorFacade orchestratorFacade, IFeatureFlagService featureFlagService, IOperationContextAccessor operationContextAccessor) : base(logger, orchestratorFacade, featureFlagService, operationContextAccessor)
         {
         }
 

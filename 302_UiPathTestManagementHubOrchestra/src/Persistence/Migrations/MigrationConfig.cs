@@ -40,6 +40,9 @@ namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations
         public const string ColumnDataVariationIdentifier = "DataVariationIdentifier";
         public const string ColumnIsReExecutionRunning = "IsReExecutionRunning";
         public const string ColumnEnableCoverage = "EnableCoverage";
+        public const string ColumnCreated = "Created";
+        public const string ColumnSourceType = "SourceType";
+        public const string ColumnTriggerType = "TriggerType";
 
 
     }

@@ -88,7 +88,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations
             Create.Index(AutomationIdIndex)
                 .OnTable("TestCases")
                 .InSchema("tmorch")
-                .OnColumn(nameof(TestCase.AutomationId)).Ascending().WithOptions().UniqueNullsNotDistinct();
+                .OnColumn("AutomationId").Ascending().WithOptions().UniqueNullsNotDistinct();
         }
 
         public override void Down()

@@ -13,7 +13,7 @@ public class Migration_202009301445_TestSets_AddFolderId : FluentMigrator.Migrat
     /// </summary>
     public override void Up()
     {
-        Create.Column(nameof(TestSet.FolderId))
+        Create.Column("FolderId")
             .OnTable("TestSets")
             .InSchema("tmorch")
             .AsInt64()
@@ -21,7 +21,7 @@ public class Migration_202009301445_TestSets_AddFolderId : FluentMigrator.Migrat
 
         AddFolderIdForExistingTestSets();
 
-        Alter.Column(nameof(TestSet.FolderId))
+        Alter.Column("FolderId")
             .OnTable("TestSets")
             .InSchema("tmorch")
             .AsInt64()
@@ -30,7 +30,7 @@ public class Migration_202009301445_TestSets_AddFolderId : FluentMigrator.Migrat
 
     public override void Down()
     {
-        Delete.Column(nameof(TestSet.FolderId)).FromTable("TestSets").InSchema("tmorch");
+        Delete.Column("FolderId").FromTable("TestSets").InSchema("tmorch");
     }
 
     private void AddFolderIdForExistingTestSets()
@@ -40,8 +40,8 @@ public class Migration_202009301445_TestSets_AddFolderId : FluentMigrator.Migrat
 
                                UPDATE ts
                                SET ts.FolderId = tse.FolderId
-                               FROM tmorch.{nameof(TestSet)}s ts
-                                   INNER JOIN tmorch.{nameof(TestSetExecution)}s tse ON ts.Id = tse.TestSetId
+                               FROM tmorch.TestSets ts
+                                   INNER JOIN tmorch.TestSetExecutions tse ON ts.Id = tse.TestSetId
                                """;
 
         Execute.Sql(updateFolderSql);

@@ -15,8 +15,8 @@ public class Migration_202010281425_Add_Missing_FKs : FluentMigrator.Migration
         // Links LinkedTestSets.FolderId to Folders.Id. Up fails if a linked test set already
         // points to an id missing from Folders.
         MigrationHelper.CreateFk(this, "tmorch", _fKLinkedTestSetsFolders,
-            "LinkedTestSets", nameof(LinkedTestSet.FolderId),
-            "Folders", nameof(Folder.Id),
+            "LinkedTestSets", "FolderId",
+            "Folders", "Id",
             false);
     }
 

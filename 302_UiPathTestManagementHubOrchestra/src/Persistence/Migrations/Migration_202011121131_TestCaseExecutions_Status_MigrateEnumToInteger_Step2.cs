@@ -1,4 +1,5 @@
 using FluentMigrator;
+using E_TestCaseExecutionStatus = UiPath.TestManagementHub.Orchestrator.Abstractions.Enums.TestExecutionStatus;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -16,7 +17,7 @@ public class
         Execute.Sql($"""
 
                     UPDATE
-                      [tmorch].[{nameof(TestCaseExecution)}s]
+                      [tmorch].[TestCaseExecutions]
                     SET
                       [Status_New] = CASE
                         WHEN LOWER([Status]) = 'pending' THEN {(int)E_TestCaseExecutionStatus.Pending}
@@ -42,7 +43,7 @@ public class
         Execute.Sql($"""
 
                     UPDATE
-                      [tmorch].[{nameof(TestCaseExecution)}s]
+                      [tmorch].[TestCaseExecutions]
                     SET
                       [Status] = CASE
                         WHEN [Status_New] = {(int)E_TestCaseExecutionStatus.Pending} THEN 'Pending'

@@ -1,4 +1,5 @@
 using FluentMigrator;
+using E_TestSetExecutionStatus = UiPath.TestManagementHub.Orchestrator.Abstractions.Enums.TestExecutionStatus;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -15,7 +16,7 @@ public class
         Execute.Sql($"""
 
                      UPDATE
-                       [tmorch].[{nameof(TestSetExecution)}s]
+                       [tmorch].[TestSetExecutions]
                      SET
                        [Status_New] = CASE
                          WHEN LOWER([Status]) = 'pending' THEN {(int)E_TestSetExecutionStatus.Pending}
@@ -41,7 +42,7 @@ public class
         Execute.Sql($"""
 
                      UPDATE
-                       [tmorch].[{nameof(TestSetExecution)}s]
+                       [tmorch].[TestSetExecutions]
                      SET
                        [Status] = CASE
                          WHEN [Status_New] = {(int)E_TestSetExecutionStatus.Pending} THEN 'Pending'

@@ -1,4 +1,6 @@
 using FluentMigrator;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -28,18 +30,18 @@ public class Migration_202011121151_TestSetExecutions_TriggerType_MigrateEnumToI
         // outside them gets NULL from the CASE, and the NOT NULL change below then fails.
         Execute.Sql($@"
                 UPDATE
-                  [{Constants.Schema}].[{Constants.TableTestSetExecutions}]
+                  [{Constants.SCHEMA}].[{Constants.TableTestSetExecutions}]
                 SET
                   [TriggerType_New] = CASE
-                    WHEN LOWER([TriggerType]) = 'manual' THEN {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.Manual}
-                    WHEN LOWER([TriggerType]) = 'scheduled' THEN {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.Scheduled}
-                    WHEN LOWER([TriggerType]) = 'externaltool' THEN {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.ExternalTool}
+                    WHEN LOWER([TriggerType]) = 'manual' THEN {(int)ExecutionTriggerType.Manual}
+                    WHEN LOWER([TriggerType]) = 'scheduled' THEN {(int)ExecutionTriggerType.Scheduled}
+                    WHEN LOWER([TriggerType]) = 'externaltool' THEN {(int)ExecutionTriggerType.ExternalTool}
                   END;
             ");
 
         // This runs after the UPDATE because the column can only become required once every row
         // holds a number.
-        Alter.Column("TriggerType_New").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema)
+        Alter.Column("TriggerType_New").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA)
             .AsInt32().NotNullable();
     }
 
@@ -49,16 +51,16 @@ public class Migration_202011121151_TestSetExecutions_TriggerType_MigrateEnumToI
         // below then fails.
         Execute.Sql($@"
                 UPDATE
-                  [{Constants.Schema}].[{Constants.TableTestSetExecutions}]
+                  [{Constants.SCHEMA}].[{Constants.TableTestSetExecutions}]
                 SET
                   [TriggerType] = CASE
-                    WHEN [TriggerType_New] = {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.Manual} THEN 'Manual'
-                    WHEN [TriggerType_New] = {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.Scheduled} THEN 'Scheduled'
-                    WHEN [TriggerType_New] = {(int)Orchestrator.Contracts.TestSetExecutionTriggerType.ExternalTool} THEN 'ExternalTool'
+                    WHEN [TriggerType_New] = {(int)ExecutionTriggerType.Manual} THEN 'Manual'
+                    WHEN [TriggerType_New] = {(int)ExecutionTriggerType.Scheduled} THEN 'Scheduled'
+                    WHEN [TriggerType_New] = {(int)ExecutionTriggerType.ExternalTool} THEN 'ExternalTool'
                 END;
             ");
 
-        Alter.Column("TriggerType").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema)
+        Alter.Column("TriggerType").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA)
             .AsString(255).NotNullable();
     }
 }

@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -19,13 +20,13 @@ public class Migration_202011121152_TestSetExecutions_TriggerType_MigrateEnumToI
     {
         // Only safe after Step2 has copied every value into TriggerType_New. Down brings the
         // column back empty and nullable.
-        Delete.Column("TriggerType").FromTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema);
+        Delete.Column("TriggerType").FromTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA);
     }
 
     public override void Down()
     {
         // The column comes back with no data. Step2's Down fills it from TriggerType_New again.
-        Create.Column("TriggerType").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema)
+        Create.Column("TriggerType").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA)
             .AsString(255).Nullable();
     }
 }

@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -19,11 +20,11 @@ public class Migration_202011121153_TestSetExecutions_TriggerType_MigrateEnumToI
     {
         // After this rename, TriggerType_New no longer exists, so Step2's Down can only run once
         // this Down has renamed the column back.
-        Rename.Column("TriggerType_New").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema).To(Constants.ColumnTriggerType);
+        Rename.Column("TriggerType_New").OnTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA).To(Constants.ColumnTriggerType);
     }
 
     public override void Down()
     {
-        Rename.Column(Constants.ColumnTriggerType).OnTable(Constants.TableTestSetExecutions).InSchema(Constants.Schema).To("TriggerType_New");
+        Rename.Column(Constants.ColumnTriggerType).OnTable(Constants.TableTestSetExecutions).InSchema(Constants.SCHEMA).To("TriggerType_New");
     }
 }

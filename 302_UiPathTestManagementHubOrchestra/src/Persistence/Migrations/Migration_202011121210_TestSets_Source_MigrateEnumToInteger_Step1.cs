@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -20,7 +21,7 @@ public class Migration_202011121210_TestSets_Source_MigrateEnumToInteger_Step1 :
     {
         // The column starts out nullable because existing rows have no value yet. Step2 fills it
         // and then makes it required.
-        Create.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.Schema)
+        Create.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA)
             .AsInt32().Nullable();
     }
 
@@ -28,6 +29,6 @@ public class Migration_202011121210_TestSets_Source_MigrateEnumToInteger_Step1 :
     {
         // Dropping the column loses any integers copied into it, but SourceType still holds the
         // text.
-        Delete.Column("SourceType_New").FromTable(Constants.TableTestSets).InSchema(Constants.Schema);
+        Delete.Column("SourceType_New").FromTable(Constants.TableTestSets).InSchema(Constants.SCHEMA);
     }
 }

@@ -1,4 +1,6 @@
 using FluentMigrator;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -23,17 +25,17 @@ public class Migration_202011121211_TestSets_Source_MigrateEnumToInteger_Step2 :
         // NOT NULL change below then fails.
         Execute.Sql($@"
                 UPDATE
-                  [{Constants.Schema}].[{Constants.TableTestSets}]
+                  [{Constants.SCHEMA}].[{Constants.TableTestSets}]
                 SET
                   [SourceType_New] = CASE
-                    WHEN LOWER([SourceType]) = 'user' THEN {(int)Orchestrator.Contracts.TestSetSourceType.User}
-                    WHEN LOWER([SourceType]) = 'externaltool' THEN {(int)Orchestrator.Contracts.TestSetSourceType.ExternalTool}
+                    WHEN LOWER([SourceType]) = 'user' THEN {(int)TestSetSourceType.User}
+                    WHEN LOWER([SourceType]) = 'externaltool' THEN {(int)TestSetSourceType.ExternalTool}
                   END;
             ");
 
         // This must come after the UPDATE. Every row has to hold a number before the column can be
         // required.
-        Alter.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.Schema)
+        Alter.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA)
             .AsInt32().NotNullable();
     }
 
@@ -43,15 +45,15 @@ public class Migration_202011121211_TestSets_Source_MigrateEnumToInteger_Step2 :
         // fails.
         Execute.Sql($@"
                 UPDATE
-                  [{Constants.Schema}].[{Constants.TableTestSets}]
+                  [{Constants.SCHEMA}].[{Constants.TableTestSets}]
                 SET
                   [SourceType] = CASE
-                    WHEN [SourceType_New] = {(int)Orchestrator.Contracts.TestSetSourceType.User} THEN 'User'
-                    WHEN [SourceType_New] = {(int)Orchestrator.Contracts.TestSetSourceType.ExternalTool} THEN 'ExternalTool'
+                    WHEN [SourceType_New] = {(int)TestSetSourceType.User} THEN 'User'
+                    WHEN [SourceType_New] = {(int)TestSetSourceType.ExternalTool} THEN 'ExternalTool'
                 END;
             ");
 
-        Alter.Column("SourceType").OnTable(Constants.TableTestSets).InSchema(Constants.Schema)
+        Alter.Column("SourceType").OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA)
             .AsString(255).NotNullable();
     }
 }

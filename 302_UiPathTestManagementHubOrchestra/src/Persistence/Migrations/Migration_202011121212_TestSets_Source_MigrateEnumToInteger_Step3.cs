@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -19,13 +20,13 @@ public class Migration_202011121212_TestSets_Source_MigrateEnumToInteger_Step3 :
     {
         // This needs Step2 to have copied every value first. After this point the text column is
         // gone.
-        Delete.Column("SourceType").FromTable(Constants.TableTestSets).InSchema(Constants.Schema);
+        Delete.Column("SourceType").FromTable(Constants.TableTestSets).InSchema(Constants.SCHEMA);
     }
 
     public override void Down()
     {
         // The column is recreated empty and nullable. Step2's Down fills it back in.
-        Create.Column("SourceType").OnTable(Constants.TableTestSets).InSchema(Constants.Schema)
+        Create.Column("SourceType").OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA)
             .AsString(255).Nullable();
     }
 }

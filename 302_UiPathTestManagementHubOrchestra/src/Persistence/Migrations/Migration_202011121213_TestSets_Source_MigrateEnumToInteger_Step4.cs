@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -18,11 +19,11 @@ public class Migration_202011121213_TestSets_Source_MigrateEnumToInteger_Step4 :
     public override void Up()
     {
         // Step2's Down depends on the name SourceType_New, so this must be undone before it runs.
-        Rename.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.Schema).To(Constants.ColumnSourceType);
+        Rename.Column("SourceType_New").OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA).To(Constants.ColumnSourceType);
     }
 
     public override void Down()
     {
-        Rename.Column(Constants.ColumnSourceType).OnTable(Constants.TableTestSets).InSchema(Constants.Schema).To("SourceType_New");
+        Rename.Column(Constants.ColumnSourceType).OnTable(Constants.TableTestSets).InSchema(Constants.SCHEMA).To("SourceType_New");
     }
 }

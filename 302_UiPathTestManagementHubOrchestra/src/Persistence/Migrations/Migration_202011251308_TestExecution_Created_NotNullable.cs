@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 
@@ -28,8 +29,8 @@ public class Migration_202011251308_TestExecution_Created_NotNullable : Migratio
         Execute.Sql($@"
                 UPDATE TE 
                     SET TE.Created = ISNULL(TSE.StartTime, {_defaultDate})
-                FROM [{Constants.Schema}].[{Constants.TableTestExecutions}] TE
-                LEFT JOIN [{Constants.Schema}].[{Constants.TableTestSetExecutions}] TSE ON TE.TestSetExecutionId = TSE.Id 
+                FROM [{Constants.SCHEMA}].[{Constants.TableTestExecutions}] TE
+                LEFT JOIN [{Constants.SCHEMA}].[{Constants.TableTestSetExecutions}] TSE ON TE.TestSetExecutionId = TSE.Id 
                 WHERE TE.Created IS NULL
             ");
 
@@ -37,7 +38,7 @@ public class Migration_202011251308_TestExecution_Created_NotNullable : Migratio
         // required.
         Alter.Column(Constants.ColumnCreated)
             .OnTable(Constants.TableTestExecutions)
-            .InSchema(Constants.Schema)
+            .InSchema(Constants.SCHEMA)
             .AsDateTime()
             .NotNullable();
     }
@@ -46,7 +47,7 @@ public class Migration_202011251308_TestExecution_Created_NotNullable : Migratio
     {
         Alter.Column(Constants.ColumnCreated)
             .OnTable(Constants.TableTestExecutions)
-            .InSchema(Constants.Schema)
+            .InSchema(Constants.SCHEMA)
             .AsDateTime()
             .Nullable();
         
@@ -55,7 +56,7 @@ public class Migration_202011251308_TestExecution_Created_NotNullable : Migratio
         Execute.Sql($@"
                 UPDATE TE 
                     SET TE.Created = NULL
-                FROM [{Constants.Schema}].[{Constants.TableTestExecutions}] TE
+                FROM [{Constants.SCHEMA}].[{Constants.TableTestExecutions}] TE
                 WHERE TE.Created = {_defaultDate}
             ");
     }

@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
@@ -15,11 +16,11 @@ public class Migration_202012011901_AddTenantIdFromFolderToTestSetExecution : Ad
 {
     protected override string TableName => Constants.TableTestSetExecutions;
 
-    protected override string SchemaName => Constants.Schema;
+    protected override string SchemaName => Constants.SCHEMA;
 
     protected override string JoinColumnName => "FolderId";
 
-    protected override string SourceSchemaName => Constants.Schema;
+    protected override string SourceSchemaName => Constants.SCHEMA;
 
     protected override string SourceTableName => Constants.TableFolders;
 

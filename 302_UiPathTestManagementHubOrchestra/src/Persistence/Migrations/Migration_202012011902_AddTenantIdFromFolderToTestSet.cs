@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
@@ -18,11 +19,11 @@ public class Migration_202012011902_AddTenantIdFromFolderToTestSet : AddTenantId
     /// </summary>
     protected override string TableName => Constants.TableTestSets;
 
-    protected override string SchemaName => Constants.Schema;
+    protected override string SchemaName => Constants.SCHEMA;
 
     protected override string JoinColumnName => "FolderId";
 
-    protected override string SourceSchemaName => Constants.Schema;
+    protected override string SourceSchemaName => Constants.SCHEMA;
 
     protected override string SourceTableName => Constants.TableFolders;
 

@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
@@ -19,11 +20,11 @@ public class Migration_202012011903_AddTenantIdFromTestSetExecutionToTestCaseExe
     /// </summary>
     protected override string TableName => Constants.TableTestCaseExecutions;
 
-    protected override string SchemaName => Constants.Schema;
+    protected override string SchemaName => Constants.SCHEMA;
 
     protected override string JoinColumnName => "TestSetExecutionId";
 
-    protected override string SourceSchemaName => Constants.Schema;
+    protected override string SourceSchemaName => Constants.SCHEMA;
 
     protected override string SourceTableName => Constants.TableTestSetExecutions;
 

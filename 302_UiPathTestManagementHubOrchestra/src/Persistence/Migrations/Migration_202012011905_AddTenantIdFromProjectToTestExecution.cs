@@ -1,4 +1,5 @@
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
@@ -18,7 +19,7 @@ public class Migration_202012011905_AddTenantIdFromProjectToTestExecution: AddTe
     /// </summary>
     protected override string TableName => Constants.TableTestExecutions;
 
-    protected override string SchemaName => Constants.Schema;
+    protected override string SchemaName => Constants.SCHEMA;
 
     protected override string JoinColumnName => "ProjectId";
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FluentMigrator;
+using Constants = UiPath.TestManagementHub.Orchestrator.Persistence.Migrations.MigrationConfig;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
@@ -14,7 +15,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations;
 [Migration(202101281430L)]
 public class Migration_202101281430_FastGuidForOrchestrator : FastGuidMigrationBase
 {
-    protected override string SchemaName => Constants.Schema;
+    protected override string SchemaName => Constants.SCHEMA;
 
     /// <summary>
     /// Each entry maps a table name to a pair of values passed to the base. The first value names a

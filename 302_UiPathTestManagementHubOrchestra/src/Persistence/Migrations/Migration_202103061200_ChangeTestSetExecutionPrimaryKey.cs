@@ -95,12 +95,12 @@ public class Migration_202103061200_ChangeTestSetExecutionPrimaryKey : Migration
             .WithSchema("tmorch").Column("Id");
 
         //constraint rebuildups
-        MigrationHelper.CreateFk(this, schemaName: "tmorch",
-            constraintName: null,
-            childTableName: "TestCaseExecutions",
-            childColumnName: "TestSetExecutionId",
-            parentTableName: "TestSetExecutions",
-            parentColumnName: "Id");
+        MigrationHelper.CreateFk(this, schema: "tmorch",
+            fkName: null,
+            fromTable: "TestCaseExecutions",
+            fromColumn: "TestSetExecutionId",
+            toTable: "TestSetExecutions",
+            toColumn: "Id");
     }
 
     /// <summary>
@@ -167,12 +167,12 @@ public class Migration_202103061200_ChangeTestSetExecutionPrimaryKey : Migration
             .WithSchema("tmorch").Column("Id");
 
         //constraint rebuildups
-        MigrationHelper.CreateFk(this, schemaName: "tmorch",
-            constraintName: "FK_TestCaseExecutions_test_set_execution_id_TestSetExecutions_id",
-            childTableName: "TestCaseExecutions",
-            childColumnName: "TestSetExecutionId",
-            parentTableName: "TestSetExecutions",
-            parentColumnName: "Id",
+        MigrationHelper.CreateFk(this, schema: "tmorch",
+            fkName: "FK_TestCaseExecutions_test_set_execution_id_TestSetExecutions_id",
+            fromTable: "TestCaseExecutions",
+            fromColumn: "TestSetExecutionId",
+            toTable: "TestSetExecutions",
+            toColumn: "Id",
             false);
     }
 }

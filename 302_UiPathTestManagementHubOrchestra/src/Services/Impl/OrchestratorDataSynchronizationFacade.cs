@@ -84,7 +84,7 @@ public class OrchestratorDataSynchronizationFacade : IOrchestratorDataSynchroniz
                 TaskId = task.Id,
                 ParentTaskId = null,
                 TestSetExecutionId = testSetExecution.TestSetExecutionId,
-                Status = OrchestratorSynchronizationTaskStatus.Running,
+                Status = OrchestratorSynchronizationTaskStatus.IN_PROGRESS,
                 TenantId = tenantId,
                 LastUpdated = DateTime.UtcNow
             });
@@ -137,7 +137,7 @@ public class OrchestratorDataSynchronizationFacade : IOrchestratorDataSynchroniz
                 TaskId = task.Id,
                 ParentTaskId = null,
                 TestSetExecutionId = testSetExecution.TestSetExecutionId,
-                Status = OrchestratorSynchronizationTaskStatus.Running,
+                Status = OrchestratorSynchronizationTaskStatus.IN_PROGRESS,
                 TenantId = tenantId,
                 LastUpdated = DateTime.UtcNow
             });
@@ -152,7 +152,7 @@ public class OrchestratorDataSynchronizationFacade : IOrchestratorDataSynchroniz
     /// </summary>
     public async Task<bool> TaskExistsToFetchExecutionDetailsAsync(Guid correlationId)
     {
-        BackgroundTaskCount taskStatus = await _taskService.GetTaskCountByCorrelationIdAsync(correlationId);
+        var taskStatus = await _taskService.GetTaskCountByCorrelationIdAsync(correlationId);
         return !taskStatus.HasNoTasks();
     }
 

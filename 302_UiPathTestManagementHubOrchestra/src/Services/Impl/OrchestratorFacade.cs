@@ -42,6 +42,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
+using CreateTestExecution = UiPath.TestManagementHub.Orchestrator.Abstractions.Commands.CreateTestExecution;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 
@@ -331,7 +332,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = new List<TestCaseInfoDto>
             {
                 new()
@@ -496,7 +497,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = runnableTestCases.Select(tc => new TestCaseInfoDto {UniqueId = tc.AutomationId!.Value})
                 .ToArray(),
             ExecuteOnlySpecifiedTestCases = true
@@ -611,13 +612,13 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         // Shares its lock name with PollTestSetExecutionsLockedAsync, so execution polling and
         // execution reconciliation for one tenant never overlap.
         var semaphore = _synchronizerFactory.GetSynchronizer("OrchestratorFacade_TestSetExecutions_" + _operationContextAccessor.OperationContext.TenantKey);
-        return await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: true, ct), cancellationToken: CancellationToken);
+        return await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: true, ct), ct: CancellationToken);
     }
 
     public async Task PollTestSetExecutionsLockedAsync()
     {   
         var semaphore = _synchronizerFactory.GetSynchronizer("OrchestratorFacade_TestSetExecutions_" + _operationContextAccessor.OperationContext.TenantKey);
-        await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: false, ct), cancellationToken: CancellationToken);
+        await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: false, ct), ct: CancellationToken);
     }
 
     public async Task<bool> SynchronizeReExecutionAsync(OrchestratorExecutionSyncContext orchestratorSyncContext, OrchestratorTestSetExecutionDto orchestratorTestSetExecution, FolderDto folder, bool isAutoCancelation = false)
@@ -672,7 +673,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                     break;
                 }
             }
-        }, cancellationToken: CancellationToken);
+        }, ct: CancellationToken);
     }
     
     private async Task<(OrchestratorTestSetExecutionDto testSetExecution, TestSetExecutionOptionsDto options, FolderKeysDto folderKeysDto, TestSetKeysDto testSetKeysDto, long testSetId)>
@@ -719,7 +720,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = testCases.Select(x => new TestCaseInfoDto
                 {UniqueId = x.UniqueId, ExecutionOrder = x.ExecutionOrder}),
             ExecuteOnlySpecifiedTestCases = true,
@@ -731,7 +732,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             Id = 0,
             Name = string.Empty,
             BatchExecutionKey = options.BatchExecutionKey,
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             StartTime = DateTime.UtcNow,
             Status = TestExecutionStatus.Pending
         };
@@ -938,7 +939,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                 // pass.
                 if (!orchestratorSyncContext.TestCaseCache.TryGetValue(uniqueId, out var testCase))
                 {
-                    orchestratorSyncContext.TestCaseCache[uniqueId] = testCase = await _testCaseFacade.GetByAutomationIdAsync(uniqueId, shouldValidateExistence: false);
+                    orchestratorSyncContext.TestCaseCache[uniqueId] = testCase = await _testCaseFacade.GetByAutomationIdAsync(uniqueId, throwNotFound: false);
                 }
 
                 if (testCase == null)
@@ -1020,7 +1021,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         // progress; it returns false so the caller sees the execution as still unfinished.
         if (executionUpdated && !testSetExecution.Status.IsFinal())
         {
-            var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
+            var testExecutionService = scope.ServiceProvider.GetRequiredService<TestManagement.Abstractions.ServiceInterfaces.ITestExecutionService>();
             var unitOfWorkProvider = scope.ServiceProvider.GetRequiredService<IUnitOfWorkProvider>();
             using var unitOfWork = unitOfWorkProvider.Create();
             foreach (var execution in testCacheById)
@@ -1066,7 +1067,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             
             // Without the details task, each project's test execution is finished here, with a
             // finish command and a Finished notification.
-            var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
+            var testExecutionService = scope.ServiceProvider.GetRequiredService<TestManagement.Abstractions.ServiceInterfaces.ITestExecutionService>();
             foreach (var execution in testCacheById)
             {
                 await UpdateTestExecutionAsync(orchestratorSyncContext, testSetExecution, execution.Value);
@@ -1074,7 +1075,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                 var tmTestExecution = await testExecutionService.GetByIdAsync(execution.Key);
                 await _testExecutionService.PublishOrchestratorSynchronizedEvent(execution.Key, execution.Value, tmTestExecution.RunId);
              await SendFinishCommand(execution.Key, reExecution);
-             await NotifyConsumersAsync(execution.Key.ToString(), nameof(TestExecutionStatus.Finished));
+             await NotifyConsumersAsync(execution.Key.ToString(), nameof(TestManagement.Abstractions.Enums.TestExecutionStatus.Finished));
             }
         }
 
@@ -1212,7 +1213,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                         message: errorMessage,
                         statusCode: ex.StatusCode,
                         innerException: ex,
-                        responseContent: ex.ResponseContent, useDefaultMessage: true);
+                        responseContent: ex.ResponseContent, passErrorMessageToCaller: true);
                 }
 
                 throw;
@@ -1220,7 +1221,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             catch (OrchestratorExecutionException exOrch)
             {
                 // Execution errors from the remote server are surfaced to callers as BadRequest.
-                throw new HttpClientApiException(message: exOrch.Message, statusCode: HttpStatusCode.BadRequest, innerException: exOrch.InnerException, useDefaultMessage: true);
+                throw new HttpClientApiException(message: exOrch.Message, statusCode: HttpStatusCode.BadRequest, innerException: exOrch.InnerException, passErrorMessageToCaller: true);
             }
 
             return returnValue;

@@ -4,6 +4,7 @@ using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
 using UiPath.TestManagementHub.Orchestrator.Domain;
 using UiPath.TestManagementHub.Orchestrator.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -51,7 +52,7 @@ public class
     /// </summary>
     public async Task<int> GetActiveChildrenCount(long parentTaskId)
     {
-        return await GetQueryable<OrchestratorSynchronizationTaskEntity>().CountAsync(ost => ost.ParentTaskId == parentTaskId && ost.Status != Abstractions.OrchestratorBackgroundTaskStatus.Success);
+        return await GetQueryable().CountAsync(ost => ost.ParentTaskId == parentTaskId && ost.Status != OrchestratorSynchronizationTaskStatus.COMPLETED);
     }
 
     /// <summary>
@@ -60,8 +61,8 @@ public class
     /// </summary>
     public async Task<int> GetTasksCountForTestSetExecutionId(long testSetExecutionId)
     {
-        return await GetQueryable<OrchestratorSynchronizationTaskEntity>()
-            .CountAsync(ost => ost.TestSetExecutionId == testSetExecutionId && ost.Status != Abstractions.OrchestratorBackgroundTaskStatus.Success);
+        return await GetQueryable()
+            .CountAsync(ost => ost.TestSetExecutionId == testSetExecutionId && ost.Status != OrchestratorSynchronizationTaskStatus.COMPLETED);
     }
     
     /// <summary>

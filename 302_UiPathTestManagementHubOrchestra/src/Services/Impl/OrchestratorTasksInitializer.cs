@@ -51,7 +51,7 @@ public class OrchestratorTasksInitializer : IBackgroundTaskInitializer
     public async Task InitializeAsync(CancellationToken ct)
     {
         using var uow = _unitOfWorkProvider.Create();
-        using var sync = _synchronizerFactory.Create();
+        var sync = _synchronizerFactory.GetSynchronizer(nameof(OrchestratorTasksInitializer));
 
         _logger.LogInformation("Start TMH Orchestrator initializing");
         Exception exception = null;
@@ -62,19 +62,17 @@ public class OrchestratorTasksInitializer : IBackgroundTaskInitializer
         var tmhTelemetry = scope.ServiceProvider.GetRequiredService<ITmhTelemetry>();
         try
         {
-            await CreateTaskIfNotExists();
+            await sync.LockAsync(CreateTaskIfNotExists, ct: ct);
             // This is reached only when both enqueue calls returned without throwing. Otherwise
             // the catch aborts the unit of work.
-            uow.Complete();
+            await uow.CompleteAsync(ct);
 
             _logger.LogInformation("Finish TMH initializing");
         }
         catch (Exception e)
         {
             exception = e;
-            uow.AddSilentError(e);
             _logger.LogError(e, "Unexpected error during Orchestrator initializing");
-            uow.Abort();
         }
         finally
         {
@@ -82,8 +80,7 @@ public class OrchestratorTasksInitializer : IBackgroundTaskInitializer
             // captured above.
             try
             {
-                uow.DisposeSilentErrors();
-                await uow.DisposeAsync();
+                uow.Dispose();
             }
             catch (Exception unexpectedException)
             {
@@ -96,7 +93,7 @@ public class OrchestratorTasksInitializer : IBackgroundTaskInitializer
         {
             // When both steps failed, the initialization error is reported and the disposal error
             // is only logged.
-            tmhTelemetry.TrackBackgroundProcessInitFailed(nameof(OrchestratorTasksInitializer), (exception ?? unexpectedError).ToString());
+            tmhTelemetry.TrackException(exception ?? unexpectedError);
         }
     }
 

@@ -181,14 +181,14 @@ namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
         {
             // SingleOrDefaultAsync throws if a tenant has more than one reconciliation row, so
             // callers rely on at most one period per tenant.
-            return await GetQueryable<ReconciliationEntity>()
+            return await GetQueryable()
                 .Where(e => e.TenantId == tenantId)
                 .SingleOrDefaultAsync();
         }
 
         private async Task<ReconciliationEntity?> GetEmptyReconciliationEntityForTenant(Guid tenantId)
         {
-            return await GetQueryable<ReconciliationEntity>()
+            return await GetQueryable()
                 .Where(e => e.BatchExecutionKey == null && e.TestSetExecutionId == null && e.TenantId == tenantId)
                 .SingleOrDefaultAsync();
         }

@@ -65,7 +65,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
                     ExecutionStart = orchestratorTestCaseExecution.StartTime,
                     ExecutionEnd = orchestratorTestCaseExecution.EndTime,
                     Result = result,
-                    ExecutionType = ExecutionType.UiPath,
+                    ExecutionType = ExecutionType.Automated,
                     ProjectId = projectId,
                     ExecutionOrder = orchestratorTestCaseExecution.ExecutionOrder
                 }.UseCommandContext(_operationContextAccessor);
@@ -149,7 +149,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
                     ExecutionStart = createTestCaseExecution.StartTime,
                     ExecutionEnd = createTestCaseExecution.EndTime,
                     Result = createTestCaseExecution.Status.ToResult(),
-                    ExecutionType = ExecutionType.UiPath,
+                    ExecutionType = ExecutionType.Automated,
                     ProjectId = projectId,
                     ExecutionOrder = createTestCaseExecution.ExecutionOrder
                 }.UseCommandContext(_operationContextAccessor);

@@ -12,6 +12,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.SimpleServiceBus;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
 {

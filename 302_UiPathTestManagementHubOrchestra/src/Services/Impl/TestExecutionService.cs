@@ -18,6 +18,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.SimpleServiceBus;
 using CreateTestExecution = UiPath.TestManagementHub.Orchestrator.Abstractions.Commands.CreateTestExecution;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
@@ -29,6 +30,8 @@ public class TestExecutionService : BaseEntityWithIdService<OrchestratorDbContex
         : base(dbContextProvider, serviceUtilities)
     {
     }
+
+    private ISimpleServiceBus _simpleServiceBus => _serviceUtilities.ServiceBus;
 
     public async Task<bool> HasTestExecutionAsync(Guid testSetExecutionId, Guid projectId)
     {
@@ -63,7 +66,7 @@ public class TestExecutionService : BaseEntityWithIdService<OrchestratorDbContex
             // The name is the test set name plus a UTC stamp, e.g. "Smoke - 20240131.1405" for
             // 14:05 UTC.
             createTestExecution.Name = $"{createCommand.TestSetName} - {DateTime.UtcNow:yyyyMMdd.HHmm}";
-            createTestExecution.Source = Source.Temporary;
+            createTestExecution.Source = Source.Orchestrator;
             // This maps from the incoming command after the entity mapping, so values from the
             // command overwrite those taken from the entity.
             _mapper.Map(command, createTestExecution);
