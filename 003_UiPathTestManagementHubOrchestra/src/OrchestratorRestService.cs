@@ -15,10 +15,10 @@ using UiPath.TestManagementHub.WebApiCommon;
 namespace UiPath.TestManagementHub.Orchestrator.Api
 {
     /// <summary>
-    /// Client of the Orchestrator REST API on the "OrchestratorClient" HTTP client. Holds the
-    /// members that the build calls: the base address and the S2S probe.
+    /// Client of the Orchestrator REST API on the "OrchestratorClient" HTTP client: the base address
+    /// and the S2S probe here, the API calls in OrchestratorRestService.Calls.cs.
     /// </summary>
-    public class OrchestratorRestService
+    public partial class OrchestratorRestService : IOrchestratorRestService
     {
         public const string HttpClientName = "OrchestratorClient";
         private const string S2STokenServiceName = "OrchestratorS2S";

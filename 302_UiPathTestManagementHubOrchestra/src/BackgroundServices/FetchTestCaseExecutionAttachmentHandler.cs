@@ -61,7 +61,7 @@ public class FetchTestCaseExecutionAttachmentHandler :
         }
 
         // ignoreTenant is false, so the lookup is limited to the current tenant context.
-        var testCaseLog = await testCaseLogQueryService.Service.GetByIdAsync(args.TestCaseLogId, ignoreTenant: false);
+        var testCaseLog = await testCaseLogQueryService.Service.GetByIdAsync(args.TestCaseLogId);
         if (testCaseLog is null)
         {
             _logger.LogInformation(

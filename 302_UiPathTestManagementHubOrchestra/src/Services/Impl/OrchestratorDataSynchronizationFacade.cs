@@ -121,7 +121,7 @@ public class OrchestratorDataSynchronizationFacade : IOrchestratorDataSynchroniz
                 TestCaseExecutionId = testCaseExecutionId,
                 JobKey = jobKey,
                 ProjectId = testCase.ProjectId,
-                FolderKeys = testSetExecution.Folder.FolderKeys()
+                FolderKeys = ((TestSetExecutionWithFolderDto)testSetExecution).Folder.FolderKeys()
             },
             new()
             {

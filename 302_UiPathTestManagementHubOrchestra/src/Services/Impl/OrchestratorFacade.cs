@@ -621,6 +621,47 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: false, ct), ct: CancellationToken);
     }
 
+    /// <summary>
+    /// Reads the tenant's test set executions from its synchronization marker on, a page at a time,
+    /// and syncs each one; after each page the marker moves past the executions that are complete.
+    /// Returns the id of the last execution whose sync completed, null when none did.
+    /// </summary>
+    private async Task<long?> PollTestSetExecutionsAsync(bool reconcile, CancellationToken ct)
+    {
+        var orchestratorSyncContext = new OrchestratorExecutionSyncContext();
+        var markerId = await _tenantSynchronizationStatusService.GetMarkerTestSetExecutionId();
+        long? lastSuccessfulId = null;
+        // The marker is the first incomplete execution, and a page holds the executions after the
+        // id it is given, so the first page starts just before the marker.
+        var lastId = markerId - 1;
+        var polling = true;
+        while (polling && !ct.IsCancellationRequested)
+        {
+            var page = (await _orchestratorRestService.GetTestSetExecutionsAsync(lastId, PollingPageSize)).ToArray();
+            if (page.Length == 0)
+            {
+                break;
+            }
+
+            foreach (var orchestratorTestSetExecution in page)
+            {
+                var folder = await _folderFacade.GetOrUpsertFolderAsync(orchestratorSyncContext, orchestratorTestSetExecution.FolderId);
+                if (await SynchronizeTestSetExecutionAsync(orchestratorSyncContext, orchestratorTestSetExecution, folder, reconcile))
+                {
+                    lastSuccessfulId = orchestratorTestSetExecution.Id;
+                }
+            }
+
+            var last = page[^1];
+            await _tenantSynchronizationStatusService.UpdateMarkerTestSetExecutionWithinBatch(markerId, last.BatchExecutionKey, last.Id);
+            markerId = await _tenantSynchronizationStatusService.GetMarkerTestSetExecutionId();
+            lastId = last.Id;
+            polling = page.Length == PollingPageSize;
+        }
+
+        return lastSuccessfulId;
+    }
+
     public async Task<bool> SynchronizeReExecutionAsync(OrchestratorExecutionSyncContext orchestratorSyncContext, OrchestratorTestSetExecutionDto orchestratorTestSetExecution, FolderDto folder, bool isAutoCancelation = false)
     {
         return await SynchronizeTestSetExecutionAsync(orchestratorSyncContext, orchestratorTestSetExecution, folder, reconcile: false, isAutoCancelation: isAutoCancelation, reExecution: true);

@@ -44,7 +44,7 @@ public class OrchestratorTasksInterceptor : IBackgroundTaskInterceptor<Orchestra
         int addedInterval = _configuration.PollingInterval;
         // An authentication failure ends the chain: no further run is enqueued, so polling stays
         // stopped until something enqueues it again.
-        if(executionContext.ResultStatus == BackgroundTaskResultStatus.Failed && executionContext.Result.Exception.IsAuthenticationException())
+        if(executionContext.ResultStatus == TaskResultStatus.Faulted && executionContext.Result.Exception.IsAuthenticationException())
         {
             _logger.LogInformation(executionContext.Result.Exception, "Skipping further orchestrator scheduling because of Orchestrator authentication exception.");
             return;
