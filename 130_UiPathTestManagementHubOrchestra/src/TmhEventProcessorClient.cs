@@ -7,7 +7,7 @@ using Azure.Messaging.EventHubs;
 using Azure.Messaging.EventHubs.Primitives;
 using Azure.Storage.Blobs;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.Abstractions;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.Interfaces;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
@@ -53,7 +53,7 @@ namespace UiPath.TestManagementHub.OrchestratorEventHubMessaging
 
             await telemetry.TrackOperationAsync(new OperationOptions
             {
-                TelemetryScope = OperationScope.Both,
+                TelemetryScope = TelemetryOperationScope.New,
                 OperationName = "Process.EventHubBatch ConsumerGroup: " + _consumerGroup,
             }, async () =>
             {

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using AutoMapper;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Configurations;
+using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Common.Services;
+using UiPath.TestManagementHub.Messaging.Abstractions;
+using UiPath.TestManagementHub.Orchestrator;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Events;
+using UiPath.TestManagementHub.Orchestrator.Api;
+using UiPath.TestManagementHub.Orchestrator.Api.DTOs;
+using UiPath.TestManagementHub.Orchestrator.Extensions;
+using UiPath.TestManagementHub.Orchestrator.ProcessManager;
+using UiPath.TestManagementHub.Orchestrator.Services;
+using UiPath.TestManagementHub.Orchestrator.Services.Impl;
+using UiPath.TestManagementHub.Platform.Abstractions.Services;
+using UiPath.TestManagementHub.SimpleServiceBus;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+using UiPath.TestManagementHub.WebApiCommon;
+using Xunit;
+using TmSource = UiPath.TestManagementHub.TestManagement.Abstractions.Enums.Source;
+
+namespace Enterprise.Tests.P302;
+
+public class MessageProcessorTests
+{
+    private sealed class Received<T> : IHandle<T> where T : IEvent
+    {
+        public List<T> Events { get; } = new();
+
+        public Task Handle(T message)
+        {
+            Events.Add(message);
+            return Task.CompletedTask;
+        }
+    }
+
+    private static (MessageProcessor processor, ISimpleServiceBus bus, IOperationContextAccessor context) Create()
+    {
+        var bus = SimpleServiceBusImpl.CreateSimpleServiceBus();
+        var mapper = new MapperConfiguration(OrchestratorServiceProviderSetup.AddMappingProfiles).CreateMapper();
+        var context = new OperationContextAccessor();
+        return (new MessageProcessor(bus, mapper, context, NullLogger<MessageProcessor>.Instance), bus, context);
+    }
+
+    [Fact]
+    public async Task A_streamed_test_case_result_is_published_as_a_finished_execution_with_the_operation_correlation_id()
+    {
+        var (processor, bus, context) = Create();
+        var finished = new Received<TestCaseExecutionFinished>();
+        bus.Subscribe<TestCaseExecutionFinished>(finished);
+        var correlationId = Guid.NewGuid();
+        context.OperationContext.WithCorrelationId(correlationId);
+        var jobKey = Guid.NewGuid();
+
+        await processor.ProcessMessage(new EventWrapper
+        {
+            EventName = EventTypes.TestCaseExecutionFailed,
+            EventContent = JsonConvert.SerializeObject(new { Id = 42, JobKey = jobKey, Status = "Failed", ExecutionOrder = 3 }),
+        }, CancellationToken.None);
+
+        var published = Assert.Single(finished.Events);
+        Assert.Equal(42, published.TestCaseExecutionId);
+        Assert.Equal(jobKey, published.JobKey);
+        Assert.Equal(TestExecutionStatus.Failed, published.Status);
+        Assert.Equal(3, published.ExecutionOrder);
+        Assert.Equal(correlationId, published.CorrelationId);
+    }
+
+    [Fact]
+    public async Task Ledger_test_sets_become_folder_events_and_unknown_event_names_are_skipped()
+    {
+        var (processor, bus, _) = Create();
+        var updated = new Received<TestSetUpdated>();
+        bus.Subscribe<TestSetUpdated>(updated);
+        var key = Guid.NewGuid();
+
+        await processor.ProcessMessage(new EventWrapper
+        {
+            EventName = EventTypes.TestSetUpdated,
+            EventContent = JsonConvert.SerializeObject(new { Id = 7, Key = key, OrganizationUnitId = 11, SourceType = 1 }),
+        }, CancellationToken.None);
+        await processor.ProcessMessage(new EventWrapper { EventName = "queueitem.added", EventContent = "{}" }, CancellationToken.None);
+
+        var published = Assert.Single(updated.Events);
+        Assert.Equal(7, published.TestSetId);
+        Assert.Equal(key, published.TestSetKey);
+        Assert.Equal(11, published.FolderId);
+    }
+}
+
+public class ExternalTestSetsProcessManagerTests
+{
+    private sealed class RecordingLinkedTestSetService : ILinkedTestSetService
+    {
+        public List<Guid[]> Invalidated { get; } = new();
+
+        public Task InvalidateLinkedTestSetsAsync(params Guid[] ids)
+        {
+            Invalidated.Add(ids);
+            return Task.CompletedTask;
+        }
+
+        public Task<IList<LinkedTestSetWithFolderDto>> GetAllAsync() => throw new NotSupportedException();
+        public Task<LinkedTestSetWithFolderDto> GetByIdAsync(Guid id) => throw new NotSupportedException();
+        public Task<LinkedTestSetDto> GetByProjectAndOrchestratorTestSetKeysAsync(Guid projectId, TestSetKeysDto testSetKeys) => throw new NotSupportedException();
+        public Task<IEnumerable<LinkedTestSetDto>> GetByOrchestratorTestSetKeysAsync(TestSetKeysDto testSetKeys) => throw new NotSupportedException();
+        public Task<LinkedTestSetDto> CreateAsync(CreateLinkedTestSet createCmd) => throw new NotSupportedException();
+        public Task<LinkedTestSetDto> UpdateAsync(UpdateLinkedTestSet updateCmd) => throw new NotSupportedException();
+        public Task<LinkedTestSetDto> UpdateTmTestSetIdAsync(UpdateLinkedTestSetTmTestSetId updateCmd) => throw new NotSupportedException();
+        public Task<LinkedTestSetDto> UpdateAsDeletedAsync(UpdateAsDeletedLinkedTestSet updateCmd) => throw new NotSupportedException();
+        public Task DeleteAsync(DeleteLinkedTestSet deleteCmd) => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public async Task Synchronizing_external_test_sets_invalidates_only_the_automation_server_links()
+    {
+        var linkedTestSets = new RecordingLinkedTestSetService();
+        var provider = new ServiceCollection().AddSingleton<ILinkedTestSetService>(linkedTestSets).BuildServiceProvider();
+        var bus = SimpleServiceBusImpl.CreateSimpleServiceBus();
+        var manager = new ExternalTestSetsProcessManager(bus, provider.GetRequiredService<IServiceScopeFactory>());
+        ((ISubscriberRegistrar)manager).StartSubscribing();
+        var orchestratorLink = Guid.NewGuid();
+
+        await bus.Send(new SynchronizeExternalTestSets
+        {
+            ExternalTestSetIds = new[] { (orchestratorLink, TmSource.Orchestrator), (Guid.NewGuid(), TmSource.ThirdParty) },
+        });
+        await bus.Send(new SynchronizeExternalTestSets { ExternalTestSetIds = new[] { (Guid.NewGuid(), TmSource.Studio) } });
+
+        var ids = Assert.Single(linkedTestSets.Invalidated);
+        Assert.Equal(new[] { orchestratorLink }, ids);
+    }
+}
+
+public class ExecutionSyncContextTests
+{
+    [Fact]
+    public void The_tenant_sync_context_set_for_a_batch_reaches_nested_scopes_and_ends_with_its_scope()
+    {
+        var accessor = new OperationContextAccessor();
+        var tenantId = Guid.NewGuid();
+        var syncContext = new TenantOrchestratorExecutionSyncContext();
+        syncContext.TenantSynchronizationContext[tenantId] = new OrchestratorExecutionSyncContext();
+
+        using (accessor.SetScoped(ctx => ctx.WithTenantExecutionSyncContext(syncContext)))
+        {
+            using (accessor.SetScoped(ctx => ctx.WithTenant(tenantId, "tenant")))
+            {
+                Assert.Same(syncContext.TenantSynchronizationContext[tenantId], accessor.OperationContext.GetExecutionSyncContext());
+            }
+        }
+
+        Assert.Null(accessor.OperationContext.GetTenantExecutionSyncContext());
+        Assert.Null(((OperationContext)null).WithTenantExecutionSyncContext(syncContext));
+    }
+}
+
+public class OrchestratorRestServiceTests
+{
+    private sealed class Server : HttpMessageHandler
+    {
+        public List<HttpRequestMessage> Requests { get; } = new();
+        public Func<HttpRequestMessage, HttpResponseMessage> Answer { get; set; }
+
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Requests.Add(request);
+            return Task.FromResult(Answer(request));
+        }
+    }
+
+    private sealed class Clients(HttpMessageHandler handler) : IHttpClientFactory
+    {
+        public HttpClient CreateClient(string name) => new(handler, disposeHandler: false);
+    }
+
+    private sealed class Config(OrchestratorConfiguration config) : IServiceProxy<IAggregatedConfigService>, IAggregatedConfigService
+    {
+        public IAggregatedConfigService Service => this;
+        public AuthenticationMethod OrchestratorAuthenticationMethod => config.AuthenticationMethod;
+        public OrchestratorConfiguration OrchestratorConfig => config;
+        public bool IsMultitenancyEnabled() => false;
+        public void UpdateAuthenticationMethod(bool s2SEnabled) { }
+    }
+
+    private sealed class NoCache : IPlatformCache
+    {
+        public async ValueTask<TValue> GetValueAsync<TValue>(string key, Func<Task<TValue>> fetch, int cacheExpiryInHours = 0) => await fetch();
+        public async ValueTask<string> GetTokenForServiceAsync(string serviceName, Func<Task<(string token, DateTime expires)>> fetchTokenInfo) => (await fetchTokenInfo()).token;
+    }
+
+    private static OrchestratorRestService Create(Server server) => new(
+        NullLogger<OrchestratorRestService>.Instance,
+        new Clients(server),
+        new Config(new OrchestratorConfiguration { Url = "http://orchestrator.test/" }),
+        Options.Create(new IdentityServerConfiguration()),
+        Options.Create(new PlatformConfiguration()),
+        new OperationContextAccessor(),
+        null,
+        new NoCache());
+
+    private static HttpResponseMessage Json(string json, HttpStatusCode status = HttpStatusCode.OK) =>
+        new(status) { Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json") };
+
+    [Fact]
+    public async Task Test_set_executions_are_read_after_the_marker_in_the_folder_given()
+    {
+        var server = new Server { Answer = _ => Json("{\"value\":[{\"Id\":8,\"BatchExecutionKey\":\"" + Guid.Empty + "\",\"Status\":\"Passed\"}]}") };
+        var service = Create(server);
+
+        var executions = (await service.GetTestSetExecutionsAsync(7, 100, new FolderKeysDto(5, Guid.Parse("11111111-2222-3333-4444-555555555555")))).ToList();
+
+        var request = Assert.Single(server.Requests);
+        Assert.Equal("http://orchestrator.test/odata/TestSetExecutions?$filter=Id gt 7&$orderby=Id asc&$top=100", Uri.UnescapeDataString(request.RequestUri!.AbsoluteUri));
+        Assert.Equal("5", request.Headers.GetValues("X-UIPATH-OrganizationUnitId").Single());
+        Assert.Equal("11111111-2222-3333-4444-555555555555", request.Headers.GetValues("X-UIPATH-FolderKey").Single());
+        Assert.Equal(8, Assert.Single(executions).Id);
+        Assert.Equal(TestExecutionStatus.Passed, executions[0].Status);
+    }
+
+    [Fact]
+    public async Task A_missing_test_set_reads_as_none_and_other_refusals_raise_their_status()
+    {
+        var server = new Server { Answer = r => Json("{}", r.Method == HttpMethod.Get ? HttpStatusCode.NotFound : HttpStatusCode.Conflict) };
+        var service = Create(server);
+
+        Assert.Null(await service.GetTestSetAsync(new TestSetKeysDto(3), new FolderKeysDto(1)));
+        var error = await Assert.ThrowsAsync<HttpClientApiException>(() => service.CreateTestSetForReleaseVersionAsync(new FolderKeysDto(1), new BuildTestSetRequestMessageDto()));
+        Assert.Equal(HttpStatusCode.Conflict, error.StatusCode);
+        await Assert.ThrowsAsync<HttpClientApiException>(() => service.GetReleasesForPackageVersionAsync("pkg", "1.0.0"));
+    }
+
+    [Fact]
+    public async Task The_licence_holds_only_when_the_server_grants_it()
+    {
+        var server = new Server { Answer = _ => Json("{\"value\":false}") };
+        Assert.False(await Create(server).HasTestAutomationLicense());
+
+        server.Answer = _ => Json("{}", HttpStatusCode.ServiceUnavailable);
+        await Assert.ThrowsAsync<HttpClientApiException>(() => Create(server).HasTestAutomationLicense());
+    }
+}
