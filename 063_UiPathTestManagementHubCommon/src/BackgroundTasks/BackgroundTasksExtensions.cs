@@ -8,6 +8,13 @@ public static class BackgroundTasksExtensions
     /// <summary>
     /// True only when all four counters are zero; a negative counter could also make the sum zero.
     /// </summary>
+    public static bool HasNoTasks(this BackgroundTaskCount taskCount) =>
+        taskCount.WaitingForCorrelationCount + taskCount.ReadyCount + taskCount.AcquiredCount + taskCount.RunningCount ==
+        0;
+
+    /// <summary>
+    /// The same check for the count that the task services answer.
+    /// </summary>
     public static bool HasNoTasks(this UiPath.Scheduler.Core.BackgroundTasks.Model.BackgroundTaskCount taskCount) =>
         taskCount.WaitingForCorrelationCount + taskCount.ReadyCount + taskCount.AcquiredCount + taskCount.RunningCount ==
         0;
