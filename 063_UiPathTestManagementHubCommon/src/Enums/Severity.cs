@@ -16,5 +16,6 @@ public enum Severity
     /// </summary>
     Important = 5,
     Subpar = 6,
+    Failure = 7,
     Informative = 8
 }

@@ -207,9 +207,12 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
             return;
         }
 
+        await OnBeforeDelete(entity, command);
         GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
         await OnAfterDelete(entity, command);
     }
+
+    protected virtual Task OnBeforeDelete(TEntity entity, ICommand command) => Task.CompletedTask;
 
 }

@@ -19,7 +19,6 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Synchronization;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.Constants;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.RequestModels;
@@ -39,11 +38,11 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using UiPath.TestManagementHub.Common.FeatureFlags;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Extensions;
-using UiPath.TestManagementHub.SignalR.Abstractions.Extensions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
+using CreateTestExecution = UiPath.TestManagementHub.Orchestrator.Abstractions.Commands.CreateTestExecution;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl;
 
@@ -333,7 +332,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = new List<TestCaseInfoDto>
             {
                 new()
@@ -498,7 +497,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = runnableTestCases.Select(tc => new TestCaseInfoDto {UniqueId = tc.AutomationId!.Value})
                 .ToArray(),
             ExecuteOnlySpecifiedTestCases = true
@@ -613,13 +612,54 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         // Shares its lock name with PollTestSetExecutionsLockedAsync, so execution polling and
         // execution reconciliation for one tenant never overlap.
         var semaphore = _synchronizerFactory.GetSynchronizer("OrchestratorFacade_TestSetExecutions_" + _operationContextAccessor.OperationContext.TenantKey);
-        return await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: true, ct), cancellationToken: CancellationToken);
+        return await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: true, ct), ct: CancellationToken);
     }
 
     public async Task PollTestSetExecutionsLockedAsync()
     {   
         var semaphore = _synchronizerFactory.GetSynchronizer("OrchestratorFacade_TestSetExecutions_" + _operationContextAccessor.OperationContext.TenantKey);
-        await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: false, ct), cancellationToken: CancellationToken);
+        await semaphore.LockAsync(async ct => await PollTestSetExecutionsAsync(reconcile: false, ct), ct: CancellationToken);
+    }
+
+    /// <summary>
+    /// Reads the tenant's test set executions from its synchronization marker on, a page at a time,
+    /// and syncs each one; after each page the marker moves past the executions that are complete.
+    /// Returns the id of the last execution whose sync completed, null when none did.
+    /// </summary>
+    private async Task<long?> PollTestSetExecutionsAsync(bool reconcile, CancellationToken ct)
+    {
+        var orchestratorSyncContext = new OrchestratorExecutionSyncContext();
+        var markerId = await _tenantSynchronizationStatusService.GetMarkerTestSetExecutionId();
+        long? lastSuccessfulId = null;
+        // The marker is the first incomplete execution, and a page holds the executions after the
+        // id it is given, so the first page starts just before the marker.
+        var lastId = markerId - 1;
+        var polling = true;
+        while (polling && !ct.IsCancellationRequested)
+        {
+            var page = (await _orchestratorRestService.GetTestSetExecutionsAsync(lastId, PollingPageSize)).ToArray();
+            if (page.Length == 0)
+            {
+                break;
+            }
+
+            foreach (var orchestratorTestSetExecution in page)
+            {
+                var folder = await _folderFacade.GetOrUpsertFolderAsync(orchestratorSyncContext, orchestratorTestSetExecution.FolderId);
+                if (await SynchronizeTestSetExecutionAsync(orchestratorSyncContext, orchestratorTestSetExecution, folder, reconcile))
+                {
+                    lastSuccessfulId = orchestratorTestSetExecution.Id;
+                }
+            }
+
+            var last = page[^1];
+            await _tenantSynchronizationStatusService.UpdateMarkerTestSetExecutionWithinBatch(markerId, last.BatchExecutionKey, last.Id);
+            markerId = await _tenantSynchronizationStatusService.GetMarkerTestSetExecutionId();
+            lastId = last.Id;
+            polling = page.Length == PollingPageSize;
+        }
+
+        return lastSuccessfulId;
     }
 
     public async Task<bool> SynchronizeReExecutionAsync(OrchestratorExecutionSyncContext orchestratorSyncContext, OrchestratorTestSetExecutionDto orchestratorTestSetExecution, FolderDto folder, bool isAutoCancelation = false)
@@ -674,7 +714,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                     break;
                 }
             }
-        }, cancellationToken: CancellationToken);
+        }, ct: CancellationToken);
     }
     
     private async Task<(OrchestratorTestSetExecutionDto testSetExecution, TestSetExecutionOptionsDto options, FolderKeysDto folderKeysDto, TestSetKeysDto testSetKeysDto, long testSetId)>
@@ -721,7 +761,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         var options = new TestSetExecutionOptionsDto
         {
             BatchExecutionKey = Guid.NewGuid(),
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             TestCases = testCases.Select(x => new TestCaseInfoDto
                 {UniqueId = x.UniqueId, ExecutionOrder = x.ExecutionOrder}),
             ExecuteOnlySpecifiedTestCases = true,
@@ -733,7 +773,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             Id = 0,
             Name = string.Empty,
             BatchExecutionKey = options.BatchExecutionKey,
-            TriggerType = ExecutionTriggerType.Api,
+            TriggerType = ExecutionTriggerType.ExternalTool,
             StartTime = DateTime.UtcNow,
             Status = TestExecutionStatus.Pending
         };
@@ -940,7 +980,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                 // pass.
                 if (!orchestratorSyncContext.TestCaseCache.TryGetValue(uniqueId, out var testCase))
                 {
-                    orchestratorSyncContext.TestCaseCache[uniqueId] = testCase = await _testCaseFacade.GetByAutomationIdAsync(uniqueId, shouldValidateExistence: false);
+                    orchestratorSyncContext.TestCaseCache[uniqueId] = testCase = await _testCaseFacade.GetByAutomationIdAsync(uniqueId, throwNotFound: false);
                 }
 
                 if (testCase == null)
@@ -1022,7 +1062,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
         // progress; it returns false so the caller sees the execution as still unfinished.
         if (executionUpdated && !testSetExecution.Status.IsFinal())
         {
-            var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
+            var testExecutionService = scope.ServiceProvider.GetRequiredService<TestManagement.Abstractions.ServiceInterfaces.ITestExecutionService>();
             var unitOfWorkProvider = scope.ServiceProvider.GetRequiredService<IUnitOfWorkProvider>();
             using var unitOfWork = unitOfWorkProvider.Create();
             foreach (var execution in testCacheById)
@@ -1068,7 +1108,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             
             // Without the details task, each project's test execution is finished here, with a
             // finish command and a Finished notification.
-            var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
+            var testExecutionService = scope.ServiceProvider.GetRequiredService<TestManagement.Abstractions.ServiceInterfaces.ITestExecutionService>();
             foreach (var execution in testCacheById)
             {
                 await UpdateTestExecutionAsync(orchestratorSyncContext, testSetExecution, execution.Value);
@@ -1076,7 +1116,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                 var tmTestExecution = await testExecutionService.GetByIdAsync(execution.Key);
                 await _testExecutionService.PublishOrchestratorSynchronizedEvent(execution.Key, execution.Value, tmTestExecution.RunId);
              await SendFinishCommand(execution.Key, reExecution);
-             await NotifyConsumersAsync(execution.Key.ToString(), nameof(TestExecutionStatus.Finished));
+             await NotifyConsumersAsync(execution.Key.ToString(), nameof(TestManagement.Abstractions.Enums.TestExecutionStatus.Finished));
             }
         }
 
@@ -1214,7 +1254,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
                         message: errorMessage,
                         statusCode: ex.StatusCode,
                         innerException: ex,
-                        responseContent: ex.ResponseContent, useDefaultMessage: true);
+                        responseContent: ex.ResponseContent, passErrorMessageToCaller: true);
                 }
 
                 throw;
@@ -1222,7 +1262,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             catch (OrchestratorExecutionException exOrch)
             {
                 // Execution errors from the remote server are surfaced to callers as BadRequest.
-                throw new HttpClientApiException(message: exOrch.Message, statusCode: HttpStatusCode.BadRequest, innerException: exOrch.InnerException, useDefaultMessage: true);
+                throw new HttpClientApiException(message: exOrch.Message, statusCode: HttpStatusCode.BadRequest, innerException: exOrch.InnerException, passErrorMessageToCaller: true);
             }
 
             return returnValue;

@@ -1,13 +1,10 @@
 using Microsoft.EntityFrameworkCore;
-using UiPath.TestManagementHub.Common.EntityServices;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.LueTranlatorServices;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.Tenancy;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.Common.Validations;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Commands;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
 using UiPath.TestManagementHub.Orchestrator.Domain;
 using UiPath.TestManagementHub.Orchestrator.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -55,7 +52,7 @@ public class
     /// </summary>
     public async Task<int> GetActiveChildrenCount(long parentTaskId)
     {
-        return await GetQueryable<OrchestratorSynchronizationTaskEntity>().CountAsync(ost => ost.ParentTaskId == parentTaskId && ost.Status != Abstractions.OrchestratorBackgroundTaskStatus.Success);
+        return await GetQueryable().CountAsync(ost => ost.ParentTaskId == parentTaskId && ost.Status != OrchestratorSynchronizationTaskStatus.COMPLETED);
     }
 
     /// <summary>
@@ -64,8 +61,8 @@ public class
     /// </summary>
     public async Task<int> GetTasksCountForTestSetExecutionId(long testSetExecutionId)
     {
-        return await GetQueryable<OrchestratorSynchronizationTaskEntity>()
-            .CountAsync(ost => ost.TestSetExecutionId == testSetExecutionId && ost.Status != Abstractions.OrchestratorBackgroundTaskStatus.Success);
+        return await GetQueryable()
+            .CountAsync(ost => ost.TestSetExecutionId == testSetExecutionId && ost.Status != OrchestratorSynchronizationTaskStatus.COMPLETED);
     }
     
     /// <summary>

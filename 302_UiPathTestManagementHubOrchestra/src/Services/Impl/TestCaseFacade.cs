@@ -6,15 +6,13 @@ using System.Threading.Tasks;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.Entities;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
-using UiPath.TestManagementHub.Orchestrator.Api.Queries;
-using UiPath.TestManagementHub.Orchestrator.Facilities;
 using UiPath.TestManagementHub.Orchestrator.Mapping;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.SimpleServiceBus;
 
 namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
 {
