@@ -2,6 +2,7 @@ using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using UiPath.Scheduler.Core.HttpClients;
 using UiPath.TestManagementHub.AISolutions.BackgroundTasks;
 using UiPath.TestManagementHub.AISolutions.Clients;
 using UiPath.TestManagementHub.AISolutions.Handlers;

@@ -1,7 +1,7 @@
 namespace UiPath.TestManagementHub.Common.BackgroundTasks;
 
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Model;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 
 public static class BackgroundTasksExtensions
 {

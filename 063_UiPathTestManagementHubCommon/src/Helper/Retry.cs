@@ -9,7 +9,20 @@ namespace UiPath.TestManagementHub.Common.Helper;
 /// </summary>
 public static class Retry
 {
-    public static async Task<T> IfThrowsAsync<T>(Func<Task<T>> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
+    public static Task<T> IfThrowsAsync<T>(Func<Task<T>> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
+        => IfThrowsAsync(action, logger, _ => true, maxAttempts, delayMilliseconds);
+
+    /// <summary>
+    /// Retries only the exceptions that shouldRetry accepts; any other is thrown at once.
+    /// </summary>
+    public static Task IfThrowsAsync(Func<Task> action, ILogger logger, Func<Exception, bool> shouldRetry, int maxAttempts = 3, int delayMilliseconds = 100)
+        => IfThrowsAsync(async () =>
+        {
+            await action();
+            return true;
+        }, logger, shouldRetry, maxAttempts, delayMilliseconds);
+
+    private static async Task<T> IfThrowsAsync<T>(Func<Task<T>> action, ILogger logger, Func<Exception, bool> shouldRetry, int maxAttempts, int delayMilliseconds)
     {
         for (var attempt = 1; ; attempt++)
         {
@@ -17,7 +30,7 @@ public static class Retry
             {
                 return await action();
             }
-            catch (Exception exception) when (attempt < maxAttempts)
+            catch (Exception exception) when (attempt < maxAttempts && shouldRetry(exception))
             {
                 logger?.LogWarning(exception, $"Attempt {attempt} of {maxAttempts} failed, retrying.");
                 await Task.Delay(delayMilliseconds * attempt);

@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.Transactions;
+using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
@@ -51,6 +52,17 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected virtual IQueryable<TEntity> GetQueryable() => GetEntitySet();
 
     protected DbSet<TEntity> GetEntitySet() => GetDbContext().Set<TEntity>();
+
+    /// <summary>
+    /// Another entity set of the same context, for services that read beside their own entity.
+    /// </summary>
+    protected IQueryable<T> GetQueryable<T>() where T : class => GetDbContext().Set<T>();
+
+    /// <summary>
+    /// True for a transient database fault (a deadlock, a timeout, a lost connection) that a retry
+    /// may get past.
+    /// </summary>
+    protected static bool ShouldRetry(Exception ex) => ex.IsAnyRetryableException();
 
     protected IUnitOfWork CreateTransactionUow() => _serviceUtilities.CreateTransactionUow(_dbContextProvider);
 

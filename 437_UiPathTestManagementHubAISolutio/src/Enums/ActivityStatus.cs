@@ -9,6 +9,14 @@ namespace UiPath.TestManagementHub.AISolutions.Abstractions.Enums
         InProgress = 2,
         Processed = 3,
         Failed = 4,
-        TokenLimitReached = 5
+        TokenLimitReached = 5,
+
+        // Names the AI solutions service and its background task use for the states above: an
+        // activity waits as Pending, ends as Completed (read back as Success), and a run whose
+        // retries ran out is reported as a failure.
+        Pending = NotStarted,
+        Completed = Processed,
+        Success = Processed,
+        RetriesExceeded = Failed
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.AISolutions.Abstractions.Commands;
 using UiPath.TestManagementHub.AISolutions.Abstractions.Enums;
 using UiPath.TestManagementHub.Notification.Abstractions.Commands;
@@ -30,6 +31,14 @@ namespace UiPath.TestManagementHub.AISolutions.Services.Impl
         ];
         private readonly ISimpleServiceBus _serviceBus;
         private readonly IOperationContextAccessor _operationContextAccessor;
+
+        public LlmActivityNotificationFacade(ISimpleServiceBus serviceBus,
+                                             IServiceScopeFactory serviceScopeFactory,
+                                             IOperationContextAccessor operationContextAccessor) : base(serviceScopeFactory)
+        {
+            _serviceBus = serviceBus;
+            _operationContextAccessor = operationContextAccessor;
+        }
 
         public override async Task CreateAndPublishNotificationAsync(LlmTestCasesGenerationNotification message)
         {

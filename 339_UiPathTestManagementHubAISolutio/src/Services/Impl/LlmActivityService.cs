@@ -11,11 +11,9 @@ using UiPath.TestManagementHub.AISolutions.Abstractions.Commands;
 using UiPath.TestManagementHub.AISolutions.Abstractions.DTOs;
 using UiPath.TestManagementHub.AISolutions.Abstractions.Enums;
 using UiPath.TestManagementHub.AISolutions.Abstractions.PurgeActivityOptions;
-using UiPath.TestManagementHub.AISolutions.Abstractions.Responses;
 using UiPath.TestManagementHub.AISolutions.BackgroundTasks;
 using UiPath.TestManagementHub.AISolutions.Domain;
 using UiPath.TestManagementHub.AISolutions.Persistence;
-using UiPath.TestManagementHub.Common.Const;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Helper;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -140,7 +138,7 @@ namespace UiPath.TestManagementHub.AISolutions.Services.Impl
         {
             // A missing id throws here, so null is only returned for an existing activity that has
             // not reached Success.
-            var entity = await FindEntityByIdAsync(id, throwIfNotExists: true);
+            var entity = await FindEntityByIdAsync(id, true);
             if (entity != null && entity.ActivityStatus == ActivityStatus.Success)
             {
                 // Response holds the generated test cases as a JSON list of AITestCaseDto.
