@@ -39,5 +39,5 @@ public class LlmActivityEntity : BaseGuidEntity, ITenantAware, ICreationTracking
     public Guid? CreatedBy { get; set; }
 
     [Column(MigrationConfig.ColumnResponse)]
-    public string Response { get; set; }
+    public string? Response { get; set; }
 }
