@@ -13,7 +13,12 @@ public enum SearchProvider
     None,
     Elastic,
     Built_in,
-    Sql
+    Sql,
+
+    // Names the search service gives the providers: its own Lucene index is the built-in search,
+    // and the test manager's search service runs on SQL full-text search.
+    Lucene = Built_in,
+    TestManager = Sql
 }
 
 public class SearchConfiguration

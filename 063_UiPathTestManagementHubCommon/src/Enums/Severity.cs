@@ -14,6 +14,8 @@ public enum Severity
     /// <summary>
     /// Named severities that endpoints give; telemetry records the name.
     /// </summary>
+    Error = 8,
+    Warning = 9,
     Important = 5,
     Subpar = 6
 }

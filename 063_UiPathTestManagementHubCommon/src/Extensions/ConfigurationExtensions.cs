@@ -1,4 +1,6 @@
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 
 namespace UiPath.TestManagementHub.Common.Extensions;
 
@@ -26,4 +28,11 @@ public static class ConfigurationExtensions
 
         return new T();
     }
+
+    /// <summary>
+    /// Registers the settings class, read as GetConfig reads it, for the services that take it as
+    /// IOptions.
+    /// </summary>
+    public static IServiceCollection AddConfig<T>(this IServiceCollection services, IConfiguration configuration) where T : class, new()
+        => services.AddSingleton(Options.Create(configuration.GetConfig<T>()));
 }

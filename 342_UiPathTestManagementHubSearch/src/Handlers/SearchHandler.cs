@@ -20,7 +20,8 @@ public class SearchHandler : BaseEventHandler,
                              IHandle<TestSetUpdated>,
                              IHandle<TestCaseDeleted>,
                              IHandle<RequirementDeleted>,
-                             IHandle<TestSetDeleted>
+                             IHandle<TestSetDeleted>,
+                             ISubscriberRegistrar
 {
     private readonly ISearchServiceWrite _searchServiceWrite;
     private readonly ISynchronizer _semaphoreSlimLocker;

@@ -11,9 +11,7 @@ public class SearchProfile : Profile
 {
     public SearchProfile()
     {
-        // Every document field is added with Field.Store.NO, so GetValues finds nothing for these
-        // names on a document built by this profile and each member comes back null. ObjectType
-        // then reaches Enum.Parse as null and throws.
+        // Every document field is stored, so a hit read back from the index gives these values.
         CreateMap<Document, SearchResultDto>()
             .ForMember(x => x.Id, opt => opt.MapFrom(x => x.GetValues("Id").FirstOrDefault()))
             .ForMember(x => x.Name, opt => opt.MapFrom(x => x.GetValues("Name").FirstOrDefault()))
@@ -29,17 +27,17 @@ public class SearchProfile : Profile
             {
                 // StringField indexes the whole Guid text as one untokenized term, so exact-match
                 // lookups by "Id" can find it. TextField would split it at the hyphens.
-                doc.Fields.Add(new StringField("Id", tcc.Id.ToString(), Field.Store.NO));
-                doc.Fields.Add(new TextField("Name", tcc.Name, Field.Store.NO));
-                doc.Fields.Add(new TextField("Objkey", tcc.ObjKey, Field.Store.NO));
+                doc.Fields.Add(new StringField("Id", tcc.Id.ToString(), Field.Store.YES));
+                doc.Fields.Add(new TextField("Name", tcc.Name, Field.Store.YES));
+                doc.Fields.Add(new TextField("Objkey", tcc.ObjKey, Field.Store.YES));
                 // Every new document starts with an empty label. Labels only arrive later through
                 // the ObjectLabelCreated and ObjectLabelDeleted events.
-                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("ProjectId", tcc.ProjectId.ToString(), Field.Store.NO));
+                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("ProjectId", tcc.ProjectId.ToString(), Field.Store.YES));
                 // A fresh Guid on every mapping means the created and updated documents for one
                 // object never share an "InternalId".
-                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestCase.ToString(), Field.Store.NO));
+                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestCase.ToString(), Field.Store.YES));
                 // AutomationId is the only field stored and not indexed. It can be read back from
                 // a hit but cannot be searched.
                 doc.Fields.Add(new StoredField("AutomationId", tcc.AutomationId.ToString() ?? string.Empty));
@@ -49,13 +47,13 @@ public class SearchProfile : Profile
         CreateMap<TestCaseUpdated, Document>()
            .AfterMap((tcu, doc) =>
            {
-               doc.Fields.Add(new StringField("Id", tcu.Id.ToString(), Field.Store.NO));
-               doc.Fields.Add(new TextField("Name", tcu.Name, Field.Store.NO));
-               doc.Fields.Add(new TextField("Objkey", tcu.ObjKey, Field.Store.NO));
-               doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-               doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.NO));
-               doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-               doc.Fields.Add(new StringField("ObjectType", ObjectType.TestCase.ToString(), Field.Store.NO));
+               doc.Fields.Add(new StringField("Id", tcu.Id.ToString(), Field.Store.YES));
+               doc.Fields.Add(new TextField("Name", tcu.Name, Field.Store.YES));
+               doc.Fields.Add(new TextField("Objkey", tcu.ObjKey, Field.Store.YES));
+               doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+               doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.YES));
+               doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+               doc.Fields.Add(new StringField("ObjectType", ObjectType.TestCase.ToString(), Field.Store.YES));
                doc.Fields.Add(new StoredField("AutomationId", tcu.AutomationId.ToString()));
            });
         // Requirement and test set documents have no "AutomationId" field. Only test cases carry
@@ -63,46 +61,46 @@ public class SearchProfile : Profile
         CreateMap<RequirementCreated, Document>()
             .AfterMap((reqc, doc) =>
             {
-                doc.Fields.Add(new StringField("Id", reqc.Id.ToString(), Field.Store.NO));
-                doc.Fields.Add(new TextField("Name", reqc.Name, Field.Store.NO));
-                doc.Fields.Add(new TextField("Objkey", reqc.ObjKey, Field.Store.NO));
-                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("ProjectId", reqc.ProjectId.ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("ObjectType", ObjectType.Requirement.ToString(), Field.Store.NO));
+                doc.Fields.Add(new StringField("Id", reqc.Id.ToString(), Field.Store.YES));
+                doc.Fields.Add(new TextField("Name", reqc.Name, Field.Store.YES));
+                doc.Fields.Add(new TextField("Objkey", reqc.ObjKey, Field.Store.YES));
+                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("ProjectId", reqc.ProjectId.ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("ObjectType", ObjectType.Requirement.ToString(), Field.Store.YES));
             });
         CreateMap<RequirementUpdated, Document>()
             .AfterMap((requ, doc) =>
             {
-                doc.Fields.Add(new StringField("Id", requ.Id.ToString(), Field.Store.NO));
-                doc.Fields.Add(new TextField("Name", requ.Name, Field.Store.NO));
-                doc.Fields.Add(new TextField("Objkey", requ.ObjKey, Field.Store.NO));
-                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("ObjectType", ObjectType.Requirement.ToString(), Field.Store.NO));
+                doc.Fields.Add(new StringField("Id", requ.Id.ToString(), Field.Store.YES));
+                doc.Fields.Add(new TextField("Name", requ.Name, Field.Store.YES));
+                doc.Fields.Add(new TextField("Objkey", requ.ObjKey, Field.Store.YES));
+                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("ObjectType", ObjectType.Requirement.ToString(), Field.Store.YES));
             });
         CreateMap<TestSetCreated, Document>()
             .AfterMap((tsc, doc) =>
             {
-                doc.Fields.Add(new StringField("Id", tsc.Id.ToString(), Field.Store.NO));
-                doc.Fields.Add(new TextField("Name", tsc.Name, Field.Store.NO));
-                doc.Fields.Add(new TextField("Objkey", tsc.ObjKey, Field.Store.NO));
-                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("ProjectId", tsc.ProjectId.ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestSet.ToString(), Field.Store.NO));
+                doc.Fields.Add(new StringField("Id", tsc.Id.ToString(), Field.Store.YES));
+                doc.Fields.Add(new TextField("Name", tsc.Name, Field.Store.YES));
+                doc.Fields.Add(new TextField("Objkey", tsc.ObjKey, Field.Store.YES));
+                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("ProjectId", tsc.ProjectId.ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestSet.ToString(), Field.Store.YES));
             });
         CreateMap<TestSetUpdated, Document>()
             .AfterMap((tsu, doc) =>
             {
-                doc.Fields.Add(new StringField("Id", tsu.Id.ToString(), Field.Store.NO));
-                doc.Fields.Add(new TextField("Name", tsu.Name, Field.Store.NO));
-                doc.Fields.Add(new TextField("Objkey", tsu.ObjKey, Field.Store.NO));
-                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.NO));
-                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO));
-                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestSet.ToString(), Field.Store.NO));
+                doc.Fields.Add(new StringField("Id", tsu.Id.ToString(), Field.Store.YES));
+                doc.Fields.Add(new TextField("Name", tsu.Name, Field.Store.YES));
+                doc.Fields.Add(new TextField("Objkey", tsu.ObjKey, Field.Store.YES));
+                doc.Fields.Add(new TextField("Label", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("ProjectId", string.Empty, Field.Store.YES));
+                doc.Fields.Add(new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES));
+                doc.Fields.Add(new StringField("ObjectType", ObjectType.TestSet.ToString(), Field.Store.YES));
             });
 
         // Delete events reduce to the object's Guid, which is presumably matched against the "Id"

@@ -11,14 +11,12 @@ public class SearchRequestValidator : AbstractValidator<SearchRequest>
     public SearchRequestValidator(IOptions<SearchConfiguration> searchConfiguration)
     {
         // Trimmed first, so a token of only spaces is rejected as blank.
-        RuleFor(x => x.SearchToken)
-            .Transform(x => x?.Trim())
+        Transform(x => x.SearchToken, x => x?.Trim())
             .NotEmpty().WithMessage(ErrorCodes.Validation_Search_SearchToken_Cannot_Be_Blank)
                 .DependentRules(() =>
                 {
                     // The length is counted after trimming; with a minimum of 3, " ab " fails.
-                    RuleFor(x => x.SearchToken)
-                        .Transform(x => x?.Trim())
+                    Transform(x => x.SearchToken, x => x?.Trim())
                         .MinimumLength(searchConfiguration.Value.SearchTokenMinLength)
                             .WithMessage(string.Format(ErrorCodes.Validation_Search_SearchToken_Too_Short, searchConfiguration.Value.SearchTokenMinLength));
                 });

@@ -16,7 +16,7 @@ namespace UiPath.TestManagementHub.Search.Persistence.Migrations
         /// The key is the table name. The value holds the name of the existing default constraint
         /// to replace and a flag passed to the base class.
         /// </summary>
-        protected override Dictionary<string, (string DefaultConstraintName, bool IsFingerprint)> Tables => new Dictionary<string, (string, bool)>
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables => new Dictionary<string, (string, bool)>
         {
             { "SearchIndex", (DefaultConstraintName: "DF_SearchIndex_id", IsFingerprint: false) },
         };

@@ -44,11 +44,11 @@ public class DocumentUpdater : IDocumentUpdater
             // RemoveField drops one field of that name, so a second Label or ProjectId on newDoc
             // would remain.
             newDoc.RemoveField("Label");
-            newDoc.Add(new TextField("Label", label, Field.Store.NO));
+            newDoc.Add(new TextField("Label", label, Field.Store.YES));
 
             var projectId = document.GetValues("ProjectId").FirstOrDefault();
             newDoc.RemoveField("ProjectId");
-            newDoc.Add(new StringField("ProjectId", projectId, Field.Store.NO));
+            newDoc.Add(new StringField("ProjectId", projectId, Field.Store.YES));
 
             // InternalId is the update key; without it nothing is written.
             if (!string.IsNullOrEmpty(internalId))
@@ -85,13 +85,13 @@ public class DocumentUpdater : IDocumentUpdater
         var oldLabelsField = oldDoc.Fields.Where(x => x.Name == "Label");
 
         var newDocument = CreateNewDocument(oldDoc);
-        newDocument.Add(new TextField("Label", @event.Label, Field.Store.NO));
+        newDocument.Add(new TextField("Label", @event.Label, Field.Store.YES));
 
         foreach (var oldLabelField in oldLabelsField)
         {
             if (!string.IsNullOrEmpty(oldLabelField.GetStringValue()))
             {
-                newDocument.Add(new TextField("Label", oldLabelField.GetStringValue(), Field.Store.NO));
+                newDocument.Add(new TextField("Label", oldLabelField.GetStringValue(), Field.Store.YES));
             }
         }
 
@@ -116,7 +116,7 @@ public class DocumentUpdater : IDocumentUpdater
 
             if (!string.IsNullOrEmpty(oldLabelField.GetStringValue(CultureInfo.InvariantCulture)))
             {
-                newDocument.Add(new TextField("Label", oldLabelField.GetStringValue(), Field.Store.NO));
+                newDocument.Add(new TextField("Label", oldLabelField.GetStringValue(), Field.Store.YES));
             }
         }
 
@@ -124,19 +124,18 @@ public class DocumentUpdater : IDocumentUpdater
     }
 
     /// <summary>
-    /// Copies the first value of each key field and gives the copy a new InternalId. Fields are not
-    /// stored, so a document read back from the index may lack these values.
+    /// Copies the first value of each key field and gives the copy a new InternalId.
     /// </summary>
     private Document CreateNewDocument(Document oldDoc)
     {
         return new Document
         {
-            new StringField("Id", oldDoc.GetValues("Id").FirstOrDefault(), Field.Store.NO),
-            new TextField("Name", oldDoc.GetValues("Name").FirstOrDefault(), Field.Store.NO),
-            new TextField("Objkey", oldDoc.GetValues("Objkey").FirstOrDefault(), Field.Store.NO),
-            new StringField("ProjectId", oldDoc.GetValues("ProjectId").FirstOrDefault(), Field.Store.NO),
-            new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.NO),
-            new StringField("ObjectType", oldDoc.GetValues("ObjectType").FirstOrDefault(), Field.Store.NO)
+            new StringField("Id", oldDoc.GetValues("Id").FirstOrDefault(), Field.Store.YES),
+            new TextField("Name", oldDoc.GetValues("Name").FirstOrDefault(), Field.Store.YES),
+            new TextField("Objkey", oldDoc.GetValues("Objkey").FirstOrDefault(), Field.Store.YES),
+            new StringField("ProjectId", oldDoc.GetValues("ProjectId").FirstOrDefault(), Field.Store.YES),
+            new StringField("InternalId", Guid.NewGuid().ToString(), Field.Store.YES),
+            new StringField("ObjectType", oldDoc.GetValues("ObjectType").FirstOrDefault(), Field.Store.YES)
         };
     }
 }
