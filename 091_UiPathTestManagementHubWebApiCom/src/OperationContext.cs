@@ -21,6 +21,8 @@ namespace UiPath.TestManagementHub.WebApiCommon
 
         public string TenantName { get; private set; }
 
+        public Guid? ProjectId { get; private set; }
+
         public UserContext UserContext { get; private set; }
 
         public CancellationToken CancellationToken { get; set; }
@@ -35,6 +37,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// </summary>
         public Dictionary<string, object> ContextData { get; private set; } = new();
 
+        /// <summary>
+        /// Turns off the project query filter, for work that spans every project.
+        /// </summary>
+        public bool ProjectFilterDisabled { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -46,6 +53,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
         {
             TenantKey = tenantKey;
             TenantName = tenantName;
+            return this;
+        }
+
+        public OperationContext WithProject(Guid? projectId)
+        {
+            ProjectId = projectId;
             return this;
         }
 
@@ -73,6 +86,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
+        public OperationContext WithProjectFilteringDisabled()
+        {
+            ProjectFilterDisabled = true;
+            return this;
+        }
+
         public OperationContext Clone() => new OperationContext
         {
             CorrelationId = CorrelationId,
@@ -80,10 +99,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
             AccountName = AccountName,
             TenantKey = TenantKey,
             TenantName = TenantName,
+            ProjectId = ProjectId,
             UserContext = (UserContext)UserContext?.Clone(),
             CancellationToken = CancellationToken,
             TenantFilterDisabled = TenantFilterDisabled,
             ContextData = new Dictionary<string, object>(ContextData),
+            ProjectFilterDisabled = ProjectFilterDisabled,
         };
     }
 }

@@ -17,5 +17,7 @@ public enum Severity
     Important = 5,
     Subpar = 6,
     Failure = 7,
-    Informative = 8
+    Informative = 8,
+    Error = 9,
+    Warning = 10
 }
