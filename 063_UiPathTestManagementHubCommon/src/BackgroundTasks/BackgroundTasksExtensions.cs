@@ -13,13 +13,6 @@ public static class BackgroundTasksExtensions
         0;
 
     /// <summary>
-    /// The same check for the count that the task services answer.
-    /// </summary>
-    public static bool HasNoTasks(this UiPath.Scheduler.Core.BackgroundTasks.Model.BackgroundTaskCount taskCount) =>
-        taskCount.WaitingForCorrelationCount + taskCount.ReadyCount + taskCount.AcquiredCount + taskCount.RunningCount ==
-        0;
-
-    /// <summary>
     /// Final means a result exists and is not success: either any non-failed status, or a failure
     /// that will not be retried.
     /// </summary>

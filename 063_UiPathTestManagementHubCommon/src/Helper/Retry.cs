@@ -38,26 +38,6 @@ public static class Retry
         }
     }
 
-    /// <summary>
-    /// As below, retrying only the exceptions that <paramref name="shouldRetry"/> accepts.
-    /// </summary>
-    public static async Task IfThrowsAsync(Func<Task> action, ILogger logger, Func<Exception, bool> shouldRetry, int maxAttempts = 3, int delayMilliseconds = 100)
-    {
-        for (var attempt = 1; ; attempt++)
-        {
-            try
-            {
-                await action();
-                return;
-            }
-            catch (Exception exception) when (attempt < maxAttempts && shouldRetry(exception))
-            {
-                logger?.LogWarning(exception, $"Attempt {attempt} of {maxAttempts} failed, retrying.");
-                await Task.Delay(delayMilliseconds * attempt);
-            }
-        }
-    }
-
     public static Task IfThrowsAsync(Func<Task> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
     {
         return IfThrowsAsync(async () =>
