@@ -15,5 +15,6 @@ public enum Severity
     /// Named severities that endpoints give; telemetry records the name.
     /// </summary>
     Important = 5,
-    Subpar = 6
+    Subpar = 6,
+    INF = 7
 }
