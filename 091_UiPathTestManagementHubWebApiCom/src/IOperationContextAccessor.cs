@@ -15,9 +15,9 @@ namespace UiPath.TestManagementHub.WebApiCommon
     public interface IOperationContextAccessor
     {
         /// <summary>
-        /// Gets the ambiant operation context
+        /// Gets or replaces the ambiant operation context
         /// </summary>
-        OperationContext OperationContext { get; }
+        OperationContext OperationContext { get; set; }
 
         /// <summary>
         /// Gets the cancellation token of the current operational context

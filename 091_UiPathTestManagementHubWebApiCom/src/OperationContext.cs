@@ -29,6 +29,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// </summary>
         public bool TenantFilterDisabled { get; private set; }
 
+        /// <summary>
+        /// The connector connection that the operation runs for, if any.
+        /// </summary>
+        public Guid? ConnectionId { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -40,6 +45,17 @@ namespace UiPath.TestManagementHub.WebApiCommon
         {
             TenantKey = tenantKey;
             TenantName = tenantName;
+            return this;
+        }
+
+        /// <summary>
+        /// Sets the tenant key and keeps the tenant's name.
+        /// </summary>
+        public OperationContext WithTenantId(Guid? tenantId) => WithTenant(tenantId, TenantName);
+
+        public OperationContext WithConnectionId(Guid? connectionId)
+        {
+            ConnectionId = connectionId;
             return this;
         }
 
@@ -77,6 +93,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             UserContext = (UserContext)UserContext?.Clone(),
             CancellationToken = CancellationToken,
             TenantFilterDisabled = TenantFilterDisabled,
+            ConnectionId = ConnectionId,
         };
     }
 }

@@ -11,7 +11,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
     {
         private static readonly AsyncLocal<OperationContext> _current = new AsyncLocal<OperationContext>();
 
-        public OperationContext OperationContext => _current.Value ??= new OperationContext();
+        public OperationContext OperationContext
+        {
+            get => _current.Value ??= new OperationContext();
+            set => _current.Value = value;
+        }
 
         public CancellationToken CancellationToken => OperationContext.CancellationToken;
 

@@ -17,6 +17,25 @@ public static class FrameworkExtensions
     public const int DatabaseConnectionTimeoutErrorCode = 258;
     public const int DatabaseReadOnlyErrorSeverityLevel = 16;
 
+    /// <summary>
+    /// The object's public properties as a dynamic object, for telemetry details.
+    /// </summary>
+    public static System.Dynamic.ExpandoObject ToExpandoObject(this object value)
+    {
+        var expando = new System.Dynamic.ExpandoObject();
+        foreach (var property in value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0))
+        {
+            ((IDictionary<string, object>)expando)[property.Name] = property.GetValue(value);
+        }
+        return expando;
+    }
+
+    /// <summary>
+    /// Finds an entity by its Guid key, from the tracked entities first, else from the database.
+    /// </summary>
+    public static ValueTask<T> FindByIdAsync<T>(this Microsoft.EntityFrameworkCore.DbSet<T> set, Guid id, CancellationToken ct = default)
+        where T : class => set.FindAsync(new object[] { id }, ct);
+
     public static void ForEach<T>(this IEnumerable<T> enumeration, Action<T> action)
     {
         foreach (T item in enumeration)

@@ -4,8 +4,14 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-public interface ISynchronizer
+/// <summary>
+/// Disposing a synchronizer releases what it holds; one that only locks around a worker holds
+/// nothing between calls.
+/// </summary>
+public interface ISynchronizer : IAsyncDisposable
 {
+    ValueTask IAsyncDisposable.DisposeAsync() => ValueTask.CompletedTask;
+
     /// <summary>
     /// The default timeout is 10000 ms; the worker gets its own token so it can stop when the lock
     /// is released or cancelled.

@@ -18,4 +18,12 @@ public interface IMaintenanceStateCache : IHostedService
     /// Refreshes the cached maintenance state that the synchronous getters return.
     /// </summary>
     Task RefreshAsync();
+
+    /// <summary>
+    /// Drops what the cache keeps for the current operation; the state of all tenants, refreshed
+    /// on its own timer, is kept.
+    /// </summary>
+    void ResetCache()
+    {
+    }
 }

@@ -29,6 +29,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected readonly ILogger _logger;
     protected readonly IMapper _mapper;
     protected readonly IOperationContextAccessor _operationContextAccessor;
+    protected readonly SimpleServiceBus.ISimpleServiceBus _simpleServiceBus;
 
     protected BaseEntityService(IDbContextProvider<TContext> dbContextProvider, IServiceUtilities serviceUtilities)
     {
@@ -37,6 +38,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         _mapper = serviceUtilities.Mapper;
         _logger = serviceUtilities.Logger;
         _operationContextAccessor = serviceUtilities.OperationContextAccessor;
+        _simpleServiceBus = serviceUtilities.ServiceBus;
     }
 
     /// <summary>

@@ -21,4 +21,12 @@ public interface ITenantInfoService
     /// separately.
     /// </summary>
     Task<bool> IsTenantSoftDeletedAsync(System.Guid tenantId);
+
+    /// <summary>
+    /// Forgets the tenant that the current operation looked up; a service that keeps none has
+    /// nothing to forget.
+    /// </summary>
+    void ClearCurrentTenantInfo()
+    {
+    }
 }

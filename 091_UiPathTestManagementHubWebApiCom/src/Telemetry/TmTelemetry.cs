@@ -18,6 +18,17 @@ public interface ITmhTelemetry
 
     void TrackEvent(string eventName);
 
+    /// <summary>
+    /// Adds a property that the operation's later events carry.
+    /// </summary>
+    void AddCustomDimension(string name, string value)
+    {
+        if (CurrentContext is { } context)
+        {
+            context.Properties[name] = value;
+        }
+    }
+
     void TrackException(Exception exception);
 
     void TrackMetric(string name, double value);

@@ -102,7 +102,7 @@ public class RedmineBackgroundTaskSchedulerService : IBackgroundTaskHandler<Redm
         {
             // The context, tenant info and maintenance cache are reset whether the loop finished
             // or failed, so the next run does not inherit the last connection's tenant.
-            operationContextAccessor.OperationContext = operationContextAccessor.OperationContext with { TenantId = null };
+            operationContextAccessor.OperationContext = operationContextAccessor.OperationContext.WithTenantId(null);
             tenantInfoService.ClearCurrentTenantInfo();
             maintenanceStateCache.ResetCache();
         }

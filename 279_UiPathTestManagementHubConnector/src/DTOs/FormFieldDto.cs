@@ -50,7 +50,7 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs
         /// </summary>
         public FormFieldValueType FormFieldValueType { get; }
 
-        public int DisplayOrder { get; private set; }
+        public int DisplayOrder { get; set; }
         public bool Editable { get; private set; }
 
         /// <summary>
@@ -85,6 +85,16 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs
             ValueType = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(System.Enum.GetName(typeof(FormFieldValueType), valueType));
             PossibleValues = possibleValues;
             Editable = editable;
+        }
+
+        /// <summary>
+        /// Form of the connectors that name a field by whether it is required, visible and enabled;
+        /// a field without a type holds a string.
+        /// </summary>
+        public FormFieldDto(string key, string displayName, bool isRequired = false, bool isVisible = true, bool isEnabled = true,
+            bool showInHeader = false, object defaultValue = null, FormFieldValueType? type = null, string[] options = null)
+            : this(key, displayName, showInHeader, isVisible, isEnabled, isRequired, defaultValue, type ?? FormFieldValueType.String, options)
+        {
         }
 
         /// <summary>

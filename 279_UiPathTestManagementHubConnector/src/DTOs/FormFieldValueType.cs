@@ -11,4 +11,7 @@ public enum FormFieldValueType
     Choice,
     Secret,
     Stream,
+    Password,
+    Integer,
+    Select,
 }

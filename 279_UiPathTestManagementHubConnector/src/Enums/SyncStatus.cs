@@ -17,5 +17,10 @@ public enum SyncStatus
 
     InProgress = 3,
 
-    Connected = 4
+    Connected = 4,
+
+    /// <summary>
+    /// Another name of InProgress that some connectors give.
+    /// </summary>
+    Syncing = InProgress
 }

@@ -59,6 +59,23 @@ public class BackgroundTaskExecutionContext : IDisposable
 
     public BackgroundTaskResult Result { get; private set; }
 
+    /// <summary>
+    /// The task's ids, as interceptors of the earlier form read them.
+    /// </summary>
+    public BackgroundTaskIds Min => TaskInfo == null ? null : new BackgroundTaskIds(TaskInfo.Id, TaskInfo.CorrelationId);
+
+    private BackgroundTaskRunInfo _task;
+
+    /// <summary>
+    /// This run of the task with its outcome, as interceptors of the earlier form read it; built
+    /// from the task and the result unless set.
+    /// </summary>
+    public BackgroundTaskRunInfo Task
+    {
+        get => _task ??= TaskInfo == null ? null : new BackgroundTaskRunInfo(TaskInfo, Result);
+        set => _task = value;
+    }
+
     public TaskResultStatus? ResultStatus => Result?.Status;
 
     public bool TaskResultPersisted { get; set; }

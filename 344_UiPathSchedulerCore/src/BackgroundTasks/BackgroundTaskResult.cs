@@ -217,6 +217,13 @@ public class BackgroundTaskResult : AsyncResult
     public static BackgroundTaskResult Failed(Exception exception, bool shouldRetry = false, bool logException = true) =>
         new BackgroundTaskResult(exception, false, shouldRetry) { LogException = logException };
 
+    /// <summary>
+    /// The forms that name the retry and the continuation time otherwise.
+    /// </summary>
+    public static BackgroundTaskResult Failed(Exception exception, bool retryLater) => Failed(exception, shouldRetry: retryLater);
+
+    public static BackgroundTaskResult Continue(DateTime executeAfter) => Continue((DateTime?)executeAfter);
+
     public static BackgroundTaskResult Ok { get; } = new();
     /// <summary>
     /// Null for any result that is not produced by an Await factory.

@@ -113,6 +113,12 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         /// <param name="scheduleId">The unique schedule identifier.</param>
         /// <param name="ct">A cancellation token.</param>
         Task<IList<IBackgroundTaskInfo>> GetScheduledTasksAsync(Guid scheduleId, CancellationToken ct = default);
+
+        /// <summary>
+        /// The run of a task that this flow is executing; null for any other task.
+        /// </summary>
+        Task<BackgroundTaskRunInfo> GetTaskInfoAsync(long taskId, CancellationToken ct = default) =>
+            Task.FromResult(BackgroundTaskExecutionContext.Current?.TaskInfo?.Id == taskId ? BackgroundTaskExecutionContext.Current.Task : null);
     }
 
     /// <summary>

@@ -34,6 +34,11 @@ namespace UiPath.Scheduler.Core.Transactions
         /// </summary>
         Task CompleteAsync(CancellationToken ct = default);
 
+        /// <summary>
+        /// Another name of CompleteAsync.
+        /// </summary>
+        Task CommitAsync(CancellationToken ct = default) => CompleteAsync(ct);
+
         void AddOnCompletedHandler(Action onCompleted);
         void AddOnCompletedAsyncHandler(Func<Task> onCompleted);
     }

@@ -10,5 +10,16 @@ namespace UiPath.Scheduler.Core.Transactions
         IUnitOfWork Create(IUnitOfWorkOptions? options = default);
 
         IUnitOfWork Create(TransactionOption transactionOption);
+
+        /// <summary>
+        /// A unit of work outside any ambient transaction, or one with the default options.
+        /// </summary>
+        IUnitOfWork Create(bool forceNoTransaction) => forceNoTransaction ? Create(TransactionOption.Suppress) : Create();
+
+        /// <summary>
+        /// A unit of work that requires a transaction. Background work uses the same units as any
+        /// other, so the flag changes nothing here.
+        /// </summary>
+        IUnitOfWork BeginTransaction(bool useBackgroundContext = false) => Create(TransactionOption.Required);
     }
 }

@@ -7,6 +7,7 @@ using UiPath.TestManagementHub.Common.Security.DataProtection;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Connectors.Api.Client;
 using UiPath.TestManagementHub.RedmineApi.Payloads.DTOs;
+using UiPath.TestManagementHub.RedmineApi.Serialization.Exceptions;
 using UiPath.TestManagementHub.RedmineApi.Serialization.Get;
 using UiPath.TestManagementHub.RedmineApi.Serialization.Post;
 
@@ -249,7 +250,7 @@ namespace UiPath.TestManagementHub.RedmineApi.Impl
             {
                 // The ?? guards against a null error code so the exception always carries a
                 // string.
-                throw new HttpClientApiException(ErrorCodes.ResponseError_RedmineApi_Issues_Not_Found ?? "", response.StatusCode);
+                throw new FetchRedmineIssuesException(ErrorCodes.ResponseError_RedmineApi_Issues_Not_Found ?? "", response.StatusCode);
             }
 
             var responseContent = await response.Content.ReadAsStringAsync();

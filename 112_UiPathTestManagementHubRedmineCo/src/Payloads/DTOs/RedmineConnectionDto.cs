@@ -58,6 +58,12 @@ public class RedmineConnectionDto
     public Guid? TenantId { get; set; }
 
     /// <summary>
+    /// The connection's name in the test management app; the Redmine schema keeps none.
+    /// </summary>
+    [JsonProperty("name")]
+    public string Name { get; set; }
+
+    /// <summary>
     /// The output includes Password and Token, since they are serialized with the other properties.
     /// </summary>
     public override string ToString() => JsonConvert.SerializeObject(this);

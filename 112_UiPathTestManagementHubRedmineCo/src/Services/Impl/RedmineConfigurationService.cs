@@ -15,6 +15,7 @@ using UiPath.TestManagementHub.Redmine.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.RedmineApi;
 using UiPath.TestManagementHub.RedmineApi.Serialization.Get;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using static UiPath.Scheduler.EntityFrameworkCore.Transactions.UnitOfWorkExtensions;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Redmine.Connector.Payloads.DTOs;
 using UiPath.TestManagementHub.Redmine.Connector.Extensions;

@@ -9,6 +9,7 @@ using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
+using UiPath.TestManagementHub.RedmineApi.Serialization.Exceptions;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 
@@ -35,7 +36,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
 
         public async Task HandleTaskCompletedAsync(BackgroundTaskExecutionContext executionContext)
         {
-            var connection = await _connectionService.GetRedmineConnectionDtoByIdAsync(executionContext.Min.CorrelationId!.Value);
+            var connection = await _connectionService.GetRedmineConnectionAsync(executionContext.Min.CorrelationId!.Value);
             if (connection == null)
             {
                 return;
@@ -60,7 +61,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                     Timeout = EntityConstants.DefaultBackgroundTaskTimeout
                 };
 
-                await _taskService.EnqueueAsync<RedminePollingSyncArgs>(new RedminePollingSyncArgs(), nextScheduleTask);
+                await _taskService.EnqueueAsync<RedmineRequirementsSyncBackgroundTaskHandler>(new RedminePollingSyncArgs { ConnectionId = connection.Id }, nextScheduleTask);
 
                 return;
             }
@@ -90,7 +91,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                     MaxRetries = EntityConstants.DefaultMaxRetriesBackgroundTask,
                 };
 
-                await _taskService.EnqueueAsync<RedminePollingSyncArgs>(new RedminePollingSyncArgs(), nextScheduleTask);
+                await _taskService.EnqueueAsync<RedmineRequirementsSyncBackgroundTaskHandler>(new RedminePollingSyncArgs { ConnectionId = connection.Id }, nextScheduleTask);
             }
 
         }
