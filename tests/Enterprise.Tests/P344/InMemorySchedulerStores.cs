@@ -82,7 +82,17 @@ internal class InMemoryQueueStore<T> : IBackgroundTaskQueueStore<T> where T : Ba
     public Task<bool> IsCancellationRequestedAsync(IBackgroundTaskInfo task, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<IList<IBackgroundTaskInfo>> RecoverFromAcquiredTimeoutAsync(int batchSize, CancellationToken ct = default) => throw new NotSupportedException();
     public Task<IList<IBackgroundTaskInfo>> CheckRecoverableFromRunningTimeoutAsync(int batchSize, CancellationToken ct = default) => throw new NotSupportedException();
-    public Task<BackgroundTaskCount> GetTaskCountByCorrelationIdAsync(Guid correlationId, CancellationToken ct = default) => throw new NotSupportedException();
+    public Task<BackgroundTaskCount> GetTaskCountByCorrelationIdAsync(Guid correlationId, CancellationToken ct = default)
+    {
+        var tasks = Tasks.Where(t => t.CorrelationId == correlationId).ToList();
+        int Count(BackgroundTaskStatus status) => tasks.Count(t => t.Status == status);
+        return Task.FromResult(new BackgroundTaskCount
+        {
+            WaitingForCorrelationCount = Count(BackgroundTaskStatus.WaitingForCorrelation), ReadyCount = Count(BackgroundTaskStatus.Ready),
+            AcquiredCount = Count(BackgroundTaskStatus.Acquired), RunningCount = Count(BackgroundTaskStatus.Running),
+            FaultedCount = Count(BackgroundTaskStatus.Faulted), TimeoutCount = Count(BackgroundTaskStatus.Timeout), CanceledCount = Count(BackgroundTaskStatus.Canceled),
+        });
+    }
 }
 
 internal sealed class InMemoryTaskDataStore : IBackgroundTaskDataStore<BackgroundTaskInfo>

@@ -56,6 +56,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                 var nextScheduleTask = new BackgroundTaskOptions
                 {
                     CorrelationId = executionContext.Min.CorrelationId.Value,
+                    TenantId = connection.TenantId,
                     ScheduledTime = executionContext.Task.OriginalScheduledTime.AddSeconds(scheduleInterval),
                     MaxRetries = EntityConstants.DefaultMaxRetriesBackgroundTask,
                     Timeout = EntityConstants.DefaultBackgroundTaskTimeout
@@ -86,6 +87,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                 var nextScheduleTask = new BackgroundTaskOptions
                 {
                     CorrelationId = executionContext.Min.CorrelationId.Value,
+                    TenantId = connection.TenantId,
                     ScheduledTime = executionContext.Task.OriginalScheduledTime.AddSeconds(scheduleInterval),
                     Timeout = EntityConstants.DefaultBackgroundTaskTimeout,
                     MaxRetries = EntityConstants.DefaultMaxRetriesBackgroundTask,
