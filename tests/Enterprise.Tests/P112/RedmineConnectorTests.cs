@@ -27,6 +27,10 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
 using Xunit;
+using FluentMigrator;
+using FluentMigrator.Expressions;
+using FluentMigrator.Infrastructure;
+using UiPath.Scheduler.FluentMigrator.SqlServer;
 
 namespace Enterprise.Tests.P112;
 
@@ -476,5 +480,31 @@ public class RedmineConnectorTests
         var figures = await service.GetDefectKPIsAsync(Guid.NewGuid());
 
         Assert.Equal(("Redmine", ConnectorKPIStatus.None), (service.ConnectorType, figures.Status));
+    }
+
+    /// <summary>
+    /// The migrations, by version, make the connector's schema with its connection and
+    /// requirement tables and its task table, and give the task table its steps in the order
+    /// that the scheduler checks.
+    /// </summary>
+    [Fact]
+    public void Migrations_make_the_connector_schema_and_its_task_table_in_order()
+    {
+        var migrations = typeof(RedmineConnector).Assembly.GetTypes()
+            .Where(t => typeof(IMigration).IsAssignableFrom(t) && !t.IsAbstract)
+            .OrderBy(t => t.GetCustomAttributes(typeof(MigrationAttribute), false).Cast<MigrationAttribute>().Single().Version);
+        var expressions = new List<IMigrationExpression>();
+        foreach (var type in migrations)
+        {
+            var context = new MigrationContext(null, null, null);
+            ((IMigration)Activator.CreateInstance(type)).GetUpExpressions(context);
+            expressions.AddRange(context.Expressions);
+        }
+
+        Assert.Equal("tmredmine", expressions.OfType<CreateSchemaExpression>().Single().SchemaName);
+        Assert.Equal(new[] { "Connections", "Requirements" }, expressions.OfType<CreateTableExpression>().Select(t => t.TableName));
+        Assert.Contains(expressions.OfType<ExecuteSqlStatementExpression>(), e => e.SqlStatement.Contains("CREATE TABLE tmredmine.BackgroundTasks("));
+        Assert.Contains(expressions.OfType<CreateColumnExpression>(), c => (c.TableName, c.Column.Name) == ("Connections", "LastRequirementsPolling"));
+        BackgroundTaskMigrationValidator.Validate<RedmineBackgroundTask>(typeof(RedmineConnector).Assembly);
     }
 }
