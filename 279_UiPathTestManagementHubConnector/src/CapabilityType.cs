@@ -9,9 +9,4 @@ public enum CapabilityType
     Defect,
     TestCase,
     Execution,
-
-    /// <summary>
-    /// Another name of Defect that some connectors give.
-    /// </summary>
-    DefectConnector = Defect,
 }

@@ -55,7 +55,7 @@ public sealed class RedmineDefectHandler : IConnectorCommandHandler<CreateConnec
         {
             CorrelationId = message.CorrelationId,
             Id = message.Id,
-            SyncStatus = SyncStatus.Syncing
+            SyncStatus = SyncStatus.InProgress
         };
         // Published only after the enqueue succeeds, so a failed enqueue never reports Syncing.
         await _simpleServiceBus.Publish(@event);

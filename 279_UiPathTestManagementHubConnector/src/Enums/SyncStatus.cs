@@ -17,10 +17,5 @@ public enum SyncStatus
 
     InProgress = 3,
 
-    Connected = 4,
-
-    /// <summary>
-    /// Another name of InProgress that some connectors give.
-    /// </summary>
-    Syncing = InProgress
+    Connected = 4
 }

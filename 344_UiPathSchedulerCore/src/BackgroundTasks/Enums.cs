@@ -22,12 +22,6 @@ namespace UiPath.Scheduler.Core.BackgroundTasks
         Faulted = 25,
         Timeout = 30,
         Canceled = 35,
-
-        /// <summary>
-        /// Other names of Successful and Faulted.
-        /// </summary>
-        Succeeded = Successful,
-        Failed = Faulted,
     }
 
     /// <summary>

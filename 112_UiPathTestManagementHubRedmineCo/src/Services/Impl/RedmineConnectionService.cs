@@ -38,7 +38,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
         {
             // Asks the capability service which Redmine connections the project has marked as
             // defect connectors; the lookup below only runs on what it returns.
-            var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.DefectConnector, tmProjectId, "Redmine");
+            var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Defect, tmProjectId, "Redmine");
 
             // An empty id list ends the method here and returns an empty sequence, so no query is
             // sent to the database.

@@ -50,7 +50,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
             int scheduleInterval = connection.PollingInterval;
             using var scope = _serviceScopeFactory.CreateScope();
             var telemetry = scope.ServiceProvider.GetRequiredService<ITmhTelemetry>();
-            if (executionContext.Task.Status == BackgroundTaskStatus.Succeeded)
+            if (executionContext.Task.Status == BackgroundTaskStatus.Successful)
             {
                 telemetry.HttpSuccess();
                 var nextScheduleTask = new BackgroundTaskOptions
@@ -67,7 +67,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                 return;
             }
 
-            if (executionContext.Task.Status == BackgroundTaskStatus.Failed)
+            if (executionContext.Task.Status == BackgroundTaskStatus.Faulted)
             {
                 _logger.LogWarning(executionContext.Task.Output);
                 var exception = (Exception?)executionContext.Task.Metadata ?? new ExpressionParsingException("");
