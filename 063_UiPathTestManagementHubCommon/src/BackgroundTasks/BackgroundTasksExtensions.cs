@@ -2,7 +2,6 @@ namespace UiPath.TestManagementHub.Common.BackgroundTasks;
 
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Model;
-using BackgroundTaskCount = UiPath.Scheduler.Core.BackgroundTasks.Model.BackgroundTaskCount;
 
 public static class BackgroundTasksExtensions
 {
