@@ -42,6 +42,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// </summary>
         public bool ProjectFilterDisabled { get; private set; }
 
+        /// <summary>
+        /// The connector connection that the operation runs for, if any.
+        /// </summary>
+        public Guid? ConnectionId { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -59,6 +64,17 @@ namespace UiPath.TestManagementHub.WebApiCommon
         public OperationContext WithProject(Guid? projectId)
         {
             ProjectId = projectId;
+            return this;
+        }
+
+        /// <summary>
+        /// Sets the tenant key and keeps the tenant's name.
+        /// </summary>
+        public OperationContext WithTenantId(Guid? tenantId) => WithTenant(tenantId, TenantName);
+
+        public OperationContext WithConnectionId(Guid? connectionId)
+        {
+            ConnectionId = connectionId;
             return this;
         }
 
@@ -105,6 +121,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             TenantFilterDisabled = TenantFilterDisabled,
             ContextData = new Dictionary<string, object>(ContextData),
             ProjectFilterDisabled = ProjectFilterDisabled,
+            ConnectionId = ConnectionId,
         };
     }
 }

@@ -19,5 +19,6 @@ public enum Severity
     Failure = 7,
     Informative = 8,
     Error = 9,
-    Warning = 10
+    Warning = 10,
+    INF = 11
 }

@@ -9,6 +9,7 @@ using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
+using UiPath.TestManagementHub.RedmineApi.Serialization.Exceptions;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 
@@ -35,7 +36,7 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
 
         public async Task HandleTaskCompletedAsync(BackgroundTaskExecutionContext executionContext)
         {
-            var connection = await _connectionService.GetRedmineConnectionDtoByIdAsync(executionContext.Min.CorrelationId!.Value);
+            var connection = await _connectionService.GetRedmineConnectionAsync(executionContext.Min.CorrelationId!.Value);
             if (connection == null)
             {
                 return;
@@ -49,23 +50,24 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
             int scheduleInterval = connection.PollingInterval;
             using var scope = _serviceScopeFactory.CreateScope();
             var telemetry = scope.ServiceProvider.GetRequiredService<ITmhTelemetry>();
-            if (executionContext.Task.Status == BackgroundTaskStatus.Succeeded)
+            if (executionContext.Task.Status == BackgroundTaskStatus.Successful)
             {
                 telemetry.HttpSuccess();
                 var nextScheduleTask = new BackgroundTaskOptions
                 {
                     CorrelationId = executionContext.Min.CorrelationId.Value,
+                    TenantId = connection.TenantId,
                     ScheduledTime = executionContext.Task.OriginalScheduledTime.AddSeconds(scheduleInterval),
                     MaxRetries = EntityConstants.DefaultMaxRetriesBackgroundTask,
                     Timeout = EntityConstants.DefaultBackgroundTaskTimeout
                 };
 
-                await _taskService.EnqueueAsync<RedminePollingSyncArgs>(new RedminePollingSyncArgs(), nextScheduleTask);
+                await _taskService.EnqueueAsync<RedmineRequirementsSyncBackgroundTaskHandler>(new RedminePollingSyncArgs { ConnectionId = connection.Id }, nextScheduleTask);
 
                 return;
             }
 
-            if (executionContext.Task.Status == BackgroundTaskStatus.Failed)
+            if (executionContext.Task.Status == BackgroundTaskStatus.Faulted)
             {
                 _logger.LogWarning(executionContext.Task.Output);
                 var exception = (Exception?)executionContext.Task.Metadata ?? new ExpressionParsingException("");
@@ -85,12 +87,13 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
                 var nextScheduleTask = new BackgroundTaskOptions
                 {
                     CorrelationId = executionContext.Min.CorrelationId.Value,
+                    TenantId = connection.TenantId,
                     ScheduledTime = executionContext.Task.OriginalScheduledTime.AddSeconds(scheduleInterval),
                     Timeout = EntityConstants.DefaultBackgroundTaskTimeout,
                     MaxRetries = EntityConstants.DefaultMaxRetriesBackgroundTask,
                 };
 
-                await _taskService.EnqueueAsync<RedminePollingSyncArgs>(new RedminePollingSyncArgs(), nextScheduleTask);
+                await _taskService.EnqueueAsync<RedmineRequirementsSyncBackgroundTaskHandler>(new RedminePollingSyncArgs { ConnectionId = connection.Id }, nextScheduleTask);
             }
 
         }
