@@ -1,3 +1,4 @@
+using UiPath.IdentityServer.Application.Directory;
 using System;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
@@ -47,6 +48,7 @@ namespace UiPath.IdentityServer.Application
             services.AddScoped<IAuditService, AuditService>();
             services.AddScoped<IClientService, ClientService>();
             services.AddScoped<IDirectoryConnectionService, DirectoryConnectionService>();
+            services.AddScoped<IDirectoryService, DirectoryService>();
             services.AddScoped<IDirectoryConnectionValidator, DirectoryConnectionValidator>();
             services.AddScoped<IEmailService, EmailService>();
             services.AddScoped<IExternalIdentityProviderService, ExternalIdentityProviderService>();

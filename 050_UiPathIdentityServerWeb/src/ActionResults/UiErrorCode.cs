@@ -15,5 +15,7 @@ namespace UiPath.IdentityServer.Web.ActionResults
         InvitationNotAccepted = 219,
         ClientSecretHasExpired = 220,
         UserLoginFailed = 221,
+        UserIsDisabled = 222,
+        ExternalAuthenticationFailedMask = 223,
     }
 }

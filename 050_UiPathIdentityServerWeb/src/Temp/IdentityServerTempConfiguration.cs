@@ -3,7 +3,7 @@ using IdentityServer4.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UiPath.IdentityServer.Common.IdentityServerResources;
+using static UiPath.IdentityServer.Common.IdentityServerResources;
 using static IdentityServer4.Models.IdentityResources;
 
 namespace UiPath.IdentityServer.Web.Temp

@@ -139,7 +139,7 @@ namespace UiPath.IdentityServer.Web.Temp
                 Email = $"{name}@sample-company.example",
                 EmailConfirmed = false,
                 IsActive = true,
-                Type = Infrastructure.Data.Enums.UserType.Standard,
+                Type = Infrastructure.Data.Enums.UserType.User,
                 Name = name,
                 Surname = lastName,
                 MasterPartitionId = partition.Id
@@ -333,7 +333,7 @@ namespace UiPath.IdentityServer.Web.Temp
                 Email = $"{username}@defaulttenant.com",
                 EmailConfirmed = false,
                 IsActive = true,
-                Type = Infrastructure.Data.Enums.UserType.Standard,
+                Type = Infrastructure.Data.Enums.UserType.User,
                 Id = new Guid(adminKey),
                 Name = username,
                 Surname = username + "_" + tenantName,

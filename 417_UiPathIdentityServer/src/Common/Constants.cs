@@ -10,6 +10,15 @@ namespace UiPath.IdentityServer.Common
     /// </summary>
     public static class Constants
     {
+        /// <summary>
+        /// The Auth0 identity provider: the query parameters of a return URL that are handed on to
+        /// its challenge (passwordless login loses them otherwise).
+        /// </summary>
+        public static class Auth0Idp
+        {
+            public static readonly string[] ChallengeParameters = { "connection", "login_hint", "screen_hint", "prompt" };
+        }
+
         public enum WellKnownGroups
         {
             Everyone,

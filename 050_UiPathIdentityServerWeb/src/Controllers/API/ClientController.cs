@@ -8,7 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using IdentityServer4.EntityFramework.Mappers;
 using UiPath.IdentityServer.Application.Services.Interfaces;
-using UiPath.IdentityServer.Common.IdentityServerResources;
+using static UiPath.IdentityServer.Common.IdentityServerResources;
 using UiPath.IdentityServer.Web.Application.Commands.Client;
 using UiPath.IdentityServer.Web.Attributes;
 

@@ -8,7 +8,6 @@ using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using UiPath.IdentityServer.Web.Application.Commands.MessageTemplate;
 using UiPath.IdentityServer.Web.Application.Dto;
-using UiPath.IdentityServer.Web.Application.Events;
 using UiPath.IdentityServer.Web.Attributes;
 using Swashbuckle.AspNetCore.Annotations;
 

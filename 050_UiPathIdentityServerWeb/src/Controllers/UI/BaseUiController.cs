@@ -96,11 +96,11 @@ namespace UiPath.IdentityServer.Web.Controllers.UI
             // UserLoginFailed. The trace identifier is still sent, so errors can be matched to
             // server logs.
             return new RedirectWithErrorResult(
-                loginPageUrl: _routes.LoginPage,
+                uiPage: _routes.LoginPage,
                 _appSettings.HideErrorCodesInUi ? UiErrorCode.UserLoginFailed : errorCode,
                 returnUrl,
-                displayUrl: _failedLoginRedirectUrl,
-                errorId: HttpContext.TraceIdentifier
+                failedLoginRedirectUrl: _failedLoginRedirectUrl,
+                traceId: HttpContext.TraceIdentifier
             );
         }
 
@@ -108,9 +108,9 @@ namespace UiPath.IdentityServer.Web.Controllers.UI
         {
             // Redirects to main page with the error
             return new RedirectWithErrorResult(
-                redirectUrl: _routes.Home,
+                uiPage: _routes.Home,
                 errorCode: errorCode,
-                errorDetails: errorId
+                errorId: errorId
             );
         }
 

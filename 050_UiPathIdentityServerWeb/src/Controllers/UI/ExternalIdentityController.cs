@@ -191,7 +191,7 @@ namespace UiPath.IdentityServer.Web.Controllers.UI
             
             // Other providers list the tenants of every local user mapped to this identity, with
             // no partition filter.
-            var users = await _userService.MapExternalUserAuthAsync(info);
+            var users = await _userService.MapExternalUserAuthAsync(info, null);
             
             var tenantsFromIdP = await _userService.GetUserTenantsAsync(users);
             var dtoTenantsFromIdP = _mapper.Map<TenantSelectionDto[]>(tenantsFromIdP);
@@ -704,7 +704,7 @@ namespace UiPath.IdentityServer.Web.Controllers.UI
 
             if (hasUpdates)
             {
-                var result = await _userService.UpdateUserAsync(user);
+                var result = await _userService.UpdateUserAsync(user, null);
                 if (!result.Succeeded)
                 {
                     _logger.LogError(

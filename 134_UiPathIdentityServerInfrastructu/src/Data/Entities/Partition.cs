@@ -35,6 +35,7 @@ namespace UiPath.IdentityServer.Infrastructure.Data.Entities
     {
         Host,
         Organization,
-        Tenant
+        Tenant,
+        Any
     }
 }
