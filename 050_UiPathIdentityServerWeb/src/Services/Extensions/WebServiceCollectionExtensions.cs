@@ -30,13 +30,12 @@ namespace UiPath.IdentityServer.Web.Services.Extensions
         {
             services.AddScoped<UiPath.IdentityServer.Application.Services.Interfaces.IUserService, UserService>();
             services.AddScoped<IUserMappingFactory, UserMappingFactory>();
-            services.AddScoped<OAuthUserMapper>();
-            services.AddScoped<SamlUserMapper>();
-            services.AddScoped<DirectoryUserMapper>();
+            services.AddScoped<IExternalUserMappingServiceByEmail, ExternalUserMappingByEmail>();
+            services.AddScoped<IExternalUserMappingServiceByUsername, ExternalUserMappingByUsername>();
             services.AddSingleton<IExternalIdentityProviderLoadExceptionStore, ExternalIdentityProviderLoadExceptionStore>();
             services.AddTransient<ITokenRequestInterceptor, ClientCredentialsFlowTokenRequestInterceptor>();
             services.AddTransient<ITokenRequestInterceptor, ImplicitFlowAddAllScopesTokenRequestInterceptor>();
-            services.AddScoped<IOrchestratorAutoProvisionService, OrchestratorAutoProvisionService>();
+            services.AddHttpClient<IOrchestratorAutoProvisionService, OrchestratorAutoProvisionService>();
             services.AddScoped<IUrlHelperService, UrlHelperService>();
             services.AddScoped<IModelBuilderService, ModelBuilderService>();
             services.AddSingleton<IEmailTemplateProvider, EmailTemplateProvider>();
