@@ -19,7 +19,7 @@ namespace UiPath.IdentityServer.Application.Directory
     /// <summary>
     /// The partition's own users (by user name, e-mail, name or surname) and groups (by name)
     /// come first; each directory connection of the partition is then asked through its adapter,
-    /// set up with the connection's configuration. A connection whose adapter is not loaded, or
+    /// set up with the connection's stored configuration. A connection whose adapter is not loaded, or
     /// that fails, is logged and skipped. Searches stop at the page size of the directory settings.
     /// </summary>
     public class DirectoryService : IDirectoryService
@@ -27,19 +27,17 @@ namespace UiPath.IdentityServer.Application.Directory
         private readonly ApplicationDbContext _dbContext;
         private readonly IPartitionService _partitionService;
         private readonly IGroupService _groupService;
-        private readonly IDirectoryConnectionService _connectionService;
         private readonly IDirectoryAdapterManager _adapterManager;
         private readonly DirectorySettings _settings;
         private readonly ILogger<DirectoryService> _logger;
 
         public DirectoryService(ApplicationDbContext dbContext, IPartitionService partitionService, IGroupService groupService,
-            IDirectoryConnectionService connectionService, IDirectoryAdapterManager adapterManager,
+            IDirectoryAdapterManager adapterManager,
             IOptions<AppSettings> settings, ILogger<DirectoryService> logger)
         {
             _dbContext = dbContext;
             _partitionService = partitionService;
             _groupService = groupService;
-            _connectionService = connectionService;
             _adapterManager = adapterManager;
             _settings = settings.Value.Directory ?? new DirectorySettings();
             _logger = logger;
@@ -199,7 +197,10 @@ namespace UiPath.IdentityServer.Application.Directory
         private async Task<IList<IDirectoryAdapterConfiguration>> GetAdaptersAsync(int partitionId)
         {
             var adapters = new List<IDirectoryAdapterConfiguration>();
-            var connections = await _connectionService.GetConnectionsAsync(partitionId) ?? Enumerable.Empty<DirectoryConnection>();
+            // Read from the table: the connection service masks the secrets that the adapters need.
+            var connections = await _dbContext.DirectoryConnections.AsNoTracking()
+                .Where(c => c.PartitionId == partitionId && !c.IsDeleted)
+                .ToListAsync();
             foreach (var connection in connections)
             {
                 if (!_adapterManager.TryGetDirectoryAdapter(connection.Type, out var adapter))

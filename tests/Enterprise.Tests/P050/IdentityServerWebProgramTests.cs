@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Newtonsoft.Json.Linq;
+using UiPath.IdentityServer.Web;
+using Xunit;
+
+namespace Enterprise.Tests.P050
+{
+    /// <summary>
+    /// The program as its start command joins it (Program, Startup, Kestrel on a free port), with
+    /// a signing certificate and a settings key made here and a SQL Server address where none
+    /// listens: what needs no database answers, the rest answers the server's own error.
+    /// </summary>
+    public class IdentityServerWebProgramTests : IAsyncLifetime
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "p050-" + Guid.NewGuid().ToString("N"));
+        private IWebHost _host;
+        private HttpClient _client;
+        private X509Certificate2 _certificate;
+
+        public async Task InitializeAsync()
+        {
+            Directory.CreateDirectory(_folder);
+            using var rsa = RSA.Create(2048);
+            var request = new CertificateRequest("CN=p050-signing", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            _certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            var pfx = Path.Combine(_folder, "signing.pfx");
+            File.WriteAllBytes(pfx, _certificate.Export(X509ContentType.Pfx, ""));
+
+            var settings = new Dictionary<string, string>
+            {
+                ["ConnectionStrings__DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
+                ["AppSettings__IdentityServerAddress"] = "http://127.0.0.1/identity",
+                ["AppSettings__WebServer__PathBase"] = "/identity",
+                ["AppSettings__WebServer__EnableHttpsRedirect"] = "false",
+                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__FilePath"] = pfx,
+                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__Password"] = "",
+                ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
+                ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
+            };
+            // Read once, when the host is built; put back right after.
+            var previous = settings.Keys.ToDictionary(k => k, Environment.GetEnvironmentVariable);
+            try
+            {
+                foreach (var pair in settings)
+                {
+                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+                }
+
+                _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" }).Build();
+            }
+            finally
+            {
+                foreach (var pair in previous)
+                {
+                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+                }
+            }
+
+            await _host.StartAsync();
+            var address = _host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First();
+            _client = new HttpClient { BaseAddress = new Uri(address) };
+        }
+
+        public async Task DisposeAsync()
+        {
+            _client?.Dispose();
+            if (_host != null)
+            {
+                await _host.StopAsync();
+                _host.Dispose();
+            }
+
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public async Task StartedProgram_ServesItsKeysAndLanguages_AndReportsTheUnreachableDatabase()
+        {
+            var keys = JObject.Parse(await _client.GetStringAsync("/identity/.well-known/openid-configuration/jwks"));
+            Assert.Equal(_certificate.Thumbprint, (string)keys["keys"][0]["kid"]);
+
+            var languages = JArray.Parse(await _client.GetStringAsync("/identity/api/Language"));
+            Assert.Contains(languages, l => (string)l["code"] == "en");
+
+            // Anonymous: no cookie session, so no profile (204), and an API behind a token refuses.
+            Assert.Equal(HttpStatusCode.NoContent, (await _client.GetAsync("/identity/api/Account/Profile")).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _client.GetAsync("/identity/api/Tenant")).StatusCode);
+
+            // The login page's settings need the database: the server's own error body, 500.
+            var login = await _client.GetAsync("/identity/api/Account/Login?returnUrl=%2F");
+            Assert.Equal(HttpStatusCode.InternalServerError, login.StatusCode);
+            var error = JObject.Parse(await login.Content.ReadAsStringAsync());
+            Assert.Equal("InternalServerError", (string)error["StatusDescription"]);
+            Assert.Contains("SQL Server", (string)error["Message"]);
+        }
+
+        [Fact]
+        public async Task SwaggerDocument_ListsTheApi_AndTheUiAddsTheAntiforgeryHeader()
+        {
+            var document = JObject.Parse(await _client.GetStringAsync("/identity/swagger/v1/swagger.json"));
+            Assert.Equal("IS4 V1", (string)document["info"]["title"]);
+            Assert.NotNull(document["paths"]["/api/Account/Profile"]);
+
+            var page = await _client.GetStringAsync("/identity/swagger/index.js");
+            Assert.Contains("X-XSRF-TOKEN", page);
+        }
+    }
+}
