@@ -84,7 +84,7 @@ namespace Enterprise.Tests.P050
         }
 
         [Fact]
-        public async Task StartedProgram_ServesItsKeysAndLanguages_AndReportsTheUnreachableDatabase()
+        public async Task StartedProgram_ServesItsKeysLanguagesAndLoggedOutPage_AndReportsTheUnreachableDatabase()
         {
             var keys = JObject.Parse(await _client.GetStringAsync("/identity/.well-known/openid-configuration/jwks"));
             Assert.Equal(_certificate.Thumbprint, (string)keys["keys"][0]["kid"]);
@@ -95,6 +95,9 @@ namespace Enterprise.Tests.P050
             // Anonymous: no cookie session, so no profile (204), and an API behind a token refuses.
             Assert.Equal(HttpStatusCode.NoContent, (await _client.GetAsync("/identity/api/Account/Profile")).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, (await _client.GetAsync("/identity/api/Tenant")).StatusCode);
+
+            var loggedOut = await _client.GetStringAsync("/identity/ui/account/LoggedOut");
+            Assert.Contains("<h1>Logged Out of UiPath services</h1>", loggedOut);
 
             // The login page's settings need the database: the server's own error body, 500.
             var login = await _client.GetAsync("/identity/api/Account/Login?returnUrl=%2F");

@@ -8,7 +8,6 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.IdentityModel.Protocols.OpenIdConnect;
 using UiPath.IdentityServer.Application.Settings;
 using UiPath.IdentityServer.Common;
-using UiPath.IdentityServer.Infrastructure.Data.Entities;
 
 namespace UiPath.IdentityServer.Web.Extensions.Authentication
 {
@@ -76,15 +75,6 @@ namespace UiPath.IdentityServer.Web.Extensions.Authentication
                 .Configure<MultiTenantOpenIdConnectConfigurationManager>((options, manager) => options.ConfigurationManager = manager);
             builder.Services.TryAddEnumerable(ServiceDescriptor.Singleton<Microsoft.Extensions.Options.IPostConfigureOptions<OpenIdConnectOptions>, OpenIdConnectPostConfigureOptions>());
             return builder;
-        }
-
-        /// <summary>
-        /// SAML2 sign-in needs the SAML2 library, which no registry serves here (see the README):
-        /// the provider is refused, and the refusal is stored with the other provider load errors.
-        /// </summary>
-        public static AuthenticationBuilder AddSaml2(this AuthenticationBuilder builder, IServiceProvider serviceProvider, ExternalIdentityProvider provider)
-        {
-            throw new NotSupportedException($"SAML2 sign-in ({provider.DisplayName}) is not available: the SAML2 library is not installed.");
         }
     }
 }
