@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
+using IdentityServer4.EntityFramework.DbContexts;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Newtonsoft.Json.Linq;
+using UiPath.IdentityServer.Infrastructure.Data;
+using UiPath.IdentityServer.Web;
+using UiPath.IdentityServer.Infrastructure.Data.Entities;
+using Xunit;
+
+namespace Enterprise.Tests.P050
+{
+    /// <summary>
+    /// The program as its start command joins it, with its three contexts given SQLite in memory
+    /// instead of SQL Server and the data of its own development seeder.
+    /// </summary>
+    public class IdentityServerWebDatabaseTests : IAsyncLifetime
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "p050db-" + Guid.NewGuid().ToString("N"));
+        private readonly SqliteConnection _application = new SqliteConnection("DataSource=:memory:");
+        private readonly SqliteConnection _configuration = new SqliteConnection("DataSource=:memory:");
+        private readonly SqliteConnection _grants = new SqliteConnection("DataSource=:memory:");
+        private IWebHost _host;
+        private HttpClient _client;
+
+        private static void UseSqlite<TContext>(IServiceCollection services, SqliteConnection connection) where TContext : DbContext
+        {
+            services.RemoveAll<DbContextOptions<TContext>>();
+            services.RemoveAll<IDbContextOptionsConfiguration<TContext>>();
+            services.AddDbContext<TContext>(o => o.UseSqlite(connection));
+        }
+
+        public async Task InitializeAsync()
+        {
+            Directory.CreateDirectory(_folder);
+            using var rsa = RSA.Create(2048);
+            var certificate = new CertificateRequest("CN=p050-signing", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            var pfx = Path.Combine(_folder, "signing.pfx");
+            File.WriteAllBytes(pfx, certificate.Export(X509ContentType.Pfx, ""));
+            _application.Open();
+            _configuration.Open();
+            _grants.Open();
+
+            var settings = new Dictionary<string, string>
+            {
+                ["ConnectionStrings__DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
+                ["AppSettings__IdentityServerAddress"] = "http://127.0.0.1/identity",
+                ["AppSettings__WebServer__PathBase"] = "/identity",
+                ["AppSettings__WebServer__EnableHttpsRedirect"] = "false",
+                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__FilePath"] = pfx,
+                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__Password"] = "",
+                ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
+                ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
+            };
+            var previous = settings.Keys.ToDictionary(k => k, Environment.GetEnvironmentVariable);
+            try
+            {
+                foreach (var pair in settings)
+                {
+                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+                }
+
+                _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" })
+                    .ConfigureTestServices(services =>
+                    {
+                        UseSqlite<ApplicationDbContext>(services, _application);
+                        UseSqlite<IdentityServerConfigurationDbContext>(services, _configuration);
+                        UseSqlite<PersistedGrantDbContext>(services, _grants);
+                    })
+                    .Build();
+            }
+            finally
+            {
+                foreach (var pair in previous)
+                {
+                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+                }
+            }
+
+            using (var scope = _host.Services.CreateScope())
+            {
+                scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Database.EnsureCreated();
+                scope.ServiceProvider.GetRequiredService<IdentityServerConfigurationDbContext>().Database.EnsureCreated();
+                scope.ServiceProvider.GetRequiredService<PersistedGrantDbContext>().Database.EnsureCreated();
+                Seed(scope.ServiceProvider);
+            }
+
+            await _host.StartAsync();
+            _client = new HttpClient { BaseAddress = new Uri(_host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
+        }
+
+        /// <summary>
+        /// The host and "default" tenants, and an exclusive Google sign-in of the host partition.
+        /// </summary>
+        private static void Seed(IServiceProvider services)
+        {
+            var application = services.GetRequiredService<ApplicationDbContext>();
+            Partition host = null;
+            foreach (var (name, type) in new[] { ("host", PartitionType.Host), ("default", PartitionType.Tenant) })
+            {
+                var partition = new Partition { Type = type, Status = PartitionStatus.Active, GlobalId = Guid.NewGuid() };
+                host ??= partition;
+                application.Tenants.Add(new Tenant
+                {
+                    Name = name, NormalizedName = name.ToUpperInvariant(), EnableBasicAuth = true,
+                    GlobalId = partition.GlobalId, IsActive = true, Partition = partition
+                });
+            }
+
+            application.ExternalIdentityProviders.Add(new ExternalIdentityProvider
+            {
+                Partition = host, DisplayName = "Google", AuthenticationScheme = "google", ClientId = "g", ClientSecret = "s",
+                IsActive = true, IsExclusive = true
+            });
+            application.SaveChanges();
+        }
+
+        public async Task DisposeAsync()
+        {
+            _client?.Dispose();
+            if (_host != null)
+            {
+                await _host.StopAsync();
+                _host.Dispose();
+            }
+
+            _application.Dispose();
+            _configuration.Dispose();
+            _grants.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public async Task LoginPageSettings_ListTheHostProviders_AndAnExclusiveOneTurnsBasicSignInOff()
+        {
+            var login = JObject.Parse(await _client.GetStringAsync("/identity/api/Account/Login?returnUrl=%2F"));
+
+            var provider = Assert.Single((JArray)login["externalIdentityProviders"]);
+            Assert.Equal("google", (string)provider["authenticationScheme"]);
+            Assert.False((bool)login["enableBasicAuth"]);
+        }
+    }
+}
