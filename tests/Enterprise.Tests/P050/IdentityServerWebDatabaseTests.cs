@@ -27,6 +27,7 @@ namespace Enterprise.Tests.P050
     /// The program as its start command joins it, with its three contexts given SQLite in memory
     /// instead of SQL Server and the data of its own development seeder.
     /// </summary>
+    [Collection("P050 program")]
     public class IdentityServerWebDatabaseTests : IAsyncLifetime
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "p050db-" + Guid.NewGuid().ToString("N"));
@@ -152,6 +153,22 @@ namespace Enterprise.Tests.P050
             var provider = Assert.Single((JArray)login["externalIdentityProviders"]);
             Assert.Equal("google", (string)provider["authenticationScheme"]);
             Assert.False((bool)login["enableBasicAuth"]);
+        }
+
+        [Fact]
+        public async Task PasswordReset_AnswersAlikeForUnknownUsers()
+        {
+            var forgot = await _client.PostAsync("/identity/api/Account/ForgotPassword",
+                new StringContent("{\"usernameOrEmail\":\"nobody\",\"tenant\":\"default\"}", System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(System.Net.HttpStatusCode.OK, forgot.StatusCode);
+
+            var reset = await _client.PostAsync("/identity/api/Account/ResetPassword",
+                new StringContent($"{{\"userId\":\"{Guid.NewGuid()}\",\"code\":\"x\",\"password\":\"Secret1!\"}}", System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(System.Net.HttpStatusCode.OK, reset.StatusCode);
+
+            var missingCode = await _client.PostAsync("/identity/api/Account/ResetPassword",
+                new StringContent($"{{\"userId\":\"{Guid.NewGuid()}\"}}", System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(System.Net.HttpStatusCode.BadRequest, missingCode.StatusCode);
         }
     }
 }

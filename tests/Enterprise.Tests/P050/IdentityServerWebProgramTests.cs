@@ -20,6 +20,7 @@ namespace Enterprise.Tests.P050
     /// a signing certificate and a settings key made here and a SQL Server address where none
     /// listens: what needs no database answers, the rest answers the server's own error.
     /// </summary>
+    [Collection("P050 program")]
     public class IdentityServerWebProgramTests : IAsyncLifetime
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "p050-" + Guid.NewGuid().ToString("N"));
