@@ -7,7 +7,6 @@ using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using UiPath.Presentations.Activities.Design.ApiRegistration;
-using UiPath.Presentations.Activities.Design.Designers;
 using UiPath.Presentations.Activities.Design.Descriptors;
 using UiPath.Presentations.Activities.Design.Properties;
 using UiPath.Presentations.Activities.Design.Services;

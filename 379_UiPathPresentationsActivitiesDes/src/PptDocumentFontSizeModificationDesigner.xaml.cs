@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using UiPath.Activities.Contracts;
 using UiPath.Core;
-using UiPath.Presentations.Activities.Design.ViewModels;
 
 namespace UiPath.Presentations.Activities.Design;
 

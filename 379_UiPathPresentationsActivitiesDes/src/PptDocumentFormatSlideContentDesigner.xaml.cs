@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using UiPath.Presentations.Activities.Design.Localization;
 using UiPath.Shared.Activities.Design.Localization;
 
 namespace UiPath.Presentations.Activities.Design;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using UiPath.Activities.Contracts;
 using UiPath.Core;
-using UiPath.Presentations.Activities.Design.Localization;
 using UiPath.Shared.Activities.Design.Localization;
 
 namespace UiPath.Presentations.Activities.Design;

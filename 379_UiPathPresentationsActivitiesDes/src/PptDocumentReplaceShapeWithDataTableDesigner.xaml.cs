@@ -1,6 +1,4 @@
-using UiPath.Activities.Presentation.Converters;
 using UiPath.Presentations.Activities;
-using UiPath.Shared.Activities.Design.Services;
 
 #pragma warning disable SA1649 // File name should match first type name
 
@@ -17,13 +15,9 @@ namespace UiPath.Presentations.Activities.Design
     using Microsoft.Win32;
 
     using UiPath.Activities.Contracts;
-    using UiPath.Activities.Presentation.Converters;
     using UiPath.Presentations.Activities.Properties;
     using UiPath.Presentations.PresentationFile.Models;
-    using UiPath.Shared.Activities.Attributes;
     using UiPath.Shared.Activities.Design.Localization;
-    using UiPath.Shared.Activities.Hashing;
-    using UiPath.Shared.Activities.Design.Services;
     #endregion
 
     public partial class PptDocumentReplaceShapeWithDataTableDesigner

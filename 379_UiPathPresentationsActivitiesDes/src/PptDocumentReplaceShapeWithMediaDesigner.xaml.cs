@@ -4,11 +4,8 @@ using System.Activities.Presentation.Model;
 using System.IO;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using UiPath.Activities.Presentation.Converters;
 using UiPath.Presentations.Activities.Properties;
 using UiPath.Presentations.PresentationFile.Models;
-using UiPath.Shared.Activities.Attributes;
-using UiPath.Shared.Activities.Design.Services;
 
 #pragma warning disable SA1649 // File name should match first type name
 

@@ -1,4 +1,3 @@
-using UiPath.Presentations.Activities.Design.Localization;
 using UiPath.Shared.Activities.Design.Localization;
 
 namespace UiPath.Presentations.Activities.Design;

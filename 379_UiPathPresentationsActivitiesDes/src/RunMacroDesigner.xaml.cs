@@ -1,7 +1,5 @@
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Design;
-using UiPath.Shared.Activities.Design.View;
-using UiPath.Shared.Activities.Design.Services;
 
 namespace UiPath.Presentations.Activities.Design;
 public partial class RunMacroDesigner

@@ -1,10 +1,6 @@
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Design.View;
-using UiPath.Presentations.Activities.Design.ViewModels;
 using System.Activities.Presentation.PropertyEditing;
-using UiPath.Shared.Activities.Design.Services;
 using UiPath.Shared.Activities.Design;
-using UiPath.Shared.Activities.Localization;
 using UiPath.Activities.Contracts;
 using UiPath.Core;
 

@@ -18,6 +18,12 @@ namespace UiPath.Activities.Contracts.Services
         public string IconBrushUri { get; set; }
         public bool IsAbsolute { get; set; }
         public IEnumerable<AutoCompleteOption> Children { get; set; }
+
+        /// <summary>The options that picking this one also sets, by the property that each goes into.</summary>
+        public Dictionary<string, AutoCompleteOption> AssociatedOptions { get; } = new Dictionary<string, AutoCompleteOption>();
+
+        /// <summary>Picking this option also sets the property to the given option.</summary>
+        public void AssociateAutoCompleteOption(string propertyName, AutoCompleteOption option) => AssociatedOptions[propertyName] = option;
     }
 
     /// <summary>Gives the options of the auto-complete types that it supports.</summary>

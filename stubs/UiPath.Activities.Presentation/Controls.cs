@@ -35,3 +35,15 @@ namespace UiPath.Activities.Presentation
         }
     }
 }
+
+namespace UiPath.Activities.Presentation
+{
+    /// <summary>A button with a drop-down: picking an entry of its combo box is the button's action.</summary>
+    public class SplitButtonControl : ContentControl
+    {
+        public SplitButtonControl() => Content = ContentComboBox;
+
+        /// <summary>The entries offered; a designer fills it and handles its selection.</summary>
+        public ComboBox ContentComboBox { get; } = new ComboBox();
+    }
+}

@@ -52,6 +52,29 @@ namespace UiPath.Studio.Activities.Api
 #endif
     }
 
+#if !NET
+    /// <summary>
+    /// What newer hosts offer on .NET Framework, where an interface has no default members (part 379): a host
+    /// object that offers the expander implements it; no target framework and no metadata collection otherwise.
+    /// </summary>
+    public static class WorkflowDesignApiExtensions
+    {
+        extension(IWorkflowDesignApi api)
+        {
+            /// <summary>The host's expander (feature DesignTimeExpressionExpanderServiceV1); null when it has none.</summary>
+            public IDesignTimeExpressionExpanderService DesignTimeExpressionExpanderService => api as IDesignTimeExpressionExpanderService;
+        }
+
+        /// <summary>The open project's target framework; null: the host doesn't say.</summary>
+        public static string GetTargetFramework(this IProjectPropertiesService service) => null;
+
+        /// <summary>Adds a metadata collector; a host without metadata collection keeps none.</summary>
+        public static void AddMetadata<T>(this Analyzer.IAnalyzerConfigurationService service, Analyzer.Rules.Metadata<T> metadata)
+        {
+        }
+    }
+#endif
+
     /// <summary>The host's expander of design-time expressions (a file path built from variables).</summary>
     public interface IDesignTimeExpressionExpanderService
     {

@@ -1,7 +1,8 @@
 namespace System.Collections.Generic
 {
     /// <summary>
-    /// The dictionary look-up with a default that the designers call; .NET Framework 4.8 has none.
+    /// The dictionary look-ups (with a default) and the empty check that the designers call; .NET Framework 4.8 has
+    /// none.
     /// </summary>
     internal static class CollectionExtensions
     {
@@ -14,5 +15,12 @@ namespace System.Collections.Generic
 
             return dictionary.TryGetValue(key, out var value) ? value : defaultValue;
         }
+
+        /// <summary>The value under the key; the type's default where there is none.</summary>
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) =>
+            dictionary.TryGetValue(key, out var value) ? value : default;
+
+        /// <summary>True for null and for a sequence without elements.</summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => source == null || !System.Linq.Enumerable.Any(source);
     }
 }

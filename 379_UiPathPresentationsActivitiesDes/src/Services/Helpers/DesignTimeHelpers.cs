@@ -12,7 +12,7 @@ namespace UiPath.Presentations.Activities.Design.Services.Helpers
 
         internal static Language ExpressionLanguage { get; private set; }
 
-        internal static void Initialise(string profile, IWorkflowDesignApi workflowDesignApi)
+        internal static void Initialise(string profile, IWorkflowDesignApi workflowDesignApi = null)
         {
             Profile = profile;
             // When the API, the service, or the language value is missing, this falls back to the

@@ -1,7 +1,6 @@
 using System;
 using UiPath.Activities.Contracts;
 using UiPath.Api;
-using UiPath.Api.Base;
 using UiPath.Studio.Activities.Api;
 
 namespace UiPath.Presentations.Activities.Design.Services.Helpers

@@ -16,6 +16,9 @@ namespace UiPath.Shared.Activities.Design
         public static void AddDisplayName<TActivity>(this AttributeTableBuilder builder, string displayName) =>
             builder.AddCustomAttributes(typeof(TActivity), new DisplayNameAttribute(displayName));
 
+        public static void AddDescription<TActivity>(this AttributeTableBuilder builder, string description) =>
+            builder.AddCustomAttributes(typeof(TActivity), new DescriptionAttribute(description));
+
         public static void AddDesignerForProfile<TActivity>(this AttributeTableBuilder builder, string profile, Type businessDesigner, Type developmentDesigner) =>
             builder.AddCustomAttributes(typeof(TActivity), new DesignerAttribute(ForProfile(profile, businessDesigner, developmentDesigner)));
 

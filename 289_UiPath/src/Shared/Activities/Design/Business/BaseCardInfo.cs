@@ -8,5 +8,11 @@ namespace UiPath.Shared.Activities.Design.Business
     {
         /// <summary>The suggested variable name; null for none.</summary>
         public abstract string DefaultVariableName { get; }
+
+        /// <summary>The variable name that the given card hands its inner activities; null for none.</summary>
+        public virtual string GetVariableName(System.Activities.Activity card) => null;
+
+        /// <summary>Whether the card hands its value on through its body's delegate argument.</summary>
+        protected virtual bool HasArgumentDelegate => false;
     }
 }
