@@ -54,8 +54,9 @@ namespace UiPath.Studio.Activities.Api
 
 #if !NET
     /// <summary>
-    /// What newer hosts offer on .NET Framework, where an interface has no default members (part 379): a host
-    /// object that offers the expander implements it; no target framework and no metadata collection otherwise.
+    /// What newer hosts offer on .NET Framework, where an interface has no default members (part 379): the host
+    /// object that offers a service implements its interface as well; without it there is no expander, no target
+    /// framework and no metadata collection.
     /// </summary>
     public static class WorkflowDesignApiExtensions
     {
@@ -65,13 +66,19 @@ namespace UiPath.Studio.Activities.Api
             public IDesignTimeExpressionExpanderService DesignTimeExpressionExpanderService => api as IDesignTimeExpressionExpanderService;
         }
 
-        /// <summary>The open project's target framework; null: the host doesn't say.</summary>
-        public static string GetTargetFramework(this IProjectPropertiesService service) => null;
+        /// <summary>The open project's target framework; null when the host doesn't say.</summary>
+        public static string GetTargetFramework(this IProjectPropertiesService service) =>
+            (service as IProjectTargetFrameworkService)?.GetTargetFramework();
 
         /// <summary>Adds a metadata collector; a host without metadata collection keeps none.</summary>
-        public static void AddMetadata<T>(this Analyzer.IAnalyzerConfigurationService service, Analyzer.Rules.Metadata<T> metadata)
-        {
-        }
+        public static void AddMetadata<T>(this Analyzer.IAnalyzerConfigurationService service, Analyzer.Rules.Metadata<T> metadata) =>
+            (service as Analyzer.IAnalyzerMetadataService)?.AddMetadata(metadata);
+    }
+
+    /// <summary>A project properties service that knows the project's target framework ("Windows", "Portable", ...).</summary>
+    public interface IProjectTargetFrameworkService
+    {
+        string GetTargetFramework();
     }
 #endif
 
@@ -164,6 +171,17 @@ namespace UiPath.Studio.Activities.Api.Analyzer
 #endif
     }
 }
+
+#if !NET
+namespace UiPath.Studio.Activities.Api.Analyzer
+{
+    /// <summary>An analyzer configuration that also collects metadata (.NET Framework hosts; see WorkflowDesignApiExtensions).</summary>
+    public interface IAnalyzerMetadataService
+    {
+        void AddMetadata<T>(Rules.Metadata<T> metadata);
+    }
+}
+#endif
 
 namespace UiPath.Studio.Activities.Api.Licensing
 {

@@ -1,8 +1,9 @@
 namespace UiPath.Presentations.PresentationFile.Models
 {
     /// <summary>
-    /// Kinds of named items offered for autocompletion. The second names of the OLE objects and of the document are
-    /// those that other callers use for the same kinds.
+    /// Kinds of named items offered for autocompletion. The second names of the OLE objects are those that other
+    /// callers use for the same kinds; the PowerPoint document is a kind of its own beside the .pptx document (the
+    /// designers' icon map, part 379, keys both).
     /// </summary>
     public enum PresentationNamedItemType
     {
@@ -24,6 +25,6 @@ namespace UiPath.Presentations.PresentationFile.Models
         PptDocument,
         EmbeddedOleObject = OleObjectEmbedded,
         LinkedOleObject = OleObjectLinked,
-        PowerPointDocument = PptDocument,
+        PowerPointDocument,
     }
 }
