@@ -52,6 +52,36 @@ namespace UiPath.Studio.Activities.Api
 #endif
     }
 
+#if !NET
+    /// <summary>
+    /// What newer hosts offer on .NET Framework, where an interface has no default members (part 379): the host
+    /// object that offers a service implements its interface as well; without it there is no expander, no target
+    /// framework and no metadata collection.
+    /// </summary>
+    public static class WorkflowDesignApiExtensions
+    {
+        extension(IWorkflowDesignApi api)
+        {
+            /// <summary>The host's expander (feature DesignTimeExpressionExpanderServiceV1); null when it has none.</summary>
+            public IDesignTimeExpressionExpanderService DesignTimeExpressionExpanderService => api as IDesignTimeExpressionExpanderService;
+        }
+
+        /// <summary>The open project's target framework; null when the host doesn't say.</summary>
+        public static string GetTargetFramework(this IProjectPropertiesService service) =>
+            (service as IProjectTargetFrameworkService)?.GetTargetFramework();
+
+        /// <summary>Adds a metadata collector; a host without metadata collection keeps none.</summary>
+        public static void AddMetadata<T>(this Analyzer.IAnalyzerConfigurationService service, Analyzer.Rules.Metadata<T> metadata) =>
+            (service as Analyzer.IAnalyzerMetadataService)?.AddMetadata(metadata);
+    }
+
+    /// <summary>A project properties service that knows the project's target framework ("Windows", "Portable", ...).</summary>
+    public interface IProjectTargetFrameworkService
+    {
+        string GetTargetFramework();
+    }
+#endif
+
     /// <summary>The host's expander of design-time expressions (a file path built from variables).</summary>
     public interface IDesignTimeExpressionExpanderService
     {
@@ -141,6 +171,17 @@ namespace UiPath.Studio.Activities.Api.Analyzer
 #endif
     }
 }
+
+#if !NET
+namespace UiPath.Studio.Activities.Api.Analyzer
+{
+    /// <summary>An analyzer configuration that also collects metadata (.NET Framework hosts; see WorkflowDesignApiExtensions).</summary>
+    public interface IAnalyzerMetadataService
+    {
+        void AddMetadata<T>(Rules.Metadata<T> metadata);
+    }
+}
+#endif
 
 namespace UiPath.Studio.Activities.Api.Licensing
 {
