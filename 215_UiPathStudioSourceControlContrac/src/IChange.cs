@@ -48,6 +48,10 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         None = 21,
         Modified = 22,
         ChangesStaged = 23,
+        Normal = 24,
+        Failed = 25,
+        Shelved = 26,
+        Removed = 27,
     }
 
     /// <summary>

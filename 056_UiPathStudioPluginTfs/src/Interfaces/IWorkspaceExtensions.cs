@@ -22,7 +22,7 @@ namespace UiPath.Studio.Plugin.Tfs.Interfaces
         /// <summary>
         /// Lower-cases invariantly so lookups ignore case; null stays null.
         /// </summary>
-        public static string NormalizePath(string path)
+        public static string NormalizePath(this string path)
         {
             return path?.ToLowerInvariant();
         }

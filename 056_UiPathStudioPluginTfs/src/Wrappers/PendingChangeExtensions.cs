@@ -1,5 +1,6 @@
 using Microsoft.TeamFoundation.VersionControl.Client;
 using Microsoft.TeamFoundation.VersionControl.Common;
+using UiPath.Project;
 using UiPath.Studio.Shared;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 

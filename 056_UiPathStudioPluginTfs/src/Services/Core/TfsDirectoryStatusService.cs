@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Linq;
+using UiPath.Project;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Tfs.Interfaces;
 using UiPath.Studio.Shared;

@@ -20,5 +20,10 @@ namespace UiPath.Studio.Contracts
         public string ErrorDetails { get; private set; }
 
         public void SetErrorDetails(string errorDetails) => ErrorDetails = errorDetails;
+
+        /// <summary>Whether the message is shown to the user.</summary>
+        public bool ShouldDisplayMessage { get; private set; }
+
+        public void SetShouldDisplayMessage(bool shouldDisplayMessage) => ShouldDisplayMessage = shouldDisplayMessage;
     }
 }
