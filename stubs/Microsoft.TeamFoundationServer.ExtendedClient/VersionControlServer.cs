@@ -122,8 +122,14 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 throw new TeamFoundationServiceUnavailableException($"The server at {TeamProjectCollection?.Uri} is not available.");
         }
 
-        internal int ResolveVersion(VersionSpec version) =>
-            version is ChangesetVersionSpec changeset ? changeset.ChangesetId : GetLatestChangesetId();
+        internal int ResolveVersion(VersionSpec version)
+        {
+            var latest = GetLatestChangesetId();
+            if (!(version is ChangesetVersionSpec changeset)) return latest;
+            if (changeset.ChangesetId > latest)
+                throw new VersionControlException($"The version {version.DisplayString} does not exist: the latest changeset is {latest}.");
+            return changeset.ChangesetId;
+        }
 
         /// <summary>The item as it stands at the changeset, or null when it did not exist then.</summary>
         internal Item GetItem(string serverItem, int changesetId)

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Abstractions;
+using Microsoft.TeamFoundation.Client;
+using Microsoft.TeamFoundation.VersionControl.Client;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.FileSystem;
+using UiPath.Studio.Plugin.Tfs.Interfaces;
+using UiPath.Studio.Plugin.Tfs.Session;
+using UiPath.Studio.Plugin.Tfs.Wrappers;
+using UiPath.Studio.Shared;
+
+namespace Enterprise.Tests.P056
+{
+    /// <summary>A repository folder served by the TFS stand-in, a workspace mapping $/Proj to a local folder, and a session over it.</summary>
+    internal sealed class TfsRepository : IDisposable, ITfsSourceControl
+    {
+        public TfsRepository(string serverRoot = null)
+        {
+            Root = Path.Combine(Path.GetTempPath(), "p056-" + Guid.NewGuid().ToString("N"));
+            ServerRoot = serverRoot ?? Path.Combine(Root, "server");
+            Directory.CreateDirectory(ServerRoot);
+            Local = Path.Combine(Root, "local");
+            Directory.CreateDirectory(Local);
+            CollectionUri = new Uri(ServerRoot);
+            Server = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(CollectionUri).GetService<VersionControlServer>();
+            Workspace = Server.CreateWorkspace(new CreateWorkspaceParameters("ws-" + Guid.NewGuid().ToString("N"))
+            {
+                Folders = new[] { new WorkingFolder("$/Proj", Local) }
+            });
+            Wrapped = new WorkspaceWrapper(Workspace);
+            Session = new TfsSession(new VersionControlServerWrapper(Server), Wrapped, new ExtendedFileSystem(), new ProducerConsumerPair(), Local);
+        }
+
+        public string Root { get; }
+        public string ServerRoot { get; }
+        public string Local { get; }
+        public Uri CollectionUri { get; }
+        public VersionControlServer Server { get; }
+        public Workspace Workspace { get; }
+        public WorkspaceWrapper Wrapped { get; }
+        public TfsSession Session { get; }
+
+        public ITfsSession GetMainSession() => Session;
+
+        public string Write(string name, string content)
+        {
+            var path = Path.Combine(Local, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        /// <summary>Adds the files and checks them in as one changeset.</summary>
+        public int CheckInNew(string comment, params string[] paths)
+        {
+            foreach (var path in paths) Workspace.PendAdd(path);
+            return Workspace.CheckIn(Workspace.GetPendingChanges(), comment);
+        }
+
+        public void Dispose()
+        {
+            Session.Dispose();
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+
+        private sealed class ExtendedFileSystem : FileSystem, IExtendedFileSystem
+        {
+            private readonly ServiceRepository _services = new ServiceRepository();
+
+            public IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
+
+            public void RegisterService<T>(T service, ServicePriority priority = ServicePriority.Default) where T : class =>
+                _services.RegisterService(service, priority);
+
+            public void UnregisterService<T>(T service) where T : class => _services.UnregisterService(service);
+        }
+    }
+}
