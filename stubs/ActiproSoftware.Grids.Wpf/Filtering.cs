@@ -9,7 +9,9 @@ namespace ActiproSoftware.Windows.Data.Filtering
         Match,
         NoMatch,
         Pass = Match,
-        Fail = NoMatch
+        Fail = NoMatch,
+        Included = Match,
+        Excluded = NoMatch
     }
 
     public interface IDataFilter
