@@ -1,3 +1,4 @@
+using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Media;

@@ -65,6 +65,9 @@ namespace UiPath.Studio.App.Desktop.ContextMenu
             set => SetIfChanged(value, ref _commandParameter);
         }
 
+        /// <summary>The entry that a double click on the item runs (shown in bold).</summary>
+        public bool IsDefault { get; set; }
+
         public bool IsEnabled
         {
             get => _isEnabled;

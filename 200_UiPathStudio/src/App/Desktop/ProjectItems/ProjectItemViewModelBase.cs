@@ -4,46 +4,40 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Media;
 using UiPath.Studio.App.Desktop.ContextMenu;
+using UiPath.Studio.App.Desktop.TreeNodes;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.App.Desktop.ProjectItems
 {
     /// <summary>
-    /// Base of the project tree's node view models: the node's model, its icon and name opacity, its
-    /// context menu (built on first use), and what it does when opened, renamed, deleted or dropped on
-    /// (nothing by default).
+    /// Base of the project tree's node view models: a node of the tree over the project's items, with
+    /// the node's model, its icon and name opacity, its context menu (built on first use), and what it
+    /// does when opened, renamed, deleted or dropped on (nothing by default).
     /// </summary>
-    public abstract class ProjectItemViewModelBase : NotifyPropertyChangedImpl
+    public abstract class ProjectItemViewModelBase : TreeNodeViewModel<IProjectItem>
     {
         protected IProjectService _projectService;
         private readonly IResourceIconsService _resourceIconsService;
         private ObservableCollection<IContextMenuItemViewModel> _menuItems;
-        private bool _isDistinct;
         private double _iconOpacity = 1;
         private double _displayNameOpacity = 1;
         private DrawingImage _icon;
 
-        protected ProjectItemViewModelBase(ProjectItemViewModelBase parent, ProjectItemBase model, IProjectService projectService, IResourceIconsService resourceIconsService = null)
+        /// <param name="icon">The node's icon as the generic tree node holds it (see <see cref="TreeNodeViewModel{T}.Icon"/>).</param>
+        protected ProjectItemViewModelBase(ProjectItemViewModelBase parent, ProjectItemBase model, IProjectService projectService, object icon = null, IResourceIconsService resourceIconsService = null)
+            : base(parent, model, icon)
         {
-            Parent = parent;
-            Model = model;
             _projectService = projectService;
             _resourceIconsService = resourceIconsService;
         }
 
-        public ProjectItemViewModelBase Parent { get; }
+        public new ProjectItemViewModelBase Parent => base.Parent as ProjectItemViewModelBase;
 
-        public ProjectItemBase Model { get; }
+        public new ProjectItemBase Model => base.Model as ProjectItemBase;
 
-        public string DisplayName => Model.Name;
-
-        /// <summary>Shown apart from the other nodes, such as the project's entry point.</summary>
-        public bool IsDistinct
-        {
-            get => _isDistinct;
-            set => SetIfChanged(value, ref _isDistinct);
-        }
+        protected override string DefaultDisplayName => Model?.Name;
 
         public double IconOpacity
         {
@@ -57,7 +51,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             set => SetIfChanged(value, ref _displayNameOpacity);
         }
 
-        public DrawingImage Icon
+        public new DrawingImage Icon
         {
             get => _icon;
             private set => SetIfChanged(value, ref _icon);
@@ -77,28 +71,16 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             }
         }
 
-        /// <summary>What a double click or Enter on the node does.</summary>
-        public virtual void Execute()
-        {
-        }
-
-        public virtual void Delete()
-        {
-        }
-
-        public virtual void Rename()
-        {
-        }
 
         public virtual Task UpdateIsDistinct() => Task.CompletedTask;
 
-        public virtual Task UpdateIconAsync()
+        public override Task UpdateIconAsync()
         {
             Icon = GetIcon();
             return Task.CompletedTask;
         }
 
-        public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
+        public override Task UpdateDisplayNameOpacity() => Task.CompletedTask;
 
         public virtual bool CanAcceptDrop(ProjectItemViewModelBase draggedObject) => false;
 
@@ -116,7 +98,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         /// Adds an entry running the command with the parameter; at <paramref name="position"/> when it
         /// is within the menu, else at its end.
         /// </summary>
-        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, ICommand command, object commandParameter, ImageSource icon, string toolTip = null, bool isEnabled = true, int position = -1)
+        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, ICommand command, object commandParameter, ImageSource icon, string toolTip = null, bool isEnabled = true, int position = -1, bool isDefault = false)
         {
             var item = new ContextMenuItemViewModel
             {
@@ -125,7 +107,8 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
                 CommandParameter = commandParameter,
                 Icon = icon,
                 ToolTip = toolTip,
-                IsEnabled = isEnabled
+                IsEnabled = isEnabled,
+                IsDefault = isDefault
             };
 
             if (position >= 0 && position <= menuItems.Count)

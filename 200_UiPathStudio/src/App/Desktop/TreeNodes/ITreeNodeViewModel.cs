@@ -1,4 +1,4 @@
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
@@ -15,7 +15,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         string DisplayName { get; }
 
-        ObservableCollection<ITreeNodeViewModel<T>> Children { get; }
+        IEnumerable<ITreeNodeViewModel<T>> Children { get; }
 
         bool IsExpanded { get; set; }
 
@@ -24,10 +24,20 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         /// <summary>False while a search hides the node.</summary>
         bool IsVisible { get; set; }
 
+        /// <summary>Shown apart from the other nodes, such as a project's entry point.</summary>
+        bool IsDistinct { get; set; }
+
         /// <summary>
         /// Shows the node when its name holds the text (ignoring case) or one of its children is
         /// shown; an empty text shows every node. Returns whether the node is shown.
         /// </summary>
         bool ApplyFilter(string searchText);
+
+        /// <summary>What a double click or Enter on the node does.</summary>
+        void Execute();
+
+        void Rename();
+
+        void Delete();
     }
 }

@@ -1,7 +1,11 @@
 using System;
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using UiPath.Studio.App.Collections;
+using UiPath.Studio.App.Desktop.TreeNodes.Models;
 using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Contracts.Interfaces;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
 {
@@ -10,6 +14,9 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         private bool _isExpanded;
         private bool _isSelected;
         private bool _isVisible = true;
+        private bool _isDistinct;
+        private string _displayName;
+        private string _tooltip;
 
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model)
         {
@@ -27,15 +34,29 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         public object Icon { get; set; }
 
-        public string Tooltip { get; set; }
+        public string Tooltip
+        {
+            get => _tooltip;
+            set => SetIfChanged(value, ref _tooltip);
+        }
 
         public T Model { get; }
 
         public ITreeNodeViewModel<T> Parent { get; }
 
-        public virtual string DisplayName => Model?.ToString();
+        /// <summary>The name set last; until one is set, the model's text.</summary>
+        public virtual string DisplayName
+        {
+            get => _displayName ?? DefaultDisplayName;
+            set => SetIfChanged(value, ref _displayName);
+        }
 
-        public ObservableCollection<ITreeNodeViewModel<T>> Children { get; } = new ObservableCollection<ITreeNodeViewModel<T>>();
+        /// <summary>The name shown while none is set.</summary>
+        protected virtual string DefaultDisplayName => Model?.ToString();
+
+        public ExtendedObservableCollection<TreeNodeViewModel<T>> Children { get; } = new ExtendedObservableCollection<TreeNodeViewModel<T>>();
+
+        IEnumerable<ITreeNodeViewModel<T>> ITreeNodeViewModel<T>.Children => Children;
 
         public bool IsExpanded
         {
@@ -55,6 +76,12 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             set => SetIfChanged(value, ref _isVisible);
         }
 
+        public bool IsDistinct
+        {
+            get => _isDistinct;
+            set => SetIfChanged(value, ref _isDistinct);
+        }
+
         public bool ApplyFilter(string searchText)
         {
             // Every child is filtered, so that none keeps the state of an earlier search.
@@ -68,6 +95,106 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
 
             return IsVisible;
+        }
+
+        public virtual void Execute()
+        {
+        }
+
+        public virtual void Rename()
+        {
+        }
+
+        public virtual void Delete()
+        {
+        }
+
+        /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
+        public void WalkUp(Action<ITreeNodeViewModel<T>> action)
+        {
+            for (ITreeNodeViewModel<T> node = this; node != null; node = node.Parent)
+            {
+                action(node);
+            }
+        }
+
+        /// <summary>Every node below this one, parents before their children.</summary>
+        public IEnumerable<TreeNodeViewModel<T>> GetAllChildren()
+        {
+            foreach (var child in Children.ToList())
+            {
+                yield return child;
+                foreach (var grandChild in child.GetAllChildren())
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+
+        public virtual Task UpdateIconAsync() => Task.CompletedTask;
+
+        public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
+
+        public virtual Task UpdateBadgesAsync() => Task.CompletedTask;
+
+        public virtual Task UpdateToolTip() => Task.CompletedTask;
+
+        /// <summary>Updates the icon, the name's opacity, the badges and the tool tip, in that order.</summary>
+        public async Task BeginUpdateOverlays()
+        {
+            await UpdateIconAsync();
+            await UpdateDisplayNameOpacity();
+            await UpdateBadgesAsync();
+            await UpdateToolTip();
+        }
+
+        /// <summary>Asks the tree that holds the node to refresh (through <see cref="RefreshRequested"/>).</summary>
+        public void EnsureRefresh() => RefreshRequested?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Raised by <see cref="EnsureRefresh"/>; the tree that created the node listens to it.</summary>
+        public event EventHandler RefreshRequested;
+
+        /// <summary>
+        /// Brings the child nodes in line with the model's children, depth first: a node is kept for a
+        /// child model that it already stands for, made with <paramref name="createNode"/> for a new
+        /// one, and dropped for a model that is gone. Every node counted goes through
+        /// <paramref name="maxCount"/>; past its limit the walk stops, with
+        /// <see cref="TreeNodesCounterExceededException"/> when <paramref name="throwExceptionWhenMaxCountReached"/>.
+        /// </summary>
+        public async Task SyncChildrenDepthFirstAsync(
+            Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode,
+            bool throwExceptionWhenMaxCountReached = false,
+            bool allowEmptyFolderDecoration = false,
+            TreeNodesCounter maxCount = null)
+        {
+            var models = (Model as ITreeModel<T>)?.GetChildren()?.ToList() ?? new List<T>();
+            var kept = new List<TreeNodeViewModel<T>>();
+            foreach (var childModel in models)
+            {
+                if (maxCount != null && !maxCount.TryIncrement())
+                {
+                    if (throwExceptionWhenMaxCountReached)
+                    {
+                        throw new TreeNodesCounterExceededException(maxCount.MaxValue);
+                    }
+
+                    break;
+                }
+
+                var node = Children.FirstOrDefault(c => Equals(c.Model, childModel)) ?? createNode(childModel, this);
+                kept.Add(node);
+            }
+
+            if (!kept.SequenceEqual(Children))
+            {
+                Children.Clear();
+                Children.AddRange(kept);
+            }
+
+            foreach (var child in kept)
+            {
+                await child.SyncChildrenDepthFirstAsync(createNode, throwExceptionWhenMaxCountReached, allowEmptyFolderDecoration, maxCount);
+            }
         }
     }
 }

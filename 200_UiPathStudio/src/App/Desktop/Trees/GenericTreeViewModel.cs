@@ -4,12 +4,14 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
 using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.Trees;
 using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
@@ -30,11 +32,23 @@ namespace UiPath.Studio.App.Desktop.Trees
         protected readonly ICommandFactory _commandFactory;
         protected readonly ContextMenuManager _contextMenuManager = new ContextMenuManager();
         private bool _isLoading;
+        private TreeNodeViewModel<T> _selectedItem;
 
         protected GenericTreeViewModel(ICommandFactory commandFactory)
         {
             _commandFactory = commandFactory;
             SearchCommand = commandFactory?.CreateCommand<string>(SearchFor);
+            RefreshCommand = commandFactory?.CreateCommand(Refresh, CanRefresh);
+        }
+
+        /// <summary>Refreshes the tree, while <see cref="CanRefresh"/> allows it.</summary>
+        public Command RefreshCommand { get; }
+
+        /// <summary>The node selected last (set when a node is selected, or by the tree itself).</summary>
+        public TreeNodeViewModel<T> SelectedItem
+        {
+            get => _selectedItem;
+            set => SetIfChanged(value, ref _selectedItem);
         }
 
         public ObservableCollection<TreeNodeViewModel<T>> TreeItems { get; } = new ObservableCollection<TreeNodeViewModel<T>>();
@@ -68,7 +82,17 @@ namespace UiPath.Studio.App.Desktop.Trees
         public async Task RefreshAsync()
         {
             await OnRefresh();
-            RefreshCompleted?.Invoke(this, EventArgs.Empty);
+            TriggerRefreshCompleted();
+        }
+
+        protected void TriggerRefreshCompleted() => RefreshCompleted?.Invoke(this, EventArgs.Empty);
+
+        protected virtual bool CanRefresh() => true;
+
+        /// <summary>Updates whether the tree's commands can run.</summary>
+        protected virtual void UpdateCommands()
+        {
+            RefreshCommand?.RaiseCanExecuteChanged();
         }
 
         public event EventHandler RefreshCompleted;
@@ -101,7 +125,115 @@ namespace UiPath.Studio.App.Desktop.Trees
 
         protected virtual void AddSingleSelectActions(TreeNodeViewModel<T> item)
         {
+            foreach (var actionUiService in GetSingleSelectVMServices())
+            {
+                _contextMenuManager.AddMenuActions(actionUiService.EnumerateActions(item));
+            }
+
+            foreach (var actionUiService in GetSingleSelectActionUiServices())
+            {
+                _contextMenuManager.AddMenuActions(actionUiService.EnumerateActions(item.Model));
+            }
         }
+
+        /// <summary>The action providers for one selected node, and for its model.</summary>
+        protected virtual IEnumerable<IActionUiService<TreeNodeViewModel<T>>> GetSingleSelectVMServices()
+            => Enumerable.Empty<IActionUiService<TreeNodeViewModel<T>>>();
+
+        protected virtual IEnumerable<IActionUiService<T>> GetSingleSelectActionUiServices()
+            => Enumerable.Empty<IActionUiService<T>>();
+
+        /// <summary>The action providers for several selected nodes, and for their models.</summary>
+        protected virtual IEnumerable<IActionUiService<IEnumerable<TreeNodeViewModel<T>>>> GetMultiSelectVMServices()
+            => Enumerable.Empty<IActionUiService<IEnumerable<TreeNodeViewModel<T>>>>();
+
+        protected virtual IEnumerable<IActionUiService<IEnumerable<T>>> GetMultiSelectActionUiServices()
+            => Enumerable.Empty<IActionUiService<IEnumerable<T>>>();
+
+        /// <summary>The node that the tree's commands act on when none is selected.</summary>
+        protected virtual TreeNodeViewModel<T> GetDefaultNode() => TreeItems.FirstOrDefault();
+
+        protected virtual void OnExecuteItem(ITreeNodeViewModel<T> item, object context = null) => item?.Execute();
+
+        protected virtual void OnRenameItem(ITreeNodeViewModel<T> item) => item?.Rename();
+
+        protected virtual void OnDeleteItem(ITreeNodeViewModel<T> item) => item?.Delete();
+
+        /// <summary>Called for each node that <see cref="CreateNode"/> makes.</summary>
+        protected virtual void OnNodeCreated(TreeNodeViewModel<T> nodeViewModel)
+        {
+        }
+
+        /// <summary>
+        /// Makes the node of a model (through <see cref="OnCreateViewModel"/>); the node's refresh
+        /// requests refresh this tree, and the node's selection becomes <see cref="SelectedItem"/>.
+        /// </summary>
+        protected TreeNodeViewModel<T> CreateNode(T model, TreeNodeViewModel<T> parentViewModel)
+        {
+            var node = OnCreateViewModel(model, parentViewModel);
+            node.RefreshRequested += (s, e) => Refresh();
+            node.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(TreeNodeViewModel<T>.IsSelected) && node.IsSelected)
+                {
+                    SelectedItem = node;
+                }
+            };
+            OnNodeCreated(node);
+            return node;
+        }
+
+        /// <summary>Expands the top nodes and their descendants down to <paramref name="depth"/> levels.</summary>
+        protected void ExpandNodes(int depth)
+        {
+            void Expand(IEnumerable<TreeNodeViewModel<T>> nodes, int level)
+            {
+                if (level >= depth)
+                {
+                    return;
+                }
+
+                foreach (var node in nodes)
+                {
+                    node.IsExpanded = true;
+                    Expand(node.Children, level + 1);
+                }
+            }
+
+            Expand(TreeItems, 0);
+        }
+
+        /// <summary>
+        /// Applies <paramref name="filter"/> to the node and hands the result to
+        /// <paramref name="callback"/>; while <paramref name="stopCondition"/> is false for a node,
+        /// its children are filtered the same way. Returns the node's result.
+        /// </summary>
+        protected bool FilterNode(ITreeNodeViewModel<T> node, Func<ITreeNodeViewModel<T>, bool> filter,
+            Func<ITreeNodeViewModel<T>, bool, bool> stopCondition, Action<ITreeNodeViewModel<T>, bool> callback)
+        {
+            var result = filter(node);
+            callback(node, result);
+            if (!stopCondition(node, result))
+            {
+                foreach (var child in node.Children.ToList())
+                {
+                    FilterNode(child, filter, stopCondition, callback);
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>Filters the tree again and tells the view that its nodes changed.</summary>
+        protected void UpdateFilterResults()
+        {
+            FilterItems();
+            OnPropertyChanged(nameof(Nodes));
+        }
+
+        /// <summary>A drag of nodes of this tree: moved by default.</summary>
+        public virtual DragDropEffects OnBeginDrag(IEnumerable<object> draggedObjectViewModels, IDataObject draggedDataObject)
+            => draggedObjectViewModels?.Any() == true ? DragDropEffects.Move : DragDropEffects.None;
 
         protected abstract TreeNodeViewModel<T> OnCreateViewModel(T model, TreeNodeViewModel<T> parentViewModel);
 
@@ -160,7 +292,7 @@ namespace UiPath.Studio.App.Desktop.Trees
             parent.Children.Clear();
             foreach (var childModel in parent.Model?.GetChildren() ?? new T[0])
             {
-                var child = OnCreateViewModel(childModel, parent);
+                var child = CreateNode(childModel, parent);
                 parent.Children.Add(child);
                 AddChildren(child);
             }

@@ -1,3 +1,4 @@
+using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
