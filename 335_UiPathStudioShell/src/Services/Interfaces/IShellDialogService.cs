@@ -1,3 +1,4 @@
+using UiPath.Studio.Shell.Configuration;
 using UiPath.Studio.Shell.ViewModels;
 
 namespace UiPath.Studio.Shell.Services.Interfaces
@@ -6,5 +7,7 @@ namespace UiPath.Studio.Shell.Services.Interfaces
     public interface IShellDialogService
     {
         bool? ShowRenameDialog(RenameDialogViewModel viewModel);
+
+        bool? ShowProjectSettingsDialog(ProjectSettingsViewModel viewModel);
     }
 }

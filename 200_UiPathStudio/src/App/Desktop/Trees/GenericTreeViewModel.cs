@@ -235,7 +235,9 @@ namespace UiPath.Studio.App.Desktop.Trees
         public virtual DragDropEffects OnBeginDrag(IEnumerable<object> draggedObjectViewModels, IDataObject draggedDataObject)
             => draggedObjectViewModels?.Any() == true ? DragDropEffects.Move : DragDropEffects.None;
 
-        protected abstract TreeNodeViewModel<T> OnCreateViewModel(T model, TreeNodeViewModel<T> parentViewModel);
+        /// <summary>The node of a model: a plain tree node unless the tree makes its own.</summary>
+        protected virtual TreeNodeViewModel<T> OnCreateViewModel(T model, TreeNodeViewModel<T> parentViewModel)
+            => new TreeNodeViewModel<T>(parentViewModel, model);
 
         /// <summary>Every node of the tree, parents before their children.</summary>
         protected IEnumerable<TreeNodeViewModel<T>> GetAllNodes()
