@@ -5,6 +5,9 @@ using System;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/wizard", "ActiproSoftware.Windows.Controls.Wizard")]
 
 namespace ActiproSoftware.Windows.Controls.Wizard
 {
@@ -14,6 +17,17 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         {
             CommandBindings.Add(new CommandBinding(WizardCommands.NextPage, (s, e) => GoToNextPage(e.Parameter as WizardPage ?? SelectedItem as WizardPage)));
             CommandBindings.Add(new CommandBinding(WizardCommands.PreviousPage, (s, e) => SelectedIndex = Math.Max(0, SelectedIndex - 1)));
+            CommandBindings.Add(new CommandBinding(WizardCommands.Finish, (s, e) => RaiseEvent(new System.Windows.RoutedEventArgs(FinishEvent, this))));
+        }
+
+        /// <summary>Raised by the finish command.</summary>
+        public static readonly System.Windows.RoutedEvent FinishEvent = System.Windows.EventManager.RegisterRoutedEvent(
+            nameof(Finish), System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.RoutedEventHandler), typeof(Wizard));
+
+        public event System.Windows.RoutedEventHandler Finish
+        {
+            add => AddHandler(FinishEvent, value);
+            remove => RemoveHandler(FinishEvent, value);
         }
 
         public void GoToPage(WizardPage page)
@@ -49,6 +63,16 @@ namespace ActiproSoftware.Windows.Controls.Wizard
     /// <summary>A page of a wizard, known by its name.</summary>
     public class WizardPage : ContentControl
     {
+        public static readonly System.Windows.DependencyProperty CaptionProperty = System.Windows.DependencyProperty.Register(
+            nameof(Caption), typeof(string), typeof(WizardPage));
+
+        /// <summary>The page's title.</summary>
+        public string Caption
+        {
+            get => (string)GetValue(CaptionProperty);
+            set => SetValue(CaptionProperty, value);
+        }
+
         public bool BackButtonEnabled { get; set; } = true;
 
         public bool BackButtonVisible { get; set; } = true;
@@ -62,6 +86,8 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         public static RoutedUICommand NextPage { get; } = new RoutedUICommand("Next", nameof(NextPage), typeof(WizardCommands));
 
         public static RoutedUICommand PreviousPage { get; } = new RoutedUICommand("Back", nameof(PreviousPage), typeof(WizardCommands));
+
+        public static RoutedUICommand Finish { get; } = new RoutedUICommand("Finish", nameof(Finish), typeof(WizardCommands));
     }
 
     [Flags]

@@ -303,3 +303,16 @@ namespace UiPath.Studio.OnlineServices.Services
             client.RequestAsync<object>(uri, method, content, timeout, headers, cancellationToken);
     }
 }
+
+namespace UiPath.Studio.Contracts.Services.Platform
+{
+    /// <summary>A tenant of the cloud organisation that the user signed in to.</summary>
+    public class Tenant
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public override string ToString() => Name;
+    }
+}

@@ -8,7 +8,7 @@ namespace UiPath.Studio.Ipc.Shared.Wrappers
     /// The IPC library's host builder over the given services, made through a factory so that the
     /// servers can be built by the container.
     /// </summary>
-    public class ServiceHostBuilderWrapper
+    public class ServiceHostBuilderWrapper : IServiceHostBuilder
     {
         public delegate ServiceHostBuilderWrapper Factory(IServiceProvider serviceProvider);
 
@@ -33,6 +33,17 @@ namespace UiPath.Studio.Ipc.Shared.Wrappers
             return this;
         }
 
+        /// <summary>An endpoint of the contract served by the given instance.</summary>
+        public ServiceHostBuilderWrapper AddEndpoint(Type contractType, object service)
+        {
+            _builder.AddEndpoint(new EndpointSettings(contractType, service));
+            return this;
+        }
+
         public ServiceHost Build() => _builder.Build();
+
+        IServiceHostBuilder IServiceHostBuilder.UseNamedPipes(NamedPipeSettings settings) => UseNamedPipes(settings);
+
+        IServiceHostBuilder IServiceHostBuilder.AddEndpoint(Type contractType, object service) => AddEndpoint(contractType, service);
     }
 }

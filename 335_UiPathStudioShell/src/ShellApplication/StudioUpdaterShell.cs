@@ -1,13 +1,11 @@
 using System.IO.Abstractions;
 using UiPath.Studio.Contracts.Configuration;
-using UiPath.Studio.App.Configuration;
 using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Core.Services;
 using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shared.Services;
 using UiPath.Studio.Shell.Services;
-using UiPath.Studio.Contracts.Application;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Shell.SetupExtensions;
 using UiPath.Studio.Shell.Update;

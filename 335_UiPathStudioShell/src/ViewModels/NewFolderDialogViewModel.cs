@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UiPath.Studio.App.Services;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Contracts.Desktop;

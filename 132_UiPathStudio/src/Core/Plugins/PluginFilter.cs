@@ -5,7 +5,7 @@ using UiPath.Studio.Core.Plugins;
 namespace UiPath.Studio.Core.Plugins;
 
 /// <summary>
-/// Decides per target framework whether a plugin loads for the active profile.
+/// Decides per target framework, and per plug-in category, whether a plugin loads for the active profile.
 /// </summary>
 public sealed class PluginFilter(IProfile profile)
 {
@@ -20,4 +20,7 @@ public sealed class PluginFilter(IProfile profile)
         }
         return targetFramework is not TargetFramework.NETCore;
     }
+
+    /// <summary>A category of plug-ins loads unless the profile's flag Disable{category} is set.</summary>
+    public bool ShouldLoad(string pluginCategory) => !_profile.GetFlag("Disable" + pluginCategory);
 }

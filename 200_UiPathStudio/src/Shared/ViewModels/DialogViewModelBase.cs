@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Validation;
 
@@ -20,7 +21,11 @@ namespace UiPath.Studio.Shared.ViewModels
             _commandFactory = commandFactory;
             OkCommand = commandFactory.CreateCommand<object>(OkCommand_Execute, OkCommand_CanExecute);
             CancelCommand = commandFactory.CreateCommand<object>(CancelCommand_Execute);
+            OkCommandAsync = commandFactory.CreateTaskCommand(() => OkCommand_ExecuteAsync(null), () => OkCommand_CanExecute(null));
         }
+
+        /// <summary>OK for dialogs whose confirmation does work first (see <see cref="OkCommand_ExecuteAsync"/>).</summary>
+        public TaskCommand OkCommandAsync { get; }
 
         public Command<object> OkCommand { get; }
 
@@ -70,6 +75,13 @@ namespace UiPath.Studio.Shared.ViewModels
         protected virtual bool OkCommand_CanExecute(object parameter) => true;
 
         protected virtual void OkCommand_Execute(object parameter) => DialogResult = true;
+
+        /// <summary>Closes the dialog as OK does; an override does its work first and returns whether it confirmed.</summary>
+        protected virtual Task<bool> OkCommand_ExecuteAsync(object parameter)
+        {
+            OkCommand_Execute(parameter);
+            return Task.FromResult(true);
+        }
 
         protected virtual void CancelCommand_Execute(object parameter) => DialogResult = false;
 

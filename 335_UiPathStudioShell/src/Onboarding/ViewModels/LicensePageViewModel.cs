@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using UiPath.Licensing.Boon;
 using UiPath.Licensing.Library.Core.Models;
 using UiPath.Studio.Analytics.Contracts;
-using UiPath.Studio.App.Exceptions;
 using UiPath.Studio.App.License;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;

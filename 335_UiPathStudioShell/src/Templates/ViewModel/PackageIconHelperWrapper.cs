@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media.Imaging;
-using UiPath.Studio.App.Desktop.Helpers;
 
 namespace UiPath.Studio.Shell.Templates.ViewModel;
 

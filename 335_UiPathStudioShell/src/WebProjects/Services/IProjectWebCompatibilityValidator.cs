@@ -1,5 +1,4 @@
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Contracts.CodedWorkflows;
 using UiPath.Studio.Project;
 
 namespace UiPath.Studio.Shell.WebProjects.Services;

@@ -16,8 +16,6 @@ using UiPath.Shared.Events;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.App.FileSystem;
 using UiPath.Studio.App.FileSystem.Interfaces;
-using UiPath.Studio.App.Instructions;
-using UiPath.Studio.App.Models.Project;
 using UiPath.Studio.App.Project;
 using UiPath.Studio.Shell.WebProjects.Models;
 using UiPath.Studio.Shell.WebProjects.ViewModels;

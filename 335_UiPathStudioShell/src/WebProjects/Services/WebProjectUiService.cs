@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using UiPath.Models;
 using UiPath.Service.Api;
 using UiPath.Shared;
-using UiPath.Studio.App.Activities.Models;
 using UiPath.Studio.App.Desktop.Processes;
 using UiPath.Studio.App.FileSystem;
 using UiPath.Studio.Contracts;
@@ -17,10 +16,7 @@ using UiPath.Studio.Contracts.Desktop.Wrappers;
 using UiPath.Studio.Contracts.GettingStarted;
 using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Studio.Contracts.SourceControl;
-using UiPath.Studio.Contracts.SourceControl.Desktop;
 using UiPath.Studio.OnlineServices.Services;
-using UiPath.Studio.Shell.Extensions;
 using UiPath.Studio.Shell.Services.Interfaces;
 using UiPath.Studio.Shell.Utilities;
 using UiPath.Studio.Shell.WebProjects.Models;
@@ -206,7 +202,7 @@ internal sealed class WebProjectUiService : IWebProjectUiService, IProcessArgume
         _infoBarService.CloseInfoBar(_infoBarId);
     }
 
-    private async Task ProjectService_ProjectOpening(object sender, ProjectFileEventArgs e)
+    private async Task ProjectService_ProjectOpening(object sender, FileInfoArgs e)
     {
         // Runs on the UI thread because the popup view model is bound to the UI, and awaits so the
         // latest files are in place before opening continues.

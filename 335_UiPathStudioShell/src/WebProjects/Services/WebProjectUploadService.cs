@@ -12,7 +12,6 @@ using UiPath.Studio.Contracts.Desktop.WebProject;
 using UiPath.Studio.Contracts.Logs;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
-using UiPath.Studio.Project.Contracts.SapIntegration;
 using UiPath.Studio.Shell.WebProjects.Models;
 using IProjectService = UiPath.Studio.Contracts.Desktop.IProjectService;
 

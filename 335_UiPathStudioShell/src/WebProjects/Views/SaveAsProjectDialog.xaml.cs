@@ -4,7 +4,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Shell.WebProjects.ViewModels;
-using UiPath.UI.Shared.Wizards;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 namespace UiPath.Studio.Shell.WebProjects.Views

@@ -54,6 +54,6 @@ namespace UiPath.Studio.Shell.Templates.ViewModels.Interfaces
         /// <summary>
         /// Saves the settings to the disk.
         /// </summary>
-        public void SaveSettings(bool force = false);
+        public void SaveSettings(bool persistFavorites = false);
     }
 }

@@ -25,6 +25,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
             TrackExecution();
             _execute();
+            OnExecuted(parameter);
         }
     }
 
@@ -55,6 +56,7 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             if (OnExecuting(parameter))
             {
                 Execute(ToParameter<T>(parameter));
+                OnExecuted(parameter);
             }
         }
     }

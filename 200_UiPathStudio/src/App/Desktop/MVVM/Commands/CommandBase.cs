@@ -22,6 +22,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         /// <summary>Raised before each execution; a handler that sets Cancel stops it.</summary>
         public event EventHandler<CommandCanceledEventArgs> Executing;
 
+        /// <summary>Raised after the command has run.</summary>
+        public event EventHandler<CommandExecutedEventArgs> Executed;
+
         /// <summary>The name that each execution is reported to analytics under; null reports nothing.</summary>
         public string AnalyticsActionName { get; set; }
 
@@ -41,6 +44,8 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             Executing?.Invoke(this, args);
             return !args.Cancel;
         }
+
+        protected void OnExecuted(object parameter) => Executed?.Invoke(this, new CommandExecutedEventArgs(parameter));
 
         protected void TrackExecution()
         {

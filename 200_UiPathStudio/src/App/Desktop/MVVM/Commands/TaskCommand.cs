@@ -38,6 +38,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
                 TaskCommandRunner.Run(ExecuteAsync);
             }
         }
+
+        /// <summary>Starts the command without a parameter.</summary>
+        public void Execute() => Execute(null);
     }
 
     public class TaskCommand<T> : CommandBase, UiPath.Studio.Contracts.IAsyncCommand<T>

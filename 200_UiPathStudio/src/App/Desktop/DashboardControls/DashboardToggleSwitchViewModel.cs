@@ -1,0 +1,57 @@
+using System.Windows.Input;
+using System.Windows.Media;
+using UiPath.Studio.Contracts.BaseClasses;
+
+namespace UiPath.Studio.App.Desktop.DashboardControls
+{
+    /// <summary>
+    /// A toggle switch of a settings page: its texts and icon, the command run when the page shows it
+    /// (with the switch as parameter) and the one run with the new state when the user flips it.
+    /// </summary>
+    public class DashboardToggleSwitchViewModel : NotifyPropertyChangedImpl
+    {
+        private bool _isChecked;
+        private bool _isEnabled;
+
+        public string Label { get; set; }
+
+        public string Description { get; set; }
+
+        public string CheckedText { get; set; }
+
+        public string UncheckedText { get; set; }
+
+        public ImageSource Icon { get; set; }
+
+        public ICommand InitializeCommand { get; set; }
+
+        public ICommand ChangeValueCommand { get; set; }
+
+        public bool IsEnabled
+        {
+            get => _isEnabled;
+            set => SetIfChanged(value, ref _isEnabled);
+        }
+
+        /// <summary>Set by the page (no command runs); <see cref="Toggle"/> is the user's flip.</summary>
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set => SetIfChanged(value, ref _isChecked);
+        }
+
+        public void Initialize() => InitializeCommand?.Execute(this);
+
+        /// <summary>Flips the switch and runs the change command with the new state.</summary>
+        public void Toggle()
+        {
+            IsChecked = !IsChecked;
+            ChangeValueCommand?.Execute(IsChecked);
+        }
+    }
+
+    /// <summary>A toggle switch shown with its texts above it.</summary>
+    public class DashboardVerticalToggleSwitchViewModel : DashboardToggleSwitchViewModel
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace UiPath.Studio.App.Desktop.DashboardControls.Interfaces
+{
+    /// <summary>The settings pages: controls are added to a page under a key.</summary>
+    public interface ISettingsUIService
+    {
+        void Register(string location, object viewModel, string key);
+    }
+
+    /// <summary>The settings pages that controls are added to.</summary>
+    public static class SettingsLocations
+    {
+        public const string AdvancedFeaturesPage = "AdvancedFeatures";
+    }
+}
