@@ -39,6 +39,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         /// <summary>Closes the message with the id; without one, the message shown last.</summary>
         void CloseInfoBar(int? messageId = null);
+
+        /// <summary>The id of the message shown now; null when none is.</summary>
+        int? CurrentInfoBarMessageId { get; }
     }
 
     /// <summary>The info bar of the business profile, which also raises a notification.</summary>

@@ -17,5 +17,7 @@ namespace UiPath.Service.Api
 
         /// <summary>The name the later remote agent's requests go out under.</summary>
         public const string RemoteAgentApplicationName = "RemoteAgent";
+
+        public const string StudioApplicationName = "Studio";
     }
 }

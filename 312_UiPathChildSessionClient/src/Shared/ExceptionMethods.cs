@@ -16,6 +16,9 @@ namespace UiPath.Shared
         /// <summary>
         /// The innermost cause: the last inner exception of the chain, or the exception itself.
         /// </summary>
+        /// <summary>Reports a state that should not happen, as an error trace.</summary>
+        public static void Fail(string message) => System.Diagnostics.Trace.TraceError(message);
+
         public static Exception GetInnermostException(this Exception exception)
         {
             while (exception.InnerException != null)

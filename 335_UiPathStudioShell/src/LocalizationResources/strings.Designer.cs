@@ -160,5 +160,9 @@ namespace UiPath.Studio.Shell.LocalizationResources {
         public static string WebProject_UnauthenticatedError_Message => ResourceManager.GetString("WebProject_UnauthenticatedError_Message", Culture);
         public static string WebProject_UnauthorizedError_Message => ResourceManager.GetString("WebProject_UnauthorizedError_Message", Culture);
         public static string WebProject_UnlockProjectFailed => ResourceManager.GetString("WebProject_UnlockProjectFailed", Culture);
+        public static string WebProject_CopyOverwriteConfirmation => ResourceManager.GetString("WebProject_CopyOverwriteConfirmation", Culture);
+        public static string WebProject_SaveCopy => ResourceManager.GetString("WebProject_SaveCopy", Culture);
+        public static string WebProject_SaveCopySuccess => ResourceManager.GetString("WebProject_SaveCopySuccess", Culture);
+        public static string WebProject_FailedSaveCopy => ResourceManager.GetString("WebProject_FailedSaveCopy", Culture);
     }
 }

@@ -8,6 +8,8 @@ using System.Windows;
 using UiPath.Shared;
 using UiPath.Shared.EnumerableExtensions;
 using UiPath.Shared.Threading;
+using UiPath.Shared.Extensions;
+using UiPath.Studio.Shell.ViewModels.Project;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.ProjectItems;

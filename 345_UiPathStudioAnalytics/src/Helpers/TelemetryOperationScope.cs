@@ -39,5 +39,14 @@ namespace UiPath.Studio.Analytics.Helpers
         public static TelemetryOperationScope<TOperation> CreateTelemetryOperationScope<TOperation>(this ITelemetryProviderExtended telemetryProvider, string name)
             where TOperation : TelemetryOperation
             => new TelemetryOperationScope<TOperation>(telemetryProvider, (TOperation)Activator.CreateInstance(typeof(TOperation), name));
+
+        /// <summary>As above for a provider that may not track operations: then the scope tracks nothing.</summary>
+        public static TelemetryOperationScope<TelemetryOperation> CreateTelemetryOperationScope(this ITelemetryProvider telemetryProvider, string name)
+            => CreateTelemetryOperationScope(telemetryProvider as ITelemetryProviderExtended, name);
+
+        /// <summary>An operation of the type (named by the type when no name is given); see the overload above.</summary>
+        public static TelemetryOperationScope<TOperation> CreateTelemetryOperationScope<TOperation>(this ITelemetryProvider telemetryProvider, string name = null)
+            where TOperation : TelemetryOperation
+            => CreateTelemetryOperationScope<TOperation>(telemetryProvider as ITelemetryProviderExtended, name);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using UiPath.Studio.App.License;
 using System.Threading.Tasks;
 using UiPath.Licensing;
 using UiPath.Studio.Analytics.Contracts;

@@ -7,10 +7,11 @@ namespace UiPath.Studio.App.Desktop.Analytics
         /// <summary>
         /// Reports each execution of the command to analytics under the action name.
         /// </summary>
-        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName)
+        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName, bool isPageLoadEvent = false)
             where TCommand : CommandBase
         {
             command.AnalyticsActionName = actionName;
+            command.IsPageLoadEvent = isPageLoadEvent;
             return command;
         }
     }

@@ -68,6 +68,8 @@ namespace UiPath.Studio.App.Desktop.Controls
             return ++_infoBarMessageId;
         }
 
+        public int? CurrentInfoBarMessageId => _infoBar.Visibility == Visibility.Visible ? _infoBarMessageId : (int?)null;
+
         public void CloseInfoBar(int? messageId = null)
         {
             if (messageId == null || messageId == _infoBarMessageId)

@@ -299,5 +299,32 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
             }
         }
 
+
+        /// <summary>
+        ///   Looks up a localized string similar to On
+        /// </summary>
+        public static string ToggleButton_EnableText {
+            get {
+                return ResourceManager.GetString("ToggleButton_EnableText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Off
+        /// </summary>
+        public static string ToggleButton_DisableText {
+            get {
+                return ResourceManager.GetString("ToggleButton_DisableText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to  Restart the application to apply the change.
+        /// </summary>
+        public static string RestartStudio_Message {
+            get {
+                return ResourceManager.GetString("RestartStudio_Message", resourceCulture);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
     /// <summary>
     /// A file of the project, named after its file name.
     /// </summary>
-    public class FileProjectItem : ProjectItemBase
+    public class FileProjectItem : ProjectItemBase, IFileProjectItem
     {
         public FileProjectItem(IProjectItem parent, string path, System.Predicate<string> checkCanModify = null)
             : base(parent)

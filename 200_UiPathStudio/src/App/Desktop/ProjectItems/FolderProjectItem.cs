@@ -10,7 +10,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
     /// <summary>
     /// A folder of the project; its children are its visible folders, then its files, each sorted by name.
     /// </summary>
-    public class FolderProjectItem : ProjectItemBase
+    public class FolderProjectItem : ProjectItemBase, IFolderProjectItem
     {
         protected readonly FileSystemProjectItemEnumerator _projectItemEnumerator;
         protected readonly IProjectItemFactory _factory;

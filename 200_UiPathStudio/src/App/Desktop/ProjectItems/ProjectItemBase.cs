@@ -142,6 +142,10 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         {
         }
 
+        /// <summary>Called once the item's file or folder is deleted; nothing more to do by default.</summary>
+        public virtual System.Threading.Tasks.Task OnAfterDelete(IProjectService projectService, bool isFolder)
+            => System.Threading.Tasks.Task.CompletedTask;
+
         /// <summary>The opacity of the item's icon; null keeps the view's own.</summary>
         public virtual double? GetIconOpacity(IProjectService projectService) => null;
 

@@ -28,6 +28,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         /// <summary>The name that each execution is reported to analytics under; null reports nothing.</summary>
         public string AnalyticsActionName { get; set; }
 
+        /// <summary>The command opens a page: its action is tracked as the page's load.</summary>
+        public bool IsPageLoadEvent { get; set; }
+
         public void RaiseCanExecuteChanged()
         {
             CanExecuteChanged?.Invoke(this, EventArgs.Empty);

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>A project item that stands for a file.</summary>
+    public interface IFileProjectItem : IProjectItem
+    {
+    }
+
+    /// <summary>A project item that stands for a folder.</summary>
+    public interface IFolderProjectItem : IProjectItem
+    {
+    }
+
+    /// <summary>A project item that may refuse to be deleted.</summary>
+    public interface IQueryCanDelete
+    {
+        bool CanDelete();
+    }
+
+    /// <summary>A project item that may refuse to be renamed.</summary>
+    public interface IQueryCanRename
+    {
+        bool CanRename();
+    }
+
+    /// <summary>A project item whose rename dialog shows a text of its own.</summary>
+    public interface IRenameInfoText
+    {
+        string GetRenameInfoText();
+    }
+
+    /// <summary>
+    /// Told (when registered with the project service) of the project's items that the project tree
+    /// renamed or moved (by their old path) and of the files it copied in (new path by source path).
+    /// </summary>
+    public interface IFileSystemEventsService<T>
+    {
+        Task OnFileSystemRenamed(Dictionary<string, T> renamedItems);
+
+        Task OnFileSystemCopied(Dictionary<string, string> copiedFiles);
+    }
+
+    /// <summary>What to open: the file's path.</summary>
+    public class OpenInformation
+    {
+        public string Path { get; set; }
+    }
+}

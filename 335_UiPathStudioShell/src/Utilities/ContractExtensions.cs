@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Abstractions;
+using System.Linq;
+using UiPath.Studio.Analytics.Contracts;
+using UiPath.Studio.Analytics.Helpers;
+using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Desktop.MVVM;
+using UiPath.Studio.Contracts.FileSystem;
+
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>Helpers over the contracts and the file system that the shell's code calls.</summary>
+    public static class ContractExtensions
+    {
+        /// <summary>Runs the action on the value when there is one.</summary>
+        public static void IfNotNull<T>(this T value, Action<T> action) where T : class
+        {
+            if (value != null)
+            {
+                action(value);
+            }
+        }
+
+        /// <summary>The error that a remote call or a task wrapped: the single inner exception of aggregates and invocations.</summary>
+        public static Exception UnwrapRemoteException(this Exception exception)
+        {
+            while (exception is AggregateException aggregate && aggregate.InnerExceptions.Count == 1
+                || exception is System.Reflection.TargetInvocationException && exception.InnerException != null)
+            {
+                exception = exception.InnerException;
+            }
+
+            return exception;
+        }
+
+        /// <summary>Removes the attribute from the folder, and from every file and folder below it.</summary>
+        public static void ClearFlagRecursively(this IDirectoryInfo directory, FileAttributes flag)
+        {
+            directory.Attributes &= ~flag;
+            foreach (var entry in directory.EnumerateFileSystemInfos("*", SearchOption.AllDirectories))
+            {
+                entry.Attributes &= ~flag;
+            }
+        }
+
+        public static bool IsDirectoryEmpty(this IFileSystem fileSystem, string path)
+            => !fileSystem.Directory.EnumerateFileSystemEntries(path).Any();
+
+        /// <summary>
+        /// Trims the spaces around the names of the path's folders that do not exist yet (the ones that
+        /// would be made); the folders that exist keep their names.
+        /// </summary>
+        public static string TrimSpacesInNewDirectories(this IFileSystem fileSystem, string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return path;
+            }
+
+            var root = fileSystem.Path.GetPathRoot(path) ?? string.Empty;
+            var parts = path.Substring(root.Length).Split(fileSystem.Path.DirectorySeparatorChar, fileSystem.Path.AltDirectorySeparatorChar);
+            var current = root;
+            var exists = true;
+            var result = new List<string>();
+            foreach (var part in parts)
+            {
+                var next = fileSystem.Path.Combine(current, part);
+                exists = exists && fileSystem.Directory.Exists(next);
+                var name = exists ? part : part.Trim();
+                result.Add(name);
+                current = fileSystem.Path.Combine(current, name);
+            }
+
+            return root + string.Join(fileSystem.Path.DirectorySeparatorChar.ToString(), result);
+        }
+
+        /// <summary>The path relative to the folder when it lies in it, else the path itself.</summary>
+        public static string GetPathRelativeTo(this string path, string basePath)
+            => path != null && basePath != null && basePath.IsPathBaseOf(path)
+                ? path.Substring(basePath.TrimEnd('/', '\\').Length).TrimStart('/', '\\')
+                : path;
+
+        /// <summary>Runs the action on the dispatcher's thread and waits for it.</summary>
+        public static void InvokeIfRequired(this IDispatcherService dispatcherService, Action action)
+            => dispatcherService.Invoke(action);
+
+        /// <summary>
+        /// The path itself when nothing is there yet, else the first free name " (n)" after it (before
+        /// the extension, for a file).
+        /// </summary>
+        public static string GetUniquePath(this IExtendedFileSystem fileSystem, string path)
+        {
+            bool Taken(string candidate) => fileSystem.File.Exists(candidate) || fileSystem.Directory.Exists(candidate);
+            if (!Taken(path))
+            {
+                return path;
+            }
+
+            var isFolder = fileSystem.Directory.Exists(path);
+            var folder = fileSystem.Path.GetDirectoryName(path);
+            var name = isFolder ? fileSystem.Path.GetFileName(path) : fileSystem.Path.GetFileNameWithoutExtension(path);
+            var extension = isFolder ? string.Empty : fileSystem.Path.GetExtension(path);
+            for (var i = 1; ; i++)
+            {
+                var candidate = fileSystem.Path.Combine(folder, $"{name} ({i}){extension}");
+                if (!Taken(candidate))
+                {
+                    return candidate;
+                }
+            }
+        }
+
+        /// <summary>The telemetry operation of a dialog, tracked when the scope ends.</summary>
+        public static IDisposable NewDialogTrackingScope(this ITelemetryProvider telemetryProvider, string name)
+            => telemetryProvider.CreateTelemetryOperationScope(name);
+    }
+}
