@@ -13,5 +13,11 @@ namespace UiPath.Studio.Contracts.Desktop
         public ICommandBase Command { get; set; }
 
         public object CommandParameter { get; set; }
+
+        public string Label { get; set; }
+
+#if NETFRAMEWORK
+        public System.Windows.Media.Brush IconBrush { get; set; }
+#endif
     }
 }

@@ -6,11 +6,5 @@ namespace UiPath.Studio.Contracts.Desktop
     public class ButtonDescription : ActionControlDescription
     {
         public bool IsVisible { get; set; } = true;
-
-        public string Label { get; set; }
-
-#if NETFRAMEWORK
-        public System.Windows.Media.Brush IconBrush { get; set; }
-#endif
     }
 }

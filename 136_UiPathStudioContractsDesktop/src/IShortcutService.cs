@@ -11,5 +11,8 @@ namespace UiPath.Studio.Contracts.Desktop
         void RegisterCommand(string name, ICommand command, KeyGesture gesture);
 
         void UnregisterCommand(ICommand command);
+
+        /// <summary>The key gestures registered for the command; none when it has none.</summary>
+        System.Collections.Generic.IEnumerable<KeyGesture> GetKeyGestures(ICommand command);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
@@ -54,11 +55,38 @@ namespace UiPath.Studio.Contracts.Desktop
 
         LayoutType InitialLayout { get; }
 
+        bool AllowClose { get; }
+
+        /// <summary>Shown for a while only (such as a search result), not kept in the layouts.</summary>
+        bool IsTransient { get; }
+
+        ToolLocation GetLocation(LayoutType layout);
+
         ToolWindowState InitialState { get; }
+    }
+
+    /// <summary>Where a tool window sits in a layout.</summary>
+    public enum ToolLocation
+    {
+        Left,
+        Right,
+        Bottom,
+        Document
     }
 
     public interface IToolWindowService
     {
         void AddToolWindow(IToolWindow toolWindow);
+
+        LayoutType CurrentLayout { get; }
+
+        IEnumerable<IToolWindow> Tools { get; }
+
+        /// <summary>Null for a tool window that the service does not hold.</summary>
+        bool? GetToolWindowIsOpen(IToolWindow toolWindow);
+
+        void ShowToolWindow(IToolWindow toolWindow);
+
+        void CloseToolWindow(IToolWindow toolWindow);
     }
 }

@@ -28,6 +28,9 @@ namespace UiPath.Service.Api
         Task<UiPath.Models.LogLevel> GetLogLevel();
 
         Task SetLogLevel(SetValueParameters<UiPath.Models.LogLevel> parameters);
+
+        /// <summary>Whether the signed-in user may connect the robot to a server.</summary>
+        Task<bool> IsCurrentUserAllowedToConnect();
     }
 
     public interface ICloudStatusCallback

@@ -25,6 +25,7 @@ namespace UiPath.Studio.ProjectPackager.Packager.Models
     {
         public string NuGetFilePath { get; set; }
         public NuGetPackageInfo NuGetPackage { get; set; }
+        public string Author { get; set; }
     }
 
     public class PackResult

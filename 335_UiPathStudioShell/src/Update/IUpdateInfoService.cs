@@ -20,5 +20,6 @@ namespace UiPath.Studio.Shell.Update
         Stable,
         Preview,
         Test,
+        Beta,
     }
 }

@@ -8,7 +8,7 @@ namespace UiPath.Studio.Shell.Utilities
         public static bool UserIsSignedIn(IUserOperationsService userOperationService)
         {
             var userInfo = userOperationService.UserInfoWrapper;
-            return userInfo != null && userInfo.State == Service.Api.UserInfoState.LoggedIn;
+            return userInfo != null && userInfo.State == UiPath.Studio.OnlineServices.Services.UserInfoState.LoggedIn;
         }
 
         /// <summary>

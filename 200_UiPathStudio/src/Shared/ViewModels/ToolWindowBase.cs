@@ -32,6 +32,16 @@ namespace UiPath.Studio.Shared.ViewModels
 
         public LayoutType InitialLayout { get; private set; }
 
+        public virtual bool IsTransient => false;
+
+        /// <summary>The side of the window that the tool sits on (its initial layout's side, whatever the layout).</summary>
+        public virtual ToolLocation GetLocation(LayoutType layout) => InitialLayout switch
+        {
+            LayoutType.Left => ToolLocation.Left,
+            LayoutType.Bottom => ToolLocation.Bottom,
+            _ => ToolLocation.Right
+        };
+
         public ToolWindowState InitialState { get; private set; }
 
         /// <summary>False for the panels that the user may only minimize.</summary>

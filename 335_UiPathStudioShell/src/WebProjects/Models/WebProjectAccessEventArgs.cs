@@ -27,7 +27,7 @@ public sealed class WebProjectAccessEventArgs : EventArgs
         return new WebProjectAccessEventArgs(studioWebUrl);
     }
 
-    public static WebProjectAccessEventArgs AccessError(string studioWebUrl, string errorMessage)
+    public static WebProjectAccessEventArgs AccessError(string studioWebUrl, string errorMessage = null)
     {
         return new WebProjectAccessEventArgs(studioWebUrl, errorMessage);
     }

@@ -300,7 +300,7 @@ namespace UiPath.Studio.Shell.WebProjects.Services
         {
             // A 423 Locked response counts as success so that callers can read the lock details
             // from the body instead of catching an exception.
-            if (response.IsSuccessStatusCode || response.StatusCode == HttpStatusCode.Locked)
+            if (response.IsSuccessStatusCode || response.StatusCode == (HttpStatusCode)423 /* Locked: not named in .NET Framework */)
             {
                 return response;
             }

@@ -8,7 +8,18 @@ namespace UiPath.Studio.Contracts
         Starting,
         Running,
         Paused,
-        Stopping
+        Stopping,
+        Started,
+        Completed
+    }
+
+    /// <summary>What the execution manager is asked to do.</summary>
+    public enum ExecutionCommand
+    {
+        None,
+        Start,
+        Debug,
+        Stop
     }
 
     public class ExecutionStateChangedEventArgs : EventArgs
@@ -29,6 +40,12 @@ namespace UiPath.Studio.Contracts
         ExecutionState State { get; }
 
         event EventHandler<ExecutionStateChangedEventArgs> ExecutionStateChanged;
+
+        /// <summary>False while an execution keeps the project's files in use.</summary>
+        bool IsAvailable { get; }
+
+        /// <summary>Runs the command on the target (a project or a document) with its parameters.</summary>
+        System.Threading.Tasks.Task ProcessExecutionCommand(ExecutionCommand command, object target = null, object parameters = null);
     }
 
     public static class ExecutionStateExtensions

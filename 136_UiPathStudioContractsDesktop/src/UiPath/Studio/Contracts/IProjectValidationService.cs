@@ -10,7 +10,10 @@ namespace UiPath.Studio.Contracts
     /// <summary>A document open in the studio.</summary>
     public interface IDocument : IValidable
     {
-        string FilePath { get; }
+        string FilePath { get; set; }
+
+        /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>
+        bool TrySetReadOnly(bool isReadOnly);
 
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }

@@ -6,5 +6,7 @@ namespace UiPath.Studio.Contracts
         void Show();
 
         void Hide();
+
+        bool IsVisible { get; }
     }
 }

@@ -14,6 +14,11 @@ namespace UiPath.Studio.Contracts
             Title = title;
         }
 
+        public RecoverableException(string message, Exception innerException)
+            : this(message, null, innerException)
+        {
+        }
+
         public string Title { get; }
 
         /// <summary>More about the error, shown on request beside its message.</summary>

@@ -9,5 +9,8 @@ namespace UiPath.Studio.Contracts.GettingStarted
         void Open();
 
         void ShowConnectToOrchestratorDialog();
+
+        /// <summary>Shows the sign-in page; true once the user signed in.</summary>
+        bool? ShowSignInDialog(bool isFirstRun);
     }
 }

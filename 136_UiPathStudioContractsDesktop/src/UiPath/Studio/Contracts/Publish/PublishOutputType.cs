@@ -8,5 +8,6 @@ namespace UiPath.Studio.Contracts.Publish
         Tests,
         Objects,
         OutputFolder,
+        TemplateProject,
     }
 }

@@ -13,5 +13,7 @@ namespace UiPath.Studio.Contracts.Utils
 
         /// <summary>The full address of a documentation page given by its path.</summary>
         string GetHelpUrl(string path);
+
+        void OpenUrl(string url);
     }
 }
