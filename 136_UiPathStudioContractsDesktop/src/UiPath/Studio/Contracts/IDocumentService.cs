@@ -16,5 +16,31 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The open documents.</summary>
         System.Collections.Generic.IEnumerable<IDocument> Documents { get; }
+
+        /// <summary>The document being edited; null when none is.</summary>
+        IDocument ActiveDocument { get; }
+
+        event System.EventHandler<DocumentEventArgs> DocumentCreated;
+
+        event UiPath.Shared.AsyncEventHandler<DocumentEventArgs> DocumentOpened;
+
+        event UiPath.Shared.AsyncEventHandler<ChangeEventArgs<IDocument>> ActiveDocumentChanged;
+
+        /// <summary>The open documents of the type.</summary>
+        System.Collections.Generic.IEnumerable<T> GetDocumentsOfType<T>() where T : IDocument;
+
+        /// <summary>The kinds of files that the documents can open.</summary>
+        System.Collections.Generic.IEnumerable<IOpenOption> GetOpenOptions();
+
+        Task<IDocument> OpenAsync(OpenInformation openInformation);
+
+        /// <summary>Asks the document to close (with <paramref name="force"/>, without asking to save it).</summary>
+        void RequestClose(IDocument document, bool force);
+    }
+
+    /// <summary>A kind of file that the documents can open.</summary>
+    public interface IOpenOption
+    {
+        bool CanHandlePath(string path);
     }
 }

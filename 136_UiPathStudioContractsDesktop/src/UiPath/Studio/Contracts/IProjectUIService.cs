@@ -6,8 +6,11 @@ namespace UiPath.Studio.Contracts
     /// <summary>
     /// The project tree as it is shown (the shell implements it).
     /// </summary>
-    public interface IProjectUIService
+    public interface IProjectUIService : UiPath.Studio.Contracts.Desktop.IInfoBarService
     {
+        /// <summary>Starts a refresh of the project tree; the callback (when given) runs once it is done.</summary>
+        void Refresh(System.Func<Task> afterRefresh);
+
         /// <summary>Reads the project's items again.</summary>
         Task RefreshAsync();
 

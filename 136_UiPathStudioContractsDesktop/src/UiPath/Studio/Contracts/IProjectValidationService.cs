@@ -10,6 +10,9 @@ namespace UiPath.Studio.Contracts
     /// <summary>A document open in the studio.</summary>
     public interface IDocument : IValidable
     {
+        /// <summary>The document's id, the same while it stays open.</summary>
+        string DocumentId { get; }
+
         string FilePath { get; set; }
 
         /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>

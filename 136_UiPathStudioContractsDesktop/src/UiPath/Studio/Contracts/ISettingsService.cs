@@ -20,3 +20,24 @@ namespace UiPath.Studio.Contracts
         void SetSettingObject<T>(T value, string key) where T : class;
     }
 }
+
+namespace UiPath.Studio.Contracts
+{
+    public static class SettingsServiceExtensions
+    {
+        /// <summary>The settings object kept for the profile (under its key).</summary>
+        public static T GetSettingObject<T>(this ISettingsService settingsService, Profile.IProfile profile) where T : class
+            => settingsService.GetSettingObject<T>(profile.ProfileKey);
+
+        public static void SetSettingObject<T>(this ISettingsService settingsService, T value, Profile.IProfile profile) where T : class
+            => settingsService.SetSettingObject(value, profile.ProfileKey);
+
+        /// <summary>Changes the settings object (a new one when none is kept) and keeps it.</summary>
+        public static void SetInSettingObject<T>(this ISettingsService settingsService, System.Action<T> change) where T : class, new()
+        {
+            var settings = settingsService.GetSettingObject<T>() ?? new T();
+            change(settings);
+            settingsService.SetSettingObject(settings);
+        }
+    }
+}
