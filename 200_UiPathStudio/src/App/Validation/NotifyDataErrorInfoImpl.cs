@@ -57,6 +57,28 @@ namespace UiPath.Studio.App.Validation
             }
         }
 
+        /// <summary>Adds each rule as <see cref="AddRule(IValidationRule, IList{string}, bool)"/> does.</summary>
+        public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, bool raiseCommandsCanExecuteChanged)
+        {
+            foreach (var rule in rules)
+            {
+                AddRule(rule, triggers, raiseCommandsCanExecuteChanged);
+            }
+        }
+
+        /// <summary>Adds rules from outside the view model (such as a behavior's), as <see cref="AddRule(IEnumerable{IValidationRule}, IList{string}, bool)"/>.</summary>
+        public void AddRules(IEnumerable<IValidationRule> rules, IList<string> triggers, bool raiseCommandsCanExecuteChanged)
+            => AddRule(rules, triggers, raiseCommandsCanExecuteChanged);
+
+        /// <summary>Runs every rule again, as if each of their triggers had changed.</summary>
+        public void Validate()
+        {
+            foreach (var trigger in _rules.SelectMany(r => r.Triggers).Distinct().ToList())
+            {
+                Validate(trigger);
+            }
+        }
+
         /// <summary>
         /// Runs again every rule that shows its errors where a rule triggered by the property does.
         /// </summary>

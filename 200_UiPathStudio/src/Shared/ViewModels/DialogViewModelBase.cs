@@ -76,6 +76,9 @@ namespace UiPath.Studio.Shared.ViewModels
 
         protected virtual void OkCommand_Execute(object parameter) => DialogResult = true;
 
+        /// <summary>Closes the dialog with the result.</summary>
+        protected void RequestClose(bool? dialogResult) => DialogResult = dialogResult;
+
         /// <summary>Closes the dialog as OK does; an override does its work first and returns whether it confirmed.</summary>
         protected virtual Task<bool> OkCommand_ExecuteAsync(object parameter)
         {

@@ -145,9 +145,9 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
 		}
 		private void InitializeCommands()
 		{
-			BackCommand = _commandFactory.CreateTaskCommand(BackExecute, BackCanExecute);
-			NextCommand = _commandFactory.CreateTaskCommand(NextExecute, NextCanExecute);
-			LeftCommand = _commandFactory.CreateTaskCommand(LeftExecute, LeftCanExecute);
+			BackCommand = _commandFactory.CreateTaskCommand<EventArgs>(BackExecute, BackCanExecute);
+			NextCommand = _commandFactory.CreateTaskCommand<EventArgs>(NextExecute, NextCanExecute);
+			LeftCommand = _commandFactory.CreateTaskCommand<EventArgs>(LeftExecute, LeftCanExecute);
 			CopyCommand = _commandFactory.CreateCommand(CopyExecute);
 		}
 		private bool NextCanExecute(EventArgs args)

@@ -202,7 +202,7 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
                 {
                     // On failure NextText becomes a retry label and _tenantsError makes the next
                     // TryNavigateAway reload the list.
-                    Trace(ex);
+                    ex.Trace();
                     _tenantsError = true;
                     NextText = rs.OnboardingWizard_TryAgainText;
                     ShowError(ex.Message);

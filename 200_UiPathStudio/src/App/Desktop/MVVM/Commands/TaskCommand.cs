@@ -55,6 +55,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             _canExecute = canExecute;
         }
 
+        /// <summary>Whether the command can run without a parameter (with the type's default one).</summary>
+        public bool CanExecute() => CanExecute(default(T));
+
         public bool CanExecute(T parameter) => _canExecute?.Invoke(parameter) ?? true;
 
         public Task ExecuteAsync(T parameter)
