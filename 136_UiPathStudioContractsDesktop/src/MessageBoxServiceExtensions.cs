@@ -28,5 +28,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         public static IMessageBoxBuilder GetBuilder(this IMessageBoxService service, string message)
             => service.GetBuilder(message, null);
+
+        /// <summary>An error under the caption; the exception's text (when given) as its details.</summary>
+        public static void ShowError(this IMessageBoxService service, string message, string caption, System.Exception exception = null)
+            => service.Error(message, caption).WithDetails(exception?.ToString()).Show();
     }
 }

@@ -112,8 +112,23 @@ namespace UiPath.Studio.Contracts
             }
         }
 
-        /// <summary>The telemetry operation of a dialog, tracked when the scope ends.</summary>
-        public static IDisposable NewDialogTrackingScope(this ITelemetryProvider telemetryProvider, string name)
-            => telemetryProvider.CreateTelemetryOperationScope(name);
+        /// <summary>The telemetry operation of a dialog, tracked when the scope ends, with the user's answer.</summary>
+        public static DialogTrackingScope NewDialogTrackingScope(this ITelemetryProvider telemetryProvider, string name)
+            => new DialogTrackingScope(telemetryProvider.CreateTelemetryOperationScope(name));
+    }
+
+    /// <summary>A dialog's telemetry operation and the answer the user gave (null while none is given).</summary>
+    public sealed class DialogTrackingScope : IDisposable
+    {
+        private readonly IDisposable _operation;
+
+        public DialogTrackingScope(IDisposable operation)
+        {
+            _operation = operation;
+        }
+
+        public bool? Result { get; set; }
+
+        public void Dispose() => _operation.Dispose();
     }
 }
