@@ -15,5 +15,11 @@ namespace UiPath.Studio.App.Wrappers
             add => AppDomain.CurrentDomain.AssemblyResolve += value;
             remove => AppDomain.CurrentDomain.AssemblyResolve -= value;
         }
+
+        public event EventHandler ProcessExit
+        {
+            add => AppDomain.CurrentDomain.ProcessExit += value;
+            remove => AppDomain.CurrentDomain.ProcessExit -= value;
+        }
     }
 }

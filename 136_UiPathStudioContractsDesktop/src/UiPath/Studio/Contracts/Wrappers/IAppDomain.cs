@@ -13,5 +13,8 @@ namespace UiPath.Studio.Contracts.Wrappers
         Assembly[] GetAssemblies();
 
         event ResolveEventHandler AssemblyResolve;
+
+        /// <summary>Raised when the process is about to exit.</summary>
+        event EventHandler ProcessExit;
     }
 }
