@@ -10,7 +10,13 @@ namespace UiPath.Studio.Contracts
     /// <summary>A document open in the studio.</summary>
     public interface IDocument : IValidable
     {
-        string FilePath { get; }
+        /// <summary>The document's id, the same while it stays open.</summary>
+        string DocumentId { get; }
+
+        string FilePath { get; set; }
+
+        /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>
+        bool TrySetReadOnly(bool isReadOnly);
 
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }

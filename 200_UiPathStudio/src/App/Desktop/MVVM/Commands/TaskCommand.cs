@@ -38,6 +38,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
                 TaskCommandRunner.Run(ExecuteAsync);
             }
         }
+
+        /// <summary>Starts the command without a parameter.</summary>
+        public void Execute() => Execute(null);
     }
 
     public class TaskCommand<T> : CommandBase, UiPath.Studio.Contracts.IAsyncCommand<T>
@@ -51,6 +54,9 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             _execute = execute;
             _canExecute = canExecute;
         }
+
+        /// <summary>Whether the command can run without a parameter (with the type's default one).</summary>
+        public bool CanExecute() => CanExecute(default(T));
 
         public bool CanExecute(T parameter) => _canExecute?.Invoke(parameter) ?? true;
 
