@@ -2,6 +2,8 @@ using Abp.AutoMapper;
 using Abp.Reflection.Extensions;
 using Abp.Modules;
 using Microsoft.AspNetCore.OData.Query;
+using UiPath.Orchestrator.Application.Dto.Package;
+using UiPath.Orchestrator.Packages.Feeds;
 
 namespace UiPath.Orchestrator.Application
 {
@@ -17,6 +19,14 @@ namespace UiPath.Orchestrator.Application
             // The services take a request's OData query options; the validation of service
             // arguments must not walk from them into the request.
             Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
+
+            // An accessible feed is answered as its feed with the address and folder it was found
+            // through.
+            Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
+            {
+                cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
+                cfg.CreateMap<FeedAssociation, PackageFeedDto>(AutoMapper.MemberList.None).IncludeMembers(a => a.Feed);
+            });
         }
 
         public override void Initialize()

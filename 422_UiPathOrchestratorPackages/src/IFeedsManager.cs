@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -32,5 +33,10 @@ namespace UiPath.Orchestrator.Packages
         /// The folder (or personal workspace) whose feed this is; null for a tenant feed.
         /// </summary>
         Task<long?> GetFolderIdByFeedAsync(Guid feedId, long userId);
+
+        /// <summary>
+        /// The feeds the user may publish to, with their addresses under the root URL.
+        /// </summary>
+        Task<IReadOnlyCollection<Feeds.FeedAssociation>> GetAccessibleFeedsAsync(long userId, string rootUrl, Version clientVersion);
     }
 }

@@ -168,6 +168,9 @@ namespace Enterprise.Tests.P218
         public Task<IFeed> GetDefaultLibrariesFeedAsync() => Find(x => x.Name == UiPath.Orchestrator.Packages.Feeds.StandardFeeds.Libraries);
 
         public Task<long?> GetFolderIdByFeedAsync(Guid feedId, long userId) => Task.FromResult<long?>(null);
+
+        public Task<IReadOnlyCollection<UiPath.Orchestrator.Packages.Feeds.FeedAssociation>> GetAccessibleFeedsAsync(long userId, string rootUrl, Version clientVersion)
+            => throw new NotSupportedException();
     }
 
     internal sealed class Permissions : IFeedAuthorizationService

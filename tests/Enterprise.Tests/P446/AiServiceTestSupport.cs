@@ -112,6 +112,8 @@ namespace Enterprise.Tests.P446
         private sealed class Users : IUserManager
         {
             public Task<UiUser> GetUserByIdAsync(long id) => Task.FromResult(id == 5 ? new UiUser { Id = 5, Key = UserGuid } : null);
+
+            public Task<bool> CanAccessOrganizationUnitAsync(Abp.UserIdentifier user, long organizationUnitId) => throw new NotSupportedException();
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Abp;
 using UiPath.Orchestrator.Core.Model.Authentication;
 
 namespace UiPath.Orchestrator.Core.Services.Users
@@ -12,5 +13,10 @@ namespace UiPath.Orchestrator.Core.Services.Users
         /// The user with the id, or null.
         /// </summary>
         Task<UiUser> GetUserByIdAsync(long id);
+
+        /// <summary>
+        /// Whether the user is a member of the organization unit (folder).
+        /// </summary>
+        Task<bool> CanAccessOrganizationUnitAsync(UserIdentifier user, long organizationUnitId);
     }
 }

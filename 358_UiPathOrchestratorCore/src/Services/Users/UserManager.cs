@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Abp;
 using Abp.Authorization.Users;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
@@ -38,6 +39,9 @@ namespace UiPath.Orchestrator.Core.Services.Users
         }
 
         public Task<UiUser> GetUserByIdAsync(long id) => _userRepository.FirstOrDefaultAsync(id);
+
+        public async Task<bool> CanAccessOrganizationUnitAsync(UserIdentifier user, long organizationUnitId)
+            => await _userOrganizationUnitRepository.FirstOrDefaultAsync(uou => uou.UserId == user.UserId && uou.OrganizationUnitId == organizationUnitId) != null;
 
         public Task<UiUser> GetByUsernameAsync(string userName) => _userRepository.FirstOrDefaultAsync(u => u.UserName == userName);
 
