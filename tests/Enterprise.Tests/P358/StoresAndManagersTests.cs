@@ -21,7 +21,7 @@ using UiPath.Orchestrator.Core.Model.CredentialStore;
 using UiPath.Orchestrator.Core.Model.Templates;
 using UiPath.Orchestrator.Core.SecureStores;
 using UiPath.Orchestrator.Core.Services.Alerts;
-using UiPath.Orchestrator.Core.Services.CredentialStore;
+using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Core.Services.CredentialStoreHosts;
 using UiPath.Orchestrator.Core.Services.Templates;
 using UiPath.Orchestrator.Extensibility.Configuration;

@@ -12,4 +12,6 @@ public class UiBucket : FullAuditedEntity<long>, Abp.Domain.Entities.IMustHaveTe
     public Guid Identifier { get; set; }
 
     public string Name { get; set; }
+
+    public long? CredentialStoreId { get; set; }
 }

@@ -8,4 +8,9 @@ namespace UiPath.Orchestrator.Core.Model.CredentialStore;
 public class UiCredentialStore : FullAuditedEntity<long>
 {
     public string Type { get; set; }
+
+    /// <summary>
+    /// The hosted credential store (proxy) that serves this store; null for a store of the server's own.
+    /// </summary>
+    public long? HostId { get; set; }
 }

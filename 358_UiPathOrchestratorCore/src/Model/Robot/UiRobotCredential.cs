@@ -12,4 +12,6 @@ public class UiRobotCredential : Entity<long>
     public string Password { get; set; }
 
     public string Type { get; set; }
+
+    public long? CredentialStoreId { get; set; }
 }

@@ -77,5 +77,12 @@ namespace UiPath.Orchestrator.Resources.Enums
         ServerlessVPNInvalidCidr,
         ServerlessVPNStateNotDetached,
         ServerlessVPNNotFound,
+        CredentialStoreHostUrlUpdateRequiresSecretResubmission,
+        CannotDeleteCredentialStoreHostInUse,
+        CannotDeleteCredentialStoreInUse,
+        CredentialStoreHostUrlMustBeHttps,
+        CredentialStoreHostBadSecretFormat,
+        CredentialStoreHostHealthRequestFailed,
+        CredentialStoreHostAuthHealthRequestFailed,
     }
 }

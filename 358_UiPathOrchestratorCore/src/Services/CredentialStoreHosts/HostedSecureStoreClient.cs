@@ -1,5 +1,5 @@
 using UiPath.Orchestrator.Core.Model.CredentialStore;
-using UiPath.Orchestrator.Core.Services.CredentialStore;
+using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Extensibility.Configuration;
 using UiPath.Orchestrator.Extensibility.SecureStores;
 using UiPath.OrchestratorCredentialsProxy.Web.Client.Current;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Microsoft.Rest;
 using UiPath.Orchestrator.Core.Model.CredentialStore;
-using UiPath.Orchestrator.Core.Services.CredentialStore;
 using UiPath.Orchestrator.Core.Services.CredentialStoreHosts;
 using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Core.Extensions;

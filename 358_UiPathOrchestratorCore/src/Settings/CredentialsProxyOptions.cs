@@ -1,6 +1,6 @@
 using System;
 
-namespace UiPath.Orchestrator.Core.Services.CredentialStore
+namespace UiPath.Orchestrator.Core.Settings
 {
     /// <summary>
     /// How the core reaches a credentials proxy: whether it must be HTTPS, and the issuer, audience
