@@ -2,7 +2,9 @@ using Abp.AutoMapper;
 using Abp.Reflection.Extensions;
 using Abp.Modules;
 using Microsoft.AspNetCore.OData.Query;
+using UiPath.Orchestrator.Application.Dto.CredentialStores;
 using UiPath.Orchestrator.Application.Dto.Package;
+using UiPath.Orchestrator.Core.Model.CredentialStore;
 using UiPath.Orchestrator.Packages.Feeds;
 
 namespace UiPath.Orchestrator.Application
@@ -21,11 +23,12 @@ namespace UiPath.Orchestrator.Application
             Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
 
             // An accessible feed is answered as its feed with the address and folder it was found
-            // through.
+            // through; a credential store host as its entity, both ways.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
                 cfg.CreateMap<FeedAssociation, PackageFeedDto>(AutoMapper.MemberList.None).IncludeMembers(a => a.Feed);
+                cfg.CreateMap<UiCredentialStoreHost, CredentialStoreHostDto>().ReverseMap();
             });
         }
 

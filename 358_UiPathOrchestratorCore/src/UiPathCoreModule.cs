@@ -24,6 +24,8 @@ namespace UiPath.Orchestrator.Core
         public override void Initialize()
         {
             IocManager.RegisterAssemblyByConvention(typeof(UiPathCoreModule).GetAssembly());
+            // The clients of the credentials proxies that the credential store hosts name.
+            IocManager.Register<Services.CredentialStoreHosts.IHostedSecureStoreClientFactory, Services.CredentialStoreHosts.HostedSecureStoreClientFactory>(Abp.Dependency.DependencyLifeStyle.Transient);
         }
     }
 }
