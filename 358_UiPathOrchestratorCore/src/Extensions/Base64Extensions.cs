@@ -2,7 +2,7 @@ using System;
 
 namespace UiPath.Orchestrator.Core.Extensions
 {
-    public static class StringExtensions
+    public static class Base64Extensions
     {
         /// <summary>
         /// The bytes the Base64 text stands for; null when it is not Base64.
