@@ -18,7 +18,7 @@ namespace UiPath.TestManagementHub.Reporting
         /// </summary>
         public static readonly IReadOnlyDictionary<InsightsReportType, string> InsightsReportFileNameMap = new Dictionary<InsightsReportType, string>
         {
-            { InsightsReportType.TestResults_FailedTestsReport, "Test-Results-Failed-Tests-Report-{0}" + InsightsReportFileExtension }
+            { InsightsReportType.TestResultsFailedTestsReport, "Test-Results-Failed-Tests-Report-{0}" + InsightsReportFileExtension }
         };
     }
 }

@@ -96,7 +96,7 @@ namespace UiPath.TestManagementHub.Reporting
             services.AddScheduler(scheduler =>
             {
                 // Scheduler tables live in tmrep, beside the reporting tables.
-                scheduler.AddTaskService<ReportingBackgroundTask>(connectionString, schemaName: "tmrep");
+                scheduler.AddTaskService<ReportingBackgroundTask>(connectionString, dbTable: "BackgroundTasks", dbSchema: "tmrep");
                 // Scoped, so each task run gets its own scoped dependencies.
                 scheduler.AddTaskHandler<InsightsRequestHandler>(ServiceLifetime.Scoped);
             });

@@ -20,6 +20,8 @@ namespace UiPath.TestManagementHub.WebApiCommon
 
         public string TenantName { get; private set; }
 
+        public Guid? ProjectId { get; private set; }
+
         public UserContext UserContext { get; private set; }
 
         public CancellationToken CancellationToken { get; set; }
@@ -28,6 +30,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// Turns off the tenant query filter, for lookups that run before the tenant is known.
         /// </summary>
         public bool TenantFilterDisabled { get; private set; }
+
+        /// <summary>
+        /// Turns off the project query filter, for work that spans every project.
+        /// </summary>
+        public bool ProjectFilterDisabled { get; private set; }
 
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
@@ -40,6 +47,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
         {
             TenantKey = tenantKey;
             TenantName = tenantName;
+            return this;
+        }
+
+        public OperationContext WithProject(Guid? projectId)
+        {
+            ProjectId = projectId;
             return this;
         }
 
@@ -67,6 +80,12 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
+        public OperationContext WithProjectFilteringDisabled()
+        {
+            ProjectFilterDisabled = true;
+            return this;
+        }
+
         public OperationContext Clone() => new OperationContext
         {
             CorrelationId = CorrelationId,
@@ -74,9 +93,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
             AccountName = AccountName,
             TenantKey = TenantKey,
             TenantName = TenantName,
+            ProjectId = ProjectId,
             UserContext = (UserContext)UserContext?.Clone(),
             CancellationToken = CancellationToken,
             TenantFilterDisabled = TenantFilterDisabled,
+            ProjectFilterDisabled = ProjectFilterDisabled,
         };
     }
 }

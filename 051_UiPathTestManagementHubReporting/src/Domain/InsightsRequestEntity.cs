@@ -16,7 +16,7 @@ public class InsightsRequestEntity : BaseGuidEntity, ITenantAware, IProjectAware
     /// <summary>
     /// New requests always start as Pending until processing updates them.
     /// </summary>
-    [Column("Status")] public Status Status { get; set; } = Status.Pending;
+    [Column("Status")] public Status Status { get; set; } = Status.Created;
     [Column("ReportType")] public InsightsReportType ReportType { get; set; }
     [Column("RequestOptions")] public InsightsRequestOptions RequestOptions { get; set; }
     [Column("FileName")] public string FileName { get; set; }

@@ -14,7 +14,8 @@ namespace UiPath.TestManagementHub.Reporting.Handlers
     public class TestExecutionResultHandler : BaseEventHandler,
         IHandle<TestExecutionFinished>,
         IHandle<TestExecutionResultOverriden>,
-        IHandle<TestReExecutionFinished>
+        IHandle<TestReExecutionFinished>,
+        ISubscriberRegistrar
     {
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private readonly IMapper _mapper;
@@ -123,10 +124,10 @@ namespace UiPath.TestManagementHub.Reporting.Handlers
 
                     switch (testCaseResult.Result)
                     {
-                        case Result.Pass:
+                        case Result.Passed:
                             r.Passed++;
                             break;
-                        case Result.Fail:
+                        case Result.Failed:
                             r.Failed++;
                             break;
                         default:

@@ -11,4 +11,12 @@ namespace UiPath.TestManagementHub.Reporting.Insights
     {
         Task<InsightsReportSectionDto> BuildSectionAsync(InsightsRequestApiDto request, InsightsRequestContext context);
     }
+
+    /// <summary>
+    /// The builder registered under its own type, so the factory can ask the container for each one.
+    /// </summary>
+    public interface IInsightsReportSectionBuilder<T> : IInsightsReportSectionBuilder
+        where T : class, IInsightsReportSectionBuilder<T>
+    {
+    }
 }

@@ -12,4 +12,12 @@ namespace UiPath.TestManagementHub.Reporting.Insights
     {
         Task HandleRequestAsync(InsightsRequestApiDto request, InsightsRequestContext context);
     }
+
+    /// <summary>
+    /// The handler registered under its own type, so the factory can ask the container for it.
+    /// </summary>
+    public interface IInsightsRequestHandler<T> : IInsightsRequestHandler
+        where T : class, IInsightsRequestHandler<T>
+    {
+    }
 }

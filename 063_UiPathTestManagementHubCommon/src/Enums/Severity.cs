@@ -16,5 +16,8 @@ public enum Severity
     /// </summary>
     Important = 5,
     Subpar = 6,
-    Informative = 8
+    Informative = 8,
+    Debug = 20,
+    None = 21,
+    Documentation = 22
 }

@@ -59,7 +59,7 @@ public static class FluentMigratorExtensions
     /// Helper for migrations for creating a multi column INCLUDE index on ICreateIndexOnColumnSyntax.
     /// </summary>
     public static ICreateIndexNonKeyColumnSyntax Include(this ICreateIndexOnColumnSyntax expression,
-        string[] columnsToInclude)
+        params string[] columnsToInclude)
     {
         // First() throws on an empty array, so at least one column is required.
         var oneInclude = expression.Include(columnsToInclude.First());

@@ -14,15 +14,18 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     /// With executeAction false, the attribute still marks the endpoint but writes nothing to
     /// telemetry.
     /// </summary>
-    public EndpointSeverityAttribute(Severity severity, bool executeAction = true)
+    public EndpointSeverityAttribute(Severity severity, bool executeAction = true, bool acceptLockMode = false)
     {
         Severity = severity;
         ExecuteAction = executeAction;
+        AcceptLockMode = acceptLockMode;
     }
 
     public Severity Severity { get; }
 
     public bool ExecuteAction { get; }
+
+    public bool AcceptLockMode { get; }
 
     public override void OnActionExecuting(ActionExecutingContext context)
     {

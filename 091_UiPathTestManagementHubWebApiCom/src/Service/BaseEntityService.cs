@@ -116,7 +116,9 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     {
         using var uow = CreateTransactionUow();
 
-        var entity = _mapper.Map<TEntity>(command);
+        var entity = new TEntity();
+        await OnBeforeCreateAndMap(entity, command);
+        _mapper.Map(command, entity);
         if (entity is ITenantAware tenantAware && _operationContextAccessor.OperationContext.TenantKey is Guid tenantKey)
         {
             tenantAware.TenantId = tenantKey;
@@ -129,6 +131,8 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnAfterCreate(entity, command);
         return entity;
     }
+
+    protected virtual Task OnBeforeCreateAndMap(TEntity entity, ICommand command) => Task.CompletedTask;
 
     protected virtual Task OnBeforeCreate(TEntity entity, ICommand command) => Task.CompletedTask;
 

@@ -15,5 +15,6 @@ public enum AttachmentSource
     LocalStorageProvider,
     Json,
     FileStore,
-    ServiceProject
+    ServiceProject,
+    Generated
 }

@@ -1,6 +1,8 @@
 using Asp.Versioning;
 
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Logging;
 
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -62,7 +64,7 @@ public class KPIsController : AuthorizableControllerBase<KPIsController>
     [HttpGet("project/{id}/automationrate")]
     public async Task<ActionResult<KPIAutomationRateDto>> GetAutomationRateKPI([FromRoute(Name = "id")] Guid projectId)
     {
-        var result = await _kpiService.GetAutomationRateKPIAsync(projectId);
+        var result = await _kpiService.GetAutomationRateKPIAsync();
         return Ok(result);
     }
 

@@ -1,8 +1,11 @@
 using Asp.Versioning;
 
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Logging;
 
 using UiPath.TestManagementHub.Reporting.Abstractions.DTOs;
+using UiPath.TestManagementHub.Reporting.Domain;
 using UiPath.TestManagementHub.Reporting.Services;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
@@ -55,14 +58,14 @@ public class ProjectReportsController : AuthorizableControllerBase<ProjectReport
     {
         // Only the mode differs between the daily and weekly endpoints, so range handling lives in
         // the reporter.
-        var result = await _resultReporter.GetAggregatedResultsAsync(projectId, fromDate, toDate, Mode.DAY);
+        var result = await _resultReporter.GetAggregatedResultsAsync(projectId, fromDate, toDate, ReportDurationMode.DAY);
         return Ok(result);
     }
 
     [HttpGet("{id}/weeklyprogress")]
     public async Task<ActionResult<IList<AggregatedTestResultsDto>>> GetWeeklyProgressAsync([FromRoute(Name = "id")] Guid projectId, [FromQuery(Name = "fromdate")] DateTime fromDate, [FromQuery(Name = "todate")] DateTime toDate)
     {
-        var result = await _resultReporter.GetAggregatedResultsAsync(projectId, fromDate, toDate, Mode.WEEK);
+        var result = await _resultReporter.GetAggregatedResultsAsync(projectId, fromDate, toDate, ReportDurationMode.WEEK);
         return Ok(result);
     }
 

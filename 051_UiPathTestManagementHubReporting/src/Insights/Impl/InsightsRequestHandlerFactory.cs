@@ -28,7 +28,7 @@ public class InsightsRequestHandlerFactory : IInsightsRequestHandlerFactory
         // registration.
         return reportType switch
         {
-            InsightsReportType.TestResults => _serviceProvider.GetRequiredService<IInsightsRequestHandler<TestResultsFailedTestsInsightsRequestHandler>>(),
+            InsightsReportType.TestResultsFailedTestsReport => _serviceProvider.GetRequiredService<IInsightsRequestHandler<TestResultsFailedTestsInsightsRequestHandler>>(),
             _ => throw new NotImplementedException(),
         };
     }
@@ -43,7 +43,7 @@ public class InsightsRequestHandlerFactory : IInsightsRequestHandlerFactory
         {
             // The order in which builders are added is the order of the report sections.
             // Reordering these lines reorders the report.
-            case InsightsReportType.TestResults:
+            case InsightsReportType.TestResultsFailedTestsReport:
                 sectionBuilders.Add(_serviceProvider.GetRequiredService<IInsightsReportSectionBuilder<TestResultsGlobalStatisticsSectionBuilder>>()); 
                 sectionBuilders.Add(_serviceProvider.GetRequiredService<IInsightsReportSectionBuilder<TestResultsFailedTestsSummarySectionBuilder>>()); 
                 sectionBuilders.Add(_serviceProvider.GetRequiredService<IInsightsReportSectionBuilder<TestResultsErrorPatternsSectionBuilder>>()); 

@@ -35,7 +35,7 @@ namespace UiPath.TestManagementHub.Reporting.Persistence.Migrations
             {
                 // Labels the Passed column of tmrep.ExecutionResults with the given label,
                 // information type and rank.
-                MigrationHelper.ExecuteAddSensitivityClassificationSql(this, new MigrationSecurityDto(connection, transaction, schema: "tmrep", tableName: "ExecutionResults", columnName: "Passed", labelName: "Confidential", informationTypeName: "Credentials", rank: "CRITICAL"));
+                MigrationHelper.ExecuteAddSensitivityClassificationSql(this, new MigrationSecurityDto(connection, transaction, schema: "tmrep", table: "ExecutionResults", column: "Passed", label: "Confidential", informationType: "Credentials", rank: "CRITICAL"));
             }
             catch (Exception)
             {
@@ -48,7 +48,7 @@ namespace UiPath.TestManagementHub.Reporting.Persistence.Migrations
             // was never added.
             try
             {
-                MigrationHelper.ExecuteRemoveSensitivityClassificationSql(this, new MigrationSecurityDto(connection, transaction, schema: "tmrep", tableName: "ExecutionResults", columnName: "Passed"));
+                MigrationHelper.ExecuteRemoveSensitivityClassificationSql(this, new MigrationSecurityDto(connection, transaction, schema: "tmrep", table: "ExecutionResults", column: "Passed"));
             }
             catch (Exception)
             {

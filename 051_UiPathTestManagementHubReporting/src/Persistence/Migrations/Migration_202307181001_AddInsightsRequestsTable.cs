@@ -10,7 +10,7 @@ namespace UiPath.TestManagementHub.Reporting.Persistence.Migrations;
 [Tags("Development",
     "Staging",
     "Production")]
-[Migration(value: 202307181001, transactionBehavior: TransactionBehavior.Default)]
+[Migration(version: 202307181001, transactionBehavior: TransactionBehavior.Default)]
 [ExcludeFromCodeCoverage]
 public class Migration_202307181001_AddInsightsRequestsTable : Migration
 {

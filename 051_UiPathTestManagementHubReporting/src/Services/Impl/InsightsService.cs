@@ -72,7 +72,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
         var updateCommand = new UpdateInsightsRequest
         {
             Id = requestDto.Id,
-            Status = Common.Enums.Status.Started
+            Status = Common.Enums.Status.Queued
         };
         return await UpdateInsightsRequestAsync<T>(updateCommand);
     }
@@ -146,7 +146,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
         if (command is CreateInsightsRequest createCommand)
         {
             // Both clean-ups run before the new entity is created, so the new request is never
-            // among the rows they delete. In-progress requests (Started or Stopped) are discarded
+            // among the rows they delete. In-progress requests (Queued or InProgress) are discarded
             // first, then finished ones (Completed or Failed) of the same report type.
             await HandleDiscardInProgressAsync(createCommand);
 
@@ -206,8 +206,8 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
             var insightsRequests = GetQueryable()
                 .Where(insightRequest =>
                     insightRequest.ReportType == command.ReportType
-                        && (insightRequest.Status == Common.Enums.Status.Stopped
-                            || insightRequest.Status == Common.Enums.Status.Started)
+                        && (insightRequest.Status == Common.Enums.Status.InProgress
+                            || insightRequest.Status == Common.Enums.Status.Queued)
                 );
 
             await DeleteInsightsRequestsAsync(insightsRequests);

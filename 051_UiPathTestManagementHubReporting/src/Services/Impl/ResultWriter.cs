@@ -27,14 +27,14 @@ namespace UiPath.TestManagementHub.Reporting.Services.Impl
         protected override string ErrorMessageNotFound { get => ErrorCodes.NotFound_ExecutionResult; }
 
         /// <summary>
-        /// Tracking is requested so that assigning ReportingDate on the loaded entity is picked up
+        /// The loaded entity is tracked, so assigning ReportingDate on it is picked up
         /// and written when the unit of work completes.
         /// </summary>
         public async Task SetReportingDate(TestExecutionReportingDateChanged message)
         {
             using (var uow = CreateTransactionUow())
             {
-                var testExecution = await FindEntityByIdAsync(message.Id, withTracking: true);
+                var testExecution = await FindEntityByIdAsync(message.Id);
                 testExecution.ReportingDate = message.ReportingDate;
                 await uow.CompleteAsync(CancellationToken);
             }
@@ -71,7 +71,7 @@ namespace UiPath.TestManagementHub.Reporting.Services.Impl
         /// </summary>
         protected override Task OnAfterCreate(ExecutionResultEntity entity, ICommand command)
         {
-            return PublishAsync<ExecutionResultCreated>(Map<ExecutionResultCreated>(command));
+            return PublishFromAsync<ExecutionResultCreated>(command);
         }
 
         /// <summary>

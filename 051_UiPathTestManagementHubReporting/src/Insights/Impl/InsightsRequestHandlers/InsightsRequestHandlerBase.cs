@@ -138,7 +138,7 @@ public abstract class InsightsRequestHandlerBase<T>
         var updateCommand = new UpdateInsightsRequest
         {
             Id = request.Id,
-            Status = Status.Processing,
+            Status = Status.InProgress,
             ExecutionStarted = DateTime.UtcNow
         };
 
@@ -159,7 +159,7 @@ public abstract class InsightsRequestHandlerBase<T>
             var updateCommand = new UpdateInsightsRequest
             {
                 Id = request.Id,
-                Status = Status.Processing
+                Status = Status.InProgress
             };
 
             await InsightsService.UpdateInsightsRequestAsync<TReq>(updateCommand);

@@ -7,6 +7,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using LogLevel = UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs.LogLevel;
 using Result = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Result;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
@@ -58,7 +59,7 @@ namespace UiPath.TestManagementHub.Reporting.Insights.Impl.InsightsRequestHandle
         /// </summary>
         private async Task ProcessTestExecutionsInternalAsync(InsightsRequestApiDto request, InsightsRequestContext context, IEnumerable<TestExecutionDto> testExecutions)
         {
-            foreach (TestExecutionDto testExecution in testExecutions.Where(execution => execution.Status != TestExecutionStatus.InProgress))
+            foreach (TestExecutionDto testExecution in testExecutions.Where(execution => execution.Status != TestExecutionStatus.Running))
             {
                 // Each test case log is fetched with no result or failure filter, as both passing
                 // and failing logs are recorded in the context.
@@ -66,7 +67,7 @@ namespace UiPath.TestManagementHub.Reporting.Insights.Impl.InsightsRequestHandle
                 var requestModel = new TestCaseLogsRequestModel
                 {
                     OrderBy = "Id ASC",
-                    Results = new[] { Result.Successful, Result.Failed, Result.None },
+                    Results = new[] { Result.Passed, Result.Failed, Result.None },
                     Skip = 0,
                     Top = int.MaxValue,
                     HasTestCase = false,
