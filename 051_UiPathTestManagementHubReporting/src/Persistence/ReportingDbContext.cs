@@ -2,6 +2,9 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Reporting.Domain;
 using UiPath.TestManagementHub.Common.Database;
 using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Reporting.Abstractions.RequestModels;
+using UiPath.TestManagementHub.Reporting.Persistence.Migrations;
 
 namespace UiPath.TestManagementHub.Reporting.Persistence
 {
@@ -17,5 +20,18 @@ namespace UiPath.TestManagementHub.Reporting.Persistence
 
         public DbSet<ExecutionResultEntity> ExecutionResults { get; set; }
         public DbSet<InsightsRequestEntity> InsightsRequests { get; set; }
+
+        /// <summary>
+        /// The reporting tables live in the tmrep schema, and the request options are kept as JSON
+        /// text in their one column, as the migrations create them.
+        /// </summary>
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
+        {
+            modelBuilder.HasDefaultSchema(MigrationConfig.SCHEMA);
+            modelBuilder.Entity<InsightsRequestEntity>()
+                .Property(e => e.RequestOptions)
+                .HasConversion(o => JsonConvert.SerializeObject(o), s => JsonConvert.DeserializeObject<InsightsRequestOptions>(s));
+            base.OnModelCreating(modelBuilder);
+        }
     }
 }

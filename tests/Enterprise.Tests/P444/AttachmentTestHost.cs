@@ -126,7 +126,7 @@ internal sealed class AttachmentTestHost : IDisposable
     /// <summary>
     /// The program's unit of work, over this SQLite database instead of SQL Server.
     /// </summary>
-    private sealed class SqliteAppUnitOfWorkProvider(string connectionString, IContextPropertiesProvider properties)
+    internal sealed class SqliteAppUnitOfWorkProvider(string connectionString, IContextPropertiesProvider properties)
         : EFUnitOfWorkProvider(() => new DbTransactionStrategy())
     {
         public override IUnitOfWork Create(IUnitOfWorkOptions options = null) =>

@@ -64,7 +64,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
 
         var requestDto = MapToDto(r);
 
-        // The background task is queued before the status becomes Started. Its start is delayed by
+        // The background task is queued before the status becomes Queued. Its start is delayed by
         // ExecutionStartDurationInSeconds, so with 30 it runs no earlier than 30 seconds after
         // now.
         await EnqueueInsightsRequestHandlerTask(requestDto);

@@ -50,7 +50,7 @@ namespace UiPath.TestManagementHub.Reporting.Services.Impl
         public async Task CreateExecutionResultIfNotPresentAsync(CreateExecutionResult createExecutionResult)
         {
             // this can happen when we digest FINISH test runs event from testManagement(CI) while we miss the ReCREATE
-            var existingEntity = await FindEntityByIdAsync(createExecutionResult.TestExecutionId);
+            var existingEntity = await FindEntityByIdAsync(createExecutionResult.TestExecutionId, false);
             // When the entity exists, nothing is updated or published; the incoming command's
             // values are dropped.
             if (existingEntity is null)
