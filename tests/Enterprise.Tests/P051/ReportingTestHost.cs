@@ -29,7 +29,7 @@ internal sealed class ReportingTestHost : IDisposable
     private readonly string _connectionString = $"Data Source=p051-{Guid.NewGuid()};Mode=Memory;Cache=Shared";
     private readonly SqliteConnection _connection;
 
-    public ReportingTestHost()
+    public ReportingTestHost(Action<IServiceCollection> configure = null)
     {
         _connection = new SqliteConnection(_connectionString);
         _connection.Open();
@@ -47,6 +47,7 @@ internal sealed class ReportingTestHost : IDisposable
             Queued.Add((method.GetGenericArguments()[0], args[0]));
             return Task.FromResult<IBackgroundTaskInfo>(new ReportingBackgroundTask());
         }));
+        configure?.Invoke(services);
         Services = services.BuildServiceProvider();
         Services.GetRequiredService<ReportingDbContext>().Database.EnsureCreated();
         foreach (var handler in Services.GetServices<ISubscriberRegistrar>())
