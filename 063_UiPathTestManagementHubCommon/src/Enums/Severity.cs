@@ -20,5 +20,8 @@ public enum Severity
     Informative = 8,
     Error = 9,
     Warning = 10,
-    INF = 11
+    INF = 11,
+    Debug = 20,
+    None = 21,
+    Documentation = 22
 }

@@ -64,7 +64,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
 
         var requestDto = MapToDto(r);
 
-        // The background task is queued before the status becomes Started. Its start is delayed by
+        // The background task is queued before the status becomes Queued. Its start is delayed by
         // ExecutionStartDurationInSeconds, so with 30 it runs no earlier than 30 seconds after
         // now.
         await EnqueueInsightsRequestHandlerTask(requestDto);
@@ -72,7 +72,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
         var updateCommand = new UpdateInsightsRequest
         {
             Id = requestDto.Id,
-            Status = Common.Enums.Status.Started
+            Status = Common.Enums.Status.Queued
         };
         return await UpdateInsightsRequestAsync<T>(updateCommand);
     }
@@ -146,7 +146,7 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
         if (command is CreateInsightsRequest createCommand)
         {
             // Both clean-ups run before the new entity is created, so the new request is never
-            // among the rows they delete. In-progress requests (Started or Stopped) are discarded
+            // among the rows they delete. In-progress requests (Queued or InProgress) are discarded
             // first, then finished ones (Completed or Failed) of the same report type.
             await HandleDiscardInProgressAsync(createCommand);
 
@@ -206,8 +206,8 @@ public class InsightsService : BaseEntityWithIdService<ReportingDbContext, Insig
             var insightsRequests = GetQueryable()
                 .Where(insightRequest =>
                     insightRequest.ReportType == command.ReportType
-                        && (insightRequest.Status == Common.Enums.Status.Stopped
-                            || insightRequest.Status == Common.Enums.Status.Started)
+                        && (insightRequest.Status == Common.Enums.Status.InProgress
+                            || insightRequest.Status == Common.Enums.Status.Queued)
                 );
 
             await DeleteInsightsRequestsAsync(insightsRequests);
