@@ -1,4 +1,5 @@
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 
 namespace UiPath.TestManagementHub.ServiceNow.Connector.BackgroundTasks;
 

@@ -1,0 +1,8 @@
+namespace UiPath.TestManagementHub.ServiceNow.Connector.Abstractions.Commands;
+
+/// <summary>
+/// A ServiceNow record deleted (webhook "delete").
+/// </summary>
+public class DeleteEntity : ServiceNowEntityCommand
+{
+}

@@ -1,0 +1,14 @@
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+
+namespace UiPath.TestManagementHub.ServiceNow.Connector.Services;
+
+/// <summary>
+/// Reads executions and their test case logs from Test Manager (TestManagerExecutionFacade).
+/// </summary>
+public interface ITestManagerExecutionFacade
+{
+    Task<TestExecutionDto> GetTestExecutionByIdAsync(Guid testExecutionId);
+
+    Task<IEnumerable<TestCaseLogDto>> GetTestCaseLogsInTestExecutionForTestCasesAsync(Guid testExecutionId, IEnumerable<Guid> testCaseIds,
+        IEnumerable<TestCaseLogDto> ignoreVariations);
+}
