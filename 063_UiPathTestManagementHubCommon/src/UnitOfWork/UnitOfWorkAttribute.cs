@@ -9,12 +9,18 @@ public class UnitOfWorkAttribute:Attribute
     /// <param name="enabled">whether uow will be enabled</param>
     /// <param name="reason">documents the reason for the value of enabled</param>
     /// <param name="readOnly">marks a service whose unit of work only reads</param>
-    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false)
+    /// <param name="isTransactional">marks a service whose unit of work runs in a transaction</param>
+    /// <param name="setTenant">marks a service whose unit of work sets the tenant of the operation</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false)
     {
+        IsTransactional = isTransactional;
+        SetTenant = setTenant;
         // The reason text is only documentation and is not stored.
         Enabled = enabled;
         ReadOnly = readOnly;
     }
     public bool Enabled { get; }
     public bool ReadOnly { get; }
+    public bool IsTransactional { get; }
+    public bool SetTenant { get; }
 }

@@ -4,7 +4,6 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.BaseServices;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
-using UiPath.TestManagementHub.ServiceNow.Connector.Constants;
 
 namespace UiPath.TestManagementHub.ServiceNow.Connector.Domain;
 

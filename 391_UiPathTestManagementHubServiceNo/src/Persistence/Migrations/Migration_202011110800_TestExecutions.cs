@@ -1,6 +1,5 @@
 using FluentMigrator;
 using UiPath.TestManagementHub.Common.Database;
-using UiPath.TestManagementHub.Common.Database.FluentMigrator;
 
 using Constants = UiPath.TestManagementHub.Common.Database.DatabaseConstants;
 

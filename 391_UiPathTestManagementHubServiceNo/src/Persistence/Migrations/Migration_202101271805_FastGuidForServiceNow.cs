@@ -8,7 +8,7 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Persistence.Migrations
 
     /// <summary>
     /// Changes the id defaults for three tables; each entry gives the default constraint name and
-    /// whether the id is the primary key.
+    /// whether no new default constraint is created for it.
     /// </summary>
     [Tags("Development", "Staging", "Production")]
     [Tags("V1")]
@@ -18,10 +18,9 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Persistence.Migrations
         protected override string SchemaName => "tmsnow";
 
         /// <summary>
-        /// Only Connections is flagged as primary key here, while Requirements and TestCases are
-        /// not.
+        /// Only Connections is flagged here, while Requirements and TestCases are not.
         /// </summary>
-        protected override Dictionary<string, (string ConstraintName, bool IsPrimaryKey)> Tables => new()
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables => new()
         {
             ["Connections"] = ("DF_Connections_Id", true),
             ["Requirements"] = ("DF_Requirements_Id", false),

@@ -1,7 +1,6 @@
 using UiPath.TestManagementHub.ServiceNow.Api;
 using UiPath.TestManagementHub.ServiceNow.Api.Abstractions.DTOs;
 using UiPath.TestManagementHub.ServiceNow.Connector.Extensions;
-using UiPath.TestManagementHub.ServiceNow.Connector.Services.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.WebApiCommon;

@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.ServiceNow.Connector.Abstractions.Commands;
-using UiPath.TestManagementHub.ServiceNow.Connector.Abstractions.Queries;
 using UiPath.TestManagementHub.ServiceNow.Connector.Domain;
 using UiPath.TestManagementHub.ServiceNow.Connector.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;

@@ -1,0 +1,148 @@
+// Stand-in for the ServiceNow API client library of the hub (not served here): the calls of the
+// connector, sent to ServiceNow's REST table API (/api/now/table) and attachment API
+// (/api/now/attachment/file) with basic authentication.
+using System.Net.Http.Headers;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UiPath.TestManagementHub.ServiceNow.Api.Abstractions.DTOs;
+
+namespace UiPath.TestManagementHub.ServiceNow.Api;
+
+public interface IServiceNowApiClient
+{
+    Task PingAsync();
+
+    Task<JObject[]> QueryTableAsync(string table, string query);
+
+    Task<ResultDto> CreateDefectAsync(CreateDefectDto defect);
+
+    Task<ResultDto> OpenTestExecutionSuiteAsync(string name, string description, string start);
+
+    Task<TestResultsResponseDto> UpdateResultAsync(string testExecutionSuiteSysId, TestResultDto[] testResults);
+
+    Task CloseBatchAsync(string testExecutionSuiteSysId, string runSysId);
+
+    Task CloseTestExecutionSuiteAsync(string testExecutionSuiteSysId, string end);
+
+    Task UploadAttachmentAsync(string table, string sysId, string fileName, byte[] content);
+}
+
+public interface IServiceNowApiClientFactory
+{
+    IServiceNowApiClient CreateApiClient(string url, string userName, string password);
+}
+
+public class ServiceNowApiClientFactory : IServiceNowApiClientFactory
+{
+    public IServiceNowApiClient CreateApiClient(string url, string userName, string password)
+        => new ServiceNowApiClient(new HttpClient(), url, userName, password);
+}
+
+public class ServiceNowApiClient : IServiceNowApiClient
+{
+    public const string TestExecutionTable = "sn_test_management_test_execution";
+    public const string TestRunTable = "sn_test_management_test_run";
+    public const string TestResultTable = "sn_test_management_test_result";
+
+    private readonly HttpClient _http;
+
+    public ServiceNowApiClient() : this(new HttpClient(), null, null, null)
+    {
+    }
+
+    public ServiceNowApiClient(HttpClient http, string url, string userName, string password)
+    {
+        _http = http;
+        if (!string.IsNullOrEmpty(url))
+        {
+            _http.BaseAddress = new Uri(url.TrimEnd('/') + "/");
+        }
+        _http.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+        if (userName != null)
+        {
+            _http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
+                Convert.ToBase64String(Encoding.UTF8.GetBytes($"{userName}:{password}")));
+        }
+    }
+
+    public async Task PingAsync() => await QueryTableAsync("sys_user", "sysparm_limit=1", raw: true);
+
+    public Task<JObject[]> QueryTableAsync(string table, string query) => QueryTableAsync(table, query, raw: false);
+
+    private async Task<JObject[]> QueryTableAsync(string table, string query, bool raw)
+    {
+        var parameters = raw ? query : "sysparm_query=" + Uri.EscapeDataString(query ?? string.Empty);
+        var result = await SendAsync(HttpMethod.Get, $"api/now/table/{table}?{parameters}", null);
+        return result is JArray rows ? rows.OfType<JObject>().ToArray() : Array.Empty<JObject>();
+    }
+
+    public async Task<ResultDto> CreateDefectAsync(CreateDefectDto defect)
+        => (await SendAsync(HttpMethod.Post, "api/now/table/rm_defect", JObject.FromObject(defect))).ToObject<ResultDto>();
+
+    public async Task<ResultDto> OpenTestExecutionSuiteAsync(string name, string description, string start)
+        => (await SendAsync(HttpMethod.Post, $"api/now/table/{TestExecutionTable}",
+            new JObject { ["name"] = name, ["description"] = description, ["start_time"] = start, ["state"] = "in_progress" })).ToObject<ResultDto>();
+
+    /// <summary>
+    /// Opens a run under the suite and stores each result in it; a result that ServiceNow refuses
+    /// comes back with its error and the others still go through.
+    /// </summary>
+    public async Task<TestResultsResponseDto> UpdateResultAsync(string testExecutionSuiteSysId, TestResultDto[] testResults)
+    {
+        var run = await SendAsync(HttpMethod.Post, $"api/now/table/{TestRunTable}",
+            new JObject { ["test_execution"] = testExecutionSuiteSysId, ["state"] = "in_progress" });
+        var response = new TestResultsResponseDto { RunSysId = run.Value<string>("sys_id") };
+        var outcomes = new List<TestResultResponseDto>();
+        foreach (var testResult in testResults)
+        {
+            var body = JObject.FromObject(testResult);
+            body["test_run"] = response.RunSysId;
+            try
+            {
+                var created = await SendAsync(HttpMethod.Post, $"api/now/table/{TestResultTable}", body);
+                outcomes.Add(new TestResultResponseDto { CorrelationId = testResult.CorrelationId, TestResultSysId = created.Value<string>("sys_id"), Status = "success" });
+            }
+            catch (HttpRequestException e)
+            {
+                outcomes.Add(new TestResultResponseDto { CorrelationId = testResult.CorrelationId, Status = "failure", Error = e.Message });
+            }
+        }
+        response.TestResult = outcomes.ToArray();
+        return response;
+    }
+
+    public Task CloseBatchAsync(string testExecutionSuiteSysId, string runSysId)
+        => SendAsync(HttpMethod.Patch, $"api/now/table/{TestRunTable}/{runSysId}", new JObject { ["state"] = "complete" });
+
+    public Task CloseTestExecutionSuiteAsync(string testExecutionSuiteSysId, string end)
+        => SendAsync(HttpMethod.Patch, $"api/now/table/{TestExecutionTable}/{testExecutionSuiteSysId}",
+            new JObject { ["state"] = "complete", ["end_time"] = end });
+
+    public async Task UploadAttachmentAsync(string table, string sysId, string fileName, byte[] content)
+    {
+        using var request = new HttpRequestMessage(HttpMethod.Post,
+            $"api/now/attachment/file?table_name={Uri.EscapeDataString(table)}&table_sys_id={Uri.EscapeDataString(sysId)}&file_name={Uri.EscapeDataString(fileName)}");
+        request.Content = new ByteArrayContent(content);
+        request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+        using var response = await _http.SendAsync(request);
+        response.EnsureSuccessStatusCode();
+    }
+
+    /// <summary>
+    /// Sends a JSON request and returns the "result" member of the answer; a body that is no JSON
+    /// throws JsonReaderException, which the connector reads as a wrong server address.
+    /// </summary>
+    private async Task<JToken> SendAsync(HttpMethod method, string path, JObject body)
+    {
+        using var request = new HttpRequestMessage(method, path);
+        if (body != null)
+        {
+            request.Content = new StringContent(body.ToString(Formatting.None), Encoding.UTF8, "application/json");
+        }
+        using var response = await _http.SendAsync(request);
+        response.EnsureSuccessStatusCode();
+        var text = await response.Content.ReadAsStringAsync();
+        return JToken.Parse(text)["result"];
+    }
+}
