@@ -8,6 +8,10 @@ public class ResultDto
 {
     [JsonProperty("sys_id")]
     public string SysId { get; set; }
+
+    /// <summary>The record's number as ServiceNow shows it (DFCT0010001).</summary>
+    [JsonProperty("number")]
+    public string DisplayValue { get; set; }
 }
 
 /// <summary>A defect to open in the rm_defect table; LinkedItems holds comma-joined requirement sys_ids.</summary>

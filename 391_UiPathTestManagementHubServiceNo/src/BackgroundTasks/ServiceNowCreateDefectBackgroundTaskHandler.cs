@@ -92,7 +92,7 @@ public class ServiceNowCreateDefectBackgroundTaskHandler : IBackgroundTaskHandle
             try
             {
                 var defectSysId = await CreateServiceNowArtifactsAsync(createDefect, connection, requirementSysId, attachments);
-                connectorDefectSynced.SyncStatus = SyncStatus.Synced;
+                connectorDefectSynced.SyncStatus = SyncStatus.Success;
                 connectorDefectSynced.Key = defectSysId.DisplayValue;
                 // The external URL points to the rm_defect table record by its sys id.
                 connectorDefectSynced.ExternalUrl = ServiceNowServiceHelper.CreateEntityUrl(connection.ServerUrl, "rm_defect", defectSysId.SysId);
@@ -100,7 +100,7 @@ public class ServiceNowCreateDefectBackgroundTaskHandler : IBackgroundTaskHandle
             catch (Exception e)
             {
                 _logger.LogWarning(e, $"Create ServiceNow-defect for defect {createDefect} failed.");
-                connectorDefectSynced.SyncStatus = SyncStatus.SyncError;
+                connectorDefectSynced.SyncStatus = SyncStatus.Failed;
             }
             finally
             {

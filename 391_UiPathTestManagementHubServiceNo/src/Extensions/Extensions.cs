@@ -64,8 +64,8 @@ public static class Extensions
         => result switch
         {
             Result.None => "none",
-            Result.Pass => "passed",
-            Result.Fail => "failed",
+            Result.Passed => "passed",
+            Result.Failed => "failed",
             _ => "none"
         };
 }

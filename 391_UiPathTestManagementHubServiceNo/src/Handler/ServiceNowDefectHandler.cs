@@ -51,7 +51,7 @@ public class ServiceNowDefectHandler : IConnectorCommandHandler<CreateConnectorD
         {
             CorrelationId = message.CorrelationId,
             Id = message.Id,
-            SyncStatus = SyncStatus.Synced
+            SyncStatus = SyncStatus.Success
 
         };
 

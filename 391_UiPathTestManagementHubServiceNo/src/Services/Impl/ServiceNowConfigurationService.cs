@@ -142,11 +142,11 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Services.Impl
             var connectorConfigUpdate = _serviceUtilities.Mapper.Map<UpdateConnectorCapabilities>(capabilities);
             connectorConfigUpdate.Id = entity.Id;
             connectorConfigUpdate.CorrelationId = correlationId;
-            // An empty server URL, as left by DeleteConfigurationAsync, tells the hub to disable
+            // An empty server URL, as left by DeleteConfigurationAsync, tells the hub to delete
             // the connector rather than update it.
             connectorConfigUpdate.UpdateMode =
                 string.IsNullOrEmpty(entity.ServerUrl) ?
-                UpdateMode.Disable : UpdateMode.Update;
+                UpdateMode.Delete : UpdateMode.CreateOrUpdate;
             await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
         }
 

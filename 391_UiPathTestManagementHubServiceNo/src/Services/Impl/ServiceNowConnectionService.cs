@@ -47,7 +47,7 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Services.Impl
             }
 
             // The cast cannot fail here because the null case has already returned.
-            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync((Guid)connectionId, CapabilityType.AutomaticRequirement);
+            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync((Guid)connectionId, CapabilityType.Requirement);
         }
 
         public async Task<bool> CheckTestCaseCapabilityByTokenAsync(string token)
@@ -58,7 +58,7 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Services.Impl
                 return false;
             }
 
-            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync((Guid)connectionId, CapabilityType.AutomaticTestCaseCreation);
+            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync((Guid)connectionId, CapabilityType.TestCase);
         }
 
         public async Task<IEnumerable<ServiceNowConnectionDto>> GetDefectConnectionsByTmProjectIdAsync(Guid tmProjectId)

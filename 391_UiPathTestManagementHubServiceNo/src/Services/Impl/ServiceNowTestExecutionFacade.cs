@@ -97,8 +97,8 @@ public class ServiceNowTestExecutionFacade : IServiceNowTestExecutionFacade
     /// </summary>
     private bool ReadyToSync(TestManagementHub.TestManagement.Abstractions.DTOs.TestCaseLogDto testCaseLog)
         => testCaseLog.ExecutionEnd is not null &&
-            testCaseLog.Result is TestManagement.Abstractions.DTOs.Result.Pass or
-                TestManagement.Abstractions.DTOs.Result.Fail;
+            testCaseLog.Result is TestManagement.Abstractions.DTOs.Result.Passed or
+                TestManagement.Abstractions.DTOs.Result.Failed;
 
     private async Task<IServiceNowApiClient> GetClientForConnectionAsync(Abstractions.DTOs.ServiceNowConnectionDto connection)
     {
