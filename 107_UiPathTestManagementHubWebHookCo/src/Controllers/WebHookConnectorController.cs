@@ -24,7 +24,7 @@ namespace UiPath.TestManagementHub.WebHook.Connector.Controllers
     [ApiController]
     [Authorize(Policy = "WebHookTokenValid")]
     [ProducesResponseType((int)HttpStatusCode.Unauthorized)]
-    [EndpointSeverity(Severity.Low, true)]
+    [EndpointSeverity(Severity.Sev4, true)]
     public class WebHookConnectorController : ControllerBase
     {
         private readonly ILogger<WebHookConnectorController> _logger;
@@ -53,7 +53,7 @@ namespace UiPath.TestManagementHub.WebHook.Connector.Controllers
                     return BadRequest();
                 }
 
-                // Pending is published here, carrying the webhook's own defect key and link for
+                // InProgress is published here, carrying the webhook's own defect key and link for
                 // the internal defect identified by TmDefectId.
                 var connectorDefectSynced = new ConnectorDefectSynced()
                 {
@@ -61,7 +61,7 @@ namespace UiPath.TestManagementHub.WebHook.Connector.Controllers
                     ExternalUrl = request.Url,
                     Id = request.TmDefectId,
                     Key = request.Key,
-                    SyncStatus = SyncStatus.Pending,
+                    SyncStatus = SyncStatus.InProgress,
                 };
                 await _simpleServiceBus.Publish(connectorDefectSynced);
             }

@@ -50,13 +50,13 @@ namespace UiPath.TestManagementHub.WebHook.Connector.Handler
             await _taskService.EnqueueAsync<WebHookCreateDefectBackgroundTaskHandler>(args,
                 new BackgroundTaskOptions().WithContext(_contextAccessor));
 
-            // Synced is published as soon as the task is queued, before delivery has run, so a
+            // Success is published as soon as the task is queued, before delivery has run, so a
             // later delivery failure does not change this status.
             var connectorDefectSynced = new ConnectorDefectSynced
             {
                 CorrelationId = message.CorrelationId,
                 Id = message.Id,
-                SyncStatus = SyncStatus.Synced,
+                SyncStatus = SyncStatus.Success,
             };
 
             // Publishing follows the enqueue, so an exception from enqueueing stops the synced

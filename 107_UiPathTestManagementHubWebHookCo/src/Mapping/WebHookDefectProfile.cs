@@ -1,5 +1,4 @@
 using AutoMapper;
-using UiPath.Scheduler.Core.Common;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Commands;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;

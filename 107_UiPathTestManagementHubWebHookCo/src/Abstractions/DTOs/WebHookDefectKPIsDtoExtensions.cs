@@ -14,7 +14,7 @@ namespace UiPath.TestManagementHub.WebHook.Connector.Abstractions.DTOs
             {
                 return new KPIConnectorDefectsDto()
                 {
-                    Status = ConnectorKPIStatus.ConnectionError
+                    Status = ConnectorKPIStatus.Failed
                 };
             }
             return new KPIConnectorDefectsDto

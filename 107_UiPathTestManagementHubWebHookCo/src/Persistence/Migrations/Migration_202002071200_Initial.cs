@@ -1,5 +1,4 @@
 using FluentMigrator;
-using UiPath.TestManagementHub.Common.Database.FluentMigrator;
 
 namespace UiPath.TestManagementHub.WebHook.Connector.Persistence.Migrations
 {

@@ -1,6 +1,5 @@
 using System;
 using FluentMigrator;
-using UiPath.TestManagementHub.Common.Database.FluentMigrator;
 using UiPath.TestManagementHub.WebHook.Connector.BackgroundTasks;
 using UiPath.Scheduler.FluentMigrator.SqlServer;
 

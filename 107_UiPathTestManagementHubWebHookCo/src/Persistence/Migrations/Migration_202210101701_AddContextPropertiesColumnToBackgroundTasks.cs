@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using UiPath.TestManagementHub.Common.Database.FluentMigrator;
 using UiPath.TestManagementHub.WebHook.Connector.BackgroundTasks;
 using UiPath.Scheduler.FluentMigrator.SqlServer;
 

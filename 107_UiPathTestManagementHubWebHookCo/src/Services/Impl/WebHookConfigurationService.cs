@@ -157,8 +157,8 @@ public class WebHookConfigurationService : IWebHookConfigurationService
         var connectorConfigUpdate = _serviceUtilities.Mapper.Map<UpdateConnectorCapabilities>(capabilities);
         connectorConfigUpdate.Id = entity.Id;
         connectorConfigUpdate.CorrelationId = correlationId;
-        // An empty payload URL puts the connector in Service mode; otherwise it uses Mixed.
-        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.PayloadUrl) ? UpdateMode.Service : UpdateMode.Mixed;
+        // An empty payload URL removes the connector's configuration; otherwise it is created or updated.
+        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.PayloadUrl) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
 
         await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
     }

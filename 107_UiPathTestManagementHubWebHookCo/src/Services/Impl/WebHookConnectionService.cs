@@ -9,9 +9,7 @@ using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.WebHook.Connector.Abstractions.Commands;
 using UiPath.TestManagementHub.WebHook.Connector.Abstractions.DTOs;
-using UiPath.TestManagementHub.WebHook.Connector.Abstractions.ExceptionDetails;
 using UiPath.TestManagementHub.WebHook.Connector.Domain;
-using UiPath.TestManagementHub.WebHook.Connector.Exceptions;
 using UiPath.TestManagementHub.WebHook.Connector.Persistence;
 
 namespace UiPath.TestManagementHub.WebHook.Connector.Services.Impl;
@@ -41,7 +39,7 @@ public class WebHookConnectionService : BaseConnectionService<
         // The capability service lists connector IDs of every type; the "WebHook" filter keeps
         // only this connector's connections, and ToList makes the result a single materialised
         // snapshot.
-        var defectConnectionIds = (await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.DefectManagement, tmProjectId, "WebHook")).ToList();
+        var defectConnectionIds = (await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Defect, tmProjectId, "WebHook")).ToList();
         return await HandleCapableConnections(defectConnectionIds);
     }
 
@@ -56,7 +54,7 @@ public class WebHookConnectionService : BaseConnectionService<
         }
 
         return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value,
-            CapabilityType.DefectManagement);
+            CapabilityType.Defect);
     }
 
     private async Task<Guid?> GetConnectionIdByToken(string token)

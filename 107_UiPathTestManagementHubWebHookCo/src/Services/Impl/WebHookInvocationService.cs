@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebHook.Connector.ApiClient;
-using UiPath.TestManagementHub.WebHook.Connector.Exceptions;
 using UiPath.TestManagementHub.WebHook.Connector.Abstractions.DTOs;
 using UiPath.TestManagementHub.WebHook.Connector.Abstractions.Commands;
 using UiPath.TestManagementHub.WebHook.Connector.Extensions;
