@@ -86,7 +86,7 @@ public abstract class CompositePKRemovalMigrationBase : Migration
 /// </summary>
 public struct TableUpdateInfo
 {
-    public TableUpdateInfo(string tableName, string[] ixColumns, string refreshView)
+    public TableUpdateInfo(string tableName, string[] ixColumns, string refreshView = null)
     {
         TableName = tableName;
         IxColumns = ixColumns;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.TestManagementHub.Common.Constants.Orchestrator;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.XRay.Connector.Services;
 

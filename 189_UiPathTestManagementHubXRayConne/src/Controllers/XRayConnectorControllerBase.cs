@@ -12,7 +12,6 @@ using UiPath.TestManagementHub.Connectors.ConnectorContract;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
-using UiPath.TestManagementHub.WebApiCommon.Responses;
 using UiPath.TestManagementHub.XRay.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.XRay.Connector.Services;
 using UiPath.TestManagementHub.XRay.Connector.Validators;

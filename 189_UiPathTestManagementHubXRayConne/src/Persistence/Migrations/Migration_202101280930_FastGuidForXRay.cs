@@ -12,10 +12,10 @@ namespace UiPath.TestManagementHub.XRay.Connector.Persistence.Migrations
     public class Migration_202101280930_FastGuidForXRay : FastGuidMigrationBase
     {
         /// <summary>
-        /// Each entry gives the default constraint name and whether a tenant filter applies;
-        /// TestExecutions has no constraint name listed, and only Connections applies the filter.
+        /// Each entry gives the default constraint name and whether no new default is created;
+        /// TestExecutions has no constraint name listed, and only Connections gets no new default.
         /// </summary>
-        protected override Dictionary<string, (string ConstraintName, bool ApplyTenantFilter)> Tables =>
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables =>
             new()
             {
                 ["Connections"] = ("DF_Connections_id", true),

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
@@ -166,7 +167,7 @@ public abstract class XRayConfigurationServiceBase : IXRayConfigurationService
         connectorConfigUpdate.CorrelationId = correlationId;
         // A blank server URL marks the connection as removed, so the hub is told to clear the
         // capabilities rather than update them.
-        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Clear : UpdateMode.Update;
+        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
         await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
     }
 

@@ -3,9 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
-using UiPath.Scheduler.Core.Common;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
@@ -20,7 +18,6 @@ using UiPath.TestManagementHub.XRay.Connector.Payloads.Enums;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.XRay.Connector.Persistence;
-using UiPath.TestManagementHub.JiraApi.Payload.Request;
 
 namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl;
 
@@ -42,7 +39,7 @@ public class XRayConnectionService(IDbContextProvider<XRayConnectorDbContext> db
             return false;
         }
 
-        return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.CreateTestCase);
+        return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.TestCase);
     }
     public async Task<IEnumerable<XRayConnectionDto>> GetConnectionsByProjectIdAsync(Guid tmProjectId)
     {

@@ -12,7 +12,7 @@ using System.Linq.Expressions;
 
 namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl;
 
-[UnitOfWork(withTransaction: true)]
+[UnitOfWork(enabled: true)]
 public class XRayTestCaseLogService(
     IDbContextProvider<XRayConnectorDbContext> dbContextProvider,
     IServiceUtilities<XRayTestCaseLogService> serviceUtilities

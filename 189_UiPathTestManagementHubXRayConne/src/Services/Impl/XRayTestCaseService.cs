@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.SimpleServiceBus;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;

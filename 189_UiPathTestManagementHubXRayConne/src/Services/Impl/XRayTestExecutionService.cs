@@ -18,7 +18,7 @@ using UiPath.TestManagementHub.Common.Messaging;
 
 namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl
 {
-    [UnitOfWork(isTransactional: true)]
+    [UnitOfWork(enabled: true)]
     public class XRayTestExecutionService
         : BaseEntityWithIdService<XRayConnectorDbContext, XRayTestExecutionEntity, XRayTestExecutionDto>,
         IXRayTestExecutionService
@@ -33,7 +33,7 @@ namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl
             return MapToDto(xRayTestExecutionEntity);
         }
 
-        [UnitOfWork(isTransactional: true)]
+        [UnitOfWork(enabled: true)]
         public async Task<IEnumerable<XRayTestExecutionDto>> UpdateXRayTestExecutionsAsync(UpdateXRayTestExecution updateXRayTestExecution)
         {
 
@@ -53,7 +53,7 @@ namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl
             return _mapper.Map<IEnumerable<XRayTestExecutionDto>>(entities);
         }
 
-        [UnitOfWork(isTransactional: true)]
+        [UnitOfWork(enabled: true)]
         public async Task<IEnumerable<XRayTestExecutionDto>> UpdateXRayTestExecutionsForConnectionAsync(UpdateXRayTestExecution updateXRayTestExecution, Guid connectionId)
         {
 
@@ -71,7 +71,7 @@ namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl
             return _mapper.Map<IEnumerable<XRayTestExecutionDto>>(entities);
         }
 
-        [UnitOfWork(isTransactional: true)]
+        [UnitOfWork(enabled: true)]
         public async Task<XRayTestExecutionDto> UpdateXRayTestExecutionJiraLinkAsnyc(Guid id, long jiraId, string jiraKey)
         {
 
@@ -90,7 +90,7 @@ namespace UiPath.TestManagementHub.XRay.Connector.Services.Impl
             entity.JiraKey = jiraKey;
             // Storing the Jira link also marks the record as synced, stamped in UTC.
             entity.SyncTimestamp = DateTime.UtcNow;
-            entity.SyncStatus = SyncStatus.Synced;
+            entity.SyncStatus = SyncStatus.Success;
             await uow.CompleteAsync(CancellationToken);
             return _mapper.Map<XRayTestExecutionDto>(entity);
         }
