@@ -119,7 +119,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.BackgroundTasks
                         Id = jiraDefectDto.Id,
                         JiraId = 0,
                         JiraKey = string.Empty,
-                        SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Error,
+                        SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Failed,
                     };
 
                     await _jiraDefectService.UpdateJiraDefectAsync(
@@ -129,7 +129,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.BackgroundTasks
                     {
                         CorrelationId = createDefect.CorrelationId,
                         Id = createDefect.TmDefectId,
-                        SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Error,
+                        SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Failed,
                         Key = null,
                         ExternalUrl = null,
                     };
@@ -197,13 +197,13 @@ namespace UiPath.TestManagementHub.Jira.Connector.BackgroundTasks
             var updateJiraDefect = _mapper.Map<UpdateJiraDefect>(jiraDefectIssue);
             updateJiraDefect.CorrelationId = backgroundTask.CorrelationId!.Value;
             updateJiraDefect.Id = jiraDefectDto.Id;
-            updateJiraDefect.SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Synced;
+            updateJiraDefect.SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Success;
             // The stored row is updated to Synced only after the issue, attachments and links are
             // done, so the key returned here is used for the URL below.
             jiraDefectDto = await _jiraDefectService.UpdateJiraDefectAsync(updateJiraDefect);
 
             var connectorDefectSynced = _mapper.Map<UiPath.TestManagementHub.Connectors.ConnectorContract.Events.ConnectorDefectSynced>(updateJiraDefect);
-            connectorDefectSynced.SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Synced;
+            connectorDefectSynced.SyncStatus = UiPath.TestManagementHub.Connectors.ConnectorContract.Enums.SyncStatus.Success;
             connectorDefectSynced.Id = jiraDefectDto.TmDefectId;
             connectorDefectSynced.ExternalUrl = CreateJiraDefectUrl(jiraConnectionDto, jiraDefectDto.JiraKey);
             await _simpleServiceBus.Publish(connectorDefectSynced);

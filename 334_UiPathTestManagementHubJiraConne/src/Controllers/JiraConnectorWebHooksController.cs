@@ -23,7 +23,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.Controllers;
 [ApiVersionNeutral]
 [Authorize(Policy = "JiraTokenValid")]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
-[EndpointSeverity(Severity.Informational, true)]
+[EndpointSeverity(Severity.Informative, true)]
 public class JiraConnectorWebHooksController : AuthorizableControllerBase<JiraConnectorWebHooksController>
 {
     private readonly IJiraConnectionService _jiraConnectionService;

@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Services;
@@ -62,6 +63,6 @@ public class JiraConnectorDbContext : DbContextBase, IConnectorDbContext<JiraCon
             .HasDefaultValueSql(FastNewIdSql);
 
         // Maps the scheduler's task table for JiraBackgroundTask in this same context.
-        modelBuilder.ConfigureBackgroundTasks<JiraBackgroundTask>("BackgroundTasks", schemaName: "tmjira");
+        modelBuilder.ConfigureBackgroundTasks<JiraBackgroundTask>("BackgroundTasks", tableSchema: "tmjira");
     }
 }

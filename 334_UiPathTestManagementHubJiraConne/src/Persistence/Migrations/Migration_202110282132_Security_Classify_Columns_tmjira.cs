@@ -36,29 +36,29 @@ namespace UiPath.TestManagementHub.Jira.Connector.Persistence.Migrations
                 // UserName also carries a GDPR label because it can identify a person.
                 MigrationHelper.ExecuteAddSensitivityClassificationSql(this, new MigrationSecurityDto(connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "UserName",
-                    labelName: "Highly Confidential - GDPR",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "UserName",
+                    label: "Highly Confidential - GDPR",
                     informationType: "Credentials",
                     rank: "CRITICAL"));
 
                 MigrationHelper.ExecuteAddSensitivityClassificationSql(this, new MigrationSecurityDto(connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "Password",
-                    labelName: "Highly Confidential",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "Password",
+                    label: "Highly Confidential",
                     informationType: "Credentials",
                     rank: "CRITICAL"));
 
                 // Token is labelled "Other", not "Credentials", unlike the other two columns.
                 MigrationHelper.ExecuteAddSensitivityClassificationSql(this, new MigrationSecurityDto(connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "Token",
-                    labelName: "Highly Confidential",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "Token",
+                    label: "Highly Confidential",
                     informationType: "Other",
                     rank: "CRITICAL"));
             }
@@ -79,30 +79,30 @@ namespace UiPath.TestManagementHub.Jira.Connector.Persistence.Migrations
                 MigrationHelper.ExecuteRemoveSensitivityClassificationSql(this, new MigrationSecurityDto(
                     connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "UserName",
-                    labelName: "",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "UserName",
+                    label: "",
                     informationType: "",
                     rank: ""));
 
                 MigrationHelper.ExecuteRemoveSensitivityClassificationSql(this, new MigrationSecurityDto(
                     connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "Password",
-                    labelName: "",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "Password",
+                    label: "",
                     informationType: "",
                     rank: ""));
 
                 MigrationHelper.ExecuteRemoveSensitivityClassificationSql(this, new MigrationSecurityDto(
                     connection: connection,
                     transaction: transaction,
-                    schemaName: "tmjira",
-                    tableName: "Connections",
-                    columnName: "Token",
-                    labelName: "",
+                    schema: "tmjira",
+                    table: "Connections",
+                    column: "Token",
+                    label: "",
                     informationType: "",
                     rank: ""));
             }

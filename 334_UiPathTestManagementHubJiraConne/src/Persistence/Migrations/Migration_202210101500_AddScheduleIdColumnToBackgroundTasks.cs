@@ -19,7 +19,7 @@ public class Migration_202210101500_AddScheduleIdColumnToBackgroundTasks
     public Migration_202210101500_AddScheduleIdColumnToBackgroundTasks()
         : base(
             tableName: "BackgroundTasks",
-            schemaName: "tmjira")
+            tableSchema: "tmjira")
     {
     }
 }

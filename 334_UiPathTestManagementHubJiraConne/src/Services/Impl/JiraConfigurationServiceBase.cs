@@ -173,7 +173,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl
             connectorConfigUpdate.CorrelationId = configuration.CorrelationId;
             // An empty server URL, which the OAuth type or a deleted configuration can have, asks
             // for the connector to be removed instead of overridden.
-            connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.RemoveConnector : UpdateMode.OverrideConnector;
+            connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
             await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
         }
     }

@@ -35,12 +35,12 @@ public class JiraConnectionService : BaseConnectionService<JiraConnectorDbContex
 
         // Only the connection found by token is checked; an unknown token returns false without
         // calling the capability service.
-        return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.TmConnector);
+        return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.Requirement);
     }
 
     public async Task<IEnumerable<JiraConnectionDto>> GetDefectConnectionsByProjectIdAsync(string connectorType, Guid tmProjectId)
     {
-        var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.DefectConnector, tmProjectId, connectorType);
+        var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Defect, tmProjectId, connectorType);
         // Returning early skips a database query when no connection of this type has the defect
         // capability for the project.
         if (!defectConnectionIds.Any())
@@ -71,7 +71,7 @@ public class JiraConnectionService : BaseConnectionService<JiraConnectorDbContex
 
         // Tracking is required here: the entity is changed in place by the mapping below and saved
         // on completion, which a no-tracking load would not persist.
-        var entity = await FindEntityByIdAsync(updatePassword.Id, useNoTracking: false);
+        var entity = await FindEntityByIdAsync(updatePassword.Id, throwNotFound: false);
 
         if (entity is null)
         {

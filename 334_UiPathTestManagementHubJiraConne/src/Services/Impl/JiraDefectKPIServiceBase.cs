@@ -46,7 +46,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl
 
             return new KPIConnectorDefectsDto
             {
-                Status = ConnectorKPIStatus.Connected,
+                Status = ConnectorKPIStatus.Success,
                 TotalDefects = await totalDefectsTask,
                 CriticalDefects = await criticalDefectsTask,
                 ModerateDefects = await moderateDefectsTask,

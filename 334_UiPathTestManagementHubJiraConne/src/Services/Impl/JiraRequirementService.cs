@@ -23,7 +23,7 @@ using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl;
 
-[UnitOfWork(false, Reason = "Deleted synced Requirements are recreated on resync test fails")]
+[UnitOfWork(false, reason: "Deleted synced Requirements are recreated on resync test fails")]
 public class JiraRequirementService : BaseEntityWithIdService<JiraConnectorDbContext, JiraRequirementEntity, JiraRequirementDto>, IJiraRequirementService
 {
     public JiraRequirementService(

@@ -1,3 +1,5 @@
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common.Security.DataProtection;
 using UiPath.TestManagementHub.Jira.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.Jira.Connector.Payloads.DTOs;
