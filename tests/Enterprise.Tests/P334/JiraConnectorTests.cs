@@ -29,6 +29,7 @@ using UiPath.TestManagementHub.Jira.Connector.Payloads.Enums;
 using UiPath.TestManagementHub.Jira.Connector.Persistence;
 using UiPath.TestManagementHub.Jira.Connector.Services;
 using UiPath.TestManagementHub.Jira.Connector.Services.Impl;
+using UiPath.TestManagementHub.Jira.Connector.Validators;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using Xunit;
@@ -187,6 +188,23 @@ public sealed class JiraConnectorTests : IAsyncDisposable
         var parse = typeof(DescriptionToAtlassianTextFormattingConverter).GetMethod("ParseDetailLinksParts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
         Assert.Equal("See [Orchestrator|http://o/1]" + Environment.NewLine, parse.Invoke(converter, new object[] { "See ", "Orchestrator", "http://o/1" }));
+    }
+
+    [Theory]
+    [InlineData("Jira", "Password")]
+    [InlineData("JiraCloudBasicAuth", "CloudApiToken")]
+    [InlineData("JiraCloudOAuth", "WebUrl")]
+    public void Each_jira_type_asks_for_its_own_credential(string type, string missing)
+    {
+        var configuration = new CreateOrUpdateJiraConfiguration
+        {
+            Type = type, ConnectionId = Guid.NewGuid(), ServerUrl = "http://127.0.0.1:1", Username = "ann", DefectType = "Bug", ProjectKey = "SHOP",
+        };
+
+        var errors = new JiraConfigurationValidator().Validate(configuration).Errors.Select(e => e.PropertyName);
+
+        Assert.Equal(new[] { missing }, errors);
+        Assert.Contains("Type", new JiraConfigurationValidator().Validate(new CreateOrUpdateJiraConfiguration { Type = "Other", ConnectionId = Guid.NewGuid(), DefectType = "Bug", ProjectKey = "SHOP" }).Errors.Select(e => e.PropertyName));
     }
 
     public async ValueTask DisposeAsync()
