@@ -1036,7 +1036,9 @@ static void release_server(void *p)
   free(s->friendly_name);
   free(s->vnc_password);
   free(s->key);
-  free(s);
+  /* The struct itself is never freed, so its address is never handed out again: a callback in
+     flight while the binding disposes its owner can make the binding wrap the pointer anew, and
+     that wrapper's mapping would collide with a later object at the same address. */
 }
 
 static void drop_handler(Part *handler)
@@ -1217,7 +1219,9 @@ static void release_viewer(void *p)
   free(v->fb_rect);
   free(v->pointer_image);
   free(v->key);
-  free(v);
+  /* As for a server: the struct itself is never freed, so its address is never handed out again: a callback in
+     flight while the binding disposes its owner can make the binding wrap the pointer anew, and
+     that wrapper's mapping would collide with a later object at the same address. */
 }
 
 API void vnc_Viewer_destroy(Viewer *v)
