@@ -7,14 +7,15 @@ using System.Threading.Tasks;
 /// <summary>
 /// Lets one background task at a time of this process run in a scope: WaitAsync takes the scope's
 /// lock and the synchronizer it returns holds it until disposed; work handed to that synchronizer
-/// runs under the lock already held.
+/// runs under the lock already held. The locks are the process's, so every synchronizer that the
+/// factory creates shares them.
 /// </summary>
 public sealed class BackgroundSynchronizer
 {
-    private readonly ScopedSemaphoreSlim _semaphore = new();
+    private static readonly ScopedSemaphoreSlim Semaphore = new();
 
     public async Task<ISynchronizer> WaitAsync(string synchronizationScope, int timeOutMs = -1, CancellationToken ct = default) =>
-        new HeldLock(await _semaphore.LockAsync(synchronizationScope, timeOutMs, ct));
+        new HeldLock(await Semaphore.LockAsync(synchronizationScope, timeOutMs, ct));
 
     private sealed class HeldLock(IDisposable release) : ISynchronizer
     {
