@@ -65,6 +65,7 @@ namespace UiPath.TestManagementHub.Sap.Connector
             {
                 scheduler.AddTaskHandler<SapBackgroundTaskSchedulerService>(Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
                 scheduler.AddTaskHandler<SapHeatmapDataSyncBackgroundTaskHandler>(Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
+                scheduler.AddTaskHandler<SapBackgroundTaskHeatmapSyncService>(Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
             });
             // Both interceptors are registered for the same task type; each one decides by its own
             // checks which completions it acts on.

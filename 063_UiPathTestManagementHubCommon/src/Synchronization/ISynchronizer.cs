@@ -18,4 +18,30 @@ public interface ISynchronizer : IAsyncDisposable
     /// </summary>
     Task LockAsync(Func<CancellationToken, Task> worker, int timeOutMs = 10000, CancellationToken ct = default);
     Task<TReturn> LockAsync<TReturn>(Func<CancellationToken, Task<TReturn>> worker, int timeOutMs = 10000, CancellationToken ct = default);
+
+    /// <summary>
+    /// Takes the lock without waiting: null when another holder has it, else a handle that holds
+    /// it until disposed.
+    /// </summary>
+    async Task<IAsyncDisposable?> TryGetLock(CancellationToken ct = default)
+    {
+        var held = new TaskCompletionSource<IAsyncDisposable?>(TaskCreationOptions.RunContinuationsAsynchronously);
+        var release = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        var locking = LockAsync(_ =>
+        {
+            held.TrySetResult(new ReleaseOnDispose(release));
+            return release.Task;
+        }, timeOutMs: 0, ct);
+        _ = locking.ContinueWith(_ => held.TrySetResult(null), TaskScheduler.Default);
+        return await held.Task.ConfigureAwait(false);
+    }
+
+    private sealed class ReleaseOnDispose(TaskCompletionSource release) : IAsyncDisposable
+    {
+        public ValueTask DisposeAsync()
+        {
+            release.TrySetResult();
+            return ValueTask.CompletedTask;
+        }
+    }
 }

@@ -58,6 +58,12 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs
         /// </summary>
         [JsonProperty("possibleKeyValues")]
         public List<List<string>> PossibleKeyValues { get; private set; }
+
+        /// <summary>
+        /// True when a change of this field makes the client lay the form out anew.
+        /// </summary>
+        [JsonProperty("triggersLayoutRefresh")]
+        public bool TriggersLayoutRefresh { get; private set; }
      
         public FormFieldDto(
             string key,
@@ -95,6 +101,17 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs
             bool showInHeader = false, object defaultValue = null, FormFieldValueType? type = null, string[] options = null)
             : this(key, displayName, showInHeader, isVisible, isEnabled, isRequired, defaultValue, type ?? FormFieldValueType.String, options)
         {
+        }
+
+        /// <summary>
+        /// Form of the connectors whose fields may redraw the form: a visible field shows in the
+        /// overview and the editor.
+        /// </summary>
+        public FormFieldDto(string key, string displayName, bool triggersLayoutRefresh, FormFieldValueType formFieldValueType = FormFieldValueType.String,
+            bool isRequired = false, bool isEditable = true, bool isVisible = true, object defaultValue = null)
+            : this(key, displayName, false, isVisible, isVisible, isRequired, defaultValue, formFieldValueType, null, isEditable)
+        {
+            TriggersLayoutRefresh = triggersLayoutRefresh;
         }
 
         /// <summary>

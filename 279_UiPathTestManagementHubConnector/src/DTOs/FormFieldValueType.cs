@@ -14,4 +14,6 @@ public enum FormFieldValueType
     Password,
     Integer,
     Select,
+    Radio,
+    File,
 }

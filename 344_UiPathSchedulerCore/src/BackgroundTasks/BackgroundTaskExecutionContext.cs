@@ -60,6 +60,16 @@ public class BackgroundTaskExecutionContext : IDisposable
     public BackgroundTaskResult Result { get; private set; }
 
     /// <summary>
+    /// The value that the handler's result carries; null when it carries none.
+    /// </summary>
+    public object ResultData => Result?.Value;
+
+    /// <summary>
+    /// The task's correlation id; Guid.Empty for a task without one.
+    /// </summary>
+    public Guid CorrelationId => TaskInfo?.CorrelationId ?? Guid.Empty;
+
+    /// <summary>
     /// The task's ids, as interceptors of the earlier form read them.
     /// </summary>
     public BackgroundTaskIds Min => TaskInfo == null ? null : new BackgroundTaskIds(TaskInfo.Id, TaskInfo.CorrelationId);

@@ -44,6 +44,23 @@ public class BackgroundTaskOptions : BaseTaskOptions
     /// </summary>
     public DateTime? ScheduledTime { get; set; }
 
+    private string _schedule;
+
+    /// <summary>
+    /// Cron expression (minute, hour, day of month, month, day of week; UTC): the task is
+    /// scheduled at its next occurrence after now.
+    /// </summary>
+    [JsonIgnore]
+    public string Schedule
+    {
+        get => _schedule;
+        set
+        {
+            _schedule = value;
+            ScheduledTime = value == null ? null : Cronos.CronExpression.Parse(value).GetNextOccurrence(DateTime.UtcNow);
+        }
+    }
+
     /// <summary>
     /// Used if the task should be assigned in advance to another coordinator.
     /// </summary>

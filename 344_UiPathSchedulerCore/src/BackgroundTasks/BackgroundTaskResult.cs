@@ -225,6 +225,11 @@ public class BackgroundTaskResult : AsyncResult
     public static BackgroundTaskResult Continue(DateTime executeAfter) => Continue((DateTime?)executeAfter);
 
     public static BackgroundTaskResult Ok { get; } = new();
+
+    /// <summary>
+    /// The run did no work and ends as skipped, neither succeeded nor failed, and is not retried.
+    /// </summary>
+    public static BackgroundTaskResult Ignore() => new() { Status = TaskResultStatus.Skipped };
     /// <summary>
     /// Null for any result that is not produced by an Await factory.
     /// </summary>

@@ -21,5 +21,10 @@ namespace UiPath.Scheduler.Core.Transactions
         /// other, so the flag changes nothing here.
         /// </summary>
         IUnitOfWork BeginTransaction(bool useBackgroundContext = false) => Create(TransactionOption.Required);
+
+        /// <summary>
+        /// A unit of work with the provider's defaults, for callers that await its start.
+        /// </summary>
+        Task<IUnitOfWork> BeginUnitOfWorkAsync() => Task.FromResult(Create());
     }
 }

@@ -16,5 +16,6 @@ public enum AttachmentSource
     Json,
     FileStore,
     ServiceProject,
-    Generated
+    Generated,
+    SAP
 }

@@ -17,6 +17,17 @@ namespace UiPath.TestManagementHub.Sap.Connector.BackgroundTasks;
 public class SapPollingSyncArgs
 {
     public Guid ConnectionId { get; set; }
+
+    /// <summary>
+    /// Reads the args back from a finished task's result value: the args themselves or their JSON
+    /// text; any other value gives args without a connection.
+    /// </summary>
+    public static SapPollingSyncArgs From(object resultData) => resultData switch
+    {
+        SapPollingSyncArgs args => args,
+        string json => Newtonsoft.Json.JsonConvert.DeserializeObject<SapPollingSyncArgs>(json) ?? new SapPollingSyncArgs(),
+        _ => new SapPollingSyncArgs()
+    };
 }
 
 /// <summary>

@@ -129,7 +129,7 @@ namespace UiPath.TestManagementHub.Sap.Connector.Controllers
                 {
                     ProjectId = projectId,
                     ConnectionId = connectionId,
-                    DataSource = Heatmap.Abstractions.Enums.DataSourceType.SAP,
+                    DataSource = Heatmap.Abstractions.Enums.DataSourceType.CSV,
                     Stream = fileStream,
                 }.UseCommandContext(_operationContextAccessor);
 
@@ -165,7 +165,7 @@ namespace UiPath.TestManagementHub.Sap.Connector.Controllers
                 {
                     ProjectId = projectId,
                     ConnectionId = connectionId,
-                    DataSource = Heatmap.Abstractions.Enums.DataSourceType.SAP,
+                    DataSource = Heatmap.Abstractions.Enums.DataSourceType.CSV,
                     Stream = fileStream,
                 }.UseCommandContext(_operationContextAccessor);
 
@@ -201,8 +201,8 @@ namespace UiPath.TestManagementHub.Sap.Connector.Controllers
         [HasPermissionOnProject(permission: "Project.Read")]
         public async Task<ActionResult<Payloads.DTOs.SapHeatmapSettingsResponse>> GetSapHeatmapSettings([FromRoute(Name = "projectId")] Guid projectId)
         {
-            // getWithAuthentication is passed as true on this read.
-            var response = await _sapConfigurationService.GetSapHeatmapSettings(projectId, getWithAuthentication: true);
+            // A project without a SAP connection is reported as not found.
+            var response = await _sapConfigurationService.GetSapHeatmapSettings(projectId, throwErrorIfNotFound: true);
             return Ok(response);
         }
         /// <summary>

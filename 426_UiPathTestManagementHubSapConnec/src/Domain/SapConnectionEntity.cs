@@ -2,7 +2,6 @@ using System;
 using UiPath.TestManagementHub.Common.Domain;
 using System.ComponentModel.DataAnnotations.Schema;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.BaseServices;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Models;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using UiPath.TestManagementHub.Heatmap.Abstractions.RequestModels;
 

@@ -2,7 +2,7 @@ using Microsoft.Extensions.Logging;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Model;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Sap.Connector.BackgroundTasks;
 

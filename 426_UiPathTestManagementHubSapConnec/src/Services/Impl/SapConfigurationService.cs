@@ -18,7 +18,6 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Logging;
 using UiPath.TestManagementHub.Common.Security.DataProtection;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -214,7 +213,7 @@ public class SapConfigurationService : ISapConfigurationService
         var sapHeatmap = new CreateHeatmap
         {
             ProjectId = sapConnectionDto.TmProjectId,
-            DataSource = DataSourceType.Sap,
+            DataSource = DataSourceType.RFC,
             SapRfcRequest = heatmapSapRfcRequestDto
         }.UseCommandContext(_operationContextAccessor);
         return await _heatmapService.CreateOrUpdateAsync(sapHeatmap);
@@ -346,10 +345,10 @@ public class SapConfigurationService : ISapConfigurationService
             _serviceUtilities.Mapper.Map<UpdateConnectorCapabilities>(capabilities);
         connectorConfigUpdate.Id = entity.Id;
         connectorConfigUpdate.CorrelationId = correlationId;
-        // An empty IP address means no live connection is configured, so capability values may be
-        // cleared. Otherwise previous values are kept.
+        // An empty IP address means no live connection is configured, so the message is a delete.
+        // Otherwise it is a create or update.
         connectorConfigUpdate.UpdateMode =
-            string.IsNullOrEmpty(entity.IPAddress) ? UpdateMode.ClearOnNullOrEmpty : UpdateMode.KeepPreviousValue;
+            string.IsNullOrEmpty(entity.IPAddress) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
 
         await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
     }

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Model;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Sap.Connector.BackgroundTasks;
 
@@ -52,7 +52,7 @@ public class SapHeatmapDataSyncServiceInterceptor :
         SapBackgroundTaskHeatmapSyncService.SapHeatmapSyncArgsBag bag =
             new SapBackgroundTaskHeatmapSyncService.SapHeatmapSyncArgsBag
             {
-                ProjectId = connector.TestManagementProjectId
+                ProjectId = connector.TmProjectId
             };
 
         BackgroundTaskCount taskCount = await _taskService

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.BackgroundTasks;
-using UiPath.Scheduler.Core.Model;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Synchronization;
