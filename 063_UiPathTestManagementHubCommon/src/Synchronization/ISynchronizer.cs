@@ -21,27 +21,28 @@ public interface ISynchronizer : IAsyncDisposable
 
     /// <summary>
     /// Takes the lock without waiting: null when another holder has it, else a handle that holds
-    /// it until disposed.
+    /// it until its disposal has released it.
     /// </summary>
     async Task<IAsyncDisposable?> TryGetLock(CancellationToken ct = default)
     {
         var held = new TaskCompletionSource<IAsyncDisposable?>(TaskCreationOptions.RunContinuationsAsynchronously);
         var release = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-        var locking = LockAsync(_ =>
+        Task locking = null!;
+        locking = LockAsync(_ =>
         {
-            held.TrySetResult(new ReleaseOnDispose(release));
+            held.TrySetResult(new ReleaseOnDispose(release, () => locking));
             return release.Task;
         }, timeOutMs: 0, ct);
         _ = locking.ContinueWith(_ => held.TrySetResult(null), TaskScheduler.Default);
         return await held.Task.ConfigureAwait(false);
     }
 
-    private sealed class ReleaseOnDispose(TaskCompletionSource release) : IAsyncDisposable
+    private sealed class ReleaseOnDispose(TaskCompletionSource release, Func<Task> locking) : IAsyncDisposable
     {
-        public ValueTask DisposeAsync()
+        public async ValueTask DisposeAsync()
         {
             release.TrySetResult();
-            return ValueTask.CompletedTask;
+            await locking().ConfigureAwait(false);
         }
     }
 }
