@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Enterprise.Tests.P112;
 using FluentMigrator;
 using FluentMigrator.Expressions;
 using FluentMigrator.Infrastructure;
@@ -463,5 +464,33 @@ public class SapConnectorTests
             expressions.OfType<CreateColumnExpression>().Where(c => c.TableName == "Connections").Select(c => c.Column.Name));
         Assert.Contains(expressions.OfType<ExecuteSqlStatementExpression>(), e => e.SqlStatement.Contains("CREATE TABLE tmsap.BackgroundTasks("));
         BackgroundTaskMigrationValidator.Validate<SapBackgroundTask>(typeof(SapConnector).Assembly);
+    }
+
+    /// <summary>
+    /// The plug-in registers the connector's services, its database, its handlers of connector
+    /// events, its controllers and mapping, the polling chain's handlers and interceptors and its
+    /// task table.
+    /// </summary>
+    [Fact]
+    public void Plug_in_registers_the_services_handlers_and_polling_chain_of_the_connector()
+    {
+        var services = new ServiceCollection();
+        UiPath.TestManagementHub.Connectors.ConnectorContract.Plugin.IPluginBuilder builder = null;
+        (builder, var calls) = Fake<UiPath.TestManagementHub.Connectors.ConnectorContract.Plugin.IPluginBuilder>.Create((method, _) => method == "get_Services" ? services : builder);
+
+        new SapPluginInitializer().Initialize(builder);
+
+        Type Implementation<T>() => services.Last(d => d.ServiceType == typeof(T)).ImplementationType;
+        Assert.Equal((typeof(SapConfigurationService), typeof(SapConnectionService), typeof(SapConnectorFactory), typeof(SapTasksInitializer)),
+            (Implementation<ISapConfigurationService>(), Implementation<ISapConnectionService>(), Implementation<ISapConnectorFactory>(), Implementation<UiPath.TestManagementHub.Common.BackgroundTasks.IBackgroundTaskInitializer>()));
+        Assert.Equal(new[] { typeof(SapHeatmapDataSyncServiceInterceptor), typeof(SapBackgroundTaskSchedulerServiceInterceptor) },
+            services.Where(d => d.ServiceType == typeof(IBackgroundTaskInterceptor<SapBackgroundTask>)).Select(d => d.ImplementationType));
+        Assert.All(new[] { typeof(SapBackgroundTaskSchedulerService), typeof(SapHeatmapDataSyncBackgroundTaskHandler), typeof(SapBackgroundTaskHeatmapSyncService) },
+            handler => Assert.Contains(services, d => d.ServiceType == handler && d.Lifetime == ServiceLifetime.Scoped));
+        Assert.Equal(new[] { "AddDbContext", "AddEventHandler", "AddEventHandler", "AddControllers", "AddMapperProfile", "AddBackgroundTasks" },
+            calls.Calls.Where(c => c.Method != "get_Services").Select(c => c.Method));
+        Assert.Equal(typeof(SapConnector).Assembly, calls.Calls.Single(c => c.Method == "AddControllers").Args[0]);
+        Assert.Equal(new object[] { "BackgroundTasks", "tmsap" }, calls.Calls.Single(c => c.Method == "AddBackgroundTasks").Args);
+        Assert.Equal(700, new SapPluginInitializer().Priority);
     }
 }
