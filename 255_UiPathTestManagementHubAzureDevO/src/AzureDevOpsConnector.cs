@@ -44,10 +44,10 @@ public class AzureDevOpsConnector : ConnectorPlugin
     /// </summary>
     internal static IReadOnlyDictionary<string, FormFieldDto> GetFormFields() => new Dictionary<string, FormFieldDto>
     {
-        {"serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.Text).SetDisplayOrder(0)},
+        {"serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.String).SetDisplayOrder(0)},
         {"personalAccessToken", new FormFieldDto("personalAccessToken", Resources.ConfigFormPersonalAccessToken, false, false, true, true, string.Empty, FormFieldValueType.Password).SetDisplayOrder(1)},
-        {"defectType", new FormFieldDto("defectType", Resources.ConfigFormDefectType, false, true, true, true, "None", FormFieldValueType.SingleSelect, AzureDevOpsConnectorConstants.DefectTypes).SetDisplayOrder(2)},
-        {"projectName", new FormFieldDto("projectName", Resources.ConfigFormProjectName, false, true, true, true, string.Empty, FormFieldValueType.Text).SetDisplayOrder(3)},
-        {"apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.Text).SetDisplayOrder(4)}
+        {"defectType", new FormFieldDto("defectType", Resources.ConfigFormDefectType, false, true, true, true, "None", FormFieldValueType.Select, AzureDevOpsConnectorConstants.DefectTypes).SetDisplayOrder(2)},
+        {"projectName", new FormFieldDto("projectName", Resources.ConfigFormProjectName, false, true, true, true, string.Empty, FormFieldValueType.String).SetDisplayOrder(3)},
+        {"apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.String).SetDisplayOrder(4)}
     };
 }

@@ -23,5 +23,6 @@ public enum Severity
     INF = 11,
     Debug = 20,
     None = 21,
-    Documentation = 22
+    Documentation = 22,
+    Trace = 23
 }

@@ -11,8 +11,10 @@ public class UnitOfWorkAttribute:Attribute
     /// <param name="readOnly">marks a service whose unit of work only reads</param>
     /// <param name="isTransactional">marks a service whose unit of work runs in a transaction</param>
     /// <param name="setTenant">marks a service whose unit of work sets the tenant of the operation</param>
-    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false)
+    /// <param name="saveOnTransactionCompleted">marks a service whose changes are saved when the surrounding transaction completes</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false, bool saveOnTransactionCompleted = false)
     {
+        SaveOnTransactionCompleted = saveOnTransactionCompleted;
         IsTransactional = isTransactional;
         SetTenant = setTenant;
         // The reason text is only documentation and is not stored.
@@ -23,4 +25,9 @@ public class UnitOfWorkAttribute:Attribute
     public bool ReadOnly { get; }
     public bool IsTransactional { get; }
     public bool SetTenant { get; }
+    public bool SaveOnTransactionCompleted { get; }
+    /// <summary>
+    /// Marks a service whose unit of work runs in a transaction, set by name.
+    /// </summary>
+    public bool UseTransaction { get; set; }
 }

@@ -14,8 +14,9 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     /// With executeAction false, the attribute still marks the endpoint but writes nothing to
     /// telemetry.
     /// </summary>
-    public EndpointSeverityAttribute(Severity severity, bool executeAction = true, bool acceptLockMode = false)
+    public EndpointSeverityAttribute(Severity severity, bool executeAction = true, bool acceptLockMode = false, bool useInnerExceptions = false)
     {
+        UseInnerExceptions = useInnerExceptions;
         Severity = severity;
         ExecuteAction = executeAction;
         AcceptLockMode = acceptLockMode;
@@ -26,6 +27,11 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     public bool ExecuteAction { get; }
 
     public bool AcceptLockMode { get; }
+
+    /// <summary>
+    /// Marks an endpoint whose errors are classified by their inner exceptions.
+    /// </summary>
+    public bool UseInnerExceptions { get; }
 
     public override void OnActionExecuting(ActionExecutingContext context)
     {

@@ -124,7 +124,7 @@ public class
                 var defectWorkItem =
                     await CreateDefectForAzureDevOpsConnectionAsync(client, connection.DefectType, createDefect);
 
-                defectSyncedEvent.SyncStatus = SyncStatus.Synced;
+                defectSyncedEvent.SyncStatus = SyncStatus.Success;
                 defectSyncedEvent.Key = defectWorkItem.Id;
                 defectSyncedEvent.ExternalUrl = defectWorkItem.Links.Html.Href.ToString();
 
@@ -138,7 +138,7 @@ public class
             catch (Exception e)
             {
                 _logger.LogWarning(e, $"Create AzureDevOps issue for defect {createDefect} failed.");
-                defectSyncedEvent.SyncStatus = SyncStatus.SyncFailed;
+                defectSyncedEvent.SyncStatus = SyncStatus.Failed;
             }
             finally
             {

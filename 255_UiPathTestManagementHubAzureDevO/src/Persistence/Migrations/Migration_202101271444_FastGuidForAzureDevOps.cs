@@ -15,7 +15,7 @@ namespace UiPath.TestManagementHub.AzureDevOps.Connector.Persistence.Migrations
         /// Each table maps to the name of its Id default constraint and a flag; only Connections
         /// sets the flag for a temporary unused column.
         /// </summary>
-        protected override Dictionary<string, (string defaultConstraintName, bool useTemporaryUnusedColumn)> Tables => new Dictionary<string, (string defaultConstraintName, bool useTemporaryUnusedColumn)>
+        protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables => new Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)>
         {
             { "Connections", ("DF_Connections_Id", true) },
             { "Requirements", ("DF_Requirements_Id", false) },

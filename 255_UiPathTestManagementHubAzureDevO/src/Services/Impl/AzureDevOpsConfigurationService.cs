@@ -231,7 +231,7 @@ public class AzureDevOpsConfigurationService : IAzureDevOpsConfigurationService
         connectorConfigUpdate.CorrelationId = correlationId;
         // An empty server URL sends the update in Login mode, and any other value sends it in
         // Configuration mode.
-        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Login : UpdateMode.Configuration;
+        connectorConfigUpdate.UpdateMode = string.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
 
         await _serviceUtilities.ServiceBus.Send(connectorConfigUpdate);
     }

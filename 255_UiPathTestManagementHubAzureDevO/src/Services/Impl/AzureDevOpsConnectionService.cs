@@ -8,7 +8,6 @@ using UiPath.TestManagementHub.Connectors.ConnectorContract;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.BaseServices;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.Attributes;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.WebApiCommon.Service;

@@ -60,7 +60,7 @@ public class AzureDevOpsDefectKPIService : IDefectKPIService
         };
         // Statuses other than Ok return at once, leaving every count at its default and making no
         // API calls.
-        if (defectKPIs.Status != ConnectorKPIStatus.Ok) return defectKPIs;
+        if (defectKPIs.Status != ConnectorKPIStatus.Success) return defectKPIs;
         var client = await GetClientForConnectionAsync(connection);
 
         var totalDefects = GetAllDefectsAsync(client);
@@ -152,7 +152,7 @@ public class AzureDevOpsDefectKPIService : IDefectKPIService
 
     private ConnectorKPIStatus GetDefectKPIServiceStatus(AzureDevOpsConnectionDto azureDevOpsConnection)
     {
-        return azureDevOpsConnection == null ? ConnectorKPIStatus.NotExisting : ConnectorKPIStatus.Ok;
+        return azureDevOpsConnection == null ? ConnectorKPIStatus.None : ConnectorKPIStatus.Success;
     }
 
     private async Task<int> ExecuteQueryAsync(IAzureDevOpsApiClient client, string query)

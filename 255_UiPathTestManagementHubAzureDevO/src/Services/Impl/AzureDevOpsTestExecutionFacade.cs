@@ -8,6 +8,8 @@ using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
+using TestCaseResultDto = UiPath.TestManagementHub.AzureDevOps.Api.Payloads.DTOs.TestCaseResultDto;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 
 namespace UiPath.TestManagementHub.AzureDevOps.Connector.Services.Impl;
 
@@ -218,9 +220,9 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     {
         return result switch
         {
-            Result.Pass => TestResultOutcome.Passed,
-            Result.Fail => TestResultOutcome.Failed,
-            Result.Ignored => TestResultOutcome.None,
+            Result.Passed => TestResultOutcome.Passed,
+            Result.Failed => TestResultOutcome.Failed,
+            Result.None => TestResultOutcome.None,
             // other results will be counted as "none"
             _ => TestResultOutcome.None
         };
@@ -248,9 +250,9 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     /// </summary>
     private string GetStatisticsFromResults(List<Result> results)
     {
-        var passed = results.Count(result => result == Result.Pass);
-        var failed = results.Count(result => result == Result.Fail);
-        var none = results.Count(result => result == Result.Ignored);
+        var passed = results.Count(result => result == Result.Passed);
+        var failed = results.Count(result => result == Result.Failed);
+        var none = results.Count(result => result == Result.None);
 
         return $"{passed} passed; {failed} failed; {none} none";
     }
