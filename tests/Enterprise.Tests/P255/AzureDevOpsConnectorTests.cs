@@ -204,7 +204,8 @@ public class AzureDevOpsConnectorTests
     /// <summary>
     /// Work item events of the service hook on a connection's token become requirements: a new item
     /// is stored and announced, a change updates and announces it, a deletion removes it; test
-    /// calls and connections without the requirement sync are ignored.
+    /// calls and connections without the requirement sync are ignored. The app links a requirement
+    /// made from one and drops one it unlinks.
     /// </summary>
     [Fact]
     public async Task Requirement_webhook_creates_updates_and_deletes_the_work_item_requirements()
@@ -232,6 +233,12 @@ public class AzureDevOpsConnectorTests
         Assert.Equal(("2", tmRequirement), (stored.AzureDevOpsRevision, stored.TmRequirementId));
         var updated = Assert.Single(host.Messages<ConnectorRequirementUpdated>());
         Assert.Equal((tmRequirement, requirement.Id, "Sign in", host.ProjectId), (updated.Id, updated.ConnectorRequirementId, updated.Name, updated.ProjectId));
+
+        await controller.Requirement(connection.Token, WorkItemEvent("workitem.created", 13, "Logout"));
+        var unlinked = host.Read(db => db.Requirements.IgnoreQueryFilters().Single(x => x.AzureDevOpsId == "13"));
+        await host.Create<AzureDevOpsRequirementHandler>().Handle(new RequirementUnlinked { Id = Guid.NewGuid() });
+        await host.Create<AzureDevOpsRequirementHandler>().Handle(new RequirementUnlinked { Id = Guid.NewGuid(), ConnectorRequirementId = unlinked.Id });
+        Assert.Equal(new[] { "12" }, host.Read(db => db.Requirements.IgnoreQueryFilters().Select(x => x.AzureDevOpsId).ToList()));
 
         host.Capable = false;
         await controller.Requirement(connection.Token, WorkItemEvent("workitem.deleted", 12, "Sign in"));
