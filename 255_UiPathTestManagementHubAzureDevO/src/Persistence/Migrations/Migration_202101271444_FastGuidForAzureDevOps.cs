@@ -13,7 +13,7 @@ namespace UiPath.TestManagementHub.AzureDevOps.Connector.Persistence.Migrations
 
         /// <summary>
         /// Each table maps to the name of its Id default constraint and a flag; only Connections
-        /// sets the flag for a temporary unused column.
+        /// sets the flag.
         /// </summary>
         protected override Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)> Tables => new Dictionary<string, (string constraintName, bool doNotCreateDefaultConstraint)>
         {
