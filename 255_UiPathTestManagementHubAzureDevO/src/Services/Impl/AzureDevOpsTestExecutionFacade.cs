@@ -214,7 +214,7 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     }
 
     /// <summary>
-    /// Ignored and any unmapped result both map to None, so Azure DevOps cannot tell them apart.
+    /// None and any unmapped result both map to None, so Azure DevOps cannot tell them apart.
     /// </summary>
     private TestResultOutcome GetTestOutcomeStatusFromResult(Result result)
     {
@@ -244,9 +244,9 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     }
     
     /// <summary>
-    /// Counts cover only Pass, Fail and Ignored; other results are in no bucket, so the three
-    /// numbers can sum to less than the iteration count. For results Pass, Pass, Fail this gives "2
-    /// passed; 1 failed; 0 none".
+    /// Counts cover only Passed, Failed and None; other results are in no bucket, so the three
+    /// numbers can sum to less than the iteration count. For results Passed, Passed, Failed this
+    /// gives "2 passed; 1 failed; 0 none".
     /// </summary>
     private string GetStatisticsFromResults(List<Result> results)
     {
