@@ -39,6 +39,23 @@ namespace UiPath.TestManagementHub.Common.Database
 
         private bool ProjectFilterDisabled => _contextPropertiesProvider.ProjectFilterDisabled;
 
+        /// <summary>
+        /// Stops tracking the entity with the same type and key as the given one, so a row that
+        /// failed to save is not sent again; false when none is tracked.
+        /// </summary>
+        public bool TryRemove(object entity)
+        {
+            var tracked = entity == null ? null : ChangeTracker.Entries().FirstOrDefault(e => e.Metadata.ClrType == entity.GetType() &&
+                e.Metadata.FindPrimaryKey().Properties.All(p => Equals(e.Property(p.Name).CurrentValue, p.PropertyInfo?.GetValue(entity))));
+            if (tracked == null)
+            {
+                return false;
+            }
+
+            tracked.State = EntityState.Detached;
+            return true;
+        }
+
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             foreach (var entityType in modelBuilder.Model.GetEntityTypes())

@@ -75,10 +75,11 @@ public class ServiceNowTestExecutionService : BaseEntityService<
     }
     
     /// <summary>
-    /// Read without change tracking, so edits to the returned data are not saved.
+    /// Null while the execution has no ServiceNow suite on this connection; the DTO is a copy, so
+    /// edits to it are not saved.
     /// </summary>
     public async Task<ServiceNowTestExecutionDto?> GetByTmTestExecutionIdForConnectionAsync(Guid connectionId, Guid tmTestExecutionId)
-        => await GetEntityAsDtoByIdAsync(new ServiceNowTesExecutionKey(connectionId, tmTestExecutionId), trackChanges: false);
+        => await GetEntityAsDtoByIdAsync(new ServiceNowTesExecutionKey(connectionId, tmTestExecutionId), throwNotFound: false);
 
     private async Task DoDeleteAsync(List<ServiceNowTestExecutionEntity> entitiesToDelete)
     {

@@ -73,7 +73,7 @@ public abstract class ServiceNowWebHookService<TEntity, TDto>(
 
         var connector = await GetConnectionEntityByTokenAsync(updateEntity.Token);
 
-        await using var uow = CreateTransactionUow();
+        using var uow = CreateTransactionUow();
 
         var existingEntity = await GetEntity(sysId, connector.Id);
 
@@ -115,7 +115,7 @@ public abstract class ServiceNowWebHookService<TEntity, TDto>(
         var sysId = deleteEntity.SysId;
         var connector = await GetConnectionEntityByTokenAsync(deleteEntity.Token);
 
-        await using var uow = CreateTransactionUow();
+        using var uow = CreateTransactionUow();
 
         var existingEntity = await GetEntity(sysId, connector.Id);
 
@@ -189,7 +189,7 @@ public abstract class ServiceNowWebHookService<TEntity, TDto>(
         var connector = await GetDbContext().Connections.FirstOrDefaultAsync(x => x.Token == token, _operationContextAccessor.CancellationToken);
         if (connector == null)
         {
-            throw new CustomInvalidOperationException(ApplicationErrorCode.EntityNotFound, ErrorCodes.NotFound_ConnectorConnection, [new("value", token)]);
+            throw new CustomInvalidOperationException(ApplicationErrorCode.EntityNotFound, ErrorCodes.NotFound_ConnectorConnection, new KeyValuePair<string, object>("value", token));
         }
 
         return connector;
@@ -205,7 +205,7 @@ public abstract class ServiceNowWebHookService<TEntity, TDto>(
 
         createEntity.UseCommandContext(_operationContextAccessor);
 
-        await using var uow = CreateTransactionUow();
+        using var uow = CreateTransactionUow();
 
         TEntity entityCreated;
 

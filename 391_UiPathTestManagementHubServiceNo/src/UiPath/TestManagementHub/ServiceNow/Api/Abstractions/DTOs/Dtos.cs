@@ -1,4 +1,4 @@
-// Stand-in for the ServiceNow API client library of the hub (not served here): the payloads its callers use.
+// The payloads of the hub's ServiceNow API client, written from the connector's calls.
 using Newtonsoft.Json;
 
 namespace UiPath.TestManagementHub.ServiceNow.Api.Abstractions.DTOs;

@@ -1,10 +1,10 @@
-// Stand-in for the ServiceNow API client library of the hub (not served here): the calls of the
-// connector, sent to ServiceNow's REST table API (/api/now/table) and attachment API
-// (/api/now/attachment/file) with basic authentication.
+// The hub's ServiceNow API client, written from the connector's calls: ServiceNow's REST table API
+// (/api/now/table) and attachment API (/api/now/attachment/file) with basic authentication.
 using System.Net.Http.Headers;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UiPath.TestManagementHub.Common.ApiClients;
 using UiPath.TestManagementHub.ServiceNow.Api.Abstractions.DTOs;
 
 namespace UiPath.TestManagementHub.ServiceNow.Api;
@@ -26,6 +26,8 @@ public interface IServiceNowApiClient
     Task CloseTestExecutionSuiteAsync(string testExecutionSuiteSysId, string end);
 
     Task UploadAttachmentAsync(string table, string sysId, string fileName, byte[] content);
+
+    Task UpdateTestCaseAutomationAsync(string testCaseSysId, Guid? automationId, string automationProjectName, string automationTestCaseName);
 }
 
 public interface IServiceNowApiClientFactory
@@ -44,6 +46,7 @@ public class ServiceNowApiClient : IServiceNowApiClient
     public const string TestExecutionTable = "sn_test_management_test_execution";
     public const string TestRunTable = "sn_test_management_test_run";
     public const string TestResultTable = "sn_test_management_test_result";
+    public const string TestCaseTable = "sn_test_management_test";
 
     private readonly HttpClient _http;
 
@@ -126,12 +129,25 @@ public class ServiceNowApiClient : IServiceNowApiClient
         request.Content = new ByteArrayContent(content);
         request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
         using var response = await _http.SendAsync(request);
-        response.EnsureSuccessStatusCode();
+        await response.EnsureSuccessStatusCodesAsync();
     }
 
     /// <summary>
-    /// Sends a JSON request and returns the "result" member of the answer; a body that is no JSON
-    /// throws JsonReaderException, which the connector reads as a wrong server address.
+    /// Writes the hub automation onto the test case's automation fields; no automation id empties
+    /// all three.
+    /// </summary>
+    public Task UpdateTestCaseAutomationAsync(string testCaseSysId, Guid? automationId, string automationProjectName, string automationTestCaseName)
+        => SendAsync(HttpMethod.Patch, $"api/now/table/{TestCaseTable}/{testCaseSysId}", new JObject
+        {
+            ["u_automation_id"] = automationId?.ToString() ?? string.Empty,
+            ["u_automation_project_name"] = automationId is null ? string.Empty : automationProjectName ?? string.Empty,
+            ["u_automation_test_case_name"] = automationId is null ? string.Empty : automationTestCaseName ?? string.Empty
+        });
+
+    /// <summary>
+    /// Sends a JSON request and returns the "result" member of the answer; a refused call throws
+    /// HttpClientApiException with its status, and a body that is no JSON throws
+    /// JsonReaderException, which the connector reads as a wrong server address.
     /// </summary>
     private async Task<JToken> SendAsync(HttpMethod method, string path, JObject body)
     {
@@ -141,7 +157,7 @@ public class ServiceNowApiClient : IServiceNowApiClient
             request.Content = new StringContent(body.ToString(Formatting.None), Encoding.UTF8, "application/json");
         }
         using var response = await _http.SendAsync(request);
-        response.EnsureSuccessStatusCode();
+        await response.EnsureSuccessStatusCodesAsync();
         var text = await response.Content.ReadAsStringAsync();
         return JToken.Parse(text)["result"];
     }
