@@ -49,6 +49,7 @@ public class ServiceNowApiClient : IServiceNowApiClient
     public const string TestCaseTable = "sn_test_management_test";
 
     private readonly HttpClient _http;
+    private readonly string _url;
 
     public ServiceNowApiClient() : this(new HttpClient(), null, null, null)
     {
@@ -57,10 +58,7 @@ public class ServiceNowApiClient : IServiceNowApiClient
     public ServiceNowApiClient(HttpClient http, string url, string userName, string password)
     {
         _http = http;
-        if (!string.IsNullOrEmpty(url))
-        {
-            _http.BaseAddress = new Uri(url.TrimEnd('/') + "/");
-        }
+        _url = url;
         _http.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
         if (userName != null)
         {
@@ -69,14 +67,17 @@ public class ServiceNowApiClient : IServiceNowApiClient
         }
     }
 
-    public async Task PingAsync() => await QueryTableAsync("sys_user", "sysparm_limit=1", raw: true);
+    public async Task PingAsync() => await QueryTableAsync("sys_user", "sysparm_limit=1");
 
-    public Task<JObject[]> QueryTableAsync(string table, string query) => QueryTableAsync(table, query, raw: false);
-
-    private async Task<JObject[]> QueryTableAsync(string table, string query, bool raw)
+    /// <summary>
+    /// The query is one parameter as the callers write it ("sysparm_query=stateIN3,7"); its value
+    /// is sent URL-encoded.
+    /// </summary>
+    public async Task<JObject[]> QueryTableAsync(string table, string query)
     {
-        var parameters = raw ? query : "sysparm_query=" + Uri.EscapeDataString(query ?? string.Empty);
-        var result = await SendAsync(HttpMethod.Get, $"api/now/table/{table}?{parameters}", null);
+        var separator = query.IndexOf('=') + 1;
+        var parameter = separator == 0 ? query : query[..separator] + Uri.EscapeDataString(query[separator..]);
+        var result = await SendAsync(HttpMethod.Get, $"api/now/table/{table}?{parameter}", null);
         return result is JArray rows ? rows.OfType<JObject>().ToArray() : Array.Empty<JObject>();
     }
 
@@ -124,8 +125,8 @@ public class ServiceNowApiClient : IServiceNowApiClient
 
     public async Task UploadAttachmentAsync(string table, string sysId, string fileName, byte[] content)
     {
-        using var request = new HttpRequestMessage(HttpMethod.Post,
-            $"api/now/attachment/file?table_name={Uri.EscapeDataString(table)}&table_sys_id={Uri.EscapeDataString(sysId)}&file_name={Uri.EscapeDataString(fileName)}");
+        using var request = new HttpRequestMessage(HttpMethod.Post, Address(
+            $"api/now/attachment/file?table_name={Uri.EscapeDataString(table)}&table_sys_id={Uri.EscapeDataString(sysId)}&file_name={Uri.EscapeDataString(fileName)}"));
         request.Content = new ByteArrayContent(content);
         request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
         using var response = await _http.SendAsync(request);
@@ -145,13 +146,19 @@ public class ServiceNowApiClient : IServiceNowApiClient
         });
 
     /// <summary>
+    /// The instance's address is read on each call, so a malformed one throws UriFormatException
+    /// there, which the connector reports as such.
+    /// </summary>
+    private Uri Address(string path) => new(new Uri(_url.TrimEnd('/') + "/"), path);
+
+    /// <summary>
     /// Sends a JSON request and returns the "result" member of the answer; a refused call throws
     /// HttpClientApiException with its status, and a body that is no JSON throws
     /// JsonReaderException, which the connector reads as a wrong server address.
     /// </summary>
     private async Task<JToken> SendAsync(HttpMethod method, string path, JObject body)
     {
-        using var request = new HttpRequestMessage(method, path);
+        using var request = new HttpRequestMessage(method, Address(path));
         if (body != null)
         {
             request.Content = new StringContent(body.ToString(Formatting.None), Encoding.UTF8, "application/json");
