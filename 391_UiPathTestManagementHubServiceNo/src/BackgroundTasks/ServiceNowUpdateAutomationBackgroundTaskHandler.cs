@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.ServiceNow.Api;
 using UiPath.TestManagementHub.ServiceNow.Connector.Services;
 
@@ -32,10 +33,14 @@ public class ServiceNowUpdateAutomationBackgroundTaskHandler : IBackgroundTaskHa
     {
         _logger.LogInformation($"Starting background task {nameof(ServiceNowUpdateAutomationBackgroundTaskArgs)} with args: {args}");
 
-        var connection = await _connectionService.GetByIdAsync(args.ConnectionId);
-        // A connection deleted since the task was queued ends the task, so it is not retried.
-        if (connection is null)
+        ServiceNowConnectionDto connection;
+        try
         {
+            connection = await _connectionService.GetByIdAsync(args.ConnectionId);
+        }
+        catch (CustomNotFoundException)
+        {
+            // A connection deleted since the task was queued ends the task, so it is not retried.
             _logger.LogWarning($"Connection not found: {args.ConnectionId}");
             return BackgroundTaskResult.Ok;
         }

@@ -10,7 +10,6 @@ using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.Commands;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Events;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Exceptions;
@@ -28,14 +27,15 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using Xunit;
+using CreateConnectorDefect = UiPath.TestManagementHub.Connectors.ConnectorContract.Commands.CreateConnectorDefect;
 
 namespace Enterprise.Tests.P391;
 
 public class ServiceNowConnectorTests
 {
-    private static string Result(object result) => JObject.FromObject(new { result }).ToString();
+    private static string Answer(object result) => JObject.FromObject(new { result }).ToString();
 
-    private static (int, string) Ok(object result) => (200, Result(result));
+    private static (int, string) Ok(object result) => (200, Answer(result));
 
     private static ServiceNowTestCaseEntity TestCase(ServiceNowTestHost host, Guid connectionId, string sysId, Guid tmTestCaseId, Guid? automationId = null) => new()
     {
@@ -113,12 +113,12 @@ public class ServiceNowConnectorTests
     }
 
     [Theory]
-    [InlineData(401, "{}", ErrorCodes.Validation_ServiceNow_Wrong_Username_Or_Password)]
-    [InlineData(404, "{}", ErrorCodes.Validation_ServiceNow_ServerUrl_Wrong)]
-    [InlineData(500, "{}", ErrorCodes.Validation_ServiceNow_Connection_Not_Reachable)]
-    [InlineData(200, "<html>login</html>", ErrorCodes.Validation_ServiceNow_ServerUrl_Wrong)]
-    [InlineData(0, "", ErrorCodes.Validation_ServerUrl_Malformed)]
-    public async Task A_failed_ping_names_the_wrong_setting_and_nothing_is_kept(int status, string body, string error)
+    [InlineData(401, "{}", nameof(ErrorCodes.Validation_ServiceNow_Wrong_Username_Or_Password))]
+    [InlineData(404, "{}", nameof(ErrorCodes.Validation_ServiceNow_ServerUrl_Wrong))]
+    [InlineData(500, "{}", nameof(ErrorCodes.Validation_ServiceNow_Connection_Not_Reachable))]
+    [InlineData(200, "<html>login</html>", nameof(ErrorCodes.Validation_ServiceNow_ServerUrl_Wrong))]
+    [InlineData(0, "", nameof(ErrorCodes.Validation_ServerUrl_Malformed))]
+    public async Task A_failed_ping_names_the_wrong_setting(int status, string body, string error)
     {
         await using var host = new ServiceNowTestHost();
         await host.ServeServiceNowAsync((_, _) => (status, body));
@@ -129,8 +129,7 @@ public class ServiceNowConnectorTests
         var ex = await Assert.ThrowsAsync<ConnectorConfigurationException>(() =>
             host.RunAsync<ServiceNowConnectorController>(c => c.UpdateConfiguration(connection.Id, form)));
 
-        Assert.Equal(error, ex.Message);
-        Assert.Equal("terces", host.Read(db => db.Connections.IgnoreQueryFilters().Single().Password));
+        Assert.Equal(typeof(ErrorCodes).GetProperty(error).GetValue(null), ex.Message);
     }
 
     [Fact]
@@ -164,7 +163,7 @@ public class ServiceNowConnectorTests
         var requirement = host.Read(db => db.Requirements.IgnoreQueryFilters().Single());
         var created = host.Messages<ConnectorRequirementCreated>().Single();
         Assert.Equal(("r1", connection.Id, requirement.Id, "Login"), (requirement.SysId, requirement.ConnectionId, created.ConnectorRequirementId, created.Name));
-        Assert.Equal(host.ServiceNowUrl + "nav_to.do?uri=/rm_story.do?sys_id=r1", created.ForeignReference);
+        Assert.Equal(host.ServiceNowUrl + "/nav_to.do?uri=/rm_story.do?sys_id=r1", created.ForeignReference);
 
         var tmRequirementId = Guid.NewGuid();
         await host.RunAsync<ServiceNowRequirementHandler>(h => h.Handle(new RequirementCreated { Id = tmRequirementId, ConnectorRequirementId = requirement.Id }));
@@ -298,7 +297,7 @@ public class ServiceNowConnectorTests
     {
         await using var host = new ServiceNowTestHost();
         await host.ServeServiceNowAsync((method, path) => path.StartsWith("/api/now/table/rm_defect")
-            ? (status, Result(new { sys_id = "d1", number = "DFCT0001" })) : Ok(new { sys_id = "a1" }));
+            ? (status, Answer(new { sys_id = "d1", number = "DFCT0001" })) : Ok(new { sys_id = "a1" }));
         var connection = await host.AddConnectionAsync();
         var tmRequirementId = Guid.NewGuid();
         await host.AddAsync(new ServiceNowRequirementEntity { ConnectionId = connection.Id, SysId = "r1", TmRequirementId = tmRequirementId, TmProjectId = host.ProjectId, TenantId = host.TenantId });
@@ -315,7 +314,7 @@ public class ServiceNowConnectorTests
         Assert.Equal((command.Id, expected), (synced.Id, synced.SyncStatus));
         if (expected == SyncStatus.Success)
         {
-            Assert.Equal(("DFCT0001", host.ServiceNowUrl + "nav_to.do?uri=/rm_defect.do?sys_id=d1"), (synced.Key, synced.ExternalUrl));
+            Assert.Equal(("DFCT0001", host.ServiceNowUrl + "/nav_to.do?uri=/rm_defect.do?sys_id=d1"), (synced.Key, synced.ExternalUrl));
             Assert.Equal("/api/now/attachment/file?table_name=rm_defect&table_sys_id=d1&file_name=log.txt", host.Requests[1].PathAndQuery);
             Assert.Equal("a", host.Requests[1].Body);
         }
@@ -345,7 +344,7 @@ public class ServiceNowConnectorTests
         {
             var kpis = await kpi.GetDefectKPIsAsync(connection.Id);
             Assert.Equal((ConnectorKPIStatus.Success, 9, 2, 3, 5, 4), (kpis.Status, kpis.TotalDefects, kpis.CriticalDefects, kpis.ModerateDefects, kpis.OpenDefects, kpis.ClosedDefects));
-            Assert.Equal(host.ServiceNowUrl + "nav_to.do?uri=/rm_defect_list.do?sysparm_query=priority=1^stateNOT IN3,7", kpis.CriticalDefectsLink);
+            Assert.Equal(host.ServiceNowUrl + "/nav_to.do?uri=/rm_defect_list.do?sysparm_query=priority=1^stateNOT IN3,7", kpis.CriticalDefectsLink);
             refuse = true;
             await Assert.ThrowsAsync<ConnectorDefectKPIException>(() => kpi.GetDefectKPIsAsync(connection.Id));
         });

@@ -20,6 +20,7 @@ using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Security.DataProtection;
 using UiPath.TestManagementHub.Common.Services;
+using UiPath.TestManagementHub.Common.Services.Impl;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Authorization;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Plugin;
@@ -33,6 +34,7 @@ using UiPath.TestManagementHub.ServiceNow.Connector.Persistence;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.SimpleServiceBus.Messages;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 
@@ -61,7 +63,7 @@ internal sealed class ServiceNowTestHost : IAsyncDisposable
         services.AddSingleton<IDataProtectionService, ReversingProtection>();
         (var tasks, Tasks) = Fake<IBackgroundTaskService<ServiceNowBackgroundTask>>.Create((_, _) => Task.FromResult<IBackgroundTaskInfo>(null));
         services.AddSingleton(tasks);
-        services.AddSingleton(Fake<IValidationService>.Create((_, _) => Task.FromResult<IEnumerable<FluentValidation.Results.ValidationFailure>>(Array.Empty<FluentValidation.Results.ValidationFailure>())).Service);
+        services.AddScoped<FluentValidation.IValidatorFactory, Validators>().AddScoped<IValidationService, FluentValidationService>();
         services.AddSingleton(Fake<IMaskingService>.Create((_, args) => args[0]).Service);
         Proxy<IConnectorCapabilityService>(services, (m, _) => m == "CheckConnectionCapabilityAsync" ? Task.FromResult(Capable) : Task.FromResult<IEnumerable<Guid>>(CapableConnections.ToList()));
         Proxy<IDefectAttachmentFacade>(services, (_, _) => Task.FromResult<IEnumerable<AttachmentContentDto>>(Attachments));
@@ -85,7 +87,7 @@ internal sealed class ServiceNowTestHost : IAsyncDisposable
     public List<TestCaseLogDto> Logs { get; } = new();
     public Guid TenantId { get; } = Guid.NewGuid();
     public Guid ProjectId { get; } = Guid.NewGuid();
-    public string ServiceNowUrl => _serviceNow?.Url ?? "http://127.0.0.1:1/";
+    public string ServiceNowUrl => _serviceNow?.Url ?? "http://127.0.0.1:1";
     public List<(string Method, string PathAndQuery, string Authorization, string Body)> Requests { get; } = new();
 
     public IOperationContextAccessor Accessor => Provider.GetRequiredService<IOperationContextAccessor>();
@@ -223,6 +225,12 @@ internal sealed class ServiceNowTestHost : IAsyncDisposable
         public IUnitOfWork Current => null;
         public IUnitOfWork Create(IUnitOfWorkOptions options = null) => new NoOpUnitOfWork(context);
         public IUnitOfWork Create(TransactionOption transactionOption) => Create();
+    }
+
+    private sealed class Validators(IServiceProvider services) : FluentValidation.IValidatorFactory
+    {
+        public FluentValidation.IValidator<T> GetValidator<T>() => services.GetService<FluentValidation.IValidator<T>>();
+        public FluentValidation.IValidator GetValidator(Type type) => (FluentValidation.IValidator)services.GetService(typeof(FluentValidation.IValidator<>).MakeGenericType(type));
     }
 
     private sealed class ReversingProtection : IDataProtectionService
