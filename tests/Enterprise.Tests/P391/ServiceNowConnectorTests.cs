@@ -172,14 +172,38 @@ public class ServiceNowConnectorTests
         Assert.Equal((tmRequirementId, "Logout"), (updated.Id, updated.Name));
 
         await controller(c => c.TestCase(connection.Token, Hook("create", "t1")));
+        var testCase = host.Read(db => db.TestCases.IgnoreQueryFilters().Single());
+        var tmTestCaseId = Guid.NewGuid();
+        await host.RunAsync<ServiceNowTestCaseHandler>(h => h.Handle(new TestCaseCreated { Id = tmTestCaseId, ConnectorTestCaseId = testCase.Id }));
+        Assert.Equal(("t1", tmTestCaseId), host.Read(db => (db.TestCases.IgnoreQueryFilters().Single().SysId, db.TestCases.IgnoreQueryFilters().Single().TmTestCaseId)));
+
         await controller(c => c.Requirement("unknown", Hook("create", "r2")));
         host.Capable = false;
         await controller(c => c.Requirement(connection.Token, Hook("create", "r3")));
-        Assert.Equal((1, "t1"), host.Read(db => (db.Requirements.IgnoreQueryFilters().Count(), db.TestCases.IgnoreQueryFilters().Single().SysId)));
+        Assert.Equal(1, host.Read(db => db.Requirements.IgnoreQueryFilters().Count()));
 
         host.Capable = true;
         await controller(c => c.Requirement(connection.Token, Hook("delete", "r1")));
         Assert.Equal((0, tmRequirementId), (host.Read(db => db.Requirements.IgnoreQueryFilters().Count()), host.Messages<ConnectorRequirementDeleted>().Single().Id));
+        await host.RunAsync<ServiceNowWebHookController>(c => Task.FromResult(Assert.IsType<OkResult>(c.IsAlive(connection.Token))));
+    }
+
+    [Fact]
+    public async Task A_requirement_unlinked_in_the_app_is_forgotten()
+    {
+        await using var host = new ServiceNowTestHost();
+        var connection = await host.AddConnectionAsync();
+        var requirement = new ServiceNowRequirementEntity { ConnectionId = connection.Id, SysId = "r1", TmRequirementId = Guid.NewGuid(), TmProjectId = host.ProjectId, TenantId = host.TenantId };
+        await host.AddAsync(requirement);
+
+        await host.RunAsync<ServiceNowRequirementHandler>(async h =>
+        {
+            await h.Handle(new RequirementUnlinked { Id = requirement.TmRequirementId, ConnectorRequirementId = null });
+            Assert.Equal(1, host.Read(db => db.Requirements.IgnoreQueryFilters().Count()));
+            await h.Handle(new RequirementUnlinked { Id = requirement.TmRequirementId, ConnectorRequirementId = requirement.Id });
+        });
+
+        Assert.Equal(0, host.Read(db => db.Requirements.IgnoreQueryFilters().Count()));
     }
 
     /// <summary>
