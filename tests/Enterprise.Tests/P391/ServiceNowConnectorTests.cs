@@ -309,6 +309,27 @@ public class ServiceNowConnectorTests
         Assert.Equal((0, 0), host.Read(db => (db.TestExecutions.IgnoreQueryFilters().Count(), db.TestCaseLogs.IgnoreQueryFilters().Count())));
     }
 
+    [Fact]
+    public async Task A_result_the_instance_refuses_is_not_recorded_and_the_run_still_closes()
+    {
+        await using var host = new ServiceNowTestHost();
+        await host.ServeServiceNowAsync((method, path) => path.EndsWith("test_result") && method == "POST"
+            ? (host.Requests.Last().Body.Contains("tcF") ? (500, "{}") : Ok(new { sys_id = "res1" }))
+            : Ok(new { sys_id = "x1" }));
+        var connection = await host.AddConnectionAsync();
+        var (passed, failed) = (Guid.NewGuid(), Guid.NewGuid());
+        await host.AddAsync(TestCase(host, connection.Id, "tcP", passed));
+        await host.AddAsync(TestCase(host, connection.Id, "tcF", failed));
+        host.Execution = new TestExecutionDto { Id = Guid.NewGuid(), Name = "Nightly", Status = TestExecutionStatus.Running };
+        host.Logs.AddRange(new[] { Log(host.Execution.Id, passed, Result.Passed), Log(host.Execution.Id, failed, Result.Failed) });
+
+        await host.RunAsync<ServiceNowOrchestratorBackgroundTaskHandler>(h => h.ExecuteAsync(
+            new ServiceNowOrchestratorBackgroundTaskArgs { TmProjectId = host.ProjectId, TmTestExecutionId = host.Execution.Id }, new ServiceNowBackgroundTask()));
+
+        Assert.Equal(("res1", passed), host.Read(db => (db.TestCaseLogs.IgnoreQueryFilters().Single().SysId, db.TestCaseLogs.IgnoreQueryFilters().Single().TmTestCaseId)));
+        Assert.Equal(("PATCH", "/api/now/table/sn_test_management_test_run/x1"), (host.Requests.Last().Method, host.Requests.Last().PathAndQuery));
+    }
+
     /// <summary>
     /// The defect command queues the task; the task opens the defect on every defect connection
     /// with the linked requirements of that connection and the log's attachments, and tells the app
