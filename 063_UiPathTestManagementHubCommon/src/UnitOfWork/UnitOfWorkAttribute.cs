@@ -11,8 +11,10 @@ public class UnitOfWorkAttribute:Attribute
     /// <param name="readOnly">marks a service whose unit of work only reads</param>
     /// <param name="isTransactional">marks a service whose unit of work runs in a transaction</param>
     /// <param name="setTenant">marks a service whose unit of work sets the tenant of the operation</param>
-    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false)
+    /// <param name="suppressLogging">marks a service whose unit of work is not logged</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false, bool suppressLogging = false)
     {
+        SuppressLogging = suppressLogging;
         IsTransactional = isTransactional;
         SetTenant = setTenant;
         // The reason text is only documentation and is not stored.
@@ -23,4 +25,5 @@ public class UnitOfWorkAttribute:Attribute
     public bool ReadOnly { get; }
     public bool IsTransactional { get; }
     public bool SetTenant { get; }
+    public bool SuppressLogging { get; }
 }

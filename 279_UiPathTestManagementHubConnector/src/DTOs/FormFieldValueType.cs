@@ -14,4 +14,5 @@ public enum FormFieldValueType
     Password,
     Integer,
     Select,
+    QtestType,
 }

@@ -1,5 +1,6 @@
 using System;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 namespace UiPath.TestManagementHub.Qtest.Connector.BackgroundTasks;
 
 /// <summary>

@@ -122,7 +122,7 @@ public class QtestCreateDefectBackgroundTaskHandler : IBackgroundTaskHandler<Qte
         catch (Exception e)
         {
             _logger.LogWarning(e, $"Create Qtest defect {createDefectCmd} failed.");
-            connectorDefectSynced.SyncStatus = SyncStatus.Error;
+            connectorDefectSynced.SyncStatus = SyncStatus.Failed;
         }
         finally
         {

@@ -24,7 +24,7 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Controllers;
 [Authorize(Policy = "QtestTokenValid")]
 [ProducesResponseType(401)]
 [ApiExplorerSettings(IgnoreApi = true)]
-[EndpointSeverity(Severity.Info, true)]
+[EndpointSeverity(Severity.Informative, true)]
 public class QtestWebhookController : AuthorizableControllerBase<QtestWebhookController>
 {
     public const string QtestWebhookHandler = "api/qtestconnector";

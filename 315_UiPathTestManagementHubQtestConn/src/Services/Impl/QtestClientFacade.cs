@@ -109,7 +109,7 @@ public class QtestClientFacade : IQtestClientFacade
         {
             var fieldDto = new FieldRequestDto
             {
-                DataType = (int)FieldType.String,
+                DataType = (int)DataType.TextBox,
                 Label = "UiPath Automation"
             };
             await client.CreateField(qTestProjectId, "test-cases", fieldDto);

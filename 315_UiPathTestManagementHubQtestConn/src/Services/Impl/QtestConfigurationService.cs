@@ -197,9 +197,9 @@ public class QtestConfigurationService : IQtestConfigurationService
         var commandForProject = _serviceUtilities.Mapper.Map<UpdateConnectorCapabilities>(capabilities);
         commandForProject.Id = entity.Id;
         commandForProject.CorrelationId = configuration.CorrelationId;
-        // An empty server URL, as left by DeleteConfigurationAsync, sends SetEmpty so capabilities
-        // are cleared rather than partially merged.
-        commandForProject.UpdateMode = String.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.SetEmpty : UpdateMode.Partial;
+        // An empty server URL, as left by DeleteConfigurationAsync, sends Delete so capabilities
+        // are cleared rather than merged.
+        commandForProject.UpdateMode = String.IsNullOrEmpty(entity.ServerUrl) ? UpdateMode.Delete : UpdateMode.CreateOrUpdate;
         return _serviceUtilities.ServiceBus.Send(commandForProject);
     }
 

@@ -40,15 +40,15 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
         public async Task<IEnumerable<QtestConnectionDto>> GetExecutionConnectionsByTmProjectIdAsync(Guid tmProjectId)
         {
             // Only connections of connector type "qTest" in the given project that have the
-            // TestRunResult capability are returned.
-            var executionConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.TestRunResult, tmProjectId, "qTest");
+            // Execution capability are returned.
+            var executionConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Execution, tmProjectId, "qTest");
 
             return await HandleCapableConnections(executionConnectionIds);
         }
 
         public async Task<IEnumerable<QtestConnectionDto>> GetDefectConnectionsByTmProjectIdAsync(Guid tmProjectId)
         {
-            var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Defects, tmProjectId, "qTest");
+            var defectConnectionIds = await _connectorCapabilityServiceProxy.Service.GetAllConnectorIdsWithCapabilityAsync(CapabilityType.Defect, tmProjectId, "qTest");
 
             return await HandleCapableConnections(defectConnectionIds);
         }
@@ -78,14 +78,14 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
 
         /// <summary>
         /// An unknown token gives false without calling the capability service; otherwise the
-        /// answer comes from the Project capability of that connection.
+        /// answer comes from the Requirement capability of that connection.
         /// </summary>
         public async Task<bool> CheckRequirementCapabilityByTokenAsync(string token)
         {
             var connectionId = await GetConnectionIdByToken(token);
             if (connectionId == null)
                 return false;
-            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.Project);
+            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.Requirement);
         }
 
         public async Task<bool> CheckTestCaseCapabilityByTokenAsync(string token)
@@ -94,8 +94,8 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
             if (connectionId == null)
                 return false;
 
-            // Test case sync is decided by the TestRun capability, not TestRunResult.
-            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.TestRun);
+            // Test case sync is decided by the TestCase capability, not Execution.
+            return await _connectorCapabilityServiceProxy.Service.CheckConnectionCapabilityAsync(connectionId.Value, CapabilityType.TestCase);
         }
 
         private Task<Guid?> GetConnectionIdByToken(string token)

@@ -18,13 +18,13 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
 
         /// <summary>
         /// The connection id is ignored and no data source is read; every call returns a fresh
-        /// result with status Ok and no other fields set.
+        /// result with status Success and no other fields set.
         /// </summary>
         public async Task<KPIConnectorDefectsDto> GetDefectKPIsAsync(Guid connectionId)
         {
             var defectKPIs = new KPIConnectorDefectsDto
             {
-                Status = ConnectorKPIStatus.Ok,
+                Status = ConnectorKPIStatus.Success,
             };
 
             return defectKPIs;

@@ -210,8 +210,8 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
     {
         using var uow = CreateTransactionUow();
 
-        // Soft-deleted rows are excluded, so a link that has been removed cannot receive a hub id.
-        var entity = await FindEntityByIdAsync(connectorTestCaseId, includeDeleted: false);
+        // A link that has been removed is not found, so it cannot receive a hub id.
+        var entity = await FindEntityByIdAsync(connectorTestCaseId, throwNotFound: false);
 
         if (entity == null)
         {
@@ -235,7 +235,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
         return await _mapper.ProjectTo<QtestTestCaseDto>(testCases).ToListAsync(_operationContextAccessor.CancellationToken);
     }
 
-    public async Task<(QtestTestCaseDto testCase, bool automationIdChanged)> UpdateAutomationIdAsync(UpdateAutomationDetails updateAutomationDetails)
+    public async Task<(QtestTestCaseDto TestCase, bool Updated)> UpdateAutomationIdAsync(UpdateAutomationDetails updateAutomationDetails)
     {
         using var uow = CreateTransactionUow();
         // The lookup is by hub test case id alone, across all connections, and takes the first

@@ -8,12 +8,13 @@ using UiPath.TestManagementHub.Qtest.Api.Payloads.DTOs;
 using UiPath.TestManagementHub.Qtest.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.Qtest.Connector.Payloads.DTOs;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Qtest.Connector.Integrations;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
+using TestCaseDto = UiPath.TestManagementHub.Qtest.Api.Payloads.DTOs.TestCaseDto;
 
 namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
 {
@@ -219,17 +220,17 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Services.Impl
         }
 
         /// <summary>
-        /// Fail maps to 602, Pass to 601, and any other result keeps 605.
+        /// Failed maps to 602, Passed to 601, and any other result keeps 605.
         /// </summary>
         private StatusDto GetTestOutcomeStatusFromResult(Result businessResult)
         {
             int qtestStatus = 605;
             switch (businessResult)
             {
-                case Result.Fail:
+                case Result.Failed:
                     qtestStatus = 602;
                     break;
-                case Result.Pass:
+                case Result.Passed:
                     qtestStatus = 601;
                     break;
                 default: break;

@@ -1,0 +1,18 @@
+using System.Globalization;
+
+namespace UiPath.TestManagementHub.Common.Extensions;
+
+public static class StringExtensions
+{
+    /// <summary>
+    /// The whole number the text holds; blank or non-numeric text gives 0.
+    /// </summary>
+    public static int ToInt(this string value)
+        => int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var number) ? number : 0;
+
+    /// <summary>
+    /// True for a number without a fractional part, such as "2" or "2.0"; false for "2.1" or text.
+    /// </summary>
+    public static bool IsWholeNumber(this string value)
+        => decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var number) && number % 1 == 0;
+}
