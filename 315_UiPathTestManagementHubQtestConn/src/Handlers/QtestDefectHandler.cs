@@ -44,16 +44,16 @@ public sealed class QtestDefectHandler(
                 mapped,
                 new BackgroundTaskOptions().WithContext(operationContextAccessor));
 
-        // A Failed sync status is published for every command as soon as the task is queued,
-        // before the task has run.
-        var syncFailed = new ConnectorDefectSynced
+        // The app is told the defect is in progress as soon as the task is queued; the task
+        // reports the outcome when it has run.
+        var syncInProgress = new ConnectorDefectSynced
         {
             CorrelationId = message.CorrelationId,
             Id = message.Id,
-            SyncStatus = SyncStatus.Failed
+            SyncStatus = SyncStatus.InProgress
         };
 
         await simpleServiceBus
-            .Publish<ConnectorDefectSynced>(syncFailed);
+            .Publish<ConnectorDefectSynced>(syncInProgress);
     }
 }
