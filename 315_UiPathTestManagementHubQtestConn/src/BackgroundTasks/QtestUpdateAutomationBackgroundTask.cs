@@ -47,7 +47,7 @@ public class QtestUpdateAutomationBackgroundTaskHandler : IBackgroundTaskHandler
         _logger.LogInformation($"Starting background task {nameof(QtestUpdateAutomationBackgroundTaskArgs)} with args: {args}");
         try
         {
-            var connectionDto = await _connectionService.GetByIdAsync(args.ConnectionId);
+            var connectionDto = await _connectionService.GetQtestConnectionAsync(args.ConnectionId);
             // A connection that no longer exists ends the task as Ok with a warning, so it is not
             // retried.
             if (connectionDto == null)

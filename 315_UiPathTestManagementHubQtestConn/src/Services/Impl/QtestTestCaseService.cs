@@ -127,7 +127,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
         // Creating the link row and publishing the created event happen inside one transaction
         // unit of work, which completes only after the publish. TmTestCaseId starts as Guid.Empty
         // and is filled in later by UpdateTmEntityIdAsync, once the hub has assigned its own id.
-        await _simpleServiceBus.Publish((IEvent)requirementCreated);
+        await _simpleServiceBus.Publish(requirementCreated);
 
         await uow.CompleteAsync(CancellationToken);
 
@@ -161,7 +161,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
             AutomationId = entity.AutomationId
         };
 
-        await _simpleServiceBus.Publish((IEvent)testCaseUpdated);
+        await _simpleServiceBus.Publish(testCaseUpdated);
 
         return _mapper.Map<QtestTestCaseDto>(entity);
     }
