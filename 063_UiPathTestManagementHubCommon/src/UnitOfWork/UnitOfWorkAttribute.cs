@@ -12,9 +12,11 @@ public class UnitOfWorkAttribute:Attribute
     /// <param name="isTransactional">marks a service whose unit of work runs in a transaction</param>
     /// <param name="setTenant">marks a service whose unit of work sets the tenant of the operation</param>
     /// <param name="saveOnTransactionCompleted">marks a service whose changes are saved when the surrounding transaction completes</param>
-    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false, bool saveOnTransactionCompleted = false)
+    /// <param name="suppressLogging">marks a service whose unit of work is not logged</param>
+    public UnitOfWorkAttribute(bool enabled = true, string reason = null, bool readOnly = false, bool isTransactional = false, bool setTenant = false, bool saveOnTransactionCompleted = false, bool suppressLogging = false)
     {
         SaveOnTransactionCompleted = saveOnTransactionCompleted;
+        SuppressLogging = suppressLogging;
         IsTransactional = isTransactional;
         SetTenant = setTenant;
         // The reason text is only documentation and is not stored.
@@ -30,4 +32,5 @@ public class UnitOfWorkAttribute:Attribute
     /// Marks a service whose unit of work runs in a transaction, set by name.
     /// </summary>
     public bool UseTransaction { get; set; }
+    public bool SuppressLogging { get; }
 }
