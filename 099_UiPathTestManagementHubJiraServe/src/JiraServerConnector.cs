@@ -29,12 +29,12 @@ public class JiraServerConnector : JiraConnectorBase {
     /// field is allowed for configuration only.
     /// </summary>
     public override IReadOnlyDictionary<string, FormFieldDto> GetFormFields() => new Dictionary<string, FormFieldDto> {
-        { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, isRequired: true, isAllowedForConfiguration: true, isAllowedForMapping: true, isAllowedForProject: true, value: string.Empty).SetDisplayOrder(0)},
-        { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, isRequired: false, isAllowedForConfiguration: true, isAllowedForMapping: true, isAllowedForProject: false, value: string.Empty).SetDisplayOrder(1)},
-        { "username", new FormFieldDto("username", Resources.ConfigFormUsername, isRequired: false, isAllowedForConfiguration: true, isAllowedForMapping: true, isAllowedForProject: true, value: string.Empty).SetDisplayOrder(2)},
-        { "password", new FormFieldDto("password", Resources.ConfigFormPassword, isRequired: false, isAllowedForConfiguration: false, isAllowedForMapping: true, isAllowedForProject: true, value: string.Empty, valueType: FormFieldValueType.Password).SetDisplayOrder(3)},
-        { "defectType", new FormFieldDto("defectType", Resources.ConfigFormDefectType, isRequired: false, isAllowedForConfiguration: true, isAllowedForMapping: true, isAllowedForProject: true, value: "None", valueType: FormFieldValueType.Select, options: JiraConnectorConstants.DefectTypes).SetDisplayOrder(4)},
-        { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, isRequired: false, isAllowedForConfiguration: true, isAllowedForMapping: true, isAllowedForProject: true, value: string.Empty).SetDisplayOrder(5)},
-        { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, isRequired: false, isAllowedForConfiguration: true, isAllowedForMapping: false, isAllowedForProject: false, value: string.Empty).SetDisplayOrder(6)}
+        { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, isRequired: true, isVisible: true, isEnabled: true, showInHeader: true, defaultValue: string.Empty).SetDisplayOrder(0)},
+        { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, isRequired: false, isVisible: true, isEnabled: true, showInHeader: false, defaultValue: string.Empty).SetDisplayOrder(1)},
+        { "username", new FormFieldDto("username", Resources.ConfigFormUsername, isRequired: false, isVisible: true, isEnabled: true, showInHeader: true, defaultValue: string.Empty).SetDisplayOrder(2)},
+        { "password", new FormFieldDto("password", Resources.ConfigFormPassword, isRequired: false, isVisible: false, isEnabled: true, showInHeader: true, defaultValue: string.Empty, type: FormFieldValueType.Password).SetDisplayOrder(3)},
+        { "defectType", new FormFieldDto("defectType", Resources.ConfigFormDefectType, isRequired: false, isVisible: true, isEnabled: true, showInHeader: true, defaultValue: "None", type: FormFieldValueType.Select, options: JiraConnectorConstants.DefectTypes).SetDisplayOrder(4)},
+        { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, isRequired: false, isVisible: true, isEnabled: true, showInHeader: true, defaultValue: string.Empty).SetDisplayOrder(5)},
+        { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, isRequired: false, isVisible: true, isEnabled: false, showInHeader: false, defaultValue: string.Empty).SetDisplayOrder(6)}
     };
 }

@@ -30,9 +30,9 @@ public class JiraServerConfigurationService(IDbContextProvider<JiraConnectorDbCo
     protected override async Task<IEnumerable<FormFieldDto>> ConvertEntityToFormFields(JiraConnectionEntity entity) {
         var fields = _jiraConnectorFactory.Get().GetFormFields();
 
-        // Entities saved with the Iv encryption type take the legacy decryption path under the
+        // Entities saved with the legacy encryption type take the legacy decryption path under the
         // "jira protection purpose".
-        var password = await _dataProtectionService.UnprotectLegacyAsync("jira protection purpose", entity.Password, entity.EncryptionType == EncryptionType.Iv);
+        var password = await _dataProtectionService.UnprotectLegacyAsync("jira protection purpose", entity.Password, entity.EncryptionType == EncryptionType.Legacy);
         fields["password"].SetValue(password);
         fields["serverUrl"].SetValue(entity.ServerUrl);
         fields["webUrl"].SetValue(entity.WebUrl);

@@ -1,8 +1,6 @@
 using AutoMapper;
 using System.Net.Http;
-using UiPath.TestManagementHub.Jira.Connector.Domain.KPI;
 using UiPath.TestManagementHub.Jira.Connector.Payloads.DTOs;
-using UiPath.TestManagementHub.Jira.Connector.Serialization;
 using UiPath.TestManagementHub.Jira.Connector.Services;
 using UiPath.TestManagementHub.Jira.Connector.Services.Impl;
 using UiPath.TestManagementHub.JiraApi;

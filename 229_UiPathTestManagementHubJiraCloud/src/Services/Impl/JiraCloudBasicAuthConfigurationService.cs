@@ -37,10 +37,10 @@ namespace UiPath.TestManagementHub.JiraCloud.Connector.Services.Impl
         {
             var fields = _jiraConnectorFactory.Get().GetFormFields();
 
-            // Connections saved with RijndaelManaged go through the legacy decryption path; all
+            // Connections saved with the legacy encryption go through the legacy decryption path; all
             // others use the current one.
             string cloudApiToken = await _dataProtectionService.UnprotectLegacyAsync("jira protection purpose",
-                entity.CloudApiToken, entity.EncryptionType == EncryptionType.RijndaelManaged);
+                entity.CloudApiToken, entity.EncryptionType == EncryptionType.Legacy);
 
             fields["cloudApiToken"].SetValue(cloudApiToken);
             fields["serverUrl"].SetValue(entity.ServerUrl);
