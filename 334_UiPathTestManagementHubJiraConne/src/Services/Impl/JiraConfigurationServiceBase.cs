@@ -159,7 +159,7 @@ namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl
 
         protected abstract Task<IEnumerable<FormFieldDto>> ConvertEntityToFormFields(JiraConnectionEntity entity);
 
-        private async Task UpdateConnectorConfigurationAsync(JiraConnectionEntity entity, CreateOrUpdateJiraConfiguration configuration)
+        protected async Task UpdateConnectorConfigurationAsync(JiraConnectionEntity entity, CreateOrUpdateJiraConfiguration configuration)
         {
             var connectorService = _jiraConnectorFactory.Get();
             var capabilities = connectorService.GetDefaultCapabilities();
