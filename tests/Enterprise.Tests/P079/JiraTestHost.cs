@@ -74,6 +74,7 @@ internal sealed class JiraTestHost : IAsyncDisposable
         (var tasks, Tasks) = Fake<IBackgroundTaskService<JiraBackgroundTask>>.Create((_, _) => Task.FromResult<IBackgroundTaskInfo>(null));
         services.AddSingleton(tasks);
         services.AddSingleton<IMaskingService, SecretMask>();
+        services.AddSingleton(Fake<UiPath.TestManagementHub.Common.FeatureFlags.IFeatureFlagService>.Create().Service);
 
         Provider = services.BuildServiceProvider();
         Provider.GetRequiredService<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(_messages));
