@@ -14,6 +14,7 @@ public enum FormFieldValueType
     Password,
     Integer,
     Select,
+    QtestType,
     Radio,
     File,
 }
