@@ -263,7 +263,7 @@ public class StudioController : AuthorizableControllerBase<StudioController>
         var formData = await Request.ReadFormAsync();
         var files = formData.Files;
         // The part named by multipartMessageName is read as a string; when it is absent the value
-        // is an empty string, which then has to pass TryDeserialize or the request is rejected.
+        // is an empty string, which then has to pass TryDeserializeToObject or the request is rejected.
         var fileRequestMessage = formData[multipartMessageName].ToString();
         // Exactly one file is accepted: zero files or several files both fail with
         // ArgumentValidationFailed before the message part is parsed.
@@ -274,11 +274,10 @@ public class StudioController : AuthorizableControllerBase<StudioController>
 
         T requestMessage;
         // A message that is missing or does not deserialize into T is reported as
-        // ArgumentValidationFailed, with the deserialization exception kept as the inner
-        // exception.
-        if (!fileRequestMessage.TryDeserialize(out requestMessage, out var ex))
+        // ArgumentValidationFailed.
+        if (!fileRequestMessage.TryDeserializeToObject(out requestMessage))
         {
-            throw new UiPath.TestManagementHub.Common.Exceptions.CustomInvalidOperationException(Common.Exceptions.ApplicationErrorCode.ArgumentValidationFailed, "AttachmentRequestMessageMissingOrInvalid", ex);
+            throw new UiPath.TestManagementHub.Common.Exceptions.CustomInvalidOperationException(Common.Exceptions.ApplicationErrorCode.ArgumentValidationFailed, "AttachmentRequestMessageMissingOrInvalid");
         }
 
         // Only the last path segment of the client-supplied name is kept, split the same way for
