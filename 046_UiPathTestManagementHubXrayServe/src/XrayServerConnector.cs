@@ -25,12 +25,12 @@ namespace UiPath.TestManagementHub.XrayServer.Connector
         /// </summary>
         public override IReadOnlyDictionary<string, FormFieldDto> GetFormFields() => new Dictionary<string, FormFieldDto>
         {
-            { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(0) },
-            { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, false, true, true, false, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(1) },
-            { "username", new FormFieldDto("username", Resources.ConfigFormUsername, false, true, true, true, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(2) },
-            { "password", new FormFieldDto("password", Resources.ConfigFormPassword, false, false, true, true, string.Empty, FormFieldValueType.HiddenText, null, true).SetDisplayOrder(3) },
-            { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, false, true, true, true, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(4) },
-            { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(5) }
+            { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(0) },
+            { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, false, true, true, false, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(1) },
+            { "username", new FormFieldDto("username", Resources.ConfigFormUsername, false, true, true, true, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(2) },
+            { "password", new FormFieldDto("password", Resources.ConfigFormPassword, false, false, true, true, string.Empty, FormFieldValueType.Password, null, true).SetDisplayOrder(3) },
+            { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, false, true, true, true, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(4) },
+            { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(5) }
         };
     }
 }

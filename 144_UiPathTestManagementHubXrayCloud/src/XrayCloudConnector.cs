@@ -26,26 +26,26 @@ public class XrayCloudConnector : XRayConnectorBase
     /// </summary>
     public override IReadOnlyDictionary<string, FormFieldDto> GetFormFields() => new Dictionary<string, FormFieldDto>
         {
-            { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.Text, null, true)
+            { "serverUrl", new FormFieldDto("serverUrl", Resources.ConfigFormServerUrl, true, true, true, true, string.Empty, FormFieldValueType.String, null, true)
                 .SetDisplayOrder(0)
             },
-            { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, false, true, true, false, string.Empty, FormFieldValueType.Text, null, true).SetDisplayOrder(1) },
-            { "username", new FormFieldDto("username", Resources.ConfigFormUsername, false, true, true, true, string.Empty, FormFieldValueType.Text, null, true)
+            { "webUrl", new FormFieldDto("webUrl", Resources.ConfigFormWebUrl, false, true, true, false, string.Empty, FormFieldValueType.String, null, true).SetDisplayOrder(1) },
+            { "username", new FormFieldDto("username", Resources.ConfigFormUsername, false, true, true, true, string.Empty, FormFieldValueType.String, null, true)
                 .SetDisplayOrder(2)
             },
             { "cloudApiToken", new FormFieldDto("cloudApiToken", Resources.ConfigFormApiToken, false, false, true, true, string.Empty, FormFieldValueType.Password, null, true)
                 .SetDisplayOrder(3)
             },
-            { "clientId", new FormFieldDto("clientId", Resources.ConfigFormClientId, false, false, true, true, string.Empty, FormFieldValueType.Text, null, true)
+            { "clientId", new FormFieldDto("clientId", Resources.ConfigFormClientId, false, false, true, true, string.Empty, FormFieldValueType.String, null, true)
                 .SetDisplayOrder(4)
             },
             { "clientSecret", new FormFieldDto("clientSecret", Resources.ConfigFormClientSecret, false, false, true, true, string.Empty, FormFieldValueType.Password, null, true)
                 .SetDisplayOrder(5)
             },
-            { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, false, true, true, true, string.Empty, FormFieldValueType.Text, null, true)
+            { "projectKey", new FormFieldDto("projectKey", Resources.ConfigFormProjectKey, false, true, true, true, string.Empty, FormFieldValueType.String, null, true)
                 .SetDisplayOrder(6)
             },
-            { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.Text, null, true)
+            { "apiKey", new FormFieldDto("apiKey", Resources.ConfigFormApiKey, false, true, false, false, string.Empty, FormFieldValueType.String, null, true)
                 .SetDisplayOrder(7)
             },
         };

@@ -17,7 +17,7 @@ namespace UiPath.TestManagementHub.XrayServer.Connector.Controllers.V1;
 /// </summary>
 [ApiVersion("1.0", Deprecated = true)]
 [Route("api/XrayConnector")]
-[UiAuthorize(Roles.IsAdmin)]
+[UiAuthorize("IsAdmin")]
 [ServiceFilter(typeof(ApiSunsetFilterAttribute))]
 public class XrayServerConnectorController : XRayConnectorControllerBase
 {

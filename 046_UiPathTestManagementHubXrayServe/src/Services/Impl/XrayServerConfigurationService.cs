@@ -38,7 +38,7 @@ namespace UiPath.TestManagementHub.XrayServer.Connector.Services.Impl
 
             // Legacy-aware unprotect: entities marked with the StringLitterals encryption type
             // take the legacy path, the rest the current one.
-            string password = await _dataProtectionService.UnprotectLegacyAsync("xray protection purpose", entity.Password, entity.EncryptionType == EncryptionType.StringLitterals);
+            string password = await _dataProtectionService.UnprotectLegacyAsync("xray protection purpose", entity.Password, entity.EncryptionType == EncryptionType.Legacy);
 
             // Each key must exist in the connector's form fields, or the indexer throws
             // KeyNotFoundException.
