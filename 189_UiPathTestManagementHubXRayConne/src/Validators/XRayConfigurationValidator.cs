@@ -17,10 +17,11 @@ public class XRayConfigurationValidator : AbstractValidator<CreateOrUpdateXRayCo
 
     public XRayConfigurationValidator()
     {
-        // Only the server and cloud editions are accepted, so the conditional rules below always
-        // match exactly one branch for a valid request.
+        // Only the server (Xray, or XrayServer as the server connector names itself) and cloud
+        // editions are accepted, so the conditional rules below always match exactly one branch for
+        // a valid request.
         RuleFor(x => x.Type)
-            .Must(type => type == ConnectorType.Xray || type == ConnectorType.XrayCloud)
+            .Must(type => type == ConnectorType.Xray || type == ConnectorType.XrayServer || type == ConnectorType.XrayCloud)
             .WithMessage(ErrorCodes.Validation_XrayConnector_Type_Invalid);
         RuleFor(x => x.ServerUrl)
             .NotEmpty()
@@ -34,7 +35,7 @@ public class XRayConfigurationValidator : AbstractValidator<CreateOrUpdateXRayCo
             .WithMessage(ErrorCodes.Validation_XRayConnector_Username_Too_Long);
         // The server edition authenticates with a username and password, so the cloud-only fields
         // are not checked here.
-        When(x => x.Type == ConnectorType.Xray, () =>
+        When(x => x.Type == ConnectorType.Xray || x.Type == ConnectorType.XrayServer, () =>
         {
             RuleFor(x => x.Password)
                 .NotEmpty()

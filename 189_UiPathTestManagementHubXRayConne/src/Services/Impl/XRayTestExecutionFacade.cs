@@ -95,7 +95,10 @@ public class XRayTestExecutionFacade : IXRayTestExecutionFacade
     /// </summary>
     public async Task SynchronizeTestExecutionAsync(Guid testExecutionId)
     {
-        var logs = (await _testCaseLogService.GetTestCaseLogsByTmTestExecutionIdAsync(testExecutionId)).ToList();
+        // The logs come joined with the test cases of every connection: one result per test case
+        // and variation is kept.
+        var logs = (await _testCaseLogService.GetTestCaseLogsByTmTestExecutionIdAsync(testExecutionId))
+            .GroupBy(l => (l.TestCaseId, l.VariationId)).Select(g => g.First()).ToList();
         foreach (var execution in await _testExecutionService.GetXRayTestExecutionsByTmTestExecutionIdAsync(testExecutionId))
         {
             var results = new ImportExecutionResults
