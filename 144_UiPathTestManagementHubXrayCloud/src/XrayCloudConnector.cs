@@ -1,5 +1,4 @@
 using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.Connector;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.XrayCloud.Connector.Properties;
 using UiPath.TestManagementHub.XRay.Connector;
