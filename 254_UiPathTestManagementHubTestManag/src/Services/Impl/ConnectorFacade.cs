@@ -10,7 +10,6 @@ using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Connectors;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {

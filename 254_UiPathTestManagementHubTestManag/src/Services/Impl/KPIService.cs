@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using UiPath.TestManagementHub.Attachment.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
@@ -8,8 +7,6 @@ using UiPath.TestManagementHub.Connectors.ConnectorContract.Exceptions;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Validators;
-using UiPath.TestManagementHub.TestManagement.DTOs;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.TestManagement.Services.Impl;
 using UiPath.TestManagementHub.WebApiCommon.Service;

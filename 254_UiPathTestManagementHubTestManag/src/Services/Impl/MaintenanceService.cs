@@ -8,11 +8,9 @@ using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.Scheduler.Core.Services.SimpleServiceBus;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.TestManagement.Services.Services;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 

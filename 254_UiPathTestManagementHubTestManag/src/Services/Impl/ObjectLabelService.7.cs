@@ -7,23 +7,16 @@ using AutoMapper.QueryableExtensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.TestManagementHub.Common.Configuration;
-using UiPath.TestManagementHub.Common.Contracts;
-using UiPath.TestManagementHub.Common.Exceptions.Exceptions;
-using UiPath.TestManagementHub.Common.ExtensionMethods.IDateTimeProvider;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Extensions.Queryable;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.Sorting;
-using UiPath.TestManagementHub.Connectors.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.ExtensionMethods;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl

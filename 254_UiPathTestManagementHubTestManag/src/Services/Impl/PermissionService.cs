@@ -9,7 +9,6 @@ using UiPath.Platform.Rbac.DTOs;
 using UiPath.Platform.Rbac.Exceptions;
 using UiPath.Platform.Rbac.Services;
 using UiPath.TestManagementHub.Common.Configurations;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;

@@ -8,7 +8,6 @@ using UiPath.Platform.Rbac.Services;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Helpers;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.UnitOfWork;

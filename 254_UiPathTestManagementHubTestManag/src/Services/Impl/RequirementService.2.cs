@@ -22,9 +22,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Filtering;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using static UiPath.TestManagementHub.Common.Constants;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {

@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.SimpleServiceBus.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;

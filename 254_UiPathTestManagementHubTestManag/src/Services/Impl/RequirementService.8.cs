@@ -5,20 +5,14 @@ using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
-using UiPath.TestManagementHub.Common.Sorting.Extensions;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.Interfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ImportExport;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Repositories;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Domain.Models;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl

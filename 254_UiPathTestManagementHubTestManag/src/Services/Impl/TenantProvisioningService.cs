@@ -1,16 +1,13 @@
 using FluentValidation;
 using Microsoft.Extensions.DependencyInjection;
-using UiPath.TestManagementHub.Abstractions.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
-using UiPath.TestManagementHub.Common.Settings;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Constants;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;

@@ -24,7 +24,6 @@ using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Service.Pagination;
 using Microsoft.AspNetCore.Http;
 using Microsoft.IdentityModel.Tokens;
 

@@ -10,7 +10,6 @@ using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
-using UiPath.TestManagementHub.Common.Properties;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;

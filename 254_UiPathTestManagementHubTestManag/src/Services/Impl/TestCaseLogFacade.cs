@@ -11,7 +11,6 @@ using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.Common.EventBus;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Services;

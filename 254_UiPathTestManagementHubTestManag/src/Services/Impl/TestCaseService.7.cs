@@ -7,19 +7,13 @@ using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Common.Validators.Interfaces;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
-using UiPath.TestManagementHub.Rbac.Services;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Extensions;
-using UiPath.TestManagementHub.TestManagement.Exceptions;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Service.Filters;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 

@@ -10,7 +10,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
     using System.Threading.Tasks;
     using AutoMapper;
     using Common.Messaging;
-    using WebApiCommon.QueryFilterExtensions;
     using AutoMapper.QueryableExtensions;
     using UiPath.TestManagementHub.Common.Enums;
     using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;

@@ -8,20 +8,16 @@ using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Paging;
-using UiPath.TestManagementHub.Common.DTOs.Orchestrator;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Helper;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Helper.Orchestrator;
 using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Messaging;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {

@@ -18,16 +18,11 @@ using UiPath.TestManagementHub.TestManagement.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ExceptionsTypes;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Mappers;
-using UiPath.TestManagementHub.UserManagement.Abstractions.Pagination;
-using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
-using UiPath.TestManagementHub.WebApiCommon.Exceptions;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using ITestSetService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestSetService;
 
