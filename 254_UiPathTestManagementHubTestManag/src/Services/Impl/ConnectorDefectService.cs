@@ -14,7 +14,7 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork(transactional: true)]
+[UnitOfWork(isTransactional: true)]
 public class ConnectorDefectService : BaseEntityWithIdService<TestManagementDbContext, ConnectorDefectEntity, ConnectorDefectDto>
 {
     public ConnectorDefectService(IDbContextProvider<TestManagementDbContext> dbContextProvider, IServiceUtilities<ConnectorDefectService> serviceUtilities)

@@ -16,7 +16,7 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(isReadOnly: true)]
+    [UnitOfWork(readOnly: true)]
     public class CustomFieldDefinitionValidationService : BaseEntityWithIdService<TestManagementDbContext, CustomFieldDefinitionEntity, CustomFieldDefinitionDto>, ICustomFieldDefinitionValidationService
     {
         public CustomFieldDefinitionValidationService(

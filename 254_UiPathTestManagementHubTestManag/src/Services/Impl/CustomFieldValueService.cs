@@ -45,7 +45,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         protected override string ErrorMessageNotFound => ErrorCodes.NotFound_CustomFieldValue;
 
         public Task<CustomFieldValueDto> GetByIdAsync(Guid id)
-            => GetEntityAsDtoByIdAsync(id, isReadonly: true);
+            => GetEntityAsDtoByIdAsync(id);
 
         public async Task<CustomFieldValueDto> CreateAsync(CreateCustomFieldValue create)
             => await CreateAsync(create, trackModificationForObject: true);
@@ -117,7 +117,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         }
 
         public async Task DeleteAsync(Guid id)
-            => await DeleteEntityAsync(isReadonly: true, entityId: id);
+            => await DeleteEntityAsync(null, id);
 
         public async Task<CustomFieldValueDto> UpdateAsync(UpdateCustomFieldValue update)
         {

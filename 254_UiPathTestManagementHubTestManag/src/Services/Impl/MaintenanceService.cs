@@ -14,7 +14,7 @@ using UiPath.TestManagementHub.Common.UnitOfWork;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork(forceNew: true)]
+[UnitOfWork]
 public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbContextProvider, IServiceUtilities<MaintenanceService> serviceUtilities)
     : BaseEntityWithIdService<TestManagementDbContext, MaintenanceSessionEntity, MaintenanceDto>(dbContextProvider, serviceUtilities), IMaintenanceService, IMaintenanceQueryService
 {

@@ -27,7 +27,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class ObjectLabelService : BaseEntityWithIdService<
     TestManagementDbContext,
     ObjectLabelEntity,

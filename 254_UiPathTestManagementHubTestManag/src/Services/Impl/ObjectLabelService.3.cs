@@ -15,7 +15,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(true, null)]
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
         private readonly ApplicationConfiguration _applicationConfiguration;

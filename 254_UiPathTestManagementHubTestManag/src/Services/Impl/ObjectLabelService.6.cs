@@ -17,7 +17,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(requiresTransaction:true)]
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
         public async Task<PagingModel<string>> PagingObjectLabelsAsync(ObjectLabelsRequestModel requestModel)
@@ -63,7 +62,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         }
        
 
-        [UnitOfWork(requiresTransaction: true)]
+        [UnitOfWork(isTransactional: true)]
         public async Task Delete(IQueryable<ObjectLabelEntity> entitiesToDelete, IUnitOfWork uow, Guid correlationId)
         {
             // If the query is empty, nothing is saved and no events are published.

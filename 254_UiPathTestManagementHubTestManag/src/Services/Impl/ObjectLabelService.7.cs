@@ -21,7 +21,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(isPartOfTransaction: true)]
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
         public async Task<PagingModel<ObjectLabelDto>> GetAllByTemplateIdAsync(ObjectLabelsRequestModel requestModel)

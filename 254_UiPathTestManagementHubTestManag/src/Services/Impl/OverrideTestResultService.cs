@@ -44,7 +44,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         public async Task<TestCaseLogResultOverrideDto> GetByIdAsync(Guid id)
         {
             // Read-only lookup, so the entity is not tracked by the context.
-            TestCaseLogResultOverrideEntity entity = await FindEntityByIdAsync(id, asNoTracking: true);
+            TestCaseLogResultOverrideEntity entity = await FindEntityByIdAsync(id);
 
             return MapToDto(entity);
         }

@@ -107,7 +107,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         public async Task UnlinkRequirementAsync(UnlinkRequirement unlinkRequirement)
         {
             // Tracking is cancelled for the update, and the mapped DTO is not returned.
-            var requirement = await UpdateEntityAsync(unlinkRequirement, unlinkRequirement.Id, cancelTracking: true);
+            var requirement = await UpdateEntityAsync(unlinkRequirement, unlinkRequirement.Id);
 
             MapToDto(requirement);
         }

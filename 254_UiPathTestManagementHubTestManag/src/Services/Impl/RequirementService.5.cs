@@ -28,7 +28,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(true)]
     public partial class RequirementService : BaseEntityWithIdService<TestManagementDbContext, RequirementEntity, RequirementDto>, IRequirementService, ICloneService<CloneRequirement>
     {
         public async Task AssignTestCasesAsync(AssignTestCasesToRequirement assignTestCases)
@@ -37,7 +36,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // The requirement is read untracked, so the assignments added below only reach the
             // database if SaveChangesAsync picks them up through the unit of work.
-            var requirementEntity = await FindEntityByIdAsync(assignTestCases.RequirementId, asNoTracking: true);
+            var requirementEntity = await FindEntityByIdAsync(assignTestCases.RequirementId);
             var testCases = await _testCaseService.GetBatchAsync(assignTestCases.TestCaseIds.ToList());
             var existingTestCaseIds = testCases.Select(t => t.Id).ToList();
 

@@ -23,7 +23,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class RequirementService(TestManagementDbContext dbContext, IMapper mapper, ILoggerFactory loggerFactory, IConfiguration configuration, IRequirementApplicationConfigurationProvider applicationConfigurationProvider)
     : BaseEntityWithIdService<TestManagementDbContext, RequirementEntity, RequirementDto>(dbContext, mapper, loggerFactory, configuration, applicationConfigurationProvider), IRequirementService, ICloneService<CloneRequirement>
 {

@@ -19,7 +19,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 /// <summary>
 /// The service implementation that handles requests for operations with Settings.
 /// </summary>
-[UnitOfWork(useTransaction: true)]
+[UnitOfWork(isTransactional: true)]
 public class SettingService : BaseEntityWithIdService<TestManagementDbContext, SettingEntity, SettingDto>, ISettingService
 {
     private readonly IDataProtectionService _dataProtectionService;

@@ -23,7 +23,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {

@@ -27,7 +27,6 @@ using UiPath.TestManagementHub.UserManagement.Abstractions.Services;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>, ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {
     public async Task OnCreatedAsync(TestCaseEntity entity, ICommand command)

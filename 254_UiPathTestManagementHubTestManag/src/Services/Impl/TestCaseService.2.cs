@@ -118,7 +118,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
     {
         // Conflict events are suppressed because this call only records a modification and must
         // not be reported as a competing edit.
-        return UpdateEntityAsync(trackModification, trackModification.ObjectId, raiseConflictEvent: false);
+        return UpdateEntityAsync(trackModification, trackModification.ObjectId);
     }
 
     public async Task<IEnumerable<Guid>> GetAssignedConnectorRequirementIdsAsync(Guid testCaseId)

@@ -142,7 +142,7 @@ public partial class TestCaseService
             command.CorrelationId);
         // Custom fields are created after the case exists so they can reference entity.Id;
         // setSystem is false for this call.
-        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand, setSystem: false);
+        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand);
 
         // publish event
         var createdEvent = Map<TestCaseCreated>(command, e =>

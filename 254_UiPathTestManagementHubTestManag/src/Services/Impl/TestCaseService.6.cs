@@ -27,7 +27,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork(true)]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {

@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork]
     public partial class TestCaseService
     {
         /// <summary>

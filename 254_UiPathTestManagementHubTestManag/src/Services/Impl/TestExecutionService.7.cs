@@ -8,7 +8,6 @@ using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;

@@ -385,7 +385,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
     }
 
     private Task<TestStepEntity> GetTestStepEntityByIdAsync(Guid testStepId) =>
-        FindEntityByIdAsync(testStepId, includeRelatedEntities: true);
+        FindEntityByIdAsync(testStepId);
 
     private async Task<IList<TestStepEntity>> GetAllTestStepsForTestCaseIdAsync(Guid testCaseId)
     {
