@@ -36,10 +36,10 @@ public class ConnectorCapabilityService : IConnectorCapabilityService
         // name.
         return type switch
         {
-            ConnectorContractCapabilityType.Requirements => capabilities.SyncRequirements,
-            ConnectorContractCapabilityType.Defects => capabilities.SyncDefects,
-            ConnectorContractCapabilityType.TestCases => capabilities.SyncTestCases,
-            ConnectorContractCapabilityType.TestExecutions => capabilities.SyncExecutions,
+            ConnectorContractCapabilityType.Requirement => capabilities.SyncRequirements,
+            ConnectorContractCapabilityType.Defect => capabilities.SyncDefects,
+            ConnectorContractCapabilityType.TestCase => capabilities.SyncTestCases,
+            ConnectorContractCapabilityType.Execution => capabilities.SyncExecutions,
             _ => false
         };
     }

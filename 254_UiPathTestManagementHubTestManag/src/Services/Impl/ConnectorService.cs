@@ -100,16 +100,16 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             switch (capabilityType)
             {
-                case CapabilityType.SyncRequirements:
+                case CapabilityType.Requirement:
                     connectors = connectors.Where(c => c.SyncRequirements);
                     break;
-                case CapabilityType.SyncDefects:
+                case CapabilityType.Defect:
                     connectors = connectors.Where(c => c.SyncDefects);
                     break;
-                case CapabilityType.SyncTestCases:
+                case CapabilityType.TestCase:
                     connectors = connectors.Where(c => c.SyncTestCases);
                     break;
-                case CapabilityType.SyncExecutions:
+                case CapabilityType.Execution:
                     connectors = connectors.Where(c => c.SyncExecutions);
                     break;
                 // An unlisted capability applies no extra filter. Every connector in the project
@@ -237,7 +237,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         /// </summary>
         private async Task HandleInvalidOperation(ConnectorEntity entity, UpdateConnectorCapabilities updateCapabilities)
         {
-            if (updateCapabilities.UpdateMode == UpdateMode.Create)
+            if (updateCapabilities.UpdateMode == UpdateMode.OnCreateConfiguration)
             {
                 var deleteCommand = new DeleteConnector
                 {
@@ -250,7 +250,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
                 throw new CustomInvalidOperationException(Common.Exceptions.ApplicationErrorCode.InvalidOperation, ErrorCodes.Validation_Connector_Single_Defect_Connection_Per_Project_Create);
             }
-            else if (updateCapabilities.UpdateMode == UpdateMode.Update)
+            else if (updateCapabilities.UpdateMode == UpdateMode.OnUpdateConfiguration)
             {
                 throw new CustomInvalidOperationException(Common.Exceptions.ApplicationErrorCode.InvalidOperation, ErrorCodes.Validation_Connector_Single_Defect_Connection_Per_Project_Update);
             }
@@ -280,10 +280,10 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             var capabilities = capabilityType switch
             {
-                CapabilityType.SyncDefects => await connectors.AnyAsync(c => c.SyncDefects, CancellationToken),
-                CapabilityType.SyncRequirements => await connectors.AnyAsync(c => c.SyncRequirements, CancellationToken),
-                CapabilityType.SyncTestCases => await connectors.AnyAsync(c => c.SyncTestCases, CancellationToken),
-                CapabilityType.SyncExecutions => await connectors.AnyAsync(c => c.SyncExecutions, CancellationToken),
+                CapabilityType.Defect => await connectors.AnyAsync(c => c.SyncDefects, CancellationToken),
+                CapabilityType.Requirement => await connectors.AnyAsync(c => c.SyncRequirements, CancellationToken),
+                CapabilityType.TestCase => await connectors.AnyAsync(c => c.SyncTestCases, CancellationToken),
+                CapabilityType.Execution => await connectors.AnyAsync(c => c.SyncExecutions, CancellationToken),
                 _ => false
             };
 
@@ -295,7 +295,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // The project comes from the current operation context, not a parameter. The query
             // runs synchronously.
             var connectors = GetQueryable<ConnectorEntity>()
-                       .Where(con => con.Type == Common.Enums.ConnectorType.HealthCare.ToString() && con.ProjectId == _operationContextAccessor.OperationContext.ProjectId)
+                       .Where(con => con.Type == Common.Enums.ConnectorType.Sap.ToString() && con.ProjectId == _operationContextAccessor.OperationContext.ProjectId)
                        .Select(connector => connector.Id)
                        .Distinct()
                        .ToList();

@@ -122,14 +122,14 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			{
 				defect = await _defectService.GetAsync(testCaseLog.DefectId, true);
 				// A defect that is still syncing, or already synced, must not be published again.
-				if (defect.SyncStatus == SyncStatus.Syncing)
+				if (defect.SyncStatus == SyncStatus.InProgress)
                 {
 					throw new CustomInvalidOperationException(
 					ApplicationErrorCode.Defect_Creation_In_Progress,
 					ErrorCodes.Defect_Creation_In_Progress);
 				}
 
-				if (defect.SyncStatus == SyncStatus.Synced)
+				if (defect.SyncStatus == SyncStatus.Success)
 				{
 					throw new CustomInvalidOperationException(
 					ApplicationErrorCode.Defect_Creation_In_Progress,
@@ -501,7 +501,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 				return defect;
 			}
 
-			defect.SyncStatus = SyncStatus.Synced;
+			defect.SyncStatus = SyncStatus.Success;
 			defect.Link = connectorDefect.ExternalLink;
 			defect.LinkLabel = connectorDefect.ExternalKey;
 			return defect;

@@ -77,7 +77,7 @@ public class KPIService : IKPIService
         // A missing connector and a connector without a type string both report NO_INTEGRATION.
         if (string.IsNullOrEmpty(connector?.TypeAsString))
         {
-            return new KPIConnectorDefectsDto { Status = ConnectorKPIStatus.NO_INTEGRATION };
+            return new KPIConnectorDefectsDto { Status = ConnectorKPIStatus.None };
         }
 
         return await TryGetDefectCountAsync(connector.Id, connector.TypeAsString);
@@ -85,7 +85,7 @@ public class KPIService : IKPIService
     private async Task<ConnectorDto> ResolveDefectConnectorTypeAsync(Guid projectId)
     {
         var connectors = await _connectorService
-            .GetWithCapabilityForProject(Connectors.ConnectorContract.CapabilityType.Defects, projectId);
+            .GetWithCapabilityForProject(Connectors.ConnectorContract.CapabilityType.Defect, projectId);
 
         // When several connectors offer defects, only the first returned is used.
         return connectors.FirstOrDefault();
@@ -107,7 +107,7 @@ public class KPIService : IKPIService
 
             return new KPIConnectorDefectsDto
             {
-                Status = ConnectorKPIStatus.UNAVAILABLE
+                Status = ConnectorKPIStatus.Failed
             };
         }
         catch(CustomNotFoundException cnfex)
@@ -116,7 +116,7 @@ public class KPIService : IKPIService
 
             return new KPIConnectorDefectsDto
             {
-                Status = ConnectorKPIStatus.NO_INTEGRATION
+                Status = ConnectorKPIStatus.None
             };
         }
         catch(ConnectorUnauthorizedException)
@@ -125,7 +125,7 @@ public class KPIService : IKPIService
             // that connector.
             return new KPIConnectorDefectsDto()
             {
-                Status = ConnectorKPIStatus.USER_NOT_CONNECTED,
+                Status = ConnectorKPIStatus.Unauthorized,
                 ConnectorId = connectionId,
                 ConnectorType = connectionType
             };

@@ -29,11 +29,11 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         {
             // Rows left in Normal by an earlier end are skipped. A tenant with no open session
             // reports Normal rather than null.
-            var entity = await GetEntitySet().Where(e => e.State != MaintenanceState.Normal).FirstOrDefaultAsync(e => e.TenantId == tenantId);
+            var entity = await GetEntitySet().Where(e => e.State != MaintenanceState.None).FirstOrDefaultAsync(e => e.TenantId == tenantId);
             return new MaintenanceDto
             {
                 TenantId = tenantId,
-                State = entity?.State ?? MaintenanceState.Normal
+                State = entity?.State ?? MaintenanceState.None
             };
         }
     }
@@ -48,7 +48,7 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         {
             // Ended sessions stay stored as Normal, so the filter keeps only tenants currently in
             // Drain or Suspend. An empty list means none are.
-            var tenantData = await GetQueryable().Where(e => e.State != MaintenanceState.Normal)
+            var tenantData = await GetQueryable().Where(e => e.State != MaintenanceState.None)
                 .Select(e => new MaintenanceTenantInfo { TenantId = e.TenantId, State = e.State })
                 .ToListAsync();
 
@@ -65,10 +65,10 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         // any other phase throws MaintenanceInvalidPhase.
         return phase switch
         {
-            MaintenanceState.Drain => await DrainAsync(tenantId),
-            MaintenanceState.Suspend => await SuspendAsync(tenantId),
+            MaintenanceState.Draining => await DrainAsync(tenantId),
+            MaintenanceState.Suspended => await SuspendAsync(tenantId),
             _ => throw new CustomInvalidOperationException(ApplicationErrorCode.MaintenanceInvalidPhase,
-                $"Cannot start phase {phase} (valid: {MaintenanceState.Drain},{MaintenanceState.Suspend}).")
+                $"Cannot start phase {phase} (valid: {MaintenanceState.Draining},{MaintenanceState.Suspended}).")
         };
     }
 
@@ -81,7 +81,7 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         {
             // Only a non-Normal session can be ended. A second end call on the same tenant finds
             // nothing and throws MaintenanceNotInProgress.
-            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.Normal);
+            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.None);
             if (entity is null)
             {
                 throw new CustomInvalidOperationException(
@@ -125,7 +125,7 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         {
             // Any non-Normal session makes drain a no-op. A tenant already in Suspend is returned
             // as it is and never moved back to Drain.
-            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.Normal);
+            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.None);
             if (entity is not null)
             {
                 return MapToDto(entity);
@@ -149,7 +149,7 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         {
             // An existing Drain session is updated in place to Suspend. With no open session, a
             // fresh Suspend session is created, so that session never gets a DrainedAt.
-            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.Normal);
+            var entity = await GetEntitySet().FirstOrDefaultAsync(e => e.TenantId == tenantId && e.State != MaintenanceState.None);
             //create maintainance suspended if it does not exsit
             if(entity is null)
             {

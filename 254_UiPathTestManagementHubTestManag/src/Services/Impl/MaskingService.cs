@@ -52,7 +52,7 @@ public class MaskingService : IMaskingService
     {
         // Only credential fields with a non-empty default value are masked; every other field
         // passes through untouched.
-        return formFields.Select(x => x.FormFieldValueType == FormFieldValueType.Credential && !string.IsNullOrEmpty(x.DefaultValueAsString)
+        return formFields.Select(x => x.FormFieldValueType == FormFieldValueType.Password && !string.IsNullOrEmpty(x.DefaultValueAsString)
                 ? x.SetValue("***")
                 : x);
     }

@@ -85,7 +85,7 @@ public class ProjectPermissionService(
         // re-add and owner grant run in their own transaction.
         using var scope = ServiceScopeFactory.CreateScope();
         var uowProvider = scope.ServiceProvider.GetRequiredService<UiPath.Scheduler.Core.Transactions.IUnitOfWorkProvider>();
-        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.New);
+        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.RequiresNew);
         {
             var deleteEntityPermissionsDto = new DeleteResourceUserDto
             {

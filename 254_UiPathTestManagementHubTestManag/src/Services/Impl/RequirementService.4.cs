@@ -121,7 +121,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
         private IQueryable<RequirementEntity> HandleSearchRequest(IQueryable<RequirementEntity> requirements, string search)
         {
-            if (this._searchConfiguration.SearchProvider == SearchProvider.TenantSQL)
+            if (this._searchConfiguration.SearchProvider == SearchProvider.Sql)
             {
                 // SQL Server full-text CONTAINS treats spaces and operator characters as syntax,
                 // so the term is Lucene-escaped and each space becomes a single-character

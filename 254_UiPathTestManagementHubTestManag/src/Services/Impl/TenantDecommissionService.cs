@@ -91,7 +91,7 @@ public class TenantDecommissionService : BaseEntityWithIdService<TestManagementD
 				{
 					Id = createdAuditLog.Id,
 					OperationEnd = DateTime.UtcNow,
-					OperationStatus = TenantDecommissionOperationStatus.Succeeded,
+					OperationStatus = TenantDecommissionOperationStatus.Completed,
 					CorrelationId = createdAuditLog.OperationId
 				});
 			}
@@ -154,7 +154,7 @@ public class TenantDecommissionService : BaseEntityWithIdService<TestManagementD
 		{
 			Id = createdAuditLog.Id,
 			OperationEnd = DateTime.UtcNow,
-			OperationStatus = TenantDecommissionOperationStatus.Succeeded,
+			OperationStatus = TenantDecommissionOperationStatus.Completed,
 			CorrelationId = createdAuditLog.OperationId
 		});
 		tenantDecommissionResponse.OperationId = createdAuditLog.OperationId;
@@ -265,7 +265,7 @@ public class TenantDecommissionService : BaseEntityWithIdService<TestManagementD
 		{
 			OperationId = Guid.NewGuid(),
 			TenantId = tenantId,
-			OperationStatus = TenantDecommissionOperationStatus.Pending,
+			OperationStatus = TenantDecommissionOperationStatus.InProgress,
 			OperationStart = DateTime.UtcNow,
 			OrganizationId = organizationId,
 			CallbackUrl = callbackUrl,

@@ -78,7 +78,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // An open move is one still in the Workflow state; restarting resets its start time,
             // state and DB version through OnBeforeUpdate instead of adding a second row.
             var move = await GetEntitySet()
-                              .Where(e => e.TenantId == startTenantMove.TenantId && e.State == TenantMoveState.Workflow)
+                              .Where(e => e.TenantId == startTenantMove.TenantId && e.State == TenantMoveState.Running)
                               .FirstOrDefaultAsync();
 
             if (move != null)
@@ -123,7 +123,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Only a move still in Workflow can be ended; ending twice finds no open row and
             // yields not found.
             var entity = await GetEntitySet()
-                .Where(e => e.TenantId == endTenantMove.TenantId && e.State == TenantMoveState.Workflow)
+                .Where(e => e.TenantId == endTenantMove.TenantId && e.State == TenantMoveState.Running)
                 .FirstOrDefaultAsync();
             
             if (entity == null)
@@ -143,7 +143,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         private async Task InitTenantMoveEntityAsync(TenantMoveEntity entity)
         {
             entity.StartTime = DateTime.UtcNow;
-            entity.State = TenantMoveState.Workflow;
+            entity.State = TenantMoveState.Running;
             entity.DbVersionId = await _dbVersionService.GetCurrentDbVersionAsync();
         }
     }

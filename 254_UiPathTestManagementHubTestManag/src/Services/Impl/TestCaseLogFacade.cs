@@ -119,7 +119,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
 
             var createAttachment = new CreateAttachment
             {
-                AttachmentSource = AttachmentSource.AutoDocument,
+                AttachmentSource = AttachmentSource.Generated,
                 ExpirationTimestamp = expirationTime,
                 FileName = fileName,
                 IsHidden = true,

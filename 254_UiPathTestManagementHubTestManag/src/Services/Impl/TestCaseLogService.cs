@@ -843,7 +843,7 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
                 var testExecution = await _testExecutionService.GetByIdAsync(entity.TestExecutionId);
 
                 // proceed only if the test execution state is complete
-                if (testExecution.Status != TestExecutionStatus.Complete)
+                if (testExecution.Status != TestExecutionStatus.Finished)
                     break;
 
                 // This re-reads all logs of the execution, so the updated result is included in

@@ -568,7 +568,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // A pending automated run may still be Running, but any other running, complete or
             // cancelled execution cannot change its order.
             if (testExecution.Status == TestExecutionStatus.Cancelled ||
-                testExecution.Status == TestExecutionStatus.Complete ||
+                testExecution.Status == TestExecutionStatus.Finished ||
                 (testExecution.ExecutionType != ExecutionType.PendingAutomation &&
                  testExecution.Status == TestExecutionStatus.Running))
             {

@@ -243,14 +243,14 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // Reporting date and start share one timestamp so a started run reports on the
                 // moment it began.
                 entity.ReportingDate = entity.ExecutionStart = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 break;
 
             case StartTestReExecution startTestReExecution:
                 // Each re-run bumps RunId, which is what later makes imports keep the original
                 // start and finish times.
                 entity.RunId++;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 entity.ExecutionType = startTestReExecution.ExecutionType;
                 break;
 
@@ -265,11 +265,11 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // start and finish at nearly the same moment.
                 entity.ExecutionStart ??= DateTime.UtcNow;
                 entity.ExecutionFinished = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
 
             case FinishTestReExecution when entity.ExecutionType is ExecutionType.Autonomous:
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
         }
 

@@ -185,16 +185,16 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             var timeToCompare = DateTime.UtcNow;
             switch (finishedInterval.Value)
             {
-                case TestExecutionFinishedInterval.LAST_HOUR:
+                case TestExecutionFinishedInterval.LastHour:
                     timeToCompare = DateTime.UtcNow.AddHours(-1);
                     break;
-                case TestExecutionFinishedInterval.LAST_DAY:
+                case TestExecutionFinishedInterval.LastDay:
                     timeToCompare = DateTime.UtcNow.AddDays(-1);
                     break;
-                case TestExecutionFinishedInterval.LAST_WEEK:
+                case TestExecutionFinishedInterval.LastWeek:
                     timeToCompare = DateTime.UtcNow.AddDays(-7);
                     break;
-                case TestExecutionFinishedInterval.LAST_THIRTY_DAYS:
+                case TestExecutionFinishedInterval.Last30Days:
                     timeToCompare = DateTime.UtcNow.AddDays(-30);
                     break;
             }
