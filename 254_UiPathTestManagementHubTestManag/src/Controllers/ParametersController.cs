@@ -18,7 +18,6 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
-using UiPath.TestManagementHub.WebApiCommon.Validators;
 using CreateParameter = UiPath.TestManagementHub.TestManagement.Abstractions.Commands.CreateParameter;
 using UpdateParameter = UiPath.TestManagementHub.TestManagement.Abstractions.Commands.UpdateParameter;
 using DeleteParameter = UiPath.TestManagementHub.TestManagement.Abstractions.Commands.DeleteParameter;

@@ -11,7 +11,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
-using UiPath.TestManagementHub.WebApiCommon.DTOs;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Attributes;
 using UiPath.TestManagementHub.Common.DTOs;

@@ -21,7 +21,6 @@ using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Exceptions;
 using UiPath.TestManagementHub.Common.FeatureFlags;
 using UiPath.TestManagementHub.Common.Validators;
 using System.Collections.Generic;

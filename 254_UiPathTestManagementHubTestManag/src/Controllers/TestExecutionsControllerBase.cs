@@ -11,7 +11,6 @@ using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
-using UiPath.TestManagementHub.WebApiCommon.DTOs;
 using UiPath.TestManagementHub.Common.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;

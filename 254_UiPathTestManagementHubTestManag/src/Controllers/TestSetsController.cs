@@ -7,7 +7,6 @@ using UiPath.TestManagementHub.Common.Attributes;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
-using UiPath.TestManagementHub.Common.Json;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Validators;

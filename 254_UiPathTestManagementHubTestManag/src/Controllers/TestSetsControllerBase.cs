@@ -16,7 +16,6 @@ using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
-using UiPath.TestManagementHub.WebApiCommon.RestApiConventions;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.DTOs;

@@ -1,6 +1,5 @@
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Tenant;
 using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Mapping;

@@ -14,7 +14,6 @@ using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Filters;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;

@@ -4,7 +4,7 @@ using FluentMigrator;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202008211330)]
     public class Migration_202008211330_TestSet_ExternalSource : AutoReversingMigration
     {

@@ -4,7 +4,7 @@ using System;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009011530)]
     public class Migration_202009011530_Settings : AutoReversingMigration
     {

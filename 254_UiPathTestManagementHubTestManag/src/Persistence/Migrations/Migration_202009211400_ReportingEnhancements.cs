@@ -3,7 +3,7 @@ using FluentMigrator;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009211400)]
     public class Migration_202009211400_ReportingEnhancements : Migration
     {

@@ -4,7 +4,7 @@ using UiPath.TestManagementHub.Common.Database;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009251345)]
     public class Migration_202009251345_AddTenantIdToProject : AddTenantIdMigrationBase
     {

@@ -5,7 +5,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     //To update step log column names to camelCase
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009290900)]
     public class Migration_202009290900_TestCaseLogs_Steps_Naming : Migration
     {

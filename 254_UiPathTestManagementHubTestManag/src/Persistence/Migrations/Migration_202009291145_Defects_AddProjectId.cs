@@ -6,7 +6,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     //To update defects with ProjectId
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009291145)]
     public class Migration_202009291145_Defects_AddProjectId : Migration
     {

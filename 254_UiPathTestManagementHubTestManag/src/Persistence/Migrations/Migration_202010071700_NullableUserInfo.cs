@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202010071700)]
     public class Migration_202010071700_NullableUserInfo : Migration
     {

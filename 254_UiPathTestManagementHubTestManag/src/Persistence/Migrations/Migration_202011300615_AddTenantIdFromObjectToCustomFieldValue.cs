@@ -1,4 +1,3 @@
-using UiPath.TestManagementHub.Common.Database.Entities;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

@@ -1,4 +1,3 @@
-using UiPath.TestManagementHub.TestManagement.Common.Domain.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

@@ -1,5 +1,4 @@
 using UiPath.TestManagementHub.Common.Database;
-using UiPath.TestManagementHub.TestManagement.Common.Domain.Maintenance;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator.SqlServer;
-using UiPath.TestManagementHub.TestManagement.Common.Domain.Maintenance;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

@@ -9,7 +9,6 @@ using System.Text;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Persistence.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {

@@ -1,7 +1,6 @@
 using FluentMigrator;
 using System;
 using System.Diagnostics.CodeAnalysis;
-using UiPath.TestManagementHub.TestManagement.Persistence.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {

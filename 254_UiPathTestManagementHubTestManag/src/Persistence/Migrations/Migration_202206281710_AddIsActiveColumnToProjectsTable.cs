@@ -1,6 +1,5 @@
 using FluentMigrator;
 using System.Diagnostics.CodeAnalysis;
-using UiPath.TestManagementHub.TestManagement.Persistence.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {

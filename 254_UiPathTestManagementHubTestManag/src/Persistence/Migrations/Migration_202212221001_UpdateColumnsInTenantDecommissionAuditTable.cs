@@ -3,8 +3,8 @@ using FluentMigrator;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(StringTagConstants.V1)]
-[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Tags(MigrationTags.V1)]
+[Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
 [Migration(202212221001)]
 [ExcludeFromCodeCoverage]
 public class Migration_202212221001_UpdateColumnsInTenantDecommissionAuditTable : Migration

@@ -4,8 +4,8 @@ using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(StringTagConstants.V1)]
-[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Tags(MigrationTags.V1)]
+[Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
 [Migration(202301251000)]
 [ExcludeFromCodeCoverage]
 public class Migration_202301251000_Create_ObjectFilters_Initial : Migration

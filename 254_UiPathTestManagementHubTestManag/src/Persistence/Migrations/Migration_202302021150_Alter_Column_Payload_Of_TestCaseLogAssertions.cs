@@ -3,8 +3,8 @@ using FluentMigrator;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(StringTagConstants.V1)]
-[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Tags(MigrationTags.V1)]
+[Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
 [Migration(202302021150)]
 [ExcludeFromCodeCoverage]
 public class Migration_202302021150_Alter_Column_Payload_Of_TestCaseLogAssertions : Migration

@@ -1,11 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using UiPath.TestManagementHub.Common.Entities;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(StringTagConstants.V1)]
-[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Tags(MigrationTags.V1)]
+[Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
 [Migration(202302051050)]
 [ExcludeFromCodeCoverage]
 public class Migration_202302051050_AddColumnIsDeletedToTestCaseLogs : Migration

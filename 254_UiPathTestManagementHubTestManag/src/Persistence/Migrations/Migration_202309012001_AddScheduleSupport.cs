@@ -5,8 +5,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(nameof(MigrationTag.V1))]
-[Tags(nameof(MigrationTag.Development), nameof(MigrationTag.Staging), nameof(MigrationTag.Production))]
+[Tags(nameof(MigrationTags.V1))]
+[Tags(nameof(MigrationTags.Development), nameof(MigrationTags.Staging), nameof(MigrationTags.Production))]
 [Migration(202309012001)]
 [ExcludeFromCodeCoverage]
 public class Migration_202309012001_AddScheduleSupport : MigrationBackgroundTaskAddScheduleSupport<CoreBackgroundTask, Guid?, Guid?>

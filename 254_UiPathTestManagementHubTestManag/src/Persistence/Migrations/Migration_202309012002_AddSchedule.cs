@@ -6,8 +6,8 @@ using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(nameof(MigrationTag.V1))]
-[Tags(nameof(MigrationTag.Development), nameof(MigrationTag.Staging), nameof(MigrationTag.Production))]
+[Tags(nameof(MigrationTags.V1))]
+[Tags(nameof(MigrationTags.Development), nameof(MigrationTags.Staging), nameof(MigrationTags.Production))]
 [Migration(202309012002)]
 [ExcludeFromCodeCoverage]
 public class Migration_202309012002_AddSchedule : MigrationBackgroundTaskScheduleCreateTable<CoreBackgroundSchedule, Guid?>

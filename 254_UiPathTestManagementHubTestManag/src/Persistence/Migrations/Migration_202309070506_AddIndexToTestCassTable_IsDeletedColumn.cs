@@ -4,8 +4,8 @@ using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(nameof(MigrationTag.V1))]
-[Tags(nameof(MigrationTag.Development), nameof(MigrationTag.Staging), nameof(MigrationTag.Production))]
+[Tags(nameof(MigrationTags.V1))]
+[Tags(nameof(MigrationTags.Development), nameof(MigrationTags.Staging), nameof(MigrationTags.Production))]
 [Migration(202309070506)]
 [ExcludeFromCodeCoverage]
 public class Migration_202309070506_AddIndexToTestCassTable_IsDeletedColumn : Migration

@@ -4,8 +4,8 @@ using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations.Scripts;
 
-[Tags(nameof(MigrationTag.V1))]
-[Tags(nameof(MigrationTag.Development), nameof(MigrationTag.Staging), nameof(MigrationTag.Production))]
+[Tags(nameof(MigrationTags.V1))]
+[Tags(nameof(MigrationTags.Development), nameof(MigrationTags.Staging), nameof(MigrationTags.Production))]
 [ExcludeFromCodeCoverage]
 [Migration(202311081555)]
 public class Migration_202311081555_AddProjectTimeZoneToProjectSetting : AutoReversingMigration
