@@ -79,32 +79,4 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
         }
     }
 
-    /// <summary>
-    /// With unitOfWorkAvailable true, the caller's transaction must already be open and the caller
-    /// completes it. Otherwise a transaction is opened and completed here.
-    /// </summary>
-    private async Task CreateAllAsync(IEnumerable<CreateObjectLabel> bulkCreate, bool unitOfWorkAvailable)
-    {
-        // Each label is mapped to a new entity stamped with the tenant and insert details from the
-        // operation context.
-        var commandAndEntityList = bulkCreate.Select(command =>
-        {
-            var entity = _mapper.Map<CreateObjectLabel, ObjectLabelEntity>(
-                command,
-                new ObjectLabelEntity());
-            entity.WithTenantId(_operationContextAccessor);
-            entity.AsInserted(_operationContextAccessor);
-            return (command,entity);
-        });
-        if (unitOfWorkAvailable)
-        {
-            await CreateAllAsyncInternal(commandAndEntityList);
-            return;
-        }
-        using var unitOfWork = CreateTransactionUow();
-
-        await CreateAllAsyncInternal(commandAndEntityList);
-        
-        await unitOfWork.CompleteAsync(CancellationToken);
-    }
 }

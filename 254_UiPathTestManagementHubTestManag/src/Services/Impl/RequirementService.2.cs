@@ -147,53 +147,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 .ToListAsync(CancellationToken);
         }
 
-        /// <inheritdoc />
-        public async Task UnassignTestCaseAsync(UnAssignTestCasesFromRequirement unAssignTestCasesFromRequirement)
-        {
-            using var uow = CreateTransactionUow();
-            var assignmentsToDelete = await GetQueryable<RequirementTestCaseAssignmentEntity>()
-                .Where(elem => unAssignTestCasesFromRequirement.TestCaseIds.Contains(elem.TestCaseId) &&
-                        elem.RequirementId == unAssignTestCasesFromRequirement.RequirementId)
-                .ToListAsync(CancellationToken);
-            // When no pair matches, the method returns with no tracking, no save and no event, and
-            // the transaction is left uncompleted.
-            if (!assignmentsToDelete.Any())
-            {
-                _logger.LogInformation($"UnAssignTestCaseAsync: no match between TestCaseIds and Requirement in linking Table.");
-                return;
-            }
 
-            GetEntitySet<RequirementTestCaseAssignmentEntity>().RemoveRange(assignmentsToDelete);
-            await TrackModificationAsync(new TrackModification()
-            {
-                ObjectType = Common.Enums.ObjectType.Requirement,
-                ObjectId = unAssignTestCasesFromRequirement.RequirementId
-            });
-            await uow.SaveChangesAsync(CancellationToken);
-
-            // The event is built from the rows actually deleted, not from the requested ids, so
-            // ids that were never linked do not appear in it.
-            await PublishFromAsync<TestCasesUnassignedFromRequirement>(assignmentsToDelete, e => e.CorrelationId = unAssignTestCasesFromRequirement.CorrelationId);
-
-            await uow.CompleteAsync(CancellationToken);
-        }
-
-        /// <inheritdoc/>
-        public async Task<PagingModel<RequirementDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
-        {
-            // Label names are resolved to ids first, because FilterByLabels filters by id.
-            var labels = await _labelService.GetIdsByName(searchObjectByLabelsRequestModel.Labels);
-
-            var request = _mapper.Map<PagingModelRequest<Guid>>(pagingSortingRequestModel);
-            // The search text is checked against ObjKey, Name and ForeignReference, and the
-            // results are limited to the requested project before paging.
-            var filteredEntities = GetQueryable()
-                .Filter(searchObjectByLabelsRequestModel.Search, (nameof(RequirementEntity.ObjKey), _ => new[] { nameof(RequirementEntity.ObjKey), nameof(RequirementEntity.Name), nameof(RequirementEntity.ForeignReference) }))
-                .FilterByLabels(labels)
-                .Where(x => x.ProjectId == searchObjectByLabelsRequestModel.ProjectId);
-
-            return await GetPagedElementsAsync(filteredEntities, request);
-        }
 
         public async Task GenerateTestCasesAsync(Guid requirementId)
         {

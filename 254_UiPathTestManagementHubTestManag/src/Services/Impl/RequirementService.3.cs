@@ -54,46 +54,6 @@ public partial class RequirementService : BaseEntityWithIdService<TestManagement
         await _customFieldValueService.DeleteAllByObjectIdAsync(entity.Id);
     }
 
-    public async Task<BulkDeleteResponseDto> BulkDeleteAsync(BulkDeleteRequestDto bulkReqPayload)
-    {
-        // Oversized batches are rejected before anything is deleted, so no partial work happens.
-        if (bulkReqPayload.Ids.Length > _applicationConfiguration.MaxObjectCountPerRequest)
-        {
-            throw new CustomInvalidOperationException(ApplicationErrorCode.RequestHandlingException, string.Format(ErrorCodes.Validation_BulkOperation_Max_Requirement_Count, _applicationConfiguration.MaxObjectCountPerRequest));
-        }
-
-        var exceptions = new List<Exception>();
-        foreach (var id in bulkReqPayload.Ids)
-        {
-            var delete = new DeleteRequirement()
-            {
-                Id = id,
-            }.UseCommandContext(_operationContextAccessor);
-            // A failing id is recorded and the loop moves on, so one bad requirement never stops
-            // the others; the call only reports counts.
-            try
-            {
-                await DeleteAsync(delete);
-            }
-            catch (Exception ex)
-            {
-                exceptions.Add(ex);
-            }
-        }
-
-        if (exceptions.Count > 0)
-        {
-            // The list is formatted into the message with its default ToString, so only the count
-            // is informative here.
-            _logger.LogError($"{nameof(DeleteRequirement)}, Number of exceptions = {exceptions.Count}, exceptions:  {exceptions}");
-        }
-
-        return new BulkDeleteResponseDto()
-        {
-            Failed = exceptions.Count,
-            Passed = bulkReqPayload.Ids.Length - exceptions.Count,
-        };
-    }
 
     public Task DeleteAsync(DeleteRequirement deleteRequirement)
         => DeleteEntityAsync(deleteRequirement, deleteRequirement.Id, true);

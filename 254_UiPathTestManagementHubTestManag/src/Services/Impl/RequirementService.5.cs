@@ -128,33 +128,5 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             };
         }
 
-        /// <summary>
-        /// Only queues the clone and returns. The copy itself is made later by
-        /// CloneRequirementBackgroundTaskHandler, up to 3 retries and within the clone timeout.
-        /// </summary>
-        public async Task CloneAsync(CloneCommand<CloneRequirement> command)
-        {
-            // Maps the chosen includes to a Requirement instance, which the background task
-            // arguments carry as the Includes value.
-            var includes = _mapper.Map<Requirement>(command.Includes);
-            var cloneArgs = new CloneBackgroundTaskArgs<Requirement>
-            {
-                Name = command.Name,
-                SourceId = command.SourceId,
-                CorrelationId = command.CorrelationId,
-                Includes = includes,
-                ProjectId = command.ProjectId,
-                TenantId = command.TenantId
-            };
-
-            await _backgroudTaskService.EnqueueAsync<CloneRequirementBackgroundTaskHandler>(cloneArgs, new BackgroundTaskOptions
-            {
-                ScheduledTime = DateTime.UtcNow,
-                CorrelationId = command.CorrelationId,
-                TenantId = (KeyValue)command.TenantId,
-                MaxRetries = 3,
-                Timeout = TmhConstants.CloneBackgroundTaskTimeout
-            });
-        }
     }
 }

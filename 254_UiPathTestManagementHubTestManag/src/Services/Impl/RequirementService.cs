@@ -248,11 +248,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             return FindEntityByIdAsync(requirementId);
         }
 
-        public async Task<RequirementDto> GetByObjKeyAsync(string objkey)
-        {
-            var requirement = await FindEntityByObjKey(objkey);
-            return Map<RequirementDto>(requirement);
-        }
 
         public async Task<RequirementDto> GetByObjKeyAndProjectIdAsync(string objKey, Guid projectId)
         {

@@ -59,11 +59,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             }
         }
 
-        public async Task<TestCaseDto> UpdateTestCaseAutomationNamesAsync(UpdateTestCaseAutomationNames updateTestCaseAutomationNames)
-        {
-            var entity = await UpdateEntityAsync(updateTestCaseAutomationNames, updateTestCaseAutomationNames.TestCaseId);
-            return MapToDto(entity);
-        }
 
         public async Task<TestCaseDto> UpdateTestCaseAsync(UpdateTestCase updateTestCase)
         {

@@ -84,29 +84,6 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         return MapToDto(entity);
     }
 
-    public async Task<TestCaseDto> UpdateTestCaseAutomationAsync(UpdateTestCaseAutomation updateTestCaseAutomation)
-    {
-        try
-        {
-            var entity = await UpdateEntityAsync(updateTestCaseAutomation, updateTestCaseAutomation.TestCaseId);
-            return MapToDto(entity);
-        }
-        catch (CustomDuplicateUniqueConstraintException ex)
-        {
-            var data = new Dictionary<string, object>();
-            // If the caught exception carries no Data, iterating its Keys throws a
-            // NullReferenceException that replaces the duplicate-constraint error.
-            foreach (var key in ex.Data?.Keys)
-            {
-                var strKey = key.ToString();
-                data.Add(strKey, ex.Data[key]);
-            }
-
-            // Rethrows with the automation-specific error code while keeping the original
-            // exception as inner and copying its data with string keys.
-            throw new CustomDuplicateUniqueConstraintException(ErrorCodes.ResponseError_UpdateTestCaseAutomationId_AutomationId_Already_Linked, ex, data);
-        }
-    }
 
     public async Task<TestCaseDto> UpdateTestCaseAutomationNamesAsync(UpdateTestCaseAutomationNames updateTestCaseAutomationNames)
     {
@@ -135,73 +112,13 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
             .ToListAsync(CancellationToken);
     }
 
-    public async Task PatchAsync(Patch<TestCaseDto> patchCommand, bool allowExternalEntity = true)
-    {
-        // The flag is stored in context data before patching so that PatchEntityAsync can read it;
-        // setting it afterwards would have no effect on this patch.
-        SetContextData(AllowExternalEntityProperty, allowExternalEntity);
-        // The patch is converted to target the entity type because it is applied to the stored
-        // entity, not to the DTO.
-        var patcher = _mapper.Map<JsonPatchDocument<TestCaseEntity>>(patchCommand.PatchDocument);
 
-        await PatchEntityAsync(patchCommand, patcher, patchCommand.Id);
-    }
-
-    [StudioUsage]
-    [Obsolete("Deprecated. New paging method should be used.")]
-    public async Task<PagingModel<T>> GetByProjectIdPagedAndSortedWithSearchAsync<T>(Guid projectId, PagingAndSortingRequestModel requestModel, string searchToken, bool showCasesWithAutomationdId) where T : TestCaseDto
-    {
-        var dbQuery = GetQueryable(elem => elem.ProjectId == projectId);
-
-        if (showCasesWithAutomationdId)
-            dbQuery = dbQuery.Where(x => !string.IsNullOrWhiteSpace(x.AutomationId) && !string.IsNullOrWhiteSpace(x.AutomationProjectId) && !string.IsNullOrWhiteSpace(x.AutomationProjectName));
-
-        // The count is taken before paging so the total reflects every matching row, not just the
-        // returned page.
-        var totalCount = await dbQuery.CountAsync(CancellationToken);
-
-        // Only null or an empty string skips the search; a whitespace-only token is still passed
-        // to the search.
-        if (!(searchToken == null || searchToken == ""))
-        {
-            // The search runs against the already filtered query, so the ranked Ids are limited to
-            // this project and, when requested, to automated cases.
-            var dbSearchQuery = (await SearchQueryAsync(dbQuery, searchToken)).Select(t => new { Id = t.Id, Rank = t.Rank }).ToList();
-            var testCaseIds = dbSearchQuery.Select(t => t.Id).Distinct();
-
-            dbQuery = dbQuery.Where(t => testCaseIds.Contains(t.Id));
-
-            // The ranking list is already materialized, so each row's rank is looked up by Id in
-            // memory; a test case matched more than once by the search makes SingleOrDefault
-            // throw, and the later OrderByCustomField call replaces this ordering rather than
-            // refining it.
-            dbQuery = dbQuery.OrderByDescending(t => dbSearchQuery.SingleOrDefault(p => p.Id == t.Id).Rank);
-
-            // With a search token the total is the number of search hits rather than the filtered
-            // row count taken above, so duplicate hits for one test case would inflate it.
-            totalCount = dbSearchQuery.Count();
-        }
-        dbQuery = dbQuery.OrderByCustomField(requestModel.SortColumn, requestModel.SortAscending, "UpdatedTime");
-        dbQuery = dbQuery.Skip(requestModel.DbSkip);
-        dbQuery = dbQuery.Take(requestModel.DbTake);
-        var entities = await dbQuery.ProjectTo<T>(_mapper.ConfigurationProvider).AsNoTracking().ToArrayAsync(CancellationToken);
-
-        return new PagingModel<T>(totalCount, entities);
-    }
 
     public Task DeleteAsync(DeleteTestCase deleteTestCase)
     {
         return DeleteEntityAsync(deleteTestCase, deleteTestCase.Id);
     }
 
-    public async Task<PagingModel<TestCaseDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
-    {
-        // A test case matches only when it carries every requested label; an empty label list
-        // matches all test cases.
-        var elements = GetQueryable().Where(x => searchObjectByLabelsRequestModel.Labels.All(label => x.Labels.Any(_ => _.Label.Label == label)));
-
-        return await PagingModel<TestCaseDto>.PagingSkipTakeAsync(_mapper, elements, pagingSortingRequestModel, CancellationToken);
-    }
 
     public async Task<BulkDeleteResponseDto> BulkDeleteAsync(BulkDeleteRequestDto bulkReqPayload)
     {

@@ -30,14 +30,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {
-    public async Task<PagingModel<TestCaseDto>> GetAsync(TestCasesRequestModel requestModel)
-    {
-        _logger.LogDebug("{Method}() - {Request}", nameof(GetAsync), requestModel);
-
-        // Filters are applied before paging, so Top and Skip count only the matching test cases.
-        var result = FetchTestCasesAndApplyFilters(requestModel);
-        return await PagingModel<TestCaseDto>.PagingSkipTakeAsync(_mapper, result, requestModel.Top, requestModel.Skip, CancellationToken);
-    }
 
     public async Task<IEnumerable<TestCaseDto>> GetForExternalApplicationsAsync()
     {

@@ -32,20 +32,6 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
             .SingleOrDefaultAsync(cancellationToken: CancellationToken);
     }
 
-    public async Task<IEnumerable<TestCaseDto>> GetBatchAsync(List<Guid> testCaseIds)
-    {
-        _logger.LogDebug("{Method}() - {TestCaseIds}", nameof(GetBatchAsync), string.Join(',', testCaseIds?.ToArray()));
-
-        // Contains becomes an SQL IN list. Unknown ids are skipped, duplicate ids give one row
-        // each, and the result order is whatever the database returns.
-        var testCases = await GetQueryable()
-            .Where(ts => testCaseIds.Contains(ts.Id))
-            .ToListAsync(cancellationToken: CancellationToken);
-
-        var testCasesDto = _mapper.Map<IEnumerable<TestCaseDto>>(testCases);
-
-        return testCasesDto;
-    }
 
     public async Task<TestCaseDto?> FindByAutomationIdAsync(Guid automationId, bool throwNotFound = false)
     {

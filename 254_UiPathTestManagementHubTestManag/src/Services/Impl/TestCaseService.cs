@@ -295,15 +295,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             return _mapper.Map<TestCaseDto>(testCaseEntity);
         }
 
-        public async Task<IEnumerable<TestCaseDto>> GetByAutomationIdsAsync(Guid projectId, IList<Guid> automationIds)
-        {
-            var entities = await GetQueryable()
-                .AsNoTracking()
-                .Where(x => x.ProjectId == projectId && x.AutomationId != null && automationIds.Contains(x.AutomationId.Value))
-                .ToListAsync(CancellationToken);
-
-            return _mapper.Map<IEnumerable<TestCaseDto>>(entities);
-        }
 
         public async Task<IEnumerable<TestCaseDto>> GetByAutomationIdsAsync(IList<Guid> automationIds)
         {

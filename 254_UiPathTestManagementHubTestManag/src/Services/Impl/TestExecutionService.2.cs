@@ -37,49 +37,6 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
     }
 
     #region BULK-OPERATIONS
-    public async Task<BulkDeleteResponseDto> BulkDeleteAsync(BulkDeleteRequestDto bulkReqPayload)
-    {
-        // The cap is checked before any deletion, so an oversized request deletes nothing.
-        if (bulkReqPayload.Ids.Length > _applicationConfiguration.MaxObjectCountPerRequest)
-        {
-            throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationError,
-                string.Format(ErrorCodes.Validation_BulkOperation_Max_TestExecution_Count,
-                    _applicationConfiguration.MaxObjectCountPerRequest));
-        }
-
-        List<Exception> exceptions = new List<Exception>();
-        foreach (Guid id in bulkReqPayload.Ids)
-        {
-            DeleteTestExecution command = new DeleteTestExecution { Id = id }
-                                          .UseCommandContext(_operationContextAccessor);
-
-            // Each id is deleted on its own; one failure is recorded and the loop continues, so
-            // earlier deletions are not rolled back.
-            try
-            {
-                await DeleteAsync(command);
-            }
-            catch (Exception ex)
-            {
-                exceptions.Add(ex);
-            }
-        }
-
-        if (exceptions.Count > 0)
-        {
-            _logger.LogError($"{nameof(DeleteTestExecution)}, " +
-                             $"Number of exceptions = {exceptions.Count}, " +
-                             $"exceptions:  {exceptions}");
-        }
-
-        // Passed counts every id not failed, so duplicate ids are counted as often as they appear,
-        // e.g. 5 ids with 2 failures gives Passed 3.
-        return new BulkDeleteResponseDto
-        {
-            Failed = exceptions.Count,
-            Passed = bulkReqPayload.Ids.Length - exceptions.Count
-        };
-    }
     #endregion BULK-OPERATIONS
 
 

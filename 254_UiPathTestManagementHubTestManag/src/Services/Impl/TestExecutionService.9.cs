@@ -20,15 +20,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
     public partial class TestExecutionService : BaseEntityWithIdService<TestManagementDbContext, TestExecutionEntity, TestExecutionDto>, ITestExecutionService, ITestExecutionQueryService
     {
-        public async Task UpdateEnforceExecutionOrderAsync(UpdateEnforceExecutionOrder updateEnforceExecutionOrder)
-        {
-            var entity = await UpdateEntityAsync(updateEnforceExecutionOrder, updateEnforceExecutionOrder.TestExecutionId);
-        }
 
-        public async Task UpdateExecutionTypeAsync(UpdateExecutionType updateExecutionType)
-        {
-            var entity = await UpdateEntityAsync(updateExecutionType, updateExecutionType.TestExecutionId);
-        }
 
         public async Task<TestExecutionDto> UpdateTestExecutionFromImportAsync(UpdateTestExecutionFromImport updateTestExecutionFromImport)
         {

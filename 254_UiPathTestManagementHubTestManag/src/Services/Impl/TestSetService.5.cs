@@ -24,35 +24,7 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
 [UnitOfWork(false, reason: "Calls Orchestrator in the same Uow in StartExecuteAsync -> StartExecuteExternal -> ExternalTestSetsProcessManager -> OrchestratorFacade -> StartExecuteExternalAsync ")]
-public partial class TestSetService(
-    IMapper mapper,
-    IPermissionService permissionService,
-    ISimpleServiceBus simpleServiceBus,
-    AuthorizationService<TestManagementDbContext, TestSetEntity> authorizationService,
-    IValidationService<TestManagementDbContext, TestSetEntity, TestSetDto> validationService,
-    IBrowseService<TestSetEntity> browseService,
-    UnitOfWorkManager unitOfWorkManager,
-    IExternalEntitySyncService externalEntitySyncService,
-    IOperationContextAccessor operationContextAccessor,
-    ILoggingScopeFactory loggingScopeFactory,
-    IModelBuilderService modelBuilderService,
-    ITestManagementCacheInvalidator cacheInvalidator,
-    ISearchService<TestSetEntity> searchService,
-    ICustomFieldValueService customFieldValueService,
-    IDateTimePickerCacheService dateTimePickerCacheService,
-    IObjectLabelService objectLabelService)
-    : BaseEntityWithIdService<TestManagementDbContext, TestSetEntity, TestSetDto>(mapper,
-            permissionService,
-            simpleServiceBus,
-            authorizationService,
-            validationService,
-            browseService,
-            unitOfWorkManager,
-            operationContextAccessor,
-            loggingScopeFactory,
-            cacheInvalidator),
-        ITestSetService,
-        ICloneService<CloneTestSet>
+public partial class TestSetService
 {
     public async Task<TestExecutionDto> ExecuteAsync(ExecuteTestSet executeTestSet)
     {
