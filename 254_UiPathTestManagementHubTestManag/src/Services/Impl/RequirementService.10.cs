@@ -97,7 +97,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             await PublishFromAsync<TestCasesUnassignedFromRequirement>(existingAssignments, dtr =>
             {
                 dtr.RequirementId = unAssignTestCasesFromRequirement.RequirementId;
-                dtr.TestCaseIds = unAssignTestCasesFromRequirement.TestCaseIds;
+                dtr.TestCasesUnassigned = unAssignTestCasesFromRequirement.TestCaseIds;
             });
             // Completion comes after the publish, so the event and the removal are committed
             // together by the unit of work.

@@ -149,6 +149,23 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
 
 
+        /// <inheritdoc/>
+        public async Task<PagingModel<RequirementDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
+        {
+            // Label names are resolved to ids first, because FilterByLabels filters by id.
+            var labels = await _labelService.GetIdsByName(searchObjectByLabelsRequestModel.Labels);
+
+            var request = _mapper.Map<PagingModelRequest<Guid>>(pagingSortingRequestModel);
+            // The search text is checked against ObjKey, Name and ForeignReference, and the
+            // results are limited to the requested project before paging.
+            var filteredEntities = GetQueryable()
+                .Filter(searchObjectByLabelsRequestModel.Search, (nameof(RequirementEntity.ObjKey), _ => new[] { nameof(RequirementEntity.ObjKey), nameof(RequirementEntity.Name), nameof(RequirementEntity.ForeignReference) }))
+                .FilterByLabels(labels)
+                .Where(x => x.ProjectId == searchObjectByLabelsRequestModel.ProjectId);
+
+            return await GetPagedElementsAsync(filteredEntities, request);
+        }
+
         public async Task GenerateTestCasesAsync(Guid requirementId)
         {
             var createTestCasesFromRequirement = new GenerateTestCasesForRequirement

@@ -13,6 +13,7 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
+using UiPath.TestManagementHub.SimpleServiceBus.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
@@ -23,7 +24,9 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-public partial class RequirementService
+[UnitOfWork]
+public partial class RequirementService(TestManagementDbContext dbContext, IMapper mapper, ILoggerFactory loggerFactory, IConfiguration configuration, IRequirementApplicationConfigurationProvider applicationConfigurationProvider)
+    : BaseEntityWithIdService<TestManagementDbContext, RequirementEntity, RequirementDto>(dbContext, mapper, loggerFactory, configuration, applicationConfigurationProvider), IRequirementService, ICloneService<CloneRequirement>
 {
     /// <summary>
     /// Uses the requirements-specific request model and filters instead of the base service's
@@ -63,6 +66,28 @@ public partial class RequirementService
         }
         var pagingModel = await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, requirements, pagingSortingRequestModel.Top, pagingSortingRequestModel.Skip, CancellationToken);
         return pagingModel;
+    }
+
+    public async Task<RequirementDto> GetByObjKeyAsync(string objKey, Guid projectId)
+    {
+        // An empty project id means no project scope, so the lookup falls back to the key-only
+        // search across all projects.
+        if (projectId == Guid.Empty) 
+        {
+            return await GetByObjKeyAsync(objKey);
+        }
+
+        var persisted = await GetQueryable().FirstOrDefaultAsync(f => f.ObjKey == objKey && f.ProjectId == projectId, CancellationToken);
+
+        if (persisted == null)
+        {
+            // Both the key and the project id are attached to the not-found error so the caller
+            // can tell which scope failed.
+            throw new CustomNotFoundException(ErrorCodes.NotFound_Requirement, new Dictionary<string, object> { { "objKey", objKey }, { "projectId", projectId } }); 
+        }
+
+        var dto = Map<RequirementDto>(persisted);
+        return dto;
     }
 
     public async Task<RequirementDto> GetByObjKeyAsync(string objkey)
@@ -177,6 +202,25 @@ public partial class RequirementService
 
         var testCasesLogsDtos = await Intent<ITestCaseLogService>().GetTestCaseLogsByTestExecutionIds(filterOption);
         return testCasesLogsDtos;
+    }
+
+    /// <summary>
+    /// Filters are chained in order: folder within the project, labels, state, then search text;
+    /// sorting is applied last.
+    /// </summary>
+    private IQueryable<RequirementEntity> FetchRequirementsAndApplyFilters(RequirementsRequestModel filterRequest)
+    {
+        var queryable = GetQueryable();
+
+        var filterBuilder = new RequirementFilterBuilder<RequirementEntity>(queryable);
+        var requirements = filterBuilder.FilterByRequirementFolderKey(filterRequest.ProjectId, filterRequest.RequirementFolderKey)
+                                        .FilterByObjectLabels(filterRequest.LabelsFilterOption)
+                                        .FilterByRequirementState(filterRequest.RequirementState)
+                                        .FilterBySearch(filterRequest.SearchText)
+                                        .GetQueryable();
+
+        requirements = requirements.Sort(filterRequest.OrderBy);
+        return requirements;
     }
 
     public async Task<PagingModel<RequirementDto>> GetRequirementsByFilterAsync(RequirementsRequestModel filterRequest)

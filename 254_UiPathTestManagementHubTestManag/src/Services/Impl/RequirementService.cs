@@ -249,6 +249,12 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         }
 
 
+        public async Task<RequirementDto> GetByObjKeyAsync(string objkey)
+        {
+            var requirement = await FindEntityByObjKey(objkey);
+            return Map<RequirementDto>(requirement);
+        }
+
         public async Task<RequirementDto> GetByObjKeyAndProjectIdAsync(string objKey, Guid projectId)
         {
             // An empty project id falls back to a lookup by key alone. Keys are generated per

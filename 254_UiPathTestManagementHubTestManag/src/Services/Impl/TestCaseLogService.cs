@@ -923,7 +923,7 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
 
         if (testCaseLogsRequestModel.OnlyFailed)
         {
-            testCaseLogs = testCaseLogs.Where(p => p.Result == Result.Fail);
+            testCaseLogs = testCaseLogs.Where(p => p.Result == Result.Failed);
         }
 
         if (!string.IsNullOrWhiteSpace(testCaseLogsRequestModel.Search))
