@@ -37,7 +37,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         private readonly ILogger<DefectFacade> _logger;
 		private readonly IDefectService _defectService;
 		private readonly IConnectorFacade _connectorFacade;
-		private readonly ITestCaseLogService _testCaseLogService;
+		private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
 		private readonly ITestStepLogService _testStepLogService;
 		private readonly ITestExecutionService _testExecutionService;
 		private readonly ITestCaseLogAssertionService _testCaseLogAssertionService;
@@ -53,7 +53,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			IMapper mapper,
 			IDefectService defectService,
 			IConnectorFacade connectorFacade,
-			ITestCaseLogService testCaseLogService,
+			Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
 			ITestStepLogService testStepLogService,
 			ITestExecutionService testExecutionService,
 			ITestCaseLogAssertionService testCaseLogAssertionService,

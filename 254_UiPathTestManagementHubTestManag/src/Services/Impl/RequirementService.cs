@@ -42,7 +42,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         private readonly IObjectLabelService _objectLabelService;
         private readonly ICustomFieldValueService _customFieldValueService;
         private readonly ITestCaseService _testCaseService;
-        private readonly ITestCaseLogService _testCaseLogService;
+        private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
         private readonly ApplicationConfiguration _applicationConfiguration;
         private readonly IBackgroundTaskService<CoreBackgroundTask> _backgroudTaskService;
         private readonly IUserService _userService;
@@ -55,7 +55,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             ICustomFieldValueService customFieldValueService,
             ITestCaseService testCaseService,
             IUserService userService,
-            ITestCaseLogService testCaseLogService,
+            Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
             IBackgroundTaskService<CoreBackgroundTask> taskService,
             IOptions<ApplicationConfiguration> applicationCofiguration,
             IOptions<SearchConfiguration> searchConfiguration)

@@ -29,7 +29,7 @@ public class TestCaseLogArtifactsService : ITestCaseLogArtifactsService
 
     private readonly IRobotLogsService _robotLogsService;
 
-    private readonly ITestCaseLogService _testCaseLogService;
+    private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
 
     private readonly IApplicationRoutingService _applicationRoutingService;
 
@@ -39,7 +39,7 @@ public class TestCaseLogArtifactsService : ITestCaseLogArtifactsService
         IServiceUtilities<TestCaseLogArtifactsService> serviceUtilities,
         ITestCaseLogAssertionService assertionService, 
         IRobotLogsService robotLogsService, 
-        ITestCaseLogService testCaseLogService,
+        Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
         IServiceProxy<IAssertionAttachmentService> assertionAttachmentServiceProxy,
         IApplicationRoutingService applicationRoutingService)
     {

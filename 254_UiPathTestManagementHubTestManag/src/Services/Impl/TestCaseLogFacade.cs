@@ -38,7 +38,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
     private const string AttachmentDownloadEndpoint =
         "/api/v2/{0}/attachments/testcaselog/{1}/download";
 
-    private readonly ITestCaseLogService _testCaseLogService;
+    private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
     private readonly ITestCaseLogArtifactsService _testCaseLogArtifactsService;
     private readonly IMapper _mapper;
     private readonly ITestExecutionService _testExecutionService;
@@ -48,7 +48,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
     private readonly IApplicationRoutingService _applicationRoutingService;
     private readonly StorageConfiguration _storageConfiguration;
 
-    public TestCaseLogFacade(ITestCaseLogService testCaseLogService,
+    public TestCaseLogFacade(Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
         ITestCaseLogArtifactsService testCaseLogArtifactsService,
         IMapper mapper,
         ITestExecutionService testExecutionService,

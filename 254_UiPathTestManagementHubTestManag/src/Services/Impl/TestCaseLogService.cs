@@ -35,7 +35,7 @@ using UiPath.Scheduler.Core.BackgroundTasks;
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
 [UnitOfWork(true, null)]
-public partial class TestCaseLogService : BaseEntityService<TestManagementDbContext, TestCaseLogEntity, TestCaseLogDto, TestCaseLogKey>, ITestCaseLogService,
+public partial class TestCaseLogService : BaseEntityService<TestManagementDbContext, TestCaseLogEntity, TestCaseLogDto, TestCaseLogKey>, Abstractions.ServiceInterfaces.ITestCaseLogService,
     ITestCaseLogQueryService
 {
     private readonly ApplicationConfiguration _applicationConfiguration;

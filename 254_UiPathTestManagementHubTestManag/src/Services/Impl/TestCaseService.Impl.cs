@@ -99,7 +99,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // The log service is resolved from its own scope, which is disposed when this
                 // block ends.
                 using var serviceScope = _serviceScopeFactory.CreateScope();
-                var testCaseLogService = serviceScope.ServiceProvider.GetService<ITestCaseLogService>();
+                var testCaseLogService = serviceScope.ServiceProvider.GetService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
 
                 // Runs the query built so far and loads every matching id into memory.
                 var allTestCasesIds = await queryable

@@ -20,7 +20,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
     public class TestExecutionFacade : ITestExecutionFacade
     {
         private readonly ITestExecutionService _testExecutionService;
-        private readonly ITestCaseLogService _testCaseLogService;
+        private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
         private readonly ITestCaseService _testCaseService;
         private readonly IOperationContextAccessor _operationContextAccessor;
         private readonly IServiceScopeFactory _serviceScopeFactory;
@@ -28,7 +28,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
         public TestExecutionFacade(
             ITestExecutionService testExecutionService,
-            ITestCaseLogService testCaseLogService,
+            Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
             ITestCaseService testCaseService,
             IServiceScopeFactory serviceScopeFactory,
             ISimpleServiceBus simpleServiceBus,

@@ -81,7 +81,7 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // which are disposed when the block ends, after the event is published.
                 using (IServiceScope scope = _serviceScopeFactory.CreateScope())
                 {
-                    var tcLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+                    var tcLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
                     var testCaseLogs = await tcLogService.GetAllByExecutionIdAsync(entity.Id);
 
                     // Unlike the finish event above, this event takes its correlation and context

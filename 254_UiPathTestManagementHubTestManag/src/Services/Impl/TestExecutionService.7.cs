@@ -90,7 +90,7 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             // The log service is resolved from a fresh scope created here, and that scope is
             // disposed when this branch returns.
             using var scope = _serviceFactory.CreateScope();
-            var _testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+            var _testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
 
             // A null id list is treated as empty rather than passed through.
             var logs = await _testCaseLogService.GetLatestMultipleTestCaseLogs(finishTestReExecutionCommand.EntityIds ?? new List<Guid>(), entity.Id);

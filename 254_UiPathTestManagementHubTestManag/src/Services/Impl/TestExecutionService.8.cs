@@ -102,7 +102,7 @@ public partial class TestExecutionService :
                 // disposed once the event is published.
                 using (var scope = _serviceScopeFactory.CreateScope())
                 {
-                    var testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+                    var testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
                     // Unlike the plain finish, results here are mapped in memory from the loaded
                     // logs, and the correlation id comes from the operation context instead of the
                     // command.

@@ -228,7 +228,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Log deletion resolves its service from a new DI scope rather than this service's own
             // scope. That service therefore may not share this DbContext or its change tracking.
             using var scope = _serviceScopeFactory.CreateScope();
-            var testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+            var testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
             // The logs are soft-deleted only after the execution delete has completed, in a
             // separate call. If this call fails, the execution is already gone while its logs
             // remain.

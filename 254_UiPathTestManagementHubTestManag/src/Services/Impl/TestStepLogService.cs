@@ -32,7 +32,7 @@ public class TestStepLogService(
         // Each lookup resolves its service from a newly created scope, separate from this
         // service's own scope. A missing step log makes GetByIdAsync throw CustomNotFoundException
         // before any other service is asked.
-        var testCaseLogDto = await _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestCaseLogService>().GetByIdAsync(testStepLogDto.TestCaseLogId, true);
+        var testCaseLogDto = await _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>().GetByIdAsync(testStepLogDto.TestCaseLogId, true);
 
         var testCaseDto = await _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestCaseService>().GetByIdAsync(testCaseLogDto.TestCaseId);
 
