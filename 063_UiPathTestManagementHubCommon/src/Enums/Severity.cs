@@ -23,5 +23,17 @@ public enum Severity
     INF = 11,
     Debug = 20,
     None = 21,
-    Documentation = 22
+    Documentation = 22,
+    Critical = 23,
+    High = 24,
+    LowCritical = 25,
+    Low = 26,
+    Info = 27,
+    Verbose = 28,
+    Log = 29,
+    Silent = 30,
+    Labs = 31,
+    Egale = 32,
+    ReadEvents_Unfiltered = 33,
+    WriteEvents_Unfiltered = 34
 }

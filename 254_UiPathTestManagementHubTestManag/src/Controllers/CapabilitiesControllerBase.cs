@@ -7,6 +7,7 @@ using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -14,12 +15,12 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// Shared capability endpoints; OAuth access is marked Forbidden, so only interactive users reach
 /// these actions.
 /// </summary>
-[UiAuthorize(RequiredPolicies = UiPolicyNames.IsUser)]
-[OAuthAuthorize(RequiredPolicies = OAuthScopeNames.Forbidden)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
+[OAuthAuthorize(OAuthScopeNames.Forbidden)]
 [ApiController]
 [ProducesResponseType(401)]
 [ProducesResponseType(500)]
-[EndpointSeverity]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
 public abstract class CapabilitiesControllerBase : AuthorizableControllerBase<CapabilitiesControllerBase>
 {
     private readonly IConnectorFacade _connectorFacade;

@@ -11,6 +11,8 @@ using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -19,9 +21,9 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// </summary>
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/[controller]")]
-[UiAuthorize(RequiredPolicies = UiPolicyNames.IsLicensedUser)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
 [ProducesResponseType(403)]
-[HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
+[HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
 public class ConnectorsController : ConnectorsControllerBase
 {
     public ConnectorsController(

@@ -15,6 +15,8 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -22,13 +24,13 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// Connector management requires project settings CRUD permission on every action, and OAuth
 /// callers are forbidden.
 /// </summary>
-[OAuthAuthorize(RequiredPolicies = OAuthScopeNames.Forbidden)]
+[OAuthAuthorize(OAuthScopeNames.Forbidden)]
 [ApiController]
 [ProducesResponseType(400)]
 [ProducesResponseType(401)]
 [ProducesResponseType(500)]
-[HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
-[EndpointSeverity]
+[HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
 public abstract class ConnectorsControllerBase : AuthorizableControllerBase<ConnectorsControllerBase>
 {
     /// <summary>

@@ -13,6 +13,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using Microsoft.AspNetCore.JsonPatch;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -20,13 +22,13 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// Reads need a user session or the custom field definitions OAuth scope; writes also require
 /// project settings CRUD permission.
 /// </summary>
-[UiAuthorize(RequiredPolicies = UiPolicyNames.IsUser)]
-[OAuthAuthorize(RequiredPolicies = OAuthScopeNames.TmCustomFieldDefinitions)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
+[OAuthAuthorize(OAuthScopeNames.CustomFieldDefinitions)]
 [ApiController]
 [ProducesResponseType(400)]
 [ProducesResponseType(401)]
 [ProducesResponseType(500)]
-[EndpointSeverity]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
 public abstract class CustomFieldDefinitionsControllerBase : AuthorizableControllerBase<CustomFieldDefinitionsControllerBase>
 {
     protected readonly ICustomFieldDefinitionService _customFieldDefinitionService;
@@ -63,7 +65,7 @@ public abstract class CustomFieldDefinitionsControllerBase : AuthorizableControl
     /// <summary>
     /// Creation is limited to users with settings permission; plain reads stay open.
     /// </summary>
-    [HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
     [HttpPost]
     [Produces("application/json")]
     [Consumes("application/json")]
@@ -79,7 +81,7 @@ public abstract class CustomFieldDefinitionsControllerBase : AuthorizableControl
         return CreatedAtAction(nameof(GetById), new { createdDto.Id, createdDto.ProjectId }, createdDto);
     }
 
-    [HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
     [HttpDelete("{id}")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
@@ -89,7 +91,7 @@ public abstract class CustomFieldDefinitionsControllerBase : AuthorizableControl
         return NoContent();
     }
 
-    [HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
     [HttpPut("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
@@ -106,7 +108,7 @@ public abstract class CustomFieldDefinitionsControllerBase : AuthorizableControl
         return NoContent();
     }
 
-    [HasPermissionOnProject(AuthPermissions.ProjectSettings.CRUD)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ProjectSettingsCrud)]
     [HttpPatch("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]

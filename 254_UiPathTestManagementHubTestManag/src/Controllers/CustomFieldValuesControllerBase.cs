@@ -27,7 +27,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ProducesResponseType(401)]
 [ProducesResponseType(400)]
 [ProducesResponseType(500)]
-[EndpointSeverity(Severity.Low, canOverride: true)]
+[EndpointSeverity(Severity.Low, true)]
 [UiAuthorize("IsUser")]
 public abstract class CustomFieldValuesControllerBase : AuthorizableControllerBase<CustomFieldValuesControllerBase>
 {

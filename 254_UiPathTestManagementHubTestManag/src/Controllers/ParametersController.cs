@@ -24,6 +24,7 @@ using DeleteParameter = UiPath.TestManagementHub.TestManagement.Abstractions.Com
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -35,7 +36,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/{objectType}/{objectId}/[controller]")]
 [ApiController]
-[UiAuthorize(IsUser = true)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
 [OAuthAuthorize("TM.TestCases")]
 [ProducesResponseType(400)]
 [ProducesResponseType(401)]
@@ -122,7 +123,7 @@ public class ParametersController : AuthorizableControllerBase<ParametersControl
     [HttpPost]
     [Produces("application/json")]
     [ProducesResponseType(201)]
-    [UiAuthorize(IsLicensedUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     public async Task<ActionResult<ParameterDto>> Create(
         [FromBody] CreateParameterRequest createParameterRequest,
         [FromRoute(Name = "objectType")] ObjectType objectType,
@@ -149,7 +150,7 @@ public class ParametersController : AuthorizableControllerBase<ParametersControl
     [HttpDelete("{id}")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [UiAuthorize(IsLicensedUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     public async Task<ActionResult> Delete(
         [FromRoute(Name = "id")] Guid id,
         [FromRoute(Name = "objectType")] ObjectType objectType,
@@ -175,11 +176,11 @@ public class ParametersController : AuthorizableControllerBase<ParametersControl
     [HttpPost("delete")]
     [ProducesResponseType(200)]
     [ProducesResponseType(404)]
-    [UiAuthorize(IsLicensedUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [SwaggerOperation(
         summary: $"Use this endpoint to delete multiple parameters.",
         description: $"The number of parameters has an upper limit of " + $"{{{nameof(ValidationsHandler.MaxObjectCountPerRequest)}}}" + " per request.",
-        deprecated: false)]
+        isDeprecated: false)]
     public async Task<ActionResult> BulkDelete(
         [FromBody] BulkDeleteRequestDto bulkDeleteRequestDto,
         [FromRoute(Name = "objectType")] ObjectType objectType,
@@ -198,7 +199,7 @@ public class ParametersController : AuthorizableControllerBase<ParametersControl
     [HttpPut("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
-    [UiAuthorize(IsLicensedUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     public async Task<ActionResult> Update(
         [FromBody] UpdateParameterRequest updateParameterRequest,
         [FromRoute(Name = "id")] Guid id,

@@ -21,6 +21,7 @@ using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -31,7 +32,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ApiVersion("2.0")]
     [Route("api/v{version:apiVersion}/{projectId}/permissions/project")]
     [ApiController]
-    [UiAuthorize(IsUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
     [OAuthAuthorize("TM.Projects")]
     [ProducesResponseType(400)]
     [ProducesResponseType(401)]
@@ -71,7 +72,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [Consumes("application/json")]
         [Produces("application/json")]
         [ProducesResponseType(201)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> Assign(Guid projectId, [FromBody] AssignRolesToUsersRequest assignRolesToUsersRequest)
         {
@@ -87,7 +88,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpPost("editRoles")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<IActionResult> Edit(Guid projectId, [FromBody] EditRolesUserRequest editRolesUserRequest)
         {
@@ -101,7 +102,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpPost("delete")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> Delete(Guid projectId, [FromBody] DeleteProjectPermissionsRequest deleteProjectPermissionsRequest)
         {
@@ -119,7 +120,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [Consumes("application/json")]
         [Produces("application/json")]
         [ProducesResponseType(201)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> TransferOwnership(Guid projectId, [FromBody] TransferOwnershipRequest transferOwnershipRequest)
         {
@@ -138,7 +139,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpGet("roles")]
         [Produces("application/json")]
         [ProducesResponseType(200)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<IEnumerable<RoleDto>>> GetAllRoles()
         {

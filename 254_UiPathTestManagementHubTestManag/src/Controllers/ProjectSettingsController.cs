@@ -10,6 +10,8 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 using RoleRequirement = UiPath.TestManagementHub.WebApiCommon.Authorization.RoleRequirement;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
@@ -17,8 +19,8 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/[controller]")]
 [ApiController]
-[UiAuthorize(RoleRequirement.IsUser)]
-[OAuthAuthorize(AuthorizationScopes.Projects)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
+[OAuthAuthorize(OAuthScopeNames.Projects)]
 [Produces("application/json")]
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
@@ -49,7 +51,7 @@ public class ProjectSettingsController :  AuthorizableControllerBase<ProjectSett
 	/// </remarks>
 	[HttpGet]
 	[ProducesResponseType(StatusCodes.Status200OK)]
-	[HasPermissionOnProject("projectId", Permissions.Project.Read)]
+	[HasPermissionOnProject("projectId", RbacPermissionNameConstants.ProjectRead)]
 	public async Task<ActionResult<ProjectSettingsDto>> GetProjectSettings([FromRoute] Guid projectId)
 	{
 		var projectSettings = await _projectSettingsService.GetForProjectIdAsync(projectId);
@@ -63,8 +65,8 @@ public class ProjectSettingsController :  AuthorizableControllerBase<ProjectSett
 	/// This will save the json config of the project settings for the requested project
 	/// </remarks>
 	[HttpPut]
-	[UiAuthorize(RoleRequirement.IsLicensedUser)]
-	[HasPermissionOnProject("projectId", Permissions.Project.Edit)]
+	[UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+	[HasPermissionOnProject("projectId", RbacPermissionNameConstants.ProjectEdit)]
 	[Consumes("application/json")]
 	[ProducesResponseType(StatusCodes.Status204NoContent)]
 	public async Task<ActionResult> UpdateProjectSettings([FromRoute] Guid projectId,  [FromBody] UpdateProjectSettingsRequest updateProjectSettingRequest)

@@ -15,13 +15,14 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
 using RoleRequirement = UiPath.TestManagementHub.WebApiCommon.Authorization.RoleRequirement;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
 [ApiController]
-[UiAuthorize(RoleRequirement.IsUser)]
-[OAuthAuthorize(AuthorizationScopes.Projects)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
+[OAuthAuthorize(OAuthScopeNames.Projects)]
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
@@ -62,7 +63,7 @@ public abstract class ProjectsControllerBase : AuthorizableControllerBase<Projec
 	[ProducesResponseType(StatusCodes.Status200OK)]
 	[ProducesResponseType(StatusCodes.Status403Forbidden)]
 	[ProducesResponseType(StatusCodes.Status404NotFound)]
-	[HasPermissionOnProject("id", Permissions.Project.Read)]
+	[HasPermissionOnProject("id", RbacPermissionNameConstants.ProjectRead)]
 	public async Task<ActionResult<ProjectDto>> GetById(Guid id)
 	{
 		var result = await _projectService.GetByIdAsync(id);
@@ -71,12 +72,12 @@ public abstract class ProjectsControllerBase : AuthorizableControllerBase<Projec
 	}
 	
 	[HttpGet("prefix/{projectPrefix}")]
-	[AuthorizeByProjectPrefix(Permissions.Project.Read)]
+	[AuthorizeByProjectPrefix(RbacPermissionNameConstants.ProjectRead)]
 	[Produces("application/json")]
 	[ProducesResponseType(StatusCodes.Status200OK)]
 	[ProducesResponseType(StatusCodes.Status403Forbidden)]
 	[ProducesResponseType(StatusCodes.Status404NotFound)]
-	[SwaggerOperation(Description = "Permission(s): Project.Read")]
+	[SwaggerOperation(description: "Permission(s): Project.Read")]
 	public async Task<ActionResult<ProjectDto>> GetProjectByProjectPrefix(string projectPrefix)
 	{
 		var result = await _projectService.GetByProjectPrefixAsync(projectPrefix?.Trim());
@@ -92,11 +93,11 @@ public abstract class ProjectsControllerBase : AuthorizableControllerBase<Projec
 	/// point when using TestManager.
 	/// </remarks>
 	[HttpPost]
-	[UiAuthorize(RoleRequirement.IsLicensedUser)]
+	[UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
 	[Consumes("application/json")]
 	[Produces("application/json")]
 	[ProducesResponseType(StatusCodes.Status201Created)]
-	[HasPermissionOnTenant(Permissions.Project.Create)]
+	[HasPermissionOnTenant(RbacPermissionNameConstants.ProjectCreate)]
 	public async Task<ActionResult<ProjectDto>> Create([FromBody] CreateProjectRequest createProjectRequest)
 	{
 		var command = _mapper.Map<Abstractions.Commands.CreateProject>(createProjectRequest).UseCommandContext(_operationContextAccessor);
@@ -112,8 +113,8 @@ public abstract class ProjectsControllerBase : AuthorizableControllerBase<Projec
 	/// Updates the basic project info like name, type and description
 	/// </remarks>
 	[HttpPut("{id}")]
-	[UiAuthorize(RoleRequirement.IsLicensedUser)]
-	[HasPermissionOnProject("id", Permissions.Project.Edit)]
+	[UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+	[HasPermissionOnProject("id", RbacPermissionNameConstants.ProjectEdit)]
 	[Consumes("application/json")]
 	[Produces("application/json")]
 	[ProducesResponseType(StatusCodes.Status204NoContent)]
@@ -137,8 +138,8 @@ public abstract class ProjectsControllerBase : AuthorizableControllerBase<Projec
 	/// A project's items (components, suites, tests) are also deleted when this action is called.
 	/// </remarks>
 	[HttpDelete("{id}")]
-	[UiAuthorize(RoleRequirement.IsLicensedUser)]
-	[HasPermissionOnProject("id", Permissions.Project.Delete)]
+	[UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+	[HasPermissionOnProject("id", RbacPermissionNameConstants.ProjectDelete)]
 	[Consumes("application/json")]
 	[Produces("application/json")]
 	[ProducesResponseType(StatusCodes.Status204NoContent)]

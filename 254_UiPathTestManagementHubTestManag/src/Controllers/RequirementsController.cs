@@ -15,6 +15,7 @@ using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Extensions;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using Microsoft.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -84,7 +85,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         }
 
         [HttpPost("export")]
-        [UiAuthorize(Policies.IsLicensedUser)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("Requirement.Read")]
         public async Task<ActionResult> Export(
             [FromRoute] Guid projectId,
@@ -117,7 +118,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         }
 
         [HttpPost("clone")]
-        [UiAuthorize(Policies.IsLicensedUser)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("Requirement.Create_Edit")]
         [Consumes("application/json")]
         [ProducesResponseType(typeof(RequirementDto), StatusCodes.Status201Created)]
@@ -139,8 +140,8 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         /// hides it unless the AIGenTCEnabled flag is on.
         /// </summary>
         [HttpPost("{id}/generateTestCases")]
-        [OAuthAuthorize(Policies.OAuthScopes.Forbidden)]
-        [UiAuthorize(Policies.IsLicensedUser)]
+        [OAuthAuthorize(OAuthScopeNames.Forbidden)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [FeatureEnabled("AIGenTCEnabled")]
         [HasPermissionOnProject("AI.TestGenerate")]
         [Consumes("application/json")]

@@ -32,7 +32,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ApiController]
 [ProducesResponseType(401)]
 [ProducesResponseType(500)]
-[EndpointSeverity]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
 public abstract class RequirementsControllerBase : AuthorizableControllerBase<RequirementsControllerBase>
 {
     protected readonly IRequirementService _requirementService;
@@ -154,7 +154,7 @@ public abstract class RequirementsControllerBase : AuthorizableControllerBase<Re
     [UiAuthorize(new[] { "IsLicensedUser" })]
     [SwaggerOperation(
         "Use this endpoint to delete multiple requirements.",
-        requestLimitMessage: "The number of requirements has an upper limit of {MaxObjectCountPerRequest} per request."
+        description: "The number of requirements has an upper limit of {MaxObjectCountPerRequest} per request."
         )]
     [HasPermissionOnProject("Requirement.Delete")]
     public async Task<ActionResult> Delete([FromBody] BulkDeleteRequestDto bulkReqPayload)
@@ -204,7 +204,7 @@ public abstract class RequirementsControllerBase : AuthorizableControllerBase<Re
     [ProducesResponseType(typeof(PagingModel<RequirementDto>), 200)]
     [SwaggerOperation(
         "Use this endpoint to find requirements having given labels.",
-        requestLimitMessage: "The number of labels has an upper limit of {MaxObjectCountPerRequest} per request."
+        description: "The number of labels has an upper limit of {MaxObjectCountPerRequest} per request."
     )]
     [HasPermissionOnProject("Requirement.Read")]
     public async Task<ActionResult<PagingModelDto<RequirementDto>>> GetRequirementsByLabel(
@@ -234,7 +234,7 @@ public abstract class RequirementsControllerBase : AuthorizableControllerBase<Re
     // This is the deprecated GET form of the same route. The two actions differ only by HTTP verb,
     // and this one takes paging, sorting and search options from the query string instead of the
     // body.
-    [SwaggerOperation("", deprecationMessage: "Use the POST endpoint instead:- /api/v2/{projectId}/requirements/getbytestexecutionid/{testexecutionId}")]
+    [SwaggerOperation("", description: "Use the POST endpoint instead:- /api/v2/{projectId}/requirements/getbytestexecutionid/{testexecutionId}", isDeprecated: true)]
     [HttpGet("getbytestexecutionid/{testexecutionId}")]
     [Consumes("application/json")]
     [Produces("application/json")]

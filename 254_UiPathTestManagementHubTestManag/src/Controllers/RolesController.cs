@@ -17,6 +17,7 @@ using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -33,7 +34,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ProducesResponseType(403)]
     [ProducesResponseType(500)]
     [EndpointSeverity(Severity.ReadEvents_Unfiltered)]
-    [UiAuthorize(Policies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     public class RolesController : AuthorizableControllerBase<RolesController>
     {
         private readonly IRbacFacade _rbacFacade;

@@ -13,6 +13,7 @@ using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -26,8 +27,8 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ProducesResponseType(401)]
     [ProducesResponseType(400)]
     [ProducesResponseType(500)]
-    [UiAuthorize(Policies.IsAdmin)]
-    [OAuthAuthorize(Policies.OAuthScopes.Forbidden)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsAdmin)]
+    [OAuthAuthorize(OAuthScopeNames.Forbidden)]
     [EndpointSeverity(Severity.WriteEvents_Unfiltered)]
     public class SettingsController : AuthorizableControllerBase<SettingsController>
     {

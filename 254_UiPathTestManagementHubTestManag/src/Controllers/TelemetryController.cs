@@ -8,6 +8,7 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -20,8 +21,8 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ProducesResponseType(401)]
     [ProducesResponseType(400)]
     [ProducesResponseType(500)]
-    [UiAuthorize(Policies.IsAuthenticated)]
-    [OAuthAuthorize(Policies.OAuthScopes.Forbidden)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsAuthenticated)]
+    [OAuthAuthorize(OAuthScopeNames.Forbidden)]
     [ApiExplorerSettings(IgnoreApi = true)]
     [EndpointSeverity(Severity.Error)]
     public class TelemetryController : AuthorizableControllerBase<TelemetryController>

@@ -25,7 +25,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ProducesResponseType(StatusCodes.Status403Forbidden)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
 [FeatureEnabled("TenantLevelRbac")]
-[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Info, IgnoreCalls: true)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Info, executeAction: false)]
 public class TenantPermissionsController : AuthorizableControllerBase<TenantPermissionsController>
 {
     private readonly ITenantPermissionService _tenantPermissionService;

@@ -24,7 +24,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Verbose, IgnoreCalls: true)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Verbose, executeAction: false)]
 public class TenantsController : AuthorizableControllerBase<TenantsController>
 {
     private readonly IOperationContextAccessor _operationContextAccessor;

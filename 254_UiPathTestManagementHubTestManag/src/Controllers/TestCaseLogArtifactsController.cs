@@ -26,7 +26,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [UiAuthorize("IsLicensedUser")]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Verbose, IgnoreCalls: true)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Verbose, executeAction: false)]
 public class TestCaseLogArtifactsController : AuthorizableControllerBase<TestCaseLogArtifactsController>
 {
     private readonly ITestCaseLogArtifactsService _testCaseLogArtifactsService;

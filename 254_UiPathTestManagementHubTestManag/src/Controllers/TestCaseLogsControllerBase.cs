@@ -30,7 +30,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ApiController]
     [ProducesResponseType(401)]
     [ProducesResponseType(500)]
-    [EndpointSeverity]
+    [EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
     public abstract class TestCaseLogsControllerBase : AuthorizableControllerBase<TestCaseLogsControllerBase>
     {
         protected readonly IOperationContextAccessor _operationContextAccessor;

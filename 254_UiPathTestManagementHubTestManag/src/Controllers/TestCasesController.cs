@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using Microsoft.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -40,10 +41,10 @@ public class TestCasesController : TestCasesControllerBase
     }
 
     [HttpGet]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [StudioUsage]
-    [HasPermissionOnProject(Permissions.TestCase.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestCaseRead)]
     public async Task<ActionResult<PagingModelDto<TestCaseDto>>> GetTestCases([FromRoute] Guid projectId,
         [FromQuery] TestCasesRequestModel testCasesRequestModel)
     {
@@ -55,9 +56,9 @@ public class TestCasesController : TestCasesControllerBase
     }
 
     [HttpPost("filtered")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
-    [HasPermissionOnProject(Permissions.TestCase.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestCaseRead)]
     public async Task<ActionResult<PagingModelDto<TestCaseDto>>> GetFilteredTestCases(
         [FromRoute] Guid projectId,
         [FromBody] TestCasesFilterRequestModel testCasesFilterRequestModel)
@@ -74,7 +75,7 @@ public class TestCasesController : TestCasesControllerBase
     /// controller-wide checks apply to it.
     /// </summary>
     [HttpPost("studioProjectNames")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     public async Task<ActionResult<PagingModelDto<string>>> GetAllStudioProjectNames(
         [FromRoute] Guid projectId,
@@ -87,10 +88,10 @@ public class TestCasesController : TestCasesControllerBase
     }
 
     [HttpGet("objkey/{objKey}")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permissions.TestCase.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestCaseRead)]
     public async Task<ActionResult<TestCaseDto>> GetTestCaseByObjKeyAndProjectId(
         [FromRoute] string objKey, [FromRoute] Guid projectId)
     {
@@ -101,8 +102,8 @@ public class TestCasesController : TestCasesControllerBase
     }
 
     [HttpPost("export")]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.TestCase.Read)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestCaseRead)]
     public async Task<ActionResult> Export([FromRoute] Guid projectId, [FromQuery(Name = "frontEndUrl")] string frontEndUrl,
         [FromQuery(Name = "projectKey")] string projectKey, [FromBody] TestCasesFilterRequestModel testCasesFilterRequestModel)
     {
@@ -116,11 +117,11 @@ public class TestCasesController : TestCasesControllerBase
     }
 
     [HttpPost("clone")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status201Created)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [StudioUsage]
-    [HasPermissionOnProject(Permissions.TestCase.CreateEdit)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestCaseCreateEdit)]
     public async Task<ActionResult> Clone([FromBody] CloneRequest<CloneTestCaseRequest> clone)
     {
         // The command context is attached right after mapping, before the tenant is set, so the

@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -58,7 +59,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Produces("application/json")]
     [ProducesResponseType(200)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Read")]
     public async Task<ActionResult<IEnumerable<TestCaseDto>>> GetTestCaseBatch([FromBody] List<Guid> testCaseIds)
     {
@@ -107,7 +108,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Produces("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(400)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [StudioUsage]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult> UpdateTestCaseAutomation(Guid id, [FromBody] UpdateTestCaseAutomationRequest updateTestCaseAutomationRequest)
@@ -128,7 +129,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Consumes("application/json")]
     [Produces("application/json")]
     [ProducesResponseType(201)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [StudioUsage]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestCaseDto>> Create([FromBody] CreateTestCaseRequest createTestCaseRequest)
@@ -146,7 +147,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [HttpPatch("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult> Patch(Guid id, [FromBody] JsonPatchDocument<TestCaseDto> patch)
     {
@@ -168,7 +169,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Delete")]
     public async Task<ActionResult> Delete(Guid id)
     {
@@ -191,7 +192,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [ProducesResponseType(200)]
     [ProducesResponseType(400)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [SwaggerOperation(
         "Use this endpoint to delete multiple test cases.",
         "The number of test cases has an upper limit of {MaxObjectCountPerRequest} per request."

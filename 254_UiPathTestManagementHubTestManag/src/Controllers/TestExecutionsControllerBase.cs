@@ -21,6 +21,8 @@ using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using Microsoft.Extensions.Logging;
 using System.ComponentModel;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -28,7 +30,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// Every action requires a user and the TM.TestExecutions OAuth scope; actions add licence and
 /// project checks on top.
 /// </summary>
-[UiAuthorize(Permissions.IsUser)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
 [OAuthAuthorize("TM.TestExecutions")]
 [ApiController]
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
@@ -60,12 +62,12 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     /// them.
     /// </summary>
     [HttpGet("{id}")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
     [SapSolManUsage]
     [Description("Used by SAP SolMan - breaking change from 20.4")]
-    [HasPermissionOnProject(Permissions.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<TestExecutionDto>> GetById(Guid id)
     {
         var testExecution = await _testExecutionService.GetByIdAsync(id);
@@ -74,10 +76,10 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpGet("{id}/withstats")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permissions.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<TestExecutionWithStatsDto>> GetByIdWithStats(Guid id)
     {
         var testExecution = await _testExecutionService.GetByIdWithStatsAsync(id);
@@ -85,11 +87,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status201Created)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.TestExecution.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionCreateEdit)]
     public async Task<ActionResult> Create(
         [FromBody] CreateTestExecutionRequest create)
     {
@@ -104,11 +106,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost("{id}/setreportingdate")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.TestExecution.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionCreateEdit)]
     public async Task<ActionResult> SetReportingDate(Guid id,
         [FromBody] SetReportingDateRequest setReportingDate)
     {
@@ -123,11 +125,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost("{id}/start")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.ManualExecute)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ManualExecute)]
     public async Task<ActionResult> Start(Guid id)
     {
         // AllowExternalEntity is fixed to false for calls through this API; starting here uses the
@@ -143,8 +145,8 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     [HttpPost("{id}/finish")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.ManualExecute)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ManualExecute)]
     public async Task<ActionResult> Finish(Guid id)
     {
         // Same rule as Start: external entities are not allowed, and the manual execute permission
@@ -158,10 +160,10 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpDelete("{id}")]
-    [UiAuthorize(Permissions.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permissions.TestExecution.Delete)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionDelete)]
     public async Task<ActionResult> Delete(
         Guid id)
     {
@@ -179,13 +181,13 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     /// on {id}.
     /// </summary>
     [HttpPost("delete")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status400BadRequest)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [SwaggerOperation(summary: "Use this endpoint to delete multiple test executions.", additionalRemarks: "The number of test executions has an upper limit of {MaxObjectCountPerRequest} per request.", showHasPermissions: false)]
-    [HasPermissionOnProject(Permissions.TestExecution.Delete)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [SwaggerOperation(summary: "Use this endpoint to delete multiple test executions.", description: "The number of test executions has an upper limit of {MaxObjectCountPerRequest} per request.")]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionDelete)]
     public async Task<ActionResult> Delete([FromBody] BulkDeleteRequestDto bulkReqPayload)
     {
         // Unlike the single delete, the result of the bulk call is returned with 200 rather than

@@ -16,6 +16,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -48,9 +50,9 @@ public class TestSetsController : TestSetsControllerBase
     /// </summary>
     /// <response code="200">Returns the test sets</response>
     [HttpGet]
-    [Produces(Constants.ApplicationJsonMediaType)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
-    [HasPermissionOnProject(Permission.TestSet.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestSetRead)]
     public async Task<ActionResult<PagingModelDto<TestSetDto>>> GetTestSets([FromRoute] Guid projectId, [FromQuery] TestSetsRequestModel testSetsRequestModel)
     {
         // The route project id always wins over any ProjectId bound from the query string.
@@ -64,9 +66,9 @@ public class TestSetsController : TestSetsControllerBase
     /// </summary>
     /// <response code="200">Returns the test sets</response>
     [HttpPost("filtered")]
-    [Produces(Constants.ApplicationJsonMediaType)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
-    [HasPermissionOnProject(Permission.TestSet.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestSetRead)]
     public async Task<ActionResult<PagingModelDto<TestSetDto>>> GetFilteredTestSets([FromRoute] Guid projectId, [FromBody] TestSetsFilterRequestModel testSetsFilterRequestModel)
     {
         // Overwrites any ProjectId sent in the body, so filtering stays inside the project the
@@ -83,10 +85,10 @@ public class TestSetsController : TestSetsControllerBase
     /// <response code="200">Successfully retrieved the test set.</response>
     /// <response code="404">Test set not found.</response>
 	[HttpGet("objkey/{objKey}")]
-    [Produces(Constants.ApplicationJsonMediaType)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permission.TestSet.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestSetRead)]
     public async Task<ActionResult<TestSetDto>> GetTestSetByObjKeyAndProjectId([FromRoute] string objKey, [FromRoute] Guid projectId)
     {
         // Surrounding whitespace is trimmed before lookup; a null key is passed on as null rather
@@ -105,12 +107,12 @@ public class TestSetsController : TestSetsControllerBase
     /// <response code="201">Returns the test execution</response>
     /// <response code="404">If the test set is not found</response>
     [HttpPost("{id}/startexecute")]
-    [Consumes(Constants.ApplicationJsonMediaType)]
-    [Produces(Constants.ApplicationJsonMediaType)]
+    [Consumes("application/json")]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status201Created)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [SwaggerOperation("", $"Permission(s): {nameof(Permission.TestExecution.ManualExecute)} or {nameof(Permission.TestExecution.AutomatedExecute)}")]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [SwaggerOperation("", $"Permission(s): {nameof(RbacPermissionNameConstants.ManualExecute)} or {nameof(RbacPermissionNameConstants.AutomatedExecute)}")]
     public async Task<ActionResult<TestExecutionDto>> StartExecute([FromRoute(Name = "id")] Guid testSetId, [FromRoute] Guid projectId, [FromQuery] ExecutionType executionType = ExecutionType.Manual)
     {
         // StandardUnitTest is rejected before any permission check, so callers get the
@@ -123,7 +125,7 @@ public class TestSetsController : TestSetsControllerBase
         // Only Automated needs the automated permission; every other accepted type, including the
         // default Manual, is checked against ManualExecute.
         var isAutomatedExecution = executionType == ExecutionType.Automated;
-        var requiredPermission = isAutomatedExecution ? nameof(Permission.TestExecution.AutomatedExecute) : nameof(Permission.TestExecution.ManualExecute);
+        var requiredPermission = isAutomatedExecution ? nameof(RbacPermissionNameConstants.AutomatedExecute) : nameof(RbacPermissionNameConstants.ManualExecute);
         // Runs before the base call so nothing is started unless the caller holds the permission
         // chosen above.
         await _rbacFacade.ValidatePermissions(projectId, new string[] { requiredPermission });
@@ -139,10 +141,10 @@ public class TestSetsController : TestSetsControllerBase
     /// <param name="clone">The ids containing the source test set id and destination folder id.</param>
     /// <response code="204">Test set cloned successfully.</response>
     [HttpPost("clone")]
-    [Consumes(Constants.ApplicationJsonMediaType)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permission.TestSet.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestSetCreateEdit)]
     public async Task<ActionResult> Clone([FromBody] BaseCloneRequest<CloneTestSetRequest> clone)
     {
         // Tenant and project come from the operation context, not from the request body, so a
@@ -164,11 +166,11 @@ public class TestSetsController : TestSetsControllerBase
     /// <param name="create">test execution create command.</param>
     /// <response code="201">Test execution created successfully.</response>
     [HttpPost("{id}/pendingexecution")]
-    [Consumes(Constants.ApplicationJsonMediaType)]
-    [Produces(Constants.ApplicationJsonMediaType)]
+    [Consumes("application/json")]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status201Created)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permission.TestExecution.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionCreateEdit)]
     public async Task<ActionResult<TestExecutionDto>> CreatePendingExecution([FromRoute(Name = "id")] Guid testSetId, [FromRoute] Guid projectId, [FromBody] CreatePendingTestExecutionRequest create)
     {
             // Route values are assigned after mapping so they take precedence over anything

@@ -10,6 +10,8 @@ using Constants = UiPath.TestManagementHub.WebApiCommon.Constants;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -20,8 +22,8 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ApiVersion("2.0")]
 [Route("api/v{version:apiVersion}/{projectId}/[controller]")]
 [ApiController]
-[UiAuthorize(Constants.Authorization.Policies.IsUserPolicy)]
-[OAuthAuthorize(Constants.TestManager.TestExecutionsScopes)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
+[OAuthAuthorize(OAuthScopeNames.TestExecutions)]
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
@@ -46,7 +48,7 @@ public class TestStepLogsController : AuthorizableControllerBase<TestStepLogsCon
     [HttpGet("{id}")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permission.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<TestStepLogDto>> GetById(Guid id)
     {
         // The lookup uses only the step log id; the projectId route value is not bound or passed
@@ -61,7 +63,7 @@ public class TestStepLogsController : AuthorizableControllerBase<TestStepLogsCon
     /// <response code="200">Returns the test step logs</response>
     [HttpGet]
     [ProducesResponseType(StatusCodes.Status200OK)]
-    [HasPermissionOnProject(Permission.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<IEnumerable<TestStepLogDto>>> GetByTestCaseLogId([FromQuery] Guid testCaseLogId)
     {
         // An unknown or empty testCaseLogId is passed straight to the service; a missing query

@@ -9,6 +9,9 @@ using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
+using UiPath.TestManagementHub.WebApiCommon.Authorization;
+using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -35,8 +38,8 @@ public class TestStepsController : TestStepsControllerBase
 /// Class-level policies apply to every action; write actions add the licensed-user policy on top,
 /// so reads need only a user while writes also need a licence.
 /// </summary>
-[Authorization.UiAuthorize("IsUser")]
-[Authorization.OAuthAuthorize("TM.TestCases")]
+[UiAuthorize("IsUser")]
+[OAuthAuthorize("TM.TestCases")]
 [ApiController]
 [ProducesResponseType(400)]
 [ProducesResponseType(401)]
@@ -62,7 +65,7 @@ public abstract class TestStepsControllerBase(
     [HttpGet("{id}")]
     [ProducesResponseType(200)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Read")]
+    [HasPermissionOnProject("TestCase.Read")]
     public async Task<ActionResult<TestStepDto>> GetById(Guid id)
     {
         // Returns the step as given by the service; the 404 listed for this action is not produced
@@ -73,7 +76,7 @@ public abstract class TestStepsControllerBase(
 
     [HttpGet("testcase/{id}")]
     [ProducesResponseType(200)]
-    [Security.HasPermissionOnProject("TestCase.Read")]
+    [HasPermissionOnProject("TestCase.Read")]
     public async Task<ActionResult<List<TestStepDto>>> GetTestStepsByTestCase(Guid id)
     {
         var testStepDtos =await _testStepService.GetByTestCaseIdAsync(id); 
@@ -82,7 +85,7 @@ public abstract class TestStepsControllerBase(
 
     [HttpGet("testcase/{testCaseId}/any")]
     [ProducesResponseType(typeof(bool), 200)]
-    [Security.HasPermissionOnProject("TestCase.Read")]
+    [HasPermissionOnProject("TestCase.Read")]
     public async Task<ActionResult<List<TestStepDto>>> GetTestCaseHasTestSteps(Guid testCaseId)
     {
         // Responds with a bool despite the declared list type; the ProducesResponseType attribute
@@ -92,11 +95,11 @@ public abstract class TestStepsControllerBase(
     }
 
     /// <response code="201">Created</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPost]
     [Consumes("application/json")]
     [ProducesResponseType(201)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestStepDto>> Create([FromBody] CreateTestStepRequest create, [FromRoute] Guid projectId)
     {
         // UseCommandContext attaches the current operation context to the command before the
@@ -109,12 +112,12 @@ public abstract class TestStepsControllerBase(
     }
 
     /// <response code="204">No Content</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPut("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestStepDto>> Update(Guid id, [FromBody] UpdateTestStepRequest  update)
     {
         var command = _mapper.Map<UpdateTestStep>(update).UseCommandContext(_operationContextAccessor);
@@ -126,12 +129,12 @@ public abstract class TestStepsControllerBase(
     }
         
     /// <response code="204">No Content</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPatch("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestStepDto>> Patch(Guid id, [FromBody] JsonPatchDocument<TestStepDto> patch)
     {
         // The patch document is passed unapplied to the service, which applies it to the stored
@@ -147,12 +150,12 @@ public abstract class TestStepsControllerBase(
 
         
     /// <response code="204">No Content</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpDelete("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult> Delete(Guid id)
     {
         // Only the id is carried; the body is not read despite the Consumes attribute.
@@ -165,12 +168,12 @@ public abstract class TestStepsControllerBase(
     }
 
     /// <response code="204">No Content</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPost("{id}/setposition")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestStepDto>> MoveToPositionAsync(Guid id, [FromBody] MoveTestStepToPositionRequest moveTestStepToPosition)
     {
         var command = _mapper.Map<MoveTestStepToPosition>(moveTestStepToPosition).UseCommandContext(_operationContextAccessor);
@@ -181,12 +184,12 @@ public abstract class TestStepsControllerBase(
         return NoContent();
     }
 
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPost("createfromtaskcapturerecording")]
     [Consumes("application/json")]
     [ProducesResponseType(typeof(int), 200)]
     [ProducesResponseType(404)]
-    [Security.HasPermissionOnProject("TestCase.Create_Edit")]
+    [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<int>> CreateFromTaskCaptureRecording([FromBody] CreateStepsFromTaskCaptureRecordingRequest createSteps)
     {
         var command = _mapper.Map<CreateStepsFromTaskCaptureRecording>(createSteps).UseCommandContext(_operationContextAccessor);

@@ -10,11 +10,12 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
+using UiPath.TestManagementHub.WebApiCommon.Authorization;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers.V1;
 
-[Authorization.UiAuthorize("IsUser")]
-[Authorization.OAuthAuthorize("TM.Projects")]
+[UiAuthorize("IsUser")]
+[OAuthAuthorize("TM.Projects")]
 [ApiVersion("1.0", Deprecated = true)]
 [Route("api/[controller]")]
 [ApiController]

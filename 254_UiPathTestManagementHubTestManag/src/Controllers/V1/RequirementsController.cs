@@ -8,11 +8,13 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
+using UiPath.TestManagementHub.WebApiCommon.Authorization;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers.V1;
 
-[Authorization.UiAuthorize("IsUser")]
-[Authorization.OAuthAuthorize("TM.Requirements")]
+[UiAuthorize("IsUser")]
+[OAuthAuthorize("TM.Requirements")]
 [ApiVersion("1.0", Deprecated = true)]
 [Route("api/[controller]")]
 [ApiController]
@@ -40,7 +42,7 @@ public class RequirementsController(
     }
     
     /// <response code="204">No Content</response>
-    [Authorization.UiAuthorize(AuthPolicy.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HttpPost("{id}/assigntestcases")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]

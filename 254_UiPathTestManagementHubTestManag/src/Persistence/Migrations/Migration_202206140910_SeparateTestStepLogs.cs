@@ -17,7 +17,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     /// to the other migrations.
     /// </summary>
     [Migration(202206140910), Tags("V1"), ExcludeFromCodeCoverage]
-    [Tags(TenantType.Development, TenantType.Staging, TenantType.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     public class Migration_202206140910_SeparateTestStepLogs : Migration
     {
         #region Properties

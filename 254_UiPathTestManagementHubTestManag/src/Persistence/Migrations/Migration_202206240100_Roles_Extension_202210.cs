@@ -8,7 +8,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     /// The role rows carry no explicit Id, so Down matches them by Name.
     /// </summary>
     [Migration(202206240100), Tags("V1"), ExcludeFromCodeCoverage]
-    [Tags(TenantType.Development, TenantType.Staging, TenantType.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     public class Migration_202206240100_Roles_Extension_202210 : Migration
     {
         #region Migration Methods

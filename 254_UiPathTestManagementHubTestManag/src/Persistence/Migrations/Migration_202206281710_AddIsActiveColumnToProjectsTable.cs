@@ -7,7 +7,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     /// Runs after the step log and role migrations, in order of the migration number.
     /// </summary>
     [Migration(202206281710), Tags("V1"), ExcludeFromCodeCoverage]
-    [Tags(TenantType.Development, TenantType.Staging, TenantType.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     public class Migration_202206281710_AddIsActiveColumnToProjectsTable : Migration
     {
         #region Migration Methods

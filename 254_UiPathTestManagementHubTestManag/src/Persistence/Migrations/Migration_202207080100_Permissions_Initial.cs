@@ -9,7 +9,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     /// number and tags for this service.
     /// </summary>
     [Migration(202207080100), Tags("V1"), ExcludeFromCodeCoverage]
-    [Tags(TenantType.Development, TenantType.Staging, TenantType.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     public class Migration_202207080100_Permissions_Initial : MigrationRbacPermissionsInitial
     {
     }
