@@ -8,7 +8,6 @@ using UiPath.Platform.Rbac.Services;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Helpers;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -86,7 +85,7 @@ public class ProjectPermissionService(
         // re-add and owner grant run in their own transaction.
         using var scope = ServiceScopeFactory.CreateScope();
         var uowProvider = scope.ServiceProvider.GetRequiredService<UiPath.Scheduler.Core.Transactions.IUnitOfWorkProvider>();
-        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.New);
+        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.RequiresNew);
         {
             var deleteEntityPermissionsDto = new DeleteResourceUserDto
             {

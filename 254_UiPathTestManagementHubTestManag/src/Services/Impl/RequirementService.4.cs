@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.OperationResponse;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -28,7 +27,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using AutoMapper;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using AbstractionBackgroundTasks = UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
-using UiPath.TestManagementHub.Common.UserContext;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
@@ -123,7 +121,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
         private IQueryable<RequirementEntity> HandleSearchRequest(IQueryable<RequirementEntity> requirements, string search)
         {
-            if (this._searchConfiguration.SearchProvider == SearchProvider.TenantSQL)
+            if (this._searchConfiguration.SearchProvider == SearchProvider.Sql)
             {
                 // SQL Server full-text CONTAINS treats spaces and operator characters as syntax,
                 // so the term is Lucene-escaped and each space becomes a single-character

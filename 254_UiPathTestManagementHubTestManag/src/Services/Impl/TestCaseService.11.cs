@@ -4,8 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using UiPath.Scheduler.Contracts;
-using UiPath.Scheduler.Contracts.InfraServices.Requests;
 using UiPath.TestManagementHub.Attachment.Abstractions.Commands;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Domain;
@@ -15,25 +13,16 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Services.Impl;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Platform.Abstractions.Services;
-using UiPath.TestManagementHub.Platform.Abstractions.Services.CRUD;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Contracts;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.IntegrationModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ValidationModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ViewModels;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Infrastructure.RealtimeHubs;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Filters;
-using UiPath.TestManagementHub.WebApiCommon.ApiQuery;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {

@@ -7,15 +7,9 @@ using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Logging;
 using System.Data;
 using System.Linq.Expressions;
-using UiPath.Platform.Rbac.Core.Enums;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.Scheduler.EntityFrameworkCore.Specifications;
-using UiPath.TestManagementHub.Attachment.Abstractions.Constants;
-using UiPath.TestManagementHub.Attachment.Helpers;
-using UiPath.TestManagementHub.Attachment.ServiceInterfaces;
 using UiPath.TestManagementHub.Common;
-using UiPath.TestManagementHub.Common.Attachments;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
@@ -25,34 +19,22 @@ using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Connectors.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
-using UiPath.TestManagementHub.Notification.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Platform.Abstractions.Services;
-using UiPath.TestManagementHub.Platform.Rbac.Core.Permissions.Pms;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Commands.Reports;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Constants;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Queries.Reports;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ResponseModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.SearchObjects;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.WebApiCommon.Mapper;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Validators;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
@@ -160,7 +142,7 @@ public partial class TestCaseService
             command.CorrelationId);
         // Custom fields are created after the case exists so they can reference entity.Id;
         // setSystem is false for this call.
-        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand, setSystem: false);
+        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand);
 
         // publish event
         var createdEvent = Map<TestCaseCreated>(command, e =>

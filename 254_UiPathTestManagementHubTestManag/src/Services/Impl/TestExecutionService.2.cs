@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
-using UiPath.TestManagementHub.Common.Personas;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -22,9 +21,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Domain.IntegrationEvents;
-using UiPath.TestManagementHub.TestManagement.Domain.Query;
-using UiPath.TestManagementHub.TestManagement.Domain.Views;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -247,14 +243,14 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // Reporting date and start share one timestamp so a started run reports on the
                 // moment it began.
                 entity.ReportingDate = entity.ExecutionStart = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 break;
 
             case StartTestReExecution startTestReExecution:
                 // Each re-run bumps RunId, which is what later makes imports keep the original
                 // start and finish times.
                 entity.RunId++;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 entity.ExecutionType = startTestReExecution.ExecutionType;
                 break;
 
@@ -269,11 +265,11 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // start and finish at nearly the same moment.
                 entity.ExecutionStart ??= DateTime.UtcNow;
                 entity.ExecutionFinished = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
 
             case FinishTestReExecution when entity.ExecutionType is ExecutionType.Autonomous:
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
         }
 
