@@ -113,7 +113,7 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
             messageToSend.MaintenanceStart = entity.DrainedAt!.Value;
             // Publishing happens before base.OnBeforeUpdate and the save, so a failed publish
             // aborts the end. A publish that succeeds is not undone if the later save fails.
-            await _simpleServiceBus.Publish(messageToSend);
+            await _simpleServiceBus.Publish<MaintenanceEnding>(messageToSend);
         }
         await base.OnBeforeUpdate(entity, command);
     }

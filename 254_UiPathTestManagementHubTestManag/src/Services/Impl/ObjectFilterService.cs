@@ -100,6 +100,6 @@ public class ObjectFilterService : BaseEntityWithIdService<TestManagementDbConte
         var trackModification = new TrackModification { ObjectType = objectType, ObjectId = objectId }
             .UseCommandContext(_operationContextAccessor);
 
-        await _simpleServiceBus.Send(trackModification);
+        await _simpleServiceBus.Send<TrackModification>(trackModification);
     }
 }

@@ -52,7 +52,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<
             var deletedEvent = _mapper.Map<ObjectLabelDeleted>(command);
             // The command does not carry the row key, so the id is copied from the loaded entity.
             deletedEvent.Id = entity.Id;
-            await _simpleServiceBus.Publish(deletedEvent);
+            await _simpleServiceBus.Publish<ObjectLabelDeleted>(deletedEvent);
             await TrackObjectModification(entity.ObjectType, entity.ObjectId);
         }
 
@@ -197,7 +197,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<
             foreach (var @event in events)
             {
                 @event.CorrelationId = correlationId;
-                await _simpleServiceBus.Publish(@event);
+                await _simpleServiceBus.Publish<ObjectLabelDeleted>(@event);
             }
         }
     }

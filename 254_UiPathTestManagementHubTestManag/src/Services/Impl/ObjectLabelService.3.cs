@@ -17,7 +17,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
-        private readonly ApplicationConfiguration _applicationConfiguration;
         
         /// <summary>
         /// Order matters: the project id is checked first, then the objects. Labels are skipped
@@ -133,7 +132,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 ObjectId = objectId
             }.UseCommandContext(_operationContextAccessor);
 
-            await _simpleServiceBus.Send(command);
+            await _simpleServiceBus.Send<TrackModification>(command);
         }
 
         /// <summary>

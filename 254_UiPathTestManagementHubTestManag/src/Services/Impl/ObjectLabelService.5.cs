@@ -38,7 +38,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // the command carries no label id.
                 var map = _mapper.Map<UiPath.TestManagementHub.TestManagement.Abstractions.Events.ObjectLabelDeleted>(command);
                 map.Id = objectLabelEntity.Id;
-                await _simpleServiceBus.Publish(map);
+                await _simpleServiceBus.Publish<UiPath.TestManagementHub.TestManagement.Abstractions.Events.ObjectLabelDeleted>(map);
                 await TrackObjectModification(objectLabelEntity.ObjectType, objectLabelEntity.ObjectId);
             }
 

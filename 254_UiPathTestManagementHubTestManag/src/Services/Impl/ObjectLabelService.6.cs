@@ -86,7 +86,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                     // Every event carries the caller's correlation id, so subscribers can tie all
                     // the deletions to one request.
                     objectLabelDeleted.CorrelationId = correlationId;
-                    await _simpleServiceBus.Publish(objectLabelDeleted);
+                    await _simpleServiceBus.Publish<ObjectLabelDeleted>(objectLabelDeleted);
                 }
             }
         }

@@ -129,6 +129,30 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
         return MapToDto(entity);
     }
 
+    /// <summary>
+    /// Gives one object the labels it does not carry yet (names compared without case, as in
+    /// AddLabelsForObjectIdsAsync), in one transaction, and tracks the object as modified.
+    /// </summary>
+    public async Task CreateMultipleLabelsForObjectAsync(CreateMultipleObjectLabels command)
+    {
+        var labelsAlreadyPresent = (await GetQueryable()
+                .Where(elem => elem.ObjectId == command.ObjectId && elem.ObjectType == command.ObjectType)
+                .Select(elem => elem.Name)
+                .ToListAsync(CancellationToken))
+            .ToHashSet(StringComparer.InvariantCultureIgnoreCase);
+
+        var toCreate = command.Labels
+            .Where(label => !string.IsNullOrWhiteSpace(label) && labelsAlreadyPresent.Add(label))
+            .Select(label => GetCreateObjectLabelObject(label, command.ObjectId, command.ObjectType, command.ProjectId, command.SystemLabel, command.CorrelationId))
+            .ToList();
+
+        if (!toCreate.Any())
+            return;
+
+        await CreateAllAsync(toCreate);
+        await TrackObjectModification(command.ObjectType, command.ObjectId);
+    }
+
     public async Task AddLabelsForObjectIdsAsync(BulkAddLabels command)
     {
         SanitizeInput(command);

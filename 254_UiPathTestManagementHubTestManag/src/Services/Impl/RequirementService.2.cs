@@ -176,7 +176,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // Generation only happens through the published message; nothing is created or saved
             // here, and requirementId is not checked for existence.
-            await _simpleServiceBus.Publish(createTestCasesFromRequirement);
+            await _simpleServiceBus.Publish<GenerateTestCasesForRequirement>(createTestCasesFromRequirement);
         }
     }
 }

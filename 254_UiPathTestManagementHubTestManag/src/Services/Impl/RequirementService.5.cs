@@ -71,7 +71,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 ObjectType = ObjectType.Requirement,
                 ObjectId = assignTestCases.RequirementId
             }.UseCommandContext(_operationContextAccessor);
-            await _simpleServiceBus.Send(trackModification);
+            await _simpleServiceBus.Send<TrackModification>(trackModification);
 
             // The order matters here. Changes are saved first, then the event is published, and
             // the transaction is completed last. A failure in publishing therefore leaves the

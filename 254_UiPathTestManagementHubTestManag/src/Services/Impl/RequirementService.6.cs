@@ -77,7 +77,7 @@ public partial class RequirementService : BaseEntityWithIdService<
         };
         // Generation happens asynchronously: this only publishes the request with the current
         // correlation id so the handler's work can be traced back to this operation.
-        await _simpleServiceBus.Publish(generateTestCasesEvent);
+        await _simpleServiceBus.Publish<GenerateTestCasesForRequirement>(generateTestCasesEvent);
     }
 
     public async Task<IEnumerable<RequirementDto>?> GetPaginatedCollectionAsync()

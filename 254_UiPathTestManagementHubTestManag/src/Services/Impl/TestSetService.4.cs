@@ -106,7 +106,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         if (testCasesToAssign?.Any() == true || testCasesToUnassign?.Any() == true)
         {
             var command = new TrackModification { ObjectType = ObjectType.TestSetTestCaseAssignment, ObjectId = testSetId }.UseCommandContext(_operationContextAccessor);
-            await _simpleServiceBus.Send(command);
+            await _simpleServiceBus.Send<TrackModification>(command);
         }
 
         // Events are published only after saving succeeds, so listeners never see changes that
@@ -115,12 +115,12 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
 
         if (assignedTestCasesToTestSetEvent is not null)
         {
-            await _simpleServiceBus.Publish(assignedTestCasesToTestSetEvent);
+            await _simpleServiceBus.Publish<AssignedTestCasesToTestSet>(assignedTestCasesToTestSetEvent);
         }
 
         if (testCasesUnassignedFromTestSetEvent is not null)
         {
-            await _simpleServiceBus.Publish(testCasesUnassignedFromTestSetEvent);
+            await _simpleServiceBus.Publish<TestCasesUnassignedFromTestSet>(testCasesUnassignedFromTestSetEvent);
         }
 
         await uow.CompleteAsync(CancellationToken);

@@ -459,6 +459,6 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
             ObjectType = ObjectType.TestCase,
             ObjectId = testcaseId
         }.UseCommandContext(_operationContextAccessor);
-        await _simpleServiceBus.Send(trackTestCaseModification);
+        await _simpleServiceBus.Send<TrackModification>(trackTestCaseModification);
     }
 }
