@@ -190,6 +190,37 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         }
 
         /// <summary>
+        /// Like GetAsync, with each criterion applied only when given; a value belongs to a project
+        /// through the project's definition of the same name and object type.
+        /// </summary>
+        public async Task<PagingModel<CustomFieldValueDto>> GetFilteredAsync(CustomFieldValueFilteredRequestModel request)
+        {
+            var customFieldValues = GetQueryable();
+
+            if (request.ObjectId.HasValue)
+                customFieldValues = customFieldValues.Where(c => c.ObjectId == request.ObjectId.Value);
+
+            if (request.ObjectType.HasValue)
+                customFieldValues = customFieldValues.Where(c => c.ObjectType == request.ObjectType.Value);
+
+            if (request.ProjectId.HasValue)
+            {
+                var definitions = GetQueryable<CustomFieldDefinitionEntity>().Where(d => d.ProjectId == request.ProjectId.Value);
+                customFieldValues = customFieldValues.Where(c => definitions.Any(d => d.Name == c.Name && d.ObjectType == c.ObjectType));
+            }
+
+            if (request.Search?.Length >= 3)
+                customFieldValues = customFieldValues.Where(c => c.Name.StartsWith(request.Search));
+
+            if (!string.IsNullOrWhiteSpace(request.OrderBy))
+            {
+                customFieldValues = customFieldValues.Sort(request.OrderBy);
+            }
+
+            return await PagingModel<CustomFieldValueDto>.PagingSkipTakeAsync(_mapper, customFieldValues, request.Top, request.Skip, CancellationToken);
+        }
+
+        /// <summary>
         /// Defaults to not signalling modification, since filling in defaults usually accompanies
         /// creating the owner itself.
         /// </summary>

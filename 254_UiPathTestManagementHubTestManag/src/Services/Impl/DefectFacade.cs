@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;

@@ -16,7 +16,7 @@ using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Common.Validators.ErrorCodes;
+using static UiPath.TestManagementHub.Common.Validators.ErrorCodes;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Helper;
 using UiPath.TestManagementHub.TestManagement.Persistence;

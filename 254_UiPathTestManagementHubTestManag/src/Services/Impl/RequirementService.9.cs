@@ -87,13 +87,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             return requirementExportList;
         }
 
-        public override async Task<PagingModel<RequirementDto>> GetAsync(RequirementsFilterRequestModel requirementsFilterRequestModel)
-        {
-            var queryable = FetchFilteredRequirementsQueryable(requirementsFilterRequestModel);
-            // PagingSkipTakeAsync takes Top before Skip.
-            var pagingModel = await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, queryable, requirementsFilterRequestModel.Top, requirementsFilterRequestModel.Skip, CancellationToken);
-            return pagingModel;
-        }
 
         public async Task<IEnumerable<RequirementByTestExecutionDto>> GetRequirementsByTestExecutionId(Guid testExecutionId, IQueryable<RequirementEntity> requirements, HashSet<Guid> testCaseIds, IEnumerable<TestCaseLogDto> testCaseLogsInTestExecution)
         {

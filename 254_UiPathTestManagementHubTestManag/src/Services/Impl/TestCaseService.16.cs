@@ -4,28 +4,48 @@ using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using UiPath.Platform.Telemetry.Abstractions;
+using UiPath.Scheduler.AspNetCore.Authorization;
 using UiPath.Scheduler.Core;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Attachment.Abstractions;
 using UiPath.TestManagementHub.Attachment.Abstractions.DTOs;
 using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
+using UiPath.TestManagementHub.Attachment.Abstractions.Extensions;
+using UiPath.TestManagementHub.Attachment.Abstractions.Settings;
 using UiPath.TestManagementHub.Common;
+using UiPath.TestManagementHub.Common.Client.Tenant;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Models;
+using UiPath.TestManagementHub.Common.Models.Client;
+using UiPath.TestManagementHub.Common.Pagination;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Query;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Services.Client;
+using UiPath.TestManagementHub.Platform.Abstractions.UserManagement.DTOs;
+using UiPath.TestManagementHub.Search.Abstractions.Commands;
+using UiPath.TestManagementHub.Search.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.TestManagement.Abstractions.AuthorizationRequirements;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.QueryModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Settings;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Validators;
 using UiPath.TestManagementHub.TestManagement.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.TestManagement.Services.Extensions;
+using UiPath.TestManagementHub.TestManagement.Services.Impl.Store.Requirements;
+using UiPath.TestManagementHub.TestManagement.Services.ServiceInterfaces.Resolution;
 using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
@@ -59,6 +79,11 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             }
         }
 
+        public async Task<TestCaseDto> UpdateTestCaseAutomationNamesAsync(UpdateTestCaseAutomationNames updateTestCaseAutomationNames)
+        {
+            var entity = await UpdateEntityAsync(updateTestCaseAutomationNames, updateTestCaseAutomationNames.TestCaseId);
+            return MapToDto(entity);
+        }
 
         public async Task<TestCaseDto> UpdateTestCaseAsync(UpdateTestCase updateTestCase)
         {

@@ -85,6 +85,30 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
     }
 
 
+    public async Task<TestCaseDto> UpdateTestCaseAutomationAsync(UpdateTestCaseAutomation updateTestCaseAutomation)
+    {
+        try
+        {
+            var entity = await UpdateEntityAsync(updateTestCaseAutomation, updateTestCaseAutomation.TestCaseId);
+            return MapToDto(entity);
+        }
+        catch (CustomDuplicateUniqueConstraintException ex)
+        {
+            var data = new Dictionary<string, object>();
+            // If the caught exception carries no Data, iterating its Keys throws a
+            // NullReferenceException that replaces the duplicate-constraint error.
+            foreach (var key in ex.Data?.Keys)
+            {
+                var strKey = key.ToString();
+                data.Add(strKey, ex.Data[key]);
+            }
+
+            // Rethrows with the automation-specific error code while keeping the original
+            // exception as inner and copying its data with string keys.
+            throw new CustomDuplicateUniqueConstraintException(ErrorCodes.ResponseError_UpdateTestCaseAutomationId_AutomationId_Already_Linked, ex, data);
+        }
+    }
+
     public async Task<TestCaseDto> UpdateTestCaseAutomationNamesAsync(UpdateTestCaseAutomationNames updateTestCaseAutomationNames)
     {
         var entity = await UpdateEntityAsync(updateTestCaseAutomationNames, updateTestCaseAutomationNames.TestCaseId);
