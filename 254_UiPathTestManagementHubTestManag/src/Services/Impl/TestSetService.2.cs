@@ -74,7 +74,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         return testSetsQueryable;
     }
 
-    public async Task<TestSetDto> GetByObjKeyAsync(string objKey, Guid projectId)
+    public async Task<TestSetDto> GetByObjKeyAndProjectIdAsync(string objKey, Guid projectId)
     {
         // Whitespace-only keys are rejected here, before either branch, so the unscoped lookup
         // also never runs with an empty key.
@@ -128,23 +128,4 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         return _mapper.Map<TestSetDto>(testSet);
     }
 
-    public async Task<PagingModel<TestSetDto>> GetByFilterAsync(TestSetsFilterRequestModel testSetsFilterRequestModel)
-    {
-        // Unlike the label search, this filter also matches on IsDeleted, so callers choose
-        // whether to list deleted or live test sets.
-        IQueryable<TestSetEntity> query = GetQueryable().Where(filter =>
-            filter.ProjectId == testSetsFilterRequestModel.ProjectId &&
-            filter.IsDeleted == testSetsFilterRequestModel.IsDeleted);
-
-        // Check if any orderBy instruction was provided
-        if (!string.IsNullOrWhiteSpace(testSetsFilterRequestModel.OrderBy))
-        {
-            query = query.Sort(testSetsFilterRequestModel.OrderBy);
-        }
-
-        PagingModel<TestSetDto> testSets =
-            await PagingModel<TestSetDto>.PagingSkipTakeAsync(_mapper, query, testSetsFilterRequestModel.Top,
-                testSetsFilterRequestModel.Skip, CancellationToken);
-        return testSets;
-    }
 }

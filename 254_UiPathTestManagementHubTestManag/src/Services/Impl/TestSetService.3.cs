@@ -27,7 +27,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
 	/// returns one mapped page. Each filter joins the others with AND, so a set must meet all of
 	/// them.
 	/// </summary>
-	public async Task<PagingModel<TestSetDto>> GetFilteredPagedTestSetsAsync(
+	public async Task<PagingModel<TestSetDto>> GetFilteredTestSetsAsync(
 		TestSetsFilterRequestModel testSetsFilterRequestModel)
 	{
 		// Runs before the query is built so that a sort key of ObjKey is turned into Created

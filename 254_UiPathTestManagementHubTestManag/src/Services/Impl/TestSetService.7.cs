@@ -21,7 +21,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
     public partial class TestSetService : BaseEntityWithIdService<TestManagementDbContext, TestSetEntity, TestSetDto>, ITestSetService, ICloneService<CloneTestSet>
     {
-        public async Task<TestSetDto> UpdateTestSet(UpdateTestSet updateTestSet)
+        public async Task<TestSetDto> UpdateAsync(UpdateTestSet updateTestSet)
         {
             var updatedTestSet = await UpdateEntityAsync(updateTestSet, updateTestSet.Id);
             return MapToDto(updatedTestSet);
@@ -31,7 +31,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         /// Replaces the test set's assignments inside one transaction, so a failure in any step
         /// leaves the stored assignments as they were.
         /// </summary>
-        public async Task UpdateAssignedTestCasesOnTestSet(UpdateAssignedTestCasesOnTestSet cmdUpdate)
+        public async Task UpdateAssignedTestCasesAsync(UpdateAssignedTestCasesOnTestSet cmdUpdate)
         {
             // Disposing this without reaching CompleteAsync does not commit, so an exception
             // anywhere below drops every change.
