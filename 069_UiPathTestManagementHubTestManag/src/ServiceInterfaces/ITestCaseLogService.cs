@@ -47,6 +47,12 @@ public interface ITestCaseLogService : ITestCaseLogQueryService
     /// </summary>
     Task UnlinkFromDeletedDefectAsync(UnlinkTestCaseLogFromDeletedDefect unlinkTestCaseLogFromDeletedDefect);
     Task<TestCaseLogDto> GetByDefectIdAsync(Guid defectId);
+    /// <summary>
+    /// The log addressed by test case, execution and variation; with throwNotFound false a missing
+    /// log gives null.
+    /// </summary>
+    Task<TestCaseLogDto> GetTestCaseLogByAllIds(Guid testCaseId, Guid testExecutionId, string variationId, bool throwNotFound = true);
+    Task<bool> GetORSyncStatusForTestCaseLogAsync(Guid testCaseId, Guid testExecutionId, string variationId);
     Task<Guid> GetProjectIdAsync(Guid testCaseLogId);
     Task<IEnumerable<TestCaseLogDto>> GetTestCaseLogsWithTestCase(Guid testExecutionId);
     Task<IEnumerable<TestCaseLogDto>> GetTestCaseLogsWithTestCase(Guid testExecutionId, IEnumerable<Guid> testCaseLogIds);

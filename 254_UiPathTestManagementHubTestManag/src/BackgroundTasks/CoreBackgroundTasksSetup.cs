@@ -4,7 +4,7 @@ using UiPath.Scheduler.AspNetCore.Extensions;
 using UiPath.Scheduler.Core;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.DataAccess;
-using UiPath.Scheduler.Core.Schedulers;
+using UiPath.Scheduler.Core.Schedules.Cron;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;

@@ -7,6 +7,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
+using ITestCaseLogService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestCaseLogService;
 
 namespace UiPath.TestManagementHub.TestManagement.BackgroundTasks;
 

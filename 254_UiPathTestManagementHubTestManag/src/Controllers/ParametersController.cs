@@ -179,7 +179,7 @@ public class ParametersController : AuthorizableControllerBase<ParametersControl
     [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [SwaggerOperation(
         summary: $"Use this endpoint to delete multiple parameters.",
-        description: $"The number of parameters has an upper limit of " + $"{{{nameof(ValidationsHandler.MaxObjectCountPerRequest)}}}" + " per request.",
+        description: $"The number of parameters has an upper limit of " + "{MaxObjectCountPerRequest}" + " per request.",
         isDeprecated: false)]
     public async Task<ActionResult> BulkDelete(
         [FromBody] BulkDeleteRequestDto bulkDeleteRequestDto,

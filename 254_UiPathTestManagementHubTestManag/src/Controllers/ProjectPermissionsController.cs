@@ -16,7 +16,6 @@ using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
-using CommandValidator = UiPath.TestManagementHub.TestManagement.Abstractions.Validators.CommandValidator;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;

@@ -12,7 +12,6 @@ using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.Common.Security;
 using UiPath.TestManagementHub.Common;
-using RoleRequirement = UiPath.TestManagementHub.WebApiCommon.Authorization.RoleRequirement;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 

@@ -16,7 +16,6 @@ using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.Common.Security;
-using RoleRequirement = UiPath.TestManagementHub.WebApiCommon.Authorization.RoleRequirement;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 

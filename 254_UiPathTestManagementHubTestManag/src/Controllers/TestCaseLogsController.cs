@@ -24,6 +24,7 @@ using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using UiPath.TestManagementHub.Common.Enums;
+using ITestCaseLogService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestCaseLogService;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 

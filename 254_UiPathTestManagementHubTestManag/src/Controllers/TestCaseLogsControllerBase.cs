@@ -18,6 +18,7 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using ITestCaseLogService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestCaseLogService;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Paging;
 using System;
 using System.Threading.Tasks;
 using AutoMapper;
@@ -36,7 +37,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-[EndpointSeverity(Severity.Low, true)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Low, true)]
 public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<TestExecutionsControllerBase>
 {
     protected readonly ITestExecutionService _testExecutionService;

@@ -6,7 +6,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
-using Constants = UiPath.TestManagementHub.WebApiCommon.Constants;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;

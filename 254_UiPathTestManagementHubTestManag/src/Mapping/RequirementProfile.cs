@@ -1,3 +1,4 @@
+using AutoMapper;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;

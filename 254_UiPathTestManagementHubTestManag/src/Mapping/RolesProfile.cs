@@ -1,3 +1,4 @@
+using AutoMapper;
 using UiPath.Platform.Rbac.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Domain;

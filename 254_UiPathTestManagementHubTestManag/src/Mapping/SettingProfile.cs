@@ -1,3 +1,4 @@
+using AutoMapper;
 using Newtonsoft.Json.Linq;
 
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;

@@ -1,3 +1,4 @@
+using AutoMapper;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Domain;

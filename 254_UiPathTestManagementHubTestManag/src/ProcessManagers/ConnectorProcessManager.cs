@@ -12,7 +12,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers;
 /// <summary>
 /// Handles UpdateConnectorCapabilities commands from the service bus.
 /// </summary>
-public class ConnectorProcessManager : BaseProcessManager,
+public class ConnectorProcessManager : BaseProcessManager, ISubscriberRegistrar,
                                        ICommandHandler<UpdateConnectorCapabilities>
 {
     private readonly ILogger<ConnectorProcessManager> _logger;

@@ -14,7 +14,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers;
 /// <summary>
 /// Adds labels to a test case when a CreateTestCaseLabels message arrives.
 /// </summary>
-public class CreateTestCaseLabelsProcessManager : BaseProcessManager,
+public class CreateTestCaseLabelsProcessManager : BaseProcessManager, ISubscriberRegistrar,
                                                   ICommandHandler<CreateTestCaseLabels>
 {
     private readonly ILogger<CreateTestCaseLabelsProcessManager> _logger;

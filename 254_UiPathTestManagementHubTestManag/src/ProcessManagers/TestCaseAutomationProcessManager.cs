@@ -12,7 +12,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers;
 /// <summary>
 /// Applies UpdateTestCaseAutomationNames commands to test cases.
 /// </summary>
-public class TestCaseAutomationProcessManager : BaseProcessManager,
+public class TestCaseAutomationProcessManager : BaseProcessManager, ISubscriberRegistrar,
                                                 ICommandHandler<UpdateTestCaseAutomationNames>
 {
     private readonly ILogger<TestCaseAutomationProcessManager> _logger;

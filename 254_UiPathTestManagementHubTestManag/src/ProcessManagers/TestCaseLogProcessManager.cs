@@ -12,7 +12,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers;
 /// <summary>
 /// Handles the create and update commands for test case logs taken from an import.
 /// </summary>
-public class TestCaseLogProcessManager : BaseProcessManager,
+public class TestCaseLogProcessManager : BaseProcessManager, ISubscriberRegistrar,
                                         ICommandHandler<CreateTestCaseLogFromImport>,
                                         ICommandHandler<UpdateTestCaseLogFromImport>
 {

@@ -11,7 +11,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers;
 /// <summary>
 /// Builds and publishes a notification for each CreateTestExecutionNotification command.
 /// </summary>
-public class TestExecutionNotificationProcessManager : BaseProcessManager,
+public class TestExecutionNotificationProcessManager : BaseProcessManager, ISubscriberRegistrar,
                                                        ICommandHandler<CreateTestExecutionNotification>
 {
     private readonly IServiceScopeFactory _serviceScopeFactory;

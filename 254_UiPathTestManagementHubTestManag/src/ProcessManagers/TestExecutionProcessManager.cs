@@ -13,7 +13,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers
     /// Handles the five test-run commands; each handler opens its own service scope so scoped
     /// services such as the facade live only for that one message.
     /// </summary>
-    public class TestExecutionProcessManager : BaseProcessManager, 
+    public class TestExecutionProcessManager : BaseProcessManager, ISubscriberRegistrar, 
         ICommandHandler<CreateTestExecution>,
         ICommandHandler<CreateTestExecutionFromImport>,
         ICommandHandler<UpdateTestExecutionFromImport>,

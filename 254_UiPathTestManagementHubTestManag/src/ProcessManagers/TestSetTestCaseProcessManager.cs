@@ -12,7 +12,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers
     /// Handles changes to which test cases are assigned to a test set, resolving the test set
     /// service in a fresh scope per command.
     /// </summary>
-    public class TestSetTestCaseProcessManager : BaseProcessManager, ICommandHandler<UpdateAssignedTestCasesOnTestSet>
+    public class TestSetTestCaseProcessManager : BaseProcessManager, ISubscriberRegistrar, ICommandHandler<UpdateAssignedTestCasesOnTestSet>
     {
         private readonly IServiceScopeFactory _serviceScopeFactory;
 

@@ -13,7 +13,7 @@ namespace UiPath.TestManagementHub.TestManagement.ProcessManagers
     /// Records changes to test cases, test sets and requirements by routing each command to the
     /// service for its object type.
     /// </summary>
-    public class TrackModificationProcessManager : BaseProcessManager, ICommandHandler<TrackModification>
+    public class TrackModificationProcessManager : BaseProcessManager, ISubscriberRegistrar, ICommandHandler<TrackModification>
     {
         private readonly ILogger<TrackModificationProcessManager> _logger;
         private readonly IServiceScopeFactory _serviceScopeFactory;

@@ -9,11 +9,11 @@ public class Migration_202103081100_AddExternalSource : Migration
     public override void Up()
     {
         Create.Column(nameof(TestExecution.SourceDetails))
-            .OnTable("TestExecutions").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("TestExecutions").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
         Create.Column(nameof(TestSet.SourceDetails))
-            .OnTable("TestSets").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("TestSets").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
         // The view is redefined with its full column list so that it exposes the new SourceDetails
@@ -44,9 +44,9 @@ public class Migration_202103081100_AddExternalSource : Migration
         Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)TestSetSource.UI} WHERE [Source] = {(int)TestSetSource.ExternalApi};");
 
         Delete.Column(nameof(TestExecution.SourceDetails))
-            .FromTable("TestExecutions").InSchema(DatabaseConstants.SchemaName);
+            .FromTable("TestExecutions").InSchema(MigrationConfig.SCHEMA);
         Delete.Column(nameof(TestSet.SourceDetails))
-            .FromTable("TestSets").InSchema(DatabaseConstants.SchemaName);
+            .FromTable("TestSets").InSchema(MigrationConfig.SCHEMA);
 
         // The view is rebuilt after the column drop, and its column list must omit SourceDetails
         // so that it still compiles.

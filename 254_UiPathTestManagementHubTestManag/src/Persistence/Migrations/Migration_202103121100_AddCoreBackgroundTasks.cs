@@ -16,7 +16,7 @@ public class Migration_202103121100_AddCoreBackgroundTasks : MigrationBackground
     /// <summary>
     /// Creates the table "BackgroundTasks" in the service schema.
     /// </summary>
-    public Migration_202103121100_AddCoreBackgroundTasks() : base("BackgroundTasks", DatabaseConstants.SchemaName)
+    public Migration_202103121100_AddCoreBackgroundTasks() : base("BackgroundTasks", MigrationConfig.SCHEMA)
     {
     }
 }

@@ -11,7 +11,7 @@ public class Migration_202104071200_SwitchCoreTablesDefaultsToFastGuidSeq : Fast
     /// Each entry maps a table to the name of the default constraint that the base class replaces
     /// on its Id column.
     /// </summary>
-    protected override string SchemaName => DatabaseConstants.SchemaName;
+    protected override string SchemaName => MigrationConfig.SCHEMA;
     /// <summary>
     /// The constraint names must match the existing ones exactly, including their casing, as in
     /// DF_Testcases_id.

@@ -11,12 +11,12 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
     {
         // SQL Server cannot change an index's filter in place, so each index is dropped and
         // created again under the same name.
-        Delete.Index("IX_Projects_TenantId_ProjectPrefix").OnTable("Projects").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_Projects_TenantId_ProjectPrefix").OnTable("Projects").InSchema(MigrationConfig.SCHEMA);
         // Only rows that are not deleted take part in uniqueness, so a soft-deleted project no
         // longer blocks a new project with the same prefix in that tenant.
         Create
             .Index("IX_Projects_TenantId_ProjectPrefix")
-            .OnTable("Projects").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("Projects").InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(Project.TenantId)).Ascending()
             .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
             .WithOptions().Unique()
@@ -24,10 +24,10 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
 
         // ProjectSettings uses the Project column names through nameof, so the two tables must
         // keep identical TenantId and ProjectPrefix column names.
-        Delete.Index("IX_ProjectSettings_TenantId_ProjectPrefix").OnTable("ProjectSettings").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_ProjectSettings_TenantId_ProjectPrefix").OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA);
         Create
             .Index("IX_ProjectSettings_TenantId_ProjectPrefix")
-            .OnTable("ProjectSettings").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(Project.TenantId)).Ascending()
             .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
             .WithOptions().Unique()
@@ -38,18 +38,18 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
     {
         // Down fails if soft-deleted rows duplicate a live tenant and prefix pair, since the
         // unfiltered unique index would reject them.
-        Delete.Index("IX_Projects_TenantId_ProjectPrefix").OnTable("Projects").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_Projects_TenantId_ProjectPrefix").OnTable("Projects").InSchema(MigrationConfig.SCHEMA);
         Create
             .Index("IX_Projects_TenantId_ProjectPrefix")
-            .OnTable("Projects").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("Projects").InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(Project.TenantId)).Ascending()
             .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
             .WithOptions().Unique();
 
-        Delete.Index("IX_ProjectSettings_TenantId_ProjectPrefix").OnTable("ProjectSettings").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_ProjectSettings_TenantId_ProjectPrefix").OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA);
         Create
             .Index("IX_ProjectSettings_TenantId_ProjectPrefix")
-            .OnTable("ProjectSettings").InSchema(DatabaseConstants.SchemaName)
+            .OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(Project.TenantId)).Ascending()
             .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
             .WithOptions().Unique();

@@ -11,6 +11,6 @@ public class Migration_202105041447_TenantSoftDelete : AutoReversingMigration
     {
         // Adds the soft-delete columns to Tenants. AutoReversingMigration must be able to reverse
         // every expression the helper emits.
-        MigrationHelper.CreateSoftDeleteColumns(this, "Tenants", DatabaseConstants.SchemaName);
+        MigrationHelper.CreateSoftDeleteColumns(this, "Tenants", MigrationConfig.SCHEMA);
     }
 }

@@ -12,7 +12,7 @@ public class Migration_202105110110_AddMaintenanceSessions : Migration
         // State stores the MaintenanceSessionState enum as an int. The three timestamps stay null
         // until their stage is reached.
         Create
-            .Table("MaintenanceSessions").InSchema(DatabaseConstants.SchemaName)
+            .Table("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA)
             .WithColumn(nameof(MaintenanceSession.Id)).AsGuid().PrimaryKey()
             .WithColumn(nameof(MaintenanceSession.TenantId)).AsGuid().NotNullable()
             .WithColumn(nameof(MaintenanceSession.State)).AsInt32().NotNullable()
@@ -26,14 +26,14 @@ public class Migration_202105110110_AddMaintenanceSessions : Migration
 
         // The sequential GUID default is added after the table exists, because it attaches to the
         // Id column.
-        MigrationHelper.AddFastGuidForColumn(this, DatabaseConstants.SchemaName, "MaintenanceSessions", nameof(MaintenanceSession.Id));
+        MigrationHelper.AddFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSession.Id));
     }
 
     public override void Down()
     {
         // The default is removed first so that its constraint is not left behind when the table is
         // dropped.
-        MigrationHelper.RemoveFastGuidForColumn(this, DatabaseConstants.SchemaName, "MaintenanceSessions", nameof(MaintenanceSession.Id));
-        Delete.Table("MaintenanceSessions").InSchema(DatabaseConstants.SchemaName);
+        MigrationHelper.RemoveFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSession.Id));
+        Delete.Table("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA);
     }
 }

@@ -16,7 +16,7 @@ public class Migration_202105121425_Unique_MaintenanceSession_PerTenant: Migrati
         Create
             .Index("IX_MaintenanceSessions_TenantId_FilterNone")
             .OnTable("MaintenanceSessions")
-            .InSchema(DatabaseConstants.SchemaName)
+            .InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(MaintenanceSession.TenantId)).Ascending()
             .WithOptions().Unique()
             .WithOptions().Filter($"State <> {(int)MaintenanceSessionState.None}");
@@ -24,6 +24,6 @@ public class Migration_202105121425_Unique_MaintenanceSession_PerTenant: Migrati
 
     public override void Down()
     {
-        Delete.Index("IX_MaintenanceSessions_TenantId_FilterNone").OnTable("MaintenanceSessions").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_MaintenanceSessions_TenantId_FilterNone").OnTable("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA);
     }
 }

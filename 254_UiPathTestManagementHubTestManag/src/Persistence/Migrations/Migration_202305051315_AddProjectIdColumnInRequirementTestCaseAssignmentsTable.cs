@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using TestManagementConstants = UiPath.TestManagementHub.TestManagement.Abstractions.TestManagementConstants;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
@@ -16,7 +15,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         {
             // The column is added nullable first so that rows without a value stay detectable by
             // IS NULL during the backfill.
-            Create.Column("ProjectId").OnTable("RequirementTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema)
+            Create.Column("ProjectId").OnTable("RequirementTestCaseAssignments").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().Nullable();
 
             // WithConnection runs the backfill on the migration's connection and transaction, so
@@ -25,14 +24,14 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 
             // Assignments whose test case no longer exists keep NULL and would make this alter
             // fail.
-            Alter.Column("ProjectId").OnTable("RequirementTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema)
+            Alter.Column("ProjectId").OnTable("RequirementTestCaseAssignments").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().NotNullable().WithDefaultValue(Guid.Empty);
         }
 
         public override void Down()
         {
             Delete.Column("ProjectId")
-                .FromTable("RequirementTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema);
+                .FromTable("RequirementTestCaseAssignments").InSchema(MigrationConfig.SCHEMA);
         }
 
         private void UpdateExistingRequirementTestCaseAssignmentsToIncludeProjectId(IDbConnection connection,
@@ -43,12 +42,12 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             // batch moves on to unfilled rows.
             string updateQuery = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[RequirementTestCaseAssignments]
+                    [{MigrationConfig.SCHEMA}].[RequirementTestCaseAssignments]
                 SET
                     ProjectId = tc.ProjectId
                 FROM
-                    [{TestManagementConstants.DatabaseSchema}].[TestCases] tc
-                        JOIN [{TestManagementConstants.DatabaseSchema}].[RequirementTestCaseAssignments] rtca ON tc.Id = rtca.TestCaseId
+                    [{MigrationConfig.SCHEMA}].[TestCases] tc
+                        JOIN [{MigrationConfig.SCHEMA}].[RequirementTestCaseAssignments] rtca ON tc.Id = rtca.TestCaseId
                     WHERE rtca.ProjectId IS NULL;
             ";
             ExecuteInBatch(connection, transaction, updateQuery, batchSize);

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using TestManagementConstants = UiPath.TestManagementHub.TestManagement.Abstractions.TestManagementConstants;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
@@ -16,21 +15,21 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         {
             // The column is nullable until the backfill below has copied each step's ProjectId
             // from its test case.
-            Create.Column("ProjectId").OnTable("TestSteps").InSchema(TestManagementConstants.DatabaseSchema)
+            Create.Column("ProjectId").OnTable("TestSteps").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().Nullable();
 
             Execute.WithConnection(UpdateExistingTestStepsToIncludeProjectId);
 
             // This fails if any step has no matching test case, because those rows are never
             // filled.
-            Alter.Column("ProjectId").OnTable("TestSteps").InSchema(TestManagementConstants.DatabaseSchema)
+            Alter.Column("ProjectId").OnTable("TestSteps").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().NotNullable().WithDefaultValue(Guid.Empty);
         }
 
         public override void Down()
         {
             Delete.Column("ProjectId")
-                .FromTable("TestSteps").InSchema(TestManagementConstants.DatabaseSchema);
+                .FromTable("TestSteps").InSchema(MigrationConfig.SCHEMA);
         }
 
         private void UpdateExistingTestStepsToIncludeProjectId(IDbConnection connection, IDbTransaction transaction)
@@ -40,12 +39,12 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             // repeated passes always make progress.
             string updateQuery = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[TestSteps]
+                    [{MigrationConfig.SCHEMA}].[TestSteps]
                 SET
                     ProjectId = tc.ProjectId
                 FROM
-                    [{TestManagementConstants.DatabaseSchema}].[TestCases] tc
-                        JOIN [{TestManagementConstants.DatabaseSchema}].[TestSteps] ts ON tc.Id = ts.TestCaseId
+                    [{MigrationConfig.SCHEMA}].[TestCases] tc
+                        JOIN [{MigrationConfig.SCHEMA}].[TestSteps] ts ON tc.Id = ts.TestCaseId
                     WHERE ts.ProjectId IS NULL;
             ";
             ExecuteInBatch(connection, transaction, updateQuery, batchSize);

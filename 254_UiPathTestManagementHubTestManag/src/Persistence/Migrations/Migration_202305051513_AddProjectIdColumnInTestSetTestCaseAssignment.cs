@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using TestManagementConstants = UiPath.TestManagementHub.TestManagement.Abstractions.TestManagementConstants;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
@@ -16,21 +15,21 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         {
             // The column is added nullable so that unfilled rows can be targeted during the
             // backfill.
-            Create.Column("ProjectId").OnTable("TestSetTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema)
+            Create.Column("ProjectId").OnTable("TestSetTestCaseAssignments").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().Nullable();
 
             Execute.WithConnection(UpdateExistingTestSetTestCaseAssignmentsToIncludeProjectId);
 
             // The default applies only to new inserts. Rows with no matching test case stay NULL
             // and block this alter.
-            Alter.Column("ProjectId").OnTable("TestSetTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema)
+            Alter.Column("ProjectId").OnTable("TestSetTestCaseAssignments").InSchema(MigrationConfig.SCHEMA)
                 .AsGuid().NotNullable().WithDefaultValue(Guid.Empty);
         }
 
         public override void Down()
         {
             Delete.Column("ProjectId")
-                .FromTable("TestSetTestCaseAssignments").InSchema(TestManagementConstants.DatabaseSchema);
+                .FromTable("TestSetTestCaseAssignments").InSchema(MigrationConfig.SCHEMA);
         }
 
         private void UpdateExistingTestSetTestCaseAssignmentsToIncludeProjectId(IDbConnection connection,
@@ -41,12 +40,12 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             // NULL filter, so the loop converges.
             string updateQuery = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[TestSetTestCaseAssignments]
+                    [{MigrationConfig.SCHEMA}].[TestSetTestCaseAssignments]
                 SET
                     ProjectId = tc.ProjectId
                 FROM
-                    [{TestManagementConstants.DatabaseSchema}].[TestCases] tc
-                        JOIN [{TestManagementConstants.DatabaseSchema}].[TestSetTestCaseAssignments] tctsa ON tc.Id = tctsa.TestCaseId
+                    [{MigrationConfig.SCHEMA}].[TestCases] tc
+                        JOIN [{MigrationConfig.SCHEMA}].[TestSetTestCaseAssignments] tctsa ON tc.Id = tctsa.TestCaseId
                     WHERE tctsa.ProjectId IS NULL;
             ";
             ExecuteInBatch(connection, transaction, updateQuery, batchSize);

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using TestManagementConstants = UiPath.TestManagementHub.TestManagement.Abstractions.TestManagementConstants;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
@@ -14,21 +13,21 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     {
         public override void Up()
         {
-            Create.Column("Updated").OnTable("TestCaseLogs").InSchema(TestManagementConstants.DatabaseSchema)
+            Create.Column("Updated").OnTable("TestCaseLogs").InSchema(MigrationConfig.SCHEMA)
                 .AsDateTime().Nullable();
 
             Execute.WithConnection(UpdateExistingTestCaseLogsToIncludeUpdated);
 
             // DateTime.UtcNow is evaluated once when the migration runs, so the default becomes a
             // fixed timestamp rather than the time of each insert.
-            Alter.Column("Updated").OnTable("TestCaseLogs").InSchema(TestManagementConstants.DatabaseSchema)
+            Alter.Column("Updated").OnTable("TestCaseLogs").InSchema(MigrationConfig.SCHEMA)
                 .AsDateTime().NotNullable().WithDefaultValue(DateTime.UtcNow);
         }
 
         public override void Down()
         {
             Delete.Column("Updated")
-                .FromTable("TestCaseLogs").InSchema(TestManagementConstants.DatabaseSchema);
+                .FromTable("TestCaseLogs").InSchema(MigrationConfig.SCHEMA);
         }
 
         private static void UpdateExistingTestCaseLogsToIncludeUpdated(IDbConnection connection, IDbTransaction transaction)
@@ -38,34 +37,34 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             // ExecutionStart, then the execution's Created time for logs that have neither.
             string updateQuery = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs]
+                    [{MigrationConfig.SCHEMA}].[TestCaseLogs]
                 SET
                     Updated = tcl.ExecutionEnd
                 FROM
-                    [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs] tcl 
+                    [{MigrationConfig.SCHEMA}].[TestCaseLogs] tcl 
                 WHERE tcl.Updated IS NULL AND tcl.ExecutionEnd IS NOT NULL;
             ";
             // This only reaches rows the ExecutionEnd pass left NULL, so an existing end time is
             // never overwritten.
             string updateFromExecutionStart = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs]
+                    [{MigrationConfig.SCHEMA}].[TestCaseLogs]
                 SET
                     Updated = tcl.ExecutionStart
                 FROM
-                    [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs] tcl 
+                    [{MigrationConfig.SCHEMA}].[TestCaseLogs] tcl 
                 WHERE tcl.Updated IS NULL AND tcl.ExecutionStart IS NOT NULL;
             ";
             // This is the last fallback, which takes the creation time of the parent execution.
             // Logs with no matching execution remain NULL.
             string updateFromTestExecutionCreatedAt = $@"
                 UPDATE TOP ({batchSize})
-                    [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs]
+                    [{MigrationConfig.SCHEMA}].[TestCaseLogs]
                 SET
                     Updated = te.Created
                 FROM
-                     [{TestManagementConstants.DatabaseSchema}].[TestExecutions] te
-                    JOIN [{TestManagementConstants.DatabaseSchema}].[TestCaseLogs] tcl ON te.Id = tcl.TestExecutionId
+                     [{MigrationConfig.SCHEMA}].[TestExecutions] te
+                    JOIN [{MigrationConfig.SCHEMA}].[TestCaseLogs] tcl ON te.Id = tcl.TestExecutionId
                 WHERE tcl.Updated IS NULL;
             ";
             // The order of these calls matters, because each later pass only touches rows that

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using TestManagementConstants = UiPath.TestManagementHub.TestManagement.Abstractions.TestManagementConstants;
 using MigrationHelper = UiPath.TestManagementHub.Common.Database.MigrationHelper;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
@@ -17,7 +16,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         /// </summary>
         public override void Up()
         {
-            MigrationHelper.CreateSoftDeleteColumns(this, "TestExecutions", TestManagementConstants.DatabaseSchema);
+            MigrationHelper.CreateSoftDeleteColumns(this, "TestExecutions", MigrationConfig.SCHEMA);
         }
     }
 }
