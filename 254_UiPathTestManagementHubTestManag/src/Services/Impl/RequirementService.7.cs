@@ -13,6 +13,7 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
+using UiPath.TestManagementHub.SimpleServiceBus.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
@@ -23,6 +24,7 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
+[UnitOfWork]
 public partial class RequirementService(TestManagementDbContext dbContext, IMapper mapper, ILoggerFactory loggerFactory, IConfiguration configuration, IRequirementApplicationConfigurationProvider applicationConfigurationProvider)
     : BaseEntityWithIdService<TestManagementDbContext, RequirementEntity, RequirementDto>(dbContext, mapper, loggerFactory, configuration, applicationConfigurationProvider), IRequirementService, ICloneService<CloneRequirement>
 {
@@ -198,7 +200,7 @@ public partial class RequirementService(TestManagementDbContext dbContext, IMapp
             IsIncludeFlakyFilteredTestCases = request.RequirementsOption.FilterOption.IncludeFlakyTests
         };
 
-        var testCasesLogsDtos = await Intent<ITestCaseLogService>().GetTestCaseLogsByTestExecutionIds(filterOption);
+        var testCasesLogsDtos = await Intent<Abstractions.ServiceInterfaces.ITestCaseLogService>().GetTestCaseLogsByTestExecutionIds(filterOption);
         return testCasesLogsDtos;
     }
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
 using FluentValidation;
-using ClosedXML.Excel;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -295,15 +294,6 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             return _mapper.Map<TestCaseDto>(testCaseEntity);
         }
 
-        public async Task<IEnumerable<TestCaseDto>> GetByAutomationIdsAsync(Guid projectId, IList<Guid> automationIds)
-        {
-            var entities = await GetQueryable()
-                .AsNoTracking()
-                .Where(x => x.ProjectId == projectId && x.AutomationId != null && automationIds.Contains(x.AutomationId.Value))
-                .ToListAsync(CancellationToken);
-
-            return _mapper.Map<IEnumerable<TestCaseDto>>(entities);
-        }
 
         public async Task<IEnumerable<TestCaseDto>> GetByAutomationIdsAsync(IList<Guid> automationIds)
         {
