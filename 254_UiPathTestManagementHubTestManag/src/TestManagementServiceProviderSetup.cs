@@ -23,6 +23,7 @@ using UiPath.TestManagementHub.WebApiCommon.Maintenance;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.BackgroundTasks;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.WebApiCommon.Service.Impl;
+using ITestCaseLogService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestCaseLogService;
 
 namespace UiPath.TestManagementHub.TestManagement;
 

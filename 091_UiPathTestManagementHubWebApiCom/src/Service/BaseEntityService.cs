@@ -73,6 +73,18 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected T Map<T>(object source) => _mapper.Map<T>(source);
 
     /// <summary>
+    /// Publishes the event as it is given on the service bus.
+    /// </summary>
+    protected Task PublishAsync<TEvent>(TEvent @event) where TEvent : IEvent
+        => _serviceUtilities.ServiceBus.Publish<TEvent>(@event);
+
+    /// <summary>
+    /// True when an entity with the given id is in the service's entity set.
+    /// </summary>
+    protected Task<bool> CheckEntityExistsAsync(TKey id)
+        => GetQueryable().AnyAsync(GetEntityIdPredicate(id), CancellationToken);
+
+    /// <summary>
     /// Maps the source to the event and publishes it on the service bus.
     /// </summary>
     protected Task PublishFromAsync<TEvent>(object source) where TEvent : IEvent
