@@ -86,4 +86,5 @@ public enum ApplicationErrorCode
     Validation_InvalidParameter_InCurrentContext,
     Validation_InvalidRequest,
     WrongOperationExecutionRequest,
+    TME_Validation_TestExecution_InvalidExecutionState,
 }
