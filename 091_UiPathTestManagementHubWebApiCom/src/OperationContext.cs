@@ -47,6 +47,21 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// </summary>
         public Guid? ConnectionId { get; private set; }
 
+        /// <summary>
+        /// Soft-deleted rows are read too while this is set.
+        /// </summary>
+        public bool SoftDeleteFilterDisabled { get; private set; }
+
+        /// <summary>
+        /// The request came with a service-to-service token, not a user's.
+        /// </summary>
+        public bool IsInvokedFromS2sFlow { get; private set; }
+
+        /// <summary>
+        /// The operation is part of a project migration (import of a whole project).
+        /// </summary>
+        public bool IsProjectMigrationContext { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -108,6 +123,24 @@ namespace UiPath.TestManagementHub.WebApiCommon
             return this;
         }
 
+        public OperationContext WithSoftDeleteFilteringDisabled()
+        {
+            SoftDeleteFilterDisabled = true;
+            return this;
+        }
+
+        public OperationContext WithS2sFlow()
+        {
+            IsInvokedFromS2sFlow = true;
+            return this;
+        }
+
+        public OperationContext WithProjectMigrationContext()
+        {
+            IsProjectMigrationContext = true;
+            return this;
+        }
+
         public OperationContext Clone() => new OperationContext
         {
             CorrelationId = CorrelationId,
@@ -122,6 +155,9 @@ namespace UiPath.TestManagementHub.WebApiCommon
             ContextData = new Dictionary<string, object>(ContextData),
             ProjectFilterDisabled = ProjectFilterDisabled,
             ConnectionId = ConnectionId,
+            SoftDeleteFilterDisabled = SoftDeleteFilterDisabled,
+            IsInvokedFromS2sFlow = IsInvokedFromS2sFlow,
+            IsProjectMigrationContext = IsProjectMigrationContext,
         };
     }
 }

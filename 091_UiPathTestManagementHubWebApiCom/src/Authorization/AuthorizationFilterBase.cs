@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -49,6 +50,10 @@ public abstract class AuthorizationFilterBase : IAsyncAuthorizationFilter
 
         bool isS2S = context.HttpContext.User.Identities.Any(i => i.AuthenticationType == "JWT_S2S");
         bool isUserAccessToken = context.HttpContext.User.Identities.Any(i => i.AuthenticationType == "Bearer");
+        if (isS2S)
+        {
+            context.HttpContext.RequestServices?.GetService<IOperationContextAccessor>()?.OperationContext?.WithS2sFlow();
+        }
 
         // When this condition is false, the filter sets no result, so the request continues
         // without policy or scope checks.
