@@ -27,6 +27,12 @@ public class StorageConfiguration
     [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
     public int UploadSizeLimit { get; set; }
 
+    /// <summary>
+    /// Days after which an uploaded robot log attachment expires.
+    /// </summary>
+    [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+    public int RobotLogAttachmentExpirationInDays { get; set; }
+
     [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
     public AzureExternalStorageConfiguration AzureExternalStorageSettings { get; set; }
 
