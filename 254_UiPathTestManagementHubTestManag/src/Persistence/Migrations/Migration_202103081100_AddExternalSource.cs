@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
@@ -8,11 +9,11 @@ public class Migration_202103081100_AddExternalSource : Migration
 {
     public override void Up()
     {
-        Create.Column(nameof(TestExecution.SourceDetails))
+        Create.Column(nameof(TestExecutionEntity.SourceDetails))
             .OnTable("TestExecutions").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
-        Create.Column(nameof(TestSet.SourceDetails))
+        Create.Column(nameof(TestSetEntity.SourceDetails))
             .OnTable("TestSets").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
@@ -43,9 +44,9 @@ public class Migration_202103081100_AddExternalSource : Migration
         Execute.Sql($"UPDATE [tmcore].[TestExecutions] SET [Source] = {(int)TestExecutionSource.UI} WHERE [Source] = {(int)TestExecutionSource.ExternalApi};");
         Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)TestSetSource.UI} WHERE [Source] = {(int)TestSetSource.ExternalApi};");
 
-        Delete.Column(nameof(TestExecution.SourceDetails))
+        Delete.Column(nameof(TestExecutionEntity.SourceDetails))
             .FromTable("TestExecutions").InSchema(MigrationConfig.SCHEMA);
-        Delete.Column(nameof(TestSet.SourceDetails))
+        Delete.Column(nameof(TestSetEntity.SourceDetails))
             .FromTable("TestSets").InSchema(MigrationConfig.SCHEMA);
 
         // The view is rebuilt after the column drop, and its column list must omit SourceDetails

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using FluentMigrator.SqlServer;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
@@ -17,8 +18,8 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
         Create
             .Index("IX_Projects_TenantId_ProjectPrefix")
             .OnTable("Projects").InSchema(MigrationConfig.SCHEMA)
-            .OnColumn(nameof(Project.TenantId)).Ascending()
-            .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
+            .OnColumn(nameof(ProjectEntity.TenantId)).Ascending()
+            .OnColumn(nameof(ProjectEntity.ProjectPrefix)).Ascending()
             .WithOptions().Unique()
             .WithOptions().Filter("IsDeleted = 0");
 
@@ -28,8 +29,8 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
         Create
             .Index("IX_ProjectSettings_TenantId_ProjectPrefix")
             .OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA)
-            .OnColumn(nameof(Project.TenantId)).Ascending()
-            .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
+            .OnColumn(nameof(ProjectEntity.TenantId)).Ascending()
+            .OnColumn(nameof(ProjectEntity.ProjectPrefix)).Ascending()
             .WithOptions().Unique()
             .WithOptions().Filter("IsDeleted = 0");
     }
@@ -42,16 +43,16 @@ public class Migration_202104191100_FilterUniqueIndexesOnSoftDeletedEntities : M
         Create
             .Index("IX_Projects_TenantId_ProjectPrefix")
             .OnTable("Projects").InSchema(MigrationConfig.SCHEMA)
-            .OnColumn(nameof(Project.TenantId)).Ascending()
-            .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
+            .OnColumn(nameof(ProjectEntity.TenantId)).Ascending()
+            .OnColumn(nameof(ProjectEntity.ProjectPrefix)).Ascending()
             .WithOptions().Unique();
 
         Delete.Index("IX_ProjectSettings_TenantId_ProjectPrefix").OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA);
         Create
             .Index("IX_ProjectSettings_TenantId_ProjectPrefix")
             .OnTable("ProjectSettings").InSchema(MigrationConfig.SCHEMA)
-            .OnColumn(nameof(Project.TenantId)).Ascending()
-            .OnColumn(nameof(Project.ProjectPrefix)).Ascending()
+            .OnColumn(nameof(ProjectEntity.TenantId)).Ascending()
+            .OnColumn(nameof(ProjectEntity.ProjectPrefix)).Ascending()
             .WithOptions().Unique();
     }
 }

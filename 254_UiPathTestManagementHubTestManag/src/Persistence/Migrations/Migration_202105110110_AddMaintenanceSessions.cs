@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
@@ -13,27 +14,27 @@ public class Migration_202105110110_AddMaintenanceSessions : Migration
         // until their stage is reached.
         Create
             .Table("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA)
-            .WithColumn(nameof(MaintenanceSession.Id)).AsGuid().PrimaryKey()
-            .WithColumn(nameof(MaintenanceSession.TenantId)).AsGuid().NotNullable()
-            .WithColumn(nameof(MaintenanceSession.State)).AsInt32().NotNullable()
-            .WithColumn(nameof(MaintenanceSession.DrainedAt)).AsDateTime().Nullable()
-            .WithColumn(nameof(MaintenanceSession.SuspendedAt)).AsDateTime().Nullable()
-            .WithColumn(nameof(MaintenanceSession.EndedAt)).AsDateTime().Nullable()
-            .WithColumn(nameof(MaintenanceSession.Created)).AsDateTime().NotNullable()
-            .WithColumn(nameof(MaintenanceSession.CreatedBy)).AsGuid().Nullable()
-            .WithColumn(nameof(MaintenanceSession.Updated)).AsDateTime().NotNullable()
-            .WithColumn(nameof(MaintenanceSession.UpdatedBy)).AsGuid().Nullable();
+            .WithColumn(nameof(MaintenanceSessionEntity.Id)).AsGuid().PrimaryKey()
+            .WithColumn(nameof(MaintenanceSessionEntity.TenantId)).AsGuid().NotNullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.State)).AsInt32().NotNullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.DrainedAt)).AsDateTime().Nullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.SuspendedAt)).AsDateTime().Nullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.EndedAt)).AsDateTime().Nullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.Created)).AsDateTime().NotNullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.CreatedBy)).AsGuid().Nullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.Updated)).AsDateTime().NotNullable()
+            .WithColumn(nameof(MaintenanceSessionEntity.UpdatedBy)).AsGuid().Nullable();
 
         // The sequential GUID default is added after the table exists, because it attaches to the
         // Id column.
-        MigrationHelper.AddFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSession.Id));
+        MigrationHelper.AddFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSessionEntity.Id));
     }
 
     public override void Down()
     {
         // The default is removed first so that its constraint is not left behind when the table is
         // dropped.
-        MigrationHelper.RemoveFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSession.Id));
+        MigrationHelper.RemoveFastGuidForColumn(this, MigrationConfig.SCHEMA, "MaintenanceSessions", nameof(MaintenanceSessionEntity.Id));
         Delete.Table("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA);
     }
 }

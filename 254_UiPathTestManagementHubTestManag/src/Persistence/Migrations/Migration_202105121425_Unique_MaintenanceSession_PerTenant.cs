@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator.SqlServer;
 
@@ -17,7 +18,7 @@ public class Migration_202105121425_Unique_MaintenanceSession_PerTenant: Migrati
             .Index("IX_MaintenanceSessions_TenantId_FilterNone")
             .OnTable("MaintenanceSessions")
             .InSchema(MigrationConfig.SCHEMA)
-            .OnColumn(nameof(MaintenanceSession.TenantId)).Ascending()
+            .OnColumn(nameof(MaintenanceSessionEntity.TenantId)).Ascending()
             .WithOptions().Unique()
             .WithOptions().Filter($"State <> {(int)MaintenanceSessionState.None}");
     }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -13,13 +14,13 @@ public class Migration_202212151200_AddColumn_Timestamp_To_TestCaseLogAssertion 
     {
         // Nullable, so existing assertion rows need no backfill and keep no timestamp until the
         // application writes one.
-        Create.Column(nameof(TestCaseLogAssertion.Timestamp)).OnTable("TestCaseLogAssertions").InSchema("tmcore").AsDateTime().Nullable();
+        Create.Column(nameof(TestCaseLogAssertionEntity.Timestamp)).OnTable("TestCaseLogAssertions").InSchema("tmcore").AsDateTime().Nullable();
     }
 
     public override void Down()
     {
         // Dropping the column discards every stored timestamp; running Up again does not restore
         // them.
-        Delete.Column(nameof(TestCaseLogAssertion.Timestamp)).FromTable("TestCaseLogAssertions").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogAssertionEntity.Timestamp)).FromTable("TestCaseLogAssertions").InSchema("tmcore");
     }
 }

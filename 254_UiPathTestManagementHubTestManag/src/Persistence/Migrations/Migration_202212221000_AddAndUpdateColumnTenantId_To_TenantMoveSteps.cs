@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -13,15 +14,15 @@ public class Migration_202212221000_AddAndUpdateColumnTenantId_To_TenantMoveStep
     {
         // The Guid.Empty default lets the NOT NULL column be added while rows already exist; the
         // update below then overwrites it from the parent move.
-        Create.Column(nameof(TenantMoveStep.TenantId)).OnTable("TenantMoveSteps").InSchema("tmcore").AsGuid().WithDefaultValue(Guid.Empty).NotNullable();
+        Create.Column(nameof(TenantMoveStepEntity.TenantId)).OnTable("TenantMoveSteps").InSchema("tmcore").AsGuid().WithDefaultValue(Guid.Empty).NotNullable();
 
         // Steps whose TenantMoveId matches no TenantMoves row are skipped by the inner join and
         // keep Guid.Empty.
         var updateTenantIdSqlQuery = $@"
                 UPDATE [TMS]    
                 SET [TMS].[TenantId] = [TM].[TenantId]
-                FROM [tmcore].[{nameof(TenantMoveStep)}s] AS TMS
-                INNER JOIN [tmcore].[{nameof(TenantMove)}s] AS TM
+                FROM [tmcore].[{MigrationConfig.TABLE_TENANT_MOVE_STEPS}] AS TMS
+                INNER JOIN [tmcore].[{MigrationConfig.TABLE_TENANT_MOVES}] AS TM
                 ON [TMS].[TenantMoveId] = [TM].[Id]";
 
         Execute.Sql(updateTenantIdSqlQuery);
@@ -29,6 +30,6 @@ public class Migration_202212221000_AddAndUpdateColumnTenantId_To_TenantMoveStep
 
     public override void Down()
     {
-        Delete.Column(nameof(TenantMoveStep.TenantId)).FromTable("TenantMoveSteps").InSchema("tmcore");
+        Delete.Column(nameof(TenantMoveStepEntity.TenantId)).FromTable("TenantMoveSteps").InSchema("tmcore");
     }
 }

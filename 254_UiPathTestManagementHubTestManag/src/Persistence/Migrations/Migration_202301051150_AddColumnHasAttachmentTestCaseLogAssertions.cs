@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -13,12 +14,12 @@ public class Migration_202301051150_AddColumnHasAttachmentTestCaseLogAssertions 
     {
         // A default of 0 marks every existing assertion as having no attachment and lets the NOT
         // NULL column be added.
-        Create.Column(nameof(TestCaseLogAssertion.HasAttachment)).OnTable("TestCaseLogAssertions")
+        Create.Column(nameof(TestCaseLogAssertionEntity.HasAttachment)).OnTable("TestCaseLogAssertions")
            .InSchema("tmcore").AsBoolean().NotNullable().WithDefaultValue(0);
     }
 
     public override void Down()
     {
-        Delete.Column(nameof(TestCaseLogAssertion.HasAttachment)).FromTable("TestCaseLogAssertions").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogAssertionEntity.HasAttachment)).FromTable("TestCaseLogAssertions").InSchema("tmcore");
     }
 }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -14,7 +15,7 @@ public class Migration_202302021150_Alter_Column_Payload_Of_TestCaseLogAssertion
         // AsString(int.MaxValue) makes Payload an unlimited-length string, so larger assertion
         // payloads fit.
         Alter.Table("TestCaseLogAssertions").InSchema("tmcore")
-            .AlterColumn(nameof(TestCaseLogAssertion.Payload))
+            .AlterColumn(nameof(TestCaseLogAssertionEntity.Payload))
             .AsString(int.MaxValue)
             .Nullable();
     }
@@ -24,7 +25,7 @@ public class Migration_202302021150_Alter_Column_Payload_Of_TestCaseLogAssertion
         // Returns Payload to the default string length; rows longer than that limit may cause the
         // alter to fail.
         Alter.Table("TestCaseLogAssertions").InSchema("tmcore")
-            .AlterColumn(nameof(TestCaseLogAssertion.Payload))
+            .AlterColumn(nameof(TestCaseLogAssertionEntity.Payload))
             .AsString()
             .Nullable();
     }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -12,12 +13,12 @@ public class Migration_202302021553_AddSyncCompleteColumnToTestCaseLogsTable : M
     {
         // Nullable with a false default, so existing rows read false and later inserts may still
         // store null explicitly.
-        Create.Column(nameof(TestCaseLog.SynchronizationComplete)).OnTable("TestCaseLogs")
+        Create.Column(nameof(TestCaseLogEntity.SynchronizationComplete)).OnTable("TestCaseLogs")
            .InSchema("tmcore").AsBoolean().Nullable().WithDefaultValue(false);
     }
 
     public override void Down()
     {
-        Delete.Column(nameof(TestCaseLog.SynchronizationComplete)).FromTable("TestCaseLogs").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogEntity.SynchronizationComplete)).FromTable("TestCaseLogs").InSchema("tmcore");
     }
 }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -13,17 +14,17 @@ public class Migration_202302041050_AddColumnRunIdToTestExecutionsAndTestCaseLog
     {
         // Both tables start existing rows at RunId 1 so that the NOT NULL columns can be added to
         // populated tables.
-        Create.Column(nameof(TestExecution.RunId)).OnTable("TestExecutions")
+        Create.Column(nameof(TestExecutionEntity.RunId)).OnTable("TestExecutions")
            .InSchema("tmcore").AsInt32().NotNullable().WithDefaultValue(1);
 
-        Create.Column(nameof(TestCaseLog.RunId)).OnTable("TestCaseLogs")
+        Create.Column(nameof(TestCaseLogEntity.RunId)).OnTable("TestCaseLogs")
            .InSchema("tmcore").AsInt32().NotNullable().WithDefaultValue(1);
     }
 
     public override void Down()
     {
         // The RunId values in both tables are lost and are not recovered by running Up again.
-        Delete.Column(nameof(TestExecution.RunId)).FromTable("TestExecutions").InSchema("tmcore");
-        Delete.Column(nameof(TestCaseLog.RunId)).FromTable("TestCaseLogs").InSchema("tmcore");
+        Delete.Column(nameof(TestExecutionEntity.RunId)).FromTable("TestExecutions").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogEntity.RunId)).FromTable("TestCaseLogs").InSchema("tmcore");
     }
 }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -12,12 +13,12 @@ public class Migration_202302051050_AddColumnIsDeletedToTestCaseLogs : Migration
     public override void Up()
     {
         // A default of 0 keeps every existing log undeleted and lets the NOT NULL column be added.
-        Create.Column(nameof(TestCaseLog.IsDeleted)).OnTable("TestCaseLogs")
+        Create.Column(nameof(TestCaseLogEntity.IsDeleted)).OnTable("TestCaseLogs")
            .InSchema("tmcore").AsBoolean().NotNullable().WithDefaultValue(0);
     }
 
     public override void Down()
     {
-        Delete.Column(nameof(TestCaseLog.IsDeleted)).FromTable("TestCaseLogs").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogEntity.IsDeleted)).FromTable("TestCaseLogs").InSchema("tmcore");
     }
 }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
@@ -16,7 +17,7 @@ public class Migration_202308072052_AddOriginalResultColumnInTestCaseLogsTable :
     {
         // Created nullable first so the column can be added to a populated table before values are
         // copied in.
-        Create.Column(nameof(TestCaseLogsDto.OriginalResult))
+        Create.Column(nameof(TestCaseLogDto.OriginalResult))
               .OnTable(TableName)
               .InSchema(SchemaName)
               .AsInt16()
@@ -26,7 +27,7 @@ public class Migration_202308072052_AddOriginalResultColumnInTestCaseLogsTable :
 
         // Only tightened to NOT NULL after every row is filled; new rows default to the None
         // result.
-        Alter.Column(nameof(TestCaseLogsDto.OriginalResult))
+        Alter.Column(nameof(TestCaseLogDto.OriginalResult))
              .OnTable(TableName)
              .InSchema(SchemaName)
              .AsInt16()
@@ -36,7 +37,7 @@ public class Migration_202308072052_AddOriginalResultColumnInTestCaseLogsTable :
 
     public override void Down()
     {
-        Delete.Column(nameof(TestCaseLogsDto.OriginalResult))
+        Delete.Column(nameof(TestCaseLogDto.OriginalResult))
               .FromTable(TableName)
               .InSchema(SchemaName);
     }
@@ -52,9 +53,9 @@ public class Migration_202308072052_AddOriginalResultColumnInTestCaseLogsTable :
                     UPDATE TOP ({batchSize})
                         [{SchemaName}].[{TableName}]
                     SET
-                        {nameof(TestCaseLogsDto.OriginalResult)} = {nameof(TestCaseLogsDto.Result)}
+                        {nameof(TestCaseLogDto.OriginalResult)} = {nameof(TestCaseLogDto.Result)}
                     WHERE 
-                        {nameof(TestCaseLogsDto.OriginalResult)} IS NULL;
+                        {nameof(TestCaseLogDto.OriginalResult)} IS NULL;
                     ";
 
         ExecuteInBatch(connection, transaction, sqlQuery, batchSize);

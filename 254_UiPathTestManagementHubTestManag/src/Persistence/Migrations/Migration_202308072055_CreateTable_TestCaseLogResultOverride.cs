@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 using UiPath.TestManagementHub.Common.Database;
@@ -14,42 +15,42 @@ public class Migration_202308072055_CreateTable_TestCaseLogResultOverride : Migr
 
     public override void Up()
     {
-        Create.Table(nameof(TestCaseLogResultOverride))
+        Create.Table(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName)
-              .WithColumn(nameof(TestCaseLogResultOverride.Id))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.Id))
               .AsGuid()
               .NotNullable()
               .PrimaryKey()
-              .WithColumn(nameof(TestCaseLogResultOverride.TestCaseLogId))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.TestCaseLogId))
               .AsGuid()
               .NotNullable()
-              .WithColumn(nameof(TestCaseLogResultOverride.CurrentResult))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.CurrentResult))
               .AsInt16()
               .NotNullable()
               .WithDefaultValue((int) DefaultTestCaseLogOverrideResult.None)
-              .WithColumn(nameof(TestCaseLogResultOverride.Reason))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.Reason))
               .AsString(int.MaxValue)
               .NotNullable()
-              .WithColumn(nameof(TestCaseLogResultOverride.Updated))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.Updated))
               .AsDateTime()
               .NotNullable()
-              .WithColumn(nameof(TestCaseLogResultOverride.UpdatedBy))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.UpdatedBy))
               .AsGuid()
               .NotNullable()
-              .WithColumn(nameof(TestCaseLogResultOverride.TenantId))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.TenantId))
               .AsGuid()
               .NotNullable()
-              .WithColumn(nameof(TestCaseLogResultOverride.ProjectId))
+              .WithColumn(nameof(TestCaseLogResultOverrideEntity.ProjectId))
               .AsGuid()
               .NotNullable();
 
         // Registered after the table exists because it targets the Id column created above.
-        this.AddFastGuidForColumn(SchemaName, nameof(TestCaseLogResultOverride), nameof(TestCaseLogResultOverride.Id));
+        this.AddFastGuidForColumn(SchemaName, MigrationConfig.TableTestCaseLogResultOverride, nameof(TestCaseLogResultOverrideEntity.Id));
 
         // Foreign key from TestCaseLogId to TestCaseLogs.Id, so every override must point at an
         // existing log.
-        this.CreateFk(SchemaName, string.Empty, nameof(TestCaseLogResultOverride), nameof(TestCaseLogResultOverride.TestCaseLogId),
-            TestCaseLogsTableName, nameof(TestCaseLog.Id), false, true);
+        this.CreateFk(SchemaName, string.Empty, MigrationConfig.TableTestCaseLogResultOverride, nameof(TestCaseLogResultOverrideEntity.TestCaseLogId),
+            TestCaseLogsTableName, nameof(TestCaseLogEntity.Id), false, true);
     }
 
     /// <summary>
@@ -57,9 +58,9 @@ public class Migration_202308072055_CreateTable_TestCaseLogResultOverride : Migr
     /// </summary>
     public override void Down()
     {
-        this.RemoveFastGuidForColumn(SchemaName, nameof(TestCaseLogResultOverride), nameof(TestCaseLogResultOverride.Id));
+        this.RemoveFastGuidForColumn(SchemaName, MigrationConfig.TableTestCaseLogResultOverride, nameof(TestCaseLogResultOverrideEntity.Id));
 
-        Delete.Table(nameof(TestCaseLogResultOverride))
+        Delete.Table(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName);
     }
 }

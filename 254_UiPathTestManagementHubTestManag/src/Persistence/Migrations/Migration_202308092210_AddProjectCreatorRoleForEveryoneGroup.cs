@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
@@ -81,12 +82,12 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
 
             sqlQueryBuilder.AppendLine($@"
                     ('{RoleResourceType.Platform}',
-                     '{tenant[nameof(Tenant.Id)]}',
+                     '{tenant[nameof(TenantEntity.Id)]}',
                      '{EveryoneGroupId}',
                      '{ProjectCreatorRoleId}',
                       GETUTCDATE(),
                       GETUTCDATE(),
-                     '{tenant[nameof(Tenant.Id)]}',
+                     '{tenant[nameof(TenantEntity.Id)]}',
                      {(int)ResourceUserType.Group},
                      0)");
             
@@ -118,7 +119,7 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
     {
         var sqlQuery = $@"DELETE FROM {SchemaName}.{ResourceUserRolesOld.TableName}
                                   WHERE
-                                    [{ResourceUserRolesOld.Columns.TenantId}] = '{tenant[nameof(Tenant.Id)]}' AND
+                                    [{ResourceUserRolesOld.Columns.TenantId}] = '{tenant[nameof(TenantEntity.Id)]}' AND
                                     [{ResourceUserRolesOld.Columns.RoleId}] = '{ProjectCreatorRoleId}' AND
                                     [{ResourceUserRolesOld.Columns.UserOrGroupId}] = '{EveryoneGroupId}' AND
                                     [{ResourceUserRolesOld.Columns.UserType}] = {(int)ResourceUserType.Group}";

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
 
@@ -16,26 +17,26 @@ public class Migration_202308221325_AddIndexsTestCaseLogResultOverride : Migrati
     {
         // Unique index enforces at most one override row per test case log.
         Create.Index(UniquenessIndexName)
-              .OnTable(nameof(TestCaseLogResultOverride))
+              .OnTable(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName)
-              .OnColumn(nameof(TestCaseLogResultOverride.TestCaseLogId))
+              .OnColumn(nameof(TestCaseLogResultOverrideEntity.TestCaseLogId))
               .Unique();
 
         // Composite index lets lookups by log together with tenant and project be served from the
         // index.
         Create.Index(IndexName)
-              .OnTable(nameof(TestCaseLogResultOverride))
+              .OnTable(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName)
-              .OnColumn(nameof(TestCaseLogResultOverride.TestCaseLogId)).Ascending()
-              .OnColumn(nameof(TestCaseLogResultOverride.TenantId)).Ascending()
-              .OnColumn(nameof(TestCaseLogResultOverride.ProjectId)).Ascending();
+              .OnColumn(nameof(TestCaseLogResultOverrideEntity.TestCaseLogId)).Ascending()
+              .OnColumn(nameof(TestCaseLogResultOverrideEntity.TenantId)).Ascending()
+              .OnColumn(nameof(TestCaseLogResultOverrideEntity.ProjectId)).Ascending();
     }
 
     public override void Down()
     {
-        Delete.Index(UniquenessIndexName).OnTable(nameof(TestCaseLogResultOverride))
+        Delete.Index(UniquenessIndexName).OnTable(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName);
-        Delete.Index(IndexName).OnTable(nameof(TestCaseLogResultOverride))
+        Delete.Index(IndexName).OnTable(MigrationConfig.TableTestCaseLogResultOverride)
               .InSchema(SchemaName);
     }
 }
