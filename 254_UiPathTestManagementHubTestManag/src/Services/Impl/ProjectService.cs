@@ -229,13 +229,13 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             }
             if (entity.IsAuthorizationEnabled)
             {
-                throw new CustomInvalidOperationException(ErrorCodes.InvalidOperation_Disable_Project_Authorization);
+                throw new CustomInvalidOperationException(ApplicationErrorCode.InvalidOperation, ErrorCodes.InvalidOperation_Disable_Project_Authorization);
             }
             var canEnableRbac = (entity.CreatedBy == _operationContextAccessor.OperationContext.UserContext.UserId)
                                 || _operationContextAccessor.OperationContext.UserContext.IsAdmin;
             if (!canEnableRbac)
             {
-                throw new CustomUnauthorizedException(ErrorCodes.UnauthorizedOperation_Enable_Project_Authorization);
+                throw new CustomUnauthorizedException(ApplicationErrorCode.Forbidden, ErrorCodes.UnauthorizedOperation_Enable_Project_Authorization);
             }
             await _projectPermissionService.SetProjectOwnerAsync(entity.Id, entity.CreatedBy);
         }

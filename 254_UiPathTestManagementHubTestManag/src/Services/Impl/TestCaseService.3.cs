@@ -81,13 +81,13 @@ public partial class TestCaseService
     {
         // The label ids from the request are matched against the test case Id here, so only cases
         // whose own id is in LabelIds are picked up.
-        var testCaseIds = await GetQueryable<TestCaseEntity>().Filter(elem => searchObjectByLabelsRequestModel.LabelIds.Contains(elem.Id))
+        var testCaseIds = await GetQueryable<TestCaseEntity>().Where(elem => searchObjectByLabelsRequestModel.LabelIds.Contains(elem.Id))
                              .Select(elem => elem.Id)
                              .ToListAsync(CancellationToken);
         // Collects the sets those case ids are assigned to; Distinct keeps a set linked through
         // several matching cases from appearing more than once. An empty id list yields an empty
         // result.
-        var testSetIds = await GetQueryable<TestSetTestCaseAssignmentEntity>().Filter(elem => testCaseIds.Contains(elem.TestCaseId))
+        var testSetIds = await GetQueryable<TestSetTestCaseAssignmentEntity>().Where(elem => testCaseIds.Contains(elem.TestCaseId))
                                      .Select(elem => elem.TestSetId).Distinct()
                                      .ToListAsync(CancellationToken);
         return testSetIds ?? new List<Guid>();

@@ -19,7 +19,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         /// Builds the test case query from the request's filters, applied in order, and returns it
         /// unexecuted except for the result-type step.
         /// </summary>
-        public async Task<IQueryable<TestCaseEntity>> GetAllViewAsync(TestCasesFilterRequestModel testCasesFilterRequestModel)
+        public async Task<IQueryable<TestCaseEntity>> FetchFilteredTestCasesQuerable(TestCasesFilterRequestModel testCasesFilterRequestModel)
         {
             // Remaps the ObjKey sort key to Created before OrderBy is read at the end.
             testCasesFilterRequestModel?.TransformOrderByKey(SortingConstants.ObjKey, SortingConstants.Created);
@@ -63,7 +63,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Reached only when GetQueryable or the dynamic fetch produced null.
             if (queryable == null)
             {
-                throw new CustomInvalidOperationException(ErrorCodes.Validation_TestManagement_TestCase_ExactlyOneIdCanBePresent);
+                throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationError, ErrorCodes.Validation_TestManagement_TestCase_ExactlyOneIdCanBePresent);
             }
 
             if (testCasesFilterRequestModel.Labels?.Length > 0)
@@ -114,7 +114,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                     .ToList();
 
                 var filteredTestCaseIds = latestLogsPerTestCase
-                    .Where(tcLog => testCasesFilterRequestModel.ResultTypes.Contains(tcLog.LastResult))
+                    .Where(tcLog => testCasesFilterRequestModel.ResultTypes.Contains(tcLog.Result))
                     .Select(tcLog => tcLog.TestCaseId)
                     .ToList();
 

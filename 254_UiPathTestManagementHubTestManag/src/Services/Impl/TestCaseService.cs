@@ -36,6 +36,10 @@ using UiPath.TestManagementHub.TestManagement.Helper;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.UserManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.Common.Sorting;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
+using UiPath.TestManagementHub.TestManagement.BackgroundTasks;
+using UiPath.TestManagementHub.WebApiCommon;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
@@ -84,6 +88,159 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Unlike the other options argument, searchConfiguration is not null-checked, so a
             // null here fails with a NullReferenceException instead of an ArgumentNullException.
             _searchConfiguration = searchConfiguration.Value;
+        }
+
+        /// <summary>
+        /// An automation may be linked to one test case only; linking it to a second one is refused
+        /// before anything is written.
+        /// </summary>
+        private async Task EnsureAutomationIsUnique(Guid? automationId)
+        {
+            if (automationId is not Guid id)
+                return;
+
+            if (await GetQueryable().AnyAsync(testCase => testCase.AutomationId == id, CancellationToken))
+            {
+                throw new CustomDuplicateUniqueConstraintException(
+                    ErrorCodes.ResponseError_UpdateTestCaseAutomationId_AutomationId_Already_Linked,
+                    new KeyValuePair<string, object>("automationId", id));
+            }
+        }
+
+        /// <summary>
+        /// Keeps the system "automated" label in step with the automation link: present while the
+        /// test case is linked, removed when it is not. A user label of that name gives way to the
+        /// system one, as TestStepService does for "manual".
+        /// </summary>
+        private async Task SetSystemLabelAsync(TestCaseEntity entity, Guid correlationId)
+        {
+            var labelName = SystemLabelName.automated.ToString();
+            var existingLabel = await _objectLabelService.GetLabelByObjectIdAndName(entity.Id, entity.ProjectId, labelName);
+            var isAutomated = entity.AutomationId.HasValue;
+
+            if (existingLabel != null && (!existingLabel.SystemLabel || !isAutomated))
+            {
+                await _objectLabelService.DeleteAsync(new DeleteObjectLabel
+                {
+                    CorrelationId = correlationId,
+                    ObjectId = entity.Id,
+                    Label = labelName
+                });
+                existingLabel = null;
+            }
+
+            if (existingLabel == null && isAutomated)
+            {
+                await _objectLabelService.CreateAsync(new CreateObjectLabel
+                {
+                    CorrelationId = correlationId,
+                    ObjectId = entity.Id,
+                    ObjectType = ObjectType.TestCase,
+                    ProjectId = entity.ProjectId,
+                    Label = labelName,
+                    SystemLabel = true
+                });
+            }
+        }
+
+        /// <summary>
+        /// A changed automation link changes which external test sets may run the test case: those
+        /// of the project for an automated case, those it is assigned to otherwise; they are sent
+        /// for synchronization.
+        /// </summary>
+        private async Task HandleAutomationChanged(TestCaseEntity entity)
+        {
+            var testSets = GetQueryable<TestSetEntity>()
+                .Where(testSet => testSet.ProjectId == entity.ProjectId && testSet.ExternalTestSetId != null);
+            if (entity.AutomationId == null)
+            {
+                testSets = testSets.Where(testSet => testSet.TestSetTestCaseAssignments.Any(assignment => assignment.TestCaseId == entity.Id));
+            }
+
+            var externalTestSets = await testSets
+                .Select(testSet => new { ExternalTestSetId = testSet.ExternalTestSetId.Value, testSet.Source })
+                .ToListAsync(CancellationToken);
+            if (externalTestSets.Count == 0)
+                return;
+
+            await _simpleServiceBus.Send<SynchronizeExternalTestSets>(new SynchronizeExternalTestSets
+            {
+                ProjectId = entity.ProjectId,
+                ExternalTestSetIds = externalTestSets.Select(testSet => (testSet.ExternalTestSetId, testSet.Source)).ToList()
+            }.UseCommandContext(_operationContextAccessor));
+        }
+
+        /// <summary>
+        /// Queues the background cleanup of a deleted test case, as TestExecutionService does for
+        /// executions.
+        /// </summary>
+        private async Task TriggerTestCaseCleanUpAsync(Guid testCaseId)
+        {
+            await _backgroudTaskService.EnqueueAsync<CleanUpBackgroundTaskHandler>(
+                new ObjectCleanUpArgs
+                {
+                    ObjectType = ObjectType.TestCase,
+                    ObjectId = testCaseId
+                },
+                new BackgroundTaskOptions
+                {
+                    CorrelationId = _operationContextAccessor.OperationContext.CorrelationId,
+                    TenantId = _operationContextAccessor.OperationContext.TenantKey,
+                    MaxRetries = 5,
+                    Timeout = TimeSpan.FromSeconds(600),
+                });
+        }
+
+        /// <summary>
+        /// The project's test cases, narrowed by the test set, requirement, automation, updater and
+        /// search filters that are given, sorted when asked.
+        /// </summary>
+        private IQueryable<TestCaseEntity> FetchTestCasesAndApplyFilters(TestCasesRequestModel requestModel)
+        {
+            requestModel?.TransformOrderByKey(SortingConstants.ObjKey, SortingConstants.Created);
+            var query = GetQueryable();
+
+            if (requestModel.ProjectId.HasValue)
+                query = query.Where(testCase => testCase.ProjectId == requestModel.ProjectId.Value);
+
+            if (requestModel.TestSetId.HasValue)
+                query = query.Where(testCase => testCase.TestSetTestCaseAssignments.Any(assignment => assignment.TestSetId == requestModel.TestSetId.Value));
+
+            if (requestModel.RequirementId.HasValue)
+                query = query.Where(testCase => testCase.RequirementTestCaseAssignments.Any(assignment => assignment.RequirementId == requestModel.RequirementId.Value));
+
+            if (requestModel.OnlyNotAutomated)
+                query = query.Where(testCase => testCase.AutomationId == null);
+
+            if (requestModel.UpdatedBy.HasValue)
+                query = query.Where(testCase => testCase.UpdatedBy == requestModel.UpdatedBy.Value);
+
+            if (!string.IsNullOrWhiteSpace(requestModel.Search))
+                query = HandleSearchRequest(query, requestModel.Search.Trim());
+
+            if (!string.IsNullOrWhiteSpace(requestModel.OrderBy))
+                query = query.Sort(requestModel.OrderBy);
+
+            return query;
+        }
+
+        /// <summary>
+        /// As for requirements: full-text prefix search on SQL Server, else a prefix match on key,
+        /// name or any label name.
+        /// </summary>
+        private IQueryable<TestCaseEntity> HandleSearchRequest(IQueryable<TestCaseEntity> testCases, string search)
+        {
+            if (_searchConfiguration.SearchProvider == SearchProvider.Sql)
+            {
+                search = Lucene.Net.QueryParsers.Classic.QueryParserBase.Escape(search.Trim()).Replace(' ', '?');
+                search = string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"{0}*\"", search);
+                return testCases.Where(testCase => SqlServerDbFunctionsExtensions.Contains(EF.Functions, testCase.ObjKey, search) ||
+                                                   SqlServerDbFunctionsExtensions.Contains(EF.Functions, testCase.Name, search) ||
+                                                   testCase.ObjectLabels.Any(label => SqlServerDbFunctionsExtensions.Contains(EF.Functions, label.Name, search)));
+            }
+
+            return testCases.Where(testCase => testCase.ObjKey.StartsWith(search) || testCase.Name.StartsWith(search) ||
+                                               testCase.ObjectLabels.Any(label => label.Name.StartsWith(search)));
         }
 
         /// <summary>
