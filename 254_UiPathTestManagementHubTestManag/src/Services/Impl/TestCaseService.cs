@@ -426,7 +426,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (testCaseId.IsNullOrEmpty())
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new("automationId", automationId));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>("automationId", automationId));
             }
 
             return testCaseId;
@@ -445,7 +445,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (testCaseEntity is null && throwNotFound)
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new("automationId", automationId));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>("automationId", automationId));
             }
 
             return _mapper.Map<TestCaseDto>(testCaseEntity);
@@ -483,7 +483,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (testCaseEntity is null)
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new("objKey", objKey));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>("objKey", objKey));
             }
 
             return MapToDto(testCaseEntity);

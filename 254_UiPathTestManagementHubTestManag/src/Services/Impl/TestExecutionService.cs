@@ -196,7 +196,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (entity == null)
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_TestExecution, new("id", id));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_TestExecution, new KeyValuePair<string, object>("id", id));
             }
 
             var testExecutionWithStatsDto = _mapper.Map<TestExecutionWithStatsDto>(entity);
