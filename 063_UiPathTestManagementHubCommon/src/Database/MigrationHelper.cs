@@ -85,7 +85,7 @@ namespace UiPath.TestManagementHub.Common.Database
             migration.CreateFk(schema, fkName, fromTable, "ConnectionId", TableConnections, "Id", false, true);
         }
 
-        public static void CreateFk(this MigrationBase migration, string schema, string fkName, string fromTable, string fromColumn, string toTable, string toColumn, bool? cascadeDelete = null, bool cleanupReferencingRows = false)
+        public static void CreateFk(this MigrationBase migration, string schema, string fkName, string fromTable, string fromColumn, string toTable, string toColumn, bool? cascadeDelete = null, bool cleanupReferencingRows = false, bool createIndex = false)
         {
             // The orphan cleanup runs only when the caller is a Migration, since Execute lives
             // there; other MigrationBase types skip it and the FK creation can fail on orphans.
@@ -113,6 +113,12 @@ namespace UiPath.TestManagementHub.Common.Database
             if (cascadeDelete.HasValue)
             {
                 cascadeDeleteSyntax.OnDelete(cascadeDelete.Value ? Rule.Cascade : Rule.None);
+            }
+
+            // An index on the referencing column, for the joins and deletes that go through the key.
+            if (createIndex)
+            {
+                migration.Create.Index($"IX_{fromTable}_{fromColumn}").OnTable(fromTable).InSchema(schema).OnColumn(fromColumn);
             }
         }
 

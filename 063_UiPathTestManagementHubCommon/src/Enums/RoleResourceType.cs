@@ -12,4 +12,16 @@ public enum RoleResourceType
     
     [EnumMember(Value = "Tenant")]
     Tenant = 1,
+
+    /// <summary>
+    /// Kinds of role that the role migrations and role management write.
+    /// </summary>
+    [EnumMember(Value = "Advanced")]
+    Advanced = 2,
+
+    [EnumMember(Value = "Platform")]
+    Platform = 3,
+
+    [EnumMember(Value = "Custom")]
+    Custom = 4,
 }

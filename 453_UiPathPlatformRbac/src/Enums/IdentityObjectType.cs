@@ -10,5 +10,9 @@ public enum IdentityObjectType
     Robot,
     RobotAccount,
     DirectoryRobotAccount,
-    DirectoryRobotUser
+    DirectoryRobotUser,
+    /// <summary>
+    /// A group as such (the tenant's Everyone group), whichever directory holds it.
+    /// </summary>
+    Group
 }

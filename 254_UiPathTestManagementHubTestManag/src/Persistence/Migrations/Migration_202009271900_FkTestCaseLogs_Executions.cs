@@ -12,9 +12,9 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 
         public override void Up()
         {
-            // CreateFk with isNullable true lets log rows with no TestExecutionId exist. Any
+            // The key allows log rows with no TestExecutionId. Any
             // non-null value must match an existing TestExecutions Id, or Up fails.
-            this.CreateFk("tmcore", _fkName, "TestCaseLogs", "TestExecutionId", "TestExecutions", "Id", isNullable: true);
+            this.CreateFk("tmcore", _fkName, "TestCaseLogs", "TestExecutionId", "TestExecutions", "Id");
         }
 
         public override void Down()

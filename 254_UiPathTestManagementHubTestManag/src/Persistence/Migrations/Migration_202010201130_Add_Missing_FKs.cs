@@ -119,8 +119,8 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         private void CreateProjectFk(string fkName, string fromTable, bool cascadeDelete = false)
         {
             this.CreateFk(
-                schemaName: "tmcore",
-                name: fkName,
+                schema: "tmcore",
+                fkName: fkName,
                 fromTable: fromTable,
                 fromColumn: "ProjectId", 
                 toTable: "Projects", 

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

@@ -17,15 +17,15 @@ public class Migration_202102051224_CompositePKRemoval : CompositePKRemovalMigra
     protected override List<TableUpdateInfo> Tables => new List<TableUpdateInfo>
     {
         new(tableName: "RequirementTestCaseAssignments"
-            , pkColumns: new string[] { "RequirementId", "TestCaseId" }
-            , viewToRecreate: "RequirementsTestCasesView"
+            , ixColumns: new string[] { "RequirementId", "TestCaseId" }
+            , refreshView: "RequirementsTestCasesView"
         ),
         new(tableName: "TestSetTestCaseAssignments"
-            , pkColumns: new string[] { "TestSetId", "TestCaseId" }
+            , ixColumns: new string[] { "TestSetId", "TestCaseId" }
         ),
         new(tableName: "TestCaseLogs"
-            , pkColumns: new string[] { "TestExecutionId", "TestCaseId", "VariationId" }
-            , viewToRecreate: "TestCaseLogsView"
+            , ixColumns: new string[] { "TestExecutionId", "TestCaseId", "VariationId" }
+            , refreshView: "TestCaseLogsView"
         )
     };
 }

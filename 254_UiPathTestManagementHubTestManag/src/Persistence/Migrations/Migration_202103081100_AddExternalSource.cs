@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
@@ -41,8 +42,8 @@ public class Migration_202103081100_AddExternalSource : Migration
     {
         // Rows using the external API source are mapped back to UI before the columns are dropped,
         // so no row keeps a source value that has no SourceDetails column to go with it.
-        Execute.Sql($"UPDATE [tmcore].[TestExecutions] SET [Source] = {(int)TestExecutionSource.UI} WHERE [Source] = {(int)TestExecutionSource.ExternalApi};");
-        Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)TestSetSource.UI} WHERE [Source] = {(int)TestSetSource.ExternalApi};");
+        Execute.Sql($"UPDATE [tmcore].[TestExecutions] SET [Source] = {(int)Source.TestManager} WHERE [Source] = {(int)Source.ThirdParty};");
+        Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)Source.TestManager} WHERE [Source] = {(int)Source.ThirdParty};");
 
         Delete.Column(nameof(TestExecutionEntity.SourceDetails))
             .FromTable("TestExecutions").InSchema(MigrationConfig.SCHEMA);

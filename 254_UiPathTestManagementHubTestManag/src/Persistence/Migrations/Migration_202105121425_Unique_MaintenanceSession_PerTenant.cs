@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator.SqlServer;
@@ -20,7 +21,7 @@ public class Migration_202105121425_Unique_MaintenanceSession_PerTenant: Migrati
             .InSchema(MigrationConfig.SCHEMA)
             .OnColumn(nameof(MaintenanceSessionEntity.TenantId)).Ascending()
             .WithOptions().Unique()
-            .WithOptions().Filter($"State <> {(int)MaintenanceSessionState.None}");
+            .WithOptions().Filter($"State <> {(int)MaintenanceState.None}");
     }
 
     public override void Down()

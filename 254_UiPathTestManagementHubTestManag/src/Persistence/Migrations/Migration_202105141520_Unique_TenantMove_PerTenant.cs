@@ -24,7 +24,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                     .OnColumn("Role").Ascending()
                     .WithOptions().Unique()
                     .WithOptions()
-                    .Filter($"State = {(int)TestManagementHub.Common.TenantMoveState.Running}");
+                    .Filter($"State = {(int)TestManagementHub.TestManagement.Abstractions.Enums.TenantMoveState.Running}");
         }
 
         public override void Down()

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
@@ -30,11 +31,11 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                 new MigrationSecurityDto(
                     connection,
                     transaction,
-                    schemaName: "tmcore",
-                    tableName: "Tenants",
-                    columnName: nameof(Entities.Tenant.AccountName),
-                    labelName: "Highly Confidential",
-                    informationTypeName: "Financial",
+                    schema: "tmcore",
+                    table: "Tenants",
+                    column: nameof(TenantEntity.AccountName),
+                    label: "Highly Confidential",
+                    informationType: "Financial",
                     rank: "CRITICAL"));
             }
             catch
@@ -55,11 +56,11 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                     new MigrationSecurityDto(
                         connection,
                         transaction,
-                        schemaName: "tmcore",
-                        tableName: "Tenants",
-                        columnName: nameof(Entities.Tenant.AccountName),
-                        labelName: "",
-                        informationTypeName: "",
+                        schema: "tmcore",
+                        table: "Tenants",
+                        column: nameof(TenantEntity.AccountName),
+                        label: "",
+                        informationType: "",
                         rank: ""));
             }
             catch

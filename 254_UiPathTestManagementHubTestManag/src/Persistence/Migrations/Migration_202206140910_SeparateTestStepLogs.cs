@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Enums;
 using FluentMigrator;
 using Newtonsoft.Json;
 using System;
@@ -208,7 +209,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                                 UPDATE [tmatt].[Attachments] 
                                 SET 
                                     [{ColumnNames.ObjectId}] = @TestStepLogId_{testStepIndex},
-                                    [{ColumnNames.ObjectType}] = {(int)AttachmentObjectType.TestStepLog}
+                                    [{ColumnNames.ObjectType}] = {(int)ObjectType.TestStepLog}
                                 WHERE 
                                     [{ColumnNames.Id}] = '{testStepLog.AttachmentId.Value}';");
             }

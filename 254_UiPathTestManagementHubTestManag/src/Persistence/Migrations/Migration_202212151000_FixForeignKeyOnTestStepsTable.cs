@@ -26,7 +26,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             MigrationHelper.CreateFk(this, "tmcore", _newFKName,
                 "TestSteps", "TestCaseId",
                 "TestCases", "Id",
-                onDeleteCascade: false);
+                cascadeDelete: false);
         }
         /// <summary>
         /// Restores the old name and its cascading delete.
@@ -38,7 +38,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             MigrationHelper.CreateFk(this, "tmcore", _oldFKName,
                 "TestSteps", "TestCaseId",
                 "TestCases", "Id",
-                onDeleteCascade: true);
+                cascadeDelete: true);
         }
     }
 }

@@ -32,7 +32,7 @@ public class Migration_202308072052_AddOriginalResultColumnInTestCaseLogsTable :
              .InSchema(SchemaName)
              .AsInt16()
              .NotNullable()
-             .WithDefaultValue((short)TestCaseLogResult.None);
+             .WithDefaultValue((short)Result.None);
     }
 
     public override void Down()

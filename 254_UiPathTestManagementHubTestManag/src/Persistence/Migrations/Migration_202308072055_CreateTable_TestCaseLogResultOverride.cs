@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
@@ -27,7 +28,7 @@ public class Migration_202308072055_CreateTable_TestCaseLogResultOverride : Migr
               .WithColumn(nameof(TestCaseLogResultOverrideEntity.CurrentResult))
               .AsInt16()
               .NotNullable()
-              .WithDefaultValue((int) DefaultTestCaseLogOverrideResult.None)
+              .WithDefaultValue((int) Result.None)
               .WithColumn(nameof(TestCaseLogResultOverrideEntity.Reason))
               .AsString(int.MaxValue)
               .NotNullable()

@@ -1,3 +1,4 @@
+using UiPath.Platform.Rbac.Enums;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
@@ -88,7 +89,7 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
                       GETUTCDATE(),
                       GETUTCDATE(),
                      '{tenant[nameof(TenantEntity.Id)]}',
-                     {(int)ResourceUserType.Group},
+                     {(int)IdentityObjectType.Group},
                      0)");
             
             isFirstRecord = false;
@@ -122,7 +123,7 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
                                     [{ResourceUserRolesOld.Columns.TenantId}] = '{tenant[nameof(TenantEntity.Id)]}' AND
                                     [{ResourceUserRolesOld.Columns.RoleId}] = '{ProjectCreatorRoleId}' AND
                                     [{ResourceUserRolesOld.Columns.UserOrGroupId}] = '{EveryoneGroupId}' AND
-                                    [{ResourceUserRolesOld.Columns.UserType}] = {(int)ResourceUserType.Group}";
+                                    [{ResourceUserRolesOld.Columns.UserType}] = {(int)IdentityObjectType.Group}";
 
         using var command = connection.CreateCommand();
         command.Transaction = transaction;
