@@ -2,19 +2,34 @@ using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common;
+using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
+using UiPath.TestManagementHub.Common.Http;
 using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Common.Persistence.Sql;
+using UiPath.TestManagementHub.Common.Persistence.Sql.Raw;
 using UiPath.TestManagementHub.Common.Services;
+using UiPath.TestManagementHub.Connectors.Abstractions.DTOs.DevOps;
+using UiPath.TestManagementHub.Connectors.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.Search.Abstractions.DTOs.Requirements;
+using UiPath.TestManagementHub.Search.Abstractions.DTOs.TestCases;
+using UiPath.TestManagementHub.Search.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Composite;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.ProjectFilters;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Queries;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.TestManagement.Services.Filters;
+using UiPath.TestManagementHub.TestManagement.Services.Factory;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.WebApiCommon.Service.QueryBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +38,31 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.TestManagementHub.Attachment.Abstractions.Commands;
 using UiPath.TestManagementHub.Attachment.Abstractions.DTOs;
+using UiPath.TestManagementHub.Attachment.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.Common.Configuration;
+using UiPath.TestManagementHub.Common.Enums.Application;
+using UiPath.TestManagementHub.Common.Helpers;
+using UiPath.TestManagementHub.Common.Messaging.Filters;
+using UiPath.TestManagementHub.Common.Options;
+using UiPath.TestManagementHub.Common.Platform.Filters;
+using UiPath.TestManagementHub.Common.Platform.Filters.Requirement;
+using UiPath.TestManagementHub.Connectors.Abstractions.DTOs.Folders;
+using UiPath.TestManagementHub.Connectors.Abstractions.DTOs.Jira;
+using UiPath.TestManagementHub.Connectors.Abstractions.DTOs.Requirements;
+using UiPath.TestManagementHub.Connectors.ConnectorContract.Enum;
+using UiPath.TestManagementHub.Search.Abstractions.DTOs.Shared;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Permission;
+using UiPath.TestManagementHub.TestManagement.Abstractions.ExecutionContext;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Permissions;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Cache;
+using UiPath.TestManagementHub.TestManagement.Services.Filters.Library;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Filtering;
+using UiPath.TestManagementHub.UserManagement.Abstractions.Context;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.Scheduler.EntityFrameworkCore.Transactions;
+using UiPath.TestManagementHub.Connectors.Abstractions.Events;
+using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.WebApiCommon.Service.Abstraction;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
@@ -97,7 +135,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             await PublishFromAsync<TestCasesUnassignedFromRequirement>(existingAssignments, dtr =>
             {
                 dtr.RequirementId = unAssignTestCasesFromRequirement.RequirementId;
-                dtr.TestCasesUnassigned = unAssignTestCasesFromRequirement.TestCaseIds;
+                dtr.TestCaseIds = unAssignTestCasesFromRequirement.TestCaseIds;
             });
             // Completion comes after the publish, so the event and the removal are committed
             // together by the unit of work.
@@ -107,7 +145,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         public async Task UnlinkRequirementAsync(UnlinkRequirement unlinkRequirement)
         {
             // Tracking is cancelled for the update, and the mapped DTO is not returned.
-            var requirement = await UpdateEntityAsync(unlinkRequirement, unlinkRequirement.Id);
+            var requirement = await UpdateEntityAsync(unlinkRequirement, unlinkRequirement.Id, cancelTracking: true);
 
             MapToDto(requirement);
         }

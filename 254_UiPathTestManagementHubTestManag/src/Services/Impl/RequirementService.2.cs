@@ -149,6 +149,37 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
 
 
+        /// <inheritdoc />
+        public async Task UnassignTestCaseAsync(UnAssignTestCasesFromRequirement unAssignTestCasesFromRequirement)
+        {
+            using var uow = CreateTransactionUow();
+            var assignmentsToDelete = await GetQueryable<RequirementTestCaseAssignmentEntity>()
+                .Where(elem => unAssignTestCasesFromRequirement.TestCaseIds.Contains(elem.TestCaseId) &&
+                        elem.RequirementId == unAssignTestCasesFromRequirement.RequirementId)
+                .ToListAsync(CancellationToken);
+            // When no pair matches, the method returns with no tracking, no save and no event, and
+            // the transaction is left uncompleted.
+            if (!assignmentsToDelete.Any())
+            {
+                _logger.LogInformation($"UnAssignTestCaseAsync: no match between TestCaseIds and Requirement in linking Table.");
+                return;
+            }
+
+            GetEntitySet<RequirementTestCaseAssignmentEntity>().RemoveRange(assignmentsToDelete);
+            await TrackModificationAsync(new TrackModification()
+            {
+                ObjectType = Common.Enums.ObjectType.Requirement,
+                ObjectId = unAssignTestCasesFromRequirement.RequirementId
+            });
+            await uow.SaveChangesAsync(CancellationToken);
+
+            // The event is built from the rows actually deleted, not from the requested ids, so
+            // ids that were never linked do not appear in it.
+            await PublishFromAsync<TestCasesUnassignedFromRequirement>(assignmentsToDelete, e => e.CorrelationId = unAssignTestCasesFromRequirement.CorrelationId);
+
+            await uow.CompleteAsync(CancellationToken);
+        }
+
         /// <inheritdoc/>
         public async Task<PagingModel<RequirementDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
         {

@@ -200,7 +200,7 @@ public partial class RequirementService(TestManagementDbContext dbContext, IMapp
             IsIncludeFlakyFilteredTestCases = request.RequirementsOption.FilterOption.IncludeFlakyTests
         };
 
-        var testCasesLogsDtos = await Intent<Abstractions.ServiceInterfaces.ITestCaseLogService>().GetTestCaseLogsByTestExecutionIds(filterOption);
+        var testCasesLogsDtos = await Intent<ITestCaseLogService>().GetTestCaseLogsByTestExecutionIds(filterOption);
         return testCasesLogsDtos;
     }
 

@@ -10,19 +10,27 @@ using System.Reflection.Metadata;
 using System.Threading;
 using System.Threading.Tasks;
 using Lucene.Net.QueryParsers.Classic;
+using UiPath.Platform.ResourceHandling;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Common;
+using UiPath.TestManagementHub.Common.Dictionaries;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
+using UiPath.TestManagementHub.Common.PatchResult;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
+using UiPath.TestManagementHub.Common.Utils;
+using UiPath.TestManagementHub.Common.Validation;
+using UiPath.TestManagementHub.SimpleServiceBus.DefaultImpl;
 using UiPath.TestManagementHub.TestManagement.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Entities.LogEntity;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Models;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
@@ -87,6 +95,13 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             return requirementExportList;
         }
 
+        public override async Task<PagingModel<RequirementDto>> GetAsync(RequirementsFilterRequestModel requirementsFilterRequestModel)
+        {
+            var queryable = FetchFilteredRequirementsQueryable(requirementsFilterRequestModel);
+            // PagingSkipTakeAsync takes Top before Skip.
+            var pagingModel = await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, queryable, requirementsFilterRequestModel.Top, requirementsFilterRequestModel.Skip, CancellationToken);
+            return pagingModel;
+        }
 
         public async Task<IEnumerable<RequirementByTestExecutionDto>> GetRequirementsByTestExecutionId(Guid testExecutionId, IQueryable<RequirementEntity> requirements, HashSet<Guid> testCaseIds, IEnumerable<TestCaseLogDto> testCaseLogsInTestExecution)
         {

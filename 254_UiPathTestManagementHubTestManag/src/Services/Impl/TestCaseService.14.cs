@@ -2,11 +2,14 @@ using System;
 using System.Threading.Tasks;
 using UiPath.TestManagementHub.Attachment.Abstractions;
 using UiPath.TestManagementHub.Common;
+using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Common.Search.Application.Interfaces;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
+using UiPath.TestManagementHub.Platform.Abstractions.AmbientContext;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -14,19 +17,30 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
+using UiPath.TestManagementHub.WebApiCommon.Pagination;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Connectors.ConnectorContract.Actions.UiPathFolders;
+using UiPath.TestManagementHub.Connectors.ConnectorContract.Actions.UiPathProcessOrchestration;
+using UiPath.TestManagementHub.Connectors.ConnectorContract.Actions.UiPathProjects;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.UserManagement.Abstractions;
+using UiPath.TestManagementHub.Platform.Abstractions.Feature;
 using AutoMapper;
+using UiPath.TestManagementHub.Common.Service;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
+using UiPath.TestManagementHub.Connectors.ConnectorContract.Actions.UiPathUsers;
+using UiPath.TestManagementHub.Common.Extensions.Filtering;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.Actions;
+using UiPath.TestManagementHub.TestManagement.ServiceInterfaces;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.UserManagement.Abstractions.Services;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
+[UnitOfWork]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>, ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {
     public async Task OnCreatedAsync(TestCaseEntity entity, ICommand command)

@@ -9,10 +9,16 @@ using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
+using UiPath.TestManagementHub.Common.RequestModels;
 using UiPath.TestManagementHub.Common.Services;
+using UiPath.TestManagementHub.Common.Support;
 using UiPath.TestManagementHub.Common.UnitOfWork;
+using UiPath.TestManagementHub.Common.Utils;
 using UiPath.TestManagementHub.UserManagement.Abstractions.Services;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Commands;
+using UiPath.TestManagementHub.UserManagement.Abstractions.Models;
+using UiPath.TestManagementHub.Attachment.Abstractions.Abstractions;
+using UiPath.TestManagementHub.WebApiCommon.ApiExceptions;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.TestManagement.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
@@ -21,15 +27,33 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.Search.Abstractions.Services;
 using static Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions;
+using UiPath.TestManagementHub.Common.Parameters;
+using UiPath.TestManagementHub.TestManagement.Services.Services.Parameters;
+using UiPath.TestManagementHub.TestManagement.Extensions;
+using UiPath.TestManagementHub.TestManagement.Services.MappingProfiles;
+using UiPath.TestManagementHub.TestManagement.Abstractions.SearchServiceInterfaces;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Extensions;
 using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.TestManagement.Exceptions;
+using static UiPath.TestManagementHub.Common.Constants.Constants;
 using System.Diagnostics.CodeAnalysis;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
+[UnitOfWork(true)]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {
+    public async Task<PagingModel<TestCaseDto>> GetAsync(TestCasesRequestModel requestModel)
+    {
+        _logger.LogDebug("{Method}() - {Request}", nameof(GetAsync), requestModel);
+
+        // Filters are applied before paging, so Top and Skip count only the matching test cases.
+        var result = FetchTestCasesAndApplyFilters(requestModel);
+        return await PagingModel<TestCaseDto>.PagingSkipTakeAsync(_mapper, result, requestModel.Top, requestModel.Skip, CancellationToken);
+    }
 
     public async Task<IEnumerable<TestCaseDto>> GetForExternalApplicationsAsync()
     {

@@ -28,19 +28,6 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
     ICloneService<CloneTestCase>,
     ITestCaseQueryService
 {
-    public async Task<TestCaseDto> GetTestCaseDtoByKeyAsync(string objKey)
-    {
-        // Several test cases can share one key; ordering by creation time descending makes the
-        // newest one win.
-        var entity = await GetQueryable().Where(testCase => testCase.ObjKey == objKey).OrderByDescending(testCase => testCase.Created).FirstOrDefaultAsync(CancellationToken);
-        if (entity == null)
-        {
-            // A key with no match throws rather than returning null, and the key is attached to
-            // the error.
-            throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>(nameof(objKey), objKey));
-        }
-        return MapToDto(entity);
-    }
 
     public async Task<PagingModel<T>> GetByProjectIdPagedAndSortedWithSearchAsync<T>(System.Guid projectId, PagingAndSortingRequestModel requestModel, string searchToken, bool showCasesWithAutomationdId) where T : TestCaseDto
     {
@@ -78,58 +65,5 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         return result;
     }
 
-    public async Task<IEnumerable<TestCaseDto>> FetchDynamicTestCasesListAsync(System.Guid testSetId)
-    {
-        var query = await this.FetchDynamicTestCasesQueryableAsync(testSetId);
-        var mapper = _mapper;
-        var result = await query.ToListAsync(CancellationToken);
-        return mapper.Map<IEnumerable<TestCaseDto>>(result);   
-    }
     
-    public async Task<List<TestCaseExportDto>> GetTestCasesForProjectExport(TestCasesFilterRequestModel requestModel)
-    {
-        var query = GetQueryable()
-            .TestCaseFilterByProject(requestModel.ProjectId);
-
-        List<TestCaseEntity> testCaseEntities;
-        testCaseEntities = await query
-            .OrderByDescending(testCase => testCase.Created)
-            .ToListAsync(CancellationToken);
-        
-        // Assignees are collected once and fetched in a single call, so export does not query
-        // users per test case.
-        var allAssigneeIds = testCaseEntities
-            .Where(x => x.AssigneeId.HasValue)
-            .Select(x => x.AssigneeId.GetValueOrDefault())
-            .Distinct()
-            .ToList();
-        
-        var assignees = (await _userService.GetByIdListAsync(allAssigneeIds))
-            .ToDictionary(x => x.Id);
-        
-        var ids = testCaseEntities
-            .Select(x => x.Id)
-            .Distinct()
-            .ToList();
-
-        var allCustomFieldValuesByTestCase = await GetAllCustomFieldValuesByTestCase(ids);
-
-        var allAssignmentsByTestCase = await _requirementTestCaseAssignmentService.GetAssignmentsByTestCaseIdsAsync(ids);
-        
-        var testCaseDtos = testCaseEntities
-            .Select(testCaseEntity => new TestCaseExportDto(testCaseEntity)
-            {
-                AssignedTo = testCaseEntity.AssigneeId.HasValue ? assignees.GetValueOrDefault(testCaseEntity.AssigneeId.Value) : null,
-                CustomFields = allCustomFieldValuesByTestCase.GetValueOrDefault(testCaseEntity.Id)?
-                    .ToDictionary(x => x.CustomFieldKey ?? string.Empty, x => _dynamicPropertiesService.GetConvertedValue(x.CustomFieldType, x.JsonValue)),
-                ExportRequirementTestCaseAssignmentEntity = allAssignmentsByTestCase.GetValueOrDefault(testCaseEntity.Id)?
-                    .Select(r => new ExportRequirementTestCaseAssignmentEntity(r)
-                    {
-                            Requirement = r.Requirement
-                    })
-                    .ToList() 
-            }).ToList();
-
-        return testCaseDtos;
-    }
 }

@@ -40,7 +40,7 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
         // The log service is resolved from its own scope rather than injected, and the scope is
         // disposed when this method returns.
         using var scope = _serviceScopeFactory.CreateScope();
-        var testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
+        var testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
         await testCaseLogService.BulkSoftDeleteAsync(testCaseLogIds);
     }
 

@@ -5,9 +5,13 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Logging.Serilog;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
+using UiPath.TestManagementHub.Common.Storage;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces.ExecutionContext;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -15,7 +19,10 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.Internal;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
+using UiPath.TestManagementHub.TestManagement.Abstractions.QueryValidators;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Extensions;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
@@ -90,7 +97,7 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             // The log service is resolved from a fresh scope created here, and that scope is
             // disposed when this branch returns.
             using var scope = _serviceFactory.CreateScope();
-            var _testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
+            var _testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
 
             // A null id list is treated as empty rather than passed through.
             var logs = await _testCaseLogService.GetLatestMultipleTestCaseLogs(finishTestReExecutionCommand.EntityIds ?? new List<Guid>(), entity.Id);
