@@ -49,7 +49,7 @@ public sealed class CustomFieldDefinitionService : BaseEntityWithIdService<TestM
         return MapToDto(entity);
     }
 
-    public Task DeleteAsync(Guid id) => DeleteEntityAsync(id: id);
+    public Task DeleteAsync(Guid id) => DeleteEntityAsync(null, id);
 
     protected override async Task OnBeforeUpdateAndMap(CustomFieldDefinitionEntity entity, ICommand command)
     {

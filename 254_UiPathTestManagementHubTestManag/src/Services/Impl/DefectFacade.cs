@@ -337,7 +337,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			// Screenshots are read from internal storage when the run is internal or the log has
 			// finished synchronizing. In every other case they are read from the automation
 			// server.
-			if (executionSource == Source.Internal || testCaseLog.SynchronizationComplete)
+			if (executionSource == Source.TestManager || testCaseLog.SynchronizationComplete)
 			{
 				return await GetAutomatedExecutionScreenshotsInternally(testCaseLog.Id, pagingSortingRequest);
 			}
@@ -419,7 +419,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
 		private async Task<PagingModel<BaseAttachmentDto>> TestManagerScreenshots(IEnumerable<Guid> logsWithAttachments, PagingSortingRequestModel pagingSortingRequest)
 		{
-			var attachments = await _attachmentServiceProxy.Service.GetPagedAttachmentsForObjectIdsAsync(logsWithAttachments, pagingSortingRequest);
+			var attachments = await _attachmentServiceProxy.Service.GetPagedAttachmentsForObjectIdsAsync(logsWithAttachments, pagingSortingRequest, null);
 			var items = attachments.Items
 				.Select(x => new BaseAttachmentDto
 				{
@@ -444,7 +444,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			// An id is taken as an internal attachment only when it parses as a Guid and the
 			// screenshots are held locally. Otherwise it falls through to the numeric assertion-id
 			// path, so a Guid never reaches the automation server.
-			if((executionSource == Source.Internal || testCaseLog.SynchronizationComplete) && Guid.TryParse(attachmentOrAssertionIdStr, out Guid attachmentId))
+			if((executionSource == Source.TestManager || testCaseLog.SynchronizationComplete) && Guid.TryParse(attachmentOrAssertionIdStr, out Guid attachmentId))
             {
 				return await DownloadAutomatedExecutionScreenshotInternally(attachmentId);
             }

@@ -198,7 +198,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
             var testExecution =
                 await _testExecutionService.GetByIdAsync(tcLog.TestExecutionId);
 
-            if (testExecution.Source == Source.StudioWeb)
+            if (testExecution.Source == Source.Studio)
             {
                 robotLogs = await _testCaseLogArtifactsService.GetRobotLogsByTestCaseLogIdAsync(tcLog.Id);
             }

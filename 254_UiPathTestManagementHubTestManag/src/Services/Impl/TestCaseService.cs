@@ -466,7 +466,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         {
             var entities = await GetQueryable()
                 .AsNoTracking()
-                .Where(x => x.ProjectId == projectId && testCaseIds.Contains(x.Id) && x.Automation != null)
+                .Where(x => x.ProjectId == projectId && testCaseIds.Contains(x.Id) && x.AutomationId != null)
                 .ToListAsync(CancellationToken);
 
             return _mapper.Map<IEnumerable<TestCaseDto>>(entities);

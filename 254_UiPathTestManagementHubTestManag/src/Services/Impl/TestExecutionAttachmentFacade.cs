@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Enums;
 using AutoMapper;
 using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;

@@ -80,7 +80,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         {
             var testExecution = await _testExecutionService.GetByIdAsync(finishTestExecution.Id);
             
-            if (!finishTestExecution.AllowExternalEntity && testExecution.Source == Source.External)
+            if (!finishTestExecution.AllowExternalEntity && testExecution.Source == Source.ThirdParty)
             {
                 throw new CustomInvalidOperationException(
                     ApplicationErrorCode.TME_Validation_TestExecution_ExternalExecution_CannotFinish, 
@@ -133,7 +133,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         {
             var testExecution = await _testExecutionService.GetByIdAsync(startTestExecution.Id);
             
-            if (!startTestExecution.AllowExternalEntity && testExecution.Source == Source.External)
+            if (!startTestExecution.AllowExternalEntity && testExecution.Source == Source.ThirdParty)
             {
                 throw new CustomInvalidOperationException(
                     ApplicationErrorCode.TME_Validation_TestExecution_ExternalExecution_CannotStart,
@@ -159,7 +159,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Case-level calls accept only Internal sources unless external entities are allowed,
             // while StartTestExecutionAsync rejects only External, so a source of any other value
             // is treated differently at the two levels.
-            if (!startTestCaseExecution.AllowExternalEntity && testExecution.Source != Source.Internal)
+            if (!startTestCaseExecution.AllowExternalEntity && testExecution.Source != Source.TestManager)
             {
                 throw new CustomInvalidOperationException(
                     ApplicationErrorCode.TME_Validation_TestExecution_ExternalExecution_CannotStart,
@@ -186,7 +186,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         {
             var testExecution = await _testExecutionService.GetByIdAsync(finishTestCaseExecution.TestExecutionId);
 
-            if (!finishTestCaseExecution.AllowExternalEntity && testExecution.Source != Source.Internal)
+            if (!finishTestCaseExecution.AllowExternalEntity && testExecution.Source != Source.TestManager)
             {
                 throw new CustomInvalidOperationException(
                     ApplicationErrorCode.TME_Validation_TestExecution_ExternalExecution_CannotFinish,
@@ -555,7 +555,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         private static void ValidateEnablingEnforcedOrderedExecution(TestExecutionDto testExecution,
             IEnumerable<TestCaseLogDto> testCaseLogs)
         {
-            if (testExecution.Source != Source.Internal)
+            if (testExecution.Source != Source.TestManager)
             {
                 throw new CustomInvalidOperationException(ApplicationErrorCode.TME_Validation_InvalidOperation, ErrorCodes.EnforceOrderedExecution_InvalidExecutionSource);
             }

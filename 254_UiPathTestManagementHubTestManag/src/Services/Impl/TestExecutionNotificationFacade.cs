@@ -124,4 +124,17 @@ public class TestExecutionNotificationFacade : BaseNotificationFacade<CreateTest
         TestExecutionStatus.Finished => "TestExecution.Finished",
         TestExecutionStatus.Cancelled => "TestExecution.Cancelled"
     };
+
+    /// <summary>
+    /// Gives the operation scope the message's tenant, project and correlation, so that the user and
+    /// project lookups run for that tenant.
+    /// </summary>
+    private Task ApplyOperationContextScopeWithTenantAsync(CreateTestExecutionNotification message)
+    {
+        _operationContextAccessor.OperationContext
+            .WithTenantId(message.TenantId)
+            .WithProject(message.ProjectId)
+            .WithCorrelationId(message.CorrelationId);
+        return Task.CompletedTask;
+    }
 }

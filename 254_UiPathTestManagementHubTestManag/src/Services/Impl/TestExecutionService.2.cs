@@ -60,39 +60,6 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
 
         return await PagingModel<TestExecutionDto>.PagingSkipTakeAsync(_mapper, testExecutions,
                                                                        requestModel.Top, requestModel.Skip, CancellationToken);
-
-        static IQueryable<TestExecutionEntity> ApplyExecutionTypeFilter(IQueryable<TestExecutionEntity> testExecutions, List<ExecutionType>? executionType)
-        {
-            return executionType?.Any() == true
-                ? testExecutions.Where(tEx => executionType.Contains(tEx.ExecutionType))
-                : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplyExecutionFinishedFilter(IQueryable<TestExecutionEntity> testExecutions, IntervalModel<DateTime?> intervalModel)
-        {
-            // Both bounds are inclusive; a null bound compares false in SQL, so no rows match on
-            // that side.
-            return intervalModel is not null
-                  ? testExecutions.Where(tEx => tEx.ExecutionFinished >= intervalModel.FromDate
-                                                && tEx.ExecutionFinished <= intervalModel.ToDate)
-                  : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplyStatusFilter(IQueryable<TestExecutionEntity> testExecutions, List<TestExecutionStatus>? executionStatus)
-        {
-            return executionStatus?.Any() == true
-                   ? testExecutions.Where(tEx => executionStatus.Contains(tEx.Status))
-                   : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplySearchFilter(IQueryable<TestExecutionEntity> testExecutions, string? search)
-        {
-            // Lower-casing both sides makes the name match case-insensitive whatever the database
-            // collation.
-            return !string.IsNullOrEmpty(search)
-                  ? testExecutions.Where(te => te.ExecutionName.ToLower().Contains(search.ToLower()))
-                  : testExecutions;
-        }
     }
 
     public async Task<PagingModel<TestExecutionWithStatsDto>> GetFilteredTestExecutionsAsync(TestExecutionsFilterRequestModel testExecutionsFilterRequestModel)

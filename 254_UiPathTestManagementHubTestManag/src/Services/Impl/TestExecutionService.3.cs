@@ -107,9 +107,9 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             .Select(te => new TestExecutionWithStatsView
             {
                 TestExecution = te,
-                Passed = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.Passed),
-                Failed = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.Failed),
-                None = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.None)
+                Passed = te.TestCaseLogs.Count(c => c.Result == Result.Passed),
+                Failed = te.TestCaseLogs.Count(c => c.Result == Result.Failed),
+                None = te.TestCaseLogs.Count(c => c.Result == Result.None)
             });
     }
 

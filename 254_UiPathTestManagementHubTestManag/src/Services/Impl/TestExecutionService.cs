@@ -149,6 +149,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             ]);
 
             int currentPage = 0;
+            List<TestExecutionWithStatsExportDto> testExecutionsList;
             do
             {
                 currentPage += 1;
@@ -157,7 +158,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // overwritten on each pass, so its own Skip and Top values are ignored.
                 testExecutionsFilterRequestModel.Skip = (currentPage - 1) * perPageLength;
                 testExecutionsFilterRequestModel.Top = perPageLength;
-                List<TestExecutionWithStatsExportDto> testExecutionsList = await GetExportableWithStatsAsync(testExecutionsFilterRequestModel);
+                testExecutionsList = await GetExportableWithStatsAsync(testExecutionsFilterRequestModel);
 
                 foreach (var item in testExecutionsList)
                 {
