@@ -112,7 +112,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         public async Task<PagingModel<RequirementDto>> GetAsync(RequirementsRequestModel requirementsRequestModel)
         {
             var requirements = FetchRequirementsAndApplyFilters(requirementsRequestModel);
-            return await PagingModel.PagingSkipTakeAsync(_mapper, requirements,
+            return await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, requirements,
                 requirementsRequestModel.Top, requirementsRequestModel.Skip, CancellationToken);
         }
 
@@ -133,7 +133,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             {
                 requirementTestCaseAssignments = SortingModel.Sort(requirementTestCaseAssignments, request.OrderBy);
             }
-            return await PagingModel.PagingSkipTakeAsync(
+            return await PagingModel<RequirementTestCaseAssignmentDto>.PagingSkipTakeAsync(
                 _mapper, requirementTestCaseAssignments, request.Top, request.Skip,
                 CancellationToken);
         }
@@ -218,11 +218,56 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             {
                 requirements = SortingModel.Sort(requirements, request.OrderBy);
             }
-            var requirementsModel = await PagingModel.PagingSkipTakeAsync<RequirementByTestExecutionDto>(
+            var requirementsModel = await PagingModel<RequirementByTestExecutionDto>.PagingSkipTakeAsync(
                 _mapper, requirements, request.Top, request.Skip,
                 CancellationToken);
 
             return requirementsModel;
+        }
+
+        /// <summary>
+        /// The requirements covered by the execution: those assigned to a test case that has a log in
+        /// it, narrowed by the labels (any of them), search (key or name prefix) and updater given.
+        /// </summary>
+        private IQueryable<RequirementEntity> FetchRequirementsByTestExecutionAndApplyFilters(RequirementsByTestExecutionRequestModel request)
+        {
+            var executedTestCaseIds = GetQueryable<TestCaseLogEntity>()
+                .Where(testCaseLog => testCaseLog.TestExecutionId == request.TestExecutionId)
+                .Select(testCaseLog => testCaseLog.TestCaseId);
+            var requirements = GetQueryable()
+                .Where(req => req.RequirementTestCaseAssignments.Any(assignment => executedTestCaseIds.Contains(assignment.TestCaseId)));
+
+            var labels = request.Labels?.Where(label => !string.IsNullOrWhiteSpace(label)).ToArray();
+            if (labels is { Length: > 0 })
+            {
+                requirements = requirements.Where(req => req.ObjectLabels.Any(label => labels.Contains(label.Name)));
+            }
+
+            if (!string.IsNullOrWhiteSpace(request.Search))
+            {
+                var search = request.Search.Trim();
+                requirements = requirements.Where(req => req.ObjKey.StartsWith(search) || req.Name.StartsWith(search));
+            }
+
+            if (request.UpdatedBy.HasValue)
+            {
+                requirements = requirements.Where(req => req.UpdatedBy == request.UpdatedBy.Value);
+            }
+
+            return requirements;
+        }
+
+        /// <summary>
+        /// A key may be used in several projects: the most recently created requirement wins; none
+        /// is not found.
+        /// </summary>
+        private async Task<RequirementEntity> FindEntityByObjKey(string objkey)
+        {
+            var requirement = await GetQueryable()
+                .Where(req => req.ObjKey == objkey)
+                .OrderByDescending(req => req.Created)
+                .FirstOrDefaultAsync(CancellationToken);
+            return requirement ?? throw new CustomNotFoundException(ErrorCodes.NotFound_Requirement, new KeyValuePair<string, object>("objKey", objkey));
         }
 
         public async Task<IEnumerable<RequirementDto>> GetAllAsync()

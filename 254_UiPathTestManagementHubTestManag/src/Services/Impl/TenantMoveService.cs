@@ -44,7 +44,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (entity == null)
             {
-                throw new CustomNotFoundException(ErrorMessageNotFound, ("tenantId", tenantId));
+                throw new CustomNotFoundException(ErrorMessageNotFound, new KeyValuePair<string, object>("tenantId", tenantId));
             }
 
             return MapToDto(entity);
@@ -72,7 +72,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             bool tenantExistsInUsersMS = await _tenantInfoService.CheckTenantExistsAsync(startTenantMove.TenantId);
             if (!tenantExistsInUsersMS)
             {
-                throw new CustomNotFoundException(ErrorMessageNotFound, ("tenantId", startTenantMove.TenantId));
+                throw new CustomNotFoundException(ErrorMessageNotFound, new KeyValuePair<string, object>("tenantId", startTenantMove.TenantId));
             }
 
             // An open move is one still in the Workflow state; restarting resets its start time,
@@ -128,7 +128,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             
             if (entity == null)
             {
-                throw new CustomNotFoundException(ErrorMessageNotFound, ("tenantId", endTenantMove.TenantId));
+                throw new CustomNotFoundException(ErrorMessageNotFound, new KeyValuePair<string, object>("tenantId", endTenantMove.TenantId));
             }
 
             var result = await UpdateEntityAsync(endTenantMove, entity.Id);

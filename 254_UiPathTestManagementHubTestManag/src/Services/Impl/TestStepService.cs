@@ -62,7 +62,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         ProjectSettingsDto? settingsForThisProject = await _projectSettingsService.GetForProjectIdAsync(testCase.ProjectId);
         if (settingsForThisProject == null)
         {
-            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, [new("id", entity.TestCaseId)]);
+            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, new KeyValuePair<string, object>("id", entity.TestCaseId));
         }
 
         // The count is taken before the new step is added, so a limit of 50 allows a create while
@@ -71,7 +71,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationFailed,
                 ErrorCodes.Validation_TestManagement_TestStep_MaxiumNumber_Reached,
-                [new("value", settingsForThisProject.MaxNumberOfTestSteps)]);
+                new KeyValuePair<string, object>("value", settingsForThisProject.MaxNumberOfTestSteps));
         }
 
         // Project migration keeps the OrderNo from the command as given; only the step limit is
@@ -127,7 +127,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         ProjectSettingsDto? settingsForThisProject = await _projectSettingsService.GetForProjectIdAsync(testCase.ProjectId);
         if (settingsForThisProject == null)
         {
-            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, [new("id", testCaseId)]);
+            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, new KeyValuePair<string, object>("id", testCaseId));
         }
 
         // At or over the limit the call saves nothing and reports every requested step as ignored
@@ -341,7 +341,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationFailed,
                 ErrorCodes.Validation_TestManagement_TestStep_InvalidTargetPosition,
-                [new("TargetPosition", moveToPosition.TargetPosition)]);
+                new KeyValuePair<string, object>("TargetPosition", moveToPosition.TargetPosition));
         }
 
         // Assumes OrderNo matches the step's index in allSteps (0..Count-1), which
