@@ -51,6 +51,11 @@ public abstract class PermissionService<TDto> : BaseEntityWithIdService<TestMana
     /// CreatedBy/UpdatedBy then use the empty id instead of failing.
     /// </summary>
     protected Guid IdentityProviderId => _operationContextAccessor.OperationContext?.UserContext?.IdentityProviderId ?? Guid.Empty;
+
+    /// <summary>
+    /// The signed-in user of the operation, if any.
+    /// </summary>
+    protected Guid? CurrentUserId => _operationContextAccessor.OperationContext?.UserContext?.UserId;
     public abstract string ResourceType { get; }
 
     protected PermissionService(IDbContextProvider<TestManagementDbContext> dbContextProvider, IServiceUtilities serviceUtilities, IServiceProvider serviceProvider) : base(dbContextProvider, serviceUtilities)

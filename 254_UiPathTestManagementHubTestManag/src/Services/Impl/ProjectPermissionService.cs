@@ -18,6 +18,8 @@ using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.UserManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
+using ErrorCodes = UiPath.TestManagementHub.Common.Validators.ErrorCodes;
+
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
 [UnitOfWork]

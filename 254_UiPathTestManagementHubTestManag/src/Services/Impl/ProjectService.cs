@@ -167,7 +167,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 {
                     if (!string.IsNullOrEmpty(requestModel.SortQuery))
                     {
-                        result = Sorting.SortingModel.SortLegacy(result, requestModel.SortQuery, null);
+                        result = Common.Sorting.SortingModel.SortLegacy(result, requestModel.SortQuery, null);
                     }
                 }
                 catch (ArgumentException aex)

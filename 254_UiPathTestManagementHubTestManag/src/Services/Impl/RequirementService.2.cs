@@ -93,7 +93,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             {
                 var notFoundTestCaseIds = assignTestCases.TestCaseIds.Except(foundTestCaseIds);
                 throw new CustomNotFoundException(ErrorCodes.NotFound_Requirement_TestCaseAssignment,
-                    KV("id", notFoundTestCaseIds));
+                    new KeyValuePair<string, object>("id", notFoundTestCaseIds));
             }
 
             // Only pairs already linked to this requirement are read, so a repeated request adds

@@ -41,7 +41,7 @@ public class TenantMoveStepService : BaseEntityWithIdService<TestManagementDbCon
 
         // Steps are matched by the move's id, not by tenant id, so only steps of the current move
         // record are returned.
-        var steps = await DbContext.TenantMoveSteps
+        var steps = await GetDbContext().TenantMoveSteps
             .Where(x => x.TenantMoveId == move.Id)
             .Select(x => MapToDto(x))
             .ToListAsync();

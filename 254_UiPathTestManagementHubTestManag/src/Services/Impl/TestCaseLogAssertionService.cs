@@ -111,7 +111,7 @@ public class TestCaseLogAssertionService
         var commandAndEntityList = bulkCreate.Select(command =>
         {
             var assertion = _mapper.Map(command, new TestCaseLogAssertionEntity());
-            if (IsTenantAware)
+            if (assertion is Common.Domain.ITenantAware)
             {
                 assertion.WithTenantId(_operationContextAccessor);
             }
