@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Sorting;
 using AutoMapper;
 using FluentValidation;
 using Microsoft.AspNetCore.JsonPatch;
@@ -180,21 +181,32 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             await uow.CompleteAsync(CancellationToken);
         }
 
-        /// <inheritdoc/>
         public async Task<PagingModel<RequirementDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
         {
-            // Label names are resolved to ids first, because FilterByLabels filters by id.
-            var labels = await _labelService.GetIdsByName(searchObjectByLabelsRequestModel.Labels);
+            _logger.LogDebug($"GetByLabelAsync {searchObjectByLabelsRequestModel}");
+            // Duplicate label names are collapsed before the limit check, so repeating a label does
+            // not count against the limit.
+            var labels = searchObjectByLabelsRequestModel.Labels.ToHashSet();
+            var maxLimitForObjectCountPerRequest = _applicationConfiguration.MaxObjectCountPerRequest;
+            // Rejects the request before querying when the distinct label count exceeds the configured
+            // per-request maximum.
+            if (labels.Count > maxLimitForObjectCountPerRequest)
+            {
+                throw new CustomInvalidOperationException(ApplicationErrorCode.ItemLimitInRequest, string.Format(ErrorCodes.Validation_Per_Request_Max_Label_Count_Exceeded, maxLimitForObjectCountPerRequest));
+            }
 
-            var request = _mapper.Map<PagingModelRequest<Guid>>(pagingSortingRequestModel);
-            // The search text is checked against ObjKey, Name and ForeignReference, and the
-            // results are limited to the requested project before paging.
-            var filteredEntities = GetQueryable()
-                .Filter(searchObjectByLabelsRequestModel.Search, (nameof(RequirementEntity.ObjKey), _ => new[] { nameof(RequirementEntity.ObjKey), nameof(RequirementEntity.Name), nameof(RequirementEntity.ForeignReference) }))
-                .FilterByLabels(labels)
-                .Where(x => x.ProjectId == searchObjectByLabelsRequestModel.ProjectId);
-
-            return await GetPagedElementsAsync(filteredEntities, request);
+            // A requirement matches when it carries at least one of the requested labels, not all of
+            // them.
+            var requirements = GetQueryable().Where(rq => rq.ProjectId == searchObjectByLabelsRequestModel.ProjectId &&
+                                                           rq.ObjectLabels.Any(ol => labels.Contains(ol.Name)));
+            // Sorting is optional here; a null, empty or whitespace OrderBy leaves the query order
+            // unchanged.
+            if (!string.IsNullOrWhiteSpace(pagingSortingRequestModel.OrderBy)) 
+            {
+                requirements = requirements.Sort(pagingSortingRequestModel.OrderBy); 
+            }
+            var pagingModel = await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, requirements, pagingSortingRequestModel.Top, pagingSortingRequestModel.Skip, CancellationToken);
+            return pagingModel;
         }
 
         public async Task GenerateTestCasesAsync(Guid requirementId)
