@@ -950,6 +950,24 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
         return testCaseLogs;
     }
 
+    /// <summary>
+    /// The execution's logs, or those of them named by TestCaseLogIds, whether or not their test
+    /// case still exists (the test case is loaded where it does).
+    /// </summary>
+    private IQueryable<TestCaseLogEntity> FetchTestCaseLogs(Guid testExecutionId, TestCaseLogsRequestModel testCaseLogsRequestModel)
+    {
+        var testCaseLogs = GetQueryable<TestCaseLogEntity>()
+            .Include(tcl => tcl.TestCase)
+            .Where(tcl => tcl.TestExecutionId == testExecutionId);
+
+        if (testCaseLogsRequestModel?.TestCaseLogIds?.Length > 0)
+        {
+            testCaseLogs = testCaseLogs.Where(tcl => testCaseLogsRequestModel.TestCaseLogIds.Contains(tcl.Id));
+        }
+
+        return testCaseLogs;
+    }
+
     private IQueryable<TestCaseLogEntity> FetchTestCaseLogsHavingTestCases(Guid testExecutionId, TestCaseLogsRequestModel testCaseLogsRequestModel)
     {
         // A non-empty TestCaseLogIds narrows the result to those logs. A null or empty list means
