@@ -115,6 +115,18 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         return MapToDto(entity);
     }
 
+    public async Task PatchAsync(Patch<TestCaseDto> patchCommand, bool allowExternalEntity = true)
+    {
+        // The flag is stored in context data before patching so that PatchEntityAsync can read it;
+        // setting it afterwards would have no effect on this patch.
+        SetContextData(AllowExternalEntityProperty, allowExternalEntity);
+        // The patch is converted to target the entity type because it is applied to the stored
+        // entity, not to the DTO.
+        var patcher = _mapper.Map<JsonPatchDocument<TestCaseEntity>>(patchCommand.PatchDocument);
+
+        await PatchEntityAsync(patchCommand, patcher, patchCommand.Id);
+    }
+
     public Task TrackModificationAsync(TrackModification trackModification)
     {
         // Conflict events are suppressed because this call only records a modification and must
