@@ -90,6 +90,24 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             _searchConfiguration = searchConfiguration.Value;
         }
 
+        private async Task TrackObjectModification(
+            ObjectType objectType,
+            Guid[] objectIds)
+        {
+            // Sends one TrackModification per ID, in order, awaiting each send. An empty array
+            // sends nothing.
+            foreach (var objectId in objectIds)
+            {
+                // Carries the current operation context with the command.
+                var command = new TrackModification
+                {
+                    ObjectType = objectType,
+                    ObjectId = objectId,
+                }.UseCommandContext(_operationContextAccessor);
+                await _simpleServiceBus.Send<TrackModification>(command);
+            }
+        }
+
         /// <summary>
         /// An automation may be linked to one test case only; linking it to a second one is refused
         /// before anything is written.
