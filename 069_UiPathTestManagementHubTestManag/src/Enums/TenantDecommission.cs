@@ -7,7 +7,17 @@ public enum TenantDecommissionOperationType
 {
     SoftDelete,
     HardDelete,
-    Restore
+    Restore,
+
+    /// <summary>
+    /// The whole decommission of a tenant that the platform asks for (its finish is reported back).
+    /// </summary>
+    PlatformTenantDecommission,
+
+    /// <summary>
+    /// Deleting the tenant's data, the step that a decommission starts.
+    /// </summary>
+    DeleteTenantData
 }
 
 public enum TenantDecommissionOperationStatus

@@ -118,7 +118,7 @@ namespace UiPath.TestManagementHub.TestManagement.BackgroundTasks
         {
             // Each attachment keeps its own object type; only the owner id is switched to the
             // target.
-            var attachments = await _attachmentServiceProxy.Service.GetAttachmentsForObjectIdAsync(args.SourceId);
+            var attachments = await _attachmentServiceProxy.Service.GetAttachmentsForObjectIdAsync(args.SourceId, null);
             foreach (var attachment in attachments)
             {
                 var copyAttachment = new CopyAttachment()

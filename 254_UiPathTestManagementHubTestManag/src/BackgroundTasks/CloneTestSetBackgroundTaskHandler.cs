@@ -111,7 +111,7 @@ public class CloneTestSetBackgroundTaskHandler : BaseCloneBackgroundTaskHandler<
 
     public async Task CloneDynamicTestCaseAssignmentsAsync(CloneBackgroundTaskArgs<CloneTestSetBackgroundTaskArgs> args, Guid targetId)
     {
-        var filterDTO = await _objectFilterService.GetByObjectIdAndFilterTypeAsync(args.SourceId, FilterType.TestCase);
+        var filterDTO = await _objectFilterService.GetByObjectIdAndFilterTypeAsync(args.SourceId, FilterType.TestCasesByLabel);
         // A source with no test case filter gets no filter on the copy.
         if (filterDTO != null)
         {

@@ -117,7 +117,7 @@ public class TestSetsController : TestSetsControllerBase
     {
         // StandardUnitTest is rejected before any permission check, so callers get the
         // unsupported-type error even without execute rights.
-        if (executionType is ExecutionType.StandardUnitTest)
+        if (executionType is ExecutionType.Uac)
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.InvalidOperation, ErrorCodes.InvalidOperation_ExecutionType_Not_Supported);
         }

@@ -56,13 +56,13 @@ namespace UiPath.TestManagementHub.TestManagement.Domain
         /// New executions start in the Created status.
         /// </summary>
         [Column("Status")]
-        public TestExecutionStatus Status { get; set; } = TestExecutionStatus.Created;
+        public TestExecutionStatus Status { get; set; } = TestExecutionStatus.Pending;
 
         /// <summary>
         /// Defaults to running all variations.
         /// </summary>
         [Column("ExecutionType")]
-        public ExecutionType ExecutionType { get; set; } = ExecutionType.AllVariations;
+        public ExecutionType ExecutionType { get; set; } = ExecutionType.None;
 
         [Column("RunId")]
         public int RunId { get; set; } = 1;

@@ -47,10 +47,10 @@ namespace UiPath.TestManagementHub.TestManagement.Domain
         public bool? EnableCoverage { get; set; }
 
         /// <summary>
-        /// New test sets default to Source.Local.
+        /// New test sets default to Source.TestManager.
         /// </summary>
         [Column("Source")]
-        public Source Source { get; set; } = Source.Local;
+        public Source Source { get; set; } = Source.TestManager;
 
         /// <summary>
         /// Assignments join on TestSetId, the same table that TestCaseEntity joins on TestCaseId.

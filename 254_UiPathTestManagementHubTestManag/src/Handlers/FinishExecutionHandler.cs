@@ -63,7 +63,7 @@ namespace UiPath.TestManagementHub.TestManagement.Handlers
                     {
                         CorrelationId = message.CorrelationId,
                         Id = testExecution.Id,
-                        AllowExternalEntity = testExecution.Source == Source.CliImport
+                        AllowExternalEntity = testExecution.Source == Source.ThirdParty
                     };
 
                     _logger.LogInformation("Sending command to finish test execution: {finishTestExecution}", finishExecution);

@@ -27,7 +27,7 @@ public class TenantDecommissionEventHandler : BaseEventHandler, IHandle<TenantDe
     {
         // Only terminal states of a tenant decommission are handled; in-progress updates and other
         // operation types are ignored.
-        if (message.OperationType != TenantDecommissionOperationType.DecommissionTenant || message.OperationStatus == TenantDecommissionOperationStatus.InProgress) return;
+        if (message.OperationType != TenantDecommissionOperationType.PlatformTenantDecommission || message.OperationStatus == TenantDecommissionOperationStatus.InProgress) return;
 
         var tenantDecomAuditLogs = await _tenantDecommissionAuditService.GetAsync(new TenantDecommissionAuditRequestModelDto
         {

@@ -85,7 +85,7 @@ namespace UiPath.TestManagementHub.TestManagement.Handlers
                 {
                     CorrelationId = message.CorrelationId,
                     Id = message.Id,
-                    SyncStatus = SyncStatus.NotSynced
+                    SyncStatus = SyncStatus.None
                 };
 
                 await _simpleServiceBus.Publish(connectorDefectSynced);

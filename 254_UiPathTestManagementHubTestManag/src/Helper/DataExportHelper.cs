@@ -29,22 +29,22 @@ namespace UiPath.TestManagementHub.TestManagement.Helper
                     switch (objectType)
                     {
                         case ObjectType.TestCase:
-                            worksheet.Cell(j, 1).SetValue(dataTable.Rows[i][0]).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testcase/{dataTable.Rows[i][0]}"));
+                            worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testcase/{dataTable.Rows[i][0]}"));
                             break;
                         case ObjectType.TestSet:
                             // Test sets link by column 7, not by the key shown in column 0.
-                            worksheet.Cell(j, 1).SetValue(dataTable.Rows[i][0]).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testexecution/{dataTable.Rows[i][7]}"));
+                            worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testexecution/{dataTable.Rows[i][7]}"));
                             break;
                         case ObjectType.TestSetExecution:
                             // Results link by columns 3 and 8; column 9 adds a variation query
                             // only when it is not blank.
-                            worksheet.Cell(j, 1).SetValue(dataTable.Rows[i][0]).
+                            worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).
                                 SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testexecution-results/{dataTable.Rows[i][3]}/{dataTable.Rows[i][8]}" +
                                     $"{(string.IsNullOrWhiteSpace(dataTable.Rows[i][9].ToString()) ? "" : $"?variation={dataTable.Rows[i][9]}")}"));
                             break;
                         case ObjectType.Requirement:
                             worksheet.Cell(j, 1)
-                                .SetValue(dataTable.Rows[i][0])
+                                .SetValue(XLCellValue.FromObject(dataTable.Rows[i][0]))
                                 .SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/requirement/{dataTable.Rows[i][0]}"));
                             break;
                         default:

@@ -21,7 +21,7 @@ public class SettingProfile : Profile
                 opt => opt.MapFrom(source => JToken.Parse(source.Value)))
             .ForMember(
                 dest => dest.Scope,
-                opt => opt.MapFrom(source => source.TenantId.HasValue ? SettingScope.User : SettingScope.Default));
+                opt => opt.MapFrom(source => source.TenantId.HasValue ? SettingScope.Tenant : SettingScope.Global));
 
         // Written as compact JSON with no converters, for example {"a":1}, which is the form the
         // read map above parses back.

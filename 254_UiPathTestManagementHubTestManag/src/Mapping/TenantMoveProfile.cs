@@ -19,7 +19,7 @@ namespace UiPath.TestManagementHub.TestManagement.Mapping
             // Ending a move sets State from IsSuccess: true gives Completed and false gives
             // Failed, so an end request never yields any other state.
             CreateMap<EndTenantMoveRequest, EndTenantMove>()
-                .ForMember(e => e.State, opt => opt.MapFrom(r => r.IsSuccess ? TenantMoveState.Completed : TenantMoveState.Failed));
+                .ForMember(e => e.State, opt => opt.MapFrom(r => r.IsSuccess ? TenantMoveState.Succeeded : TenantMoveState.Failed));
 
             CreateMap<TenantMoveStepEntity, TenantMoveStepDto>();
             CreateMap<CreateTenantMoveStep, TenantMoveStepEntity>();

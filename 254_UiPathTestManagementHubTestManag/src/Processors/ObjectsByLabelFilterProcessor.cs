@@ -16,7 +16,7 @@ using Services;
 public class ObjectsByLabelFilterProcessor<TEntity>(IObjectFilterService objectFilterService) : IObjectsByLabelFilterProcessor<TEntity>
     where TEntity : TestCaseEntity
 {
-    private static readonly FilterType FilterType = FilterType.LabelsFilter;
+    private static readonly FilterType FilterType = FilterType.TestCasesByLabel;
     private string[] _objectLabels;
 
     protected IObjectFilterService ObjectFilterService { get; } = objectFilterService ?? throw new ArgumentNullException(nameof(objectFilterService));

@@ -21,9 +21,9 @@ namespace UiPath.TestManagementHub.TestManagement.Validators
                 .NotEmpty()
                 .WithMessage(ErrorCodes.Validation_TestManagement_TestReExecution_TestExecutionId_Cannot_Be_Empty);
 
-            // ExecutionType.All is refused, so a re-run has to pick one concrete type.
+            // ExecutionType.None is refused, so a re-run has to pick one concrete type.
             RuleFor(x => x.ExecutionType)
-                .Must((y) => y != ExecutionType.All)
+                .Must((y) => y != ExecutionType.None)
                 .WithMessage(ErrorCodes.Validation_TestManagement_TestReExecution_Type);
         }
     }

@@ -19,7 +19,7 @@ namespace UiPath.TestManagementHub.TestManagement.Validators
 
             // Same rule as the test case log re-run: All is not accepted here.
             RuleFor(x => x.ExecutionType)
-                .Must((y) => y != ExecutionType.All)
+                .Must((y) => y != ExecutionType.None)
                 .WithMessage(ErrorCodes.Validation_TestManagement_TestReExecution_Type);
         }
     }
