@@ -96,7 +96,11 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     {
         // Deleted test cases are included, so a lookup by automation id can return a test case
         // that has already been deleted.
-        var testCase = await _testCaseService.GetByAutomationIdAsync(automationId, incIsDeletedTestCase: true);
+        TestCaseDto testCase;
+        using (_operationContextAccessor.SetScoped(ctx => ctx.WithSoftDeleteFilteringDisabled()))
+        {
+            testCase = await _testCaseService.GetByAutomationIdAsync(automationId);
+        }
         return Ok(testCase);
     }
 
