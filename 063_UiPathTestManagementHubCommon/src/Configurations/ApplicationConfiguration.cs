@@ -20,6 +20,11 @@ public class ApplicationConfiguration
     public int MaxObjectCountPerRequest { get; set; }
 
     /// <summary>
+    /// Most items (labels, ids) that one object of a request may carry.
+    /// </summary>
+    public int MaxItemCountPerObject { get; set; }
+
+    /// <summary>
     /// Objects read per page when an export to Excel is built.
     /// </summary>
     public int MaxDownloadExcelObjectPerPage { get; set; }

@@ -56,6 +56,11 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected DbSet<TEntity> GetEntitySet() => GetDbContext().Set<TEntity>();
 
     /// <summary>
+    /// Another entity set of the same context, to add or remove its rows.
+    /// </summary>
+    protected DbSet<T> GetEntitySet<T>() where T : class => GetDbContext().Set<T>();
+
+    /// <summary>
     /// Another entity set of the same context, for services that read beside their own entity.
     /// </summary>
     protected IQueryable<T> GetQueryable<T>() where T : class => GetDbContext().Set<T>();
