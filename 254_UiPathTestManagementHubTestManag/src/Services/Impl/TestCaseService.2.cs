@@ -136,14 +136,18 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
 
     public async Task<IEnumerable<Guid>> GetAssignedConnectorRequirementIdsAsync(Guid testCaseId)
     {
-        return await GetQueryable<CTGRTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
-            .Select(r => r.ConnectorTestRequirementId)
+        // The requirements assigned to the test case that are linked to the external tool.
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>()
+            .Where(elem => elem.TestCaseId == testCaseId
+                && elem.Requirement.ConnectorRequirementId != Guid.Empty
+                && elem.Requirement.ConnectorRequirementId != null)
+            .Select(col => col.RequirementId)
             .ToListAsync(CancellationToken);
     }
 
     public async Task<IEnumerable<Guid>> GetAssignedRequirementIdsAsync(Guid testCaseId)
     {
-        return await GetQueryable<RequirementTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
             .Select(col => col.RequirementId)
             .ToListAsync(CancellationToken);
     }
@@ -229,7 +233,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
 
     public async Task<IEnumerable<TestSetDto>> GetTestSetsByTestCaseIdAsync(Guid testCaseId)
     {
-        return await GetQueryable<TestSetTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
+        return await GetQueryable<TestSetTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
             .Include(field => field.TestSet)
             .Select(col => _mapper.Map<TestSetDto>(col.TestSet))
             .ToListAsync(CancellationToken);
@@ -237,7 +241,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
 
     public async Task<IEnumerable<RequirementDto>> GetRequirementsByTestCaseIdAsync(Guid testCaseId)
     {
-        return await GetQueryable<RequirementTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
             .Include(field => field.Requirement)
             .Select(col => _mapper.Map<RequirementDto>(col.Requirement))
             .ToListAsync(CancellationToken);

@@ -152,7 +152,7 @@ public partial class TestCaseService
             e.ObjKey = entity.ObjKey;
             e.Id = entity.Id;
         });
-        await _simpleServiceBus.Publish(createdEvent);
+        await _simpleServiceBus.Publish<TestCaseCreated>(createdEvent);
     }
 
     protected override Task OnBeforeUpdate(TestCaseEntity entity, ICommand command)

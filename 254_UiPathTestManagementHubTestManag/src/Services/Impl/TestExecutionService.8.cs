@@ -57,7 +57,7 @@ public partial class TestExecutionService :
             case UpdateTestExecutionFromImport:
                 // Publishes the whole updated entity, stamped with the command's correlation id so
                 // the event can be tied back to the user request.
-                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.UserCorrelationId = command.CorrelationId);
+                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.CorrelationId = command.CorrelationId);
                 break;
             case StartTestExecution:
                 await this.PublishFromAsync<TestExecutionStarted>(command);
@@ -65,7 +65,7 @@ public partial class TestExecutionService :
             // A re-run publishes two events: the entity update first, then the re-execution start
             // built from the command.
             case StartTestReExecution:
-                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.UserCorrelationId = command.CorrelationId);
+                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.CorrelationId = command.CorrelationId);
                 await this.PublishFromAsync<TestReExecutionStarted>(command);
                 break;
             case SetReportingDate setReportingDateCmd:

@@ -40,6 +40,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // A null list is treated as empty, so nothing new gets assigned.
             var testCaseIds = cmdUpdate.TestCaseIds ?? Array.Empty<Guid>();
             var existingTestSetTestCaseAssignments = await GetQueryable<TestSetTestCaseAssignmentEntity>()
+                .Include(assignment => assignment.TestCase)
                 .Where(assignment => assignment.TestSetId == cmdUpdate.TestSetId)
                 .ToListAsync(CancellationToken);
 
@@ -49,10 +50,12 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 .Except(existingTestSetTestCaseAssignments.Select(assignment => assignment.TestCaseId))
                 .ToArray();
 
-            // Every existing assignment is a candidate here, not only those missing from the
-            // request. External ones are kept unless the caller sets AllowExternalEntity.
+            // The assignments of test cases missing from the request are removed. Those of external
+            // test cases (synchronised from a connector) are kept unless the caller sets
+            // AllowExternalEntity.
             var testCaseIdsToUnassignFrom = existingTestSetTestCaseAssignments
-                .Where(assignment => !assignment.IsExternalEntity || (assignment.IsExternalEntity && cmdUpdate.AllowExternalEntity))
+                .Where(assignment => !testCaseIds.Contains(assignment.TestCaseId))
+                .Where(assignment => assignment.TestCase?.ConnectorTestCaseId == null || cmdUpdate.AllowExternalEntity)
                 .ToArray();
             // The id list and the assignment entities are passed together and must describe the
             // same assignments.
