@@ -23,6 +23,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
@@ -128,7 +129,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // The modification is sent before SaveChangesAsync, so it is not tied to a successful
             // save of the new assignments.
-            await _simpleServiceBus.Send(trackModification);
+            await _simpleServiceBus.Send<TrackModification>(trackModification);
             // Saving before publishing means the event follows persisted rows, while CompleteAsync
             // afterwards still commits the whole transaction.
             await uow.SaveChangesAsync(CancellationToken);
