@@ -16,4 +16,19 @@ public enum ExecutionType
     /// Runs reported from the desktop client or by an import.
     /// </summary>
     Uac,
+
+    /// <summary>
+    /// An automated run that is created pending and launched later.
+    /// </summary>
+    PendingAutomation,
+
+    /// <summary>
+    /// A run whose test cases the caller chooses; it cannot enforce an execution order.
+    /// </summary>
+    Custom,
+
+    /// <summary>
+    /// A run that drives itself; it is stopped when it finishes.
+    /// </summary>
+    Autonomous,
 }

@@ -38,6 +38,26 @@ public static class Retry
         }
     }
 
+    /// <summary>
+    /// The same for a synchronous action: it is run again when it throws, with the same waits.
+    /// </summary>
+    public static void IfThrows(Action action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
+    {
+        for (var attempt = 1; ; attempt++)
+        {
+            try
+            {
+                action();
+                return;
+            }
+            catch (Exception exception) when (attempt < maxAttempts)
+            {
+                logger?.LogWarning(exception, $"Attempt {attempt} of {maxAttempts} failed, retrying.");
+                System.Threading.Thread.Sleep(delayMilliseconds * attempt);
+            }
+        }
+    }
+
     public static Task IfThrowsAsync(Func<Task> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
     {
         return IfThrowsAsync(async () =>

@@ -66,6 +66,17 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected IQueryable<T> GetQueryable<T>() where T : class => GetDbContext().Set<T>();
 
     /// <summary>
+    /// The rows of another entity set that match the predicate.
+    /// </summary>
+    protected IQueryable<T> GetQueryable<T>(Expression<Func<T, bool>> predicate) where T : class => GetQueryable<T>().Where(predicate);
+
+    /// <summary>
+    /// Deletes the matching rows in the database without loading them (no events, no soft delete).
+    /// </summary>
+    protected Task<int> SlimHardDeleteEntitiesAsync<T>(Expression<Func<T, bool>> predicate) where T : class
+        => GetQueryable<T>().IgnoreQueryFilters().Where(predicate).ExecuteDeleteAsync(CancellationToken);
+
+    /// <summary>
     /// True for a transient database fault (a deadlock, a timeout, a lost connection) that a retry
     /// may get past.
     /// </summary>
@@ -76,6 +87,16 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected TDto MapToDto(TEntity entity) => _mapper.Map<TDto>(entity);
 
     protected T Map<T>(object source) => _mapper.Map<T>(source);
+
+    /// <summary>
+    /// Maps the source, then lets the caller set what the map does not.
+    /// </summary>
+    protected T Map<T>(object source, Action<T> initialize)
+    {
+        var result = _mapper.Map<T>(source);
+        initialize?.Invoke(result);
+        return result;
+    }
 
     /// <summary>
     /// Publishes the event as it is given on the service bus.

@@ -17,5 +17,10 @@ public enum SyncStatus
 
     InProgress = 3,
 
-    Connected = 4
+    Connected = 4,
+
+    /// <summary>
+    /// Changed here (a link or label) after the last sync.
+    /// </summary>
+    Updated = 5
 }
