@@ -1,3 +1,4 @@
+using UiPath.Scheduler.EntityFrameworkCore.Transactions;
 using UiPath.TestManagementHub.Common.Sorting;
 using AutoMapper;
 using FluentValidation;

@@ -79,9 +79,9 @@ public partial class TestCaseService
 
     public async Task<IEnumerable<Guid>> GetTestSetsByTestCaseLabels(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel)
     {
-        // The label ids from the request are matched against the test case Id here, so only cases
-        // whose own id is in LabelIds are picked up.
-        var testCaseIds = await GetQueryable<TestCaseEntity>().Where(elem => searchObjectByLabelsRequestModel.LabelIds.Contains(elem.Id))
+        // The project's test cases that carry any of the requested labels.
+        var testCaseIds = await GetQueryable<TestCaseEntity>().Where(elem => elem.ProjectId == searchObjectByLabelsRequestModel.ProjectId
+                                 && elem.ObjectLabels.Any(label => searchObjectByLabelsRequestModel.Labels.Contains(label.Name)))
                              .Select(elem => elem.Id)
                              .ToListAsync(CancellationToken);
         // Collects the sets those case ids are assigned to; Distinct keeps a set linked through
