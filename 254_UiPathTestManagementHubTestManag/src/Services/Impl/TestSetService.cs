@@ -147,16 +147,44 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             };
         }
 
+        /// <summary>
+        /// A test set linked to an external one takes assignments only when external entities are
+        /// allowed (as the connector synchronisation does); others go the checked way.
+        /// </summary>
         public async Task AssignTestCaseAsync(AssignTestCasesToTestSet assignTestCasesToTestSet)
         {
-            await GetTestSetEntityByIdAsync(assignTestCasesToTestSet.TestSetId, assignTestCasesToTestSet.AllowExternalEntity);
-            await AssignTestCasesToTestSetAsync(assignTestCasesToTestSet.TestCaseIds, assignTestCasesToTestSet.TestSetId, null, null);
+            if (!assignTestCasesToTestSet.AllowExternalEntity)
+            {
+                await AssignTestCasesToTestSetAsync(assignTestCasesToTestSet.TestCaseIds, assignTestCasesToTestSet.TestSetId, null, null);
+                return;
+            }
+
+            using var uow = CreateTransactionUow();
+            var alreadyAssignedTestCaseIds = await GetQueryable<TestSetTestCaseAssignmentEntity>()
+                .Where(assignment => assignment.TestSetId == assignTestCasesToTestSet.TestSetId)
+                .Select(assignment => assignment.TestCaseId)
+                .ToArrayAsync(CancellationToken);
+            await InternalUpdateAssignmentsAsync(assignTestCasesToTestSet.TestSetId, assignTestCasesToTestSet.TestCaseIds ?? Array.Empty<Guid>(),
+                Array.Empty<Guid>(), alreadyAssignedTestCaseIds, Array.Empty<TestSetTestCaseAssignmentEntity>(), true);
+            await uow.CompleteAsync(CancellationToken);
         }
 
         public async Task UnAssignTestCaseAsync(UnAssignTestCasesFromTestSet unAssignTestCasesFromTestSet)
         {
-            await GetTestSetEntityByIdAsync(unAssignTestCasesFromTestSet.TestSetId, unAssignTestCasesFromTestSet.AllowExternalEntity);
-            await AssignTestCasesToTestSetAsync(null, unAssignTestCasesFromTestSet.TestSetId, unAssignTestCasesFromTestSet.TestCaseIds, null);
+            if (!unAssignTestCasesFromTestSet.AllowExternalEntity)
+            {
+                await AssignTestCasesToTestSetAsync(null, unAssignTestCasesFromTestSet.TestSetId, unAssignTestCasesFromTestSet.TestCaseIds, null);
+                return;
+            }
+
+            using var uow = CreateTransactionUow();
+            var testCaseIds = unAssignTestCasesFromTestSet.TestCaseIds ?? Array.Empty<Guid>();
+            var assignmentsToUnassign = await GetQueryable<TestSetTestCaseAssignmentEntity>()
+                .Where(assignment => assignment.TestSetId == unAssignTestCasesFromTestSet.TestSetId && testCaseIds.Contains(assignment.TestCaseId))
+                .ToArrayAsync(CancellationToken);
+            await InternalUpdateAssignmentsAsync(unAssignTestCasesFromTestSet.TestSetId, Array.Empty<Guid>(),
+                assignmentsToUnassign.Select(assignment => assignment.TestCaseId).ToArray(), Array.Empty<Guid>(), assignmentsToUnassign, true);
+            await uow.CompleteAsync(CancellationToken);
         }
 
         /// <summary>
