@@ -442,7 +442,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 .Select(tc => tc.Id)
                 .FirstOrDefaultAsync(CancellationToken);
 
-            if (testCaseId.IsNullOrEmpty())
+            if (testCaseId == Guid.Empty)
             {
                 throw new CustomNotFoundException(ErrorCodes.NotFound_TestCase, new KeyValuePair<string, object>("automationId", automationId));
             }
