@@ -11,4 +11,8 @@ public static class GuidExtensions
     /// </summary>
     public static bool IsNullOrEmpty([NotNullWhen(false)] this Guid? guid) => guid is not { } || guid.Value == Guid.Empty;
 
+    /// <summary>
+    /// The same check for a Guid that cannot be null: true for Guid.Empty.
+    /// </summary>
+    public static bool IsNullOrEmpty(this Guid guid) => guid == Guid.Empty;
 }
