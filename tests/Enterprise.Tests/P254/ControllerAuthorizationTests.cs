@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Routing;
+using UiPath.Platform.Rbac.DTOs;
 using UiPath.Platform.Rbac.Security;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Security;
