@@ -56,9 +56,25 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected DbSet<TEntity> GetEntitySet() => GetDbContext().Set<TEntity>();
 
     /// <summary>
+    /// Another entity set of the same context, to add or remove its rows.
+    /// </summary>
+    protected DbSet<T> GetEntitySet<T>() where T : class => GetDbContext().Set<T>();
+
+    /// <summary>
     /// Another entity set of the same context, for services that read beside their own entity.
     /// </summary>
     protected IQueryable<T> GetQueryable<T>() where T : class => GetDbContext().Set<T>();
+
+    /// <summary>
+    /// The rows of another entity set that match the predicate.
+    /// </summary>
+    protected IQueryable<T> GetQueryable<T>(Expression<Func<T, bool>> predicate) where T : class => GetQueryable<T>().Where(predicate);
+
+    /// <summary>
+    /// Deletes the matching rows in the database without loading them (no events, no soft delete).
+    /// </summary>
+    protected Task<int> SlimHardDeleteEntitiesAsync<T>(Expression<Func<T, bool>> predicate) where T : class
+        => GetQueryable<T>().IgnoreQueryFilters().Where(predicate).ExecuteDeleteAsync(CancellationToken);
 
     /// <summary>
     /// True for a transient database fault (a deadlock, a timeout, a lost connection) that a retry
@@ -71,6 +87,28 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected TDto MapToDto(TEntity entity) => _mapper.Map<TDto>(entity);
 
     protected T Map<T>(object source) => _mapper.Map<T>(source);
+
+    /// <summary>
+    /// Maps the source, then lets the caller set what the map does not.
+    /// </summary>
+    protected T Map<T>(object source, Action<T> initialize)
+    {
+        var result = _mapper.Map<T>(source);
+        initialize?.Invoke(result);
+        return result;
+    }
+
+    /// <summary>
+    /// Publishes the event as it is given on the service bus.
+    /// </summary>
+    protected Task PublishAsync<TEvent>(TEvent @event) where TEvent : IEvent
+        => _serviceUtilities.ServiceBus.Publish<TEvent>(@event);
+
+    /// <summary>
+    /// True when an entity with the given id is in the service's entity set.
+    /// </summary>
+    protected Task<bool> CheckEntityExistsAsync(TKey id)
+        => GetQueryable().AnyAsync(GetEntityIdPredicate(id), CancellationToken);
 
     /// <summary>
     /// Maps the source to the event and publishes it on the service bus.

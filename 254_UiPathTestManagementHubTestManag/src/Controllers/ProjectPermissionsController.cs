@@ -11,18 +11,16 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Queries;
 using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
-using UiPath.TestManagementHub.WebApiCommon.Validators;
-using CommandValidator = UiPath.TestManagementHub.TestManagement.Abstractions.Validators.CommandValidator;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -33,7 +31,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ApiVersion("2.0")]
     [Route("api/v{version:apiVersion}/{projectId}/permissions/project")]
     [ApiController]
-    [UiAuthorize(IsUser = true)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
     [OAuthAuthorize("TM.Projects")]
     [ProducesResponseType(400)]
     [ProducesResponseType(401)]
@@ -73,7 +71,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [Consumes("application/json")]
         [Produces("application/json")]
         [ProducesResponseType(201)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> Assign(Guid projectId, [FromBody] AssignRolesToUsersRequest assignRolesToUsersRequest)
         {
@@ -89,7 +87,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpPost("editRoles")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<IActionResult> Edit(Guid projectId, [FromBody] EditRolesUserRequest editRolesUserRequest)
         {
@@ -103,7 +101,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpPost("delete")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> Delete(Guid projectId, [FromBody] DeleteProjectPermissionsRequest deleteProjectPermissionsRequest)
         {
@@ -121,7 +119,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [Consumes("application/json")]
         [Produces("application/json")]
         [ProducesResponseType(201)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<ProjectDto>> TransferOwnership(Guid projectId, [FromBody] TransferOwnershipRequest transferOwnershipRequest)
         {
@@ -140,7 +138,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
         [HttpGet("roles")]
         [Produces("application/json")]
         [ProducesResponseType(200)]
-        [UiAuthorize(IsLicensedUser = true)]
+        [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
         [HasPermissionOnProject("ProjectSettings.CRUD")]
         public async Task<ActionResult<IEnumerable<RoleDto>>> GetAllRoles()
         {

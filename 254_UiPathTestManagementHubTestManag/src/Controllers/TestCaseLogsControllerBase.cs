@@ -18,6 +18,7 @@ using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using ITestCaseLogService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestCaseLogService;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers
 {
@@ -30,7 +31,7 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers
     [ApiController]
     [ProducesResponseType(401)]
     [ProducesResponseType(500)]
-    [EndpointSeverity]
+    [EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Error)]
     public abstract class TestCaseLogsControllerBase : AuthorizableControllerBase<TestCaseLogsControllerBase>
     {
         protected readonly IOperationContextAccessor _operationContextAccessor;

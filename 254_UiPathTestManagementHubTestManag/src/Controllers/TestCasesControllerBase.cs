@@ -14,12 +14,12 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.WebApi.Security;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.WebApiCommon.Security;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -59,7 +59,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Produces("application/json")]
     [ProducesResponseType(200)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Read")]
     public async Task<ActionResult<IEnumerable<TestCaseDto>>> GetTestCaseBatch([FromBody] List<Guid> testCaseIds)
     {
@@ -96,7 +96,11 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     {
         // Deleted test cases are included, so a lookup by automation id can return a test case
         // that has already been deleted.
-        var testCase = await _testCaseService.GetByAutomationIdAsync(automationId, incIsDeletedTestCase: true);
+        TestCaseDto testCase;
+        using (_operationContextAccessor.SetScoped(ctx => ctx.WithSoftDeleteFilteringDisabled()))
+        {
+            testCase = await _testCaseService.GetByAutomationIdAsync(automationId);
+        }
         return Ok(testCase);
     }
 
@@ -108,7 +112,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Produces("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(400)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [StudioUsage]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult> UpdateTestCaseAutomation(Guid id, [FromBody] UpdateTestCaseAutomationRequest updateTestCaseAutomationRequest)
@@ -129,7 +133,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Consumes("application/json")]
     [Produces("application/json")]
     [ProducesResponseType(201)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [StudioUsage]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult<TestCaseDto>> Create([FromBody] CreateTestCaseRequest createTestCaseRequest)
@@ -147,7 +151,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [HttpPatch("{id}")]
     [Consumes("application/json")]
     [ProducesResponseType(204)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Create_Edit")]
     public async Task<ActionResult> Patch(Guid id, [FromBody] JsonPatchDocument<TestCaseDto> patch)
     {
@@ -169,7 +173,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [Consumes("application/json")]
     [ProducesResponseType(204)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [HasPermissionOnProject("TestCase.Delete")]
     public async Task<ActionResult> Delete(Guid id)
     {
@@ -192,7 +196,7 @@ public abstract class TestCasesControllerBase : AuthorizableControllerBase<TestC
     [ProducesResponseType(200)]
     [ProducesResponseType(400)]
     [ProducesResponseType(404)]
-    [UiAuthorize(SecurityConstants.TestManagementSecurityPolicies.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [SwaggerOperation(
         "Use this endpoint to delete multiple test cases.",
         "The number of test cases has an upper limit of {MaxObjectCountPerRequest} per request."

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Paging;
 using System;
 using System.Threading.Tasks;
 using AutoMapper;
@@ -11,7 +12,6 @@ using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
-using UiPath.TestManagementHub.WebApiCommon.DTOs;
 using UiPath.TestManagementHub.Common.Attributes;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
@@ -22,6 +22,8 @@ using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.WebApiCommon.Security;
 using Microsoft.Extensions.Logging;
 using System.ComponentModel;
+using UiPath.TestManagementHub.Common.Security;
+using UiPath.TestManagementHub.Common;
 
 namespace UiPath.TestManagementHub.TestManagement.Controllers;
 
@@ -29,13 +31,13 @@ namespace UiPath.TestManagementHub.TestManagement.Controllers;
 /// Every action requires a user and the TM.TestExecutions OAuth scope; actions add licence and
 /// project checks on top.
 /// </summary>
-[UiAuthorize(Permissions.IsUser)]
+[UiAuthorize(TMHPolicies.TmhPolicyIsUser)]
 [OAuthAuthorize("TM.TestExecutions")]
 [ApiController]
 [ProducesResponseType(StatusCodes.Status400BadRequest)]
 [ProducesResponseType(StatusCodes.Status401Unauthorized)]
 [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-[EndpointSeverity(Severity.Low, true)]
+[EndpointSeverity(UiPath.TestManagementHub.Common.Enums.Severity.Low, true)]
 public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<TestExecutionsControllerBase>
 {
     protected readonly ITestExecutionService _testExecutionService;
@@ -61,12 +63,12 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     /// them.
     /// </summary>
     [HttpGet("{id}")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
     [SapSolManUsage]
     [Description("Used by SAP SolMan - breaking change from 20.4")]
-    [HasPermissionOnProject(Permissions.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<TestExecutionDto>> GetById(Guid id)
     {
         var testExecution = await _testExecutionService.GetByIdAsync(id);
@@ -75,10 +77,10 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpGet("{id}/withstats")]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permissions.TestExecution.Read)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionRead)]
     public async Task<ActionResult<TestExecutionWithStatsDto>> GetByIdWithStats(Guid id)
     {
         var testExecution = await _testExecutionService.GetByIdWithStatsAsync(id);
@@ -86,11 +88,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
-    [Produces(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
+    [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status201Created)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.TestExecution.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionCreateEdit)]
     public async Task<ActionResult> Create(
         [FromBody] CreateTestExecutionRequest create)
     {
@@ -105,11 +107,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost("{id}/setreportingdate")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.TestExecution.CreateEdit)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionCreateEdit)]
     public async Task<ActionResult> SetReportingDate(Guid id,
         [FromBody] SetReportingDateRequest setReportingDate)
     {
@@ -124,11 +126,11 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpPost("{id}/start")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.ManualExecute)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ManualExecute)]
     public async Task<ActionResult> Start(Guid id)
     {
         // AllowExternalEntity is fixed to false for calls through this API; starting here uses the
@@ -144,8 +146,8 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     [HttpPost("{id}/finish")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [HasPermissionOnProject(Permissions.ManualExecute)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.ManualExecute)]
     public async Task<ActionResult> Finish(Guid id)
     {
         // Same rule as Start: external entities are not allowed, and the manual execute permission
@@ -159,10 +161,10 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     }
 
     [HttpDelete("{id}")]
-    [UiAuthorize(Permissions.IsLicensedUser)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [HasPermissionOnProject(Permissions.TestExecution.Delete)]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionDelete)]
     public async Task<ActionResult> Delete(
         Guid id)
     {
@@ -180,13 +182,13 @@ public abstract class TestExecutionsControllerBase : AuthorizableControllerBase<
     /// on {id}.
     /// </summary>
     [HttpPost("delete")]
-    [Consumes(WebApiConstants.CONTENT_TYPE)]
+    [Consumes("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status400BadRequest)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [UiAuthorize(Permissions.IsLicensedUser)]
-    [SwaggerOperation(summary: "Use this endpoint to delete multiple test executions.", additionalRemarks: "The number of test executions has an upper limit of {MaxObjectCountPerRequest} per request.", showHasPermissions: false)]
-    [HasPermissionOnProject(Permissions.TestExecution.Delete)]
+    [UiAuthorize(TMHPolicies.TmhPolicyIsLicensedUser)]
+    [SwaggerOperation(summary: "Use this endpoint to delete multiple test executions.", description: "The number of test executions has an upper limit of {MaxObjectCountPerRequest} per request.")]
+    [HasPermissionOnProject(RbacPermissionNameConstants.TestExecutionDelete)]
     public async Task<ActionResult> Delete([FromBody] BulkDeleteRequestDto bulkReqPayload)
     {
         // Unlike the single delete, the result of the bulk call is returned with 200 rather than

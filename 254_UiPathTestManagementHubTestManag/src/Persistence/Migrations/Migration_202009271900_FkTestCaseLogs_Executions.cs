@@ -4,7 +4,7 @@ using UiPath.TestManagementHub.Common.Database;
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
     [Tags("V1")]
-    [Tags(Tags.Development, Tags.Staging, Tags.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     [Migration(202009271900)]
     public class Migration_202009271900_FkTestCaseLogs_Executions : Migration
     {
@@ -12,9 +12,9 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 
         public override void Up()
         {
-            // CreateFk with isNullable true lets log rows with no TestExecutionId exist. Any
+            // The key allows log rows with no TestExecutionId. Any
             // non-null value must match an existing TestExecutions Id, or Up fails.
-            this.CreateFk("tmcore", _fkName, "TestCaseLogs", "TestExecutionId", "TestExecutions", "Id", isNullable: true);
+            this.CreateFk("tmcore", _fkName, "TestCaseLogs", "TestExecutionId", "TestExecutions", "Id");
         }
 
         public override void Down()

@@ -1,4 +1,4 @@
-using UiPath.TestManagementHub.Common.Database.Entities;
+using UiPath.TestManagementHub.Common.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 

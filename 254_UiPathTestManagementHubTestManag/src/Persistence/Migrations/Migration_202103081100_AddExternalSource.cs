@@ -1,4 +1,5 @@
-using UiPath.TestManagementHub.TestManagement.Common.Domain.Enums;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
+using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
@@ -9,12 +10,12 @@ public class Migration_202103081100_AddExternalSource : Migration
 {
     public override void Up()
     {
-        Create.Column(nameof(TestExecution.SourceDetails))
-            .OnTable("TestExecutions").InSchema(DatabaseConstants.SchemaName)
+        Create.Column(nameof(TestExecutionEntity.SourceDetails))
+            .OnTable("TestExecutions").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
-        Create.Column(nameof(TestSet.SourceDetails))
-            .OnTable("TestSets").InSchema(DatabaseConstants.SchemaName)
+        Create.Column(nameof(TestSetEntity.SourceDetails))
+            .OnTable("TestSets").InSchema(MigrationConfig.SCHEMA)
             .AsString().Nullable();
 
         // The view is redefined with its full column list so that it exposes the new SourceDetails
@@ -41,13 +42,13 @@ public class Migration_202103081100_AddExternalSource : Migration
     {
         // Rows using the external API source are mapped back to UI before the columns are dropped,
         // so no row keeps a source value that has no SourceDetails column to go with it.
-        Execute.Sql($"UPDATE [tmcore].[TestExecutions] SET [Source] = {(int)TestExecutionSource.UI} WHERE [Source] = {(int)TestExecutionSource.ExternalApi};");
-        Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)TestSetSource.UI} WHERE [Source] = {(int)TestSetSource.ExternalApi};");
+        Execute.Sql($"UPDATE [tmcore].[TestExecutions] SET [Source] = {(int)Source.TestManager} WHERE [Source] = {(int)Source.ThirdParty};");
+        Execute.Sql($"UPDATE [tmcore].[TestSets] SET [Source] = {(int)Source.TestManager} WHERE [Source] = {(int)Source.ThirdParty};");
 
-        Delete.Column(nameof(TestExecution.SourceDetails))
-            .FromTable("TestExecutions").InSchema(DatabaseConstants.SchemaName);
-        Delete.Column(nameof(TestSet.SourceDetails))
-            .FromTable("TestSets").InSchema(DatabaseConstants.SchemaName);
+        Delete.Column(nameof(TestExecutionEntity.SourceDetails))
+            .FromTable("TestExecutions").InSchema(MigrationConfig.SCHEMA);
+        Delete.Column(nameof(TestSetEntity.SourceDetails))
+            .FromTable("TestSets").InSchema(MigrationConfig.SCHEMA);
 
         // The view is rebuilt after the column drop, and its column list must omit SourceDetails
         // so that it still compiles.

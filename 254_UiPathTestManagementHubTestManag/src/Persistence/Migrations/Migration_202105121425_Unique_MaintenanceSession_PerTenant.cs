@@ -1,6 +1,7 @@
+using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator.SqlServer;
-using UiPath.TestManagementHub.TestManagement.Common.Domain.Maintenance;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
@@ -17,14 +18,14 @@ public class Migration_202105121425_Unique_MaintenanceSession_PerTenant: Migrati
         Create
             .Index("IX_MaintenanceSessions_TenantId_FilterNone")
             .OnTable("MaintenanceSessions")
-            .InSchema(DatabaseConstants.SchemaName)
-            .OnColumn(nameof(MaintenanceSession.TenantId)).Ascending()
+            .InSchema(MigrationConfig.SCHEMA)
+            .OnColumn(nameof(MaintenanceSessionEntity.TenantId)).Ascending()
             .WithOptions().Unique()
-            .WithOptions().Filter($"State <> {(int)MaintenanceSessionState.None}");
+            .WithOptions().Filter($"State <> {(int)MaintenanceState.None}");
     }
 
     public override void Down()
     {
-        Delete.Index("IX_MaintenanceSessions_TenantId_FilterNone").OnTable("MaintenanceSessions").InSchema(DatabaseConstants.SchemaName);
+        Delete.Index("IX_MaintenanceSessions_TenantId_FilterNone").OnTable("MaintenanceSessions").InSchema(MigrationConfig.SCHEMA);
     }
 }

@@ -1,3 +1,4 @@
+using UiPath.TestManagementHub.Common.Enums;
 using FluentMigrator;
 using Newtonsoft.Json;
 using System;
@@ -9,7 +10,6 @@ using System.Text;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Persistence.Enums;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
 {
@@ -18,7 +18,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
     /// to the other migrations.
     /// </summary>
     [Migration(202206140910), Tags("V1"), ExcludeFromCodeCoverage]
-    [Tags(TenantType.Development, TenantType.Staging, TenantType.Production)]
+    [Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
     public class Migration_202206140910_SeparateTestStepLogs : Migration
     {
         #region Properties
@@ -209,7 +209,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                                 UPDATE [tmatt].[Attachments] 
                                 SET 
                                     [{ColumnNames.ObjectId}] = @TestStepLogId_{testStepIndex},
-                                    [{ColumnNames.ObjectType}] = {(int)AttachmentObjectType.TestStepLog}
+                                    [{ColumnNames.ObjectType}] = {(int)ObjectType.TestStepLog}
                                 WHERE 
                                     [{ColumnNames.Id}] = '{testStepLog.AttachmentId.Value}';");
             }

@@ -1,11 +1,11 @@
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using UiPath.TestManagementHub.Common.Entities;
 
 namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations;
 
-[Tags(StringTagConstants.V1)]
-[Tags(StringTagConstants.Development, StringTagConstants.Staging, StringTagConstants.Production)]
+[Tags(MigrationTags.V1)]
+[Tags(MigrationTags.Development, MigrationTags.Staging, MigrationTags.Production)]
 [Migration(202302021553)]
 public class Migration_202302021553_AddSyncCompleteColumnToTestCaseLogsTable : Migration
 {
@@ -13,12 +13,12 @@ public class Migration_202302021553_AddSyncCompleteColumnToTestCaseLogsTable : M
     {
         // Nullable with a false default, so existing rows read false and later inserts may still
         // store null explicitly.
-        Create.Column(nameof(TestCaseLog.SynchronizationComplete)).OnTable("TestCaseLogs")
+        Create.Column(nameof(TestCaseLogEntity.SynchronizationComplete)).OnTable("TestCaseLogs")
            .InSchema("tmcore").AsBoolean().Nullable().WithDefaultValue(false);
     }
 
     public override void Down()
     {
-        Delete.Column(nameof(TestCaseLog.SynchronizationComplete)).FromTable("TestCaseLogs").InSchema("tmcore");
+        Delete.Column(nameof(TestCaseLogEntity.SynchronizationComplete)).FromTable("TestCaseLogs").InSchema("tmcore");
     }
 }

@@ -1,3 +1,5 @@
+using UiPath.Platform.Rbac.Enums;
+using UiPath.TestManagementHub.TestManagement.Domain;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
@@ -81,13 +83,13 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
 
             sqlQueryBuilder.AppendLine($@"
                     ('{RoleResourceType.Platform}',
-                     '{tenant[nameof(Tenant.Id)]}',
+                     '{tenant[nameof(TenantEntity.Id)]}',
                      '{EveryoneGroupId}',
                      '{ProjectCreatorRoleId}',
                       GETUTCDATE(),
                       GETUTCDATE(),
-                     '{tenant[nameof(Tenant.Id)]}',
-                     {(int)ResourceUserType.Group},
+                     '{tenant[nameof(TenantEntity.Id)]}',
+                     {(int)IdentityObjectType.Group},
                      0)");
             
             isFirstRecord = false;
@@ -118,10 +120,10 @@ public class Migration_202308092210_AddProjectCreatorRoleForEveryoneGroup : Migr
     {
         var sqlQuery = $@"DELETE FROM {SchemaName}.{ResourceUserRolesOld.TableName}
                                   WHERE
-                                    [{ResourceUserRolesOld.Columns.TenantId}] = '{tenant[nameof(Tenant.Id)]}' AND
+                                    [{ResourceUserRolesOld.Columns.TenantId}] = '{tenant[nameof(TenantEntity.Id)]}' AND
                                     [{ResourceUserRolesOld.Columns.RoleId}] = '{ProjectCreatorRoleId}' AND
                                     [{ResourceUserRolesOld.Columns.UserOrGroupId}] = '{EveryoneGroupId}' AND
-                                    [{ResourceUserRolesOld.Columns.UserType}] = {(int)ResourceUserType.Group}";
+                                    [{ResourceUserRolesOld.Columns.UserType}] = {(int)IdentityObjectType.Group}";
 
         using var command = connection.CreateCommand();
         command.Transaction = transaction;

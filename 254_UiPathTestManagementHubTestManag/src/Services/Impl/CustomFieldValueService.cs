@@ -45,7 +45,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         protected override string ErrorMessageNotFound => ErrorCodes.NotFound_CustomFieldValue;
 
         public Task<CustomFieldValueDto> GetByIdAsync(Guid id)
-            => GetEntityAsDtoByIdAsync(id, isReadonly: true);
+            => GetEntityAsDtoByIdAsync(id);
 
         public async Task<CustomFieldValueDto> CreateAsync(CreateCustomFieldValue create)
             => await CreateAsync(create, trackModificationForObject: true);
@@ -117,7 +117,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         }
 
         public async Task DeleteAsync(Guid id)
-            => await DeleteEntityAsync(isReadonly: true, entityId: id);
+            => await DeleteEntityAsync(null, id);
 
         public async Task<CustomFieldValueDto> UpdateAsync(UpdateCustomFieldValue update)
         {
@@ -181,6 +181,37 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 customFieldValues = customFieldValues.Where(c => c.Name.StartsWith(request.Search));
 
             // Without OrderBy the page comes back in whatever order the query yields.
+            if (!string.IsNullOrWhiteSpace(request.OrderBy))
+            {
+                customFieldValues = customFieldValues.Sort(request.OrderBy);
+            }
+
+            return await PagingModel<CustomFieldValueDto>.PagingSkipTakeAsync(_mapper, customFieldValues, request.Top, request.Skip, CancellationToken);
+        }
+
+        /// <summary>
+        /// Like GetAsync, with each criterion applied only when given; a value belongs to a project
+        /// through the project's definition of the same name and object type.
+        /// </summary>
+        public async Task<PagingModel<CustomFieldValueDto>> GetFilteredAsync(CustomFieldValueFilteredRequestModel request)
+        {
+            var customFieldValues = GetQueryable();
+
+            if (request.ObjectId.HasValue)
+                customFieldValues = customFieldValues.Where(c => c.ObjectId == request.ObjectId.Value);
+
+            if (request.ObjectType.HasValue)
+                customFieldValues = customFieldValues.Where(c => c.ObjectType == request.ObjectType.Value);
+
+            if (request.ProjectId.HasValue)
+            {
+                var definitions = GetQueryable<CustomFieldDefinitionEntity>().Where(d => d.ProjectId == request.ProjectId.Value);
+                customFieldValues = customFieldValues.Where(c => definitions.Any(d => d.Name == c.Name && d.ObjectType == c.ObjectType));
+            }
+
+            if (request.Search?.Length >= 3)
+                customFieldValues = customFieldValues.Where(c => c.Name.StartsWith(request.Search));
+
             if (!string.IsNullOrWhiteSpace(request.OrderBy))
             {
                 customFieldValues = customFieldValues.Sort(request.OrderBy);

@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
@@ -37,7 +38,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         private readonly ILogger<DefectFacade> _logger;
 		private readonly IDefectService _defectService;
 		private readonly IConnectorFacade _connectorFacade;
-		private readonly ITestCaseLogService _testCaseLogService;
+		private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
 		private readonly ITestStepLogService _testStepLogService;
 		private readonly ITestExecutionService _testExecutionService;
 		private readonly ITestCaseLogAssertionService _testCaseLogAssertionService;
@@ -53,7 +54,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			IMapper mapper,
 			IDefectService defectService,
 			IConnectorFacade connectorFacade,
-			ITestCaseLogService testCaseLogService,
+			Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
 			ITestStepLogService testStepLogService,
 			ITestExecutionService testExecutionService,
 			ITestCaseLogAssertionService testCaseLogAssertionService,
@@ -122,14 +123,14 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			{
 				defect = await _defectService.GetAsync(testCaseLog.DefectId, true);
 				// A defect that is still syncing, or already synced, must not be published again.
-				if (defect.SyncStatus == SyncStatus.Syncing)
+				if (defect.SyncStatus == SyncStatus.InProgress)
                 {
 					throw new CustomInvalidOperationException(
 					ApplicationErrorCode.Defect_Creation_In_Progress,
 					ErrorCodes.Defect_Creation_In_Progress);
 				}
 
-				if (defect.SyncStatus == SyncStatus.Synced)
+				if (defect.SyncStatus == SyncStatus.Success)
 				{
 					throw new CustomInvalidOperationException(
 					ApplicationErrorCode.Defect_Creation_In_Progress,
@@ -336,7 +337,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			// Screenshots are read from internal storage when the run is internal or the log has
 			// finished synchronizing. In every other case they are read from the automation
 			// server.
-			if (executionSource == Source.Internal || testCaseLog.SynchronizationComplete)
+			if (executionSource == Source.TestManager || testCaseLog.SynchronizationComplete)
 			{
 				return await GetAutomatedExecutionScreenshotsInternally(testCaseLog.Id, pagingSortingRequest);
 			}
@@ -418,7 +419,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
 		private async Task<PagingModel<BaseAttachmentDto>> TestManagerScreenshots(IEnumerable<Guid> logsWithAttachments, PagingSortingRequestModel pagingSortingRequest)
 		{
-			var attachments = await _attachmentServiceProxy.Service.GetPagedAttachmentsForObjectIdsAsync(logsWithAttachments, pagingSortingRequest);
+			var attachments = await _attachmentServiceProxy.Service.GetPagedAttachmentsForObjectIdsAsync(logsWithAttachments, pagingSortingRequest, null);
 			var items = attachments.Items
 				.Select(x => new BaseAttachmentDto
 				{
@@ -443,7 +444,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 			// An id is taken as an internal attachment only when it parses as a Guid and the
 			// screenshots are held locally. Otherwise it falls through to the numeric assertion-id
 			// path, so a Guid never reaches the automation server.
-			if((executionSource == Source.Internal || testCaseLog.SynchronizationComplete) && Guid.TryParse(attachmentOrAssertionIdStr, out Guid attachmentId))
+			if((executionSource == Source.TestManager || testCaseLog.SynchronizationComplete) && Guid.TryParse(attachmentOrAssertionIdStr, out Guid attachmentId))
             {
 				return await DownloadAutomatedExecutionScreenshotInternally(attachmentId);
             }
@@ -501,7 +502,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 				return defect;
 			}
 
-			defect.SyncStatus = SyncStatus.Synced;
+			defect.SyncStatus = SyncStatus.Success;
 			defect.Link = connectorDefect.ExternalLink;
 			defect.LinkLabel = connectorDefect.ExternalKey;
 			return defect;

@@ -20,7 +20,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.Projects;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
@@ -28,7 +27,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class ObjectLabelService : BaseEntityWithIdService<
     TestManagementDbContext,
     ObjectLabelEntity,
@@ -54,7 +52,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<
             var deletedEvent = _mapper.Map<ObjectLabelDeleted>(command);
             // The command does not carry the row key, so the id is copied from the loaded entity.
             deletedEvent.Id = entity.Id;
-            await _simpleServiceBus.Publish(deletedEvent);
+            await _simpleServiceBus.Publish<ObjectLabelDeleted>(deletedEvent);
             await TrackObjectModification(entity.ObjectType, entity.ObjectId);
         }
 
@@ -199,7 +197,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<
             foreach (var @event in events)
             {
                 @event.CorrelationId = correlationId;
-                await _simpleServiceBus.Publish(@event);
+                await _simpleServiceBus.Publish<ObjectLabelDeleted>(@event);
             }
         }
     }

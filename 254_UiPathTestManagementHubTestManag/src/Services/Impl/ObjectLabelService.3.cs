@@ -15,10 +15,8 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(true, null)]
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
-        private readonly ApplicationConfiguration _applicationConfiguration;
         
         /// <summary>
         /// Order matters: the project id is checked first, then the objects. Labels are skipped
@@ -134,7 +132,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 ObjectId = objectId
             }.UseCommandContext(_operationContextAccessor);
 
-            await _simpleServiceBus.Send(command);
+            await _simpleServiceBus.Send<TrackModification>(command);
         }
 
         /// <summary>

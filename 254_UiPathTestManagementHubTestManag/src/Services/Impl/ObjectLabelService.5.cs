@@ -10,7 +10,6 @@ using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Resources;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
@@ -18,7 +17,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork]
     public partial class ObjectLabelService : BaseEntityWithIdService<TestManagementDbContext, ObjectLabelEntity, ObjectLabelDto>, IObjectLabelService, IObjectLabelSharedService
     {
         /// <summary>
@@ -40,7 +38,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // the command carries no label id.
                 var map = _mapper.Map<UiPath.TestManagementHub.TestManagement.Abstractions.Events.ObjectLabelDeleted>(command);
                 map.Id = objectLabelEntity.Id;
-                await _simpleServiceBus.Publish(map);
+                await _simpleServiceBus.Publish<UiPath.TestManagementHub.TestManagement.Abstractions.Events.ObjectLabelDeleted>(map);
                 await TrackObjectModification(objectLabelEntity.ObjectType, objectLabelEntity.ObjectId);
             }
 

@@ -9,17 +9,11 @@ using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Sorting;
-using UiPath.TestManagementHub.Common.Transaction;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Notification.Abstractions;
-using UiPath.TestManagementHub.Notification.Abstractions.Messages;
 using UiPath.TestManagementHub.Platform.Abstractions;
 using UiPath.TestManagementHub.Search.Abstractions;
-using UiPath.TestManagementHub.Search.Abstractions.Messages;
-using UiPath.TestManagementHub.Search.Abstractions.Models;
-using UiPath.TestManagementHub.SimpleServiceBus.Contract;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Consts;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Domain;
@@ -133,6 +127,30 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
         await TrackObjectModification(command.ObjectType, command.ObjectId);
 
         return MapToDto(entity);
+    }
+
+    /// <summary>
+    /// Gives one object the labels it does not carry yet (names compared without case, as in
+    /// AddLabelsForObjectIdsAsync), in one transaction, and tracks the object as modified.
+    /// </summary>
+    public async Task CreateMultipleLabelsForObjectAsync(CreateMultipleObjectLabels command)
+    {
+        var labelsAlreadyPresent = (await GetQueryable()
+                .Where(elem => elem.ObjectId == command.ObjectId && elem.ObjectType == command.ObjectType)
+                .Select(elem => elem.Name)
+                .ToListAsync(CancellationToken))
+            .ToHashSet(StringComparer.InvariantCultureIgnoreCase);
+
+        var toCreate = command.Labels
+            .Where(label => !string.IsNullOrWhiteSpace(label) && labelsAlreadyPresent.Add(label))
+            .Select(label => GetCreateObjectLabelObject(label, command.ObjectId, command.ObjectType, command.ProjectId, command.SystemLabel, command.CorrelationId))
+            .ToList();
+
+        if (!toCreate.Any())
+            return;
+
+        await CreateAllAsync(toCreate);
+        await TrackObjectModification(command.ObjectType, command.ObjectId);
     }
 
     public async Task AddLabelsForObjectIdsAsync(BulkAddLabels command)

@@ -9,7 +9,6 @@ using UiPath.Platform.Rbac.DTOs;
 using UiPath.Platform.Rbac.Exceptions;
 using UiPath.Platform.Rbac.Services;
 using UiPath.TestManagementHub.Common.Configurations;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;
@@ -17,7 +16,7 @@ using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Common.Validators.ErrorCodes;
+using static UiPath.TestManagementHub.Common.Validators.ErrorCodes;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Helper;
 using UiPath.TestManagementHub.TestManagement.Persistence;
@@ -52,6 +51,11 @@ public abstract class PermissionService<TDto> : BaseEntityWithIdService<TestMana
     /// CreatedBy/UpdatedBy then use the empty id instead of failing.
     /// </summary>
     protected Guid IdentityProviderId => _operationContextAccessor.OperationContext?.UserContext?.IdentityProviderId ?? Guid.Empty;
+
+    /// <summary>
+    /// The signed-in user of the operation, if any.
+    /// </summary>
+    protected Guid? CurrentUserId => _operationContextAccessor.OperationContext?.UserContext?.UserId;
     public abstract string ResourceType { get; }
 
     protected PermissionService(IDbContextProvider<TestManagementDbContext> dbContextProvider, IServiceUtilities serviceUtilities, IServiceProvider serviceProvider) : base(dbContextProvider, serviceUtilities)

@@ -8,7 +8,6 @@ using UiPath.Platform.Rbac.Services;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Helpers;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -18,6 +17,8 @@ using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.UserManagement.Services;
 using UiPath.TestManagementHub.WebApiCommon.Service;
+
+using ErrorCodes = UiPath.TestManagementHub.Common.Validators.ErrorCodes;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
@@ -86,7 +87,7 @@ public class ProjectPermissionService(
         // re-add and owner grant run in their own transaction.
         using var scope = ServiceScopeFactory.CreateScope();
         var uowProvider = scope.ServiceProvider.GetRequiredService<UiPath.Scheduler.Core.Transactions.IUnitOfWorkProvider>();
-        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.New);
+        using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.RequiresNew);
         {
             var deleteEntityPermissionsDto = new DeleteResourceUserDto
             {

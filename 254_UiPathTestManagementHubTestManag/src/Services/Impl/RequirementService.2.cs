@@ -1,3 +1,5 @@
+using UiPath.Scheduler.EntityFrameworkCore.Transactions;
+using UiPath.TestManagementHub.Common.Sorting;
 using AutoMapper;
 using FluentValidation;
 using Microsoft.AspNetCore.JsonPatch;
@@ -22,9 +24,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Filtering;
+using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using static UiPath.TestManagementHub.Common.Constants;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
@@ -95,7 +96,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             {
                 var notFoundTestCaseIds = assignTestCases.TestCaseIds.Except(foundTestCaseIds);
                 throw new CustomNotFoundException(ErrorCodes.NotFound_Requirement_TestCaseAssignment,
-                    KV("id", notFoundTestCaseIds));
+                    new KeyValuePair<string, object>("id", notFoundTestCaseIds));
             }
 
             // Only pairs already linked to this requirement are read, so a repeated request adds
@@ -129,7 +130,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // The modification is sent before SaveChangesAsync, so it is not tied to a successful
             // save of the new assignments.
-            await _simpleServiceBus.Send(trackModification);
+            await _simpleServiceBus.Send<TrackModification>(trackModification);
             // Saving before publishing means the event follows persisted rows, while CompleteAsync
             // afterwards still commits the whole transaction.
             await uow.SaveChangesAsync(CancellationToken);
@@ -148,6 +149,8 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 .Select(col => col.TestCaseId)
                 .ToListAsync(CancellationToken);
         }
+
+
 
         /// <inheritdoc />
         public async Task UnassignTestCaseAsync(UnAssignTestCasesFromRequirement unAssignTestCasesFromRequirement)
@@ -180,21 +183,32 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             await uow.CompleteAsync(CancellationToken);
         }
 
-        /// <inheritdoc/>
         public async Task<PagingModel<RequirementDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
         {
-            // Label names are resolved to ids first, because FilterByLabels filters by id.
-            var labels = await _labelService.GetIdsByName(searchObjectByLabelsRequestModel.Labels);
+            _logger.LogDebug($"GetByLabelAsync {searchObjectByLabelsRequestModel}");
+            // Duplicate label names are collapsed before the limit check, so repeating a label does
+            // not count against the limit.
+            var labels = searchObjectByLabelsRequestModel.Labels.ToHashSet();
+            var maxLimitForObjectCountPerRequest = _applicationConfiguration.MaxObjectCountPerRequest;
+            // Rejects the request before querying when the distinct label count exceeds the configured
+            // per-request maximum.
+            if (labels.Count > maxLimitForObjectCountPerRequest)
+            {
+                throw new CustomInvalidOperationException(ApplicationErrorCode.ItemLimitInRequest, string.Format(ErrorCodes.Validation_Per_Request_Max_Label_Count_Exceeded, maxLimitForObjectCountPerRequest));
+            }
 
-            var request = _mapper.Map<PagingModelRequest<Guid>>(pagingSortingRequestModel);
-            // The search text is checked against ObjKey, Name and ForeignReference, and the
-            // results are limited to the requested project before paging.
-            var filteredEntities = GetQueryable()
-                .Filter(searchObjectByLabelsRequestModel.Search, (nameof(RequirementEntity.ObjKey), _ => new[] { nameof(RequirementEntity.ObjKey), nameof(RequirementEntity.Name), nameof(RequirementEntity.ForeignReference) }))
-                .FilterByLabels(labels)
-                .Where(x => x.ProjectId == searchObjectByLabelsRequestModel.ProjectId);
-
-            return await GetPagedElementsAsync(filteredEntities, request);
+            // A requirement matches when it carries at least one of the requested labels, not all of
+            // them.
+            var requirements = GetQueryable().Where(rq => rq.ProjectId == searchObjectByLabelsRequestModel.ProjectId &&
+                                                           rq.ObjectLabels.Any(ol => labels.Contains(ol.Name)));
+            // Sorting is optional here; a null, empty or whitespace OrderBy leaves the query order
+            // unchanged.
+            if (!string.IsNullOrWhiteSpace(pagingSortingRequestModel.OrderBy)) 
+            {
+                requirements = requirements.Sort(pagingSortingRequestModel.OrderBy); 
+            }
+            var pagingModel = await PagingModel<RequirementDto>.PagingSkipTakeAsync(_mapper, requirements, pagingSortingRequestModel.Top, pagingSortingRequestModel.Skip, CancellationToken);
+            return pagingModel;
         }
 
         public async Task GenerateTestCasesAsync(Guid requirementId)
@@ -207,7 +221,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // Generation only happens through the published message; nothing is created or saved
             // here, and requirementId is not checked for existence.
-            await _simpleServiceBus.Publish(createTestCasesFromRequirement);
+            await _simpleServiceBus.Publish<GenerateTestCasesForRequirement>(createTestCasesFromRequirement);
         }
     }
 }

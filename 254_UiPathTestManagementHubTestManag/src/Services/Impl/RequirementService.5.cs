@@ -28,7 +28,6 @@ using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork(true)]
     public partial class RequirementService : BaseEntityWithIdService<TestManagementDbContext, RequirementEntity, RequirementDto>, IRequirementService, ICloneService<CloneRequirement>
     {
         public async Task AssignTestCasesAsync(AssignTestCasesToRequirement assignTestCases)
@@ -37,7 +36,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             // The requirement is read untracked, so the assignments added below only reach the
             // database if SaveChangesAsync picks them up through the unit of work.
-            var requirementEntity = await FindEntityByIdAsync(assignTestCases.RequirementId, asNoTracking: true);
+            var requirementEntity = await FindEntityByIdAsync(assignTestCases.RequirementId);
             var testCases = await _testCaseService.GetBatchAsync(assignTestCases.TestCaseIds.ToList());
             var existingTestCaseIds = testCases.Select(t => t.Id).ToList();
 
@@ -72,7 +71,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 ObjectType = ObjectType.Requirement,
                 ObjectId = assignTestCases.RequirementId
             }.UseCommandContext(_operationContextAccessor);
-            await _simpleServiceBus.Send(trackModification);
+            await _simpleServiceBus.Send<TrackModification>(trackModification);
 
             // The order matters here. Changes are saved first, then the event is published, and
             // the transaction is completed last. A failure in publishing therefore leaves the
@@ -129,33 +128,5 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             };
         }
 
-        /// <summary>
-        /// Only queues the clone and returns. The copy itself is made later by
-        /// CloneRequirementBackgroundTaskHandler, up to 3 retries and within the clone timeout.
-        /// </summary>
-        public async Task CloneAsync(CloneCommand<CloneRequirement> command)
-        {
-            // Maps the chosen includes to a Requirement instance, which the background task
-            // arguments carry as the Includes value.
-            var includes = _mapper.Map<Requirement>(command.Includes);
-            var cloneArgs = new CloneBackgroundTaskArgs<Requirement>
-            {
-                Name = command.Name,
-                SourceId = command.SourceId,
-                CorrelationId = command.CorrelationId,
-                Includes = includes,
-                ProjectId = command.ProjectId,
-                TenantId = command.TenantId
-            };
-
-            await _backgroudTaskService.EnqueueAsync<CloneRequirementBackgroundTaskHandler>(cloneArgs, new BackgroundTaskOptions
-            {
-                ScheduledTime = DateTime.UtcNow,
-                CorrelationId = command.CorrelationId,
-                TenantId = (KeyValue)command.TenantId,
-                MaxRetries = 3,
-                Timeout = TmhConstants.CloneBackgroundTaskTimeout
-            });
-        }
     }
 }

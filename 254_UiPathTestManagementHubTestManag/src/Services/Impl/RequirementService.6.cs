@@ -7,26 +7,21 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
-using UiPath.TestManagementHub.Common.Service;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Orchestrator.Abstractions;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.Platform.Abstractions;
-using UiPath.TestManagementHub.SimpleServiceBus.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ResponseModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Helpers.Interfaces;
 using UiPath.TestManagementHub.UserManagement.Abstractions;
-using UiPath.TestManagementHub.WebApiCommon.Exceptions.BadRequest;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
@@ -82,7 +77,7 @@ public partial class RequirementService : BaseEntityWithIdService<
         };
         // Generation happens asynchronously: this only publishes the request with the current
         // correlation id so the handler's work can be traced back to this operation.
-        await _simpleServiceBus.Publish(generateTestCasesEvent);
+        await _simpleServiceBus.Publish<GenerateTestCasesForRequirement>(generateTestCasesEvent);
     }
 
     public async Task<IEnumerable<RequirementDto>?> GetPaginatedCollectionAsync()

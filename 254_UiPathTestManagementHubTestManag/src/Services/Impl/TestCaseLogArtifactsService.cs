@@ -10,7 +10,6 @@ using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
-using UiPath.TestManagementHub.Common.Properties;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -30,7 +29,7 @@ public class TestCaseLogArtifactsService : ITestCaseLogArtifactsService
 
     private readonly IRobotLogsService _robotLogsService;
 
-    private readonly ITestCaseLogService _testCaseLogService;
+    private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
 
     private readonly IApplicationRoutingService _applicationRoutingService;
 
@@ -40,7 +39,7 @@ public class TestCaseLogArtifactsService : ITestCaseLogArtifactsService
         IServiceUtilities<TestCaseLogArtifactsService> serviceUtilities,
         ITestCaseLogAssertionService assertionService, 
         IRobotLogsService robotLogsService, 
-        ITestCaseLogService testCaseLogService,
+        Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
         IServiceProxy<IAssertionAttachmentService> assertionAttachmentServiceProxy,
         IApplicationRoutingService applicationRoutingService)
     {

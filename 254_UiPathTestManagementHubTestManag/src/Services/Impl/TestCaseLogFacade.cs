@@ -11,7 +11,6 @@ using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
 using UiPath.TestManagementHub.Attachment.Abstractions.Services;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.Common.EventBus;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Services;
@@ -39,7 +38,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
     private const string AttachmentDownloadEndpoint =
         "/api/v2/{0}/attachments/testcaselog/{1}/download";
 
-    private readonly ITestCaseLogService _testCaseLogService;
+    private readonly Abstractions.ServiceInterfaces.ITestCaseLogService _testCaseLogService;
     private readonly ITestCaseLogArtifactsService _testCaseLogArtifactsService;
     private readonly IMapper _mapper;
     private readonly ITestExecutionService _testExecutionService;
@@ -49,7 +48,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
     private readonly IApplicationRoutingService _applicationRoutingService;
     private readonly StorageConfiguration _storageConfiguration;
 
-    public TestCaseLogFacade(ITestCaseLogService testCaseLogService,
+    public TestCaseLogFacade(Abstractions.ServiceInterfaces.ITestCaseLogService testCaseLogService,
         ITestCaseLogArtifactsService testCaseLogArtifactsService,
         IMapper mapper,
         ITestExecutionService testExecutionService,
@@ -120,7 +119,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
 
             var createAttachment = new CreateAttachment
             {
-                AttachmentSource = AttachmentSource.AutoDocument,
+                AttachmentSource = AttachmentSource.Generated,
                 ExpirationTimestamp = expirationTime,
                 FileName = fileName,
                 IsHidden = true,
@@ -199,7 +198,7 @@ public class TestCaseLogFacade : ITestCaseLogFacade
             var testExecution =
                 await _testExecutionService.GetByIdAsync(tcLog.TestExecutionId);
 
-            if (testExecution.Source == Source.StudioWeb)
+            if (testExecution.Source == Source.Studio)
             {
                 robotLogs = await _testCaseLogArtifactsService.GetRobotLogsByTestCaseLogIdAsync(tcLog.Id);
             }

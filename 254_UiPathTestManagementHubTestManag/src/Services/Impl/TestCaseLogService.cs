@@ -35,7 +35,7 @@ using UiPath.Scheduler.Core.BackgroundTasks;
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
 [UnitOfWork(true, null)]
-public partial class TestCaseLogService : BaseEntityService<TestManagementDbContext, TestCaseLogEntity, TestCaseLogDto, TestCaseLogKey>, ITestCaseLogService,
+public partial class TestCaseLogService : BaseEntityService<TestManagementDbContext, TestCaseLogEntity, TestCaseLogDto, TestCaseLogKey>, Abstractions.ServiceInterfaces.ITestCaseLogService,
     ITestCaseLogQueryService
 {
     private readonly ApplicationConfiguration _applicationConfiguration;
@@ -843,7 +843,7 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
                 var testExecution = await _testExecutionService.GetByIdAsync(entity.TestExecutionId);
 
                 // proceed only if the test execution state is complete
-                if (testExecution.Status != TestExecutionStatus.Complete)
+                if (testExecution.Status != TestExecutionStatus.Finished)
                     break;
 
                 // This re-reads all logs of the execution, so the updated result is included in
@@ -923,7 +923,7 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
 
         if (testCaseLogsRequestModel.OnlyFailed)
         {
-            testCaseLogs = testCaseLogs.Where(p => p.Result == Result.Fail);
+            testCaseLogs = testCaseLogs.Where(p => p.Result == Result.Failed);
         }
 
         if (!string.IsNullOrWhiteSpace(testCaseLogsRequestModel.Search))
@@ -945,6 +945,24 @@ public partial class TestCaseLogService : BaseEntityService<TestManagementDbCont
         if (!string.IsNullOrEmpty(testCaseLogsRequestModel.OrderBy))
         {
             testCaseLogs = testCaseLogs.Sort(testCaseLogsRequestModel.OrderBy);
+        }
+
+        return testCaseLogs;
+    }
+
+    /// <summary>
+    /// The execution's logs, or those of them named by TestCaseLogIds, whether or not their test
+    /// case still exists (the test case is loaded where it does).
+    /// </summary>
+    private IQueryable<TestCaseLogEntity> FetchTestCaseLogs(Guid testExecutionId, TestCaseLogsRequestModel testCaseLogsRequestModel)
+    {
+        var testCaseLogs = GetQueryable<TestCaseLogEntity>()
+            .Include(tcl => tcl.TestCase)
+            .Where(tcl => tcl.TestExecutionId == testExecutionId);
+
+        if (testCaseLogsRequestModel?.TestCaseLogIds?.Length > 0)
+        {
+            testCaseLogs = testCaseLogs.Where(tcl => testCaseLogsRequestModel.TestCaseLogIds.Contains(tcl.Id));
         }
 
         return testCaseLogs;

@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Common.Attributes;
 using UiPath.TestManagementHub.Common.Services;
@@ -84,6 +85,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         return MapToDto(entity);
     }
 
+
     public async Task<TestCaseDto> UpdateTestCaseAutomationAsync(UpdateTestCaseAutomation updateTestCaseAutomation)
     {
         try
@@ -114,27 +116,6 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         return MapToDto(entity);
     }
 
-    public Task TrackModificationAsync(TrackModification trackModification)
-    {
-        // Conflict events are suppressed because this call only records a modification and must
-        // not be reported as a competing edit.
-        return UpdateEntityAsync(trackModification, trackModification.ObjectId, raiseConflictEvent: false);
-    }
-
-    public async Task<IEnumerable<Guid>> GetAssignedConnectorRequirementIdsAsync(Guid testCaseId)
-    {
-        return await GetQueryable<CTGRTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
-            .Select(r => r.ConnectorTestRequirementId)
-            .ToListAsync(CancellationToken);
-    }
-
-    public async Task<IEnumerable<Guid>> GetAssignedRequirementIdsAsync(Guid testCaseId)
-    {
-        return await GetQueryable<RequirementTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
-            .Select(col => col.RequirementId)
-            .ToListAsync(CancellationToken);
-    }
-
     public async Task PatchAsync(Patch<TestCaseDto> patchCommand, bool allowExternalEntity = true)
     {
         // The flag is stored in context data before patching so that PatchEntityAsync can read it;
@@ -147,61 +128,38 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
         await PatchEntityAsync(patchCommand, patcher, patchCommand.Id);
     }
 
-    [StudioUsage]
-    [Obsolete("Deprecated. New paging method should be used.")]
-    public async Task<PagingModel<T>> GetByProjectIdPagedAndSortedWithSearchAsync<T>(Guid projectId, PagingAndSortingRequestModel requestModel, string searchToken, bool showCasesWithAutomationdId) where T : TestCaseDto
+    public Task TrackModificationAsync(TrackModification trackModification)
     {
-        var dbQuery = GetQueryable(elem => elem.ProjectId == projectId);
-
-        if (showCasesWithAutomationdId)
-            dbQuery = dbQuery.Where(x => !string.IsNullOrWhiteSpace(x.AutomationId) && !string.IsNullOrWhiteSpace(x.AutomationProjectId) && !string.IsNullOrWhiteSpace(x.AutomationProjectName));
-
-        // The count is taken before paging so the total reflects every matching row, not just the
-        // returned page.
-        var totalCount = await dbQuery.CountAsync(CancellationToken);
-
-        // Only null or an empty string skips the search; a whitespace-only token is still passed
-        // to the search.
-        if (!(searchToken == null || searchToken == ""))
-        {
-            // The search runs against the already filtered query, so the ranked Ids are limited to
-            // this project and, when requested, to automated cases.
-            var dbSearchQuery = (await SearchQueryAsync(dbQuery, searchToken)).Select(t => new { Id = t.Id, Rank = t.Rank }).ToList();
-            var testCaseIds = dbSearchQuery.Select(t => t.Id).Distinct();
-
-            dbQuery = dbQuery.Where(t => testCaseIds.Contains(t.Id));
-
-            // The ranking list is already materialized, so each row's rank is looked up by Id in
-            // memory; a test case matched more than once by the search makes SingleOrDefault
-            // throw, and the later OrderByCustomField call replaces this ordering rather than
-            // refining it.
-            dbQuery = dbQuery.OrderByDescending(t => dbSearchQuery.SingleOrDefault(p => p.Id == t.Id).Rank);
-
-            // With a search token the total is the number of search hits rather than the filtered
-            // row count taken above, so duplicate hits for one test case would inflate it.
-            totalCount = dbSearchQuery.Count();
-        }
-        dbQuery = dbQuery.OrderByCustomField(requestModel.SortColumn, requestModel.SortAscending, "UpdatedTime");
-        dbQuery = dbQuery.Skip(requestModel.DbSkip);
-        dbQuery = dbQuery.Take(requestModel.DbTake);
-        var entities = await dbQuery.ProjectTo<T>(_mapper.ConfigurationProvider).AsNoTracking().ToArrayAsync(CancellationToken);
-
-        return new PagingModel<T>(totalCount, entities);
+        // Conflict events are suppressed because this call only records a modification and must
+        // not be reported as a competing edit.
+        return UpdateEntityAsync(trackModification, trackModification.ObjectId);
     }
+
+    public async Task<IEnumerable<Guid>> GetAssignedConnectorRequirementIdsAsync(Guid testCaseId)
+    {
+        // The requirements assigned to the test case that are linked to the external tool.
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>()
+            .Where(elem => elem.TestCaseId == testCaseId
+                && elem.Requirement.ConnectorRequirementId != Guid.Empty
+                && elem.Requirement.ConnectorRequirementId != null)
+            .Select(col => col.RequirementId)
+            .ToListAsync(CancellationToken);
+    }
+
+    public async Task<IEnumerable<Guid>> GetAssignedRequirementIdsAsync(Guid testCaseId)
+    {
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
+            .Select(col => col.RequirementId)
+            .ToListAsync(CancellationToken);
+    }
+
+
 
     public Task DeleteAsync(DeleteTestCase deleteTestCase)
     {
         return DeleteEntityAsync(deleteTestCase, deleteTestCase.Id);
     }
 
-    public async Task<PagingModel<TestCaseDto>> GetByLabelAsync(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel, PagingSortingRequestModel pagingSortingRequestModel)
-    {
-        // A test case matches only when it carries every requested label; an empty label list
-        // matches all test cases.
-        var elements = GetQueryable().Where(x => searchObjectByLabelsRequestModel.Labels.All(label => x.Labels.Any(_ => _.Label.Label == label)));
-
-        return await PagingModel<TestCaseDto>.PagingSkipTakeAsync(_mapper, elements, pagingSortingRequestModel, CancellationToken);
-    }
 
     public async Task<BulkDeleteResponseDto> BulkDeleteAsync(BulkDeleteRequestDto bulkReqPayload)
     {
@@ -276,7 +234,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
 
     public async Task<IEnumerable<TestSetDto>> GetTestSetsByTestCaseIdAsync(Guid testCaseId)
     {
-        return await GetQueryable<TestSetTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
+        return await GetQueryable<TestSetTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
             .Include(field => field.TestSet)
             .Select(col => _mapper.Map<TestSetDto>(col.TestSet))
             .ToListAsync(CancellationToken);
@@ -284,7 +242,7 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
 
     public async Task<IEnumerable<RequirementDto>> GetRequirementsByTestCaseIdAsync(Guid testCaseId)
     {
-        return await GetQueryable<RequirementTestCaseAssignmentEntity>(elem => elem.TestCaseId == testCaseId)
+        return await GetQueryable<RequirementTestCaseAssignmentEntity>().Where(elem => elem.TestCaseId == testCaseId)
             .Include(field => field.Requirement)
             .Select(col => _mapper.Map<RequirementDto>(col.Requirement))
             .ToListAsync(CancellationToken);

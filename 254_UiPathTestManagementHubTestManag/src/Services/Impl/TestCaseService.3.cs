@@ -7,15 +7,9 @@ using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Logging;
 using System.Data;
 using System.Linq.Expressions;
-using UiPath.Platform.Rbac.Core.Enums;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.Scheduler.EntityFrameworkCore.Specifications;
-using UiPath.TestManagementHub.Attachment.Abstractions.Constants;
-using UiPath.TestManagementHub.Attachment.Helpers;
-using UiPath.TestManagementHub.Attachment.ServiceInterfaces;
 using UiPath.TestManagementHub.Common;
-using UiPath.TestManagementHub.Common.Attachments;
 using UiPath.TestManagementHub.Common.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
@@ -25,34 +19,22 @@ using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Connectors.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
-using UiPath.TestManagementHub.Notification.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Platform.Abstractions.Services;
-using UiPath.TestManagementHub.Platform.Rbac.Core.Permissions.Pms;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Commands.Reports;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Constants;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Queries.Reports;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ResponseModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.SearchObjects;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.BackgroundTasks;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.WebApiCommon.Mapper;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Validators;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
@@ -97,15 +79,15 @@ public partial class TestCaseService
 
     public async Task<IEnumerable<Guid>> GetTestSetsByTestCaseLabels(SearchObjectByLabelsRequestModel searchObjectByLabelsRequestModel)
     {
-        // The label ids from the request are matched against the test case Id here, so only cases
-        // whose own id is in LabelIds are picked up.
-        var testCaseIds = await GetQueryable<TestCaseEntity>().Filter(elem => searchObjectByLabelsRequestModel.LabelIds.Contains(elem.Id))
+        // The project's test cases that carry any of the requested labels.
+        var testCaseIds = await GetQueryable<TestCaseEntity>().Where(elem => elem.ProjectId == searchObjectByLabelsRequestModel.ProjectId
+                                 && elem.ObjectLabels.Any(label => searchObjectByLabelsRequestModel.Labels.Contains(label.Name)))
                              .Select(elem => elem.Id)
                              .ToListAsync(CancellationToken);
         // Collects the sets those case ids are assigned to; Distinct keeps a set linked through
         // several matching cases from appearing more than once. An empty id list yields an empty
         // result.
-        var testSetIds = await GetQueryable<TestSetTestCaseAssignmentEntity>().Filter(elem => testCaseIds.Contains(elem.TestCaseId))
+        var testSetIds = await GetQueryable<TestSetTestCaseAssignmentEntity>().Where(elem => testCaseIds.Contains(elem.TestCaseId))
                                      .Select(elem => elem.TestSetId).Distinct()
                                      .ToListAsync(CancellationToken);
         return testSetIds ?? new List<Guid>();
@@ -160,7 +142,7 @@ public partial class TestCaseService
             command.CorrelationId);
         // Custom fields are created after the case exists so they can reference entity.Id;
         // setSystem is false for this call.
-        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand, setSystem: false);
+        await _customFieldValueService.CreateCustomFieldsAsync(createCustomFieldsCommand);
 
         // publish event
         var createdEvent = Map<TestCaseCreated>(command, e =>
@@ -170,7 +152,7 @@ public partial class TestCaseService
             e.ObjKey = entity.ObjKey;
             e.Id = entity.Id;
         });
-        await _simpleServiceBus.Publish(createdEvent);
+        await _simpleServiceBus.Publish<TestCaseCreated>(createdEvent);
     }
 
     protected override Task OnBeforeUpdate(TestCaseEntity entity, ICommand command)

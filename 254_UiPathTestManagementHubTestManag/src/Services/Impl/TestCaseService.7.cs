@@ -7,23 +7,16 @@ using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Common.Validators.Interfaces;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
-using UiPath.TestManagementHub.Rbac.Services;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Extensions;
-using UiPath.TestManagementHub.TestManagement.Exceptions;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Service.Filters;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
-[UnitOfWork]
 public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbContext, TestCaseEntity, TestCaseDto>,
     ITestCaseService, ICloneService<CloneTestCase>, ITestCaseQueryService
 {
@@ -39,20 +32,6 @@ public partial class TestCaseService : BaseEntityWithIdService<TestManagementDbC
             .SingleOrDefaultAsync(cancellationToken: CancellationToken);
     }
 
-    public async Task<IEnumerable<TestCaseDto>> GetBatchAsync(List<Guid> testCaseIds)
-    {
-        _logger.LogDebug("{Method}() - {TestCaseIds}", nameof(GetBatchAsync), string.Join(',', testCaseIds?.ToArray()));
-
-        // Contains becomes an SQL IN list. Unknown ids are skipped, duplicate ids give one row
-        // each, and the result order is whatever the database returns.
-        var testCases = await GetQueryable()
-            .Where(ts => testCaseIds.Contains(ts.Id))
-            .ToListAsync(cancellationToken: CancellationToken);
-
-        var testCasesDto = _mapper.Map<IEnumerable<TestCaseDto>>(testCases);
-
-        return testCasesDto;
-    }
 
     public async Task<TestCaseDto?> FindByAutomationIdAsync(Guid automationId, bool throwNotFound = false)
     {

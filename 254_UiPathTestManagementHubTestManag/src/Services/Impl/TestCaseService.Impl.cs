@@ -13,14 +13,13 @@ using UiPath.TestManagementHub.TestManagement.Domain;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
-    [UnitOfWork]
     public partial class TestCaseService
     {
         /// <summary>
         /// Builds the test case query from the request's filters, applied in order, and returns it
         /// unexecuted except for the result-type step.
         /// </summary>
-        public async Task<IQueryable<TestCaseEntity>> GetAllViewAsync(TestCasesFilterRequestModel testCasesFilterRequestModel)
+        public async Task<IQueryable<TestCaseEntity>> FetchFilteredTestCasesQuerable(TestCasesFilterRequestModel testCasesFilterRequestModel)
         {
             // Remaps the ObjKey sort key to Created before OrderBy is read at the end.
             testCasesFilterRequestModel?.TransformOrderByKey(SortingConstants.ObjKey, SortingConstants.Created);
@@ -64,7 +63,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Reached only when GetQueryable or the dynamic fetch produced null.
             if (queryable == null)
             {
-                throw new CustomInvalidOperationException(ErrorCodes.Validation_TestManagement_TestCase_ExactlyOneIdCanBePresent);
+                throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationError, ErrorCodes.Validation_TestManagement_TestCase_ExactlyOneIdCanBePresent);
             }
 
             if (testCasesFilterRequestModel.Labels?.Length > 0)
@@ -100,7 +99,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // The log service is resolved from its own scope, which is disposed when this
                 // block ends.
                 using var serviceScope = _serviceScopeFactory.CreateScope();
-                var testCaseLogService = serviceScope.ServiceProvider.GetService<ITestCaseLogService>();
+                var testCaseLogService = serviceScope.ServiceProvider.GetService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
 
                 // Runs the query built so far and loads every matching id into memory.
                 var allTestCasesIds = await queryable
@@ -115,7 +114,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                     .ToList();
 
                 var filteredTestCaseIds = latestLogsPerTestCase
-                    .Where(tcLog => testCasesFilterRequestModel.ResultTypes.Contains(tcLog.LastResult))
+                    .Where(tcLog => testCasesFilterRequestModel.ResultTypes.Contains(tcLog.Result))
                     .Select(tcLog => tcLog.TestCaseId)
                     .ToList();
 

@@ -13,7 +13,6 @@ using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.PagingSorting;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
-using UiPath.TestManagementHub.Common.Personas;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -22,9 +21,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Domain.IntegrationEvents;
-using UiPath.TestManagementHub.TestManagement.Domain.Query;
-using UiPath.TestManagementHub.TestManagement.Domain.Views;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -41,49 +37,6 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
     }
 
     #region BULK-OPERATIONS
-    public async Task<BulkDeleteResponseDto> BulkDeleteAsync(BulkDeleteRequestDto bulkReqPayload)
-    {
-        // The cap is checked before any deletion, so an oversized request deletes nothing.
-        if (bulkReqPayload.Ids.Length > _applicationConfiguration.MaxObjectCountPerRequest)
-        {
-            throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationError,
-                string.Format(ErrorCodes.Validation_BulkOperation_Max_TestExecution_Count,
-                    _applicationConfiguration.MaxObjectCountPerRequest));
-        }
-
-        List<Exception> exceptions = new List<Exception>();
-        foreach (Guid id in bulkReqPayload.Ids)
-        {
-            DeleteTestExecution command = new DeleteTestExecution { Id = id }
-                                          .UseCommandContext(_operationContextAccessor);
-
-            // Each id is deleted on its own; one failure is recorded and the loop continues, so
-            // earlier deletions are not rolled back.
-            try
-            {
-                await DeleteAsync(command);
-            }
-            catch (Exception ex)
-            {
-                exceptions.Add(ex);
-            }
-        }
-
-        if (exceptions.Count > 0)
-        {
-            _logger.LogError($"{nameof(DeleteTestExecution)}, " +
-                             $"Number of exceptions = {exceptions.Count}, " +
-                             $"exceptions:  {exceptions}");
-        }
-
-        // Passed counts every id not failed, so duplicate ids are counted as often as they appear,
-        // e.g. 5 ids with 2 failures gives Passed 3.
-        return new BulkDeleteResponseDto
-        {
-            Failed = exceptions.Count,
-            Passed = bulkReqPayload.Ids.Length - exceptions.Count
-        };
-    }
     #endregion BULK-OPERATIONS
 
 
@@ -107,39 +60,6 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
 
         return await PagingModel<TestExecutionDto>.PagingSkipTakeAsync(_mapper, testExecutions,
                                                                        requestModel.Top, requestModel.Skip, CancellationToken);
-
-        static IQueryable<TestExecutionEntity> ApplyExecutionTypeFilter(IQueryable<TestExecutionEntity> testExecutions, List<ExecutionType>? executionType)
-        {
-            return executionType?.Any() == true
-                ? testExecutions.Where(tEx => executionType.Contains(tEx.ExecutionType))
-                : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplyExecutionFinishedFilter(IQueryable<TestExecutionEntity> testExecutions, IntervalModel<DateTime?> intervalModel)
-        {
-            // Both bounds are inclusive; a null bound compares false in SQL, so no rows match on
-            // that side.
-            return intervalModel is not null
-                  ? testExecutions.Where(tEx => tEx.ExecutionFinished >= intervalModel.FromDate
-                                                && tEx.ExecutionFinished <= intervalModel.ToDate)
-                  : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplyStatusFilter(IQueryable<TestExecutionEntity> testExecutions, List<TestExecutionStatus>? executionStatus)
-        {
-            return executionStatus?.Any() == true
-                   ? testExecutions.Where(tEx => executionStatus.Contains(tEx.Status))
-                   : testExecutions;
-        }
-
-        static IQueryable<TestExecutionEntity> ApplySearchFilter(IQueryable<TestExecutionEntity> testExecutions, string? search)
-        {
-            // Lower-casing both sides makes the name match case-insensitive whatever the database
-            // collation.
-            return !string.IsNullOrEmpty(search)
-                  ? testExecutions.Where(te => te.ExecutionName.ToLower().Contains(search.ToLower()))
-                  : testExecutions;
-        }
     }
 
     public async Task<PagingModel<TestExecutionWithStatsDto>> GetFilteredTestExecutionsAsync(TestExecutionsFilterRequestModel testExecutionsFilterRequestModel)
@@ -247,14 +167,14 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // Reporting date and start share one timestamp so a started run reports on the
                 // moment it began.
                 entity.ReportingDate = entity.ExecutionStart = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 break;
 
             case StartTestReExecution startTestReExecution:
                 // Each re-run bumps RunId, which is what later makes imports keep the original
                 // start and finish times.
                 entity.RunId++;
-                entity.Status = TestExecutionStatus.InProgress;
+                entity.Status = TestExecutionStatus.Running;
                 entity.ExecutionType = startTestReExecution.ExecutionType;
                 break;
 
@@ -269,11 +189,11 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // start and finish at nearly the same moment.
                 entity.ExecutionStart ??= DateTime.UtcNow;
                 entity.ExecutionFinished = DateTime.UtcNow;
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
 
             case FinishTestReExecution when entity.ExecutionType is ExecutionType.Autonomous:
-                entity.Status = TestExecutionStatus.Stopped;
+                entity.Status = TestExecutionStatus.Cancelled;
                 break;
         }
 

@@ -14,10 +14,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Queries;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Validators;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
@@ -83,7 +81,7 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
                 // which are disposed when the block ends, after the event is published.
                 using (IServiceScope scope = _serviceScopeFactory.CreateScope())
                 {
-                    var tcLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+                    var tcLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
                     var testCaseLogs = await tcLogService.GetAllByExecutionIdAsync(entity.Id);
 
                     // Unlike the finish event above, this event takes its correlation and context
@@ -109,9 +107,9 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             .Select(te => new TestExecutionWithStatsView
             {
                 TestExecution = te,
-                Passed = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.Passed),
-                Failed = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.Failed),
-                None = te.TestCaseLogs.Count(c => c.Result == TestExecutionCaseLogResult.None)
+                Passed = te.TestCaseLogs.Count(c => c.Result == Result.Passed),
+                Failed = te.TestCaseLogs.Count(c => c.Result == Result.Failed),
+                None = te.TestCaseLogs.Count(c => c.Result == Result.None)
             });
     }
 
@@ -187,16 +185,16 @@ public partial class TestExecutionService : BaseEntityWithIdService<TestManageme
             var timeToCompare = DateTime.UtcNow;
             switch (finishedInterval.Value)
             {
-                case TestExecutionFinishedInterval.LAST_HOUR:
+                case TestExecutionFinishedInterval.LastHour:
                     timeToCompare = DateTime.UtcNow.AddHours(-1);
                     break;
-                case TestExecutionFinishedInterval.LAST_DAY:
+                case TestExecutionFinishedInterval.LastDay:
                     timeToCompare = DateTime.UtcNow.AddDays(-1);
                     break;
-                case TestExecutionFinishedInterval.LAST_WEEK:
+                case TestExecutionFinishedInterval.LastWeek:
                     timeToCompare = DateTime.UtcNow.AddDays(-7);
                     break;
-                case TestExecutionFinishedInterval.LAST_THIRTY_DAYS:
+                case TestExecutionFinishedInterval.Last30Days:
                     timeToCompare = DateTime.UtcNow.AddDays(-30);
                     break;
             }

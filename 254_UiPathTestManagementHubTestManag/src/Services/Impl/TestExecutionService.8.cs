@@ -13,11 +13,9 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UiPath.TestManagementHub.Common.ApplicationServices.Metrics;
 using System.Text.Json;
 using Microsoft.Extensions.Configuration;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Dictionary;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
@@ -25,38 +23,21 @@ using UiPath.TestManagementHub.TestManagement.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Extensions;
 using UiPath.TestManagementHub.WebApiCommon;
-using UiPath.TestManagementHub.WebApiCommon.Models;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using System.Threading;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
-using UiPath.TestManagementHub.Common.Messaging.Serialization;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
-using UiPath.TestManagementHub.Notification.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Commands.Batch;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
-using UiPath.TestManagementHub.TestManagement.Abstractions.External.Reporting;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Filters;
-using UiPath.TestManagementHub.TestManagement.Abstractions.IntegrationEvents;
-using UiPath.TestManagementHub.TestManagement.Domain.Extensions;
-using UiPath.TestManagementHub.TestManagement.Services.Extensions;
-using UiPath.TestManagementHub.TestManagement.Services.Validators.TestCases;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Constants;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Services.Validators.TestExecutions;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using UiPath.TestManagementHub.UserManagement.Abstractions;
 using UiPath.Scheduler.Core;
 using Microsoft.EntityFrameworkCore.Query;
-using UiPath.TestManagementHub.TestManagement.Domain.Extensions.Import;
-using UiPath.TestManagementHub.WebApiCommon.Service.Results;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
-using UiPath.TestManagementHub.TestManagement.Abstractions.External;
-using UiPath.TestManagementHub.Common.ApplicationServices.HandleError;
-using InputArgumentDto = UiPath.TestManagementHub.TestManagement.Abstractions.Common.InputArgumentDto;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
@@ -76,7 +57,7 @@ public partial class TestExecutionService :
             case UpdateTestExecutionFromImport:
                 // Publishes the whole updated entity, stamped with the command's correlation id so
                 // the event can be tied back to the user request.
-                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.UserCorrelationId = command.CorrelationId);
+                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.CorrelationId = command.CorrelationId);
                 break;
             case StartTestExecution:
                 await this.PublishFromAsync<TestExecutionStarted>(command);
@@ -84,7 +65,7 @@ public partial class TestExecutionService :
             // A re-run publishes two events: the entity update first, then the re-execution start
             // built from the command.
             case StartTestReExecution:
-                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.UserCorrelationId = command.CorrelationId);
+                await this.PublishFromAsync<TestExecutionUpdated>(entity, p => p.CorrelationId = command.CorrelationId);
                 await this.PublishFromAsync<TestReExecutionStarted>(command);
                 break;
             case SetReportingDate setReportingDateCmd:
@@ -121,7 +102,7 @@ public partial class TestExecutionService :
                 // disposed once the event is published.
                 using (var scope = _serviceScopeFactory.CreateScope())
                 {
-                    var testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+                    var testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
                     // Unlike the plain finish, results here are mapped in memory from the loaded
                     // logs, and the correlation id comes from the operation context instead of the
                     // command.

@@ -8,20 +8,16 @@ using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Paging;
-using UiPath.TestManagementHub.Common.DTOs.Orchestrator;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Helper;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Helper.Orchestrator;
 using UiPath.TestManagementHub.Common.Enums;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Messaging;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
@@ -153,6 +149,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             ]);
 
             int currentPage = 0;
+            List<TestExecutionWithStatsExportDto> testExecutionsList;
             do
             {
                 currentPage += 1;
@@ -161,7 +158,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 // overwritten on each pass, so its own Skip and Top values are ignored.
                 testExecutionsFilterRequestModel.Skip = (currentPage - 1) * perPageLength;
                 testExecutionsFilterRequestModel.Top = perPageLength;
-                List<TestExecutionWithStatsExportDto> testExecutionsList = await GetExportableWithStatsAsync(testExecutionsFilterRequestModel);
+                testExecutionsList = await GetExportableWithStatsAsync(testExecutionsFilterRequestModel);
 
                 foreach (var item in testExecutionsList)
                 {
@@ -200,7 +197,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 
             if (entity == null)
             {
-                throw new CustomNotFoundException(ErrorCodes.NotFound_TestExecution, new("id", id));
+                throw new CustomNotFoundException(ErrorCodes.NotFound_TestExecution, new KeyValuePair<string, object>("id", id));
             }
 
             var testExecutionWithStatsDto = _mapper.Map<TestExecutionWithStatsDto>(entity);
@@ -232,7 +229,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // Log deletion resolves its service from a new DI scope rather than this service's own
             // scope. That service therefore may not share this DbContext or its change tracking.
             using var scope = _serviceScopeFactory.CreateScope();
-            var testCaseLogService = scope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
+            var testCaseLogService = scope.ServiceProvider.GetRequiredService<Abstractions.ServiceInterfaces.ITestCaseLogService>();
             // The logs are soft-deleted only after the execution delete has completed, in a
             // separate call. If this call fails, the execution is already gone while its logs
             // remain.

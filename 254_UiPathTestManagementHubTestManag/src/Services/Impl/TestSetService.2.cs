@@ -2,9 +2,6 @@ using System.Linq.Expressions;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using UiPath.Scheduler.Core.Models;
-using UiPath.TestManagementHub.Common.Configuration;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
@@ -14,17 +11,14 @@ using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.Models;
-using UiPath.TestManagementHub.Orchestrator.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Entities;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ResponseModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
+using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
@@ -80,7 +74,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         return testSetsQueryable;
     }
 
-    public async Task<TestSetDto> GetByObjKeyAsync(string objKey, Guid projectId)
+    public async Task<TestSetDto> GetByObjKeyAndProjectIdAsync(string objKey, Guid projectId)
     {
         // Whitespace-only keys are rejected here, before either branch, so the unscoped lookup
         // also never runs with an empty key.
@@ -134,23 +128,4 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         return _mapper.Map<TestSetDto>(testSet);
     }
 
-    public async Task<PagingModel<TestSetDto>> GetByFilterAsync(TestSetsFilterRequestModel testSetsFilterRequestModel)
-    {
-        // Unlike the label search, this filter also matches on IsDeleted, so callers choose
-        // whether to list deleted or live test sets.
-        IQueryable<TestSetEntity> query = GetQueryable().Where(filter =>
-            filter.ProjectId == testSetsFilterRequestModel.ProjectId &&
-            filter.IsDeleted == testSetsFilterRequestModel.IsDeleted);
-
-        // Check if any orderBy instruction was provided
-        if (!string.IsNullOrWhiteSpace(testSetsFilterRequestModel.OrderBy))
-        {
-            query = query.Sort(testSetsFilterRequestModel.OrderBy);
-        }
-
-        PagingModel<TestSetDto> testSets =
-            await PagingModel<TestSetDto>.PagingSkipTakeAsync(_mapper, query, testSetsFilterRequestModel.Top,
-                testSetsFilterRequestModel.Skip, CancellationToken);
-        return testSets;
-    }
 }

@@ -3,33 +3,19 @@ using AutoMapper;
 using FluentValidation;
 using Microsoft.EntityFrameworkCore;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.TestManagementHub.Common.Aspects;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.Sorting;
-using UiPath.TestManagementHub.Common.Status;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.RetryMechanism;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Constants;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
-using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.Ai;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Caching;
-using UiPath.TestManagementHub.TestManagement.Configuration;
-using UiPath.TestManagementHub.TestManagement.Data.EntityFramework;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Extensions;
-using UiPath.TestManagementHub.TestManagement.ExternalComponents.Connectors;
-using UiPath.TestManagementHub.TestManagement.ExternalTestSetsProcessManager;
-using UiPath.TestManagementHub.TestManagement.Monitoring.Metrics.TestManagerBot;
-using UiPath.TestManagementHub.TestManagement.Orchestrator.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Persistence.Extensions;
-using UiPath.TestManagementHub.TestManagement.Services.Impl.Mappers;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
@@ -41,7 +27,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
 	/// returns one mapped page. Each filter joins the others with AND, so a set must meet all of
 	/// them.
 	/// </summary>
-	public async Task<PagingModel<TestSetDto>> GetFilteredPagedTestSetsAsync(
+	public async Task<PagingModel<TestSetDto>> GetFilteredTestSetsAsync(
 		TestSetsFilterRequestModel testSetsFilterRequestModel)
 	{
 		// Runs before the query is built so that a sort key of ObjKey is turned into Created

@@ -18,16 +18,11 @@ using UiPath.TestManagementHub.TestManagement.Abstractions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ExceptionsTypes;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Mappers;
-using UiPath.TestManagementHub.UserManagement.Abstractions.Pagination;
-using UiPath.TestManagementHub.UserManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Controllers;
-using UiPath.TestManagementHub.WebApiCommon.Exceptions;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using ITestSetService = UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces.ITestSetService;
 
@@ -111,7 +106,7 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         if (testCasesToAssign?.Any() == true || testCasesToUnassign?.Any() == true)
         {
             var command = new TrackModification { ObjectType = ObjectType.TestSetTestCaseAssignment, ObjectId = testSetId }.UseCommandContext(_operationContextAccessor);
-            await _simpleServiceBus.Send(command);
+            await _simpleServiceBus.Send<TrackModification>(command);
         }
 
         // Events are published only after saving succeeds, so listeners never see changes that
@@ -120,12 +115,12 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
 
         if (assignedTestCasesToTestSetEvent is not null)
         {
-            await _simpleServiceBus.Publish(assignedTestCasesToTestSetEvent);
+            await _simpleServiceBus.Publish<AssignedTestCasesToTestSet>(assignedTestCasesToTestSetEvent);
         }
 
         if (testCasesUnassignedFromTestSetEvent is not null)
         {
-            await _simpleServiceBus.Publish(testCasesUnassignedFromTestSetEvent);
+            await _simpleServiceBus.Publish<TestCasesUnassignedFromTestSet>(testCasesUnassignedFromTestSetEvent);
         }
 
         await uow.CompleteAsync(CancellationToken);

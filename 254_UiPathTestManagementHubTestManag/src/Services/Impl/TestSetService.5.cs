@@ -2,141 +2,30 @@ using AutoMapper;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.EntityFrameworkCore;
 using UiPath.Platform.Rbac;
-using UiPath.Scheduler.Core.Filters;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.TestManagementHub.Attachment.Abstractions.IService;
 using UiPath.TestManagementHub.Common;
-using UiPath.TestManagementHub.Common.CacheInvalidation.Definitions;
-using UiPath.TestManagementHub.Common.CustomFields.Constants;
-using UiPath.TestManagementHub.Common.CustomFields.Entities;
-using UiPath.TestManagementHub.Common.CustomFields.Helpers;
-using UiPath.TestManagementHub.Common.CustomFields.Interface;
 using UiPath.TestManagementHub.Common.Domain;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Extensions.TestCaseExtensions;
-using UiPath.TestManagementHub.Common.Helpers;
 using UiPath.TestManagementHub.Common.Interfaces;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.Models;
-using UiPath.TestManagementHub.Common.Project;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.Common.ValueObjects;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
-using UiPath.TestManagementHub.Contracts.Exceptions;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
-using UiPath.TestManagementHub.Search.Abstractions.Services.Search.EntitySearches;
-using UiPath.TestManagementHub.SimpleServiceBus.Interfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Contracts.Constants;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
-using UiPath.TestManagementHub.WebApiCommon.Validation;
 
 namespace UiPath.TestManagementHub.TestManagement.Services.Impl;
 
 [UnitOfWork(false, reason: "Calls Orchestrator in the same Uow in StartExecuteAsync -> StartExecuteExternal -> ExternalTestSetsProcessManager -> OrchestratorFacade -> StartExecuteExternalAsync ")]
-public partial class TestSetService(
-    IMapper mapper,
-    IPermissionService permissionService,
-    ISimpleServiceBus simpleServiceBus,
-    AuthorizationService<TestManagementDbContext, TestSetEntity> authorizationService,
-    IValidationService<TestManagementDbContext, TestSetEntity, TestSetDto> validationService,
-    IBrowseService<TestSetEntity> browseService,
-    UnitOfWorkManager unitOfWorkManager,
-    IExternalEntitySyncService externalEntitySyncService,
-    IOperationContextAccessor operationContextAccessor,
-    ILoggingScopeFactory loggingScopeFactory,
-    IModelBuilderService modelBuilderService,
-    ITestManagementCacheInvalidator cacheInvalidator,
-    ISearchService<TestSetEntity> searchService,
-    ICustomFieldValueService customFieldValueService,
-    IDateTimePickerCacheService dateTimePickerCacheService,
-    IObjectLabelService objectLabelService)
-    : BaseEntityWithIdService<TestManagementDbContext, TestSetEntity, TestSetDto>(mapper,
-            permissionService,
-            simpleServiceBus,
-            authorizationService,
-            validationService,
-            browseService,
-            unitOfWorkManager,
-            operationContextAccessor,
-            loggingScopeFactory,
-            cacheInvalidator),
-        ITestSetService,
-        ICloneService<CloneTestSet>
+public partial class TestSetService
 {
-    public async Task<TestExecutionDto> ExecuteAsync(ExecuteTestSet executeTestSet)
-    {
-        var testSet = await GetTestSetDataByTestSetIdAsync(executeTestSet.TestSetId);
-
-        (var testCasesToExecuteAndDrivers, var testCasesToExecuteAndDependencies) =
-            await BuildConnectorsPayloadAsync(executeTestSet);
-
-        // Dependencies come first in the combined list. That list serves the empty check, the
-        // membership lookup and the all-failed comparison.
-        var testCasesToExecute = testCasesToExecuteAndDependencies.Concat(testCasesToExecuteAndDrivers).ToList();
-
-        // no test cases given / configured in the test set
-        if (testCasesToExecute.Count == 0)
-        {
-            throw new MessageException(
-                SystemMessageCodes.ExecuteTestSetValidation,
-                "At least one test case is required to execute!");
-        }
-
-        var exceptions = new List<Exception>();
-        // The three lists are filled in step for each trigger. Every inner list holds one case,
-        // matching one execution per test case.
-        var testCasesTriggered = new List<List<TestCaseEntity>>();
-        var executionTriggered = new List<TestCaseEntity>();
-        var driversTriggered = new List<Guid>();
-        // Only driver test cases are triggered. Dependencies are not started here, but they are
-        // still counted in testCasesToExecute and assigned to the set below.
-        foreach (var testCaseToExecute in testCasesToExecuteAndDrivers)
-        {
-            try
-            {
-                // a trigger creates a separate execution for each test cases
-                testCasesTriggered.Add([testCaseToExecute]);
-                executionTriggered.Add(testCaseToExecute);
-                driversTriggered.Add(testCaseToExecute.Id);
-            }
-            catch (Exception ex)
-            {
-                UiPath.Core.Logging.Logging.Logger.Error($"Test case: {testCaseToExecute.Id} failed to start with exception: {ex.Message}.");
-                exceptions.Add(ex);
-            }
-        }
-
-        // Executions are started before the set is modified, so the assignment and field updates
-        // below happen only if starting does not throw.
-        var testExecution = await StartExecutionsAsync(executeTestSet, testSet.Name, testSet.Source, testSet.Type, testSet.ExternalTestSetIntegrationType, executionTriggered, testCasesTriggered, driversTriggered);
-
-        // Looks up every executed case, drivers and dependencies alike, so any case run ad hoc
-        // becomes a member of the set after execution.
-        var testCasesNotPartOfTestSet = await GetTestCasesNotPartOfTestSet(testCasesToExecute);
-
-        if(testCasesNotPartOfTestSet.Count > 0)
-            await AssignTestCasesToTestSetAsync(testCasesNotPartOfTestSet, executeTestSet.TestSetId, "Updated from execution");
-
-        await UpdateTestSetFieldsIfNeededAsync(executeTestSet, testSet);
-
-        // Compared against the combined count of drivers and dependencies, while exceptions are
-        // collected only from the driver loop, so this throws only when every case failed and no
-        // dependencies were given. An empty list cannot reach here because the earlier check
-        // throws first.
-        if(exceptions.Count == testCasesToExecute.Count)
-            throw new AggregateException("All test cases failed to start due to an exception", exceptions);
-
-        return testExecution;
-    }
 
     // Clean-up when a test set is deleted. The external delete is sent only when the set is linked
     // to an external set.

@@ -7,7 +7,6 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Telemetry;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Common.Services;
@@ -17,10 +16,7 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Extensions;
-using UiPath.TestManagementHub.TestManagement.AutoMapper;
 using UiPath.TestManagementHub.WebApiCommon;
-using UiPath.TestManagementHub.WebApiCommon.Messages;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Persistence;
@@ -179,80 +175,4 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
         return entity;
     }
 
-    public async Task UpdateAssignedTestCasesOnTestSetAsync(UpdateAssignedTestCasesOnTestSet cmdUpdate)
-    {
-        using var uow = CreateTransactionUow();
-
-        var existingAssignments = (await GetAssignedTestCasesOnTestSetAsync(
-                new GetAssignedTestCasesOnTestSet() { Id = cmdUpdate.Id }.UseCommandContext(_operationContextAccessor)))
-            .ToList();
-
-        // Only ids not already assigned are added, so re-submitting the same ids leaves existing
-        // assignments untouched.
-        var idsToAdd = cmdUpdate.TestCasesIds.Except(existingAssignments.Select(y => y.TestCase.Id)).ToArray();
-        var assignmentsToRemove = existingAssignments.Where(x => !cmdUpdate.TestCasesIds.Contains(x.TestCase.Id))
-            .ToArray();
-        var idsToRemove = assignmentsToRemove.Select(y => y.TestCase.Id).ToArray();
-
-        // Removal is staged in the same transaction as the additions and the reordering, so all of
-        // it commits together or not at all.
-        _repository.Remove(assignmentsToRemove);
-
-        var newAssignments = await _assignmentService.AssignTestCasesAsync(
-            new AssignTestCasesBulk()
-            {
-                TestSetId = cmdUpdate.Id,
-                TestCasesIds = idsToAdd
-            }.UseCommandContext(_operationContextAccessor));
-
-        // A sort order that matches no case leaves the current ordering unchanged.
-        switch (cmdUpdate.SortOrder)
-        {
-            case SortOrder.BySelection:
-                {
-                    // The new order is the kept assignments in their existing order, followed by
-                    // the new ones. The order of TestCasesIds itself is not applied to existing
-                    // assignments.
-                    await _assignmentService.UpdateCustomOrderAsync(new UpdateAssignedOrder()
-                    {
-                        AssignmentIds =
-                            existingAssignments.Where(x => cmdUpdate.TestCasesIds.Contains(x.TestCase.Id))
-                                .Concat(newAssignments)
-                                .Select(x => x.Id)
-                                .ToArray()
-                    }.UseCommandContext(_operationContextAccessor));
-                    break;
-                }
-            case SortOrder.ByName:
-                {
-                    await ExtractTestCasesWithOrderBy(cmdUpdate.Id, x => x.TestCase.Name);
-                    break;
-                }
-            case SortOrder.ById:
-                {
-                    await ExtractTestCasesWithOrderBy(cmdUpdate.Id, x => x.TestCase.AutomationId);
-                    break;
-                }
-            case SortOrder.ByNameThenById:
-                {
-                    await ExtractTestCasesWithOrderBy(cmdUpdate.Id, x => x.TestCase.Name, x => x.TestCase.AutomationId);
-                    break;
-                }
-        }
-
-        //we need to know this info in the post action handler
-        uow.SetBag(Scheduler.Core.Transactions.UnitOfWork.BagKeyRemovedEntityIds, idsToRemove);
-
-        await uow.CompleteAsync(CancellationToken);
-
-        // This re-reads the assignments so that the additions and removals above are part of the
-        // sort. Ordering is then written back as a list of AutomationIds, which may be null for
-        // tests without automation.
-        async Task ExtractTestCasesWithOrderBy(Guid testSetId, params Func<TestSetTestCaseAssignmentEntity, object>[] sortByExpressions)
-        {
-            var existingAssignments = await GetAssignedTestCasesOnTestSetAsync(new GetAssignedTestCasesOnTestSet() { Id = testSetId }.UseCommandContext(_operationContextAccessor));
-            var automationIdsOrder = existingAssignments.OrderByMultipleColumns(sortByExpressions).Select(x => x.TestCase.AutomationId).ToList();
-            await _assignmentService.UpdateCustomOrderByAutomationIdAsync(new UpdateAutomationIdsOrder { AutomationIds = automationIdsOrder }.UseCommandContext(_operationContextAccessor));
-        }
-    }
 }

@@ -4,38 +4,16 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using UiPath.TestManagementHub.Attachment.Abstractions.AttachmentLinks;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.Messaging.Caching;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
-using UiPath.TestManagementHub.Common.Utils;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.AutomationHub;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.AutomationHub.Models;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.ConnectorConfiguration;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.ConnectorConfiguration.Queries;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.ConnectorSettings.Queries;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.Connectors.Queries;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.ExternalTestSets;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.TestExecutionNotification.Queries;
-using UiPath.TestManagementHub.Connectors.ConnectorContract.ValueObjects;
-using UiPath.TestManagementHub.Search.Abstractions.Criterias;
-using UiPath.TestManagementHub.Search.Abstractions.Extensions;
-using UiPath.TestManagementHub.Search.Abstractions.Services;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Builders;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Filters;
-using UiPath.TestManagementHub.TestManagement.Abstractions.Queries;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.TestManagement.Abstractions.SimpleModels;
-using UiPath.TestManagementHub.TestManagement.Abstractions.ValueObjects;
-using UiPath.TestManagementHub.TestManagement.Builders;
 using UiPath.TestManagementHub.TestManagement.Domain;
-using UiPath.TestManagementHub.TestManagement.Events;
 using UiPath.TestManagementHub.TestManagement.Persistence;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
@@ -43,7 +21,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
 {
     public partial class TestSetService : BaseEntityWithIdService<TestManagementDbContext, TestSetEntity, TestSetDto>, ITestSetService, ICloneService<CloneTestSet>
     {
-        public async Task<TestSetDto> UpdateTestSet(UpdateTestSet updateTestSet)
+        public async Task<TestSetDto> UpdateAsync(UpdateTestSet updateTestSet)
         {
             var updatedTestSet = await UpdateEntityAsync(updateTestSet, updateTestSet.Id);
             return MapToDto(updatedTestSet);
@@ -53,7 +31,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
         /// Replaces the test set's assignments inside one transaction, so a failure in any step
         /// leaves the stored assignments as they were.
         /// </summary>
-        public async Task UpdateAssignedTestCasesOnTestSet(UpdateAssignedTestCasesOnTestSet cmdUpdate)
+        public async Task UpdateAssignedTestCasesAsync(UpdateAssignedTestCasesOnTestSet cmdUpdate)
         {
             // Disposing this without reaching CompleteAsync does not commit, so an exception
             // anywhere below drops every change.
@@ -62,6 +40,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             // A null list is treated as empty, so nothing new gets assigned.
             var testCaseIds = cmdUpdate.TestCaseIds ?? Array.Empty<Guid>();
             var existingTestSetTestCaseAssignments = await GetQueryable<TestSetTestCaseAssignmentEntity>()
+                .Include(assignment => assignment.TestCase)
                 .Where(assignment => assignment.TestSetId == cmdUpdate.TestSetId)
                 .ToListAsync(CancellationToken);
 
@@ -71,10 +50,12 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 .Except(existingTestSetTestCaseAssignments.Select(assignment => assignment.TestCaseId))
                 .ToArray();
 
-            // Every existing assignment is a candidate here, not only those missing from the
-            // request. External ones are kept unless the caller sets AllowExternalEntity.
+            // The assignments of test cases missing from the request are removed. Those of external
+            // test cases (synchronised from a connector) are kept unless the caller sets
+            // AllowExternalEntity.
             var testCaseIdsToUnassignFrom = existingTestSetTestCaseAssignments
-                .Where(assignment => !assignment.IsExternalEntity || (assignment.IsExternalEntity && cmdUpdate.AllowExternalEntity))
+                .Where(assignment => !testCaseIds.Contains(assignment.TestCaseId))
+                .Where(assignment => assignment.TestCase?.ConnectorTestCaseId == null || cmdUpdate.AllowExternalEntity)
                 .ToArray();
             // The id list and the assignment entities are passed together and must describe the
             // same assignments.

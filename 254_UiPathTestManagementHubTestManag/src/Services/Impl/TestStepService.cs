@@ -11,7 +11,6 @@ using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;
 using UiPath.TestManagementHub.Common.Messaging;
-using UiPath.TestManagementHub.Common.Pagination;
 using UiPath.TestManagementHub.Common.Paging;
 using UiPath.TestManagementHub.Common.Sorting;
 using UiPath.TestManagementHub.Common.UnitOfWork;
@@ -22,7 +21,6 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Domain;
 using UiPath.TestManagementHub.TestManagement.Persistence;
-using UiPath.TestManagementHub.TestManagement.Services.Models;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 
@@ -64,7 +62,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         ProjectSettingsDto? settingsForThisProject = await _projectSettingsService.GetForProjectIdAsync(testCase.ProjectId);
         if (settingsForThisProject == null)
         {
-            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, [new("id", entity.TestCaseId)]);
+            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, new KeyValuePair<string, object>("id", entity.TestCaseId));
         }
 
         // The count is taken before the new step is added, so a limit of 50 allows a create while
@@ -73,7 +71,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationFailed,
                 ErrorCodes.Validation_TestManagement_TestStep_MaxiumNumber_Reached,
-                [new("value", settingsForThisProject.MaxNumberOfTestSteps)]);
+                new KeyValuePair<string, object>("value", settingsForThisProject.MaxNumberOfTestSteps));
         }
 
         // Project migration keeps the OrderNo from the command as given; only the step limit is
@@ -129,7 +127,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         ProjectSettingsDto? settingsForThisProject = await _projectSettingsService.GetForProjectIdAsync(testCase.ProjectId);
         if (settingsForThisProject == null)
         {
-            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, [new("id", testCaseId)]);
+            throw new CustomNotFoundException(ErrorCodes.NotFound_ProjectSettings, new KeyValuePair<string, object>("id", testCaseId));
         }
 
         // At or over the limit the call saves nothing and reports every requested step as ignored
@@ -343,7 +341,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.ValidationFailed,
                 ErrorCodes.Validation_TestManagement_TestStep_InvalidTargetPosition,
-                [new("TargetPosition", moveToPosition.TargetPosition)]);
+                new KeyValuePair<string, object>("TargetPosition", moveToPosition.TargetPosition));
         }
 
         // Assumes OrderNo matches the step's index in allSteps (0..Count-1), which
@@ -387,7 +385,7 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
     }
 
     private Task<TestStepEntity> GetTestStepEntityByIdAsync(Guid testStepId) =>
-        FindEntityByIdAsync(testStepId, includeRelatedEntities: true);
+        FindEntityByIdAsync(testStepId);
 
     private async Task<IList<TestStepEntity>> GetAllTestStepsForTestCaseIdAsync(Guid testCaseId)
     {
@@ -461,6 +459,6 @@ public class TestStepService : BaseEntityWithIdService<TestManagementDbContext, 
             ObjectType = ObjectType.TestCase,
             ObjectId = testcaseId
         }.UseCommandContext(_operationContextAccessor);
-        await _simpleServiceBus.Send(trackTestCaseModification);
+        await _simpleServiceBus.Send<TrackModification>(trackTestCaseModification);
     }
 }
