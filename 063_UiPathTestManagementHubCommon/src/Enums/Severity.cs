@@ -35,5 +35,6 @@ public enum Severity
     Labs = 31,
     Egale = 32,
     ReadEvents_Unfiltered = 33,
-    WriteEvents_Unfiltered = 34
+    WriteEvents_Unfiltered = 34,
+    Trace = 35
 }

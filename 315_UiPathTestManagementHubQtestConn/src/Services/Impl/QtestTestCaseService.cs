@@ -127,7 +127,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
         // Creating the link row and publishing the created event happen inside one transaction
         // unit of work, which completes only after the publish. TmTestCaseId starts as Guid.Empty
         // and is filled in later by UpdateTmEntityIdAsync, once the hub has assigned its own id.
-        await _simpleServiceBus.Publish((IEvent)requirementCreated);
+        await _simpleServiceBus.Publish(requirementCreated);
 
         await uow.CompleteAsync(CancellationToken);
 
@@ -161,7 +161,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
             AutomationId = entity.AutomationId
         };
 
-        await _simpleServiceBus.Publish((IEvent)testCaseUpdated);
+        await _simpleServiceBus.Publish(testCaseUpdated);
 
         return _mapper.Map<QtestTestCaseDto>(entity);
     }
@@ -210,8 +210,8 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
     {
         using var uow = CreateTransactionUow();
 
-        // Soft-deleted rows are excluded, so a link that has been removed cannot receive a hub id.
-        var entity = await FindEntityByIdAsync(connectorTestCaseId, includeDeleted: false);
+        // A link that has been removed is not found, so it cannot receive a hub id.
+        var entity = await FindEntityByIdAsync(connectorTestCaseId, throwNotFound: false);
 
         if (entity == null)
         {
@@ -235,7 +235,7 @@ public class QtestTestCaseService : BaseEntityWithIdService<QtestConnectorDbCont
         return await _mapper.ProjectTo<QtestTestCaseDto>(testCases).ToListAsync(_operationContextAccessor.CancellationToken);
     }
 
-    public async Task<(QtestTestCaseDto testCase, bool automationIdChanged)> UpdateAutomationIdAsync(UpdateAutomationDetails updateAutomationDetails)
+    public async Task<(QtestTestCaseDto TestCase, bool Updated)> UpdateAutomationIdAsync(UpdateAutomationDetails updateAutomationDetails)
     {
         using var uow = CreateTransactionUow();
         // The lookup is by hub test case id alone, across all connections, and takes the first
