@@ -55,8 +55,8 @@ namespace UiPath.TestManagementHub.TenantMigration
         }
 
         /// <summary>
-        /// Background tasks are stored in the "BackgroundTasks" schema of the TestManagementHub
-        /// database under the queue name "tenantmigrate".
+        /// Background tasks are stored in the "BackgroundTasks" table of the "tenantmigrate" schema
+        /// of the TestManagementHub database.
         /// </summary>
         private static IServiceCollection AddTenantMigrationScheduler(this IServiceCollection services, IConfiguration configuration)
         {
@@ -66,8 +66,8 @@ namespace UiPath.TestManagementHub.TenantMigration
             {
                 scheduler.AddTaskService<TenantMigrationBackgroundTask>(
                     connectionString: dbOptions.ConnectionStrings.TestManagementHub,
-                    schema: "BackgroundTasks",
-                    name: "tenantmigrate"
+                    dbTable: "BackgroundTasks",
+                    dbSchema: "tenantmigrate"
                 );
                 // The maintenance handler must be registered here or tasks enqueued for it by
                 // TenantMigrationProvider have nothing to run them.

@@ -22,4 +22,10 @@ public static class StringExtensions
     /// </summary>
     public static bool IsWholeNumber(this string value)
         => decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var number) && number % 1 == 0;
+
+    /// <summary>
+    /// True for an absolute http or https address.
+    /// </summary>
+    public static bool IsValidUrl(this string value)
+        => Uri.TryCreate(value, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 /// <summary>
@@ -11,4 +13,14 @@ public class BusinessEvent
     }
 
     public string EventName { get; }
+
+    public Dictionary<string, string> Properties { get; } = new();
+
+    public void AddProperties(IDictionary<string, string> properties)
+    {
+        foreach (var property in properties)
+        {
+            Properties[property.Key] = property.Value;
+        }
+    }
 }

@@ -56,7 +56,7 @@ public class TenantMigrationMaintenanceBackgroundTaskHandler : IBackgroundTaskHa
 			var dto = await _maintenanceService.GetTenantMaintenanceInfoAsync(args.TenantId);
 			// Makes a re-run idempotent: a tenant already fully in maintenance just reports
 			// success again without waiting a second time.
-			if (dto.State == MaintenanceState.MaintenanceFinished)
+			if (dto.State == MaintenanceState.Suspended)
 			{
 				await _gwsService.UpdateTenantMigrationStatusOnGwsAsync(args.CallbackUrl, TenantMigrationResponse.Successful());
 				return BackgroundTaskResult.Ok;
@@ -64,7 +64,7 @@ public class TenantMigrationMaintenanceBackgroundTaskHandler : IBackgroundTaskHa
 
 			// The wait state is entered before polling so no new background work starts for the
 			// tenant while running tasks drain.
-			await _maintenanceService.StartAsync(MaintenanceState.WaitForRunningBgTasksToFinish, args.TenantId);
+			await _maintenanceService.StartAsync(MaintenanceState.Draining, args.TenantId);
 
 			var waitRes = await WaitForRunningBackgroundTasksToFinishAsync(args.TenantId);
 			if (!waitRes.Success)
@@ -76,7 +76,7 @@ public class TenantMigrationMaintenanceBackgroundTaskHandler : IBackgroundTaskHa
 			}
 			else
 			{
-				await _maintenanceService.StartAsync(MaintenanceState.MaintenanceFinished, args.TenantId);
+				await _maintenanceService.StartAsync(MaintenanceState.Suspended, args.TenantId);
 				callbackPayload = TenantMigrationResponse.Successful();
 			}
 

@@ -20,7 +20,7 @@ namespace UiPath.TestManagementHub.TenantMigration.Controllers;
 [MaintenanceExempt]
 [OAuthHostAuthorize(new[] { "TM.PartitionMove" })]
 [ApiExplorerSettings(IgnoreApi = true)]
-[EndpointSeverity(Severity.High, alertBasedOnHttpStatusCode: true)]
+[EndpointSeverity(Severity.High)]
 public class TenantMigrationController : AuthorizableControllerBase<TenantMigrationController>
 {
 	// The only collaborator; every endpoint passes the route tenant and role straight through to

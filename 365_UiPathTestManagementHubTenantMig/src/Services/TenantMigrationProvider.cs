@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
 using UiPath.DatabaseOperations.DataMigration.Utility;
+using UiPath.DatabaseOperations.DataMigration.Streaming;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Validators;
@@ -94,7 +95,7 @@ namespace UiPath.TestManagementHub.TenantMigration.Services
                 hashBuilder.Append(dbMigrationVersion.ToString(CultureInfo.InvariantCulture));
                 hashBuilder.Append(assemblyVersion.ToString());
 
-                return TenantMigrationCompatibilityResponse.Successful(hashBuilder.ToString());
+                return TenantMigrationCompatibilityResponse.Successful(hashBuilder.Checksum);
             }
             catch (Exception e)
             {
@@ -155,7 +156,7 @@ namespace UiPath.TestManagementHub.TenantMigration.Services
         {
             var response = new TenantMigrationPropertiesResponse();
 
-            if (role == TenantMigrationRole.Target)
+            if (role == TenantMigrationRole.Destination)
             {
                 return response;
             }
@@ -224,7 +225,7 @@ namespace UiPath.TestManagementHub.TenantMigration.Services
                 checksumBuilder.Append(tenant.AccountId.ToString());
             }
 
-            var propertiesChecksum = checksumBuilder.ToString();
+            var propertiesChecksum = checksumBuilder.Checksum;
             return TenantMigrationDataMoveResponse.Successful(propertiesChecksum);
         }
 

@@ -35,13 +35,13 @@ public class TenantMigrationService :
             return;
         }
 
-        // New records always start as InProgress, with StartTime taken from UtcNow.
+        // New records always start as Running, with StartTime taken from UtcNow.
         var command = new CreateTenantMigration
         {
             MigrationCorrelationId = migrationCorrelationId,
             TenantId = tenantId,
             Role = role,
-            Status = Abstractions.Enums.TenantMigrationStatus.InProgress,
+            Status = Abstractions.Enums.TenantMigrationStatus.Running,
             StartTime = DateTime.UtcNow,
             Created = DateTime.UtcNow
         };
@@ -63,9 +63,9 @@ public class TenantMigrationService :
 
     public async Task<TenantMigrationDto?> GetTenantActiveMigrationAsync(Guid tenantId)
     {
-        // Finds only an InProgress move. If a tenant has several, any one of them may be returned.
+        // Finds only a Running move. If a tenant has several, any one of them may be returned.
         var entity = await GetQueryable()
-            .Where(e => e.TenantId == tenantId && e.Status == Abstractions.Enums.TenantMigrationStatus.InProgress)
+            .Where(e => e.TenantId == tenantId && e.Status == Abstractions.Enums.TenantMigrationStatus.Running)
             .FirstOrDefaultAsync(CancellationToken);
 
         return _mapper.Map<TenantMigrationDto>(entity);
