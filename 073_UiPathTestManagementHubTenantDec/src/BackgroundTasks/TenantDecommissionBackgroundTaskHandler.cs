@@ -18,7 +18,6 @@ using UiPath.TestManagementHub.TenantDecommission.Abstractions.Commands;
 using UiPath.TestManagementHub.TenantDecommission.DeleteProcessors;
 using UiPath.TestManagementHub.TenantDecommission.Persistence;
 using UiPath.TestManagementHub.Common.Extensions;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.DTOs;
 using UiPath.TestManagementHub.TenantDecommission.Abstractions.Enums;
 
@@ -91,7 +90,7 @@ public class TenantDecommissionBackgroundTaskHandler(IMapper mapper,
 
                 var messageToPublish = _mapper.Map<TenantDecommissionFinished>(tenantDecommissionJob);
                 messageToPublish.OperationEnd = DateTime.UtcNow;
-                messageToPublish.OperationStatus = context.IsError ? TenantDecommissionOperationStatus.Failed : TenantDecommissionOperationStatus.Succeeded;
+                messageToPublish.OperationStatus = context.IsError ? TenantDecommissionOperationStatus.Error : TenantDecommissionOperationStatus.Completed;
                 messageToPublish.OperationType = TenantDecommissionOperationType.PlatformTenantDecommission;
                 await _serviceBus.Publish(messageToPublish);
             }
@@ -115,7 +114,7 @@ public class TenantDecommissionBackgroundTaskHandler(IMapper mapper,
         {
             ExecutionStarted = DateTime.UtcNow,
             Id = tenantDecommissionJob.Id,
-            Status = TenantDecommissionJobStatus.Inprogress
+            Status = TenantDecommissionJobStatus.Processing
         };
 
         // A set ExecutionStarted means an earlier attempt already began, so only a rerun bumps
@@ -151,7 +150,7 @@ public class TenantDecommissionBackgroundTaskHandler(IMapper mapper,
             // An empty string is sent on success so that error text left over from an earlier
             // failed attempt is overwritten.
             updateJobCommand.ErrorDetails = string.Empty;
-            updateJobCommand.Status = TenantDecommissionJobStatus.Succeeded;
+            updateJobCommand.Status = TenantDecommissionJobStatus.Completed;
         }
 
         await _tenantDecommissionJobService.UpdateJobAsync(updateJobCommand);

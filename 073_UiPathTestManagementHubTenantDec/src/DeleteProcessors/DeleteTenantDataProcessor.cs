@@ -70,7 +70,7 @@ public class DeleteTenantDataProcessor : TenantDecommissionProcessorBase<DeleteT
         await TenantDecommissionJobService.UpdateJobAsync(new UpdateTenantDecommissionJob
         {
             Id = jobDto.Id,
-            Status = TenantDecommissionJobStatus.InProgress
+            Status = TenantDecommissionJobStatus.Processing
         });
 
         try

@@ -24,7 +24,7 @@ namespace UiPath.TestManagementHub.TenantDecommission.DeleteProcessors
         {
             Logger.LogInformation("{TenantDecommissionStepName} started, TenantDecommissionJob: {Job}.", DecommissionStepName, JsonConvert.SerializeObject(jobDto));
 
-            await TenantDecommissionJobService.UpdateJobAsync(new UpdateTenantDecommissionJob() { Id = jobDto.Id, Status = Abstractions.Enums.TenantDecommissionJobStatus.Inprogress });
+            await TenantDecommissionJobService.UpdateJobAsync(new UpdateTenantDecommissionJob() { Id = jobDto.Id, Status = Abstractions.Enums.TenantDecommissionJobStatus.Processing });
 
             try
             {

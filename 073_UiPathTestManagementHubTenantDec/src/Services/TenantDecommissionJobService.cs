@@ -21,7 +21,7 @@ namespace UiPath.TestManagementHub.TenantDecommission.Services
     /// <summary>
     /// Create and update run inside a transaction, so a failed attempt leaves no partial row.
     /// </summary>
-    [UnitOfWork(useTransactions: true)]
+    [UnitOfWork(isTransactional: true)]
     public class TenantDecommissionJobService: BaseEntityWithIdService<TenantDecommissionDbContext, TenantDecommissionJobEntity, TenantDecommissionJobDto>,
         ITenantDecommissionJobService
     {

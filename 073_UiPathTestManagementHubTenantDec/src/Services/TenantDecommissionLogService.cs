@@ -35,7 +35,7 @@ public class TenantDecommissionLogService : BaseEntityWithIdService<TenantDecomm
     {
         // The create and the mapping run together inside the retry wrapper, so a retried attempt
         // creates the entity again rather than reusing a half-finished result.
-        var returnDto = await Retry.IfThrows<Task<TenantDecommissionLogDto>>(async () =>
+        var returnDto = await Retry.IfThrowsAsync(async () =>
         {
             var entity = await CreateEntityAsync(createLog);
 

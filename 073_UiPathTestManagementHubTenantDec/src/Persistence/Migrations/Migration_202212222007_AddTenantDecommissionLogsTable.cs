@@ -47,7 +47,7 @@ public class Migration_202212222007_AddTenantDecommissionLogsTable : Migration
 
         // Ties every log row to its job row. The TenantDecommissionJobs table must already exist
         // when this migration runs.
-        MigrationHelper.CreateFk(this, schema, parentSchema: string.Empty, tableName, "TenantDecommissionJobId", "TenantDecommissionJobs", "Id");
+        MigrationHelper.CreateFk(this, schema, fkName: string.Empty, tableName, "TenantDecommissionJobId", "TenantDecommissionJobs", "Id");
     }
 
     public override void Down()
