@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;
 using UiPath.Platform.Telemetry.Abstractions;
@@ -14,8 +15,9 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     /// With executeAction false, the attribute still marks the endpoint but writes nothing to
     /// telemetry.
     /// </summary>
-    public EndpointSeverityAttribute(Severity severity, bool executeAction = true, bool acceptLockMode = false, bool useInnerExceptions = false)
+    public EndpointSeverityAttribute(Severity severity, bool executeAction = true, bool acceptLockMode = false, bool useInnerExceptions = false, bool logParameters = false)
     {
+        LogParameters = logParameters;
         UseInnerExceptions = useInnerExceptions;
         Severity = severity;
         ExecuteAction = executeAction;
@@ -33,6 +35,11 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
     /// </summary>
     public bool UseInnerExceptions { get; }
 
+    /// <summary>
+    /// Also records the action's arguments with the severity.
+    /// </summary>
+    public bool LogParameters { get; }
+
     public override void OnActionExecuting(ActionExecutingContext context)
     {
         base.OnActionExecuting(context);
@@ -42,6 +49,8 @@ public class EndpointSeverityAttribute : ActionFilterAttribute
         if (context.HttpContext?.GetContext() is { } telemetryContext && ExecuteAction)
         {
             telemetryContext.Properties["Severity"] = Severity.ToString();
+            if (LogParameters)
+                telemetryContext.Properties["Parameters"] = string.Join(", ", context.ActionArguments.Select(a => $"{a.Key}={a.Value}"));
         }
     }
 }

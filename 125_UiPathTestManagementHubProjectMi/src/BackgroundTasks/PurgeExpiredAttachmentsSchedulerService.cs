@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
-using static UiPath.TestManagementHub.ProjectMigration.Abstractions.Constants.Constants;
 
 namespace UiPath.TestManagementHub.ProjectMigration.BackgroundTasks;
 

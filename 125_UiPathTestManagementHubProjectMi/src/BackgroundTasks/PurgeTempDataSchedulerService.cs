@@ -12,7 +12,6 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
-using static UiPath.TestManagementHub.ProjectMigration.Abstractions.Constants.Constants;
 
 namespace UiPath.TestManagementHub.ProjectMigration.BackgroundTasks;
 

@@ -1,3 +1,5 @@
+using PurgeJobStatus = UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums.PurgeStatus;
+using ProjectDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.ProjectDto;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,7 +11,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Options;
 using UiPath.Scheduler;
-using UiPath.Scheduler.EntityFrameworkCore.Abstractions;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.DTOs;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using Microsoft.Extensions.Options;
 using UiPath.TestManagementHub.Common.Configurations;
-using UiPath.TestManagementHub.Common.Constants;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.RequestModels;
 

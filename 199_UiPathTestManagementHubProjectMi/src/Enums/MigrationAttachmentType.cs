@@ -11,5 +11,13 @@ public enum MigrationAttachmentType
     ObjectJson = 2,
     ObjectAttachment = 3,
     ManifestJson = 4,
-    ProjectPackage =5
+    ProjectPackage =5,
+    // the types that the migration steps store and look up
+    File = 6,
+    ManagedFile = 7,
+    ExportPackage = 8,
+    ProjectExport = 9,
+    StepLog = 10,
+    TestCaseLog = 11,
+    TestSetExecution = 12
 }

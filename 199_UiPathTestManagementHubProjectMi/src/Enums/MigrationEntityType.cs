@@ -19,5 +19,21 @@ public enum MigrationEntityType
     TestSetTestCaseAssignment = 11,
     RequirementTestCaseAssignment = 12,
     Defect = 13,
-    CustomFieldValue = 14
+    CustomFieldValue = 14,
+    // the object types that attachments and labels are held by
+    Component = 15,
+    TestData = 16,
+    Queue = 17,
+    // other names the migration steps give the same kinds
+    Test = TestCase,
+    TestCaseRequirement = Requirement,
+    ObjectRepository = ObjectLabel,
+    CustomField = CustomFieldValue,
+    TestObject = CustomFieldValue,
+    TestSetLog = TestStepLog,
+    TestAssignment = TestSetTestCaseAssignment,
+    TestCaseTestCaseMapping = TestSetTestCaseAssignment,
+    RequirementTestCaseMapping = RequirementTestCaseAssignment,
+    ObjectProcessed = TestCaseLog,
+    ExecutionProcessed = TestExecution
 }

@@ -29,5 +29,24 @@ public enum MigrationJobStatus
     /// </summary>
     Completed = 6,
     Failed = 7,
-    Cancelled = 8
+    Cancelled = 8,
+    // the stages a running job reports
+    ExportInProgress = 9,
+    TestSetsExportInProgress = 10,
+    ExportAttachments = 11,
+    ImportingTestingProject = 12,
+    ImportingTestCases = 13,
+    Completing = 14,
+    // the ends of a job after it completed
+    Downloaded = 15,
+    Expired = 16,
+    // the outcome an import summary names
+    Complete_With_Success = 17,
+    Complete_With_Errors = 18,
+    // other names the migration code gives the same states
+    Started = Processing,
+    Running = Processing,
+    InProgress = Processing,
+    ProcessingEntity = Processing,
+    Succeeded = Completed
 }

@@ -7,4 +7,9 @@ public enum MigrationJobType
 {
     ImportProject = 1,
     ExportProject = 2,
+    // other names the migration code gives the same kinds
+    Import = ImportProject,
+    ProjectImport = ImportProject,
+    Export = ExportProject,
+    ProjectExport = ExportProject,
 }

@@ -16,5 +16,11 @@ public enum PurgeStatus
     /// <summary>
     /// This indicates the job has been purged
     /// </summary>
-    Purged
+    Purged,
+    // other names the purge steps give the same states
+    None = NotPurged,
+    NotStarted = NotPurged,
+    Waiting = Purging,
+    InProgress = Purging,
+    Completed = Purged
 }

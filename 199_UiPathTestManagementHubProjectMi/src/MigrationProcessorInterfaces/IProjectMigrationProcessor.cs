@@ -10,3 +10,11 @@ public interface IProjectMigrationProcessor
     /// </summary>
     Task Process(ProjectMigrationJobDto migrationJob, ProjectMigrationBackgroundTaskContext migrationTaskContext);
 }
+
+/// <summary>
+/// One step closed over its own type, so that a pipeline resolves that step by asking for
+/// IProjectMigrationProcessor&lt;ThatStep&gt;.
+/// </summary>
+public interface IProjectMigrationProcessor<TProcessor> : IProjectMigrationProcessor
+{
+}

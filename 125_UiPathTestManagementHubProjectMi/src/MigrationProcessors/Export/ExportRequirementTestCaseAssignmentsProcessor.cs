@@ -11,6 +11,7 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.MigrationProcessorInterfaces;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
@@ -24,7 +25,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
     /// Writes every requirement–test case link of the project as numbered JSON batch files under
     /// objects/requirementtestcaseassignments.
     /// </summary>
-    public class ExportRequirementTestCaseAssignmentsProcessor : ExportProcessorBase<ExportRequirementTestCaseAssignmentsProcessor>
+    public class ExportRequirementTestCaseAssignmentsProcessor : ExportProcessorBase<ExportRequirementTestCaseAssignmentsProcessor>, IProjectMigrationProcessor<ExportRequirementTestCaseAssignmentsProcessor>
     {
         private const string FileNameTemplate = "requirementtestcaseassignments-{0}.json";
 

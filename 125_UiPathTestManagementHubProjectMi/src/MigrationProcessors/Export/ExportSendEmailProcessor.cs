@@ -12,7 +12,7 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
-using UiPath.TestManagementHub.ProjectMigration.Abstractions.ManifestObjects;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.MigrationProcessorInterfaces;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.UserManagement.Services;
@@ -23,7 +23,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
     /// Sends the requesting user an HTML export-completed or export-failed notice, depending on the
     /// task context's error flag.
     /// </summary>
-    public class ExportSendEmailProcessor : ExportProcessorBase<ExportSendEmailProcessor>
+    public class ExportSendEmailProcessor : ExportProcessorBase<ExportSendEmailProcessor>, IProjectMigrationProcessor<ExportSendEmailProcessor>
     {
         private const string _assetFolder = "Assets";
         private const string _exportCompletedEmailTemplateFileName = "ExportEmailTemplate-Completed.html";

@@ -1,3 +1,4 @@
+using DefectDto = UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs.DefectDto;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common.Extensions;

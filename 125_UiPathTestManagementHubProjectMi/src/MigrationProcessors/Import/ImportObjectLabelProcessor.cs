@@ -1,3 +1,4 @@
+using ObjectLabelDto = UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs.ObjectLabelDto;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common.Extensions;

@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.MigrationProcessorInterfaces;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
-using UiPath.TestManagementHub.ProjectMigration.Utilities;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.Common.Helper;

@@ -1,3 +1,4 @@
+using TestCaseLogDto = UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs.TestCaseLogDto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,23 +1,22 @@
+using TestCaseDto = UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs.TestCaseDto;
 using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using UiPath.Scheduler.Core.Management;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;
-using UiPath.TestManagementHub.Common.Ioc.Extensions;
 using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.MigrationProcessorInterfaces;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Services;
-using UiPath.TestManagementHub.WebApiCommon.RequestProcessing;
 
 namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import;
 
@@ -27,7 +26,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import;
 /// test case is created without automation, labelled, and the old values are stored as custom
 /// fields.
 /// </summary>
-public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseProcessor>
+public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseProcessor>, IProjectMigrationProcessor<ImportTestCaseProcessor>
 {
     public ImportTestCaseProcessor(IProjectImportUtilities<ImportTestCaseProcessor> importUtilities) : base(
         importUtilities)

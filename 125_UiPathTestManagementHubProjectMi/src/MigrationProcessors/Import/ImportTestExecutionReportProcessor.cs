@@ -1,3 +1,4 @@
+using TestCaseLogDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestCaseLogDto;
 using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

@@ -1,10 +1,8 @@
 using System.Globalization;
 using System.Reflection;
 using Microsoft.Extensions.Logging;
-using UiPath.TestManagementHub.Common.Entities;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;
-using UiPath.TestManagementHub.Common.UserPreferences.V1.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;

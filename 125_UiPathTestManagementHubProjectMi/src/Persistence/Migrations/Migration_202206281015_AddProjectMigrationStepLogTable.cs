@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using UiPath.TestManagementHub.ProjectMigration.Abstractions.Entities;
 using UiPath.TestManagementHub.Common.Database;
 
 namespace UiPath.TestManagementHub.ProjectMigration.Persistence.Migrations

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using FluentMigrator;
-using UiPath.TestManagementHub.ProjectMigration.Abstractions.Entities;
 
 namespace UiPath.TestManagementHub.ProjectMigration.Persistence.Migrations
 {
