@@ -21,6 +21,14 @@ public static class MemoryCacheHelper
         return objValue;
     }
 
+    /// <summary>
+    /// The keys of type T that the cache holds now (none for a cache that can't list its keys).
+    /// </summary>
+    public static IEnumerable<T> GetKeys<T>(this IMemoryCache memoryCache)
+    {
+        return (memoryCache as MemoryCache)?.Keys.OfType<T>().ToList() ?? new List<T>();
+    }
+
     public static void RemoveKeyFromCache(this IMemoryCache memoryCache, string key)
     {
         memoryCache.Remove(key);

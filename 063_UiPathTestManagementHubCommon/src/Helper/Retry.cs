@@ -15,7 +15,7 @@ public static class Retry
     /// <summary>
     /// Retries only the exceptions that shouldRetry accepts; any other is thrown at once.
     /// </summary>
-    public static Task IfThrowsAsync(Func<Task> action, ILogger logger, Func<Exception, bool> shouldRetry, int maxAttempts = 3, int delayMilliseconds = 100)
+    public static Task IfThrowsAsync(this Func<Task> action, ILogger logger, Func<Exception, bool> shouldRetry, int maxAttempts = 3, int delayMilliseconds = 100)
         => IfThrowsAsync(async () =>
         {
             await action();

@@ -92,7 +92,7 @@ public class ProjectImportBackgroundTaskHandler(
         {
             // Directory creation sits inside the try so a file-system error is recorded as a job
             // failure and still reaches the log, cleanup and final-status steps.
-            FileSystemHelper.CreateDirectory(context.MigrationJobTempDirectory, recreateIfExists: true);
+            FileSystemHelper.CreateDirectory(context.MigrationJobTempDirectory, isOverwritten: true);
 
             // Tenant and user context must be set before UpdateExecutionStarted and the
             // processors, which run under that identity.

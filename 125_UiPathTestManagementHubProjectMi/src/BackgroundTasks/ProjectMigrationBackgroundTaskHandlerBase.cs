@@ -136,7 +136,7 @@ public abstract class ProjectMigrationBackgroundTaskHandlerBase(
     protected async Task<bool> CheckIfProjectExists(Guid projectId)
     {
         // Settings are not loaded because only existence is checked.
-        return (await ProjectService.GetByIdAsync(projectId, loadSettings: false)) != null;
+        return (await ProjectService.GetByIdAsync(projectId)) != null;
     }
 
     private static void SetJobCompletionProperties(ProjectMigrationJobDto migrationJob,

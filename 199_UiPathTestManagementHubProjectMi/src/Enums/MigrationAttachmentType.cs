@@ -13,11 +13,20 @@ public enum MigrationAttachmentType
     ManifestJson = 4,
     ProjectPackage =5,
     // the types that the migration steps store and look up
-    File = 6,
     ManagedFile = 7,
     ExportPackage = 8,
     ProjectExport = 9,
     StepLog = 10,
     TestCaseLog = 11,
-    TestSetExecution = 12
+    TestSetExecution = 12,
+    /// <summary>
+    /// A json file at the package's root, other than the manifest.
+    /// </summary>
+    Json = 13,
+    // other names the migration code gives the same kinds
+    Other = None,
+    Manifest = ManifestJson,
+    Entity = ObjectJson,
+    Attachment = ObjectAttachment,
+    File = ObjectAttachment
 }

@@ -56,9 +56,9 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
         {
             var testSetService = ServiceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestSetService>();
             var directoryPath = Path.Combine(context.MigrationJobTempDirectory, "objects", "testsettestcaseassignments");
-            // overwrite: true is meant to keep leftovers of an earlier run from mixing with this
+            // isOverwritten: true is meant to keep leftovers of an earlier run from mixing with this
             // run's numbered batch files.
-            FileSystemHelper.CreateDirectory(directoryPath, overwrite: true);
+            FileSystemHelper.CreateDirectory(directoryPath, isOverwritten: true);
 
             var recordsFetched = 0;
             var batchIndex = 0;

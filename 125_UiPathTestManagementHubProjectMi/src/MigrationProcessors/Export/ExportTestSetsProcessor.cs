@@ -123,7 +123,7 @@ public class ExportTestSetsProcessor(IProjectExportUtilities<ExportTestSetsProce
                     }
                 },
                 Logger,
-                isTransient: ex => ex.IsAnyRetryableException()
+                shouldRetry: ex => ex.IsAnyRetryableException()
             );
 
             // Stops when the reported total is reached, when a page comes back empty

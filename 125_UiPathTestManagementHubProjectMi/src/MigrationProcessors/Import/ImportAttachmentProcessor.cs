@@ -172,7 +172,7 @@ public class ImportAttachmentProcessor : ImportObjectProcessorBase<ImportAttachm
         // for other sources the allowed types stay null.
         if (command.AttachmentSource == AttachmentSource.TaskCapture)
         {
-            allowedFileTypes = _taskCaptureConfiguration.TaskCaptureFileTypes;
+            allowedFileTypes = _taskCaptureConfiguration.AllowedUploadFileTypes;
             command.Mode = "create";
         }
 

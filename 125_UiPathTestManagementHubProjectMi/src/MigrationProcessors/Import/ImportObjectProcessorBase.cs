@@ -98,4 +98,15 @@ public abstract class ImportObjectProcessorBase<TProcessor> : ImportProcessorBas
             await _objectMigrationLogService.CreateAsync(createObjectMigrationLog);
         }, _logger);
     }
+
+    /// <summary>
+    /// An assignment has no id of its own: it is known by the ids of its two ends.
+    /// </summary>
+    protected static string GetObjectIdString(string firstId, string secondId) => $"{firstId}_{secondId}";
+
+    protected static string GetObjectIdString(RequirementTestCaseAssignmentDto assignment) =>
+        GetObjectIdString(assignment.RequirementId, assignment.TestCaseId);
+
+    protected static string GetObjectIdString(TestSetTestCaseAssignmentDto assignment) =>
+        GetObjectIdString(assignment.TestSetId ?? string.Empty, assignment.TestCaseId ?? string.Empty);
 }

@@ -202,7 +202,7 @@ public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseP
     {
         // Only exceptions accepted by ShouldRetry trigger another attempt. Each attempt remaps the
         // command and gets a fresh CorrelationId.
-        return await Helper.Retry.IfThrowsAsync(async () =>
+        return await Retry.IfThrowsAsync(async () =>
         {
             var createTestCaseCommand =
                 _mapper.Map<CreateTestCaseFromProjectImport>(testCase);

@@ -112,7 +112,7 @@ public class ObjectMigrationLogExportProcessor : ImportProcessorBase<ObjectMigra
             }
 
             // Only the first page writes the header; later pages append rows only.
-            var csvString = data.Data!.ToCsvString(includeHeader: skip == 0);
+            var csvString = data.Data!.ToCsvString(addHeader: skip == 0);
 
             // Advances by the rows actually returned, not by Top, so a short page still moves the
             // offset correctly.

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Helper;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
