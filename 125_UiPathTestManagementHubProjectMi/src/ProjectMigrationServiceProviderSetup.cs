@@ -19,6 +19,7 @@ using UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export;
 using UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import;
 using UiPath.TestManagementHub.ProjectMigration.Persistence;
 using UiPath.TestManagementHub.ProjectMigration.Services;
+using UiPath.TestManagementHub.ProjectMigration.Shared.Utilities;
 using UiPath.TestManagementHub.ProjectMigration.Validators;
 using UiPath.TestManagementHub.WebApiCommon.Extensions;
 

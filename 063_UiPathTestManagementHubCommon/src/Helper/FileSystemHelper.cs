@@ -45,13 +45,14 @@ public static class FileSystemHelper
     /// <summary>
     /// Zips the folder's content (without the folder itself) into the file, replacing an earlier one.
     /// </summary>
-    public static void CreateZip(string sourceDirectory, string zipFilePath)
+    public static string CreateZip(string sourceDirectory, string zipFilePath)
     {
         DeleteFile(zipFilePath);
         ZipFile.CreateFromDirectory(sourceDirectory, zipFilePath, CompressionLevel.Optimal, includeBaseDirectory: false);
+        return zipFilePath;
     }
 
-    public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
+    public static Task<byte[]> ReadAllBytes(string path) => File.ReadAllBytesAsync(path);
 }
 
 /// <summary>

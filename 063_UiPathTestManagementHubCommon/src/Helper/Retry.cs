@@ -41,6 +41,12 @@ public static class Retry
     /// <summary>
     /// The same for a synchronous action: it is run again when it throws, with the same waits.
     /// </summary>
+    /// <summary>
+    /// A value-returning action that is run again only for the exceptions shouldRetry accepts.
+    /// </summary>
+    public static Task<T> IfThrowsAsync<T>(Func<Task<T>> action, ILogger logger, Func<Exception, bool> shouldRetry) =>
+        IfThrowsAsync(action, logger, shouldRetry, 3, 100);
+
     public static void IfThrows(Action action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
     {
         for (var attempt = 1; ; attempt++)

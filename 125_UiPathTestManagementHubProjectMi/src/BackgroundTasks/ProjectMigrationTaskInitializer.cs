@@ -46,8 +46,8 @@ public class ProjectMigrationTaskInitializer : IBackgroundTaskInitializer
     {
         // The unit of work and synchronizer are held for the whole method so the count checks and
         // enqueues below run under them together; both are disposed when the method returns.
-        await using var unitOfWork = await _unitOfWorkProvider.BeginAsync(IsolationLevel.ReadCommitted, null, ct);
-        await using var synchronizer = await _synchronizerFactory.CreateAsync(SynchronizationMode.BackgroundTask, ct);
+        using var unitOfWork = _unitOfWorkProvider.Create(new UnitOfWorkOptions { IsolationLevel = System.Transactions.IsolationLevel.ReadCommitted });
+        await using var synchronizer = await _synchronizerFactory.CreateBackgroundSynchronizer().WaitAsync(nameof(ProjectMigrationTaskInitializer), ct: ct);
 
         await AddProjectMigrationTaskSchedulerService(ct);
         await AddPurgeTempDataTaskSchedulerService(ct);

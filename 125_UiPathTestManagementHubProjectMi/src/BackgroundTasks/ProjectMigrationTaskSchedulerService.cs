@@ -64,12 +64,12 @@ public class ProjectMigrationTaskSchedulerService : IBackgroundTaskHandler<Proje
     {
 
         // Tenant filtering is disabled so jobs from every tenant are picked up in one pass.
-        using var scope = _serviceScopeFactory.CreateNonProductionTenantScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var operationContextAccessor = scope.ServiceProvider.GetRequiredService<IOperationContextAccessor>();
         var unitOfWorkProvider = scope.ServiceProvider.GetRequiredService<IUnitOfWorkProvider>();
-        using var noTenantFiltering = operationContextAccessor.OperationContext.WithTenantFilteringDisabled();
-        await using var unitOfWork = await unitOfWorkProvider.BeginAsync(new BeginUnitOfWorkOptions(), ct);
-        await using var synchronizer = await _synchronizerFactory.CreateAsync(SynchronizationMode.BackgroundTask, ct);
+        operationContextAccessor.OperationContext.WithTenantFilteringDisabled();
+        using var unitOfWork = unitOfWorkProvider.Create(new UnitOfWorkOptions());
+        await using var synchronizer = await _synchronizerFactory.CreateBackgroundSynchronizer().WaitAsync(nameof(ProjectMigrationTaskSchedulerService), ct: ct);
 
         // An empty list means nothing is enqueued and the method returns.
         var allJobs = await _projectMigrationJobService.GetAllJobsToExecuteAsync();

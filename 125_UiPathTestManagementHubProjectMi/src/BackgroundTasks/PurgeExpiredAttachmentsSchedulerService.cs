@@ -46,7 +46,7 @@ public class PurgeExpiredAttachmentsSchedulerService : IBackgroundTaskHandler<Pu
     {
         // Runs the work inside a new service scope and synchronizer. The configured context has
         // tenant filtering disabled so the expired-attachment query sees rows from every tenant.
-        return new BackgroundTaskResult().ExecuteAsync(
+        return BackgroundTaskResult.Ok.ExecuteAsync(
             backgroundTask,
             _serviceScopeFactory,
             _synchronizerFactory,

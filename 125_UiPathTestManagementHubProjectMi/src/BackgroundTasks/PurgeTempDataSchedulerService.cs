@@ -54,7 +54,7 @@ public class PurgeTempDataSchedulerService : IBackgroundTaskHandler<PurgeTempDat
     [SuppressMessage("SonarQube", "S4457:Needed the async await here", Justification = "<Pending>")]
     public Task<BackgroundTaskResult> ExecuteAsync(PurgeTempDataSchedulerServiceTaskArgs args, ProjectMigrationBackgroundTask backgroundTask, CancellationToken ct = default)
     {
-        return new BackgroundTaskResult().ExecuteAsync(
+        return BackgroundTaskResult.Ok.ExecuteAsync(
             backgroundTask,
             _serviceScopeFactory,
             _synchronizerFactory,

@@ -79,7 +79,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.BackgroundTasks
                         // the scheduler.
                         try
                         {
-                            await purgeProcessor.Process(migrationJob);
+                            await purgeProcessor.Process(migrationJob, null);
                         }
                         catch (Exception exception)
                         {

@@ -104,10 +104,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.Services
             AddEntityNameFilter(request, conditions);
             AddNewObjectIdentifierNotEmptyFilter(request, conditions);
 
-            // Retry.IfThrows is given an async lambda here, unlike the IfThrowsAsync calls
-            // elsewhere; keep that in mind when changing how failures inside the query are retried
-            // and awaited.
-            await Retry.IfThrows(async () =>
+            await Retry.IfThrowsAsync(async () =>
             {
                 // The queryable is rebuilt inside the retried block so a retry starts from a fresh
                 // query instead of one already partly enumerated.

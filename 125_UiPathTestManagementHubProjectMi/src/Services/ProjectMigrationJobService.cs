@@ -139,7 +139,7 @@ public class ProjectMigrationJobService : BaseEntityWithIdService<ProjectMigrati
         AddSearchFilter(request, conditions);
         // All collected conditions are combined with AND; an empty request returns every job,
         // paged.
-        await Retry.IfThrows(async () =>
+        await Retry.IfThrowsAsync(async () =>
         {
             var migrationJobs = GetQueryable();
             foreach (var condition in conditions)

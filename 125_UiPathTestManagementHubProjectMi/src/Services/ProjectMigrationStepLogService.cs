@@ -65,7 +65,7 @@ public class ProjectMigrationStepLogService : BaseEntityWithIdService<ProjectMig
         AddMigrationStepFilter(request, conditions);
         AddProjectMigrationJobIdFilter(request, conditions);
 
-        await Retry.IfThrows(async () =>
+        await Retry.IfThrowsAsync(async () =>
         {
             var stepLogs = GetQueryable();
             // Each condition is applied as a separate Where, so all supplied filters combine with
