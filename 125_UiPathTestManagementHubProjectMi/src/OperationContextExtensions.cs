@@ -10,7 +10,8 @@ public static class OperationContextExtensions
 {
     public const string ProjectMigrationJobKey = "ProjectMigrationJob";
 
-    public static OperationContext WithProjectMigration(this OperationContext context) => context.WithProjectMigrationContext();
+    public static OperationContext WithProjectMigration(this OperationContext context, bool isInProgress = true) =>
+        isInProgress ? context.WithProjectMigrationContext() : context;
 
     public static OperationContext WithProjectMigrationJob(this OperationContext context, ProjectMigrationJobDto job)
     {
