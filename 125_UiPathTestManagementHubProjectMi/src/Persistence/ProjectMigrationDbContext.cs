@@ -1,4 +1,6 @@
 using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UiPath.TestManagementHub.Common.Database;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.ProjectMigration.Domain;
@@ -25,4 +27,16 @@ public class ProjectMigrationDbContext : DbContextBase
     public DbSet<ProjectMigrationStepLogEntity> ProjectMigrationStepLogs { get; set; }
     
     public DbSet<ObjectMigrationLogEntity> ObjectMigrationLogs { get; set; }
+
+    /// <summary>
+    /// The job's project details, object counts and options are kept as json in their columns.
+    /// </summary>
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        var job = modelBuilder.Entity<ProjectMigrationJobEntity>();
+        job.Property(j => j.ObjectCountDetails).HasConversion(v => JsonConvert.SerializeObject(v), v => JsonConvert.DeserializeObject<Abstractions.DTOs.ObjectCountsDto>(v));
+        job.Property(j => j.ProjectDetails).HasConversion(v => JsonConvert.SerializeObject(v), v => JsonConvert.DeserializeObject<Abstractions.DTOs.ProjectDto>(v));
+        job.Property(j => j.Options).HasConversion(v => v.ToString(Formatting.None), v => JObject.Parse(v));
+        base.OnModelCreating(modelBuilder);
+    }
 }

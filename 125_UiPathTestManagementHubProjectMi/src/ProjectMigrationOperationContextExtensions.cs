@@ -6,7 +6,7 @@ namespace UiPath.TestManagementHub.ProjectMigration;
 /// <summary>
 /// Marks an operation as part of a project export or import, and keeps the job it runs for.
 /// </summary>
-public static class OperationContextExtensions
+public static class ProjectMigrationOperationContextExtensions
 {
     public const string ProjectMigrationJobKey = "ProjectMigrationJob";
 
