@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
-using static UiPath.TestManagementHub.ProjectMigration.Abstractions.Constants.Constants;
 
 namespace UiPath.TestManagementHub.ProjectMigration.BackgroundTasks;
 
@@ -47,7 +46,7 @@ public class PurgeExpiredAttachmentsSchedulerService : IBackgroundTaskHandler<Pu
     {
         // Runs the work inside a new service scope and synchronizer. The configured context has
         // tenant filtering disabled so the expired-attachment query sees rows from every tenant.
-        return new BackgroundTaskResult().ExecuteAsync(
+        return BackgroundTaskResult.Ok.ExecuteAsync(
             backgroundTask,
             _serviceScopeFactory,
             _synchronizerFactory,

@@ -12,7 +12,6 @@ using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
-using static UiPath.TestManagementHub.ProjectMigration.Abstractions.Constants.Constants;
 
 namespace UiPath.TestManagementHub.ProjectMigration.BackgroundTasks;
 
@@ -55,7 +54,7 @@ public class PurgeTempDataSchedulerService : IBackgroundTaskHandler<PurgeTempDat
     [SuppressMessage("SonarQube", "S4457:Needed the async await here", Justification = "<Pending>")]
     public Task<BackgroundTaskResult> ExecuteAsync(PurgeTempDataSchedulerServiceTaskArgs args, ProjectMigrationBackgroundTask backgroundTask, CancellationToken ct = default)
     {
-        return new BackgroundTaskResult().ExecuteAsync(
+        return BackgroundTaskResult.Ok.ExecuteAsync(
             backgroundTask,
             _serviceScopeFactory,
             _synchronizerFactory,
