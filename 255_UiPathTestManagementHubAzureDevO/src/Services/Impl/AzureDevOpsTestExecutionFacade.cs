@@ -8,6 +8,8 @@ using UiPath.TestManagementHub.Orchestrator.Abstractions.DTOs;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
+using TestCaseResultDto = UiPath.TestManagementHub.AzureDevOps.Api.Payloads.DTOs.TestCaseResultDto;
+using TestExecutionDto = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.TestExecutionDto;
 
 namespace UiPath.TestManagementHub.AzureDevOps.Connector.Services.Impl;
 
@@ -212,15 +214,15 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     }
 
     /// <summary>
-    /// Ignored and any unmapped result both map to None, so Azure DevOps cannot tell them apart.
+    /// None and any unmapped result both map to None, so Azure DevOps cannot tell them apart.
     /// </summary>
     private TestResultOutcome GetTestOutcomeStatusFromResult(Result result)
     {
         return result switch
         {
-            Result.Pass => TestResultOutcome.Passed,
-            Result.Fail => TestResultOutcome.Failed,
-            Result.Ignored => TestResultOutcome.None,
+            Result.Passed => TestResultOutcome.Passed,
+            Result.Failed => TestResultOutcome.Failed,
+            Result.None => TestResultOutcome.None,
             // other results will be counted as "none"
             _ => TestResultOutcome.None
         };
@@ -242,15 +244,15 @@ public class AzureDevOpsTestExecutionFacade : IAzureDevOpsTestExecutionFacade
     }
     
     /// <summary>
-    /// Counts cover only Pass, Fail and Ignored; other results are in no bucket, so the three
-    /// numbers can sum to less than the iteration count. For results Pass, Pass, Fail this gives "2
-    /// passed; 1 failed; 0 none".
+    /// Counts cover only Passed, Failed and None; other results are in no bucket, so the three
+    /// numbers can sum to less than the iteration count. For results Passed, Passed, Failed this
+    /// gives "2 passed; 1 failed; 0 none".
     /// </summary>
     private string GetStatisticsFromResults(List<Result> results)
     {
-        var passed = results.Count(result => result == Result.Pass);
-        var failed = results.Count(result => result == Result.Fail);
-        var none = results.Count(result => result == Result.Ignored);
+        var passed = results.Count(result => result == Result.Passed);
+        var failed = results.Count(result => result == Result.Failed);
+        var none = results.Count(result => result == Result.None);
 
         return $"{passed} passed; {failed} failed; {none} none";
     }
