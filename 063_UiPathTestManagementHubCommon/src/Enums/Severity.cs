@@ -36,5 +36,6 @@ public enum Severity
     Egale = 32,
     ReadEvents_Unfiltered = 33,
     WriteEvents_Unfiltered = 34,
-    Trace = 35
+    Trace = 35,
+    Response = 36
 }

@@ -21,6 +21,7 @@ using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Maintenance.Filters;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 using UiPath.Platform.Rbac.Exceptions;
+using HttpClientApiException = UiPath.TestManagementHub.Common.Exceptions.HttpClientApiException;
 
 namespace UiPath.TestManagementHub.WebAPI.Middleware.ErrorHandling;
 

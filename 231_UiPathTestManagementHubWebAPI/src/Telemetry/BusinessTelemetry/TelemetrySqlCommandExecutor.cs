@@ -16,7 +16,7 @@ internal class TelemetrySqlCommandExecutor : ITelemetrySqlCommandExecutor
         _sqlCommandExecutor = sqlCommandExecutor;
     }
 
-    public async Task<T?> Execute<T>(string sql, IDictionary<string, object> readOnlyList, Func<DbDataReader, Task<object?>>? parser = null) where T : class?
+    public async Task<T?> Execute<T>(string sql, IDictionary<string, object> readOnlyList, Func<DbDataReader, Task<object?>>? parser = null)
     {
         var result = await _sqlCommandExecutor.ExecuteReader(sql, readOnlyList, parser ?? ParseRows);
         return (T?)result;
