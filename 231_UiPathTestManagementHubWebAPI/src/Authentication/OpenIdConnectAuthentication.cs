@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Options;
 using System;
 using System.Collections.Generic;
+using UiPath.Scheduler.Core.HttpClients;
 using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;

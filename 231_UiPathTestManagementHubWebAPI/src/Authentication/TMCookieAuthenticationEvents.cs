@@ -7,6 +7,7 @@ using System.Linq;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Security;
 using UiPath.TestManagementHub.UserManagement.Services;
 using UiPath.TestManagementHub.Common.Extensions;
