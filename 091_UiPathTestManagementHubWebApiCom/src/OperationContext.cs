@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Claims;
 using System.Threading;
 using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Common.Security;
 
 namespace UiPath.TestManagementHub.WebApiCommon
 {
@@ -62,6 +64,11 @@ namespace UiPath.TestManagementHub.WebApiCommon
         /// </summary>
         public bool IsProjectMigrationContext { get; private set; }
 
+        /// <summary>
+        /// The raw bearer token of the request, for calls made on the caller's behalf.
+        /// </summary>
+        public string AccessToken { get; private set; }
+
         public OperationContext WithAccount(Guid? accountKey, string accountName)
         {
             AccountKey = accountKey;
@@ -108,6 +115,36 @@ namespace UiPath.TestManagementHub.WebApiCommon
         public OperationContext WithUserContext(UserContext userContext)
         {
             UserContext = userContext;
+            return this;
+        }
+
+        /// <summary>
+        /// The user of the hub's own identity on the principal (tm.uid, tm.sid, session_state, the
+        /// admin role, the expiry); a principal without a user id leaves no user.
+        /// </summary>
+        public OperationContext WithUser(ClaimsPrincipal principal)
+        {
+            if (!Guid.TryParse(principal?.FindFirstValue(TMHClaims.ClaimTmhNameIdentifier), out var userId))
+            {
+                UserContext = null;
+                return this;
+            }
+
+            UserContext = new UserContext
+            {
+                UserId = userId,
+                UserName = principal.FindFirstValue(TMHClaims.ClaimTmhPreferredName) ?? principal.FindFirstValue(TMHClaims.ClaimName),
+                UserSessionId = Guid.TryParse(principal.FindFirstValue(TMHClaims.ClaimTmhSessionId), out var sessionId) ? sessionId : Guid.Empty,
+                SessionState = principal.FindFirstValue(TMHClaims.ClaimTmhSessionState),
+                IsAdmin = principal.IsInRole(TMHRoles.RoleAdmin),
+                TokenExpiry = long.TryParse(principal.FindFirstValue(ClaimTypes.Expiration) ?? principal.FindFirstValue(TMHClaims.ClamTmhExp), out var expiry) ? expiry : 0
+            };
+            return this;
+        }
+
+        public OperationContext WithAccessToken(string accessToken)
+        {
+            AccessToken = accessToken;
             return this;
         }
 
@@ -158,6 +195,7 @@ namespace UiPath.TestManagementHub.WebApiCommon
             SoftDeleteFilterDisabled = SoftDeleteFilterDisabled,
             IsInvokedFromS2sFlow = IsInvokedFromS2sFlow,
             IsProjectMigrationContext = IsProjectMigrationContext,
+            AccessToken = AccessToken,
         };
     }
 }
