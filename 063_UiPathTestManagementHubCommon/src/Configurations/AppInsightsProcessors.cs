@@ -9,15 +9,15 @@ using System;
 [Flags]
 public enum AppInsightsProcessors
 {
-    RequestProcessor = 1,
+    RequestFilter = 1,
 
-    SqlDependencyProcessor = 2,
+    SqlDependencyFilter = 2,
 
-    DependencyProcessor = 4,
+    DependencyFilter = 4,
 
-    TmhRequestProcessor = 8,
+    TmhRequestFilter = 8,
 
-    TmhTraceProcessor = 16,
+    TraceFilter = 16,
 
-    MaskPiiTelemetryProcessor = 32,
+    MaskPiiTelemetry = 32,
 }

@@ -22,7 +22,7 @@ namespace UiPath.TestManagementHub.Common.Configurations
         public TimeSpan? SqlDependencyDurationMSecs { get; set; }
         public double DependencyDurationMSecs { get; set; }
         public string[] DependencyExcludedTypes { get; set; }
-        public IDictionary<string, double> DependencyDurationByTypesMSecs { get; set; }
+        public Dictionary<string, uint> DependencyDurationByTypesMSecs { get; set; }
         public string[] ExcludedTraces { get; set; }
         public string MaskTextRegularExpression { get; set; }
     }

@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using UiPath.Platform.Telemetry;
+using UiPath.Platform.Telemetry.AppInsights;
 using UiPath.Platform.Telemetry.AspNetCore;
 using UiPath.Platform.Telemetry.AspNetCore.DynamicFilters.Options;
 using UiPath.Platform.Telemetry.AspNetCore.DynamicFilters.Processors;
