@@ -37,5 +37,6 @@ public enum Severity
     ReadEvents_Unfiltered = 33,
     WriteEvents_Unfiltered = 34,
     Trace = 35,
-    Basic = 36
+    Basic = 36,
+    Response = 37
 }
