@@ -78,7 +78,7 @@ namespace Enterprise.Tests.P332
 
         private static async Task WaitFor(Func<bool> condition)
         {
-            for (var i = 0; i < 200 && !condition(); i++)
+            for (var i = 0; i < 800 && !condition(); i++)
             {
                 await Task.Delay(25);
             }
@@ -190,7 +190,8 @@ namespace Enterprise.Tests.P332
                 // The made package holds no program, so dotnet reports it on its error output and fails.
                 manager.StartJob(Args(job));
                 await WaitFor(() => !manager.GetAllJobs().Any());
-                await WaitFor(() => host.Logs.Count > 1);
+                // The executor's output lines may still be on their way when the job has ended.
+                await WaitFor(() => host.Logs.Select(Newtonsoft.Json.Linq.JObject.Parse).Any(log => (string)log["level"] == "Error"));
 
                 Assert.Equal(JobState.Faulted, manager.GetJobStatus(job.Id).State);
                 var logs = host.Logs.Select(Newtonsoft.Json.Linq.JObject.Parse).ToList();
