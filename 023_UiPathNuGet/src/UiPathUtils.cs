@@ -13,6 +13,11 @@ namespace UiPath.NuGet
     public static class UiPathUtils
     {
         /// <summary>
+        /// The folder that the robot installs processes into (the default packages folder).
+        /// </summary>
+        public static string ConfiguredPackagesFolder => InstallPackageCommand.DefaultPackagesFolder;
+
+        /// <summary>
         /// The sources of the user's and the machine-wide NuGet configuration files, enabled or not.
         /// </summary>
         public static IEnumerable<PackageSource> GetConfiguredSources() =>

@@ -13,6 +13,7 @@ using UiPath.Service.Core.Utils;
 using UiPath.Shared;
 using UiPath.Shared.Threading;
 using Microsoft.Extensions.Hosting;
+using UiPath.Robot.Core;
 using UiPath.Models;
 using static UiPath.Service.Api.Communication.Settings;
 
@@ -20,7 +21,7 @@ using static UiPath.Service.Api.Communication.Settings;
 /// Hosted service that relays proxy events to registered agent callbacks and serves agent requests
 /// for status, processes and jobs.
 /// </summary>
-public class AgentOperations : IAgentOperations, IHostedService
+public class AgentOperations : IAgentOperations, ISingleThreadedHostedService
 {
     private readonly AttendedServiceProxy _proxy;
     private readonly Callbacks<IAgentEvents> _agent = new();
@@ -34,7 +35,7 @@ public class AgentOperations : IAgentOperations, IHostedService
         _projectCache = projectCache;
     }
 
-    async Task IHostedService.StartAsync(CancellationToken cancellationToken)
+    async Task ISingleThreadedHostedService.StartAsync(CancellationToken cancellationToken)
     {
         // Events are forwarded only while at least one agent callback is registered; with none
         // bound they are dropped.
@@ -44,7 +45,7 @@ public class AgentOperations : IAgentOperations, IHostedService
         _proxy.EndedCurrentSession += () => WhenBound(() => UpdateAll().TraceError());
     }
 
-    Task IHostedService.StopAsync(CancellationToken cancellationToken)
+    Task ISingleThreadedHostedService.StopAsync(CancellationToken cancellationToken)
     {
         return Task.CompletedTask;
     }

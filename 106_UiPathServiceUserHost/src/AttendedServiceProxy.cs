@@ -1,3 +1,6 @@
+#if WINDOWS
+extern alias ChildSession;
+#endif
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,18 +9,20 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using UiPath.Robot.Core;
 using Nito.AsyncEx;
 using UiPath.Service.Api;
 using UiPath.Service.Core;
 using UiPath.Service.Core.Utils;
-using UiPath.ChildSession.Client;
+#if WINDOWS
+using ChildSession::UiPath.ChildSession.Client;
+#endif
 using UiPath.CoreIpc;
 using UiPath.Models;
 using UiPath.Oidc;
 using UiPath.Shared;
-using UiPath.Shared.Policies;
 using UiPath.Shared.Threading;
-using NamedPipeClientBuilder = UiPath.CoreIpc.NamedPipe.NamedPipeClientBuilder<IAttendedService, IAttendedEvents>;
+using NamedPipeClientBuilder = UiPath.CoreIpc.NamedPipe.NamedPipeClientBuilder<UiPath.Service.Core.IAttendedService, UiPath.Service.Core.IAttendedEvents>;
 using SessionIdMap =
    System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<System.Guid,
       UiPath.Service.Core.RunningJobStatus>>;
@@ -28,11 +33,13 @@ namespace UiPath.Service.UserHost
    /// Receives callbacks from the background service over the pipe and forwards them as events; the
    /// client set, job table and session are only touched from the given scheduler.
    /// </summary>
-   public class AttendedServiceProxy : IAttendedEvents, IUserModeProxy, IHostedService
+   public class AttendedServiceProxy : IAttendedEvents, IUserModeProxy, ISingleThreadedHostedService
    {
       private readonly IAttendedService _service;
       private readonly TaskScheduler _scheduler;
+#if WINDOWS
       private readonly Lazy<IChildSessionClient> _childSessionClient;
+#endif
       private readonly Lazy<UserOperations> _userOperations;
 
       private readonly HashSet<int> _clients = new HashSet<int>();
@@ -61,7 +68,9 @@ namespace UiPath.Service.UserHost
                .TaskScheduler(provider.GetRequiredService<TaskScheduler>()),
              provider);
 
+#if WINDOWS
          _childSessionClient = new Lazy<IChildSessionClient>(() => provider.GetRequiredService<IChildSessionClient>());
+#endif
          _userOperations = new Lazy<UserOperations>(() => provider.GetRequiredService<UserOperations>());
       }
 
@@ -74,7 +83,7 @@ namespace UiPath.Service.UserHost
 
       public virtual bool HasSession => Session != null;
 
-      async Task IHostedService.StartAsync(CancellationToken cancellationToken)
+      async Task ISingleThreadedHostedService.StartAsync(CancellationToken cancellationToken)
       {
          // Waits at most one second for the first connection, so host start-up never blocks on the
          // service; Connect keeps retrying in the background.
@@ -95,7 +104,7 @@ namespace UiPath.Service.UserHost
             // ReSharper disable once FunctionNeverReturns
          }).TraceError();
       }
-      Task IHostedService.StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+      Task ISingleThreadedHostedService.StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
 
       Task Connect() => _scheduler.Run(async () =>
       {
@@ -178,7 +187,7 @@ namespace UiPath.Service.UserHost
       }
 
       public virtual Task<IReadOnlyCollection<PublishedProcess>> GetProcesses(
-         RefreshMode mode = RefreshMode.None, CancellationToken ct = default) => _service.GetProcesses(mode, ct: ct);
+         RefreshMode refreshMode = RefreshMode.None, CancellationToken ct = default) => _service.GetProcesses(refreshMode, ct: ct);
 
       public virtual Task<PublishedProcess> GetProcessByKey(string processKey,
          CancellationToken ct = default) => _service.GetProcessByKey(processKey, ct: ct);
@@ -232,7 +241,12 @@ namespace UiPath.Service.UserHost
          // this user's session.
          if (processParameters.TargetSession == TargetSession.UserChildSession)
          {
-            return await _childSessionClient.Value.StartProcessInChildSession(processParameters, ct);
+#if WINDOWS
+            return await _childSessionClient.Value.StartProcessInChildSession(
+               new ChildSession::UiPath.Models.StartProcessParameters(processParameters.FileName, processParameters.Arguments, processParameters.TargetSession), ct);
+#else
+            throw new PlatformNotSupportedException("The child session is Windows only.");
+#endif
          }
 
          var processStartInfo = new ProcessStartInfo(processParameters.FileName, processParameters.Arguments)

@@ -7,6 +7,7 @@ using UiPath.Models;
 using UiPath.Service.Core;
 using UiPath.Service.Orchestrator.Core;
 using UiPath.Service.Orchestrator.Interfaces;
+using UiPath.Shared;
 using UiPath.Shared.Threading;
 
 namespace UiPath.Service.UserHost

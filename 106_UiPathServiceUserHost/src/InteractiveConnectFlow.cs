@@ -19,6 +19,7 @@ using UiPath.Service.Utils;
 using UiPath.Service.Settings;
 using UiPath.Shared;
 using UiPath.Shared.Threading;
+using UiPath.Shared.RequestHandling;
 
 namespace UiPath.Service.UserHost
 {

@@ -6,7 +6,7 @@ using UiPath.NuGet;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
 using UiPath.Service.Api;
-using UiPath.Service.Properties;
+using UiPath.Service.Core.Properties;
 using UiPath.Shared;
 
 namespace UiPath.Service.UserHost

@@ -47,7 +47,7 @@ namespace UiPath.Service.UserHost
             var source = JobSource.API;
             var job = AgentOperations.BuildJobModelForProcess(process, source, parameters.JobId, parameters.Arguments?.ToDictionary());
             var callback = new Callback<IRobotEvents>(message);
-            var result = await AttendedServiceProxyUtils.RunJob(_proxy, job, onJobStarted: status => callback.Invoke(c => c.OnJobStatusChanged(new JobStatusChangedDto(status.JobId, status.StatusText))), ct: ct);
+            var result = await AttendedServiceProxyUtils.RunJob(_proxy, job, onJobStatusUpdated: status => callback.Invoke(c => c.OnJobStatusChanged(new JobStatusChangedDto(status.JobId, status.StatusText))), ct: ct);
             // Flushes queued status events before the result returns, so the client sees the
             // started status before the output.
             await callback.FlushAsync();

@@ -58,6 +58,8 @@ namespace UiPath.Service.UserHost
             };
         }
 
+        public Task<RobotInfo> GetRobotInfo(ClientProcessMessage message) => GetRobotInfoCore(message, default);
+
         private void EmitRobotInfoChanged(OrchestratorInfo info) => _studio.Invoke(s => s.OnRobotInfoChanged(new RobotInfoChangedArgs
         {
             Offline = info.Offline()

@@ -1,3 +1,4 @@
+extern alias ChildSession;
 using System;
 using System.Windows.Forms;
 using System.Threading;
@@ -14,7 +15,7 @@ using UiPath.Service.Core;
 using UiPath.Service.Settings;
 using UiPath.Shared.Configuration;
 using UiPath.Shared;
-using UiPath.ChildSession.Client;
+using ChildSession::UiPath.ChildSession.Client;
 using UiPath.Shared.Threading;
 
 namespace UiPath.Service.UserHost

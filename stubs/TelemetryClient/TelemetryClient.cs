@@ -49,6 +49,24 @@ namespace TelemetryClient.Contracts
     }
 }
 
+namespace TelemetryClient
+{
+    /// <summary>An event named by its sender with its properties as a JSON object (the assistant's events).</summary>
+    public class DynamicTelemetryEvent : Contracts.IEvent
+    {
+        public DynamicTelemetryEvent(string name, string jsonPayload, string container = null)
+        {
+            Name = name;
+            JsonPayload = jsonPayload;
+            Container = container;
+        }
+
+        public string Name { get; }
+        public string Container { get; }
+        public string JsonPayload { get; }
+    }
+}
+
 namespace TelemetryClient.Contracts.Model
 {
     public class TelemetryEvent : IEvent

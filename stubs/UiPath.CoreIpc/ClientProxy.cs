@@ -123,7 +123,41 @@ namespace UiPath.CoreIpc.NamedPipe
             return (T)await reply;
         }
 
+        /// <summary>Run before each call; told whether the call opens the client's connection anew.</summary>
+        public Func<CallInfo, CancellationToken, Task> BeforeCall { get; set; }
+
+        // Each call has its own pipe here: the client counts as connected from its first call
+        // until a call fails to reach the server.
+        private bool _connected;
+
         private async Task<object> CallAsync(JObject request, Type resultType, CancellationToken ct)
+        {
+            if (BeforeCall != null)
+            {
+                var newConnection = !_connected;
+                _connected = true;
+                try
+                {
+                    await BeforeCall(new CallInfo(newConnection, (string)request["Method"]), ct);
+                }
+                catch
+                {
+                    _connected = false;
+                    throw;
+                }
+            }
+            try
+            {
+                return await CallCoreAsync(request, resultType, ct);
+            }
+            catch (Exception e) when (e is IOException || e is TimeoutException)
+            {
+                _connected = false;
+                throw;
+            }
+        }
+
+        private async Task<object> CallCoreAsync(JObject request, Type resultType, CancellationToken ct)
         {
             using (var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
             {

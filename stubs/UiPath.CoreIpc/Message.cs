@@ -9,6 +9,10 @@ namespace UiPath
     {
         internal Func<Type, object> CallbackFactory { get; set; }
 
+        /// <summary>How long the call may take instead of the client's timeout; not sent.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public TimeSpan? RequestTimeout { get; set; }
+
         public TCallback GetCallback<TCallback>() where TCallback : class => (TCallback)CallbackFactory(typeof(TCallback));
     }
 }

@@ -16,6 +16,7 @@ namespace UiPath.CoreIpc.NamedPipe
         private readonly string _pipeName;
         private object _callback;
         private Func<CancellationToken, Task> _onConnecting;
+        private Func<CallInfo, CancellationToken, Task> _beforeCall;
         private TaskScheduler _scheduler;
         private int _connectTimeout = Timeout.Infinite;
 
@@ -33,6 +34,26 @@ namespace UiPath.CoreIpc.NamedPipe
         public NamedPipeClientBuilder<TInterface, TCallbackInterface> OnConnecting(Func<CancellationToken, Task> onConnecting)
         {
             _onConnecting = onConnecting;
+            return this;
+        }
+
+        /// <summary>Runs the steps in their order before each connection.</summary>
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> OnConnecting(params Func<CancellationToken, Task>[] steps) =>
+            OnConnecting(async ct =>
+            {
+                foreach (var step in steps)
+                    await step(ct);
+            });
+
+        /// <summary>
+        /// The connecting step that lets the server impersonate this client. Pipe impersonation is a
+        /// Windows feature that this pipe client leaves to the system: nothing to do here.
+        /// </summary>
+        public Func<CancellationToken, Task> AllowImpersonation() => _ => Task.CompletedTask;
+
+        public NamedPipeClientBuilder<TInterface, TCallbackInterface> BeforeCall(Func<CallInfo, CancellationToken, Task> beforeCall)
+        {
+            _beforeCall = beforeCall;
             return this;
         }
 
@@ -55,6 +76,7 @@ namespace UiPath.CoreIpc.NamedPipe
             {
                 proxy.CallbackContract = typeof(TCallbackInterface);
                 proxy.OnConnecting = _onConnecting;
+                proxy.BeforeCall = _beforeCall;
                 proxy.Scheduler = _scheduler;
             });
         }
@@ -65,6 +87,7 @@ namespace UiPath.CoreIpc.NamedPipe
     {
         private readonly string _pipeName;
         private TimeSpan _requestTimeout = TimeSpan.FromSeconds(40);
+        private Func<CancellationToken, Task> _onConnecting;
 
         public NamedPipeClientBuilder(string pipeName)
         {
@@ -77,9 +100,16 @@ namespace UiPath.CoreIpc.NamedPipe
             return this;
         }
 
+        public NamedPipeClientBuilder<TInterface> OnConnecting(Func<CancellationToken, Task> onConnecting)
+        {
+            _onConnecting = onConnecting;
+            return this;
+        }
+
         public TInterface Build()
         {
-            return ClientProxy.Create<TInterface>(_pipeName, null, (int)_requestTimeout.TotalMilliseconds);
+            return ClientProxy.Create<TInterface>(_pipeName, null, (int)_requestTimeout.TotalMilliseconds,
+                proxy => proxy.OnConnecting = _onConnecting);
         }
     }
 }

@@ -15,5 +15,8 @@ namespace UiPath.CoreIpc
 
         /// <summary>The full name of the server's exception type, when the reply names it.</summary>
         public string Type { get; }
+
+        /// <summary>Whether the server's exception was of the type (by its full name).</summary>
+        public bool Is<TException>() where TException : Exception => Type == typeof(TException).FullName;
     }
 }

@@ -34,7 +34,19 @@ namespace UiPath.Robot.Api
     /// <summary>A process that the robot can start, known by its key.</summary>
     public class ProcessInfo
     {
+        public ProcessInfo()
+        {
+        }
+
+        public ProcessInfo(string key, string name)
+        {
+            Key = key;
+            Name = name;
+        }
+
         public string Key { get; set; }
+
+        public string Name { get; set; }
     }
 
     /// <summary>One run of a process with its input arguments.</summary>
@@ -66,6 +78,12 @@ namespace UiPath.Robot.Api
     /// <summary>The output arguments of a finished job.</summary>
     public class JobOutput
     {
+        public JobOutput()
+        {
+        }
+
+        public JobOutput(IDictionary<string, object> arguments) => Arguments = arguments;
+
         public IDictionary<string, object> Arguments { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace UiPath.Service.Api
     /// <summary>
     /// Also registers the caller's callback, which then receives the service's events.
     /// </summary>
-    public class RefreshStatusParameters : Message
+    public class RefreshStatusParameters : ClientProcessMessage
     {
         /// <summary>Asks the service to read the process list from the server again.</summary>
         public bool ForceProcessListUpdate { get; set; }
@@ -71,6 +71,9 @@ namespace UiPath.Service.Api
 
         /// <summary>The session to run in instead of the process's own setting; null keeps it.</summary>
         public TargetSession? TargetSessionOverride { get; set; }
+
+        /// <summary>The job's input arguments; null gives none.</summary>
+        public System.Collections.Generic.IDictionary<string, object> Arguments { get; set; }
     }
 
     public class JobParameters
@@ -105,9 +108,26 @@ namespace UiPath.Service.Api
             Key = key;
         }
 
+        public ProcessData(string name, string version, string key, string folderName, string folderPath,
+            string description, string inputArguments, bool alwaysRunning) : this(name, version, key)
+        {
+            FolderName = folderName;
+            FolderPath = folderPath;
+            Description = description;
+            InputArguments = inputArguments;
+            AlwaysRunning = alwaysRunning;
+        }
+
         public string Name { get; }
         public string Version { get; }
         public string Key { get; }
+        public string FolderName { get; }
+        public string FolderPath { get; }
+        public string Description { get; }
+        /// <summary>The process's input arguments, as the server describes them.</summary>
+        public string InputArguments { get; }
+        /// <summary>Started again whenever it ends.</summary>
+        public bool AlwaysRunning { get; }
     }
 
     public enum ProcessInstallationState
@@ -117,6 +137,9 @@ namespace UiPath.Service.Api
         NeedsUpdate,
         Ready,
         UpToDate,
+        /// <summary>The user host's names (part 106): installing is downloading, installed is up to date.</summary>
+        Installing = Downloading,
+        Installed = UpToDate,
     }
 
     public class LocalProcessInformation
@@ -168,6 +191,8 @@ namespace UiPath.Service.Api
         Running,
         Paused,
         Stopping,
+        /// <summary>The user host's name (part 106) of a job that runs, not paused.</summary>
+        Normal = Running,
     }
 
     /// <summary>Whether a job runs with the user's desktop in front of it.</summary>
@@ -186,6 +211,23 @@ namespace UiPath.Service.Api
 
     public class ProjectDetails
     {
+        public ProjectDetails()
+        {
+        }
+
+        public ProjectDetails(InputArgumentSchema[] inputArguments, bool readyForPiP, TargetSession startSession)
+        {
+            InputArguments = inputArguments;
+            ReadyForPiP = readyForPiP;
+            StartSession = startSession;
+        }
+
+        public InputArgumentSchema[] InputArguments { get; }
+        /// <summary>The project was checked to run in the picture-in-picture session.</summary>
+        public bool ReadyForPiP { get; }
+        /// <summary>The session its jobs start in.</summary>
+        public TargetSession StartSession { get; }
+
         public string Name { get; set; }
         public string Description { get; set; }
         public string Version { get; set; }
@@ -204,8 +246,10 @@ namespace UiPath.Service.Api
     public class JobCompletedEventArgs
     {
         public JobData Job { get; set; }
+        /// <summary>One of <see cref="CompletedStatus"/>.</summary>
+        public string Status { get; set; }
         /// <summary>Why the job failed; null when it did not.</summary>
-        public Exception Exception { get; set; }
+        public Error Exception { get; set; }
     }
 
     public enum RobotStatus
@@ -216,6 +260,12 @@ namespace UiPath.Service.Api
         Licensed,
         ConnectionFailed,
         Unlicensed,
+        /// <summary>The user host's names (part 106) of the same states.</summary>
+        Offline = Disconnected,
+        Running = Licensed,
+        Paused = ConnectionFailed,
+        Stopped = NotAvailable,
+        NoProcesses = Unlicensed,
     }
 
     public class RobotStatusChangedEventArgs

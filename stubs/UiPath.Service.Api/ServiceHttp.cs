@@ -17,14 +17,19 @@ namespace UiPath.Service.Api
 
         public BearerTokenHandler(Func<bool, CancellationToken, Task<string>> getToken) : base(new HttpClientHandler()) => _getToken = getToken;
 
+        /// <summary>Over the given handler; a null token sends the request without one.</summary>
+        public BearerTokenHandler(HttpMessageHandler innerHandler, Func<bool, CancellationToken, Task<string>> getToken) : base(innerHandler) => _getToken = getToken;
+
+        private static AuthenticationHeaderValue Bearer(string token) => token == null ? null : new AuthenticationHeaderValue("Bearer", token);
+
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", await _getToken(false, cancellationToken));
+            request.Headers.Authorization = Bearer(await _getToken(false, cancellationToken));
             var response = await base.SendAsync(request, cancellationToken);
             if (response.StatusCode != HttpStatusCode.Unauthorized)
                 return response;
             response.Dispose();
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", await _getToken(true, cancellationToken));
+            request.Headers.Authorization = Bearer(await _getToken(true, cancellationToken));
             return await base.SendAsync(request, cancellationToken);
         }
     }

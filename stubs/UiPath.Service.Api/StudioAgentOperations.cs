@@ -30,8 +30,10 @@ namespace UiPath.Service.Api
     }
 
     /// <summary>A call made on behalf of the client process that sends it.</summary>
-    public class ClientProcessMessage
+    public class ClientProcessMessage : Message
     {
+        /// <summary>The process that makes the call.</summary>
+        public int ClientPid { get; set; } = System.Diagnostics.Process.GetCurrentProcess().Id;
     }
 
     public class GetAccessTokenStudioArgs

@@ -10,14 +10,15 @@ namespace UiPath.Service.Api
     public interface IStudioOperations
     {
         /// <summary>The robot's information as the service holds it, without asking the server.</summary>
-        Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message);
+        Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message, System.Threading.CancellationToken ct = default);
 
         Task<RobotInfo> GetRobotInfo(ClientProcessMessage message);
     }
 
     public interface ISettingsOperations
     {
-        Task DisconnectFromServer();
+        /// <summary>The message carries the caller (the user host hands on its own caller's).</summary>
+        Task DisconnectFromServer(Message message = null);
 
         Task<string> GetOrchestratorUrl();
 
@@ -48,16 +49,33 @@ namespace UiPath.Service.Api
 
         /// <summary>The kind of licence the robot holds; null while it holds none.</summary>
         public RobotType? RobotType { get; set; }
+
+        /// <summary>Why the robot holds no licence; null when it does.</summary>
+        public Error LicenseException { get; set; }
+
+        public bool OrchestratorMandatesLocalLicense { get; set; }
+
+        public bool IsOrchestratorCommunityEdition { get; set; }
     }
 
     public class RobotInfoChangedArgs : EventArgs
     {
+        public RobotInfoChangedArgs() : this(new RobotInfo())
+        {
+        }
+
         public RobotInfoChangedArgs(RobotInfo robotInfo)
         {
             RobotInfo = robotInfo;
         }
 
         public RobotInfo RobotInfo { get; }
+
+        public bool Offline
+        {
+            get => RobotInfo.Offline;
+            set => RobotInfo.Offline = value;
+        }
     }
 
     public enum RobotType

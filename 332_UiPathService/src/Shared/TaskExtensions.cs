@@ -1,6 +1,6 @@
 namespace UiPath.Shared.Threading
 {
-    public static class TaskExtensions
+    internal static class TaskExtensions
     {
         /// <summary>
         /// Traces the task's failure, if any, without waiting for it.

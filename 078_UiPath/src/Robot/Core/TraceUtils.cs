@@ -7,6 +7,15 @@ namespace UiPath.Robot.Core;
 public static class TraceUtils
 {
     /// <summary>
+    /// The process's trace listeners pass only what the level lets through.
+    /// </summary>
+    public static void SetTraceFilter(System.Diagnostics.SourceLevels level)
+    {
+        foreach (System.Diagnostics.TraceListener listener in System.Diagnostics.Trace.Listeners)
+            listener.Filter = new System.Diagnostics.EventTypeFilter(level);
+    }
+
+    /// <summary>
     /// A step whose timing matters (a job's start, a connection), traced as information.
     /// </summary>
     public static void TracePerformanceEvent(string message) =>

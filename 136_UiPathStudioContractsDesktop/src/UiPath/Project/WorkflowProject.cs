@@ -19,6 +19,8 @@ namespace UiPath.Project
 
         public ProjectArguments Arguments { get; set; }
 
+        public ProjectData.RuntimeOptions RuntimeOptions { get; set; } = new ProjectData.RuntimeOptions();
+
         /// <summary>Every dependency is installed again when the project is restored.</summary>
         public bool MustRestoreAllDependencies { get; set; }
 

@@ -87,6 +87,19 @@ namespace UiPath.Service.Core
         public string ProcessName { get; set; }
 
         public UserIdentity User { get; set; }
+
+        public ExecutionStatus ExecutionStatus { get; set; }
+
+        public string StatusText { get; set; }
+
+        public UiPath.Service.Api.ForegroundStatus ForegroundStatus { get; set; }
+
+        /// <summary>The job's project's runtime options; null when its project is not known.</summary>
+        public UiPath.Project.ProjectData.RuntimeOptions ProjectRuntimeOptions { get; set; }
+
+        public PublishedProcess Process { get; set; }
+
+        public string ProjectName { get; set; }
     }
 
     /// <summary>
@@ -95,6 +108,15 @@ namespace UiPath.Service.Core
     public class EndedJobStatus : JobStatus
     {
         public IDictionary<string, object> OutputArguments { get; set; }
+
+        /// <summary>One of <see cref="UiPath.Service.Api.CompletedStatus"/>.</summary>
+        public string Status { get; set; }
+
+        public JobResult Result { get; set; }
+
+        public PublishedProcess Process { get; set; }
+
+        public string ProjectName { get; set; }
     }
 
     public class ShutdownEventArgs : EventArgs

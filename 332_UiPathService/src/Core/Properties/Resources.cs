@@ -7,19 +7,35 @@ namespace UiPath.Service.Core.Properties
     /// The robot service's messages, from Resources.resx. The product's own texts are not in the sources: these are
     /// plain English texts.
     /// </summary>
-    internal static class Resources
+    public static class Resources
     {
         private static ResourceManager _resourceManager;
 
-        internal static ResourceManager ResourceManager =>
+        public static ResourceManager ResourceManager =>
             _resourceManager ??= new ResourceManager("UiPath.Service.Core.Properties.Resources", typeof(Resources).Assembly);
 
-        internal static CultureInfo Culture { get; set; }
+        public static CultureInfo Culture { get; set; }
 
-        internal static string Robot_LocalLicenseMissing => ResourceManager.GetString("Robot_LocalLicenseMissing", Culture);
+        public static string Robot_LocalLicenseMissing => ResourceManager.GetString("Robot_LocalLicenseMissing", Culture);
 
-        internal static string Robot_InvalidSmartCardUsage => ResourceManager.GetString("Robot_InvalidSmartCardUsage", Culture);
+        public static string Robot_InvalidSmartCardUsage => ResourceManager.GetString("Robot_InvalidSmartCardUsage", Culture);
 
-        internal static string Robot_FailedInstallPackage => ResourceManager.GetString("Robot_FailedInstallPackage", Culture);
+        public static string Robot_FailedInstallPackage => ResourceManager.GetString("Robot_FailedInstallPackage", Culture);
+
+        public static string OrchestratorController_CannotAuthOffline => ResourceManager.GetString("OrchestratorController_CannotAuthOffline", Culture);
+
+        public static string OrchestratorController_TokenAuthUnavailable => ResourceManager.GetString("OrchestratorController_TokenAuthUnavailable", Culture);
+
+        public static string UserOperations_JobsRunning => ResourceManager.GetString("UserOperations_JobsRunning", Culture);
+
+        public static string InteractiveCloud_DisabledTenant => ResourceManager.GetString("InteractiveCloud_DisabledTenant", Culture);
+
+        public static string SignInRequired => ResourceManager.GetString("SignInRequired", Culture);
+
+        public static string InteractiveConnectNotSupported => ResourceManager.GetString("InteractiveConnectNotSupported", Culture);
+
+        public static string InvalidServiceUrl => ResourceManager.GetString("InvalidServiceUrl", Culture);
+
+        public static string ProcessService_ProcessNotInstalled => ResourceManager.GetString("ProcessService_ProcessNotInstalled", Culture);
     }
 }

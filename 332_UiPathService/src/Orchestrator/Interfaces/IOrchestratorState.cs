@@ -7,7 +7,9 @@ namespace UiPath.Service.Orchestrator.Interfaces
     {
         NotConnected,
         Pending,
-        Connected
+        Connected,
+        /// <summary>The robot works without the server.</summary>
+        Offline
     }
 
     /// <summary>

@@ -43,6 +43,9 @@ namespace UiPath.Shared.RequestHandling
     /// </summary>
     public sealed class OrchestratorHttpHandler : RewriteUrlsHandler
     {
+        /// <summary>How long a call to the server may take.</summary>
+        public static readonly System.TimeSpan DefaultTimeout = System.TimeSpan.FromSeconds(100);
+
         public OrchestratorHttpHandler(HttpMessageHandler innerHandler) : base(innerHandler)
         {
         }

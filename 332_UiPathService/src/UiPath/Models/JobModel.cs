@@ -14,7 +14,7 @@ namespace UiPath.Models
         public WorkflowFileInfo WorkflowFile { get; set; }
 
         /// <summary>The process the job runs; null for a job that names no process.</summary>
-        public ProcessModel Process { get; set; }
+        public PublishedProcess Process { get; set; }
 
         /// <summary>Who asked for the job (the server, the assistant, a trigger...).</summary>
         public string InitiatedBy { get; set; }
@@ -24,13 +24,27 @@ namespace UiPath.Models
 
         public UiPath.Shared.TargetFramework TargetFramework { get; set; }
 
+        /// <summary>The server folder of the process.</summary>
+        public long? FolderId { get; set; }
+
+        public string FolderPath { get; set; }
+
+        public System.Collections.Generic.IDictionary<string, object> InputArguments { get; set; }
+
+        /// <summary>The session to run in instead of the process's own setting; null keeps it.</summary>
+        public TargetSession? TargetSessionOverride { get; set; }
+
+        /// <summary>Whether the server is told of the job's run.</summary>
+        public bool NotifyServer { get; set; } = true;
+
         public string NameAndId => $"{ProjectName} ({Id})";
     }
 
     /// <summary>
-    /// A process as a job names it: its key, its package (id and version) and the feed that serves it.
+    /// A process published to the robot, as a job names it: its key, its package (id and version),
+    /// the feed that serves it, its name and server folder, and its settings.
     /// </summary>
-    public class ProcessModel
+    public class PublishedProcess
     {
         public string ProcessKey { get; set; }
 
@@ -39,6 +53,32 @@ namespace UiPath.Models
         public string PackageVersion { get; set; }
 
         public string FeedUrl { get; set; }
+
+        public string ProcessName { get; set; }
+
+        public string ProcessDescription { get; set; }
+
+        /// <summary>The process's input arguments, as the server describes them.</summary>
+        public string InputArguments { get; set; }
+
+        public long? FolderId { get; set; }
+
+        public string FolderName { get; set; }
+
+        public string FolderPath { get; set; }
+
+        public ProcessSettings ProcessSettings { get; set; } = new ProcessSettings();
+
+        public UiPath.NuGet.Package ToPackage() => new UiPath.NuGet.Package(PackageId, PackageVersion);
+    }
+
+    public class ProcessSettings
+    {
+        /// <summary>Started by the agent when a new session begins.</summary>
+        public bool AutoStartProcess { get; set; }
+
+        /// <summary>Started again whenever it ends.</summary>
+        public bool AlwaysRunning { get; set; }
     }
 
     /// <summary>
@@ -46,6 +86,10 @@ namespace UiPath.Models
     /// </summary>
     public class WorkflowFileInfo
     {
+        public WorkflowFileInfo(string packageId, string version) : this(packageId, version, null)
+        {
+        }
+
         public WorkflowFileInfo(string packageId, string version, string directory)
         {
             PackageId = packageId;
@@ -69,8 +113,38 @@ namespace UiPath.Models
         public System.Collections.Generic.IDictionary<string, object> OutputArguments { get; set; }
         public Exception Error { get; set; }
 
+        private string _status;
+
+        /// <summary>One of <see cref="UiPath.Service.Api.CompletedStatus"/>: faulted when there is an error.</summary>
+        public string Status
+        {
+            get => _status ?? (Error != null ? UiPath.Service.Api.CompletedStatus.Faulted : UiPath.Service.Api.CompletedStatus.Successful);
+            set => _status = value;
+        }
+
+        /// <summary>The error as the robot's clients get it.</summary>
+        public UiPath.Service.Api.Error Exception => Error == null ? null : new UiPath.Service.Api.Error(Error);
+
+        public UiPath.Service.Api.FaultedDetails FaultedDetails { get; set; }
+
+        /// <summary>Where the job was suspended; null for a job that ran to its end.</summary>
+        public SuspendedInfo SuspendedInfo { get; set; }
+
+        public System.Collections.Generic.IDictionary<string, object> GetSimpleOutput() =>
+            OutputArguments as System.Collections.Generic.Dictionary<string, object> ?? new System.Collections.Generic.Dictionary<string, object>(OutputArguments ?? new System.Collections.Generic.Dictionary<string, object>());
+
+        public string GetSimpleSerializedOutput() => Newtonsoft.Json.JsonConvert.SerializeObject(GetSimpleOutput());
+
+        public static JobResult CanceledResult(Guid jobId, Exception exception) =>
+            new JobResult { JobId = jobId, Error = exception, Status = UiPath.Service.Api.CompletedStatus.Canceled };
+
         public static JobResult CompletedResult(Guid jobId, System.Collections.Generic.IDictionary<string, object> outputArguments) =>
             new JobResult { JobId = jobId, Completed = true, OutputArguments = outputArguments };
+    }
+
+    public class SuspendedInfo
+    {
+        public Guid InstanceId { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,31 @@
+using Microsoft.Extensions.DependencyInjection;
+using UiPath.CoreIpc;
+using UiPath.Service.Api;
+
+namespace UiPath.Service.Core
+{
+    /// <summary>
+    /// The robot services that the user's host (part 106) runs itself when no robot service is
+    /// installed, and the endpoints it serves them on.
+    /// </summary>
+    public static class UserHostRegistration
+    {
+        /// <summary>The robot service's own services, hosted in the user's process.</summary>
+        public static IServiceCollection AddFrameworkRobotServices(this IServiceCollection services) =>
+            services.AddCoreRobotServices();
+
+        /// <summary>The attended service's endpoint on the robot services pipe, with its callbacks to the user's host.</summary>
+        public static ServiceHostBuilder AddAttendedServiceEndpoint(this ServiceHostBuilder host) =>
+            host.AddEndpoint<IAttendedService, IAttendedEvents>();
+
+        /// <summary>The robot's settings operations, for the user's clients.</summary>
+        public static ServiceHostBuilder AddSettingsEndpoint(this ServiceHostBuilder host) =>
+            host.AddEndpoint<ISettingsOperations>();
+
+        /// <summary>
+        /// The sign-in's own endpoint on the pipe. Its contract is not in the sources: the user's
+        /// sign-in is served by the user operations' endpoint, and nothing is added here.
+        /// </summary>
+        public static ServiceHostBuilder AddOidcEndpoint(this ServiceHostBuilder host, string pipeName) => host;
+    }
+}

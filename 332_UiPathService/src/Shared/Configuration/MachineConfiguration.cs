@@ -1,0 +1,39 @@
+using System;
+using Microsoft.Win32;
+
+namespace UiPath.Shared.Configuration
+{
+    /// <summary>
+    /// How the robot is installed on this machine.
+    /// </summary>
+    public static class MachineConfiguration
+    {
+        public const string RobotServiceName = "UiRobotSvc";
+
+        /// <summary>True when the robot's Windows service is registered; never on other systems.</summary>
+        public static bool IsServiceInstalled
+        {
+            get
+            {
+                if (!OperatingSystem.IsWindows())
+                    return false;
+                using var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + RobotServiceName);
+                return key != null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The robot's settings shared by its programs.
+    /// </summary>
+    public static class SharedAppConfiguration
+    {
+        public static TelemetrySettings TelemetrySettings { get; } = new TelemetrySettings();
+    }
+
+    public class TelemetrySettings
+    {
+        /// <summary>Telemetry is sent unless the user turned it off.</summary>
+        public bool IsEnabled { get; set; } = true;
+    }
+}
