@@ -2,7 +2,8 @@
 // (part 106) serves to its client processes over the user's pipe — the designer's job runs and
 // tokens, the signed-in user's operations, the interactive connect flow, assistant telemetry — and
 // the callbacks it raises, with their messages and a job's completed statuses and error. Written
-// from part 106's callers; the user host implements the operations.
+// from part 106's callers; the user host implements the operations. The signed-in user's state is
+// part 241's (UserInfoWrapper).
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -93,36 +94,6 @@ namespace UiPath.Service.Api
         Task<bool> IsTelemetryEnabled();
 
         Task TrackEvent(string eventName, string jsonPayload);
-    }
-
-    public enum UserInfoState
-    {
-        /// <summary>No sign-in is possible: the robot's server offers none.</summary>
-        Unavailable,
-        NotConnected,
-        Connected,
-        Expired,
-    }
-
-    /// <summary>The signed-in user as the user's clients see it.</summary>
-    public class UserInfoWrapper
-    {
-        public UserInfoWrapper(UserInfoState state, UserInfo userInfo = null)
-        {
-            State = state;
-            UserInfo = userInfo;
-        }
-
-        public UserInfoState State { get; }
-        public UserInfo UserInfo { get; }
-
-        public static UserInfoWrapper Unavailable() => new UserInfoWrapper(UserInfoState.Unavailable);
-
-        public static UserInfoWrapper FromSessionInfo(UserSession session) => new UserInfoWrapper(
-            session.State == SessionState.LoggedIn ? UserInfoState.Connected
-            : session.State == SessionState.Expired ? UserInfoState.Expired
-            : UserInfoState.NotConnected,
-            session.User);
     }
 
     public interface IUserOperations

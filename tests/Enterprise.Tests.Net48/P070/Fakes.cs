@@ -60,7 +60,7 @@ namespace Enterprise.Tests.P070
     {
         public RobotInfo Info { get; set; } = new RobotInfo { RobotType = RobotType.StudioPro };
         public Exception Failure { get; set; }
-        public Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message) => Failure != null ? throw Failure : Task.FromResult(Info);
+        public Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message, System.Threading.CancellationToken ct = default) => Failure != null ? throw Failure : Task.FromResult(Info);
         public Task<RobotInfo> GetRobotInfo(ClientProcessMessage message) => GetRobotInfoCore(message);
     }
 
