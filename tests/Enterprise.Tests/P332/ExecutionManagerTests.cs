@@ -70,7 +70,7 @@ namespace Enterprise.Tests.P332
             Id = Guid.NewGuid(),
             ProjectName = package,
             TargetFramework = UiPath.Shared.TargetFramework.Net6,
-            Process = new ProcessModel { ProcessKey = "key", PackageId = package, PackageVersion = "1.0.0", FeedUrl = feed },
+            Process = new PublishedProcess { ProcessKey = "key", PackageId = package, PackageVersion = "1.0.0", FeedUrl = feed },
         };
 
         private static StartJobArgs Args(JobModel job) =>
