@@ -101,16 +101,13 @@ namespace UiPath.Service.Api
     /// <summary>A process published to the robot.</summary>
     public class ProcessData
     {
-        public ProcessData(string name, string version, string key)
+        /// <summary>One constructor, which the pipe's serializer also uses.</summary>
+        public ProcessData(string name, string version, string key, string folderName = null, string folderPath = null,
+            string description = null, string inputArguments = null, bool alwaysRunning = false)
         {
             Name = name;
             Version = version;
             Key = key;
-        }
-
-        public ProcessData(string name, string version, string key, string folderName, string folderPath,
-            string description, string inputArguments, bool alwaysRunning) : this(name, version, key)
-        {
             FolderName = folderName;
             FolderPath = folderPath;
             Description = description;
@@ -222,11 +219,11 @@ namespace UiPath.Service.Api
             StartSession = startSession;
         }
 
-        public InputArgumentSchema[] InputArguments { get; }
+        public InputArgumentSchema[] InputArguments { get; set; }
         /// <summary>The project was checked to run in the picture-in-picture session.</summary>
-        public bool ReadyForPiP { get; }
+        public bool ReadyForPiP { get; set; }
         /// <summary>The session its jobs start in.</summary>
-        public TargetSession StartSession { get; }
+        public TargetSession StartSession { get; set; }
 
         public string Name { get; set; }
         public string Description { get; set; }

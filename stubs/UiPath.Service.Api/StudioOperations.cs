@@ -69,7 +69,7 @@ namespace UiPath.Service.Api
             RobotInfo = robotInfo;
         }
 
-        public RobotInfo RobotInfo { get; }
+        public RobotInfo RobotInfo { get; set; }
 
         public bool Offline
         {

@@ -23,6 +23,10 @@ namespace UiPath.Service.Api
     /// <summary>An exception as it is handed to another process: its type, message and stack.</summary>
     public class Error
     {
+        public Error()
+        {
+        }
+
         public Error(Exception exception)
         {
             Type = exception.GetType().FullName;
@@ -30,9 +34,9 @@ namespace UiPath.Service.Api
             StackTrace = exception.StackTrace;
         }
 
-        public string Type { get; }
-        public string Message { get; }
-        public string StackTrace { get; }
+        public string Type { get; set; }
+        public string Message { get; set; }
+        public string StackTrace { get; set; }
 
         public override string ToString() => StackTrace == null ? $"{Type}: {Message}" : $"{Type}: {Message}{Environment.NewLine}{StackTrace}";
 
