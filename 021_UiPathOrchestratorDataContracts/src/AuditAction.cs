@@ -9,4 +9,6 @@ public enum AuditAction
     Create,
     Update,
     Delete,
+    Modified,
+    Deleted,
 }

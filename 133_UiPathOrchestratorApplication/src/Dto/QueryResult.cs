@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Microsoft.AspNetCore.OData.Results;
 
 namespace UiPath.Orchestrator.Application.Dto
 {
@@ -23,11 +22,5 @@ namespace UiPath.Orchestrator.Application.Dto
     {
         public static QueryResult<T> Create<T>(IEnumerable<T> data, long totalEntitiesNumber) =>
             new QueryResult<T>(data, (int)totalEntitiesNumber);
-
-        /// <summary>
-        /// The page as an OData response: its items and the count of all matches, no next-page link.
-        /// </summary>
-        public static PageResult<T> ToPageResult<T>(this QueryResult<T> result) =>
-            new PageResult<T>(result.Data, null, result.TotalEntitiesNumber);
     }
 }

@@ -7,6 +7,8 @@ using Castle.DynamicProxy;
 using Enterprise.Tests.P007;
 using Enterprise.Tests.P067;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.OData;
+using UiPath.Orchestrator.Application.Dto.CredentialStores;
 using UiPath.Orchestrator.Application.Dto;
 using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Application.OData;
@@ -16,7 +18,7 @@ using AttemptDto = UiPath.Orchestrator.Application.Dto.UserLoginAttempts.UserLog
 
 namespace Enterprise.Tests.P303;
 
-/// <summary>The message templates and user login attempts OData controllers over recorded services.</summary>
+/// <summary>The message templates, user login attempts and credential store hosts OData controllers over recorded services.</summary>
 public class ODataControllersTests
 {
     [Fact]
@@ -67,5 +69,36 @@ public class ODataControllersTests
         Assert.Equal("Users.View", Assert.Single(asked));
         granted = true;
         Assert.Equal(1, (await controller.Get(8, options)).Count);
+    }
+
+    [Fact]
+    public async Task Credential_store_hosts_reject_an_invalid_query_before_the_service_and_delete_answers_204()
+    {
+        var calls = new List<IInvocation>();
+        var host = new CredentialStoreHostDto { Id = 4, Name = "vault" };
+        var service = Proxy.Of<ICredentialStoreHostsService>(call =>
+        {
+            calls.Add(call);
+            return call.Method.Name switch
+            {
+                "FindAllAsync" => Task.FromResult(new QueryResult<CredentialStoreHostDto>(new[] { host }, 2)),
+                "GetInstanceAsync" => Task.FromResult(host),
+                _ => Task.CompletedTask
+            };
+        });
+        var controller = new CredentialStoreHostsController(service);
+
+        var page = await controller.Get(new QueryOptions<CredentialStoreHostDto>("?$top=1").ODataQueryOptions);
+        Assert.Equal(2, page.Count);
+        Assert.Equal(1, ((IQueryOptions<CredentialStoreHostDto, long>)calls[0].Arguments[0]).Top);
+
+        var tooLong = string.Join(" or ", Enumerable.Repeat("Name eq 'a'", 60));
+        await Assert.ThrowsAsync<ODataException>(() => controller.Get(QueryOptions<CredentialStoreHostDto>.Filter(tooLong).ODataQueryOptions));
+        Assert.Single(calls);
+
+        var one = Assert.IsType<OkObjectResult>(await controller.Get(4, new QueryOptions<CredentialStoreHostDto>("").ODataQueryOptions));
+        Assert.Same(host, one.Value);
+        Assert.IsType<NoContentResult>(await controller.Delete(4, true));
+        Assert.Equal(new object[] { 4L, true }, calls.Last().Arguments);
     }
 }

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNet.OData;
-using Microsoft.AspNet.OData.Query;
-using Microsoft.AspNet.OData.Routing;
+using Microsoft.AspNetCore.OData.Formatter;
+using Microsoft.AspNetCore.OData.Query;
+using Microsoft.AspNetCore.OData.Results;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Annotations;
 using UiPath.Orchestrator.Application.Attributes;
@@ -15,6 +16,7 @@ using UiPath.Orchestrator.Web.Common.Controllers;
 using UiPath.Orchestrator.Web.Common.Extensions;
 using Abp.Domain.Uow;
 using NSwag.Annotations;
+using SwaggerResponseAttribute = Swashbuckle.AspNetCore.Annotations.SwaggerResponseAttribute;
 
 namespace UiPath.Orchestrator.Web.Api.OData.Controllers
 {
@@ -22,7 +24,6 @@ namespace UiPath.Orchestrator.Web.Api.OData.Controllers
     /// Every action needs the OR.Settings scope on top of its own platform-scoped permission below.
     /// </summary>
     [OAuthAuthorize("OR.Settings")]
-    [ODataRoutePrefix("CredentialStoreHosts")]
     [InternalApi]
     public class CredentialStoreHostsController : BaseODataController
     {
