@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Net6Windows;
+
+public class ModernPropertyViewModel
+{
+}

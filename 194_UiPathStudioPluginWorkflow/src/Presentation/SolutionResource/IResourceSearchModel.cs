@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Presentation.SolutionResource;
+
+public interface IResourceSearchModel
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
+
+public interface IReadWorkflowProjectResult
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
+
+public interface IWorkflowProjectSettingsPageProviderProxy
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
+
+public interface IProjectCleanupServiceProjectEndpoint
+{
+}

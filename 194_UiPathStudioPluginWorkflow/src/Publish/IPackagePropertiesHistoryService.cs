@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Publish;
+
+public interface IPackagePropertiesHistoryService
+{
+}

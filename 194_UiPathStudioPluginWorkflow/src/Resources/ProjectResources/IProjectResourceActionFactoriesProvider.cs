@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources;
+
+public interface IProjectResourceActionFactoriesProvider
+{
+}

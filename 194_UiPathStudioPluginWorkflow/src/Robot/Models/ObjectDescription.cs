@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Robot.Models;
+
+public class ObjectDescription
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
+
+public class ActivityAnalytics
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+
+public class ExpressionContext
+{
+}

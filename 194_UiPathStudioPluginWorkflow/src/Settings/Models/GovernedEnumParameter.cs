@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Settings.Models;
+
+public class GovernedEnumParameter<T>
+{
+}

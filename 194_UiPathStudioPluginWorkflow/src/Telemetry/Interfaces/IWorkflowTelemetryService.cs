@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Telemetry.Interfaces;
+
+public interface IWorkflowTelemetryService
+{
+}

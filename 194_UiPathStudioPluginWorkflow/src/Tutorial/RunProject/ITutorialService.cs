@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Tutorial.RunProject;
+
+public interface ITutorialService
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+
+public class CustomEntityCompilerResult
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Interfaces;
+
+public interface IJitAssemblySchemaReader
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Widgets.NetCoreWindows.ViewModels.CollectionDialog;
+
+public class PropertyWrapper
+{
+}

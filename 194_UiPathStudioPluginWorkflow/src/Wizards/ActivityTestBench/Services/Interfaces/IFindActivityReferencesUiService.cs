@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Wizards.ActivityTestBench.Services.Interfaces;
+
+public interface IFindActivityReferencesUiService
+{
+}

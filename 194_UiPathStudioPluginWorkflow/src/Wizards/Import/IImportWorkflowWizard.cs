@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Wizards.Import;
+
+public interface IImportWorkflowWizard
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
+
+public interface IPackageVersionsService
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Business;
+
+public interface IDesignerDecoratorService
+{
+}

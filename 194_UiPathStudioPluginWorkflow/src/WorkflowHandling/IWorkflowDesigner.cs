@@ -1,0 +1,45 @@
+using System.Activities;
+using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
+using System.Activities.Presentation.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Breakpoints.Models;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
+
+namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+
+/// <summary>
+/// A workflow designer kept by the designer repository: loads a file, hands out the services of
+/// its editing context, saves, and tells when its workflow changes.
+/// </summary>
+public interface IWorkflowDesigner
+{
+    string UniqueId { get; }
+
+    string FilePath { get; }
+
+    EditingContext Context { get; }
+
+    event EventHandler<WorkflowEventArgs> WorkflowChanged;
+
+    T GetService<T>() where T : class;
+
+    ModelService GetModelService();
+
+    ModelItem GetRootModelItem();
+
+    ModelItem GetSelectedModelItem();
+
+    ModelItem GetModelItemByIdRef(string idRef);
+
+    IEnumerable<ModelItem> GetAllActivities();
+
+    void Load(string filePath);
+
+    void FastSave(string filePath);
+
+    void UpdateIdRefs();
+
+    void InsertActivities(IEnumerable<Activity> activities, ActivityLocation location);
+
+    void RaiseWorkflowChangedEvent(bool logSaveActivityUsageAnalytics);
+}

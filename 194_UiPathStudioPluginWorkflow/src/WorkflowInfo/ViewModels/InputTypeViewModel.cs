@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.ViewModels;
+
+public class InputTypeViewModel
+{
+}

@@ -1,0 +1,5 @@
+namespace UiPath.Studio.Plugin.Workflow.Wrappers;
+
+public class WindowWrapperBase
+{
+}
