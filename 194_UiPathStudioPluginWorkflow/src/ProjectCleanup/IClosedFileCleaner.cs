@@ -1,5 +1,8 @@
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 
-public interface IClosedFileCleaner
+/// <summary>
+/// Cleans a workflow file that is not open in a designer.
+/// </summary>
+public interface IClosedFileCleaner : IFileCleaner
 {
 }

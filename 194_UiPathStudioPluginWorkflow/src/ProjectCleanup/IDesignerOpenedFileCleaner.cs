@@ -1,5 +1,8 @@
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 
-public interface IDesignerOpenedFileCleaner
+/// <summary>
+/// Cleans a workflow file that is open in a designer, through the designer's model, and saves it.
+/// </summary>
+public interface IDesignerOpenedFileCleaner : IClosedFileCleaner
 {
 }

@@ -27,6 +27,9 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         private readonly IExpressionValidator _validator;
         private readonly Dictionary<Type, List<object>> _providersMap = new Dictionary<Type, List<object>>();
 
+        /// <summary>Raised when LoadProviders has registered the providers of the loaded packages.</summary>
+        public event EventHandler ProvidersLoaded;
+
         public ExpressionService(IExpressionTokenizer tokenizer, IExpressionValidator validator)
         {
             _tokenizer = tokenizer;
@@ -124,6 +127,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                     TryRegisterProviderCollectionFromExtendedSource((Dictionary<string, object>)extendedBusinessPackageDescriptor.Repository);
                 }
             }
+
+            ProvidersLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
-using UiPath.Studio.Plugin.Workflow.NetCoreWindows.Widgets.DialogWidgetViewModels;
+using UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DialogWidgetViewModels;
 using UiPath.Studio.Workflow.Shared;
 
 namespace UiPath.Studio.Plugin.Workflow.NetCoreWindows.Widgets.DictionaryWidget;

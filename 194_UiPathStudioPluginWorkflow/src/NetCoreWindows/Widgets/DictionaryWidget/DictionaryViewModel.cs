@@ -12,7 +12,7 @@ using UiPath.Shared;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
-using UiPath.Studio.Plugin.Workflow.NetCoreWindows.Widgets.DialogWidgetViewModels;
+using UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DialogWidgetViewModels;
 using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 

@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Models;
-
-public enum ConnectionUiType
-{
-}

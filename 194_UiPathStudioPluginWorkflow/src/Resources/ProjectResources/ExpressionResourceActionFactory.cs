@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources;
-
-public class ExpressionResourceActionFactory
-{
-}

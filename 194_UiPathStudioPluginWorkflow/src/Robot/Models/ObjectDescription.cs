@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Robot.Models;
-
-public class ObjectDescription
-{
-}

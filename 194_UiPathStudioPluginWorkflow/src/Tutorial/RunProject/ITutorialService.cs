@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Tutorial.RunProject;
-
-public interface ITutorialService
-{
-}

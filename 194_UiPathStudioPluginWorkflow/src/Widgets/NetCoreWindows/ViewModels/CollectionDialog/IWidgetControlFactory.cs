@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Widgets.NetCoreWindows.ViewModels.CollectionDialog;
-
-public interface IWidgetControlFactory
-{
-}

@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services.Interfaces;
-
-public class InvokableArgument
-{
-}
