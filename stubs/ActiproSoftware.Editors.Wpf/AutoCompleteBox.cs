@@ -3,6 +3,9 @@
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/editors", "ActiproSoftware.Windows.Controls.Editors")]
 
 namespace ActiproSoftware.Windows.Controls.Editors
 {

@@ -24,4 +24,14 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     public class TextBox : System.Windows.Controls.TextBox
     {
     }
+
+    /// <summary>The ribbon's combo box: a plain combo box.</summary>
+    public class ComboBox : System.Windows.Controls.ComboBox
+    {
+    }
+
+    /// <summary>The ribbon's button: a plain button.</summary>
+    public class Button : System.Windows.Controls.Button
+    {
+    }
 }

@@ -48,3 +48,19 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         }
     }
 }
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+{
+    /// <summary>The drop-down of the symbols declared in the editor's document, for the editor it names (a combo box here).</summary>
+    public class NavigableSymbolSelector : ComboBox
+    {
+        public static readonly System.Windows.DependencyProperty SyntaxEditorProperty = System.Windows.DependencyProperty.Register(
+            nameof(SyntaxEditor), typeof(SyntaxEditor), typeof(NavigableSymbolSelector));
+
+        public SyntaxEditor SyntaxEditor
+        {
+            get => (SyntaxEditor)GetValue(SyntaxEditorProperty);
+            set => SetValue(SyntaxEditorProperty, value);
+        }
+    }
+}

@@ -17,7 +17,8 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         {
             CommandBindings.Add(new CommandBinding(WizardCommands.NextPage, (s, e) => GoToNextPage(e.Parameter as WizardPage ?? SelectedItem as WizardPage)));
             CommandBindings.Add(new CommandBinding(WizardCommands.PreviousPage, (s, e) => SelectedIndex = Math.Max(0, SelectedIndex - 1)));
-            CommandBindings.Add(new CommandBinding(WizardCommands.Finish, (s, e) => RaiseEvent(new System.Windows.RoutedEventArgs(FinishEvent, this))));
+            CommandBindings.Add(new CommandBinding(WizardCommands.Finish, (s, e) => RaiseFinish(SelectedItem as WizardPage)));
+            CommandBindings.Add(new CommandBinding(WizardCommands.Cancel, (s, e) => RaiseEvent(new System.Windows.RoutedEventArgs(CancelEvent, this))));
         }
 
         /// <summary>Raised by the finish command.</summary>
@@ -30,6 +31,16 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             remove => RemoveHandler(FinishEvent, value);
         }
 
+        /// <summary>Raised when the wizard is cancelled.</summary>
+        public static readonly System.Windows.RoutedEvent CancelEvent = System.Windows.EventManager.RegisterRoutedEvent(
+            nameof(Cancel), System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.RoutedEventHandler), typeof(Wizard));
+
+        public event System.Windows.RoutedEventHandler Cancel
+        {
+            add => AddHandler(CancelEvent, value);
+            remove => RemoveHandler(CancelEvent, value);
+        }
+
         public void GoToPage(WizardPage page)
         {
             if (page != null && Items.Contains(page))
@@ -39,6 +50,19 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         }
 
         public void SetSelectedIndex(int index, WizardPageSelectionFlags flags) => SelectedIndex = index;
+
+        /// <summary>The finish command: the page's finish event first (it bubbles to the wizard's handlers).</summary>
+        private void RaiseFinish(WizardPage page)
+        {
+            if (page != null)
+            {
+                page.RaiseEvent(new System.Windows.RoutedEventArgs(FinishEvent, page));
+            }
+            else
+            {
+                RaiseEvent(new System.Windows.RoutedEventArgs(FinishEvent, this));
+            }
+        }
 
         private void GoToNextPage(WizardPage current)
         {
@@ -79,6 +103,32 @@ namespace ActiproSoftware.Windows.Controls.Wizard
 
         /// <summary>The name of the page that comes after this one, when it is not the next item.</summary>
         public string NextPage { get; set; }
+
+        public static readonly System.Windows.DependencyProperty DescriptionProperty = System.Windows.DependencyProperty.Register(
+            nameof(Description), typeof(string), typeof(WizardPage));
+
+        public static readonly System.Windows.DependencyProperty FinishButtonEnabledProperty = System.Windows.DependencyProperty.Register(
+            nameof(FinishButtonEnabled), typeof(bool), typeof(WizardPage), new System.Windows.PropertyMetadata(true));
+
+        /// <summary>The text shown under the page's title.</summary>
+        public string Description
+        {
+            get => (string)GetValue(DescriptionProperty);
+            set => SetValue(DescriptionProperty, value);
+        }
+
+        public bool FinishButtonEnabled
+        {
+            get => (bool)GetValue(FinishButtonEnabledProperty);
+            set => SetValue(FinishButtonEnabledProperty, value);
+        }
+
+        /// <summary>The wizard's finish event, raised on this page when the wizard finishes while it is shown.</summary>
+        public event System.Windows.RoutedEventHandler Finish
+        {
+            add => AddHandler(Wizard.FinishEvent, value);
+            remove => RemoveHandler(Wizard.FinishEvent, value);
+        }
     }
 
     public static class WizardCommands
@@ -88,6 +138,8 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         public static RoutedUICommand PreviousPage { get; } = new RoutedUICommand("Back", nameof(PreviousPage), typeof(WizardCommands));
 
         public static RoutedUICommand Finish { get; } = new RoutedUICommand("Finish", nameof(Finish), typeof(WizardCommands));
+
+        public static RoutedUICommand Cancel { get; } = new RoutedUICommand("Cancel", nameof(Cancel), typeof(WizardCommands));
     }
 
     [Flags]
