@@ -72,19 +72,6 @@ namespace Enterprise.Tests.P086
         {
             public Events Events { get; } = new Events();
             public T GetService<T>() where T : class => Events as T;
-            public string FilePath => null;
-            public string UniqueId => null;
-            public System.Activities.Presentation.Model.ModelItem GetRootModelItem() => null;
-            public System.Activities.ActivityBuilder GetActivityBuilder() => null;
-            public System.Activities.Presentation.View.DesignerView GetDesignerView() => null;
-            public System.Collections.Generic.IEnumerable<System.Activities.Presentation.Model.ModelItem> GetSelectedItems() => null;
-            public System.Collections.Generic.IEnumerable<System.Activities.Presentation.Model.ModelItem> GetRootVariables() => null;
-            public void RegisterTypes(System.Collections.Generic.IEnumerable<Type> types) { }
-            public void RegisterNamespaces(System.Collections.Generic.IEnumerable<string> namespaces) { }
-            public void AddPreviewCanExecuteHandler(System.Windows.Input.CanExecuteRoutedEventHandler handler) { }
-            public void RemovePreviewCanExecuteHandler(System.Windows.Input.CanExecuteRoutedEventHandler handler) { }
-            public void ExecuteDragBehaviors(System.Windows.DragEventArgs args) { }
-            public void ExecuteDropBehaviors(System.Windows.DragEventArgs args) { }
         }
     }
 }
