@@ -6,6 +6,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Project.Client.Ipc.Services;
 using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 

@@ -7,6 +7,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Publish.ViewModels;
 using UiPath.Studio.Plugin.Workflow.Publish.Views;
 using UiPath.Studio.ProjectPackager.Publish.Models;
+using UiPath.Studio.Plugin.Workflow.Publish.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish
 {

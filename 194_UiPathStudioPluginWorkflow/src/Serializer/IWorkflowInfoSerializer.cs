@@ -1,5 +1,6 @@
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.StudioCommon.ActivitiesMetadata;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Serializer
 {

@@ -1,6 +1,7 @@
 using System.Reflection;
 using UiPath.Studio.Shared.Assemblies;
 using static UiPath.Shared.ExceptionMethods;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

@@ -16,6 +16,7 @@ using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services.Interfaces;
 using System.Activities;
 using Expressions = System.Activities.Expressions;
 using System.Activities.Presentation.Expressions;
+using UiPath.Workflow.Operations.Handling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

@@ -10,6 +10,7 @@ using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
 using UiPath.Studio.Workflow.Shared.Utilities;
 using UiPath.Workflow.Operations.Handling;
+using UiPath.Studio.Plugin.Workflow.Shared.JitCustomTypes;
 using ValidationSettings = UiPath.Studio.Contracts.ValidationSettings;
 
 namespace UiPath.Studio.Plugin.Workflow.Validation;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Activities.Presentation.Model;
 using UiPath.Shared.Workflow;
 using UiPath.Executor.Debugger.Client.Models;
+using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Common.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
 {

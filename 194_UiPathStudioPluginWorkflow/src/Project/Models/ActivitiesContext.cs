@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
 using UiPath.Studio.Workflow.Shared.Interfaces;
-using AssemblyInfo = UiPath.Studio.Shared.Assemblies.IAssemblyInfo;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using AssemblyInfo = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IAssemblyInfo;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Models
 {

@@ -1,5 +1,6 @@
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

@@ -6,6 +6,7 @@ using UiPath.Studio.Activities.Api;
 using UiPath.Studio.Plugin.Workflow.Project.Models;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

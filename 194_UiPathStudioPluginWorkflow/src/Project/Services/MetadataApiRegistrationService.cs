@@ -24,6 +24,7 @@ using UiPath.Studio.Project;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow;
 using UiPath.Studio.Workflow.ActivitiesMetadata;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
 {

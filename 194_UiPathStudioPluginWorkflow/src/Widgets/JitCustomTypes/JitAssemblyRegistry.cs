@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Interf
 using UiPath.Studio.Project.Client.Interfaces;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared.JitCustomTypes;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
 {
