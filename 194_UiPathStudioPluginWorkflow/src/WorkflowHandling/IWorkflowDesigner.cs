@@ -3,6 +3,7 @@ using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Breakpoints.Models;
+using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Search;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling;
@@ -42,4 +43,7 @@ public interface IWorkflowDesigner
     void InsertActivities(IEnumerable<Activity> activities, ActivityLocation location);
 
     void RaiseWorkflowChangedEvent(bool logSaveActivityUsageAnalytics);
+
+    /// <summary>Adds the activity that was dropped on or requested for this designer.</summary>
+    void RequestAddActivity(DroppedActivityEventArgs args);
 }

@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache;
-
-public class ToolboxViewOptions
-{
-}
