@@ -1,5 +1,16 @@
+using System.Activities.Presentation.Model;
+
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
+/// <summary>
+/// The extensions that business activity packages add to the simplified designer: the scope
+/// assistant of a card, and the expression assistants that apply to a property.
+/// </summary>
 public interface IBusinessExtensionsService
 {
+    /// <summary>The assistant of the scope card; null for an activity that is no scope card.</summary>
+    IScopeAssistant GetScopeAssistant(ModelItem activity);
+
+    /// <summary>The assistants offered for the property, the innermost scope's on top.</summary>
+    Stack<ExpressionAssistant> GetAssistantStack(ModelProperty property, Type targetType);
 }

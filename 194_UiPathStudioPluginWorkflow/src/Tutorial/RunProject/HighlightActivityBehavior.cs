@@ -5,6 +5,7 @@ using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Tutorial.Services;
 using UiPath.Studio.Tutorial.Shared.Services;
+using UiPath.Studio.Plugin.Workflow.Tutorial.Services.Model;
 
 namespace UiPath.Studio.Plugin.Workflow.Tutorial.RunProject
 {

@@ -7,6 +7,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Tutorial.Services;
 using UiPath.Studio.Tutorial.Shared.Models;
 using UiPath.Studio.Tutorial.Shared.Services;
+using UiPath.Studio.Plugin.Workflow.Tutorial.Services.Model;
 
 namespace UiPath.Studio.Plugin.Workflow.Tutorial.RunProject
 {

@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Search;
-
-public class NotifiableConcurrentQueue<T>
-{
-}
