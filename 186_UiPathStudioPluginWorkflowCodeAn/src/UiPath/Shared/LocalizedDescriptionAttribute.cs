@@ -8,7 +8,7 @@ namespace UiPath.Shared
     /// A description read from the given resource class by key; a missing key shows as the key itself.
     /// </summary>
     [AttributeUsage(AttributeTargets.All)]
-    internal sealed class LocalizedDescriptionAttribute : DescriptionAttribute
+    public sealed class LocalizedDescriptionAttribute : DescriptionAttribute
     {
         private readonly ResourceManager _resourceManager;
 
