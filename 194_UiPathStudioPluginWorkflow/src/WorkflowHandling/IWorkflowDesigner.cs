@@ -2,7 +2,7 @@ using System.Activities;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
-using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Breakpoints.Models;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Search;
 

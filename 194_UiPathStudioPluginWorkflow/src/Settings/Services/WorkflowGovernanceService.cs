@@ -209,6 +209,24 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
 
         public IGovernedValue<string> DefaultTemplatePublishUrl { get; }
 
+        // The workflow policy of this version has no parameters for these settings, so they are
+        // never governed here; callers read them as "not governed" and keep the user's setting.
+        public IGovernedValue<bool> AnalyzeOnPush => null;
+
+        public IGovernedValue<bool> ExportAnalyzerResults => null;
+
+        public IGovernedValue<bool> EnableDiscoveredActivities => null;
+
+        public IGovernedValue<bool> UseConnectionService => null;
+
+        public IGovernedValue<bool> ShowDataManagerOnly => null;
+
+        public IGovernedValue<bool> ShowPropertiesInline => null;
+
+        public IGovernedValue<bool> SaveToCloudByDefault => null;
+
+        public IGovernedValue<bool> EnableGenerativeAi => null;
+
         /// <summary>
         /// Returns null when the history service is missing or when no location is stored for the
         /// type.

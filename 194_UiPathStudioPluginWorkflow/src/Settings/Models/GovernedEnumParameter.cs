@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Settings.Models;
-
-public class GovernedEnumParameter<T>
-{
-}
