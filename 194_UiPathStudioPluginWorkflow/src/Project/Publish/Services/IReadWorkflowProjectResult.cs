@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
-
-public interface IReadWorkflowProjectResult
-{
-}
