@@ -17,6 +17,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Document;
 using UiPath.Studio.Plugin.Workflow.Shared.FileTemplates.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.UnhandledException.Interfaces;
+using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Plugin.Workflow
 {

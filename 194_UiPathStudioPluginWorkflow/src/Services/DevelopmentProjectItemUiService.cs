@@ -16,6 +16,9 @@ using UiPath.Studio.Plugin.Workflow.Shared.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {
+    // The plug-in's own Contracts namespace would otherwise hide the Studio contracts named below.
+    using Contracts = UiPath.Studio.Contracts;
+
     class DevelopmentProjectItemUiService : IDevelopmentProjectItemUiService, IActionUiService<Contracts.IProjectItem>
     {
         private const string SetAsEntryPointImageUri = "SetAsMainIcon";

@@ -15,6 +15,7 @@ using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.App.Desktop.Commands;
 using Strings = UiPath.Studio.Plugin.Workflow.LocalizationResources.strings;
 using DesktopStrings = UiPath.Studio.App.Desktop.LocalizationResources.strings;
 

@@ -16,6 +16,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Contracts.Project;
+using UiPath.Studio.App.Desktop.Commands;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services
 {

@@ -14,6 +14,7 @@ using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 using UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
 using UiPath.Studio.Shared;
+using UiPath.Studio.App.Desktop.Commands;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 
