@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Publish;
-
-public interface IPublishPropertiesHistoryService
-{
-}
