@@ -18,7 +18,7 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public class SearchResult
     {
-        public SearchResult(SearchResultId id, string name, string description, string[] tags, string locationId, double weight)
+        public SearchResult(SearchResultId id, string name, string description, string[] tags, string locationId, double weight = 0)
         {
             Id = id;
             Name = name;
@@ -32,11 +32,11 @@ namespace UiPath.Studio.Contracts
 
         public string Name { get; }
 
-        public string Description { get; }
+        public string Description { get; set; }
 
         public string[] Tags { get; }
 
-        public string LocationId { get; }
+        public string LocationId { get; set; }
 
         public double Weight { get; }
     }
