@@ -1,3 +1,4 @@
+// Stand-in for the shared library's property-change base: the studio contracts' one under this name.
 namespace UiPath.UI.Shared
 {
     /// <summary>
