@@ -1,8 +1,11 @@
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Plugin.Workflow.Contracts.Search;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Shared;
+using UiPath.Studio.Contracts;
+using UiPath.CoreIpc.Wpf;
 
 namespace UiPath.Studio.Plugin.Workflow.Services;
 

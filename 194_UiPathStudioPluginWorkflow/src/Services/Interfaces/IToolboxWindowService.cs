@@ -1,4 +1,4 @@
-using UiPath.Studio.Plugin.Workflow.Contracts.Search;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
