@@ -1,6 +1,5 @@
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.StudioCommon.ActivitiesMetadata;
-using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Serializer
 {
