@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Wrappers;
-
-public class WindowWrapperBase
-{
-}
