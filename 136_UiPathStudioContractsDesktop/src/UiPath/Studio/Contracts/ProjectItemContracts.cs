@@ -33,13 +33,18 @@ namespace UiPath.Studio.Contracts
 
     /// <summary>
     /// Told (when registered with the project service) of the project's items that the project tree
-    /// renamed or moved (by their old path) and of the files it copied in (new path by source path).
+    /// renamed or moved (by their old path), of the files it copied in (new path by source path), and
+    /// of the items it created and deleted (with their path).
     /// </summary>
     public interface IFileSystemEventsService<T>
     {
-        Task OnFileSystemRenamed(Dictionary<string, T> renamedItems);
+        Task OnFileSystemRenamed(IDictionary<string, T> renamedItems);
 
-        Task OnFileSystemCopied(Dictionary<string, string> copiedFiles);
+        Task OnFileSystemCopied(IDictionary<string, string> copiedFiles);
+
+        void OnFileSystemCreated(T item, string path);
+
+        Task OnFileSystemDeleted(T item, string path, bool isFolder);
     }
 
     /// <summary>What to open: the file's path.</summary>
