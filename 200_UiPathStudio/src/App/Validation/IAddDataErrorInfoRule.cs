@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace UiPath.Studio.App.Validation
+{
+    /// <summary>
+    /// A model that takes validation rules: each rule runs when one of its trigger properties changes,
+    /// and its errors are shown on the error properties (the triggers when none are given).
+    /// </summary>
+    public interface IAddDataErrorInfoRule
+    {
+        void AddRule(IValidationRule rule, IList<string> triggers, IList<string> errorProperties = null);
+    }
+}
