@@ -33,7 +33,13 @@ namespace UiPath.Activities.Contracts.CodeAnalysis
 
         public abstract ExpressionProviderResult GenerateRawExpression(ExpressionContext context, Type type, string bindingName, ExpressionDirection direction);
     }
+}
 
+namespace UiPath.Activities.Contracts.Services
+{
+    using UiPath.Activities.Contracts.CodeAnalysis;
+
+    /// <summary>An expression with the preview that stands for it.</summary>
     public class ExpressionWithPreview
     {
         public UiPathExpression Expression { get; set; }

@@ -1,13 +1,15 @@
-// Stand-in for the activities contracts' designer-side expression context (net48): the expressions
-// under a workflow's root model item; a derived context finds them (the base knows no tokenizer, so
-// it finds none) and may also give the model item each came from.
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using System.Collections.Generic;
 using System.Linq;
+using UiPath.Activities.Contracts.CodeAnalysis;
 
-namespace UiPath.Activities.Contracts.CodeAnalysis
+namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
 {
+    /// <summary>
+    /// The expressions under a workflow's root model item: a derived context finds them (this one knows no
+    /// tokenizer, so it finds none) and may also give the model item each came from.
+    /// </summary>
     public class ModelItemExpressionContext : ExpressionContext
     {
         protected readonly ModelItem _rootItem;
