@@ -1,0 +1,61 @@
+using UiPath.Project;
+using UiPath.Studio.Plugin.Workflow.Settings.Models;
+using UiPath.Studio.Plugin.Workflow.Shared.ExpressionEditor.Models;
+using UiPath.Studio.Plugin.Workflow.Shared.Settings.Models;
+
+namespace UiPath.Studio.Plugin.Workflow
+{
+    /// <summary>
+    /// The workflow plug-in's user settings, kept by the settings service. A setting left null has
+    /// not been chosen yet; readers fall back to their own default (or to what a governance policy
+    /// sets).
+    /// </summary>
+    [Serializable]
+    public class WorkflowPluginSettings
+    {
+        public ExpressionLanguage? DefaultProjectLanguage { get; set; }
+
+        public string DefaultProjectFolder { get; set; }
+
+        public bool? IsDockedCreatedAnnotation { get; set; }
+
+        public bool? IsCollapsedViewSlim { get; set; }
+
+        public bool? HideSequences { get; set; }
+
+        public bool? ModernBehavior { get; set; }
+
+        public bool? ObjectRepositoryEnforced { get; set; }
+
+        public bool? RunAnalyzerOnRun { get; set; }
+
+        public bool? RunAnalyzerOnPublish { get; set; }
+
+        public bool? RunAnalyzerOnPush { get; set; }
+
+        public ProjectAnalysisScope? AnalysisScope { get; set; }
+
+        public string AdditionalAnalyzerRulePath { get; set; }
+
+        public bool? EnableDiscoveredActivities { get; set; }
+
+        public bool? UseConnectionService { get; set; }
+
+        public bool? ShowDataManagerOnly { get; set; }
+
+        public bool? ShowPropertiesInline { get; set; }
+
+        public bool? SaveToCloudByDefault { get; set; }
+
+        public bool? EnableGenerativeAi { get; set; }
+
+        /// <summary>The size the expression editor had when it was last closed.</summary>
+        public double ExpressionEditorHeight { get; set; }
+
+        public double ExpressionEditorWidth { get; set; }
+
+        public ExpressionEditorSettings ExpressionEditorSettings { get; set; }
+
+        public TemplateOnboardingSettings TemplateOnboardingSettings { get; set; }
+    }
+}
