@@ -34,6 +34,12 @@ public interface IWorkflowDesigner
 
     IEnumerable<ModelItem> GetAllActivities();
 
+    /// <summary>The variables declared at the workflow's root.</summary>
+    IEnumerable<ModelItem> GetRootVariables();
+
+    /// <summary>Creates an activity of the type (through its factory when it has one), for the designer to insert.</summary>
+    Task<object> CreateActivity(string activityTypeName, object creationContext);
+
     void Load(string filePath);
 
     void FastSave(string filePath);
