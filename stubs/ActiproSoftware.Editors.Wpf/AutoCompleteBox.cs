@@ -41,3 +41,18 @@ namespace ActiproSoftware.Windows.Controls.Editors
         }
     }
 }
+
+namespace ActiproSoftware.Windows.Controls.Editors
+{
+    /// <summary>The parts of a duration that a time span editor lets the user change.</summary>
+    [System.Flags]
+    public enum TimeSpanEditableParts
+    {
+        None = 0,
+        Days = 1,
+        Hours = 2,
+        Minutes = 4,
+        Seconds = 8,
+        Milliseconds = 16
+    }
+}
