@@ -45,13 +45,9 @@ namespace UiPath.Studio.Plugin.Workflow
             }
         }
 
-        /// <summary>The host shows the element now: it takes focus where it asked for it.</summary>
+        /// <summary>The host shows the element now; the element is built already, so there is nothing to prepare.</summary>
         public void OnLoaded()
         {
-            if (_element?.Focusable == true)
-            {
-                SetKeyboardFocus();
-            }
         }
 
         public void Dispose()
