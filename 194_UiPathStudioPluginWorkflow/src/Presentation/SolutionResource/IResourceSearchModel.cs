@@ -1,14 +1,11 @@
-using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
-using System.Linq;
-using System;
-using UiPath.Studio.Plugin.Workflow.Solutions;
+using UiPath.Studio.Contracts.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Presentation.SolutionResource;
 
-public interface IResourceSearchModel
+/// <summary>A node of the solution resources search tree: a folder, a resource or the solution's root.</summary>
+public interface IResourceSearchModel : ITreeModel<IResourceSearchModel>
 {
-    Resource Resource { get; }
+    string Name { get; }
 
     IResourceSearchModel Parent { get; }
 }

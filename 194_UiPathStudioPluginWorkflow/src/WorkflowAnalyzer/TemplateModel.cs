@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
-
-public class TemplateModel
-{
-}
