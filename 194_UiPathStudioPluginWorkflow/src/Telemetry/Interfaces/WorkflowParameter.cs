@@ -1,5 +1,10 @@
 namespace UiPath.Studio.Plugin.Workflow.Telemetry.Interfaces;
 
-public class WorkflowParameter
+/// <summary>One property of a telemetry event: its name and its value.</summary>
+[Serializable]
+public sealed class WorkflowParameter
 {
+    public string PropertyName { get; set; }
+
+    public string PropertyValue { get; set; }
 }
