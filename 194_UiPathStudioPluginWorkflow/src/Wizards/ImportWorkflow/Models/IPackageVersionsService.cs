@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
-
-public interface IPackageVersionsService
-{
-}
