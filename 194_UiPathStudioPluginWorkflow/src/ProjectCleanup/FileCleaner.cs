@@ -8,6 +8,7 @@ using Microsoft.CodeAnalysis.CSharp;
 
 using UiPath.Shared;
 using UiPath.Studio.Contracts.Desktop;
+using Location = Microsoft.CodeAnalysis.Location;
 
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 

@@ -4,7 +4,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Search
 {

@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using Activity = System.Activities.Activity;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

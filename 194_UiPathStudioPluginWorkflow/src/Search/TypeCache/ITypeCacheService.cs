@@ -4,7 +4,6 @@ using UiPath.Shared;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache
 {
