@@ -15,6 +15,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Settings.Project;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Settings
 {

@@ -26,6 +26,7 @@ using UiPath.Project;
 using UiPath.Project.ProjectData;
 using UiPath.Shared.Services.Extensions;
 using UiPath.Studio.Analytics.Models;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using ValidationResult = UiPath.Studio.App.Validation.ValidationResult;
 
 namespace UiPath.Studio.Plugin.Workflow.Settings.Services
