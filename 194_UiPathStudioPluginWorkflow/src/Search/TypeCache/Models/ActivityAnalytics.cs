@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
-
-public class ActivityAnalytics
-{
-}

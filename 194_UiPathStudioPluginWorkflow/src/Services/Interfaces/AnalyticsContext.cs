@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-
-public class AnalyticsContext
-{
-}
