@@ -3,6 +3,9 @@
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/editors", "ActiproSoftware.Windows.Controls.Editors")]
 
 namespace ActiproSoftware.Windows.Controls.Editors
 {
@@ -36,5 +39,20 @@ namespace ActiproSoftware.Windows.Controls.Editors
             get => (bool)GetValue(IsPopupOpenProperty);
             set => SetValue(IsPopupOpenProperty, value);
         }
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.Editors
+{
+    /// <summary>The parts of a duration that a time span editor lets the user change.</summary>
+    [System.Flags]
+    public enum TimeSpanEditableParts
+    {
+        None = 0,
+        Days = 1,
+        Hours = 2,
+        Minutes = 4,
+        Seconds = 8,
+        Milliseconds = 16
     }
 }
