@@ -5,7 +5,7 @@ namespace UiPath.Studio.Contracts.Desktop
     /// <summary>
     /// The studio's file system.
     /// </summary>
-    public interface IExtendedFileSystem : IFileSystem, UiPath.Studio.Contracts.FileSystem.IServiceRepository
+    public interface IExtendedFileSystem : IFileSystem, UiPath.Studio.Contracts.FileSystem.IServiceRepository, IFileSystemAccessNotification
     {
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 using UiPath.Shared;
 
 namespace UiPath.Studio.Contracts.Desktop
@@ -44,6 +46,24 @@ namespace UiPath.Studio.Contracts.Desktop
         event EventHandler<ProjectEventArgs> ProjectUpdated;
 
         event EventHandler<ProjectEventArgs> ProjectClosed;
+
+        /// <summary>Raised, and awaited, before the open project is closed.</summary>
+        event AsyncEventHandler<ProjectEventArgs> ProjectClosing;
+
+        /// <summary>Raised when an edit of the open project was refused.</summary>
+        event EventHandler<ProjectEditDeniedEventArgs> ProjectEditDenied;
+
+        /// <summary>Whether the open project's files of the scope may be edited now.</summary>
+        bool CanEditProject(EditProjectScopes scope = EditProjectScopes.All);
+
+        /// <summary>Writes the project's file; the options are the saving caller's own, null for none.</summary>
+        Task SaveAsync(IProject project, object options = null);
+
+        /// <summary>Reads the open project again from its files.</summary>
+        Task ReloadCurrentProject(bool force);
+
+        /// <summary>Asks the project's items for their badges again.</summary>
+        Task RefreshBadgesAsync(CancellationToken cancellationToken);
     }
 
     public class ProjectEventArgs : EventArgs

@@ -21,7 +21,8 @@ namespace UiPath.Service.Api
 
         Task<string> GetOrchestratorUrl();
 
-        Task ConnectToServer(ConnectToServerParameters parameters, System.Threading.CancellationToken ct = default);
+        /// <summary>True when the robot connected to the server.</summary>
+        Task<bool> ConnectToServer(ConnectToServerParameters parameters, System.Threading.CancellationToken ct = default);
 
         Task<string> GetMachineKey();
 

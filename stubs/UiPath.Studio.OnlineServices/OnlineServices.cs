@@ -37,6 +37,9 @@ namespace UiPath.Studio.OnlineServices.Models
     {
         string OrganizationId { get; }
 
+        /// <summary>The signed-in user's email address.</summary>
+        string UserEmailAddress { get; }
+
         OnlineServicesUrls OnlineServicesUrls { get; }
 
         /// <summary>The absolute address of a relative API address under this connection.</summary>
@@ -69,6 +72,8 @@ namespace UiPath.Studio.OnlineServices.Models
         public string BearerToken { get; set; }
 
         public string OrganizationId { get; set; }
+
+        public string UserEmailAddress { get; set; }
 
         public string Organization { get; set; }
 
@@ -267,9 +272,36 @@ namespace UiPath.Studio.OnlineServices.Services
         public UserInfoState State { get; set; }
     }
 
+    /// <summary>Where the user signs in: the cloud or server address.</summary>
+    public class SignInParameters
+    {
+        public SignInParameters(string serviceUrl)
+        {
+            ServiceUrl = serviceUrl;
+        }
+
+        public string ServiceUrl { get; }
+    }
+
     public interface IUserOperationsService
     {
         event EventHandler<UserOperationsEventArgs> UserOperationsReceived;
+
+        /// <summary>Raised when the sign-in in the browser asks for the studio's window.</summary>
+        event EventHandler BringToFront;
+
+        /// <summary>Whether the user may sign in interactively (else only a machine key connects).</summary>
+        Task<bool> IsInteractiveConnectEnabled();
+
+        /// <summary>The sign-in address the configuration gives; null or empty when it gives none.</summary>
+        Task<string> GetConfigServiceUrl();
+
+        Task<UiPath.Oidc.UserInfo> SignIn(SignInParameters parameters);
+
+        /// <summary>The tenants of the organisation that the user signed in to.</summary>
+        Task<IReadOnlyCollection<UiPath.Studio.Contracts.Services.Platform.Tenant>> GetTenants();
+
+        Task ConnectToOrchestrator(UiPath.Studio.Contracts.Services.Platform.Tenant tenant);
 
         /// <summary>The signed-in user's information; null before any was received.</summary>
         UserInfoWrapper UserInfoWrapper { get; }
@@ -287,7 +319,16 @@ namespace UiPath.Studio.OnlineServices.Services
         /// JSON answer as <typeparamref name="T"/>; a zero timeout keeps the client's own.
         /// Throws <see cref="CloudHttpException"/> when the response is not a success.
         /// </summary>
-        Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default);
+        Task<T> RequestAsync<T>(Uri uri, HttpMethod method, HttpContent content = null, TimeSpan timeout = default, IDictionary<string, string> headers = null, CancellationToken cancellationToken = default);
+
+        /// <summary>Sends a DELETE with the signed-in user's token; throws as the other requests do.</summary>
+        Task DeleteAsync(Uri uri);
+
+        /// <summary>Every response passes through the handler, which hands it back or throws.</summary>
+        void SetStatusCodeHandler(Func<HttpResponseMessage, Task<HttpResponseMessage>> handler);
+
+        /// <summary>A header sent with every request.</summary>
+        void AddDefaultRequestHeader(string name, string value);
     }
 
     public static class ConnectionSettingsServiceExtensions

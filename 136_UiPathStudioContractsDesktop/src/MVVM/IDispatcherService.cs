@@ -26,5 +26,10 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
         /// Runs the function on the dispatcher thread and hands back its result.
         /// </summary>
         Task<T> InvokeAsync<T>(Func<T> func);
+
+        /// <summary>
+        /// Runs the asynchronous function on the dispatcher thread and hands back its result once it has finished.
+        /// </summary>
+        Task<T> InvokeAsync<T>(Func<Task<T>> func);
     }
 }

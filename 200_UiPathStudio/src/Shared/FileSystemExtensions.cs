@@ -1,3 +1,4 @@
+using System;
 using System.IO.Abstractions;
 
 namespace UiPath.Studio.Shared
@@ -19,6 +20,28 @@ namespace UiPath.Studio.Shared
             foreach (var directory in fileSystem.Directory.GetDirectories(source))
             {
                 fileSystem.DirectoryCopy(directory, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(directory)));
+            }
+        }
+
+        /// <summary>The same, leaving out the folders and files that the filters match (true: left out).</summary>
+        public static void DirectoryCopy(this IFileSystem fileSystem, string source, string destination,
+            Func<DirectoryInfoBase, bool> isDirectoryFiltered, Func<FileInfoBase, bool> isFileFiltered)
+        {
+            fileSystem.Directory.CreateDirectory(destination);
+            foreach (var file in fileSystem.Directory.GetFiles(source))
+            {
+                if (!isFileFiltered((FileInfoBase)fileSystem.FileInfo.New(file)))
+                {
+                    fileSystem.File.Copy(file, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(file)));
+                }
+            }
+
+            foreach (var directory in fileSystem.Directory.GetDirectories(source))
+            {
+                if (!isDirectoryFiltered((DirectoryInfoBase)fileSystem.DirectoryInfo.New(directory)))
+                {
+                    fileSystem.DirectoryCopy(directory, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(directory)), isDirectoryFiltered, isFileFiltered);
+                }
             }
         }
     }

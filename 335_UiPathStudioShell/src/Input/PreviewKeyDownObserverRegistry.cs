@@ -17,7 +17,11 @@ internal sealed class PreviewKeyDownObserverRegistry : IPreviewKeyDownObserverRe
 
     public IDisposable Register(IPreviewKeyDownObserver observer)
     {
-        ArgumentNullException.ThrowIfNull(observer);
+        // The markup pass of the build does not see the polyfill's static extensions: checked here.
+        if (observer is null)
+        {
+            throw new ArgumentNullException(nameof(observer));
+        }
 
         // The Update call retries the add until no concurrent swap interferes. Registering the
         // same observer twice adds it twice.

@@ -15,8 +15,6 @@ namespace UiPath.Studio.Shell.LocalizationResources {
         public static string ChannelSelection_StableSmall => ResourceManager.GetString("ChannelSelection_StableSmall", Culture);
         public static string ConfigureSourceControlWizardComment => ResourceManager.GetString("ConfigureSourceControlWizardComment", Culture);
         public static string ConfigureSourceControlWizardTitle => ResourceManager.GetString("ConfigureSourceControlWizardTitle", Culture);
-        public static string CopyBusyMessage => ResourceManager.GetString("CopyBusyMessage", Culture);
-        public static string DeleteBusyMessage => ResourceManager.GetString("DeleteBusyMessage", Culture);
         public static string DownloadWebProject_ProjectAlreadyOpened_Message => ResourceManager.GetString("DownloadWebProject_ProjectAlreadyOpened_Message", Culture);
         public static string DownloadWebProject_ProjectExists_QuestionMessage => ResourceManager.GetString("DownloadWebProject_ProjectExists_QuestionMessage", Culture);
         public static string DownloadWebProject_ProjectExists_QuestionTitle => ResourceManager.GetString("DownloadWebProject_ProjectExists_QuestionTitle", Culture);
@@ -83,7 +81,6 @@ namespace UiPath.Studio.Shell.LocalizationResources {
         public static string ProjectItem_PathTooLong => ResourceManager.GetString("ProjectItem_PathTooLong", Culture);
         public static string ReadOnlyMode => ResourceManager.GetString("ReadOnlyMode", Culture);
         public static string RemoveOrchestratorConnectionStringDescription => ResourceManager.GetString("RemoveOrchestratorConnectionStringDescription", Culture);
-        public static string RenameBusyMessage => ResourceManager.GetString("RenameBusyMessage", Culture);
         public static string RestartStudio_Message => ResourceManager.GetString("RestartStudio_Message", Culture);
         public static string StartPageView_TemplatesLabel => ResourceManager.GetString("StartPageView_TemplatesLabel", Culture);
         public static string TemplatesPageView_CustomPublishMessage => ResourceManager.GetString("TemplatesPageView_CustomPublishMessage", Culture);

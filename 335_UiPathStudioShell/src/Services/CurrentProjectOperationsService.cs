@@ -49,7 +49,7 @@ public sealed class CurrentProjectOperationsService : ICurrentProjectOperationsS
     /// </summary>
     public async Task CopyProjectTo(IProject project, string destinationPath)
     {
-        _ = await _documentService.SaveAll();
+        await _documentService.SaveAll();
 
         await CopyProject(project, new SaveAsProperties
         {

@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Contracts;
@@ -22,7 +23,7 @@ public sealed class PanelCatalogService : IPanelCatalogService
         return _toolWindowService.Tools
             .Where(window => window is { AllowClose: true, IsTransient: false }
                              && window.GetLocation(layout) != ToolLocation.Document)
-            .Select(window => new PanelCatalogEntry(window.DisplayName, window.IconBrush, window))
+            .Select(window => new PanelCatalogEntry(window.DisplayName, window.IconBrush as DrawingBrush, window))
             .ToList();
     }
 }

@@ -139,11 +139,11 @@ namespace UiPath.Studio.Shell.Update
         }
         #region File Operations Helpers
 
-        private PathBase Path => _fileSystem.Path;
+        private IPath Path => _fileSystem.Path;
 
-        private FileBase File => _fileSystem.File;
+        private IFile File => _fileSystem.File;
 
-        private DirectoryBase Directory => _fileSystem.Directory;
+        private IDirectory Directory => _fileSystem.Directory;
 
         #endregion File Operations Helpers
 
@@ -456,7 +456,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnUninstall(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnUninstall(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {
@@ -469,7 +469,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnInstall(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnInstall(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {
@@ -482,7 +482,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnUpdate(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnUpdate(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {

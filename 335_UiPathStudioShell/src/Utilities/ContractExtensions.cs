@@ -45,6 +45,10 @@ namespace UiPath.Studio.Contracts
             }
         }
 
+        /// <summary>The value under the key; the type's default when the key is not there.</summary>
+        public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+            => key != null && dictionary.TryGetValue(key, out var value) ? value : default;
+
         public static bool IsDirectoryEmpty(this IFileSystem fileSystem, string path)
             => !fileSystem.Directory.EnumerateFileSystemEntries(path).Any();
 
@@ -85,6 +89,38 @@ namespace UiPath.Studio.Contracts
         /// <summary>Runs the action on the dispatcher's thread and waits for it.</summary>
         public static void InvokeIfRequired(this IDispatcherService dispatcherService, Action action)
             => dispatcherService.Invoke(action);
+
+        /// <summary>
+        /// Runs the action on the dispatcher's thread; with dontWaitIfOnUiThread, a caller already on
+        /// that thread queues it instead of running it in the middle of its own work.
+        /// </summary>
+        public static void Invoke(this IDispatcherService dispatcherService, Action action, bool dontWaitIfOnUiThread)
+        {
+            if (dontWaitIfOnUiThread && System.Windows.Application.Current?.Dispatcher.CheckAccess() == true)
+            {
+                dispatcherService.BeginInvoke(action, onlyBeginInvokeWhenNoAccess: false);
+                return;
+            }
+
+            dispatcherService.Invoke(action);
+        }
+
+        /// <summary>Runs the action on the UI thread's dispatcher at the priority and waits for it.</summary>
+        public static void Invoke(this IDispatcherService dispatcherService, Action action, System.Windows.Threading.DispatcherPriority priority)
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher == null)
+            {
+                dispatcherService.Invoke(action);
+                return;
+            }
+
+            dispatcher.Invoke(action, priority);
+        }
+
+        /// <summary>Queues the action on the dispatcher's thread; no trace of its time is kept here.</summary>
+        public static void BeginInvoke(this IDispatcherService dispatcherService, Action action, bool onlyBeginInvokeWhenNoAccess = true, bool saveToPerformanceTrace = false)
+            => dispatcherService.BeginInvoke(action, onlyBeginInvokeWhenNoAccess);
 
         /// <summary>
         /// The path itself when nothing is there yet, else the first free name " (n)" after it (before

@@ -155,6 +155,9 @@ namespace Enterprise.Tests.P098
             public event EventHandler Exited;
             public void Kill() => Killed = true;
             public void Exit() => Exited?.Invoke(this, EventArgs.Empty);
+            public int Id => 1;
+            public bool HasExited => false;
+            public void Dispose() { }
         }
 
         private sealed class Processes : IProcessService

@@ -20,6 +20,13 @@ namespace Enterprise.Tests.P057
             public string EntitlementsStorageFolder => Folder;
             public string ProjectTemplatesFolder => Folder;
             public string ProductFolder => "/product";
+            public string SettingsFilePath => null;
+            public string UsageHistoryFilePath => null;
+            public string PluginsFolder => null;
+            public string SetupExtensionsExecutable => null;
+            public string NativeLibrariesFolder => null;
+            public string AssistantFolder => null;
+            public string AssistantExecutableName => null;
         }
 
         private sealed class Processes : IProcessService, IProcess
@@ -29,6 +36,9 @@ namespace Enterprise.Tests.P057
             public bool EnableRaisingEvents { get; set; }
             public string MainModuleFileName => "/app/Designer.exe";
             public event EventHandler Exited;
+            public int Id => 1;
+            public bool HasExited => false;
+            public void Dispose() { }
             public void Kill() { }
         }
 

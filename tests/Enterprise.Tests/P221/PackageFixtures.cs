@@ -217,6 +217,13 @@ namespace Enterprise.Tests.P221
         public string EntitlementsStorageFolder { get; set; }
         public string ProjectTemplatesFolder { get; set; }
         public string ProductFolder { get; set; }
+        public string SettingsFilePath { get; set; }
+        public string UsageHistoryFilePath { get; set; }
+        public string PluginsFolder { get; set; }
+        public string SetupExtensionsExecutable { get; set; }
+        public string NativeLibrariesFolder { get; set; }
+        public string AssistantFolder { get; set; }
+        public string AssistantExecutableName { get; set; }
     }
 
     /// <summary>The user's answer to the licence question, with the packages it was asked about.</summary>

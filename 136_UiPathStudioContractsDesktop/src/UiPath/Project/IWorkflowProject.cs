@@ -9,6 +9,22 @@ namespace UiPath.Project
     /// </summary>
     public interface IWorkflowProject
     {
+        string Name { get; set; }
+
+        string Description { get; set; }
+
+        /// <summary>The project is a template that new projects are made from.</summary>
+        bool IsTemplate { get; set; }
+
+        /// <summary>The workflows that the project file names as entry points.</summary>
+        List<EntryPoint> EntryPoints { get; }
+
+        /// <summary>The path the project was read from.</summary>
+        string FilePath { get; }
+
+        /// <summary>The folder that holds the project file.</summary>
+        string ProjectDirectory { get; }
+
         IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores { get; }
 
         /// <summary>

@@ -12,6 +12,15 @@ namespace UiPath.Project
     {
         public string Name { get; set; }
 
+        public string Description { get; set; }
+
+        public bool IsTemplate { get; set; }
+
+        public List<EntryPoint> EntryPoints { get; set; } = new List<EntryPoint>();
+
+        [JsonIgnore]
+        public string ProjectDirectory => FilePath == null ? null : System.IO.Path.GetDirectoryName(FilePath);
+
         public List<ProjectWebServiceData> WebServices { get; set; } = new List<ProjectWebServiceData>();
 
         [JsonPropertyName("entitiesStores")]
@@ -21,6 +30,10 @@ namespace UiPath.Project
 
         /// <summary>Every dependency is installed again when the project is restored.</summary>
         public bool MustRestoreAllDependencies { get; set; }
+
+        /// <summary>The project file's other values, written back as they were read.</summary>
+        [JsonExtensionData]
+        public Dictionary<string, System.Text.Json.JsonElement> OtherValues { get; set; }
 
         /// <summary>The path the project was read from.</summary>
         [JsonIgnore]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using System.IO.Abstractions;
 using System.Text.Json;
 
@@ -7,6 +9,26 @@ namespace UiPath.Project
     public interface IWorkflowProjectRepository
     {
         WorkflowProject OpenProjectFromText(string text, string path, bool validate);
+
+        /// <summary>The project file in the folder; null when it holds none.</summary>
+        string LookupProjectFile(string directory);
+
+        /// <summary>Reads the project file at the path.</summary>
+        Task<ProjectReadResult> Read(string path, IDictionary<string, string> variables);
+
+        /// <summary>Writes the project back to the file it was read from.</summary>
+        void Save(IWorkflowProject project);
+    }
+
+    /// <summary>A project file as it was read.</summary>
+    public class ProjectReadResult
+    {
+        public ProjectReadResult(WorkflowProject project)
+        {
+            Project = project;
+        }
+
+        public WorkflowProject Project { get; }
     }
 
     /// <summary>
@@ -49,6 +71,29 @@ namespace UiPath.Project
         {
             var text = _fileSystem != null ? _fileSystem.File.ReadAllText(path) : File.ReadAllText(path);
             return OpenProjectFromText(text, path, false);
+        }
+
+        public string LookupProjectFile(string directory)
+        {
+            var path = Path.Combine(directory, WorkflowProjectConstants.ProjectJsonFileName);
+            return (_fileSystem != null ? _fileSystem.File.Exists(path) : File.Exists(path)) ? path : null;
+        }
+
+        /// <summary>The variables are handed on by the callers; none of the sources reads them.</summary>
+        public Task<ProjectReadResult> Read(string path, IDictionary<string, string> variables)
+            => Task.FromResult(new ProjectReadResult(OpenProjectFromPath(path)));
+
+        public void Save(IWorkflowProject project)
+        {
+            var text = JsonSerializer.Serialize((object)project, new JsonSerializerOptions(Options) { WriteIndented = true });
+            if (_fileSystem != null)
+            {
+                _fileSystem.File.WriteAllText(project.FilePath, text);
+            }
+            else
+            {
+                File.WriteAllText(project.FilePath, text);
+            }
         }
     }
 }

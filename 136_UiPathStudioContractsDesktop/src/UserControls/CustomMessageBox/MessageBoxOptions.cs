@@ -13,11 +13,13 @@ namespace UiPath.Studio.Contracts.Desktop.UserControls.CustomMessageBox
     }
 
     /// <summary>
-    /// Handles a link of a message box's text.
+    /// Handles the link of a message box's text that goes to the address.
     /// </summary>
     public class MessageBoxUriHandler
     {
-        public Action<Uri> OnUriClicked { get; set; }
+        public Uri Uri { get; set; }
+
+        public Action UriHandler { get; set; }
     }
 
     /// <summary>

@@ -30,6 +30,12 @@ namespace UiPath.Studio.App.Processes
             remove => _process.Exited -= value;
         }
 
+        public int Id => _process.Id;
+
+        public bool HasExited => _process.HasExited;
+
+        public void Dispose() => _process.Dispose();
+
         public void Kill() => _process.Kill();
     }
 }

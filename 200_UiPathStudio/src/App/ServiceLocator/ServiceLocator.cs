@@ -14,7 +14,7 @@ namespace UiPath.Studio.App.ServiceLocator
     /// type that is not registered (a Func or a factory delegate) resolves its return type with the
     /// delegate's arguments handed in.
     /// </summary>
-    public class ServiceLocator : IServiceLocator
+    public class ServiceLocator : IServiceLocator, IDisposable
     {
         private readonly ServiceLocator _parent;
         private readonly Dictionary<Type, Registration> _registrations = new Dictionary<Type, Registration>();
@@ -25,7 +25,7 @@ namespace UiPath.Studio.App.ServiceLocator
             _parent = parent;
         }
 
-        public static IServiceLocator New() => new ServiceLocator(null);
+        public static ServiceLocator New() => new ServiceLocator(null);
 
         public void RegisterType<TInterface, TImplementation>(RegistrationType registrationType = RegistrationType.Singleton)
             where TImplementation : TInterface =>
@@ -56,6 +56,23 @@ namespace UiPath.Studio.App.ServiceLocator
             var child = new ServiceLocator(this);
             registrations?.Invoke(child);
             return child;
+        }
+
+        /// <summary>Disposes the singletons that this container built (not the instances handed to it) and forgets every registration.</summary>
+        public void Dispose()
+        {
+            lock (_lock)
+            {
+                foreach (var registration in _registrations.Values)
+                {
+                    if (registration.Create != null && registration.Instance is IDisposable disposable)
+                    {
+                        disposable.Dispose();
+                    }
+                }
+
+                _registrations.Clear();
+            }
         }
 
         private void Add(Type type, Registration registration)

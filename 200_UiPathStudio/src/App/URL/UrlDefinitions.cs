@@ -6,5 +6,7 @@ namespace UiPath.Studio.App.URL
     public static class UrlDefinitions
     {
         public const string GovernanceHelpUrlFormat = "{0}/studio/docs/governance";
+
+        public const string FirstRunSignInHelpUrlFormat = "{0}/studio/docs/signing-in";
     }
 }

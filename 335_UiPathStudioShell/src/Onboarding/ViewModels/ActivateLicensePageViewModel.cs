@@ -122,7 +122,7 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
         /// </summary>
         private void SetSmallText()
         {
-            if (_cachedLicenseService.License?.RegistrationState == Licensing.LicenseState.Expired)
+            if (_cachedLicenseService.License?.RegistrationState == UiPath.Licensing.Library.Core.Models.RegistrationState.LicenseExpired)
             {
                 SmallText = UiPath.Studio.Shell.LocalizationResources.strings.LicenseLicenseExpired;
             }

@@ -15,7 +15,7 @@ internal static class ServiceRegistry
     {
         // The IPC server services are registered first because the handoff host's constructor
         // takes a host builder factory.
-        Ipc.Shared.Configuration.ServiceRegistry.RegisterServerServices(serviceLocator);
+        UiPath.Studio.Ipc.Shared.Configuration.ServiceRegistry.RegisterServerServices(serviceLocator);
 
         serviceLocator.RegisterType(resolver => new StudioLifecycleService(
             () => resolver.TryResolveType<IExclusiveDatabaseAccessExecutor>(),

@@ -53,6 +53,8 @@ internal sealed class StudioDatabaseHandoffHost : IpcServerCore, IStudioInteropS
         _lifecycle = lifecycle;
         _status = new StudioStatus
         {
+            ActiveToolName = null,
+            ProjectDirectory = null,
             BackendType = "Studio",
             BinDirectory = AppContext.BaseDirectory,
             ExecutionStatus = "Available",

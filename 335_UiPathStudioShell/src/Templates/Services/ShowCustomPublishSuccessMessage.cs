@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Desktop.UserControls.CustomMessageBox;
 using UiPath.Studio.ProjectPackager.Publish.Services.Interfaces;
 using UiPath.Studio.Shell.LocalizationResources;
 using UiPath.Shared;

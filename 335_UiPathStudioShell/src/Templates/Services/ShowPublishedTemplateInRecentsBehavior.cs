@@ -120,7 +120,7 @@ namespace UiPath.Studio.Shell.Templates.Services
 
         private static FavoriteNugetTemplate CreateFavoriteModel(BuildPackageResult result, IPublishSettings settings)
         {
-            return new FavoriteNugetTemplate(result.NuGetPackage.Id, isExperimental: false)
+            return new FavoriteNugetTemplate(result.NuGetPackage.Id, isPinned: false)
             {
                 Description = settings.PackageDescription,
                 Author = result.Author,

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media.Imaging;
+using UiPath.PackageExplorer.UI.Helpers;
 
 namespace UiPath.Studio.Shell.Templates.ViewModel;
 

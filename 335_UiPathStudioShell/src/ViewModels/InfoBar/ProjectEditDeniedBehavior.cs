@@ -122,7 +122,7 @@ namespace UiPath.Studio.Shell.ViewModels.InfoBar
             // The first result supplies the fallback message and button whenever actions cannot be
             // merged.
             var firstResult = notAllowedResults.First();
-            var singleActionControl = firstResult.GetBeginEditControlDescription();
+            var singleActionControl = firstResult.BeginEditControlDescription;
             if (notAllowedResults.Count == 1)
             {
                 var compositeReadOnlyMessage = string.Format(LocalizationResources.strings.ReadOnlyMode, firstResult.Reason);
@@ -132,7 +132,7 @@ namespace UiPath.Studio.Shell.ViewModels.InfoBar
             }
             
             //Merge all actions
-            var actions = notAllowedResults.Select(r => r.GetBeginEditControlDescription()).ToList();
+            var actions = notAllowedResults.Select(r => r.BeginEditControlDescription).ToList();
             // Actions are merged only when they all share one label; with differing labels only
             // the first reason and action are shown.
             var labels = actions.DistinctBy(a => a.Label).Count();

@@ -36,7 +36,7 @@ namespace UiPath.Studio.Shell.WebProjects.Services
 
         public event EventHandler<WebProjectAccessEventArgs> AccessChanged;
 
-        private bool IsSignedIn => _userOperationsService.UserIsSignedIn();
+        private bool IsSignedIn => _userOperationsService.HasLoggedInUser();
 
         public void Setup(WebProject webProject)
         {

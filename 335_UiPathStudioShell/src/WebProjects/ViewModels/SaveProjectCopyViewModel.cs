@@ -159,7 +159,7 @@ namespace UiPath.Studio.Shell.WebProjects.ViewModels
             }
             catch (Exception ex)
             {
-                ActivitiesCompiler.Utils.Trace(ex);
+                UiPath.Studio.Shared.ExceptionExtensions.Trace(ex);
                 _messageBoxService.ShowError(SharedStrings.WebProject_FailedSaveCopy, SharedStrings.WebProject_SaveCopy, ex);
             }
 

@@ -49,6 +49,11 @@ namespace UiPath.Project.ProjectData
     /// </summary>
     public class EntryPoint
     {
+        /// <summary>The workflow's path, relative to the project folder.</summary>
+        public string FilePath { get; set; }
+
+        public System.Guid UniqueId { get; set; }
+
         public List<ProjectInArgument> Input { get; } = new List<ProjectInArgument>();
 
         public List<ProjectOutArgument> Output { get; } = new List<ProjectOutArgument>();

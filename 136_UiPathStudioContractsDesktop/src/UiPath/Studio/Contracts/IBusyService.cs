@@ -10,6 +10,6 @@ namespace UiPath.Studio.Contracts
         /// <summary>
         /// Shows the busy indication with the message until the returned scope is disposed.
         /// </summary>
-        IDisposable Begin(string message);
+        IDisposable Begin(string message = null);
     }
 }

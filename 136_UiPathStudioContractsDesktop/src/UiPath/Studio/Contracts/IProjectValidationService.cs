@@ -18,6 +18,8 @@ namespace UiPath.Studio.Contracts
         /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>
         bool TrySetReadOnly(bool isReadOnly);
 
+        bool IsReadOnly { get; }
+
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }
     }

@@ -71,5 +71,23 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Adds the web service reference to the project.</summary>
         void AddWebService(IWebServiceReference webService);
+
+        string Description { get; }
+
+        /// <summary>The project is a template that new projects are made from.</summary>
+        bool IsTemplate { get; }
+
+        /// <summary>The path of the project's design data file.</summary>
+        string DesignDataFilePath { get; }
+
+        /// <summary>The entry point of the workflow at the path relative to the project folder; null when it is none.</summary>
+        UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath);
+
+        void AddEntryPoint(string path, System.Guid uniqueId);
+
+        void RemoveEntryPoint(string path);
+
+        /// <summary>The item's path is kept by the project's source control.</summary>
+        bool IsItemPathTracked(IProjectItem item);
     }
 }

@@ -42,9 +42,11 @@ namespace UiPath.Studio.Contracts
         Task OnFileSystemCopied(Dictionary<string, string> copiedFiles);
     }
 
-    /// <summary>What to open: the file's path.</summary>
+    /// <summary>What to open: the file's path, and the document factory to open it with (null: the one that takes it).</summary>
     public class OpenInformation
     {
         public string Path { get; set; }
+
+        public PersistenceOptions FactoryToUse { get; set; }
     }
 }

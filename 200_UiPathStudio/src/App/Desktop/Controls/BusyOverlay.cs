@@ -80,6 +80,13 @@ namespace UiPath.Studio.App.Desktop.Controls
 
         public CancellationTokenSource CancelSource { get; set; }
 
+        /// <summary>The status text shown.</summary>
+        public string StatusText
+        {
+            get => _text.Text;
+            set => _text.Text = value;
+        }
+
         public bool ShowClose
         {
             get => _close.Visibility == Visibility.Visible;

@@ -246,6 +246,33 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_VersionRequired", resourceCulture);
             }
         }
+        /// <summary>
+        ///   Looks up a localized string similar to Copying....
+        /// </summary>
+        public static string CopyBusyMessage {
+            get {
+                return ResourceManager.GetString("CopyBusyMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Deleting....
+        /// </summary>
+        public static string DeleteBusyMessage {
+            get {
+                return ResourceManager.GetString("DeleteBusyMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Renaming....
+        /// </summary>
+        public static string RenameBusyMessage {
+            get {
+                return ResourceManager.GetString("RenameBusyMessage", resourceCulture);
+            }
+        }
+
             /// <summary>
         ///   Looks up a localized string similar to Copying {0} to {1}....
         /// </summary>

@@ -22,5 +22,12 @@ namespace UiPath.Studio.App.Desktop.Utilities
             var result = await operations.BeginAccessAsync(new BeginAccessArgs((FileSystemInfoBase)fileSystem.FileInfo.New(path), AccessMode.ReadWrite));
             return !result.IsCanceled && result.AccessMode == AccessMode.ReadWrite;
         }
+
+        /// <summary>The same for a folder: write access to the folder before what it holds is changed.</summary>
+        public static async Task<bool> BeginEditDirectoryAsync(this IExtendedFileSystem fileSystem, string path, IOutputLoggerService outputLoggerService = null)
+        {
+            var result = await fileSystem.BeginAccessAsync(new BeginAccessArgs((FileSystemInfoBase)fileSystem.DirectoryInfo.New(path), AccessMode.ReadWrite));
+            return !result.IsCanceled && result.AccessMode == AccessMode.ReadWrite;
+        }
     }
 }

@@ -47,5 +47,7 @@ namespace UiPath.Studio.Shared.MVVM.Services
         public Task InvokeAsync(Action action) => _dispatcher.InvokeAsync(action).Task;
 
         public Task<T> InvokeAsync<T>(Func<T> func) => _dispatcher.InvokeAsync(func).Task;
+
+        public Task<T> InvokeAsync<T>(Func<Task<T>> func) => _dispatcher.InvokeAsync(func).Task.Unwrap();
     }
 }

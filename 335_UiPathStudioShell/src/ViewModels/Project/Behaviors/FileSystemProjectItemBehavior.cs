@@ -182,7 +182,7 @@ namespace UiPath.Studio.Shell.ViewModels.Project.Behaviors
         /// Starts the busy indicator, then pumps the dispatcher at Background priority so the
         /// indicator is drawn before the long work blocks the UI.
         /// </summary>
-        private IBusyScope CreateBusyScope(string message)
+        private IDisposable CreateBusyScope(string message)
         {
             var scope = _busyService.Begin(message);
             _dispatcherService.Invoke(() => { }, DispatcherPriority.Background);

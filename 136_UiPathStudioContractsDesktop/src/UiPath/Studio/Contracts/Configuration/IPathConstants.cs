@@ -25,5 +25,25 @@ namespace UiPath.Studio.Contracts.Configuration
 
         /// <summary>The product's folder in the user's local application data.</summary>
         string ProductFolder { get; }
+
+        /// <summary>The studio's settings file.</summary>
+        string SettingsFilePath { get; }
+
+        /// <summary>The file of the recently used items.</summary>
+        string UsageHistoryFilePath { get; }
+
+        /// <summary>The folder of the plug-ins the user installed.</summary>
+        string PluginsFolder { get; }
+
+        /// <summary>The extensions' setup program.</summary>
+        string SetupExtensionsExecutable { get; }
+
+        /// <summary>The folder of the native libraries that the extensions' setup program runs in.</summary>
+        string NativeLibrariesFolder { get; }
+
+        /// <summary>The assistant's folder and program name.</summary>
+        string AssistantFolder { get; }
+
+        string AssistantExecutableName { get; }
     }
 }

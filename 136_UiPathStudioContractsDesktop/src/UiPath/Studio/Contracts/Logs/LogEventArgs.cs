@@ -14,6 +14,11 @@ namespace UiPath.Studio.Contracts.Logs
             LogLevel = logLevel;
         }
 
+        /// <summary>A message logged now.</summary>
+        public LogEventArgs(string message, UiPath.Models.LogLevel logLevel) : this(DateTime.Now, message, logLevel)
+        {
+        }
+
         public DateTime Timestamp { get; }
 
         public string Message { get; }

@@ -6,5 +6,12 @@ namespace UiPath.Studio.Contracts.Publish
         PublishOutputType PublishOutputType { get; }
 
         FeedModel FeedModel { get; }
+
+        string PackageName { get; }
+
+        string PackageDescription { get; }
+
+        /// <summary>The address of the package's icon; null for none.</summary>
+        System.Uri PackageIconUrl { get; }
     }
 }

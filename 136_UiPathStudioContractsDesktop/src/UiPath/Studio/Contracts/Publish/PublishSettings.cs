@@ -10,6 +10,8 @@ namespace UiPath.Studio.Contracts.Publish
     public class PublishSettings : IPublishSettings
     {
         public string PackageName { get; set; }
+        public string PackageDescription { get; set; }
+        public System.Uri PackageIconUrl { get; set; }
         public ProjectVersion CurrentVersion { get; set; }
         public ProjectVersion NewVersion { get; set; }
         public PublishOutputType PublishOutputType { get; set; }

@@ -58,6 +58,9 @@ namespace UiPath.Studio.App.Desktop.StatusBar.ViewModels
         }
 
         /// <summary>Whether the icon is drawn in the theme's single colour instead of its own colours.</summary>
+        /// <summary>Where the item stands among the status bar's items: smaller first.</summary>
+        public double OrderNumber { get; set; }
+
         public bool UseMonochromeImage
         {
             get => _useMonochromeImage;

@@ -34,7 +34,10 @@ internal sealed class StudioLifecycleService : IStudioLifecycleService
     /// </summary>
     public async Task<bool> AcquireDatabaseAccess(string handoffId, int borrowerProcessId)
     {
-        ArgumentException.ThrowIfNullOrWhiteSpace(handoffId);
+        if (string.IsNullOrWhiteSpace(handoffId))
+        {
+            throw handoffId is null ? new ArgumentNullException(nameof(handoffId)) : new ArgumentException("The value cannot be empty or white space.", nameof(handoffId));
+        }
 
         Handoff handoff;
         lock (_handoffs)

@@ -9,5 +9,9 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Project
     public interface IWorkflowProjectModel : IProject
     {
         IWorkflowProject InternalProject { get; }
+
+        OutputType OutputType { get; }
+
+        ExpressionLanguage ExpressionLanguage { get; }
     }
 }

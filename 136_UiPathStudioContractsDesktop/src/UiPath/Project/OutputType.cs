@@ -1,0 +1,12 @@
+namespace UiPath.Project
+{
+    /// <summary>
+    /// What a project builds into.
+    /// </summary>
+    public enum OutputType
+    {
+        Process,
+        Library,
+        Tests
+    }
+}

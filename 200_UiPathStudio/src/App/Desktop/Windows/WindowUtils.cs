@@ -1,0 +1,48 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+
+namespace UiPath.Studio.App.Desktop.Windows
+{
+    /// <summary>Helpers over a WPF window's native window.</summary>
+    public static class WindowUtils
+    {
+        private const uint FlashAll = 3;
+        private const uint FlashUntilForeground = 12;
+
+        /// <summary>Flashes the window's caption and taskbar button until the window comes to the front.</summary>
+        public static void FlashWindow(Window window)
+        {
+            var handle = new WindowInteropHelper(window).Handle;
+            if (handle == IntPtr.Zero)
+            {
+                return;
+            }
+
+            var info = new FlashWindowInfo
+            {
+                Size = (uint)Marshal.SizeOf(typeof(FlashWindowInfo)),
+                Handle = handle,
+                Flags = FlashAll | FlashUntilForeground,
+                Count = uint.MaxValue,
+                Timeout = 0
+            };
+            FlashWindowEx(ref info);
+        }
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool FlashWindowEx(ref FlashWindowInfo info);
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct FlashWindowInfo
+        {
+            public uint Size;
+            public IntPtr Handle;
+            public uint Flags;
+            public uint Count;
+            public uint Timeout;
+        }
+    }
+}
