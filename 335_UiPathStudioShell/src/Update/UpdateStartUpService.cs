@@ -1,3 +1,4 @@
+extern alias ChildSession;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,6 +14,7 @@ using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shell.LocalizationResources;
 using UiPath.Studio.Shell.ShellApplication;
 using UiPath.Service.Api;
+using Communication = ChildSession::UiPath.Service.Api.Communication;
 
 namespace UiPath.Studio.Shell.Update
 {

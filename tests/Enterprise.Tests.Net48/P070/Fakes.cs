@@ -50,6 +50,12 @@ namespace Enterprise.Tests.P070
 
     internal sealed class UserOperations : IUserOperationsService
     {
+        public event System.EventHandler BringToFront;
+        public System.Threading.Tasks.Task<bool> IsInteractiveConnectEnabled() => System.Threading.Tasks.Task.FromResult(true);
+        public System.Threading.Tasks.Task<string> GetConfigServiceUrl() => System.Threading.Tasks.Task.FromResult<string>(null);
+        public System.Threading.Tasks.Task<UiPath.Oidc.UserInfo> SignIn(SignInParameters parameters) => throw new System.NotSupportedException();
+        public System.Threading.Tasks.Task<System.Collections.Generic.IReadOnlyCollection<UiPath.Studio.Contracts.Services.Platform.Tenant>> GetTenants() => System.Threading.Tasks.Task.FromResult<System.Collections.Generic.IReadOnlyCollection<UiPath.Studio.Contracts.Services.Platform.Tenant>>(new UiPath.Studio.Contracts.Services.Platform.Tenant[0]);
+        public System.Threading.Tasks.Task ConnectToOrchestrator(UiPath.Studio.Contracts.Services.Platform.Tenant tenant) => System.Threading.Tasks.Task.CompletedTask;
         public bool LoggedIn { get; set; } = true;
         public event EventHandler<UserOperationsEventArgs> UserOperationsReceived;
         public UserInfoWrapper UserInfoWrapper => null;
@@ -67,6 +73,9 @@ namespace Enterprise.Tests.P070
     /// <summary>The cloud API client: records each request and answers with the object it is given.</summary>
     internal sealed class CloudApiClient : ICloudApiClient
     {
+        public System.Threading.Tasks.Task DeleteAsync(System.Uri uri) => System.Threading.Tasks.Task.CompletedTask;
+        public void SetStatusCodeHandler(System.Func<System.Net.Http.HttpResponseMessage, System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage>> handler) { }
+        public void AddDefaultRequestHeader(string name, string value) { }
         public List<(Uri Uri, IDictionary<string, string> Headers)> Requests { get; } = new List<(Uri, IDictionary<string, string>)>();
         public object Answer { get; set; }
 

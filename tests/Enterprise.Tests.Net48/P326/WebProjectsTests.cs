@@ -173,6 +173,13 @@ namespace Enterprise.Tests.P326
 
         private sealed class Project : IProject, IServiceProvider
         {
+            public string Description => null;
+            public bool IsTemplate => false;
+            public string DesignDataFilePath => null;
+            public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
+            public void AddEntryPoint(string path, System.Guid uniqueId) { }
+            public void RemoveEntryPoint(string path) { }
+            public bool IsItemPathTracked(UiPath.Studio.Contracts.IProjectItem item) => false;
             public IProjectItem Root => null;
 
             private readonly IFileSystemBackgroundEnumerator _enumerator;
@@ -196,6 +203,12 @@ namespace Enterprise.Tests.P326
 
         private sealed class ProjectService : UiPath.Studio.Contracts.FileSystem.ServiceRepository, IProjectService
         {
+            public event UiPath.Shared.AsyncEventHandler<UiPath.Studio.Contracts.Desktop.ProjectEventArgs> ProjectClosing;
+            public event System.EventHandler<UiPath.Studio.Contracts.Desktop.ProjectEditDeniedEventArgs> ProjectEditDenied;
+            public bool CanEditProject(UiPath.Studio.Contracts.Desktop.EditProjectScopes scope = UiPath.Studio.Contracts.Desktop.EditProjectScopes.All) => true;
+            public System.Threading.Tasks.Task SaveAsync(UiPath.Studio.Contracts.IProject project, object options = null) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task ReloadCurrentProject(bool force) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task RefreshBadgesAsync(System.Threading.CancellationToken cancellationToken) => System.Threading.Tasks.Task.CompletedTask;
             public IProjectItem GetProjectItemForDocument(IDocument document) => null;
             public string LookupProjectFile(string directory) => null;
             public event EventHandler<EventArgs> OperationExecuted;

@@ -173,6 +173,9 @@ namespace Enterprise.Tests.P352
         /// <summary>The cloud API client: records each request and answers with the object given for the answer's type.</summary>
         private sealed class ApiClient : ICloudApiClient
         {
+            public System.Threading.Tasks.Task DeleteAsync(System.Uri uri) => System.Threading.Tasks.Task.CompletedTask;
+            public void SetStatusCodeHandler(System.Func<System.Net.Http.HttpResponseMessage, System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage>> handler) { }
+            public void AddDefaultRequestHeader(string name, string value) { }
             public List<(Uri Uri, HttpMethod Method, string Body, IDictionary<string, string> Headers)> Requests { get; } = new List<(Uri, HttpMethod, string, IDictionary<string, string>)>();
             public Dictionary<Type, object> Answers { get; } = new Dictionary<Type, object>();
 

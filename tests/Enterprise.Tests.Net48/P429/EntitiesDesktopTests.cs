@@ -55,6 +55,8 @@ namespace Enterprise.Tests.P429
 
         private sealed class AccessFileSystem : FileSystem, IExtendedFileSystem, IFileSystemOperations
         {
+            public event System.EventHandler<UiPath.Studio.Contracts.Desktop.BeginAccessEventArgs> OnBeginAccess;
+            public event System.EventHandler<System.IO.Abstractions.FileSystemInfoBase> OnEndAccess;
             private readonly UiPath.Studio.Contracts.FileSystem.ServiceRepository _services = new UiPath.Studio.Contracts.FileSystem.ServiceRepository();
             public System.Collections.Generic.IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
             public void RegisterService<T>(T service, UiPath.Studio.Contracts.ServicePriority priority = UiPath.Studio.Contracts.ServicePriority.Default) where T : class => _services.RegisterService(service, priority);

@@ -18,6 +18,12 @@ namespace Enterprise.Tests.P032
     {
         private sealed class Project : IWorkflowProject
         {
+            public string Name { get; set; }
+            public string FilePath => null;
+            public string Description { get; set; }
+            public bool IsTemplate { get; set; }
+            public System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint> EntryPoints { get; } = new System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint>();
+            public string ProjectDirectory => null;
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => Array.Empty<ProjectEntitiesStoreData>();
             public ProjectArguments Arguments { get; set; }
             public string ExecutionInstallDirectory => null;

@@ -70,6 +70,18 @@ public sealed class ProbeSatellite : IAutomationSatellite
 
         private sealed class ExtendedFileSystem : FileSystem, IExtendedFileSystem
         {
+            public event System.EventHandler<UiPath.Studio.Contracts.Desktop.BeginAccessEventArgs> OnBeginAccess;
+            public event System.EventHandler<System.IO.Abstractions.FileSystemInfoBase> OnEndAccess;
+            public System.Threading.Tasks.Task<UiPath.Studio.Contracts.Desktop.IBeginAccessResult> BeginAccessAsync(UiPath.Studio.Contracts.Desktop.IBeginAccessArgs args) => System.Threading.Tasks.Task.FromResult<UiPath.Studio.Contracts.Desktop.IBeginAccessResult>(new UiPath.Studio.Contracts.Desktop.BeginAccessResult { AccessMode = args.DesiredAccess });
+            public bool CanHandle(System.IO.Abstractions.FileSystemInfoBase path) => true;
+            public System.Threading.Tasks.Task<bool> CanHandleAsync(System.IO.Abstractions.FileSystemInfoBase path) => System.Threading.Tasks.Task.FromResult(true);
+            public void Delete(System.IO.Abstractions.FileSystemInfoBase item) => throw new System.NotSupportedException();
+            public System.Threading.Tasks.Task DeleteAsync(System.IO.Abstractions.FileSystemInfoBase item) => throw new System.NotSupportedException();
+            public System.Threading.Tasks.Task EndAccessAsync(UiPath.Studio.Contracts.Desktop.IEndAccessArgs args) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Desktop.IIsEditingAllowedResult> IsEditingAllowed(System.IO.Abstractions.FileSystemInfoBase path) => new UiPath.Studio.Contracts.Desktop.IIsEditingAllowedResult[0];
+            public void Move(System.IO.Abstractions.FileSystemInfoBase from, System.IO.Abstractions.FileSystemInfoBase to) => throw new System.NotSupportedException();
+            public System.Threading.Tasks.Task MoveAsync(System.IO.Abstractions.FileSystemInfoBase from, System.IO.Abstractions.FileSystemInfoBase to) => throw new System.NotSupportedException();
+            public void SendToTrash(System.IO.Abstractions.FileSystemInfoBase fileInfo) => throw new System.NotSupportedException();
             private readonly UiPath.Studio.Contracts.FileSystem.ServiceRepository _services = new UiPath.Studio.Contracts.FileSystem.ServiceRepository();
             public System.Collections.Generic.IEnumerable<T> EnumerateRegisteredServices<T>() where T : class => _services.EnumerateRegisteredServices<T>();
             public void RegisterService<T>(T service, UiPath.Studio.Contracts.ServicePriority priority = UiPath.Studio.Contracts.ServicePriority.Default) where T : class => _services.RegisterService(service, priority);

@@ -182,6 +182,12 @@ namespace Enterprise.Tests.P141
 
         private sealed class Project : IWorkflowProject
         {
+            public string Name { get; set; }
+            public string FilePath => null;
+            public string Description { get; set; }
+            public bool IsTemplate { get; set; }
+            public System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint> EntryPoints { get; } = new System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint>();
+            public string ProjectDirectory => null;
             private readonly List<ProjectEntitiesStoreData> _stores = new List<ProjectEntitiesStoreData>();
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => _stores;
             public ProjectArguments Arguments { get; set; }

@@ -26,6 +26,18 @@ namespace Enterprise.Tests.P183
     {
         private sealed class WorkflowProject : IWorkflowProjectModel, IWorkflowProject
         {
+            public string Name { get; set; }
+            public UiPath.Project.ProjectData.OutputType OutputType => UiPath.Project.ProjectData.OutputType.Process;
+            public UiPath.Project.ExpressionLanguage ExpressionLanguage => UiPath.Project.ExpressionLanguage.VisualBasic;
+            public string DesignDataFilePath => null;
+            public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
+            public void AddEntryPoint(string path, System.Guid uniqueId) { }
+            public void RemoveEntryPoint(string path) { }
+            public bool IsItemPathTracked(UiPath.Studio.Contracts.IProjectItem item) => false;
+            public string Description { get; set; }
+            public bool IsTemplate { get; set; }
+            public System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint> EntryPoints { get; } = new System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint>();
+            public string ProjectDirectory => null;
             public string Directory { get; set; } = "/work/project";
             public IProjectItem Root => null;
             public string FilePath => Directory + "/project.json";
@@ -48,6 +60,12 @@ namespace Enterprise.Tests.P183
 
         private sealed class ProjectService : UiPath.Studio.Contracts.FileSystem.ServiceRepository, IProjectService
         {
+            public event UiPath.Shared.AsyncEventHandler<UiPath.Studio.Contracts.Desktop.ProjectEventArgs> ProjectClosing;
+            public event System.EventHandler<UiPath.Studio.Contracts.Desktop.ProjectEditDeniedEventArgs> ProjectEditDenied;
+            public bool CanEditProject(UiPath.Studio.Contracts.Desktop.EditProjectScopes scope = UiPath.Studio.Contracts.Desktop.EditProjectScopes.All) => true;
+            public System.Threading.Tasks.Task SaveAsync(UiPath.Studio.Contracts.IProject project, object options = null) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task ReloadCurrentProject(bool force) => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task RefreshBadgesAsync(System.Threading.CancellationToken cancellationToken) => System.Threading.Tasks.Task.CompletedTask;
             public IProjectItem GetProjectItemForDocument(IDocument document) => null;
             public string LookupProjectFile(string directory) => null;
             public event EventHandler<EventArgs> OperationExecuted;
@@ -132,6 +150,13 @@ namespace Enterprise.Tests.P183
 
         private sealed class Other : IProject
         {
+            public string Description => null;
+            public bool IsTemplate => false;
+            public string DesignDataFilePath => null;
+            public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
+            public void AddEntryPoint(string path, System.Guid uniqueId) { }
+            public void RemoveEntryPoint(string path) { }
+            public bool IsItemPathTracked(UiPath.Studio.Contracts.IProjectItem item) => false;
             public IProjectItem Root => null;
 
             public string Directory => "/other";

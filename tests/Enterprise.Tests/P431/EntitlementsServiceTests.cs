@@ -65,6 +65,7 @@ namespace Enterprise.Tests.P431
 
         private sealed class ConnectionSettings : IOnlineServicesConnectionSettings
         {
+            public string UserEmailAddress => null;
             public string OrganizationId => "org-1";
             public OnlineServicesUrls OnlineServicesUrls { get; } = new OnlineServicesUrls { EntitlementsApiUrl = "entitlements/{0}/{1}" };
             public string GetAppUrl(string relativeUrl) => "https://cloud.test/" + OrganizationId + "/" + relativeUrl;
@@ -91,6 +92,9 @@ namespace Enterprise.Tests.P431
 
         private sealed class CloudClient : ICloudApiClient
         {
+            public System.Threading.Tasks.Task DeleteAsync(System.Uri uri) => System.Threading.Tasks.Task.CompletedTask;
+            public void SetStatusCodeHandler(System.Func<System.Net.Http.HttpResponseMessage, System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage>> handler) { }
+            public void AddDefaultRequestHeader(string name, string value) { }
             public List<string> Requests { get; } = new List<string>();
             public Exception Failure { get; set; }
 

@@ -49,5 +49,24 @@ namespace UiPath.Service.Api
             }
             return Task.CompletedTask;
         }
+
+        /// <summary>The file, in the user's local application data, that names the user host of the installation registered for the user.</summary>
+        public static string UserHostPathFile => Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UiPath", "UserHostPath.txt");
+
+        /// <summary>Registers the user host beside the running program (the installer's hook runs from the installed program).</summary>
+        public static void RegisterUserHostPath()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(UserHostPathFile));
+            File.WriteAllText(UserHostPathFile, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UserHostProcessName + ".exe"));
+        }
+
+        public static void UnregisterUserHostPath()
+        {
+            if (File.Exists(UserHostPathFile))
+            {
+                File.Delete(UserHostPathFile);
+            }
+        }
     }
 }

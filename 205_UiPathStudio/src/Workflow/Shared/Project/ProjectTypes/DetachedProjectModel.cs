@@ -64,5 +64,29 @@ namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
         }
 
         public void AddWebService(IWebServiceReference webService) => _webServices.Add(webService);
+
+        public string Description => _project.Description;
+
+        public bool IsTemplate => _project.IsTemplate;
+
+        /// <summary>A project opened on its own keeps no design data.</summary>
+        public string DesignDataFilePath => null;
+
+        public EntryPoint GetEntryPoint(string relativePath)
+            => _project.EntryPoints.FirstOrDefault(e => string.Equals(e.FilePath, relativePath, System.StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The path is stored relative to the project folder.</summary>
+        public void AddEntryPoint(string path, System.Guid uniqueId)
+            => _project.EntryPoints.Add(new EntryPoint { FilePath = Relative(path), UniqueId = uniqueId });
+
+        public void RemoveEntryPoint(string path) => _project.EntryPoints.Remove(GetEntryPoint(Relative(path)));
+
+        /// <summary>A project opened on its own is under no source control.</summary>
+        public bool IsItemPathTracked(IProjectItem item) => false;
+
+        private string Relative(string path)
+            => path != null && path.StartsWith(Directory + Path.DirectorySeparatorChar, System.StringComparison.OrdinalIgnoreCase)
+                ? path.Substring(Directory.Length + 1)
+                : path;
     }
 }

@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Project
     {
         IWorkflowProject InternalProject { get; }
 
-        OutputType OutputType { get; }
+        UiPath.Project.ProjectData.OutputType OutputType { get; }
 
         ExpressionLanguage ExpressionLanguage { get; }
     }

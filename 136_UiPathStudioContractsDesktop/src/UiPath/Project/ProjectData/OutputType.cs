@@ -1,4 +1,4 @@
-namespace UiPath.Project
+namespace UiPath.Project.ProjectData
 {
     /// <summary>
     /// What a project builds into.
