@@ -177,6 +177,7 @@ namespace Enterprise.Tests.P042
             public void Invoke(Action action, bool traceExceptions = false) => action();
             public void BeginInvoke(Action action, bool onlyBeginInvokeWhenNoAccess = true) => action();
             public Task InvokeAsync(Action action) { action(); return Task.CompletedTask; }
+            public Task<T> InvokeAsync<T>(Func<Task<T>> func) => func();
             public Task<T> InvokeAsync<T>(Func<T> func) => Task.FromResult(func());
         }
 

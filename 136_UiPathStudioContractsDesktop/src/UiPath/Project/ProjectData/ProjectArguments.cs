@@ -54,8 +54,8 @@ namespace UiPath.Project.ProjectData
 
         public System.Guid UniqueId { get; set; }
 
-        public List<ProjectInArgument> Input { get; } = new List<ProjectInArgument>();
+        public List<ProjectInArgument> Input { get; set; } = new List<ProjectInArgument>();
 
-        public List<ProjectOutArgument> Output { get; } = new List<ProjectOutArgument>();
+        public List<ProjectOutArgument> Output { get; set; } = new List<ProjectOutArgument>();
     }
 }
