@@ -93,6 +93,8 @@ namespace Enterprise.Tests.P070
         public List<string> Messages { get; } = new List<string>();
         public int Open { get; private set; }
 
+        public bool IsBusy => false;
+
         public IDisposable Begin(string message)
         {
             Messages.Add(message);

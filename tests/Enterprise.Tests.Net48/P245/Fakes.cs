@@ -98,6 +98,8 @@ namespace Enterprise.Tests.P245
     {
         public List<string> Messages { get; } = new List<string>();
 
+        public bool IsBusy => false;
+
         public IDisposable Begin(string message)
         {
             Messages.Add(message);

@@ -11,5 +11,8 @@ namespace UiPath.Studio.Contracts
         /// Shows the busy indication with the message until the returned scope is disposed.
         /// </summary>
         IDisposable Begin(string message = null);
+
+        /// <summary>True while a busy scope lasts.</summary>
+        bool IsBusy { get; }
     }
 }

@@ -10,7 +10,11 @@ namespace UiPath.Studio.Contracts
         Paused,
         Stopping,
         Started,
-        Completed
+        Completed,
+        /// <summary>The run ended with an error.</summary>
+        Faulted,
+        /// <summary>No run has been asked for.</summary>
+        None
     }
 
     /// <summary>What the execution manager is asked to do.</summary>
@@ -32,6 +36,20 @@ namespace UiPath.Studio.Contracts
         public ExecutionState State { get; }
     }
 
+    /// <summary>An error that a run reported: its message and details.</summary>
+    public class ErrorArgs : EventArgs
+    {
+        public string ErrorMessage { get; set; }
+
+        public string ErrorDetails { get; set; }
+    }
+
+    /// <summary>How a project is run: in the user's session, or in a child session (picture in picture).</summary>
+    public class ExecutionParameters
+    {
+        public bool RunInChildSession { get; set; }
+    }
+
     /// <summary>
     /// Runs and debugs the open project's workflows.
     /// </summary>
@@ -40,6 +58,9 @@ namespace UiPath.Studio.Contracts
         ExecutionState State { get; }
 
         event EventHandler<ExecutionStateChangedEventArgs> ExecutionStateChanged;
+
+        /// <summary>Raised when a run reports an error.</summary>
+        event EventHandler<ErrorArgs> ErrorReceived;
 
         /// <summary>False while an execution keeps the project's files in use.</summary>
         bool IsAvailable { get; }

@@ -73,5 +73,8 @@ namespace UiPath.Studio.App.Desktop.ContextMenu
             get => _isEnabled;
             set => SetIfChanged(value, ref _isEnabled);
         }
+
+        /// <summary>Whether the item is shown in the menu.</summary>
+        public bool IsVisible { get; set; } = true;
     }
 }

@@ -113,13 +113,16 @@ namespace UiPath.Studio.App.Desktop.Trees
         }
 
         /// <summary>Rebuilds the context menu for the selected nodes.</summary>
-        public void OnContextMenuOpening()
+        public void OnContextMenuOpening() => ContextMenuOpening(GetAllNodes().Where(n => n.IsSelected).Cast<object>().ToList());
+
+        /// <summary>Rebuilds the context menu for the nodes given: one node gets its actions, several or none get none.</summary>
+        public void ContextMenuOpening(IList<object> items)
         {
             _contextMenuManager.Clear();
-            var selected = GetAllNodes().Where(n => n.IsSelected).ToList();
-            if (selected.Count == 1)
+            var nodes = items.OfType<TreeNodeViewModel<T>>().ToList();
+            if (nodes.Count == 1)
             {
-                AddSingleSelectActions(selected[0]);
+                AddSingleSelectActions(nodes[0]);
             }
         }
 
