@@ -196,5 +196,28 @@ namespace Enterprise.Tests.P335
             launcher.Verify(l => l.LaunchApplication(tool, folder, $"-ExcelAddin -StudioPath \"{folder}\" -RepairOnly true"));
             launcher.Verify(l => l.LaunchApplication(tool, folder, $"-ExcelAddin -StudioPath \"{folder}\" -Remove true"));
         }
+
+        private sealed class Held : IDisposable
+        {
+            public bool Disposed { get; private set; }
+            public void Dispose() => Disposed = true;
+        }
+
+        [Fact]
+        public void The_update_checks_container_disposes_what_it_built_but_not_what_it_was_given_and_tries_unregistered_services()
+        {
+            var given = new Held();
+            Held built;
+            using (var locator = UiPath.Studio.App.ServiceLocator.ServiceLocator.New())
+            {
+                locator.RegisterType<Held>();
+                locator.RegisterInstance<IDisposable>(given);
+                built = locator.ResolveType<Held>();
+                Assert.Null(locator.TryResolveType<IExclusiveDatabaseAccessExecutor>());
+            }
+
+            Assert.True(built.Disposed);
+            Assert.False(given.Disposed);
+        }
     }
 }
