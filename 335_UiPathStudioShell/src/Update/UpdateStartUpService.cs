@@ -1,3 +1,4 @@
+extern alias ChildSession;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,6 +14,7 @@ using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shell.LocalizationResources;
 using UiPath.Studio.Shell.ShellApplication;
 using UiPath.Service.Api;
+using Communication = ChildSession::UiPath.Service.Api.Communication;
 
 namespace UiPath.Studio.Shell.Update
 {
@@ -139,11 +141,11 @@ namespace UiPath.Studio.Shell.Update
         }
         #region File Operations Helpers
 
-        private PathBase Path => _fileSystem.Path;
+        private IPath Path => _fileSystem.Path;
 
-        private FileBase File => _fileSystem.File;
+        private IFile File => _fileSystem.File;
 
-        private DirectoryBase Directory => _fileSystem.Directory;
+        private IDirectory Directory => _fileSystem.Directory;
 
         #endregion File Operations Helpers
 
@@ -456,7 +458,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnUninstall(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnUninstall(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {
@@ -469,7 +471,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnInstall(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnInstall(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {
@@ -482,7 +484,7 @@ namespace UiPath.Studio.Shell.Update
             try
             {
                 var studioInstallLocation = Path.GetDirectoryName(_studioExecutableInfo.Path);
-                new BrowserInvocationCustomActions().OnUpdate(studioInstallLocation);
+                new BrowserInvocationCustomActions().OnUpdate(studioInstallLocation, isCommunityInstallation: true);
             }
             catch (Exception ex)
             {

@@ -49,8 +49,13 @@ namespace UiPath.Project.ProjectData
     /// </summary>
     public class EntryPoint
     {
-        public List<ProjectInArgument> Input { get; } = new List<ProjectInArgument>();
+        /// <summary>The workflow's path, relative to the project folder.</summary>
+        public string FilePath { get; set; }
 
-        public List<ProjectOutArgument> Output { get; } = new List<ProjectOutArgument>();
+        public System.Guid UniqueId { get; set; }
+
+        public List<ProjectInArgument> Input { get; set; } = new List<ProjectInArgument>();
+
+        public List<ProjectOutArgument> Output { get; set; } = new List<ProjectOutArgument>();
     }
 }

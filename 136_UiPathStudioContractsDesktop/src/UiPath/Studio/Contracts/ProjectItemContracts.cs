@@ -47,9 +47,11 @@ namespace UiPath.Studio.Contracts
         Task OnFileSystemDeleted(T item, string path, bool isFolder);
     }
 
-    /// <summary>What to open: the file's path.</summary>
+    /// <summary>What to open: the file's path, and the document factory to open it with (null: the one that takes it).</summary>
     public class OpenInformation
     {
         public string Path { get; set; }
+
+        public PersistenceOptions FactoryToUse { get; set; }
     }
 }
