@@ -182,7 +182,7 @@ namespace Enterprise.Tests.P106
         {
             public Task DisconnectFromServer(UiPath.Message message = null) => Task.CompletedTask;
             public Task<string> GetOrchestratorUrl() => Task.FromResult<string>(null);
-            public Task ConnectToServer(ConnectToServerParameters parameters, CancellationToken ct = default) => Task.CompletedTask;
+            public Task<bool> ConnectToServer(ConnectToServerParameters parameters, CancellationToken ct = default) => Task.FromResult(true);
             public Task<string> GetMachineKey() => Task.FromResult<string>(null);
             public Task<UiPath.Models.LogLevel> GetLogLevel() => Task.FromResult(UiPath.Models.LogLevel.Info);
             public Task SetLogLevel(SetValueParameters<UiPath.Models.LogLevel> parameters) => Task.CompletedTask;
