@@ -23,12 +23,15 @@ namespace UiPath.Orchestrator.Application
             Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
 
             // An accessible feed is answered as its feed with the address and folder it was found
-            // through; a credential store host as its entity, both ways.
+            // through; a credential store host as its entity, both ways; a bucket's file and its
+            // access link as they are.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
                 cfg.CreateMap<FeedAssociation, PackageFeedDto>(AutoMapper.MemberList.None).IncludeMembers(a => a.Feed);
                 cfg.CreateMap<UiCredentialStoreHost, CredentialStoreHostDto>().ReverseMap();
+                cfg.CreateMap<Core.Model.Blobs.BlobFileInfo, Dto.Blobs.BlobFileDto>();
+                cfg.CreateMap<Core.Model.Blobs.UiBlobFileAccessUri, Dto.Blobs.BlobFileAccessDto>();
             });
         }
 

@@ -26,6 +26,10 @@ namespace UiPath.Orchestrator.Core
             IocManager.RegisterAssemblyByConvention(typeof(UiPathCoreModule).GetAssembly());
             // The clients of the credentials proxies that the credential store hosts name.
             IocManager.Register<Services.CredentialStoreHosts.IHostedSecureStoreClientFactory, Services.CredentialStoreHosts.HostedSecureStoreClientFactory>(Abp.Dependency.DependencyLifeStyle.Transient);
+            // The bucket files are stored by the buckets manager, which the conventions register
+            // under its own name only.
+            IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<Interfaces.IBlobFileStorage>()
+                .UsingFactoryMethod(kernel => kernel.Resolve<Services.Blobs.BucketsManager>()).LifestyleTransient());
         }
     }
 }

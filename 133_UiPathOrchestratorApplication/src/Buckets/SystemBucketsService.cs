@@ -13,7 +13,7 @@ using UiPath.Orchestrator.Core.Interfaces;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model.BackgroundTasks;
 using UiPath.Orchestrator.Core.Model.Blobs;
-using UiPath.Orchestrator.Core.Permissions;
+using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Scheduler.Core.BackgroundTasks;
 
 namespace UiPath.Orchestrator.Application.Buckets;
@@ -117,7 +117,7 @@ public class SystemBucketsService : UiPathAppServiceBase, ISystemBucketsService
             Arguments = orgUnitKey,
             Options = new BackgroundTaskOptions
             {
-                Priority = BackgroundTaskPriority.Lowest
+                Priority = BackgroundTaskPriority.LowestPriority
             }.WithTenant(tenantId)
         });
 

@@ -31,6 +31,12 @@ public sealed class BlobFilePath
         return new BlobFilePath(segments);
     }
 
+    /// <summary>
+    /// A directory's path: unlike a file's, it may name no segment at all (the bucket's root).
+    /// </summary>
+    public static BlobFilePath ParseDirectory(string path) =>
+        new((path ?? throw new ArgumentNullException(nameof(path))).Split(Separators, StringSplitOptions.RemoveEmptyEntries));
+
     public string ToString(char separator) => string.Join(separator, Segments);
 
     public override string ToString() => ToString('/');

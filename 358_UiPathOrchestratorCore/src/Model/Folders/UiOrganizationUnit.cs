@@ -1,3 +1,4 @@
+using System;
 using Abp.Organizations;
 
 namespace UiPath.Orchestrator.Core.Model.Folders
@@ -7,6 +8,11 @@ namespace UiPath.Orchestrator.Core.Model.Folders
     /// </summary>
     public class UiOrganizationUnit : OrganizationUnit
     {
+        /// <summary>
+        /// The folder's lasting identifier; its system buckets are named by it.
+        /// </summary>
+        public Guid Key { get; set; }
+
         /// <summary>
         /// The folder's path from the root, its ancestors' names joined by slashes.
         /// </summary>
