@@ -38,8 +38,12 @@ namespace UiPath.Orchestrator.Application
         public override void Initialize()
         {
             // The application services, caches and handlers of this assembly, by the framework's
-            // conventions.
-            IocManager.RegisterAssemblyByConvention(typeof(UiPathApplicationModule).GetAssembly());
+            // conventions; the background task handlers under their own types, as the other
+            // modules register theirs.
+            var assembly = typeof(UiPathApplicationModule).GetAssembly();
+            IocManager.RegisterAssemblyByConvention(assembly);
+            IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Classes.FromAssembly(assembly).IncludeNonPublicTypes()
+                .BasedOn<UiPath.Scheduler.Core.BackgroundTasks.IBackgroundTaskHandler>().WithServiceSelf().LifestyleTransient());
         }
     }
 }
