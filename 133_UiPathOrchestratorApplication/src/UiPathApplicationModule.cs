@@ -23,20 +23,27 @@ namespace UiPath.Orchestrator.Application
             Configuration.Validation.IgnoredTypes.Add(typeof(ODataQueryOptions));
 
             // An accessible feed is answered as its feed with the address and folder it was found
-            // through; a credential store host as its entity, both ways.
+            // through; a credential store host as its entity, both ways; a bucket's file and its
+            // access link as they are.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
                 cfg.CreateMap<FeedAssociation, PackageFeedDto>(AutoMapper.MemberList.None).IncludeMembers(a => a.Feed);
                 cfg.CreateMap<UiCredentialStoreHost, CredentialStoreHostDto>().ReverseMap();
+                cfg.CreateMap<Core.Model.Blobs.BlobFileInfo, Dto.Blobs.BlobFileDto>();
+                cfg.CreateMap<Core.Model.Blobs.UiBlobFileAccessUri, Dto.Blobs.BlobFileAccessDto>();
             });
         }
 
         public override void Initialize()
         {
             // The application services, caches and handlers of this assembly, by the framework's
-            // conventions.
-            IocManager.RegisterAssemblyByConvention(typeof(UiPathApplicationModule).GetAssembly());
+            // conventions; the background task handlers under their own types, as the other
+            // modules register theirs.
+            var assembly = typeof(UiPathApplicationModule).GetAssembly();
+            IocManager.RegisterAssemblyByConvention(assembly);
+            IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Classes.FromAssembly(assembly).IncludeNonPublicTypes()
+                .BasedOn<UiPath.Scheduler.Core.BackgroundTasks.IBackgroundTaskHandler>().WithServiceSelf().LifestyleTransient());
         }
     }
 }
