@@ -14,6 +14,11 @@ namespace UiPath.Platform.Telemetry.Abstractions
         NewOperation = New,
 
         /// <summary>
+        /// The name the hub's telemetry reads for Nested: the operation inherits the current scope.
+        /// </summary>
+        Inherit = Nested,
+
+        /// <summary>
         /// The operation asks for no scope of its own: the provider tracks it as it sees fit.
         /// </summary>
         None

@@ -17,7 +17,6 @@ using UiPath.Platform.Telemetry.AspNetCore.DynamicFilters.Options;
 using UiPath.Platform.Telemetry.AspNetCore.DynamicFilters.Processors;
 using UiPath.Platform.Telemetry.AspNetCore.Options;
 using UiPath.Platform.Telemetry.AspNetCore.Processors;
-using UiPath.Platform.Telemetry.Internals;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Extensions;

@@ -4,8 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
 using UiPath.TestManagementHub.Common.Configurations;
+using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Extensions;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 
 namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
 {
@@ -337,7 +340,7 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
                                     FROM [tmcore].[TestCases] AS [TC] WITH(NOLOCK)
                                     INNER JOIN [tmatt].[Attachments] AS [TMATT] WITH(NOLOCK) ON [TMATT].[ObjectId] = [TC].[Id] 
                                     WHERE [TMATT].[Created] <= @metricsDate
-                                    AND [TMATT].[Source] = {(int)Attachments.Enums.AttachmentSource.TaskCapture} --TaskCapture
+                                    AND [TMATT].[Source] = {(int)AttachmentSource.TaskCapture} --TaskCapture
                                     GROUP BY [TC].[Id], [TC].[TenantId]
                                 ) AS RESULT GROUP BY [TenantId]",
                     Query_Created_LastDay_From_MetricDate_Count(tableName: "TestCases")
@@ -408,8 +411,8 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
                                         [TenantId]
                                     FROM [tmcore].[TestExecutions] WITH(NOLOCK)
                                     {WhereCreatedBeforeMetricsDate}
-                                    AND [Status] = {(int)TestExecutions.Enums.TestExecutionStatus.Finished} 
-                                    AND ExecutionType = {(int)TestExecutions.Enums.ExecutionType.Automated}
+                                    AND [Status] = {(int)TestExecutionStatus.Finished} 
+                                    AND ExecutionType = {(int)ExecutionType.Automated}
                                 ) AS FinishedTestExecutions GROUP BY [TenantId]
                             ), ---- Common Table Expression For Test Executions finished here.
                              TestCaseLogs AS (
@@ -420,7 +423,7 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
                                 FROM [tmcore].[TestCaseLogs] AS [TCL] WITH(NOLOCK)
                                 INNER JOIN [tmcore].[TestExecutions] AS [TE] WITH(NOLOCK) ON [TE].[Id] = [TCL].[TestExecutionId]
                                 {WhereCreatedBeforeMetricsDate} 
-                                AND ([TE].[Status] = {(int)TestExecutions.Enums.TestExecutionStatus.Finished} AND [TE].[ExecutionType] = {(int)TestExecutions.Enums.ExecutionType.Automated}) 
+                                AND ([TE].[Status] = {(int)TestExecutionStatus.Finished} AND [TE].[ExecutionType] = {(int)ExecutionType.Automated}) 
                                 AND ([TCL].[ExecutionEnd] IS NOT NULL)
                                 GROUP BY [TCL].[TenantId]
                             )---- Common Table Expression For Test Case Logs finished here.
@@ -451,10 +454,10 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
                                     {Sum("(TE.[Created] BETWEEN @monthAgo AND @metricsDate)")} AS [Count.Month],
                                     {Sum("TCL.HasError = 1")} AS [Count.HasError.Total],
                                     {Sum("(TE.[Created] BETWEEN @monthAgo AND @metricsDate) AND TCL.HasError = 1")} AS [Count.HasError.Month],
-                                    {Sum($"TE.ExecutionType = {(int)TestExecutions.Enums.ExecutionType.Automated}")} AS [Count.Automated.Total],
-                                    {Sum($"(TE.[Created] BETWEEN @monthAgo AND @metricsDate) AND TE.ExecutionType = {(int)TestExecutions.Enums.ExecutionType.Automated}")} AS [Count.Automated.Month],
-                                    {Sum($"TCL.HasError = 1 AND TE.ExecutionType = {(int)TestExecutions.Enums.ExecutionType.Automated}")} AS [Count.Automated.HasError.Total],
-                                    {Sum($"(TE.[Created] BETWEEN @monthAgo AND @metricsDate) AND TCL.HasError = 1 AND TE.ExecutionType = {(int)TestExecutions.Enums.ExecutionType.Automated}")} AS [Count.Automated.HasError.Month],
+                                    {Sum($"TE.ExecutionType = {(int)ExecutionType.Automated}")} AS [Count.Automated.Total],
+                                    {Sum($"(TE.[Created] BETWEEN @monthAgo AND @metricsDate) AND TE.ExecutionType = {(int)ExecutionType.Automated}")} AS [Count.Automated.Month],
+                                    {Sum($"TCL.HasError = 1 AND TE.ExecutionType = {(int)ExecutionType.Automated}")} AS [Count.Automated.HasError.Total],
+                                    {Sum($"(TE.[Created] BETWEEN @monthAgo AND @metricsDate) AND TCL.HasError = 1 AND TE.ExecutionType = {(int)ExecutionType.Automated}")} AS [Count.Automated.HasError.Month],
                                     [TCL].[TenantId]
                                 FROM [tmcore].[TestCaseLogs] AS [TCL] WITH(NOLOCK)
                                 JOIN [tmcore].[TestExecutions] AS [TE] WITH(NOLOCK) ON [TE].[Id] = [TCL].[TestExecutionId]

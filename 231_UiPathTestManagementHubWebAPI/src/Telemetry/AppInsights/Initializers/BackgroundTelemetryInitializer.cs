@@ -9,7 +9,6 @@ using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Settings;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Abstractions.Interfaces;
-using UiPath.TestManagementHub.WebApiCommon.Messaging;
 using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 namespace UiPath.TestManagementHub.WebAPI.Telemetry.AppInsights.Initializers;
