@@ -41,13 +41,16 @@ public class ProjectMigrationAttachmentService : BaseEntityWithIdService<Project
             attachment.ProjectMigrationJobId, attachment.FileName, attachment.Folder);
         await _storageClientProvider.CreateClient().WriteObjectAsync(location, attachment.Stream, CancellationToken);
 
-        var entity = await CreateEntityAsync(attachment);
+        // the stored row gets its location in a unit of work of its own, as an update does
+        var created = await CreateEntityAsync(attachment);
+        using var uow = CreateTransactionUow();
+        var entity = await FindEntityByIdAsync(created.Id);
         entity.Location = location.ToJson();
         entity.StorageClientProviderType = StorageClientProviderType.File;
         entity.CreatedBy = attachment.UserId;
         if (entity.FileSize <= 0 && attachment.Stream.CanSeek)
             entity.FileSize = attachment.Stream.Length;
-        await GetDbContext().SaveChangesAsync(CancellationToken);
+        await uow.CompleteAsync(CancellationToken);
         return MapToDto(entity);
     }
 

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.RequestModels;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+using Xunit;
+using Tm = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+
+namespace Enterprise.Tests.P125;
+
+/// <summary>
+/// The export and import jobs through their background task handlers, each step as the handler
+/// lines them up: an export of a project becomes a package of object files and a manifest, and
+/// that package imported into another project creates its objects there under new ids.
+/// </summary>
+public sealed class MigrationJobTests : IDisposable
+{
+    private readonly MigrationJobHost _host = new();
+    private readonly Guid _source;
+    private readonly Guid _case1 = Guid.NewGuid(), _case2 = Guid.NewGuid(), _case3 = Guid.NewGuid();
+    private readonly Guid _requirement = Guid.NewGuid(), _testSet = Guid.NewGuid();
+
+    public MigrationJobTests()
+    {
+        _source = _host.AddProject("Shop", "SHP");
+        var store = _host.Store;
+        foreach (var (id, name) in new[] { (_case1, "Login"), (_case2, "Logout"), (_case3, "Pay") })
+            store.Add(new Tm.TestCaseDto { Id = id, Name = name, ProjectId = _source, ObjKey = "SHP:" + name, AutomationId = Guid.NewGuid() });
+        store.Add(new Tm.TestStepDto { Id = Guid.NewGuid(), TestCaseId = _case1, OrderNo = 1, Description = "open the page", ExpectedResult = "a form" });
+        store.Add(new Tm.RequirementDto { Id = _requirement, Name = "Sign in", ProjectId = _source, ObjKey = "SHP:R1" });
+        store.Add(new Tm.TestSetDto { Id = _testSet, Name = "Smoke", ProjectId = _source, ObjKey = "SHP:S1" });
+        store.Add(new Tm.RequirementTestCaseAssignmentDto { RequirementId = _requirement, TestCaseId = _case1 });
+        store.Add(new Tm.TestSetTestCaseAssignmentDto { TestSetId = _testSet, TestCaseId = _case2 });
+        store.Add(new Tm.ObjectLabelDto { Id = Guid.NewGuid(), ObjectId = _case1, ObjectType = ObjectType.TestCase, ProjectId = _source, Name = "smoke" });
+        store.Add(new Tm.CustomFieldValueDto { Id = Guid.NewGuid(), ObjectId = _testSet, ObjectType = ObjectType.TestSet, Name = "Owner", Value = "QA" });
+    }
+
+    public void Dispose() => _host.Dispose();
+
+    private static ProjectExportJobOptionsDto ExportOptions() => new() { ExportAttachments = false };
+
+    private async Task<(ProjectMigrationJobDto Job, string Package)> ExportAsync()
+    {
+        var job = await _host.CreateJobAsync(MigrationJobType.Export, _source, ExportOptions());
+        await _host.RunExportAsync(job);
+        job = await _host.GetJobAsync(job.Id);
+        Assert.True(job.Status == MigrationJobStatus.Succeeded, job.Details);
+        var attachments = await _host.Get<IProjectMigrationAttachmentService>().GetProjectMigrationAttachmentsAsync(new ProjectMigrationAttachmentRequestModel
+        {
+            MigrationJobId = job.Id, Types = new List<MigrationAttachmentType> { MigrationAttachmentType.ProjectExport }
+        });
+        var package = Path.Combine(_host.StorageRoot, "package.tmh");
+        var download = await _host.Get<IProjectMigrationAttachmentService>().GetDownloadStreamForIdAsync(Assert.Single(attachments).Id);
+        await using (download.Stream)
+        await using (var file = File.Create(package))
+            await download.Stream.CopyToAsync(file);
+        return (job, package);
+    }
+
+    private static JObject Entry(ZipArchive zip, string path)
+    {
+        var entry = zip.Entries.Single(e => e.FullName.Replace('\\', '/') == path);
+        using var reader = new StreamReader(entry.Open());
+        return JObject.Parse(reader.ReadToEnd());
+    }
+
+    [Fact]
+    public async Task An_export_job_packs_each_kind_of_object_of_the_project_with_its_manifest()
+    {
+        var (job, package) = await ExportAsync();
+
+        Assert.Equal(MigrationJobStatus.Succeeded, job.Status);
+        using var zip = ZipFile.OpenRead(package);
+        // two test cases a file (the batch size), test cases first, then the steps
+        Assert.Equal(new[] { "Login", "Logout" }, Entry(zip, "objects/testcases/testcases-1.json")["testCases"].Select(t => (string)t["name"]));
+        Assert.Equal("Pay", (string)Entry(zip, "objects/testcases/testcases-2.json")["testCases"].Single()["name"]);
+        Assert.Equal("open the page", (string)Entry(zip, "objects/teststeps/teststeps-1.json")["testSteps"].Single()["description"]);
+        Assert.Equal("Sign in", (string)Entry(zip, "objects/requirements/requirements-1.json")["requirements"].Single()["name"]);
+        Assert.Equal("Smoke", (string)Entry(zip, "objects/testsets/testsets-1.json")["testSets"].Single()["name"]);
+        Assert.Equal("smoke", (string)Entry(zip, "objects/objectlabels/objectlabels-testcase-1.json")["objectLabels"].Single()["name"]);
+        Assert.Equal("QA", (string)Entry(zip, "objects/customfieldvalues/customfieldvalues-testset-1.json")["customFieldValues"].Single()["value"]);
+        Assert.Equal(_case1.ToString(), (string)Entry(zip, "objects/requirementtestcaseassignments/requirementtestcaseassignments-0.json")["requirementTestCaseAssignments"].Single()["testCaseId"]);
+        Assert.Equal(_case2.ToString(), (string)Entry(zip, "objects/testsettestcaseassignments/testsettestcaseassignments-0.json")["testSetTestCaseAssignments"].Single()["testCaseId"]);
+        var manifest = Entry(zip, "manifest.json");
+        Assert.Equal("Shop", (string)manifest["project"]["name"]);
+        Assert.Equal(3, (int)manifest["objectCountDetails"]["testCases"]);
+        // the job keeps the manifest and the link of the package that the notification names
+        Assert.Equal(3, job.ObjectCountDetails.TestCases);
+        Assert.StartsWith("http://tm.local/projects/download?pid=" + _source, job.Details);
+        Assert.Contains(_host.Store.Created, c => c.Method == "PublishNotificationAsync");
+        Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), $"TMH-{job.Id}", "objects")));
+    }
+}
