@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using UiPath.Platform.Rbac.Persistence;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.TestManagementHub.AISolutions.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.AISolutions.Persistence;
 using UiPath.TestManagementHub.Attachment.Abstractions.BackgroundTasks;
