@@ -38,7 +38,6 @@ using UiPath.TestManagementHub.TenantMigration;
 using UiPath.TestManagementHub.TestManagement;
 using UiPath.TestManagementHub.TestManagement.JsonConverters;
 using UiPath.TestManagementHub.UserManagement;
-using UiPath.TestManagementHub.WebAPI.AuthorizationFilter;
 using UiPath.TestManagementHub.WebAPI.Middleware.Validation;
 using UiPath.TestManagementHub.WebAPI.Plugins;
 using UiPath.TestManagementHub.WebApiCommon.DataProtection;
@@ -116,16 +115,16 @@ namespace UiPath.TestManagementHub.WebAPI
                         // Validators are found by scanning the assembly of each marker type, so a
                         // module whose assembly is missing from this list has none of its
                         // validators registered.
-                        fvc.RegisterValidatorsFromAssemblyContaining<AttachmentServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<ConfigurationServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<OperationsServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<OrchestratorServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<TestManagementServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<SearchServiceProviderSetup>();
-                        fvc.RegisterValidatorsFromAssemblyContaining<UserManagementServiceProviderSetup>();
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(AttachmentServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(ConfigurationServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(OperationsServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(OrchestratorServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(TestManagementServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(SearchServiceProviderSetup));
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(UserManagementServiceProviderSetup));
                         // The Reporting and AISolutions assemblies are added as application parts
                         // above but get no validator scan here.
-                        fvc.RegisterValidatorsFromAssemblyContaining<HeatmapServiceProviderSetup>();
+                        fvc.RegisterValidatorsFromAssemblyContaining(typeof(HeatmapServiceProviderSetup));
                     });
         }
 

@@ -429,7 +429,7 @@ namespace UiPath.TestManagementHub.WebAPI
                         UiForwardedHeaders.XForwardedFor |
                         UiForwardedHeaders.XForwardedProto |
                         UiForwardedHeaders.XForwardedHost |
-                        UiForwardedHeaders.XForwardedPath;
+                        UiForwardedHeaders.XForwardedPathBase;
 
                     // The framework's default trusted proxies and networks are cleared so that
                     // only the configured list is trusted. With an empty setting, no proxy is

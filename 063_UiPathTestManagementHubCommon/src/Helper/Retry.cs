@@ -1,6 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using UiPath.TestManagementHub.Common.Configurations;
 
 namespace UiPath.TestManagementHub.Common.Helper;
 
@@ -9,6 +11,16 @@ namespace UiPath.TestManagementHub.Common.Helper;
 /// </summary>
 public static class Retry
 {
+    private static IOptions<ApplicationConfiguration> _applicationConfiguration;
+
+    /// <summary>
+    /// Called once at start-up with the application settings, before the first request.
+    /// </summary>
+    public static void Initialize(IOptions<ApplicationConfiguration> applicationConfiguration)
+    {
+        _applicationConfiguration = applicationConfiguration;
+    }
+
     public static Task<T> IfThrowsAsync<T>(Func<Task<T>> action, ILogger logger = null, int maxAttempts = 3, int delayMilliseconds = 100)
         => IfThrowsAsync(action, logger, _ => true, maxAttempts, delayMilliseconds);
 

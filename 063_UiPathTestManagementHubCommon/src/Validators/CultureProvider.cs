@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UiPath.TestManagementHub.Common.Validators;
@@ -8,4 +9,10 @@ namespace UiPath.TestManagementHub.Common.Validators;
 public static class CultureProvider
 {
     public static readonly CultureInfo DefaultCulture = CultureInfo.InvariantCulture;
+
+    /// <summary>
+    /// The cultures that requests may ask for: those with translation files, which are only the
+    /// neutral resources here.
+    /// </summary>
+    public static readonly IReadOnlyList<CultureInfo> SupportedCultures = new[] { DefaultCulture };
 }

@@ -16,11 +16,21 @@ public class BusinessEvent
 
     public Dictionary<string, string> Properties { get; } = new();
 
+    public Dictionary<string, double> Metrics { get; } = new();
+
     public void AddProperties(IDictionary<string, string> properties)
     {
         foreach (var property in properties)
         {
             Properties[property.Key] = property.Value;
+        }
+    }
+
+    public void AddMetrics(IDictionary<string, double> metrics)
+    {
+        foreach (var metric in metrics)
+        {
+            Metrics[metric.Key] = metric.Value;
         }
     }
 }

@@ -194,7 +194,7 @@ public class DatabaseTablesProvider : IDatabaseTablesProvider
     }
 
     /// <summary>
-    /// Counts the tenant's rows whose status is Pending or Executing; every other status is
+    /// Counts the tenant's rows whose status is Ready (pending) or Running (executing); every other status is
     /// excluded. Each call runs one synchronous COUNT query. TTask must be an entity type in the
     /// given context's model, or the query fails.
     /// </summary>
@@ -203,7 +203,7 @@ public class DatabaseTablesProvider : IDatabaseTablesProvider
     {
         return dbContext.Set<TTask>()
             .Count(task => task.TenantId == tenantId
-                    && (task.Status == BackgroundTaskStatus.Executing || task.Status == BackgroundTaskStatus.Pending));
+                    && (task.Status == BackgroundTaskStatus.Running || task.Status == BackgroundTaskStatus.Ready));
     }
 
     /// <summary>

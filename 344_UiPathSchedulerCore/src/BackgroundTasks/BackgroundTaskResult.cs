@@ -34,6 +34,11 @@ public class BackgroundTaskResult : AsyncResult
     /// </summary>
     public override bool IsCompletedSuccessfully => base.IsCompletedSuccessfully && Status == TaskResultStatus.Success;
 
+    /// <summary>
+    /// The exception's message; null for a result without an exception.
+    /// </summary>
+    public string Message => Exception?.Message;
+
     public bool RanToCompletion => base.IsCompletedSuccessfully && Status is TaskResultStatus.Success or TaskResultStatus.Continue;
 
     /// <summary>

@@ -26,5 +26,16 @@ namespace UiPath.Scheduler.Core.Transactions
         /// A unit of work with the provider's defaults, for callers that await its start.
         /// </summary>
         Task<IUnitOfWork> BeginUnitOfWorkAsync() => Task.FromResult(Create());
+
+        /// <summary>
+        /// Runs the action inside a unit of work with a required transaction, committed when the
+        /// action ends without throwing.
+        /// </summary>
+        async Task ExecuteInTransactionAsync(Func<CancellationToken, Task> action, CancellationToken ct = default)
+        {
+            using var unitOfWork = Create(TransactionOption.Required);
+            await action(ct);
+            await unitOfWork.CompleteAsync(ct);
+        }
     }
 }
