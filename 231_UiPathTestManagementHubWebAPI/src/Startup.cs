@@ -351,6 +351,7 @@ namespace UiPath.TestManagementHub.WebAPI
             services.AddSingleton<IDataProtectionService, DefaultDataProtectionService>();
 
             services.AddSingleton<IContextPropertiesProvider, ConfigurationContextPropertiesProvider>();
+            services.AddSingleton<IAggregatedConfigService, AggregatedConfigService>();
 
             services.AddSingleton<ISynchronizerFactory, MultiNodeSynchronizerFactory>();
             services.AddSingleton<IInProcessSynchronizerFactory, SemaphoreSlimSynchronizerFactory>();
