@@ -61,7 +61,8 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
         {
             [AttachmentSource.FileStore] = new HashSet<ObjectType>(new[] { ObjectType.TestCase, ObjectType.TestExecution, ObjectType.TestExecutionItem, ObjectType.TestAttachment }),
             [AttachmentSource.TaskCapture] = new HashSet<ObjectType>(new[] { ObjectType.TestCase }),
-            [AttachmentSource.ServiceProject] = new HashSet<ObjectType>(new[] { ObjectType.ServiceTestCase })
+            [AttachmentSource.ServiceProject] = new HashSet<ObjectType>(new[] { ObjectType.ServiceTestCase }),
+            [AttachmentSource.TestManagementHub] = new HashSet<ObjectType>(new[] { ObjectType.Project }),
         };
 
         public AttachmentService(
