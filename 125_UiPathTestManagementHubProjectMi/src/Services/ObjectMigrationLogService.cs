@@ -118,7 +118,16 @@ namespace UiPath.TestManagementHub.ProjectMigration.Services
                 // whatever the database returns, so Skip and Top may not be stable across calls.
                 if (!request.OrderBy.IsNullOrWhiteSpace())
                 {
-                    objectMigrationLogs = objectMigrationLogs.Sort(request.OrderBy);
+                    // "EntityType ASC, Created ASC": the first key sorts, each further one breaks ties
+                    var keys = request.OrderBy.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries);
+                    var sorted = objectMigrationLogs.Sort(keys[0]);
+                    foreach (var key in keys.Skip(1).Select(k => k.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+                    {
+                        sorted = key.Length > 1 && key[1].Equals("desc", StringComparison.OrdinalIgnoreCase)
+                            ? sorted.ThenByDescending(e => EF.Property<object>(e, key[0]))
+                            : sorted.ThenBy(e => EF.Property<object>(e, key[0]));
+                    }
+                    objectMigrationLogs = sorted;
                 }
 
                 pagingModelDto = (await PagingModel<ObjectMigrationLogDto>.PagingSkipTakeAsync(_mapper,

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
@@ -98,5 +99,88 @@ public sealed class MigrationJobTests : IDisposable
         Assert.StartsWith("http://tm.local/projects/download?pid=" + _source, job.Details);
         Assert.Contains(_host.Store.Created, c => c.Method == "PublishNotificationAsync");
         Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), $"TMH-{job.Id}", "objects")));
+    }
+
+    private async Task<ProjectMigrationJobDto> ImportAsync(string package, Guid target, MigrationJobType type = MigrationJobType.Import)
+    {
+        var job = await _host.CreateJobAsync(type, target, new ProjectImportJobOptionsDto(),
+            new ManifestDto { PackageName = "shop.tmh", SchemaVersion = "1.0.0", ProjectDetails = new ProjectDto { Name = "Shop", Prefix = "SHP" } });
+        if (package != null)
+        {
+            // the upload of the package to the job, as the attachment controller stores it
+            await using var stream = File.OpenRead(package);
+            await _host.Get<IProjectMigrationAttachmentService>().AddAsync(new CreateProjectMigrationAttachment
+            {
+                Stream = stream, FileName = "shop.tmh", FileSize = stream.Length, ProjectMigrationJobId = job.Id, ProjectId = target,
+                Type = MigrationAttachmentType.ExportPackage, UserId = _host.UserId,
+            });
+        }
+        await _host.RunImportAsync(job);
+        return await _host.GetJobAsync(job.Id);
+    }
+
+    [Fact]
+    public async Task An_import_job_creates_the_packed_objects_in_the_target_project_joined_by_their_new_ids()
+    {
+        var (_, package) = await ExportAsync();
+        var target = _host.AddProject("Shop copy", "SHC");
+        _host.Store.Created.Clear();
+
+        var job = await ImportAsync(package, target);
+
+        Assert.True(job.Status == MigrationJobStatus.Succeeded, job.Details);
+        var store = _host.Store;
+        var testCases = store.CreatedWith<CreateTestCaseFromProjectImport>().ToList();
+        Assert.Equal(new[] { "Login", "Logout", "Pay" }, testCases.Select(t => t.Name));
+        Assert.All(testCases, t => Assert.Equal(target, t.ProjectId));
+        Assert.Single(store.CreatedWith<CreateRequirement>(), r => r.Name == "Sign in" && r.ProjectId == target);
+        Assert.Single(store.CreatedWith<CreateTestSet>(), t => t.Name == "Smoke" && t.ProjectId == target);
+        Assert.Single(store.CreatedWith<CreateTestStep>(), s => s.Description == "open the page");
+        Assert.Single(store.CreatedWith<CreateObjectLabel>(), l => l.Label == "smoke");
+        Assert.Single(store.CreatedWith<AssignTestCasesToRequirement>());
+        Assert.Single(store.CreatedWith<AssignTestCasesToTestSet>());
+        Assert.Contains(store.Created, c => c.Method == "PublishNotificationAsync");
+        // the old ids of the package are not carried over
+        Assert.DoesNotContain(store.CreatedWith<CreateTestStep>(), s => s.TestCaseId == _case1);
+    }
+
+    [Fact]
+    public async Task A_job_of_a_tenant_that_is_gone_is_cancelled_with_its_error_code()
+    {
+        var job = await _host.CreateJobAsync(MigrationJobType.Export, _source, ExportOptions());
+        _host.Tenants.Tenants.Clear();
+
+        await _host.RunExportAsync(job);
+
+        job = await _host.GetJobAsync(job.Id);
+        Assert.Equal(MigrationJobStatus.Cancelled, job.Status);
+        Assert.Contains(ApplicationErrorCode.ProjectMigrationUnknownTenant.ToString(), job.Details);
+        Assert.Empty(_host.Store.Created);
+    }
+
+    [Fact]
+    public async Task A_job_past_its_retries_fails_without_running_its_steps()
+    {
+        var job = await _host.CreateJobAsync(MigrationJobType.Export, _source, ExportOptions());
+        job.RetryCount = 3;
+
+        await _host.RunExportAsync(job);
+
+        job = await _host.GetJobAsync(job.Id);
+        Assert.Equal(MigrationJobStatus.Failed, job.Status);
+        Assert.Contains("Retry count exceeded", job.Details);
+        Assert.Empty(_host.Store.CreatedWith<object>().Where(c => c is not UiPath.TestManagementHub.Notification.Abstractions.Commands.SendNotification));
+    }
+
+    [Fact]
+    public async Task An_import_job_without_an_uploaded_package_fails_and_says_so()
+    {
+        var target = _host.AddProject("Empty", "EMP");
+
+        var job = await ImportAsync(null, target);
+
+        Assert.Equal(MigrationJobStatus.Failed, job.Status);
+        Assert.Contains("has no uploaded package", job.Details);
+        Assert.Empty(_host.Store.CreatedWith<CreateTestCaseFromProjectImport>());
     }
 }
