@@ -137,6 +137,7 @@ public sealed class MigrationJobTests : IDisposable
         Assert.Single(store.CreatedWith<CreateTestSet>(), t => t.Name == "Smoke" && t.ProjectId == target);
         Assert.Single(store.CreatedWith<CreateTestStep>(), s => s.Description == "open the page");
         Assert.Single(store.CreatedWith<CreateObjectLabel>(), l => l.Label == "smoke");
+        Assert.Single(store.CreatedWith<CreateCustomFieldValue>(), v => v.Value == "QA" && v.ObjectId != _testSet && v.ObjectId != Guid.Empty);
         Assert.Single(store.CreatedWith<AssignTestCasesToRequirement>());
         Assert.Single(store.CreatedWith<AssignTestCasesToTestSet>());
         Assert.Contains(store.Created, c => c.Method == "PublishNotificationAsync");
