@@ -351,6 +351,7 @@ namespace UiPath.TestManagementHub.WebAPI
             services.AddSingleton<IDataProtectionService, DefaultDataProtectionService>();
 
             services.AddSingleton<IContextPropertiesProvider, ConfigurationContextPropertiesProvider>();
+            services.AddSingleton<IAggregatedConfigService, AggregatedConfigService>();
 
             services.AddSingleton<ISynchronizerFactory, MultiNodeSynchronizerFactory>();
             services.AddSingleton<IInProcessSynchronizerFactory, SemaphoreSlimSynchronizerFactory>();
@@ -429,7 +430,7 @@ namespace UiPath.TestManagementHub.WebAPI
                         UiForwardedHeaders.XForwardedFor |
                         UiForwardedHeaders.XForwardedProto |
                         UiForwardedHeaders.XForwardedHost |
-                        UiForwardedHeaders.XForwardedPath;
+                        UiForwardedHeaders.XForwardedPathBase;
 
                     // The framework's default trusted proxies and networks are cleared so that
                     // only the configured list is trusted. With an empty setting, no proxy is

@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using UiPath.Platform.Rbac.Persistence;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.BackgroundTasks.Model;
 using UiPath.TestManagementHub.AISolutions.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.AISolutions.Persistence;
 using UiPath.TestManagementHub.Attachment.Abstractions.BackgroundTasks;
@@ -193,7 +194,7 @@ public class DatabaseTablesProvider : IDatabaseTablesProvider
     }
 
     /// <summary>
-    /// Counts the tenant's rows whose status is Pending or Executing; every other status is
+    /// Counts the tenant's rows whose status is Ready (pending) or Running (executing); every other status is
     /// excluded. Each call runs one synchronous COUNT query. TTask must be an entity type in the
     /// given context's model, or the query fails.
     /// </summary>
@@ -202,7 +203,7 @@ public class DatabaseTablesProvider : IDatabaseTablesProvider
     {
         return dbContext.Set<TTask>()
             .Count(task => task.TenantId == tenantId
-                    && (task.Status == BackgroundTaskStatus.Executing || task.Status == BackgroundTaskStatus.Pending));
+                    && (task.Status == BackgroundTaskStatus.Running || task.Status == BackgroundTaskStatus.Ready));
     }
 
     /// <summary>
