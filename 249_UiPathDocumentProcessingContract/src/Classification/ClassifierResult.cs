@@ -1,3 +1,5 @@
+using UiPath.DocumentProcessing.Contracts.Results;
+
 namespace UiPath.DocumentProcessing.Contracts.Classification
 {
     /// <summary>
@@ -15,16 +17,5 @@ namespace UiPath.DocumentProcessing.Contracts.Classification
         }
 
         public ClassificationResult[] Classifications { get; set; }
-    }
-
-    /// <summary>
-    /// One recognized document type, with the classifier's confidence.
-    /// </summary>
-    public class ClassificationResult
-    {
-        public string DocumentTypeId { get; set; }
-        public string DocumentId { get; set; }
-        public float Confidence { get; set; }
-        public string ClassifierName { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
 using UiPath.TorvaVio.Digitization.Tokenization.DOM;
-using UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection.TokenTable;
+using static UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection.TokenTable;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
 using Cell = UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection.TokenTable.Cell;
 

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
-using UiPath.TorvaVio.Language.SpellCheck;
+using static UiPath.TorvaVio.Language.SpellCheck;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization.Utils

@@ -6,10 +6,11 @@ using UiPath.TorvaVio.Data.Taxonomy;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.Utils.Collections;
 using UiPath.TorvaVio.Utils.Comparison;
-using Contracts = UiPath.DocumentProcessing.Contracts;
 
 namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
 {
+    using Contracts = UiPath.DocumentProcessing.Contracts;
+
     /// <summary>
     /// Methods here return new taxonomy instances built from the immutable arrays, so the taxonomy
     /// passed in is left unchanged.

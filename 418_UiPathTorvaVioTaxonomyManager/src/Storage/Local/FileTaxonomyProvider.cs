@@ -5,10 +5,11 @@ using System.Threading.Tasks;
 using UiPath.TorvaVio.Data.Taxonomy;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.Utils.FileSystem;
-using Contracts = UiPath.DocumentProcessing.Contracts;
 
 namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
 {
+    using Contracts = UiPath.DocumentProcessing.Contracts;
+
     internal class FileTaxonomyProvider : IFileTaxonomyProvider
     {
         /// <summary>

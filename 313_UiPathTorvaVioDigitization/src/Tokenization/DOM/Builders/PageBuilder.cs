@@ -14,7 +14,7 @@ using UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableBuilding;
 using UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection;
 using UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
-using UiPath.TorvaVio.Language.SpellCheck;
+using static UiPath.TorvaVio.Language.SpellCheck;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders

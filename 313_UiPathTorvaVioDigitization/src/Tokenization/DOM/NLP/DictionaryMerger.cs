@@ -4,7 +4,7 @@ using System.Linq;
 
 using UiPath.DocumentProcessing.Contracts.Dom;
 using UiPath.TorvaVio.Data.Utils;
-using UiPath.TorvaVio.Language.SpellCheck;
+using static UiPath.TorvaVio.Language.SpellCheck;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP

@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
 
-using UiPath.TorvaVio.Language.SpellCheck;
+using static UiPath.TorvaVio.Language.SpellCheck;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP
