@@ -4,6 +4,8 @@ using System.Data;
 using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.IntelligentOCR.Activities.DataExtraction.ExtractionResults;
 
+using Resources = UiPath.IntelligentOCR.Activities.Properties.UiPath_IntelligentOCR_Activities;
+
 namespace UiPath.IntelligentOCR.Activities.DataExtraction
 {
     [LocalizedDisplayName(nameof(Resources.ExportExtractionResultsDisplayName))]

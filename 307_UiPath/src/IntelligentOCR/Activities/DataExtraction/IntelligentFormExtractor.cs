@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using UiPath.TorvaVio.ImageProcessing.SignatureDetection;
 using UiPath.TorvaVio.Utils.DocumentUnderstandingClient;
 
+using Resources = UiPath.IntelligentOCR.Activities.Properties.UiPath_IntelligentOCR_Activities;
+
 namespace UiPath.IntelligentOCR.Activities.DataExtraction
 {
     [LocalizedDisplayName(nameof(Resources.IntelligentFormExtractorDisplayName))]

@@ -1420,5 +1420,335 @@ namespace UiPath.IntelligentOCR.Activities.Properties {
                 return ResourceManager.GetString("WaitForDocumentValidationActionAndResumeDescription", resourceCulture);
             }
         }
+        
+        public static string ClassifierFileDescription {
+            get {
+                return ResourceManager.GetString("ClassifierFileDescription", resourceCulture);
+            }
+        }
+        
+        public static string ClassifierFileNameDisplayName {
+            get {
+                return ResourceManager.GetString("ClassifierFileNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ClassifierNotFoundException {
+            get {
+                return ResourceManager.GetString("ClassifierNotFoundException", resourceCulture);
+            }
+        }
+        
+        public static string ClassifyDocumentDescription {
+            get {
+                return ResourceManager.GetString("ClassifyDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string ClassifyDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("ClassifyDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ClassifyResultDescription {
+            get {
+                return ResourceManager.GetString("ClassifyResultDescription", resourceCulture);
+            }
+        }
+        
+        public static string DataNameDisplayName {
+            get {
+                return ResourceManager.GetString("DataNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string DefinitionFilesDescription {
+            get {
+                return ResourceManager.GetString("DefinitionFilesDescription", resourceCulture);
+            }
+        }
+        
+        public static string DefinitionFilesNameDisplayName {
+            get {
+                return ResourceManager.GetString("DefinitionFilesNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string DefinitionNotFoundException {
+            get {
+                return ResourceManager.GetString("DefinitionNotFoundException", resourceCulture);
+            }
+        }
+        
+        public static string DocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("DocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ExportDocumentDescription {
+            get {
+                return ResourceManager.GetString("ExportDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string ExportDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("ExportDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ExportFormatDescription {
+            get {
+                return ResourceManager.GetString("ExportFormatDescription", resourceCulture);
+            }
+        }
+        
+        public static string ExportNameDescription {
+            get {
+                return ResourceManager.GetString("ExportNameDescription", resourceCulture);
+            }
+        }
+        
+        public static string ExportNameDisplayName {
+            get {
+                return ResourceManager.GetString("ExportNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ExportPathDescription {
+            get {
+                return ResourceManager.GetString("ExportPathDescription", resourceCulture);
+            }
+        }
+        
+        public static string ExportPathNameDisplayName {
+            get {
+                return ResourceManager.GetString("ExportPathNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string FieldFullNameDescription {
+            get {
+                return ResourceManager.GetString("FieldFullNameDescription", resourceCulture);
+            }
+        }
+        
+        public static string FieldFullNameDisplayName {
+            get {
+                return ResourceManager.GetString("FieldFullNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string FieldNameDescription {
+            get {
+                return ResourceManager.GetString("FieldNameDescription", resourceCulture);
+            }
+        }
+        
+        public static string FieldNameDisplayName {
+            get {
+                return ResourceManager.GetString("FieldNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string FieldNameException {
+            get {
+                return ResourceManager.GetString("FieldNameException", resourceCulture);
+            }
+        }
+        
+        public static string FieldResultDescription {
+            get {
+                return ResourceManager.GetString("FieldResultDescription", resourceCulture);
+            }
+        }
+        
+        public static string FileNameDisplayName {
+            get {
+                return ResourceManager.GetString("FileNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string FlexiCaptureSessionDescription {
+            get {
+                return ResourceManager.GetString("FlexiCaptureSessionDescription", resourceCulture);
+            }
+        }
+        
+        public static string FlexiCaptureSessionNameDisplayName {
+            get {
+                return ResourceManager.GetString("FlexiCaptureSessionNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string FormatNameDisplayName {
+            get {
+                return ResourceManager.GetString("FormatNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string GetFieldDescription {
+            get {
+                return ResourceManager.GetString("GetFieldDescription", resourceCulture);
+            }
+        }
+        
+        public static string GetFieldNameDisplayName {
+            get {
+                return ResourceManager.GetString("GetFieldNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string GetTableDescription {
+            get {
+                return ResourceManager.GetString("GetTableDescription", resourceCulture);
+            }
+        }
+        
+        public static string GetTableNameDisplayName {
+            get {
+                return ResourceManager.GetString("GetTableNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string InputDocumentDescription {
+            get {
+                return ResourceManager.GetString("InputDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string LoadDataDescription {
+            get {
+                return ResourceManager.GetString("LoadDataDescription", resourceCulture);
+            }
+        }
+        
+        public static string LoadDocumentDescription {
+            get {
+                return ResourceManager.GetString("LoadDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string LoadDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("LoadDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string LoadFileDescription {
+            get {
+                return ResourceManager.GetString("LoadFileDescription", resourceCulture);
+            }
+        }
+        
+        public static string LoadResultDescription {
+            get {
+                return ResourceManager.GetString("LoadResultDescription", resourceCulture);
+            }
+        }
+        
+        public static string NoClassifierException {
+            get {
+                return ResourceManager.GetString("NoClassifierException", resourceCulture);
+            }
+        }
+        
+        public static string NoTemplatesException {
+            get {
+                return ResourceManager.GetString("NoTemplatesException", resourceCulture);
+            }
+        }
+        
+        public static string ProcessDocumentDescription {
+            get {
+                return ResourceManager.GetString("ProcessDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string ProcessDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("ProcessDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ProcessResultDescription {
+            get {
+                return ResourceManager.GetString("ProcessResultDescription", resourceCulture);
+            }
+        }
+        
+        public static string ResultNameDisplayName {
+            get {
+                return ResourceManager.GetString("ResultNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string SessionBodyName {
+            get {
+                return ResourceManager.GetString("SessionBodyName", resourceCulture);
+            }
+        }
+        
+        public static string SourceDocumentDescription {
+            get {
+                return ResourceManager.GetString("SourceDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string SourceDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("SourceDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string TableNameDescription {
+            get {
+                return ResourceManager.GetString("TableNameDescription", resourceCulture);
+            }
+        }
+        
+        public static string TableNameDisplayName {
+            get {
+                return ResourceManager.GetString("TableNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string TableNameException {
+            get {
+                return ResourceManager.GetString("TableNameException", resourceCulture);
+            }
+        }
+        
+        public static string TableResultDescription {
+            get {
+                return ResourceManager.GetString("TableResultDescription", resourceCulture);
+            }
+        }
+        
+        public static string ValidateDocumentDescription {
+            get {
+                return ResourceManager.GetString("ValidateDocumentDescription", resourceCulture);
+            }
+        }
+        
+        public static string ValidateDocumentNameDisplayName {
+            get {
+                return ResourceManager.GetString("ValidateDocumentNameDisplayName", resourceCulture);
+            }
+        }
+        
+        public static string ValidateDocumentPropertyDescription {
+            get {
+                return ResourceManager.GetString("ValidateDocumentPropertyDescription", resourceCulture);
+            }
+        }
+        
+        public static string ValidateResultDescription {
+            get {
+                return ResourceManager.GetString("ValidateResultDescription", resourceCulture);
+            }
+        }
     }
 }
