@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+
+namespace UiPath.Semantic.Activities.Services.Contracts
+{
+    /// <summary>
+    /// The id of the current user, and whether this is the first run.
+    /// </summary>
+    internal interface IUserIdService
+    {
+        Task InitializeAsync();
+
+        string GetId();
+
+        bool IsFirstRun();
+    }
+}
