@@ -1,0 +1,248 @@
+// Stand-in for the UI-automation library (see the csproj): the types that part 275 names, with the members it calls.
+namespace UiPath.UIAutomationNext
+{
+}
+
+namespace UiPath.UIAutomationNext.Contracts
+{
+    /// <summary>A UI element that the driver found: a window, a browser tab or an element inside them.</summary>
+    public interface IUiNodeX { }
+
+    /// <summary>The UI driver's calls on nodes.</summary>
+    public interface IDriverService { }
+
+    /// <summary>The UI driver's calls on nodes, awaited.</summary>
+    public interface IDriverAsyncService { }
+
+    /// <summary>The UI driver's calls on browsers.</summary>
+    public interface IDriverBrowserService { }
+
+    /// <summary>The UI driver's calls on applications.</summary>
+    public interface IDriverApplicationService { }
+
+    /// <summary>The signed-in user's access to the services of the platform.</summary>
+    public interface IAccessProviderService { }
+
+    /// <summary>The application windows of the desktop.</summary>
+    public interface IApplicationWindowsService { }
+
+    /// <summary>Extracts data (tables) from a node.</summary>
+    public interface IDataExtractionService { }
+
+    /// <summary>Parses the domain of a URL.</summary>
+    public interface IDomainParserService { }
+
+    /// <summary>Reads the embedded resources of an assembly.</summary>
+    public interface IEmbeddedResourceService { }
+
+    /// <summary>Watches the events of a node.</summary>
+    public interface IEventMonitor { }
+
+    /// <summary>Makes event monitors.</summary>
+    public interface IEventMonitorFactory { }
+
+    /// <summary>Helpers of the activities' execution.</summary>
+    public interface IExecutionUtilsService { }
+
+    /// <summary>The file system.</summary>
+    public interface IFileSystemService { }
+
+    /// <summary>Images: loading, cropping, encoding.</summary>
+    public interface IImageService { }
+
+    /// <summary>The computer-vision server's client.</summary>
+    public interface ICvClientService { }
+
+    /// <summary>The answer of a computer-vision analysis.</summary>
+    public interface ICvAnalysisResponse { }
+
+    /// <summary>A raw element of the library's detection.</summary>
+    public interface IRawElement { }
+
+    /// <summary>What a select-item element tells about its items.</summary>
+    public interface ISelectItemInfo { }
+
+    /// <summary>A selector and its parts.</summary>
+    public interface ISelectorData { }
+
+    /// <summary>Registers the services of a plug-in.</summary>
+    public interface IServiceRegister { }
+
+    /// <summary>Gives the registered services.</summary>
+    public interface IServiceResolver { }
+
+    /// <summary>Highlights a node on the screen.</summary>
+    public interface IUiHighlightService { }
+
+    /// <summary>Sends input to nodes.</summary>
+    public interface IUiInputService { }
+
+    /// <summary>Settings of the system that the UI driver uses.</summary>
+    public interface IUiSystemService { }
+
+    /// <summary>The vision service.</summary>
+    public interface IVisionService { }
+
+    /// <summary>The user's settings.</summary>
+    public interface IUserSettingsProvider { }
+
+    /// <summary>What a select-item element tells about its items.</summary>
+    public class SelectItemInfo { }
+}
+
+namespace UiPath.UIAutomationNext.Contracts.ActivityActions
+{
+    /// <summary>Runs the UI activities' actions (click, type, hover, ...) on a target.</summary>
+    public interface IActivityActionService { }
+
+    /// <summary>What a click needs.</summary>
+    public interface IClickData { }
+
+    /// <summary>What a highlight needs.</summary>
+    public interface IHighlightData { }
+
+    /// <summary>What a hover needs.</summary>
+    public interface IHoverData { }
+
+    /// <summary>What a select-item needs.</summary>
+    public interface ISelectItemData { }
+
+    /// <summary>What a screenshot needs.</summary>
+    public interface ITakeScreenshotData { }
+
+    /// <summary>A screenshot taken.</summary>
+    public interface ITakeScreenshotResult { }
+
+    /// <summary>What a type-into needs.</summary>
+    public interface ITypeIntoData { }
+}
+
+namespace UiPath.UIAutomationNext.Models.ActivityActions
+{
+}
+
+namespace UiPath.UIAutomationNext.Logger
+{
+    /// <summary>A logger whose lines carry a tag.</summary>
+    public interface ITaggedLogger { }
+
+    /// <summary>Makes tagged loggers.</summary>
+    public interface ITaggedLoggerFactory { }
+
+    /// <summary>Logs how long operations take.</summary>
+    public interface IPerformanceLogger { }
+
+    /// <summary>The plain logger.</summary>
+    public interface IBaseLogger { }
+}
+
+namespace UiPath.UIAutomationNext.Models
+{
+    /// <summary>The attributes that the UI driver reads from a node.</summary>
+    public static class UiNodeAttribute { }
+
+    /// <summary>The nodes that a selector matched.</summary>
+    public class UiNodeMatchesResponse { }
+
+    /// <summary>A cache of the last values added, by key.</summary>
+    public class ConcurrentQueueCache<TKey, TValue> { }
+}
+
+namespace UiPath.UIAutomationNext.Models.CV
+{
+    /// <summary>What the computer-vision server is asked to find.</summary>
+    public enum CvAnalysisType { None, UIControl, OCR, Ocr, Labels, ShapesAndText, Table, Tables }
+
+    /// <summary>Who asks the computer-vision server.</summary>
+    public enum CVConsumer { Semantic }
+
+    /// <summary>An element that the computer-vision server found.</summary>
+    public class CvElementData { }
+
+    /// <summary>The common part of the computer-vision elements.</summary>
+    public class CoreElementData { }
+
+    /// <summary>A table that the computer-vision server found.</summary>
+    public class CvTableData { }
+
+    /// <summary>A request to the computer-vision server.</summary>
+    public interface ICvAnalysisRequest { }
+
+    /// <summary>An image sent to the computer-vision server.</summary>
+    public class ImageData { }
+
+    /// <summary>The computer-vision server's address and settings.</summary>
+    public class ServerSettings { }
+}
+
+namespace UiPath.UIAutomationNext.Models.ExtractData
+{
+    /// <summary>An attribute of an extracted column.</summary>
+    public class ColumnAttribute { }
+
+    /// <summary>A column of a data source.</summary>
+    public interface IDataSourceColumn { }
+
+    /// <summary>What an extraction extracts.</summary>
+    public enum ExtractType { None, Table, List, Single }
+
+    /// <summary>How an extraction is limited.</summary>
+    public enum LimitType { None, Rows, Pages }
+}
+
+namespace UiPath.UIAutomationNext.API.Models
+{
+    /// <summary>A target application, as stored.</summary>
+    public class TargetAppDto { }
+
+    /// <summary>A target with anchors, as stored.</summary>
+    public class TargetAnchorableDto { }
+}
+
+namespace UiPath.UIAutomationNext.Services
+{
+    /// <summary>A cached value that expires.</summary>
+    public interface ICacheWithExpiration { }
+}
+
+namespace UiPath.UIAutomationNext.Services.Js
+{
+    /// <summary>Runs the scripts of an embedded resource in the page of a browser node.</summary>
+    public class JsRunnerService { }
+}
+
+namespace UiPath.UIAutomationNext.Utils
+{
+    /// <summary>Date and time formats: parsing and checks.</summary>
+    public static class DateTimeUtils { }
+
+    /// <summary>Date and time formats.</summary>
+    public static class DateTimeFormatHelper { }
+}
+
+namespace UiPath.UIAutomationNext.Attributes
+{
+    /// <summary>A display name read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedDisplayNameAttribute : Attribute { }
+
+    /// <summary>A description read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedDescriptionAttribute : Attribute { }
+
+    /// <summary>A category read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedCategoryAttribute : Attribute { }
+}
+
+namespace UiPath.UIAutomationNext.Properties
+{
+    /// <summary>The library's message texts.</summary>
+    public static class UiPath_UIAutomationNext { }
+}
+
+namespace UiPath.UIAutomationCore
+{
+    /// <summary>A value that is given, or not (null): a given null differs from nothing given.</summary>
+    public class Optional<T> { }
+}
