@@ -1,6 +1,29 @@
 // Stand-in for the UI-automation library (see the csproj): the types that part 275 names, with the members it calls.
 namespace UiPath.UIAutomationNext
 {
+    /// <summary>A cancellation token with a timeout: cancelled when its token is, or when the time runs out.</summary>
+    public class TimeoutToken
+    {
+        public static readonly TimeoutToken None = new TimeoutToken(Timeout.Infinite, CancellationToken.None);
+
+        private readonly DateTime _start = DateTime.UtcNow;
+
+        public TimeoutToken(int timeoutMilliseconds, CancellationToken token)
+        {
+            TimeoutMilliseconds = timeoutMilliseconds;
+            Token = token;
+        }
+
+        public int TimeoutMilliseconds { get; }
+
+        public CancellationToken Token { get; }
+
+        public bool IsInitialTimeoutExpired => TimeoutMilliseconds >= 0 && (DateTime.UtcNow - _start).TotalMilliseconds >= TimeoutMilliseconds;
+
+        public bool IsCancellationRequested => Token.IsCancellationRequested || IsInitialTimeoutExpired;
+
+        public static TimeoutToken FromCancellationToken(CancellationToken token) => new TimeoutToken(Timeout.Infinite, token);
+    }
 }
 
 namespace UiPath.UIAutomationNext.Contracts
@@ -56,9 +79,6 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>The answer of a computer-vision analysis.</summary>
     public interface ICvAnalysisResponse { }
 
-    /// <summary>A raw element of the library's detection.</summary>
-    public interface IRawElement { }
-
     /// <summary>What a select-item element tells about its items.</summary>
     public interface ISelectItemInfo { }
 
@@ -69,7 +89,10 @@ namespace UiPath.UIAutomationNext.Contracts
     public interface IServiceRegister { }
 
     /// <summary>Gives the registered services.</summary>
-    public interface IServiceResolver { }
+    public interface IServiceResolver
+    {
+        T Get<T>() where T : class;
+    }
 
     /// <summary>Highlights a node on the screen.</summary>
     public interface IUiHighlightService { }
@@ -83,8 +106,8 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>The vision service.</summary>
     public interface IVisionService { }
 
-    /// <summary>The user's settings.</summary>
-    public interface IUserSettingsProvider { }
+    /// <summary>The document that Acrobat shows in a window.</summary>
+    public class AcrobatDocumentFileInfo { }
 
     /// <summary>What a select-item element tells about its items.</summary>
     public class SelectItemInfo { }
@@ -138,8 +161,42 @@ namespace UiPath.UIAutomationNext.Logger
 
 namespace UiPath.UIAutomationNext.Models
 {
-    /// <summary>The attributes that the UI driver reads from a node.</summary>
-    public static class UiNodeAttribute { }
+    /// <summary>An attribute that the UI driver reads from a node, by its name.</summary>
+    public sealed class UiNodeAttribute
+    {
+        public static readonly UiNodeAttribute ActiveAccessibilityState = new UiNodeAttribute("aastate");
+        public static readonly UiNodeAttribute Application = new UiNodeAttribute("app");
+        public static readonly UiNodeAttribute AutoAnchor = new UiNodeAttribute("autoanchor");
+        public static readonly UiNodeAttribute Checked = new UiNodeAttribute("checked");
+        public static readonly UiNodeAttribute Disabled = new UiNodeAttribute("disabled");
+        public static readonly UiNodeAttribute DomExtractor = new UiNodeAttribute("domextractor");
+        public static readonly UiNodeAttribute From = new UiNodeAttribute("from");
+        public static readonly UiNodeAttribute HtmlVisibleInnerText = new UiNodeAttribute("visibleinnertext");
+        public static readonly UiNodeAttribute InnerText = new UiNodeAttribute("innertext");
+        public static readonly UiNodeAttribute Name = new UiNodeAttribute("name");
+        public static readonly UiNodeAttribute SAPWebCellColumn = new UiNodeAttribute("sapwebcellcolumn");
+        public static readonly UiNodeAttribute SAPWebCellRow = new UiNodeAttribute("sapwebcellrow");
+        public static readonly UiNodeAttribute SAPWebColumnTooltip = new UiNodeAttribute("sapwebcolumntooltip");
+        public static readonly UiNodeAttribute SAPWebId = new UiNodeAttribute("sapwebid");
+        public static readonly UiNodeAttribute ScaleFactor = new UiNodeAttribute("scalefactor");
+        public static readonly UiNodeAttribute Text = new UiNodeAttribute("text");
+        public static readonly UiNodeAttribute Title = new UiNodeAttribute("title");
+        public static readonly UiNodeAttribute TopLayer = new UiNodeAttribute("toplayer");
+        public static readonly UiNodeAttribute Ui5CellColumn = new UiNodeAttribute("ui5cellcolumn");
+        public static readonly UiNodeAttribute Ui5CellRow = new UiNodeAttribute("ui5cellrow");
+        public static readonly UiNodeAttribute Ui5Label = new UiNodeAttribute("ui5label");
+        public static readonly UiNodeAttribute Url = new UiNodeAttribute("url");
+        public static readonly UiNodeAttribute WindowHandle = new UiNodeAttribute("hwnd");
+
+        public UiNodeAttribute(string attributeName)
+        {
+            AttributeName = attributeName;
+        }
+
+        public string AttributeName { get; }
+
+        public override string ToString() => AttributeName;
+    }
 
     /// <summary>The nodes that a selector matched.</summary>
     public class UiNodeMatchesResponse { }
@@ -216,23 +273,66 @@ namespace UiPath.UIAutomationNext.Utils
     /// <summary>Date and time formats: parsing and checks.</summary>
     public static class DateTimeUtils { }
 
-    /// <summary>Date and time formats.</summary>
-    public static class DateTimeFormatHelper { }
+    /// <summary>Tells whether a text is a month or day name of a culture.</summary>
+    public class DateTimeFormatHelper
+    {
+        protected readonly System.Globalization.DateTimeFormatInfo _dateTimeFormatInfo;
+
+        public DateTimeFormatHelper(System.Globalization.DateTimeFormatInfo dateTimeFormatInfo)
+        {
+            _dateTimeFormatInfo = dateTimeFormatInfo ?? System.Globalization.DateTimeFormatInfo.InvariantInfo;
+        }
+
+        public virtual bool IsFullMonthName(string value) => IsOneOf(_dateTimeFormatInfo.MonthNames, value);
+
+        public virtual bool IsAbbreviatedMonthName(string value) => IsOneOf(_dateTimeFormatInfo.AbbreviatedMonthNames, value);
+
+        public virtual bool IsFullDayName(string value) => IsOneOf(_dateTimeFormatInfo.DayNames, value);
+
+        public virtual bool IsAbbreviatedDayName(string value) => IsOneOf(_dateTimeFormatInfo.AbbreviatedDayNames, value);
+
+        private bool IsOneOf(string[] names, string value) =>
+            !string.IsNullOrEmpty(value) && names.Any(name => !string.IsNullOrEmpty(name) && string.Equals(name, value, StringComparison.CurrentCultureIgnoreCase));
+    }
 }
 
 namespace UiPath.UIAutomationNext.Attributes
 {
     /// <summary>A display name read from the resources.</summary>
     [AttributeUsage(AttributeTargets.All)]
-    public class LocalizedDisplayNameAttribute : Attribute { }
+    public class LocalizedDisplayNameAttribute : Attribute
+    {
+        public LocalizedDisplayNameAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
 
     /// <summary>A description read from the resources.</summary>
     [AttributeUsage(AttributeTargets.All)]
-    public class LocalizedDescriptionAttribute : Attribute { }
+    public class LocalizedDescriptionAttribute : Attribute
+    {
+        public LocalizedDescriptionAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
 
     /// <summary>A category read from the resources.</summary>
     [AttributeUsage(AttributeTargets.All)]
-    public class LocalizedCategoryAttribute : Attribute { }
+    public class LocalizedCategoryAttribute : Attribute
+    {
+        public LocalizedCategoryAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Properties

@@ -3,6 +3,7 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Models;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
+using UiPath.Semantic.Activities.Services.Js;
 using UiPath.UIAutomationNext.Services.Js;
 
 namespace UiPath.Semantic.Activities.Services.Contracts

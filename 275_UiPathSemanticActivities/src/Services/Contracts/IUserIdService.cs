@@ -7,8 +7,6 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     /// </summary>
     internal interface IUserIdService
     {
-        Task InitializeAsync();
-
         string GetId();
 
         bool IsFirstRun();

@@ -1,0 +1,9 @@
+namespace UiPath.Semantic.Activities.Services.Contracts
+{
+    /// <summary>
+    /// The user's settings, which the host registers; the document-understanding service is handed it.
+    /// </summary>
+    internal interface IUserSettingsProvider
+    {
+    }
+}
