@@ -26,19 +26,3 @@ internal class PersistenceFolderAttribute : Attribute
     /// </summary>
     public PersistenceBaseFolder BaseFolder { get; }
 }
-
-/// <summary>
-/// Available base folders for the <see cref="PersistenceFolderAttribute"/>.
-/// </summary>
-internal enum PersistenceBaseFolder
-{
-    /// <summary>
-    /// A specific folder in the sandboxed environment used by the current solution.
-    /// </summary>
-    Solution,
-
-    /// <summary>
-    /// A persistence folder that is available for all the solutions.
-    /// </summary>
-    Common,
-}

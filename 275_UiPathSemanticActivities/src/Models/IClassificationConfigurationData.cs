@@ -4,11 +4,6 @@ using Newtonsoft.Json;
 
 namespace UiPath.Semantic.Activities.Models
 {
-    internal interface IConfigData
-    {
-        List<IConfigDataEntry> Entries { get; set; }
-    }
-
     /// <summary>
     /// Exposes typed entries through the untyped interface; the interface setter drops entries not
     /// of TConfigDataEntry.

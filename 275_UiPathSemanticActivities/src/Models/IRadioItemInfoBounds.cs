@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Drawing;
 
 namespace UiPath.Semantic.Activities.Models
 {

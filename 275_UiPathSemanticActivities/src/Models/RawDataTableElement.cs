@@ -1,3 +1,5 @@
+using System.Drawing;
+
 namespace UiPath.Semantic.Activities.Models;
 
 /// <summary>

@@ -17,7 +17,7 @@ namespace UiPath.Semantic.Activities.Services
 {
     internal partial class DOMExtractorService : IDOMExtractorService
     {
-        public async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
+        private async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
         {
             var tempStopWatch = Stopwatch.StartNew();
             var sessionId = Guid.NewGuid().ToString();

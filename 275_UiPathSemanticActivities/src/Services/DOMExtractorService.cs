@@ -101,27 +101,6 @@ namespace UiPath.Semantic.Activities.Services
             return await GetSchemaAsync(request, c.DOMExtractor, token).ConfigureAwait(false);
         }
 
-        public async Task<Schema> GetSchemaAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, CancellationToken token)
-        {
-            _logger.Verbose?.Write($"Starting {nameof(GetSchemaAsync)} operation. Target: {request.Target}");
-
-            // This assigns the logger onto the settings object that was passed in, so the caller's
-            // instance is modified.
-            settings.Logger = _logger;
-
-            // The target node is checked before any analysis or driver work is started.
-            if (request.Target.Node is null)
-            {
-                throw new ArgumentNullException(nameof(request.Target.Node));
-            }
-            var analysis = await GetSchemaAnalysisAsync(request, settings, token).ConfigureAwait(false);
-            var schema = new Schema(analysis.Elements, analysis.Tree, analysis.TargetElement);
-            // Labels are prepared on the finished schema, so this must run after the Schema is
-            // constructed from the analysis.
-            await PrepareLabelsAsync(schema, request, settings, token).ConfigureAwait(false);
-            return schema;
-        }
-
         private async Task<DOMFrameworkType> TryGetFrameworkAsync(IUiNodeX rootNode)
         {
             try
@@ -219,49 +198,6 @@ namespace UiPath.Semantic.Activities.Services
             }
 
             return pairs.ToArray();
-        }
-
-        private async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
-        {
-            if (rootNode is null)
-            {
-                throw new ArgumentNullException(nameof(rootNode));
-            }
-
-            // The node passed for identify properties is only sent when at least one requested
-            // property needs it; otherwise null is passed.
-            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
-            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? rootNode : null, token).ConfigureAwait(false);
-
-            // Cached elements are refreshed through the driver so their properties match the
-            // current page state.
-            if (response?.cached is not null)
-            {
-                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
-            }
-
-            return response;
-        }
-
-        private async Task<AnalysisResponse> GetElementsFromTopLayerAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
-        {
-            if (rootNode is null)
-            {
-                throw new ArgumentNullException(nameof(rootNode));
-            }
-
-            // Identify properties are resolved against the element found by the request's target
-            // XPath, not against the root node.
-            var targetElement = await _driverService.FindAsync<IUiNodeX>(request.targetXpath).ConfigureAwait(false);
-            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
-            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? targetElement : null, token).ConfigureAwait(false);
-
-            if (response?.cached is not null)
-            {
-                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
-            }
-
-            return response;
         }
         #endregion
 

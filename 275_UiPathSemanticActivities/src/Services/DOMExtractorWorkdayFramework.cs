@@ -28,6 +28,14 @@ internal class DOMExtractorWorkdayFramework : IDOMExtractorFramework
     }
 
     /// <summary>
+    /// Tables are not among this framework's features, so callers must not ask it for them.
+    /// </summary>
+    public Task ExtractTablesAsync(DOMCache cache, bool isSource, CancellationToken token)
+    {
+        throw new NotSupportedException();
+    }
+
+    /// <summary>
     /// Cancellation is checked after the config fetch and before each element, so a cancelled run
     /// may leave only some elements updated.
     /// </summary>

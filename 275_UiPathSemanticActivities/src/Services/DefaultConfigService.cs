@@ -18,6 +18,19 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         /// <summary>
+        /// The default config with the given JSON joined into a copy of it; the default itself stays as it is.
+        /// </summary>
+        public Config MergeWith(string jsonConfig)
+        {
+            var merged = Newtonsoft.Json.JsonConvert.DeserializeObject<Config>(Newtonsoft.Json.JsonConvert.SerializeObject(Get()));
+            if (!string.IsNullOrWhiteSpace(jsonConfig))
+            {
+                Newtonsoft.Json.JsonConvert.PopulateObject(jsonConfig, merged);
+            }
+            return merged;
+        }
+
+        /// <summary>
         /// Nothing to reload for the in-memory default.
         /// </summary>
         public void Refresh()

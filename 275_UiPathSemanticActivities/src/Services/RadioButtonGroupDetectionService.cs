@@ -1,3 +1,4 @@
+using System.Drawing;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts;
