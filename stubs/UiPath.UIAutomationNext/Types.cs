@@ -270,9 +270,6 @@ namespace UiPath.UIAutomationNext.Services.Js
 
 namespace UiPath.UIAutomationNext.Utils
 {
-    /// <summary>Date and time formats: parsing and checks.</summary>
-    public static class DateTimeUtils { }
-
     /// <summary>Tells whether a text is a month or day name of a culture.</summary>
     public class DateTimeFormatHelper
     {
@@ -282,6 +279,8 @@ namespace UiPath.UIAutomationNext.Utils
         {
             _dateTimeFormatInfo = dateTimeFormatInfo ?? System.Globalization.DateTimeFormatInfo.InvariantInfo;
         }
+
+        public System.Globalization.DateTimeFormatInfo FormatInfo => _dateTimeFormatInfo;
 
         public virtual bool IsFullMonthName(string value) => IsOneOf(_dateTimeFormatInfo.MonthNames, value);
 

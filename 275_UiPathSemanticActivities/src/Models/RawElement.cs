@@ -5,7 +5,7 @@ using UiPath.UIAutomationNext.Extensions;
 
 namespace UiPath.Semantic.Activities.Models;
 
-internal class RawElement : IRawElement
+internal class RawElement : IRawElement, IAutoAnchorTextElement
 {
     #region Implementation of IRawElement
 

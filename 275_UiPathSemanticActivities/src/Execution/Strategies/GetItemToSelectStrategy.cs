@@ -1,3 +1,4 @@
+using System.Drawing;
 using UiPath.Semantic.Activities.Services;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Execution.Engine.Models;
