@@ -86,7 +86,41 @@ namespace UiPath.UIAutomationNext.Contracts
     public interface ISelectorData { }
 
     /// <summary>Registers the services of a plug-in.</summary>
-    public interface IServiceRegister { }
+    public interface IServiceRegister
+    {
+        void RegisterSingleton<T>(Func<IServiceResolver, T> factory) where T : class;
+    }
+
+    /// <summary>
+    /// The services of a plug-in: each registered contract gets one instance, made by its factory when it is first
+    /// asked for.
+    /// </summary>
+    public class ServiceContainer : IServiceRegister, IServiceResolver
+    {
+        private readonly Dictionary<Type, Lazy<object>> _services = new Dictionary<Type, Lazy<object>>();
+
+        public void RegisterSingleton<T>(Func<IServiceResolver, T> factory) where T : class
+        {
+            lock (_services)
+            {
+                _services[typeof(T)] = new Lazy<object>(() => factory(this));
+            }
+        }
+
+        public T Get<T>() where T : class
+        {
+            Lazy<object> service;
+            lock (_services)
+            {
+                if (!_services.TryGetValue(typeof(T), out service))
+                {
+                    throw new InvalidOperationException($"No service is registered for {typeof(T).Name}.");
+                }
+            }
+
+            return (T)service.Value;
+        }
+    }
 
     /// <summary>Gives the registered services.</summary>
     public interface IServiceResolver
@@ -142,21 +176,6 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
 
 namespace UiPath.UIAutomationNext.Models.ActivityActions
 {
-}
-
-namespace UiPath.UIAutomationNext.Logger
-{
-    /// <summary>A logger whose lines carry a tag.</summary>
-    public interface ITaggedLogger { }
-
-    /// <summary>Makes tagged loggers.</summary>
-    public interface ITaggedLoggerFactory { }
-
-    /// <summary>Logs how long operations take.</summary>
-    public interface IPerformanceLogger { }
-
-    /// <summary>The plain logger.</summary>
-    public interface IBaseLogger { }
 }
 
 namespace UiPath.UIAutomationNext.Models

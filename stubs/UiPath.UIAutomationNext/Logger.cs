@@ -1,0 +1,162 @@
+// Stand-in for the UI-automation library's loggers (see the csproj): tagged loggers whose levels are writers, and
+// performance loggers that time steps. Lines go to System.Diagnostics.Trace, tagged with the logger's tag.
+using System.Diagnostics;
+
+namespace UiPath.UIAutomationNext.Logger
+{
+    /// <summary>Writes the lines of one level; a level that is off has no writer.</summary>
+    public interface ILogWriter
+    {
+        void Write(string message);
+    }
+
+    /// <summary>The plain logger: a writer per level, null when the level is off.</summary>
+    public interface IBaseLogger
+    {
+        ILogWriter Trace { get; }
+
+        ILogWriter Verbose { get; }
+
+        ILogWriter Debug { get; }
+
+        ILogWriter Info { get; }
+
+        ILogWriter Warning { get; }
+
+        ILogWriter Error { get; }
+    }
+
+    /// <summary>A logger whose lines carry a tag.</summary>
+    public interface ITaggedLogger : IBaseLogger
+    {
+        string Tag { get; }
+
+        IPerformanceLogger GetPerformanceLogger(string operation);
+    }
+
+    /// <summary>Makes tagged loggers.</summary>
+    public interface ITaggedLoggerFactory
+    {
+        ITaggedLogger Create<T>();
+
+        ITaggedLogger Create(string tag);
+
+        bool TryCreate(string tag, out ITaggedLogger logger);
+    }
+
+    /// <summary>Logs how long an operation and its steps take.</summary>
+    public interface IPerformanceLogger
+    {
+        long ElapsedMilliseconds { get; }
+
+        void Start();
+
+        void StepStart(string step);
+
+        void StepEnd(string step);
+
+        void Info(string message);
+
+        void Debug(string message);
+    }
+
+    /// <summary>The tagged logger: lines at or above its level go to the trace listeners.</summary>
+    public class TaggedLogger : ITaggedLogger
+    {
+        private readonly TraceLevel _level;
+
+        public TaggedLogger(string tag, TraceLevel level = TraceLevel.Info)
+        {
+            Tag = tag;
+            _level = level;
+        }
+
+        public string Tag { get; }
+
+        public ILogWriter Trace => WriterFor(TraceLevel.Verbose, "Trace");
+
+        public ILogWriter Verbose => WriterFor(TraceLevel.Verbose, "Verbose");
+
+        public ILogWriter Debug => WriterFor(TraceLevel.Verbose, "Debug");
+
+        public ILogWriter Info => WriterFor(TraceLevel.Info, "Info");
+
+        public ILogWriter Warning => WriterFor(TraceLevel.Warning, "Warning");
+
+        public ILogWriter Error => WriterFor(TraceLevel.Error, "Error");
+
+        public IPerformanceLogger GetPerformanceLogger(string operation) => new PerformanceLogger(this, operation);
+
+        private ILogWriter WriterFor(TraceLevel level, string name) => level <= _level ? new Writer(Tag, name) : null;
+
+        private sealed class Writer : ILogWriter
+        {
+            private readonly string _tag;
+            private readonly string _level;
+
+            public Writer(string tag, string level)
+            {
+                _tag = tag;
+                _level = level;
+            }
+
+            public void Write(string message) => System.Diagnostics.Trace.WriteLine($"[{_level}] [{_tag}] {message}");
+        }
+    }
+
+    /// <summary>Makes tagged loggers at one level.</summary>
+    public class TaggedLoggerFactory : ITaggedLoggerFactory
+    {
+        private readonly TraceLevel _level;
+
+        public TaggedLoggerFactory(TraceLevel level = TraceLevel.Info)
+        {
+            _level = level;
+        }
+
+        public ITaggedLogger Create<T>() => Create(typeof(T).Name);
+
+        public ITaggedLogger Create(string tag) => new TaggedLogger(tag, _level);
+
+        public bool TryCreate(string tag, out ITaggedLogger logger)
+        {
+            logger = string.IsNullOrEmpty(tag) ? null : Create(tag);
+            return logger != null;
+        }
+    }
+
+    /// <summary>Times an operation and its steps, writing each step's time to its logger's info level.</summary>
+    public class PerformanceLogger : IPerformanceLogger
+    {
+        private readonly ITaggedLogger _logger;
+        private readonly string _operation;
+        private readonly Stopwatch _total = Stopwatch.StartNew();
+        private readonly Dictionary<string, Stopwatch> _steps = new Dictionary<string, Stopwatch>();
+
+        public PerformanceLogger(ITaggedLogger logger, string operation)
+        {
+            _logger = logger;
+            _operation = operation;
+        }
+
+        public long ElapsedMilliseconds => _total.ElapsedMilliseconds;
+
+        public void Start() => _total.Restart();
+
+        public void StepStart(string step)
+        {
+            _steps[step ?? string.Empty] = Stopwatch.StartNew();
+            Info($"{step} started");
+        }
+
+        public void StepEnd(string step)
+        {
+            var elapsed = _steps.TryGetValue(step ?? string.Empty, out var watch) ? watch.ElapsedMilliseconds : _total.ElapsedMilliseconds;
+            Info($"{step} took {elapsed} ms");
+        }
+
+        public void Info(string message) => _logger?.Info?.Write($"{_operation} [{_total.ElapsedMilliseconds} ms] {message}");
+
+        public void Debug(string message) => _logger?.Debug?.Write($"{_operation} [{_total.ElapsedMilliseconds} ms] {message}");
+    }
+}
