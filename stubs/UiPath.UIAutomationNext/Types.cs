@@ -1,0 +1,366 @@
+// Stand-in for the UI-automation library (see the csproj): the types that part 275 names, with the members it calls.
+namespace UiPath.UIAutomationNext
+{
+    /// <summary>A cancellation token with a timeout: cancelled when its token is, or when the time runs out.</summary>
+    public class TimeoutToken
+    {
+        public static readonly TimeoutToken None = new TimeoutToken(Timeout.Infinite, CancellationToken.None);
+
+        private readonly DateTime _start = DateTime.UtcNow;
+
+        public TimeoutToken(int timeoutMilliseconds, CancellationToken token)
+        {
+            TimeoutMilliseconds = timeoutMilliseconds;
+            Token = token;
+        }
+
+        public int TimeoutMilliseconds { get; }
+
+        public CancellationToken Token { get; }
+
+        public bool IsInitialTimeoutExpired => TimeoutMilliseconds >= 0 && (DateTime.UtcNow - _start).TotalMilliseconds >= TimeoutMilliseconds;
+
+        public bool IsCancellationRequested => Token.IsCancellationRequested || IsInitialTimeoutExpired;
+
+        public static TimeoutToken FromCancellationToken(CancellationToken token) => new TimeoutToken(Timeout.Infinite, token);
+    }
+}
+
+namespace UiPath.UIAutomationNext.Contracts
+{
+    /// <summary>A UI element that the driver found: a window, a browser tab or an element inside them.</summary>
+    public interface IUiNodeX { }
+
+    /// <summary>The UI driver's calls on nodes.</summary>
+    public interface IDriverService { }
+
+    /// <summary>The UI driver's calls on nodes, awaited.</summary>
+    public interface IDriverAsyncService { }
+
+    /// <summary>The UI driver's calls on browsers.</summary>
+    public interface IDriverBrowserService { }
+
+    /// <summary>The UI driver's calls on applications.</summary>
+    public interface IDriverApplicationService { }
+
+    /// <summary>The signed-in user's access to the services of the platform.</summary>
+    public interface IAccessProviderService { }
+
+    /// <summary>The application windows of the desktop.</summary>
+    public interface IApplicationWindowsService { }
+
+    /// <summary>Extracts data (tables) from a node.</summary>
+    public interface IDataExtractionService { }
+
+    /// <summary>Parses the domain of a URL.</summary>
+    public interface IDomainParserService { }
+
+    /// <summary>Reads the embedded resources of an assembly.</summary>
+    public interface IEmbeddedResourceService { }
+
+    /// <summary>Watches the events of a node.</summary>
+    public interface IEventMonitor { }
+
+    /// <summary>Makes event monitors.</summary>
+    public interface IEventMonitorFactory { }
+
+    /// <summary>Helpers of the activities' execution.</summary>
+    public interface IExecutionUtilsService { }
+
+    /// <summary>The file system.</summary>
+    public interface IFileSystemService { }
+
+    /// <summary>Images: loading, cropping, encoding.</summary>
+    public interface IImageService { }
+
+    /// <summary>The computer-vision server's client.</summary>
+    public interface ICvClientService { }
+
+    /// <summary>The answer of a computer-vision analysis.</summary>
+    public interface ICvAnalysisResponse { }
+
+    /// <summary>What a select-item element tells about its items.</summary>
+    public interface ISelectItemInfo { }
+
+    /// <summary>A selector and its parts.</summary>
+    public interface ISelectorData { }
+
+    /// <summary>Registers the services of a plug-in.</summary>
+    public interface IServiceRegister
+    {
+        void RegisterSingleton<T>(Func<IServiceResolver, T> factory) where T : class;
+    }
+
+    /// <summary>
+    /// The services of a plug-in: each registered contract gets one instance, made by its factory when it is first
+    /// asked for.
+    /// </summary>
+    public class ServiceContainer : IServiceRegister, IServiceResolver
+    {
+        private readonly Dictionary<Type, Lazy<object>> _services = new Dictionary<Type, Lazy<object>>();
+
+        public void RegisterSingleton<T>(Func<IServiceResolver, T> factory) where T : class
+        {
+            lock (_services)
+            {
+                _services[typeof(T)] = new Lazy<object>(() => factory(this));
+            }
+        }
+
+        public T Get<T>() where T : class
+        {
+            Lazy<object> service;
+            lock (_services)
+            {
+                if (!_services.TryGetValue(typeof(T), out service))
+                {
+                    throw new InvalidOperationException($"No service is registered for {typeof(T).Name}.");
+                }
+            }
+
+            return (T)service.Value;
+        }
+    }
+
+    /// <summary>Gives the registered services.</summary>
+    public interface IServiceResolver
+    {
+        T Get<T>() where T : class;
+    }
+
+    /// <summary>Highlights a node on the screen.</summary>
+    public interface IUiHighlightService { }
+
+    /// <summary>Sends input to nodes.</summary>
+    public interface IUiInputService { }
+
+    /// <summary>Settings of the system that the UI driver uses.</summary>
+    public interface IUiSystemService { }
+
+    /// <summary>The vision service.</summary>
+    public interface IVisionService { }
+
+    /// <summary>The document that Acrobat shows in a window.</summary>
+    public class AcrobatDocumentFileInfo { }
+
+    /// <summary>What a select-item element tells about its items.</summary>
+    public class SelectItemInfo { }
+}
+
+namespace UiPath.UIAutomationNext.Contracts.ActivityActions
+{
+    /// <summary>Runs the UI activities' actions (click, type, hover, ...) on a target.</summary>
+    public interface IActivityActionService { }
+
+    /// <summary>What a click needs.</summary>
+    public interface IClickData { }
+
+    /// <summary>What a highlight needs.</summary>
+    public interface IHighlightData { }
+
+    /// <summary>What a hover needs.</summary>
+    public interface IHoverData { }
+
+    /// <summary>What a select-item needs.</summary>
+    public interface ISelectItemData { }
+
+    /// <summary>What a screenshot needs.</summary>
+    public interface ITakeScreenshotData { }
+
+    /// <summary>A screenshot taken.</summary>
+    public interface ITakeScreenshotResult { }
+
+    /// <summary>What a type-into needs.</summary>
+    public interface ITypeIntoData { }
+}
+
+namespace UiPath.UIAutomationNext.Models.ActivityActions
+{
+}
+
+namespace UiPath.UIAutomationNext.Models
+{
+    /// <summary>An attribute that the UI driver reads from a node, by its name.</summary>
+    public sealed class UiNodeAttribute
+    {
+        public static readonly UiNodeAttribute ActiveAccessibilityState = new UiNodeAttribute("aastate");
+        public static readonly UiNodeAttribute Application = new UiNodeAttribute("app");
+        public static readonly UiNodeAttribute AutoAnchor = new UiNodeAttribute("autoanchor");
+        public static readonly UiNodeAttribute Checked = new UiNodeAttribute("checked");
+        public static readonly UiNodeAttribute Disabled = new UiNodeAttribute("disabled");
+        public static readonly UiNodeAttribute DomExtractor = new UiNodeAttribute("domextractor");
+        public static readonly UiNodeAttribute From = new UiNodeAttribute("from");
+        public static readonly UiNodeAttribute HtmlVisibleInnerText = new UiNodeAttribute("visibleinnertext");
+        public static readonly UiNodeAttribute InnerText = new UiNodeAttribute("innertext");
+        public static readonly UiNodeAttribute Name = new UiNodeAttribute("name");
+        public static readonly UiNodeAttribute SAPWebCellColumn = new UiNodeAttribute("sapwebcellcolumn");
+        public static readonly UiNodeAttribute SAPWebCellRow = new UiNodeAttribute("sapwebcellrow");
+        public static readonly UiNodeAttribute SAPWebColumnTooltip = new UiNodeAttribute("sapwebcolumntooltip");
+        public static readonly UiNodeAttribute SAPWebId = new UiNodeAttribute("sapwebid");
+        public static readonly UiNodeAttribute ScaleFactor = new UiNodeAttribute("scalefactor");
+        public static readonly UiNodeAttribute Text = new UiNodeAttribute("text");
+        public static readonly UiNodeAttribute Title = new UiNodeAttribute("title");
+        public static readonly UiNodeAttribute TopLayer = new UiNodeAttribute("toplayer");
+        public static readonly UiNodeAttribute Ui5CellColumn = new UiNodeAttribute("ui5cellcolumn");
+        public static readonly UiNodeAttribute Ui5CellRow = new UiNodeAttribute("ui5cellrow");
+        public static readonly UiNodeAttribute Ui5Label = new UiNodeAttribute("ui5label");
+        public static readonly UiNodeAttribute Url = new UiNodeAttribute("url");
+        public static readonly UiNodeAttribute WindowHandle = new UiNodeAttribute("hwnd");
+
+        public UiNodeAttribute(string attributeName)
+        {
+            AttributeName = attributeName;
+        }
+
+        public string AttributeName { get; }
+
+        public override string ToString() => AttributeName;
+    }
+
+    /// <summary>The nodes that a selector matched.</summary>
+    public class UiNodeMatchesResponse { }
+
+    /// <summary>A cache of the last values added, by key.</summary>
+    public class ConcurrentQueueCache<TKey, TValue> { }
+}
+
+namespace UiPath.UIAutomationNext.Models.CV
+{
+    /// <summary>What the computer-vision server is asked to find.</summary>
+    public enum CvAnalysisType { None, UIControl, OCR, Ocr, Labels, ShapesAndText, Table, Tables }
+
+    /// <summary>Who asks the computer-vision server.</summary>
+    public enum CVConsumer { Semantic }
+
+    /// <summary>An element that the computer-vision server found.</summary>
+    public class CvElementData { }
+
+    /// <summary>The common part of the computer-vision elements.</summary>
+    public class CoreElementData { }
+
+    /// <summary>A table that the computer-vision server found.</summary>
+    public class CvTableData { }
+
+    /// <summary>A request to the computer-vision server.</summary>
+    public interface ICvAnalysisRequest { }
+
+    /// <summary>An image sent to the computer-vision server.</summary>
+    public class ImageData { }
+
+    /// <summary>The computer-vision server's address and settings.</summary>
+    public class ServerSettings { }
+}
+
+namespace UiPath.UIAutomationNext.Models.ExtractData
+{
+    /// <summary>An attribute of an extracted column.</summary>
+    public class ColumnAttribute { }
+
+    /// <summary>A column of a data source.</summary>
+    public interface IDataSourceColumn { }
+
+    /// <summary>What an extraction extracts.</summary>
+    public enum ExtractType { None, Table, List, Single }
+
+    /// <summary>How an extraction is limited.</summary>
+    public enum LimitType { None, Rows, Pages }
+}
+
+namespace UiPath.UIAutomationNext.API.Models
+{
+    /// <summary>A target application, as stored.</summary>
+    public class TargetAppDto { }
+
+    /// <summary>A target with anchors, as stored.</summary>
+    public class TargetAnchorableDto { }
+}
+
+namespace UiPath.UIAutomationNext.Services
+{
+    /// <summary>A cached value that expires.</summary>
+    public interface ICacheWithExpiration { }
+}
+
+namespace UiPath.UIAutomationNext.Services.Js
+{
+    /// <summary>Runs the scripts of an embedded resource in the page of a browser node.</summary>
+    public class JsRunnerService { }
+}
+
+namespace UiPath.UIAutomationNext.Utils
+{
+    /// <summary>Tells whether a text is a month or day name of a culture.</summary>
+    public class DateTimeFormatHelper
+    {
+        protected readonly System.Globalization.DateTimeFormatInfo _dateTimeFormatInfo;
+
+        public DateTimeFormatHelper(System.Globalization.DateTimeFormatInfo dateTimeFormatInfo)
+        {
+            _dateTimeFormatInfo = dateTimeFormatInfo ?? System.Globalization.DateTimeFormatInfo.InvariantInfo;
+        }
+
+        public System.Globalization.DateTimeFormatInfo FormatInfo => _dateTimeFormatInfo;
+
+        public virtual bool IsFullMonthName(string value) => IsOneOf(_dateTimeFormatInfo.MonthNames, value);
+
+        public virtual bool IsAbbreviatedMonthName(string value) => IsOneOf(_dateTimeFormatInfo.AbbreviatedMonthNames, value);
+
+        public virtual bool IsFullDayName(string value) => IsOneOf(_dateTimeFormatInfo.DayNames, value);
+
+        public virtual bool IsAbbreviatedDayName(string value) => IsOneOf(_dateTimeFormatInfo.AbbreviatedDayNames, value);
+
+        private bool IsOneOf(string[] names, string value) =>
+            !string.IsNullOrEmpty(value) && names.Any(name => !string.IsNullOrEmpty(name) && string.Equals(name, value, StringComparison.CurrentCultureIgnoreCase));
+    }
+}
+
+namespace UiPath.UIAutomationNext.Attributes
+{
+    /// <summary>A display name read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedDisplayNameAttribute : Attribute
+    {
+        public LocalizedDisplayNameAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
+
+    /// <summary>A description read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedDescriptionAttribute : Attribute
+    {
+        public LocalizedDescriptionAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
+
+    /// <summary>A category read from the resources.</summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public class LocalizedCategoryAttribute : Attribute
+    {
+        public LocalizedCategoryAttribute(string resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
+
+        public string ResourceKey { get; }
+    }
+}
+
+namespace UiPath.UIAutomationNext.Properties
+{
+    /// <summary>The library's message texts.</summary>
+    public static class UiPath_UIAutomationNext { }
+}
+
+namespace UiPath.UIAutomationCore
+{
+    /// <summary>A value that is given, or not (null): a given null differs from nothing given.</summary>
+    public class Optional<T> { }
+}
