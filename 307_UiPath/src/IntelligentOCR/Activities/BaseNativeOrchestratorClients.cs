@@ -217,7 +217,7 @@ namespace UiPath.IntelligentOCR.Activities
         where TItem : DocumentActionData
     {
         private readonly IOrchestratorService _orchestratorService;
-        private AsyncTaskNativeImplementation _impl;
+        private readonly AsyncTaskNativeImplementation _impl = new AsyncTaskNativeImplementation();
 
         /// <summary>
         ///     Used to access the instance of the Wait object resulting from executing the correspondent action.

@@ -16,7 +16,7 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction
         protected internal abstract Task<Action<AsyncCodeActivityContext>> ExecuteAsync(AsyncCodeActivityContext context, CancellationToken cancellationToken);
         
         private bool _disposed;
-        private AsyncTaskCodeActivityImplementation _impl;
+        private readonly AsyncTaskCodeActivityImplementation _impl = new AsyncTaskCodeActivityImplementation();
 
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)
         {
