@@ -15,6 +15,8 @@ namespace BitMiracle.Docotic.Pdf
         CheckBox,
         RadioButton,
         PushButton,
+        /// <summary>The name an older version of the library gives push buttons.</summary>
+        pwtButton = PushButton,
         Signature,
         Other
     }
@@ -61,11 +63,30 @@ namespace BitMiracle.Docotic.Pdf
                     var type = GetType(widget, out var flags);
                     controls.Add(type == PdfWidgetType.TextBox ? new PdfTextBox(page, index, box, hidden)
                         : type == PdfWidgetType.ComboBox ? new PdfComboBox(page, index, box, hidden)
+                        : type == PdfWidgetType.CheckBox ? new PdfCheckBox(page, index, box, hidden, IsChecked(widget))
                         : new PdfControl(page, index, type, box, hidden));
                 }
             }
 
             return new PdfCollection<PdfControl>(controls);
+        }
+
+        /// <summary>
+        /// A check box is checked when its appearance state (or, without one, the field's value) names
+        /// an "on" state, that is anything but /Off.
+        /// </summary>
+        private static bool IsChecked(PdfDictionary widget)
+        {
+            var state = widget.Elements.GetName("/AS");
+            if (string.IsNullOrEmpty(state))
+            {
+                var field = widget;
+                while (field != null && !field.Elements.ContainsKey("/V"))
+                    field = field.Elements.GetDictionary("/Parent");
+                state = field?.Elements.GetName("/V");
+            }
+
+            return !string.IsNullOrEmpty(state) && state != "/Off";
         }
 
         /// <summary>The field type of the widget or the nearest parent field that names one.</summary>
@@ -137,5 +158,16 @@ namespace BitMiracle.Docotic.Pdf
         }
 
         public void Flatten() => FlattenWidget();
+    }
+
+    public sealed class PdfCheckBox : PdfControl
+    {
+        internal PdfCheckBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden, bool isChecked)
+            : base(page, annotationIndex, PdfWidgetType.CheckBox, boundingBox, hidden)
+        {
+            Checked = isChecked;
+        }
+
+        public bool Checked { get; }
     }
 }

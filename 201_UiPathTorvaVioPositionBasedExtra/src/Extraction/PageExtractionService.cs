@@ -10,6 +10,7 @@ using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Data.Extraction;
+using UiPath.DocumentProcessing.Contracts;
 using UiPath.TorvaVio.Data.Utils;
 using UiPath.TorvaVio.ImageProcessing.SignatureDetection;
 using UiPath.TorvaVio.OCR.OMR;

@@ -49,7 +49,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Storage
         /// Copies the configured lists so that appending the checkbox symbols never changes the
         /// stored settings.
         /// </summary>
-        public (string[] yes, string[] no) GetSynonymsForBooleanFields(string documentTypeId)
+        public (string[] YesSynonyms, string[] NoSynonyms) GetSynonymsForBooleanFields(string documentTypeId)
         {
             var fieldSetting = GetFieldSetting(documentTypeId);
             var yes = fieldSetting?.BooleanSynonymsForYes != null ? fieldSetting.BooleanSynonymsForYes.ToList() : new List<string>();

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Drawing;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts;
-using UiPath.TorvaVio.Data.Content;
 using UiPath.TorvaVio.Data.ContentStructure;
 using UiPath.TorvaVio.Digitization.PDF.Tables;
 using UiPath.TorvaVio.Digitization.PDF.Text;

@@ -82,7 +82,7 @@ namespace UiPath.TorvaVio.Data.Extraction
                 value.TextType);
         }
 
-        public static ContentReference MapReference(ResultsContentReference reference)
+        public static ContentReference MapReference(this ResultsContentReference reference)
         {
             if (reference == null)
             {

@@ -8,6 +8,7 @@ using UiPath.TorvaVio.Data.Contracts;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Data.Taxonomy;
 using UiPath.TorvaVio.Utils;
+using DocumentTaxonomy = UiPath.DocumentProcessing.Contracts.Taxonomy.DocumentTaxonomy;
 
 namespace UiPath.TorvaVio.Data.Providers
 {

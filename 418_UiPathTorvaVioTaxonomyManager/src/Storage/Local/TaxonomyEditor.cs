@@ -9,6 +9,8 @@ using UiPath.TorvaVio.TaxonomyManager.Contracts;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.Utils.Comparison;
 using DocumentType = UiPath.TorvaVio.Data.Taxonomy.DocumentType;
+using DocumentTaxonomy = UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy;
+using DocumentGroup = UiPath.TorvaVio.Data.Taxonomy.DocumentGroup;
 
 namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
 {

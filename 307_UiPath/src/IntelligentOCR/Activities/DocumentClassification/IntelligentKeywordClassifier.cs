@@ -1,5 +1,6 @@
 using System;
 using System.Activities;
+using System.Collections.Immutable;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -9,8 +10,11 @@ using UiPath.DocumentProcessing.Contracts.Classification;
 using UiPath.IntelligentOCR.Activities.Constraints;
 using UiPath.IntelligentOCR.Activities.Properties;
 using UiPath.IntelligentOCR.Activities.Utils;
+using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.DocumentClassification.Classification.KeywordVectorClassification;
+using UiPath.TorvaVio.DocumentClassification.Mappers;
+using UiPath.TorvaVio.DocumentClassification.Storage;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.Utils.DocumentUnderstandingClient;
 
@@ -75,6 +79,38 @@ namespace UiPath.IntelligentOCR.Activities.DocumentClassification
                     UiPath.IntelligentOCR.Activities.Properties.UiPath_IntelligentOCR_Activities.LearningFilePathDisplayName,
                     UiPath.IntelligentOCR.Activities.Properties.UiPath_IntelligentOCR_Activities.LearningDataDisplayName));
             }
+        }
+
+        /// <summary>
+        /// Classifies the document against the keyword vectors of the learning data (inline data
+        /// first, else the learning file), after the licence check for its pages; every document
+        /// type found becomes one classification.
+        /// </summary>
+        protected internal override async Task<Action<AsyncCodeActivityContext>> ExecuteAsync(AsyncCodeActivityContext context, CancellationToken cancellationToken)
+        {
+            var (learningData, learningPath) = GetLearningDataAndLearningPath(context);
+            var endpoint = GetEndpoint(context);
+            var apiKey = GetApiKey(context);
+            var document = GetDom(context);
+#pragma warning disable CS0612 // Type or member is obsolete
+            var documentTypeIds = GetDocumentTypes(context).Select(d => d.DocumentTypeId).ToImmutableArray();
+#pragma warning restore CS0612 // Type or member is obsolete
+
+            var requestHandler = await _requestHandlerProvider.GetRequestHandler(context, endpoint, apiKey, cancellationToken)
+                ?? new NoopRequestHandler();
+            await CheckLicense(endpoint, apiKey, document.Pages.Length, requestHandler, cancellationToken);
+
+            IKeywordVectorProvider storage = learningData != null
+                ? (IKeywordVectorProvider)new StringKeywordVectorProvider(learningData)
+                : new FileKeywordVectorProvider(learningPath);
+            var classifier = new VectorSpaceClassifier(storage, documentTypeIds);
+            var dataPoints = await classifier.ExtractDocumentTypes(document, new OperationContext(document.DocumentId, cancellationToken));
+
+            var result = new ClassifierResult
+            {
+                Classifications = dataPoints.Select(DocumentTypeDataPointMapper.Map).ToArray()
+            };
+            return endContext => ClassifierResult.Set(endContext, result);
         }
 
         /// <summary>
