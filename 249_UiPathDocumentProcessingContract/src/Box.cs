@@ -17,6 +17,13 @@ namespace UiPath.DocumentProcessing.Contracts
         public double Right => Left + Width;
         public double Bottom => Top + Height;
         public double Area => Width * Height;
+        public double HorizontalCenter => Left + Width / 2;
+        public double VerticalCenter => Top + Height / 2;
+
+        /// <summary>
+        /// A box with no area (zero or negative width or height).
+        /// </summary>
+        public bool IsEmpty => Width <= 0 || Height <= 0;
 
         private Box(double top, double left, double width, double height)
         {
@@ -37,6 +44,14 @@ namespace UiPath.DocumentProcessing.Contracts
         /// <summary>
         /// Creates the box as given, keeping fractions (scaled boxes must not snap to whole units).
         /// </summary>
+        /// <summary>
+        /// A box of the given size at the origin, such as a whole page.
+        /// </summary>
+        public static Box CreateSize(double width, double height)
+        {
+            return new Box(0, 0, width, height);
+        }
+
         public static Box CreateUncheckedWithNoRounding(double top, double left, double width, double height)
         {
             return new Box(top, left, width, height);

@@ -25,7 +25,8 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         PreformattedParagraph,
         Table,
         Header,
-        Footer
+        Footer,
+        Headline
     }
 
     /// <summary>

@@ -8,6 +8,13 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
     {
         Images,
         BasicTextJson,
-        DocumentModelJson
+        DocumentModelJson,
+        // Where part 313's tokenizer took the text from: nowhere yet, a PDF's text layer, plain
+        // text, or OCR.
+        None,
+        Pdf,
+        PdfText = Pdf,
+        PlainText,
+        Ocr
     }
 }

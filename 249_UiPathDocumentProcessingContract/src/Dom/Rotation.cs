@@ -23,6 +23,13 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
 
         CCW90 = CCW,
         CCW180 = Flip,
-        CCW270 = CW
+        CCW270 = CW,
+
+        // The same turns under the names that part 313's rotator uses: the page as it was, the
+        // two quarter turns (which swap the page's width and height) and the half turn.
+        Original = Rotation000,
+        CUC = CW,
+        CCC = Flip,
+        CUCCUC = CCW
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Activities;
+using System.Activities.Hosting;
+using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,7 +25,7 @@ namespace UiPath.Shared.Activities
             metadata.AddImplementationVariable(_noPersistHandle);
             metadata.AddImplementationVariable(_bookmark);
             metadata.AddImplementationVariable(_cancellation);
-            metadata.AddDefaultExtensionProvider(() => new BookmarkResumptionHelper());
+            metadata.AddDefaultExtensionProvider(() => new BookmarkResumer());
         }
 
         public void Execute(NativeActivityContext context,
@@ -38,7 +40,7 @@ namespace UiPath.Shared.Activities
             _bookmark.Set(context, bookmark);
             var cancellation = new CancellationTokenSource();
             _cancellation.Set(context, cancellation);
-            var helper = context.GetExtension<BookmarkResumptionHelper>();
+            var helper = context.GetExtension<BookmarkResumer>();
 
             Task<Action<NativeActivityContext>> work;
             try
@@ -102,6 +104,21 @@ namespace UiPath.Shared.Activities
                 noPersistHandle.Exit(context);
                 _noPersistHandle.Set(context, null);
             }
+        }
+
+        /// <summary>
+        /// Resumes a bookmark of the running workflow instance from any thread.
+        /// </summary>
+        private sealed class BookmarkResumer : IWorkflowInstanceExtension
+        {
+            private WorkflowInstanceProxy _instance;
+
+            public IEnumerable<object> GetAdditionalExtensions() => null;
+
+            public void SetInstance(WorkflowInstanceProxy instance) => _instance = instance;
+
+            public void ResumeBookmark(Bookmark bookmark, object value) =>
+                _instance.BeginResumeBookmark(bookmark, value, result => _instance.EndResumeBookmark(result), null);
         }
     }
 }

@@ -28,9 +28,9 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
             {
                 _builder = ImmutableArray.CreateBuilder<Line>();
                 _builder.Add(segment);
-                Box = new Box(
-                    segment.Box.Left,
+                Box = Box.CreateUnchecked(
                     double.MaxValue,
+                    segment.Box.Left,
                     segment.Box.Width,
                     double.MinValue
                 );
@@ -54,7 +54,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
                 // The right edge is kept from the wider of the two boxes.
                 var maxXCoord = Math.Max(Box.Left + Box.Width, newSegmentBox.Left + newSegmentBox.Width);
 
-                return new Box(left, top, maxXCoord - left, bottom - top);
+                return Box.CreateUnchecked(top, left, maxXCoord - left, bottom - top);
             }
 
             public ImmutableArray<Line> BuildLinesArray() => _builder.ToImmutable();
