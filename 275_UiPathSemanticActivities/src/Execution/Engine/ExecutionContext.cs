@@ -2,6 +2,7 @@ namespace UiPath.Semantic.Activities.Execution.Engine
 {
     using UiPath.Semantic.Activities.Collection;
     using UiPath.Semantic.Activities.Execution.Engine.Contracts;
+    using UiPath.Semantic.Activities.Execution.Engine.Models;
     using UiPath.Semantic.Activities.Models;
     using UiPath.UIAutomationNext.Contracts;
     using UiPath.UIAutomationNext.Enums;
@@ -12,6 +13,8 @@ namespace UiPath.Semantic.Activities.Execution.Engine
     internal class ExecutionContext : IExecutionContext
     {
         public ITypedBagContainer TypedBag { get; set; } = new TypedBagContainer();
+
+        public DropdownData DropdownData { get; } = new DropdownData();
 
         /// <summary>
         /// Any browser type except None counts as a browser.

@@ -1,4 +1,5 @@
 using UiPath.Semantic.Activities.Collection;
+using UiPath.Semantic.Activities.Execution.Engine.Models;
 using UiPath.Semantic.Activities.Models;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
@@ -65,4 +66,9 @@ internal interface IExecutionContext
     /// A typed Dictionary used as a blackboard between strategies and transitions for the execution of the current form field. 
     /// </summary>
     ITypedBagContainer TypedBag { get; }
+
+    /// <summary>
+    /// What the dropdown steps hand on to each other: the options read and the option node to click.
+    /// </summary>
+    DropdownData DropdownData { get; }
 }
