@@ -7,7 +7,8 @@ namespace UiPath.UIAutomationNext.Logger
     /// <summary>Writes the lines of one level; a level that is off has no writer.</summary>
     public interface ILogWriter
     {
-        void Write(string message);
+        /// <summary>Writes the line; true once it is written.</summary>
+        bool Write(string message);
     }
 
     /// <summary>The plain logger: a writer per level, null when the level is off.</summary>
@@ -31,7 +32,7 @@ namespace UiPath.UIAutomationNext.Logger
     {
         string Tag { get; }
 
-        IPerformanceLogger GetPerformanceLogger(string operation);
+        IPerformanceLogger GetPerformanceLogger(string operation = null);
     }
 
     /// <summary>Makes tagged loggers.</summary>
@@ -55,9 +56,11 @@ namespace UiPath.UIAutomationNext.Logger
 
         void StepEnd(string step);
 
-        void Info(string message);
+        /// <summary>The info level's writer: lines carry the operation and its time so far.</summary>
+        ILogWriter Info { get; }
 
-        void Debug(string message);
+        /// <summary>The debug level's writer, null when that level is off.</summary>
+        ILogWriter Debug { get; }
     }
 
     /// <summary>The tagged logger: lines at or above its level go to the trace listeners.</summary>
@@ -85,7 +88,7 @@ namespace UiPath.UIAutomationNext.Logger
 
         public ILogWriter Error => WriterFor(TraceLevel.Error, "Error");
 
-        public IPerformanceLogger GetPerformanceLogger(string operation) => new PerformanceLogger(this, operation);
+        public IPerformanceLogger GetPerformanceLogger(string operation = null) => new PerformanceLogger(this, operation ?? Tag);
 
         private ILogWriter WriterFor(TraceLevel level, string name) => level <= _level ? new Writer(Tag, name) : null;
 
@@ -100,7 +103,11 @@ namespace UiPath.UIAutomationNext.Logger
                 _level = level;
             }
 
-            public void Write(string message) => System.Diagnostics.Trace.WriteLine($"[{_level}] [{_tag}] {message}");
+            public bool Write(string message)
+            {
+                System.Diagnostics.Trace.WriteLine($"[{_level}] [{_tag}] {message}");
+                return true;
+            }
         }
     }
 
@@ -146,17 +153,31 @@ namespace UiPath.UIAutomationNext.Logger
         public void StepStart(string step)
         {
             _steps[step ?? string.Empty] = Stopwatch.StartNew();
-            Info($"{step} started");
+            Info?.Write($"{step} started");
         }
 
         public void StepEnd(string step)
         {
             var elapsed = _steps.TryGetValue(step ?? string.Empty, out var watch) ? watch.ElapsedMilliseconds : _total.ElapsedMilliseconds;
-            Info($"{step} took {elapsed} ms");
+            Info?.Write($"{step} took {elapsed} ms");
         }
 
-        public void Info(string message) => _logger?.Info?.Write($"{_operation} [{_total.ElapsedMilliseconds} ms] {message}");
+        public ILogWriter Info => _logger?.Info == null ? null : new TimedWriter(this, _logger.Info);
 
-        public void Debug(string message) => _logger?.Debug?.Write($"{_operation} [{_total.ElapsedMilliseconds} ms] {message}");
+        public ILogWriter Debug => _logger?.Debug == null ? null : new TimedWriter(this, _logger.Debug);
+
+        private sealed class TimedWriter : ILogWriter
+        {
+            private readonly PerformanceLogger _owner;
+            private readonly ILogWriter _inner;
+
+            public TimedWriter(PerformanceLogger owner, ILogWriter inner)
+            {
+                _owner = owner;
+                _inner = inner;
+            }
+
+            public bool Write(string message) => _inner.Write($"{_owner._operation} [{_owner._total.ElapsedMilliseconds} ms] {message}");
+        }
     }
 }

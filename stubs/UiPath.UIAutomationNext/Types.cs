@@ -28,17 +28,9 @@ namespace UiPath.UIAutomationNext
 
 namespace UiPath.UIAutomationNext.Contracts
 {
-    /// <summary>A UI element that the driver found: a window, a browser tab or an element inside them.</summary>
-    public interface IUiNodeX { }
 
-    /// <summary>The UI driver's calls on nodes.</summary>
-    public interface IDriverService { }
 
-    /// <summary>The UI driver's calls on nodes, awaited.</summary>
-    public interface IDriverAsyncService { }
 
-    /// <summary>The UI driver's calls on browsers.</summary>
-    public interface IDriverBrowserService { }
 
     /// <summary>The UI driver's calls on applications.</summary>
     public interface IDriverApplicationService { }
@@ -56,7 +48,11 @@ namespace UiPath.UIAutomationNext.Contracts
     public interface IDomainParserService { }
 
     /// <summary>Reads the embedded resources of an assembly.</summary>
-    public interface IEmbeddedResourceService { }
+    public interface IEmbeddedResourceService
+    {
+        /// <summary>The text of a script resource.</summary>
+        string GetResourceText(UiPath.UIAutomationNext.Enums.EmbeddedResource resource);
+    }
 
     /// <summary>Watches the events of a node.</summary>
     public interface IEventMonitor { }
@@ -79,11 +75,7 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>The answer of a computer-vision analysis.</summary>
     public interface ICvAnalysisResponse { }
 
-    /// <summary>What a select-item element tells about its items.</summary>
-    public interface ISelectItemInfo { }
 
-    /// <summary>A selector and its parts.</summary>
-    public interface ISelectorData { }
 
     /// <summary>Registers the services of a plug-in.</summary>
     public interface IServiceRegister
@@ -140,38 +132,18 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>The vision service.</summary>
     public interface IVisionService { }
 
-    /// <summary>The document that Acrobat shows in a window.</summary>
-    public class AcrobatDocumentFileInfo { }
 
-    /// <summary>What a select-item element tells about its items.</summary>
-    public class SelectItemInfo { }
 }
 
 namespace UiPath.UIAutomationNext.Contracts.ActivityActions
 {
-    /// <summary>Runs the UI activities' actions (click, type, hover, ...) on a target.</summary>
-    public interface IActivityActionService { }
 
-    /// <summary>What a click needs.</summary>
-    public interface IClickData { }
 
-    /// <summary>What a highlight needs.</summary>
-    public interface IHighlightData { }
 
-    /// <summary>What a hover needs.</summary>
-    public interface IHoverData { }
 
-    /// <summary>What a select-item needs.</summary>
-    public interface ISelectItemData { }
 
-    /// <summary>What a screenshot needs.</summary>
-    public interface ITakeScreenshotData { }
 
-    /// <summary>A screenshot taken.</summary>
-    public interface ITakeScreenshotResult { }
 
-    /// <summary>What a type-into needs.</summary>
-    public interface ITypeIntoData { }
 }
 
 namespace UiPath.UIAutomationNext.Models.ActivityActions
@@ -217,8 +189,6 @@ namespace UiPath.UIAutomationNext.Models
         public override string ToString() => AttributeName;
     }
 
-    /// <summary>The nodes that a selector matched.</summary>
-    public class UiNodeMatchesResponse { }
 
     /// <summary>A cache of the last values added, by key.</summary>
     public class ConcurrentQueueCache<TKey, TValue> { }
@@ -281,11 +251,6 @@ namespace UiPath.UIAutomationNext.Services
     public interface ICacheWithExpiration { }
 }
 
-namespace UiPath.UIAutomationNext.Services.Js
-{
-    /// <summary>Runs the scripts of an embedded resource in the page of a browser node.</summary>
-    public class JsRunnerService { }
-}
 
 namespace UiPath.UIAutomationNext.Utils
 {

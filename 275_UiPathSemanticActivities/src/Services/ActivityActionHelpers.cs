@@ -6,7 +6,7 @@ using UiPath.UIAutomationNext.Models.ActivityActions;
 
 namespace UiPath.Semantic.Activities.Services;
 
-internal class ActivityActionHelpers
+internal static class ActivityActionHelpers
 {
     /// <summary>
     /// Milliseconds; shared by the screenshot, hover, click and type presets so all actions give up
@@ -53,7 +53,7 @@ internal class ActivityActionHelpers
     /// caller.
     /// </summary>
     public static IClickData GetClickData(
-        IUiNodeX targetNode,
+        this IUiNodeX targetNode,
         InputMethod inputMethod,
         NPosition offsetPosition = NPosition.Center,
         float offsetX = .0f,
@@ -79,7 +79,7 @@ internal class ActivityActionHelpers
     /// right and 5 down from offsetPosition.
     /// </summary>
     public static ITypeIntoData GetTypeIntoData(
-        IUiNodeX node,
+        this IUiNodeX node,
         InputMethod inputMethod,
         string text,
         NEmptyFieldMode emptyFieldMode,

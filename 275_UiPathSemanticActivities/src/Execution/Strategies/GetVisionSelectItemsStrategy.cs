@@ -102,7 +102,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 token.ThrowIfCancellationRequested();
 
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: Open dropdown");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: Open dropdown");
                 // A failure to open counts as "not applicable", so the caller can move on to
                 // another strategy.
                 if (!await _executionUtilsService.TryOpenDropDownAsync(context, token))
@@ -116,10 +116,10 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                 await _driverService.WaitForStablePositionAsync(context.TargetNode, token);
                 token.ThrowIfCancellationRequested();
 
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync BEFORE");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync BEFORE");
                 screenshotResult = await _activityActionService.TakeScreenshotAsync(screenshotData, token);
                 imgAfter = screenshotResult?.Image as Bitmap;
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync AFTER");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync AFTER");
 
                 token.ThrowIfCancellationRequested();
 
@@ -129,7 +129,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                     return false;
                 }
 
-                perfLogger.Info("Detect options area");
+                perfLogger.Info?.Write("Detect options area");
                 // optionsArea is relative to the screenshot, not to the screen.
                 var optionsArea = await GetDropdownAreaAsync(imgBefore, imgAfter, context.Matching.TargetElement.Bounds, token);
 
@@ -143,7 +143,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                 // Converts to screen coordinates. For example, a screenshot taken at (100, 50) and
                 // an area at (10, 20) give (110, 70) on screen.
                 optionsAreaOnScreen.Offset(screenshotResult.ScreenshotArea.Location);
-                perfLogger.Info($"Detect options area - detected {optionsArea}");
+                perfLogger.Info?.Write($"Detect options area - detected {optionsArea}");
 
                 var optionsAreaNode = _driverService.GetNewNode();
 
@@ -162,7 +162,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 IWordInfo[] words = null;
 
-                perfLogger.Info("Crop options area for OCR");
+                perfLogger.Info?.Write("Crop options area for OCR");
                 // Cropping uses screenshot-relative coordinates, while the OCR request below gets
                 // screen coordinates for mapping words back to the screen.
                 imgOptions = _imageService.CropImage(imgAfter, optionsArea);
@@ -253,7 +253,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         {
             try
             {
-                perfLogger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR start");
+                perfLogger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR start");
                 var words = await _cvExtractorService.GetWordsAsync(request, token);
 
                 if (token.IsCancellationRequested)
@@ -267,7 +267,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                     return null;
                 }
 
-                perfLogger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR end");
+                perfLogger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR end");
                 return words.ToArray();
             }
             catch
