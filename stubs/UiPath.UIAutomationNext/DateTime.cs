@@ -4,14 +4,6 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-namespace System
-{
-    /// <summary>Helpers that the library adds to every type.</summary>
-    public static class SystemExtensions
-    {
-    }
-}
-
 namespace UiPath.UIAutomationNext.Utils
 {
     /// <summary>What a section of a date or time text is.</summary>

@@ -327,5 +327,17 @@ namespace UiPath.UIAutomationNext.Properties
 namespace UiPath.UIAutomationCore
 {
     /// <summary>A value that is given, or not (null): a given null differs from nothing given.</summary>
-    public class Optional<T> { }
+    public class Optional<T>
+    {
+        public Optional(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; }
+
+        public static explicit operator Optional<T>(T value) => new Optional<T>(value);
+
+        public override string ToString() => Value?.ToString() ?? string.Empty;
+    }
 }
