@@ -16,5 +16,10 @@ namespace UiPath.Shared.Anchor2
         public Rectangle Region { get; }
 
         public double ContentScore { get; }
+
+        /// <summary>
+        /// A region taken as it is, with a full content score.
+        /// </summary>
+        public static explicit operator Area(Rectangle region) => new Area(region, 1);
     }
 }

@@ -14,5 +14,10 @@ namespace UiPath.Shared.Anchor2
         HorizontalAlignment = 4,
         VerticalAlignment = 8,
         Default = 15,
+        // The directions in which a relation is looked for (element relation data).
+        Up = 16,
+        Right = 32,
+        Down = 64,
+        Left = 128,
     }
 }

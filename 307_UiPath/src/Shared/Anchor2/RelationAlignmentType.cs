@@ -9,6 +9,16 @@ namespace UiPath.Shared.Anchor2
         AnchorOnLeft,
         AnchorOnRight,
         AnchorOnTop,
-        AnchorOnBottom
+        AnchorOnBottom,
+
+        // Where the target sits relative to the anchor, as the element relation data (and part
+        // 275) names it.
+        Above,
+        Below,
+        Left,
+        Right,
+        Inside,
+        Top = Above,
+        RightOf = Right
     }
 }
