@@ -42,5 +42,26 @@ namespace UiPath.TorvaVio.Utils
                 JsonSerializer.CreateDefault().Serialize(writer, obj);
             }
         }
+
+        /// <summary>
+        /// The same, indented for a person to read (as in files that are edited by hand).
+        /// </summary>
+        public static void SerializeIndented(this Stream stream, object obj)
+        {
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 1024, leaveOpen: true))
+            {
+                var serializer = JsonSerializer.CreateDefault();
+                serializer.Formatting = Formatting.Indented;
+                serializer.Serialize(writer, obj);
+            }
+        }
+
+        /// <summary>
+        /// A deep copy made through the JSON form, so the copy shares nothing with the original.
+        /// </summary>
+        public static T Clone<T>(T obj)
+        {
+            return obj == null ? default(T) : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
+        }
     }
 }

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace UiPath.DocumentProcessing.Contracts
 {
     /// <summary>
@@ -25,6 +27,7 @@ namespace UiPath.DocumentProcessing.Contracts
         /// </summary>
         public bool IsEmpty => Width <= 0 || Height <= 0;
 
+        [JsonConstructor]
         private Box(double top, double left, double width, double height)
         {
             Top = top;

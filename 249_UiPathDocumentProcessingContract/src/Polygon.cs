@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Newtonsoft.Json;
 
 namespace UiPath.DocumentProcessing.Contracts
 {
@@ -10,6 +11,7 @@ namespace UiPath.DocumentProcessing.Contracts
     {
         public PointF[] Points { get; }
 
+        [JsonConstructor]
         public Polygon(PointF[] points)
         {
             if (points == null || points.Length != 4)

@@ -62,7 +62,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Utils
             return result;
         }
 
-        public static double GetUpdatedScore(ImmutableArray<TermWithScore> existingTermsWithScores, string term, double currentScore)
+        public static double GetUpdatedScore(this ImmutableArray<TermWithScore> existingTermsWithScores, string term, double currentScore)
         {
             // SingleOrDefault throws if two existing terms match case-insensitively, so terms must
             // be unique without regard to case.
@@ -150,7 +150,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Utils
         }
 
         public static ClassificationInformation DropLeastRelevantKeywords(
-            ClassificationInformation classificationInfo,
+            this ClassificationInformation classificationInfo,
             int MaxKeywords)
         {
             // Nothing is dropped while the count stays below the limit; at or above it, only
@@ -259,7 +259,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Utils
                 .ToImmutableArray();
         }
 
-        public static int GetLengthForPageRange(ImmutableArray<TokenizedPage> pages)
+        public static int GetLengthForPageRange(this ImmutableArray<TokenizedPage> pages)
         {
             // Spans from the start of the first page to the end of the last, so it assumes the
             // pages are in text order; an empty array throws.
@@ -319,7 +319,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Utils
         }
 
         public static ImmutableDictionary<string, TermWithFrequency> CombinePageTerms(
-            ImmutableDictionary<int, ImmutableDictionary<string, TermWithFrequency>> pagewiseTerms)
+            this ImmutableDictionary<int, ImmutableDictionary<string, TermWithFrequency>> pagewiseTerms)
         {
             // Uses the default ordinal comparer, while each page dictionary ignores case; the keys
             // are already lowercased, so they match.

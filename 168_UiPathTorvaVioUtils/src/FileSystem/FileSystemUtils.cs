@@ -14,6 +14,18 @@ namespace UiPath.TorvaVio.Utils.FileSystem
         }
 
         /// <summary>
+        /// Creates the folder that holds the given file path, with its parents, unless it exists.
+        /// </summary>
+        public static void CreateDirectoryIfNotExists(string filePath)
+        {
+            var directory = Path.GetDirectoryName(filePath);
+            if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
+            {
+                Directory.CreateDirectory(directory);
+            }
+        }
+
+        /// <summary>
         /// A path under the current directory becomes relative to it; any other path is given
         /// back as it is.
         /// </summary>

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System.Collections.Generic;
 
 namespace UiPath.DocumentProcessing.Contracts.Dom
@@ -7,6 +8,13 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
     /// </summary>
     public class Document
     {
+        /// <summary>
+        /// The JSON form in which it is stored and handed between processes.
+        /// </summary>
+        public string Serialize() => JsonConvert.SerializeObject(this);
+
+        public static Document Deserialize(string json) => JsonConvert.DeserializeObject<Document>(json);
+
         public string DocumentId { get; set; }
         public string ContentType { get; set; }
         public int Length { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts.BusinessRules;
@@ -10,6 +11,13 @@ namespace UiPath.DocumentProcessing.Contracts.Results
     /// </summary>
     public class ExtractionResult
     {
+        /// <summary>
+        /// The JSON form in which it is stored and handed between processes.
+        /// </summary>
+        public string Serialize() => JsonConvert.SerializeObject(this);
+
+        public static ExtractionResult Deserialize(string json) => JsonConvert.DeserializeObject<ExtractionResult>(json);
+
         public string DocumentId { get; set; }
         public int ResultsVersion { get; set; }
         public ResultsDocument ResultsDocument { get; set; }

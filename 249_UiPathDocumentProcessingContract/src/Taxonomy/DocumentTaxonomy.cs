@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using System.Linq;
 
 namespace UiPath.DocumentProcessing.Contracts.Taxonomy
@@ -8,6 +9,13 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
     /// </summary>
     public class DocumentTaxonomy
     {
+        /// <summary>
+        /// The JSON form in which it is stored and handed between processes.
+        /// </summary>
+        public string Serialize() => JsonConvert.SerializeObject(this);
+
+        public static DocumentTaxonomy Deserialize(string json) => JsonConvert.DeserializeObject<DocumentTaxonomy>(json);
+
         public string DataContractVersion { get; set; }
         public DocumentType[] DocumentTypes { get; set; }
         public DocumentGroup[] Groups { get; set; }

@@ -13,6 +13,7 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
         Keyword,
         Set,
         Boolean,
+        Composite = 8,
         Table = 9,
         Internal,
         TableRow,

@@ -188,7 +188,7 @@ namespace UiPath.TorvaVio.Data.Extraction
                             false,
                             false,
                             ResultsDataSource.Unknown,
-                            new[] { new ExtractedValue(component.FieldName, ContentReference.Empty, ImmutableArray<DerivedField>.Empty, ImmutableArray<DataPoint>.Empty, confidence: 1, isOcrCorrected: false, ocrConfidence: 1, TextType.Unknown) }.ToImmutableArray(), 
+                            new[] { new ExtractedValue(component.FieldName, ContentReference.Empty, ImmutableArray<DerivedField>.Empty, ImmutableArray<DataPoint>.Empty, confidence: 1, operatorConfirmed: false, ocrConfidence: 1, TextType.Unknown) }.ToImmutableArray(), 
                             0)).ToArray();
 
             return new DataPoint(
@@ -198,7 +198,7 @@ namespace UiPath.TorvaVio.Data.Extraction
                 false,
                 false,
                 ResultsDataSource.Unknown,
-                new[]{ new ExtractedValue(string.Empty, ContentReference.Empty, ImmutableArray<DerivedField>.Empty, tableHeaderDataPoints.ToImmutableArray(), confidence: 1, isOcrCorrected: false, ocrConfidence: 1, TextType.Unknown) }.ToImmutableArray(),
+                new[]{ new ExtractedValue(string.Empty, ContentReference.Empty, ImmutableArray<DerivedField>.Empty, tableHeaderDataPoints.ToImmutableArray(), confidence: 1, operatorConfirmed: false, ocrConfidence: 1, TextType.Unknown) }.ToImmutableArray(),
                 0);
         }
 
@@ -209,7 +209,7 @@ namespace UiPath.TorvaVio.Data.Extraction
                 "Body",
                 FieldType.TableRow,
                 isMissing: !rowValues.Any(),
-                isCollection: false,
+                operatorConfirmed: false,
                 ResultsDataSource.Unknown,
                 rowValues.ToImmutableArray(),
                 0);

@@ -24,7 +24,7 @@ namespace UiPath.TorvaVio.Data.Utils
         /// Returns the text up to the end of the last page searched, capped at the document's page
         /// count.
         /// </summary>
-        public static string GetTruncatedText(TokenizedDocument document, string text, int maxPagesToSearch)
+        public static string GetTruncatedText(this TokenizedDocument document, string text, int maxPagesToSearch)
         {
             // A non-positive page limit or an empty document yields an empty string rather than an
             // index error.

@@ -65,7 +65,8 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning
                         document.DocumentId,
                         document.ContentType,
                         pages.Last().IndexInText + pages.Last().TextLength - pages.First().IndexInText,
-                        pages.ToImmutableArray()));
+                        pages.ToImmutableArray(),
+                        document.DocumentMetadata));
                 }
                 return apiResult;
             }

@@ -16,9 +16,9 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
         {
             // Named arguments make the mapping to each taxonomy part explicit, so reordering the
             // constructor parameters cannot silently swap the two empty arrays.
-            return new DocumentTaxonomy(TaxonomyRootTypes: ImmutableArray<DocumentType>.Empty,
-                                        DocumentGroups: ImmutableArray<DocumentGroup>.Empty,
-                                        SupportedLanguages: GetAllSupportedLanguages());
+            return new DocumentTaxonomy(documentTypes: ImmutableArray<DocumentType>.Empty,
+                                        groups: ImmutableArray<DocumentGroup>.Empty,
+                                        supportedLanguages: GetAllSupportedLanguages());
         }
 
         /// <summary>
