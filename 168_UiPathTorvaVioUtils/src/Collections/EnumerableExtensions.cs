@@ -48,7 +48,7 @@ namespace UiPath.TorvaVio.Utils.Collections
         /// is empty when B adds nothing.
         /// </summary>
         public static string GetStringDiff(
-            IEnumerable<string> collectionA,
+            this IEnumerable<string> collectionA,
             IEnumerable<string> collectionB,
             StringComparer comparer = null)
         {
@@ -67,7 +67,7 @@ namespace UiPath.TorvaVio.Utils.Collections
         /// Projects both sides to strings first, so items of different types can be compared by
         /// name.
         /// </summary>
-        public static string GetStringDiff<T, U>(IEnumerable<T> first,
+        public static string GetStringDiff<T, U>(this IEnumerable<T> first,
             Func<T, string> firstToString,
             IEnumerable<U> second,
             Func<U, string> secondToString,

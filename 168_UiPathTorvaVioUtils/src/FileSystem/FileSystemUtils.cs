@@ -14,6 +14,29 @@ namespace UiPath.TorvaVio.Utils.FileSystem
         }
 
         /// <summary>
+        /// The name with every character that a file name cannot hold replaced by an underscore.
+        /// </summary>
+        public static string SanitizeFileName(this string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return name;
+            }
+
+            var invalid = Path.GetInvalidFileNameChars();
+            var characters = name.ToCharArray();
+            for (var i = 0; i < characters.Length; i++)
+            {
+                if (System.Array.IndexOf(invalid, characters[i]) >= 0)
+                {
+                    characters[i] = '_';
+                }
+            }
+
+            return new string(characters);
+        }
+
+        /// <summary>
         /// Creates the folder that holds the given file path, with its parents, unless it exists.
         /// </summary>
         public static void CreateDirectoryIfNotExists(string filePath)

@@ -309,6 +309,31 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Extraction
             return CreateDataPointWithNoTokens(pageInfo, fieldInfo, text, confidence);
         }
 
+        /// <summary>
+        /// A signature field is read from the page image: the signature detector looks at the
+        /// field's box and its answer becomes "Yes" or "No", located at the field box like a
+        /// checkbox. No answer (or nothing of the box on the page) gives no data point.
+        /// </summary>
+        private DataPoint? ExtractSignatureField(PageInfo pageInfo, FieldInfo fieldInfo)
+        {
+            (bool? hasSignature, float confidence) = ExtractionUtils.ExtractFromImage<(bool?, float)>(
+                pageInfo.PageRenderer.GetRenderedPage(),
+                fieldInfo.Box,
+                bitmap => _signatureDetectionEngine.DetectSignature(bitmap));
+            if (hasSignature == null)
+            {
+                return null;
+            }
+
+            var text = hasSignature.Value ? "Yes" : "No";
+            confidence = ConfidenceCalculator.CalculateExtractedFieldConfidence(
+                confidence,
+                pageInfo.PageLevelConfidence,
+                pageInfo.DocumentLevelConfidence);
+
+            return CreateDataPointWithNoTokens(pageInfo, fieldInfo, text, confidence);
+        }
+
         private DataPoint? ExtractHandwritingField(PageInfo pageInfo, FieldInfo fieldInfo, IReadOnlyList<ShredResponse> handwritingResults)
         {
             var tag = fieldInfo.Tag;
@@ -391,7 +416,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Extraction
             var maxIndexInText = words.Max(w => w.IndexInText + w.Text.Length);
             // Here end is also passed as a length, matching the ContentReference built in
             // ExtractDomValue.
-            return new ValueTokens(start: minIndexInText, end: maxIndexInText - minIndexInText,
+            return new ValueTokens(textStartIndex: minIndexInText, textLength: maxIndexInText - minIndexInText,
                 documentPage.PageIndex, (float)documentPage.Size.Width, (float)documentPage.Size.Height,
                 words.Select(w => w.Box).ToImmutableArray());
         }
@@ -407,16 +432,16 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Extraction
             // the page.
             var untransformedBox = ReverseTransformation(field.Box, pageInfo.Transformation);
             var value = new ExtractedValue(text, new ContentReference(
-                start: 0,
-                end: 0,
+                textStartIndex: 0,
+                textLength: 0,
                 ImmutableArray.Create<ValueTokens>
                   (new ValueTokens
-                    (start: 0, 
-                     end: 0,
-                     documentPage: pageInfo.DocumentPage.PageIndex,
+                    (textStartIndex: 0, 
+                     textLength: 0,
+                     page: pageInfo.DocumentPage.PageIndex,
                      (float)pageInfo.DocumentPage.Size.Width,
                      (float)pageInfo.DocumentPage.Size.Height,
-                     locations: ImmutableArray.Create(untransformedBox))
+                     boxes: ImmutableArray.Create(untransformedBox))
                   )
                 ), 
                 ImmutableArray<DerivedField>.Empty,

@@ -19,7 +19,7 @@ namespace UiPath.TorvaVio.ImageProcessing.EmptyAreaDetection
         {
             Bitmap withoutHorizontalLines;
 
-            using (var workImage = ImageUtils.MakeBlackAndWhiteImage(originalImage))
+            using (var workImage = BackgroundRemoval.ImageUtils.MakeBlackAndWhiteImage(originalImage))
             {
                 // The 40 and the later 20 are length arguments passed to line removal; horizontal
                 // and vertical use different values.
@@ -38,7 +38,7 @@ namespace UiPath.TorvaVio.ImageProcessing.EmptyAreaDetection
                 RemoveSmallObjectsInPlace(withoutVerticalLines);
 
                 // Fewer than 20 remaining black pixels counts as empty.
-                return ImageUtils.CountBlackPixels(withoutVerticalLines) < 20;
+                return BackgroundRemoval.ImageUtils.CountBlackPixels(withoutVerticalLines) < 20;
             }
         }
 

@@ -20,7 +20,7 @@ namespace UiPath.TorvaVio.Data.DocumentModel
         public readonly int VisualLineNumber;
         public readonly TextType TextType;
 
-        public TokenizedWord(Box box, Polygon polygon, string text, int indexInText, float ocrConfidence, int visualLineNumber, TextType textType)
+        public TokenizedWord(Box box, Polygon polygon, string text, int indexInText, float ocrConfidence, int visualLineNumber, TextType textType = TextType.Unknown)
         {
             Check.Condition(!string.IsNullOrEmpty(text), $"Word text cannot be null or empty");
             Check.Positive(indexInText, nameof(indexInText));

@@ -25,7 +25,7 @@ namespace UiPath.TorvaVio.Data.Extraction
         public readonly int DataVersion;
         public readonly TextType TextType;
 
-        public DataPoint(string fieldId, string fieldName, FieldType fieldType, bool isMissing, bool operatorConfirmed, ResultsDataSource dataSource, ImmutableArray<ExtractedValue> values, int dataVersion, TextType textType = default(TextType))
+        public DataPoint(string fieldId, string fieldName, FieldType fieldType, bool isMissing, bool operatorConfirmed, ResultsDataSource dataSource, ImmutableArray<ExtractedValue> values, int dataVersion = 0, TextType textType = default(TextType))
         {
             Check.NotEmpty(fieldId, nameof(fieldId));
             Check.NotEmpty(fieldName, nameof(fieldName));

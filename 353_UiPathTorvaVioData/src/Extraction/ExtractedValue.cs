@@ -77,7 +77,7 @@ namespace UiPath.TorvaVio.Data.Extraction
             float confidence,
             bool operatorConfirmed,
             float ocrConfidence,
-            TextType textType)
+            TextType textType = TextType.Unknown)
             :
             this(value, string.Empty, reference, derivedFields, components, confidence, operatorConfirmed, ocrConfidence, textType)
         {

@@ -151,7 +151,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning
             var keywordVector = ComputeScoresForKeywordVector(documentTypeId, pages, filteredPages, ClassificationType.FullDocument,
                 minRelevantKeywords, existingVector);
 
-            var newLength = pages.GetLengthForPageRange();
+            long newLength = pages.GetLengthForPageRange();
 
             if (existingVector != null)
             {
