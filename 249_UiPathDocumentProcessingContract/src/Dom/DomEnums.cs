@@ -26,7 +26,10 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Table,
         Header,
         Footer,
-        Headline
+        Headline,
+        // Sections that part 313's tokenizer makes: running text and text read as plain text.
+        Flowing,
+        PlainText
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
     public enum ProcessingSource
     {
         Images,
+        Image = Images,
         BasicTextJson,
         DocumentModelJson,
         // Where part 313's tokenizer took the text from: nowhere yet, a PDF's text layer, plain
@@ -15,6 +16,9 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Pdf,
         PdfText = Pdf,
         PlainText,
-        Ocr
+        Ocr,
+        OCR = Ocr,
+        TextLayer = Pdf,
+        Unknown = None
     }
 }

@@ -30,6 +30,13 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Original = Rotation000,
         CUC = CW,
         CCC = Flip,
-        CUCCUC = CCW
+        CUCCUC = CCW,
+
+        // The same turns under the names that part 313's PDF reader uses.
+        R0 = Rotation000,
+        R90 = CW,
+        R180 = Flip,
+        R270 = CCW,
+        Nonstandard = Invalid
     }
 }

@@ -46,7 +46,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization
         /// Rejects whitespace and control characters, so only the Space singleton can carry a blank
         /// character.
         /// </summary>
-        public static Token Create(char @char, Box box, float ocrConfidence, int wordIndex)
+        public static Token Create(char @char, Box box, float ocrConfidence = 1, int wordIndex = -1)
         {
             if (!IsValidToken(@char))
             {

@@ -13,6 +13,11 @@ namespace UiPath.TorvaVio.Data.DocumentModel
         Normal = 1,
         Bold = 2,
         Italic = 4,
-        Underlined = 8
+        Underlined = 8,
+        // Text written in capital letters only.
+        Capital = 16,
+        // The names that part 313's tokenizer uses.
+        Standard = Normal,
+        Underline = Underlined
     }
 }

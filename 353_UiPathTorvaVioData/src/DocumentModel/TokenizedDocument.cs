@@ -19,7 +19,7 @@ namespace UiPath.TorvaVio.Data.DocumentModel
         public readonly ImmutableArray<TokenizedPage> Pages;
         public readonly List<Metadata> DocumentMetadata;
 
-        public TokenizedDocument(string documentId, string contentType, int length, ImmutableArray<TokenizedPage> pages, List<Metadata> documentMetadata)
+        public TokenizedDocument(string documentId, string contentType, int length, ImmutableArray<TokenizedPage> pages, List<Metadata> documentMetadata = null)
         {
             Check.NotEmpty(documentId, nameof(documentId));
             Check.NotEmpty(contentType, nameof(contentType));

@@ -30,7 +30,7 @@ namespace UiPath.TorvaVio.Data.DocumentModel
             return _words;
         }
 
-        public TokenizedPage(int pageIndex, Box pageSize, ImmutableArray<TokenizedPageSection> sections, ProcessingSource processingSource, int length, int indexInText, float skewAngle, List<Metadata> pageMetadata)
+        public TokenizedPage(int pageIndex, Box pageSize, ImmutableArray<TokenizedPageSection> sections, ProcessingSource processingSource, int length, int indexInText, float skewAngle, List<Metadata> pageMetadata = null)
         {
             Check.Positive(pageIndex, nameof(pageIndex));
             Check.Condition(pageSize != Box.None, nameof(pageSize));

@@ -7,14 +7,19 @@ namespace UiPath.TorvaVio.Data.Utils
     {
         public const double DefaultPrecision = 1e-6;
 
-        public static bool GreaterOrEqual(double value, double other, double precision = DefaultPrecision)
+        public static bool GreaterOrEqual(this double value, double other, double precision = DefaultPrecision)
         {
             return value > other || System.Math.Abs(value - other) <= precision;
         }
 
-        public static bool LessOrEqual(double value, double other, double precision = DefaultPrecision)
+        public static bool LessOrEqual(this double value, double other, double precision = DefaultPrecision)
         {
             return value < other || System.Math.Abs(value - other) <= precision;
+        }
+
+        public static bool IsZero(this double value, double precision = DefaultPrecision)
+        {
+            return System.Math.Abs(value) <= precision;
         }
     }
 }

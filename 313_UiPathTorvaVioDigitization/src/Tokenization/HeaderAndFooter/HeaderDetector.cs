@@ -1,4 +1,5 @@
 using UiPath.DocumentProcessing.Contracts;
+using UiPath.TorvaVio.Data.Utils;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
 using UiPath.TorvaVio.Utils;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts;
+using UiPath.TorvaVio.Data.Utils;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP.Helpers;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
