@@ -73,5 +73,7 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
     /// </summary>
     public enum Criticality
     {
+        Must = 1,
+        Should = 2
     }
 }
