@@ -13,6 +13,14 @@ namespace UiPath.TorvaVio.Utils.DocumentUnderstandingClient
         private readonly string _correlationId;
         private readonly string _predictionId;
 
+        /// <summary>
+        /// Sends requests as they are, with no ids.
+        /// </summary>
+        public NoopRequestHandler()
+            : this(null, null)
+        {
+        }
+
         public NoopRequestHandler(string correlationId, string predictionId)
         {
             _correlationId = correlationId;

@@ -16,6 +16,6 @@ namespace UiPath.DocumentProcessing.Contracts.Classification
     /// </summary>
     public class ClassifierDocumentTypeCapability
     {
-        public string DocumentTypeId { get; set; }
+        public string DocumentType { get; set; }
     }
 }

@@ -38,4 +38,32 @@ namespace UiPath.DocumentProcessing.Contracts.Classification
         public InArgument<ClassifierDocumentType[]> DocumentTypes { get; set; }
         public OutArgument<ClassifierResult> ClassifierResult { get; set; }
     }
+
+    /// <summary>
+    /// The same classifier contract for a classifier that runs synchronously.
+    /// </summary>
+    public abstract class ClassifierCodeActivity : CodeActivity, IClassifierActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ClassifierDocumentType[]> DocumentTypes { get; set; }
+        public OutArgument<ClassifierResult> ClassifierResult { get; set; }
+    }
+
+    /// <summary>
+    /// The same classifier contract for a classifier that schedules work of its own.
+    /// </summary>
+    public abstract class ClassifierNativeActivity : NativeActivity, IClassifierActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ClassifierDocumentType[]> DocumentTypes { get; set; }
+        public OutArgument<ClassifierResult> ClassifierResult { get; set; }
+    }
 }

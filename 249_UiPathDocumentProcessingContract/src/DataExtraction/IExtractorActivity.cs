@@ -48,4 +48,44 @@ namespace UiPath.DocumentProcessing.Contracts.DataExtraction
             return Task.FromResult(new ExtractorDocumentTypeCapabilities[0]);
         }
     }
+
+    /// <summary>
+    /// The same extractor contract for an extractor that runs synchronously.
+    /// </summary>
+    public abstract class ExtractorCodeActivity : CodeActivity, IExtractorActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<ExtractorDocumentType> ExtractorDocumentType { get; set; }
+        public InArgument<ResultsDocumentBounds> DocumentBounds { get; set; }
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public OutArgument<ExtractorResult> ExtractorResult { get; set; }
+
+        public virtual Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities()
+        {
+            return Task.FromResult(new ExtractorDocumentTypeCapabilities[0]);
+        }
+    }
+
+    /// <summary>
+    /// The same extractor contract for an extractor that schedules work of its own.
+    /// </summary>
+    public abstract class ExtractorNativeActivity : NativeActivity, IExtractorActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<ExtractorDocumentType> ExtractorDocumentType { get; set; }
+        public InArgument<ResultsDocumentBounds> DocumentBounds { get; set; }
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public OutArgument<ExtractorResult> ExtractorResult { get; set; }
+
+        public virtual Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities()
+        {
+            return Task.FromResult(new ExtractorDocumentTypeCapabilities[0]);
+        }
+    }
 }

@@ -19,6 +19,7 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Ocr,
         OCR = Ocr,
         TextLayer = Pdf,
+        DigitalText = Pdf,
         Unknown = None
     }
 }

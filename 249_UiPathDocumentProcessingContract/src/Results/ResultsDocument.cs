@@ -24,6 +24,14 @@ namespace UiPath.DocumentProcessing.Contracts.Results
         {
         }
 
+        /// <summary>
+        /// The bounds of a whole document: every page from the first and all of its text.
+        /// </summary>
+        public ResultsDocumentBounds(int pageCount, int textLength)
+            : this(0, pageCount, 0, textLength)
+        {
+        }
+
         public ResultsDocumentBounds(int startPage, int pageCount, int textStartIndex, int textLength)
         {
             StartPage = startPage;

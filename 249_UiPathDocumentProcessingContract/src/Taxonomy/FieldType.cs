@@ -17,6 +17,10 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
         Table = 9,
         Internal,
         TableRow,
-        Lines
+        Lines,
+
+        // The same types under the names that part 307 uses.
+        Checkbox = Boolean,
+        Person = Name
     }
 }

@@ -49,4 +49,57 @@ namespace UiPath.DocumentProcessing.Contracts.Training
         public InArgument<string> DocumentPath { get; set; }
         public InArgument<ExtractionResult[]> HumanValidatedData { get; set; }
     }
+
+    /// <summary>
+    /// Base class of the extractor trainers that runs synchronously.
+    /// </summary>
+    public abstract class TrainableExtractorCodeActivity : CodeActivity, ITrainableExtractorActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ExtractionResult[]> HumanValidatedData { get; set; }
+    }
+
+    /// <summary>
+    /// Base class of the extractor trainers that schedules work of its own.
+    /// </summary>
+    public abstract class TrainableExtractorNativeActivity : NativeActivity, ITrainableExtractorActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ExtractionResult[]> HumanValidatedData { get; set; }
+    }
+
+    /// <summary>
+    /// Base class of the classifier trainers that runs synchronously.
+    /// </summary>
+    public abstract class TrainableClassifierCodeActivity : CodeActivity, ITrainableClassifierActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ExtractionResult[]> HumanValidatedData { get; set; }
+    }
+
+    /// <summary>
+    /// Base class of the classifier trainers that schedules work of its own.
+    /// </summary>
+    public abstract class TrainableClassifierNativeActivity : NativeActivity, ITrainableClassifierActivity
+    {
+        public string PersistenceId { get; set; }
+
+        public InArgument<string> DocumentText { get; set; }
+        public InArgument<Document> DocumentObjectModel { get; set; }
+        public InArgument<string> DocumentPath { get; set; }
+        public InArgument<ExtractionResult[]> HumanValidatedData { get; set; }
+    }
+
 }

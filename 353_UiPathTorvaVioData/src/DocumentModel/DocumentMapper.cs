@@ -10,7 +10,7 @@ namespace UiPath.TorvaVio.Data.DocumentModel {
         /// Converts a document into the tokenized model page by page, keeping the order of pages,
         /// sections, word groups and words.
         /// </summary>
-        public static TokenizedDocument Map(Document document)
+        public static TokenizedDocument Map(this Document document)
         {
             var pages = document.Pages.Select(MapPage).ToImmutableArray();
             return new TokenizedDocument(document.DocumentId, document.ContentType, document.Length, pages, document.DocumentMetadata);

@@ -12,7 +12,7 @@ namespace UiPath.TorvaVio.Data.Extraction
     /// </summary>
     internal static class ResultsMapper
     {
-        public static ExtractedData Map(ExtractionResult result)
+        public static ExtractedData Map(this ExtractionResult result)
         {
             return new ExtractedData(
                 result.DocumentId,

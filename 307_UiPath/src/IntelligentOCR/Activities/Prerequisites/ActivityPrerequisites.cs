@@ -8,7 +8,7 @@ namespace UiPath.IntelligentOCR.Activities.Prerequisites
         /// Prerequisites run in enumeration order, and an exception from one stops the rest from
         /// running.
         /// </summary>
-        public static void Initialize(IEnumerable<IPrerequisite> prerequisites)
+        public static void Initialize(params IPrerequisite[] prerequisites)
         {
             foreach (var prerequisite in prerequisites)
             {
