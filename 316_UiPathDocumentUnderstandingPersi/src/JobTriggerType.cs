@@ -15,6 +15,8 @@ namespace UiPath.DocumentUnderstanding.Persistence
         QueueItem,
         Job,
         Task,
-        Timer
+        Timer,
+        /// <summary>The job waits for an item (such as an action) to be completed.</summary>
+        Wait
     }
 }

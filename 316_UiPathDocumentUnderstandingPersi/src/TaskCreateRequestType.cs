@@ -21,6 +21,12 @@ namespace UiPath.DocumentUnderstanding.Persistence
         [EnumMember(Value = "DocumentValidationTask")]
         DocumentValidationTask,
         [EnumMember(Value = "DocumentClassificationTask")]
-        DocumentClassificationTask
+        DocumentClassificationTask,
+
+        // The names that part 307's action activities use; they are sent as the same types.
+        [EnumMember(Value = "ExternalTask")]
+        External = ExternalTask,
+        [EnumMember(Value = "DocumentClassificationTask")]
+        Classification = DocumentClassificationTask
     }
 }

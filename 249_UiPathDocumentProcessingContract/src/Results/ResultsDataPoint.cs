@@ -11,6 +11,22 @@ namespace UiPath.DocumentProcessing.Contracts.Results
         {
         }
 
+        /// <summary>
+        /// A data point of a field that no value was found for.
+        /// </summary>
+        public ResultsDataPoint(string fieldId, string fieldName, FieldType fieldType)
+            : this(fieldId, fieldName, fieldType, ResultsDataSource.Missing, new ResultsValue[0], 0)
+        {
+        }
+
+        /// <summary>
+        /// A data point with values found automatically.
+        /// </summary>
+        public ResultsDataPoint(string fieldId, string fieldName, FieldType fieldType, ResultsValue[] values)
+            : this(fieldId, fieldName, fieldType, ResultsDataSource.Automatic, values, 0)
+        {
+        }
+
         public ResultsDataPoint(string fieldId, string fieldName, FieldType fieldType, ResultsDataSource dataSource, ResultsValue[] values, int dataVersion)
         {
             FieldId = fieldId;

@@ -12,6 +12,15 @@ namespace UiPath.DocumentProcessing.Contracts.Results
         {
         }
 
+        /// <summary>
+        /// A value with no components or derived fields, such as a generated header cell or a
+        /// document type; the second confidence is the OCR one (-1 when there is none).
+        /// </summary>
+        public ResultsValue(string value, ResultsContentReference reference, float confidence, float confidenceNormalized)
+            : this(value, value, new ResultsDataPoint[0], reference, new ResultsDerivedField[0], confidence, confidenceNormalized, false)
+        {
+        }
+
         public ResultsValue(string value, string unformattedValue, ResultsDataPoint[] components, ResultsContentReference reference, ResultsDerivedField[] derivedFields, float confidence, float ocrConfidence, bool operatorConfirmed)
         {
             Value = value;

@@ -125,7 +125,7 @@ namespace UiPath.IntelligentOCR.Activities {
             var tokenizedDocument = DocumentMapper.Map(document);
             // No extraction or classification result is supplied; only the content, tokenized
             // document and text feed the PDF.
-            var provider = new MemoryContentProvider(content: content, extractedData: (ExtractedData)null, classifierResult: null, tokenizedDocument: tokenizedDocument, text);
+            var provider = new MemoryContentProvider(content: content, extractionResults: (ExtractedData)null, classifierResult: null, dom: tokenizedDocument, text);
             Content contentPdf = await GenerateOptimizedPdf(provider, context);
             originalDocument.Seek(0, SeekOrigin.Begin);
             return await UiPath.TorvaVio.Data.Providers.DocumentInfoProvider.CreateDataUri(contentPdf);

@@ -141,7 +141,7 @@ namespace UiPath.IntelligentOCR.Activities
                 var taskCreateRequest = new TaskCreateRequest
                 {
                     Title = actionTitle,
-                    Priority = priority,
+                    Priority = (TaskCreateRequestPriority)priority,
                     TaskCatalogName = catalog,
                     Type = TaskCreateRequestType.Classification,
                     Data = new DocumentClassificationData

@@ -125,13 +125,13 @@ namespace UiPath.IntelligentOCR.Activities
                 // taxonomy, 5 input results, 6 extractor payloads), so adding or reordering a
                 // request means renumbering every index.
                 var documentComponentTasks = await Task.WhenAll(new[] {
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, documentPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, encodedDocumentPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, textPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, domPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, taxonomyPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, inputResultsPathBlob, ct: ct),
-                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, extractorPayloadsPathBlob, ct: ct)
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, documentPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, encodedDocumentPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, textPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, domPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, taxonomyPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, inputResultsPathBlob, cancellationToken: ct),
+                        orchestratorClient.GetWriteUriByKeyAsync(bucketId.Value, extractorPayloadsPathBlob, cancellationToken: ct)
                 });
 
                 Stream documentStream = null;
@@ -182,7 +182,7 @@ namespace UiPath.IntelligentOCR.Activities
                 var createTaskRequest = new TaskCreateRequest()
                 {
                     Title = actionTitle,
-                    Priority = priority,
+                    Priority = (TaskCreateRequestPriority)priority,
                     TaskCatalogName = actionCatalog,
                     Type = TaskCreateRequestType.External,
                     Data = new OrchestratorDocumentValidationData()

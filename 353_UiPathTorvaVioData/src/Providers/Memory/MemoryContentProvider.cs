@@ -34,7 +34,7 @@ namespace UiPath.TorvaVio.Data.Providers.Memory
                 ClassificationResult classifierResult, 
                 TokenizedDocument dom, 
                 string rawText,
-                string customSerializedData)
+                string customSerializedData = null)
         {
             _content = content;
             _optimizedContent = null;

@@ -21,8 +21,9 @@ namespace UiPath.IntelligentOCR.Activities.Digitization
         /// Members are read at run time, so a missing Text, Confidence, SkewAngle, TextInfo or
         /// Characters fails only when this runs.
         /// </summary>
-        internal static OcrActivityResult AsNew(dynamic output)
+        internal static OcrActivityResult AsNew(this object legacyOutput)
         {
+            dynamic output = legacyOutput;
             System.Collections.Generic.List<OCRWord> words = ExtractWords(output);
             System.Collections.Generic.List<OCRCharacter> characters = ExtractCharacters(output);
 

@@ -323,7 +323,7 @@ namespace UiPath.IntelligentOCR.Activities.DocumentClassification
             // Design-time check against the cached taxonomy file, separate from the run-time check
             // against the Taxonomy argument.
             UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy cachedTaxonomy = _fileTaxonomyProvider.GetCachedTaxonomy();
-            if (!TaxonomyConfigurationValidator.IsValid(taxonomyClassificationConfiguration, cachedTaxonomy, activityName: UiPath_IntelligentOCR_Activities.ClassifyDocumentScopeDisplayName, out string message))
+            if (!TaxonomyConfigurationValidator.IsValid(taxonomyClassificationConfiguration, cachedTaxonomy, scopeName: UiPath_IntelligentOCR_Activities.ClassifyDocumentScopeDisplayName, out string message))
             {
                 metadata.AddValidationError(message);
             }

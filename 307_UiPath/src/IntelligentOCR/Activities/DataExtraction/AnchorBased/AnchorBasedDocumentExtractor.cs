@@ -98,12 +98,12 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction.AnchorBased
         private static ExtractedValue CreateExtractedValue(AnchorBasedMatch match, SkewService skewService)
         {
             return new ExtractedValue(
-                text: string.Join(" ", match.Tokens.Select(t => t.Text)),
+                value: string.Join(" ", match.Tokens.Select(t => t.Text)),
                 reference: CreateReference(match, skewService),
                 derivedFields: ImmutableArray<DerivedField>.Empty,
-                derivedDataPoints: ImmutableArray<DataPoint>.Empty,
+                components: ImmutableArray<DataPoint>.Empty,
                 confidence: match.Confidence,
-                isManualValue: false,
+                operatorConfirmed: false,
                 ocrConfidence: match.Tokens.Min(t => t.OcrConfidence)
             );
         }

@@ -302,7 +302,7 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction.ExtractionResults
         {
             if (field.Type != FieldType.Table)
             {
-                return new PartialScopeMetrics(extractorIndex, extractedSimpleValuesCount: 1, extractedTableValuesCount: 0, tableFieldMetrics: null);
+                return new PartialScopeMetrics(extractorIndex, simpleValuesCount: 1, tableValuesCount: 0, tableFieldMetrics: null);
             }
 
             ResultsDataPoint tableHeader = TableResultDataPointParser.GetTableHeader(extractedDataPoint);
@@ -310,11 +310,11 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction.ExtractionResults
 
             // Columns come from the taxonomy, not from what the extractor returned; after filling,
             // each row has exactly that many cells.
-            TableFieldMetrics tableFieldMetrics = new TableFieldMetrics(columns: field?.Components?.Length ?? 0,
-                rows: tableBody?.Values?.Length ?? 0,
-                emptyHeaderRow: tableHeader?.Values != null && tableHeader.Values.Any());
+            TableFieldMetrics tableFieldMetrics = new TableFieldMetrics(taxonomyColumnCount: field?.Components?.Length ?? 0,
+                extractedRowsCount: tableBody?.Values?.Length ?? 0,
+                hasHeader: tableHeader?.Values != null && tableHeader.Values.Any());
 
-            return new PartialScopeMetrics(extractorIndex, extractedSimpleValuesCount: 0, extractedTableValuesCount: 1, new List<TableFieldMetrics> { tableFieldMetrics });
+            return new PartialScopeMetrics(extractorIndex, simpleValuesCount: 0, tableValuesCount: 1, new List<TableFieldMetrics> { tableFieldMetrics });
         }
 
         private static void FillMissingCellsInTable(ResultsDataPoint tableDataPoint, Field[] columns)
