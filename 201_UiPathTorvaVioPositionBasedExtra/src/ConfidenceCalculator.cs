@@ -4,7 +4,6 @@ using System.Linq;
 using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.TorvaVio.PositionBasedExtraction.Extraction;
 using UiPath.TorvaVio.PositionBasedExtraction.Matching;
-using UiPath.TorvaVio.PositionBasedExtraction.Template;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.PositionBasedExtraction

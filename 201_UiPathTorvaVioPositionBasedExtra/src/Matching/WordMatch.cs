@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Dom;
 using UiPath.TorvaVio.Data.DocumentModel;
-using UiPath.TorvaVio.ImageProcessing.Skew;
 using UiPath.TorvaVio.PositionBasedExtraction.Storage.Model;
 using UiPath.TorvaVio.Utils;
 

@@ -1,4 +1,3 @@
-using UiPath.DocumentProcessing.Contracts.Outputs;
 
 namespace UiPath.TorvaVio.PositionBasedExtraction.Storage
 {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Dom;
 using UiPath.TorvaVio.Data.Utils;
-using UiPath.TorvaVio.Digitization.Tokenization.Debug;
 using UiPath.TorvaVio.Digitization.Utils;
 using UiPath.TorvaVio.Utils;
 

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Drawing.Drawing2D;
 using Newtonsoft.Json;
 using UiPath.DocumentProcessing.Contracts.Dom;
-using UiPath.TorvaVio.Digitization.Tokenization.Debug;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.Data

@@ -16,8 +16,6 @@ using UiPath.IntelligentOCR.Activities.Utils;
 using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Data.Extraction;
-using UiPath.TorvaVio.Data.Telemetry;
-using UiPath.TorvaVio.Data.Validation;
 using UiPath.TorvaVio.ImageProcessing.EmptyAreaDetection;
 using UiPath.TorvaVio.ImageProcessing.SignatureDetection;
 using UiPath.TorvaVio.PositionBasedExtraction;

@@ -12,7 +12,6 @@ using UiPath.DocumentProcessing.Contracts.DataExtraction;
 using UiPath.DocumentProcessing.Contracts.Dom;
 using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentProcessing.Contracts.Taxonomy;
-using UiPath.DocumentProcessing.Contracts.Taxonomy.Helpers;
 using UiPath.IntelligentOCR.Activities.Constraints;
 using UiPath.IntelligentOCR.Activities.DataExtraction.Regex;
 using UiPath.IntelligentOCR.Activities.DataExtraction.Regex.Configuration;

@@ -19,7 +19,6 @@ using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.IntelligentOCR.Activities.DataExtraction.Validation;
 using UiPath.IntelligentOCR.Activities.DocumentClassification.Metrics;
 using UiPath.IntelligentOCR.Activities.DocumentClassification.TaxonomyMappings;
-using UiPath.IntelligentOCR.Activities.Presentation.DocumentClassification;
 using UiPath.IntelligentOCR.Activities.Prerequisites;
 using UiPath.IntelligentOCR.Activities.Properties;
 using UiPath.TorvaVio.Data.DocumentModel;

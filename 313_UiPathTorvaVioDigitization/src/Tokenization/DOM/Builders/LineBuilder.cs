@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using UiPath.DocumentProcessing.Contracts;
-using UiPath.TorvaVio.Digitization.Tokenization.DOM.Extensions;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
 using Box = UiPath.DocumentProcessing.Contracts.Box;

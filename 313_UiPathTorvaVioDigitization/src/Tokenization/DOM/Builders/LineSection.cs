@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using UiPath.DocumentProcessing.Contracts;
-using UiPath.TorvaVio.Digitization.Tokenization.DOM.GraphicsInternal;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
 {

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Diagnostics;
-using UiPath.TorvaVio.Digitization.Tokenization.DOM.Extensions;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
 {
