@@ -113,7 +113,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
 		{
 			var gridSections = TableGridMapping.TableGridBuilder.BuildTableGridSections(tokens, originalWordsFromSource, tableGrids, rawPage.Context, rotation, rawPage, useWordIndex, wordsWithBaseLineNumber);
 			var sections = TableBuilder.BuildTables(tokens, originalWordsFromSource, rawPage.Context, rotation, useWordIndex, wordsWithBaseLineNumber);
-			return TableMerger.Merge(gridSections, sections);
+			return TableBuilding.TableMerger.Merge(gridSections, sections);
 		}
 
 		private static ImmutableArray<Line> BuildHorizontalLines(this ImmutableArray<RawToken> tokens, ImmutableArray<OriginalWord> originalWordsFromSource, TokenizationContext context, bool useWordIndex, int startingLineIndex, HashSet<LineWord> wordsWithBaseLineNumber = null)
@@ -229,7 +229,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
 			{
 				// The buffer goes back to the cache only on this path. Short samples skip
 				// GetStringAndRelease.
-				lang = Language.Detect(StringBuilderCache.GetStringAndRelease(sb).ToLowerInvariant());
+				lang = Language.SpellCheck.Language.Detect(StringBuilderCache.GetStringAndRelease(sb).ToLowerInvariant());
 			}
 
 			return TokenSection.Flowing(wordGroups.MoveToImmutable(), sectionType, lang, rotation, skewAngle);

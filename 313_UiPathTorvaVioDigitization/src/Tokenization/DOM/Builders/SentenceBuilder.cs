@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
+using UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP.Helpers;
 using UiPath.TorvaVio.Language;
 
 namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
