@@ -39,6 +39,19 @@ namespace UiPath.DocumentProcessing.Contracts
         /// <summary>
         /// Creates the box as given, without checking that the values are positive.
         /// </summary>
+        /// <summary>
+        /// A box whose width and height are checked not to be negative.
+        /// </summary>
+        public static Box CreateChecked(double top, double left, double width, double height)
+        {
+            if (width < 0 || height < 0)
+            {
+                throw new System.ArgumentException($"A box cannot have a negative size ({width} x {height}).");
+            }
+
+            return new Box(top, left, width, height);
+        }
+
         public static Box CreateUnchecked(double top, double left, double width, double height)
         {
             return new Box(top, left, width, height);

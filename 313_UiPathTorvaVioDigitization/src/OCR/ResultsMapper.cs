@@ -54,7 +54,7 @@ namespace UiPath.TorvaVio.Digitization.OCR
             {
                 return TokenContext.None;
             }
-            return cache.GetContext(string.Empty, ocrContext.FontSize, ocrContext.FontStyle, ocrContext.Rotation);
+            return cache.GetContext(string.Empty, ocrContext.FontSize, (UiPath.TorvaVio.Data.DocumentModel.FontStyle)ocrContext.FontStyle, ocrContext.Rotation);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders
             ImmutableArray<LineWord> words,
             ProcessingSource processingSource)
         {
-            return WordBuilder.MergeComposedWords(words, processingSource);
+            return NLP.WordBuilder.MergeComposedWords(words, processingSource);
         }
 
         private static readonly Regex s_mistakenCharsRegex =

@@ -128,7 +128,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection
             return true;
         }
         
-        internal static ImmutableArray<Segment> GetVerticallyAlignedSegments(Segment reference, ImmutableArray<Segment> segments)
+        internal static ImmutableArray<Segment> GetVerticallyAlignedSegments(this Segment reference, ImmutableArray<Segment> segments)
         {
             return segments.Where(s => AreVerticallyAligned(s, reference))
               .ToImmutableArray();

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using UiPath.DocumentProcessing.Contracts;
 
 using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.Utils;
@@ -356,7 +357,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.Builders.TableDetection
 
 		internal static int GetNumberOfFullRows(this SegmentTable table)
 		{
-			Predicate<SegmentTable.Row> isRowFulled = r => r.Segments.Count(s => !s.IsEmpty) == table.ColumnCount;
+			Func<SegmentTable.Row, bool> isRowFulled = r => r.Segments.Count(s => !s.IsEmpty) == table.ColumnCount;
 			return table.Rows.Count(isRowFulled);
 		}
 	}
