@@ -221,6 +221,12 @@ namespace BitMiracle.Docotic.Pdf
 
         public PdfInfo Info => new PdfInfo(this);
 
+        /// <summary>The document's XMP metadata.</summary>
+        public PdfMetadata Metadata => new PdfMetadata(this);
+
+        /// <summary>How <see cref="Save(Stream)"/> writes the document (Flate compression compresses its content streams).</summary>
+        public PdfSaveOptions SaveOptions { get; } = new PdfSaveOptions();
+
         public void Save(string fileName)
         {
             using var file = File.Create(fileName);
@@ -231,11 +237,16 @@ namespace BitMiracle.Docotic.Pdf
         public void Save(Stream stream)
         {
             var data = _data;
-            if (_userPassword != null || _ownerPassword != null)
+            var compress = SaveOptions.Compression == PdfCompression.Flate;
+            if (_userPassword != null || _ownerPassword != null || compress)
             {
                 using var document = PdfSharpReader.Open(new MemoryStream(_data), _password, PdfDocumentOpenMode.Modify);
-                document.SecuritySettings.UserPassword = _userPassword ?? "";
-                document.SecuritySettings.OwnerPassword = _ownerPassword ?? "";
+                if (_userPassword != null || _ownerPassword != null)
+                {
+                    document.SecuritySettings.UserPassword = _userPassword ?? "";
+                    document.SecuritySettings.OwnerPassword = _ownerPassword ?? "";
+                }
+                document.Options.CompressContentStreams = compress;
                 data = ToBytes(document);
             }
 
@@ -293,6 +304,15 @@ namespace BitMiracle.Docotic.Pdf
             _document = document;
         }
 
+        public string Creator => _document.Reader.Information.Creator;
+
+        public string Author => _document.Reader.Information.Author;
+
+        public string Producer => _document.Reader.Information.Producer;
+
+        /// <summary>Removes every entry, keeping the XMP metadata.</summary>
+        public void Clear() => Clear(false);
+
         /// <summary>Removes every entry; with <paramref name="removeMetadata"/> the XMP metadata of the document too.</summary>
         public void Clear(bool removeMetadata) => _document.Edit(document =>
         {
@@ -319,5 +339,44 @@ namespace BitMiracle.Docotic.Pdf
         public bool OptimizeIndirectObjects { get; set; }
         public bool WriteWithoutFormatting { get; set; }
         public bool Linearize { get; set; }
+    }
+
+    /// <summary>The document's XMP metadata; its basic schema is there only when the document has XMP metadata.</summary>
+    public sealed class PdfMetadata
+    {
+        private const string BasicNamespace = "http://ns.adobe.com/xap/1.0/";
+
+        internal PdfMetadata(PdfDocument document)
+        {
+            if (document.Reader.TryGetXmpMetadata(out var xmp))
+            {
+                var creatorTool = xmp.GetXDocument().Descendants().FirstOrDefault(e => e.Name.NamespaceName == BasicNamespace && e.Name.LocalName == "CreatorTool")
+                    ?.Value;
+                Basic = new PdfBasicSchema(creatorTool == null ? null : new PdfXmpText(creatorTool));
+            }
+        }
+
+        public PdfBasicSchema Basic { get; }
+    }
+
+    /// <summary>The XMP basic schema: the tool that created the document.</summary>
+    public sealed class PdfBasicSchema
+    {
+        internal PdfBasicSchema(PdfXmpText creatorTool)
+        {
+            CreatorTool = creatorTool;
+        }
+
+        public PdfXmpText CreatorTool { get; }
+    }
+
+    public sealed class PdfXmpText
+    {
+        internal PdfXmpText(string value)
+        {
+            Value = value;
+        }
+
+        public string Value { get; }
     }
 }

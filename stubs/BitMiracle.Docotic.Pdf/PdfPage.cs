@@ -54,6 +54,9 @@ namespace BitMiracle.Docotic.Pdf
         /// <summary>The form fields' widgets on the page.</summary>
         public PdfCollection<PdfControl> Controls => PdfControl.ReadControls(this);
 
+        /// <summary>The number of form field widgets on the page.</summary>
+        public int ControlCount => Controls.Count;
+
         /// <summary>
         /// The page's text in reading order; with formatting, each line keeps its words at their places,
         /// one character column per average character width.
@@ -100,6 +103,8 @@ namespace BitMiracle.Docotic.Pdf
             new PdfCollection<PdfPaintedImage>(Page.GetImages().Select(image => new PdfPaintedImage(ToTopLeft(image.Bounds), new PdfImage(image, this))).ToList());
 
         /// <summary>The words (one text object each), paths and painted images of the page, in that order.</summary>
+        public PdfCollection<PdfPageObject> GetObjects() => GetObjects(new PdfObjectExtractionOptions());
+
         public PdfCollection<PdfPageObject> GetObjects(PdfObjectExtractionOptions options)
         {
             var page = Page;

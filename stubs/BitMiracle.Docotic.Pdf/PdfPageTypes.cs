@@ -16,7 +16,10 @@ namespace BitMiracle.Docotic.Pdf
         // The names part 432 uses.
         R90 = Rotate90,
         R180 = Rotate180,
-        R270 = Rotate270
+        R270 = Rotate270,
+
+        // The name part 313 uses.
+        Rotate0 = None
     }
 
     public sealed class PdfTextExtractionOptions
