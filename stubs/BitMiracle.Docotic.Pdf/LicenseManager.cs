@@ -9,5 +9,10 @@ namespace BitMiracle.Docotic
         public static void AddLicenseData(string licenseData)
         {
         }
+
+        /// <summary>The same, with the licensee's name; the licence stays invalid.</summary>
+        public static void AddLicenseData(string licenseData, string licensee)
+        {
+        }
     }
 }
