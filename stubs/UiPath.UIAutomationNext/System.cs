@@ -137,10 +137,12 @@ namespace System
 
         public static Size Scale(this Size size, double factor) => new Size((int)Math.Round(size.Width * factor), (int)Math.Round(size.Height * factor));
 
-        /// <summary>Whether the two differ by no more than the tolerance (in pixels) on each side.</summary>
-        public static bool IsSimilar(this Rectangle rectangle, Rectangle other, int tolerance = 2) =>
-            Math.Abs(rectangle.Left - other.Left) <= tolerance && Math.Abs(rectangle.Top - other.Top) <= tolerance &&
-            Math.Abs(rectangle.Right - other.Right) <= tolerance && Math.Abs(rectangle.Bottom - other.Bottom) <= tolerance;
+        /// <summary>Whether the two cover nearly the same area: their intersection is at least the given share of their union.</summary>
+        public static bool IsSimilar(this Rectangle rectangle, Rectangle other, double minimumShare = 0.9)
+        {
+            var union = rectangle.UnionWith(other).Area();
+            return union == 0 ? rectangle == other : (double)Rectangle.Intersect(rectangle, other).Area() / union >= minimumShare;
+        }
 
         /// <summary>Whether at least the given share of the other rectangle's area lies inside this one.</summary>
         public static bool Contains(this Rectangle rectangle, Rectangle other, double minimumShare)

@@ -69,11 +69,7 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>Images: loading, cropping, encoding.</summary>
     public interface IImageService { }
 
-    /// <summary>The computer-vision server's client.</summary>
-    public interface ICvClientService { }
 
-    /// <summary>The answer of a computer-vision analysis.</summary>
-    public interface ICvAnalysisResponse { }
 
 
 
@@ -192,33 +188,6 @@ namespace UiPath.UIAutomationNext.Models
 
     /// <summary>A cache of the last values added, by key.</summary>
     public class ConcurrentQueueCache<TKey, TValue> { }
-}
-
-namespace UiPath.UIAutomationNext.Models.CV
-{
-    /// <summary>What the computer-vision server is asked to find.</summary>
-    public enum CvAnalysisType { None, UIControl, OCR, Ocr, Labels, ShapesAndText, Table, Tables }
-
-    /// <summary>Who asks the computer-vision server.</summary>
-    public enum CVConsumer { Semantic }
-
-    /// <summary>An element that the computer-vision server found.</summary>
-    public class CvElementData { }
-
-    /// <summary>The common part of the computer-vision elements.</summary>
-    public class CoreElementData { }
-
-    /// <summary>A table that the computer-vision server found.</summary>
-    public class CvTableData { }
-
-    /// <summary>A request to the computer-vision server.</summary>
-    public interface ICvAnalysisRequest { }
-
-    /// <summary>An image sent to the computer-vision server.</summary>
-    public class ImageData { }
-
-    /// <summary>The computer-vision server's address and settings.</summary>
-    public class ServerSettings { }
 }
 
 namespace UiPath.UIAutomationNext.Models.ExtractData
