@@ -32,20 +32,10 @@ namespace UiPath.UIAutomationNext.Contracts
 
 
 
-    /// <summary>The UI driver's calls on applications.</summary>
-    public interface IDriverApplicationService { }
 
-    /// <summary>The signed-in user's access to the services of the platform.</summary>
-    public interface IAccessProviderService { }
 
-    /// <summary>The application windows of the desktop.</summary>
-    public interface IApplicationWindowsService { }
 
-    /// <summary>Extracts data (tables) from a node.</summary>
-    public interface IDataExtractionService { }
 
-    /// <summary>Parses the domain of a URL.</summary>
-    public interface IDomainParserService { }
 
     /// <summary>Reads the embedded resources of an assembly.</summary>
     public interface IEmbeddedResourceService
@@ -54,20 +44,10 @@ namespace UiPath.UIAutomationNext.Contracts
         string GetResourceText(UiPath.UIAutomationNext.Enums.EmbeddedResource resource);
     }
 
-    /// <summary>Watches the events of a node.</summary>
-    public interface IEventMonitor { }
 
-    /// <summary>Makes event monitors.</summary>
-    public interface IEventMonitorFactory { }
 
-    /// <summary>Helpers of the activities' execution.</summary>
-    public interface IExecutionUtilsService { }
 
-    /// <summary>The file system.</summary>
-    public interface IFileSystemService { }
 
-    /// <summary>Images: loading, cropping, encoding.</summary>
-    public interface IImageService { }
 
 
 
@@ -116,17 +96,9 @@ namespace UiPath.UIAutomationNext.Contracts
         T Get<T>() where T : class;
     }
 
-    /// <summary>Highlights a node on the screen.</summary>
-    public interface IUiHighlightService { }
 
-    /// <summary>Sends input to nodes.</summary>
-    public interface IUiInputService { }
 
-    /// <summary>Settings of the system that the UI driver uses.</summary>
-    public interface IUiSystemService { }
 
-    /// <summary>The vision service.</summary>
-    public interface IVisionService { }
 
 
 }
@@ -195,8 +167,6 @@ namespace UiPath.UIAutomationNext.Models.ExtractData
     /// <summary>An attribute of an extracted column.</summary>
     public class ColumnAttribute { }
 
-    /// <summary>A column of a data source.</summary>
-    public interface IDataSourceColumn { }
 
     /// <summary>What an extraction extracts.</summary>
     public enum ExtractType { None, Table, List, Single }

@@ -576,7 +576,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
             return true;
         }
 
-        private void RefreshTargetIfNeeded(IExecutionContext context)
+        public void RefreshTargetIfNeeded(IExecutionContext context)
         {
             // If the target is no longer valid, the focused node replaces it. This can leave the
             // target null when nothing has focus.

@@ -30,7 +30,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         private readonly ICVExtractorService _cvExtractorService;
         private readonly IDropDownDetectionService _dropDownDetectionService;
         private readonly IImageService _imageService;
-        private readonly IExecutionUtilsService _executionUtilsService;
+        private readonly IExecutionActionService _executionUtilsService;
         private readonly IDriverService _driverService;
         private readonly IActivityActionService _activityActionService;
         private readonly IConfigService _configService;
@@ -40,7 +40,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             ICVExtractorService cvExtractorService,
             IDropDownDetectionService dropDownDetectionService,
             IImageService imageService,
-            IExecutionUtilsService executionUtilsService,
+            IExecutionActionService executionUtilsService,
             IDriverService driverService,
             IActivityActionService activityActionService,
             IConfigService configService,

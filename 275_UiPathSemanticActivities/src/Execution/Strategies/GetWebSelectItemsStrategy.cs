@@ -33,7 +33,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             ISemaJsRunnerService jsRunner,
             IConfigService configService,
             IDriverBrowserService browserService,
-            IExecutionUtilsService executionUtilsService,
+            IExecutionActionService executionUtilsService,
             ITaggedLoggerFactory factory)
         {
             ExecutionUtilsService = executionUtilsService;
@@ -44,7 +44,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             factory.TryCreate(nameof(GetWebSelectItemsStrategy), out _logger);
         }
 
-        protected IExecutionUtilsService ExecutionUtilsService { get; }
+        protected IExecutionActionService ExecutionUtilsService { get; }
 
         /// <summary>
         /// Succeeds only when both a non-empty item list and a run id are found.

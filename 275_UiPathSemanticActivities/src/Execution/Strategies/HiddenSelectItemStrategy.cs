@@ -26,14 +26,14 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         private readonly IActivityActionService _activityActionService;
         private readonly IDriverService _driverService;
         private readonly ITextItemMatchingService _textMatchingService;
-        private readonly IExecutionUtilsService _executionUtilsService;
+        private readonly IExecutionActionService _executionUtilsService;
         private readonly ITaggedLogger _logger;
 
         public HiddenSelectItemStrategy(
             IDriverService driverService,
             IActivityActionService activityActionService,
             ITextItemMatchingService textMatchingService,
-            IExecutionUtilsService executionUtilsService,
+            IExecutionActionService executionUtilsService,
             ITaggedLoggerFactory factory)
         {
             _driverService = driverService;

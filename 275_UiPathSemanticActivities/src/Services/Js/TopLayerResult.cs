@@ -5,5 +5,6 @@ namespace UiPath.Semantic.Activities.Services.Js
         public string Id { get; set; }
         public string Tag { get; set; }
         public string Role { get; set; }
+        public string Xpath { get; set; }
 	}
 }

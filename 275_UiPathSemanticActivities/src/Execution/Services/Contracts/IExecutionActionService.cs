@@ -26,6 +26,11 @@ internal interface IExecutionActionService
     Task TryClearFocusAsync(IExecutionContext context, CancellationToken token);
 
     /// <summary>
+    /// Replaces a target that is no longer valid with the focused node (null when nothing has focus).
+    /// </summary>
+    void RefreshTargetIfNeeded(IExecutionContext context);
+
+    /// <summary>
     /// The options flags select whether to click and clear before typing.
     /// </summary>
     Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, CancellationToken token);

@@ -1,0 +1,173 @@
+// Stand-in for the UI-automation library's service contracts (see the csproj): screen, input, file, image, data
+// extraction, browser event and platform-access services as part 275 calls them. The host hands in their
+// implementations; none of them runs a UI or a server here.
+using System.Data;
+using System.Drawing;
+using UiPath.UIAutomationNext.Enums;
+using UiPath.UIAutomationNext.Models;
+using UiPath.UIAutomationNext.Models.ExtractData;
+
+namespace UiPath.UIAutomationNext.Contracts
+{
+    /// <summary>The signed-in user's access to the services of the platform.</summary>
+    public interface IAccessProviderService
+    {
+        bool IsInitialized { get; }
+
+        Task<string> GetAiFabricAccessTokenAsync(bool forceRefresh);
+
+        Task<string> GetServicesBaseUrlAsync(bool forceRefresh);
+
+        Task<string> GetTextToWorkflowUrl();
+    }
+
+    /// <summary>The application windows of the desktop.</summary>
+    public interface IApplicationWindowsService
+    {
+        /// <summary>Takes the top-most state off the windows that have it; disposing the result gives it back.</summary>
+        Task<IDisposable> DisableTopMostAsync();
+    }
+
+    /// <summary>Extracts data (tables) from nodes.</summary>
+    public interface IDataExtractionService
+    {
+        /// <summary>The extraction metadata of the columns' nodes, or null when none can be made.</summary>
+        Task<string> GetMetadataAsync(IEnumerable<IDataSourceColumn> columns, bool includeTables);
+
+        /// <summary>The node that holds the table that the metadata describes.</summary>
+        IUiNodeX GetNativeTableContainer(string metadata);
+
+        /// <summary>The metadata of the native table, or null when the metadata has no table.</summary>
+        string GetNativeTableMetadata(string metadata);
+
+        /// <summary>Fills the table with the page's data; false when nothing could be extracted.</summary>
+        Task<bool> ExtractPageDataAsync(IUiNodeX container, DataTable dataTable, string tableMetadata, TimeoutToken timeoutToken);
+    }
+
+    /// <summary>A column of a data extraction: its nodes and attributes.</summary>
+    public interface IDataSourceColumn
+    {
+        string Metadata { get; }
+
+        IEnumerable<IUiNodeX> GetNodes();
+
+        IEnumerable<ColumnAttribute> GetAttributes();
+    }
+
+    /// <summary>Parses the domain of a URL.</summary>
+    public interface IDomainParserService
+    {
+        /// <summary>The domain under which a name can be registered (e.g. example.co.uk), or null.</summary>
+        string GetRegistrableDomain(string url);
+    }
+
+    /// <summary>The UI driver's calls on applications.</summary>
+    public interface IDriverApplicationService
+    {
+        /// <summary>The application's icon, base64-encoded.</summary>
+        Task<string> GetIconAsync(TargetAppModel targetApp, IUiNodeX node);
+    }
+
+    /// <summary>A native event of a watched node.</summary>
+    public class NativeEventArgs : EventArgs
+    {
+        public NativeEventArgs(NNativeEventType eventType, object arguments)
+        {
+            EventType = eventType;
+            Arguments = arguments;
+        }
+
+        public NNativeEventType EventType { get; }
+
+        public object Arguments { get; }
+
+        /// <summary>The event's arguments as the asked type, or null when they are of another type.</summary>
+        public T GetTriggerArguments<T>() where T : class => Arguments as T;
+    }
+
+    /// <summary>Watches the events of a node until it is disposed.</summary>
+    public interface IEventMonitor : IDisposable
+    {
+        event EventHandler<NativeEventArgs> OnNativeEvent;
+    }
+
+    /// <summary>Makes event monitors.</summary>
+    public interface IEventMonitorFactory
+    {
+        IEventMonitor Create(UiPath.UIAutomationNext.Triggers.ElementTriggerNativeEventData data);
+    }
+
+    /// <summary>The file system.</summary>
+    public interface IFileSystemService
+    {
+        string GetFileNameSafe(string path);
+
+        bool TryReadAllText(string path, out string text);
+    }
+
+    /// <summary>Images: loading, cropping, encoding.</summary>
+    public interface IImageService
+    {
+        Bitmap CropImage(Image image, Rectangle area);
+
+        Image GetImage(string base64);
+
+        bool TryLoadImage(string path, out string base64, out Size size);
+    }
+
+    /// <summary>Highlights a node on the screen.</summary>
+    public interface IUiHighlightService
+    {
+        Task HighlightAsync(IUiNodeX node, CancellationToken token);
+
+        Task HighlightAsync(IUiNodeX node, Color color, TimeSpan duration, CancellationToken token);
+    }
+
+    /// <summary>Sends input to nodes.</summary>
+    public interface IUiInputService
+    {
+        void Clear(IUiNodeX node, InputMethod inputMethod, NEmptyFieldMode emptyFieldMode, bool activate, TimeoutToken timeoutToken);
+    }
+
+    /// <summary>Settings of the system that the UI driver uses.</summary>
+    public interface IUiSystemService
+    {
+        void UpdateSystemSetting(bool enableWebView2);
+    }
+
+    /// <summary>Compares screen images.</summary>
+    public interface IVisionService
+    {
+        /// <summary>The area in which the two images differ, empty when they don't.</summary>
+        Rectangle GetDifferentPixels(Bitmap before, Bitmap after);
+    }
+}
+
+namespace UiPath.UIAutomationNext.Triggers
+{
+    using UiPath.UIAutomationNext.Contracts;
+
+    /// <summary>The native event of a node that a monitor waits for.</summary>
+    public class ElementTriggerNativeEventData
+    {
+        public IUiNodeX Node { get; set; }
+
+        public NNativeEventType EventType { get; set; }
+    }
+
+    /// <summary>The arguments of a tab dialog that opens.</summary>
+    public class TabDialogOpeningArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>The arguments of a tab dialog that closes.</summary>
+    public class TabDialogClosedArgs
+    {
+        public bool Accepted { get; set; }
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Triggers
+{
+}
