@@ -28,6 +28,10 @@ namespace UiPath.UIAutomationNext.Models.CV
         public VisionConfidenceType ConfidenceType { get; set; }
 
         public CvFlagType Flag { get; set; }
+
+        /// <summary>A copy of the element at another place.</summary>
+        public CvElementData Clone(Rectangle rectangle) =>
+            new CvElementData { Rectangle = rectangle, CategoryType = CategoryType, ConfidenceType = ConfidenceType, Flag = Flag };
     }
 
     /// <summary>A text that the computer-vision server read.</summary>
@@ -42,6 +46,10 @@ namespace UiPath.UIAutomationNext.Models.CV
         public Rectangle Area { get; set; }
 
         public IList<Rectangle> Rows { get; set; } = new List<Rectangle>();
+
+        /// <summary>A copy of the table moved by the offset.</summary>
+        public CvTableData Offset(Point offset) =>
+            new CvTableData { Area = Area.OffsetWith(offset), Rows = Rows.Select(row => row.OffsetWith(offset)).ToList() };
     }
 
     /// <summary>An element and the words that label it.</summary>

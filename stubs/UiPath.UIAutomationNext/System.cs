@@ -60,6 +60,33 @@ namespace System
             return items.Count == 0 ? default : items.OrderBy(keySelector).First();
         }
 
+        public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> source) where T : class =>
+            (source ?? Enumerable.Empty<T>()).Where(item => item != null);
+
+        /// <summary>Whether the two hold the same items, in any order, as the comparison tells.</summary>
+        public static bool ContentEquals<T>(this IEnumerable<T> first, IEnumerable<T> second, Func<T, T, bool> equals)
+        {
+            var left = (first ?? Enumerable.Empty<T>()).ToList();
+            var right = (second ?? Enumerable.Empty<T>()).ToList();
+            if (left.Count != right.Count)
+            {
+                return false;
+            }
+
+            foreach (var item in left)
+            {
+                var index = right.FindIndex(other => equals(item, other));
+                if (index < 0)
+                {
+                    return false;
+                }
+
+                right.RemoveAt(index);
+            }
+
+            return true;
+        }
+
         /// <summary>The only item that matches, or the default when none or more than one does.</summary>
         public static T SingleOrDefaultSafe<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
         {
@@ -145,11 +172,15 @@ namespace System
         }
 
         /// <summary>Whether at least the given share of the other rectangle's area lies inside this one.</summary>
-        public static bool Contains(this Rectangle rectangle, Rectangle other, double minimumShare)
+        public static bool Contains(this Rectangle rectangle, Rectangle other, double threshold)
         {
             var inside = Rectangle.Intersect(rectangle, other);
-            return other.Area() > 0 ? (double)inside.Area() / other.Area() >= minimumShare : rectangle.Contains(other.Location);
+            return other.Area() > 0 ? (double)inside.Area() / other.Area() >= threshold : rectangle.Contains(other.Location);
         }
+
+        /// <summary>Of the two candidates, the one whose area is nearer to this rectangle's area.</summary>
+        public static Rectangle ClosestByArea(this Rectangle rectangle, Rectangle first, Rectangle second) =>
+            Math.Abs(first.Area() - rectangle.Area()) <= Math.Abs(second.Area() - rectangle.Area()) ? first : second;
 
         public static double GetMegapixelsAsDouble(this Size size) => (double)size.Width * size.Height / 1_000_000d;
 
@@ -246,6 +277,55 @@ namespace System
         /// <summary>Whether the browser's date and time inputs show sections that can't be edited (Chromium browsers).</summary>
         public static bool SupportsDateTimeDisabledSections(this NBrowserType browserType) =>
             browserType == NBrowserType.Chrome || browserType == NBrowserType.Edge;
+
+        // Positions.
+        /// <summary>The point of the rectangle that the position names.</summary>
+        public static Point From(this NPosition position, Rectangle rectangle)
+        {
+            switch (position)
+            {
+                case NPosition.TopLeft:
+                    return rectangle.Location;
+                case NPosition.Top:
+                    return new Point(rectangle.X + rectangle.Width / 2, rectangle.Y);
+                case NPosition.BottomLeft:
+                    return new Point(rectangle.X, rectangle.Bottom);
+                case NPosition.BottomRight:
+                    return new Point(rectangle.Right, rectangle.Bottom);
+                case NPosition.L:
+                    return new Point(rectangle.X, rectangle.Y + rectangle.Height / 2);
+                default:
+                    return rectangle.Center();
+            }
+        }
+
+        /// <summary>The element type that a computer-vision category stands for.</summary>
+        public static UIElementType ToUIElementType(this VisionCategoryType category)
+        {
+            switch (category)
+            {
+                case VisionCategoryType.Button:
+                    return UIElementType.Button;
+                case VisionCategoryType.Checkbox:
+                    return UIElementType.CheckBox;
+                case VisionCategoryType.Radiobutton:
+                    return UIElementType.RadioButton;
+                case VisionCategoryType.Combobox:
+                case VisionCategoryType.ComboboxArrow:
+                case VisionCategoryType.Dropdown:
+                    return UIElementType.Dropdown;
+                case VisionCategoryType.Input:
+                    return UIElementType.Input;
+                case VisionCategoryType.Image:
+                    return UIElementType.Image;
+                case VisionCategoryType.Table:
+                    return UIElementType.Table;
+                case VisionCategoryType.Text:
+                    return UIElementType.Text;
+                default:
+                    return UIElementType.Unknown;
+            }
+        }
 
         // Activities.
         /// <summary>A duration given in seconds, in milliseconds.</summary>

@@ -158,8 +158,67 @@ namespace UiPath.UIAutomationNext.Models
     }
 
 
-    /// <summary>A cache of the last values added, by key.</summary>
-    public class ConcurrentQueueCache<TKey, TValue> { }
+    /// <summary>A thread-safe cache of the last values added, by key: past its capacity, the oldest key goes.</summary>
+    public class ConcurrentQueueCache<TKey, TValue>
+    {
+        private readonly object _lock = new object();
+        private readonly Dictionary<TKey, TValue> _values = new Dictionary<TKey, TValue>();
+        private readonly Queue<TKey> _order = new Queue<TKey>();
+        private readonly int _capacity;
+
+        public ConcurrentQueueCache(int capacity)
+        {
+            _capacity = Math.Max(1, capacity);
+        }
+
+        public bool TryGetValue(TKey key, out TValue value)
+        {
+            lock (_lock)
+            {
+                return _values.TryGetValue(key, out value);
+            }
+        }
+
+        /// <summary>Adds the value unless the key is there already.</summary>
+        public bool TryAdd(TKey key, TValue value)
+        {
+            lock (_lock)
+            {
+                if (_values.ContainsKey(key))
+                {
+                    return false;
+                }
+
+                Add(key, value);
+                return true;
+            }
+        }
+
+        public void AddOrUpdate(TKey key, TValue value)
+        {
+            lock (_lock)
+            {
+                if (_values.ContainsKey(key))
+                {
+                    _values[key] = value;
+                }
+                else
+                {
+                    Add(key, value);
+                }
+            }
+        }
+
+        private void Add(TKey key, TValue value)
+        {
+            _values[key] = value;
+            _order.Enqueue(key);
+            while (_order.Count > _capacity)
+            {
+                _values.Remove(_order.Dequeue());
+            }
+        }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Models.ExtractData
@@ -177,11 +236,23 @@ namespace UiPath.UIAutomationNext.Models.ExtractData
 
 namespace UiPath.UIAutomationNext.API.Models
 {
-    /// <summary>A target application, as stored.</summary>
-    public class TargetAppDto { }
+    /// <summary>A target application, as stored: its browser, address and application name.</summary>
+    public class TargetAppDto
+    {
+        public UiPath.UIAutomationNext.Enums.NBrowserType BrowserType { get; set; }
 
-    /// <summary>A target with anchors, as stored.</summary>
-    public class TargetAnchorableDto { }
+        public string Url { get; set; }
+
+        public string Application { get; set; }
+    }
+
+    /// <summary>A target with anchors, as stored: its selectors.</summary>
+    public class TargetAnchorableDto
+    {
+        public string FullSelectorArgument { get; set; }
+
+        public string FuzzySelectorArgument { get; set; }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Services
