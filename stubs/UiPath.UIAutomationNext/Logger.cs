@@ -11,6 +11,17 @@ namespace UiPath.UIAutomationNext.Logger
         bool Write(string message);
     }
 
+    /// <summary>The level of a line of the library's own log.</summary>
+    public enum LogLevel { Trace, Debug, Info, Warn, Error }
+
+    /// <summary>The library's own log: lines go to the trace listeners.</summary>
+    public sealed class Log
+    {
+        public static Log Instance { get; } = new Log();
+
+        public void Write(LogLevel level, string message) => System.Diagnostics.Trace.WriteLine($"[{level}] {message}");
+    }
+
     /// <summary>The plain logger: a writer per level, null when the level is off.</summary>
     public interface IBaseLogger
     {

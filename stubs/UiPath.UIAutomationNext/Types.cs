@@ -330,8 +330,41 @@ namespace UiPath.UIAutomationNext.Attributes
 
 namespace UiPath.UIAutomationNext.Properties
 {
-    /// <summary>The library's message texts.</summary>
-    public static class UiPath_UIAutomationNext { }
+    /// <summary>The library's message texts (its own wording here).</summary>
+    public static class UiPath_UIAutomationNext
+    {
+        public static string DestinationNotAvailableExceptionMessage => "The destination of the data is no longer available.";
+
+        public static string DetectionTypeKeyValue => "key-value detection";
+
+        public static string DriverErrGetRectangle => "The position of the UI element could not be read.";
+
+        public static string ErrorGeneratingActivities => "The activities could not be generated: {0}";
+
+        public static string ExceptionFailedDependency => "The {0} service is not available right now.";
+
+        public static string ExceptionFailedDependencyWithRetryAfter => "The {0} service is not available right now; try again in {1}.";
+
+        public static string ExceptionNoTextExtracted => "No text could be extracted from the {0} input.";
+
+        public static string ExceptionRateLimitExceeded => "The {0} limit is reached; try again in {1}.";
+
+        public static string LimitComputerVision => "computer vision";
+
+        public static string LimitDocumentUnderstanding => "document understanding";
+
+        public static string LimitUnstructured => "unstructured data";
+
+        public static string PageNavigatedExceptionMessage => "The page navigated away while the data was being entered.";
+
+        public static string XDays => "{0} days";
+
+        public static string XHours => "{0} hours";
+
+        public static string XMinutes => "{0} minutes";
+
+        public static string XSeconds => "{0} seconds";
+    }
 }
 
 namespace UiPath.UIAutomationCore

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Data;
 using System.Data.Common;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Diagnostics;
 using System.Drawing;
 using UiPath.Semantic.Activities._Indicate;

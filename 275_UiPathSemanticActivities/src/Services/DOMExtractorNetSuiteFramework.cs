@@ -194,12 +194,12 @@ namespace UiPath.Semantic.Activities.Services
             var frameworkInfo = new NetSuiteFrameworkInfo();
             // Select and input types are copied only when set; otherwise the defaults of a new
             // NetSuiteFrameworkInfo stay.
-            if (match.SelectType is not ElementSelectType.None)
+            if (match.SelectType is not NetSuiteSelectType.None)
             {
                 frameworkInfo.SelectType = match.SelectType;
             }
 
-            if (match.InputType is not InputType.None)
+            if (match.InputType is not NetSuiteInputType.None)
             {
                 frameworkInfo.InputType = match.InputType;
             }

@@ -32,13 +32,13 @@ namespace UiPath.Semantic.Activities.Services {
             }
 
             // Without a browser there is no DOM to read, so the result is null.
-            if (request.IndicateData.BrowserType == BrowserType.None)
+            if (request.IndicateData.BrowserType == NBrowserType.None)
                 return null;
 
 
             using var browserScope = _browserDebuggerScopeFactory.CreateScope();
             {
-                if (settings.EnableCVElementDetection && request.IndicateData.BrowserType != BrowserType.None && await browserScope.AttachAsync(request.IndicateData.Node, token) && browserScope.IsBannerVisible)
+                if (settings.EnableCVElementDetection && request.IndicateData.BrowserType != NBrowserType.None && await browserScope.AttachAsync(request.IndicateData.Node, token) && browserScope.IsBannerVisible)
                 {
                     await _computerVisionService.TryUpdateImageAsync(request.IndicateData, token);
                 }

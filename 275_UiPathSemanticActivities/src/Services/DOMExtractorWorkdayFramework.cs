@@ -88,7 +88,7 @@ internal class DOMExtractorWorkdayFramework : IDOMExtractorFramework
         
         // Framework info is only set when a select type is given, so an existing FrameworkInfo is
         // kept otherwise.
-        if (workdayData.SelectType != WorkdayElementSelectType.None)
+        if (workdayData.SelectType != WorkdaySelectType.None)
         {
             el.FrameworkInfo = new WorkdayFrameworkInfo { SelectType = workdayData.SelectType };
         }

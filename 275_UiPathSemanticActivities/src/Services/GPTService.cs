@@ -54,7 +54,7 @@ namespace UiPath.Semantic.Activities.Services
             var hasClippingRegion = _driverAsyncService.GetClippingRegion(data.Node).HasValue;
             // Browser inner text is tried only for pages without a clipping region, where it
             // covers the whole page, and only when the setting allows.
-            var enableWebInnerText = !hasClippingRegion && data.BrowserType != BrowserType.None && _configService.Get().Settings.EnableWebInnerText;
+            var enableWebInnerText = !hasClippingRegion && data.BrowserType != NBrowserType.None && _configService.Get().Settings.EnableWebInnerText;
 
             string? innerText = null;
 
@@ -81,7 +81,7 @@ namespace UiPath.Semantic.Activities.Services
 
             if (text == null)
             {
-                text = await _indicatedDataService.GetTextByNodeAsync(data.Node, data.BrowserType != BrowserType.None, token);
+                text = await _indicatedDataService.GetTextByNodeAsync(data.Node, data.BrowserType != NBrowserType.None, token);
             }
 
             // The schema is lazy: it carries only the document text, and fields are asked for

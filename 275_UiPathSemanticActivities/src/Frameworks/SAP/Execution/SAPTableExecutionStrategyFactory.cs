@@ -2,6 +2,7 @@ using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
+using UiPath.Semantic.Activities.Frameworks.SAP.Models;
 
 namespace UiPath.Semantic.Activities.Frameworks.SAP.Execution;
 // A factory that returns a SAP table execution strategy based on frameworkVariant. 
@@ -24,10 +25,10 @@ internal class SAPTableExecutionStrategyFactory
         {
             // Each call resolves the strategy from the service resolver, so whether instances are
             // shared depends on how they are registered.
-            return domElement.DOMElement.FrameworkVariant switch
+            return (SAPVariant)domElement.DOMElement.FrameworkVariant switch
             {
-                SAPFrameworkVariant.Fiori => _serviceProvider.Get<SAPFioriTableExecution>(),
-                SAPFrameworkVariant.WebGui => _serviceProvider.Get<SAPWebGuiTableExecution>(),
+                SAPVariant.Fiori => _serviceProvider.Get<SAPFioriTableExecution>(),
+                SAPVariant.WebGui => _serviceProvider.Get<SAPWebGuiTableExecution>(),
                 _ => null
             };
         }
