@@ -20,6 +20,25 @@ namespace UiPath.UIAutomationNext.Activities
     public interface IRuntimeContext
     {
         CancellationToken Token { get; }
+
+        /// <summary>The target node, once the host has found it (null until then).</summary>
+        IUiNodeX Node { get; set; }
+    }
+
+    /// <summary>The runtime context of one execution.</summary>
+    public class RuntimeContext : IRuntimeContext
+    {
+        public RuntimeContext(IActivityContextWrapper activityContext, CancellationToken token)
+        {
+            ActivityContext = activityContext;
+            Token = token;
+        }
+
+        public IActivityContextWrapper ActivityContext { get; }
+
+        public CancellationToken Token { get; }
+
+        public IUiNodeX Node { get; set; }
     }
 
     /// <summary>What an activity's execution ended with.</summary>
@@ -63,6 +82,20 @@ namespace UiPath.UIAutomationNext.Activities
         }
 
         internal abstract Task<ActivityResult> ExecuteAsync(IActivityContextWrapper context, CancellationToken cancellationToken);
+
+        /// <summary>The runtime context of this execution.</summary>
+        protected virtual IRuntimeContext PrepareRuntimeContext(IActivityContextWrapper context, CancellationToken cancellationToken) =>
+            new RuntimeContext(context, cancellationToken);
+
+        /// <summary>
+        /// The target node of the execution. No UI driver runs here: the node is the one that the host put in the
+        /// runtime context (null when it put none).
+        /// </summary>
+        protected virtual Task<IUiNodeX> SearchNodeAsync(IRuntimeContext runtimeContext, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return Task.FromResult(runtimeContext?.Node);
+        }
 
         /// <summary>Starts the activity's execution as a task that the workflow runtime waits for.</summary>
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)

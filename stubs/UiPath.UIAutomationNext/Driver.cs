@@ -48,11 +48,13 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<Dictionary<IUiNodeX, T>> GetAttributeAsync<T>(IEnumerable<IUiNodeX> nodes, UiNodeAttribute attribute);
 
+        Task<object> GetAttributeAsync(IUiNodeX node, string attributeName, bool throwOnError, TimeoutToken timeoutToken);
+
         NBrowserType GetBrowserType(IUiNodeX node);
 
         Task<Dictionary<IUiNodeX, Rectangle>> GetBulkPositionAsync(IEnumerable<IUiNodeX> nodes, bool includeShadowDom);
 
-        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds, CancellationToken token);
+        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds, CancellationToken cancellationToken);
 
         Rectangle? GetClippingRegion(IUiNodeX node);
 

@@ -87,6 +87,41 @@ namespace System
             return true;
         }
 
+        /// <summary>The index of the first item that matches, or -1.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in source ?? Enumerable.Empty<T>())
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+
+                index++;
+            }
+
+            return -1;
+        }
+
+        public static bool Contains(this IEnumerable<string> source, string value, StringComparison comparison) =>
+            (source ?? Enumerable.Empty<string>()).Any(item => string.Equals(item, value, comparison));
+
+        /// <summary>Whether the smaller of the two is at least the given share of the larger.</summary>
+        public static bool IsSimilar(this int value, int other, double minimumShare)
+        {
+            var larger = Math.Max(Math.Abs(value), Math.Abs(other));
+            return larger == 0 || (double)Math.Min(Math.Abs(value), Math.Abs(other)) / larger >= minimumShare;
+        }
+
+        public static bool IsNullOrWhiteSpace(this string text) => string.IsNullOrWhiteSpace(text);
+
+        public static Task<string> ReadAsStringAsync(this System.Net.Http.HttpContent content, CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+            return content.ReadAsStringAsync();
+        }
+
         /// <summary>The only item that matches, or the default when none or more than one does.</summary>
         public static T SingleOrDefaultSafe<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
         {
@@ -329,12 +364,16 @@ namespace System
 
         // Activities.
         /// <summary>A duration given in seconds, in milliseconds.</summary>
-        public static int GetAsMilliseconds(this InArgument<double> argument, ActivityContext context) =>
-            argument == null ? 0 : (int)Math.Round(argument.Get(context) * 1000);
+        public static int GetAsMilliseconds(this InArgument<double> argument, UiPath.UIAutomationNext.Activities.IActivityContextWrapper context) =>
+            argument == null ? 0 : (int)Math.Round(argument.Get(context.Context) * 1000);
+
+        /// <summary>The argument's value in the wrapped activity context.</summary>
+        public static T Get<T>(this InArgument<T> argument, UiPath.UIAutomationNext.Activities.IActivityContextWrapper context) =>
+            argument == null ? default : argument.Get(context.Context);
 
         // Tasks and exceptions.
         /// <summary>Writes the exception to the trace listeners at the given level.</summary>
-        public static void Trace(this Exception exception, TraceEventType eventType)
+        public static void Trace(this Exception exception, TraceEventType eventType = TraceEventType.Error)
         {
             if (exception != null)
             {

@@ -88,12 +88,28 @@ namespace UiPath.UIAutomationNext.Contracts
 
             return (T)service.Value;
         }
+
+        public object Get(Type serviceType)
+        {
+            Lazy<object> service;
+            lock (_services)
+            {
+                if (!_services.TryGetValue(serviceType, out service))
+                {
+                    throw new InvalidOperationException($"No service is registered for {serviceType.Name}.");
+                }
+            }
+
+            return service.Value;
+        }
     }
 
     /// <summary>Gives the registered services.</summary>
     public interface IServiceResolver
     {
         T Get<T>() where T : class;
+
+        object Get(Type serviceType);
     }
 
 
@@ -129,7 +145,6 @@ namespace UiPath.UIAutomationNext.Models
         public static readonly UiNodeAttribute Checked = new UiNodeAttribute("checked");
         public static readonly UiNodeAttribute Disabled = new UiNodeAttribute("disabled");
         public static readonly UiNodeAttribute DomExtractor = new UiNodeAttribute("domextractor");
-        public static readonly UiNodeAttribute From = new UiNodeAttribute("from");
         public static readonly UiNodeAttribute HtmlVisibleInnerText = new UiNodeAttribute("visibleinnertext");
         public static readonly UiNodeAttribute InnerText = new UiNodeAttribute("innertext");
         public static readonly UiNodeAttribute Name = new UiNodeAttribute("name");
@@ -146,6 +161,9 @@ namespace UiPath.UIAutomationNext.Models
         public static readonly UiNodeAttribute Ui5Label = new UiNodeAttribute("ui5label");
         public static readonly UiNodeAttribute Url = new UiNodeAttribute("url");
         public static readonly UiNodeAttribute WindowHandle = new UiNodeAttribute("hwnd");
+
+        /// <summary>The attribute of the given name.</summary>
+        public static UiNodeAttribute From(string attributeName) => new UiNodeAttribute(attributeName);
 
         public UiNodeAttribute(string attributeName)
         {
@@ -379,7 +397,7 @@ namespace UiPath.UIAutomationCore
 
         public T Value { get; }
 
-        public static explicit operator Optional<T>(T value) => new Optional<T>(value);
+        public static implicit operator Optional<T>(T value) => new Optional<T>(value);
 
         public override string ToString() => Value?.ToString() ?? string.Empty;
     }

@@ -125,7 +125,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (imgAfter == null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to take dropdown screenshot after click");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to take dropdown screenshot after click");
                     return false;
                 }
 
@@ -135,7 +135,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (optionsArea == Rectangle.Empty)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to detect drop-down options area");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to detect drop-down options area");
                     return false;
                 }
 
@@ -169,7 +169,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (imgOptions == null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to crop options area from drop-down");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to crop options area from drop-down");
                     return false;
                 }
 
@@ -185,7 +185,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (words is null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
                     return false;
                 }
 
@@ -195,7 +195,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (!texts.Any())
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
                     return false;
                 }
 
@@ -263,7 +263,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (words is null || words.Length == 0)
                 {
-                    _logger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: Could not detect words from dropdown options image");
+                    _logger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: Could not detect words from dropdown options image");
                     return null;
                 }
 
@@ -272,7 +272,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             }
             catch
             {
-                _logger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: Error while detecting words from dropdown options image");
+                _logger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: Error while detecting words from dropdown options image");
                 return null;
             }
         }

@@ -113,7 +113,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             }
             catch
             {
-                _logger.Info($"Error while looking for SELECT among siblings");
+                _logger.Info?.Write($"Error while looking for SELECT among siblings");
             }
 
             return new SelectItemInfo(null);
