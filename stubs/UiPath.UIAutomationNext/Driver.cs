@@ -54,7 +54,7 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<Dictionary<IUiNodeX, Rectangle>> GetBulkPositionAsync(IEnumerable<IUiNodeX> nodes, bool includeShadowDom);
 
-        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds, CancellationToken cancellationToken);
+        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds = 0, CancellationToken cancellationToken = default);
 
         Rectangle? GetClippingRegion(IUiNodeX node);
 
@@ -72,7 +72,11 @@ namespace UiPath.UIAutomationNext.Contracts
 
         IUiNodeX GetParent(IUiNodeX node);
 
-        Rectangle? GetPosition(IUiNodeX node, bool captureOutOfScreen = true, bool ignoreClippingRegion = false);
+        /// <summary>Where the node is on the screen, or null when it can't be told.</summary>
+        Rectangle? GetPosition(IUiNodeX node);
+
+        /// <summary>Where the node is on the screen, empty when it can't be told.</summary>
+        Rectangle GetPosition(IUiNodeX node, bool captureOutOfScreen, bool ignoreClippingRegion = false);
 
         Rectangle? GetPositionWithRetry(IUiNodeX node);
 
@@ -222,6 +226,9 @@ namespace UiPath.UIAutomationNext.Models
         public string Selector { get; set; }
 
         public bool FindAll { get; set; }
+
+        /// <summary>How visible the matches must be; null leaves it to the search.</summary>
+        public NElementVisibility? Visibility { get; set; }
     }
 
     /// <summary>A selector, as the activities store it.</summary>
@@ -365,10 +372,9 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
     }
 }
 
-namespace UiPath.UIAutomationNext.Models.ActivityActions
+namespace UiPath.UIAutomationNext.Contracts.ActivityActions
 {
     using UiPath.UIAutomationNext.Contracts;
-    using UiPath.UIAutomationNext.Contracts.ActivityActions;
 
     /// <summary>What every action needs.</summary>
     public abstract class ActionData : IActionData

@@ -136,28 +136,6 @@ namespace UiPath.UIAutomationNext.Utils
             result is bool done ? done : !EqualityComparer<T>.Default.Equals(result, default);
     }
 
-    /// <summary>Matches texts with wildcard patterns: * stands for any text, ? for one character.</summary>
-    public static class TextMatcher
-    {
-        public static bool IsWildcardMatch(string pattern, string text, bool caseSensitive = false, bool partialMatch = false)
-        {
-            if (pattern == null || text == null)
-            {
-                return pattern == text;
-            }
-
-            var regex = new StringBuilder(partialMatch ? string.Empty : "^");
-            foreach (var c in pattern)
-            {
-                regex.Append(c == '*' ? ".*" : c == '?' ? "." : Regex.Escape(c.ToString()));
-            }
-
-            regex.Append(partialMatch ? string.Empty : "$");
-            var options = RegexOptions.Singleline | (caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
-            return Regex.IsMatch(text, regex.ToString(), options);
-        }
-    }
-
     /// <summary>The UI subsystems (the driver's technologies) that a node belongs to.</summary>
     public static class UiSubsystem
     {
@@ -211,6 +189,31 @@ namespace UiPath.UIAutomationNext.Utils
                 default:
                     return UIElementType.Unknown;
             }
+        }
+    }
+}
+
+namespace UiPath.UIAutomationNext.Utilities
+{
+    /// <summary>Matches texts with wildcard patterns: * stands for any text, ? for one character.</summary>
+    public static class TextMatcher
+    {
+        public static bool IsWildcardMatch(string pattern, string text, bool caseSensitive = false, bool partialMatch = false)
+        {
+            if (pattern == null || text == null)
+            {
+                return pattern == text;
+            }
+
+            var regex = new StringBuilder(partialMatch ? string.Empty : "^");
+            foreach (var c in pattern)
+            {
+                regex.Append(c == '*' ? ".*" : c == '?' ? "." : Regex.Escape(c.ToString()));
+            }
+
+            regex.Append(partialMatch ? string.Empty : "$");
+            var options = RegexOptions.Singleline | (caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
+            return Regex.IsMatch(text, regex.ToString(), options);
         }
     }
 }

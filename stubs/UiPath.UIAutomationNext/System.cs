@@ -213,6 +213,13 @@ namespace System
             return other.Area() > 0 ? (double)inside.Area() / other.Area() >= threshold : rectangle.Contains(other.Location);
         }
 
+        /// <summary>Whether the two overlap by at least the given share of the smaller one's area.</summary>
+        public static bool Overlaps(this Rectangle rectangle, Rectangle other, double threshold)
+        {
+            var smaller = Math.Min(rectangle.Area(), other.Area());
+            return smaller > 0 && (double)Rectangle.Intersect(rectangle, other).Area() / smaller >= threshold;
+        }
+
         /// <summary>Of the two candidates, the one whose area is nearer to this rectangle's area.</summary>
         public static Rectangle ClosestByArea(this Rectangle rectangle, Rectangle first, Rectangle second) =>
             Math.Abs(first.Area() - rectangle.Area()) <= Math.Abs(second.Area() - rectangle.Area()) ? first : second;

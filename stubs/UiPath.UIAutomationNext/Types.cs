@@ -130,9 +130,6 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
 
 }
 
-namespace UiPath.UIAutomationNext.Models.ActivityActions
-{
-}
 
 namespace UiPath.UIAutomationNext.Models
 {
@@ -276,7 +273,45 @@ namespace UiPath.UIAutomationNext.API.Models
 namespace UiPath.UIAutomationNext.Services
 {
     /// <summary>A cached value that expires.</summary>
-    public interface ICacheWithExpiration { }
+    public interface ICacheWithExpiration
+    {
+        Task<object> GetAsync(CancellationToken token);
+    }
+
+    /// <summary>A value that its factory makes when it is first asked for, and makes again once it has expired.</summary>
+    public class CacheWithExpiration<T> : ICacheWithExpiration
+    {
+        private readonly Func<CancellationToken, Task<T>> _factory;
+        private readonly int _expirationMilliseconds;
+        private readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
+        private DateTime _expiresAt = DateTime.MinValue;
+        private T _value;
+
+        public CacheWithExpiration(Func<CancellationToken, Task<T>> factory, int expirationMilliseconds)
+        {
+            _factory = factory;
+            _expirationMilliseconds = expirationMilliseconds;
+        }
+
+        public async Task<object> GetAsync(CancellationToken token)
+        {
+            await _lock.WaitAsync(token).ConfigureAwait(false);
+            try
+            {
+                if (DateTime.UtcNow >= _expiresAt)
+                {
+                    _value = await _factory(token).ConfigureAwait(false);
+                    _expiresAt = DateTime.UtcNow.AddMilliseconds(_expirationMilliseconds);
+                }
+
+                return _value;
+            }
+            finally
+            {
+                _lock.Release();
+            }
+        }
+    }
 }
 
 

@@ -14,6 +14,7 @@ using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Models;
 using UiPath.UIAutomationNext.Services;
 using UiPath.UIAutomationNext.Utils;
+using UiPath.UIAutomationNext.Utilities;
 
 namespace UiPath.Semantic.Activities.Services;
 
