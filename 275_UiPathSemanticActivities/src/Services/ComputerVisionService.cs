@@ -75,7 +75,7 @@ namespace UiPath.Semantic.Activities.Services
                     {
                         // The debugger is only attached for browser elements; the && means
                         // AttachAsync is never called for BrowserType.None.
-                        if (indicateElement.BrowserType != NBrowserType.None
+                        if (indicateElement.BrowserType != UiPath.UIAutomationNext.Enums.NBrowserType.None
                             && await debuggerScope.AttachAsync(indicateElement.Node, token))
                         {
                             // A visible debugger banner shifts the page, so the stored image is
@@ -118,7 +118,7 @@ namespace UiPath.Semantic.Activities.Services
         {
             try
             {
-                using (var screenshot = await _screenshotService.TakeScreenshotAsync(data.Node, data.BrowserType != NBrowserType.None, true))
+                using (var screenshot = await _screenshotService.TakeScreenshotAsync(data.Node, data.BrowserType != UiPath.UIAutomationNext.Enums.NBrowserType.None, true))
                 {
                     // On a missing image or a cancel, both fields stay unchanged, so the image and
                     // its area never go out of sync.
