@@ -16,5 +16,9 @@ internal enum DOMAutoAnchorType
     Value,
     Name,
     Framework,
-    Title
+    Title,
+    /// <summary>The option's own text labels it (an option of a radio or checkbox group).</summary>
+    OptionSelf,
+    /// <summary>A label that names the option labels it (an option of a radio or checkbox group).</summary>
+    OptionLabelFor
 }

@@ -16,5 +16,7 @@ internal enum DOMExtractorFrameworkFeatures : uint
     /// <summary>
     /// Combined value of Controls and Anchors, which is 6.
     /// </summary>
-    ControlsAndAnchors = Controls | Anchors
+    ControlsAndAnchors = Controls | Anchors,
+    /// <summary>The features of a page with no framework handler: none of its own.</summary>
+    Default = None
 }

@@ -23,6 +23,8 @@ namespace UiPath.Semantic.Activities.Models
 
         DynamicsFinance,
 
-        BambooHr
+        BambooHr,
+        /// <summary>A framework that the page reports but that none of the above is.</summary>
+        UnKnown
     }
 }

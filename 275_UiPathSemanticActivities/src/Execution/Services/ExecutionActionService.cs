@@ -136,14 +136,16 @@ namespace UiPath.Semantic.Activities.Execution.Services
                 // Each chunk waits this long before the next is typed, and the wait also honors
                 // cancellation between chunks.
                 const int maxDelayMs = 10;
+                // SendWindowMessages types through window messages whatever the context's input method is.
+                var inputMethod = options.HasFlag(TypeOptions.SendWindowMessages) ? InputMethod.SendWindowMessages : context.InputMethod;
                 // Only Simulate and Hardware input are split into chunks of 500 characters, so a
                 // 1200-character value becomes three calls of 500, 500 and 200 characters. Other
                 // input methods always send the whole value in one call.
-                if (value.Length > TypeMaxTextLength && context.InputMethod is InputMethod.Simulate or InputMethod.Hardware)
+                if (value.Length > TypeMaxTextLength && inputMethod is InputMethod.Simulate or InputMethod.Hardware)
                 {
                     foreach (var chunk in value.Chunk(TypeMaxTextLength))
                     {
-                        var typeIntoData = context.TargetNode.GetTypeIntoData(context.InputMethod, chunk, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
+                        var typeIntoData = context.TargetNode.GetTypeIntoData(inputMethod, chunk, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
                         await _activityActionService.TypeIntoAsync(typeIntoData, token);
                         await Task.Delay(TimeSpan.FromMilliseconds(maxDelayMs), token);
                         token.ThrowIfCancellationRequested();
@@ -154,7 +156,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
                 }
                 else
                 {
-                    var typeIntoData = context.TargetNode.GetTypeIntoData(context.InputMethod, value, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
+                    var typeIntoData = context.TargetNode.GetTypeIntoData(inputMethod, value, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
                     await _activityActionService.TypeIntoAsync(typeIntoData, token);
                 }
                 
@@ -615,7 +617,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
                     return new WebDropDownDetectionResult(runId, Array.Empty<string>(),false, true);
                 }
 
-                if (openResult == DropdownOpenResult.Fail)
+                if (openResult == DropdownOpenResult.Failed)
                 {
                     _logger?.Info?.Write("TryGetWebItemsAsync:: Failed to open dropdown.");
                     await _jsRunner.TryEndWebSelect(targetNode);

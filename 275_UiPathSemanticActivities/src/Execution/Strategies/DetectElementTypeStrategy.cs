@@ -43,11 +43,11 @@ internal class DetectElementTypeStrategy : IStrategy
             case UIElementType.Row:
                 // A row is treated as a date picker when a date format is found, otherwise as a
                 // dropdown.
-                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.DateTimePicker : FormElementType.Dropdown);
+                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.Datepicker : FormElementType.Dropdown);
                 break;
             case UIElementType.ComboboxItem:
             case UIElementType.Item:
-                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.DateTimePicker : FormElementType.Text);
+                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.Datepicker : FormElementType.Input);
                 break;
             default:
                 // Any other element type throws rather than returning false.

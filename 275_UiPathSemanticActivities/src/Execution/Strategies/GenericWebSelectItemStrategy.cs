@@ -176,9 +176,9 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         {
             var inputType = await JsRunner.GetDropdownEditableElement(context.TargetNode);
 
-            // None means the dropdown has no editable element, so no search for an input node
+            // Invalid means the dropdown has no editable element, so no search for an input node
             // follows.
-            if (inputType == WebInputType.None)
+            if (inputType == WebInputType.Invalid)
                 return false;
 
             var inputNode = await GetWebDropdownInputAsync(context, runId, token);

@@ -18,5 +18,10 @@ internal enum DropdownOpenResult
     /// <summary>
     /// Represents a successful open operation where the value was auto-selected by the client.
     /// </summary>
-    AutoSelected
+    AutoSelected,
+
+    /// <summary>
+    /// Represents an open operation that the field did not react to (typing changed nothing).
+    /// </summary>
+    Locked
 }

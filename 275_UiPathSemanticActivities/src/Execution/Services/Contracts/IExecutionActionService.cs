@@ -75,5 +75,10 @@ internal enum TypeOptions
     None = 0,
     ClickBefore = 1,
     ClearBefore = 2,
-    All = 3
+    All = 3,
+
+    /// <summary>
+    /// Types through window messages, whatever the context's input method is.
+    /// </summary>
+    SendWindowMessages = 4
 }
