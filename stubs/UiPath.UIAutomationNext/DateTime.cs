@@ -96,6 +96,50 @@ namespace UiPath.UIAutomationNext.Utils
             return DateTime.TryParseExact(text.Trim(), format, formatInfo ?? CultureInfo.CurrentCulture.DateTimeFormat, DateTimeStyles.AllowWhiteSpaces, out dateTime);
         }
 
+        /// <summary>
+        /// The format without the sections that the browser shows disabled because the minimum and maximum dates
+        /// (yyyy-MM-dd, as date inputs give them) fix them: the year when both are in one year, the month too when
+        /// both are in one month, the day too when both are one day. A removed section takes the separator after it
+        /// (or, at the end, the one before it). Browsers that don't disable sections get the format unchanged.
+        /// </summary>
+        public static string TrimDateTimeDisabledSections(string format, string minDate, string maxDate, UiPath.UIAutomationNext.Enums.NBrowserType browserType)
+        {
+            if (string.IsNullOrEmpty(format) || !browserType.SupportsDateTimeDisabledSections() ||
+                !DateTime.TryParseExact(minDate ?? string.Empty, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var min) ||
+                !DateTime.TryParseExact(maxDate ?? string.Empty, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var max))
+            {
+                return format;
+            }
+
+            var result = format;
+            if (min.Year == max.Year)
+            {
+                result = RemoveSection(result, 'y');
+                if (min.Month == max.Month)
+                {
+                    result = RemoveSection(result, 'M');
+                    if (min.Day == max.Day)
+                    {
+                        result = RemoveSection(result, 'd');
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        private static string RemoveSection(string format, char letter)
+        {
+            var match = Regex.Match(format, letter + "+[^A-Za-z]*");
+            if (!match.Success)
+            {
+                return format;
+            }
+
+            var removed = format.Remove(match.Index, match.Length);
+            return match.Index + match.Length >= format.Length ? Regex.Replace(removed, "[^A-Za-z]+$", string.Empty) : removed;
+        }
+
         /// <summary>Whether the text reads as a .NET date or time format (letters of formats and separators only).</summary>
         public static bool MayBeDateTimeFormat(string text) =>
             !string.IsNullOrWhiteSpace(text) && !text.Any(char.IsDigit) && FormatRegex.IsMatch(text);

@@ -5,6 +5,14 @@ namespace UiPath.Semantic.Activities.Models
     /// </summary>
     internal class DocumentText
     {
+        /// <summary>
+        /// A text without formatting: its formatted form is the text itself.
+        /// </summary>
+        public DocumentText(string text)
+            : this(text, text)
+        {
+        }
+
         public DocumentText(string text, string textWithFormatting)
         {
             Text = text;

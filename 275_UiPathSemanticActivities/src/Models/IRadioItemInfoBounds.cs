@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing;
 
 namespace UiPath.Semantic.Activities.Models
 {

@@ -6,7 +6,7 @@ namespace UiPath.Semantic.Activities.Models;
 /// <summary>
 /// Every member is nullable, because a radio may lack a node, label or area.
 /// </summary>
-internal class RadioItemInfo : IRadioItemInfo
+internal class RadioItemInfo : IRadioItemInfo, IRadioItemInfoBounds
 {
     public IUiNodeX? RadioNode { get; set; }
 

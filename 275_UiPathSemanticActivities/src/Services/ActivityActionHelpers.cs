@@ -54,7 +54,7 @@ internal static class ActivityActionHelpers
     /// </summary>
     public static IClickData GetClickData(
         this IUiNodeX targetNode,
-        InputMethod inputMethod,
+        InputMethod inputMethod = InputMethod.Default,
         NPosition offsetPosition = NPosition.Center,
         float offsetX = .0f,
         float offsetY = .0f,
@@ -82,7 +82,7 @@ internal static class ActivityActionHelpers
         this IUiNodeX node,
         InputMethod inputMethod,
         string text,
-        NEmptyFieldMode emptyFieldMode,
+        NEmptyFieldMode emptyFieldMode = NEmptyFieldMode.SingleLine,
         NClickMode clickMode = NClickMode.Empty,
         NPosition offsetPosition = NPosition.Center,
         float offset = .0f) =>

@@ -37,7 +37,7 @@ namespace UiPath.Semantic.Activities.Services
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12 |
               SecurityProtocolType.Tls11;
 
-        public static HttpClient CreateHttpClient(EnvironmentVersion? environment)
+        public static HttpClient CreateHttpClient(EnvironmentVersion? environment = null)
         {
             var client = new HttpClient();
             client.DefaultRequestHeaders.Add("Connection", "Keep-Alive");

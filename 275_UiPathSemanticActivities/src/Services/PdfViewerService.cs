@@ -187,7 +187,7 @@ internal class PdfViewerService : IPdfViewerService
                     // means "/12" gives 12, the first non-empty part.
                     if (value.Contains('/'))
                     {
-                        var numerator = value.Split('/', StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
+                        var numerator = value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                         if (!string.IsNullOrEmpty(numerator) && int.TryParse(numerator, out var parsedPageNumber))
                         {
                             pageIdx = parsedPageNumber;

@@ -19,7 +19,7 @@ namespace UiPath.Semantic.Activities.Services
         public Task<string> GetAccessTokenAsync(CancellationToken token)
         {
             // force is false, so a previously obtained token may be returned instead of a new one.
-            return _activitiesAccessProviderService.GetAccessTokenAsync(force: false);
+            return _activitiesAccessProviderService.GetAccessTokenAsync(refresh: false);
         }
 
         /// <inheritdoc/>

@@ -98,7 +98,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
         public Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, CancellationToken token)
             => TypeAsync(context, value, options, NPosition.BottomRight, 0, token);
 
-        public async Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset, CancellationToken token)
+        public async Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset = 0, CancellationToken token = default)
         {
             try
             {

@@ -19,6 +19,6 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     {
         Task LoadAsync();
 
-        Task<T> GetAsync<T>(ServerConfigurationKey key, CancellationToken token) where T : class;
+        Task<T> GetAsync<T>(ServerConfigurationKey key, CancellationToken token = default) where T : class;
     }
 }

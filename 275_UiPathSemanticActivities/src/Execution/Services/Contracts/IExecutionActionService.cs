@@ -38,7 +38,7 @@ internal interface IExecutionActionService
     /// <summary>
     /// Clicks at the position plus the offset before typing.
     /// </summary>
-    Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset, CancellationToken token);
+    Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset = 0, CancellationToken token = default);
 
     /// <summary>
     /// Clicks the node with the given input method; returns false on failure.
