@@ -349,8 +349,8 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
         bool BringAppIntoView { get; }
     }
 
-    /// <summary>A screenshot taken.</summary>
-    public interface ITakeScreenshotResult
+    /// <summary>A screenshot taken; disposing it frees its image.</summary>
+    public interface ITakeScreenshotResult : IDisposable
     {
         Image Image { get; }
 

@@ -81,12 +81,12 @@ namespace UiPath.Semantic.Activities.Configuration
             ));
 
             register.RegisterSingleton<IValueTransformationService>(r => new ValueTransformationService(
-                httpClientBuilder: r.Get<IHttpClientBuilder>(),
+                clientBuilder: r.Get<IHttpClientBuilder>(),
                 telemetryService: r.Get<ITelemetryService>()
             ));
 
             register.RegisterSingleton<IUserConsumptionService>(r => new UserConsumptionService(
-                httpClientBuilder: r.Get<IHttpClientBuilder>(),
+                clientBuilder: r.Get<IHttpClientBuilder>(),
                 telemetryService: r.Get<ITelemetryService>()
             ));
 

@@ -277,7 +277,7 @@ namespace UiPath.Semantic.Activities.Services
             // empty matching, which the server cannot improve.
             if (destinationSchema.Technology == DetectionType.Excel &&
                 destinationSchema.IsEmpty &&
-                !sourceSchema.IsEmptySchema(isOutbound: true))
+                !sourceSchema.IsEmptySchema(isSource: true))
             {
                 // shortcut - we know for sure we have an empty destination schema and 
                 // the source schema is not empty
@@ -285,7 +285,7 @@ namespace UiPath.Semantic.Activities.Services
             }
             else if (destinationSchema.Technology == DetectionType.GoogleSheet &&
                      destinationSchema.IsEmpty &&
-                     !sourceSchema.IsEmptySchema(isOutbound: true))
+                     !sourceSchema.IsEmptySchema(isSource: true))
             {
                 matching = SchemaMatching.CreateEmptyMatching(sourceSchema, destinationSchema);
             }

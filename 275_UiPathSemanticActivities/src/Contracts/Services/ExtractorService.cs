@@ -63,7 +63,7 @@ namespace UiPath.Semantic.Activities.Contracts.Services
                 // Screenshot is taken only with CV enabled; a null screenshot yields a null image
                 // and an empty area in the request.
                 using var screenShot = options.EnableCV
-                    ? await _screenshotService.TakeScreenshotAsync(node, browserType != NBrowserType.None, takeComposedScreenshot: false)
+                    ? await _screenshotService.TakeScreenshotAsync(node, browserType != NBrowserType.None, hideTopMostAppWindows: false)
                     : null;
                 
                 var req = new ExtractDOMRequest

@@ -91,9 +91,9 @@ internal class DetectElementTypeStrategy : IStrategy
 
         // With no known format but a source value that parses as a date, the calendar is driven
         // once and the format is inferred from the input's resulting text.
-        if (dateTimeFormat is null && context.Matching.SourceElement.TryGetValueAsDatetime(formatInfo: null, out var parseResult))
+        if (dateTimeFormat is null && context.Matching.SourceElement.TryGetValueAsDatetime(fallbackFormat: null, out var parseResult))
         {
-            if (!await _executionActionService.TryExecuteDatepickerUsingCalendarAsync(context, date: null, token))
+            if (!await _executionActionService.TryExecuteDatepickerUsingCalendarAsync(context, dateTime: null, token))
             {
                 return false;
             }
