@@ -344,11 +344,12 @@ namespace UiPath.UIAutomationNext.Utils
 
 namespace UiPath.UIAutomationNext.Attributes
 {
-    /// <summary>A display name read from the resources.</summary>
+    /// <summary>A display name read from the resources (here: the resource key itself).</summary>
     [AttributeUsage(AttributeTargets.All)]
-    public class LocalizedDisplayNameAttribute : Attribute
+    public class LocalizedDisplayNameAttribute : System.ComponentModel.DisplayNameAttribute
     {
         public LocalizedDisplayNameAttribute(string resourceKey)
+            : base(resourceKey)
         {
             ResourceKey = resourceKey;
         }

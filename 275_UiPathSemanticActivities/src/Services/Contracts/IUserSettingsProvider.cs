@@ -5,5 +5,9 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     /// </summary>
     internal interface IUserSettingsProvider
     {
+        /// <summary>
+        /// The user's settings, or null when none are stored.
+        /// </summary>
+        Models.UserSettings UserSettings { get; }
     }
 }

@@ -1,0 +1,23 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+
+namespace UiPath.Shared.Extensions
+{
+    /// <summary>
+    /// Display names of enumeration values.
+    /// </summary>
+    internal static class EnumExtensions
+    {
+        /// <summary>
+        /// The display name that the value's display-name attribute gives, else the value's name.
+        /// </summary>
+        public static string GetDisplayName(this Enum value)
+        {
+            var name = value.ToString();
+            var field = value.GetType().GetField(name);
+            var attribute = field?.GetCustomAttributes(typeof(DisplayNameAttribute), false).OfType<DisplayNameAttribute>().FirstOrDefault();
+            return string.IsNullOrEmpty(attribute?.DisplayName) ? name : attribute.DisplayName;
+        }
+    }
+}
