@@ -50,6 +50,19 @@ namespace UiPath.Semantic.Activities.Services
             return null;
         }
 
+        public async Task<T> TryGetItemToSelectAsync<T>(T[] items, Func<T, string> getText, string sourceText, CancellationToken token)
+        {
+            if (items == null || items.Length == 0)
+            {
+                return default;
+            }
+
+            var texts = items.Select(getText).ToArray();
+            var match = await GetSemanticMatchAsync(new ValueMatchingRequest { Value = sourceText, Options = texts }, token);
+            var index = match == null ? -1 : Array.IndexOf(texts, match);
+            return index < 0 ? default : items[index];
+        }
+
         /// <summary>
         /// Null items in the list would throw on the comparisons after the first, and a null list
         /// throws before any comparison.

@@ -14,6 +14,12 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     {
         Task<string> GetSemanticMatchAsync(ValueMatchingRequest request, CancellationToken token);
 
+        /// <summary>
+        /// The item whose text (as the selector gives it) matches the source text, or the default
+        /// when none does.
+        /// </summary>
+        Task<T> TryGetItemToSelectAsync<T>(T[] items, Func<T, string> getText, string sourceText, CancellationToken token);
+
         string GetNonSemanticMatch(string toMatch, string[] items);
     }
 }
