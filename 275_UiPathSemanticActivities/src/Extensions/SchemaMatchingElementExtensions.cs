@@ -4,6 +4,11 @@ namespace UiPath.Semantic.Activities.Extensions
 {
     internal static class SchemaMatchingElementExtensions
     {
+        /// <summary>
+        /// Whether the field fills a table cell: its target element is part of a table.
+        /// </summary>
+        public static bool IsPartOfTable(this SchemaMatchingElement field) => field?.TargetElement?.IsPartOfTable() == true;
+
         public static SchemaMatchingElement? GetElementByTargetIdentifier(this IEnumerable<SchemaMatchingElement> elements, string? identifier)
         {
             // A null sequence gives null rather than throwing. When several elements share an

@@ -31,13 +31,13 @@ internal class MatchSchemaEntry
 
         return new MatchSchemaEntry
         {
-             Source = matching.SourceSchema.Elements.Select(e => new SchemaData(e.Key)).ToArray(),
-             Target = matching.TargetSchema.Elements.Select(e => new SchemaData(e.Key)).ToArray(),
+             Source = matching.SourceSchema.GetElements().Select(e => new SchemaData(e.Key)).ToArray(),
+             Target = matching.TargetSchema.GetElements().Select(e => new SchemaData(e.Key)).ToArray(),
              Mappings = matching.Mappings.Select(m => new SourceTargetMapping
              {
-                 Source = m.SourceKey,
-                 Transformation = matching.SourceSchema.Elements.FirstOrDefault(s => s.Key.Equals(m.SourceKey, StringComparison.InvariantCultureIgnoreCase))?.Transformation,
-                 Target = m.TargetKey
+                 Source = m.SourceElement?.Key,
+                 Transformation = matching.SourceSchema.GetElements().FirstOrDefault(s => s.Key.Equals(m.SourceElement?.Key, StringComparison.InvariantCultureIgnoreCase))?.Transformation,
+                 Target = m.TargetElement?.Key
              }).ToArray()
         };
     }

@@ -39,8 +39,8 @@ internal class Schema : IDisposable
     }
 
     public Schema(DetectionType type,
-        IEnumerable<SchemaElement>? elements,
-        IEnumerable<SchemaElementTable>? tables,
+        IEnumerable<SchemaElement>? elements = null,
+        IEnumerable<SchemaElementTable>? tables = null,
         IEnumerable<IRawElement>? rawElements = null) :
         this(new DetectionTypeData(type), elements, tables, rawElements)
     {
