@@ -23,8 +23,6 @@ namespace UiPath.Semantic.Activities.Models
 
         DynamicsFinance,
 
-        BambooHr,
-        /// <summary>A framework that the page reports but that none of the above is.</summary>
-        UnKnown
+        BambooHr
     }
 }

@@ -403,13 +403,13 @@ namespace UiPath.Semantic.Activities.Services
 
         private async Task FillElementByFramework(DOMCache cache, IDOMExtractorFramework frameworkHandler, CancellationToken token)
         {
-            //if framework is none or unknown, then return
-            if (frameworkHandler.Framework is DOMFrameworkType.None or DOMFrameworkType.UnKnown)
+            //if there is no handler for the page's framework, then return
+            if (frameworkHandler is null)
                 return;
 
             try
             {
-                await _domFrameworkService.FillElementsAsync(cache, token, frameworkHandler).ConfigureAwait(false);
+                await frameworkHandler.UpdateElementsAsync(cache, token).ConfigureAwait(false);
             }
             catch (Exception e)
             {
