@@ -372,9 +372,10 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
     }
 }
 
-namespace UiPath.UIAutomationNext.Contracts.ActivityActions
+namespace UiPath.UIAutomationNext.Models.ActivityActions
 {
     using UiPath.UIAutomationNext.Contracts;
+    using UiPath.UIAutomationNext.Contracts.ActivityActions;
 
     /// <summary>What every action needs.</summary>
     public abstract class ActionData : IActionData

@@ -21,6 +21,7 @@ using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Execution.Engine.Models;
 using UiPath.Semantic.Activities.Services.Js;
 using UiPath.UIAutomationNext.Contracts.ActivityActions;
+using UiPath.UIAutomationNext.Models.ActivityActions;
 using IExecutionContext = UiPath.Semantic.Activities.Execution.Engine.Contracts.IExecutionContext;
 
 namespace UiPath.Semantic.Activities.Execution.Services
