@@ -138,8 +138,8 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>Compares screen images.</summary>
     public interface IVisionService
     {
-        /// <summary>The area in which the two images differ, empty when they don't.</summary>
-        Rectangle GetDifferentPixels(Bitmap before, Bitmap after);
+        /// <summary>The points at which the two images differ (none when they don't).</summary>
+        Point[] GetDifferentPixels(Bitmap before, Bitmap after);
     }
 }
 
