@@ -48,11 +48,13 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<Dictionary<IUiNodeX, T>> GetAttributeAsync<T>(IEnumerable<IUiNodeX> nodes, UiNodeAttribute attribute);
 
+        Task<object> GetAttributeAsync(IUiNodeX node, string attributeName, bool throwOnError, TimeoutToken timeoutToken);
+
         NBrowserType GetBrowserType(IUiNodeX node);
 
         Task<Dictionary<IUiNodeX, Rectangle>> GetBulkPositionAsync(IEnumerable<IUiNodeX> nodes, bool includeShadowDom);
 
-        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds, CancellationToken token);
+        Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds = 0, CancellationToken cancellationToken = default);
 
         Rectangle? GetClippingRegion(IUiNodeX node);
 
@@ -70,7 +72,11 @@ namespace UiPath.UIAutomationNext.Contracts
 
         IUiNodeX GetParent(IUiNodeX node);
 
-        Rectangle? GetPosition(IUiNodeX node, bool captureOutOfScreen = true, bool ignoreClippingRegion = false);
+        /// <summary>Where the node is on the screen, or null when it can't be told.</summary>
+        Rectangle? GetPosition(IUiNodeX node);
+
+        /// <summary>Where the node is on the screen, empty when it can't be told.</summary>
+        Rectangle GetPosition(IUiNodeX node, bool captureOutOfScreen, bool ignoreClippingRegion = false);
 
         Rectangle? GetPositionWithRetry(IUiNodeX node);
 
@@ -220,6 +226,9 @@ namespace UiPath.UIAutomationNext.Models
         public string Selector { get; set; }
 
         public bool FindAll { get; set; }
+
+        /// <summary>How visible the matches must be; null leaves it to the search.</summary>
+        public NElementVisibility? Visibility { get; set; }
     }
 
     /// <summary>A selector, as the activities store it.</summary>
@@ -340,8 +349,8 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
         bool BringAppIntoView { get; }
     }
 
-    /// <summary>A screenshot taken.</summary>
-    public interface ITakeScreenshotResult
+    /// <summary>A screenshot taken; disposing it frees its image.</summary>
+    public interface ITakeScreenshotResult : IDisposable
     {
         Image Image { get; }
 

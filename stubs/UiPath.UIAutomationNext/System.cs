@@ -60,6 +60,68 @@ namespace System
             return items.Count == 0 ? default : items.OrderBy(keySelector).First();
         }
 
+        public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> source) where T : class =>
+            (source ?? Enumerable.Empty<T>()).Where(item => item != null);
+
+        /// <summary>Whether the two hold the same items, in any order, as the comparison tells.</summary>
+        public static bool ContentEquals<T>(this IEnumerable<T> first, IEnumerable<T> second, Func<T, T, bool> equals)
+        {
+            var left = (first ?? Enumerable.Empty<T>()).ToList();
+            var right = (second ?? Enumerable.Empty<T>()).ToList();
+            if (left.Count != right.Count)
+            {
+                return false;
+            }
+
+            foreach (var item in left)
+            {
+                var index = right.FindIndex(other => equals(item, other));
+                if (index < 0)
+                {
+                    return false;
+                }
+
+                right.RemoveAt(index);
+            }
+
+            return true;
+        }
+
+        /// <summary>The index of the first item that matches, or -1.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in source ?? Enumerable.Empty<T>())
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+
+                index++;
+            }
+
+            return -1;
+        }
+
+        public static bool Contains(this IEnumerable<string> source, string value, StringComparison comparison) =>
+            (source ?? Enumerable.Empty<string>()).Any(item => string.Equals(item, value, comparison));
+
+        /// <summary>Whether the smaller of the two is at least the given share of the larger.</summary>
+        public static bool IsSimilar(this int value, int other, double minimumShare)
+        {
+            var larger = Math.Max(Math.Abs(value), Math.Abs(other));
+            return larger == 0 || (double)Math.Min(Math.Abs(value), Math.Abs(other)) / larger >= minimumShare;
+        }
+
+        public static bool IsNullOrWhiteSpace(this string text) => string.IsNullOrWhiteSpace(text);
+
+        public static Task<string> ReadAsStringAsync(this System.Net.Http.HttpContent content, CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+            return content.ReadAsStringAsync();
+        }
+
         /// <summary>The only item that matches, or the default when none or more than one does.</summary>
         public static T SingleOrDefaultSafe<T>(this IEnumerable<T> source, Func<T, bool> predicate = null)
         {
@@ -137,17 +199,30 @@ namespace System
 
         public static Size Scale(this Size size, double factor) => new Size((int)Math.Round(size.Width * factor), (int)Math.Round(size.Height * factor));
 
-        /// <summary>Whether the two differ by no more than the tolerance (in pixels) on each side.</summary>
-        public static bool IsSimilar(this Rectangle rectangle, Rectangle other, int tolerance = 2) =>
-            Math.Abs(rectangle.Left - other.Left) <= tolerance && Math.Abs(rectangle.Top - other.Top) <= tolerance &&
-            Math.Abs(rectangle.Right - other.Right) <= tolerance && Math.Abs(rectangle.Bottom - other.Bottom) <= tolerance;
+        /// <summary>Whether the two cover nearly the same area: their intersection is at least the given share of their union.</summary>
+        public static bool IsSimilar(this Rectangle rectangle, Rectangle other, double minimumShare = 0.9)
+        {
+            var union = rectangle.UnionWith(other).Area();
+            return union == 0 ? rectangle == other : (double)Rectangle.Intersect(rectangle, other).Area() / union >= minimumShare;
+        }
 
         /// <summary>Whether at least the given share of the other rectangle's area lies inside this one.</summary>
-        public static bool Contains(this Rectangle rectangle, Rectangle other, double minimumShare)
+        public static bool Contains(this Rectangle rectangle, Rectangle other, double threshold)
         {
             var inside = Rectangle.Intersect(rectangle, other);
-            return other.Area() > 0 ? (double)inside.Area() / other.Area() >= minimumShare : rectangle.Contains(other.Location);
+            return other.Area() > 0 ? (double)inside.Area() / other.Area() >= threshold : rectangle.Contains(other.Location);
         }
+
+        /// <summary>Whether the two overlap by at least the given share of the smaller one's area.</summary>
+        public static bool Overlaps(this Rectangle rectangle, Rectangle other, double threshold)
+        {
+            var smaller = Math.Min(rectangle.Area(), other.Area());
+            return smaller > 0 && (double)Rectangle.Intersect(rectangle, other).Area() / smaller >= threshold;
+        }
+
+        /// <summary>Of the two candidates, the one whose area is nearer to this rectangle's area.</summary>
+        public static Rectangle ClosestByArea(this Rectangle rectangle, Rectangle first, Rectangle second) =>
+            Math.Abs(first.Area() - rectangle.Area()) <= Math.Abs(second.Area() - rectangle.Area()) ? first : second;
 
         public static double GetMegapixelsAsDouble(this Size size) => (double)size.Width * size.Height / 1_000_000d;
 
@@ -245,14 +320,67 @@ namespace System
         public static bool SupportsDateTimeDisabledSections(this NBrowserType browserType) =>
             browserType == NBrowserType.Chrome || browserType == NBrowserType.Edge;
 
+        // Positions.
+        /// <summary>The point of the rectangle that the position names.</summary>
+        public static Point From(this NPosition position, Rectangle rectangle)
+        {
+            switch (position)
+            {
+                case NPosition.TopLeft:
+                    return rectangle.Location;
+                case NPosition.Top:
+                    return new Point(rectangle.X + rectangle.Width / 2, rectangle.Y);
+                case NPosition.BottomLeft:
+                    return new Point(rectangle.X, rectangle.Bottom);
+                case NPosition.BottomRight:
+                    return new Point(rectangle.Right, rectangle.Bottom);
+                case NPosition.L:
+                    return new Point(rectangle.X, rectangle.Y + rectangle.Height / 2);
+                default:
+                    return rectangle.Center();
+            }
+        }
+
+        /// <summary>The element type that a computer-vision category stands for.</summary>
+        public static UIElementType ToUIElementType(this VisionCategoryType category)
+        {
+            switch (category)
+            {
+                case VisionCategoryType.Button:
+                    return UIElementType.Button;
+                case VisionCategoryType.Checkbox:
+                    return UIElementType.CheckBox;
+                case VisionCategoryType.Radiobutton:
+                    return UIElementType.RadioButton;
+                case VisionCategoryType.Combobox:
+                case VisionCategoryType.ComboboxArrow:
+                case VisionCategoryType.Dropdown:
+                    return UIElementType.Dropdown;
+                case VisionCategoryType.Input:
+                    return UIElementType.Input;
+                case VisionCategoryType.Image:
+                    return UIElementType.Image;
+                case VisionCategoryType.Table:
+                    return UIElementType.Table;
+                case VisionCategoryType.Text:
+                    return UIElementType.Text;
+                default:
+                    return UIElementType.Unknown;
+            }
+        }
+
         // Activities.
         /// <summary>A duration given in seconds, in milliseconds.</summary>
-        public static int GetAsMilliseconds(this InArgument<double> argument, ActivityContext context) =>
-            argument == null ? 0 : (int)Math.Round(argument.Get(context) * 1000);
+        public static int GetAsMilliseconds(this InArgument<double> argument, UiPath.UIAutomationNext.Activities.IActivityContextWrapper context) =>
+            argument == null ? 0 : (int)Math.Round(argument.Get(context.Context) * 1000);
+
+        /// <summary>The argument's value in the wrapped activity context.</summary>
+        public static T Get<T>(this InArgument<T> argument, UiPath.UIAutomationNext.Activities.IActivityContextWrapper context) =>
+            argument == null ? default : argument.Get(context.Context);
 
         // Tasks and exceptions.
         /// <summary>Writes the exception to the trace listeners at the given level.</summary>
-        public static void Trace(this Exception exception, TraceEventType eventType)
+        public static void Trace(this Exception exception, TraceEventType eventType = TraceEventType.Error)
         {
             if (exception != null)
             {

@@ -32,20 +32,10 @@ namespace UiPath.UIAutomationNext.Contracts
 
 
 
-    /// <summary>The UI driver's calls on applications.</summary>
-    public interface IDriverApplicationService { }
 
-    /// <summary>The signed-in user's access to the services of the platform.</summary>
-    public interface IAccessProviderService { }
 
-    /// <summary>The application windows of the desktop.</summary>
-    public interface IApplicationWindowsService { }
 
-    /// <summary>Extracts data (tables) from a node.</summary>
-    public interface IDataExtractionService { }
 
-    /// <summary>Parses the domain of a URL.</summary>
-    public interface IDomainParserService { }
 
     /// <summary>Reads the embedded resources of an assembly.</summary>
     public interface IEmbeddedResourceService
@@ -54,26 +44,12 @@ namespace UiPath.UIAutomationNext.Contracts
         string GetResourceText(UiPath.UIAutomationNext.Enums.EmbeddedResource resource);
     }
 
-    /// <summary>Watches the events of a node.</summary>
-    public interface IEventMonitor { }
 
-    /// <summary>Makes event monitors.</summary>
-    public interface IEventMonitorFactory { }
 
-    /// <summary>Helpers of the activities' execution.</summary>
-    public interface IExecutionUtilsService { }
 
-    /// <summary>The file system.</summary>
-    public interface IFileSystemService { }
 
-    /// <summary>Images: loading, cropping, encoding.</summary>
-    public interface IImageService { }
 
-    /// <summary>The computer-vision server's client.</summary>
-    public interface ICvClientService { }
 
-    /// <summary>The answer of a computer-vision analysis.</summary>
-    public interface ICvAnalysisResponse { }
 
 
 
@@ -112,25 +88,33 @@ namespace UiPath.UIAutomationNext.Contracts
 
             return (T)service.Value;
         }
+
+        public object Get(Type serviceType)
+        {
+            Lazy<object> service;
+            lock (_services)
+            {
+                if (!_services.TryGetValue(serviceType, out service))
+                {
+                    throw new InvalidOperationException($"No service is registered for {serviceType.Name}.");
+                }
+            }
+
+            return service.Value;
+        }
     }
 
     /// <summary>Gives the registered services.</summary>
     public interface IServiceResolver
     {
         T Get<T>() where T : class;
+
+        object Get(Type serviceType);
     }
 
-    /// <summary>Highlights a node on the screen.</summary>
-    public interface IUiHighlightService { }
 
-    /// <summary>Sends input to nodes.</summary>
-    public interface IUiInputService { }
 
-    /// <summary>Settings of the system that the UI driver uses.</summary>
-    public interface IUiSystemService { }
 
-    /// <summary>The vision service.</summary>
-    public interface IVisionService { }
 
 
 }
@@ -146,9 +130,6 @@ namespace UiPath.UIAutomationNext.Contracts.ActivityActions
 
 }
 
-namespace UiPath.UIAutomationNext.Models.ActivityActions
-{
-}
 
 namespace UiPath.UIAutomationNext.Models
 {
@@ -161,7 +142,6 @@ namespace UiPath.UIAutomationNext.Models
         public static readonly UiNodeAttribute Checked = new UiNodeAttribute("checked");
         public static readonly UiNodeAttribute Disabled = new UiNodeAttribute("disabled");
         public static readonly UiNodeAttribute DomExtractor = new UiNodeAttribute("domextractor");
-        public static readonly UiNodeAttribute From = new UiNodeAttribute("from");
         public static readonly UiNodeAttribute HtmlVisibleInnerText = new UiNodeAttribute("visibleinnertext");
         public static readonly UiNodeAttribute InnerText = new UiNodeAttribute("innertext");
         public static readonly UiNodeAttribute Name = new UiNodeAttribute("name");
@@ -179,6 +159,9 @@ namespace UiPath.UIAutomationNext.Models
         public static readonly UiNodeAttribute Url = new UiNodeAttribute("url");
         public static readonly UiNodeAttribute WindowHandle = new UiNodeAttribute("hwnd");
 
+        /// <summary>The attribute of the given name.</summary>
+        public static UiNodeAttribute From(string attributeName) => new UiNodeAttribute(attributeName);
+
         public UiNodeAttribute(string attributeName)
         {
             AttributeName = attributeName;
@@ -190,35 +173,67 @@ namespace UiPath.UIAutomationNext.Models
     }
 
 
-    /// <summary>A cache of the last values added, by key.</summary>
-    public class ConcurrentQueueCache<TKey, TValue> { }
-}
+    /// <summary>A thread-safe cache of the last values added, by key: past its capacity, the oldest key goes.</summary>
+    public class ConcurrentQueueCache<TKey, TValue>
+    {
+        private readonly object _lock = new object();
+        private readonly Dictionary<TKey, TValue> _values = new Dictionary<TKey, TValue>();
+        private readonly Queue<TKey> _order = new Queue<TKey>();
+        private readonly int _capacity;
 
-namespace UiPath.UIAutomationNext.Models.CV
-{
-    /// <summary>What the computer-vision server is asked to find.</summary>
-    public enum CvAnalysisType { None, UIControl, OCR, Ocr, Labels, ShapesAndText, Table, Tables }
+        public ConcurrentQueueCache(int capacity)
+        {
+            _capacity = Math.Max(1, capacity);
+        }
 
-    /// <summary>Who asks the computer-vision server.</summary>
-    public enum CVConsumer { Semantic }
+        public bool TryGetValue(TKey key, out TValue value)
+        {
+            lock (_lock)
+            {
+                return _values.TryGetValue(key, out value);
+            }
+        }
 
-    /// <summary>An element that the computer-vision server found.</summary>
-    public class CvElementData { }
+        /// <summary>Adds the value unless the key is there already.</summary>
+        public bool TryAdd(TKey key, TValue value)
+        {
+            lock (_lock)
+            {
+                if (_values.ContainsKey(key))
+                {
+                    return false;
+                }
 
-    /// <summary>The common part of the computer-vision elements.</summary>
-    public class CoreElementData { }
+                Add(key, value);
+                return true;
+            }
+        }
 
-    /// <summary>A table that the computer-vision server found.</summary>
-    public class CvTableData { }
+        public void AddOrUpdate(TKey key, TValue value)
+        {
+            lock (_lock)
+            {
+                if (_values.ContainsKey(key))
+                {
+                    _values[key] = value;
+                }
+                else
+                {
+                    Add(key, value);
+                }
+            }
+        }
 
-    /// <summary>A request to the computer-vision server.</summary>
-    public interface ICvAnalysisRequest { }
-
-    /// <summary>An image sent to the computer-vision server.</summary>
-    public class ImageData { }
-
-    /// <summary>The computer-vision server's address and settings.</summary>
-    public class ServerSettings { }
+        private void Add(TKey key, TValue value)
+        {
+            _values[key] = value;
+            _order.Enqueue(key);
+            while (_order.Count > _capacity)
+            {
+                _values.Remove(_order.Dequeue());
+            }
+        }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Models.ExtractData
@@ -226,8 +241,6 @@ namespace UiPath.UIAutomationNext.Models.ExtractData
     /// <summary>An attribute of an extracted column.</summary>
     public class ColumnAttribute { }
 
-    /// <summary>A column of a data source.</summary>
-    public interface IDataSourceColumn { }
 
     /// <summary>What an extraction extracts.</summary>
     public enum ExtractType { None, Table, List, Single }
@@ -238,17 +251,67 @@ namespace UiPath.UIAutomationNext.Models.ExtractData
 
 namespace UiPath.UIAutomationNext.API.Models
 {
-    /// <summary>A target application, as stored.</summary>
-    public class TargetAppDto { }
+    /// <summary>A target application, as stored: its browser, address and application name.</summary>
+    public class TargetAppDto
+    {
+        public UiPath.UIAutomationNext.Enums.NBrowserType BrowserType { get; set; }
 
-    /// <summary>A target with anchors, as stored.</summary>
-    public class TargetAnchorableDto { }
+        public string Url { get; set; }
+
+        public string Application { get; set; }
+    }
+
+    /// <summary>A target with anchors, as stored: its selectors.</summary>
+    public class TargetAnchorableDto
+    {
+        public string FullSelectorArgument { get; set; }
+
+        public string FuzzySelectorArgument { get; set; }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Services
 {
     /// <summary>A cached value that expires.</summary>
-    public interface ICacheWithExpiration { }
+    public interface ICacheWithExpiration
+    {
+        Task<object> GetAsync(CancellationToken token);
+    }
+
+    /// <summary>A value that its factory makes when it is first asked for, and makes again once it has expired.</summary>
+    public class CacheWithExpiration<T> : ICacheWithExpiration
+    {
+        private readonly Func<CancellationToken, Task<T>> _factory;
+        private readonly int _expirationMilliseconds;
+        private readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
+        private DateTime _expiresAt = DateTime.MinValue;
+        private T _value;
+
+        public CacheWithExpiration(Func<CancellationToken, Task<T>> factory, int expirationMilliseconds)
+        {
+            _factory = factory;
+            _expirationMilliseconds = expirationMilliseconds;
+        }
+
+        public async Task<object> GetAsync(CancellationToken token)
+        {
+            await _lock.WaitAsync(token).ConfigureAwait(false);
+            try
+            {
+                if (DateTime.UtcNow >= _expiresAt)
+                {
+                    _value = await _factory(token).ConfigureAwait(false);
+                    _expiresAt = DateTime.UtcNow.AddMilliseconds(_expirationMilliseconds);
+                }
+
+                return _value;
+            }
+            finally
+            {
+                _lock.Release();
+            }
+        }
+    }
 }
 
 
@@ -281,11 +344,12 @@ namespace UiPath.UIAutomationNext.Utils
 
 namespace UiPath.UIAutomationNext.Attributes
 {
-    /// <summary>A display name read from the resources.</summary>
+    /// <summary>A display name read from the resources (here: the resource key itself).</summary>
     [AttributeUsage(AttributeTargets.All)]
-    public class LocalizedDisplayNameAttribute : Attribute
+    public class LocalizedDisplayNameAttribute : System.ComponentModel.DisplayNameAttribute
     {
         public LocalizedDisplayNameAttribute(string resourceKey)
+            : base(resourceKey)
         {
             ResourceKey = resourceKey;
         }
@@ -320,8 +384,41 @@ namespace UiPath.UIAutomationNext.Attributes
 
 namespace UiPath.UIAutomationNext.Properties
 {
-    /// <summary>The library's message texts.</summary>
-    public static class UiPath_UIAutomationNext { }
+    /// <summary>The library's message texts (its own wording here).</summary>
+    public static class UiPath_UIAutomationNext
+    {
+        public static string DestinationNotAvailableExceptionMessage => "The destination of the data is no longer available.";
+
+        public static string DetectionTypeKeyValue => "key-value detection";
+
+        public static string DriverErrGetRectangle => "The position of the UI element could not be read.";
+
+        public static string ErrorGeneratingActivities => "The activities could not be generated: {0}";
+
+        public static string ExceptionFailedDependency => "The {0} service is not available right now.";
+
+        public static string ExceptionFailedDependencyWithRetryAfter => "The {0} service is not available right now; try again in {1}.";
+
+        public static string ExceptionNoTextExtracted => "No text could be extracted from the {0} input.";
+
+        public static string ExceptionRateLimitExceeded => "The {0} limit is reached; try again in {1}.";
+
+        public static string LimitComputerVision => "computer vision";
+
+        public static string LimitDocumentUnderstanding => "document understanding";
+
+        public static string LimitUnstructured => "unstructured data";
+
+        public static string PageNavigatedExceptionMessage => "The page navigated away while the data was being entered.";
+
+        public static string XDays => "{0} days";
+
+        public static string XHours => "{0} hours";
+
+        public static string XMinutes => "{0} minutes";
+
+        public static string XSeconds => "{0} seconds";
+    }
 }
 
 namespace UiPath.UIAutomationCore
@@ -336,7 +433,7 @@ namespace UiPath.UIAutomationCore
 
         public T Value { get; }
 
-        public static explicit operator Optional<T>(T value) => new Optional<T>(value);
+        public static implicit operator Optional<T>(T value) => new Optional<T>(value);
 
         public override string ToString() => Value?.ToString() ?? string.Empty;
     }

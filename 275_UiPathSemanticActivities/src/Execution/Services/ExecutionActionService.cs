@@ -21,6 +21,7 @@ using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Execution.Engine.Models;
 using UiPath.Semantic.Activities.Services.Js;
 using UiPath.UIAutomationNext.Contracts.ActivityActions;
+using UiPath.UIAutomationNext.Models.ActivityActions;
 using IExecutionContext = UiPath.Semantic.Activities.Execution.Engine.Contracts.IExecutionContext;
 
 namespace UiPath.Semantic.Activities.Execution.Services
@@ -98,7 +99,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
         public Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, CancellationToken token)
             => TypeAsync(context, value, options, NPosition.BottomRight, 0, token);
 
-        public async Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset, CancellationToken token)
+        public async Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset = 0, CancellationToken token = default)
         {
             try
             {
@@ -136,14 +137,16 @@ namespace UiPath.Semantic.Activities.Execution.Services
                 // Each chunk waits this long before the next is typed, and the wait also honors
                 // cancellation between chunks.
                 const int maxDelayMs = 10;
+                // SendWindowMessages types through window messages whatever the context's input method is.
+                var inputMethod = options.HasFlag(TypeOptions.SendWindowMessages) ? InputMethod.SendWindowMessages : context.InputMethod;
                 // Only Simulate and Hardware input are split into chunks of 500 characters, so a
                 // 1200-character value becomes three calls of 500, 500 and 200 characters. Other
                 // input methods always send the whole value in one call.
-                if (value.Length > TypeMaxTextLength && context.InputMethod is InputMethod.Simulate or InputMethod.Hardware)
+                if (value.Length > TypeMaxTextLength && inputMethod is InputMethod.Simulate or InputMethod.Hardware)
                 {
                     foreach (var chunk in value.Chunk(TypeMaxTextLength))
                     {
-                        var typeIntoData = context.TargetNode.GetTypeIntoData(context.InputMethod, chunk, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
+                        var typeIntoData = context.TargetNode.GetTypeIntoData(inputMethod, chunk, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
                         await _activityActionService.TypeIntoAsync(typeIntoData, token);
                         await Task.Delay(TimeSpan.FromMilliseconds(maxDelayMs), token);
                         token.ThrowIfCancellationRequested();
@@ -154,7 +157,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
                 }
                 else
                 {
-                    var typeIntoData = context.TargetNode.GetTypeIntoData(context.InputMethod, value, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
+                    var typeIntoData = context.TargetNode.GetTypeIntoData(inputMethod, value, emptyFieldMode, NClickMode.DoFallback, NPosition.BottomRight);
                     await _activityActionService.TypeIntoAsync(typeIntoData, token);
                 }
                 
@@ -576,7 +579,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
             return true;
         }
 
-        private void RefreshTargetIfNeeded(IExecutionContext context)
+        public void RefreshTargetIfNeeded(IExecutionContext context)
         {
             // If the target is no longer valid, the focused node replaces it. This can leave the
             // target null when nothing has focus.
@@ -615,7 +618,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
                     return new WebDropDownDetectionResult(runId, Array.Empty<string>(),false, true);
                 }
 
-                if (openResult == DropdownOpenResult.Fail)
+                if (openResult == DropdownOpenResult.Failed)
                 {
                     _logger?.Info?.Write("TryGetWebItemsAsync:: Failed to open dropdown.");
                     await _jsRunner.TryEndWebSelect(targetNode);
