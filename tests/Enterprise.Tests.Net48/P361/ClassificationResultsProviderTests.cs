@@ -8,6 +8,7 @@ using P361::UiPath.TorvaVio.Data.Contracts;
 using P361::UiPath.TorvaVio.Data.DocumentModel;
 using P361::UiPath.TorvaVio.Data.Extraction;
 using UiPath.DocumentProcessing.Contracts.Classification;
+using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
 using Xunit;
 
