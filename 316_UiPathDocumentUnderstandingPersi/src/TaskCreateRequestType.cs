@@ -21,12 +21,6 @@ namespace UiPath.DocumentUnderstanding.Persistence
         [EnumMember(Value = "DocumentValidationTask")]
         DocumentValidationTask,
         [EnumMember(Value = "DocumentClassificationTask")]
-        DocumentClassificationTask,
-
-        // The names that part 307's action activities use; they are sent as the same types.
-        [EnumMember(Value = "ExternalTask")]
-        External = ExternalTask,
-        [EnumMember(Value = "DocumentClassificationTask")]
-        Classification = DocumentClassificationTask
+        DocumentClassificationTask
     }
 }

@@ -143,7 +143,7 @@ namespace UiPath.IntelligentOCR.Activities
                     Title = actionTitle,
                     Priority = (TaskCreateRequestPriority)priority,
                     TaskCatalogName = catalog,
-                    Type = TaskCreateRequestType.Classification,
+                    Type = TaskCreateRequestType.DocumentClassificationTask,
                     Data = new DocumentClassificationData
                     {
                         Version = "1.1",

@@ -184,7 +184,7 @@ namespace UiPath.IntelligentOCR.Activities
                     Title = actionTitle,
                     Priority = (TaskCreateRequestPriority)priority,
                     TaskCatalogName = actionCatalog,
-                    Type = TaskCreateRequestType.External,
+                    Type = TaskCreateRequestType.ExternalTask,
                     Data = new OrchestratorDocumentValidationData()
                     {
                         Version = "1.2",
