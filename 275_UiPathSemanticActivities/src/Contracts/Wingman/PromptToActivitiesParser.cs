@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using static UiPath.Semantic.Activities.Contracts.Wingman.PromptToActivitiesGeneratorService;
 
 namespace UiPath.Semantic.Activities.Contracts.Wingman;
@@ -78,6 +79,26 @@ internal static class PromptToActivitiesParser
         // With no variables matched this still yields string.Format("text", ) with an empty
         // argument list.
         return $"string.Format(\"{finalExpression}\", {string.Join(", ", placeholders.Select(x => x.Expression))})";
+    }
+
+    /// <summary>
+    /// Reads the steps of the service's answer: a JSON array of steps (at the root, or as the
+    /// answer's first array) whose fields name the parts of a step in the service's snake case
+    /// (description, method, method_type, id, variable, default_value).
+    /// </summary>
+    public static StepAction[] ParseResponse(string content)
+    {
+        var token = JToken.Parse(content);
+        var steps = token as JArray ?? token.Children<JProperty>().Select(p => p.Value).OfType<JArray>().FirstOrDefault() ?? new JArray();
+        return steps.OfType<JObject>()
+            .Select(step => ParseStepAction(
+                (string?)step["description"],
+                (string?)step["method"],
+                (string?)step["method_type"],
+                (int?)step["id"],
+                (string?)step["variable"],
+                (string?)step["default_value"]))
+            .ToArray();
     }
 
     private static StepAction ParseStepAction(string description, string method, string methodType, int? id, string variable, string defaultValue)
