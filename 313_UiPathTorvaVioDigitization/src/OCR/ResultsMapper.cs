@@ -3,9 +3,7 @@ using System.Collections.Immutable;
 using System.Drawing;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts;
-using UiPath.TorvaVio.Data.ContentStructure;
 using UiPath.TorvaVio.Digitization.PDF.Tables;
-using UiPath.TorvaVio.Digitization.PDF.Text;
 using UiPath.TorvaVio.Digitization.Tokenization;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
@@ -56,7 +54,7 @@ namespace UiPath.TorvaVio.Digitization.OCR
             {
                 return TokenContext.None;
             }
-            return cache.GetContext(string.Empty, ocrContext.FontSize, ocrContext.FontStyle, ocrContext.Rotation);
+            return cache.GetContext(string.Empty, ocrContext.FontSize, (UiPath.TorvaVio.Data.DocumentModel.FontStyle)ocrContext.FontStyle, ocrContext.Rotation);
         }
     }
 }

@@ -19,7 +19,6 @@ using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.IntelligentOCR.Activities.DataExtraction.Validation;
 using UiPath.IntelligentOCR.Activities.DocumentClassification.Metrics;
 using UiPath.IntelligentOCR.Activities.DocumentClassification.TaxonomyMappings;
-using UiPath.IntelligentOCR.Activities.Presentation.DocumentClassification;
 using UiPath.IntelligentOCR.Activities.Prerequisites;
 using UiPath.IntelligentOCR.Activities.Properties;
 using UiPath.TorvaVio.Data.DocumentModel;
@@ -323,7 +322,7 @@ namespace UiPath.IntelligentOCR.Activities.DocumentClassification
             // Design-time check against the cached taxonomy file, separate from the run-time check
             // against the Taxonomy argument.
             UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy cachedTaxonomy = _fileTaxonomyProvider.GetCachedTaxonomy();
-            if (!TaxonomyConfigurationValidator.IsValid(taxonomyClassificationConfiguration, cachedTaxonomy, activityName: UiPath_IntelligentOCR_Activities.ClassifyDocumentScopeDisplayName, out string message))
+            if (!TaxonomyConfigurationValidator.IsValid(taxonomyClassificationConfiguration, cachedTaxonomy, scopeName: UiPath_IntelligentOCR_Activities.ClassifyDocumentScopeDisplayName, out string message))
             {
                 metadata.AddValidationError(message);
             }
