@@ -35,7 +35,7 @@ internal class DataTableDetectionData : IDetectionData
         {
             // Null cells also become "N/A".
             var value = dataRow != null ? dataRow[column]?.ToString() ?? "N/A" : "N/A";
-            result.Add(new SchemaElement(column.Caption ?? column.ColumnName, value, Rectangle.Empty, new RawDataTableElement(column.ColumnName, value)));
+            result.Add(new SchemaElement(column.Caption ?? column.ColumnName) { Value = value, Bounds = Rectangle.Empty, RawElement = new RawDataTableElement(column.ColumnName, value) });
         }
         
         return result.ToArray();

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using UiPath.Semantic.Activities.Extensions;
 
 namespace UiPath.Semantic.Activities.Models;
 

@@ -55,6 +55,11 @@ namespace UiPath.Semantic.Activities.Services.Contracts
 
         Task<TopLayerResult[]> GetTopLayerAsync(IUiNodeX rootNode, string sessionId);
 
+        /// <summary>
+        /// The label of the node as the page tells it, or null when the script finds none.
+        /// </summary>
+        Task<AutoAnchorResult> DetectAutoAnchor(IUiNodeX node, string sessionId);
+
         Task<string> TryBeginWebSelect(IUiNodeX targetNode, bool useDetectionByLayout);
 
         Task<string[]> TryEndWebSelect(IUiNodeX targetNode);

@@ -215,6 +215,14 @@ namespace UiPath.Semantic.Activities.Services.Js
                 new { markChildren });
         }
 
+        public async Task<AutoAnchorResult> DetectAutoAnchor(IUiNodeX node, string sessionId)
+        {
+            return await RunJs<AutoAnchorResult>(
+                node,
+                "detectAutoAnchor",
+                new { sessionId });
+        }
+
         public async Task<TopLayerResult[]> GetTopLayerAsync(
             IUiNodeX rootNode,
             string sessionId)
