@@ -55,7 +55,7 @@ namespace UiPath.Semantic.Activities.Services
                         Value = e.DOMElement.Text,
                         RawElement = e,
                         RawLabel = e.Anchor,
-                        DateTimeFormat = GetSchemaElementDateFormat(e),
+                        DateFormat = GetSchemaElementDateFormat(e),
                         Bounds = e.Area.OffsetWith(areaOffset),
                     };
 
