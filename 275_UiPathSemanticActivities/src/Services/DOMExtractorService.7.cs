@@ -121,7 +121,7 @@ internal partial class DOMExtractorService : IDOMExtractorService
         // typing so both can use them.
         if (request.RecoveryCache?.ElementDefinitions != null)
         {
-            request.RecoveryCache.ElementDefinitions.ForEach(cache.AddElementDefinition);
+            request.RecoveryCache.ElementDefinitions.ForEach(definition => cache.AddElementDefinition(definition));
             request.ProgressAction($"RecoveryCache.AddElementDefinition {sw.ElapsedMilliseconds}ms");
             sw.Restart();
         }

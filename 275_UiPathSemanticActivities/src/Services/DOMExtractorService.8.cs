@@ -143,7 +143,7 @@ namespace UiPath.Semantic.Activities.Services {
                 if (!_driverService.GetClippingRegion(request.IndicateData.Node).IsNullOrEmpty()) {
                     var position = await _driverAsyncService.GetPositionAsync(request.IndicateData.Node, false, true);
                     if (position is { IsEmpty: false }) {
-                        elements = elements.Where(e => position.Value.Contains(e.Position)).ToArray();
+                        elements = elements.Where(e => position.Value.Contains(e.Area)).ToArray();
                     }
                 }
 
