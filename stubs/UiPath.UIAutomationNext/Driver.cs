@@ -134,7 +134,10 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<bool> IsBrowserAsync(IUiNodeX node);
 
-        /// <summary>Runs a script in the page of the node; gives what the script returned, as JSON.</summary>
+        /// <summary>
+        /// Runs a script in the page of the node, with the input (JSON, or null) as the script's variable
+        /// <c>input</c>; gives what the script returned, as JSON.
+        /// </summary>
         Task<string> InjectAndRunJsAsync(IUiNodeX node, string script, string input, UiInjectJsExecutionWorld executionWorld);
 
         Task<Dictionary<ISelectorData, UiNodeMatchesResponse>> MultiFindAsync(
