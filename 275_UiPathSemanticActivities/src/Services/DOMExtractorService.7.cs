@@ -126,7 +126,7 @@ internal partial class DOMExtractorService : IDOMExtractorService
             sw.Restart();
         }
 
-        await ExtractTablesAsync(cache, request, token);
+        await CollectTablesAsync(request, cache, token);
         
         request.ProgressAction($"CollectTablesAsync {sw.ElapsedMilliseconds}ms");
         sw.Restart();

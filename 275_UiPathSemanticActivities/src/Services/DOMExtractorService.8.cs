@@ -62,7 +62,7 @@ namespace UiPath.Semantic.Activities.Services {
                     var analysisRequest = new AnalysisRequest {
                         ProgressAction = UpdateDetectionSummary,
                         ExtractorConfig = dOMExtractorConfig,
-                        CVTask = GetCVElementsAsync(request, settings, handler),
+                        CVTask = GetCVDataAsync(request, settings, handler),
                         FrameworkType = type,
                         FrameworkHandler = handler,
                         EnableAutoAnchors = settings.EnableAutoAnchors,

@@ -115,66 +115,6 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         #region Get Elements
-        private async Task<DOMCVData> GetCVElementsAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, IDOMExtractorFramework domExtractorFramework)
-        {
-            _logger.Info?.Write("Getting CV data ...");
-
-            // Returns null when screen analysis is disabled or the CV service returns nothing.
-            // Callers must handle a null result.
-            if (!settings.ComputerVision.ScreenAnalysisEnabled)
-            {
-                return null;
-            }
-            var domCVData = await _computerVisionService.GetCVDataAsync(request.Tree, settings.ComputerVision).ConfigureAwait(false);
-
-            if (domCVData is null)
-            {
-                return null;
-            }
-
-            _logger.Info?.Write($"Received CV data: {domCVData.Elements.Count} OCR elements, {domCVData.Controls.Count} CV controls ({domCVData.Controls.Count(f => f.Verified)} verified)");
-
-            // Only verified controls are checked for unexpected types, and that result is used
-            // only for logging.
-            var verifiedControls = domCVData.Controls.Where(f => f.Verified).ToArray();
-            var invalidType = verifiedControls.Where(e => e.CvType is not (CVControlType.Button or CVControlType.RadioButton or CVControlType.CheckBox)).ToArray();
-            if (invalidType.Any())
-            {
-                _logger.Verbose?.Write($"Verified CV elements with invalid type: {JsonConvert.SerializeObject(invalidType, UiPath.Semantic.Activities.Models.DOMSettings.BatchSerializerSettings)}");
-            }
-
-            // The geometric hierarchy built from the OCR elements is also returned, so callers do
-            // not need to rebuild it.
-            var geometric = domCVData.Elements.GetGeometricHierarchy();
-            var result = geometric
-                .Select(e =>
-                {
-                    // A text is paired with the first CV control that satisfies any one of three
-                    // tests: the text matches the framework's common options, the text equals the
-                    // control caption ignoring case, or the two centers are closer than 0.0001
-                    // points. Texts with no such control are dropped by the Where below. The
-                    // candidates are all controls, not only the verified ones.
-                    var child = domCVData.Controls.FirstOrDefault(f => e.Text.IndexOfAny(domExtractorFramework.CommonOptions ?? new List<string>()) >= 0
-                        || e.Text.Equals(f.Caption.Text, StringComparison.OrdinalIgnoreCase)
-                        || Math.Abs(f.Caption.Center.DistanceInPoints(e.Center)) < 0.0001);
-                    return (Parent: e, Child: child);
-                })
-                .Where(f => f.Child != null)
-                .Select(e => new DOMWebElement(e.Parent, e.Child))
-                .ToList();
-
-            _logger.Trace?.Write($"Received computer vision control pairs of text and image widget: {JsonConvert.SerializeObject(result, UiPath.Semantic.Activities.Models.DOMSettings.BatchSerializerSettings)}.");
-
-            return new DOMCVData(
-                domCVData.Elements,
-                domCVData.Controls,
-                result,
-                geometric)
-            {
-                PdfImageRectangle = domCVData.PdfImageRectangle
-            };
-        }
-
         private async Task<(IUiNodeX Parent, TopLayerResult Child)[]> GetTopLayerNodesAsync(IUiNodeX rootNode, TopLayerResult[] layers, string sessionId)
         {
             if (rootNode is null)
