@@ -127,7 +127,10 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             using var webRequestMonitor = new WebRequestsMonitorScope(_driverBrowserService, context.TargetApp);
             // The web-select run has to begin before opening so the script can record items as
             // they appear. TryEndWebSelect below is reached even if opening fails.
-            var runId = await _jsRunner.TryBeginWebSelect(context.TargetNode);
+            // Combo boxes are detected by layout; a field with no stored form element type is an
+            // input.
+            var isComboBox = context.TypedBag.Get("FormElementType", FormElementType.Input) == FormElementType.Dropdown;
+            var runId = await _jsRunner.TryBeginWebSelect(context.TargetNode, isComboBox);
             string[] items = null;
 
             var opened = await OpenDropdownAsync(context, token);
@@ -137,11 +140,12 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
             var targetNode = context.TargetNode;
 
+            // A web request seen while the items load marks the list as lazily loaded.
+            var isWebRequestDetected = false;
             if (opened)
             {
                 var minTimeoutMs = _config.Web.DropdownMinLoadingTimeoutMs;
                 var maxTimeoutMs = _config.Web.DropdownMaxLoadingTimeoutMs;
-                var isWebRequestDetected = false;
                 var stopwatch = Stopwatch.StartNew();
 
                 // Polls until the condition holds or maxTimeoutMs runs out. It keeps going while
@@ -181,7 +185,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             // did not open.
             items = await _jsRunner.TryEndWebSelect(targetNode);
 
-            return new WebDropDownDetectionResult(runId, items);
+            return new WebDropDownDetectionResult(runId, items, isWebRequestDetected, false);
         }
 
         private async Task<bool> HasExactMatchAsync(IUiNodeX targetNode, string valueToMatch)
