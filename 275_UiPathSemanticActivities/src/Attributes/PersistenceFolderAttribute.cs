@@ -26,3 +26,22 @@ internal class PersistenceFolderAttribute : Attribute
     /// </summary>
     public PersistenceBaseFolder BaseFolder { get; }
 }
+
+// Another version's enum (Solution, Common): this version's PersistenceBaseFolder (Root, Debug, Cache) stands in PersistenceBaseFolder.cs.
+#if DOM_OTHER_VERSION
+/// <summary>
+/// Available base folders for the <see cref="PersistenceFolderAttribute"/>.
+/// </summary>
+internal enum PersistenceBaseFolder
+{
+    /// <summary>
+    /// A specific folder in the sandboxed environment used by the current solution.
+    /// </summary>
+    Solution,
+
+    /// <summary>
+    /// A persistence folder that is available for all the solutions.
+    /// </summary>
+    Common,
+}
+#endif

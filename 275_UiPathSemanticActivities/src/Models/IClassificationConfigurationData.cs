@@ -4,6 +4,14 @@ using Newtonsoft.Json;
 
 namespace UiPath.Semantic.Activities.Models
 {
+    // A repeat of IConfigData, which IConfigData.cs declares the same.
+#if DOM_OTHER_VERSION
+    internal interface IConfigData
+    {
+        List<IConfigDataEntry> Entries { get; set; }
+    }
+#endif
+
     /// <summary>
     /// Exposes typed entries through the untyped interface; the interface setter drops entries not
     /// of TConfigDataEntry.

@@ -25,6 +25,7 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Logger;
 using UiPath.UiPathDom.Contracts;
 using UiPath.UiPathDom.Models;
+using DateTimeExtensions = UiPath.Semantic.Activities.Extensions.DateTimeExtensions;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 using UIElementType = UiPath.UIAutomationNext.Enums.UIElementType;
 using WebElementData = UiPath.Semantic.Activities.Services.Js.WebElementData;

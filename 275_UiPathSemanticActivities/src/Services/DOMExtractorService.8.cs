@@ -15,6 +15,7 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Models;
 using UiPath.UIAutomationNext.Services.Implementations.Browser;
 using UiPath.UIAutomationNext.Services.Implementations.Desktop;
+using ServerConfiguration = UiPath.Semantic.Activities.Models.ServerConfiguration;
 
 namespace UiPath.Semantic.Activities.Services {
     internal partial class DOMExtractorService : IDOMExtractorService {

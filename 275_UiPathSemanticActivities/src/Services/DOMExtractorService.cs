@@ -101,6 +101,30 @@ namespace UiPath.Semantic.Activities.Services
             return await GetSchemaAsync(request, c.DOMExtractor, token).ConfigureAwait(false);
         }
 
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
+        public async Task<Schema> GetSchemaAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, CancellationToken token)
+        {
+            _logger.Verbose?.Write($"Starting {nameof(GetSchemaAsync)} operation. Target: {request.Target}");
+
+            // This assigns the logger onto the settings object that was passed in, so the caller's
+            // instance is modified.
+            settings.Logger = _logger;
+
+            // The target node is checked before any analysis or driver work is started.
+            if (request.Target.Node is null)
+            {
+                throw new ArgumentNullException(nameof(request.Target.Node));
+            }
+            var analysis = await GetSchemaAnalysisAsync(request, settings, token).ConfigureAwait(false);
+            var schema = new Schema(analysis.Elements, analysis.Tree, analysis.TargetElement);
+            // Labels are prepared on the finished schema, so this must run after the Schema is
+            // constructed from the analysis.
+            await PrepareLabelsAsync(schema, request, settings, token).ConfigureAwait(false);
+            return schema;
+        }
+#endif
+
         private async Task<DOMFrameworkType> TryGetFrameworkAsync(IUiNodeX rootNode)
         {
             try
@@ -115,6 +139,69 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         #region Get Elements
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
+        private async Task<DOMCVData> GetCVElementsAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, IDOMExtractorFramework domExtractorFramework)
+        {
+            _logger.Info?.Write("Getting CV data ...");
+
+            // Returns null when screen analysis is disabled or the CV service returns nothing.
+            // Callers must handle a null result.
+            if (!settings.ComputerVision.ScreenAnalysisEnabled)
+            {
+                return null;
+            }
+            var domCVData = await _computerVisionService.GetCVDataAsync(request.Tree, settings.ComputerVision).ConfigureAwait(false);
+
+            if (domCVData is null)
+            {
+                return null;
+            }
+
+            _logger.Info?.Write($"Received CV data: {domCVData.Elements.Count} OCR elements, {domCVData.Controls.Count} CV controls ({domCVData.Controls.Count(f => f.Verified)} verified)");
+
+            // Only verified controls are checked for unexpected types, and that result is used
+            // only for logging.
+            var verifiedControls = domCVData.Controls.Where(f => f.Verified).ToArray();
+            var invalidType = verifiedControls.Where(e => e.CvType is not (CVControlType.Button or CVControlType.RadioButton or CVControlType.CheckBox)).ToArray();
+            if (invalidType.Any())
+            {
+                _logger.Verbose?.Write($"Verified CV elements with invalid type: {JsonConvert.SerializeObject(invalidType, UiPath.Semantic.Activities.Models.DOMSettings.BatchSerializerSettings)}");
+            }
+
+            // The geometric hierarchy built from the OCR elements is also returned, so callers do
+            // not need to rebuild it.
+            var geometric = domCVData.Elements.GetGeometricHierarchy();
+            var result = geometric
+                .Select(e =>
+                {
+                    // A text is paired with the first CV control that satisfies any one of three
+                    // tests: the text matches the framework's common options, the text equals the
+                    // control caption ignoring case, or the two centers are closer than 0.0001
+                    // points. Texts with no such control are dropped by the Where below. The
+                    // candidates are all controls, not only the verified ones.
+                    var child = domCVData.Controls.FirstOrDefault(f => e.Text.IndexOfAny(domExtractorFramework.CommonOptions ?? new List<string>()) >= 0
+                        || e.Text.Equals(f.Caption.Text, StringComparison.OrdinalIgnoreCase)
+                        || Math.Abs(f.Caption.Center.DistanceInPoints(e.Center)) < 0.0001);
+                    return (Parent: e, Child: child);
+                })
+                .Where(f => f.Child != null)
+                .Select(e => new DOMWebElement(e.Parent, e.Child))
+                .ToList();
+
+            _logger.Trace?.Write($"Received computer vision control pairs of text and image widget: {JsonConvert.SerializeObject(result, UiPath.Semantic.Activities.Models.DOMSettings.BatchSerializerSettings)}.");
+
+            return new DOMCVData(
+                domCVData.Elements,
+                domCVData.Controls,
+                result,
+                geometric)
+            {
+                PdfImageRectangle = domCVData.PdfImageRectangle
+            };
+        }
+#endif
+
         private async Task<(IUiNodeX Parent, TopLayerResult Child)[]> GetTopLayerNodesAsync(IUiNodeX rootNode, TopLayerResult[] layers, string sessionId)
         {
             if (rootNode is null)
@@ -139,6 +226,52 @@ namespace UiPath.Semantic.Activities.Services
 
             return pairs.ToArray();
         }
+
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
+        private async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
+        {
+            if (rootNode is null)
+            {
+                throw new ArgumentNullException(nameof(rootNode));
+            }
+
+            // The node passed for identify properties is only sent when at least one requested
+            // property needs it; otherwise null is passed.
+            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
+            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? rootNode : null, token).ConfigureAwait(false);
+
+            // Cached elements are refreshed through the driver so their properties match the
+            // current page state.
+            if (response?.cached is not null)
+            {
+                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
+            }
+
+            return response;
+        }
+
+        private async Task<AnalysisResponse> GetElementsFromTopLayerAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
+        {
+            if (rootNode is null)
+            {
+                throw new ArgumentNullException(nameof(rootNode));
+            }
+
+            // Identify properties are resolved against the element found by the request's target
+            // XPath, not against the root node.
+            var targetElement = await _driverService.FindAsync<IUiNodeX>(request.targetXpath).ConfigureAwait(false);
+            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
+            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? targetElement : null, token).ConfigureAwait(false);
+
+            if (response?.cached is not null)
+            {
+                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
+            }
+
+            return response;
+        }
+#endif
         #endregion
 
         private static DOMTree CreateDOMTree(Models.DOMRawUiNodeElement[] elements)
