@@ -66,6 +66,19 @@ namespace UiPath.Semantic.Activities.Extensions
                   or UiPath.UIAutomationNext.Enums.UIElementType.Checkbox
                   or UiPath.UIAutomationNext.Enums.UIElementType.Radio;
 
+        /// <summary>
+        /// Look-alikes: the same shape and styling (see EqualsForElementStructure).
+        /// </summary>
+        public static bool IsSimilar(this WebElementData e, WebElementData other) => e.EqualsForElementStructure(other);
+
+        /// <summary>
+        /// True when the element is of one of the given kinds: a listbox by its own look, or by the
+        /// element that represents it (the wrapper of a hidden native control, given first with
+        /// the element), a button or an input.
+        /// </summary>
+        public static bool TypeIn(this WebElementData e, Func<WebElementData, bool> isListbox, Func<WebElementData, WebElementData, bool> isRepresentedByListbox, Func<WebElementData, bool> isButton, Func<WebElementData, bool> isInput) =>
+            isListbox(e) || (e.IsRepresentedBy is not null && isRepresentedByListbox(e.IsRepresentedBy, e)) || isButton(e) || isInput(e);
+
         public static bool IsInputFile(this WebElementData e) => e.IsInputByTag() && "file".Equals(e?.Type, StringComparison.OrdinalIgnoreCase);
         public static bool IsGroupByRole(this WebElementData element)
         {

@@ -31,4 +31,7 @@ internal class DOMRawUiNodeElement : RawUiNodeElement
     public AutoAnchorType AnchorType { get; set; }
 
     public bool IsDateGroupRefElement { get; set; }
+
+    [JsonIgnore]
+    public bool IsRadioOrCheckbox => ElementType is UIAutomationNext.Enums.UIElementType.RadioButton or UIAutomationNext.Enums.UIElementType.Checkbox;
 }

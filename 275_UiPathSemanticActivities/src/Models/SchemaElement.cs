@@ -62,6 +62,16 @@ internal class SchemaElement : ISchemaElement
 
     public int ExecutionPriority { get; init; }
 
+    /// <summary>
+    /// Set when the element has no text anchor.
+    /// </summary>
+    public bool IsPlaceholder { get; init; }
+
+    /// <summary>
+    /// The checked state of a radio button or checkbox; null for other elements.
+    /// </summary>
+    public bool? IsChecked { get; set; }
+
     [JsonIgnore]
     public string[]? PossibleDateFormats { get; set; }
 
@@ -93,6 +103,8 @@ internal class SchemaElement : ISchemaElement
             KeyBounds = this.KeyBounds,
             PageIndex = this.PageIndex,
             ExecutionPriority = this.ExecutionPriority,
+            IsPlaceholder = this.IsPlaceholder,
+            IsChecked = this.IsChecked,
         };
     }
 

@@ -189,6 +189,8 @@ namespace UiPath.Semantic.Activities.Services
             }
         }
 
+        public ElementDefinition GetElementDefinition(WebElementData root) => GetElementDefinition(root, root.ElementType);
+
         public ElementDefinition GetElementDefinition(WebElementData root, UIElementType elementType)
         {
             var definition = new ElementDefinition
@@ -198,9 +200,36 @@ namespace UiPath.Semantic.Activities.Services
             };
 
             definition.InputElements = GetInputElements(definition.Root).ToArray();
+            definition.Structure = GetDefinitionStructure(definition);
 
             return definition;
         }
+
+        /// <summary>
+        /// How the definition's inputs are labelled: by a label element in the subtree, by their
+        /// own placeholder, or both (Any). None when it holds no input or neither labels them.
+        /// </summary>
+        private static DefinitionStructure GetDefinitionStructure(ElementDefinition definition)
+        {
+            if (definition.InputElements.IsNullOrEmpty())
+            {
+                return DefinitionStructure.None;
+            }
+
+            var hasLabel = GetStructureElements(definition.Root).Any(e => e.IsLabelByTag());
+            var hasPlaceholder = definition.InputElements.Any(e => !string.IsNullOrWhiteSpace(e.Placeholder));
+
+            return (hasLabel, hasPlaceholder) switch
+            {
+                (true, true) => DefinitionStructure.Any,
+                (true, false) => DefinitionStructure.LabelInput,
+                (false, true) => DefinitionStructure.InputWithPlaceholder,
+                _ => DefinitionStructure.None
+            };
+        }
+
+        private static IEnumerable<WebElementData> GetStructureElements(ElementStructure structure) =>
+            new[] { structure.Element }.Concat(structure.Children?.SelectMany(GetStructureElements) ?? Enumerable.Empty<WebElementData>());
 
         /// <summary>
         /// Builds the whole subtree recursively from the parent index. A leaf keeps Children null
@@ -250,6 +279,7 @@ namespace UiPath.Semantic.Activities.Services
         public UIElementType ElementType { get; set; }
         public ElementStructure Root { get; set; }
         public WebElementData[] InputElements { get; set; }
+        public DefinitionStructure Structure { get; set; }
 
         public override string ToString() => $"Type={ElementType}, Root={Root}";
 
@@ -321,6 +351,19 @@ namespace UiPath.Semantic.Activities.Services
                 return i1.Tag == i2.Tag && i1.Type == i2.Type && i1.AriaRole == i2.AriaRole;
             });
         }
+    }
+
+    /// <summary>
+    /// How a definition's inputs are labelled. Unknown for a definition whose structure was not
+    /// worked out (one recovered from a cache written without it).
+    /// </summary>
+    internal enum DefinitionStructure
+    {
+        Unknown,
+        None,
+        InputWithPlaceholder,
+        LabelInput,
+        Any
     }
 
     internal class ElementStructure

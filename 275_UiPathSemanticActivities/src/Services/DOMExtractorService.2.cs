@@ -52,7 +52,7 @@ namespace UiPath.Semantic.Activities.Services
                     {
                         Key = GetKey(e),
                         IsPlaceholder = string.IsNullOrWhiteSpace(e.TextAnchor),
-                        Value = e.DOMElement.Text,
+                        Value = e.Value,
                         RawElement = e,
                         RawLabel = e.Anchor,
                         DateFormat = GetSchemaElementDateFormat(e),
@@ -61,7 +61,7 @@ namespace UiPath.Semantic.Activities.Services
 
                     if (e.IsRadioOrCheckbox)
                     {
-                        schemaElement.IsChecked = e.DOMElement.IsChecked;
+                        schemaElement.IsChecked = e.DOMElement.IsSelected;
                     }
 
                     return schemaElement;

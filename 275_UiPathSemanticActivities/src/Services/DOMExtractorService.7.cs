@@ -20,6 +20,26 @@ namespace UiPath.Semantic.Activities.Services;
 
 internal partial class DOMExtractorService : IDOMExtractorService
 {
+    private readonly Func<DOMRawUiNodeElement, Dictionary<WebElementData, DOMRawUiNodeElement>, string> _retrieveElementOnIndexProcessor = GetTextOfRelatedElement;
+
+    /// <summary>
+    /// The text of the element's related element, looked up in the index of built elements: the
+    /// wrapper that represents it first, else the input that contains it; null when neither has
+    /// text.
+    /// </summary>
+    private static string GetTextOfRelatedElement(DOMRawUiNodeElement element, Dictionary<WebElementData, DOMRawUiNodeElement> elementsByWebElement)
+    {
+        foreach (var related in new[] { element.DOMElement?.IsRepresentedBy, element.DOMElement?.ContainedByInputElement })
+        {
+            if (related is not null && elementsByWebElement.TryGetValue(related, out var relatedElement) && relatedElement.Text is not null)
+            {
+                return relatedElement.Text;
+            }
+        }
+
+        return null;
+    }
+
     /// <summary>
     /// Builds the analysis for one document layer, then recurses into each qualifying iframe and
     /// merges the results. Throws DOMNoElementsDetectedException when either the script or the

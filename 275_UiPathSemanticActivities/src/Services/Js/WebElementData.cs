@@ -127,6 +127,14 @@ namespace UiPath.Semantic.Activities.Services.Js
         public bool IsEmptySize => EmptySize == 1;
         public bool IsHidden => Hidden == 1;
         public bool IsMultiSelect => MultiSelect == 1;
+        /// <summary>
+        /// An element whose size is its own: one the script did not flag as empty-sized.
+        /// </summary>
+        public bool IsStandardSize => !IsEmptySize;
+        /// <summary>
+        /// A listbox by role, or a select that shows its options as a list (multiple).
+        /// </summary>
+        public bool IsListbox => "listbox".Equals(AriaRole, StringComparison.OrdinalIgnoreCase) || "select".Equals(Tag, StringComparison.OrdinalIgnoreCase) && IsMultiSelect;
         public bool IsValidDateByValue => "1".Equals(ValidDateByValue);
         public bool IsSelected => Selected == 1;
         public bool IsRoot => Root == 1;
