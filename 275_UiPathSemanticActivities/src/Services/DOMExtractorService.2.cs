@@ -52,16 +52,16 @@ namespace UiPath.Semantic.Activities.Services
                     {
                         Key = GetKey(e),
                         IsPlaceholder = string.IsNullOrWhiteSpace(e.TextAnchor),
-                        Value = e.DOMElement.Text,
+                        Value = e.Value,
                         RawElement = e,
                         RawLabel = e.Anchor,
-                        DateTimeFormat = GetSchemaElementDateFormat(e),
+                        DateFormat = GetSchemaElementDateFormat(e),
                         Bounds = e.Area.OffsetWith(areaOffset),
                     };
 
                     if (e.IsRadioOrCheckbox)
                     {
-                        schemaElement.IsChecked = e.DOMElement.IsChecked;
+                        schemaElement.IsChecked = e.DOMElement.IsSelected;
                     }
 
                     return schemaElement;

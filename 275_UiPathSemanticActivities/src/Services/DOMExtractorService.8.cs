@@ -15,6 +15,7 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Models;
 using UiPath.UIAutomationNext.Services.Implementations.Browser;
 using UiPath.UIAutomationNext.Services.Implementations.Desktop;
+using ServerConfiguration = UiPath.Semantic.Activities.Models.ServerConfiguration;
 
 namespace UiPath.Semantic.Activities.Services {
     internal partial class DOMExtractorService : IDOMExtractorService {
@@ -62,7 +63,7 @@ namespace UiPath.Semantic.Activities.Services {
                     var analysisRequest = new AnalysisRequest {
                         ProgressAction = UpdateDetectionSummary,
                         ExtractorConfig = dOMExtractorConfig,
-                        CVTask = GetCVElementsAsync(request, settings, handler),
+                        CVTask = GetCVDataAsync(request, settings, handler),
                         FrameworkType = type,
                         FrameworkHandler = handler,
                         EnableAutoAnchors = settings.EnableAutoAnchors,
@@ -143,7 +144,7 @@ namespace UiPath.Semantic.Activities.Services {
                 if (!_driverService.GetClippingRegion(request.IndicateData.Node).IsNullOrEmpty()) {
                     var position = await _driverAsyncService.GetPositionAsync(request.IndicateData.Node, false, true);
                     if (position is { IsEmpty: false }) {
-                        elements = elements.Where(e => position.Value.Contains(e.Position)).ToArray();
+                        elements = elements.Where(e => position.Value.Contains(e.Area)).ToArray();
                     }
                 }
 

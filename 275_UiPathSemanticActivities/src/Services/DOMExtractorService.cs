@@ -101,6 +101,30 @@ namespace UiPath.Semantic.Activities.Services
             return await GetSchemaAsync(request, c.DOMExtractor, token).ConfigureAwait(false);
         }
 
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
+        public async Task<Schema> GetSchemaAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, CancellationToken token)
+        {
+            _logger.Verbose?.Write($"Starting {nameof(GetSchemaAsync)} operation. Target: {request.Target}");
+
+            // This assigns the logger onto the settings object that was passed in, so the caller's
+            // instance is modified.
+            settings.Logger = _logger;
+
+            // The target node is checked before any analysis or driver work is started.
+            if (request.Target.Node is null)
+            {
+                throw new ArgumentNullException(nameof(request.Target.Node));
+            }
+            var analysis = await GetSchemaAnalysisAsync(request, settings, token).ConfigureAwait(false);
+            var schema = new Schema(analysis.Elements, analysis.Tree, analysis.TargetElement);
+            // Labels are prepared on the finished schema, so this must run after the Schema is
+            // constructed from the analysis.
+            await PrepareLabelsAsync(schema, request, settings, token).ConfigureAwait(false);
+            return schema;
+        }
+#endif
+
         private async Task<DOMFrameworkType> TryGetFrameworkAsync(IUiNodeX rootNode)
         {
             try
@@ -115,6 +139,8 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         #region Get Elements
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
         private async Task<DOMCVData> GetCVElementsAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, IDOMExtractorFramework domExtractorFramework)
         {
             _logger.Info?.Write("Getting CV data ...");
@@ -174,6 +200,7 @@ namespace UiPath.Semantic.Activities.Services
                 PdfImageRectangle = domCVData.PdfImageRectangle
             };
         }
+#endif
 
         private async Task<(IUiNodeX Parent, TopLayerResult Child)[]> GetTopLayerNodesAsync(IUiNodeX rootNode, TopLayerResult[] layers, string sessionId)
         {
@@ -199,6 +226,52 @@ namespace UiPath.Semantic.Activities.Services
 
             return pairs.ToArray();
         }
+
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
+        private async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
+        {
+            if (rootNode is null)
+            {
+                throw new ArgumentNullException(nameof(rootNode));
+            }
+
+            // The node passed for identify properties is only sent when at least one requested
+            // property needs it; otherwise null is passed.
+            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
+            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? rootNode : null, token).ConfigureAwait(false);
+
+            // Cached elements are refreshed through the driver so their properties match the
+            // current page state.
+            if (response?.cached is not null)
+            {
+                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
+            }
+
+            return response;
+        }
+
+        private async Task<AnalysisResponse> GetElementsFromTopLayerAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
+        {
+            if (rootNode is null)
+            {
+                throw new ArgumentNullException(nameof(rootNode));
+            }
+
+            // Identify properties are resolved against the element found by the request's target
+            // XPath, not against the root node.
+            var targetElement = await _driverService.FindAsync<IUiNodeX>(request.targetXpath).ConfigureAwait(false);
+            var isIdentifyRelevant = request.properties.Any(IdentifyAnalysisPropertiesExtensions.IsIdentify);
+            var response = await _jsRunner.ExtractDataAsync(rootNode, request, _session, isIdentifyRelevant ? targetElement : null, token).ConfigureAwait(false);
+
+            if (response?.cached is not null)
+            {
+                await response.cached.RefreshElementProperties(_driverService).ConfigureAwait(false);
+            }
+
+            return response;
+        }
+#endif
         #endregion
 
         private static DOMTree CreateDOMTree(Models.DOMRawUiNodeElement[] elements)
