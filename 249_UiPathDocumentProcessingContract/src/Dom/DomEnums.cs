@@ -25,7 +25,11 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         PreformattedParagraph,
         Table,
         Header,
-        Footer
+        Footer,
+        Headline,
+        // Sections that part 313's tokenizer makes: running text and text read as plain text.
+        Flowing,
+        PlainText
     }
 
     /// <summary>

@@ -7,7 +7,19 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
     public enum ProcessingSource
     {
         Images,
+        Image = Images,
         BasicTextJson,
-        DocumentModelJson
+        DocumentModelJson,
+        // Where part 313's tokenizer took the text from: nowhere yet, a PDF's text layer, plain
+        // text, or OCR.
+        None,
+        Pdf,
+        PdfText = Pdf,
+        PlainText,
+        Ocr,
+        OCR = Ocr,
+        TextLayer = Pdf,
+        DigitalText = Pdf,
+        Unknown = None
     }
 }

@@ -13,9 +13,14 @@ namespace UiPath.DocumentProcessing.Contracts.Taxonomy
         Keyword,
         Set,
         Boolean,
+        Composite = 8,
         Table = 9,
         Internal,
         TableRow,
-        Lines
+        Lines,
+
+        // The same types under the names that part 307 uses.
+        Checkbox = Boolean,
+        Person = Name
     }
 }

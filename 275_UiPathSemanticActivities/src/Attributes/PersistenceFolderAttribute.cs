@@ -27,6 +27,8 @@ internal class PersistenceFolderAttribute : Attribute
     public PersistenceBaseFolder BaseFolder { get; }
 }
 
+// Another version's enum (Solution, Common): this version's PersistenceBaseFolder (Root, Debug, Cache) stands in PersistenceBaseFolder.cs.
+#if DOM_OTHER_VERSION
 /// <summary>
 /// Available base folders for the <see cref="PersistenceFolderAttribute"/>.
 /// </summary>
@@ -42,3 +44,4 @@ internal enum PersistenceBaseFolder
     /// </summary>
     Common,
 }
+#endif

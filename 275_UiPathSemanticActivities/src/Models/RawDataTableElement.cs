@@ -1,3 +1,6 @@
+using System.Drawing;
+using UiPath.UIAutomationNext.Enums;
+
 namespace UiPath.Semantic.Activities.Models;
 
 /// <summary>

@@ -20,6 +20,26 @@ namespace UiPath.Semantic.Activities.Services;
 
 internal partial class DOMExtractorService : IDOMExtractorService
 {
+    private readonly Func<DOMRawUiNodeElement, Dictionary<WebElementData, DOMRawUiNodeElement>, string> _retrieveElementOnIndexProcessor = GetTextOfRelatedElement;
+
+    /// <summary>
+    /// The text of the element's related element, looked up in the index of built elements: the
+    /// wrapper that represents it first, else the input that contains it; null when neither has
+    /// text.
+    /// </summary>
+    private static string GetTextOfRelatedElement(DOMRawUiNodeElement element, Dictionary<WebElementData, DOMRawUiNodeElement> elementsByWebElement)
+    {
+        foreach (var related in new[] { element.DOMElement?.IsRepresentedBy, element.DOMElement?.ContainedByInputElement })
+        {
+            if (related is not null && elementsByWebElement.TryGetValue(related, out var relatedElement) && relatedElement.Text is not null)
+            {
+                return relatedElement.Text;
+            }
+        }
+
+        return null;
+    }
+
     /// <summary>
     /// Builds the analysis for one document layer, then recurses into each qualifying iframe and
     /// merges the results. Throws DOMNoElementsDetectedException when either the script or the
@@ -121,12 +141,12 @@ internal partial class DOMExtractorService : IDOMExtractorService
         // typing so both can use them.
         if (request.RecoveryCache?.ElementDefinitions != null)
         {
-            request.RecoveryCache.ElementDefinitions.ForEach(cache.AddElementDefinition);
+            request.RecoveryCache.ElementDefinitions.ForEach(definition => cache.AddElementDefinition(definition));
             request.ProgressAction($"RecoveryCache.AddElementDefinition {sw.ElapsedMilliseconds}ms");
             sw.Restart();
         }
 
-        await ExtractTablesAsync(cache, request, token);
+        await CollectTablesAsync(request, cache, token);
         
         request.ProgressAction($"CollectTablesAsync {sw.ElapsedMilliseconds}ms");
         sw.Restart();

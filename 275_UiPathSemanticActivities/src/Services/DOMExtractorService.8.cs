@@ -33,13 +33,13 @@ namespace UiPath.Semantic.Activities.Services {
             }
 
             // Without a browser there is no DOM to read, so the result is null.
-            if (request.IndicateData.BrowserType == BrowserType.None)
+            if (request.IndicateData.BrowserType == NBrowserType.None)
                 return null;
 
 
             using var browserScope = _browserDebuggerScopeFactory.CreateScope();
             {
-                if (settings.EnableCVElementDetection && request.IndicateData.BrowserType != BrowserType.None && await browserScope.AttachAsync(request.IndicateData.Node, token) && browserScope.IsBannerVisible)
+                if (settings.EnableCVElementDetection && request.IndicateData.BrowserType != NBrowserType.None && await browserScope.AttachAsync(request.IndicateData.Node, token) && browserScope.IsBannerVisible)
                 {
                     await _computerVisionService.TryUpdateImageAsync(request.IndicateData, token);
                 }
@@ -63,7 +63,7 @@ namespace UiPath.Semantic.Activities.Services {
                     var analysisRequest = new AnalysisRequest {
                         ProgressAction = UpdateDetectionSummary,
                         ExtractorConfig = dOMExtractorConfig,
-                        CVTask = GetCVElementsAsync(request, settings, handler),
+                        CVTask = GetCVDataAsync(request, settings, handler),
                         FrameworkType = type,
                         FrameworkHandler = handler,
                         EnableAutoAnchors = settings.EnableAutoAnchors,
@@ -144,7 +144,7 @@ namespace UiPath.Semantic.Activities.Services {
                 if (!_driverService.GetClippingRegion(request.IndicateData.Node).IsNullOrEmpty()) {
                     var position = await _driverAsyncService.GetPositionAsync(request.IndicateData.Node, false, true);
                     if (position is { IsEmpty: false }) {
-                        elements = elements.Where(e => position.Value.Contains(e.Position)).ToArray();
+                        elements = elements.Where(e => position.Value.Contains(e.Area)).ToArray();
                     }
                 }
 

@@ -101,6 +101,8 @@ namespace UiPath.Semantic.Activities.Services
             return await GetSchemaAsync(request, c.DOMExtractor, token).ConfigureAwait(false);
         }
 
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
         public async Task<Schema> GetSchemaAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, CancellationToken token)
         {
             _logger.Verbose?.Write($"Starting {nameof(GetSchemaAsync)} operation. Target: {request.Target}");
@@ -121,6 +123,7 @@ namespace UiPath.Semantic.Activities.Services
             await PrepareLabelsAsync(schema, request, settings, token).ConfigureAwait(false);
             return schema;
         }
+#endif
 
         private async Task<DOMFrameworkType> TryGetFrameworkAsync(IUiNodeX rootNode)
         {
@@ -136,6 +139,8 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         #region Get Elements
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
         private async Task<DOMCVData> GetCVElementsAsync(ExtractDOMRequest request, UiPath.Semantic.Activities.Models.DOMSettings settings, IDOMExtractorFramework domExtractorFramework)
         {
             _logger.Info?.Write("Getting CV data ...");
@@ -195,6 +200,7 @@ namespace UiPath.Semantic.Activities.Services
                 PdfImageRectangle = domCVData.PdfImageRectangle
             };
         }
+#endif
 
         private async Task<(IUiNodeX Parent, TopLayerResult Child)[]> GetTopLayerNodesAsync(IUiNodeX rootNode, TopLayerResult[] layers, string sessionId)
         {
@@ -221,6 +227,8 @@ namespace UiPath.Semantic.Activities.Services
             return pairs.ToArray();
         }
 
+        // Another version's members (the same signatures stand in the other parts of this class); they call members this version lacks.
+#if DOM_OTHER_VERSION
         private async Task<AnalysisResponse> GetElementsAsync(IUiNodeX rootNode, AnalysisRequest request, CancellationToken token)
         {
             if (rootNode is null)
@@ -263,6 +271,7 @@ namespace UiPath.Semantic.Activities.Services
 
             return response;
         }
+#endif
         #endregion
 
         private static DOMTree CreateDOMTree(Models.DOMRawUiNodeElement[] elements)
@@ -467,13 +476,13 @@ namespace UiPath.Semantic.Activities.Services
 
         private async Task FillElementByFramework(DOMCache cache, IDOMExtractorFramework frameworkHandler, CancellationToken token)
         {
-            //if framework is none or unknown, then return
-            if (frameworkHandler.Framework is DOMFrameworkType.None or DOMFrameworkType.UnKnown)
+            //if there is no handler for the page's framework, then return
+            if (frameworkHandler is null)
                 return;
 
             try
             {
-                await _domFrameworkService.FillElementsAsync(cache, token, frameworkHandler).ConfigureAwait(false);
+                await frameworkHandler.UpdateElementsAsync(cache, token).ConfigureAwait(false);
             }
             catch (Exception e)
             {

@@ -28,6 +28,14 @@ internal class DOMExtractorWorkdayFramework : IDOMExtractorFramework
     }
 
     /// <summary>
+    /// Tables are not among this framework's features, so callers must not ask it for them.
+    /// </summary>
+    public Task ExtractTablesAsync(DOMCache cache, bool isSource, CancellationToken token)
+    {
+        throw new NotSupportedException();
+    }
+
+    /// <summary>
     /// Cancellation is checked after the config fetch and before each element, so a cancelled run
     /// may leave only some elements updated.
     /// </summary>
@@ -80,7 +88,7 @@ internal class DOMExtractorWorkdayFramework : IDOMExtractorFramework
         
         // Framework info is only set when a select type is given, so an existing FrameworkInfo is
         // kept otherwise.
-        if (workdayData.SelectType != WorkdayElementSelectType.None)
+        if (workdayData.SelectType != WorkdaySelectType.None)
         {
             el.FrameworkInfo = new WorkdayFrameworkInfo { SelectType = workdayData.SelectType };
         }

@@ -14,6 +14,7 @@ using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Models;
 using UiPath.UIAutomationNext.Services;
 using UiPath.UIAutomationNext.Utils;
+using UiPath.UIAutomationNext.Utilities;
 
 namespace UiPath.Semantic.Activities.Services;
 
@@ -186,7 +187,7 @@ internal class PdfViewerService : IPdfViewerService
                     // means "/12" gives 12, the first non-empty part.
                     if (value.Contains('/'))
                     {
-                        var numerator = value.Split('/', StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
+                        var numerator = value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                         if (!string.IsNullOrEmpty(numerator) && int.TryParse(numerator, out var parsedPageNumber))
                         {
                             pageIdx = parsedPageNumber;

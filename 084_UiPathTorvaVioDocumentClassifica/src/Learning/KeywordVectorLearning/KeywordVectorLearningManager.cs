@@ -65,7 +65,8 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning
                         document.DocumentId,
                         document.ContentType,
                         pages.Last().IndexInText + pages.Last().TextLength - pages.First().IndexInText,
-                        pages.ToImmutableArray()));
+                        pages.ToImmutableArray(),
+                        document.DocumentMetadata));
                 }
                 return apiResult;
             }
@@ -150,7 +151,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning
             var keywordVector = ComputeScoresForKeywordVector(documentTypeId, pages, filteredPages, ClassificationType.FullDocument,
                 minRelevantKeywords, existingVector);
 
-            var newLength = pages.GetLengthForPageRange();
+            long newLength = pages.GetLengthForPageRange();
 
             if (existingVector != null)
             {

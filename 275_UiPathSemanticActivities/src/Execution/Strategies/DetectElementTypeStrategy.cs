@@ -43,11 +43,11 @@ internal class DetectElementTypeStrategy : IStrategy
             case UIElementType.Row:
                 // A row is treated as a date picker when a date format is found, otherwise as a
                 // dropdown.
-                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.DateTimePicker : FormElementType.Dropdown);
+                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.Datepicker : FormElementType.Dropdown);
                 break;
             case UIElementType.ComboboxItem:
             case UIElementType.Item:
-                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.DateTimePicker : FormElementType.Text);
+                context.TypedBag.Set("FormElementType", await TryGetDateTimeFormatAsync(context, token) ? FormElementType.Datepicker : FormElementType.Input);
                 break;
             default:
                 // Any other element type throws rather than returning false.
@@ -91,9 +91,9 @@ internal class DetectElementTypeStrategy : IStrategy
 
         // With no known format but a source value that parses as a date, the calendar is driven
         // once and the format is inferred from the input's resulting text.
-        if (dateTimeFormat is null && context.Matching.SourceElement.TryGetValueAsDatetime(formatInfo: null, out var parseResult))
+        if (dateTimeFormat is null && context.Matching.SourceElement.TryGetValueAsDatetime(fallbackFormat: null, out var parseResult))
         {
-            if (!await _executionActionService.TryExecuteDatepickerUsingCalendarAsync(context, date: null, token))
+            if (!await _executionActionService.TryExecuteDatepickerUsingCalendarAsync(context, dateTime: null, token))
             {
                 return false;
             }

@@ -30,7 +30,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         private readonly ICVExtractorService _cvExtractorService;
         private readonly IDropDownDetectionService _dropDownDetectionService;
         private readonly IImageService _imageService;
-        private readonly IExecutionUtilsService _executionUtilsService;
+        private readonly IExecutionActionService _executionUtilsService;
         private readonly IDriverService _driverService;
         private readonly IActivityActionService _activityActionService;
         private readonly IConfigService _configService;
@@ -40,7 +40,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
             ICVExtractorService cvExtractorService,
             IDropDownDetectionService dropDownDetectionService,
             IImageService imageService,
-            IExecutionUtilsService executionUtilsService,
+            IExecutionActionService executionUtilsService,
             IDriverService driverService,
             IActivityActionService activityActionService,
             IConfigService configService,
@@ -102,7 +102,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 token.ThrowIfCancellationRequested();
 
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: Open dropdown");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: Open dropdown");
                 // A failure to open counts as "not applicable", so the caller can move on to
                 // another strategy.
                 if (!await _executionUtilsService.TryOpenDropDownAsync(context, token))
@@ -116,26 +116,26 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                 await _driverService.WaitForStablePositionAsync(context.TargetNode, token);
                 token.ThrowIfCancellationRequested();
 
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync BEFORE");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync BEFORE");
                 screenshotResult = await _activityActionService.TakeScreenshotAsync(screenshotData, token);
                 imgAfter = screenshotResult?.Image as Bitmap;
-                perfLogger.Info($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync AFTER");
+                perfLogger.Info?.Write($"{nameof(ExecuteAsync)} ::: TakeScreenshotAsync AFTER");
 
                 token.ThrowIfCancellationRequested();
 
                 if (imgAfter == null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to take dropdown screenshot after click");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to take dropdown screenshot after click");
                     return false;
                 }
 
-                perfLogger.Info("Detect options area");
+                perfLogger.Info?.Write("Detect options area");
                 // optionsArea is relative to the screenshot, not to the screen.
                 var optionsArea = await GetDropdownAreaAsync(imgBefore, imgAfter, context.Matching.TargetElement.Bounds, token);
 
                 if (optionsArea == Rectangle.Empty)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to detect drop-down options area");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to detect drop-down options area");
                     return false;
                 }
 
@@ -143,7 +143,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
                 // Converts to screen coordinates. For example, a screenshot taken at (100, 50) and
                 // an area at (10, 20) give (110, 70) on screen.
                 optionsAreaOnScreen.Offset(screenshotResult.ScreenshotArea.Location);
-                perfLogger.Info($"Detect options area - detected {optionsArea}");
+                perfLogger.Info?.Write($"Detect options area - detected {optionsArea}");
 
                 var optionsAreaNode = _driverService.GetNewNode();
 
@@ -162,14 +162,14 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 IWordInfo[] words = null;
 
-                perfLogger.Info("Crop options area for OCR");
+                perfLogger.Info?.Write("Crop options area for OCR");
                 // Cropping uses screenshot-relative coordinates, while the OCR request below gets
                 // screen coordinates for mapping words back to the screen.
                 imgOptions = _imageService.CropImage(imgAfter, optionsArea);
 
                 if (imgOptions == null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed to crop options area from drop-down");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed to crop options area from drop-down");
                     return false;
                 }
 
@@ -185,7 +185,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (words is null)
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
                     return false;
                 }
 
@@ -195,7 +195,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (!texts.Any())
                 {
-                    _logger.Info($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
+                    _logger.Info?.Write($"{nameof(ExecuteAsync)} ::: Failed OCR detection");
                     return false;
                 }
 
@@ -253,7 +253,7 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
         {
             try
             {
-                perfLogger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR start");
+                perfLogger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR start");
                 var words = await _cvExtractorService.GetWordsAsync(request, token);
 
                 if (token.IsCancellationRequested)
@@ -263,16 +263,16 @@ namespace UiPath.Semantic.Activities.Execution.Strategies
 
                 if (words is null || words.Length == 0)
                 {
-                    _logger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: Could not detect words from dropdown options image");
+                    _logger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: Could not detect words from dropdown options image");
                     return null;
                 }
 
-                perfLogger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR end");
+                perfLogger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: OCR end");
                 return words.ToArray();
             }
             catch
             {
-                _logger.Info($"{nameof(TryVisionDetectOptionsAsync)} ::: Error while detecting words from dropdown options image");
+                _logger.Info?.Write($"{nameof(TryVisionDetectOptionsAsync)} ::: Error while detecting words from dropdown options image");
                 return null;
             }
         }

@@ -141,9 +141,9 @@ namespace UiPath.IntelligentOCR.Activities
                 var taskCreateRequest = new TaskCreateRequest
                 {
                     Title = actionTitle,
-                    Priority = priority,
+                    Priority = (TaskCreateRequestPriority)priority,
                     TaskCatalogName = catalog,
-                    Type = TaskCreateRequestType.Classification,
+                    Type = TaskCreateRequestType.DocumentClassificationTask,
                     Data = new DocumentClassificationData
                     {
                         Version = "1.1",

@@ -26,6 +26,11 @@ internal interface IExecutionActionService
     Task TryClearFocusAsync(IExecutionContext context, CancellationToken token);
 
     /// <summary>
+    /// Replaces a target that is no longer valid with the focused node (null when nothing has focus).
+    /// </summary>
+    void RefreshTargetIfNeeded(IExecutionContext context);
+
+    /// <summary>
     /// The options flags select whether to click and clear before typing.
     /// </summary>
     Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, CancellationToken token);
@@ -33,7 +38,7 @@ internal interface IExecutionActionService
     /// <summary>
     /// Clicks at the position plus the offset before typing.
     /// </summary>
-    Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset, CancellationToken token);
+    Task<bool> TypeAsync(IExecutionContext context, string value, TypeOptions options, NPosition clickPosition, int offset = 0, CancellationToken token = default);
 
     /// <summary>
     /// Clicks the node with the given input method; returns false on failure.
@@ -70,5 +75,10 @@ internal enum TypeOptions
     None = 0,
     ClickBefore = 1,
     ClearBefore = 2,
-    All = 3
+    All = 3,
+
+    /// <summary>
+    /// Types through window messages, whatever the context's input method is.
+    /// </summary>
+    SendWindowMessages = 4
 }
