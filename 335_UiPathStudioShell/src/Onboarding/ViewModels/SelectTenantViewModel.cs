@@ -11,6 +11,7 @@ using UiPath.Studio.App.License;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Services.Platform;
+using Tenant = UiPath.Studio.Contracts.Services.Platform.Tenant;
 using UiPath.Studio.OnlineServices.Services;
 using UiPath.Studio.Shell.Licensing;
 using UiPath.Studio.Shell.LocalizationResources;

@@ -13,6 +13,7 @@ using UiPath.Studio.App.URL;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.OnlineServices.Services;
+using SignInParameters = UiPath.Studio.OnlineServices.Services.SignInParameters;
 using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shared.Utilities;
 using UiPath.Studio.Shell.Licensing;
