@@ -53,6 +53,20 @@ namespace UiPath.Service.Api
         public static ISettingsOperations Create() => RobotServiceProxy<ISettingsOperations>.Create();
     }
 
+    public static class StudioOperationsProxyFactory
+    {
+        /// <summary>
+        /// The studio's operations on the robot service (the agent's too, over the same connection); the
+        /// events are the service's callbacks.
+        /// </summary>
+        public static IStudioOperations Create(IStudioEvents events = null) => RobotServiceProxy<IStudioServiceOperations>.Create();
+    }
+
+    /// <summary>What the studio's proxy to the robot service answers.</summary>
+    public interface IStudioServiceOperations : IStudioOperations, IStudioAgentOperations
+    {
+    }
+
     public class RobotServiceProxy<T> : DispatchProxy
     {
         public static T Create() => DispatchProxy.Create<T, RobotServiceProxy<T>>();

@@ -17,7 +17,7 @@ namespace UiPath.Studio.ContractsImplementations
     /// and move events around them.
     /// </summary>
     public class ExtendedFileSystem : IExtendedFileSystem, IFileSystemAccessNotification, IFileSystemOperationsInfo,
-        IServiceRepository
+        IServiceRepository, IExtendedFileSystemBase
     {
         private readonly IServiceRepository _serviceRepository;
         private readonly FileSystemServiceSelector _serviceSelector;

@@ -73,6 +73,7 @@ namespace UiPath.Studio.App.ServiceLocator
                     registration.SingleInstance();
                     break;
                 case RegistrationType.ContextSpecificSingleton:
+                case RegistrationType.PerScope:
                     registration.InstancePerLifetimeScope();
                     break;
                 default:

@@ -1,3 +1,4 @@
+using System.Linq;
 using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.App.ServiceLocator
@@ -41,6 +42,37 @@ namespace UiPath.Studio.App.ServiceLocator
             {
                 serviceLocator.RegisterType<TInterface>(_ => default, registrationType);
             }
+        }
+
+        /// <summary>
+        /// Registers the implementation under a name: <see cref="ResolveNamed{TInterface}"/> with that name gives it.
+        /// </summary>
+        public static void RegisterNamedType<TInterface, TImplementation>(this IServiceLocator serviceLocator, string name, RegistrationType registrationType = RegistrationType.Singleton)
+            where TImplementation : TInterface
+        {
+            serviceLocator.RegisterType<TImplementation>(registrationType);
+            serviceLocator.RegisterInstance(new NamedRegistration<TInterface>(name, locator => locator.ResolveType<TImplementation>()));
+        }
+
+        /// <summary>The implementation registered under the name, the last one where several are; else the default.</summary>
+        public static TInterface ResolveNamed<TInterface>(this IServiceLocator serviceLocator, string name)
+        {
+            var registration = serviceLocator.ResolveType<System.Collections.Generic.IEnumerable<NamedRegistration<TInterface>>>()
+                .LastOrDefault(r => r.Name == name);
+            return registration == null ? default : registration.Resolve(serviceLocator);
+        }
+
+        public sealed class NamedRegistration<TInterface>
+        {
+            public NamedRegistration(string name, System.Func<IServiceLocator, TInterface> resolve)
+            {
+                Name = name;
+                Resolve = resolve;
+            }
+
+            public string Name { get; }
+
+            public System.Func<IServiceLocator, TInterface> Resolve { get; }
         }
     }
 }

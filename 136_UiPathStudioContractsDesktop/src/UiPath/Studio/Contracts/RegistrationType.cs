@@ -19,5 +19,8 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>A new instance each time it is asked for, as from a factory.</summary>
         Factory,
+
+        /// <summary>One instance per lifetime scope (the container or a child locator).</summary>
+        PerScope,
     }
 }

@@ -194,6 +194,15 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to The icon must be a web address or a file that exists..
+        /// </summary>
+        public static string Validation_IconNotFound {
+            get {
+                return ResourceManager.GetString("Validation_IconNotFound", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The name cannot be empty..
         /// </summary>
         public static string Validation_NameEmpty {

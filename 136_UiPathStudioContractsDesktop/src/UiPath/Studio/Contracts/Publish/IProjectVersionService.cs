@@ -1,0 +1,7 @@
+namespace UiPath.Studio.Contracts.Publish
+{
+    /// <summary>How a project kind's version moves on publish; registered once per kind, by name.</summary>
+    public interface IProjectVersionService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UiPath.Studio.Contracts.Configuration;
+
+namespace UiPath.Studio.App.Configuration
+{
+    public class AppConfiguration : IAppConfiguration
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UiPath.Studio.Contracts.EnvironmentSync;
+
+namespace UiPath.Studio.App.Desktop.EnvironmentSync
+{
+    public class CurrentDirectoryService : ICurrentDirectoryService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace UiPath.Studio.App.Desktop.MVVM.Services
+{
+    public class DispatcherFactory : IDispatcherFactory
+    {
+    }
+}

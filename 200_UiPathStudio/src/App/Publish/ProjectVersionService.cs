@@ -1,0 +1,9 @@
+using UiPath.Studio.Contracts.Publish;
+
+namespace UiPath.Studio.App.Publish
+{
+    /// <summary>The version rules that the process, library, objects and template kinds share.</summary>
+    public class ProjectVersionService : IProjectVersionService
+    {
+    }
+}

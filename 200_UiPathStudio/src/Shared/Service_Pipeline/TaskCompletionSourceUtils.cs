@@ -1,0 +1,6 @@
+namespace UiPath.Studio.Shared.Service_Pipeline
+{
+    public class TaskCompletionSourceUtils : ITaskCompletionSourceUtils
+    {
+    }
+}
