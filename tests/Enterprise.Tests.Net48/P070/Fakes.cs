@@ -8,6 +8,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.OnlineServices.Models;
 using UiPath.Studio.OnlineServices.Services;
+using SignInParameters = UiPath.Studio.OnlineServices.Services.SignInParameters;
 
 namespace Enterprise.Tests.P070
 {
