@@ -180,6 +180,9 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         GetEntitySet().Add(entity);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        // The completed unit stays current in this flow until it is disposed, so it is disposed
+        // before the after-hook, whose reads and writes then run outside its finished transaction.
+        uow.Dispose();
         await OnAfterCreate(entity, command);
         return entity;
     }
@@ -209,6 +212,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforeUpdate(entity, command);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterUpdate(entity, command);
         return entity;
     }
@@ -237,6 +241,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforePatch(entity, command, patch);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterPatch(entity, command, patch);
         return entity;
     }
@@ -266,6 +271,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforeDelete(entity, command);
         GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterDelete(entity, command);
     }
 
