@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Enterprise.Tests.P091;
 using Enterprise.Tests.P444;
@@ -107,7 +108,10 @@ internal sealed class TestManagementHost : IDisposable
         Provider = services.BuildServiceProvider();
 
         var db = Provider.GetRequiredService<TestManagementDbContext>();
-        db.Database.ExecuteSqlRaw(db.Database.GenerateCreateScript().Replace(FastGuid, SqliteGuid));
+        // an object id names a test case, requirement, test set... of its object type: the
+        // database holds no foreign key for it, the model's navigations aside
+        db.Database.ExecuteSqlRaw(Regex.Replace(db.Database.GenerateCreateScript().Replace(FastGuid, SqliteGuid),
+            @",\s*CONSTRAINT ""\w+"" FOREIGN KEY \(""ObjectId""\) REFERENCES ""\w+"" \(""\w+""\)( ON DELETE \w+( \w+)?)?", ""));
         var rbac = Provider.GetRequiredService<RbacDbContext>();
         rbac.Database.ExecuteSqlRaw(rbac.Database.GenerateCreateScript().Replace(RbacFastGuid, SqliteGuid));
         // the built-in project roles, as the migrations insert them
@@ -127,8 +131,8 @@ internal sealed class TestManagementHost : IDisposable
     /// <summary>
     /// The operation context of a request of the tenant by a signed-in, licensed user.
     /// </summary>
-    public IDisposable Request() =>
-        Get<IOperationContextAccessor>().SetScoped(c => c.WithTenant(Tenant, "acme")
+    public IDisposable Request(Guid? project = null) =>
+        Get<IOperationContextAccessor>().SetScoped(c => c.WithTenant(Tenant, "acme").WithProject(project)
             .WithUserContext(new UserContext { UserId = User, IdentityProviderId = IdentityUser, UserName = "ada", IsLicensed = true }));
 
     public void Dispose()
