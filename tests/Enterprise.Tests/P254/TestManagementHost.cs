@@ -102,7 +102,7 @@ internal sealed class TestManagementHost : IDisposable
                     Task.FromResult<IEnumerable<UserDto>>(new[] { Ada }.Where(u => ((IEnumerable<Guid>)args[0]).Contains(u.IdentityProviderId.Value) || ((IEnumerable<Guid>)args[0]).Contains(u.Id)).ToList()),
                 _ => throw new NotSupportedException(method.Name)
             }))
-            .AddSingleton(Refusing<ITmhTelemetry>());
+            .AddSingleton<ITmhTelemetry>(new ServiceFacadeTests.Telemetry());
         services.AddSingleton<IUnitOfWorkProvider>(s => new AttachmentTestHost.SqliteAppUnitOfWorkProvider(_connectionString, s.GetRequiredService<IContextPropertiesProvider>()));
         AddRefusingForUnregistered(services);
         Provider = services.BuildServiceProvider();

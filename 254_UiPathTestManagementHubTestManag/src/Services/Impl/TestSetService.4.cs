@@ -76,8 +76,9 @@ public partial class TestSetService : BaseEntityWithIdService<TestManagementDbCo
                 .Select(testCaseId => new TestSetTestCaseAssignmentEntity
                 {
                     TestSetId = testSetId,
-                    TestCaseId = testCaseId
-                });
+                    TestCaseId = testCaseId,
+                    ProjectId = testSetEntity.ProjectId
+                }.WithTenantId(_operationContextAccessor));
             if (entityAssignmentsToAdd.Any())
             {
                 testSetEntity.TestSetTestCaseAssignments.AddRange(entityAssignmentsToAdd);

@@ -286,7 +286,7 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
             var testSet = await GetTestSetEntityByIdAsync(testSetId, allowExternalEntity);
 
             var toAdd = testCaseIdsToAssign.Except(alreadyAssignedTestCaseIds)
-                .Select(testCaseId => new TestSetTestCaseAssignmentEntity { TestSetId = testSetId, TestCaseId = testCaseId, ProjectId = testSet.ProjectId })
+                .Select(testCaseId => new TestSetTestCaseAssignmentEntity { TestSetId = testSetId, TestCaseId = testCaseId, ProjectId = testSet.ProjectId }.WithTenantId(_operationContextAccessor))
                 .ToList();
             var assignments = GetDbContext().Set<TestSetTestCaseAssignmentEntity>();
             assignments.AddRange(toAdd);

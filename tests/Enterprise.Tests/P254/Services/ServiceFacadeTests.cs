@@ -146,7 +146,7 @@ public class ServiceFacadeTests
             .CreateFromTaskCaptureRecordingAsync(new CreateStepsFromTaskCaptureRecording { TestCaseId = testCaseId }));
     }
 
-    private sealed class Telemetry : ITmhTelemetry, ITelemetryContext
+    internal sealed class Telemetry : ITmhTelemetry, ITelemetryContext
     {
         public List<string> Events { get; } = new();
         public Dictionary<string, double> Tracked { get; } = new();
