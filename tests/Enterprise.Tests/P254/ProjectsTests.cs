@@ -5,6 +5,8 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Services;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Services;
+using UiPath.TestManagementHub.UserManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using Xunit;
 
 namespace Enterprise.Tests.P254;
@@ -33,5 +35,30 @@ public class ProjectsTests
 
         await Assert.ThrowsAsync<CustomDuplicateUniqueConstraintException>(() =>
             host.Get<IProjectService>().CreateAsync(new CreateProject { Name = "Payments", ProjectPrefix = "PAY" }));
+    }
+}
+
+public class ProjectRolesTests
+{
+    [Fact]
+    public async Task Assigned_roles_never_make_an_owner_and_a_transfer_moves_the_ownership_only()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var permissions = host.Get<IProjectPermissionService>();
+        var bob = new DirectoryUserDto { Identifier = TestManagementHost.Bob.IdentityProviderId.Value };
+
+        var failures = await permissions.AssignRolesAsync(new AssignRolesToUsersRequest { ProjectId = project, DirectoryUsers = new[] { bob }, RoleNames = new[] { "Project Owner", "Read Only" } });
+
+        Assert.Empty(failures);
+        Assert.False(await permissions.IsProjectOwnerAsync(project, bob.Identifier));
+        Assert.False(await permissions.IsProjectAccessible(project, bob.Identifier));
+
+        await permissions.TransferProjectOwnerAsync(new TransferOwnershipRequest { ProjectId = project, User = bob });
+
+        Assert.True(await permissions.IsProjectOwnerAsync(project, bob.Identifier));
+        Assert.False(await permissions.IsProjectOwnerAsync(project));
+        Assert.True(await permissions.IsProjectAccessible(project));
     }
 }

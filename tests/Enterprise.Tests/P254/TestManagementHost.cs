@@ -52,6 +52,8 @@ internal sealed class TestManagementHost : IDisposable
     public static readonly Guid User = Guid.NewGuid();
     public static readonly Guid IdentityUser = Guid.NewGuid();
     private static readonly UserDto Ada = new() { Id = User, UserName = "ada", IdentityProviderId = IdentityUser, IsActive = true };
+    /// <summary>A second user the user module knows.</summary>
+    public static readonly UserDto Bob = new() { Id = Guid.NewGuid(), UserName = "bob", IdentityProviderId = Guid.NewGuid(), IsActive = true };
 
     private readonly string _connectionString = $"Data Source=p254-{Guid.NewGuid()};Mode=Memory;Cache=Shared";
     private readonly string _rbacConnectionString = $"Data Source=p254-rbac-{Guid.NewGuid()};Mode=Memory;Cache=Shared";
@@ -97,11 +99,12 @@ internal sealed class TestManagementHost : IDisposable
             .AddSingleton<IRbacContext, RbacContext>()
             .AddSingleton(AttachmentTestHost.Fake<IUserService>((method, args) => method.Name switch
             {
-                nameof(IUserService.GetUserByIdAsync) when (Guid)args[0] == User => Task.FromResult(Ada),
+                nameof(IUserService.GetUserByIdAsync) => Task.FromResult(new[] { Ada, Bob }.Single(u => u.Id == (Guid)args[0])),
                 nameof(IUserService.GetMultipleUsersByIdentityProviderIdsAsync) or nameof(IUserService.GetMultipleUsersByIdsAsync) =>
-                    Task.FromResult<IEnumerable<UserDto>>(new[] { Ada }.Where(u => ((IEnumerable<Guid>)args[0]).Contains(u.IdentityProviderId.Value) || ((IEnumerable<Guid>)args[0]).Contains(u.Id)).ToList()),
+                    Task.FromResult<IEnumerable<UserDto>>(new[] { Ada, Bob }.Where(u => ((IEnumerable<Guid>)args[0]).Contains(u.IdentityProviderId.Value) || ((IEnumerable<Guid>)args[0]).Contains(u.Id)).ToList()),
                 _ => throw new NotSupportedException(method.Name)
             }))
+            .AddSingleton(Refusing<IUserAuthService>())
             .AddSingleton<ITmhTelemetry>(new ServiceFacadeTests.Telemetry());
         services.AddSingleton<IUnitOfWorkProvider>(s => new AttachmentTestHost.SqliteAppUnitOfWorkProvider(_connectionString, s.GetRequiredService<IContextPropertiesProvider>()));
         AddRefusingForUnregistered(services);
