@@ -117,12 +117,12 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         => _serviceUtilities.ServiceBus.Publish<TEvent>(_mapper.Map<TEvent>(source));
 
     /// <summary>
-    /// As above, with the mapped event completed by <paramref name="initialize"/> before it goes out.
+    /// As above, with the mapped event completed by <paramref name="initialize"/>, when one is given, before it goes out.
     /// </summary>
     protected Task PublishFromAsync<TEvent>(object source, Action<TEvent> initialize) where TEvent : IEvent
     {
         var evt = _mapper.Map<TEvent>(source);
-        initialize(evt);
+        initialize?.Invoke(evt);
         return _serviceUtilities.ServiceBus.Publish<TEvent>(evt);
     }
 

@@ -86,7 +86,8 @@ internal sealed class TestManagementHost : IDisposable
             RbacServiceSetup.AddMappingProfiles(mc);
             UiPath.TestManagementHub.UserManagement.UserManagementServiceProviderSetup.AddMappingProfiles(mc);
         });
-        TestManagementServiceProviderSetup.AddDbContext(services, new DbContextOptionsBuilder().UseSqlite(_connectionString).Options);
+        // the program's contexts load navigations lazily
+        TestManagementServiceProviderSetup.AddDbContext(services, new DbContextOptionsBuilder().UseSqlite(_connectionString).UseLazyLoadingProxies().Options);
         RbacServiceSetup.AddDbContext(services, new DbContextOptionsBuilder().UseSqlite(_rbacConnectionString).Options);
         RbacServiceSetup.AddRbacServices(services);
         services.AddHttpClient();
@@ -106,7 +107,7 @@ internal sealed class TestManagementHost : IDisposable
             }))
             .AddSingleton(Refusing<IUserAuthService>())
             .AddSingleton<ITmhTelemetry>(new ServiceFacadeTests.Telemetry());
-        services.AddSingleton<IUnitOfWorkProvider>(s => new AttachmentTestHost.SqliteAppUnitOfWorkProvider(_connectionString, s.GetRequiredService<IContextPropertiesProvider>()));
+        services.AddSingleton<IUnitOfWorkProvider>(s => new AttachmentTestHost.SqliteAppUnitOfWorkProvider(_connectionString, s.GetRequiredService<IContextPropertiesProvider>(), lazyLoading: true));
         AddRefusingForUnregistered(services);
         Provider = services.BuildServiceProvider();
 

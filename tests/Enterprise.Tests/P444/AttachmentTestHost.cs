@@ -126,30 +126,35 @@ internal sealed class AttachmentTestHost : IDisposable
     /// <summary>
     /// The program's unit of work, over this SQLite database instead of SQL Server.
     /// </summary>
-    internal sealed class SqliteAppUnitOfWorkProvider(string connectionString, IContextPropertiesProvider properties)
+    internal sealed class SqliteAppUnitOfWorkProvider(string connectionString, IContextPropertiesProvider properties, bool lazyLoading = false)
         : EFUnitOfWorkProvider(() => new DbTransactionStrategy())
     {
         public override IUnitOfWork Create(IUnitOfWorkOptions options = null) =>
-            new SqliteAppUnitOfWork(connectionString, properties, _transactionStrategyFactory(), options ?? DefaultOptions);
+            new SqliteAppUnitOfWork(connectionString, properties, _transactionStrategyFactory(), options ?? DefaultOptions, lazyLoading);
     }
 
     private sealed class SqliteAppUnitOfWork : AppUnitOfWork
     {
         private readonly IContextPropertiesProvider _properties;
+        private readonly bool _lazyLoading;
 
-        public SqliteAppUnitOfWork(string connectionString, IContextPropertiesProvider properties, ITransactionStrategy strategy, IUnitOfWorkOptions options)
+        public SqliteAppUnitOfWork(string connectionString, IContextPropertiesProvider properties, ITransactionStrategy strategy, IUnitOfWorkOptions options, bool lazyLoading)
             : base(connectionString, properties, strategy, options)
         {
             _properties = properties;
+            _lazyLoading = lazyLoading;
             if (this.IsTransactionOwner())
             {
                 UseConnectionData(new DbConnectionData(() => new SqliteConnection(connectionString)), connectionString);
             }
         }
 
-        protected override TDbContext CreateNewDbContext<TDbContext>(DbConnectionData dbConnectionData) =>
-            (TDbContext)Activator.CreateInstance(typeof(TDbContext), _properties,
-                new DbContextOptionsBuilder<TDbContext>().UseSqlite(dbConnectionData.Connection).Options);
+        protected override TDbContext CreateNewDbContext<TDbContext>(DbConnectionData dbConnectionData)
+        {
+            var builder = new DbContextOptionsBuilder<TDbContext>().UseSqlite(dbConnectionData.Connection);
+            return (TDbContext)Activator.CreateInstance(typeof(TDbContext), _properties,
+                (_lazyLoading ? builder.UseLazyLoadingProxies() : builder).Options);
+        }
     }
 
     private sealed class Listener<T> : IHandle<T> where T : IEvent
