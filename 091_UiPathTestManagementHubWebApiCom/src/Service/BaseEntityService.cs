@@ -117,12 +117,12 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         => _serviceUtilities.ServiceBus.Publish<TEvent>(_mapper.Map<TEvent>(source));
 
     /// <summary>
-    /// As above, with the mapped event completed by <paramref name="initialize"/> before it goes out.
+    /// As above, with the mapped event completed by <paramref name="initialize"/>, when one is given, before it goes out.
     /// </summary>
     protected Task PublishFromAsync<TEvent>(object source, Action<TEvent> initialize) where TEvent : IEvent
     {
         var evt = _mapper.Map<TEvent>(source);
-        initialize(evt);
+        initialize?.Invoke(evt);
         return _serviceUtilities.ServiceBus.Publish<TEvent>(evt);
     }
 
@@ -180,6 +180,9 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         GetEntitySet().Add(entity);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        // The completed unit stays current in this flow until it is disposed, so it is disposed
+        // before the after-hook, whose reads and writes then run outside its finished transaction.
+        uow.Dispose();
         await OnAfterCreate(entity, command);
         return entity;
     }
@@ -209,6 +212,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforeUpdate(entity, command);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterUpdate(entity, command);
         return entity;
     }
@@ -237,6 +241,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforePatch(entity, command, patch);
 
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterPatch(entity, command, patch);
         return entity;
     }
@@ -266,6 +271,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         await OnBeforeDelete(entity, command);
         GetEntitySet().Remove(entity);
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
+        uow.Dispose();
         await OnAfterDelete(entity, command);
     }
 
