@@ -19,7 +19,6 @@ using UiPath.Studio.Shell.Onboarding.Services;
 using UiPath.Studio.Shell.Onboarding.Views;
 using static UiPath.Shared.ExceptionMethods;
 using rs = UiPath.Studio.Shell.LocalizationResources.strings;
-using Tenant = UiPath.Studio.Contracts.Services.Platform.Tenant;
 
 namespace UiPath.Studio.Shell.Onboarding.ViewModels
 {

@@ -22,7 +22,6 @@ using UiPath.Studio.Shell.Onboarding.Services;
 using UiPath.Studio.Shell.Onboarding.Views;
 using UiPath.Studio.Shell.Oidc.Extensions;
 using UiPath.Studio.Shell.Onboarding.Utils;
-using SignInParameters = UiPath.Studio.OnlineServices.Services.SignInParameters;
 
 namespace UiPath.Studio.Shell.Onboarding.ViewModels
 {
