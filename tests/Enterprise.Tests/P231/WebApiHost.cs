@@ -9,6 +9,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Operations.Persistence;
 using UiPath.TestManagementHub.WebAPI;
@@ -81,6 +82,9 @@ internal sealed class WebApiHost
         }
 
         var args = values.Select(setting => $"--{setting.Key}={setting.Value}").ToArray();
+        // The program sets Json.NET's process-wide defaults at start-up; the other parts' tests in
+        // this process keep theirs (the P231 tests run apart, see WebApiProgramTests).
+        var jsonDefaults = JsonConvert.DefaultSettings;
         var host = Program.CreateHostBuilder(args)
             .ConfigureWebHost(web =>
             {
@@ -93,6 +97,7 @@ internal sealed class WebApiHost
             })
             .Build();
         await host.StartAsync();
+        JsonConvert.DefaultSettings = jsonDefaults;
         using (var context = host.Services.GetRequiredService<OperationsDbContext>())
         {
             context.Database.EnsureCreated();

@@ -21,6 +21,8 @@ using Xunit;
 
 namespace Enterprise.Tests.P231;
 
+[CollectionDefinition(nameof(WebApiProgramTests), DisableParallelization = true)]
+[Collection(nameof(WebApiProgramTests))]
 public class WebApiProgramTests
 {
     [Fact]
