@@ -6,11 +6,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.DocumentModel;
+using UiPath.TorvaVio.Digitization.OCR;
+using UiPath.TorvaVio.Digitization.PDF;
 using UiPath.TorvaVio.Digitization.Tokenization;
 using UiPath.TorvaVio.Digitization.Tokenization.Data;
+using UiPath.TorvaVio.Digitization.Tokenization.HeaderAndFooter;
+using UiPath.TorvaVio.Digitization.Tokenization.PlainText;
 using UiPath.TorvaVio.Digitization.Tokenization.Raw;
 using UiPath.TorvaVio.ImageProcessing;
 using UiPath.TorvaVio.OCR;
+using UiPath.TorvaVio.OCR.TableDetection;
 using UiPath.TorvaVio.Utils;
 
 namespace UiPath.TorvaVio.Digitization
@@ -48,6 +53,23 @@ namespace UiPath.TorvaVio.Digitization
             // Pages are produced lazily, so no page work starts until ProcessInternal advances
             // this enumerator.
             _pageTasksEnumerator = _contentTokenizer.GetTokenPages(_content, token).GetEnumerator();
+        }
+
+        /// <summary>
+        /// PDF, image and plain text content; the PDF tokenizer hands pages that need OCR to the OCR
+        /// tokenizer, and both find tables with the same OCR table detector.
+        /// </summary>
+        private IContentTokenizer CreateContentTokenizer()
+        {
+            var tableDetector = new OcrTableDetector();
+            var ocrTokenizer = new OcrTokenizer(_engine, tableDetector);
+            var tokenizers = new ITokenizer[]
+            {
+                new PdfTokenizer(ocrTokenizer, new OcrTableAnalyzer(tableDetector), _forceApplyOcr),
+                ocrTokenizer,
+                new PlainTextTokenizer(),
+            };
+            return new ContentTokenizer(tokenizers, new IPostProcessor[] { new HeaderAndFooterProcessor() });
         }
 
         public async Task<TokenizedDocument> DigitizeAsync()

@@ -278,12 +278,25 @@ namespace BitMiracle.Docotic.Pdf
     /// <summary>A font of the document.</summary>
     public sealed class PdfFont
     {
-        internal PdfFont(string name)
+        internal PdfFont(string name) : this(name, false, false)
+        {
+        }
+
+        internal PdfFont(string name, bool bold, bool italic)
         {
             Name = name;
+            Bold = bold;
+            Italic = italic;
         }
 
         public string Name { get; }
+
+        public bool Bold { get; }
+
+        public bool Italic { get; }
+
+        /// <summary>PDF fonts have no underline style (underlines are painted lines).</summary>
+        public bool Underline => false;
 
         /// <summary>
         /// Would drop the glyphs that no text uses. Subsetting an embedded font program is not rebuilt in this

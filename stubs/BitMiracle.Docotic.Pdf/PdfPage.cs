@@ -116,8 +116,12 @@ namespace BitMiracle.Docotic.Pdf
                 var dy = letter.EndBaseLine.Y - letter.StartBaseLine.Y;
                 var length = Math.Sqrt(dx * dx + dy * dy);
                 var (cos, sin) = length > 0 ? (dx / length, dy / length) : (1.0, 0.0);
-                objects.Add(new PdfTextData(word.Text, ToTopLeft(word.BoundingBox),
-                    new PdfMatrix(cos, sin, -sin, cos, letter.StartBaseLine.X, letter.StartBaseLine.Y)));
+                var matrix = new PdfMatrix(cos, sin, -sin, cos, letter.StartBaseLine.X, letter.StartBaseLine.Y);
+                var characters = word.Letters
+                    .Select(character => new PdfTextData(character.Value, ToTopLeft(character.GlyphRectangle), matrix,
+                        ToFont(character), character.PointSize, null))
+                    .ToList();
+                objects.Add(new PdfTextData(word.Text, ToTopLeft(word.BoundingBox), matrix, ToFont(letter), letter.PointSize, characters));
             }
 
             foreach (var path in page.Paths)
@@ -178,6 +182,10 @@ namespace BitMiracle.Docotic.Pdf
 
             return new PdfSubpath(segments);
         }
+
+        /// <summary>The letter's font; PDF fonts carry no underline, so it is never underlined.</summary>
+        private static PdfFont ToFont(Letter letter) =>
+            new PdfFont(letter.FontName ?? string.Empty, letter.Font?.IsBold == true, letter.Font?.IsItalic == true);
 
         private static void SetSize(PdfSharp.Pdf.PdfPage page, double width, double height)
         {

@@ -19,16 +19,37 @@ namespace BitMiracle.Docotic.Pdf
     /// <summary>A word of text with the matrix of its direction (rotation only, the offset at its baseline start).</summary>
     public sealed class PdfTextData : PdfPageObject
     {
+        private readonly IReadOnlyList<PdfTextData> _characters;
+
         internal PdfTextData(string text, PdfRectangle bounds, PdfMatrix transformationMatrix)
+            : this(text, bounds, transformationMatrix, new PdfFont(string.Empty), 0, null)
+        {
+        }
+
+        internal PdfTextData(string text, PdfRectangle bounds, PdfMatrix transformationMatrix, PdfFont font, double fontSize,
+            IReadOnlyList<PdfTextData> characters)
         {
             Text = text;
             Bounds = bounds;
             TransformationMatrix = transformationMatrix;
+            Font = font;
+            FontSize = fontSize;
+            _characters = characters;
         }
 
         public string Text { get; }
         public PdfRectangle Bounds { get; }
         public PdfMatrix TransformationMatrix { get; }
+
+        /// <summary>The font of the text (of its first character).</summary>
+        public PdfFont Font { get; }
+
+        /// <summary>The font size, in points, as painted.</summary>
+        public double FontSize { get; }
+
+        /// <summary>The text's characters, one text object each; a single character is its own only character.</summary>
+        public PdfCollection<PdfTextData> GetCharacters() =>
+            new PdfCollection<PdfTextData>(new List<PdfTextData>(_characters ?? new[] { this }));
     }
 
     /// <summary>An image as painted on a page: where, and which image.</summary>
