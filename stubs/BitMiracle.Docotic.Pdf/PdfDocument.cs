@@ -71,6 +71,11 @@ namespace BitMiracle.Docotic.Pdf
             }
         }
 
+        /// <summary>A new document with one empty page; the buffers are plain byte arrays here.</summary>
+        public PdfDocument(PdfConfigurationOptions configuration) : this()
+        {
+        }
+
         private PdfDocument(byte[] data)
         {
             _data = data;
@@ -186,10 +191,29 @@ namespace BitMiracle.Docotic.Pdf
             return GetPage(index);
         }
 
+        /// <summary>Appends an empty page (of the default size).</summary>
+        public PdfPage AddPage()
+        {
+            Edit(document => document.AddPage());
+            return GetPage(PageCount - 1);
+        }
+
         public void RemovePage(int index) => Edit(document => document.Pages.RemoveAt(index));
 
         /// <summary>An image to draw on the pages (see <see cref="PdfCanvas.DrawImage"/>), read from the stream.</summary>
         public PdfImage AddImage(Stream imageStream) => new PdfImage(imageStream);
+
+        /// <summary>An image to draw on the pages, taken as a PNG copy of the picture.</summary>
+        public PdfImage AddImage(System.Drawing.Image image)
+        {
+            using var stream = new MemoryStream();
+            image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            stream.Position = 0;
+            return new PdfImage(stream);
+        }
+
+        /// <summary>One of the standard fonts, to draw text with (see <see cref="PdfCanvas.Font"/>).</summary>
+        public PdfFont AddFont(PdfBuiltInFont font) => PdfFont.BuiltIn(font);
 
         /// <summary>Drops the logical structure (tagging) of the document and of its pages.</summary>
         public void RemoveStructureInformation() => Edit(document =>
@@ -297,6 +321,33 @@ namespace BitMiracle.Docotic.Pdf
 
         /// <summary>PDF fonts have no underline style (underlines are painted lines).</summary>
         public bool Underline => false;
+
+        internal static PdfFont BuiltIn(PdfBuiltInFont font)
+        {
+            switch (font)
+            {
+                case PdfBuiltInFont.HelveticaBold:
+                    return new PdfFont("Helvetica-Bold", true, false);
+                case PdfBuiltInFont.CourierBold:
+                    return new PdfFont("Courier-Bold", true, false);
+                default:
+                    return new PdfFont("Helvetica");
+            }
+        }
+
+        /// <summary>The font to draw with: the standard families by their usual outline fonts, others by name.</summary>
+        internal PdfSharp.Drawing.XFont ToXFont(double size)
+        {
+            // A subset font's name starts with its tag ("ABCDEF+Arial-Bold").
+            var family = Name.Substring(Name.IndexOf('+') + 1).Split('-', ',')[0];
+            family = family.StartsWith("Courier", StringComparison.OrdinalIgnoreCase) ? "Courier New"
+                : family.StartsWith("Helvetica", StringComparison.OrdinalIgnoreCase) ? "Arial"
+                : family.StartsWith("Times", StringComparison.OrdinalIgnoreCase) ? "Times New Roman"
+                : family;
+            var style = (Bold ? PdfSharp.Drawing.XFontStyleEx.Bold : PdfSharp.Drawing.XFontStyleEx.Regular)
+                | (Italic ? PdfSharp.Drawing.XFontStyleEx.Italic : PdfSharp.Drawing.XFontStyleEx.Regular);
+            return new PdfSharp.Drawing.XFont(family, size, style);
+        }
 
         /// <summary>
         /// Would drop the glyphs that no text uses. Subsetting an embedded font program is not rebuilt in this

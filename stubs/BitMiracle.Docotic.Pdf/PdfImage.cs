@@ -19,7 +19,9 @@ namespace BitMiracle.Docotic.Pdf
         Jpeg,
         Jpeg2000,
         Ccitt,
-        Jbig2
+        Fax = Ccitt,
+        Jbig2,
+        JpegXR
     }
 
     /// <summary>

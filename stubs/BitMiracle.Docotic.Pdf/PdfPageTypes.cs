@@ -64,6 +64,11 @@ namespace BitMiracle.Docotic.Pdf
         public double Height { get; }
         public double Right => Left + Width;
         public double Bottom => Top + Height;
+        public PdfPoint Location => new PdfPoint(Left, Top);
+        public PdfSize Size => new PdfSize(Width, Height);
+
+        public static implicit operator PdfRectangle(System.Drawing.Rectangle rectangle) =>
+            new PdfRectangle(rectangle.Left, rectangle.Top, rectangle.Width, rectangle.Height);
 
         /// <summary>True when the rectangles share some area (edges that only touch don't count).</summary>
         public bool IntersectsWith(PdfRectangle other) =>
