@@ -1,3 +1,7 @@
+using System.Threading;
+using System.Threading.Tasks;
+using UiPath.DU.AiFabricClient.Model;
+
 namespace UiPath.DU.AiFabricClient
 {
     /// <summary>
@@ -5,6 +9,8 @@ namespace UiPath.DU.AiFabricClient
     /// </summary>
     public interface IMLSkillsAPIs
     {
+        /// <summary>The ML skills, filtered by name when one is given, paged as the options say.</summary>
+        Task<PageListingDtoOfMLSkillDto> GetMLSkillsAsync(AiFabricQueryOptions queryOptions, string name = null, CancellationToken cancellationToken = default);
     }
 
     /// <summary>
@@ -12,5 +18,6 @@ namespace UiPath.DU.AiFabricClient
     /// </summary>
     public interface IAuditLogsAPIs
     {
+        Task<MLLogDto> CreateAuditLogAsync(AuditLogMessage auditLogMessage, CancellationToken cancellationToken = default);
     }
 }

@@ -19,5 +19,13 @@ namespace UiPath.DU.AiFabricClient.Model
     /// </summary>
     public class AiFabricQueryOptions
     {
+        /// <summary>With no <paramref name="top"/>, the service's own page size applies.</summary>
+        public AiFabricQueryOptions(int? top = null)
+        {
+            Top = top;
+        }
+
+        /// <summary>The most records that one listing returns (the first page of that size).</summary>
+        public int? Top { get; }
     }
 }
