@@ -338,6 +338,7 @@ namespace BitMiracle.Docotic.Pdf
         /// <summary>The font to draw with: the standard families by their usual outline fonts, others by name.</summary>
         internal PdfSharp.Drawing.XFont ToXFont(double size)
         {
+            SystemFontResolver.EnsureInstalled();
             // A subset font's name starts with its tag ("ABCDEF+Arial-Bold").
             var family = Name.Substring(Name.IndexOf('+') + 1).Split('-', ',')[0];
             family = family.StartsWith("Courier", StringComparison.OrdinalIgnoreCase) ? "Courier New"

@@ -183,9 +183,17 @@ namespace BitMiracle.Docotic.Pdf
             return new PdfSubpath(segments);
         }
 
-        /// <summary>The letter's font; PDF fonts carry no underline, so it is never underlined.</summary>
-        private static PdfFont ToFont(Letter letter) =>
-            new PdfFont(letter.FontName ?? string.Empty, letter.Font?.IsBold == true, letter.Font?.IsItalic == true);
+        /// <summary>
+        /// The letter's font, bold or italic by its descriptor or its name ("Arial,Bold", "Courier-Oblique"); PDF fonts
+        /// carry no underline, so it is never underlined.
+        /// </summary>
+        private static PdfFont ToFont(Letter letter)
+        {
+            var name = letter.FontName ?? string.Empty;
+            bool Named(string style) => name.IndexOf(style, StringComparison.OrdinalIgnoreCase) >= 0;
+            return new PdfFont(name, letter.Font?.IsBold == true || Named("Bold"),
+                letter.Font?.IsItalic == true || Named("Italic") || Named("Oblique"));
+        }
 
         private static void SetSize(PdfSharp.Pdf.PdfPage page, double width, double height)
         {
