@@ -255,7 +255,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
     protected virtual Task OnAfterDelete(TEntity entity, ICommand command) => Task.CompletedTask;
 
     /// <summary>
-    /// Removes the entity with the given id; a missing one throws the not-found error unless
+    /// Removes the entity with the given id (a soft-deletable one is marked deleted); a missing one throws the not-found error unless
     /// throwNotFound is false, when nothing happens.
     /// </summary>
     protected async Task DeleteEntityAsync(ICommand command, TKey id, bool throwNotFound = true)
@@ -269,7 +269,14 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         }
 
         await OnBeforeDelete(entity, command);
-        GetEntitySet().Remove(entity);
+        if (entity is ISoftDeletable softDeletable)
+        {
+            softDeletable.SetAsDeleted(_operationContextAccessor);
+        }
+        else
+        {
+            GetEntitySet().Remove(entity);
+        }
         await uow.CompleteAsync(_operationContextAccessor.CancellationToken);
         uow.Dispose();
         await OnAfterDelete(entity, command);
