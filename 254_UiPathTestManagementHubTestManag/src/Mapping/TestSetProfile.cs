@@ -29,6 +29,7 @@ public class TestSetProfile : Profile
 
         // Commands
         CreateMap<CreateTestSetRequest, CreateTestSet>();
+        CreateMap<ExternalTestSetCreated, CreateTestSet>();
         CreateMap<CreateTestSet, TestSetEntity>();
         CreateMap<UpdateTestSetRequest, UpdateTestSet>();
         CreateMap<UpdateTestSet, TestSetEntity>();

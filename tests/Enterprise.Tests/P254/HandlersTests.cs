@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Handlers;
@@ -56,6 +57,20 @@ public class HandlersTests
         await Handler<TestSetTestCaseProcessManager>(host).Handle(new UpdateAssignedTestCasesOnTestSet { TestSetId = testSet, TestCaseIds = new[] { second } });
 
         Assert.Equal(new[] { second }, await host.Get<ITestSetService>().GetAssignedTestCaseIdsAsync(testSet));
+    }
+
+    [Fact]
+    public async Task A_test_set_created_in_a_connected_tool_is_created_in_its_project()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var external = Guid.NewGuid();
+
+        await Handler<ExternalTestSetHandler>(host).Handle(new ExternalTestSetCreated { ProjectId = project, Name = "Regression", Source = Source.ThirdParty, ExternalTestSetId = external });
+
+        var testSet = Assert.Single(await host.Get<ITestSetService>().GetAllAsync());
+        Assert.Equal(("Regression", project, "PAY:1"), (testSet.Name, testSet.ProjectId, testSet.ObjKey));
     }
 
     [Fact]
