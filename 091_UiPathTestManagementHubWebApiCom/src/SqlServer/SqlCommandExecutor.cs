@@ -47,13 +47,7 @@ public class SqlCommandExecutor<TContext> : ISqlCommandExecutor
             await using var command = database.GetDbConnection().CreateCommand();
             command.CommandText = sql;
             command.Transaction = database.CurrentTransaction?.GetDbTransaction();
-            foreach (var (name, value) in sqlParameters ?? new Dictionary<string, object>())
-            {
-                var parameter = command.CreateParameter();
-                parameter.ParameterName = name.StartsWith("@") ? name : "@" + name;
-                parameter.Value = value ?? DBNull.Value;
-                command.Parameters.Add(parameter);
-            }
+            command.AddParameters(sqlParameters);
 
             var result = await run(command);
             if (uow != null)

@@ -7,6 +7,7 @@ using Microsoft.Extensions.Options;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Database;
+using UiPath.TestManagementHub.WebApiCommon.SqlServer;
 
 namespace UiPath.TestManagementHub.WebApiCommon.Service.Impl;
 
@@ -42,13 +43,7 @@ public class SqlCommandExecutor : ISqlCommandExecutor
         await using var command = connectionData.Connection.CreateCommand();
         command.CommandText = sql;
         command.Transaction = connectionData.Transaction;
-        foreach (var (name, value) in sqlParameters ?? new Dictionary<string, object>())
-        {
-            var parameter = command.CreateParameter();
-            parameter.ParameterName = name.StartsWith("@") ? name : "@" + name;
-            parameter.Value = value ?? DBNull.Value;
-            command.Parameters.Add(parameter);
-        }
+        command.AddParameters(sqlParameters);
 
         var result = await run(command);
         await unitOfWork.CompleteAsync(ct);
