@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -30,16 +31,27 @@ namespace BitMiracle.Docotic.Pdf
         private readonly PdfPage _page;
         private readonly int _annotationIndex;
 
-        internal PdfControl(PdfPage page, int annotationIndex, PdfWidgetType type, PdfRectangle boundingBox, bool hidden)
+        internal PdfControl(PdfPage page, int annotationIndex, PdfWidgetType type, PdfRectangle boundingBox, bool hidden, PdfDictionary widget)
         {
             _page = page;
             _annotationIndex = annotationIndex;
             Type = type;
             BoundingBox = boundingBox;
             Hidden = hidden;
+            var names = new List<string>();
+            for (var field = widget; field != null; field = field.Elements.GetDictionary("/Parent"))
+            {
+                if (field.Elements.ContainsKey("/T"))
+                    names.Insert(0, field.Elements.GetString("/T"));
+            }
+
+            Name = string.Join(".", names);
         }
 
         public PdfWidgetType Type { get; }
+
+        /// <summary>The field's full name: the partial names of its parents and its own, joined by dots.</summary>
+        public string Name { get; }
 
         /// <summary>The widget's rectangle, measured from the page's top left corner.</summary>
         public PdfRectangle BoundingBox { get; }
@@ -61,10 +73,10 @@ namespace BitMiracle.Docotic.Pdf
                     var box = new PdfRectangle(rectangle.X1, page.Height - rectangle.Y2, rectangle.Width, rectangle.Height);
                     var hidden = (widget.Elements.GetInteger("/F") & HiddenFlag) != 0;
                     var type = GetType(widget, out var flags);
-                    controls.Add(type == PdfWidgetType.TextBox ? new PdfTextBox(page, index, box, hidden)
-                        : type == PdfWidgetType.ComboBox ? new PdfComboBox(page, index, box, hidden)
-                        : type == PdfWidgetType.CheckBox ? new PdfCheckBox(page, index, box, hidden, IsChecked(widget))
-                        : new PdfControl(page, index, type, box, hidden));
+                    controls.Add(type == PdfWidgetType.TextBox ? new PdfTextBox(page, index, box, hidden, widget)
+                        : type == PdfWidgetType.ComboBox ? new PdfComboBox(page, index, box, hidden, widget)
+                        : type == PdfWidgetType.CheckBox ? new PdfCheckBox(page, index, box, hidden, widget, IsChecked(widget))
+                        : new PdfControl(page, index, type, box, hidden, widget));
                 }
             }
 
@@ -106,6 +118,27 @@ namespace BitMiracle.Docotic.Pdf
             }
         }
 
+        /// <summary>The dictionary that holds the field's value: the widget itself or the parent field that names it.</summary>
+        internal static PdfDictionary FieldOf(PdfDictionary widget)
+        {
+            var field = widget;
+            while (field != null && !field.Elements.ContainsKey("/T"))
+                field = field.Elements.GetDictionary("/Parent");
+            return field ?? widget;
+        }
+
+        internal static string ReadValue(PdfDictionary widget) => FieldOf(widget).Elements.GetString("/V");
+
+        /// <summary>
+        /// Changes the widget (and its field) in the document; viewers are asked to draw the fields' appearances
+        /// anew from their values.
+        /// </summary>
+        protected void EditWidget(Action<PdfDictionary> change) => _page.Document.Edit(document =>
+        {
+            change(document.Pages[_page.Index].Elements.GetArray("/Annots").Elements.GetDictionary(_annotationIndex));
+            document.Internals.Catalog.Elements.GetDictionary("/AcroForm")?.Elements.SetBoolean("/NeedAppearances", true);
+        });
+
         /// <summary>
         /// Makes the widget's appearance part of the page's content (its normal appearance drawn as a form
         /// XObject at the widget's place) and hides the widget, so the field no longer takes input.
@@ -142,9 +175,23 @@ namespace BitMiracle.Docotic.Pdf
 
     public sealed class PdfTextBox : PdfControl
     {
-        internal PdfTextBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden)
-            : base(page, annotationIndex, PdfWidgetType.TextBox, boundingBox, hidden)
+        private string _text;
+
+        internal PdfTextBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden, PdfDictionary widget)
+            : base(page, annotationIndex, PdfWidgetType.TextBox, boundingBox, hidden, widget)
         {
+            _text = ReadValue(widget);
+        }
+
+        /// <summary>The field's value; setting it writes the value into the document.</summary>
+        public string Text
+        {
+            get => _text;
+            set
+            {
+                EditWidget(widget => FieldOf(widget).Elements.SetString("/V", value ?? ""));
+                _text = value ?? "";
+            }
         }
 
         public void Flatten() => FlattenWidget();
@@ -152,9 +199,36 @@ namespace BitMiracle.Docotic.Pdf
 
     public sealed class PdfComboBox : PdfControl
     {
-        internal PdfComboBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden)
-            : base(page, annotationIndex, PdfWidgetType.ComboBox, boundingBox, hidden)
+        private string _text;
+
+        internal PdfComboBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden, PdfDictionary widget)
+            : base(page, annotationIndex, PdfWidgetType.ComboBox, boundingBox, hidden, widget)
         {
+            _text = ReadValue(widget);
+            // Each option is its text, or a pair of the exported value and the text shown.
+            var options = FieldOf(widget).Elements.GetArray("/Opt");
+            var items = new List<string>();
+            for (var index = 0; options != null && index < options.Elements.Count; index++)
+            {
+                var option = options.Elements[index] is PdfReference reference ? reference.Value : options.Elements[index];
+                items.Add(option is PdfArray pair ? pair.Elements.GetString(pair.Elements.Count - 1) : options.Elements.GetString(index));
+            }
+
+            Items = items;
+        }
+
+        /// <summary>The texts of the box's options, in their order.</summary>
+        public IReadOnlyList<string> Items { get; }
+
+        /// <summary>The field's value; setting it writes the value into the document.</summary>
+        public string Text
+        {
+            get => _text;
+            set
+            {
+                EditWidget(widget => FieldOf(widget).Elements.SetString("/V", value ?? ""));
+                _text = value ?? "";
+            }
         }
 
         public void Flatten() => FlattenWidget();
@@ -162,12 +236,32 @@ namespace BitMiracle.Docotic.Pdf
 
     public sealed class PdfCheckBox : PdfControl
     {
-        internal PdfCheckBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden, bool isChecked)
-            : base(page, annotationIndex, PdfWidgetType.CheckBox, boundingBox, hidden)
+        private bool _checked;
+
+        internal PdfCheckBox(PdfPage page, int annotationIndex, PdfRectangle boundingBox, bool hidden, PdfDictionary widget, bool isChecked)
+            : base(page, annotationIndex, PdfWidgetType.CheckBox, boundingBox, hidden, widget)
         {
-            Checked = isChecked;
+            _checked = isChecked;
         }
 
-        public bool Checked { get; }
+        /// <summary>
+        /// Whether the box is checked; setting it writes the widget's "on" state (the name its normal appearance
+        /// gives besides /Off, else /Yes) or /Off as the field's value and the widget's appearance state.
+        /// </summary>
+        public bool Checked
+        {
+            get => _checked;
+            set
+            {
+                EditWidget(widget =>
+                {
+                    var appearances = widget.Elements.GetDictionary("/AP")?.Elements.GetDictionary("/N");
+                    var on = appearances?.Elements.Keys.FirstOrDefault(key => key != "/Off") ?? "/Yes";
+                    FieldOf(widget).Elements.SetName("/V", value ? on : "/Off");
+                    widget.Elements.SetName("/AS", value ? on : "/Off");
+                });
+                _checked = value;
+            }
+        }
     }
 }

@@ -114,6 +114,19 @@ namespace BitMiracle.Docotic.Pdf
             set => _ownerPassword = value;
         }
 
+        /// <summary>True when the document is encrypted (by a user password or by permissions only).</summary>
+        public bool IsEncrypted => Reader.IsEncrypted;
+
+        /// <summary>Whether the document asks viewers to show its title, not its file name, in their title bar.</summary>
+        public bool DisplayDocTitle
+        {
+            get
+            {
+                using var document = PdfSharpReader.Open(new MemoryStream(_data), _password, PdfDocumentOpenMode.Import);
+                return document.Internals.Catalog.Elements.GetDictionary("/ViewerPreferences")?.Elements.GetBoolean("/DisplayDocTitle") == true;
+            }
+        }
+
         internal byte[] Data => _data;
 
         internal string Password => _password;
@@ -368,6 +381,8 @@ namespace BitMiracle.Docotic.Pdf
         {
             _document = document;
         }
+
+        public string Title => _document.Reader.Information.Title;
 
         public string Creator => _document.Reader.Information.Creator;
 

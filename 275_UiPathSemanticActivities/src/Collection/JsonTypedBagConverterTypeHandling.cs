@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UiPath.Semantic.Activities.Infrastructure;
 
 namespace UiPath.Semantic.Activities.Collection
 {

@@ -388,6 +388,7 @@ namespace UiPath.Semantic.Activities.Configuration
             // is first resolved, not at registration, so PdfServiceLibrary.IsEnabled must already
             // hold its final value by then. Services resolved earlier keep whichever instance was
             // created first.
+            register.RegisterSingleton<IProcessService>(_ => new ProcessService());
             register.RegisterSingleton<IPdfService>(r => PdfServiceLibrary.IsEnabled
                 ? new PdfService(
                 r.Get<ITextItemMatchingService>(),

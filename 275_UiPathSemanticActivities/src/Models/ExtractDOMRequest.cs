@@ -1,4 +1,3 @@
-using UiPath.Semantic.Activities._GeneralSettings;
 
 namespace UiPath.Semantic.Activities.Models
 {

@@ -1,4 +1,3 @@
-using UiPath.Semantic.Activities._ExtractUnstructuredData;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.UIAutomationNext.Contracts;
 

@@ -1,4 +1,3 @@
-using UiPath.Semantic.Activities._GPTDetector.Models;
 
 namespace UiPath.Semantic.Activities.Models
 {

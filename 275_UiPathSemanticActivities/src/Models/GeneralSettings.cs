@@ -1,4 +1,3 @@
-using UiPath.Semantic.Activities._SemanticAIClient.Models;
 using UiPath.Semantic.Activities.Enums;
 
 namespace UiPath.Semantic.Activities.Models

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using UiPath.UIAutomationNext.API.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 
 namespace UiPath.Semantic.Activities.Models

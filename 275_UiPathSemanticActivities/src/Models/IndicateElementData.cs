@@ -1,7 +1,6 @@
 using System.IO;
 using System.Diagnostics;
 using System.Drawing;
-using UiPath.Semantic.Activities._Indicate;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Contracts;

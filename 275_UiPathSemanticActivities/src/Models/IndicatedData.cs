@@ -1,5 +1,4 @@
 using System.Drawing;
-using UiPath.Semantic.Activities._Indicate;
 using UiPath.UIAutomationNext.Contracts;
 
 namespace UiPath.Semantic.Activities.Models

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IdentityModel.Tokens.Jwt;
 
-using UiPath.Semantic.Activities._Decipher;
 using UiPath.Semantic.Activities.Extensions;
 
 namespace UiPath.Semantic.Activities.Models

@@ -9,7 +9,6 @@ namespace UiPath.Semantic.Activities.Services
     using Extensions;
     using Models;
     using Shared.Text;
-    using UiPath.Shared.Recorder.Extensions;
     using UiPath.UIAutomationNext.Contracts.ActivityActions;
     using UiPath.UIAutomationNext.Extensions;
     using UiPath.UIAutomationNext.Logger;

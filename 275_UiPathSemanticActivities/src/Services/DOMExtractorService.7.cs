@@ -2,19 +2,14 @@ using System.Diagnostics;
 using Newtonsoft.Json;
 using UiPath.Semantic.Activities.Exceptions;
 using UiPath.Semantic.Activities.Extensions;
-using UiPath.Semantic.Activities.HTMLStackCache.Models;
-using UiPath.Semantic.Activities.Messages;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.Semantic.Activities.Services.Js;
-using UiPath.Semantic.Activities.Storage;
-using UiPath.UIAutomationNext.Constants;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Models;
-using UiPath.UIAutomationNext.UiAutomation.Activities.ObjectRepository.Services;
 
 namespace UiPath.Semantic.Activities.Services;
 

@@ -13,9 +13,6 @@ using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Models;
-using UiPath.UIAutomationNext.Services.Implementations.Browser;
-using UiPath.UIAutomationNext.Services.Implementations.Desktop;
-using ServerConfiguration = UiPath.Semantic.Activities.Models.ServerConfiguration;
 
 namespace UiPath.Semantic.Activities.Services {
     internal partial class DOMExtractorService : IDOMExtractorService {

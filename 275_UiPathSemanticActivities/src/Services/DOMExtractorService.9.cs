@@ -9,14 +9,11 @@ using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.Semantic.Activities.Services.Js;
-using UiPath.Semantic.Activities.Telemetry;
-using UiPath.Semantic.Activities.Utils;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Models;
-using UiPath.UIAutomationNext.Session;
 using Rectangle = System.Drawing.Rectangle;
 using UiNodeAttribute = UiPath.UIAutomationNext.Models.UiNodeAttribute;
 

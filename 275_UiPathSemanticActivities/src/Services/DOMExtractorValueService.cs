@@ -4,7 +4,6 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
-using UiPath.Semantic.Activities.Utils;
 using UiPath.UIAutomationNext.Enums;
 
 namespace UiPath.Semantic.Activities.Services;

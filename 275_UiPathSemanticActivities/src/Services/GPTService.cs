@@ -15,7 +15,6 @@ namespace UiPath.Semantic.Activities.Services
     using UiPath.UIAutomationNext.Enums;
     using UiPath.UIAutomationNext.Extensions;
     using UiPath.UIAutomationNext.Models;
-    using UiPath.UIAutomationNext.Rdp;
 
     internal class GPTService : IGPTService
     {

@@ -5,7 +5,6 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Properties;
 
-using ObjectExtensions = UiPath.UIAutomationNext.Extensions.ObjectExtensions;
 
 namespace UiPath.Semantic.Activities.Contracts.Wingman;
 

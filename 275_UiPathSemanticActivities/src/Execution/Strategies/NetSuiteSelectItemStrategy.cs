@@ -7,7 +7,6 @@ using UiPath.Semantic.Activities.Exceptions;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Execution.Services.Contracts;
 using UiPath.Semantic.Activities.Extensions;
-using UiPath.Semantic.Activities.Matching.Contracts;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services;
 using UiPath.Semantic.Activities.Services.Contracts;

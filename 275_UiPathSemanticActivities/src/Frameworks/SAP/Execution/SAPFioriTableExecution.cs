@@ -6,8 +6,6 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Frameworks.SAP.Models;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
-using UiPath.UIAutomationNext.API.Contracts;
-using UiPath.UIAutomationNext.API.Enums;
 using UiPath.UIAutomationNext.API.Models;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Contracts.ActivityActions;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Extensions;
-using UiPath.Semantic.Activities.Frameworks.Justification;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services;
@@ -9,7 +8,6 @@ using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts.ActivityActions;
 using UiPath.UIAutomationNext.Logger;
 using UiPath.UIAutomationNext.Models;
-using UiPath.UIAutomationNext.Settings;
 using UiPath.UIAutomationNext.Utils;
 
 namespace UiPath.Semantic.Activities.Frameworks.SAP.Execution;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services;
 using UiPath.Semantic.Activities.Services.Js;
-using UiPath.UIAutomationNext.API.Contracts;
 
 namespace UiPath.Semantic.Activities.Frameworks.SAP.Models
 {

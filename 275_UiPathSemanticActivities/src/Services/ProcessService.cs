@@ -1,0 +1,12 @@
+using System.Diagnostics;
+using UiPath.Semantic.Activities.Services.Contracts;
+
+namespace UiPath.Semantic.Activities.Services;
+
+internal class ProcessService : IProcessService
+{
+    public void OpenFile(string filePath)
+    {
+        using var _ = Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
+    }
+}
