@@ -27,9 +27,10 @@ namespace UiPath.DocumentProcessing.Contracts.Dom
         Header,
         Footer,
         Headline,
-        // Sections that part 313's tokenizer makes: running text and text read as plain text.
-        Flowing,
-        PlainText
+        // The names part 313's tokenizer gives its sections: running text is built and rendered as
+        // a paragraph, text read as plain text as a preformatted paragraph.
+        Flowing = Paragraph,
+        PlainText = PreformattedParagraph
     }
 
     /// <summary>

@@ -77,7 +77,8 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.Sections
         }
 
         /// <summary>
-        /// Paragraph and preformatted paragraph share one builder. Any other section type throws.
+        /// Paragraph, preformatted paragraph and the header, footer and headline sections found in
+        /// them share one builder, as they share one rendering. Any other section type throws.
         /// </summary>
         internal static TokenizedPageSection BuildDomSections(TokenSection section, DomIndexer index)
         {
@@ -85,6 +86,9 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.Sections
             {
                 case SectionType.Paragraph:
                 case SectionType.PreformattedParagraph:
+                case SectionType.Header:
+                case SectionType.Footer:
+                case SectionType.Headline:
                     return ParagraphSection.BuildDomParagraphSection(section, index);
                 case SectionType.Table:
                     return TableSection.BuildDomTableSection(section, index);
