@@ -49,7 +49,7 @@ namespace Enterprise.Tests.P201
 
         private static async Task<(TokenizedDocument Document, Content Content)> Scan(string id, params (string, float, float)[] words)
         {
-            var content = await Digitized.WhitePng(id, 850, 1100);
+            var content = await Digitized.WhitePng(id, 850, 450);
             return (await Digitized.Digitize(content, new WordsOcrEngine(words)), content);
         }
 
@@ -125,9 +125,11 @@ namespace Enterprise.Tests.P201
         [Fact]
         public async Task Templates_are_kept_by_form_id_and_their_document_type_and_file_type_stay_fixed()
         {
-            var (document, _) = await Scan("t", s_orderForm);
+            var page = new PageTemplate(ImmutableArray.Create(new TokenTemplate("PURCHASE", Box.CreateUnchecked(40, 60, 160, 24))),
+                ImmutableArray.Create(new FieldTemplate("purchase.order.number", Box.CreateUnchecked(295, 255, 90, 34))),
+                ImmutableArray<TableTemplate>.Empty, 0, Box.CreateUnchecked(0, 0, 850, 450), 0);
+            var template = new FormTemplate("purchase.order", "po-form", "Purchase order", ".png", ImmutableArray.Create(page));
             var persisted = new PersistedTemplates();
-            var template = OrderTemplate(document);
             using (var storage = Storage(persisted))
             {
                 await storage.CreateTemplate(template);
