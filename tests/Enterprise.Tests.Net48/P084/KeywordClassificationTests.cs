@@ -137,6 +137,7 @@ namespace Enterprise.Tests.P084
             var stored = await vectors.GetKeywordVectors();
             Assert.Equal(new[] { "invoice", "receipt" }, stored.Select(v => v.VectorId));
             Assert.Contains(stored[0].TermsWithScores, t => t.Term == "remittance");
+            Assert.DoesNotContain(stored[1].TermsWithScores, t => t.Term == "again");
 
             var batch = await Digitized.PlainText("batch", receiptPage + "\n\n\n" + invoicePage);
             var found = await new VectorSpaceClassifier(vectors, s_types).ExtractDocumentTypes(batch.Document, new OperationContext("batch", CancellationToken.None));

@@ -11,7 +11,6 @@ using Enterprise.Tests.P313;
 using P084::UiPath.TorvaVio.Data;
 using P084::UiPath.TorvaVio.Data.Extraction;
 using P084::UiPath.TorvaVio.Data.Providers.Memory;
-using P084::UiPath.TorvaVio.Data.Tables;
 using P084::UiPath.TorvaVio.PDF;
 using P084::UiPath.TorvaVio.PDF.Optimization;
 using P084::UiPath.TorvaVio.PDF.Optimization.Processors;
@@ -69,7 +68,8 @@ namespace Enterprise.Tests.P204
                 Assert.Equal(0.5f, scaling.DetermineBestScale(wide));
                 Assert.Equal(1f, scaling.DetermineBestScale(near));
             }
-            Assert.Equal(0.25f, new DocumentScaling(ScalingConfiguration.Default).DetermineBestScale(new Bitmap(8000, 1)));
+            using (var scan = new Bitmap(8000, 1))
+                Assert.Equal(0.25f, new DocumentScaling(ScalingConfiguration.Default).DetermineBestScale(scan));
         }
     }
 }
