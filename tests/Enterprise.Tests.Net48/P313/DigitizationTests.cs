@@ -68,7 +68,7 @@ namespace Enterprise.Tests.P313
         }
 
         /// <summary>
-        /// The digitizer's own tokenizers behind its PDF licence gate (see the first test): the OCR
+        /// The digitizer's own tokenizers behind its PDF licence gate (see the licence test below): the OCR
         /// tokenizer with the OCR table detector, the plain text tokenizer and the header and footer
         /// post-processor, run page by page as <see cref="DocumentDigitizer"/> runs them.
         /// </summary>
