@@ -65,12 +65,6 @@ namespace UiPath.TorvaVio.Data.StringSearch
                 {
                     finalString.Append(currentWord.Text);
                     allWords.Add(currentWord);
-                    // Once the joined text is longer than the search string, adding more words can
-                    // only lengthen it, so the loop stops.
-                    if (finalString.Length > normalizedSearchedString.Length)
-                    {
-                        break;
-                    }
 
                     var (matchSucceeded, levDistanceBetweenStringToFindAndCurrentWordgroup) =
                         AreFuzzyEquivalent(finalString.ToString().ToCaseInsensitive(), normalizedSearchedString,
@@ -84,6 +78,14 @@ namespace UiPath.TorvaVio.Data.StringSearch
                             Word = allWords.Count == 1 ? currentWord : MergeWords(allWords),
                             Distance = levDistanceBetweenStringToFindAndCurrentWordgroup
                         };
+                    }
+
+                    // Once the joined text is longer than the search string, adding more words can
+                    // only lengthen it, so the loop stops (a longer text is still tested above,
+                    // within the length window).
+                    if (finalString.Length > normalizedSearchedString.Length)
+                    {
+                        break;
                     }
 
                     // Only tokens after the last one consumed are considered, so merging moves

@@ -12,8 +12,11 @@ using Enterprise.Tests.P313;
 using P084::UiPath.TorvaVio.Data;
 using P084::UiPath.TorvaVio.Data.DocumentModel;
 using P084::UiPath.TorvaVio.Data.Providers;
+using P084::UiPath.TorvaVio.Data.Skewing;
+using P084::UiPath.TorvaVio.Data.StringSearch;
 using P084::UiPath.TorvaVio.Data.Taxonomy;
 using P084::UiPath.TorvaVio.Data.Utils;
+using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Classification;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
 using UiPath.TorvaVio.Utils;
@@ -161,6 +164,46 @@ namespace Enterprise.Tests.P353
                 await Assert.ThrowsAsync<FileNotFoundException>(() => session.GetFileContent("missing.txt"));
                 await Assert.ThrowsAsync<ArgumentException>(() => session.WriteTextFile("other.txt", "x"));
             }
+        }
+
+        [Fact]
+        public async Task Deskewed_words_map_back_to_where_they_were_on_the_skewed_page()
+        {
+            var page = (await Digitized.PlainText("skew", "Invoice number 42\nTotal due today")).Document.Pages[0];
+            var skewed = new TokenizedPage(page.PageIndex, page.Size, page.Sections, page.ProcessingSource, page.TextLength, page.IndexInText, 4f);
+            var original = skewed.GetWordsInSections();
+
+            using (var skew = new SkewService())
+            {
+                Assert.Throws<InvalidOperationException>(() => skew.Reskew(original, 0));
+                var deskewed = skew.DeskewPages(new[] { skewed }).Single().GetWordsInSections();
+                Assert.Throws<InvalidOperationException>(() => skew.DeskewPages(new[] { skewed }));
+
+                Assert.Contains(deskewed.Zip(original, (d, o) => Math.Abs(d.Box.Top - o.Box.Top)), moved => moved > 0.1);
+                var back = skew.Reskew(deskewed, 0);
+                foreach (var (b, o) in back.Zip(original, (b, o) => (b, o)))
+                {
+                    Assert.Equal(o.Box.Left, b.Box.Left, 1);
+                    Assert.Equal(o.Box.Top, b.Box.Top, 1);
+                }
+                Assert.Equal(page.Size.Width, skew.GetOriginalPageSize(0).Width, 1);
+            }
+        }
+
+        [Fact]
+        public async Task Scanned_words_are_found_with_a_few_misread_letters_whatever_their_case()
+        {
+            var content = await Digitized.WhitePng("fuzzy", 500, 200);
+            var words = (await Digitized.Digitize(content, new WordsOcrEngine(("Northwind", 20, 20), ("Traders", 20, 80))))
+                .Pages[0].GetWordsInSections();
+            var finder = new FuzzyStringFinder();
+
+            var typo = Assert.Single(finder.Search(words, "Nortwind", new StringSearchOptions(20, 20, false)));
+            Assert.Equal("Northwind", typo.Word.Text);
+            Assert.Equal(1, typo.Distance);
+            Assert.Empty(finder.Search(words, "Southwind", new StringSearchOptions(10, 20, false)));
+
+            Assert.Equal(0, Assert.Single(finder.SearchWithRemoveDuplicates(words, "TRADERS", new StringSearchOptions(10, 20, false))).Distance);
         }
 
         [Fact]
