@@ -24,7 +24,7 @@ namespace UiPath.Orchestrator.Application
 
             // An accessible feed is answered as its feed with the address and folder it was found
             // through; a credential store host as its entity, both ways; a bucket's file and its
-            // access link as they are.
+            // access link as they are; an audit log with its user's name and its entities.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
@@ -32,6 +32,9 @@ namespace UiPath.Orchestrator.Application
                 cfg.CreateMap<UiCredentialStoreHost, CredentialStoreHostDto>().ReverseMap();
                 cfg.CreateMap<Core.Model.Blobs.BlobFileInfo, Dto.Blobs.BlobFileDto>();
                 cfg.CreateMap<Core.Model.Blobs.UiBlobFileAccessUri, Dto.Blobs.BlobFileAccessDto>();
+                cfg.CreateMap<Core.Model.Audit.UiAuditLog, Dto.AuditLogDto>(AutoMapper.MemberList.None)
+                    .ForMember(d => d.UserName, o => o.MapFrom(s => s.User != null ? s.User.UserName : null));
+                cfg.CreateMap<Core.Model.Audit.UiAuditLogEntity, Dto.AuditLogEntityDto>(AutoMapper.MemberList.None);
             });
         }
 

@@ -22,6 +22,7 @@ using UiPath.Orchestrator.Application.Reports;
 using UiPath.Orchestrator.Application.Services.Export;
 using UiPath.Orchestrator.Core.Audit;
 using UiPath.Orchestrator.Core.Enums;
+using UiPath.Orchestrator.Core.Extensions.Queryable;
 using UiPath.Orchestrator.Core.Model.Audit;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Folders;
@@ -33,6 +34,7 @@ using UiPath.Orchestrator.Core.Services.Users;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Extensibility;
 using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Resources.Enums;
 using UiPath.Orchestrator.Resources.Server;
 
@@ -589,7 +591,7 @@ namespace UiPath.Orchestrator.Application.Audit
 
                 if (Session.TenantId != null)
                 {
-                    var tenant = await TenantManager.FindByIdAsync((int)Session.TenantId);
+                    var tenant = await TenantManager.GetByIdAsync((int)Session.TenantId);
 
                     // A tenant sees its own non-global records plus the global records written
                     // after the tenant was created. Global records from before the tenant existed
@@ -681,7 +683,7 @@ namespace UiPath.Orchestrator.Application.Audit
         /// </summary>
         public async Task<string> GetFolderContext()
         {
-            var ou = await _organizationUnitCache.GetAsync();
+            var ou = Session.OrganizationUnitId is long organizationUnitId ? await _organizationUnitCache.GetAsync(organizationUnitId) : null;
             return ou?.FullyQualifiedName;
         }
 
@@ -1108,7 +1110,8 @@ namespace UiPath.Orchestrator.Application.Audit
 
         private static String GetUploadPackageMessage(AuditLogDto item)
         {
-            var customData = new { FeedPurpose = String.Empty, IsExplored = false };
+            // IsExplored is written for personal workspace feeds only.
+            var customData = new { FeedPurpose = String.Empty, IsExplored = (bool?)null };
             // A null result means there is no package key entity, or the feed purpose is missing
             // or not a FeedType name. The caller then falls back to the generic package sentence.
             var auditLogEntityDto = item.Entities.FirstOrDefault(x => x.EntityName == "PackageKey");
@@ -1122,11 +1125,11 @@ namespace UiPath.Orchestrator.Application.Audit
             {
                 return feedType switch
                 {
-                    FeedType.UserPersonalWorkspace => auditObject.IsExplored ?
+                    FeedType.ProcessFolder or FeedType.LibraryFolder when auditObject.IsExplored != null => auditObject.IsExplored.Value ?
                                                         String.Format(Resource.Audit_UploadPackageToExploredPersonalWorkspace, item.UserName, item.DisplayName) :
                                                         String.Format(Resource.Audit_UploadPackageToPersonalWorkspace, item.UserName, item.DisplayName),
-                    FeedType.Folder => String.Format(Resource.Audit_UploadPackageToFolderFeed, item.UserName, item.DisplayName),
-                    FeedType.Tenant => String.Format(Resource.Audit_UploadPackageToTenantFeed, item.UserName, item.DisplayName),
+                    FeedType.ProcessFolder or FeedType.LibraryFolder => String.Format(Resource.Audit_UploadPackageToFolderFeed, item.UserName, item.DisplayName),
+                    FeedType.Processes or FeedType.Library => String.Format(Resource.Audit_UploadPackageToTenantFeed, item.UserName, item.DisplayName),
                     _ => null
                 };
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UiPath.Orchestrator.Application.Dto
 {
@@ -11,6 +12,14 @@ namespace UiPath.Orchestrator.Application.Dto
         {
             Data = data;
             TotalEntitiesNumber = totalEntitiesNumber;
+        }
+
+        /// <summary>
+        /// All the items there are: the total is their count.
+        /// </summary>
+        public QueryResult(IEnumerable<T> data)
+            : this(data, data.Count())
+        {
         }
 
         public IEnumerable<T> Data { get; }

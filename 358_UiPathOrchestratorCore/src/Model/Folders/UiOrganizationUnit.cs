@@ -22,5 +22,24 @@ namespace UiPath.Orchestrator.Core.Model.Folders
         /// The user whose personal workspace this folder is; null for other folders.
         /// </summary>
         public long? OwnerId { get; set; }
+
+        /// <summary>
+        /// The path of the folder's parent ("A/B" for "A/B/C"); null for a folder at the first
+        /// level.
+        /// </summary>
+        public static string GetParentPath(string path)
+        {
+            var index = path?.LastIndexOf('/') ?? -1;
+            return index < 0 ? null : path.Substring(0, index);
+        }
+
+        /// <summary>
+        /// The path below the given parent ("C" for "A/B/C" under "A/B"); the whole path when the
+        /// parent is null.
+        /// </summary>
+        public static string GetRelativePath(string path, string parentPath)
+        {
+            return parentPath == null ? path : path.Substring(parentPath.Length + 1);
+        }
     }
 }

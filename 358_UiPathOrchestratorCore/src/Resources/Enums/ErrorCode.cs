@@ -84,5 +84,11 @@ namespace UiPath.Orchestrator.Resources.Enums
         CredentialStoreHostBadSecretFormat,
         CredentialStoreHostHealthRequestFailed,
         CredentialStoreHostAuthHealthRequestFailed,
+        ProcessSchedulesFoundInFolder,
+        JobsFoundInFolder,
+        LingeringRuntimesFoundInFolder,
+        FolderHasChildren,
+        ExistingActivePWUsersAssociatedToFolder,
+        CannotUnassignPersonalWorkspaceMachinesFromPersonalWorkspace,
     }
 }

@@ -222,5 +222,248 @@ namespace UiPath.Orchestrator.Resources.Server
         public static string NotAllowedToDownloadPackage => ResourceManager.GetString("NotAllowedToDownloadPackage", Culture);
 
         public static string FeedNotAccessibleToUser => ResourceManager.GetString("FeedNotAccessibleToUser", Culture);
+    
+
+        public static string Audit_Assets => ResourceManager.GetString("Audit_Assets", Culture);
+
+        public static string Audit_Comments => ResourceManager.GetString("Audit_Comments", Culture);
+
+        public static string Audit_CredentialStores => ResourceManager.GetString("Audit_CredentialStores", Culture);
+
+        public static string Audit_DefaultCredentialStores => ResourceManager.GetString("Audit_DefaultCredentialStores", Culture);
+
+        public static string Audit_DataRetentionPolicies => ResourceManager.GetString("Audit_DataRetentionPolicies", Culture);
+
+        public static string Audit_Environments => ResourceManager.GetString("Audit_Environments", Culture);
+
+        public static string Audit_Jobs => ResourceManager.GetString("Audit_Jobs", Culture);
+
+        public static string Audit_Packages => ResourceManager.GetString("Audit_Packages", Culture);
+
+        public static string Audit_Libraries => ResourceManager.GetString("Audit_Libraries", Culture);
+
+        public static string Audit_Processes => ResourceManager.GetString("Audit_Processes", Culture);
+
+        public static string Audit_Queues => ResourceManager.GetString("Audit_Queues", Culture);
+
+        public static string Audit_Robots => ResourceManager.GetString("Audit_Robots", Culture);
+
+        public static string Audit_Machines => ResourceManager.GetString("Audit_Machines", Culture);
+
+        public static string Audit_Roles => ResourceManager.GetString("Audit_Roles", Culture);
+
+        public static string Audit_Schedules => ResourceManager.GetString("Audit_Schedules", Culture);
+
+        public static string Audit_NonWorkingDays => ResourceManager.GetString("Audit_NonWorkingDays", Culture);
+
+        public static string Audit_MessageTemplate => ResourceManager.GetString("Audit_MessageTemplate", Culture);
+
+        public static string Audit_Settings => ResourceManager.GetString("Audit_Settings", Culture);
+
+        public static string Audit_OrganizationUnit => ResourceManager.GetString("Audit_OrganizationUnit", Culture);
+
+        public static string Audit_Users => ResourceManager.GetString("Audit_Users", Culture);
+
+        public static string Audit_Users_Trimmed => ResourceManager.GetString("Audit_Users_Trimmed", Culture);
+
+        public static string Audit_License => ResourceManager.GetString("Audit_License", Culture);
+
+        public static string Audit_License_WithTenantName => ResourceManager.GetString("Audit_License_WithTenantName", Culture);
+
+        public static string Audit_Tenant => ResourceManager.GetString("Audit_Tenant", Culture);
+
+        public static string Audit_Webhooks => ResourceManager.GetString("Audit_Webhooks", Culture);
+
+        public static string Audit_ExecutionMedia => ResourceManager.GetString("Audit_ExecutionMedia", Culture);
+
+        public static string Audit_MonitoringAcknowledge => ResourceManager.GetString("Audit_MonitoringAcknowledge", Culture);
+
+        public static string Audit_TaskCatalogs => ResourceManager.GetString("Audit_TaskCatalogs", Culture);
+
+        public static string Audit_Folders => ResourceManager.GetString("Audit_Folders", Culture);
+
+        public static string Audit_PersonalWorkspaces => ResourceManager.GetString("Audit_PersonalWorkspaces", Culture);
+
+        public static string Audit_Buckets => ResourceManager.GetString("Audit_Buckets", Culture);
+
+        public static string Audit_Secrets => ResourceManager.GetString("Audit_Secrets", Culture);
+
+        public static string Audit_UserCreated => ResourceManager.GetString("Audit_UserCreated", Culture);
+
+        public static string Audit_UserUpdated => ResourceManager.GetString("Audit_UserUpdated", Culture);
+
+        public static string Audit_UserUpdatedFeature => ResourceManager.GetString("Audit_UserUpdatedFeature", Culture);
+
+        public static string Audit_UserDeleted => ResourceManager.GetString("Audit_UserDeleted", Culture);
+
+        public static string Audit_UserRemoved => ResourceManager.GetString("Audit_UserRemoved", Culture);
+
+        public static string Audit_UserRemovedVersions => ResourceManager.GetString("Audit_UserRemovedVersions", Culture);
+
+        public static string Audit_UserStarted => ResourceManager.GetString("Audit_UserStarted", Culture);
+
+        public static string Audit_UserStopped => ResourceManager.GetString("Audit_UserStopped", Culture);
+
+        public static string Audit_UserKilled => ResourceManager.GetString("Audit_UserKilled", Culture);
+
+        public static string Audit_UserAssociated => ResourceManager.GetString("Audit_UserAssociated", Culture);
+
+        public static string Audit_UserAssociatedRobot => ResourceManager.GetString("Audit_UserAssociatedRobot", Culture);
+
+        public static string Audit_UserAssociatedUsers => ResourceManager.GetString("Audit_UserAssociatedUsers", Culture);
+
+        public static string Audit_UserAssociatedUserRoles => ResourceManager.GetString("Audit_UserAssociatedUserRoles", Culture);
+
+        public static string Audit_UserAssociatedOrganizationUnits => ResourceManager.GetString("Audit_UserAssociatedOrganizationUnits", Culture);
+
+        public static string Audit_UserImportedUsers => ResourceManager.GetString("Audit_UserImportedUsers", Culture);
+
+        public static string Audit_UserUploaded => ResourceManager.GetString("Audit_UserUploaded", Culture);
+
+        public static string Audit_UserChangedPassword => ResourceManager.GetString("Audit_UserChangedPassword", Culture);
+
+        public static string Audit_UserResetPassword => ResourceManager.GetString("Audit_UserResetPassword", Culture);
+
+        public static string Audit_ProcessActivated => ResourceManager.GetString("Audit_ProcessActivated", Culture);
+
+        public static string Audit_ProcessDeactivated => ResourceManager.GetString("Audit_ProcessDeactivated", Culture);
+
+        public static string Audit_Set => ResourceManager.GetString("Audit_Set", Culture);
+
+        public static string Audit_UserEnabled => ResourceManager.GetString("Audit_UserEnabled", Culture);
+
+        public static string Audit_UserDisabled => ResourceManager.GetString("Audit_UserDisabled", Culture);
+
+        public static string Audit_UserSetActive => ResourceManager.GetString("Audit_UserSetActive", Culture);
+
+        public static string Audit_UserSetDeactivated => ResourceManager.GetString("Audit_UserSetDeactivated", Culture);
+
+        public static string Audit_UserChangedStatus => ResourceManager.GetString("Audit_UserChangedStatus", Culture);
+
+        public static string Audit_UserToggle => ResourceManager.GetString("Audit_UserToggle", Culture);
+
+        public static string Audit_UserToggleRoleAssociated => ResourceManager.GetString("Audit_UserToggleRoleAssociated", Culture);
+
+        public static string Audit_UserToggleRoleDissociate => ResourceManager.GetString("Audit_UserToggleRoleDissociate", Culture);
+
+        public static string Audit_UserStartedDelete => ResourceManager.GetString("Audit_UserStartedDelete", Culture);
+
+        public static string Audit_ExploreStart => ResourceManager.GetString("Audit_ExploreStart", Culture);
+
+        public static string Audit_ExploreEnd => ResourceManager.GetString("Audit_ExploreEnd", Culture);
+
+        public static string Audit_Convert => ResourceManager.GetString("Audit_Convert", Culture);
+
+        public static string Audit_Start => ResourceManager.GetString("Audit_Start", Culture);
+
+        public static string Audit_End => ResourceManager.GetString("Audit_End", Culture);
+
+        public static string Audit_Download => ResourceManager.GetString("Audit_Download", Culture);
+
+        public static string Audit_License_Allocate => ResourceManager.GetString("Audit_License_Allocate", Culture);
+
+        public static string Audit_License_Remove => ResourceManager.GetString("Audit_License_Remove", Culture);
+
+        public static string Audit_Machine_Licensing_Toggle => ResourceManager.GetString("Audit_Machine_Licensing_Toggle", Culture);
+
+        public static string Audit_MachineEnabledLicensingForType => ResourceManager.GetString("Audit_MachineEnabledLicensingForType", Culture);
+
+        public static string Audit_MachineDisabledLicensingForType => ResourceManager.GetString("Audit_MachineDisabledLicensingForType", Culture);
+
+        public static string Audit_Task_Assign => ResourceManager.GetString("Audit_Task_Assign", Culture);
+
+        public static string Audit_Task_Unassign => ResourceManager.GetString("Audit_Task_Unassign", Culture);
+
+        public static string Audit_Task_Complete => ResourceManager.GetString("Audit_Task_Complete", Culture);
+
+        public static string Audit_Task_Save => ResourceManager.GetString("Audit_Task_Save", Culture);
+
+        public static string Audit_Tasks => ResourceManager.GetString("Audit_Tasks", Culture);
+
+        public static string Audit_PersonalWorkspacesJob => ResourceManager.GetString("Audit_PersonalWorkspacesJob", Culture);
+
+        public static string Audit_StopJobs => ResourceManager.GetString("Audit_StopJobs", Culture);
+
+        public static string Audit_ResumeJob => ResourceManager.GetString("Audit_ResumeJob", Culture);
+
+        public static string Audit_RegisteredTenant => ResourceManager.GetString("Audit_RegisteredTenant", Culture);
+
+        public static string Audit_UserPasswordResetAttempt => ResourceManager.GetString("Audit_UserPasswordResetAttempt", Culture);
+
+        public static string Audit_BulkUpload => ResourceManager.GetString("Audit_BulkUpload", Culture);
+
+        public static string Audit_BulkDeleteMachines => ResourceManager.GetString("Audit_BulkDeleteMachines", Culture);
+
+        public static string Audit_BulkDeleteRobots => ResourceManager.GetString("Audit_BulkDeleteRobots", Culture);
+
+        public static string Audit_UpdateToLatestPackageVersionBulk => ResourceManager.GetString("Audit_UpdateToLatestPackageVersionBulk", Culture);
+
+        public static string Audit_TenantBulk => ResourceManager.GetString("Audit_TenantBulk", Culture);
+
+        public static string Audit_Folders_AssociateUsersToFolders => ResourceManager.GetString("Audit_Folders_AssociateUsersToFolders", Culture);
+
+        public static string Audit_Folders_RemoveUserFromFolder => ResourceManager.GetString("Audit_Folders_RemoveUserFromFolder", Culture);
+
+        public static string Audit_Folders_AssociateMachines => ResourceManager.GetString("Audit_Folders_AssociateMachines", Culture);
+
+        public static string Audit_Folders_RemoveMachineAssociation => ResourceManager.GetString("Audit_Folders_RemoveMachineAssociation", Culture);
+
+        public static string Audit_Folders_AssociateUsers => ResourceManager.GetString("Audit_Folders_AssociateUsers", Culture);
+
+        public static string Audit_Folders_Move => ResourceManager.GetString("Audit_Folders_Move", Culture);
+
+        public static string Audit_Folders_FirstLevel => ResourceManager.GetString("Audit_Folders_FirstLevel", Culture);
+
+        public static string Audit_EnablePersonalWorkspaces => ResourceManager.GetString("Audit_EnablePersonalWorkspaces", Culture);
+
+        public static string Audit_FolderDelete => ResourceManager.GetString("Audit_FolderDelete", Culture);
+
+        public static string Audit_FolderDeleteCannotDisableTriggers => ResourceManager.GetString("Audit_FolderDeleteCannotDisableTriggers", Culture);
+
+        public static string Audit_FolderDeleteCannotStopJobs => ResourceManager.GetString("Audit_FolderDeleteCannotStopJobs", Culture);
+
+        public static string Audit_FolderDeleteStillRunningJobs => ResourceManager.GetString("Audit_FolderDeleteStillRunningJobs", Culture);
+
+        public static string Audit_FolderDeleteCannotDeleteEntities => ResourceManager.GetString("Audit_FolderDeleteCannotDeleteEntities", Culture);
+
+        public static string Audit_CannotCreateNewPersonalWorkspace => ResourceManager.GetString("Audit_CannotCreateNewPersonalWorkspace", Culture);
+
+        public static string CannotUnassignPersonalWorkspaceMachineFromPersonalWorkspace => ResourceManager.GetString("CannotUnassignPersonalWorkspaceMachineFromPersonalWorkspace", Culture);
+
+        public static string Audit_StartJobs_DynamicAllocation => ResourceManager.GetString("Audit_StartJobs_DynamicAllocation", Culture);
+
+        public static string Audit_StartJobs_SpecificRobots => ResourceManager.GetString("Audit_StartJobs_SpecificRobots", Culture);
+
+        public static string Audit_StartJobs_AllEnvironmentRobots => ResourceManager.GetString("Audit_StartJobs_AllEnvironmentRobots", Culture);
+
+        public static string Audit_Maintenance => ResourceManager.GetString("Audit_Maintenance", Culture);
+
+        public static string Audit_Maintenance_For_Tenant => ResourceManager.GetString("Audit_Maintenance_For_Tenant", Culture);
+
+        public static string Audit_TenantMove_Started_Source => ResourceManager.GetString("Audit_TenantMove_Started_Source", Culture);
+
+        public static string Audit_TenantMove_Started_Target => ResourceManager.GetString("Audit_TenantMove_Started_Target", Culture);
+
+        public static string Audit_TenantMove_Succeeded => ResourceManager.GetString("Audit_TenantMove_Succeeded", Culture);
+
+        public static string Audit_TenantMove_Failed => ResourceManager.GetString("Audit_TenantMove_Failed", Culture);
+
+        public static string Audit_Bucket_CreateSAS => ResourceManager.GetString("Audit_Bucket_CreateSAS", Culture);
+
+        public static string Audit_Bucket_DeleteBlobFile => ResourceManager.GetString("Audit_Bucket_DeleteBlobFile", Culture);
+
+        public static string Audit_UploadPackageToPersonalWorkspace => ResourceManager.GetString("Audit_UploadPackageToPersonalWorkspace", Culture);
+
+        public static string Audit_UploadPackageToExploredPersonalWorkspace => ResourceManager.GetString("Audit_UploadPackageToExploredPersonalWorkspace", Culture);
+
+        public static string Audit_UploadPackageToFolderFeed => ResourceManager.GetString("Audit_UploadPackageToFolderFeed", Culture);
+
+        public static string Audit_UploadPackageToTenantFeed => ResourceManager.GetString("Audit_UploadPackageToTenantFeed", Culture);
+
+        public static string Audit_DirectoryObjects_UserProvisioned => ResourceManager.GetString("Audit_DirectoryObjects_UserProvisioned", Culture);
+
+        public static string Audit_DirectoryObjects_UserMapped => ResourceManager.GetString("Audit_DirectoryObjects_UserMapped", Culture);
+
+        public static string Audit_DirectoryObjects_PersonalWorkspaceSynchronized => ResourceManager.GetString("Audit_DirectoryObjects_PersonalWorkspaceSynchronized", Culture);
     }
 }

@@ -26,6 +26,14 @@ namespace UiPath.Orchestrator.Core.Services.Audit
         }
 
         /// <summary>
+        /// The entities of one audit log, each with its log loaded.
+        /// </summary>
+        public IQueryable<UiAuditLogEntity> FindAll(UiAuditLog auditLog)
+        {
+            return _auditLogEntitiesRepository.GetQuery(new[] { nameof(UiAuditLogEntity.AuditLog) }).Where(x => x.AuditLogId == auditLog.Id);
+        }
+
+        /// <summary>
         /// Uses the AutoIdNonAudited bulk option, unlike InsertAsync, which goes through the
         /// single-entity repository insert.
         /// </summary>

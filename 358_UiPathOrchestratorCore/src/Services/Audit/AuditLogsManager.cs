@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model.Audit;
 
@@ -27,6 +28,14 @@ namespace UiPath.Orchestrator.Core.Services.Audit
         public long InsertAndGetId(UiAuditLog auditLog)
         {
             return _auditLogsRepository.InsertAndGetId(auditLog);
+        }
+
+        /// <summary>
+        /// The audit log with that id; throws NotFoundException for an unknown id.
+        /// </summary>
+        public Task<UiAuditLog> FindByIdAsync(long id)
+        {
+            return GetInstanceAsync(id);
         }
 
         public void Update(UiAuditLog auditLog)
