@@ -9,4 +9,10 @@ public enum UserType
     User = 0,
     DirectoryUser = 2,
     Group = 3,
+
+    /// <summary>A user defined in the orchestrator itself (the provisioners' name of User).</summary>
+    UserDefined = User,
+
+    /// <summary>A user of a directory (the provisioners' name of DirectoryUser).</summary>
+    Directory = DirectoryUser,
 }

@@ -24,7 +24,8 @@ namespace UiPath.Orchestrator.Application
 
             // An accessible feed is answered as its feed with the address and folder it was found
             // through; a credential store host as its entity, both ways; a bucket's file and its
-            // access link as they are; an audit log with its user's name and its entities.
+            // access link as they are; an audit log with its user's name and its entities; a robot with its execution
+            // settings (JSON in the row), both ways; a user with the sessions it may open.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<UiPackageFeed, PackageFeedDto>(AutoMapper.MemberList.None);
@@ -35,6 +36,15 @@ namespace UiPath.Orchestrator.Application
                 cfg.CreateMap<Core.Model.Audit.UiAuditLog, Dto.AuditLogDto>(AutoMapper.MemberList.None)
                     .ForMember(d => d.UserName, o => o.MapFrom(s => s.User != null ? s.User.UserName : null));
                 cfg.CreateMap<Core.Model.Audit.UiAuditLogEntity, Dto.AuditLogEntityDto>(AutoMapper.MemberList.None);
+                cfg.CreateMap<Core.Model.Robot.UiRobot, Dto.Robots.RobotDto>(AutoMapper.MemberList.None)
+                    .ForMember(d => d.ExecutionSettings, o => o.MapFrom(s => s.ExecutionSettings == null ? null : new Dto.DynamicPropertiesDto { DynamicProperties = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(s.ExecutionSettings) }))
+                    .ReverseMap()
+                    .ForMember(s => s.Id, o => o.Ignore())
+                    .ForMember(s => s.Machine, o => o.Ignore())
+                    .ForMember(s => s.ExecutionSettings, o => o.MapFrom(d => d.ExecutionSettings == null ? null : Newtonsoft.Json.JsonConvert.SerializeObject(d.ExecutionSettings.DynamicProperties)));
+                cfg.CreateMap<Core.Model.Authentication.UiUser, Users.Dto.UserDto>(AutoMapper.MemberList.None)
+                    .ForMember(d => d.MayHaveUserSession, o => o.MapFrom(s => s.AllowedSessions.HasFlag(DataContracts.SessionTypes.User)))
+                    .ForMember(d => d.MayHaveRobotSession, o => o.MapFrom(s => s.AllowedSessions.HasFlag(DataContracts.SessionTypes.Robot)));
             });
         }
 
@@ -47,6 +57,10 @@ namespace UiPath.Orchestrator.Application
             IocManager.RegisterAssemblyByConvention(assembly);
             IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Classes.FromAssembly(assembly).IncludeNonPublicTypes()
                 .BasedOn<UiPath.Scheduler.Core.BackgroundTasks.IBackgroundTaskHandler>().WithServiceSelf().LifestyleTransient());
+
+            // The auditors keep what they collect in the audit database store.
+            IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<Interfaces.IAuditStore>()
+                .ImplementedBy<Audit.AuditDatabaseStore>().Named("UiPath.Orchestrator.Application.AuditStore").LifestyleTransient());
         }
     }
 }

@@ -7,6 +7,7 @@ using UiPath.Orchestrator.Application.Services;
 using UiPath.Orchestrator.Application.Users;
 using UiPath.Orchestrator.Application.Users.Dto;
 using UiPath.Orchestrator.Core.FeatureFlags;
+using UiPath.Orchestrator.DataContracts;
 
 namespace UiPath.Orchestrator.Application.Provisioning
 {

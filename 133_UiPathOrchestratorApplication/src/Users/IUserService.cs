@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using System.Threading.Tasks;
 using UiPath.Orchestrator.Application.MultiTenancy.Dto;
+using UiPath.Orchestrator.Application.Users.Dto;
 using UiPath.Orchestrator.Core.Model.Authentication;
 
 namespace UiPath.Orchestrator.Application.Users
@@ -29,5 +30,18 @@ namespace UiPath.Orchestrator.Application.Users
         /// The user of the tenant who holds that external login, or null.
         /// </summary>
         Task<UiUser> GetByExternalLoginAsync(int? tenantId, string loginProvider, string providerKey);
+
+        /// <summary>
+        /// Adds the user with its roles and answers it as stored; a random password is set when
+        /// asked (for users that don't sign in with one).
+        /// </summary>
+        Task<UserDto> CreateAsync(UserDto userDto, bool generateRandomPassword);
+
+        /// <summary>
+        /// Saves the user's changes, its roles and its folders.
+        /// </summary>
+        Task UpdateWithRolesAndOuAsync(UserDto userDto);
+
+        Task SetActiveAsync(long userId, bool active);
     }
 }

@@ -193,6 +193,12 @@ public class IdentityProviderTests
         public Task<System.Security.Claims.ClaimsPrincipal> CreateIdentityByUsernameAsync(string username) => throw new NotSupportedException();
 
         public Task<TenantDto> GetTenantByExternalLogin(string loginProvider, string providerKey) => throw new NotSupportedException();
+
+        public Task<UiPath.Orchestrator.Application.Users.Dto.UserDto> CreateAsync(UiPath.Orchestrator.Application.Users.Dto.UserDto userDto, bool generateRandomPassword) => throw new NotSupportedException();
+
+        public Task UpdateWithRolesAndOuAsync(UiPath.Orchestrator.Application.Users.Dto.UserDto userDto) => throw new NotSupportedException();
+
+        public Task SetActiveAsync(long userId, bool active) => throw new NotSupportedException();
     }
 
     private sealed class Robots : IRobotAuthenticator

@@ -125,6 +125,12 @@ namespace Enterprise.Tests.P178
 
             public Task<UiPath.Orchestrator.Core.Model.Authentication.UiUser> GetByExternalLoginAsync(int? tenantId, string loginProvider, string providerKey) => throw new NotSupportedException();
 
+            public Task<UiPath.Orchestrator.Application.Users.Dto.UserDto> CreateAsync(UiPath.Orchestrator.Application.Users.Dto.UserDto userDto, bool generateRandomPassword) => throw new NotSupportedException();
+
+            public Task UpdateWithRolesAndOuAsync(UiPath.Orchestrator.Application.Users.Dto.UserDto userDto) => throw new NotSupportedException();
+
+            public Task SetActiveAsync(long userId, bool active) => throw new NotSupportedException();
+
             public Task<ClaimsPrincipal> CreateIdentityByUsernameAsync(string username)
             {
                 Asked.Add(username);

@@ -17,6 +17,8 @@ namespace UiPath.Orchestrator.Application.Dto.Robots
         public string MachineName { get; set; }
         public string Description { get; set; }
         public string Username { get; set; }
+        public long? UserId { get; set; }
+        public bool IsExternalLicensed { get; set; }
         public RobotType Type { get; set; }
         public RobotHostingType HostingType { get; set; }
         public IEnumerable<EnvironmentDto> Environments { get; set; }

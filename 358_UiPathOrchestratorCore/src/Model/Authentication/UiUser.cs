@@ -18,6 +18,18 @@ namespace UiPath.Orchestrator.Core.Model.Authentication
 
         public bool? BypassBasicAuthRestriction { get; set; }
 
+        /// <summary>
+        /// The sessions the user (or, for a group, each of its members) may open.
+        /// </summary>
+        public SessionTypes AllowedSessions { get; set; }
+
+        public bool MayHavePersonalWorkspace { get; set; }
+
+        /// <summary>
+        /// The user works only in their personal workspace.
+        /// </summary>
+        public bool RestrictToPersonalWorkspace { get; set; }
+
         public bool IsEmailConfirmed { get; set; }
 
         /// <summary>
