@@ -1,4 +1,5 @@
 using UiPath.Excel.Localization;
+using UiPath.Excel.Properties;
 using ExcelInterop = Microsoft.Office.Interop.Excel;
 
 namespace UiPath.Excel;

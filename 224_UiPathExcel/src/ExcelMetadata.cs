@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UiPath.Excel.Helpers;
 
 namespace UiPath.Excel

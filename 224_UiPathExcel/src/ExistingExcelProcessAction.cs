@@ -1,4 +1,5 @@
 using UiPath.Excel.Localization;
+using UiPath.Excel.Properties;
 
 namespace UiPath.Excel;
 

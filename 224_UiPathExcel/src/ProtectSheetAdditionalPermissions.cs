@@ -1,5 +1,6 @@
 using System;
 using UiPath.Excel.Localization;
+using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
 {

@@ -1,3 +1,4 @@
+using System;
 using UiPath.Shared;
 using UiPath.Shared.Services;
 using UiPath.Shared.Services.Interfaces;
