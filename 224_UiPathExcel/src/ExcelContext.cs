@@ -1,4 +1,5 @@
 // ReSharper disable InconsistentNaming
+using ExcelErrorCode = UiPath.Excel.Properties.UiPath_Excel;
 
 namespace UiPath.Excel;
 
