@@ -7,8 +7,8 @@ namespace UiPath.Excel;
 /// </summary>
 public enum ExcelFileConflictResolution
 {
-    [LocalizedDisplayName(nameof(Excel.Resources.ExcelFileConflictResolution_None))] None,
-    [LocalizedDisplayName(nameof(Excel.Resources.ExcelFileConflictResolution_CloseWithoutSaving))] CloseWithoutSaving,
-    [LocalizedDisplayName(nameof(Excel.Resources.ExcelFileConflictResolution_PromptUser))] PromptUser,
-    [LocalizedDisplayName(nameof(Excel.Resources.ExcelFileConflictResolution_ThrowException))] ThrowException
+    [LocalizedDisplayName(nameof(Properties.Resources.ExcelFileConflictResolution_None))] None,
+    [LocalizedDisplayName(nameof(Properties.Resources.ExcelFileConflictResolution_CloseWithoutSaving))] CloseWithoutSaving,
+    [LocalizedDisplayName(nameof(Properties.Resources.ExcelFileConflictResolution_PromptUser))] PromptUser,
+    [LocalizedDisplayName(nameof(Properties.Resources.ExcelFileConflictResolution_ThrowException))] ThrowException
 }

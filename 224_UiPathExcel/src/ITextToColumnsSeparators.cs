@@ -1,9 +1,9 @@
 using System;
 using UiPath.Excel.Contract;
-using Excel = Microsoft.Office.Interop.Excel;
-
 namespace UiPath.Excel
 {
+    using Excel = Microsoft.Office.Interop.Excel;
+
     /// <summary>
     /// Splits text into columns of equal width, all read as General format.
     /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using UiPath.Excel.Contract;
+using UiPath.Excel.Helpers;
 
 namespace UiPath.Excel
 {
