@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace UiPath.Activities.Contracts
 {
@@ -15,6 +16,18 @@ namespace UiPath.Activities.Contracts
 
         /// <summary>Writes the message to the robot's log, for the given workflow instance.</summary>
         void Log(LogMessage message, Guid workflowInstanceId);
+
+        /// <summary>Whether the robot offers the named feature (the Excel activities ask for
+        /// "ExecutorCompletedCallbacks").</summary>
+        bool HasFeature(string feature);
+
+        /// <summary>Registers a callback that the robot calls once the executor has run the workflow.</summary>
+        void AddExecutorCompletedCallback(Func<ExecutorCompletedCallbackParameters, Task> callback);
+    }
+
+    /// <summary>What the robot hands to an executor-completed callback.</summary>
+    public class ExecutorCompletedCallbackParameters
+    {
     }
 
     public interface ITelemetryProxy

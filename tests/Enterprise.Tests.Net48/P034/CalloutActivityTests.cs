@@ -17,6 +17,8 @@ namespace Enterprise.Tests.P034
             public ITelemetryProxy TelemetryProxy => this;
             public IRobotSettings RobotSettings => null;
             public void Log(LogMessage message, System.Guid workflowInstanceId) { }
+            public bool HasFeature(string feature) => false;
+            public void AddExecutorCompletedCallback(System.Func<ExecutorCompletedCallbackParameters, System.Threading.Tasks.Task> callback) { }
             public void Send(string serializedTelemetry) => Sent.Add(serializedTelemetry);
         }
 

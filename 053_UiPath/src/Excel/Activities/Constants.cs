@@ -10,4 +10,7 @@ public static class Constants
     public const string DevelopmentFilter = "Development";
     public const string ModernFilter = "Modern";
     public const string ClassicFilter = "Classic";
+    public const string BusinessCategory = BusinessFilter;
+    public const string ModernCategory = ModernFilter;
+    public const string IsAutoFillTarget = "IsAutoFillTarget";
 }

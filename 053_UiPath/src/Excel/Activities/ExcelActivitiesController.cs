@@ -4,6 +4,7 @@ using UiPath.Activities.Contracts;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {

@@ -11,6 +11,7 @@ using UiPath.Excel.Helpers.ComApp;
 using UiPath.Excel.Helpers.ExcelAttach;
 using UiPath.Excel.Services;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using UiPath.Activities.Contracts;
 using UiPath.Platform;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {

@@ -7,6 +7,7 @@ using UiPath.Excel.Activities.Helpers;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {

@@ -5,6 +5,7 @@ using UiPath.Excel.Activities.Connector.Entities.Integration.Model.Activities.Co
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {

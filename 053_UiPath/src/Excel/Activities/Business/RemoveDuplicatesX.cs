@@ -9,9 +9,9 @@ using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Excel.Activities.QuickHandle;
 using System.Activities.Validation;
 using System.ComponentModel;
-using System.SystemExtensions;
+using static System.SystemExtensions;
 using System.Threading;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 
 namespace UiPath.Excel.Activities.Business
 {

@@ -6,9 +6,9 @@ using System.Threading.Tasks;
 using UiPath.Excel.Activities.TwinBasicActivities;
 
 using UiPath.Excel.Activities.QuickHandle;
-using System.SystemExtensions;
+using static System.SystemExtensions;
 using System.Threading;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 
 namespace UiPath.Excel.Activities.Business
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;

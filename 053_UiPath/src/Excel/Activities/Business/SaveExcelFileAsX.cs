@@ -2,7 +2,7 @@ using System;
 using System.Activities;
 using System.ComponentModel;
 using System.IO;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;

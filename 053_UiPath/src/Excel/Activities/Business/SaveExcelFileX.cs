@@ -1,7 +1,7 @@
 using System;
 using System.Activities;
 using System.ComponentModel;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Markup;
-using UiPath.Excel.Activities.Business.Properties;
+using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Helpers;
 using UiPath.Shared.Activities;
 
