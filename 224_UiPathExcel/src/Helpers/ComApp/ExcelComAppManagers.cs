@@ -152,7 +152,7 @@ namespace UiPath.Excel.Helpers.ComApp
     /// The one process-wide Excel of <see cref="ExcelSingleInstanceManager"/>: users never close it,
     /// the instance manager's Release does.
     /// </summary>
-    internal sealed class ExcelSingleComAppManager : IExcelComAppManager
+    internal sealed class ExcelSingleComAppManager : IExcelSingleComAppManager
     {
         public static ExcelSingleComAppManager Instance { get; } = new ExcelSingleComAppManager();
 
@@ -164,5 +164,17 @@ namespace UiPath.Excel.Helpers.ComApp
 
         public ExcelComAppWrapper StartNewApplication(ComAppOptions options, ExcelStartOptions startOptions) =>
             new NoDisposeExcelComAppWrapper(ExcelSingleInstanceManager.InstanceManager.StartOrAttach(out _, startOptions ?? ExcelStartOptions.StartAsComServer));
+
+        /// <summary>
+        /// With closeExcel set the process-wide Excel is released (and quit when it was started
+        /// here); otherwise it is kept for the next user.
+        /// </summary>
+        public void Release(bool closeExcel)
+        {
+            if (closeExcel)
+            {
+                ExcelSingleInstanceManager.InstanceManager.Release();
+            }
+        }
     }
 }

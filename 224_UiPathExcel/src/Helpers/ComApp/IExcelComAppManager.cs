@@ -17,4 +17,12 @@ namespace UiPath.Excel.Helpers.ComApp
 
         ExcelComAppWrapper StartNewApplication(ComAppOptions options, ExcelStartOptions startOptions);
     }
+
+    /// <summary>
+    /// The manager of the one Excel that a process's activities share.
+    /// </summary>
+    public interface IExcelSingleComAppManager : IExcelComAppManager
+    {
+        void Release(bool closeExcel);
+    }
 }
