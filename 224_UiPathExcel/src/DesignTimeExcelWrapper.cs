@@ -11,6 +11,9 @@ using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
 {
+    using Application = Microsoft.Office.Interop.Excel.Application;
+    using Workbook = Microsoft.Office.Interop.Excel.Workbook;
+
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {
         internal const string AddInName = "UiPath.Integration.ExcelAddIn";

@@ -130,7 +130,7 @@ namespace UiPath.Excel
         private ExcelComAppWrapper ReuseIfExistsOrOpenInNewProcess(ExcelStartOptions excelStartOptions, string filePath, bool onlyIfExists, out bool isRunning)
         {
             // Prefers the instance that already has this document open.
-            var analyzerRessult = _excelAttachAnalyzer.IdentifyRuntimeInstancesByDocumentPath(filePath, ignoreSystemInstances: false);
+            var analyzerRessult = _excelAttachAnalyzer.IdentifyRuntimeInstancesByDocumentPath(filePath, false);
             if (analyzerRessult != null)
             {
                 isRunning = true;

@@ -1,6 +1,5 @@
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
-using UiPath.Excel.Internal.Helpers;
 
 namespace UiPath.Excel;
 

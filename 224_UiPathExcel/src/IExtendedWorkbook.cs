@@ -8,7 +8,6 @@ using UiPath.Excel.Contract;
 using UiPath.Excel.Encryption;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
-using UiPath.Excel.Internal.Helpers;
 using Application = Microsoft.Office.Interop.Excel.Application;
 using DataTable = System.Data.DataTable;
 

@@ -90,7 +90,7 @@ namespace UiPath.Excel
             return HasEmptyCellsOrFormulaErrors(midd);
         }
 
-        public (int FirstRowIndex, int LastRowIndex) GetFirstLastRowIndex(string worksheet, string singleColumnAddress, int giveUpAfterRows,
+        public (int firstVisible, int lastVisible) GetFirstLastRowIndex(string worksheet, string singleColumnAddress, int giveUpAfterRows,
             int firstRowOffset, int lastRowOffset, bool visibleOnly, LastRowConfiguration lastRowConfig)
         {
             _app.SetSheet(worksheet);
@@ -546,7 +546,7 @@ namespace UiPath.Excel
             return nextEmptyCell.Value != null ? firstEmptyCellRowIndex : -1;
         }
 
-        public (string letter, int number) FindUsedRangeExtendedBottomRightMargins(string worksheet)
+        public (string columnName, int rowNumber) FindUsedRangeExtendedBottomRightMargins(string worksheet)
         {
             _app.SetSheet(worksheet);
 

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using UiPath.Excel.Encryption;
 using UiPath.Excel.OpenXml;
-using UiPath.Excel.Portable.Helpers;
 using UiPath.Excel.Properties;
 
 namespace UiPath.Excel

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using UiPath.Excel.Activities.API.Constants;
 
 
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Util;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System.Data;

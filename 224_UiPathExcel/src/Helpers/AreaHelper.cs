@@ -1,5 +1,4 @@
 using System;
-using UiPath.Excel.Constants;
 using UiPath.Excel.Properties;
 using Microsoft.Office.Interop.Excel;
 using Exception = System.Exception;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 using UiPath.Excel.Properties;
-using UiPath.Excel.Services;
 
 namespace UiPath.Excel.Helpers;
 

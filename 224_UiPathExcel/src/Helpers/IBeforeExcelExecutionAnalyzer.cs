@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using UiPath.Excel.Helpers.ComApp;
-using UiPath.Excel.Internal.Helpers;
-using UiPath.Excel.Services.Interfaces;
-using UiPath.RobotManager.Service.Interfaces;
 
 namespace UiPath.Excel.Helpers;
 

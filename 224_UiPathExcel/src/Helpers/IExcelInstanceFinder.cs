@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using UiPath.Excel.Helpers.ComApp;
-using UiPath.Excel.Services.Interfaces;
 
 namespace UiPath.Excel.Helpers;
 

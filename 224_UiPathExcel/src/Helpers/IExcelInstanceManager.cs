@@ -1,8 +1,9 @@
 using UiPath.Excel.Helpers.ExcelAttach;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace UiPath.Excel.Helpers
 {
+    using Excel = Microsoft.Office.Interop.Excel;
+
     /// <summary>
     /// Starts or attaches to the spreadsheet application; wasAlreadyRunning reports whether an
     /// existing instance was reused.

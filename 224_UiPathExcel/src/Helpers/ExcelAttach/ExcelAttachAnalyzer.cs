@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 using UiPath.Excel.Activities.API;
-using UiPath.Excel.Activities.API.Models;
-using UiPath.Excel.Activities.Interop;
 using UiPath.Excel.Properties;
 using UiPath.Shared;
 
