@@ -35,8 +35,8 @@ namespace UiPath.Excel.Activities
         [LocalizedCategory("Options")]
         [LocalizedDisplayName("CopyItemsDisplayName")]
         [LocalizedDescription("CopyItemsDescription")]
-        [DefaultValue(ExcelCopyOptions.CopyAll)]
-        public ExcelCopyOptions CopyItems { get; set; } = ExcelCopyOptions.CopyAll;
+        [DefaultValue(ExcelCopyOptions.All)]
+        public ExcelCopyOptions CopyItems { get; set; } = ExcelCopyOptions.All;
 
         /// <summary>
         /// The worksheet to which to copy the range

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Activities;
 using System.Activities.Statements;
 using System.Activities.Validation;
@@ -30,6 +32,53 @@ namespace UiPath.Shared.Activities
         /// such as the workflow root, always fails, and the validation message is reported.
         /// </summary>
         public static Constraint HasParent<TActivity>(Func<Activity, bool> condition, string validationMessage) where TActivity : Activity
+            => AncestorConstraint<TActivity>(condition, validationMessage, true, false);
+
+        /// <summary>
+        /// As <see cref="HasParent{TActivity}(Func{Activity, bool}, string)"/>; a warning instead of an
+        /// error when <paramref name="isWarning"/> is set.
+        /// </summary>
+        public static Constraint HasParent<TActivity>(Func<Activity, bool> condition, string validationMessage, bool isWarning) where TActivity : Activity
+            => AncestorConstraint<TActivity>(condition, validationMessage, true, isWarning);
+
+        /// <summary>
+        /// Passes unless an ancestor satisfies the condition.
+        /// </summary>
+        public static Constraint HasNoParent<TActivity>(Func<Activity, bool> condition, string validationMessage, bool isWarning = false) where TActivity : Activity
+            => AncestorConstraint<TActivity>(condition, validationMessage, false, isWarning);
+
+        /// <summary>
+        /// Passes if an ancestor's type name is one of <paramref name="parentNames"/>.
+        /// </summary>
+        public static Constraint GetCheckParentConstraint<TActivity>(string[] parentNames, string validationMessage) where TActivity : Activity
+            => HasParent<TActivity>(p => parentNames.Contains(p.GetType().Name), validationMessage);
+
+        /// <summary>
+        /// Passes while the activity has at most <paramref name="maxNumberOfChildren"/> children, as
+        /// <paramref name="getChildren"/> lists them.
+        /// </summary>
+        public static Constraint HasMaxNumberOfChildren<TActivity>(Func<TActivity, IEnumerable<Activity>> getChildren, int maxNumberOfChildren, string validationMessage) where TActivity : Activity
+        {
+            var argumentValue = new DelegateInArgument<TActivity>();
+            return new Constraint<TActivity> {
+                Body = new ActivityAction<TActivity, ValidationContext> {
+                    Argument1 = argumentValue,
+                    Handler = new AssertValidation {
+                        Assertion = new InArgument<bool>(ctx => (getChildren(argumentValue.Get(ctx)) ?? Enumerable.Empty<Activity>()).Count() <= maxNumberOfChildren),
+                        Message = new InArgument<string>(validationMessage)
+                    }
+                }
+            };
+        }
+
+        public static Constraint HasMaxNumberOfChildren(Func<Activity, IEnumerable<Activity>> getChildren, int maxNumberOfChildren, string validationMessage)
+            => HasMaxNumberOfChildren<Activity>(getChildren, maxNumberOfChildren, validationMessage);
+
+        /// <summary>
+        /// Checks whether an ancestor satisfies the condition: the assertion holds when that answer
+        /// is <paramref name="expected"/>.
+        /// </summary>
+        private static Constraint AncestorConstraint<TActivity>(Func<Activity, bool> condition, string validationMessage, bool expected, bool isWarning) where TActivity : Activity
         {
             var argumentValue = new DelegateInArgument<TActivity>();
             var argumentValidationContext = new DelegateInArgument<ValidationContext> ();
@@ -64,8 +113,9 @@ namespace UiPath.Shared.Activities
                                 }
                             },
                             new AssertValidation {
-                                Assertion = elementVariable, 
-                                Message = new InArgument<string> (validationMessage)
+                                Assertion = new InArgument<bool>(ctx => elementVariable.Get(ctx) == expected),
+                                Message = new InArgument<string> (validationMessage),
+                                IsWarning = isWarning
                             }
                         }
                     }

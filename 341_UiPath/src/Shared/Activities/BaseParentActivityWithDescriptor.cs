@@ -1,7 +1,11 @@
+using System;
 using System.Activities;
+using System.Activities.Hosting;
 using System.Activities.Statements;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace UiPath.Shared.Activities
 {
@@ -37,11 +41,32 @@ namespace UiPath.Shared.Activities
 
         protected abstract void ValidateArguments(ActivityContext context);
 
-        protected abstract void ExecuteDoWork(ActivityContext context, TDescriptor descriptor);
+        /// <summary>The parent's work, once the children have filled the descriptor.</summary>
+        protected virtual void ExecuteDoWork(ActivityContext context, TDescriptor descriptor)
+        {
+        }
+
+        /// <summary>
+        /// The parent's work when it runs off the workflow thread; null when there is none. The
+        /// callback that the task ends with runs back on the workflow thread.
+        /// </summary>
+        protected virtual Task<Action<NativeActivityContext>> ExecuteDoWorkAsync(ActivityContext context, TDescriptor descriptor) => null;
+
+        /// <summary>Changes the filled descriptor just before the parent's work runs.</summary>
+        protected virtual void ModifyDescriptorBeforeExecution(TDescriptor descriptor)
+        {
+        }
+
+        /// <summary>The child activities of <typeparamref name="TChild"/> in the parent's "Do" block.</summary>
+        public static IEnumerable<Activity> GetChildren(Activity activity)
+            => (activity as BaseParentActivityWithDescriptor<TChild, TDescriptor>)?.Body?.Activities.OfType<TChild>() ?? Enumerable.Empty<Activity>();
+
+        protected override bool CanInduceIdle => true;
 
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
             base.CacheMetadata(metadata);
+            metadata.AddDefaultExtensionProvider(() => new BookmarkResumer());
             if (_usagePattern && (Body == null || !Body.Activities.OfType<TChild>().Any()))
             {
                 metadata.AddValidationError(NoChildActivitiesFoundError);
@@ -55,11 +80,62 @@ namespace UiPath.Shared.Activities
             context.Properties.Add(DescriptorPropertyName, descriptor);
             if (Body == null)
             {
-                ExecuteDoWork(context, descriptor);
+                DoWork(context, descriptor);
                 return;
             }
 
-            context.ScheduleActivity(Body, (completedContext, _) => ExecuteDoWork(completedContext, descriptor));
+            context.ScheduleActivity(Body, (completedContext, _) => DoWork(completedContext, descriptor));
+        }
+
+        private void DoWork(NativeActivityContext context, TDescriptor descriptor)
+        {
+            ModifyDescriptorBeforeExecution(descriptor);
+            ExecuteDoWork(context, descriptor);
+            var work = ExecuteDoWorkAsync(context, descriptor);
+            if (work == null)
+            {
+                return;
+            }
+
+            var resumption = context.GetExtension<BookmarkResumer>();
+            var bookmark = context.CreateBookmark((resumeContext, _, value) =>
+            {
+                var task = (Task<Action<NativeActivityContext>>)value;
+                // Rethrows the work's own exception, not the aggregate.
+                task.GetAwaiter().GetResult()?.Invoke(resumeContext);
+            });
+            work.ContinueWith(t => resumption.Resume(bookmark, t));
+        }
+
+        /// <summary>Resumes a bookmark of the running workflow from another thread.</summary>
+        private sealed class BookmarkResumer : IWorkflowInstanceExtension
+        {
+            private WorkflowInstanceProxy _instance;
+
+            public IEnumerable<object> GetAdditionalExtensions() => null;
+
+            public void SetInstance(WorkflowInstanceProxy instance) => _instance = instance;
+
+            public void Resume(Bookmark bookmark, object value)
+                => _instance.BeginResumeBookmark(bookmark, value, result => _instance.EndResumeBookmark(result), null);
+        }
+    }
+
+    /// <summary>
+    /// A child that adds its part to the descriptor of the parent it stands in; the child states
+    /// its own parent constraint.
+    /// </summary>
+    public abstract class BaseChildActivityWithDescriptor<TDescriptor> : NativeActivity
+        where TDescriptor : class
+    {
+        protected abstract void ValidateArguments(ActivityContext context);
+
+        protected abstract void ExecuteDoWork(ActivityContext context, TDescriptor descriptor);
+
+        protected override void Execute(NativeActivityContext context)
+        {
+            ValidateArguments(context);
+            ExecuteDoWork(context, (TDescriptor)context.Properties.Find(typeof(TDescriptor).FullName));
         }
     }
 

@@ -1,7 +1,5 @@
 namespace UiPath.Excel.Activities.Business
 {
-    using ModifyCellFormatModification;
-
     public interface ICellFormat
     {
         CellFormat FormatType { get; }

@@ -38,7 +38,7 @@ namespace UiPath.Excel.Activities.Business
 
         [LocalizedCategory("Options")]
         [LocalizedDisplayName(nameof(Resources.RemoveDuplicatesX_ColumnsToCompareDisplayName))]
-        [DefaultValue(ColumnsCompare.Custom)]
+        [DefaultValue(ColumnsCompare.IndividualColumns)]
         public ColumnsCompare ColumnsCompareMode { get; set; }
 
         protected override void CacheMetadata(CodeActivityMetadata metadata)
@@ -47,7 +47,7 @@ namespace UiPath.Excel.Activities.Business
 
             // With EntireRow the Columns list is ignored, so it is neither registered nor checked
             // for duplicates or empty entries.
-            if (ColumnsCompareMode == ColumnsCompare.EntireRow)
+            if (ColumnsCompareMode == ColumnsCompare.AllColumns)
                 return;
 
             ExcelActivityArgumentHelper.RegisterArguments(Columns, metadata);
@@ -82,7 +82,7 @@ namespace UiPath.Excel.Activities.Business
             var range = Range.Get(context);
 
             // Holds the evaluated column names, not a mode. It is null unless the mode is Custom.
-            var columnsCompareMode = this.ColumnsCompareMode == ColumnsCompare.Custom ? ExcelActivityArgumentHelper.GetColumns(this.Columns, context) : null;
+            var columnsCompareMode = this.ColumnsCompareMode == ColumnsCompare.IndividualColumns ? ExcelActivityArgumentHelper.GetColumns(this.Columns, context) : null;
 
             CheckParameters(range, this.ColumnsCompareMode, columnsCompareMode);
 
@@ -95,7 +95,7 @@ namespace UiPath.Excel.Activities.Business
             if (!ExcelActivityArgumentHelper.IsValidRange(range))
                 throw new ArgumentNullException(UiPath.Excel.Activities.Properties.UiPath_Excel_Activities.InvalidRangeException);
 
-            if (columnsCompareMode == ColumnsCompare.Custom)
+            if (columnsCompareMode == ColumnsCompare.IndividualColumns)
             {
                 // Null and an empty sequence are both rejected, so Custom mode needs at least one
                 // column name.
@@ -107,7 +107,7 @@ namespace UiPath.Excel.Activities.Business
 
         internal static void RemoveDuplicatesInternal(IReadWriteRangeRef range, bool hasHeaders, ColumnsCompare columnsCompareMode, IEnumerable<string> columns)
         {
-            var deleteByColumns = columnsCompareMode == ColumnsCompare.Custom;
+            var deleteByColumns = columnsCompareMode == ColumnsCompare.IndividualColumns;
 
             // The workbook is pointed at the range's worksheet before any column lookup or
             // deletion runs against it.
