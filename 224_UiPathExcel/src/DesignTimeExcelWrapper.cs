@@ -12,7 +12,6 @@ using UiPath.Excel.Properties;
 namespace UiPath.Excel
 {
     using Application = Microsoft.Office.Interop.Excel.Application;
-    using Workbook = Microsoft.Office.Interop.Excel.Workbook;
 
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {
@@ -21,11 +20,11 @@ namespace UiPath.Excel
         private const int MaxExcelStudioWindowOverlap = 10;
 
         private Application _excelApplication;
-        private Workbook _workbook;
+        private Microsoft.Office.Interop.Excel.Workbook _workbook;
         private readonly bool _isNewInstance;
         private readonly ISignalExcelProcessEvents _excelProcessEvents;
 
-        public DesignTimeExcelWrapper(Application excelApp, Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
+        public DesignTimeExcelWrapper(Application excelApp, Microsoft.Office.Interop.Excel.Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
         {
             _excelApplication = excelApp ?? throw new ArgumentNullException(nameof(excelApp));
             _workbook = workbook;
@@ -33,7 +32,7 @@ namespace UiPath.Excel
             _excelProcessEvents = excelProcessEvents;
         }
 
-        public Workbook Workbook => _workbook;
+        public Microsoft.Office.Interop.Excel.Workbook Workbook => _workbook;
 
         public void ActivateWindow()
         {

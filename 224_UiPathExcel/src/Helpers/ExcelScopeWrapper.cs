@@ -26,7 +26,7 @@ namespace UiPath.Excel.Helpers
 
         internal int ReferenceCount => _numberOfUsagesOfTheCachedComObj;
 
-        public Microsoft.Office.Interop.Excel.Application InitializeExcelApp(Excel.Helpers.ExcelAttach.ExcelStartOptions options)
+        public Microsoft.Office.Interop.Excel.Application InitializeExcelApp(ExcelStartOptions options)
         {
             // A cache hit has already been counted inside GetFromCacheAndExtend, so it is returned
             // without another increment.
@@ -78,7 +78,7 @@ namespace UiPath.Excel.Helpers
             return ExcelHelpers.AttachToOpenExcel();
         }
 
-        public Microsoft.Office.Interop.Excel.Application StartNewApplication(ExcelAttach.ExcelStartOptions options)
+        public Microsoft.Office.Interop.Excel.Application StartNewApplication(ExcelStartOptions options)
         {
             return ExcelHelpers.StartNewApplication(options);
         }
