@@ -5,7 +5,7 @@ using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public interface Application
+    public partial interface Application
     {
         string Version { get; }
         string Path { get; }

@@ -296,7 +296,15 @@ namespace Microsoft.Office.Interop.Excel
 
     public enum XlYesNoGuess
     {
-        xlNo,
-        xlYes
+        xlGuess = 0,
+        xlYes = 1,
+        xlNo = 2
+    }
+
+    public enum XlSaveAsAccessMode
+    {
+        xlNoChange = 1,
+        xlShared = 2,
+        xlExclusive = 3
     }
 }
