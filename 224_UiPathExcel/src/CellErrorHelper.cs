@@ -1,3 +1,4 @@
+using System;
 namespace UiPath.Excel
 {
     /// <summary>

@@ -12,6 +12,8 @@ using UiPath.Excel.Properties;
 namespace UiPath.Excel
 {
     using Application = Microsoft.Office.Interop.Excel.Application;
+    using Window = Microsoft.Office.Interop.Excel.Window;
+    using Windows = Microsoft.Office.Interop.Excel.Windows;
 
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {

@@ -67,7 +67,7 @@ namespace UiPath.Excel
             string value2,
             ExcelFilterOperator condition2)
         {
-            XlAutoFilterOperator filterAutoFilterOperator = logicalOperator == LogicalOperator.AND
+            XlAutoFilterOperator filterAutoFilterOperator = logicalOperator == LogicalOperator.And
                 ? XlAutoFilterOperator.xlAnd
                 : XlAutoFilterOperator.xlOr;
 

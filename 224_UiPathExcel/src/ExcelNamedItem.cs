@@ -65,7 +65,7 @@ namespace UiPath.Excel
         {
             // An uninitialized item is neither single-cell nor multi-cell, so the guard keeps
             // IsMultiCell from reporting it as a range.
-            if (Type == ExcelNamedItemType.NotInitialized) return false;
+            if (Type == ExcelNamedItemType.Unknown) return false;
 
             // Column-index and column-name items count as single cells here. Every initialized
             // type not listed is treated as multi-cell.
@@ -81,9 +81,9 @@ namespace UiPath.Excel
         /// </summary>
         public bool IsMultiCell()
         {
-            // Without this guard, NotInitialized would fall through to !IsSingleCell() and be
+            // Without this guard, an uninitialized (Unknown) item would fall through to !IsSingleCell() and be
             // reported as a range.
-            if (Type == ExcelNamedItemType.NotInitialized) return false;
+            if (Type == ExcelNamedItemType.Unknown) return false;
 
             return !IsSingleCell();
         }

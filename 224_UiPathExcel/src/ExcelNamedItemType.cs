@@ -29,5 +29,6 @@ public enum ExcelNamedItemType
     Chart,
     DynamicSheetChart,
     SubProperty,
-    RefreshAllPivotTables
+    RefreshAllPivotTables,
+    NamedRange
 }

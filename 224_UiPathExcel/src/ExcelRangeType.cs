@@ -9,5 +9,6 @@ public enum ExcelRangeType
     Table,        // Excel.ListObject
     PivotTable,   // Excel.PivotTable
     Sheet,        // Excel.WorkSheet
-    DataTable     // System.Data.DataTable
+    DataTable,    // System.Data.DataTable
+    NamedRange    // Excel.Name
 }

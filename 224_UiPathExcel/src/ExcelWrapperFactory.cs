@@ -256,7 +256,7 @@ namespace UiPath.Excel
         /// application reports. Protected view windows are searched too, because those workbooks do
         /// not appear in Workbooks.
         /// </summary>
-        private static Workbook FindExistingWorkbook(Application excelApp, string workbookPath)
+        private static Microsoft.Office.Interop.Excel.Workbook FindExistingWorkbook(Application excelApp, string workbookPath)
         {
             Workbooks workbooks = null;
             ProtectedViewWindows protectedViewWindows = null;
@@ -265,7 +265,7 @@ namespace UiPath.Excel
                 workbooks = excelApp.Workbooks;
                 for (int j = 1; j <= workbooks.Count; j++)
                 {
-                    Workbook item = workbooks[j];
+                    Microsoft.Office.Interop.Excel.Workbook item = workbooks[j];
                     if (workbookPath == item.FullName)
                         return item;
                     // Each workbook that does not match is released at once, so only the one
@@ -286,7 +286,7 @@ namespace UiPath.Excel
                     for (int j = 1; j <= protectedViewWindows.Count; j++)
                     {
                         ProtectedViewWindow pw = protectedViewWindows[j];
-                        Workbook item = pw.Workbook;
+                        Microsoft.Office.Interop.Excel.Workbook item = pw.Workbook;
                         // The window is released before the compare; the workbook reference stays
                         // valid on its own.
                         MarshalHelpers.ReleaseAndClearComObject(ref pw);

@@ -66,7 +66,7 @@ namespace UiPath.Excel
                 object objectStartPage = startPage ?? Type.Missing;
                 object objectEndPage = endPage ?? Type.Missing;
                 // Every quality other than Standard maps to minimum quality.
-                XlFixedFormatQuality quality = saveQuality == PdfSaveQuality.Standard ? XlFixedFormatQuality.xlQualityStandard : XlFixedFormatQuality.xlQualityMinimum;
+                XlFixedFormatQuality quality = saveQuality == PdfSaveQuality.StandardQuality ? XlFixedFormatQuality.xlQualityStandard : XlFixedFormatQuality.xlQualityMinimum;
 
                 _app.CurrentWorkbook.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, filePath, quality,
                     Type.Missing, Type.Missing, objectStartPage, objectEndPage, false);

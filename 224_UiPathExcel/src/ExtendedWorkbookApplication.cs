@@ -247,7 +247,7 @@ namespace UiPath.Excel
             {
                 using (XlRange(() => CurrentWorksheet.Columns[position], out var range))
                 {
-                    Execute(add ? (Action) (() => range.Insert()) : (() => range.Delete()), add ? ExcelContext.ColumnAdd : ExcelContext.ColumnDelete);
+                    Execute(add ? (Action) (() => range.Insert()) : (() => range.Delete()), add ? ExcelContext.InsertColumn : ExcelContext.RemoveColumn);
                 }
             }
 

@@ -1,3 +1,4 @@
+using System;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
 using UiPath.Excel.Model;

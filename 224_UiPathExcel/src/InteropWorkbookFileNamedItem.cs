@@ -13,9 +13,9 @@ namespace UiPath.Excel
     /// </summary>
     class InteropWorkbookFileNamedItem : IWorkbookNamedItems
     {
-        private readonly Workbook _workbook;
+        private readonly Microsoft.Office.Interop.Excel.Workbook _workbook;
 
-        public InteropWorkbookFileNamedItem(Workbook workbook)
+        public InteropWorkbookFileNamedItem(Microsoft.Office.Interop.Excel.Workbook workbook)
         {
             _workbook = workbook;
         }
@@ -226,7 +226,7 @@ namespace UiPath.Excel
         /// </summary>
         /// <param name="workbook">The workbook in which to search for named items.</param>
         /// <returns>A list containing all the named ranges in a workbook.</returns>
-        private IEnumerable<ExcelNamedItem> GetNamedRanges(Workbook workbook)
+        private IEnumerable<ExcelNamedItem> GetNamedRanges(Microsoft.Office.Interop.Excel.Workbook workbook)
         {
             using var namesRelease = workbook.Names.DisposeWithReleaseComObject(out var names);
             var namedRanges = new List<ExcelNamedItem>();

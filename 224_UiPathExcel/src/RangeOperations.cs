@@ -472,7 +472,7 @@ namespace UiPath.Excel
         {
             _app.SetSheet(worksheet);
 
-            using var _ = _app.XlObject(() => _app.CurrentWorksheet.Range[$"{ExcelConstants.XFD}{rowNumber}:{ExcelConstants.XFD}{rowNumber}"], out var range);
+            using var _ = _app.XlObject(() => _app.CurrentWorksheet.Range[$"{ExcelConstants.XslxMaxColumnName}{rowNumber}:{ExcelConstants.XslxMaxColumnName}{rowNumber}"], out var range);
 
             if (range.Value != null)
             {

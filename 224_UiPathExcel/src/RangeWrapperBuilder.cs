@@ -10,14 +10,14 @@ namespace UiPath.Excel
     /// </summary>
     public class RangeWrapperBuilder
     {
-        private readonly Workbook _workbook;
+        private readonly Microsoft.Office.Interop.Excel.Workbook _workbook;
         private readonly ExcelRangeInfo _source;
         private bool _skipHeaders;
         private bool _skipTableHeaders;
         private bool _intersectWithUsedRange;
         private bool _smartExtend;
 
-        internal RangeWrapperBuilder(Workbook workbook, ExcelRangeInfo source)
+        internal RangeWrapperBuilder(Microsoft.Office.Interop.Excel.Workbook workbook, ExcelRangeInfo source)
         {
             _workbook = workbook ?? throw new ArgumentNullException(nameof(workbook));
             _source = source ?? throw new ArgumentNullException(nameof(source));

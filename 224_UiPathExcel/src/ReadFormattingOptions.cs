@@ -13,6 +13,10 @@ namespace UiPath.Excel
 
         [LocalizedDisplayName(nameof(Resources.ReadFormattingOptions_DisplayValue))]
         DisplayValue = 2,
+        /// <summary>
+        /// The display text, except that a number shown in exponential notation is read as the number.
+        /// </summary>
+        DisplayValueOnFix = 3,
     }
 
     /// <summary>

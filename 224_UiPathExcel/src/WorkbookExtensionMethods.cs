@@ -12,7 +12,7 @@ namespace UiPath.Excel
         /// <param name="workbook">A Workbook object to search the range in.</param>
         /// <param name="rangeName">Range Name</param>
         /// <returns>The <see cref="Range" /> with the specified name, or null if the range is not found.</returns>
-        public static Range GetNamedRange(this Workbook workbook, string rangeName)
+        public static Range GetNamedRange(this Microsoft.Office.Interop.Excel.Workbook workbook, string rangeName)
         {
             // A null or empty name returns null without touching COM.
             if (string.IsNullOrEmpty(rangeName)) return null;
@@ -53,7 +53,7 @@ namespace UiPath.Excel
         /// <param name="rows"></param>
         /// <param name="columns"></param>
         /// <param name="offset"></param>
-        public static void TryResizeDestinationNamedRange(this Workbook workbook, string destinationName, int rows, int columns, int offset)
+        public static void TryResizeDestinationNamedRange(this Microsoft.Office.Interop.Excel.Workbook workbook, string destinationName, int rows, int columns, int offset)
         {
             Range destinationNamedRange = workbook.GetNamedRange(destinationName);
 
@@ -83,7 +83,7 @@ namespace UiPath.Excel
         /// <param name="workbook">Workbook COM object</param>
         /// <param name="sheetName">Sheet name</param>
         /// <returns>The sheet with the respective name, or null if the sheet is not found.</returns>
-        public static Worksheet GetSheet(this Workbook workbook, string sheetName)
+        public static Worksheet GetSheet(this Microsoft.Office.Interop.Excel.Workbook workbook, string sheetName)
         {
             Sheets sheets;
             using (workbook.Sheets.DisposeWithReleaseComObject(out sheets))

@@ -36,7 +36,7 @@ namespace UiPath.Excel.Helpers
 
         public static Application StartNewApplication(ExcelStartOptions options)
         {
-            if (options.StartMethod == ExcelStartMethod.Automatic)
+            if (options.StartMethod == ExcelStartMethod.Automation)
             {
                 return GetNewComApplication();
             }

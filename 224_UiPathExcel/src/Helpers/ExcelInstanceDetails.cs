@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UiPath.Excel.Helpers.ComApp;
 using Application = Microsoft.Office.Interop.Excel.Application;

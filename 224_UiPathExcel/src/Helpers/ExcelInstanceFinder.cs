@@ -8,6 +8,8 @@ using Microsoft.Office.Interop.Excel;
 
 namespace UiPath.Excel.Helpers
 {
+    using Workbook = Microsoft.Office.Interop.Excel.Workbook;
+
     /// <summary>
     /// Lists reachable Excel instances with their workbook details, keeping only those whose
     /// process runs in the caller's session.

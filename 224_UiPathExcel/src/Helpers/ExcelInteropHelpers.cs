@@ -9,6 +9,9 @@ using UiPath.Shared;
 
 namespace UiPath.Excel.Helpers
 {
+    using Workbook = Microsoft.Office.Interop.Excel.Workbook;
+    using Windows = Microsoft.Office.Interop.Excel.Windows;
+
     internal static class ExcelInteropHelpers
     {
         internal static class OfficeMajorVersions
@@ -53,10 +56,10 @@ namespace UiPath.Excel.Helpers
         public static Microsoft.Office.Interop.Excel.Application StartNewApplication(ExcelStartOptions options)
         {
             // SecondsToWait is turned into milliseconds, e.g. 30 gives 30000.
-            return options.StartMethod == ExcelStartMethod.Com ? GetNewComApplication() : ExcelStartProcessAndAttach.GetNewExcelApplication(options.SecondsToWait * 1000, null);
+            return options.StartMethod == ExcelStartMethod.Automation ? GetNewComApplication() : ExcelStartProcessAndAttach.GetNewExcelApplication(options.SecondsToWait * 1000, null);
         }
 
-        public static bool IsOffice2010OrNewer(Microsoft.Office.Interop.Excel.Application excelApp)
+        public static bool IsOffice2010OrNewer(this Microsoft.Office.Interop.Excel.Application excelApp)
         {
             return IsVersionAtLeast(excelApp, OfficeMajorVersions.Office2010);
         }
@@ -66,7 +69,7 @@ namespace UiPath.Excel.Helpers
             return IsVersionAtMost(excelApp, OfficeMajorVersions.Office2010);
         }
 
-        public static IntPtr GetWorkbookHwnd(Microsoft.Office.Interop.Excel.Application excelApp, Workbook worbook)
+        public static IntPtr GetWorkbookHwnd(this Microsoft.Office.Interop.Excel.Application excelApp, Workbook worbook)
         {
             using (excelApp.Windows.DisposeWithReleaseComObject(out Windows windows))
             using (windows[worbook.Name].DisposeWithReleaseComObject(out Window win))
@@ -83,7 +86,7 @@ namespace UiPath.Excel.Helpers
             }
         }
 
-        public static IntPtr GetWindowHwnd(Window window)
+        public static IntPtr GetWindowHwnd(this Window window)
         {
             using (window.Application
                 .DisposeWithReleaseComObject(out Microsoft.Office.Interop.Excel.Application app))
@@ -103,7 +106,7 @@ namespace UiPath.Excel.Helpers
             return (IntPtr)window.Application.Hwnd;
         }
 
-        public static int GetProcessId(Microsoft.Office.Interop.Excel.Application excelInstance)
+        public static int GetProcessId(this Microsoft.Office.Interop.Excel.Application excelInstance)
         {
             NativeMethods.GetWindowThreadProcessId(excelInstance.Hwnd, out int pid);
             return pid;

@@ -65,12 +65,12 @@ internal class ExcelAttachAnalyzer : IExcelAttachAnalyzer
     }
 
     /// <summary>
-    /// AttachWithoutSolvingConflict returns before any lookup. Instances in the target process are
+    /// None (attach without solving the conflict) returns before any lookup. Instances in the target process are
     /// never closed. This method returns true or throws.
     /// </summary>
     public bool SolveConflicts(string filePath, int targetProcessId, ExcelFileConflictResolution fileConflictResolution)
     {
-        if (fileConflictResolution == ExcelFileConflictResolution.AttachWithoutSolvingConflict)
+        if (fileConflictResolution == ExcelFileConflictResolution.None)
         {
             return true;
         }
