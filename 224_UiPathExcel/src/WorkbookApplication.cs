@@ -287,7 +287,7 @@ namespace UiPath.Excel
             try
             {
                 Excel.Range cell = CurrentWorksheet.Range[range];
-                using (SystemExtensions.DisposeWithReleaseComObject(cell))
+                using (ComObjectExtensions.DisposeWithReleaseComObject(cell))
                 {
                     // The cast does no conversion, so T must match the runtime type of the value
                     // read, or an InvalidCastException is thrown.
@@ -375,7 +375,7 @@ namespace UiPath.Excel
                 Excel.Range rowRange = CurrentWorksheet.Range[startRange, lastCell];
 
                 object[,] values = null;
-                using (SystemExtensions.DisposeWithReleaseComObject(rowRange))
+                using (ComObjectExtensions.DisposeWithReleaseComObject(rowRange))
                 {
                     values = AreaHelper.ExtractRangeTo2DArray<object>(rowRange, preserveFormat);
                 }
@@ -409,7 +409,7 @@ namespace UiPath.Excel
                 Excel.Range columnRange = CurrentWorksheet.Range[startRange, lastCell];
 
                 object[,] values = null;
-                using (SystemExtensions.DisposeWithReleaseComObject(columnRange))
+                using (ComObjectExtensions.DisposeWithReleaseComObject(columnRange))
                 {
                     if (1 == columnRange.Count)
                     {
@@ -652,7 +652,7 @@ namespace UiPath.Excel
             try
             {
                 xlRange = CurrentWorksheet.Range[range];
-                using (SystemExtensions.DisposeWithReleaseComObject(xlRange))
+                using (ComObjectExtensions.DisposeWithReleaseComObject(xlRange))
                 {
                     if (shiftCells)
                     {
@@ -794,7 +794,7 @@ namespace UiPath.Excel
                 {
                     Execute(() =>
                     {
-                        if (!SystemExtensions.IsNullOrEmpty(tableName))
+                        if (!ComObjectExtensions.IsNullOrEmpty(tableName))
                         {
                             table.Name = tableName;
                             return;
@@ -856,7 +856,7 @@ namespace UiPath.Excel
         /// </summary>
         public void RefreshPivotTable(string pivotTableName, bool refreshAllPivotTables = false)
         {
-            if (refreshAllPivotTables && SystemExtensions.IsNullOrEmpty(pivotTableName))
+            if (refreshAllPivotTables && ComObjectExtensions.IsNullOrEmpty(pivotTableName))
             {
                 Excel.PivotCaches pivotCachesCollection;
                 using (XlObject(() => CurrentWorkbook.PivotCaches(), out pivotCachesCollection))
@@ -1138,7 +1138,7 @@ namespace UiPath.Excel
         public string LookupRange(string searchRange, string value)
         {
             Excel.Range range;
-            using (XlRange(() => SystemExtensions.IsNullOrEmpty(searchRange) ? CurrentWorksheet.UsedRange : CurrentWorksheet.Range[searchRange], out range))
+            using (XlRange(() => ComObjectExtensions.IsNullOrEmpty(searchRange) ? CurrentWorksheet.UsedRange : CurrentWorksheet.Range[searchRange], out range))
             {
                 Excel.Range lastCell;
                 using (XlRange(() => range.get_Item(range.Count, Type.Missing) as Excel.Range, out lastCell))
@@ -1194,7 +1194,7 @@ namespace UiPath.Excel
                     throw new ArgumentException(UiPath_Excel.SheetDoesNotExist);
                 }
 
-                using (SystemExtensions.DisposeWithReleaseComObject(xDestinationSheet))
+                using (ComObjectExtensions.DisposeWithReleaseComObject(xDestinationSheet))
                 {
                     Excel.Range xDestinationCell;
                     using (XlRange(() => xDestinationSheet.Range[destinationCell], out xDestinationCell, destinationCell))
@@ -1542,7 +1542,7 @@ namespace UiPath.Excel
                     {
                         for (int i = items.GetLowerBound(0); i <= items.GetUpperBound(0); i++)
                         {
-                            if (items.GetValue(i) is string item && !SystemExtensions.IsNullOrEmpty(item))
+                            if (items.GetValue(i) is string item && !ComObjectExtensions.IsNullOrEmpty(item))
                             {
                                 visibleItems.Add(item);
                             }
@@ -2075,7 +2075,7 @@ namespace UiPath.Excel
                 try
                 {
                     _closeWorkbook = args.CloseWorkbook;
-                    if (SystemExtensions.IsNullOrEmpty(args.Path))
+                    if (ComObjectExtensions.IsNullOrEmpty(args.Path))
                     {
                         throw new ArgumentException(UiPath_Excel.EmptyExcelFilePath_ExceptionMessage);
                     }

@@ -271,7 +271,7 @@ namespace UiPath.Excel
                     {
                         if (sourceColumns != 0 && sourceRows != 0)
                         {
-                            using (destinationRange.Resize(sourceRows, sourceColumns).DisposeWithReleaseComObject(out var resizedSource))
+                            using (destinationRange.Resize[sourceRows, sourceColumns].DisposeWithReleaseComObject(out var resizedSource))
                             {
                                 resizedSource.Value = sourceValues;
                             }

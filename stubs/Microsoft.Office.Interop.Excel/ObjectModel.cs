@@ -55,6 +55,11 @@ namespace Microsoft.Office.Interop.Excel
         MsoEncoding Encoding { get; set; }
     }
 
+    public interface WebOptions
+    {
+        MsoEncoding Encoding { get; set; }
+    }
+
     public interface Workbooks : IEnumerable
     {
         int Count { get; }
@@ -90,6 +95,7 @@ namespace Microsoft.Office.Interop.Excel
         Sheets Sheets { get; }
         Sheets Worksheets { get; }
         Microsoft.Vbe.Interop.VBProject VBProject { get; }
+        WebOptions WebOptions { get; }
         Windows Windows { get; }
         void Activate();
         void ExportAsFixedFormat(XlFixedFormatType Type, object Filename = null, object Quality = null, object IncludeDocProperties = null,
@@ -129,6 +135,7 @@ namespace Microsoft.Office.Interop.Excel
         Sort Sort { get; }
         void Activate();
         void Copy(object Before = null, object After = null);
+        void Paste(object Destination = null, object Link = null);
         void Delete();
         void Protect(object Password = null, object DrawingObjects = null, object Contents = null, object Scenarios = null,
             object UserInterfaceOnly = null, object AllowFormattingCells = null, object AllowFormattingColumns = null,
@@ -199,6 +206,7 @@ namespace Microsoft.Office.Interop.Excel
         Indexer2<object, object, Range> Range { get; }
         Indexer2<object, object, dynamic> Item { get; }
         Indexer2<object, object, dynamic> _Default { get; }
+        dynamic get__Default(object RowIndex, object ColumnIndex = null);
         [System.Runtime.CompilerServices.IndexerName("Cell")]
         dynamic this[object RowIndex, object ColumnIndex = null] { get; }
         Font Font { get; }
@@ -274,6 +282,7 @@ namespace Microsoft.Office.Interop.Excel
         dynamic Italic { get; set; }
         dynamic Underline { get; set; }
         dynamic Strikethrough { get; set; }
+        dynamic FontStyle { get; set; }
         dynamic Color { get; set; }
     }
 
@@ -281,6 +290,8 @@ namespace Microsoft.Office.Interop.Excel
     {
         dynamic Color { get; set; }
         dynamic Pattern { get; set; }
+        dynamic TintAndShade { get; set; }
+        dynamic PatternTintAndShade { get; set; }
     }
 
     public static class Constants
@@ -325,7 +336,9 @@ namespace Microsoft.Office.Interop.Excel
     public interface ListObjects : IEnumerable
     {
         int Count { get; }
+        [System.Runtime.CompilerServices.IndexerName("Table")]
         ListObject this[object Index] { get; }
+        Indexer<object, ListObject> Item { get; }
         ListObject Add(XlListObjectSourceType SourceType = XlListObjectSourceType.xlSrcRange, object Source = null, object LinkSource = null,
             XlYesNoGuess XlListObjectHasHeaders = XlYesNoGuess.xlGuess, object Destination = null, object TableStyleName = null);
     }
@@ -388,6 +401,7 @@ namespace Microsoft.Office.Interop.Excel
     public interface PivotCache
     {
         bool BackgroundQuery { get; set; }
+        XlPivotTableMissingItems MissingItemsLimit { get; set; }
         dynamic SourceData { get; set; }
         PivotTable CreatePivotTable(object TableDestination, object TableName = null, object ReadData = null, object DefaultVersion = null);
         void Refresh();
@@ -529,6 +543,7 @@ namespace Microsoft.Office.Interop.Excel
     public interface ChartArea
     {
         dynamic Copy();
+        dynamic Select(object Replace = null);
     }
 
     public interface ChartTitle
@@ -593,6 +608,7 @@ namespace Microsoft.Office.Interop.Excel
         Pane ActivePane { get; }
         int Hwnd { get; }
         dynamic Zoom { get; set; }
+        bool Visible { get; set; }
         XlWindowState WindowState { get; set; }
         dynamic Activate();
     }
@@ -626,6 +642,7 @@ namespace Microsoft.Office.Interop.Excel
         dynamic VLookup(object Arg1, object Arg2, object Arg3, object Arg4 = null);
         dynamic Lookup(object Arg1, object Arg2, object Arg3 = null);
         double Match(object Arg1, object Arg2, object Arg3 = null);
+        string Text(object Arg1, string Arg2);
     }
 
     public interface Connections : IEnumerable

@@ -16,6 +16,7 @@ namespace Microsoft.Office.Core
     {
         string Description { get; set; }
         bool Connect { get; set; }
+        dynamic Object { get; set; }
     }
 
     /// <summary>
