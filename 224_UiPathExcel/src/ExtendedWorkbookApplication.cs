@@ -212,7 +212,7 @@ namespace UiPath.Excel
         {
             return ExcelContextHelper.Execute(() =>
                 {
-                    SetSheet(srcSheet, autoSave: false);
+                    SetSheet(srcSheet, false);
                     return new RangeWrapper(CurrentWorksheet.Range[srcRange]);
                 },
                 ExcelContext.RangeWithAddress, srcRange);
@@ -1023,7 +1023,7 @@ namespace UiPath.Excel
             try
             {
                 newSheet.Name = sheetName;
-                SetSheet(sheetName, autoSave: false);
+                SetSheet(sheetName, false);
             }
             catch (COMException)
             {
@@ -1079,7 +1079,7 @@ namespace UiPath.Excel
 
                 // default behavior (when sheet is not specified) is insert before
                 // so if we didn't find the sheet to place it before or after, use the default
-                SetSheet(sheetName, autoSave: true);
+                SetSheet(sheetName, true);
                 AutoSaveWorkbook();
             }
         }

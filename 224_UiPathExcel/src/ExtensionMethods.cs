@@ -17,6 +17,30 @@ namespace UiPath.Excel
             return MakeDataTableGeneric(data, addHeaders, colNo, rowsNo, trim, false, false);
         }
 
+        /// <summary>
+        /// Builds a table from a 1-based array of rowsNo rows and colNo columns. With addHeaders the
+        /// first row names the columns (a blank name is left to the table, which names it ColumnN);
+        /// a repeated name fails unless allowDuplicateHeaderNames, which numbers it "Name (2)". With
+        /// typedColumns the columns keep the values' own types, else the values are stored as text.
+        /// trim drops the trailing blank rows.
+        /// </summary>
+        public static DataTable MakeDataTableGeneric<T>(this T[,] data, bool addHeaders, int colNo, int rowsNo, bool trim, bool typedColumns, bool allowDuplicateHeaderNames)
+        {
+            var dataTable = new DataTable();
+            for (var col = 1; col <= colNo; col++)
+            {
+                var name = addHeaders && rowsNo >= 1 ? data[1, col]?.ToString() ?? string.Empty : string.Empty;
+                if (allowDuplicateHeaderNames && name.Length > 0)
+                {
+                    name = dataTable.EnsureColumnNameIsUnique(name);
+                }
+                dataTable.Columns.Add(name, typedColumns ? typeof(object) : typeof(string));
+            }
+
+            dataTable.FillRows(addHeaders, colNo, rowsNo, trim, data);
+            return dataTable;
+        }
+
         internal static void GenerateHeader(this DataTable dataTable, IEnumerable<string> header)
         {
             foreach (var head in header)

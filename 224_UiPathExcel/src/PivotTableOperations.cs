@@ -100,7 +100,7 @@ namespace UiPath.Excel
                     {
                         if (dataField.PivotItems().Count > 1) // Do nothing when only one value is placed in the values bucket
                         {
-                            if (descriptor.ValuesMode == ValuesMode.ValuesOnColumns)
+                            if (descriptor.ValuesMode == PivotTableValuesMode.Columns)
                             {
                                 dataField.Orientation = Excel.XlPivotFieldOrientation.xlColumnField;
                             }

@@ -833,6 +833,49 @@ namespace UiPath.Excel
         }
 
         /// <summary>
+        /// Returns the first row of the range's column that has data, from the range's top row, moved
+        /// down by offset. Gives up (-1) when the blank run below the top is longer than
+        /// giveUpAfterRows, when the data starts below the range, or when the offset leaves the sheet.
+        /// </summary>
+        private int FindFirstDataRowIndex(Range range, int offset, int giveUpAfterRows, bool filtered)
+        {
+            var rangeColumnLetter = ExcelUtilities.ConvertColumnIndexToColumnLetter(range.Column);
+            var filteredHelper = filtered ? new FilteredDataHelper(_app, rangeColumnLetter) : null;
+            var lastRowInRange = filteredHelper?.GetLastRowInRange(range) ?? range.Row + range.RowsCount() - 1;
+            var firstRowIndex = -1;
+
+            var firstCell = range.GetFirstCell();
+            try
+            {
+                if (firstCell.Value2 != null && !(filtered && IsCellRowHidden(firstCell)))
+                {
+                    firstRowIndex = firstCell.Row;
+                }
+                else
+                {
+                    using var _ = firstCell.End[XlDirection.xlDown].DisposeWithReleaseComObject(out var nextCell);
+                    var blankRows = (filteredHelper?.GetDistance(firstCell.Row, nextCell.Row) ?? nextCell.Row - firstCell.Row) - 1;
+                    if (nextCell.Row != firstCell.Row && nextCell.Value2 != null && nextCell.Row <= lastRowInRange && blankRows <= giveUpAfterRows)
+                    {
+                        firstRowIndex = nextCell.Row;
+                    }
+                }
+            }
+            finally
+            {
+                Marshal.ReleaseComObject(firstCell);
+            }
+
+            if (firstRowIndex == -1)
+                return -1;
+
+            if (offset != 0)
+                firstRowIndex = filteredHelper?.Offset(firstRowIndex, offset) ?? firstRowIndex + offset;
+
+            return firstRowIndex < 1 || firstRowIndex > ExcelConstants.XslxLastRowIndex ? -1 : firstRowIndex;
+        }
+
+        /// <summary>
         /// Walks down one column with Ctrl+Down jumps and returns the last row that has data. It
         /// gives up when a run of blank cells is longer than giveUpAfterRows. When nothing is found
         /// it returns 0 for FirstEmptyRow and -1 otherwise, so callers can tell the two modes

@@ -10,7 +10,7 @@ namespace UiPath.Excel
         void CloseWorkbook();
         IEnumerable<string> GetSheets();
         IEnumerable<string> GetVisibleSheets();
-        void SetSheet(string sheetName, bool createNew);
+        void SetSheet(string sheetName, bool createNew = false);
         void WriteRange(string range, DataTable data, bool includeHeaders);
         void AppendRange(DataTable data);
         void WriteCell(string cellAddress, string data);

@@ -2327,7 +2327,7 @@ namespace UiPath.Excel
         /// Non-matching sheets are released during the scan. With createNew, a new worksheet is
         /// added and given the name.
         /// </summary>
-        public void SetSheet(string sheetName, bool createNew)
+        public void SetSheet(string sheetName, bool createNew = false)
         {
             Excel.Sheets sheets = null;
             string workbookPath = CurrentWorkbookInitArgs?.Path;

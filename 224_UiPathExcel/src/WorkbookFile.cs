@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using UiPath.Excel.Encryption;
 using UiPath.Excel.OpenXml;
+using UiPath.Excel.Portable.Helpers;
 using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
@@ -230,7 +231,7 @@ namespace UiPath.Excel
             var pivotTable = CurrentWorksheet.PivotTable(tableName);
             if (pivotTable != null)
             {
-                return pivotTable.SourceRange.ToString();
+                return pivotTable.PivotCache.SourceRange.ToString();
             }
             throw new ArgumentException(UiPath_Excel.PivotTableDoesNotExist);
         }

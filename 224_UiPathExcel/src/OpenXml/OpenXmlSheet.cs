@@ -38,7 +38,7 @@ namespace UiPath.Excel.OpenXml
                 () => {
                     return IsEmpty(out var usedRange)
                         ? null
-                        : OpenXmlRange.CreateFromAddressChunks(SheetName, address: usedRange);
+                        : OpenXmlRange.CreateFromAddressChunks(SheetName, usedRange);
                 });
         }
 
@@ -84,7 +84,7 @@ namespace UiPath.Excel.OpenXml
         internal OpenXmlRange RangeUsed => _lazyRangeUsed.Value;
 
         private OpenXmlRange BuildRange(string rangeAddress, OpenXmlRange rangeUsed) =>
-            OpenXmlRange.CreateFromAddressChunks(SheetName, address: rangeAddress, defaultRange: rangeUsed);
+            OpenXmlRange.CreateFromAddressChunks(SheetName, rangeAddress, rangeUsed);
 
         /// <summary>
         /// Returns the row in OpenXmlRange.
@@ -206,7 +206,7 @@ namespace UiPath.Excel.OpenXml
             try
             {
                 var item = _sharedStrings.ChildElements[id];
-                var textElement = item?.ChildElements?.FirstOrDefault(x => x.GetType() == typeof(Text));
+                var textElement = item?.ChildElements.FirstOrDefault(x => x.GetType() == typeof(Text));
                 // The first Text child is used when there is one. Otherwise the whole item's inner
                 // text is returned.
                 return textElement?.InnerText ?? item?.InnerText;

@@ -54,7 +54,7 @@ namespace UiPath.Excel.OpenXml
 
             var stylesheet = _workbookPart.WorkbookStylesPart?.Stylesheet;
             var item = stylesheet?.CellFormats?.ElementAt((int)cell.StyleIndex.Value);
-            var cellFormat = (CellFormat)item;
+            var cellFormat = (DocumentFormat.OpenXml.Spreadsheet.CellFormat)item;
             var numberFormat = stylesheet?.NumberingFormats?.Elements<NumberingFormat>()
                 .FirstOrDefault(nf => nf.NumberFormatId?.Value == cellFormat.NumberFormatId?.Value);
 

@@ -197,7 +197,7 @@ namespace UiPath.Excel.OpenXml
             // With no sheet given, the first sheet holding a table of that name is searched; names
             // are compared ignoring case and culture.
             OpenXmlSheet sheet = string.IsNullOrWhiteSpace(sheetName)
-                ? _workbook.Sheets.FirstOrDefault(sheet => sheet.Tables.Any(t => ExcelValidation.CaseAndCultureInsensitiveEqual(t.Table.Name, tableName)))
+                ? _workbook.Sheets.FirstOrDefault(sheet => sheet.Tables.Any(t => ExcelValidation.CaseAndCultureInsensitiveEqual(t.Table.Name?.Value, tableName)))
                 : _workbook.Sheet(sheetName);
 
             if (sheet == null)
@@ -206,7 +206,7 @@ namespace UiPath.Excel.OpenXml
             }
 
             TableDefinitionPart table = sheet.Tables
-                .FirstOrDefault(x => ExcelValidation.CaseAndCultureInsensitiveEqual(x.Table.Name, tableName));
+                .FirstOrDefault(x => ExcelValidation.CaseAndCultureInsensitiveEqual(x.Table.Name?.Value, tableName));
 
             if (table == null)
             {
