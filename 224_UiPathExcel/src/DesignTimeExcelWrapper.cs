@@ -13,7 +13,6 @@ namespace UiPath.Excel
 {
     using Application = Microsoft.Office.Interop.Excel.Application;
     using Window = Microsoft.Office.Interop.Excel.Window;
-    using Windows = Microsoft.Office.Interop.Excel.Windows;
 
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {
@@ -26,7 +25,7 @@ namespace UiPath.Excel
         private readonly bool _isNewInstance;
         private readonly ISignalExcelProcessEvents _excelProcessEvents;
 
-        public DesignTimeExcelWrapper(Application excelApp, Microsoft.Office.Interop.Excel.Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
+        public DesignTimeExcelWrapper(Application excelApp, Microsoft.Office.Interop.Excel.Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents = null)
         {
             _excelApplication = excelApp ?? throw new ArgumentNullException(nameof(excelApp));
             _workbook = workbook;
@@ -50,7 +49,7 @@ namespace UiPath.Excel
                 _excelApplication.WindowState = XlWindowState.xlNormal;
             }
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 var hwnd = window.GetWindowHwnd();
@@ -94,7 +93,7 @@ namespace UiPath.Excel
                 return true;
             }
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 // A window that cannot be found counts as not minimised.
@@ -129,7 +128,7 @@ namespace UiPath.Excel
         {
             NativeMethods.RECT wb;
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 // A failed GetWindowRect call returns 0, and the method then reports no overlap.

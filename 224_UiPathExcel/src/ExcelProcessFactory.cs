@@ -62,7 +62,7 @@ namespace UiPath.Excel
                     excelProcessAttended.Visible = excelProcessOptions.Visible;
                     return excelProcessAttended;
                 case ExcelProcessMode.AlwaysCreateNew:
-                    var excelProcessNew = new ExcelProcess(_comAppManager.StartNewApplication(ComAppOptions.None, excelStartOptions), documentAlreadyOpen: false, ProcessFilterFunction, excelProcessOptions);
+                    var excelProcessNew = new ExcelProcess(_comAppManager.StartNewApplication(ComAppOptions.None, excelStartOptions), false, ProcessFilterFunction, excelProcessOptions);
                     excelProcessNew.Visible = excelProcessOptions.Visible;
                     return excelProcessNew;
             }

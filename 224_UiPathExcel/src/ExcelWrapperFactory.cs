@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
-using UiPath.Excel.Extensions;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ExcelAttach;
 using UiPath.Excel.Properties;
@@ -75,7 +74,7 @@ namespace UiPath.Excel
             string fullPath;
             Func<AutoCompleteExcelAnalyzer, ExcelAnalyzerResult> getInstanceFunc;
 
-            if (workbookArguments.Path.IsLocalPath())
+            if (workbookArguments.Path.IsLocalExcelFile())
             {
                 fullPath = System.IO.Path.GetFullPath(workbookArguments.Path);
                 var directory = System.IO.Path.GetDirectoryName(fullPath);

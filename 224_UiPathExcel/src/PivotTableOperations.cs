@@ -26,13 +26,13 @@ namespace UiPath.Excel
         {
             // A table source is passed as the ListObject itself so the cache follows the table as
             // it grows; a plain range is turned into an absolute sheet-qualified address.
-            var actualSourceRange = sourceRange.ListObject ?? GetRangeAbsoluteAddress(sourceRange.Range);
+            var actualSourceRange = (object)sourceRange.ListObject ?? GetRangeAbsoluteAddress(sourceRange.Range);
             _app.SetSheet(destSheet);
 
             // Union drops duplicate descriptors, so a field listed twice in the same bucket is
             // processed once; the same name in two different buckets still appears twice and is
             // oriented twice, the later bucket (values last) winning.
-            var allFields = new List<PivotTableFieldDescriptionBase>(descriptor.Rows.Union(descriptor.Columns).Union(descriptor.Filters).Union(descriptor.Values));
+            var allFields = new List<PivotTableFieldDescriptionBase>(descriptor.Rows.Union<PivotTableFieldDescriptionBase>(descriptor.Columns).Union(descriptor.Filters).Union(descriptor.Values));
 
             string[] headers = _app.GetRangeHeaders(sourceRange).ToArray();
             // Header matching is exact and case-sensitive; every requested field name must equal a
@@ -131,7 +131,7 @@ namespace UiPath.Excel
                     {
                         // The R1C1 address is qualified with the sheet name because SourceData
                         // expects a full reference; a ListObject source is used as-is.
-                        pivotTable.SourceData = newDataSourceRange.ListObject
+                        pivotTable.SourceData = (object)newDataSourceRange.ListObject
                                                 ?? ExcelUtilities.GetRangeFullName(newDataSourceRange.Range.Address[Type.Missing, Type.Missing, XlReferenceStyle.xlR1C1],
                                                         worksheet.Name);
 

@@ -169,5 +169,62 @@ namespace UiPath.Excel
         /// case, so "0.00E+00" and "0.00e+00" both match.
         /// </summary>
         internal static bool FormatIsExponentialNotation(string format) => format.Length > 2 && format.ToLower().Contains("e+0");
+
+        /// <summary>
+        /// Addresses longer than this are refused by Excel, so row spans are grouped in batches below it.
+        /// </summary>
+        private const int MaxRangeAddressLength = 255;
+
+        /// <summary>
+        /// The rows of the range at the given positions (1-based, counted from the range's first
+        /// row), over the range's columns, as ranges of several row spans each: one range per batch
+        /// of spans whose joined address Excel accepts, in the order given.
+        /// </summary>
+        internal static System.Collections.Generic.List<Range> GetSubRangeBatchesFromRowRanges(this Range range,
+            System.Collections.Generic.IEnumerable<RowRange> rowRanges, string listSeparator)
+        {
+            var firstRow = range.Row;
+            var rows = new System.Collections.Generic.List<(int First, int Last)>();
+            foreach (var rowRange in rowRanges ?? System.Linq.Enumerable.Empty<RowRange>())
+            {
+                rows.Add((firstRow + rowRange.StartRowIndex - 1, firstRow + rowRange.EndRowIndex - 1));
+            }
+            using (range.Worksheet.DisposeWithReleaseComObject(out var worksheet))
+            {
+                return GetRowSpanBatches(worksheet, range, rows, listSeparator);
+            }
+        }
+
+        /// <summary>
+        /// Groups absolute row spans, over the columns of the range, into ranges whose addresses
+        /// (joined with the list separator) stay within Excel's address length.
+        /// </summary>
+        internal static System.Collections.Generic.List<Range> GetRowSpanBatches(Worksheet worksheet, Range range,
+            System.Collections.Generic.IEnumerable<(int First, int Last)> rows, string listSeparator)
+        {
+            var firstColumn = ExcelUtilities.ConvertColumnIndexToColumnLetter(range.Column);
+            var lastColumn = ExcelUtilities.ConvertColumnIndexToColumnLetter(range.Column + range.ColumnsCount() - 1);
+            var batches = new System.Collections.Generic.List<Range>();
+            var batch = new System.Text.StringBuilder();
+            foreach (var (first, last) in rows)
+            {
+                var address = $"{firstColumn}{first}:{lastColumn}{last}";
+                if (batch.Length > 0 && batch.Length + listSeparator.Length + address.Length > MaxRangeAddressLength)
+                {
+                    batches.Add(worksheet.Range[batch.ToString()]);
+                    batch.Clear();
+                }
+                if (batch.Length > 0)
+                {
+                    batch.Append(listSeparator);
+                }
+                batch.Append(address);
+            }
+            if (batch.Length > 0)
+            {
+                batches.Add(worksheet.Range[batch.ToString()]);
+            }
+            return batches;
+        }
     }
 }

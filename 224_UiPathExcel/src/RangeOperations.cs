@@ -1386,7 +1386,7 @@ namespace UiPath.Excel
             try
             {
                 // the list source is a comma separated list of values
-                return validation.Formula1.Split(',', StringSplitOptions.None);
+                return validation.Formula1.Split(new[] { ',' }, StringSplitOptions.None);
             }
             catch
             {

@@ -23,7 +23,7 @@ namespace UiPath.Excel
             _app.SetSheet(sheet);
 
             var isSingleCell = false;
-            using (_app.XlRange(() => _app.CurrentWorksheet[range], out var xlRange, range))
+            using (_app.XlRange(() => _app.CurrentWorksheet.Range[range], out var xlRange, range))
             using (xlRange.Cells.DisposeWithReleaseComObject(out var cell))
             {
                 // A single-cell range has no visible-cells set to work with, so it is handled
@@ -44,7 +44,7 @@ namespace UiPath.Excel
                 // metadata.Address.
                 var metadata = _app.MetadataOperations.GetExcelMetadataForRange(range, sheet, isFullSheet && deleteOption != DeleteRowsOption.Duplicates);
 
-                using (_app.XlRange(() => isFullSheet ? _app.CurrentWorksheet.GetUsedRangeExtendedTopLeft() : _app.CurrentWorksheet[metadata.Address], out var excelRange, range))
+                using (_app.XlRange(() => isFullSheet ? _app.CurrentWorksheet.GetUsedRangeExtendedTopLeft() : _app.CurrentWorksheet.Range[metadata.Address], out var excelRange, range))
                 {
                     using (excelRange.Columns.DisposeWithReleaseComObject(out var rangeColumns))
                     {
@@ -158,7 +158,7 @@ namespace UiPath.Excel
 
         public void DeleteDuplicateRowsByColumns(string address, string sheet, IEnumerable<int> columns, bool hasHeaders)
         {
-            var metadata = _app.MetadataOperations.GetExcelMetadataForRange(address, sheet, isFullSheetModeActive: false, hasHeadersRange: false);
+            var metadata = _app.MetadataOperations.GetExcelMetadataForRange(address, sheet, false, false);
             var rangeAddress = metadata.Address;
             using (_app.XlRange(rangeAddress, out var range))
             {

@@ -117,7 +117,7 @@ namespace Microsoft.Office.Interop.Excel
         Application Application { get; }
         string Name { get; set; }
         Indexer2<object, object, Range> Range { get; }
-        dynamic ChartObjects(object Index = null);
+        ChartObjects ChartObjects(object Index = null);
         dynamic PivotTables(object Index = null);
     }
 
@@ -258,7 +258,10 @@ namespace Microsoft.Office.Interop.Excel
         dynamic Select();
         dynamic Sort(object Key1 = null, XlSortOrder Order1 = XlSortOrder.xlAscending, object Key2 = null, object Type = null,
             XlSortOrder Order2 = XlSortOrder.xlAscending, object Key3 = null, XlSortOrder Order3 = XlSortOrder.xlAscending,
-            XlYesNoGuess Header = XlYesNoGuess.xlNo);
+            XlYesNoGuess Header = XlYesNoGuess.xlNo, object OrderCustom = null, object MatchCase = null,
+            XlSortOrientation Orientation = XlSortOrientation.xlSortRows, XlSortMethod SortMethod = XlSortMethod.xlPinYin,
+            XlSortDataOption DataOption1 = XlSortDataOption.xlSortNormal, XlSortDataOption DataOption2 = XlSortDataOption.xlSortNormal,
+            XlSortDataOption DataOption3 = XlSortDataOption.xlSortNormal);
         Range SpecialCells(XlCellType Type, object Value = null);
         dynamic TextToColumns(object Destination = null, XlTextParsingType DataType = XlTextParsingType.xlDelimited,
             XlTextQualifier TextQualifier = XlTextQualifier.xlTextQualifierDoubleQuote, object ConsecutiveDelimiter = null, object Tab = null,
@@ -535,7 +538,7 @@ namespace Microsoft.Office.Interop.Excel
         bool HasTitle { get; set; }
         dynamic Axes(object Type = null, XlAxisGroup AxisGroup = XlAxisGroup.xlPrimary);
         bool Export(string Filename, object FilterName = null, object Interactive = null);
-        dynamic SeriesCollection(object Index = null);
+        SeriesCollection SeriesCollection(object Index = null);
         void SetElement(MsoChartElementType Element);
         void SetSourceData(Range Source, object PlotBy = null);
     }

@@ -50,7 +50,7 @@ namespace UiPath.Excel.Helpers
         {
             return IdentifyInstanceInternal(
                 instances => instances.Where(
-                    app => app.Workbooks.Any(w => w.FullPath == filePath)),
+                    app => app.Workbooks.Any(w => w.FullName == filePath)),
                 instances => instances.Where(
                     app => app.Workbooks.Any(w => w.Name != filePath) && app.ExcelApp.UserControl));
         }
@@ -70,7 +70,7 @@ namespace UiPath.Excel.Helpers
 
             // This is a concrete list so that kept instances can be removed from it by reference
             // in finally.
-            var allInstances = _findService.GetInstances().ToList();
+            var allInstances = _findService.GetRunningInstances().ToList();
             try
             {
                 var interestingInstances = getCandidates(allInstances).ToList();
@@ -128,7 +128,7 @@ namespace UiPath.Excel.Helpers
             string ReplaceDirectorySeparator(string s) => s.Replace("\\", "/");
 
             var oneDriveVariables = new[] { "OneDrive", "OneDriveCommercial", "OneDriveConsumer" };
-            var wfp = ReplaceDirectorySeparator(w.FullPath);
+            var wfp = ReplaceDirectorySeparator(w.FullName);
             // Only URL paths get the synced-folder match. Local paths and unmatched URLs fall
             // through to an exact, case-sensitive comparison with Path.Combine(path, name).
             if (wfp.StartsWith("http://") || wfp.StartsWith("https://"))
@@ -151,7 +151,7 @@ namespace UiPath.Excel.Helpers
             }
 
             // regular path and file name
-            return w.FullPath == Path.Combine(path, name);
+            return w.FullName == Path.Combine(path, name);
         }
 
         /// <summary>

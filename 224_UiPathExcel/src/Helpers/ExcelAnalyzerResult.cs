@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace UiPath.Excel.Helpers;
 
 /// <summary>
@@ -11,4 +12,8 @@ internal class ExcelAnalyzerResult
     /// Whether the searched document was found open.
     /// </summary>
     public bool DocumentIsOpen { get; set; }
+    /// <summary>
+    /// The running instances that must be closed before the document is opened.
+    /// </summary>
+    public IList<ExcelInstanceDetails> NeedToQuitInstances { get; set; } = new List<ExcelInstanceDetails>();
 }

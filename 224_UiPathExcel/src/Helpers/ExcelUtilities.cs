@@ -158,7 +158,7 @@ namespace UiPath.Excel.Helpers
         /// A range that already contains '!' is returned unchanged. An empty range gives just the
         /// sheet name, and a missing sheet gives just the range.
         /// </summary>
-        internal static string GetRangeFullName(string range, string sheet = null)
+        internal static string GetRangeFullName(this string range, string sheet = null)
         {
             var sheetName = WrapSheetNameIfNeeded(sheet);
 
@@ -291,7 +291,7 @@ namespace UiPath.Excel.Helpers
             return !localAddress.Any(char.IsLetter) && localAddress.Contains(ExcelConstants.LocalAddressSeparator);
         }
 
-        internal static bool IsSingleCell(string localAddress)
+        internal static bool IsSingleCell(this string localAddress)
         {
             return OpenXmlCellAddress.CellAddressRegex.Match(localAddress).Success;
         }

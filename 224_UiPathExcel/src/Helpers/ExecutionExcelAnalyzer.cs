@@ -33,7 +33,7 @@ namespace UiPath.Excel.Helpers
         /// </summary>
         public bool Process()
         {
-            var instances = _findService.GetInstances().ToList();
+            var instances = _findService.GetRunningInstances().ToList();
             // The user is asked only when more than one instance is running.
             if (instances.Count > 1)
             {

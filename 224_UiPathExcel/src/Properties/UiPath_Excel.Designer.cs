@@ -655,6 +655,15 @@ namespace UiPath.Excel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Excel is not installed, or it could not be started..
+        /// </summary>
+        public static string ExcelNotInstalled {
+            get {
+                return ResourceManager.GetString("ExcelNotInstalled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to &apos;{0}&apos; Excel COM Addin does not exist at the given location: {1}.
         /// </summary>
         public static string ExcelAddInNotInstalled {

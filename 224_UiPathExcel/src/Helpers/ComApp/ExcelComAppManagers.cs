@@ -96,7 +96,20 @@ namespace UiPath.Excel.Helpers.ComApp
     /// </summary>
     internal sealed class ExcelMultiComAppManager : IExcelComAppManager
     {
-        public static ExcelMultiComAppManager Instance { get; } = new ExcelMultiComAppManager();
+        public static ExcelMultiComAppManager Instance { get; } = new ExcelMultiComAppManager(false);
+
+        /// <summary>
+        /// For an owner that closes the applications itself (a process scope): disposing the
+        /// wrappers it hands out leaves the application alone.
+        /// </summary>
+        public static ExcelMultiComAppManager InstanceNoDispose { get; } = new ExcelMultiComAppManager(true);
+
+        private readonly bool _noDispose;
+
+        private ExcelMultiComAppManager(bool noDispose)
+        {
+            _noDispose = noDispose;
+        }
 
         public ExcelComAppWrapper StartOrAttach(ComAppOptions options, ExcelStartOptions startOptions, out bool wasAlreadyRunning)
         {
@@ -104,7 +117,7 @@ namespace UiPath.Excel.Helpers.ComApp
             {
                 var app = ExcelHelpers.AttachToOpenExcel();
                 wasAlreadyRunning = true;
-                return new ExcelComAppWrapper(app);
+                return _noDispose ? new NoDisposeExcelComAppWrapper(app) : new ExcelComAppWrapper(app);
             }
             catch (Exception)
             {
@@ -113,10 +126,17 @@ namespace UiPath.Excel.Helpers.ComApp
             }
         }
 
-        public ExcelComAppWrapper Attach(ComAppOptions options) => new ExcelComAppWrapper(ExcelHelpers.AttachToOpenExcel());
+        public ExcelComAppWrapper Attach(ComAppOptions options)
+        {
+            var app = ExcelHelpers.AttachToOpenExcel();
+            return _noDispose ? new NoDisposeExcelComAppWrapper(app) : new ExcelComAppWrapper(app);
+        }
 
-        public ExcelComAppWrapper StartNewApplication(ComAppOptions options, ExcelStartOptions startOptions) =>
-            new QuitOnDisposeWrapper(ExcelHelpers.StartNewApplication(startOptions ?? ExcelStartOptions.StartAsComServer));
+        public ExcelComAppWrapper StartNewApplication(ComAppOptions options, ExcelStartOptions startOptions)
+        {
+            var app = ExcelHelpers.StartNewApplication(startOptions ?? ExcelStartOptions.StartAsComServer);
+            return _noDispose ? new NoDisposeExcelComAppWrapper(app) : new QuitOnDisposeWrapper(app);
+        }
 
         private sealed class QuitOnDisposeWrapper : ExcelComAppWrapper
         {

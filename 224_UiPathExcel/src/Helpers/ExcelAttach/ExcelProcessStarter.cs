@@ -38,16 +38,18 @@ namespace UiPath.Excel.Helpers.ExcelAttach
                 using (var window = new CustomWindow(HiddenWindowName))
                 {
                     ExecutorWithRetries.Execute(
-                        func: () => TryGetComApplication(process.Id, window.WindowHandle, out app),
-                        millisecondsBetweenRetries: MillisecondsBetweenRetries,
-                        millisecondsTimeout: timeoutInMilliseconds
+                        () => TryGetComApplication(process.Id, window.WindowHandle, out app),
+                        MillisecondsBetweenRetries,
+                        timeoutInMilliseconds,
+                        System.Threading.CancellationToken.None
                     );
                 }
 
 
-                ExecutorWithRetries.Execute(func: () => TryGetAppReady(app),
-                        millisecondsBetweenRetries: MillisecondsBetweenRetries,
-                        millisecondsTimeout: timeoutInMilliseconds - stopwatch.ElapsedMilliseconds
+                ExecutorWithRetries.Execute(() => TryGetAppReady(app),
+                        MillisecondsBetweenRetries,
+                        timeoutInMilliseconds - stopwatch.ElapsedMilliseconds,
+                        System.Threading.CancellationToken.None
                     );
             }
             catch

@@ -10,5 +10,17 @@ namespace System.IO
     /// 85000 bytes.
     /// </summary>
     public const int DefaultCopyBufferSize = 81920;
+
+    /// <summary>
+    /// Reads the stream from its position to its end, bufferSize bytes at a time.
+    /// </summary>
+    public static byte[] ReadToEnd(this Stream stream, int bufferSize = DefaultCopyBufferSize)
+    {
+      using (var memoryStream = new MemoryStream())
+      {
+        stream.CopyTo(memoryStream, bufferSize);
+        return memoryStream.ToArray();
+      }
+    }
   }
 }
