@@ -53,6 +53,14 @@ namespace UiPath.Excel
             return OpenDesignTimeWorkbookInternal(workbookArguments, options, false, false, false, false);
         }
 
+        /// <summary>
+        /// As above; processEvents hears when an instance is started here and when it ends.
+        /// </summary>
+        public static IDesignTimeExcelWrapper AutoCompleteAttachOrCreateHidden(WorkbookArguments workbookArguments, ExcelStartOptions options, ISignalExcelProcessEvents processEvents)
+        {
+            return OpenDesignTimeWorkbookInternal(workbookArguments, options, false, false, false, false, processEvents);
+        }
+
 
 
         /// <param name="workbookArguments">Workbook Arguments</param>
@@ -68,7 +76,7 @@ namespace UiPath.Excel
         /// and show alerts. The flags narrow this: attach only when the document is already open,
         /// or start a new instance with alerts off.
         /// </summary>
-        private static IDesignTimeExcelWrapper OpenDesignTimeWorkbookInternal(WorkbookArguments workbookArguments, ExcelStartOptions options, bool enforceAddIn, bool onlyIfDocumentAlreadyOpen = false, bool tryReuseInstance = true, bool displayAlertsForNewInstances = true)
+        private static IDesignTimeExcelWrapper OpenDesignTimeWorkbookInternal(WorkbookArguments workbookArguments, ExcelStartOptions options, bool enforceAddIn, bool onlyIfDocumentAlreadyOpen = false, bool tryReuseInstance = true, bool displayAlertsForNewInstances = true, ISignalExcelProcessEvents processEvents = null)
         {
             string documentName;
             string fullPath;
@@ -118,6 +126,7 @@ namespace UiPath.Excel
                 {
                     excelApp = ExcelHelpers.StartNewApplication(options);
                     newInstance = true;
+                    processEvents?.ExcelProcessCreated(excelApp.GetProcessId());
                 }
 
                 // A started or attached instance that is too old is released before throwing, so
@@ -138,11 +147,11 @@ namespace UiPath.Excel
                 // Alerts can only be turned off for an instance started here; an attached instance
                 // always gets alerts on.
                 var displayAlerts = newInstance ? displayAlertsForNewInstances : true;
-                return CreateDesignTimeExcelWrapper(workbookArguments, excelApp, fullPath, newInstance, displayAlerts);
+                return CreateDesignTimeExcelWrapper(workbookArguments, excelApp, fullPath, newInstance, displayAlerts, processEvents);
             });
         }
         
-        internal static IDesignTimeExcelWrapper CreateDesignTimeExcelWrapper(WorkbookArguments workbookArguments, Application excelApp, string fullPath, bool newInstance, bool displayAlerts = true)
+        internal static IDesignTimeExcelWrapper CreateDesignTimeExcelWrapper(WorkbookArguments workbookArguments, Application excelApp, string fullPath, bool newInstance, bool displayAlerts = true, ISignalExcelProcessEvents processEvents = null)
         {
             // Fetched up front so the finally block can release it on every path.
             Workbooks workbooks = excelApp.Workbooks;
@@ -185,7 +194,7 @@ namespace UiPath.Excel
 
                 // The wrapper gets excelApp.Application, a separate reference, because the finally
                 // block below releases the local excelApp.
-                return new DesignTimeExcelWrapper(excelApp.Application, workbook, newInstance);
+                return new DesignTimeExcelWrapper(excelApp.Application, workbook, newInstance, processEvents);
             }
             catch (ExcelException)
             {

@@ -231,7 +231,9 @@ namespace UiPath.Excel
             var pivotTable = CurrentWorksheet.PivotTable(tableName);
             if (pivotTable != null)
             {
-                return pivotTable.PivotCache.SourceRange.ToString();
+                // The workbook library no longer exposes the pivot cache's source range; the pivot
+                // table is given by the cell where it starts.
+                return pivotTable.TargetCell.Address.ToString();
             }
             throw new ArgumentException(UiPath_Excel.PivotTableDoesNotExist);
         }
