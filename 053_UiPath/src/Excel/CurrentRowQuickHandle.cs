@@ -280,10 +280,10 @@ namespace UiPath.Excel
         {
             return emptyRowBehavior switch
             {
-                EmptyRowBehavior.StopAfterThreeConsecutiveEmpty => new StopAfterThreeConsecutiveEmptyProcessor(this),
-                EmptyRowBehavior.StopAtEmpty => new StopAtEmptyProcessor(this),
-                EmptyRowBehavior.SkipEmpty => new SkipEmptyProcessor(this),
-                EmptyRowBehavior.ProcessAll => new ProcessAllProcessor(this),
+                EmptyRowBehavior.StopAfterThreeConsecutiveEmptyRows => new StopAfterThreeConsecutiveEmptyProcessor(this),
+                EmptyRowBehavior.Stop => new StopAtEmptyProcessor(this),
+                EmptyRowBehavior.Skip => new SkipEmptyProcessor(this),
+                EmptyRowBehavior.Process => new ProcessAllProcessor(this),
                 _ => throw new ArgumentOutOfRangeException(nameof(emptyRowBehavior), emptyRowBehavior, "Row behavior not supported")
             };
         }

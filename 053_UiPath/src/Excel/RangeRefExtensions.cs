@@ -47,7 +47,7 @@ namespace UiPath.Excel
                     return ((ITableRef)range).TableName;
                 case ExcelRangeType.PivotTable:
                     return ((IPivotTableRef)range).TableName;
-                case ExcelRangeType.Worksheet:
+                case ExcelRangeType.Sheet:
                     return ((ISheetRef)range).Name;
                 default:
                 {

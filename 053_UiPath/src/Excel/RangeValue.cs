@@ -98,7 +98,7 @@ namespace UiPath.Excel
         {
             // A detached value: no parent, so Persist and any read from Excel will throw.
             this.InnerValue = value ?? throw new ArgumentNullException(nameof(value));
-            this.RangeType = ExcelRangeType.RangeValue;
+            this.RangeType = ExcelRangeType.DataTable;
         }
 
         internal RangeValue(RangeValue value, IQuickHandleParent parent, ExcelTableMetadata metadata)

@@ -374,7 +374,7 @@ namespace UiPath.Excel
             // for UI, we can no longer have this approach, because the process will remain open,
             // which will break the Activities logic
             // _scope == null for persistent readers, should not be cleaned here
-            if (_scope?.Kind != ExcelProcessScope.ScopeKind.Global || _excelProcess?.IsAlive() != false)
+            if (_scope?.Kind != ProcessScopeKind.Global || _excelProcess?.IsAlive() != false)
                 return;
 
             ((IDisposable)_workbookApp).Dispose();

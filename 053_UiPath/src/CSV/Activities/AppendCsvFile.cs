@@ -55,7 +55,7 @@ namespace UiPath.CSV.Activities
         public AppendCsvFile()
         {
             //defaults
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
         }
 
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)

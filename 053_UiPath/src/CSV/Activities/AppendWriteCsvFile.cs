@@ -96,7 +96,7 @@ namespace UiPath.CSV.Activities
         {
             //defaults
             CsvAction = CsvWriteAction.Write;
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
             AddHeaders = true;
             ShouldQuote = true;
         }

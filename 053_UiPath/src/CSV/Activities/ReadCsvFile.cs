@@ -91,7 +91,7 @@ namespace UiPath.CSV.Activities
         public ReadCsvFile()
         {
             //defaults
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
             // Headers are read by default, which matches the DefaultValue(true) attribute.
             IncludeColumnNames = true;
 

@@ -66,7 +66,7 @@ namespace UiPath.CSV.Activities
         public WriteCsvFile()
         {
             //defaults
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
             AddHeaders = true;
             ShouldQuote = true;
         }

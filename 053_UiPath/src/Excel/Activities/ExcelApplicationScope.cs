@@ -168,7 +168,7 @@ namespace UiPath.Excel.Activities
 
             // Setting a label needs a label to set, so an empty SensitivityLabel is rejected only
             // for the Set operation.
-            if (SensitivityOperation == ExcelLabelOperation.Set)
+            if (SensitivityOperation == ExcelLabelOperation.Add)
             {
                 if (SensitivityLabel?.Expression == null)
                 {
@@ -241,7 +241,7 @@ namespace UiPath.Excel.Activities
                 CreateNew = CreateNewFile,
                 EditPassword = EditPassword.Get(context),
                 ReadOnly = ReadOnly,
-                ExcelStartMethod = StartAsProcess ? ExcelStartMethod.Direct : ExcelStartMethod.Default,
+                ExcelStartMethod = StartAsProcess ? ExcelStartMethod.Application : ExcelStartMethod.Automation,
                 MacroSetting = MacroSetting,
                 InstanceCachePeriod = instancePeriod,
                 UseInstanceCache = true,

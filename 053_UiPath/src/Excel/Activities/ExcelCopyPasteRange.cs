@@ -62,7 +62,7 @@ namespace UiPath.Excel.Activities
 
             // CopyNothing would make the activity do nothing, so it is refused when the workflow
             // is validated.
-            if (CopyItems == ExcelCopyOptions.CopyNothing)
+            if (CopyItems == ExcelCopyOptions.None)
             {
                 metadata.AddValidationError(UiPath_Excel_Activities.NothingToCopyError);
             }

@@ -74,7 +74,7 @@ internal static class RuntimeProjectSettingsHelper
 
         if (macroSetting is null)
         {
-            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "MacroSettings"), MacroSetting.DisableAllMacros);
+            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "MacroSettings"), MacroSetting.DisableAll);
             macroSetting = value;
         }
 

@@ -48,7 +48,7 @@ namespace UiPath.Excel.Activities.Business
         internal static void AddOrUpdateSensitivityLabelInternal(IWorkbookQuickHandle workbook, IExcelLabelObject labelObject)
         {
             var wb = (Workbook)workbook.AsInternal().GetWorkbook();
-            WorkbookApplication.UpdateSensitivityLabel(wb, ExcelLabelOperation.add, labelObject, true);
+            WorkbookApplication.UpdateSensitivityLabel(wb, ExcelLabelOperation.Add, labelObject, true);
         }
 
         /// <summary>

@@ -117,7 +117,7 @@ namespace UiPath.Excel.Activities.Business
         internal static void GetChartInternal(IChartRef chart, ExcelChartAction action, string filePath, bool replaceFile)
         {
             var workbook = chart.AsInternal().Parent.GetWorkbook();
-            if (action == ExcelChartAction.Copy)
+            if (action == ExcelChartAction.CopyToClipboard)
             {
                 workbook.ChartOperations.CopyToClipboard(chart.ParentSheet, chart.ChartInfo.Name);
             }

@@ -21,9 +21,9 @@ namespace UiPath.Excel.Activities.Business
         {
             switch (Type)
             {
-                case DateType.LongDate:
+                case DateType.Long:
                     return UiPath_Excel_Activities.FormatExcelLongDate;
-                case DateType.ShortDate:
+                case DateType.Short:
                     return UiPath_Excel_Activities.FormatExcelShortDate;
 
                 // Any value other than LongDate or ShortDate throws, including an unset or

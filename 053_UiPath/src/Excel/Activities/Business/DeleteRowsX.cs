@@ -67,7 +67,7 @@ namespace UiPath.Excel.Activities.Business
             // Specificrows option.
             var validRows = RowUtils.TryParseRowIndexes(rowsToDeleteString, out parsedRowPositions);
 
-            if (deleteRowsOption == DeleteRowsOption.Specificrows && !validRows)
+            if (deleteRowsOption == DeleteRowsOption.Specific && !validRows)
             {
                 throw new ArgumentException(UiPath_Excel_Activities.RowPositionFormatError);
             }
@@ -95,7 +95,7 @@ namespace UiPath.Excel.Activities.Business
             //Validate if deleting specific rows, that the RowPositions are correct - either numbers or ranges
             //throw here just for design time because on runtime we are using the out bool checking
             //and giving a different error for when it is not set to something other than and empty string
-            if (DeleteRowsOption != DeleteRowsOption.Specificrows)
+            if (DeleteRowsOption != DeleteRowsOption.Specific)
             {
                 return;
             }

@@ -233,7 +233,7 @@ namespace UiPath.Excel.Activities.Business
             {
                 metadata.AddValidationError(new ValidationError(UiPath_Excel_Activities.ValidationError_ExcelURLsWillOpenReadOnly, true));
             }
-            if (SensitivityOperation == ExcelLabelOperation.Apply)
+            if (SensitivityOperation == ExcelLabelOperation.Add)
             {
                 // Apply needs a label expression; other operations accept an empty label.
                 if (SensitivityLabel?.Expression is null)
@@ -392,7 +392,7 @@ namespace UiPath.Excel.Activities.Business
                 // Visible property may come from ExcelProcess scope or Properties should take priority (not always visible)
                 Visible = excelProcess?.Visible ?? workbookDefaultOptions?.ShowExcelWindow ?? true,
                 // Take ComApp settings if set otherwise use default
-                ExcelStartMethod = workbookDefaultOptions?.ExcelStartMethod ?? ExcelStartMethod.COM,
+                ExcelStartMethod = workbookDefaultOptions?.ExcelStartMethod ?? ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = workbookDefaultOptions?.SecondsToWaitForExcel ?? 30,
                 LoggingService = runtimeLogging,
                 SensitivityOperation = labelOperation.GetValueOrDefault(),
@@ -454,7 +454,7 @@ namespace UiPath.Excel.Activities.Business
             return new WorkbookDefaultOptions
             {
                 ShowExcelWindow = Visible,
-                ExcelStartMethod = ExcelStartMethod.COM,
+                ExcelStartMethod = ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = 30
             };
         }

@@ -63,7 +63,7 @@ namespace UiPath.Excel.Activities.Business
         
         [LocalizedCategory(nameof(Resources.Options))]
         [LocalizedDisplayName(nameof(Resources.EmptyRowBehaviorDisplayName))]
-        public EmptyRowBehavior EmptyRowBehavior { get; set; } = EmptyRowBehavior.EndOfData;
+        public EmptyRowBehavior EmptyRowBehavior { get; set; } = EmptyRowBehavior.StopAfterThreeConsecutiveEmptyRows;
 
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {

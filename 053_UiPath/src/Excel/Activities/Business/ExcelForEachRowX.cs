@@ -36,7 +36,7 @@ namespace UiPath.Excel.Activities.Business
         /// </summary>
         [LocalizedCategory(nameof(UiPath_Excel_Activities.Options))]
         [LocalizedDisplayName(nameof(UiPath_Excel_Activities.EmptyRowBehaviorDisplayName))]
-        public EmptyRowBehavior EmptyRowBehavior { get; set; } = EmptyRowBehavior.Defaults;
+        public EmptyRowBehavior EmptyRowBehavior { get; set; } = EmptyRowBehavior.StopAfterThreeConsecutiveEmptyRows;
 
         /// <summary>
         /// Action which is executed for each row.

@@ -157,7 +157,7 @@ public class ExcelProcessScopeX : NativeActivity
         // The scope is pushed before the body is scheduled, so every child activity sees this
         // process as the current one.
         _scopeToken = controller.PushScope(
-            new ExcelProcessScope(() => _excelProcess, ProcessScopeKind.Activity)
+            new ExcelProcessScope(() => _excelProcess, ProcessScopeKind.ProcessScopeActivity)
         );
 
         // Both callbacks quit the process, so it lives only as long as the body runs.

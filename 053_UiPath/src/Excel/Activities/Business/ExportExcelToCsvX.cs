@@ -80,7 +80,7 @@ public class ExportExcelToCsvX : ExcelBusinessActivity
         var workbook = range.AsInternal().Parent.GetWorkbook();
 
         //if the selected option is to export the sheet
-        if (excelRangeInfo.Type == ExcelRangeType.WorkSheet)
+        if (excelRangeInfo.Type == ExcelRangeType.Sheet)
             workbook.SaveOperations.ExportSheetAsCsv(fullPath, excelRangeInfo.WorksheetName);
         else
             workbook.SaveOperations.ExportRangeAsCsv(fullPath, range.AsInternal().ToDataTable(), excelRangeInfo);

@@ -28,7 +28,7 @@ public class InsertRowsX : ExcelBusinessActivity
 
     [LocalizedCategory(nameof(Resources.Input))]
     [LocalizedDisplayName(nameof(Resources.InsertRowsX_InsertPosition))]
-    public InsertRowPosition InsertPosition { get; set; } = InsertRowPosition.DataTableEnd;
+    public InsertRowPosition InsertPosition { get; set; } = InsertRowPosition.End;
 
     [LocalizedCategory(nameof(Resources.Options))]
     [LocalizedDisplayName(nameof(Resources.InsertRowsX_SpecificIndex))]
@@ -78,7 +78,7 @@ public class InsertRowsX : ExcelBusinessActivity
         workbook.SetSheet(range.Worksheet);
         // Only a whole-sheet reference with insertion at the end asks for trimmed metadata; every
         // other case reads the range as given.
-        ExcelMetadata metadata = range is ISheetRef && insertPosition == InsertRowPosition.DataTableEnd
+        ExcelMetadata metadata = range is ISheetRef && insertPosition == InsertRowPosition.End
             ? workbook.MetadataOperations.GetExcelMetadataForRange(range.Address, range.Worksheet, true)
             : workbook.MetadataOperations.GetExcelMetadataForRange(range.Address, range.Worksheet);
         // A null position means append at the end and skips the bounds check; otherwise it must
@@ -109,7 +109,7 @@ public class InsertRowsX : ExcelBusinessActivity
 
         // A specific position needs an index expression at design time; a missing one is reported
         // as a validation error, not at run time.
-        if (InsertPosition == InsertRowPosition.SpecificPosition && (SpecificIndex == null || SpecificIndex.Expression == null))
+        if (InsertPosition == InsertRowPosition.Specific && (SpecificIndex == null || SpecificIndex.Expression == null))
         {
             metadata.AddValidationError(Resources.InsertRowsX_SpecficIndex_ValidationError);
         }
@@ -123,11 +123,11 @@ public class InsertRowsX : ExcelBusinessActivity
     {
         switch (rowPosition)
         {
-            case InsertRowPosition.DataTableStart:
+            case InsertRowPosition.Start:
                 return 1;
-            case InsertRowPosition.DataTableEnd:
+            case InsertRowPosition.End:
                 return null;
-            case InsertRowPosition.SpecificPosition:
+            case InsertRowPosition.Specific:
                 return specificIndex;
             default:
                 throw new ArgumentException(Resources.InsertRowsX_InsertPosition);

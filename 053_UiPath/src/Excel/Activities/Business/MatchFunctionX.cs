@@ -22,7 +22,7 @@ namespace UiPath.Excel.Activities.Business
         public InArgument<IWellDefinedReadRangeRef> InRange { get; set; }
 
         [LocalizedCategory("Input"), LocalizedDisplayName(nameof(Resources.MatchFunctionX_MatchFunctionTypeDisplayName))]
-        public MatchType MatchFunctionType { get; set; } = MatchType.Approximate;
+        public MatchType MatchFunctionType { get; set; } = MatchType.LargestValueLessOrEqual;
 
         [LocalizedCategory("Output"), LocalizedDisplayName(nameof(Resources.MatchFunctionX_ValueDisplayName))]
         public OutArgument<int> SaveTo { get; set; }

@@ -238,7 +238,7 @@ namespace UiPath.Excel.Activities.Business
             // break becomes Comma | OtherSeparator with the line break character.
             if (splitByLineBreak)
             {
-                delimiters|= TextToColumnsDelimiters.OtherSeparator;
+                delimiters|= TextToColumnsDelimiters.Other;
                 return (delimiters, ExcelConstants.LineBreakChar);
             }
             return (delimiters, otherSeparator);
@@ -255,7 +255,7 @@ namespace UiPath.Excel.Activities.Business
             result = SplitBySemicolon ? result | TextToColumnsDelimiters.Semicolon : result;
             result = SplitByComma ? result | TextToColumnsDelimiters.Comma : result;
             result = SplitBySpace ? result | TextToColumnsDelimiters.Space : result;
-            result = SplitByOther ? result | TextToColumnsDelimiters.OtherSeparator : result;
+            result = SplitByOther ? result | TextToColumnsDelimiters.Other : result;
             return result;
         }
     }

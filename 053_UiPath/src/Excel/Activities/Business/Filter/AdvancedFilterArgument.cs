@@ -44,10 +44,10 @@ public class AdvancedFilterArgument : IInnerFilter
     {
         string value1 = Condition1?.Value?.Get(context);
         // A missing condition falls back to the All operator with a null value.
-        ExcelFilterOperator filterOperator1 = Condition1?.Operator ?? ExcelFilterOperator.All;
+        ExcelFilterOperator filterOperator1 = Condition1?.Operator ?? ExcelFilterOperator.NONE;
 
         string value2 = Condition2?.Value?.Get(context);
-        ExcelFilterOperator filterOperator2 = Condition2?.Operator ?? ExcelFilterOperator.All;
+        ExcelFilterOperator filterOperator2 = Condition2?.Operator ?? ExcelFilterOperator.NONE;
 
         return ExcelFilterFactory.BuildAdvancedFilter(
             LogicalOperator,

@@ -14,7 +14,7 @@ namespace UiPath.Excel.Activities.Business.Filter
             return internalRangeRef.RangeType switch
             {
                 ExcelRangeType.Sheet => new SheetFilterProcessor(),
-                ExcelRangeType.CustomRange => new RangeFilterProcessor(),
+                ExcelRangeType.Range => new RangeFilterProcessor(),
                 ExcelRangeType.Table or ExcelRangeType.TableColumn => new TableFilterProcessor(((ITableRef)rangeValue)?.TableName),
                 _ => throw new ArgumentException(string.Format(Properties.UiPath_Excel_Activities.FilterX_RangeTypeNotSupported, internalRangeRef.RangeType)),
             };
