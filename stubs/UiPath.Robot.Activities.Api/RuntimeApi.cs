@@ -58,7 +58,7 @@ namespace UiPath.Robot.Activities.Api
     }
 
     /// <summary>The executor that runs the workflow; it also reports its features (UiPath.Api.IHasFeature).</summary>
-    public interface IExecutorRuntime
+    public interface IExecutorRuntime : UiPath.Api.IHasFeature
     {
         IRunningJobAccessProvider AccessProvider { get; }
 

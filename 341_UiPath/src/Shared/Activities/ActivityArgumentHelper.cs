@@ -1,7 +1,10 @@
 using System;
 using System.Activities;
 using System.Activities.Expressions;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Security;
 using UiPath.Shared;
 
 namespace UiPath.Shared.Activities
@@ -55,6 +58,45 @@ namespace UiPath.Shared.Activities
 
         public static void SetArgumentResult(this OutArgument argument, ActivityContext context, object value)
             => argument?.Set(context, value);
+
+        /// <summary>The value when <paramref name="predicate"/> accepts it; otherwise throws with the caller's message.</summary>
+        public static T TryGetValueWithPredicate<T>(this InArgument<T> argument, ActivityContext context, Func<T, bool> predicate, string errorMessage)
+        {
+            var value = argument == null ? default : argument.Get(context);
+            if (!predicate(value))
+                throw new ArgumentException(errorMessage);
+            return value;
+        }
+
+        /// <summary>At design time: the argument holds no expression.</summary>
+        public static bool IsEmpty(this InArgument<string> argument) => argument?.Expression == null;
+
+        /// <summary>The plain text of a secure string argument; null when it holds none, unless <paramref name="throwIfNull"/> is set.</summary>
+        public static string GetString(this InArgument<SecureString> argument, ActivityContext context, bool throwIfNull)
+        {
+            var value = argument?.Get(context);
+            if (value == null)
+                return throwIfNull ? throw new ArgumentNullException(nameof(argument)) : null;
+            return new NetworkCredential(string.Empty, value).Password;
+        }
+
+        /// <summary>
+        /// Binds each of the arguments (empty entries skipped) under <paramref name="namePrefix"/>
+        /// (else "Argument") followed by its position.
+        /// </summary>
+        public static void AddMultipleNonGenericArgumentsToMetadata(IEnumerable<Argument> arguments, CodeActivityMetadata metadata, string namePrefix)
+        {
+            var index = 0;
+            foreach (var argument in arguments)
+            {
+                index++;
+                if (argument == null)
+                    continue;
+                var runtimeArgument = new RuntimeArgument((namePrefix ?? "Argument") + index, argument.ArgumentType, argument.Direction);
+                metadata.Bind(argument, runtimeArgument);
+                metadata.AddArgument(runtimeArgument);
+            }
+        }
 
         /// <summary>Binds an argument of no fixed type (which the metadata's reflection leaves out) under <paramref name="name"/>.</summary>
         public static void AddNonGenericArgumentToMetadata(this Argument argument, string name, NativeActivityMetadata metadata, ArgumentDirection direction)

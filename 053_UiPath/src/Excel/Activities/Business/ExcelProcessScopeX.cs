@@ -4,7 +4,6 @@ using System.Activities.Hosting;
 using System.Activities.Statements;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Enums;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Contracts;
 using Resources = UiPath.Excel.Activities.Properties.UiPath_Excel_Activities;
@@ -183,8 +182,8 @@ public class ExcelProcessScopeX : NativeActivity
     {
         context.ApplyProjectSettingsToEnumProperty<ExcelStartMethod>(this, nameof(this.LaunchMethod));
         context.ApplyProjectSettingsToEnumProperty<ExcelFileConflictResolution>(this, nameof(this.FileConflictResolution));
-        context.ApplyProjectSettingsToEnumProperty<Enums.ExistingExcelProcessAction>(this, nameof(this.ExistingProcessAction));
-        context.ApplyProjectSettingsToEnumProperty<Enums.ExcelProcessMode>(this, nameof(this.ProcessMode));
+        context.ApplyProjectSettingsToEnumProperty<ExistingExcelProcessAction>(this, nameof(this.ExistingProcessAction));
+        context.ApplyProjectSettingsToEnumProperty<ExcelProcessMode>(this, nameof(this.ProcessMode));
 
         context.ApplyProjectSettingsToEnumProperty<MacroSetting>(this, nameof(MacroSettings));
 
