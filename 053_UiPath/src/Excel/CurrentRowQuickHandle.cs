@@ -455,7 +455,7 @@ namespace UiPath.Excel
                 for (var i = 0; i < SrcExcelMetadata.NumberOfColumns; i++)
                     dataTable.Columns.Add(null, useRawValues ? typeof(object) : typeof(string));
 
-            dataTable.Rows.Add(Current.Select(v => useRawValues ? v?.RawValue : v?.ToString()).ToArray());
+            dataTable.Rows.Add(Current.Select(v => useRawValues ? v?.OriginalValue : v?.ToString()).ToArray());
             // The metadata describes only this single row, so writing the table back targets that
             // row alone.
             var excelMetadata = new ExcelMetadata()

@@ -134,5 +134,9 @@ namespace UiPath.Excel
         }
 
         public override string ToString() => StringValue;
+
+        public static implicit operator ExcelValue(string value) => new ExcelValue(value);
+
+        public static explicit operator string(ExcelValue value) => value?.StringValue;
     }
 }

@@ -69,8 +69,8 @@ namespace UiPath.CSV.Activities
         [Browsable(false)]
         public DelimiterOptions DelimitatorForViewModel
         {
-            get => Delimitator;
-            set => Delimitator = value;
+            get => (DelimiterOptions)Delimitator;
+            set => Delimitator = (DelimitatorOptions)value;
         }
 
         /// <summary>

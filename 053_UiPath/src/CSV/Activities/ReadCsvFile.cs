@@ -57,8 +57,8 @@ namespace UiPath.CSV.Activities
         [Browsable(false)]
         public DelimiterOptions DelimitatorForViewModel
         {
-            get => Delimitator;
-            set => Delimitator = value;
+            get => (DelimiterOptions)Delimitator;
+            set => Delimitator = (DelimitatorOptions)value;
         }
 
         /// <summary>

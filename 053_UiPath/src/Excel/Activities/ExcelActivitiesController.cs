@@ -60,7 +60,7 @@ namespace UiPath.Excel.Activities
 
             // Keep track of the scope (even when it's getting initialized) for
             // proper process management.
-            _scopeToken = _context.ScopeController.PushScope(new ExcelProcessScope(() => GetGlobalProcess()));
+            _scopeToken = _context.ScopeController.PushScope(new ExcelProcessScope(() => GetGlobalProcess(), ProcessScopeKind.Global));
         }
 
         public IExtendedWorkbookFactory CreateWorkbookFactory(WorkbookArguments arguments, IExcelProcess excelProcess)

@@ -34,7 +34,7 @@ namespace UiPath.Excel.Activities
             
             // The scope controller is taken from the same controller instance, so both extensions
             // stay paired.
-            return new[] { _excelActivitiesController, _excelActivitiesController.GetScopeController() };
+            return new object[] { _excelActivitiesController, _excelActivitiesController.GetScopeController() };
         }
 
         public void SetInstance(WorkflowInstanceProxy instance)

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Shared.Activities;
+using static UiPath.Excel.Activities.API.WorkbookExtensions;
 
 
 namespace UiPath.Excel.Activities

@@ -34,8 +34,8 @@ namespace UiPath.Excel.Activities
         {
             return new ExcelStartOptions()
             {
-                StartMethod = WorkbookDefaultOptions.ExcelStartMethod,
-                SecondsToWait = WorkbookDefaultOptions.SecondsToWaitForExcel
+                StartMethod = WorkbookDefaultOptions.ProjectSettings?.ExcelStartMethod ?? default,
+                SecondsToWait = WorkbookDefaultOptions.ProjectSettings?.SecondsToWaitForExcel ?? default
             };
         }
     }

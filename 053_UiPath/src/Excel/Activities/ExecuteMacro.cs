@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using UiPath.Excel.Activities.Business;
 using Resources = UiPath.Excel.Activities.Properties.UiPath_Excel_Activities;
 using UiPath.Shared.Activities;
+using static UiPath.Excel.Activities.API.WorkbookExtensions;
 
 namespace UiPath.Excel.Activities
 {

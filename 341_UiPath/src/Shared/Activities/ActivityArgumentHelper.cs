@@ -98,6 +98,13 @@ namespace UiPath.Shared.Activities
             }
         }
 
+        public static void AddNonGenericArgumentToMetadata(this Argument argument, string name, CodeActivityMetadata metadata, ArgumentDirection direction)
+        {
+            var runtimeArgument = new RuntimeArgument(name, argument?.ArgumentType ?? typeof(object), direction);
+            metadata.Bind(argument, runtimeArgument);
+            metadata.AddArgument(runtimeArgument);
+        }
+
         /// <summary>Binds an argument of no fixed type (which the metadata's reflection leaves out) under <paramref name="name"/>.</summary>
         public static void AddNonGenericArgumentToMetadata(this Argument argument, string name, NativeActivityMetadata metadata, ArgumentDirection direction)
         {

@@ -40,7 +40,7 @@ namespace UiPath.Excel.Activities.Business
             return inArgument.TryGetValueWithPredicate(context, IsValidExcelCellRef, errorMessage);
         }
 
-        internal static bool IsValidExcelCellRef<T>(T value) where T : IReadCellRef
+        internal static bool IsValidExcelCellRef<T>(this T value) where T : IReadCellRef
         {
             if (value is null)
             {
