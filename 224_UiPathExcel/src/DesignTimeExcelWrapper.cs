@@ -11,6 +11,10 @@ using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
 {
+    using Application = Microsoft.Office.Interop.Excel.Application;
+    using Window = Microsoft.Office.Interop.Excel.Window;
+    using Windows = Microsoft.Office.Interop.Excel.Windows;
+
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {
         internal const string AddInName = "UiPath.Integration.ExcelAddIn";
@@ -18,11 +22,11 @@ namespace UiPath.Excel
         private const int MaxExcelStudioWindowOverlap = 10;
 
         private Application _excelApplication;
-        private Workbook _workbook;
+        private Microsoft.Office.Interop.Excel.Workbook _workbook;
         private readonly bool _isNewInstance;
         private readonly ISignalExcelProcessEvents _excelProcessEvents;
 
-        public DesignTimeExcelWrapper(Application excelApp, Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
+        public DesignTimeExcelWrapper(Application excelApp, Microsoft.Office.Interop.Excel.Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
         {
             _excelApplication = excelApp ?? throw new ArgumentNullException(nameof(excelApp));
             _workbook = workbook;
@@ -30,7 +34,7 @@ namespace UiPath.Excel
             _excelProcessEvents = excelProcessEvents;
         }
 
-        public Workbook Workbook => _workbook;
+        public Microsoft.Office.Interop.Excel.Workbook Workbook => _workbook;
 
         public void ActivateWindow()
         {
