@@ -1,8 +1,6 @@
-using System.Activities.Presentation.Editors;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.View;
 using System.Activities.Presentation.Converters;
-using UiPath.Excel.Activities.Design.UI.Converters;
 using System.Xml.Serialization;
 
 namespace UiPath.Excel

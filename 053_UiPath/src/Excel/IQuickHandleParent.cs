@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 
-using UiPath.Excel.Contract.Models;
 
 namespace UiPath.Excel
 {

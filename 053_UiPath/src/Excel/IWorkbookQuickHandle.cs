@@ -2,15 +2,11 @@ using System;
 using System.Data;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Activities.Design;
 using System.Collections.Generic;
 using System.Activities.Presentation.Converters;
-using UiPath.Excel.Activities.Design.UI.Converters;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Business;
-using UiPath.Excel.Activities.Helpers;
 using UiPath.Excel.Contract;
-using UiPath.Excel.Contract.Models;
 
 namespace UiPath.Excel
 {

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Data;
-using UiPath.Excel.Activities.Design.AppManagement;
-using UiPath.Excel.Activities.Helpers;
-using UiPath.Excel.Activities.Helpers.Metadata;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Contract.Models;
 using UiPath.Shared.Activities.Business;
 using UiPath.Shared.Activities;
 

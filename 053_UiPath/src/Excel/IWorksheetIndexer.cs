@@ -1,4 +1,3 @@
-using System.Activities.Presentation.Editors;
 using System.Xml.Serialization;
 using System.Activities.Statements;
 

@@ -4,8 +4,6 @@ using System.Data;
 using System.Diagnostics;
 using UiPath.Excel.Activities;
 using UiPath.Excel.Activities.API;
-using UiPath.Excel.Activities.API.Constants;
-using UiPath.Excel.Activities.Next.Helpers;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UiPath.Excel.Activities;
 using UiPath.Excel.Activities.API;
-using UiPath.Excel.Activities.API.Constants;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 namespace UiPath.Excel

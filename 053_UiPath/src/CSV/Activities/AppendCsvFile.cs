@@ -4,7 +4,6 @@ using System.Data;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 
 namespace UiPath.CSV.Activities

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using UiPath.Excel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 using UiPath.Shared.Activities;
 using UiPath.Platform.ResourceHandling;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 using UiPath.Shared.Activities;
 using UiPath.Platform.ResourceHandling;

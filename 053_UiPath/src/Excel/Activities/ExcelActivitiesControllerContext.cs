@@ -5,11 +5,9 @@ using UiPath.Activities.Contracts;
 using UiPath.Api;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Contract;
-using UiPath.Excel.Contracts.Model;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
 using UiPath.Excel.Helpers.ExcelAttach;
-using UiPath.Excel.Services;
 using UiPath.Robot.Activities.Api;
 using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 

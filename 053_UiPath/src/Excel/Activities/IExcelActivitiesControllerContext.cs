@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using UiPath.Activities.Contracts;
-using UiPath.Excel.Activities.Connector.Entities.Integration.Model.Activities.Config;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

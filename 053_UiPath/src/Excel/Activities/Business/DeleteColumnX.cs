@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

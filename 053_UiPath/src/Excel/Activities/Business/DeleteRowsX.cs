@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

@@ -10,7 +10,6 @@ using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Model;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Utils;
 using UiPath.Shared.Contracts;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;

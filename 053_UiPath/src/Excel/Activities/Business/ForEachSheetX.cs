@@ -3,9 +3,7 @@ using System.Activities.Statements;
 using System.Collections.Generic;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Activities.QuickHandle.Models;
 
-using UiPath.Excel.Activities.Business.Enumerators;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Business;
 using System.ComponentModel;

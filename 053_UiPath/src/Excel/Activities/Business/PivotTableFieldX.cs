@@ -1,5 +1,3 @@
-using UiPath.Activities.System.Enums;
-using UiPath.Activities.System.Enums.Properties;
 using System.Activities;
 using System.Activities.Validation;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Activities;
 using System.Threading.Tasks;
 
-using UiPath.Excel.Activities.TwinBasicActivities;
 
 using UiPath.Excel.Activities.QuickHandle;
 using System.Activities.Validation;

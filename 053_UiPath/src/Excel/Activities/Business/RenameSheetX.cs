@@ -3,7 +3,6 @@ using System.Activities;
 using System.ComponentModel;
 using System.Threading.Tasks;
 
-using UiPath.Excel.Activities.TwinBasicActivities;
 
 using UiPath.Excel.Activities.QuickHandle;
 using static System.SystemExtensions;

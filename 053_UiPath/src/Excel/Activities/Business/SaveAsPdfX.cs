@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
-using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
-using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;
 using System.Threading;
 using System.Threading.Tasks;

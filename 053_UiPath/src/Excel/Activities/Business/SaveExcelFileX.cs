@@ -3,7 +3,6 @@ using System.Activities;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Activities.QuickHandle;
-using UiPath.Excel.Activities.TwinBasicActivities;
 using UiPath.Shared.Activities;
 using System.Threading;
 using System.Threading.Tasks;

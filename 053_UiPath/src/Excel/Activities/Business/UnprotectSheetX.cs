@@ -4,7 +4,6 @@ using System.Activities.Validation;
 using System.ComponentModel;
 using System.Security;
 using System.Threading.Tasks;
-using UiPath.Excel.Activities.LocalizedCategories;
 using UiPath.Excel.Activities.Properties;
 using UiPath.Shared.Activities;
 

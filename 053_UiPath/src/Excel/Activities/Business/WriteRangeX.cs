@@ -4,7 +4,6 @@ using System.Data;
 using System.Threading.Tasks;
 using System;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Activities.LocalizedCategories;
 
 namespace UiPath.Excel.Activities.Business
 {

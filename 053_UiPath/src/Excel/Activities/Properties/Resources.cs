@@ -1,6 +1,5 @@
 using System.Activities;
 using System.Windows;
-using UiPath.Shared.Activities.Utils;
 
 namespace UiPath.Excel.Activities.Properties
 {

@@ -1,7 +1,5 @@
 using System.Activities;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Domain;
-using UiPath.Excel.Domain.ExcelChart;
 using UiPath.Excel.Extensions;
 
 namespace UiPath.Excel.Activities.Business.ChartModifications;

@@ -1,4 +1,3 @@
-using UiPath.Excel.Activities.Business.ChartModifications.DescriptorModels;
 using UiPath.Excel.Activities.Properties;
 
 namespace UiPath.Excel.Activities.Business.ChartModifications

@@ -1,5 +1,4 @@
 using System.Activities.Presentation.Converters;
-using UiPath.Excel.Activities.Design.UI.Converters;
 using UiPath.Excel.Activities.Properties;
 
 namespace UiPath.Excel.Activities.Business.ChartModifications

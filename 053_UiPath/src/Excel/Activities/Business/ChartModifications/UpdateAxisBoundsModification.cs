@@ -1,7 +1,6 @@
 using System.Activities;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Domain.ExcelChart;
 
 namespace UiPath.Excel.Activities.Business.ChartModifications;
 

@@ -1,4 +1,3 @@
-using UiPath.Excel.Domain.ExcelChart;
 using UiPath.Excel.Extensions;
 
 namespace UiPath.Excel.Activities.Business.ChartModifications;

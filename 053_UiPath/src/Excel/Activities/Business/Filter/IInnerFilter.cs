@@ -1,6 +1,4 @@
 using System.Activities;
-using System.Activities.Metadata;
-using UiPath.Excel.Activities.Interfaces;
 using UiPath.Excel.Contract;
 
 namespace UiPath.Excel.Activities.Business.Filter

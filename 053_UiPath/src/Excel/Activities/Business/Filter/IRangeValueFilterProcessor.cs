@@ -1,5 +1,4 @@
 using UiPath.Excel.Contract;
-using UiPath.Excel.Contract.Models;
 
 namespace UiPath.Excel.Activities.Business.Filter
 {

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using UiPath.Excel.Domain.ExcelWorkbook;
 
 namespace UiPath.Excel.Activities.Business.Filter
 {

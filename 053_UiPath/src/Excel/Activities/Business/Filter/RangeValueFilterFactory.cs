@@ -1,5 +1,3 @@
-using UiPath.Excel.Domain;
-using UiPath.Excel.Domain.ExcelRange;
 using UiPath.Excel.Extensions;
 
 namespace UiPath.Excel.Activities.Business.Filter

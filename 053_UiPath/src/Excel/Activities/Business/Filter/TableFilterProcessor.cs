@@ -1,4 +1,3 @@
-using UiPath.Excel.Domain.ExcelWorkbook;
 
 namespace UiPath.Excel.Activities.Business.Filter
 {
