@@ -39,10 +39,13 @@ namespace UiPath.Shared.Activities
         /// (unless <paramref name="allowEmpty"/>: then it comes back as it is), a path that is not valid
         /// with <paramref name="invalidCharactersMessage"/>, a folder that doesn't exist with
         /// <paramref name="folderNotFoundMessage"/>, and, when <paramref name="checkFileExists"/>, a file
-        /// that doesn't exist with <paramref name="fileNotFoundMessage"/>.
+        /// that doesn't exist with <paramref name="fileNotFoundMessage"/>. With <paramref name="allowNonExistentPath"/>
+        /// the folder need not exist; a non-empty <paramref name="validExtensions"/> (extensions split by ';' or ',')
+        /// refuses a file of another extension with <paramref name="invalidCharactersMessage"/>.
         /// </summary>
         public static string GetValidAbsolutePath(this string path, string emptyPathMessage, string folderNotFoundMessage,
-            string invalidCharactersMessage, string fileNotFoundMessage = null, bool checkFileExists = false, bool allowEmpty = false)
+            string invalidCharactersMessage, string fileNotFoundMessage = null, bool checkFileExists = false, bool allowEmpty = false,
+            bool allowNonExistentPath = false, string validExtensions = null)
         {
             if (string.IsNullOrWhiteSpace(path))
             {
@@ -61,7 +64,10 @@ namespace UiPath.Shared.Activities
                 throw new ArgumentException(invalidCharactersMessage, e);
             }
 
-            if (!Directory.Exists(Path.GetDirectoryName(fullPath)))
+            if (!string.IsNullOrEmpty(validExtensions)
+                && Array.FindIndex(validExtensions.Split(';', ','), e => string.Equals(e.Trim(), Path.GetExtension(fullPath), StringComparison.OrdinalIgnoreCase)) < 0)
+                throw new ArgumentException(invalidCharactersMessage);
+            if (!allowNonExistentPath && !Directory.Exists(Path.GetDirectoryName(fullPath)))
                 throw new DirectoryNotFoundException(folderNotFoundMessage);
             if (checkFileExists && !File.Exists(fullPath))
                 throw new FileNotFoundException(fileNotFoundMessage, fullPath);
