@@ -95,7 +95,7 @@ namespace UiPath.Excel.Activities.Business
                         descriptor.SortColumns.ForEach(sc =>
                         {
                             sc.ColumnIndex = sourceRange.GetRelativeColumnIndexFromColumnName(
-                                sc.ColumnName, includeAllRows: true);
+                                sc.ColumnName, extendUsedRange: true);
                         });
                         break;
                     // Range kinds other than sheet or bounded range are rejected before anything
