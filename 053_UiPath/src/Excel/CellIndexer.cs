@@ -41,7 +41,7 @@ namespace UiPath.Excel
                 {
                     throw new ArgumentException(Activities.Properties.UiPath_Excel_Activities.RangeAddressIsNullOrEmpty, nameof(range));
                 }
-                var cell = MetadataOps.ReadCellWithMetadata<object>(range, rowOffset);
+                var cell = MetadataOps.ReadCellWithMetadata<object>(range, rowOffset, 0);
                 // The address comes from the cell's metadata after the offset is applied, while
                 // the sheet comes from this indexer.
                 return new ExcelValue(cell.Value, cell.DisplayValue, Parent, new CellAddress(_parentSheet,cell.Metadata.Address));

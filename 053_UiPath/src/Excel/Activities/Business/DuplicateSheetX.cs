@@ -65,7 +65,7 @@ namespace UiPath.Excel.Activities.Business
         {
             // The copy is placed relative to the source sheet, which is passed as the reference
             // sheet name.
-            worksheet.AsInternal().Parent.GetWorkbook().CopySheet(worksheet.Name, newSheetName, referenceSheetNameBefore: worksheet.Name);
+            worksheet.AsInternal().Parent.GetWorkbook().CopySheet(worksheet.Name, newSheetName, insertBefore: worksheet.Name);
         }
     }
 }

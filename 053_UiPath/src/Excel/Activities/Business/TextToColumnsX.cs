@@ -222,12 +222,12 @@ namespace UiPath.Excel.Activities.Business
                 sourceAddress: sourceRange.Address,
                 destinationAddress: destRange.Address,
                 separator: new TextToColumnsSeparatorFactory(
-                    type: parsingType,
+                    parsingType,
                     delimiters,
                     separator,
-                    consecutiveAsOne: consecutiveOperatorsAsOne,
-                    textQualifier: textQualifier,
-                    fieldWidths: numberOfCharactersPerColumn)
+                    consecutiveOperatorsAsOne,
+                    textQualifier,
+                    numberOfCharactersPerColumn)
                     .GetSeparator());
         }
 

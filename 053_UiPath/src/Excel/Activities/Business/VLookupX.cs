@@ -128,10 +128,10 @@ namespace UiPath.Excel.Activities.Business
             var index = columnIndex is not null and not 0 ? columnIndex.Value : sourceRange.GetNumberOfColumns();
 
             var retrievedValue = sourceRange.AsInternal().Parent.GetWorkbook().MetadataOperations.VLookup(
-                matchValue: labelExcelValue?.GetOriginalValueInExcelType(),
-                worksheetName: sourceRange.Worksheet,
-                tableAddress: sourceRange.Address,
-                columnIndex: index,
+                labelExcelValue?.GetOriginalValueInExcelType(),
+                sourceRange.Worksheet,
+                sourceRange.Address,
+                index,
                 approximateMatch: !exactMatch);
 
             return retrievedValue;
