@@ -83,7 +83,7 @@ namespace UiPath.Excel.Activities.Business
         public bool SetAtTheEnd { get; set; }
         private const string CurrencyExcelPattern = "[${0}]";
 
-        public override CellFormat FormatType => CellFormat.Accounting;
+        public override CellFormat FormatType => CellFormat.Currency;
 
         protected override string SingleNumberFormat => NumberForCurrency;
 
@@ -118,7 +118,7 @@ namespace UiPath.Excel.Activities.Business
     public class CustomFormat : ICellFormat
     {
         public string FormatAsString { get; set; }
-        public virtual CellFormat FormatType => CellFormat.Special;
+        public virtual CellFormat FormatType => CellFormat.Custom;
 
         public bool UseLocal => true;
 
@@ -137,7 +137,7 @@ namespace UiPath.Excel.Activities.Business
     {
         private const string AmPm = " AM/PM";
 
-        public CellFormat FormatType => CellFormat.DateAndTime;
+        public CellFormat FormatType => CellFormat.Time;
 
         public bool UseLocal => true;
 
