@@ -218,10 +218,10 @@ namespace UiPath.Excel.Activities.Business
             var wb = sourceRange.AsInternal().Parent.GetWorkbook();
 
             wb.TextToColumns(
-                sourceRange: sourceRange.Worksheet,
-                sourceAddress: sourceRange.Address,
-                destinationAddress: destRange.Address,
-                separator: new TextToColumnsSeparatorFactory(
+                sourceRange.Worksheet,
+                sourceRange.Address,
+                destRange.Address,
+                new TextToColumnsSeparatorFactory(
                     parsingType,
                     delimiters,
                     separator,
