@@ -6,7 +6,6 @@ using Application = Microsoft.Office.Interop.Excel.Application;
 using UiPath.Excel.Helpers.ComApp;
 using DataTable = System.Data.DataTable;
 using UiPath.Excel.Helpers;
-using UiPath.Shared.Services.Interfaces;
 
 namespace UiPath.Excel;
 

@@ -1,7 +1,5 @@
 using System;
-using UiPath.Shared;
 using UiPath.Shared.Services;
-using UiPath.Shared.Services.Interfaces;
 
 namespace UiPath.Excel.Helpers;
 
