@@ -65,7 +65,7 @@ namespace UiPath.Excel
         /// Looks up the ContextAttribute on the enum field whose name matches context. A value with
         /// no named field makes GetField return null and this throws.
         /// </summary>
-        internal static string GetMessage(COMException e, ExcelContext context, params object[] contextParams)
+        internal static string GetMessage(this COMException e, ExcelContext context, params object[] contextParams)
         {
             ContextAttribute[] attributes = (ContextAttribute[])context.GetType().GetField(context.ToString()).GetCustomAttributes(typeof(ContextAttribute), false);
             string message = null;

@@ -10,5 +10,8 @@ public enum ExcelRangeType
     PivotTable,   // Excel.PivotTable
     Sheet,        // Excel.WorkSheet
     DataTable,    // System.Data.DataTable
-    NamedRange    // Excel.Name
+    NamedRange,   // Excel.Name
+    TableColumn,  // a column of an Excel.ListObject
+    EntireColumn, // whole sheet columns
+    Row           // one row of a range
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace UiPath.Excel.Extensions
 {
-    internal class ClearFilter : IExcelFilter
+    internal class ClearFilter : IExcelFilter, Contract.IExcelFilter, Contract.IExcelFilterInternal
     {
         public void Filter(Microsoft.Office.Interop.Excel.Range sourceRange, int columnNumber)
         {

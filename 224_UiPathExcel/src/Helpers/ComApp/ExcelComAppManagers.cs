@@ -18,7 +18,7 @@ namespace UiPath.Excel.Helpers.ComApp
 
         public ExcelComAppWrapper StartOrAttach(ComAppOptions options, ExcelStartOptions startOptions, out bool wasAlreadyRunning)
         {
-            var app = _manager.StartOrAttach(startOptions, out wasAlreadyRunning);
+            var app = _manager.StartOrAttach(startOptions, options.KillOnJobClose, out wasAlreadyRunning);
             return new RefCountExcelComAppWrapper(app, _manager, options.CachePeriod);
         }
 
@@ -34,7 +34,7 @@ namespace UiPath.Excel.Helpers.ComApp
         public ExcelComAppWrapper StartNewApplication(ComAppOptions options, ExcelStartOptions startOptions)
         {
             var manager = new CountManager(attach: false);
-            var app = manager.StartOrAttach(startOptions, out _);
+            var app = manager.StartOrAttach(startOptions, options.KillOnJobClose, out _);
             return new RefCountExcelComAppWrapper(app, manager, options.CachePeriod);
         }
 
