@@ -142,7 +142,7 @@ namespace UiPath.Excel
 
             // Raw values are read only when hidden cells are included and all formatting is
             // preserved. Every other combination is read as text with the given formatting option.
-            if (!visibleOnly && readFormattingOptions == ReadFormattingOptions.PreserveAll)
+            if (!visibleOnly && readFormattingOptions == ReadFormattingOptions.DisplayValue)
             {
                 var values = excelWorkbook.MetadataOperations.ReadRange(range, visibleOnly, extendSingleCellRange, out ExcelMetadata excelMetadata);
                 return CreateDataTable(headers, addHeaders, allowDuplicateHeaderNames, values, excelMetadata);

@@ -167,9 +167,9 @@ namespace UiPath.Excel.Activities
             {
                 DisplayAlerts = defaults.DisplayAlerts,
                 Visible = defaults.ShowExcelWindow,
-                ExcelFileConflictResolution = ExcelFileConflictResolution.StartNewExcelProcess,
-                ExcelProcessMode = ExcelProcessMode.Global,
-                ExistingExcelProcessAction = ExistingExcelProcessAction.AcquireNewExcelProcess,
+                ExcelFileConflictResolution = ExcelFileConflictResolution.None,
+                ExcelProcessMode = ExcelProcessMode.ReuseIfExists,
+                ExistingExcelProcessAction = ExistingExcelProcessAction.None,
             };
 
             return _context.GetGlobalExcelProcessFactory().GetProcess(startOptions, options);

@@ -62,7 +62,7 @@ internal sealed class ExcelActivitiesControllerContext :  IExcelActivitiesContro
         {
             return new WorkbookDefaultOptions
             {
-                ExcelStartMethod = ExcelStartMethod.DetectExisting,
+                ExcelStartMethod = ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = 30,
             };
         }

@@ -49,19 +49,19 @@ internal static class RuntimeProjectSettingsHelper
 
         if (existingProcessAction is null)
         {
-            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "ExistingProcessAction"), ExistingExcelProcessAction.Attach);
+            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "ExistingProcessAction"), ExistingExcelProcessAction.None);
             existingProcessAction = value;
         }
         
         if(fileConflictResolution is null)
         {
-           var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "FileConflictResolution"), ExcelFileConflictResolution.AttachAndDontCloseExisting);
+           var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "FileConflictResolution"), ExcelFileConflictResolution.None);
            fileConflictResolution = value;
         }
 
         if (launchMethod is null)
         {
-            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelMethod"), ExcelStartMethod.DetectExisting);
+            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelMethod"), ExcelStartMethod.Automation);
             launchMethod = value;
         }
 
@@ -80,7 +80,7 @@ internal static class RuntimeProjectSettingsHelper
 
         if (processMode is null)
         {
-            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "ProcessMode"), ExcelProcessMode.ExcelApplication);
+            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelProcessScope", "ProcessMode"), ExcelProcessMode.ReuseIfExists);
             processMode = value;
         }
 
@@ -108,10 +108,10 @@ internal static class RuntimeProjectSettingsHelper
     {
         return new WorkbookDefaultOptions
         {
-            ReadFormatting = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("UseExcelFile", "ReadFormatting"), ReadFormattingOptions.AllFormatting),
+            ReadFormatting = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("UseExcelFile", "ReadFormatting"), ReadFormattingOptions.DisplayValue),
             ShowExcelWindow = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", "ShowExcelWindow"), true),
             DisplayAlerts = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", "DisplayAlerts"), false),
-            ExcelStartMethod = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelMethod"), ExcelStartMethod.DetectExisting),
+            ExcelStartMethod = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelMethod"), ExcelStartMethod.Automation),
             SecondsToWaitForExcel = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20),
         };
     }

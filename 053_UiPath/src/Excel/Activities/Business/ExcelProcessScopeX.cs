@@ -241,7 +241,7 @@ public class ExcelProcessScopeX : NativeActivity
                 DisplayAlerts = displayAllerts ?? false,
                 Visible = showExcelWindow ?? false,
                 ExcelFileConflictResolution = fileConflictResolution ?? default,
-                ExcelProcessMode = processMode ?? ExcelProcessMode.Isolated,
+                ExcelProcessMode = processMode ?? ExcelProcessMode.AlwaysCreateNew,
                 ExistingExcelProcessAction = existingProcessAction ?? default,
                 MacroSettings = macroSetting ?? default
             });

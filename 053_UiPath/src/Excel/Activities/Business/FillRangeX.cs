@@ -76,7 +76,7 @@ public class FillRangeX: ExcelBusinessActivity
             destinationWorkBook.MetadataOperations.WriteCellWithOffset(
                 destinationRange.Worksheet,
                 destinationRange.Address,
-                data);
+                data, 0, false);
         });
     }
 }

@@ -141,7 +141,7 @@ namespace UiPath.Excel.Activities.Business
             else
             {
                 int columnNumber = rangeValue.GetRelativeColumnIndexFromColumnName(columnName);
-                var clearFilter = new ClearFilter();
+                var clearFilter = new Extensions.ClearFilter();
                 await Task.Run(() => { filterProcessor.ClearColumn(rangeValue, workBook, columnNumber, clearFilter); }, cancellationToken );
             }
         }
@@ -171,7 +171,7 @@ namespace UiPath.Excel.Activities.Business
             else
             {
                 int columnNumber = rangeValue.GetRelativeColumnIndexFromColumnName(columnName);
-                var clearFilter = new ClearFilter();
+                var clearFilter = new Extensions.ClearFilter();
                 filterProcessor.ClearColumn(rangeValue, workBook, columnNumber, clearFilter);
             }
         }

@@ -36,7 +36,7 @@ public class InsertExcelChartX : ExcelBusinessActivity
     [LocalizedCategory(nameof(Resources.Input))]
     [LocalizedDisplayName(nameof(Resources.InsertExcelChartX_ChartTypeDisplayName))]
     [RequiredArgument]
-    public ExcelChartType ChartType { get; set; } = ExcelChartType.BarClustered;
+    public ExcelChartType ChartType { get; set; } = ExcelChartType.xlBarClustered;
 
     /// <summary>
     /// Sizes and offsets are passed unchanged to the chart insert; only width and height are

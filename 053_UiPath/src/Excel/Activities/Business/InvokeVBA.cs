@@ -74,7 +74,7 @@ public class InvokeVBAX : BaseParentActivityWithDescriptor<InvokeVBAArgumentX, E
         }
         catch (COMException ex)
         {
-            throw new ExcelException(ex.GetMessage(ExcelContext.CreateInvokeVBA), ex);
+            throw new ExcelException(ex.GetMessage(ExcelContext.InvokeVBA), ex);
         }
     }
 
@@ -101,7 +101,7 @@ public class InvokeVBAX : BaseParentActivityWithDescriptor<InvokeVBAArgumentX, E
         }
         catch (COMException ex)
         {
-            throw new ExcelException(ex.GetMessage(ExcelContext.CreateInvokeVBA), ex);
+            throw new ExcelException(ex.GetMessage(ExcelContext.InvokeVBA), ex);
         }
     }
 }
