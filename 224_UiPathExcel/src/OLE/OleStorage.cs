@@ -19,7 +19,7 @@ namespace UiPath.Excel.OLE
 
         public OleStorage CreateStorage(string name) => new OleStorage(_storage.CreateStorage(name));
 
-        public OleStream CreateStream(string name) => new OleStream(_storage.CreateStream(name));
+        public OleStream CreateStream(string name) => OleStream.Create(() => _storage.CreateStream(name));
 
         /// <summary>
         /// The access mode is the one the file was opened with; a missing storage throws
@@ -27,7 +27,7 @@ namespace UiPath.Excel.OLE
         /// </summary>
         public OleStorage OpenStorage(string name, STGM access) => new OleStorage(Open(() => _storage.OpenStorage(name), name));
 
-        public OleStream OpenStream(string name, STGM access) => new OleStream(Open(() => _storage.OpenStream(name), name));
+        public OleStream OpenStream(string name, STGM access) => OleStream.Open(Open(() => _storage.OpenStream(name), name), () => _storage.OpenStream(name));
 
         private static T Open<T>(Func<T> open, string name)
         {

@@ -57,7 +57,7 @@ namespace Enterprise.Tests.P224
             var path = Path.GetTempFileName();
             try
             {
-                CSVHelper.WriteCSV(path, table, DelimitatorOptions.Semicolon, true, Encoding.UTF8, false);
+                CSVHelper.WriteCSV(path, table, DelimitatorOptions.Semicolon, true, Encoding.UTF8, true);
 
                 var read = CSVHelper.ReadCSV(path, DelimitatorOptions.Semicolon, true, Encoding.UTF8);
 
