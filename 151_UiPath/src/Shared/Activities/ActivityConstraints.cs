@@ -82,8 +82,9 @@ namespace UiPath.Shared.Activities
         {
             var argumentValue = new DelegateInArgument<TActivity>();
             var argumentValidationContext = new DelegateInArgument<ValidationContext> ();
-            // Starts at false, so the assertion fails unless the loop finds a match.
-            var elementVariable = new Variable<bool> ();
+            // Starts at false, so the assertion fails unless the loop finds a match (at true for a
+            // constraint that no ancestor may match: a match clears it).
+            var elementVariable = new Variable<bool> ("element", !expected);
             var parent = new DelegateInArgument<Activity>();
 
             return new Constraint<TActivity> {
@@ -97,7 +98,7 @@ namespace UiPath.Shared.Activities
                         Activities = {
                             new ForEach<Activity> {
                                 // Walks every ancestor and keeps going after the first match. Once
-                                // set to true, the flag is never cleared.
+                                // set, the flag is never changed back.
                                 Values = new GetParentChain {
                                     ValidationContext = argumentValidationContext
                                 },
@@ -106,14 +107,14 @@ namespace UiPath.Shared.Activities
                                     Handler = new If {
                                         Condition = new InArgument<bool>(ctx => condition(parent.Get(ctx))),
                                         Then = new Assign<bool> {
-                                            Value = true,
+                                            Value = expected,
                                             To = elementVariable
                                         }
                                     }
                                 }
                             },
                             new AssertValidation {
-                                Assertion = new InArgument<bool>(ctx => elementVariable.Get(ctx) == expected),
+                                Assertion = elementVariable,
                                 Message = new InArgument<string> (validationMessage),
                                 IsWarning = isWarning
                             }
