@@ -37,7 +37,6 @@ namespace Microsoft.Office.Interop.Excel
         bool Quitting { get; }
         bool Ready { get; }
         bool ScreenUpdating { get; set; }
-        bool EnableEvents { get; set; }
         dynamic Selection { get; }
         int SheetsInNewWorkbook { get; set; }
         bool UserControl { get; set; }
@@ -45,9 +44,7 @@ namespace Microsoft.Office.Interop.Excel
         Windows Windows { get; }
         Workbooks Workbooks { get; }
         WorksheetFunction WorksheetFunction { get; }
-        bool CutCopyMode { get; set; }
         Range Intersect(Range Arg1, Range Arg2, object Arg3 = null);
-        Range Union(Range Arg1, Range Arg2, object Arg3 = null);
     }
 
     public interface DefaultWebOptions
