@@ -1,5 +1,5 @@
 // Stand-in for Excel's application interface: the members that part 016 calls on an Excel started
-// through COM. Excel is a host program and is not rebuilt here; no Excel starts on this machine,
+// through COM (the members that 053+224 call are in ObjectModel.cs). Excel is a host program and is not rebuilt here; no Excel starts on this machine,
 // so these are only filled by a running Excel or by a caller's own implementation.
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
