@@ -216,22 +216,34 @@ namespace Enterprise.Tests.P016
 
         private sealed class FakeExcelFactory : IExcelApplicationFactory
         {
-            private readonly Excel.Application _excel;
-            public FakeExcelFactory(Excel.Application excel) => _excel = excel;
-            public Excel.Application Create() => _excel ?? throw new InvalidOperationException("no COM class");
+            private readonly FakeExcel _excel;
+            public FakeExcelFactory(FakeExcel excel) => _excel = excel;
+            public Excel.Application Create() => _excel?.Application ?? throw new InvalidOperationException("no COM class");
         }
 
-        private sealed class FakeExcel : Excel.Application, COMAddIns
+        // Excel's application through a mock: the checker reads the version, path and add-ins, hides
+        // Excel and quits it.
+        private sealed class FakeExcel : COMAddIns
         {
             private readonly List<COMAddIn> _addIns;
-            public FakeExcel(params COMAddIn[] addIns) => _addIns = addIns.ToList();
+            private readonly Moq.Mock<Excel.Application> _excel = new Moq.Mock<Excel.Application>();
+
+            public FakeExcel(params COMAddIn[] addIns)
+            {
+                _addIns = addIns.ToList();
+                _excel.Setup(e => e.Version).Returns("16.0");
+                _excel.Setup(e => e.Path).Returns(() => Path);
+                _excel.SetupProperty(e => e.DisplayAlerts, true);
+                _excel.SetupProperty(e => e.Visible, true);
+                _excel.Setup(e => e.COMAddIns).Returns(this);
+                _excel.Setup(e => e.Quit()).Callback(() => QuitCount++);
+            }
+
+            public Excel.Application Application => _excel.Object;
             public int QuitCount { get; private set; }
-            public string Version => "16.0";
             public string Path { get; set; } = "/opt/office";
-            public bool DisplayAlerts { get; set; } = true;
-            public bool Visible { get; set; } = true;
-            public COMAddIns COMAddIns => this;
-            public void Quit() => QuitCount++;
+            public bool DisplayAlerts => _excel.Object.DisplayAlerts;
+            public bool Visible => _excel.Object.Visible;
             public COMAddIn Item(object Index) => _addIns[(int)Index - 1];
             public int Count => _addIns.Count;
             public IEnumerator GetEnumerator() => _addIns.GetEnumerator();
@@ -247,6 +259,7 @@ namespace Enterprise.Tests.P016
 
             public string Description { get; set; }
             public bool Connect { get; set; }
+            public dynamic Object { get; set; }
         }
     }
 }
