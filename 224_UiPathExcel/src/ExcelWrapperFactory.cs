@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
-using UiPath.Excel.Extensions;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ExcelAttach;
 using UiPath.Excel.Properties;
@@ -54,6 +53,14 @@ namespace UiPath.Excel
             return OpenDesignTimeWorkbookInternal(workbookArguments, options, false, false, false, false);
         }
 
+        /// <summary>
+        /// As above; processEvents hears when an instance is started here and when it ends.
+        /// </summary>
+        public static IDesignTimeExcelWrapper AutoCompleteAttachOrCreateHidden(WorkbookArguments workbookArguments, ExcelStartOptions options, ISignalExcelProcessEvents processEvents)
+        {
+            return OpenDesignTimeWorkbookInternal(workbookArguments, options, false, false, false, false, processEvents);
+        }
+
 
 
         /// <param name="workbookArguments">Workbook Arguments</param>
@@ -69,13 +76,13 @@ namespace UiPath.Excel
         /// and show alerts. The flags narrow this: attach only when the document is already open,
         /// or start a new instance with alerts off.
         /// </summary>
-        private static IDesignTimeExcelWrapper OpenDesignTimeWorkbookInternal(WorkbookArguments workbookArguments, ExcelStartOptions options, bool enforceAddIn, bool onlyIfDocumentAlreadyOpen = false, bool tryReuseInstance = true, bool displayAlertsForNewInstances = true)
+        private static IDesignTimeExcelWrapper OpenDesignTimeWorkbookInternal(WorkbookArguments workbookArguments, ExcelStartOptions options, bool enforceAddIn, bool onlyIfDocumentAlreadyOpen = false, bool tryReuseInstance = true, bool displayAlertsForNewInstances = true, ISignalExcelProcessEvents processEvents = null)
         {
             string documentName;
             string fullPath;
             Func<AutoCompleteExcelAnalyzer, ExcelAnalyzerResult> getInstanceFunc;
 
-            if (workbookArguments.Path.IsLocalPath())
+            if (workbookArguments.Path.IsLocalExcelFile())
             {
                 fullPath = System.IO.Path.GetFullPath(workbookArguments.Path);
                 var directory = System.IO.Path.GetDirectoryName(fullPath);
@@ -119,6 +126,7 @@ namespace UiPath.Excel
                 {
                     excelApp = ExcelHelpers.StartNewApplication(options);
                     newInstance = true;
+                    processEvents?.ExcelProcessCreated(excelApp.GetProcessId());
                 }
 
                 // A started or attached instance that is too old is released before throwing, so
@@ -139,11 +147,11 @@ namespace UiPath.Excel
                 // Alerts can only be turned off for an instance started here; an attached instance
                 // always gets alerts on.
                 var displayAlerts = newInstance ? displayAlertsForNewInstances : true;
-                return CreateDesignTimeExcelWrapper(workbookArguments, excelApp, fullPath, newInstance, displayAlerts);
+                return CreateDesignTimeExcelWrapper(workbookArguments, excelApp, fullPath, newInstance, displayAlerts, processEvents);
             });
         }
         
-        internal static IDesignTimeExcelWrapper CreateDesignTimeExcelWrapper(WorkbookArguments workbookArguments, Application excelApp, string fullPath, bool newInstance, bool displayAlerts = true)
+        internal static IDesignTimeExcelWrapper CreateDesignTimeExcelWrapper(WorkbookArguments workbookArguments, Application excelApp, string fullPath, bool newInstance, bool displayAlerts = true, ISignalExcelProcessEvents processEvents = null)
         {
             // Fetched up front so the finally block can release it on every path.
             Workbooks workbooks = excelApp.Workbooks;
@@ -186,7 +194,7 @@ namespace UiPath.Excel
 
                 // The wrapper gets excelApp.Application, a separate reference, because the finally
                 // block below releases the local excelApp.
-                return new DesignTimeExcelWrapper(excelApp.Application, workbook, newInstance);
+                return new DesignTimeExcelWrapper(excelApp.Application, workbook, newInstance, processEvents);
             }
             catch (ExcelException)
             {
@@ -256,7 +264,7 @@ namespace UiPath.Excel
         /// application reports. Protected view windows are searched too, because those workbooks do
         /// not appear in Workbooks.
         /// </summary>
-        private static Workbook FindExistingWorkbook(Application excelApp, string workbookPath)
+        private static Microsoft.Office.Interop.Excel.Workbook FindExistingWorkbook(Application excelApp, string workbookPath)
         {
             Workbooks workbooks = null;
             ProtectedViewWindows protectedViewWindows = null;
@@ -265,7 +273,7 @@ namespace UiPath.Excel
                 workbooks = excelApp.Workbooks;
                 for (int j = 1; j <= workbooks.Count; j++)
                 {
-                    Workbook item = workbooks[j];
+                    Microsoft.Office.Interop.Excel.Workbook item = workbooks[j];
                     if (workbookPath == item.FullName)
                         return item;
                     // Each workbook that does not match is released at once, so only the one
@@ -286,7 +294,7 @@ namespace UiPath.Excel
                     for (int j = 1; j <= protectedViewWindows.Count; j++)
                     {
                         ProtectedViewWindow pw = protectedViewWindows[j];
-                        Workbook item = pw.Workbook;
+                        Microsoft.Office.Interop.Excel.Workbook item = pw.Workbook;
                         // The window is released before the compare; the workbook reference stays
                         // valid on its own.
                         MarshalHelpers.ReleaseAndClearComObject(ref pw);

@@ -90,7 +90,7 @@ namespace UiPath.Excel
             return HasEmptyCellsOrFormulaErrors(midd);
         }
 
-        public (int FirstRowIndex, int LastRowIndex) GetFirstLastRowIndex(string worksheet, string singleColumnAddress, int giveUpAfterRows,
+        public (int firstVisible, int lastVisible) GetFirstLastRowIndex(string worksheet, string singleColumnAddress, int giveUpAfterRows,
             int firstRowOffset, int lastRowOffset, bool visibleOnly, LastRowConfiguration lastRowConfig)
         {
             _app.SetSheet(worksheet);
@@ -472,7 +472,7 @@ namespace UiPath.Excel
         {
             _app.SetSheet(worksheet);
 
-            using var _ = _app.XlObject(() => _app.CurrentWorksheet.Range[$"{ExcelConstants.XFD}{rowNumber}:{ExcelConstants.XFD}{rowNumber}"], out var range);
+            using var _ = _app.XlObject(() => _app.CurrentWorksheet.Range[$"{ExcelConstants.XslxMaxColumnName}{rowNumber}:{ExcelConstants.XslxMaxColumnName}{rowNumber}"], out var range);
 
             if (range.Value != null)
             {
@@ -546,7 +546,7 @@ namespace UiPath.Excel
             return nextEmptyCell.Value != null ? firstEmptyCellRowIndex : -1;
         }
 
-        public (string letter, int number) FindUsedRangeExtendedBottomRightMargins(string worksheet)
+        public (string columnName, int rowNumber) FindUsedRangeExtendedBottomRightMargins(string worksheet)
         {
             _app.SetSheet(worksheet);
 
@@ -830,6 +830,49 @@ namespace UiPath.Excel
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Returns the first row of the range's column that has data, from the range's top row, moved
+        /// down by offset. Gives up (-1) when the blank run below the top is longer than
+        /// giveUpAfterRows, when the data starts below the range, or when the offset leaves the sheet.
+        /// </summary>
+        private int FindFirstDataRowIndex(Range range, int offset, int giveUpAfterRows, bool filtered)
+        {
+            var rangeColumnLetter = ExcelUtilities.ConvertColumnIndexToColumnLetter(range.Column);
+            var filteredHelper = filtered ? new FilteredDataHelper(_app, rangeColumnLetter) : null;
+            var lastRowInRange = filteredHelper?.GetLastRowInRange(range) ?? range.Row + range.RowsCount() - 1;
+            var firstRowIndex = -1;
+
+            var firstCell = range.GetFirstCell();
+            try
+            {
+                if (firstCell.Value2 != null && !(filtered && IsCellRowHidden(firstCell)))
+                {
+                    firstRowIndex = firstCell.Row;
+                }
+                else
+                {
+                    using var _ = firstCell.End[XlDirection.xlDown].DisposeWithReleaseComObject(out var nextCell);
+                    var blankRows = (filteredHelper?.GetDistance(firstCell.Row, nextCell.Row) ?? nextCell.Row - firstCell.Row) - 1;
+                    if (nextCell.Row != firstCell.Row && nextCell.Value2 != null && nextCell.Row <= lastRowInRange && blankRows <= giveUpAfterRows)
+                    {
+                        firstRowIndex = nextCell.Row;
+                    }
+                }
+            }
+            finally
+            {
+                Marshal.ReleaseComObject(firstCell);
+            }
+
+            if (firstRowIndex == -1)
+                return -1;
+
+            if (offset != 0)
+                firstRowIndex = filteredHelper?.Offset(firstRowIndex, offset) ?? firstRowIndex + offset;
+
+            return firstRowIndex < 1 || firstRowIndex > ExcelConstants.XslxLastRowIndex ? -1 : firstRowIndex;
         }
 
         /// <summary>
@@ -1343,7 +1386,7 @@ namespace UiPath.Excel
             try
             {
                 // the list source is a comma separated list of values
-                return validation.Formula1.Split(',', StringSplitOptions.None);
+                return validation.Formula1.Split(new[] { ',' }, StringSplitOptions.None);
             }
             catch
             {

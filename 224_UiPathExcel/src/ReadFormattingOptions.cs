@@ -1,4 +1,5 @@
 using UiPath.Excel.Localization;
+using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
 {
@@ -12,6 +13,10 @@ namespace UiPath.Excel
 
         [LocalizedDisplayName(nameof(Resources.ReadFormattingOptions_DisplayValue))]
         DisplayValue = 2,
+        /// <summary>
+        /// The display text, except that a number shown in exponential notation is read as the number.
+        /// </summary>
+        DisplayValueOnFix = 3,
     }
 
     /// <summary>

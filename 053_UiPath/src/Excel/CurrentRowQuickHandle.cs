@@ -280,10 +280,10 @@ namespace UiPath.Excel
         {
             return emptyRowBehavior switch
             {
-                EmptyRowBehavior.StopAfterThreeConsecutiveEmpty => new StopAfterThreeConsecutiveEmptyProcessor(this),
-                EmptyRowBehavior.StopAtEmpty => new StopAtEmptyProcessor(this),
-                EmptyRowBehavior.SkipEmpty => new SkipEmptyProcessor(this),
-                EmptyRowBehavior.ProcessAll => new ProcessAllProcessor(this),
+                EmptyRowBehavior.StopAfterThreeConsecutiveEmptyRows => new StopAfterThreeConsecutiveEmptyProcessor(this),
+                EmptyRowBehavior.Stop => new StopAtEmptyProcessor(this),
+                EmptyRowBehavior.Skip => new SkipEmptyProcessor(this),
+                EmptyRowBehavior.Process => new ProcessAllProcessor(this),
                 _ => throw new ArgumentOutOfRangeException(nameof(emptyRowBehavior), emptyRowBehavior, "Row behavior not supported")
             };
         }
@@ -455,7 +455,7 @@ namespace UiPath.Excel
                 for (var i = 0; i < SrcExcelMetadata.NumberOfColumns; i++)
                     dataTable.Columns.Add(null, useRawValues ? typeof(object) : typeof(string));
 
-            dataTable.Rows.Add(Current.Select(v => useRawValues ? v?.RawValue : v?.ToString()).ToArray());
+            dataTable.Rows.Add(Current.Select(v => useRawValues ? v?.OriginalValue : v?.ToString()).ToArray());
             // The metadata describes only this single row, so writing the table back targets that
             // row alone.
             var excelMetadata = new ExcelMetadata()

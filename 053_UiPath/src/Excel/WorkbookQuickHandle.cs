@@ -4,8 +4,6 @@ using System.Data;
 using System.Diagnostics;
 using UiPath.Excel.Activities;
 using UiPath.Excel.Activities.API;
-using UiPath.Excel.Activities.API.Constants;
-using UiPath.Excel.Activities.Next.Helpers;
 using UiPath.Excel.Activities.QuickHandle;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
@@ -144,7 +142,7 @@ namespace UiPath.Excel
 
             // Raw values are read only when hidden cells are included and all formatting is
             // preserved. Every other combination is read as text with the given formatting option.
-            if (!visibleOnly && readFormattingOptions == ReadFormattingOptions.PreserveAll)
+            if (!visibleOnly && readFormattingOptions == ReadFormattingOptions.DisplayValue)
             {
                 var values = excelWorkbook.MetadataOperations.ReadRange(range, visibleOnly, extendSingleCellRange, out ExcelMetadata excelMetadata);
                 return CreateDataTable(headers, addHeaders, allowDuplicateHeaderNames, values, excelMetadata);
@@ -374,7 +372,7 @@ namespace UiPath.Excel
             // for UI, we can no longer have this approach, because the process will remain open,
             // which will break the Activities logic
             // _scope == null for persistent readers, should not be cleaned here
-            if (_scope?.Kind != ExcelProcessScope.ScopeKind.Global || _excelProcess?.IsAlive() != false)
+            if (_scope?.Kind != ProcessScopeKind.Global || _excelProcess?.IsAlive() != false)
                 return;
 
             ((IDisposable)_workbookApp).Dispose();

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using UiPath.Excel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 using UiPath.Shared.Activities;
 using UiPath.Platform.ResourceHandling;
@@ -69,8 +68,8 @@ namespace UiPath.CSV.Activities
         [Browsable(false)]
         public DelimiterOptions DelimitatorForViewModel
         {
-            get => Delimitator;
-            set => Delimitator = value;
+            get => (DelimiterOptions)Delimitator;
+            set => Delimitator = (DelimitatorOptions)value;
         }
 
         /// <summary>
@@ -96,7 +95,7 @@ namespace UiPath.CSV.Activities
         {
             //defaults
             CsvAction = CsvWriteAction.Write;
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
             AddHeaders = true;
             ShouldQuote = true;
         }

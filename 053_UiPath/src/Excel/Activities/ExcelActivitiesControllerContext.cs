@@ -5,12 +5,11 @@ using UiPath.Activities.Contracts;
 using UiPath.Api;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Contract;
-using UiPath.Excel.Contracts.Model;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
 using UiPath.Excel.Helpers.ExcelAttach;
-using UiPath.Excel.Services;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities;
 
@@ -63,7 +62,7 @@ internal sealed class ExcelActivitiesControllerContext :  IExcelActivitiesContro
         {
             return new WorkbookDefaultOptions
             {
-                ExcelStartMethod = ExcelStartMethod.DetectExisting,
+                ExcelStartMethod = ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = 30,
             };
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using UiPath.Activities.Contracts;
 using UiPath.Platform;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {
@@ -33,7 +34,7 @@ namespace UiPath.Excel.Activities
             
             // The scope controller is taken from the same controller instance, so both extensions
             // stay paired.
-            return new[] { _excelActivitiesController, _excelActivitiesController.GetScopeController() };
+            return new object[] { _excelActivitiesController, _excelActivitiesController.GetScopeController() };
         }
 
         public void SetInstance(WorkflowInstanceProxy instance)

@@ -2,11 +2,10 @@ using System;
 using System.Activities;
 using System.Security.Cryptography;
 using UiPath.Activities.Contracts;
-using UiPath.Excel.Activities.Connector.Entities.Integration.Model.Activities.Config;
-using UiPath.Excel.Activities.Helpers;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {

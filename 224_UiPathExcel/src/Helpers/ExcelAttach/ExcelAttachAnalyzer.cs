@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 using UiPath.Excel.Activities.API;
-using UiPath.Excel.Activities.API.Models;
-using UiPath.Excel.Activities.Interop;
 using UiPath.Excel.Properties;
 using UiPath.Shared;
 
@@ -67,12 +65,12 @@ internal class ExcelAttachAnalyzer : IExcelAttachAnalyzer
     }
 
     /// <summary>
-    /// AttachWithoutSolvingConflict returns before any lookup. Instances in the target process are
+    /// None (attach without solving the conflict) returns before any lookup. Instances in the target process are
     /// never closed. This method returns true or throws.
     /// </summary>
     public bool SolveConflicts(string filePath, int targetProcessId, ExcelFileConflictResolution fileConflictResolution)
     {
-        if (fileConflictResolution == ExcelFileConflictResolution.AttachWithoutSolvingConflict)
+        if (fileConflictResolution == ExcelFileConflictResolution.None)
         {
             return true;
         }

@@ -10,7 +10,6 @@ using UiPath.Excel.Activities.Properties;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Model;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Utils;
 using UiPath.Shared.Contracts;
 using UiPath.Excel.Helpers;
 using UiPath.Excel.Helpers.ComApp;
@@ -233,7 +232,7 @@ namespace UiPath.Excel.Activities.Business
             {
                 metadata.AddValidationError(new ValidationError(UiPath_Excel_Activities.ValidationError_ExcelURLsWillOpenReadOnly, true));
             }
-            if (SensitivityOperation == ExcelLabelOperation.Apply)
+            if (SensitivityOperation == ExcelLabelOperation.Add)
             {
                 // Apply needs a label expression; other operations accept an empty label.
                 if (SensitivityLabel?.Expression is null)
@@ -392,7 +391,7 @@ namespace UiPath.Excel.Activities.Business
                 // Visible property may come from ExcelProcess scope or Properties should take priority (not always visible)
                 Visible = excelProcess?.Visible ?? workbookDefaultOptions?.ShowExcelWindow ?? true,
                 // Take ComApp settings if set otherwise use default
-                ExcelStartMethod = workbookDefaultOptions?.ExcelStartMethod ?? ExcelStartMethod.COM,
+                ExcelStartMethod = workbookDefaultOptions?.ExcelStartMethod ?? ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = workbookDefaultOptions?.SecondsToWaitForExcel ?? 30,
                 LoggingService = runtimeLogging,
                 SensitivityOperation = labelOperation.GetValueOrDefault(),
@@ -454,7 +453,7 @@ namespace UiPath.Excel.Activities.Business
             return new WorkbookDefaultOptions
             {
                 ShowExcelWindow = Visible,
-                ExcelStartMethod = ExcelStartMethod.COM,
+                ExcelStartMethod = ExcelStartMethod.Automation,
                 SecondsToWaitForExcel = 30
             };
         }
