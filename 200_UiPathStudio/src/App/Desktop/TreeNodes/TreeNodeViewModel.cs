@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
 
@@ -43,6 +44,9 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         public T Model { get; }
 
         public ITreeNodeViewModel<T> Parent { get; }
+
+        /// <summary>The tree that owns a top node; null for the nodes below it.</summary>
+        public IOwnable<T> Owner { get; set; }
 
         /// <summary>The name set last; until one is set, the model's text.</summary>
         public virtual string DisplayName

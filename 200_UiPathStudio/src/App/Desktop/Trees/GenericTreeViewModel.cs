@@ -10,6 +10,7 @@ using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.Trees;
@@ -26,7 +27,7 @@ namespace UiPath.Studio.App.Desktop.Trees
     /// the filters after it for that node.
     /// </summary>
     public abstract class GenericTreeViewModel<T> : NotifyPropertyChangedImpl, IGenericTreeViewModel, IRefreshable,
-        ISearchableViewModel, IMultiSelectContextMenuViewModel, ITreeDragEvents, IInteractActiveItemViewModel
+        ISearchableViewModel, IMultiSelectContextMenuViewModel, ITreeDragEvents, IInteractActiveItemViewModel, IOwnable<T>
         where T : ITreeModel<T>
     {
         protected readonly ICommandFactory _commandFactory;
