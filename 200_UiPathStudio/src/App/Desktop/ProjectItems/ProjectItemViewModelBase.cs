@@ -20,7 +20,6 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
     {
         protected IProjectService _projectService;
         private readonly IResourceIconsService _resourceIconsService;
-        private ObservableCollection<IContextMenuItemViewModel> _menuItems;
         private double _iconOpacity = 1;
         private double _displayNameOpacity = 1;
         private DrawingImage _icon;
@@ -57,20 +56,6 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             private set => SetIfChanged(value, ref _icon);
         }
 
-        public ObservableCollection<IContextMenuItemViewModel> MenuItems
-        {
-            get
-            {
-                if (_menuItems == null)
-                {
-                    _menuItems = new ObservableCollection<IContextMenuItemViewModel>();
-                    AddMenuItems(_menuItems);
-                }
-
-                return _menuItems;
-            }
-        }
-
 
         public virtual Task UpdateIsDistinct() => Task.CompletedTask;
 
@@ -90,7 +75,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
 
         public virtual Task AcceptDropFiles(string[] droppedFiles, bool allowDuplicates = false) => Task.CompletedTask;
 
-        protected virtual void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
+        protected override void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
         {
         }
 
@@ -121,7 +106,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             }
         }
 
-        protected virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);
+        protected override DrawingImage GetIcon() => GetIcon(Model.IconUri);
 
         /// <summary>The icon under the key; null when there is no key or no such icon.</summary>
         protected DrawingImage GetIcon(string iconUri)

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.App.Collections;
+using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
@@ -18,6 +20,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         private bool _isDistinct;
         private string _displayName;
         private string _tooltip;
+        private ObservableCollection<IContextMenuItemViewModel> _menuItems;
 
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model)
         {
@@ -113,6 +116,33 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
         }
 
+        /// <summary>Shows the help of the node's item; none by default.</summary>
+        public virtual void DisplayHelp()
+        {
+        }
+
+        /// <summary>The entries of the node's context menu, built on first use by <see cref="AddMenuItems"/>.</summary>
+        public ObservableCollection<IContextMenuItemViewModel> MenuItems
+        {
+            get
+            {
+                if (_menuItems == null)
+                {
+                    _menuItems = new ObservableCollection<IContextMenuItemViewModel>();
+                    AddMenuItems(_menuItems);
+                }
+
+                return _menuItems;
+            }
+        }
+
+        protected virtual void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
+        {
+        }
+
+        /// <summary>The node's icon (see <see cref="UpdateIconAsync"/>); none by default.</summary>
+        protected virtual System.Windows.Media.DrawingImage GetIcon() => null;
+
         /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
         public void WalkUp(Action<ITreeNodeViewModel<T>> action)
         {
@@ -135,7 +165,12 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        public virtual Task UpdateIconAsync() => Task.CompletedTask;
+        /// <summary>Sets <see cref="Icon"/> from <see cref="GetIcon"/>, when that gives one.</summary>
+        public virtual Task UpdateIconAsync()
+        {
+            Icon = GetIcon() ?? Icon;
+            return Task.CompletedTask;
+        }
 
         public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
 

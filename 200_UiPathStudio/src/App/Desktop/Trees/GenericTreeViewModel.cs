@@ -64,6 +64,9 @@ namespace UiPath.Studio.App.Desktop.Trees
 
         public string SearchString { get; protected set; }
 
+        /// <summary>True while a search text hides nodes.</summary>
+        public virtual bool HasActiveSearch => !string.IsNullOrWhiteSpace(SearchString);
+
         public bool IsLoading
         {
             get => _isLoading;
@@ -76,6 +79,19 @@ namespace UiPath.Studio.App.Desktop.Trees
         {
             SearchString = searchString;
             FilterItems();
+        }
+
+        /// <summary>Drops the search text and shows the nodes again (the filters still apply).</summary>
+        public virtual void ClearSearch() => SearchFor(null);
+
+        /// <summary>Selects the node given, when it is a node of this tree's kind.</summary>
+        public virtual void TrySetSelectedItem(object item)
+        {
+            if (item is TreeNodeViewModel<T> node)
+            {
+                node.IsSelected = true;
+                SelectedItem = node;
+            }
         }
 
         public async void Refresh() => await RefreshAsync();
@@ -157,7 +173,23 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>The node that the tree's commands act on when none is selected.</summary>
         protected virtual TreeNodeViewModel<T> GetDefaultNode() => TreeItems.FirstOrDefault();
 
-        protected virtual void OnExecuteItem(ITreeNodeViewModel<T> item, object context = null) => item?.Execute();
+        /// <summary>What opening a node does: the node's own action (see the overload over the node class).</summary>
+        protected virtual void OnExecuteItem(ITreeNodeViewModel<T> item, object context = null)
+        {
+            if (item is TreeNodeViewModel<T> node)
+            {
+                OnExecuteItem(node, context);
+            }
+            else
+            {
+                item?.Execute();
+            }
+        }
+
+        protected virtual void OnExecuteItem(TreeNodeViewModel<T> item, object context) => item?.Execute();
+
+        /// <summary>Shows the help of the node.</summary>
+        protected virtual void OnDisplayHelpItem(ITreeNodeViewModel<T> item) => (item as TreeNodeViewModel<T>)?.DisplayHelp();
 
         protected virtual void OnRenameItem(ITreeNodeViewModel<T> item) => item?.Rename();
 
@@ -174,7 +206,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// </summary>
         protected TreeNodeViewModel<T> CreateNode(T model, TreeNodeViewModel<T> parentViewModel)
         {
-            var node = OnCreateViewModel(model, parentViewModel);
+            var node = OnCreateViewModel(model, (ITreeNodeViewModel<T>)parentViewModel);
             node.RefreshRequested += (s, e) => Refresh();
             node.PropertyChanged += (s, e) =>
             {
@@ -239,6 +271,20 @@ namespace UiPath.Studio.App.Desktop.Trees
         public virtual DragDropEffects OnBeginDrag(IEnumerable<object> draggedObjectViewModels, IDataObject draggedDataObject)
             => draggedObjectViewModels?.Any() == true ? DragDropEffects.Move : DragDropEffects.None;
 
+        /// <summary>A drag of one node of this tree: the tree's answer for the nodes given as a list.</summary>
+        public virtual DragDropEffects OnBeginDrag(object draggedObjectViewModel, IDataObject draggedDataObject)
+            => OnBeginDrag(draggedObjectViewModel == null ? null : new[] { draggedObjectViewModel }, draggedDataObject);
+
+        /// <summary>What a drag over a node of this tree may do: nothing unless the tree accepts it.</summary>
+        public virtual DragDropEffects OnDragOver(IDataObject draggedDataObject, object targetElementViewModel) => DragDropEffects.None;
+
+        /// <summary>
+        /// The node of a model under its parent node: made by the overload over the node class
+        /// unless the tree makes its own here.
+        /// </summary>
+        protected virtual TreeNodeViewModel<T> OnCreateViewModel(T model, ITreeNodeViewModel<T> parentViewModel)
+            => OnCreateViewModel(model, parentViewModel as TreeNodeViewModel<T>);
+
         /// <summary>The node of a model: a plain tree node unless the tree makes its own.</summary>
         protected virtual TreeNodeViewModel<T> OnCreateViewModel(T model, TreeNodeViewModel<T> parentViewModel)
             => new TreeNodeViewModel<T>(parentViewModel, model);
@@ -262,7 +308,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// Shows every node, applies the filters to each, then hides the nodes that the search text
         /// does not match (a parent stays shown while one of its children is).
         /// </summary>
-        protected void FilterItems()
+        protected virtual void FilterItems()
         {
             foreach (var node in GetAllNodes())
             {
@@ -280,8 +326,36 @@ namespace UiPath.Studio.App.Desktop.Trees
             {
                 foreach (var item in TreeItems.Where(i => i.IsVisible).ToList())
                 {
-                    item.ApplyFilter(SearchString);
+                    ApplySearch(item);
                 }
+            }
+        }
+
+        /// <summary>Whether the node itself matches the search text: its name holds it, ignoring case.</summary>
+        protected virtual bool FilterBySearchString(ITreeNodeViewModel<T> node)
+            => (node.DisplayName?.IndexOf(SearchString ?? string.Empty, StringComparison.OrdinalIgnoreCase) ?? -1) >= 0;
+
+        /// <summary>
+        /// Shows the node when it matches (<see cref="FilterBySearchString"/>) or one of its children
+        /// is shown, and expands it for a shown child. Returns whether it is shown.
+        /// </summary>
+        private bool ApplySearch(TreeNodeViewModel<T> node)
+        {
+            var anyChildShown = node.Children.ToList().Select(ApplySearch).ToList().Contains(true);
+            node.IsVisible = FilterBySearchString(node) || anyChildShown;
+            if (anyChildShown)
+            {
+                node.IsExpanded = true;
+            }
+
+            return node.IsVisible;
+        }
+
+        protected virtual void OnExpandAll()
+        {
+            foreach (var node in GetAllNodes())
+            {
+                node.IsExpanded = true;
             }
         }
 

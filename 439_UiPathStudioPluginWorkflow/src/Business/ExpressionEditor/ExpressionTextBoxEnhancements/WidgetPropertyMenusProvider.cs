@@ -24,6 +24,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.Widgets;
 using IExpressionEditorWrapper = UiPath.Studio.Plugin.Workflow.ExpressionEditor.IExpressionEditorWrapper;
+using IExpressionService = UiPath.Studio.Plugin.Workflow.Services.Interfaces.IExpressionService;
 
 namespace UiPath.Studio.Plugin.Workflow.Business.ExpressionEditor.ExpressionTextBoxEnhancements
 {
