@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.FindReferences
+{
+    public static class PathUtils
+    {
+        /// <summary>
+        /// The path relative to the root folder ("Main.xaml", "Flows\Sub.xaml") when it lies under
+        /// it (ignoring case); any other text is returned as it is.
+        /// </summary>
+        public static string BuildRootRelativePath(string path, string root)
+        {
+            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(root))
+            {
+                return path;
+            }
+
+            var rootWithSeparator = root.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var normalizedPath = path.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
+            var normalizedRoot = rootWithSeparator.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
+            return normalizedPath.StartsWith(normalizedRoot, StringComparison.OrdinalIgnoreCase)
+                ? normalizedPath.Substring(normalizedRoot.Length)
+                : path;
+        }
+    }
+}
