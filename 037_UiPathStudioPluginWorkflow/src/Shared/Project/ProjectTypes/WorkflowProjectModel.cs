@@ -1,0 +1,304 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UiPath.Project;
+using UiPath.Project.ProjectData;
+using UiPath.Project.ProjectData.Metadata;
+using UiPath.Shared;
+using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Entities;
+using UiPath.Studio.Contracts.Packaging;
+using UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
+{
+    /// <summary>
+    /// A workflow project opened in the studio: the project file's data (<see cref="InternalProject"/>)
+    /// and the project tree that the item factory builds over the project folder. The kinds of
+    /// project (process, library, business) say which files are tracked and what a custom template
+    /// made from the project holds.
+    /// </summary>
+    public abstract class WorkflowProjectModel : IWorkflowProjectModelEvents, IPersistableItem
+    {
+        protected readonly IAppDomainContainerManager _containerManager;
+        protected readonly IExtendedFileSystem _fileSystem;
+        protected readonly IOutputLoggerService _outputLoggerService;
+        protected readonly IWebServiceFileSystem _webServiceFileSystem;
+        protected readonly ILocalEntitiesService _localEntitiesService;
+        private readonly List<IWebServiceReference> _webServices = new List<IWebServiceReference>();
+        private IProjectItem _defaultEntryPoint;
+
+        protected WorkflowProjectModel(IAppDomainContainerManager containerManager, IExtendedFileSystem fileSystem, IWorkflowProject project,
+            IEnumerable<string> unmodifiableProjectFiles, IOutputLoggerService outputLoggerService, IWebServiceFileSystem webServiceInstaller,
+            ILocalEntitiesService localEntitiesService, Func<WorkflowProjectModel, HashSet<string>, IWorkflowProjectItemFactory> itemFactoryFactory,
+            string factoryId = null)
+        {
+            _containerManager = containerManager;
+            _fileSystem = fileSystem;
+            InternalProject = project ?? throw new ArgumentNullException(nameof(project));
+            _outputLoggerService = outputLoggerService;
+            _webServiceFileSystem = webServiceInstaller;
+            _localEntitiesService = localEntitiesService;
+            FactoryId = factoryId;
+
+            // The unmodifiable paths are compared as paths, so their case does not matter.
+            var unmodifiablePaths = new HashSet<string>(unmodifiableProjectFiles ?? Enumerable.Empty<string>(), StringComparer.OrdinalIgnoreCase);
+            ItemFactory = itemFactoryFactory(this, unmodifiablePaths);
+            Root = ItemFactory.CreateRootProjectItem();
+
+            ReloadWebServices();
+            _defaultEntryPoint = FindItem(InternalProject.Main);
+            ExceptionHandlerWorkflow = FindItem(InternalProject.ExceptionHandlerWorkflow);
+        }
+
+        /// <summary>The id of the project factory that opened the project; null when none was given.</summary>
+        public string FactoryId { get; }
+
+        /// <summary>Builds the nodes of the project tree.</summary>
+        public IWorkflowProjectItemFactory ItemFactory { get; }
+
+        public IWorkflowProject InternalProject { get; }
+
+        public event Func<bool> HasObjectsNeeded;
+
+        #region The project file's data
+
+        public string Directory => InternalProject.ProjectDirectory;
+
+        public string FilePath => InternalProject.FilePath;
+
+        public string DisplayName => InternalProject.Name;
+
+        public string Description => InternalProject.Description;
+
+        public bool IsTemplate => InternalProject.IsTemplate;
+
+        public OutputType OutputType => InternalProject.OutputType;
+
+        OutputType IWorkflowProjectModel.OutputType => OutputType;
+
+        public ExpressionLanguage ExpressionLanguage => InternalProject.ExpressionLanguage;
+
+        ExpressionLanguage IWorkflowProjectModel.ExpressionLanguage => ExpressionLanguage;
+
+        public TargetFramework TargetFramework => InternalProject.TargetFramework;
+
+        public ProjectProfile ProjectProfile => InternalProject.ProjectProfile;
+
+        public RuntimeOptions RuntimeOptions => InternalProject.RuntimeOptions;
+
+        public DesignOptions DesignOptions => InternalProject.DesignOptions;
+
+        public TemplateProjectData TemplateProjectData => InternalProject.TemplateProjectData;
+
+        public PublishData PublishData => InternalProject.PublishData;
+
+        /// <summary>The files that stay out of the package; each kind of project keeps them in its own place.</summary>
+        public virtual HashSet<string> IgnoredFiles => DesignOptions?.ProcessOptions?.IgnoredFiles;
+
+        public bool IsPausable
+        {
+            get => RuntimeOptions.IsPausable;
+            set => RuntimeOptions.IsPausable = value;
+        }
+
+        public bool SupportsPersistence
+        {
+            get => RuntimeOptions.SupportsPersistence;
+            set => RuntimeOptions.SupportsPersistence = value;
+        }
+
+        public bool ReadyForPiP
+        {
+            get => RuntimeOptions.ReadyForPiP;
+            set => RuntimeOptions.ReadyForPiP = value;
+        }
+
+        public bool StartsInPiP
+        {
+            get => RuntimeOptions.StartsInPiP;
+            set => RuntimeOptions.StartsInPiP = value;
+        }
+
+        /// <summary>Whether the project holds objects; asked of whoever handles <see cref="HasObjectsNeeded"/>.</summary>
+        public bool HasObjects => HasObjectsNeeded?.Invoke() ?? false;
+
+        public IEnumerable<ProjectPackage> ReferencedPackages =>
+            (InternalProject.Dependencies ?? new Dictionary<string, string>()).Select(d => new ProjectPackage(d.Key, d.Value));
+
+        /// <summary>The folder beside the project file where generated assemblies are kept.</summary>
+        public string LocalDataDirectory => Path.Combine(Directory, ".local");
+
+        public string DesignDataFilePath => Path.Combine(LocalDataDirectory, "ProjectSettings.json");
+
+        #endregion
+
+        #region The project tree
+
+        public IProjectItem Root { get; protected set; }
+
+        /// <summary>The main workflow; setting it writes its path, relative to the project folder, into the project file.</summary>
+        public IProjectItem DefaultEntryPoint
+        {
+            get => _defaultEntryPoint;
+            set
+            {
+                _defaultEntryPoint = value;
+                InternalProject.Main = value == null ? null : ToRelativePath(value.Location);
+            }
+        }
+
+        public IProjectItem ExceptionHandlerWorkflow { get; set; }
+
+        /// <summary>Makes the workflow at the location the project's exception handler.</summary>
+        public void SetExceptionHandler(string location)
+        {
+            ExceptionHandlerWorkflow = FindItem(location);
+            InternalProject.ExceptionHandlerWorkflow = location == null ? null : ToRelativePath(location);
+        }
+
+        public bool IsItemPathTracked(IProjectItem item)
+        {
+            return item.ProjectItemType == ProjectItemType.Folder ? IsFolderTracked(item) : IsFileTracked(item);
+        }
+
+        /// <summary>Every file of the project is tracked unless the kind of project says otherwise.</summary>
+        protected virtual bool IsFileTracked(IProjectItem file) => true;
+
+        protected virtual bool IsFolderTracked(IProjectItem folder) => true;
+
+        #endregion
+
+        #region Entry points and file data
+
+        public EntryPoint GetEntryPoint(string relativePath)
+        {
+            return InternalProject.EntryPoints?.FirstOrDefault(e => e.FilePath.IsPathEqual(relativePath));
+        }
+
+        /// <summary>Registers the workflow as an entry point under the id given; a path inside the project is kept relative to it.</summary>
+        public void AddEntryPoint(string path, Guid uniqueId)
+        {
+            var relativePath = ToRelativePath(path);
+            if (GetEntryPoint(relativePath) != null)
+            {
+                return;
+            }
+            InternalProject.EntryPoints.Add(new EntryPoint { FilePath = relativePath, UniqueId = uniqueId });
+        }
+
+        /// <summary>Registers the workflow as an entry point under a new id when none is given.</summary>
+        public void AddEntryPoint(string location, Guid? uniqueId = null)
+        {
+            AddEntryPoint(location, uniqueId ?? Guid.NewGuid());
+        }
+
+        public void RemoveEntryPoint(string path)
+        {
+            var entryPoint = GetEntryPoint(ToRelativePath(path));
+            if (entryPoint != null)
+            {
+                InternalProject.EntryPoints.Remove(entryPoint);
+            }
+        }
+
+        /// <summary>The file's data in the project file, found by its path; null when it has none.</summary>
+        public ProjectFileInfo GetFileInfo(string path)
+        {
+            var relativePath = ToRelativePath(path);
+            return DesignOptions?.FileInfoCollection?.FirstOrDefault(i => i.FileName.IsPathEqual(relativePath));
+        }
+
+        /// <summary>Adds the file's data, replacing what the project file held for the same file.</summary>
+        public void AddFileInfo(ProjectFileInfo info)
+        {
+            var existing = GetFileInfo(info.FileName);
+            if (existing != null)
+            {
+                DesignOptions.FileInfoCollection.Remove(existing);
+            }
+            DesignOptions.FileInfoCollection.Add(info);
+        }
+
+        #endregion
+
+        #region Web services
+
+        public IEnumerable<IWebServiceReference> ReferencedWebServices => _webServices;
+
+        /// <summary>Reads the web service references of the project file again.</summary>
+        public void ReloadWebServices()
+        {
+            _webServices.Clear();
+            _webServices.AddRange(InternalProject.WebServices ?? Enumerable.Empty<ProjectWebServiceData>());
+        }
+
+        /// <summary>Adds the reference, replacing the one of the same namespace, and records it in the project file.</summary>
+        public void AddWebService(IWebServiceReference webService)
+        {
+            RemoveWebService(webService.Namespace);
+            _webServices.Add(webService);
+            if (webService is ProjectWebServiceData data)
+            {
+                InternalProject.WebServices.Add(data);
+            }
+        }
+
+        public IWebServiceReference RemoveWebService(string serviceNamespace)
+        {
+            var webService = _webServices.FirstOrDefault(w => w.Namespace == serviceNamespace);
+            _webServices.Remove(webService);
+            InternalProject.WebServices?.RemoveAll(w => w.Namespace == serviceNamespace);
+            return webService;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Makes a custom template of the project: the template's common data is filled by the
+        /// caller, and each kind of project adds its own.
+        /// </summary>
+        protected abstract IProjectTemplate AddCustomTemplateData(CustomProjectTemplate template);
+
+        /// <summary>Fills a custom template made from this project with the project's own data.</summary>
+        public IProjectTemplate CreateCustomTemplate(CustomProjectTemplate template) => AddCustomTemplateData(template);
+
+        private IProjectItem FindItem(string path)
+        {
+            if (string.IsNullOrEmpty(path) || Root == null)
+            {
+                return null;
+            }
+            var location = Path.IsPathRooted(path) ? path : Path.Combine(Directory, path);
+            return FindItem(Root, location);
+        }
+
+        private static IProjectItem FindItem(IProjectItem item, string location)
+        {
+            if (item.Location.IsPathEqual(location))
+            {
+                return item;
+            }
+            if (item.Location != null && !item.Location.IsPathBaseOf(location))
+            {
+                return null;
+            }
+            return item.Children?.Select(c => FindItem(c, location)).FirstOrDefault(c => c != null);
+        }
+
+        /// <summary>The path relative to the project folder; a path outside the folder stays as it is.</summary>
+        private string ToRelativePath(string path)
+        {
+            if (path == null || !Path.IsPathRooted(path) || !Directory.IsPathBaseOf(path))
+            {
+                return path;
+            }
+            return path.Substring(Directory.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+        }
+    }
+}
