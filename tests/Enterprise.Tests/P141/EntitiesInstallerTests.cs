@@ -192,6 +192,18 @@ namespace Enterprise.Tests.P141
             public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => _stores;
             public ProjectArguments Arguments { get; set; }
             public string ExecutionInstallDirectory => null;
+            public string Main { get; set; }
+            public string ExceptionHandlerWorkflow { get; set; }
+            public UiPath.Project.ProjectData.OutputType OutputType => default;
+            public UiPath.Project.ExpressionLanguage ExpressionLanguage => default;
+            public UiPath.Shared.TargetFramework TargetFramework => default;
+            public UiPath.Project.ProjectData.ProjectProfile ProjectProfile => default;
+            public UiPath.Project.ProjectData.RuntimeOptions RuntimeOptions { get; } = new UiPath.Project.ProjectData.RuntimeOptions();
+            public UiPath.Project.ProjectData.DesignOptions DesignOptions { get; } = new UiPath.Project.ProjectData.DesignOptions();
+            public UiPath.Project.ProjectData.TemplateProjectData TemplateProjectData { get; } = new UiPath.Project.ProjectData.TemplateProjectData();
+            public UiPath.Project.ProjectData.PublishData PublishData { get; } = new UiPath.Project.ProjectData.PublishData();
+            public System.Collections.Generic.Dictionary<string, string> Dependencies { get; } = new System.Collections.Generic.Dictionary<string, string>();
+            public System.Collections.Generic.List<UiPath.Project.ProjectData.ProjectWebServiceData> WebServices { get; } = new System.Collections.Generic.List<UiPath.Project.ProjectData.ProjectWebServiceData>();
 
             public void AddEntitiesStore(ProjectEntitiesStoreData store)
             {

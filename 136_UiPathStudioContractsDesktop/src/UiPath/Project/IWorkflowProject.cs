@@ -32,6 +32,33 @@ namespace UiPath.Project
         /// </summary>
         ProjectArguments Arguments { get; set; }
 
+        /// <summary>The main workflow, relative to the project folder.</summary>
+        string Main { get; set; }
+
+        /// <summary>The global exception handler workflow, relative to the project folder; null when there is none.</summary>
+        string ExceptionHandlerWorkflow { get; set; }
+
+        OutputType OutputType { get; }
+
+        ExpressionLanguage ExpressionLanguage { get; }
+
+        UiPath.Shared.TargetFramework TargetFramework { get; }
+
+        ProjectProfile ProjectProfile { get; }
+
+        RuntimeOptions RuntimeOptions { get; }
+
+        DesignOptions DesignOptions { get; }
+
+        TemplateProjectData TemplateProjectData { get; }
+
+        PublishData PublishData { get; }
+
+        /// <summary>The packages that the project depends on: their ids and version ranges.</summary>
+        Dictionary<string, string> Dependencies { get; }
+
+        List<ProjectWebServiceData> WebServices { get; }
+
         /// <summary>The folder the project is built into to run.</summary>
         string ExecutionInstallDirectory { get; }
 

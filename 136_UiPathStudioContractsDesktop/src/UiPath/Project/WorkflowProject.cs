@@ -30,6 +30,30 @@ namespace UiPath.Project
 
         public ProjectData.RuntimeOptions RuntimeOptions { get; set; } = new ProjectData.RuntimeOptions();
 
+        public string Main { get; set; }
+
+        public string ExceptionHandlerWorkflow { get; set; }
+
+        [JsonConverter(typeof(JsonStringEnumConverter))]
+        public OutputType OutputType { get; set; }
+
+        [JsonConverter(typeof(JsonStringEnumConverter))]
+        public ExpressionLanguage ExpressionLanguage { get; set; }
+
+        [JsonConverter(typeof(JsonStringEnumConverter))]
+        public UiPath.Shared.TargetFramework TargetFramework { get; set; }
+
+        [JsonConverter(typeof(JsonStringEnumConverter))]
+        public ProjectProfile ProjectProfile { get; set; }
+
+        public DesignOptions DesignOptions { get; set; } = new DesignOptions();
+
+        public TemplateProjectData TemplateProjectData { get; set; } = new TemplateProjectData();
+
+        public PublishData PublishData { get; set; } = new PublishData();
+
+        public Dictionary<string, string> Dependencies { get; set; } = new Dictionary<string, string>();
+
         /// <summary>Every dependency is installed again when the project is restored.</summary>
         public bool MustRestoreAllDependencies { get; set; }
 

@@ -13,5 +13,11 @@ namespace UiPath.Project.ProjectData
 
         /// <summary>The project's jobs start in the picture-in-picture session.</summary>
         public bool StartsInPiP { get; set; }
+
+        /// <summary>The project's jobs can be persisted while they wait and resumed later.</summary>
+        public bool SupportsPersistence { get; set; }
+
+        /// <summary>The project's jobs need a user at the machine (they cannot run unattended).</summary>
+        public bool RequiresUserInteraction { get; set; }
     }
 }
