@@ -106,7 +106,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             }
         }
 
-        protected override DrawingImage GetIcon() => GetIcon(Model.IconUri);
+        protected virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);
 
         /// <summary>The icon under the key; null when there is no key or no such icon.</summary>
         protected DrawingImage GetIcon(string iconUri)

@@ -140,9 +140,6 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
         }
 
-        /// <summary>The node's icon (see <see cref="UpdateIconAsync"/>); none by default.</summary>
-        protected virtual System.Windows.Media.DrawingImage GetIcon() => null;
-
         /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
         public void WalkUp(Action<ITreeNodeViewModel<T>> action)
         {
@@ -165,12 +162,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        /// <summary>Sets <see cref="Icon"/> from <see cref="GetIcon"/>, when that gives one.</summary>
-        public virtual Task UpdateIconAsync()
-        {
-            Icon = GetIcon() ?? Icon;
-            return Task.CompletedTask;
-        }
+        public virtual Task UpdateIconAsync() => Task.CompletedTask;
 
         public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
 
