@@ -6,7 +6,7 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Publish
 {
     using UiPath.Studio.Contracts.Publish;
 
-    public class ProjectPublishSettings : PublishSettings
+    public class ProjectPublishSettings : UiPath.Studio.ProjectPackager.Publish.Models.ProjectPublishSettings
     {
         public bool IncludeAllPredefinedFeedModels { get; set; }
         public bool SplitOutput { get; set; }
@@ -16,6 +16,36 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Publish
         public string RepositoryBranch { get; set; }
         public string RepositoryType { get; set; }
         public string ProjectUrl { get; set; }
+    }
+}
+
+namespace UiPath.Studio.ProjectPackager.Publish.Models
+{
+    using System.Collections.Generic;
+    using UiPath.Project;
+    using UiPath.Studio.Contracts;
+    using UiPath.Studio.Contracts.Packaging;
+    using UiPath.Studio.Contracts.Publish;
+
+    /// <summary>
+    /// The settings of one project's publish as the packager takes them: the project's items and
+    /// packages, extra files, tags, and what publishes its object library.
+    /// </summary>
+    public class ProjectPublishSettings : PublishSettings
+    {
+        public IEnumerable<IProjectItem> AllProjectItems { get; set; }
+
+        public string Tags { get; set; }
+
+        public List<NugetFileGroup> NugetFileGroups { get; set; } = new List<NugetFileGroup>();
+
+        public List<ProjectPackage> AllPackages { get; set; } = new List<ProjectPackage>();
+
+        /// <summary>Publishes the project's object library; null when there is none.</summary>
+        public object ObjectPublisher { get; set; }
+
+        /// <summary>The package is tagged with the project factory of the project it was made from.</summary>
+        public bool UseSourceProjectFactoryTag { get; set; } = true;
     }
 }
 

@@ -47,9 +47,19 @@ namespace UiPath.Studio.Contracts
         public string SearchString { get; set; }
 
         public string[] SearchTags { get; set; } = new string[0];
+
+        /// <summary>How the fuzzy match compares the search text with a result's words.</summary>
+        public SearchOptions SearchOptions { get; set; }
     }
 
     /// <summary>A place that search looks in (activities, the open workflows, ...); it runs its own results.</summary>
+    /// <summary>How a fuzzy search compares the text with the words searched.</summary>
+    public enum SearchOptions
+    {
+        /// <summary>A word matches when any of its n-grams matches the text.</summary>
+        MatchAnyNGram
+    }
+
     public interface ISearchLocation
     {
         string Id { get; }

@@ -278,6 +278,9 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>What a drag over a node of this tree may do: nothing unless the tree accepts it.</summary>
         public virtual DragDropEffects OnDragOver(IDataObject draggedDataObject, object targetElementViewModel) => DragDropEffects.None;
 
+        /// <summary>A drop on a node of this tree (on the part of it given): nothing unless the tree accepts it.</summary>
+        public virtual Task OnDrop(IDataObject draggedDataObject, object targetElementViewModel, DropTargetArea targetArea) => Task.CompletedTask;
+
         /// <summary>
         /// The node of a model under its parent node: made by the overload over the node class
         /// unless the tree makes its own here.
