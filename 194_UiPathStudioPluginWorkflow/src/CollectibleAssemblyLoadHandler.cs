@@ -6,8 +6,19 @@ namespace UiPath.Studio.Plugin.Workflow
     /// <summary>
     /// On this runtime no collectible assembly handling is added.
     /// </summary>
-    public static class CollectibleAssemblyLoadHandler
+    public class CollectibleAssemblyLoadHandler
     {
+        /// <summary>
+        /// Hooks nothing: the schema context needs no unhooking here (see <see cref="Unhook"/>).
+        /// </summary>
+        public CollectibleAssemblyLoadHandler(XamlSchemaContext schemaContext)
+        {
+        }
+
+        public void Unhook()
+        {
+        }
+
         /// <summary>
         /// Returns the same context unchanged.
         /// </summary>

@@ -30,7 +30,7 @@ namespace UiPath.Studio.Plugin.Workflow.Recents
         /// entries read OutputType, Profile and IsTemplate attributes, and IsTemplate stays false
         /// for old entries or unparsable values.
         /// </summary>
-        protected override (ProjectInfo projectInfo, string iconKey) DeserializeInternal(XElement element, string oldProjectType, string projectLanguage)
+        protected override (ProjectInfo project, string imageKey) DeserializeInternal(XElement element, string oldProjectType, string projectLanguage)
         {
             string profile;
             string outputType;

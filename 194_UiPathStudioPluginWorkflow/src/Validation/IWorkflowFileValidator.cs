@@ -8,5 +8,5 @@ namespace UiPath.Studio.Plugin.Workflow.Validation;
 /// </summary>
 public interface IWorkflowFileValidator
 {
-    Task<(bool isValid, IReadOnlyCollection<ErrorSource> errorSources)> Validate(CancellationToken ct);
+    Task<(bool Valid, IReadOnlyCollection<ErrorSource> ErrorSources)> Validate(CancellationToken ct);
 }

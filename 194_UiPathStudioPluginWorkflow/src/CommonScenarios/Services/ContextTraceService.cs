@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.CommonScenarios.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using Activity = System.Activities.Activity;
 
 namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
 {

@@ -15,6 +15,7 @@ using System.Activities.Presentation.ViewState;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using System.Windows;
 using UiPath.Shared.Extensions;
+using Parallel = System.Activities.Statements.Parallel;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Transforms
 {

@@ -5,7 +5,7 @@ namespace Microsoft.CodeAnalysis
     /// <summary>
     /// Compiler marker attribute for types embedded in this assembly.
     /// </summary>
-    internal sealed class EmbeddedAttribute : Attribute
+    internal sealed partial class EmbeddedAttribute : Attribute
     {
     }
 }

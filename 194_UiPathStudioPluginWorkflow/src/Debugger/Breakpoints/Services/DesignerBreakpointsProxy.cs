@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Project.Client.Ipc.Services;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services;
 

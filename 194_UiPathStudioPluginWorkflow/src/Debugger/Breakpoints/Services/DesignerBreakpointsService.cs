@@ -7,7 +7,6 @@ using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services;
 

@@ -5,7 +5,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.Common.Services
     /// </summary>
     public interface IWorkflowContextConverter
     {
-        ConvertResult Convert((string, string) input);
+        ConvertResult Convert((string generatedWorkflow, string generatedActivityId) input);
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.Common.Services
 
         void Reset();
 
-        ConvertResult Convert((string, string) input);
+        ConvertResult Convert((string FilePath, string ActivityId) input);
 
         bool HasConverter { get; }
     }
