@@ -10,6 +10,12 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.Locals.Models
         PreviousProperty,
         CurrentProperty,
         GlobalVariable,
-        GlobalConstant
+        GlobalConstant,
+
+        // The scopes that a locals query asks for (combined with |).
+        Workflow,
+        Activity,
+        Arguments,
+        All
     }
 }

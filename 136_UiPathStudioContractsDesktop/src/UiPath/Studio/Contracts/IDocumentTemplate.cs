@@ -1,0 +1,9 @@
+namespace UiPath.Studio.Contracts
+{
+    /// <summary>
+    /// A template that a document factory makes new documents (files of the project) from.
+    /// </summary>
+    public interface IDocumentTemplate : ITemplate
+    {
+    }
+}
