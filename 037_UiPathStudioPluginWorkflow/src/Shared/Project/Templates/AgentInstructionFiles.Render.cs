@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UiPath.Shared;
 using UiPath.Shared.Extensions;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UiPath.Studio.App.Assemblies;
+using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 // ReSharper disable UnusedMemberInSuper.Global
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.Studio.App.Assemblies;
+using UiPath.Studio.Shared.Assemblies;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UiPath.Studio.App.Assemblies;
+using UiPath.Studio.Shared.Assemblies;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 {
