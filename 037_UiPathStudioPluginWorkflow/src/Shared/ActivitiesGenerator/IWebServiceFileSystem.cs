@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
+using UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Service;
 using UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Service.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator
