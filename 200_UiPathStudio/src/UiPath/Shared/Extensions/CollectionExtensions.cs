@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UiPath.Shared.Extensions
 {
-    public static class CollectionExtensions
+    internal static class CollectionExtensions
     {
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
