@@ -38,6 +38,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 
         protected bool IsUserSelectable => _currentProfile.IsUserSelectable;
 
+        protected bool IsAvailable => _currentProfile.IsAvailable;
+
         protected bool GetFlag(string flagName)
         {
             return _currentProfile.GetFlag(flagName);
@@ -73,6 +75,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             public string DisplayName => _currentProfile.DisplayName;
 
             public bool IsUserSelectable => _currentProfile.IsUserSelectable;
+
+            public bool IsAvailable => _currentProfile.IsAvailable;
 
             public bool GetFlag(string flagName)
             {

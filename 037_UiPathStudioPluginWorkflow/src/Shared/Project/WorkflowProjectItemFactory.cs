@@ -15,6 +15,7 @@ using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.Profile;
 using FileProjectItem = UiPath.Studio.App.Desktop.ProjectItems.FileProjectItem;
 using FolderProjectItem = UiPath.Studio.App.Desktop.ProjectItems.FolderProjectItem;
+using RootProjectItem = UiPath.Studio.App.Desktop.ProjectItems.RootProjectItem;
 using ProjectItemFactoryBase = UiPath.Studio.App.Desktop.ProjectItems.ProjectItemFactoryBase<UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes.WorkflowProjectModel>;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Project
