@@ -12,7 +12,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 /// A workflow designer kept by the designer repository: loads a file, hands out the services of
 /// its editing context, saves, and tells when its workflow changes.
 /// </summary>
-public interface IWorkflowDesigner
+public interface IWorkflowDesigner : IServiceContainer
 {
     string UniqueId { get; }
 
@@ -21,8 +21,6 @@ public interface IWorkflowDesigner
     EditingContext Context { get; }
 
     event EventHandler<WorkflowEventArgs> WorkflowChanged;
-
-    T GetService<T>() where T : class;
 
     ModelService GetModelService();
 
