@@ -1,6 +1,9 @@
+using System.Activities;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Interfaces;
+
+using WorkflowInfo = UiPath.Studio.Plugin.Workflow.LocalTriggers.Models.WorkflowInfo;
 
 public interface IBranchTransform
 {

@@ -1,3 +1,4 @@
+using System.Activities;
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Interfaces
 {
     /// <summary>

@@ -1,7 +1,10 @@
+using System.Activities;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Interfaces
 {
+    using WorkflowInfo = UiPath.Studio.Plugin.Workflow.LocalTriggers.Models.WorkflowInfo;
+
     public interface IInvokeWorkflowTransform
     {
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Activities;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Interfaces

@@ -12,6 +12,8 @@ using System.Activities.Presentation.ViewState;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Transforms
 {
+    using WorkflowInfo = UiPath.Studio.Plugin.Workflow.LocalTriggers.Models.WorkflowInfo;
+
     /// <summary>
     /// Turns one event workflow into a single branch of the local-trigger run, choosing the shape
     /// from what the workflow contains.

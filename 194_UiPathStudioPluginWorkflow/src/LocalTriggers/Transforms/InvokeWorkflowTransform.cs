@@ -14,6 +14,8 @@ using System.Collections;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Transforms
 {
+    using WorkflowInfo = UiPath.Studio.Plugin.Workflow.LocalTriggers.Models.WorkflowInfo;
+
     /// <summary>
     /// Builds an invoke of a handler workflow and passes the stop flag, trigger event args and
     /// break-scope name it needs.

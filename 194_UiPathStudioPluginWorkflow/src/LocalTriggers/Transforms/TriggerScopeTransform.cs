@@ -12,6 +12,8 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.LocalTriggers.Transforms
 {
+    using WorkflowInfo = UiPath.Studio.Plugin.Workflow.LocalTriggers.Models.WorkflowInfo;
+
     public class TriggerScopeTransform : ITriggerScopeTransform
     {
         private readonly IInvokeWorkflowTransform _invokeWorkflowTransform;
