@@ -160,7 +160,14 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
         /// When no embedded icon exists, the default icon is returned right away and an SVG
         /// download is started to replace it.
         /// </summary>
-        protected override DrawingImage GetIcon()
+        /// <summary>The tree asks for the node's icon when it updates its overlays.</summary>
+        public override System.Threading.Tasks.Task UpdateIconAsync()
+        {
+            Icon = GetIcon();
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        protected DrawingImage GetIcon()
         {
             var iconImage = (Model as ActivityModel)?.Icon;
             if (iconImage == null)

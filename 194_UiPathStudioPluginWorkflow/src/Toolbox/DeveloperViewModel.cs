@@ -23,6 +23,13 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
         /// <summary>
         /// Null when no icon service was supplied.
         /// </summary>
-        protected override System.Windows.Media.DrawingImage GetIcon() => _resourceIconsService?.GetDrawingImageFromKey(_iconName);
+        /// <summary>The tree asks for the node's icon when it updates its overlays.</summary>
+        public override System.Threading.Tasks.Task UpdateIconAsync()
+        {
+            Icon = GetIcon();
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        protected System.Windows.Media.DrawingImage GetIcon() => _resourceIconsService?.GetDrawingImageFromKey(_iconName);
     }
 }

@@ -18,7 +18,14 @@ public sealed class ResourceSearchViewModel : TreeNodeViewModel<IResourceSearchM
     /// <summary>
     /// A non-resource model or an unlisted kind falls back to the icon for an empty name.
     /// </summary>
-    protected override DrawingImage GetIcon()
+    /// <summary>The tree asks for the node's icon when it updates its overlays.</summary>
+    public override System.Threading.Tasks.Task UpdateIconAsync()
+    {
+        Icon = GetIcon();
+        return System.Threading.Tasks.Task.CompletedTask;
+    }
+
+    protected DrawingImage GetIcon()
     {
         var kind = (Model as ResourceSearchModel)?.Resource.Kind;
         return kind switch
@@ -45,7 +52,14 @@ public sealed class RootResourceSearchViewModel : TreeNodeViewModel<IResourceSea
     /// <summary>
     /// Solution root gets the solution-folder icon; every other root gets the plain folder icon.
     /// </summary>
-    protected override DrawingImage GetIcon()
+    /// <summary>The tree asks for the node's icon when it updates its overlays.</summary>
+    public override System.Threading.Tasks.Task UpdateIconAsync()
+    {
+        Icon = GetIcon();
+        return System.Threading.Tasks.Task.CompletedTask;
+    }
+
+    protected DrawingImage GetIcon()
         => Model is RootSolutionSearchModel
             ? GetIcon(nameof(IResources.SolutionFolderIcon))
             : GetIcon(nameof(IResources.FolderIcon));
