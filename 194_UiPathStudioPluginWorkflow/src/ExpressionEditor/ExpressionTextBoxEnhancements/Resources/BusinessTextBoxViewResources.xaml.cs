@@ -1,7 +1,7 @@
 using System.Windows;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.Resources {
-  partial class BusinessTextBoxViewResources : ITextBoxResources {
+  partial class BusinessTextBoxViewResources : ResourceDictionary, ITextBoxResources {
 
     const string ComponentProvider = "ComponentProvider";
     const string BusinessExpressionTextBoxViewTemplate = "BusinessExpressionTextBoxViewTemplate";
