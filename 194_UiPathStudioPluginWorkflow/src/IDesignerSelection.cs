@@ -1,7 +1,7 @@
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 
-namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+namespace UiPath.Studio.Plugin.Workflow;
 
 /// <summary>Brings a model item into view and selects it in its designer.</summary>
 public interface IDesignerSelection
