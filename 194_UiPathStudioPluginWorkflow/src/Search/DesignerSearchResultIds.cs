@@ -4,17 +4,23 @@ using UiPath.Studio.Contracts;
 namespace UiPath.Studio.Plugin.Workflow.Search
 {
     /// <summary>
-    /// A result found in a workflow: the workflow's file (opened to show the result) and the
-    /// designer that holds it. Its id alone names an argument of the workflow; the kinds below
-    /// name the other things found. Results cross to the designer's domain, so they are
-    /// serializable.
+    /// A result found by the designer search, in the designer that WorkflowId names. Results
+    /// cross to the designer's domain, so they are serializable.
     /// </summary>
     [Serializable]
-    public class DesignerLocalizedSearchResultId : SearchResultId
+    public class DesignerSearchResultId : SearchResultId
+    {
+        public string WorkflowId { get; set; }
+    }
+
+    /// <summary>
+    /// A result found in a workflow's file (opened to show the result). Its id alone names an
+    /// argument of the workflow; the kinds below name the other things found.
+    /// </summary>
+    [Serializable]
+    public class DesignerLocalizedSearchResultId : DesignerSearchResultId
     {
         public string FilePath { get; set; }
-
-        public string WorkflowId { get; set; }
     }
 
     /// <summary>An activity found by its annotation or name; IdRef names it in the workflow.</summary>
@@ -46,8 +52,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
 
     /// <summary>A common scenario offered in the workflow; the id is its key among the scenarios found.</summary>
     [Serializable]
-    public class DesignerCommonScenarioSearchResultId : SearchResultId
+    public class DesignerCommonScenarioSearchResultId : DesignerSearchResultId
     {
-        public string WorkflowId { get; set; }
     }
 }
