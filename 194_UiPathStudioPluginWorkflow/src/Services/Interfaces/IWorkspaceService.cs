@@ -15,30 +15,30 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
         /// Get workspace's main language
         /// </summary>
         /// <returns>The main language key from the workspace</returns>
-        Task<string> GetWorkspaceLanguageAsync();
+        string GetWorkspaceLanguage();
 
         /// <summary>
         /// Mimics a click on the existing workspace file.
         /// </summary>
-        Task<Void> OpenWorkspaceFileAsync(string workflowId);
+        void OpenWorkspaceFile(string workflowId);
 
         /// <summary>
         /// Get's the options for a workflow. If the options are not saved for the specified workflow
         /// the function will return options with only the TransposedOrientation set to false.
         /// </summary>
-        Task<BusinessWorkbookOptions> GetWorkspaceOptionsAsync(string workflowId);
+        BusinessWorkbookOptions GetWorkspaceOptions(string workflowId);
 
         /// <summary>
         /// Get the variables declared in the scope of the workspace file as string spans
         /// </summary>
-        Task<IReadOnlyCollection<string>> GetRootVariablesAsync(string workflowId);
+        IEnumerable<string> GetRootVariables(string workflowId);
 
         /// <summary>
         /// Update workspace options
         /// </summary>
         /// <param name="workflowId">The identifier of the file</param>
         /// <param name="options">Workbook options to be applied</param>
-        Task<Void> UpdateWorkspaceOptionsAsync(string workflowId, BusinessWorkbookOptions options);
+        void UpdateWorkspaceOptions(string workflowId, BusinessWorkbookOptions options);
 
         /// <summary>
         /// Check for an existing empty .workspace file. If missing, creates one.
@@ -48,6 +48,6 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
         /// <summary>
         /// Checks which variable needs to be declared in the root scope in order for the workflow to work as inteded.
         /// </summary>
-        Task<Void> AddWorkspaceVariablesToWorkflowFileAsync(string workflowFilePath, BusinessWorkbookOptions options);
+        void AddWorkspaceVariablesToWorkflowFile(string workflowFilePath, BusinessWorkbookOptions options);
     }
 }

@@ -28,7 +28,7 @@ public interface IUnattendedRobotViewModel
 
     IEnumerable<MachineDto> CurrentFolderMachines { get; }
 
-    MachineSessionRuntimeDto UnattendedRobotConnectedMachine { get; set; }
+    MachineSessionRuntimeDto? UnattendedRobotConnectedMachine { get; set; }
 
     string UnattendedRobotConnectedMachineName { get; set; }
 
