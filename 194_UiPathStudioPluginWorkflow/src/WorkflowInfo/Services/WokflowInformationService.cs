@@ -22,6 +22,8 @@ using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Variables;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.Services
 {
+    using WorkflowInformation = UiPath.StudioCommon.ActivitiesMetadata.WorkflowInformation;
+
     internal sealed class WokflowInformationService : IDesignerWokflowInformationService, IWokflowInformationService
     {
         private string _newIconFilePath;
