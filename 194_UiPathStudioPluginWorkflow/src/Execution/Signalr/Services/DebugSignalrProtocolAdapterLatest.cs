@@ -3,6 +3,7 @@ using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Services;
 using UiPath.Models;
+using TrackReceivedArgs = UiPath.Executor.Debugger.Client.Models.TrackReceivedArgs;
 using UiPath.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution.Signalr.Services;
