@@ -1,0 +1,8 @@
+namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services;
+
+/// <summary>
+/// The design-time build of a project's C# code files.
+/// </summary>
+internal interface ICSharpDesignBuildService : IDesignBuildService
+{
+}
