@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver;
-using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.ObjectBrowser.RemoveUnused;

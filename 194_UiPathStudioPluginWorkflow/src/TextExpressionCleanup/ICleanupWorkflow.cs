@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
+using UiPath.Studio.Plugin.Workflow.Contracts.CodeAnalysis;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup
 {

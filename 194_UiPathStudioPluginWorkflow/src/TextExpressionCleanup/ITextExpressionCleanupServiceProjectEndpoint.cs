@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.Ipc.Shared;
+using UiPath.Studio.Plugin.Workflow.Contracts.CodeAnalysis;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup
 {

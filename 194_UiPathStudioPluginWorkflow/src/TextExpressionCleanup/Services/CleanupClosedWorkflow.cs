@@ -7,7 +7,6 @@ using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Workflow.Operations;
 using UiPath.Workflow.Operations.Serializer.Services;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services
 {

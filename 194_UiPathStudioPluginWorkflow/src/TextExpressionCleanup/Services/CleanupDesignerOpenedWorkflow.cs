@@ -8,7 +8,6 @@ using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Workflow.Operations;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services
 {

@@ -16,7 +16,7 @@ using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Shared;
 using UiPath.Workflow.Operations;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Contracts.CodeAnalysis;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services
 {
