@@ -13,6 +13,7 @@ using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.Project.Client.Ipc.Services;
 using UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Models;
 using LocalizationResources = UiPath.Studio.Plugin.Workflow.LocalizationResources;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Contracts.Project.IWorkflowProjectModel;
 
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
