@@ -14,6 +14,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Settings.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 {
@@ -48,6 +49,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
             // The unmodifiable paths are compared as paths, so their case does not matter.
             var unmodifiablePaths = new HashSet<string>(unmodifiableProjectFiles ?? Enumerable.Empty<string>(), StringComparer.OrdinalIgnoreCase);
+            Settings = new ProjectSettings(fileSystem, DesignDataFilePath);
             ItemFactory = itemFactoryFactory(this, unmodifiablePaths);
             Root = ItemFactory.CreateRootProjectItem();
 
@@ -132,9 +134,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
             (InternalProject.Dependencies ?? new Dictionary<string, string>()).Select(d => new ProjectPackage(d.Key, d.Value));
 
         /// <summary>The folder beside the project file where generated assemblies are kept.</summary>
-        public string LocalDataDirectory => Path.Combine(Directory, ".local");
+        public string LocalDataDirectory => Directory == null ? null : Path.Combine(Directory, ".local");
 
-        public string DesignDataFilePath => Path.Combine(LocalDataDirectory, "ProjectSettings.json");
+        public string DesignDataFilePath => LocalDataDirectory == null ? null : Path.Combine(LocalDataDirectory, "ProjectSettings.json");
+
+        /// <summary>The project's design-time settings, kept in <see cref="DesignDataFilePath"/>.</summary>
+        public ProjectSettings Settings { get; }
 
         #endregion
 
