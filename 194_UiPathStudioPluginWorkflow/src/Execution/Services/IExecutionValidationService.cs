@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using UiPath.Studio.Contracts;
+
+namespace UiPath.Studio.Plugin.Workflow.Execution.Services
+{
+    /// <summary>
+    /// Validates what is about to run: the document run alone, or the whole project.
+    /// </summary>
+    public interface IExecutionValidationService
+    {
+        Task<ValidationOperationResult> ValidateAsync(IDocument document);
+
+        Task<ValidationOperationResult> ValidateAsync();
+    }
+}
