@@ -35,6 +35,7 @@ namespace UiPath.Studio.App.Desktop.Behaviors
             OnUnloaded(AssociatedObject, null);
             AssociatedObject.Loaded -= OnLoaded;
             AssociatedObject.Unloaded -= OnUnloaded;
+            OnDetaching();
             AssociatedObject = null;
         }
 
@@ -42,6 +43,11 @@ namespace UiPath.Studio.App.Desktop.Behaviors
         /// Runs once the element is set, before it is loaded.
         /// </summary>
         protected virtual void OnAttached()
+        {
+        }
+
+        /// <summary>Called on detaching, while <see cref="AssociatedObject"/> is still the element.</summary>
+        protected virtual void OnDetaching()
         {
         }
 
