@@ -1,6 +1,7 @@
 extern alias P084;
 
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UiPath.DocumentProcessing.Contracts;
@@ -87,7 +88,7 @@ namespace Enterprise.Tests.P307
         private static FieldExpressionConfiguration Config(string id, string expression) =>
             new FieldExpressionConfiguration { FieldId = id, Expression = expression, Options = RegexOptions.Multiline };
 
-        /// <summary>One page with a word group per line; each word 10 points wide per character.</summary>
+        /// <summary>One page with a word group per line (20 points apart); each word 10 points wide per character, 15 high.</summary>
         internal static Document Dom(string text)
         {
             var groups = new List<WordGroup>();
@@ -99,11 +100,13 @@ namespace Enterprise.Tests.P307
                 var index = 0;
                 foreach (var part in line.Split(' '))
                 {
+                    float left = index * 10, top = lineNumber * 20, right = left + part.Length * 10, bottom = top + 15;
                     words.Add(new Word
                     {
                         Text = part,
                         IndexInText = lineStart + index,
-                        Box = Box.CreateUnchecked(lineNumber * 20, index * 10, part.Length * 10, 15),
+                        Box = Box.CreateUnchecked(top, left, right - left, bottom - top),
+                        Polygon = new Polygon(new[] { new PointF(left, bottom), new PointF(right, bottom), new PointF(right, top), new PointF(left, top) }),
                         OcrConfidence = 1,
                         VisualLineNumber = lineNumber,
                     });
