@@ -24,7 +24,7 @@ namespace Enterprise.Tests.P275
         public async Task GetTransformations_AsksOnceForEachDistinctPairAndKeepsValuesWithoutCommandAsTheyAre()
         {
             var value = Guid.NewGuid().ToString("N");
-            var server = new SemanticServer(pairs => pairs.Select(p => new { Result = p["Value"] + "!" + p["Command"] }));
+            var server = new SemanticServer(body => new { Responses = Pairs(body).Select(p => new { Result = p["Value"] + "!" + p["Command"] }) });
             var service = new ValueTransformationService(server, new TelemetryServiceNoImpl());
             var transformations = new[]
             {
@@ -34,7 +34,7 @@ namespace Enterprise.Tests.P275
             var result = await service.GetTransformationsAsync(transformations, CancellationToken.None);
 
             Assert.Equal(new[] { value + "!shout", value + "!shout", "  as is" }, transformations.Select(t => result[t].Result));
-            Assert.Equal(1, Assert.Single(server.Requests).Count);
+            Assert.Equal(1, Pairs(Assert.Single(server.Requests)).Count);
             Assert.Equal("transformations", server.Endpoints.Single());
         }
 
@@ -43,72 +43,21 @@ namespace Enterprise.Tests.P275
         {
             var good = Guid.NewGuid().ToString("N");
             var bad = Guid.NewGuid().ToString("N");
-            var server = new SemanticServer(pairs => pairs.Select(p => (string)p["Value"] == bad
-                ? (object)new { err = "unknown command" } : new { Result = "ok" }));
+            var server = new SemanticServer(body => new
+            {
+                Responses = Pairs(body).Select(p => (string)p["Value"] == bad ? (object)new { err = "unknown command" } : new { Result = "ok" }),
+            });
             var service = new ValueTransformationService(server, new TelemetryServiceNoImpl());
 
             await service.GetTransformationsAsync(new[] { new ValueTransformation("a", "cmd", good), new ValueTransformation("b", "cmd", bad) }, CancellationToken.None);
             var again = await service.GetTransformationsAsync(new[] { new ValueTransformation("a", "cmd", good), new ValueTransformation("b", "cmd", bad) }, CancellationToken.None);
 
             Assert.Equal(2, server.Requests.Count);
-            Assert.Equal(new[] { bad }, server.Requests[1].Select(p => (string)p["Value"]));
+            Assert.Equal(new[] { bad }, Pairs(server.Requests[1]).Select(p => (string)p["Value"]));
             Assert.Equal(new[] { "ok", null }, again.OrderBy(e => e.Key.Key).Select(e => e.Value.Result));
             Assert.Equal("unknown command", again.Single(e => e.Key.Key == "b").Value.Error);
         }
 
-        /// <summary>The semantic server's client: answers each POST of pairs with the responses that the test gives.</summary>
-        internal sealed class SemanticServer : IHttpClientBuilder, IHttpClient
-        {
-            private readonly Func<JArray, IEnumerable<object>> _answer;
-
-            public SemanticServer(Func<JArray, IEnumerable<object>> answer) => _answer = answer;
-
-            public List<JArray> Requests { get; } = new List<JArray>();
-
-            public List<string> Endpoints { get; } = new List<string>();
-
-            public string SemanticProxyServer => "http://127.0.0.1/";
-
-            public bool RequiresAuthentication { get; set; }
-
-            public IHttpClient Create(string name) => this;
-
-            public IHttpClient CreateTransient(string name) => this;
-
-            public Dictionary<string, string> GetDefaultRequestHeaders() => new Dictionary<string, string>();
-
-            public void SetOperationId(string id)
-            {
-            }
-
-            public void SetBuildVersion(string buildVersion)
-            {
-            }
-
-            public void SetConsumer(string consumer)
-            {
-            }
-
-            public string GetOperationId() => null;
-
-            public string GetSessionId() => null;
-
-            public Task<string> GetAuthorizationHeaderValueAsync() => Task.FromResult<string>(null);
-
-            public async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                var pairs = (JArray)JObject.Parse(await request.Content.ReadAsStringAsync())["Pairs"];
-                Requests.Add(pairs);
-                Endpoints.Add(request.RequestUri.OriginalString);
-                var body = new JObject { ["Responses"] = JArray.FromObject(_answer(pairs).ToArray()) };
-                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json") };
-            }
-
-            public Task<Stream> GetStreamAsync(string requestUri) => throw new NotSupportedException();
-
-            public void Dispose()
-            {
-            }
-        }
+        private static JArray Pairs(JObject body) => (JArray)body["Pairs"];
     }
 }
