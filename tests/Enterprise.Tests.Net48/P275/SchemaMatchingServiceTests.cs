@@ -28,7 +28,7 @@ namespace Enterprise.Tests.P275
 
             var matching = await Service(server).GetSchemaMatchingAsync(source, SchemaMatchingTests.Form("Name", "City"), null, CancellationToken.None);
 
-            Assert.Equal("schemaMatching", server.Endpoints.Single());
+            Assert.Equal("POST schemaMatching", server.Endpoints.Single());
             Assert.Equal(new[] { "Full name", "Town" }, server.Requests[0]["sourceKeys"].Select(k => (string)k["key"]));
             Assert.Equal(new[] { "Name", "City" }, server.Requests[0]["destinationKeys"].Select(k => (string)k["key"]));
             Assert.Equal(new[] { "Full name>Name:0.9", "Town>City:0.7" }, matching.Mappings.Select(m => m.SourceElement.Key + ">" + m.TargetElement.Key + ":" + m.Score));

@@ -13,7 +13,7 @@ using P084::UiPath.Semantic.Activities.Services.Contracts;
 
 namespace Enterprise.Tests.P275
 {
-    /// <summary>The semantic server's client: answers each JSON POST with the body that the test gives, and records the requests.</summary>
+    /// <summary>The semantic server's client: answers each request with the body (or failure status) that the test gives, and records the requests.</summary>
     internal sealed class SemanticServer : IHttpClientBuilder, IHttpClient
     {
         private readonly Func<JObject, object> _answer;
@@ -54,11 +54,13 @@ namespace Enterprise.Tests.P275
 
         public async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            var body = JObject.Parse(await request.Content.ReadAsStringAsync());
+            var body = request.Content == null ? new JObject() : JObject.Parse(await request.Content.ReadAsStringAsync());
             Requests.Add(body);
-            Endpoints.Add(request.RequestUri.OriginalString);
-            var answer = JToken.FromObject(_answer(body)).ToString();
-            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(answer, Encoding.UTF8, "application/json") };
+            Endpoints.Add(request.Method + " " + request.RequestUri.OriginalString);
+            var answer = _answer(body);
+            return answer is HttpStatusCode status
+                ? new HttpResponseMessage(status)
+                : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(JToken.FromObject(answer).ToString(), Encoding.UTF8, "application/json") };
         }
 
         public Task<Stream> GetStreamAsync(string requestUri) => throw new NotSupportedException();

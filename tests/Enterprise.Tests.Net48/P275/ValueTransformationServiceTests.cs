@@ -35,7 +35,7 @@ namespace Enterprise.Tests.P275
 
             Assert.Equal(new[] { value + "!shout", value + "!shout", "  as is" }, transformations.Select(t => result[t].Result));
             Assert.Equal(1, Pairs(Assert.Single(server.Requests)).Count);
-            Assert.Equal("transformations", server.Endpoints.Single());
+            Assert.Equal("POST transformations", server.Endpoints.Single());
         }
 
         [Fact]
