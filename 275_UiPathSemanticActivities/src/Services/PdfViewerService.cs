@@ -259,7 +259,8 @@ internal class PdfViewerService : IPdfViewerService
 
         // Falls back to reading document metadata, because viewers may show the document title
         // instead of the file name.
-        var pdfInfos = await _pdfService.GetViewerInfos(pdfFilePaths, token);
+        // The PDF service without its component (PdfServiceNoImpl) knows no document: no match.
+        var pdfInfos = await _pdfService.GetViewerInfos(pdfFilePaths, token) ?? Enumerable.Empty<PdfViewerInfo>();
         var matches = pdfInfos.Where(i => IsMatch(i, pdfViewerTitle)).ToList();
 
         if (matches.Count == 0)
