@@ -12,7 +12,6 @@ using P084::UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.Shared.Text;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Models.CV;
-using UiPath.UIAutomationNext.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P275
