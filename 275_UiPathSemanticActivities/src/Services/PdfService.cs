@@ -163,7 +163,7 @@ internal class PdfService : IPdfService
             using var document = new DocoticPdfDocument(pdfFilePath);
             return read(document);
         }
-        catch (Exception e) when (e is IOException or UnauthorizedAccessException or PdfException)
+        catch (Exception e) when (e is not OutOfMemoryException)
         {
             _logger.Warning?.Write($"PDF not read ({pdfFilePath}): {e.Message}");
             return null;
