@@ -297,7 +297,6 @@ namespace Microsoft.Office.Interop.Excel
     public static class Constants
     {
         public const int xlNone = -4142;
-        public const int xlAutomatic = -4105;
     }
 
     public interface Validation
@@ -670,11 +669,11 @@ namespace Microsoft.Vbe.Interop
 {
     public enum vbext_ComponentType
     {
-        vbext_ct_StdModule = 1,
-        vbext_ct_ClassModule = 2,
-        vbext_ct_MSForm = 3,
-        vbext_ct_ActiveXDesigner = 11,
-        vbext_ct_Document = 100
+        vbext_ct_StdModule,
+        vbext_ct_ClassModule,
+        vbext_ct_MSForm,
+        vbext_ct_ActiveXDesigner,
+        vbext_ct_Document
     }
 
     public interface VBProject
