@@ -23,7 +23,7 @@ namespace UiPath.Presentations
 	    switch(placeholderValue)
 	    {
                 // Title
-                case PlaceholderValues.Title:
+                case var _ when placeholderValue == PlaceholderValues.Title:
                     {
                         Transform2D transform2d = new Transform2D();
                         Offset position = new Offset
@@ -45,8 +45,8 @@ namespace UiPath.Presentations
                         return transform2d;
                     }
                 // Content placeholder part 1
-                case PlaceholderValues.Body:
-                case PlaceholderValues.Table:
+                case var _ when placeholderValue == PlaceholderValues.Body:
+                case var _ when placeholderValue == PlaceholderValues.Table:
                     {
                         // Initial values which fit only 1 content placeholder
                         var xPoz = (long) 838199;
@@ -103,7 +103,7 @@ namespace UiPath.Presentations
                         return transform2d;
                     }
                 // Centered title
-                case PlaceholderValues.CenteredTitle:
+                case var _ when placeholderValue == PlaceholderValues.CenteredTitle:
                     {
                         Transform2D transform2d = new Transform2D();
                         Offset position = new Offset
@@ -123,7 +123,7 @@ namespace UiPath.Presentations
                         return transform2d;
                     }
                 // Subtitle
-                case PlaceholderValues.SubTitle:
+                case var _ when placeholderValue == PlaceholderValues.SubTitle:
                     {
                         Transform2D transform2d = new Transform2D();
                         Offset position = new Offset

@@ -398,10 +398,10 @@ namespace UiPath.Presentations
                     {
                         switch (placeholderShape.Type.Value)
                         {
-                            case PlaceholderValues.DateAndTime:
-                            case PlaceholderValues.Footer:
-                            case PlaceholderValues.SlideNumber:
-                            case PlaceholderValues.Object:
+                            case var _ when placeholderShape.Type.Value == PlaceholderValues.DateAndTime:
+                            case var _ when placeholderShape.Type.Value == PlaceholderValues.Footer:
+                            case var _ when placeholderShape.Type.Value == PlaceholderValues.SlideNumber:
+                            case var _ when placeholderShape.Type.Value == PlaceholderValues.Object:
                                 placeholder = true;
                                 break;
                         }

@@ -511,7 +511,7 @@ internal class PptOpenXmlSlide : IPptOpenXmlSlide
                 NonVisualDrawingPropertiesExtensionList
                     = new NonVisualDrawingPropertiesExtensionList(
                         new NonVisualDrawingPropertiesExtension(
-                            OpenXmlUnknownElement.CreateOpenXmlUnknownElement("<a16:creationId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" id=\"{4C2EDE09-6366-45E2-898C-FAD272B57F3F}\" />"))
+                            OpenXmlUnknownElements.Create("<a16:creationId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" id=\"{4C2EDE09-6366-45E2-898C-FAD272B57F3F}\" />"))
                         {
                             Uri = "{FF2B5EF4-FFF2-40B4-BE49-F238E27FC236}"
                         })
@@ -852,7 +852,7 @@ internal class PptOpenXmlSlide : IPptOpenXmlSlide
     /// at the caller's coordinates. Then the old shape is removed. Throws if shapeName is not
     /// found.
     /// </summary>
-    private void InsertImage(string shapeName, string mediaPath, float? left, float? top, float? width, float? height, string newShapeName, ImagePartType imagePartType)
+    private void InsertImage(string shapeName, string mediaPath, float? left, float? top, float? width, float? height, string newShapeName, PartTypeInfo imagePartType)
     {
         var existingShape = GetShapeByName(shapeName);
         var slidePart = _slide.SlidePart;
@@ -1374,7 +1374,7 @@ internal class PptOpenXmlSlide : IPptOpenXmlSlide
                 Id = 4,
                 NonVisualDrawingPropertiesExtensionList = new NonVisualDrawingPropertiesExtensionList(
                     new NonVisualDrawingPropertiesExtension(
-                        OpenXmlUnknownElement.CreateOpenXmlUnknownElement(
+                        OpenXmlUnknownElements.Create(
                             "<a16:creationId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" id=\"{88DBA35C-90AE-4009-8AD8-E1A4AFA2B628}\" />"))
                     {
                         Uri = "{FF2B5EF4-FFF2-40B4-BE49-F238E27FC236}",

@@ -326,7 +326,7 @@ namespace UiPath.Presentations
             UInt64 sampleValue = 1440290429;
             // Every generated row gets the same rowId value.
             string sampleString = $"<a16:rowId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" val=\"{sampleValue}\" />";
-            OpenXmlUnknownElement openXmlUnknownElement = OpenXmlUnknownElement.CreateOpenXmlUnknownElement(sampleString);
+            OpenXmlUnknownElement openXmlUnknownElement = OpenXmlUnknownElements.Create(sampleString);
             extension.Append(openXmlUnknownElement);
 
             extensionList.Append(extension);
@@ -391,7 +391,7 @@ namespace UiPath.Presentations
             // Every grid column gets the same colId value.
             uint randomUint32 = 4213229007;
             string xmlString = "<a16:colId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" val=\"" + randomUint32 + "\" />";
-            OpenXmlUnknownElement openXmlUnknownElement1 = OpenXmlUnknownElement.CreateOpenXmlUnknownElement(xmlString);
+            OpenXmlUnknownElement openXmlUnknownElement1 = OpenXmlUnknownElements.Create(xmlString);
 
             extension.Append(openXmlUnknownElement1);
 
