@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.App.Collections;
+using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
 
@@ -17,6 +20,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         private bool _isDistinct;
         private string _displayName;
         private string _tooltip;
+        private ObservableCollection<IContextMenuItemViewModel> _menuItems;
 
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model)
         {
@@ -43,6 +47,9 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         public T Model { get; }
 
         public ITreeNodeViewModel<T> Parent { get; }
+
+        /// <summary>The tree that owns a top node; null for the nodes below it.</summary>
+        public IOwnable<T> Owner { get; set; }
 
         /// <summary>The name set last; until one is set, the model's text.</summary>
         public virtual string DisplayName
@@ -106,6 +113,30 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         }
 
         public virtual void Delete()
+        {
+        }
+
+        /// <summary>Shows the help of the node's item; none by default.</summary>
+        public virtual void DisplayHelp()
+        {
+        }
+
+        /// <summary>The entries of the node's context menu, built on first use by <see cref="AddMenuItems"/>.</summary>
+        public ObservableCollection<IContextMenuItemViewModel> MenuItems
+        {
+            get
+            {
+                if (_menuItems == null)
+                {
+                    _menuItems = new ObservableCollection<IContextMenuItemViewModel>();
+                    AddMenuItems(_menuItems);
+                }
+
+                return _menuItems;
+            }
+        }
+
+        protected virtual void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
         {
         }
 
