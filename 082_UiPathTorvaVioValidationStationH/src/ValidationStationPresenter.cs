@@ -95,7 +95,7 @@ namespace UiPath.TorvaVio.ValidationStation.Host.Local
             var taxonomyProvider = new MemoryTaxonomyProvider(taxonomy);
             var documentInfoProvider = new DocumentInfoProvider(contentProvider, taxonomyProvider);
             var dataProvider = new ValidationStation.Providers.DataProvider(contentProvider, taxonomyProvider);
-            var customizationsProvider = new ValidationStation.Providers.CustomizationsProvider();
+            var customizationsProvider = new ValidationStation.Providers.CustomizationsProvider(taxonomyProvider);
             var telemetryProvider = new TelemetryProvider();
             
             return CreateServiceAndPrepareContent(content.ContentId, content, translationService, contentProvider, documentInfoProvider, dataProvider, customizationsProvider, telemetryProvider);
