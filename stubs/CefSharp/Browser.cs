@@ -32,6 +32,20 @@ namespace CefSharp
         /// <summary>Runs the script in the page's main frame without waiting for it.</summary>
         public static void ExecuteScriptAsync(this IWebBrowser browser, string script) =>
             browser.GetBrowser().MainFrame.ExecuteJavaScriptAsync(script);
+
+        /// <summary>Sends the script to the main frame; no page runs here, so it answers no result.</summary>
+        public static System.Threading.Tasks.Task<JavascriptResponse> EvaluateScriptAsync(this IWebBrowser browser, string script)
+        {
+            browser.ExecuteScriptAsync(script);
+            return System.Threading.Tasks.Task.FromResult(new JavascriptResponse { Success = false, Message = "No page is loaded." });
+        }
+    }
+
+    public class JavascriptResponse
+    {
+        public bool Success { get; set; }
+        public string Message { get; set; }
+        public object Result { get; set; }
     }
 
     public interface IResourceHandler
