@@ -48,5 +48,35 @@ namespace UiPath.TorvaVio.ClassificationStation.Properties {
                 return ResourceManager.GetString("FieldClassification_ThereWasAnErrorSubmittingTheClassificationData", resourceCulture);
             }
         }
+
+        public static string ContentNotFoundException {
+            get {
+                return ResourceManager.GetString("ContentNotFoundException", resourceCulture);
+            }
+        }
+        
+        public static string ErrorValidatingDocumentException {
+            get {
+                return ResourceManager.GetString("ErrorValidatingDocumentException", resourceCulture);
+            }
+        }
+        
+        public static string UnableToRetrieveClassificationResultsException {
+            get {
+                return ResourceManager.GetString("UnableToRetrieveClassificationResultsException", resourceCulture);
+            }
+        }
+        
+        public static string UnableToRetrieveExceptionReportException {
+            get {
+                return ResourceManager.GetString("UnableToRetrieveExceptionReportException", resourceCulture);
+            }
+        }
+        
+        public static string WindowTitle {
+            get {
+                return ResourceManager.GetString("WindowTitle", resourceCulture);
+            }
+        }
     }
 }
