@@ -1,12 +1,13 @@
+extern alias P084;
 extern alias P361;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using P361::UiPath.TorvaVio.ClassificationStation;
-using P361::UiPath.TorvaVio.Data;
-using P361::UiPath.TorvaVio.Data.Contracts;
-using P361::UiPath.TorvaVio.Data.DocumentModel;
-using P361::UiPath.TorvaVio.Data.Extraction;
+using P084::UiPath.TorvaVio.Data;
+using P084::UiPath.TorvaVio.Data.Contracts;
+using P084::UiPath.TorvaVio.Data.DocumentModel;
+using P084::UiPath.TorvaVio.Data.Extraction;
 using UiPath.DocumentProcessing.Contracts.Classification;
 using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
