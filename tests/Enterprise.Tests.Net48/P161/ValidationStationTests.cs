@@ -1,10 +1,11 @@
+extern alias P084;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.DocumentProcessing.Contracts.Results;
 using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.DocumentUnderstanding.Contracts.Exception;
-using UiPath.TorvaVio.Data;
+using P084::UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.ValidationStation.Providers;
 using UiPath.TorvaVio.ValidationStation.Storage.Http;
 using Xunit;

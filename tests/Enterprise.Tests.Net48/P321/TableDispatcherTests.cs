@@ -1,3 +1,4 @@
+extern alias P084;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Drawing;
@@ -6,8 +7,8 @@ using System.IO;
 using System.Threading;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Dom;
-using UiPath.TorvaVio.Data;
-using UiPath.TorvaVio.Data.DocumentModel;
+using P084::UiPath.TorvaVio.Data;
+using P084::UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.ValidationStation.Integration.TableProcessing;
 using Xunit;
 
