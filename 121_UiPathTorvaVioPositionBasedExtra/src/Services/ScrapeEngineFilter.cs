@@ -10,7 +10,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
         /// <summary>
         /// Lists only engines registered for document text use.
         /// </summary>
-        private readonly ScrapeEngineProvider _ocrEngineProvider = new ScrapeEngineProvider(ScrapeEngineUsages.DocumentText);
+        private readonly ScrapeEngineProvider _ocrEngineProvider = new ScrapeEngineProvider(ScrapeEngineUsages.Document);
 
         public ScrapeEngineFilter()
         {

@@ -160,8 +160,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
                     var continueExecution =
                         _dialogService.ShowYesNo(TemplateManager.Properties.TemplateManager.Warning,
                             string.Format(TemplateManager.Properties.TemplateManager.DocumentIsSkewed, MaximumSafeSkewAngle),
-                            onYes: () => { },
-                            onNo: null);
+                            yesAction: () => { },
+                            noAction: null);
 
                     if (!continueExecution)
                     {

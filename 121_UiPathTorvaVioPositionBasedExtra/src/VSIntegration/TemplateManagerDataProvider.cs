@@ -15,12 +15,14 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
     internal class TemplateManagerDataProvider : DataProvider
     {
         private readonly IContentProvider _store;
+        private readonly ITaxonomyProvider _taxonomyProvider;
 
         public TemplateManagerDataProvider(IContentProvider store, ITaxonomyProvider taxonomyProvider)
             : base(store, taxonomyProvider)
         {
             Check.NotNull(store, nameof(store));
             _store = store;
+            _taxonomyProvider = taxonomyProvider;
         }
 
         /// <summary>
@@ -34,7 +36,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
                 var tokenizedDocument = await _store.GetDom(context).ConfigureAwait(false);
                 // A null mapping means the model could not be mapped and gets the generic submit
                 // error.
-                var data = await MapExtractedData(context, model).ConfigureAwait(false);
+                var data = await DataProviderHelper.MapExtractedData(context, model, _store, _taxonomyProvider).ConfigureAwait(false);
                 if (data == null)
                 {
                     return SubmitOperationResult<ExtractionResult>.Fail(VSResources.FieldExtraction_ThereWasAnErrorSubmittingTheExtractedData);

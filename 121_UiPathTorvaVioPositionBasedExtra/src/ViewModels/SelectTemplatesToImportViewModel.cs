@@ -269,7 +269,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
         /// </summary>
         private static string CreateDocTypeName(DocumentTypeToImport docType)
         {
-            if (docType.Operation == ImportOperation.Create)
+            if (docType.Operation == DocTypeImportOperation.CreateNew)
             {
                 return docType.ImportedDocumentType.Name + " (" + Properties.TemplateManager.DoctypeWillBeCreated + ")";
             }
@@ -284,7 +284,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
         /// </summary>
         private string CreateFormName(TemplateToImport templateToImport)
         {
-            if (templateToImport.Operation == ImportOperation.Create)
+            if (templateToImport.Operation == TemplateImportOperation.CreateNew)
             {
                 return templateToImport.ImportedTemplate.FormName + " (" + Properties.TemplateManager.TemplateWillBeCreated + ")";
             }

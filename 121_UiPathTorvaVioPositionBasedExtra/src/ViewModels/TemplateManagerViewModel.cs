@@ -22,6 +22,9 @@ using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Utils;
 
 namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
 {
+    // Inside this namespace "TemplateManager" names the program's namespace; the texts are its resource class.
+    using TemplateManager = Properties.TemplateManager;
+
     internal class TemplateManagerViewModel : ViewModelBase
     {
         readonly TemplateInfoProvider _templateInfoProvider;
