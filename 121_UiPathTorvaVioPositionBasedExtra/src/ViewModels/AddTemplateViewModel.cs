@@ -14,7 +14,6 @@ using UiPath.OCR.Contracts.Scrape;
 using UiPath.TorvaVio.PositionBasedExtraction.Storage;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services.ImportExport;
-using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Utilities;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.WPF;
 using UiPath.TorvaVio.WPF.Dialog;
