@@ -11,6 +11,9 @@ using UiPath.Excel.Properties;
 
 namespace UiPath.Excel
 {
+    using Application = Microsoft.Office.Interop.Excel.Application;
+    using Window = Microsoft.Office.Interop.Excel.Window;
+
     internal sealed class DesignTimeExcelWrapper : IDesignTimeExcelWrapper, IDesignTimeExcelWrapperInternal
     {
         internal const string AddInName = "UiPath.Integration.ExcelAddIn";
@@ -18,11 +21,11 @@ namespace UiPath.Excel
         private const int MaxExcelStudioWindowOverlap = 10;
 
         private Application _excelApplication;
-        private Workbook _workbook;
+        private Microsoft.Office.Interop.Excel.Workbook _workbook;
         private readonly bool _isNewInstance;
         private readonly ISignalExcelProcessEvents _excelProcessEvents;
 
-        public DesignTimeExcelWrapper(Application excelApp, Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents)
+        public DesignTimeExcelWrapper(Application excelApp, Microsoft.Office.Interop.Excel.Workbook workbook, bool isNewInstance, ISignalExcelProcessEvents excelProcessEvents = null)
         {
             _excelApplication = excelApp ?? throw new ArgumentNullException(nameof(excelApp));
             _workbook = workbook;
@@ -30,7 +33,7 @@ namespace UiPath.Excel
             _excelProcessEvents = excelProcessEvents;
         }
 
-        public Workbook Workbook => _workbook;
+        public Microsoft.Office.Interop.Excel.Workbook Workbook => _workbook;
 
         public void ActivateWindow()
         {
@@ -46,7 +49,7 @@ namespace UiPath.Excel
                 _excelApplication.WindowState = XlWindowState.xlNormal;
             }
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 var hwnd = window.GetWindowHwnd();
@@ -90,7 +93,7 @@ namespace UiPath.Excel
                 return true;
             }
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 // A window that cannot be found counts as not minimised.
@@ -125,7 +128,7 @@ namespace UiPath.Excel
         {
             NativeMethods.RECT wb;
 
-            using (this.XlObject(() => _excelApplication.Windows, out Windows windows))
+            using (this.XlObject(() => _excelApplication.Windows, out Microsoft.Office.Interop.Excel.Windows windows))
             using (this.XlObject(() => windows[_workbook.Name], out Window window))
             {
                 // A failed GetWindowRect call returns 0, and the method then reports no overlap.

@@ -62,7 +62,7 @@ namespace UiPath.Excel
                     excelProcessAttended.Visible = excelProcessOptions.Visible;
                     return excelProcessAttended;
                 case ExcelProcessMode.AlwaysCreateNew:
-                    var excelProcessNew = new ExcelProcess(_comAppManager.StartNewApplication(ComAppOptions.None, excelStartOptions), documentAlreadyOpen: false, ProcessFilterFunction, excelProcessOptions);
+                    var excelProcessNew = new ExcelProcess(_comAppManager.StartNewApplication(ComAppOptions.None, excelStartOptions), false, ProcessFilterFunction, excelProcessOptions);
                     excelProcessNew.Visible = excelProcessOptions.Visible;
                     return excelProcessNew;
             }
@@ -130,7 +130,7 @@ namespace UiPath.Excel
         private ExcelComAppWrapper ReuseIfExistsOrOpenInNewProcess(ExcelStartOptions excelStartOptions, string filePath, bool onlyIfExists, out bool isRunning)
         {
             // Prefers the instance that already has this document open.
-            var analyzerRessult = _excelAttachAnalyzer.IdentifyRuntimeInstancesByDocumentPath(filePath, ignoreSystemInstances: false);
+            var analyzerRessult = _excelAttachAnalyzer.IdentifyRuntimeInstancesByDocumentPath(filePath, false);
             if (analyzerRessult != null)
             {
                 isRunning = true;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using UiPath.Excel.Activities.API.Constants;
 
 
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Util;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using System.Data;
@@ -273,7 +271,7 @@ namespace UiPath.Excel
                     {
                         if (sourceColumns != 0 && sourceRows != 0)
                         {
-                            using (destinationRange.Resize(sourceRows, sourceColumns).DisposeWithReleaseComObject(out var resizedSource))
+                            using (destinationRange.Resize[sourceRows, sourceColumns].DisposeWithReleaseComObject(out var resizedSource))
                             {
                                 resizedSource.Value = sourceValues;
                             }

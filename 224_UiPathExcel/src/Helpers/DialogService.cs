@@ -1,6 +1,5 @@
-using UiPath.Shared;
+using System;
 using UiPath.Shared.Services;
-using UiPath.Shared.Services.Interfaces;
 
 namespace UiPath.Excel.Helpers;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UiPath.Excel.Helpers.ComApp;
 using Application = Microsoft.Office.Interop.Excel.Application;
 

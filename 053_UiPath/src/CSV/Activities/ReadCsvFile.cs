@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 using UiPath.Shared.Activities;
 using UiPath.Platform.ResourceHandling;
@@ -57,8 +56,8 @@ namespace UiPath.CSV.Activities
         [Browsable(false)]
         public DelimiterOptions DelimitatorForViewModel
         {
-            get => Delimitator;
-            set => Delimitator = value;
+            get => (DelimiterOptions)Delimitator;
+            set => Delimitator = (DelimitatorOptions)value;
         }
 
         /// <summary>
@@ -91,7 +90,7 @@ namespace UiPath.CSV.Activities
         public ReadCsvFile()
         {
             //defaults
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
             // Headers are read by default, which matches the DefaultValue(true) attribute.
             IncludeColumnNames = true;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Internal.QuickHandle;
 using UiPath.Shared.Activities;
 
 namespace UiPath.Excel.Activities.Business
@@ -66,7 +65,7 @@ namespace UiPath.Excel.Activities.Business
         {
             // The copy is placed relative to the source sheet, which is passed as the reference
             // sheet name.
-            worksheet.AsInternal().Parent.GetWorkbook().CopySheet(worksheet.Name, newSheetName, referenceSheetNameBefore: worksheet.Name);
+            worksheet.AsInternal().Parent.GetWorkbook().CopySheet(worksheet.Name, newSheetName, insertBefore: worksheet.Name);
         }
     }
 }
