@@ -15,8 +15,8 @@ namespace Enterprise.Tests.P082
 {
     /// <summary>
     /// The station's window, its document module and its service hold WPF types, which don't load
-    /// under Mono: they are followed through the code. The format, telemetry and translation
-    /// modules that the page calls are tested here.
+    /// under Mono: they are followed through the code. The format, telemetry, translation and
+    /// user settings modules that the page calls are tested here.
     /// </summary>
     public class ValidationStationHostTests
     {
@@ -54,6 +54,15 @@ namespace Enterprise.Tests.P082
             var translations = new TranslationModule(new TranslationService()).GetTranslations().ToList();
 
             Assert.Equal("Validation Station - {0}", translations.Single(t => t.Key == "WindowTitle").Translation);
+        }
+
+        [Fact]
+        public void User_settings_give_the_page_the_theme_and_the_ui_culture()
+        {
+            var settings = JObject.Parse(new UserSettingsModule().GetSettings());
+
+            Assert.Equal(System.Threading.Thread.CurrentThread.CurrentUICulture.Name, (string)settings["UiCulture"]);
+            Assert.NotNull(settings["Theme"]);
         }
     }
 }
