@@ -341,7 +341,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
                 using (var bitmap = (Bitmap)image.Clone())
                 {
                     var result = await engine
-                        .ScrapeOCRAsync(bitmap, ScrapeEngineUsages.DocumentUnderstanding, token)
+                        .ScrapeOCRAsync(bitmap, ScrapeEngineUsages.Document, token)
                         .ConfigureAwait(false);
                     // Advances the digitizer's page progress only after a page has been scraped
                     // successfully.

@@ -260,7 +260,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
                 {
                     return await _processingService.ProcessNewTemplateAsync(FilePath, SelectedEngine, ForceApplyOCR,
                         SelectedDocumentType.DocumentTypeId, formId, TemplateName,
-                        _windowService.GetAddTemplateWindowHandle(), _cancelTokenSource.Token);
+                        _windowService.GetAddTemplateWindowHandle(), _cancelTokenSource.Token, () => IsDigitizing = false);
 
                 }
                 catch (PathTooLongException pe)

@@ -240,8 +240,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
 
         private bool CanBeSignatureField(Field field)
         {
-            return field.Type == FieldType.String
-                   || field.Type == FieldType.MultiValuedString;
+            return field.Type == FieldType.Text;
         }
 
         private bool CanBeHandwritingField(Field field)

@@ -216,7 +216,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
             {
                 try
                 {
-                    await _exportService.Export(ids, fileName, includeOriginalFiles);
+                    await _exportService.Export(ids, fileName, includeOriginalFiles, System.Threading.CancellationToken.None);
                     _dialogService.ShowMessage(string.Format(TemplateManager.TemplatesExportedMessage, ids.Length));
                 }
                 catch (Exception ex)
@@ -244,7 +244,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
             {
                 try
                 {
-                    var importPackage = await _importService.PrepareToImport(fileName);
+                    var importPackage = await _importService.PrepareToImport(fileName, System.Threading.CancellationToken.None);
                     var selectTemplatesToImportViewModel = new SelectTemplatesToImportViewModel(
                         importPackage,
                         _importService,

@@ -93,7 +93,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services.Impor
                     .ConfigureAwait(false);
 
                 await archiveSession
-                    .CopyFile(ImportExportConventions.GetOriginalDocumentFileName(template),
+                    .CopyFileToZip(ImportExportConventions.GetOriginalDocumentFileName(template),
                         _storage.GetOriginalDocumentFileName(template)).ConfigureAwait(false);
             }
         }
