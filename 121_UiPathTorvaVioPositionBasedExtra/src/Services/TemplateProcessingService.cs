@@ -15,6 +15,9 @@ using UiPath.OCR.Contracts.Scrape;
 using UiPath.TorvaVio.Data;
 using UiPath.TorvaVio.Data.DocumentModel;
 using UiPath.TorvaVio.Data.Taxonomy;
+using DocumentTaxonomy = UiPath.DocumentProcessing.Contracts.Taxonomy.DocumentTaxonomy;
+using DocumentType = UiPath.DocumentProcessing.Contracts.Taxonomy.DocumentType;
+using Field = UiPath.DocumentProcessing.Contracts.Taxonomy.Field;
 using UiPath.TorvaVio.Data.Utils;
 using UiPath.TorvaVio.Digitization;
 using UiPath.TorvaVio.Digitization.Tokenization.PlainText;
@@ -157,8 +160,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
                     var continueExecution =
                         _dialogService.ShowYesNo(TemplateManager.Properties.TemplateManager.Warning,
                             string.Format(TemplateManager.Properties.TemplateManager.DocumentIsSkewed, MaximumSafeSkewAngle),
-                            onYes: () => { },
-                            onNo: null);
+                            yesAction: () => { },
+                            noAction: null);
 
                     if (!continueExecution)
                     {
@@ -338,7 +341,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
                 using (var bitmap = (Bitmap)image.Clone())
                 {
                     var result = await engine
-                        .ScrapeOCRAsync(bitmap, ScrapeEngineUsages.DocumentUnderstanding, token)
+                        .ScrapeOCRAsync(bitmap, ScrapeEngineUsages.Document, token)
                         .ConfigureAwait(false);
                     // Advances the digitizer's page progress only after a page has been scraped
                     // successfully.

@@ -7,6 +7,9 @@ using Newtonsoft.Json;
 using UiPath.DocumentProcessing.Contracts.Taxonomy;
 using UiPath.TorvaVio.WPF.Dialog;
 using UiPath.TorvaVio.Data.Taxonomy;
+using DocumentTaxonomy = UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy;
+using DocumentType = UiPath.TorvaVio.Data.Taxonomy.DocumentType;
+using Field = UiPath.TorvaVio.Data.Taxonomy.Field;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Utils;
 using UiPath.TorvaVio.Utils;
@@ -237,8 +240,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
 
         private bool CanBeSignatureField(Field field)
         {
-            return field.Type == FieldType.String
-                   || field.Type == FieldType.MultiValuedString;
+            return field.Type == FieldType.Text;
         }
 
         private bool CanBeHandwritingField(Field field)
