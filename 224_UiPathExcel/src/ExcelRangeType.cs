@@ -9,5 +9,9 @@ public enum ExcelRangeType
     Table,        // Excel.ListObject
     PivotTable,   // Excel.PivotTable
     Sheet,        // Excel.WorkSheet
-    DataTable     // System.Data.DataTable
+    DataTable,    // System.Data.DataTable
+    NamedRange,   // Excel.Name
+    TableColumn,  // a column of an Excel.ListObject
+    EntireColumn, // whole sheet columns
+    Row           // one row of a range
 }

@@ -1,7 +1,9 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 using UiPath.Excel.Properties;
-using UiPath.Excel.Services;
 
 namespace UiPath.Excel.Helpers;
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.CSV.Helpers;
 using UiPath.Excel.Activities;
 
 namespace UiPath.CSV.Activities
@@ -55,7 +54,7 @@ namespace UiPath.CSV.Activities
         public AppendCsvFile()
         {
             //defaults
-            Delimitator = DelimitatorOptions.COMMA;
+            Delimitator = DelimitatorOptions.Comma;
         }
 
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)

@@ -4,6 +4,7 @@ using UiPath.Activities.Contracts;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
 using UiPath.Robot.Activities.Api;
+using IWorkflowRuntime = UiPath.Activities.Contracts.IWorkflowRuntime;
 
 namespace UiPath.Excel.Activities
 {
@@ -59,7 +60,7 @@ namespace UiPath.Excel.Activities
 
             // Keep track of the scope (even when it's getting initialized) for
             // proper process management.
-            _scopeToken = _context.ScopeController.PushScope(new ExcelProcessScope(() => GetGlobalProcess()));
+            _scopeToken = _context.ScopeController.PushScope(new ExcelProcessScope(() => GetGlobalProcess(), ProcessScopeKind.Global));
         }
 
         public IExtendedWorkbookFactory CreateWorkbookFactory(WorkbookArguments arguments, IExcelProcess excelProcess)
@@ -166,9 +167,9 @@ namespace UiPath.Excel.Activities
             {
                 DisplayAlerts = defaults.DisplayAlerts,
                 Visible = defaults.ShowExcelWindow,
-                ExcelFileConflictResolution = ExcelFileConflictResolution.StartNewExcelProcess,
-                ExcelProcessMode = ExcelProcessMode.Global,
-                ExistingExcelProcessAction = ExistingExcelProcessAction.AcquireNewExcelProcess,
+                ExcelFileConflictResolution = ExcelFileConflictResolution.None,
+                ExcelProcessMode = ExcelProcessMode.ReuseIfExists,
+                ExistingExcelProcessAction = ExistingExcelProcessAction.None,
             };
 
             return _context.GetGlobalExcelProcessFactory().GetProcess(startOptions, options);

@@ -35,8 +35,8 @@ namespace UiPath.Excel.Activities
         [LocalizedCategory("Options")]
         [LocalizedDisplayName("CopyItemsDisplayName")]
         [LocalizedDescription("CopyItemsDescription")]
-        [DefaultValue(ExcelCopyOptions.CopyAll)]
-        public ExcelCopyOptions CopyItems { get; set; } = ExcelCopyOptions.CopyAll;
+        [DefaultValue(ExcelCopyOptions.All)]
+        public ExcelCopyOptions CopyItems { get; set; } = ExcelCopyOptions.All;
 
         /// <summary>
         /// The worksheet to which to copy the range
@@ -62,7 +62,7 @@ namespace UiPath.Excel.Activities
 
             // CopyNothing would make the activity do nothing, so it is refused when the workflow
             // is validated.
-            if (CopyItems == ExcelCopyOptions.CopyNothing)
+            if (CopyItems == ExcelCopyOptions.None)
             {
                 metadata.AddValidationError(UiPath_Excel_Activities.NothingToCopyError);
             }

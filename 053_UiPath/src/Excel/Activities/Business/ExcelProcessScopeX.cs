@@ -4,7 +4,6 @@ using System.Activities.Hosting;
 using System.Activities.Statements;
 using System.ComponentModel;
 using UiPath.Excel.Activities.Properties;
-using UiPath.Excel.Enums;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Contracts;
 using Resources = UiPath.Excel.Activities.Properties.UiPath_Excel_Activities;
@@ -157,7 +156,7 @@ public class ExcelProcessScopeX : NativeActivity
         // The scope is pushed before the body is scheduled, so every child activity sees this
         // process as the current one.
         _scopeToken = controller.PushScope(
-            new ExcelProcessScope(() => _excelProcess, ProcessScopeKind.Activity)
+            new ExcelProcessScope(() => _excelProcess, ProcessScopeKind.ProcessScopeActivity)
         );
 
         // Both callbacks quit the process, so it lives only as long as the body runs.
@@ -183,8 +182,8 @@ public class ExcelProcessScopeX : NativeActivity
     {
         context.ApplyProjectSettingsToEnumProperty<ExcelStartMethod>(this, nameof(this.LaunchMethod));
         context.ApplyProjectSettingsToEnumProperty<ExcelFileConflictResolution>(this, nameof(this.FileConflictResolution));
-        context.ApplyProjectSettingsToEnumProperty<Enums.ExistingExcelProcessAction>(this, nameof(this.ExistingProcessAction));
-        context.ApplyProjectSettingsToEnumProperty<Enums.ExcelProcessMode>(this, nameof(this.ProcessMode));
+        context.ApplyProjectSettingsToEnumProperty<ExistingExcelProcessAction>(this, nameof(this.ExistingProcessAction));
+        context.ApplyProjectSettingsToEnumProperty<ExcelProcessMode>(this, nameof(this.ProcessMode));
 
         context.ApplyProjectSettingsToEnumProperty<MacroSetting>(this, nameof(MacroSettings));
 
@@ -242,7 +241,7 @@ public class ExcelProcessScopeX : NativeActivity
                 DisplayAlerts = displayAllerts ?? false,
                 Visible = showExcelWindow ?? false,
                 ExcelFileConflictResolution = fileConflictResolution ?? default,
-                ExcelProcessMode = processMode ?? ExcelProcessMode.Isolated,
+                ExcelProcessMode = processMode ?? ExcelProcessMode.AlwaysCreateNew,
                 ExistingExcelProcessAction = existingProcessAction ?? default,
                 MacroSettings = macroSetting ?? default
             });
