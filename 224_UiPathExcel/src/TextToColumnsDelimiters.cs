@@ -16,6 +16,10 @@ namespace UiPath.Excel
         /// <summary>
         /// Other is bit 16; any new delimiter must use 32 or higher to keep the bits distinct.
         /// </summary>
-        Other = 16
+        Other = 16,
+        /// <summary>
+        /// Every fixed delimiter; Other is left out, as it needs its separator character.
+        /// </summary>
+        All = Tab | Semicolon | Comma | Space
     }
 }

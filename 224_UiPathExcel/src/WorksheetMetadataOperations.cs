@@ -310,7 +310,7 @@ namespace UiPath.Excel
 
                     try
                     {
-                        destinationRange.PasteSpecial(options.GetExcelFormat(), XlPasteSpecialOperation.xlPasteSpecialOperationNone, Transpose: transpose);
+                        destinationRange.PasteSpecial(options.GetExcelFormat(), XlPasteSpecialOperation.xlPasteSpecialOperationNone, SkipBlanks: options == CopyPasteRangeOptions.SkipBlanks, Transpose: transpose);
                     }
                     catch (COMException exc) when (transpose)
                     {

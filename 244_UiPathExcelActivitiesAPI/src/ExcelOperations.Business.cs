@@ -181,7 +181,7 @@ namespace UiPath.Excel.Activities.API
         {
             // Copies the chart to the clipboard, so no file name is needed. replaceFile has no
             // effect for this action.
-            chart.GetChart(ExcelChartAction.CopyChart, null, replaceFile: true);
+            chart.GetChart(ExcelChartAction.CopyToClipboard, null, replaceFile: true);
         }
 
         /// <summary>
@@ -665,7 +665,7 @@ namespace UiPath.Excel.Activities.API
         {
             // Appends the rows after the last row with headers assumed. specificIndex is 0 because
             // no index is used for this position.
-            range.InsertRows(nbOfRows, InsertRowPosition.AfterLastRow, 0, true);
+            range.InsertRows(nbOfRows, InsertRowPosition.End, 0, true);
         }
         
         /// <summary>
@@ -743,7 +743,7 @@ namespace UiPath.Excel.Activities.API
         {
             // Uses the largest value less than or equal to the input, which assumes the range is
             // sorted ascending.
-            return range.MatchFunction(valueToMatch, MatchType.LargestValueLessOrEqualThan);
+            return range.MatchFunction(valueToMatch, MatchType.LargestValueLessOrEqual);
         }
 
         /// <summary>
@@ -910,7 +910,7 @@ namespace UiPath.Excel.Activities.API
         public static void SaveAsPdf(this IWorkbookQuickHandle workbook, string filePath, bool replaceExisting)
         {
             // Exports every page, because no start or end page is set, at Standard quality.
-            workbook.SaveAsPdf(filePath, replaceExisting, null, null, PdfSaveQuality.Standard);
+            workbook.SaveAsPdf(filePath, replaceExisting, null, null, PdfSaveQuality.StandardQuality);
         }
 
         /// <summary>

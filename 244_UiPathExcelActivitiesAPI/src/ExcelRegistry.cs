@@ -4,6 +4,8 @@ using System.Activities;
 using System.Collections.Generic;
 using UiPath.CodedWorkflows;
 
+[assembly: CodedWorkflowsServiceRegistry(typeof(UiPath.Excel.Activities.API.ExcelRegistry))]
+
 namespace UiPath.Excel.Activities.API
 {
     internal class ExcelRegistry : ICodedWorkflowsServiceRegistry
