@@ -11,6 +11,9 @@ namespace UiPath.UIAutomationNext.Enums
     /// <summary>The colour a node is highlighted with while it is brought into view.</summary>
     public enum HighlightColor { None, Red, Green, Blue, Yellow }
 
+    /// <summary>The studio's activity filters.</summary>
+    public enum ActivityFilterType { Other }
+
     /// <summary>How visible a node is.</summary>
     public enum NodeVisibility { Visible, NotVisible, Hidden, OutOfView, DoesNotExist }
 

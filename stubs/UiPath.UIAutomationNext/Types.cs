@@ -380,6 +380,18 @@ namespace UiPath.UIAutomationNext.Attributes
 
         public string ResourceKey { get; }
     }
+
+    /// <summary>Which of the studio's activity filters lists the type.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ActivityFilteringAttribute : Attribute
+    {
+        public ActivityFilteringAttribute(UiPath.UIAutomationNext.Enums.ActivityFilterType filterType)
+        {
+            FilterType = filterType;
+        }
+
+        public UiPath.UIAutomationNext.Enums.ActivityFilterType FilterType { get; }
+    }
 }
 
 namespace UiPath.UIAutomationNext.Properties
@@ -388,6 +400,8 @@ namespace UiPath.UIAutomationNext.Properties
     public static class UiPath_UIAutomationNext
     {
         public static string DestinationNotAvailableExceptionMessage => "The destination of the data is no longer available.";
+
+        public static string CategorySemantic => "UI Automation.Semantic";
 
         public static string DetectionTypeKeyValue => "key-value detection";
 

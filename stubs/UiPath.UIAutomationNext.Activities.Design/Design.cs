@@ -1,0 +1,206 @@
+// Stand-in for the maker's UI-automation designer library: the designer metadata base that a package's
+// DesignerMetadata derives from, the activity metadata it registers (designer, toolbox factory, category, colour
+// and property editors per studio profile) written into the designer's attribute table, the designer base with
+// its view model and preview control, and the design-time service resolver. No designer host runs here.
+using System;
+using System.Activities.Presentation;
+using System.Activities.Presentation.Metadata;
+using System.Activities.Presentation.PropertyEditing;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using System.Windows.Controls;
+using UiPath.Shared.Contracts;
+using UiPath.UIAutomationNext.Activities.Design.Contracts;
+using UiPath.UIAutomationNext.Activities.Design.Models;
+using UiPath.UIAutomationNext.Contracts;
+
+namespace UiPath.UIAutomationNext.Activities.Design
+{
+    /// <summary>
+    /// What the studio tells a designer package: its profile, the project kind, and how to reach the studio's
+    /// design contracts by feature name.
+    /// </summary>
+    public abstract class DesignerMetadataCore
+    {
+        // Internal, as the shared contract type is: the designer packages see it through InternalsVisibleTo.
+        internal static Func<string, DesignerContract> ContractRetriever { get; set; }
+
+        public static bool IsStudioX { get; set; }
+
+        public static bool IsPortableProject { get; set; }
+
+        public static bool UseStudioXCategories { get; set; }
+
+        public static StudioProfile CurrentProfile => IsStudioX ? StudioProfile.StudioX : StudioProfile.Studio;
+
+        /// <summary>The assemblies whose activities and designers the package holds.</summary>
+        protected abstract IEnumerable<Assembly> GetAssemblies();
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Models
+{
+    public enum StudioProfile
+    {
+        Studio,
+        StudioX
+    }
+
+    /// <summary>The designer metadata of one activity type, built fluently.</summary>
+    public class ActivityMetadata<T> : IActivityMetadata
+    {
+        private readonly List<(string Property, Type Editor, StudioProfile Profile)> _editors = new List<(string, Type, StudioProfile)>();
+
+        public Type ActivityType => typeof(T);
+        public Type FactoryType { get; private set; }
+        public Type DesignerType { get; private set; }
+        public string Category { get; private set; }
+        public string Color { get; private set; }
+
+        public ActivityMetadata<T> WithFactory<TFactory>() { FactoryType = typeof(TFactory); return this; }
+
+        public ActivityMetadata<T> WithDesigner<TDesigner>() { DesignerType = typeof(TDesigner); return this; }
+
+        public ActivityMetadata<T> WithCategory(string category) { Category = category; return this; }
+
+        public ActivityMetadata<T> WithColor(string color) { Color = color; return this; }
+
+        /// <summary>The editor of the property, used only under the given profile.</summary>
+        public ActivityMetadata<T> WithEditor<TEditor>(string property, StudioProfile profile)
+        {
+            _editors.Add((property, typeof(TEditor), profile));
+            return this;
+        }
+
+        public void Register(AttributeTableBuilder builder, StudioProfile profile)
+        {
+            if (DesignerType != null)
+            {
+                builder.AddCustomAttributes(ActivityType, new DesignerAttribute(DesignerType));
+            }
+
+            if (Category != null)
+            {
+                builder.AddCustomAttributes(ActivityType, new CategoryAttribute(Category));
+                if (FactoryType != null)
+                {
+                    builder.AddCustomAttributes(FactoryType, new CategoryAttribute(Category));
+                }
+            }
+
+            foreach (var editor in _editors)
+            {
+                if (editor.Profile == profile)
+                {
+                    builder.AddCustomAttributes(ActivityType, editor.Property, new EditorAttribute(editor.Editor, typeof(PropertyValueEditor)));
+                }
+            }
+        }
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Contracts
+{
+    public interface IActivityMetadata
+    {
+        Type ActivityType { get; }
+
+        void Register(AttributeTableBuilder builder, StudioProfile profile);
+    }
+
+    /// <summary>Marks a designer that the studio's newer designer services handle.</summary>
+    public interface IActivityDesigner2
+    {
+    }
+
+    /// <summary>Marks a designer that follows the scope (application card) it is dropped in.</summary>
+    public interface IActivityScopeAwareDesigner
+    {
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Extensions
+{
+    public static class AttributeTableBuilderExtensions
+    {
+        /// <summary>Writes each activity's metadata into the table, for the studio's current profile.</summary>
+        public static void Register(this AttributeTableBuilder builder, IEnumerable<IActivityMetadata> activities)
+        {
+            foreach (var activity in activities)
+            {
+                activity.Register(builder, DesignerMetadataCore.CurrentProfile);
+            }
+        }
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.PropertyEditors
+{
+    /// <summary>The editor of an activity's timeout inputs.</summary>
+    public class TimeoutInputsEditor : PropertyValueEditor
+    {
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.ViewModels
+{
+    /// <summary>The view model behind an activity designer.</summary>
+    public class ActivityViewModel
+    {
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Controls
+{
+    /// <summary>Shows the target that a UI activity points at.</summary>
+    public class TargetPreviewControl : Control
+    {
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Designers
+{
+    using UiPath.UIAutomationNext.Activities.Design.Controls;
+    using UiPath.UIAutomationNext.Activities.Design.ViewModels;
+
+    /// <summary>The designer base: its view model is the designer's data context.</summary>
+    public class BaseActivityDesigner : ActivityDesigner
+    {
+        private ActivityViewModel _viewModel;
+
+        public ActivityViewModel ViewModel
+        {
+            get => _viewModel;
+            set
+            {
+                _viewModel = value;
+                DataContext = value;
+            }
+        }
+
+        /// <summary>The control that shows the activity's target.</summary>
+        protected virtual TargetPreviewControl TargetPreviewControl => null;
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Services
+{
+    /// <summary>The designer packages' one service container; each package registers its services into it.</summary>
+    public static class ServiceResolver
+    {
+        private static readonly ServiceContainer Container = new ServiceContainer();
+
+        public static IServiceResolver Instance => Container;
+
+        public static void Register(Action<IServiceRegister> register) => register(Container);
+    }
+}
+
+namespace UiPath.Activities.Presentation
+{
+    /// <summary>Picks the path of a file.</summary>
+    public class FilePathControl : Control
+    {
+    }
+}
