@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using UiPath.Excel.Activities.Design.Business;
 using UiPath.Excel.Activities.Design.Business.AddInContract;
 using UiPath.Excel.Activities.Design.Services.Helpers;
 
