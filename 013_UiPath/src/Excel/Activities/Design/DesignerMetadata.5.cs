@@ -15,7 +15,6 @@ using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Design;
 using UiPath.Shared.Activities.Design.Editors;
 using UiPath.Excel.Activities.Design.Services;
-using UiPath.Excel.Activities.Design.Business.Assistants;
 
 using UiPath.Excel.Activities.Windows.Business;
 

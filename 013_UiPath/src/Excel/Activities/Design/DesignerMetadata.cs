@@ -6,12 +6,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using UiPath.Excel.Activities.Design.ApiRegistration;
-using UiPath.Excel.Activities.Design.Designers;
 using UiPath.Excel.Activities.Design.Properties;
-using UiPath.Excel.Activities.Design.PropertyEditors;
-using UiPath.Excel.Activities.Design.Themes;
 using UiPath.Shared.Activities.Design;
-using UiPath.Shared.Activities.Design.Designers;
 using UiPath.Shared.Activities.Design.Utils;
 using Resources = UiPath.Excel.Activities.Design.Properties.UiPath_Excel_Activities_Design;
 

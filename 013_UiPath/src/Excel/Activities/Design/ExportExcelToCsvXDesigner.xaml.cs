@@ -10,10 +10,6 @@ using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Design;
 using UiPath.Shared.Activities.Design.Converters;
-using UiPath.Shared.Activities.Design.Validation;
-using UiPath.Shared.Activities.Design.Validation.Validators;
-using UiPath.Shared.Presentation;
-using UiPath.Shared.Presentation.TextEditors;
 
 namespace UiPath.Excel.Activities.Design
 {

@@ -1,6 +1,5 @@
 using UiPath.Shared.Activities.Services;
 using UiPath.Studio.Activities.Api;
-using UiPath.Studio.Activities.Api.ProjectProperties;
 
 namespace UiPath.Excel.Activities.Design.ApiRegistration
 {

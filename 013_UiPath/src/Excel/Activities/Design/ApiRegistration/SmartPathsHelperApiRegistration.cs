@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using UiPath.Excel.Activities.Design.Helpers;
 using UiPath.Studio.Activities.Api;
 
 namespace UiPath.Excel.Activities.Design.ApiRegistration

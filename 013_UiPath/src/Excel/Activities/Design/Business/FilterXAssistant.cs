@@ -1,7 +1,6 @@
 using System;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Activities.Design.Properties;
-using UiPath.Designer.Shared.Business;
 
 namespace UiPath.Excel.Activities.Design.Business;
 

@@ -1,5 +1,4 @@
 using System.Windows;
-using UiPath.Activities.Presentation.PropertyInspector;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Activities.Business.UpdateChartX;
 using UiPath.Shared.Activities.Design;

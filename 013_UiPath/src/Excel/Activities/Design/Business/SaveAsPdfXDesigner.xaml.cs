@@ -1,6 +1,5 @@
 using System.Windows;
 using Microsoft.Win32;
-using UiPath.Activities.Presentation.PropertyInspector;
 using UiPath.Excel.Activities.Business;
 using UiPath.Shared.Activities.Design;
 

@@ -1,4 +1,3 @@
-using UiPath.Activities.Presentation.PropertyInspector;
 using UiPath.Excel.Activities.Business;
 using UiPath.Shared.Activities.Design;
 

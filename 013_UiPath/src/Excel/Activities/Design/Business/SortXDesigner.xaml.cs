@@ -1,5 +1,4 @@
 using System.Windows;
-using UiPath.Activities.Presentation.PropertyInspector;
 using UiPath.Shared.Activities.Design;
 using UiPath.Excel.Activities.Business;
 

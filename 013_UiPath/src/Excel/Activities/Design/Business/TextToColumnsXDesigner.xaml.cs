@@ -1,7 +1,6 @@
 using UiPath.Excel.Activities.Design.Common;
 using System.Windows;
 using System.Windows.Controls;
-using UiPath.Activities.Presentation.PropertyInspector;
 using UiPath.Excel.Activities.Business;
 using UiPath.Shared.Activities.Design;
 using UiPath.Excel;

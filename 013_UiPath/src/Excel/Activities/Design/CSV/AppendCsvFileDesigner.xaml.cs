@@ -1,5 +1,4 @@
 using System.Activities.Presentation.Model;
-using UiPath.Excel.Activities.Design.ViewModels;
 using System.Windows;
 
 namespace UiPath.Excel.Activities.Design.CSV;

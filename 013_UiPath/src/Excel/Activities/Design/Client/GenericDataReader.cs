@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using UiPath.Excel.Contract;
 using UiPath.Excel.Helpers;
-using UiPath.Excel.Services;
 using static UiPath.Excel.ExcelAddressParser;
 
 namespace UiPath.Excel.Activities.Design.Client

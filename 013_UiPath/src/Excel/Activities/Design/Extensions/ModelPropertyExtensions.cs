@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Activities.Business;
 using UiPath.Excel.Activities.Business;
-using UiPath.Excel.Activities.Exceptions;
 
 namespace UiPath.Excel.Activities.Design.Extensions;
 

@@ -5,7 +5,6 @@ using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Studio.Activities.Api;
 using UiPath.Studio.Activities.Api.Analyzer.Rules;
 using UiPath.Studio.Activities.Api.Expressions;
-using UiPath.Studio.Activities.Api.ProjectProperties;
 using UiPath.Excel.Activities.Properties;
 
 namespace UiPath.Excel.Activities.Design.Rules

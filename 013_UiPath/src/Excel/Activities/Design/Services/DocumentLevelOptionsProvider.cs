@@ -4,10 +4,8 @@ using System.Linq;
 using System.Activities.Presentation.Model;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Excel.Activities.Design.Business;
-using UiPath.Excel.Activities.Extensions;
 using UiPath.Excel.Activities.Design.Extensions;
 using UiPath.Excel.Activities.Design.Properties;
-using UiPath.Excel.ExcelIntegration;
 using UiPath.Excel;
 using UiPath.Excel.Activities.Design.Services.Helpers;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Excel.Activities.Design.Properties;
-using UiPath.Shared.Activities.Design.CodeAnalysis;
 
 namespace UiPath.Excel.Activities.Design.Services;
 

@@ -8,7 +8,6 @@ using UiPath.Excel.Activities.Design.Business;
 using UiPath.Excel.Activities.Design.Business.HostedTools;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Excel.Activities.Design.Services.Helpers;
-using UiPath.Localization;
 using UiPath.Shared.Activities.Design.Extensions;
 using UiPath.Shared.Activities.Design.Utils;
 using UiPath.Shared.Activities.Services;

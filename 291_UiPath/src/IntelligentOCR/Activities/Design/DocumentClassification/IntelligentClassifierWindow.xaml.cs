@@ -4,7 +4,6 @@ using UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewModels.
 using UiPath.TorvaVio.DocumentClassification.Storage;
 using UiPath.TorvaVio.TaxonomyManager.Storage.Local;
 using UiPath.TorvaVio.WPF.Dialog;
-using UiPath.TorvaVio.WPF.Dialog.Views;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification
 {

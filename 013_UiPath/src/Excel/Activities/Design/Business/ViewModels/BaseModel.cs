@@ -1,4 +1,3 @@
-using UiPath.Shared.Localization;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

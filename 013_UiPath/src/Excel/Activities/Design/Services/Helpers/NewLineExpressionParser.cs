@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CodeAnalysis;
-using UiPath.Shared.Activities.CodeAnalysis;
 
 namespace UiPath.Excel.Activities.Design.Services.Helpers;
 

@@ -1,6 +1,5 @@
 using System;
 using UiPath.Activities.Contracts;
-using UiPath.Activities.Contracts.Windows;
 
 namespace UiPath.Excel.Activities.Design.Services.Helpers;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using UiPath.IntelligentOCR.Activities.DocumentClassification.Helpers;
 using UiPath.IntelligentOCR.Activities.Design.Utils;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.WPF.Converters;

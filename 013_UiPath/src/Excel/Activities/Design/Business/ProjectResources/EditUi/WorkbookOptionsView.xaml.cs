@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using UiPath.Activities.Presentation.ExpressionTextBox;
 using UiPath.Excel;
 using System.Collections;
 using System.Collections.Generic;

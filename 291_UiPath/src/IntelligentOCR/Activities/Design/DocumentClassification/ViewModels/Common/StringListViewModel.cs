@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.TorvaVio.Utils.Parsing;
 using UiPath.TorvaVio.WPF.ViewModels;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewModels.Common

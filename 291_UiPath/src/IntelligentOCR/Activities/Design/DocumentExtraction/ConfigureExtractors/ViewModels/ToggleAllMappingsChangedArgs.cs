@@ -1,5 +1,3 @@
-using UiPath.TorvaVio.WPF.ReactiveViewModels;
-using UiPath.TorvaVio.TaxonomyManager.Common.DataModel;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels
 {
