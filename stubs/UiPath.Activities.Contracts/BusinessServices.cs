@@ -89,6 +89,19 @@ namespace UiPath.Activities.Contracts.Services
         public virtual IEnumerable<AutoCompleteService> AutoCompleteServices => Enumerable.Empty<AutoCompleteService>();
         public virtual IEnumerable<InjectedActionsService> InjectedActionsServices => Enumerable.Empty<InjectedActionsService>();
         public virtual IEnumerable<CommonScenarios.ContextDefinition> ContextDefinitions => Enumerable.Empty<CommonScenarios.ContextDefinition>();
+        public virtual IEnumerable<CodeAnalysis.ExpressionPreviewProvider> ExpressionPreviewProviders => Enumerable.Empty<CodeAnalysis.ExpressionPreviewProvider>();
+        public virtual WorkbookService WorkbookService => null;
+        public virtual IEnumerable<CommonScenarios.ScenarioDefinition> ScenarioDefinitions => Enumerable.Empty<CommonScenarios.ScenarioDefinition>();
+    }
+
+    /// <summary>Opens the workbooks that a package's resources name, and tells which types hold a spreadsheet value.</summary>
+    public abstract class WorkbookService
+    {
+        public abstract Type ExcelValueType { get; }
+
+        public abstract void OpenWorkbook(string path, string editPassword, string password);
+
+        public abstract bool IsTypeCompatible(Type requestedType);
     }
 }
 
@@ -115,6 +128,45 @@ namespace UiPath.Activities.Contracts.CommonScenarios
         public string PropertyPath { get; }
         public Type Type { get; }
         public string TypeMetadata { get; }
+
+        /// <summary>The expression that reads the argument where a scenario is applied; the studio sets it.</summary>
+        public string ArgumentExpression { get; set; }
+    }
+
+    /// <summary>An argument met in the context of the place a scenario is applied: the activity that exposes it.</summary>
+    public class ScenarioArgument
+    {
+        public ScenarioArgument(object activityModelItem, ContextArgument argument)
+        {
+            ActivityModelItem = activityModelItem;
+            Argument = argument;
+        }
+
+        public object ActivityModelItem { get; }
+        public ContextArgument Argument { get; }
+    }
+
+    /// <summary>The arguments a scenario takes; none means that it doesn't apply.</summary>
+    public class MatchedArguments
+    {
+        public IEnumerable<ScenarioArgument> Arguments { get; set; }
+    }
+
+    /// <summary>What applying a scenario adds to the workflow.</summary>
+    public class ScenarioResult
+    {
+        public object[] NewActivities { get; set; }
+    }
+
+    /// <summary>A ready-made piece of workflow that the studio offers where its arguments are in context.</summary>
+    public abstract class ScenarioDefinition
+    {
+        public abstract string Name { get; }
+        public abstract string Description { get; }
+
+        public abstract MatchedArguments FindMatchingArguments(IEnumerable<ScenarioArgument> contextPropertiesTrace);
+
+        public abstract ScenarioResult Apply(object ui, MatchedArguments arguments);
     }
 
     /// <summary>Tells which arguments an activity exposes to the activities inside it.</summary>

@@ -64,6 +64,9 @@ namespace UiPath.Studio.Activities.Api
         {
             /// <summary>The host's expander (feature DesignTimeExpressionExpanderServiceV1); null when it has none.</summary>
             public IDesignTimeExpressionExpanderService DesignTimeExpressionExpanderService => api as IDesignTimeExpressionExpanderService;
+
+            /// <summary>The host's installer of studio extensions (part 013); null when it has none.</summary>
+            public IExtensionsInstallerService ExtensionsInstallerService => api as IExtensionsInstallerService;
         }
 
         /// <summary>The open project's target framework; null when the host doesn't say.</summary>
@@ -73,6 +76,12 @@ namespace UiPath.Studio.Activities.Api
         /// <summary>Adds a metadata collector; a host without metadata collection keeps none.</summary>
         public static void AddMetadata<T>(this Analyzer.IAnalyzerConfigurationService service, Analyzer.Rules.Metadata<T> metadata) =>
             (service as Analyzer.IAnalyzerMetadataService)?.AddMetadata(metadata);
+    }
+
+    /// <summary>The host's installer of studio extensions (the Excel add-in, ...); its install methods are looked up by
+    /// name, as each host version offers its own.</summary>
+    public interface IExtensionsInstallerService
+    {
     }
 
     /// <summary>A project properties service that knows the project's target framework ("Windows", "Portable", ...).</summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Excel.Activities.Design.Services;
-using UiPath.Designer.Shared.Business;
+using UiPath.Activities.Contracts.Services;
 using UiPath.Shared.Activities.Business;
 using UiPath.Shared.Activities.Design.Business;
 

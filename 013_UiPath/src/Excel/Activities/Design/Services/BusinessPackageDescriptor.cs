@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CodeAnalysis;
+using UiPath.Activities.Contracts.Services;
 using UiPath.Excel.Activities.Design.ApiRegistration;
 using UiPath.Excel.Activities.Design.Business;
 using UiPath.Excel.Activities.Design.Services.Helpers;
