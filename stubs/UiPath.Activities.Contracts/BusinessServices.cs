@@ -52,6 +52,46 @@ namespace UiPath.Activities.Contracts.Services
             Type targetType, string memberName, params object[] memberNameArguments);
 
         public virtual bool HasStudioSupport() => false;
+
+        /// <summary>The options offered at once, without a member chosen; none by default.</summary>
+        public virtual IEnumerable<AutoCompleteOption> GetQuickOptions(Type autocompleteType, Dictionary<string, object> context, Type targetType)
+            => Enumerable.Empty<AutoCompleteOption>();
+
+        /// <summary>Whether an outside tool (such as the spreadsheet application) picks values of the type; none by default.</summary>
+        public virtual bool HasExpressionToolForType(Type autocompleteType) => false;
+
+        public virtual bool HasExpressionToolForType(Type autocompleteType, Dictionary<string, object> context)
+            => HasExpressionToolForType(autocompleteType);
+
+        /// <summary>Opens the outside tool for the type; null when there is none.</summary>
+        public virtual ExternalExpressionTool OpenExpressionTool(Type autocompleteType, Dictionary<string, object> context, Type targetType) => null;
+    }
+
+    /// <summary>
+    /// An outside tool in which the user picks a value: the studio opens a session, polls it and reads the selection
+    /// (a dictionary of keys that the tool and its package agree on), then quits it.
+    /// </summary>
+    public abstract class ExternalExpressionTool : IDisposable
+    {
+        /// <summary>Opens a session; returns its id.</summary>
+        public abstract string OpenSession(Dictionary<string, string> sessionData);
+
+        /// <summary>Whether the session is still alive.</summary>
+        public abstract bool Ping(string sessionId);
+
+        public abstract Dictionary<string, string> GetSelection(string sessionId);
+
+        public abstract void Quit();
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     /// <summary>An action that the studio shows beside a property (such as opening the file).</summary>

@@ -12,15 +12,24 @@ namespace UiPath.Activities.Contracts.CodeAnalysis
         IdentifierReference,
         ObjectCreation,
         LiteralUsage,
-        Expression
+        Expression,
+        Identifier
     }
 
-    /// <summary>One token of an expression: its text, kind, nesting depth and span.</summary>
-    public class FlatExpressionToken
+    /// <summary>A token of an expression: its text, kind and, where the studio knows it, the type it evaluates to.</summary>
+    public class ExpressionToken
     {
         public virtual string StringRepresentation { get; set; }
 
         public virtual TokenType Type { get; set; }
+
+        /// <summary>The type that the token's expression evaluates to; null when unknown.</summary>
+        public virtual Type ExpressionType { get; set; }
+    }
+
+    /// <summary>One token of an expression: its text, kind, nesting depth and span.</summary>
+    public class FlatExpressionToken : ExpressionToken
+    {
 
         /// <summary>How deep the token's node lies below the expression's root node.</summary>
         public virtual int DepthLevel { get; set; }
