@@ -1,5 +1,4 @@
 using UiPath.Excel.Activities.Business;
-using UiPath.Excel.Activities.Business.UpdateChartX;
 using UiPath.Shared.Activities.Design;
 
 namespace UiPath.Excel.Activities.Design.Business

@@ -1,6 +1,5 @@
 using System.Windows;
 using UiPath.Excel.Activities.Business;
-using UiPath.Excel.Activities.Business.UpdateChartX;
 using UiPath.Shared.Activities.Design;
 
 namespace UiPath.Excel.Activities.Design.Business
