@@ -52,6 +52,46 @@ namespace UiPath.Activities.Contracts.Services
             Type targetType, string memberName, params object[] memberNameArguments);
 
         public virtual bool HasStudioSupport() => false;
+
+        /// <summary>The options offered at once, without a member chosen; none by default.</summary>
+        public virtual IEnumerable<AutoCompleteOption> GetQuickOptions(Type autocompleteType, Dictionary<string, object> context, Type targetType)
+            => Enumerable.Empty<AutoCompleteOption>();
+
+        /// <summary>Whether an outside tool (such as the spreadsheet application) picks values of the type; none by default.</summary>
+        public virtual bool HasExpressionToolForType(Type autocompleteType) => false;
+
+        public virtual bool HasExpressionToolForType(Type autocompleteType, Dictionary<string, object> context)
+            => HasExpressionToolForType(autocompleteType);
+
+        /// <summary>Opens the outside tool for the type; null when there is none.</summary>
+        public virtual ExternalExpressionTool OpenExpressionTool(Type autocompleteType, Dictionary<string, object> context, Type targetType) => null;
+    }
+
+    /// <summary>
+    /// An outside tool in which the user picks a value: the studio opens a session, polls it and reads the selection
+    /// (a dictionary of keys that the tool and its package agree on), then quits it.
+    /// </summary>
+    public abstract class ExternalExpressionTool : IDisposable
+    {
+        /// <summary>Opens a session; returns its id.</summary>
+        public abstract string OpenSession(Dictionary<string, string> sessionData);
+
+        /// <summary>Whether the session is still alive.</summary>
+        public abstract bool Ping(string sessionId);
+
+        public abstract Dictionary<string, string> GetSelection(string sessionId);
+
+        public abstract void Quit();
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     /// <summary>An action that the studio shows beside a property (such as opening the file).</summary>
@@ -89,6 +129,19 @@ namespace UiPath.Activities.Contracts.Services
         public virtual IEnumerable<AutoCompleteService> AutoCompleteServices => Enumerable.Empty<AutoCompleteService>();
         public virtual IEnumerable<InjectedActionsService> InjectedActionsServices => Enumerable.Empty<InjectedActionsService>();
         public virtual IEnumerable<CommonScenarios.ContextDefinition> ContextDefinitions => Enumerable.Empty<CommonScenarios.ContextDefinition>();
+        public virtual IEnumerable<CodeAnalysis.ExpressionPreviewProvider> ExpressionPreviewProviders => Enumerable.Empty<CodeAnalysis.ExpressionPreviewProvider>();
+        public virtual WorkbookService WorkbookService => null;
+        public virtual IEnumerable<CommonScenarios.ScenarioDefinition> ScenarioDefinitions => Enumerable.Empty<CommonScenarios.ScenarioDefinition>();
+    }
+
+    /// <summary>Opens the workbooks that a package's resources name, and tells which types hold a spreadsheet value.</summary>
+    public abstract class WorkbookService
+    {
+        public abstract Type ExcelValueType { get; }
+
+        public abstract void OpenWorkbook(string path, string editPassword, string password);
+
+        public abstract bool IsTypeCompatible(Type requestedType);
     }
 }
 
@@ -115,6 +168,45 @@ namespace UiPath.Activities.Contracts.CommonScenarios
         public string PropertyPath { get; }
         public Type Type { get; }
         public string TypeMetadata { get; }
+
+        /// <summary>The expression that reads the argument where a scenario is applied; the studio sets it.</summary>
+        public string ArgumentExpression { get; set; }
+    }
+
+    /// <summary>An argument met in the context of the place a scenario is applied: the activity that exposes it.</summary>
+    public class ScenarioArgument
+    {
+        public ScenarioArgument(object activityModelItem, ContextArgument argument)
+        {
+            ActivityModelItem = activityModelItem;
+            Argument = argument;
+        }
+
+        public object ActivityModelItem { get; }
+        public ContextArgument Argument { get; }
+    }
+
+    /// <summary>The arguments a scenario takes; none means that it doesn't apply.</summary>
+    public class MatchedArguments
+    {
+        public IEnumerable<ScenarioArgument> Arguments { get; set; }
+    }
+
+    /// <summary>What applying a scenario adds to the workflow.</summary>
+    public class ScenarioResult
+    {
+        public object[] NewActivities { get; set; }
+    }
+
+    /// <summary>A ready-made piece of workflow that the studio offers where its arguments are in context.</summary>
+    public abstract class ScenarioDefinition
+    {
+        public abstract string Name { get; }
+        public abstract string Description { get; }
+
+        public abstract MatchedArguments FindMatchingArguments(IEnumerable<ScenarioArgument> contextPropertiesTrace);
+
+        public abstract ScenarioResult Apply(object ui, MatchedArguments arguments);
     }
 
     /// <summary>Tells which arguments an activity exposes to the activities inside it.</summary>
