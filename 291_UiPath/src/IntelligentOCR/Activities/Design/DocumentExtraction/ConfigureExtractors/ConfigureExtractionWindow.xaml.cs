@@ -9,7 +9,6 @@ using System.Collections.Immutable;
 using UiPath.TorvaVio.Utils;
 
 using UiPath.TorvaVio.WPF.Dialog;
-using UiPath.TorvaVio.WPF.ControlsLibrary;
 using UiPath.TorvaVio.TaxonomyManager.Storage.Local;
 
 using UiPath.IntelligentOCR.Activities.DataExtraction.TaxonomyMappings;

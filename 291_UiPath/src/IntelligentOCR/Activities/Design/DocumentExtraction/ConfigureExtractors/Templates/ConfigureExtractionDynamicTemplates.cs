@@ -4,8 +4,6 @@ using UiPath.TorvaVio.Utils;
 
 
 using TemplateUtils = UiPath.IntelligentOCR.Activities.Design.Utils.TemplateUtils;
-using ValidationBehavior = UiPath.TorvaVio.WPF.ControlsLibrary.ValidationBehavior;
-using ValidationSummary = UiPath.TorvaVio.WPF.ControlsLibrary.ValidationSummary;
 
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.Templates

@@ -9,7 +9,6 @@ using UiPath.IntelligentOCR.Activities.Design.Utils;
 
 using Properties = UiPath.IntelligentOCR.Activities.Design.Properties;
 using WpfRelayCommand = UiPath.TorvaVio.WPF.RelayCommand;
-using UiPath.IntelligentOCR.Activities.DataExtraction.DataExtractors;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels
 {

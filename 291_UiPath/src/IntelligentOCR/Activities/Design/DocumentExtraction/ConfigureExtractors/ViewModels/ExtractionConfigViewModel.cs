@@ -19,6 +19,9 @@ using UiPath.TorvaVio.WPF;
 using UiPath.TorvaVio.WPF.Behaviors;
 using UiPath.TorvaVio.WPF.Dialog;
 using UiPath.TorvaVio.WPF.ViewModels;
+using DocumentTaxonomy = UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy;
+using DocumentType = UiPath.TorvaVio.Data.Taxonomy.DocumentType;
+using Field = UiPath.TorvaVio.Data.Taxonomy.Field;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels
 {

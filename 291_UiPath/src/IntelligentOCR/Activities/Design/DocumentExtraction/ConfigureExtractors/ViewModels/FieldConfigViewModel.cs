@@ -9,7 +9,6 @@ using System.Collections.Immutable;
 using UiPath.TorvaVio.WPF.ViewModels;
 using UiPath.TorvaVio.WPF.Converters;
 using UiPath.TorvaVio.Utils;
-using UiPath.TorvaVio.Utils.Extensions;
 using UiPath.IntelligentOCR.Activities.Common;
 using UiPath.IntelligentOCR.Activities.Design.Properties;
 using UiPath.IntelligentOCR.Activities.Design.Utils;

@@ -367,7 +367,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureRe
 
                     var extractorType = field.Type == DocumentProcessing.Contracts.Taxonomy.FieldType.Table
                         ? IdMappingType.Table
-                        : IdMappingType.FieldId;
+                        : IdMappingType.Field;
                     var fieldRowEntry = FieldRowViewModel.CreateFieldRow(
                         docType,
                         field.FieldId,

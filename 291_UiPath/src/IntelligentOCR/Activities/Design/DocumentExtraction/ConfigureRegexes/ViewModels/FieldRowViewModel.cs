@@ -7,7 +7,6 @@ using System.Windows;
 using UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels;
 using UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureRegexes.Builder.ViewModels;
 using UiPath.IntelligentOCR.Activities.Design.Properties;
-using UiPath.TorvaVio.Data.Rules;
 using UiPath.TorvaVio.Data.Taxonomy;
 using UiPath.TorvaVio.Utils;
 using UiPath.TorvaVio.WPF;
