@@ -86,7 +86,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
                     _extractorTaxonomyConfigurationService.SetConfiguration(
                         configWindow.GetConfiguration());
                 },
-                helpText: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureExtractionWizard_HelpText
+                descriptionText: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureExtractionWizard_HelpText
             );
             configWindow = window;
 

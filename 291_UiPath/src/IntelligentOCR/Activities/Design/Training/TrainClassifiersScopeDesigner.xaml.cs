@@ -54,9 +54,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
                 TrainingScopeControl.TrainableContainer.Items.Select(ClassifierProxy<DocumentProcessing.Contracts.Training.ITrainableClassifierActivity>.FromModelItem).ToImmutableArray(),
                 "DocumentProcessing\\taxonomy.json",
                 config,
-                saveCallback: () => { _classifierTaxonomyConfigurationService.SetConfiguration(configWindow.GetConfiguration()); },
-                helpText: configureClassificationWizardHelpText,
-                isLiteMode: false);
+                onSaveCallback: () => { _classifierTaxonomyConfigurationService.SetConfiguration(configWindow.GetConfiguration()); },
+                descriptionText: configureClassificationWizardHelpText);
 
             // Sizing relative to this designer is done before the blocking ShowDialog call.
             configWindow.TrySetWindowProportionalToParentSize(this);

@@ -75,10 +75,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
                     ExtractorProxy<DocumentProcessing.Contracts.Training.ITrainableExtractorActivity>.FromModelItem).ToImmutableArray(),
                 "DocumentProcessing\\taxonomy.json",
                 config,
-                saveCallback: () => { _extractorTaxonomyConfigurationService.SetConfiguration(configWindow.GetConfiguration()); },
-                helpText: configureExtractionWizardHelpText,
-                isLiteMode: false,
-                isSkipStepsFromDeprecatedTaxonomies: true);
+                onSaveCallback: () => { _extractorTaxonomyConfigurationService.SetConfiguration(configWindow.GetConfiguration()); },
+                descriptionText: configureExtractionWizardHelpText);
 
             // Size is set before ShowDialog because the call blocks until the window closes.
             configWindow.TrySetWindowProportionalToParentSize(this);

@@ -19,8 +19,7 @@ namespace UiPath.Shared.Activities.Design.Editors
 
         public override void ShowDialog(PropertyValue propertyValue, IInputElement commandSource)
         {
-            // forceBinding is false, so the dialog does not force a binding onto the property.
-            ExpressionEditorDialogExtensions.ShowExpressionEditorDialog(propertyValue, EnumUtils.GetExpression(new EnumService()), forceBinding: false);
+            ExpressionEditorDialogExtensions.ShowExpressionEditorDialog(propertyValue, EnumUtils.GetExpression(new EnumService()));
         }
     }
 }

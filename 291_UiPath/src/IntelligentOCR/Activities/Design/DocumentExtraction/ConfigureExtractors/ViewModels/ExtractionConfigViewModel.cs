@@ -248,7 +248,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                                                                                field.FieldName,
                                                                                ExtractorIds,
                                                                                existingConfig,
-                                                                               depth: 1,
+                                                                               nestingLevel: 1,
                                                                                mappingType,
                                                                                componentCells);
                     childRows.Add(fieldGridRow);
@@ -261,7 +261,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                                                                documentType.Name,
                                                                ExtractorIds,
                                                                existingConfig,
-                                                               depth: 0,
+                                                               nestingLevel: 0,
                                                                IdMappingType.DocumentType,
                                                                documentTypeGridRowBuilder.ToImmutable());
                 gridLines.Add(documentTypeGridRow);
@@ -285,7 +285,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                     component.FieldName,
                     ExtractorIds,
                     existingConfig,
-                    depth: 2,
+                    nestingLevel: 2,
                     IdMappingType.Field,
                     ImmutableArray<FieldMappingsRowViewModel>.Empty);
                 componentRows.Add(componentViewModel);
