@@ -85,7 +85,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.Utils
         private bool ShowAlternative(string message)
         {
             // Returns true only for a yes answer, and that answer gates the file dialog.
-            return _dialog.ShowYesNo(UiPath_IntelligentOCR_Activities_Design.Warning, message);
+            return _dialog.ShowYesNo(UiPath_IntelligentOCR_Activities_Design.Warning, message, () => { });
         }
         private bool IsStringArgumentSet(ModelProperty property)
         {

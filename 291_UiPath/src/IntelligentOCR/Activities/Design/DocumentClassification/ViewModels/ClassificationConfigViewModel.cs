@@ -236,20 +236,20 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewMod
 
             CancelCommand = _applicationCommandsFactory.CreateDirtyCheckCommand(
                 isDirty: () => !GetConfiguration().Equals(_existingConfiguration),
-                errorMessage: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureWizard_ConfirmUnsavedChanges,
-                errorMessageTitle: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureClassificationWizard_ConfirmUnsavedChangesTitle
+                confirmMessage: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureWizard_ConfirmUnsavedChanges,
+                confirmTitle: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureClassificationWizard_ConfirmUnsavedChangesTitle
             );
 
             onSaveCallback ??= () => { };
             SaveCommand = _applicationCommandsFactory.CreateErrorCheckingSaveCommand(
-                hasErrors: HasErrorsAtAnyLevel,
-                onSaveCallback: () =>
+                errorCheck: HasErrorsAtAnyLevel,
+                saveAction: () =>
                 {
                     // The dialog is told to close before the caller's save callback runs.
                     OnCloseConfirmed();
                     onSaveCallback();
                 },
-                errorMessage: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureWizard_CannotSaveWithErrors
+                error: Properties.UiPath_IntelligentOCR_Activities_Design.ConfigureWizard_CannotSaveWithErrors
             );
         }
     }

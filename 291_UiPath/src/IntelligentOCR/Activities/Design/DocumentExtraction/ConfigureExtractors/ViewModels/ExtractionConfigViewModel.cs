@@ -313,8 +313,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
             // A null callback becomes a no-op so the save action can invoke it without a check.
             onSaveCallback ??= () => { };
             SaveCommand = _applicationCommandsFactory.CreateErrorCheckingSaveCommand(
-                hasErrors: HasErrorsAtAnyLevel,
-                execute: () =>
+                errorCheck: HasErrorsAtAnyLevel,
+                saveAction: () =>
                 {
                     // The close event is raised before the caller's save callback runs.
                     var saveConfirmedAction = new Action(() =>
