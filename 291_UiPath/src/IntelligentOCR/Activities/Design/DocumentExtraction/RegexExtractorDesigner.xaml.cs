@@ -86,7 +86,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
             // becomes "{""a"":1}", the string-literal form the argument expression expects.
             var escaped = '"' + strConfig.Replace("\"", "\"\"") + '"';
             ModelItem.Properties["Configuration"]
-                .SetValue(Shared.Activities.Services.ArgumentFactoryHelper.CreateValueArgument(escaped));
+                .SetValue(Shared.Activities.Services.ArgumentFactoryHelper.CreateValueArgument<string>(escaped));
         }
     }
 }
