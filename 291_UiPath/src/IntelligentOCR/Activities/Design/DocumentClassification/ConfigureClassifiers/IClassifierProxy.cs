@@ -3,19 +3,18 @@ using UiPath.DocumentProcessing.Contracts.Classification;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ConfigureClassifiers
 {
-    /// <summary>
-    /// A classifier activity of the classify scope as the configuration window sees it: its id, name and the document
-    /// types it can classify.
-    /// </summary>
-    internal interface IClassifierProxy
-    {
-        string Id { get; }
+	/// <summary>
+	/// A classifier as the classification configuration window sees it: its persistence ID, its
+	/// display name and the document types it can classify.
+	/// </summary>
+	internal interface IClassifierProxy
+	{
+		string Id { get; }
 
-        string Name { get; }
+		string Name { get; }
 
-        /// <summary>Whether the classifier reports its capabilities (else every document type is offered).</summary>
-        bool ProvidesCapabilities { get; }
+		bool ProvidesCapabilities { get; }
 
-        Task<ClassifierDocumentTypeCapability[]> GetCapabilitiesAsync();
-    }
+		Task<ClassifierDocumentTypeCapability[]> GetCapabilitiesAsync();
+	}
 }

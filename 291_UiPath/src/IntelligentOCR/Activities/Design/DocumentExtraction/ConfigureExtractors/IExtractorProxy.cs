@@ -4,8 +4,8 @@ using UiPath.DocumentProcessing.Contracts.DataExtraction;
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors
 {
     /// <summary>
-    /// An extractor activity of the data extraction scope as the configuration window sees it: its id, name and the
-    /// document types and fields it can extract.
+    /// An extractor as the extraction configuration window sees it: its persistence Id, its display
+    /// name and the fields it can extract per document type.
     /// </summary>
     internal interface IExtractorProxy
     {
@@ -13,7 +13,6 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
 
         string Name { get; }
 
-        /// <summary>Whether the extractor reports its capabilities (else every field is offered).</summary>
         bool ProvidesCapabilities { get; }
 
         Task<ExtractorDocumentTypeCapabilities[]> GetCapabilitiesAsync();

@@ -19,6 +19,9 @@ using UiPath.TorvaVio.WPF;
 using UiPath.TorvaVio.WPF.Behaviors;
 using UiPath.TorvaVio.WPF.Dialog;
 using UiPath.TorvaVio.WPF.ViewModels;
+using DocumentTaxonomy = UiPath.TorvaVio.Data.Taxonomy.DocumentTaxonomy;
+using DocumentType = UiPath.TorvaVio.Data.Taxonomy.DocumentType;
+using Field = UiPath.TorvaVio.Data.Taxonomy.Field;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels
 {
@@ -245,7 +248,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                                                                                field.FieldName,
                                                                                ExtractorIds,
                                                                                existingConfig,
-                                                                               depth: 1,
+                                                                               nestingLevel: 1,
                                                                                mappingType,
                                                                                componentCells);
                     childRows.Add(fieldGridRow);
@@ -258,7 +261,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                                                                documentType.Name,
                                                                ExtractorIds,
                                                                existingConfig,
-                                                               depth: 0,
+                                                               nestingLevel: 0,
                                                                IdMappingType.DocumentType,
                                                                documentTypeGridRowBuilder.ToImmutable());
                 gridLines.Add(documentTypeGridRow);
@@ -282,7 +285,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                     component.FieldName,
                     ExtractorIds,
                     existingConfig,
-                    depth: 2,
+                    nestingLevel: 2,
                     IdMappingType.Field,
                     ImmutableArray<FieldMappingsRowViewModel>.Empty);
                 componentRows.Add(componentViewModel);
@@ -310,8 +313,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
             // A null callback becomes a no-op so the save action can invoke it without a check.
             onSaveCallback ??= () => { };
             SaveCommand = _applicationCommandsFactory.CreateErrorCheckingSaveCommand(
-                hasErrors: HasErrorsAtAnyLevel,
-                execute: () =>
+                errorCheck: HasErrorsAtAnyLevel,
+                saveAction: () =>
                 {
                     // The close event is raised before the caller's save callback runs.
                     var saveConfirmedAction = new Action(() =>

@@ -2,7 +2,9 @@ using System;
 
 namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels.Aliases
 {
-    /// <summary>The aliases that the extractors of a scope get, by extractor id; raises AliasChanged with the new alias.</summary>
+    /// <summary>
+    /// The aliases of the extractors in the extraction configuration, one per extractor id.
+    /// </summary>
     internal interface IAliasMapper
     {
         event EventHandler<string> AliasChanged;
