@@ -41,10 +41,16 @@ public class TestCaseProfile : Profile
         CreateMap<UpdateTestCaseAutomationRequest, UpdateTestCaseAutomation>();
         CreateMap<UpdateTestCaseAutomation, TestCaseEntity>();
         CreateMap<UnlinkTestCase, TestCaseUnlinked>();
+        // the update hook clears the link; the command sets nothing on the entity
+        CreateMap<UnlinkTestCase, TestCaseEntity>().ForAllMembers(opt => opt.Ignore());
+        CreateMap<UpdateTestCaseAutomationNames, TestCaseEntity>();
+        CreateMap<TrackModification, TestCaseEntity>();
 
         // Connector events
         CreateMap<ConnectorTestCaseCreated, CreateTestCase>();
         CreateMap<ConnectorTestCaseUpdated, UpdateTestCase>();
+        // an update for a test case not known here creates it (ConnectorTestCaseHandler)
+        CreateMap<ConnectorTestCaseUpdated, CreateTestCase>();
         CreateMap<ConnectorTestCaseDeleted, UnlinkTestCase>();
 
         CreateMap<TestCaseLogEntity, TestCaseResultDto>();

@@ -23,6 +23,8 @@ public class TestExecutionProfile : Profile
         CreateMap<TestExecutionEntity, TestExecutionCreated>();
         CreateMap<TestExecutionEntity, TestExecutionUpdated>();
         CreateMap<TestExecutionEntity, TestExecutionDeleted>();
+        // the notification of a run's end goes to the user who started it
+        CreateMap<TestExecutionUpdated, CreateTestExecutionNotification>().ForMember(command => command.UserId, o => o.MapFrom(e => e.CreatedBy));
         CreateMap<TestExecutionEntity, TestExecutionWithStatsDto>();
         CreateMap<TestExecutionEntity, TestExecutionWithStatsExportDto>();
         // the view's execution gives the rest of the DTO

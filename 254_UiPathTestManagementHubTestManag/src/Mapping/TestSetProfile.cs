@@ -33,6 +33,7 @@ public class TestSetProfile : Profile
         CreateMap<CreateTestSet, TestSetEntity>();
         CreateMap<UpdateTestSetRequest, UpdateTestSet>();
         CreateMap<UpdateTestSet, TestSetEntity>();
+        CreateMap<TrackModification, TestSetEntity>();
 
         // One event from the whole collection; the test set id comes from the first assignment.
         CreateMap<IEnumerable<TestSetTestCaseAssignmentEntity>, TestCasesUnassignedFromTestSet>()

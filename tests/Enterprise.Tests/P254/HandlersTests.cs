@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
@@ -11,6 +12,19 @@ using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Handlers;
 using UiPath.TestManagementHub.TestManagement.ProcessManagers;
 using UiPath.TestManagementHub.TestManagement.Services;
+using Enterprise.Tests.P444;
+using Newtonsoft.Json;
+using UiPath.TestManagementHub.Common.Configurations;
+using UiPath.TestManagementHub.Common.Extensions;
+using UiPath.TestManagementHub.Common.Messaging;
+using UiPath.TestManagementHub.Notification.Abstractions.Commands;
+using UiPath.TestManagementHub.Platform.Abstractions.DTOs.Oms;
+using UiPath.TestManagementHub.Platform.Abstractions.Services;
+using UiPath.TestManagementHub.SimpleServiceBus;
+using UiPath.TestManagementHub.SimpleServiceBus.Messages;
+using UiPath.TestManagementHub.TestManagement.Abstractions.RequestModels;
+using UiPath.TestManagementHub.WebApiCommon.Service;
+using UiPath.TestManagementHub.WebApiCommon.Service.Impl;
 using Xunit;
 
 namespace Enterprise.Tests.P254;
@@ -97,5 +111,98 @@ public class HandlersTests
         await Finish(second);
 
         Assert.NotNull((await host.Get<ITestExecutionService>().GetByIdAsync(execution.Id)).ExecutionFinished);
+    }
+
+    /// <summary>
+    /// The messages of type T that go over the program's bus from now on.
+    /// </summary>
+    private static Func<List<T>> Watch<T>(TestManagementHost host)
+    {
+        var messages = new List<RawMessage>();
+        host.Get<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(messages));
+        return () => messages.Where(m => m.MessageType == typeof(T).ToString()).Select(m => JsonConvert.DeserializeObject<T>(m.SerializedMessage)).ToList();
+    }
+
+    [Fact]
+    public async Task A_run_a_user_started_notifies_of_its_end_with_a_link_to_it_and_a_run_still_going_or_started_by_none_notifies_nobody()
+    {
+        // the web program registers the platform settings and the routing that builds the link
+        using var host = new TestManagementHost((services, configuration) => services
+                .AddConfig<PlatformConfiguration>(configuration).AddConfig<BasicConfiguration>(configuration)
+                .AddHttpContextAccessor().AddSingleton<IApplicationRoutingService, ApplicationRoutingService>(),
+            ("Platform:IntegrationEnabled", "true"), ("Basic:FrontendUrl", "https://tm.example"), ("Basic:BackendUrl", "https://tm.example/api"),
+            ("IdentityServer:Authority", "https://id.example"));
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var queued = Watch<CreateTestExecutionNotification>(host);
+        var sent = Watch<SendNotification>(host);
+        var events = Handler<TestExecutionNotificationEventHandler>(host);
+        var notifications = Handler<TestExecutionNotificationProcessManager>(host);
+        TestExecutionUpdated Run(TestExecutionStatus status, Guid? user) => new()
+        {
+            Id = Guid.NewGuid(), Name = "Nightly", Status = status, ExecutionFinished = new DateTime(2026, 12, 1, 22, 5, 0, DateTimeKind.Utc),
+            ProjectId = project, CreatedBy = user, TenantId = TestManagementHost.Tenant
+        };
+        var finished = Run(TestExecutionStatus.Finished, TestManagementHost.User);
+
+        foreach (var update in new[] { finished, Run(TestExecutionStatus.Running, TestManagementHost.User), Run(TestExecutionStatus.Cancelled, null) })
+        {
+            await events.Handle(update);
+        }
+        foreach (var command in queued())
+        {
+            await notifications.Handle(command);
+        }
+
+        Assert.Equal(3, queued().Count);
+        var notification = Assert.Single(sent());
+        Assert.Equal(("TestExecution.Finished", $"https://tm.example/PAY/testexecution/{finished.Id}", TestManagementHost.Tenant, "Nightly"),
+            (notification.TopicName, notification.RedirectionUrl, notification.TenantId, notification.MessageParam["testExecutionName"]));
+    }
+
+    [Fact]
+    public async Task The_end_of_a_tenant_decommission_closes_its_audit_entry_and_reports_it_deleted_while_one_in_progress_or_unknown_changes_nothing()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var reports = new List<(string Url, string Status)>();
+        var oms = AttachmentTestHost.Fake<IOmsService>((method, args) =>
+        {
+            reports.Add(((string)args[0], ((OmsRequestDto)args[1]).Status));
+            return Task.CompletedTask;
+        });
+        var audits = host.Get<ITenantDecommissionAuditService>();
+        var operation = Guid.NewGuid();
+        await audits.CreateAsync(new CreateTenantDecommissionAudit
+        {
+            TenantId = TestManagementHost.Tenant, OperationId = operation, OperationStart = DateTime.UtcNow, CallbackUrl = "https://oms.example/callback/1",
+            OperationStatus = TenantDecommissionOperationStatus.InProgress, OperationType = TenantDecommissionOperationType.PlatformTenantDecommission
+        });
+        var handler = ActivatorUtilities.CreateInstance<TenantDecommissionEventHandler>(host.Provider, oms);
+        TenantDecommissionFinished Finished(Guid id, TenantDecommissionOperationStatus status) => new()
+        {
+            TenantId = TestManagementHost.Tenant, OperationId = id, OperationStatus = status, OperationEnd = DateTime.UtcNow,
+            OperationType = TenantDecommissionOperationType.PlatformTenantDecommission, CallbackUrl = "https://oms.example/callback/1"
+        };
+
+        await handler.Handle(Finished(operation, TenantDecommissionOperationStatus.InProgress));
+        await handler.Handle(Finished(Guid.NewGuid(), TenantDecommissionOperationStatus.Completed));
+        Assert.Empty(reports);
+        await handler.Handle(Finished(operation, TenantDecommissionOperationStatus.Completed));
+
+        using var scope = host.Provider.CreateScope();
+        var audit = Assert.Single(await scope.ServiceProvider.GetRequiredService<ITenantDecommissionAuditService>().GetAsync(new TenantDecommissionAuditRequestModelDto { OperationId = operation }));
+        Assert.Equal(TenantDecommissionOperationStatus.Completed, audit.OperationStatus);
+        Assert.NotNull(audit.OperationEnd);
+        Assert.Equal(new[] { ("https://oms.example/callback/1", "Deleted") }, reports);
+    }
+
+    private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
+    {
+        public Task Handle(RawMessage message)
+        {
+            messages.Add(message);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -62,7 +62,15 @@ internal sealed class TestManagementHost : IDisposable
 
     public ServiceProvider Provider { get; }
 
-    public TestManagementHost(params (string Key, string Value)[] settings)
+    public TestManagementHost(params (string Key, string Value)[] settings) : this(null, settings)
+    {
+    }
+
+    /// <summary>
+    /// A host whose program also registers what <paramref name="configure"/> adds (the services
+    /// that the web program registers beside the module's), with the settings given.
+    /// </summary>
+    public TestManagementHost(Action<IServiceCollection, IConfiguration> configure, params (string Key, string Value)[] settings)
     {
         _connection = new SqliteConnection(_connectionString);
         _connection.Open();
@@ -108,6 +116,7 @@ internal sealed class TestManagementHost : IDisposable
             .AddSingleton(Refusing<IUserAuthService>())
             .AddSingleton<ITmhTelemetry>(new ServiceFacadeTests.Telemetry());
         services.AddSingleton<IUnitOfWorkProvider>(s => new AttachmentTestHost.SqliteAppUnitOfWorkProvider(_connectionString, s.GetRequiredService<IContextPropertiesProvider>(), lazyLoading: true));
+        configure?.Invoke(services, configuration);
         AddRefusingForUnregistered(services);
         Provider = services.BuildServiceProvider();
 
