@@ -169,6 +169,8 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
         using var uow = CreateTransactionUow();
 
         var entity = new TEntity();
+        // the current user creates it now, unless the command itself says who and when
+        (entity as ICreationTracking)?.AsInserted(_operationContextAccessor);
         await OnBeforeCreateAndMap(entity, command);
         _mapper.Map(command, entity);
         if (entity is ITenantAware tenantAware && _operationContextAccessor.OperationContext.TenantKey is Guid tenantKey)
@@ -207,6 +209,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
             return null;
         }
 
+        (entity as IModificationTracking)?.AsUpdated(_operationContextAccessor);
         await OnBeforeUpdateAndMap(entity, command);
         _mapper.Map(command, entity);
         await OnBeforeUpdate(entity, command);
@@ -236,6 +239,7 @@ public abstract class BaseEntityService<TContext, TEntity, TDto, TKey>
             return null;
         }
 
+        (entity as IModificationTracking)?.AsUpdated(_operationContextAccessor);
         await OnBeforePatchAndMap(entity, command, patch);
         patch.ApplyTo(entity);
         await OnBeforePatch(entity, command, patch);

@@ -31,11 +31,11 @@ namespace UiPath.TestManagementHub.TestManagement.Helper
                         case ObjectType.TestCase:
                             worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testcase/{dataTable.Rows[i][0]}"));
                             break;
-                        case ObjectType.TestSet:
-                            // Test sets link by column 7, not by the key shown in column 0.
+                        case ObjectType.TestExecution:
+                            // Test executions link by column 7, not by the name shown in column 0.
                             worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).SetHyperlink(new XLHyperlink($"{frontEndUrl}/{projectKey}/testexecution/{dataTable.Rows[i][7]}"));
                             break;
-                        case ObjectType.TestSetExecution:
+                        case ObjectType.TestCaseExecution:
                             // Results link by columns 3 and 8; column 9 adds a variation query
                             // only when it is not blank.
                             worksheet.Cell(j, 1).SetValue(XLCellValue.FromObject(dataTable.Rows[i][0])).
@@ -58,11 +58,11 @@ namespace UiPath.TestManagementHub.TestManagement.Helper
                 // place.
                 switch (objectType)
                 {
-                    case ObjectType.TestSet:
+                    case ObjectType.TestExecution:
                         //Removing columns only required for hyperlink
                         worksheet.Column(8).Delete();
                         break;
-                    case ObjectType.TestSetExecution:
+                    case ObjectType.TestCaseExecution:
                         //Removing columns only required for hyperlink
                         worksheet.Column(10).Delete();
                         worksheet.Column(9).Delete();

@@ -156,6 +156,25 @@ public class ConnectorHandlersTests
         Assert.Equal((true, true, false), (capabilities.SyncRequirements, capabilities.SyncTestCases, capabilities.SyncDefects));
     }
 
+    [Fact]
+    public async Task A_connector_whose_new_configuration_would_be_a_second_defect_connector_is_removed_and_refused()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var connectors = host.Get<IConnectorService>();
+        await connectors.CreateAsync(new CreateConnector { ProjectId = project, Name = "bugs", Type = "Jira", Capabilities = new Capabilities { SyncDefects = true } });
+        var second = (await connectors.CreateAsync(new CreateConnector { ProjectId = project, Name = "issues", Type = "Jira", Capabilities = new Capabilities() })).Id;
+        var deleted = Watch<ConnectorDeleted>(host);
+
+        await Assert.ThrowsAsync<CustomInvalidOperationException>(() => Handler<ConnectorProcessManager>(host).Handle(
+            new UpdateConnectorCapabilities { Id = second, SyncDefects = true, UpdateMode = UpdateMode.OnCreateConfiguration }));
+
+        using var scope = host.Provider.CreateScope();
+        Assert.Equal(new[] { "bugs" }, (await scope.ServiceProvider.GetRequiredService<IConnectorService>().GetAllByProjectIdAsync(project)).Select(c => c.Name));
+        Assert.Equal(second, Assert.Single(deleted()).Id);
+    }
+
     private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
     {
         public Task Handle(RawMessage message)

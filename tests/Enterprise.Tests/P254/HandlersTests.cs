@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Enums;
@@ -195,6 +196,65 @@ public class HandlersTests
         Assert.Equal(TenantDecommissionOperationStatus.Completed, audit.OperationStatus);
         Assert.NotNull(audit.OperationEnd);
         Assert.Equal(new[] { ("https://oms.example/callback/1", "Deleted") }, reports);
+    }
+
+    [Fact]
+    public async Task A_tracked_modification_marks_its_test_case_or_test_set_changed_by_the_user_now_and_none_is_tracked_while_a_project_moves_in()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var (project, testCase) = await TestCase(host);
+        var testSet = (await host.Get<ITestSetService>().CreateAsync(new CreateTestSet { ProjectId = project, Name = "Smoke" })).Id;
+        var handler = Handler<TrackModificationProcessManager>(host);
+        async Task<(DateTime TestCase, DateTime TestSet)> Updated()
+        {
+            using var scope = host.Provider.CreateScope();
+            return ((await scope.ServiceProvider.GetRequiredService<ITestCaseService>().GetByIdAsync(testCase)).Updated,
+                (await scope.ServiceProvider.GetRequiredService<ITestSetService>().GetByIdAsync(testSet)).Updated);
+        }
+        var created = await Updated();
+
+        using (host.Get<UiPath.TestManagementHub.WebApiCommon.IOperationContextAccessor>().SetScoped(c => c.WithProjectMigrationContext()))
+        {
+            await handler.Handle(new TrackModification { ObjectType = ObjectType.TestCase, ObjectId = testCase });
+        }
+        Assert.Equal(created, await Updated());
+        await handler.Handle(new TrackModification { ObjectType = ObjectType.TestCase, ObjectId = testCase });
+        await handler.Handle(new TrackModification { ObjectType = ObjectType.TestSet, ObjectId = testSet });
+
+        var tracked = await Updated();
+        Assert.True(tracked.TestCase > created.TestCase && tracked.TestSet > created.TestSet);
+    }
+
+    [Fact]
+    public async Task The_automation_names_sent_for_a_test_case_are_stored_on_it()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var (_, testCase) = await TestCase(host);
+
+        await Handler<TestCaseAutomationProcessManager>(host).Handle(new UpdateTestCaseAutomationNames { TestCaseId = testCase, AutomationProjectName = "Payments", AutomationTestCaseName = "CardTest" });
+
+        using var scope = host.Provider.CreateScope();
+        var stored = await scope.ServiceProvider.GetRequiredService<ITestCaseService>().GetByIdAsync(testCase);
+        Assert.Equal(("Payments", "CardTest"), (stored.AutomationProjectName, stored.AutomationTestCaseName));
+    }
+
+    [Fact]
+    public async Task Test_cases_are_assigned_to_a_test_set_of_a_connected_tool_only_when_the_connector_asks()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var (project, testCase) = await TestCase(host);
+        await Handler<ExternalTestSetHandler>(host).Handle(new ExternalTestSetCreated { ProjectId = project, Name = "Regression", Source = Source.ThirdParty, ExternalTestSetId = Guid.NewGuid() });
+        var testSets = host.Get<ITestSetService>();
+        var external = Assert.Single(await testSets.GetAllAsync()).Id;
+
+        await Assert.ThrowsAsync<CustomInvalidOperationException>(() => testSets.AssignTestCaseAsync(new AssignTestCasesToTestSet { TestSetId = external, TestCaseIds = new[] { testCase } }));
+        Assert.Empty(await testSets.GetAssignedTestCaseIdsAsync(external));
+        await testSets.AssignTestCaseAsync(new AssignTestCasesToTestSet { TestSetId = external, TestCaseIds = new[] { testCase }, AllowExternalEntity = true });
+
+        Assert.Equal(new[] { testCase }, await testSets.GetAssignedTestCaseIdsAsync(external));
     }
 
     private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>

@@ -247,6 +247,9 @@ namespace UiPath.TestManagementHub.TestManagement.Services.Impl
                 };
 
                 await DeleteAsync(deleteCommand);
+                // the update's unit of work holds the removal: completed here, so that the refusal
+                // below does not roll it back
+                await _serviceUtilities.UnitOfWorkProvider.Current.CompleteAsync(CancellationToken);
 
                 throw new CustomInvalidOperationException(Common.Exceptions.ApplicationErrorCode.InvalidOperation, ErrorCodes.Validation_Connector_Single_Defect_Connection_Per_Project_Create);
             }

@@ -25,12 +25,15 @@ public class SqlServerSearchQueryProvider : ISearchQueryProvider
 
     public Expression<Func<T, bool>> GetFilterLambda<T>(string searchTerm) where T : class
     {
-        var condition = Expression.Constant($"\"{searchTerm?.Replace("\"", string.Empty)}\"");
+        // read from a closure, so that the term goes to the server as a parameter
+        var phrase = $"\"{searchTerm?.Replace("\"", string.Empty)}\"";
+        Expression<Func<string>> term = () => phrase;
+        var condition = term.Body;
         var entity = Expression.Parameter(typeof(T), "entity");
         var body = SearchedProperties
             .Select(property => (Expression)Expression.Call(ContainsMethod,
                 Expression.Constant(EF.Functions),
-                Expression.Convert(Expression.Property(entity, property), typeof(object)),
+                Expression.Property(entity, property),
                 condition))
             .Aggregate(Expression.OrElse);
         return Expression.Lambda<Func<T, bool>>(body, entity);
