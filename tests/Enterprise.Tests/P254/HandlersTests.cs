@@ -257,6 +257,28 @@ public class HandlersTests
         Assert.Equal(new[] { testCase }, await testSets.GetAssignedTestCaseIdsAsync(external));
     }
 
+    [Fact]
+    public async Task A_run_imported_from_a_connected_tool_is_created_and_updated_its_results_logged_once_per_case_and_only_its_tool_finishes_it()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var (project, testCase) = await TestCase(host);
+        var runs = Handler<TestExecutionProcessManager>(host);
+        var logs = Handler<TestCaseLogProcessManager>(host);
+        var run = Guid.NewGuid();
+        var start = new DateTime(2026, 12, 1, 22, 0, 0, DateTimeKind.Utc);
+
+        await runs.Handle(new CreateTestExecutionFromImport { Id = run, ProjectId = project, Name = "Nightly", Source = Source.ThirdParty, ExecutionStart = start, Status = TestExecutionStatus.Running });
+        await logs.Handle(new CreateTestCaseLogFromImport { TestExecutionId = run, TestCaseId = testCase, ProjectId = project, Result = Result.Failed, ExecutionStart = start });
+        await logs.Handle(new CreateTestCaseLogFromImport { TestExecutionId = run, TestCaseId = testCase, ProjectId = project, Result = Result.Passed, ExecutionStart = start });
+        await runs.Handle(new UpdateTestExecutionFromImport { Id = run, ExecutionStart = start, ExecutionFinished = start.AddMinutes(5), Status = TestExecutionStatus.Finished });
+        await Assert.ThrowsAsync<CustomInvalidOperationException>(() => runs.Handle(new FinishTestExecution { Id = run }));
+
+        using var scope = host.Provider.CreateScope();
+        var stats = await scope.ServiceProvider.GetRequiredService<ITestExecutionService>().GetByIdWithStatsAsync(run);
+        Assert.Equal(("Nightly", TestExecutionStatus.Finished, start.AddMinutes(5), 1, 0), (stats.Name, stats.Status, stats.ExecutionFinished, stats.Passed, stats.Failed));
+    }
+
     private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
     {
         public Task Handle(RawMessage message)
