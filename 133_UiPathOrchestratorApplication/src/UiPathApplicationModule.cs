@@ -58,9 +58,11 @@ namespace UiPath.Orchestrator.Application
             IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Classes.FromAssembly(assembly).IncludeNonPublicTypes()
                 .BasedOn<UiPath.Scheduler.Core.BackgroundTasks.IBackgroundTaskHandler>().WithServiceSelf().LifestyleTransient());
 
-            // The auditors keep what they collect in the audit database store.
+            // The auditors that the core's auditor factory creates keep what they collect in the
+            // audit database store.
             IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<Interfaces.IAuditStore>()
-                .ImplementedBy<Audit.AuditDatabaseStore>().Named("UiPath.Orchestrator.Application.AuditStore").LifestyleTransient());
+                .ImplementedBy<Audit.AuditDatabaseStore>().Named("UiPath.Orchestrator.Application.AuditStore").LifestyleTransient(),
+                Castle.MicroKernel.Registration.Component.For<Core.Audit.IAuditor>().ImplementedBy<Audit.Auditor>().LifestyleTransient());
         }
     }
 }

@@ -1,3 +1,5 @@
+extern alias Retention105;
+
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +12,9 @@ using Enterprise.Tests.P358;
 using Enterprise.Tests.P422;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
+using Retention105::UiPath.Orchestrator.Retention;
+using Retention105::UiPath.Orchestrator.Retention.Releases;
+using Retention105::UiPath.Orchestrator.Retention.Releases.Workers;
 using UiPath.Orchestrator.Application.Audit;
 using UiPath.Orchestrator.Application.Dto;
 using UiPath.Orchestrator.Application.Interfaces;
@@ -157,6 +162,30 @@ public class AuditDatabaseStoreTests
 
         setup.Maintenance.Enabled = true;
         Assert.Equal(3, (await setup.Host.Request(() => store.FindAllAsync(AllRows))).TotalEntitiesNumber);
+    }
+
+    [Fact]
+    public async Task An_auditor_made_by_the_factory_and_current_on_the_provider_keeps_a_retention_step_that_the_store_lists()
+    {
+        using var setup = new Setup();
+        var provider = setup.Host.Resolve<CallContextAuditorProvider>();
+        var auditor = setup.Host.Resolve<IAuditorFactory>().CreateAuditor(
+            new AuditorInfo { TenantId = 1, UserId = 7, Component = AuditComponent.DataRetentionPolicy, Action = AuditAction.Delete, DisplayName = "Invoices" }, new AuditorConfiguration());
+        provider.Current = auditor;
+
+        // The retention worker's flow inherits the auditor and writes its step through it.
+        await Task.Run(() => new ReleaseRetentionAuditor(setup.Host.Resolve<CallContextAuditorProvider>())
+            .AuditDeletionAsync(new UiReleaseRetentionSetting { TenantId = 1, ReleaseId = 5, Action = RetentionAction.Delete, Period = 30 }));
+        await setup.Host.Request(() => provider.Current.CommitAsync());
+        provider.Current = null;
+
+        Assert.IsType<Auditor>(auditor);
+        Assert.Null(provider.Current);
+        var listed = Assert.Single((await setup.Host.Request(() => setup.Store.FindAllAsync(AllRows))).Data);
+        Assert.Equal(("admin deleted the retention policy of Invoices.", 5L), (listed.OperationText, listed.EntityId.Value));
+        var entry = Assert.Single((await setup.Host.Request(() => setup.Store.FindEntriesAsync(listed.Id))).Data);
+        var values = JsonConvert.DeserializeObject<Dictionary<string, object>>(entry.CustomData);
+        Assert.Equal(("ReleaseRetention", "Delete", 30L), (entry.EntityName, values["Step"], values["Period"]));
     }
 
     [Fact]
