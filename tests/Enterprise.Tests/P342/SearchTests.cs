@@ -177,8 +177,17 @@ public class SearchTests
         var controller = new SearchController(host.Services.GetRequiredService<ISearchServiceRead>(), NullLogger<SearchController>.Instance, host.Services.GetRequiredService<IReindexService>());
 
         controller.RebuildIndex();
+        // The rebuild runs on the test's one database context: its flag is polled first (no query),
+        // and its record only once the rebuild is past its own queries.
+        var deadline = DateTime.UtcNow.AddSeconds(10);
+        while ((bool)((OkObjectResult)controller.IsRebuilding().Result).Value)
+        {
+            Assert.True(DateTime.UtcNow < deadline, "the rebuild did not finish");
+            await Task.Delay(50);
+        }
+        await Task.Delay(100);
         SearchIndexDto last = null;
-        for (var deadline = DateTime.UtcNow.AddSeconds(10); last == null; await Task.Delay(50))
+        for (; last == null; await Task.Delay(50))
         {
             Assert.True(DateTime.UtcNow < deadline, "the rebuild did not finish");
             last = (SearchIndexDto)((OkObjectResult)(await controller.GetLastRebuild()).Result).Value;
