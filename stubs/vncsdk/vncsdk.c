@@ -29,6 +29,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 #include <sys/socket.h>
 #include <unistd.h>
 
@@ -421,6 +422,7 @@ typedef struct CloudListener {
   CALLBACK(CloudListenerVtable) cb;
   int reported;
   int dead;
+  double created; /* monotonic seconds: the cloud's failure comes a moment after creation, as a network's would */
   struct CloudListener *next;
 } CloudListener;
 
@@ -843,6 +845,13 @@ static void collect_garbage(void)
   }
 }
 
+static double now_seconds(void)
+{
+  struct timespec t;
+  clock_gettime(CLOCK_MONOTONIC, &t);
+  return t.tv_sec + t.tv_nsec / 1e9;
+}
+
 static void fire_pending(void)
 {
   for (Viewer *v = viewers; v; v = v->next)
@@ -851,7 +860,7 @@ static void fire_pending(void)
       if (v->connection_cb.vt && v->connection_cb.vt->connecting) v->connection_cb.vt->connecting(v->connection_cb.ud, v);
     }
   for (CloudListener *l = cloud_listeners; l; l = l->next)
-    if (!l->reported && !l->dead) {
+    if (!l->reported && !l->dead && now_seconds() - l->created >= 0.1) {
       l->reported = 1;
       log_msg(LEVEL_BASIC, "Cloud listener: the cloud service can't be reached");
       if (l->cb.vt->statusChanged) l->cb.vt->statusChanged(l->cb.ud, l, 0);
@@ -1634,6 +1643,7 @@ API CloudListener *vnc_CloudListener_create(const char *localCloudAddress, const
   l->handler = handler;
   l->cb.vt = vtable;
   l->cb.ud = userData;
+  l->created = now_seconds();
   l->next = cloud_listeners;
   cloud_listeners = l;
   wake();
