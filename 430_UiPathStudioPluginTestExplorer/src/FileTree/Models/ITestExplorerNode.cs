@@ -8,6 +8,10 @@ public interface ITestExplorerNode : ITreeModel<ITestExplorerNode>
 {
     TestExplorerNodeType NodeType { get; }
     /// <summary>
+    /// The name shown in the tree; a coded test case generated from the node takes it as its file name.
+    /// </summary>
+    string Name { get; }
+    /// <summary>
     /// Settable, so Identifier derived from it may change after assignment.
     /// </summary>
     string Path { get; set; }

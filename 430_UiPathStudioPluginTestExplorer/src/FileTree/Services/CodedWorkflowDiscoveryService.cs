@@ -6,7 +6,6 @@ using UiPath.Shared;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Plugin.TestExplorer.Analytics;
 using UiPath.Studio.Plugin.TestExplorer.FileTree.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 

@@ -142,7 +142,7 @@ internal class TestCaseGenerationService : ITestCaseGenerationService, ITestExpl
                 FilePath = testCasePath,
                 Line = LineToInsertGeneratedCode(tree),
                 PromptText = CreateQueryString(steps),
-                Source = CodeGenerationRequestSource.TestCase,
+                Source = CodeGenerationRequestSource.TestCaseGeneration,
                 Offset = InsertionLineOffset(tree)
             };
             await _codeGenerationService.GenerateCode(options);

@@ -34,6 +34,9 @@ namespace UiPath.Studio.Contracts
 
         Task<IDocument> OpenAsync(OpenInformation openInformation);
 
+        /// <summary>Creates the template's file (at its destination) and opens it; null when nothing was created.</summary>
+        Task<IDocument> CreateNewAsync(IDocumentTemplate template);
+
         /// <summary>Asks the document to close (with <paramref name="force"/>, without asking to save it).</summary>
         void RequestClose(IDocument document, bool force);
     }

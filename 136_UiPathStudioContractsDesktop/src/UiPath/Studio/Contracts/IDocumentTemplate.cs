@@ -5,5 +5,7 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public interface IDocumentTemplate : ITemplate
     {
+        /// <summary>The path of the file to create.</summary>
+        string Destination { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
@@ -39,5 +40,8 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         void Rename();
 
         void Delete();
+
+        /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
+        void WalkUp(Action<ITreeNodeViewModel<T>> action);
     }
 }

@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using System.Threading.Tasks;
+
+namespace UiPath.Studio.Shared.Utilities
+{
+    /// <summary>
+    /// Finds a free default name for a new item: the base name itself, else the base name joined
+    /// by the format to 1, 2, ... until no item has the name.
+    /// </summary>
+    public static class DefaultNameHelper
+    {
+        /// <param name="nameExists">Whether an item of the name already exists.</param>
+        /// <param name="locationExists">Whether the place the item goes to exists; where it doesn't,
+        /// no item can hold the base name, and it is returned unchecked. Null: the place exists.</param>
+        /// <param name="format">Joins the base name ({0}) and the number ({1}).</param>
+        public static async Task<string> GetDefaultName(
+            string defaultNameBase,
+            Func<string, Task<bool>> nameExists,
+            Func<bool> locationExists = null,
+            string format = "{0} {1}")
+        {
+            if (locationExists != null && !locationExists())
+            {
+                return defaultNameBase;
+            }
+
+            var name = defaultNameBase;
+            for (var number = 1; await nameExists(name); number++)
+            {
+                name = string.Format(CultureInfo.InvariantCulture, format, defaultNameBase, number);
+            }
+
+            return name;
+        }
+    }
+}
