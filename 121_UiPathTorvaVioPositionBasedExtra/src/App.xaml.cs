@@ -28,7 +28,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager
     {
         /// <summary>
         /// Runs the manager standalone, with in-memory template persistence and a single
-        /// placeholder OCR engine, and with saving and editing turned off.
+        /// placeholder OCR engine, and with the signature and handwriting features turned off.
         /// </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -39,7 +39,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager
             // A fresh GUID per launch keeps each run's storage identity distinct; templates start
             // from the empty persistence object and are not persisted beyond the process.
             var templateStorage = new FormTemplateStorage(storageLocation, Guid.NewGuid().ToString(), new InMemoryPersistenceObject());
-            var window = new TemplateManagerWindow(taxonomyFileName, templateStorage, new FakeScrapeEngineFilter(), disableSaveTemplate: true, disableTemplateEditing: true);
+            var window = new TemplateManagerWindow(taxonomyFileName, templateStorage, new FakeScrapeEngineFilter(), isSignatureFeatureEnabled: false, isHandwritingFeatureEnabled: false);
             window.Show();
         }
 

@@ -52,10 +52,10 @@ namespace UiPath.TorvaVio.Utils
                 throw new ArgumentOutOfRangeException(parameterName, value, "The value must be greater than zero.");
         }
 
-        public static void NotEmpty(ICollection value, string parameterName)
+        public static void NotEmpty(IEnumerable value, string parameterName)
         {
             NotNull(value, parameterName);
-            if (value.Count == 0)
+            if (!value.GetEnumerator().MoveNext())
                 throw new ArgumentException("The collection cannot be empty.", parameterName);
         }
     }

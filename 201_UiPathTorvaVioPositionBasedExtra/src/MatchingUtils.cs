@@ -47,7 +47,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction
         /// Returns the first word in section and group order that the box covers by the 0.95
         /// overlap threshold, with its section, or (null, null) when none qualifies.
         /// </summary>
-        public static (TokenizedWord word, TokenizedPageSection section) GetWordAndBelongingSectionUnderBox(TokenizedPage tokenizedPage, Box box)
+        public static (TokenizedWord word, TokenizedPageSection section) GetWordAndBelongingSectionUnderBox(this TokenizedPage tokenizedPage, Box box)
         {
             // Unlike GetWordsUnderBox, no transformation is applied here, so box and words must
             // already be in the same coordinates.

@@ -265,7 +265,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services
             foreach (TokenizedPage page in dom.Pages)
             {
                 var rotation = page.GetMostCommonRotation();
-                if (rotation != Rotation.Zero)
+                if (rotation != Rotation.None)
                 {
                     _dialogService.ShowMessage(string.Format(TemplateManager.Properties.TemplateManager.DocumentIsRotated, page.PageIndex + 1, rotation.GetRotationAngle()));
                     return false;

@@ -39,7 +39,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
 
             // The help text is passed !canEdit, so it is tied to the case where no type-field
             // tokens are loaded yet.
-            info.HelpCustomization = new HelpCustomization(Resources.ValidationStationExplanationText, !canEdit);
+            info.HelpCustomization = new HelpCustomization(Resources.ValidationStationExplanationText, !canEdit, null);
 
             info.FeatureCustomization = new FeatureCustomization
             {
@@ -55,8 +55,9 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
         }
 
         /// <summary>
-        /// The type field comes first and is value-only. Evidence fields are also value-only, and
-        /// all other fields may change both value and reference, with an explanation attached.
+        /// The type field comes first and takes words only. Evidence fields also take words only (the
+        /// matching info is made of the words under them), and all other fields take words or a
+        /// drawn area.
         /// </summary>
         private static DocumentTypeCustomization Customize(Data.Taxonomy.DocumentType documentType)
         {
@@ -64,16 +65,14 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
             {
                 new FieldCustomization(
                     documentType.TypeField.FieldId,
-                    canEdit: EditReferenceCapabilities.OnlyValue,
-                    notEditableExplanation: null),
+                    new[] { EditReferenceCapabilities.Tokens }),
             };
             customizations.AddRange(documentType.Fields.Select(field =>
             {
                 var isEvidenceField = IntegrationConventions.IsEvidenceFieldId(field.FieldId);
                 return new FieldCustomization(
                     field.FieldId,
-                    canEdit: isEvidenceField ? EditReferenceCapabilities.OnlyValue : EditReferenceCapabilities.ValueAndReference,
-                    notEditableExplanation: isEvidenceField ? null : Resources.CustomSelection);
+                    isEvidenceField ? new[] { EditReferenceCapabilities.Tokens } : new[] { EditReferenceCapabilities.Tokens, EditReferenceCapabilities.Area });
             }));
             return new DocumentTypeCustomization(documentType.DocumentTypeId, customizations.ToArray());
         }

@@ -125,7 +125,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration
             {
                 var (word, parentSection) = page.GetWordAndBelongingSectionUnderBox(box);
 
-                if (word != null && parentSection.Rotation != Rotation.NotRotated)
+                if (word != null && parentSection.Rotation != Rotation.None)
                 {
                     rotationAngle = parentSection.Rotation.GetRotationAngle();
                     return true;

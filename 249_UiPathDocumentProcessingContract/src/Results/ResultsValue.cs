@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts.Dom;
+using UiPath.DocumentProcessing.Contracts.Taxonomy;
 
 namespace UiPath.DocumentProcessing.Contracts.Results
 {
@@ -47,10 +49,37 @@ namespace UiPath.DocumentProcessing.Contracts.Results
         /// The derived field named "Value" (a number's parsed value), or null.
         /// </summary>
         public string DerivedValue => DerivedFields?.FirstOrDefault(f => f.FieldId == "Value")?.Value;
+
+        /// <summary>
+        /// The one value of a table field: its components are the header ("&lt;field&gt;.Header", one value whose
+        /// components are the header cells) and the body ("&lt;field&gt;.Body", a value per row whose components are
+        /// the row's cells). The table, its header and its rows take the derived fields' confidence as their
+        /// confidence, with the given OCR confidence.
+        /// </summary>
+        public static ResultsValue CreateTableValue(Field field, IReadOnlyList<ResultsDataPoint> headerCells, ResultsDataPoint[][] bodyCells, float ocrConfidence, float derivedFieldsConfidence)
+        {
+            ResultsValue Row(ResultsDataPoint[] cells) => new ResultsValue(string.Empty, string.Empty, cells,
+                new ResultsContentReference(0, 0, new ResultsValueTokens[0]), new ResultsDerivedField[0], derivedFieldsConfidence, ocrConfidence, false);
+
+            var header = new ResultsDataPoint(field.FieldId + ".Header", "Header", FieldType.TableRow, new[] { Row(headerCells.ToArray()) });
+            var body = new ResultsDataPoint(field.FieldId + ".Body", "Body", FieldType.TableRow, bodyCells.Select(Row).ToArray());
+            return Row(new[] { header, body });
+        }
     }
 
     public class ResultsContentReference
     {
+        public ResultsContentReference()
+        {
+        }
+
+        public ResultsContentReference(int textStartIndex, int textLength, ResultsValueTokens[] tokens)
+        {
+            TextStartIndex = textStartIndex;
+            TextLength = textLength;
+            Tokens = tokens;
+        }
+
         public int TextStartIndex { get; set; }
         public int TextLength { get; set; }
         public ResultsValueTokens[] Tokens { get; set; }

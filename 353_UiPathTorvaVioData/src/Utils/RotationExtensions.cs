@@ -27,7 +27,7 @@ namespace UiPath.TorvaVio.Data.Utils
             };
         }
 
-        public static int GetRotationAngle(Rotation rotation)
+        public static int GetRotationAngle(this Rotation rotation)
         {
             return rotation switch
             {

@@ -214,7 +214,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
                 field.FieldName,
                 field.Type,
                 values.Any() ? ResultsDataSource.Manual : ResultsDataSource.Automatic,
-                values.ToArray())
+                values.ToArray(),
+                0)
             { OperatorConfirmed = true };
         }
 
@@ -225,7 +226,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
                 field.FieldName,
                 field.Type,
                 ResultsDataSource.Manual,
-                page.Evidence.IsEmpty ? new ResultsValue[0] : new[] { MapEvidenceToResultValue(page.Evidence, tokenizedPage) })
+                page.Evidence.IsEmpty ? new ResultsValue[0] : new[] { MapEvidenceToResultValue(page.Evidence, tokenizedPage) },
+                0)
             { OperatorConfirmed = true };
         }
 
@@ -253,6 +255,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
             var ocrConfidence = words.Min(w => w.OcrConfidence);
             return new ResultsValue(
                 text,
+                text,
                 new ResultsDataPoint[0],
                 new ResultsContentReference(
                     start,
@@ -263,8 +266,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
                             start,
                             length,
                             tokenizedPage.PageIndex,
-                            tokenizedPage.Size.Width,
-                            tokenizedPage.Size.Height,
+                            (float)tokenizedPage.Size.Width,
+                            (float)tokenizedPage.Size.Height,
                             evidence.Select(e => e.Box).ToArray())
                     }),
                 new ResultsDerivedField[0],
@@ -283,6 +286,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
             // OCR confidence (-1). Only the page and the box place them.
             return new ResultsValue(
                 customSelectionLabel,
+                customSelectionLabel,
                 Array.Empty<ResultsDataPoint>(),
                 new ResultsContentReference(
                     0,
@@ -290,9 +294,11 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.
                     new[]
                     {
                         new ResultsValueTokens(
+                            0,
+                            0,
                             pageIndex,
-                            tokenizedDocument.Pages[pageIndex].Size.Width,
-                            tokenizedDocument.Pages[pageIndex].Size.Height,
+                            (float)tokenizedDocument.Pages[pageIndex].Size.Width,
+                            (float)tokenizedDocument.Pages[pageIndex].Size.Height,
                             new[] { fieldTemplateBox })
                     }),
                 Array.Empty<ResultsDerivedField>(),
