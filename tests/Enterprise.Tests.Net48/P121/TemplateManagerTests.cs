@@ -74,6 +74,8 @@ namespace Enterprise.Tests.P121
             SupportedLanguages = new Contracts.LanguageInfo[0],
         };
 
+        private static (double, double, double, double) At(Box box) => (box.Top, box.Left, box.Width, box.Height);
+
         private static Box Around(TokenizedPage page, string word)
         {
             var box = page.GetWordsInSections().Single(w => w.Text == word).Box;
@@ -109,11 +111,11 @@ namespace Enterprise.Tests.P121
             Assert.Equal(new[] { "MatchingInfo_Page_1", "Orders.Purchasing.PurchaseOrder.Number", "Orders.Purchasing.PurchaseOrder.Items" },
                 fields.Select(f => f.FieldId));
             var evidence = fields[0].Values.Single();
-            Assert.Equal("PURCHASE ORDER Supplier Northwind Delivery", evidence.Value);
+            Assert.Equal(string.Join(" ", template.Pages[0].Evidence.Select(e => e.Text)), evidence.Value);
             Assert.Equal(5, evidence.Reference.Tokens.Single().Boxes.Length);
             var number = fields[1].Values.Single();
             Assert.Equal(Texts.CustomSelection, number.Value);
-            Assert.Equal(template.Pages[0].Fields[0].Box, number.Reference.Tokens.Single().Boxes.Single());
+            Assert.Equal(At(template.Pages[0].Fields[0].Box), At(number.Reference.Tokens.Single().Boxes.Single()));
             var table = fields[2].Values.Single();
             Assert.Equal(new[] { "Orders.Purchasing.PurchaseOrder.Items.Header", "Orders.Purchasing.PurchaseOrder.Items.Body" }, table.Components.Select(c => c.FieldId));
             var cell = result.GetTableFieldValue("Orders.Purchasing.PurchaseOrder.Items", 0).Single().Single();
@@ -123,9 +125,9 @@ namespace Enterprise.Tests.P121
 
             var page = pages.Single();
             Assert.Equal(template.Pages[0].Evidence.Select(e => e.Text), page.Evidence.Select(e => e.Text));
-            Assert.Equal(template.Pages[0].Fields.Single().Box, page.Fields.Single().Box);
-            Assert.Equal(template.Pages[0].Tables[0].Headers.Single().Box, page.Tables.Single().Headers.Single().Box);
-            Assert.Equal(template.Pages[0].Tables[0].Cells.Single().Box, page.Tables.Single().Cells.Single().Box);
+            Assert.Equal(At(template.Pages[0].Fields.Single().Box), At(page.Fields.Single().Box));
+            Assert.Equal(At(template.Pages[0].Tables[0].Headers.Single().Box), At(page.Tables.Single().Headers.Single().Box));
+            Assert.Equal(At(template.Pages[0].Tables[0].Cells.Single().Box), At(page.Tables.Single().Cells.Single().Box));
 
             fields[0].Values = new ResultsValue[0];
             Assert.Throws<InvalidOperationException>(() => ExtractionResultsMapper.MapExtractionResultToTemplatePages(document, result));
@@ -196,6 +198,7 @@ namespace Enterprise.Tests.P121
             Assert.Equal(string.Format(Texts.NotEnoughTokensInEvidence, 1, 5), await Submit(document, result));
 
             result.ResultsDocument.Fields[0].Values = new ResultsValue[0];
+            result.ResultsDocument.Fields[0].DataSource = ResultsDataSource.Missing;
             Assert.Equal(string.Format(Texts.MatchingInfoForPage1IsMandatory, 5), await Submit(document, result));
         }
 
@@ -242,7 +245,7 @@ namespace Enterprise.Tests.P121
 
             var imported = await target.GetTemplate("po-form");
             Assert.Equal("Purchase order", imported.FormName);
-            Assert.Equal(OrderTemplate(document).Pages[0].Fields.Single().Box, imported.Pages[0].Fields.Single().Box);
+            Assert.Equal(At(OrderTemplate(document).Pages[0].Fields.Single().Box), At(imported.Pages[0].Fields.Single().Box));
             var types = (await targetTaxonomy.LoadDocumentTaxonomyAsync(CancellationToken.None)).DocumentTypes;
             Assert.Contains(types, t => t.DocumentTypeId == "Orders.Purchasing.PurchaseOrder");
 
