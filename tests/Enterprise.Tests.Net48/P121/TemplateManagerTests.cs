@@ -20,6 +20,7 @@ using P084::UiPath.TorvaVio.TaxonomyManager.Storage.Local;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Dom;
 using UiPath.DocumentProcessing.Contracts.Results;
+using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services.ImportExport;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration;
 using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.VSIntegration.Mappers;
@@ -225,6 +226,23 @@ namespace Enterprise.Tests.P121
         {
             var folder = Path.Combine(_folder, name);
             return (new FormTemplateStorage(folder, "persistence-" + name, new PersistedTemplates()), new FileTaxonomyProvider(Path.Combine(folder, "taxonomy.json")));
+        }
+
+        [Fact]
+        public async Task The_manager_lists_each_document_type_with_its_templates_and_settings()
+        {
+            var (storage, taxonomy) = Store("list");
+            taxonomy.SaveTaxonomy(Taxonomy());
+            await storage.CreateTemplate(OrderTemplate(await Scan()).WithDocumentTypeId("ORDERS.PURCHASING.PURCHASEORDER"));
+            storage.SaveBooleanSynonyms("Orders.Purchasing.PurchaseOrder", true, new[] { "Approved" });
+
+            var types = await new TemplateInfoProvider(storage, taxonomy).GetTemplates();
+
+            var order = types.Single(t => t.DocumentTypeId == "Orders.Purchasing.PurchaseOrder");
+            var listed = order.Templates.Single();
+            Assert.Equal(("po-form", "Purchase order", false), (listed.FormId, listed.FormName, listed.HasOriginalFiles));
+            Assert.Equal(new[] { "Approved" }, order.SynonymsForBooleanYes);
+            Assert.Empty(order.SignatureFieldsIds);
         }
 
         [Fact]
