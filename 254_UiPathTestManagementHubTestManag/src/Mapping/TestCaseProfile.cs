@@ -1,3 +1,5 @@
+using Microsoft.AspNetCore.JsonPatch;
+using Microsoft.AspNetCore.JsonPatch.Operations;
 using AutoMapper;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
@@ -45,6 +47,9 @@ public class TestCaseProfile : Profile
         CreateMap<UnlinkTestCase, TestCaseEntity>().ForAllMembers(opt => opt.Ignore());
         CreateMap<UpdateTestCaseAutomationNames, TestCaseEntity>();
         CreateMap<TrackModification, TestCaseEntity>();
+        // json-patch: a patch of the DTO is applied to the stored entity
+        CreateMap<JsonPatchDocument<TestCaseDto>, JsonPatchDocument<TestCaseEntity>>();
+        CreateMap<Operation<TestCaseDto>, Operation<TestCaseEntity>>();
 
         // Connector events
         CreateMap<ConnectorTestCaseCreated, CreateTestCase>();

@@ -1,3 +1,5 @@
+using Microsoft.AspNetCore.JsonPatch;
+using Microsoft.AspNetCore.JsonPatch.Operations;
 using AutoMapper;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.TestManagement.Abstractions.BackgroundTasks;
@@ -34,6 +36,9 @@ public class TestSetProfile : Profile
         CreateMap<UpdateTestSetRequest, UpdateTestSet>();
         CreateMap<UpdateTestSet, TestSetEntity>();
         CreateMap<TrackModification, TestSetEntity>();
+        // json-patch: a patch of the DTO is applied to the stored entity
+        CreateMap<JsonPatchDocument<TestSetDto>, JsonPatchDocument<TestSetEntity>>();
+        CreateMap<Operation<TestSetDto>, Operation<TestSetEntity>>();
 
         // One event from the whole collection; the test set id comes from the first assignment.
         CreateMap<IEnumerable<TestSetTestCaseAssignmentEntity>, TestCasesUnassignedFromTestSet>()
