@@ -107,9 +107,9 @@ public class CloneTestCaseBackgroundTaskHandler : BaseCloneBackgroundTaskHandler
         // A null or empty step list makes no create call.
         if (testSteps?.Any() ?? false)
         {
-            // OrderNo is copied as it is, so the new steps keep the source order, gaps included.
-            // The query runs lazily inside CreateAllAsync.
-            var createTestStep = testSteps.Select(ts => new CreateTestStep
+            // The bulk create numbers the steps in list order, so they are listed in the source's
+            // order (the query gives them in no set order). The query runs lazily inside CreateAllAsync.
+            var createTestStep = testSteps.OrderBy(ts => ts.OrderNo).Select(ts => new CreateTestStep
             {
                 TestCaseId = targetId,
                 OrderNo = ts.OrderNo,

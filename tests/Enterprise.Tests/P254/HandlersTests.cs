@@ -117,7 +117,7 @@ public class HandlersTests
     /// <summary>
     /// The messages of type T that go over the program's bus from now on.
     /// </summary>
-    private static Func<List<T>> Watch<T>(TestManagementHost host)
+    internal static Func<List<T>> Watch<T>(TestManagementHost host)
     {
         var messages = new List<RawMessage>();
         host.Get<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(messages));
