@@ -156,7 +156,7 @@ public class WebApiProgramTests
         Assert.Equal(("Some.Event", "{\"id\":1}"), (logged.MessageType, logged.SerializedMessage));
     }
 
-    private static string TaskCaptureToken(string key)
+    internal static string TaskCaptureToken(string key)
     {
         var handler = new JwtSecurityTokenHandler();
         var token = handler.CreateToken(new SecurityTokenDescriptor

@@ -36,6 +36,15 @@ public class ExportTests
             rows.Skip(1).Select(r => r.Cell(1).HasHyperlink ? r.Cell(1).GetHyperlink().ExternalAddress.ToString() : null).ToArray());
     }
 
+    /// <summary>
+    /// Every cell's text of the file's one sheet.
+    /// </summary>
+    internal static string[] Cells(byte[] contents)
+    {
+        using var workbook = new XLWorkbook(new MemoryStream(contents));
+        return workbook.Worksheet(1).CellsUsed().Select(c => c.GetFormattedString()).ToArray();
+    }
+
     [Fact]
     public async Task Test_cases_are_exported_each_linked_to_its_page_with_labels_and_whether_it_is_automated()
     {
