@@ -1,5 +1,6 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UiPath.TorvaVio.Utils
 {
@@ -52,10 +53,10 @@ namespace UiPath.TorvaVio.Utils
                 throw new ArgumentOutOfRangeException(parameterName, value, "The value must be greater than zero.");
         }
 
-        public static void NotEmpty(ICollection value, string parameterName)
+        public static void NotEmpty<T>(IEnumerable<T> value, string parameterName)
         {
             NotNull(value, parameterName);
-            if (value.Count == 0)
+            if (!value.Any())
                 throw new ArgumentException("The collection cannot be empty.", parameterName);
         }
     }

@@ -42,7 +42,7 @@ namespace UiPath.TorvaVio.WPF
         /// <summary>
         /// Unlike the screen variant, the result is not clamped to the child's minimum size.
         /// </summary>
-        internal static void TrySetWindowProportionalToParentSize(Window childWindow, Visual scalingReference, double heightFactor, double widthFactor)
+        internal static void TrySetWindowProportionalToParentSize(this Window childWindow, Visual scalingReference, double heightFactor = 0.5, double widthFactor = 1.0 / 3)
         {
             try
             {

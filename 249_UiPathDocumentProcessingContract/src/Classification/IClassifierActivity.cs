@@ -5,10 +5,13 @@ using UiPath.DocumentProcessing.Contracts.Dom;
 namespace UiPath.DocumentProcessing.Contracts.Classification
 {
     /// <summary>
-    /// Tells which document types a classifier can recognize.
+    /// Tells which document types a classifier can recognize; ProvidesCapabilities says whether it
+    /// advertises any.
     /// </summary>
     public interface IClassifierCapabilitiesProvider
     {
+        bool ProvidesCapabilities();
+
         Task<ClassifierDocumentTypeCapability[]> GetCapabilities();
     }
 

@@ -6,10 +6,13 @@ using UiPath.DocumentProcessing.Contracts.Results;
 namespace UiPath.DocumentProcessing.Contracts.DataExtraction
 {
     /// <summary>
-    /// Tells which document types and fields an extractor can extract.
+    /// Tells which document types and fields an extractor can extract; ProvidesCapabilities says
+    /// whether it advertises any, so the designer asks GetCapabilities only then.
     /// </summary>
     public interface ICapabilitiesProvider
     {
+        bool ProvidesCapabilities();
+
         Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities();
     }
 
@@ -43,6 +46,8 @@ namespace UiPath.DocumentProcessing.Contracts.DataExtraction
         public InArgument<string> DocumentPath { get; set; }
         public OutArgument<ExtractorResult> ExtractorResult { get; set; }
 
+        public virtual bool ProvidesCapabilities() => false;
+
         public virtual Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities()
         {
             return Task.FromResult(new ExtractorDocumentTypeCapabilities[0]);
@@ -63,6 +68,8 @@ namespace UiPath.DocumentProcessing.Contracts.DataExtraction
         public InArgument<string> DocumentPath { get; set; }
         public OutArgument<ExtractorResult> ExtractorResult { get; set; }
 
+        public virtual bool ProvidesCapabilities() => false;
+
         public virtual Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities()
         {
             return Task.FromResult(new ExtractorDocumentTypeCapabilities[0]);
@@ -82,6 +89,8 @@ namespace UiPath.DocumentProcessing.Contracts.DataExtraction
         public InArgument<Document> DocumentObjectModel { get; set; }
         public InArgument<string> DocumentPath { get; set; }
         public OutArgument<ExtractorResult> ExtractorResult { get; set; }
+
+        public virtual bool ProvidesCapabilities() => false;
 
         public virtual Task<ExtractorDocumentTypeCapabilities[]> GetCapabilities()
         {

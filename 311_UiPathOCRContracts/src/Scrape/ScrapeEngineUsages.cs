@@ -11,6 +11,7 @@ namespace UiPath.OCR.Contracts.Scrape
         /// <summary>
         /// Flags: a value of 3 means both Screen and Document.
         /// </summary>
-        Document = 2
+        Document = 2,
+        MachineLearning = 4
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Input;
 
 namespace UiPath.TorvaVio.WPF.Behaviors
 {
@@ -11,6 +10,6 @@ namespace UiPath.TorvaVio.WPF.Behaviors
     {
         event EventHandler OnCancelConfirmed;
 
-        ICommand CancelCommand { get; }
+        RelayCommand CancelCommand { get; }
     }
 }

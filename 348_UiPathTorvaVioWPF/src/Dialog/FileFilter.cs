@@ -6,6 +6,8 @@ namespace UiPath.TorvaVio.WPF.Dialog
     public enum FileFilter
     {
         None,
-        Json
+        Json,
+        JsonFile = Json,
+        JsonFilesOnly
     }
 }

@@ -53,6 +53,9 @@ namespace UiPath.TorvaVio.WPF.Dialog
                 case FileFilter.Json:
                     return "*.json|*.json|*.*|*.*";
 
+                case FileFilter.JsonFilesOnly:
+                    return "*.json|*.json";
+
                 default:
                     throw new ArgumentOutOfRangeException(nameof(filter));
             }

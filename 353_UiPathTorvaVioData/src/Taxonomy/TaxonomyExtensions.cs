@@ -12,7 +12,7 @@ namespace UiPath.TorvaVio.Data.Taxonomy
         /// <param name="originalTaxonomy">Taxonomy to modify</param>
         /// <param name="documentTypesToAdd">Document type to add</param>
         /// <returns>Updated document taxonomy</returns>
-        internal static DocumentTaxonomy AddDocumentTypesToTaxonomy(DocumentTaxonomy originalTaxonomy, DocumentType[] documentTypesToAdd)
+        internal static DocumentTaxonomy AddDocumentTypesToTaxonomy(this DocumentTaxonomy originalTaxonomy, DocumentType[] documentTypesToAdd)
         {
             var taxonomy = originalTaxonomy;
 

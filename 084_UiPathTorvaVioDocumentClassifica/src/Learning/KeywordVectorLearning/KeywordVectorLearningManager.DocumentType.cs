@@ -15,7 +15,7 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning
         /// with those per-page-count vectors. A document with no page left keeps the existing
         /// vector as it was.
         /// </summary>
-        private static async Task<AggregateDocumentKeywordVector> ComputeScoresForDocumentType(string documentTypeId, TokenizedDocument document,
+        internal static async Task<AggregateDocumentKeywordVector> ComputeScoresForDocumentType(string documentTypeId, TokenizedDocument document,
             int minRelevantKeywords, AggregateDocumentKeywordVector existingVector = null)
         {
             var filteredPages = await KeywordUtils.TrimBlankPages(document.Pages, minRelevantKeywords).ConfigureAwait(false);
