@@ -1,6 +1,6 @@
 // Stand-in for the studio's business-package contracts of the activities contracts package (not served
 // here): the services that an activity package hands to the studio (auto-complete options, injected
-// actions, package categories, scope contexts). Written from the activity packages' callers only; the
+// actions, package categories, scope contexts, hosted expression tools). Written from the activity packages' callers only; the
 // studio calls them, so nothing here runs them.
 using System;
 using System.Collections.Generic;
@@ -92,6 +92,22 @@ namespace UiPath.Activities.Contracts.Services
         protected virtual void Dispose(bool disposing)
         {
         }
+    }
+
+    /// <summary>
+    /// A tool that the studio hosts in its own window while an expression is built: it shows Content under
+    /// Title, is handed the earlier result's data to restore, and gives its result ("Expression", or
+    /// "ErrorMessage") when the user confirms.
+    /// </summary>
+    public abstract class HostedExpressionTool
+    {
+        public abstract string Title { get; }
+        public abstract string IconBrushUri { get; set; }
+        public abstract object Content { get; }
+
+        public abstract void Initialize(Dictionary<string, object> data);
+
+        public abstract Dictionary<string, object> GetResult();
     }
 
     /// <summary>An action that the studio shows beside a property (such as opening the file).</summary>

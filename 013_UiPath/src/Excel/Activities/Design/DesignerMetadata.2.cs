@@ -22,15 +22,15 @@ namespace UiPath.Excel.Activities.Design
         /// </summary>
         private static void AddDisplayNames(AttributeTableBuilder builder)
         {
-            // The CSV types are written as CSV.Activities.X, which the compiler resolves through
+            // The CSV types are written as UiPath.CSV.Activities.X, which the compiler resolves through
             // the enclosing UiPath namespace to UiPath.CSV.Activities.
-            builder.AddCustomAttributes(typeof(CSV.Activities.AppendCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.AppendToCSV));
-            builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.ReadCSV));
-            builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.WriteCSV));
+            builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.AppendToCSV));
+            builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.ReadCSV));
+            builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities_Design.WriteCSV));
             // This name comes from the runtime resource class UiPath_Excel_Activities, not from
             // the design resources used by the other CSV entries. A translation for it therefore
             // has to be added to the runtime resource files.
-            builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities.AppendWriteCsvFileDisplayName));
+            builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), new DisplayNameAttribute(UiPath_Excel_Activities.AppendWriteCsvFileDisplayName));
 
             //Excel Activities
             builder.AddCustomAttributes(typeof(ExportExcelToCsvX), new DisplayNameAttribute(UiPath_Excel_Activities_Design.ExportToCsvX));

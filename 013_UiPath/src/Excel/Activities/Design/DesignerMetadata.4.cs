@@ -17,10 +17,10 @@ public partial class DesignerMetadata : DesignerMetadataBase, IRegisterMetadata
     {
         #region Activities
 
-        builder.AddDescription<CSV.Activities.ReadCsvFile>(PresentationResources.ReadCSVFileDescription);
-        builder.AddDescription<CSV.Activities.WriteCsvFile>(PresentationResources.WriteCSVFileDescription);
+        builder.AddDescription<UiPath.CSV.Activities.ReadCsvFile>(PresentationResources.ReadCSVFileDescription);
+        builder.AddDescription<UiPath.CSV.Activities.WriteCsvFile>(PresentationResources.WriteCSVFileDescription);
         builder.AddDescription<UiPath.Excel.Activities.Business.ExportExcelToCsvX>(PresentationResources.ExportToCsvX_Description);
-        builder.AddDescription<CSV.Activities.AppendCsvFile>(PresentationResources.AppendCsvFileDescription);
+        builder.AddDescription<UiPath.CSV.Activities.AppendCsvFile>(PresentationResources.AppendCsvFileDescription);
         builder.AddDescription<ExcelApplicationScope>(PresentationResources.ExcelApplicationScopeDescription);
         builder.AddDescription<AppendRange>(PresentationResources.AppendRangeDescription);
         builder.AddDescription<ReadCell>(PresentationResources.ReadCellDescription);
@@ -150,37 +150,37 @@ public partial class DesignerMetadata : DesignerMetadataBase, IRegisterMetadata
         builder.AddCustomAttributes(typeof(WorkbookActivity<>), "SheetName", new DescriptionAttribute(PresentationResources.SheetNameDescription));
         builder.AddCustomAttributes(typeof(WorkbookActivity<>), "Password", new DescriptionAttribute(PresentationResources.WorkbookPasswordDescription));
 
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
         // "Delimitator" is the property name exactly as the activity declares it. It must stay
         // spelled this way to match.
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.ReadCSVFileDataTableDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "IncludeColumnNames", new DescriptionAttribute(PresentationResources.CSVIncludeColumnNamesDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.ReadCsvFile), "IgnoreQuotes", new DescriptionAttribute(PresentationResources.IgnoreQuotesDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.ReadCSVFileDataTableDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "IncludeColumnNames", new DescriptionAttribute(PresentationResources.CSVIncludeColumnNamesDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.ReadCsvFile), "IgnoreQuotes", new DescriptionAttribute(PresentationResources.IgnoreQuotesDescription));
 
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.WriteCSVFileDataTableDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "AddHeaders", new DescriptionAttribute(PresentationResources.CSVAddHeadersDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.WriteCsvFile), "ShouldQuote", new DescriptionAttribute(PresentationResources.Activity_WriteCsvFile_Property_ShouldQuote_Description));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.WriteCSVFileDataTableDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "AddHeaders", new DescriptionAttribute(PresentationResources.CSVAddHeadersDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.WriteCsvFile), "ShouldQuote", new DescriptionAttribute(PresentationResources.Activity_WriteCsvFile_Property_ShouldQuote_Description));
 
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.AppendCSVFileDataTableDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendCsvFile), "FilePath", new DescriptionAttribute(PresentationResources.CSVFilePathDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendCsvFile), "Delimitator", new DescriptionAttribute(PresentationResources.DelimiterDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendCsvFile), "DataTable", new DescriptionAttribute(PresentationResources.AppendCSVFileDataTableDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendCsvFile), "Encoding", new DescriptionAttribute(PresentationResources.EncodingDescription));
 
         // These seven entries read from the runtime assembly's resource class, not from
         // PresentationResources. Renaming or removing those keys in the runtime resources breaks
         // this file, even though the designer resources are unchanged.
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "DataTable", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.WriteCSVFileDataTableDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "AddHeaders", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CSVAddHeadersDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "FilePath", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CSVFilePathDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "Delimitator", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.DelimiterDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "Encoding", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.EncodingDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "ShouldQuote", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.ShouldQuoteDescription));
-        builder.AddCustomAttributes(typeof(CSV.Activities.AppendWriteCsvFile), "CsvAction", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CsvActionDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "DataTable", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.WriteCSVFileDataTableDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "AddHeaders", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CSVAddHeadersDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "FilePath", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CSVFilePathDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "Delimitator", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.DelimiterDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "Encoding", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.EncodingDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "ShouldQuote", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.ShouldQuoteDescription));
+        builder.AddCustomAttributes(typeof(UiPath.CSV.Activities.AppendWriteCsvFile), "CsvAction", new DescriptionAttribute(Excel.Activities.Properties.UiPath_Excel_Activities.CsvActionDescription));
 
         builder.AddCustomAttributes(typeof(ExecuteMacro), "MacroName", new DescriptionAttribute(PresentationResources.MacroNameDescription));
         builder.AddCustomAttributes(typeof(ExecuteMacro), "MacroParameters", new DescriptionAttribute(PresentationResources.MacroParametersDescription));

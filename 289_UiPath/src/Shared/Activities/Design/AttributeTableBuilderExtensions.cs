@@ -19,6 +19,9 @@ namespace UiPath.Shared.Activities.Design
         public static void AddDescription<TActivity>(this AttributeTableBuilder builder, string description) =>
             builder.AddCustomAttributes(typeof(TActivity), new DescriptionAttribute(description));
 
+        public static void AddCustomAttribute<TActivity>(this AttributeTableBuilder builder, Attribute attribute) =>
+            builder.AddCustomAttributes(typeof(TActivity), attribute);
+
         public static void AddDesignerForProfile<TActivity>(this AttributeTableBuilder builder, string profile, Type businessDesigner, Type developmentDesigner) =>
             builder.AddCustomAttributes(typeof(TActivity), new DesignerAttribute(ForProfile(profile, businessDesigner, developmentDesigner)));
 

@@ -12,9 +12,9 @@ namespace UiPath.Excel.Activities.Design.Client
     /// </summary>
     class GenericDataReader
     {
+        // The formatted (displayed) values; nothing here reads color metadata.
         protected const ReadFormattingOptions DefaultReadFormattingOptions
-            = ReadFormattingOptions.FormattedValues
-            | ReadFormattingOptions.AddColorMetadata;        
+            = ReadFormattingOptions.DisplayValue;
         protected const bool ExtendSingleCellRanges = false;
         private const string _unique_column_prefix
             = "_xyZt_aBc_" + // a regular column name is less likely to have this strange prefix

@@ -10,7 +10,6 @@ using System.Windows;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Excel.Activities.Design.Properties;
-using UiPath.Excel.Activities.InternalPackage.Service;
 
 namespace UiPath.Excel.Activities.Design.Business.HostedTools
 {

@@ -10,16 +10,12 @@ using System.Activities.Presentation;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Excel.Activities.Design.Business.AddInCommunication;
 using UiPath.Excel.Activities.Design.Common;
-using UiPath.Excel.Activities.Design.Infrastructure.ApiClient;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Shared.Activities;
-using UiPath.Shared.Activities.Utils;
 using UiPath.Excel.Activities.Design.Services.Telemetry;
 using UiPath.Shared.Telemetry.Contracts;
 using UiPath.Shared.Telemetry.Services;
 using UiPath.Shared.Activities.Design.Utils;
-using UiPath.Studio.Constants;
-using ResponseModel = UiPath.Excel.Activities.Design.ApiRegistration.ResponseModel;
 using Resources = UiPath.Excel.Activities.Design.Properties.UiPath_Excel_Activities_Design;
 
 namespace UiPath.Excel.Activities.Design.Services.Helpers;
