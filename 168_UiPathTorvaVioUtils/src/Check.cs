@@ -1,6 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
+using System.Collections;
 
 namespace UiPath.TorvaVio.Utils
 {
@@ -53,10 +52,10 @@ namespace UiPath.TorvaVio.Utils
                 throw new ArgumentOutOfRangeException(parameterName, value, "The value must be greater than zero.");
         }
 
-        public static void NotEmpty<T>(IEnumerable<T> value, string parameterName)
+        public static void NotEmpty(IEnumerable value, string parameterName)
         {
             NotNull(value, parameterName);
-            if (!value.Any())
+            if (!value.GetEnumerator().MoveNext())
                 throw new ArgumentException("The collection cannot be empty.", parameterName);
         }
     }
