@@ -13,7 +13,10 @@ namespace UiPath.Activities.Contracts.CodeAnalysis
         ObjectCreation,
         LiteralUsage,
         Expression,
-        Identifier
+        Identifier,
+        /// <summary>A quoted text (the designers name it under both names).</summary>
+        String,
+        StringLiteral = String
     }
 
     /// <summary>A token of an expression: its text, kind and, where the studio knows it, the type it evaluates to.</summary>

@@ -8,7 +8,7 @@ public static class ExcelTypesCompatibilityRules
     /// <summary>
     /// Returns whether a value of proposedType can be supplied where requestedType is expected.
     /// </summary>
-    public static bool AreTypesCompatible(Type? requestedType, Type proposedType)
+    public static bool AreTypesCompatible(this Type? requestedType, Type proposedType)
     {
         // scenario: default sequence arguments
         if (requestedType == null)
@@ -40,7 +40,7 @@ public static class ExcelTypesCompatibilityRules
     /// A type counts as compatible if any of the listed handle or value types can be supplied for
     /// it.
     /// </summary>
-    public static bool IsTypeCompatibleWithExcel(Type requestedType)
+    public static bool IsTypeCompatibleWithExcel(this Type requestedType)
     {
         return AreTypesCompatible(requestedType, typeof(ExcelValue))
                || AreTypesCompatible(requestedType, typeof(WorksheetQuickHandle))

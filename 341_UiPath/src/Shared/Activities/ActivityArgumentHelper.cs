@@ -45,6 +45,10 @@ namespace UiPath.Shared.Activities
         public static string GetValidPath(this string path, Func<string> getAbsolutePath, Func<string> resolveSharepointUrl)
             => path.IsPathLocalOfficeFile() ? getAbsolutePath() : resolveSharepointUrl();
 
+        /// <summary>Whether the path is an absolute http or https address (a workbook on a web site).</summary>
+        public static bool IsValidHttpLink(string path)
+            => Uri.TryCreate(path, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+
         /// <summary>The literal value that the argument holds; the type's default for an expression or nothing.</summary>
         public static T GetArgumentLiteralValue<T>(this InArgument<T> argument)
             => argument?.Expression is Literal<T> literal ? literal.Value : default;

@@ -45,7 +45,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string tableLocator = isExpression ? tableNameOrExpression : SanitizeExcelName(tableNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.Table)}{WrapWithIndexerParentheses(tableLocator)}");
+            StringBuilder.Append($"{nameof(IWorkbookQuickHandle.Table)}{WrapWithIndexerParentheses(tableLocator)}");
             return this;
         }
 
@@ -70,7 +70,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string tableLocator = isExpression ? tableNameOrExpression : SanitizeExcelName(tableNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.PivotTable)}{WrapWithIndexerParentheses(tableLocator)}");
+            StringBuilder.Append($"{nameof(WorksheetQuickHandle.PivotTable)}{WrapWithIndexerParentheses(tableLocator)}");
             return this;
         }
 
@@ -84,7 +84,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string sheetLocator = isExpression ? sheetNameOrExpression : SanitizeExcelName(sheetNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.Sheet)}{WrapWithIndexerParentheses(sheetLocator)}");
+            StringBuilder.Append($"{nameof(IWorkbookQuickHandle.Sheet)}{WrapWithIndexerParentheses(sheetLocator)}");
             return this;
         }
 
@@ -105,7 +105,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string cellLocator = isExpression ? cellNameOrExpression : SanitizeExcelName(cellNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.Cell)}{WrapWithIndexerParentheses(cellLocator)}");
+            StringBuilder.Append($"{nameof(WorksheetQuickHandle.Cell)}{WrapWithIndexerParentheses(cellLocator)}");
             return this;
         }
 
@@ -126,7 +126,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string rangeLocator = isExpression ? rangeNameOrExpression : SanitizeExcelName(rangeNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.Range)}{WrapWithIndexerParentheses(rangeLocator)}");
+            StringBuilder.Append($"{nameof(WorksheetQuickHandle.Range)}{WrapWithIndexerParentheses(rangeLocator)}");
             return this;
         }
 
@@ -143,7 +143,7 @@ namespace UiPath.Excel.Activities.Design.Services
             string columnName = isExpression ? columnNameOrExpression : SanitizeExcelName(columnNameOrExpression);
 
             StringBuilder.Append(
-                $"{nameof(ExcelExtensions.ByField)}{WrapWithIndexerParentheses(columnName)}");
+                $"{nameof(ICurrentRowQuickHandle.ByField)}{WrapWithIndexerParentheses(columnName)}");
             return this;
         }
 
@@ -155,7 +155,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
 
             StringBuilder.Append(
-                $"{nameof(ExcelExtensions.ByIndex)}{WrapWithIndexerParentheses(columnIndex.ToString())}");
+                $"{nameof(ICurrentRowQuickHandle.ByIndex)}{WrapWithIndexerParentheses(columnIndex.ToString())}");
             return this;
         }
 
@@ -166,7 +166,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
 
             StringBuilder.Append(
-                $"{nameof(ExcelExtensions.ByIndex)}{WrapWithIndexerParentheses(columnIndexExpression)}");
+                $"{nameof(ICurrentRowQuickHandle.ByIndex)}{WrapWithIndexerParentheses(columnIndexExpression)}");
             return this;
         }
 
@@ -187,7 +187,7 @@ namespace UiPath.Excel.Activities.Design.Services
             AddDotSeparatorIfRequired();
             string chartLocator = isExpression ? chartNameOrExpression : SanitizeExcelName(chartNameOrExpression);
 
-            StringBuilder.Append($"{nameof(ExcelExtensions.Chart)}{WrapWithIndexerParentheses(chartLocator)}");
+            StringBuilder.Append($"{nameof(WorksheetQuickHandle.Chart)}{WrapWithIndexerParentheses(chartLocator)}");
             return this;
         }
 

@@ -33,7 +33,7 @@ namespace UiPath.Excel.Activities.Design.Services
             CheckIfFilePathIsValid(options.FilePath, options.ConnectionType);
 
             ISimpleWorkbookFile ret;
-            if (options.ConnectionType == WorkbookFileConnectionType.InteropAndOpenXml)
+            if (options.ConnectionType == WorkbookFileConnectionType.XmlWithInteropFallback)
             {     // Excel may be opened, but it still may be not in edit mode (which means it is saved on disk)
                 // An open file may hold unsaved edits, so it is read through interop to see the
                 // live state.
@@ -95,7 +95,7 @@ namespace UiPath.Excel.Activities.Design.Services
 
             // Extension checks apply only to local files; non-local paths are only checked for a
             // valid HTTP link.
-            if (PathExtensions.IsLocalExcelFile(filePath))
+            if (filePath.IsLocalExcelFile())
             {
                 filePath = Path.GetFullPath(filePath);
                 if (!IsFileTypeSupported(filePath, connectionType))
@@ -108,7 +108,7 @@ namespace UiPath.Excel.Activities.Design.Services
                 // if excel file does not exists
                 // check if connection type works
                 // if the link is a remote one
-                if (connectionType == WorkbookFileConnectionType.OpenXmlOnly || !ActivityArgumentHelper.IsValidHttpLink(filePath))
+                if (connectionType == WorkbookFileConnectionType.XmlOnly || !ActivityArgumentHelper.IsValidHttpLink(filePath))
                 {
                     throw new NotSupportedException(Activities.Design.Properties.UiPath_Excel_Activities_Design.OpenXml_OnlyLocalFilesSupported);
                 }
@@ -130,7 +130,7 @@ namespace UiPath.Excel.Activities.Design.Services
         {
             switch (connectionType)
             {
-                case WorkbookFileConnectionType.InteropAndOpenXml:
+                case WorkbookFileConnectionType.XmlWithInteropFallback:
                     // Concat repeats .xlsx and .xlsm; duplicates do no harm since only Any is
                     // used.
                     return _excelSupportedExtensions.Concat(_xmlSupportedExtensions);
@@ -138,7 +138,7 @@ namespace UiPath.Excel.Activities.Design.Services
                 case WorkbookFileConnectionType.InteropOnly:
                     return _excelSupportedExtensions;
 
-                case WorkbookFileConnectionType.OpenXmlOnly:
+                case WorkbookFileConnectionType.XmlOnly:
                     return _xmlSupportedExtensions;
 
                 default:

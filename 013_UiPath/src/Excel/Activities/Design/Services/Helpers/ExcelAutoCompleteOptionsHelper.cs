@@ -17,9 +17,9 @@ internal static class ExcelAutoCompleteOptionsHelper
         switch (previewType)
         {
             case ExcelAutoCompleteOptions.UseXmlFile:
-                return WorkbookFileConnectionType.UseXmlFile;
+                return WorkbookFileConnectionType.XmlOnly;
             case ExcelAutoCompleteOptions.UseExcelInstance:
-                return WorkbookFileConnectionType.UseExcelInstance;
+                return WorkbookFileConnectionType.InteropOnly;
             default:
                 return default;
         }

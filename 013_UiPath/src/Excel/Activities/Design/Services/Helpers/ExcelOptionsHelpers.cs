@@ -121,7 +121,7 @@ internal static class ExcelOptionsHelpers
     /// <param name="tokenizedExpression">Tokenized expression currently selected or null if there is no selection.</param>
     /// <returns>Whether a valid expression selection can be extracted from the current context.</returns>
     /// <exception cref="NotSupportedException">The required keys are missing from the context.</exception>
-    public static bool ExtractExpressionSelection(IReadOnlyDictionary<string, object> context, out UiPathExpression tokenizedExpression)
+    public static bool ExtractExpressionSelection(this IReadOnlyDictionary<string, object> context, out UiPathExpression tokenizedExpression)
     {
         // A null selection returns false, but a non-null value of the wrong type throws.
         if (context == null || !context.ContainsKey(AutoCompleteService.ContextKeys.SelectionExpression))
@@ -156,7 +156,7 @@ internal static class ExcelOptionsHelpers
     /// The secondary linked value must be a bool when present; any other non-null type throws on
     /// the cast.
     /// </summary>
-    public static bool HasHeaders(Dictionary<string, object> context)
+    public static bool HasHeaders(this Dictionary<string, object> context)
     {
         var hasHeaders = false;
 
@@ -167,6 +167,28 @@ internal static class ExcelOptionsHelpers
         }
 
         return hasHeaders;
+    }
+
+    /// <summary>
+    /// Whether the options are asked for inside a loop over rows (the studio's loop flag); false when the
+    /// context doesn't say.
+    /// </summary>
+    public static bool IsLoop(this Dictionary<string, object> context)
+    {
+        return context != null
+            && context.TryGetValue(AutoCompleteService.ContextKeys.IsLoop, out var isLoop)
+            && isLoop is true;
+    }
+
+    /// <summary>
+    /// Whether the property being edited (the context's model property) is an input argument.
+    /// </summary>
+    public static bool TargetPropertyIsInArgument(this Dictionary<string, object> context)
+    {
+        return context != null
+            && context.TryGetValue(AutoCompleteService.ContextKeys.ModelPropertyKey, out var property)
+            && property is ModelProperty modelProperty
+            && typeof(InArgument).IsAssignableFrom(modelProperty.PropertyType);
     }
 
     private static SimpleWorkbookFileOptions ExtractWorkbookOptionFromExcelCard(ExcelApplicationCard excelCard, IExcelApplicationCardDesigner excelCardDesigner, Func<string, string> expanderFunc, bool askForTemplate, out bool isTemplateFile)

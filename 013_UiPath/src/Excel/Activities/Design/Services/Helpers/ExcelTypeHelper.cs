@@ -12,17 +12,17 @@ internal static class ExcelTypeHelper
     /// <summary>
     /// Both the concrete handle and its interface count as the current-row type.
     /// </summary>
-    public static bool IsCurrentRowType(Type type)
+    public static bool IsCurrentRowType(this Type type)
     {
         return type == typeof(CurrentRowQuickHandle) || type == typeof(ICurrentRowQuickHandle);
     }
 
-    public static bool IsColumnNameType(Type type)
+    public static bool IsColumnNameType(this Type type)
     {
         return type == typeof(ExcelColumnHeaderNamesDummyType);
     }
 
-    public static bool IsColumnType(Type type)
+    public static bool IsColumnType(this Type type)
     {
         return IsCurrentRowType(type) || IsColumnNameType(type);
     }
@@ -30,7 +30,7 @@ internal static class ExcelTypeHelper
     /// <summary>
     /// Null gives false; any type implementing ISheetRef counts.
     /// </summary>
-    public static bool IsSheetType(Type type)
+    public static bool IsSheetType(this Type type)
     {
         if (type == null)
         {
