@@ -22,13 +22,13 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
         internal static readonly int StartProcessDefaultSecondsTimeout = 20;
 
         internal static readonly string ModernOrClassicActivitiesKey =
-          $"{ArgumentSettingAttribute.SettingsPrefix}.ShowModernActivities";
+          $"{PropertySettings.SettingsPrefix}.ShowModernActivities";
         internal static readonly string ExcelStartMethodKey =
-            $"{ArgumentSettingAttribute.SettingsPrefix}.StartExcel.LaunchExcelMethod";
+            $"{PropertySettings.SettingsPrefix}.StartExcel.LaunchExcelMethod";
         internal static readonly string ExcelStartTimeOutKey =
-            $"{ArgumentSettingAttribute.SettingsPrefix}.StartExcel.LaunchExcelTimeout";
+            $"{PropertySettings.SettingsPrefix}.StartExcel.LaunchExcelTimeout";
         internal static readonly string ExcelAutoCompleteTypeKey =
-            $"{ArgumentSettingAttribute.SettingsPrefix}.ExcelAutoComplete.ExcelAutoCompleteType";
+            $"{PropertySettings.SettingsPrefix}.ExcelAutoComplete.ExcelAutoCompleteType";
 
         public override bool CanPerformRegistration(IWorkflowDesignApi api)
         {
