@@ -58,7 +58,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
                 extractorCapabilitiesService
                 ?? new ScopeCapabilitiesService<IExtractorActivity, ExtractorTaxonomyConfiguration>(
                     _extractorTaxonomyConfigurationService,
-                    supportsNewFolderDataExtraction: true
+                    initCapabilities: true
                 );
 
             extractorCapabilitiesService.Init(ExtractorContainer);
