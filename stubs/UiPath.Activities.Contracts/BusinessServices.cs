@@ -244,3 +244,15 @@ namespace UiPath.Activities.Contracts.CommonScenarios
         protected abstract IEnumerable<ContextArgument> GetActivityArguments(ActivityContextType contextType);
     }
 }
+
+namespace UiPath.Activities.Contracts
+{
+    /// <summary>
+    /// The features that the studio offers business packages, asked by name. The studio isn't here, so no
+    /// feature is offered.
+    /// </summary>
+    public static class BusinessPackageFeatures
+    {
+        public static bool HasFeature(string feature) => false;
+    }
+}

@@ -21,7 +21,7 @@ namespace UiPath.Shared.Activities.Business
         /// Collects the values of MetadataInfoAttribute entries with a matching key; a null type
         /// matches every type. A null property yields an empty sequence.
         /// </summary>
-        internal static IEnumerable<string> GetInfoFromAttribute(ModelProperty property, string key, string type = null)
+        internal static IEnumerable<string> GetInfoFromAttribute(this ModelProperty property, string key, string type = null)
         {
             var attributes = property?.Attributes;
             if (attributes is null)

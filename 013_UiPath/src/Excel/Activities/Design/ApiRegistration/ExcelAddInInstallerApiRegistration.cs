@@ -9,7 +9,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
     /// Installs the Excel add-in with the office tools that come with the studio (in the studio's folder); no
     /// install delegate when the tools aren't there.
     /// </summary>
-    internal class ExcelAddInInstallerApiRegistration : ApiRegistrationBase, IExcelAddInInstallerService
+    internal class ExcelAddInInstallerApiRegistration : ApiRegistrationBase, IExcelAddInInstallerService, Services.IExcelAddInInstallerService
     {
         private readonly OfficeExtensionsService _officeExtensionsService = new OfficeExtensionsService();
         private string _officeExtensionsDir;

@@ -52,7 +52,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
 
             var startExcelSection = factory.CreateCategorySection("StartExcel", Design.Properties.UiPath_Excel_Activities_Design.Settings_LaunchExcel_Title,
                 Design.Properties.UiPath_Excel_Activities_Design.Settings_LaunchExcel_Description,
-                expandedByDefault: true);
+                isExpanded: true);
 
             settingsService.AddSection(category, startExcelSection);
 
@@ -61,11 +61,11 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             ModernBehaviorSettings.AddModernBehaviorSettingIfNeeded(factory, settingsService, category, api);
 
             // Stored values are enum member names, so renaming an enum member breaks saved
-            // selections; the default is New.
+            // selections; the default is Automation.
             var methodDescription =
                 factory.CreateValueSelectorDescription(ExcelStartMethodKey,
                     Enum.GetNames(typeof(ExcelStartMethod)),
-                    Enum.GetName(typeof(ExcelStartMethod), ExcelStartMethod.New),
+                    Enum.GetName(typeof(ExcelStartMethod), ExcelStartMethod.Automation),
                     Design.Properties.UiPath_Excel_Activities_Design.Settings_LaunchExcel_Method);
             // Shows the enum member's display name instead of the raw stored name.
             methodDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(ExcelStartMethod), value);
@@ -83,7 +83,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var excelVisibilitySection = factory.CreateCategorySection("ExcelVisibility",
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelVisibility_Title,
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelVisibility_Description,
-                expandedByDefault: false);
+                isExpanded: false);
 
             settingsService.AddSection(category, excelVisibilitySection);
 
@@ -97,16 +97,16 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var processScopeSection = factory.CreateCategorySection("ExcelProcessScope",
                 Design.Properties.UiPath_Excel_Activities_Design.Activity_ExcelProcessScopeX_DisplayName,
                 Design.Properties.UiPath_Excel_Activities_Design.Activity_ExcelProcessScopeX_Description,
-                expandedByDefault: false);
+                isExpanded: false);
 
             settingsService.AddSection(category, processScopeSection);
 
-            // Default process mode is Visible; existing process defaults to Fail, file conflicts
-            // to CreateCopy and macros to Block.
+            // Default process mode is AttendedUser; existing process defaults to None, file conflicts
+            // to PromptUser and macros to DisableAll.
             var processModeDescription =
                 factory.CreateValueSelectorDescription("UiPath.Excel.Activities.ExcelProcessScope.ProcessMode",
                                                         Enum.GetNames(typeof(ExcelProcessMode)),
-                                                        Enum.GetName(typeof(ExcelProcessMode), ExcelProcessMode.Visible),
+                                                        Enum.GetName(typeof(ExcelProcessMode), ExcelProcessMode.AttendedUser),
                                                         Excel.Activities.Properties.UiPath_Excel_Activities.Activity_ExcelProcessScopeX_Property_ProcessMode_Name);
             processModeDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(ExcelProcessMode), value);
             settingsService.AddSetting(processScopeSection, processModeDescription);
@@ -114,7 +114,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var existingProcessActionDescription =
                 factory.CreateValueSelectorDescription("UiPath.Excel.Activities.ExcelProcessScope.ExistingProcessAction",
                                                         Enum.GetNames(typeof(ExistingExcelProcessAction)),
-                                                        Enum.GetName(typeof(ExistingExcelProcessAction), ExistingExcelProcessAction.Fail),
+                                                        Enum.GetName(typeof(ExistingExcelProcessAction), ExistingExcelProcessAction.None),
                                                         Excel.Activities.Properties.UiPath_Excel_Activities.Activity_ExcelProcessScopeX_Property_ExistingProcessAction_Name);
             existingProcessActionDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(ExistingExcelProcessAction), value);
             settingsService.AddSetting(processScopeSection, existingProcessActionDescription);
@@ -122,7 +122,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var conflictResolutionDescription =
                 factory.CreateValueSelectorDescription("UiPath.Excel.Activities.ExcelProcessScope.FileConflictResolution",
                                                         Enum.GetNames(typeof(ExcelFileConflictResolution)),
-                                                        Enum.GetName(typeof(ExcelFileConflictResolution), ExcelFileConflictResolution.CreateCopy),
+                                                        Enum.GetName(typeof(ExcelFileConflictResolution), ExcelFileConflictResolution.PromptUser),
                                                         Excel.Activities.Properties.UiPath_Excel_Activities.Activity_ExcelProcessScopeX_Property_FileConflictResolution_Name);
             conflictResolutionDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(ExcelFileConflictResolution), value);
             settingsService.AddSetting(processScopeSection, conflictResolutionDescription);
@@ -130,7 +130,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var macroSettingsDescription =
                 factory.CreateValueSelectorDescription("UiPath.Excel.Activities.ExcelProcessScope.MacroSettings",
                                                         Enum.GetNames(typeof(MacroSetting)),
-                                                        Enum.GetName(typeof(MacroSetting), MacroSetting.Block),
+                                                        Enum.GetName(typeof(MacroSetting), MacroSetting.DisableAll),
                                                         Excel.Activities.Properties.UiPath_Excel_Activities.Activity_ExcelProcessScopeX_Property_MacroSettings);
             macroSettingsDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(MacroSetting), value);
             settingsService.AddSetting(processScopeSection, macroSettingsDescription);
@@ -139,15 +139,15 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var useExcelFileSection = factory.CreateCategorySection("UseExcelFile",
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelApplication_Title,
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelApplicationDescription,
-                expandedByDefault: false);
+                isExpanded: false);
 
             settingsService.AddSection(category, useExcelFileSection);
 
-            // Default read formatting is ValuesOnly.
+            // Default read formatting is RawValue.
             var readFormattingDescription =
                 factory.CreateValueSelectorDescription("UiPath.Excel.Activities.UseExcelFile.ReadFormatting",
                                                         Enum.GetNames(typeof(ReadFormattingOptions)),
-                                                        Enum.GetName(typeof(ReadFormattingOptions), ReadFormattingOptions.ValuesOnly),
+                                                        Enum.GetName(typeof(ReadFormattingOptions), ReadFormattingOptions.RawValue),
                                                         Excel.Activities.Properties.UiPath_Excel_Activities.ReadFormatting);
             readFormattingDescription.GetDisplayValue = value => GetLocalizedDisplayValue(typeof(ReadFormattingOptions), value);
             settingsService.AddSetting(useExcelFileSection, readFormattingDescription);
@@ -155,7 +155,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             var excelAutoCompleteSection = factory.CreateCategorySection("ExcelAutoComplete",
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelAutoCompleteProperty_Title,
                 Design.Properties.UiPath_Excel_Activities_Design.ExcelAutoCompleteProperty_Description,
-                expandedByDefault: false);
+                isExpanded: false);
 
             settingsService.AddSection(category, excelAutoCompleteSection);
 

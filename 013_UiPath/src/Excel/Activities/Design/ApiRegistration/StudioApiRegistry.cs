@@ -20,7 +20,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
             {
                 throw new NotSupportedException($"Unknown API registration: {typeof(T)}");
             }
-            return (T)_registations.Get(typeof(T));
+            return (T)_registations[typeof(T)];
         }
 
         /// <summary>

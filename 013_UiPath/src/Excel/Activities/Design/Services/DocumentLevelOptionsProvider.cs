@@ -80,7 +80,7 @@ namespace UiPath.Excel.Activities.Design.Services
                     }
 
                     return default(ExcelNamedItemType?);
-                }).OfType<ExcelNamedItemType>().AsSet();
+                }).OfType<ExcelNamedItemType>().ToHashSet();
 
         /// <summary>
         /// Maps an item to an option whose expression and reference type depend on its kind;

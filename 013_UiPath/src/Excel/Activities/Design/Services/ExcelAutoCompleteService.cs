@@ -89,7 +89,7 @@ namespace UiPath.Excel.Activities.Design.Services
                 if (!ExcelOptionsHelpers.ExtractWorkbookOptions(context, out options, out bool _))
                     return Enumerable.Empty<AutoCompleteOption>(); // Need the general options
             }
-            catch (ContextNotSupportedException)
+            catch (Helpers.ContextNotSupportedException)
             {
                 return Enumerable.Empty<AutoCompleteOption>();
             }
@@ -313,7 +313,7 @@ namespace UiPath.Excel.Activities.Design.Services
                     Label = UiPath_Excel_Activities_Design.ExcelAutoCompleteOption_RefreshAllPivotTables,
                     ExpressionType = typeof(RangeValue),
                     RefType = typeof(IPivotTableRef),
-                    Expression = nameof(IWorkbookRef.AllPivotTables),
+                    Expression = nameof(IWorkbookQuickHandle.AllPivotTables),
                     IconBrushUri = ExcelIconsMapper.GetUriForIcon("ExcelTableIcon"),
                 });
             }

@@ -25,8 +25,8 @@ internal class ExcelClipboardPreviewProvider : ExpressionPreviewProvider
         // Only exact raw forms match: Value, Value.ToString and Value.ToString(); any other
         // spacing or member returns no preview.
         if (RecognizedMembers.Any(c =>
-                expression.RawExpression is $"{ClipboardXClassName}.{c}" or
-                    $"{ClipboardXClassName}.{c}.ToString" or $"{ClipboardXClassName}.{c}.ToString()"))
+                expression.RawExpression == $"{ClipboardXClassName}.{c}" ||
+                    expression.RawExpression == $"{ClipboardXClassName}.{c}.ToString" || expression.RawExpression == $"{ClipboardXClassName}.{c}.ToString()"))
         {
             return new ExcelExpressionPreviewResult
             {

@@ -170,7 +170,7 @@ internal class ExcelSheetAutoCompleteService : AutoCompleteService
         {
             yield return new ExcelAutoCompleteOption
             {
-                Expression = nameof(ForEachX<ISheetRef>.Current.Name),
+                Expression = nameof(ISheetRef.Name),
                 ExpressionType = typeof(string),
                 Label = UiPath_Excel_Activities_Design.ExcelCurrentSheet_NameOption,
                 IconBrushUri = ExcelIconsMapper.GetUriForIcon("ToolsIcon")

@@ -30,7 +30,7 @@ internal static class ExcelOptionsHelpers
     /// <param name="askForTemplate">Whether to ask the user to select a template file if none is detected.</param>
     /// <returns>Whether workbook options could be retrieved from the given context.</returns>
     /// <exception cref="NotSupportedException">The dictionary does not contain the required keys.</exception>
-    public static bool ExtractWorkbookOptions(IReadOnlyDictionary<string, object> context, out SimpleWorkbookFileOptions workbookOptions, out bool isTemplateFile, bool askForTemplate)
+    public static bool ExtractWorkbookOptions(IReadOnlyDictionary<string, object> context, out SimpleWorkbookFileOptions workbookOptions, out bool isTemplateFile, bool askForTemplate = false)
     {
         // A missing data source key is a caller error, unlike a key present with a null value,
         // which returns false below.
