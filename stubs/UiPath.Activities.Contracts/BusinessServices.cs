@@ -166,7 +166,9 @@ namespace UiPath.Activities.Contracts.CommonScenarios
     public enum ActivityContextType
     {
         Design,
-        Execution
+        Execution,
+        /// <summary>The studio asks for the variables that the activity offers the activities inside it.</summary>
+        Variable
     }
 
     /// <summary>An argument that an activity exposes to the activities inside it.</summary>
@@ -178,6 +180,12 @@ namespace UiPath.Activities.Contracts.CommonScenarios
             PropertyPath = propertyPath;
             Type = type;
             TypeMetadata = typeMetadata;
+        }
+
+        /// <summary>An argument whose type the studio reads from the type metadata (a type name) instead.</summary>
+        public ContextArgument(string argumentName, string propertyPath, string typeMetadata)
+            : this(argumentName, propertyPath, null, typeMetadata)
+        {
         }
 
         public string ArgumentName { get; }

@@ -91,6 +91,39 @@ namespace UiPath.Studio.Analyzer.Models
 #endif
     }
 
+#if !NET
+    /// <summary>
+    /// What newer hosts' models hold on .NET Framework, where an interface has no default members (part 013): the
+    /// model that has them implements these interfaces as well; without them there are none.
+    /// </summary>
+    public static class AnalyzerModelExtensions
+    {
+        extension(IInspectionContext context)
+        {
+            /// <summary>The variables in scope where the inspected activity sits.</summary>
+            public IReadOnlyCollection<IVariableModel> Variables => (context as IInspectionScopeVariables)?.Variables;
+        }
+
+        extension(IPropertyModel property)
+        {
+            /// <summary>The properties nested in the property's value (an options object's own properties).</summary>
+            public IReadOnlyCollection<IPropertyModel> InternalProperties => (property as IInternalPropertiesModel)?.InternalProperties;
+        }
+    }
+
+    /// <summary>An inspection context that knows the variables in scope.</summary>
+    public interface IInspectionScopeVariables
+    {
+        IReadOnlyCollection<IVariableModel> Variables { get; }
+    }
+
+    /// <summary>A property model that knows its nested properties.</summary>
+    public interface IInternalPropertiesModel
+    {
+        IReadOnlyCollection<IPropertyModel> InternalProperties { get; }
+    }
+#endif
+
     /// <summary>A node of a flowchart.</summary>
     public interface IFlowNodeModel : IExpressionContainer
     {

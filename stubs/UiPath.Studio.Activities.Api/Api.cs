@@ -67,6 +67,9 @@ namespace UiPath.Studio.Activities.Api
 
             /// <summary>The host's installer of studio extensions (part 013); null when it has none.</summary>
             public IExtensionsInstallerService ExtensionsInstallerService => api as IExtensionsInstallerService;
+
+            /// <summary>The host's expression tokenizer (feature ExpressionServiceV1, part 013); null when it has none.</summary>
+            public Expressions.IExpressionService ExpressionService => api as Expressions.IExpressionService;
         }
 
         /// <summary>The open project's target framework; null when the host doesn't say.</summary>

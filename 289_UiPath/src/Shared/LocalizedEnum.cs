@@ -36,7 +36,11 @@ namespace UiPath.Shared
         protected LocalizedEnum(string name, Enum value) : base(name, value) { }
 
         public static List<LocalizedEnum> GetLocalizedValues() =>
-            Enum.GetValues(typeof(T)).OfType<T>().Distinct().Select(GetLocalizedValue).ToList();
+            GetLocalizedValues(Enum.GetValues(typeof(T)).OfType<T>());
+
+        /// <summary>The shown values of the given members only (a designer's subset), in their order.</summary>
+        public static List<LocalizedEnum> GetLocalizedValues(IEnumerable<T> values) =>
+            values.Distinct().Select(GetLocalizedValue).ToList();
 
         public static LocalizedEnum GetLocalizedValue(T value)
         {

@@ -25,7 +25,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
         {
             // With no service the null comparison is false, so the language falls back to
             // VisualBasic.
-            ExpressionLanguage = api?.ProjectPropertiesService?.GetExpressionLanguage() == (int)global::UiPath.Studio.Activities.Api.ProjectProperties.ExpressionLanguage.CSharp ? Language.CSharp : Language.VisualBasic;
+            ExpressionLanguage = api?.ProjectPropertiesService?.GetExpressionLanguage() == global::UiPath.Studio.Activities.Api.ExpressionLanguage.CSharp ? Language.CSharp : Language.VisualBasic;
         }
     }
 }

@@ -6,6 +6,7 @@ using UiPath.Studio.Activities.Api;
 using UiPath.Studio.Activities.Api.Analyzer.Rules;
 using UiPath.Studio.Activities.Api.Expressions;
 using UiPath.Excel.Activities.Properties;
+using UiPath.Studio.Analyzer.Models;
 
 namespace UiPath.Excel.Activities.Design.Rules
 {
