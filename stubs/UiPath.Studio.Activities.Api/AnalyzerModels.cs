@@ -104,6 +104,15 @@ namespace UiPath.Studio.Analyzer.Models
             public IReadOnlyCollection<IVariableModel> Variables => (context as IInspectionScopeVariables)?.Variables;
         }
 
+        extension(IVariableModel variable)
+        {
+            /// <summary>The variable's initial value as written; null when the model has none.</summary>
+            public string DefinedExpression => (variable as IExpressionModel)?.DefinedExpression;
+
+            /// <summary>The variable's default value; null when the model has none.</summary>
+            public string DefaultValue => (variable as IExpressionModel)?.DefaultValue;
+        }
+
         extension(IPropertyModel property)
         {
             /// <summary>The properties nested in the property's value (an options object's own properties).</summary>
