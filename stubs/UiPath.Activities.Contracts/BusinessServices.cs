@@ -19,6 +19,9 @@ namespace UiPath.Activities.Contracts.Services
         public bool IsAbsolute { get; set; }
         public IEnumerable<AutoCompleteOption> Children { get; set; }
 
+        /// <summary>The tool that the studio hosts when the option is picked (the user builds the expression there).</summary>
+        public HostedExpressionTool Tool { get; set; }
+
         /// <summary>The options that picking this one also sets, by the property that each goes into.</summary>
         public Dictionary<string, AutoCompleteOption> AssociatedOptions { get; } = new Dictionary<string, AutoCompleteOption>();
 

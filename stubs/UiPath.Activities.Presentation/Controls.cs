@@ -33,6 +33,34 @@ namespace UiPath.Activities.Presentation
             add => AddHandler(FileSelectedEvent, value);
             remove => RemoveHandler(FileSelectedEvent, value);
         }
+
+        /// <summary>Whether the dialog accepts only names of files that exist (false: a new file's name too).</summary>
+        public bool ValidateNames { get; set; } = true;
+
+        /// <summary>
+        /// Opens the picker; true when a file was chosen (and FileSelected raised). No dialog is shown here, so
+        /// no file is chosen.
+        /// </summary>
+        public bool SelectFile() => false;
+
+        /// <summary>The path relative to the base folder; the path unchanged when it is on another drive or root.</summary>
+        public static string GetRelativePath(string basePath, string path)
+        {
+            if (string.IsNullOrEmpty(basePath) || string.IsNullOrEmpty(path) || !System.IO.Path.IsPathRooted(path))
+            {
+                return path;
+            }
+
+            var baseUri = new System.Uri(System.IO.Path.GetFullPath(basePath).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar);
+            var pathUri = new System.Uri(System.IO.Path.GetFullPath(path));
+            if (baseUri.Scheme != pathUri.Scheme || !string.Equals(System.IO.Path.GetPathRoot(basePath), System.IO.Path.GetPathRoot(path), System.StringComparison.OrdinalIgnoreCase))
+            {
+                return path;
+            }
+
+            var relative = System.Uri.UnescapeDataString(baseUri.MakeRelativeUri(pathUri).ToString());
+            return relative.Replace('/', System.IO.Path.DirectorySeparatorChar);
+        }
     }
 }
 

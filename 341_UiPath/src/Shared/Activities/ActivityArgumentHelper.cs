@@ -49,6 +49,22 @@ namespace UiPath.Shared.Activities
         public static bool IsValidHttpLink(string path)
             => Uri.TryCreate(path, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
 
+        /// <summary>The literal value that the argument holds, when it holds one.</summary>
+        public static bool TryGetInArgumentValue<T>(this InArgument<T> argument, out T value)
+        {
+            if (argument?.Expression is Literal<T> literal)
+            {
+                value = literal.Value;
+                return true;
+            }
+
+            value = default;
+            return false;
+        }
+
+        /// <summary>The source text of the expression that the argument holds; null for a literal or nothing.</summary>
+        public static string GetExpressionText<T>(this InArgument<T> argument) => (argument?.Expression as ITextExpression)?.ExpressionText;
+
         /// <summary>The literal value that the argument holds; the type's default for an expression or nothing.</summary>
         public static T GetArgumentLiteralValue<T>(this InArgument<T> argument)
             => argument?.Expression is Literal<T> literal ? literal.Value : default;

@@ -34,6 +34,10 @@ namespace UiPath.Shared.Activities
 
     internal static class PathExtensions
     {
+        /// <summary>A path with text and none of the characters that paths may not hold on this system.</summary>
+        public static bool IsPathValid(this string path)
+            => !string.IsNullOrWhiteSpace(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0;
+
         /// <summary>
         /// The full path of <paramref name="path"/>. An empty path throws with <paramref name="emptyPathMessage"/>
         /// (unless <paramref name="allowEmpty"/>: then it comes back as it is), a path that is not valid
