@@ -23,8 +23,8 @@ namespace UiPath.Excel.Activities.Design.Business
         {
             return new AlignmentOptionsViewModel
             {
-                HorizontalAlignment = alignmentOptions?.HorizontalAlignment ?? ExcelRangeHorizontalAlignment.General,
-                VerticalAlignment = alignmentOptions?.VerticalAlignment ?? ExcelRangeVerticalAlignment.Bottom,
+                HorizontalAlignment = alignmentOptions?.HorizontalAlignment ?? ExcelRangeHorizontalAlignment.xlHAlignGeneral,
+                VerticalAlignment = alignmentOptions?.VerticalAlignment ?? ExcelRangeVerticalAlignment.xlVAlignBottom,
                 WrapText = alignmentOptions?.WrapText ?? false
             };
         }

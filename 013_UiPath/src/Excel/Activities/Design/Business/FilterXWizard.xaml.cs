@@ -25,8 +25,8 @@ namespace UiPath.Excel.Activities.Design.Business
         /// <summary>
         /// Both conditions start at Equal, so a new dialog opens with an operator already selected.
         /// </summary>
-        public AdvancedFilterViewModel AdvancedFilter1 { get; set; } = new AdvancedFilterViewModel { Operator = ExcelFilterOperator.Equal };
-        public AdvancedFilterViewModel AdvancedFilter2 { get; set; } = new AdvancedFilterViewModel { Operator = ExcelFilterOperator.Equal };
+        public AdvancedFilterViewModel AdvancedFilter1 { get; set; } = new AdvancedFilterViewModel { Operator = ExcelFilterOperator.EQ };
+        public AdvancedFilterViewModel AdvancedFilter2 { get; set; } = new AdvancedFilterViewModel { Operator = ExcelFilterOperator.EQ };
 
         public FilterXWizard(ModelItem context, Language expressionLanguage)
         {
@@ -40,11 +40,13 @@ namespace UiPath.Excel.Activities.Design.Business
             // Must follow InitializeComponent, which creates the named combo boxes.
             SetDescriptions<ExcelFilterOperator>(AdvancedFilterOperator1);
             SetDescriptions<ExcelFilterOperator>(AdvancedFilterOperator2);
+            AdvancedFilterRadioButton.IsChecked = FilterMode == FilterMode.Advanced;
         }
 
         // OK Button click handler
         private void OkButton_OnClick(object sender, RoutedEventArgs e)
         {
+            FilterMode = AdvancedFilterRadioButton.IsChecked == true ? FilterMode.Advanced : FilterMode.Basic;
             SaveFilters();
             Close();
         }
@@ -98,10 +100,8 @@ namespace UiPath.Excel.Activities.Design.Business
 
         private void InitializeFilterMode(FilterArgument filterArgument)
         {
-            // A missing argument means Clear, and any mode other than Clear becomes Set.
-            FilterMode = filterArgument == null || filterArgument.Mode == FilterMode.Clear
-                ? FilterMode.Clear
-                : FilterMode.Set;
+            // A missing argument starts on the basic filter.
+            FilterMode = filterArgument?.Mode ?? FilterMode.Basic;
         }
 
         private void AddFilterClick(object sender, RoutedEventArgs e)
@@ -123,8 +123,8 @@ namespace UiPath.Excel.Activities.Design.Business
         // Saves the filters in the FilterArgument property of the activity
         internal void SaveFilters()
         {
-            // Basic and advanced parts are both saved whichever radio button is checked; the radio
-            // choice itself is not stored.
+            // Basic and advanced parts are both saved whichever radio button is checked; Mode tells
+            // which one the activity applies.
             var filterArgument = new FilterArgument
             {
                 BasicFiltersArgument = new BasicFilterArgument

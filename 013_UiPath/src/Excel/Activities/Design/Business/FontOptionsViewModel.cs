@@ -74,7 +74,7 @@ namespace UiPath.Excel.Activities.Design.Business
             return new FontOptionsViewModel
             {
                 FontFamily = string.IsNullOrWhiteSpace(fontOptions?.FontFamilyName) ? new FontFamily("Calibri") :  new FontFamily(fontOptions?.FontFamilyName),
-                Style = fontOptions?.Style ?? ExcelRangeFontStyle.Normal,
+                Style = fontOptions?.Style ?? ExcelRangeFontStyle.Regular,
                 UnderlineStyle = fontOptions?.UnderlineStyle ?? ExcelRangeUnderlineStyle.None,
                 Size = fontOptions?.Size ?? 11,
                 Color = fontOptions?.Color ?? Color.Black,

@@ -28,29 +28,29 @@ namespace UiPath.Excel.Activities.Design.Business
         {
             switch (Format)
             {
-                case CellFormat.GeneralFormat:
+                case CellFormat.General:
                     return new GeneralFormat();
 
-                case CellFormat.DateFormat:
+                case CellFormat.Date:
                     return new Activities.Business.DateFormat { Type = DateFormat };
 
-                case CellFormat.TimeFormat:
+                case CellFormat.Time:
                     return new Activities.Business.TimeFormat { Type = TimeFormat, IsAMPM = IsAMPM };
 
-                case CellFormat.TextFormat:
+                case CellFormat.Text:
                     return new TextFormat();
 
-                case CellFormat.NumberFormat:
+                case CellFormat.Number:
                     return new Activities.Business.NumberFormat { DecimalPlaces = DecimalPlaces, UseThousandSeparator = UseSeparator };
 
-                case CellFormat.CurrencyFormat:
+                case CellFormat.Currency:
                     return new Activities.Business.CurrencyFormat { Currency = Currency, SetAtTheEnd = CurrencySymbolAtTheEnd, DecimalPlaces = DecimalPlaces, UseThousandSeparator= UseSeparator };
 
-                case CellFormat.PercentageFormat:
+                case CellFormat.Percentage:
                     // A percentage never gets a thousand separator, whatever UseSeparator holds.
                     return new Activities.Business.PercentageFormat { DecimalPlaces = DecimalPlaces, UseThousandSeparator = false };
 
-                case CellFormat.CustomFormat:
+                case CellFormat.Custom:
                     return new Activities.Business.CustomFormat { FormatAsString = CustomFormat };
 
                 default:
@@ -60,7 +60,7 @@ namespace UiPath.Excel.Activities.Design.Business
 
         /// <summary>
         /// A null format gives General with defaults of 2 decimals, "$", symbol in front,
-        /// month/day/year with slashes, and hour:min:sec without AM/PM. Fields that don't apply to
+        /// the short date, and hour:min:sec without AM/PM. Fields that don't apply to
         /// the stored format keep these defaults, so switching format in the dialog starts from
         /// them.
         /// </summary>
@@ -68,13 +68,13 @@ namespace UiPath.Excel.Activities.Design.Business
         {
             return new FormatOptionsViewModel
             {
-                Format = cellFormat?.FormatType ?? CellFormat.GeneralFormat,
+                Format = cellFormat?.FormatType ?? CellFormat.General,
                 DecimalPlaces = (cellFormat as Activities.Business.NumberFormat)?.DecimalPlaces ?? 2,
                 UseSeparator = (cellFormat as Activities.Business.NumberFormat)?.UseThousandSeparator ?? false,
                 Currency = (cellFormat as Activities.Business.CurrencyFormat)?.Currency ?? "$",
                 CurrencySymbolAtTheEnd = (cellFormat as Activities.Business.CurrencyFormat)?.SetAtTheEnd ?? false,
-                DateFormat = (cellFormat as Activities.Business.DateFormat)?.Type ?? DateType.MonthDayYearSlash,
-                TimeFormat = (cellFormat as Activities.Business.TimeFormat)?.Type ?? TimeType.HourMinSec,
+                DateFormat = (cellFormat as Activities.Business.DateFormat)?.Type ?? DateType.Short,
+                TimeFormat = (cellFormat as Activities.Business.TimeFormat)?.Type ?? TimeType.HoursMinutesSeconds,
                 IsAMPM = (cellFormat as Activities.Business.TimeFormat)?.IsAMPM ?? false,
                 CustomFormat = cellFormat?.ToExcelString(Activities.Business.ExcelFormatParameters.DefaultParameters) ?? DefaultCustomFormat
             };

@@ -10,12 +10,12 @@ namespace UiPath.Excel.Activities.Design.Business
 {
     public partial class FormatRangeWizard
     {
-        public static readonly CellFormat[] SHOW_DECIMAL_OPTION = { CellFormat.NumberFormat, CellFormat.PercentageFormat, CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_CURRENCY_OPTION = { CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_SEPARATOR_OPTION = { CellFormat.NumberFormat, CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_DATE_OPTION = { CellFormat.DateFormat };
-        public static readonly CellFormat[] SHOW_TIME_OPTION = { CellFormat.TimeFormat };
-        public static readonly CellFormat[] SHOW_CUSTOM_OPTION = { CellFormat.CustomFormat };
+        public static readonly CellFormat[] SHOW_DECIMAL_OPTION = { CellFormat.Number, CellFormat.Percentage, CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_CURRENCY_OPTION = { CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_SEPARATOR_OPTION = { CellFormat.Number, CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_DATE_OPTION = { CellFormat.Date };
+        public static readonly CellFormat[] SHOW_TIME_OPTION = { CellFormat.Time };
+        public static readonly CellFormat[] SHOW_CUSTOM_OPTION = { CellFormat.Custom };
 
         public FormatOptionsViewModel FormatOptions { get; set; }
         public AlignmentOptionsViewModel AlignmentOptions { get; set; }

@@ -26,7 +26,7 @@ namespace UiPath.Excel.Activities.Design.Business
 
             // Fixed shows only the fixed-width options. Any other parsing type shows the delimited
             // options.
-            if (parsingType.Equals(TextToColumnsParsingType.Fixed))
+            if (parsingType.Equals(TextToColumnsParsingType.FixedWidth))
             {
                 DelimitedPanelOptions.Visibility = Visibility.Collapsed;
                 FixedWidthOptions.Visibility = Visibility.Visible;

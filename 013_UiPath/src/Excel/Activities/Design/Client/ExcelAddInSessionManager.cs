@@ -10,6 +10,9 @@ using UiPath.Excel.Activities.Design.Business.AddInCommunication;
 using UiPath.Excel.Activities.Design.Business.AddInContract;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Excel.Activities.Design.Services;
+using ExcelExpressionTool = UiPath.Excel.Activities.Design.Business.ExcelExpressionTool;
+using ExcelExpressionToolException = UiPath.Excel.Activities.Design.Business.ExcelExpressionToolException;
+using ExcelExpressionWrongSessionException = UiPath.Excel.Activities.Design.Business.ExcelExpressionWrongSessionException;
 
 namespace UiPath.Excel.Activities.Design.Client
 {

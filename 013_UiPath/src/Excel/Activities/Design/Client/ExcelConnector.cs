@@ -5,6 +5,7 @@ using UiPath.Excel.Activities.Design.Business;
 using UiPath.Excel.Activities.Design.Business.AddInCommunication;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Excel.Activities.Design.Services;
+using ExcelExpressionToolException = UiPath.Excel.Activities.Design.Business.ExcelExpressionToolException;
 using UiPath.Shared.Activities.Design.Utils;
 
 using UiPath.Excel;
@@ -118,7 +119,7 @@ namespace UiPath.Excel.Activities.Design.Client
                     UseFullPathToMatchWorkbook = false,          
                     AutoSave = false,               
                 };
-                return DesignTimeExcelWrapperFactory.Instance.AutoCompleteAttachOnly(arguments, new ExcelStartOptions {StartMethod = ExcelStartMethod.New});
+                return DesignTimeExcelWrapperFactory.Instance.AutoCompleteAttachOnly(arguments, new ExcelStartOptions {StartMethod = ExcelStartMethod.Automation});
             }
             catch (Exception ex)
             {
@@ -131,7 +132,7 @@ namespace UiPath.Excel.Activities.Design.Client
         {
             try
             {
-                return DesignTimeExcelWrapperFactory.Instance.OpenWorkbook(arguments, new ExcelStartOptions { StartMethod = ExcelStartMethod.New });
+                return DesignTimeExcelWrapperFactory.Instance.OpenWorkbook(arguments, new ExcelStartOptions { StartMethod = ExcelStartMethod.Automation });
             }
             catch (Exception ex)
             {

@@ -424,7 +424,7 @@ namespace UiPath.Excel.Activities.Design.Client
             headerRowAddress = rangeOperations.FindTableHeaderRowAddressFromSingleCell(range.Worksheet, range.Address, out writeAddress);
             if (headerRowAddress == null)
             {
-                headerRowAddress = rangeOperations.FindHeaderRowAddressFromSingleCell(range.Worksheet, range.Address, ref writeAddress);
+                headerRowAddress = rangeOperations.FindHeaderRowAddressFromSingleCell(range.Worksheet, range.Address, out writeAddress);
             }
 
 

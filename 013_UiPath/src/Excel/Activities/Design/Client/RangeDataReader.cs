@@ -96,7 +96,7 @@ internal class RangeDataReader : IRangeDataReader
         GenericDataReader dataExtractor;
         switch (options.ReadMode)
         {
-            case ReadRangeMode.ReadHeaders:
+            case ReadRangeMode.ReadHeader:
             case ReadRangeMode.ReadHeaderAndTypes:
                 dataExtractor = new HeaderOnlyDataReader(_settings);
                 break;

@@ -32,7 +32,7 @@ internal class RangeDataWriter : IRangeDataWriter
     public void WriteDataTable(IWorkbookQuickHandle workbookHandle, DataTable dataTable, string sheetName, string? localAddress, WriteDataTableMode mode)
     {
         var sheet = workbookHandle.Sheet[sheetName];
-        var range = localAddress is null ? sheet : sheet.Range[localAddress];
+        var range = (localAddress is null ? sheet as IReadWriteRangeRef : sheet.Range[localAddress])!;
 
         var workbook = range.AsInternal().Parent.GetWorkbook();
         var rangeInfo = range.GetExcelRangeInfo();
@@ -75,7 +75,7 @@ internal class RangeDataWriter : IRangeDataWriter
 
         // The data is tab-delimited regardless of the list separator; headers are included only in
         // WriteRangeAndHeaders mode.
-        var dataTableString = CSVHelper.WriteToString(dataTable, DelimitatorOptions.Tab, mode == PasteDataTableMode.WriteRangeAndHeaders, returnNullIfNoData: true);
+        var dataTableString = CSVHelper.WriteToString(dataTable, DelimitatorOptions.Tab, mode == PasteDataTableMode.WriteRangeAndHeaders, shouldQuote: false);
         DataObject obj = new DataObject();
         obj.SetData(DataFormats.UnicodeText, dataTableString);
         // copy: true keeps the clipboard data after this process exits.
@@ -84,7 +84,7 @@ internal class RangeDataWriter : IRangeDataWriter
         if (useHotkey)
             workbook.KeyboardPaste(rangeWrapper);
         else
-            workbook.PasteFromCliboard(rangeWrapper, UiPath.Excel.CopyPasteRangeOptions.Values, skipBlanks: true);
+            workbook.PasteFromCliboard(rangeWrapper, UiPath.Excel.CopyPasteRangeOptions.Values, rawPaste: false);
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
 
             if (session.ReadData)
             {
-                var addressParts = ExcelAddressParser.ParseRangeAddress(readRange.Address);
+                var addressParts = ExcelAddressParser.ParseRangeA1Address(readRange.Address);
                 // Single-row check: in "A5:D5" the first and last rows are both 5, so a header is
                 // looked for above it.
                 if (_settings.SearchHeaderForSingleRows && addressParts != null &&
@@ -65,7 +65,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                 {
                     sessionResult.SelectionData = ReadSingleRow(workbookHandle, readRange);
                 }
-                else if (_settings.EnableKeyValueRanges && readRange.AsInternal().RangeType != ExcelRangeType.SpreadSheet &&
+                else if (_settings.EnableKeyValueRanges && readRange.AsInternal().RangeType != ExcelRangeType.Sheet &&
                     addressParts?.GetNumberOfColumns() == 2)
                 {
                     sessionResult.SelectionData = ReadKeyValueRange(readRange);
@@ -74,7 +74,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                 {
                     // The general case reads with headers, so the first selected row supplies
                     // column names.
-                    var dataTable = readRange.ReadAsDataTable(true, true, ReadFormattingOptions.ValueFormatted);
+                    var dataTable = readRange.ReadAsDataTable(true, true, ReadFormattingOptions.DisplayValue);
                     sessionResult.SelectionData = dataTable;
                 }
             }
@@ -83,7 +83,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
 
         private DataTable ReadKeyValueRange(IReadRangeRef range)
         {
-            var data = range.ReadAsDataTable(false, false, ReadFormattingOptions.ValueFormatted);
+            var data = range.ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
             // Anything other than exactly two columns with data is returned unchanged, without
             // headers.
             if (data.Columns.Count != 2 || data.Rows.Count == 0)
@@ -127,7 +127,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
         {
             // Read without headers; generic column names are replaced below when a header row is
             // found.
-            var selectionData = range.ReadAsDataTable(false, false, ReadFormattingOptions.ValueFormatted);
+            var selectionData = range.ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
          
             var metadata = selectionData.GetExcelMetadata();
             if (metadata == null)
@@ -140,10 +140,10 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                 return selectionData;
             }
 
-            var headerAddress = range.AsInternal().Parent.GetWorkbook().RangeOperations.FindHeaderRowAddress(range.Worksheet, startAddress, _settings.NoColumnsToCheckForHeaderDetection);
+            var headerAddress = range.AsInternal().Parent.GetWorkbook().RangeOperations.FindHeaderRowAddress(range.Worksheet, startAddress);
             if (headerAddress != null)
             {
-                var headerData = workbookHandle.Sheet[range.Worksheet].Range[headerAddress].ReadAsDataTable(false, false, ReadFormattingOptions.ValueFormatted);
+                var headerData = workbookHandle.Sheet[range.Worksheet].Range[headerAddress].ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
                 // The header row must cover every selected column; otherwise the generic names
                 // stay.
                 if (headerData.Rows.Count >= 1 && headerData.Columns.Count >= selectionData.Columns.Count)
