@@ -149,6 +149,12 @@ namespace UiPath.Excel.Activities.Design.Business
         private void WriteActivityColumns(List<InArgument<string>> value) => _activityModelItem.Properties["Columns"].SetValue(value);
 
         /// <summary>
+        /// An editable item of the step's editing context that holds one column argument.
+        /// </summary>
+        private ModelItem CreateNewInArgumentActivityModelItem(InArgument<string> argument) =>
+            ModelFactory.CreateItem(_activityModelItem.GetEditingContext(), new InArgumentActivity { Argument = argument, CanBeRemoved = CanBeRemoved(argument) });
+
+        /// <summary>
         /// Holds one column argument and its CanBeRemoved flag. Execute does nothing.
         /// </summary>
         internal class InArgumentActivity : CodeActivity

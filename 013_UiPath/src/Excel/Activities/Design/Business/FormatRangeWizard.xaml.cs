@@ -1,4 +1,5 @@
 using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
@@ -29,6 +30,25 @@ namespace UiPath.Excel.Activities.Design.Business
         private readonly string _formatPropertyName;
         private readonly string _alignmentPropertyName;
         private readonly string _fontPropertyName;
+
+        /// <summary>
+        /// Edits the step's number format, alignment and font properties of the given names; they
+        /// are read, with the machine's fonts and the named colors, before the bindings are made.
+        /// </summary>
+        public FormatRangeWizard(ModelItem modelItem, string formatPropertyName, string alignmentPropertyName, string fontPropertyName)
+        {
+            ModelItem = modelItem;
+            Context = modelItem.GetEditingContext();
+            _formatPropertyName = formatPropertyName;
+            _alignmentPropertyName = alignmentPropertyName;
+            _fontPropertyName = fontPropertyName;
+            InitializeFormatFromProperty();
+            InitializeAlignmentFromProperty();
+            InitializeFontFromProperty();
+            InitializeSystemFonts();
+            InitializeSystemColors();
+            InitializeComponent();
+        }
 
         private void InitializeFormatFromProperty()
         {

@@ -1,4 +1,5 @@
 using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
 using System.Windows;
 using System.Windows.Input;
 using UiPath.Excel.Activities.Business;
@@ -17,6 +18,19 @@ namespace UiPath.Excel.Activities.Design.Business
 		public static readonly CellFormat[] SHOW_CUSTOM_OPTION;
 
 		private readonly string _propertyName;
+
+		/// <summary>
+		/// Edits the step's format property of the given name; the format is read before the
+		/// bindings are made.
+		/// </summary>
+		public FormatWizard(ModelItem modelItem, string propertyName)
+		{
+			ModelItem = modelItem;
+			Context = modelItem.GetEditingContext();
+			_propertyName = propertyName;
+			InitializeFormatFromProperty();
+			InitializeComponent();
+		}
 
 		private void InitializeFormatFromProperty()
 		{

@@ -54,7 +54,7 @@ internal class RangeDataWriter : IRangeDataWriter
         }
 
         if (append)
-            workbook.WorksheetOperations.AppendDataTable(dataTable, rangeInfo, appendHeaders: true); 
+            workbook.WorksheetOperations.AppendDataTable(dataTable, rangeInfo, excludeHeaders: false); 
         else
         {
             // The sheet is selected first because WriteRange takes only a local address.

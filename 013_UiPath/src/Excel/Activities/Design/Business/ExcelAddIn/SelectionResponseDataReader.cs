@@ -74,7 +74,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                 {
                     // The general case reads with headers, so the first selected row supplies
                     // column names.
-                    var dataTable = readRange.ReadAsDataTable(true, true, ReadFormattingOptions.DisplayValue);
+                    var dataTable = readRange.ReadAsDataTable(true, true, false, false, ReadFormattingOptions.DisplayValue);
                     sessionResult.SelectionData = dataTable;
                 }
             }
@@ -83,7 +83,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
 
         private DataTable ReadKeyValueRange(IReadRangeRef range)
         {
-            var data = range.ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
+            var data = range.ReadAsDataTable(false, false, false, false, ReadFormattingOptions.DisplayValue);
             // Anything other than exactly two columns with data is returned unchanged, without
             // headers.
             if (data.Columns.Count != 2 || data.Rows.Count == 0)
@@ -127,7 +127,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
         {
             // Read without headers; generic column names are replaced below when a header row is
             // found.
-            var selectionData = range.ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
+            var selectionData = range.ReadAsDataTable(false, false, false, false, ReadFormattingOptions.DisplayValue);
          
             var metadata = selectionData.GetExcelMetadata();
             if (metadata == null)
@@ -143,7 +143,7 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
             var headerAddress = range.AsInternal().Parent.GetWorkbook().RangeOperations.FindHeaderRowAddress(range.Worksheet, startAddress);
             if (headerAddress != null)
             {
-                var headerData = workbookHandle.Sheet[range.Worksheet].Range[headerAddress].ReadAsDataTable(false, false, ReadFormattingOptions.DisplayValue);
+                var headerData = workbookHandle.Sheet[range.Worksheet].Range[headerAddress].ReadAsDataTable(false, false, false, false, ReadFormattingOptions.DisplayValue);
                 // The header row must cover every selected column; otherwise the generic names
                 // stay.
                 if (headerData.Rows.Count >= 1 && headerData.Columns.Count >= selectionData.Columns.Count)

@@ -30,8 +30,8 @@ namespace UiPath.Excel.Activities.Design.Business.ProjectResources
             ConstructorName = nameof(WorkbookFile),
             ConstructorArgumentsMap = new[]
             {
-                new KeyValuePair<string, string>(nameof(WorkbookFile.WorkbookPath), "workbookPath"),
-                new KeyValuePair<string, string>(nameof(WorkbookFile.Password), "password")
+                new KeyValuePair<string, string>("WorkbookPath", "workbookPath"),
+                new KeyValuePair<string, string>("Password", "password")
             }
         };
 

@@ -14,6 +14,7 @@ using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 using UiPath.Activities.Presentation;
 using UiPath.Excel.Activities.Business;
 using UiPath.Excel.Activities.Design.PackageServices.ProjectResources;
+using ValidationError = UiPath.Excel.Activities.Design.PackageServices.ProjectResources.ValidationError;
 using UiPath.Excel.Activities.Design.Properties;
 using UiPath.Shared.Activities.Design;
 
