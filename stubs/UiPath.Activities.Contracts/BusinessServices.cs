@@ -166,7 +166,9 @@ namespace UiPath.Activities.Contracts.CommonScenarios
     public enum ActivityContextType
     {
         Design,
-        Execution
+        Execution,
+        /// <summary>The studio asks for the variables that the activity offers the activities inside it.</summary>
+        Variable
     }
 
     /// <summary>An argument that an activity exposes to the activities inside it.</summary>
@@ -178,6 +180,12 @@ namespace UiPath.Activities.Contracts.CommonScenarios
             PropertyPath = propertyPath;
             Type = type;
             TypeMetadata = typeMetadata;
+        }
+
+        /// <summary>An argument whose type the studio reads from the type metadata (a type name) instead.</summary>
+        public ContextArgument(string argumentName, string propertyPath, string typeMetadata)
+            : this(argumentName, propertyPath, null, typeMetadata)
+        {
         }
 
         public string ArgumentName { get; }
@@ -242,5 +250,17 @@ namespace UiPath.Activities.Contracts.CommonScenarios
             IsSupported(activity) ? GetActivityArguments(contextType) : Enumerable.Empty<ContextArgument>();
 
         protected abstract IEnumerable<ContextArgument> GetActivityArguments(ActivityContextType contextType);
+    }
+}
+
+namespace UiPath.Activities.Contracts
+{
+    /// <summary>
+    /// The features that the studio offers business packages, asked by name. The studio isn't here, so no
+    /// feature is offered.
+    /// </summary>
+    public static class BusinessPackageFeatures
+    {
+        public static bool HasFeature(string feature) => false;
     }
 }
