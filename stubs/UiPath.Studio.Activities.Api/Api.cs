@@ -70,6 +70,10 @@ namespace UiPath.Studio.Activities.Api
 
             /// <summary>The host's expression tokenizer (feature ExpressionServiceV1, part 013); null when it has none.</summary>
             public Expressions.IExpressionService ExpressionService => api as Expressions.IExpressionService;
+
+            /// <summary>Where a package says which activities go in a scope (feature ScopedActivitiesV1, part 013); null
+            /// when the host has none.</summary>
+            public IScopedActivitiesService ScopedActivitiesService => api as IScopedActivitiesService;
         }
 
         /// <summary>The open project's target framework; null when the host doesn't say.</summary>
@@ -85,6 +89,12 @@ namespace UiPath.Studio.Activities.Api
     /// name, as each host version offers its own.</summary>
     public interface IExtensionsInstallerService
     {
+    }
+
+    /// <summary>The activities that the studio offers inside a scope activity (its toolbox while the scope is selected).</summary>
+    public interface IScopedActivitiesService
+    {
+        void SetScopedActivities(Type scopeType, IEnumerable<Type> activityTypes);
     }
 
     /// <summary>A project properties service that knows the project's target framework ("Windows", "Portable", ...).</summary>

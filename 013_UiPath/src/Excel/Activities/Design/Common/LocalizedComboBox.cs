@@ -13,13 +13,13 @@ namespace UiPath.Excel.Activities.Design.Common
         /// T is a struct so it can be used as the enum type for the localized lookup; every value
         /// of it is listed.
         /// </summary>
-        internal static void SetDescriptions<T>(this Selector selector) where T : struct
+        internal static void SetDescriptions<T>(Selector selector) where T : struct
         {
             List<LocalizedEnum> textQualifierDescriptions = LocalizedEnum<T>.GetLocalizedValues();
             SetItems(selector, textQualifierDescriptions);
         }
 
-        internal static void SetDescriptions<T>(this Selector selector, IEnumerable<T> values) where T : struct
+        internal static void SetDescriptions<T>(Selector selector, IEnumerable<T> values) where T : struct
         {
             List<LocalizedEnum> textQualifierDescriptions = LocalizedEnum<T>.GetLocalizedValues(values);
             SetItems(selector, textQualifierDescriptions);
@@ -48,5 +48,15 @@ namespace UiPath.Excel.Activities.Design.Common
                 }
             }
         }
+    }
+
+    /// <summary>The same as <see cref="LocalizedComboBox"/>'s, called on the combo box.</summary>
+    internal static class LocalizedComboBoxExtensions
+    {
+        internal static void SetDescriptions<T>(this Selector selector) where T : struct =>
+            LocalizedComboBox.SetDescriptions<T>(selector);
+
+        internal static void SetDescriptions<T>(this Selector selector, IEnumerable<T> values) where T : struct =>
+            LocalizedComboBox.SetDescriptions(selector, values);
     }
 }

@@ -549,6 +549,9 @@ namespace UiPath.Excel.Activities.Design.Properties
         public static string Settings_LaunchExcel_Method => ResourceManager.GetString("Settings_LaunchExcel_Method", resourceCulture);
         public static string Settings_LaunchExcel_Timeout => ResourceManager.GetString("Settings_LaunchExcel_Timeout", resourceCulture);
         public static string Settings_LaunchExcel_Title => ResourceManager.GetString("Settings_LaunchExcel_Title", resourceCulture);
+        public static string Settings_ModernBehavior_Title => ResourceManager.GetString("Settings_ModernBehavior_Title", resourceCulture);
+        public static string Settings_ModernBehavior_Description => ResourceManager.GetString("Settings_ModernBehavior_Description", resourceCulture);
+        public static string Settings_ModernBehavior_ShowModernActivities => ResourceManager.GetString("Settings_ModernBehavior_ShowModernActivities", resourceCulture);
         public static string SheetLabel => ResourceManager.GetString("SheetLabel", resourceCulture);
         public static string SheetNameDescription => ResourceManager.GetString("SheetNameDescription", resourceCulture);
         public static string SheetPlaceholder => ResourceManager.GetString("SheetPlaceholder", resourceCulture);

@@ -2,8 +2,9 @@ using System.Activities;
 using System.Activities.Expressions;
 using System.Activities.Presentation.Model;
 using Microsoft.VisualBasic.Activities;
+using UiPath.Shared.Activities.Design.Extensions;
 
-namespace UiPath.Shared.Activities.Design.Extensions
+namespace UiPath.Shared.Activities.Design
 {
     internal static class ModelItemExtensions
     {
