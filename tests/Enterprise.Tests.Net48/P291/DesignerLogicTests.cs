@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using P013::UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewModels.Common;
+using P013::UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewModels.IntelligentClassifier;
 using P013::UiPath.IntelligentOCR.Activities.Design.DocumentClassification.ViewModels.KeywordEditor;
 using P013::UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureExtractors.ViewModels.Aliases;
 using P013::UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureRegexes.Builder;
@@ -15,6 +16,7 @@ using P013::UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.Configure
 using P013::UiPath.IntelligentOCR.Activities.Design.Utils;
 using P013::UiPath.Shared.Activities.Design.Services;
 using P084::UiPath.TorvaVio.DocumentClassification.Learning.KeywordLearning;
+using P084::UiPath.TorvaVio.DocumentClassification.Learning.KeywordVectorLearning;
 using P084::UiPath.TorvaVio.Data.Taxonomy;
 using Xunit;
 
@@ -169,6 +171,36 @@ namespace Enterprise.Tests.P291
             Assert.Equal(5, enums.ParseExpression(typeof(DayOfWeek), " dayofweek.FRIDAY "));
             Assert.Null(enums.ParseExpression(typeof(DayOfWeek), "Friday"));
             Assert.Null(enums.ParseExpression(typeof(DayOfWeek), "DayOfWeek.Holiday"));
+        }
+
+        private static AggregateDocumentKeywordVector Vector(string id, int documents, params string[] termsByScore)
+        {
+            var terms = termsByScore.Select((term, i) => new TermWithScore(term, (double)(termsByScore.Length - i), new DateTime(2024, 5, 1))).Reverse().ToImmutableArray();
+            return new AggregateDocumentKeywordVector(id, documents, terms, new KeywordVector(id, documents, terms.Reverse().Take(60).ToImmutableArray()), 1000, documents,
+                ImmutableArray<DocumentKeywordVector>.Empty);
+        }
+
+        [Fact]
+        public void The_intelligent_classifier_shows_a_types_training_by_score_and_keeps_it_unsaved_until_committed()
+        {
+            var selected = 0;
+            var invoice = new DocumentTypeViewModel(Type("invoice", "Invoice"), null, _ => { }, () => selected++);
+            Assert.False(invoice.HasBeenTrained);
+            Assert.False(invoice.IsDirty);
+
+            var words = Enumerable.Range(0, 70).Select(i => "w" + i).ToArray();
+            invoice.UpdateWithTraining(Vector("invoice", 3, words));
+
+            Assert.True(invoice.IsDirty);
+            Assert.Equal(3, invoice.TrainedFileCount);
+            Assert.Equal(words, invoice.WordVector.ToArray());
+            Assert.Equal(words.Take(50), invoice.FirstPageWordVector.ToArray());
+            Assert.Equal("60 words", invoice.VectorWordCountText);
+            invoice.CommitChanges();
+            Assert.False(invoice.IsDirty);
+
+            var orphan = new DocumentTypeViewModel(null, Vector("memo", 1, "memo"), _ => { }, () => { });
+            Assert.Equal(("memo", "memo", true), (orphan.DocumentTypeId, orphan.DocumentDisplayName, orphan.MissingFromTaxonomy));
         }
     }
 }
