@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using UiPath.IntelligentOCR.Activities.Design.DocumentExtraction;
 using UiPath.IntelligentOCR.Activities.Properties;
 using UiPath.TorvaVio.PositionBasedExtraction.Storage;
+using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Views;
 using UiPath.TorvaVio.WPF;
 using UiPath.TorvaVio.WPF.Dialog;
 

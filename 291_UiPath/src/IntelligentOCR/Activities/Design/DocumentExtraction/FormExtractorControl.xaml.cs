@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using UiPath.TorvaVio.PositionBasedExtraction.Storage;
+using UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Views;
 using UiPath.TorvaVio.WPF;
 using UiPath.TorvaVio.WPF.Dialog;
 using UiPath.IntelligentOCR.Activities.Properties;
