@@ -1,6 +1,6 @@
 // Stand-in for the studio's business-package contracts of the activities contracts package (not served
 // here): the services that an activity package hands to the studio (auto-complete options, injected
-// actions, package categories, scope contexts). Written from the activity packages' callers only; the
+// actions, package categories, scope contexts, hosted expression tools). Written from the activity packages' callers only; the
 // studio calls them, so nothing here runs them.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,9 @@ namespace UiPath.Activities.Contracts.Services
         public string IconBrushUri { get; set; }
         public bool IsAbsolute { get; set; }
         public IEnumerable<AutoCompleteOption> Children { get; set; }
+
+        /// <summary>The tool that the studio hosts when the option is picked (the user builds the expression there).</summary>
+        public HostedExpressionTool Tool { get; set; }
 
         /// <summary>The options that picking this one also sets, by the property that each goes into.</summary>
         public Dictionary<string, AutoCompleteOption> AssociatedOptions { get; } = new Dictionary<string, AutoCompleteOption>();
@@ -94,6 +97,22 @@ namespace UiPath.Activities.Contracts.Services
         }
     }
 
+    /// <summary>
+    /// A tool that the studio hosts in its own window while an expression is built: it shows Content under
+    /// Title, is handed the earlier result's data to restore, and gives its result ("Expression", or
+    /// "ErrorMessage") when the user confirms.
+    /// </summary>
+    public abstract class HostedExpressionTool
+    {
+        public abstract string Title { get; }
+        public abstract string IconBrushUri { get; set; }
+        public abstract object Content { get; }
+
+        public abstract void Initialize(Dictionary<string, object> data);
+
+        public abstract Dictionary<string, object> GetResult();
+    }
+
     /// <summary>An action that the studio shows beside a property (such as opening the file).</summary>
     public abstract class InjectedAction
     {
@@ -150,7 +169,9 @@ namespace UiPath.Activities.Contracts.CommonScenarios
     public enum ActivityContextType
     {
         Design,
-        Execution
+        Execution,
+        /// <summary>The studio asks for the variables that the activity offers the activities inside it.</summary>
+        Variable
     }
 
     /// <summary>An argument that an activity exposes to the activities inside it.</summary>
@@ -162,6 +183,12 @@ namespace UiPath.Activities.Contracts.CommonScenarios
             PropertyPath = propertyPath;
             Type = type;
             TypeMetadata = typeMetadata;
+        }
+
+        /// <summary>An argument whose type the studio reads from the type metadata (a type name) instead.</summary>
+        public ContextArgument(string argumentName, string propertyPath, string typeMetadata)
+            : this(argumentName, propertyPath, null, typeMetadata)
+        {
         }
 
         public string ArgumentName { get; }
@@ -226,5 +253,17 @@ namespace UiPath.Activities.Contracts.CommonScenarios
             IsSupported(activity) ? GetActivityArguments(contextType) : Enumerable.Empty<ContextArgument>();
 
         protected abstract IEnumerable<ContextArgument> GetActivityArguments(ActivityContextType contextType);
+    }
+}
+
+namespace UiPath.Activities.Contracts
+{
+    /// <summary>
+    /// The features that the studio offers business packages, asked by name. The studio isn't here, so no
+    /// feature is offered.
+    /// </summary>
+    public static class BusinessPackageFeatures
+    {
+        public static bool HasFeature(string feature) => false;
     }
 }

@@ -1,4 +1,5 @@
 using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
@@ -10,12 +11,12 @@ namespace UiPath.Excel.Activities.Design.Business
 {
     public partial class FormatRangeWizard
     {
-        public static readonly CellFormat[] SHOW_DECIMAL_OPTION = { CellFormat.NumberFormat, CellFormat.PercentageFormat, CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_CURRENCY_OPTION = { CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_SEPARATOR_OPTION = { CellFormat.NumberFormat, CellFormat.CurrencyFormat };
-        public static readonly CellFormat[] SHOW_DATE_OPTION = { CellFormat.DateFormat };
-        public static readonly CellFormat[] SHOW_TIME_OPTION = { CellFormat.TimeFormat };
-        public static readonly CellFormat[] SHOW_CUSTOM_OPTION = { CellFormat.CustomFormat };
+        public static readonly CellFormat[] SHOW_DECIMAL_OPTION = { CellFormat.Number, CellFormat.Percentage, CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_CURRENCY_OPTION = { CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_SEPARATOR_OPTION = { CellFormat.Number, CellFormat.Currency };
+        public static readonly CellFormat[] SHOW_DATE_OPTION = { CellFormat.Date };
+        public static readonly CellFormat[] SHOW_TIME_OPTION = { CellFormat.Time };
+        public static readonly CellFormat[] SHOW_CUSTOM_OPTION = { CellFormat.Custom };
 
         public FormatOptionsViewModel FormatOptions { get; set; }
         public AlignmentOptionsViewModel AlignmentOptions { get; set; }
@@ -29,6 +30,25 @@ namespace UiPath.Excel.Activities.Design.Business
         private readonly string _formatPropertyName;
         private readonly string _alignmentPropertyName;
         private readonly string _fontPropertyName;
+
+        /// <summary>
+        /// Edits the step's number format, alignment and font properties of the given names; they
+        /// are read, with the machine's fonts and the named colors, before the bindings are made.
+        /// </summary>
+        public FormatRangeWizard(ModelItem modelItem, string formatPropertyName, string alignmentPropertyName, string fontPropertyName)
+        {
+            ModelItem = modelItem;
+            Context = modelItem.GetEditingContext();
+            _formatPropertyName = formatPropertyName;
+            _alignmentPropertyName = alignmentPropertyName;
+            _fontPropertyName = fontPropertyName;
+            InitializeFormatFromProperty();
+            InitializeAlignmentFromProperty();
+            InitializeFontFromProperty();
+            InitializeSystemFonts();
+            InitializeSystemColors();
+            InitializeComponent();
+        }
 
         private void InitializeFormatFromProperty()
         {

@@ -49,4 +49,14 @@ namespace UiPath.Excel.Activities.Design.Common
             }
         }
     }
+
+    /// <summary>The same as <see cref="LocalizedComboBox"/>'s, called on the combo box.</summary>
+    internal static class LocalizedComboBoxExtensions
+    {
+        internal static void SetDescriptions<T>(this Selector selector) where T : struct =>
+            LocalizedComboBox.SetDescriptions<T>(selector);
+
+        internal static void SetDescriptions<T>(this Selector selector, IEnumerable<T> values) where T : struct =>
+            LocalizedComboBox.SetDescriptions(selector, values);
+    }
 }
