@@ -60,6 +60,9 @@ namespace UiPath.UIAutomationNext.Contracts
 
         IUiNodeX GetFocusedNode();
 
+        /// <summary>The window of the given handle, as a node.</summary>
+        IUiNodeX GetFromWindowHandle(int windowHandle);
+
         IUiNodeX GetFrameParent(IUiNodeX node);
 
         double GetMonitorDpi(IUiNodeX node);
@@ -117,6 +120,9 @@ namespace UiPath.UIAutomationNext.Contracts
         Task<T> GetAttributeAsync<T>(IUiNodeX node, UiNodeAttribute attribute);
 
         Task<object> GetAttributeAsync(IUiNodeX node, string attributeName, bool throwOnError, TimeoutToken timeoutToken);
+
+        /// <summary>The node's value of the attribute (a window's handle, say), as T.</summary>
+        Task<T> GetValueAsync<T>(IUiNodeX node, UiNodeAttribute attribute);
 
         Task<string> GetBrowserInnerTextAsync(IUiNodeX node, CancellationToken token);
 

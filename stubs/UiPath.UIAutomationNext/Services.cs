@@ -103,6 +103,12 @@ namespace UiPath.UIAutomationNext.Contracts
         string GetFileNameSafe(string path);
 
         bool TryReadAllText(string path, out string text);
+
+        /// <summary>
+        /// A path in the temporary folder, the name made from the format ({0} filled in by the service); with
+        /// deleteExisting, a file already there is deleted first.
+        /// </summary>
+        string GetTempFileName(string fileNameFormat, bool deleteExisting);
     }
 
     /// <summary>Images: loading, cropping, encoding.</summary>

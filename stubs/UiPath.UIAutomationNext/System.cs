@@ -40,6 +40,10 @@ namespace System
             }
         }
 
+        /// <summary>The same over a collection that is not generic (a table's columns, say), its items taken as T.</summary>
+        public static void ForEachWithIndex<T>(this IEnumerable source, Action<T, int> action) =>
+            source?.Cast<T>().ForEachWithIndex(action);
+
         public static bool AllWithIndex<T>(this IEnumerable<T> source, Func<T, int, bool> predicate) =>
             (source ?? Enumerable.Empty<T>()).Select((item, index) => predicate(item, index)).All(result => result);
 

@@ -145,6 +145,7 @@ namespace UiPath.UIAutomationNext.Models
         public static readonly UiNodeAttribute HtmlVisibleInnerText = new UiNodeAttribute("visibleinnertext");
         public static readonly UiNodeAttribute InnerText = new UiNodeAttribute("innertext");
         public static readonly UiNodeAttribute Name = new UiNodeAttribute("name");
+        public static readonly UiNodeAttribute ProcessId = new UiNodeAttribute("pid");
         public static readonly UiNodeAttribute SAPWebCellColumn = new UiNodeAttribute("sapwebcellcolumn");
         public static readonly UiNodeAttribute SAPWebCellRow = new UiNodeAttribute("sapwebcellrow");
         public static readonly UiNodeAttribute SAPWebColumnTooltip = new UiNodeAttribute("sapwebcolumntooltip");

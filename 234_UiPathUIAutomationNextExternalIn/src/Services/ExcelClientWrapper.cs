@@ -93,7 +93,7 @@ namespace UiPath.UIAutomationNext.ExternalIntegrations.Services
                     toWrite.WindowHandle,
                     toWrite.DataTable,
                     toWrite.WriteAddress ?? toWrite.SelectionAddress,
-                    append ? PasteDataTableMode.ModifyGrowLeftEdge : PasteDataTableMode.Replace);
+                    append ? PasteDataTableMode.WriteRange : PasteDataTableMode.WriteRangeAndHeaders);
 
                 return true;
             }
@@ -121,7 +121,7 @@ namespace UiPath.UIAutomationNext.ExternalIntegrations.Services
                 WindowHwnd = windowHandle,
                 SheetName = rangeAddress.SheetName,
                 LocalAddress = rangeAddress.Address,
-                ReadMode = readTableData ? ReadRangeMode.DataTable : ReadRangeMode.CurrentRegion,
+                ReadMode = readTableData ? ReadRangeMode.ReadHeaderAndData : ReadRangeMode.ReadHeaderAndTypes,
                 IsR1C1Address = false
             };
 
@@ -178,7 +178,7 @@ namespace UiPath.UIAutomationNext.ExternalIntegrations.Services
             {
                 SheetName = range?.SheetName,
                 LocalAddress = range?.Address,
-                ReadMode = ReadRangeMode.DataTable,
+                ReadMode = ReadRangeMode.ReadHeaderAndData,
                 IsR1C1Address = false
             };
 

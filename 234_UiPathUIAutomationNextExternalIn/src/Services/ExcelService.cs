@@ -91,7 +91,7 @@ internal class ExcelService : IExcelService
             }
 
             using var wrapper = _excelBuilder.Create();
-            var tableInfo = wrapper.GetDataTableBySelection(node, rangeAddress, operation == Operation.Read);
+            var tableInfo = wrapper.GetDataTableBySelection(node, rangeAddress, operation == Operation.Copy);
 
             if (tableInfo == null || tableInfo.DataTable?.Columns.Count > 200)
             {

@@ -135,6 +135,12 @@ internal enum DetectionType
 
     Manual,
     Auto,
+
+    /// <summary>
+    /// The selection in an open Word document or PowerPoint slide (the office integrations).
+    /// </summary>
+    WordDocument,
+    PowerPointDocument,
 }
 
 /// <summary>

@@ -9,5 +9,10 @@ namespace UiPath.Semantic.Activities.Exceptions
             : base(message)
         {
         }
+
+        public SemaException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

@@ -119,6 +119,31 @@ internal static class DataTableExtensions
         return dataTable;
     }
 
+    /// <summary>
+    /// The first row's cells as column names (a document's table has its header in its first row);
+    /// blank ones get a "Column (n)" name.
+    /// </summary>
+    internal static List<string> GetFirstRowAsColumnNames(this DataTable dataTable)
+    {
+        var names = dataTable.Rows[0].ItemArray.Select(cell => cell?.ToString().Trim()).ToArray();
+        Enumerable.Range(0, names.Length).ToArray().EnsureNonEmptyColumnName(i => names[i], (i, name) => names[i] = name);
+        return names.ToList();
+    }
+
+    /// <summary>
+    /// A copy of the table whose first row holds the column names, followed by its rows: the form a
+    /// table takes in a document, which has no separate header.
+    /// </summary>
+    internal static DataTable UseColumnNamesAsFirstRow(this DataTable dataTable)
+    {
+        var result = new DataTable(dataTable.TableName);
+        var columnNames = dataTable.Columns.OfType<DataColumn>().Select(c => c.ColumnName).ToArray();
+        columnNames.ForEach(name => result.Columns.Add(name, typeof(object)));
+        result.Rows.Add(columnNames.Cast<object>().ToArray());
+        dataTable.Rows.OfType<DataRow>().ForEach(row => result.Rows.Add(row.ItemArray));
+        return result;
+    }
+
     internal static void CreateColumns(this DataTable dataTable, IEnumerable<string> headers)
     {
         foreach (var header in headers)

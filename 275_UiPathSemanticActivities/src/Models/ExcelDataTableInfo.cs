@@ -19,4 +19,9 @@ internal class ExcelDataTableInfo : IDataTableDetectionData
     public string WriteAddress { get; set; }
 
     public DataTable DataTable { get; set; }
+
+    /// <summary>
+    /// The cell type of each column, by column name (null where the spreadsheet gave none).
+    /// </summary>
+    public Dictionary<string, DataTableCellTypeInfo> CellTypes { get; set; }
 }
