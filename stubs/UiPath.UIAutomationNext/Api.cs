@@ -8,19 +8,22 @@ namespace UiPath.UIAutomationNext.API.Enums
         Element
     }
 
-    /// <summary>The outcome of finding the focused or indicated UI element.</summary>
-    public enum SelectionResultCode
-    {
-        Success,
-        TargetFound,
-        Exception
-    }
-
     /// <summary>Whether a paste shows the mapper window first, or maps straight away.</summary>
     public enum PasteOperationMapperBehavior
     {
         Default,
         Always,
         SkipMapping
+    }
+}
+
+namespace UiPath.UIAutomationNext.Enums
+{
+    /// <summary>The outcome of finding the focused or indicated UI element.</summary>
+    public enum SelectionResultCode
+    {
+        Success,
+        TargetFound,
+        Exception
     }
 }

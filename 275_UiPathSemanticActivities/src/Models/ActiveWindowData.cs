@@ -1,5 +1,6 @@
 using UiPath.UIAutomationNext.API.Enums;
 using UiPath.UIAutomationNext.Contracts;
+using UiPath.UIAutomationNext.Enums;
 
 namespace UiPath.Semantic.Activities.Models;
 

@@ -14,7 +14,7 @@ internal class ExecutionCallbackNoImpl : IExecutionCallback
     /// </summary>
     public static IExecutionCallback Instance { get; } = new ExecutionCallbackNoImpl();
 
-    public void NotifyExecutionBlocked(bool isBlocked) { }
+    public void NotifyExecutionBlocked(BlockReason blockReason) { }
 
     public void NotifyRecovery(bool isRecovering) { }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
@@ -76,7 +77,7 @@ namespace UiPath.Semantic.Activities.Services
                 var arguments = ev.GetTriggerArguments<TabDialogOpeningArgs>();
 
                 // Callbacks run on the monitor's event thread, not the caller's.
-                request.Callback.NotifyExecutionBlocked(true);
+                request.Callback.NotifyExecutionBlocked(BlockReason.BrowserDialog);
             };
             
             _monitors.Add(monitor);
@@ -96,7 +97,7 @@ namespace UiPath.Semantic.Activities.Services
                 _logger.Info.Write("Received TabDialogClosed event!");
                 var arguments = ev.GetTriggerArguments<TabDialogClosedArgs>();
                 
-                request.Callback.NotifyExecutionBlocked(false);
+                request.Callback.NotifyExecutionBlocked(BlockReason.None);
             };
             
             _monitors.Add(monitor);

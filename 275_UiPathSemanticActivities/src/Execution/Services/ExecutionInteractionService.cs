@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Execution.Services.Contracts;
 using UiPath.Semantic.Activities.Models;
@@ -86,7 +87,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
                         if (!hasDetectedPopup)
                         {
                             perfLogger.Info?.Write("Found pop-up");
-                            context.Callback.NotifyExecutionBlocked(true);
+                            context.Callback.NotifyExecutionBlocked(BlockReason.Popup);
                         }
 
                         hasDetectedPopup = true;
@@ -111,7 +112,7 @@ namespace UiPath.Semantic.Activities.Execution.Services
             // paired; focus is cleared only after a pop-up was seen.
             if (hasDetectedPopup)
             {
-                context.Callback.NotifyExecutionBlocked(false);
+                context.Callback.NotifyExecutionBlocked(BlockReason.None);
                 await _executionActionService.TryClearFocusAsync(context, token);
             }
 

@@ -15,8 +15,8 @@ internal interface IExecutionCallback
     /// Called when the current execution blocked status changes. 
     /// An execution is considered blocked when it requires user input to continue executing (such as english values, def modification, etc.)
     /// </summary>
-    /// <param name="isBlocked">True if the execution is currently blocked, false otherwise.</param>
-    void NotifyExecutionBlocked(bool isBlocked);
+    /// <param name="blockReason">Why the execution is blocked now; None once it is no longer blocked.</param>
+    void NotifyExecutionBlocked(BlockReason blockReason);
 
     /// <summary>
     /// Called when the current execution recovering status changes.
