@@ -27,3 +27,15 @@ namespace UiPath.UIAutomationNext.Enums
         Exception
     }
 }
+
+namespace UiPath.UIAutomationNext.API.Enums
+{
+    /// <summary>The kind of file a payload was read from.</summary>
+    public enum FileType
+    {
+        Pdf,
+        Image,
+        Doc,
+        Office
+    }
+}
