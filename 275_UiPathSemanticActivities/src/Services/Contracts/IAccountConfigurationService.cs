@@ -1,0 +1,11 @@
+namespace UiPath.Semantic.Activities.Services.Contracts;
+
+/// <summary>
+/// The settings of the signed-in user's account that the program shows and changes: the marketing consent.
+/// </summary>
+internal interface IAccountConfigurationService
+{
+    Task<bool> GetMarketingConsentAsync();
+
+    Task SetMarketingConsentAsync(bool consent);
+}
