@@ -1,6 +1,7 @@
 using System.Drawing;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Services;
+using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
 
@@ -13,7 +14,7 @@ internal class ExecuteSchemaRequest
     public IUiNodeX TargetApp { get; set; }
     public Rectangle ImageArea { get; set; }
     public NBrowserType BrowserType { get; set; }
-    public BrowserDebuggerScope DebuggerScope { get; set; }
+    public IBrowserDebuggerScope DebuggerScope { get; set; }
     public IExecutionCallback Callback { get; set; }
     /// <summary>
     /// Any browser type other than None means a browser target.

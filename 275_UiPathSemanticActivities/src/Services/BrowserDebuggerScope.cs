@@ -12,7 +12,7 @@ namespace UiPath.Semantic.Activities.Services
     /// Attaches the browser debugger to one node for the scope's lifetime; Dispose detaches it. A
     /// scope is single-use: a second attach throws.
     /// </summary>
-    internal class BrowserDebuggerScope: IDisposable
+    internal class BrowserDebuggerScope : IBrowserDebuggerScope
     {
         private const string ChromeDebuggerBannerSelector = "<ctrl name='Infobar' role='dialog' text='&quot;UiPath Web Automatio*' />";
         private const string EdgeDebuggerBannerSelector = "<ctrl name='Infobar Container' role='grouping' /><ctrl name='Infobar: &quot;UiPath Web Automation*' role='dialog' />";
