@@ -42,7 +42,7 @@ namespace UiPath.UIAutomationNext.Enums
     public enum SpecialKey { Enter, Tab, Esc, Del, Back, Home, End, UpArrow, DownArrow, LeftArrow, RightArrow, PageUp, PageDown }
 
     /// <summary>Events of the browser that can be watched.</summary>
-    public enum NNativeEventType { TabDialogOpening, TabDialogClosed }
+    public enum NNativeEventType { TabDialogOpening, TabDialogClosed, WindowActivation, WindowForegroundGaining, WindowForegroundWaiting, WindowMinimize, WebTabActivationAlt }
 
     /// <summary>The kind of a control that the computer-vision server found.</summary>
     public enum CVControlType { Unknown, Button, CheckBox, RadioButton, InputBox, DropDown, Text, Icon }

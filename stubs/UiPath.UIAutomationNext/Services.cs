@@ -176,4 +176,19 @@ namespace UiPath.UIAutomationNext.Triggers
 
 namespace UiPath.UIAutomationNext.Activities.Triggers
 {
+    /// <summary>The arguments of a native trigger event.</summary>
+    public class NativeTriggerBaseArgs
+    {
+    }
+
+    /// <summary>A window event: the window's handle.</summary>
+    public class HwndArgs : NativeTriggerBaseArgs
+    {
+        public System.IntPtr Hwnd { get; set; }
+    }
+
+    /// <summary>A browser tab became the active one.</summary>
+    public class TabActivatedArgs : NativeTriggerBaseArgs
+    {
+    }
 }
