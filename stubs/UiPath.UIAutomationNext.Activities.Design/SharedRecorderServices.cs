@@ -6,6 +6,8 @@ using System.Drawing;
 
 namespace UiPath.Shared.Recorder.Services.Contracts
 {
+    using UiPath.Shared.Recorder.Contracts;
+
     /// <summary>The window styles that the recorder's helper windows use.</summary>
     public interface IWin32Service
     {
@@ -31,16 +33,6 @@ namespace UiPath.Shared.Recorder.Services.Contracts
         PerMonitorAwareV2
     }
 
-    /// <summary>One screen: its working area in system-aware and per-monitor-aware pixels, and its scale.</summary>
-    public interface IScreenInfo
-    {
-        Rectangle SystemAwareWorkingArea { get; }
-
-        Rectangle PerMonitorAwareWorkingArea { get; }
-
-        double DpiFactor { get; }
-    }
-
     /// <summary>The screens and their DPI.</summary>
     public interface IUiDpiService
     {
@@ -57,5 +49,20 @@ namespace UiPath.Shared.Recorder.Services.Contracts
     {
         /// <summary>The location nearest to the wanted one at which the window area lies wholly inside the bounds.</summary>
         Point GetWindowPositionInScreenBounds(Rectangle screenBounds, Point location, Rectangle windowArea);
+    }
+}
+
+namespace UiPath.Shared.Recorder.Contracts
+{
+    using System.Drawing;
+
+    /// <summary>One screen: its working area in system-aware and per-monitor-aware pixels, and its scale.</summary>
+    public interface IScreenInfo
+    {
+        Rectangle SystemAwareWorkingArea { get; }
+
+        Rectangle PerMonitorAwareWorkingArea { get; }
+
+        double DpiFactor { get; }
     }
 }

@@ -39,11 +39,3 @@ namespace UiPath.UIAutomationNext.API.Enums
         Office
     }
 }
-
-namespace UiPath.UIAutomationNext.API.Models
-{
-    /// <summary>Something told of window or browser tab activations; the kinds of listener derive from it.</summary>
-    public interface IActiveWindowCoreListener
-    {
-    }
-}
