@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace UiPath.UIAutomationNext.Activities.Design.ViewModels
 {
-    public abstract class BaseViewModel : INotifyPropertyChanged, IDisposable
+    public abstract class BaseViewModel : UiPath.Shared.Activities.Design.ViewModels.Contracts.IBaseViewModel, IDisposable
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -29,5 +29,13 @@ namespace UiPath.UIAutomationNext.Activities.Design.ViewModels
         protected virtual void OnDispose()
         {
         }
+    }
+}
+
+namespace UiPath.Shared.Activities.Design.ViewModels.Contracts
+{
+    /// <summary>The contract of the designer view models: they tell of their property changes.</summary>
+    public interface IBaseViewModel : INotifyPropertyChanged
+    {
     }
 }
