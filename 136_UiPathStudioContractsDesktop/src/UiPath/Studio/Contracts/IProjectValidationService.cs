@@ -76,6 +76,9 @@ namespace UiPath.Studio.Contracts
         public string Description { get; }
 
         public string File { get; }
+
+        /// <summary>How severe the error is; a workflow validation warning stays a warning.</summary>
+        public System.Diagnostics.TraceLevel Level { get; set; } = System.Diagnostics.TraceLevel.Error;
     }
 
     public enum ValidationOperationStatus

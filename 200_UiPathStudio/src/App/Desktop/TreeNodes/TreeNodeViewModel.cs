@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Media;
 using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
 
@@ -35,6 +37,18 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
             Icon = icon;
         }
+
+        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key (<see cref="GetIcon(string)"/>).</param>
+        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, object icon = null, IResourceIconsService resourceIconsService = null)
+            : this(parent, model, icon)
+        {
+            _resourceIconsService = resourceIconsService;
+        }
+
+        protected readonly IResourceIconsService _resourceIconsService;
+
+        /// <summary>The icon of the given resource key; null where the node has no icons service.</summary>
+        protected DrawingImage GetIcon(string key) => _resourceIconsService?.GetDrawingImageFromKey(key);
 
         public object Icon { get; set; }
 
