@@ -2,7 +2,6 @@ using UiPath.Activities.Contracts.CodeAnalysis;
 
 using System;
 using System.Windows.Documents;
-using UiPath.Activities.Contracts.Utils;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements
 {
