@@ -74,22 +74,22 @@ namespace UiPath.Studio.Plugin.Workflow
         {
             _templates.Add(new PromptableWorkflowTemplate("{5EAFCBB0-C5DE-4765-AEA3-361E4CB92E93}", FactoryId, WorkflowDocumentType.Sequence,
                 "NewSequenceIcon", strings.NewSequenceTemplate_Name, strings.NewSequenceTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Legacy, strings.NewSequenceTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Legacy, strings.NewSequenceTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{CE8D1030-B2E5-4804-95CE-86010EC3E60B}", FactoryId, WorkflowDocumentType.Flowchart,
                 "NewFlowchartIcon", strings.NewFlowchartTemplate_Name, strings.NewFlowchartTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Legacy, strings.NewFlowchartTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Legacy, strings.NewFlowchartTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{3023FA77-AA1F-4128-8918-302692D4E766}", FactoryId, WorkflowDocumentType.StateMachine,
                 "NewStateMachineIcon", strings.NewStateMachine_TemplateName, strings.NewStateMachineTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Legacy, strings.NewStateMachine_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Legacy, strings.NewStateMachine_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             // Global handler templates leave out OutputType.Library, so they are not offered for
             // library projects, and they are the only ones that show the global exception handler
             // check box.
             _templates.Add(new PromptableWorkflowTemplate("{12345678-3F06-48FE-898D-12AA28585875}", FactoryId, WorkflowDocumentType.GlobalHandler,
                 "ExceptionHandlerTemplateIcon", strings.NewExceptionHandler_Name, strings.NewExceptionHandler_Description, new[] { OutputType.Default, OutputType.Tests },
-                TargetFramework.Legacy, strings.NewExceptionHandler_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: true,
+                TargetFramework.Legacy, strings.NewExceptionHandler_NewTemplateTitle, showAsErrorHandler: true,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new ActivityTemplate("{665B17E7-3F06-48FE-898D-12AA28585875}", FactoryId,
                 "ExtractAsWorkflowTemplate", strings.ExtractAsWorkflowTemplate_Title, strings.ExtractAsWorkflowTemplate_Description,
@@ -106,19 +106,19 @@ namespace UiPath.Studio.Plugin.Workflow
         {
             _templates.Add(new PromptableWorkflowTemplate("{9D56BC93-B035-487F-B793-8B6ED821141E}", FactoryId, WorkflowDocumentType.Sequence,
                 "NewSequenceIcon", strings.NewSequenceTemplate_Name, strings.NewSequenceTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Windows, strings.NewSequenceTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Windows, strings.NewSequenceTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{E63AC503-2664-467F-B50B-EAC5A3F07F65}", FactoryId, WorkflowDocumentType.Flowchart,
                 "NewFlowchartIcon", strings.NewFlowchartTemplate_Name, strings.NewFlowchartTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Windows, strings.NewFlowchartTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Windows, strings.NewFlowchartTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{B1124F01-4D8A-4089-87BF-63C3665F25CD}", FactoryId, WorkflowDocumentType.StateMachine,
                 "NewStateMachineIcon", strings.NewStateMachine_TemplateName, strings.NewStateMachineTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Windows, strings.NewStateMachine_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Windows, strings.NewStateMachine_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{23DEBB24-4452-4209-A3C0-0A4374DB7EAC}", FactoryId, WorkflowDocumentType.GlobalHandler,
                 "ExceptionHandlerTemplateIcon", strings.NewExceptionHandler_Name, strings.NewExceptionHandler_Description, new[] { OutputType.Default, OutputType.Tests },
-                TargetFramework.Windows, strings.NewExceptionHandler_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: true,
+                TargetFramework.Windows, strings.NewExceptionHandler_NewTemplateTitle, showAsErrorHandler: true,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             // Same id as the legacy and cross-platform extract-as-workflow templates; the three
             // differ only by target framework, so any lookup by id alone meets three matches.
@@ -135,19 +135,19 @@ namespace UiPath.Studio.Plugin.Workflow
         {
             _templates.Add(new PromptableWorkflowTemplate("{A781BE5F-9551-448A-AEA5-181C2D77D7AD}", FactoryId, WorkflowDocumentType.Sequence,
                 "NewSequenceIcon", strings.NewSequenceTemplate_Name, strings.NewSequenceTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Portable, strings.NewSequenceTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Portable, strings.NewSequenceTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{0F08E854-0A81-4CAA-8EB2-C44890A5C647}", FactoryId, WorkflowDocumentType.Flowchart,
                 "NewFlowchartIcon", strings.NewFlowchartTemplate_Name, strings.NewFlowchartTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Portable, strings.NewFlowchartTemplate_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Portable, strings.NewFlowchartTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{393F7981-EB1F-4064-9AA0-741A735F2873}", FactoryId, WorkflowDocumentType.StateMachine,
                 "NewStateMachineIcon", strings.NewStateMachine_TemplateName, strings.NewStateMachineTemplate_Description, new[] { OutputType.Default, OutputType.Library, OutputType.Tests },
-                TargetFramework.Portable, strings.NewStateMachine_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: false,
+                TargetFramework.Portable, strings.NewStateMachine_NewTemplateTitle, showAsErrorHandler: false,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new PromptableWorkflowTemplate("{A0C02BAE-B6B5-4FD1-AF04-0E765465032C}", FactoryId, WorkflowDocumentType.GlobalHandler,
                 "ExceptionHandlerTemplateIcon", strings.NewExceptionHandler_Name, strings.NewExceptionHandler_Description, new[] { OutputType.Default, OutputType.Tests },
-                TargetFramework.Portable, strings.NewExceptionHandler_NewTemplateTitle, showGlobalExceptionHandlerCheckBox: true,
+                TargetFramework.Portable, strings.NewExceptionHandler_NewTemplateTitle, showAsErrorHandler: true,
                 (path) => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true)));
             _templates.Add(new ActivityTemplate("{665B17E7-3F06-48FE-898D-12AA28585875}", FactoryId,
                 "ExtractAsWorkflowTemplate", strings.ExtractAsWorkflowTemplate_Title, strings.ExtractAsWorkflowTemplate_Description,

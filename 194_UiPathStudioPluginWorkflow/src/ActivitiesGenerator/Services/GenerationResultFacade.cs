@@ -1,3 +1,4 @@
+using UiPath.Studio.Contracts.ActivitiesGenerator;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Generator;
 using UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Service.Interfaces;
@@ -18,9 +19,10 @@ namespace UiPath.Studio.Plugin.Workflow.ActivitiesGenerator.Services
 
         public GenerationStatus Status => _generationResult.Status;
 
-        public void WriteAssembly(string path)
+        public Task WriteAssembly(string path)
         {
             _generationResult.WriteDll(path);
+            return Task.CompletedTask;
         }
     }
 }

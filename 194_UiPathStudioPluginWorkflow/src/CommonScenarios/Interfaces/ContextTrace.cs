@@ -7,11 +7,11 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Interfaces
     /// </summary>
     internal class ContextTrace
     {
-        public ContextTrace(IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> frames)
+        public ContextTrace(IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> frames)
         {
             Frames = frames;
         }
 
-        public IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> Frames { get; }
+        public IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> Frames { get; }
     }
 }

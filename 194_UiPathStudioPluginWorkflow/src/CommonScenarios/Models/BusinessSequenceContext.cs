@@ -9,7 +9,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Models
     /// <summary>
     /// Supplies the workbook workspace as a value available inside a business sequence.
     /// </summary>
-    internal class BusinessSequenceContext : Activities.Contracts.CommonScenarios.ContextDefinition
+    internal class BusinessSequenceContext : UiPath.Activities.Contracts.CommonScenarios.ContextDefinition
     {
         private readonly IExpressionTokenizer _expressionTokenizer;
 
@@ -20,7 +20,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Models
 
         public override string ActivityType => BusinessProjectConstants.BusinessSequenceType.TypeAsText;
 
-        public override IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> GetContextFrames(ModelItem activity, Activities.Contracts.CommonScenarios.ActivityContextType contextType)
+        public override IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> GetContextFrames(ModelItem activity, UiPath.Activities.Contracts.CommonScenarios.ActivityContextType contextType)
         {
             // Returns no frame when the root is not an ActivityBuilder or no workspace options are
             // found.
@@ -30,7 +30,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Models
             {
                 // The IsWorkspace metadata tags this argument as the workspace so scenarios can
                 // recognise it.
-                yield return new Activities.Contracts.CommonScenarios.ContextFrame(activity, new[] { new Activities.Contracts.CommonScenarios.ContextArgument(LocalizationResources.strings.BusinessProjectWorkspace_Name, workspaceOptions.NameForLater, Type.GetType(BusinessProjectConstants.WorkbookType.TypeAsText), "IsWorkspace") });
+                yield return new UiPath.Activities.Contracts.CommonScenarios.ContextFrame(activity, new[] { new UiPath.Activities.Contracts.CommonScenarios.ContextArgument(LocalizationResources.strings.BusinessProjectWorkspace_Name, workspaceOptions.NameForLater, Type.GetType(BusinessProjectConstants.WorkbookType.TypeAsText), "IsWorkspace") });
             }
         }
     }

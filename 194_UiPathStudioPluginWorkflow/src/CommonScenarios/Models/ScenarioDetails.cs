@@ -17,7 +17,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Models
             Description = GetDescription(scenario.MatchedArguments.Arguments);
         }
 
-        private string GetDescription(IEnumerable<Activities.Contracts.CommonScenarios.ScenarioArgument> args)
+        private string GetDescription(IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ScenarioArgument> args)
         {
             // Groups by the owner model item, so arguments from the same activity are listed
             // together.

@@ -19,7 +19,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
     /// </summary>
     internal class ContextTraceService : IContextTraceService
     {
-        private Dictionary<object, Activities.Contracts.CommonScenarios.ContextDefinition> _contextDefinitionOverrides;
+        private Dictionary<object, UiPath.Activities.Contracts.CommonScenarios.ContextDefinition> _contextDefinitionOverrides;
         private readonly IExpressionService _expressionService;
         private readonly IActivityBindingService _activityBindingService;
 
@@ -45,11 +45,11 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
         /// Built lazily once per service instance and then reused, so context definitions added to
         /// the expression service later are not seen.
         /// </summary>
-        private Dictionary<object, Activities.Contracts.CommonScenarios.ContextDefinition> GetContextDefinitionProvidersMap()
+        private Dictionary<object, UiPath.Activities.Contracts.CommonScenarios.ContextDefinition> GetContextDefinitionProvidersMap()
         {
             if (_contextDefinitionOverrides == null)
             {
-                _contextDefinitionOverrides = new Dictionary<object, Activities.Contracts.CommonScenarios.ContextDefinition>();
+                _contextDefinitionOverrides = new Dictionary<object, UiPath.Activities.Contracts.CommonScenarios.ContextDefinition>();
 
                 var contextDefinitions = _expressionService.GetContextDefinitions();
                 foreach (var contextDefinition in contextDefinitions)
@@ -73,7 +73,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
         /// </summary>
         public ContextTrace GetContextTrace(Activity target, ModelTreeManager modelTreeManager)
         {
-            var frames = new List<Activities.Contracts.CommonScenarios.ContextFrame>();
+            var frames = new List<UiPath.Activities.Contracts.CommonScenarios.ContextFrame>();
 
             // Drops the cached expression context so generated names are computed against the
             // workflow as it is now.
@@ -83,7 +83,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
 
             foreach (var trace in BuildActivityTrace(target))
             {
-                IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> results = null;
+                IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> results = null;
 
                 var type = trace.Activity.GetType();
                 // Definitions are keyed by the open generic type, so for example a closed generic
@@ -116,7 +116,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
         /// </summary>
         public Activity[] GetParents(Activity target)
         {
-            return BuildActivityTrace(target).Where(at => at.ContextType == Activities.Contracts.CommonScenarios.ActivityContextType.Parent).Select(at => at.Activity).ToArray();
+            return BuildActivityTrace(target).Where(at => at.ContextType == UiPath.Activities.Contracts.CommonScenarios.ActivityContextType.Parent).Select(at => at.Activity).ToArray();
         }
 
         /// <summary>
@@ -124,14 +124,14 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
         /// then previous siblings as Self, then the parent chain. Siblings after the item are never
         /// yielded because they run later.
         /// </summary>
-        private IEnumerable<(Activity Activity, Activities.Contracts.CommonScenarios.ActivityContextType ContextType)> BuildActivityTrace(Activity item, bool isParent = false)
+        private IEnumerable<(Activity Activity, UiPath.Activities.Contracts.CommonScenarios.ActivityContextType ContextType)> BuildActivityTrace(Activity item, bool isParent = false)
         {
             if (item == null)
             {
                 yield break;
             }
 
-            yield return (item, isParent ? Activities.Contracts.CommonScenarios.ActivityContextType.Parent : Activities.Contracts.CommonScenarios.ActivityContextType.Self);
+            yield return (item, isParent ? UiPath.Activities.Contracts.CommonScenarios.ActivityContextType.Parent : UiPath.Activities.Contracts.CommonScenarios.ActivityContextType.Self);
 
             Activity parent = item.GetParent();
 
@@ -146,7 +146,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
                 {
                     for (var i = index - 1; i >= 0; i--)
                     {
-                        yield return (siblings[i], Activities.Contracts.CommonScenarios.ActivityContextType.Self);
+                        yield return (siblings[i], UiPath.Activities.Contracts.CommonScenarios.ActivityContextType.Self);
                     }
                 }
 
@@ -180,7 +180,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
             return bindedSyntax.RawExpression;
         }
 
-        private Activities.Contracts.CommonScenarios.ContextArgument ResolveContextArgument(ModelProperty property, Activities.Contracts.CommonScenarios.ContextArgument arg)
+        private UiPath.Activities.Contracts.CommonScenarios.ContextArgument ResolveContextArgument(ModelProperty property, UiPath.Activities.Contracts.CommonScenarios.ContextArgument arg)
         {
             string argExpression;
 
@@ -213,14 +213,14 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
             else
             {
                 // Falls back to the expression as the display name when the argument has none.
-                return new Activities.Contracts.CommonScenarios.ContextArgument(arg.ArgumentName ?? argExpression, argExpression, type, arg.TypeMetadata);
+                return new UiPath.Activities.Contracts.CommonScenarios.ContextArgument(arg.ArgumentName ?? argExpression, argExpression, type, arg.TypeMetadata);
             }
 
             // Null when no binding could be generated; the caller drops the argument.
             return null;
         }
 
-        private Activities.Contracts.CommonScenarios.ContextFrame ResolveFrame(Activities.Contracts.CommonScenarios.ContextFrame frame)
+        private UiPath.Activities.Contracts.CommonScenarios.ContextFrame ResolveFrame(UiPath.Activities.Contracts.CommonScenarios.ContextFrame frame)
         {
             // A frame with no arguments fails this check and resolves to null below.
             if (frame.Arguments.Any() && frame.Arguments.All(f => f.ArgumentExpression != null))
@@ -229,7 +229,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
                 return frame;
             }
 
-            var args = new List<Activities.Contracts.CommonScenarios.ContextArgument>();
+            var args = new List<UiPath.Activities.Contracts.CommonScenarios.ContextArgument>();
 
             foreach (var arg in frame.Arguments)
             {
@@ -259,10 +259,10 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
                 return null;
             }
 
-            return new Activities.Contracts.CommonScenarios.ContextFrame(frame.Owner, args);
+            return new UiPath.Activities.Contracts.CommonScenarios.ContextFrame(frame.Owner, args);
         }
 
-        private IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> ResolveContextFrames(IEnumerable<Activities.Contracts.CommonScenarios.ContextFrame> frames)
+        private IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> ResolveContextFrames(IEnumerable<UiPath.Activities.Contracts.CommonScenarios.ContextFrame> frames)
         {
             // Materialised so that resolving, which can generate bindings, runs only once.
             return
@@ -273,7 +273,7 @@ namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
         /// Marks an argument whose expression was generated here and must be saved through
         /// PropertyPath.
         /// </summary>
-        private class BindedContextArgument : Activities.Contracts.CommonScenarios.ContextArgument
+        private class BindedContextArgument : UiPath.Activities.Contracts.CommonScenarios.ContextArgument
         {
             public BindedContextArgument(string propertyPath,
                 string argumentName, string argumentExpression, Type type, string typeMetadata) : base(argumentName, argumentExpression, type, typeMetadata)
