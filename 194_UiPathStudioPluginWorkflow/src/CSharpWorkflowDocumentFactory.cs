@@ -18,6 +18,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Document;
 using UiPath.Studio.Plugin.Workflow.Shared.FileTemplates.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.UnhandledException.Interfaces;
 using UiPath.Studio.Contracts.Desktop;
+using IWorkflowDocument = UiPath.Studio.Plugin.Workflow.Services.Interfaces.IWorkflowDocument;
 
 namespace UiPath.Studio.Plugin.Workflow
 {

@@ -13,6 +13,7 @@ using UiPath.Shared.Events;
 using UiPath.Shared.Threading;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.JitAssemblyCompiler.GlobalVariables;
+using UiPath.Studio.Plugin.Workflow.Shared.GlobalVariables;
 using UiPath.Studio.OnlineServices.Models;
 using UiPath.Studio.OnlineServices.Services;
 using UiPath.Studio.Plugin.Workflow.Analytics;

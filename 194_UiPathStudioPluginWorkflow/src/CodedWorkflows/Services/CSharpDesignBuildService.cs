@@ -238,7 +238,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
         /// FileSystemWatcher raises this event on a thread-pool thread, so the work here can run
         /// alongside timer and compile callbacks.
         /// </summary>
-        private void Watcher_Changed(object sender, FileSystemEventArgs e)
+        private void Watcher_Changed(object sender, System.IO.FileSystemEventArgs e)
         {
             if(!IsInitialized) return;
 

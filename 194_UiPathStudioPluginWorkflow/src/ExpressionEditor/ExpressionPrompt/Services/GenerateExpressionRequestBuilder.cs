@@ -5,6 +5,7 @@ using System.Activities.Presentation.Model;
 using UiPath.LanguageModel.Workflow;
 using UiPath.Project;
 using UiPath.Studio.JitAssemblyCompiler.GlobalVariables;
+using UiPath.Studio.Workflow.Shared.GlobalVariables;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.TextComposer.Tokenizer;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Presentation;

@@ -1,6 +1,7 @@
 using System.Activities.Presentation.Model;
 using UiPath.Project;
 using UiPath.Studio.JitAssemblyCompiler.GlobalVariables;
+using UiPath.Studio.Workflow.Shared.GlobalVariables;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionPrompt.Services;
 

@@ -22,7 +22,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.v2020_10;
 using static System.Activities.Presentation.View.DesignerView;
-using static UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.MenuFactoryHelpers;
+using static UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton.MenuFactoryHelpers;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
 {
