@@ -1,6 +1,5 @@
 using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Contracts.Desktop.Templates;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;

@@ -1,5 +1,4 @@
 using System;
-using System.Activities.ViewModels.Widgets;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading;
