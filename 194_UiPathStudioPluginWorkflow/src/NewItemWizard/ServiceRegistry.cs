@@ -1,5 +1,6 @@
 using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop.Templates;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;

@@ -1,5 +1,6 @@
 using System.Activities;
 using System.Activities.Expressions;
+using System.Activities.ViewModels;
 using System.Reflection;
 
 using Microsoft.CodeAnalysis;

@@ -4,6 +4,7 @@ using Microsoft.CodeAnalysis;
 using UiPath.Shared;
 using Microsoft.CodeAnalysis.CSharp;
 using System.Activities.Expressions;
+using System.Activities.ViewModels;
 using System.Activities;
 using System.Reflection;
 using UiPath.Studio.Contracts.Desktop;

@@ -1,3 +1,4 @@
+using UiPath.Analytics;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Ipc.Shared.Services;

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using UiPath.Studio;
+using UiPath.Studio.App.Activity;
 using UiPath.Studio.App.Desktop.Resources;
 using UiPath.Studio.App.Desktop.Themes;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Themes;
 using UiPath.Studio.Shared;
 
 namespace UiPath.Studio.Plugin.Workflow.Services

@@ -5,6 +5,7 @@ using ReflectionMagic;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Activities.Contracts.CommonScenarios;
+using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;

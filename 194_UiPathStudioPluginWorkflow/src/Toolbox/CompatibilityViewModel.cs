@@ -1,8 +1,14 @@
 using System.Windows;
+using UiPath.Studio.App.Desktop.Core.Services.ActivityPackages;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
+using UiPath.Studio.Activities.Api.ActivityPackage;
+using UiPath.Studio.Activities.Api.UpgradeService;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Desktop.ObjectBrowsing;
+using UiPath.Studio.Contracts.TypeResolving;
 using UiPath.Studio.App.Desktop.TreeNodes;
+using UiPath.Studio.Plugin.Workflow.Contracts.Foundation;
 
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox

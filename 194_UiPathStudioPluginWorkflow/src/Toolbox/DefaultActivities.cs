@@ -15,7 +15,10 @@ using UiPath.Studio.Plugin.Workflow.CSharp.Utilities;
 using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.Components;
+using UiPath.Studio.Plugin.Workflow.Components.ActivityDesigners.Sequence;
+using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.ActivityDesigners;
 using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {

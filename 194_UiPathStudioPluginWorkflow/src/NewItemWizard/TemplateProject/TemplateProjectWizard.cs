@@ -8,6 +8,7 @@ using UiPath.Project;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Contracts.Desktop.Templates;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Project.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared;

@@ -1,4 +1,5 @@
 using System;
+using System.Activities.ViewModels.Widgets;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading;

@@ -16,8 +16,10 @@ using UiPath.Shared;
 using UiPath.Shared.EnumerableExtensions;
 using UiPath.Studio.Activities.Api;
 using UiPath.Studio.Contracts.Desktop.MVVM;
+using UiPath.Studio.Plugin.Workflow.Components.ActivityDesigners;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Presentation;
+using UiPath.Studio.Plugin.Workflow.Project.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Project.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -31,6 +33,8 @@ using UiPath.Studio.Project;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
+using UiPath.Studio.Workflow.Shared.AssemblyHandling;
+using UiPath.Studio.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

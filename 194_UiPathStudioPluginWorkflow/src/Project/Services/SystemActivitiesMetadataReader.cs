@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using System.Text.Json;
+using UiPath.PackageActivitiesMetadata.Factories;
 using UiPath.Shared;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
 

@@ -7,6 +7,7 @@ using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Project.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Shared;

@@ -1,3 +1,4 @@
+using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 
 namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources;
 

@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.Activities.Contracts.Errors;
 using UiPath.Studio.Plugin.Workflow.Robot.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Robot.Services

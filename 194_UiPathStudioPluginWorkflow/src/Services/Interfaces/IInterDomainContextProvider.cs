@@ -1,5 +1,7 @@
+using UiPath.Activities.Contracts.Telemetry;
 using UiPath.Service.Api;
 using UiPath.Studio.Analytics;
+using UiPath.Studio.Api.Telemetry;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services;
 

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
+using UiPath.Studio.App.Desktop.ObjectBrowser;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;

@@ -11,6 +11,7 @@ using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Orchestrator.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
+using UiPath.Studio.Plugin.Workflow.Utilities.MarkdownManager;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox.TypeCache
 {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using UiPath.Studio.App.Desktop.Behaviors;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
+using UiPath.Studio.Plugin.Workflow.ExpressionEditor.Views;
 using ActiproSoftware.Text;
 using ActiproSoftware.Text.Utility;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;

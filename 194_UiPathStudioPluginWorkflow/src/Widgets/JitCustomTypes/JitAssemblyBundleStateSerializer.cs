@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 using UiPath.StudioCommon.CustomEntities;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;

@@ -2,6 +2,7 @@ using System.IO.Abstractions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 using UiPath.StudioCommon.CustomEntities;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes

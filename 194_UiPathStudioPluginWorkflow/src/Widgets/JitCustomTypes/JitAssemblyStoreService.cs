@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.JitCustomTypes.Interfaces;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using UiPath.StudioCommon.CustomEntities;

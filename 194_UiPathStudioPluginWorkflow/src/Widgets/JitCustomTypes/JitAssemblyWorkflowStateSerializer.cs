@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using UiPath.StudioCommon.CustomEntities;
 using Task = System.Threading.Tasks.Task;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
 

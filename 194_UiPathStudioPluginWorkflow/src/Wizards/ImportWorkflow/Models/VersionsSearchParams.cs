@@ -1,4 +1,5 @@
 using UiPath.PackageExplorer.Core.Models.Interfaces;
+using UiPath.Studio.PackageExplorer;
 using UiPath.Shared;
 using UiPath.Studio.App.PackageExplorer;
 
