@@ -13,6 +13,7 @@ using ActiproSoftware.Text;
 using UiPath.Studio.Contracts;
 using System.Activities.Expressions;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
+using UiPath.Studio.Plugin.Workflow.Business.Helpers;
 
 namespace UiPath.Studio.Plugin.Workflow.Presentation
 {

@@ -1,6 +1,7 @@
 using System.Activities.Presentation.Model;
 using System.Activities.ViewModels.Interfaces;
 using UiPath.Project;
+using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Plugin.Workflow.Presentation;
 

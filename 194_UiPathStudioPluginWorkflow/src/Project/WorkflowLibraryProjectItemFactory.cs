@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Project;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
+using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Project
 {

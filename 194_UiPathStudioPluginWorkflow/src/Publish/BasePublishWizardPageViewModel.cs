@@ -5,6 +5,7 @@ using UiPath.Studio.App.Desktop.Wizards;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.ProjectPackager.Publish.Models;
 using UiPath.Studio.App.Publish.Services;
+using UiPath.Studio.App.Validation;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish
 {

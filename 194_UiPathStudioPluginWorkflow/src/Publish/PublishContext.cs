@@ -4,6 +4,7 @@ using UiPath.Studio.App.Publish.Services;
 using UiPath.Studio.ProjectPackager.Publish.Models;
 using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.App.Validation;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish
 {

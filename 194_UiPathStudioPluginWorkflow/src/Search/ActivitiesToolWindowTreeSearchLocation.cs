@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
+using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 
 namespace UiPath.Studio.Plugin.Workflow.Search
 {

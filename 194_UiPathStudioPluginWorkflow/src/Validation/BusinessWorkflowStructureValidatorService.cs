@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Workflow.CodeAnalysis;
+using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 
 namespace UiPath.Studio.Plugin.Workflow.Validation;
 

@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.AddInFramework;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Shared.ViewModels;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Windows {
     /// <summary>

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
 {

@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Interf
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Models;
 using UiPath.Studio.Plugin.Workflow.Widgets.ProvideArgument;
 using UiPath.StudioCommon.CustomEntities;
+using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Helpers;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable;
 

@@ -17,6 +17,7 @@ using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Contracts.Project;
 using UiPath.Studio.App.Desktop.Commands;
+using UiPath.Studio.Entities.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services
 {

@@ -15,6 +15,7 @@ using UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
 using UiPath.Studio.Shared;
 using UiPath.Studio.App.Desktop.Commands;
+using UiPath.Studio.Entities.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 
