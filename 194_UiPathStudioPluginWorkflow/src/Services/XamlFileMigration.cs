@@ -73,7 +73,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                     continue;
                 }
 
-                var name = template?.Name ?? collection.Name.Namespace + "AssemblyReference";
+                var name = template?.Name ?? root.GetDefaultNamespace() + "AssemblyReference";
                 collection.Add(new XElement(name, reference));
                 changed = true;
             }
