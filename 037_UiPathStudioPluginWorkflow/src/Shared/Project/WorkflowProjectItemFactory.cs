@@ -8,7 +8,6 @@ using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Validation;
-using UiPath.Studio.App.Desktop.Projects.Interfaces;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Interfaces;

@@ -10,7 +10,6 @@ using UiPath.Studio.Contracts.ProjectItems;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Constants;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Shared;

@@ -8,7 +8,6 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Validation;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems

@@ -9,7 +9,6 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 

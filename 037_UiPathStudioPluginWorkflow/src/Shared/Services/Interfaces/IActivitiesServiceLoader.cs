@@ -1,5 +1,4 @@
 using UiPath.Studio.Shared.Assemblies;
-using UiPath.Studio.Shared.Services.Activities;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 

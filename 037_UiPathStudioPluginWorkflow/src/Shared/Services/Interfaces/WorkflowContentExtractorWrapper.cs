@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UiPath.Project;
 using UiPath.Studio.Plugin.Workflow.Contracts;
 using UiPath.Studio.Plugin.Workflow.Contracts.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;

@@ -60,6 +60,12 @@ namespace UiPath.Studio.Contracts
         MatchAnyNGram
     }
 
+    /// <summary>A search location that can give the icons of the results it finds.</summary>
+    public interface ISearchResultIconResolver
+    {
+        bool CanResolve(SearchResult searchResult);
+    }
+
     public interface ISearchLocation
     {
         string Id { get; }

@@ -8,6 +8,12 @@ namespace UiPath.Studio.Contracts
         Theme CurrentTheme { get; }
     }
 
+    /// <summary>The theme's resources that a process of its own loads: where the theme's icons are.</summary>
+    public interface IThemeResourceService
+    {
+        string GetIconsUri();
+    }
+
     public class Theme
     {
         public ThemeTypes ThemeType { get; set; }

@@ -2,7 +2,6 @@ using System.IO.Abstractions;
 using System.Linq;
 using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Shared;
