@@ -47,6 +47,11 @@ namespace UiPath.Studio.Shared.ViewModels
         /// <summary>False for the panels that the user may only minimize.</summary>
         public bool AllowClose { get; protected set; } = true;
 
+        /// <summary>What the window lets go of when it is closed (its subscriptions, its cached content).</summary>
+        protected virtual void OnClose()
+        {
+        }
+
         /// <summary>Where the window is docked, and in which state, when it is first shown.</summary>
         protected void SetInitialState(LayoutType layout, ToolWindowState state)
         {

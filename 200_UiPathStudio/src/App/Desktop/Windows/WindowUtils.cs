@@ -31,6 +31,22 @@ namespace UiPath.Studio.App.Desktop.Windows
             FlashWindowEx(ref info);
         }
 
+        /// <summary>
+        /// Shows the window as a dialog centred on the application's main window (its owner), or where
+        /// the window itself says when there is no other main window to centre on.
+        /// </summary>
+        public static bool? ShowDialogCenteredOnMainWindow(Window window)
+        {
+            var mainWindow = Application.Current?.MainWindow;
+            if (mainWindow != null && !ReferenceEquals(mainWindow, window) && mainWindow.IsLoaded)
+            {
+                window.Owner = mainWindow;
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            }
+
+            return window.ShowDialog();
+        }
+
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool FlashWindowEx(ref FlashWindowInfo info);
