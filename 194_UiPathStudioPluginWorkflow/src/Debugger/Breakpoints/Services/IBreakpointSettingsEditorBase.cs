@@ -1,5 +1,4 @@
 using System.Windows;
-using UiPath.Studio.App.Services;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.MVVM;
 using UiPath.Studio.Plugin.Workflow.DataManager;
