@@ -2,7 +2,6 @@ using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.DataManager;
-using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ActivityBindingHelper;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
 {

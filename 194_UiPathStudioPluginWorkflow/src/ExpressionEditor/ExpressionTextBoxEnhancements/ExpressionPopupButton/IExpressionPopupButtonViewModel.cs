@@ -3,12 +3,10 @@ using System.Activities.Presentation.Model;
 using System.Collections.Generic;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Activities.Contracts.Services;
-using UiPath.Studio.App.Utilities;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Models;
 using UiPath.Studio.Plugin.Workflow.DataManager;
-using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ActivityBindingHelper;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
