@@ -8,6 +8,8 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Business
     using UiPath.Studio.Contracts.Desktop.MVVM;
     using Extensions;
     using Wrappers;
+    using UiPath.Studio.Plugin.Workflow.Wrappers;
+    using ITimer = UiPath.Studio.Plugin.Workflow.Wrappers.ITimer;
 
     using System.Activities.Presentation;
     using System.Activities.Presentation.Model;
