@@ -8,6 +8,7 @@ using UiPath.Activities.Contracts.Services;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Wrappers;
+using ITimer = UiPath.Studio.Plugin.Workflow.Wrappers.ITimer;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.Services {
   /// <summary>
