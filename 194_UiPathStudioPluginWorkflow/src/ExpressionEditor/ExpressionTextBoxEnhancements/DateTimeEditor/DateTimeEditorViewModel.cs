@@ -2,6 +2,7 @@ using System;
 using System.Activities.Presentation.Model;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.Editors;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using strings = UiPath.Studio.Plugin.Workflow.LocalizationResources.strings;

@@ -6,6 +6,7 @@ using ActiproSoftware.Windows.Controls.Editors;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.Editors;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
