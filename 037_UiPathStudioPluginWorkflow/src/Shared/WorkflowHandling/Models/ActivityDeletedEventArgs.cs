@@ -2,14 +2,19 @@ using System;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling.Models
 {
-    /// <summary>When, around the designer's delete command, a delete behaviour is called.</summary>
+    /// <summary>
+    /// When a delete behavior runs: once before the designer's delete menu action executes, and
+    /// once after it.
+    /// </summary>
     public enum DeleteEventTrigger
     {
         OnceBeforeDeleteMenuActionExecuted,
         OnceAfterDeleteMenuActionExecuted
     }
 
-    /// <summary>What the designer's delete behaviours get: the moment of the delete command they are called at.</summary>
+    /// <summary>
+    /// The context handed to the delete behaviors of the workflow designer.
+    /// </summary>
     public class ActivityDeletedEventArgs : EventArgs
     {
         public ActivityDeletedEventArgs(DeleteEventTrigger eventTrigger)
