@@ -5,6 +5,5 @@ namespace UiPath.Studio.Contracts.Desktop
     /// </summary>
     public class ButtonDescription : ActionControlDescription
     {
-        public bool IsVisible { get; set; } = true;
     }
 }

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
+
 namespace UiPath.Studio.Contracts.Desktop
 {
     /// <summary>
-    /// The start screen (dashboard) of the ribbon: shows one of its pages or hides it.
+    /// The studio's ribbon: the start screen (dashboard) and its pages, and the controls that plug-ins put
+    /// in the ribbon's groups (<see cref="KnownUIElements"/>) and in those controls' menus.
     /// </summary>
     public interface IRibbonManagementService
     {
@@ -9,5 +12,16 @@ namespace UiPath.Studio.Contracts.Desktop
         void ShowDashboardPage(string pageKey);
 
         void HideDashboard();
+
+        /// <summary>Adds the control to the group with this key.</summary>
+        void AddControl(ControlDescription control, string groupKey);
+
+        /// <summary>Adds the item to the menu of the control whose <see cref="ControlDescription.Key"/> is given.</summary>
+        void AddMenuItem(ControlDescription menuItem, string parentKey);
+
+        void AddMenuItems(IEnumerable<ControlDescription> menuItems, string parentKey);
+
+        /// <summary>Removes the controls that plug-ins added to the group.</summary>
+        void ClearGroup(string groupKey);
     }
 }
