@@ -17,6 +17,32 @@ namespace UiPath.Analyzer.Shared
         Task<IWorkflowAnalyzer> CreateWorkflowAnalyzer();
     }
 
+    /// <summary>The kinds of template that the analyzer's rules tell apart.</summary>
+    public enum TemplateType
+    {
+        DesignLibrary,
+        TestCase,
+        Execution
+    }
+
+    /// <summary>A template of the analyzed project: its file, its kind and (for a test case template) its data
+    /// variation file. Two models of the same file, kind and data are equal.</summary>
+    public class TemplateModel : IEquatable<TemplateModel>
+    {
+        public string Path { get; set; }
+
+        public TemplateType Type { get; set; }
+
+        public string DataVariation { get; set; }
+
+        public bool Equals(TemplateModel other) =>
+            other != null && Path == other.Path && Type == other.Type && DataVariation == other.DataVariation;
+
+        public override bool Equals(object obj) => Equals(obj as TemplateModel);
+
+        public override int GetHashCode() => ((Path?.GetHashCode() ?? 0) * 397 ^ (int)Type) * 397 ^ (DataVariation?.GetHashCode() ?? 0);
+    }
+
     /// <summary>What the analyzer reports to, on the studio's side.</summary>
     public interface IStudioAnalyzerCallback : Interfaces.IWorkflowAnalyzerCallback
     {
