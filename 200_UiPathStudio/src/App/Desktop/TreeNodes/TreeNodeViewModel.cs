@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Media;
 using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
@@ -38,7 +37,8 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Icon = icon;
         }
 
-        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key (<see cref="GetIcon(string)"/>).</param>
+        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key. (No helper here returns
+        /// the icon: a WPF type in this generic class's signatures breaks the node under Mono.)</param>
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, object icon = null, IResourceIconsService resourceIconsService = null)
             : this(parent, model, icon)
         {
@@ -46,9 +46,6 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         }
 
         protected readonly IResourceIconsService _resourceIconsService;
-
-        /// <summary>The icon of the given resource key; null where the node has no icons service.</summary>
-        protected DrawingImage GetIcon(string key) => _resourceIconsService?.GetDrawingImageFromKey(key);
 
         public object Icon { get; set; }
 
