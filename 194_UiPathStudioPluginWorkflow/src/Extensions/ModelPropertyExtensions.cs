@@ -77,6 +77,17 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
             return string.IsNullOrEmpty(displayName) ? property.Name : displayName;
         }
 
+        /// <summary>
+        /// The text of the expression that the property holds (directly or in its argument); null
+        /// when it holds none.
+        /// </summary>
+        public static string GetExpressionString(this ModelProperty property)
+        {
+            var value = property?.Value?.GetCurrentValue();
+            var expression = value is Argument argument ? argument.Expression : value as Activity;
+            return expression?.GetExpressionString();
+        }
+
         public static System.Collections.Generic.IEnumerable<T> GetPropertyAttributes<T>(this ModelProperty property) where T : Attribute
         {
             return property?.Attributes.OfType<T>() ?? Enumerable.Empty<T>();

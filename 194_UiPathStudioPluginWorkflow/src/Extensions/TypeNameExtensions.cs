@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+
+namespace UiPath.Studio.Plugin.Workflow.Extensions
+{
+    /// <summary>
+    /// Reads type names as the activities panel and the activity loader compare them.
+    /// </summary>
+    public static class TypeNameExtensions
+    {
+        private const string WithBodyFactorySuffix = "WithBodyFactory";
+        private const string WithDescriptionSuffix = "WithDescription";
+
+        /// <summary>
+        /// The name without generic arity or arguments: ForEach for ForEach`1, and
+        /// System.Activities.Statements.ForEach for its full name with arguments.
+        /// </summary>
+        public static string StripGenericArguments(this string typeName)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return typeName;
+            }
+
+            var end = typeName.IndexOfAny(new[] { '`', '<', '[' });
+            return end < 0 ? typeName : typeName.Substring(0, end);
+        }
+
+        /// <summary>
+        /// The class name of a full type name (the part after the last dot).
+        /// </summary>
+        public static string StripNamespace(this string typeName)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return typeName;
+            }
+
+            var lastDot = typeName.LastIndexOf('.');
+            return lastDot < 0 ? typeName : typeName.Substring(lastDot + 1);
+        }
+
+        /// <summary>
+        /// The name of the activity that a template factory named XWithBodyFactory or
+        /// XWithDescription makes: X.
+        /// </summary>
+        public static string StripWithBodyFactoryAndWithDescription(this string typeName)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return typeName;
+            }
+
+            foreach (var suffix in new[] { WithBodyFactorySuffix, WithDescriptionSuffix })
+            {
+                if (typeName.EndsWith(suffix, StringComparison.Ordinal))
+                {
+                    return typeName.Substring(0, typeName.Length - suffix.Length);
+                }
+            }
+
+            return typeName;
+        }
+
+        /// <summary>
+        /// The type of that (assembly qualified or full) name, looked up in the loaded assemblies
+        /// too; null when none has it.
+        /// </summary>
+        public static Type TryGetType(this string typeName)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return null;
+            }
+
+            return Type.GetType(typeName, false)
+                ?? AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(assembly => !assembly.IsDynamic)
+                    .Select(assembly => assembly.GetType(typeName, false))
+                    .FirstOrDefault(type => type != null);
+        }
+    }
+}
