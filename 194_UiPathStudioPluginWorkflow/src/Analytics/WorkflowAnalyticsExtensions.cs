@@ -4,6 +4,7 @@ using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Activity = System.Activities.Activity;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Analytics.Helpers;
 using UiPath.Studio.App.Desktop.Analytics;

@@ -5,6 +5,7 @@ using System.Activities.Presentation.Services;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using Activity = System.Activities.Activity;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;

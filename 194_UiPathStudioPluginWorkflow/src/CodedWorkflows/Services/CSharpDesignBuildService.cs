@@ -254,7 +254,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 
                 // Changes are skipped for files the build does not know about when they were
                 // deleted or are not source files.
-                if (!includedInCompilation && (e.ChangeType == WatcherChangeTypes.Deleted || !_designTimeCodeBuilderService.IsSourceFile(e.FullPath)))
+                if (!includedInCompilation && (e.ChangeType == System.IO.WatcherChangeTypes.Deleted || !_designTimeCodeBuilderService.IsSourceFile(e.FullPath)))
                 {
                     _watcher.EnableRaisingEvents = true;
                     return;
@@ -262,7 +262,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 
                 try
                 {
-                    if (e.ChangeType == WatcherChangeTypes.Deleted)
+                    if (e.ChangeType == System.IO.WatcherChangeTypes.Deleted)
                     {
                         if (_designTimeCodeBuilderService.IsIncludedInCompilation(e.FullPath))
                         {
@@ -273,12 +273,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 
                     // Files that were not yet in the compilation are added and queued rather than
                     // marked dirty.
-                    if (e.ChangeType == WatcherChangeTypes.Created || !includedInCompilation)
+                    if (e.ChangeType == System.IO.WatcherChangeTypes.Created || !includedInCompilation)
                     {
                         _designTimeCodeBuilderService.Add(e.FullPath);
                         _projectAssembly.SourceFiles.QueueFile(_syntaxLanguage, e.FullPath);
                     }
-                    else if (e.ChangeType == WatcherChangeTypes.Changed)
+                    else if (e.ChangeType == System.IO.WatcherChangeTypes.Changed)
                     {
                         _designTimeCodeBuilderService.MarkDirty(e.FullPath);
                     }

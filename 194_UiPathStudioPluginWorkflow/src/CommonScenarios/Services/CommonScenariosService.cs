@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.CommonScenarios.Interfaces;
 using System.Diagnostics;
+using Activity = System.Activities.Activity;
 using System.Activities;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CommonScenarios;
