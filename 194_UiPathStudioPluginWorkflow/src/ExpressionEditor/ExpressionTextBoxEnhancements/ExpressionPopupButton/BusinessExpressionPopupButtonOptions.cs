@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
 {

@@ -2,6 +2,7 @@ using System.Activities;
 using System.Activities.Presentation.Model;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
 {

@@ -4,6 +4,7 @@ using System.Activities.Presentation.Model;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Models;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
 {
