@@ -3,6 +3,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Studio.Contracts.Utils;
+using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Debugger.HotReload.Services;

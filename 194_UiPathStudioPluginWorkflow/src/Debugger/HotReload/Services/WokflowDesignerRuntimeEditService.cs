@@ -3,6 +3,7 @@ using System.Activities.Presentation.Services;
 using System.Threading.Tasks;
 using System.Windows;
 using UiPath.Studio.Analytics.Contracts;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Debugger.Execution.Services;
 using UiPath.Studio.Plugin.Workflow.Debugger.HotReload.Models;
