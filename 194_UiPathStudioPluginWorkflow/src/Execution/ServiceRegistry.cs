@@ -47,12 +47,11 @@ public static class ServiceRegistry
 
         // The factory picks among the versioned protocol adapters, so each adapter type must stay
         // registered for it to resolve.
-        serviceLocator.RegisterType<Signalr.Services.IDebugSignalrProtocolAdapterFactory, Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterFactory>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV1>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV2>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV21>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV22>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterLatest>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.IDebugSignalrProtocolAdapterFactory, Signalr.Services.DebugSignalrProtocolAdapterFactory>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV1>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV2>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV21>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterLatest>(RegistrationType.SingleInstance);
 
         // The concrete proxy is registered first, and the interface maps onto it, so both names
         // resolve to one shared instance.
