@@ -68,7 +68,7 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics
                     telemetryParameters.Add(("PackageName", packageName));
                     telemetryParameters.Add(("PackageVersion", activity?.PackageVersion));
                     telemetryParameters.Add(("DesignExperience", isModern ? "Modern" : "Classic"));
-                    telemetryProvider.FireEvent("S.Activities.ActivityAdded", telemetryParameters);
+                    telemetryProvider.FireEvent("S.Activities.ActivityAdded", telemetryParameters.ToArray());
                 }
             }
             catch (Exception ex)
@@ -103,7 +103,7 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics
                         }
                     }
 
-                    telemetryProvider.FireEvent("S.Activities.PropertyChanged", telemetryParameters);
+                    telemetryProvider.FireEvent("S.Activities.PropertyChanged", telemetryParameters.ToArray());
                 }
             }
             catch (Exception ex)
