@@ -908,5 +908,19 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string DesignTimeCompilerService_DesignCompile_Errors => ResourceManager.GetString("DesignTimeCompilerService_DesignCompile_Errors", resourceCulture);
 
         public static string DesignTimeCompilerService_DesignCompile_FinishedSuccessfully => ResourceManager.GetString("DesignTimeCompilerService_DesignCompile_FinishedSuccessfully", resourceCulture);
+
+        public static string CaptionHighlightsElement_Label => ResourceManager.GetString("CaptionHighlightsElement_Label", resourceCulture);
+
+        public static string CaptionHighlightsElement_Tooltip => ResourceManager.GetString("CaptionHighlightsElement_Tooltip", resourceCulture);
+
+        public static string CaptionLogActivities_Label => ResourceManager.GetString("CaptionLogActivities_Label", resourceCulture);
+
+        public static string CaptionLogActivities_Tooltip => ResourceManager.GetString("CaptionLogActivities_Tooltip", resourceCulture);
+
+        public static string CaptionContinueOnException_Label => ResourceManager.GetString("CaptionContinueOnException_Label", resourceCulture);
+
+        public static string CaptionContinueOnException_Tooltip => ResourceManager.GetString("CaptionContinueOnException_Tooltip", resourceCulture);
+
+        public static string NewItemWizardWindow_CreateButton_Text => ResourceManager.GetString("NewItemWizardWindow_CreateButton_Text", resourceCulture);
     }
 }
