@@ -3,6 +3,7 @@ using System.Activities;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Annotations;
 using System.Activities.Presentation.Model;
+using System.Activities.Presentation.Services;
 using System.Activities.Presentation.ViewState;
 using System.Activities.Statements;
 using System.Collections.Generic;
@@ -147,6 +148,8 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         }
 
         public static ModelItem GetRootModelItem(this ModelItem item) => item?.Root;
+
+        public static ModelItem GetRootModelItem(this EditingContext context) => context?.Services.GetService<ModelService>()?.Root;
 
         /// <summary>
         /// The activity (or the workflow's activity builder) that declares a variable or holds an
