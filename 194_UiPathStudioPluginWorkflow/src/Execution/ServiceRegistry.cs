@@ -83,7 +83,7 @@ public static class ServiceRegistry
         serviceLocator.RegisterType<ViewModels.Interfaces.IRemoteDebuggingSettingsViewModel, ViewModels.RemoteDebuggingSettingsViewModel>();
         serviceLocator.RegisterType<Views.ExecutionSettingsEditor>();
 
-        serviceLocator.RegisterType<Services.IExecutionTrailShellService, Services.ExecutionTrailShellService>();
+        serviceLocator.RegisterType<Services.IExecutionTrailShellService, Services.ExecutionTrailProxy>();
         serviceLocator.RegisterType<Services.ICoverageActivityReaderService, Services.CoverageActivityReaderService>();
 
         serviceLocator.RegisterType<IExecutionDataService, ExecutionDataService>();

@@ -21,7 +21,7 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
     /// Builds execution trail and coverage marks for each activity record and hands them to the
     /// trail service on the dispatcher.
     /// </summary>
-    internal class ExecutionTrailProxy : MarshalByRefServiceProxyBase<IExecutionTrailService>, IExecutionTrailProxy
+    internal class ExecutionTrailProxy : MarshalByRefServiceProxyBase<IExecutionTrailService>, IExecutionTrailProxy, IExecutionTrailShellService
     {
         private readonly IDocumentService _documentService;
         protected readonly IDispatcherService _dispatcherService;
