@@ -20,6 +20,7 @@ using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Robot.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Voyager.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using ExecutionContext = UiPath.Studio.Plugin.Workflow.Debugger.WorkflowTransform.Models.ExecutionContext;
 using IErrorsService = UiPath.Studio.Contracts.IErrorsService;
