@@ -6,7 +6,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Constants;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Analytics;

@@ -1,6 +1,5 @@
 using System.IO.Abstractions;
 using System.Linq;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Project.ProjectData.Metadata;

@@ -6,7 +6,6 @@ using UiPath.Project;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
