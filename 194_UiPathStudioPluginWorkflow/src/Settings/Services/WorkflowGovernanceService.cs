@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using UiPath.Studio.Shared.Publish.Models;
 using UiPath.Studio.Shared.TestAutomation.Models;
 using UiPath.Project;
+using ExpressionLanguage = UiPath.Project.ExpressionLanguage;
 
 namespace UiPath.Studio.Plugin.Workflow.Settings.Services
 {
