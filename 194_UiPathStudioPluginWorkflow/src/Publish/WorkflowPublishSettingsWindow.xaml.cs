@@ -63,6 +63,8 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
         {
             return infoBar.ShowMessage(message);
         }
+
+        int? IInfoBarService.ShowInfoBar(InfoBarMessage message) => ShowInfoBar(message);
         
         /// <summary>
         /// With no id, the call is passed to the info bar's Hide with null.
