@@ -57,5 +57,14 @@ namespace UiPath.Studio.Plugin.Workflow
         public ExpressionEditorSettings ExpressionEditorSettings { get; set; }
 
         public TemplateOnboardingSettings TemplateOnboardingSettings { get; set; }
+
+        /// <summary>The address of the online activity recommendations; null for the built-in one.</summary>
+        public string ActivityOnlineRecommendationUrl { get; set; }
+
+        /// <summary>The key sent to the online activity recommendations; null for the built-in one.</summary>
+        public string ActivityOnlineRecommendationApiKey { get; set; }
+
+        /// <summary>How long a recommendations request may take, in milliseconds; 0 for the built-in timeout.</summary>
+        public int ActivityOnlineRecommendationTimeout { get; set; }
     }
 }
