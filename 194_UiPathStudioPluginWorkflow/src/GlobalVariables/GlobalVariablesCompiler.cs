@@ -16,6 +16,7 @@ using UiPath.Shared.Extensions;
 using UiPath.Shared;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Shared.Extensions;
+using UiPath.Studio.Workflow.GlobalVariables;
 using UiPath.Studio.Workflow.Shared.GlobalVariables;
 
 namespace UiPath.Studio.Plugin.Workflow.GlobalVariables
