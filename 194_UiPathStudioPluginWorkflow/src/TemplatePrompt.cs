@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows;
+using UiPath.Project;
 using UiPath.Studio.App.Desktop.Dialogs;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.App.Validation;

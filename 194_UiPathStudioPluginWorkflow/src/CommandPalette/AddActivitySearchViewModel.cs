@@ -7,6 +7,7 @@ using UiPath.Studio.App.Desktop.CommandPalette;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
+using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Search;
 
 namespace UiPath.Studio.Plugin.Workflow.CommandPalette
