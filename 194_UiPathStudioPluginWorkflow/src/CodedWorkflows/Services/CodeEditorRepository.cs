@@ -6,6 +6,7 @@ using UiPath.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.AddInFramework;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 {

@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 using UiPath.Studio.Project.Client.Ipc.Services;
 using WorkflowEventArgs = UiPath.Studio.Plugin.Workflow.Services.Interfaces.WorkflowEventArgs;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 {

@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Common;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution.Services
 {

@@ -23,6 +23,7 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CSharp.Utilities;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
 {

@@ -2,6 +2,7 @@ using System;
 using UiPath.Studio.Plugin.Workflow.Debugger.Common.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Common.Models;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Debugger.CallStack.Models
 {

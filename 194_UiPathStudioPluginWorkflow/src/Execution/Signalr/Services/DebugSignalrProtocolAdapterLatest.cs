@@ -5,6 +5,7 @@ using UiPath.Executor.Debugger.Client.SignalR.Services;
 using UiPath.Models;
 using TrackReceivedArgs = UiPath.Executor.Debugger.Client.Models.TrackReceivedArgs;
 using UiPath.Shared.Extensions;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution.Signalr.Services;
 
