@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
+using IWorkflowDocument = UiPath.Studio.Plugin.Workflow.Services.Interfaces.IWorkflowDocument;
 
 namespace UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Services
 {
