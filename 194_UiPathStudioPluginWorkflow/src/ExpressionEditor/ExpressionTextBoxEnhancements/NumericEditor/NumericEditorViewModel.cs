@@ -5,6 +5,7 @@ using UiPath.Studio.App.Validation;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.Editors;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.NumericEditor
 {
