@@ -19,6 +19,7 @@ using Newtonsoft.Json;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.Toolbox.Contracts;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Analytics
 {

@@ -8,6 +8,7 @@ using System.Activities.Presentation.ViewState;
 using System.Activities.Statements;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Extensions
@@ -395,6 +396,18 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
             }
 
             return ModelFactory.CreateItem(item?.GetEditingContext(), sequence);
+        }
+
+        /// <summary>
+        /// Places an item that was made on its own (ModelFactory.CreateItem) under a parent, so
+        /// that it sees the parent's scope. The designer's model items keep their parent
+        /// internally; an item of another kind is left as it is.
+        /// </summary>
+        public static void SetParent(this ModelItem item, ModelItem parent)
+        {
+            item?.GetType()
+                .GetMethod("SetParent", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, new[] { typeof(ModelItem) }, null)
+                ?.Invoke(item, new object[] { parent });
         }
 
         private static IEnumerable<ModelItem> GetChildren(ModelItem item)

@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Variables;
 using Type = System.Type;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionPrompt.Services;
 
