@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts.Desktop.MVVM;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Models;
