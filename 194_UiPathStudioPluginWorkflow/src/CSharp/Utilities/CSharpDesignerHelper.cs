@@ -251,7 +251,7 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
             }
 
             var mandatoryAssemblies = GetMandatoryAssemblies();
-            var compilationReferences = referencedAssemblies.GetMetadataReferences().
+            var compilationReferences = MetadataHelper.GetMetadataReferences(referencedAssemblies).
                 Union(mandatoryAssemblies.Select(a => a.GetReference()));
 
             var options = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release)
