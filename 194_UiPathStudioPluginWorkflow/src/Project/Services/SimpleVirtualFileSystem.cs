@@ -38,6 +38,14 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
         }
 
         /// <summary>
+        /// Removes every file that lies in the folder, at any depth.
+        /// </summary>
+        public void RemoveFolder(string path)
+        {
+            _files.RemoveWhere(file => path.IsPathBaseOf(file));
+        }
+
+        /// <summary>
         /// Only a path that is in the list is renamed.
         /// </summary>
         public void RenameFile(string oldPath, string newPath)

@@ -5,6 +5,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {
