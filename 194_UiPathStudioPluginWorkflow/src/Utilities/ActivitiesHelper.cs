@@ -1,6 +1,7 @@
 using System;
 using System.Activities.Presentation.Model;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Utilities
 {

@@ -10,6 +10,7 @@ using System.Activities.Presentation.View;
 using UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling.Models;
 using UiPath.Studio.Plugin.Workflow.Testing.Contracts.Mocking;
 using UiPath.Studio.Plugin.Workflow.Utilities;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 
 using UiPath.Project;
 using UiPath.Studio.Plugin.Workflow.Execution.Services;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
 {

@@ -6,6 +6,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using TaskExtensions = UiPath.Shared.Threading.TaskExtensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor;
