@@ -5,6 +5,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Project
 {

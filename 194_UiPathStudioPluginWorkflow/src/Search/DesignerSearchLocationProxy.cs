@@ -14,6 +14,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Search;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Windows;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Search
 {

@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Breakpoints.Models;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

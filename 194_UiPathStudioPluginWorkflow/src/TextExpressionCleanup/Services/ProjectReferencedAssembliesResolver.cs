@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.CSharp.Utilities;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
 

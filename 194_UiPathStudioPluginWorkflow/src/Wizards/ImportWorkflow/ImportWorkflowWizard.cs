@@ -9,6 +9,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.Wizards.Import;
+using UiPath.Project;
 using static UiPath.Studio.Plugin.Workflow.LocalizationResources.strings;
 using static UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources.strings;
 

@@ -19,6 +19,7 @@ using UiPath.Studio.Plugin.Workflow.Serializer;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Variables;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.Services
 {

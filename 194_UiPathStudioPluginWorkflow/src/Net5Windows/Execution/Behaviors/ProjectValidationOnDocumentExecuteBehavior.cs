@@ -11,6 +11,7 @@ using UiPath.Studio.DataBaseServer.Shared.Models.JobArgs;
 using UiPath.Studio.DataBaseServer.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Net5Windows.Execution.Behaviors.Interfaces;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Net5Windows.Execution.Behaviors
 {
