@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using UiPath.Models;
 using UiPath.Studio;
 using UiPath.Studio.App.Activity;
-using UiPath.Studio.App.Assemblies;
+using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.App.Logging;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Logs;

@@ -7,7 +7,7 @@ using System.Reflection;
 using System;
 using UiPath.Activities.Contracts;
 using UiPath.Shared;
-using UiPath.Studio.App.Assemblies;
+using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;

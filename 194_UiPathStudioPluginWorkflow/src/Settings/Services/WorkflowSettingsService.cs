@@ -27,6 +27,7 @@ using UiPath.Project.ProjectData;
 using UiPath.Shared.Services.Extensions;
 using UiPath.Studio.Analytics.Models;
 using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using ValidationResult = UiPath.Studio.App.Validation.ValidationResult;
 
 namespace UiPath.Studio.Plugin.Workflow.Settings.Services
