@@ -13,7 +13,7 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
     /// Model and Validator are taken from the context once at construction, so every page shares
     /// the same settings and validator instance.
     /// </summary>
-    internal abstract class BasePublishWizardPageViewModel : BaseWizardPageModel, IBasePublishWizardPageViewModel
+    internal abstract class BasePublishWizardPageViewModel : BaseWizardPageModel, IBasePublishWizardPageViewModel, System.IDisposable
     {
         protected readonly ICommandFactory _commandFactory;
         protected readonly IShortcutService _shortcutService;
@@ -46,5 +46,16 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
         public virtual void ClearHistory() { }
 
         public virtual void Save() { }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Pages that hold disposable state (the signing page's password) release it here.
+        /// </summary>
+        protected virtual void Dispose(bool disposing) { }
     }
 }

@@ -2,7 +2,7 @@ using System.Security;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish
 {
-    internal interface ICertificateSigningViewModel : IBasePublishWizardPageViewModel
+    internal interface ICertificateSigningViewModel : IBasePublishWizardPageViewModel, System.ComponentModel.IDataErrorInfo
     {
         string CertificatePath { get; set; }
 

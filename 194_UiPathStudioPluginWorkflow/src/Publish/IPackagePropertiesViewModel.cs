@@ -6,7 +6,7 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
     /// PackageNameHistory holds names used before; LatestVersion is read-only and NewVersion is the
     /// version being published.
     /// </summary>
-    internal interface IPackagePropertiesViewModel : IBasePublishWizardPageViewModel
+    internal interface IPackagePropertiesViewModel : IBasePublishWizardPageViewModel, System.ComponentModel.IDataErrorInfo
     {
         string PackageName { get; set; }
         ObservableCollection<string> PackageNameHistory { get; }
