@@ -29,7 +29,6 @@ using UiPath.Shared.Threading;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Shared.TypeExtensions;
 using UiPath.Shared.Activities;
 using UiPath.Studio.Project.Contracts;
 using UiPath.Studio.Workflow.Shared;
