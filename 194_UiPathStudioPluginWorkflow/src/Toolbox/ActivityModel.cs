@@ -40,6 +40,12 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
 
         public string SearchClassName { get; set; }
 
+        /// <summary>
+        /// The type id of an activity that is known without its type being loaded; a drop of such an
+        /// activity asks the designer to add it by this id.
+        /// </summary>
+        public string ActivityTypeId { get; set; }
+
         public string Description { get; set; }
 
         public List<string> ActivityNameSynonyms { get; set; }
