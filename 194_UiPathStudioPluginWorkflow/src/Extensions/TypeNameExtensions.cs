@@ -4,41 +4,13 @@ using System.Linq;
 namespace UiPath.Studio.Plugin.Workflow.Extensions
 {
     /// <summary>
-    /// Reads type names as the activities panel and the activity loader compare them.
+    /// Reads type names as the activity loader compares them (the generic arity and namespace
+    /// are stripped by Utilities.ActivityNameExtensions).
     /// </summary>
     public static class TypeNameExtensions
     {
         private const string WithBodyFactorySuffix = "WithBodyFactory";
         private const string WithDescriptionSuffix = "WithDescription";
-
-        /// <summary>
-        /// The name without generic arity or arguments: ForEach for ForEach`1, and
-        /// System.Activities.Statements.ForEach for its full name with arguments.
-        /// </summary>
-        public static string StripGenericArguments(this string typeName)
-        {
-            if (string.IsNullOrEmpty(typeName))
-            {
-                return typeName;
-            }
-
-            var end = typeName.IndexOfAny(new[] { '`', '<', '[' });
-            return end < 0 ? typeName : typeName.Substring(0, end);
-        }
-
-        /// <summary>
-        /// The class name of a full type name (the part after the last dot).
-        /// </summary>
-        public static string StripNamespace(this string typeName)
-        {
-            if (string.IsNullOrEmpty(typeName))
-            {
-                return typeName;
-            }
-
-            var lastDot = typeName.LastIndexOf('.');
-            return lastDot < 0 ? typeName : typeName.Substring(lastDot + 1);
-        }
 
         /// <summary>
         /// The name of the activity that a template factory named XWithBodyFactory or
