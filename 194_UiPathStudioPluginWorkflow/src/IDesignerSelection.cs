@@ -11,4 +11,12 @@ public interface IDesignerSelection
 
     /// <summary>Makes the item the designer's only selected item.</summary>
     void SelectOnly(EditingContext context, ModelItem modelItem);
+
+    /// <summary>Adds the item to the selection, or takes it out when it is selected.</summary>
+    void Toggle(EditingContext context, ModelItem modelItem);
+
+    /// <summary>The handler hears of each change of the designer's selection.</summary>
+    void Subscribe(EditingContext context, SubscribeContextCallback<Selection> handler);
+
+    void Unsubscribe(EditingContext context, SubscribeContextCallback<Selection> handler);
 }
