@@ -1,5 +1,6 @@
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
+using System.Activities.Presentation.View;
 
 namespace UiPath.Studio.Plugin.Workflow;
 
