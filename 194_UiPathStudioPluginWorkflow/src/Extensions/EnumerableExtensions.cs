@@ -32,5 +32,35 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
 
             return defaultName + suffix;
         }
+
+        /// <summary>Adds the items at the end, in order.</summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items ?? Enumerable.Empty<T>())
+            {
+                collection.Add(item);
+            }
+        }
+
+        /// <summary>Inserts the items at the index, in order.</summary>
+        public static void InsertRange<T>(this IList<T> list, int index, IEnumerable<T> items)
+        {
+            foreach (var item in items ?? Enumerable.Empty<T>())
+            {
+                list.Insert(index++, item);
+            }
+        }
+
+        /// <summary>Removes the items that the predicate picks; returns how many.</summary>
+        public static int RemoveAll<T>(this ICollection<T> collection, Func<T, bool> predicate)
+        {
+            var toRemove = collection.Where(predicate).ToList();
+            foreach (var item in toRemove)
+            {
+                collection.Remove(item);
+            }
+
+            return toRemove.Count;
+        }
     }
 }

@@ -399,6 +399,44 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         }
 
         /// <summary>
+        /// The nearest item above this one whose type is the type (or is made from it, for a
+        /// generic type definition); null when there is none.
+        /// </summary>
+        public static ModelItem GetParentOfType(this ModelItem item, Type type)
+        {
+            for (var parent = item?.Parent; parent != null && type != null; parent = parent.Parent)
+            {
+                var itemType = parent.ItemType;
+                if (type.IsAssignableFrom(itemType) || type.IsGenericTypeDefinition && itemType.IsGenericType && itemType.GetGenericTypeDefinition() == type)
+                {
+                    return parent;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The arguments of a workflow (the properties of its activity builder, the root item).
+        /// </summary>
+        public static IEnumerable<ModelItem> GetProperties(this ModelItem root)
+        {
+            var properties = root?.Properties.Find("Properties");
+            return properties != null && properties.IsCollection && properties.Collection != null
+                ? properties.Collection
+                : Enumerable.Empty<ModelItem>();
+        }
+
+        /// <summary>
+        /// Declares the variable on the activity (for the workflow's root, on its root activity);
+        /// null when the activity holds no variables.
+        /// </summary>
+        public static ModelItem AddVariable(this ModelItem activity, Variable variable)
+        {
+            return activity.GetVariableCollection()?.Add(variable);
+        }
+
+        /// <summary>
         /// Places an item that was made on its own (ModelFactory.CreateItem) under a parent, so
         /// that it sees the parent's scope. The designer's model items keep their parent
         /// internally; an item of another kind is left as it is.
