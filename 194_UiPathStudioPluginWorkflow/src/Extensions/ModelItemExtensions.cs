@@ -83,6 +83,9 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         /// </summary>
         public static bool IsArgument(this ModelItem item) => item != null && typeof(DynamicActivityProperty).IsAssignableFrom(item.ItemType);
 
+        /// <summary>True for an argument that an activity delegate hands to its handler.</summary>
+        public static bool IsDelegateArgument(this ModelItem item) => item != null && typeof(DelegateArgument).IsAssignableFrom(item.ItemType);
+
         public static bool IsActivity(this ModelItem item) => item != null && typeof(Activity).IsAssignableFrom(item.ItemType);
 
         public static bool IsFlowchart(this ModelItem item) => item != null && typeof(Flowchart).IsAssignableFrom(item.ItemType);

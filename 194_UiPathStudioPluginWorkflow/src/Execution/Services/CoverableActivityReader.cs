@@ -6,6 +6,7 @@ using System.Activities.Presentation.ViewState;
 using System.Activities.Statements;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using System.Collections.Generic;
