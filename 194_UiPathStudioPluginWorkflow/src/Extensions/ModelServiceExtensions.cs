@@ -15,6 +15,12 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         /// <summary>True for activity types.</summary>
         public static bool AllActivitiesPredicate(Type type) => type != null && typeof(Activity).IsAssignableFrom(type);
 
+        /// <summary>The activities of the whole workflow.</summary>
+        public static IEnumerable<ModelItem> GetActivities(this ModelService modelService)
+        {
+            return modelService.GetActivities(modelService.Root);
+        }
+
         /// <summary>The activities of the subtree under root, root included.</summary>
         public static IEnumerable<ModelItem> GetActivities(this ModelService modelService, ModelItem root)
         {
