@@ -2,6 +2,9 @@ using System.Activities;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
+using System.Activities.Validation;
+using System.Reflection;
+using System.Threading;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Search;
@@ -41,6 +44,27 @@ public interface IWorkflowDesigner : IServiceContainer
     void Load(string filePath);
 
     void FastSave(string filePath);
+
+    /// <summary>Whether the workflow can be written by FastSave; otherwise Save writes it.</summary>
+    bool CanFastSave();
+
+    void Save(string filePath);
+
+    /// <summary>Writes the workflow as it is now to the file, without making it the designer's file.</summary>
+    void SaveSnapshot(string filePath);
+
+    /// <summary>Clears from the workflow what must not be saved.</summary>
+    void Sanitize();
+
+    Task LoadAsync(string filePath);
+
+    void RemoveActivity(ModelItem activity);
+
+    /// <summary>The designer's validation errors (with warnings when asked).</summary>
+    Task<IEnumerable<ValidationError>> GetValidationErrors(bool includeWarnings, CancellationToken cancellationToken);
+
+    /// <summary>Moves the designer's types from the previous build of the project's code to the new one.</summary>
+    Task ReplaceAssembly(Assembly previousAssembly, Assembly newAssembly);
 
     void UpdateIdRefs();
 
