@@ -57,7 +57,7 @@ namespace UiPath.Studio.Plugin.Workflow.Validation
         {
             // Validation runs on the thread pool inside this domain. A token cancelled before
             // Task.Run starts skips ValidateFile.
-            return new AppDomainAwaitable<ItemValidationResult>(cancellationToken => Task.Run(() => _workflowFileValidatorService.ValidateFile(path, validationSettings, cancellationToken), cancellationToken));
+            return new AppDomainAwaitable<ItemValidationResult>(cancellationToken => Task.Run(() => _workflowFileValidatorService.ValidateFileAsync(path, validationSettings, cancellationToken), cancellationToken));
         }
     }
 }
