@@ -4,5 +4,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 public enum AddActivityTrigger
 {
     DoubleClick,
-    UnrecognizedActivityClick
+    UnrecognizedActivityClick,
+    /// <summary>Picked from the results of an activity search.</summary>
+    Search
 }

@@ -38,8 +38,8 @@ namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models
         /// </summary>
         public static DiscoveredActivitySearchResult Create(
             ActivityModel activityModel,
-            string locationId,
-            AddActivityTrigger addActivityTrigger)
+            string locationId = null,
+            AddActivityTrigger addActivityTrigger = AddActivityTrigger.Search)
             => new(
                 new ActivitySearchResultId()
                 {
