@@ -11,13 +11,14 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Themes;
 using UiPath.Studio.Shared;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {
     /// <summary>
     /// Applies a theme whenever CurrentTheme changes; assigning the same theme does nothing.
     /// </summary>
-    internal class AppDomainThemeService : IAppDomainThemeService
+    internal class AppDomainThemeService : IAppDomainThemeService, IProjectProcessThemeService
     {
         private readonly IProfile _profile;
 
