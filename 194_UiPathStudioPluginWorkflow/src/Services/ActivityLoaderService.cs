@@ -37,6 +37,7 @@ using UiPath.Studio.Workflow.Shared.Interfaces;
 
 using UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

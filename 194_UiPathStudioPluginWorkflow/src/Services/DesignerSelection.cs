@@ -17,4 +17,28 @@ internal sealed class DesignerSelection : IDesignerSelection
             Selection.SelectOnly(context, modelItem);
         }
     }
+
+    public void Toggle(EditingContext context, ModelItem modelItem)
+    {
+        if (context != null && modelItem != null)
+        {
+            Selection.Toggle(context, modelItem);
+        }
+    }
+
+    public void Subscribe(EditingContext context, SubscribeContextCallback<Selection> handler)
+    {
+        if (context != null && handler != null)
+        {
+            Selection.Subscribe(context, handler);
+        }
+    }
+
+    public void Unsubscribe(EditingContext context, SubscribeContextCallback<Selection> handler)
+    {
+        if (context != null && handler != null)
+        {
+            Selection.Unsubscribe(context, handler);
+        }
+    }
 }
