@@ -4,6 +4,7 @@ using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Activity = System.Activities.Activity;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Analytics.Helpers;
 using UiPath.Studio.App.Desktop.Analytics;
@@ -18,6 +19,7 @@ using Newtonsoft.Json;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.Toolbox.Contracts;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Analytics
 {
@@ -67,7 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics
                     telemetryParameters.Add(("PackageName", packageName));
                     telemetryParameters.Add(("PackageVersion", activity?.PackageVersion));
                     telemetryParameters.Add(("DesignExperience", isModern ? "Modern" : "Classic"));
-                    telemetryProvider.FireEvent("S.Activities.ActivityAdded", telemetryParameters);
+                    telemetryProvider.FireEvent("S.Activities.ActivityAdded", telemetryParameters.ToArray());
                 }
             }
             catch (Exception ex)
@@ -102,7 +104,7 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics
                         }
                     }
 
-                    telemetryProvider.FireEvent("S.Activities.PropertyChanged", telemetryParameters);
+                    telemetryProvider.FireEvent("S.Activities.PropertyChanged", telemetryParameters.ToArray());
                 }
             }
             catch (Exception ex)

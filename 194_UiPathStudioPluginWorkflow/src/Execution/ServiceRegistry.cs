@@ -47,12 +47,11 @@ public static class ServiceRegistry
 
         // The factory picks among the versioned protocol adapters, so each adapter type must stay
         // registered for it to resolve.
-        serviceLocator.RegisterType<Signalr.Services.IDebugSignalrProtocolAdapterFactory, Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterFactory>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV1>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV2>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV21>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterV22>(RegistrationType.SingleInstance);
-        serviceLocator.RegisterType<Signalr.ProtocolAdapters.DebugSignalrProtocolAdapterLatest>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.IDebugSignalrProtocolAdapterFactory, Signalr.Services.DebugSignalrProtocolAdapterFactory>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV1>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV2>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterV21>(RegistrationType.SingleInstance);
+        serviceLocator.RegisterType<Signalr.Services.DebugSignalrProtocolAdapterLatest>(RegistrationType.SingleInstance);
 
         // The concrete proxy is registered first, and the interface maps onto it, so both names
         // resolve to one shared instance.
@@ -84,7 +83,7 @@ public static class ServiceRegistry
         serviceLocator.RegisterType<ViewModels.Interfaces.IRemoteDebuggingSettingsViewModel, ViewModels.RemoteDebuggingSettingsViewModel>();
         serviceLocator.RegisterType<Views.ExecutionSettingsEditor>();
 
-        serviceLocator.RegisterType<Services.IExecutionTrailShellService, Services.ExecutionTrailShellService>();
+        serviceLocator.RegisterType<Services.IExecutionTrailShellService, Services.ExecutionTrailProxy>();
         serviceLocator.RegisterType<Services.ICoverageActivityReaderService, Services.CoverageActivityReaderService>();
 
         serviceLocator.RegisterType<IExecutionDataService, ExecutionDataService>();

@@ -3,10 +3,12 @@ using System.Activities;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Annotations;
 using System.Activities.Presentation.Model;
+using System.Activities.Presentation.Services;
 using System.Activities.Presentation.ViewState;
 using System.Activities.Statements;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Extensions
@@ -81,6 +83,9 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         /// </summary>
         public static bool IsArgument(this ModelItem item) => item != null && typeof(DynamicActivityProperty).IsAssignableFrom(item.ItemType);
 
+        /// <summary>True for an argument that an activity delegate hands to its handler.</summary>
+        public static bool IsDelegateArgument(this ModelItem item) => item != null && typeof(DelegateArgument).IsAssignableFrom(item.ItemType);
+
         public static bool IsActivity(this ModelItem item) => item != null && typeof(Activity).IsAssignableFrom(item.ItemType);
 
         public static bool IsFlowchart(this ModelItem item) => item != null && typeof(Flowchart).IsAssignableFrom(item.ItemType);
@@ -147,6 +152,8 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         }
 
         public static ModelItem GetRootModelItem(this ModelItem item) => item?.Root;
+
+        public static ModelItem GetRootModelItem(this EditingContext context) => context?.Services.GetService<ModelService>()?.Root;
 
         /// <summary>
         /// The activity (or the workflow's activity builder) that declares a variable or holds an
@@ -392,6 +399,56 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
             }
 
             return ModelFactory.CreateItem(item?.GetEditingContext(), sequence);
+        }
+
+        /// <summary>
+        /// The nearest item above this one whose type is the type (or is made from it, for a
+        /// generic type definition); null when there is none.
+        /// </summary>
+        public static ModelItem GetParentOfType(this ModelItem item, Type type)
+        {
+            for (var parent = item?.Parent; parent != null && type != null; parent = parent.Parent)
+            {
+                var itemType = parent.ItemType;
+                if (type.IsAssignableFrom(itemType) || type.IsGenericTypeDefinition && itemType.IsGenericType && itemType.GetGenericTypeDefinition() == type)
+                {
+                    return parent;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The arguments of a workflow (the properties of its activity builder, the root item).
+        /// </summary>
+        public static IEnumerable<ModelItem> GetProperties(this ModelItem root)
+        {
+            var properties = root?.Properties.Find("Properties");
+            return properties != null && properties.IsCollection && properties.Collection != null
+                ? properties.Collection
+                : Enumerable.Empty<ModelItem>();
+        }
+
+        /// <summary>
+        /// Declares the variable on the activity (for the workflow's root, on its root activity);
+        /// null when the activity holds no variables.
+        /// </summary>
+        public static ModelItem AddVariable(this ModelItem activity, Variable variable)
+        {
+            return activity.GetVariableCollection()?.Add(variable);
+        }
+
+        /// <summary>
+        /// Places an item that was made on its own (ModelFactory.CreateItem) under a parent, so
+        /// that it sees the parent's scope. The designer's model items keep their parent
+        /// internally; an item of another kind is left as it is.
+        /// </summary>
+        public static void SetParent(this ModelItem item, ModelItem parent)
+        {
+            item?.GetType()
+                .GetMethod("SetParent", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, new[] { typeof(ModelItem) }, null)
+                ?.Invoke(item, new object[] { parent });
         }
 
         private static IEnumerable<ModelItem> GetChildren(ModelItem item)

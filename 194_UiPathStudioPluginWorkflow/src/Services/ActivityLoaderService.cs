@@ -29,7 +29,6 @@ using UiPath.Shared.Threading;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Shared.TypeExtensions;
 using UiPath.Shared.Activities;
 using UiPath.Studio.Project.Contracts;
 using UiPath.Studio.Workflow.Shared;
@@ -38,6 +37,7 @@ using UiPath.Studio.Workflow.Shared.Interfaces;
 
 using UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {
