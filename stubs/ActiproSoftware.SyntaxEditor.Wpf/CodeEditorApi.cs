@@ -11,8 +11,24 @@ using ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments;
 
 namespace ActiproSoftware.Text
 {
+    /// <summary>The document's text at one version.</summary>
     public interface ITextSnapshot
     {
+        string Text { get; }
+    }
+
+    /// <summary>A line of a snapshot: its (zero-based) index and where it starts and ends.</summary>
+    public interface ITextSnapshotLine
+    {
+        int Index { get; }
+
+        int StartOffset { get; }
+
+        /// <summary>The offset just past the line's last character, before its terminator.</summary>
+        int EndOffset { get; }
+
+        /// <summary>The offset just past the line's terminator (the next line's start).</summary>
+        int EndOffsetIncludingLineTerminator { get; }
     }
 
     public interface ICodeDocument : ITextDocument
@@ -58,6 +74,43 @@ namespace ActiproSoftware.Text
         public int StartOffset { get; }
 
         public int EndOffset { get; }
+
+        public string Text => Snapshot?.Text?.Substring(StartOffset, EndOffset - StartOffset) ?? string.Empty;
+
+        public ITextSnapshotLine StartLine => SnapshotLine.At(Snapshot?.Text ?? string.Empty, StartOffset);
+
+        public ITextSnapshotLine EndLine => SnapshotLine.At(Snapshot?.Text ?? string.Empty, EndOffset);
+    }
+
+    /// <summary>The line of a text that holds an offset, counted over the text's '\n' terminators.</summary>
+    internal sealed class SnapshotLine : ITextSnapshotLine
+    {
+        public int Index { get; private set; }
+
+        public int StartOffset { get; private set; }
+
+        public int EndOffset { get; private set; }
+
+        public int EndOffsetIncludingLineTerminator { get; private set; }
+
+        public static SnapshotLine At(string text, int offset)
+        {
+            offset = Math.Max(0, Math.Min(offset, text.Length));
+            var start = offset == 0 ? 0 : text.LastIndexOf('\n', offset - 1) + 1;
+            var index = 0;
+            for (var i = 0; i < start; i++)
+            {
+                if (text[i] == '\n')
+                {
+                    index++;
+                }
+            }
+
+            var newline = text.IndexOf('\n', start);
+            var endIncludingTerminator = newline < 0 ? text.Length : newline + 1;
+            var end = newline < 0 ? text.Length : (newline > start && text[newline - 1] == '\r' ? newline - 1 : newline);
+            return new SnapshotLine { Index = index, StartOffset = start, EndOffset = end, EndOffsetIncludingLineTerminator = endIncludingTerminator };
+        }
     }
 
     /// <summary>The line ending that text is given with.</summary>

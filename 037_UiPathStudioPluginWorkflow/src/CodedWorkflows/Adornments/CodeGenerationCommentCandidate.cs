@@ -19,7 +19,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Adornments
             // terminator.
             InsertionLine = snapshotRange.EndLine.Index + 1;
             InsertionOffset = snapshotRange.EndLine.EndOffsetIncludingLineTerminator;
-            RequestSource = CodeGenerationRequestSource.Comment;
+            RequestSource = CodeGenerationRequestSource.CommentAdornment;
             Initialize(snapshotRange);
         }
     }

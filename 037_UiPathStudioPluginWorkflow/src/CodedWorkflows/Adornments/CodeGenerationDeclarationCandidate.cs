@@ -18,7 +18,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Adornments
             InsertionOffset = node.GetOpenBraceToken()?.Span.Start + 1 ?? 0;
             AdornmentText = string.Format(Shared.LocalizationResources.strings.Adornment_ImplementCandidate, node.Kind().ToAdornmentText());
             GenerationPrompt = node.GetGenerationPrompt();
-            RequestSource = CodeGenerationRequestSource.StandardMethod;
+            RequestSource = CodeGenerationRequestSource.ImplementAdornment;
 
             var snapshotRange = GetTextSnapshotRange(node, snapshot);
             Initialize(snapshotRange);
