@@ -7,7 +7,6 @@ using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard;
-using UiPath.Studio.Plugin.Workflow.Shared.Templates;
 using UiPath.Studio.Shared.MVVM.Commands.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow
