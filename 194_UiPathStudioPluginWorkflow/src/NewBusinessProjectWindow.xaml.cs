@@ -3,14 +3,12 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using UiPath.Studio.Activities.Api;
-using UiPath.Studio.App.Controls.FormattedText;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Entities.Desktop;
-using UiPath.Studio.Plugin.Workflow.Resources.Settings;
 using WorkflowLocalizationResources = UiPath.Studio.Plugin.Workflow.LocalizationResources;
 
 namespace UiPath.Studio.Plugin.Workflow

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using UiPath.Studio.App.Controls.FormattedText;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Plugin.Workflow.NewItemWizard;

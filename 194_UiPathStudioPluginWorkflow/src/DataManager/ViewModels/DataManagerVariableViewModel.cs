@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using UiPath.Studio.Plugin.Workflow.Types;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.Controls;
 using UiPath.Studio.App.Desktop.TreeNodes;

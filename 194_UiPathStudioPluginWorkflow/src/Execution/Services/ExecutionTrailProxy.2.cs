@@ -5,7 +5,6 @@ using UiPath.Studio.Plugin.Workflow.Debugger.Execution.Models;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.Studio.Shared.Services.Artifacts;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution.Services
 {

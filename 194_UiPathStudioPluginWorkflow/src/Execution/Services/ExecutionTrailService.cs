@@ -6,7 +6,6 @@ using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Services;
 using UiPath.Studio.Plugin.Workflow.Execution.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Services.Common;
 using UiPath.Studio.Shared;
 using UiPath.Project;
 

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls;
 using System;
-using UiPath.Studio.App.Resources;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
