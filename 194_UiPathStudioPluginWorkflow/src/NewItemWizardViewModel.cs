@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.IO.Abstractions;
 using UiPath.Project;
-using UiPath.Studio.App.Controls.FormattedText;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Utilities;

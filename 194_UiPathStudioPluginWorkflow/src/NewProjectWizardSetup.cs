@@ -6,7 +6,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Studio.Plugin.Workflow.Resources.Settings;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 using WorkflowLocalizationResources = UiPath.Studio.Plugin.Workflow.LocalizationResources;
