@@ -5,6 +5,7 @@ using System.Activities.Core.Presentation.Factories;
 using System.Activities.Presentation.Expressions;
 using System.Activities.Presentation.Metadata;
 using System.Activities.Statements;
+using Parallel = System.Activities.Statements.Parallel;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
@@ -19,6 +20,7 @@ using UiPath.Studio.Plugin.Workflow.Components.ActivityDesigners.Sequence;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.ActivityDesigners;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Toolbox;
+using System.Activities.Presentation;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {
