@@ -24,14 +24,14 @@ namespace UiPath.Studio.Plugin.Workflow.Behaviors
             AssociatedObject.Loaded -= AssociatedObject_Loaded;
             // The decorator is unlinked on clear so it does not stay attached to the designer
             // after the behavior is removed.
-            DesignerWrapperUtils.AnnotationDecoratorUtils.UnlinkStandardAnnotationDecorator(AssociatedObject.GetParent<ActivityDesigner>());
+            WorkflowHandling.DesignerWrapperUtils.AnnotationDecoratorUtils.UnlinkStandardAnnotationDecorator(AssociatedObject.GetParent<ActivityDesigner>());
         }
 
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
             // Linking waits for Loaded because the parent ActivityDesigner is found by walking up
             // from this element.
-            DesignerWrapperUtils.AnnotationDecoratorUtils.CreateAndLinkStandardAnnotationDecorator(AssociatedObject.GetParent<ActivityDesigner>());
+            WorkflowHandling.DesignerWrapperUtils.AnnotationDecoratorUtils.CreateAndLinkStandardAnnotationDecorator(AssociatedObject.GetParent<ActivityDesigner>());
         }
     }
 }
