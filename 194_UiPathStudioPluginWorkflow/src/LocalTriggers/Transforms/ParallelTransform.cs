@@ -3,7 +3,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Activities;
 using System.Activities.Statements;
-using UiPath.Platform.Components.Triggers;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Models;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Interfaces;
 using UiPath.Studio.Plugin.Workflow.LocalTriggers.Extensions;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Plugin.Workflow.Expressions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton
