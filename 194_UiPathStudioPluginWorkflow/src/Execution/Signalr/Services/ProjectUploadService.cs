@@ -24,13 +24,13 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Signalr.Services
     {
         private const string CreateBlobUriPart = "GetWriteUri";
         private JobModelSlim _jobModel;
-        private readonly StudioOrchestratorBucketService _orchestratorBucketService;
+        private readonly Signalr.StudioOrchestratorBucketService _orchestratorBucketService;
         private long _bucketId;
         private HttpClient _httpClient;
 
         public ProjectUploadService(IAccessTokenProvider accessTokenProvider)
         {
-            _orchestratorBucketService = new StudioOrchestratorBucketService(accessTokenProvider);
+            _orchestratorBucketService = new Signalr.StudioOrchestratorBucketService(accessTokenProvider);
             _httpClient = new HttpClient();
         }
 

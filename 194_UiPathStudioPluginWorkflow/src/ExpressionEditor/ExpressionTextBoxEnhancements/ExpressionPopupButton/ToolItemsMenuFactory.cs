@@ -206,7 +206,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         private void OpenNumericFormulaBuilder(IExpressionEditorWrapper editor, Action<string, Type, ExpressionActionType> setValueCallback)
         {
             var options = new CalculationComposerPopupButtonOptions(Services.WorkbookService);
-            var popupButtonViewModel = new CalculationComposerPopupButtonViewModel(Services, options, editor);
+            var popupButtonViewModel = new CalculationComposerPopupButtonViewModel((IExpressionMenuProvider)Services, options, editor);
             var textComposerViewModel = new CalculationComposer.CalculationComposerViewModel(editor, popupButtonViewModel, Services.NumericFormulaExpressionParser, Services.ExpressionService);
 
             ShowEditorWindow<TextComposer.TextComposerWindow>(textComposerViewModel);
@@ -226,7 +226,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         private void OpenTextComposer(IExpressionEditorWrapper editor, Action<string, Type, ExpressionActionType> setValueCallback)
         {
             var options = new TextComposerPopupButtonOptions(Services.WorkbookService);
-            var popupButtonViewModel = new TextComposerPopupButtonViewModel(Services, options, editor);
+            var popupButtonViewModel = new TextComposerPopupButtonViewModel((IExpressionMenuProvider)Services, options, editor);
             var textComposerViewModel = new TextComposer.TextComposerViewModel(editor, popupButtonViewModel, Services.TextComposerExpressionParser, Services.ExpressionService);
 
             ShowEditorWindow<TextComposer.TextComposerWindow>(textComposerViewModel);
@@ -242,7 +242,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         /// callers read it right after this call returns.
         /// </summary>
         private void ShowEditorWindow<T>(Editors.BaseExpressionToolWindowViewModel viewModel)
-            where T : Editors.ExpressionToolWindow
+            where T : Editors.ExpressionToolWindow, new()
         {
             Services.WindowFactory.ShowDialog<T>(viewModel);
         }
