@@ -16,6 +16,7 @@ using System.Text;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Contracts.Packaging;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
 {
