@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Abstractions;
 using System.Windows;
 using UiPath.Project;
 using UiPath.Studio.App.Desktop.Dialogs;

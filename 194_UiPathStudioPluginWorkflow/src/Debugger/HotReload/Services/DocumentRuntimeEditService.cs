@@ -1,4 +1,5 @@
 using System.Linq;
+using System.IO.Abstractions;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
