@@ -5,6 +5,7 @@ using UiPath.Studio.Ipc.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Project.Client.Ipc.Services;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 

@@ -10,6 +10,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Errors;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Shared;
+using ValidationSettings = System.Activities.Validation.ValidationSettings;
 
 namespace UiPath.Studio.Plugin.Workflow.Validation
 {

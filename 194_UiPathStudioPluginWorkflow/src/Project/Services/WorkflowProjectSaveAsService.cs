@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Shared;
+using ExceptionMessages = UiPath.Studio.Plugin.Workflow.LocalizationResources.ExceptionMessages;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

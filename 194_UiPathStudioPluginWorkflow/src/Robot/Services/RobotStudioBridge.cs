@@ -21,6 +21,7 @@ using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Debugger.Common.Services;
 using UiPath.Studio.Plugin.Workflow.Robot.Models;
+using Package = UiPath.NuGet.Package;
 
 namespace UiPath.Studio.Plugin.Workflow.Robot.Services
 {

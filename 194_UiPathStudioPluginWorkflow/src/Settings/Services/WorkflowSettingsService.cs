@@ -29,6 +29,7 @@ using UiPath.Studio.Analytics.Models;
 using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using ValidationResult = UiPath.Studio.App.Validation.ValidationResult;
+using ExpressionLanguage = UiPath.Project.ExpressionLanguage;
 
 namespace UiPath.Studio.Plugin.Workflow.Settings.Services
 {
