@@ -17,6 +17,7 @@ using System.Activities;
 using Expressions = System.Activities.Expressions;
 using System.Activities.Presentation.Expressions;
 using UiPath.Workflow.Operations.Handling;
+using UiPath.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

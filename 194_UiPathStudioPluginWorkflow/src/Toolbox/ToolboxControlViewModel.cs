@@ -33,6 +33,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Triggers;
 using UiPath.Studio.Plugin.Workflow.Toolbox.TypeCache;
 using UiPath.Studio.Plugin.Workflow.Utilities;
+using UiPath.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {

@@ -13,6 +13,7 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
+using UiPath.Shared.Extensions;
 using DesktopStrings = UiPath.Studio.App.Desktop.LocalizationResources.strings;
 
 namespace UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject

@@ -35,6 +35,7 @@ using UiPath.Studio.Workflow.Shared;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
 using UiPath.Studio.Workflow.Shared.AssemblyHandling;
 using UiPath.Studio.Workflow.Shared.Extensions;
+using UiPath.Shared.Extensions;
 using Activity = System.Activities.Activity;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
