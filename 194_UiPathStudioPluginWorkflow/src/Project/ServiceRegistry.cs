@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.ProjectPackager.Publish.Services;
+using UiPath.Studio.App.ServiceLocator;
 
 namespace UiPath.Studio.Plugin.Workflow.Project
 {
