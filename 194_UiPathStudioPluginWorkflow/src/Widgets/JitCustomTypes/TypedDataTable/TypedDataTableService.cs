@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Models
 using UiPath.Studio.Plugin.Workflow.Widgets.ProvideArgument;
 using UiPath.StudioCommon.CustomEntities;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Helpers;
+using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable.Helpers;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.TypedDataTable;
 
@@ -146,7 +147,7 @@ internal class TypedDataTableService : ITypedDataTableService
             // Duplicates are removed before hashing, so repeated columns do not change the hash or
             // the generated type.
             columns = ValidateColumns(columns);
-            var hash = JitAssemblyUtils.GetTypedDataTableObjectHash(idRef, kind, columns);
+            var hash = TypedDataTableUtils.GetTypedDataTableObjectHash(idRef, kind, columns);
             if (!_store.TryGetValue(hash, out var storeValue))
             {
                 storeValue = await _typedDataTableGenerator.BuildDynamicEntityAssemblyAsync(kind, idRef, hash,
