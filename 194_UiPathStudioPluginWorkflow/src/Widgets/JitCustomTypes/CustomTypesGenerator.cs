@@ -78,7 +78,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                         EntitiesKey = compilerCommand.EntityAssemblyKey,
                         CustomTypeName = compilerCommand.BundleOptions.EntitiesBundle?.Types?.FirstOrDefault()?.Name,
                         BundleOptions = compilerCommand.BundleOptions.ConvertToBundleOptions()
-                    }.Validate());
+                    }.Validate<CustomTypeGenerateArgs>());
 
         public ValueTask<CustomTypesAssembly> BuildDynamicEntityAssembly(CustomTypeGenerateArgs args) =>
             BuildDynamicEntityAssemblyInternal(args);

@@ -165,7 +165,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                 var genericMethod = method.MakeGenericMethod(entityType);
                 designOutArgument.Value = genericMethod.Invoke(this, new object[] { expression }) as OutArgument;
             }
-            return ValueTask.CompletedTask;
+            return default;
         }
 
         private OutArgument CreateOutArgument<T>(string expression)

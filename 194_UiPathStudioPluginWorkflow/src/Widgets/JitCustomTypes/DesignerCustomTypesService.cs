@@ -69,7 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                 ReferencedAssemblies = GetReferencedAssemblies(),
                 CustomTypeName = customTypeName,
                 BundleOptions = options
-            }.Validate();
+            }.Validate<CustomTypeGenerateArgs>();
             return _customTypesService.GenerateCustomTypeAsync(args, asyncCallback);
         }
 
@@ -80,7 +80,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                 ViewModel = _viewModel,
                 CustomTypeName = customTypeName,
                 BundleOptions = options
-            }.Validate();
+            }.Validate<TryGetCustomTypeArgs>();
             return _customTypesService.TryGetExistingCustomType(args, out type);
         }
 
@@ -97,7 +97,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                 PropertyName = property.Name,
                 CustomTypeName = customTypeName,
                 BundleOptions = options
-            }.Validate();
+            }.Validate<UseCustomTypePropertyArgs>();
             return _customTypesService.UseCustomTypeAsync(args);
         }
 
@@ -112,7 +112,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes
                 ReferencedAssemblies = GetReferencedAssemblies(),
                 CustomTypeName = customTypeName,
                 BundleOptions = options
-            }.Validate();
+            }.Validate<UseCustomTypeActivityArgs>();
             return _customTypesService.UseCustomTypeAsync(args);
         }
 

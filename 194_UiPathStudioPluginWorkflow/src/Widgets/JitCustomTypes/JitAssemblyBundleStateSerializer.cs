@@ -96,7 +96,7 @@ public class JitAssemblyBundleStateSerializer : IJitAssemblyBundleStateSerialize
         // same path.
         using var fileStream = _fileSystem.File.Create(bundleStateFullPath);
         await JsonSerializer.SerializeAsync(fileStream, bundleState, StateSerializationOptions);
-        await fileStream.DisposeAsync();
+        fileStream.Dispose();
         return bundleState;
     }
 

@@ -81,6 +81,6 @@ internal class JitAssemblyWorkflowStateSerializer : IJitAssemblyWorkflowStateSer
         await JsonSerializer.SerializeAsync(fileStream, workflowState, StateSerializationOptions);
         // Disposing again at the end of the using scope does nothing; this call flushes and closes
         // the file before the method completes.
-        await fileStream.DisposeAsync();
+        fileStream.Dispose();
     }
 }

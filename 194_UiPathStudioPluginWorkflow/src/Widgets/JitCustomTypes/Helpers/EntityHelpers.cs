@@ -16,7 +16,7 @@ static class EntityHelpers
         // "<project>.SWEntities.<bundle>".
         var project = viewModel.GetType().Assembly.GetName();
         var bundleItems = new List<string>() { project.Name!, "SWEntities", options.BundleName.Trim() };
-        var bundle = string.Join('.', bundleItems);
+        var bundle = string.Join(".", bundleItems);
         // An empty or null options hash leaves Hash null rather than encoding an empty string.
         var hash = string.IsNullOrEmpty(options.Hash) ? null : JitAssemblyUtils.StringToBase64(options.Hash);
 
