@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Shared.Extensions;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

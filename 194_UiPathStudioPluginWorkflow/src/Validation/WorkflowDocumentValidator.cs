@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Validation;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Validation;
 

@@ -22,6 +22,7 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Debugger.Common.Services;
 using UiPath.Studio.Plugin.Workflow.Robot.Models;
 using Package = UiPath.NuGet.Package;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Robot.Services
 {

@@ -17,6 +17,7 @@ using UiPath.Studio.Shared;
 using UiPath.Workflow.Operations;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodeAnalysis;
+using UiPath.Studio.Workflow.Shared.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services
 {

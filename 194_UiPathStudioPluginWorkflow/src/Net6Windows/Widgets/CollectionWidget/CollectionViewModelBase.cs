@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DialogWidgetViewModels;
 using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Workflow.Shared.Presentation;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
 {

@@ -23,6 +23,7 @@ using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using UiPath.Shared;
 using ModelItem = System.Activities.Presentation.Model.ModelItem;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
 {
     /// <summary>
