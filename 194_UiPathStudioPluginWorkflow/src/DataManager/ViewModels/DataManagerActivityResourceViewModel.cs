@@ -4,6 +4,7 @@ using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Shared.Extensions;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.DataManager.Interfaces;
 using UiPath.Studio.Plugin.Workflow.DataManager.ItemModels;
 

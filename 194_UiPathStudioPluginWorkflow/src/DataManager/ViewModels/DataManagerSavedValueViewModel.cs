@@ -5,6 +5,7 @@ using UiPath.Studio.App.Desktop.Controls;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Shared.Extensions;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.DataManager.Interfaces;
 using UiPath.Studio.Plugin.Workflow.DataManager.ItemModels;
 
