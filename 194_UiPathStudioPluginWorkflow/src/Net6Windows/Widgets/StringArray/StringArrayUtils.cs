@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CodeAnalysis = Microsoft.CodeAnalysis;
-using CSharp = Microsoft.CodeAnalysis.CSharp;
-using CSharpSyntax = Microsoft.CodeAnalysis.CSharp.Syntax;
-using VisualBasic = Microsoft.CodeAnalysis.VisualBasic;
-using VisualBasicSyntax = Microsoft.CodeAnalysis.VisualBasic.Syntax;
 
 namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.StringArray
 {
+    // Inside the namespace, so that they win over the plug-in's own CodeAnalysis, CSharp and VisualBasic namespaces.
+    using CodeAnalysis = global::Microsoft.CodeAnalysis;
+    using CSharp = global::Microsoft.CodeAnalysis.CSharp;
+    using CSharpSyntax = global::Microsoft.CodeAnalysis.CSharp.Syntax;
+    using VisualBasic = global::Microsoft.CodeAnalysis.VisualBasic;
+    using VisualBasicSyntax = global::Microsoft.CodeAnalysis.VisualBasic.Syntax;
+
     /// <summary>
     /// Recognises a single array literal in an expression and returns its element texts.
     /// </summary>
