@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
-using UiPath.Studio.Plugin.Workflow.UiDesignerUtilities;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Project

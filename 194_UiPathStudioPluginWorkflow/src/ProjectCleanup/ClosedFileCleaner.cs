@@ -2,7 +2,6 @@ using System.Activities;
 using System.Reflection;
 
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
-using UiPath.Workflow.Operations.Serializer.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.ProjectCleanup;
 

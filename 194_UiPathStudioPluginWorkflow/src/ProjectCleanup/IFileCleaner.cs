@@ -4,7 +4,6 @@ using Microsoft.CodeAnalysis;
 using UiPath.Shared;
 using Microsoft.CodeAnalysis.CSharp;
 using System.Activities.Expressions;
-using System.Activities.ViewModels;
 using System.Activities;
 using System.Reflection;
 using UiPath.Studio.Contracts.Desktop;

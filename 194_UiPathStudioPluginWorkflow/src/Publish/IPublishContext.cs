@@ -1,7 +1,6 @@
 using UiPath.Studio.App.Publish.Services;
 using UiPath.Studio.ProjectPackager.Publish.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Shared.Services.Artifacts;
 using UiPath.Studio.App.Validation;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.Studio.Workflow.Shared.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

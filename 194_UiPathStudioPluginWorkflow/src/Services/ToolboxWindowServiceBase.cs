@@ -5,7 +5,6 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
-using UiPath.CoreIpc.Wpf;
 
 namespace UiPath.Studio.Plugin.Workflow.Services;
 

@@ -6,7 +6,6 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Business;
-using UiPath.Studio.Plugin.Workflow.ExpressionEditor.Workbook;
 using System.Activities;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Models;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;

@@ -3,7 +3,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using UiPath.UI.Shared.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {

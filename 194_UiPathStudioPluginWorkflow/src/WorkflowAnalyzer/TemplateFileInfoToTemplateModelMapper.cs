@@ -3,7 +3,6 @@ using System.Linq;
 using UiPath.Analyzer.Shared;
 using UiPath.Project.ProjectData.Metadata;
 using UiPath.Shared.Extensions;
-using UiPath.Studio.Activities.Api.Analyzer.InspectionObjects;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
 

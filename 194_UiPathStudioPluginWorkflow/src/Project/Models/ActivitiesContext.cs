@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
-using UiPath.Studio.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using AssemblyInfo = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IAssemblyInfo;
 

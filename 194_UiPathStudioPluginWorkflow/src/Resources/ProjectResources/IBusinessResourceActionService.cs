@@ -3,20 +3,13 @@ using System.Activities.Presentation.Debug;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.View;
 using System.Windows;
-using UiPath.Studio.App.Enums;
-using UiPath.Studio.Plugin.Workflow.Activities;
-using UiPath.Studio.Plugin.Workflow.Activities.ExcelActivities;
-using UiPath.Studio.Plugin.Workflow.ActivityResources.Services;
 using UiPath.Studio.Plugin.Workflow.DataManager;
 using UiPath.Studio.Plugin.Workflow.DataManager.ViewModels;
-using UiPath.Studio.Plugin.Workflow.Plugin;
 using UiPath.Studio.Plugin.Workflow.Project.Services;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ConditionBuilder;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.DateTimeEditor;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
-using UiPath.Studio.Plugin.Workflow.Resources.ProjectResources.VariableResource;
-using UiPath.Studio.Plugin.Workflow.Resources.ProjectResources.ActivityResource;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources

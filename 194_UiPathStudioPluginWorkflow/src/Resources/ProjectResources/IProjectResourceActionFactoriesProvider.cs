@@ -1,4 +1,3 @@
-using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 
 namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources;
 

@@ -1,26 +1,15 @@
 using System.Activities.Presentation;
 using System.Collections.Generic;
 using System.Windows;
-using UiPath.Studio.App.Desktop.Views;
-using UiPath.Studio.App.Enums;
-using UiPath.Studio.App.Utilities;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.MVVM;
-using UiPath.Studio.Plugin.Workflow.Activities;
-using UiPath.Studio.Plugin.Workflow.ActivityResources.Properties;
-using UiPath.Studio.Plugin.Workflow.ActivityResources.Services;
-using UiPath.Studio.Plugin.Workflow.Assets.Views;
-using UiPath.Studio.Plugin.Workflow.Assets.Views.Behaviors;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.BusinessPreviewExpressionTextView;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ConditionBuilder;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.DateTimeEditor;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
-using UiPath.Studio.Plugin.Workflow.Managers;
-using UiPath.Studio.Plugin.Workflow.Resources.ProjectResources.VariableResource;
-using UiPath.Studio.Plugin.Workflow.Resources.ProjectResources.ActivityResource;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using UiPath.Activities.Contracts.Errors;
 using UiPath.Studio.Plugin.Workflow.Robot.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Robot.Services

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Orchestrator.TypeCache.Contracts;
 using UiPath.Studio.Orchestrator.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Xaml;
 using System.Xaml.Schema;
-using UiPath.Shared.Localization;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
-using UiPath.Studio.Workflow.Shared.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
 {

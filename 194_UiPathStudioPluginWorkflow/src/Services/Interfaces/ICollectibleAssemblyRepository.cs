@@ -15,8 +15,6 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Interfaces;
-using UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Services;
 using UiPath.Studio.JitAssemblyCompiler;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;

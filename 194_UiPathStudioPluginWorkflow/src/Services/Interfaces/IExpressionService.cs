@@ -4,7 +4,6 @@ using System.Linq;
 using System;
 using UiPath.Activities.Contracts.CodeAnalysis;
 using UiPath.Activities.Contracts.CommonScenarios;
-using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Activities.Contracts;
 using UiPath.Shared;

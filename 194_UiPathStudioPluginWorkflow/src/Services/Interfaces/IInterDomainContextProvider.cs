@@ -1,7 +1,5 @@
-using UiPath.Activities.Contracts.Telemetry;
 using UiPath.Service.Api;
 using UiPath.Studio.Analytics;
-using UiPath.Studio.Api.Telemetry;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services;
 

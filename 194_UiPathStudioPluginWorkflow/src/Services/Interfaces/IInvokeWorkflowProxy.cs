@@ -6,7 +6,6 @@ using System;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Plugin.Workflow.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System;
-using UiPath.Shared.Activities.Model;
 using UiPath.Shared.EnumerableExtensions;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.Extensions;
@@ -13,7 +12,6 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
-using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;

@@ -8,7 +8,6 @@ using UiPath.Activities.Contracts.Services;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Models;
-using UiPath.Studio.Plugin.Workflow.ExpressionEditor.Workbook;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Project;

@@ -5,7 +5,6 @@ using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.DataBaseServer.Shared.Models.Workflow;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Workflow.Operations;
-using UiPath.Workflow.Operations.Serializer.Services;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services

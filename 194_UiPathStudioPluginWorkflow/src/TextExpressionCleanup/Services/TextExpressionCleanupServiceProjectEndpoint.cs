@@ -7,7 +7,6 @@ using UiPath.Studio.Plugin.Workflow.Contracts.TextExpressionCleanup;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Project.Client.Ipc.Services;
-using UiPath.Studio.Project.Client.Ipc.TextExpressionCleanup.Services;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodeAnalysis;
 
 namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;

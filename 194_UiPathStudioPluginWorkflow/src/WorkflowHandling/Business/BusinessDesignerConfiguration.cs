@@ -1,5 +1,4 @@
 using System;
-using System.ActivityDesigner.Themes;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,6 @@
 using System;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.View;
-using System.ActivityDesigner.Themes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using System.Activities;
 using System.Activities.Expressions;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services.Interfaces;
 using UiPath.Workflow.Operations.Handling;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Wrappers

@@ -1,5 +1,4 @@
 using UiPath.PackageExplorer.Core.Models.Interfaces;
-using UiPath.Studio.PackageExplorer;
 using UiPath.Shared;
 using UiPath.Studio.App.PackageExplorer;
 
