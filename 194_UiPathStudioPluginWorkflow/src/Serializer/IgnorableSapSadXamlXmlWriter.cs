@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xaml;
 
@@ -17,6 +18,13 @@ namespace UiPath.Studio.Plugin.Workflow.Serializer
         private int _currentDepth;
         private HashSet<string> _namespacesPrefixes;
         private HashSet<string> _ignorableNamespacesPrefixes;
+
+        public IgnorableSapSadXamlXmlWriter(TextWriter writer, XamlSchemaContext schemaContext)
+            : base(writer, schemaContext)
+        {
+            _namespacesPrefixes = new HashSet<string>();
+            _ignorableNamespacesPrefixes = new HashSet<string>();
+        }
 
         public override void WriteNamespace(NamespaceDeclaration namespaceDeclaration)
         {

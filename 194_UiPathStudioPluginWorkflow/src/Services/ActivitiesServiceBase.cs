@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Shared.Extensions;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 
 namespace UiPath.Studio.Plugin.Workflow.Services
