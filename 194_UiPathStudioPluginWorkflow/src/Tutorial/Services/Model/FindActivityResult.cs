@@ -9,8 +9,9 @@ namespace UiPath.Studio.Plugin.Workflow.Tutorial.Services.Model;
 [Serializable]
 public sealed class FindActivityResult
 {
-    public static FindActivityResult None { get; } = new FindActivityResult { Bounds = Rect.Empty };
+    public static FindActivityResult None { get; } = new FindActivityResult();
 
-    public Rect Bounds { get; set; }
+    /// <summary>Where the activity shows on screen; null when it was not found.</summary>
+    public Rect? Bounds { get; set; }
 
 }
