@@ -9,7 +9,6 @@ using UiPath.Studio.App.Configuration;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.FileSystem;
 using UiPath.Studio.Plugin.Workflow.Contracts.Document;
-using UiPath.Studio.Plugin.Workflow.Contracts.FileTemplates;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Properties;

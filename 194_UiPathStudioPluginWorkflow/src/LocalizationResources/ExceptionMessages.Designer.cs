@@ -86,5 +86,7 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string WorkspaceConfiguration_MissingWorkspaceVariable => ResourceManager.GetString("WorkspaceConfiguration_MissingWorkspaceVariable", resourceCulture);
 
         public static string WrongWorkflowDirectory => ResourceManager.GetString("WrongWorkflowDirectory", resourceCulture);
+
+        public static string FailedToCreateDocumentBasedOnTemplate => ResourceManager.GetString("FailedToCreateDocumentBasedOnTemplate", resourceCulture);
     }
 }

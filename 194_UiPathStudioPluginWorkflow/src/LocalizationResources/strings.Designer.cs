@@ -922,5 +922,29 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string CaptionContinueOnException_Tooltip => ResourceManager.GetString("CaptionContinueOnException_Tooltip", resourceCulture);
 
         public static string NewItemWizardWindow_CreateButton_Text => ResourceManager.GetString("NewItemWizardWindow_CreateButton_Text", resourceCulture);
+
+        public static string NewWorkflowTemplate_Name => ResourceManager.GetString("NewWorkflowTemplate_Name", resourceCulture);
+
+        public static string NewWorkflowTemplate_Description => ResourceManager.GetString("NewWorkflowTemplate_Description", resourceCulture);
+
+        public static string NewWorkflowTemplate_NewTemplateTitle => ResourceManager.GetString("NewWorkflowTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_Name => ResourceManager.GetString("NewWorkflowFileTemplate_Name", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_Description => ResourceManager.GetString("NewWorkflowFileTemplate_Description", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_NewTemplateTitle => ResourceManager.GetString("NewWorkflowFileTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string NewExecutionTemplate_Name => ResourceManager.GetString("NewExecutionTemplate_Name", resourceCulture);
+
+        public static string NewExecutionTemplate_Description => ResourceManager.GetString("NewExecutionTemplate_Description", resourceCulture);
+
+        public static string NewExecutionTemplate_NewTemplateTitle => ResourceManager.GetString("NewExecutionTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string ExtractAsFileTemplate_Title => ResourceManager.GetString("ExtractAsFileTemplate_Title", resourceCulture);
+
+        public static string ExtractAsFileTemplate_Description => ResourceManager.GetString("ExtractAsFileTemplate_Description", resourceCulture);
+
+        public static string ExtractAsFileTemplate_NewTemplateTitle => ResourceManager.GetString("ExtractAsFileTemplate_NewTemplateTitle", resourceCulture);
     }
 }
