@@ -142,7 +142,7 @@ namespace UiPath.Studio.Plugin.Workflow
             _templates.Add(new ActivityTemplate(
                 uniqueIdString: "{665B17E7-3F06-48FE-898D-12AA28585874}",
                 factoryId: FactoryId,
-                activityTemplateMember: nameof(Resources.ExtractAsWorkflowTemplate),
+                activityTemplateMember: nameof(Properties.Resources.ExtractAsWorkflowTemplate),
                 title: strings.ExtractAsWorkflowTemplate_Title,
                 description: strings.ExtractAsWorkflowTemplate_Description,
                 targetFramework: TargetFramework.Legacy,
@@ -224,7 +224,7 @@ namespace UiPath.Studio.Plugin.Workflow
             _templates.Add(new ActivityTemplate(
                 uniqueIdString: "{665B17E7-3F06-48FE-898D-12AA28585874}",
                 factoryId: FactoryId,
-                activityTemplateMember: nameof(Resources.ExtractAsWorkflowTemplate),
+                activityTemplateMember: nameof(Properties.Resources.ExtractAsWorkflowTemplate),
                 title: strings.ExtractAsWorkflowTemplate_Title,
                 description: strings.ExtractAsWorkflowTemplate_Description,
                 targetFramework: TargetFramework.Windows,
@@ -301,7 +301,7 @@ namespace UiPath.Studio.Plugin.Workflow
             _templates.Add(new ActivityTemplate(
                 uniqueIdString: "{665B17E7-3F06-48FE-898D-12AA28585874}",
                 factoryId: FactoryId,
-                activityTemplateMember: nameof(Resources.ExtractAsWorkflowTemplate),
+                activityTemplateMember: nameof(Properties.Resources.ExtractAsWorkflowTemplate),
                 title: strings.ExtractAsWorkflowTemplate_Title,
                 description: strings.ExtractAsWorkflowTemplate_Description,
                 targetFramework: TargetFramework.Portable,
