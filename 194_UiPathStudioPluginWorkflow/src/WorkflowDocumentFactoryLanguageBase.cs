@@ -9,6 +9,7 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.FileSystem;
+using UiPath.Studio.Plugin.Workflow.Analytics;
 using UiPath.Studio.Plugin.Workflow.Contracts.Document;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -110,6 +111,7 @@ namespace UiPath.Studio.Plugin.Workflow
             if (!created)
                 throw new ArgumentException(string.Format(ExceptionMessages.FailedToCreateDocumentBasedOnTemplate, documentTemplate.UniqueId));
 
+            _telemetryProvider.LogTemplateTelemetry(documentTemplate);
             return await OpenAsync(documentTemplate.Destination);
         }
 
@@ -130,9 +132,12 @@ namespace UiPath.Studio.Plugin.Workflow
                 targetFramework, strings.NewWorkflowFileTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 path => _fileTemplatesService.IsInsideFileTemplatesFolder(path, true));
 
-        /// <summary>A new, empty execution template (a workflow that other workflows run inside of).</summary>
+        /// <summary>
+        /// A new, empty execution template (a workflow that other workflows run inside of); its
+        /// document type, RPA, is what the template telemetry counts as a new execution template.
+        /// </summary>
         protected IWorkflowDocumentTemplate GetNewExecutionTemplate(TargetFramework targetFramework)
-            => new PromptableWorkflowTemplate(GetTemplateId(NewExecutionTemplateKind), FactoryId, WorkflowDocumentType.Workflow,
+            => new PromptableWorkflowTemplate(GetTemplateId(NewExecutionTemplateKind), FactoryId, WorkflowDocumentType.RPA,
                 "NewSequenceIcon", strings.NewExecutionTemplate_Name, strings.NewExecutionTemplate_Description, AllOutputTypes,
                 targetFramework, strings.NewExecutionTemplate_NewTemplateTitle, showAsErrorHandler: false,
                 path => !_fileTemplatesService.IsInsideFileTemplatesFolder(path, true));
