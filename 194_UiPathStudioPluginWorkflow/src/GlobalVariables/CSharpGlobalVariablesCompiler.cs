@@ -6,6 +6,7 @@ using System.IO.Abstractions;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using System.Collections.Generic;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Project;
 using UiPath.Project.Extensions;
 using UiPath.Shared;

@@ -10,6 +10,8 @@ using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Emit;
 using Microsoft.CodeAnalysis.VisualBasic;
 using Microsoft.VisualBasic;
+using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Project;
 using UiPath.Project.Extensions;
 using UiPath.Shared.Extensions;

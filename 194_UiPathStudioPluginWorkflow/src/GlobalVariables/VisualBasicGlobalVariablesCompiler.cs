@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Shared;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared.GlobalVariables;
