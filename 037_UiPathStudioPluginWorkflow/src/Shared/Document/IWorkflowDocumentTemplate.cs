@@ -11,6 +11,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Document
         IDocumentTemplate
     {
         string DocumentName { get; }
+
+        /// <summary>The path the new document is written to.</summary>
+        string Destination { get; }
         IReadOnlyCollection<OutputType> SupportedProjectTypes { get; }
     }
 }

@@ -15,5 +15,31 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Interfaces
         ExpressionLanguage ExpressionLanguage { get; }
         bool ModernBehavior { get; }
         IReadOnlyCollection<ParentDependency> Dependencies { get; }
+
+        string GetProjectPath();
+
+        string GetProjectName();
+
+        UiPath.Shared.TargetFramework GetTargetFramework();
+
+        /// <summary>Shows the project as busy (or not), with the message the busy indicator shows.</summary>
+        void UpdateBusyState(ProjectBusyState busyState);
+    }
+
+    /// <summary>The project's busy state: whether it is busy, and whether and which message is shown.</summary>
+    public class ProjectBusyState
+    {
+        public ProjectBusyState(bool isBusy, bool isBusyMessageVisible, string message)
+        {
+            IsBusy = isBusy;
+            IsBusyMessageVisible = isBusyMessageVisible;
+            Message = message;
+        }
+
+        public bool IsBusy { get; }
+
+        public bool IsBusyMessageVisible { get; }
+
+        public string Message { get; }
     }
 }

@@ -6,6 +6,9 @@ namespace UiPath.Project
     public enum ExpressionLanguage
     {
         VisualBasic,
-        CSharp
+        CSharp,
+
+        /// <summary>The short name some callers use for <see cref="VisualBasic"/>.</summary>
+        VB = VisualBasic
     }
 }

@@ -62,6 +62,12 @@ namespace UiPath.Studio.Contracts
         public bool ValidateAllItems { get; set; }
 
         public bool IsCancellable { get; set; } = true;
+
+        /// <summary>Whether the full (compiling) validation runs, not only the quick one.</summary>
+        public bool IsHeavyValidation { get; set; }
+
+        /// <summary>Whether only the file's structure (that it loads) is checked.</summary>
+        public bool ValidateOnlyFileStructure { get; set; }
     }
 
     /// <summary>An error found in a file.</summary>

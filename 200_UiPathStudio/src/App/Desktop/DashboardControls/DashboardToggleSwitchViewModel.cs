@@ -17,6 +17,13 @@ namespace UiPath.Studio.App.Desktop.DashboardControls
 
         public string Description { get; set; }
 
+        public string Tooltip { get; set; }
+
+        /// <summary>True: each flip runs the change command at once; false: it runs when the page applies its changes.</summary>
+        public bool AutoApplyChanges { get; set; } = true;
+
+        private bool _hasPendingChange;
+
         public string CheckedText { get; set; }
 
         public string UncheckedText { get; set; }
@@ -46,7 +53,24 @@ namespace UiPath.Studio.App.Desktop.DashboardControls
         public void Toggle()
         {
             IsChecked = !IsChecked;
-            ChangeValueCommand?.Execute(IsChecked);
+            if (AutoApplyChanges)
+            {
+                ChangeValueCommand?.Execute(IsChecked);
+            }
+            else
+            {
+                _hasPendingChange = !_hasPendingChange;
+            }
+        }
+
+        /// <summary>Runs the change command for a flip that waited for the page to apply its changes.</summary>
+        public void ApplyChanges()
+        {
+            if (_hasPendingChange)
+            {
+                _hasPendingChange = false;
+                ChangeValueCommand?.Execute(IsChecked);
+            }
         }
     }
 

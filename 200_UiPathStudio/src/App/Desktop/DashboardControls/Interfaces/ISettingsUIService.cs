@@ -4,11 +4,19 @@ namespace UiPath.Studio.App.Desktop.DashboardControls.Interfaces
     public interface ISettingsUIService
     {
         void Register(string location, object viewModel, string key);
+
+        /// <summary>Removes the control registered on the page under the key.</summary>
+        void Unregister(string location, string key);
     }
 
     /// <summary>The settings pages that controls are added to.</summary>
     public static class SettingsLocations
     {
         public const string AdvancedFeaturesPage = "AdvancedFeatures";
+        public const string Advanced = "Advanced";
+        public const string Dashboard = "Dashboard";
+        public const string Design = "Design";
+        public const string GeneralProjectSettings = "GeneralProjectSettings";
+        public const string Project = "Project";
     }
 }
