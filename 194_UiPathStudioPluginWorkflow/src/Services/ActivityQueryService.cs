@@ -29,7 +29,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             {
                 // The icon is converted to cross-domain image data because WPF drawing images
                 // cannot be passed across application domains.
-                return _activityIconFinder.FindActivityIcon(type).FromDrawingImage();
+                return CrossDomainImageHelper.FromDrawingImage(_activityIconFinder.FindActivityIcon(type));
             }
 
             return null;
