@@ -7,7 +7,7 @@ namespace UiPath.Studio.Contracts.Desktop
     /// </summary>
     public interface IResourceIconsService
     {
-        Brush GetBrushFromKey(string key);
+        DrawingBrush GetBrushFromKey(string key);
 
         DrawingImage GetDrawingImageFromKey(string key);
     }

@@ -43,6 +43,10 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources {
 
         public static string ProjectPublish_WFAnalyzerErrors => ResourceManager.GetString("ProjectPublish_WFAnalyzerErrors", resourceCulture);
 
+        public static string FolderExists_Question => ResourceManager.GetString("FolderExists_Question", resourceCulture);
+
+        public static string FolderExists_Warning => ResourceManager.GetString("FolderExists_Warning", resourceCulture);
+
         public static string TemplateProject_BlankTemplate_DefaultName => ResourceManager.GetString("TemplateProject_BlankTemplate_DefaultName", resourceCulture);
 
         public static string TemplateProject_BlankTemplate_Description => ResourceManager.GetString("TemplateProject_BlankTemplate_Description", resourceCulture);

@@ -2,7 +2,7 @@ using System;
 
 namespace UiPath.Shared
 {
-    public static class ExceptionExtensions
+    internal static class ExceptionExtensions
     {
         /// <summary>
         /// Writes the exception to the trace listeners as an error.

@@ -6,7 +6,7 @@ namespace UiPath.Shared
     /// A StringTemplate 4 template with angle-bracket expressions: attributes are set with Add and the
     /// text is produced by Render.
     /// </summary>
-    internal sealed class StringTemplate : Template
+    public sealed class StringTemplate : Template
     {
         public StringTemplate(string template) : base(template)
         {

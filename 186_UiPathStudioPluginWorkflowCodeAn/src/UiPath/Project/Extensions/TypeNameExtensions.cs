@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UiPath.Project.Extensions
 {
-    internal static class TypeNameExtensions
+    public static class TypeNameExtensions
     {
         private static readonly Dictionary<Type, (string CSharp, string VisualBasic)> Keywords = new()
         {

@@ -55,7 +55,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             set => SetIfChanged(value, ref _tooltip);
         }
 
-        public T Model { get; }
+        public T Model { get; set; }
 
         public ITreeNodeViewModel<T> Parent { get; }
 
@@ -236,6 +236,60 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             foreach (var child in kept)
             {
                 await child.SyncChildrenDepthFirstAsync(createNode, throwExceptionWhenMaxCountReached, allowEmptyFolderDecoration, maxCount);
+            }
+        }
+
+        /// <summary>Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>).</summary>
+        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            SyncOwnChildren(createNode);
+            foreach (var child in Children.ToList())
+            {
+                child.SyncChildrenDepthFirst(createNode);
+            }
+        }
+
+        /// <summary>Brings the child nodes in line with the model's children, level by level.</summary>
+        public void SyncChildrenWidthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            var level = new List<TreeNodeViewModel<T>> { this };
+            while (level.Count > 0)
+            {
+                var next = new List<TreeNodeViewModel<T>>();
+                foreach (var node in level)
+                {
+                    node.SyncOwnChildren(createNode);
+                    next.AddRange(node.Children);
+                }
+
+                level = next;
+            }
+        }
+
+        /// <summary>
+        /// Removes the descendants that match, deepest first, so that a node whose children were all
+        /// removed is tested after them.
+        /// </summary>
+        public void RemoveChildren(Func<TreeNodeViewModel<T>, bool> shouldRemove)
+        {
+            foreach (var child in Children.ToList())
+            {
+                child.RemoveChildren(shouldRemove);
+                if (shouldRemove(child))
+                {
+                    Children.Remove(child);
+                }
+            }
+        }
+
+        private void SyncOwnChildren(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            var models = (Model as ITreeModel<T>)?.GetChildren()?.ToList() ?? new List<T>();
+            var kept = models.Select(childModel => Children.FirstOrDefault(c => Equals(c.Model, childModel)) ?? createNode(childModel, this)).ToList();
+            if (!kept.SequenceEqual(Children))
+            {
+                Children.Clear();
+                Children.AddRange(kept);
             }
         }
     }

@@ -204,7 +204,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// Makes the node of a model (through <see cref="OnCreateViewModel"/>); the node's refresh
         /// requests refresh this tree, and the node's selection becomes <see cref="SelectedItem"/>.
         /// </summary>
-        protected TreeNodeViewModel<T> CreateNode(T model, TreeNodeViewModel<T> parentViewModel)
+        public TreeNodeViewModel<T> CreateNode(T model, TreeNodeViewModel<T> parentViewModel)
         {
             var node = OnCreateViewModel(model, (ITreeNodeViewModel<T>)parentViewModel);
             node.RefreshRequested += (s, e) => Refresh();

@@ -29,7 +29,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         private static readonly string NewlineSpace = " ";
 
         public static string TextFromPointers(
-            TextPointer start,
+            this TextPointer start,
             TextPointer end,
             ConversionOptions options = null)
         {
@@ -108,7 +108,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             return inline;
         }
 
-        public static void HandleUserFacingCopyEvent(DataObjectCopyingEventArgs e,
+        public static void HandleUserFacingCopyEvent(this DataObjectCopyingEventArgs e,
             TextPointer startPointer,
             TextPointer endPointer)
         {
@@ -142,7 +142,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         /// first non-null result wins.
         /// </summary>
         public static TextPointer ProcessContentElement(
-            ContentElement contentElement,
+            this ContentElement contentElement,
             IExpressionService expressionService,
             IReadOnlyDictionary<string, Type> variableContext,
             TextPointer cursor = null)
