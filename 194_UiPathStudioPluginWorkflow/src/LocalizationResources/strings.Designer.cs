@@ -946,5 +946,7 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string ExtractAsFileTemplate_Description => ResourceManager.GetString("ExtractAsFileTemplate_Description", resourceCulture);
 
         public static string ExtractAsFileTemplate_NewTemplateTitle => ResourceManager.GetString("ExtractAsFileTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string WorkflowDocumentFactory_OpenOptions_FileDescription => ResourceManager.GetString("WorkflowDocumentFactory_OpenOptions_FileDescription", resourceCulture);
     }
 }
