@@ -10,12 +10,15 @@ using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Emit;
 using Microsoft.CodeAnalysis.VisualBasic;
 using Microsoft.VisualBasic;
+using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Project;
 using UiPath.Project.Extensions;
 using UiPath.Shared.Extensions;
 using UiPath.Shared;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Shared.Extensions;
+using UiPath.Studio.Workflow.GlobalVariables;
 using UiPath.Studio.Workflow.Shared.GlobalVariables;
 
 namespace UiPath.Studio.Plugin.Workflow.GlobalVariables

@@ -908,5 +908,45 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string DesignTimeCompilerService_DesignCompile_Errors => ResourceManager.GetString("DesignTimeCompilerService_DesignCompile_Errors", resourceCulture);
 
         public static string DesignTimeCompilerService_DesignCompile_FinishedSuccessfully => ResourceManager.GetString("DesignTimeCompilerService_DesignCompile_FinishedSuccessfully", resourceCulture);
+
+        public static string CaptionHighlightsElement_Label => ResourceManager.GetString("CaptionHighlightsElement_Label", resourceCulture);
+
+        public static string CaptionHighlightsElement_Tooltip => ResourceManager.GetString("CaptionHighlightsElement_Tooltip", resourceCulture);
+
+        public static string CaptionLogActivities_Label => ResourceManager.GetString("CaptionLogActivities_Label", resourceCulture);
+
+        public static string CaptionLogActivities_Tooltip => ResourceManager.GetString("CaptionLogActivities_Tooltip", resourceCulture);
+
+        public static string CaptionContinueOnException_Label => ResourceManager.GetString("CaptionContinueOnException_Label", resourceCulture);
+
+        public static string CaptionContinueOnException_Tooltip => ResourceManager.GetString("CaptionContinueOnException_Tooltip", resourceCulture);
+
+        public static string NewItemWizardWindow_CreateButton_Text => ResourceManager.GetString("NewItemWizardWindow_CreateButton_Text", resourceCulture);
+
+        public static string NewWorkflowTemplate_Name => ResourceManager.GetString("NewWorkflowTemplate_Name", resourceCulture);
+
+        public static string NewWorkflowTemplate_Description => ResourceManager.GetString("NewWorkflowTemplate_Description", resourceCulture);
+
+        public static string NewWorkflowTemplate_NewTemplateTitle => ResourceManager.GetString("NewWorkflowTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_Name => ResourceManager.GetString("NewWorkflowFileTemplate_Name", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_Description => ResourceManager.GetString("NewWorkflowFileTemplate_Description", resourceCulture);
+
+        public static string NewWorkflowFileTemplate_NewTemplateTitle => ResourceManager.GetString("NewWorkflowFileTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string NewExecutionTemplate_Name => ResourceManager.GetString("NewExecutionTemplate_Name", resourceCulture);
+
+        public static string NewExecutionTemplate_Description => ResourceManager.GetString("NewExecutionTemplate_Description", resourceCulture);
+
+        public static string NewExecutionTemplate_NewTemplateTitle => ResourceManager.GetString("NewExecutionTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string ExtractAsFileTemplate_Title => ResourceManager.GetString("ExtractAsFileTemplate_Title", resourceCulture);
+
+        public static string ExtractAsFileTemplate_Description => ResourceManager.GetString("ExtractAsFileTemplate_Description", resourceCulture);
+
+        public static string ExtractAsFileTemplate_NewTemplateTitle => ResourceManager.GetString("ExtractAsFileTemplate_NewTemplateTitle", resourceCulture);
+
+        public static string WorkflowDocumentFactory_OpenOptions_FileDescription => ResourceManager.GetString("WorkflowDocumentFactory_OpenOptions_FileDescription", resourceCulture);
     }
 }

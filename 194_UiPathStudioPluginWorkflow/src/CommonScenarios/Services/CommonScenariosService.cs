@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.CommonScenarios.Interfaces;
 using System.Diagnostics;
+using Activity = System.Activities.Activity;
 using System.Activities;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CommonScenarios;
@@ -15,6 +16,7 @@ using System.Text;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Contracts.Packaging;
+using UiPath.Studio.Plugin.Workflow.Toolbox;
 
 namespace UiPath.Studio.Plugin.Workflow.CommonScenarios.Services
 {

@@ -1,11 +1,11 @@
 using System.IO.Abstractions;
 using System.Linq;
-using UiPath.Studio.Plugin.Workflow.Shared.Publish;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
 using UiPath.Studio.Shared;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Services
 {

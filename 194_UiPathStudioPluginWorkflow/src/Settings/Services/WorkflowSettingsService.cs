@@ -27,7 +27,9 @@ using UiPath.Project.ProjectData;
 using UiPath.Shared.Services.Extensions;
 using UiPath.Studio.Analytics.Models;
 using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using ValidationResult = UiPath.Studio.App.Validation.ValidationResult;
+using ExpressionLanguage = UiPath.Project.ExpressionLanguage;
 
 namespace UiPath.Studio.Plugin.Workflow.Settings.Services
 {

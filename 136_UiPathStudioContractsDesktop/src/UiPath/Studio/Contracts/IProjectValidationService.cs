@@ -62,6 +62,12 @@ namespace UiPath.Studio.Contracts
         public bool ValidateAllItems { get; set; }
 
         public bool IsCancellable { get; set; } = true;
+
+        /// <summary>Whether the full (compiling) validation runs, not only the quick one.</summary>
+        public bool IsHeavyValidation { get; set; }
+
+        /// <summary>Whether only the file's structure (that it loads) is checked.</summary>
+        public bool ValidateOnlyFileStructure { get; set; }
     }
 
     /// <summary>An error found in a file.</summary>
@@ -76,6 +82,9 @@ namespace UiPath.Studio.Contracts
         public string Description { get; }
 
         public string File { get; }
+
+        /// <summary>How severe the error is; a workflow validation warning stays a warning.</summary>
+        public System.Diagnostics.TraceLevel Level { get; set; } = System.Diagnostics.TraceLevel.Error;
     }
 
     public enum ValidationOperationStatus

@@ -5,12 +5,14 @@ using System.Activities.Presentation.Model;
 using UiPath.LanguageModel.Workflow;
 using UiPath.Project;
 using UiPath.Studio.JitAssemblyCompiler.GlobalVariables;
+using UiPath.Studio.Workflow.Shared.GlobalVariables;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.TextComposer.Tokenizer;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Variables;
 using Type = System.Type;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionPrompt.Services;
 

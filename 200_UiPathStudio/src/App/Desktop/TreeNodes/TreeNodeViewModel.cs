@@ -7,6 +7,7 @@ using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
 
@@ -36,6 +37,16 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Icon = icon;
         }
 
+        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key. (No helper here returns
+        /// the icon: a WPF type in this generic class's signatures breaks the node under Mono.)</param>
+        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, object icon = null, IResourceIconsService resourceIconsService = null)
+            : this(parent, model, icon)
+        {
+            _resourceIconsService = resourceIconsService;
+        }
+
+        protected readonly IResourceIconsService _resourceIconsService;
+
         public object Icon { get; set; }
 
         public string Tooltip
@@ -44,7 +55,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             set => SetIfChanged(value, ref _tooltip);
         }
 
-        public T Model { get; }
+        public T Model { get; set; }
 
         public ITreeNodeViewModel<T> Parent { get; }
 
@@ -225,6 +236,60 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             foreach (var child in kept)
             {
                 await child.SyncChildrenDepthFirstAsync(createNode, throwExceptionWhenMaxCountReached, allowEmptyFolderDecoration, maxCount);
+            }
+        }
+
+        /// <summary>Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>).</summary>
+        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            SyncOwnChildren(createNode);
+            foreach (var child in Children.ToList())
+            {
+                child.SyncChildrenDepthFirst(createNode);
+            }
+        }
+
+        /// <summary>Brings the child nodes in line with the model's children, level by level.</summary>
+        public void SyncChildrenWidthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            var level = new List<TreeNodeViewModel<T>> { this };
+            while (level.Count > 0)
+            {
+                var next = new List<TreeNodeViewModel<T>>();
+                foreach (var node in level)
+                {
+                    node.SyncOwnChildren(createNode);
+                    next.AddRange(node.Children);
+                }
+
+                level = next;
+            }
+        }
+
+        /// <summary>
+        /// Removes the descendants that match, deepest first, so that a node whose children were all
+        /// removed is tested after them.
+        /// </summary>
+        public void RemoveChildren(Func<TreeNodeViewModel<T>, bool> shouldRemove)
+        {
+            foreach (var child in Children.ToList())
+            {
+                child.RemoveChildren(shouldRemove);
+                if (shouldRemove(child))
+                {
+                    Children.Remove(child);
+                }
+            }
+        }
+
+        private void SyncOwnChildren(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        {
+            var models = (Model as ITreeModel<T>)?.GetChildren()?.ToList() ?? new List<T>();
+            var kept = models.Select(childModel => Children.FirstOrDefault(c => Equals(c.Model, childModel)) ?? createNode(childModel, this)).ToList();
+            if (!kept.SequenceEqual(Children))
+            {
+                Children.Clear();
+                Children.AddRange(kept);
             }
         }
     }
