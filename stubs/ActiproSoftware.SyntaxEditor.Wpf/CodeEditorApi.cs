@@ -15,6 +15,32 @@ namespace ActiproSoftware.Text
     public interface ITextSnapshot
     {
         string Text { get; }
+
+        /// <summary>The document the snapshot was taken of.</summary>
+        ITextDocument Document { get; }
+
+        /// <summary>The text with its line endings given as the terminator says.</summary>
+        string GetText(LineTerminator lineTerminator);
+    }
+
+    /// <summary>A snapshot of a document's text.</summary>
+    public sealed class TextSnapshot : ITextSnapshot
+    {
+        public TextSnapshot(ITextDocument document, string text)
+        {
+            Document = document;
+            Text = text ?? string.Empty;
+        }
+
+        public string Text { get; }
+
+        public ITextDocument Document { get; }
+
+        public string GetText(LineTerminator lineTerminator)
+        {
+            var normalized = Text.Replace("\r\n", "\n");
+            return lineTerminator == LineTerminator.CarriageReturnNewline ? normalized.Replace("\n", "\r\n") : normalized;
+        }
     }
 
     /// <summary>A line of a snapshot: its (zero-based) index and where it starts and ends.</summary>
@@ -33,10 +59,65 @@ namespace ActiproSoftware.Text
 
     public interface ICodeDocument : ITextDocument
     {
+        /// <summary>Objects kept with the document (one per kind, such as its tagger).</summary>
+        PropertyDictionary Properties { get; }
+    }
+
+    /// <summary>Objects kept with a document, one per type.</summary>
+    public class PropertyDictionary
+    {
+        private readonly System.Collections.Generic.Dictionary<Type, object> _values = new System.Collections.Generic.Dictionary<Type, object>();
+
+        /// <summary>Makes an object of T when asked for the first time.</summary>
+        public class Creator<T> where T : class
+        {
+            private readonly Func<T> _create;
+
+            public Creator(Func<T> create)
+            {
+                _create = create;
+            }
+
+            internal T Create() => _create();
+        }
+
+        /// <summary>The document's one object of T, made by the creator the first time.</summary>
+        public T GetOrCreateSingleton<T>(Creator<T> creator) where T : class
+        {
+            lock (_values)
+            {
+                if (!_values.TryGetValue(typeof(T), out var value))
+                {
+                    value = creator.Create();
+                    _values[typeof(T)] = value;
+                }
+
+                return (T)value;
+            }
+        }
     }
 
     public interface IEditorDocument : ICodeDocument
     {
+        /// <summary>The file the document was loaded from or saved to (null if none).</summary>
+        string FileName { get; set; }
+
+        bool IsReadOnly { get; set; }
+
+        /// <summary>True when the text changed since it was loaded or saved.</summary>
+        bool IsModified { get; set; }
+
+        ITextSnapshot CurrentSnapshot { get; }
+
+        /// <summary>What the language's parser made of the text (none here: no parser runs).</summary>
+        object ParseData { get; }
+
+        /// <summary>Loads the file's text; gives the line ending the file uses.</summary>
+        LineTerminator LoadFile(string path);
+
+        void SaveFile(string path, LineTerminator lineTerminator);
+
+        event EventHandler<TextSnapshotChangedEventArgs> TextChanged;
     }
 
     /// <summary>A kind of text (keyword, comment, ...) that the editor colours.</summary>
@@ -204,6 +285,11 @@ namespace ActiproSoftware.Text.Lexing
     /// <summary>One token of a lexed text.</summary>
     public interface IToken
     {
+        /// <summary>The token's kind, as the language's token ids number it.</summary>
+        int Id { get; }
+
+        /// <summary>The name of the token's kind.</summary>
+        string Key { get; }
     }
 }
 
@@ -225,6 +311,7 @@ namespace ActiproSoftware.Text.Languages.DotNet
     /// <summary>The classification types of .NET code.</summary>
     public interface IDotNetClassificationTypeProvider
     {
+        IClassificationType Keyword { get; }
     }
 }
 
@@ -232,6 +319,9 @@ namespace ActiproSoftware.Text.Languages.DotNet.Implementation
 {
     public class DotNetClassificationTypeProvider : IDotNetClassificationTypeProvider
     {
+        private IClassificationType _keyword;
+
+        public IClassificationType Keyword => _keyword ??= new ActiproSoftware.Text.Implementation.ClassificationType("Keyword", "Keyword");
     }
 }
 
@@ -239,6 +329,31 @@ namespace ActiproSoftware.Text.Languages.CSharp.Implementation
 {
     using ActiproSoftware.Text.Languages.DotNet;
     using ActiproSoftware.Text.Lexing;
+
+    /// <summary>The C# token ids that the plug-in names: the keywords, numbered in one range.</summary>
+    public static class CSharpTokenId
+    {
+        public const int KeywordBreak = 100;
+        public const int KeywordCatch = 101;
+        public const int KeywordContinue = 102;
+        public const int KeywordFinally = 103;
+        public const int KeywordFor = 104;
+        public const int KeywordForEach = 105;
+        public const int KeywordGoto = 106;
+        public const int KeywordIf = 107;
+        public const int KeywordIn = 108;
+        public const int KeywordReturn = 109;
+        public const int KeywordSwitch = 110;
+        public const int KeywordThrow = 111;
+        public const int KeywordTry = 112;
+        public const int KeywordWhile = 113;
+
+        private const int FirstKeyword = 100;
+        private const int LastKeyword = 199;
+
+        /// <summary>True for the id of a keyword token.</summary>
+        public static bool IsKeywordClassificationType(int id) => id >= FirstKeyword && id <= LastKeyword;
+    }
 
     /// <summary>Tags the tokens of C# code with their classification types.</summary>
     public class CSharpTokenTagger : ITagger<ITag>
@@ -259,58 +374,299 @@ namespace ActiproSoftware.Text.Languages.CSharp.Implementation
 
 namespace ActiproSoftware.Text.Languages.DotNet.Reflection
 {
+    using System.Collections.Generic;
+
+    /// <summary>A (possibly generic) qualified type name; ToString gives the full name.</summary>
     public interface IQualifiedName
     {
+        /// <summary>The name's identifiers, outermost first (the last one is the type's own simple name).</summary>
+        IList<QualifiedNameIdentifier> Identifiers { get; }
+    }
+
+    /// <summary>One identifier of a qualified name, with its type arguments.</summary>
+    public class QualifiedNameIdentifier
+    {
+        public QualifiedNameIdentifier(string text, IList<TypeArgumentName> typeArguments = null)
+        {
+            Text = text;
+            TypeArguments = typeArguments ?? new List<TypeArgumentName>();
+        }
+
+        public string Text { get; }
+
+        public IList<TypeArgumentName> TypeArguments { get; }
+
+        public bool HasTypeArguments => TypeArguments.Count > 0;
+
+        public override string ToString() => Text;
+    }
+
+    /// <summary>A type argument's name, with the element name it has in a tuple (else null).</summary>
+    public class TypeArgumentName : IQualifiedName
+    {
+        public TypeArgumentName(IList<QualifiedNameIdentifier> identifiers, string elementName = null)
+        {
+            Identifiers = identifiers;
+            ElementName = elementName;
+        }
+
+        public IList<QualifiedNameIdentifier> Identifiers { get; }
+
+        public string ElementName { get; }
+
+        public override string ToString() => string.Join(".", Identifiers);
     }
 
     public interface ITypeReference
     {
+        IQualifiedName QualifiedName { get; }
     }
 
-    public interface ITypeReferenceCollection
+    public interface ITypeReferenceCollection : IReadOnlyList<ITypeReference>
     {
     }
 
     public enum TypeDefinitionKind
     {
         Class,
-        Interface
+        Interface,
+        Delegate,
+        Enum,
+        Struct
     }
 
     public enum TypeMemberAccess
     {
         Public,
-        Private
+        Private,
+        Protected,
+        ProtectedInternal,
+        Internal
+    }
+
+    public enum TypeAccess
+    {
+        Public,
+        Private,
+        Protected,
+        ProtectedInternal,
+        Internal
+    }
+
+    public enum TypeMemberDefinitionKind
+    {
+        Constructor,
+        Method,
+        Property,
+        Field,
+        Event
     }
 
     public interface IParameterDefinition
     {
+        string Name { get; }
+
+        ITypeReference ParameterType { get; }
+
+        ITypeMemberDefinition DeclaringMember { get; }
+
+        bool IsByReference { get; }
+
+        bool IsOutput { get; }
     }
 
-    public interface IParameterDefinitionCollection
+    public interface IParameterDefinitionCollection : IReadOnlyList<IParameterDefinition>
     {
+    }
+
+    /// <summary>A generic type parameter of a member.</summary>
+    public interface ITypeParameterDefinition
+    {
+        string Name { get; }
     }
 
     public interface ITypeMemberDefinition
     {
+        string Name { get; }
+
+        TypeMemberDefinitionKind Kind { get; }
+
+        ITypeDefinition DeclaringType { get; }
+
+        TypeMemberAccess Access { get; }
+
+        TypeMemberAccess GetterAccess { get; }
+
+        TypeMemberAccess SetterAccess { get; }
+
+        ITypeReference ReturnType { get; }
+
+        IParameterDefinitionCollection Parameters { get; }
+
+        IReadOnlyList<ITypeParameterDefinition> TypeParameters { get; }
+
+        bool IsAbstract { get; }
+
+        bool IsAsync { get; }
+
+        bool IsExtension { get; }
+
+        bool IsObsolete { get; }
+
+        bool IsReadOnly { get; }
+
+        bool IsStatic { get; }
+
+        bool IsVirtual { get; }
+
+        bool IsWriteOnly { get; }
     }
 
-    public interface ITypeMemberDefinitionCollection
+    public interface ITypeMemberDefinitionCollection : IReadOnlyList<ITypeMemberDefinition>
     {
+    }
+
+    /// <summary>Where a type is declared in a source file (the offset of its declaration).</summary>
+    public class SourceFileLocation
+    {
+        public SourceFileLocation(string sourceFileKey, int offset)
+        {
+            SourceFileKey = sourceFileKey;
+            Offset = offset;
+        }
+
+        public string SourceFileKey { get; }
+
+        public int Offset { get; }
+    }
+
+    /// <summary>A using directive of a namespace declaration.</summary>
+    public class UsingDirectiveInfo
+    {
+        public UsingDirectiveInfo(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    /// <summary>The namespace declaration that a type's declaration sits in, with its using directives.</summary>
+    public class NamespaceDeclarationInfo
+    {
+        public IList<UsingDirectiveInfo> UsingDirectives { get; } = new List<UsingDirectiveInfo>();
     }
 
     public interface ITypeDefinition
     {
+        string Name { get; }
+
+        IQualifiedName QualifiedName { get; }
+
+        TypeDefinitionKind Kind { get; }
+
+        TypeAccess Access { get; }
+
+        ITypeReferenceCollection BaseTypes { get; }
+
+        ITypeMemberDefinitionCollection Members { get; }
+
+        ITypeDefinition DeclaringType { get; }
+
+        bool IsNested { get; }
+
+        bool IsGenericType { get; }
+
+        bool IsAbstract { get; }
+
+        bool IsExtension { get; }
+
+        bool IsSealed { get; }
+
+        IList<SourceFileLocation> SourceFileLocations { get; }
+
+        NamespaceDeclarationInfo GetNamespaceDeclaration(SourceFileLocation location);
     }
 
     /// <summary>A source file that a project assembly's types come from.</summary>
     public interface ISourceFile
     {
+        /// <summary>The file's key: its path.</summary>
+        string Key { get; }
+
+        IList<ITypeDefinition> TypeDefinitions { get; }
     }
 
     /// <summary>A compiled assembly that a project assembly references.</summary>
     public interface IBinaryAssembly
     {
+        string Name { get; }
+    }
+
+    /// <summary>
+    /// A project assembly's source files, by key (path). Queued files are added at once with no types:
+    /// no parser runs here.
+    /// </summary>
+    public class SourceFileCollection : IEnumerable<ISourceFile>
+    {
+        private readonly Dictionary<string, ISourceFile> _files = new Dictionary<string, ISourceFile>(StringComparer.OrdinalIgnoreCase);
+
+        public int Count
+        {
+            get
+            {
+                lock (_files)
+                {
+                    return _files.Count;
+                }
+            }
+        }
+
+        public bool Contains(string key)
+        {
+            lock (_files)
+            {
+                return _files.ContainsKey(key);
+            }
+        }
+
+        public bool Remove(string key)
+        {
+            lock (_files)
+            {
+                return _files.Remove(key);
+            }
+        }
+
+        public void QueueFile(ISyntaxLanguage language, string key)
+        {
+            lock (_files)
+            {
+                _files[key] = new SourceFile(key);
+            }
+        }
+
+        public IEnumerator<ISourceFile> GetEnumerator()
+        {
+            lock (_files)
+            {
+                return new List<ISourceFile>(_files.Values).GetEnumerator();
+            }
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private sealed class SourceFile : ISourceFile
+        {
+            public SourceFile(string key)
+            {
+                Key = key;
+            }
+
+            public string Key { get; }
+
+            public IList<ITypeDefinition> TypeDefinitions { get; } = new List<ITypeDefinition>();
+        }
     }
 }
 
@@ -336,6 +692,27 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     /// <summary>One view of an editor's document.</summary>
     public interface IEditorView
     {
+        SyntaxEditor SyntaxEditor { get; }
+
+        /// <summary>The element the view is drawn in.</summary>
+        UIElement VisualElement { get; }
+
+        ITextSnapshot CurrentSnapshot { get; }
+    }
+
+    /// <summary>The editor's one view: the text box itself.</summary>
+    internal sealed class EditorView : IEditorView
+    {
+        public EditorView(SyntaxEditor editor)
+        {
+            SyntaxEditor = editor;
+        }
+
+        public SyntaxEditor SyntaxEditor { get; }
+
+        public UIElement VisualElement => SyntaxEditor;
+
+        public ITextSnapshot CurrentSnapshot => SyntaxEditor.Document.CurrentSnapshot;
     }
 
     /// <summary>One line of text as a view lays it out.</summary>
@@ -440,6 +817,9 @@ namespace ActiproSoftware.Text
     public static class TextChangeTypes
     {
         public const string Replace = "Replace";
+
+        /// <summary>A change made by the program, not typed by the user.</summary>
+        public const string Custom = "Custom";
     }
 
     /// <summary>How a change moves the offsets of the text after it.</summary>

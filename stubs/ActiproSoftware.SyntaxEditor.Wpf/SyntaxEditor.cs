@@ -1,4 +1,6 @@
 // Stand-in for the commercial code editor: the control shows and edits its document's text (a text box here).
+using System;
+using System.IO;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using ActiproSoftware.Text;
@@ -14,14 +16,52 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             AcceptsReturn = true;
             AcceptsTab = true;
             Document = new EditorDocument(this);
+            ActiveView = new EditorView(this);
         }
 
+        public IEditorView ActiveView { get; }
+
         public EditorDocument Document { get; }
+
+        public bool IsDocumentReadOnly
+        {
+            get => IsReadOnly;
+            set => IsReadOnly = value;
+        }
+
+        // The editor's display options: kept, with no margin, outlining or split drawn by the text box.
+        public bool IsLineNumberMarginVisible { get; set; }
+
+        public bool IsSelectionMarginVisible { get; set; }
+
+        public bool AreLineModificationMarksVisible { get; set; }
+
+        public bool IsDelimiterHighlightingEnabled { get; set; }
+
+        public bool IsOutliningMarginVisible { get; set; }
+
+        public bool CanScrollPastDocumentEnd { get; set; }
+
+        public bool CanSplitHorizontally { get; set; }
+
+        /// <summary>Raised when the document's modified flag changes.</summary>
+        public event System.Windows.RoutedEventHandler DocumentIsModifiedChanged;
+
+        internal void RaiseDocumentIsModifiedChanged() => DocumentIsModifiedChanged?.Invoke(this, new System.Windows.RoutedEventArgs());
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            Document.OnEditorTextChanged();
+        }
     }
 
     /// <summary>The editor's document: the editable text sits between a header and a footer that are not shown.</summary>
-    public class EditorDocument : ITextDocument
+    public class EditorDocument : IEditorDocument
     {
+        private bool _isModified;
+        private bool _settingText;
+
         private readonly SyntaxEditor _editor;
 
         internal EditorDocument(SyntaxEditor editor)
@@ -39,6 +79,77 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         {
             get => _editor.Text;
             set => _editor.Text = value;
+        }
+
+        public string FileName { get; set; }
+
+        public bool IsReadOnly
+        {
+            get => _editor.IsReadOnly;
+            set => _editor.IsReadOnly = value;
+        }
+
+        public bool IsModified
+        {
+            get => _isModified;
+            set
+            {
+                if (_isModified != value)
+                {
+                    _isModified = value;
+                    _editor.RaiseDocumentIsModifiedChanged();
+                }
+            }
+        }
+
+        public ITextSnapshot CurrentSnapshot => new TextSnapshot(this, Text);
+
+        public object ParseData => null;
+
+        public PropertyDictionary Properties { get; } = new PropertyDictionary();
+
+        public event EventHandler<TextSnapshotChangedEventArgs> TextChanged;
+
+        /// <summary>Replaces the whole text (the change type names it in the undo history, which is not kept here).</summary>
+        public void SetText(string changeType, string text) => SetText(text);
+
+        public void SetText(string text)
+        {
+            _settingText = true;
+            try
+            {
+                Text = text ?? string.Empty;
+            }
+            finally
+            {
+                _settingText = false;
+            }
+        }
+
+        public LineTerminator LoadFile(string path)
+        {
+            var text = File.ReadAllText(path);
+            SetText(text);
+            FileName = path;
+            IsModified = false;
+            return text.Contains("\r\n") ? LineTerminator.CarriageReturnNewline : LineTerminator.Newline;
+        }
+
+        public void SaveFile(string path, LineTerminator lineTerminator)
+        {
+            File.WriteAllText(path, CurrentSnapshot.GetText(lineTerminator));
+            FileName = path;
+            IsModified = false;
+        }
+
+        internal void OnEditorTextChanged()
+        {
+            if (!_settingText)
+            {
+                IsModified = true;
+            }
+
+            TextChanged?.Invoke(this, new TextSnapshotChangedEventArgs());
         }
 
         public void SetHeaderAndFooterText(string headerText, string footerText)

@@ -17,6 +17,9 @@ namespace ActiproSoftware.Text
         void RegisterService<T>(T service) where T : class;
 
         T GetService<T>() where T : class;
+
+        /// <summary>Removes the service registered for T.</summary>
+        void UnregisterService<T>() where T : class;
     }
 
     public class SyntaxLanguage : ISyntaxLanguage
@@ -38,6 +41,8 @@ namespace ActiproSoftware.Text
                 _services[typeof(T)] = service;
         }
 
+        public void UnregisterService<T>() where T : class => _services.Remove(typeof(T));
+
         public T GetService<T>() where T : class
         {
             return _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
@@ -57,6 +62,8 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
         string Name { get; }
 
         ICollection<IAssemblyReference> AssemblyReferences { get; }
+
+        SourceFileCollection SourceFiles { get; }
     }
 }
 
@@ -120,6 +127,8 @@ namespace ActiproSoftware.Text.Languages.VB.Implementation
         public string Name { get; }
 
         public ICollection<IAssemblyReference> AssemblyReferences { get; } = new List<IAssemblyReference>();
+
+        public SourceFileCollection SourceFiles { get; } = new SourceFileCollection();
     }
 
     /// <summary>The language's completion service: no completion here.</summary>

@@ -92,7 +92,15 @@ namespace UiPath.Studio.Contracts
         /// <summary>Every item was validated; the errors found are in the result.</summary>
         Succeeded,
         Failed,
-        Canceled
+        Canceled,
+
+        /// <summary>The project itself could not be validated (it does not load).</summary>
+        InvalidProject,
+
+        // The names other callers give the same outcomes.
+        Success = Succeeded,
+        Error = Failed,
+        Cancelled = Canceled
     }
 
     /// <summary>The outcome of a validation pass.</summary>

@@ -9,5 +9,14 @@ namespace UiPath.Studio.Contracts.Publish
         Objects,
         OutputFolder,
         TemplateProject,
+
+        // The names the workflow plug-in's publish and governance code gives the same outputs.
+        StandardProcess = Process,
+        UiPathProcess = Process,
+        Project = Process,
+        TestAutomation = Tests,
+        UiAutomation = Objects,
+        Template = TemplateProject,
+        Templates = TemplateProject,
     }
 }
