@@ -70,3 +70,21 @@ namespace UiPath.Analyzer.Shared.Service
         void ShutDownProxy();
     }
 }
+
+namespace UiPath.Analyzer.Shared.Args
+{
+    /// <summary>One analysis job that the analyzer runs and reports back as completed.</summary>
+    public class WorkItem
+    {
+    }
+
+    /// <summary>An analysis job over the open project (its files, its definition, or all of it).</summary>
+    public class ProjectWorkItem : WorkItem
+    {
+    }
+
+    /// <summary>One rule of the analyzer's configuration, as read and saved with the rules.</summary>
+    public class ConfigurationEntry
+    {
+    }
+}

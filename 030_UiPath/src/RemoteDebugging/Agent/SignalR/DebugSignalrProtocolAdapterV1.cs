@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Models;
+using ExceptionRecord = UiPath.Executor.Debugger.Client.Models.ExceptionRecord;
 
 namespace UiPath.RemoteDebugging.Agent.SignalR;
 

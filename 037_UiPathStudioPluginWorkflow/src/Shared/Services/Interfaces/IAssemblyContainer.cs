@@ -21,6 +21,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 
         bool AddAssembly(Assembly assembly);
 
+        /// <summary>The loaded assemblies that the activities come from.</summary>
+        IEnumerable<Assembly> GetActivitiesAssemblies();
+
         bool IsDisposed { get; }
     }
 }
