@@ -150,7 +150,12 @@ namespace UiPath.Activities.Contracts.CommonScenarios
     public enum ActivityContextType
     {
         Design,
-        Execution
+        Execution,
+
+        // The names the studio's context trace gives them: the activity itself (or a sibling that ran
+        // before it) is seen as designed; an enclosing scope passes its body's arguments on while it executes.
+        Self = Design,
+        Parent = Execution
     }
 
     /// <summary>An argument that an activity exposes to the activities inside it.</summary>
@@ -165,7 +170,7 @@ namespace UiPath.Activities.Contracts.CommonScenarios
         }
 
         public string ArgumentName { get; }
-        public string PropertyPath { get; }
+        public string PropertyPath { get; set; }
         public Type Type { get; }
         public string TypeMetadata { get; }
 
@@ -184,7 +189,28 @@ namespace UiPath.Activities.Contracts.CommonScenarios
 
         public object ActivityModelItem { get; }
         public ContextArgument Argument { get; }
+#if NETFRAMEWORK
+
+        /// <summary>The model item of the activity that exposes the argument.</summary>
+        public System.Activities.Presentation.Model.ModelItem Owner => ActivityModelItem as System.Activities.Presentation.Model.ModelItem;
+#endif
     }
+#if NETFRAMEWORK
+
+    /// <summary>The arguments that one activity (its model item) exposes to the activities inside it.</summary>
+    public class ContextFrame
+    {
+        public ContextFrame(System.Activities.Presentation.Model.ModelItem owner, IEnumerable<ContextArgument> arguments)
+        {
+            Owner = owner;
+            Arguments = arguments ?? Enumerable.Empty<ContextArgument>();
+        }
+
+        public System.Activities.Presentation.Model.ModelItem Owner { get; }
+
+        public IEnumerable<ContextArgument> Arguments { get; }
+    }
+#endif
 
     /// <summary>The arguments a scenario takes; none means that it doesn't apply.</summary>
     public class MatchedArguments
@@ -212,14 +238,31 @@ namespace UiPath.Activities.Contracts.CommonScenarios
     /// <summary>Tells which arguments an activity exposes to the activities inside it.</summary>
     public abstract class ContextDefinition
     {
-        public abstract bool IsSupported(object activity);
+        /// <summary>The assembly-qualified name of the activity type the context is for (null: told by IsSupported).</summary>
+        public virtual string ActivityType => null;
 
-        public abstract IEnumerable<ContextArgument> GetArguments(object activity, ActivityContextType contextType);
+        public virtual bool IsSupported(object activity) => false;
+
+        public virtual IEnumerable<ContextArgument> GetArguments(object activity, ActivityContextType contextType) => Enumerable.Empty<ContextArgument>();
+#if NETFRAMEWORK
+
+        /// <summary>The frames the activity (its model item) gives: one with its arguments when the activity is supported.</summary>
+        public virtual IEnumerable<ContextFrame> GetContextFrames(System.Activities.Presentation.Model.ModelItem activity, ActivityContextType contextType)
+        {
+            var value = activity?.GetCurrentValue();
+            if (IsSupported(value))
+            {
+                yield return new ContextFrame(activity, GetArguments(value, contextType).ToList());
+            }
+        }
+#endif
     }
 
     /// <summary>The context of one activity type.</summary>
     public abstract class ContextDefinition<TActivity> : ContextDefinition
     {
+        public override string ActivityType => typeof(TActivity).AssemblyQualifiedName;
+
         public override bool IsSupported(object activity) => activity is TActivity;
 
         public override IEnumerable<ContextArgument> GetArguments(object activity, ActivityContextType contextType) =>
