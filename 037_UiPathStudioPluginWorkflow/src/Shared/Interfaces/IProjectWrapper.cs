@@ -22,6 +22,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Interfaces
 
         UiPath.Shared.TargetFramework GetTargetFramework();
 
+        /// <summary>Whether the project declares global variables.</summary>
+        bool HasGlobalVariables();
+
         /// <summary>Shows the project as busy (or not), with the message the busy indicator shows.</summary>
         void UpdateBusyState(ProjectBusyState busyState);
     }
