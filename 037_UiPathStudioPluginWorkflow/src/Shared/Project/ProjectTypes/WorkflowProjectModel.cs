@@ -10,6 +10,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Entities;
 using UiPath.Studio.Contracts.Packaging;
+using UiPath.Studio.Contracts.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;

@@ -15,6 +15,8 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public interface IProjectTemplate : ITemplate
     {
+        /// <summary>The folder the new project is created in.</summary>
+        string Destination { get; }
     }
 
     /// <summary>

@@ -19,6 +19,10 @@ namespace UiPath.Studio.Contracts.ProjectItems
         /// <summary>The project.json file.</summary>
         ProjectJson,
         /// <summary>A UI project node.</summary>
-        UiProject
+        UiProject,
+        /// <summary>A workflow file.</summary>
+        Workflow,
+        /// <summary>The workflow file that handles the project's unhandled exceptions.</summary>
+        GlobalExceptionHandlerFile
     }
 }
