@@ -1,6 +1,5 @@
 using UiPath.ClipboardAI.Services;
 using UiPath.ClipboardAI.Services.CommandLine;
-using UiPath.ClipboardAI.Services.Logging;
 using UiPath.ClipboardAI.ViewModels;
 using UiPath.ClipboardAI.Windows;
 using UiPath.Semantic.Activities.Services;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-using UiPath.ClipboardAI.PresentationFramework.InputGestures;
 
 /// <summary>
 /// Interaction logic for ToggleSwitch.xaml

@@ -8,7 +8,6 @@ using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.Semantic.Activities.Models;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Models;
-using UiPath.ClipboardAI.Logger;
 using UiPath.Shared.Activities.Design.Threading;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Triggers;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Services.Contracts;
-using UiPath.ClipboardAI.Telemetry;
 using UiPath.ClipboardAI.Windows.Tutorial;
 using UiPath.Semantic.Activities.Exceptions;
 using UiPath.Semantic.Activities.Services.Contracts;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Extensions;
 using UiPath.ClipboardAI.Models;
-using UiPath.ClipboardAI.Models.ExtractorsPanel;
 using UiPath.ClipboardAI.Models.Contracts;
 using UiPath.ClipboardAI.Services.Contracts;
 using UiPath.ClipboardAI.ViewModels.Contracts;

@@ -4,7 +4,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 
-using UiPath.ClipboardAI.PresentationFramework.InputGestures;
 using UiPath.ClipboardAI.ViewModels.Settings;
 
 internal partial class FeedbackTabView

@@ -1,6 +1,5 @@
 namespace UiPath.ClipboardAI.Controls.Settings;
 
-using UiPath.ClipboardAI.PresentationFramework.InputGestures;
 
 internal partial class GeneralTabView
 {

@@ -2,7 +2,6 @@ namespace UiPath.ClipboardAI.Controls.Settings;
 
 using System.Windows;
 
-using UiPath.ClipboardAI.PresentationFramework.InputGestures;
 using UiPath.ClipboardAI.ViewModels.Settings;
 
 /// <summary>

@@ -1,6 +1,5 @@
 namespace UiPath.ClipboardAI.Controls.Tutorial;
 
-using UiPath.ClipboardAI.PresentationFramework.InputGestures;
 
 /// <summary>
 /// Interaction logic for CheckoutVideoControl.xaml

@@ -3,7 +3,6 @@ using System.Linq;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Extensions;
 using UiPath.ClipboardAI.Models;
-using UiPath.ClipboardAI.Utils;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Models;
 using UiPath.UIAutomationNext.Activities.Design.ViewModels;

@@ -12,7 +12,6 @@ using UiPath.ClipboardAI.Helpers;
 using UiPath.ClipboardAI.Models;
 using UiPath.ClipboardAI.Properties;
 using UiPath.ClipboardAI.Services.Contracts;
-using UiPath.ClipboardAI.ViewModels.SchemaMapping;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;

@@ -1,5 +1,4 @@
 using UiPath.ClipboardAI.Enums;
-using UiPath.ClipboardAI.Utils;
 
 namespace UiPath.ClipboardAI.ViewModels.SchemaMatchingTypes;
 

@@ -6,8 +6,6 @@ using System.Windows.Input;
 using UiPath.ClipboardAI.Properties;
 using UiPath.ClipboardAI.Services.Auth;
 using UiPath.ClipboardAI.Services.Contracts;
-using UiPath.ClipboardAI.Utils;
-using UiPath.ClipboardAI.Views.Settings;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;

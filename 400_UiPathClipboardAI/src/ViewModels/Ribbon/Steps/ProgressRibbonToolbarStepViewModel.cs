@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using UiPath.ClipboardAI.Enums;
-using UiPath.ClipboardAI.Providers.Ribbon;
 using UiPath.ClipboardAI.Properties;
 using UiPath.ClipboardAI.Services;
 using UiPath.ClipboardAI.Services.Contracts;
