@@ -52,7 +52,7 @@ internal class GeneralTabViewModel : BaseTabViewModel
         _configService = configService;
         _autoUpdateManager = autoUpdateManager;
         var settings = userSettingsProvider.UserSettings;
-        _savedLaunchOnWindowsStart = !isIntegratedApp && windowsRegistryService.IsApplicationRegisteredForWindowsStartup(appData);
+        _savedLaunchOnWindowsStart = !isIntegratedApp && windowsRegistryService.IsApplicationRegisteredForWindowsStartup(appData.ApplicationName, appData.Path);
         _launchOnWindowsStart = _savedLaunchOnWindowsStart;
         _alwaysShowDataMapper = settings.AlwaysShowDataMapper;
         _enableExtractTable = settings.EnableExtractTable;
@@ -123,9 +123,9 @@ internal class GeneralTabViewModel : BaseTabViewModel
             try
             {
                 if (LaunchOnWindowsStart)
-                    _windowsRegistryService.RegisterApplicationForWindowsStartup(_appData);
+                    _windowsRegistryService.RegisterApplicationForWindowsStartup(_appData.ApplicationName, _appData.Path);
                 else
-                    _windowsRegistryService.UnregisterApplicationFromWindowsStartup(_appData);
+                    _windowsRegistryService.UnregisterApplicationFromWindowsStartup(_appData.ApplicationName);
             }
             catch (WindowsStartupRegistrationFailedException)
             {
