@@ -16,6 +16,7 @@ using UiPath.Shared;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Trees;
 using UiPath.Studio.App.Desktop.TreeNodes;
+using TreeNodeOperations = UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
 using UiPath.Studio.App.Desktop.Utilities.Drawing;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;

@@ -261,6 +261,8 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
 
         public static string DataManager_DefaultExcelWorkspaceLabel => ResourceManager.GetString("DataManager_DefaultExcelWorkspaceLabel", resourceCulture);
 
+        public static string DataManager_GlobalVariables_ScopeName => ResourceManager.GetString("DataManager_GlobalVariables_ScopeName", resourceCulture);
+
         public static string DataManager_OpenVariablesLabel => ResourceManager.GetString("DataManager_OpenVariablesLabel", resourceCulture);
 
         public static string DataManager_ResourcesLabel => ResourceManager.GetString("DataManager_ResourcesLabel", resourceCulture);

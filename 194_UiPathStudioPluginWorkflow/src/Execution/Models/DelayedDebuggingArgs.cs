@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution
 {

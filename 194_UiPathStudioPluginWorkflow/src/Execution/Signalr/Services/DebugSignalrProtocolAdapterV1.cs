@@ -5,6 +5,7 @@ using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Services;
 using UiPath.Models;
 using TrackReceivedArgs = UiPath.Executor.Debugger.Client.Models.TrackReceivedArgs;
+using ExceptionRecord = UiPath.Executor.Debugger.Client.Models.ExceptionRecord;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Execution.Services;
