@@ -239,7 +239,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
                     foreach (var provider in autocompleteProviders)
                     {
                         var context = getContextResult.Data;
-                        var options = provider.GetOptions(getContextResult.VariableType, context, ContextTargetType);
+                        var options = provider.GetOptions(getContextResult.VariableType, context, ContextTargetType, null);
                         foreach (var option in options)
                         {
                             itemsToAdd.Add(CreateMenuItemFromAutoCompleteOption(option, getContextResult.VariableName));

@@ -113,7 +113,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             foreach (var provider in providersForActivityType)
             {
                 var context = CreateEmptyContext();
-                var options = provider.GetOptions(expressionType, context, ContextTargetType).ToList();
+                var options = provider.GetOptions(expressionType, context, ContextTargetType, null).ToList();
                 if (options.Any())
                 {
                     var item = CreateDirectBindingOption(binding, false);

@@ -124,7 +124,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             var options = types.SelectMany(provider =>
             {
                 var context = CreateEmptyContext();
-                var providerOptions = provider.GetOptions(variableType, context, ContextTargetType).ToList();
+                var providerOptions = provider.GetOptions(variableType, context, ContextTargetType, null).ToList();
                 return providerOptions.Select(op =>
                 { 
                     return new NestedMenuItem()
