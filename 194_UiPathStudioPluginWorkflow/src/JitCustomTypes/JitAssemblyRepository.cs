@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.JitCustomTypes.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Helpers;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using UiPath.StudioCommon.CustomEntities;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 
 namespace UiPath.Studio.Plugin.Workflow.JitCustomTypes;
 

@@ -261,7 +261,7 @@ internal static class TypeDefinitionExtensions
             return code;
         // Reversing the split wraps the innermost namespace first, so "A.B" yields "namespace A{
         // namespace B{ code}}".
-        foreach (var nameSpace in fullyQualifiedNamespace.Split('.').Reverse())
+        foreach (var nameSpace in Enumerable.Reverse(fullyQualifiedNamespace.Split('.')))
             code = $"namespace {nameSpace}{{{Endl} {code}}}{Endl}";
         return code;
     }

@@ -145,7 +145,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.Execution.Services
             var actionResult = await _expressionEvaluator.EvaluateExpressionAsync(breakpoint.ActionExpression);
             // Logs the evaluation error when there is one, otherwise the value, stamped with local
             // time.
-            _outputLogger.Log(new LogEventArgs(DateTime.Now, actionResult?.ErrorOrValue));
+            _outputLogger.Log(new LogEventArgs(DateTime.Now, actionResult?.ErrorOrValue, UiPath.Models.LogLevel.Info));
         }
     }
 }
