@@ -39,7 +39,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             {
                 // Tokenized with TimeSpan as the output type; a null result falls through to the
                 // default option.
-                var expression = expressionService.GetTokenizedExpression(value, outputType: typeof(TimeSpan).AssemblyQualifiedName);
+                var expression = expressionService.GetTokenizedExpression(value, null, typeof(TimeSpan).AssemblyQualifiedName);
                 if (expression != null
                     && ExpressionUtils.TryParseOffset(expression, out var option))
                 {
