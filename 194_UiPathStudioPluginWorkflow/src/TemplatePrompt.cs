@@ -175,7 +175,7 @@ namespace UiPath.Studio.Plugin.Workflow
                 return false;
             }
 
-            var directoryInfo = _extendedFileSystem.DirectoryInfo.FromDirectoryName(location);
+            IDirectoryInfo directoryInfo = _extendedFileSystem.DirectoryInfo.FromDirectoryName(location);
 
             while (directoryInfo != null && !directoryInfo.Exists)
             {

@@ -131,7 +131,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
             UpdateTree();
         }
 
-        private void FilterDataManagerRootCallback(TreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
+        private void FilterDataManagerRootCallback(ITreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
         {
             node.IsVisible = conditionResult;
         }
@@ -139,7 +139,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
         /// <summary>
         /// Always true: after a node is judged, the filter goes no further down that branch.
         /// </summary>
-        private bool FilterDataManagerRootStopCondition(TreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
+        private bool FilterDataManagerRootStopCondition(ITreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
         {
             return true;
         }
@@ -149,7 +149,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
         /// visible only when its model has at least one child; a null model gives false and hides
         /// it.
         /// </summary>
-        private bool FilterDataManagerRootCondition(TreeNodeViewModel<DataManagerItemModel> node)
+        private bool FilterDataManagerRootCondition(ITreeNodeViewModel<DataManagerItemModel> node)
         {
             if (node is DataManagerWorkspaceNodeViewModel workspaceNode)
             {
