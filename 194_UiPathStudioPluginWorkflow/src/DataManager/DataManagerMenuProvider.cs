@@ -202,7 +202,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
                     {
                         Header = factory.GetActionDisplayName("New", false),
                         Icon = DrawingBrushHelper.FromUiPathUri(factory.IconBrushUri).ToSmallImage(),
-                        Command = new Command(() => _businessResourceActionService.ExecuteProjectResourceAction("New", factory, workflowId))
+                        Command = new Command(() => _businessResourceActionService.ExecuteProjectResourceAction("New", factory, workflowId, null))
                     };
                     contextMenu.Items.Add(menuItem);
                 }

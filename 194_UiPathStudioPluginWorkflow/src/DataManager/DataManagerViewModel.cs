@@ -477,9 +477,8 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
             {
                 if (target.GetCurrentValue() is Activity activity)
                 {
-                    activeDesigner.GetService<IDesignerHighlightingService>().HighlightActivity(new ActivityHighlight
+                    activeDesigner.GetService<IDesignerHighlightingService>().HighlightActivity(new ActivityHighlight(activity.Id)
                     {
-                        ActivityId = activity.Id,
                         Type = HighlightType.FocusOnly
                     });
                 }
