@@ -207,7 +207,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.WorkflowTransform.Services
 
             var highlight = new WorkflowHighlight()
             {
-                ActivityId = designerContext.ActivityId,
+                ActivityId = { Id = designerContext.ActivityId },
                 WorkflowId = designerContext.WorkflowId,
                 Type = HighlightType.FullHighlight
             };
