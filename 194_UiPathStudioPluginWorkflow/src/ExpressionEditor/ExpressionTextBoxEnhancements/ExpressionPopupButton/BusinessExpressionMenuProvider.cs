@@ -119,7 +119,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
                 }
                 else
                 {
-                    GetFactories(editor, callbacks, context)
+                    GetFactories(editor, callbacks, context).ToList()
                         .ForEach(f => menuItems.AddRange(f.CreateMenuItems()));
                 }
 
