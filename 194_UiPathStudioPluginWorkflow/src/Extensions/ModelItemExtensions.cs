@@ -480,5 +480,38 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
                 }
             }
         }
+
+        /// <summary>
+        /// The property at a dotted path ("Body.Handler.DisplayName"): each part before the last is
+        /// read as the model item held by the property of that name. Null when a part is missing
+        /// or holds no item.
+        /// </summary>
+        public static ModelProperty GetPropertyByPath(this ModelItem modelItem, string propertyPath)
+        {
+            if (modelItem == null || string.IsNullOrEmpty(propertyPath))
+            {
+                return null;
+            }
+
+            ModelProperty property = null;
+            var current = modelItem;
+            foreach (var name in propertyPath.Split('.'))
+            {
+                if (current == null)
+                {
+                    return null;
+                }
+
+                property = current.Properties[name];
+                if (property == null)
+                {
+                    return null;
+                }
+
+                current = property.Value;
+            }
+
+            return property;
+        }
     }
 }
