@@ -16,6 +16,7 @@ using UiPath.Shared;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Trees;
 using UiPath.Studio.App.Desktop.TreeNodes;
+using TreeNodeOperations = UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
 using UiPath.Studio.App.Desktop.Utilities.Drawing;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
@@ -130,7 +131,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
             UpdateTree();
         }
 
-        private void FilterDataManagerRootCallback(TreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
+        private void FilterDataManagerRootCallback(ITreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
         {
             node.IsVisible = conditionResult;
         }
@@ -138,7 +139,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
         /// <summary>
         /// Always true: after a node is judged, the filter goes no further down that branch.
         /// </summary>
-        private bool FilterDataManagerRootStopCondition(TreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
+        private bool FilterDataManagerRootStopCondition(ITreeNodeViewModel<DataManagerItemModel> node, bool conditionResult)
         {
             return true;
         }
@@ -148,7 +149,7 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
         /// visible only when its model has at least one child; a null model gives false and hides
         /// it.
         /// </summary>
-        private bool FilterDataManagerRootCondition(TreeNodeViewModel<DataManagerItemModel> node)
+        private bool FilterDataManagerRootCondition(ITreeNodeViewModel<DataManagerItemModel> node)
         {
             if (node is DataManagerWorkspaceNodeViewModel workspaceNode)
             {
@@ -476,9 +477,8 @@ namespace UiPath.Studio.Plugin.Workflow.DataManager
             {
                 if (target.GetCurrentValue() is Activity activity)
                 {
-                    activeDesigner.GetService<IDesignerHighlightingService>().HighlightActivity(new ActivityHighlight
+                    activeDesigner.GetService<IDesignerHighlightingService>().HighlightActivity(new ActivityHighlight(activity.Id)
                     {
-                        ActivityId = activity.Id,
                         Type = HighlightType.FocusOnly
                     });
                 }
