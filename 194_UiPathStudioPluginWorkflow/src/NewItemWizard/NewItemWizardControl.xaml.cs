@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Plugin.Workflow.Components.TemplateProject.Services;
 using UiPath.Studio.Shared.Services;
 using Wizard = ActiproSoftware.Windows.Controls.Wizard;
 

@@ -5,7 +5,6 @@ using System.Windows.Automation;
 using System.Windows.Input;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Publish.ViewModels;
-using UiPath.Studio.Plugin.Workflow.Publish.Views;
 using UiPath.Studio.ProjectPackager.Publish.Models;
 using UiPath.Studio.Plugin.Workflow.Publish.Services;
 

@@ -9,7 +9,6 @@ using UiPath.Studio.Plugin.Workflow.Project.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Util;
 using IWorkflowProjectRepository = UiPath.Project.IWorkflowProjectRepository;
 using Strings = UiPath.Studio.Plugin.Workflow.LocalizationResources.strings;
 using IWorkflowProject = UiPath.Project.IWorkflowProject;

@@ -11,7 +11,6 @@ using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Orchestrator.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
-using UiPath.Studio.Plugin.Workflow.Utilities.MarkdownManager;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox.TypeCache
 {

@@ -4,14 +4,10 @@ using UiPath.Studio.App.Desktop.Settings;
 namespace UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
 
 /// <summary>
-/// The workflow project settings pages, as the project-open behaviour applies them, and the
-/// setting keys they register.
+/// The workflow project settings pages, registered with the project service as its settings page
+/// provider (GetPages gives null when no project is open), and the setting keys they register.
 /// </summary>
-public interface IWorkflowProjectSettingsPageProviderProxy
+public interface IWorkflowProjectSettingsPageProviderProxy : IProjectSettingsPageProvider
 {
-    /// <summary>
-    /// Null when no project is open.
-    /// </summary>
-    IReadOnlyCollection<ISettingsPageViewModel> GetPages();
     IReadOnlyCollection<string> RegisteredSettingKeys { get; }
 }
