@@ -41,7 +41,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Publish.Services
 
             var validationResult = await _projectValidationService.ValidateProjectAsync(new ValidationSettings() { IsHeavyValidation = heavy });
             // Any status other than these three, success included, falls through to Success.
-            switch (validationResult.status.ValidationOperationStatus)
+            switch (validationResult.Item1.ValidationOperationStatus)
             {
                 case ValidationOperationStatus.InvalidProject:
                 case ValidationOperationStatus.Error:
