@@ -134,7 +134,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
 
         public void AddToFavorites()
         {
-            _favoritesService.AddFavorite((Model as ActivityModel), isManuallyAdded: true);
+            _favoritesService.AddFavorite((Model as ActivityModel), allowedInToolbox: true);
             this.EnsureRefresh();
         }
 
