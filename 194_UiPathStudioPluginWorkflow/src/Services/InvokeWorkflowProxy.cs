@@ -32,7 +32,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         /// C# string literals need the backslash escaped, so the path separator is doubled for C#
         /// projects.
         /// </summary>
-        private string PathDelimiter => _projectService.CurrentProject is IWorkflowProjectModel wfProject && wfProject.ExpressionLanguage == Project.ExpressionLanguage.CSharp ? @"\\" : @"\";
+        private string PathDelimiter => _projectService.CurrentProject is IWorkflowProjectModel wfProject && wfProject.ExpressionLanguage == global::UiPath.Project.ExpressionLanguage.CSharp ? @"\\" : @"\";
 
         public bool HasInvokeWorkflowSupport => this.InnerService.HasInvokeWorkflowSupport;
 
@@ -106,7 +106,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         private ActivityTemplate GetNewActivityTemplate(ExtractAsWorkflowPromptData promptData)
         {
             // Selects the new-workflow template by project language.
-            var id = _projectService.CurrentProject is IWorkflowProjectModel wfProject && wfProject.ExpressionLanguage == Project.ExpressionLanguage.CSharp
+            var id = _projectService.CurrentProject is IWorkflowProjectModel wfProject && wfProject.ExpressionLanguage == global::UiPath.Project.ExpressionLanguage.CSharp
                 ? "{665B17E7-3F06-48FE-898D-12AA28585875}"
                 : "{665B17E7-3F06-48FE-898D-12AA28585874}";
             var workflowTemplate = _templateService.GetTemplate<IDocumentTemplate>(id) as ActivityTemplate;

@@ -76,7 +76,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         public void SetExpressionActivityEditor(ActivityBuilder activityBuilder)
         {
             // Only C# projects get an editor set here. Other languages keep the builder's default.
-            if (this._projectWrapper.ExpressionLanguage == Project.ExpressionLanguage.CSharp)
+            if (this._projectWrapper.ExpressionLanguage == global::UiPath.Project.ExpressionLanguage.CSharp)
             {
                 ExpressionActivityEditor.SetExpressionActivityEditor(activityBuilder, ExpressionUtilities.CSharpDisplayName);
             }
