@@ -3,6 +3,7 @@ using System.Linq;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using WorkflowInformation = UiPath.StudioCommon.ActivitiesMetadata.WorkflowInformation;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo
 {

@@ -5,6 +5,7 @@ using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Serializer;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Shared.ViewModels;
+using WorkflowInformation = UiPath.StudioCommon.ActivitiesMetadata.WorkflowInformation;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo
 {
