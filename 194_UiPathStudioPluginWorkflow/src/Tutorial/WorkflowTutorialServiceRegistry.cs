@@ -3,6 +3,7 @@ using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Plugin.Workflow.Tutorial.RunProject;
 using UiPath.Studio.Plugin.Workflow.Tutorial.Services;
 using UiPath.Studio.Plugin.Workflow.Tutorial.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Tutorial.Shared;
 using UiPath.Studio.Tutorial.Shared.Services;
 

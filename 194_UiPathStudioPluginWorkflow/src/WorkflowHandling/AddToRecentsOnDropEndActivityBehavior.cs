@@ -7,6 +7,7 @@ using System.Activities.Presentation.Model;
 using System.Activities.Presentation.View;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
+using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
 {
