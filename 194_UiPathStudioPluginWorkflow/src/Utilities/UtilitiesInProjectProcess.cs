@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.Contracts.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Project.Client.Ipc.Services;
 using UiPath.WorkflowProcessor.Common.Utils;
+using WorkflowArgumentInfo = UiPath.Project.WorkflowArgumentInfo;
 
 namespace UiPath.Studio.Plugin.Workflow.Utilities;
 

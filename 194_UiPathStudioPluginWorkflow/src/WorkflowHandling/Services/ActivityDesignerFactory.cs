@@ -10,6 +10,7 @@ using System.Windows.Threading;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
 using Activity = System.Activities.Activity;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services
