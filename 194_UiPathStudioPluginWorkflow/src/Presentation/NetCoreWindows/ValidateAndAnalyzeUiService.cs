@@ -11,6 +11,7 @@ using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Features.Desktop;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
+using UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
 using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
 using UiPath.Studio.Shared.Utilities;
 using UiPath.Studio.Workflow.Shared.WorkflowAnalyzer;
