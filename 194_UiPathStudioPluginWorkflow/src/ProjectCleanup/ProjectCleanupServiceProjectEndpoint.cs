@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Text;
 
@@ -45,7 +46,7 @@ internal class ProjectCleanupServiceProjectEndpoint : TwoWayProjectEndpointBase<
         _performanceLog.GetLog(ProjectCleanupConstants.ProjectCleanupPerformanceLog).AddEvent(null, false, nameof(CleanupProject));
         using var duration = _performanceLog.GetLog(ProjectCleanupConstants.ProjectCleanupPerformanceLog).TrackInterval($"Workflows count: {workflowFilePaths.Count}", nameof(CleanupProject));
 
-        var acitivtiesAssemblies = _assemblyContainer.GetActivitiesAssemblies();
+        var acitivtiesAssemblies = _assemblyContainer.GetActivitiesAssemblies().ToList();
         var fileCleaners = new List<IFileCleaner>();
 
         foreach (var relativeFilePath in workflowFilePaths)
