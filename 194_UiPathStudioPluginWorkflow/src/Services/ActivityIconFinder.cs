@@ -9,6 +9,7 @@ using UiPath.Studio.DataBaseServer.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Presentation;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Shared.UI.Extensions;
 using UiPath.Shared;
