@@ -111,7 +111,7 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
         protected override ValueTask LoadFromViewModelInternal()
         {
             // Nothing to load here; the editor view-model supplies the value.
-            return ValueTask.CompletedTask;
+            return default;
         }
 
         protected override async ValueTask SaveToViewModelInternal()
