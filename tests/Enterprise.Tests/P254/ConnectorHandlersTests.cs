@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Connectors.ConnectorContract;
@@ -39,16 +38,6 @@ public class ConnectorHandlersTests
     {
         using var scope = host.Provider.CreateScope();
         return (await read(scope.ServiceProvider.GetRequiredService<TService>())).ToList();
-    }
-
-    /// <summary>
-    /// The messages of type T that go over the program's bus from now on.
-    /// </summary>
-    private static Func<List<T>> Watch<T>(TestManagementHost host)
-    {
-        var messages = new List<RawMessage>();
-        host.Get<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(messages));
-        return () => messages.Where(m => m.MessageType == typeof(T).ToString()).Select(m => JsonConvert.DeserializeObject<T>(m.SerializedMessage)).ToList();
     }
 
     [Fact]
@@ -107,8 +96,8 @@ public class ConnectorHandlersTests
         var connected = (await testCases.CreateAsync(new CreateTestCase { ProjectId = project, Name = "Pay by card" })).Id;
         var alone = (await testCases.CreateAsync(new CreateTestCase { ProjectId = other, Name = "Restart" })).Id;
         await host.Get<IConnectorService>().CreateAsync(new CreateConnector { ProjectId = project, Name = "bugs", Type = "Jira", Capabilities = new Capabilities { SyncDefects = true } });
-        var sent = Watch<ConnectorCommands.CreateConnectorDefect>(host);
-        var settled = Watch<ConnectorDefectSynced>(host);
+        var sent = HandlersTests.Watch<ConnectorCommands.CreateConnectorDefect>(host);
+        var settled = HandlersTests.Watch<ConnectorDefectSynced>(host);
         var handler = Handler<TestExecutionDefectHandler>(host);
         var (first, second) = (Guid.NewGuid(), Guid.NewGuid());
 
@@ -165,7 +154,7 @@ public class ConnectorHandlersTests
         var connectors = host.Get<IConnectorService>();
         await connectors.CreateAsync(new CreateConnector { ProjectId = project, Name = "bugs", Type = "Jira", Capabilities = new Capabilities { SyncDefects = true } });
         var second = (await connectors.CreateAsync(new CreateConnector { ProjectId = project, Name = "issues", Type = "Jira", Capabilities = new Capabilities() })).Id;
-        var deleted = Watch<ConnectorDeleted>(host);
+        var deleted = HandlersTests.Watch<ConnectorDeleted>(host);
 
         await Assert.ThrowsAsync<CustomInvalidOperationException>(() => Handler<ConnectorProcessManager>(host).Handle(
             new UpdateConnectorCapabilities { Id = second, SyncDefects = true, UpdateMode = UpdateMode.OnCreateConfiguration }));
@@ -173,14 +162,5 @@ public class ConnectorHandlersTests
         using var scope = host.Provider.CreateScope();
         Assert.Equal(new[] { "bugs" }, (await scope.ServiceProvider.GetRequiredService<IConnectorService>().GetAllByProjectIdAsync(project)).Select(c => c.Name));
         Assert.Equal(second, Assert.Single(deleted()).Id);
-    }
-
-    private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
-    {
-        public Task Handle(RawMessage message)
-        {
-            messages.Add(message);
-            return Task.CompletedTask;
-        }
     }
 }
