@@ -69,49 +69,5 @@ namespace UiPath.Excel
                 return sheet.Range[address];
             }
         }
-
-        /// <summary>
-        /// The rows of the range that the visible cells leave out (the hidden rows), as row spans over
-        /// the range's columns, batched as Excel's address length allows, from top to bottom.
-        /// </summary>
-        internal static System.Collections.Generic.List<OuterRange> GetGapsBetweenRanges(this Worksheet worksheet, OuterRange range,
-            OuterRange visibleCells, string listSeparator)
-        {
-            var visibleRows = new System.Collections.Generic.HashSet<int>();
-            using (visibleCells.Areas.DisposeWithReleaseComObject(out var areas))
-            {
-                for (var i = 1; i <= areas.Count; i++)
-                {
-                    using (areas[i].DisposeWithReleaseComObject(out var area))
-                    {
-                        var rowsCount = area.RowsCount();
-                        for (var row = area.Row; row < area.Row + rowsCount; row++)
-                        {
-                            visibleRows.Add(row);
-                        }
-                    }
-                }
-            }
-
-            var gaps = new System.Collections.Generic.List<(int First, int Last)>();
-            var lastRow = range.Row + range.RowsCount() - 1;
-            for (var row = range.Row; row <= lastRow; row++)
-            {
-                if (visibleRows.Contains(row))
-                {
-                    continue;
-                }
-                if (gaps.Count > 0 && gaps[gaps.Count - 1].Last == row - 1)
-                {
-                    gaps[gaps.Count - 1] = (gaps[gaps.Count - 1].First, row);
-                }
-                else
-                {
-                    gaps.Add((row, row));
-                }
-            }
-
-            return RangeExtensionMethods.GetRowSpanBatches(worksheet, range, gaps, listSeparator);
-        }
     }
 }

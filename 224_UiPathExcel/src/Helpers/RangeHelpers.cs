@@ -45,7 +45,7 @@ namespace UiPath.Excel.Helpers
         }
 
         // Get all the subranges in the form A1:E120
-        public static List<Range> GetSubRangeBatchesFromRowRanges(Range range, IEnumerable<RowRange> subRanges, string listSeparator)
+        public static List<Range> GetSubRangeBatchesFromRowRanges(this Range range, IEnumerable<RowRange> subRanges, string listSeparator)
         {
             List<Range> batches = new List<Range>();
 
@@ -96,7 +96,7 @@ namespace UiPath.Excel.Helpers
         }
 
         // Get all the subranges that represent the difference between the larger range - smaller range in the form A1:B2, C16:D18
-        public static List<Range> GetGapsBetweenRanges(Microsoft.Office.Interop.Excel.Worksheet currentWorksheet, Range largerRange, Range smallerRange, string listSeparator)
+        public static List<Range> GetGapsBetweenRanges(this Microsoft.Office.Interop.Excel.Worksheet currentWorksheet, Range largerRange, Range smallerRange, string listSeparator)
         {
             List<Range> resultRanges = new List<Range>();
 
