@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Security;
 using UiPath.Excel.Activities.Business;
-using UiPath.Excel.Activities.Properties;
+using UiPath.Excel.Activities.Windows.Business;
 
 namespace UiPath.Excel.Activities.API.Activities.Business;
 
@@ -19,13 +19,7 @@ internal static class ApiArgumentExtensions
     /// <summary>
     /// Throws for a null reference or one that is no longer attached to an open workbook.
     /// </summary>
-    public static void CheckParams(this IReadRangeRef range)
-    {
-        if (!range.IsValidRange())
-        {
-            throw new ArgumentNullException(UiPath_Excel_Activities.InvalidRangeException);
-        }
-    }
+    public static void CheckParams(this IReadRangeRef range) => SelectRangeX.CheckParams(range);
 
     /// <summary>
     /// The plain text of a secure string; null for none, unless <paramref name="throwIfNull"/> is set.
