@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 
 namespace UiPath.TorvaVio.Utils
 {
@@ -55,7 +56,7 @@ namespace UiPath.TorvaVio.Utils
         public static void NotEmpty(IEnumerable value, string parameterName)
         {
             NotNull(value, parameterName);
-            if (!value.GetEnumerator().MoveNext())
+            if (!value.Cast<object>().Any())
                 throw new ArgumentException("The collection cannot be empty.", parameterName);
         }
     }
