@@ -53,5 +53,8 @@ namespace UiPath.Studio.Contracts
         public string Path { get; set; }
 
         public PersistenceOptions FactoryToUse { get; set; }
+
+        /// <summary>How a project is opened (null: the defaults).</summary>
+        public Project.ProjectOpenOptions Options { get; set; }
     }
 }

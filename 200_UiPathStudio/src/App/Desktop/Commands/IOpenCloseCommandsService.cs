@@ -29,3 +29,15 @@ namespace UiPath.Studio.App.Desktop.Commands
         IProject GetOpenedProject();
     }
 }
+
+namespace UiPath.Studio.App.Desktop.Commands
+{
+    /// <summary>Opens a project from what to open: the project file at the information's path.</summary>
+    public static class OpenCloseCommandsServiceExtensions
+    {
+        public static Task OpenProjectAsync(this IOpenCloseCommandsService service, OpenInformation information)
+        {
+            return service.OpenProjectFromPath(information.Path);
+        }
+    }
+}
