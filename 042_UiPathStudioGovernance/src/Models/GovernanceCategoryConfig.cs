@@ -19,6 +19,8 @@ namespace UiPath.Studio.Governance.Models
     /// </summary>
     public abstract class GovernanceCategoryConfig
     {
+        public ConfigMetadata Metadata { get; set; }
+
         /// <summary>
         /// The category named by the type's <see cref="GovernanceCategoryAttribute"/>, else the type's name.
         /// </summary>

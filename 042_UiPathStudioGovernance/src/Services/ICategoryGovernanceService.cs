@@ -1,3 +1,5 @@
+using System;
+
 namespace UiPath.Studio.Governance.Services
 {
     /// <summary>
@@ -6,5 +8,7 @@ namespace UiPath.Studio.Governance.Services
     /// </summary>
     public interface ICategoryGovernanceService
     {
+        /// <summary>Raised after the category's config was read again for a new policy.</summary>
+        event EventHandler GovernanceStateChanged;
     }
 }

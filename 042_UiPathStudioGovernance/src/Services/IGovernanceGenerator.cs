@@ -10,5 +10,8 @@ namespace UiPath.Studio.Governance.Services
         Task GenerateAsync(string filePath);
 
         Task GenerateRoboticOpsAsync(string filePath);
+
+        /// <summary>Adds a category whose settings in force the generated policies hold.</summary>
+        void RegisterCategoryConfigProvider(IGovernanceCategoryConfigProvider provider);
     }
 }

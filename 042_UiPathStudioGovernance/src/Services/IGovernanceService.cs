@@ -20,5 +20,10 @@ namespace UiPath.Studio.Governance.Services
         /// Raised with whether the server's policy can be exported.
         /// </summary>
         event EventHandler<bool> ModernPolicyGenerateChanged;
+
+        /// <summary>
+        /// The policy's config of category <typeparamref name="T"/> for the profile; null when the policy has none.
+        /// </summary>
+        T GetCategoryConfig<T>(string profileKey) where T : GovernanceCategoryConfig;
     }
 }
