@@ -17,5 +17,10 @@ public enum LogicalOperator
     /// Or
     /// </summary>
     [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderOr), typeof(LocalizationResources.strings))]
-    Or
+    Or,
+
+    /// <summary>
+    /// A group with no condition yet (an empty expression): it holds whatever its one blank row gives.
+    /// </summary>
+    AlwaysTrue
 }

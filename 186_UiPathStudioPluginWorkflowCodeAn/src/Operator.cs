@@ -102,5 +102,31 @@ public enum Operator
     /// </summary>
     [LeftOnlyOperator]
     [LocalizedDescription(nameof(LocalizationResources.strings.ConditionBuilderIsNotNumeric), typeof(LocalizationResources.strings))]
-    IsNotNumeric
+    IsNotNumeric,
+
+    /// <summary>
+    /// A blank row: no operator chosen yet
+    /// </summary>
+    EmptyString,
+
+    /// <summary>
+    /// Type tests of the left operand
+    /// </summary>
+    [LeftOnlyOperator]
+    IsArray,
+
+    [LeftOnlyOperator]
+    IsDateTime,
+
+    [LeftOnlyOperator]
+    IsDictionary,
+
+    [LeftOnlyOperator]
+    IsNumericValue,
+
+    [LeftOnlyOperator]
+    IsNumber,
+
+    [LeftOnlyOperator]
+    IsString
 }

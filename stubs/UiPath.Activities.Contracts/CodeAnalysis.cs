@@ -16,7 +16,18 @@ namespace UiPath.Activities.Contracts.CodeAnalysis
         Identifier,
         /// <summary>A quoted text (the designers name it under both names).</summary>
         String,
-        StringLiteral = String
+        StringLiteral = String,
+        /// <summary>The kinds that the designers' expression helpers read from a finer tokenizer.</summary>
+        Variable,
+        Argument,
+        ActivityArgument,
+        Method,
+        ClassReference,
+        Constructor,
+        Number,
+        Literal,
+        Text,
+        LiteralOrExpression
     }
 
     /// <summary>A token of an expression: its text, kind and, where the studio knows it, the type it evaluates to.</summary>

@@ -11,5 +11,11 @@ public enum ArithmeticTokenType
 
     Parenthesis = 2,
 
-    Placeholder = 3
+    Placeholder = 3,
+
+    /// <summary>A variable (a placeholder) of the expression, under the name that its previews read.</summary>
+    ExpressionVariable = Placeholder,
+
+    /// <summary>The start of an embedded expression (a placeholder) in the composer's text.</summary>
+    OpenExpressionMarker = Placeholder
 }

@@ -63,8 +63,11 @@ namespace Enterprise.Tests.P186
         {
             var leftOnly = Enum.GetValues<Operator>().Where(op => op.IsLeftOnly()).ToArray();
 
-            Assert.Equal(new[] { Operator.IsEmpty, Operator.IsNotEmpty, Operator.IsTrue, Operator.IsFalse, Operator.IsNumeric, Operator.IsNotNumeric }, leftOnly);
-            Assert.All(Enum.GetValues<Operator>(), op => Assert.NotEqual(op.IsLeftOnly(), TokenizedExpressionHelper.RightOperandIsRequired(op)));
+            Assert.Equal(new[] { Operator.IsEmpty, Operator.IsNotEmpty, Operator.IsTrue, Operator.IsFalse, Operator.IsNumeric, Operator.IsNotNumeric,
+                Operator.IsArray, Operator.IsDateTime, Operator.IsDictionary, Operator.IsNumericValue, Operator.IsNumber, Operator.IsString }, leftOnly);
+            // A blank row (EmptyString) has neither operand rule.
+            Assert.All(Enum.GetValues<Operator>().Where(op => op != Operator.EmptyString), op => Assert.NotEqual(op.IsLeftOnly(), TokenizedExpressionHelper.RightOperandIsRequired(op)));
+            Assert.False(Operator.EmptyString.IsLeftOnly() || TokenizedExpressionHelper.RightOperandIsRequired(Operator.EmptyString));
             Assert.False(((Operator)99).IsLeftOnly());
             Assert.Equal("Greater than or equal to", typeof(Operator).GetField(nameof(Operator.GreaterThanOrEqual)).GetCustomAttribute<DescriptionAttribute>().Description);
             Assert.Equal("Or", typeof(LogicalOperator).GetField(nameof(LogicalOperator.Or)).GetCustomAttribute<DescriptionAttribute>().Description);
