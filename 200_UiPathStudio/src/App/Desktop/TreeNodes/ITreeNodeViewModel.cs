@@ -43,5 +43,23 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
         void WalkUp(Action<ITreeNodeViewModel<T>> action);
+
+        /// <summary>The node's position among its parent's children (-1 for a top node).</summary>
+        int Index { get; }
+    }
+
+    public static class TreeNodeViewModelExtensions
+    {
+        /// <summary>The display names from the top node down to this one, joined by '/'.</summary>
+        public static string GetTreePathAsString<T>(this ITreeNodeViewModel<T> node)
+        {
+            var names = new List<string>();
+            for (var current = node; current != null; current = current.Parent)
+            {
+                names.Insert(0, current.DisplayName);
+            }
+
+            return string.Join("/", names);
+        }
     }
 }

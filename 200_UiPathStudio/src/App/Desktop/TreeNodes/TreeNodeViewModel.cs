@@ -19,6 +19,8 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         private bool _isSelected;
         private bool _isVisible = true;
         private bool _isDistinct;
+        private double _itemOpacity = 1;
+        private bool _alwaysVisible;
         private string _displayName;
         private string _tooltip;
         private ObservableCollection<IContextMenuItemViewModel> _menuItems;
@@ -39,7 +41,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key. (No helper here returns
         /// the icon: a WPF type in this generic class's signatures breaks the node under Mono.)</param>
-        public TreeNodeViewModel(ITreeNodeViewModel<T> parent, T model, object icon = null, IResourceIconsService resourceIconsService = null)
+        public TreeNodeViewModel(ITreeNodeViewModel<T> parent = null, T model = default, object icon = null, IResourceIconsService resourceIconsService = null)
             : this(parent, model, icon)
         {
             _resourceIconsService = resourceIconsService;
@@ -98,6 +100,57 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
             get => _isDistinct;
             set => SetIfChanged(value, ref _isDistinct);
+        }
+
+        /// <summary>The opacity of the node's items (1: fully shown).</summary>
+        public double ItemOpacity
+        {
+            get => _itemOpacity;
+            set => SetIfChanged(value, ref _itemOpacity);
+        }
+
+        /// <summary>Kept shown by the tree's filter even when none of its children is shown.</summary>
+        public bool AlwaysVisible
+        {
+            get => _alwaysVisible;
+            set => SetIfChanged(value, ref _alwaysVisible);
+        }
+
+        /// <summary>The children that are shown.</summary>
+        public IEnumerable<TreeNodeViewModel<T>> FilteredChildren => Children.Where(child => child.IsVisible);
+
+        /// <summary>The node's position among its parent's children (-1 for a top node).</summary>
+        public int Index
+        {
+            get
+            {
+                var index = 0;
+                foreach (var sibling in Parent?.Children ?? Enumerable.Empty<ITreeNodeViewModel<T>>())
+                {
+                    if (ReferenceEquals(sibling, this))
+                    {
+                        return index;
+                    }
+
+                    index++;
+                }
+
+                return -1;
+            }
+        }
+
+        /// <summary>
+        /// Runs the action on this node, then on its children depth first, until it returns true; returns whether
+        /// it did.
+        /// </summary>
+        public bool ConditionalWalkDown(Func<TreeNodeViewModel<T>, bool> action)
+        {
+            if (action(this))
+            {
+                return true;
+            }
+
+            return Children.ToList().Any(child => child.ConditionalWalkDown(action));
         }
 
         public bool ApplyFilter(string searchText)

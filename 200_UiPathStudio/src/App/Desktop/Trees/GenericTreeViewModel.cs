@@ -65,7 +65,16 @@ namespace UiPath.Studio.App.Desktop.Trees
         public string SearchString { get; protected set; }
 
         /// <summary>True while a search text hides nodes.</summary>
-        public virtual bool HasActiveSearch => !string.IsNullOrWhiteSpace(SearchString);
+        public virtual bool HasActiveSearch => HasActiveTextSearch;
+
+        /// <summary>True while a search text is set (whatever else a derived tree counts as a search).</summary>
+        public bool HasActiveTextSearch => !string.IsNullOrWhiteSpace(SearchString);
+
+        /// <summary>The search text, trimmed (empty when none).</summary>
+        protected string _searchString = string.Empty;
+
+        /// <summary>The top nodes that are shown.</summary>
+        public IEnumerable<TreeNodeViewModel<T>> FilteredChildren => TreeItems.Where(item => item.IsVisible);
 
         public bool IsLoading
         {
@@ -78,6 +87,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         public virtual void SearchFor(string searchString)
         {
             SearchString = searchString;
+            _searchString = searchString?.Trim() ?? string.Empty;
             FilterItems();
         }
 
@@ -219,8 +229,11 @@ namespace UiPath.Studio.App.Desktop.Trees
             return node;
         }
 
-        /// <summary>Expands the top nodes and their descendants down to <paramref name="depth"/> levels.</summary>
-        protected void ExpandNodes(int depth)
+        /// <summary>
+        /// Expands the top nodes and their descendants down to <paramref name="depth"/> levels; with a predicate, only
+        /// the nodes that it accepts (a node left folded keeps its children folded).
+        /// </summary>
+        protected void ExpandNodes(int depth = 1, Func<TreeNodeViewModel<T>, bool> predicate = null)
         {
             void Expand(IEnumerable<TreeNodeViewModel<T>> nodes, int level)
             {
@@ -229,7 +242,7 @@ namespace UiPath.Studio.App.Desktop.Trees
                     return;
                 }
 
-                foreach (var node in nodes)
+                foreach (var node in nodes.Where(n => predicate == null || predicate(n)))
                 {
                     node.IsExpanded = true;
                     Expand(node.Children, level + 1);
