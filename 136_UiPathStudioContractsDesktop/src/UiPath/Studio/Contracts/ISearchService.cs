@@ -50,6 +50,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>How the fuzzy match compares the search text with a result's words.</summary>
         public SearchOptions SearchOptions { get; set; }
+
+        /// <summary>What the search was started from (such as the activity that a search adds after); null for none.</summary>
+        public object SearchResultContext { get; set; }
     }
 
     /// <summary>A place that search looks in (activities, the open workflows, ...); it runs its own results.</summary>
@@ -57,7 +60,13 @@ namespace UiPath.Studio.Contracts
     public enum SearchOptions
     {
         /// <summary>A word matches when any of its n-grams matches the text.</summary>
-        MatchAnyNGram
+        MatchAnyNGram,
+
+        /// <summary>A text that holds the search text (case aside) matches fully.</summary>
+        SearchIsContains,
+
+        /// <summary>Only the main texts of a result are compared (not its description).</summary>
+        DescriptionNotSupported
     }
 
     /// <summary>A search location that can give the icons of the results it finds.</summary>
