@@ -12,6 +12,9 @@ namespace UiPath.Studio.Analytics.Contracts
 
     public enum AnalyticsEventsProperties
     {
-        ActionName
+        ActionName,
+
+        /// <summary>The value that goes with an action (what it was used on).</summary>
+        Parameters
     }
 }

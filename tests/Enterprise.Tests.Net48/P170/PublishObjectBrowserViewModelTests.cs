@@ -58,6 +58,8 @@ namespace Enterprise.Tests.P170
             public void AddPublishCustomLocation(PublishUriEntry entry, PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void ClearPublishCustomLocations(PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void SetLastUsedPublishTarget(FeedModel feed, PublishOutputType publishOutputType) => throw new NotSupportedException();
+            public PublishUriEntry GetPredefinedCustomPublishLocation(PublishOutputType publishOutputType) => throw new NotSupportedException();
+            public void SetPredefinedCustomPublishLocation(PublishUriEntry entry, PublishOutputType publishOutputType) => throw new NotSupportedException();
         }
 
         private sealed class MessageBoxes : IMessageBoxService

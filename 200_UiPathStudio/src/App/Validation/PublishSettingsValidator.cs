@@ -93,6 +93,18 @@ namespace UiPath.Studio.App.Validation
             return IsWebAddress(feedUrl) || _fileSystem.Path.IsPathRooted(feedUrl) ? null : strings.Validation_FeedUrlInvalid;
         }
 
+        /// <summary>A local folder: a full path of a folder that exists.</summary>
+        public string GetLocalFolderValidationError(string folderPath)
+        {
+            if (string.IsNullOrWhiteSpace(folderPath))
+            {
+                return strings.Validation_FieldRequired;
+            }
+
+            folderPath = folderPath.Trim();
+            return _fileSystem.Path.IsPathRooted(folderPath) && _fileSystem.Directory.Exists(folderPath) ? null : strings.Validation_FolderNotFound;
+        }
+
         private static bool IsWebAddress(string text)
             => Uri.TryCreate(text.Trim(), UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
 

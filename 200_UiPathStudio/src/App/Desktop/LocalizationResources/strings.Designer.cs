@@ -362,5 +362,95 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("RestartStudio_Message", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The setting was saved as your default.
+        /// </summary>
+        public static string SettingSavedDefaultMessage {
+            get {
+                return ResourceManager.GetString("SettingSavedDefaultMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The setting was reset to its default.
+        /// </summary>
+        public static string SettingResetedMessage {
+            get {
+                return ResourceManager.GetString("SettingResetedMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This setting is enforced by your organization's governance policy.
+        /// </summary>
+        public static string Governance_ActionDisabled {
+            get {
+                return ResourceManager.GetString("Governance_ActionDisabled", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Publish options
+        /// </summary>
+        public static string PublishWizard_PublishOptionsPage_Caption {
+            get {
+                return ResourceManager.GetString("PublishWizard_PublishOptionsPage_Caption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Package properties
+        /// </summary>
+        public static string PublishWizard_PackagePropertiesPage_Caption {
+            get {
+                return ResourceManager.GetString("PublishWizard_PackagePropertiesPage_Caption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export as Template
+        /// </summary>
+        public static string ExportAsTemplateProject_DialogTitle {
+            get {
+                return ResourceManager.GetString("ExportAsTemplateProject_DialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export
+        /// </summary>
+        public static string ExportAsTemplateProject_FinishButtonLabel {
+            get {
+                return ResourceManager.GetString("ExportAsTemplateProject_FinishButtonLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The template project was created. Open it now?
+        /// </summary>
+        public static string ExportAsTemplateProject_OpenProjectQuestion {
+            get {
+                return ResourceManager.GetString("ExportAsTemplateProject_OpenProjectQuestion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create a template project from the current project.
+        /// </summary>
+        public static string TemplateProjectDescription {
+            get {
+                return ResourceManager.GetString("TemplateProjectDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The folder doesn't exist.
+        /// </summary>
+        public static string Validation_FolderNotFound {
+            get {
+                return ResourceManager.GetString("Validation_FolderNotFound", resourceCulture);
+            }
+        }
     }
 }

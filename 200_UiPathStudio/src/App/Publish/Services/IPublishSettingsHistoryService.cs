@@ -29,6 +29,11 @@ namespace UiPath.Studio.App.Publish.Services
 
         void SetLastUsedPublishTarget(FeedModel feed, PublishOutputType publishOutputType);
 
+        /// <summary>The feed set as the default one of the output type (by settings or policy); null when none is.</summary>
+        PublishUriEntry GetPredefinedCustomPublishLocation(PublishOutputType publishOutputType);
+
+        void SetPredefinedCustomPublishLocation(PublishUriEntry entry, PublishOutputType publishOutputType);
+
         /// <summary>The versions chosen for each object library published before.</summary>
         IEnumerable<PublishObjectLibraryEntry> GetObjectLibraryEntries();
 
