@@ -141,7 +141,8 @@ namespace TelemetryClient.Implementations.Configuration.Model
 {
     public class TelemetryConfiguration
     {
-        public bool IsEnabled { get; set; }
+        /// <summary>Whether events are sent; null where the configuration doesn't say.</summary>
+        public bool? IsEnabled { get; set; }
         public string ApplicationName { get; set; }
         public List<OutletConfiguration> Outlets { get; set; } = new();
         public List<TelemetryConfigurationContainer> Containers { get; set; } = new();

@@ -5,6 +5,16 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
+using UiPath.Activities.Contracts.Telemetry;
+
+namespace UiPath.Activities.Contracts.Telemetry
+{
+    /// <summary>Carries serialized telemetry from the activities to the studio.</summary>
+    public interface ITelemetryProxy
+    {
+        void Send(string serializedTelemetry);
+    }
+}
 
 namespace UiPath.Activities.Contracts
 {
@@ -28,11 +38,6 @@ namespace UiPath.Activities.Contracts
     /// <summary>What the robot hands to an executor-completed callback.</summary>
     public class ExecutorCompletedCallbackParameters
     {
-    }
-
-    public interface ITelemetryProxy
-    {
-        void Send(string serializedTelemetry);
     }
 
     public interface IRobotSettings

@@ -13,6 +13,16 @@ namespace UiPath.Studio.Analyzer.Models
     }
 
     /// <summary>An element of a parsed workflow, known by its id, with the element that holds it.</summary>
+    /// <summary>A trigger that the analysis database found in a workflow.</summary>
+    public interface ITriggerModel
+    {
+    }
+
+    /// <summary>A start-triggers block (the triggers that start the project) that the analysis database found.</summary>
+    public interface IStartTriggersModel
+    {
+    }
+
     public interface IWorkflowElement
     {
         string Id { get; }

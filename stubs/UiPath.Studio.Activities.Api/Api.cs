@@ -290,3 +290,20 @@ namespace UiPath.Studio.Activities.Api.Workflow
         event Func<Dictionary<string, object>, Task> OnWorkflowFileChanged;
     }
 }
+
+namespace UiPath.Studio.Activities.Api.AiRobot
+{
+    /// <summary>What the healing agent recorded for one workflow file (the studio only passes it on).</summary>
+    public class HealingFilesSummary
+    {
+    }
+}
+
+namespace UiPath.Studio.Api.Telemetry
+{
+    /// <summary>The host's telemetry switch (the user's or the policy's choice).</summary>
+    public interface ITelemetryService
+    {
+        bool IsEnabled { get; }
+    }
+}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TelemetryClient.Contracts.Model;
 using UiPath.Activities.Contracts;
+using UiPath.Activities.Contracts.Telemetry;
 using UiPath.Callout.Activity;
 using UiPath.ContactCenter.Shared.Telemetry;
 using Xunit;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TelemetryClient.Contracts;
 using UiPath.Activities.Contracts;
+using UiPath.Activities.Contracts.Telemetry;
 using UiPath.ContactCenter.Shared.Telemetry;
 using UiPath.Form.Activities;
 using Xunit;

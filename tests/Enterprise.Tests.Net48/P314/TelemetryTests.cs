@@ -3,6 +3,7 @@ using TelemetryClient.Contracts.Model;
 using TelemetryClientBuilder = TelemetryClient.Implementations.Configuration.TelemetryClientBuilder;
 using TelemetryClient.Implementations.Configuration.Model;
 using UiPath.Activities.Contracts;
+using UiPath.Activities.Contracts.Telemetry;
 using UiPath.TorvaVio.Telemetry;
 using UiPath.TorvaVio.Telemetry.Events;
 using Xunit;

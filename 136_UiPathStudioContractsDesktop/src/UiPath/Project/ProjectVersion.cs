@@ -9,6 +9,8 @@ namespace UiPath.Project
         Semver,
         /// <summary>The minor field moves and the patch starts again at zero.</summary>
         Minor,
+        /// <summary>The version is chosen by the studio on each publish; the user doesn't set it.</summary>
+        Automatic,
     }
 
     public enum ProjectVersionUpdateType

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TelemetryClient.Contracts;
 using TelemetryClient.Implementations.Serialization;
 using UiPath.Activities.Contracts;
+using UiPath.Activities.Contracts.Telemetry;
 
 namespace UiPath.ContactCenter.Shared.Telemetry
 {

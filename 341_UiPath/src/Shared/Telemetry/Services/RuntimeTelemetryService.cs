@@ -2,6 +2,7 @@ using System;
 using System.Activities;
 using Newtonsoft.Json;
 using UiPath.Activities.Contracts;
+using UiPath.Activities.Contracts.Telemetry;
 using UiPath.Shared.Activities;
 using UiPath.Shared.Telemetry.Contracts;
 
