@@ -13,7 +13,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Validation;
 
 public class CSharpFileProjectItemValidator : ICSharpFileProjectItemValidator
 {
-    private readonly ICodeAnalyzeService _projectAnalyzerEndpoint;
+    private readonly ICodeProjectShellService _projectAnalyzerEndpoint;
     private readonly IProfile _profile;
     private readonly IProjectService _projectService;
     
@@ -35,7 +35,7 @@ public class CSharpFileProjectItemValidator : ICSharpFileProjectItemValidator
     /// </summary>
     private double _dynamicDelay = MaxDelay;
 
-    public CSharpFileProjectItemValidator(IProfile profile, ICodeAnalyzeService projectAnalyzerEndpoint, IProjectService projectService)
+    public CSharpFileProjectItemValidator(IProfile profile, ICodeProjectShellService projectAnalyzerEndpoint, IProjectService projectService)
     {
         _projectAnalyzerEndpoint = projectAnalyzerEndpoint;
         _profile = profile;

@@ -1,12 +1,7 @@
 using JetBrains.Annotations;
 using UiPath.Studio.Analyzer.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.Common.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows.Diagnostics.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.Services.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.ViewModels;
 
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models {

@@ -10,7 +10,6 @@ using UiPath.Shared;
 using UiPath.Studio.ObjectBrowser.Services;
 using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models.Query;
 using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models;
-using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Enums;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Utils;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Workflow.Shared.Utilities;

@@ -22,7 +22,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
         bool AddAssembly(Assembly assembly);
 
         /// <summary>The loaded assemblies that the activities come from.</summary>
-        IEnumerable<Assembly> GetActivitiesAssemblies();
+        IReadOnlyCollection<Assembly> GetActivitiesAssemblies();
 
         bool IsDisposed { get; }
     }
