@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Governance;
 /// user may edit it, and falls back to the user's own setting when the policy does not govern it.
 /// A value that the loaded policy version cannot govern at all is null.
 /// </summary>
-public interface IWorkflowGovernanceService
+public interface IWorkflowGovernanceService : IPublishWorkflowGovernanceService
 {
     IGovernedValue<bool> DockedAnnotations { get; }
 

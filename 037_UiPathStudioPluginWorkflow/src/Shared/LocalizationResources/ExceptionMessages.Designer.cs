@@ -33,6 +33,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources {
 
         public static string ExportAsTemplateProjectFailed => ResourceManager.GetString("ExportAsTemplateProjectFailed", resourceCulture);
 
+        public static string CannotEditProject => ResourceManager.GetString("CannotEditProject", resourceCulture);
+
         public static string TemplateNotImplemented => ResourceManager.GetString("TemplateNotImplemented", resourceCulture);
     }
 }

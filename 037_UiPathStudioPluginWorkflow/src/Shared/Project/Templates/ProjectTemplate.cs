@@ -162,6 +162,11 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
             return projectTemplate;
         }
 
+        /// <summary>
+        /// The reference that template lists show: the template's unique id and whether a user may pick it.
+        /// </summary>
+        public TemplateReference ToReference() => new TemplateReference(UniqueId, IsUserSelectable);
+
         public void SetIsUserDefined(bool isUserDefined)
         {
             IsUserDefined = isUserDefined;

@@ -19,7 +19,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process
     /// A file of a workflow project's tree. A file listed in the project's ignored files is not
     /// published; its validator checks the file when the project is validated.
     /// </summary>
-    public class WorkflowFileProjectItem : FileProjectItem, IWorkflowFileProjectItem, IQueryCanDelete
+    public class WorkflowFileProjectItem : FileProjectItem, IWorkflowFileProjectItem, IQueryCanDelete, IQueryRpaFile, IQueryExceptionHandler
     {
         protected readonly WorkflowProjectModel _workflowProject;
         protected readonly IExtendedFileSystem _extendedFileSystem;
@@ -49,6 +49,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process
 
         /// <summary>Whether the file belongs to the automation itself; test cases and mocks say no.</summary>
         public virtual bool IsRpa => true;
+
+        /// <summary>Whether the file is the project's global exception handler.</summary>
+        public bool IsExceptionHandler => _workflowProject.ExceptionHandlerWorkflow?.Location.IsPathEqual(Location) == true;
 
         /// <summary>The file is listed in the project's ignored files, so it is not published.</summary>
         public virtual bool IsIgnored
