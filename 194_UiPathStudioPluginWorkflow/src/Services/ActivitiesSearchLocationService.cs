@@ -62,10 +62,10 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             });
         }
 
-        private void CurrentResults_ItemsAdded(object sender, SearchResult[] e)
+        private void CurrentResults_ItemsAdded(object sender, IReadOnlyCollection<SearchResult> e)
         {
             // A null sender is passed; receivers see only the results array.
-            ResultsReceived.SafeInvoke(null, e);
+            ResultsReceived.SafeInvoke(null, e.ToArray());
         }
     }
 }

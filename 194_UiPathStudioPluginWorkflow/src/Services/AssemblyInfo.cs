@@ -38,7 +38,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         private IEnumerable<Type> GetExportedTypes()
         {
             try { return Assembly?.GetExportedTypes() ?? Enumerable.Empty<Type>(); }
-            catch (Exception e) { Trace(e); return Enumerable.Empty<Type>(); }
+            catch (Exception e) { e.Trace(); return Enumerable.Empty<Type>(); }
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.App.Desktop.DashboardControls;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;

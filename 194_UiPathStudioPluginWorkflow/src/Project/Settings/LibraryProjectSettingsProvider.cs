@@ -1,11 +1,9 @@
 using UiPath.Studio.Activities.Api;
-using UiPath.Studio.Activities.Contracts;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App.Desktop.DashboardControls;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Entities.Contracts;
-using UiPath.Studio.Plugin.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 
 namespace UiPath.Studio.Plugin.Workflow.Project.Settings

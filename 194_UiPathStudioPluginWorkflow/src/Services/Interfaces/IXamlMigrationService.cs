@@ -19,5 +19,7 @@ public interface IXamlMigrationService
 {
     void ApplyMigration(ActivityBuilder activityBuilder);
 
+    void ApplyMigration(string fileName);
+
     void LoadMigrations(IAssemblyContainer assemblyContainer);
 }
