@@ -9,7 +9,6 @@ using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Desktop.Trees;
 using UiPath.Studio.App.Desktop.Trees.TreeNodes;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.DataBaseServer.Shared.Extensions;
 using UiPath.Studio.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Toolbox;

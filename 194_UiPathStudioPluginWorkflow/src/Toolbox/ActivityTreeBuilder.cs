@@ -105,7 +105,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
 
         private static IEnumerable<CategoryModel> GetDefaultStructure()
         {
-            using (StringReader reader = new StringReader(Resources.ToolboxActivities))
+            using (StringReader reader = new StringReader(Properties.Resources.ToolboxActivities))
             {
                 return ToolboxItemsSerializer.Deserialize(reader, true);
             }

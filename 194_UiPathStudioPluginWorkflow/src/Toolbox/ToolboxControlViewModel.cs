@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using UiPath.Shared;
 using UiPath.Shared.EnumerableExtensions;
-using UiPath.Shared.Providers;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Analytics.Helpers;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
@@ -20,7 +19,6 @@ using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Desktop.Trees;
 using UiPath.Studio.Contracts.MVVM;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
-using UiPath.Studio.Plugin.Workflow.Editing.Common;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Project.Services;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;
@@ -34,6 +32,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Triggers;
 using UiPath.Studio.Plugin.Workflow.Toolbox.TypeCache;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Shared.Extensions;
+using TreeNodeOperations = UiPath.Studio.App.Desktop.TreeNodes.TreeNodeOperations;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {

@@ -12,7 +12,6 @@ using System;
 using System.Diagnostics;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using System.Activities;
-using UiPath.Studio.Plugin.Workflow.Project.Constants;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Activities.Api;
 

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UiPath.Shared;
-using UiPath.Shared.Activities.ActivitiesMetadata;
-using UiPath.Studio.ActivityTypes;
 using UiPath.Studio.Activities.Api;
-using UiPath.Studio.Activities.Api.Models;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App;
 using UiPath.Studio.App.Collections;
@@ -17,7 +14,6 @@ using UiPath.Studio.App.Desktop.TreeNodes.Models;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Governance;
-using UiPath.Studio.Orchestrator.Desktop.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Project.Services;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;
 using UiPath.Studio.Plugin.Workflow.Services;
@@ -27,9 +23,6 @@ using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Triggers;
 using UiPath.Studio.Plugin.Workflow.Toolbox.TypeCache;
-using UiPath.Studio.Shared.Contracts;
-using UiPath.Studio.Workflow.Shared.Extensions;
-using UiPath.Workflow.Runtime;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using UiPath.Activities.Contracts;
 using UiPath.Activities.Contracts.CodeAnalysis;
-using UiPath.Studio.Contracts.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.SimpleExpressionTextView;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Business
