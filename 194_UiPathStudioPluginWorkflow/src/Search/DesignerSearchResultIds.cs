@@ -28,6 +28,9 @@ namespace UiPath.Studio.Plugin.Workflow.Search
     public class DesignerActivitySearchResultId : DesignerLocalizedSearchResultId
     {
         public string IdRef { get; set; }
+
+        /// <summary>The short name of the activity's type (the search matches it too).</summary>
+        public string ActivityTypeName { get; set; }
     }
 
     /// <summary>A variable (its name is the id) of the activity that IdRef names.</summary>

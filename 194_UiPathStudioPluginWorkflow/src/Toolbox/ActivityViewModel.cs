@@ -11,7 +11,7 @@ using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Wizards.ActivityTestBench.Services.Interfaces;
-using UiPath.UI.Shared.Utilities;
+using UiPath.Studio.App.Desktop.Utilities.Drawing;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {
@@ -179,12 +179,14 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             return iconImage;
         }
 
+        private DrawingImage GetIcon(string key) => _resourceIconsService?.GetDrawingImageFromKey(key);
+
         private bool CanOpenHelpMenu()
         {
             return _documentationLinksService.HasHelpLink(Model as ActivityModel);
         }
 
-        private ContextMenuItemViewModel ToContextMenuItemVM(Contracts.Desktop.ActionControlDescription controlDescription)
+        private ContextMenuItemViewModel ToContextMenuItemVM(ActionControlDescription controlDescription)
         {
             return new ContextMenuItemViewModel
             {
@@ -194,7 +196,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
                 Command = controlDescription.Command,
                 CommandParameter = controlDescription.CommandParameter,
                 Tooltip = controlDescription.Tooltip,
-                Icon = controlDescription.IconBrush?.ToFrozenDrawingImage()
+                Icon = (controlDescription.IconBrush as DrawingBrush)?.ToFrozenDrawingImage()
             };
         }
 

@@ -1,14 +1,8 @@
 using System.Windows;
-using UiPath.Studio.App.Desktop.Core.Services.ActivityPackages;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
-using UiPath.Studio.Activities.Api.ActivityPackage;
-using UiPath.Studio.Activities.Api.UpgradeService;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.ObjectBrowsing;
-using UiPath.Studio.Contracts.TypeResolving;
 using UiPath.Studio.App.Desktop.TreeNodes;
-using UiPath.Studio.Plugin.Workflow.Contracts.Foundation;
 
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
@@ -22,7 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
         const double CompatibilityItemOpacity = .5;
 
         public CompatibilityViewModel(CategoryModel compatibilityCategory, IOwnable<ToolboxItemModel> owner)
-            : base(model: compatibilityCategory)
+            : base(null, compatibilityCategory)
         {
             // Opacity 0.5 applies to the node's items, not the node itself.
             ItemOpacity = CompatibilityItemOpacity;

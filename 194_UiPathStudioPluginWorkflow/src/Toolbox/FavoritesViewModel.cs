@@ -11,7 +11,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
     internal sealed class FavoritesViewModel : TreeNodeViewModel<ToolboxItemModel>
     {
         public FavoritesViewModel(IOwnable<ToolboxItemModel> owner)
-            : base(model: new CategoryModel(strings.ActivitiesToolWindow_FavoritesNode, null))
+            : base(null, new CategoryModel(strings.ActivitiesToolWindow_FavoritesNode, null))
         {
             Owner = owner;
             Tooltip = strings.ActivitiesToolWindow_FavoritesNode_Tooltip;

@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
     internal sealed class ModernClassicViewModel : TreeNodeViewModel<ToolboxItemModel>
     {
         public ModernClassicViewModel(CategoryModel model, IOwnable<ToolboxItemModel> owner)
-            :base(model: model)
+            : base(null, model)
         {
             // Owner links this node back to its containing tree.
             Owner = owner;

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using UiPath.Activities.Contracts.Services;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.App.Desktop.ObjectBrowser;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;
@@ -15,6 +14,7 @@ using UiPath.Studio.Contracts.Desktop.Trees;
 using UiPath.Studio.Contracts.MVVM;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Shared;
 using System.Collections.ObjectModel;
@@ -151,7 +151,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox
         {
             if (item is BusinessActivityModel am)
             {
-                ((IToolboxWindowCommon)_toolboxWindowService).InsertActivity(am.ClassName, context as ActivitySearchContext);
+                _toolboxWindowService.InsertActivity(am.ClassName, context as ActivitySearchContext);
             }
             else if (item is BusinessCategoryViewModel)
             {
@@ -163,7 +163,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox
             }
             else if (item is string activityClassName)
             {
-                ((IToolboxWindowCommon)_toolboxWindowService).InsertActivity(activityClassName, context as ActivitySearchContext);
+                _toolboxWindowService.InsertActivity(activityClassName, context as ActivitySearchContext);
             }
         }
 
