@@ -1,5 +1,4 @@
 using System.Activities.Presentation.Model;
-using System.Activities.ViewModels.Interfaces;
 using UiPath.Project;
 using UiPath.Studio.Contracts.Desktop;
 
@@ -38,8 +37,6 @@ public interface IWidgetViewModel
     ExpressionLanguage ExpressionLanguage { get; }
 
     ModelItem ModelItem { get; }
-
-    IWidget WidgetInfo { get; }
 
     object DesignerViewModel { get; }
 

@@ -1,6 +1,5 @@
 using System.Activities;
 using System.Activities.Expressions;
-using System.Activities.ViewModels;
 using System.Reflection;
 
 using Microsoft.CodeAnalysis;
