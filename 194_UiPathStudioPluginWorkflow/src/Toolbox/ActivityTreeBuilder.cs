@@ -121,7 +121,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             var activityPath = activityModel.CategoryPath;
             if (string.IsNullOrEmpty(activityPath))
             {
-                ActivitiesMetadata.DefaultActivitiesMetadata.TryGetPathForClassName(activityModel.ClassName, out activityPath);
+                UiPath.Studio.Workflow.ActivitiesMetadata.DefaultActivitiesMetadata.TryGetPathForClassName(activityModel.ClassName, out activityPath);
             }
 
             if (string.IsNullOrEmpty(activityPath))

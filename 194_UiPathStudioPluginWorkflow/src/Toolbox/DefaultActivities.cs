@@ -137,6 +137,16 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
         /// </summary>
         public static void RegisterDefaultAttributes(IProfile profile)
         {
+            RegisterMetadataAttributes(profile);
+            RegisterDesignerAttributes(profile);
+        }
+
+        /// <summary>
+        /// The part of the table that depends on the profile's key alone: names, type editors,
+        /// descriptions and the Business metadata hints.
+        /// </summary>
+        internal static void RegisterMetadataAttributes(IProfile profile)
+        {
             var builder = new AttributeTableBuilder();
             AddDefaultNameAttribute(builder, profile);
             AddGenericTypeEditor(builder, profile);
@@ -146,7 +156,21 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             // designer.
             builder.AddCustomAttributes(typeof(ActivityBuilder), "ImplementationVersion",
                 new BrowsableAttribute(false));
-            
+
+            AddMetadataInfoAttribute(builder, profile);
+
+            // The table takes effect only once it is added here. Attributes placed on the builder
+            // after CreateTable would not be part of it.
+            MetadataStore.AddAttributeTable(builder.CreateTable());
+        }
+
+        /// <summary>
+        /// The part of the table that picks designers: the stand-in for unresolved activities and
+        /// the overrides that the profile's flags turn on.
+        /// </summary>
+        internal static void RegisterDesignerAttributes(IProfile profile)
+        {
+            var builder = new AttributeTableBuilder();
             // Designer overrides are applied only when the profile flag for that activity is set.
             // With the flag unset, the activity keeps whatever designer it already has.
             ConfigureUiPathInvalidActivity(builder);
@@ -155,10 +179,6 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             ConfigureDelayActivity(profile, builder);
             ConfigureAssignActivity(profile, builder);
 
-            AddMetadataInfoAttribute(builder, profile);
-
-            // The table takes effect only once it is added here. Attributes placed on the builder
-            // after CreateTable would not be part of it.
             MetadataStore.AddAttributeTable(builder.CreateTable());
         }
 
@@ -447,7 +467,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             var builder = new AttributeTableBuilder();
             // This picks the same designer that ConfigureSequenceActivity picks for Sequence, so
             // both render alike within one profile.
-            var designerType = profile.ProfileKey == "Business"
+            var designerType = profile?.ProfileKey == "Business"
                 ? typeof(BusinessSequenceDesigner)
                 : typeof(SequenceDesigner);
             builder.AddCustomAttributes(businessProjectType, new DesignerAttribute(designerType));
