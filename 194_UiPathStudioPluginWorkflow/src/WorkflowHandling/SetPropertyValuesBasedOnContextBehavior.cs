@@ -1,3 +1,4 @@
+using System.Activities;
 using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using UiPath.Project;
