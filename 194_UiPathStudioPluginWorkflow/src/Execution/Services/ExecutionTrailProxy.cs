@@ -155,7 +155,7 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
         /// <summary>
         /// Editing a document makes its marks stale, so they are dropped for that file.
         /// </summary>
-        private void DocumentService_DocumentModified(object sender, Contracts.DocumentEventArgs e)
+        private void DocumentService_DocumentModified(object sender, UiPath.Studio.Contracts.DocumentEventArgs e)
         {
             InnerService.RemoveExecutionTrail(e.Document.FilePath);
         }

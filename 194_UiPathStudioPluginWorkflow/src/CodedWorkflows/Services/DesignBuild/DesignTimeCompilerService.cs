@@ -70,7 +70,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
             // references would be incomplete before that. If that takes more than ten seconds,
             // nothing is compiled and false is returned.
             var loadedAssemblies = await _waitForCoreAssembliesTaskSource.Task.TryWaitWithTimeoutAsync(10_000);
-            if (loadedAssemblies.timedOut)
+            if (loadedAssemblies.IsTimeout)
             {
                 return false;
             }

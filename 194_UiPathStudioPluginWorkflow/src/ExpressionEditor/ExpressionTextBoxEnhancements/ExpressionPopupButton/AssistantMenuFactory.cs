@@ -21,7 +21,6 @@ using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
-using UiPath.Studio.v2020_10;
 using static System.Activities.Presentation.View.DesignerView;
 using static UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton.MenuFactoryHelpers;
 

@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using WorkflowEventArgs = UiPath.Studio.Plugin.Workflow.Services.Interfaces.WorkflowEventArgs;
+
+namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services;
+
+/// <summary>
+/// The shell's side of the code editor's IPC contract: the project process tells it when a code
+/// document changes (it comes with the handshake of <see cref="ICodeFileProjectEndpoint"/>).
+/// </summary>
+public interface ICodeFileShellEndpoint
+{
+    Task<Void> OnCodeDocumentChanged(WorkflowEventArgs eventArgs);
+}
