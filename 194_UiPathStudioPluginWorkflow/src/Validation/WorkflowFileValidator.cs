@@ -1,6 +1,7 @@
 using System.Activities;
 using System.Activities.Validation;
 using System.Activities.XamlIntegration;
+using System.IO;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.JitAssemblyCompiler.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Errors;
