@@ -8,6 +8,16 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Models;
 /// </summary>
 public sealed class IntegrationServiceConnection
 {
+    /// <summary>
+    /// The list entries that are no connection (a separator, "add" and "manage" items); they are told
+    /// apart by reference.
+    /// </summary>
+    public static readonly IntegrationServiceConnection SeparatorConnection = new(string.Empty, string.Empty, false, ConnectionUiType.Separator);
+
+    public static readonly IntegrationServiceConnection AddConnection = new(string.Empty, string.Empty, false, ConnectionUiType.AddConnection);
+
+    public static readonly IntegrationServiceConnection ManageConnections = new(string.Empty, string.Empty, false, ConnectionUiType.ManageConnections);
+
     public IntegrationServiceConnection(
         string name,
         string id,

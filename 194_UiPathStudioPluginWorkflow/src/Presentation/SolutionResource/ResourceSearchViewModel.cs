@@ -37,6 +37,8 @@ public sealed class ResourceSearchViewModel : TreeNodeViewModel<IResourceSearchM
             _ => GetIcon(string.Empty)
         };
     }
+
+    private DrawingImage GetIcon(string key) => _resourceIconsService?.GetDrawingImageFromKey(key);
 }
 
 public sealed class RootResourceSearchViewModel : TreeNodeViewModel<IResourceSearchModel>
@@ -63,4 +65,6 @@ public sealed class RootResourceSearchViewModel : TreeNodeViewModel<IResourceSea
         => Model is RootSolutionSearchModel
             ? GetIcon(nameof(IResources.SolutionFolderIcon))
             : GetIcon(nameof(IResources.FolderIcon));
+
+    private DrawingImage GetIcon(string key) => _resourceIconsService?.GetDrawingImageFromKey(key);
 }

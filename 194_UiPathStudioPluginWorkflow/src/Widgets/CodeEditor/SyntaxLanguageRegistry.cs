@@ -52,7 +52,7 @@ namespace UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor
 
             // Returned by no lookup; callers use it themselves when GetLanguageAsync yields null
             // for an unknown id.
-            PlainTextLanguage = new SyntaxLanguage("Plain Text");
+            PlainTextLanguage = new ActiproSoftware.Text.Implementation.SyntaxLanguage("Plain Text");
         }
 
         public ISyntaxLanguage PlainTextLanguage { get; }

@@ -12,6 +12,7 @@ using UiPath.Studio.OnlineServices.Services;
 using UiPath.Studio.Orchestrator.Common.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Solutions;
+using UiPath.Studio.Shared;
 
 namespace UiPath.Studio.Plugin.Workflow.Widgets.NetCoreWindows.Views.SolutionResource.Services
 {

@@ -1,5 +1,0 @@
-namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.FilterWidget;
-
-public class DynamicFilterConditionViewModel
-{
-}
