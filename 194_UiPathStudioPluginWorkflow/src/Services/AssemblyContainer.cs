@@ -11,6 +11,7 @@ using UiPath.Shared;
 using UiPath.Studio.Contracts.Wrappers;
 using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared.AssemblyHandling;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {

@@ -1,3 +1,4 @@
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;

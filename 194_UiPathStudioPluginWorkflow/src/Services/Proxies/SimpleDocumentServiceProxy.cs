@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -32,7 +34,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
             duplexService.Connect(this);
         }
 
-        private void DocumentService_ActiveDocumentChanged(object sender, ChangeEventArgs<IDocument> e)
+        private Task DocumentService_ActiveDocumentChanged(object sender, ChangeEventArgs<IDocument> e)
         {
             // Moves the StateChanged subscription to the new active document, so state changes on
             // a document that is no longer active are not forwarded.
@@ -47,22 +49,33 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
 
             // Sends a null id when the new document is not a workflow document or there is none.
             InnerService?.RaiseActiveDocumentChanged((e.NewValue as IWorkflowDocument)?.WorkflowId);
+            return Task.CompletedTask;
         }
          
         private void ActiveDocument_StateChanged(object sender, EventArgs e) => InnerService?.RaiseActiveDocumentChanged((sender as IWorkflowDocument)?.WorkflowId);
 
         protected override void OnBeforeDisconnectFromInnerService() => _documentService.ActiveDocumentChanged -= DocumentService_ActiveDocumentChanged;
 
-        public AppDomainAwaitable<bool> SaveAll()
+        /// <summary>
+        /// Reports true once the save finishes; a failed save propagates instead of returning false.
+        /// </summary>
+        public async Task<bool> SaveAll()
         {
-            // Wraps the asynchronous save so the result can cross the domain boundary. It reports
-            // true once the save finishes, and a failed save propagates instead of returning
-            // false.
-            return new AppDomainAwaitable<bool>(async _ =>
-            {
-                await _documentService.SaveAll();
-                return true;
-            });
+            await _documentService.SaveAll();
+            return true;
+        }
+
+        /// <summary>
+        /// The workflow id of the open document at the path (compared ignoring case); null when no
+        /// open workflow document has it.
+        /// </summary>
+        public Task<string> GetDocumentIdByWorkflowPath(string workflowPath)
+        {
+            var document = _documentService.Documents
+                .Where(d => string.Equals(d.FilePath, workflowPath, StringComparison.OrdinalIgnoreCase))
+                .OfType<IWorkflowDocument>()
+                .FirstOrDefault();
+            return Task.FromResult(document?.WorkflowId);
         }
     }
 }
