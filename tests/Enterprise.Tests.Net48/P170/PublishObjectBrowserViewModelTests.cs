@@ -50,6 +50,7 @@ namespace Enterprise.Tests.P170
 
             // The package names, feeds and certificate are other pages' history.
             public string LastCertificatePath { get; set; }
+            public string LastTimestamper { get; set; }
             public string LastPublishBrowseInitialFolder { get; set; }
             public IEnumerable<string> GetPackageNames(PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void AddPackageName(string packageName, PublishOutputType publishOutputType) => throw new NotSupportedException();

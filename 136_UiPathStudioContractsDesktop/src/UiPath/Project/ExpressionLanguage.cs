@@ -9,6 +9,9 @@ namespace UiPath.Project
         CSharp,
 
         /// <summary>The short name some callers use for <see cref="VisualBasic"/>.</summary>
-        VB = VisualBasic
+        VB = VisualBasic,
+
+        /// <summary>The spelling some callers use for <see cref="CSharp"/>.</summary>
+        Csharp = CSharp
     }
 }

@@ -4,21 +4,33 @@ using UiPath.Studio.Shared.Publish.Models;
 
 namespace UiPath.Studio.App.Publish.Services
 {
-    /// <summary>
-    /// What was chosen in earlier publishes, per kind of package; the host keeps it in the user's settings.
-    /// </summary>
-    public interface IPublishSettingsHistoryService
+    /// <summary>The signing values that the publish wizard used last.</summary>
+    public interface IPublishPropertiesHistoryService
     {
         string LastCertificatePath { get; set; }
 
-        /// <summary>The folder that the feed folder picker opened last.</summary>
-        string LastPublishBrowseInitialFolder { get; set; }
+        /// <summary>The timestamp server used last.</summary>
+        string LastTimestamper { get; set; }
+    }
 
+    /// <summary>The package names that were published before, per output type.</summary>
+    public interface IPackagePropertiesHistoryService
+    {
         IEnumerable<string> GetPackageNames(PublishOutputType publishOutputType);
 
         void AddPackageName(string packageName, PublishOutputType publishOutputType);
 
         void ClearPackageNames(PublishOutputType publishOutputType);
+    }
+
+    /// <summary>
+    /// What was chosen in earlier publishes, per kind of package; the host keeps it in the user's settings.
+    /// </summary>
+    public interface IPublishSettingsHistoryService : IPublishPropertiesHistoryService, IPackagePropertiesHistoryService
+    {
+
+        /// <summary>The folder that the feed folder picker opened last.</summary>
+        string LastPublishBrowseInitialFolder { get; set; }
 
         /// <summary>The custom feeds published to, latest first.</summary>
         IReadOnlyCollection<PublishUriEntry> GetCustomPublishLocations(PublishOutputType publishOutputType);

@@ -9,6 +9,19 @@ namespace UiPath.Studio.Contracts.Publish
     /// </summary>
     public class PublishSettings : IPublishSettings
     {
+        public PublishSettings()
+        {
+        }
+
+        /// <param name="publishTimeout">How long the publish may take.</param>
+        public PublishSettings(System.TimeSpan publishTimeout)
+        {
+            PublishTimeout = publishTimeout;
+        }
+
+        /// <summary>How long the publish may take (none: no limit).</summary>
+        public System.TimeSpan? PublishTimeout { get; set; }
+
         public string PackageName { get; set; }
         public string PackageDescription { get; set; }
         public System.Uri PackageIconUrl { get; set; }
