@@ -34,3 +34,11 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         protected override DependencyObject GetContainerForItemOverride() => new MenuItem();
     }
 }
+
+namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
+{
+    /// <summary>The ribbon's context menu: WPF's context menu in the ribbon's look.</summary>
+    public class ContextMenu : System.Windows.Controls.ContextMenu
+    {
+    }
+}

@@ -13,3 +13,11 @@ namespace UiPath.Service.Api.Service.Models
         public string TypeShortName { get; set; }
     }
 }
+
+namespace UiPath.Service.Api.Profiler
+{
+    /// <summary>How a job's run is profiled (the robot service reads it; the studio only passes it on).</summary>
+    public class JobProfilingOptions
+    {
+    }
+}

@@ -307,3 +307,13 @@ namespace UiPath.Studio.Api.Telemetry
         bool IsEnabled { get; }
     }
 }
+
+namespace UiPath.Studio.Api.Theme
+{
+    /// <summary>The studio's theme as the activity packages see it.</summary>
+    public interface IThemeService
+    {
+        /// <summary>0 for the light theme, 1 for the dark one.</summary>
+        int GetThemeType();
+    }
+}
