@@ -139,6 +139,10 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.Utilities
         public const string CSharpLanguage = "C#";
         public const string CSharpExpressionLanguage = "CSharp";
 
+        /// <summary>The language names that a text expression's editor shows (the same as the languages' names).</summary>
+        public const string CSharpDisplayName = CSharpLanguage;
+        public const string VisualBasicDisplayName = VisualBasicLanguage;
+
         internal static ExpressionLanguage FromLanguageName(string language)
             => language switch
             {

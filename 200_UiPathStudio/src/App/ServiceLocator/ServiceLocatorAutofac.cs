@@ -70,6 +70,7 @@ namespace UiPath.Studio.App.ServiceLocator
             switch (registrationType)
             {
                 case RegistrationType.Singleton:
+                case RegistrationType.PerStudioSession:
                     registration.SingleInstance();
                     break;
                 case RegistrationType.ContextSpecificSingleton:

@@ -33,5 +33,15 @@ namespace UiPath.Studio.Shared.Utilities
 
             return name;
         }
+
+        /// <summary>The same search, with a check of the name that answers at once.</summary>
+        public static string GetDefaultName(
+            string defaultNameBase,
+            Func<string, bool> nameExists,
+            Func<bool> locationExists = null,
+            string format = "{0} {1}")
+        {
+            return GetDefaultName(defaultNameBase, name => Task.FromResult(nameExists(name)), locationExists, format).GetAwaiter().GetResult();
+        }
     }
 }

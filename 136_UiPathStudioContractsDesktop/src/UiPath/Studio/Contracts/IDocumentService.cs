@@ -22,6 +22,9 @@ namespace UiPath.Studio.Contracts
 
         event System.EventHandler<DocumentEventArgs> DocumentCreated;
 
+        /// <summary>Raised when an open document's content changes.</summary>
+        event System.EventHandler<DocumentEventArgs> DocumentModified;
+
         event UiPath.Shared.AsyncEventHandler<DocumentEventArgs> DocumentOpened;
 
         event UiPath.Shared.AsyncEventHandler<ChangeEventArgs<IDocument>> ActiveDocumentChanged;

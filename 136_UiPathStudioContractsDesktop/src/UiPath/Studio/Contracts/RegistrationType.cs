@@ -23,10 +23,16 @@ namespace UiPath.Studio.Contracts
         /// <summary>One instance per lifetime scope (the container or a child locator).</summary>
         PerScope,
 
+        /// <summary>One instance for the studio's session (kept across the projects opened in it).</summary>
+        PerStudioSession,
+
         /// <summary>One instance for the container (the plug-in registries' name for Singleton).</summary>
         SingleInstance = Singleton,
 
         /// <summary>A new instance on every resolve (the plug-in registries' name for Transient).</summary>
         MultiInstance = Transient,
+
+        /// <summary>A new instance on every resolve (the container's own name for Transient).</summary>
+        InstancePerDependency = Transient,
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 
 namespace UiPath.Studio.App.Desktop.Analytics
@@ -12,6 +13,18 @@ namespace UiPath.Studio.App.Desktop.Analytics
         {
             command.AnalyticsActionName = actionName;
             command.IsPageLoadEvent = isPageLoadEvent;
+            return command;
+        }
+
+        /// <summary>
+        /// Reports each execution of the command under the action name, with the value that <paramref name="value"/>
+        /// gives at that time.
+        /// </summary>
+        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName, Func<string> value)
+            where TCommand : CommandBase
+        {
+            command.AnalyticsActionName = actionName;
+            command.AnalyticsValue = value;
             return command;
         }
     }

@@ -24,5 +24,8 @@ namespace UiPath.Studio.Contracts.Logs
         public string Message { get; }
 
         public UiPath.Models.LogLevel LogLevel { get; }
+
+        /// <summary>The message as it is shown (with its time and level); null until a logger formats it.</summary>
+        public string FormattedMessage { get; set; }
     }
 }

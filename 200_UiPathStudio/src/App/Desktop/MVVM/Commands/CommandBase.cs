@@ -31,6 +31,12 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         /// <summary>The command opens a page: its action is tracked as the page's load.</summary>
         public bool IsPageLoadEvent { get; set; }
 
+        /// <summary>The value reported with each execution's action (read when the command runs); null reports none.</summary>
+        public Func<string> AnalyticsValue { get; set; }
+
+        /// <summary>Reports an action with its value (set by the command factory).</summary>
+        internal Action<string, string> TrackActionWithValue { get; set; }
+
         public void RaiseCanExecuteChanged()
         {
             CanExecuteChanged?.Invoke(this, EventArgs.Empty);
@@ -52,7 +58,16 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
 
         protected void TrackExecution()
         {
-            if (AnalyticsActionName != null)
+            if (AnalyticsActionName == null)
+            {
+                return;
+            }
+
+            if (AnalyticsValue != null && TrackActionWithValue != null)
+            {
+                TrackActionWithValue(AnalyticsActionName, AnalyticsValue());
+            }
+            else
             {
                 _trackAction?.Invoke(AnalyticsActionName);
             }
