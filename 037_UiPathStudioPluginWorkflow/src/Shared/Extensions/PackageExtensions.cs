@@ -1,3 +1,4 @@
+using NuGet.Versioning;
 using UiPath.NuGet;
 using UiPath.Studio.Contracts.Packaging;
 
@@ -17,6 +18,17 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Extensions
         public static bool IsVersionInRange(this ProjectPackage package, string validVersionRange)
         {
             return package.Version.IsVersionInRange(validVersionRange);
+        }
+
+        /// <summary>
+        /// Whether the version lies in the range (NuGet range notation); false when either does
+        /// not parse.
+        /// </summary>
+        public static bool IsVersionInRange(this string version, string validVersionRange)
+        {
+            return NuGetVersion.TryParse(version, out var nugetVersion)
+                && VersionRange.TryParse(validVersionRange, out var range)
+                && range.Satisfies(nugetVersion);
         }
     }
 }

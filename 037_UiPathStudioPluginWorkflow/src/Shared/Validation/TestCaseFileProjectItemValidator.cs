@@ -20,7 +20,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Validation
         private readonly IFileSystem _fileSystem;
 
         public TestCaseFileProjectItemValidator(IProjectItem projectItem, IProjectService projectService, IFileSystem fileSystem, IProjectFileValidatorService projectFileValidatorService)
-            : base(projectItem.Name, projectItem.Location, projectFileValidatorService)
+            : base(projectItem.Name, () => projectItem.Location, projectFileValidatorService)
         {
             _projectItem = projectItem;
             _projectService = projectService;
@@ -46,7 +46,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Validation
             {
                 var error = string.Format(Workflow.Shared.LocalizationResources.strings.TestCase_HasMissingVariations, tcProjectItem.DataVariationFileName);
                 LogError(error);
-                return Task.FromResult(new ItemValidationResult(valid: false, error));
+                return Task.FromResult(new ItemValidationResult(false, error));
             }
             
             return _projectFileValidatorService.Validate(Location, validationSettings, cancellationToken);

@@ -12,5 +12,8 @@ public interface ITogglePublishableService
 {
     void TogglePublishableItem(IWorkflowProjectModel workflowProjectModel, string filePath);
 
+    /// <summary>Sets the item's status from its ignored state.</summary>
+    void TogglePublishableItem(IWorkflowProjectModel workflowProjectModel, WorkflowFileProjectItem item);
+
     void SetPublishableStatus(IWorkflowProjectModel workflowProjectModel, string filePath, EditingStatus status);
 }
