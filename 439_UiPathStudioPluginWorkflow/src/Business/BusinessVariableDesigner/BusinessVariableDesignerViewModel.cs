@@ -2,7 +2,6 @@ using System;
 using System.Activities.Presentation.Model;
 using System.Collections.ObjectModel;
 using System.Linq;
-using NuGet.Packaging;
 using UiPath.Shared.EnumerableExtensions;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;

@@ -247,7 +247,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             IReadOnlyDictionary<string, Type> variableContext,
             TextPointer currentCursorPosition = null)
         {
-            var split = run.Text.SplitByExpressionPlaceholderValue().ToArray();
+            var split = TextComposerExpressionParser.SplitByExpressionPlaceholderValue(run.Text).ToArray();
             if (split.Length == 0)
             {
                 return currentCursorPosition;

@@ -12,7 +12,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
     /// </summary>
     public sealed class BusinessExcelMenuFactory : ExcelMenuFactory
     {
-        public BusinessExcelMenuFactory(IMenuFactoryServices factoryServices, IExpressionEditorWrapper editor, IExpressionMenuItemCallbacks callbacks, IMenuFactoryContext context, IWorkbookApplicationService workbookApplicationService, IBusinessResourceActionService businessResourceService, ITelemetryProvider telemetryProvider) : base(factoryServices, editor, callbacks, context, workbookApplicationService, businessResourceService, telemetryProvider)
+        public BusinessExcelMenuFactory(IMenuFactoryServices factoryServices, IExpressionEditorWrapper editor, IExpressionMenuItemCallbacks callbacks, IMenuFactoryContext context, IWorkbookApplicationService workbookApplicationService) : base(factoryServices, editor, callbacks, context, workbookApplicationService)
         {
         }
     }
