@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using UiPath.Studio.DataBaseServer.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Services.Wrappers;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.ActivityRecommendation;
 
