@@ -52,7 +52,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             new ActivityInfoAttribute { Color = BusinessToolboxControlViewModel.SystemCategoryColorCode },
         };
 
-        public static void EnsureActivityInfo(Type activityType)
+        public static void EnsureActivityInfo(this Type activityType)
         {
             // Compared by full name, so an attribute from any loaded copy of the assembly counts.
             if (activityType.TryGetAttributeByFullName("UiPath.Shared.Activities.ActivityInfoAttribute") != null)
