@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Activities.Presentation;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -33,7 +34,6 @@ using UiPath.Shared.Activities;
 using UiPath.Studio.Project.Contracts;
 using UiPath.Studio.Workflow.Shared;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
-using UiPath.Studio.Workflow.Shared.Interfaces;
 
 using UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;

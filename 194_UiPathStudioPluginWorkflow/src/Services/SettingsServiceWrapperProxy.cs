@@ -19,7 +19,6 @@ using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.ExpressionEditor.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Utils;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Shared;
 using UiPath.Studio.Project.Client.Ipc.Services;
 

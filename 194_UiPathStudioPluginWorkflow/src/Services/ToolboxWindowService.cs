@@ -4,7 +4,6 @@ using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.AddInFramework;
-using UiPath.Studio.Plugin.Workflow.Contracts.ActivityBuilding;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Search;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;

@@ -122,6 +122,12 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             return null;
         }
 
+        public bool IsExcelWorkbook(ModelItem variable)
+        {
+            var workbookType = Type.GetType(WorkbookType.TypeAsText);
+            return workbookType != null && variable?.ItemType.GetUnderlyingTypeFromGenericTypeOrDefault() == workbookType;
+        }
+
         public string GetWorkbookDisplayNameFromVariable(ModelItem variable)
         {
             var options = TryGetVariableWorkbook(variable);

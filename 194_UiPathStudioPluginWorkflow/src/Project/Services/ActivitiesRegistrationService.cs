@@ -34,7 +34,6 @@ using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Workflow.Shared;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
 using UiPath.Studio.Workflow.Shared.AssemblyHandling;
-using UiPath.Studio.Workflow.Shared.Extensions;
 using UiPath.Shared.Extensions;
 using Activity = System.Activities.Activity;
 
@@ -275,7 +274,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
             foreach (var activity in allActivities)
             {
-                var activityType = activity.NormalizeActivityType();
+                var activityType = ActivityHelper.NormalizeActivityType(activity);
 
                 // Metadata that was already loaded for UiPath.System.Activities wins over the
                 // metadata read from the built-in assembly.

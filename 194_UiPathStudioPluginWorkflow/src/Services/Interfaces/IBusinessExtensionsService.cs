@@ -13,4 +13,10 @@ public interface IBusinessExtensionsService
 
     /// <summary>The assistants offered for the property, the innermost scope's on top.</summary>
     Stack<ExpressionAssistant> GetAssistantStack(ModelProperty property, Type targetType);
+
+    /// <summary>
+    /// The assistants (cards and variables in scope of the parent) that can supply a value of the
+    /// desired type to the property.
+    /// </summary>
+    IEnumerable<ExpressionAssistant> GetExpressionAssistants(ModelItem parent, ModelProperty property, Type desiredType, bool includeAllTypes = false);
 }

@@ -31,6 +31,13 @@ public interface IWorkbookApplicationService
 
     BusinessWorkbookOptions TryGetVariableWorkbook(string name, ModelItem root);
 
+    BusinessWorkbookOptions TryGetVariableWorkbook(ModelItem variable);
+
+    /// <summary>
+    /// The variable holds a workbook: its type is the workbook type.
+    /// </summary>
+    bool IsExcelWorkbook(ModelItem variable);
+
     string GetWorkbookDisplayNameFromVariable(ModelItem variable);
 
     string GetUpdatedWorkbookDisplayNameFromCard(string name, ModelItem card);

@@ -21,9 +21,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Publish.Services
             var project = readResult.Project;
 
             var uiAutomationDeps = project.Dependencies.FirstOrDefault(d => d.Id == "UiPath.UIAutomation.Activities");
-            // FirstOrDefault yields a default value here, so a missing dependency shows up as a
-            // null Id.
-            if (uiAutomationDeps.Id == null)
+            // A project without the dependency has nothing to correct.
+            if (uiAutomationDeps?.Id == null)
             {
                 return;
             }

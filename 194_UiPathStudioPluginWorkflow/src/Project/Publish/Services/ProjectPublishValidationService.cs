@@ -11,7 +11,6 @@ using UiPath.Studio.Plugin.Workflow.Project.Publish.Models;
 using static UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources.ExceptionMessages;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Utils;
 using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
 using UiPath.Studio.ProjectPackager.Publish.Services;
 
