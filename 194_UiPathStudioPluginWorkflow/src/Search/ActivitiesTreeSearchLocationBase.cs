@@ -155,7 +155,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
             var textMatches = ActivityModelHelper.IsMatching(
                 activityModel,
                 searchText,
-                caseSensitive: true,
+                matchDescription: true,
                 out relevance);
 
             // A node whose own text does not match can still be found when any ancestor's text
@@ -216,7 +216,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
             var parentActivityModel = node.Parent.Model as ActivityModel;
             // Only the text matters here; the parent's relevance is discarded and searchOptions is
             // passed along without being read.
-            var parentTextMatches = parentActivityModel != null && ActivityModelHelper.IsMatching(parentActivityModel, searchText, caseSensitive: true, out double relevance);
+            var parentTextMatches = parentActivityModel != null && ActivityModelHelper.IsMatching(parentActivityModel, searchText, matchDescription: true, out double relevance);
             if (parentTextMatches)
             {
                 return true;

@@ -85,7 +85,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
 
             if (appliedScenario?.NewActivities?.Any() == true)
             {
-                designer.InsertActivities(appliedScenario.NewActivities, location);
+                designer.InsertActivities(appliedScenario.NewActivities.OfType<Activity>(), location);
             }
         }
 
@@ -129,7 +129,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
         /// Matches an activity by its IdRef. If no activity matches, for example because the tree
         /// changed since the search, the method does nothing.
         /// </summary>
-        void FocusActivity(string idRef, IReadOnlyCollection<ModelItem> activities)
+        void FocusActivity(string idRef, IEnumerable<ModelItem> activities)
         {
             var activity = activities.FirstOrDefault(a => WorkflowViewState.GetIdRef(a.GetCurrentValue()) == idRef);
 

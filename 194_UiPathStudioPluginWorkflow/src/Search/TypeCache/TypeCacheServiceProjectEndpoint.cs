@@ -23,7 +23,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search.TypeCache
     /// install and insert requests to the shell through _proxy.
     /// </summary>
     internal sealed class TypeCacheServiceProjectEndpoint
-        : TwoWayProjectEndpointBase<ITypeCacheServiceShellEndpoint>, ITypeCacheServiceProjectEndpoint
+        : TwoWayProjectEndpointBase<ITypeCacheServiceShellEndpoint>, ITypeCacheServiceProjectEndpoint, ITypeCacheService
     {
         private static readonly string[] _excludedPackageIds = { "System.Activities" };
 
