@@ -1,5 +1,6 @@
 using System.Windows.Media;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 

@@ -1,7 +1,6 @@
 using System.Activities.Expressions;
 using System.Activities.Presentation.Services;
 using System.Activities.Presentation.View;
-using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Controls;
 using UiPath.Project;

@@ -9,7 +9,6 @@ using UiPath.Activities.Contracts.NetFramework.ProjectResources;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.Extensions;
-using UiPath.Studio.Plugin.Workflow.Presentation.UipiFileUtilities;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;

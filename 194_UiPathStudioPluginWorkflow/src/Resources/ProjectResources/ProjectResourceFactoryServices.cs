@@ -11,7 +11,6 @@ using UiPath.Studio.App.Validation;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.TextComposer.Tokenizer;
 using UiPath.Studio.Plugin.Workflow.Extensions;
-using UiPath.Studio.Plugin.Workflow.Presentation.UipiFileUtilities;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
