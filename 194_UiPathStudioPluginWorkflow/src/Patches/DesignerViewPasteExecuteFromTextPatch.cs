@@ -18,7 +18,6 @@ using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Services.TelemetryClients;
 using UiPath.Studio.Shared.Configuration;
 using Microsoft.CodeAnalysis;
-using NetDiff;
 using static ReflectionMagic.PrivateReflectionUsingDynamicExtensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Patches

@@ -1,4 +1,3 @@
-using UiPath.Analytics;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Ipc.Shared.Services;

@@ -102,7 +102,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
             }
             catch(Exception ex)
             {
-                Trace(ex);
+                ex.Trace();
             }
         }
 
@@ -124,7 +124,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
             }
             catch(Exception ex)
             {
-                Trace(ex);
+                ex.Trace();
             }
         }
     }
