@@ -50,6 +50,7 @@ namespace Enterprise.Tests.P170
 
             // The package names, feeds and certificate are other pages' history.
             public string LastCertificatePath { get; set; }
+            public string LastTimestamper { get; set; }
             public string LastPublishBrowseInitialFolder { get; set; }
             public IEnumerable<string> GetPackageNames(PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void AddPackageName(string packageName, PublishOutputType publishOutputType) => throw new NotSupportedException();
@@ -58,6 +59,8 @@ namespace Enterprise.Tests.P170
             public void AddPublishCustomLocation(PublishUriEntry entry, PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void ClearPublishCustomLocations(PublishOutputType publishOutputType) => throw new NotSupportedException();
             public void SetLastUsedPublishTarget(FeedModel feed, PublishOutputType publishOutputType) => throw new NotSupportedException();
+            public PublishUriEntry GetPredefinedCustomPublishLocation(PublishOutputType publishOutputType) => throw new NotSupportedException();
+            public void SetPredefinedCustomPublishLocation(PublishUriEntry entry, PublishOutputType publishOutputType) => throw new NotSupportedException();
         }
 
         private sealed class MessageBoxes : IMessageBoxService
