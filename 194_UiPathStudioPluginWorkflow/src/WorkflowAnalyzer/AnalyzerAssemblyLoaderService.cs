@@ -1,4 +1,5 @@
 using System.Linq;
+using UiPath.Studio.App.Wrappers;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
@@ -24,7 +25,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
             // reload them.
             var assembliesDetails = _analyzerAssemblyFilter.GetBrowsableAssemblies(container.Assemblies, assemblyInfo => assemblyInfo.Assembly);
 
-            var assemblyContainer = new AssemblyContainer();
+            var assemblyContainer = new AssemblyContainer(new AppDomainWrapper());
             assemblyContainer.LoadAssemblies(assembliesDetails.Select(t => t.Path).ToArray());
 
             _workflowAnalyzerService.LoadAssemblies(assemblyContainer);

@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
     /// <summary>
     /// The workflow analyzer as the plug-in drives it: start, restart and stop the out-of-process
     /// analyzer, read and save its rules, and analyze files, a project definition or a project.
-    /// The project's assemblies are handed over with SetAssemblyContainer before initialization.
+    /// The project's assemblies are handed over with SetAssemblyContainer (or LoadAssemblies) before initialization.
     /// </summary>
     public interface IWorkflowAnalyzerService : IDisposable
     {
@@ -29,6 +29,9 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
         Task<bool> NotifyConfigurationChanged();
 
         void SetAssemblyContainer(IProjectAssemblyContainer container);
+
+        /// <summary>Hands over the assemblies that a loaded container holds, as SetAssemblyContainer does.</summary>
+        void LoadAssemblies(UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IAssemblyContainer container);
 
         Task<bool> AnalyzeFiles(ProjectWorkItem args);
 

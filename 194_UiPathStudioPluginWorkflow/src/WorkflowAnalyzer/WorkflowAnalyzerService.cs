@@ -17,6 +17,7 @@ using UiPath.Studio.Shared.Assemblies;
 using UiPath.Studio.Project.Contracts.Models;
 using System.Threading;
 using System;
+using System.Reflection;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Interfaces;
@@ -237,6 +238,39 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
         public void SetAssemblyContainer(IProjectAssemblyContainer container)
         {
             _projectAssemblyContainer = container;
+        }
+
+        public void LoadAssemblies(UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IAssemblyContainer container)
+        {
+            SetAssemblyContainer(new LoadedAssemblyContainer(container));
+        }
+
+        /// <summary>
+        /// The assemblies of a loaded container as the analyzer takes them: each with the file it
+        /// was loaded from; a container keeps no platform assemblies apart.
+        /// </summary>
+        private sealed class LoadedAssemblyContainer : IProjectAssemblyContainer
+        {
+            public LoadedAssemblyContainer(UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IAssemblyContainer container)
+            {
+                Assemblies = container.Assemblies
+                    .Where(a => a.Assembly != null)
+                    .Select(a => (IProjectAssembly)new LoadedAssembly(a.Assembly))
+                    .ToList();
+            }
+
+            public IReadOnlyCollection<IProjectAssembly> Assemblies { get; }
+
+            public IReadOnlyCollection<IProjectAssembly> PlatformAssemblies { get; } = Array.Empty<IProjectAssembly>();
+        }
+
+        private sealed class LoadedAssembly : IProjectAssembly
+        {
+            public LoadedAssembly(Assembly assembly) => Assembly = assembly;
+
+            public Assembly Assembly { get; }
+
+            public string Path => Assembly.IsDynamic ? null : Assembly.Location;
         }
 
         public Task<bool> AnalyzeFiles(ProjectWorkItem args)
