@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using UiPath.Studio.Contracts.DataService;
+using UiPath.DataService.Core.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.DataService;
 
 namespace UiPath.Studio.Plugin.Workflow.NetFramework.DataService
