@@ -2,7 +2,6 @@ using System.Activities;
 using System.Collections;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Presentation;
-using UiPath.Studio.Plugin.Workflow.Widgets.NetCoreWindows.ViewModels.CollectionDialog;
 
 namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
 {

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Shared;
+using UiPath.Shared.Events;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.Contracts.BaseClasses;
