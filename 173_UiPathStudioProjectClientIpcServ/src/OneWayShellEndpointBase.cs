@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
+using UiPath.Studio.Ipc.Shared;
+using UiPath.Studio.Ipc.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Project.Client.Ipc.Services
@@ -12,10 +15,20 @@ namespace UiPath.Studio.Project.Client.Ipc.Services
     public abstract class OneWayShellEndpointBase<TProjectEndpoint> where TProjectEndpoint : class
     {
         private readonly IProjectProcessController _processController;
+        private readonly IpcCancellationTokenService _cancellationTokenService = new IpcCancellationTokenService();
 
         protected OneWayShellEndpointBase(IProjectProcessController processController)
         {
             _processController = processController;
+        }
+
+        /// <summary>
+        /// A token that crosses to the project process: cancelling <paramref name="cancellationToken"/> asks the project
+        /// endpoint (when it can cancel) to cancel the work given the token; disposing the result ends that.
+        /// </summary>
+        protected IpcCancellationTokenRegistration WrapToken(CancellationToken cancellationToken)
+        {
+            return _cancellationTokenService.Create(cancellationToken, () => _processController.GetService<TProjectEndpoint>() as IIpcCancelable);
         }
 
         /// <summary>

@@ -40,4 +40,13 @@ namespace UiPath.Studio
 
         void AddText(string text);
     }
+
+    public static class PerformanceLogSessionExtensions
+    {
+        /// <summary>Times the operation named until the result is disposed.</summary>
+        public static IDisposable TrackInterval(this IPerformanceLogSession session, string operation)
+        {
+            return session.TrackInterval(name: operation);
+        }
+    }
 }

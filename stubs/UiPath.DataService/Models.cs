@@ -1,5 +1,6 @@
 // Stand-in for the data service client models that part 072's data transfer objects carry and
-// that the designer reads from the service's entity list (`api/Entity/all`).
+// that the designer reads from the service's entity list (`api/Entity/all`), and the entities
+// compiler's logger contract.
 namespace UiPath.DataService.Core.Models
 {
     public class Entity
@@ -41,5 +42,16 @@ namespace UiPath.DataService.Core.Models
     {
         public IReadOnlyList<Entity> Entities { get; set; }
         public IReadOnlyList<ChoiceSet> ChoiceSets { get; set; }
+    }
+}
+
+namespace UiPath.DataService.Core.Services
+{
+    /// <summary>Where the entities' code compiler reports what it finds in the generated code.</summary>
+    public interface IEntitiesCompilerLogger
+    {
+        void LogWarning(string message);
+
+        void LogError(string message);
     }
 }

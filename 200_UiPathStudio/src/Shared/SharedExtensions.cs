@@ -20,6 +20,9 @@ namespace UiPath.Studio.Shared
     {
         public static string RemoveTrailingSlash(this string text) => text?.TrimEnd('/');
 
+        /// <summary>The text with each environment variable (%NAME%) replaced by its value.</summary>
+        public static string ExpandEnvironmentVariables(this string text) => text == null ? null : System.Environment.ExpandEnvironmentVariables(text);
+
         /// <summary>The text without any white space (null stays null).</summary>
         public static string StripWhitespaces(this string text) => text == null ? null : new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());
 

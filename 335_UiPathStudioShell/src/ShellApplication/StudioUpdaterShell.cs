@@ -1,4 +1,5 @@
 using System.IO.Abstractions;
+using UiPath.Studio.App.Configuration;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;

@@ -27,6 +27,9 @@ namespace Enterprise.Tests.P057
             public string NativeLibrariesFolder => null;
             public string AssistantFolder => null;
             public string AssistantExecutableName => null;
+            public string CustomProjectTemplatesFolder => null;
+            public string FavoriteActivitiesXml => null;
+            public string RecentActivitiesXml => null;
         }
 
         private sealed class Processes : IProcessService, IProcess

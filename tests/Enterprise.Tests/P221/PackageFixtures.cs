@@ -224,6 +224,9 @@ namespace Enterprise.Tests.P221
         public string NativeLibrariesFolder { get; set; }
         public string AssistantFolder { get; set; }
         public string AssistantExecutableName { get; set; }
+        public string CustomProjectTemplatesFolder { get; set; }
+        public string FavoriteActivitiesXml { get; set; }
+        public string RecentActivitiesXml { get; set; }
     }
 
     /// <summary>The user's answer to the licence question, with the packages it was asked about.</summary>

@@ -8,6 +8,9 @@ namespace UiPath.StudioCommon.ActivitiesMetadata
     /// </summary>
     public class WorkflowInformation
     {
+        /// <summary>The name the workflow is shown under (its file's name when it has no metadata file).</summary>
+        public string DisplayName { get; set; }
+
         public string Tooltip { get; set; }
 
         public string HelpLink { get; set; }

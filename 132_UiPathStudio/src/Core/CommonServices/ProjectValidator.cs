@@ -16,7 +16,6 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Core.CommonServices;
-using UiPath.Studio.Shell.Validation;
 namespace UiPath.Studio.Core.CommonServices;
 
 /// <summary>

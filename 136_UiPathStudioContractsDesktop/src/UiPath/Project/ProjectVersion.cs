@@ -24,7 +24,7 @@ namespace UiPath.Project
     /// A project's version: Major.Minor.Patch with an optional fourth field and an optional
     /// prerelease label. Two versions with the same fields are equal.
     /// </summary>
-    public sealed record ProjectVersion(int Major, int Minor, int Patch, int? Revision = null, string Prerelease = null)
+    public sealed record ProjectVersion(int Major, int Minor, int Patch, int? Revision = null, string Prerelease = null) : IComparable<ProjectVersion>
     {
         private const string PrereleaseLabel = "alpha";
         private static readonly Regex Pattern = new(@"^(\d+)\.(\d+)(?:\.(\d+))?(?:\.(\d+))?(?:-([0-9A-Za-z.-]+))?$");
@@ -85,5 +85,34 @@ namespace UiPath.Project
 
         public override string ToString()
             => $"{Major}.{Minor}.{Patch}{(Revision.HasValue ? "." + Revision : string.Empty)}{(IsPrerelease ? "-" + Prerelease : string.Empty)}";
+        /// <summary>
+        /// Field by field (a missing revision counts as 0); with the same fields, a prerelease comes before the release,
+        /// and prereleases are ordered by their labels.
+        /// </summary>
+        public int CompareTo(ProjectVersion other)
+        {
+            if (other is null)
+            {
+                return 1;
+            }
+
+            var result = Major.CompareTo(other.Major);
+            if (result == 0) result = Minor.CompareTo(other.Minor);
+            if (result == 0) result = Patch.CompareTo(other.Patch);
+            if (result == 0) result = (Revision ?? 0).CompareTo(other.Revision ?? 0);
+            if (result == 0 && IsPrerelease != other.IsPrerelease) result = IsPrerelease ? -1 : 1;
+            if (result == 0) result = string.CompareOrdinal(Prerelease ?? string.Empty, other.Prerelease ?? string.Empty);
+            return result;
+        }
+
+        public static bool operator <(ProjectVersion left, ProjectVersion right) => Compare(left, right) < 0;
+
+        public static bool operator >(ProjectVersion left, ProjectVersion right) => Compare(left, right) > 0;
+
+        public static bool operator <=(ProjectVersion left, ProjectVersion right) => Compare(left, right) <= 0;
+
+        public static bool operator >=(ProjectVersion left, ProjectVersion right) => Compare(left, right) >= 0;
+
+        private static int Compare(ProjectVersion left, ProjectVersion right) => left is null ? (right is null ? 0 : -1) : left.CompareTo(right);
     }
 }

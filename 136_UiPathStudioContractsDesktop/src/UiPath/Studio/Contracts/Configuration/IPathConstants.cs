@@ -45,5 +45,14 @@ namespace UiPath.Studio.Contracts.Configuration
         string AssistantFolder { get; }
 
         string AssistantExecutableName { get; }
+
+        /// <summary>The folder of the user's own project templates.</summary>
+        string CustomProjectTemplatesFolder { get; }
+
+        /// <summary>The file of the activities the user marked as favorites.</summary>
+        string FavoriteActivitiesXml { get; }
+
+        /// <summary>The file of the activities the user added last.</summary>
+        string RecentActivitiesXml { get; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UiPath.Studio.Contracts.Configuration;
 
-namespace UiPath.Studio.Shell.Services
+namespace UiPath.Studio.App.Configuration
 {
     /// <summary>
     /// The folders and files of the installed studio: the product's folder in the user's local
@@ -36,5 +36,30 @@ namespace UiPath.Studio.Shell.Services
         public string AssistantFolder => Path.Combine(_installFolder, "UiPath.Assistant");
 
         public string AssistantExecutableName => "UiPath.Assistant.exe";
+
+        public string CustomProjectTemplatesFolder => Path.Combine(ProductFolder, "ProjectTemplates");
+
+        public string FavoriteActivitiesXml => Path.Combine(ProductFolder, "FavoriteActivities.xml");
+
+        public string RecentActivitiesXml => Path.Combine(ProductFolder, "RecentActivities.xml");
+    }
+
+    /// <summary>
+    /// Where earlier versions of the studio kept its files: the product's folder in the user's roaming application
+    /// data.
+    /// </summary>
+    public sealed class LegacyPathConstants : ILegacyPathConstants
+    {
+        private readonly string _legacyFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "UiPath");
+
+        public string SettingsFilePath => Path.Combine(_legacyFolder, "Studio.settings");
+
+        public string UsageHistoryFilePath => Path.Combine(_legacyFolder, "UsageHistory.json");
+
+        public string PluginsFolder => Path.Combine(_legacyFolder, "Plugins");
+
+        public string FavoriteActivitiesXml => Path.Combine(_legacyFolder, "FavoriteActivities.xml");
+
+        public string RecentActivitiesXml => Path.Combine(_legacyFolder, "RecentActivities.xml");
     }
 }
