@@ -4,6 +4,8 @@ using System.Activities.Presentation;
 using System.Activities.Presentation.Expressions;
 using System.Activities.Presentation.Model;
 using System.ComponentModel;
+using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor
 {
@@ -63,6 +65,43 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor
             {
                 _utils.OpenCreateVariable(_editor);
             }
+        }
+
+        public bool IsEditing => ExpressionTextBoxUtils.IsInEditMode(ExpressionTextBoxUtils.GetParentETB(_editor));
+
+        public void Reset()
+        {
+            if (_editor != null)
+            {
+                _utils.Reset(_editor);
+            }
+        }
+
+        public void Clear() => GetUnderlyingProperty()?.ClearValue();
+
+        public void SetExpression(string expressionText) => GetUnderlyingProperty().SetValueFromString(expressionText);
+
+        public void SetActivityWithResult(ActivityWithResult activity)
+        {
+            var property = GetUnderlyingProperty();
+            if (property == null)
+            {
+                return;
+            }
+
+            if (!property.TryGetArgumentInnerType(out var innerType))
+            {
+                property.SetValue(activity);
+                return;
+            }
+
+            var propertyType = property.PropertyType;
+            var direction = typeof(OutArgument).IsAssignableFrom(propertyType) ? ArgumentDirection.Out
+                : typeof(InOutArgument).IsAssignableFrom(propertyType) ? ArgumentDirection.InOut
+                : ArgumentDirection.In;
+            var argument = Argument.Create(innerType, direction);
+            argument.Expression = activity;
+            property.SetValue(argument);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Activities;
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 
@@ -25,5 +26,20 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor
         void OpenAdvancedEditor();
 
         void OpenCreateVariable();
+
+        /// <summary>Whether the user is typing in the editor (its text not committed yet).</summary>
+        bool IsEditing { get; }
+
+        /// <summary>Drops the text that is being typed, keeping the bound value.</summary>
+        void Reset();
+
+        /// <summary>Clears the bound property's value.</summary>
+        void Clear();
+
+        /// <summary>Sets the bound property to an expression of the text, in the workflow's language.</summary>
+        void SetExpression(string expressionText);
+
+        /// <summary>Sets the bound property to the activity (wrapped in an argument when the property is one).</summary>
+        void SetActivityWithResult(ActivityWithResult activity);
     }
 }

@@ -10,5 +10,8 @@ namespace UiPath.Studio.Plugin.Workflow.Contracts.Search
     public class ActivitySearchContext : Shared.Search.ActivitySearchContext
     {
         public ActivityAnalytics Analytics { get; set; }
+
+        /// <summary>The id reference of the activity selected when the search started; the new one is added next to it.</summary>
+        public string SelectedActivityIdRef { get; set; }
     }
 }

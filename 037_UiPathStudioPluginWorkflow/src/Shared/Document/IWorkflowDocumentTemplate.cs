@@ -12,6 +12,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Document
     {
         string DocumentName { get; }
 
+        /// <summary>The template's id among the templates of its factory.</summary>
+        string UniqueId { get; }
+
         /// <summary>The path the new document is written to.</summary>
         string Destination { get; }
         IReadOnlyCollection<OutputType> SupportedProjectTypes { get; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
 
@@ -27,6 +28,27 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Interfaces
 
         /// <summary>Shows the project as busy (or not), with the message the busy indicator shows.</summary>
         void UpdateBusyState(ProjectBusyState busyState);
+
+        /// <summary>The project's id (the project file's project id).</summary>
+        string GetProjectId();
+
+        OutputType GetOutputType();
+
+        ExpressionLanguage GetExpressionLanguage();
+
+        bool GetModernBehavior();
+
+        /// <summary>The folder that the project's packages are installed in for execution.</summary>
+        string GetExecutionInstallDirectory();
+
+        /// <summary>The paths of all the project's files.</summary>
+        Task<IEnumerable<string>> GetAllProjectFiles();
+
+        /// <summary>The paths of the project's entry point workflows.</summary>
+        Task<IReadOnlyList<string>> GetEntryPointWorkflows();
+
+        /// <summary>The paths of the assemblies that the project references.</summary>
+        Task<IReadOnlyList<string>> GetReferencedAssemblies();
     }
 
     /// <summary>The project's busy state: whether it is busy, and whether and which message is shown.</summary>
@@ -36,13 +58,13 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Interfaces
         {
             IsBusy = isBusy;
             IsBusyMessageVisible = isBusyMessageVisible;
-            Message = message;
+            BusyMessage = message;
         }
 
         public bool IsBusy { get; }
 
         public bool IsBusyMessageVisible { get; }
 
-        public string Message { get; }
+        public string BusyMessage { get; }
     }
 }

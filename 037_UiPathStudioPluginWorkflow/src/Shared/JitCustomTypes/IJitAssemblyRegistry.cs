@@ -1,3 +1,4 @@
+using System.Activities.Expressions;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -22,5 +23,11 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.JitCustomTypes
         IReadOnlyCollection<Assembly> GetAllJitAssemblies();
 
         IReadOnlyCollection<string> GetAllJitAssembliesPaths(string projectDirectory);
+
+        /// <summary>
+        /// Adds a reference to each JIT assembly that the workflow's assembly references lack, so
+        /// that its expressions compile against the custom types.
+        /// </summary>
+        void SetAssemblyReferences(ref IList<AssemblyReference> assemblyReferences);
     }
 }

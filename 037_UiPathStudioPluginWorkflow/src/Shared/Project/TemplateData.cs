@@ -48,6 +48,8 @@ public sealed class TemplateData
     public ExpressionLanguage ExpressionLanguage { get; set; }
 
     public TargetFramework TargetFramework { get; set; }
+
+    public bool? ModernBehavior { get; set; }
     
     public bool SupportsPersistence { get; set; }
     

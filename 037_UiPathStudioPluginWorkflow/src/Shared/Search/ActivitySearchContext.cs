@@ -20,6 +20,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Search
         public string DataId { get; set; }
 
         public string Data { get; set; }
+
+        /// <summary>The assembly-qualified name of the type that the activities searched for must be of.</summary>
+        public string ActivityType { get; set; }
     }
 
     [Serializable]

@@ -32,6 +32,19 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Utilities
             return fakeWorkflow.Properties.EnumerateArguments();
         }
 
+        /// <summary>
+        /// Loads the whole workflow to read its arguments; an empty sequence when the file holds no
+        /// workflow with arguments.
+        /// </summary>
+        public static IEnumerable<WorkflowArgumentInfo> GetWorkflowArguments(string file)
+        {
+            using (var reader = XmlReader.Create(file, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore }))
+            {
+                return (ActivityXamlServices.Load(reader) as System.Activities.DynamicActivity)?.Properties.EnumerateArguments().ToList()
+                    ?? Enumerable.Empty<WorkflowArgumentInfo>();
+            }
+        }
+
         public static IEnumerable<string> GetWorkflowReferencesFast(string file)
         {
             var references = string.Empty;

@@ -8,6 +8,7 @@ using UiPath.Studio.Contracts.Project;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Validators;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Validation;
 

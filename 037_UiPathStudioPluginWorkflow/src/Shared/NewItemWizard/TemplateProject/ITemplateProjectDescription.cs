@@ -12,7 +12,7 @@ public interface ITemplateProjectDescription
 {
     string Name { get; }
 
-    OutputType OutputType { get; }
+    OutputType ProjectOutputType { get; }
 
     ProjectProfile ProjectProfile { get; }
 

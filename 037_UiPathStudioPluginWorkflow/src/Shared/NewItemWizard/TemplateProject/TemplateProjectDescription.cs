@@ -12,13 +12,13 @@ public class TemplateProjectDescription : ITemplateProjectDescription
     public TemplateProjectDescription(string name, OutputType outputType, ProjectProfile projectProfile)
     {
         Name = name;
-        OutputType = outputType;
+        ProjectOutputType = outputType;
         ProjectProfile = projectProfile;
     }
 
     public string Name { get; }
 
-    public OutputType OutputType { get; }
+    public OutputType ProjectOutputType { get; }
 
     public ProjectProfile ProjectProfile { get; }
 

@@ -77,7 +77,13 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
         public string DisplayName => InternalProject.Name;
 
-        public string Description => InternalProject.Description;
+        public string Description
+        {
+            get => InternalProject.Description;
+            set => InternalProject.Description = value;
+        }
+
+        public void Rename(string newName) => InternalProject.Name = newName;
 
         public bool IsTemplate => InternalProject.IsTemplate;
 

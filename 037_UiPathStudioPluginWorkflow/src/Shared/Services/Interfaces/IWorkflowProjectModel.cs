@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
     /// Workflow-specific project data. It hides the base OutputType and ExpressionLanguage with
     /// workflow-typed versions.
     /// </summary>
-    public interface IWorkflowProjectModel : IProject
+    public interface IWorkflowProjectModel : IProject, Contracts.Project.IWorkflowProjectModel
     {
         IProjectItem ExceptionHandlerWorkflow { get; }
 
@@ -34,6 +34,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 
         PublishData PublishData { get; }
         bool HasObjects { get; }
+
+        /// <summary>The project's description, as the project file keeps it.</summary>
+        new string Description { get; set; }
+
+        /// <summary>Gives the project a new name (its display name).</summary>
+        void Rename(string newName);
     }
 
     /// <summary>
