@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Threading.Tasks;
 using System.Windows;
-using UiPath.AddIn.Wpf.ExpressionEditor.Contracts;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Configuration;
@@ -19,7 +18,6 @@ using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.ExpressionEditor.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Shared;
 using UiPath.Studio.Project.Client.Ipc.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Services;

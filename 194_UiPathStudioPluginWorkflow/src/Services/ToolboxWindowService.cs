@@ -11,7 +11,6 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.ScopedActivities;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using System.Windows;
-using UiPath.CoreIpc.Wpf;
 using Newtonsoft.Json;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
@@ -98,6 +97,12 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 
             return _addInService.Marshal(_toolboxControl, CreateAddInSettings());
         }
+
+        /// <summary>
+        /// The panel keeps the host's default marshalling: its search box takes keyboard focus on a
+        /// click like any other panel.
+        /// </summary>
+        private static AddInMarshalSettings CreateAddInSettings() => new AddInMarshalSettings();
 
         public override async Task<Void> FocusSearchActivities()
         {
