@@ -73,20 +73,20 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
 
             switch (model.PublishOutputType)
             {
-                case Contracts.Publish.PublishOutputType.Process:
-                case Contracts.Publish.PublishOutputType.Library:
-                case Contracts.Publish.PublishOutputType.TestAutomation:
+                case Studio.Contracts.Publish.PublishOutputType.Process:
+                case Studio.Contracts.Publish.PublishOutputType.Library:
+                case Studio.Contracts.Publish.PublishOutputType.TestAutomation:
                     AddPage<PackagePropertiesPage>(_packagePropertiesViewModelFactory);
                     AddPage<PublishOptionsPage>(_publishOptionsViewModelFactory);
                     AddPage<CertificateSigningPage>(_certificateSigningViewModelFactory);
                     break;
-                case Contracts.Publish.PublishOutputType.UiAutomation:
+                case Studio.Contracts.Publish.PublishOutputType.UiAutomation:
                     AddPage<PackagePropertiesPage>(_packagePropertiesViewModelFactory);
                     AddPage<ObjectBrowserPage>(_objectBrowserViewModelFactory);
                     AddPage<PublishOptionsPage>(_publishOptionsViewModelFactory);
                     AddPage<CertificateSigningPage>(_certificateSigningViewModelFactory);
                     break;
-                case Contracts.Publish.PublishOutputType.Templates:
+                case Studio.Contracts.Publish.PublishOutputType.Templates:
                     AddPage<PackagePropertiesPage>(configureTemplateProperties);
                     AddPage<TemplateInfoPage>(_templateInfoViewModelFactory);
                     AddPage<PublishOptionsPage>(_publishOptionsViewModelFactory);
@@ -96,7 +96,7 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
                 default:
                     // Any other output type stops wizard construction before the window gets a
                     // data context or pages.
-                    throw new ArgumentOutOfRangeException(nameof(Contracts.Publish.PublishOutputType));
+                    throw new ArgumentOutOfRangeException(nameof(Studio.Contracts.Publish.PublishOutputType));
             }
 
             // The data context is set before pages are added so the pages bind to this wizard view

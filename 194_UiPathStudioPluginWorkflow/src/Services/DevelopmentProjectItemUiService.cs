@@ -223,7 +223,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             {
                 // An item that becomes an entry point is also marked Included for publishing.
                 currentProject.AddEntryPoint(projectItem.Location);
-                (projectItem as ITogglePublishableItem)?.SetPublishableStatus(Metadata.EditingStatus.Included);
+                (projectItem as ITogglePublishableItem)?.SetPublishableStatus(UiPath.Project.ProjectData.Metadata.EditingStatus.Included);
             }
 
             // The project is saved once after all items are updated, and only then is the UI

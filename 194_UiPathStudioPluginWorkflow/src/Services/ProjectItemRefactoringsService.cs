@@ -69,7 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             {
                 var renamedProjectItem = renamedItem.Value;
 
-                if (renamedProjectItem.ProjectItemType == ProjectItems.ProjectItemType.File)
+                if (renamedProjectItem.ProjectItemType == Studio.Contracts.ProjectItems.ProjectItemType.File)
                 {
                     // Location is the path before the rename and the dictionary key is the path
                     // after it, so old maps to new here.
