@@ -13,5 +13,9 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
         /// <summary>The items whose assembly the filter lets through, in their order.</summary>
         public static IEnumerable<T> GetBrowsableAssemblies<T>(this IAnalyzerAssemblyFilter filter, IEnumerable<T> items, Func<T, Assembly> assemblyOf)
             => items.Where(item => assemblyOf(item) is { } assembly && filter.IsBrowsable(assembly));
+
+        /// <summary>The same filtering through the plug-in's browsable-assembly filter.</summary>
+        internal static IEnumerable<T> GetBrowsableAssemblies<T>(this UiPath.Studio.Plugin.Workflow.Services.Interfaces.IBrowsableAssemblyFilter filter, IEnumerable<T> items, Func<T, Assembly> assemblyOf)
+            => items.Where(item => assemblyOf(item) is { } assembly && filter.IsBrowsable(assembly));
     }
 }

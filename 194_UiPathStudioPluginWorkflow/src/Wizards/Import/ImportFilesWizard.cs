@@ -27,7 +27,7 @@ public abstract class ImportFilesWizard : IActionUiService<IProjectItem>
     protected readonly IApplicationStateService _applicationStateService;
 
     /// <summary>The command of the tree button; the derived wizard creates it over Execute and CanExecute.</summary>
-    protected ICommand _importCommand;
+    protected ICommandBase _importCommand;
 
     protected ImportFilesWizard(IFileSystem fileSystem, IProjectService projectService, IProjectUIService projectUiService,
         IDialogService dialogService, ICommandFactory commandFactory, IMessageBoxService messageBoxService,
