@@ -1,7 +1,6 @@
 using System.Activities.Expressions;
 using System.Activities.Presentation.Services;
 using System.Activities.Presentation.View;
-using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Controls;
 using UiPath.Project;
@@ -103,7 +102,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
             }
             catch(Exception ex)
             {
-                Trace(ex);
+                ex.Trace();
             }
         }
 
@@ -125,7 +124,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
             }
             catch(Exception ex)
             {
-                Trace(ex);
+                ex.Trace();
             }
         }
     }
