@@ -4,7 +4,6 @@ using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.AddInFramework;
-using UiPath.Studio.Plugin.Workflow.Contracts.ActivityBuilding;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Search;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache;
@@ -12,7 +11,6 @@ using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.ScopedActivities;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using System.Windows;
-using UiPath.CoreIpc.Wpf;
 using Newtonsoft.Json;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
@@ -99,6 +97,12 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 
             return _addInService.Marshal(_toolboxControl, CreateAddInSettings());
         }
+
+        /// <summary>
+        /// The panel keeps the host's default marshalling: its search box takes keyboard focus on a
+        /// click like any other panel.
+        /// </summary>
+        private static AddInMarshalSettings CreateAddInSettings() => new AddInMarshalSettings();
 
         public override async Task<Void> FocusSearchActivities()
         {
