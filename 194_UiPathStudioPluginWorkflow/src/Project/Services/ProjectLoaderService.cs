@@ -105,7 +105,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             _statusBarService.SetStatus(strings.StatusBar_CreatingProjectWorkspace);
             // The wrapper gets the project before entities are restored and the domain is built.
             _projectWrapper.SetCurrentProject(project);
-            await _entitiesRestoreService.RestoreAsync(project);
+            await _entitiesRestoreService.RestoreAsync(project.InternalProject);
             var args = new AppDomainArgs(project);
             await _appDomainController.CreateAppDomain(args);
         }
