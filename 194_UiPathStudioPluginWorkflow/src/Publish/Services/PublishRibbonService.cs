@@ -12,6 +12,7 @@ using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
+using static UiPath.Studio.Plugin.Workflow.Contracts.Project.WorkflowProjectModelExtensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish.Services
 {

@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
+using static UiPath.Studio.Plugin.Workflow.Contracts.Project.WorkflowProjectModelExtensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Publish.Services
 {

@@ -18,5 +18,10 @@ public interface IBusinessExtensionsService
     /// The assistants (cards and variables in scope of the parent) that can supply a value of the
     /// desired type to the property.
     /// </summary>
+    /// <summary>
+    /// Null for an activity that is no business resource card.
+    /// </summary>
+    BusinessCardInfo GetBusinessCardInfo(ModelItem card);
+
     IEnumerable<ExpressionAssistant> GetExpressionAssistants(ModelItem parent, ModelProperty property, Type desiredType, bool includeAllTypes = false);
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
 {
@@ -13,5 +14,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
         string GetActiveDocumentId();
         Task<bool> SaveAll();
         Task<string> GetDocumentIdByWorkflowPath(string workflowPath);
+        IWorkflowDesigner GetActiveDesigner();
+        Task<IWorkflowDesigner> GetDesignerByWorkflowPath(string workflowPath);
+        Task SaveDocument(string filePath);
     }
 }

@@ -21,5 +21,7 @@ public interface IXamlMigrationService
 
     void ApplyMigration(string fileName);
 
+    void ApplyMigration(System.Activities.Activity activity);
+
     void LoadMigrations(IAssemblyContainer assemblyContainer);
 }

@@ -5,6 +5,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
 {
@@ -64,6 +65,18 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
             await _documentService.SaveAll();
             return true;
         }
+
+        /// <summary>
+        /// Saves the open document of the file; a file that no open document shows is left alone.
+        /// </summary>
+        public Task SaveDocument(string filePath) => _documentService.SaveDocumentAsync(filePath);
+
+        /// <summary>
+        /// The designers live in the workflow domain, not in the shell: this side has none to give.
+        /// </summary>
+        public IWorkflowDesigner GetActiveDesigner() => null;
+
+        public Task<IWorkflowDesigner> GetDesignerByWorkflowPath(string workflowPath) => Task.FromResult<IWorkflowDesigner>(null);
 
         /// <summary>
         /// The workflow id of the open document at the path (compared ignoring case); null when no
