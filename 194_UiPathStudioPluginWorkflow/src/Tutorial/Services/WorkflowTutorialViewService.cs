@@ -14,8 +14,9 @@ internal sealed class WorkflowTutorialViewService : IWorkflowTutorialViewService
 {
     public Rect? GetModelItemBounds(ModelItem modelItem)
     {
-        var viewService = modelItem?.GetEditingContext()?.Services.GetService<ViewService>();
-        return GetScreenBounds(viewService?.GetView(modelItem) as FrameworkElement);
+        // ModelItem.View asks the editing context's view service for the activity's designer
+        // (the reference assemblies keep the abstract ViewService itself out of reach).
+        return GetScreenBounds(modelItem?.View as FrameworkElement);
     }
 
     public Rect? GetDesignerBounds(IWorkflowDesigner designer)
