@@ -8,7 +8,6 @@ using UiPath.Studio.Contracts.MVVM;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
 using Key = System.Windows.Input.Key;
 using UiPath.Studio.App.Desktop.Controls;
-using UiPath.Studio.App.Desktop.Shell.ViewModels;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox
 {
