@@ -27,7 +27,7 @@ public sealed class RegisterTypesOnAddedActivityBehavior : ModelService_ModelCha
                 return;
             }
 
-            var modelService = designerOwner.GetService<IModelService>();
+            var modelService = designerOwner.GetService<ModelService>();
 
             // GetActivities and Find walk the whole added subtree, so activities and variables
             // nested under it are included.
