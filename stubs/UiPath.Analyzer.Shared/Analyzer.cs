@@ -51,6 +51,13 @@ namespace UiPath.Analyzer.Shared
 
 namespace UiPath.Analyzer.Shared.Interfaces
 {
+    /// <summary>The analyzer's readiness, as the studio waits for it before analyzing.</summary>
+    public interface IAnalyzerStateService
+    {
+        /// <summary>Completes once the analyzer has started: true when it is ready, false when it failed to.</summary>
+        System.Threading.Tasks.Task<bool> WaitForInitialization();
+    }
+
     /// <summary>What the analyzer calls back while it works.</summary>
     public interface IWorkflowAnalyzerCallback
     {

@@ -317,3 +317,14 @@ namespace UiPath.Studio.Api.Theme
         int GetThemeType();
     }
 }
+
+namespace UiPath.Studio.Activities.Api.Widgets
+{
+    /// <summary>Whether the studio can show a widget (an activity's designer part) of the kind named.</summary>
+    public interface IWidgetSupportInfoService
+    {
+        bool IsWidgetSupported(string widgetType);
+
+        bool IsWidgetFeatureSupported(string widgetFeature);
+    }
+}

@@ -1,41 +1,16 @@
 using System;
+using System.Threading.Tasks;
 
 namespace UiPath.Studio.Contracts.Desktop.MVVM
 {
-    /// <summary>Runs an action on the dispatcher now, or queues it.</summary>
-    public static class DispatcherServiceSynchronousExtensions
+    public static class DispatcherServiceExtensions
     {
-        /// <summary>With <paramref name="runSynchronously"/> the action runs before the call returns; else it is queued.</summary>
-        public static void Invoke(this IDispatcherService dispatcherService, Action action, bool runSynchronously)
-        {
-            if (runSynchronously)
-            {
-                dispatcherService.Invoke(action);
-            }
-            else
-            {
-                dispatcherService.BeginInvoke(action, onlyBeginInvokeWhenNoAccess: false);
-            }
-        }
-    }
+        /// <summary>Queues the action on the UI thread; the task ends once it has run.</summary>
+        public static Task BeginInvokeAsync(this IDispatcherService dispatcherService, Action action)
+            => dispatcherService.InvokeAsync(action);
 
-    /// <summary>Runs an action on the dispatcher, through it even from its own thread.</summary>
-    public static class DispatcherServiceForcedExtensions
-    {
-        /// <summary>
-        /// With <paramref name="forceInvoke"/> the action runs through the dispatcher and before the call returns; else it is
-        /// queued when the caller is not on the dispatcher's thread and runs at once when it is.
-        /// </summary>
-        public static void Invoke(this IDispatcherService dispatcherService, Action action, bool forceInvoke)
-        {
-            if (forceInvoke)
-            {
-                dispatcherService.Invoke(action);
-            }
-            else
-            {
-                dispatcherService.BeginInvoke(action, onlyBeginInvokeWhenNoAccess: true);
-            }
-        }
+        /// <summary>Queues the asynchronous action on the UI thread; the task ends once it has started (it isn't awaited).</summary>
+        public static Task BeginInvokeAsync(this IDispatcherService dispatcherService, Func<Task> action)
+            => dispatcherService.InvokeAsync(() => { _ = action(); });
     }
 }

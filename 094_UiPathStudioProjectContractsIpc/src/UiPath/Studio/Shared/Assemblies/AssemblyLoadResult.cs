@@ -34,3 +34,21 @@ namespace UiPath.Studio.Shared.Assemblies
         public string Message { get; set; }
     }
 }
+
+namespace UiPath.Studio.Shared.Assemblies
+{
+    /// <summary>Gives assemblies of the project that live outside the package folders (generated or built ones).</summary>
+    public interface IProjectAssemblyProvider
+    {
+        System.Collections.Generic.IReadOnlyCollection<System.Reflection.Assembly> Assemblies { get; }
+
+        /// <summary>The files of those assemblies for the project in the folder given (none for in-memory ones).</summary>
+        System.Collections.Generic.IReadOnlyCollection<string> GetAssembliesPaths(string projectDirectory);
+    }
+
+    /// <summary>Gathers the project's assemblies, among them those of the providers registered with it.</summary>
+    public interface IProjectAssemblyAssistant
+    {
+        void RegisterProjectAssemblyProvider(IProjectAssemblyProvider provider);
+    }
+}
