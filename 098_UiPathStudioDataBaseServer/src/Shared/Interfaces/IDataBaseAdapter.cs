@@ -30,4 +30,21 @@ namespace UiPath.Studio.DataBaseServer.Shared.Interfaces
 
         Task Close();
     }
+
+    public static class DataBaseAdapterQueryExtensions
+    {
+        /// <summary>
+        /// Runs the query on the database server that the adapter is connected to (the adapter is its query service
+        /// too); the results arrive in chunks through the call's OnResultChunkReceived.
+        /// </summary>
+        public static Task Query<TArgs, TResult>(this IDataBaseAdapter adapter, TArgs args, DataBaseServiceCallArgs<TResult> callArgs)
+        {
+            if (!(adapter is IDataBaseQueryService queryService))
+            {
+                throw new NotSupportedException($"{adapter?.GetType().Name} does not answer queries.");
+            }
+
+            return queryService.Query(args, callArgs);
+        }
+    }
 }

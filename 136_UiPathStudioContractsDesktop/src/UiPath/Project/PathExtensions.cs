@@ -43,6 +43,13 @@ namespace UiPath.Project
             return relative == "\\" ? string.Empty : relative;
         }
 
+        /// <summary>The path relative to basePath, with a leading separator when <paramref name="withLeadingSeparator"/>.</summary>
+        public static string MakeRelative(this string path, string basePath, bool withLeadingSeparator)
+        {
+            var relative = path.MakeRelative(basePath);
+            return withLeadingSeparator ? System.IO.Path.DirectorySeparatorChar + relative : relative;
+        }
+
         /// <summary>
         /// The part of the path below basePath, without a leading separator; a single backslash for basePath
         /// itself; the path itself when it is not under basePath.
