@@ -698,6 +698,18 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         UIElement VisualElement { get; }
 
         ITextSnapshot CurrentSnapshot { get; }
+
+        /// <summary>The height of a line of the view's font.</summary>
+        double DefaultLineHeight { get; }
+
+        /// <summary>The size of the area the text is drawn in.</summary>
+        Size TextAreaSize { get; }
+
+        /// <summary>The line that holds the caret.</summary>
+        ITextViewLine CurrentViewLine { get; }
+
+        /// <summary>Replaces the selected text (inserts at the caret when nothing is selected), as one change.</summary>
+        void ReplaceSelectedText(string changeType, string text, EditorViewTextChangeOptions options);
     }
 
     /// <summary>The editor's one view: the text box itself.</summary>
@@ -713,11 +725,56 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         public UIElement VisualElement => SyntaxEditor;
 
         public ITextSnapshot CurrentSnapshot => SyntaxEditor.Document.CurrentSnapshot;
+
+        public double DefaultLineHeight => SyntaxEditor.FontSize * SyntaxEditor.FontFamily.LineSpacing;
+
+        public Size TextAreaSize => new Size(SyntaxEditor.ViewportWidth, SyntaxEditor.ViewportHeight);
+
+        public ITextViewLine CurrentViewLine
+        {
+            get
+            {
+                var index = Math.Max(0, SyntaxEditor.GetLineIndexFromCharacterIndex(SyntaxEditor.CaretIndex));
+                var start = SyntaxEditor.GetCharacterIndexFromLineIndex(index);
+                var text = SyntaxEditor.GetLineText(index) ?? string.Empty;
+                return new TextViewLine(index, start, start + (text.Length - text.TrimStart().Length));
+            }
+        }
+
+        public void ReplaceSelectedText(string changeType, string text, EditorViewTextChangeOptions options)
+        {
+            var start = SyntaxEditor.SelectionStart;
+            SyntaxEditor.SelectedText = text ?? string.Empty;
+            SyntaxEditor.CaretIndex = start + (text?.Length ?? 0);
+        }
     }
 
     /// <summary>One line of text as a view lays it out.</summary>
     public interface ITextViewLine
     {
+        /// <summary>The line's index in the document.</summary>
+        int Index { get; }
+
+        int StartOffset { get; }
+
+        /// <summary>The offset of the line's first character that is no white space.</summary>
+        int FirstNonWhitespaceOffset { get; }
+    }
+
+    internal sealed class TextViewLine : ITextViewLine
+    {
+        public TextViewLine(int index, int startOffset, int firstNonWhitespaceOffset)
+        {
+            Index = index;
+            StartOffset = startOffset;
+            FirstNonWhitespaceOffset = firstNonWhitespaceOffset;
+        }
+
+        public int Index { get; }
+
+        public int StartOffset { get; }
+
+        public int FirstNonWhitespaceOffset { get; }
     }
 
     /// <summary>Told of the pointer's moves and presses over a view; a language registers it as a service.</summary>
@@ -797,6 +854,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
     /// <summary>A completion list that the editor shows.</summary>
     public interface ICompletionSession
     {
+        /// <summary>The list's items (CompletionItem objects), in the order shown.</summary>
+        System.Collections.Generic.IList<Implementation.CompletionItem> Items { get; }
     }
 
     /// <summary>Gives an item's image when it is shown.</summary>
@@ -911,6 +970,8 @@ namespace ActiproSoftware.Text.Languages.DotNet.Ast.Implementation
 
 namespace ActiproSoftware.Text.Languages.JavaScript.Implementation
 {
+    using ActiproSoftware.Text.Implementation;
+
     public class JavaScriptSyntaxLanguage : SyntaxLanguage
     {
         public JavaScriptSyntaxLanguage() : base("JavaScript")

@@ -17,6 +17,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             AcceptsTab = true;
             Document = new EditorDocument(this);
             ActiveView = new EditorView(this);
+            EditorCommands.Register(this);
         }
 
         public IEditorView ActiveView { get; }

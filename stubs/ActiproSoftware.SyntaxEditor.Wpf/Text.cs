@@ -21,33 +21,6 @@ namespace ActiproSoftware.Text
         /// <summary>Removes the service registered for T.</summary>
         void UnregisterService<T>() where T : class;
     }
-
-    public class SyntaxLanguage : ISyntaxLanguage
-    {
-        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
-
-        public SyntaxLanguage(string key)
-        {
-            Key = key;
-        }
-
-        public string Key { get; }
-
-        public void RegisterService<T>(T service) where T : class
-        {
-            if (service == null)
-                _services.Remove(typeof(T));
-            else
-                _services[typeof(T)] = service;
-        }
-
-        public void UnregisterService<T>() where T : class => _services.Remove(typeof(T));
-
-        public T GetService<T>() where T : class
-        {
-            return _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
-        }
-    }
 }
 
 namespace ActiproSoftware.Text.Languages.DotNet.Reflection
@@ -82,8 +55,39 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection.Implementation
     }
 }
 
+namespace ActiproSoftware.Text.Implementation
+{
+    public class SyntaxLanguage : ISyntaxLanguage
+    {
+        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+
+        public SyntaxLanguage(string key)
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+
+        public void RegisterService<T>(T service) where T : class
+        {
+            if (service == null)
+                _services.Remove(typeof(T));
+            else
+                _services[typeof(T)] = service;
+        }
+
+        public void UnregisterService<T>() where T : class => _services.Remove(typeof(T));
+
+        public T GetService<T>() where T : class
+        {
+            return _services.TryGetValue(typeof(T), out var service) ? (T)service : null;
+        }
+    }
+}
+
 namespace ActiproSoftware.Text.Languages.DotNet
 {
+    using ActiproSoftware.Text.Implementation;
     using ActiproSoftware.Text.Languages.DotNet.Reflection;
 
     public abstract class DotNetSyntaxLanguage : SyntaxLanguage
