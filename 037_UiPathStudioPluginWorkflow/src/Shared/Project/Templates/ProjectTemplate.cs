@@ -16,7 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
     /// Template describing a new project; the wizard and copy strategy read its settings, and
     /// CopyFrom/Clone give each use its own instance.
     /// </summary>
-    public class ProjectTemplate : IProjectTemplate, ICopyFrom<ProjectTemplate>, IEditTemplateUserFlag, IPromptable
+    public class ProjectTemplate : IProjectTemplate, ICopyFrom<ProjectTemplate>, ICloneable<IProjectTemplate>, IEditTemplateUserFlag, IPromptable
     {
         /// <summary>
         /// Default package set every template starts with unless PredefinedDependencies is
