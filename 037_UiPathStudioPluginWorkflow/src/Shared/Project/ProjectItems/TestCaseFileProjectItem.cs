@@ -5,6 +5,7 @@ using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems.Process;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Validation;
@@ -16,7 +17,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems
     /// Project tree item for a test case workflow, with state kept in its TestCaseFileInfo
     /// metadata.
     /// </summary>
-    public class TestCaseFileProjectItem : WorkflowFileProjectItem, IQueryCanRename, IQueryCanDelete, ITestItem
+    public class TestCaseFileProjectItem : WorkflowFileProjectItem, IQueryCanRename, IQueryCanDelete, ITestItem, IDataVariationProjectItem
     {
         public const string TestCaseInWorkIconUri = "TestCaseInWorkIcon";
         public const string TestCasePublishableIconUri = "TestCasePublishableIcon";

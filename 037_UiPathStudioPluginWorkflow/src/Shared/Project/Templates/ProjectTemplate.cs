@@ -148,6 +148,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
 
             IsUserSelectable = other.IsUserSelectable;
             Source = other.Source;
+            TargetFramework = other.TargetFramework;
+            Group = other.Group;
             ModernBehavior = other.ModernBehavior;
         }
 
@@ -180,6 +182,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
 
         public bool AutoDispose { get; internal set; }
         public TemplateSource? Source { get; set; }
+
+        /// <summary>The framework that projects made from the template target.</summary>
+        public UiPath.Shared.TargetFramework TargetFramework { get; set; }
+
+        /// <summary>The same template for the other target frameworks, when it has such variants.</summary>
+        public IReadOnlyCollection<IProjectTemplate> Group { get; set; }
         public List<string> PrivateFiles { get; set; }
 
     }
