@@ -20,7 +20,7 @@ using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancemen
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.RegularExpressionTextBox;
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements
 {
-    public class ExpressionTextBoxUtils
+    public static class ExpressionTextBoxUtils
     {
         private const string FallbackEditorTypeName = "System.Activities.Presentation.View.ExpressionValueEditor";
 
@@ -209,7 +209,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             return IsInEditMode(editor);
         }
 
-        public static bool IsInEditMode(TextualExpressionEditor? editor)
+        public static bool IsInEditMode(this TextualExpressionEditor? editor)
         {
             if (editor == null)
             {
@@ -415,7 +415,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             return GetBindedProperty(GetParentETB(editor));
         }
 
-        public static IExpressionEditorWrapper ToWrapper(ExpressionActivityEditor? editor)
+        public static IExpressionEditorWrapper ToWrapper(this ExpressionActivityEditor? editor)
         {
             return new ExpressionEditorWrapper(editor, new ExpressionTextBoxUtilsWrapper());
         }
@@ -453,6 +453,17 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
                 ex.Trace();
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Whether the property's editor (its EditorAttribute) is one of the given kinds, by the start
+        /// of its type name: such editors show their own UI, so the expression helpers stay away. A
+        /// property with no editor attribute has none of them.
+        /// </summary>
+        public static bool IsDefaultEditorForPropertyInList(this ModelProperty? property, IEnumerable<string> editorTypeNamePrefixes)
+        {
+            var editorTypeName = property?.Attributes.OfType<EditorAttribute>().FirstOrDefault()?.EditorTypeName;
+            return editorTypeName != null && editorTypeNamePrefixes.Any(prefix => editorTypeName.StartsWith(prefix, StringComparison.Ordinal));
         }
 
         /// <summary>
