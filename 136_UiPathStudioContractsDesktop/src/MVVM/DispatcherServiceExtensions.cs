@@ -8,5 +8,9 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
         /// <summary>Queues the action on the UI thread; the task ends once it has run.</summary>
         public static Task BeginInvokeAsync(this IDispatcherService dispatcherService, Action action)
             => dispatcherService.InvokeAsync(action);
+
+        /// <summary>Queues the asynchronous action on the UI thread; the task ends once it has started (it isn't awaited).</summary>
+        public static Task BeginInvokeAsync(this IDispatcherService dispatcherService, Func<Task> action)
+            => dispatcherService.InvokeAsync(() => { _ = action(); });
     }
 }
