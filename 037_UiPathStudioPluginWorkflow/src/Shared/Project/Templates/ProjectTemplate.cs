@@ -16,7 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
     /// Template describing a new project; the wizard and copy strategy read its settings, and
     /// CopyFrom/Clone give each use its own instance.
     /// </summary>
-    public class ProjectTemplate : IProjectTemplate, ICopyFrom<ProjectTemplate>, IEditTemplateUserFlag, IPromptable
+    public class ProjectTemplate : IProjectTemplate, ICopyFrom<ProjectTemplate>, ICloneable<IProjectTemplate>, IEditTemplateUserFlag, IPromptable
     {
         /// <summary>
         /// Default package set every template starts with unless PredefinedDependencies is
@@ -148,6 +148,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
 
             IsUserSelectable = other.IsUserSelectable;
             Source = other.Source;
+            TargetFramework = other.TargetFramework;
+            Group = other.Group;
             ModernBehavior = other.ModernBehavior;
         }
 
@@ -180,6 +182,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
 
         public bool AutoDispose { get; internal set; }
         public TemplateSource? Source { get; set; }
+
+        /// <summary>The framework that projects made from the template target.</summary>
+        public UiPath.Shared.TargetFramework TargetFramework { get; set; }
+
+        /// <summary>The same template for the other target frameworks, when it has such variants.</summary>
+        public IReadOnlyCollection<IProjectTemplate> Group { get; set; }
         public List<string> PrivateFiles { get; set; }
 
     }
