@@ -12,6 +12,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project
 {
     public sealed class WorkflowWebServiceProjectItem : WebServiceProjectItem
     {
+        private readonly Lazy<IValidator> _validator;
+
         #region Constructors and Destructors
 
         public WorkflowWebServiceProjectItem(IProjectItem parent, IProject project, IProjectItemFactory factory, IWebServiceReference webService, IWebServiceFileSystem webServiceFileSystem,
@@ -27,5 +29,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project
             _validator = new Lazy<IValidator>(() => new WorkflowWebServiceProjectItemValidator(this, projectFileValidatorService, errorsServiceFactory, projectService));
         }
         #endregion
+
+        public override IValidator GetValidator() => _validator.Value;
     }
 }

@@ -7,6 +7,7 @@ using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
