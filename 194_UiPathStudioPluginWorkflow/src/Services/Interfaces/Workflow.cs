@@ -47,7 +47,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
     }
 
     [Serializable]
-    public class WorkflowInformation
+    public class WorkflowInformation : IActivityTypeInformation
     {
         /// <summary>
         /// The tooltip.
