@@ -9,6 +9,7 @@ using System.Xaml;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Errors;
 using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
+using UiPath.Studio.Workflow.Shared.Utilities;
 using UiPath.Shared;
 using ValidationSettings = System.Activities.Validation.ValidationSettings;
 

@@ -111,7 +111,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.Services
                 jsonArguments = new List<ArgumentInformation>();
             }
 
-            if (workflowBindings.IsNullOrEmpty())
+            if (workflowBindings == null || !workflowBindings.Any())
             {
                 jsonArguments.RemoveAll(a => a.ArgumentType != ArgumentType.Normal);
                 return jsonArguments;
