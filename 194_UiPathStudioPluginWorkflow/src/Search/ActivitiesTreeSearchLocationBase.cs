@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using UiPath.Studio.Analytics.Models;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Desktop.Trees;

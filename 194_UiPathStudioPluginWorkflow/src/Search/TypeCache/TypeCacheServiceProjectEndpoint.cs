@@ -9,6 +9,7 @@ using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Orchestrator.TypeCache.Services;
 using UiPath.Studio.OnlineServices.Models;
 using UiPath.Studio.OnlineServices.Services;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;

@@ -10,7 +10,6 @@ using UiPath.Studio.Governance.Models;
 using UiPath.Studio.Governance.Services;
 using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using UiPath.Studio.Shared.Publish.Models;
-using UiPath.Studio.Shared.TestAutomation.Models;
 using UiPath.Project;
 using ExpressionLanguage = UiPath.Project.ExpressionLanguage;
 

@@ -22,7 +22,6 @@ using UiPath.Studio.ProjectPackager.Publish;
 using UiPath.Studio.ProjectPackager.Publish.Services;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
-using UiPath.Shared.Services.Extensions;
 using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using ValidationResult = UiPath.Studio.App.Validation.ValidationResult;
