@@ -1,6 +1,7 @@
 using System.Activities.Presentation.Model;
 using UiPath.Project;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.Workflow.Shared.Presentation;
 
 namespace UiPath.Studio.Plugin.Workflow.Presentation;
 
@@ -8,15 +9,11 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation;
 /// The view model of one activity property shown by a widget in the properties panel: what the
 /// property is (id, name, type, flags), its value, and the menu shown beside it.
 /// </summary>
-public interface IWidgetViewModel
+public interface IWidgetViewModel : IPropertyViewModel
 {
     string PropertyId { get; }
 
     string Name { get; }
-
-    string DisplayName { get; }
-
-    string Description { get; }
 
     string Placeholder { get; }
 
