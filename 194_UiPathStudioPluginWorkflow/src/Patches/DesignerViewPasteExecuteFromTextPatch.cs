@@ -15,8 +15,6 @@ using System.Windows.Input;
 using System.Xaml;
 using System.Xml;
 using UiPath.Shared;
-using UiPath.Studio.Plugin.Workflow.Services.TelemetryClients;
-using UiPath.Studio.Shared.Configuration;
 using Microsoft.CodeAnalysis;
 using static ReflectionMagic.PrivateReflectionUsingDynamicExtensions;
 

@@ -74,4 +74,7 @@ public interface IWorkflowDesigner : IServiceContainer
 
     /// <summary>Adds the activity that was dropped on or requested for this designer.</summary>
     void RequestAddActivity(DroppedActivityEventArgs args);
+
+    /// <summary>Adds an activity chosen for the search context (its data and, when known, its location).</summary>
+    void RequestAddActivity(ActivitySearchContext searchContext);
 }
