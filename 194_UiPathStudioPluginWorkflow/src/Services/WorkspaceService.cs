@@ -23,6 +23,13 @@ namespace UiPath.Studio.Plugin.Workflow.Services
     /// </summary>
     internal class WorkspaceService : MarshalByRefServiceBase, IWorkspaceService
     {
+        /// <summary>
+        /// A business project's default workspace: the notebook workbook that its template ships (a
+        /// migrated project gets a copy of it in its folder), under the name the data manager shows.
+        /// </summary>
+        private const string DefaultWorkspaceName = "Notebook";
+        private const string DefaultWorkspaceFile = "Project_Notebook.xlsx";
+
         private readonly IDesignerRepository _workflowRepository;
         private readonly IExpressionTokenizer _expressionTokenizer;
         private readonly IFileSystem _fileSystem;
@@ -92,6 +99,27 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                 throw new RecoverableException(
                     string.Format(ExceptionMessages.OpenWorkbook_ErrorOpeningFile, options?.FilePath, e.Message), innerException: e);
             }
+        }
+
+        /// <summary>
+        /// The workflow the project opened on (the first designer) gets the project's notebook as its
+        /// workspace unless it declares one already. True when the workspace was added, so that the
+        /// caller reloads the project to show it.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> AddDefaultWorkspaceAsync()
+        {
+            var designer = _workflowRepository.GetAllDesigners().FirstOrDefault();
+            if (!(designer is IDesignerOwner designerOwner) || string.IsNullOrEmpty(designer.FilePath) ||
+                WorkspaceHelper.GetWorkspaceOptions(designerOwner.GetActivityBuilder(), _expressionTokenizer, _workbookService.WorkbookTypeInfo) != null)
+            {
+                return System.Threading.Tasks.Task.FromResult(false);
+            }
+
+            var options = BusinessWorkbookOptionsHelper.GetDefaultOptions();
+            options.NameForLater = DefaultWorkspaceName;
+            options.FilePath = DefaultWorkspaceFile;
+            AddWorkspaceVariablesToWorkflowFile(designer.FilePath, options);
+            return System.Threading.Tasks.Task.FromResult(true);
         }
 
         /// <summary>
