@@ -19,7 +19,7 @@ using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.Components.ActivityDesigners;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Presentation;
-using UiPath.Studio.Plugin.Workflow.Project.Contracts.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Plugin.Workflow.Project.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
