@@ -21,3 +21,25 @@ namespace UiPath.Studio.Contracts.Desktop
         bool? ShowSaveDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string savePath, string initialPath = null);
     }
 }
+
+namespace UiPath.Studio.Contracts.Desktop
+{
+    public static class DialogServiceExtensions
+    {
+        /// <summary>
+        /// Asks for files of the offered kinds; without <paramref name="multiselect"/> at most one file (the first
+        /// chosen) comes back.
+        /// </summary>
+        public static bool? ShowOpenDialog(this IDialogService dialogService, string title, IEnumerable<PersistenceOptions> options,
+            out PersistenceOptions selectedOptions, out string[] files, string initialDirectory, bool multiselect)
+        {
+            var result = dialogService.ShowOpenDialog(title, options, out selectedOptions, out files, initialDirectory);
+            if (!multiselect && files != null && files.Length > 1)
+            {
+                files = new[] { files[0] };
+            }
+
+            return result;
+        }
+    }
+}

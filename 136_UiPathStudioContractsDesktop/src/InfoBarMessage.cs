@@ -18,7 +18,17 @@ namespace UiPath.Studio.Contracts.Desktop
             Log = log;
         }
 
+        /// <param name="iconKey">The key of the icon shown beside the message (such as "WarningIcon").</param>
+        public InfoBarMessage(string message, object actions, bool showActionControl, string iconKey)
+            : this(message, actions, showActionControl)
+        {
+            IconKey = iconKey;
+        }
+
         public string Message { get; }
+
+        /// <summary>The key of the icon shown beside the message; null for none.</summary>
+        public string IconKey { get; }
 
         /// <summary>One action (an <see cref="ActionControlDescription"/>) or several.</summary>
         public object Actions { get; }

@@ -23,6 +23,12 @@ namespace UiPath.Studio.Project.Client.Ipc.Services
         }
 
         /// <summary>
+        /// Runs once the project process's endpoint is connected (the process controller's connection calls it); a
+        /// shell endpoint pushes its first state to the project process here. Nothing by default.
+        /// </summary>
+        protected virtual Task OnAfterConnectToInnerService() => Task.CompletedTask;
+
+        /// <summary>
         /// A token that crosses to the project process: cancelling <paramref name="cancellationToken"/> asks the project
         /// endpoint (when it can cancel) to cancel the work given the token; disposing the result ends that.
         /// </summary>

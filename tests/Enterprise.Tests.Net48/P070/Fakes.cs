@@ -46,6 +46,10 @@ namespace Enterprise.Tests.P070
         public string ProfileKey { get; set; } = "Development";
         public HashSet<string> Flags { get; } = new HashSet<string>();
         public bool GetFlag(string flagName) => Flags.Contains(flagName);
+        public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+        public string DisplayName => ProfileKey;
+        public bool IsUserSelectable => true;
+        public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
         public bool IsAvailable { get; set; } = true;
     }
 

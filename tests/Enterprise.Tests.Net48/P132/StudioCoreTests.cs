@@ -28,6 +28,10 @@ namespace Enterprise.Tests.P132
             public string ProfileKey => key;
             public bool IsAvailable => true;
             public bool GetFlag(string flagName) => flags.Contains(flagName);
+            public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+            public string DisplayName => ProfileKey;
+            public bool IsUserSelectable => true;
+            public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
         }
 
         // Where the repository keeps its map: the product's folder under the local application data.

@@ -202,6 +202,10 @@ namespace Enterprise.Tests.P308
             public Profile(string key) => ProfileKey = key;
             public string ProfileKey { get; }
             public bool GetFlag(string flagName) => false;
+            public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+            public string DisplayName => ProfileKey;
+            public bool IsUserSelectable => true;
+            public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
             public bool IsAvailable => true;
         }
 

@@ -30,6 +30,10 @@ namespace Enterprise.Tests.P335
             public bool IsAvailable => true;
 
             public bool GetFlag(string flagName) => _flags.Contains(flagName);
+            public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+            public string DisplayName => ProfileKey;
+            public bool IsUserSelectable => true;
+            public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
         }
 
         private static void WritePlugin(string folder, string name, params (string Key, string Value)[] metadata)

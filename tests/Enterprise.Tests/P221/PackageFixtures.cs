@@ -187,6 +187,10 @@ namespace Enterprise.Tests.P221
         public HashSet<string> Flags { get; } = new();
         public string ProfileKey => "Development";
         public bool GetFlag(string name) => Flags.Contains(name);
+        public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+        public string DisplayName => ProfileKey;
+        public bool IsUserSelectable => true;
+        public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
         public bool IsAvailable => true;
     }
 

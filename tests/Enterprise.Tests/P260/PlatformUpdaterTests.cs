@@ -34,6 +34,10 @@ namespace Enterprise.Tests.P260
         {
             public string ProfileKey => key;
             public bool GetFlag(string flagName) => false;
+            public bool GetFlag(string flagName, bool ignoreUserSettings) => GetFlag(flagName);
+            public string DisplayName => ProfileKey;
+            public bool IsUserSelectable => true;
+            public System.Collections.Generic.IEnumerable<string> GetValues(string key) => System.Linq.Enumerable.Empty<string>();
             public bool IsAvailable => true;
         }
 

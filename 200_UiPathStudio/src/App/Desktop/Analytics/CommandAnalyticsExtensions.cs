@@ -20,11 +20,12 @@ namespace UiPath.Studio.App.Desktop.Analytics
         /// Reports each execution of the command under the action name, with the value that <paramref name="value"/>
         /// gives at that time.
         /// </summary>
-        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName, Func<string> value)
+        public static TCommand WithAnalytics<TCommand>(this TCommand command, string actionName, Func<string> value, bool isPageLoadEvent = false)
             where TCommand : CommandBase
         {
             command.AnalyticsActionName = actionName;
             command.AnalyticsValue = value;
+            command.IsPageLoadEvent = isPageLoadEvent;
             return command;
         }
     }

@@ -11,6 +11,13 @@ namespace UiPath.Studio.App.Publish.Services
 
         /// <summary>The timestamp server used last.</summary>
         string LastTimestamper { get; set; }
+
+        /// <summary>The versions chosen for each object library published before.</summary>
+        IEnumerable<PublishObjectLibraryEntry> GetObjectLibraryEntries();
+
+        void AddObjectLibraryEntry(PublishObjectLibraryEntry entry);
+
+        void ClearObjectLibraryEntries();
     }
 
     /// <summary>The package names that were published before, per output type.</summary>
@@ -28,7 +35,6 @@ namespace UiPath.Studio.App.Publish.Services
     /// </summary>
     public interface IPublishSettingsHistoryService : IPublishPropertiesHistoryService, IPackagePropertiesHistoryService
     {
-
         /// <summary>The folder that the feed folder picker opened last.</summary>
         string LastPublishBrowseInitialFolder { get; set; }
 
@@ -45,12 +51,5 @@ namespace UiPath.Studio.App.Publish.Services
         PublishUriEntry GetPredefinedCustomPublishLocation(PublishOutputType publishOutputType);
 
         void SetPredefinedCustomPublishLocation(PublishUriEntry entry, PublishOutputType publishOutputType);
-
-        /// <summary>The versions chosen for each object library published before.</summary>
-        IEnumerable<PublishObjectLibraryEntry> GetObjectLibraryEntries();
-
-        void AddObjectLibraryEntry(PublishObjectLibraryEntry entry);
-
-        void ClearObjectLibraryEntries();
     }
 }

@@ -13,5 +13,17 @@ namespace UiPath.Studio.Contracts.Profile
 
         /// <summary>Whether the named feature flag is on for this profile.</summary>
         bool GetFlag(string flagName);
+
+        /// <summary>The profile's name as it is shown.</summary>
+        string DisplayName { get; }
+
+        /// <summary>Whether users pick the profile themselves.</summary>
+        bool IsUserSelectable { get; }
+
+        /// <summary>The flag's value, the user's own setting left aside with <paramref name="ignoreUserSettings"/>.</summary>
+        bool GetFlag(string flagName, bool ignoreUserSettings);
+
+        /// <summary>The values the profile lists under the key (none when it lists none).</summary>
+        System.Collections.Generic.IEnumerable<string> GetValues(string key);
     }
 }

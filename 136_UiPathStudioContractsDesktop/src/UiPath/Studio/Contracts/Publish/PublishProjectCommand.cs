@@ -3,7 +3,7 @@ namespace UiPath.Studio.Contracts.Publish
     /// <summary>Publishes the project with the settings, as the output type given.</summary>
     public class PublishProjectCommand
     {
-        public PublishProjectCommand(IProject project, PublishSettings publishSettings, PublishOutputType publishOutputType)
+        public PublishProjectCommand(IProject project, PublishSettings publishSettings, PublishOutputType? publishOutputType)
         {
             Project = project;
             PublishSettings = publishSettings;
@@ -14,6 +14,7 @@ namespace UiPath.Studio.Contracts.Publish
 
         public PublishSettings PublishSettings { get; }
 
-        public PublishOutputType PublishOutputType { get; }
+        /// <summary>What the project is published as; null: its own output type.</summary>
+        public PublishOutputType? PublishOutputType { get; }
     }
 }
