@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.Extensions
 {
@@ -248,6 +249,41 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
             return item != null
                 && typeof(ActivityDelegate).IsAssignableFrom(item.ItemType)
                 && item.Properties.Find(HandlerPropertyName)?.Value.IsSequence() == true;
+        }
+
+        /// <summary>
+        /// True for activities that hold a list of activities (sequences and the like).
+        /// </summary>
+        public static bool IsActivityContainer(this ModelItem item) =>
+            item?.Properties.Find(ActivitiesPropertyName)?.IsCollection == true;
+
+        /// <summary>
+        /// The arguments of the workflow whose activity builder is the item; null for any other item.
+        /// </summary>
+        public static ModelItemCollection GetArgumentCollection(this ModelItem root)
+        {
+            if (root == null || !typeof(ActivityBuilder).IsAssignableFrom(root.ItemType))
+            {
+                return null;
+            }
+
+            var arguments = root.Properties.Find(nameof(ActivityBuilder.Properties));
+            return arguments != null && arguments.IsCollection ? arguments.Collection : null;
+        }
+
+        /// <summary>
+        /// Sets a variable's default value to the expression, through the model (so it can be
+        /// undone), as <see cref="VariableExtensions.SetDefaultExpression"/> does for a variable.
+        /// </summary>
+        public static void SetDefaultExpression(this ModelItem variable, string expression, ExpressionLanguage language = ExpressionLanguage.VisualBasic)
+        {
+            var type = variable?.GetVariableType();
+            if (type == null)
+            {
+                return;
+            }
+
+            variable.Properties[nameof(Variable.Default)].SetValue(VariableExtensions.CreateExpressionValue(type, expression, language));
         }
 
         /// <summary>

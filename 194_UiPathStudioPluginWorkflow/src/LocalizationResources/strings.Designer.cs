@@ -491,11 +491,15 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
 
         public static string If_ConditionDescription => ResourceManager.GetString("If_ConditionDescription", resourceCulture);
 
+        public static string ImportWorkflows_ContextMenuLabel => ResourceManager.GetString("ImportWorkflows_ContextMenuLabel", resourceCulture);
+
         public static string ImportWorkflows_Dialog_Title => ResourceManager.GetString("ImportWorkflows_Dialog_Title", resourceCulture);
 
         public static string ImportWorkflows_FailedToImportWorkflows_Description => ResourceManager.GetString("ImportWorkflows_FailedToImportWorkflows_Description", resourceCulture);
 
         public static string ImportWorkflows_FailedToImportWorkflows_Title => ResourceManager.GetString("ImportWorkflows_FailedToImportWorkflows_Title", resourceCulture);
+
+        public static string ImportWorkflows_FileName_Imported => ResourceManager.GetString("ImportWorkflows_FileName_Imported", resourceCulture);
 
         public static string ImportWorkflows_WillNotImportWorkflows => ResourceManager.GetString("ImportWorkflows_WillNotImportWorkflows", resourceCulture);
 
