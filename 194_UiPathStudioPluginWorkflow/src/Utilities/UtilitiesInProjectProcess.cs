@@ -27,11 +27,11 @@ public sealed class UtilitiesInProjectProcess : OneWayProjectEndpointBase, IUtil
 
     public Task<IReadOnlyCollection<WorkflowArgumentInfo>> GetWorkflowArguments(string filename, bool useFastRead = true)
     {
-        // The fast read and the full read go through different extractors; both results are
-        // projected to their serializable info before merging.
+        // The fast read and the full read go through different extractors; both give the
+        // arguments' serializable info, which is merged with the sidecar file.
         var infos = useFastRead ? WorkflowContentExtractor.GetWorkflowArgumentsFast(filename) : WorkflowContentExtractor.GetWorkflowArguments(filename);
         return Task.FromResult((IReadOnlyCollection<WorkflowArgumentInfo>)WorkflowInformationHelper.GetAdditionalInfoFromJson(
-            infos.Select(w => w.SerializableInfo).ToList(), $"{filename}.json").ToList());
+            infos.ToList(), $"{filename}.json").ToList());
     }
 
     /// <summary>
@@ -40,6 +40,6 @@ public sealed class UtilitiesInProjectProcess : OneWayProjectEndpointBase, IUtil
     /// </summary>
     public async Task<IReadOnlyCollection<WorkflowArgumentInfo>> GetArgumentsFromCodeDocument(string codeDocumentPath)
     {
-        return WorkflowInformationHelper.GetAdditionalInfoFromJson((await CodeArgumentParseUtil.GetArgumentsFromCodeDocumentWithSemanticInfo(codeDocumentPath, _semanticTypeProvider())).Select(x => x.SerializableInfo), codeDocumentPath + ".json").ToList();
+        return WorkflowInformationHelper.GetAdditionalInfoFromJson(await CodeArgumentParseUtil.GetArgumentsFromCodeDocumentWithSemanticInfo(codeDocumentPath, _semanticTypeProvider()), codeDocumentPath + ".json").ToList();
     }
 }
