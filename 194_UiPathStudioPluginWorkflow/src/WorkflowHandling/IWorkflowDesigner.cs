@@ -70,6 +70,12 @@ public interface IWorkflowDesigner : IServiceContainer
 
     void InsertActivities(IEnumerable<Activity> activities, ActivityLocation location);
 
+    /// <summary>Creates the activity of that class and inserts it where the search context says (or at the selection).</summary>
+    Task InsertActivity(string activityClassName, ActivitySearchContext searchContext);
+
+    /// <summary>Creates the activity of that class and inserts it next to the selected activity; the analytics tell where it was chosen.</summary>
+    Task InsertActivity(string activityClassName, UiPath.Studio.Plugin.Workflow.Contracts.Search.ActivityAnalytics analytics);
+
     void RaiseWorkflowChangedEvent(bool logSaveActivityUsageAnalytics);
 
     /// <summary>Adds the activity that was dropped on or requested for this designer.</summary>
