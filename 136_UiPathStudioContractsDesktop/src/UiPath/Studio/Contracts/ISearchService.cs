@@ -39,6 +39,9 @@ namespace UiPath.Studio.Contracts
         public string LocationId { get; set; }
 
         public double Weight { get; }
+
+        /// <summary>How well the result matches the search (its weight).</summary>
+        public double Relevance => Weight;
     }
 
     /// <summary>What is searched for, and the kinds of results wanted (none: every kind).</summary>
