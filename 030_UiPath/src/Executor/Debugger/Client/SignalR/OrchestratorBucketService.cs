@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.IO.Abstractions;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.CoreIpc.DataContracts;
 using UiPath.Executor.Debugger.Client.Services;
 
 namespace UiPath.Executor.Debugger.Client.SignalR.Services
@@ -26,13 +28,23 @@ namespace UiPath.Executor.Debugger.Client.SignalR.Services
     public class OrchestratorBucketService : IOrchestratorBucketService
     {
         private readonly IAccessTokenProvider _accessTokenProvider;
-        private readonly HttpClient _httpClient = new HttpClient();
+        private readonly IFileSystem _fileSystem;
         private long _folderId;
         private string _orchestratorUrl;
 
+        /// <summary>The client of the orchestrator's API: each request carries the access token and the folder.</summary>
+        protected readonly HttpClient _httpClient;
+
         public OrchestratorBucketService(IAccessTokenProvider accessTokenProvider)
+            : this(accessTokenProvider, new FileSystem())
+        {
+        }
+
+        public OrchestratorBucketService(IAccessTokenProvider accessTokenProvider, IFileSystem fileSystem)
         {
             _accessTokenProvider = accessTokenProvider;
+            _fileSystem = fileSystem;
+            _httpClient = new HttpClient(new OrchestratorRequestHandler(this));
         }
 
         public void Configure(long folderId, string orchestratorUrl)
@@ -59,7 +71,7 @@ namespace UiPath.Executor.Debugger.Client.SignalR.Services
             {
                 response.EnsureSuccessStatusCode();
                 var writeUri = Newtonsoft.Json.Linq.JObject.Parse(await response.Content.ReadAsStringAsync())["Uri"]?.ToString();
-                using (var file = File.OpenRead(localFile))
+                using (var file = _fileSystem.File.OpenRead(localFile))
                 using (var upload = await _httpClient.PutAsync(writeUri, new StreamContent(file), cancellationToken))
                 {
                     upload.EnsureSuccessStatusCode();
@@ -76,12 +88,48 @@ namespace UiPath.Executor.Debugger.Client.SignalR.Services
             }
         }
 
-        private async Task<HttpRequestMessage> CreateRequestAsync(HttpMethod method, string relativeUrl)
+        /// <summary>
+        /// Where and how the bucket's file is read or written (<paramref name="uriPart"/>: GetReadUri or GetWriteUri).
+        /// </summary>
+        public async Task<BlobFileAccessDto> DoBlobOperation(long bucketId, string path, string uriPart, CancellationToken cancellationToken)
         {
-            var request = new HttpRequestMessage(method, $"{_orchestratorUrl}/{relativeUrl}");
-            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", await _accessTokenProvider.GetTokenAsync(false));
-            request.Headers.Add("X-UIPATH-OrganizationUnitId", _folderId.ToString());
-            return request;
+            using (var request = await CreateRequestAsync(HttpMethod.Get, $"odata/Buckets({bucketId})/UiPath.Server.Configuration.OData.{uriPart}?path={Uri.EscapeDataString(path)}"))
+            using (var response = await _httpClient.SendAsync(request, cancellationToken))
+            {
+                response.EnsureSuccessStatusCode();
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<BlobFileAccessDto>(await response.Content.ReadAsStringAsync());
+            }
+        }
+
+        /// <summary>The address of the orchestrator's buckets.</summary>
+        protected string GetBucketsUrl() => $"{_orchestratorUrl}/odata/Buckets";
+
+        private Task<HttpRequestMessage> CreateRequestAsync(HttpMethod method, string relativeUrl)
+        {
+            return Task.FromResult(new HttpRequestMessage(method, $"{_orchestratorUrl}/{relativeUrl}"));
+        }
+
+        /// <summary>Adds the access token and the folder to each request to the orchestrator.</summary>
+        private sealed class OrchestratorRequestHandler : DelegatingHandler
+        {
+            private readonly OrchestratorBucketService _service;
+
+            public OrchestratorRequestHandler(OrchestratorBucketService service) : base(new HttpClientHandler())
+            {
+                _service = service;
+            }
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                if (_service._orchestratorUrl != null && request.RequestUri.ToString().StartsWith(_service._orchestratorUrl, StringComparison.OrdinalIgnoreCase))
+                {
+                    request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", await _service._accessTokenProvider.GetTokenAsync(false));
+                    request.Headers.Remove("X-UIPATH-OrganizationUnitId");
+                    request.Headers.Add("X-UIPATH-OrganizationUnitId", _service._folderId.ToString());
+                }
+
+                return await base.SendAsync(request, cancellationToken);
+            }
         }
     }
 }
