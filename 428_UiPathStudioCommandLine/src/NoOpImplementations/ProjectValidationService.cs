@@ -30,5 +30,12 @@ namespace UiPath.Studio.CommandLine.NoOpImplementations
         public void AddItemsToValidate(IValidable validable)
         {
         }
+
+        /// <summary>No validation runs, so the event is never raised.</summary>
+        public event UiPath.Shared.AsyncEventHandler<ValidationOperationResult> ValidationCompleted
+        {
+            add { }
+            remove { }
+        }
     }
 }

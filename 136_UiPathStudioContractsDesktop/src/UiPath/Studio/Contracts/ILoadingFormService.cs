@@ -22,3 +22,16 @@ namespace UiPath.Studio.Contracts
         Task<TResult> ShowLoadingForm<TResult>(string title, Func<ProgressChangedDelegate, Task<TResult>> executeAction, CancellationTokenSource cancellationTokenSource, bool isCancellableForm, bool isCancellable);
     }
 }
+
+namespace UiPath.Studio.Contracts
+{
+    public static class LoadingFormServiceExtensions
+    {
+        /// <summary>The loading form with a cancel button when <paramref name="cancellable"/> (the form's name for it).</summary>
+        public static Task<TResult> ShowLoadingForm<TResult>(this ILoadingFormService loadingFormService, string title,
+            Func<ProgressChangedDelegate, Task<TResult>> executeAction, CancellationTokenSource cancellationTokenSource, bool cancellable, bool isCancellable)
+        {
+            return loadingFormService.ShowLoadingForm(title, executeAction, cancellationTokenSource, isCancellableForm: cancellable, isCancellable: isCancellable);
+        }
+    }
+}

@@ -179,5 +179,8 @@ namespace UiPath.Studio.Contracts
         Task<(ValidationOperationResult, IEnumerable<IProjectItem>)> ValidateProjectAsync(ValidationSettings validationSettings);
 
         void AddItemsToValidate(IValidable validable);
+
+        /// <summary>Raised after each validation of the whole project, with its result.</summary>
+        event UiPath.Shared.AsyncEventHandler<ValidationOperationResult> ValidationCompleted;
     }
 }

@@ -84,6 +84,9 @@ namespace UiPath.Studio.App.Desktop.Trees
 
         public void Search(string searchText) => SearchFor(searchText);
 
+        /// <summary>Runs the node given (a node of this tree), as a double click on it does.</summary>
+        public void ExecuteItem(object item, object context = null) => OnExecuteItem(item as ITreeNodeViewModel<T>, context);
+
         public virtual void SearchFor(string searchString)
         {
             SearchString = searchString;

@@ -26,6 +26,12 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
         public string ViewModelType { get; set; }
 
         public List<PropertyInformation> Properties { get; set; }
+
+        /// <summary>The capabilities the studio must have to offer the activity (none: always offered).</summary>
+        public List<string> RequiredCapabilities { get; set; }
+
+        /// <summary>The type argument a generic activity gets when it is added (an assembly-qualified or full type name).</summary>
+        public string DefaultArgumentType { get; set; }
     }
 
     /// <summary>

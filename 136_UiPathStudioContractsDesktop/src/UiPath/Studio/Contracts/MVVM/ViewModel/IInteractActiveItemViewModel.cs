@@ -5,5 +5,7 @@ namespace UiPath.Studio.Contracts.MVVM.ViewModel
     /// </summary>
     public interface IInteractActiveItemViewModel
     {
+        /// <summary>Runs the item (as a double click or Enter on it does), in the context given.</summary>
+        void ExecuteItem(object item, object context = null);
     }
 }
