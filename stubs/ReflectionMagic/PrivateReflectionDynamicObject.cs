@@ -1,7 +1,8 @@
 // Stand-in for the ReflectionMagic library: AsDynamic() reaches an object's members, public or
 // not, through reflection. Member values come back wrapped the same way, except null, primitives,
 // strings and enums; a wrapper converts back to its object's type and compares by its object.
-// AsDynamicType() reaches a type's static members the same way.
+// AsDynamicType() (or an assembly's GetDynamicType(name)) reaches a type's static members the same way;
+// RealObject gives back the wrapped object (the type, for static members).
 using System;
 using System.Dynamic;
 using System.Linq;
@@ -22,6 +23,12 @@ namespace ReflectionMagic
         public static dynamic AsDynamicType(this Type type)
         {
             return new PrivateReflectionDynamicObject(type);
+        }
+
+        /// <summary>The static members of the assembly's type named (public or not); its RealObject is the type.</summary>
+        public static dynamic GetDynamicType(this Assembly assembly, string fullTypeName)
+        {
+            return assembly.GetType(fullTypeName, true).AsDynamicType();
         }
     }
 
@@ -62,6 +69,13 @@ namespace ReflectionMagic
 
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
+            // The wrapped object itself (the type, for a wrapper of static members).
+            if (binder.Name == "RealObject")
+            {
+                result = _instance ?? _type;
+                return true;
+            }
+
             for (var type = _type; type != null; type = type.BaseType)
             {
                 var property = type.GetProperty(binder.Name, Flags | BindingFlags.DeclaredOnly);

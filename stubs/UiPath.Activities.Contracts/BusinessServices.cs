@@ -27,6 +27,16 @@ namespace UiPath.Activities.Contracts.Services
 
         /// <summary>Picking this option also sets the property to the given option.</summary>
         public void AssociateAutoCompleteOption(string propertyName, AutoCompleteOption option) => AssociatedOptions[propertyName] = option;
+
+        /// <summary>What picking the option does to the expression being typed (one of <see cref="ActionTypes"/>; null: the default).</summary>
+        public string ActionType { get; set; }
+
+        /// <summary>The actions an option can take on the expression.</summary>
+        public enum ActionTypes
+        {
+            AppendExpression,
+            ReplaceExpresssion
+        }
     }
 
     /// <summary>Gives the options of the auto-complete types that it supports.</summary>
@@ -53,6 +63,10 @@ namespace UiPath.Activities.Contracts.Services
 
         public abstract IEnumerable<AutoCompleteOption> GetOptions(Type autocompleteType, Dictionary<string, object> context,
             Type targetType, string memberName, params object[] memberNameArguments);
+
+        /// <summary>The options of the type, with no target type or member.</summary>
+        public IEnumerable<AutoCompleteOption> GetOptions(Type autocompleteType, Dictionary<string, object> context)
+            => GetOptions(autocompleteType, context, null, null);
 
         public virtual bool HasStudioSupport() => false;
 
@@ -260,6 +274,9 @@ namespace UiPath.Activities.Contracts.CommonScenarios
         public abstract MatchedArguments FindMatchingArguments(IEnumerable<ScenarioArgument> contextPropertiesTrace);
 
         public abstract ScenarioResult Apply(object ui, MatchedArguments arguments);
+
+        /// <summary>The view in which the user completes the scenario before it is applied; null when it needs none.</summary>
+        public virtual object GetUi(MatchedArguments arguments) => null;
     }
 
     /// <summary>Tells which arguments an activity exposes to the activities inside it.</summary>

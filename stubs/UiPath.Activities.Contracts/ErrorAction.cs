@@ -7,5 +7,6 @@ namespace UiPath.Activities.Contracts
         Continue,
         Ignore,
         Retry,
+        Abort,
     }
 }

@@ -27,6 +27,13 @@ namespace UiPath.Studio.App.Validation
             _check = check;
         }
 
+        /// <summary>The check, reading the properties named.</summary>
+        public ValidationRule(Func<Dictionary<string, object>, IValidationResult> check, params string[] arguments)
+            : this(check)
+        {
+            Arguments = arguments ?? Array.Empty<string>();
+        }
+
         /// <summary>The names of the properties the rule reads, in the order it reads them.</summary>
         public IReadOnlyList<string> Arguments { get; private set; } = Array.Empty<string>();
 

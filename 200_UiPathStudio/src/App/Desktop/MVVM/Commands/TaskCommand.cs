@@ -19,7 +19,50 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             _canExecute = canExecute;
         }
 
-        public bool CanExecute() => _canExecute?.Invoke() ?? true;
+        /// <summary>
+        /// A command whose availability is asked asynchronously: CanExecute answers the last answer (false until the
+        /// first one) and asks again, raising CanExecuteChanged when the answer changes.
+        /// </summary>
+        public TaskCommand(Func<Task> execute, Func<Task<bool>> canExecuteAsync, Action<string> trackAction = null)
+            : base(trackAction)
+        {
+            _execute = execute;
+            _canExecuteAsync = canExecuteAsync;
+        }
+
+        private readonly Func<Task<bool>> _canExecuteAsync;
+        private bool _lastCanExecute;
+
+        public bool CanExecute()
+        {
+            if (_canExecuteAsync != null)
+            {
+                _ = RefreshCanExecuteAsync();
+                return _lastCanExecute;
+            }
+
+            return _canExecute?.Invoke() ?? true;
+        }
+
+        private async Task RefreshCanExecuteAsync()
+        {
+            bool canExecute;
+            try
+            {
+                canExecute = await _canExecuteAsync();
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.TraceError(e.ToString());
+                canExecute = false;
+            }
+
+            if (canExecute != _lastCanExecute)
+            {
+                _lastCanExecute = canExecute;
+                RaiseCanExecuteChanged();
+            }
+        }
 
         public Task ExecuteAsync()
         {
