@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Input;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling.Wrappers;
