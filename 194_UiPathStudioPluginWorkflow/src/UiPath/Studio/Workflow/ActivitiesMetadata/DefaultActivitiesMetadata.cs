@@ -42,6 +42,14 @@ namespace UiPath.Studio.Workflow.ActivitiesMetadata
             public bool IsAvailable => true;
 
             public bool GetFlag(string flagName) => false;
+
+            public string DisplayName => ProfileKey;
+
+            public bool IsUserSelectable => false;
+
+            public bool GetFlag(string flagName, bool ignoreUserSettings) => false;
+
+            public IEnumerable<string> GetValues(string key) => Enumerable.Empty<string>();
         }
     }
 }
