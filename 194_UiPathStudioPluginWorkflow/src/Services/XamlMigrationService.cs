@@ -8,6 +8,7 @@ using System.Reflection;
 using UiPath.Activities.Contracts;
 using UiPath.Shared;
 using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Workflow.Shared.AssemblyHandling;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
