@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.App.Desktop.Utilities;
+using UiPath.Shared.Events;
 using UiPath.Shared.Threading;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
