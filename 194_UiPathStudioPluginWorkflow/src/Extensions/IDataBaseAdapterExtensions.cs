@@ -7,7 +7,6 @@ using UiPath.Studio.Analyzer.Models;
 using UiPath.Studio.DataBaseServer.Shared.Interfaces;
 using UiPath.Studio.DataBaseServer.Shared.Models.JobArgs;
 using UiPath.Studio.DataBaseServer.Shared.Services;
-using UiPath.Studio.Utilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Extensions
 {
