@@ -22,6 +22,7 @@ using UiPath.Project.Extensions;
 using UiPath.Studio.Plugin.Workflow.CSharp;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Utilities;
+using ExpressionUtilities = UiPath.Studio.Plugin.Workflow.CodeAnalysis.Utilities.ExpressionUtilities;
 
 namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
 {
