@@ -305,7 +305,7 @@ public sealed class UnattendedRobotViewModel : DialogViewModelBase, IUnattendedR
     {
         var machines = await _foldersService.GetMachinesForCurrentFolderAsync(robotId, nameFilter);
         // Only Portable projects keep NonProduction machines.
-        if (_projectService.CurrentProject?.TargetFramework == Shared.TargetFramework.Portable)
+        if (_projectService.CurrentProject?.TargetFramework == global::UiPath.Shared.TargetFramework.Portable)
         {
             return machines;
         }

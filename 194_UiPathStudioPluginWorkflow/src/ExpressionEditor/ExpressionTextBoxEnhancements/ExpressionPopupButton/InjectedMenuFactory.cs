@@ -214,8 +214,8 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
 
                         var newExpression =  ComposerExpressionParserHelper.WrapWithExpressionPlaceholder(option.Expression);
                                         
-                        // forceVBReferences makes the combined text be built with VB references.
-                        var text = Services.TextComposerExpressionParser.ToComposerExpression(content + newExpression, forceVBReferences: true);
+                        // The combined text holds the new placeholder, so it is always output as an expression.
+                        var text = Services.TextComposerExpressionParser.ToComposerExpression(content + newExpression, true);
                         
                         Callbacks.ExpressionAction(text, option.ExpressionType);
                     }
