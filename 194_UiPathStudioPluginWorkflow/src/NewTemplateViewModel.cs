@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.Abstractions;
 using UiPath.Shared;
-using UiPath.Studio.App.Desktop.Windows.Templates;
 using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Desktop;

@@ -18,7 +18,6 @@ using UiPath.Project.ProjectData.Metadata;
 using Newtonsoft.Json;
 using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
-using UiPath.Studio.Plugin.Workflow.Toolbox.Contracts;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Analytics

@@ -9,7 +9,6 @@ using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.TextComposer.Tokenizer;
-using UiPath.Studio.Plugin.Workflow.Expressions;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
