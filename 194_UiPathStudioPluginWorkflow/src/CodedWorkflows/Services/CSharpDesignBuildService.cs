@@ -210,7 +210,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
 
         private void ConfigureFileWatcher()
         {
-            _watcher = _fileSystem.FileSystemWatcher.FromPath(_projectWrapper.GetProjectPath());
+            _watcher = (FileSystemWatcherBase)_fileSystem.FileSystemWatcher.New(_projectWrapper.GetProjectPath());
             _watcher.Filter = "*.cs";
             _watcher.Changed += Watcher_Changed;
             _watcher.IncludeSubdirectories = true;
