@@ -9,7 +9,6 @@ using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.TextComposer.Tokenizer;
-using UiPath.Studio.Plugin.Workflow.Expressions;
 using UiPath.Studio.Plugin.Workflow.Project;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
@@ -214,8 +213,8 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
 
                         var newExpression =  ComposerExpressionParserHelper.WrapWithExpressionPlaceholder(option.Expression);
                                         
-                        // forceVBReferences makes the combined text be built with VB references.
-                        var text = Services.TextComposerExpressionParser.ToComposerExpression(content + newExpression, forceVBReferences: true);
+                        // The combined text holds the new placeholder, so it is always output as an expression.
+                        var text = Services.TextComposerExpressionParser.ToComposerExpression(content + newExpression, true);
                         
                         Callbacks.ExpressionAction(text, option.ExpressionType);
                     }
