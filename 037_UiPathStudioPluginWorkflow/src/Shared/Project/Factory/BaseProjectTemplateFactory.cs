@@ -83,7 +83,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Factory
             if (templateData == null)
             {
                 template = CreateNewTemplate();
-                template.FactoryId = GetTemplateFactoryId(null);
+                template.FactoryId = GetTemplateFactoryId(new TemplateData { IsBlank = true, OutputType = template.OutputType, ProjectProfile = template.ProjectProfile });
                 template.IsBlank = true;
             }
             else
