@@ -1,6 +1,5 @@
 using System;
 using System.Activities;
-using System.Activities.DesignViewModels;
 using System.Activities.Presentation.Model;
 using System.Collections.Generic;
 using System.Reflection;
@@ -21,7 +20,8 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
         void ProcessActivities(ActivitiesContext context, Assembly activitiesAssembly, Assembly resourcesAssembly, ActivitiesAssemblyInformation activitiesAssemblyInformation);
         void ProcessSystemActivities(ActivitiesContext context, Assembly activitiesAssembly, Assembly resourcesAssembly, ActivitiesAssemblyInformation activitiesAssemblyInformation);
         ActivityInformation GetActivityMetadata(Type activityType);
-        Task<DesignPropertiesBaseViewModel> CreateViewModel(ModelItem modelItem);
+        // CreateViewModel(ModelItem) returned part 072's DesignPropertiesBaseViewModel (net10.0 only, not referenceable
+        // from this .NET Framework build); nothing here calls it, so the interface goes without it.
         IResourceManager GetResourceManager(ActivityInformation activityInformation);
         /// <summary>
         /// The parent activity is passed so the factory can take its surroundings into account.
