@@ -14,5 +14,8 @@ namespace UiPath.Studio.Contracts.Desktop
     {
         /// <summary>Adds the item under the key; items show in the order they are registered.</summary>
         void RegisterStatusBarItem(IStatusBarItem item, string key);
+
+        /// <summary>Shows the text as the studio's current status (null or empty: none).</summary>
+        void SetStatus(string status);
     }
 }

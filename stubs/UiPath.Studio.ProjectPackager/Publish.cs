@@ -14,6 +14,15 @@ namespace UiPath.Studio.ProjectPackager.Publish.Services.Interfaces
         event EventHandler<PublishCompletedArgs> PublishCompleted;
 
         event AsyncEventHandler<PreviewPublishCompletedArgs> PreviewPublishCompleted;
+
+        /// <summary>Raised when a publish starts.</summary>
+        event EventHandler PublishExecuting;
+
+        /// <summary>Raised when the user confirms the publish wizard.</summary>
+        event EventHandler PublishConfirmed;
+
+        /// <summary>Raised when the user closes the publish wizard without publishing.</summary>
+        event EventHandler PublishCanceled;
     }
 
     public class PublishCompletedArgs : EventArgs

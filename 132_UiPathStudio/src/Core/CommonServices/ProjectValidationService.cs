@@ -194,8 +194,16 @@ public sealed class ProjectValidationService(IProjectService projectService, ITe
                     _errorsServicesRepository()?.FocusErrors();
                 }
                 break;
+            case FocusErrors.Errors:
+            case FocusErrors.ErrorsIfInActiveDesigner:
+                // The errors are shown when the validation found some (the active designer's are among them).
+                if (validationOperationResult.ValidationOperationStatus != ValidationOperationStatus.Succeeded)
+                {
+                    _errorsServicesRepository()?.FocusErrors();
+                }
+                break;
             default:
-                // Any value outside the three handled members throws.
+                // Any value outside the handled members throws.
                 throw new InvalidEnumArgumentException();
         }
     }

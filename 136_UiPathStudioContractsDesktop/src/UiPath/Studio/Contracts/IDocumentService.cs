@@ -27,6 +27,12 @@ namespace UiPath.Studio.Contracts
 
         event UiPath.Shared.AsyncEventHandler<DocumentEventArgs> DocumentOpened;
 
+        /// <summary>Raised when a document is closed.</summary>
+        event UiPath.Shared.AsyncEventHandler<DocumentEventArgs> DocumentClosed;
+
+        /// <summary>The editor of the open document; null when it has none.</summary>
+        UiPath.Studio.Contracts.Desktop.IDocumentEditor GetEditor(IDocument document);
+
         event UiPath.Shared.AsyncEventHandler<ChangeEventArgs<IDocument>> ActiveDocumentChanged;
 
         /// <summary>The open documents of the type.</summary>

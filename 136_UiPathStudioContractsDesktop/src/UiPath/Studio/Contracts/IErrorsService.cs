@@ -11,6 +11,12 @@ namespace UiPath.Studio.Contracts
         Task RemoveErrors(string filePath);
 
         void Clear();
+
+        /// <summary>Lists the error (in the errors panel).</summary>
+        void AddError(ErrorSource error);
+
+        /// <summary>Raised for each error listed.</summary>
+        event System.EventHandler<ErrorSource> ErrorAdded;
     }
 
     /// <summary>
@@ -20,5 +26,8 @@ namespace UiPath.Studio.Contracts
     {
         /// <summary>Brings the errors panel forward.</summary>
         void FocusErrors();
+
+        /// <summary>Raised for each error that any of the errors services lists.</summary>
+        event System.EventHandler<ErrorSource> ErrorAdded;
     }
 }

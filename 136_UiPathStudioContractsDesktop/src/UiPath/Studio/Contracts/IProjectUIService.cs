@@ -22,5 +22,14 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Raised when the items' badges have been drawn again.</summary>
         event System.EventHandler BadgesUpdated;
+
+        /// <summary>Redraws the items' icons.</summary>
+        Task RefreshItemIconAsync(IEnumerable<IProjectItem> items);
+
+        /// <summary>Redraws the items' names (dimmed or not).</summary>
+        Task RefreshDisplayNameOpacityAsync(IEnumerable<IProjectItem> items);
+
+        /// <summary>Redraws whether the items stand apart (such as the entry point).</summary>
+        Task RefreshItemsIsDistinctAsync(IEnumerable<IProjectItem> items);
     }
 }

@@ -15,6 +15,12 @@ namespace UiPath.Studio.Contracts
 
         string FilePath { get; set; }
 
+        /// <summary>The name the document is shown under.</summary>
+        string DisplayName { get; }
+
+        /// <summary>Raised when the document's state (modified, read-only) changes.</summary>
+        event System.EventHandler StateChanged;
+
         /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>
         bool TrySetReadOnly(bool isReadOnly);
 
@@ -44,7 +50,13 @@ namespace UiPath.Studio.Contracts
     {
         None,
         Always,
-        IfSucceeded
+        IfSucceeded,
+
+        /// <summary>Shown when the validation found errors.</summary>
+        Errors,
+
+        /// <summary>Shown when the validation found errors in the designer that is active.</summary>
+        ErrorsIfInActiveDesigner
     }
 
     /// <summary>How a validation pass runs.</summary>

@@ -1,0 +1,14 @@
+namespace UiPath.Studio.Contracts.Desktop
+{
+    /// <summary>The editor of an open document, with its info bar.</summary>
+    public interface IDocumentEditor : IInfoBarService
+    {
+        IDocument Document { get; }
+
+        /// <summary>(Re)loads the document's content into the editor.</summary>
+        void Load();
+
+        /// <summary>Closes the editor; false when it stays open (the user kept it).</summary>
+        bool TryClose();
+    }
+}
