@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UiPath.Executor.Debugger.Client.Models;
 using UiPath.Models;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -17,19 +18,25 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         public static IWorkflowDocument GetDocumentByTrackRecord(this IDocumentService documentService, ITrackRecord record) =>
             documentService.GetWorkflowDocumentByTrackRecord(record);
 
+        public static IWorkflowDocument GetWorkflowDocumentByTrackRecord(this IDocumentService documentService, ITrackRecord record) =>
+            documentService.GetWorkflowDocumentByFilePath(record?.WorkflowFilePath);
+
+        /// <summary>The open workflow that the debugger's activity record was raised in.</summary>
+        public static IWorkflowDocument GetWorkflowDocumentByTrackRecord(this IDocumentService documentService, ActivityRecord record) =>
+            documentService.GetWorkflowDocumentByFilePath(record?.WorkflowFilePath);
+
         /// <summary>
-        /// A record's path is matched whatever its case; a relative path matches the open document
-        /// whose full path ends with it.
+        /// A path is matched whatever its case; a relative path matches the open document whose
+        /// full path ends with it.
         /// </summary>
-        public static IWorkflowDocument GetWorkflowDocumentByTrackRecord(this IDocumentService documentService, ITrackRecord record)
+        public static IWorkflowDocument GetWorkflowDocumentByFilePath(this IDocumentService documentService, string filePath)
         {
-            var recordPath = record?.WorkflowFilePath;
-            if (string.IsNullOrEmpty(recordPath))
+            if (string.IsNullOrEmpty(filePath))
             {
                 return null;
             }
 
-            var normalized = recordPath.Replace('/', Path.DirectorySeparatorChar);
+            var normalized = filePath.Replace('/', Path.DirectorySeparatorChar);
             return documentService.Documents
                 .OfType<IWorkflowDocument>()
                 .FirstOrDefault(d => !string.IsNullOrEmpty(d.FilePath) &&
