@@ -7,7 +7,6 @@ using UiPath.Project;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Plugin.Workflow.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
