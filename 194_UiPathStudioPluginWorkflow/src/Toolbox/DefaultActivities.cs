@@ -19,7 +19,6 @@ using UiPath.Studio.Plugin.Workflow.Components;
 using UiPath.Studio.Plugin.Workflow.Components.ActivityDesigners.Sequence;
 using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.ActivityDesigners;
 using UiPath.Studio.Plugin.Workflow.Extensions;
-using UiPath.Studio.Plugin.Workflow.Components.BusinessWorkflow.Toolbox;
 using System.Activities.Presentation;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox

@@ -4,6 +4,7 @@ using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using System.Linq;
 using UiPath.Shared;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
 using UiPath.Studio.Workflow.Shared.Utilities;
