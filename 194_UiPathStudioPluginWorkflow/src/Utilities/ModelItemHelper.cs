@@ -20,7 +20,7 @@ namespace UiPath.Studio.Plugin.Workflow.Utilities
         /// The properties of the item and, depth first, of the model items that its property values
         /// hold; each model item is visited once. Null for a null item.
         /// </summary>
-        public static IEnumerable<ModelProperty> GetAllProperties(ModelItem item)
+        public static IEnumerable<ModelProperty> GetAllProperties(this ModelItem item)
         {
             if (item == null)
             {
