@@ -152,8 +152,9 @@ internal sealed class WorkflowFileValidator : IWorkflowFileValidator
             validationResults = _activityValidationServices.Validate(_dynamicActivity.Value, new System.Activities.Validation.ValidationSettings
             {
                 SkipValidatingRootConfiguration = true,
-                CancellationToken = ct,
-                ForceExpressionCache = false 
+                CancellationToken = ct
+                // .NET Framework's settings have no ForceExpressionCache switch; false, asked for
+                // here, is what the framework's validation does anyway.
             });
         });
 
