@@ -1,5 +1,6 @@
 using System;
 using System.Security.Permissions;
+using UiPath.Shared.Events;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Services;

@@ -1,4 +1,5 @@
 using System;
+using UiPath.Shared.Events;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
