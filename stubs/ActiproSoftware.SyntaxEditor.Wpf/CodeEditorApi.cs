@@ -709,7 +709,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         ITextViewLine CurrentViewLine { get; }
 
         /// <summary>Replaces the selected text (inserts at the caret when nothing is selected), as one change.</summary>
-        void ReplaceSelectedText(string changeType, string text, EditorViewTextChangeOptions options);
+        void ReplaceSelectedText(string changeType, string text, Implementation.EditorViewTextChangeOptions options);
     }
 
     /// <summary>The editor's one view: the text box itself.</summary>
@@ -741,7 +741,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             }
         }
 
-        public void ReplaceSelectedText(string changeType, string text, EditorViewTextChangeOptions options)
+        public void ReplaceSelectedText(string changeType, string text, Implementation.EditorViewTextChangeOptions options)
         {
             var start = SyntaxEditor.SelectionStart;
             SyntaxEditor.SelectedText = text ?? string.Empty;

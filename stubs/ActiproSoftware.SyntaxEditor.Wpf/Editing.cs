@@ -121,11 +121,6 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         }
     }
 
-    /// <summary>How a text change made through a view moves the offsets after it.</summary>
-    public class EditorViewTextChangeOptions
-    {
-        public TextChangeOffsetDelta OffsetDelta { get; set; }
-    }
 }
 
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementation

@@ -95,3 +95,52 @@ namespace UiPath.Analyzer.Shared.Args
     {
     }
 }
+
+namespace UiPath.Studio.Analyzer.WorkflowAnalyzer.Proxy
+{
+    using System.Collections.Generic;
+    using UiPath.Analyzer.Shared.Args;
+
+    /// <summary>The rules that the governance policy turns on or off for the analyzer.</summary>
+    public class RuleFilters
+    {
+        public IReadOnlyCollection<string> EnabledRuleIds { get; set; } = Array.Empty<string>();
+
+        public IReadOnlyCollection<string> DisabledRuleIds { get; set; } = Array.Empty<string>();
+    }
+
+    /// <summary>The studio's client of the analyzer process: it starts the process and hands it the analysis jobs.</summary>
+    public interface IAnalyzerService
+    {
+        bool IsInitialized { get; }
+
+        void Shutdown();
+
+        Task CancelAll();
+
+        /// <summary>Starts the analyzer (for the project's folder, when given); false when it could not.</summary>
+        Task<bool> InitializeWorkflowAnalyzer(string projectFolder);
+
+        Task<bool> RestartWorkflowAnalyzerProxy();
+
+        Task SetAdditionalRuleFolder(string path, string targetFrameworkDescription);
+
+        Task LoadAssembliesAndSetRuleFilters(string projectFolder, string[] assemblyPaths, RuleFilters filters);
+
+        Task UpdateRuleFilters(RuleFilters filters);
+
+        Task<IReadOnlyCollection<ConfigurationEntry>> GetRules();
+
+        Task UpdateRules(IReadOnlyCollection<ConfigurationEntry> rules);
+
+        Task SaveRules();
+
+        Task<bool> NotifyConfigurationChanged();
+
+        Task<bool> AnalyzeFiles(ProjectWorkItem workItem);
+
+        Task<bool> AnalyzeProjectDefinition(ProjectWorkItem workItem);
+
+        Task<bool> AnalyzeProject(ProjectWorkItem workItem);
+    }
+}

@@ -42,7 +42,8 @@ namespace Enterprise.Tests.P263
             public event EventHandler<ExecutionStateChangedEventArgs> ExecutionStateChanged;
             public event EventHandler<ErrorArgs> ErrorReceived;
 
-            public Task ProcessExecutionCommand(ExecutionCommand command, object target = null, object parameters = null)
+public bool CanExecuteCommand(ExecutionCommand command) => true;
+                        public Task ProcessExecutionCommand(ExecutionCommand command, object target = null, object parameters = null)
             {
                 Started = (ExecutionParameters)parameters;
                 Task.Run(() =>

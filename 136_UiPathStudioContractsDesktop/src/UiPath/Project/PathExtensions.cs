@@ -43,6 +43,14 @@ namespace UiPath.Project
             return relative == "\\" ? string.Empty : relative;
         }
 
+        /// <summary>The name without the extension when it ends in it (case aside); else the name.</summary>
+        public static string RemoveExtension(string name, string extension)
+        {
+            return !string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(extension) && name.EndsWith(extension, System.StringComparison.OrdinalIgnoreCase)
+                ? name.Substring(0, name.Length - extension.Length)
+                : name;
+        }
+
         /// <summary>The path relative to basePath, with a leading separator when <paramref name="withLeadingSeparator"/>.</summary>
         public static string MakeRelative(this string path, string basePath, bool withLeadingSeparator)
         {

@@ -16,3 +16,12 @@ namespace UiPath.Shared
         NETCore
     }
 }
+
+namespace UiPath.Shared
+{
+    public static class TargetFrameworkExtensions
+    {
+        /// <summary>The framework's name as the analyzer and the tools are told it.</summary>
+        public static string GetDescription(this TargetFramework targetFramework) => targetFramework.ToString();
+    }
+}

@@ -27,6 +27,9 @@ namespace UiPath.Studio.Contracts
         /// <summary>Brings the errors panel forward.</summary>
         void FocusErrors();
 
+        /// <summary>Removes the errors of every errors service.</summary>
+        void Clear();
+
         /// <summary>Raised for each error that any of the errors services lists.</summary>
         event System.EventHandler<ErrorSource> ErrorAdded;
     }

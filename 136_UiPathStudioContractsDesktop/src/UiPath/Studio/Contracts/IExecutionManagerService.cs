@@ -14,7 +14,10 @@ namespace UiPath.Studio.Contracts
         /// <summary>The run ended with an error.</summary>
         Faulted,
         /// <summary>No run has been asked for.</summary>
-        None
+        None,
+
+        /// <summary>Nothing runs (the plug-ins' name for <see cref="Stopped"/>).</summary>
+        Idle = Stopped
     }
 
     /// <summary>What the execution manager is asked to do.</summary>
@@ -34,6 +37,9 @@ namespace UiPath.Studio.Contracts
         }
 
         public ExecutionState State { get; }
+
+        /// <summary>The run stops only to start again (a restart), so the state passes through idle.</summary>
+        public bool IsRestarting { get; set; }
     }
 
     /// <summary>An error that a run reported: its message and details.</summary>
@@ -67,6 +73,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Runs the command on the target (a project or a document) with its parameters.</summary>
         System.Threading.Tasks.Task ProcessExecutionCommand(ExecutionCommand command, object target = null, object parameters = null);
+
+        /// <summary>Whether the command can run in the current state.</summary>
+        bool CanExecuteCommand(ExecutionCommand command);
     }
 
     public static class ExecutionStateExtensions

@@ -9,6 +9,9 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
     {
         public string ResourceManagerName { get; set; }
 
+        /// <summary>The type (assembly-qualified) that registers the assembly's activities with the designer's API.</summary>
+        public string DesignerRegistrationType { get; set; }
+
         public List<ActivityInformation> Activities { get; set; } = new List<ActivityInformation>();
     }
 
@@ -28,7 +31,17 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
         public List<PropertyInformation> Properties { get; set; }
 
         /// <summary>The capabilities the studio must have to offer the activity (none: always offered).</summary>
-        public List<string> RequiredCapabilities { get; set; }
+        public IReadOnlyList<string> RequiredCapabilities { get; set; }
+
+        /// <summary>Whether the activity is offered in the toolbox.</summary>
+        public bool Browsable { get; set; } = true;
+
+        public string CategoryKey { get; set; }
+
+        public string DescriptionKey { get; set; }
+
+        /// <summary>The activity's kinds (such as a trigger).</summary>
+        public IReadOnlyList<string> Tags { get; set; }
 
         /// <summary>The type argument a generic activity gets when it is added (an assembly-qualified or full type name).</summary>
         public string DefaultArgumentType { get; set; }
