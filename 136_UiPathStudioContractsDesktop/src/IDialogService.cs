@@ -26,6 +26,10 @@ namespace UiPath.Studio.Contracts.Desktop
 {
     public static class DialogServiceExtensions
     {
+        /// <summary>Asks for a folder, starting from <paramref name="selectionPath"/> (else from <paramref name="rootFolder"/>).</summary>
+        public static bool? ShowSelectFolderDialog(this IDialogService dialogService, string rootFolder, string selectionPath, out string selectedPath)
+            => dialogService.ShowSelectFolderDialog(null, string.IsNullOrEmpty(selectionPath) ? rootFolder : selectionPath, out selectedPath);
+
         /// <summary>
         /// Asks for files of the offered kinds; without <paramref name="multiselect"/> at most one file (the first
         /// chosen) comes back.

@@ -30,6 +30,10 @@ namespace UiPath.Studio.Contracts.Desktop
             => service.GetBuilder(message, null);
 
         /// <summary>An error under the caption; the exception's text (when given) as its details.</summary>
+        /// <summary>An error message box with the exception's message.</summary>
+        public static void ShowError(this IMessageBoxService service, System.Exception exception)
+            => service.ShowError(exception?.Message);
+
         public static void ShowError(this IMessageBoxService service, string message, string caption, System.Exception exception = null)
             => service.Error(message, caption).WithDetails(exception?.ToString()).Show();
     }

@@ -27,6 +27,9 @@ namespace UiPath.Studio.App.Validation
             _check = check;
         }
 
+        /// <summary>The name the checked property is shown under in the rule's messages (null: its own).</summary>
+        public string PropertyDisplayName { get; internal set; }
+
         /// <summary>The check, reading the properties named.</summary>
         public ValidationRule(Func<Dictionary<string, object>, IValidationResult> check, params string[] arguments)
             : this(check)
@@ -51,5 +54,24 @@ namespace UiPath.Studio.App.Validation
         /// <summary>The value of the argument at the index; null when it is not given.</summary>
         protected object GetArgument(Dictionary<string, object> propertiesValues, int index)
             => index < Arguments.Count && Arguments[index] != null && propertiesValues.TryGetValue(Arguments[index], out var value) ? value : null;
+    }
+
+    public static class ValidationRuleDisplayNameExtensions
+    {
+        /// <summary>A copy of the rule that reads the given property, shown to the user under <paramref name="propertyDisplayName"/>.</summary>
+        public static ValidationRule WithArguments(this ValidationRule rule, string argument, string propertyDisplayName)
+        {
+            var copy = rule.WithArguments(new[] { argument });
+            copy.PropertyDisplayName = propertyDisplayName;
+            return copy;
+        }
+
+        /// <summary>A copy of the rule that reads the given properties, the first shown under <paramref name="propertyDisplayName"/>.</summary>
+        public static ValidationRule WithArguments(this ValidationRule rule, string argument, string otherArgument, string propertyDisplayName)
+        {
+            var copy = rule.WithArguments(new[] { argument, otherArgument });
+            copy.PropertyDisplayName = propertyDisplayName;
+            return copy;
+        }
     }
 }
