@@ -21,6 +21,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         public string Key { get; }
 
+        /// <summary>Runs when the item's submenu opens (such as to fill it); null: nothing.</summary>
+        public System.Windows.Input.ICommand SubmenuOpenedCommand { get; set; }
+
         public string Tooltip { get; set; }
 
         public new ICommand Command { get; set; }

@@ -116,6 +116,8 @@ namespace ActiproSoftware.Windows.Themes
     /// <summary>The keys of the controls' brushes.</summary>
     public static class AssetResourceKeys
     {
+        public static ComponentResourceKey ToolBarButtonBackgroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ToolBarButtonBackgroundHoverBrushKey));
+        public static ComponentResourceKey ToolBarButtonForegroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ToolBarButtonForegroundHoverBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundFocusedBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundFocusedBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundHoverBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundNormalBrushKey));

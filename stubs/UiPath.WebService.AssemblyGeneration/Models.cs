@@ -99,6 +99,12 @@ namespace UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Generator.Int
         string RawDocument { get; }
         WebServiceType ServiceType { get; }
         IReadOnlyCollection<ClientOperation> Operations { get; }
+
+        /// <summary>The service's name as the document gives it (a WSDL service's name, an API's title); null when it gives none.</summary>
+        string ServiceName { get; }
+
+        /// <summary>Names that the generated service can't take (the document's own type names).</summary>
+        IReadOnlyCollection<string> ReservedServiceNames { get; }
     }
 
     internal sealed class WebDocument : IWebDocument<IClientInfo<BaseActivityModel>>
@@ -113,5 +119,19 @@ namespace UiPath.WebService.AssemblyGeneration.ActivitiesGenerator.Generator.Int
         public string RawDocument { get; }
         public WebServiceType ServiceType { get; }
         public IReadOnlyCollection<ClientOperation> Operations { get; }
+
+        public string ServiceName
+        {
+            get
+            {
+                var match = System.Text.RegularExpressions.Regex.Match(RawDocument ?? string.Empty,
+                    "<(?:\\w+:)?service\\s+name=\"(?<name>[^\"]+)\"|\"title\"\\s*:\\s*\"(?<name>[^\"]+)\"");
+                return match.Success ? match.Groups["name"].Value : null;
+            }
+        }
+
+        public IReadOnlyCollection<string> ReservedServiceNames =>
+            System.Text.RegularExpressions.Regex.Matches(RawDocument ?? string.Empty, "<(?:\\w+:)?(?:complexType|simpleType|element)\\s+name=\"(?<name>[^\"]+)\"")
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups["name"].Value).Distinct().ToList();
     }
 }
