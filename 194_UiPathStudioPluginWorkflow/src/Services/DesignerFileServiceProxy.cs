@@ -3,6 +3,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Debugger.Breakpoints.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.App.Desktop.Utilities;
+using UiPath.Shared.Events;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {
