@@ -35,16 +35,6 @@ namespace UiPath.Studio.Contracts
             return exception;
         }
 
-        /// <summary>Removes the attribute from the folder, and from every file and folder below it.</summary>
-        public static void ClearFlagRecursively(this IDirectoryInfo directory, FileAttributes flag)
-        {
-            directory.Attributes &= ~flag;
-            foreach (var entry in directory.EnumerateFileSystemInfos("*", SearchOption.AllDirectories))
-            {
-                entry.Attributes &= ~flag;
-            }
-        }
-
         /// <summary>The value under the key; the type's default when the key is not there.</summary>
         public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
             => key != null && dictionary.TryGetValue(key, out var value) ? value : default;
@@ -52,43 +42,11 @@ namespace UiPath.Studio.Contracts
         public static bool IsDirectoryEmpty(this IFileSystem fileSystem, string path)
             => !fileSystem.Directory.EnumerateFileSystemEntries(path).Any();
 
-        /// <summary>
-        /// Trims the spaces around the names of the path's folders that do not exist yet (the ones that
-        /// would be made); the folders that exist keep their names.
-        /// </summary>
-        public static string TrimSpacesInNewDirectories(this IFileSystem fileSystem, string path)
-        {
-            if (string.IsNullOrEmpty(path))
-            {
-                return path;
-            }
-
-            var root = fileSystem.Path.GetPathRoot(path) ?? string.Empty;
-            var parts = path.Substring(root.Length).Split(fileSystem.Path.DirectorySeparatorChar, fileSystem.Path.AltDirectorySeparatorChar);
-            var current = root;
-            var exists = true;
-            var result = new List<string>();
-            foreach (var part in parts)
-            {
-                var next = fileSystem.Path.Combine(current, part);
-                exists = exists && fileSystem.Directory.Exists(next);
-                var name = exists ? part : part.Trim();
-                result.Add(name);
-                current = fileSystem.Path.Combine(current, name);
-            }
-
-            return root + string.Join(fileSystem.Path.DirectorySeparatorChar.ToString(), result);
-        }
-
         /// <summary>The path relative to the folder when it lies in it, else the path itself.</summary>
         public static string GetPathRelativeTo(this string path, string basePath)
             => path != null && basePath != null && basePath.IsPathBaseOf(path)
                 ? path.Substring(basePath.TrimEnd('/', '\\').Length).TrimStart('/', '\\')
                 : path;
-
-        /// <summary>Runs the action on the dispatcher's thread and waits for it.</summary>
-        public static void InvokeIfRequired(this IDispatcherService dispatcherService, Action action)
-            => dispatcherService.Invoke(action);
 
         /// <summary>
         /// Runs the action on the dispatcher's thread; with dontWaitIfOnUiThread, a caller already on
@@ -103,19 +61,6 @@ namespace UiPath.Studio.Contracts
             }
 
             dispatcherService.Invoke(action);
-        }
-
-        /// <summary>Runs the action on the UI thread's dispatcher at the priority and waits for it.</summary>
-        public static void Invoke(this IDispatcherService dispatcherService, Action action, System.Windows.Threading.DispatcherPriority priority)
-        {
-            var dispatcher = System.Windows.Application.Current?.Dispatcher;
-            if (dispatcher == null)
-            {
-                dispatcherService.Invoke(action);
-                return;
-            }
-
-            dispatcher.Invoke(action, priority);
         }
 
         /// <summary>Queues the action on the dispatcher's thread; no trace of its time is kept here.</summary>
