@@ -49,6 +49,12 @@ namespace UiPath.Studio.App.Validation
             _rules.Add((rule, triggers, triggers, raiseCommandsCanExecuteChanged));
         }
 
+        /// <summary>Adds a rule run when one of the properties it reads (its arguments) changes.</summary>
+        public void AddRule(ValidationRule rule)
+        {
+            AddRule(rule, rule.Arguments.ToList());
+        }
+
         public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, IList<string> errorProperties = null)
         {
             foreach (var rule in rules)
