@@ -64,13 +64,13 @@ public class CSharpFileProjectItemValidator : ICSharpFileProjectItemValidator
     }
 
     /// <summary>
-    /// Requires a workflow project, the coded workflows flag and a selected target framework.
+    /// Requires a workflow project and the coded workflows flag (a project of this version always
+    /// has its target framework selected).
     /// </summary>
     public bool CanValidate(ValidationSettings validationSettings)
     {
-        return _projectService.CurrentProject is IWorkflowProjectModel workflowProject
-               && _profile.GetFlag("EnableCodedWorkflows")
-               && workflowProject.TargetFramework != Contracts.Project.TargetFramework.NotSelected;
+        return _projectService.CurrentProject is IWorkflowProjectModel
+               && _profile.GetFlag("EnableCodedWorkflows");
     }
 
     public async Task<ItemValidationResult> Validate(ValidationSettings validationSettings, CancellationToken cancellationToken)
