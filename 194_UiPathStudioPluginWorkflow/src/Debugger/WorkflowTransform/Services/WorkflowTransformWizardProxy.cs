@@ -351,7 +351,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.WorkflowTransform.Services
         /// async void because it is an event handler; exceptions here are not observed by the
         /// caller.
         /// </summary>
-        private async void OnDocumentClosed(object sender, DocumentEventArgs e)
+        private async Task OnDocumentClosed(object sender, DocumentEventArgs e)
         {
             // Only cancels while still waiting for the user to continue (no execution context yet)
             // and only for the workflow being debugged.
