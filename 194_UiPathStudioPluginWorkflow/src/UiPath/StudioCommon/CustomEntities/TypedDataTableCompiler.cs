@@ -41,7 +41,7 @@ namespace UiPath.StudioCommon.CustomEntities
             // Suppress drops every warning from the diagnostics. Errors still fail the emit.
             _compilationOptions = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary)
                                   .WithOptimizationLevel(OptimizationLevel.Release)
-                                  .WithPlatform(Platform.AnyCpu)
+                                  .WithPlatform(Microsoft.CodeAnalysis.Platform.AnyCpu)
                                   .WithNullableContextOptions(NullableContextOptions.Enable)
                                   .WithGeneralDiagnosticOption(ReportDiagnostic.Suppress);
         }
