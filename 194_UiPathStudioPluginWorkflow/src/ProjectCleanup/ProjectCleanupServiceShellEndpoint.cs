@@ -1,6 +1,7 @@
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Ipc.Shared.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Project.Client.Ipc.Services;

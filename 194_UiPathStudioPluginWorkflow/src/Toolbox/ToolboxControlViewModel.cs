@@ -614,7 +614,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
             // activity.
             if (activity.IsTrigger == null)
             {
-                bool isTrigger = _triggerService.IsLocalTriggersRelatedActivity(activity.Type);
+                bool isTrigger = _triggerService.IsTriggerActivity(activity.Type);
 
                 activity.IsTrigger = isTrigger;
             }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver.Models;
 using UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Models;

@@ -19,6 +19,7 @@ using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Contracts.Project;
 using UiPath.Studio.App.Desktop.Commands;
 using UiPath.Studio.Entities.Services;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services
 {

@@ -16,6 +16,7 @@ using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
 using UiPath.Studio.Shared;
 using UiPath.Studio.App.Desktop.Commands;
 using UiPath.Studio.Entities.Services;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 
