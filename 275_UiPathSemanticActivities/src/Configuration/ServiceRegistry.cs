@@ -90,6 +90,15 @@ namespace UiPath.Semantic.Activities.Configuration
                 telemetryService: r.Get<ITelemetryService>()
             ));
 
+            register.RegisterSingleton<ISemanticGroupHighlightService>(r => new SemanticGroupHighlightService(
+                r.Get<IDriverService>()
+            ));
+
+            register.RegisterSingleton<IOperationConsumptionService>(r => new OperationConsumptionService(
+                r.Get<IHttpClientBuilder>(),
+                r.Get<ITelemetryService>()
+            ));
+
             register.RegisterSingleton<ISemaJsRunnerService>(r => new SemaJsRunnerService(
                 r.Get<IDriverAsyncService>(),
                 r.Get<IEmbeddedResourceService>()

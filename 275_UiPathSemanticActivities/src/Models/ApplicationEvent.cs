@@ -59,3 +59,15 @@ internal class ApplicationEvent : IApplicationEvent
     /// <summary>The time from start to end; zero while the end is not known.</summary>
     public TimeSpan Duration => EndTime.HasValue ? EndTime.Value - StartTime : TimeSpan.Zero;
 }
+
+/// <summary>An application event of one schema, found again by the schema's telemetry identifier.</summary>
+internal class ApplicationSchemaEvent : ApplicationEvent
+{
+    public ApplicationSchemaEvent(string schemaIdentifier, EventSource source, DateTime startTime, DateTime? endTime, ApplicationEventType type)
+        : base(source, startTime, endTime, type)
+    {
+        SchemaIdentifier = schemaIdentifier;
+    }
+
+    public string SchemaIdentifier { get; }
+}

@@ -18,6 +18,16 @@ internal class ExecutionCallbackNoImpl : IExecutionCallback
 
     public void NotifyRecovery(bool isRecovering) { }
 
+    public void NotifyLookForDynamicFields(bool isLookingFor) { }
+
+    public void NotifyWrappingUp() { }
+
+    /// <summary>
+    /// Completes with null: no matching is made here.
+    /// </summary>
+    public Task<SchemaMatching> MatchAsync(Schema sourceSchema, Schema destinationSchema, CancellationToken token) =>
+        Task.FromResult((SchemaMatching)null);
+
     public void Pause(PauseReason reason) { }
 
     public Task WaitForPauseAsync() => Task.CompletedTask;

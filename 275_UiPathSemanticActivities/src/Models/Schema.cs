@@ -69,6 +69,11 @@ internal class Schema : IDisposable
 
     public double DetectionTime { get; set; }
 
+    /// <summary>When the detection of this schema began and (once it is done) ended.</summary>
+    [JsonIgnore] public DateTime DetectionStartTime { get; set; }
+
+    [JsonIgnore] public DateTime? DetectionEndTime { get; set; }
+
     [JsonIgnore] public IUiNodeX? Node { get; set; }
 
     [JsonIgnore] public bool IsEmpty => this.GetIsEmpty();

@@ -9,7 +9,7 @@ using UiPath.Semantic.Activities.Services.Contracts;
 
 namespace UiPath.Semantic.Activities.Services
 {
-	internal class HttpClientWrapper: IHttpClient, IDisposable
+	internal class HttpClientWrapper: IHttpClient, IHttpClientDefaultHeaders, IDisposable
     {
         private readonly IUserIdentityProvider _userIdentityProvider;
         private readonly ISemanticServerLocatorService _semanticServerLocatorService;
@@ -35,6 +35,8 @@ namespace UiPath.Semantic.Activities.Services
 
         #region Public Methods
         public HttpClient Client { get; }
+
+        public HttpRequestHeaders DefaultRequestHeaders => Client.DefaultRequestHeaders;
 
         public async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {

@@ -16,10 +16,9 @@ namespace UiPath.Semantic.Activities.Services
         }
 
         /// <inheritdoc/>
-        public Task<string> GetAccessTokenAsync(CancellationToken token)
+        public Task<string> GetAccessTokenAsync(CancellationToken token, bool forceRefresh = false)
         {
-            // force is false, so a previously obtained token may be returned instead of a new one.
-            return _activitiesAccessProviderService.GetAccessTokenAsync(refresh: false);
+            return _activitiesAccessProviderService.GetAccessTokenAsync(refresh: forceRefresh);
         }
 
         /// <inheritdoc/>

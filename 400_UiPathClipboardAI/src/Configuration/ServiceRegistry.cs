@@ -80,6 +80,9 @@ internal static class ServiceRegistry
             r.Get<IUserIdService>(),
             r.Get<IHttpClientFactory>(),
             r.Get<IOperationContextService>()));
+        register.RegisterSingleton<IHttpClientFactory>(r => new HttpClientFactory(
+            r.Get<IUserIdentityProvider>(),
+            r.Get<ISemanticServerLocatorService>()));
         register.RegisterSingleton<IUIAIntegrationContextService>(_ => new UIAIntegrationContextService());
         register.RegisterSingleton<ICommunicationChannelServerFactory>(_ => new CommunicationChannelServerFactory());
         register.RegisterSingleton<IUIAIntegrationRequestHandlerService>(r => new UIAIntegrationRequestHandlerService(

@@ -6,7 +6,7 @@ namespace UiPath.ClipboardAI.Exceptions;
 /// No message text; the type alone tells what failed.
 /// </summary>
 [Serializable]
-public class ActiveWindowValidationException : SemaException
+internal class ActiveWindowValidationException : SemaException
 {
     public ActiveWindowValidationException() : base(string.Empty) { }
 }

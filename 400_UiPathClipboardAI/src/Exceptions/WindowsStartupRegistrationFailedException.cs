@@ -3,7 +3,7 @@ using UiPath.Semantic.Activities.Exceptions;
 namespace UiPath.ClipboardAI.Exceptions;
 
 [Serializable]
-public class WindowsStartupRegistrationFailedException : SemaException
+internal class WindowsStartupRegistrationFailedException : SemaException
 {
     public WindowsStartupRegistrationFailedException(): base(string.Empty) { }
 }

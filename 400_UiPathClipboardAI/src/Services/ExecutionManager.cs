@@ -183,6 +183,46 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         return _pauseTaskSource.Task;
     }
 
+    Task<SchemaMatchingElement[]> IExecutionCallback.GetRowAsync(GetRowRequest request, CancellationToken token) =>
+        _schemaMatchingRowsService.GetRowAsync(request, token);
+
+    /// <summary>
+    /// The engine pastes the matching of the current execution group, whose source holds only that group's rows:
+    /// its first row is the current one.
+    /// </summary>
+    Task<SchemaMatchingElement[]> IExecutionCallback.GetCurrentRowAsync(GetRowRequest request, CancellationToken token) =>
+        _schemaMatchingRowsService.GetRowAsync(request.Clone(0), token);
+
+    /// <summary>
+    /// The rows of the current execution group (all rows when no group is set) that hold the given columns.
+    /// </summary>
+    int IExecutionCallback.GetRowCount(SchemaColumnDefinition[] definitions)
+    {
+        var source = _currentExecutingSchema?.SourceSchema;
+        if (source == null || definitions == null || definitions.Length == 0)
+        {
+            return 0;
+        }
+
+        if (_currentExecutionGroup != null)
+        {
+            source = ExtractRows(source, _currentExecutionGroup.Rows);
+        }
+
+        return definitions.Max(d => source.GetColumnElements(d).Count(e => e != null));
+    }
+
+    /// <summary>
+    /// One line per mapped field, the target's name and the source's value separated by a tab.
+    /// </summary>
+    Task<string> IExecutionCallback.GetStringRepresentationAsync(SchemaMatching schemaMatching, CancellationToken token)
+    {
+        var lines = schemaMatching?.Mappings?
+            .Where(m => m.SourceElement != null && m.TargetElement != null)
+            .Select(m => $"{m.TargetElement.GetColumnName()}\t{m.SourceElement.Value}") ?? [];
+        return Task.FromResult(string.Join(Environment.NewLine, lines));
+    }
+
     public void Initialize(ServiceInitializerContext context) => _persistenceService.TryCleanExecutionCacheAsync();
 
     public void SetPreviewExecutionResult(bool continueExecution) => _previewExecutionTaskSource?.SetResult(continueExecution);

@@ -249,7 +249,7 @@ internal class TelemetryService : SemanticTelemetryServiceBase, ITelemetryServic
         return SendAsync(fieldExecutionData, "execution/collection");
     }
     
-    private Task SendAnalysisAggregationEvent(AnalysisAggregationTelemetryRequest request)
+    public Task SendAnalysisAggregationEvent(AnalysisAggregationTelemetryRequest request)
     {
         var telemetryEvent = TelemetryEvent.CreateCAIEvent("Aggregation.Analysis");
         AddSourceAnalyzedEvent(telemetryEvent, request.SourceAnalysisTelemetryRequest);

@@ -10,7 +10,7 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     /// </summary>
     internal interface IRobotClientAccessProvider
     {
-        Task<string> GetAccessTokenAsync(bool refresh, CancellationToken token);
+        Task<TokenWithExpiration> GetAccessTokenAsync(bool refresh, CancellationToken token);
 
         Task<UserInfo> GetUserInfoAsync(bool refresh, CancellationToken token);
     }

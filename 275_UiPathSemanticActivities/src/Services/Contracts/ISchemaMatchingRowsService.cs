@@ -7,5 +7,5 @@ namespace UiPath.Semantic.Activities.Services.Contracts;
 /// </summary>
 internal interface ISchemaMatchingRowsService
 {
-    Task<IReadOnlyList<SchemaMatchingElement>> GetRowAsync(GetRowRequest request, CancellationToken token);
+    Task<SchemaMatchingElement[]> GetRowAsync(GetRowRequest request, CancellationToken token);
 }

@@ -7,7 +7,7 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     /// </summary>
     internal interface IUserIdentityProvider
     {
-        Task<string> GetAccessTokenAsync(CancellationToken token);
+        Task<string> GetAccessTokenAsync(CancellationToken token, bool forceRefresh = false);
 
         Task<UserInfo> GetUserInfoAsync(CancellationToken token, bool forceRefresh = false);
     }

@@ -26,6 +26,21 @@ internal interface IExecutionCallback
     void NotifyRecovery(bool isRecovering);
 
     /// <summary>
+    /// Called while the execution looks for fields that appear on the target only after others are filled.
+    /// </summary>
+    void NotifyLookForDynamicFields(bool isLookingFor);
+
+    /// <summary>
+    /// Called when the last fields are done and the execution finishes its work on the target.
+    /// </summary>
+    void NotifyWrappingUp();
+
+    /// <summary>
+    /// Matches the source schema to the destination schema that the execution has reached.
+    /// </summary>
+    Task<SchemaMatching> MatchAsync(Schema sourceSchema, Schema destinationSchema, CancellationToken token);
+
+    /// <summary>
     /// Pauses the execution and notifies the listeners of the pause reason.
     /// </summary>
     /// <param name="reason">The reason that the execution is currently paused.</param>
