@@ -4,7 +4,6 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
-using UiPath.Semantic.Activities.Models.Detection;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;

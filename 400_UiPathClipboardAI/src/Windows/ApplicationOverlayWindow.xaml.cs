@@ -87,4 +87,6 @@ internal partial class ApplicationOverlayWindow : Window, IWindow
     bool IWindow.Activate() => Activate();
 
     void IWindow.Close() => Close();
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

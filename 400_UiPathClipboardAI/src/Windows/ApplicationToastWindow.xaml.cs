@@ -117,4 +117,6 @@ internal partial class ApplicationToastWindow : Window, IWindow
     bool IWindow.Activate() => Activate();
 
     void IWindow.Close() => Close();
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

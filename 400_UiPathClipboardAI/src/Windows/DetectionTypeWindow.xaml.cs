@@ -101,5 +101,7 @@ namespace UiPath.ClipboardAI.Windows {
             FocusManager.SetFocusedElement(this, this);
             Keyboard.Focus(this);
         }
+
+        IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
     }
 }

@@ -105,5 +105,7 @@ namespace UiPath.ClipboardAI.Windows
             // the window has loaded.
             WindowHandle = new WindowInteropHelper(this).Handle;
         }
+
+        IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
     }
 }

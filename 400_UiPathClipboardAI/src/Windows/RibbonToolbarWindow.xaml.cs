@@ -400,4 +400,6 @@ internal partial class RibbonToolbarWindow : Window, IToolbarWindow, ITrayWindow
             // ignore
         }
     }
+
+    IntPtr UiPath.Shared.Recorder.Design.Windows.Contracts.IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

@@ -826,4 +826,6 @@ partial class SchemaMatchingWindow : Window, IDialogWindow, IWindow
             }
         }
     }
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

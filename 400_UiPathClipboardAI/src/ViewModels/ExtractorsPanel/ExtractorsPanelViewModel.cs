@@ -16,7 +16,6 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
-using UiPath.Semantic.Activities.Utils;
 using UiPath.Shared.Activities.Design;
 using UiPath.UIAutomationNext.Activities.Design.ViewModels;
 using UiPath.UIAutomationNext.Extensions;

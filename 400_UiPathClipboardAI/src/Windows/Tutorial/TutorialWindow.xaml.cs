@@ -44,4 +44,6 @@ internal partial class TutorialWindow : Window, IWindow
     /// Runs when the fade storyboard completes, so the step advances after the animation.
     /// </summary>
     private void OnNextTutorialStep(object sender, EventArgs e) => ViewModel.OnNextStep();
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }
