@@ -9,6 +9,11 @@ internal enum AppEvent
     Run,
     Exit,
     Show,
-    Hide
+    Hide,
+    Startup,
+    AppStarted,
+    Closed,
+    OpenedFromTrayIcon,
+    HiddenToTrayIcon
 }
 #pragma warning restore

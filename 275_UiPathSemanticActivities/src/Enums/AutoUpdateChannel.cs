@@ -8,5 +8,6 @@ internal enum AutoUpdateChannel
     None,
     Alpha,
     Beta,
-    Stable
+    Stable,
+    Release
 }

@@ -5,5 +5,6 @@ namespace UiPath.Semantic.Activities.Enums;
 /// </summary>
 internal enum ConfigDataType
 {
-    ExtractData
+    ExtractData,
+    TableTarget
 }

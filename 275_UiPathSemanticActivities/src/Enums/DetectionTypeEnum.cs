@@ -141,6 +141,36 @@ internal enum DetectionType
     /// </summary>
     WordDocument,
     PowerPointDocument,
+
+    /// <summary>
+    /// The kinds that the clipboard AI program (part 400) offers and reads besides the ones above: unknown or invalid
+    /// choices, generic and table layouts, the universal extractor, the custom document models and row detection.
+    /// </summary>
+    Unknown,
+    Invalid,
+    Generic,
+    Table,
+    PdfTable,
+    ListExtractor,
+    RowDetection,
+    FromDesktopData,
+
+    [LocalizedDisplayName("DetectionTypeUniversal")]
+    [DetectionTypeSection(DetectionTypeSection.SemistructuredTablesOrForms)] Universal,
+
+    [LocalizedDisplayName("DetectionTypeSemistructured")]
+    [DetectionTypeSection(DetectionTypeSection.SemistructuredTabular)] Semistructured,
+
+    [LocalizedDisplayName("DetectionTypeSemistructuredImage")]
+    [DetectionTypeSection(DetectionTypeSection.SemistructuredTabular)] SemistructuredImage,
+
+    [LocalizedDisplayName("DetectionTypeIXP")]
+    [DetectionTypeSection(DetectionTypeSection.Custom)] IXP,
+
+    [LocalizedDisplayName("DetectionTypeDocumentUnderstanding")]
+    [DetectionTypeSection(DetectionTypeSection.Custom)] DocumentUnderstanding,
+
+    [DetectionTypeSection(DetectionTypeSection.Custom)] ExtractBottomTable,
 }
 
 /// <summary>
@@ -156,4 +186,11 @@ internal enum DetectionTypeSection
     PlainText,
     [LocalizedDisplayName("DetectionTypeTextract")]
     KeyValuePair,
+
+    /// <summary>The sections of the clipboard AI program's type picker (part 400).</summary>
+    None,
+    Custom,
+    PlainImage,
+    SemistructuredTablesOrForms,
+    SemistructuredTabular,
 }

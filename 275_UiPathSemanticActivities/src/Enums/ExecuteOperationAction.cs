@@ -12,6 +12,13 @@ internal enum ExecuteOperationAction
     Paste,
     PasteWithMapper,
     FixInMapper,
-    OpenMapper
+    OpenMapper,
+    Source,
+    AlwaysCopy,
+    BackgroundCopy,
+    BackgroundAlwaysCopy,
+    SelectSubregion,
+    DestinationDirectly,
+    DestinationWithMapper
 }
 #pragma warning restore

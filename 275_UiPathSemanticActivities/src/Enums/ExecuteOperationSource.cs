@@ -7,5 +7,6 @@ internal enum ExecuteOperationSource
 {
     Toolbar,
     DynamicIsland,
-    KeyboardShortcut
+    KeyboardShortcut,
+    SemaButtonMenu
 }

@@ -7,5 +7,6 @@ internal enum PauseReason
 {
     Unknown,
     UserRequest,
-    SaveLineItemError
+    SaveLineItemError,
+    CreateLine
 }

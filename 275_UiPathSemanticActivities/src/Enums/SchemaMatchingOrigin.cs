@@ -9,5 +9,6 @@ internal enum SchemaMatchingOrigin
     Direct,
     Cached,
     Server,
-    User
+    User,
+    Cancelation
 }

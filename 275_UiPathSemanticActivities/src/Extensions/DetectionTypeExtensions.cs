@@ -47,6 +47,8 @@ namespace UiPath.Semantic.Activities.Extensions
         public static bool IsBulkInsertSupported(this DetectionType type) =>
             type is DetectionType.Excel or DetectionType.SingleInput or DetectionType.GoogleSheet;
 
+        public static bool IsUniversalExtractor(this DetectionType type) => type is DetectionType.Universal;
+
         public static bool IsPauseSupported(this DetectionType type) => type is DetectionType.ComputerVision;
 
         /// <summary>

@@ -17,6 +17,11 @@ using UiPath.UIAutomationNext.API;
 using UiPath.UIAutomationNext.API.Contracts;
 using UiPath.UIAutomationNext.Logger;
 using IWin32Service = UiPath.UIAutomationNext.Contracts.IWin32Service;
+// The program's own telemetry, config data and user id services, not the semantic activities' ones of the same names.
+using ITelemetryService = UiPath.ClipboardAI.Services.Contracts.ITelemetryService;
+using IConfigDataService = UiPath.ClipboardAI.Services.Contracts.IConfigDataService;
+using UserIdService = UiPath.ClipboardAI.Services.UserIdService;
+using ConfigDataService = UiPath.ClipboardAI.Services.ConfigDataService;
 
 /// <summary>
 /// Contains extensions and helper methods for UIAutomationNext.Contracts.IServiceRegister

@@ -58,5 +58,6 @@ internal enum WizardState
     /// <summary>
     /// Loading History Mapper time line.
     /// </summary>
-    LoadingHistory
+    LoadingHistory,
+    Executed
 }

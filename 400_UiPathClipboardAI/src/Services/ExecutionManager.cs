@@ -159,7 +159,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
 
     void IExecutionCallback.NotifyRecovery(bool isRecovering) => State = isRecovering ? ExecutionState.Recovering : ExecutionState.Executing;
 
-    void IExecutionCallback.NotifyLookForDynamicFields(bool isLookingFor) => State = isLookingFor ? ExecutionState.Looking : ExecutionState.Executing;
+    void IExecutionCallback.NotifyLookForDynamicFields(bool isLookingFor) => State = isLookingFor ? ExecutionState.LookingForDynamicFields : ExecutionState.Executing;
 
     void IExecutionCallback.NotifyWrappingUp() => State = ExecutionState.WrappingUp;
 
@@ -264,7 +264,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         _pauseTaskSource.SetResult(true);
         _pauseTaskSource = null;
         State = _prePauseState;
-        PauseReason = PauseReason.None;
+        PauseReason = PauseReason.Unknown;
     }
 
     public SchemaMatching GetPreviewSchemaMatching()

@@ -107,7 +107,7 @@ namespace UiPath.ClipboardAI.ViewModels
         /// Busy while the recommendation runs or while the wizard is in any state except idle or
         /// highlighting.
         /// </summary>
-        public bool IsBusy => _isDetectingSourceType || (_wizardManager.State != WizardState.None && _wizardManager.State != WizardState.Highlighting);
+        public bool IsBusy => _isDetectingSourceType || (_wizardManager.State != WizardState.Idle && _wizardManager.State != WizardState.Highlighting);
 
         public bool CanEnableHighlights => GetCanEnableHighlights();
 

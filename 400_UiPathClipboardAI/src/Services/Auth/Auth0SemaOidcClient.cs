@@ -46,7 +46,7 @@ internal class Auth0SemaOidcClient : ISemaOidcClient
     {
         // The config is fetched once here and handed to GetClient so the redirect URL checked
         // below comes from the same config the client was built from.
-        var oidcConfig = await _serverConfig.Value.GetAsync<AuthConfig>(ServerConfigurationKey.Auth, ct);
+        var oidcConfig = await _serverConfig.Value.GetAsync<AuthConfig>(ServerConfigurationKey.AuthConfig, ct);
         var client = await GetClient(ct, oidcConfig);
         // A missing config, domain or client id yields an error result rather than an exception.
         if (client == null)
@@ -110,7 +110,7 @@ internal class Auth0SemaOidcClient : ISemaOidcClient
     /// </summary>
     private async Task<IAuth0Client> GetClient(CancellationToken ct, AuthConfig oidcConfig = null)
     {
-        oidcConfig ??= await _serverConfig.Value.GetAsync<AuthConfig>(ServerConfigurationKey.Auth, ct);
+        oidcConfig ??= await _serverConfig.Value.GetAsync<AuthConfig>(ServerConfigurationKey.AuthConfig, ct);
         if (!IsValidConfig(oidcConfig))
             return null;
 

@@ -124,7 +124,7 @@ internal class ProgressRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMod
         // for the state change event.
         IsPaused = true;
 
-        _executionManager.Pause(PauseReason.Manual);
+        _executionManager.Pause(PauseReason.UserRequest);
     }
 
     private void Refresh()
@@ -156,8 +156,8 @@ internal class ProgressRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMod
 
     private void UpdateExecutionMessage()
     {
-        // Inactive leaves every flag and the message as they were.
-        if (_executionManager.State == ExecutionState.Inactive)
+        // Idle leaves every flag and the message as they were.
+        if (_executionManager.State == ExecutionState.Idle)
         {
             return;
         }
@@ -228,7 +228,7 @@ internal class ProgressRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMod
 
     private string GetPausedMessage() => _executionManager.PauseReason switch
     {
-        PauseReason.Save => UiPath_ClipboardAI.SaveLineItemError,
+        PauseReason.SaveLineItemError => UiPath_ClipboardAI.SaveLineItemError,
         PauseReason.CreateLine => UiPath_ClipboardAI.CreateLineItemError,
         _ => UiPath_ClipboardAI.Paused
     };
