@@ -260,7 +260,7 @@ namespace UiPath.DriverExtensions
         public InstallationStatus GetInstallationStatus(InstallationScope installationScope)
         {
             var status = new InstallationStatus();
-            foreach (var extensionType in Enum.GetValues<ExtensionType>())
+            foreach (var extensionType in (ExtensionType[])Enum.GetValues(typeof(ExtensionType)))
             {
                 status.Extensions[extensionType] = new ExtensionStatus
                 {

@@ -50,8 +50,10 @@ internal static class Log
     {
         // No trace or file writers are registered on WebAssembly, so by default nothing is written
         // there.
+#if NET
         if (RuntimeInformation.OSArchitecture != Architecture.Wasm &&
             RuntimeInformation.ProcessArchitecture != Architecture.Wasm)
+#endif
         {
             RegisterWriter(new TraceWriter());
             var logWriterDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
