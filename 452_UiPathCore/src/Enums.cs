@@ -206,7 +206,20 @@ namespace UiPath.Core
         // Names that the designers use.
         SelectElement = Node,
         SelectRegion = Region,
-        SelectWindow = Window
+        SelectWindow = Window,
+        // Names that the clipboard AI program's descriptor providers use (part 400).
+        None,
+        UIA,
+        Target,
+        ActiveWindow
+    }
+
+    /// <summary>What a selected element is picked for: nothing in particular, or the target of an action.</summary>
+    public enum ElementPurpose
+    {
+        None,
+        NONE = None,
+        Target
     }
 
     public enum WaitForReady

@@ -1,5 +1,5 @@
 // Stand-in for the shared recorder services of the UI-automation designer library (see the csproj): the window
-// styles, the screens with their DPI and the on-screen placement that part 400's helper windows call. No window
+// styles, the screens with their DPI that part 400's helper windows call. No window
 // manager runs here: the host program hands in the implementations.
 using System.Collections.Generic;
 using System.Drawing;
@@ -44,12 +44,6 @@ namespace UiPath.Shared.Recorder.Services.Contracts
         IScreenInfo ScreenFromWindow(System.IntPtr windowHandle, Point? point);
     }
 
-    /// <summary>Keeps windows inside a screen's bounds.</summary>
-    public interface IWindowPositionService
-    {
-        /// <summary>The location nearest to the wanted one at which the window area lies wholly inside the bounds.</summary>
-        Point GetWindowPositionInScreenBounds(Rectangle screenBounds, Point location, Rectangle windowArea);
-    }
 }
 
 namespace UiPath.Shared.Recorder.Contracts

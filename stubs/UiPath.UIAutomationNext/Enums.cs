@@ -39,7 +39,10 @@ namespace UiPath.UIAutomationNext.Enums
     public enum SelectionActivityType { Unknown, Click, GetText, Type, SetValue, Semantic }
 
     /// <summary>What a selected element is for.</summary>
-    public enum SelectionElementPurpose { None, GetElement, ClickOnCombobox }
+    public enum SelectionElementPurpose { None, GetElement, ClickOnCombobox, Ui }
+
+    /// <summary>What the driver looks for at a point of the screen.</summary>
+    public enum SelectionType { Element, Window, Region }
 
     /// <summary>How a screenshot is taken.</summary>
     public enum TakeScreenshotMode { Auto, CdpByContext, CdpByNode, PrintWindow, PrintWindowWithWindowUnderlay, VirtualScreeen, WindowUnderlay }

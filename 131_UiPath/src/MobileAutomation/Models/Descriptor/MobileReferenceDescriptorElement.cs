@@ -7,5 +7,7 @@ namespace UiPath.MobileAutomation.Models.Descriptor
     /// </summary>
     internal class MobileReferenceDescriptorElement : IDescriptorElement
     {
+        /// <summary>A reference to a mobile element has no region on this screen.</summary>
+        public System.Drawing.RectangleF Region => System.Drawing.RectangleF.Empty;
     }
 }

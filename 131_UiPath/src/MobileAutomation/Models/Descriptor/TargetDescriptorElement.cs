@@ -13,5 +13,8 @@ namespace UiPath.MobileAutomation.Models.Descriptor
         }
 
         public IBaseTarget Element { get; }
+
+        /// <summary>A mobile target has no region on this screen.</summary>
+        public System.Drawing.RectangleF Region => System.Drawing.RectangleF.Empty;
     }
 }

@@ -8,7 +8,7 @@ namespace UiPath.Shared.Recorder.Design.ViewModels.Contracts
     /// <summary>
     /// The default helper panel of a selection: confirm, cancel and pause, by button or key.
     /// </summary>
-    internal interface IDefaultHelperControlViewModel
+    internal interface IDefaultHelperControlViewModel : IHelperControlViewModel
     {
         bool AllowEmptySelection { get; set; }
 
