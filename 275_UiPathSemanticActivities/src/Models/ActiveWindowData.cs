@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Enums;
 using UiPath.UIAutomationNext.API.Enums;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
@@ -19,6 +20,9 @@ internal class ActiveWindowData
     public SelectionResultCode ResultCode { get; init; }
 
     public bool IsTextBox { get; init; }
+
+    /// <summary>An application that has its own integration (and is not read as a plain window); None for others.</summary>
+    public SpecializedApp SpecializedApp { get; init; }
 }
 
 /// <summary>

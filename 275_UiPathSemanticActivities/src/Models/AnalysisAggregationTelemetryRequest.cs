@@ -9,5 +9,10 @@ namespace UiPath.Semantic.Activities.Models
         public Schema DestinationSchema { get; init; }
 
         public double AnalysisTime { get; init; }
+
+        public SourceAnalysisTelemetryRequest SourceAnalysisTelemetryRequest { get; init; }
+        public DestinationAnalysisTelemetryRequest DestinationAnalysisTelemetryRequest { get; init; }
+        public bool IsAutoHideRibbonEnabled { get; init; }
+        public bool IsMapperEnforced { get; init; }
     }
 }

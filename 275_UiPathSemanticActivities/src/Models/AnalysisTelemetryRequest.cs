@@ -6,6 +6,12 @@ namespace UiPath.Semantic.Activities.Models
     internal class SourceAnalysisTelemetryRequest : AnalysisTelemetryRequest
     {
         public double ClassificationCompletionTime { get; init; }
+        public double UserClassificationTime { get; init; }
+        public double LazySchemaCompletionTime { get; init; }
+
+        /// <summary>The source's analysis adds its classification, the user's choice and the lazy schema's loading.</summary>
+        public override double AnalysisTime =>
+            base.AnalysisTime + ClassificationCompletionTime + UserClassificationTime + LazySchemaCompletionTime;
     }
 
     /// <summary>
@@ -29,6 +35,14 @@ namespace UiPath.Semantic.Activities.Models
         public IndicateElementData IndicateElementData { get; init; }
         public DetectionTypeData DetectionTypeData { get; init; }
         public double IndicateElementCompletionTime { get; init; }
-        public double AnalysisTime { get; init; }
+        public int NumberOfElements { get; init; }
+        public double DetectionCompletionTime { get; init; }
+        public double WaitedForDetectionsTime { get; init; }
+
+        /// <summary>The time from the indicated element to its analysed schema: detection and the wait for it (seconds).</summary>
+        public virtual double AnalysisTime => DetectionCompletionTime + WaitedForDetectionsTime;
+
+        /// <summary>Indication and analysis together.</summary>
+        public double TotalTime => IndicateElementCompletionTime + AnalysisTime;
     }
 }

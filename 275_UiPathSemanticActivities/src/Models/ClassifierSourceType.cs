@@ -17,5 +17,10 @@ namespace UiPath.Semantic.Activities.Models
         public DetectionType DetectionType { get; init; }
 
         public DetectionType LLMDetectionType { get; init; }
+
+        /// <summary>The extractor the classifier chose for a universal source, and the region it classified.</summary>
+        public UniversalExtractorType UniversalExtractorType { get; init; }
+
+        public System.Drawing.Rectangle? Region { get; init; }
     }
 }

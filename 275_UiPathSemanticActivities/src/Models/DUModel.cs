@@ -31,4 +31,18 @@ internal record DUModel
     /// For builtin models, this is the API key of the PHS model
     /// </summary>
     public string ApiKey { get; init; }
+
+    /// <summary>The OCR the model's documents are read with (its address and key).</summary>
+    public string OcrUrl { get; init; }
+
+    public string OcrApiKey { get; init; }
+
+    /// <summary>The document understanding project and extractor that the model runs, by id and name.</summary>
+    public string ProjectId { get; init; }
+
+    public string ProjectName { get; init; }
+
+    public string ExtractorId { get; init; }
+
+    public string ExtractorName { get; init; }
 }

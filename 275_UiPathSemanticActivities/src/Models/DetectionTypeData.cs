@@ -30,6 +30,9 @@ namespace UiPath.Semantic.Activities.Models
 
         public string CustomModelIdentifier { get; init; }
 
+        /// <summary>For the universal extractor: which extractor runs.</summary>
+        public UniversalExtractorType? UniversalExtractorType { get; set; }
+
         /// <summary>
         /// Lets a bare DetectionType be used wherever DetectionTypeData is expected, with no
         /// identifier.

@@ -48,6 +48,18 @@ namespace UiPath.Semantic.Activities.Models
         public DetectionTypeSettings[] DetectionTypes { get; set; } = Array.Empty<DetectionTypeSettings>();
         public string TutorialLink { get; set; } = "http://tutorials.example/clippy22.10";
 
+        /// <summary>The tutorial videos of the extractors panel and of the transformations (none unless configured).</summary>
+        public string TutorialExtractorsLink { get; set; }
+        public string TutorialTransformationsLink { get; set; }
+
+        /// <summary>
+        /// The data collected about field executions: all of them or only the failed ones, at most this many per run
+        /// (none when unset), with the target application's image or without it.
+        /// </summary>
+        public bool FieldCollectAll { get; set; }
+        public int? MaximumFieldCollection { get; set; }
+        public bool ExtractAppImage { get; set; }
+
         public bool EnableMapperAutoHide { get; set; } = true;
         public double ShowMapperMinScore { get; set; } = 0.90;
         public int PdfMaxPages { get; set; } = 3;

@@ -10,6 +10,37 @@ namespace UiPath.Semantic.Activities.Models
     internal class IndicateElementData : IIndicatedData
     {
         public IUiNodeX Node { get; set; }
+
+        /// <summary>The indication's own id, which its history entry keeps; CreatedOn is when it was made.</summary>
+        public string Id { get; init; } = Guid.NewGuid().ToString();
+        public DateTime CreatedOn { get; init; } = DateTime.Now;
+
+        /// <summary>Where the indication came from: the copy history (its entry) or the autopilot, else the screen.</summary>
+        public bool IsFromHistory { get; set; }
+        public string HistoryEntryId { get; set; }
+        public bool IsFromAutopilot { get; set; }
+
+        /// <summary>Whether the user drew a region rather than indicating an element.</summary>
+        public bool IsRegion { get; set; }
+
+        public UiPath.UIAutomationNext.API.Enums.SingleInputType SingleInputType { get; set; }
+
+        /// <summary>The plain text that was indicated, where there is one.</summary>
+        public string Text { get; set; }
+
+        /// <summary>What the classifier said the source is.</summary>
+        public ClassifierSourceType ClassifierSourceType { get; set; }
+
+        /// <summary>A file's pages: how many it has and which the user chose; a PDF's content.</summary>
+        public int FilePageMaxCount { get; set; }
+        public FilePageRange FilePageRange { get; set; }
+        public PdfInfo PdfInfo { get; set; }
+
+        /// <summary>The sheet range of an indicated spreadsheet.</summary>
+        public SheetRangeAddress ExcelRangeAddress { get; set; }
+
+        /// <summary>The identifiers of the indicated document, loaded once they are needed.</summary>
+        public IDocumentIdentifiersContext DocumentIdentifiersContext { get; set; }
         public Rectangle ImageArea { get; set; }
 
         public string ImageBase64 { get; set; }

@@ -20,6 +20,9 @@ namespace UiPath.Semantic.Activities.Models
 
 		public bool IsLoggedInAssistant { get; init; }
 
+		/// <summary>The environment the user signed in to; null when the sign-in does not tell.</summary>
+		public UiPath.Semantic.Activities.Enums.EnvironmentVersion? LoggedInEnvironment { get; init; }
+
 		/// <summary>
 		/// Returns null when no initials can be built, including when they come out empty.
 		/// </summary>

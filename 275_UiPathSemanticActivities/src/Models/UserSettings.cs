@@ -51,6 +51,21 @@ namespace UiPath.Semantic.Activities.Models
 
 		public bool AlwaysShowDataMapper { get; set; }
 
+		/// <summary>Whether the toolbar hides itself once a paste is done.</summary>
+		public bool AutohideAfterPaste { get; set; }
+
+		/// <summary>The mapper's copied data panel as the user left it: open or not, its tab and its width.</summary>
+		public bool MapperCopiedDataIsExpanded { get; set; }
+
+		public int MapperCopiedDataSelectedTabId { get; set; }
+
+		public int MapperCopiedDataWidth { get; set; }
+
+		/// <summary>How often the user played the extractors panel's and the transformations' tutorial videos.</summary>
+		public int WatchedExtractorsPanelVideoTutorialCount { get; set; }
+
+		public int WatchedTransformationsVideoTutorialCount { get; set; }
+
 		/// <summary>
 		/// Returns null when no positions are stored or the type is unknown. windowType must not be
 		/// null.
