@@ -5,9 +5,13 @@ namespace UiPath.Semantic.Activities.Exceptions
     /// </summary>
     internal class EmptySchemaException : SemaException
     {
-        public EmptySchemaException(string message)
+        public EmptySchemaException(string message, bool isSource = false)
             : base(message)
         {
+            IsSource = isSource;
         }
+
+        /// <summary>Whether the empty schema is the copied source (else the destination).</summary>
+        public bool IsSource { get; }
     }
 }

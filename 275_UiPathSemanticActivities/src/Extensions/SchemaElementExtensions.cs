@@ -182,6 +182,9 @@ namespace UiPath.Semantic.Activities.Extensions
         public static string GetIdentifier(this ISchemaElement element)
             => element is SchemaElementCell cell ? $"{cell.TableKey}:{cell.Key}" : element.Key;
 
+        /// <summary>The query (question) that an element found by a query answers: its key as it was asked.</summary>
+        public static string? GetQuery(this ISchemaElement? element) => element?.RawKey;
+
         public static string? GetDisplayName(this ISchemaElement? element)
             => element?.Key;
 

@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Services;
 using System.Drawing;
 using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Extensions;
@@ -273,6 +274,85 @@ namespace UiPath.Semantic.Activities.Extensions
         {
             // Bounds may be null. A null Tables collection gives an empty sequence.
             return schema.Tables?.Where(t => t.Bounds is not null && t.Bounds != Rectangle.Empty) ?? Enumerable.Empty<SchemaElementTable>();
+        }
+
+        #endregion
+
+        #region Elements of the mapper
+
+        /// <summary>
+        /// Every element of the schema, the plain ones and then every cell of every table row, that the predicate
+        /// keeps (all of them without one).
+        /// </summary>
+        public static IEnumerable<ISchemaElement> GetAll(this Schema schema, Func<ISchemaElement, bool>? predicate = null)
+        {
+            var elements = (schema.PlainElements ?? Array.Empty<SchemaElement>()).Cast<ISchemaElement>()
+                .Concat(schema.Tables?.SelectMany(t => t.GetRows().SelectMany(r => r)).Cast<ISchemaElement>() ?? Enumerable.Empty<ISchemaElement>());
+            return predicate == null ? elements : elements.Where(predicate);
+        }
+
+        public static bool EqualsByKeys(this Schema? schema, Schema? other) => SchemaEqualityComparerByKeys.Default.Equals(schema, other);
+
+        /// <summary>
+        /// The id that the telemetry events of one schema share: its indication's, which the schema's reloads and
+        /// clones keep (the schema's own id when it has no indication).
+        /// </summary>
+        public static string GetTelemetrySchemaIdentifier(this Schema schema) => schema.IndicateElementData?.Id ?? schema.Id;
+
+        /// <summary>Whether the schema holds page (DOM) elements whose analysis the data collection may send.</summary>
+        public static bool CanCollectMetadata(this Schema schema) => schema.RawElements?.OfType<DOMRawUiNodeElement>().Any() == true;
+
+        /// <summary>The message for a source schema that could not be loaded: none at all, or one without elements.</summary>
+        public static string GetUnableToLoadMessage(this Schema? schema) =>
+            schema is null ? "The copied data could not be loaded." : "The copied data holds no fields to paste.";
+
+        /// <summary>Whether the identifiers of the schema's document are still being looked up.</summary>
+        public static bool IsWaitingForDocumentIdentifiers(this Schema schema) =>
+            schema.IndicateElementData?.DocumentIdentifiersContext?.IsRunning == true;
+
+        /// <summary>
+        /// A copy of the schema without the element of the identifier: a plain element, or the column of a table
+        /// cell (table:column). The schema itself is not changed.
+        /// </summary>
+        public static Schema RemoveSchemaElement(this Schema schema, string identifier)
+        {
+            var tables = schema.Tables?.Select(table =>
+            {
+                var prefix = table.Key + ":";
+                if (identifier == null || !identifier.StartsWith(prefix, StringComparison.Ordinal))
+                {
+                    return table;
+                }
+
+                var copy = table.DeepCloneByRows(Enumerable.Range(0, table.GetRowCount()));
+                copy.RemoveColumn(identifier.Substring(prefix.Length));
+                return copy;
+            }).ToArray();
+            return schema.Clone(plainElements: schema.PlainElements?.Where(e => e.GetIdentifier() != identifier).ToArray(), tables: tables)!;
+        }
+
+        /// <summary>A copy of the schema without the plain elements that the query gave (matched without case).</summary>
+        public static Schema RemoveSchemaElements(this Schema schema, string query) =>
+            schema.Clone(plainElements: schema.PlainElements?.Where(e => !string.Equals(e.GetQuery(), query, StringComparison.OrdinalIgnoreCase)).ToArray())!;
+
+        /// <summary>A copy of the schema with the elements added after its plain elements.</summary>
+        public static Schema AddSchemaElements(this Schema schema, IEnumerable<ISchemaElement> elements) =>
+            schema.Clone(plainElements: (schema.PlainElements ?? Array.Empty<SchemaElement>()).Concat(elements.OfType<SchemaElement>()).ToArray())!;
+
+        /// <summary>
+        /// A table holding copies of the given rows only (rows the table does not have are skipped), in the order
+        /// given.
+        /// </summary>
+        public static SchemaElementTable DeepCloneByRows(this SchemaElementTable table, IEnumerable<int> rowIndexes)
+        {
+            var rows = table.GetRows().ToArray();
+            var copy = new SchemaElementTable(table.Key, table.RawElement) { Bounds = table.Bounds };
+            foreach (var index in rowIndexes.Where(i => i >= 0 && i < rows.Length))
+            {
+                copy.AddRow(new SchemaElementRow(rows[index].Select(cell => (SchemaElementCell)cell.Clone())));
+            }
+
+            return copy;
         }
 
         #endregion

@@ -67,6 +67,14 @@ namespace UiPath.Semantic.Activities.Models
         /// </summary>
         int ExecutionPriority { get; }
 
+        /// <summary>The element's position among the schema's elements, as the lists show them.</summary>
+        int Index { get; set; }
+
+        /// <summary>Why a query gave no element (the element then holds only the query); null otherwise.</summary>
+        string ErrorMessage { get; }
+
+        bool HasError { get; }
+
         /// <summary>
         /// A copy in which only the arguments actually given replace the original values; Optional
         /// tells an argument left out from one set to null.

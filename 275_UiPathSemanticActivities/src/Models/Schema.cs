@@ -50,6 +50,8 @@ internal class Schema : IDisposable
     {
     }
 
+    private SchemaElementTable[]? _tables;
+
     public DetectionTypeData DetectionTypeData { get; init; }
 
     public DetectionType Technology => this.DetectionTypeData.DetectionType;
@@ -57,7 +59,7 @@ internal class Schema : IDisposable
     [JsonProperty("Elements")]
     public SchemaElement[]? PlainElements { get; private set; }
 
-    public SchemaElementTable[]? Tables { get; init; }
+    public SchemaElementTable[]? Tables { get => _tables; init => _tables = value; }
 
     public IRawElement[]? RawElements { get; private set; }
 
@@ -124,7 +126,7 @@ internal class Schema : IDisposable
         return (int)this._keysHashCode;
     }
 
-    public Schema? Clone(Optional<IEnumerable<SchemaElement>?> plainElements = null, Optional<IEnumerable<IRawElement>?> rawElements = null)
+    public Schema? Clone(Optional<IEnumerable<SchemaElement>?> plainElements = null, Optional<IEnumerable<IRawElement>?> rawElements = null, Optional<IEnumerable<SchemaElementTable>?> tables = null)
     {
         Schema? schema = (Schema?)this.MemberwiseClone();
         if (schema != null)
@@ -134,6 +136,8 @@ internal class Schema : IDisposable
             schema.PlainElements = plainElements != null ? plainElements.Value.FormatElements()?.Cast<SchemaElement>().ToArray() ?? [] : PlainElements;
             // Raw elements always go into a new array; an Optional holding null clears them.
             schema.RawElements = rawElements != null ? rawElements.Value?.ToArray() : RawElements?.ToArray();
+            // Passed tables are formatted as the constructor's are; if nothing is passed, the array is shared.
+            schema._tables = tables != null ? tables.Value.FormatTables()?.ToArray() : Tables;
             schema._keysHashCode = default;
 
             return schema;

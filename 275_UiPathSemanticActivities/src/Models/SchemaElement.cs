@@ -62,6 +62,12 @@ internal class SchemaElement : ISchemaElement
 
     public int ExecutionPriority { get; init; }
 
+    public int Index { get; set; }
+
+    public string? ErrorMessage { get; init; }
+
+    public bool HasError => !string.IsNullOrEmpty(ErrorMessage);
+
     /// <summary>
     /// Set when the element has no text anchor.
     /// </summary>
@@ -103,6 +109,8 @@ internal class SchemaElement : ISchemaElement
             KeyBounds = this.KeyBounds,
             PageIndex = this.PageIndex,
             ExecutionPriority = this.ExecutionPriority,
+            Index = this.Index,
+            ErrorMessage = this.ErrorMessage,
             IsPlaceholder = this.IsPlaceholder,
             IsChecked = this.IsChecked,
         };

@@ -62,6 +62,7 @@ internal class SchemaElementCell : SchemaElement
             RawKey = RawKey,
             KeyBounds = KeyBounds,
             PageIndex = PageIndex,
+            Index = Index,
             Table = Table
         };
     }
