@@ -14,6 +14,7 @@ internal enum AppEvent
     AppStarted,
     Closed,
     OpenedFromTrayIcon,
-    HiddenToTrayIcon
+    HiddenToTrayIcon,
+    StartingInBackground
 }
 #pragma warning restore

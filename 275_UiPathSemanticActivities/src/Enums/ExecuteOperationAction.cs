@@ -19,6 +19,8 @@ internal enum ExecuteOperationAction
     BackgroundAlwaysCopy,
     SelectSubregion,
     DestinationDirectly,
-    DestinationWithMapper
+    DestinationWithMapper,
+    ExtractTable,
+    RegionSelection
 }
 #pragma warning restore

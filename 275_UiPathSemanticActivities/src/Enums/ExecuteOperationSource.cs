@@ -8,5 +8,7 @@ internal enum ExecuteOperationSource
     Toolbar,
     DynamicIsland,
     KeyboardShortcut,
-    SemaButtonMenu
+    SemaButtonMenu,
+    Shortcut = KeyboardShortcut,
+    Ui
 }

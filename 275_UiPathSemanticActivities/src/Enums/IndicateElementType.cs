@@ -7,5 +7,7 @@ internal enum IndicateElementType
 {
     Indicate,
     Clipboard,
-    GlobalShortcut
+    GlobalShortcut,
+    Source,
+    ActiveWindow
 }

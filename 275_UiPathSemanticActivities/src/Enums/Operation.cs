@@ -6,5 +6,9 @@ namespace UiPath.Semantic.Activities.Enums;
 internal enum Operation
 {
     Copy,
-    Paste
+    Paste,
+
+    // The same operations under the names of the side they indicate.
+    Source = Copy,
+    Destination = Paste
 }

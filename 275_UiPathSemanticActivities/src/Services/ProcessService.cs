@@ -9,4 +9,9 @@ internal class ProcessService : IProcessService
     {
         using var _ = Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
     }
+
+    public void LaunchProcess(string path, string arguments)
+    {
+        using var _ = Process.Start(new ProcessStartInfo(path, arguments ?? string.Empty) { UseShellExecute = true });
+    }
 }

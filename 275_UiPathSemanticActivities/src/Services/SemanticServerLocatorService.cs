@@ -20,7 +20,11 @@ namespace UiPath.Semantic.Activities.Services
         /// Any config service other than the shared activities instance counts as an explicit
         /// configuration and wins over the access provider.
         /// </summary>
-        public bool UsesConfigService => _configService != ActivitiesConfigService.Instance;
+        public bool UsesConfigService => !_isIntegratedMode && _configService != ActivitiesConfigService.Instance;
+
+        private bool _isIntegratedMode;
+
+        public void EnableIntegratedMode() => _isIntegratedMode = true;
 
         public async Task<string> GetServerURLAsync()
         {

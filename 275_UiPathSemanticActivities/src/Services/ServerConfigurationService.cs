@@ -37,6 +37,14 @@ namespace UiPath.Semantic.Activities.Services
         /// Failures are only reported to telemetry. The preloaded configuration then stays null and
         /// every key is fetched individually.
         /// </summary>
+        public void Initialize(bool isIntegratedMode)
+        {
+            if (_httpClient != null)
+            {
+                _httpClient.RequiresAuthentication = isIntegratedMode;
+            }
+        }
+
         public async Task LoadAsync()
         {
             try

@@ -27,6 +27,12 @@ namespace UiPath.Semantic.Activities.Services
             return _isFirstRun;
         }
 
+        public Task InitializeAsync()
+        {
+            GetId();
+            return Task.CompletedTask;
+        }
+
         private string EnsureUserId()
         {
             // Per Windows user because it lives under HKEY_CURRENT_USER; it survives across

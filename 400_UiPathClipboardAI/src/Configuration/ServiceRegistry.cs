@@ -85,6 +85,7 @@ internal static class ServiceRegistry
             r.Get<IUserIdService>(),
             r.Get<IHttpClientFactory>(),
             r.Get<IOperationContextService>()));
+        register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IHttpClientFactory>(r => new HttpClientFactory(
             r.Get<IUserIdentityProvider>(),
             r.Get<ISemanticServerLocatorService>()));

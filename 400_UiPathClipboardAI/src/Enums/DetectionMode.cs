@@ -6,4 +6,5 @@ internal enum DetectionMode
 {
     Foreground,
     Background,
+    Blocking
 }

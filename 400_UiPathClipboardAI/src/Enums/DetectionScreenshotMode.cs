@@ -6,4 +6,6 @@ internal enum DetectionScreenshotMode
 {
     None,
     Refresh,
+    FromScreenshot,
+    Keep
 }

@@ -59,5 +59,6 @@ internal enum WizardState
     /// Loading History Mapper time line.
     /// </summary>
     LoadingHistory,
-    Executed
+    Executed,
+    PasteFromHistory
 }

@@ -65,7 +65,7 @@ namespace UiPath.ClipboardAI.Services
         {
             // A saved choice may point at a custom model that was deleted since; the steps below
             // decide whether it can still be used.
-            var persistenceDetectionType = await _persistenceService.GetUserClassificationAsync(sourceSchema, targetSchema, token);
+            var persistenceDetectionType = await _persistenceService.GetUserClassification(sourceSchema, targetSchema);
 
             // Check if detection type exists at all
             if (string.IsNullOrEmpty(persistenceDetectionType?.CustomModelIdentifier))
@@ -87,7 +87,7 @@ namespace UiPath.ClipboardAI.Services
 
         public Task ClearUserDetectionTypeAsync(Schema sourceSchema, Schema targetSchema, CancellationToken token)
         {
-            return _persistenceService.ClearUserClassificationAsync(sourceSchema, targetSchema, token);
+            return _persistenceService.ClearUserClassification(sourceSchema, targetSchema);
         }
 
         public Task SaveUserDetectionTypeAsync(DetectionTypeData detectionType, Schema sourceSchema, Schema targetSchema, CancellationToken token)
@@ -100,7 +100,7 @@ namespace UiPath.ClipboardAI.Services
                 return Task.CompletedTask;
             }
 
-            return _persistenceService.SaveUserClassificationAsync(sourceSchema, targetSchema, detectionType, token);
+            return _persistenceService.SaveUserClassification(sourceSchema, targetSchema, detectionType);
         }
 
         public async Task<DetectionTypeData> GetCvBasedDetectionTypeAsync(IndicateElementData data, CancellationToken token)

@@ -1778,7 +1778,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         
         if (SchemaMatching.SourceSchema.Technology.RequiresSchemaMatchingPrediction())
         {
-            await _schemaMatchingService.SaveUserSchemaMatchingAsync(_predictedSchemaMatching, SchemaMatching, CancellationToken.None);
+            await _schemaMatchingService.SaveUserSchemaMatching(_predictedSchemaMatching, SchemaMatching);
         }
         else
         {

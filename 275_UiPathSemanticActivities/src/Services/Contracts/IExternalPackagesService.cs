@@ -11,4 +11,15 @@ internal interface IExternalPackagesService
     bool IsWordAvailable { get; }
 
     bool IsPowerPointAvailable { get; }
+
+    /// <summary>The robot's client and the OIDC sign-in client, which a standalone host signs in through.</summary>
+    bool IsRobotClientAvailable { get; }
+
+    bool IsOidcClientAvailable { get; }
+
+    /// <summary>Enables only the packages whose assemblies the host was handed (their paths).</summary>
+    void Initialize(string[] assemblyPaths);
+
+    /// <summary>Enables every package.</summary>
+    void EnableAll();
 }

@@ -6,5 +6,8 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     internal interface IProcessService
     {
         void OpenFile(string filePath);
+
+        /// <summary>Starts a program, a document or a link (through the shell) with the arguments (none when null).</summary>
+        void LaunchProcess(string path, string arguments);
     }
 }

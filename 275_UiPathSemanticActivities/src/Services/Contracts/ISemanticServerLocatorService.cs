@@ -12,5 +12,8 @@ namespace UiPath.Semantic.Activities.Services.Contracts
         bool UsesConfigService { get; }
 
         Task<string> GetServerURLAsync();
+
+        /// <summary>From now on the server is the one that the integration's access provider names.</summary>
+        void EnableIntegratedMode();
     }
 }

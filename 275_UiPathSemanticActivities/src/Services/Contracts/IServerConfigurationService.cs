@@ -19,6 +19,9 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     {
         Task LoadAsync();
 
+        /// <summary>In integrated mode the configuration is asked for with the integration's token.</summary>
+        void Initialize(bool isIntegratedMode);
+
         Task<T> GetAsync<T>(ServerConfigurationKey key, CancellationToken token = default) where T : class;
     }
 }

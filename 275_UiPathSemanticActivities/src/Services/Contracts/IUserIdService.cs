@@ -10,5 +10,8 @@ namespace UiPath.Semantic.Activities.Services.Contracts
         string GetId();
 
         bool IsFirstRun();
+
+        /// <summary>Reads (or first makes) the id before it is asked for.</summary>
+        Task InitializeAsync();
     }
 }

@@ -9,5 +9,11 @@ namespace UiPath.Semantic.Activities.Services.Contracts
         /// The user's settings, or null when none are stored.
         /// </summary>
         Models.UserSettings UserSettings { get; }
+
+        /// <summary>Stores the settings as they are now.</summary>
+        Task SaveAsync();
+
+        /// <summary>Changes the settings and stores them.</summary>
+        Task UpdateAsync(Action<Models.UserSettings> updateAction);
     }
 }
