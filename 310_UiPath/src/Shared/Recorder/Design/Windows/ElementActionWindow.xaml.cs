@@ -44,7 +44,7 @@ namespace UiPath.Shared.Recorder.Design.Windows
         /// So we call that before obtaining the handle. (which is done through an extension method that obtains
         /// the handle by instantiating a WindowInteropHelper for the current window)
         /// </summary>
-        public void EnsureHandle() => new WindowInteropHelper(this).EnsureHandle();
+        public IntPtr EnsureHandle() => new WindowInteropHelper(this).EnsureHandle();
 
         /// <summary>
         /// These explicit members map the interface onto the window so callers only see IWindow

@@ -30,9 +30,9 @@ namespace UiPath.Shared.Recorder.Design.Windows
         }
 
         /// <inheritdoc />
-        public void EnsureHandle()
+        public IntPtr EnsureHandle()
         {
-            new WindowInteropHelper(this).EnsureHandle();
+            return new WindowInteropHelper(this).EnsureHandle();
         }
 
         /// <inheritdoc />

@@ -47,9 +47,9 @@ namespace UiPath.Shared.Recorder.Design.Windows
         /// So we call that before obtaining the handle. (which is done through an extension method that obtains
         /// the handle by instantiating a WindowInteropHelper for the current window)
         /// </summary>
-        public void EnsureHandle()
+        public IntPtr EnsureHandle()
         {
-            new WindowInteropHelper(this).EnsureHandle();
+            return new WindowInteropHelper(this).EnsureHandle();
         }
 
         /// <inheritdoc />

@@ -14,11 +14,13 @@ namespace UiPath.Shared.Recorder.Design.Windows.Contracts
         bool Topmost { get; set; }
         double Left { get; set; }
         double Top { get; set; }
+        double Width { get; set; }
+        double Height { get; set; }
         double ActualWidth { get; }
         double ActualHeight { get; }
         bool IsVisible { get; }
 
-        void EnsureHandle();
+        IntPtr EnsureHandle();
         void Show();
         void Hide();
         bool Activate();
