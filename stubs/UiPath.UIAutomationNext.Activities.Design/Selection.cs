@@ -412,20 +412,6 @@ namespace UiPath.UIAutomationNext.Recorder.Contracts
     {
         IReadOnlyList<IElementInfo> Elements { get; }
     }
-
-    /// <summary>A selection made by a builder; windows registered with it stay usable while it runs.</summary>
-    public interface ISelection
-    {
-        event EventHandler Started;
-
-        void RegisterWindow(object window, UiPath.Shared.Recorder.Main.WindowBehaviours behaviours = UiPath.Shared.Recorder.Main.WindowBehaviours.None);
-
-        ISelectionInteraction GetSelectionInteraction();
-
-        ISelectionActions GetSelectionActions();
-
-        Task<ISelectionData> SelectAsync(UiPath.Shared.Recorder.Main.SelectionOptions options);
-    }
 }
 
 namespace UiPath.UIAutomationNext.Recorder.Models
@@ -470,6 +456,23 @@ namespace UiPath.UIAutomationNext.Recorder.Models
         public CombinedArea CombinedArea { get; set; }
 
         public RectangleF Region => CombinedArea?.Area ?? RectangleF.Empty;
+    }
+}
+
+namespace UiPath.UIAutomationNext.Activities.Design.Services.Contracts
+{
+    /// <summary>A selection made by a builder; windows registered with it stay usable while it runs.</summary>
+    public interface ISelection
+    {
+        event EventHandler Started;
+
+        void RegisterWindow(object window, UiPath.Shared.Recorder.Main.WindowBehaviours behaviours = UiPath.Shared.Recorder.Main.WindowBehaviours.None);
+
+        UiPath.UIAutomationNext.Recorder.Contracts.ISelectionInteraction GetSelectionInteraction();
+
+        UiPath.UIAutomationNext.Recorder.Contracts.ISelectionActions GetSelectionActions();
+
+        Task<UiPath.UIAutomationNext.Recorder.Contracts.ISelectionData> SelectAsync(UiPath.Shared.Recorder.Main.SelectionOptions options);
     }
 }
 

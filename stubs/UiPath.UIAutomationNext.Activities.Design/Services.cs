@@ -1,5 +1,5 @@
 // Stand-in for the UI-automation designer library's design-time services (see the csproj): the contracts of the
-// message windows, the selection service and builder, the registry, the file dialogs and the driver extension
+// message windows, the selection service and builder, the file dialogs and the driver extension
 // installer that part 400 is handed. No window or registry is reached here: the host program hands in the
 // implementations.
 using System;
@@ -51,18 +51,6 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services.Contracts
     public interface IDriverExtensionInstallerService
     {
         Task UpdateExtensionIfRequiredAsync(ExtensionType extensionType);
-    }
-
-    /// <summary>The program's entries in the Windows registry.</summary>
-    public interface IWindowsRegistryService
-    {
-        void RegisterApplicationForWindowsStartup(string applicationName, string path);
-
-        void UnregisterApplicationFromWindowsStartup(string applicationName);
-
-        bool RegisterProtocolHandler(string applicationName, string path, string protocol);
-
-        (string Organization, string Tenant) GetClipboardAIOrgTenant();
     }
 
     /// <summary>A file dialog's options.</summary>

@@ -132,6 +132,12 @@ namespace UiPath.UIAutomationNext.Logger
             _level = level;
         }
 
+        /// <summary>A factory at the level that the environment's UIPATH_LOG_LEVEL names (Info where it names none).</summary>
+        public TaggedLoggerFactory(UiPath.UIAutomationNext.Contracts.IEnvironmentService environmentService)
+            : this(Enum.TryParse(environmentService?.GetEnvironmentVariable("UIPATH_LOG_LEVEL"), true, out TraceLevel level) ? level : TraceLevel.Info)
+        {
+        }
+
         public ITaggedLogger Create<T>() => Create(typeof(T).Name);
 
         public ITaggedLogger Create(string tag) => new TaggedLogger(tag, _level);

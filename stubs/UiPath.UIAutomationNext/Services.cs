@@ -88,13 +88,16 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>Watches the events of a node until it is disposed.</summary>
     public interface IEventMonitor : IDisposable
     {
-        event EventHandler<NativeEventArgs> OnNativeEvent;
+        event EventHandler<UiPath.UIAutomationNext.Triggers.MonitorNativeEventArgs> OnNativeEvent;
     }
 
     /// <summary>Makes event monitors.</summary>
     public interface IEventMonitorFactory
     {
         IEventMonitor Create(UiPath.UIAutomationNext.Triggers.ElementTriggerNativeEventData data);
+
+        /// <summary>One monitor for the events of all the given selectors.</summary>
+        IEventMonitor Create(IEnumerable<UiPath.UIAutomationNext.Triggers.SelectorTriggerNativeEventData> data);
     }
 
     /// <summary>The file system.</summary>
@@ -109,6 +112,36 @@ namespace UiPath.UIAutomationNext.Contracts
         /// deleteExisting, a file already there is deleted first.
         /// </summary>
         string GetTempFileName(string fileNameFormat, bool deleteExisting);
+
+        bool FileExists(string path);
+
+        bool DirectoryExists(string path);
+
+        void CreateDirectory(string path);
+
+        bool TryWriteAllText(string path, string text);
+
+        bool TryWriteStream(string path, Stream stream);
+
+        bool TryCopyFile(string sourcePath, string destinationPath);
+
+        bool TryMoveFile(string sourcePath, string destinationPath);
+
+        bool TryDeleteFile(string path);
+
+        bool TryDeleteDirectory(string path, bool recursive);
+
+        bool TryGetFiles(string path, string searchPattern, out string[] files);
+
+        bool TryGetDirectories(string path, string searchPattern, out string[] directories);
+
+        bool TryGetFileNameWithoutExtension(string path, out string fileName);
+
+        /// <summary>Copies the files and folders under the source into the destination, overwriting files there.</summary>
+        bool TryCopyAllFiles(string sourcePath, string destinationPath);
+
+        /// <summary>Whether both folders hold the same files (by relative path and content).</summary>
+        bool DirectoryEqualsByFiles(string firstPath, string secondPath);
     }
 
     /// <summary>Images: loading, cropping, encoding.</summary>
@@ -159,6 +192,26 @@ namespace UiPath.UIAutomationNext.Triggers
         public IUiNodeX Node { get; set; }
 
         public NNativeEventType EventType { get; set; }
+    }
+
+    /// <summary>The native event of the elements that a selector finds.</summary>
+    public class SelectorTriggerNativeEventData
+    {
+        public string Selector { get; set; }
+
+        public NNativeEventType EventType { get; set; }
+    }
+
+    /// <summary>A native event that a monitor raised, with its arguments of the event's kind.</summary>
+    public class MonitorNativeEventArgs : NativeEventArgs
+    {
+        public MonitorNativeEventArgs(NNativeEventType eventType, object arguments)
+            : base(eventType, arguments)
+        {
+        }
+
+        /// <summary>The arguments as the given kind, or null where they are of another kind.</summary>
+        public T GetTriggerArguments<T>() where T : class => Arguments as T;
     }
 
     /// <summary>The arguments of a tab dialog that opens.</summary>
