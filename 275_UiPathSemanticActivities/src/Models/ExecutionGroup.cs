@@ -40,12 +40,31 @@ internal class ExecutionGroup : IEquatable<ExecutionGroup>
 /// </summary>
 internal class ExecutionGroups : IEquatable<ExecutionGroups>
 {
+    private readonly List<ExecutionGroup> _groups;
+
     public ExecutionGroups(ExecutionGroup[] groups)
     {
-        Groups = groups;
+        _groups = groups.ToList();
     }
 
-    public IReadOnlyList<ExecutionGroup> Groups { get; }
+    public IReadOnlyList<ExecutionGroup> Groups => _groups;
+
+    /// <summary>
+    /// Takes the rows out of every group; a group left without rows goes, and the groups that stay are numbered
+    /// again by their position.
+    /// </summary>
+    public void RemoveRows(IEnumerable<int> rows)
+    {
+        var removed = new HashSet<int>(rows ?? Enumerable.Empty<int>());
+        var kept = _groups.Select(g => g.Rows.Where(r => !removed.Contains(r)).ToList()).Where(r => r.Count > 0).ToList();
+        _groups.Clear();
+        foreach (var groupRows in kept)
+        {
+            var group = ExecutionGroup.FromRow(_groups.Count, groupRows[0]);
+            groupRows.Skip(1).ToList().ForEach(group.AddRow);
+            _groups.Add(group);
+        }
+    }
 
     public int Count => Groups.Count;
 

@@ -13,5 +13,11 @@ namespace UiPath.Semantic.Activities.Models
         IndicateElementData IndicateData { get; }
 
         Exception Exception { get; }
+
+        /// <summary>The kind of detection of the schema (the requested one while it is still detected).</summary>
+        DetectionTypeData DetectionTypeData { get; }
+
+        /// <summary>Whether the user confirmed the schema (its detection type) for the copy.</summary>
+        bool IsConfirmed { get; }
     }
 }

@@ -9,5 +9,8 @@ namespace UiPath.Semantic.Activities.Models
         /// </summary>
         public string Base64 { get; init; }
         public Size Size { get; init; }
+
+        /// <summary>How much the image was scaled from its file's page (1: not scaled).</summary>
+        public double ScaleFactor { get; init; } = 1;
     }
 }

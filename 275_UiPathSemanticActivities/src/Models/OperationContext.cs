@@ -12,6 +12,13 @@ internal class OperationContextParameters
     public string ProcessName { get; init; } = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
 
     public string TargetFramework { get; init; } = Environment.Version.ToString();
+
+    /// <summary>The robot job, its folder and who started it, when a job runs the program.</summary>
+    public string JobId { get; init; }
+
+    public string FolderId { get; init; }
+
+    public string InitiatedBy { get; init; }
 }
 
 /// <summary>

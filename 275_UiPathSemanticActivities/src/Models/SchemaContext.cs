@@ -10,12 +10,15 @@ internal class SchemaContext : ISchemaContext
     public IndicateElementData IndicateData { get; }
     public Schema? Schema { get; }
     public Exception? Exception { get; private set; }
+    public DetectionTypeData DetectionTypeData => Schema?.DetectionTypeData ?? DetectionTypeData.None;
+    public bool IsConfirmed { get; }
 
-    private SchemaContext(IndicateElementData indicateData, Schema? schema, Exception? exception = null)
+    private SchemaContext(IndicateElementData indicateData, Schema? schema, Exception? exception = null, bool isConfirmed = false)
     {
         this.IndicateData = indicateData;
         this.Schema = schema;
         this.Exception = exception;
+        this.IsConfirmed = isConfirmed;
     }
 
     #region IDisposable
@@ -33,6 +36,11 @@ internal class SchemaContext : ISchemaContext
     public static ISchemaContext From(IndicateElementData indicateData, Schema? schema, Exception? exception = null)
     {
         return new SchemaContext(indicateData, schema, exception);
+    }
+
+    public static ISchemaContext From(IndicateElementData indicateData, Schema? schema, bool isConfirmed, Exception? exception = null)
+    {
+        return new SchemaContext(indicateData, schema, exception, isConfirmed);
     }
 
     #endregion

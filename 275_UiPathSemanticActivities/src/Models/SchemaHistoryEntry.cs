@@ -18,12 +18,16 @@ internal class SchemaHistoryEntry
 
 internal class SchemaHistoryEntryAddedEventArgs : EventArgs
 {
-    public SchemaHistoryEntryAddedEventArgs(SchemaHistoryEntry entry)
+    public SchemaHistoryEntryAddedEventArgs(SchemaHistoryEntry entry, int index = 0)
     {
         Entry = entry;
+        Index = index;
     }
 
     public SchemaHistoryEntry Entry { get; }
+
+    /// <summary>The entry's position in the history (0: the newest).</summary>
+    public int Index { get; }
 }
 
 internal class SchemaHistoryEntryRemovedEventArgs : EventArgs

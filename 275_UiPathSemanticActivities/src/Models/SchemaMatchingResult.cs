@@ -11,4 +11,7 @@ internal class SchemaMatchingResult
 
     public SchemaMatching Predicted { get; }
     public SchemaMatching UserDefined { get; }
+
+    /// <summary>Whether the user is to confirm the matching (in the mapper) before it is used.</summary>
+    public bool IsUserConfirmationRequested { get; init; }
 }
