@@ -30,8 +30,11 @@ internal abstract class SemanticTelemetryServiceBase
     /// <summary>Whether events may hold what can identify the user's content (page titles and the like).</summary>
     protected virtual bool CanCollectPII() => false;
 
-    /// <summary>Posts the data as JSON to the endpoint (a path on the semantic server).</summary>
-    protected async Task SendAsync<T>(T data, string endpoint)
+    /// <summary>
+    /// Posts the data as JSON to the endpoint (a path on the semantic server); a failure is logged, or thrown to the
+    /// caller that asks for it.
+    /// </summary>
+    protected async Task SendAsync<T>(T data, string endpoint, bool throwException = false)
     {
         if (!CanSendTelemetry())
         {
@@ -45,6 +48,10 @@ internal abstract class SemanticTelemetryServiceBase
         catch (Exception e)
         {
             Logger.Warning?.Write($"Telemetry not sent to {endpoint}: {e.Message}");
+            if (throwException)
+            {
+                throw;
+            }
         }
     }
 
@@ -167,7 +174,10 @@ internal abstract class SemanticTelemetryServiceBase
     }
 
     /// <summary>An event named by the caller (else by the data's type) whose data goes as JSON.</summary>
-    public Task SendTelemetryAsync<T>(T data, string eventName = null)
+    public Task SendTelemetryAsync<T>(T data, string eventName = null) => SendTelemetryAsync(data, eventName, false);
+
+    /// <summary>As above; with throwException a failed send reaches the caller.</summary>
+    public Task SendTelemetryAsync<T>(T data, string eventName, bool throwException)
     {
         var telemetryEvent = TelemetryEvent.CreateCAIEvent(eventName ?? typeof(T).Name);
         if (data != null)
@@ -175,7 +185,7 @@ internal abstract class SemanticTelemetryServiceBase
             telemetryEvent.Add("Data", data.ToJson());
         }
 
-        return SendAsync(telemetryEvent, "telemetry");
+        return SendAsync(telemetryEvent, "telemetry", throwException);
     }
 
     public Task SendSourceAnalyzedEventAsync(SourceAnalysisTelemetryRequest request) =>

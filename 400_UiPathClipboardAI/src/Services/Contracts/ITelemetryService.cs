@@ -28,6 +28,8 @@ namespace UiPath.ClipboardAI.Services.Contracts
 
         Task SendInstallAsync(bool isFirstInstall);
 
+        Task SendTelemetryAsync<T>(T data, string eventName, bool throwException);
+
         Task SendInstallExtensionAsync(string name, bool success, bool isUpgrade);
         Task SendAppEventAsync(AppEvent appEvent);
 
