@@ -22,29 +22,30 @@ internal class OperationContextParameters
 }
 
 /// <summary>
-/// The context of one operation, sent with the server requests it makes.
+/// The context of one operation, sent with the server requests it makes; the HTTP client builder keeps it up to
+/// date as the operation's ids change.
 /// </summary>
 internal class OperationContext
 {
-    public string OperationId { get; init; }
+    public string OperationId { get; set; }
 
-    public string Consumer { get; init; }
+    public string Consumer { get; set; }
 
-    public string SessionId { get; init; }
+    public string SessionId { get; set; }
 
-    public string ProcessName { get; init; }
+    public string ProcessName { get; set; }
 
-    public string TargetFramework { get; init; }
+    public string TargetFramework { get; set; }
 
-    public string BuildVersion { get; init; }
+    public string BuildVersion { get; set; }
 
-    public string DestinationId { get; init; }
+    public string DestinationId { get; set; }
 
-    public string FolderId { get; init; }
+    public string FolderId { get; set; }
 
-    public string JobId { get; init; }
+    public string JobId { get; set; }
 
-    public string InitiatedBy { get; init; }
+    public string InitiatedBy { get; set; }
 
-    public string UserName { get; init; }
+    public string UserName { get; set; }
 }

@@ -86,6 +86,9 @@ internal static class ServiceRegistry
             r.Get<IHttpClientFactory>(),
             r.Get<IOperationContextService>()));
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
+        register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
+        register.RegisterSingleton<IOperationContextService>(_ => new OperationContextService());
+        register.RegisterSingleton<IOperationContextStrategyFactory>(_ => new OperationContextStrategyFactory());
         register.RegisterSingleton<IHttpClientFactory>(r => new HttpClientFactory(
             r.Get<IUserIdentityProvider>(),
             r.Get<ISemanticServerLocatorService>()));

@@ -19,3 +19,12 @@ internal interface IOperationContextStrategy
 {
     OperationContext GetCurrentContext();
 }
+
+/// <summary>
+/// Makes the strategies that give the operation context.
+/// </summary>
+internal interface IOperationContextStrategyFactory
+{
+    /// <summary>One context for the whole program, begun from the parameters and changed in place as operations go on.</summary>
+    IOperationContextStrategy CreateSyncStrategy(OperationContextParameters parameters);
+}
