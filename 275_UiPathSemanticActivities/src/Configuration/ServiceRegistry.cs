@@ -237,7 +237,8 @@ namespace UiPath.Semantic.Activities.Configuration
             register.RegisterSingleton<ISchemaMatchingService>(r => new SchemaMatchingService(
                 r.Get<IHttpClientBuilder>(),
                 r.Get<IPersistenceService>(),
-                r.Get<ITaggedLoggerFactory>()
+                r.Get<ITaggedLoggerFactory>(),
+                r.Get<IValueTransformationService>()
             ));
 
             register.RegisterSingleton<IValueMatchingService>(r => new ValueMatchingService(
@@ -256,6 +257,12 @@ namespace UiPath.Semantic.Activities.Configuration
             // The resolver itself is passed in as the first argument so the service can look up
             // further services at run time, for example strategy singletons registered by type in
             // RegisterExecutionStrategies.
+            // A host's paste runs through these: the rows of a matching, and the driver's execution of it.
+            register.RegisterSingleton<ISchemaMatchingRowsService>(_ => new SchemaMatchingRowsService());
+            register.RegisterSingleton<IExecuteSchemaService>(r => new ExecuteSchemaService(
+                r.Get<IExecuteSchemaWithDriverService>()
+            ));
+
             register.RegisterSingleton<IExecuteSchemaWithDriverService>(r => new ExecuteSchemaWithDriverService(
                 r,
                 r.Get<IFormFieldExecutor>(),

@@ -20,12 +20,15 @@ namespace UiPath.Semantic.Activities.Services
         private readonly IPersistenceService _persistenceService;
         private readonly IHttpClient _httpClient;
         private readonly ITaggedLogger _logger;
+        private readonly ISchemaElementValueTransformer _valueTransformer;
 
         public SchemaMatchingService(
             IHttpClientBuilder clientBuilder,
             IPersistenceService persistenceService,
-            ITaggedLoggerFactory loggerFactory)
+            ITaggedLoggerFactory loggerFactory,
+            ISchemaElementValueTransformer valueTransformer = null)
         {
+            _valueTransformer = valueTransformer;
             // The client is created under the name "SchemaMatching"; requests below post to its
             // "schemaMatching" endpoint.
             _httpClient = clientBuilder.Create("SchemaMatching");
@@ -34,6 +37,10 @@ namespace UiPath.Semantic.Activities.Services
             // relies on the factory always providing one.
             loggerFactory.TryCreate(nameof(SchemaMatchingService), out _logger);
         }
+
+        /// <summary>Runs the transformations of the matching's source elements through the value transformation service.</summary>
+        public Task ApplyTransformationsAsync(SchemaMatching schemaMatching, CancellationToken token) =>
+            ApplyTransformations(_valueTransformer, schemaMatching, token);
 
         public Task SaveUserQueryMatchingAsync(
             SchemaMatching userMatching)

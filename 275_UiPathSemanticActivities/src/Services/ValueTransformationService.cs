@@ -151,6 +151,26 @@ namespace UiPath.Semantic.Activities.Services
             return response;
         }
 
+        /// <summary>
+        /// Each element with its value transformed by its command (kept as the element's transformation); an element
+        /// whose transformation failed or got no answer is left out, so it keeps its value.
+        /// </summary>
+        public async Task<Dictionary<ISchemaElement, ISchemaElement>> TransformElementsAsync(SchemaElementTransformation[] elementsTransformations, CancellationToken token)
+        {
+            var responses = await GetTransformationsAsync(elementsTransformations.Select(t => t.Transformation).ToArray(), token);
+            var result = new Dictionary<ISchemaElement, ISchemaElement>();
+            foreach (var elementTransformation in elementsTransformations)
+            {
+                if (responses.TryGetValue(elementTransformation.Transformation, out var response) && string.IsNullOrEmpty(response.Error))
+                {
+                    result[elementTransformation.Element] = elementTransformation.Element.Clone(
+                        value: response.Result, transformation: elementTransformation.Transformation.Command);
+                }
+            }
+
+            return result;
+        }
+
         private async Task<IReadOnlyDictionary<TransformationKey, ValueTransformationResponse>> GetTransformationsInternalAsync(IReadOnlyCollection<TransformationKey> transformations, CancellationToken token)
         {
             // Matching relies on response order following the set's enumeration order; if the

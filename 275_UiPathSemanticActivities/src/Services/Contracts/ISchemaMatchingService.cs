@@ -27,6 +27,9 @@ namespace UiPath.Semantic.Activities.Services.Contracts
 
         Task SaveUserSchemaMatching(SchemaMatching predictedMatching, SchemaMatching userMatching);
 
+        /// <summary>Replaces the source elements that have a transformation with their transformed copies.</summary>
+        Task ApplyTransformationsAsync(SchemaMatching schemaMatching, CancellationToken token);
+
         bool TryInferSchemaMatching(Schema sourceSchema, Schema destinationSchema, out SchemaMatching matching);
     }
 }

@@ -10,7 +10,7 @@ namespace UiPath.Semantic.Activities.Services.Contracts
     /// <summary>
     /// Asks the semantic server to transform values by their commands.
     /// </summary>
-    internal interface IValueTransformationService
+    internal interface IValueTransformationService : ISchemaElementValueTransformer
     {
         Task<IReadOnlyDictionary<ValueTransformation, ValueTransformationResponse>> GetTransformationsAsync(ValueTransformation[] transformations, CancellationToken token);
     }
