@@ -241,6 +241,11 @@ namespace UiPath.Semantic.Activities.Configuration
                 r.Get<IValueTransformationService>()
             ));
 
+            register.RegisterSingleton<IMatchingService>(r => new MatchingService(
+                r.Get<ISchemaMatchingService>(),
+                r.Get<IValueTransformationService>()
+            ));
+
             register.RegisterSingleton<IValueMatchingService>(r => new ValueMatchingService(
                 r.Get<IHttpClientBuilder>(),
                 r.Get<IPersistenceService>(),
