@@ -87,6 +87,7 @@ internal static class ServiceRegistry
             r.Get<IOperationContextService>()));
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
+        register.RegisterSingleton<IWindowAttachService>(r => new WindowAttachService(r.Get<IDriverService>()));
         register.RegisterSingleton<IOperationContextService>(_ => new OperationContextService());
         register.RegisterSingleton<IOperationContextStrategyFactory>(_ => new OperationContextStrategyFactory());
         register.RegisterSingleton<IHttpClientFactory>(r => new HttpClientFactory(
