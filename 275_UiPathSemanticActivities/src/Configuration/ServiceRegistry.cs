@@ -241,6 +241,16 @@ namespace UiPath.Semantic.Activities.Configuration
                 r.Get<IValueTransformationService>()
             ));
 
+            register.RegisterSingleton<ISchemaDetectionService>(r => new SchemaDetectionService(
+                r.Get<IDOMExtractorService>(),
+                r.Get<ICVExtractorService>(),
+                r.Get<IPdfService>(),
+                r.Get<IDocumentUnderstandingService>(),
+                r.Get<IQuestionAnswerService>(),
+                r.Get<IGPTService>(),
+                r.Get<IAmazonTextractService>()
+            ));
+
             register.RegisterSingleton<IMatchingService>(r => new MatchingService(
                 r.Get<ISchemaMatchingService>(),
                 r.Get<IValueTransformationService>()

@@ -105,7 +105,7 @@ namespace UiPath.ClipboardAI.Services
 
         public async Task<DetectionTypeData> GetCvBasedDetectionTypeAsync(IndicateElementData data, CancellationToken token)
         {
-            var sourceType = await _classifierService.GetCvBasedSourceTypeAsync(data, token);
+            var sourceType = await _classifierService.GetSourceType(data, token);
 
             // Cancellation is checked after the await as well, since the classifier may finish
             // after the token fired.

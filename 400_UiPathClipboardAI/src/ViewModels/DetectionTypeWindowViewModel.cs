@@ -461,7 +461,7 @@ namespace UiPath.ClipboardAI.ViewModels
             // it null so the next call retries.
             if (_universalExtractorType == null)
             {
-                var sourceType = await _classifierService.GetCvBasedSourceTypeAsync(data, token);
+                var sourceType = await _classifierService.GetSourceType(data, token);
                 _universalExtractorType = sourceType.UniversalExtractorType;
             }
 
