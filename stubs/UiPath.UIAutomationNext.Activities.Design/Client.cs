@@ -307,6 +307,29 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services
 {
     using UiPath.UIAutomationNext.Activities.Design.Services.Contracts;
 
+    /// <summary>Lets a window be dragged by a press of the left button anywhere on it.</summary>
+    public sealed class DragWindowFromAnywhereBehavior : IDisposable
+    {
+        private readonly Window _window;
+
+        public DragWindowFromAnywhereBehavior(Window window)
+        {
+            _window = window ?? throw new ArgumentNullException(nameof(window));
+            _window.MouseLeftButtonDown += OnMouseLeftButtonDown;
+        }
+
+        public void Dispose() => _window.MouseLeftButtonDown -= OnMouseLeftButtonDown;
+
+        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ButtonState == MouseButtonState.Pressed)
+            {
+                _window.DragMove();
+            }
+        }
+    }
+
+
     /// <summary>Moves a window's area the least distance that puts it inside the bounds (its top left first).</summary>
     public class WindowPositionService : IWindowPositionService
     {
@@ -380,28 +403,6 @@ namespace UiPath.UIAutomationNext.Activities.Design.Behaviors
             if (!double.IsNaN(_window.Left) && !double.IsNaN(_window.Top))
             {
                 _positionHandler?.SaveLastWindowPosition(WindowType, new Point((int)_window.Left, (int)_window.Top));
-            }
-        }
-    }
-
-    /// <summary>Lets a window be dragged by a press of the left button anywhere on it.</summary>
-    public sealed class DragWindowFromAnywhereBehavior : IDisposable
-    {
-        private readonly Window _window;
-
-        public DragWindowFromAnywhereBehavior(Window window)
-        {
-            _window = window ?? throw new ArgumentNullException(nameof(window));
-            _window.MouseLeftButtonDown += OnMouseLeftButtonDown;
-        }
-
-        public void Dispose() => _window.MouseLeftButtonDown -= OnMouseLeftButtonDown;
-
-        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            if (e.ButtonState == MouseButtonState.Pressed)
-            {
-                _window.DragMove();
             }
         }
     }

@@ -50,7 +50,16 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services.Contracts
     /// <summary>Checks and updates the driver extension of a browser or remote client.</summary>
     public interface IDriverExtensionInstallerService
     {
-        Task UpdateExtensionIfRequiredAsync(ExtensionType extensionType);
+        /// <summary>Whether the extension is up to date afterwards.</summary>
+        Task<bool> UpdateExtensionIfRequiredAsync(ExtensionType extensionType);
+    }
+
+    /// <summary>Shows the designer's message boxes.</summary>
+    internal interface IMessageBoxService
+    {
+        MessageBoxResult Show(Window owner, string message, string caption, MessageBoxButton button = MessageBoxButton.OK, MessageBoxImage icon = MessageBoxImage.None, string[] buttonLabels = null);
+
+        MessageBoxResult Show(IMessageSettings settings);
     }
 
     /// <summary>A file dialog's options.</summary>

@@ -24,12 +24,6 @@ namespace UiPath.UIAutomationNext.Contracts
         (string Organization, string Tenant) GetClipboardAIOrgTenant();
     }
 
-    /// <summary>Hands out access tokens for a scope.</summary>
-    public interface IAccessProvider
-    {
-        Task<string> GetAccessTokenAsync(string scope = "Orchestrator", bool requestRefreshToken = false, CancellationToken token = default);
-    }
-
     /// <summary>Which applications a selection leaves out.</summary>
     public interface IApplicationFilterService
     {
@@ -296,6 +290,12 @@ namespace UiPath.UIAutomationNext.Features
 
 namespace UiPath.UIAutomationNext.Orchestrator
 {
+    /// <summary>Hands out access tokens for a scope.</summary>
+    public interface IAccessProvider
+    {
+        Task<string> GetAccessTokenAsync(string scope = "Orchestrator", bool requestRefreshToken = false, CancellationToken token = default);
+    }
+
     /// <summary>Where the automation server is, and who hands out its tokens.</summary>
     public class OrchestratorContext
     {
