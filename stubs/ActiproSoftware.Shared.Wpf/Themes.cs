@@ -13,6 +13,20 @@ namespace ActiproSoftware.Windows.Themes
     {
         /// <summary>The catalogs whose themes can be applied, in the order they were added.</summary>
         public static IList<ThemeCatalogBase> RegisteredCatalogs { get; } = new List<ThemeCatalogBase>();
+
+        /// <summary>Whether the native WPF controls take the current theme too.</summary>
+        public static bool AreNativeThemesEnabled { get; set; }
+
+        /// <summary>The name of the theme that the controls show (one of ThemeNames).</summary>
+        public static string CurrentTheme { get; set; } = ThemeNames.Office2010Blue;
+    }
+
+    /// <summary>The names of the themes that come with the controls.</summary>
+    public static class ThemeNames
+    {
+        public const string MetroDark = "MetroDark";
+        public const string MetroLight = "MetroLight";
+        public const string Office2010Blue = "Office2010Blue";
     }
 
     public abstract class ThemeCatalogBase
@@ -116,6 +130,8 @@ namespace ActiproSoftware.Windows.Themes
     /// <summary>The keys of the controls' brushes.</summary>
     public static class AssetResourceKeys
     {
+        public static ComponentResourceKey WindowBackgroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(WindowBackgroundNormalBrushKey));
+        public static ComponentResourceKey WindowForegroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(WindowForegroundNormalBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundFocusedBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundFocusedBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundHoverBrushKey));
         public static ComponentResourceKey ApplicationButtonBackgroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ApplicationButtonBackgroundNormalBrushKey));

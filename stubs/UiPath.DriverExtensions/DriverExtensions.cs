@@ -28,6 +28,7 @@ namespace UiPath.DriverExtensions
         User,
         Admin,
         AdminMSI,
+        PerUser,
     }
 
     public enum InstallMethodName
@@ -41,6 +42,8 @@ namespace UiPath.DriverExtensions
         NativeHostOnly,
         Machine,
         User,
+        MsixPackage,
+        Office,
     }
 
     public interface IDriverExtensionsLogger

@@ -25,6 +25,9 @@ namespace UiPath.Robot.Api
             Unavailable<IReadOnlyCollection<ProcessInfo>>();
 
         public Task<JobOutput> RunJob(Job job, CancellationToken cancellationToken = default) => Unavailable<JobOutput>();
+
+        /// <summary>The robot's access token for the signed-in user (refreshed when asked).</summary>
+        public Task<string> GetAccessToken(bool refresh, CancellationToken cancellationToken = default) => Unavailable<string>();
     }
 
     public class GetProcessesParameters

@@ -330,6 +330,28 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services
     }
 
 
+    /// <summary>The designer's colour themes.</summary>
+    public enum ThemeType
+    {
+        Light,
+        Dark
+    }
+
+    /// <summary>The theme that the designer's own windows take.</summary>
+    public static class ThemeService
+    {
+        public static ThemeType CurrentTheme { get; private set; }
+
+        /// <summary>Whether the designer runs from a development build (its resources are then reloaded on change).</summary>
+        public static bool IsDevelopment { get; private set; }
+
+        public static void Initialize(ThemeType theme, bool isDevelopment)
+        {
+            CurrentTheme = theme;
+            IsDevelopment = isDevelopment;
+        }
+    }
+
     /// <summary>Moves a window's area the least distance that puts it inside the bounds (its top left first).</summary>
     public class WindowPositionService : IWindowPositionService
     {

@@ -57,6 +57,9 @@ namespace UiPath.Shared.Recorder.Contracts
 
         Rectangle PerMonitorAwareWorkingArea { get; }
 
+        /// <summary>The whole screen in per-monitor-aware pixels.</summary>
+        Rectangle PerMonitorAwareBounds { get; }
+
         double DpiFactor { get; }
     }
 }

@@ -19,6 +19,8 @@ namespace UiPath.UIAutomationNext.Contracts
 
         void UnregisterApplicationFromWindowsStartup(string applicationName);
 
+        bool IsApplicationRegisteredForWindowsStartup(string applicationName, string path);
+
         bool RegisterProtocolHandler(string applicationName, string path, string protocol);
 
         (string Organization, string Tenant) GetClipboardAIOrgTenant();

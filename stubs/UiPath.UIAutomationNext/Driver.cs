@@ -52,6 +52,15 @@ namespace UiPath.UIAutomationNext.Contracts
 
         NBrowserType GetBrowserType(IUiNodeX node);
 
+        /// <summary>The browser (tab) node that shows the node, or null.</summary>
+        IUiNodeX GetBrowserNode(IUiNodeX node);
+
+        /// <summary>The node that a serialized node names.</summary>
+        IUiNodeX DeserializeNode(string nodeData);
+
+        /// <summary>The driver extension that the node's application needs.</summary>
+        ExtensionType GetExtensionType(IUiNodeX node);
+
         Task<Dictionary<IUiNodeX, Rectangle>> GetBulkPositionAsync(IEnumerable<IUiNodeX> nodes, bool includeShadowDom);
 
         Task<IEnumerable<IUiNodeX>> GetChildrenAsync(IUiNodeX node, string selector, int timeoutMilliseconds = 0, CancellationToken cancellationToken = default);
@@ -140,6 +149,8 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<bool> IsBrowserAsync(IUiNodeX node);
 
+        Task<bool> IsValidAsync(IUiNodeX node);
+
         /// <summary>
         /// Runs a script in the page of the node, with the input (JSON, or null) as the script's variable
         /// <c>input</c>; gives what the script returned, as JSON.
@@ -167,6 +178,16 @@ namespace UiPath.UIAutomationNext.Contracts
     {
         bool AttachDebugger(IUiNodeX node);
 
+        Task<IUiNodeX> OpenBrowserAsync(OpenBrowserRequest request, CancellationToken token);
+
+        /// <summary>Loads the address in the tab; the tab, or null where it could not.</summary>
+        Task<IUiNodeX> GoToUrlSameTabAsync(IUiNodeX tab, string url, TimeoutToken timeoutToken);
+
+        Task CloseTabAsync(IUiNodeX tab, CancellationToken token);
+
+        /// <summary>Whether a dialog of the browser (an alert, say) keeps the tab from taking input.</summary>
+        bool IsBrowserBlockedByDialog(IUiNodeX tab);
+
         void DetachDebugger(IUiNodeX node);
 
         bool HasAnyWebRequestsInFlight(IUiNodeX node);
@@ -176,6 +197,21 @@ namespace UiPath.UIAutomationNext.Contracts
         bool StartWebRequestMonitoring(IUiNodeX node);
 
         void StopWebRequestMonitoring(IUiNodeX node);
+    }
+
+    /// <summary>Opens a browser at an address.</summary>
+    public class OpenBrowserRequest
+    {
+        public NBrowserType BrowserType { get; set; }
+
+        public string Url { get; set; }
+    }
+
+    /// <summary>The browser that the system opens addresses in.</summary>
+    public static class DefaultSystemBrowser
+    {
+        /// <summary>The system's browser, as the driver knows it: the native one.</summary>
+        public static NBrowserType BrowserType => NBrowserType.NativeBrowser;
     }
 
     /// <summary>The document that Acrobat shows in a window.</summary>
@@ -254,7 +290,7 @@ namespace UiPath.UIAutomationNext.Models
     /// <summary>The nodes that a selector matched.</summary>
     public class UiNodeMatchesResponse
     {
-        public IList<UiNodeMatch> Matches { get; set; } = new List<UiNodeMatch>();
+        public UiNodeMatch[] Matches { get; set; } = Array.Empty<UiNodeMatch>();
     }
 
     /// <summary>A target application: its browser and address.</summary>

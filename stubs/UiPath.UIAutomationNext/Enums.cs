@@ -2,7 +2,7 @@
 namespace UiPath.UIAutomationNext.Enums
 {
     /// <summary>The browser that shows a node, or none for a desktop application.</summary>
-    public enum NBrowserType { None, Unknown, NativeBrowser, Edge, Chrome, Firefox }
+    public enum NBrowserType { None, Unknown, NativeBrowser, Edge, Chrome, Firefox, Undefined }
 
     /// <summary>The kind of a UI element, as the detection tells it.</summary>
     public enum UIElementType
@@ -30,16 +30,19 @@ namespace UiPath.UIAutomationNext.Enums
     public enum CursorMotionType { Instant, Smooth }
 
     /// <summary>A browser extension of the UI driver.</summary>
-    public enum ExtensionType { Chrome, Edge, Firefox }
+    public enum ExtensionType { Chrome, Edge, Firefox, EdgeHtml, JavaAccessBridge, Citrix, Vdi, Excel }
 
     /// <summary>Whether a browser extension is installed.</summary>
-    public enum ExtensionInstallationStatus { NotInstalled, Installed }
+    public enum ExtensionInstallationStatus { NotInstalled, Installed, Integrated, Unavailable }
 
     /// <summary>The activity that an element is selected for.</summary>
     public enum SelectionActivityType { Unknown, Click, GetText, Type, SetValue, Semantic }
 
     /// <summary>What a selected element is for.</summary>
     public enum SelectionElementPurpose { None, GetElement, ClickOnCombobox, Ui }
+
+    /// <summary>The colours of a highlight.</summary>
+    public enum HighlightColorScheme { Default, Preview, Error }
 
     /// <summary>What the driver looks for at a point of the screen.</summary>
     public enum SelectionType { Element, Window, Region }

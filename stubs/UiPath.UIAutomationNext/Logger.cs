@@ -44,6 +44,9 @@ namespace UiPath.UIAutomationNext.Logger
         string Tag { get; }
 
         IPerformanceLogger GetPerformanceLogger(string operation = null);
+
+        /// <summary>Writes the exception, with its stack, at the error level.</summary>
+        void Exception(Exception exception);
     }
 
     /// <summary>Makes tagged loggers.</summary>
@@ -72,6 +75,12 @@ namespace UiPath.UIAutomationNext.Logger
 
         /// <summary>The debug level's writer, null when that level is off.</summary>
         ILogWriter Debug { get; }
+
+        /// <summary>The verbose level's writer, null when that level is off.</summary>
+        ILogWriter Verbose { get; }
+
+        /// <summary>The error level's writer, null when that level is off.</summary>
+        ILogWriter Error { get; }
     }
 
     /// <summary>The tagged logger: lines at or above its level go to the trace listeners.</summary>
@@ -100,6 +109,8 @@ namespace UiPath.UIAutomationNext.Logger
         public ILogWriter Error => WriterFor(TraceLevel.Error, "Error");
 
         public IPerformanceLogger GetPerformanceLogger(string operation = null) => new PerformanceLogger(this, operation ?? Tag);
+
+        public void Exception(Exception exception) => Error?.Write(exception?.ToString());
 
         private ILogWriter WriterFor(TraceLevel level, string name) => level <= _level ? new Writer(Tag, name) : null;
 
@@ -182,6 +193,10 @@ namespace UiPath.UIAutomationNext.Logger
         public ILogWriter Info => _logger?.Info == null ? null : new TimedWriter(this, _logger.Info);
 
         public ILogWriter Debug => _logger?.Debug == null ? null : new TimedWriter(this, _logger.Debug);
+
+        public ILogWriter Verbose => _logger?.Verbose == null ? null : new TimedWriter(this, _logger.Verbose);
+
+        public ILogWriter Error => _logger?.Error == null ? null : new TimedWriter(this, _logger.Error);
 
         private sealed class TimedWriter : ILogWriter
         {

@@ -19,6 +19,17 @@ namespace UiPath.UIAutomationNext.Contracts
         Task<string> GetServicesBaseUrlAsync(bool forceRefresh);
 
         Task<string> GetTextToWorkflowUrl();
+
+        /// <summary>The address of a service of the platform (the automation server's, say).</summary>
+        Task<string> GetResourceUrlAsync(string resource);
+
+        Task<string> GetTenantIdAsync();
+
+        /// <summary>Where feedback is sent.</summary>
+        Task<string> GetJiraFeedbackUrlAsync();
+
+        /// <summary>Takes the tokens from the given provider (the host's) from now on.</summary>
+        void Initialize(UiPath.UIAutomationNext.Extensions.IAccessProvider accessProvider);
     }
 
     /// <summary>The application windows of the desktop.</summary>
@@ -59,6 +70,9 @@ namespace UiPath.UIAutomationNext.Contracts
     {
         /// <summary>The domain under which a name can be registered (e.g. example.co.uk), or null.</summary>
         string GetRegistrableDomain(string url);
+
+        /// <summary>The registrable domain of a web address, or the file of a local one.</summary>
+        string GetRegistrableDomainOrLocalFile(string url);
     }
 
     /// <summary>The UI driver's calls on applications.</summary>
@@ -66,6 +80,18 @@ namespace UiPath.UIAutomationNext.Contracts
     {
         /// <summary>The application's icon, base64-encoded.</summary>
         Task<string> GetIconAsync(TargetAppModel targetApp, IUiNodeX node);
+
+        /// <summary>The application of the node, as it is stored.</summary>
+        Task<TargetAppModel> CreateApplicationAsync(IUiNodeX node, CancellationToken token);
+
+        /// <summary>The running application that the stored one names, or null.</summary>
+        Task<TargetAppMatch> FindApplicationAsync(TargetAppModel targetApp, CancellationToken token);
+    }
+
+    /// <summary>A running application found for a stored one.</summary>
+    public class TargetAppMatch
+    {
+        public IUiNodeX NodeX { get; set; }
     }
 
     /// <summary>A native event of a watched node.</summary>
@@ -160,6 +186,11 @@ namespace UiPath.UIAutomationNext.Contracts
         Task HighlightAsync(IUiNodeX node, CancellationToken token);
 
         Task HighlightAsync(IUiNodeX node, Color color, TimeSpan duration, CancellationToken token);
+
+        /// <summary>Highlights the nodes until StopHighlight (scrolling them into view, unless told not to).</summary>
+        Task StartHighlightAsync(IEnumerable<IUiNodeX> nodes, HighlightColorScheme colorScheme, bool preventScroll, CancellationToken token);
+
+        void StopHighlight(IEnumerable<IUiNodeX> nodes);
     }
 
     /// <summary>Sends input to nodes.</summary>
@@ -238,6 +269,22 @@ namespace UiPath.UIAutomationNext.Activities.Triggers
     public class HwndArgs : NativeTriggerBaseArgs
     {
         public System.IntPtr Hwnd { get; set; }
+
+        /// <summary>The window as an element.</summary>
+        public TriggerElement TargetElement { get; set; }
+    }
+
+    /// <summary>The element that a native event came from.</summary>
+    public class TriggerElement
+    {
+        private readonly UiPath.UIAutomationNext.Contracts.IUiNodeX _node;
+
+        public TriggerElement(UiPath.UIAutomationNext.Contracts.IUiNodeX node)
+        {
+            _node = node;
+        }
+
+        public UiPath.UIAutomationNext.Contracts.IUiNodeX GetNodeX() => _node;
     }
 
     /// <summary>A browser tab became the active one.</summary>

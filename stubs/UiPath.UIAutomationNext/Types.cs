@@ -75,6 +75,8 @@ namespace UiPath.UIAutomationNext.Contracts
             }
         }
 
+        public Lazy<T> GetLazy<T>() where T : class => new Lazy<T>(Get<T>);
+
         public T Get<T>() where T : class
         {
             Lazy<object> service;
@@ -108,6 +110,9 @@ namespace UiPath.UIAutomationNext.Contracts
     public interface IServiceResolver
     {
         T Get<T>() where T : class;
+
+        /// <summary>The service, resolved on first use of the handle.</summary>
+        Lazy<T> GetLazy<T>() where T : class;
 
         object Get(Type serviceType);
     }
@@ -400,6 +405,52 @@ namespace UiPath.UIAutomationNext.Properties
     /// <summary>The library's message texts (its own wording here).</summary>
     public static class UiPath_UIAutomationNext
     {
+        public static string ApplicationValidationFailed => "The application could not be validated.";
+
+        public static string Autopilot => "Autopilot";
+
+        public static string Close => "Close";
+
+        public static string ContentFromAutopilot => "Content from Autopilot";
+
+        public static string DetectionFailed => "The data could not be detected.";
+
+        public static string DoNotShowAgain => "Do not show again";
+
+        public static string Document => "Document";
+
+        public static string ExceptionRequiredArgument => "The argument {0} is required.";
+
+        public static string ExecutionFailed => "The data could not be pasted.";
+
+        public static string ImageLabel => "Image";
+
+        public static string InvalidExcelRange => "The range is not a valid Excel range.";
+
+        public static string InvalidPageRange => "The page range is not valid; the document has {0} pages.";
+
+        public static string MatchingFailed => "The fields could not be matched.";
+
+        public static string OperationCanceled => "The operation was canceled.";
+
+        public static string RangeValidationMessage => "Enter pages or ranges separated by commas, such as 1,3-5.";
+
+        public static string Region => "Region";
+
+        public static string Table => "Table";
+
+        public static string UnableToFindTargetApplication => "The target application could not be found.";
+
+        public static string UnableToLoadSchema => "The data could not be loaded.";
+
+        public static string UnableToPerformOperation => "The operation could not be performed.";
+
+        public static string UnexpectedConsumeError => "The usage could not be recorded.";
+
+        public static string UnexpectedOperationResult => "The operation ended with an unexpected result.";
+
+        public static string Window => "Window";
+
         public static string DestinationNotAvailableExceptionMessage => "The destination of the data is no longer available.";
 
         public static string CategorySemantic => "UI Automation.Semantic";

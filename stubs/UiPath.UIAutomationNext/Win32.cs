@@ -26,6 +26,26 @@ namespace UiPath.UIAutomationNext.Win32
         WM_MOUSEWHEEL = 0x020A,
     }
 
+    /// <summary>A point of the screen, as Win32 gives it.</summary>
+    public struct POINT
+    {
+        public int X;
+        public int Y;
+
+        public Point ToPoint() => new Point(X, Y);
+    }
+
+    /// <summary>What a low-level mouse hook receives in its lParam (MSLLHOOKSTRUCT).</summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+    public struct MouseLLHookStruct
+    {
+        public POINT CursorPosition;
+        public uint MouseData;
+        public uint Flags;
+        public uint Time;
+        public IntPtr ExtraInfo;
+    }
+
     /// <summary>A hook procedure: the hook code and the message's parameters.</summary>
     public delegate IntPtr HookProc(int code, IntPtr wParam, IntPtr lParam);
 }

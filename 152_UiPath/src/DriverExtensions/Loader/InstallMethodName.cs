@@ -48,6 +48,12 @@ namespace UiPath.DriverExtensions.Loader
         /// <summary>
         /// Installs native messaging host for current user (Chrome, Firefox).
         /// </summary>
-        User
+        User,
+
+        /// <summary>
+        /// Installed from an MSIX package, or with Office (the extension of an Office program).
+        /// </summary>
+        MsixPackage,
+        Office
     }
 }

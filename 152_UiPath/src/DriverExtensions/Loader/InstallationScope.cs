@@ -11,5 +11,6 @@ namespace UiPath.DriverExtensions.Loader
         User,
         Admin,
         AdminMSI,
+        PerUser,
     }
 }

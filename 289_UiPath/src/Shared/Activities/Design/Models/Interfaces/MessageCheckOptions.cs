@@ -8,5 +8,17 @@ namespace UiPath.Shared.Activities.Design.Models.Interfaces
         public string Text { get; set; }
 
         public bool IsChecked { get; set; }
+
+        /// <summary>Whether the check box is shown.</summary>
+        public bool Enable { get; set; }
+
+        public string Tooltip { get; set; }
+
+        /// <summary>The check box's state (IsChecked).</summary>
+        public bool Value
+        {
+            get => IsChecked;
+            set => IsChecked = value;
+        }
     }
 }
