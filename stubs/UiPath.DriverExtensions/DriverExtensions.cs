@@ -21,6 +21,10 @@ namespace UiPath.DriverExtensions
         RdpClient,
         VMwareClient,
         AmazonWorkspacesClient,
+        Citrix,
+        Vdi,
+        JavaAccessBridge,
+        Excel,
     }
 
     public enum InstallationScope

@@ -194,6 +194,8 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services
         public static IServiceResolver Instance => Container;
 
         public static void Register(Action<IServiceRegister> register) => register(Container);
+
+        public static T Get<T>() where T : class => Container.Get<T>();
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for the shared recorder services of the UI-automation designer library (see the csproj): the window
 // styles, the screens with their DPI that part 400's helper windows call. No window
 // manager runs here: the host program hands in the implementations.
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -36,7 +37,8 @@ namespace UiPath.Shared.Recorder.Services.Contracts
     /// <summary>The screens and their DPI.</summary>
     public interface IUiDpiService
     {
-        void ChangeDpiAwareness(DpiAwareness awareness);
+        /// <summary>Sets the thread's DPI awareness; disposing the result sets back the one it had.</summary>
+        IDisposable ChangeDpiAwareness(DpiAwareness awareness);
 
         IEnumerable<IScreenInfo> GetScreenInfos();
 
@@ -58,7 +60,7 @@ namespace UiPath.Shared.Recorder.Contracts
         Rectangle PerMonitorAwareWorkingArea { get; }
 
         /// <summary>The whole screen in per-monitor-aware pixels.</summary>
-        Rectangle PerMonitorAwareBounds { get; }
+        RectangleF PerMonitorAwareBounds { get; }
 
         double DpiFactor { get; }
     }

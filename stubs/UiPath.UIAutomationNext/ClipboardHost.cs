@@ -82,6 +82,22 @@ namespace UiPath.UIAutomationNext.Contracts
         string GetFolderPath(Environment.SpecialFolder folder);
     }
 
+    /// <summary>The host's projects (their object libraries), kept under a folder.</summary>
+    public interface IProjectService
+    {
+        string FolderPath { get; }
+
+        void Initialize(string folderPath);
+    }
+
+    /// <summary>Takes the synchronization context of the thread that initializes it (the UI's), for later work.</summary>
+    public interface ISynchronizationContextService
+    {
+        SynchronizationContext Context { get; }
+
+        void Initialize();
+    }
+
     /// <summary>The features that the host offers.</summary>
     public interface IFeaturesService
     {

@@ -176,6 +176,17 @@ namespace UiPath.UIAutomationNext.API.Models
 
 namespace UiPath.UIAutomationNext.API.Utils
 {
+    /// <summary>The JSON settings that the integration's payloads (schemas among them) are written and read with.</summary>
+    public static class JsonSerializerSettingsProvider
+    {
+        /// <summary>Type names go with the values whose declared type is not the one they have (interfaces, bases).</summary>
+        public static JsonSerializerSettings GetSerializerSettings(Type type) => new JsonSerializerSettings
+        {
+            TypeNameHandling = TypeNameHandling.Auto,
+            NullValueHandling = NullValueHandling.Ignore,
+        };
+    }
+
     /// <summary>Reads a request as the type that its RequestType names.</summary>
     public class ClipboardAIRequestConverter : JsonConverter
     {

@@ -86,13 +86,25 @@ namespace UiPath.UIAutomationNext.Utils
         public static Task<T> DoAsync(Func<Task<T>> action, int timeout, int tryCount = 0, int delay = 0, bool throwAfterMaxRetry = true) =>
             RunAsync(action, timeout, tryCount, delay, throwAfterMaxRetry);
 
+        /// <summary>Three tries, a second apart; the last failure is thrown.</summary>
+        public static Task<T> DoAsync(Func<Task<T>> action) => RunAsync(action, 0, 3, 1000, true);
+
+        /// <summary>
+        /// Up to the tries (or the time), the given delay apart; a default result counts as a failure where
+        /// <paramref name="retryOnDefaultResult"/> is set, else only a thrown exception does.
+        /// </summary>
+        public static Task<T> DoAsync(Func<Task<T>> action, int timeout, int tryCount, TimeSpan? delay, bool throwAfterMaxRetry, bool retryOnDefaultResult) =>
+            retryOnDefaultResult
+                ? RunAsync(action, timeout, tryCount, (int)(delay?.TotalMilliseconds ?? 0), throwAfterMaxRetry)
+                : RunAsync(action, timeout, tryCount, (int)(delay?.TotalMilliseconds ?? 0), throwAfterMaxRetry, default, acceptAnyResult: true);
+
         public static Task<T> DoAsync(Func<Task<T>> action, int maxTimeoutMs, int maxRetryMs, bool throwException) =>
             RunAsync(action, maxTimeoutMs, 0, maxRetryMs, throwException);
 
         public static Task<T> DoAsync(Func<Task<T>> action, int timeout, int delay, bool throwOnTimeout, CancellationToken cancellationToken = default) =>
             RunAsync(action, timeout, 0, delay, throwOnTimeout, cancellationToken);
 
-        private static async Task<T> RunAsync(Func<Task<T>> action, int timeoutMs, int tryCount, int delayMs, bool throwOnFailure, CancellationToken token = default)
+        private static async Task<T> RunAsync(Func<Task<T>> action, int timeoutMs, int tryCount, int delayMs, bool throwOnFailure, CancellationToken token = default, bool acceptAnyResult = false)
         {
             var start = DateTime.UtcNow;
             var tries = 0;
@@ -105,7 +117,7 @@ namespace UiPath.UIAutomationNext.Utils
                 {
                     result = await action().ConfigureAwait(false);
                     lastError = null;
-                    if (IsSuccess(result))
+                    if (acceptAnyResult || IsSuccess(result))
                     {
                         return result;
                     }

@@ -18,5 +18,9 @@ namespace UiPath.DriverExtensions.Loader
         RdpClient,
         VMwareClient,
         AmazonWorkspacesClient,
+        Citrix,
+        Vdi,
+        JavaAccessBridge,
+        Excel,
     }
 }
