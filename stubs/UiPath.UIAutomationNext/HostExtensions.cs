@@ -15,6 +15,9 @@ namespace UiPath.UIAutomationNext.Extensions
     public interface IAccessProvider
     {
         Task<string> GetAccessTokenAsync(string scope, bool requestRefreshToken = false);
+
+        /// <summary>The address of the resource (service) that the scope names.</summary>
+        Task<string> GetResourceURL(string scope);
     }
 
     /// <summary>The extensions of the host's values.</summary>
