@@ -21,6 +21,10 @@ namespace UiPath.DriverExtensions
         RdpClient,
         VMwareClient,
         AmazonWorkspacesClient,
+        Citrix,
+        Vdi,
+        JavaAccessBridge,
+        Excel,
     }
 
     public enum InstallationScope
@@ -28,6 +32,7 @@ namespace UiPath.DriverExtensions
         User,
         Admin,
         AdminMSI,
+        PerUser,
     }
 
     public enum InstallMethodName
@@ -41,6 +46,8 @@ namespace UiPath.DriverExtensions
         NativeHostOnly,
         Machine,
         User,
+        MsixPackage,
+        Office,
     }
 
     public interface IDriverExtensionsLogger

@@ -307,6 +307,51 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services
 {
     using UiPath.UIAutomationNext.Activities.Design.Services.Contracts;
 
+    /// <summary>Lets a window be dragged by a press of the left button anywhere on it.</summary>
+    public sealed class DragWindowFromAnywhereBehavior : IDisposable
+    {
+        private readonly Window _window;
+
+        public DragWindowFromAnywhereBehavior(Window window)
+        {
+            _window = window ?? throw new ArgumentNullException(nameof(window));
+            _window.MouseLeftButtonDown += OnMouseLeftButtonDown;
+        }
+
+        public void Dispose() => _window.MouseLeftButtonDown -= OnMouseLeftButtonDown;
+
+        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ButtonState == MouseButtonState.Pressed)
+            {
+                _window.DragMove();
+            }
+        }
+    }
+
+
+    /// <summary>The designer's colour themes.</summary>
+    public enum ThemeType
+    {
+        Light,
+        Dark
+    }
+
+    /// <summary>The theme that the designer's own windows take.</summary>
+    public static class ThemeService
+    {
+        public static ThemeType CurrentTheme { get; private set; }
+
+        /// <summary>Whether the designer runs from a development build (its resources are then reloaded on change).</summary>
+        public static bool IsDevelopment { get; private set; }
+
+        public static void Initialize(ThemeType theme, bool isDevelopment)
+        {
+            CurrentTheme = theme;
+            IsDevelopment = isDevelopment;
+        }
+    }
+
     /// <summary>Moves a window's area the least distance that puts it inside the bounds (its top left first).</summary>
     public class WindowPositionService : IWindowPositionService
     {
@@ -380,28 +425,6 @@ namespace UiPath.UIAutomationNext.Activities.Design.Behaviors
             if (!double.IsNaN(_window.Left) && !double.IsNaN(_window.Top))
             {
                 _positionHandler?.SaveLastWindowPosition(WindowType, new Point((int)_window.Left, (int)_window.Top));
-            }
-        }
-    }
-
-    /// <summary>Lets a window be dragged by a press of the left button anywhere on it.</summary>
-    public sealed class DragWindowFromAnywhereBehavior : IDisposable
-    {
-        private readonly Window _window;
-
-        public DragWindowFromAnywhereBehavior(Window window)
-        {
-            _window = window ?? throw new ArgumentNullException(nameof(window));
-            _window.MouseLeftButtonDown += OnMouseLeftButtonDown;
-        }
-
-        public void Dispose() => _window.MouseLeftButtonDown -= OnMouseLeftButtonDown;
-
-        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            if (e.ButtonState == MouseButtonState.Pressed)
-            {
-                _window.DragMove();
             }
         }
     }

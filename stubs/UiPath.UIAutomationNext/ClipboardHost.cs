@@ -19,15 +19,11 @@ namespace UiPath.UIAutomationNext.Contracts
 
         void UnregisterApplicationFromWindowsStartup(string applicationName);
 
+        bool IsApplicationRegisteredForWindowsStartup(string applicationName, string path);
+
         bool RegisterProtocolHandler(string applicationName, string path, string protocol);
 
         (string Organization, string Tenant) GetClipboardAIOrgTenant();
-    }
-
-    /// <summary>Hands out access tokens for a scope.</summary>
-    public interface IAccessProvider
-    {
-        Task<string> GetAccessTokenAsync(string scope = "Orchestrator", bool requestRefreshToken = false, CancellationToken token = default);
     }
 
     /// <summary>Which applications a selection leaves out.</summary>
@@ -84,6 +80,22 @@ namespace UiPath.UIAutomationNext.Contracts
         string GetEnvironmentVariable(string name);
 
         string GetFolderPath(Environment.SpecialFolder folder);
+    }
+
+    /// <summary>The host's projects (their object libraries), kept under a folder.</summary>
+    public interface IProjectService
+    {
+        string FolderPath { get; }
+
+        void Initialize(string folderPath);
+    }
+
+    /// <summary>Takes the synchronization context of the thread that initializes it (the UI's), for later work.</summary>
+    public interface ISynchronizationContextService
+    {
+        SynchronizationContext Context { get; }
+
+        void Initialize();
     }
 
     /// <summary>The features that the host offers.</summary>
@@ -296,6 +308,12 @@ namespace UiPath.UIAutomationNext.Features
 
 namespace UiPath.UIAutomationNext.Orchestrator
 {
+    /// <summary>Hands out access tokens for a scope.</summary>
+    public interface IAccessProvider
+    {
+        Task<string> GetAccessTokenAsync(string scope = "Orchestrator", bool requestRefreshToken = false, CancellationToken token = default);
+    }
+
     /// <summary>Where the automation server is, and who hands out its tokens.</summary>
     public class OrchestratorContext
     {
