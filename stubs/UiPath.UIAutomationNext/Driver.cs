@@ -143,6 +143,9 @@ namespace UiPath.UIAutomationNext.Contracts
 
         Task<Rectangle?> GetPositionAsync(IUiNodeX node, bool captureOutOfScreen, bool ignoreClippingRegion);
 
+        /// <summary>Where each node is on the screen (nodes whose place can't be told are left out).</summary>
+        Task<Dictionary<IUiNodeX, Rectangle>> GetPositionAsync(IEnumerable<IUiNodeX> nodes, CancellationToken token);
+
         Task<string> GetSelectorSafeAsync(IUiNodeX node);
 
         Task<IUiNodeX> GetTopParentAsync(IUiNodeX node);

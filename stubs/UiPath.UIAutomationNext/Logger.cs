@@ -59,6 +59,22 @@ namespace UiPath.UIAutomationNext.Logger
         bool TryCreate(string tag, out ITaggedLogger logger);
     }
 
+    /// <summary>The factory's calls that keep what the caller has where they fail.</summary>
+    public static class TaggedLoggerFactoryExtensions
+    {
+        /// <summary>Sets the logger where one can be made for the tag; leaves it as it was where none can.</summary>
+        public static bool TryCreate(this ITaggedLoggerFactory factory, string tag, ref ITaggedLogger logger)
+        {
+            if (factory != null && factory.TryCreate(tag, out var created))
+            {
+                logger = created;
+                return true;
+            }
+
+            return false;
+        }
+    }
+
     /// <summary>Logs how long an operation and its steps take.</summary>
     public interface IPerformanceLogger
     {
@@ -66,9 +82,10 @@ namespace UiPath.UIAutomationNext.Logger
 
         void Start();
 
-        void StepStart(string step);
+        /// <summary>Starts timing a step (the calling member, where no step is named).</summary>
+        void StepStart([System.Runtime.CompilerServices.CallerMemberName] string step = null);
 
-        void StepEnd(string step);
+        void StepEnd([System.Runtime.CompilerServices.CallerMemberName] string step = null);
 
         /// <summary>The info level's writer: lines carry the operation and its time so far.</summary>
         ILogWriter Info { get; }
@@ -178,13 +195,13 @@ namespace UiPath.UIAutomationNext.Logger
 
         public void Start() => _total.Restart();
 
-        public void StepStart(string step)
+        public void StepStart([System.Runtime.CompilerServices.CallerMemberName] string step = null)
         {
             _steps[step ?? string.Empty] = Stopwatch.StartNew();
             Info?.Write($"{step} started");
         }
 
-        public void StepEnd(string step)
+        public void StepEnd([System.Runtime.CompilerServices.CallerMemberName] string step = null)
         {
             var elapsed = _steps.TryGetValue(step ?? string.Empty, out var watch) ? watch.ElapsedMilliseconds : _total.ElapsedMilliseconds;
             Info?.Write($"{step} took {elapsed} ms");
