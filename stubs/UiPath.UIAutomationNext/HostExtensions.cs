@@ -178,25 +178,12 @@ namespace System.Threading.Tasks
 {
     using System.Diagnostics;
 
-    /// <summary>The waits, cancel and process wait that newer frameworks have and .NET Framework lacks.</summary>
+    /// <summary>
+    /// The timed wait, cancel and process wait that newer frameworks have and .NET Framework lacks (the waits for a
+    /// token are the served Nito.AsyncEx's).
+    /// </summary>
     public static class FrameworkTaskExtensions
     {
-        /// <summary>The task's own outcome, unless the token is cancelled first (then it is cancelled).</summary>
-        public static async Task WaitAsync(this Task task, CancellationToken token)
-        {
-            var cancelled = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            using (token.Register(() => cancelled.TrySetCanceled(token)))
-            {
-                await (await Task.WhenAny(task, cancelled.Task).ConfigureAwait(false)).ConfigureAwait(false);
-            }
-        }
-
-        public static async Task<T> WaitAsync<T>(this Task<T> task, CancellationToken token)
-        {
-            await ((Task)task).WaitAsync(token).ConfigureAwait(false);
-            return await task.ConfigureAwait(false);
-        }
-
         /// <summary>The task's own outcome, unless the time runs out first (then it throws TimeoutException).</summary>
         public static async Task<T> WaitAsync<T>(this Task<T> task, TimeSpan timeout)
         {
