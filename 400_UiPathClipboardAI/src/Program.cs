@@ -3,8 +3,6 @@ using UiPath.ClipboardAI.Services.CommandLine;
 using UiPath.ClipboardAI.ViewModels;
 using UiPath.ClipboardAI.Windows;
 using UiPath.Semantic.Activities.Services;
-using UiPath.Telemetry.Contracts;
-using UiPath.Telemetry.IPC;
 using UiPath.UIAutomationNext.API.Contracts;
 using UiPath.UIAutomationNext.API.Models;
 using UiPath.UIAutomationNext.Contracts;

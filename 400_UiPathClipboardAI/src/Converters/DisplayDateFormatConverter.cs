@@ -4,7 +4,6 @@ using System.Globalization;
 using UiPath.UIAutomationNext.Utils;
 using UiPath.Semantic.Activities.Services;
 using UiPath.UIAutomationNext.Enums;
-using UiPath.UIAutomationNext.Base;
 
 namespace UiPath.ClipboardAI.Converters
 {

@@ -17,7 +17,6 @@ using UiPath.Shared.Recorder.Design.Contracts;
 using UiPath.Shared.Recorder.Design.Extensions;
 using UiPath.Shared.Recorder.Design.Windows;
 using UiPath.Shared.Recorder.Design.Windows.Contracts;
-using UiPath.Shared.Recorder.Designer.Extensions;
 using UiPath.Shared.Recorder.Enums;
 using UiPath.Shared.Recorder.Extensions;
 using UiPath.Shared.Recorder.Main;

@@ -24,7 +24,6 @@ using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
 using UiPath.UIAutomationNext.Infrastructure;
 using UiPath.UIAutomationNext.Models;
-using UiPath.UiAutomation.Activities.Design;
 using ExtractDataConfig = UiPath.ClipboardAI.Models.ExtractDataConfig;
 
 namespace UiPath.ClipboardAI.Services

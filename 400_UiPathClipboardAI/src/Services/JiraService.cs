@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.ClipboardAI.Models;
 using UiPath.ClipboardAI.Services.Contracts;
-using UiPath.DriverExtensions.Models;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services;
 using UiPath.Semantic.Activities.Services.Contracts;

@@ -1,8 +1,6 @@
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Orchestrator;
-using UiPath.UIAutomationNext.Orchestrator.Rest;
 using UiPath.ClipboardAI.Services.Contracts;
-using UiPath.Shared.Orchestrator;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using System.Threading;

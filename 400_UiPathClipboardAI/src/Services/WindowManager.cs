@@ -12,7 +12,6 @@ using UiPath.Semantic.Activities.Models;
 using UiPath.Shared.Activities.Design.Models;
 using UiPath.Shared.Activities.Design.Models.Interfaces;
 using UiPath.UIAutomationNext.Activities.Design.Services.Contracts;
-using UiPath.Shared.Activities.Design.Resources;
 using UiPath.Shared.Activities.Design.Contracts;
 using UiPath.Shared.Recorder.Design.Windows.Contracts;
 using UiPath.Shared.Recorder.Design.Extensions;

@@ -3,7 +3,6 @@ using UiPath.Shared.Activities.Design;
 using UiPath.UIAutomationNext.Activities.Design.ViewModels;
 using System.Windows.Input;
 using System.Threading.Tasks;
-using UiPath.Shared.Activities.Design.Generics;
 
 namespace UiPath.ClipboardAI.ViewModels
 {

@@ -9,7 +9,6 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Activities.Design.Services;
 using UiPath.UIAutomationNext.Activities.Design.ViewModels;
 using UiPath.ClipboardAI.Properties;
-using UiPath.Shared.Activities.Design.Generics;
 using System.Threading;
 
 namespace UiPath.ClipboardAI.ViewModels;

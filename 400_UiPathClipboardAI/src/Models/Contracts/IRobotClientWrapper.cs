@@ -1,4 +1,3 @@
-using UiPath.Robot.Api.ExternalStorage;
 
 namespace UiPath.ClipboardAI.Models.Contracts;
 
