@@ -50,15 +50,17 @@ namespace UiPath.Semantic.Activities.Services
         /// Posts with no body; a failure means the consumption is not recorded and no retry is
         /// made.
         /// </summary>
-        public async Task ConsumeAsync(CancellationToken token)
+        public async Task<bool> ConsumeAsync(CancellationToken token)
         {
             try
             {
                 await _httpClient.PostAsync("consumption", token);
+                return true;
             }
             catch (Exception e)
             {
                 _telemetryService.SendException(e);
+                return false;
             }
         }
     }

@@ -14,6 +14,7 @@ namespace UiPath.Semantic.Activities.Services.Contracts
 
         Task<T> GetAsync<T>(string endpoint, CancellationToken token);
 
-        Task ConsumeAsync(CancellationToken token);
+        /// <summary>Consumes one unit; false when the server did not record it.</summary>
+        Task<bool> ConsumeAsync(CancellationToken token);
     }
 }

@@ -19,5 +19,14 @@ namespace UiPath.Shared.Extensions
             var attribute = field?.GetCustomAttributes(typeof(DisplayNameAttribute), false).OfType<DisplayNameAttribute>().FirstOrDefault();
             return string.IsNullOrEmpty(attribute?.DisplayName) ? name : attribute.DisplayName;
         }
+
+        /// <summary>
+        /// The text of the value's description attribute; null when it has none.
+        /// </summary>
+        public static string GetDescription(this Enum value)
+        {
+            var field = value.GetType().GetField(value.ToString());
+            return field?.GetCustomAttributes(typeof(DescriptionAttribute), false).OfType<DescriptionAttribute>().FirstOrDefault()?.Description;
+        }
     }
 }
