@@ -3,6 +3,7 @@ using UiPath.ClipboardAI.Models;
 using UiPath.ClipboardAI.Services.Auth;
 using UiPath.ClipboardAI.Services.CommandLine;
 using UiPath.ClipboardAI.Services.Contracts;
+using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Models;
@@ -76,7 +77,7 @@ internal static class AppServicesInitialize
 
         var accessProvider = serviceResolver.Get<IAccessProviderService>();
         if (accessProvider is not null && isIntegratedMode)
-            accessProvider.Initialize(serviceResolver.Get<IUIAIntegrationAccessProvider>());
+            accessProvider.Initialize(serviceResolver.Get<IUIAIntegrationAccessProvider>() as UiPath.UIAutomationNext.Extensions.IAccessProvider);
 
         var serverLocator = serviceResolver.Get<ISemanticServerLocatorService>();
         if (serverLocator is not null && isIntegratedMode)

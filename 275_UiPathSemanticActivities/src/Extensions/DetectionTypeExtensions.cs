@@ -49,6 +49,17 @@ namespace UiPath.Semantic.Activities.Extensions
 
         public static bool IsUniversalExtractor(this DetectionType type) => type is DetectionType.Universal;
 
+        /// <summary>
+        /// The kinds whose fields are not laid out on the source but asked for (as a schema of such a kind is).
+        /// </summary>
+        public static bool IsUnstructured(this DetectionType type) =>
+            type is DetectionType.GPT or DetectionType.QuestionAnswer or DetectionType.SingleInput;
+
+        /// <summary>
+        /// A structured source whose fields can also be asked for by queries: the universal extractor's.
+        /// </summary>
+        public static bool IsQueryableStructured(this DetectionType type) => type.IsUniversalExtractor();
+
         public static bool IsPauseSupported(this DetectionType type) => type is DetectionType.ComputerVision;
 
         /// <summary>

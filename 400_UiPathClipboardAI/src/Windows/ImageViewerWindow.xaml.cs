@@ -13,7 +13,7 @@ using Window = System.Windows.Window;
 
 namespace UiPath.ClipboardAI.Windows;
 
-public partial class ImageViewerWindow : Window, IDialogWindow {
+public partial class ImageViewerWindow : Window, IDialogWindow, IWindow {
 
     public static readonly DependencyProperty ProgressProperty = DependencyProperty.Register(
         "Progress", typeof(double), typeof(ImageViewerWindow), new FrameworkPropertyMetadata(0.0, OnProgressChanged) { BindsTwoWayByDefault = true });
@@ -285,4 +285,6 @@ public partial class ImageViewerWindow : Window, IDialogWindow {
         // OnSourceInitialized on.
         return PresentationSource.FromVisual(this)!.CompositionTarget.TransformFromDevice.Transform(p);
     }
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

@@ -7,7 +7,7 @@ using UiPath.Shared.Recorder.Design.Windows.Contracts;
 
 namespace UiPath.ClipboardAI.Windows
 {
-    internal partial class PreviewExecutionWindow: IDialogWindow
+    internal partial class PreviewExecutionWindow: IDialogWindow, IWindow
     {
         private readonly PreviewExecutionViewModel _viewModel;
 
@@ -72,5 +72,7 @@ namespace UiPath.ClipboardAI.Windows
             // Lets the view model know the window is gone, so it stops treating it as open.
             _viewModel.IsClosed = true;
         }
+
+        IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
     }
 }

@@ -8,7 +8,7 @@ using UiPath.Shared.Recorder.Design.Windows.Contracts;
 
 namespace UiPath.ClipboardAI.Windows;
 
-internal partial class SettingsWindow : IDialogWindow
+internal partial class SettingsWindow : IDialogWindow, IWindow
 {
     internal SettingsWindow(SettingsViewModel vm)
     {
@@ -25,4 +25,6 @@ internal partial class SettingsWindow : IDialogWindow
         base.OnClosed(e);
         ((BaseWindowViewModel)DataContext).IsClosed = true;
     }
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

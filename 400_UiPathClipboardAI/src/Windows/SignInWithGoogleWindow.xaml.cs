@@ -7,7 +7,7 @@ using UiPath.ClipboardAI.ViewModels;
 
 namespace UiPath.ClipboardAI.Windows;
 
-internal partial class SignInWithGoogleWindow : Window, IDialogWindow
+internal partial class SignInWithGoogleWindow : Window, IDialogWindow, IWindow
 {
     private readonly SignInWithGoogleWindowViewModel _viewModel;
     public SignInWithGoogleWindow(SignInWithGoogleWindowViewModel viewModel)
@@ -32,4 +32,6 @@ internal partial class SignInWithGoogleWindow : Window, IDialogWindow
             e.Handled = true;
         }
     }
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

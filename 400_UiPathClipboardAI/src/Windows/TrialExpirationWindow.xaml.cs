@@ -5,7 +5,7 @@ using UiPath.Shared.Recorder.Design.Windows.Contracts;
 
 namespace UiPath.ClipboardAI.Windows;
 
-internal partial class TrialExpirationWindow : IDialogWindow
+internal partial class TrialExpirationWindow : IDialogWindow, IWindow
 {
     internal TrialExpirationWindow(TrialExpirationWindowViewModel viewModel)
     {
@@ -14,4 +14,6 @@ internal partial class TrialExpirationWindow : IDialogWindow
         DataContext = viewModel;
         InitializeComponent();
     }
+
+    IntPtr IWindow.EnsureHandle() => new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
 }

@@ -21,6 +21,16 @@ namespace UiPath.Shared.Extensions
         }
 
         /// <summary>
+        /// The value's attribute of the type, when it has one.
+        /// </summary>
+        public static bool TryGetAttribute<TAttribute>(this Enum value, out TAttribute attribute)
+            where TAttribute : Attribute
+        {
+            attribute = value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(TAttribute), false).OfType<TAttribute>().FirstOrDefault();
+            return attribute != null;
+        }
+
+        /// <summary>
         /// The text of the value's description attribute; null when it has none.
         /// </summary>
         public static string GetDescription(this Enum value)
