@@ -390,7 +390,7 @@ namespace UiPath.ClipboardAI
 
         private Task InitializeServicesAsync()
         {
-            return AppServicesInitialize.InitializeAsync(application: this, _serviceResolver, _commandLineManager);
+            return AppServicesInitialize.InitializeAsync(app: this, _serviceResolver, _commandLineManager);
         }
 
         private void DisposeServices()

@@ -32,6 +32,31 @@ namespace UiPath.Semantic.Activities.Extensions
         /// Collapses every run of spaces, tabs and line breaks into one space. Leading whitespace
         /// is dropped, but one trailing space can remain. Null or empty input is returned as is.
         /// </summary>
+        /// <summary>
+        /// The environment that an identity issuer (its address) belongs to: alpha, staging or local machine ones by
+        /// their host, any other the production one; null without an issuer.
+        /// </summary>
+        public static UiPath.Semantic.Activities.Enums.EnvironmentVersion? GetEnvironmentVersion(this string issuer)
+        {
+            if (string.IsNullOrWhiteSpace(issuer))
+            {
+                return null;
+            }
+
+            var host = Uri.TryCreate(issuer, UriKind.Absolute, out var uri) ? uri.Host : issuer;
+            if (host.StartsWith("alpha", StringComparison.OrdinalIgnoreCase))
+                return UiPath.Semantic.Activities.Enums.EnvironmentVersion.Alpha;
+            if (host.StartsWith("staging", StringComparison.OrdinalIgnoreCase))
+                return UiPath.Semantic.Activities.Enums.EnvironmentVersion.Staging;
+            if (host.Equals("localhost", StringComparison.OrdinalIgnoreCase))
+                return UiPath.Semantic.Activities.Enums.EnvironmentVersion.Local;
+            return UiPath.Semantic.Activities.Enums.EnvironmentVersion.Production;
+        }
+
+        /// <summary>Whether the file holds a table of cells rather than pages (a spreadsheet or a CSV file).</summary>
+        public static bool IsTableBasedFile(this string path) =>
+            System.IO.Path.GetExtension(path ?? string.Empty).ToLowerInvariant() is ".csv" or ".xls" or ".xlsx" or ".xlsm" or ".xlsb";
+
         public static string FormatValue(this string input)
         {
             if (string.IsNullOrEmpty(input))
@@ -148,7 +173,19 @@ namespace UiPath.Semantic.Activities.Extensions
         /// ellipsis when more text follows. For "\r\nabc" the empty piece between \r and \n is
         /// skipped.
         /// </summary>
-        public static string GetFirstLine(this string input, bool ignoreEmptyLines = true, bool addEllipsis = true)
+        public static FirstLineText GetFirstLine(this string input, bool putEllipsis = true, bool replaceNewline = true)
+        {
+            // Without replaceNewline the text stays whole; with it, it is cut to its first non-blank line.
+            if (!replaceNewline)
+            {
+                return new FirstLineText(input, false);
+            }
+
+            var text = GetFirstLine(input, true, putEllipsis, 0);
+            return new FirstLineText(text, text != input);
+        }
+
+        private static string GetFirstLine(string input, bool ignoreEmptyLines, bool addEllipsis, int _)
         {
             if (input.IsNullOrEmpty())
             {
@@ -349,5 +386,26 @@ namespace UiPath.Semantic.Activities.Extensions
                 i += chunkSize;
             }
         }
+    }
+
+    /// <summary>
+    /// A text cut to its first line, and whether something was cut off; it stands for its text where a string is
+    /// expected.
+    /// </summary>
+    internal class FirstLineText
+    {
+        public FirstLineText(string text, bool hasEllipsis)
+        {
+            Text = text;
+            HasEllipsis = hasEllipsis;
+        }
+
+        public string Text { get; }
+
+        public bool HasEllipsis { get; }
+
+        public static implicit operator string(FirstLineText firstLine) => firstLine?.Text;
+
+        public override string ToString() => Text;
     }
 }

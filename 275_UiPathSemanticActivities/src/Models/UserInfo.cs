@@ -2,6 +2,12 @@ namespace UiPath.Semantic.Activities.Models
 {
 	internal class UserInfo
 	{
+		public UserInfo(string firstName, string lastName, string email, UiPath.Semantic.Activities.Enums.EnvironmentVersion? loggedInEnvironment, bool? isEmailVerified)
+			: this(firstName, lastName, email, isEmailVerified)
+		{
+			LoggedInEnvironment = loggedInEnvironment;
+		}
+
 		public UserInfo(string firstName, string lastName, string email, bool? isEmailVerified = null)
 		{
 			FirstName = firstName;

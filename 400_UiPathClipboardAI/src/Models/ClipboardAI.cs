@@ -313,7 +313,7 @@ namespace UiPath.ClipboardAI.Models
             // empty array, never null.
             Recommendations = string.IsNullOrEmpty(recommendations)
                 ? Array.Empty<string>()
-                : recommendations.Split(Environment.NewLine);
+                : recommendations.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
             // Wraps the example in parentheses for display, for example "invoice" becomes
             // "(invoice)". Empty text gives null.

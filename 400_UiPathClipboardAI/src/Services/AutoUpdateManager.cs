@@ -122,7 +122,7 @@ internal class AutoUpdateManager : IAutoUpdateManager, IServiceInitializer
                     _logger.Debug?.Write($"{nameof(StartAsync)} ::: {nameof(AutoUpdateChannel)} is {_updateChannel} - check for updates");
 
                     using var client = _httpClientBuilder.CreateTransient();
-                    var version = await client.GetAsync<ClientVersion>(relativeUrl);
+                    var version = await client.GetAsync<ClientVersion>(relativeUrl, CancellationToken.None);
 
                     _logger.Debug?.Write($"{nameof(StartAsync)} ::: got response from server version={version?.Version}");
 
@@ -465,7 +465,7 @@ internal class AutoUpdateManager : IAutoUpdateManager, IServiceInitializer
             RequiresAuthentication = false,
             RetryOnUnauthorized = false,
             BaseAddressType = BaseAddressType.BlobStorage,
-            Timeout = DownloadTimeout
+            Timeout = TimeSpan.FromSeconds(DownloadTimeout)
         });
     }
 

@@ -18,7 +18,7 @@ internal class ClipboardMonitorBuilder : IClipboardMonitorBuilder
         _win32Service = win32Service;
         _hookFactory = hookFactory;
         _clipboardService = clipboardService;
-        loggerFactory.TryCreate("ClipboardMonitor", ref _logger);
+        loggerFactory.TryCreate("ClipboardMonitor", out _logger);
     }
 
     public IClipboardMonitor CreateMonitor(IntPtr hWnd)

@@ -194,7 +194,7 @@ namespace UiPath.ClipboardAI.Services
             var keepOnlyPredefinedTypes = _config.Settings.DetectionTypes;
             var custom = new DetectionTypeSectionInfo(DetectionTypeSection.None,
                     UiPath_ClipboardAI.SpecificDocumentsDescription, toolTip: UiPath_ClipboardAI.SpecificDocumentsToolTip,
-                    key: IconKeys.SpecificDocumentIcon);
+                    iconKey: IconKeys.SpecificDocumentIcon);
 
             // Order here is the display order. Each section attribute on the enum must match one
             // of these sections, or First below throws.
@@ -202,17 +202,17 @@ namespace UiPath.ClipboardAI.Services
             {
                 new DetectionTypeSectionInfo(DetectionTypeSection.SemistructuredTablesOrForms,
                     UiPath_ClipboardAI.UniversalExtractorDescription, UiPath_ClipboardAI.UniversalExtractorGreatFor,
-                    toolTip: UiPath_ClipboardAI.UniversalExtractorToolTip, key: IconKeys.SemiStructuredIcon),
+                    toolTip: UiPath_ClipboardAI.UniversalExtractorToolTip, iconKey: IconKeys.SemiStructuredIcon),
                 custom,
                 new DetectionTypeSectionInfo(DetectionTypeSection.PlainImage,
                     UiPath_ClipboardAI.PlainTextDescription, UiPath_ClipboardAI.PlainTextGreatFor,
-                    toolTip: UiPath_ClipboardAI.PlainTextToolTip, key: IconKeys.PlainTextIcon),
+                    toolTip: UiPath_ClipboardAI.PlainTextToolTip, iconKey: IconKeys.PlainTextIcon),
                 new DetectionTypeSectionInfo(DetectionTypeSection.KeyValuePair,
                     UiPath_ClipboardAI.TextractDescription, UiPath_ClipboardAI.KeyValuePairGreatFor,
-                    toolTip: UiPath_ClipboardAI.TextractToolTip, key: IconKeys.KeyValuePairIcon),
+                    toolTip: UiPath_ClipboardAI.TextractToolTip, iconKey: IconKeys.KeyValuePairIcon),
                 new DetectionTypeSectionInfo(DetectionTypeSection.SemistructuredTabular,
                     UiPath_ClipboardAI.SemiStructuredDescription, UiPath_ClipboardAI.SemiStructuredGreatFor,
-                    toolTip: UiPath_ClipboardAI.SemistructuredToolTip, key: IconKeys.SemiStructuredIcon),
+                    toolTip: UiPath_ClipboardAI.SemistructuredToolTip, iconKey: IconKeys.SemiStructuredIcon),
             };
 
             foreach (var detectionType in Enum.GetValues(typeof(DetectionType)).OfType<DetectionType>())

@@ -370,7 +370,7 @@ namespace UiPath.ClipboardAI.Services
         private bool TryGetSchemaFromPath(string csvPath, string jsonPath, out Schema schema)
         {
             if (_externalSchemaLoader.TryLoadSchemaFromCsv(csvPath, out schema)
-                || _externalSchemaLoader.TryLoadSchemaFromJson(jsonPath, ref schema))
+                || _externalSchemaLoader.TryLoadSchemaFromJson(jsonPath, out schema))
             {
                 // The clone replaces the indicate data with one built from the schema's image and
                 // area, so loaded layouts carry their screenshot.

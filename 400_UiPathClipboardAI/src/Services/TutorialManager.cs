@@ -192,7 +192,7 @@ internal class TutorialManager : ITutorialManager
 
         const string separator = ",";
         var prefix = id.ToString();
-        foreach (var name in value.Split(separator))
+        foreach (var name in value.Split(new[] { separator }, StringSplitOptions.None))
         {
             if (Enum.TryParse(prefix + name, out TutorialStep step))
             {

@@ -1111,7 +1111,7 @@ namespace UiPath.ClipboardAI.Services
                 return new DetectionContext(data, detectionTypeDataResult, isSource: true);
             }
 
-            var recommendedResult = await _detectionTypeProvider.GetRecommendedDetectionTypeAsync(data, isSource, isDetection: true, token);
+            var recommendedResult = await _detectionTypeProvider.GetRecommendedDetectionTypeAsync(data, isSource, sendTelemetry: true, token);
             var isFallback = recommendedResult.IsFallback;
             // On fallback the mapper is requested so the user can fix the mapping by hand, and a
             // classification failure message is raised.
@@ -1422,7 +1422,7 @@ namespace UiPath.ClipboardAI.Services
                     else
                     {
                         var message = request.IsSource ? UiPath_ClipboardAI.NoActiveWindowSrcError : UiPath_ClipboardAI.NoActiveWindowDstError;
-                        _exceptionService.ProcessException(new SemaException(message), showDialog: true);
+                        _exceptionService.ProcessException(new SemaException(message), showException: true);
                         return null;
                     }
                 }
@@ -1445,7 +1445,7 @@ namespace UiPath.ClipboardAI.Services
                 // because the caller only reports a generic InvalidElement.
                 if (indicateTask == null && request.UsePreviousDestination())
                 {
-                    _exceptionService.ProcessException(new SemaException(UiPath_ClipboardAI.PasteDestinationNotFound), showDialog: true);
+                    _exceptionService.ProcessException(new SemaException(UiPath_ClipboardAI.PasteDestinationNotFound), showException: true);
                 }
 
                 return indicateTask;

@@ -372,7 +372,7 @@ internal class DUModelViewModel : BaseViewModel
 			}
 			catch (Exception ex)
 			{
-				ex.Trace(level: TraceEventType.Error);
+				ex.Trace(TraceEventType.Error);
 			}
 		}
 
@@ -428,7 +428,7 @@ internal class DUModelViewModel : BaseViewModel
 					}
 					catch (Exception ex)
 					{
-						ex.Trace(level: TraceEventType.Error);
+						ex.Trace(TraceEventType.Error);
 						return;
 					}
 				}

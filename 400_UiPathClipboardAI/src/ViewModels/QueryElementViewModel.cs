@@ -116,7 +116,7 @@ internal class QueryElementViewModel : BaseViewModel
 
         // A reload bypasses the debounce delay and the equal-query check, so the same text is
         // queried again.
-        await _queryDebounceOperation.NextAsync(Query, ExecuteImmediately: true);
+        await _queryDebounceOperation.NextAsync(Query, executeImmediately: true);
     }
 
     public void Abort()

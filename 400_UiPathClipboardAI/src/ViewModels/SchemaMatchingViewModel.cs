@@ -1323,7 +1323,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         }
         catch (Exception e)
         {
-            _exceptionService.ProcessException(e, displayCriticalErrors: true);
+            _exceptionService.ProcessException(e, showException: true);
         }
         finally
         {
@@ -1584,13 +1584,13 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         var destination = _schemaProvider.Destination;
         if (destination?.IndicateData != null && TargetIconBase64 == null)
         {
-            TargetIconBase64 = await _applicationIconProvider.GetIconBase64Async(destination.IndicateData);
+            TargetIconBase64 = await _applicationIconProvider.GetIconBase64Async(destination.IndicateData.Node, destination.IndicateData.BrowserType, destination.IndicateData.Url);
         }
 
         var source = _schemaProvider.Source;
         if (source?.IndicateData != null && SourceIconBase64 == null)
         {
-            SourceIconBase64 = await _applicationIconProvider.GetIconBase64Async(source.IndicateData);
+            SourceIconBase64 = await _applicationIconProvider.GetIconBase64Async(source.IndicateData.Node, source.IndicateData.BrowserType, source.IndicateData.Url);
         }
     }
 
@@ -1782,7 +1782,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         }
         else
         {
-            await _schemaMatchingService.SaveUserQueryMatchingAsync(SchemaMatching, CancellationToken.None);
+            await _schemaMatchingService.SaveUserQueryMatchingAsync(SchemaMatching);
         }
     }
 

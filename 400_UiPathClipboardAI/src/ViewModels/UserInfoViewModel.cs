@@ -74,7 +74,7 @@ namespace UiPath.ClipboardAI.ViewModels
         {
             // Cached info is accepted; a result that is not a UserInfo is handled as no signed-in
             // user.
-            var userInfo = await _userIdentityProvider.GetUserInfoAsync(noCache: false) as UserInfo;
+            var userInfo = await _userIdentityProvider.GetUserInfoAsync(CancellationToken.None, forceRefresh: false) as UserInfo;
             if (userInfo == null)
             {
                 HasSignedInUser = false;
@@ -112,7 +112,7 @@ namespace UiPath.ClipboardAI.ViewModels
                 // the same email.
                 _emailSentForRegistration = user.Email;
                 using var client = _httpClientBuilder.CreateTransient();
-                await client.PostAsync("registration/loginNotification");
+                await client.PostAsync("registration/loginNotification", CancellationToken.None);
             }
             catch (Exception ex)
             {

@@ -88,7 +88,7 @@ internal partial class EditTransformationControl
     {
         // Clearing the command and refreshing without recalculation removes the transformation.
         ViewModel!.TransformationCommand = string.Empty;
-        ViewModel.RefreshTransformationAsync(isRecalculationRequired: false).DoNotAwait();
+        ViewModel.RefreshTransformationAsync(forceTransform: false).DoNotAwait();
     }
 
     private void OnTransformationTextBlockMouseUp(object sender, MouseButtonEventArgs e)
@@ -116,7 +116,7 @@ internal partial class EditTransformationControl
         }
         ApplyTransformation();
         ViewModel!.IsEditingTransformation = false;
-        ViewModel.RefreshTransformationAsync(isRecalculationRequired: false).DoNotAwait();
+        ViewModel.RefreshTransformationAsync(forceTransform: false).DoNotAwait();
     }
 
     private void OnTransformExamplePreviewMouseLeftDown(object sender, MouseButtonEventArgs e)
@@ -148,7 +148,7 @@ internal partial class EditTransformationControl
         RefTransformationTextBox.Select(RefTransformationTextBox.Text.Length, 0);
         FocusNextElement();
         ViewModel!.IsEditingTransformation = false;
-        ViewModel.RefreshTransformationAsync(isRecalculationRequired: false).DoNotAwait();
+        ViewModel.RefreshTransformationAsync(forceTransform: false).DoNotAwait();
     }
 
     private void OnTransformPopupPreviewKeyDown(object sender, KeyEventArgs e)

@@ -10,6 +10,6 @@ internal interface IDataCollectionService
     /// <summary>
     /// Send the data collection to UiPath server.
     /// </summary>
-    Task SendDataCollectionAsync(DataCollectionRequest request, CancellationToken token);
+    Task SendDataCollectionAsync(DataCollectionRequest request, CancellationToken token = default);
 
 }

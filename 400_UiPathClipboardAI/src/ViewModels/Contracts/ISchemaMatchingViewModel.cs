@@ -37,7 +37,7 @@ namespace UiPath.ClipboardAI.ViewModels.Contracts
         /// <summary>
         /// isAssigned tells whether the query results were assigned or removed.
         /// </summary>
-        void NotifyQueryResultsUpdated(QueryElementViewModel queryElement, bool isAssigned);
+        void NotifyQueryResultsUpdated(QueryElementViewModel queryElement, bool isAssigned = false);
 
         void NotifyPillsOrderUpdated();
     }

@@ -64,7 +64,7 @@ internal class HelpTabViewModel : BaseTabViewModel
         }
 
         // As from the ribbon's settings popup: shortcuts and tray icon are off while the tutorial runs.
-        _shortcutsProvider.EnableGlobalShortcuts(isEnabled: false);
+        _shortcutsProvider.EnableGlobalShortcuts(enabled: false);
         _windowManager.HideAppTrayIcon();
         try
         {
@@ -73,7 +73,7 @@ internal class HelpTabViewModel : BaseTabViewModel
         finally
         {
             _windowManager.ShowAppTrayIcon();
-            _shortcutsProvider.EnableGlobalShortcuts(isEnabled: true);
+            _shortcutsProvider.EnableGlobalShortcuts(enabled: true);
         }
     }
 

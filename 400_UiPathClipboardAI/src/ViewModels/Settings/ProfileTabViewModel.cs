@@ -213,7 +213,7 @@ internal class ProfileTabViewModel : BaseTabViewModel
         }
 
         LoadingUserConsumption = true;
-        var stats = await _userConsumptionManager.GetDisplayStatsAsync();
+        var stats = await _userConsumptionManager.GetDisplayStatsAsync(CancellationToken.None);
         // Stats without a message count as no consumption data, even if other fields are set.
         HasUserConsumption = stats?.Message != null;
         if (!HasUserConsumption)
@@ -232,7 +232,7 @@ internal class ProfileTabViewModel : BaseTabViewModel
     {
         try
         {
-            await _oidcService.LogoutAsync();
+            await _oidcService.LogoutAsync(CancellationToken.None);
             await RefreshUserAsync();
         }
         catch (Exception ex)
@@ -254,7 +254,7 @@ internal class ProfileTabViewModel : BaseTabViewModel
         _signInFlowTimeStamp = DateTime.UtcNow;
         try
         {
-            var signedIn = await _oidcService.LoginAsync();
+            var signedIn = await _oidcService.LoginAsync(CancellationToken.None);
             // A cancelled or failed login leaves the displayed user unchanged.
             if (signedIn)
             {

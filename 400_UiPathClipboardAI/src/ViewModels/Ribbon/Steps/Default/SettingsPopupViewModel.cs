@@ -98,7 +98,7 @@ internal class SettingsPopupViewModel : BaseViewModel, ISettingsPopupViewModel
 
         // Global shortcuts and the tray icon are turned off while the tutorial runs. The finally
         // block turns them back on, even if Run throws.
-        _shortcutsProvider.EnableGlobalShortcuts(isEnabled: false);
+        _shortcutsProvider.EnableGlobalShortcuts(enabled: false);
         _windowManager.HideAppTrayIcon();
 
         try
@@ -109,7 +109,7 @@ internal class SettingsPopupViewModel : BaseViewModel, ISettingsPopupViewModel
         finally
         {
             _windowManager.ShowAppTrayIcon();
-            _shortcutsProvider.EnableGlobalShortcuts(isEnabled: true);
+            _shortcutsProvider.EnableGlobalShortcuts(enabled: true);
         }
     }
 }
