@@ -19,5 +19,24 @@ namespace UiPath.Shared.Extensions
             var attribute = field?.GetCustomAttributes(typeof(DisplayNameAttribute), false).OfType<DisplayNameAttribute>().FirstOrDefault();
             return string.IsNullOrEmpty(attribute?.DisplayName) ? name : attribute.DisplayName;
         }
+
+        /// <summary>
+        /// The value's attribute of the type, when it has one.
+        /// </summary>
+        public static bool TryGetAttribute<TAttribute>(this Enum value, out TAttribute attribute)
+            where TAttribute : Attribute
+        {
+            attribute = value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(TAttribute), false).OfType<TAttribute>().FirstOrDefault();
+            return attribute != null;
+        }
+
+        /// <summary>
+        /// The text of the value's description attribute; null when it has none.
+        /// </summary>
+        public static string GetDescription(this Enum value)
+        {
+            var field = value.GetType().GetField(value.ToString());
+            return field?.GetCustomAttributes(typeof(DescriptionAttribute), false).OfType<DescriptionAttribute>().FirstOrDefault()?.Description;
+        }
     }
 }
