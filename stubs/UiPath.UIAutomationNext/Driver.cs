@@ -507,6 +507,12 @@ namespace UiPath.UIAutomationNext.Models.ActivityActions
 namespace UiPath.UIAutomationNext.Exceptions
 {
     /// <summary>A failure of the UI driver; the COM error code tells which.</summary>
+    /// <summary>An error after which the operation may be tried again.</summary>
+    public interface ICanRetryException
+    {
+        bool CanRetry { get; }
+    }
+
     public class UiAutomationException : Exception
     {
         public UiAutomationException()

@@ -135,6 +135,18 @@ namespace System
 
         public static int RemoveWhere<T>(this List<T> list, Predicate<T> match) => list?.RemoveAll(match) ?? 0;
 
+        /// <summary>Removes the items that match (from a collection that can't remove by a predicate); how many it removed.</summary>
+        public static int RemoveWhere<T>(this System.Collections.ObjectModel.Collection<T> collection, Predicate<T> match)
+        {
+            var removed = collection?.Where(item => match(item)).ToList() ?? new List<T>();
+            foreach (var item in removed)
+            {
+                collection.Remove(item);
+            }
+
+            return removed.Count;
+        }
+
         public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> target, IEnumerable<KeyValuePair<TKey, TValue>> source)
         {
             foreach (var pair in source ?? Enumerable.Empty<KeyValuePair<TKey, TValue>>())

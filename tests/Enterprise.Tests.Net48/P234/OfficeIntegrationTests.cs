@@ -242,6 +242,20 @@ namespace Enterprise.Tests.P234
             public bool IsWordAvailable { get; set; } = true;
 
             public bool IsPowerPointAvailable { get; set; } = true;
+
+            public bool IsRobotClientAvailable => false;
+
+            public bool IsOidcClientAvailable => false;
+
+            public bool IsDriverExtensionsAvailable => false;
+
+            public void Initialize(string[] assemblyPaths)
+            {
+            }
+
+            public void EnableAll()
+            {
+            }
         }
 
         private sealed class Factory<T> : IWordClientFactory, IPowerPointClientFactory, IExcelIntegrationFactory

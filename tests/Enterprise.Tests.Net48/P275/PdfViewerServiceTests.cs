@@ -62,6 +62,10 @@ namespace Enterprise.Tests.P275
         {
             public Task LoadAsync() => Task.CompletedTask;
 
+            public void Initialize(bool isIntegratedMode)
+            {
+            }
+
             public Task<T> GetAsync<T>(ServerConfigurationKey key, CancellationToken token = default) where T : class =>
                 Task.FromResult(key == ServerConfigurationKey.PdfViewers
                     ? new PdfViewerDefinitions { Definitions = new[] { new PdfViewerDefinition { App = "foxitpdfreader.exe", InferPdfFilePath = true } } } as T
