@@ -185,6 +185,23 @@ namespace UiPath.Semantic.Activities.Extensions
         /// <summary>The query (question) that an element found by a query answers: its key as it was asked.</summary>
         public static string? GetQuery(this ISchemaElement? element) => element?.RawKey;
 
+        /// <summary>The name shown for the element: its identifier (table:column for a cell) in debug mode.</summary>
+        public static string? GetDisplayName(this ISchemaElement? element, bool isDebugMode)
+            => isDebugMode ? element?.GetIdentifier() : element.GetDisplayName();
+
+        /// <summary>The table that a cell belongs to; false for a plain element.</summary>
+        public static bool TryGetTable(this ISchemaElement? element, out SchemaElementTable? table)
+        {
+            table = (element as SchemaElementCell)?.Table;
+            return table != null;
+        }
+
+        /// <summary>Whether the element stands on a UI node that can be highlighted.</summary>
+        public static bool IsHighlightable(this ISchemaElement? element) => element.GetRawUiNodeElement()?.Node != null;
+
+        /// <summary>Whether the element is a date field of the destination, which takes dates in its own format.</summary>
+        public static bool IsDateFormatRequired(this ISchemaElement? element) => element.GetRawUiNodeElement()?.DateTimeInfo != null;
+
         public static string? GetDisplayName(this ISchemaElement? element)
             => element?.Key;
 

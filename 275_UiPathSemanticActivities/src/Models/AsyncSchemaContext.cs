@@ -16,6 +16,9 @@ internal interface IAsyncSchemaContext : ISchemaContext
     Task CompleteAsync(CancellationToken token);
 
     void Cancel();
+
+    /// <summary>Runs the detection again and completes once it has ended.</summary>
+    Task RetryAsync(CancellationToken token);
 }
 
 /// <summary>
@@ -54,6 +57,12 @@ internal class AsyncSchemaContext : IAsyncSchemaContext
     public Task CompleteAsync(CancellationToken token) => _operation.WaitAsync(token);
 
     public void Cancel() => _operation.Cancel();
+
+    public Task RetryAsync(CancellationToken token)
+    {
+        _operation.Retry();
+        return _operation.WaitAsync(token);
+    }
 
     /// <summary>Stops a detection still running and releases the detected schema.</summary>
     public void Dispose()

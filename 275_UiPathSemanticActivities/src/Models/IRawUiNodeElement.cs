@@ -35,5 +35,8 @@ namespace UiPath.Semantic.Activities.Models
         /// Framework information
         /// </summary>
         IDOMFrameworkInfo FrameworkInfo { get; }
+
+        /// <summary>The group the element belongs to, highlighted as one; null for an element on its own.</summary>
+        SemanticGroupInfo GroupInfo { get; }
     }
 }

@@ -40,6 +40,8 @@ internal class RawUiNodeElement : RawElement, IRawUiNodeElement
     /// </summary>
     public RawUiNodeElement Anchor { get; set; }
 
+    public SemanticGroupInfo GroupInfo { get; set; }
+
     #endregion
 
     #region Properties

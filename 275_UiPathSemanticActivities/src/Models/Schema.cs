@@ -27,8 +27,8 @@ internal class Schema : IDisposable
     [JsonIgnore] public string Id { get; } = Guid.NewGuid().ToString();
 
     public Schema(DetectionTypeData type,
-        IEnumerable<SchemaElement>? elements,
-        IEnumerable<SchemaElementTable>? tables,
+        IEnumerable<SchemaElement>? elements = null,
+        IEnumerable<SchemaElementTable>? tables = null,
         IEnumerable<IRawElement>? rawElements = null)
     {
         this.DetectionTypeData = type;

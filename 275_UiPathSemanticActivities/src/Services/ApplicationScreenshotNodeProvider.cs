@@ -33,6 +33,8 @@ namespace UiPath.Semantic.Activities.Services
             _telemetryService = telemetryService;
         }
 
+        public async Task<bool> IsImageViewer(IUiNodeX appNode) => await TryGetScreenshotNode(appNode) != null;
+
         public async Task<IUiNodeX> TryGetScreenshotNode(IUiNodeX appNode)
         {
             // Loaded lazily on first use; concurrent first calls may each load, and the last

@@ -37,6 +37,54 @@ namespace UiPath.Semantic.Activities.Services
         /// </summary>
         /// <param name="text"> Text to be validated </param>
         /// <returns> A list of patterns for the <paramref name="text"/> <see cref="String"/>.</returns>
+        /// <summary>
+        /// Whether every format reads the value as the same date (so the choice among them does not matter for it);
+        /// a value that some format can't read makes them differ. No formats, or one, agree.
+        /// </summary>
+        public static bool AreEqualDateTimeFormatsForValue(string value, string[] formats)
+        {
+            if (formats == null || formats.Length < 2)
+            {
+                return true;
+            }
+
+            DateTime? first = null;
+            foreach (var format in formats)
+            {
+                if (!DateTime.TryParseExact(value, format, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out var date))
+                {
+                    return false;
+                }
+
+                first ??= date;
+                if (first.Value != date)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Takes the ordinal suffix off day numbers ("March 3rd, 2024" gives "March 3, 2024"); false, and the text
+        /// unchanged, when there is none.
+        /// </summary>
+        public static bool TryExcludeOrdinalIndicator(string text, out string withoutOrdinal)
+        {
+            withoutOrdinal = text;
+            if (string.IsNullOrEmpty(text))
+            {
+                return false;
+            }
+
+            withoutOrdinal = s_ordinalIndicator.Replace(text, "$1");
+            return withoutOrdinal != text;
+        }
+
+        private static readonly System.Text.RegularExpressions.Regex s_ordinalIndicator =
+            new System.Text.RegularExpressions.Regex(@"\b([0-9]{1,2})(st|nd|rd|th)\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
         public static string[] GetDatePossiblePatterns(string text)
         {
             // Null, empty and whitespace-only text yields an empty array rather than running the

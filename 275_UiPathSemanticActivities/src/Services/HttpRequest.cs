@@ -12,6 +12,17 @@ namespace UiPath.Semantic.Activities.Services
             Content = new StringContent(json, Encoding.UTF8, "application/json")
         };
 
+        /// <summary>
+        /// A multipart POST (of the media type given, its boundary kept) whose first part is the stream as a file,
+        /// under the part name and file name; callers add their other parts to the multipart content.
+        /// </summary>
+        public static HttpRequestMessage CreatePostFile(System.IO.Stream stream, string endpoint, string mediaType, string name, string fileName)
+        {
+            var content = new MultipartFormDataContent { { new StreamContent(stream), name, fileName } };
+            content.Headers.ContentType.MediaType = mediaType;
+            return new HttpRequestMessage(HttpMethod.Post, endpoint) { Content = content };
+        }
+
         public static HttpRequestMessage CreateGet(string endpoint) => new HttpRequestMessage(HttpMethod.Get, endpoint);
 
         /// <summary>

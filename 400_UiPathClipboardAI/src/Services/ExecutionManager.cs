@@ -921,15 +921,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         }
 
         var targetSchema = _currentExecutingSchema.TargetSchema;
-        var screenshotRequest = new TakeScreenshotRequest
-        {
-            Node = targetSchema.Node,
-            IsBrowser = targetSchema.IndicateElementData.BrowserType != NBrowserType.Undefined,
-            HideTopMostAppWindows = true,
-            EnableScreenshotDefinitions = true,
-        };
-
-        using var screenshot = await _screenshotService.TakeScreenshotAsync(screenshotRequest);
+        using var screenshot = await _screenshotService.TakeScreenshotAsync(targetSchema.Node, targetSchema.IndicateElementData.BrowserType != NBrowserType.Undefined, hideTopMostAppWindows: true);
         _telemetryService.SendSchemaMatchingExecutedAsync(_currentExecutingSchema, screenshot?.Image?.ToBase64()).DoNotAwait();
         _executionTelemetrySent = true;
     }

@@ -13,6 +13,7 @@ internal class ExternalPackagesService : IExternalPackagesService
     private const string PowerPointAssembly = "UiPath.Presentations.Activities.API.dll";
     private const string RobotClientAssembly = "UiPath.Robot.Api.dll";
     private const string OidcClientAssembly = "IdentityModel.OidcClient.dll";
+    private const string DriverExtensionsAssembly = "UiPath.DriverExtensions.Loader.dll";
 
     private Func<string, bool> _isEnabled = _ => false;
 
@@ -25,6 +26,8 @@ internal class ExternalPackagesService : IExternalPackagesService
     public bool IsRobotClientAvailable => _isEnabled(RobotClientAssembly);
 
     public bool IsOidcClientAvailable => _isEnabled(OidcClientAssembly);
+
+    public bool IsDriverExtensionsAvailable => _isEnabled(DriverExtensionsAssembly);
 
     public void Initialize(string[] assemblyPaths)
     {

@@ -8,6 +8,7 @@ using UiPath.Core;
 using UiPath.Core.Activities.Design.Services.Selection;
 using UiPath.Semantic.Activities.Models;
 using UiPath.Semantic.Activities.Services.Contracts;
+using UiPath.Shared.Recorder;
 using UiPath.Shared.Recorder.Contracts;
 using UiPath.Shared.Recorder.Design.Contracts;
 using UiPath.Shared.Recorder.Design.ViewModels.Contracts;
@@ -122,7 +123,7 @@ namespace UiPath.ClipboardAI.Services
             // A second live query is made only for the three browsers, with non-default rendering,
             // in active-window selection mode.
             if (element?.Rendering is not null && element.Rendering.Type != ElementRenderingType.Default &&
-                SelectionType == SelectionType.ActiveWindow &&
+                SelectionType == UiPath.Core.SelectionType.ActiveWindow &&
                 (processName == "chrome.exe" || processName == "msedge.exe" || processName == "firefox.exe"))
             {
                 var selectionParams = callback?.GetCommandParameters();

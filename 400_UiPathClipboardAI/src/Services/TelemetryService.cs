@@ -432,6 +432,13 @@ internal class TelemetryService : SemanticTelemetryServiceBase, ITelemetryServic
         }
     }
     
+    /// <summary>The kind and the number of elements of one side's schema, under the side's prefix.</summary>
+    private static void AddSchema(TelemetryEvent telemetryEvent, Schema schema, string prefix)
+    {
+        telemetryEvent.Add($"{prefix}Type", schema?.Technology);
+        telemetryEvent.Add($"{prefix}Length", schema?.GetElements().Count() ?? 0);
+    }
+
     private static string GetTransformations(IReadOnlyCollection<ISchemaElement> elements)
     {
         return elements.Select(e => e.Transformation ?? string.Empty).ToArray().ToJson(Formatting.None, false, true);

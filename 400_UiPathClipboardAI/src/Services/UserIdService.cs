@@ -93,7 +93,7 @@ class UserIdService : IUserIdService
     {
         logger.Info?.Write($"GenerateInstallationIdFromServerAsync -> start generate");
         var configService = this._serviceResolver.Get<IConfigService>();
-        using var httpClient = new HttpClientWrapper(HttpClientUtils.CreateHttpClient(configService.Get().Settings.Environment), this._serviceResolver.Get<ITaggedLoggerFactory>());
+        using var httpClient = new HttpClientWrapper(HttpClientUtils.CreateHttpClient(configService.Get().Settings.Environment));
         httpClient.DefaultRequestHeaders?.Add("X-UIPATH-SEMANTIC-VERSION", SemaHttpClientBuilder.Version);
         // Exceptions are logged and rethrown so Retry can make another attempt. No cancellation
         // token is passed, so the request cannot be cancelled.

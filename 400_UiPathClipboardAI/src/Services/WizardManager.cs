@@ -2248,7 +2248,7 @@ namespace UiPath.ClipboardAI.Services
             }
             catch (Exception e)
             {
-                _exceptionService.ProcessException(e, showDialog: false);
+                _exceptionService.ProcessException(e, showException: false);
             }
         }
 

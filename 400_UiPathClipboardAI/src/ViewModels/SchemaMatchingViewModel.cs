@@ -751,7 +751,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
             // to scroll itself only when that scrolling did not happen.
             if (_schemaMatching?.TargetSchema?.IndicateElementData?.BrowserType != NBrowserType.None)
             {
-                shouldHighlightScroll = await _semaJsRunnerService.TryScrollIntoViewIfNeeded(_nodeToBeHighlighted);
+                shouldHighlightScroll = await _semaJsRunnerService.ScrollIntoViewIfNeeded(_nodeToBeHighlighted);
                 if (token.IsCancellationRequested)
                 {
                     return;

@@ -122,7 +122,7 @@ namespace UiPath.Semantic.Activities.Contracts.Services
         /// Converts one raw element; isAnchor stops recursion so an anchor never carries its own
         /// anchor, limiting nesting to one level.
         /// </summary>
-        private static DOMElement ToDOMElement(DOMRawUiNodeElement e, bool isAnchor = false)
+        internal static DOMElement ToDOMElement(DOMRawUiNodeElement e, bool isAnchor = false)
         {
             var d = new DOMElement
             {

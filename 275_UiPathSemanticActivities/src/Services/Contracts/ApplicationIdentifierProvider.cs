@@ -55,5 +55,8 @@ namespace UiPath.Semantic.Activities.Services.Contracts
         /// </summary>
         /// <returns>The image node</returns>
         Task<IUiNodeX> TryGetScreenshotNode(IUiNodeX appNode);
+
+        /// <summary>Whether the application shows an image (it is one of the screenshot definitions' viewers).</summary>
+        Task<bool> IsImageViewer(IUiNodeX appNode);
     }
 }

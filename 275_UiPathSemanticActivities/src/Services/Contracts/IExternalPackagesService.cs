@@ -17,6 +17,9 @@ internal interface IExternalPackagesService
 
     bool IsOidcClientAvailable { get; }
 
+    /// <summary>The driver extensions (browser and remote desktop extensions that the program installs).</summary>
+    bool IsDriverExtensionsAvailable { get; }
+
     /// <summary>Enables only the packages whose assemblies the host was handed (their paths).</summary>
     void Initialize(string[] assemblyPaths);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Services.Contracts;
 using UiPath.ClipboardAI.ViewModels.Ribbon.Contracts;
 using UiPath.ClipboardAI.Windows.Contracts;
