@@ -1,6 +1,6 @@
 // Stand-in for the UI-automation library's host services (see the csproj) that part 400 is handed or builds itself:
 // the registry entries, application filters and names, the file system, the environment, the features a host offers,
-// the startup data of the process, and the system buckets of the automation server. The file system, environment and
+// the startup data and settings of the process, and the system buckets of the automation server. The file system, environment and
 // startup data do the real work; the server's buckets are written over HTTP with the access provider's token; no
 // registry is reached here (the host hands in its service).
 using System.Diagnostics;
@@ -379,5 +379,37 @@ namespace UiPath.UIAutomationNext.Orchestrator
             using var response = await _orchestratorService.SendAsync(HttpMethod.Put, relativeUri, new StreamContent(content), token);
             response.EnsureSuccessStatusCode();
         }
+    }
+}
+
+namespace UiPath
+{
+    using System.Reflection;
+
+    /// <summary>
+    /// The settings of the running program: the folder it runs from (set at start, else the base folder) and its version
+    /// (the entry assembly's file version for builds, its major.minor.build for display).
+    /// </summary>
+    public static class AppSettings
+    {
+        private static string s_appDirectory;
+
+        public static string BuildVersion => GetEntryAssembly().GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version
+            ?? GetEntryAssembly().GetName().Version?.ToString();
+
+        public static string DisplayVersion
+        {
+            get
+            {
+                var version = Version.TryParse(BuildVersion, out var parsed) ? parsed : GetEntryAssembly().GetName().Version;
+                return version is null ? string.Empty : $"{version.Major}.{version.Minor}.{Math.Max(0, version.Build)}";
+            }
+        }
+
+        public static void SetAppDirectory(string directory) => s_appDirectory = directory;
+
+        public static string GetAppDirectory() => s_appDirectory ?? AppDomain.CurrentDomain.BaseDirectory;
+
+        private static Assembly GetEntryAssembly() => Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
     }
 }
