@@ -186,16 +186,55 @@ namespace UiPath.UIAutomationNext.Activities.Design.Designers
 
 namespace UiPath.UIAutomationNext.Activities.Design.Services
 {
-    /// <summary>The designer packages' one service container; each package registers its services into it.</summary>
+    /// <summary>
+    /// The designer packages' one service container; each package registers its services into it. The library's own
+    /// services that work here are there from the start: the file system, the environment, the loggers, the window
+    /// placement and the UI thread's dispatcher (the driver's services come from a host that has a driver).
+    /// </summary>
     public static class ServiceResolver
     {
-        private static readonly ServiceContainer Container = new ServiceContainer();
+        private static readonly ServiceContainer Container = CreateContainer();
+
+        private static ServiceContainer CreateContainer()
+        {
+            var container = new ServiceContainer();
+            container.RegisterSingleton<UiPath.UIAutomationNext.Contracts.IFileSystemService>(_ => new UiPath.UIAutomationNext.Services.FileSystemService());
+            container.RegisterSingleton<UiPath.UIAutomationNext.Contracts.IEnvironmentService>(_ => new UiPath.UIAutomationNext.Services.EnvironmentService());
+            container.RegisterSingleton<UiPath.UIAutomationNext.Logger.ITaggedLoggerFactory>(r => new UiPath.UIAutomationNext.Logger.TaggedLoggerFactory(r.Get<UiPath.UIAutomationNext.Contracts.IEnvironmentService>()));
+            container.RegisterSingleton<Contracts.IWindowPositionService>(_ => new WindowPositionService());
+            container.RegisterSingleton<UiPath.Shared.Activities.Design.Contracts.IDispatcherService>(_ => new DispatcherService());
+            return container;
+        }
 
         public static IServiceResolver Instance => Container;
 
         public static void Register(Action<IServiceRegister> register) => register(Container);
 
         public static T Get<T>() where T : class => Container.Get<T>();
+    }
+
+    /// <summary>Runs work on the UI thread (the application's dispatcher, else the calling thread's).</summary>
+    internal sealed class DispatcherService : UiPath.Shared.Activities.Design.Contracts.IDispatcherService
+    {
+        private static System.Windows.Threading.Dispatcher Dispatcher =>
+            System.Windows.Application.Current?.Dispatcher ?? System.Windows.Threading.Dispatcher.CurrentDispatcher;
+
+        public void Invoke(Action action) => Dispatcher.Invoke(action);
+
+        public T Invoke<T>(Func<T> action) => Dispatcher.Invoke(action);
+
+        public System.Threading.Tasks.Task InvokeAsync(Action action) => Dispatcher.InvokeAsync(action).Task;
+
+        public System.Threading.Tasks.Task InvokeAsync(Func<System.Threading.Tasks.Task> func) =>
+            System.Threading.Tasks.TaskExtensions.Unwrap(Dispatcher.InvokeAsync(func).Task);
+
+        public System.Threading.Tasks.Task<T> InvokeAsync<T>(Func<T> func) => Dispatcher.InvokeAsync(func).Task;
+
+        public System.Threading.Tasks.Task<T> InvokeAsync<T>(Func<System.Threading.Tasks.Task<T>> func) =>
+            System.Threading.Tasks.TaskExtensions.Unwrap(Dispatcher.InvokeAsync(func).Task);
+
+        /// <summary>Runs the work waiting on the dispatcher, down to background priority.</summary>
+        public void DoEvents() => Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { }));
     }
 }
 

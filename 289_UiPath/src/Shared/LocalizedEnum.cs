@@ -42,6 +42,10 @@ namespace UiPath.Shared
         public static List<LocalizedEnum> GetLocalizedValues(IEnumerable<T> values) =>
             values.Distinct().Select(GetLocalizedValue).ToList();
 
+        /// <summary>The shown values of the members that match, in the enum's order.</summary>
+        public static List<LocalizedEnum> GetLocalizedValues(Func<T, bool> predicate) =>
+            GetLocalizedValues(Enum.GetValues(typeof(T)).OfType<T>().Where(predicate));
+
         public static LocalizedEnum GetLocalizedValue(T value)
         {
             var name = typeof(T).GetEnumName(value);

@@ -11,6 +11,8 @@ namespace UiPath.Shared.Activities.Design
 	{
 		private readonly Action _executeAction;
 		private readonly Func<bool> _canExecuteFunc;
+		private readonly Action<object> _executeWithParameter;
+		private readonly Func<object, bool> _canExecuteWithParameter;
 
 		public Command(Action execute, Func<bool> canExecute = null)
 		{
@@ -18,10 +20,22 @@ namespace UiPath.Shared.Activities.Design
 			_canExecuteFunc = canExecute;
 		}
 
+		/// <summary>A command whose delegates take the command's parameter.</summary>
+		public Command(Action<object> execute, Func<object, bool> canExecute = null)
+		{
+			_executeWithParameter = execute;
+			_canExecuteWithParameter = canExecute;
+		}
+
 		public event EventHandler CanExecuteChanged;
 
 		public bool CanExecute(object parameter)
 		{
+			if (_canExecuteWithParameter != null)
+			{
+				return _canExecuteWithParameter(parameter);
+			}
+
 			if (_canExecuteFunc == null)
 			{
 				return true;
@@ -37,6 +51,7 @@ namespace UiPath.Shared.Activities.Design
 			}
 
 			_executeAction?.Invoke();
+			_executeWithParameter?.Invoke(parameter);
 			// This is raised after every run so bound controls query CanExecute again.
 			RaiseCanExecuteChanged();
 		}
