@@ -339,6 +339,10 @@ namespace UiPath.Semantic.Activities.Extensions
         public static Schema AddSchemaElements(this Schema schema, IEnumerable<ISchemaElement> elements) =>
             schema.Clone(plainElements: (schema.PlainElements ?? Array.Empty<SchemaElement>()).Concat(elements.OfType<SchemaElement>()).ToArray())!;
 
+        /// <summary>The cells of a table's column (by its name), row by row; rows without the column are skipped.</summary>
+        public static IEnumerable<SchemaElementCell> GetColumnElements(this SchemaElementTable table, string columnName) =>
+            table.GetRows().Select(row => row.FirstOrDefault(c => c.GetColumnName() == columnName || c.Key == columnName)).Where(c => c != null)!;
+
         /// <summary>
         /// A table holding copies of the given rows only (rows the table does not have are skipped), in the order
         /// given.

@@ -23,5 +23,16 @@ internal enum TutorialStep
     MapperQuery = 15,
     MapperQueryU = 16,
     MapperExtractors = 17,
-    ExtractorsIntro = 18
+    ExtractorsIntro = 18,
+
+    // The tours' steps under the names that the tutorial manager and view read: the first tour runs from the
+    // welcome to its finish, the mapper tour to its extractors step, the extractors tour to its intro.
+    ExplainPlugin = Welcome,
+    OpenClipboardAi = SelectSource,
+    SeeToolbar = SelectSource,
+    ExplainA6Advanced = Finish,
+    Google = ShowMapper,
+    OpenFormSchema = PasteInMapper,
+    ExplainExtractorStudio = MapperExtractors,
+    ExplainExtractorsDone = ExtractorsIntro
 }
