@@ -44,6 +44,45 @@ namespace UiPath.Semantic.Activities.Extensions
         /// Elements with positive priority come first, highest first. The rest follow in row order
         /// of their bounds. A null or empty input is returned as is.
         /// </summary>
+        public static IEnumerable<T>? OrderByPriorityAndTableBounds<T>(this IEnumerable<T>? elements, Func<T, ISchemaElement> elementSelector)
+        {
+            // As OrderByPriority, but a table's cells are placed by their table's bounds, so they stay together (in
+            // their own order) where the table stands.
+            var array = elements?.ToArray();
+            if (array == null || array.Length == 0)
+                return array;
+
+            var result = array
+                .Where(e => elementSelector(e)?.ExecutionPriority > 0)
+                .OrderByDescending(e => elementSelector(e).ExecutionPriority)
+                .ToList();
+            result.AddRange(array
+                .Where(e => !(elementSelector(e)?.ExecutionPriority > 0))
+                .OrderByRow(e => GetPlacement(elementSelector(e))));
+            return result;
+        }
+
+        private static Rectangle GetPlacement(ISchemaElement? element)
+            => element.TryGetTable(out var table) && table!.Bounds is Rectangle bounds && !bounds.IsEmpty
+                ? bounds
+                : element?.Bounds ?? Rectangle.Empty;
+
+        /// <summary>
+        /// The extractors that gave the element's value, and those the detection recommended for it; null when the
+        /// detection does not tell.
+        /// </summary>
+        public static string[]? GetSubExtractors(this ISchemaElement? element) => (element as SchemaElement)?.SubExtractors;
+
+        public static string[]? GetRecommendedSubExtractors(this ISchemaElement? element) => (element as SchemaElement)?.RecommendedSubExtractors;
+
+        /// <summary>Whether the element's value came from the recommended extractors (true when nothing else is known).</summary>
+        public static bool GetIsRecommendedExtractorValue(this ISchemaElement? element)
+        {
+            var subExtractors = element.GetSubExtractors();
+            var recommended = element.GetRecommendedSubExtractors();
+            return subExtractors == null || recommended == null || subExtractors.SequenceEqual(recommended);
+        }
+
         public static IEnumerable<T>? OrderByPriority<T>(this IEnumerable<T>? elements, Func<T,ISchemaElement> elementSelector)
         {
             var array = elements?.ToArray();

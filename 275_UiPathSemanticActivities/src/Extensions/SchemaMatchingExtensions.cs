@@ -11,6 +11,30 @@ namespace UiPath.Semantic.Activities.Extensions
     internal static class SchemaMatchingExtensions
     {
         /// <summary>
+        /// Gives the source schema's elements the date formats chosen for the mappings' source elements (the same
+        /// element by identifier), where they have none yet: a reloaded source keeps the user's choices.
+        /// </summary>
+        public static void FillDateFormatsFromCache(this SchemaMatching schemaMatching)
+        {
+            var chosen = schemaMatching?.Mappings?
+                .Where(m => !string.IsNullOrEmpty(m.SourceElement?.DateFormat))
+                .GroupBy(m => m.SourceElement!.GetIdentifier())
+                .ToDictionary(g => g.Key, g => g.First().SourceElement!.DateFormat);
+            if (chosen == null || chosen.Count == 0 || schemaMatching!.SourceSchema == null)
+            {
+                return;
+            }
+
+            foreach (var element in schemaMatching.SourceSchema.GetAll(e => string.IsNullOrEmpty(e.DateFormat)))
+            {
+                if (chosen.TryGetValue(element.GetIdentifier(), out var dateFormat))
+                {
+                    element.DateFormat = dateFormat;
+                }
+            }
+        }
+
+        /// <summary>
         /// Multi-row filling is used only when the target cannot take a bulk insert and the source
         /// has more than one row; a null matching or a missing schema yields false.
         /// </summary>

@@ -68,6 +68,11 @@ internal class SchemaElement : ISchemaElement
 
     public bool HasError => !string.IsNullOrEmpty(ErrorMessage);
 
+    /// <summary>The extractors that gave the value and those that the detection recommended.</summary>
+    public string[]? SubExtractors { get; set; }
+
+    public string[]? RecommendedSubExtractors { get; set; }
+
     /// <summary>
     /// Set when the element has no text anchor.
     /// </summary>
@@ -111,6 +116,8 @@ internal class SchemaElement : ISchemaElement
             ExecutionPriority = this.ExecutionPriority,
             Index = this.Index,
             ErrorMessage = this.ErrorMessage,
+            SubExtractors = this.SubExtractors,
+            RecommendedSubExtractors = this.RecommendedSubExtractors,
             IsPlaceholder = this.IsPlaceholder,
             IsChecked = this.IsChecked,
         };

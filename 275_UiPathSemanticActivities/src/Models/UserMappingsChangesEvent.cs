@@ -8,6 +8,20 @@ namespace UiPath.Semantic.Activities.Models
         public bool IsExecuted { get; set; }
 
         public QueryChanges[] QueryChanges { get; set; }
+
+        public ExtractorsChanges[] ExtractorsChanges { get; set; }
+    }
+
+    /// <summary>
+    /// A query whose value the user took from other extractors than the recommended ones.
+    /// </summary>
+    internal class ExtractorsChanges
+    {
+        public string Query { get; set; }
+
+        public string[] RecommendedExtractors { get; set; }
+
+        public string[] FinalExtractors { get; set; }
     }
 
     /// <summary>
