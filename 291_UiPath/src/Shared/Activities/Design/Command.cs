@@ -20,6 +20,12 @@ namespace UiPath.Shared.Activities.Design
 			_canExecuteFunc = canExecute;
 		}
 
+		/// <summary>A command that can always run (taken before the parameter's form for a delegate that fits both).</summary>
+		public Command(Action execute)
+			: this(execute, null)
+		{
+		}
+
 		/// <summary>A command whose delegates take the command's parameter.</summary>
 		public Command(Action<object> execute, Func<object, bool> canExecute = null)
 		{
