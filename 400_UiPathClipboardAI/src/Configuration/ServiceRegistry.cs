@@ -87,6 +87,9 @@ internal static class ServiceRegistry
             r.Get<IOperationContextService>()));
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
+        register.RegisterSingleton<IAccountConfigurationService>(r => new AccountConfigurationService(
+            r.Get<IHttpClientBuilder>(),
+            r.Get<UiPath.Semantic.Activities.Services.Contracts.ITelemetryService>()));
         register.RegisterSingleton<IWindowAttachService>(r => new WindowAttachService(r.Get<IDriverService>()));
         register.RegisterSingleton<IOperationContextService>(_ => new OperationContextService());
         register.RegisterSingleton<IOperationContextStrategyFactory>(_ => new OperationContextStrategyFactory());

@@ -8,4 +8,7 @@ internal interface IAccountConfigurationService
     Task<bool> GetMarketingConsentAsync();
 
     Task SetMarketingConsentAsync(bool consent);
+
+    /// <summary>Reads the consent from the account again (the program does so once it has started).</summary>
+    Task UpdateMarketingConsentAsync(CancellationToken token);
 }
