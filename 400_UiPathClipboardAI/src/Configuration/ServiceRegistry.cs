@@ -87,6 +87,7 @@ internal static class ServiceRegistry
             r.Get<IOperationContextService>()));
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
+        register.RegisterSingleton<IActiveWindowDataService>(r => new ActiveWindowDataService(r.Get<IDriverService>()));
         register.RegisterSingleton<IAccountConfigurationService>(r => new AccountConfigurationService(
             r.Get<IHttpClientBuilder>(),
             r.Get<UiPath.Semantic.Activities.Services.Contracts.ITelemetryService>()));
