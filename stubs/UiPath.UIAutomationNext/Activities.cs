@@ -7,6 +7,7 @@ using UiPath.UIAutomationNext.Enums;
 
 [assembly: InternalsVisibleTo("UiPath.TorvaVio.DocumentClassification")]
 [assembly: InternalsVisibleTo("UiPath.Semantic.Activities")]
+[assembly: InternalsVisibleTo("UiPath.ClipboardAI")]
 
 namespace UiPath.UIAutomationNext.Activities
 {

@@ -180,9 +180,9 @@ namespace System.Threading.Tasks
 
     /// <summary>
     /// The timed wait, cancel and process wait that newer frameworks have and .NET Framework lacks (the waits for a
-    /// token are the served Nito.AsyncEx's).
+    /// token are the served Nito.AsyncEx's); internal, for part 400 only, so that parts with their own (131) keep theirs.
     /// </summary>
-    public static class FrameworkTaskExtensions
+    internal static class FrameworkTaskExtensions
     {
         /// <summary>The task's own outcome, unless the time runs out first (then it throws TimeoutException).</summary>
         public static async Task<T> WaitAsync<T>(this Task<T> task, TimeSpan timeout)
