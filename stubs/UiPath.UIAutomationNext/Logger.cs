@@ -44,9 +44,6 @@ namespace UiPath.UIAutomationNext.Logger
         string Tag { get; }
 
         IPerformanceLogger GetPerformanceLogger(string operation = null);
-
-        /// <summary>Writes the exception, with its stack, at the error level.</summary>
-        void Exception(Exception exception);
     }
 
     /// <summary>Makes tagged loggers.</summary>
@@ -126,8 +123,6 @@ namespace UiPath.UIAutomationNext.Logger
         public ILogWriter Error => WriterFor(TraceLevel.Error, "Error");
 
         public IPerformanceLogger GetPerformanceLogger(string operation = null) => new PerformanceLogger(this, operation ?? Tag);
-
-        public void Exception(Exception exception) => Error?.Write(exception?.ToString());
 
         private ILogWriter WriterFor(TraceLevel level, string name) => level <= _level ? new Writer(Tag, name) : null;
 
