@@ -88,6 +88,9 @@ internal static class ServiceRegistry
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
         register.RegisterSingleton<IActiveWindowDataService>(r => new ActiveWindowDataService(r.Get<IDriverService>()));
+        register.RegisterSingleton<IIndicateElementDataService>(r => new IndicateElementDataService(
+            r.Get<IDriverService>(),
+            r.Get<IScreenshotService>()));
         register.RegisterSingleton<IAccountConfigurationService>(r => new AccountConfigurationService(
             r.Get<IHttpClientBuilder>(),
             r.Get<UiPath.Semantic.Activities.Services.Contracts.ITelemetryService>()));
