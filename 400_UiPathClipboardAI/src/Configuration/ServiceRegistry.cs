@@ -88,6 +88,7 @@ internal static class ServiceRegistry
         register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
         register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
         register.RegisterSingleton<IActiveWindowDataService>(r => new ActiveWindowDataService(r.Get<IDriverService>()));
+        register.RegisterSingleton<IDocumentIdentifierProvider>(_ => new DocumentIdentifierProvider());
         register.RegisterSingleton<IIndicateElementDataService>(r => new IndicateElementDataService(
             r.Get<IDriverService>(),
             r.Get<IScreenshotService>()));
