@@ -251,6 +251,11 @@ namespace UiPath.Semantic.Activities.Configuration
                 r.Get<IAmazonTextractService>()
             ));
 
+            register.RegisterSingleton<IApplicationIconProvider>(r => new ApplicationIconProvider(
+                r.Get<IDriverService>(),
+                r.Get<IDriverApplicationService>()
+            ));
+
             register.RegisterSingleton<IMatchingService>(r => new MatchingService(
                 r.Get<ISchemaMatchingService>(),
                 r.Get<IValueTransformationService>()
