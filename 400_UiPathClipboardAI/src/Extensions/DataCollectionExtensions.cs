@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using UiPath.ClipboardAI.Models;
 using UiPath.UIAutomationNext.Extensions;
 
@@ -19,5 +20,28 @@ internal static class DataCollectionExtensions
         scaledDownDataCollection.PostExecutionTargetImageBase64 = dataCollection.PostExecutionTargetImageBase64.ScaleDownToFullHd();
 
         return scaledDownDataCollection;
+    }
+
+    /// <summary>
+    /// The collection as JSON: with its images and PDF (base64 texts) when asked, else without them (the events and
+    /// analyses only); the type names of its values are written unless asked not to.
+    /// </summary>
+    public static string ToJson(this DataCollection dataCollection, bool base64 = false, bool withoutTypeInformation = false)
+    {
+        var data = dataCollection;
+        if (!base64)
+        {
+            data = dataCollection.Clone();
+            data.SourceImageBase64 = null;
+            data.SourcePdfBase64 = null;
+            data.TargetImageBase64 = null;
+            data.TargetImageCVAnalysisBase64 = null;
+            data.PostExecutionTargetImageBase64 = null;
+        }
+
+        return JsonConvert.SerializeObject(data, new JsonSerializerSettings
+        {
+            TypeNameHandling = withoutTypeInformation ? TypeNameHandling.None : TypeNameHandling.Auto
+        });
     }
 }
