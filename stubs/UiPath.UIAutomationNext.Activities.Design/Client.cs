@@ -1,7 +1,7 @@
-// Stand-in for the UI-automation designer library's data extraction client, converters, window behaviours and window
+// Stand-in for the UI-automation designer library's data extraction client, converters, window behaviours, theme and window
 // placement (see the csproj): what part 400 calls. The extraction wizard is the library's own window over a live
 // application, which no driver backs here: the client reports the extraction as started and stopped and brings back
-// nothing. The converters, the behaviours and the placement do their plain work.
+// nothing. The converters, the behaviours, the theme setting and the placement do their plain work.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,7 +1,7 @@
 // Stand-in for the UI-automation library's host services (see the csproj) that part 400 is handed or builds itself:
 // the registry entries, application filters and names, the file system, the environment, the features a host offers,
-// the startup data and settings of the process, and the system buckets of the automation server. The file system, environment and
-// startup data do the real work; the server's buckets are written over HTTP with the access provider's token; no
+// the startup data and settings of the process, and the system buckets of the automation server. The file system,
+// environment, startup data and settings do the real work; the server's buckets are written over HTTP with the access provider's token; no
 // registry is reached here (the host hands in its service).
 using System.Diagnostics;
 using System.IO;
