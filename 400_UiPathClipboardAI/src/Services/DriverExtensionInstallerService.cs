@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Extensions;
 using System.Reflection;
 using System.Windows;
 

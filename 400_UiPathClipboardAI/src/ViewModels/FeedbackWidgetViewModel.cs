@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Extensions;
 using System;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Services.Contracts;

@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Extensions;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
