@@ -21,6 +21,10 @@ namespace UiPath.DriverExtensions
         RdpClient,
         VMwareClient,
         AmazonWorkspacesClient,
+        Citrix,
+        Vdi,
+        JavaAccessBridge,
+        Excel,
     }
 
     public enum InstallationScope
@@ -28,6 +32,7 @@ namespace UiPath.DriverExtensions
         User,
         Admin,
         AdminMSI,
+        PerUser,
     }
 
     public enum InstallMethodName
@@ -41,6 +46,8 @@ namespace UiPath.DriverExtensions
         NativeHostOnly,
         Machine,
         User,
+        MsixPackage,
+        Office,
     }
 
     public interface IDriverExtensionsLogger
@@ -260,7 +267,7 @@ namespace UiPath.DriverExtensions
         public InstallationStatus GetInstallationStatus(InstallationScope installationScope)
         {
             var status = new InstallationStatus();
-            foreach (var extensionType in Enum.GetValues<ExtensionType>())
+            foreach (var extensionType in (ExtensionType[])Enum.GetValues(typeof(ExtensionType)))
             {
                 status.Extensions[extensionType] = new ExtensionStatus
                 {

@@ -1,6 +1,7 @@
 // Stand-in for the shared recorder services of the UI-automation designer library (see the csproj): the window
-// styles, the screens with their DPI and the on-screen placement that part 400's helper windows call. No window
+// styles, the screens with their DPI that part 400's helper windows call. No window
 // manager runs here: the host program hands in the implementations.
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -36,7 +37,8 @@ namespace UiPath.Shared.Recorder.Services.Contracts
     /// <summary>The screens and their DPI.</summary>
     public interface IUiDpiService
     {
-        void ChangeDpiAwareness(DpiAwareness awareness);
+        /// <summary>Sets the thread's DPI awareness; disposing the result sets back the one it had.</summary>
+        IDisposable ChangeDpiAwareness(DpiAwareness awareness);
 
         IEnumerable<IScreenInfo> GetScreenInfos();
 
@@ -44,12 +46,6 @@ namespace UiPath.Shared.Recorder.Services.Contracts
         IScreenInfo ScreenFromWindow(System.IntPtr windowHandle, Point? point);
     }
 
-    /// <summary>Keeps windows inside a screen's bounds.</summary>
-    public interface IWindowPositionService
-    {
-        /// <summary>The location nearest to the wanted one at which the window area lies wholly inside the bounds.</summary>
-        Point GetWindowPositionInScreenBounds(Rectangle screenBounds, Point location, Rectangle windowArea);
-    }
 }
 
 namespace UiPath.Shared.Recorder.Contracts
@@ -62,6 +58,9 @@ namespace UiPath.Shared.Recorder.Contracts
         Rectangle SystemAwareWorkingArea { get; }
 
         Rectangle PerMonitorAwareWorkingArea { get; }
+
+        /// <summary>The whole screen in per-monitor-aware pixels.</summary>
+        RectangleF PerMonitorAwareBounds { get; }
 
         double DpiFactor { get; }
     }

@@ -56,6 +56,22 @@ namespace UiPath.UIAutomationNext.Logger
         bool TryCreate(string tag, out ITaggedLogger logger);
     }
 
+    /// <summary>The factory's calls that keep what the caller has where they fail.</summary>
+    public static class TaggedLoggerFactoryExtensions
+    {
+        /// <summary>Sets the logger where one can be made for the tag; leaves it as it was where none can.</summary>
+        public static bool TryCreate(this ITaggedLoggerFactory factory, string tag, ref ITaggedLogger logger)
+        {
+            if (factory != null && factory.TryCreate(tag, out var created))
+            {
+                logger = created;
+                return true;
+            }
+
+            return false;
+        }
+    }
+
     /// <summary>Logs how long an operation and its steps take.</summary>
     public interface IPerformanceLogger
     {
@@ -63,15 +79,22 @@ namespace UiPath.UIAutomationNext.Logger
 
         void Start();
 
-        void StepStart(string step);
+        /// <summary>Starts timing a step (the calling member, where no step is named).</summary>
+        void StepStart([System.Runtime.CompilerServices.CallerMemberName] string step = null);
 
-        void StepEnd(string step);
+        void StepEnd([System.Runtime.CompilerServices.CallerMemberName] string step = null);
 
         /// <summary>The info level's writer: lines carry the operation and its time so far.</summary>
         ILogWriter Info { get; }
 
         /// <summary>The debug level's writer, null when that level is off.</summary>
         ILogWriter Debug { get; }
+
+        /// <summary>The verbose level's writer, null when that level is off.</summary>
+        ILogWriter Verbose { get; }
+
+        /// <summary>The error level's writer, null when that level is off.</summary>
+        ILogWriter Error { get; }
     }
 
     /// <summary>The tagged logger: lines at or above its level go to the trace listeners.</summary>
@@ -132,6 +155,12 @@ namespace UiPath.UIAutomationNext.Logger
             _level = level;
         }
 
+        /// <summary>A factory at the level that the environment's UIPATH_LOG_LEVEL names (Info where it names none).</summary>
+        public TaggedLoggerFactory(UiPath.UIAutomationNext.Contracts.IEnvironmentService environmentService)
+            : this(Enum.TryParse(environmentService?.GetEnvironmentVariable("UIPATH_LOG_LEVEL"), true, out TraceLevel level) ? level : TraceLevel.Info)
+        {
+        }
+
         public ITaggedLogger Create<T>() => Create(typeof(T).Name);
 
         public ITaggedLogger Create(string tag) => new TaggedLogger(tag, _level);
@@ -161,13 +190,13 @@ namespace UiPath.UIAutomationNext.Logger
 
         public void Start() => _total.Restart();
 
-        public void StepStart(string step)
+        public void StepStart([System.Runtime.CompilerServices.CallerMemberName] string step = null)
         {
             _steps[step ?? string.Empty] = Stopwatch.StartNew();
             Info?.Write($"{step} started");
         }
 
-        public void StepEnd(string step)
+        public void StepEnd([System.Runtime.CompilerServices.CallerMemberName] string step = null)
         {
             var elapsed = _steps.TryGetValue(step ?? string.Empty, out var watch) ? watch.ElapsedMilliseconds : _total.ElapsedMilliseconds;
             Info?.Write($"{step} took {elapsed} ms");
@@ -176,6 +205,10 @@ namespace UiPath.UIAutomationNext.Logger
         public ILogWriter Info => _logger?.Info == null ? null : new TimedWriter(this, _logger.Info);
 
         public ILogWriter Debug => _logger?.Debug == null ? null : new TimedWriter(this, _logger.Debug);
+
+        public ILogWriter Verbose => _logger?.Verbose == null ? null : new TimedWriter(this, _logger.Verbose);
+
+        public ILogWriter Error => _logger?.Error == null ? null : new TimedWriter(this, _logger.Error);
 
         private sealed class TimedWriter : ILogWriter
         {

@@ -19,6 +19,17 @@ namespace UiPath.UIAutomationNext.Contracts
         Task<string> GetServicesBaseUrlAsync(bool forceRefresh);
 
         Task<string> GetTextToWorkflowUrl();
+
+        /// <summary>The address of a service of the platform (the automation server's, say).</summary>
+        Task<string> GetResourceUrlAsync(string resource);
+
+        Task<string> GetTenantIdAsync();
+
+        /// <summary>Where feedback is sent.</summary>
+        Task<string> GetJiraFeedbackUrlAsync();
+
+        /// <summary>Takes the tokens from the given provider (the host's) from now on.</summary>
+        void Initialize(UiPath.UIAutomationNext.Extensions.IAccessProvider accessProvider);
     }
 
     /// <summary>The application windows of the desktop.</summary>
@@ -59,6 +70,9 @@ namespace UiPath.UIAutomationNext.Contracts
     {
         /// <summary>The domain under which a name can be registered (e.g. example.co.uk), or null.</summary>
         string GetRegistrableDomain(string url);
+
+        /// <summary>The registrable domain of a web address, or the file of a local one.</summary>
+        string GetRegistrableDomainOrLocalFile(string url);
     }
 
     /// <summary>The UI driver's calls on applications.</summary>
@@ -66,6 +80,18 @@ namespace UiPath.UIAutomationNext.Contracts
     {
         /// <summary>The application's icon, base64-encoded.</summary>
         Task<string> GetIconAsync(TargetAppModel targetApp, IUiNodeX node);
+
+        /// <summary>The application of the node, as it is stored.</summary>
+        Task<TargetAppModel> CreateApplicationAsync(IUiNodeX node, CancellationToken token);
+
+        /// <summary>The running application that the stored one names, or null.</summary>
+        Task<TargetAppMatch> FindApplicationAsync(TargetAppModel targetApp, CancellationToken token);
+    }
+
+    /// <summary>A running application found for a stored one.</summary>
+    public class TargetAppMatch
+    {
+        public IUiNodeX NodeX { get; set; }
     }
 
     /// <summary>A native event of a watched node.</summary>
@@ -88,13 +114,16 @@ namespace UiPath.UIAutomationNext.Contracts
     /// <summary>Watches the events of a node until it is disposed.</summary>
     public interface IEventMonitor : IDisposable
     {
-        event EventHandler<NativeEventArgs> OnNativeEvent;
+        event EventHandler<UiPath.UIAutomationNext.Triggers.MonitorNativeEventArgs> OnNativeEvent;
     }
 
     /// <summary>Makes event monitors.</summary>
     public interface IEventMonitorFactory
     {
         IEventMonitor Create(UiPath.UIAutomationNext.Triggers.ElementTriggerNativeEventData data);
+
+        /// <summary>One monitor for the events of all the given selectors.</summary>
+        IEventMonitor Create(IEnumerable<UiPath.UIAutomationNext.Triggers.SelectorTriggerNativeEventData> data);
     }
 
     /// <summary>The file system.</summary>
@@ -109,6 +138,36 @@ namespace UiPath.UIAutomationNext.Contracts
         /// deleteExisting, a file already there is deleted first.
         /// </summary>
         string GetTempFileName(string fileNameFormat, bool deleteExisting);
+
+        bool FileExists(string path);
+
+        bool DirectoryExists(string path);
+
+        void CreateDirectory(string path);
+
+        bool TryWriteAllText(string path, string text);
+
+        bool TryWriteStream(string path, Stream stream);
+
+        bool TryCopyFile(string sourcePath, string destinationPath);
+
+        bool TryMoveFile(string sourcePath, string destinationPath);
+
+        bool TryDeleteFile(string path);
+
+        bool TryDeleteDirectory(string path, bool recursive);
+
+        bool TryGetFiles(string path, string searchPattern, out string[] files);
+
+        bool TryGetDirectories(string path, string searchPattern, out string[] directories);
+
+        bool TryGetFileNameWithoutExtension(string path, out string fileName);
+
+        /// <summary>Copies the files and folders under the source into the destination, overwriting files there.</summary>
+        bool TryCopyAllFiles(string sourcePath, string destinationPath);
+
+        /// <summary>Whether both folders hold the same files (by relative path and content).</summary>
+        bool DirectoryEqualsByFiles(string firstPath, string secondPath);
     }
 
     /// <summary>Images: loading, cropping, encoding.</summary>
@@ -127,6 +186,11 @@ namespace UiPath.UIAutomationNext.Contracts
         Task HighlightAsync(IUiNodeX node, CancellationToken token);
 
         Task HighlightAsync(IUiNodeX node, Color color, TimeSpan duration, CancellationToken token);
+
+        /// <summary>Highlights the nodes until StopHighlight (scrolling them into view, unless told not to).</summary>
+        Task StartHighlightAsync(IEnumerable<IUiNodeX> nodes, HighlightColorScheme colorScheme, bool preventScroll, CancellationToken token);
+
+        void StopHighlight(IEnumerable<IUiNodeX> nodes);
     }
 
     /// <summary>Sends input to nodes.</summary>
@@ -161,6 +225,26 @@ namespace UiPath.UIAutomationNext.Triggers
         public NNativeEventType EventType { get; set; }
     }
 
+    /// <summary>The native event of the elements that a selector finds.</summary>
+    public class SelectorTriggerNativeEventData
+    {
+        public string Selector { get; set; }
+
+        public NNativeEventType EventType { get; set; }
+    }
+
+    /// <summary>A native event that a monitor raised, with its arguments of the event's kind.</summary>
+    public class MonitorNativeEventArgs : NativeEventArgs
+    {
+        public MonitorNativeEventArgs(NNativeEventType eventType, object arguments)
+            : base(eventType, arguments)
+        {
+        }
+
+        /// <summary>The arguments as the given kind, or null where they are of another kind.</summary>
+        public T GetTriggerArguments<T>() where T : class => Arguments as T;
+    }
+
     /// <summary>The arguments of a tab dialog that opens.</summary>
     public class TabDialogOpeningArgs
     {
@@ -185,6 +269,22 @@ namespace UiPath.UIAutomationNext.Activities.Triggers
     public class HwndArgs : NativeTriggerBaseArgs
     {
         public System.IntPtr Hwnd { get; set; }
+
+        /// <summary>The window as an element.</summary>
+        public TriggerElement TargetElement { get; set; }
+    }
+
+    /// <summary>The element that a native event came from.</summary>
+    public class TriggerElement
+    {
+        private readonly UiPath.UIAutomationNext.Contracts.IUiNodeX _node;
+
+        public TriggerElement(UiPath.UIAutomationNext.Contracts.IUiNodeX node)
+        {
+            _node = node;
+        }
+
+        public UiPath.UIAutomationNext.Contracts.IUiNodeX GetNodeX() => _node;
     }
 
     /// <summary>A browser tab became the active one.</summary>

@@ -90,6 +90,15 @@ namespace UiPath.Semantic.Activities.Configuration
                 telemetryService: r.Get<ITelemetryService>()
             ));
 
+            register.RegisterSingleton<ISemanticGroupHighlightService>(r => new SemanticGroupHighlightService(
+                r.Get<IDriverService>()
+            ));
+
+            register.RegisterSingleton<IOperationConsumptionService>(r => new OperationConsumptionService(
+                r.Get<IHttpClientBuilder>(),
+                r.Get<ITelemetryService>()
+            ));
+
             register.RegisterSingleton<ISemaJsRunnerService>(r => new SemaJsRunnerService(
                 r.Get<IDriverAsyncService>(),
                 r.Get<IEmbeddedResourceService>()
@@ -228,7 +237,28 @@ namespace UiPath.Semantic.Activities.Configuration
             register.RegisterSingleton<ISchemaMatchingService>(r => new SchemaMatchingService(
                 r.Get<IHttpClientBuilder>(),
                 r.Get<IPersistenceService>(),
-                r.Get<ITaggedLoggerFactory>()
+                r.Get<ITaggedLoggerFactory>(),
+                r.Get<IValueTransformationService>()
+            ));
+
+            register.RegisterSingleton<ISchemaDetectionService>(r => new SchemaDetectionService(
+                r.Get<IDOMExtractorService>(),
+                r.Get<ICVExtractorService>(),
+                r.Get<IPdfService>(),
+                r.Get<IDocumentUnderstandingService>(),
+                r.Get<IQuestionAnswerService>(),
+                r.Get<IGPTService>(),
+                r.Get<IAmazonTextractService>()
+            ));
+
+            register.RegisterSingleton<IApplicationIconProvider>(r => new ApplicationIconProvider(
+                r.Get<IDriverService>(),
+                r.Get<IDriverApplicationService>()
+            ));
+
+            register.RegisterSingleton<IMatchingService>(r => new MatchingService(
+                r.Get<ISchemaMatchingService>(),
+                r.Get<IValueTransformationService>()
             ));
 
             register.RegisterSingleton<IValueMatchingService>(r => new ValueMatchingService(
@@ -247,6 +277,12 @@ namespace UiPath.Semantic.Activities.Configuration
             // The resolver itself is passed in as the first argument so the service can look up
             // further services at run time, for example strategy singletons registered by type in
             // RegisterExecutionStrategies.
+            // A host's paste runs through these: the rows of a matching, and the driver's execution of it.
+            register.RegisterSingleton<ISchemaMatchingRowsService>(_ => new SchemaMatchingRowsService());
+            register.RegisterSingleton<IExecuteSchemaService>(r => new ExecuteSchemaService(
+                r.Get<IExecuteSchemaWithDriverService>()
+            ));
+
             register.RegisterSingleton<IExecuteSchemaWithDriverService>(r => new ExecuteSchemaWithDriverService(
                 r,
                 r.Get<IFormFieldExecutor>(),

@@ -9,6 +9,12 @@ internal enum AppEvent
     Run,
     Exit,
     Show,
-    Hide
+    Hide,
+    Startup,
+    AppStarted,
+    Closed,
+    OpenedFromTrayIcon,
+    HiddenToTrayIcon,
+    StartingInBackground
 }
 #pragma warning restore

@@ -12,6 +12,15 @@ internal enum ExecuteOperationAction
     Paste,
     PasteWithMapper,
     FixInMapper,
-    OpenMapper
+    OpenMapper,
+    Source,
+    AlwaysCopy,
+    BackgroundCopy,
+    BackgroundAlwaysCopy,
+    SelectSubregion,
+    DestinationDirectly,
+    DestinationWithMapper,
+    ExtractTable,
+    RegionSelection
 }
 #pragma warning restore

@@ -7,5 +7,8 @@ internal enum ExecuteOperationSource
 {
     Toolbar,
     DynamicIsland,
-    KeyboardShortcut
+    KeyboardShortcut,
+    SemaButtonMenu,
+    Shortcut = KeyboardShortcut,
+    Ui
 }

@@ -44,6 +44,45 @@ namespace UiPath.Semantic.Activities.Extensions
         /// Elements with positive priority come first, highest first. The rest follow in row order
         /// of their bounds. A null or empty input is returned as is.
         /// </summary>
+        public static IEnumerable<T>? OrderByPriorityAndTableBounds<T>(this IEnumerable<T>? elements, Func<T, ISchemaElement> elementSelector)
+        {
+            // As OrderByPriority, but a table's cells are placed by their table's bounds, so they stay together (in
+            // their own order) where the table stands.
+            var array = elements?.ToArray();
+            if (array == null || array.Length == 0)
+                return array;
+
+            var result = array
+                .Where(e => elementSelector(e)?.ExecutionPriority > 0)
+                .OrderByDescending(e => elementSelector(e).ExecutionPriority)
+                .ToList();
+            result.AddRange(array
+                .Where(e => !(elementSelector(e)?.ExecutionPriority > 0))
+                .OrderByRow(e => GetPlacement(elementSelector(e))));
+            return result;
+        }
+
+        private static Rectangle GetPlacement(ISchemaElement? element)
+            => element.TryGetTable(out var table) && table!.Bounds is Rectangle bounds && !bounds.IsEmpty
+                ? bounds
+                : element?.Bounds ?? Rectangle.Empty;
+
+        /// <summary>
+        /// The extractors that gave the element's value, and those the detection recommended for it; null when the
+        /// detection does not tell.
+        /// </summary>
+        public static string[]? GetSubExtractors(this ISchemaElement? element) => (element as SchemaElement)?.SubExtractors;
+
+        public static string[]? GetRecommendedSubExtractors(this ISchemaElement? element) => (element as SchemaElement)?.RecommendedSubExtractors;
+
+        /// <summary>Whether the element's value came from the recommended extractors (true when nothing else is known).</summary>
+        public static bool GetIsRecommendedExtractorValue(this ISchemaElement? element)
+        {
+            var subExtractors = element.GetSubExtractors();
+            var recommended = element.GetRecommendedSubExtractors();
+            return subExtractors == null || recommended == null || subExtractors.SequenceEqual(recommended);
+        }
+
         public static IEnumerable<T>? OrderByPriority<T>(this IEnumerable<T>? elements, Func<T,ISchemaElement> elementSelector)
         {
             var array = elements?.ToArray();
@@ -181,6 +220,26 @@ namespace UiPath.Semantic.Activities.Extensions
         /// </summary>
         public static string GetIdentifier(this ISchemaElement element)
             => element is SchemaElementCell cell ? $"{cell.TableKey}:{cell.Key}" : element.Key;
+
+        /// <summary>The query (question) that an element found by a query answers: its key as it was asked.</summary>
+        public static string? GetQuery(this ISchemaElement? element) => element?.RawKey;
+
+        /// <summary>The name shown for the element: its identifier (table:column for a cell) in debug mode.</summary>
+        public static string? GetDisplayName(this ISchemaElement? element, bool isDebugMode)
+            => isDebugMode ? element?.GetIdentifier() : element.GetDisplayName();
+
+        /// <summary>The table that a cell belongs to; false for a plain element.</summary>
+        public static bool TryGetTable(this ISchemaElement? element, out SchemaElementTable? table)
+        {
+            table = (element as SchemaElementCell)?.Table;
+            return table != null;
+        }
+
+        /// <summary>Whether the element stands on a UI node that can be highlighted.</summary>
+        public static bool IsHighlightable(this ISchemaElement? element) => element.GetRawUiNodeElement()?.Node != null;
+
+        /// <summary>Whether the element is a date field of the destination, which takes dates in its own format.</summary>
+        public static bool IsDateFormatRequired(this ISchemaElement? element) => element.GetRawUiNodeElement()?.DateTimeInfo != null;
 
         public static string? GetDisplayName(this ISchemaElement? element)
             => element?.Key;

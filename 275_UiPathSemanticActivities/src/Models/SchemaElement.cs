@@ -62,6 +62,17 @@ internal class SchemaElement : ISchemaElement
 
     public int ExecutionPriority { get; init; }
 
+    public int Index { get; set; }
+
+    public string? ErrorMessage { get; init; }
+
+    public bool HasError => !string.IsNullOrEmpty(ErrorMessage);
+
+    /// <summary>The extractors that gave the value and those that the detection recommended.</summary>
+    public string[]? SubExtractors { get; set; }
+
+    public string[]? RecommendedSubExtractors { get; set; }
+
     /// <summary>
     /// Set when the element has no text anchor.
     /// </summary>
@@ -103,6 +114,10 @@ internal class SchemaElement : ISchemaElement
             KeyBounds = this.KeyBounds,
             PageIndex = this.PageIndex,
             ExecutionPriority = this.ExecutionPriority,
+            Index = this.Index,
+            ErrorMessage = this.ErrorMessage,
+            SubExtractors = this.SubExtractors,
+            RecommendedSubExtractors = this.RecommendedSubExtractors,
             IsPlaceholder = this.IsPlaceholder,
             IsChecked = this.IsChecked,
         };

@@ -2,6 +2,12 @@ namespace UiPath.Semantic.Activities.Models
 {
 	internal class UserInfo
 	{
+		public UserInfo(string firstName, string lastName, string email, UiPath.Semantic.Activities.Enums.EnvironmentVersion? loggedInEnvironment, bool? isEmailVerified)
+			: this(firstName, lastName, email, isEmailVerified)
+		{
+			LoggedInEnvironment = loggedInEnvironment;
+		}
+
 		public UserInfo(string firstName, string lastName, string email, bool? isEmailVerified = null)
 		{
 			FirstName = firstName;
@@ -19,6 +25,9 @@ namespace UiPath.Semantic.Activities.Models
 		public bool? IsEmailVerified { get; init; }
 
 		public bool IsLoggedInAssistant { get; init; }
+
+		/// <summary>The environment the user signed in to; null when the sign-in does not tell.</summary>
+		public UiPath.Semantic.Activities.Enums.EnvironmentVersion? LoggedInEnvironment { get; init; }
 
 		/// <summary>
 		/// Returns null when no initials can be built, including when they come out empty.

@@ -17,6 +17,11 @@ using UiPath.UIAutomationNext.API;
 using UiPath.UIAutomationNext.API.Contracts;
 using UiPath.UIAutomationNext.Logger;
 using IWin32Service = UiPath.UIAutomationNext.Contracts.IWin32Service;
+// The program's own telemetry, config data and user id services, not the semantic activities' ones of the same names.
+using ITelemetryService = UiPath.ClipboardAI.Services.Contracts.ITelemetryService;
+using IConfigDataService = UiPath.ClipboardAI.Services.Contracts.IConfigDataService;
+using UserIdService = UiPath.ClipboardAI.Services.UserIdService;
+using ConfigDataService = UiPath.ClipboardAI.Services.ConfigDataService;
 
 /// <summary>
 /// Contains extensions and helper methods for UIAutomationNext.Contracts.IServiceRegister
@@ -80,6 +85,22 @@ internal static class ServiceRegistry
             r.Get<IUserIdService>(),
             r.Get<IHttpClientFactory>(),
             r.Get<IOperationContextService>()));
+        register.RegisterSingleton<IExternalPackagesService>(_ => new ExternalPackagesService());
+        register.RegisterSingleton<IClipboardService>(_ => new ClipboardService());
+        register.RegisterSingleton<IActiveWindowDataService>(r => new ActiveWindowDataService(r.Get<IDriverService>()));
+        register.RegisterSingleton<IDocumentIdentifierProvider>(_ => new DocumentIdentifierProvider());
+        register.RegisterSingleton<IIndicateElementDataService>(r => new IndicateElementDataService(
+            r.Get<IDriverService>(),
+            r.Get<IScreenshotService>()));
+        register.RegisterSingleton<IAccountConfigurationService>(r => new AccountConfigurationService(
+            r.Get<IHttpClientBuilder>(),
+            r.Get<UiPath.Semantic.Activities.Services.Contracts.ITelemetryService>()));
+        register.RegisterSingleton<IWindowAttachService>(r => new WindowAttachService(r.Get<IDriverService>()));
+        register.RegisterSingleton<IOperationContextService>(_ => new OperationContextService());
+        register.RegisterSingleton<IOperationContextStrategyFactory>(_ => new OperationContextStrategyFactory());
+        register.RegisterSingleton<IHttpClientFactory>(r => new HttpClientFactory(
+            r.Get<IUserIdentityProvider>(),
+            r.Get<ISemanticServerLocatorService>()));
         register.RegisterSingleton<IUIAIntegrationContextService>(_ => new UIAIntegrationContextService());
         register.RegisterSingleton<ICommunicationChannelServerFactory>(_ => new CommunicationChannelServerFactory());
         register.RegisterSingleton<IUIAIntegrationRequestHandlerService>(r => new UIAIntegrationRequestHandlerService(

@@ -65,7 +65,7 @@ namespace UiPath.ClipboardAI.Services
         {
             // A saved choice may point at a custom model that was deleted since; the steps below
             // decide whether it can still be used.
-            var persistenceDetectionType = await _persistenceService.GetUserClassificationAsync(sourceSchema, targetSchema, token);
+            var persistenceDetectionType = await _persistenceService.GetUserClassification(sourceSchema, targetSchema);
 
             // Check if detection type exists at all
             if (string.IsNullOrEmpty(persistenceDetectionType?.CustomModelIdentifier))
@@ -87,7 +87,7 @@ namespace UiPath.ClipboardAI.Services
 
         public Task ClearUserDetectionTypeAsync(Schema sourceSchema, Schema targetSchema, CancellationToken token)
         {
-            return _persistenceService.ClearUserClassificationAsync(sourceSchema, targetSchema, token);
+            return _persistenceService.ClearUserClassification(sourceSchema, targetSchema);
         }
 
         public Task SaveUserDetectionTypeAsync(DetectionTypeData detectionType, Schema sourceSchema, Schema targetSchema, CancellationToken token)
@@ -100,12 +100,12 @@ namespace UiPath.ClipboardAI.Services
                 return Task.CompletedTask;
             }
 
-            return _persistenceService.SaveUserClassificationAsync(sourceSchema, targetSchema, detectionType, token);
+            return _persistenceService.SaveUserClassification(sourceSchema, targetSchema, detectionType);
         }
 
         public async Task<DetectionTypeData> GetCvBasedDetectionTypeAsync(IndicateElementData data, CancellationToken token)
         {
-            var sourceType = await _classifierService.GetCvBasedSourceTypeAsync(data, token);
+            var sourceType = await _classifierService.GetSourceType(data, token);
 
             // Cancellation is checked after the await as well, since the classifier may finish
             // after the token fired.
@@ -194,7 +194,7 @@ namespace UiPath.ClipboardAI.Services
             var keepOnlyPredefinedTypes = _config.Settings.DetectionTypes;
             var custom = new DetectionTypeSectionInfo(DetectionTypeSection.None,
                     UiPath_ClipboardAI.SpecificDocumentsDescription, toolTip: UiPath_ClipboardAI.SpecificDocumentsToolTip,
-                    key: IconKeys.SpecificDocumentIcon);
+                    iconKey: IconKeys.SpecificDocumentIcon);
 
             // Order here is the display order. Each section attribute on the enum must match one
             // of these sections, or First below throws.
@@ -202,17 +202,17 @@ namespace UiPath.ClipboardAI.Services
             {
                 new DetectionTypeSectionInfo(DetectionTypeSection.SemistructuredTablesOrForms,
                     UiPath_ClipboardAI.UniversalExtractorDescription, UiPath_ClipboardAI.UniversalExtractorGreatFor,
-                    toolTip: UiPath_ClipboardAI.UniversalExtractorToolTip, key: IconKeys.SemiStructuredIcon),
+                    toolTip: UiPath_ClipboardAI.UniversalExtractorToolTip, iconKey: IconKeys.SemiStructuredIcon),
                 custom,
                 new DetectionTypeSectionInfo(DetectionTypeSection.PlainImage,
                     UiPath_ClipboardAI.PlainTextDescription, UiPath_ClipboardAI.PlainTextGreatFor,
-                    toolTip: UiPath_ClipboardAI.PlainTextToolTip, key: IconKeys.PlainTextIcon),
+                    toolTip: UiPath_ClipboardAI.PlainTextToolTip, iconKey: IconKeys.PlainTextIcon),
                 new DetectionTypeSectionInfo(DetectionTypeSection.KeyValuePair,
                     UiPath_ClipboardAI.TextractDescription, UiPath_ClipboardAI.KeyValuePairGreatFor,
-                    toolTip: UiPath_ClipboardAI.TextractToolTip, key: IconKeys.KeyValuePairIcon),
+                    toolTip: UiPath_ClipboardAI.TextractToolTip, iconKey: IconKeys.KeyValuePairIcon),
                 new DetectionTypeSectionInfo(DetectionTypeSection.SemistructuredTabular,
                     UiPath_ClipboardAI.SemiStructuredDescription, UiPath_ClipboardAI.SemiStructuredGreatFor,
-                    toolTip: UiPath_ClipboardAI.SemistructuredToolTip, key: IconKeys.SemiStructuredIcon),
+                    toolTip: UiPath_ClipboardAI.SemistructuredToolTip, iconKey: IconKeys.SemiStructuredIcon),
             };
 
             foreach (var detectionType in Enum.GetValues(typeof(DetectionType)).OfType<DetectionType>())

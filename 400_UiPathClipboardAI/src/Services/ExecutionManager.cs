@@ -4,7 +4,6 @@ using UiPath.Semantic.Activities.Enums;
 using UiPath.Semantic.Activities.Execution.Engine.Contracts;
 using UiPath.Semantic.Activities.Extensions;
 using UiPath.Semantic.Activities.Models;
-using UiPath.Semantic.Activities.Models.Detection;
 using UiPath.Semantic.Activities.Services.Contracts;
 using UiPath.UIAutomationNext.Contracts;
 using UiPath.UIAutomationNext.Enums;
@@ -160,7 +159,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
 
     void IExecutionCallback.NotifyRecovery(bool isRecovering) => State = isRecovering ? ExecutionState.Recovering : ExecutionState.Executing;
 
-    void IExecutionCallback.NotifyLookForDynamicFields(bool isLookingFor) => State = isLookingFor ? ExecutionState.Looking : ExecutionState.Executing;
+    void IExecutionCallback.NotifyLookForDynamicFields(bool isLookingFor) => State = isLookingFor ? ExecutionState.LookingForDynamicFields : ExecutionState.Executing;
 
     void IExecutionCallback.NotifyWrappingUp() => State = ExecutionState.WrappingUp;
 
@@ -181,6 +180,46 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         _pauseTaskSource = new TaskCompletionSource<bool>();
         State = ExecutionState.Paused;
         return _pauseTaskSource.Task;
+    }
+
+    Task<SchemaMatchingElement[]> IExecutionCallback.GetRowAsync(GetRowRequest request, CancellationToken token) =>
+        _schemaMatchingRowsService.GetRowAsync(request, token);
+
+    /// <summary>
+    /// The engine pastes the matching of the current execution group, whose source holds only that group's rows:
+    /// its first row is the current one.
+    /// </summary>
+    Task<SchemaMatchingElement[]> IExecutionCallback.GetCurrentRowAsync(GetRowRequest request, CancellationToken token) =>
+        _schemaMatchingRowsService.GetRowAsync(request.Clone(0), token);
+
+    /// <summary>
+    /// The rows of the current execution group (all rows when no group is set) that hold the given columns.
+    /// </summary>
+    int IExecutionCallback.GetRowCount(SchemaColumnDefinition[] definitions)
+    {
+        var source = _currentExecutingSchema?.SourceSchema;
+        if (source == null || definitions == null || definitions.Length == 0)
+        {
+            return 0;
+        }
+
+        if (_currentExecutionGroup != null)
+        {
+            source = ExtractRows(source, _currentExecutionGroup.Rows);
+        }
+
+        return definitions.Max(d => source.GetColumnElements(d).Count(e => e != null));
+    }
+
+    /// <summary>
+    /// One line per mapped field, the target's name and the source's value separated by a tab.
+    /// </summary>
+    Task<string> IExecutionCallback.GetStringRepresentationAsync(SchemaMatching schemaMatching, CancellationToken token)
+    {
+        var lines = schemaMatching?.Mappings?
+            .Where(m => m.SourceElement != null && m.TargetElement != null)
+            .Select(m => $"{m.TargetElement.GetColumnName()}\t{m.SourceElement.Value}") ?? [];
+        return Task.FromResult(string.Join(Environment.NewLine, lines));
     }
 
     public void Initialize(ServiceInitializerContext context) => _persistenceService.TryCleanExecutionCacheAsync();
@@ -225,7 +264,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         _pauseTaskSource.SetResult(true);
         _pauseTaskSource = null;
         State = _prePauseState;
-        PauseReason = PauseReason.None;
+        PauseReason = PauseReason.Unknown;
     }
 
     public SchemaMatching GetPreviewSchemaMatching()
@@ -882,15 +921,7 @@ internal class ExecutionManager : IExecutionManager, IExecutionCallback, IServic
         }
 
         var targetSchema = _currentExecutingSchema.TargetSchema;
-        var screenshotRequest = new TakeScreenshotRequest
-        {
-            Node = targetSchema.Node,
-            IsBrowser = targetSchema.IndicateElementData.BrowserType != NBrowserType.Undefined,
-            HideTopMostAppWindows = true,
-            EnableScreenshotDefinitions = true,
-        };
-
-        using var screenshot = await _screenshotService.TakeScreenshotAsync(screenshotRequest);
+        using var screenshot = await _screenshotService.TakeScreenshotAsync(targetSchema.Node, targetSchema.IndicateElementData.BrowserType != NBrowserType.Undefined, hideTopMostAppWindows: true);
         _telemetryService.SendSchemaMatchingExecutedAsync(_currentExecutingSchema, screenshot?.Image?.ToBase64()).DoNotAwait();
         _executionTelemetrySent = true;
     }

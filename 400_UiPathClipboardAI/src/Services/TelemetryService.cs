@@ -249,7 +249,7 @@ internal class TelemetryService : SemanticTelemetryServiceBase, ITelemetryServic
         return SendAsync(fieldExecutionData, "execution/collection");
     }
     
-    private Task SendAnalysisAggregationEvent(AnalysisAggregationTelemetryRequest request)
+    public Task SendAnalysisAggregationEvent(AnalysisAggregationTelemetryRequest request)
     {
         var telemetryEvent = TelemetryEvent.CreateCAIEvent("Aggregation.Analysis");
         AddSourceAnalyzedEvent(telemetryEvent, request.SourceAnalysisTelemetryRequest);
@@ -432,6 +432,13 @@ internal class TelemetryService : SemanticTelemetryServiceBase, ITelemetryServic
         }
     }
     
+    /// <summary>The kind and the number of elements of one side's schema, under the side's prefix.</summary>
+    private static void AddSchema(TelemetryEvent telemetryEvent, Schema schema, string prefix)
+    {
+        telemetryEvent.Add($"{prefix}Type", schema?.Technology);
+        telemetryEvent.Add($"{prefix}Length", schema?.GetElements().Count() ?? 0);
+    }
+
     private static string GetTransformations(IReadOnlyCollection<ISchemaElement> elements)
     {
         return elements.Select(e => e.Transformation ?? string.Empty).ToArray().ToJson(Formatting.None, false, true);

@@ -1,3 +1,4 @@
+using UiPath.Semantic.Activities.Extensions;
 using System;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Services.Contracts;
@@ -9,7 +10,6 @@ using UiPath.UIAutomationNext.Extensions;
 using UiPath.UIAutomationNext.Activities.Design.Services;
 using UiPath.UIAutomationNext.Activities.Design.ViewModels;
 using UiPath.ClipboardAI.Properties;
-using UiPath.Shared.Activities.Design.Generics;
 using System.Threading;
 
 namespace UiPath.ClipboardAI.ViewModels;

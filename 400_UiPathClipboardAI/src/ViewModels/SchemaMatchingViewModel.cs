@@ -751,7 +751,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
             // to scroll itself only when that scrolling did not happen.
             if (_schemaMatching?.TargetSchema?.IndicateElementData?.BrowserType != NBrowserType.None)
             {
-                shouldHighlightScroll = await _semaJsRunnerService.TryScrollIntoViewIfNeeded(_nodeToBeHighlighted);
+                shouldHighlightScroll = await _semaJsRunnerService.ScrollIntoViewIfNeeded(_nodeToBeHighlighted);
                 if (token.IsCancellationRequested)
                 {
                     return;
@@ -1323,7 +1323,7 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         }
         catch (Exception e)
         {
-            _exceptionService.ProcessException(e, displayCriticalErrors: true);
+            _exceptionService.ProcessException(e, showException: true);
         }
         finally
         {
@@ -1584,13 +1584,13 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         var destination = _schemaProvider.Destination;
         if (destination?.IndicateData != null && TargetIconBase64 == null)
         {
-            TargetIconBase64 = await _applicationIconProvider.GetIconBase64Async(destination.IndicateData);
+            TargetIconBase64 = await _applicationIconProvider.GetIconBase64Async(destination.IndicateData.Node, destination.IndicateData.BrowserType, destination.IndicateData.Url);
         }
 
         var source = _schemaProvider.Source;
         if (source?.IndicateData != null && SourceIconBase64 == null)
         {
-            SourceIconBase64 = await _applicationIconProvider.GetIconBase64Async(source.IndicateData);
+            SourceIconBase64 = await _applicationIconProvider.GetIconBase64Async(source.IndicateData.Node, source.IndicateData.BrowserType, source.IndicateData.Url);
         }
     }
 
@@ -1778,11 +1778,11 @@ internal class SchemaMatchingViewModel : BaseFocusableWindowViewModel, ISchemaMa
         
         if (SchemaMatching.SourceSchema.Technology.RequiresSchemaMatchingPrediction())
         {
-            await _schemaMatchingService.SaveUserSchemaMatchingAsync(_predictedSchemaMatching, SchemaMatching, CancellationToken.None);
+            await _schemaMatchingService.SaveUserSchemaMatching(_predictedSchemaMatching, SchemaMatching);
         }
         else
         {
-            await _schemaMatchingService.SaveUserQueryMatchingAsync(SchemaMatching, CancellationToken.None);
+            await _schemaMatchingService.SaveUserQueryMatchingAsync(SchemaMatching);
         }
     }
 
