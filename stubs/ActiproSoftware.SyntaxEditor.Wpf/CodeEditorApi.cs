@@ -21,6 +21,30 @@ namespace ActiproSoftware.Text
 
         /// <summary>The text with its line endings given as the terminator says.</summary>
         string GetText(LineTerminator lineTerminator);
+
+        /// <summary>The snapshot's lines, by index.</summary>
+        System.Collections.Generic.IReadOnlyList<ITextSnapshotLine> Lines { get; }
+
+        /// <summary>The (zero-based) line and character of an offset.</summary>
+        TextPosition OffsetToPosition(int offset);
+    }
+
+    /// <summary>A (zero-based) line and character in a text; the display forms count from one.</summary>
+    public struct TextPosition
+    {
+        public TextPosition(int line, int character)
+        {
+            Line = line;
+            Character = character;
+        }
+
+        public int Line { get; }
+
+        public int Character { get; }
+
+        public int DisplayLine => Line + 1;
+
+        public int DisplayCharacter => Character + 1;
     }
 
     /// <summary>A snapshot of a document's text.</summary>
@@ -41,6 +65,35 @@ namespace ActiproSoftware.Text
             var normalized = Text.Replace("\r\n", "\n");
             return lineTerminator == LineTerminator.CarriageReturnNewline ? normalized.Replace("\n", "\r\n") : normalized;
         }
+
+        public System.Collections.Generic.IReadOnlyList<ITextSnapshotLine> Lines
+        {
+            get
+            {
+                var lines = new System.Collections.Generic.List<ITextSnapshotLine>();
+                var offset = 0;
+                while (true)
+                {
+                    var line = SnapshotLine.At(Text, offset);
+                    lines.Add(line);
+                    var endsWithTerminator = line.EndOffsetIncludingLineTerminator > line.EndOffset;
+                    if (line.EndOffsetIncludingLineTerminator >= Text.Length && !endsWithTerminator)
+                    {
+                        break;
+                    }
+
+                    offset = line.EndOffsetIncludingLineTerminator;
+                }
+
+                return lines;
+            }
+        }
+
+        public TextPosition OffsetToPosition(int offset)
+        {
+            var line = SnapshotLine.At(Text, offset);
+            return new TextPosition(line.Index, Math.Max(0, Math.Min(offset, Text.Length)) - line.StartOffset);
+        }
     }
 
     /// <summary>A line of a snapshot: its (zero-based) index and where it starts and ends.</summary>
@@ -55,6 +108,12 @@ namespace ActiproSoftware.Text
 
         /// <summary>The offset just past the line's terminator (the next line's start).</summary>
         int EndOffsetIncludingLineTerminator { get; }
+
+        /// <summary>The line's text, without its terminator.</summary>
+        string Text { get; }
+
+        /// <summary>The offset of the line's first character that is no white space (its end if there is none).</summary>
+        int FirstNonWhitespaceCharacterOffset { get; }
     }
 
     public interface ICodeDocument : ITextDocument
@@ -100,14 +159,17 @@ namespace ActiproSoftware.Text
     public interface IEditorDocument : ICodeDocument
     {
         /// <summary>The file the document was loaded from or saved to (null if none).</summary>
-        string FileName { get; set; }
+        new string FileName { get; set; }
+
+        /// <summary>The indicators (breakpoints) set on the document's text.</summary>
+        ActiproSoftware.Text.Tagging.Implementation.IndicatorManager IndicatorManager { get; }
 
         bool IsReadOnly { get; set; }
 
         /// <summary>True when the text changed since it was loaded or saved.</summary>
         bool IsModified { get; set; }
 
-        ITextSnapshot CurrentSnapshot { get; }
+        new ITextSnapshot CurrentSnapshot { get; }
 
         /// <summary>What the language's parser made of the text (none here: no parser runs).</summary>
         object ParseData { get; }
@@ -138,6 +200,9 @@ namespace ActiproSoftware.Text
         public ITextSnapshot Snapshot { get; }
 
         public int Offset { get; }
+
+        /// <summary>The line that holds the offset.</summary>
+        public ITextSnapshotLine Line => SnapshotLine.At(Snapshot?.Text ?? string.Empty, Offset);
     }
 
     /// <summary>A range of one snapshot of a document's text.</summary>
@@ -161,6 +226,12 @@ namespace ActiproSoftware.Text
         public ITextSnapshotLine StartLine => SnapshotLine.At(Snapshot?.Text ?? string.Empty, StartOffset);
 
         public ITextSnapshotLine EndLine => SnapshotLine.At(Snapshot?.Text ?? string.Empty, EndOffset);
+
+        /// <summary>The line and character where the range starts.</summary>
+        public TextPosition StartPosition => new TextPosition(StartLine.Index, StartOffset - StartLine.StartOffset);
+
+        /// <summary>True when the offset lies in the range (its end included).</summary>
+        public bool IntersectsWith(int offset) => offset >= StartOffset && offset <= EndOffset;
     }
 
     /// <summary>The line of a text that holds an offset, counted over the text's '\n' terminators.</summary>
@@ -173,6 +244,10 @@ namespace ActiproSoftware.Text
         public int EndOffset { get; private set; }
 
         public int EndOffsetIncludingLineTerminator { get; private set; }
+
+        public string Text { get; private set; }
+
+        public int FirstNonWhitespaceCharacterOffset { get; private set; }
 
         public static SnapshotLine At(string text, int offset)
         {
@@ -190,7 +265,9 @@ namespace ActiproSoftware.Text
             var newline = text.IndexOf('\n', start);
             var endIncludingTerminator = newline < 0 ? text.Length : newline + 1;
             var end = newline < 0 ? text.Length : (newline > start && text[newline - 1] == '\r' ? newline - 1 : newline);
-            return new SnapshotLine { Index = index, StartOffset = start, EndOffset = end, EndOffsetIncludingLineTerminator = endIncludingTerminator };
+            var lineText = text.Substring(start, end - start);
+            var firstNonWhitespace = start + (lineText.Length - lineText.TrimStart().Length);
+            return new SnapshotLine { Index = index, StartOffset = start, EndOffset = end, EndOffsetIncludingLineTerminator = endIncludingTerminator, Text = lineText, FirstNonWhitespaceCharacterOffset = firstNonWhitespace };
         }
     }
 
@@ -298,6 +375,21 @@ namespace ActiproSoftware.Text.Parsing
     /// <summary>A node of a parsed document's syntax tree.</summary>
     public interface IAstNode
     {
+        IAstNode Parent { get; }
+
+        /// <summary>The node's child nodes, in text order.</summary>
+        System.Collections.Generic.IList<IAstNode> Children { get; }
+
+        bool HasChildren { get; }
+
+        /// <summary>Where the node starts in the text (null when it has no place there).</summary>
+        int? StartOffset { get; }
+
+        /// <summary>Where the node ends in the text (null when it has no place there).</summary>
+        int? EndOffset { get; }
+
+        /// <summary>The deepest node under this one whose range holds the offset (null if none does).</summary>
+        IAstNode FindDescendantNode(int offset);
     }
 }
 
@@ -306,6 +398,11 @@ namespace ActiproSoftware.Text.Languages.DotNet
     /// <summary>What parsing a .NET document gave.</summary>
     public interface IDotNetParseData
     {
+        /// <summary>The snapshot that was parsed.</summary>
+        ITextSnapshot Snapshot { get; }
+
+        /// <summary>The syntax tree's root.</summary>
+        ActiproSoftware.Text.Parsing.IAstNode Ast { get; }
     }
 
     /// <summary>The classification types of .NET code.</summary>
@@ -322,6 +419,9 @@ namespace ActiproSoftware.Text.Languages.DotNet.Implementation
         private IClassificationType _keyword;
 
         public IClassificationType Keyword => _keyword ??= new ActiproSoftware.Text.Implementation.ClassificationType("Keyword", "Keyword");
+
+        /// <summary>The styles that the classification types are drawn with.</summary>
+        public ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementation.HighlightingStyleRegistry Registry { get; } = new ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementation.HighlightingStyleRegistry();
     }
 }
 
@@ -466,6 +566,9 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
     {
         string Name { get; }
 
+        /// <summary>The parameter's type.</summary>
+        ITypeReference Type { get; }
+
         ITypeReference ParameterType { get; }
 
         ITypeMemberDefinition DeclaringMember { get; }
@@ -560,6 +663,9 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
     public interface ITypeDefinition
     {
         string Name { get; }
+
+        /// <summary>The full name of the namespace the type is declared in.</summary>
+        string Namespace { get; }
 
         IQualifiedName QualifiedName { get; }
 
@@ -678,6 +784,32 @@ namespace ActiproSoftware.Windows.Input
 
     public class InputPointerButtonEventArgs : InputPointerEventArgs
     {
+        private readonly System.Windows.Input.MouseButtonEventArgs _mouseArgs;
+
+        public InputPointerButtonEventArgs(System.Windows.Input.MouseButtonEventArgs mouseArgs = null)
+        {
+            _mouseArgs = mouseArgs;
+        }
+
+        /// <summary>True once a handler has dealt with the press.</summary>
+        public bool Handled
+        {
+            get => _mouseArgs?.Handled ?? _handled;
+            set
+            {
+                _handled = value;
+                if (_mouseArgs != null)
+                {
+                    _mouseArgs.Handled = value;
+                }
+            }
+        }
+
+        private bool _handled;
+
+        /// <summary>The pointer's position relative to the element.</summary>
+        public Point GetPosition(System.Windows.IInputElement relativeTo) =>
+            _mouseArgs?.GetPosition(relativeTo) ?? System.Windows.Input.Mouse.GetPosition(relativeTo);
     }
 
     public class InputPointerWheelEventArgs : InputPointerEventArgs
@@ -689,10 +821,15 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
     using ActiproSoftware.Windows.Input;
 
-    /// <summary>One view of an editor's document.</summary>
-    public interface IEditorView
+    /// <summary>A view of an editor's text.</summary>
+    public interface ITextView
     {
         SyntaxEditor SyntaxEditor { get; }
+    }
+
+    /// <summary>One view of an editor's document.</summary>
+    public interface IEditorView : ITextView
+    {
 
         /// <summary>The element the view is drawn in.</summary>
         UIElement VisualElement { get; }
@@ -737,7 +874,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
                 var index = Math.Max(0, SyntaxEditor.GetLineIndexFromCharacterIndex(SyntaxEditor.CaretIndex));
                 var start = SyntaxEditor.GetCharacterIndexFromLineIndex(index);
                 var text = SyntaxEditor.GetLineText(index) ?? string.Empty;
-                return new TextViewLine(index, start, start + (text.Length - text.TrimStart().Length));
+                return new TextViewLine(SyntaxEditor, index, start, start + (text.Length - text.TrimStart().Length));
             }
         }
 
@@ -759,12 +896,44 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>The offset of the line's first character that is no white space.</summary>
         int FirstNonWhitespaceOffset { get; }
+
+        /// <summary>The line's text range in the current snapshot.</summary>
+        TextSnapshotRange TextRange { get; }
+
+        /// <summary>The room kept above the line's text (for intra-line adornments).</summary>
+        double TopMargin { get; }
+
+        /// <summary>Where the character at the offset is drawn, in the view's coordinates.</summary>
+        TextBounds GetCharacterBounds(int offset);
+    }
+
+    /// <summary>A rectangle of drawn text.</summary>
+    public struct TextBounds
+    {
+        public TextBounds(double left, double top, double width, double height)
+        {
+            Left = left;
+            Top = top;
+            Width = width;
+            Height = height;
+        }
+
+        public double Left { get; }
+
+        public double Top { get; }
+
+        public double Width { get; }
+
+        public double Height { get; }
     }
 
     internal sealed class TextViewLine : ITextViewLine
     {
-        public TextViewLine(int index, int startOffset, int firstNonWhitespaceOffset)
+        private readonly SyntaxEditor _editor;
+
+        public TextViewLine(SyntaxEditor editor, int index, int startOffset, int firstNonWhitespaceOffset)
         {
+            _editor = editor;
             Index = index;
             StartOffset = startOffset;
             FirstNonWhitespaceOffset = firstNonWhitespaceOffset;
@@ -775,6 +944,58 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         public int StartOffset { get; }
 
         public int FirstNonWhitespaceOffset { get; }
+
+        public TextSnapshotRange TextRange
+        {
+            get
+            {
+                var snapshot = _editor.Document.CurrentSnapshot;
+                var line = SnapshotLine.At(snapshot.Text, StartOffset);
+                return new TextSnapshotRange(snapshot, line.StartOffset, line.EndOffset);
+            }
+        }
+
+        /// <summary>The text box keeps no room above its lines.</summary>
+        public double TopMargin => 0;
+
+        public TextBounds GetCharacterBounds(int offset)
+        {
+            var rect = _editor.GetRectFromCharacterIndex(Math.Max(0, Math.Min(offset, _editor.Text.Length)));
+            return rect.IsEmpty ? new TextBounds(0, 0, 0, 0) : new TextBounds(rect.Left, rect.Top, rect.Width, rect.Height);
+        }
+    }
+
+    /// <summary>What lies under a point of an editor.</summary>
+    public enum HitTestResultType
+    {
+        None,
+        ViewTextArea,
+        ViewMargin
+    }
+
+    /// <summary>A margin of a view (such as the indicator margin).</summary>
+    public interface IEditorViewMargin
+    {
+        string Key { get; }
+    }
+
+    /// <summary>What a hit test found: the kind of place, its margin (if one) and its line.</summary>
+    public interface IHitTestResult
+    {
+        HitTestResultType Type { get; }
+
+        IEditorViewMargin ViewMargin { get; }
+
+        ITextViewLine ViewLine { get; }
+    }
+
+    internal sealed class HitTestResult : IHitTestResult
+    {
+        public HitTestResultType Type { get; set; }
+
+        public IEditorViewMargin ViewMargin { get; set; }
+
+        public ITextViewLine ViewLine { get; set; }
     }
 
     /// <summary>Told of the pointer's moves and presses over a view; a language registers it as a service.</summary>
@@ -823,6 +1044,37 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments
 
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementation
 {
+    /// <summary>Why adornments are added or removed.</summary>
+    public enum AdornmentChangeReason
+    {
+        Other,
+        ManagerClosed
+    }
+
+    /// <summary>A layer's adornments: elements at their places in the view, by key.</summary>
+    public interface IAdornmentLayer
+    {
+        void AddAdornment(AdornmentChangeReason reason, UIElement element, Point location, object tagKey);
+
+        void RemoveAllAdornments(AdornmentChangeReason reason);
+    }
+
+    /// <summary>Keeps the adornments added to it, with their places and keys.</summary>
+    public sealed class AdornmentLayer : IAdornmentLayer
+    {
+        private readonly System.Collections.Generic.List<(UIElement Element, Point Location, object TagKey)> _adornments = new System.Collections.Generic.List<(UIElement, Point, object)>();
+
+        public void AddAdornment(AdornmentChangeReason reason, UIElement element, Point location, object tagKey)
+        {
+            _adornments.Add((element, location, tagKey));
+        }
+
+        public void RemoveAllAdornments(AdornmentChangeReason reason)
+        {
+            _adornments.Clear();
+        }
+    }
+
     /// <summary>
     /// Base of a manager that adds an adornment in the room that a spacer tag makes in a line of
     /// the view, in the layer given.
@@ -838,6 +1090,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementatio
         public TView View { get; }
 
         public AdornmentLayerDefinition LayerDefinition { get; }
+
+        /// <summary>The layer that the manager's adornments are kept in.</summary>
+        protected IAdornmentLayer AdornmentLayer { get; } = new AdornmentLayer();
 
         protected abstract void AddAdornment(ITextViewLine viewLine, TagSnapshotRange<TTag> tagRange);
 
@@ -912,6 +1167,34 @@ namespace ActiproSoftware.Text.Tagging
     public class TagVersionRange<T> where T : ITag
     {
         public T Tag { get; set; }
+
+        /// <summary>The range of text that the tag covers.</summary>
+        public TextVersionRange VersionRange { get; set; }
+    }
+
+    /// <summary>A range of a document's text, translated to later snapshots by its offsets (no edit tracking here).</summary>
+    public class TextVersionRange
+    {
+        public TextVersionRange(ITextDocument document, int startOffset, int endOffset)
+        {
+            Document = document;
+            StartOffset = startOffset;
+            EndOffset = endOffset;
+        }
+
+        public ITextDocument Document { get; }
+
+        public int StartOffset { get; }
+
+        public int EndOffset { get; }
+
+        /// <summary>The range in the snapshot, clamped to its text.</summary>
+        public TextSnapshotRange Translate(ITextSnapshot snapshot)
+        {
+            var length = snapshot?.Text?.Length ?? 0;
+            var start = Math.Min(StartOffset, length);
+            return new TextSnapshotRange(snapshot, start, Math.Max(start, Math.Min(EndOffset, length)));
+        }
     }
 }
 
@@ -921,6 +1204,41 @@ namespace ActiproSoftware.Text.Tagging.Implementation
     public class BreakpointIndicatorTag : ITag
     {
         public bool IsEnabled { get; set; }
+
+        /// <summary>Gives the indicator's quick info tip.</summary>
+        public ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.IContentProvider ContentProvider { get; set; }
+    }
+
+    /// <summary>A document's indicators of one kind, each over a range of its text.</summary>
+    public class IndicatorTagCollection<T> where T : ITag
+    {
+        private readonly System.Collections.Generic.List<TagVersionRange<T>> _items = new System.Collections.Generic.List<TagVersionRange<T>>();
+
+        public int Count => _items.Count;
+
+        /// <summary>Removes the indicator that starts where the range starts, or adds one over it; gives the one added (null when one was removed).</summary>
+        public TagVersionRange<T> Toggle(TextSnapshotRange range, T tag)
+        {
+            var existing = _items.Find(item => item.VersionRange.StartOffset == range.StartOffset);
+            if (existing != null)
+            {
+                _items.Remove(existing);
+                return null;
+            }
+
+            var added = new TagVersionRange<T> { Tag = tag, VersionRange = new TextVersionRange(range.Snapshot?.Document, range.StartOffset, range.EndOffset) };
+            _items.Add(added);
+            return added;
+        }
+
+        /// <summary>Removes the indicators that match; gives how many were removed.</summary>
+        public int RemoveAll(Predicate<TagVersionRange<T>> match) => _items.RemoveAll(match);
+    }
+
+    /// <summary>A document's indicators.</summary>
+    public class IndicatorManager
+    {
+        public IndicatorTagCollection<BreakpointIndicatorTag> Breakpoints { get; } = new IndicatorTagCollection<BreakpointIndicatorTag>();
     }
 }
 
@@ -932,6 +1250,32 @@ namespace ActiproSoftware.Text.Languages.DotNet.Ast.Implementation
     public abstract class AstNodeBase : IAstNode
     {
         public IAstNode Parent { get; set; }
+
+        public System.Collections.Generic.IList<IAstNode> Children { get; } = new System.Collections.Generic.List<IAstNode>();
+
+        public bool HasChildren => Children.Count > 0;
+
+        public int? StartOffset { get; set; }
+
+        public int? EndOffset { get; set; }
+
+        public IAstNode FindDescendantNode(int offset)
+        {
+            foreach (var child in Children)
+            {
+                if (child.StartOffset <= offset && offset <= child.EndOffset)
+                {
+                    return child.FindDescendantNode(offset) ?? child;
+                }
+            }
+
+            return null;
+        }
+    }
+
+    public class VariableDeclarator : AstNodeBase
+    {
+        public Expression Initializer { get; set; }
     }
 
     public class Expression : AstNodeBase { }
@@ -1009,5 +1353,20 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementat
         }
 
         public Color Foreground { get; }
+    }
+
+    /// <summary>The styles of classification types, by the type's key.</summary>
+    public class HighlightingStyleRegistry
+    {
+        private readonly System.Collections.Generic.Dictionary<string, HighlightingStyle> _styles = new System.Collections.Generic.Dictionary<string, HighlightingStyle>();
+
+        /// <summary>Sets the type's style; an existing one is kept unless overwrite is true.</summary>
+        public void Register(ActiproSoftware.Text.IClassificationType classificationType, HighlightingStyle style, bool overwrite)
+        {
+            if (overwrite || !_styles.ContainsKey(classificationType.Key))
+            {
+                _styles[classificationType.Key] = style;
+            }
+        }
     }
 }

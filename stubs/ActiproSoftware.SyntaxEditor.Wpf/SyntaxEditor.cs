@@ -24,6 +24,21 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public EditorDocument Document { get; }
 
+        /// <summary>What lies under the point: the text area and its line (the text box has no margins).</summary>
+        public IHitTestResult HitTest(System.Windows.Point point)
+        {
+            var index = GetCharacterIndexFromPoint(point, true);
+            if (index < 0)
+            {
+                return new HitTestResult { Type = HitTestResultType.None };
+            }
+
+            var lineIndex = GetLineIndexFromCharacterIndex(index);
+            var start = GetCharacterIndexFromLineIndex(lineIndex);
+            var text = GetLineText(lineIndex) ?? string.Empty;
+            return new HitTestResult { Type = HitTestResultType.ViewTextArea, ViewLine = new TextViewLine(this, lineIndex, start, start + (text.Length - text.TrimStart().Length)) };
+        }
+
         public bool IsDocumentReadOnly
         {
             get => IsReadOnly;
@@ -83,6 +98,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         }
 
         public string FileName { get; set; }
+
+        public ActiproSoftware.Text.Tagging.Implementation.IndicatorManager IndicatorManager { get; } = new ActiproSoftware.Text.Tagging.Implementation.IndicatorManager();
 
         public bool IsReadOnly
         {

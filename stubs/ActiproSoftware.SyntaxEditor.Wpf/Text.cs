@@ -10,6 +10,12 @@ namespace ActiproSoftware.Text
         ISyntaxLanguage Language { get; set; }
 
         string Text { get; set; }
+
+        /// <summary>The file the document was loaded from or saved to (null if none).</summary>
+        string FileName { get; }
+
+        /// <summary>The document's text as it is now.</summary>
+        ITextSnapshot CurrentSnapshot { get; }
     }
 
     public interface ISyntaxLanguage
