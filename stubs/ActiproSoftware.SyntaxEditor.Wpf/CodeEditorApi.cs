@@ -987,10 +987,15 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         IEditorViewMargin ViewMargin { get; }
 
         ITextViewLine ViewLine { get; }
+
+        /// <summary>The snapshot that the test was made on.</summary>
+        ITextSnapshot Snapshot { get; }
     }
 
     internal sealed class HitTestResult : IHitTestResult
     {
+        public ITextSnapshot Snapshot { get; set; }
+
         public HitTestResultType Type { get; set; }
 
         public IEditorViewMargin ViewMargin { get; set; }

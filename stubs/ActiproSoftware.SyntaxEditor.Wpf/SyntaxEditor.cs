@@ -30,13 +30,13 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             var index = GetCharacterIndexFromPoint(point, true);
             if (index < 0)
             {
-                return new HitTestResult { Type = HitTestResultType.None };
+                return new HitTestResult { Type = HitTestResultType.None, Snapshot = Document.CurrentSnapshot };
             }
 
             var lineIndex = GetLineIndexFromCharacterIndex(index);
             var start = GetCharacterIndexFromLineIndex(lineIndex);
             var text = GetLineText(lineIndex) ?? string.Empty;
-            return new HitTestResult { Type = HitTestResultType.ViewTextArea, ViewLine = new TextViewLine(this, lineIndex, start, start + (text.Length - text.TrimStart().Length)) };
+            return new HitTestResult { Type = HitTestResultType.ViewTextArea, Snapshot = Document.CurrentSnapshot, ViewLine = new TextViewLine(this, lineIndex, start, start + (text.Length - text.TrimStart().Length)) };
         }
 
         public bool IsDocumentReadOnly
