@@ -1,5 +1,6 @@
 extern alias P084;
 
+using P084::UiPath.Semantic.Activities.Models;
 using P084::UiPath.Semantic.Activities.Services;
 using UiPath.ClipboardAI.Services;
 using Xunit;
@@ -28,5 +29,21 @@ namespace Enterprise.Tests.P400
         [InlineData("Excel\0C:\\Dir\\[Book1.xlsx]Sheet1")]
         [InlineData(null)]
         public void A_link_of_another_program_or_form_is_none(string text) => Assert.Null(ClipboardService.ParseExcelLink(text));
+
+        /// <summary>The Excel range that a multi-page copy names (the wizard refuses the copy for one that doesn't read).</summary>
+        [Theory]
+        [InlineData("'My Sheet'!$A$1:C4", "My Sheet", "$A$1:C4")]
+        [InlineData("Sheet1!B7", "Sheet1", "B7")]
+        [InlineData("A1:C4", null, null)]
+        [InlineData("Sheet1!A1:", null, null)]
+        [InlineData("!A1", null, null)]
+        public void A_sheet_range_reads_its_sheet_and_address_and_other_text_leaves_the_address_as_it_was(string text, string sheet, string address)
+        {
+            var range = default(SheetRangeAddress);
+
+            Assert.Equal(sheet != null, SheetRangeAddress.TryParse(text, ref range));
+            Assert.Equal(sheet, range?.SheetName);
+            Assert.Equal(address, range?.Address);
+        }
     }
 }
