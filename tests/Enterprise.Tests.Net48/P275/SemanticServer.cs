@@ -60,7 +60,7 @@ namespace Enterprise.Tests.P275
             var answer = _answer(body);
             return answer is HttpStatusCode status
                 ? new HttpResponseMessage(status)
-                : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(JToken.FromObject(answer).ToString(), Encoding.UTF8, "application/json") };
+                : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(answer), Encoding.UTF8, "application/json") };
         }
 
         public Task<Stream> GetStreamAsync(string requestUri) => throw new NotSupportedException();
