@@ -15,11 +15,13 @@ namespace UiPath.Studio.App.Validation
     /// </summary>
     public abstract class NotifyDataErrorInfoImpl : NotifyPropertyChangedImpl, INotifyDataErrorInfo
     {
-        private readonly List<(IValidationRule Rule, IList<string> Triggers, IList<string> ErrorProperties, bool RaiseCommands)> _rules = new List<(IValidationRule, IList<string>, IList<string>, bool)>();
+        private readonly List<(IValidationRule Rule, IList<string> Triggers, IList<string> ErrorProperties, bool RaiseCommands, bool IsWarning)> _rules = new List<(IValidationRule, IList<string>, IList<string>, bool, bool)>();
         private readonly Dictionary<string, List<string>> _errors = new Dictionary<string, List<string>>();
+        private readonly Dictionary<string, List<string>> _warnings = new Dictionary<string, List<string>>();
 
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
 
+        /// <summary>Whether a rule reports an error; warnings are shown but don't count.</summary>
         public bool HasErrors => _errors.Count > 0;
 
         /// <summary>Whether no rule reports an error.</summary>
@@ -29,15 +31,38 @@ namespace UiPath.Studio.App.Validation
         protected virtual IValidationResult DefaultResult => ValidationResult.EmptyResult;
 
         public IEnumerable GetErrors(string propertyName)
-            => propertyName != null && _errors.TryGetValue(propertyName, out var errors) ? errors : Enumerable.Empty<string>();
+            => propertyName == null ? Enumerable.Empty<string>() : GetMessages(_errors, propertyName).Concat(GetMessages(_warnings, propertyName));
 
         /// <summary>
         /// Adds a rule run when one of <paramref name="triggers"/> changes; its errors show on
-        /// <paramref name="errorProperties"/>, or on the triggers when none are given.
+        /// <paramref name="errorProperties"/>, or on the triggers when none are given. A warning rule's
+        /// messages show but leave the view model valid; with <paramref name="executeImmediately"/> the
+        /// rule runs at once on the current values.
         /// </summary>
-        public void AddRule(IValidationRule rule, IList<string> triggers, IList<string> errorProperties = null)
+        public void AddRule(IValidationRule rule, IList<string> triggers, IList<string> errorProperties = null, bool isWarning = false, bool executeImmediately = false)
         {
-            _rules.Add((rule, triggers, errorProperties ?? triggers, false));
+            _rules.Add((rule, triggers, errorProperties ?? triggers, false, isWarning));
+            if (executeImmediately)
+            {
+                ValidateTriggers(triggers);
+            }
+        }
+
+        /// <summary>
+        /// Adds a rule run when one of <paramref name="triggers"/> changes, whose errors show on them;
+        /// with <paramref name="withPriority"/> it runs before the rules already added, so its messages come first.
+        /// </summary>
+        public void AddRule(IValidationRule rule, IEnumerable<string> triggers, bool withPriority)
+        {
+            var triggerList = triggers.ToList();
+            if (withPriority)
+            {
+                _rules.Insert(0, (rule, triggerList, triggerList, false, false));
+            }
+            else
+            {
+                _rules.Add((rule, triggerList, triggerList, false, false));
+            }
         }
 
         /// <summary>
@@ -46,7 +71,7 @@ namespace UiPath.Studio.App.Validation
         /// </summary>
         public void AddRule(IValidationRule rule, IList<string> triggers, bool raiseCommandsCanExecuteChanged)
         {
-            _rules.Add((rule, triggers, triggers, raiseCommandsCanExecuteChanged));
+            _rules.Add((rule, triggers, triggers, raiseCommandsCanExecuteChanged, false));
         }
 
         /// <summary>Adds a rule run when one of the properties it reads (its arguments) changes.</summary>
@@ -55,11 +80,11 @@ namespace UiPath.Studio.App.Validation
             AddRule(rule, rule.Arguments.ToList());
         }
 
-        public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, IList<string> errorProperties = null)
+        public void AddRule(IEnumerable<IValidationRule> rules, IList<string> triggers, IList<string> errorProperties = null, bool isWarning = false)
         {
             foreach (var rule in rules)
             {
-                AddRule(rule, triggers, errorProperties);
+                AddRule(rule, triggers, errorProperties, isWarning);
             }
         }
 
@@ -77,9 +102,11 @@ namespace UiPath.Studio.App.Validation
             => AddRule(rules, triggers, raiseCommandsCanExecuteChanged);
 
         /// <summary>Runs every rule again, as if each of their triggers had changed.</summary>
-        public void Validate()
+        public void Validate() => ValidateTriggers(_rules.SelectMany(r => r.Triggers).Distinct().ToList());
+
+        private void ValidateTriggers(IEnumerable<string> triggers)
         {
-            foreach (var trigger in _rules.SelectMany(r => r.Triggers).Distinct().ToList())
+            foreach (var trigger in triggers)
             {
                 Validate(trigger);
             }
@@ -99,12 +126,16 @@ namespace UiPath.Studio.App.Validation
             var values = GetPropertiesValues();
             foreach (var errorProperty in errorProperties)
             {
-                var errors = _rules.Where(r => r.ErrorProperties.Contains(errorProperty))
-                    .Select(r => r.Rule.ApplyRule(values) ?? DefaultResult)
-                    .Where(result => !result.IsValid)
-                    .Select(result => result.ToString())
+                var failed = _rules.Where(r => r.ErrorProperties.Contains(errorProperty))
+                    .Select(r => (r.IsWarning, Result: r.Rule.ApplyRule(values) ?? DefaultResult))
+                    .Where(r => !r.Result.IsValid)
                     .ToList();
-                SetErrors(errorProperty, errors);
+                var errorsChanged = SetMessages(_errors, errorProperty, failed.Where(r => !r.IsWarning).Select(r => r.Result.ToString()).ToList());
+                var warningsChanged = SetMessages(_warnings, errorProperty, failed.Where(r => r.IsWarning).Select(r => r.Result.ToString()).ToList());
+                if (errorsChanged || warningsChanged)
+                {
+                    ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(errorProperty));
+                }
             }
 
             if (_rules.Any(r => r.RaiseCommands && r.Triggers.Contains(propertyName)))
@@ -130,24 +161,27 @@ namespace UiPath.Studio.App.Validation
         protected void OnPropertyChanged<T>(Expression<Func<T>> property)
             => OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
 
-        private void SetErrors(string propertyName, List<string> errors)
+        private static IEnumerable<string> GetMessages(Dictionary<string, List<string>> messages, string propertyName)
+            => messages.TryGetValue(propertyName, out var found) ? found : Enumerable.Empty<string>();
+
+        private static bool SetMessages(Dictionary<string, List<string>> messages, string propertyName, List<string> current)
         {
-            _errors.TryGetValue(propertyName, out var previous);
-            if ((previous ?? new List<string>()).SequenceEqual(errors))
+            messages.TryGetValue(propertyName, out var previous);
+            if ((previous ?? new List<string>()).SequenceEqual(current))
             {
-                return;
+                return false;
             }
 
-            if (errors.Count == 0)
+            if (current.Count == 0)
             {
-                _errors.Remove(propertyName);
+                messages.Remove(propertyName);
             }
             else
             {
-                _errors[propertyName] = errors;
+                messages[propertyName] = current;
             }
 
-            ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
+            return true;
         }
     }
 }

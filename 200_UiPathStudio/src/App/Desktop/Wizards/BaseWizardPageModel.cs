@@ -1,4 +1,4 @@
-using UiPath.Studio.Contracts.BaseClasses;
+using UiPath.Studio.App.Validation;
 
 namespace UiPath.Studio.App.Desktop.Wizards
 {
@@ -13,7 +13,7 @@ namespace UiPath.Studio.App.Desktop.Wizards
         string SideBarTitle { get; }
     }
 
-    public abstract class BaseWizardPageModel : NotifyPropertyChangedImpl, IWizardPageModel
+    public abstract class BaseWizardPageModel : NotifyDataErrorInfoImpl, IWizardPageModel
     {
         private string _title;
         private string _sideBarTitle;
@@ -29,10 +29,5 @@ namespace UiPath.Studio.App.Desktop.Wizards
             get => _sideBarTitle;
             set => SetIfChanged(value, ref _sideBarTitle);
         }
-
-        /// <summary>
-        /// A page is valid unless it says otherwise.
-        /// </summary>
-        public virtual bool IsValid => true;
     }
 }
