@@ -88,5 +88,23 @@ namespace UiPath.Studio.Contracts.Desktop
         void ShowToolWindow(IToolWindow toolWindow);
 
         void CloseToolWindow(IToolWindow toolWindow);
+
+        /// <summary>Hides the tool window in its panel (auto-hide), or shows it again.</summary>
+        void SetToolWindowHiddenState(IToolWindow toolWindow, bool isHidden);
+
+        /// <summary>Brings the ribbon's tab forward.</summary>
+        void SwitchTab(KnownTabs tab);
+    }
+
+    /// <summary>The studio's ribbon tabs.</summary>
+    public enum KnownTabs
+    {
+        Home
+    }
+
+    public static class ToolWindowExtensions
+    {
+        /// <summary>Moves the keyboard focus into the tool window's content; false when it can't take it.</summary>
+        public static bool Focus(this IToolWindow toolWindow) => toolWindow.WindowContent?.Focus() == true;
     }
 }

@@ -55,6 +55,12 @@ namespace UiPath.Studio.Tutorial.Shared.Services
         IDictionary<string, object> PropertyBag { get; }
     }
 
+    /// <summary>How a step ended: the step that the tutorial goes on with (null: the next one).</summary>
+    public class StepCompleteEventArgs : EventArgs
+    {
+        public string JumpToStep { get; set; }
+    }
+
     public abstract class TutorialStepBase
     {
         protected TutorialStepBase(string stepId, string title, string message)
@@ -79,7 +85,7 @@ namespace UiPath.Studio.Tutorial.Shared.Services
 
         protected ITutorialSessionState State { get; private set; }
 
-        public event EventHandler Completed;
+        public event EventHandler<StepCompleteEventArgs> Completed;
 
         public event EventHandler Aborted;
 
@@ -115,13 +121,14 @@ namespace UiPath.Studio.Tutorial.Shared.Services
         {
         }
 
-        protected void CleanupAndComplete()
+        /// <summary>Ends the step; the tutorial goes on with the step the arguments name, else the next one.</summary>
+        public void CleanupAndComplete(StepCompleteEventArgs args = null)
         {
             Cleanup();
-            Completed?.Invoke(this, EventArgs.Empty);
+            Completed?.Invoke(this, args ?? new StepCompleteEventArgs());
         }
 
-        protected void TriggerAbort()
+        public void TriggerAbort()
         {
             Cleanup();
             Aborted?.Invoke(this, EventArgs.Empty);
@@ -145,5 +152,8 @@ namespace UiPath.Studio.Tutorial.Shared.Services
 
         /// <summary>Invokes the element (a button press); false when it was not found.</summary>
         bool TryInvokeAutomationElement(string automationId, string windowAutomationId = null);
+
+        /// <summary>Selects the element (a tab or a wizard page); false when it was not found.</summary>
+        bool TrySelectAutomationItemElement(string automationId, string windowAutomationId = null);
     }
 }

@@ -12,6 +12,7 @@ namespace UiPath.Studio.Contracts.Publish
 
         // The names the workflow plug-in's publish and governance code gives the same outputs.
         StandardProcess = Process,
+        Release = OutputTypeOfTheProject,
         UiPathProcess = Process,
         Project = Process,
         TestAutomation = Tests,
