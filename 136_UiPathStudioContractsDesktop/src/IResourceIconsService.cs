@@ -11,4 +11,23 @@ namespace UiPath.Studio.Contracts.Desktop
 
         DrawingImage GetDrawingImageFromKey(string key);
     }
+
+    /// <summary>
+    /// The studio's icon resources: each member's name is the key that <see cref="IResourceIconsService"/>
+    /// looks the icon up by.
+    /// </summary>
+    public interface IResources
+    {
+        DrawingImage FolderIcon { get; }
+
+        DrawingImage SolutionFolderIcon { get; }
+
+        DrawingImage QueueIcon { get; }
+
+        DrawingImage AssetIcon { get; }
+
+        DrawingImage EntityIcon { get; }
+
+        DrawingImage ConnectionIcon { get; }
+    }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using UiPath.Studio.OnlineServices.Models;
 using UiPath.Studio.OnlineServices.Services;
 
 namespace UiPath.Studio.Orchestrator.Common.Services
@@ -28,6 +30,34 @@ namespace UiPath.Studio.Orchestrator.Common.Services
             {
                 throw new InvalidOperationException("No user is signed in");
             }
+        }
+
+        /// <summary>
+        /// The address of a cloud service's API (the service under the organization, then the relative
+        /// address) and the tenant that its requests name; throws when no user is signed in or no
+        /// connection settings exist.
+        /// </summary>
+        protected async Task<(UriBuilder UriBuilder, string TenantId)> GetServiceSettingsAsync(string serviceName, string relativeUrl)
+        {
+            CheckHasLoggedInUser();
+            var settings = await _connectionSettingsService.GetCurrentSettings();
+            if (settings is null)
+            {
+                throw new InvalidOperationException("Cloud settings not available");
+            }
+
+            var serviceUrl = OnlineServicesConnectionSettings.GetResourceUrl(settings.GetAppUrl(serviceName), relativeUrl);
+            return (new UriBuilder(serviceUrl), settings.TenantId);
+        }
+    }
+
+    public static class UriBuilderExtensions
+    {
+        /// <summary>Adds a segment to the address's path, with one slash between them.</summary>
+        public static UriBuilder AppendToPath(this UriBuilder uriBuilder, string segment)
+        {
+            uriBuilder.Path = uriBuilder.Path.TrimEnd('/') + "/" + (segment ?? string.Empty).TrimStart('/');
+            return uriBuilder;
         }
     }
 }
