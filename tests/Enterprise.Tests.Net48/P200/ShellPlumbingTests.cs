@@ -76,5 +76,45 @@ namespace Enterprise.Tests.P200
             Assert.Null(locator.ResolveNamed<IProjectVersionService>("Tests"));
             Assert.IsAssignableFrom<IStudioAgentOperations>(StudioOperationsProxyFactory.Create());
         }
+
+        [Fact]
+        public void A_registration_with_named_parameters_is_made_from_the_services_registered_under_those_names()
+        {
+            using var locator = new ServiceLocatorAutofac();
+            locator.RegisterNamedType<IProjectVersionService, ProjectVersionService>("Library");
+            locator.RegisterNamedType<IPart, LibraryPart>("Library");
+            locator.RegisterNamedTypeWithParameters<IComposite, Composite, IProjectVersionService, IPart>("Lib", "Library", "Library");
+
+            var composite = (Composite)locator.ResolveNamed<IComposite>("Lib");
+
+            Assert.IsType<ProjectVersionService>(composite.Versions);
+            Assert.IsType<LibraryPart>(composite.Part);
+            Assert.Same(composite, locator.ResolveNamed<IComposite>("Lib"));
+        }
+
+        public interface IPart
+        {
+        }
+
+        public interface IComposite
+        {
+        }
+
+        public sealed class LibraryPart : IPart
+        {
+        }
+
+        public sealed class Composite : IComposite
+        {
+            public Composite(IProjectVersionService versions, IPart part)
+            {
+                Versions = versions;
+                Part = part;
+            }
+
+            public IProjectVersionService Versions { get; }
+
+            public IPart Part { get; }
+        }
     }
 }

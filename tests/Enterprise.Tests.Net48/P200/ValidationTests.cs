@@ -105,5 +105,34 @@ namespace Enterprise.Tests.P200
             Assert.True(rule.ApplyRule(new System.Collections.Generic.Dictionary<string, object> { ["FeedUrl"] = "", ["IsCustom"] = false }).IsValid);
             Assert.True(rule.ApplyRule(new System.Collections.Generic.Dictionary<string, object> { ["FeedUrl"] = "https://feed.example", ["IsCustom"] = true }).IsValid);
         }
+
+        [Fact]
+        public void A_warning_rule_shows_its_message_but_leaves_the_model_valid_and_an_immediate_rule_runs_when_added()
+        {
+            var model = new NamedModel();
+            model.AddRule(new ValidationRule(v => new ValidationResult(!string.IsNullOrEmpty((string)v["Name"]), "empty")), new[] { "Name" }, isWarning: true);
+
+            model.Name = "";
+            Assert.Equal(new[] { "empty" }, model.GetErrors("Name").Cast<string>());
+            Assert.True(model.IsValid);
+
+            model.AddRule(new ValidationRule(v => new ValidationResult(((string)v["Name"]).Length > 1, "short")), new[] { "Name" }, executeImmediately: true);
+            Assert.Contains("short", model.GetErrors("Name").Cast<string>());
+            Assert.False(model.IsValid);
+        }
+
+        private sealed class NamedModel : NotifyDataErrorInfoImpl
+        {
+            private string _name = "";
+
+            public string Name
+            {
+                get => _name;
+                set { _name = value; OnPropertyChanged(); }
+            }
+
+            protected override System.Collections.Generic.Dictionary<string, object> GetPropertiesValues()
+                => new System.Collections.Generic.Dictionary<string, object> { ["Name"] = Name };
+        }
     }
 }
