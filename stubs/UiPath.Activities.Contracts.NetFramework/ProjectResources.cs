@@ -118,6 +118,7 @@ namespace UiPath.Activities.Contracts.NetFramework.ProjectResources
         /// <summary>Why the name can't be given to a resource of the workflow, or null when it can.</summary>
         public abstract string GetResourceNameValidationError(string workflowId, string name);
 
-        public abstract void RenameResource(string workflowId, string oldName, string newName);
+        /// <summary>Renames the resource; why it could not be renamed (a validation error code), or null.</summary>
+        public abstract string RenameResource(string workflowId, string oldName, string newName);
     }
 }

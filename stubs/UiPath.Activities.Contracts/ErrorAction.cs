@@ -8,5 +8,8 @@ namespace UiPath.Activities.Contracts
         Ignore,
         Retry,
         Abort,
+
+        /// <summary>No choice made: the robot handles the fault as it would without a debugger.</summary>
+        Default,
     }
 }
