@@ -23,16 +23,19 @@ namespace UiPath.Studio.Shared
             }
         }
 
-        /// <summary>The same, leaving out the folders and files that the filters match (true: left out).</summary>
+        /// <summary>
+        /// The same, leaving out the folders and files that the filters match (true: left out); with
+        /// <paramref name="overwrite"/> the files copied replace those already in the destination.
+        /// </summary>
         public static void DirectoryCopy(this IFileSystem fileSystem, string source, string destination,
-            Func<DirectoryInfoBase, bool> isDirectoryFiltered, Func<FileInfoBase, bool> isFileFiltered)
+            Func<DirectoryInfoBase, bool> isDirectoryFiltered, Func<FileInfoBase, bool> isFileFiltered, bool overwrite = false)
         {
             fileSystem.Directory.CreateDirectory(destination);
             foreach (var file in fileSystem.Directory.GetFiles(source))
             {
                 if (!isFileFiltered((FileInfoBase)fileSystem.FileInfo.New(file)))
                 {
-                    fileSystem.File.Copy(file, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(file)));
+                    fileSystem.File.Copy(file, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(file)), overwrite);
                 }
             }
 
@@ -40,7 +43,7 @@ namespace UiPath.Studio.Shared
             {
                 if (!isDirectoryFiltered((DirectoryInfoBase)fileSystem.DirectoryInfo.New(directory)))
                 {
-                    fileSystem.DirectoryCopy(directory, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(directory)), isDirectoryFiltered, isFileFiltered);
+                    fileSystem.DirectoryCopy(directory, fileSystem.Path.Combine(destination, fileSystem.Path.GetFileName(directory)), isDirectoryFiltered, isFileFiltered, overwrite);
                 }
             }
         }
