@@ -16,6 +16,12 @@ namespace UiPath.Studio.App.Wrappers
             remove => AppDomain.CurrentDomain.AssemblyResolve -= value;
         }
 
+        public event AssemblyLoadEventHandler AssemblyLoad
+        {
+            add => AppDomain.CurrentDomain.AssemblyLoad += value;
+            remove => AppDomain.CurrentDomain.AssemblyLoad -= value;
+        }
+
         public event EventHandler ProcessExit
         {
             add => AppDomain.CurrentDomain.ProcessExit += value;

@@ -14,6 +14,9 @@ namespace UiPath.Studio.Contracts.Wrappers
 
         event ResolveEventHandler AssemblyResolve;
 
+        /// <summary>Raised after an assembly is loaded into the domain.</summary>
+        event AssemblyLoadEventHandler AssemblyLoad;
+
         /// <summary>Raised when the process is about to exit.</summary>
         event EventHandler ProcessExit;
     }
