@@ -71,6 +71,8 @@ namespace Enterprise.Tests.P086
         private sealed class Owner : IDesignerOwner
         {
             public Events Events { get; } = new Events();
+            public string UniqueId => "designer";
+            public string FilePath => "Main.xaml";
             public T GetService<T>() where T : class => Events as T;
         }
     }

@@ -6,6 +6,12 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
     /// </summary>
     public interface IDesignerOwner
     {
+        /// <summary>The designer's id, which the designer's decorations are kept under.</summary>
+        string UniqueId { get; }
+
+        /// <summary>The workflow file that the designer shows.</summary>
+        string FilePath { get; }
+
         T GetService<T>() where T : class;
     }
 }
