@@ -8,6 +8,7 @@ using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.App.Validation;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using WorkflowLocalizationResources = UiPath.Studio.Plugin.Workflow.LocalizationResources;
 
