@@ -12,7 +12,6 @@ using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using UiPath.Workflow.Operations.Serializer.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.Execution.Services
 {
