@@ -104,7 +104,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             // executes its body.
             _registrationTask = Task.Run(async () =>
             {
-                using var _ = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(message: "Register Activities Root");
+                using var _ = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(name: "Register Activities Root");
                 try
                 {
                     MakeAssembliesBrowsable(container.Assemblies);
@@ -226,7 +226,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
         private void InitializeActivitiesFromAssemblies(TargetFramework projectTargetFramework, CancellationToken token)
         {
-            using var _ = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(message: "InitializeActivitiesFromAssemblies");
+            using var _ = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(name: "InitializeActivitiesFromAssemblies");
             // Missing settings mean that no activity is hidden.
             var hiddenActivities = new HashSet<string>(_settingsServiceWrapper.GetActivitiesManagerSettings()?.HiddenActivities
                                                         ?? new List<string>());
@@ -457,7 +457,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             token.ThrowIfCancellationRequested();
             await _dispatcherService.InvokeAsync(() =>
             {
-                using var trace = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(message: "SetActivitiesTypeInformation");
+                using var trace = _performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(name: "SetActivitiesTypeInformation");
                 foreach (var actType in _context.BrowsableActivitiesTypes)
                 {
                     TrySetActivityTypeInformation(actType);

@@ -136,7 +136,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             token.ThrowIfCancellationRequested();
             await _dispatcherService.InvokeAsync(() =>
             {
-                using (_performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(label: "Register API"))
+                using (_performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(name: "Register API"))
                 {
                     foreach (var registration in _apiRegistrations)
                     {
@@ -152,7 +152,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             // Every API registration finishes before any metadata registration starts.
             await _dispatcherService.InvokeAsync(() =>
             {
-                using (_performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(label: "Register Metadata"))
+                using (_performanceLog.GetLog(PerformanceLogConstants.Open).TrackInterval(name: "Register Metadata"))
                 {
                     foreach (var registration in _metadataList)
                     {
