@@ -253,7 +253,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project
                     return false;
                 }
 
-                using (var reader = new StreamReader(_fileSystem.FileStream.Create(templateFilePath, FileMode.Open, FileAccess.Read)))
+                using (var reader = new StreamReader(_fileSystem.FileStream.New(templateFilePath, FileMode.Open, FileAccess.Read)))
                 {
                     // If the JSON is malformed or the file cannot be read, the exception is traced
                     // and the method returns false. Nothing is cached in that case.

@@ -160,7 +160,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                     if (remapStatus is false)
                         return;
 
-                    using (Stream stream = _fileSystem.FileStream.Create(file.FullName, FileMode.Create, FileAccess.Write))
+                    using (Stream stream = _fileSystem.FileStream.New(file.FullName, FileMode.Create, FileAccess.Write))
                     {
                         xDocument.Save(stream);
                     }

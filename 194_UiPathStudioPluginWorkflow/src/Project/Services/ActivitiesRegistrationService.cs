@@ -391,7 +391,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
             // On CrossPlatform projects, an activity with neither metadata nor a coded-workflow
             // reference is never listed.
-            if ((projectTargetFramework == TargetFramework.CrossPlatform && activityMetadata is null && !isCodedWorkflow) || exportedType == null)
+            if ((projectTargetFramework == TargetFramework.Portable && activityMetadata is null && !isCodedWorkflow) || exportedType == null)
             {
                 return;
             }

@@ -85,7 +85,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
             // Example: Switch<T> is kept for Cross but dropped for any other target, while
             // Sequence is dropped for all.
-            var exceptedTypes = projectTargetFramework == TargetFramework.Cross
+            var exceptedTypes = projectTargetFramework == TargetFramework.Portable
                 ? _allFrameworksExceptedTypes
                 : _allFrameworksExceptedTypes.Concat(_windowsOnlyExceptedTypes);
 
