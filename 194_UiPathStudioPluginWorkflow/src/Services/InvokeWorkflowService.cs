@@ -18,6 +18,7 @@ using Expressions = System.Activities.Expressions;
 using System.Activities.Presentation.Expressions;
 using UiPath.Workflow.Operations.Handling;
 using UiPath.Shared.Extensions;
+using ExpressionUtilities = UiPath.Studio.Plugin.Workflow.CodeAnalysis.Utilities.ExpressionUtilities;
 
 namespace UiPath.Studio.Plugin.Workflow.Services
 {
@@ -158,7 +159,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         {
             // The expression type depends on both the direction and the project language. The
             // inner type closes the generic, and argument.Name is passed to the constructor.
-            var activityType = argument.Direction.GetArgumentTypeFromDirection(_projectWrapper.ExpressionLanguage).MakeGenericType(argument.ArgumentInnerType);
+            var activityType = VariableExtensions.GetArgumentTypeFromDirection(argument.Direction, _projectWrapper.ExpressionLanguage).MakeGenericType(argument.ArgumentInnerType);
 
             return (ActivityWithResult)Activator.CreateInstance(activityType, argument.Name);
         }
