@@ -37,7 +37,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 
             // One item that is not a XAML file, is the default entry point or is the project file
             // hides every action for the whole selection. An empty selection passes this check.
-            if (projectItems.Any(item => item.ProjectItemType != ProjectItemType.XamlFile || IsDefaultEntryPoint(item) || IsProjectItemProjectFile(item)))
+            if (projectItems.Any(item => item.ProjectItemType != ProjectItemType.Workflow || IsDefaultEntryPoint(item) || IsProjectItemProjectFile(item)))
             {
                 yield break;
             }
