@@ -4,7 +4,7 @@ namespace UiPath.Shared
 {
     /// <summary>
     /// The plug-in's JSON reading and writing (workflow information files, activity
-    /// recommendation requests), with the type-name handling and formatting each caller asks for.
+    /// recommendation requests, mocking settings), with the type-name handling and formatting each caller asks for.
     /// </summary>
     internal static class JsonParser
     {
@@ -15,6 +15,14 @@ namespace UiPath.Shared
                 TypeNameHandling = typeNameHandling,
                 TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple
             });
+        }
+
+        /// <summary>
+        /// Reads a JSON text (a settings file's contents) as T, with the default settings.
+        /// </summary>
+        public static T DeserializeObject<T>(this string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         public static string SerializeObject(object value, TypeNameHandling typeNameHandling, Formatting formatting, NullValueHandling nullValueHandling)
