@@ -46,6 +46,16 @@ namespace UiPath.Activities.Contracts.NetFramework.ProjectResources
         public KeyValuePair<string, string>[] ConstructorArgumentsMap { get; set; }
     }
 
+    public class IsValidChangedEventArgs : EventArgs
+    {
+        public IsValidChangedEventArgs(bool isValid)
+        {
+            IsValid = isValid;
+        }
+
+        public bool IsValid { get; }
+    }
+
     /// <summary>One action on a resource; the studio shows its UiControl, then runs it.</summary>
     public abstract class ResourceActionHandler
     {
@@ -53,8 +63,24 @@ namespace UiPath.Activities.Contracts.NetFramework.ProjectResources
 
         public abstract object UiControl { get; }
 
+        private bool _isValid = true;
+
         /// <summary>Whether the action's input is valid, so that the studio may run it.</summary>
-        public bool IsValid { get; protected set; } = true;
+        public bool IsValid
+        {
+            get => _isValid;
+            protected set
+            {
+                if (_isValid != value)
+                {
+                    _isValid = value;
+                    IsValidChanged?.Invoke(this, new IsValidChangedEventArgs(value));
+                }
+            }
+        }
+
+        /// <summary>Raised when <see cref="IsValid"/> changes.</summary>
+        public event EventHandler<IsValidChangedEventArgs> IsValidChanged;
 
         /// <summary>Runs the action; returns the changed or new resource, or null.</summary>
         public abstract ResourceDefinition ExecuteAction();
