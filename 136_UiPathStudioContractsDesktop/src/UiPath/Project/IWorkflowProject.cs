@@ -73,3 +73,17 @@ namespace UiPath.Project
         ProjectEntitiesStoreData RemoveEntitiesStore(string serviceDocument);
     }
 }
+
+namespace UiPath.Project
+{
+    public static class WorkflowProjectPathExtensions
+    {
+        extension(IWorkflowProject project)
+        {
+            /// <summary>The main workflow's full path (under the project folder); null when the project names none.</summary>
+            public string MainPath => string.IsNullOrEmpty(project.Main) || project.ProjectDirectory == null
+                ? null
+                : System.IO.Path.Combine(project.ProjectDirectory, project.Main);
+        }
+    }
+}
