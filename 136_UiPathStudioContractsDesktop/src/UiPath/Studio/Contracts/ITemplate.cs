@@ -17,6 +17,12 @@ namespace UiPath.Studio.Contracts
     {
         /// <summary>The folder the new project is created in.</summary>
         string Destination { get; }
+
+        /// <summary>The template makes an empty project.</summary>
+        bool IsBlank { get; }
+
+        /// <summary>The framework that the projects made from the template target.</summary>
+        UiPath.Shared.TargetFramework TargetFramework { get; }
     }
 
     /// <summary>
