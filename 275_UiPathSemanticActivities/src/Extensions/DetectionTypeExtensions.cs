@@ -90,6 +90,8 @@ namespace UiPath.Semantic.Activities.Extensions
         /// </summary>
         public static string ToDUType(this DetectionType type) => s_docTypeToUrlMapping[type];
 
+        public static bool IsDocumentUnderstanding(this DetectionType type) => s_docTypeToUrlMapping.ContainsKey(type);
+
         /// <summary>
         /// An unknown or null name matches no entry and yields default(DetectionType), the enum's
         /// zero value, not an error.

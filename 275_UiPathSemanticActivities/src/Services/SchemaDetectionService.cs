@@ -128,44 +128,16 @@ internal class SchemaDetectionService : ISchemaDetectionService
     private Task<Schema> DetectAsync(IndicateElementData data, DetectionTypeData detectionTypeData, CancellationToken token)
     {
         var detectionType = detectionTypeData.DetectionType;
-        if (IsDocumentUnderstanding(detectionType))
+        if (detectionType.IsDocumentUnderstanding())
         {
-            return _documentUnderstandingService.GetSchemaAsync(new DocumentUnderstandingRequest
-            {
-                Type = detectionTypeData,
-                Node = data.Node,
-                FilePath = data.FilePath,
-                FilePageIndex = data.FilePageIndex,
-                ImageBase64 = data.ImageBase64,
-                ImageSize = data.ImageSize,
-                ImageScale = data.ImageScale,
-                ImageScaledBase64 = data.ImageScaledBase64
-            }, token);
+            return _documentUnderstandingService.GetSchemaAsync(ToRequest<DocumentUnderstandingRequest>(data) with { Type = detectionTypeData }, token);
         }
 
         return detectionType switch
         {
-            DetectionType.QuestionAnswer => _questionAnswerService.GetSchemaAsync(new QuestionAnswerRequest
-            {
-                Node = data.Node,
-                FilePath = data.FilePath,
-                FilePageIndex = data.FilePageIndex,
-                ImageBase64 = data.ImageBase64,
-                ImageSize = data.ImageSize,
-                ImageScale = data.ImageScale,
-                ImageScaledBase64 = data.ImageScaledBase64
-            }, token),
+            DetectionType.QuestionAnswer => _questionAnswerService.GetSchemaAsync(ToRequest<QuestionAnswerRequest>(data), token),
             DetectionType.GPT => _gptService.GetSchemaAsync(data, token),
-            DetectionType.KeyValue => _amazonTextractService.GetSchemaAsync(new AmazonTextractRequest
-            {
-                Node = data.Node,
-                FilePath = data.FilePath,
-                FilePageIndex = data.FilePageIndex,
-                ImageBase64 = data.ImageBase64,
-                ImageSize = data.ImageSize,
-                ImageScale = data.ImageScale,
-                ImageScaledBase64 = data.ImageScaledBase64
-            }, token),
+            DetectionType.KeyValue => _amazonTextractService.GetSchemaAsync(ToRequest<AmazonTextractRequest>(data), token),
             DetectionType.Pdf => _pdfService.GetSchemaAsync(data.FilePath, data.Node, token),
             DetectionType.ComputerVision => _cvExtractorService.GetSchemaAsync(new ComputerVisionRequest { IndicateElement = data }, token),
             _ when data.BrowserType != NBrowserType.None && data.BrowserType != NBrowserType.Unknown =>
@@ -174,19 +146,17 @@ internal class SchemaDetectionService : ISchemaDetectionService
         };
     }
 
-    private static bool IsDocumentUnderstanding(DetectionType detectionType)
+    private static T ToRequest<T>(IndicateElementData data) where T : IndicatedData, new() => new T
     {
-        try
-        {
-            detectionType.ToDUType();
-            return true;
-        }
-        catch (KeyNotFoundException)
-        {
-            return false;
-        }
-    }
+        Node = data.Node,
+        FilePath = data.FilePath,
+        FilePageIndex = data.FilePageIndex,
+        ImageBase64 = data.ImageBase64,
+        ImageSize = data.ImageSize,
+        ImageScale = data.ImageScale,
+        ImageScaledBase64 = data.ImageScaledBase64
+    };
 
     private static bool IsImageBased(DetectionType detectionType) =>
-        IsDocumentUnderstanding(detectionType) || detectionType is DetectionType.QuestionAnswer or DetectionType.KeyValue or DetectionType.ComputerVision;
+        detectionType.IsDocumentUnderstanding() || detectionType is DetectionType.QuestionAnswer or DetectionType.KeyValue or DetectionType.ComputerVision;
 }

@@ -33,10 +33,7 @@ namespace UiPath.Shared.Extensions
         /// <summary>
         /// The text of the value's description attribute; null when it has none.
         /// </summary>
-        public static string GetDescription(this Enum value)
-        {
-            var field = value.GetType().GetField(value.ToString());
-            return field?.GetCustomAttributes(typeof(DescriptionAttribute), false).OfType<DescriptionAttribute>().FirstOrDefault()?.Description;
-        }
+        public static string GetDescription(this Enum value) =>
+            value.TryGetAttribute<DescriptionAttribute>(out var description) ? description.Description : null;
     }
 }
