@@ -21,6 +21,8 @@ namespace UiPath.ClipboardAI.Services;
 internal class PersistenceService : IPersistenceService
 {
     private static readonly TimeSpan s_executionCacheLifetime = TimeSpan.FromDays(30);
+    private static readonly char[] s_invalidFileNameChars = Path.GetInvalidFileNameChars();
+    private const string UserMappingsFile = "usermappings.json";
 
     private readonly IOperationModeService _operationModeService;
 
@@ -59,39 +61,39 @@ internal class PersistenceService : IPersistenceService
 
     public Task SaveUserClassification(Schema source, Schema target, DetectionTypeData classification)
     {
-        Write(PersistenceFolderType.UserMappings, $"classification_{PairKey(source, target)}.json", classification);
+        Write(PersistenceFolderType.UserMappings, ClassificationFile(source, target), classification);
         return Task.CompletedTask;
     }
 
     public Task ClearUserClassification(Schema source, Schema target)
     {
-        Delete(PersistenceFolderType.UserMappings, $"classification_{PairKey(source, target)}.json");
+        Delete(PersistenceFolderType.UserMappings, ClassificationFile(source, target));
         return Task.CompletedTask;
     }
 
     public Task<DetectionTypeData> GetUserClassification(Schema source, Schema target) =>
-        Task.FromResult(Read<DetectionTypeData>(PersistenceFolderType.UserMappings, $"classification_{PairKey(source, target)}.json"));
+        Task.FromResult(Read<DetectionTypeData>(PersistenceFolderType.UserMappings, ClassificationFile(source, target)));
 
     public Task<string> SaveUserSchemaMatchingAsync(SchemaMatching matching) =>
-        Task.FromResult(Write(PersistenceFolderType.UserMappings, $"matching_{PairKey(matching.SourceSchema, matching.TargetSchema)}.json", ToPersistence(matching)));
+        Task.FromResult(Write(PersistenceFolderType.UserMappings, MatchingFile(matching.SourceSchema, matching.TargetSchema), ToPersistence(matching)));
 
     public Task<string> SaveServerSchemaMatchingAsync(SchemaMatching matching) =>
         Task.FromResult(Write(PersistenceFolderType.PredictedSchemaMatching, $"{Stamp()}.json", ToPersistence(matching)));
 
     public Task<SchemaMatching> GetUserSchemaMatchingAsync(Schema source, Schema target) =>
-        Task.FromResult(FromPersistence(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, $"matching_{PairKey(source, target)}.json"), source, target));
+        Task.FromResult(FromPersistence(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, MatchingFile(source, target)), source, target));
 
     public Task SaveUserQueryMatchingAsync(SchemaMatching matching)
     {
-        Write(PersistenceFolderType.UserMappings, $"query_{SchemaKey(matching.TargetSchema)}.json", ToPersistence(matching));
+        Write(PersistenceFolderType.UserMappings, QueryFile(matching.TargetSchema), ToPersistence(matching));
         return Task.CompletedTask;
     }
 
     public Task<SchemaMatching> GetUserMatchingQueryAsync(Schema source, Schema target) =>
-        Task.FromResult(FromPersistence(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, $"query_{SchemaKey(target)}.json"), source, target));
+        Task.FromResult(FromPersistence(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, QueryFile(target)), source, target));
 
     public Task<SchemaMatchingPersistence> GetPersistenceUserMatchingQueryAsync(Schema source, Schema target) =>
-        Task.FromResult(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, $"query_{SchemaKey(target)}.json"));
+        Task.FromResult(Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, QueryFile(target)));
 
     /// <summary>
     /// Gives the matching's source elements the transformations that the user's saved matching of the same schemas
@@ -99,7 +101,7 @@ internal class PersistenceService : IPersistenceService
     /// </summary>
     public async Task FillTransformationsBySimilarityAsync(SchemaMatching matching)
     {
-        var saved = Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, $"matching_{PairKey(matching.SourceSchema, matching.TargetSchema)}.json");
+        var saved = Read<SchemaMatchingPersistence>(PersistenceFolderType.UserMappings, MatchingFile(matching.SourceSchema, matching.TargetSchema));
         if (saved?.Mappings == null)
         {
             return;
@@ -143,12 +145,12 @@ internal class PersistenceService : IPersistenceService
     /// <summary>Adds the mappings to the saved ones (a later one replaces one of the same source and target) and gives all.</summary>
     public Task<SourceTargetUserMapping[]> SaveUserMappingsAsync(IEnumerable<SourceTargetUserMapping> userMappings)
     {
-        var all = (Read<SourceTargetUserMapping[]>(PersistenceFolderType.UserMappings, "usermappings.json") ?? Array.Empty<SourceTargetUserMapping>())
+        var all = (Read<SourceTargetUserMapping[]>(PersistenceFolderType.UserMappings, UserMappingsFile) ?? Array.Empty<SourceTargetUserMapping>())
             .Concat(userMappings)
             .GroupBy(m => (m.Source, m.Target))
             .Select(g => g.Last())
             .ToArray();
-        Write(PersistenceFolderType.UserMappings, "usermappings.json", all);
+        Write(PersistenceFolderType.UserMappings, UserMappingsFile, all);
         return Task.FromResult(all);
     }
 
@@ -157,7 +159,7 @@ internal class PersistenceService : IPersistenceService
     {
         var sourceKeys = new HashSet<string>(source?.GetAll().Select(e => e.GetIdentifier()) ?? Enumerable.Empty<string>());
         var targetKeys = new HashSet<string>(target?.GetAll().Select(e => e.GetIdentifier()) ?? Enumerable.Empty<string>());
-        var saved = Read<SourceTargetUserMapping[]>(PersistenceFolderType.UserMappings, "usermappings.json") ?? Array.Empty<SourceTargetUserMapping>();
+        var saved = Read<SourceTargetUserMapping[]>(PersistenceFolderType.UserMappings, UserMappingsFile) ?? Array.Empty<SourceTargetUserMapping>();
         return Task.FromResult(saved.Where(m => sourceKeys.Contains(m.Source) && targetKeys.Contains(m.Target)).ToArray());
     }
 
@@ -276,13 +278,19 @@ internal class PersistenceService : IPersistenceService
 
     private static string PairKey(Schema source, Schema target) => $"{SchemaKey(source)}_{SchemaKey(target)}";
 
+    private static string ClassificationFile(Schema source, Schema target) => $"classification_{PairKey(source, target)}.json";
+
+    private static string MatchingFile(Schema source, Schema target) => $"matching_{PairKey(source, target)}.json";
+
+    private static string QueryFile(Schema target) => $"query_{SchemaKey(target)}.json";
+
     private static string ValueKey(ValueMatchingRequest request) =>
         FileKey($"{request.Value}|{string.Join("|", request.Options ?? Array.Empty<string>())}");
 
     /// <summary>A file name for any text: its characters that a path can't hold are replaced, a long one is shortened by its hash.</summary>
     private static string FileKey(string key)
     {
-        var name = new string((key ?? string.Empty).Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c).ToArray());
+        var name = new string((key ?? string.Empty).Select(c => s_invalidFileNameChars.Contains(c) ? '_' : c).ToArray());
         return name.Length <= 100 ? name : $"{name.Substring(0, 60)}_{(uint)name.GetHashCode()}";
     }
 

@@ -68,8 +68,7 @@ internal class WindowAttachService : IWindowAttachService
     private void Follow(IntPtr windowHandle, IUiNodeX node, Rectangle? area, Rectangle placed, bool resize)
     {
         var last = placed;
-        Timer timer = null;
-        timer = new Timer(_ =>
+        var timer = new Timer(_ =>
         {
             if (!NativeMethods.IsWindowVisible(windowHandle) || !_driverService.IsValid(node))
             {

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Properties;
 using UiPath.ClipboardAI.Services.Contracts;
+using UiPath.ClipboardAI.ViewModels.Ribbon.Steps.Default;
 using UiPath.Shared.Activities.Design;
 using UiPath.UIAutomationNext.Activities.Design.Services.Contracts;
 
@@ -58,23 +59,7 @@ internal class HelpTabViewModel : BaseTabViewModel
         }
 
         _windowManager.CloseSettingsWindow();
-        if (!_tutorialManager.Reset())
-        {
-            return;
-        }
-
-        // As from the ribbon's settings popup: shortcuts and tray icon are off while the tutorial runs.
-        _shortcutsProvider.EnableGlobalShortcuts(enabled: false);
-        _windowManager.HideAppTrayIcon();
-        try
-        {
-            _tutorialManager.Run();
-        }
-        finally
-        {
-            _windowManager.ShowAppTrayIcon();
-            _shortcutsProvider.EnableGlobalShortcuts(enabled: true);
-        }
+        SettingsPopupViewModel.ResetAndRunTutorial(_tutorialManager, _shortcutsProvider, _windowManager);
     }
 
     private void OnDownloadDiagnostics() => _diagnosticsService.DownloadDataCollectionArchive();

@@ -89,27 +89,33 @@ internal class SettingsPopupViewModel : BaseViewModel, ISettingsPopupViewModel
     {
         // Closed first so the popup is not left open over the tutorial.
         IsOpen = false;
+        ResetAndRunTutorial(_tutorialManager, _shortcutsProvider, _windowManager);
+    }
+
+    /// <summary>Resets the tutorial and runs it with the global shortcuts and the tray icon off (the settings' help tab does the same).</summary>
+    internal static void ResetAndRunTutorial(ITutorialManager tutorialManager, IShortcutsProvider shortcutsProvider, IWindowManager windowManager)
+    {
         // When Reset returns false, the tutorial does not run and the shortcuts and tray icon stay
         // as they are.
-        if (!_tutorialManager.Reset())
+        if (!tutorialManager.Reset())
         {
             return;
         }
 
         // Global shortcuts and the tray icon are turned off while the tutorial runs. The finally
         // block turns them back on, even if Run throws.
-        _shortcutsProvider.EnableGlobalShortcuts(enabled: false);
-        _windowManager.HideAppTrayIcon();
+        shortcutsProvider.EnableGlobalShortcuts(enabled: false);
+        windowManager.HideAppTrayIcon();
 
         try
         {
             // This method will block the thread while the tutorial is running!
-            _tutorialManager.Run();
+            tutorialManager.Run();
         }
         finally
         {
-            _windowManager.ShowAppTrayIcon();
-            _shortcutsProvider.EnableGlobalShortcuts(enabled: true);
+            windowManager.ShowAppTrayIcon();
+            shortcutsProvider.EnableGlobalShortcuts(enabled: true);
         }
     }
 }
