@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using Newtonsoft.Json;
 using UiPath.Studio.Workflow.Shared.GlobalVariables;
+using UiPath.Studio.Workflow.Shared.JitCustomTypes.Utils;
 
 namespace UiPath.Studio.Workflow.GlobalVariables
 {
@@ -16,11 +14,7 @@ namespace UiPath.Studio.Workflow.GlobalVariables
         private static string Serialize(IEnumerable<GlobalVariableDefinition> variables) =>
             JsonConvert.SerializeObject((variables ?? Enumerable.Empty<GlobalVariableDefinition>()).ToList());
 
-        public string GetUniqueSerializationReference(IEnumerable<GlobalVariableDefinition> variables)
-        {
-            using var sha = SHA256.Create();
-            var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Serialize(variables)));
-            return BitConverter.ToString(hash).Replace("-", string.Empty);
-        }
+        public string GetUniqueSerializationReference(IEnumerable<GlobalVariableDefinition> variables) =>
+            JitAssemblyUtils.GetSignature(Serialize(variables)).ToUpperInvariant();
     }
 }
