@@ -17,6 +17,7 @@ using UiPath.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates.Strategies;
 using UiPath.Studio.Plugin.Workflow.Project.Templates.Strategies;
 using UiPath.Studio.App.Desktop.Utilities;
+using UiPath.Studio.App.FileSystem;
 
 namespace UiPath.Studio.Plugin.Workflow.Project
 {

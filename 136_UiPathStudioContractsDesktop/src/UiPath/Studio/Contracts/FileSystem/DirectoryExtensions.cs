@@ -17,13 +17,6 @@ namespace UiPath.Studio.Contracts
             }
         }
 
-        /// <summary>Deletes the folder with everything below it, read-only files and folders included.</summary>
-        public static void DeleteWithReadOnlyContent(this IDirectoryInfo directory)
-        {
-            directory.ClearFlagRecursively(FileAttributes.ReadOnly);
-            directory.Delete(true);
-        }
-
         /// <summary>
         /// Trims the spaces around the names of the path's folders that do not exist yet (the ones that
         /// would be made); the folders that exist keep their names.
