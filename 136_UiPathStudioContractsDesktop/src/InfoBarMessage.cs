@@ -25,6 +25,12 @@ namespace UiPath.Studio.Contracts.Desktop
             IconKey = iconKey;
         }
 
+        /// <summary>A message with an icon whose actions are not shown beside it.</summary>
+        public InfoBarMessage(string message, object actions, string iconKey)
+            : this(message, actions, false, iconKey)
+        {
+        }
+
         public string Message { get; }
 
         /// <summary>The key of the icon shown beside the message; null for none.</summary>

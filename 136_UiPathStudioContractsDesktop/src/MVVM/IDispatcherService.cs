@@ -31,5 +31,10 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
         /// Runs the asynchronous function on the dispatcher thread and hands back its result once it has finished.
         /// </summary>
         Task<T> InvokeAsync<T>(Func<Task<T>> func);
+#if NETFRAMEWORK
+
+        /// <summary>An exception that nothing handled on the dispatcher thread.</summary>
+        event System.Windows.Threading.DispatcherUnhandledExceptionEventHandler DispatcherUnhandledException;
+#endif
     }
 }

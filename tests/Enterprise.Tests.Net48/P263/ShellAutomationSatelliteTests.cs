@@ -22,6 +22,7 @@ namespace Enterprise.Tests.P263
     {
         private sealed class Dispatcher : IDispatcherService
         {
+            public event System.Windows.Threading.DispatcherUnhandledExceptionEventHandler DispatcherUnhandledException { add { } remove { } }
             public void Invoke(Action action, bool traceExceptions = false) => action();
             public void BeginInvoke(Action action, bool onlyBeginInvokeWhenNoAccess = true) => action();
             public Task InvokeAsync(Action action) { action(); return Task.CompletedTask; }

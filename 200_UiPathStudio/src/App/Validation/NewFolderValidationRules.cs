@@ -17,6 +17,12 @@ namespace UiPath.Studio.App.Validation
             _fileSystem = fileSystem;
         }
 
+        /// <summary>The same rule, for a dialog that hands in its validator too (the check is quick, it needs none).</summary>
+        public NewFolderValidationRules(IFileSystem fileSystem, IAsyncValidator asyncValidator)
+            : this(fileSystem)
+        {
+        }
+
         public override IValidationResult ApplyRule(Dictionary<string, object> propertiesValues)
         {
             var name = GetArgument(propertiesValues, 0) as string;

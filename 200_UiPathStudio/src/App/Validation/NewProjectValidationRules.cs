@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Abstractions;
 using System.Linq;
 using UiPath.Studio.App.Desktop.LocalizationResources;
 
@@ -11,12 +12,27 @@ namespace UiPath.Studio.App.Validation
     /// </summary>
     public class NewProjectValidationRules : ValidationRule
     {
-        public override IValidationResult ApplyRule(Dictionary<string, object> propertiesValues)
+        public NewProjectValidationRules()
         {
-            var name = GetArgument(propertiesValues, 0) as string;
+        }
+
+        /// <summary>The same rules, for a dialog that also checks the project's folder (the name's check needs neither).</summary>
+        public NewProjectValidationRules(IFileSystem fileSystem, IAsyncValidator asyncValidator)
+        {
+        }
+
+        public override IValidationResult ApplyRule(Dictionary<string, object> propertiesValues)
+            => Check(GetArgument(propertiesValues, 0) as string, DisplayName());
+
+        /// <summary>The same check of the named property's value, shown under the property's name.</summary>
+        public static IValidationResult CheckProjectName(Dictionary<string, object> propertiesValues, string propertyName)
+            => Check(propertiesValues != null && propertiesValues.TryGetValue(propertyName, out var value) ? value as string : null, propertyName);
+
+        private static IValidationResult Check(string name, string displayName)
+        {
             if (string.IsNullOrWhiteSpace(name))
             {
-                return ValidationResult.Error(string.Format(strings.Validation_FieldRequired, DisplayName()));
+                return ValidationResult.Error(string.Format(strings.Validation_FieldRequired, displayName));
             }
 
             return name.IndexOfAny(Path.GetInvalidFileNameChars().Concat(new[] { '/', '\\' }).ToArray()) >= 0

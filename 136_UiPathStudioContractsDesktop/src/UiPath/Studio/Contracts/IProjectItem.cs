@@ -69,5 +69,9 @@ namespace UiPath.Studio.Contracts
 
             return Task.FromResult<IEnumerable<IProjectItem>>(items);
         }
+
+        /// <summary>The item and all the nodes below it that the predicate accepts, depth first.</summary>
+        public static IEnumerable<IProjectItem> GetProjectItems(this IProjectItem root, System.Predicate<IProjectItem> predicate)
+            => root.GetAllProjectItems(item => predicate(item)).Result;
     }
 }

@@ -452,5 +452,29 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_FolderNotFound", resourceCulture);
             }
         }
+        
+        public static string PublishWindow_ValidationStepHeaderFormat {
+            get {
+                return ResourceManager.GetString("PublishWindow_ValidationStepHeaderFormat", resourceCulture);
+            }
+        }
+        
+        public static string PublishWizard_CertificateSigningPage_Caption {
+            get {
+                return ResourceManager.GetString("PublishWizard_CertificateSigningPage_Caption", resourceCulture);
+            }
+        }
+        
+        public static string PublishWindow_VersionHeader {
+            get {
+                return ResourceManager.GetString("PublishWindow_VersionHeader", resourceCulture);
+            }
+        }
+        
+        public static string ProjectExplorer_SetAsEntryPointContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_SetAsEntryPointContextMenu_Header", resourceCulture);
+            }
+        }
     }
 }

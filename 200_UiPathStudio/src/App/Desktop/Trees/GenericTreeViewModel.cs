@@ -62,6 +62,9 @@ namespace UiPath.Studio.App.Desktop.Trees
 
         public ObservableCollection<IContextMenuItemViewModel> MenuItems => _contextMenuManager.MenuItems;
 
+        /// <summary>The panel's own toolbar buttons, beside its standard ones.</summary>
+        public ObservableCollection<ButtonDescription> CustomToolbarButtons { get; } = new ObservableCollection<ButtonDescription>();
+
         public string SearchString { get; protected set; }
 
         /// <summary>True while a search text hides nodes.</summary>

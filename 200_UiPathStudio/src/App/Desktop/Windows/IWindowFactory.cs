@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 namespace UiPath.Studio.App.Desktop.Windows
@@ -12,5 +13,11 @@ namespace UiPath.Studio.App.Desktop.Windows
 
         /// <summary>The window's dialog result once it is closed.</summary>
         bool? ShowDialog<TWindow>(object viewModel) where TWindow : Window, new();
+
+        /// <summary>The given window over the view model, shown as a dialog; its dialog result once it is closed.</summary>
+        bool? ShowDialog(Window window, object viewModel);
+
+        /// <summary>The window that the function creates, wrapped by the host (owner and placement) but not shown yet.</summary>
+        IWindow CreateWithWindowFactory(Func<Window> createWindow);
     }
 }

@@ -9,7 +9,7 @@ namespace UiPath.Studio.App.Desktop.Windows
     /// Creates a window of a given type over a view model. With a dialog view model, setting its
     /// DialogResult closes the window, and closing the window tells the view model.
     /// </summary>
-    public class WindowFactory
+    public class WindowFactory : IWindowFactory
     {
         private readonly Func<Window, IWindow> _wrapperFactory;
 
@@ -25,7 +25,32 @@ namespace UiPath.Studio.App.Desktop.Windows
 
         protected virtual ViewType Create<ViewType>(INotifyPropertyChanged vm) where ViewType : Window
         {
-            var view = Activator.CreateInstance<ViewType>();
+            return Attach(Activator.CreateInstance<ViewType>(), vm);
+        }
+
+        public TResult ShowDialog<TResult, TWindow>(TResult viewModel) where TWindow : Window, new()
+        {
+            ShowDialog(new TWindow(), viewModel);
+            return viewModel;
+        }
+
+        public bool? ShowDialog<TWindow>(object viewModel) where TWindow : Window, new()
+        {
+            return ShowDialog(new TWindow(), viewModel);
+        }
+
+        public bool? ShowDialog(Window window, object viewModel)
+        {
+            return _wrapperFactory(Attach(window, viewModel)).ShowDialog();
+        }
+
+        public IWindow CreateWithWindowFactory(Func<Window> createWindow)
+        {
+            return _wrapperFactory(createWindow());
+        }
+
+        private static ViewType Attach<ViewType>(ViewType view, object vm) where ViewType : Window
+        {
             view.DataContext = vm;
             if (vm is DialogViewModelBase dialog)
             {

@@ -17,6 +17,8 @@ namespace UiPath.Studio.App.Desktop.Wizards
     {
         private string _title;
         private string _sideBarTitle;
+        private string _description;
+        private string _sideBarDescription;
 
         public string Title
         {
@@ -28,6 +30,20 @@ namespace UiPath.Studio.App.Desktop.Wizards
         {
             get => _sideBarTitle;
             set => SetIfChanged(value, ref _sideBarTitle);
+        }
+
+        /// <summary>The text under the page's title (null: none).</summary>
+        public string Description
+        {
+            get => _description;
+            set => SetIfChanged(value, ref _description);
+        }
+
+        /// <summary>The text under the page's title in the side bar (null: none).</summary>
+        public string SideBarDescription
+        {
+            get => _sideBarDescription;
+            set => SetIfChanged(value, ref _sideBarDescription);
         }
     }
 }

@@ -14,6 +14,12 @@ namespace UiPath.Studio.Shared.MVVM.Services
     {
         private readonly Dispatcher _dispatcher = Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
 
+        public event DispatcherUnhandledExceptionEventHandler DispatcherUnhandledException
+        {
+            add => _dispatcher.UnhandledException += value;
+            remove => _dispatcher.UnhandledException -= value;
+        }
+
         public void Invoke(Action action, bool traceExceptions = false)
         {
             try
