@@ -1,5 +1,5 @@
 // Stand-in for the robot service's client API (not served here): the log levels of its models, a
-// job's result, the settings operations and the proxies of the agent and settings operations that a
+// job's result, the settings operations and the proxies of the agent, settings and user operations that a
 // client process gets. No robot service runs here: a proxy's call fails with the service's
 // "not reachable" error.
 using System;
@@ -30,13 +30,19 @@ namespace UiPath.Service.Api
     public partial class FaultedDetails
     {
         public string WorkflowFile { get; set; }
+
+        /// <summary>The activity that faulted: its id and display name.</summary>
+        public string ActivityId { get; set; }
+
+        public string DisplayName { get; set; }
     }
 
     /// <summary>The result of a job that the robot ran.</summary>
     public class RunJobResult
     {
         public string Status { get; set; }
-        public string Exception { get; set; }
+        /// <summary>The job's error (its type, message and stack); null unless it faulted.</summary>
+        public Error Exception { get; set; }
         public FaultedDetails FaultedDetails { get; set; }
         public string SerializedOutput { get; set; }
         public Guid SuspendedId { get; set; }
@@ -46,6 +52,12 @@ namespace UiPath.Service.Api
     public static class StudioAgentOperationsProxyFactory
     {
         public static IStudioAgentOperations Create() => RobotServiceProxy<IStudioAgentOperations>.Create();
+    }
+
+    public static class UserOperationsProxyFactory
+    {
+        /// <summary>The signed-in user's operations on the robot's user host.</summary>
+        public static IUserOperations Create() => RobotServiceProxy<IUserOperations>.Create();
     }
 
     public static class SettingsProxyFactory

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UiPath.Service.Api
 {
-    public interface IStudioOperations
+    public partial interface IStudioOperations
     {
         /// <summary>The robot's information as the service holds it, without asking the server.</summary>
         Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message, System.Threading.CancellationToken ct = default);
