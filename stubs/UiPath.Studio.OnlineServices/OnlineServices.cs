@@ -31,6 +31,26 @@ namespace UiPath.Studio.OnlineServices.Models
         public string QueuesPageUrl { get; set; }
 
         public string ProcessesPageUrl { get; set; }
+
+        /// <summary>The server's page of a folder's jobs; it takes the folder id ({0}).</summary>
+        public string JobsPageUrlTemplate { get; set; }
+
+        /// <summary>The service that writes an expression from a description.</summary>
+        public string GenerateExpressionUrl { get; set; }
+    }
+
+    public static class OnlineServicesConnectionSettingsExtensions
+    {
+        /// <summary>The absolute address of a resource of the tenant (the server address, then the relative path).</summary>
+        public static string GetResourceUrl(this IOnlineServicesConnectionSettings settings, string relativeUrl) =>
+            OnlineServicesConnectionSettings.GetResourceUrl(settings.ServerUrl, relativeUrl);
+
+        /// <summary>
+        /// The absolute address of a cloud service under the organization (the tenant goes in the request),
+        /// as an application's address.
+        /// </summary>
+        public static string GetServiceUrl(this IOnlineServicesConnectionSettings settings, string relativeUrl) =>
+            settings.GetAppUrl(relativeUrl);
     }
 
     public interface IOnlineServicesConnectionSettings
@@ -124,7 +144,9 @@ namespace UiPath.Studio.OnlineServices.Models
         Connected,
         Ready,
         ServiceUnavailable,
-        RobotError
+        RobotError,
+        /// <summary>A user is signed in to the cloud connection.</summary>
+        SignedIn
     }
 
     public class ConnectionStatusEventArgs : EventArgs
