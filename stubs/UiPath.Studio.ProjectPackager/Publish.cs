@@ -1,7 +1,8 @@
 // Stand-in for the packager's publish events (part 335, the shell, listens to them): the publish
 // service raises PreviewPublishCompleted before it shows its own message (a listener that shows
 // one of its own sets Handled), then PublishCompleted. A NuGet publish's result carries the inner
-// result: the publish message and the built package.
+// result: the publish message and the built package. Also the publish settings services that a
+// designer plug-in derives from and implements (part 037).
 using System;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.Publish;
@@ -58,5 +59,43 @@ namespace UiPath.Studio.ProjectPackager.Publish.Services.Interfaces
         public string PublishMessage { get; set; }
 
         public BuildPackageResult PackResult { get; set; }
+    }
+}
+
+namespace UiPath.Studio.ProjectPackager.Publish.Services
+{
+    using System.Threading.Tasks;
+    using UiPath.Studio.Contracts;
+    using UiPath.Studio.ProjectPackager.Publish.Models;
+
+    /// <summary>The publish settings of a project, from the defaults that a publish starts with; null when the user cancels.</summary>
+    public interface IProjectPublishSettingsService
+    {
+        Task<ProjectPublishSettings> GetSettings(IPublishSettings defaultSettings, IProject project);
+    }
+
+    /// <summary>The designer's own adjustments of a project's publish settings before the user sees them.</summary>
+    public interface IPublishSettingsService
+    {
+        Task UpdateSettings(ProjectPublishSettings settings, IPublishSettings defaultSettings, IProject project);
+    }
+
+    /// <summary>Keeps the publish feeds of the settings up to date (the designer implements it).</summary>
+    public interface IPublishSettingsFeedUpdater
+    {
+    }
+
+    /// <summary>The base of a publish settings service: the project's version rule and the feed updater it works with.</summary>
+    public abstract class PublishSettingsService
+    {
+        protected PublishSettingsService(IProjectVersionService projectVersionService, IPublishSettingsFeedUpdater publishSettingsFeedUpdater)
+        {
+            ProjectVersionService = projectVersionService;
+            PublishSettingsFeedUpdater = publishSettingsFeedUpdater;
+        }
+
+        protected IProjectVersionService ProjectVersionService { get; }
+
+        protected IPublishSettingsFeedUpdater PublishSettingsFeedUpdater { get; }
     }
 }
