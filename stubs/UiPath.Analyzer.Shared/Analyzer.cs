@@ -1,5 +1,6 @@
 // Stand-in for the workflow analyzer's shared contracts: the analyzer that runs in its own
-// process, the factory that gives it, and the callbacks it reports to.
+// process, the factory that gives it, the callbacks it reports to, and the messages it reports
+// (what a rule found, where, and how severe).
 using System;
 using System.Threading.Tasks;
 
@@ -46,6 +47,56 @@ namespace UiPath.Analyzer.Shared
     /// <summary>What the analyzer reports to, on the studio's side.</summary>
     public interface IStudioAnalyzerCallback : Interfaces.IWorkflowAnalyzerCallback
     {
+        /// <summary>Raised when the analyzer reports an analysis job as completed.</summary>
+        event EventHandler<Args.WorkItem> JobCompletedHandler;
+
+        /// <summary>Raised when the analyzer's process has ended.</summary>
+        event EventHandler OnProcessTerminated;
+    }
+
+    /// <summary>What one rule found: the file, the item it found it on, the rule's code, severity, description and recommendation.</summary>
+    public class AnalyzerMessage
+    {
+        public string FilePath { get; set; }
+
+        public string ErrorCode { get; set; }
+
+        /// <summary>The analyzed item; null when the message names an activity or a workflow by display name only.</summary>
+        public AnalyzerItem Item { get; set; }
+
+        public string ActivityDisplayName { get; set; }
+
+        public string WorkflowDisplayName { get; set; }
+
+        public ErrorSeverity ErrorSeverity { get; set; }
+
+        public string Description { get; set; }
+
+        public string Recommendation { get; set; }
+    }
+
+    /// <summary>An item that a rule analyzed: its name and kind.</summary>
+    public class AnalyzerItem
+    {
+        public string Name { get; set; }
+
+        public AnalyzerItemType Type { get; set; }
+    }
+
+    public enum AnalyzerItemType
+    {
+        Activity,
+        Workflow,
+        Project
+    }
+
+    /// <summary>How severe a rule's finding is; None is not reported.</summary>
+    public enum ErrorSeverity
+    {
+        None,
+        Info,
+        Warning,
+        Error
     }
 }
 
