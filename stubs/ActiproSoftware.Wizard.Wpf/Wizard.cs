@@ -1,6 +1,6 @@
 // Stand-in for the wizard control: its pages are its items; the selected page is the one shown.
 // The next and previous page commands move the selection (to the page that a page names as its
-// next one, else the one after it).
+// next one, else the one after it). Its button container holds the finish button.
 using System;
 using System.Linq;
 using System.Windows.Controls;
@@ -11,6 +11,12 @@ using System.Windows.Markup;
 
 namespace ActiproSoftware.Windows.Controls.Wizard
 {
+    /// <summary>The wizard's buttons; the finish button runs the finish command.</summary>
+    public class WizardButtonContainer
+    {
+        public Button FinishButton { get; } = new Button { Command = WizardCommands.Finish };
+    }
+
     public class Wizard : System.Windows.Controls.Primitives.Selector
     {
         public Wizard()
@@ -40,6 +46,9 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             add => AddHandler(CancelEvent, value);
             remove => RemoveHandler(CancelEvent, value);
         }
+
+        /// <summary>The wizard's buttons.</summary>
+        public WizardButtonContainer ButtonContainer { get; } = new WizardButtonContainer();
 
         public void GoToPage(WizardPage page)
         {
