@@ -16,6 +16,9 @@ namespace UiPath.Studio.Plugin.Workflow
             _element = element;
         }
 
+        /// <summary>The hosted element; null once disposed.</summary>
+        public UIElement Element => _element;
+
         public bool IsKeyboardFocusWithin => _element?.IsKeyboardFocusWithin == true;
 
         /// <summary>Lets the element take keyboard focus; returns this contract.</summary>

@@ -38,10 +38,17 @@ namespace UiPath.Service.Api
         public string Message { get; set; }
         public string StackTrace { get; set; }
 
-        public override string ToString() => StackTrace == null ? $"{Type}: {Message}" : $"{Type}: {Message}{Environment.NewLine}{StackTrace}";
+        public override string ToString()
+        {
+            var head = Type == null ? Message : $"{Type}: {Message}";
+            return StackTrace == null ? head : head + Environment.NewLine + StackTrace;
+        }
 
         /// <summary>Where a client takes the error as text.</summary>
         public static implicit operator string(Error error) => error?.ToString();
+
+        /// <summary>An error known only by its message.</summary>
+        public static implicit operator Error(string message) => message == null ? null : new Error { Message = message };
     }
 
     /// <summary>An input argument of a project: its name, type, and whether it must or may be given.</summary>
