@@ -19,7 +19,7 @@ namespace AgileObjects.ReadableExpressions.Extensions
 
         public static string GetFriendlyName(this Type type)
         {
-            ArgumentNullException.ThrowIfNull(type);
+            if (type == null) throw new ArgumentNullException(nameof(type));
             if (Keywords.TryGetValue(type, out var keyword)) return keyword;
             if (type.IsArray) return type.GetElementType().GetFriendlyName() + "[" + new string(',', type.GetArrayRank() - 1) + "]";
             if (Nullable.GetUnderlyingType(type) is { } underlying) return underlying.GetFriendlyName() + "?";
