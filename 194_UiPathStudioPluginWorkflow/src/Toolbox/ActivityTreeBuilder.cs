@@ -5,6 +5,7 @@ using System.Linq;
 using UiPath.Shared.TypeHelpers;
 using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Properties;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Workflow;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
