@@ -34,6 +34,7 @@ namespace UiPath.Studio.Plugin.Workflow.NewItemWizard
             serviceLocator.RegisterType<NewBusinessProjectViewModel>(RegistrationType.Transient);
             serviceLocator.RegisterType<BusinessProjectTemplatePrompt>(RegistrationType.Singleton);
             serviceLocator.RegisterType<INewProjectWizardSetup, NewProjectWizardSetup>(RegistrationType.Singleton);
+            serviceLocator.RegisterType<ITemplateProjectWizardRegistry, TemplateProjectWizardRegistry>(RegistrationType.Singleton);
 
             var hasTemplateProject = HasTemplateProject(profile);
 

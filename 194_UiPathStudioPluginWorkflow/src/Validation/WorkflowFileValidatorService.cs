@@ -49,7 +49,7 @@ internal sealed class WorkflowFileValidatorService : IWorkflowFileValidatorServi
         // In full validation only Error-severity entries fail the item, so warnings alone yield a
         // valid result; in structure-only mode every entry counts.
         var validatorErrors = !validationSettings.ValidateOnlyFileStructure
-            ? errorSources.Where(e => e.Severity == System.Diagnostics.TraceLevel.Error).ToList()
+            ? errorSources.Where(e => e.Level == System.Diagnostics.TraceLevel.Error).ToList()
             : errorSources;
 
         if (validatorErrors.Count == 0) return ItemValidationResult.CreateValidResult();

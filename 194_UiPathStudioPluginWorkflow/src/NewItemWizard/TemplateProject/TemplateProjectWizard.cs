@@ -164,7 +164,7 @@ namespace UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject
 
         private async Task<IWorkflowProject> LoadProject(string projectDir, IWorkflowProjectRepository repo)
         {
-            var serializedProject = repo.LookupProjectFile(projectDir, false);
+            var serializedProject = repo.LookupProjectFile(projectDir);
 
             if (serializedProject == null)
                 throw new InvalidOperationException("Export as template: unexpected project lookup failure");
@@ -199,7 +199,8 @@ namespace UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject
             catch (Exception ex)
             {
                 throw new RecoverableException(
-                    dialogTitle: DesktopStrings.ExportAsTemplateProject_DialogTitle,
+                    ex.Message,
+                    title: DesktopStrings.ExportAsTemplateProject_DialogTitle,
                     exception: ex);
             }
         }

@@ -110,7 +110,7 @@ namespace UiPath.StudioCommon.CustomEntities
 
             if (errors.Any())
             {
-                var loggedError = $"{nameof(EntitiesCompiler)}.{nameof(Compile)}: {errors.Aggregate(new StringBuilder(), (sb, e) => sb.AppendLine(e))}";
+                var loggedError = $"{nameof(TypedDataTableCompiler)}.{nameof(Compile)}: {errors.Aggregate(new StringBuilder(), (sb, e) => sb.AppendLine(e))}";
                 _logger.LogError(loggedError);
             }
 
