@@ -1,6 +1,5 @@
 using System.Activities.Presentation.Validation;
 using System.Security.Cryptography;
-using UiPath.Studio.Plugin.Workflow.Activities;
 
 namespace UiPath.Studio.Plugin.Workflow.Utilities
 {

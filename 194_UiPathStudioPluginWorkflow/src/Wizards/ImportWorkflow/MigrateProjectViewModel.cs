@@ -9,6 +9,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Packaging;
+using UiPath.Studio.SourceControl.Contracts.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow
 {

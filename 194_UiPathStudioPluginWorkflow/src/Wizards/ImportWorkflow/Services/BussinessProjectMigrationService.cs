@@ -68,9 +68,9 @@ namespace UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services
 
         protected override async Task<string> ReloadMigratedProjectAsync(IMigratedProject migratedProject, TargetFramework originalFramework)
         {
-            // Validation is skipped because the project has just been rewritten; the workspace is
-            // added only after reloading.
-            await _projectReloader.ReloadAsync(forceReload: true, skipValidation: true);
+            // The rewritten project is saved and read again from disk, as the base class does; the
+            // workspace is added only after reloading.
+            await _projectReloader.ReloadAsync(true, true);
             await AddDefaultWorkspaceAsync(migratedProject, originalFramework);
             return null;
         }
