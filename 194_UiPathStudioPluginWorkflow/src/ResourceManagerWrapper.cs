@@ -6,7 +6,7 @@ namespace UiPath.Studio.Plugin.Workflow
     /// <summary>
     /// Wraps the <see cref="ResourceManager"/> to expose the interface <see cref="IResourceManager"/>.
     /// </summary>
-    internal sealed class ResourceManagerWrapper : IResourceManager
+    public sealed class ResourceManagerWrapper : IResourceManager
     {
         private readonly ResourceManager _resourceManager;
 

@@ -73,6 +73,10 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
 
         public static string RemoteDebugging_UploadFileError => ResourceManager.GetString("RemoteDebugging_UploadFileError", resourceCulture);
 
+        public static string ServiceInstanceMustInheritFromMarshalByRefServiceBase => ResourceManager.GetString("ServiceInstanceMustInheritFromMarshalByRefServiceBase", resourceCulture);
+
+        public static string TypeMustInheritMarshalByRef => ResourceManager.GetString("TypeMustInheritMarshalByRef", resourceCulture);
+
         public static string StudioXProfile_ProjectIncompatible_Title => ResourceManager.GetString("StudioXProfile_ProjectIncompatible_Title", resourceCulture);
 
         public static string StudioXProfile_ProjectIsIncompatibleOpenInStudio => ResourceManager.GetString("StudioXProfile_ProjectIsIncompatibleOpenInStudio", resourceCulture);

@@ -7,7 +7,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
     /// <summary>
     /// Groups an activity's metadata with its assembly's metadata and the assembly it came from.
     /// </summary>
-    internal struct ActivityMetadataInfo
+    public struct ActivityMetadataInfo
     {
         public ActivityInformation ActivityMetadata { get; set; }
 
