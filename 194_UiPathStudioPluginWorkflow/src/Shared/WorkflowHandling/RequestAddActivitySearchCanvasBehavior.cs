@@ -9,6 +9,9 @@ using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Studio.Plugin.Workflow.Search.TypeCache.Models;
+using ActivityLocation = UiPath.Studio.Plugin.Workflow.Shared.Search.ActivityLocation;
+using ActivityParameters = UiPath.Studio.Plugin.Workflow.Shared.Search.ActivityParameters;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling
 {

@@ -87,7 +87,7 @@ internal class ProjectReferencedAssembliesResolver : IProjectReferencedAssemblie
 
     private static IEnumerable<Assembly> GetDefaultAssemblies()
     {
-        return new[] { typeof(Activities.Contracts.IWorkflowRuntime).Assembly, typeof(Constants.Project).Assembly, };
+        return new[] { typeof(UiPath.Activities.Contracts.IWorkflowRuntime).Assembly, typeof(Constants.Project).Assembly, };
     }
 
     private static Assembly GetAssemblyByLocation(string location, IReadOnlyCollection<Assembly> loadedAssemblies)
