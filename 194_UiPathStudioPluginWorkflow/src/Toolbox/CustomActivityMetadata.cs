@@ -1,4 +1,7 @@
+using System.Activities.Statements;
 using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Plugin.Workflow.Shared.RegistrationContract;
+using strings = UiPath.Studio.Plugin.Workflow.LocalizationResources.strings;
 
 namespace UiPath.Studio.Plugin.Workflow.Toolbox
 {
@@ -24,6 +27,18 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
         public static void RegisterAttributesForCustomTypes()
         {
             DefaultActivities.RegisterAttributesForCustomTypes(_profile);
+        }
+
+        /// <summary>
+        /// The built-in activities that the profiles name differently (Assign is "save for later" and
+        /// Sequence is "group" for the Business key) are found in search under the other profile's
+        /// name too.
+        /// </summary>
+        public static void RegisterSynonyms(IActivitySynonymService activitySynonymService, string profileKey)
+        {
+            var isBusiness = profileKey == "Business";
+            activitySynonymService.RegisterSynonyms(typeof(Assign), new[] { isBusiness ? strings.AssignDisplayName : strings.SaveForLaterDisplayName });
+            activitySynonymService.RegisterSynonyms(typeof(Sequence), new[] { isBusiness ? strings.SequenceDisplayName : strings.GroupDisplayName });
         }
     }
 }
