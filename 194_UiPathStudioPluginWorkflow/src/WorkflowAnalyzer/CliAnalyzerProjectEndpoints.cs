@@ -1,5 +1,7 @@
+using System;
 using System.Threading.Tasks;
 using UiPath.Analyzer.Shared;
+using UiPath.Analyzer.Shared.Args;
 using UiPath.CoreIpc;
 using UiPath.Studio.Ipc.Shared;
 
@@ -26,10 +28,23 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
         public Task OnConnectionEstablished() => Task.CompletedTask;
     }
 
+    /// <summary>A finished job and the end of the analyzer's process are raised to the workflow analyzer service.</summary>
     public class CliAnalyzerCallbackProjectEndpoint : IStudioAnalyzerCallback, ICliAnalyzerCallbackProjectEndpoint
     {
+        public event EventHandler<WorkItem> JobCompletedHandler;
+
+        public event EventHandler OnProcessTerminated;
+
         public Task<bool> Handshake(Message<HandshakeArgs> message) => Task.FromResult(true);
 
         public Task OnConnectionEstablished() => Task.CompletedTask;
+
+        public Task JobCompleted(WorkItem item)
+        {
+            JobCompletedHandler?.Invoke(this, item);
+            return Task.CompletedTask;
+        }
+
+        public void HandleProcessTerminated() => OnProcessTerminated?.Invoke(this, EventArgs.Empty);
     }
 }
