@@ -119,7 +119,7 @@ namespace UiPath.Activities.Contracts.NetFramework.ProjectResources
         private static readonly ConcurrentDictionary<string, object> Services = new ConcurrentDictionary<string, object>();
 
         /// <summary>Registers (or replaces) the service under the name.</summary>
-        public static void Register(string name, object service) => Services[name] = service;
+        public static void Register(object service, string name) => Services[name] = service;
 
         /// <summary>The service registered under the name, or null when none is or it is of another type.</summary>
         public static T Resolve<T>(string name) where T : class

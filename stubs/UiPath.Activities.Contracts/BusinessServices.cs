@@ -163,6 +163,8 @@ namespace UiPath.Activities.Contracts.Services
         public virtual IEnumerable<InjectedActionsService> InjectedActionsServices => Enumerable.Empty<InjectedActionsService>();
         public virtual IEnumerable<CommonScenarios.ContextDefinition> ContextDefinitions => Enumerable.Empty<CommonScenarios.ContextDefinition>();
         public virtual IEnumerable<CodeAnalysis.ExpressionPreviewProvider> ExpressionPreviewProviders => Enumerable.Empty<CodeAnalysis.ExpressionPreviewProvider>();
+        /// <summary>The providers that write a package's expressions (a binding to a value of a type).</summary>
+        public virtual IEnumerable<CodeAnalysis.ExpressionProvider> ExpressionProviders => Enumerable.Empty<CodeAnalysis.ExpressionProvider>();
         public virtual WorkbookService WorkbookService => null;
         public virtual IEnumerable<CommonScenarios.ScenarioDefinition> ScenarioDefinitions => Enumerable.Empty<CommonScenarios.ScenarioDefinition>();
     }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace UiPath.Studio.Plugin.Workflow.Shared.RegistrationContract
 {
     /// <summary>
@@ -6,5 +9,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.RegistrationContract
     /// </summary>
     public interface IActivitySynonymService
     {
+        /// <summary>Adds search synonyms for the activity type.</summary>
+        void RegisterSynonyms(Type activityType, IEnumerable<string> synonyms);
     }
 }
