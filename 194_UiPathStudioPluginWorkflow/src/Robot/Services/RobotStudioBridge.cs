@@ -7,7 +7,6 @@ using UiPath.Shared;
 using UiPath.Shared.Events;
 using UiPath.Activities.Contracts;
 using UiPath.CoreIpc;
-using UiPath.CoreIpc.Services;
 using UiPath.Models;
 using UiPath.NuGet;
 using UiPath.Service.Api;
