@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 /// other parts registered under the list's property name in the behavior repository; derived
 /// configurations add their own.
 /// </summary>
-public class DefaultDesignerConfiguration : IDisposable
+public class DefaultDesignerConfiguration : IDesignerConfiguration
 {
     private readonly RequestAddActivitySearchBehavior _requestAddActivitySearchBehavior;
     private readonly IDesignerConfigurationBehaviorRepository _behaviorRepository;
