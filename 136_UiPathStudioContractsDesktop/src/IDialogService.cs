@@ -19,6 +19,12 @@ namespace UiPath.Studio.Contracts.Desktop
         /// Asks where to save a file of the offered kinds, starting from <paramref name="initialPath"/>.
         /// </summary>
         bool? ShowSaveDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string savePath, string initialPath = null);
+
+        /// <summary>Adds a prompter that <see cref="ShowPrompt"/> offers templates to.</summary>
+        void RegisterPrompter(UiPath.Studio.Contracts.IPrompter prompter);
+
+        /// <summary>Has the template completed by the first registered prompter it takes; false when none took it.</summary>
+        bool ShowPrompt(UiPath.Studio.Contracts.IPromptable promptable);
     }
 }
 

@@ -12,7 +12,11 @@ namespace UiPath.Studio.Contracts.Desktop
         Bottom,
         Basic,
         Minimalist,
-        RightPane
+        RightPane,
+        /// <summary>The studio's layout with one row of panels per column.</summary>
+        OneRowPerColumn,
+        /// <summary>The studio's compact layout.</summary>
+        Compact
     }
 
     /// <summary>The panels that layouts address by name.</summary>
@@ -32,6 +36,8 @@ namespace UiPath.Studio.Contracts.Desktop
 
         /// <summary>The panel the state is given for; None when it names no panel.</summary>
         public PanelName PanelName { get; private set; }
+
+        public static ToolWindowState CreateRight() => new ToolWindowState { Layout = LayoutType.Right };
 
         public static ToolWindowState CreateRightMinimized() => new ToolWindowState { Layout = LayoutType.Right, IsMinimized = true };
 

@@ -17,5 +17,18 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
 
             dispatcher.Invoke(action, priority);
         }
+
+        /// <summary>Queues the action on the UI thread's dispatcher at the priority, without waiting for it.</summary>
+        public static void BeginInvoke(this IDispatcherService dispatcherService, Action action, DispatcherPriority priority)
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher == null)
+            {
+                dispatcherService.BeginInvoke(action, false);
+                return;
+            }
+
+            dispatcher.BeginInvoke(action, priority);
+        }
     }
 }

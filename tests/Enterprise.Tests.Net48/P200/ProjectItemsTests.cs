@@ -18,7 +18,11 @@ namespace Enterprise.Tests.P200
     {
         private sealed class Project : IProject
         {
-            public string Description => null;
+            public string Description { get => null; set { } }
+            public void Rename(string newName) { }
+            public System.Collections.Generic.IEnumerable<string> ReferencedAssemblies => new string[0];
+            public void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate => false;
             public string DesignDataFilePath => null;
             public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
@@ -28,7 +32,7 @@ namespace Enterprise.Tests.P200
             public IProjectItem Root => null;
 
             public string Directory => "/project";
-            public string FilePath => "/project/project.json";
+            public string FilePath { get => "/project/project.json"; set { } }
             public string DisplayName => "Invoices";
             public IProjectItem DefaultEntryPoint { get; set; }
             public List<ProjectPackage> Packages { get; } = new List<ProjectPackage>();

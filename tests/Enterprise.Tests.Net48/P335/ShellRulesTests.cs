@@ -75,6 +75,8 @@ namespace Enterprise.Tests.P335
 
         private sealed class Settings : ISettingsService
         {
+            public event EventHandler SettingsChanged { add { } remove { } }
+            public event EventHandler SettingsFileReset { add { } remove { } }
             public object Kept { get; private set; }
 
             public T GetSettingObject<T>() where T : class => Kept as T;

@@ -35,12 +35,16 @@ namespace Enterprise.Tests.P183
             public void RemoveEntryPoint(string path) { }
             public bool IsItemPathTracked(UiPath.Studio.Contracts.IProjectItem item) => false;
             public string Description { get; set; }
+            public void Rename(string newName) => Name = newName;
+            public IEnumerable<string> ReferencedAssemblies => Array.Empty<string>();
+            public void SetTargetFramework(TargetFramework targetFramework, IEnumerable<ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate { get; set; }
             public System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint> EntryPoints { get; } = new System.Collections.Generic.List<UiPath.Project.ProjectData.EntryPoint>();
             public string ProjectDirectory => null;
             public string Directory { get; set; } = "/work/project";
             public IProjectItem Root => null;
-            public string FilePath => Directory + "/project.json";
+            public string FilePath { get => Directory + "/project.json"; set { } }
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => Array.Empty<ProjectPackage>();
@@ -159,7 +163,11 @@ namespace Enterprise.Tests.P183
 
         private sealed class Other : IProject
         {
-            public string Description => null;
+            public string Description { get => null; set { } }
+            public void Rename(string newName) { }
+            public System.Collections.Generic.IEnumerable<string> ReferencedAssemblies => new string[0];
+            public void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate => false;
             public string DesignDataFilePath => null;
             public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
@@ -169,7 +177,7 @@ namespace Enterprise.Tests.P183
             public IProjectItem Root => null;
 
             public string Directory => "/other";
-            public string FilePath => null;
+            public string FilePath { get => null; set { } }
             public string DisplayName => null;
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => null;
@@ -189,6 +197,8 @@ namespace Enterprise.Tests.P183
             public string InitialPath { get; private set; }
             public PersistenceOptions Offered { get; private set; }
             public bool? ShowSelectFolderDialog(string title, string selectionPath, out string selectedPath) => throw new NotSupportedException();
+            public void RegisterPrompter(IPrompter prompter) => throw new NotSupportedException();
+            public bool ShowPrompt(IPromptable promptable) => throw new NotSupportedException();
             public bool? ShowOpenDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string[] files, string initialDirectory = null) => throw new NotSupportedException();
             public bool? ShowSaveDialog(string title, IEnumerable<PersistenceOptions> options, out PersistenceOptions selectedOptions, out string savePath, string initialPath = null)
             {

@@ -16,7 +16,11 @@ namespace Enterprise.Tests.P221
     {
         private sealed class Project : IProject
         {
-            public string Description => null;
+            public string Description { get => null; set { } }
+            public void Rename(string newName) { }
+            public System.Collections.Generic.IEnumerable<string> ReferencedAssemblies => new string[0];
+            public void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate => false;
             public string DesignDataFilePath => null;
             public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
@@ -26,7 +30,7 @@ namespace Enterprise.Tests.P221
             public IProjectItem Root => null;
 
             public string Directory => "/project";
-            public string FilePath => "/project/project.json";
+            public string FilePath { get => "/project/project.json"; set { } }
             public string DisplayName => "Project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages { get; set; }

@@ -196,6 +196,8 @@ namespace Enterprise.Tests.P221
 
     internal sealed class MemorySettingsService : ISettingsService
     {
+        public event EventHandler SettingsChanged { add { } remove { } }
+        public event EventHandler SettingsFileReset { add { } remove { } }
         private readonly Dictionary<Type, object> _values = new();
         public T GetSettingObject<T>() where T : class => _values.TryGetValue(typeof(T), out var value) ? (T)value : null;
         public void SetSettingObject<T>(T value) where T : class => _values[typeof(T)] = value;

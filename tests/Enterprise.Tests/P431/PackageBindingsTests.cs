@@ -68,7 +68,11 @@ namespace Enterprise.Tests.P431
 
         private sealed class Project : IProject
         {
-            public string Description => null;
+            public string Description { get => null; set { } }
+            public void Rename(string newName) { }
+            public System.Collections.Generic.IEnumerable<string> ReferencedAssemblies => new string[0];
+            public void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate => false;
             public string DesignDataFilePath => null;
             public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
@@ -78,7 +82,7 @@ namespace Enterprise.Tests.P431
             public IProjectItem Root => null;
 
             public string Directory => ProjectDirectory;
-            public string FilePath => null;
+            public string FilePath { get => null; set { } }
             public string DisplayName => null;
             public IProjectItem DefaultEntryPoint { get; set; }
             public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => null;

@@ -22,5 +22,8 @@ namespace UiPath.Studio.App.URL
         public void OpenDocumentation(string url) => OpenUrl(GetHelpUrl(url));
 
         public void OpenUrl(string url) => _appLauncherService.LaunchProcess(url);
+
+        /// <summary>The studio's pages lie at the help address itself.</summary>
+        public string StudioHelpUrlFormat => string.Empty;
     }
 }

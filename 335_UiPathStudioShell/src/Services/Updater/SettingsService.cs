@@ -22,6 +22,11 @@ namespace UiPath.Studio.Shell.Services
             _filePath = pathConstants.SettingsFilePath;
         }
 
+        public event EventHandler SettingsChanged;
+
+        /// <summary>Nothing here puts the file back to its defaults, so it is never raised.</summary>
+        public event EventHandler SettingsFileReset { add { } remove { } }
+
         public T GetSettingObject<T>() where T : class => GetSettingObject<T>(typeof(T).Name);
 
         public void SetSettingObject<T>(T value) where T : class => SetSettingObject(value, typeof(T).Name);
@@ -49,6 +54,8 @@ namespace UiPath.Studio.Shell.Services
                 _fileSystem.Directory.CreateDirectory(_fileSystem.Path.GetDirectoryName(_filePath));
                 _fileSystem.File.WriteAllText(_filePath, settings.ToString());
             }
+
+            SettingsChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private JObject Read()

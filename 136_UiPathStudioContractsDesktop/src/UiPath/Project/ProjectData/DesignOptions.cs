@@ -17,6 +17,9 @@ namespace UiPath.Project.ProjectData
         public List<ProjectFileInfo> FileInfoCollection { get; set; } = new List<ProjectFileInfo>();
 
         public bool ModernBehavior { get; set; }
+
+        /// <summary>The profile the project is designed in.</summary>
+        public ProjectProfile ProjectProfile { get; set; }
     }
 
     public class ProcessOptions

@@ -11,6 +11,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Takes an <see cref="ApplicationOpenFileArgs"/> or an <see cref="ApplicationBrowseFolderArgs"/>.</summary>
         IApplicationCommand OpenCommand { get; }
+
+        /// <summary>Opens the project's settings, on the page that the parameter names.</summary>
+        IApplicationCommand OpenProjectSettingsCommand { get; }
     }
 
     /// <summary>

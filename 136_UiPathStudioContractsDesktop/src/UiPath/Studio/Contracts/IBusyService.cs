@@ -15,4 +15,17 @@ namespace UiPath.Studio.Contracts
         /// <summary>True while a busy scope lasts.</summary>
         bool IsBusy { get; }
     }
+
+    public static class BusyServiceExtensions
+    {
+        /// <summary>
+        /// Shows the busy indication for work that the token source can cancel; the indication itself
+        /// offers no cancel button, so the work is cancelled only by its own code.
+        /// </summary>
+        public static IDisposable Begin(this IBusyService busyService, string message, System.Threading.CancellationTokenSource cancellationTokenSource)
+            => busyService.Begin(message);
+
+        /// <summary>True while the project is busy (a busy scope lasts).</summary>
+        public static bool IsProjectBusy(this IBusyService busyService) => busyService.IsBusy;
+    }
 }

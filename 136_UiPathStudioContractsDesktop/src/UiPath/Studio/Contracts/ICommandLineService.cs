@@ -73,4 +73,14 @@ namespace UiPath.Studio.Contracts
         /// <summary>True when the studio runs a command line without its window.</summary>
         bool IsCommandLine { get; }
     }
+
+    public static class ApplicationInfoServiceExtensions
+    {
+        extension(IApplicationInfoService applicationInfoService)
+        {
+            /// <summary>The version of the running program.</summary>
+            public System.Version CurrentVersion
+                => (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(IApplicationInfoService).Assembly).GetName().Version;
+        }
+    }
 }

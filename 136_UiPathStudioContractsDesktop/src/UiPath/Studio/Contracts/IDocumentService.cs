@@ -18,7 +18,7 @@ namespace UiPath.Studio.Contracts
         System.Collections.Generic.IEnumerable<IDocument> Documents { get; }
 
         /// <summary>The document being edited; null when none is.</summary>
-        IDocument ActiveDocument { get; }
+        IDocument ActiveDocument { get; set; }
 
         event System.EventHandler<DocumentEventArgs> DocumentCreated;
 

@@ -43,11 +43,45 @@ namespace UiPath.Studio.Contracts
     }
 
     /// <summary>An error that a run reported: its message and details.</summary>
+    /// <summary>Where a run's error comes from: the robot that runs it, or the project's own workflows.</summary>
+    public enum ExecutionErrorType
+    {
+        RobotError,
+        ProjectError
+    }
+
     public class ErrorArgs : EventArgs
     {
+        public ErrorArgs()
+        {
+        }
+
+        /// <summary>An error of the run, with the activity and the workflow file it came from.</summary>
+        public ErrorArgs(string errorMessage, string errorDetails, string exceptionType, string activityId, string activityDisplayName, string workflowFile, ExecutionErrorType errorType)
+        {
+            ErrorMessage = errorMessage;
+            ErrorDetails = errorDetails;
+            ExceptionType = exceptionType;
+            ActivityId = activityId;
+            ActivityDisplayName = activityDisplayName;
+            WorkflowFile = workflowFile;
+            ErrorType = errorType;
+        }
+
         public string ErrorMessage { get; set; }
 
         public string ErrorDetails { get; set; }
+
+        /// <summary>The name of the exception's type.</summary>
+        public string ExceptionType { get; set; }
+
+        public string ActivityId { get; set; }
+
+        public string ActivityDisplayName { get; set; }
+
+        public string WorkflowFile { get; set; }
+
+        public ExecutionErrorType ErrorType { get; set; }
     }
 
     /// <summary>How a project is run: in the user's session, or in a child session (picture in picture).</summary>

@@ -6,5 +6,8 @@ namespace UiPath.Studio.Contracts
     public interface IPersistableItem
     {
         string FilePath { get; }
+
+        /// <summary>The name the item is shown under.</summary>
+        string DisplayName { get; }
     }
 }

@@ -24,7 +24,10 @@ namespace UiPath.Studio.Contracts
         /// <summary>Makes the document read-only or editable again; false when it cannot be.</summary>
         bool TrySetReadOnly(bool isReadOnly);
 
-        bool IsReadOnly { get; }
+        bool IsReadOnly { get; set; }
+
+        /// <summary>Whether the document's read-only state may be changed (false when it is kept read-only).</summary>
+        bool CanChangeReadOnlyState { get; }
 
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }
@@ -130,6 +133,9 @@ namespace UiPath.Studio.Contracts
 
         public IReadOnlyCollection<ErrorSource> Errors { get; }
 
+        /// <summary>The errors' descriptions, one a line (empty when there is none).</summary>
+        public string ValidationMessage => string.Join(Environment.NewLine, Errors.Select(e => e.Description));
+
         /// <summary>Whether the whole project was validated, not only some of its items.</summary>
         public bool IsProjectValidated { get; set; }
     }
@@ -172,10 +178,28 @@ namespace UiPath.Studio.Contracts
             }
         }
 
+        /// <summary>A valid result without errors.</summary>
+        public static ItemValidationResult CreateValidResult() => new ItemValidationResult(true);
+
+        /// <summary>An invalid result with the errors.</summary>
+        public static ItemValidationResult CreateResult(IEnumerable<ErrorSource> errors)
+            => new ItemValidationResult(false) { Errors = new ConcurrentBag<ErrorSource>(errors ?? Enumerable.Empty<ErrorSource>()) };
+
         /// <summary>The pass's result with this result's errors and the given ones.</summary>
         public ValidationOperationResult AsValidationOperationResult(IEnumerable<ErrorSource> additionalErrors)
             => new ValidationOperationResult(Canceled ? ValidationOperationStatus.Canceled : ValidationOperationStatus.Succeeded,
                 (Errors ?? Enumerable.Empty<ErrorSource>()).Concat(additionalErrors ?? Enumerable.Empty<ErrorSource>()));
+    }
+
+    public static class ProjectValidationServiceExtensions
+    {
+        /// <summary>Validates the document while the host shows its progress (here: the validation alone).</summary>
+        public static Task<ValidationOperationResult> ValidateDocumentWithLoadingFormAsync(this IProjectValidationService service, IDocument document, ValidationSettings validationSettings)
+            => service.ValidateDocumentAsync(document, validationSettings);
+
+        /// <summary>Validates the project while the host shows its progress (here: the validation alone).</summary>
+        public static Task<(ValidationOperationResult, IEnumerable<IProjectItem>)> ValidateProjectWithLoadingFormAsync(this IProjectValidationService service, ValidationSettings validationSettings)
+            => service.ValidateProjectAsync(validationSettings);
     }
 
     /// <summary>

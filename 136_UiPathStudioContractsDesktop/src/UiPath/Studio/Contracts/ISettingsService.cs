@@ -18,6 +18,12 @@ namespace UiPath.Studio.Contracts
         T GetSettingObject<T>(string key) where T : class;
 
         void SetSettingObject<T>(T value, string key) where T : class;
+
+        /// <summary>Raised after a setting object was written.</summary>
+        event System.EventHandler SettingsChanged;
+
+        /// <summary>Raised after the settings file was put back to its defaults.</summary>
+        event System.EventHandler SettingsFileReset;
     }
 }
 

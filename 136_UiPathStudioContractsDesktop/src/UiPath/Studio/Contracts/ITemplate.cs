@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UiPath.Studio.Contracts.Packaging;
 
 namespace UiPath.Studio.Contracts
@@ -23,6 +24,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The framework that the projects made from the template target.</summary>
         UiPath.Shared.TargetFramework TargetFramework { get; }
+
+        /// <summary>The folder that the template's files are copied from (under the templates folder); null when it has none.</summary>
+        string GetSourceFolderPath(System.IO.Abstractions.IFileSystem fileSystem, UiPath.Studio.Contracts.Configuration.IPathConstants pathConstants);
     }
 
     /// <summary>
@@ -52,8 +56,8 @@ namespace UiPath.Studio.Contracts
         /// <summary>The root node of the project tree.</summary>
         IProjectItem Root { get; }
 
-        /// <summary>The path of the project file.</summary>
-        string FilePath { get; }
+        /// <summary>The path of the project file; setting it moves where the project is saved next.</summary>
+        string FilePath { get; set; }
 
         /// <summary>The project's name as it is shown.</summary>
         string DisplayName { get; }
@@ -80,7 +84,19 @@ namespace UiPath.Studio.Contracts
         /// <summary>Adds the web service reference to the project.</summary>
         void AddWebService(IWebServiceReference webService);
 
-        string Description { get; }
+        string Description { get; set; }
+
+        /// <summary>Gives the project a new name (its display name).</summary>
+        void Rename(string newName);
+
+        /// <summary>The paths of the assemblies that the project's code is compiled against besides its packages.</summary>
+        IEnumerable<string> ReferencedAssemblies { get; }
+
+        /// <summary>Moves the project to the framework, with the dependencies that replace its own.</summary>
+        void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, IEnumerable<ProjectPackage> dependencies);
+
+        /// <summary>A template that new projects are made from, out of this project; null when the project gives none.</summary>
+        IProjectTemplate ConvertToTemplate();
 
         /// <summary>The project is a template that new projects are made from.</summary>
         bool IsTemplate { get; }
@@ -97,5 +113,19 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The item's path is kept by the project's source control.</summary>
         bool IsItemPathTracked(IProjectItem item);
+    }
+
+    public static class ProjectExtensions
+    {
+        extension(IProject project)
+        {
+            /// <summary>All the packages that the project depends on.</summary>
+            public IEnumerable<ProjectPackage> AllPackages => project.ReferencedPackages ?? new ProjectPackage[0];
+        }
+
+        /// <summary>No other web service reference of the project has the reference's namespace.</summary>
+        public static bool CheckUniqueReference(this IProject project, IWebServiceReference webService)
+            => webService == null || (project.ReferencedWebServices ?? new IWebServiceReference[0])
+                .Count(s => !ReferenceEquals(s, webService) && s.Namespace == webService.Namespace) == 0;
     }
 }

@@ -14,9 +14,17 @@ namespace UiPath.Studio.Contracts
         string GetIconsUri();
     }
 
+    /// <summary>The application's theme; it is handed to the plug-in's own domain, so it is serializable.</summary>
+    [System.Serializable]
     public class Theme
     {
         public ThemeTypes ThemeType { get; set; }
+
+        /// <summary>The key the theme's resources are known by.</summary>
+        public string ThemeKey { get; set; }
+
+        /// <summary>The colour of the theme's icons, as a colour text (such as "#FF1E1E1E").</summary>
+        public string IconColor { get; set; }
     }
 
     public static class ThemeExtensions

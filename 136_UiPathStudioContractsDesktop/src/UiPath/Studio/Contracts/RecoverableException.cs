@@ -30,5 +30,19 @@ namespace UiPath.Studio.Contracts
         public bool ShouldDisplayMessage { get; private set; }
 
         public void SetShouldDisplayMessage(bool shouldDisplayMessage) => ShouldDisplayMessage = shouldDisplayMessage;
+
+        /// <summary>Whether the error is kept from the user altogether (it is only logged).</summary>
+        public bool ShouldHideException { get; private set; }
+
+        public void SetShouldHideException(bool shouldHideException) => ShouldHideException = shouldHideException;
+    }
+
+    /// <summary>An error that the studio cannot go on after: it is reported, not shown as a recoverable message.</summary>
+    public class CriticalException : Exception
+    {
+        public CriticalException(string message, Exception innerException = null)
+            : base(message, innerException)
+        {
+        }
     }
 }

@@ -55,4 +55,13 @@ namespace UiPath.Studio.Contracts.Configuration
         /// <summary>The file of the activities the user added last.</summary>
         string RecentActivitiesXml { get; }
     }
+
+    public static class PathConstantsExtensions
+    {
+        extension(IPathConstants pathConstants)
+        {
+            /// <summary>The folder of the running program.</summary>
+            public string ExecutingFolder => System.AppDomain.CurrentDomain.BaseDirectory;
+        }
+    }
 }

@@ -10,5 +10,8 @@ namespace UiPath.Studio.Contracts.Desktop
         bool IsIgnored { get; }
 
         void SetPublishableStatus(EditingStatus status);
+
+        /// <summary>Flips the file between published and kept out.</summary>
+        void ExecuteTogglePublishable();
     }
 }

@@ -19,6 +19,11 @@ namespace UiPath.Studio.Contracts.Logs
         {
         }
 
+        /// <summary>A message logged now, at the information level.</summary>
+        public LogEventArgs(string message) : this(message, UiPath.Models.LogLevel.Info)
+        {
+        }
+
         public DateTime Timestamp { get; }
 
         public string Message { get; }

@@ -1,14 +1,25 @@
 namespace UiPath.Studio.Contracts.Packaging
 {
     /// <summary>
-    /// How a dependency's version is read at run time.
+    /// How a dependency's version is read at run time, and how a project runs (the default that a
+    /// project type gives its new projects).
     /// </summary>
     public enum RuntimeBehavior
     {
         /// <summary>The version is the lowest one accepted.</summary>
         NotSet,
         /// <summary>Only this version is accepted.</summary>
-        Exact
+        Exact,
+        /// <summary>The package is not needed at run time (only its types at design time).</summary>
+        NotRequired,
+        /// <summary>The package runs apart from the project's other dependencies.</summary>
+        Isolated,
+        /// <summary>The project runs with a user at the machine.</summary>
+        Attended,
+        /// <summary>The project runs with no user at the machine.</summary>
+        Unattended,
+        /// <summary>The project runs for its author alone.</summary>
+        Personal
     }
 
     /// <summary>
@@ -33,6 +44,9 @@ namespace UiPath.Studio.Contracts.Packaging
         public string Version { get; set; }
 
         public RuntimeBehavior RuntimeBehavior { get; set; }
+
+        /// <summary>The paths of the package's assemblies, once it is resolved (none before).</summary>
+        public System.Collections.Generic.IEnumerable<string> Assemblies { get; set; } = new string[0];
 
         /// <summary>False when the package could not be read, or its id or version is missing.</summary>
         public bool IsValid { get; set; } = true;

@@ -11,5 +11,11 @@ namespace UiPath.Studio.Contracts.Profile
 
         /// <summary>Whether the profile is the command-line one, which has no user interface.</summary>
         public static bool IsConsole(IProfile profile) => profile?.ProfileKey == Console;
+
+        /// <summary>The project profile of the studio profile: Business for the business profile, else (a null key too) Development.</summary>
+        public static UiPath.Project.ProjectData.ProjectProfile ToProjectProfile(string profileKey)
+            => profileKey == ProfileConstants.Business
+                ? UiPath.Project.ProjectData.ProjectProfile.Business
+                : UiPath.Project.ProjectData.ProjectProfile.Development;
     }
 }

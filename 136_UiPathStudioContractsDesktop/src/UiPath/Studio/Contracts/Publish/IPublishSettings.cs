@@ -9,7 +9,7 @@ namespace UiPath.Studio.Contracts.Publish
 
         string PackageName { get; }
 
-        string PackageDescription { get; }
+        string PackageDescription { get; set; }
 
         /// <summary>The address of the package's icon; null for none.</summary>
         System.Uri PackageIconUrl { get; }

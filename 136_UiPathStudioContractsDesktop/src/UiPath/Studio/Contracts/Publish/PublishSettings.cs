@@ -24,6 +24,9 @@ namespace UiPath.Studio.Contracts.Publish
 
         public string PackageName { get; set; }
         public string PackageDescription { get; set; }
+
+        /// <summary>The title the package is shown under (a template's name).</summary>
+        public string PackageTitle { get; set; }
         public System.Uri PackageIconUrl { get; set; }
         public ProjectVersion CurrentVersion { get; set; }
         public ProjectVersion NewVersion { get; set; }

@@ -15,5 +15,8 @@ namespace UiPath.Studio.Contracts.Utils
         string GetHelpUrl(string path);
 
         void OpenUrl(string url);
+
+        /// <summary>Where the studio's help pages lie, relative to the help address (a path that <see cref="GetHelpUrl"/> completes).</summary>
+        string StudioHelpUrlFormat { get; }
     }
 }

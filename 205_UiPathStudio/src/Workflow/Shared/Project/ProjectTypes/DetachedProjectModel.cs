@@ -23,7 +23,11 @@ namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
             _webServices = _project.WebServices.Cast<IWebServiceReference>().ToList();
         }
 
-        public string FilePath => _project.FilePath;
+        public string FilePath
+        {
+            get => _project.FilePath;
+            set => _project.FilePath = value;
+        }
 
         public string Directory => Path.GetDirectoryName(_project.FilePath);
 
@@ -65,7 +69,27 @@ namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
 
         public void AddWebService(IWebServiceReference webService) => _webServices.Add(webService);
 
-        public string Description => _project.Description;
+        public string Description
+        {
+            get => _project.Description;
+            set => _project.Description = value;
+        }
+
+        public void Rename(string newName) => _project.Name = newName;
+
+        public IEnumerable<string> ReferencedAssemblies => AdditionalReferencedAssemblies;
+
+        /// <summary>The dependencies are written into the project file's data, replacing its own.</summary>
+        public void SetTargetFramework(TargetFramework targetFramework, IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies)
+        {
+            _project.TargetFramework = targetFramework;
+            _project.Dependencies = (dependencies ?? Enumerable.Empty<UiPath.Studio.Contracts.Packaging.ProjectPackage>())
+                .GroupBy(p => p.Id)
+                .ToDictionary(g => g.Key, g => g.Last().Version);
+        }
+
+        /// <summary>A project opened on its own makes no template.</summary>
+        public IProjectTemplate ConvertToTemplate() => null;
 
         public bool IsTemplate => _project.IsTemplate;
 
