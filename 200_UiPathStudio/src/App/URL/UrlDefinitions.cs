@@ -8,5 +8,7 @@ namespace UiPath.Studio.App.URL
         public const string GovernanceHelpUrlFormat = "{0}/studio/docs/governance";
 
         public const string FirstRunSignInHelpUrlFormat = "{0}/studio/docs/signing-in";
+
+        public const string ModernBehaviorUrl = "{0}/studio/docs/modern-behavior";
     }
 }

@@ -19,6 +19,14 @@ namespace UiPath.Studio.App.Desktop.Controls
             set => SetValue(SearchCommandProperty, value);
         }
 
+        /// <summary>Puts the keyboard focus in the box and selects its text.</summary>
+        public void FocusAndSelectTextBox()
+        {
+            Focus();
+            Keyboard.Focus(this);
+            SelectAll();
+        }
+
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
             base.OnTextChanged(e);

@@ -34,6 +34,12 @@ namespace UiPath.Studio.App.Desktop.DashboardControls
 
         public ICommand ChangeValueCommand { get; set; }
 
+        /// <summary>Opens the documentation of the setting; null when it has none.</summary>
+        public ICommand OpenDocumentationCommand { get; set; }
+
+        /// <summary>Commits the page's context for a flip that needs it (false: the flip is refused); null when none is needed.</summary>
+        public System.Func<System.Threading.Tasks.Task<bool>> CommitContextAsync { get; set; }
+
         public bool IsEnabled
         {
             get => _isEnabled;

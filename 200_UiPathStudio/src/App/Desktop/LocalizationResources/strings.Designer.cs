@@ -476,5 +476,11 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("ProjectExplorer_SetAsEntryPointContextMenu_Header", resourceCulture);
             }
         }
+        
+        public static string Validation_IdentifierInvalidCharacters {
+            get {
+                return ResourceManager.GetString("Validation_IdentifierInvalidCharacters", resourceCulture);
+            }
+        }
     }
 }

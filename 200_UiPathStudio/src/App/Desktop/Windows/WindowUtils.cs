@@ -47,6 +47,16 @@ namespace UiPath.Studio.App.Desktop.Windows
             return window.ShowDialog();
         }
 
+        /// <summary>Makes the application's main window the window's owner (when there is another, loaded one).</summary>
+        public static void SetMainWindowAsOwner(this Window window)
+        {
+            var mainWindow = Application.Current?.MainWindow;
+            if (mainWindow != null && !ReferenceEquals(mainWindow, window) && mainWindow.IsLoaded)
+            {
+                window.Owner = mainWindow;
+            }
+        }
+
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool FlashWindowEx(ref FlashWindowInfo info);
