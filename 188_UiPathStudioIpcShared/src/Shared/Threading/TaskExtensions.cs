@@ -16,5 +16,8 @@ namespace UiPath.Shared.Threading
                 t => (onError ?? (e => Trace.TraceError(e.ToString())))(t.Exception.GetBaseException()),
                 TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
         }
+
+        /// <summary>Waits for the task and gives its result; its failure is thrown as it is (not wrapped).</summary>
+        public static TResult GetResult<TResult>(this Task<TResult> task) => task.GetAwaiter().GetResult();
     }
 }

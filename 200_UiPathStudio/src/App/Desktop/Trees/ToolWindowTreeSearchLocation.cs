@@ -14,7 +14,7 @@ namespace UiPath.Studio.App.Desktop.Trees
     /// result (and that the uniqueness check lets through) is found, and running a result shows its node
     /// (its parents expanded, itself selected) and executes it, as a double click would.
     /// </summary>
-    public abstract class ToolWindowTreeSearchLocation<TViewModel, TModel> where TViewModel : GenericTreeViewModel<TModel> where TModel : ITreeModel<TModel>
+    public abstract class ToolWindowTreeSearchLocation<TViewModel, TModel> : ISearchLocation where TViewModel : GenericTreeViewModel<TModel> where TModel : ITreeModel<TModel>
     {
         protected readonly TViewModel _treeViewModel;
         private readonly IList<string> _categories;
@@ -31,6 +31,9 @@ namespace UiPath.Studio.App.Desktop.Trees
             _isResultUnique = isResultUnique;
         }
 
+        /// <summary>The location's id, which its results name: the type's name unless a location says otherwise.</summary>
+        public virtual string Id => GetType().Name;
+
         /// <summary>The kinds of results (search tags) this location gives.</summary>
         public IEnumerable<string> SupportedResultTags => _categories;
 
@@ -39,6 +42,17 @@ namespace UiPath.Studio.App.Desktop.Trees
             results.AddRange(GetResults(searchParameters, GetAllNodes(), ct));
             return Task.CompletedTask;
         }
+
+        async Task ISearchLocation.GetSearchResults(SearchParameters searchParameters, NotifiableConcurrentBag<SearchResult> results, CancellationToken ct)
+        {
+            var found = new NotifiableConcurrentQueue<SearchResult>();
+            await GetSearchResults(searchParameters, found, ct);
+            results.AddRange(found);
+        }
+
+        /// <summary>Executes the node of the result id, as <see cref="ExecuteResult(SearchResult, object)"/> does; false when the id is unknown.</summary>
+        Task<bool> ISearchLocation.ExecuteResult(SearchResultId searchResultId, object context)
+            => ExecuteResult(new SearchResult(searchResultId, null, null, new string[0], Id), context);
 
         public virtual Task<bool> ExecuteResult(SearchResult searchResult, object context)
         {
