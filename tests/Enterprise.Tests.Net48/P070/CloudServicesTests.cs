@@ -137,6 +137,9 @@ namespace Enterprise.Tests.P070
             public event EventHandler<IFoldersContext> ContextChanged;
             public IFoldersContext Context => null;
             public Task RefreshAsync(IOnlineServicesConnectionSettings connectionSettings, long folderId, CancellationToken cancellationToken = default) => RefreshAsync(connectionSettings, cancellationToken);
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.RobotsFromFolderModel>> GetUsersForCurrentFolderAsync(string nameFilter = null) => throw new NotSupportedException();
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.MachineDto>> GetMachinesForCurrentFolderAsync(long? robotId, string nameFilter = null) => throw new NotSupportedException();
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.MachineSessionRuntimeDto>> GetConnectedMachinesForCurrentFolderAsync(long machineId, UiPath.Shared.TargetFramework targetFramework, long? robotId, string nameFilter = null) => throw new NotSupportedException();
         }
 
         private sealed class FeedsFake : RecordingService, IOrchestratorFeedsService

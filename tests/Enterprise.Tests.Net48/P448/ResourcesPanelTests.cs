@@ -131,6 +131,9 @@ namespace Enterprise.Tests.P448
             }
 
             public Task RefreshAsync(IOnlineServicesConnectionSettings connectionSettings, long folderId, CancellationToken cancellationToken = default) => throw new NotSupportedException();
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.RobotsFromFolderModel>> GetUsersForCurrentFolderAsync(string nameFilter = null) => throw new NotSupportedException();
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.MachineDto>> GetMachinesForCurrentFolderAsync(long? robotId, string nameFilter = null) => throw new NotSupportedException();
+            public Task<IEnumerable<UiPath.Studio.Orchestrator.Folders.Models.Dtos.MachineSessionRuntimeDto>> GetConnectedMachinesForCurrentFolderAsync(long machineId, UiPath.Shared.TargetFramework targetFramework, long? robotId, string nameFilter = null) => throw new NotSupportedException();
 
         }
 

@@ -8,7 +8,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using UiPath.RestAPI;
 using UiPath.Studio.OnlineServices.Models;
+using UiPath.Shared;
 using UiPath.Studio.Orchestrator.Folders.Models;
+using UiPath.Studio.Orchestrator.Folders.Models.Dtos;
 
 namespace UiPath.Studio.Orchestrator.Folders.Services
 {
@@ -23,6 +25,9 @@ namespace UiPath.Studio.Orchestrator.Folders.Services
         private const string AssetsPath = "/odata/Assets";
         private const string QueuesPath = "/odata/QueueDefinitions";
         private const string ProcessesPath = "/odata/Releases";
+        private const string UsersPath = "/odata/Robots";
+        private const string MachinesPath = "/odata/Machines";
+        private const string SessionsPath = "/odata/Sessions";
         private const string FolderHeader = "X-UIPATH-OrganizationUnitId";
 
         private readonly IRestApi _restApi;
@@ -77,6 +82,44 @@ namespace UiPath.Studio.Orchestrator.Folders.Services
             }
 
             ContextChanged?.Invoke(this, Context);
+        }
+
+        public async Task<IEnumerable<RobotsFromFolderModel>> GetUsersForCurrentFolderAsync(string nameFilter = null)
+            => await GetInCurrentFolderAsync<RobotsFromFolderModel>(UsersPath + Query(Contains("UserName", nameFilter)));
+
+        public async Task<IEnumerable<MachineDto>> GetMachinesForCurrentFolderAsync(long? robotId, string nameFilter = null)
+            => await GetInCurrentFolderAsync<MachineDto>(MachinesPath + Query(
+                robotId == null ? null : $"RobotIds/any(r: r eq {robotId})",
+                Contains("Name", nameFilter)));
+
+        public async Task<IEnumerable<MachineSessionRuntimeDto>> GetConnectedMachinesForCurrentFolderAsync(long machineId, TargetFramework targetFramework, long? robotId, string nameFilter = null)
+            => await GetInCurrentFolderAsync<MachineSessionRuntimeDto>(SessionsPath + Query(
+                $"MachineId eq {machineId}",
+                robotId == null ? null : $"RobotId eq {robotId}",
+                targetFramework == TargetFramework.Portable ? null : "Platform eq 'Windows'",
+                Contains("MachineName", nameFilter)));
+
+        /// <summary>The items of the collection in the current folder; none without a connection or a current folder.</summary>
+        private async Task<IEnumerable<T>> GetInCurrentFolderAsync<T>(string path)
+        {
+            var context = Context;
+            if (context?.ConnectionSettings == null || context.CurrentItem == null)
+            {
+                return new List<T>();
+            }
+
+            _restApi.AddHeader(FolderHeader, context.CurrentItem.Id.ToString());
+            return await GetAsync<T>(context.ConnectionSettings, path, CancellationToken.None);
+        }
+
+        private static string Contains(string field, string text)
+            => string.IsNullOrEmpty(text) ? null : $"contains({field},'{text.Replace("'", "''")}')";
+
+        /// <summary>The OData filter of the conditions given (the null ones left out); empty when none is given.</summary>
+        private static string Query(params string[] conditions)
+        {
+            var given = conditions.Where(c => c != null).ToArray();
+            return given.Length == 0 ? string.Empty : "?$filter=" + Uri.EscapeDataString(string.Join(" and ", given));
         }
 
         /// <summary>

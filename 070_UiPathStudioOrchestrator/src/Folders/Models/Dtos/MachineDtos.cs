@@ -10,7 +10,7 @@ namespace UiPath.Studio.Orchestrator.Folders.Models.Dtos
     }
 
     /// <summary>A machine (or machine template) of an Orchestrator folder.</summary>
-    public class MachineDto
+    public class MachineDto : ICloneable
     {
         public long Id { get; set; }
 
@@ -18,15 +18,23 @@ namespace UiPath.Studio.Orchestrator.Folders.Models.Dtos
 
         public Scope Scope { get; set; }
 
+        public MachineDto Clone() => (MachineDto)MemberwiseClone();
+
+        object ICloneable.Clone() => Clone();
+
         public override string ToString() => Name;
     }
 
     /// <summary>A session of a robot on a connected machine.</summary>
-    public class MachineSessionRuntimeDto
+    public class MachineSessionRuntimeDto : ICloneable
     {
         public long? SessionId { get; set; }
 
         public string MachineName { get; set; }
+
+        public MachineSessionRuntimeDto Clone() => (MachineSessionRuntimeDto)MemberwiseClone();
+
+        object ICloneable.Clone() => Clone();
 
         public override string ToString() => MachineName;
     }
