@@ -32,6 +32,12 @@ namespace UiPath.NuGet
             new InstallPackagesResult(Assemblies, Packages.Where(p => !p.Equals(package)).ToArray(), RootDestinationFolder, Success);
 
         /// <summary>
+        /// The same result without its packages (its assemblies and folder stay).
+        /// </summary>
+        public InstallPackagesResult NoPackages() =>
+            new InstallPackagesResult(Assemblies, null, RootDestinationFolder, Success);
+
+        /// <summary>
         /// The same result with the given assemblies added to its own.
         /// </summary>
         public InstallPackagesResult IncludingAssemblies(IEnumerable<string> assemblies) =>

@@ -143,6 +143,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.Utilities
         public const string CSharpDisplayName = CSharpLanguage;
         public const string VisualBasicDisplayName = VisualBasicLanguage;
 
+        /// <summary>
+        /// The assemblies that a new workflow references for its expressions: the runtime's core (the
+        /// ones every expression compiler takes), LINQ and the workflow runtime itself.
+        /// </summary>
+        public static IEnumerable<string> DefaultAssemblies { get; } = new[] { "mscorlib", "System", "System.Core", "System.Activities" };
+
         internal static ExpressionLanguage FromLanguageName(string language)
             => language switch
             {

@@ -16,39 +16,5 @@ namespace UiPath.Shared
         /// </summary>
         public static Task InvokeAsync<TEventArgs>(this AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs e)
             => handler == null ? Task.CompletedTask : Task.WhenAll(handler.GetInvocationList().Cast<AsyncEventHandler<TEventArgs>>().Select(subscriber => subscriber(sender, e)));
-
-        /// <summary>
-        /// Runs the subscribers one after the other, each awaited; one that throws is traced and the
-        /// others still run (done at once when the event has none).
-        /// </summary>
-        public static Task SafeInvokeAsync<TEventArgs>(this AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs e)
-            => AsyncEventInvoker.SafeInvokeAsync(handler, sender, e);
-    }
-
-    public static class AsyncEventInvoker
-    {
-        /// <summary>
-        /// Runs the subscribers one after the other, each awaited; one that throws is traced and the
-        /// others still run (done at once when the event has none).
-        /// </summary>
-        public static async Task SafeInvokeAsync<TEventArgs>(AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs e)
-        {
-            if (handler == null)
-            {
-                return;
-            }
-
-            foreach (var subscriber in handler.GetInvocationList().Cast<AsyncEventHandler<TEventArgs>>())
-            {
-                try
-                {
-                    await subscriber(sender, e);
-                }
-                catch (System.Exception ex)
-                {
-                    System.Diagnostics.Trace.TraceError(ex.ToString());
-                }
-            }
-        }
     }
 }

@@ -8,9 +8,9 @@ namespace UiPath.Shared
     {
         /// <summary>
         /// Awaits each subscriber in turn; a subscriber that throws is traced and the others still
-        /// run.
+        /// run (also as an extension of the event: handler.SafeInvokeAsync(sender, args)).
         /// </summary>
-        public static async Task SafeInvokeAsync<TEventArgs>(AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs args)
+        public static async Task SafeInvokeAsync<TEventArgs>(this AsyncEventHandler<TEventArgs> handler, object sender, TEventArgs args)
         {
             if (handler == null)
             {

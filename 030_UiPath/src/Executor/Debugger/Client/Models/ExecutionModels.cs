@@ -87,6 +87,8 @@ namespace UiPath.Executor.Debugger.Client.Models
     {
         public string WorkflowFilePath { get; set; }
         public string ActivityId { get; set; }
+        /// <summary>The activity's reference id in its workflow file (the designer's IdRef).</summary>
+        public string ActivityIdRef { get; set; }
     }
 
     public class ExecutionStartedArgs
@@ -190,6 +192,17 @@ namespace UiPath.Executor.Debugger.Client.Models
         public InstrumentedExecutionContext InstrumentedExecutionContext { get; set; }
         public string CompilationFolderPath { get; set; }
         public ProjectStorage ProjectStorage { get; set; }
+
+        /// <summary>The full options with the values of the slim ones (no client callback yet).</summary>
+        public static ExecutionStartOptions FromSlim(ExecutionStartOptionsSlim slim) => new ExecutionStartOptions
+        {
+            MasterJobId = slim.MasterJobId,
+            JobModel = slim.JobModel,
+            PauseRule = slim.PauseRule,
+            InstrumentedExecutionContext = slim.InstrumentedExecutionContext,
+            CompilationFolderPath = slim.CompilationFolderPath,
+            ProjectStorage = slim.ProjectStorage,
+        };
 
         public ExecutionStartOptionsSlim ToSlim() => new ExecutionStartOptionsSlim
         {
