@@ -31,6 +31,7 @@ namespace UiPath.PackageExplorer.Core.Configuration
             serviceLocator.RegisterType<IPackagesLicensesValidator, PackagesLicensesValidator>(RegistrationType.PerResolve);
 
             serviceLocator.RegisterType<IPackageDependenciesService, PackageDependenciesService>();
+            serviceLocator.RegisterType<IPackageVersionsService, PackageVersionsService>(RegistrationType.PerResolve);
         }
 
         /// <summary>

@@ -10,5 +10,8 @@ namespace UiPath.PackageExplorer.Core.Models.Interfaces
         string PackageId { get; }
 
         bool IsPrereleaseIncluded { get; }
+
+        /// <summary>The framework the versions must suit; null for any.</summary>
+        UiPath.Shared.TargetFramework? TargetFramework { get; }
     }
 }
