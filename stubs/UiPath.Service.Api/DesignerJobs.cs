@@ -5,6 +5,8 @@
 // and the calls that the designer makes on the robot at a break (IDebugger). Written from the
 // plug-in's callers (part 037's robot bridge and debugger proxy). The robot service runs the jobs and
 // answers at a break; nothing here does. On .NET the robot service's own copies (part 332) are used.
+// Also the robot's shared helpers that the designer calls: the robot's pipes, a pipe for the current
+// user only, and the unloading of the UI drivers' native libraries (no driver is loaded here).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -202,6 +204,18 @@ namespace UiPath.Shared
         /// <summary>The pipe of one endpoint that the robot calls (the designer's debug endpoint).</summary>
         public static UiPath.CoreIpc.NamedPipe.NamedPipeSettings RobotPipeSettings(string endpointName) =>
             new UiPath.CoreIpc.NamedPipe.NamedPipeSettings(endpointName);
+    }
+
+    /// <summary>The UI-automation drivers' native libraries that a process loaded with a project.</summary>
+    public static class DriverUnloader
+    {
+        /// <summary>
+        /// Frees the drivers' native libraries once the project's domain is gone; no UI driver runs here, so
+        /// none is loaded and there is nothing to free.
+        /// </summary>
+        public static void UnloadNativeLibraries()
+        {
+        }
     }
 
     public static class IOHelpers
