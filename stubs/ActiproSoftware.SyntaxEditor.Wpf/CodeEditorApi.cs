@@ -845,8 +845,27 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         /// <summary>The line that holds the caret.</summary>
         ITextViewLine CurrentViewLine { get; }
 
+        /// <summary>The view's selection and caret.</summary>
+        IEditorViewSelection Selection { get; }
+
         /// <summary>Replaces the selected text (inserts at the caret when nothing is selected), as one change.</summary>
         void ReplaceSelectedText(string changeType, string text, Implementation.EditorViewTextChangeOptions options);
+    }
+
+    /// <summary>A view's selection: where the caret stands.</summary>
+    public interface IEditorViewSelection
+    {
+        /// <summary>The caret's offset in the view's current snapshot.</summary>
+        int CaretOffset { get; }
+    }
+
+    internal sealed class EditorViewSelection : IEditorViewSelection
+    {
+        private readonly SyntaxEditor _editor;
+
+        public EditorViewSelection(SyntaxEditor editor) => _editor = editor;
+
+        public int CaretOffset => _editor.CaretIndex;
     }
 
     /// <summary>The editor's one view: the text box itself.</summary>
@@ -877,6 +896,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
                 return new TextViewLine(SyntaxEditor, index, start, start + (text.Length - text.TrimStart().Length));
             }
         }
+
+        public IEditorViewSelection Selection => new EditorViewSelection(SyntaxEditor);
 
         public void ReplaceSelectedText(string changeType, string text, Implementation.EditorViewTextChangeOptions options)
         {
@@ -1116,6 +1137,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
     {
         /// <summary>The list's items (CompletionItem objects), in the order shown.</summary>
         System.Collections.Generic.IList<Implementation.CompletionItem> Items { get; }
+
+        /// <summary>The view that the session completes in; null before the session opens.</summary>
+        IEditorView View { get; }
     }
 
     /// <summary>Gives an item's image when it is shown.</summary>
