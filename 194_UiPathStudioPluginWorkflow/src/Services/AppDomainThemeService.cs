@@ -100,9 +100,10 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                 uris.Add(new Uri(WorkflowResourcePaths.BusinessResourcesUri));
             }
 
+            // A dictionary that isn't in the assemblies is left out.
             foreach (var uri in uris)
             {
-                Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = uri });
+                ThemeResources.TryMerge(Application.Current.Resources, uri.OriginalString);
             }
 
             // Resources.Add throws on a duplicate key, so this line must run only once; the
@@ -123,16 +124,20 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                     profileKey = "Development";
                 }
                 var defaultTempplateUri = new Uri(string.Format(WorkflowResourcePaths.WorkflowElementDesignerUriFormat, profileKey));
-                Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = defaultTempplateUri });
+                if (ThemeResources.TryMerge(Application.Current.Resources, defaultTempplateUri.OriginalString))
+                {
+                    return;
+                }
             }
             catch (Exception e)
             {
-                // A missing or invalid template for this profile falls back to the default
-                // designer template.
                 e.Trace();
-                var defaultTemplate = new Uri(WorkflowResourcePaths.DefaultWorkflowElementDesignerUriFormat);
-                Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = defaultTemplate });
             }
+
+            // A missing or invalid template for this profile falls back to the default
+            // designer template (left out too when it isn't there).
+            var defaultTemplate = new Uri(WorkflowResourcePaths.DefaultWorkflowElementDesignerUriFormat);
+            ThemeResources.TryMerge(Application.Current.Resources, defaultTemplate.OriginalString);
         }
     }
 }

@@ -12,7 +12,6 @@ using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;
-using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Services.Interfaces;
 using System.Activities;
 using Expressions = System.Activities.Expressions;
 using System.Activities.Presentation.Expressions;
