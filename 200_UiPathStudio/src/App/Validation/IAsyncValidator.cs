@@ -1,8 +1,8 @@
 namespace UiPath.Studio.App.Validation
 {
     /// <summary>
-    /// A check that runs beside a form's validation rules (the new project and new folder rules take
-    /// one); the rules' callers hand it in.
+    /// The validator that a dialog hands to its rules for checks that take time (the migration dialog's
+    /// name and folder rules); the rules here check at once and need none of its members.
     /// </summary>
     public interface IAsyncValidator
     {
