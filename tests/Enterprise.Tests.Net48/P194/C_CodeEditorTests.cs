@@ -17,7 +17,7 @@ namespace Enterprise.Tests.P194
         {
             var (prelude, postscript) = new MethodBodyHeaderBuilder().Build(" C# ", Arguments, new[] { "System.Linq", " " });
 
-            Assert.Equal("using System.Linq;\r\nnamespace UiPath.Code { public class UiPathCodeRunner { public static void Run(System.String name, ref System.Int32 count) {\r\n", prelude.Replace(System.Environment.NewLine, "\r\n"));
+            Assert.Equal("using System.Linq;\nnamespace UiPath.Code { public class UiPathCodeRunner { public static void Run(System.String name, ref System.Int32 count) {\n", prelude.Replace("\r\n", "\n"));
             Assert.Equal("\r\n}}}", postscript);
         }
 
@@ -28,7 +28,7 @@ namespace Enterprise.Tests.P194
 
             var (prelude, postscript) = builder.Build("vb", Arguments, new[] { "System.Linq" });
 
-            Assert.Equal("Imports System.Linq\r\nModule UiPathCodeRunner\r\nSub Run(ByVal name As System.String, ByRef count As System.Int32)\r\n", prelude.Replace(System.Environment.NewLine, "\r\n"));
+            Assert.Equal("Imports System.Linq\nModule UiPathCodeRunner\nSub Run(ByVal name As System.String, ByRef count As System.Int32)\n", prelude.Replace("\r\n", "\n"));
             Assert.Equal("\r\nEnd Sub\r\nEnd Module", postscript);
             Assert.Equal((string.Empty, string.Empty), builder.Build("python", Arguments, null));
         }
