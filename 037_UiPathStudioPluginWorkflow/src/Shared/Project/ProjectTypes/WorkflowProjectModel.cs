@@ -34,6 +34,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
         protected readonly ILocalEntitiesService _localEntitiesService;
         private readonly List<IWebServiceReference> _webServices = new List<IWebServiceReference>();
         private IProjectItem _defaultEntryPoint;
+        private string _filePath;
+        private TargetFramework? _targetFramework;
 
         protected WorkflowProjectModel(IAppDomainContainerManager containerManager, IExtendedFileSystem fileSystem, IWorkflowProject project,
             IEnumerable<string> unmodifiableProjectFiles, IOutputLoggerService outputLoggerService, IWebServiceFileSystem webServiceInstaller,
@@ -73,7 +75,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
         public string Directory => InternalProject.ProjectDirectory;
 
-        public string FilePath => InternalProject.FilePath;
+        /// <summary>The project file's path; setting it moves where the project is saved next (the file read stays as it was).</summary>
+        public string FilePath
+        {
+            get => _filePath ?? InternalProject.FilePath;
+            set => _filePath = value;
+        }
 
         public string DisplayName => InternalProject.Name;
 
@@ -95,7 +102,25 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
         ExpressionLanguage IWorkflowProjectModel.ExpressionLanguage => ExpressionLanguage;
 
-        public TargetFramework TargetFramework => InternalProject.TargetFramework;
+        /// <summary>The project file's framework, or the one the project was moved to.</summary>
+        public TargetFramework TargetFramework => _targetFramework ?? InternalProject.TargetFramework;
+
+        /// <summary>Moves the project to the framework: its dependencies become the packages given (id and version).</summary>
+        public void SetTargetFramework(TargetFramework targetFramework, IEnumerable<ProjectPackage> dependencies)
+        {
+            _targetFramework = targetFramework;
+            var projectDependencies = InternalProject.Dependencies;
+            if (projectDependencies == null)
+            {
+                return;
+            }
+
+            projectDependencies.Clear();
+            foreach (var package in dependencies ?? Enumerable.Empty<ProjectPackage>())
+            {
+                projectDependencies[package.Id] = package.Version;
+            }
+        }
 
         public ProjectProfile ProjectProfile => InternalProject.ProjectProfile;
 
@@ -139,6 +164,19 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
         public IEnumerable<ProjectPackage> ReferencedPackages =>
             (InternalProject.Dependencies ?? new Dictionary<string, string>()).Select(d => new ProjectPackage(d.Key, d.Value));
+
+        /// <summary>
+        /// The assemblies that the project's code compiles against besides its packages: the generated assemblies of
+        /// its web services that are in the local data folder.
+        /// </summary>
+        public IEnumerable<string> ReferencedAssemblies =>
+            _webServiceFileSystem == null
+                ? Enumerable.Empty<string>()
+                : ReferencedWebServices
+                    .Select(w => w.ToProjectWebService())
+                    .Where(w => _webServiceFileSystem.IsResolved(w, LocalDataDirectory))
+                    .Select(w => _webServiceFileSystem.GetGeneratedAssemblyPath(w, LocalDataDirectory))
+                    .ToList();
 
         /// <summary>The folder beside the project file where generated assemblies are kept.</summary>
         public string LocalDataDirectory => Directory == null ? null : Path.Combine(Directory, ".local");
@@ -279,6 +317,36 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
 
         /// <summary>Fills a custom template made from this project with the project's own data.</summary>
         public IProjectTemplate CreateCustomTemplate(CustomProjectTemplate template) => AddCustomTemplateData(template);
+
+        /// <summary>
+        /// A custom template of the project: its common data (name, description, folder, main file, entry points,
+        /// kind, language, framework, files and packages) from the project, then what its kind of project adds.
+        /// </summary>
+        public IProjectTemplate ConvertToTemplate()
+        {
+            var template = new CustomProjectTemplate
+            {
+                DefaultName = DisplayName,
+                TemplateName = DisplayName,
+                ProjectDescription = Description,
+                SourceFolderName = Directory,
+                MainFile = InternalProject.Main,
+                EntryPoints = InternalProject.EntryPoints?.ToList(),
+                EntitiesStores = InternalProject.EntitiesStores?.ToList(),
+                ExceptionHandlerWorkflow = InternalProject.ExceptionHandlerWorkflow,
+                OutputType = OutputType,
+                ProjectProfile = ProjectProfile,
+                ExpressionLanguage = ExpressionLanguage,
+                TargetFramework = TargetFramework,
+                SupportsPersistence = RuntimeOptions?.SupportsPersistence ?? false,
+                FileInfoCollection = DesignOptions?.FileInfoCollection?.ToList() ?? new List<ProjectFileInfo>(),
+                PredefinedDependencies = ReferencedPackages.ToList(),
+                FactoryId = FactoryId,
+                IsUserSelectable = true,
+            };
+            template.SetIsUserDefined(true);
+            return CreateCustomTemplate(template);
+        }
 
         private IProjectItem FindItem(string path)
         {

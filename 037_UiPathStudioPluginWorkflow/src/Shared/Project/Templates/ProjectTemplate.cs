@@ -169,6 +169,22 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
         /// </summary>
         public TemplateReference ToReference() => new TemplateReference(UniqueId, IsUserSelectable);
 
+        /// <summary>
+        /// The folder that the template's files are copied from: the source folder itself when it is a full path,
+        /// else that folder under the templates folder; null when the template names none.
+        /// </summary>
+        public string GetSourceFolderPath(System.IO.Abstractions.IFileSystem fileSystem, UiPath.Studio.Contracts.Configuration.IPathConstants pathConstants)
+        {
+            if (string.IsNullOrEmpty(SourceFolderName))
+            {
+                return null;
+            }
+
+            return fileSystem.Path.IsPathRooted(SourceFolderName)
+                ? SourceFolderName
+                : fileSystem.Path.Combine(pathConstants.ProjectTemplatesFolder, SourceFolderName);
+        }
+
         public void SetIsUserDefined(bool isUserDefined)
         {
             IsUserDefined = isUserDefined;
