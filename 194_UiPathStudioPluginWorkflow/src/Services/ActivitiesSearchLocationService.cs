@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Shared.Events;
 using UiPath.Studio.Contracts;
@@ -9,11 +12,13 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 {
     /// <summary>
     /// Runs inside the other application domain, forwarding searches to the connected location and
-    /// raising results back through the event.
+    /// raising results back through the event. The activities panel connects several locations by
+    /// their ids; the default one is the one the other domain searches.
     /// </summary>
-    internal class ActivitiesSearchLocationService : MarshalByRefServiceBase, IActivitiesSearchLocationService
+    internal class ActivitiesSearchLocationService : MarshalByRefServiceBase, IActivitiesSearchLocationService, IActivitiesSearchLocationProjectService
     {
         private ISearchLocation _currentSearchLocation;
+        private readonly ConcurrentDictionary<string, ISearchLocation> _locationsById = new ConcurrentDictionary<string, ISearchLocation>();
 
         public event EventHandler<SearchResult[]> ResultsReceived;
 
@@ -31,6 +36,44 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         public void Connect(ISearchLocation searchLocation)
         {
             _currentSearchLocation = searchLocation ?? throw new ArgumentNullException(nameof(searchLocation));
+        }
+
+        public void Connect(ISearchLocation searchLocation, string locationIdentifier)
+        {
+            _locationsById[locationIdentifier ?? throw new ArgumentNullException(nameof(locationIdentifier))] = searchLocation ?? throw new ArgumentNullException(nameof(searchLocation));
+        }
+
+        public void SetDefaultLocation(ISearchLocation searchLocation) => Connect(searchLocation);
+
+        /// <summary>The results of the location of that id (the default one for null; none for an unknown id).</summary>
+        public async Task<SearchResult[]> GetSearchResults(SearchParameters searchParameters, CancellationToken token, string locationId = null)
+        {
+            var location = GetLocation(locationId);
+            if (location == null)
+            {
+                return new SearchResult[0];
+            }
+
+            var results = new NotifiableConcurrentBag<SearchResult>();
+            await location.GetSearchResults(searchParameters, results, token);
+            return results.ToArray();
+        }
+
+        /// <summary>Runs the result in the location it came from (the default one when it names none connected here).</summary>
+        public async Task<bool> ExecuteResult(SearchResult searchResult, object context)
+        {
+            var location = GetLocation(searchResult.LocationId) ?? _currentSearchLocation;
+            return location != null && await location.ExecuteResult(searchResult.Id, context);
+        }
+
+        private ISearchLocation GetLocation(string locationId)
+        {
+            if (locationId == null)
+            {
+                return _currentSearchLocation;
+            }
+
+            return _locationsById.TryGetValue(locationId, out var location) ? location : null;
         }
 
         public AppDomainAwaitable<bool> ExecuteResult(SearchResultId searchResultId, object context)
