@@ -19,5 +19,7 @@ public interface IActivityBindingService
 
     IEnumerable<BindingDefinition> GetAllBindingDefinitions(ModelItemExpressionContext container);
 
+    IEnumerable<ExpressionWithPreview> GetAllBindingExpressions(ExpressionContext container);
+
     ModelItemExpressionContext GetBindingContextFor(ModelItem activity);
 }
