@@ -1,35 +1,44 @@
 using System.Diagnostics;
 using System.Windows;
-using System.Windows.Documents;
-using System.Windows.Navigation;
+using System.Windows.Input;
 using UiPath.Studio.Shared.Utilities;
 
 namespace UiPath.Studio.App.Desktop.Behaviors
 {
     /// <summary>
-    /// Opens the documentation links of a window: a hyperlink of its content that asks to navigate
-    /// opens its page (a relative link under the help address) in the browser.
+    /// F1 in the window opens the help: the page that <see cref="Link"/> names under the help address
+    /// (the help address itself when it names none); nothing opens while the host set no help address.
     /// </summary>
     public class OpenDocumentationBehavior : BehaviorBase<Window>
     {
-        protected override void OnAttached()
+        /// <summary>The help page, relative to the help address or absolute; null for the help address itself.</summary>
+        public string Link { get; set; }
+
+        protected override void Initialize()
         {
-            AssociatedObject.AddHandler(Hyperlink.RequestNavigateEvent, new RequestNavigateEventHandler(OnRequestNavigate));
+            base.Initialize();
+            AssociatedObject.PreviewKeyDown += OnPreviewKeyDown;
         }
 
-        protected override void OnDetaching()
+        protected override void Clear()
         {
-            AssociatedObject.RemoveHandler(Hyperlink.RequestNavigateEvent, new RequestNavigateEventHandler(OnRequestNavigate));
+            base.Clear();
+            AssociatedObject.PreviewKeyDown -= OnPreviewKeyDown;
         }
 
-        private static void OnRequestNavigate(object sender, RequestNavigateEventArgs e)
+        private void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Uri == null)
+            if (e.Key != Key.F1)
             {
                 return;
             }
 
-            Process.Start(new ProcessStartInfo(UrlHelper.GetHelpUrl(e.Uri.OriginalString)) { UseShellExecute = true });
+            var url = UrlHelper.GetHelpUrl(Link ?? string.Empty);
+            if (!string.IsNullOrEmpty(url))
+            {
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            }
+
             e.Handled = true;
         }
     }
