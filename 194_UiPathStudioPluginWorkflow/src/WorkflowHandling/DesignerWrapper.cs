@@ -45,6 +45,9 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
 
     public EditingContext Context => _designer.Context;
 
+    /// <summary>The designer's property inspector (the properties panel shows it for the active workflow).</summary>
+    public UIElement PropertyInspectorView => _designer.PropertyInspectorView;
+
     /// <summary>The imports (namespaces) that the designer's imports view shows.</summary>
     public ImportsDesignerController ImportsDesignerController => new ImportsDesignerController(Context);
 
