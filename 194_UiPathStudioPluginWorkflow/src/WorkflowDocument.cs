@@ -15,6 +15,7 @@ namespace UiPath.Studio.Plugin.Workflow
     public class WorkflowDocument : IWorkflowDocument, IPersistableItem
     {
         private readonly IProjectFileValidatorService _projectFileValidatorService;
+        private bool _isReadOnly;
 
         public WorkflowDocument(string filePath, IProjectFileValidatorService projectFileValidatorService)
         {
@@ -38,18 +39,32 @@ namespace UiPath.Studio.Plugin.Workflow
 
         public string WorkflowId { get; private set; }
 
-        public bool IsReadOnly { get; private set; }
+        public bool IsReadOnly
+        {
+            get => _isReadOnly;
+            set
+            {
+                if (_isReadOnly != value)
+                {
+                    _isReadOnly = value;
+                    StateChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary>A workflow document is never kept read-only by itself.</summary>
+        public bool CanChangeReadOnlyState => true;
 
         public bool IsDirty => false;
 
         public bool TrySetReadOnly(bool isReadOnly)
         {
-            if (IsReadOnly != isReadOnly)
+            if (!CanChangeReadOnlyState)
             {
-                IsReadOnly = isReadOnly;
-                StateChanged?.Invoke(this, EventArgs.Empty);
+                return false;
             }
 
+            IsReadOnly = isReadOnly;
             return true;
         }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Shared.Extensions;
+using UiPath.Project;
 using System.Linq;
 
 namespace UiPath.Studio.Plugin.Workflow.Utilities
