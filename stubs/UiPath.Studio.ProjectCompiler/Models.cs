@@ -40,7 +40,7 @@ namespace UiPath.Studio.ProjectCompiler.Models
     /// arguments), its return value the outputs (each element of a named tuple, else one value named
     /// "result"; a void method gives one entry of type "void").
     /// </summary>
-    public class CodedWorkflowWithEntryPoint
+    public class CodedWorkflowWithEntryPoint : UiPath.Studio.CodedWorkflow.Shared.Models.ICodedWorkflowWithEntryPoint
     {
         public string FilePath { get; set; }
 
