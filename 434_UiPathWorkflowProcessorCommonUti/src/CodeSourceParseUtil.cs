@@ -61,7 +61,12 @@ namespace UiPath.WorkflowProcessor.Common.Utils
             // Unlike the batch method, this reads through the real file system and lets read or
             // parse exceptions propagate.
             var codeFile = new CodeSourceFile(codeDocumentPath, CSharpSyntaxTree.ParseText(File.ReadAllText(codeDocumentPath)).GetRoot());
-            CodedWorkflowWithEntryPoint entryPointData = codeFile.RootSyntaxNode.ParseEntryPoint(codeDocumentPath);
+            return GetArguments(codeFile.RootSyntaxNode.ParseEntryPoint(codeDocumentPath));
+        }
+
+        /// <summary>The arguments of an entry point read from a coded workflow: inputs, then outputs, then in/out arguments.</summary>
+        public static IEnumerable<WorkflowArgumentInfoEx> GetArguments(CodedWorkflowWithEntryPoint entryPointData)
+        {
             // Results come in order: inputs, then outputs, then in/out arguments.
             return entryPointData.InArgs.Select(x =>
             {
