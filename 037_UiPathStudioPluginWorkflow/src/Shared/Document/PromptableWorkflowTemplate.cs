@@ -83,6 +83,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Document
         /// <summary>True when the user confirmed the prompt.</summary>
         public bool Result { get; set; }
 
+        /// <summary>The template can make a document once a destination is chosen.</summary>
+        public bool IsValid => !string.IsNullOrEmpty(Destination);
+
+        /// <summary>The reference that template lists show: the template's unique id and whether a user may pick it.</summary>
+        public TemplateReference ToReference() => new TemplateReference(UniqueId, IsUserSelectable);
+
         /// <summary>Handled when the prompter is a workflow template prompt and its prompt could be shown.</summary>
         public virtual bool TryHandlePrompter(IPrompter prompt)
             => prompt is IWorkflowTemplatePrompt workflowTemplatePrompt && workflowTemplatePrompt.Prompt(this);

@@ -36,5 +36,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources {
         public static string CannotEditProject => ResourceManager.GetString("CannotEditProject", resourceCulture);
 
         public static string TemplateNotImplemented => ResourceManager.GetString("TemplateNotImplemented", resourceCulture);
+
+        public static string TemplateTypeNotSupported => ResourceManager.GetString("TemplateTypeNotSupported", resourceCulture);
+
+        public static string FailedToCreateDocumentBasedOnTemplate => ResourceManager.GetString("FailedToCreateDocumentBasedOnTemplate", resourceCulture);
     }
 }

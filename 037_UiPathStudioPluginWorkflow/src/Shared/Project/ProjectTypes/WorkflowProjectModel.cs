@@ -193,7 +193,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
         public IProjectItem Root { get; protected set; }
 
         /// <summary>The main workflow; setting it writes its path, relative to the project folder, into the project file.</summary>
-        public IProjectItem DefaultEntryPoint
+        public virtual IProjectItem DefaultEntryPoint
         {
             get => _defaultEntryPoint;
             set
@@ -273,6 +273,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
                 DesignOptions.FileInfoCollection.Remove(existing);
             }
             DesignOptions.FileInfoCollection.Add(info);
+        }
+
+        /// <summary>Takes the file's data out of the project file; data it doesn't hold is left alone.</summary>
+        public void RemoveFileInfo(ProjectFileInfo info)
+        {
+            DesignOptions?.FileInfoCollection?.Remove(info);
         }
 
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
+using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
@@ -40,6 +41,15 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 
         /// <summary>Gives the project a new name (its display name).</summary>
         void Rename(string newName);
+
+        /// <summary>The file's data in the project file, found by its path; null when it has none.</summary>
+        ProjectFileInfo GetFileInfo(string path);
+
+        /// <summary>Adds the file's data, replacing what the project file held for the same file.</summary>
+        void AddFileInfo(ProjectFileInfo info);
+
+        /// <summary>Takes the file's data out of the project file.</summary>
+        void RemoveFileInfo(ProjectFileInfo info);
     }
 
     /// <summary>
