@@ -80,7 +80,7 @@ namespace UiPath.Models
             try
             {
                 var args = new TrackReceivedArgs(trackMessage);
-                await AsyncEventInvoker.SafeInvokeAsync(TrackReceived, this, args);
+                await TrackReceived.SafeInvokeAsync(this, args);
                 // A handler sets ShouldPause during the invoke to ask the robot to pause at this
                 // record.
                 return args.ShouldPause;
