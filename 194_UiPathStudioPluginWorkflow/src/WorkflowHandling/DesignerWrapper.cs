@@ -262,6 +262,24 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
         _addActivitySearchCommandService?.Open(searchContext);
     }
 
+    /// <summary>Runs the configuration's behaviors for something dropped on the designer.</summary>
+    public void ExecuteDropBehaviors(DragEventArgs args)
+    {
+        foreach (var behavior in _configuration?.WorkflowDesigner_Drop_Behaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        {
+            behavior.Execute(this, args);
+        }
+    }
+
+    /// <summary>Runs the configuration's behaviors for something dragged onto the designer.</summary>
+    public void ExecuteDragBehaviors(DragEventArgs args)
+    {
+        foreach (var behavior in _configuration?.WorkflowDesigner_DragEnter_Behaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        {
+            behavior.Execute(this, args);
+        }
+    }
+
     private void OnLoaded()
     {
         if (_modelService != null)
