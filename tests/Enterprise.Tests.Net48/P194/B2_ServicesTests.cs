@@ -1,20 +1,21 @@
 using System;
 using System.Collections.Generic;
-using System.IO.Abstractions.TestingHelpers;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
 using UiPath.Activities.Contracts;
+using UiPath.Project;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Contracts.Configuration;
-using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Plugin.Workflow.LocalizationResources;
+using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared;
+using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Toolbox;
-using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Studio.ProjectPackager.Publish.Services;
+using UiPath.Studio.Shared.Assemblies;
 using Xunit;
 
 [assembly: XamlMigration(typeof(Enterprise.Tests.P194.B2_PackageXamlMigration))]
@@ -34,126 +35,136 @@ namespace Enterprise.Tests.P194
     }
 
     /// <summary>
-    /// The workflow domain's services of 194's Services folder: the activities panel's recent and
-    /// favourite activities, search synonyms, the open designers, the project search locations and
-    /// the packages' XAML migrations.
+    /// The services of 194's Services folder: the workflow domain's creation, publish settings,
+    /// search synonyms, the activities panel's search locations and the packages' XAML migrations.
+    /// (System.Activities and WPF don't load under Mono: the designer-side jobs are followed
+    /// through the code.)
     /// </summary>
     public class B2_ServicesTests
     {
-        private const string RecentsPath = @"C:\settings\RecentActivities.xml";
-        private const string FavoritesPath = @"C:\settings\FavoriteActivities.xml";
-
-        private static IPathConstants PathConstants()
+        /// <summary>An activity type of a package, as the loader hands it on.</summary>
+        private sealed class ClickActivity
         {
-            var paths = new Mock<IPathConstants>();
-            paths.SetupGet(p => p.RecentActivitiesXml).Returns(RecentsPath);
-            paths.SetupGet(p => p.FavoriteActivitiesXml).Returns(FavoritesPath);
-            return paths.Object;
-        }
-
-        private static IDispatcherService Dispatcher() => new Mock<IDispatcherService>().Object;
-
-        private static ActivityModel Activity(string name) => new ActivityModel { Name = name, ClassName = "My.Activities." + name };
-
-        private static RecentActivitiesService Recents(MockFileSystem fileSystem)
-        {
-            var recents = new RecentActivitiesService(fileSystem, PathConstants(), Dispatcher());
-            recents.Initialize();
-            return recents;
         }
 
         [Fact]
-        public void Recent_activities_are_kept_most_recent_first_across_sessions_and_shown_once_the_toolbox_allows_them()
-        {
-            var fileSystem = new MockFileSystem();
-            fileSystem.AddDirectory(@"C:\settings");
-            var recents = Recents(fileSystem);
-            recents.AddRecent(Activity("Click"));
-            recents.AddRecent(Activity("TypeInto"));
-            recents.AddRecent(Activity("Click"));
-
-            var nextSession = Recents(fileSystem);
-            Assert.Empty(nextSession.GetCurrentActivities());
-
-            nextSession.SetAllowedActivities(new[] { Activity("Click"), Activity("TypeInto"), Activity("Delay") });
-
-            Assert.Equal(new[] { "Click", "TypeInto" }, nextSession.GetCurrentActivities().Select(a => a.Name));
-        }
-
-        [Fact]
-        public void At_most_ten_recent_activities_are_shown()
-        {
-            var fileSystem = new MockFileSystem();
-            fileSystem.AddDirectory(@"C:\settings");
-            var recents = Recents(fileSystem);
-            var used = Enumerable.Range(1, 12).Select(i => Activity("A" + i)).ToList();
-            used.ForEach(recents.AddRecent);
-
-            recents.SetAllowedActivities(used);
-
-            Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(i => "A" + i), recents.GetCurrentActivities().Select(a => a.Name));
-        }
-
-        [Fact]
-        public void Favorites_start_with_the_predefined_activities_and_keep_what_the_user_adds_and_removes()
-        {
-            var fileSystem = new MockFileSystem();
-            fileSystem.AddDirectory(@"C:\settings");
-            var favorites = new FavoriteActivitiesService(fileSystem, PathConstants(), Dispatcher());
-            favorites.Initialize();
-            var assign = new ActivityModel { Name = "Assign", ClassName = "System.Activities.Statements.Assign" };
-            favorites.SetAllowedActivities(new[] { assign });
-            Assert.Equal(new[] { "Assign" }, favorites.GetCurrentActivities().Select(a => a.Name));
-
-            favorites.AddFavorite(Activity("Zip"), allowedInToolbox: true);
-            favorites.AddFavorite(Activity("Beep"), allowedInToolbox: true);
-            favorites.RemoveFavorite(Activity("Zip"));
-
-            var nextSession = new FavoriteActivitiesService(fileSystem, PathConstants(), Dispatcher());
-            nextSession.Initialize();
-            nextSession.SetAllowedActivities(new[] { assign, Activity("Zip"), Activity("Beep") });
-            Assert.Equal(new[] { "Assign", "Beep" }, nextSession.GetCurrentActivities().Select(a => a.Name));
-        }
-
-        [Fact]
-        public void The_built_in_activities_are_found_under_the_other_profiles_wording()
+        public void Synonyms_registered_for_an_activity_reach_the_activity_loader_once_each()
         {
             var synonyms = new ActivitySynonymService();
+            IActivitySynonymLoader loader = synonyms;
 
-            CustomActivityMetadata.RegisterSynonyms(synonyms, "Development");
-            CustomActivityMetadata.RegisterSynonyms(synonyms, "Development");
-            synonyms.RegisterSynonyms(typeof(System.Activities.Statements.Assign), new[] { strings.SaveForLaterDisplayName.ToUpperInvariant(), " " });
+            synonyms.RegisterSynonyms(typeof(ClickActivity), new[] { "Press", "Tap" });
+            synonyms.RegisterSynonyms(typeof(ClickActivity), new[] { "PRESS", " ", "Push" });
 
-            Assert.Equal(new[] { strings.SaveForLaterDisplayName }, synonyms.GetActivitySynonyms(typeof(System.Activities.Statements.Assign)));
-            Assert.Equal(new[] { strings.GroupDisplayName }, synonyms.GetActivitySynonyms(typeof(System.Activities.Statements.Sequence)));
-            Assert.Empty(synonyms.GetActivitySynonyms(typeof(System.Activities.Statements.Delay)));
+            Assert.Equal(new[] { "Press", "Tap", "Push" }, loader.GetActivitySynonyms(typeof(ClickActivity)));
+            Assert.Empty(loader.GetActivitySynonyms(typeof(string)));
+            Assert.Empty(loader.GetActivitySynonyms(null));
+        }
+
+        private static (AppDomainController Controller, Mock<IAppDomainContainerManager> Manager, Mock<IPatchService> Patches) Controller()
+        {
+            var manager = new Mock<IAppDomainContainerManager>();
+            var theme = new Mock<IThemeService>();
+            theme.SetupGet(t => t.CurrentTheme).Returns(new Theme { ThemeType = ThemeTypes.Dark });
+            var patches = new Mock<IPatchService>();
+            var controller = new AppDomainController(manager.Object, new ProfileProxy(new Mock<IProfile>().Object), theme.Object, patches.Object);
+            return (controller, manager, patches);
+        }
+
+        private static (Mock<IAppDomainContainer> Container, Mock<IAppDomainServiceHost> Host) Container(params AssemblyLoadResult[] results)
+        {
+            var assemblies = new Mock<IAssemblyContainer>();
+            assemblies.Setup(a => a.LoadAssemblies(It.IsAny<string[]>())).Returns(results);
+            var host = new Mock<IAppDomainServiceHost>();
+            var container = new Mock<IAppDomainContainer>();
+            container.SetupGet(c => c.AssemblyContainer).Returns(assemblies.Object);
+            container.Setup(c => c.CreateHost()).Returns(host.Object);
+            return (container, host);
         }
 
         [Fact]
-        public void Open_designers_are_found_by_id_and_by_file_and_are_gone_once_removed()
+        public async Task The_workflow_domain_is_set_up_once_with_the_projects_assemblies_and_the_hosts_theme_until_it_is_unloaded()
         {
-            var repository = new DesignerRepository(() =>
-            {
-                var designer = new Mock<IWorkflowDesigner>();
-                var id = Guid.NewGuid().ToString();
-                designer.SetupGet(d => d.UniqueId).Returns(id);
-                designer.SetupGet(d => d.FilePath).Returns(@"C:\p\" + id + ".xaml");
-                return designer.Object;
-            });
+            var (controller, manager, patches) = Controller();
+            var (container, host) = Container(new AssemblyLoadResult("a.dll", AssemblyLoadResultType.Success, null));
+            manager.Setup(m => m.Create(It.IsAny<CancellationToken>())).ReturnsAsync(container.Object);
+            AppDomainServiceHostArgs setup = null;
+            host.Setup(h => h.Setup(It.IsAny<AppDomainServiceHostArgs>())).Callback<AppDomainServiceHostArgs>(a => setup = a);
+            var events = new List<string>();
+            controller.ChildAppDomainCreated += (s, e) => events.Add("created");
+            controller.ChildAppDomainUnloading += (s, e) => events.Add("unloading");
 
-            var first = repository.AddDesignerWrapper();
-            var second = repository.AddDesignerWrapper();
+            await controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.CSharp));
 
-            Assert.Equal(first, repository.GetDesigner(first).UniqueId);
-            Assert.Same(repository.GetDesigner(second), repository.GetDesignerByFilePath((@"C:\p\" + second + ".xaml").ToUpperInvariant()));
-            Assert.Null(repository.GetDesignerByFilePath(@"C:\p\Other.xaml"));
-            Assert.Equal(2, repository.GetAllDesigners().Count());
+            manager.Verify(m => m.ClearStaged(), Times.Once);
+            Assert.Same(host.Object, controller.ServiceHost);
+            Assert.Equal(ExpressionLanguage.CSharp, setup.ProjectLanguage);
+            Assert.True(setup.Theme.IsDarkTheme());
+            patches.Verify(p => p.ApplyPatches(), Times.Once);
+            await Assert.ThrowsAsync<InvalidOperationException>(() => controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.CSharp)));
 
-            repository.Remove(first);
+            controller.UnloadAppDomain();
 
-            Assert.Null(repository.TryGetDesigner(first));
-            Assert.Throws<KeyNotFoundException>(() => repository.GetDesigner(first));
-            Assert.Single(repository.GetAllDesigners());
+            Assert.False(controller.IsChildAppDomainCreated);
+            Assert.Null(controller.GetService<IDesignerInfoService>());
+            host.Verify(h => h.Dispose(), Times.Once);
+            container.Verify(c => c.Dispose(), Times.Once);
+            patches.Verify(p => p.RemovePatches(), Times.Once);
+            Assert.Equal(new[] { "created", "unloading" }, events);
+        }
+
+        [Fact]
+        public async Task A_domain_holding_outdated_assemblies_is_dropped_for_a_new_one_that_loads_only_the_good_ones()
+        {
+            var (controller, manager, _) = Controller();
+            var (outdated, _) = Container(new AssemblyLoadResult("good.dll", AssemblyLoadResultType.Success, null), new AssemblyLoadResult("old.dll", AssemblyLoadResultType.Outdated, null));
+            var (fresh, _) = Container();
+            manager.SetupSequence(m => m.Create(It.IsAny<CancellationToken>())).ReturnsAsync(outdated.Object).ReturnsAsync(fresh.Object);
+
+            await controller.CreateAppDomain(new AppDomainArgs(new[] { "good.dll", "old.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.VisualBasic));
+
+            outdated.Verify(c => c.Dispose(), Times.Once);
+            Mock.Get(fresh.Object.AssemblyContainer).Verify(a => a.LoadAssemblies(new[] { "good.dll" }), Times.Once);
+            Assert.Same(fresh.Object, controller.ChildAppDomainContainer);
+        }
+
+        [Fact]
+        public async Task A_staged_domain_for_the_same_assemblies_is_taken_as_it_is()
+        {
+            var (controller, manager, _) = Controller();
+            var (staged, _) = Container();
+            manager.Setup(m => m.GetStaged(new[] { "a.dll" })).Returns(staged.Object);
+
+            await controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.VisualBasic));
+
+            Assert.Same(staged.Object, controller.ChildAppDomainContainer);
+            manager.Verify(m => m.Create(It.IsAny<CancellationToken>()), Times.Never);
+            Mock.Get(staged.Object.AssemblyContainer).Verify(a => a.LoadAssemblies(It.IsAny<string[]>()), Times.Never);
+        }
+
+        [Fact]
+        public async Task Publish_settings_start_from_the_defaults_or_the_projects_name_and_are_completed_by_the_shared_service()
+        {
+            var root = new Mock<IProjectItem>();
+            var child = new Mock<IProjectItem>();
+            root.SetupGet(r => r.Children).Returns(new[] { child.Object });
+            var project = new Mock<IProject>();
+            project.SetupGet(p => p.DisplayName).Returns("My Project 2");
+            project.SetupGet(p => p.Root).Returns(root.Object);
+            var shared = new Mock<IPublishSettingsService>();
+            var service = new WorkflowPublishSettingsService(shared.Object, null, null);
+
+            var fromName = await service.GetSettings(null, project.Object);
+            var defaults = new UiPath.Studio.ProjectPackager.Publish.Models.ProjectPublishSettings { PackageName = "Given", PublishOutputType = PublishOutputType.Library, Tags = "t1" };
+            var fromDefaults = await service.GetSettings(defaults, project.Object);
+
+            Assert.Equal("My.Project.2", fromName.PackageName);
+            Assert.Equal(PublishOutputType.UiPathProcess, fromName.PublishOutputType);
+            Assert.Equal(new[] { root.Object, child.Object }, fromName.AllProjectItems);
+            Assert.Equal("Given", fromDefaults.PackageName);
+            Assert.Equal(PublishOutputType.Library, fromDefaults.PublishOutputType);
+            Assert.Equal("t1", fromDefaults.Tags);
+            shared.Verify(s => s.UpdateSettings(fromDefaults, defaults, project.Object), Times.Once);
         }
 
         private static SearchResult Result(string name, string locationId) => new SearchResult(new SearchResultId { Id = name }, name, null, null, locationId);
