@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.AddInFramework;
+using UiPath.Studio.Plugin.Workflow.ExpressionEditor.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
@@ -10,7 +11,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
     /// Hands the views of the open designers to the shell: each is marshalled on the workflow
     /// domain's dispatcher, where the designer's controls live.
     /// </summary>
-    internal class DesignerViewService : MarshalByRefServiceBase, IDesignerViewService
+    internal class DesignerViewService : MarshalByRefServiceBase, IDesignerViewService, IExpressionEditorObserver
     {
         private readonly IDesignerRepository _designerRepository;
         private readonly IAddInProjectService _addInService;
