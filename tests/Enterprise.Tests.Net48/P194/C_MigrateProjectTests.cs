@@ -67,7 +67,7 @@ namespace Enterprise.Tests.P194
             project.SetupGet(p => p.TargetFramework).Returns(framework);
             project.SetupGet(p => p.DisplayName).Returns("Invoices");
             project.SetupGet(p => p.Directory).Returns(Path.Combine(Root, "Invoices"));
-            project.SetupGet(p => p.Root).Returns(Mock.Of<IProjectItem>(i => i.Location == Path.Combine(Root, "Invoices", "project.json")));
+            project.SetupGet(p => p.Root).Returns(Mock.Of<IProjectItem>(i => i.Location == Path.Combine(Root, "Invoices")));
             return project.Object;
         }
     }
