@@ -53,6 +53,12 @@ public class DefaultDesignerConfiguration : IDesignerConfiguration
     public virtual IEnumerable<ICustomDesignerBehavior<ModelChangedEventArgs>> Post_ModelService_ModelChanged_Behaviors
         => Registered<ICustomDesignerBehavior<ModelChangedEventArgs>>();
 
+    public virtual IEnumerable<ICustomDesignerBehavior<System.Windows.DragEventArgs>> WorkflowDesigner_DropBehaviors
+        => Registered<ICustomDesignerBehavior<System.Windows.DragEventArgs>>();
+
+    public virtual IEnumerable<ICustomDesignerBehavior<System.Windows.DragEventArgs>> WorkflowDesigner_DragEnterBehaviors
+        => Registered<ICustomDesignerBehavior<System.Windows.DragEventArgs>>();
+
     public void Dispose()
     {
         Dispose(true);
