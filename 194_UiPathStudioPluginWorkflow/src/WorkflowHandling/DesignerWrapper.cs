@@ -265,7 +265,7 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
     /// <summary>Runs the configuration's behaviors for something dropped on the designer.</summary>
     public void ExecuteDropBehaviors(DragEventArgs args)
     {
-        foreach (var behavior in _configuration?.WorkflowDesigner_Drop_Behaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        foreach (var behavior in _configuration?.WorkflowDesigner_DropBehaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
         {
             behavior.Execute(this, args);
         }
@@ -274,7 +274,7 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
     /// <summary>Runs the configuration's behaviors for something dragged onto the designer.</summary>
     public void ExecuteDragBehaviors(DragEventArgs args)
     {
-        foreach (var behavior in _configuration?.WorkflowDesigner_DragEnter_Behaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        foreach (var behavior in _configuration?.WorkflowDesigner_DragEnterBehaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
         {
             behavior.Execute(this, args);
         }
