@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UiPath.Studio.Contracts.Packaging;
 
 namespace UiPath.Studio.Contracts
@@ -122,10 +121,5 @@ namespace UiPath.Studio.Contracts
             /// <summary>All the packages that the project depends on.</summary>
             public IEnumerable<ProjectPackage> AllPackages => project.ReferencedPackages ?? new ProjectPackage[0];
         }
-
-        /// <summary>No other web service reference of the project has the reference's namespace.</summary>
-        public static bool CheckUniqueReference(this IProject project, IWebServiceReference webService)
-            => webService == null || (project.ReferencedWebServices ?? new IWebServiceReference[0])
-                .Count(s => !ReferenceEquals(s, webService) && s.Namespace == webService.Namespace) == 0;
     }
 }
