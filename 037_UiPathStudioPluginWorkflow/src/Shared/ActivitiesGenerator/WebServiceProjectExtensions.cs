@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator
 {
@@ -10,5 +13,15 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.ActivitiesGenerator
         /// </summary>
         public static string GetServiceJsonPath(this IWebServiceFileSystem webServiceFileSystem, string serviceNamespace, string projectDirectory) =>
             Path.Combine(projectDirectory ?? string.Empty, "WebServices", serviceNamespace + ".json");
+
+        /// <summary>
+        /// True when no other web service reference of the project (another namespace) points at the same service
+        /// (the same unique reference, ignoring case).
+        /// </summary>
+        public static bool CheckUniqueReference(this IProject project, IWebServiceReference webService) =>
+            !(project.ReferencedWebServices ?? Enumerable.Empty<IWebServiceReference>()).Any(other =>
+                !ReferenceEquals(other, webService)
+                && !string.Equals(other.Namespace, webService.Namespace, StringComparison.Ordinal)
+                && string.Equals(other.UniqueReference, webService.UniqueReference, StringComparison.OrdinalIgnoreCase));
     }
 }
