@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
 {
     /// <summary>
-    /// Adds no members; the type alone tells the server to look up a file hash, using the inputs
-    /// inherited from the base args.
+    /// Asks the server for the hashes of the workflow files it names.
     /// </summary>
     [Serializable]
     public sealed class QueryFileHashArgs : DataBaseParseArgs
@@ -12,5 +12,8 @@ namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
         public QueryFileHashArgs()
         {
         }
+
+        /// <summary>The workflow files whose hashes are asked for.</summary>
+        public List<string> Workflows { get; set; }
     }
 }
