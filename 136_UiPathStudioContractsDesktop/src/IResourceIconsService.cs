@@ -10,6 +10,9 @@ namespace UiPath.Studio.Contracts.Desktop
         DrawingBrush GetBrushFromKey(string key);
 
         DrawingImage GetDrawingImageFromKey(string key);
+
+        /// <summary>Adds the resource dictionary at the address to the ones the icons are looked up in.</summary>
+        void AddResourceUri(System.Uri uri);
     }
 
     /// <summary>

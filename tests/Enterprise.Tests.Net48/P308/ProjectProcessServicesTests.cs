@@ -212,6 +212,7 @@ namespace Enterprise.Tests.P308
         /// <summary>The host's service locator, played by a dictionary of factories; concrete types resolve unregistered.</summary>
         private sealed class Locator : IServiceLocator
         {
+            public void Dispose() { }
             private readonly Dictionary<Type, Func<object>> _factories = new Dictionary<Type, Func<object>>();
 
             public bool Has<T>() => _factories.ContainsKey(typeof(T));

@@ -91,6 +91,7 @@ public sealed class ProbeSatellite : IAutomationSatellite
         /// <summary>The studio's container as far as the plug-in uses it.</summary>
         private sealed class Locator : IServiceLocator
         {
+            public void Dispose() { }
             public Dictionary<Type, object> Instances { get; } = new Dictionary<Type, object>();
             public List<(Type Service, Type Implementation, RegistrationType Lifetime)> Registrations { get; } = new();
             public void RegisterType<TInterface, TImplementation>(RegistrationType registrationType = RegistrationType.Singleton) where TImplementation : TInterface

@@ -19,6 +19,7 @@ namespace Enterprise.Tests.P221
         /// <summary>The host's container, played by Autofac, built on first resolve.</summary>
         private sealed class AutofacServiceLocator : IServiceLocator
         {
+            public void Dispose() { }
             private readonly ContainerBuilder _builder = new();
             private IContainer _container;
 

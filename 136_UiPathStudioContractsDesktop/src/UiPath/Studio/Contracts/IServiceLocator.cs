@@ -5,7 +5,7 @@ namespace UiPath.Studio.Contracts
     /// <summary>
     /// The host's service container, handed to each part's service registry.
     /// </summary>
-    public interface IServiceLocator : IServiceResolver
+    public interface IServiceLocator : IServiceResolver, System.IDisposable
     {
         void RegisterType<TInterface, TImplementation>(RegistrationType registrationType = RegistrationType.Singleton)
             where TImplementation : TInterface;

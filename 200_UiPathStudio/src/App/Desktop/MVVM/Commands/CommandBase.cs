@@ -37,9 +37,19 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         /// <summary>Reports an action with its value (set by the command factory).</summary>
         internal Action<string, string> TrackActionWithValue { get; set; }
 
+        /// <summary>The UI thread's dispatcher that CanExecuteChanged is raised on, when the host sets one (a plug-in's own domain does).</summary>
+        public static UiPath.Studio.Contracts.Desktop.MVVM.IDispatcherService GlobalDispatcherService { get; set; }
+
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            var dispatcher = GlobalDispatcherService;
+            if (dispatcher == null)
+            {
+                CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            dispatcher.Invoke(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty));
         }
 
         public abstract bool CanExecute(object parameter);

@@ -9,6 +9,9 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
     {
         public string ResourceManagerName { get; set; }
 
+        /// <summary>The names of the resource managers that hold the activities' texts, when there are several.</summary>
+        public string[] ResourceManagerNames { get; set; }
+
         /// <summary>The type (assembly-qualified) that registers the assembly's activities with the designer's API.</summary>
         public string DesignerRegistrationType { get; set; }
 
