@@ -75,8 +75,8 @@ namespace Enterprise.Tests.P194
             Assert.Equal(ExecutorCommandType.StartExecution, type);
             Assert.True(waited);
             var job = Assert.IsType<ExecutorCommand<ExecutionStartOptionsSlim>>(command).Argument1.JobModel;
-            Assert.Equal(new[] { "lib/a.dll", "/nuget/b/1.0/b.dll" }, job.InstallResult.Value.Assemblies);
-            Assert.Equal("/nuget", job.InstallResult.Value.RootDestinationFolder);
+            Assert.Equal(new[] { "lib/a.dll", "/nuget/b/1.0/b.dll" }, job.InstallResult.Assemblies);
+            Assert.Equal("/nuget", job.InstallResult.RootDestinationFolder);
             Assert.Equal(".local/globals.dll", job.DebugOptions.GlobalVariablesAssembly);
         }
 
@@ -101,7 +101,7 @@ namespace Enterprise.Tests.P194
             Assert.False(waited);
             Assert.False(((DebugSignalrProtocolAdapterLatest)adapter).UseCommandSplitting);
             Assert.Same(options, Assert.IsType<ExecutorCommand<ExecutionStartOptionsSlim>>(command).Argument1);
-            Assert.Equal(new[] { "/work/p/.local/compiled/Main.dll" }, options.JobModel.InstallResult.Value.Assemblies);
+            Assert.Equal(new[] { "/work/p/.local/compiled/Main.dll" }, options.JobModel.InstallResult.Assemblies);
         }
 
         [Fact]

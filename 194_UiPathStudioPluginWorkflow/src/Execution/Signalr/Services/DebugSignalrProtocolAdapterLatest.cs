@@ -62,7 +62,7 @@ public class DebugSignalrProtocolAdapterLatest : IDebugSignalrProtocolAdapter
     {
         // Assemblies under the compilation folder are dropped, and the rest become
         // project-relative URL paths.
-        var assemblies = startOptions?.JobModel?.InstallResult?.Assemblies;
+        var assemblies = startOptions?.JobModel?.InstallResult.Assemblies;
         if (assemblies != null && !string.IsNullOrEmpty(startOptions.CompilationFolderPath))
         {
             assemblies = assemblies
@@ -73,8 +73,8 @@ public class DebugSignalrProtocolAdapterLatest : IDebugSignalrProtocolAdapter
             startOptions.JobModel.InstallResult = new(
                 assemblies,
                 null,
-                startOptions.JobModel.InstallResult.Value.RootDestinationFolder,
-                startOptions.JobModel.InstallResult.Value.Success);
+                startOptions.JobModel.InstallResult.RootDestinationFolder,
+                startOptions.JobModel.InstallResult.Success);
         }
 
         // Unlike the assemblies branch, this line dereferences JobModel without a null check.
