@@ -19,7 +19,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
     /// the first invoke-workflow refactoring found among the package assemblies (public classes
     /// with a parameterless constructor), and the edits made with them in the open designers.
     /// </summary>
-    internal class RefactoringsService : MarshalByRefServiceBase, IRefactoringsService, IActivitiesServiceLoader
+    internal class RefactoringsService : MarshalByRefServiceBase, IRefactoringsService
     {
         private const string WorkflowFileNameProperty = "WorkflowFileName";
         private const string PathSeparatorsPattern = "((\\\\+)|(/+))";

@@ -1,4 +1,5 @@
 using UiPath.Platform.Triggers;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -8,7 +9,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 /// versions), creating invoke-workflow activities, and remapping the file references of an open
 /// workflow.
 /// </summary>
-public interface IRefactoringsService
+public interface IRefactoringsService : IActivitiesServiceLoader
 {
     bool HasTriggerSupportV2 { get; }
 
