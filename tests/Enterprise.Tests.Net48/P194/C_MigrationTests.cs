@@ -67,11 +67,22 @@ namespace Enterprise.Tests.P194
                     _searches.Add(search);
                     return Task.FromResult(_feed[search.PackageId].Select(Package));
                 });
-            var telemetry = new Mock<IMigrationTelemetryService>();
-            telemetry.SetupGet(t => t.MigrateProjectOperation).Returns(_operation);
-            return new MigratedPackageVersionResolver(versions.Object, telemetry.Object);
+            return new MigratedPackageVersionResolver(versions.Object, new Telemetry(_operation));
         }
 
         private static IPackageInfo Package(string version) => Mock.Of<IPackageInfo>(p => p.Version == version);
+
+        private sealed class Telemetry : IMigrationTelemetryService
+        {
+            public Telemetry(MigrateProjectOperation operation) => MigrateProjectOperation = operation;
+
+            public MigrateProjectOperation MigrateProjectOperation { get; }
+
+            public void Start()
+            {
+            }
+
+            public Task FinishAsync(UiPath.Studio.Contracts.ValidationOperationResult result) => Task.CompletedTask;
+        }
     }
 }
