@@ -73,6 +73,9 @@ namespace Enterprise.Tests.P070
         public Exception Failure { get; set; }
         public Task<RobotInfo> GetRobotInfoCore(ClientProcessMessage message, System.Threading.CancellationToken ct = default) => Failure != null ? throw Failure : Task.FromResult(Info);
         public Task<RobotInfo> GetRobotInfo(ClientProcessMessage message) => GetRobotInfoCore(message);
+        public Task<RunJobResult> RunJob(RunJobArgs args) => throw new NotSupportedException();
+        public Task StopJob(Guid jobId) => Task.CompletedTask;
+        public Task RemovePersistenceFile(Guid persistenceId) => Task.CompletedTask;
     }
 
     /// <summary>The cloud API client: records each request and answers with the object it is given.</summary>
