@@ -151,7 +151,7 @@ public class JobConverter : IJobConverter, IDebugDataAdapter
 
         // InstallResult.Assemblies here is the remote list, since the fresh start replaces
         // InstallResult only after this call.
-        return startOptions.JobModel.InstallResult?.Assemblies.Select(ConvertToCompilationAssembly).Union(assemblies).ToList();
+        return startOptions.JobModel.InstallResult.Assemblies.Select(ConvertToCompilationAssembly).Union(assemblies).ToList();
     }
 
     private string ConvertProjectPathToRemoteMachine(string path) => CrossPlatformPath.RebasePath(path, _localProjectFolder, _remoteProjectFolder);

@@ -89,7 +89,7 @@ public class ProjectSetupService : ProjectSetupServiceBase, IProjectSetupService
 
         // Validation compares the restore result against the packages the job originally reported
         // as installed.
-        await _jobValidator.ValidateRestoreAsync(restoreResult, _startOptions.JobModel.InstallResult?.Packages);
+        await _jobValidator.ValidateRestoreAsync(restoreResult, _startOptions.JobModel.InstallResult.Packages);
 
         // The install result is only replaced when the run was not cancelled, so a cancelled setup
         // leaves the job's original value.

@@ -170,14 +170,7 @@ namespace UiPath.Executor.Debugger.Client.Models
         public bool ResumeSuspended { get; set; }
         public JobDebugOptions DebugOptions { get; set; }
         public ProfilingOptions ProfilingOptions { get; set; }
-        /// <summary>What the install put in place; null when the job carries none.</summary>
-        public InstallPackagesResult? InstallResult { get; set; }
-    }
-
-    public static class InstallPackagesResultExtensions
-    {
-        /// <summary>The same result without its packages; null stays null.</summary>
-        public static InstallPackagesResult? NoPackages(this InstallPackagesResult? result) => result?.NoPackages();
+        public InstallPackagesResult InstallResult { get; set; }
     }
 
     public class ExecutionStartOptionsSlim : IExecutionStartOptions
