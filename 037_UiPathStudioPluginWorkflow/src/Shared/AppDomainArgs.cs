@@ -8,11 +8,13 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
 {
     public class AppDomainArgs
     {
-        public AppDomainArgs(string[] assemblyPaths, ProjectProfile profile, ExpressionLanguage language)
+        public AppDomainArgs(string[] assemblyPaths, ProjectProfile profile, ExpressionLanguage language,
+            UiPath.Shared.TargetFramework targetFramework = default)
         {
             AssemblyPaths = assemblyPaths;
             ProjectProfile = profile;
             ExpressionLanguage = language;
+            TargetFramework = targetFramework;
         }
 
         /// <summary>
@@ -24,6 +26,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
             AssemblyPaths = ((IProject)project).ReferencedAssemblies.ToArray();
             ProjectProfile = project.ProjectProfile;
             ExpressionLanguage = project.ExpressionLanguage;
+            TargetFramework = ((IProject)project).TargetFramework;
         }
 
         public string[] AssemblyPaths { get; }
@@ -31,5 +34,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
         public ProjectProfile ProjectProfile { get; }
 
         public ExpressionLanguage ExpressionLanguage { get; }
+
+        /// <summary>The framework the project targets.</summary>
+        public UiPath.Shared.TargetFramework TargetFramework { get; }
     }
 }

@@ -19,13 +19,15 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
              Theme theme,
              IAssemblyContainer assembliesContainer,
              ProjectProfile projectProfile,
-             ExpressionLanguage projectLanguage)
+             ExpressionLanguage projectLanguage,
+             UiPath.Shared.TargetFramework targetFramework = default)
         {
             ProfileProxy = profileProxy;
             Theme = theme;
             AssemblyContainer = assembliesContainer;
             ProjectProfile = projectProfile;
             ProjectLanguage = projectLanguage;
+            TargetFramework = targetFramework;
         }
 
         public ProfileProxy ProfileProxy { get; }
@@ -37,5 +39,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
         public ProjectProfile ProjectProfile { get; }
 
         public ExpressionLanguage ProjectLanguage { get; }
+
+        /// <summary>The framework the project targets (the domain registers the activities for it).</summary>
+        public UiPath.Shared.TargetFramework TargetFramework { get; }
     }
 }
