@@ -15,6 +15,15 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
 {
     public static class ActivityHelper
     {
+        /// <summary>The workflow runtime's assembly (System.Activities).</summary>
+        public static Assembly SystemActivities => typeof(Activity).Assembly;
+
+        /// <summary>The workflow designer's assembly (System.Activities.Presentation).</summary>
+        public static Assembly SystemActivitiesPresentation => typeof(WorkflowDesigner).Assembly;
+
+        /// <summary>The designers of the built-in activities (System.Activities.Core.Presentation).</summary>
+        public static Assembly SystemActivitiesCorePresentation => typeof(DesignerMetadata).Assembly;
+
         /// <summary>
         /// Creates an activity in a generic way
         /// </summary>
