@@ -24,8 +24,7 @@ namespace Enterprise.Tests.P439
             Assert.Equal("Total for <[customer.Name]>: <[total]> {EUR}", Parser.ToStringWithPlaceholders(expression));
 
             var tokens = Parser.Parse(expression).ToArray();
-            Assert.Equal(new[] { TextComposerTokenType.SimpleText, TextComposerTokenType.Expression, TextComposerTokenType.SimpleText,
-                TextComposerTokenType.Expression, TextComposerTokenType.SimpleText }, tokens.Select(t => t.Type));
+            Assert.Equal("SimpleText Expression SimpleText Expression SimpleText", string.Join(" ", tokens.Select(t => t.Type)));
             Assert.Equal("total", tokens[3].RawString);
         }
 
