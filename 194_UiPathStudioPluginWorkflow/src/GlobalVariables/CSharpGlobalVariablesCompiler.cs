@@ -24,7 +24,8 @@ namespace UiPath.Studio.Plugin.Workflow.GlobalVariables
         /// <summary>
         /// The &lt;members&gt; and &lt;properties&gt; placeholders are filled by GetSyntaxTrees;
         /// the event is private, so outside code can listen only through
-        /// SubscribeToPropertyChanged.
+        /// SubscribeToPropertyChanged. The template engine reads '&lt;' as the start of a
+        /// placeholder, so the generic brackets of the code are escaped (\&lt;).
         /// </summary>
         protected override string GlobalVariablesTemplate => @"using System;
 namespace GlobalVariablesNamespace
@@ -38,9 +39,9 @@ namespace GlobalVariablesNamespace
 
 		<properties>
 
-        internal static bool SetIfChanged<T>(T value, ref T newValue)
+        internal static bool SetIfChanged\<T>(T value, ref T newValue)
         {
-            if (!System.Collections.Generic.EqualityComparer<T>.Default.Equals(value, newValue))
+            if (!System.Collections.Generic.EqualityComparer\<T>.Default.Equals(value, newValue))
             {
                 newValue = value;
                 return true;
@@ -48,7 +49,7 @@ namespace GlobalVariablesNamespace
             return false;
         }
 
-        internal static void SubscribeToPropertyChanged(Action<string, object> callback)
+        internal static void SubscribeToPropertyChanged(Action\<string, object> callback)
         {
             PropertyChanged += (name, value) => { callback(name, value); };
         }

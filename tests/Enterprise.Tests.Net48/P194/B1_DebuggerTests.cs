@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
 using UiPath.Models;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Contracts.Logs;
+using LogEventArgs = UiPath.Studio.Contracts.Logs.LogEventArgs;
 using UiPath.Studio.Plugin.Workflow.Common.Services;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
 using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services;
@@ -56,8 +57,23 @@ namespace Enterprise.Tests.P194
             _breaks.Clear();
         }
 
-        private static TrackRecord Record(string activityId, string state = TrackRecord.ExecutingState, string instance = "1") =>
-            new TrackRecord { ActivityId = activityId, ActivityInstanceId = instance, WorkflowFilePath = Workflow, State = state };
+        private const string Executing = "Executing";
+        private const string Closed = "Closed";
+
+        /// <summary>The robot's tracking record type that the evaluator takes (a part of the tests' references holds another of that name).</summary>
+        private static readonly MethodInfo s_shouldPause = typeof(ExecutionBreakEvaluator).GetMethod(nameof(ExecutionBreakEvaluator.ShouldPauseOnRecord));
+
+        private static ITrackRecord Record(string activityId, string state = Executing, string instance = "1")
+        {
+            var record = Activator.CreateInstance(s_shouldPause.GetParameters()[0].ParameterType);
+            foreach (var (name, value) in new[] { ("ActivityId", activityId), ("ActivityInstanceId", instance), ("WorkflowFilePath", Workflow), ("State", state) })
+            {
+                record.GetType().GetProperty(name).SetValue(record, value);
+            }
+            return (ITrackRecord)record;
+        }
+
+        private Task<bool> Pauses(ITrackRecord record) => (Task<bool>)s_shouldPause.Invoke(_breaks, new object[] { record });
 
         private Breakpoint Breakpoint(string activityId, bool enabled = true)
         {
@@ -72,10 +88,10 @@ namespace Enterprise.Tests.P194
             Breakpoint("1.2");
             Breakpoint("1.3", enabled: false);
 
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.2")));
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2", TrackRecord.ClosedState)));
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.3")));
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.4")));
+            Assert.True(await Pauses(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2", Closed)));
+            Assert.False(await Pauses(Record("1.3")));
+            Assert.False(await Pauses(Record("1.4")));
         }
 
         [Fact]
@@ -83,13 +99,13 @@ namespace Enterprise.Tests.P194
         {
             Breakpoint("1.2").ConditionalExpression = "count > 2";
             _evaluator.Results["count > 2"] = new ExpressionResult { Value = "False" };
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2")));
 
             _evaluator.Results["count > 2"] = new ExpressionResult { Value = "true" };
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.2")));
+            Assert.True(await Pauses(Record("1.2")));
 
             _evaluator.Results["count > 2"] = new ExpressionResult { Error = "'count' is not declared." };
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.2")));
+            Assert.True(await Pauses(Record("1.2")));
             _messages.Verify(m => m.ShowConditionError("count > 2", "'count' is not declared."), Times.Once);
         }
 
@@ -98,12 +114,12 @@ namespace Enterprise.Tests.P194
         {
             Breakpoint("1.2").ExpectedHitCounter = 3;
 
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.2")));
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2")));
+            Assert.True(await Pauses(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2")));
             _breaks.Clear();
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
+            Assert.False(await Pauses(Record("1.2")));
         }
 
         [Fact]
@@ -116,8 +132,8 @@ namespace Enterprise.Tests.P194
             _evaluator.Results["name"] = new ExpressionResult { Value = "Ann" };
             _evaluator.Results["total"] = new ExpressionResult { Error = "'total' is not declared." };
 
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2")));
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.3")));
+            Assert.False(await Pauses(Record("1.2")));
+            Assert.True(await Pauses(Record("1.3")));
             Assert.Equal(new[] { "Ann", "'total' is not declared." }, _log);
         }
 
@@ -126,15 +142,15 @@ namespace Enterprise.Tests.P194
         {
             var current = Record("1.2");
             _breaks.SetPauseCondition(PauseConditionType.OnActivityChanged, current);
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.2", TrackRecord.ClosedState)));
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.3")));
+            Assert.False(await Pauses(Record("1.2", Closed)));
+            Assert.True(await Pauses(Record("1.3")));
 
             _breaks.SetPauseCondition(PauseConditionType.OnNone);
             _breaks.BreakContext = new WorkflowContext(Workflow, "1.4");
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.3")));
-            Assert.True(await _breaks.ShouldPauseOnRecord(Record("1.4")));
+            Assert.False(await Pauses(Record("1.3")));
+            Assert.True(await Pauses(Record("1.4")));
             Assert.Null(_breaks.BreakContext);
-            Assert.False(await _breaks.ShouldPauseOnRecord(Record("1.4")));
+            Assert.False(await Pauses(Record("1.4")));
         }
     }
 }
