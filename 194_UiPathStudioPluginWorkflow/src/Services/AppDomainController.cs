@@ -53,7 +53,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
                 throw new InvalidOperationException(string.Format(ExceptionMessages.ExistingAppDomain, nameof(ChildAppDomainContainer)));
             }
             ChildAppDomainContainer = await CreateContainer(args.AssemblyPaths);
-            var appDomainArgs = new AppDomainServiceHostArgs(_profileProxy, _theme, ChildAppDomainContainer.AssemblyContainer, args.ProjectProfile, args.ExpressionLanguage);
+            var appDomainArgs = new AppDomainServiceHostArgs(_profileProxy, _theme, ChildAppDomainContainer.AssemblyContainer, args.ProjectProfile, args.ExpressionLanguage, args.TargetFramework);
             await SetupAppDomain(appDomainArgs);
         }
 

@@ -94,11 +94,12 @@ namespace Enterprise.Tests.P194
             controller.ChildAppDomainCreated += (s, e) => events.Add("created");
             controller.ChildAppDomainUnloading += (s, e) => events.Add("unloading");
 
-            await controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.CSharp));
+            await controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.CSharp, UiPath.Shared.TargetFramework.Windows));
 
             manager.Verify(m => m.ClearStaged(), Times.Once);
             Assert.Same(host.Object, controller.ServiceHost);
             Assert.Equal(ExpressionLanguage.CSharp, setup.ProjectLanguage);
+            Assert.Equal(UiPath.Shared.TargetFramework.Windows, setup.TargetFramework);
             Assert.True(setup.Theme.IsDarkTheme());
             patches.Verify(p => p.ApplyPatches(), Times.Once);
             await Assert.ThrowsAsync<InvalidOperationException>(() => controller.CreateAppDomain(new AppDomainArgs(new[] { "a.dll" }, UiPath.Project.ProjectData.ProjectProfile.Development, ExpressionLanguage.CSharp)));
