@@ -173,7 +173,11 @@ namespace Enterprise.Tests.P326
 
         private sealed class Project : IProject, IServiceProvider
         {
-            public string Description => null;
+            public string Description { get => null; set { } }
+            public void Rename(string newName) { }
+            public IEnumerable<string> ReferencedAssemblies => new string[0];
+            public void SetTargetFramework(UiPath.Shared.TargetFramework targetFramework, IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> dependencies) { }
+            public IProjectTemplate ConvertToTemplate() => null;
             public bool IsTemplate => false;
             public string DesignDataFilePath => null;
             public UiPath.Project.ProjectData.EntryPoint GetEntryPoint(string relativePath) => null;
@@ -189,7 +193,7 @@ namespace Enterprise.Tests.P326
             public object GetService(Type serviceType) => serviceType == typeof(IFileSystemBackgroundEnumerator) ? _enumerator : null;
 
             public string Directory => "/project";
-            public string FilePath => "/project/project.json";
+            public string FilePath { get => "/project/project.json"; set { } }
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => Array.Empty<ProjectPackage>();

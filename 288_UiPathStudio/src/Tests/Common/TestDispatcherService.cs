@@ -25,9 +25,6 @@ public sealed class TestDispatcherService : IDispatcherService, IDisposable
 	private int _idGen = 0;
 	public TestDispatcherService() : this(false) { }
 
-	/// <summary>Actions run on the caller's thread, so their exceptions reach the caller: never raised.</summary>
-	public event DispatcherUnhandledExceptionEventHandler DispatcherUnhandledException { add { } remove { } }
-
 	public TestDispatcherService(bool simulatePushFrame)
 	{
 		_simulatePushFrame = simulatePushFrame;
