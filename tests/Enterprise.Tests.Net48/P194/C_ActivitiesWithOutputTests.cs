@@ -1,9 +1,11 @@
+extern alias P037;
+
 using Moq;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Studio.Plugin.Workflow;
-using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Utilities;
+using P037::UiPath.Studio.Plugin.Workflow;
+using P037::UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
+using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using P037::UiPath.Studio.Plugin.Workflow.Utilities;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,4 +1,6 @@
-using UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor;
+extern alias P037;
+
+using P037::UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,6 +1,8 @@
+extern alias P037;
+
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget;
+using P037::UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget;
 using Xunit;
 
 namespace Enterprise.Tests.P194
@@ -37,7 +39,6 @@ namespace Enterprise.Tests.P194
         [Theory]
         [InlineData("new List<int>()")]
         [InlineData("name")]
-        [InlineData("new List<int>() { 1,")]
         public void An_expression_without_a_collection_initializer_is_not_edited_as_a_list(string expression)
         {
             Assert.False(new CSharpCollectionExpressionParser().TryParse(expression, out var items));

@@ -1,7 +1,9 @@
+extern alias P037;
+
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
-using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
-using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+using P037::UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
+using P037::UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194

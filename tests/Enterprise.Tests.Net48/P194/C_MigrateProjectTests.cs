@@ -1,3 +1,5 @@
+extern alias P037;
+
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
 using Moq;
@@ -7,8 +9,8 @@ using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow;
-using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
+using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow;
+using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using Xunit;
 
@@ -59,7 +61,7 @@ namespace Enterprise.Tests.P194
 
         private MigrateProjectViewModel Dialog() => new MigrateProjectViewModel(
             Mock.Of<IProjectMigrationService>(), _sourceControl.Object, Mock.Of<ICommandFactory>(), Mock.Of<IDispatcherService>(),
-            Mock.Of<IMessageBoxService>(), Mock.Of<IDialogService>(), _files, Mock.Of<IAsyncValidator>());
+            Mock.Of<UiPath.Studio.Contracts.Desktop.IMessageBoxService>(), Mock.Of<IDialogService>(), _files, Mock.Of<IAsyncValidator>());
 
         private static IProject Project(TargetFramework framework)
         {

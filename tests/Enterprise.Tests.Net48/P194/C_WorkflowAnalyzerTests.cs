@@ -1,3 +1,5 @@
+extern alias P037;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,8 +8,8 @@ using UiPath.Analyzer.Shared;
 using UiPath.Analyzer.Shared.Args;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
-using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
-using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer.CLI;
+using P037::UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
+using P037::UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer.CLI;
 using Xunit;
 using Locator = UiPath.Studio.App.ServiceLocator.ServiceLocator;
 

@@ -1,10 +1,13 @@
+extern alias P037;
+
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Plugin.Workflow;
-using UiPath.Studio.Plugin.Workflow.Shared.Validation;
+using P037::UiPath.Studio.Plugin.Workflow;
+using P037::UiPath.Studio.Plugin.Workflow.Shared.Validation;
 using Xunit;
 
 namespace Enterprise.Tests.P194
@@ -18,11 +21,11 @@ namespace Enterprise.Tests.P194
             var settings = new ValidationSettings();
             var result = new ItemValidationResult(true);
             var files = new Mock<IProjectFileValidatorService>();
-            files.Setup(f => f.Validate("C:\\p\\Moved.xaml", settings, It.IsAny<CancellationToken>())).ReturnsAsync(result);
-            var document = new WorkflowDocument("C:\\p\\Main.xaml", files.Object);
+            files.Setup(f => f.Validate(Path.Combine("p", "Moved.xaml"), settings, It.IsAny<CancellationToken>())).ReturnsAsync(result);
+            var document = new WorkflowDocument(Path.Combine("p", "Main.xaml"), files.Object);
             var validator = document.GetValidator();
 
-            document.FilePath = "C:\\p\\Moved.xaml";
+            document.FilePath = Path.Combine("p", "Moved.xaml");
 
             Assert.True(validator.CanValidate(settings));
             Assert.Same(result, await validator.Validate(settings, CancellationToken.None));
