@@ -1,11 +1,9 @@
-extern alias P037;
-
 using Moq;
 using UiPath.Studio.Contracts.Profile;
-using P037::UiPath.Studio.Plugin.Workflow;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Utilities;
+using UiPath.Studio.Plugin.Workflow;
+using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 using Xunit;
 
 namespace Enterprise.Tests.P194

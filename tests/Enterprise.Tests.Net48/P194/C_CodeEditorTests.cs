@@ -1,6 +1,4 @@
-extern alias P037;
-
-using P037::UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor;
+using UiPath.Studio.Plugin.Workflow.Widgets.CodeEditor;
 using Xunit;
 
 namespace Enterprise.Tests.P194

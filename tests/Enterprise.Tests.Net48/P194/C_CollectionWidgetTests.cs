@@ -1,8 +1,6 @@
-extern alias P037;
-
 using System.Collections.Generic;
 using System.Linq;
-using P037::UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget;
+using UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,9 +1,7 @@
-extern alias P037;
-
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
-using P037::UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
-using P037::UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
+using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
 using Moq;
@@ -9,8 +7,8 @@ using UiPath.Studio.App.Validation;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow;
-using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
+using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow;
+using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using Xunit;
 

@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +9,8 @@ using UiPath.PackageExplorer.Core.Services;
 using UiPath.Shared;
 using UiPath.Studio.Analytics.Operations;
 using UiPath.Studio.Contracts.Packaging;
-using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
+using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Models;
+using UiPath.Studio.Plugin.Workflow.Wizards.ImportWorkflow.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

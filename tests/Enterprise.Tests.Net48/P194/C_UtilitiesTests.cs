@@ -1,10 +1,8 @@
-extern alias P037;
-
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
 using System.Runtime.Serialization;
-using P037::UiPath.Studio.Plugin.Workflow.Utilities;
+using UiPath.Studio.Plugin.Workflow.Utilities;
 using Xunit;
 
 namespace Enterprise.Tests.P194

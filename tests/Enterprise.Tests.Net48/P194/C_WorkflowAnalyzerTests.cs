@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +6,8 @@ using UiPath.Analyzer.Shared;
 using UiPath.Analyzer.Shared.Args;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
-using P037::UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
-using P037::UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer.CLI;
+using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer;
+using UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer.CLI;
 using Xunit;
 using Locator = UiPath.Studio.App.ServiceLocator.ServiceLocator;
 

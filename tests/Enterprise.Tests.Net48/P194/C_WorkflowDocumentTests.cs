@@ -1,13 +1,11 @@
-extern alias P037;
-
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
 using UiPath.Studio.Contracts;
-using P037::UiPath.Studio.Plugin.Workflow;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Validation;
+using UiPath.Studio.Plugin.Workflow;
+using UiPath.Studio.Plugin.Workflow.Shared.Validation;
 using Xunit;
 
 namespace Enterprise.Tests.P194
