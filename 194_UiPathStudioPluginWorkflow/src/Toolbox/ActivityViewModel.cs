@@ -195,7 +195,7 @@ namespace UiPath.Studio.Plugin.Workflow.Toolbox
                 Header = controlDescription.Label,
                 Command = controlDescription.Command,
                 CommandParameter = controlDescription.CommandParameter,
-                Tooltip = controlDescription.Tooltip,
+                ToolTip = controlDescription.Tooltip,
                 Icon = (controlDescription.IconBrush as DrawingBrush)?.ToFrozenDrawingImage()
             };
         }
