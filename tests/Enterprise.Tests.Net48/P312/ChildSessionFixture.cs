@@ -1,3 +1,4 @@
+extern alias P312;
 using System;
 using System.IO;
 using UiPath.ChildSession.Client.Helpers;
@@ -21,7 +22,7 @@ namespace Enterprise.Tests.P312
         public WindowsFormsApplicationHost FormsHost { get; }
 
         public string SettingsFile(string name) =>
-            Path.Combine(UiPath.Shared.Configuration.UserConfiguration.ProductFolderForRoamingUser, name);
+            Path.Combine(P312::UiPath.Shared.Configuration.UserConfiguration.ProductFolderForRoamingUser, name);
 
         public void Dispose() => FormsHost.Dispose();
     }
