@@ -82,14 +82,14 @@ namespace Enterprise.Tests.P308
         public void OnlyTheConsoleProfileGetsTheCommandLineAnalyzerEndpoints()
         {
             var console = new Locator();
-            ServiceRegistry.Register(console, new Profile("Console"));
+            UiPath.Studio.Project.Analyzer.Services.ServiceRegistry.Register(console, new Profile("Console"));
             Assert.IsType<CliAnalyzerCallbackProjectEndpoint>(console.ResolveType<IStudioAnalyzerCallback>());
             Assert.IsType<CliAnalyzerCallbackProjectEndpoint>(console.ResolveType<ICliAnalyzerCallbackProjectEndpoint>());
             Assert.IsType<CliAnalyzerProjectEndpoint>(console.ResolveType<ICliAnalyzerProjectEndpoint>());
             Assert.False(console.Has<IWorkflowAnalyzerCallback>());
 
             var studio = new Locator();
-            ServiceRegistry.Register(studio, new Profile("console"));
+            UiPath.Studio.Project.Analyzer.Services.ServiceRegistry.Register(studio, new Profile("console"));
             Assert.IsType<WorkflowAnalyzerCallback>(studio.ResolveType<IStudioAnalyzerCallback>());
             Assert.IsType<WorkflowAnalyzerCallback>(studio.ResolveType<IWorkflowAnalyzerCallback>());
             Assert.False(studio.Has<ICliAnalyzerProjectEndpoint>());
