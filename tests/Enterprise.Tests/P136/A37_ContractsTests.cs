@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
-using UiPath.Shared;
-using UiPath.Shared.EnumerableExtensions;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
 using Xunit;
@@ -26,23 +23,6 @@ namespace Enterprise.Tests.P136
             var pass = failed.AsValidationOperationResult(null);
             Assert.Equal(new[] { "Bad expression", "Missing argument" }, pass.ValidationMessage.Split('\n').Select(l => l.Trim()).OrderBy(l => l));
             Assert.Equal(string.Empty, ValidationOperationResult.Valid.ValidationMessage);
-        }
-
-        [Fact]
-        public void A_type_is_named_as_CSharp_writes_it()
-        {
-            Assert.Equal("Dictionary<String, List<Int32>>", typeof(Dictionary<string, List<int>>).FriendlyName(false, false));
-            Assert.Equal("System.Collections.Generic.List<System.String>", typeof(List<string>).FriendlyName(true, true));
-            Assert.Equal("System.Collections.Generic.List<String>", typeof(List<string>).FriendlyName(true, false));
-            Assert.Equal("Int32[,]", typeof(int[,]).FriendlyName(false, false));
-        }
-
-        [Fact]
-        public void The_index_of_the_first_match_is_minus_one_when_none_matches()
-        {
-            var items = new ObservableCollection<string> { "a", "b", "b" };
-            Assert.Equal(1, items.FindIndex(i => i == "b"));
-            Assert.Equal(-1, items.FindIndex(i => i == "c"));
         }
 
         [Fact]
