@@ -74,8 +74,6 @@ namespace Enterprise.Tests.P086
             public string UniqueId => "designer";
             public string FilePath => "Main.xaml";
             public T GetService<T>() where T : class => Events as T;
-            public void ExecuteDropBehaviors(System.Windows.DragEventArgs args) { }
-            public void ExecuteDragBehaviors(System.Windows.DragEventArgs args) { }
         }
     }
 }

@@ -13,11 +13,5 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
         string FilePath { get; }
 
         T GetService<T>() where T : class;
-
-        /// <summary>Runs the designer's drop behaviours on a drop onto its canvas.</summary>
-        void ExecuteDropBehaviors(System.Windows.DragEventArgs args);
-
-        /// <summary>Runs the designer's drag behaviours when a drag enters its canvas.</summary>
-        void ExecuteDragBehaviors(System.Windows.DragEventArgs args);
     }
 }
