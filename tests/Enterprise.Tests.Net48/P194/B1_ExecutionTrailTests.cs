@@ -1,8 +1,10 @@
+extern alias P037;
+
 using System.Linq;
 using Moq;
-using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
-using UiPath.Studio.Plugin.Workflow.Execution.Services;
-using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using P037::UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
+using P037::UiPath.Studio.Plugin.Workflow.Execution.Services;
+using P037::UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194
