@@ -4,10 +4,8 @@ using System.Linq;
 using Moq;
 using UiPath.Project;
 using UiPath.Project.ProjectData;
-using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Publish.Services;
 using UiPath.Studio.Contracts.Configuration;
-using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Publish;
 using UiPath.Studio.Plugin.Workflow.Publish;
 using UiPath.Studio.Plugin.Workflow.Publish.ViewModels;
@@ -34,7 +32,7 @@ namespace Enterprise.Tests.P194
             paths.SetupGet(p => p.CustomProjectTemplatesFolder).Returns(@"C:\Templates");
             var settings = new ProjectPublishSettings();
             var context = new PublishContext(project.Object, settings, new PublishUiSettings(), new MockFileSystem());
-            var page = new TemplateInfoViewModel(context, null, new Mock<ICommandFactory>().Object, new Mock<IShortcutService>().Object,
+            var page = new TemplateInfoViewModel(context, null, null, null,
                 new Mock<IPublishSettingsHistoryService>().Object, new MockFileSystem(), paths.Object);
             return (page, project, settings);
         }
@@ -91,7 +89,7 @@ namespace Enterprise.Tests.P194
             var history = new Mock<IPackagePropertiesHistoryService>();
             history.Setup(h => h.GetPackageNames(PublishOutputType.Library)).Returns(new[] { "Invoices", "Orders" });
             var context = new PublishContext(new Mock<IWorkflowProjectModel>().Object, settings, new PublishUiSettings(), new MockFileSystem());
-            var page = new PackagePropertiesViewModel(context, history.Object, null, new Mock<ICommandFactory>().Object, new Mock<IShortcutService>().Object);
+            var page = new PackagePropertiesViewModel(context, history.Object, null, null, null);
             return (page, settings, history);
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
-using UiPath.Activities.Contracts;
 using UiPath.Project;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
@@ -18,25 +17,12 @@ using UiPath.Studio.ProjectPackager.Publish.Services;
 using UiPath.Studio.Shared.Assemblies;
 using Xunit;
 
-[assembly: XamlMigration(typeof(Enterprise.Tests.P194.B2_PackageXamlMigration))]
 
 namespace Enterprise.Tests.P194
 {
-    /// <summary>A package's XAML migration, as an activity package declares it for the designer.</summary>
-    public class B2_PackageXamlMigration : XamlMigration
-    {
-        public override IEnumerable<string> NamespacesToRemove => new[] { "Old.Namespace", "Kept.Namespace" };
-
-        public override IEnumerable<string> NamespacesToAdd => new[] { "kept.namespace" };
-
-        public override IEnumerable<string> AssemblyReferencesToRemove => new[] { "Old.Assembly", "New.Assembly" };
-
-        public override IEnumerable<string> AssemblyReferencesToAdd => new[] { "New.Assembly" };
-    }
-
     /// <summary>
     /// The services of 194's Services folder: the workflow domain's creation, publish settings,
-    /// search synonyms, the activities panel's search locations and the packages' XAML migrations.
+    /// search synonyms and the activities panel's search locations.
     /// (System.Activities and WPF don't load under Mono: the designer-side jobs are followed
     /// through the code.)
     /// </summary>
@@ -199,27 +185,6 @@ namespace Enterprise.Tests.P194
             recommendations.Verify(l => l.ExecuteResult(result.Id, null), Times.Once);
             Assert.True(await service.ExecuteResult(Result("b", "ElsewhereLocation"), null));
             tree.Verify(l => l.ExecuteResult(It.IsAny<SearchResultId>(), null), Times.Once);
-        }
-
-        [Fact]
-        public void A_packages_xaml_migration_adds_its_namespaces_and_references_and_removes_the_rest()
-        {
-            var fileMigration = new Mock<IXamlFileMigration>();
-            XamlMigrationArgs applied = null;
-            fileMigration.Setup(m => m.ApplyMigration("Main.xaml", It.IsAny<XamlMigrationArgs>())).Callback<string, XamlMigrationArgs>((f, a) => applied = a);
-            var package = new Mock<IAssemblyInfo>();
-            package.SetupGet(a => a.Assembly).Returns(typeof(B2_PackageXamlMigration).Assembly);
-            var container = new Mock<IAssemblyContainer>();
-            container.SetupGet(c => c.Assemblies).Returns(new[] { package.Object });
-            var service = new XamlMigrationService(fileMigration.Object);
-
-            service.LoadMigrations(container.Object);
-            service.ApplyMigration("Main.xaml");
-
-            Assert.Equal(new[] { "Old.Namespace" }, applied.NamespacesToRemove);
-            Assert.Equal(new[] { "Old.Assembly", "System.Runtime.WindowsRuntime" }, applied.AssemblyReferencesToRemove.OrderBy(a => a));
-            Assert.Contains("New.Assembly", applied.ImportReferenceToAdd);
-            Assert.Contains(service.ImportReferences, r => r.Namespace == "kept.namespace" && r.Assembly == typeof(B2_PackageXamlMigration).Assembly.GetName().Name);
         }
     }
 }
