@@ -59,7 +59,7 @@ namespace Enterprise.Tests.P194
 
         private MigrateProjectViewModel Dialog() => new MigrateProjectViewModel(
             Mock.Of<IProjectMigrationService>(), _sourceControl.Object, Mock.Of<ICommandFactory>(), Mock.Of<IDispatcherService>(),
-            Mock.Of<IMessageBoxService>(), Mock.Of<IDialogService>(), _files, Mock.Of<IAsyncValidator>());
+            Mock.Of<UiPath.Studio.Contracts.Desktop.IMessageBoxService>(), Mock.Of<IDialogService>(), _files, Mock.Of<IAsyncValidator>());
 
         private static IProject Project(TargetFramework framework)
         {
