@@ -1,5 +1,7 @@
+extern alias P037;
+
 using UiPath.Studio.Contracts;
-using UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
+using P037::UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,6 +1,8 @@
+extern alias P037;
+
 using System;
-using UiPath.Studio.Plugin.Workflow.WorkflowInfo;
-using UiPath.StudioCommon.ActivitiesMetadata;
+using P037::UiPath.Studio.Plugin.Workflow.WorkflowInfo;
+using P037::UiPath.StudioCommon.ActivitiesMetadata;
 using Xunit;
 
 namespace Enterprise.Tests.P194
