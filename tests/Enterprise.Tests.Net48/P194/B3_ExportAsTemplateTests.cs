@@ -1,12 +1,10 @@
-extern alias P037;
-
 using Moq;
 using UiPath.Project.ProjectData;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
-using P037::UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.NewItemWizard.TemplateProject;
+using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,7 +1,5 @@
-extern alias P037;
-
 using UiPath.Studio.Contracts;
-using P037::UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
+using UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,11 +1,9 @@
-extern alias P037;
-
 using System;
 using System.Xml.Linq;
 using UiPath.Project;
 using UiPath.Studio.App.Project;
 using UiPath.Studio.Contracts.Recents;
-using P037::UiPath.Studio.Plugin.Workflow.Recents;
+using UiPath.Studio.Plugin.Workflow.Recents;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,10 +1,8 @@
-extern alias P037;
-
 using Newtonsoft.Json.Linq;
 using UiPath.Project;
 using UiPath.Studio.Orchestrator.RoboticsOps.Model;
-using P037::UiPath.Studio.Plugin.Workflow.Settings.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Settings.Services;
+using UiPath.Studio.Plugin.Workflow.Settings.Models;
+using UiPath.Studio.Plugin.Workflow.Settings.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,8 +1,6 @@
-extern alias P037;
-
 using System;
-using P037::UiPath.Studio.Plugin.Workflow.WorkflowInfo;
-using P037::UiPath.StudioCommon.ActivitiesMetadata;
+using UiPath.Studio.Plugin.Workflow.WorkflowInfo;
+using UiPath.StudioCommon.ActivitiesMetadata;
 using Xunit;
 
 namespace Enterprise.Tests.P194
