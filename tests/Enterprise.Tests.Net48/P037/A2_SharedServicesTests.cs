@@ -3,6 +3,7 @@ using System.IO.Abstractions.TestingHelpers;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Plugin.Workflow.Shared.Mocks;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
+using UiPath.Studio.Plugin.Workflow.Shared.Utilities;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using Xunit;
 
@@ -84,6 +85,17 @@ namespace Enterprise.Tests.P037
             Assert.Equal("UiPath.Core.Click", "UiPath.Core.Design.Click".StripDesign());
             Assert.Equal("Sequence", "System.Activities.Statements.Sequence, System.Activities".StripAssemblyInfo().StripNamespace());
             Assert.Equal("Data", "DataFactoryReader".StripWithBodyFactory());
+        }
+
+        [Fact]
+        public void An_activity_made_from_a_workflow_shows_the_tooltip_and_help_link_its_description_holds()
+        {
+            var info = WorkflowInformationHelper.DeserializeTypeInformation("{\"Tooltip\":\"Pays an invoice\",\"HelpLink\":\"https://docs.example/pay\"}");
+
+            Assert.Equal(("Pays an invoice", "https://docs.example/pay"), (info.Tooltip, info.HelpLink));
+            Assert.Null(WorkflowInformationHelper.DeserializeTypeInformation("Pays an invoice"));
+            Assert.Null(WorkflowInformationHelper.DeserializeTypeInformation("{\"Other\":1}"));
+            Assert.Null(WorkflowInformationHelper.DeserializeTypeInformation("{ broken"));
         }
 
         [Fact]
