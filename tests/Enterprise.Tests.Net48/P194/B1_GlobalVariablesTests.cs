@@ -22,6 +22,7 @@ namespace Enterprise.Tests.P194
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "p194-globals-" + Guid.NewGuid().ToString("N"));
         private readonly CSharpGlobalVariablesCompiler _compiler;
+        private readonly VisualBasicGlobalVariablesCompiler _vbCompiler;
 
         public B1_GlobalVariablesTests()
         {
@@ -30,6 +31,7 @@ namespace Enterprise.Tests.P194
             // The project's loaded assemblies: System holds the type converters that literal values are read with.
             container.Setup(c => c.GetActivitiesAssemblies()).Returns(new[] { typeof(System.ComponentModel.TypeDescriptor).Assembly });
             _compiler = new CSharpGlobalVariablesCompiler(new FileSystem(), container.Object);
+            _vbCompiler = new VisualBasicGlobalVariablesCompiler(new FileSystem(), container.Object);
         }
 
         public void Dispose() => Directory.Delete(_folder, true);
@@ -77,6 +79,22 @@ namespace Enterprise.Tests.P194
             Assert.True(_compiler.Run(good, _folder, "GlobalVariables_3", out var third));
             Assert.True(File.Exists(third));
             Assert.False(File.Exists(first));
+        }
+
+        [Fact]
+        public void A_visual_basic_project_gets_the_same_modules_from_its_own_expressions()
+        {
+            var definitions = new[]
+            {
+                new GlobalVariableDefinition { Name = "Retries", TypeFullyQualifiedName = "System.Int32", Expression = "1 + 2" },
+                new GlobalVariableDefinition { Name = "Timeout", TypeFullyQualifiedName = "System.TimeSpan", Expression = "00:01:30", IsLiteral = true, Constant = true },
+            };
+
+            Assert.True(_vbCompiler.Run(definitions, _folder, "GlobalVariables_1", out var path));
+
+            var assembly = Assembly.Load(File.ReadAllBytes(path));
+            Assert.Equal(3, assembly.GetType("GlobalVariablesNamespace.GlobalVariables").GetProperty("Retries").GetValue(null));
+            Assert.Equal(TimeSpan.FromSeconds(90), assembly.GetType("GlobalConstantsNamespace.GlobalConstants").GetProperty("Timeout").GetValue(null));
         }
     }
 }
