@@ -229,12 +229,26 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
         }
     }
 
+    /// <summary>
+    /// Inserts at the context's location; without one, next to the activity that was selected when the
+    /// search started (else next to the selection).
+    /// </summary>
     public async Task InsertActivity(string activityClassName, ActivitySearchContext searchContext)
     {
-        if (await CreateActivity(activityClassName, null) is Activity activity)
+        if (await CreateActivity(activityClassName, null) is not Activity activity)
         {
-            InsertActivities(new[] { activity }, searchContext?.Location);
+            return;
         }
+
+        if (searchContext?.Location == null
+            && searchContext is UiPath.Studio.Plugin.Workflow.Contracts.Search.ActivitySearchContext { SelectedActivityIdRef: { } selectedIdRef }
+            && GetModelItemByIdRef(selectedIdRef) is { Parent: ModelItemCollection siblings } selected)
+        {
+            siblings.Insert(siblings.IndexOf(selected) + 1, activity);
+            return;
+        }
+
+        InsertActivities(new[] { activity }, searchContext?.Location);
     }
 
     public async Task InsertActivity(string activityClassName, UiPath.Studio.Plugin.Workflow.Contracts.Search.ActivityAnalytics analytics)
