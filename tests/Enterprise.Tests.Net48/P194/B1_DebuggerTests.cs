@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,14 +7,14 @@ using Moq;
 using UiPath.Models;
 using UiPath.Studio.Contracts;
 using LogEventArgs = UiPath.Studio.Contracts.Logs.LogEventArgs;
-using P037::UiPath.Studio.Plugin.Workflow.Common.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Common.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Execution.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Execution.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Robot.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Robot.Services;
+using UiPath.Studio.Plugin.Workflow.Common.Services;
+using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Models;
+using UiPath.Studio.Plugin.Workflow.Debugger.Breakpoints.Services;
+using UiPath.Studio.Plugin.Workflow.Debugger.Common.Models;
+using UiPath.Studio.Plugin.Workflow.Debugger.Execution.Models;
+using UiPath.Studio.Plugin.Workflow.Debugger.Execution.Services;
+using UiPath.Studio.Plugin.Workflow.Robot.Models;
+using UiPath.Studio.Plugin.Workflow.Robot.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,18 +1,15 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Moq;
 using UiPath.Executor.Debugger.Client.Models;
-using P037::UiPath.Executor.Debugger.Client.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Models;
 using UiPath.Executor.Debugger.Client.SignalR.Services;
 using UiPath.NuGet;
 using UiPath.Studio.Contracts;
-using P037::UiPath.Studio.Plugin.Workflow.Execution.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Execution.Signalr.Services;
+using UiPath.Studio.Plugin.Workflow.Execution.Services;
+using UiPath.Studio.Plugin.Workflow.Execution.Signalr.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P194

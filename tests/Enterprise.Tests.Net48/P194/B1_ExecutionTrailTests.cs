@@ -1,10 +1,8 @@
-extern alias P037;
-
 using System.Linq;
 using Moq;
-using P037::UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Execution.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
+using UiPath.Studio.Plugin.Workflow.Execution.Services;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194

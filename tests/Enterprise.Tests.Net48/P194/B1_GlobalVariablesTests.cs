@@ -1,14 +1,12 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
 using System.Reflection;
 using Moq;
-using P037::UiPath.Studio.Plugin.Workflow.GlobalVariables;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using P037::UiPath.Studio.Workflow.Shared.GlobalVariables;
+using UiPath.Studio.Plugin.Workflow.GlobalVariables;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Workflow.Shared.GlobalVariables;
 using Xunit;
 
 namespace Enterprise.Tests.P194

@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.IO.Abstractions;
@@ -14,12 +12,12 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Entities.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Publish.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Project.Publish.Models;
+using UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
+using UiPath.Studio.Plugin.Workflow.Project.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194
