@@ -138,5 +138,22 @@ namespace Enterprise.Tests.P194
             Mock.Get(loader.FileSystem.Object.Directory).Verify(d => d.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory));
             Assert.Equal(new[] { "unloading", "unloaded" }, loader.Events);
         }
+
+        [Fact]
+        public void A_file_set_excluded_from_publishing_is_listed_in_the_ignored_files_and_one_set_included_or_toggled_back_is_not()
+        {
+            var ignored = new HashSet<string> { @"Tests\Old.xaml" };
+            var project = Mock.Of<IWorkflowProjectModel>(p => p.Directory == "/work/p" && p.IgnoredFiles == ignored);
+            var publishable = new TogglePublishableService(new FileSystem());
+
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Excluded);
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Excluded);
+            Assert.Equal(new[] { @"Tests\Old.xaml", "Draft.xaml" }, ignored);
+
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Included);
+            publishable.TogglePublishableItem(project, "/work/p/Main.xaml");
+            publishable.TogglePublishableItem(project, "/work/p/Tests/Old.xaml");
+            Assert.Equal(new[] { "Main.xaml" }, ignored);
+        }
     }
 }

@@ -66,13 +66,14 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             var listOfFiles = workflowProjectModel.IgnoredFiles ?? new System.Collections.Generic.HashSet<string>();
             var virtualFileSystem = GetVfs(listOfFiles);
 
+            // An excluded file is listed in the ignored set; an included one is taken out of it.
             if (status == EditingStatus.Excluded)
             {
-                virtualFileSystem.RemoveFile(relativePath);
+                virtualFileSystem.AddFile(relativePath);
             }
             else
             {
-                virtualFileSystem.AddFile(relativePath);
+                virtualFileSystem.RemoveFile(relativePath);
             }
         }
 
