@@ -22,7 +22,7 @@ namespace Enterprise.Tests.P194
 {
     /// <summary>
     /// The services of 194's Services folder: the workflow domain's creation, publish settings,
-    /// search synonyms and the activities panel's search locations.
+    /// its output, search synonyms and the activities panel's search locations.
     /// (System.Activities and WPF don't load under Mono: the designer-side jobs are followed
     /// through the code.)
     /// </summary>
@@ -45,6 +45,20 @@ namespace Enterprise.Tests.P194
             Assert.Equal(new[] { "Press", "Tap", "Push" }, loader.GetActivitySynonyms(typeof(ClickActivity)));
             Assert.Empty(loader.GetActivitySynonyms(typeof(string)));
             Assert.Empty(loader.GetActivitySynonyms(null));
+        }
+
+        [Fact]
+        public void The_workflow_domains_output_lines_and_clearing_reach_the_shells_listeners()
+        {
+            IOutputLoggerService output = new OuputLoggerService();
+            var seen = new List<string>();
+            output.LogRaised += (s, e) => seen.Add(e.Message);
+            output.ClearRaised += (s, e) => seen.Add("cleared");
+
+            output.Log(new UiPath.Studio.Contracts.Logs.LogEventArgs("Loaded 3 packages"));
+            output.Clear();
+
+            Assert.Equal(new[] { "Loaded 3 packages", "cleared" }, seen);
         }
 
         private static (AppDomainController Controller, Mock<IAppDomainContainerManager> Manager, Mock<IPatchService> Patches) Controller()
