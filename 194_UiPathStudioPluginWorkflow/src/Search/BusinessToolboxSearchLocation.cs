@@ -116,7 +116,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
                 },
                 activityModel.Name,
                 string.Empty,
-                _recommendedActivitiesTags,
+                _recommendedActivitiesTags.ToArray(),
                 LocationId);
             var id = searchResult.Id as ActivitySearchResultId;
             _uniqueResults.Add(new ActivitySearchInfo(id.ActivityTypeName, id.ActivityAssemblyQualifiedName));
@@ -217,5 +217,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
             _cachedRecommendedActivitiesAnalyticsName = null;
             return Task.CompletedTask;
         }
+
+        void IStatefulService.ClearState() => ClearState();
     }
 }
