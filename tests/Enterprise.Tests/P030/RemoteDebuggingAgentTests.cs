@@ -203,7 +203,7 @@ public class RemoteDebuggingAgentTests : IDisposable
         Assert.Equal(new[] { "D:/libs/Extra.dll" }, files);
         Assert.Equal(new[] { "Setting up Agent...", "Downloading project", "Project downloaded", "Downloading assemblies", "Assemblies downloaded", "Restoring packages", "Packages restored" }, logs);
         Assert.Equal("Faulted", (string)completed["Status"]);
-        Assert.Equal("The robot executor is not available on this machine.", (string)completed["Exception"]);
+        Assert.Equal("The robot executor is not available on this machine.", (string)completed["Exception"]["Message"]);
     }
 
     private static void Write(ZipArchive zip, string name, string text)
