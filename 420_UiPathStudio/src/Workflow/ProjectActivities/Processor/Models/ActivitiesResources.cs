@@ -1,5 +1,5 @@
-using UiPath.Studio.Contracts.Wrappers;
-using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Plugin.Workflow;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
 namespace UiPath.Studio.Workflow.ProjectActivities.Processor.Models;
 

@@ -4,9 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
-using UiPath.Studio.App.Wrappers;
-using UiPath.Studio.Contracts.Wrappers;
-using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Plugin.Workflow;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Workflow.ProjectActivities.Processor.Models;
 
 namespace UiPath.Studio.Workflow.ProjectActivities.Processor.Services;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
-using UiPath.Studio.Contracts.Wrappers;
+using UiPath.Studio.Plugin.Workflow;
 using UiPath.Studio.Plugin.Workflow.Project.Services;
-using UiPath.Studio.Shared.Assemblies;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Workflow.ProjectActivities.Processor.Models;
 using UiPath.Studio.Workflow.Shared.ActivitiesMetadata;
 
