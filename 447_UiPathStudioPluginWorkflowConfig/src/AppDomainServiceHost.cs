@@ -314,7 +314,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             // The same singleton serves as the loader service and as the registry that
             // RegisterServiceLoaders fills later.
             _serviceLocator.RegisterType<ISecondDomainLoaderService, IServiceLoaderRegistry, SecondDomainLoaderService>(RegistrationType.Singleton);
-            _serviceLocator.RegisterType<PropertyGridWrapper>(RegistrationType.Transient, null);
+            _serviceLocator.RegisterType<PropertyGridWrapper>(RegistrationType.Transient);
             _serviceLocator.RegisterType<IDesignerPropertyGridInfoBarService, IDesignerPropertyGridRepository, DesignerPropertyGridService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IAutomationToolsService, AutomationToolsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ISimpleMessageBoxService, ISimpleMessageBoxServiceProxy, SimpleMessageBoxService>(RegistrationType.Singleton);
