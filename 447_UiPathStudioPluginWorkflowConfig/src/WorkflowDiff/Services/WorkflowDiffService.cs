@@ -1,0 +1,7 @@
+// Registered by the workflow domain's host (AppDomainServiceHost); nothing in the sources calls a member.
+namespace UiPath.Studio.Plugin.Workflow.WorkflowDiff.Services
+{
+    public class WorkflowDiffService : IWorkflowDiffService
+    {
+    }
+}

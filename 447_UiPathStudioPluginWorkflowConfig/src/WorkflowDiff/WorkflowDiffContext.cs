@@ -1,0 +1,8 @@
+// Registered by the workflow domain's host (AppDomainServiceHost); nothing in the sources calls a member.
+namespace UiPath.Studio.Plugin.Workflow.WorkflowDiff
+{
+    /// <summary>One comparison of workflow files.</summary>
+    public class WorkflowDiffContext
+    {
+    }
+}
