@@ -277,7 +277,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IResourceIconsService, ResourceIconsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ICommandFactory, CommandFactory>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IOutputLoggerService, OuputLoggerService>(RegistrationType.Singleton);
-            _serviceLocator.RegisterType<IActivitiesSearchLocationService, ActivitiesSearchLocationService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IActivitiesSearchLocationService, IActivitiesSearchLocationProjectService, ActivitiesSearchLocationService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IAddActivitySearchCommandService, AddActivitySearchCommandService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerSearchLocation, DesignerSearchLocation>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerXamlLoadErrorService, XamlLoadErrorService>(RegistrationType.Transient);
@@ -286,6 +286,8 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IActivityIconFinder, ActivityIconFinder>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IInstanceCreator, ActivatorWrapper>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityLoaderService, ActivityLoaderService>(RegistrationType.Singleton);
+            // The activities' synonyms: the loader fills them, the metadata registration reads them (one service).
+            _serviceLocator.RegisterType<Shared.RegistrationContract.IActivitySynonymService, IActivitySynonymLoader, ActivitySynonymService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerFileService, DesignerFileService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerCommandsService, DesignerCommandsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerViewService, IExpressionEditorObserver, DesignerViewService>(RegistrationType.Singleton);
