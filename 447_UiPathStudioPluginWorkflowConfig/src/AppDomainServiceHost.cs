@@ -95,6 +95,7 @@ using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shared.MVVM.Services;
 using UiPath.Studio.Shared.Services;
 using UiPath.Studio.Shared.Utilities;
+using UiPath.Studio.Shell.Services;
 using UiPath.Project.ProjectData;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.MVVM;

@@ -1,5 +1,6 @@
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Plugin.Workflow.Configuration;
 
 namespace UiPath.Studio.Plugin.Workflow.Wizards
 {

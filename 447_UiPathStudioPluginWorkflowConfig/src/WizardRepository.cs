@@ -1,6 +1,6 @@
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 
-namespace UiPath.Studio.Plugin.Workflow.Wizards
+namespace UiPath.Studio.Plugin.Workflow.Configuration
 {
     /// <summary>The wizards that the project's activity packages bring (the host loads it with the other service loaders).</summary>
     public interface IWizardRepository : IActivitiesServiceLoader
