@@ -348,7 +348,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<ITypeResolverService, TypeResolverService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ITypeInformationFactory, TypeInformationFactory>(RegistrationType.Singleton);
             ActivitiesGenerator.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
-            _serviceLocator.RegisterType<IProjectWrapper, ProjectWrapperService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IProjectWrapper, IProjectWrapperProxy, ProjectWrapperService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityIconService, IActivityQueryService, ActivityQueryService>(RegistrationType.Singleton);
             global::UiPath.Studio.Orchestrator.Assets.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
             Project.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
