@@ -172,7 +172,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             RegisterServices(args);
             TraceUtils.TryTraceAccess(this, "AfterRegisterServices");
             LoadTheme(args.Theme);
-            FireActivitiesRegistration(args.AssemblyContainer, args.ProjectProfile);
+            FireActivitiesRegistration(args.AssemblyContainer, args.ProjectProfile, args.TargetFramework);
             ApplicationUtils.LoadActiproStringResources();
             ApplicationUtils.SetApplicationWideProperties();
             // Resolving the singleton here creates it during setup instead of on first use. The
@@ -200,9 +200,9 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
                 }, true);
         }
 
-        private void FireActivitiesRegistration(IAssemblyContainer assemblyContainer, ProjectProfile projectProfile)
+        private void FireActivitiesRegistration(IAssemblyContainer assemblyContainer, ProjectProfile projectProfile, UiPath.Shared.TargetFramework targetFramework)
         {
-            _serviceLocator.ResolveType<IActivitiesRegistrationService>().FireRegistration(assemblyContainer, projectProfile);
+            _serviceLocator.ResolveType<IActivitiesRegistrationService>().FireRegistration(assemblyContainer, projectProfile, targetFramework);
         }
 
         public void TrySetCulture(string cultureName)
