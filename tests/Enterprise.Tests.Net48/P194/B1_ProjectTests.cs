@@ -1,5 +1,3 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.IO.Abstractions;
@@ -14,12 +12,12 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.Contracts.Configuration;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Entities.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Services.Interfaces;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Publish.Models;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Project.Services;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Project.Settings.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Project.Publish.Models;
+using UiPath.Studio.Plugin.Workflow.Project.Publish.Services;
+using UiPath.Studio.Plugin.Workflow.Project.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using Xunit;
 
 namespace Enterprise.Tests.P194
@@ -139,6 +137,23 @@ namespace Enterprise.Tests.P194
             loader.Wrapper.Verify(w => w.SetCurrentProject(null));
             Mock.Get(loader.FileSystem.Object.Directory).Verify(d => d.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory));
             Assert.Equal(new[] { "unloading", "unloaded" }, loader.Events);
+        }
+
+        [Fact]
+        public void A_file_set_excluded_from_publishing_is_listed_in_the_ignored_files_and_one_set_included_or_toggled_back_is_not()
+        {
+            var ignored = new HashSet<string> { @"Tests\Old.xaml" };
+            var project = Mock.Of<IWorkflowProjectModel>(p => p.Directory == "/work/p" && p.IgnoredFiles == ignored);
+            var publishable = new TogglePublishableService(new FileSystem());
+
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Excluded);
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Excluded);
+            Assert.Equal(new[] { @"Tests\Old.xaml", "Draft.xaml" }, ignored);
+
+            publishable.SetPublishableStatus(project, "/work/p/Draft.xaml", UiPath.Project.ProjectData.Metadata.EditingStatus.Included);
+            publishable.TogglePublishableItem(project, "/work/p/Main.xaml");
+            publishable.TogglePublishableItem(project, "/work/p/Tests/Old.xaml");
+            Assert.Equal(new[] { "Main.xaml" }, ignored);
         }
     }
 }
