@@ -95,6 +95,7 @@ using UiPath.Studio.Shared.Interfaces;
 using UiPath.Studio.Shared.MVVM.Services;
 using UiPath.Studio.Shared.Services;
 using UiPath.Studio.Shared.Utilities;
+using UiPath.Studio.Shell.Services;
 using UiPath.Project.ProjectData;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.MVVM;
@@ -171,7 +172,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             RegisterServices(args);
             TraceUtils.TryTraceAccess(this, "AfterRegisterServices");
             LoadTheme(args.Theme);
-            FireActivitiesRegistration(args.AssemblyContainer, args.ProjectProfile);
+            FireActivitiesRegistration(args.AssemblyContainer, args.ProjectProfile, args.TargetFramework);
             ApplicationUtils.LoadActiproStringResources();
             ApplicationUtils.SetApplicationWideProperties();
             // Resolving the singleton here creates it during setup instead of on first use. The
@@ -199,9 +200,9 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
                 }, true);
         }
 
-        private void FireActivitiesRegistration(IAssemblyContainer assemblyContainer, ProjectProfile projectProfile)
+        private void FireActivitiesRegistration(IAssemblyContainer assemblyContainer, ProjectProfile projectProfile, UiPath.Shared.TargetFramework targetFramework)
         {
-            _serviceLocator.ResolveType<IActivitiesRegistrationService>().FireRegistration(assemblyContainer, projectProfile);
+            _serviceLocator.ResolveType<IActivitiesRegistrationService>().FireRegistration(assemblyContainer, projectProfile, targetFramework);
         }
 
         public void TrySetCulture(string cultureName)
@@ -277,7 +278,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IResourceIconsService, ResourceIconsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ICommandFactory, CommandFactory>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IOutputLoggerService, OuputLoggerService>(RegistrationType.Singleton);
-            _serviceLocator.RegisterType<IActivitiesSearchLocationService, ActivitiesSearchLocationService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IActivitiesSearchLocationService, IActivitiesSearchLocationProjectService, ActivitiesSearchLocationService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IAddActivitySearchCommandService, AddActivitySearchCommandService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerSearchLocation, DesignerSearchLocation>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerXamlLoadErrorService, XamlLoadErrorService>(RegistrationType.Transient);
@@ -286,6 +287,8 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IActivityIconFinder, ActivityIconFinder>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IInstanceCreator, ActivatorWrapper>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityLoaderService, ActivityLoaderService>(RegistrationType.Singleton);
+            // The activities' synonyms: the loader fills them, the metadata registration reads them (one service).
+            _serviceLocator.RegisterType<Shared.RegistrationContract.IActivitySynonymService, IActivitySynonymLoader, ActivitySynonymService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerFileService, DesignerFileService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerCommandsService, DesignerCommandsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerViewService, IExpressionEditorObserver, DesignerViewService>(RegistrationType.Singleton);
@@ -314,7 +317,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             // The same singleton serves as the loader service and as the registry that
             // RegisterServiceLoaders fills later.
             _serviceLocator.RegisterType<ISecondDomainLoaderService, IServiceLoaderRegistry, SecondDomainLoaderService>(RegistrationType.Singleton);
-            _serviceLocator.RegisterType<PropertyGridWrapper>(RegistrationType.Transient, null);
+            _serviceLocator.RegisterType<PropertyGridWrapper>(RegistrationType.Transient);
             _serviceLocator.RegisterType<IDesignerPropertyGridInfoBarService, IDesignerPropertyGridRepository, DesignerPropertyGridService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IAutomationToolsService, AutomationToolsService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ISimpleMessageBoxService, ISimpleMessageBoxServiceProxy, SimpleMessageBoxService>(RegistrationType.Singleton);
@@ -345,7 +348,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<ITypeResolverService, TypeResolverService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<ITypeInformationFactory, TypeInformationFactory>(RegistrationType.Singleton);
             ActivitiesGenerator.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
-            _serviceLocator.RegisterType<IProjectWrapper, ProjectWrapperService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IProjectWrapper, IProjectWrapperProxy, ProjectWrapperService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityIconService, IActivityQueryService, ActivityQueryService>(RegistrationType.Singleton);
             global::UiPath.Studio.Orchestrator.Assets.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
             Project.ServiceRegistry.RegisterInWorkflowDomain(_serviceLocator);
