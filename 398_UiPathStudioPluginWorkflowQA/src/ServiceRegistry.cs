@@ -46,6 +46,7 @@ using UiPath.Studio.Contracts.Publish;
 using System.Collections.Generic;
 using UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
 
 namespace UiPath.Studio.Plugin.Workflow.QA
 {

@@ -264,8 +264,8 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
 
         private ValidationResult CanImportFileValidation(Dictionary<string, object> prop)
         {
-            var passValidationResult = new ValidationResult(ValidationStatus.Pass);
-            var failValidationResult = new ValidationResult(ValidationStatus.Fail, LocalizationResources.strings.NewTestCaseViewModel_InvalidVariationFile);
+            var passValidationResult = new ValidationResult(ValidationStatus.Valid);
+            var failValidationResult = new ValidationResult(ValidationStatus.Invalid, LocalizationResources.strings.NewTestCaseViewModel_InvalidVariationFile);
 
             if (string.IsNullOrEmpty(VariationFile))
                 return passValidationResult;

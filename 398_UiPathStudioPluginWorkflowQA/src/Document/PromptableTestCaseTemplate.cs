@@ -13,7 +13,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
     {
         public PromptableTestCaseTemplate(string id, string factoryId, string iconKey, string templateName, string templateDescription,
             string newTemplateTitle = null, bool requiresProjectWriteAccess = false)
-            : base(id, factoryId, iconKey, templateName, templateDescription, new[] { OutputType.Testing }, newTemplateTitle, requiresProjectWriteAccess)
+            : base(id, factoryId, iconKey, templateName, templateDescription, new[] { OutputType.TestProject }, newTemplateTitle, requiresProjectWriteAccess)
         {
         }
 

@@ -30,7 +30,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
 
                 // Test automation templates are offered only in Testing projects; general
                 // templates are offered to every project.
-                if (currentProject is {OutputType: OutputType.Testing})
+                if (currentProject is {OutputType: OutputType.TestProject})
                 {
                     templatesToAdd = templatesToAdd.Concat(_templateRepository.TestAutomationTemplateIds);
                 }

@@ -11,6 +11,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.Profile;
+using UiPath.Studio.Plugin.Workflow.QA.Project.ProjectItems;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Project
 {
@@ -36,6 +37,12 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project
             : base(workflowFileItemServices, project, unmodifiablePaths, packagesDependenciesService, webServiceFileSystem, folderItemEditService, errorsServiceFactory, profile, projectService)
         {
             _mockingManagementService = mockingManagementService;
+        }
+
+        public FolderProjectItem CreateMocksFolderProjectItem(IProjectItem parent)
+        {
+            string path = _extendedFileSystem.Path.Combine(_project.Directory, Mocking.Project.ProWorkflowProjectConstants.MocksFolderName);
+            return new MockingFolderProjectItem(_projectItemEnumerator, _extendedFileSystem, parent, path, _folderItemEditService, CanModify);
         }
     }
 }

@@ -20,6 +20,7 @@ using UiPath.Studio.Plugin.Workflow.QA.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
+using UiPath.Studio.Plugin.Workflow.Contracts.Project;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {

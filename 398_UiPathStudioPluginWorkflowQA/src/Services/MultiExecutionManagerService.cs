@@ -215,7 +215,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
             {
                 case ValidationOperationStatus.Success:
                     return documents;
-                case ValidationOperationStatus.Failure:
+                case ValidationOperationStatus.Failed:
                 case ValidationOperationStatus.InvalidArguments:
 
                     ShowError(new ErrorArgs(UiPath.Studio.App.Desktop.LocalizationResources.strings.ValidateWorkflow_IsNotValidMessage, validationResult.ValidationMessage));

@@ -119,7 +119,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
         {
             // OfType also lets subclasses through, unlike the exact type checks in CanRun.
             var itemList = items.OfType<TestCaseFileProjectItem>().ToList();
-            await _multiExecutionManagerService.LoadAndExecuteTestCases(ExecutionCommand.Run, itemList);
+            await _multiExecutionManagerService.LoadAndExecuteTestCases(ExecutionCommand.Start, itemList);
         }
 
         private ActionControlDescription CreateRunDescription(IEnumerable<IProjectItem> items)

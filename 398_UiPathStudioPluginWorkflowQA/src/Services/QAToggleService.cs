@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UiPath.Shared.EnumerableExtensions;
 using UiPath.Studio.Contracts.Toggle;
-using UiPath.Studio.Plugin.Workflow.QA.Logs;
+using UiPath.Studio.Plugin.Workflow.Logs;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {

@@ -12,7 +12,7 @@ using UiPath.Studio.Plugin.Workflow.QA.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.QA.Extensions;
 using UiPath.Studio.Plugin.Workflow.QA.DataVariation;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.Plugin.Workflow.QA.Commands.ArgumentExecutionCommand;
+using UiPath.Studio.Plugin.Workflow.QA.Commands;
 using UiPath.Studio.Plugin.Workflow.QA.Document;
 using UiPath.Studio.Plugin.Workflow.QA.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
@@ -150,7 +150,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
 
             // Import is offered on any folder or on the project root, with no check on its
             // contents.
-            if ((item.ProjectItemType == ProjectItemType.Folder || item.ProjectItemType == ProjectItemType.Project))
+            if ((item.ProjectItemType == ProjectItemType.Folder || item.ProjectItemType == ProjectItemType.Root))
                     yield return ImportTestCasesControlDescription(item);
 
             // All mock actions are hidden when mocking is unavailable. A single file gets a single
@@ -363,11 +363,11 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
         /// </summary>
         private bool CanExecuteFileWithDataVariation() =>
             HasDataVariation && _multiExecutionManagerService.CanExecuteTestCaseWithDataVariation(
-                ExecutionCommand.Run, _documentService.ActiveDocument);
+                ExecutionCommand.Start, _documentService.ActiveDocument);
 
         private async Task RunFileWithDataVariation()
         {
-            await ExecuteCommandAsync(ExecutionCommand.Run, _documentService.ActiveDocument);
+            await ExecuteCommandAsync(ExecutionCommand.Start, _documentService.ActiveDocument);
         }
 
         private async Task ExecuteCommandAsync(ExecutionCommand command, IDocument item)

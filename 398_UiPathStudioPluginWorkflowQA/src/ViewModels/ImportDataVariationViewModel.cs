@@ -68,19 +68,19 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ViewModels
         public string SelectedSheet
         {
             get => this._selectedSheet;
-            set => this.SetIfChanged(ref this._selectedSheet, value);
+            set => this.SetIfChanged(value, ref this._selectedSheet);
         }
 
         public ObservableCollection<string> AvailableSheets
         {
             get => this._availableSheets;
-            set => this.SetIfChanged(ref this._availableSheets, value);
+            set => this.SetIfChanged(value, ref this._availableSheets);
         }
 
         public bool CanImportFile
         {
             get => this._canImportFile;
-            set => this.SetIfChanged(ref this._canImportFile, value);
+            set => this.SetIfChanged(value, ref this._canImportFile);
         }
 
         public string SelectedFile

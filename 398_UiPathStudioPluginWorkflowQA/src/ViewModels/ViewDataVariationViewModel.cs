@@ -52,13 +52,13 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ViewModels
         public System.Data.DataTable Data
         {
             get => this._data;
-            set => this.SetIfChanged(ref this._data, value);
+            set => this.SetIfChanged(value, ref this._data);
         }
 
         public int SelectedCount
         {
             get => this._selectedCount;
-            set => this.SetIfChanged(ref this._selectedCount, value);
+            set => this.SetIfChanged(value, ref this._selectedCount);
         }
 
         public void Cancel()
@@ -82,7 +82,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ViewModels
         public IEnumerable<DataRowView> SelectedItems
         {
             get => this._selectedItems;
-            set => this.SetIfChanged(ref this._selectedItems, value);
+            set => this.SetIfChanged(value, ref this._selectedItems);
         }
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Activities.Statements;
 using System.Collections.Generic;
 using UiPath.Studio.Plugin.Workflow.Presentation;
+using UiPath.Studio.Plugin.Workflow.Components;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.WorkflowHandling
 {

@@ -3,6 +3,7 @@ using System.Activities.Presentation.Services;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.WorkflowHandling
 {

@@ -6,6 +6,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Interfaces;
 using UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Models;
+using UiPath.Studio.App.Desktop.Commands;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
 {

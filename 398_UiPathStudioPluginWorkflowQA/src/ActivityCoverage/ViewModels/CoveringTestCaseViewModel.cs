@@ -2,6 +2,7 @@ using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Models;
+using UiPath.Studio.App.Desktop.Commands;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
 {

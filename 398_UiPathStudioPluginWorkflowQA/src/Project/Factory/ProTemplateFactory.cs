@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.NewItemWizard.TemplateProject;
 using UiPath.Studio.Plugin.Workflow.Shared.Project;
 using WorkflowProject = UiPath.Project.ProjectData.OutputType;
 using ResourceManager = System.Resources.ResourceManager;
+using UiPath.Studio.Plugin.Workflow.Shared.Project.Factory;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
 {
@@ -47,7 +48,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
 
             // Only the test automation template is listed as a blank project; the mobile testing
             // template is not registered here.
-            _templateProjectRepository.Register(new TemplateProjectDescription(strings.NewBlankTestProjectTemplateTitle, WorkflowProject.TestAutomation, ProjectProfile.Windows) { TemplateId = TestAutomationTemplateId });
+            _templateProjectRepository.Register(new TemplateProjectDescription(strings.NewBlankTestProjectTemplateTitle, WorkflowProject.TestProject, ProjectProfile.Windows) { TemplateId = TestAutomationTemplateId });
         }
 
         protected override ResourceManager ResourceManager => strings.ResourceManager;
@@ -55,7 +56,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
         protected override string GetTemplateFactoryId(TemplateData data)
         {
             // Other output types keep the base factory id.
-            if (data.OutputType != WorkflowProject.TestAutomation)
+            if (data.OutputType != WorkflowProject.TestProject)
             {
                 return base.GetTemplateFactoryId(data);
             }

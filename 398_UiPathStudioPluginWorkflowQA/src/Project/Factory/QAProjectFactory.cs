@@ -86,7 +86,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
         /// <summary>
         /// New projects from this factory are test automation projects.
         /// </summary>
-        protected override OutputType OutputType => OutputType.TestAutomation;
+        protected override OutputType OutputType => OutputType.TestProject;
 
         protected override RuntimeBehavior DesiredDefaultRuntimeBehavior => RuntimeBehavior.Personal;
 

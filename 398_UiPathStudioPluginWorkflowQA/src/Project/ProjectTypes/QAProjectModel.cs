@@ -51,7 +51,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.ProjectTypes
         {
             // Only templates whose output is test automation get the test icon; others are
             // returned unchanged.
-            if (template.OutputType == OutputType.TestAutomation)
+            if (template.OutputType == OutputType.TestProject)
             {
                 template.IconKey = TestProjectIconUri;
             }
