@@ -1,4 +1,5 @@
 using UiPath.Project.ProjectData;
+using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.QA.NewItemWizard;
 using UiPath.Studio.Plugin.Workflow.Shared.Document;
@@ -13,8 +14,11 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
     {
         public PromptableTestCaseTemplate(string id, string factoryId, string iconKey, string templateName, string templateDescription,
             string newTemplateTitle = null, bool requiresProjectWriteAccess = false)
-            : base(id, factoryId, iconKey, templateName, templateDescription, new[] { OutputType.TestProject }, newTemplateTitle, requiresProjectWriteAccess)
+            : base(id, factoryId, WorkflowDocumentType.Sequence, iconKey, templateName, templateDescription, new[] { OutputType.TestProject }, default, newTemplateTitle)
         {
+            // The document type and framework are not read for test cases: the test case factory picks the
+            // file's content by the template id.
+            RequiresProjectWriteAccess = requiresProjectWriteAccess;
         }
 
         public string DataVariationFilePath { get; set; }

@@ -53,7 +53,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
             if (template?.IsValid != true)
                 throw new ArgumentException(nameof(template.IsValid));
 
-            if (!(template is WorkflowTemplate documentTemplate))
+            if (!(template is IWorkflowDocumentTemplate documentTemplate))
                 throw new NotSupportedException(ExceptionMessages.TemplateTypeNotSupported);
 
             string originalWorkflow = null;

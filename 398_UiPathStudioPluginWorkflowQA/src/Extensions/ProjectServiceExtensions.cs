@@ -1,4 +1,5 @@
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Extensions

@@ -1,18 +1,20 @@
 using UiPath.Project.ProjectData;
+using UiPath.Project.ProjectData.Metadata;
 using UiPath.Studio.Plugin.Workflow.Shared.Document;
 using WorkflowProject = UiPath.Project.ProjectData.OutputType;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Mocking
 {
-    public class MockFileTemplate : WorkflowTemplate
+    public class MockFileTemplate : PromptableWorkflowTemplate
     {
         /// <summary>
         /// No extra template data and no output types are supplied, so the template carries only
         /// its ids.
         /// </summary>
         public MockFileTemplate(string id, string factoryId, bool requiresProjectWriteAccess = false)
-            : base(id, factoryId, null, null, null, null, new WorkflowProject[] { }, requiresProjectWriteAccess)
+            : base(id, factoryId, WorkflowDocumentType.Workflow, null, null, null, new WorkflowProject[] { }, default)
         {
+            RequiresProjectWriteAccess = requiresProjectWriteAccess;
         }
 
         /// <summary>

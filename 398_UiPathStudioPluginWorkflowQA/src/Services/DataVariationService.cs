@@ -21,6 +21,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {
@@ -69,7 +70,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
             {
                 // A JSON file already under the destination is referenced in place instead of
                 // copied.
-                if (source.FileFormat == DataVariationFileFormat.JsonFileFormat && destinationDirectory.IsPathBaseOf(source.FilePath))
+                if (source.FileFormat == DataVariationFileFormat.Json && destinationDirectory.IsPathBaseOf(source.FilePath))
                 {
                     path = source.FilePath;
                 }
@@ -82,7 +83,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
                     path = this._fileSystem.GetUniquePathWithUnderscore(path2);
                     this._fileSystem.Directory.CreateDirectory(this._fileSystem.Path.GetDirectoryName(path));
 
-                    if (source.FileFormat == DataVariationFileFormat.JsonFileFormat)
+                    if (source.FileFormat == DataVariationFileFormat.Json)
                     {
                         this._fileSystem.File.Copy(source.FilePath, path);
                     }

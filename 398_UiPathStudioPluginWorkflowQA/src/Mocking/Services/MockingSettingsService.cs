@@ -10,6 +10,7 @@ using UiPath.Studio.Plugin.Workflow.QA.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Mocks;
 using UiPath.Studio.Plugin.Workflow.Shared.Mocks.Models;
+using System.IO.Abstractions;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Mocking.Services
 {
