@@ -3,7 +3,6 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Service;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
-using UiPath.Project.ExtensionMethods;
 using UiPath.Project.ProjectData.Metadata;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
