@@ -38,7 +38,6 @@ using UiPath.Studio.Plugin.Workflow.QA.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.QA.Recents;
 using UiPath.Studio.Plugin.Workflow.QA.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.QA.DataVariation.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.QA.ViewModels;
 using UiPath.Studio.SourceControl.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Workflow.QA.Services.Interfaces;
@@ -47,6 +46,7 @@ using System.Collections.Generic;
 using UiPath.Studio.Plugin.Workflow.Shared.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.Templates;
+using UiPath.Studio.Plugin.Workflow.Service;
 
 namespace UiPath.Studio.Plugin.Workflow.QA
 {

@@ -37,8 +37,8 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Commands
             DrawingBrush iconBrush,
             string label,
             string tooltip,
-            bool isVisible,
-            bool isEnabled);
+            bool isVisible = false,
+            bool isEnabled = true);
 
         /// <inheritdoc/>
         public override void UpdateCommand()

@@ -71,7 +71,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
 
             // Validation of VariationFile checks the extension and whether sheet reading failed;
             // an empty value always passes.
-            AddRule(new ValidationRule(CanImportFileValidation), nameof(VariationFile));
+            AddRule(new ValidationRule(CanImportFileValidation), new[] { nameof(VariationFile) });
 
             SelectVariationFileCommand = commandFactory.CreateCommand(SelectVariationFile);
             OpenMockingDocumentationCommand = commandFactory.CreateCommand(OpenMockingDocumentation);
@@ -210,11 +210,11 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
         {
             PersistenceOptions excelOption = new PersistenceOptions()
             {
-                FileDescription = LocalizationResources.strings.ExcelFileDescription, Filters = _supportedFileTypes["Excel"].Select(x => $"*{x}")
+                FileDescription = LocalizationResources.strings.ExcelFileDescription, Filters = _supportedFileTypes["Excel"].Select(x => $"*{x}").ToArray()
             };
             PersistenceOptions jsonOption = new PersistenceOptions()
             {
-                FileDescription = LocalizationResources.strings.ImportedJsonDescription, Filters = _supportedFileTypes["Json"].Select(x => $"*{x}")
+                FileDescription = LocalizationResources.strings.ImportedJsonDescription, Filters = _supportedFileTypes["Json"].Select(x => $"*{x}").ToArray()
             };
 
             List<PersistenceOptions> allSupportedFilesOption = new List<PersistenceOptions>() { excelOption, jsonOption };

@@ -135,7 +135,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
 
         public Dictionary<string, object> ExtractFirstVariationFromJson(string jsonPath)
         {   
-            using (var fs = this._fileSystem.FileStream.Create(jsonPath, FileMode.Open, FileAccess.Read))
+            using (var fs = this._fileSystem.FileStream.New(jsonPath, FileMode.Open, FileAccess.Read))
             using (var sr = new StreamReader(fs))
             using (var jtr = new JsonTextReader(sr))
             {

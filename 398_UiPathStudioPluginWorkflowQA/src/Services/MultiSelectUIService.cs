@@ -56,11 +56,11 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
 
             // The analytics names are literal strings; changing one splits usage data under a new
             // name.
-            _runCommand = commandFactory.CreateTaskCommand(ExecuteRun, CanRun).WithAnalytics("RunMultipleTestCases");
-            _debugCommand = commandFactory.CreateTaskCommand(ExecuteDebug, CanDebug).WithAnalytics("DebugMultipleTestCases");
-            _convertTestCaseToWorkflowCommand = commandFactory.CreateTaskCommand(ExecuteConvertTestCaseToWorkflow, CanConvertTestCaseToWorkflow).WithAnalytics("ConvertTestCaseToWorkflow");
-            _convertWorkflowToTestCaseCommand = commandFactory.CreateTaskCommand(ExecuteConvertWorkflowToTestCase, CanConvertWorkflowToTestCase).WithAnalytics("ConvertWorkflowToTestcase");
-            _syncMocksCommand = commandFactory.CreateTaskCommand(ExecuteSyncMocks, CanSyncMocks).WithAnalytics("SyncMocks");
+            _runCommand = commandFactory.CreateTaskCommand<IEnumerable<IProjectItem>>(ExecuteRun, CanRun).WithAnalytics("RunMultipleTestCases");
+            _debugCommand = commandFactory.CreateTaskCommand<IEnumerable<IProjectItem>>(ExecuteDebug, CanDebug).WithAnalytics("DebugMultipleTestCases");
+            _convertTestCaseToWorkflowCommand = commandFactory.CreateTaskCommand<IEnumerable<IProjectItem>>(ExecuteConvertTestCaseToWorkflow, CanConvertTestCaseToWorkflow).WithAnalytics("ConvertTestCaseToWorkflow");
+            _convertWorkflowToTestCaseCommand = commandFactory.CreateTaskCommand<IEnumerable<IProjectItem>>(ExecuteConvertWorkflowToTestCase, CanConvertWorkflowToTestCase).WithAnalytics("ConvertWorkflowToTestcase");
+            _syncMocksCommand = commandFactory.CreateTaskCommand<IEnumerable<IProjectItem>>(ExecuteSyncMocks, CanSyncMocks).WithAnalytics("SyncMocks");
         }
 
         public IEnumerable<ActionControlDescription> EnumerateActions(IEnumerable<IProjectItem> items)

@@ -11,6 +11,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Project;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {

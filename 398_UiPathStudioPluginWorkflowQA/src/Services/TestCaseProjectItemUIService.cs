@@ -23,6 +23,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking.Interfaces;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking.Project;
+using UiPath.Studio.Plugin.Workflow.Service;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {

@@ -125,7 +125,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Mocking.Services
             var workflowBuilder = _xamlReader.LoadFromFile(workflowPath);
 
             // Activities go first, then imports and arguments the mock bodies may rely on.
-            AddMockActivities(workflowBuilder, mockActivities.ToDictionary());
+            AddMockActivities(workflowBuilder, new Dictionary<string, Activity>(mockActivities));
             AddMockNamespaces(workflowBuilder, originalNamespaces);
             AddMockAssemblyReferences(workflowBuilder, originalAssemblyReferences);
             AddMockArguments(workflowBuilder, originalArguments);
