@@ -14,12 +14,12 @@ namespace UiPath.Studio.Plugin.Workflow.QA.DataVariation
     internal interface IDataVariationProviderService
     {
         /// <summary>
-        /// Gets the path and format service for a new data variation. Typically presents a UI to the user to survey these values.
+        /// Gets the source of a new data variation. Typically presents a UI to the user to survey these values.
         /// </summary>
         /// <returns>
-        /// The path to which the file should be saved and its format.
+        /// The chosen data file's path and, for a workbook, the chosen sheet.
         /// </returns>
-        (string filePath, string fileFormat) GetNewDataVariationSource();
+        (string inputFile, string inputSheet) GetNewDataVariationSource();
 
         /// <summary>
         /// Determines whether a data variation can be added to the provided project item.

@@ -26,7 +26,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Recents
         {
         }
 
-        protected override (ProjectInfo projectInfo, string defaultIcon) DeserializeInternal(
+        protected override (ProjectInfo project, string imageKey) DeserializeInternal(
             XElement element,
             string oldProjectType,
             string projectLanguage)
