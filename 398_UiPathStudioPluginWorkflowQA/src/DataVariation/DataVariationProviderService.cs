@@ -17,6 +17,7 @@ using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project;
 using UiPath.Studio.Shared;
 using UiPath.Shared;
+using UiPath.Studio.Plugin.Workflow.QA.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.DataVariation
 {
@@ -205,7 +206,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.DataVariation
             for(int colIdx = 0; colIdx < dataTable.Columns.Count; colIdx++)
             {
                 var originalName = dataTable.Columns[colIdx].ColumnName;
-                var validName = originalName.ToValidIdentifier().ToValidXMLName();
+                var validName = originalName.ToValidClassName().ToValidXMLName();
                 dataTable.Columns[colIdx].ColumnName = validName;
             }
         }

@@ -56,7 +56,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Mocking.Services
             // OnDocumentSaved is subscribed before OnDocumentModified, so a saved workflow's mocks
             // are synced before the saved document is checked for the read-only lock.
             _documentService.DocumentSaved += OnDocumentSaved;
-            _documentService.DocumentOpened += OnDocumentModified;
+            _documentService.DocumentOpened += (sender, e) => { OnDocumentModified(sender, e); return Task.CompletedTask; };
             _documentService.DocumentSaved += OnDocumentModified;
 
             _projectService.ProjectOpening += ProjectService_ProjectOpening;
