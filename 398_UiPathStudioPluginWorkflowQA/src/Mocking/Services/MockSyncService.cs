@@ -6,6 +6,7 @@ using UiPath.Shared;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking.Interfaces;
 using UiPath.Studio.Shared;
+using UiPath.Studio.Contracts;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Mocking.Services
 {
