@@ -11,7 +11,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
     /// A document factory for workflow files: a derived factory creates the file from a template, and the
     /// document of a file is the one that the plug-in's document factory method makes for its path.
     /// </summary>
-    internal abstract class WorkflowDocumentFactoryBase
+    internal abstract class WorkflowDocumentFactoryBase : IDocumentFactory
     {
         protected readonly IServiceResolver _serviceResolver;
         protected readonly IWorkflowManagementService _workflowService;

@@ -311,7 +311,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
             }
 
             IMessageBoxBuilder builder = null;
-            switch (e.Type)
+            switch (e.ErrorType)
             {
                 case ExecutionErrorType.Validation:
                     builder = _messageBoxService.Error(e.ToFriendlyString(), Plugin.Workflow.LocalizationResources.strings.ExecutionCouldNotBeStarted);
@@ -326,7 +326,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
                    builder?.WithDetails(e.ErrorDetails)?.Show();
 
                    // The errors panel gets focus only when the type is the enum's default value.
-                   if (e.Type == default(ExecutionErrorType))
+                   if (e.ErrorType == default(ExecutionErrorType))
                    {
                        _errorsServicesRepository.FocusErrors();
                    }

@@ -13,7 +13,6 @@ using UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Models;
 using UiPath.Project;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.App.Desktop.TreeNodes.Delegates;
 
 
 namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
@@ -97,7 +96,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
             {
                 // Children are rebuilt before filtering so newly added test case nodes take part
                 // in it.
-                TreeNodeOperations.SyncChildrenDepthFirst(treeItem, CreateNode);
+                treeItem.SyncChildrenDepthFirst(CreateNode);
             }
             FilterItems();
             TriggerRefreshCompleted();
@@ -202,7 +201,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
                 ActivityIds = _activityCoverageService?.GetCoverableActivityIds(path) ?? Enumerable.Empty<string>()
             };
 
-            var viewModel = CreateNode(workflow);
+            var viewModel = CreateNode(workflow, null);
             TreeItems.Add(viewModel);
             // Refresh runs before the first activity is marked, so the new node first shows zero.
             Refresh();

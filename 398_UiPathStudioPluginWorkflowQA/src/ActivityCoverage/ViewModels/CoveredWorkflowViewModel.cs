@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.App.Desktop.TreeNodes;
-using UiPath.Studio.App.Desktop.TreeNodes.Delegates;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Interfaces;
@@ -68,7 +67,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
             _openCloseCommandsService = openCloseCommandsService;
 
             // Must execute as last so the resource strings are initialized
-            Icon = GetIcon(IconUri);
+            Icon = _resourceIconsService?.GetDrawingImageFromKey(IconUri);
         }
 
         public void MarkActivityAsCovered(string activityId)
@@ -81,7 +80,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.ViewModels
 
         public override void Execute()
         {
-            _openCloseCommandsService.OpenDocumentAsync(new OpenInformation { Path = Model.Path });
+            _openCloseCommandsService.OpenPath(Model.Path);
         }
 
         private void SetCoverageConfidence(int coveragePercentage)
