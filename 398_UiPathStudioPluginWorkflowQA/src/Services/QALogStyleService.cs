@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Plugin.Workflow.QA.Extensions;
+using UiPath.Studio.Contracts.Logs.Services;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {
