@@ -45,6 +45,9 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
 
     public EditingContext Context => _designer.Context;
 
+    /// <summary>The designer's property inspector (the properties panel shows it for the active workflow).</summary>
+    public UIElement PropertyInspectorView => _designer.PropertyInspectorView;
+
     /// <summary>The imports (namespaces) that the designer's imports view shows.</summary>
     public ImportsDesignerController ImportsDesignerController => new ImportsDesignerController(Context);
 
@@ -257,6 +260,24 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
     public void RequestAddActivity(ActivitySearchContext searchContext)
     {
         _addActivitySearchCommandService?.Open(searchContext);
+    }
+
+    /// <summary>Runs the configuration's behaviors for something dropped on the designer.</summary>
+    public void ExecuteDropBehaviors(DragEventArgs args)
+    {
+        foreach (var behavior in _configuration?.WorkflowDesigner_DropBehaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        {
+            behavior.Execute(this, args);
+        }
+    }
+
+    /// <summary>Runs the configuration's behaviors for something dragged onto the designer.</summary>
+    public void ExecuteDragBehaviors(DragEventArgs args)
+    {
+        foreach (var behavior in _configuration?.WorkflowDesigner_DragEnterBehaviors ?? Enumerable.Empty<ICustomDesignerBehavior<DragEventArgs>>())
+        {
+            behavior.Execute(this, args);
+        }
     }
 
     private void OnLoaded()
