@@ -80,28 +80,28 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
                     result = _designerFileService.CreateNew(
                         documentTemplate.Destination,
                         documentTemplate.DocumentName,
-                        WorkflowDocumentTemplates.TestCase,
+                        Properties.WorkflowDocumentTemplates.TestCase,
                         true);
                     break;
                 case "{B72109E1-CCF5-4C0F-9B5A-EA53A7B11786}":
                     result = _designerFileService.CreateNew(
                         documentTemplate.Destination,
                         documentTemplate.DocumentName,
-                        WorkflowDocumentTemplates.CSharpTestCase,
+                        Properties.WorkflowDocumentTemplates.CSharpTestCase,
                         true);
                     break;
                 case "{A65B17E7-3F06-48FE-898D-12AA28585874}":
                     result = _designerFileService.CreateNew(
                         documentTemplate.Destination,
                         documentTemplate.DocumentName,
-                        WorkflowDocumentTemplates.TestCaseFromWorkflow,
+                        Properties.WorkflowDocumentTemplates.TestCaseFromWorkflow,
                         true);
                     break;
                 case "{A65B17E7-3F06-48FE-898D-12AA28585875}":
                     result = _designerFileService.CreateNew(
                         documentTemplate.Destination,
                         documentTemplate.DocumentName,
-                        WorkflowDocumentTemplates.CSharpTestCaseFromWorkflow,
+                        Properties.WorkflowDocumentTemplates.CSharpTestCaseFromWorkflow,
                         true);
                     break;
                 // The mock template is created from the original workflow content with false as
