@@ -1,14 +1,12 @@
-extern alias P037;
-
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
 using System.Reflection;
 using Moq;
-using P037::UiPath.Studio.Plugin.Workflow.GlobalVariables;
-using P037::UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
-using P037::UiPath.Studio.Workflow.Shared.GlobalVariables;
+using UiPath.Studio.Plugin.Workflow.GlobalVariables;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Workflow.Shared.GlobalVariables;
 using Xunit;
 
 namespace Enterprise.Tests.P194
@@ -22,6 +20,7 @@ namespace Enterprise.Tests.P194
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "p194-globals-" + Guid.NewGuid().ToString("N"));
         private readonly CSharpGlobalVariablesCompiler _compiler;
+        private readonly VisualBasicGlobalVariablesCompiler _vbCompiler;
 
         public B1_GlobalVariablesTests()
         {
@@ -30,6 +29,7 @@ namespace Enterprise.Tests.P194
             // The project's loaded assemblies: System holds the type converters that literal values are read with.
             container.Setup(c => c.GetActivitiesAssemblies()).Returns(new[] { typeof(System.ComponentModel.TypeDescriptor).Assembly });
             _compiler = new CSharpGlobalVariablesCompiler(new FileSystem(), container.Object);
+            _vbCompiler = new VisualBasicGlobalVariablesCompiler(new FileSystem(), container.Object);
         }
 
         public void Dispose() => Directory.Delete(_folder, true);
@@ -77,6 +77,22 @@ namespace Enterprise.Tests.P194
             Assert.True(_compiler.Run(good, _folder, "GlobalVariables_3", out var third));
             Assert.True(File.Exists(third));
             Assert.False(File.Exists(first));
+        }
+
+        [Fact]
+        public void A_visual_basic_project_gets_the_same_modules_from_its_own_expressions()
+        {
+            var definitions = new[]
+            {
+                new GlobalVariableDefinition { Name = "Retries", TypeFullyQualifiedName = "System.Int32", Expression = "1 + 2" },
+                new GlobalVariableDefinition { Name = "Timeout", TypeFullyQualifiedName = "System.TimeSpan", Expression = "00:01:30", IsLiteral = true, Constant = true },
+            };
+
+            Assert.True(_vbCompiler.Run(definitions, _folder, "GlobalVariables_1", out var path));
+
+            var assembly = Assembly.Load(File.ReadAllBytes(path));
+            Assert.Equal(3, assembly.GetType("GlobalVariablesNamespace.GlobalVariables").GetProperty("Retries").GetValue(null));
+            Assert.Equal(TimeSpan.FromSeconds(90), assembly.GetType("GlobalConstantsNamespace.GlobalConstants").GetProperty("Timeout").GetValue(null));
         }
     }
 }
