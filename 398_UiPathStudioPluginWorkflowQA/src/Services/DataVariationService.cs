@@ -20,6 +20,8 @@ using UiPath.Studio.Plugin.Workflow.QA.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectItems;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Shared;
+using UiPath.Studio.Plugin.Workflow.Contracts.Project;
+using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Services
 {
@@ -68,7 +70,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
             {
                 // A JSON file already under the destination is referenced in place instead of
                 // copied.
-                if (source.FileFormat == DataVariationFileFormat.JsonFileFormat && destinationDirectory.IsPathBaseOf(source.FilePath))
+                if (source.FileFormat == DataVariationFileFormat.Json && destinationDirectory.IsPathBaseOf(source.FilePath))
                 {
                     path = source.FilePath;
                 }
@@ -81,7 +83,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
                     path = this._fileSystem.GetUniquePathWithUnderscore(path2);
                     this._fileSystem.Directory.CreateDirectory(this._fileSystem.Path.GetDirectoryName(path));
 
-                    if (source.FileFormat == DataVariationFileFormat.JsonFileFormat)
+                    if (source.FileFormat == DataVariationFileFormat.Json)
                     {
                         this._fileSystem.File.Copy(source.FilePath, path);
                     }
@@ -133,7 +135,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
 
         public Dictionary<string, object> ExtractFirstVariationFromJson(string jsonPath)
         {   
-            using (var fs = this._fileSystem.FileStream.Create(jsonPath, FileMode.Open, FileAccess.Read))
+            using (var fs = this._fileSystem.FileStream.New(jsonPath, FileMode.Open, FileAccess.Read))
             using (var sr = new StreamReader(fs))
             using (var jtr = new JsonTextReader(sr))
             {
