@@ -29,8 +29,10 @@ namespace Enterprise.Tests.P160
         /// <summary>The log that the program writes for <see cref="LogFile"/>.</summary>
         private string Log => File.ReadAllText(Path.Combine(_dir, "setup_CommandExecuter.log"));
 
-        private int Run(string args, string path = null) => MonoExit.Twice(() =>
+        // before: what each attempt starts from (a run killed as hung is made again from the start).
+        private int Run(string args, string path = null, Action before = null) => MonoExit.Twice(() =>
         {
+            before?.Invoke();
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : Exe, (mono ? "\"" + Exe + "\" " : "") + args)
             {
@@ -113,7 +115,7 @@ namespace Enterprise.Tests.P160
             File.WriteAllText(Path.Combine(bin, "msiexec.exe"), $"#!/bin/sh\necho \"$@\" >> \"{calls}\"\ncase \"$*\" in *SECOND*) exit 7;; esac\nexit 0\n");
             Process.Start("chmod", $"+x \"{Path.Combine(bin, "msiexec.exe")}\"").WaitForExit();
 
-            Assert.Equal(7, Run($"uninstallPackages -p FIRST SECOND THIRD -l \"{LogFile}\"", bin));
+            Assert.Equal(7, Run($"uninstallPackages -p FIRST SECOND THIRD -l \"{LogFile}\"", bin, () => File.Delete(calls)));
 
             var lines = File.ReadAllLines(calls);
             Assert.Equal(2, lines.Length);

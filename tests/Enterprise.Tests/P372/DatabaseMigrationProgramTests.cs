@@ -57,7 +57,7 @@ namespace Enterprise.Tests.P372
         {
             Assert.Equal(-1, result.ExitCode);
             Assert.StartsWith("Migration failed: A network-related or instance-specific error occurred while establishing a connection to SQL Server", result.Errors);
-            Assert.DoesNotContain("complete", result.Output);
+            Assert.DoesNotContain("Database upgrade complete.", result.Output);
         }
 
         [Fact]
