@@ -46,6 +46,12 @@ namespace UiPath.Studio.ProjectPackager.Publish.Models
 
         /// <summary>The package is tagged with the project factory of the project it was made from.</summary>
         public bool UseSourceProjectFactoryTag { get; set; } = true;
+
+        /// <summary>The category that a library's activities are listed under (the publish options page's choice).</summary>
+        public string ActivitiesRootCategory { get; set; }
+
+        /// <summary>A library's package holds its workflows' sources (the publish options page's choice).</summary>
+        public bool PackageXamlDefinitions { get; set; }
     }
 }
 
