@@ -98,6 +98,9 @@ namespace UiPath.Studio.Contracts.Desktop
         /// <summary>Hides the tool window in its panel (auto-hide), or shows it again.</summary>
         void SetToolWindowHiddenState(IToolWindow toolWindow, bool isHidden);
 
+        /// <summary>The same; with <paramref name="activate"/>, the tool window shown also takes the focus.</summary>
+        void SetToolWindowHiddenState(IToolWindow toolWindow, bool isHidden, bool activate);
+
         /// <summary>Brings the ribbon's tab forward.</summary>
         void SwitchTab(KnownTabs tab);
     }

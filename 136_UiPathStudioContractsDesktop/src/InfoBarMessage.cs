@@ -25,6 +25,14 @@ namespace UiPath.Studio.Contracts.Desktop
             IconKey = iconKey;
         }
 
+        /// <summary>A message of the severity with a close button (its tool tip given; null for the default one).</summary>
+        public InfoBarMessage(string message, object actions, bool showActionControl, string closeButtonToolTip, SeverityLevel severityLevel)
+            : this(message, actions, showActionControl, closeButton: true)
+        {
+            CloseButtonToolTip = closeButtonToolTip;
+            SeverityLevel = severityLevel;
+        }
+
         /// <summary>A message with an icon whose actions are not shown beside it.</summary>
         public InfoBarMessage(string message, object actions, string iconKey)
             : this(message, actions, false, iconKey)
@@ -45,7 +53,23 @@ namespace UiPath.Studio.Contracts.Desktop
 
         public bool Log { get; }
 
+        /// <summary>The close button's tool tip; null for the default one.</summary>
+        public string CloseButtonToolTip { get; }
+
+        public SeverityLevel SeverityLevel { get; } = SeverityLevel.Info;
+
+        /// <summary>Run when the user closes the message; null for none.</summary>
+        public System.Windows.Input.ICommand CloseCommand { get; set; }
+
         public ScreenReaderNotificationPriority ScreenReaderPriority { get; set; } = ScreenReaderNotificationPriority.Normal;
+    }
+
+    /// <summary>How serious an info bar message is.</summary>
+    public enum SeverityLevel
+    {
+        Info,
+        Warning,
+        Error
     }
 
     /// <summary>Shows info bar messages; each shown message has an id that closes it.</summary>

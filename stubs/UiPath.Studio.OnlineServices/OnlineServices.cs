@@ -60,6 +60,9 @@ namespace UiPath.Studio.OnlineServices.Models
         /// <summary>The signed-in user's email address.</summary>
         string UserEmailAddress { get; }
 
+        /// <summary>The signed-in user's first name; null when unknown.</summary>
+        string UserFirstName { get; }
+
         OnlineServicesUrls OnlineServicesUrls { get; }
 
         /// <summary>The absolute address of a relative API address under this connection.</summary>
@@ -94,6 +97,8 @@ namespace UiPath.Studio.OnlineServices.Models
         public string OrganizationId { get; set; }
 
         public string UserEmailAddress { get; set; }
+
+        public string UserFirstName { get; set; }
 
         public string Organization { get; set; }
 
@@ -161,9 +166,19 @@ namespace UiPath.Studio.OnlineServices.Models
             ExceptionMessage = exceptionMessage;
         }
 
+        /// <summary>The status, with the connection's settings as they are now.</summary>
+        public ConnectionStatusEventArgs(ConnectionStatus status, string exceptionMessage, IOnlineServicesConnectionSettings settings)
+            : this(status, exceptionMessage)
+        {
+            Settings = settings;
+        }
+
         public ConnectionStatus Status { get; }
 
         public string ExceptionMessage { get; }
+
+        /// <summary>The connection's settings; null when the event gives none.</summary>
+        public IOnlineServicesConnectionSettings Settings { get; }
     }
 
     public class UserOperationsEventArgs : EventArgs

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 
 namespace UiPath.Studio.Contracts.Desktop.MVVM
@@ -29,6 +30,19 @@ namespace UiPath.Studio.Contracts.Desktop.MVVM
             }
 
             dispatcher.BeginInvoke(action, priority);
+        }
+
+        /// <summary>Runs the asynchronous function on the UI thread's dispatcher at the priority; done once the
+        /// function's task is.</summary>
+        public static Task InvokeAsync(this IDispatcherService dispatcherService, Func<Task> func, DispatcherPriority priority)
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher == null)
+            {
+                return dispatcherService.InvokeAsync(func).Unwrap();
+            }
+
+            return dispatcher.InvokeAsync(func, priority).Task.Unwrap();
         }
     }
 }

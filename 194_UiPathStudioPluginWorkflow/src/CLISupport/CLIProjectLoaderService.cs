@@ -12,6 +12,8 @@ namespace UiPath.Studio.Plugin.Workflow.CLISupport
     {
         public IWorkflowProjectModel CurrentProject { get; private set; }
 
+        public bool IsReloadingProject => false;
+
         /// <summary>
         /// Handlers are ignored, so subscribers never receive these events.
         /// </summary>

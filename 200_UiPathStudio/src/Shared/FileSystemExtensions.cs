@@ -6,6 +6,29 @@ namespace UiPath.Studio.Shared
     public static class FileSystemExtensions
     {
         /// <summary>
+        /// Deletes the folder with all it holds; false when there is no such folder or it can't be deleted
+        /// (such as a file still in use).
+        /// </summary>
+        public static bool TryDeleteFolder(this IFileSystem fileSystem, string path)
+        {
+            if (string.IsNullOrEmpty(path) || !fileSystem.Directory.Exists(path))
+            {
+                return false;
+            }
+
+            try
+            {
+                fileSystem.Directory.Delete(path, true);
+                return true;
+            }
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException)
+            {
+                System.Diagnostics.Trace.TraceWarning($"Could not delete {path}: {e.Message}");
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Copies the folder with its files and subfolders; the destination and its subfolders are
         /// created as needed.
         /// </summary>

@@ -66,6 +66,7 @@ namespace Enterprise.Tests.P431
         private sealed class ConnectionSettings : IOnlineServicesConnectionSettings
         {
             public string UserEmailAddress => null;
+            public string UserFirstName => null;
             public string OrganizationId => "org-1";
             public OnlineServicesUrls OnlineServicesUrls { get; } = new OnlineServicesUrls { EntitlementsApiUrl = "entitlements/{0}/{1}" };
             public string GetAppUrl(string relativeUrl) => "https://cloud.test/" + OrganizationId + "/" + relativeUrl;

@@ -19,4 +19,7 @@ public interface IPanelCardViewModel : INotifyPropertyChanged
     string Description { get; }
 
     string ActionDisplayName { get; }
+
+    /// <summary>Whether the panel's header bar shows while the card's content is open.</summary>
+    bool IsHeaderVisible { get; }
 }

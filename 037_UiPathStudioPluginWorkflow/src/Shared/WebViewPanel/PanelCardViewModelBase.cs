@@ -25,6 +25,8 @@ public abstract class PanelCardViewModelBase : NotifyPropertyChangedImpl, IPanel
 
     public AutopilotPanelCardType CardType { get; }
 
+    public bool IsHeaderVisible { get; set; } = true;
+
     public string Title
     {
         get => _title;

@@ -59,6 +59,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
         public IWorkflowProjectModel CurrentProject { get; private set; }
 
+        public bool IsReloadingProject { get; private set; }
+
         public ProjectLoaderService(
             IAppDomainController controller,
             Func<IProjectBreakpointsService> projectBreakpointsServiceFactory,
@@ -150,9 +152,17 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             }
 
             // The unload sets CurrentProject to null, so the project to reload is captured first.
-            UnloadProjectAndAppDomain();
-            await CreateProjectAppDomain(project);
-            await LoadProjectInternal(project);
+            IsReloadingProject = true;
+            try
+            {
+                UnloadProjectAndAppDomain();
+                await CreateProjectAppDomain(project);
+                await LoadProjectInternal(project);
+            }
+            finally
+            {
+                IsReloadingProject = false;
+            }
             // Editors unloaded during the unload are loaded again here only on reload; a first
             // LoadProject does not touch editors.
             LoadDocumentEditors();

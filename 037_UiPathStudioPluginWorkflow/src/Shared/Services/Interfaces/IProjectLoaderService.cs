@@ -8,6 +8,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
     {
         IWorkflowProjectModel CurrentProject { get; }
 
+        /// <summary>True while ReloadProject unloads and loads the project again.</summary>
+        bool IsReloadingProject { get; }
+
         /// <summary>
         /// Creating the app domain and loading the project are separate steps.
         /// </summary>

@@ -25,6 +25,9 @@ namespace UiPath.Studio.Contracts
         /// <summary>Raised when an open document's content changes.</summary>
         event System.EventHandler<DocumentEventArgs> DocumentModified;
 
+        /// <summary>Raised, and awaited, before a document's file is opened.</summary>
+        event UiPath.Shared.AsyncEventHandler<FileEventArgs> DocumentOpening;
+
         event UiPath.Shared.AsyncEventHandler<DocumentEventArgs> DocumentOpened;
 
         /// <summary>Raised when a document is closed.</summary>

@@ -30,5 +30,7 @@ namespace UiPath.Studio.Contracts
     public static class ThemeExtensions
     {
         public static bool IsDarkTheme(this Theme theme) => theme?.ThemeType == ThemeTypes.Dark;
+
+        public static ThemeTypes GetCurrentThemeType(this IThemeService themeService) => themeService.CurrentTheme?.ThemeType ?? default;
     }
 }

@@ -48,6 +48,9 @@ namespace UiPath.Studio.Contracts.Packaging
         /// <summary>The paths of the package's assemblies, once it is resolved (none before).</summary>
         public System.Collections.Generic.IEnumerable<string> Assemblies { get; set; } = new string[0];
 
+        /// <summary>The folder of the package, once it is resolved (null before).</summary>
+        public string FullPath { get; set; }
+
         /// <summary>False when the package could not be read, or its id or version is missing.</summary>
         public bool IsValid { get; set; } = true;
     }
