@@ -42,5 +42,7 @@ namespace UiPath.Studio.WebViewPanels.LocalizationResources {
         internal static string WebViewPanelPlaceholder_DisconnectedDescription => ResourceManager.GetString("WebViewPanelPlaceholder_DisconnectedDescription", resourceCulture);
 
         internal static string WebViewPanelPlaceholder_LegacyDescription => ResourceManager.GetString("WebViewPanelPlaceholder_LegacyDescription", resourceCulture);
+
+        internal static string WebViewPanel_DisplayName => ResourceManager.GetString("WebViewPanel_DisplayName", resourceCulture);
     }
 }
