@@ -52,8 +52,16 @@ namespace UiPath.Studio.Plugin.Workflow
             }
         }
 
-        /// <summary>A workflow document is never kept read-only by itself.</summary>
-        public bool CanChangeReadOnlyState => true;
+        /// <summary>A workflow document is kept read-only only once it is made permanently read-only.</summary>
+        public bool CanChangeReadOnlyState => !_isPermanentlyReadOnly;
+
+        private bool _isPermanentlyReadOnly;
+
+        public void MakePermanentlyReadOnly()
+        {
+            IsReadOnly = true;
+            _isPermanentlyReadOnly = true;
+        }
 
         public bool IsDirty => false;
 

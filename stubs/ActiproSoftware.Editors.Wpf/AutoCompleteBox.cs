@@ -13,7 +13,22 @@ namespace ActiproSoftware.Windows.Controls.Editors
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
             nameof(Text), typeof(string), typeof(AutoCompleteBox),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnTextChanged));
+
+        /// <summary>Raised when the text changes (here always as the user's change).</summary>
+        public event System.EventHandler<AutoCompleteBoxEventArgs> TextChanged;
+
+        /// <summary>Raised when the user picks an item of the list; a handler may change the text it gives.</summary>
+        public event System.EventHandler<AutoCompleteBoxEventArgs> SuggestionChosen;
+
+        /// <summary>The text that an item gives the box.</summary>
+        protected virtual string ConvertToString(object itemToConvert) => itemToConvert?.ToString();
+
+        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
+        {
+            var box = (AutoCompleteBox)d;
+            box.TextChanged?.Invoke(box, new AutoCompleteBoxEventArgs(null, (string)args.NewValue, AutoCompleteBoxChangeReason.User));
+        }
 
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
             nameof(ItemsSource), typeof(IEnumerable), typeof(AutoCompleteBox));
@@ -54,5 +69,32 @@ namespace ActiproSoftware.Windows.Controls.Editors
         Minutes = 4,
         Seconds = 8,
         Milliseconds = 16
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.Editors
+{
+    /// <summary>Why the auto-complete box's text changed.</summary>
+    public enum AutoCompleteBoxChangeReason
+    {
+        User,
+        Programmatic
+    }
+
+    /// <summary>The item and text of an auto-complete box's change.</summary>
+    public class AutoCompleteBoxEventArgs : System.EventArgs
+    {
+        public AutoCompleteBoxEventArgs(object item, string text, AutoCompleteBoxChangeReason reason)
+        {
+            Item = item;
+            Text = text;
+            Reason = reason;
+        }
+
+        public object Item { get; }
+
+        public string Text { get; set; }
+
+        public AutoCompleteBoxChangeReason Reason { get; }
     }
 }

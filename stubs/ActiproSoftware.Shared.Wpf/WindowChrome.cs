@@ -18,5 +18,8 @@ namespace ActiproSoftware.Windows.Themes
         public bool HasMaximizeButton { get; set; } = true;
 
         public bool HasMinimizeButton { get; set; } = true;
+
+        /// <summary>Raised when the title bar's context menu is about to open; a handler may cancel it.</summary>
+        public event System.EventHandler<System.ComponentModel.CancelEventArgs> TitleBarContextMenuRequested;
     }
 }

@@ -250,13 +250,15 @@ namespace UiPath.Studio.Plugin.TMH
             _projectService.RegisterService( this._serviceResolver.ResolveType<IProjectSettingsPageProvider>(), ServicePriority.Low );
         }
 
-        protected override void Initialize()
+        protected override Task Initialize()
         {
             // If SettingsService is null, issue-key changes do not refresh command state.
             if( this._testManagerService.SettingsService != null )
             {
                 this._testManagerService.SettingsService.PropertyChanged += SettingsService_PropertyChanged;
             }
+
+            return Task.CompletedTask;
         }
 
         private void SettingsService_PropertyChanged( object sender, System.ComponentModel.PropertyChangedEventArgs e )
@@ -331,7 +333,7 @@ namespace UiPath.Studio.Plugin.TMH
 
             // This command has no CanExecute predicate, so RaiseCanExecuteChanged has no effect on
             // whether it is enabled.
-            this.RegisterSolmanCommand = new TaskCommand( RegisterSolmanCommandExecute ).WithAnalytics(commandName: "RegisterSolman");
+            this.RegisterSolmanCommand = new TaskCommand( RegisterSolmanCommandExecute ).WithAnalytics("RegisterSolman");
 
             // These subscriptions are made only when ConstructUI passes its edition and profile
             // check, which keeps UpdateCommands from running with null commands.
@@ -369,9 +371,10 @@ namespace UiPath.Studio.Plugin.TMH
             return this._solmanIPCService.SolmanIntegrationIsActive && this._solmanService.SolmanIsConnected;
         }
 
-        private void DocumentService_ActiveDocumentChanged( object sender, ChangeEventArgs<IDocument> e )
+        private Task DocumentService_ActiveDocumentChanged( object sender, ChangeEventArgs<IDocument> e )
         {
             this.UpdateCommands();
+            return Task.CompletedTask;
         }
 
         private void DocumentService_DocumentCreated( object sender, DocumentEventArgs e )

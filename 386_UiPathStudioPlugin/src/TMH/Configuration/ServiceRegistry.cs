@@ -12,6 +12,7 @@ using UiPath.Studio.Plugin.TMH.ViewModels;
 using UiPath.Studio.TMHApi;
 using UiPath.Studio.TMHApi.Authentication;
 using UiPath.Studio.TMHApi.Utils;
+using ISettingsService = UiPath.Studio.Plugin.TMH.Services.ISettingsService;
 
 namespace UiPath.Studio.Plugin.TMH.Configuration
 {

@@ -5,6 +5,8 @@ using UiPath.Studio.TMHApi.Models;
 
 namespace UiPath.Studio.Plugin.TMH.Controls
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     public class TestManagerAutoCompleteBox : AutoCompleteBox
     {
         /// <summary>

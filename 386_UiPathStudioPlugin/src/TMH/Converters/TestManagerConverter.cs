@@ -6,6 +6,8 @@ using UiPath.Studio.TMHApi.Models;
 
 namespace UiPath.Studio.Plugin.TMH.Converters
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     public class TestManagerConverter : IValueConverter
     {
         /// <summary>

@@ -217,7 +217,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
         /// Opens the project at projectPath and the test case with the given id, then connects to
         /// it. Read-only opens skip prefilling the variables.
         /// </summary>
-        public async Task<Message<TestCaseData>> OpenTestCase(Ipc.Message message, string projectPath, Guid testCaseId, ICollection<InputVariable> inputVariables, bool readOnly)
+        public async Task<Message<TestCaseData>> OpenTestCase(Message message, string projectPath, Guid testCaseId, ICollection<InputVariable> inputVariables, bool readOnly)
         {
             _analyticsProvider.TrackAction("SolmanOpenTestCase", $"readonly={readOnly}");
 
@@ -236,7 +236,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
             // Always unsubscribed first, so repeated open requests never attach the read-only
             // handler more than once. It is attached again only for read-only opens.
             _documentService.DocumentOpened -= DocumentService_DocumentOpened;
-            if (UiPath.Project.ExtensionMethods.IsPathEqual(_fileSystem.Path.GetFullPath(project?.FilePath), _fileSystem.Path.GetFullPath(projectPath)))
+            if (UiPath.Project.PathExtensions.IsPathEqual(_fileSystem.Path.GetFullPath(project?.FilePath), _fileSystem.Path.GetFullPath(projectPath)))
             {
                 var testCase = project.GetAllFileInfo<TestCaseFileInfo>().FirstOrDefault(x => x.TestCaseId == testCaseId);
 
@@ -460,8 +460,8 @@ namespace UiPath.Studio.Plugin.TMH.Services
             {
                 // The template receives a class-safe form of the name, with invalid characters
                 // replaced by '_', while the file keeps the raw name.
-                var activity = ActivityXamlServices.Load(new StringReader(string.Format(WorkflowDocumentTemplates.TestCase, testCaseName.ToValidClassName('_')))) as DynamicActivity;
-                var rootSequence = new Sequence { DisplayName = testCaseName.ToValidClassName('_'), };
+                var activity = ActivityXamlServices.Load(new StringReader(string.Format(WorkflowDocumentTemplates.TestCase, Workflow.StringPathExtensions.ToValidClassName(testCaseName, '_')))) as DynamicActivity;
+                var rootSequence = new Sequence { DisplayName = Workflow.StringPathExtensions.ToValidClassName(testCaseName, '_'), };
 
                 if (inputVariables != null)
                 {
@@ -587,19 +587,21 @@ namespace UiPath.Studio.Plugin.TMH.Services
             return _fileSystem.Path.ChangeExtension(testCaseFile, null);
         }
 
-        private void DocumentService_DocumentOpened(object sender, DocumentEventArgs e)
+        private Task DocumentService_DocumentOpened(object sender, DocumentEventArgs e)
         {
             // Re-applies read-only when the connected test case is opened again in a read-only
             // session.
             if (_studioServiceCallback == null || !SolmanIsConnected || !_connectedTestCase.IsReadOnly)
             {
-                return;
+                return Task.CompletedTask;
             }
 
             if (IsTheConnectedTestCase(e.Document))
             {
                 SetDocumentReadOnly(e.Document);
             }
+
+            return Task.CompletedTask;
         }
 
         private void SetDocumentReadOnly(IDocument document)
@@ -609,7 +611,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
             _dispatcherService.BeginInvoke(() =>
             {
                 document.MakePermanentlyReadOnly();
-                _documentService.GetEditor(document)?.ShowInfoBar(new InfoBarMessage(strings.Solman_OpenTestCaseReadOnly, isDismissible: true));
+                _documentService.GetEditor(document)?.ShowInfoBar(new InfoBarMessage(strings.Solman_OpenTestCaseReadOnly, closeButton: true));
                 }, true);
         }
 
@@ -664,7 +666,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
         {
             _dispatcherService.BeginInvoke(() =>
             {
-                _documentService.GetEditor(document)?.ShowInfoBar(new InfoBarMessage(strings.Solman_CantSaveWarningMessage, isDismissible: true));
+                _documentService.GetEditor(document)?.ShowInfoBar(new InfoBarMessage(strings.Solman_CantSaveWarningMessage, closeButton: true));
             }, true);
         }
 
@@ -672,7 +674,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
         {
             // A document counts as connected only when it is registered as a test case with the
             // connected id, so matching is by id, not by path.
-            return _projectService.CurrentProject.GetFileInfo(document.FilePath) is TestCaseFileInfo testCaseFileInfo && testCaseFileInfo.TestCaseId == _connectedTestCase.TestCaseId;
+            return (_projectService.CurrentProject as IWorkflowProjectModel)?.GetFileInfo(document.FilePath) is TestCaseFileInfo testCaseFileInfo && testCaseFileInfo.TestCaseId == _connectedTestCase.TestCaseId;
         }
 
         private bool HasInOutArguments(IDocument document)

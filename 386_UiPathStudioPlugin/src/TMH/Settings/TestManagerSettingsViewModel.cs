@@ -18,6 +18,8 @@ using UiPath.Studio.Plugin.TestManagement.Utils;
 
 namespace UiPath.Studio.Plugin.TMH.Settings
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     /// <summary>
     /// Settings page that links the project to a test management server: holds the URL, connection
     /// state and default project, and drives a debounced project search for the autocomplete box.

@@ -4,6 +4,8 @@ using UiPath.Studio.TMHApi.Models;
 
 namespace UiPath.Studio.Plugin.TMH.Utils
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     public static class ExtensionMethods
     {
         /// <summary>

@@ -14,6 +14,8 @@ using UiPath.Studio.TMHApi.Models;
 
 namespace UiPath.Studio.Plugin.TMH.ViewModels
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     /// <summary>
     /// Dialog view model: typing a project name triggers a delayed search; confirming creates a
     /// test case in the selected project, links it to the automation and stores the returned key.

@@ -17,6 +17,8 @@ using UiPath.Studio.Contracts.Desktop;
 
 namespace UiPath.Studio.Plugin.TMH.ViewModels
 {
+    using Project = UiPath.Studio.TMHApi.Models.Project;
+
     /// <summary>
     /// Dialog view model that links one local test case to a server test case. It raises Completed
     /// when the link succeeds or when the dialog is cancelled.

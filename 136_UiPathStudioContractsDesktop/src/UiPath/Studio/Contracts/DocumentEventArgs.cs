@@ -12,4 +12,14 @@ namespace UiPath.Studio.Contracts
 
         public IDocument Document { get; }
     }
+
+    /// <summary>A document event whose handlers may cancel what is about to happen.</summary>
+    public class CancellableDocumentEventArgs : DocumentEventArgs
+    {
+        public CancellableDocumentEventArgs(IDocument document) : base(document)
+        {
+        }
+
+        public bool Cancel { get; set; }
+    }
 }

@@ -22,6 +22,17 @@ namespace UiPath.Studio.Contracts
 
         event System.EventHandler<DocumentEventArgs> DocumentCreated;
 
+        /// <summary>Raised before a document is saved; a handler may cancel the save.</summary>
+        event System.EventHandler<CancellableDocumentEventArgs> DocumentSaving;
+
+        event System.EventHandler<DocumentEventArgs> DocumentSaved;
+
+        /// <summary>Raised before a document is closed; a handler may cancel the close.</summary>
+        event System.EventHandler<CancellableDocumentEventArgs> DocumentClosing;
+
+        /// <summary>The editor of the open document, once it is created.</summary>
+        Task<UiPath.Studio.Contracts.Desktop.IDocumentEditor> ResolveEditor(IDocument document);
+
         /// <summary>Raised when an open document's content changes.</summary>
         event System.EventHandler<DocumentEventArgs> DocumentModified;
 

@@ -28,6 +28,10 @@ namespace UiPath.Studio.Contracts
     /// </summary>
     public static class ProcessExtensions
     {
+        /// <summary>Starts the process that the start information describes.</summary>
+        public static System.Diagnostics.Process Start(this IProcessService processService, System.Diagnostics.ProcessStartInfo startInfo)
+            => System.Diagnostics.Process.Start(startInfo);
+
         /// <summary>Completes when the process has exited (at once when it already has); cancelled with the token.</summary>
         public static async System.Threading.Tasks.Task WaitForExitAsync(this IProcess process, System.Threading.CancellationToken cancellationToken)
         {

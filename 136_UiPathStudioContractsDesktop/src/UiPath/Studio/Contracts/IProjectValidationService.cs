@@ -31,6 +31,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }
+
+        /// <summary>Makes the document read-only for as long as it is open: its read-only state can't be changed back.</summary>
+        void MakePermanentlyReadOnly();
     }
 
     /// <summary>Something whose items can be queued for the next validation pass.</summary>

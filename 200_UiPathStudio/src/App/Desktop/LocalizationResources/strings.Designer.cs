@@ -482,5 +482,11 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_IdentifierInvalidCharacters", resourceCulture);
             }
         }
+    
+        public static string FileAlreadyExistsError {
+            get {
+                return ResourceManager.GetString("FileAlreadyExistsError", resourceCulture);
+            }
+        }
     }
 }

@@ -13,6 +13,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         void HideDashboard();
 
+        /// <summary>Adds the group to the tab, before or after the group with <paramref name="relativeGroupKey"/>.</summary>
+        void AddGroup(GroupDescription group, string tabKey, string relativeGroupKey, InsertPostion position);
+
         /// <summary>Adds the control to the group with this key.</summary>
         void AddControl(ControlDescription control, string groupKey);
 

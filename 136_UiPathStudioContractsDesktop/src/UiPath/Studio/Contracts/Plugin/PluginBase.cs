@@ -21,6 +21,16 @@ namespace UiPath.Studio.Contracts.Plugin
 
         protected abstract Task Initialize();
 
+        /// <summary>Adds the plug-in's controls to the studio's window.</summary>
+        protected virtual void ConstructUI()
+        {
+        }
+
+        /// <summary>Registers the plug-in's services that the studio's window uses.</summary>
+        protected virtual void ConstructUIServices()
+        {
+        }
+
         public virtual void Dispose()
         {
             Dispose(true);

@@ -19,6 +19,12 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
             _canExecute = canExecute;
         }
 
+        /// <summary>A command whose work takes a cancellation token; the command passes none.</summary>
+        public TaskCommand(Func<System.Threading.CancellationToken, Task> execute, Func<bool> canExecute = null, Action<string> trackAction = null)
+            : this(() => execute(System.Threading.CancellationToken.None), canExecute, trackAction)
+        {
+        }
+
         /// <summary>
         /// A command whose availability is asked asynchronously: CanExecute answers the last answer (false until the
         /// first one) and asks again, raising CanExecuteChanged when the answer changes.
