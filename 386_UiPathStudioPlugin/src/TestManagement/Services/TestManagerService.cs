@@ -151,7 +151,7 @@ namespace UiPath.Studio.Plugin.TestManagement.Services
         internal static string GetTestCaseUrl(string basePath, string issueKey)
         {
             var baseUri = new Uri(basePath.TrimEnd('/') + "/");
-            return new Uri(baseUri, TestCaseUrlPath + Uri.EscapeDataString(issueKey)).ToString();
+            return new Uri(baseUri, TestCaseUrlPath + Uri.EscapeDataString(issueKey)).AbsoluteUri;
         }
 
         private string ProjectName => (_projectService.CurrentProject as IWorkflowProjectModel)?.InternalProject?.Name;
