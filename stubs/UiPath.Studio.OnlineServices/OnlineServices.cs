@@ -16,6 +16,16 @@ namespace UiPath.Studio.OnlineServices.Models
     /// <summary>Relative addresses of the cloud APIs; format strings where they take arguments.</summary>
     public class OnlineServicesUrls
     {
+        /// <summary>The autopilot services of the workflow fix, the code fix and the code generation.</summary>
+        public string FixWorkflowUrl { get; set; }
+
+        public string CodeFixUrl { get; set; }
+
+        public string CodeGenerationUrl { get; set; }
+
+        /// <summary>The documentation search under the tenant.</summary>
+        public string DocumentationSearchUrl { get; set; }
+
         /// <summary>Takes the organization id ({0}) and the entitlement name ({1}).</summary>
         public string EntitlementsApiUrl { get; set; }
 
@@ -53,7 +63,13 @@ namespace UiPath.Studio.OnlineServices.Models
             settings.GetAppUrl(relativeUrl);
     }
 
-    public interface IOnlineServicesConnectionSettings
+    /// <summary>The address of the tenant that a connection is to.</summary>
+    public interface IConnectionSettings
+    {
+        string ServerUrl { get; }
+    }
+
+    public interface IOnlineServicesConnectionSettings : IConnectionSettings
     {
         string OrganizationId { get; }
 
@@ -146,12 +162,18 @@ namespace UiPath.Studio.OnlineServices.Models
         ServiceUnavailable,
         RobotError,
         /// <summary>A user is signed in to the cloud connection.</summary>
-        SignedIn
+        SignedIn,
+        /// <summary>The connection was lost or could not be read.</summary>
+        Disconnected
     }
 
     public class ConnectionStatusEventArgs : EventArgs
     {
         public ConnectionStatusEventArgs()
+        {
+        }
+
+        public ConnectionStatusEventArgs(ConnectionStatus status) : this(status, null)
         {
         }
 
@@ -361,9 +383,15 @@ namespace UiPath.Studio.OnlineServices.Services
 
     public static class CloudApiClientExtensions
     {
-        /// <summary>Sends the request as <see cref="ICloudApiClient.RequestAsync{T}"/> does, leaving its answer unread.</summary>
-        public static Task RequestAsync(this ICloudApiClient client, Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default) =>
-            client.RequestAsync<object>(uri, method, content, timeout, headers, cancellationToken);
+        /// <summary>
+        /// Sends the request as <see cref="ICloudApiClient.RequestAsync{T}"/> does; the JSON answer comes back as its text
+        /// (null for an empty answer), for callers that read it themselves or not at all.
+        /// </summary>
+        public static async Task<string> RequestAsync(this ICloudApiClient client, Uri uri, HttpMethod method, HttpContent content, TimeSpan timeout, IDictionary<string, string> headers, CancellationToken cancellationToken = default)
+        {
+            var answer = await client.RequestAsync<Newtonsoft.Json.Linq.JToken>(uri, method, content, timeout, headers, cancellationToken);
+            return answer?.ToString(Newtonsoft.Json.Formatting.None);
+        }
     }
 }
 

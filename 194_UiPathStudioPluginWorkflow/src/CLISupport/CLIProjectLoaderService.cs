@@ -46,6 +46,11 @@ namespace UiPath.Studio.Plugin.Workflow.CLISupport
         /// <summary>
         /// Does nothing; the current project stays as it is.
         /// </summary>
+        /// <summary>
+        /// Never: ReloadProject does nothing here.
+        /// </summary>
+        public bool IsReloadingProject => false;
+
         public Task ReloadProject(IWorkflowProjectModel project = null)
         {
             return Task.CompletedTask;

@@ -1,6 +1,7 @@
 using System.Activities.Presentation.Model;
 using System.Collections.Generic;
 using System.Linq;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.Utils;

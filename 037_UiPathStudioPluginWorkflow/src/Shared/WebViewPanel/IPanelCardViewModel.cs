@@ -16,7 +16,7 @@ public interface IPanelCardViewModel : INotifyPropertyChanged
 
     string Title { get; }
 
-    string Description { get; }
+    string Description { get; set; }
 
-    string ActionDisplayName { get; }
+    string ActionDisplayName { get; set; }
 }

@@ -59,6 +59,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
 
         public IWorkflowProjectModel CurrentProject { get; private set; }
 
+        public bool IsReloadingProject { get; private set; }
+
         public ProjectLoaderService(
             IAppDomainController controller,
             Func<IProjectBreakpointsService> projectBreakpointsServiceFactory,
@@ -149,14 +151,22 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
                 project = CurrentProject;
             }
 
-            // The unload sets CurrentProject to null, so the project to reload is captured first.
-            UnloadProjectAndAppDomain();
-            await CreateProjectAppDomain(project);
-            await LoadProjectInternal(project);
-            // Editors unloaded during the unload are loaded again here only on reload; a first
-            // LoadProject does not touch editors.
-            LoadDocumentEditors();
-            await OnProjectLoaded();
+            IsReloadingProject = true;
+            try
+            {
+                // The unload sets CurrentProject to null, so the project to reload is captured first.
+                UnloadProjectAndAppDomain();
+                await CreateProjectAppDomain(project);
+                await LoadProjectInternal(project);
+                // Editors unloaded during the unload are loaded again here only on reload; a first
+                // LoadProject does not touch editors.
+                LoadDocumentEditors();
+                await OnProjectLoaded();
+            }
+            finally
+            {
+                IsReloadingProject = false;
+            }
         }
 
         public void UnloadProjectAndAppDomain()

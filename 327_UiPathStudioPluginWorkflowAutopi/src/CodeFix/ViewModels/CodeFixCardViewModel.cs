@@ -8,6 +8,7 @@ using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.CodeFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.CodeFix.Models;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Models;
+using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.ViewModels;
 using UiPath.Studio.Plugin.Workflow.Contracts.Analytics;
 using UiPath.Studio.Plugin.Workflow.Contracts.Analytics.Models;
 
@@ -98,7 +99,7 @@ internal class CodeFixCardViewModel : FixCardViewModelBase, ICodeFixCardViewMode
     }
 
     protected override void SendAnalytics(string step, float duration,
-        List<(string Key, object Value)> additionalData = null)
+        List<(string Name, object Value)> additionalData = null)
     {
         var aiRequestData = new AiRequestData(AiRequestType.AutopilotCodeFix, step,
             ErrorDescription)
@@ -119,7 +120,7 @@ internal class CodeFixCardViewModel : FixCardViewModelBase, ICodeFixCardViewMode
         {
             return;
         }
-        FeedbackState = isPositive ? FeedbackState.Positive : FeedbackState.Negative;
+        FeedbackState = isPositive ? FeedbackState.Liked : FeedbackState.Disliked;
         var additionalData = new List<(string, object)>()
         {
             ("HasCodeAutoFix", HasAutoFix),

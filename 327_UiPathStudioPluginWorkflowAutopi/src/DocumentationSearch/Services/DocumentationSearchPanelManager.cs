@@ -5,12 +5,14 @@ using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Views;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.DocumentationSearch.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Utils;
-using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.AutopilotPanel;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.WebViewPanel;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Services;
+
+using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 
 /// <summary>
 /// Keeps at most one documentation search panel per loaded project, shown only when the service is

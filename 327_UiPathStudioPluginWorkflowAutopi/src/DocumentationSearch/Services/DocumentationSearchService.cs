@@ -1,4 +1,5 @@
 using UiPath.Shared;
+using UiPath.Shared.Events;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.OnlineServices.Models;

@@ -2,7 +2,6 @@ using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Models;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.OnlineServices.Services;
-using UiPath.Studio.App.Desktop.MVVM.CommandParameters;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.DocumentationSearch.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Interfaces;

@@ -9,6 +9,8 @@ using UiPath.Studio.Plugin.Workflow.Shared.Views;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Views;
 
+using Validation = System.Windows.Controls.Validation;
+
 [TemplatePart(Name = "PART_TextBox", Type = typeof(RichTextBox))]
 [TemplatePart(Name = "PART_SubmitButton", Type = typeof(Button))]
 [TemplatePart(Name = "PART_LoadingIndicator", Type = typeof(FrameworkElement))]

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Windows;
 using UiPath.Studio.App.Desktop.Configuration;
+using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.Accessibility;
 using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.ViewModels;

@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 
-namespace UiPath.Studio.Plugin.Workflow.Autopilot.SequenceGeneration.Models;
+namespace UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Models;
 
 [Serializable]
 public class ObjectModelDto

@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 
-namespace UiPath.Studio.Plugin.Workflow.Autopilot.SequenceGeneration.Models;
+namespace UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Models;
 
 /// <summary>
 /// Lightweight DTO for sending xaml structure to the AI model.

@@ -2,11 +2,11 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
-using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Converters
 {
+    using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
     /// <summary>
     /// Builds the accessibility text from two bindings: the suggestion text and the feedback state.
     /// </summary>

@@ -8,6 +8,7 @@ using UiPath.Studio.Contracts.Interfaces.Errors;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Workflow.Shared.Validation.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Services;
@@ -140,7 +141,7 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
             return;
         }
 
-        var fatalErrors = e.Errors.Where(p => p.Severity == TraceLevel.Error);
+        var fatalErrors = e.Errors.Where(p => p.Level == TraceLevel.Error);
 
         HashSet<ErrorSource> newErrors;
         HashSet<ErrorSource> removedErrors;
@@ -219,7 +220,7 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
     {
         // Accepts warnings from any file, but other severities only from C# files. A null File is
         // always ignored.
-        if (e.File is null || e.Severity != TraceLevel.Warning && !e.File.HasCSharpExtension())
+        if (e.File is null || e.Level != TraceLevel.Warning && !e.File.HasCSharpExtension())
         {
             return;
         }

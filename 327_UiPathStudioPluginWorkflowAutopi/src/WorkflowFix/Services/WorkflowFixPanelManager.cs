@@ -1,16 +1,18 @@
+using UiPath.Shared;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Plugin.AutopilotServices.Contracts;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.CodeFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.WorkflowFix.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Views;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.AutopilotPanel;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.WebViewPanel;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Services;
+
+using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 
 /// <summary>
 /// Owns the autopilot fix panel and its summary card. It registers them once per loaded project and

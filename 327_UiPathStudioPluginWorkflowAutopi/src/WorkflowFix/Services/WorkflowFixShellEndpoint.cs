@@ -7,7 +7,6 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.WorkflowFix.Models;
-using UiPath.Studio.Plugin.Workflow.Autopilot.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Project.Client.Ipc.Services;
 

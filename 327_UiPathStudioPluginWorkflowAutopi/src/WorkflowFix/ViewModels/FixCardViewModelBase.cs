@@ -8,18 +8,18 @@ using UiPath.Shared.Events;
 using UiPath.Shared.Threading;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
-using UiPath.Studio.App.Desktop.MVVM.Commands.AsyncHandling;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop.Accessibility;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Models;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Utilities;
 using UiPath.Studio.Plugin.Workflow.Contracts.Analytics.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.ViewModels;
+
+using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 
 /// <summary>
 ///     Abstract base class for fix card view models that provides common functionality.

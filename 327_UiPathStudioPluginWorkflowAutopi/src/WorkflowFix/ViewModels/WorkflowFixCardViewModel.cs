@@ -9,13 +9,14 @@ using UiPath.Studio.Contracts.Desktop.Accessibility;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Contracts.WorkflowFix.Models;
-using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Models;
 using UiPath.Studio.Plugin.Workflow.Contracts.Analytics;
 using UiPath.Studio.Plugin.Workflow.Contracts.Analytics.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.ViewModels;
+
+using UiPath.Studio.Plugin.Workflow.Autopilot.LocalizationResources;
 
 /// <summary>
 ///     View model for the fix card.

@@ -9,6 +9,11 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
         IWorkflowProjectModel CurrentProject { get; }
 
         /// <summary>
+        /// True while ReloadProject unloads and loads the project again, so listeners can tell a reload from a close and an open.
+        /// </summary>
+        bool IsReloadingProject { get; }
+
+        /// <summary>
         /// Creating the app domain and loading the project are separate steps.
         /// </summary>
         Task CreateProjectAppDomain(IWorkflowProjectModel project);

@@ -32,5 +32,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Raised for each error that any of the errors services lists.</summary>
         event System.EventHandler<ErrorSource> ErrorAdded;
+
+        /// <summary>Raised when a file's errors are removed (the file is named in the args).</summary>
+        event UiPath.Shared.AsyncEventHandler<ErrorsRemovedEventArgs> ErrorsRemoved;
+
+        /// <summary>Raised when every error is cleared.</summary>
+        event System.EventHandler ErrorsCleared;
     }
 }

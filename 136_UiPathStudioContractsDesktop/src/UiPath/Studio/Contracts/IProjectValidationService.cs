@@ -100,6 +100,12 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>How severe the error is; a workflow validation warning stays a warning.</summary>
         public System.Diagnostics.TraceLevel Level { get; set; } = System.Diagnostics.TraceLevel.Error;
+
+        /// <summary>The compiler's or analyzer's code of the error.</summary>
+        public string Code { get; set; }
+
+        /// <summary>Where the error is: the activity, the file and the text shown for it.</summary>
+        public IGenericErrorDetails ErrorDetails { get; set; }
     }
 
     public enum ValidationOperationStatus

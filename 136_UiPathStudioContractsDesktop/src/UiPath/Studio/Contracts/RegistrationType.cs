@@ -34,5 +34,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>A new instance on every resolve (the container's own name for Transient).</summary>
         InstancePerDependency = Transient,
+
+        /// <summary>One instance that every consumer shares (the autopilot registries' name for Singleton).</summary>
+        Instance = Singleton,
+
+        /// <summary>One instance per lifetime scope (the container's own name for PerScope).</summary>
+        InstancePerLifetimeScope = PerScope,
     }
 }
