@@ -6,6 +6,9 @@ namespace UiPath.Shared.Events
     {
         public static void SafeInvoke(this EventHandler handler, object sender)
         {
+            if (handler == null)
+                return;
+
             foreach (EventHandler subscriber in handler.GetInvocationList())
             {
                 try
@@ -24,6 +27,9 @@ namespace UiPath.Shared.Events
         /// </summary>
         public static void SafeInvoke<TEventArgs>(this EventHandler<TEventArgs> handler, object sender, TEventArgs args)
         {
+            if (handler == null)
+                return;
+
             foreach (EventHandler<TEventArgs> subscriber in handler.GetInvocationList())
             {
                 try
