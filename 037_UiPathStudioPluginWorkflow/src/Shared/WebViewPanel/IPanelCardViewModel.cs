@@ -16,9 +16,9 @@ public interface IPanelCardViewModel : INotifyPropertyChanged
 
     string Title { get; }
 
-    string Description { get; }
+    string Description { get; set; }
 
-    string ActionDisplayName { get; }
+    string ActionDisplayName { get; set; }
 
     /// <summary>Whether the panel's header bar shows while the card's content is open.</summary>
     bool IsHeaderVisible { get; }

@@ -8,7 +8,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
     {
         IWorkflowProjectModel CurrentProject { get; }
 
-        /// <summary>True while ReloadProject unloads and loads the project again.</summary>
+        /// <summary>
+        /// True while ReloadProject unloads and loads the project again, so listeners can tell a reload from a close and an open.
+        /// </summary>
         bool IsReloadingProject { get; }
 
         /// <summary>
