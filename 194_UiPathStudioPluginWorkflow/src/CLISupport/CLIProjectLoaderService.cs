@@ -12,8 +12,6 @@ namespace UiPath.Studio.Plugin.Workflow.CLISupport
     {
         public IWorkflowProjectModel CurrentProject { get; private set; }
 
-        public bool IsReloadingProject => false;
-
         /// <summary>
         /// Handlers are ignored, so subscribers never receive these events.
         /// </summary>
