@@ -38,6 +38,12 @@ namespace UiPath.Studio.Contracts.Desktop
 
         event EventHandler<ProjectEventArgs> ProjectOpened;
 
+        /// <summary>Raised, and awaited, when a project file could not be opened.</summary>
+        event AsyncEventHandler<UiPath.Studio.Contracts.OperationFailedArgs<System.IO.Abstractions.FileInfoBase>> ProjectOpenFailed;
+
+        /// <summary>Adds a factory of projects (a plug-in's kind of project that the service can create and open).</summary>
+        void RegisterFactory(object projectFactory);
+
         /// <summary>
         /// Raised before the open project is changed in place (e.g. a new version is taken); ProjectUpdated follows.
         /// </summary>

@@ -9,8 +9,9 @@ namespace UiPath.Studio.Contracts.Desktop
     /// </summary>
     public class InfoBarMessage
     {
-        public InfoBarMessage(string message, object actions = null, bool showActionControl = false, bool closeButton = false, bool log = false)
+        public InfoBarMessage(string message, object actions = null, bool showActionControl = false, bool closeButton = false, bool log = false, bool autoClose = false)
         {
+            AutoClose = autoClose;
             Message = message;
             Actions = actions;
             ShowActionControl = showActionControl;
@@ -44,6 +45,9 @@ namespace UiPath.Studio.Contracts.Desktop
         public bool CloseButton { get; }
 
         public bool Log { get; }
+
+        /// <summary>The message closes by itself after a while.</summary>
+        public bool AutoClose { get; }
 
         public ScreenReaderNotificationPriority ScreenReaderPriority { get; set; } = ScreenReaderNotificationPriority.Normal;
     }

@@ -16,6 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow
     {
         private readonly IProjectFileValidatorService _projectFileValidatorService;
         private bool _isReadOnly;
+        private bool _isPermanentlyReadOnly;
 
         public WorkflowDocument(string filePath, IProjectFileValidatorService projectFileValidatorService)
         {
@@ -52,8 +53,14 @@ namespace UiPath.Studio.Plugin.Workflow
             }
         }
 
-        /// <summary>A workflow document is never kept read-only by itself.</summary>
-        public bool CanChangeReadOnlyState => true;
+        /// <summary>False once the document was made read-only for good.</summary>
+        public bool CanChangeReadOnlyState => !_isPermanentlyReadOnly;
+
+        public void MakePermanentlyReadOnly()
+        {
+            IsReadOnly = true;
+            _isPermanentlyReadOnly = true;
+        }
 
         public bool IsDirty => false;
 

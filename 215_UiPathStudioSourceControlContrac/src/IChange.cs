@@ -69,6 +69,10 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Unlock = 7,
         ContentModified = 8,
         Checkout = 9,
-        PostCheckout = 10
+        PostCheckout = 10,
+        /// <summary>The branch's commits were replayed onto another branch.</summary>
+        Rebase = 11,
+        /// <summary>Another branch was checked out in place.</summary>
+        Switch = 12
     }
 }

@@ -954,5 +954,13 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string ExtractAsFileTemplate_NewTemplateTitle => ResourceManager.GetString("ExtractAsFileTemplate_NewTemplateTitle", resourceCulture);
 
         public static string WorkflowDocumentFactory_OpenOptions_FileDescription => ResourceManager.GetString("WorkflowDocumentFactory_OpenOptions_FileDescription", resourceCulture);
+
+        public static string LoadingDocumentStatus => ResourceManager.GetString("LoadingDocumentStatus", resourceCulture);
+
+        public static string DocumentNotLoaded_Status => ResourceManager.GetString("DocumentNotLoaded_Status", resourceCulture);
+
+        public static string ExecutionCouldNotBeStarted => ResourceManager.GetString("ExecutionCouldNotBeStarted", resourceCulture);
+
+        public static string ExecutionErrorAtRuntime => ResourceManager.GetString("ExecutionErrorAtRuntime", resourceCulture);
     }
 }

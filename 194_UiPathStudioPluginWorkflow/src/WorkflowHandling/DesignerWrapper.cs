@@ -45,6 +45,17 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
 
     public EditingContext Context => _designer.Context;
 
+    public bool IsReadOnly
+    {
+        get => Context.Items.GetValue<ReadOnlyState>().IsReadOnly;
+        set
+        {
+            var readOnlyState = Context.Items.GetValue<ReadOnlyState>();
+            readOnlyState.IsReadOnly = value;
+            Context.Items.SetValue(readOnlyState);
+        }
+    }
+
     /// <summary>The designer's property inspector (the properties panel shows it for the active workflow).</summary>
     public UIElement PropertyInspectorView => _designer.PropertyInspectorView;
 

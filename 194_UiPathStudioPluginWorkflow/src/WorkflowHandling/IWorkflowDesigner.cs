@@ -23,6 +23,9 @@ public interface IWorkflowDesigner : IServiceContainer
 
     EditingContext Context { get; }
 
+    /// <summary>Whether the designer's workflow can't be edited (the editing context's read-only state).</summary>
+    bool IsReadOnly { get; set; }
+
     event EventHandler<WorkflowEventArgs> WorkflowChanged;
 
     ModelService GetModelService();

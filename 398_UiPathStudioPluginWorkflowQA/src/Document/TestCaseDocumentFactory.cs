@@ -51,7 +51,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
             // Invalid or null templates are rejected before any import, so no data file is copied
             // for a template that cannot be built.
             if (template?.IsValid != true)
-                throw new ArgumentException(nameof(template.IsValid));
+                throw new ArgumentException(nameof(PromptableWorkflowTemplate.IsValid));
 
             if (!(template is IWorkflowDocumentTemplate documentTemplate))
                 throw new NotSupportedException(ExceptionMessages.TemplateTypeNotSupported);

@@ -4,6 +4,7 @@ using UiPath.Project;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.QA.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.QA.Mocking;
+using UiPath.Studio.Plugin.Workflow.Shared.Document;
 
 namespace UiPath.Studio.Plugin.Workflow.QA.Document
 {
@@ -33,12 +34,12 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
         /// <summary>
         /// Uses the factory's Id, while the workflow-based and mock templates below use FactoryId.
         /// </summary>
-        private IDocumentTemplate NewTestCaseTemplate
+        private PromptableWorkflowTemplate NewTestCaseTemplate
             => new PromptableTestCaseTemplate(NewTestCaseTemplateId, this._documentFactory.Id, NewTestCaseIcon,
                 strings.NewTestCaseTemplate_Name, strings.NewTestCaseTemplate_Description,
                 strings.NewTestCaseTemplate_NewTemplateTitle, true);
 
-        private IDocumentTemplate NewCSharpTestCaseTemplate
+        private PromptableWorkflowTemplate NewCSharpTestCaseTemplate
             => new PromptableTestCaseTemplate(NewCSharpTestCaseTemplateId, this._documentFactory.Id, NewTestCaseIcon,
                 strings.NewTestCaseTemplate_Name, strings.NewTestCaseTemplate_Description,
                 strings.NewTestCaseTemplate_NewTemplateTitle, true);
@@ -46,17 +47,17 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
         /// <summary>
         /// Hidden variant with the final flag false, unlike the two new-test-case templates.
         /// </summary>
-        private IDocumentTemplate TestCaseFromWorkflowTemplate
+        private PromptableWorkflowTemplate TestCaseFromWorkflowTemplate
             => new HiddenPromptableTestCaseTemplate(TestCaseFromWorkflowId, this._documentFactory.FactoryId, NewTestCaseIcon,
                 strings.TestCaseFromWorkflowTemplate_Title, strings.TestCaseFromWorkflowTemplate_Description,
                 strings.TestCaseFromWorkflowTemplate_NewTemplateTitle, false);
 
-        private IDocumentTemplate CSharpTestCaseFromWorkflowTemplate
+        private PromptableWorkflowTemplate CSharpTestCaseFromWorkflowTemplate
             => new HiddenPromptableTestCaseTemplate(CSharpTestCaseFromWorkflowId, this._documentFactory.FactoryId, NewTestCaseIcon,
                 strings.TestCaseFromWorkflowTemplate_Title, strings.TestCaseFromWorkflowTemplate_Description,
                 strings.TestCaseFromWorkflowTemplate_NewTemplateTitle, false);
         
-        private IDocumentTemplate NewMockFileTemplate
+        private PromptableWorkflowTemplate NewMockFileTemplate
             => new MockFileTemplate(MockFileTemplateId, this._documentFactory.FactoryId, true);
 
         /// <summary>

@@ -19,6 +19,9 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
         public Task<ValidationOperationResult> ValidateAsync(IDocument document) =>
             _projectValidationService.ValidateDocumentAsync(document, CreateSettings());
 
+        public Task<ValidationOperationResult> ValidateAsync(System.Collections.Generic.IEnumerable<IDocument> documents) =>
+            _projectValidationService.ValidateDocumentsAsync(documents, CreateSettings());
+
         public async Task<ValidationOperationResult> ValidateAsync()
         {
             var (result, _) = await _projectValidationService.ValidateProjectAsync(CreateSettings());

@@ -10,6 +10,9 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
     {
         Task<ValidationOperationResult> ValidateAsync(IDocument document);
 
+        /// <summary>Validates the documents that are about to run one after another.</summary>
+        Task<ValidationOperationResult> ValidateAsync(System.Collections.Generic.IEnumerable<IDocument> documents);
+
         Task<ValidationOperationResult> ValidateAsync();
     }
 }

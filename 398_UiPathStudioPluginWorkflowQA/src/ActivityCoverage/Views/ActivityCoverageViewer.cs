@@ -15,9 +15,9 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Views
 
         public ActivityCoverageViewer(IResourceIconsService resourceService, IActivityCoverageViewModel viewModel)
         {
-            // Both layouts dock the window on the right at the same initial position.
-            SetInitialState(LayoutType.Layout1, ToolWindowState.CreateRight(0));
-            SetInitialState(LayoutType.Layout2, ToolWindowState.CreateRight(0));
+            // Both layouts dock the window on the right.
+            SetInitialState(LayoutType.OneRowPerColumn, ToolWindowState.CreateRight());
+            SetInitialState(LayoutType.Compact, ToolWindowState.CreateRight());
             IconBrush = resourceService.GetBrushFromKey(ExecutionTrailIconUri);
             // The panel is created here, so each viewer owns its own panel over the shared view
             // model.

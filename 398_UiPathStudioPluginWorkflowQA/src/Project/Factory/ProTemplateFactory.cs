@@ -48,7 +48,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
 
             // Only the test automation template is listed as a blank project; the mobile testing
             // template is not registered here.
-            _templateProjectRepository.Register(new TemplateProjectDescription(strings.NewBlankTestProjectTemplateTitle, WorkflowProject.TestProject, ProjectProfile.Windows) { TemplateId = TestAutomationTemplateId });
+            _templateProjectRepository.Register(new TemplateProjectDescription(strings.NewBlankTestProjectTemplateTitle, WorkflowProject.TestProject, ProjectProfile.Development) { TemplateId = TestAutomationTemplateId });
         }
 
         protected override ResourceManager ResourceManager => strings.ResourceManager;

@@ -61,7 +61,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Project.Factory
         /// </summary>
         public override string Tag => "UiPathStudioTest";
 
-        protected override ProjectProfile ProjectProfile => ProjectProfile.Windows;
+        protected override ProjectProfile ProjectProfile => ProjectProfile.Development;
 
         /// <summary>
         /// Ignores the project and always returns the shared options for project.json.

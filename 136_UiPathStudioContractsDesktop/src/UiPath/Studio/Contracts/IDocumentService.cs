@@ -22,6 +22,12 @@ namespace UiPath.Studio.Contracts
 
         event System.EventHandler<DocumentEventArgs> DocumentCreated;
 
+        /// <summary>Raised when a document has been saved.</summary>
+        event System.EventHandler<DocumentEventArgs> DocumentSaved;
+
+        /// <summary>Adds a factory of documents (the kinds of files that it makes and opens).</summary>
+        void RegisterFactory(IDocumentFactory factory);
+
         /// <summary>Raised when an open document's content changes.</summary>
         event System.EventHandler<DocumentEventArgs> DocumentModified;
 

@@ -47,13 +47,23 @@ namespace UiPath.Studio.Contracts
     public enum ExecutionErrorType
     {
         RobotError,
-        ProjectError
+        ProjectError,
+        /// <summary>The run could not start: what it runs did not load or validate.</summary>
+        Validation,
+        /// <summary>The run failed while it ran.</summary>
+        Runtime
     }
 
     public class ErrorArgs : EventArgs
     {
         public ErrorArgs()
         {
+        }
+
+        public ErrorArgs(string errorMessage, string errorDetails)
+        {
+            ErrorMessage = errorMessage;
+            ErrorDetails = errorDetails;
         }
 
         /// <summary>An error of the run, with the activity and the workflow file it came from.</summary>
@@ -88,6 +98,21 @@ namespace UiPath.Studio.Contracts
     public class ExecutionParameters
     {
         public bool RunInChildSession { get; set; }
+
+        /// <summary>The run is the first of a batch run one after another.</summary>
+        public bool FirstExecutionInBatch { get; set; }
+
+        /// <summary>The run is the last of a batch run one after another.</summary>
+        public bool LastExecutionInBatch { get; set; }
+
+        /// <summary>The command's task ends only when the run has ended.</summary>
+        public bool WaitForCompletion { get; set; }
+
+        /// <summary>The values of the workflow's input arguments, by name; null for none.</summary>
+        public System.Collections.Generic.IDictionary<string, object> InputArguments { get; set; }
+
+        /// <summary>Whether the file is validated before it runs.</summary>
+        public bool ShouldValidateFile { get; set; } = true;
     }
 
     /// <summary>
@@ -102,6 +127,9 @@ namespace UiPath.Studio.Contracts
         /// <summary>Raised when a run reports an error.</summary>
         event EventHandler<ErrorArgs> ErrorReceived;
 
+        /// <summary>Raised when the user asks the run to stop.</summary>
+        event EventHandler StopRequested;
+
         /// <summary>False while an execution keeps the project's files in use.</summary>
         bool IsAvailable { get; }
 
@@ -110,6 +138,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Whether the command can run in the current state.</summary>
         bool CanExecuteCommand(ExecutionCommand command);
+
+        /// <summary>Whether the command can run on the target (a project item or a document) in the current state.</summary>
+        bool CanExecuteCommand(ExecutionCommand command, object target);
     }
 
     public static class ExecutionStateExtensions

@@ -31,5 +31,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>Redraws whether the items stand apart (such as the entry point).</summary>
         Task RefreshItemsIsDistinctAsync(IEnumerable<IProjectItem> items);
+
+        /// <summary>Redraws the items' icons (dimmed or not).</summary>
+        Task RefreshItemIconOpacityAsync(IEnumerable<IProjectItem> items);
+
+        /// <summary>The items of the project tree that match.</summary>
+        IEnumerable<IProjectItem> GetItems(System.Func<IProjectItem, bool> predicate);
     }
 }

@@ -29,6 +29,9 @@ namespace UiPath.Studio.Contracts
         /// <summary>Whether the document's read-only state may be changed (false when it is kept read-only).</summary>
         bool CanChangeReadOnlyState { get; }
 
+        /// <summary>Makes the document read-only for good: its read-only state can no longer be changed.</summary>
+        void MakePermanentlyReadOnly();
+
         /// <summary>True while the document has changes that are not saved.</summary>
         bool IsDirty { get; }
     }
@@ -111,6 +114,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The project itself could not be validated (it does not load).</summary>
         InvalidProject,
+
+        /// <summary>What was given to validate could not be validated (such as documents of no project).</summary>
+        InvalidArguments,
 
         // The names other callers give the same outcomes.
         Success = Succeeded,

@@ -34,5 +34,8 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>A new instance on every resolve (the container's own name for Transient).</summary>
         InstancePerDependency = Transient,
+
+        /// <summary>A new instance on every resolve (the test automation registries' name for Transient).</summary>
+        AlwaysNew = Transient,
     }
 }

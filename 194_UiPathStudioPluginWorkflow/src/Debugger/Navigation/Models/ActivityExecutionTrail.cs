@@ -28,7 +28,7 @@ namespace UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models
 
         public string ActivityIdRef { get; }
 
-        public string WorkflowPath { get; }
+        public string WorkflowPath { get; set; }
 
         public ActivityMarkType TrailType { get; set; }
     }

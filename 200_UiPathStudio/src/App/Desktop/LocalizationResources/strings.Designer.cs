@@ -482,5 +482,11 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_IdentifierInvalidCharacters", resourceCulture);
             }
         }
+        
+        public static string ValidateWorkflow_IsNotValidMessage {
+            get {
+                return ResourceManager.GetString("ValidateWorkflow_IsNotValidMessage", resourceCulture);
+            }
+        }
     }
 }

@@ -23,6 +23,8 @@ namespace UiPath.Studio.Contracts.ProjectItems
         /// <summary>A workflow file.</summary>
         Workflow,
         /// <summary>The workflow file that handles the project's unhandled exceptions.</summary>
-        GlobalExceptionHandlerFile
+        GlobalExceptionHandlerFile,
+        /// <summary>The folder that holds the project's mock workflows.</summary>
+        MockingFolder
     }
 }
