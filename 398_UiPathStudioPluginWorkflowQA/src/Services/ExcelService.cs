@@ -88,7 +88,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Services
 
             foreach (var itemArray in from row in table.DataRange.Rows()
                                       select
-                                          table.Fields.Select(field => row.Cell(field.Index + 1).Value).ToArray())
+                                          table.Fields.Select(field => (object)row.Cell(field.Index + 1).Value.ToString()).ToArray())
             {
                 dataTable.Rows.Add(itemArray);
             }

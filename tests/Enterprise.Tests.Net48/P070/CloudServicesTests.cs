@@ -170,6 +170,8 @@ namespace Enterprise.Tests.P070
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event UiPath.Shared.AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event UiPath.Shared.AsyncEventHandler<UiPath.Studio.Contracts.OperationFailedArgs<System.IO.Abstractions.FileInfoBase>> ProjectOpenFailed { add { } remove { } }
+            public void RegisterFactory(object projectFactory) { }
             public event EventHandler<ProjectEventArgs> ProjectOpened, ProjectUpdating, ProjectUpdated, ProjectClosed;
             public Task Open() => UiPath.Shared.AsyncEventInvoker.SafeInvokeAsync(ProjectOpening, this, new FileInfoArgs(new FileInfo("project.json")));
         }

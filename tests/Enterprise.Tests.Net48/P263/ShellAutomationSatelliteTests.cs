@@ -44,6 +44,8 @@ namespace Enterprise.Tests.P263
             public event EventHandler<ErrorArgs> ErrorReceived;
 
 public bool CanExecuteCommand(ExecutionCommand command) => true;
+            public bool CanExecuteCommand(ExecutionCommand command, object target) => true;
+            public event EventHandler StopRequested { add { } remove { } }
                         public Task ProcessExecutionCommand(ExecutionCommand command, object target = null, object parameters = null)
             {
                 Started = (ExecutionParameters)parameters;

@@ -87,6 +87,8 @@ namespace Enterprise.Tests.P183
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event UiPath.Shared.AsyncEventHandler<UiPath.Studio.Contracts.OperationFailedArgs<System.IO.Abstractions.FileInfoBase>> ProjectOpenFailed { add { } remove { } }
+            public void RegisterFactory(object projectFactory) { }
             public event EventHandler<ProjectEventArgs> ProjectOpened;
             public event EventHandler<ProjectEventArgs> ProjectUpdating;
             public event EventHandler<ProjectEventArgs> ProjectUpdated;

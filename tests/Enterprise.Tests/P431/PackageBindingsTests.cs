@@ -110,6 +110,8 @@ namespace Enterprise.Tests.P431
             public event EventHandler ProjectOpenSecondStageCompleted;
             public event EventHandler DependenciesChanged;
             public event UiPath.Shared.AsyncEventHandler<FileInfoArgs> ProjectOpening;
+            public event UiPath.Shared.AsyncEventHandler<UiPath.Studio.Contracts.OperationFailedArgs<System.IO.Abstractions.FileInfoBase>> ProjectOpenFailed { add { } remove { } }
+            public void RegisterFactory(object projectFactory) { }
             public event EventHandler<ProjectEventArgs> ProjectOpened, ProjectUpdating, ProjectUpdated, ProjectClosed;
             public void Open() => ProjectOpenSecondStageCompleted?.Invoke(this, EventArgs.Empty);
             public void ChangeDependencies() => DependenciesChanged?.Invoke(this, EventArgs.Empty);
