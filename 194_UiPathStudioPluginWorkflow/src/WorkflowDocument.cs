@@ -16,6 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow
     {
         private readonly IProjectFileValidatorService _projectFileValidatorService;
         private bool _isReadOnly;
+        private bool _isPermanentlyReadOnly;
 
         public WorkflowDocument(string filePath, IProjectFileValidatorService projectFileValidatorService)
         {
@@ -54,8 +55,6 @@ namespace UiPath.Studio.Plugin.Workflow
 
         /// <summary>A workflow document is kept read-only only once it is made permanently read-only.</summary>
         public bool CanChangeReadOnlyState => !_isPermanentlyReadOnly;
-
-        private bool _isPermanentlyReadOnly;
 
         public void MakePermanentlyReadOnly()
         {

@@ -33,6 +33,9 @@ namespace UiPath.Studio.Contracts
         /// <summary>The editor of the open document, once it is created.</summary>
         Task<UiPath.Studio.Contracts.Desktop.IDocumentEditor> ResolveEditor(IDocument document);
 
+        /// <summary>Adds a factory of documents (the kinds of files that it makes and opens).</summary>
+        void RegisterFactory(IDocumentFactory factory);
+
         /// <summary>Raised when an open document's content changes.</summary>
         event System.EventHandler<DocumentEventArgs> DocumentModified;
 

@@ -40,5 +40,8 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>One instance per lifetime scope (the container's own name for PerScope).</summary>
         InstancePerLifetimeScope = PerScope,
+
+        /// <summary>A new instance on every resolve (the test automation registries' name for Transient).</summary>
+        AlwaysNew = Transient,
     }
 }

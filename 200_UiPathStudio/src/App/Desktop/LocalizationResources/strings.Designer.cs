@@ -488,5 +488,11 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("FileAlreadyExistsError", resourceCulture);
             }
         }
+        
+        public static string ValidateWorkflow_IsNotValidMessage {
+            get {
+                return ResourceManager.GetString("ValidateWorkflow_IsNotValidMessage", resourceCulture);
+            }
+        }
     }
 }
