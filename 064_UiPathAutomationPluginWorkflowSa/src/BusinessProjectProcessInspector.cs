@@ -20,14 +20,14 @@ using UiPath.Studio.Plugin.AutomationGateway.Contracts.Utilities;
 using UiPath.Studio.Plugin.Workflow.Contracts.Search;
 using UiPath.Studio.Plugin.Workflow.DataManager;
 using UiPath.Studio.Plugin.Workflow.DataManager.Interfaces;
-using UiPath.Studio.Plugin.Workflow.DataManager.Sections;
+using UiPath.Studio.Plugin.Workflow.DataManager.ViewModels;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton;
 using UiPath.Studio.Plugin.Workflow.Search;
 using UiPath.Studio.Plugin.Workflow.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Search;
 using UiPath.Studio.Plugin.Workflow.Toolbox;
 using UiPath.Studio.Plugin.Workflow.Toolbox.BusinessToolbox;
-using UiPath.UI.Shared.Utilities;
 
 namespace UiPath.Automation.Plugin.Workflow.Satellite;
 
@@ -58,7 +58,7 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
 
     public Task<InspectionResult<CommonScenarioDescription[]?>> GetCommonScenarios(string workflowId, string parentId, int index, string projectPath)
     {
-        var parentModelItem = WfInspection.GetModelItemForActivity(_locator, workflowId, parentId, withException: true);
+        var parentModelItem = WfInspection.GetModelItemForActivity(_locator, workflowId, parentId);
 
         if (parentModelItem is null)
         {
@@ -80,9 +80,9 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
             var searchText = "";
 
             var searchTags = new HashSet<string> { "CommonScenario" };
-            var options = SearchOptions.None;
+            var options = default(SearchOptions);
 
-            var searchParameters = new SearchParameters(searchText, searchTags, options, searchLocation);
+            var searchParameters = new SearchParameters { SearchString = searchText, SearchTags = searchTags.ToArray(), SearchOptions = options, SearchResultContext = searchLocation };
             // Clears the search service state first so the results come only from these
             // parameters, and the blocking Wait keeps the clear from overlapping the search.
             _designerSearchLocationProjectService.ClearState().Wait();
@@ -116,20 +116,18 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
     public Task<InspectionResult<DataManagerDescription>> GetDataManager(string workflowId)
     {
         var dataManagerVM = _locator.ResolveType<DataManagerViewModel>();
-        // The view model is initialized before its tree items are read; otherwise the sections
-        // searched below may not exist yet.
-        dataManagerVM.Initialize().Wait();
+        // The tree is rebuilt from the active workflow before its items are read; otherwise the
+        // sections searched below may hold another workflow's items.
+        dataManagerVM.OnRefresh().Wait();
         var menuProvider = _locator.ResolveType<IDataManagerMenuProvider>();
 
         return Task.FromResult(InspectionResultUtilities.ToInspectionResult(() =>
         {
-            // The workspace section is found by its display name prefix instead of by type, so a
-            // changed label would leave Workspace null.
-            var workspaceVM = dataManagerVM.TreeItems.FirstOrDefault(a => a.DisplayName.StartsWith("Notebook"));
+            var workspaceVM = dataManagerVM.TreeItems.FirstOrDefault(a => a is DataManagerWorkspaceNodeViewModel);
             var workspace = workspaceVM?.ToDescription(menuProvider, workflowId);
-            var resourcesVM = dataManagerVM.TreeItems.FirstOrDefault(a => a is ResourcesSectionViewModel);
+            var resourcesVM = dataManagerVM.TreeItems.FirstOrDefault(a => a is DataManagerResourcesRootViewModel);
             var resources = resourcesVM?.ToResourceDescription(menuProvider);
-            var savedValuesVM = dataManagerVM.TreeItems.FirstOrDefault(a => a is VariablesSectionViewModel);
+            var savedValuesVM = dataManagerVM.TreeItems.FirstOrDefault(a => a is DataManagerSavedValuesRootViewModel);
             var savedValues = savedValuesVM?.ToSavedValuesDescription(menuProvider);
             var description = new DataManagerDescription
             {
@@ -237,7 +235,7 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
             BusinessToolboxViewModel? toolbox = null;
             _dispatcherService.Invoke(() =>
                 toolbox = _locator.ResolveType<ToolboxWindowService>().GetViewModel() as
-                    BusinessToolboxViewModel, withPriority: true);
+                    BusinessToolboxViewModel);
         
             return toolbox!
                 .GetAvailableNodes()
@@ -256,7 +254,7 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
             BusinessToolboxViewModel? toolbox = null;
             _dispatcherService.Invoke(() =>
                 toolbox = _locator.ResolveType<ToolboxWindowService>().GetViewModel() as
-                    BusinessToolboxViewModel, withPriority: true);
+                    BusinessToolboxViewModel);
             
             return toolbox!
                 .GetAvailableNodes()
@@ -274,11 +272,11 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
             BusinessToolboxViewModel? toolbox = null;
             _dispatcherService.Invoke(() =>
                 toolbox = _locator.ResolveType<ToolboxWindowService>().GetViewModel() as
-                    BusinessToolboxViewModel, withPriority: true);
+                    BusinessToolboxViewModel);
         
             // Null is treated as an empty filter before the search command runs.
             textFilter ??= string.Empty;
-            toolbox!.StartSearchCommand.Execute(textFilter);
+            toolbox!.SearchCommand.Execute(textFilter);
             // The search results sit under the AvailableViewModel node of the filtered tree, and
             // only the leaves that are still visible are returned.
             var searchFactoryNode = toolbox.FilteredChildren.FirstOrDefault(node => node is AvailableViewModel);
@@ -296,7 +294,7 @@ public sealed class BusinessProjectProcessInspector : IBusinessProjectProcessIns
     {
         ExpressionActivityEditor[]? result = null;
 
-        var activityModelItem = WfInspection.GetModelItemForActivity(_locator, workflowId, activityId, withException: true);
+        var activityModelItem = WfInspection.GetModelItemForActivity(_locator, workflowId, activityId);
         // Polls every 20 ms with no timeout until the activity's view reports full initialization;
         // the visual tree searched below is incomplete before then, so this call blocks for as
         // long as the view takes.

@@ -281,6 +281,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IActivitiesSearchLocationService, IActivitiesSearchLocationProjectService, ActivitiesSearchLocationService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IAddActivitySearchCommandService, AddActivitySearchCommandService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerSearchLocation, DesignerSearchLocation>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IDesignerSearchLocationProjectService, DesignerSearchLocationProjectService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerXamlLoadErrorService, XamlLoadErrorService>(RegistrationType.Transient);
             _serviceLocator.RegisterType<IWorkflowManagementService, WorkflowManagementService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<WorkflowInfoSerializerFactory>(RegistrationType.Singleton);

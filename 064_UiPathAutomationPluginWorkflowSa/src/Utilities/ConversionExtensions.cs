@@ -15,17 +15,15 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.DataManager;
 using UiPath.Studio.Plugin.Workflow.DataManager.Interfaces;
-using UiPath.Studio.Plugin.Workflow.DataManager.Sections;
+using UiPath.Studio.Plugin.Workflow.DataManager.ItemModels;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Services;
-using UiPath.Studio.Plugin.Workflow.DesignerWarnings.Services;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements;
 using UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.ExpressionPopupButton;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
-using UiPath.Studio.Workflow.ProjectActivities.Navigation.Services;
 
 namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
 {
@@ -64,7 +62,7 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
             var result = new EditorDescription();
             editor.Dispatcher.Invoke(() =>
             {
-                var e = new ExpressionEditorWrapper(editor, new BusinessExpressionTextBoxUtils(), ExpressionLanguage.VisualBasic);
+                var e = new ExpressionEditorWrapper(editor, new ExpressionTextBoxUtilsWrapper());
                 result.TargetProperty = e.GetUnderlyingProperty().Name;
                 // The success flag is ignored, so CurrentValue takes whatever TryGetValue leaves
                 // in text.
@@ -93,7 +91,7 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
         /// </summary>
         internal static async Task<PopupMenuDescription> ToDescription(this ExpressionPopupButtonViewModel viewModel, bool stripDynamicElements = false)
         {
-            await viewModel.Update(false);
+            viewModel.Update(false);
             var result = new PopupMenuDescription
             {
                 MenuItems = (await Task.WhenAll(viewModel.MenuItems.Select(async mi => await mi.ToDescription()))).Where(d => d != null).ToArray()
@@ -162,13 +160,13 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
         /// <summary>
         /// The menu comes from the workspace menu of the given workflow, not from the node itself.
         /// </summary>
-        internal static DataManagerItemDescription ToDescription(this ITreeNodeViewModel<BaseDataManagerNodeModel> node, IDataManagerMenuProvider menuProvider, string workflowId) => new()
+        internal static DataManagerItemDescription ToDescription(this TreeNodeViewModel<DataManagerItemModel> node, IDataManagerMenuProvider menuProvider, string workflowId) => new()
         {
             Label = node.DisplayName,
             MenuItems = menuProvider.GetWorkspaceMenuItems(workflowId).ToDescription()
         };
 
-        internal static DataManagerCategoryItemDescription ToResourceDescription(this ITreeNodeViewModel<BaseDataManagerNodeModel> node, IDataManagerMenuProvider menuProvider) => new()
+        internal static DataManagerCategoryItemDescription ToResourceDescription(this TreeNodeViewModel<DataManagerItemModel> node, IDataManagerMenuProvider menuProvider) => new()
         {
             Label = node.DisplayName,
             Tooltip = node.Tooltip,
@@ -176,20 +174,20 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
         };
 
         /// <summary>
-        /// Each child's model is passed as a ResourceNodeModel; a model of another type arrives as
+        /// Each child's model is passed as a DataManagerResourcesItemModel; a model of another type arrives as
         /// null.
         /// </summary>
-        internal static DataManagerItemDescription[] ToResourceDescription(this ExtendedObservableCollection<ITreeNodeViewModel<BaseDataManagerNodeModel>> menu, IDataManagerMenuProvider menuProvider)
+        internal static DataManagerItemDescription[] ToResourceDescription(this ExtendedObservableCollection<TreeNodeViewModel<DataManagerItemModel>> menu, IDataManagerMenuProvider menuProvider)
         {
             List<DataManagerItemDescription> result = new();
             foreach(var treeNodeViewModel in menu)
             {
-                result.Add(new DataManagerItemDescription() { Label = treeNodeViewModel.DisplayName, Tooltip = treeNodeViewModel.Tooltip, MenuItems = menuProvider.GetResourceMenuItems(treeNodeViewModel.Model as ResourceNodeModel).ToDescription() });
+                result.Add(new DataManagerItemDescription() { Label = treeNodeViewModel.DisplayName, Tooltip = treeNodeViewModel.Tooltip, MenuItems = menuProvider.GetMenuItems(treeNodeViewModel.Model as DataManagerResourcesItemModel).ToDescription() });
             }
             return result.ToArray();
         }
 
-        internal static DataManagerCategoryItemDescription ToSavedValuesDescription(this ITreeNodeViewModel<BaseDataManagerNodeModel> node, IDataManagerMenuProvider menuProvider) => new()
+        internal static DataManagerCategoryItemDescription ToSavedValuesDescription(this TreeNodeViewModel<DataManagerItemModel> node, IDataManagerMenuProvider menuProvider) => new()
         {
             Label = node.DisplayName,
             Tooltip = node.Tooltip,
@@ -197,15 +195,15 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
         };
 
         /// <summary>
-        /// Saved values use the legacy save-for-later menu, and each model is passed as a
-        /// WorkflowNodeModel, or null otherwise.
+        /// Saved values use the save-for-later menu, and each model is passed as a
+        /// DataManagerSavedValueItemModel, or null otherwise.
         /// </summary>
-        internal static DataManagerItemDescription[] ToSavedValuesDescription(this ExtendedObservableCollection<ITreeNodeViewModel<BaseDataManagerNodeModel>> node, IDataManagerMenuProvider menuProvider)
+        internal static DataManagerItemDescription[] ToSavedValuesDescription(this ExtendedObservableCollection<TreeNodeViewModel<DataManagerItemModel>> node, IDataManagerMenuProvider menuProvider)
         {
             List<DataManagerItemDescription> result = new();
             foreach (var savedValueTreeNode in node)
             {
-                result.Add(new DataManagerItemDescription() { Label = savedValueTreeNode.DisplayName, Tooltip = savedValueTreeNode.Tooltip, MenuItems = menuProvider.GetLegacySaveForLaterMenuItems(savedValueTreeNode.Model as WorkflowNodeModel).ToDescription() });
+                result.Add(new DataManagerItemDescription() { Label = savedValueTreeNode.DisplayName, Tooltip = savedValueTreeNode.Tooltip, MenuItems = menuProvider.GetSaveForLaterMenuItems(savedValueTreeNode.Model as DataManagerSavedValueItemModel).ToDescription() });
             }
             return result.ToArray();
         }

@@ -44,7 +44,7 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
         /// <summary>
         /// Breadth-first walk of the visual tree, nearest levels first.
         /// </summary>
-        public static IEnumerable<T> FindVisualChildren<T>(DependencyObject parent) where T : DependencyObject
+        public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject parent) where T : DependencyObject
         {
             var queue = new Queue<DependencyObject>();
             queue.Enqueue(parent);

@@ -4,6 +4,7 @@ using System.Linq;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Models;
 using UiPath.Studio.Plugin.Workflow.Debugger.Navigation.Services;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
@@ -38,10 +39,10 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
                 if (focusWhenFound)
                 {
                     // A designer that is not a DesignerWrapper makes this line throw.
-                    var designerWrapper = (targetDesigner as DesignerWrapper).Designer;
+                    var designerWrapper = targetDesigner as DesignerWrapper;
                     Selection.Select(designerWrapper.Context, result);
                     var highlightService = targetDesigner.GetService<IDesignerHighlightingService>();
-                    highlightService.HighlightActivity(new(result.GetActivityId(), null) { Type = HighlightType.Mimicking });
+                    highlightService.HighlightActivity(new(result.GetActivityId(), null) { Type = HighlightType.FocusOnly });
                 }
             });
             return result;

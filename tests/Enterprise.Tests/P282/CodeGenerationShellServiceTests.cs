@@ -53,6 +53,7 @@ namespace Enterprise.Tests.P282
         {
             public TService GetService<TService>() => (TService)endpoint;
             public void Dispose() { }
+            public void RegisterServiceProxy<TService>(UiPath.Studio.Ipc.Shared.Interfaces.IIpcProxy<TService> proxy, Type serviceImplType = null) where TService : class { }
         }
     }
 }

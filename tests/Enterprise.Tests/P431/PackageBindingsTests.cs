@@ -121,6 +121,7 @@ namespace Enterprise.Tests.P431
             public ProcessController(object projectEndpoint) => _projectEndpoint = projectEndpoint;
             public TService GetService<TService>() => (TService)_projectEndpoint;
             public void Dispose() { }
+            public void RegisterServiceProxy<TService>(UiPath.Studio.Ipc.Shared.Interfaces.IIpcProxy<TService> proxy, Type serviceImplType = null) where TService : class { }
         }
     }
 }

@@ -42,6 +42,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>How well the result matches the search (its weight).</summary>
         public double Relevance => Weight;
+
+        /// <summary>The results grouped under this one (such as a group's common scenarios); null for none.</summary>
+        public SearchResult[] Children { get; set; }
     }
 
     /// <summary>What is searched for, and the kinds of results wanted (none: every kind).</summary>
