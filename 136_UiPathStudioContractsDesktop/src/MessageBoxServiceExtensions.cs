@@ -36,5 +36,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         public static void ShowError(this IMessageBoxService service, string message, string caption, System.Exception exception = null)
             => service.Error(message, caption).WithDetails(exception?.ToString()).Show();
+
+        /// <summary>An error without a caption; the exception's text (when given) as its details.</summary>
+        public static void ShowError(this IMessageBoxService service, string message, System.Exception ex)
+            => service.ShowError(message, null, ex);
     }
 }

@@ -25,6 +25,9 @@ namespace UiPath.Studio.Plugin.Workflow
 
         public bool? ModernBehavior { get; set; }
 
+        /// <summary>The user chose not to see the legacy framework warning bar again.</summary>
+        public bool? DoNotShowLegacyProjectInfoBar { get; set; }
+
         public bool? ObjectRepositoryEnforced { get; set; }
 
         public bool? RunAnalyzerOnRun { get; set; }

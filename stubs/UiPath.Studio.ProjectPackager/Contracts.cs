@@ -33,6 +33,9 @@ namespace UiPath.Studio.ProjectPackager.Publish.Models
     /// </summary>
     public class ProjectPublishSettings : PublishSettings
     {
+        /// <summary>Who started the publish: a marker that the publish listeners compare to know their own publishes.</summary>
+        public string InitiatedBy { get; set; }
+
         public IEnumerable<IProjectItem> AllProjectItems { get; set; }
 
         public string Tags { get; set; }

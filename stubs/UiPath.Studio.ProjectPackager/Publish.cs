@@ -14,6 +14,9 @@ namespace UiPath.Studio.ProjectPackager.Publish.Services.Interfaces
     {
         event EventHandler<PublishCompletedArgs> PublishCompleted;
 
+        /// <summary>Raised with PublishCompleted, for listeners that do asynchronous work (installing the package).</summary>
+        event AsyncEventHandler<PublishCompletedArgs> PublishCompletedAsync;
+
         event AsyncEventHandler<PreviewPublishCompletedArgs> PreviewPublishCompleted;
 
         /// <summary>Raised when a publish starts.</summary>
@@ -59,6 +62,9 @@ namespace UiPath.Studio.ProjectPackager.Publish.Services.Interfaces
         public string PublishMessage { get; set; }
 
         public BuildPackageResult PackResult { get; set; }
+
+        /// <summary>The project that was published.</summary>
+        public UiPath.Project.IWorkflowProject WorkflowProject { get; set; }
     }
 }
 

@@ -954,5 +954,7 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string ExtractAsFileTemplate_NewTemplateTitle => ResourceManager.GetString("ExtractAsFileTemplate_NewTemplateTitle", resourceCulture);
 
         public static string WorkflowDocumentFactory_OpenOptions_FileDescription => ResourceManager.GetString("WorkflowDocumentFactory_OpenOptions_FileDescription", resourceCulture);
+
+        public static string InfoBoxMessage_WindowsLegacyCompatibility => ResourceManager.GetString("InfoBoxMessage_WindowsLegacyCompatibility", resourceCulture);
     }
 }

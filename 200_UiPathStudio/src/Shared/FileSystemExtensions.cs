@@ -47,5 +47,30 @@ namespace UiPath.Studio.Shared
                 }
             }
         }
+    
+        /// <summary>Creates the folder (and its parents) when it doesn't exist.</summary>
+        public static void EnforceDirectory(this IFileSystem fileSystem, string path)
+        {
+            if (!fileSystem.Directory.Exists(path))
+            {
+                fileSystem.Directory.CreateDirectory(path);
+            }
+        }
+
+        /// <summary>
+        /// Deletes each of the folders that holds no file, once its empty subfolders are deleted; folders that hold
+        /// files stay.
+        /// </summary>
+        public static void DeleteEmptyDirectories(this IFileSystem fileSystem, System.Collections.Generic.IEnumerable<string> directories)
+        {
+            foreach (var directory in System.Linq.Enumerable.ToList(directories))
+            {
+                fileSystem.DeleteEmptyDirectories(fileSystem.Directory.EnumerateDirectories(directory));
+                if (!System.Linq.Enumerable.Any(fileSystem.Directory.EnumerateFileSystemEntries(directory)))
+                {
+                    fileSystem.Directory.Delete(directory);
+                }
+            }
+        }
     }
 }

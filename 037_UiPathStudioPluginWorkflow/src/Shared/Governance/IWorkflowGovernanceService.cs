@@ -54,6 +54,12 @@ public interface IWorkflowGovernanceService : IPublishWorkflowGovernanceService
 
     IGovernedValue<bool> EnableGenerativeAi { get; }
 
+    /// <summary>Whether the deprecation of the legacy framework is shown (a policy may turn it off).</summary>
+    IGovernedValue<bool> DisplayLegacyFrameworkDeprecation { get; }
+
+    /// <summary>Raised when a governance policy is loaded or changes.</summary>
+    event System.EventHandler GovernanceStateChanged;
+
     string GetDefaultPublishPath(PublishOutputType publishType);
 
     void SetDefaultPublishPath(string path, PublishOutputType publishType);

@@ -23,6 +23,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Mocks
 
         IEnumerable<string> GetMocksFilePaths(string projectPath);
 
+        /// <summary>The workflows that the loaded project's mocks are made from (paths relative to the project).</summary>
+        IEnumerable<string> GetMockSourcesPaths();
+
         string GetMockSettingsFilePath(string projectPath);
 
         void ReloadMocksInformation();

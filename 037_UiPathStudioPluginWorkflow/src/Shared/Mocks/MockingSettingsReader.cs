@@ -48,6 +48,11 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Mocks
             return _settings?.MockedWorkflows?.Select(m => m.MockFilePath) ?? Enumerable.Empty<string>();
         }
 
+        public IEnumerable<string> GetMockSourcesPaths()
+        {
+            return _settings?.MockedWorkflows?.Select(m => m.SourceWorkflowPath).Distinct(StringComparer.OrdinalIgnoreCase) ?? Enumerable.Empty<string>();
+        }
+
         public void InitializeProject(string projectFilePath)
         {
             // Clears the earlier state first so a failed read never leaves the old project's

@@ -36,6 +36,7 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Models
             DefaultTemplatePublishUrlParam = new GovernedParameter<string>();
             ModernBehaviorParam = new GovernedParameter<bool?>();
             ObjectRepositoryEnforcedParam = new GovernedParameter<bool?>();
+            DisplayLegacyFrameworkDeprecationParam = new GovernedParameter<bool?>();
         }
 
         /// <summary>
@@ -162,6 +163,16 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Models
             }
         }
         public GovernedParameter<bool?> ModernBehaviorParam { get; set; }
+
+        public bool? DisplayLegacyFrameworkDeprecation
+        {
+            internal get => DisplayLegacyFrameworkDeprecationParam.Value;
+            set
+            {
+                DisplayLegacyFrameworkDeprecationParam.Value = value;
+            }
+        }
+        public GovernedParameter<bool?> DisplayLegacyFrameworkDeprecationParam { get; set; }
 
         public bool? ObjectRepositoryEnforced
         {

@@ -57,6 +57,15 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
                 GetGovernedValue = () => Config.DefaultProjectLanguage ?? default(ExpressionLanguage)
             }.Commit();
 
+            // Not a user setting: shown unless a policy turns it off.
+            DisplayLegacyFrameworkDeprecation = new GovernedValue<bool>
+            {
+                ResolveIsGoverned = () => Config?.DisplayLegacyFrameworkDeprecation != null,
+                ResolveAllowEdit = () => false,
+                GetFallbackValue = () => true,
+                GetGovernedValue = () => Config.DisplayLegacyFrameworkDeprecation.Value
+            }.Commit();
+
             DockedAnnotations = new GovernedValue<bool>
             {
                 ResolveIsGoverned = () => Config?.DockedAnnotations != null && (!Config.DockedAnnotationsParam.AllowEdit || IsNewCategoryConfig),
@@ -184,6 +193,8 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
         }
 
         public IGovernedValue<bool> DockedAnnotations { get; }
+
+        public IGovernedValue<bool> DisplayLegacyFrameworkDeprecation { get; }
 
         public IGovernedValue<bool> IsCollapsedViewSlim { get; }
 

@@ -4,13 +4,11 @@ using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop;
-using UiPath.Studio.App.ViewModels;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Contracts.Utils;
-using UiPath.Studio.Plugin.Workflow.Shared.Constants;
 using UiPath.Studio.Plugin.Workflow.Shared.Governance;
 using UiPath.Studio.Shared;
 

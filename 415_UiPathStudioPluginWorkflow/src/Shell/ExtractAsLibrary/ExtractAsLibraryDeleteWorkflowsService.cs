@@ -5,7 +5,6 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ActivitiesCompiler;
 using UiPath.Project.ProjectData.Metadata;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.App.FileSystem;

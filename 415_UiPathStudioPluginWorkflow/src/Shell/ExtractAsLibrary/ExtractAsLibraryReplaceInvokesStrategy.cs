@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System.IO;
-using ActivitiesCompiler;
 using System.IO.Abstractions;
 using UiPath.Shared;
 using UiPath.Shared.Extensions;

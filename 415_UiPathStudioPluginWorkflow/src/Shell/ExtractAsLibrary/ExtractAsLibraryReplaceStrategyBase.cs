@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
-using ActivitiesCompiler;
 using UiPath.Shared;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts;
@@ -25,12 +24,12 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary
         {
             // A missing internal project or a null metadata list yields no paths instead of
             // throwing.
-            foreach (var entryPoint in workflowProject.InternalProject?.EntryPoints ?? Enumerable.Empty<Project.ProjectData.EntryPoint>())
+            foreach (var entryPoint in workflowProject.InternalProject?.EntryPoints ?? Enumerable.Empty<UiPath.Project.ProjectData.EntryPoint>())
             {
                 yield return Path.Combine(workflowProject.Directory, entryPoint.FilePath);
             }
 
-            foreach (var testCase in workflowProject.GetAllFileInfo<Project.ProjectData.Metadata.TestCaseFileInfo>() ?? Enumerable.Empty<Project.ProjectData.Metadata.TestCaseFileInfo>())
+            foreach (var testCase in workflowProject.GetAllFileInfo<UiPath.Project.ProjectData.Metadata.TestCaseFileInfo>() ?? Enumerable.Empty<UiPath.Project.ProjectData.Metadata.TestCaseFileInfo>())
             {
                 yield return Path.Combine(workflowProject.Directory, testCase.FileName);
             }

@@ -8,7 +8,7 @@ using NuGet.Versioning;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.App.Publish;
-using UiPath.Studio.App.Publish.Services.Interfaces;
+using UiPath.Studio.ProjectPackager.Publish.Services.Interfaces;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Packaging;

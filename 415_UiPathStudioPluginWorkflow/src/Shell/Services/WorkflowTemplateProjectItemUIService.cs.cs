@@ -12,10 +12,8 @@ using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.Shared.FileTemplates.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shell.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Shell.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.Shell.UI.UserControls;
-using UiPath.Studio.Plugin.Workflow.Shell.UI.ViewModels;
 using UiPath.Studio.Shared;
-using AnalyticsCommandExtensions = UiPath.Studio.App.Desktop.Analytics.AnalyticsCommandExtensionMethods;
+using AnalyticsCommandExtensions = UiPath.Studio.App.Desktop.Analytics.CommandAnalyticsExtensions;
 
 namespace UiPath.Studio.Plugin.Workflow.Shell.Services
 {

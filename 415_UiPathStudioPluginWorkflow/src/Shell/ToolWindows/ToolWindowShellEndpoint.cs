@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.Shared;
-using UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources;
+using UiPath.Studio.Plugin.Workflow.LocalizationResources;
 using UiPath.Studio.Plugin.Workflow.Shared.ToolWindows;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.Project.Client.Ipc.Services;

@@ -281,6 +281,10 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
             DesignOptions?.FileInfoCollection?.Remove(info);
         }
 
+        public IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores => InternalProject.EntitiesStores;
+
+        public void AddEntitiesStore(ProjectEntitiesStoreData store) => InternalProject.AddEntitiesStore(store);
+
         #endregion
 
         #region Web services

@@ -67,6 +67,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
 
         public bool ShowExpressionLanguageSelection { get; set; }
 
+        /// <summary>Whether the prompt lets the user choose the target framework (extract as library keeps the source's).</summary>
+        public bool ShowTargetFrameworkSelection { get; set; } = true;
+
         public virtual bool IsUserDefined { get; set; }
 
         public string ExceptionHandlerWorkflow { get; set; }
@@ -124,6 +127,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
             PrivateFiles = other.PrivateFiles?.ToList();
             ProjectDescription = other.ProjectDescription;
             ShowExpressionLanguageSelection = other.ShowExpressionLanguageSelection;
+            ShowTargetFrameworkSelection = other.ShowTargetFrameworkSelection;
             Result = other.Result;
             SourceFolderName = other.SourceFolderName;
             TemplateDescription = other.TemplateDescription;

@@ -50,6 +50,11 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces
 
         /// <summary>Takes the file's data out of the project file.</summary>
         void RemoveFileInfo(ProjectFileInfo info);
+
+        /// <summary>The project's entities stores.</summary>
+        IReadOnlyCollection<ProjectEntitiesStoreData> EntitiesStores { get; }
+
+        void AddEntitiesStore(ProjectEntitiesStoreData store);
     }
 
     /// <summary>

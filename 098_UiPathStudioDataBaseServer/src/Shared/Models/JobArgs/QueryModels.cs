@@ -57,7 +57,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
     [Serializable]
     public class QueryReferencedFilesArgs
     {
-        public List<string> Workflows { get; set; }
+        public IReadOnlyCollection<string> Workflows { get; set; }
     }
 
     /// <summary>The files that one workflow invokes.</summary>

@@ -50,6 +50,16 @@ namespace UiPath.Studio.Contracts
         void RequestClose(IDocument document, bool force);
     }
 
+    public static class DocumentServiceExtensions
+    {
+        /// <summary>Asks the document to close; the user is asked to save it first.</summary>
+        public static Task RequestClose(this IDocumentService documentService, IDocument document)
+        {
+            documentService.RequestClose(document, false);
+            return Task.CompletedTask;
+        }
+    }
+
     /// <summary>A kind of file that the documents can open.</summary>
     public interface IOpenOption
     {

@@ -112,7 +112,14 @@ namespace UiPath.Studio.Contracts
         /// <summary>The project itself could not be validated (it does not load).</summary>
         InvalidProject,
 
+        /// <summary>Every item was validated; only warnings were found.</summary>
+        Warning,
+
+        /// <summary>The workflows' expression trees could not be generated (the user was already told why).</summary>
+        FailedGeneratingExpressionTrees,
+
         // The names other callers give the same outcomes.
+        Completed = Succeeded,
         Success = Succeeded,
         Error = Failed,
         Cancelled = Canceled

@@ -47,6 +47,13 @@ namespace UiPath.Studio.Contracts
         Task OnFileSystemDeleted(T item, string path, bool isFolder);
     }
 
+    public static class FileSystemEventsServiceExtensions
+    {
+        /// <summary>Tells the listener that a file (not a folder) was deleted.</summary>
+        public static Task OnFileSystemDeleted<T>(this IFileSystemEventsService<T> service, T item, string path)
+            => service.OnFileSystemDeleted(item, path, false);
+    }
+
     /// <summary>What to open: the file's path, and the document factory to open it with (null: the one that takes it).</summary>
     public class OpenInformation
     {

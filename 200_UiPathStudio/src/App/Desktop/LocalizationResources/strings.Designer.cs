@@ -482,5 +482,29 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("Validation_IdentifierInvalidCharacters", resourceCulture);
             }
         }
+            
+        public static string LearnMore_Text {
+            get {
+                return ResourceManager.GetString("LearnMore_Text", resourceCulture);
+            }
+        }
+        
+        public static string DontShowAgain_Text {
+            get {
+                return ResourceManager.GetString("DontShowAgain_Text", resourceCulture);
+            }
+        }
+        
+        public static string ExtractAsFileTemplate_Suffix {
+            get {
+                return ResourceManager.GetString("ExtractAsFileTemplate_Suffix", resourceCulture);
+            }
+        }
+        
+        public static string ProjectExplorer_ExtractAsTemplateContextMenu_Header {
+            get {
+                return ResourceManager.GetString("ProjectExplorer_ExtractAsTemplateContextMenu_Header", resourceCulture);
+            }
+        }
     }
 }

@@ -1,13 +1,9 @@
 using System.ComponentModel;
 using System.IO.Abstractions;
-using ActiproSoftware.Windows.Controls.Ribbon.Documents;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Models;
-using UiPath.Studio.Workflow.Shared.Activity;
-using UiPath.Studio.Workflow.Shared.Extensions;
-using UiPath.Studio.Workflow.Shared.XamlFactories;
 
 namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Interfaces
 {

@@ -8,6 +8,6 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Interfaces
         /// <summary>
         /// Gives false when the given name and version could not be installed.
         /// </summary>
-        Task<(bool, ProjectPackage)> InstallLibraryPackage(string packageName, string packageVersion);
+        Task<(bool isExtracted, ProjectPackage updatedPackage)> InstallLibraryPackage(string packageName, string packageVersion);
     }
 }

@@ -1,13 +1,11 @@
 using UiPath.Studio.Analyzer;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.Entities;
-using UiPath.Studio.Plugin.Workflow.Contracts.Designer;
 using UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.Models;
 using UiPath.Studio.Plugin.Workflow.Shell.LocalizationResources;
 using UiPath.Studio.Shared;
 using UiPath.Studio.Shared.ViewModels;
-using UiPath.Studio.Workflow.Shared.MVVM.Commands;
 
 namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.ViewModels;
 

@@ -6,7 +6,7 @@ namespace UiPath.Project.ProjectData.Metadata
     }
 
     /// <summary>A test case template, with the data variation file that feeds the test cases made from it.</summary>
-    public class TestCaseTemplateFileInfo : TemplateFileInfo
+    public class TestCaseTemplateFileInfo : TemplateFileInfo, IHasDataVariation
     {
         public string DataVariationFilePath { get; set; }
     }

@@ -6,7 +6,7 @@ namespace UiPath.Project.ProjectData.Metadata
     /// What the project file keeps about a test case: its id, its editing state and the data
     /// variation file that feeds it.
     /// </summary>
-    public class TestCaseFileInfo : ProjectFileInfo
+    public class TestCaseFileInfo : ProjectFileInfo, IHasDataVariation
     {
         public TestCaseFileInfo()
         {

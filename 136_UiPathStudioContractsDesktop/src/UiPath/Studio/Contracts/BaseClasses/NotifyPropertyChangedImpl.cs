@@ -27,6 +27,20 @@ namespace UiPath.Studio.Contracts.BaseClasses
             return true;
         }
 
+        /// <summary>
+        /// As SetIfChanged, and runs <paramref name="onChanged"/> after PropertyChanged when the value changed.
+        /// </summary>
+        protected bool SetIfChanged<T>(T value, ref T field, System.Action onChanged, [CallerMemberName] string propertyName = null)
+        {
+            if (!SetIfChanged(value, ref field, propertyName))
+            {
+                return false;
+            }
+
+            onChanged?.Invoke();
+            return true;
+        }
+
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -19,7 +19,9 @@ namespace UiPath.Studio.Contracts.Packaging
         /// <summary>The project runs with no user at the machine.</summary>
         Unattended,
         /// <summary>The project runs for its author alone.</summary>
-        Personal
+        Personal,
+        /// <summary>The package is used at design and build time only (a library extracted from the project).</summary>
+        BuildOnly
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace UiPath.Studio.Contracts.Profile
         public const string Development = "Development";
 
         /// <summary>Whether the profile is the development one.</summary>
-        public static bool IsDevelop(IProfile profile) => profile?.ProfileKey == Development;
+        public static bool IsDevelop(this IProfile profile) => profile?.ProfileKey == Development;
 
         /// <summary>Whether the profile is the command-line one, which has no user interface.</summary>
         public static bool IsConsole(IProfile profile) => profile?.ProfileKey == Console;

@@ -23,6 +23,9 @@ namespace UiPath.Studio.Contracts.ProjectItems
         /// <summary>A workflow file.</summary>
         Workflow,
         /// <summary>The workflow file that handles the project's unhandled exceptions.</summary>
-        GlobalExceptionHandlerFile
+        GlobalExceptionHandlerFile,
+
+        // The name the workflow plug-in's dependency walk gives the dependencies node.
+        Dependencies = ReferenceRootCollection
     }
 }

@@ -9,6 +9,8 @@ namespace UiPath.Studio.Contracts.Publish
 
         string PackageName { get; }
 
+        UiPath.Project.ProjectVersion NewVersion { get; }
+
         string PackageDescription { get; set; }
 
         /// <summary>The address of the package's icon; null for none.</summary>

@@ -19,5 +19,6 @@ namespace UiPath.Studio.Contracts.Publish
         UiAutomation = Objects,
         Template = TemplateProject,
         Templates = TemplateProject,
+        Package = OutputTypeOfTheProject,
     }
 }

@@ -16,5 +16,16 @@ namespace UiPath.Studio.Workflow.GlobalVariables
 
         public string GetUniqueSerializationReference(IEnumerable<GlobalVariableDefinition> variables) =>
             JitAssemblyUtils.GetSignature(Serialize(variables)).ToUpperInvariant();
+
+        public IReadOnlyCollection<GlobalVariableDefinition> LoadGlobalVariables(string projectDirectory)
+        {
+            var path = System.IO.Path.Combine(projectDirectory, ".project", "globalVariables.json");
+            if (!System.IO.File.Exists(path))
+            {
+                return new List<GlobalVariableDefinition>();
+            }
+
+            return JsonConvert.DeserializeObject<List<GlobalVariableDefinition>>(System.IO.File.ReadAllText(path)) ?? new List<GlobalVariableDefinition>();
+        }
     }
 }

@@ -13,5 +13,8 @@ namespace UiPath.Studio.Workflow.GlobalVariables
         /// assembly manager names the compiled variables' assembly after it.
         /// </summary>
         string GetUniqueSerializationReference(IEnumerable<GlobalVariableDefinition> variables);
+
+        /// <summary>The project's global variables and constants (its .project/globalVariables.json); none without the file.</summary>
+        IReadOnlyCollection<GlobalVariableDefinition> LoadGlobalVariables(string projectDirectory);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using UiPath.Project;
+using UiPath.Project.ProjectData;
 using UiPath.Shared;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared
@@ -17,5 +18,8 @@ namespace UiPath.Studio.Plugin.Workflow.Shared
         public bool IsTemplate { get; set; }
         public bool Modern { get; set; }
         public string ExecutionInstallDirectory { get; set; }
+        public ProjectProfile ProjectProfile { get; set; }
+        public OutputType OutputType { get; set; }
+        public IpcProjectDependencies Dependencies { get; set; }
     }
 }
