@@ -962,5 +962,7 @@ namespace UiPath.Studio.Plugin.Workflow.LocalizationResources {
         public static string ExecutionCouldNotBeStarted => ResourceManager.GetString("ExecutionCouldNotBeStarted", resourceCulture);
 
         public static string ExecutionErrorAtRuntime => ResourceManager.GetString("ExecutionErrorAtRuntime", resourceCulture);
+
+        public static string InfoBoxMessage_WindowsLegacyCompatibility => ResourceManager.GetString("InfoBoxMessage_WindowsLegacyCompatibility", resourceCulture);
     }
 }

@@ -124,7 +124,14 @@ namespace UiPath.Studio.Contracts
         /// <summary>What was given to validate could not be validated (such as documents of no project).</summary>
         InvalidArguments,
 
+        /// <summary>Every item was validated; only warnings were found.</summary>
+        Warning,
+
+        /// <summary>The workflows' expression trees could not be generated (the user was already told why).</summary>
+        FailedGeneratingExpressionTrees,
+
         // The names other callers give the same outcomes.
+        Completed = Succeeded,
         Success = Succeeded,
         Error = Failed,
         Cancelled = Canceled

@@ -25,6 +25,9 @@ namespace UiPath.Studio.Contracts.ProjectItems
         /// <summary>The workflow file that handles the project's unhandled exceptions.</summary>
         GlobalExceptionHandlerFile,
         /// <summary>The folder that holds the project's mock workflows.</summary>
-        MockingFolder
+        MockingFolder,
+
+        // The name the workflow plug-in's dependency walk gives the dependencies node.
+        Dependencies = ReferenceRootCollection
     }
 }
