@@ -27,6 +27,9 @@ namespace UiPath.Studio.Ipc.Shared
 
         protected abstract string AppName { get; }
 
+        /// <summary>The id of the program that this factory started; null while none runs.</summary>
+        public int? ProcessId => _process?.Id;
+
         protected IpcFactoryBase(string friendlyName, TCallbackInterface callback, IProcessObserver processObserver, IpcFactoryBaseServices services)
         {
             _friendlyName = friendlyName;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using UiPath.Project.ProjectData;
 using UiPath.Shared;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Plugin.Workflow.Shared;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
@@ -19,6 +20,16 @@ internal class NoOpProjectWrapper : IProjectWrapper
     public IReadOnlyCollection<ParentDependency> Dependencies => throw new NotSupportedException();
 
     public bool IsTemplate => throw new NotSupportedException();
+
+    public string ProjectPath => throw new NotSupportedException();
+
+    public OutputType OutputType => throw new NotSupportedException();
+
+    public ProjectProfile ProjectProfile => throw new NotSupportedException();
+
+    public UiPath.Project.ExpressionLanguage ExpressionLanguage => throw new NotSupportedException();
+
+    public bool ModernBehavior => throw new NotSupportedException();
 
     public event EventHandler<ProjectEventArgs> ProjectClosing;
     public event EventHandler<ProjectItemEventArgs> ProjectItemChanged;
@@ -76,6 +87,11 @@ internal class NoOpProjectWrapper : IProjectWrapper
     }
 
     public string GetProjectName()
+    {
+        throw new NotSupportedException();
+    }
+
+    public string GetProjectId()
     {
         throw new NotSupportedException();
     }

@@ -5,6 +5,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.ActivitiesGenerator;
 using UiPath.Studio.Plugin.Workflow.Contracts.ActivitiesGenerator;
 using IWebServiceFileSystem = UiPath.Studio.Plugin.Workflow.Contracts.ActivitiesGenerator.IWebServiceFileSystem;
+using IProjectWebService = UiPath.WebService.AssemblyGeneration.ProjectWebService;
 
 namespace UiPath.Studio.ProjectCleanup.Host
 {

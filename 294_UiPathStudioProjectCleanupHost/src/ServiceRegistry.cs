@@ -13,17 +13,22 @@ using UiPath.Studio.DataBaseServer.Shared.Services;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Ipc.Shared.Configuration;
 using UiPath.Studio.Ipc.Shared.Wrappers;
+using UiPath.Studio.JitAssemblyCompiler.Interfaces;
+using UiPath.Studio.JitAssemblyCompiler.Services;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Contracts.ActivitiesGenerator;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler;
 using UiPath.Studio.Plugin.Workflow.CodeAnalysis.UnusedPackagesResolver;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
+using UiPath.Studio.Plugin.Workflow;
+using UiPath.Studio.Plugin.Workflow.Serializer;
 using UiPath.Studio.ProjectCleanup;
 using UiPath.Studio.Workflow.Shared.Logging;
 using UiPath.Studio.Workflow.Shared.Project.ProjectTypes;
 using UiPath.Studio.Shared;
 using UiPath.Workflow.Operations.Serializer.Services;
 using IWebServiceFileSystem = UiPath.Studio.Plugin.Workflow.Contracts.ActivitiesGenerator.IWebServiceFileSystem;
+using IExpressionCompiler = UiPath.Studio.Plugin.Workflow.CodeAnalysis.Interfaces.IExpressionCompiler;
 
 namespace UiPath.Studio.ProjectCleanup.Host
 {
@@ -85,6 +90,10 @@ namespace UiPath.Studio.ProjectCleanup.Host
             serviceLocator.RegisterType<IDataBaseIpcFactory, DataBaseIpcFactory>(RegistrationType.Transient);
             // One adapter instance serves both the adapter and query contracts.
             serviceLocator.RegisterType<IDataBaseAdapter, IDataBaseQueryService, DataBaseServerAdapter>(RegistrationType.Singleton);
+            // The locator can't fill the adapter's bool: the one adapter is made binary-serialized, as the
+            // database server side expects, and the connection service's factory hands back that same one.
+            serviceLocator.RegisterType<DataBaseServerAdapter>(_ => new DataBaseServerAdapter(useBinarySerializer: true));
+            serviceLocator.RegisterType<DataBaseServerAdapter.Factory>(locator => _ => locator.ResolveType<DataBaseServerAdapter>());
             serviceLocator.RegisterType<IEstablishDataBaseConnectionService, EstablishDataBaseConnectionService>(RegistrationType.Singleton);
             
             UiPath.Studio.Ipc.Shared.Configuration.ServiceRegistry.RegisterClientServices<IDataBaseIpcService, IDataBaseIpcCallback>(serviceLocator);
