@@ -1,5 +1,5 @@
 // Stand-in for the commercial code editor's editing services: line commenting (the language's commenter and the
-// editor's comment commands), language definitions read from their files, adornment managers made per view, the
+// editor's comment commands, and the edit action base of the editor's and the host's commands), language definitions read from their files, adornment managers made per view, the
 // view's line metrics and selection replacement, and completion items. Own code, over the text box that stands in
 // for the editor.
 using System;
@@ -79,14 +79,63 @@ namespace ActiproSoftware.Text.Implementation
     }
 }
 
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation
+{
+    /// <summary>A command of the editor that runs on one of its views (the editor's own and the host's commands):
+    /// a routed command, so gestures and menus can carry it; Key names it.</summary>
+    public abstract class EditActionBase : RoutedUICommand
+    {
+        protected EditActionBase(string key)
+            : this(key, key)
+        {
+        }
+
+        protected EditActionBase(string key, string text)
+            : base(text, key, typeof(EditActionBase))
+        {
+            Key = key;
+        }
+
+        public string Key { get; }
+
+        public virtual bool CanExecute(IEditorView view) => view != null;
+
+        public abstract void Execute(IEditorView view);
+    }
+}
+
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
+    using ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation;
+
     /// <summary>The editor's own commands.</summary>
     public static class EditorCommands
     {
-        public static readonly RoutedUICommand CommentLines = new RoutedUICommand("Comment Lines", nameof(CommentLines), typeof(EditorCommands));
+        public static readonly EditActionBase CommentLines = new LineCommentAction(nameof(CommentLines), "Comment Lines", true);
 
-        public static readonly RoutedUICommand UncommentLines = new RoutedUICommand("Uncomment Lines", nameof(UncommentLines), typeof(EditorCommands));
+        public static readonly EditActionBase UncommentLines = new LineCommentAction(nameof(UncommentLines), "Uncomment Lines", false);
+
+        /// <summary>The comment commands as edit actions: run on a view, they act on the view's editor.</summary>
+        private sealed class LineCommentAction : EditActionBase
+        {
+            private readonly bool _comment;
+
+            public LineCommentAction(string key, string text, bool comment)
+                : base(key, text)
+            {
+                _comment = comment;
+            }
+
+            public override bool CanExecute(IEditorView view) => view is EditorView editorView && CanApply(editorView.SyntaxEditor);
+
+            public override void Execute(IEditorView view)
+            {
+                if (view is EditorView editorView)
+                {
+                    Apply(editorView.SyntaxEditor, _comment);
+                }
+            }
+        }
 
         /// <summary>Comments (or uncomments) the lines that the editor's selection touches, with its language's commenter.</summary>
         internal static void Register(SyntaxEditor editor)

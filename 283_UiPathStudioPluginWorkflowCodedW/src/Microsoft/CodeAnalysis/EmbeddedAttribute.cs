@@ -6,7 +6,7 @@ namespace Microsoft.CodeAnalysis
     /// This is declared here because the compiler looks for this attribute by its full name. Keep
     /// both the namespace and the name unchanged.
     /// </summary>
-    internal sealed class EmbeddedAttribute : System.Attribute
+    internal sealed partial class EmbeddedAttribute : System.Attribute
     {
         public EmbeddedAttribute() { 
 

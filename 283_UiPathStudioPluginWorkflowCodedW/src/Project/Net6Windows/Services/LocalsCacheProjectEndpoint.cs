@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 using UiPath.Studio.Plugin.Workflow.Debugger.Locals.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 using UiPath.Studio.Project.Client.Ipc.Services;

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetFramework.Services
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol;
+using static UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analysis;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Models;
 
