@@ -1,0 +1,9 @@
+namespace UiPath.Studio.ObjectBrowser.ViewModels
+{
+    /// <summary>
+    /// The node view model of an object tree's application version.
+    /// </summary>
+    public interface IAppVersionViewModel
+    {
+    }
+}
