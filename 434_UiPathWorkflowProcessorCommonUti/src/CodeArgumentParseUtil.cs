@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.CodeAnalysis.CSharp;
 using UiPath.Project;
 using UiPath.Studio.CodedWorkflow.Shared.Interfaces;
 using UiPath.Studio.CodedWorkflow.Shared.Models;
-using UiPath.Studio.ProjectCompiler.Extensions;
 
 namespace UiPath.WorkflowProcessor.Common.Utils
 {
@@ -20,7 +17,7 @@ namespace UiPath.WorkflowProcessor.Common.Utils
         public static async Task<IEnumerable<WorkflowArgumentInfo>> GetArgumentsFromCodeDocumentWithSemanticInfo(string codeDocumentPath,
             ISemanticTypeProvider semanticTypeProvider)
         {
-            var entryPoint = CSharpSyntaxTree.ParseText(File.ReadAllText(codeDocumentPath)).GetRoot().ParseEntryPoint(codeDocumentPath);
+            var entryPoint = CodeSourceParseUtil.ParseEntryPointFromFile(codeDocumentPath);
             if (semanticTypeProvider != null)
             {
                 await semanticTypeProvider.AddSemanticInfo(new ICodedWorkflowWithEntryPoint[] { entryPoint });

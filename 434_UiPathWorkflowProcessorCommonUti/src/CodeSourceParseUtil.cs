@@ -60,9 +60,12 @@ namespace UiPath.WorkflowProcessor.Common.Utils
         {
             // Unlike the batch method, this reads through the real file system and lets read or
             // parse exceptions propagate.
-            var codeFile = new CodeSourceFile(codeDocumentPath, CSharpSyntaxTree.ParseText(File.ReadAllText(codeDocumentPath)).GetRoot());
-            return GetArguments(codeFile.RootSyntaxNode.ParseEntryPoint(codeDocumentPath));
+            return GetArguments(ParseEntryPointFromFile(codeDocumentPath));
         }
+
+        /// <summary>The entry point of the coded workflow in the file; read and parse errors propagate.</summary>
+        public static CodedWorkflowWithEntryPoint ParseEntryPointFromFile(string codeDocumentPath) =>
+            CSharpSyntaxTree.ParseText(File.ReadAllText(codeDocumentPath)).GetRoot().ParseEntryPoint(codeDocumentPath);
 
         /// <summary>The arguments of an entry point read from a coded workflow: inputs, then outputs, then in/out arguments.</summary>
         public static IEnumerable<WorkflowArgumentInfoEx> GetArguments(CodedWorkflowWithEntryPoint entryPointData)

@@ -1,6 +1,5 @@
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
-using System.Activities.Presentation.Services;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Studio.Plugin.Workflow.Extensions;
@@ -15,7 +14,6 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
     /// </summary>
     public class DocumentVariablesService : IAdvancedDocumentVariablesService
     {
-        private const string ArgumentsPropertyName = "Properties";
         private const string ImportsPropertyName = "Imports";
 
         private readonly EditingContext _context;
@@ -25,10 +23,10 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _context = context;
         }
 
-        private ModelItem Root => _context?.Services.GetService<ModelService>()?.Root;
+        private ModelItem Root => _context.GetRootModelItem();
 
         /// <summary>The workflow's arguments (its dynamic activity properties); none before a workflow is loaded.</summary>
-        public IEnumerable<ModelItem> GetArguments() => GetCollection(ArgumentsPropertyName);
+        public IEnumerable<ModelItem> GetArguments() => Root.GetProperties();
 
         /// <summary>The workflow's imports (items with their namespace); none before a workflow is loaded.</summary>
         public IEnumerable<ModelItem> GetImports() => GetCollection(ImportsPropertyName);

@@ -44,7 +44,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
         public bool ValidateNumericExpression(string expression, object editingContext, out IEnumerable<string> errors, bool ignoreType)
         {
             var context = editingContext as EditingContext;
-            var root = context?.Services.GetService<ModelService>()?.Root;
+            var root = context.GetRootModelItem();
             var selected = context?.Items.GetValue<Selection>()?.PrimarySelection ?? root;
             var implementation = root?.GetCurrentValue();
 

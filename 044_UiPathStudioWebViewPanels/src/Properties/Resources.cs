@@ -2,13 +2,11 @@ using System.IO;
 
 namespace UiPath.Studio.WebViewPanels.Properties;
 
-/// <summary>The part's embedded files, read once each.</summary>
+/// <summary>The part's embedded files.</summary>
 internal static class Resources
 {
-    private static string _webViewPanelJsApi;
-
     /// <summary>The panel's JS API (WebViewPanelJsApi.js), with its source tags still in place.</summary>
-    internal static string WebViewPanelJsApi => _webViewPanelJsApi ??= Read("UiPath.Studio.WebViewPanels.Properties.WebViewPanelJsApi.js");
+    internal static string WebViewPanelJsApi => Read("UiPath.Studio.WebViewPanels.Properties.WebViewPanelJsApi.js");
 
     private static string Read(string name)
     {

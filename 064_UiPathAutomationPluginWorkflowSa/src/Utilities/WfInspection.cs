@@ -38,7 +38,7 @@ namespace UiPath.Automation.Plugin.Workflow.Satellite.Utilities
                 // through the wrapper's service; both run on the dispatcher.
                 if (focusWhenFound)
                 {
-                    // A designer that is not a DesignerWrapper makes this line throw.
+                    // A designer that is not a DesignerWrapper makes the next line throw.
                     var designerWrapper = targetDesigner as DesignerWrapper;
                     Selection.Select(designerWrapper.Context, result);
                     var highlightService = targetDesigner.GetService<IDesignerHighlightingService>();

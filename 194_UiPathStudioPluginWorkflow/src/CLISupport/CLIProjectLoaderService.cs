@@ -44,13 +44,13 @@ namespace UiPath.Studio.Plugin.Workflow.CLISupport
         }
 
         /// <summary>
-        /// Does nothing; the current project stays as it is.
-        /// </summary>
-        /// <summary>
         /// Never: ReloadProject does nothing here.
         /// </summary>
         public bool IsReloadingProject => false;
 
+        /// <summary>
+        /// Does nothing; the current project stays as it is.
+        /// </summary>
         public Task ReloadProject(IWorkflowProjectModel project = null)
         {
             return Task.CompletedTask;

@@ -29,7 +29,6 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
         /// The project settings key that the library settings provider keeps the library's publish
         /// defaults under.
         /// </summary>
-        private const string LibraryProjectSettingsKey = "LibraryProjectSettings";
 
         private readonly IPublishSettingsHistoryService _publishSettingsHistoryService;
 
@@ -61,7 +60,7 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
             // The library's own defaults; a project that never saved them gets the provider's
             // defaults (sources included, no categories).
             var librarySettings = (PublishContext.Project as WorkflowProjectModel)?.Settings
-                .GetValue<LibraryProjectSettings>(LibraryProjectSettingsKey) ?? new LibraryProjectSettings();
+                .GetValue<LibraryProjectSettings>(LibraryProjectSettingsProvider.LibraryProjectSettingsKey) ?? new LibraryProjectSettings();
             DefaultActivitiesRootCategories = librarySettings.DefaultActivitiesRootCategories ?? new List<string>();
             ActivitiesRootCategory = DefaultActivitiesRootCategories.FirstOrDefault();
             PackageXamlDefinitions = librarySettings.IncludeSourcesByDefault;

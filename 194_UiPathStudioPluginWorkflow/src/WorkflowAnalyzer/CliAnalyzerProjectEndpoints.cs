@@ -29,22 +29,10 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowAnalyzer
     }
 
     /// <summary>A finished job and the end of the analyzer's process are raised to the workflow analyzer service.</summary>
-    public class CliAnalyzerCallbackProjectEndpoint : IStudioAnalyzerCallback, ICliAnalyzerCallbackProjectEndpoint
+    public class CliAnalyzerCallbackProjectEndpoint : WorkflowAnalyzerCallback, ICliAnalyzerCallbackProjectEndpoint
     {
-        public event EventHandler<WorkItem> JobCompletedHandler;
-
-        public event EventHandler OnProcessTerminated;
-
         public Task<bool> Handshake(Message<HandshakeArgs> message) => Task.FromResult(true);
 
         public Task OnConnectionEstablished() => Task.CompletedTask;
-
-        public Task JobCompleted(WorkItem item)
-        {
-            JobCompletedHandler?.Invoke(this, item);
-            return Task.CompletedTask;
-        }
-
-        public void HandleProcessTerminated() => OnProcessTerminated?.Invoke(this, EventArgs.Empty);
     }
 }

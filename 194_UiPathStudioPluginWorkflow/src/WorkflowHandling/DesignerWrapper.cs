@@ -135,8 +135,7 @@ public class DesignerWrapper : IWorkflowDesigner, IDesignerOwner, IWorkflowDesig
     /// <summary>Writes the designer's text to the file, without the designer's own save steps.</summary>
     public void FastSave(string filePath)
     {
-        _designer.Flush();
-        File.WriteAllText(filePath, _designer.Text);
+        SaveSnapshot(filePath);
         _isDirty = false;
     }
 

@@ -1,6 +1,7 @@
 using System.Activities;
 using System.Activities.Expressions;
 using System.Activities.Presentation.Model;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
@@ -37,8 +38,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
         /// expression (expressions are evaluated as part of the activity that holds them).
         /// </summary>
         public static bool IsTracked(this ModelItem item) =>
-            item != null
-            && typeof(Activity).IsAssignableFrom(item.ItemType)
+            item.IsActivity()
             && !typeof(ITextExpression).IsAssignableFrom(item.ItemType);
     }
 }

@@ -1,5 +1,6 @@
 using System.Activities;
 using System.Activities.Presentation.Model;
+using UiPath.Studio.Plugin.Workflow.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
 {
@@ -11,7 +12,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
         /// </summary>
         public static bool CanBeExtracted(this ModelItem item)
         {
-            if (item == null || !typeof(Activity).IsAssignableFrom(item.ItemType) || item == item.Root || item.Parent == null)
+            if (!item.IsActivity() || item == item.Root || item.Parent == null)
             {
                 return false;
             }

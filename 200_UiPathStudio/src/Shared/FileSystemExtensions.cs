@@ -72,13 +72,7 @@ namespace UiPath.Studio.Shared
         }
     
         /// <summary>Creates the folder (and its parents) when it doesn't exist.</summary>
-        public static void EnforceDirectory(this IFileSystem fileSystem, string path)
-        {
-            if (!fileSystem.Directory.Exists(path))
-            {
-                fileSystem.Directory.CreateDirectory(path);
-            }
-        }
+        public static void EnforceDirectory(this IFileSystem fileSystem, string path) => fileSystem.Directory.CreateDirectory(path);
 
         /// <summary>
         /// Deletes each of the folders that holds no file, once its empty subfolders are deleted; folders that hold

@@ -16,7 +16,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Settings
     {
         private const string IncludeXamlKey = "IncludeXamlCheckBoxKey";
         private const string CompileExpressionsKey = "CompileExpressionsCheckBoxKey";
-        private const string LibraryProjectSettingsKey = "LibraryProjectSettings";
+        internal const string LibraryProjectSettingsKey = "LibraryProjectSettings";
 
         public LibraryProjectSettingsProvider(BaseProjectSettingsProviderServices services) : base(services)
         { }

@@ -68,9 +68,9 @@ namespace UiPath.Studio.Plugin.TestManagement.Services
 
         public bool CanExecuteLinkTestIssue() => CanLink();
 
-        public bool CanExecuteOpenTestIssue() => IsConnected() && TryGetActiveTestCase(out var testCaseId, out _) && SettingsService.TryGetTestManagerIssueKey(testCaseId, out _);
+        public bool CanExecuteOpenTestIssue() => IsConnected() && TryGetActiveIssueKey(out _);
 
-        public bool CanExecuteUnlinkTestIssue() => TryGetActiveTestCase(out var testCaseId, out _) && SettingsService.TryGetTestManagerIssueKey(testCaseId, out _);
+        public bool CanExecuteUnlinkTestIssue() => TryGetActiveIssueKey(out _);
 
         public Task CreateTestIssue(CancellationToken cancellationToken = default)
         {
@@ -129,7 +129,7 @@ namespace UiPath.Studio.Plugin.TestManagement.Services
         /// <summary>Opens the linked test case's page of the test manager in the browser.</summary>
         public void OpenTestIssue()
         {
-            if (TryGetActiveTestCase(out var testCaseId, out _) && SettingsService.TryGetTestManagerIssueKey(testCaseId, out var issueKey))
+            if (TryGetActiveIssueKey(out var issueKey))
             {
                 _processService.Start(new ProcessStartInfo(GetTestCaseUrl(SettingsService.TestManagerBasePath, issueKey)) { UseShellExecute = true });
             }
@@ -159,7 +159,14 @@ namespace UiPath.Studio.Plugin.TestManagement.Services
         private bool IsConnected() => !string.IsNullOrEmpty(SettingsService.TestManagerBasePath);
 
         private bool CanLink() => IsConnected() && _applicationStateService.CanEditProject()
-            && TryGetActiveTestCase(out var testCaseId, out _) && !SettingsService.TryGetTestManagerIssueKey(testCaseId, out _);
+            && TryGetActiveTestCase(out _, out _) && !TryGetActiveIssueKey(out _);
+
+        /// <summary>The test manager's key of the test case open in the active document, when it is linked.</summary>
+        private bool TryGetActiveIssueKey(out string issueKey)
+        {
+            issueKey = null;
+            return TryGetActiveTestCase(out var testCaseId, out _) && SettingsService.TryGetTestManagerIssueKey(testCaseId, out issueKey);
+        }
 
         private bool TryGetActiveTestCase(out Guid testCaseId, out string testCaseName)
         {

@@ -46,13 +46,10 @@ namespace UiPath.Studio.Plugin.Workflow.Project.ProjectItems
     /// <summary>A missing test case, with its metadata.</summary>
     internal class MissingTestCaseProjectItem : MissingFileProjectItem
     {
-        private readonly Func<IErrorsService> _errorsServiceFactory;
-
         public MissingTestCaseProjectItem(IProjectItem parent, string path, TestCaseFileInfo testCaseFileInfo, Func<IErrorsService> errorsServiceFactory)
             : base(parent, path)
         {
             TestCaseFileInfo = testCaseFileInfo;
-            _errorsServiceFactory = errorsServiceFactory;
         }
 
         public TestCaseFileInfo TestCaseFileInfo { get; }
@@ -79,12 +76,9 @@ namespace UiPath.Studio.Plugin.Workflow.Project.ProjectItems
     /// </summary>
     internal class MissingFolderProjectItem : ProjectItemBase, IMissingProjectItem
     {
-        private readonly IProjectItemFactory _factory;
-
         public MissingFolderProjectItem(IProjectItemFactory factory, IProjectItem parent, string path)
             : base(parent)
         {
-            _factory = factory;
             MissingLocation = path;
             Name = Path.GetFileName(path);
             ToolTip = path;

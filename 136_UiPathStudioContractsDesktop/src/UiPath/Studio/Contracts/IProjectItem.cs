@@ -53,21 +53,27 @@ namespace UiPath.Studio.Contracts
         /// rejected node are still searched.
         /// </summary>
         public static Task<IEnumerable<IProjectItem>> GetAllProjectItems(this IProjectItem root, System.Func<IProjectItem, bool> predicate)
+            => Task.FromResult<IEnumerable<IProjectItem>>(root.EnumerateTreeModelItems().Where(predicate).ToList());
+
+        /// <summary>The item itself, then all the items below it, depth first.</summary>
+        public static IEnumerable<IProjectItem> EnumerateTreeModelItems(this IProjectItem item)
         {
-            var items = new List<IProjectItem>();
-            var pending = new Stack<IProjectItem>();
-            if (root != null)
-                pending.Push(root);
-            while (pending.Count > 0)
+            if (item == null)
             {
-                var item = pending.Pop();
-                if (predicate(item))
-                    items.Add(item);
-                foreach (var child in (item.Children ?? (IEnumerable<IProjectItem>)new IProjectItem[0]).Reverse())
-                    pending.Push(child);
+                yield break;
             }
 
-            return Task.FromResult<IEnumerable<IProjectItem>>(items);
+            var pending = new Stack<IProjectItem>();
+            pending.Push(item);
+            while (pending.Count > 0)
+            {
+                var current = pending.Pop();
+                yield return current;
+                foreach (var child in (current.Children ?? (IEnumerable<IProjectItem>)new IProjectItem[0]).Reverse())
+                {
+                    pending.Push(child);
+                }
+            }
         }
 
         /// <summary>The item and all the nodes below it that the predicate accepts, depth first.</summary>

@@ -37,24 +37,28 @@ namespace UiPath.Studio.App.Desktop.Windows
         /// </summary>
         public static bool? ShowDialogCenteredOnMainWindow(Window window)
         {
-            var mainWindow = Application.Current?.MainWindow;
-            if (mainWindow != null && !ReferenceEquals(mainWindow, window) && mainWindow.IsLoaded)
+            if (window.SetMainWindowAsOwner())
             {
-                window.Owner = mainWindow;
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             }
 
             return window.ShowDialog();
         }
 
-        /// <summary>Makes the application's main window the window's owner (when there is another, loaded one).</summary>
-        public static void SetMainWindowAsOwner(this Window window)
+        /// <summary>
+        /// Makes the application's main window the window's owner when there is another, loaded one; false when
+        /// there is none.
+        /// </summary>
+        public static bool SetMainWindowAsOwner(this Window window)
         {
             var mainWindow = Application.Current?.MainWindow;
             if (mainWindow != null && !ReferenceEquals(mainWindow, window) && mainWindow.IsLoaded)
             {
                 window.Owner = mainWindow;
+                return true;
             }
+
+            return false;
         }
 
         [DllImport("user32.dll")]
