@@ -3,6 +3,8 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.V2;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
+using GetCodeActionsResponse = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.V2.GetCodeActionsResponse;
+using RunCodeActionResponse = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.V2.RunCodeActionResponse;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analysis.Extensions;
 
