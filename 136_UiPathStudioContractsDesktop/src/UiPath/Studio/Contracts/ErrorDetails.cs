@@ -56,6 +56,32 @@ namespace UiPath.Studio.Contracts
         public string DocumentationLink { get; }
     }
 
+    /// <summary>A compile error's place in a code file (one-based line, column) and its documentation page.</summary>
+    public class CodeErrorsDetails : ICodeErrorsDetails
+    {
+        public CodeErrorsDetails(string filePath, int line, int column, string documentationLink)
+        {
+            FilePath = filePath;
+            Line = line;
+            Column = column;
+            DocumentationLink = documentationLink;
+        }
+
+        public ErrorActivityId ActivityId => null;
+
+        public string FilePath { get; }
+
+        public string Content => null;
+
+        public string ContentCaption => null;
+
+        public string DocumentationLink { get; }
+
+        public int Line { get; }
+
+        public int Column { get; }
+    }
+
     /// <summary>The file whose errors were removed.</summary>
     public class ErrorsRemovedEventArgs : EventArgs
     {

@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
+
+namespace UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
+
+/// <summary>
+/// The project process's whole-project code analysis: started or cancelled by the shell, which hears of its
+/// progress and result through <see cref="ICodeProjectShellEndpoint"/>.
+/// </summary>
+public interface ICodeAnalyzeProjectEndpoint
+{
+    Task<Void> AnalyzeProjectAsync();
+
+    Task<Void> CancelAnalyzeProject();
+}
