@@ -19,6 +19,8 @@ using System.Reflection;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Interfaces;
+using IProjectAssembly = UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Interfaces.IProjectAssembly;
+using IProjectAssemblyContainer = UiPath.Studio.JitAssemblyCompiler.AssemblyManagement.Interfaces.IProjectAssemblyContainer;
 using UiPath.Studio.Plugin.Workflow.Extensions;
 using UiPath.Studio.Shared.Extensions;
 

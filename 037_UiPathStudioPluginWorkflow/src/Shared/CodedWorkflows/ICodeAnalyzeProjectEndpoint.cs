@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 

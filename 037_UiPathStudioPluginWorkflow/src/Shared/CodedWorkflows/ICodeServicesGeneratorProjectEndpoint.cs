@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.CodedWorkflow.Shared.Enums;
 using UiPath.Studio.CodedWorkflow.Shared.Models;
-using Void = UiPath.Studio.Plugin.Workflow.Contracts.Services.Void;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 
