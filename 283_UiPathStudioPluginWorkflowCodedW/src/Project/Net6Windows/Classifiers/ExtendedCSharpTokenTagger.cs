@@ -1,7 +1,7 @@
 using ActiproSoftware.Text;
 using ActiproSoftware.Text.Languages.CSharp.Implementation;
 using ActiproSoftware.Text.Lexing;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers;
+using ClassifiersConstants = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers.ClassifiersConstants;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Providers;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 

@@ -61,7 +61,7 @@ namespace UiPath.Studio.CodedWorkflows.Analyzer
 
         public Task WaitForProjectInitialization() => _projectInitialized.Task;
 
-        public Project GetProject(string projectName) =>
+        public Microsoft.CodeAnalysis.Project GetProject(string projectName) =>
             InternalWorkspace.CurrentSolution.Projects.FirstOrDefault(p => p.Name == projectName);
 
         public Task<TResponse> GetResponse<TRequest, TResponse>(string endpoint, TRequest request)

@@ -23,7 +23,7 @@ namespace UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces
 
         Task WaitForProjectInitialization();
 
-        Project GetProject(string projectName);
+        Microsoft.CodeAnalysis.Project GetProject(string projectName);
 
         Task<TResponse> GetResponse<TRequest, TResponse>(string endpoint, TRequest request);
     }
