@@ -27,6 +27,9 @@ namespace ActiproSoftware.Text
 
         /// <summary>The (zero-based) line and character of an offset.</summary>
         TextPosition OffsetToPosition(int offset);
+
+        /// <summary>The offset of a (zero-based) line and character, clamped to the line and the text.</summary>
+        int PositionToOffset(TextPosition position);
     }
 
     /// <summary>A (zero-based) line and character in a text; the display forms count from one.</summary>
@@ -94,6 +97,23 @@ namespace ActiproSoftware.Text
             var line = SnapshotLine.At(Text, offset);
             return new TextPosition(line.Index, Math.Max(0, Math.Min(offset, Text.Length)) - line.StartOffset);
         }
+
+        public int PositionToOffset(TextPosition position)
+        {
+            var lines = Lines;
+            if (position.Line < 0)
+            {
+                return 0;
+            }
+
+            if (position.Line >= lines.Count)
+            {
+                return Text.Length;
+            }
+
+            var line = lines[position.Line];
+            return line.StartOffset + Math.Max(0, Math.Min(position.Character, line.EndOffset - line.StartOffset));
+        }
     }
 
     /// <summary>A line of a snapshot: its (zero-based) index and where it starts and ends.</summary>
@@ -120,6 +140,13 @@ namespace ActiproSoftware.Text
     {
         /// <summary>Objects kept with the document (one per kind, such as its tagger).</summary>
         PropertyDictionary Properties { get; }
+
+        /// <summary>What the language's parser made of the text (null until a parser ran).</summary>
+        ActiproSoftware.Text.Parsing.IParseData ParseData { get; }
+
+        event EventHandler<TextSnapshotChangingEventArgs> TextChanging;
+
+        event EventHandler<ActiproSoftware.Text.Parsing.ParseDataPropertyChangedEventArgs> ParseDataChanged;
     }
 
     /// <summary>Objects kept with a document, one per type.</summary>
@@ -171,9 +198,6 @@ namespace ActiproSoftware.Text
 
         new ITextSnapshot CurrentSnapshot { get; }
 
-        /// <summary>What the language's parser made of the text (none here: no parser runs).</summary>
-        object ParseData { get; }
-
         /// <summary>Loads the file's text; gives the line ending the file uses.</summary>
         LineTerminator LoadFile(string path);
 
@@ -221,6 +245,8 @@ namespace ActiproSoftware.Text
 
         public int EndOffset { get; }
 
+        public bool IsZeroLength => StartOffset == EndOffset;
+
         public string Text => Snapshot?.Text?.Substring(StartOffset, EndOffset - StartOffset) ?? string.Empty;
 
         public ITextSnapshotLine StartLine => SnapshotLine.At(Snapshot?.Text ?? string.Empty, StartOffset);
@@ -232,6 +258,13 @@ namespace ActiproSoftware.Text
 
         /// <summary>True when the offset lies in the range (its end included).</summary>
         public bool IntersectsWith(int offset) => offset >= StartOffset && offset <= EndOffset;
+
+        /// <summary>True when the two ranges share text.</summary>
+        public bool OverlapsWith(TextSnapshotRange range) => StartOffset < range.EndOffset && range.StartOffset < EndOffset;
+
+        /// <summary>The range, for later versions of the document's text.</summary>
+        public ITextVersionRange ToVersionRange(TextRangeTrackingModes trackingModes) =>
+            new ActiproSoftware.Text.Tagging.TextVersionRange(Snapshot?.Document, StartOffset, EndOffset);
     }
 
     /// <summary>The line of a text that holds an offset, counted over the text's '\n' terminators.</summary>
@@ -396,7 +429,7 @@ namespace ActiproSoftware.Text.Parsing
 namespace ActiproSoftware.Text.Languages.DotNet
 {
     /// <summary>What parsing a .NET document gave.</summary>
-    public interface IDotNetParseData
+    public interface IDotNetParseData : ActiproSoftware.Text.Parsing.IParseData, ActiproSoftware.Text.Parsing.IParseErrorProvider
     {
         /// <summary>The snapshot that was parsed.</summary>
         ITextSnapshot Snapshot { get; }
@@ -713,7 +746,7 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
     /// A project assembly's source files, by key (path). Queued files are added at once with no types:
     /// no parser runs here.
     /// </summary>
-    public class SourceFileCollection : IEnumerable<ISourceFile>
+    public class SourceFileCollection : IEnumerable<ISourceFile>, ISourceFileCollection
     {
         private readonly Dictionary<string, ISourceFile> _files = new Dictionary<string, ISourceFile>(StringComparer.OrdinalIgnoreCase);
 
@@ -998,6 +1031,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     public interface IEditorViewMargin
     {
         string Key { get; }
+
+        Visibility Visibility { get; }
     }
 
     /// <summary>What a hit test found: the kind of place, its margin (if one) and its line.</summary>
@@ -1195,14 +1230,24 @@ namespace ActiproSoftware.Text.Tagging
     /// <summary>A tag with the range of a document version that it covers.</summary>
     public class TagVersionRange<T> where T : ITag
     {
+        public TagVersionRange()
+        {
+        }
+
+        public TagVersionRange(ITextVersionRange versionRange, T tag)
+        {
+            VersionRange = versionRange;
+            Tag = tag;
+        }
+
         public T Tag { get; set; }
 
         /// <summary>The range of text that the tag covers.</summary>
-        public TextVersionRange VersionRange { get; set; }
+        public ITextVersionRange VersionRange { get; set; }
     }
 
     /// <summary>A range of a document's text, translated to later snapshots by its offsets (no edit tracking here).</summary>
-    public class TextVersionRange
+    public class TextVersionRange : ITextVersionRange
     {
         public TextVersionRange(ITextDocument document, int startOffset, int endOffset)
         {

@@ -122,7 +122,12 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public ITextSnapshot CurrentSnapshot => new TextSnapshot(this, Text);
 
-        public object ParseData => null;
+        /// <summary>No parser runs here: there is no parse data.</summary>
+        public ActiproSoftware.Text.Parsing.IParseData ParseData => null;
+
+        public event EventHandler<TextSnapshotChangingEventArgs> TextChanging;
+
+        public event EventHandler<ActiproSoftware.Text.Parsing.ParseDataPropertyChangedEventArgs> ParseDataChanged;
 
         public PropertyDictionary Properties { get; } = new PropertyDictionary();
 

@@ -6,7 +6,6 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Threading.Tasks;
 using ActiproSoftware.Text;
-using ActiproSoftware.Text.Languages.CSharp.Reflection;
 using ActiproSoftware.Text.Languages.DotNet;
 using ActiproSoftware.Text.Languages.DotNet.Reflection;
 using ActiproSoftware.Text.Utility;

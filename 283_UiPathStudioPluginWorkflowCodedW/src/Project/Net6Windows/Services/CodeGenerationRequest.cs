@@ -6,7 +6,6 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using ActiproSoftware.Text;
-using ActiproSoftware.Text.LanguageFramework;
 using ActiproSoftware.Text.Parsing;
 using ActiproSoftware.Text.Parsing.LLParser;
 using Microsoft.CodeAnalysis;

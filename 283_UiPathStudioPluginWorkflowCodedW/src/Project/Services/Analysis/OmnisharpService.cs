@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.CodeAnalysis;
 using OmniSharp;
-using OmniSharp.Protocol;
+using static UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol;
 using UiPath.Studio.CodedWorkflow.Shared.Interfaces;
 using UiPath.Studio.CodedWorkflows.Analyzer;
 using UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using ActiproSoftware.Text;
 using ActiproSoftware.Text.Languages.DotNet;
 using ActiproSoftware.Text.Parsing;
-using ActiproSoftware.Text.Shared;
 using ActiproSoftware.Text.Utility;
 using ActiproSoftware.Windows.Controls.Rendering;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.CodeAnalysis;
 using OmniSharp;
-using OmniSharp.Protocol;
+using static UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol;
 using UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetCoreWindows.Analysis;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetCoreWindows.Models;
