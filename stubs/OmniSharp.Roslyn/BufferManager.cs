@@ -27,7 +27,7 @@ namespace OmniSharp.Roslyn
         public async Task UpdateBufferAsync(Request request, bool isCreate = false)
         {
             var buffer = request is UpdateBufferRequest { FromDisk: true } && File.Exists(request.FileName)
-                ? await File.ReadAllTextAsync(request.FileName)
+                ? await ReadFileAsync(request.FileName)
                 : request.Buffer;
 
             if (request.FileName == null || buffer == null)
@@ -39,6 +39,13 @@ namespace OmniSharp.Roslyn
             {
                 _workspace.SetDocumentText(documentId, SourceText.From(buffer));
             }
+        }
+
+        // Read through a stream reader: .NET Framework has no File.ReadAllTextAsync.
+        private static async Task<string> ReadFileAsync(string path)
+        {
+            using var reader = new StreamReader(path);
+            return await reader.ReadToEndAsync();
         }
     }
 }

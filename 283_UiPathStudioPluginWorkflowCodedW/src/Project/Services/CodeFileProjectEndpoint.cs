@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.ViewModels;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;

@@ -7,14 +7,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Windows.Input;
-using UiPath.Studio.App.Desktop.Contracts.Services;
 using UiPath.Studio.App.Desktop.ProjectItems.Interfaces;
 using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Contracts.CodedWorkflow;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 
-using UiPath.Studio.Plugin.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analytics;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;

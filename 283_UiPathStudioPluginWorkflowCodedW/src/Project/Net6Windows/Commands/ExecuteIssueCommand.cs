@@ -3,7 +3,6 @@ using ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation;
 
 using System;
 
-using UiPath.Studio.App.Desktop.Contracts.Services;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.V2;

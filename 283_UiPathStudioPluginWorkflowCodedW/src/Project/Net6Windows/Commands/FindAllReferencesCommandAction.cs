@@ -13,7 +13,6 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analysis.
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analytics;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Shared.Logging;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 

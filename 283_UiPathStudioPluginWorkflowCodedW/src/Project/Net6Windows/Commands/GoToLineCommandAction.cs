@@ -8,7 +8,6 @@ using UiPath.Studio.App.Desktop.Windows;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analytics;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Shared.Logging;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Commands;
 

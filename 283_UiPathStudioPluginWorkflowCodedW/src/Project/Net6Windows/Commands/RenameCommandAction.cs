@@ -8,6 +8,7 @@ using ActiproSoftware.Windows.Controls.SyntaxEditor;
 using ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation;
 using UiPath.Studio.App.Desktop.ProjectItems.ViewModels;
 using UiPath.Studio.App.Desktop.ProjectItems.Views;
+using UiPath.Studio.App.Desktop.ViewModels;
 using UiPath.Shared;
 using UiPath.Studio.App.Desktop.Utilities;
 using UiPath.Studio.App.Desktop.Windows;

@@ -23,13 +23,12 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utilities;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows.Generation.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodeGeneration.Utilities;
 
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services;
 
-public class CodeGenerationRequest
+internal class CodeGenerationRequest
 {
     private CodeGenerationRequestData? _requestData;
     private CodeGenerationRawResult? _responseData;

@@ -19,8 +19,6 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Commands;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Providers;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utilities;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Providers;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Shared;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
 

@@ -21,7 +21,6 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utilities;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
-using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Views;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;

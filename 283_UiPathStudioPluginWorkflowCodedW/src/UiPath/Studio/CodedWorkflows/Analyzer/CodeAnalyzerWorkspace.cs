@@ -1,3 +1,6 @@
+// Plain stand-in for the hosted language server (the code analyzer's host, which no registry serves for .NET
+// Framework): it keeps a Roslyn workspace of the project folder, answers no language-server request and raises
+// no event packet.
 using System;
 using System.IO;
 using System.Linq;
@@ -8,7 +11,7 @@ using UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces;
 using UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Models;
 using UiPath.Studio.CodedWorkflows.Shared.Models.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
-using EventPacket = OmniSharp.Protocol.EventPacket;
+using EventPacket = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol.EventPacket;
 
 namespace UiPath.Studio.CodedWorkflows.Analyzer
 {
@@ -18,7 +21,7 @@ namespace UiPath.Studio.CodedWorkflows.Analyzer
     /// background diagnostics don't run in this build (no registry serves that host for .NET Framework), so
     /// GetResponse refuses every endpoint and no event packet is raised.
     /// </summary>
-    public sealed class CodeAnalyzerWorkspace : ICodeAnalyzerWorkspace
+    internal sealed class CodeAnalyzerWorkspace : ICodeAnalyzerWorkspace
     {
         private readonly CodeAnalyzerOptions _options;
         private readonly TaskCompletionSource<bool> _projectInitialized = new TaskCompletionSource<bool>();

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.CodeAnalysis;
 using OmniSharp;
 using UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Models;
-using EventPacket = OmniSharp.Protocol.EventPacket;
+using EventPacket = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol.OmnisharpWireProtocol.EventPacket;
 
 namespace UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces
 {
@@ -11,7 +11,7 @@ namespace UiPath.Studio.CodedWorkflows.Analyzer.NetCoreWindows.Interfaces
     /// The code analyzer's workspace of one project folder: the Roslyn workspace that holds the project, its code
     /// files and references, the language server's events, and its answers to requests by endpoint.
     /// </summary>
-    public interface ICodeAnalyzerWorkspace : IDisposable
+    internal interface ICodeAnalyzerWorkspace : IDisposable
     {
         OmniSharpWorkspace InternalWorkspace { get; }
 
