@@ -27,13 +27,17 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
 
         public event EventHandler AssemblyPublishedChanged;
 
+        public event EventHandler AssemblyPublishedAdded;
+
+        public event EventHandler AssemblyPublishedRemoved;
+
         public IEnumerable<IBinaryAssembly> ProjectAssemblies
         {
             get
             {
                 lock (_lock)
                 {
-                    return _assemblies.Values.Select(assembly => (IBinaryAssembly)new BinaryAssembly(assembly.GetName().Name)).ToList();
+                    return _assemblies.Values.Select(assembly => (IBinaryAssembly)new BinaryAssembly(assembly.GetName().Name, assembly.IsDynamic ? null : assembly.Location)).ToList();
                 }
             }
         }
@@ -77,6 +81,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             }
 
             AssemblyPublishedChanged?.Invoke(this, EventArgs.Empty);
+            AssemblyPublishedAdded?.Invoke(this, EventArgs.Empty);
             return Task.CompletedTask;
         }
 
@@ -103,6 +108,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             }
 
             AssemblyPublishedChanged?.Invoke(this, EventArgs.Empty);
+            AssemblyPublishedRemoved?.Invoke(this, EventArgs.Empty);
             return Task.CompletedTask;
         }
 
@@ -134,12 +140,15 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
 
         private sealed class BinaryAssembly : IBinaryAssembly
         {
-            public BinaryAssembly(string name)
+            public BinaryAssembly(string name, string location)
             {
                 Name = name;
+                Location = location;
             }
 
             public string Name { get; }
+
+            public string Location { get; }
         }
 
         private sealed class ProjectAssembly : IProjectAssembly

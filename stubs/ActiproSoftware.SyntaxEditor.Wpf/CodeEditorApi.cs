@@ -22,6 +22,9 @@ namespace ActiproSoftware.Text
         /// <summary>The text with its line endings given as the terminator says.</summary>
         string GetText(LineTerminator lineTerminator);
 
+        /// <summary>The text as it stands.</summary>
+        string GetText();
+
         /// <summary>The snapshot's lines, by index.</summary>
         System.Collections.Generic.IReadOnlyList<ITextSnapshotLine> Lines { get; }
 
@@ -39,6 +42,12 @@ namespace ActiproSoftware.Text
         {
             Line = line;
             Character = character;
+        }
+
+        /// <summary>A position given zero-based, or in its one-based display form.</summary>
+        public TextPosition(int line, int character, bool isDisplayPosition)
+            : this(isDisplayPosition ? line - 1 : line, isDisplayPosition ? character - 1 : character)
+        {
         }
 
         public int Line { get; }
@@ -62,6 +71,8 @@ namespace ActiproSoftware.Text
         public string Text { get; }
 
         public ITextDocument Document { get; }
+
+        public string GetText() => Text;
 
         public string GetText(LineTerminator lineTerminator)
         {
@@ -152,7 +163,23 @@ namespace ActiproSoftware.Text
     /// <summary>Objects kept with a document, one per type.</summary>
     public class PropertyDictionary
     {
-        private readonly System.Collections.Generic.Dictionary<Type, object> _values = new System.Collections.Generic.Dictionary<Type, object>();
+        private readonly System.Collections.Generic.Dictionary<object, object> _values = new System.Collections.Generic.Dictionary<object, object>();
+
+        /// <summary>The object kept under the key, when there is one of type T.</summary>
+        public bool TryGetValue<T>(object key, out T value)
+        {
+            lock (_values)
+            {
+                if (_values.TryGetValue(key, out var found) && found is T typed)
+                {
+                    value = typed;
+                    return true;
+                }
+            }
+
+            value = default;
+            return false;
+        }
 
         /// <summary>Makes an object of T when asked for the first time.</summary>
         public class Creator<T> where T : class
@@ -203,6 +230,9 @@ namespace ActiproSoftware.Text
 
         void SaveFile(string path, LineTerminator lineTerminator);
 
+        /// <summary>Parses the text again with the language's parser (its IParser service), if it has one.</summary>
+        void QueueParseRequest();
+
         event EventHandler<TextSnapshotChangedEventArgs> TextChanged;
     }
 
@@ -237,6 +267,11 @@ namespace ActiproSoftware.Text
             Snapshot = snapshot;
             StartOffset = startOffset;
             EndOffset = endOffset;
+        }
+
+        public TextSnapshotRange(ITextSnapshot snapshot, TextRange textRange)
+            : this(snapshot, textRange.FirstOffset, textRange.LastOffset)
+        {
         }
 
         public ITextSnapshot Snapshot { get; }
@@ -400,6 +435,12 @@ namespace ActiproSoftware.Text.Lexing
 
         /// <summary>The name of the token's kind.</summary>
         string Key { get; }
+
+        /// <summary>Where the token starts (line and character).</summary>
+        TextPosition StartPosition { get; }
+
+        /// <summary>Where the token ends (line and character).</summary>
+        TextPosition EndPosition { get; }
     }
 }
 
@@ -466,6 +507,7 @@ namespace ActiproSoftware.Text.Languages.CSharp.Implementation
     /// <summary>The C# token ids that the plug-in names: the keywords, numbered in one range.</summary>
     public static class CSharpTokenId
     {
+        public const int Identifier = 1;
         public const int KeywordBreak = 100;
         public const int KeywordCatch = 101;
         public const int KeywordContinue = 102;
@@ -740,6 +782,9 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
     public interface IBinaryAssembly
     {
         string Name { get; }
+
+        /// <summary>The file the assembly was loaded from (null when it has none).</summary>
+        string Location { get; }
     }
 
     /// <summary>
@@ -858,6 +903,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     public interface ITextView
     {
         SyntaxEditor SyntaxEditor { get; }
+
+        /// <summary>A rectangle of the text area in the editor's coordinates.</summary>
+        Rect TransformFromTextArea(Rect rect);
     }
 
     /// <summary>One view of an editor's document.</summary>
@@ -883,6 +931,33 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>Replaces the selected text (inserts at the caret when nothing is selected), as one change.</summary>
         void ReplaceSelectedText(string changeType, string text, Implementation.EditorViewTextChangeOptions options);
+
+        /// <summary>The selected text (empty when nothing is selected).</summary>
+        string SelectedText { get; }
+
+        /// <summary>The range of the word at the caret (empty at the caret when it stands on no word).</summary>
+        TextRange GetCurrentWordTextRange();
+
+        /// <summary>The word at the caret (empty when it stands on no word).</summary>
+        string GetCurrentWordText();
+
+        /// <summary>The offset of a (zero-based) line and character in the view's current snapshot.</summary>
+        int PositionToOffset(TextPosition position);
+
+        /// <summary>Where the character at the offset is drawn, in the text area's coordinates.</summary>
+        TextBounds GetCharacterBounds(int offset);
+
+        /// <summary>Finds text in the view's document.</summary>
+        IEditorViewSearcher Searcher { get; }
+
+        /// <summary>Scrolls the view.</summary>
+        IEditorViewScroller Scroller { get; }
+
+        /// <summary>The lines that the view shows now.</summary>
+        ITextViewLineCollection VisibleViewLines { get; }
+
+        /// <summary>Raised when the view's margins are destroyed (the view is closed).</summary>
+        event EventHandler MarginsDestroyed;
     }
 
     /// <summary>A view's selection: where the caret stands.</summary>
@@ -890,6 +965,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     {
         /// <summary>The caret's offset in the view's current snapshot.</summary>
         int CaretOffset { get; }
+
+        /// <summary>True when nothing is selected.</summary>
+        bool IsZeroLength { get; }
     }
 
     internal sealed class EditorViewSelection : IEditorViewSelection
@@ -899,6 +977,32 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         public EditorViewSelection(SyntaxEditor editor) => _editor = editor;
 
         public int CaretOffset => _editor.CaretIndex;
+
+        public bool IsZeroLength => _editor.SelectionLength == 0;
+    }
+
+    /// <summary>Scrolls a view.</summary>
+    public interface IEditorViewScroller
+    {
+        /// <summary>Scrolls until the caret shows.</summary>
+        void ScrollToCaret();
+    }
+
+    /// <summary>The lines a view shows, from the first visible one.</summary>
+    public interface ITextViewLineCollection : System.Collections.Generic.IReadOnlyList<ITextViewLine>
+    {
+        /// <summary>Where the first visible line starts.</summary>
+        TextPosition FirstVisiblePosition { get; }
+    }
+
+    internal sealed class TextViewLineCollection : System.Collections.ObjectModel.ReadOnlyCollection<ITextViewLine>, ITextViewLineCollection
+    {
+        public TextViewLineCollection(System.Collections.Generic.IList<ITextViewLine> lines)
+            : base(lines)
+        {
+        }
+
+        public TextPosition FirstVisiblePosition => Count == 0 ? new TextPosition(0, 0) : this[0].StartPosition;
     }
 
     /// <summary>The editor's one view: the text box itself.</summary>
@@ -938,6 +1042,80 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             SyntaxEditor.SelectedText = text ?? string.Empty;
             SyntaxEditor.CaretIndex = start + (text?.Length ?? 0);
         }
+
+        public string SelectedText => SyntaxEditor.SelectedText ?? string.Empty;
+
+        public TextRange GetCurrentWordTextRange()
+        {
+            var text = SyntaxEditor.Text ?? string.Empty;
+            var caret = Math.Max(0, Math.Min(SyntaxEditor.CaretIndex, text.Length));
+            var start = caret;
+            while (start > 0 && IsWordCharacter(text[start - 1]))
+            {
+                start--;
+            }
+
+            var end = caret;
+            while (end < text.Length && IsWordCharacter(text[end]))
+            {
+                end++;
+            }
+
+            return new TextRange(start, end);
+        }
+
+        public string GetCurrentWordText()
+        {
+            var range = GetCurrentWordTextRange();
+            return (SyntaxEditor.Text ?? string.Empty).Substring(range.StartOffset, range.Length);
+        }
+
+        private static bool IsWordCharacter(char c) => char.IsLetterOrDigit(c) || c == '_';
+
+        public int PositionToOffset(TextPosition position) => CurrentSnapshot.PositionToOffset(position);
+
+        public TextBounds GetCharacterBounds(int offset)
+        {
+            var rect = SyntaxEditor.GetRectFromCharacterIndex(Math.Max(0, Math.Min(offset, SyntaxEditor.Text.Length)));
+            return rect.IsEmpty ? new TextBounds(0, 0, 0, 0) : new TextBounds(rect.Left, rect.Top, rect.Width, rect.Height);
+        }
+
+        public Rect TransformFromTextArea(Rect rect) => rect;
+
+        public IEditorViewSearcher Searcher => new EditorViewSearcher(this);
+
+        public IEditorViewScroller Scroller => new EditorViewScroller(SyntaxEditor);
+
+        public ITextViewLineCollection VisibleViewLines
+        {
+            get
+            {
+                var lines = new System.Collections.Generic.List<ITextViewLine>();
+                var first = SyntaxEditor.GetFirstVisibleLineIndex();
+                var last = SyntaxEditor.GetLastVisibleLineIndex();
+                for (var index = Math.Max(0, first); index >= 0 && index <= last; index++)
+                {
+                    var start = SyntaxEditor.GetCharacterIndexFromLineIndex(index);
+                    var text = SyntaxEditor.GetLineText(index) ?? string.Empty;
+                    lines.Add(new TextViewLine(SyntaxEditor, index, start, start + (text.Length - text.TrimStart().Length)));
+                }
+
+                return new TextViewLineCollection(lines);
+            }
+        }
+
+        public event EventHandler MarginsDestroyed;
+
+        internal void RaiseMarginsDestroyed() => MarginsDestroyed?.Invoke(this, EventArgs.Empty);
+
+        private sealed class EditorViewScroller : IEditorViewScroller
+        {
+            private readonly SyntaxEditor _editor;
+
+            public EditorViewScroller(SyntaxEditor editor) => _editor = editor;
+
+            public void ScrollToCaret() => _editor.ScrollToLine(Math.Max(0, _editor.GetLineIndexFromCharacterIndex(_editor.CaretIndex)));
+        }
     }
 
     /// <summary>One line of text as a view lays it out.</summary>
@@ -959,6 +1137,12 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>Where the character at the offset is drawn, in the view's coordinates.</summary>
         TextBounds GetCharacterBounds(int offset);
+
+        /// <summary>The line and character where the line starts.</summary>
+        TextPosition StartPosition { get; }
+
+        /// <summary>Where the line's text is drawn, in the view's coordinates.</summary>
+        Rect TextBounds { get; }
     }
 
     /// <summary>A rectangle of drawn text.</summary>
@@ -979,6 +1163,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         public double Width { get; }
 
         public double Height { get; }
+
+        public Rect Rect => new Rect(Left, Top, Width, Height);
     }
 
     internal sealed class TextViewLine : ITextViewLine
@@ -1011,6 +1197,17 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>The text box keeps no room above its lines.</summary>
         public double TopMargin => 0;
+
+        public TextPosition StartPosition => new TextPosition(Index, 0);
+
+        public Rect TextBounds
+        {
+            get
+            {
+                var rect = _editor.GetRectFromCharacterIndex(Math.Max(0, Math.Min(StartOffset, _editor.Text.Length)));
+                return rect.IsEmpty ? new Rect(0, 0, 0, 0) : new Rect(0, rect.Top, _editor.ViewportWidth, rect.Height);
+            }
+        }
 
         public TextBounds GetCharacterBounds(int offset)
         {
@@ -1426,7 +1623,22 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementat
             Foreground = foreground;
         }
 
+        /// <summary>A style that draws a background behind its text.</summary>
+        public HighlightingStyle(Color? foreground = null, Color? backColor = null)
+        {
+            Foreground = foreground ?? default;
+            Background = backColor;
+        }
+
         public Color Foreground { get; }
+
+        public Color? Background { get; }
+
+        public Color? BorderColor { get; set; }
+
+        public ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.HighlightingStyleBorderCornerKind BorderCornerKind { get; set; }
+
+        public ActiproSoftware.Windows.Controls.Rendering.LineKind BorderKind { get; set; }
     }
 
     /// <summary>The styles of classification types, by the type's key.</summary>
@@ -1435,11 +1647,41 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementat
         private readonly System.Collections.Generic.Dictionary<string, HighlightingStyle> _styles = new System.Collections.Generic.Dictionary<string, HighlightingStyle>();
 
         /// <summary>Sets the type's style; an existing one is kept unless overwrite is true.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, ActiproSoftware.Text.IClassificationType> _types = new System.Collections.Generic.Dictionary<string, ActiproSoftware.Text.IClassificationType>();
+
         public void Register(ActiproSoftware.Text.IClassificationType classificationType, HighlightingStyle style, bool overwrite)
         {
-            if (overwrite || !_styles.ContainsKey(classificationType.Key))
+            lock (_styles)
             {
-                _styles[classificationType.Key] = style;
+                if (overwrite || !_styles.ContainsKey(classificationType.Key))
+                {
+                    _styles[classificationType.Key] = style;
+                    _types[classificationType.Key] = classificationType;
+                }
+            }
+        }
+
+        /// <summary>Sets the type's style unless it has one.</summary>
+        public void Register(ActiproSoftware.Text.IClassificationType classificationType, HighlightingStyle style) => Register(classificationType, style, false);
+
+        /// <summary>The classification type registered under the key (null if none).</summary>
+        public ActiproSoftware.Text.IClassificationType GetClassificationType(string key)
+        {
+            lock (_styles)
+            {
+                return key != null && _types.TryGetValue(key, out var type) ? type : null;
+            }
+        }
+
+        /// <summary>The style of the type (null if it has none).</summary>
+        public HighlightingStyle this[ActiproSoftware.Text.IClassificationType classificationType]
+        {
+            get
+            {
+                lock (_styles)
+                {
+                    return classificationType != null && _styles.TryGetValue(classificationType.Key, out var style) ? style : null;
+                }
             }
         }
     }

@@ -611,3 +611,194 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Margins.Implementation
     {
     }
 }
+
+namespace ActiproSoftware.Text
+{
+    /// <summary>A range of offsets: from the first offset to the last (which may come first).</summary>
+    public struct TextRange
+    {
+        public TextRange(int firstOffset, int lastOffset)
+        {
+            FirstOffset = firstOffset;
+            LastOffset = lastOffset;
+        }
+
+        public int FirstOffset { get; }
+
+        public int LastOffset { get; }
+
+        public int StartOffset => Math.Min(FirstOffset, LastOffset);
+
+        public int EndOffset => Math.Max(FirstOffset, LastOffset);
+
+        public int Length => EndOffset - StartOffset;
+
+        public bool IsZeroLength => FirstOffset == LastOffset;
+    }
+}
+
+namespace ActiproSoftware.Text.Searching
+{
+    /// <summary>How the find text is read: as plain text (regular expressions are not offered here).</summary>
+    public interface ISearchPatternProvider
+    {
+        /// <summary>The regular expression that finds the text.</summary>
+        string GetPattern(string findText);
+    }
+
+    public static class SearchPatternProviders
+    {
+        /// <summary>The find text as it is.</summary>
+        public static ISearchPatternProvider Normal { get; } = new NormalSearchPatternProvider();
+
+        private sealed class NormalSearchPatternProvider : ISearchPatternProvider
+        {
+            public string GetPattern(string findText) => System.Text.RegularExpressions.Regex.Escape(findText ?? string.Empty);
+        }
+    }
+
+    /// <summary>One match of a search.</summary>
+    public interface ISearchResult
+    {
+        TextSnapshotRange FindSnapshotRange { get; }
+    }
+
+    /// <summary>The matches of a search.</summary>
+    public interface ISearchResultSet
+    {
+        IReadOnlyList<ISearchResult> Results { get; }
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+{
+    using System.Text.RegularExpressions;
+    using ActiproSoftware.Text.Searching;
+
+    /// <summary>What to find in a view's document.</summary>
+    public class EditorSearchOptions
+    {
+        public string FindText { get; set; }
+
+        public ISearchPatternProvider PatternProvider { get; set; } = SearchPatternProviders.Normal;
+
+        public bool MatchWholeWord { get; set; }
+
+        public bool MatchCase { get; set; }
+    }
+
+    /// <summary>Finds text in a view's document.</summary>
+    public interface IEditorViewSearcher
+    {
+        ISearchResultSet FindAll(EditorSearchOptions options);
+    }
+
+    internal sealed class EditorViewSearcher : IEditorViewSearcher
+    {
+        private readonly IEditorView _view;
+
+        public EditorViewSearcher(IEditorView view) => _view = view;
+
+        public ISearchResultSet FindAll(EditorSearchOptions options)
+        {
+            var results = new List<ISearchResult>();
+            if (!string.IsNullOrEmpty(options?.FindText))
+            {
+                var pattern = (options.PatternProvider ?? SearchPatternProviders.Normal).GetPattern(options.FindText);
+                if (options.MatchWholeWord)
+                {
+                    pattern = $@"\b{pattern}\b";
+                }
+
+                var snapshot = _view.CurrentSnapshot;
+                var regex = new Regex(pattern, options.MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
+                foreach (Match match in regex.Matches(snapshot.Text))
+                {
+                    if (match.Length > 0)
+                    {
+                        results.Add(new SearchResult(new TextSnapshotRange(snapshot, match.Index, match.Index + match.Length)));
+                    }
+                }
+            }
+
+            return new SearchResultSet(results);
+        }
+
+        private sealed class SearchResult : ISearchResult
+        {
+            public SearchResult(TextSnapshotRange range) => FindSnapshotRange = range;
+
+            public TextSnapshotRange FindSnapshotRange { get; }
+        }
+
+        private sealed class SearchResultSet : ISearchResultSet
+        {
+            public SearchResultSet(IReadOnlyList<ISearchResult> results) => Results = results;
+
+            public IReadOnlyList<ISearchResult> Results { get; }
+        }
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting
+{
+    /// <summary>How the corners of a highlighted range's border are drawn.</summary>
+    public enum HighlightingStyleBorderCornerKind
+    {
+        Square,
+        Rounded
+    }
+
+    /// <summary>The highlighting style registry that the editors share.</summary>
+    public static class AmbientHighlightingStyleRegistry
+    {
+        public static ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementation.HighlightingStyleRegistry Instance { get; } =
+            new ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementation.HighlightingStyleRegistry();
+    }
+}
+
+namespace ActiproSoftware.Text.Tagging.Implementation
+{
+    /// <summary>Gives a document's one tagger of TTagger (made with the document, kept in its properties).</summary>
+    public class CodeDocumentTaggerProvider<TTagger> : TaggerProviderBase<TTagger>, ICodeDocumentTaggerProvider where TTagger : class
+    {
+        public ITagger<T> GetTagger<T>(ICodeDocument document) where T : ITag
+        {
+            if (!typeof(ITagger<T>).IsAssignableFrom(typeof(TTagger)))
+            {
+                return null;
+            }
+
+            var tagger = document.Properties.GetOrCreateSingleton(new PropertyDictionary.Creator<TTagger>(() => (TTagger)Activator.CreateInstance(typeof(TTagger), document)));
+            return tagger as ITagger<T>;
+        }
+    }
+}
+
+namespace ActiproSoftware.Text.Parsing.Implementation
+{
+    /// <summary>A request to parse a document's snapshot.</summary>
+    public class ParseRequest : IParseRequest
+    {
+        public ParseRequest(string sourceKey, ITextSnapshot snapshot)
+        {
+            SourceKey = sourceKey;
+            Snapshot = snapshot;
+        }
+
+        public string SourceKey { get; }
+
+        public ITextSnapshot Snapshot { get; }
+    }
+}
+
+namespace ActiproSoftware.Text.Languages.DotNet
+{
+    using ActiproSoftware.Text.Languages.DotNet.Reflection;
+
+    public static class SyntaxLanguageExtensions
+    {
+        /// <summary>The language's project assembly (its service; null when it has none).</summary>
+        public static IProjectAssembly GetProjectAssembly(this ISyntaxLanguage language) => language?.GetService<IProjectAssembly>();
+    }
+}

@@ -60,6 +60,26 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public bool CanSplitHorizontally { get; set; }
 
+        public bool IsWhitespaceVisible { get; set; }
+
+        public bool IsCurrentLineHighlightingEnabled { get; set; }
+
+        public bool AreIndentationGuidesVisible { get; set; }
+
+        public bool IsIndicatorMarginVisible { get; set; }
+
+        /// <summary>How much the text is magnified (1 is its normal size).</summary>
+        public double ZoomLevel { get; set; } = 1.0;
+
+        /// <summary>Raised when the selection (or the caret) of a view changed.</summary>
+        public event EventHandler<EditorViewSelectionEventArgs> ViewSelectionChanged;
+
+        protected override void OnSelectionChanged(System.Windows.RoutedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            ViewSelectionChanged?.Invoke(this, new EditorViewSelectionEventArgs(ActiveView));
+        }
+
         /// <summary>Raised when the document's modified flag changes.</summary>
         public event System.Windows.RoutedEventHandler DocumentIsModifiedChanged;
 
@@ -122,8 +142,27 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public ITextSnapshot CurrentSnapshot => new TextSnapshot(this, Text);
 
-        /// <summary>No parser runs here: there is no parse data.</summary>
-        public ActiproSoftware.Text.Parsing.IParseData ParseData => null;
+        /// <summary>What the language's parser (its IParser service) made of the text: null until a parse ran.</summary>
+        public ActiproSoftware.Text.Parsing.IParseData ParseData { get; private set; }
+
+        /// <summary>Whether the tab key inserts spaces.</summary>
+        public bool AutoConvertTabsToSpaces { get; set; }
+
+        /// <summary>The number of columns of a tab.</summary>
+        public int TabSize { get; set; } = 4;
+
+        /// <summary>Parses the text now (no background dispatcher here) when the language has a parser.</summary>
+        public void QueueParseRequest()
+        {
+            var parser = Language?.GetService<ActiproSoftware.Text.Parsing.IParser>();
+            if (parser == null)
+            {
+                return;
+            }
+
+            ParseData = parser.Parse(new ActiproSoftware.Text.Parsing.Implementation.ParseRequest(FileName, CurrentSnapshot));
+            ParseDataChanged?.Invoke(this, new ActiproSoftware.Text.Parsing.ParseDataPropertyChangedEventArgs());
+        }
 
         public event EventHandler<TextSnapshotChangingEventArgs> TextChanging;
 

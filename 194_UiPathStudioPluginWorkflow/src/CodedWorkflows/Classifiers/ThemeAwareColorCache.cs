@@ -30,6 +30,20 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers
         /// </summary>
         public static Color DefaultKeywordColor { get => Color.FromArgb(255, 0, 0, 255); }
 
+        public static Color Black { get => Colors.Black; }
+
+        public static Color White { get => Colors.White; }
+
+        /// <summary>Background of the find and replace matches: a light amber on the light theme, a dark amber on the dark one.</summary>
+        public static Color FindAndReplaceLightColor { get => Color.FromArgb(255, 255, 226, 160); }
+
+        public static Color FindAndReplaceDarkColor { get => Color.FromArgb(255, 119, 92, 32); }
+
+        /// <summary>Background of the references of the symbol at the caret: a light grey on the light theme, a dark grey on the dark one.</summary>
+        public static Color HighlightReferencesLightColor { get => Color.FromArgb(255, 219, 224, 230); }
+
+        public static Color HighlightReferencesDarkColor { get => Color.FromArgb(255, 72, 76, 82); }
+
         public bool TryGetColor(string key, out Color color)
         {
             return _dictionary.TryGetValue(key, out color);

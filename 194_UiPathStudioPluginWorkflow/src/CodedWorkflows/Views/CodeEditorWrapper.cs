@@ -51,7 +51,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
             set { Document.IsReadOnly = value; }
         }
 
-        private SyntaxEditor SyntaxEditor => _syntaxEditorView.SyntaxEditor;
+        public SyntaxEditor SyntaxEditor => _syntaxEditorView.SyntaxEditor;
 
         private IEditorDocument Document => SyntaxEditor.Document;
 

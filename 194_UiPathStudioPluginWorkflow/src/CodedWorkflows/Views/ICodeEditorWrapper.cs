@@ -13,6 +13,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
     {
         string Id { get; }
 
+        /// <summary>The editor control that shows the file.</summary>
+        ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor SyntaxEditor { get; }
+
         string FilePath { get; set; }
 
         bool IsReadOnly { get; set; }

@@ -17,6 +17,12 @@ public interface ISyntaxService
     /// <summary>Raised when the set of assemblies published to the languages changes.</summary>
     event EventHandler AssemblyPublishedChanged;
 
+    /// <summary>Raised after assemblies were published to the languages.</summary>
+    event EventHandler AssemblyPublishedAdded;
+
+    /// <summary>Raised after assemblies were withdrawn from the languages.</summary>
+    event EventHandler AssemblyPublishedRemoved;
+
     Task<ISyntaxLanguage> GetLanguageAsync(ExpressionLanguage language);
 
     /// <summary>The language, built on first use of the returned value.</summary>
