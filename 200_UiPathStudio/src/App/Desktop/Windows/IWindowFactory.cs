@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 
 namespace UiPath.Studio.App.Desktop.Windows
@@ -8,6 +9,9 @@ namespace UiPath.Studio.App.Desktop.Windows
     /// </summary>
     public interface IWindowFactory
     {
+        /// <summary>A window of the given type over the view model, wrapped by the host but not shown yet.</summary>
+        IWindow CreateWindow<ViewType>(INotifyPropertyChanged vm) where ViewType : Window;
+
         /// <summary>The view model's result once the dialog is closed.</summary>
         TResult ShowDialog<TResult, TWindow>(TResult viewModel) where TWindow : Window, new();
 

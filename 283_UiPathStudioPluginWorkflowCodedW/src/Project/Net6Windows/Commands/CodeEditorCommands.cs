@@ -147,7 +147,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
                 // Gestures are added after WithAnalytics, so they land on the object that is
                 // stored and exposed. The string is the usage-tracking event name for this
                 // command.
-                _goToImplementationCommand = new GoToImplementationCommand(_omnisharpService, _dispatcherService, _codeAnalysisService, _codeFileProjectEndpoint, _projectWrapper, _fileSystem, _simpleDocumentService, _codeEditorRepository).WithAnalytics("CodeAutomation.OmnisharpGotoImplementation");
+                _goToImplementationCommand = new GoToImplementationCommand(_omnisharpService, _dispatcherService, _codeAnalysisService, _codeFileProjectEndpoint, _projectWrapper, _fileSystem, _simpleDocumentService, _codeEditorRepository).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpGotoImplementation");
                 // Ctrl+F12 here, F12 for definition and Shift+F12 for references. The modifier
                 // alone tells the three F12 commands apart.
                 _goToImplementationCommand.InputGestures.Add(new KeyGesture(Key.F12, ModifierKeys.Control));
@@ -163,7 +163,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_goToDefinitionCommand is null)
             {
-                _goToDefinitionCommand = new GoToDefinitionCommandAction(_dispatcherService, _omnisharpService, _simpleDocumentService, _codeEditorRepository, _projectWrapper, _fileSystem, _codeAnalysisService, _codeSettingsProjectEndpoint).WithAnalytics("CodeAutomation.OmnisharpGotoDefinition");
+                _goToDefinitionCommand = new GoToDefinitionCommandAction(_dispatcherService, _omnisharpService, _simpleDocumentService, _codeEditorRepository, _projectWrapper, _fileSystem, _codeAnalysisService, _codeSettingsProjectEndpoint).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpGotoDefinition");
                 _goToDefinitionCommand.InputGestures.Add(new KeyGesture(Key.F12));
             }
             return _goToDefinitionCommand;
@@ -205,7 +205,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_toggleBreakpointCommand is null)
             {
-                _toggleBreakpointCommand = new ToggleBreakpointCommandAction(_dispatcherService, _breakpointDebuggingService, _resourceIconsService).WithAnalytics("CodeAutomation.OmnisharpToggleBreakpoint");
+                _toggleBreakpointCommand = new ToggleBreakpointCommandAction(_dispatcherService, _breakpointDebuggingService, _resourceIconsService).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpToggleBreakpoint");
 
                 _toggleBreakpointCommand.InputGestures.Add(new KeyGesture(Key.F9));
             }
@@ -220,7 +220,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_findAllReferencesCommand is null)
             {
-                _findAllReferencesCommand = new FindAllReferencesCommandAction(_dispatcherService, _omnisharpService, _projectEndpoint, _codeAnalysisService).WithAnalytics("CodeAutomation.OmnisharpFindAllReferences");
+                _findAllReferencesCommand = new FindAllReferencesCommandAction(_dispatcherService, _omnisharpService, _projectEndpoint, _codeAnalysisService).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpFindAllReferences");
                 _findAllReferencesCommand.InputGestures.Add(new KeyGesture(Key.F12, ModifierKeys.Shift));
             }
 
@@ -234,7 +234,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_goToLineCommand is null)
             {
-                _goToLineCommand = new GoToLineCommandAction(_windowFactory, _dispatcherService, _gotoLineViewModelFactory).WithAnalytics("CodeAutomation.OmnisharpGoToLine");
+                _goToLineCommand = new GoToLineCommandAction(_windowFactory, _dispatcherService, _gotoLineViewModelFactory).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpGoToLine");
                 // Ctrl+G is taken here, so code generation uses Ctrl+Shift+G.
                 _goToLineCommand.InputGestures.Add(new KeyGesture(Key.G, ModifierKeys.Control));
             }
@@ -249,7 +249,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_showCodeDocumentationCommand is null)
             {
-                _showCodeDocumentationCommand = new ShowCodeDocumentationCommandAction(_dispatcherService, _omnisharpService, _codeAnalysisService, _urlService, _assemblyContainer).WithAnalytics("CodeAutomation.OmnisharpShowCodeDocumentation");
+                _showCodeDocumentationCommand = new ShowCodeDocumentationCommandAction(_dispatcherService, _omnisharpService, _codeAnalysisService, _urlService, _assemblyContainer).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpShowCodeDocumentation");
                 _showCodeDocumentationCommand.InputGestures.Add(new KeyGesture(Key.F1, ModifierKeys.None));
             }
 
@@ -263,7 +263,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_renameCommand is null)
             {
-                _renameCommand = new RenameCommandAction(_windowFactory, _omnisharpService, _simpleDocumentService, _codeEditorRepository, _dispatcherService, _fileSystem, _codeAnalysisService, _simpleMessageBoxService).WithAnalytics("CodeAutomation.OmnisharpRename");
+                _renameCommand = new RenameCommandAction(_windowFactory, _omnisharpService, _simpleDocumentService, _codeEditorRepository, _dispatcherService, _fileSystem, _codeAnalysisService, _simpleMessageBoxService).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpRename");
                 _renameCommand.InputGestures.Add(new KeyGesture(Key.F2));
             }
 
@@ -277,7 +277,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
         {
             if (_formatDocumentCommand is null)
             {
-                _formatDocumentCommand = new FormatDocumentCommandAction(_omnisharpService, _dispatcherService, _simpleDocumentService, _codeAnalysisService).WithAnalytics("CodeAutomation.OmnisharpFormatDocument");
+                _formatDocumentCommand = new FormatDocumentCommandAction(_omnisharpService, _dispatcherService, _simpleDocumentService, _codeAnalysisService).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpFormatDocument");
                 // A two-step chord: Ctrl+K, then D. The last argument is the display text shown
                 // for the shortcut.
                 _formatDocumentCommand.InputGestures.Add(new MultiKeyGesture(new[] { Key.K, Key.D }, ModifierKeys.Control, "Ctrl+K, D"));
@@ -301,7 +301,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
                         _codeEditorRepository,
                         _simpleDocumentService,
                         _codeAnalysisService)
-                    .WithAnalytics("CodeAutomation.OmnisharpOpenActionsAndRefactoring");
+                    .WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpOpenActionsAndRefactoring");
                 // Both gestures are kept, so either Ctrl+. or Alt+Enter opens the actions menu.
                 _openActionsAndRefactoring.InputGestures.Add(new KeyGesture(Key.OemPeriod, ModifierKeys.Control));
                 _openActionsAndRefactoring.InputGestures.Add(new KeyGesture(Key.Enter, ModifierKeys.Alt));
@@ -323,7 +323,7 @@ internal class CodeEditorCommands: ICodeEditorCommands
             }
             else if (_generateCodeCommand is null)
             {
-                _generateCodeCommand = new ShowCodeGenerationWindowCommandAction(_windowFactory, _dispatcherService, _codeGenerationViewModelFactory).WithAnalytics("CodeAutomation.OmnisharpGenerateCode");
+                _generateCodeCommand = new ShowCodeGenerationWindowCommandAction(_windowFactory, _dispatcherService, _codeGenerationViewModelFactory).WithAnalytics<EditActionBase>("CodeAutomation.OmnisharpGenerateCode");
                 _generateCodeCommand.InputGestures.Add(new KeyGesture(Key.G, ModifierKeys.Control | ModifierKeys.Shift));
             }
 

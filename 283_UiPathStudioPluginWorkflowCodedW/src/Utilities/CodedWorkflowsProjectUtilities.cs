@@ -12,7 +12,7 @@ using UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities
 {
-    internal static class CodedWorkflowsUtilities
+    internal static class CodedWorkflowsProjectUtilities
     {
         private const int DelayAfterReparseAfterQuickFix = 2000;
 
@@ -130,6 +130,23 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities
 
         private static bool OverlapSameLine(TextSnapshotRange range, QuickFix quickFix)
             => range.StartPosition.Character < quickFix.EndColumn && quickFix.Column < range.EndPosition.Character;
+
+        /// <summary>
+        /// A file that is not the project's own source: a type's source given by the language server
+        /// ("$metadata$" paths and the sources it saved for them) or a file of a NuGet package.
+        /// </summary>
+        public static bool IsSourceLink(this string filePath)
+        {
+            if (string.IsNullOrEmpty(filePath))
+            {
+                return false;
+            }
+
+            return filePath.StartsWith("$metadata$")
+                || filePath.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
+                    .Any(folder => folder.Equals(".nuget", StringComparison.OrdinalIgnoreCase)
+                        || folder.Equals("OmnisharpSourceSymbols", StringComparison.OrdinalIgnoreCase));
+        }
 
         /// <summary>
         /// The method returns at once. The parse request is queued from a thread-pool thread once
