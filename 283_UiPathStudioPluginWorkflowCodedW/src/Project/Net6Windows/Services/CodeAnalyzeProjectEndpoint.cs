@@ -5,6 +5,7 @@ using System.Diagnostics;
 
 using UiPath.Shared;
 using UiPath.Shared.Extensions;
+using UiPath.Project;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Protocol;

@@ -11,6 +11,7 @@ using ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation;
 using UiPath.Shared;
 using UiPath.Studio.Contracts.CodedWorkflow;
 using UiPath.Shared.Extensions;
+using UiPath.Project;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Utils;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;

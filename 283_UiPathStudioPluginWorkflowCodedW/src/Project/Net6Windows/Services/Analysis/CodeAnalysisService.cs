@@ -1,3 +1,4 @@
+using System.IO;
 using System.Collections.Concurrent;
 using System.IO.Abstractions;
 using System.Reflection;
@@ -110,7 +111,7 @@ internal class CodeAnalysisService : ICodeAnalysisService
         });
         if (!response.Success)
         {
-            _outputLogger.Log(new UiPath.Studio.Contracts.Logs.LogEventArgs { Level = UiPath.Models.LogLevel.Error, ShortMessage = response.ErrorMessage });
+            _outputLogger.Log(new UiPath.Studio.Contracts.Logs.LogEventArgs(response.ErrorMessage, UiPath.Models.LogLevel.Error));
         }
         await UpdateModelOnInitialization(e.ProjectFiles);
         _syntaxService.AssemblyPublishedAdded += SyntaxService_AssemblyPublishedAdded;
@@ -232,7 +233,7 @@ internal class CodeAnalysisService : ICodeAnalysisService
         {
             await Task.Delay(delay);
 
-            await Parallel.ForEachAsync(_codeEditorRepository.GetAllEditors().ToList(), async (doc, ct) =>
+            await ParallelAsync.ForEachAsync(_codeEditorRepository.GetAllEditors().ToList(), async (doc, ct) =>
             {
                 // Each editor is updated on the dispatcher, because it reads the editor's current
                 // snapshot and queues a parse on its document.
@@ -254,7 +255,7 @@ internal class CodeAnalysisService : ICodeAnalysisService
         {
             // One file failing stops the loop, and the error is only traced. The flag below is
             // still set, so the next parse request runs.
-            await Parallel.ForEachAsync(sources, async (source, ct) =>
+            await ParallelAsync.ForEachAsync(sources, async (source, ct) =>
             {
                 var buffer = _fileSystem.File.ReadAllText(source);
                 await UpdateHighlightModel(source, buffer);
