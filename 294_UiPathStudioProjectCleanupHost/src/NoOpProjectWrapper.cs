@@ -38,6 +38,9 @@ internal class NoOpProjectWrapper : IProjectWrapper
 
     public event EventHandler<EventArgs> ProjectLoaded;
 
+    /// <summary>The detached host's project never changes its packages.</summary>
+    public event EventHandler ProjectDependenciesChanged { add { } remove { } }
+
     public Task<IReadOnlyList<string>> GetAllCSharpFiles()
     {
         throw new NotSupportedException();

@@ -27,10 +27,24 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
 
         private IWorkflowProjectModel _project;
 
+        public event System.EventHandler ProjectDependenciesChanged;
+
+        /// <summary>Tells the listeners when the new project's packages differ from the previous project's.</summary>
         public void SetCurrentProject(IWorkflowProjectModel project)
         {
+            var previousPackages = PackageKeys(_project);
             _project = project;
+            if (!previousPackages.SequenceEqual(PackageKeys(project)))
+            {
+                ProjectDependenciesChanged?.Invoke(this, System.EventArgs.Empty);
+            }
         }
+
+        private static List<string> PackageKeys(IWorkflowProjectModel project)
+            => (project?.ReferencedPackages ?? Enumerable.Empty<UiPath.Studio.Contracts.Packaging.ProjectPackage>())
+                .Select(package => $"{package.Id}/{package.Version}")
+                .OrderBy(key => key, System.StringComparer.OrdinalIgnoreCase)
+                .ToList();
 
         /// <summary>The last busy state that the domain's designers reported for the project.</summary>
         public ProjectBusyState BusyState { get; private set; }

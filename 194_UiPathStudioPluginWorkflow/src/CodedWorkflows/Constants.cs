@@ -17,5 +17,11 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows
             { typeof(OperatorDeclaration), typeof(OperatorBody) },
             { typeof(ConstructorDeclaration), typeof(ConstructorBody) },
         }.ToImmutableDictionary();
+
+        /// <summary>
+        /// The folder (under the temporary folder) where the sources of referenced assemblies' symbols are
+        /// saved for the code editor to open: the same one the code analysis server uses.
+        /// </summary>
+        public static readonly string OmnisharpSourceSymbols = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "OmnisharpSourceSymbols");
     }
 }

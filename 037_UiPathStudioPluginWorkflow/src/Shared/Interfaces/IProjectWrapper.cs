@@ -17,6 +17,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Interfaces
         bool ModernBehavior { get; }
         IReadOnlyCollection<ParentDependency> Dependencies { get; }
 
+        /// <summary>Raised when the project's packages (its dependencies) changed.</summary>
+        event System.EventHandler ProjectDependenciesChanged;
+
         string GetProjectPath();
 
         string GetProjectName();

@@ -24,5 +24,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Models
         /// Starts as true, so the first compile attempt counts as needed.
         /// </summary>
         public bool IsDirty { get; set; } = true;
+
+        /// <summary>The assembly of the last build (null before the first one succeeded).</summary>
+        public Assembly GetCurrentAssembly() => Assembly;
     }
 }

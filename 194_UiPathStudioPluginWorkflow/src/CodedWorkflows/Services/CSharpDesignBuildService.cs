@@ -151,6 +151,26 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
         /// </summary>
         public bool IsInitialized => _initializationTask != null && _initializationTask.Status == TaskStatus.RanToCompletion;
 
+        public async Task LoadDesignTimeAssembly()
+        {
+            if (_initializationTask == null)
+            {
+                return;
+            }
+
+            if (!IsInitialized)
+            {
+                // The initialization ends with a build.
+                await _initializationTask;
+                return;
+            }
+
+            if (ShouldBeginCompilation())
+            {
+                await CompileInternal();
+            }
+        }
+
         private bool IsInitializing => _initializationTask != null;
 
         private void BeginCompiling()

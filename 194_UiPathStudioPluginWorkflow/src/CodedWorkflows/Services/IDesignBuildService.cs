@@ -23,6 +23,12 @@ internal interface IDesignBuildService
     bool IsInitialized { get; }
 
     /// <summary>
+    /// Builds the design-time assembly now when the sources changed since the last build (waiting for
+    /// the initialization first), so the cache holds the current assembly.
+    /// </summary>
+    Task LoadDesignTimeAssembly();
+
+    /// <summary>
     /// The time between two consecutive compilations.
     /// </summary>
     double CompilationInterval { get; }

@@ -53,7 +53,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
 
         public SyntaxEditor SyntaxEditor => _syntaxEditorView.SyntaxEditor;
 
-        private IEditorDocument Document => SyntaxEditor.Document;
+        public IEditorDocument Document => SyntaxEditor.Document;
 
         public event EventHandler<WorkflowEventArgs> CodeDocumentChanged;
 

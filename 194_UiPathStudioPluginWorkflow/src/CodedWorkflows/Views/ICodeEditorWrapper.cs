@@ -16,6 +16,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
         /// <summary>The editor control that shows the file.</summary>
         ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor SyntaxEditor { get; }
 
+        /// <summary>The document the editor shows.</summary>
+        IEditorDocument Document { get; }
+
         string FilePath { get; set; }
 
         bool IsReadOnly { get; set; }

@@ -72,6 +72,33 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
         public Task SaveDocument(string filePath) => _documentService.SaveDocumentAsync(filePath);
 
         /// <summary>
+        /// Opens the file through the shell's document service; a failed open is traced and gives false.
+        /// </summary>
+        public async Task<bool> TryOpenAsync(string filePath, bool isReadOnly)
+        {
+            try
+            {
+                var document = await _documentService.OpenAsync(new OpenInformation { Path = filePath });
+                if (document == null)
+                {
+                    return false;
+                }
+
+                if (isReadOnly)
+                {
+                    document.TrySetReadOnly(true);
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.TraceError(e.ToString());
+                return false;
+            }
+        }
+
+        /// <summary>
         /// The designers live in the workflow domain, not in the shell: this side has none to give.
         /// </summary>
         public IWorkflowDesigner GetActiveDesigner() => null;

@@ -12,3 +12,21 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models
         Finished
     }
 }
+
+namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models
+{
+    /// <summary>
+    /// The body of the server's "BackgroundDiagnosticStatus" event: where the background analysis of the
+    /// project's files stands.
+    /// </summary>
+    internal class BackgroundDiagnosticStatusMessage
+    {
+        public BackgroundDiagnosticStatus Status { get; set; }
+
+        public int NumberProjects { get; set; }
+
+        public int NumberFilesTotal { get; set; }
+
+        public int NumberFilesRemaining { get; set; }
+    }
+}

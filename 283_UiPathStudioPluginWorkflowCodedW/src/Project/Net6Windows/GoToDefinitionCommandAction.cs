@@ -148,7 +148,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows
         /// Returns a path on disk for a metadata definition: a cached file from an earlier lookup
         /// if present, otherwise a freshly saved one; null when neither works.
         /// </summary>
-        private async Task<string> TryGetNewPathIfSourceLink(CodedWorkflows.Analysis.Models.Definition firstDefinition)
+        private async Task<string> TryGetNewPathIfSourceLink(CodedWorkflows.Analysis.Models.V2.Definition firstDefinition)
         {
             if (firstDefinition.Location.FileName.StartsWith("$metadata$"))
             {
@@ -172,7 +172,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows
             return null;
         }
 
-        private async Task<string> TryGetSourceLinkDocument(CodedWorkflows.Analysis.Models.Definition firstDefinition)
+        private async Task<string> TryGetSourceLinkDocument(CodedWorkflows.Analysis.Models.V2.Definition firstDefinition)
         {
             // Asks the server for the type source, allowing 5000 ms.
             var sourceFile = await _omnisharpService.GetMetadata(
@@ -225,7 +225,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows
             return Path.Combine(Constants.OmnisharpSourceSymbols, $"{Path.GetFileNameWithoutExtension(sourceName)}_{version}.cs");
         }
 
-        private static string BuildUri(CodedWorkflows.Analysis.Models.Definition definition)
+        private static string BuildUri(CodedWorkflows.Analysis.Models.V2.Definition definition)
         {
             // Must produce the same name as the MetadataResponse overload so a cached file is
             // found on the next lookup.
@@ -233,12 +233,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows
             return Path.Combine(Constants.OmnisharpSourceSymbols, $"{Path.GetFileNameWithoutExtension(sourceName)}_{definition.MetadataSource.VersionNumber}.cs");
         }
 
-        private static bool IsSourceLink(CodedWorkflows.Analysis.Models.Definition firstDefinition)
+        private static bool IsSourceLink(CodedWorkflows.Analysis.Models.V2.Definition firstDefinition)
         {
             return firstDefinition.Location.FileName.StartsWith("$metadata$");
         }
 
-        private async Task OpenSourceLink(CodedWorkflows.Analysis.Models.Definition firstDefinition)
+        private async Task OpenSourceLink(CodedWorkflows.Analysis.Models.V2.Definition firstDefinition)
         {
             if (_enableSourceDecompilation)
             {

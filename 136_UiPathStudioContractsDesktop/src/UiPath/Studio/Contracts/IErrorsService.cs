@@ -39,4 +39,18 @@ namespace UiPath.Studio.Contracts
         /// <summary>Raised when every error is cleared.</summary>
         event System.EventHandler ErrorsCleared;
     }
+
+    public static class ErrorsServiceExtensions
+    {
+        /// <summary>Lists each of the errors, in order.</summary>
+        public static Task AddErrors(this IErrorsService errorsService, System.Collections.Generic.IEnumerable<ErrorSource> errors)
+        {
+            foreach (var error in errors)
+            {
+                errorsService.AddError(error);
+            }
+
+            return Task.CompletedTask;
+        }
+    }
 }

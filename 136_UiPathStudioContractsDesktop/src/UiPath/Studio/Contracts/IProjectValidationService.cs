@@ -97,7 +97,21 @@ namespace UiPath.Studio.Contracts
             File = file;
         }
 
+        /// <summary>An error with its code and category (such as a validation error or warning), and where it is.</summary>
+        public ErrorSource(string description, string code, string category, string file = null,
+            System.Diagnostics.TraceLevel level = System.Diagnostics.TraceLevel.Error, IGenericErrorDetails errorDetails = null)
+            : this(description, file)
+        {
+            Code = code;
+            Category = category;
+            Level = level;
+            ErrorDetails = errorDetails;
+        }
+
         public string Description { get; }
+
+        /// <summary>The kind of error it is, as the errors panel names it (null when not given).</summary>
+        public string Category { get; set; }
 
         public string File { get; }
 

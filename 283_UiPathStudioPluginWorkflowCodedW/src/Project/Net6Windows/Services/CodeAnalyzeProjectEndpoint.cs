@@ -237,7 +237,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
                 // received them with details.
                 x.ErrorDetails = null;
             });
-            var report = new ItemValidationResult()
+            var report = new ItemValidationResult(true)
             {
                 Errors = new ConcurrentBag<ErrorSource>(lst),
                 IsValid = true

@@ -29,7 +29,7 @@ internal class CodeDesignBuildProjectEndpoint : OneWayProjectEndpointBase, ICode
     public async Task<string> GetDesignTimeAssembly()
     {
         // Returns an empty string rather than null when there is no cache or no current assembly.
-        var assembly = _designBuildService.CompilationCache?.GetCurrentAssembly();
+        var assembly = _designBuildService.AssemblyCompilationCache?.GetCurrentAssembly();
         if (assembly == null)
         {
             return string.Empty;

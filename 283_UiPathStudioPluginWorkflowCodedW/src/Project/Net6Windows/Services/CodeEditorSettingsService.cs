@@ -127,8 +127,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
                 syntaxEditor.ViewSelectionChanged += SyntaxEditor_HighlightReferencesClear;
                 // Removing before adding keeps a single subscription when settings are applied
                 // more than once to the same editor.
-                _codeAnalysisService.OmnisharpModelUpdated -= _highlightEvent.GetValueOrDefault(syntaxEditor);
-                _codeAnalysisService.OmnisharpModelUpdated += _highlightEvent.GetValueOrDefault(syntaxEditor);
+                _highlightEvent.TryGetValue(syntaxEditor, out var highlightHandler);
+                _codeAnalysisService.OmnisharpModelUpdated -= highlightHandler;
+                _codeAnalysisService.OmnisharpModelUpdated += highlightHandler;
             }
             else if (!settings.HighlightReferences)
             {

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts;
+using UiPath.Project;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analysis;
@@ -57,15 +58,13 @@ internal class CodeSearchLocationProjectEndpoint : OneWayProjectEndpointBase, IC
         var index = 0;
         var searchResult = items
             .Where(x => !CodedWorkflowsProjectUtilities.IsSourceLink(x.FileName)) // don't show objects that are .nuget files or sources of import
-            .Select(x => new SearchResult
-            {
-                Name = x.Text,
-                Relevance = MaxRelevanceSelection - ((MaxRelevanceSelection - MinRelevanceSelection) * (index++ / (double) MaxItemsToReturn)),
-                Tags = new[] { "CodeSegment" },
-                Description = x.FileName.MakeRelative(_projectWrapper.GetProjectPath()),
-                Id = new CodeSearchResultId(x.FileName, x.Line, x.Column),
-                LocationId = "CodeSearchLocation"
-            })
+            .Select(x => new SearchResult(
+                id: new CodeSearchResultId(x.FileName, x.Line, x.Column),
+                name: x.Text,
+                description: x.FileName.MakeRelative(_projectWrapper.GetProjectPath()),
+                tags: new[] { "CodeSegment" },
+                locationId: "CodeSearchLocation",
+                weight: MaxRelevanceSelection - ((MaxRelevanceSelection - MinRelevanceSelection) * (index++ / (double) MaxItemsToReturn))))
             .ToArray();
 
         return JsonValueFactory.Create(searchResult);

@@ -206,7 +206,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Tags
                 container.Inlines.Add(new LineBreak());
             });
             // Drops the trailing line break after the last issue.
-            container.Inlines.RemoveLast();
+            if (container.Inlines.LastInline != null) container.Inlines.Remove(container.Inlines.LastInline);
             if (container.Inlines.Count > 0)
             {
                 container.Inlines.Add(new LineBreak());

@@ -142,7 +142,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Analysis
             // not a managed assembly.
             Task.Run(async () =>
             {
-                var assembliesToAdd = omnisharpAssemblies.Select(x => System.Reflection.AssemblyName.GetAssemblyName(x).FullName).Where(x => !_syntaxService.IsAssemblyLoaded(x));
+                var assembliesToAdd = omnisharpAssemblies.Where(x => !_syntaxService.IsAssemblyLoaded(System.Reflection.AssemblyName.GetAssemblyName(x).FullName))
+                    .Select(System.Reflection.Assembly.LoadFrom).ToList();
                 await _syntaxService.AddAssemblyReferences(assembliesToAdd);
             }).DoNotAwait();
         }

@@ -109,7 +109,7 @@ internal static class OmnisharpServiceExtensions
 
     public static async Task<GoToDefinitionResponse> GoToDefinition(this IOmnisharpService service, GoToDefinitionRequest request)
     {
-        return await service.SendRequest<GoToDefinitionResponse>(OmnisharpEndpoints.V2.GoToDefinition, request);
+        return await service.SendRequest<GoToDefinitionResponse>(OmnisharpEndpoints.V2.GotoDefinition, request);
     }
     /// <summary>
     /// This is a separate route from GoToDefinition above even though both take and return the same

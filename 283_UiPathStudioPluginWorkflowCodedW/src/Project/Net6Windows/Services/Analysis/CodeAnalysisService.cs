@@ -478,7 +478,7 @@ internal class CodeAnalysisService : ICodeAnalysisService
             // If loading any of these assemblies fails, the error is only traced. Their paths are
             // still returned and passed to the server.
             _syntaxService.AddAssemblyReferences(CodedWorkflowProjectConstants.ExecutorRuntimeAdditionalAssemblies
-                        .Select(x => Assembly.LoadFile(_fileSystem.Path.Combine(currentAssembly, x))));
+                        .Select(x => Assembly.LoadFile(_fileSystem.Path.Combine(currentAssembly, x))).ToList());
         }
         catch (Exception ex)
         {

@@ -46,6 +46,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Views
         }
 
         private bool _shouldDispose = true;
+
+        private bool _hiddenWithWindow;
         
         public ExceptionPopup(CodeExceptionRecord codeException, IEditorView view, int offsetStart)
         {
@@ -127,6 +129,33 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Views
             {
                 _isDragging = false;
                 Mouse.Capture(null);
+            }
+        }
+
+        /// <summary>
+        /// Minimizing the main window hides an open popup without disposing it; restoring the window
+        /// shows it again.
+        /// </summary>
+        private void MainWindow_StateChanged(object sender, System.EventArgs e)
+        {
+            if (!(sender is Window window))
+            {
+                return;
+            }
+
+            if (window.WindowState == WindowState.Minimized)
+            {
+                if (IsOpen)
+                {
+                    _hiddenWithWindow = true;
+                    _shouldDispose = false;
+                    IsOpen = false;
+                }
+            }
+            else if (_hiddenWithWindow)
+            {
+                _hiddenWithWindow = false;
+                IsOpen = true;
             }
         }
 
