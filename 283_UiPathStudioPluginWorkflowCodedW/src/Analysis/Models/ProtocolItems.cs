@@ -13,6 +13,24 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models
         public int EndColumn { get; set; }
     }
 
+    /// <summary>
+    /// One place in a file that the server reports: a diagnostic of a code check (its rule id and log level)
+    /// or a reference or implementation found. Lines and columns are zero-based.
+    /// </summary>
+    public class QuickFix
+    {
+        public string FileName { get; set; }
+        public int Line { get; set; }
+        public int Column { get; set; }
+        public int EndLine { get; set; }
+        public int EndColumn { get; set; }
+        public string Text { get; set; }
+        public string Id { get; set; }
+        public string LogLevel { get; set; }
+
+        public override string ToString() => $"{Id} ({Line}:{Column}-{EndLine}:{EndColumn}) {Text}";
+    }
+
     /// <summary>One error item of an ErrorResponse.</summary>
     internal class Error
     {
