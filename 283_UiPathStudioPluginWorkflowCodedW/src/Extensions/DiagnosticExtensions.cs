@@ -6,10 +6,12 @@ using OmniSharp.Models;
 using OmniSharp.Models.Diagnostics;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Shared.Utilities;
-using LocalizationResources = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.LocalizationResources;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Extensions
 {
+    // Inside the namespace, so it wins over the plug-in's own UiPath.Studio.Plugin.Workflow.LocalizationResources.
+    using LocalizationResources = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.LocalizationResources;
+
     internal static class DiagnosticExtensions
     {
         /// <summary>

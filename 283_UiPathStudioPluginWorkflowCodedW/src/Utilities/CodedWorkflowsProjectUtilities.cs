@@ -108,7 +108,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities
         /// </summary>
         public static (int start, int end) OffsetFromChange(string text, int line, int column, int endLine, int endColumn)
         {
-            var lines = text.Split(Environment.NewLine);
+            var lines = text.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             var start = lines.Take(line).Sum(x => x.Length + Environment.NewLine.Length) + column;
             var stop = lines.Take(endLine).Sum(x => x.Length + Environment.NewLine.Length) + endColumn;
             return (start, stop);

@@ -99,7 +99,7 @@ public static class SyntaxNodeExtensions
         // several lines is split apart. Lines holding only spaces are skipped; tabs and carriage
         // returns count as content.
         var bodyBlock = SyntaxFactory.Block(body
-            .Split("\n")
+            .Split('\n')
             .Where(line => !line.Replace(" ", "").Replace("\n", "").IsNullOrEmpty())
             .Select(line => SyntaxFactory.ExpressionStatement(SyntaxFactory.ParseExpression(line))));
 

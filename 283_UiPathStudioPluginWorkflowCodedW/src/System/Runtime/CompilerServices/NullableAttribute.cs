@@ -14,6 +14,8 @@ namespace System.Runtime.CompilerServices
     Inherited = false)]
     internal sealed partial class NullableAttribute : Attribute
     {
+        public readonly byte[] NullableFlags;
+
         /// <summary>
         /// A single flag is stored as a one-element array, so readers can always index
         /// NullableFlags.

@@ -12,6 +12,8 @@ namespace System.Runtime.CompilerServices
     Inherited = false)]
     internal sealed partial class NullableContextAttribute : Attribute
     {
+        public readonly byte Flag;
+
         /// <summary>
         /// A single byte holding the default nullability for the members inside the annotated
         /// scope.
