@@ -50,6 +50,12 @@ namespace UiPath.Studio.Plugin.Workflow.Services
 
         public Task SaveDocument(string filePath) => _shellService?.SaveDocument(filePath) ?? Task.CompletedTask;
 
+        /// <summary>
+        /// False until the shell has connected: nothing could be opened.
+        /// </summary>
+        public Task<bool> TryOpenAsync(string filePath, bool readOnly) =>
+            _shellService?.TryOpenAsync(filePath, readOnly) ?? Task.FromResult(false);
+
         public Task<string> GetDocumentIdByWorkflowPath(string workflowPath) =>
             _shellService?.GetDocumentIdByWorkflowPath(workflowPath) ?? Task.FromResult<string>(null);
     }

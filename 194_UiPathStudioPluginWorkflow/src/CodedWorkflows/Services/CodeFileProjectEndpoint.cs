@@ -9,6 +9,7 @@ using UiPath.Studio.Plugin.Workflow.Contracts.Services;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows;
+using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 using UiPath.Studio.Project.Client.Ipc.Services;
 using WorkflowEventArgs = UiPath.Studio.Plugin.Workflow.Services.Interfaces.WorkflowEventArgs;
 using UiPath.Project;
@@ -76,6 +77,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
         {
             await _proxy.OnCodeDocumentChanged(eventArgs);
         }
+
+        public Task OnStartFindAndReplace(string currentSelection, bool isReplace) =>
+            _proxy.OnStartFindAndReplace(currentSelection, isReplace);
+
+        public Task OnNewFindCodeReferencesAvailable(CodedWorkflowFindAllReferencesEventArgs findResultsEventArgs) =>
+            _proxy.OnNewFindCodeReferencesAvailable(findResultsEventArgs);
 
         public Task<Void> CloseEditor(string editorId)
         {

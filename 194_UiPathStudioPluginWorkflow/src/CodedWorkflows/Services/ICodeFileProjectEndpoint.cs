@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Ipc.Shared;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services;
 
@@ -69,4 +70,14 @@ public interface ICodeFileProjectEndpoint : IIpcHandshake
     /// Tells the code page to do cleanup if needed when the project is about to be closed
     /// </summary>
     Task<Void> OnProjectClosing();
+
+    /// <summary>
+    /// Asks the shell to open find (or replace) in files, seeded with the editor's current selection.
+    /// </summary>
+    Task OnStartFindAndReplace(string currentSelection, bool isReplace);
+
+    /// <summary>
+    /// Hands the shell the references (or implementations) that a code editor command found.
+    /// </summary>
+    Task OnNewFindCodeReferencesAvailable(CodedWorkflowFindAllReferencesEventArgs findResultsEventArgs);
 }

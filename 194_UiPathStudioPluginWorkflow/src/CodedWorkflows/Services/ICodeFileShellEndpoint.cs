@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using UiPath.Studio.Plugin.Workflow.Contracts.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Models;
 using WorkflowEventArgs = UiPath.Studio.Plugin.Workflow.Services.Interfaces.WorkflowEventArgs;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services;
@@ -11,4 +12,10 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services;
 public interface ICodeFileShellEndpoint
 {
     Task<Void> OnCodeDocumentChanged(WorkflowEventArgs eventArgs);
+
+    /// <summary>Opens the shell's find (or replace) in files, seeded with the editor's selection.</summary>
+    Task<Void> OnStartFindAndReplace(string currentSelection, bool isReplace);
+
+    /// <summary>Shows the references (or implementations) that the code editor found.</summary>
+    Task<Void> OnNewFindCodeReferencesAvailable(CodedWorkflowFindAllReferencesEventArgs findResultsEventArgs);
 }

@@ -51,9 +51,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
             set { Document.IsReadOnly = value; }
         }
 
-        private SyntaxEditor SyntaxEditor => _syntaxEditorView.SyntaxEditor;
+        public SyntaxEditor SyntaxEditor => _syntaxEditorView.SyntaxEditor;
 
-        private IEditorDocument Document => SyntaxEditor.Document;
+        public EditorDocument Document => SyntaxEditor.Document;
 
         public event EventHandler<WorkflowEventArgs> CodeDocumentChanged;
 

@@ -17,5 +17,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
         IWorkflowDesigner GetActiveDesigner();
         Task<IWorkflowDesigner> GetDesignerByWorkflowPath(string workflowPath);
         Task SaveDocument(string filePath);
+
+        /// <summary>Opens the file in the shell (read-only when asked); false when it could not be opened.</summary>
+        Task<bool> TryOpenAsync(string filePath, bool readOnly);
     }
 }

@@ -5,6 +5,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
@@ -70,6 +71,34 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
         /// Saves the open document of the file; a file that no open document shows is left alone.
         /// </summary>
         public Task SaveDocument(string filePath) => _documentService.SaveDocumentAsync(filePath);
+
+        /// <summary>
+        /// Opens the file as a document; a read-only open makes the document read-only. False when no
+        /// document could be opened for it, or opening failed.
+        /// </summary>
+        public async Task<bool> TryOpenAsync(string filePath, bool readOnly)
+        {
+            try
+            {
+                var document = await _documentService.OpenAsync(new OpenInformation { Path = filePath });
+                if (document == null)
+                {
+                    return false;
+                }
+
+                if (readOnly)
+                {
+                    document.TrySetReadOnly(true);
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                e.Trace();
+                return false;
+            }
+        }
 
         /// <summary>
         /// The designers live in the workflow domain, not in the shell: this side has none to give.
