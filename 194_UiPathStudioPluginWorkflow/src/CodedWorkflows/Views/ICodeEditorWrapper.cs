@@ -1,6 +1,5 @@
 using System;
 using ActiproSoftware.Text;
-using ActiproSoftware.Windows.Controls.SyntaxEditor;
 using UiPath.Studio.Plugin.Workflow.AddInFramework;
 using WorkflowEventArgs = UiPath.Studio.Plugin.Workflow.Services.Interfaces.WorkflowEventArgs;
 
@@ -21,11 +20,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
 
         bool IsReadOnly { get; set; }
 
-        /// <summary>The editor control, for the commands that move its caret or edit its view.</summary>
-        SyntaxEditor SyntaxEditor { get; }
-
         /// <summary>The editor's document, for the commands that apply the language server's edits.</summary>
-        EditorDocument Document { get; }
+        ActiproSoftware.Windows.Controls.SyntaxEditor.EditorDocument Document { get; }
 
         /// <summary>Raised when the document becomes modified, or saved; the editor's id is the workflow id.</summary>
         event EventHandler<WorkflowEventArgs> CodeDocumentChanged;
