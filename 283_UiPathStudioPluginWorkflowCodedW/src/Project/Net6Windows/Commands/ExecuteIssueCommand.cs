@@ -72,8 +72,8 @@ public class ExecuteIssueCommand : EditActionBase
             var availableChanges = response.Changes ?? Array.Empty<ModifiedFileResponse>();
             foreach (var modifyTypeResponse in availableChanges)
             {
-                // Only Change modifications are applied. Any other modification type is skipped.
-                if (modifyTypeResponse.ModificationType == ModificationTypes.Change)
+                // Only modified files get edits applied. Opened and renamed files are skipped.
+                if (modifyTypeResponse.ModificationType == FileModificationType.Modified)
                 {
                     var syntaxEditor = _codeEditorRepository.GetEditorByFilePath(modifyTypeResponse.FileName)?.SyntaxEditor;
                     var newDocument = syntaxEditor?.Document;
