@@ -53,8 +53,8 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         /// <summary>
         /// False until the shell has connected: nothing could be opened.
         /// </summary>
-        public Task<bool> TryOpenAsync(string filePath, bool isReadOnly) =>
-            _shellService?.TryOpenAsync(filePath, isReadOnly) ?? Task.FromResult(false);
+        public Task<bool> TryOpenAsync(string filePath, bool readOnly) =>
+            _shellService?.TryOpenAsync(filePath, readOnly) ?? Task.FromResult(false);
 
         public Task<string> GetDocumentIdByWorkflowPath(string workflowPath) =>
             _shellService?.GetDocumentIdByWorkflowPath(workflowPath) ?? Task.FromResult<string>(null);

@@ -16,12 +16,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Views
         /// <summary>The editor control that shows the file.</summary>
         ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor SyntaxEditor { get; }
 
-        /// <summary>The document the editor shows.</summary>
-        IEditorDocument Document { get; }
-
         string FilePath { get; set; }
 
         bool IsReadOnly { get; set; }
+
+        /// <summary>The editor's document, for the commands that apply the language server's edits.</summary>
+        ActiproSoftware.Windows.Controls.SyntaxEditor.EditorDocument Document { get; }
 
         /// <summary>Raised when the document becomes modified, or saved; the editor's id is the workflow id.</summary>
         event EventHandler<WorkflowEventArgs> CodeDocumentChanged;

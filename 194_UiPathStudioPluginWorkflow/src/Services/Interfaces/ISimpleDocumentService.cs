@@ -19,6 +19,6 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Interfaces
         Task SaveDocument(string filePath);
 
         /// <summary>Opens the file in the shell (read-only when asked); false when it could not be opened.</summary>
-        Task<bool> TryOpenAsync(string filePath, bool isReadOnly);
+        Task<bool> TryOpenAsync(string filePath, bool readOnly);
     }
 }

@@ -5,6 +5,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
+using UiPath.Studio.Shared;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 
 namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
@@ -72,9 +73,10 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
         public Task SaveDocument(string filePath) => _documentService.SaveDocumentAsync(filePath);
 
         /// <summary>
-        /// Opens the file through the shell's document service; a failed open is traced and gives false.
+        /// Opens the file as a document; a read-only open makes the document read-only. False when no
+        /// document could be opened for it, or opening failed.
         /// </summary>
-        public async Task<bool> TryOpenAsync(string filePath, bool isReadOnly)
+        public async Task<bool> TryOpenAsync(string filePath, bool readOnly)
         {
             try
             {
@@ -84,7 +86,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
                     return false;
                 }
 
-                if (isReadOnly)
+                if (readOnly)
                 {
                     document.TrySetReadOnly(true);
                 }
@@ -93,7 +95,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services.Proxies
             }
             catch (Exception e)
             {
-                System.Diagnostics.Trace.TraceError(e.ToString());
+                e.Trace();
                 return false;
             }
         }
