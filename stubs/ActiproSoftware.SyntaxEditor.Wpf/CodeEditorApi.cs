@@ -25,6 +25,15 @@ namespace ActiproSoftware.Text
         /// <summary>The text as it stands.</summary>
         string GetText();
 
+        /// <summary>The range of the whole text.</summary>
+        TextSnapshotRange SnapshotRange { get; }
+
+        /// <summary>The offsets of the whole text.</summary>
+        TextRange TextRange { get; }
+
+        /// <summary>A reader of the text from the offset.</summary>
+        ITextSnapshotReader GetReader(int offset);
+
         /// <summary>The snapshot's lines, by index.</summary>
         System.Collections.Generic.IReadOnlyList<ITextSnapshotLine> Lines { get; }
 
@@ -42,6 +51,12 @@ namespace ActiproSoftware.Text
         {
             Line = line;
             Character = character;
+        }
+
+        /// <summary>A copy of a position given zero-based, or in its one-based display form.</summary>
+        public TextPosition(TextPosition position, bool isDisplayPosition = false)
+            : this(position.Line, position.Character, isDisplayPosition)
+        {
         }
 
         /// <summary>A position given zero-based, or in its one-based display form.</summary>
@@ -73,6 +88,19 @@ namespace ActiproSoftware.Text
         public ITextDocument Document { get; }
 
         public string GetText() => Text;
+
+        public TextSnapshotRange SnapshotRange => new TextSnapshotRange(this, 0, Text.Length);
+
+        public TextRange TextRange => new TextRange(0, Text.Length);
+
+        public ITextSnapshotReader GetReader(int offset) => new TextSnapshotReader(Text.Substring(Math.Max(0, Math.Min(offset, Text.Length))));
+
+        private sealed class TextSnapshotReader : ITextSnapshotReader
+        {
+            public TextSnapshotReader(string text) => BufferReader = new ActiproSoftware.Text.Implementation.StringTextBufferReader(text);
+
+            public ITextBufferReader BufferReader { get; }
+        }
 
         public string GetText(LineTerminator lineTerminator)
         {
@@ -233,6 +261,12 @@ namespace ActiproSoftware.Text
         /// <summary>Parses the text again with the language's parser (its IParser service), if it has one.</summary>
         void QueueParseRequest();
 
+        /// <summary>A change of the text, made of the edits given to it and applied at once.</summary>
+        ITextChange CreateTextChange(string type, object options);
+
+        /// <summary>Replaces the text of the range, as one change.</summary>
+        bool ReplaceText(string type, TextRange textRange, string text);
+
         event EventHandler<TextSnapshotChangedEventArgs> TextChanged;
     }
 
@@ -290,6 +324,17 @@ namespace ActiproSoftware.Text
 
         /// <summary>The line and character where the range starts.</summary>
         public TextPosition StartPosition => new TextPosition(StartLine.Index, StartOffset - StartLine.StartOffset);
+
+        /// <summary>The line and character where the range ends.</summary>
+        public TextPosition EndPosition => new TextPosition(EndLine.Index, EndOffset - EndLine.StartOffset);
+
+        /// <summary>A range of no snapshot: one that stands for no range.</summary>
+        public static TextSnapshotRange Deleted => default;
+
+        /// <summary>True for a range of no snapshot (such as Deleted).</summary>
+        public bool IsDeleted => Snapshot == null;
+
+        public static implicit operator TextRange(TextSnapshotRange range) => new TextRange(range.StartOffset, range.EndOffset);
 
         /// <summary>True when the offset lies in the range (its end included).</summary>
         public bool IntersectsWith(int offset) => offset >= StartOffset && offset <= EndOffset;
@@ -531,7 +576,7 @@ namespace ActiproSoftware.Text.Languages.CSharp.Implementation
     }
 
     /// <summary>Tags the tokens of C# code with their classification types.</summary>
-    public class CSharpTokenTagger : ITagger<ITag>
+    public class CSharpTokenTagger : ActiproSoftware.Text.Tagging.Implementation.TokenTagger
     {
         public CSharpTokenTagger(ICodeDocument document, IDotNetClassificationTypeProvider classificationTypeProvider)
         {
@@ -858,6 +903,18 @@ namespace ActiproSoftware.Windows.Input
 {
     public class InputPointerEventArgs : EventArgs
     {
+        public InputPointerEventArgs()
+        {
+        }
+
+        /// <summary>An event of the pointer, over the platform's event that it wraps.</summary>
+        public InputPointerEventArgs(EventArgs wrappedEventArgs)
+        {
+            WrappedEventArgs = wrappedEventArgs;
+        }
+
+        /// <summary>The platform's event (such as a MouseEventArgs); null when none.</summary>
+        public EventArgs WrappedEventArgs { get; }
     }
 
     public class InputPointerButtonEventArgs : InputPointerEventArgs
@@ -958,16 +1015,40 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>Raised when the view's margins are destroyed (the view is closed).</summary>
         event EventHandler MarginsDestroyed;
+
+        /// <summary>Gives the view the keyboard focus; false when it could not take it.</summary>
+        bool Focus();
+
+        /// <summary>The line that holds the offset.</summary>
+        ITextViewLine GetViewLine(int offset);
+
+        /// <summary>The line lineDelta lines after (before, when negative) the given one, clamped to the text.</summary>
+        ITextViewLine GetViewLine(ITextViewLine viewLine, int lineDelta);
+
+        /// <summary>The offset where the word at the caret starts.</summary>
+        int FindCurrentWordStart();
+
+        /// <summary>The offset where the word at the caret ends.</summary>
+        int FindCurrentWordEnd();
     }
 
     /// <summary>A view's selection: where the caret stands.</summary>
     public interface IEditorViewSelection
     {
-        /// <summary>The caret's offset in the view's current snapshot.</summary>
-        int CaretOffset { get; }
+        /// <summary>The caret's offset in the view's current snapshot (setting it moves the caret and clears the selection).</summary>
+        int CaretOffset { get; set; }
 
         /// <summary>True when nothing is selected.</summary>
         bool IsZeroLength { get; }
+
+        /// <summary>The caret's (zero-based) line and character.</summary>
+        TextPosition CaretPosition { get; set; }
+
+        /// <summary>Where the selection ends (the caret's side).</summary>
+        TextPosition LastPosition { get; }
+
+        /// <summary>Clears the selection, keeping the caret where it is.</summary>
+        void Collapse();
     }
 
     internal sealed class EditorViewSelection : IEditorViewSelection
@@ -976,9 +1057,32 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public EditorViewSelection(SyntaxEditor editor) => _editor = editor;
 
-        public int CaretOffset => _editor.CaretIndex;
+        public int CaretOffset
+        {
+            get => _editor.CaretIndex;
+            set
+            {
+                _editor.SelectionLength = 0;
+                _editor.CaretIndex = Math.Max(0, Math.Min(value, _editor.Text.Length));
+            }
+        }
 
         public bool IsZeroLength => _editor.SelectionLength == 0;
+
+        public TextPosition CaretPosition
+        {
+            get => _editor.Document.CurrentSnapshot.OffsetToPosition(CaretOffset);
+            set => CaretOffset = _editor.Document.CurrentSnapshot.PositionToOffset(value);
+        }
+
+        public TextPosition LastPosition => _editor.Document.CurrentSnapshot.OffsetToPosition(_editor.SelectionStart + _editor.SelectionLength);
+
+        public void Collapse()
+        {
+            var caret = _editor.CaretIndex;
+            _editor.SelectionLength = 0;
+            _editor.CaretIndex = caret;
+        }
     }
 
     /// <summary>Scrolls a view.</summary>
@@ -986,6 +1090,12 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
     {
         /// <summary>Scrolls until the caret shows.</summary>
         void ScrollToCaret();
+
+        /// <summary>Scrolls the caret's line to the middle of the view.</summary>
+        void ScrollLineToVisibleMiddle();
+
+        /// <summary>Scrolls until the position shows.</summary>
+        void ScrollIntoView(TextPosition position);
     }
 
     /// <summary>The lines a view shows, from the first visible one.</summary>
@@ -1072,6 +1182,27 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         private static bool IsWordCharacter(char c) => char.IsLetterOrDigit(c) || c == '_';
 
+        public int FindCurrentWordStart() => GetCurrentWordTextRange().StartOffset;
+
+        public int FindCurrentWordEnd() => GetCurrentWordTextRange().EndOffset;
+
+        public bool Focus() => SyntaxEditor.Focus();
+
+        public ITextViewLine GetViewLine(int offset)
+        {
+            var text = SyntaxEditor.Text ?? string.Empty;
+            var line = SnapshotLine.At(text, offset);
+            return new TextViewLine(SyntaxEditor, line.Index, line.StartOffset, line.FirstNonWhitespaceCharacterOffset);
+        }
+
+        public ITextViewLine GetViewLine(ITextViewLine viewLine, int lineDelta)
+        {
+            var lines = CurrentSnapshot.Lines;
+            var index = Math.Max(0, Math.Min((viewLine?.Index ?? 0) + lineDelta, lines.Count - 1));
+            var line = lines[index];
+            return new TextViewLine(SyntaxEditor, line.Index, line.StartOffset, line.FirstNonWhitespaceCharacterOffset);
+        }
+
         public int PositionToOffset(TextPosition position) => CurrentSnapshot.PositionToOffset(position);
 
         public TextBounds GetCharacterBounds(int offset)
@@ -1115,6 +1246,18 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             public EditorViewScroller(SyntaxEditor editor) => _editor = editor;
 
             public void ScrollToCaret() => _editor.ScrollToLine(Math.Max(0, _editor.GetLineIndexFromCharacterIndex(_editor.CaretIndex)));
+
+            public void ScrollLineToVisibleMiddle()
+            {
+                var line = Math.Max(0, _editor.GetLineIndexFromCharacterIndex(_editor.CaretIndex));
+                var first = _editor.GetFirstVisibleLineIndex();
+                var last = _editor.GetLastVisibleLineIndex();
+                var half = first >= 0 && last >= first ? (last - first) / 2 : 0;
+                _editor.ScrollToLine(Math.Max(0, line - half));
+                _editor.ScrollToLine(Math.Min(Math.Max(0, _editor.LineCount - 1), line + half));
+            }
+
+            public void ScrollIntoView(TextPosition position) => _editor.ScrollToLine(Math.Max(0, Math.Min(position.Line, Math.Max(0, _editor.LineCount - 1))));
         }
     }
 
@@ -1140,6 +1283,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         /// <summary>The line and character where the line starts.</summary>
         TextPosition StartPosition { get; }
+
+        /// <summary>The character (in the line) of the line's first character that is no white space.</summary>
+        int FirstNonWhitespaceCharacterIndex { get; }
 
         /// <summary>Where the line's text is drawn, in the view's coordinates.</summary>
         Rect TextBounds { get; }
@@ -1199,6 +1345,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         public double TopMargin => 0;
 
         public TextPosition StartPosition => new TextPosition(Index, 0);
+
+        public int FirstNonWhitespaceCharacterIndex => FirstNonWhitespaceOffset - StartOffset;
 
         public Rect TextBounds
         {
@@ -1367,8 +1515,14 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
     /// <summary>A completion list that the editor shows.</summary>
     public interface ICompletionSession
     {
-        /// <summary>The list's items (CompletionItem objects), in the order shown.</summary>
-        System.Collections.Generic.IList<Implementation.CompletionItem> Items { get; }
+        /// <summary>The list's items, in the order shown.</summary>
+        System.Collections.Generic.IList<ICompletionItem> Items { get; }
+
+        /// <summary>The filters the list offers (its tabs, such as one per kind of item).</summary>
+        System.Collections.Generic.IList<ICompletionFilter> Filters { get; }
+
+        /// <summary>Sorts the items by their text.</summary>
+        void SortItems();
 
         /// <summary>The view that the session completes in; null before the session opens.</summary>
         IEditorView View { get; }

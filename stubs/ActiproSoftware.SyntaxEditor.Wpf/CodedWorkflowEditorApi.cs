@@ -777,7 +777,7 @@ namespace ActiproSoftware.Text.Tagging.Implementation
 
 namespace ActiproSoftware.Text.Parsing.Implementation
 {
-    /// <summary>A request to parse a document's snapshot.</summary>
+    /// <summary>A request to parse a document's snapshot (or the text a reader reads), for a language and a target.</summary>
     public class ParseRequest : IParseRequest
     {
         public ParseRequest(string sourceKey, ITextSnapshot snapshot)
@@ -786,9 +786,33 @@ namespace ActiproSoftware.Text.Parsing.Implementation
             Snapshot = snapshot;
         }
 
+        public ParseRequest(string sourceKey, ITextBufferReader textBufferReader, ISyntaxLanguage language, IParseTarget parseTarget)
+        {
+            SourceKey = sourceKey;
+            TextBufferReader = textBufferReader;
+            Language = language;
+            ParseTarget = parseTarget;
+        }
+
         public string SourceKey { get; }
 
-        public ITextSnapshot Snapshot { get; }
+        public ITextSnapshot Snapshot { get; set; }
+
+        public ITextBufferReader TextBufferReader { get; }
+
+        public ISyntaxLanguage Language { get; }
+
+        /// <summary>What takes the parse data (null: the request's document).</summary>
+        public IParseTarget ParseTarget { get; }
+
+        /// <summary>The higher, the sooner the request runs among the queued ones.</summary>
+        public int Priority { get; set; }
+    }
+
+    /// <summary>The dispatcher that the parse requests of documents and files are queued on (none until the program sets one).</summary>
+    public static class AmbientParseRequestDispatcherProvider
+    {
+        public static IParseRequestDispatcher Dispatcher { get; set; }
     }
 }
 
@@ -800,5 +824,152 @@ namespace ActiproSoftware.Text.Languages.DotNet
     {
         /// <summary>The language's project assembly (its service; null when it has none).</summary>
         public static IProjectAssembly GetProjectAssembly(this ISyntaxLanguage language) => language?.GetService<IProjectAssembly>();
+    }
+}
+
+namespace ActiproSoftware.Text
+{
+    /// <summary>Reads a snapshot's text from an offset.</summary>
+    public interface ITextSnapshotReader
+    {
+        ITextBufferReader BufferReader { get; }
+    }
+
+    /// <summary>A change of a document's text: the edits given to it, applied together (the last first, so each edit's offsets stay right).</summary>
+    public interface ITextChange
+    {
+        void ReplaceText(TextRange textRange, string text);
+
+        /// <summary>Applies the edits; false when the document is read-only.</summary>
+        bool Apply();
+    }
+}
+
+namespace ActiproSoftware.Text.Implementation
+{
+    using ActiproSoftware.Text.Parsing;
+
+    /// <summary>A document of text with no editor (such as one read to be parsed).</summary>
+    public class CodeDocument : ICodeDocument
+    {
+        private string _text = string.Empty;
+
+        public ISyntaxLanguage Language { get; set; }
+
+        public string Text
+        {
+            get => _text;
+            set => _text = value ?? string.Empty;
+        }
+
+        public string FileName { get; set; }
+
+        public ITextSnapshot CurrentSnapshot => new TextSnapshot(this, _text);
+
+        public PropertyDictionary Properties { get; } = new PropertyDictionary();
+
+        public IParseData ParseData { get; set; }
+
+        public event EventHandler<TextSnapshotChangingEventArgs> TextChanging;
+
+        public event EventHandler<ParseDataPropertyChangedEventArgs> ParseDataChanged;
+
+        public void SetText(string text)
+        {
+            TextChanging?.Invoke(this, new TextSnapshotChangingEventArgs());
+            Text = text;
+        }
+    }
+
+    /// <summary>The edits of one text change, kept until they are applied to the document's text.</summary>
+    internal sealed class TextChange : ITextChange
+    {
+        private readonly List<(TextRange Range, string Text)> _edits = new List<(TextRange, string)>();
+        private readonly Func<string> _getText;
+        private readonly Func<string, bool> _setText;
+
+        public TextChange(Func<string> getText, Func<string, bool> setText)
+        {
+            _getText = getText;
+            _setText = setText;
+        }
+
+        public void ReplaceText(TextRange textRange, string text) => _edits.Add((textRange, text ?? string.Empty));
+
+        public bool Apply()
+        {
+            var text = _getText() ?? string.Empty;
+            foreach (var edit in _edits.OrderByDescending(e => e.Range.StartOffset))
+            {
+                var start = Math.Max(0, Math.Min(edit.Range.StartOffset, text.Length));
+                var end = Math.Max(start, Math.Min(edit.Range.EndOffset, text.Length));
+                text = text.Substring(0, start) + edit.Text + text.Substring(end);
+            }
+
+            _edits.Clear();
+            return _setText(text);
+        }
+    }
+}
+
+namespace ActiproSoftware.Text.Tagging.Implementation
+{
+    /// <summary>Tags the tokens of a document with their classification types (no lexer runs here: it gives no tags).</summary>
+    public class TokenTagger : ITagger<ITag>, ITagger<IClassificationTag>
+    {
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
+{
+    /// <summary>An item of a completion list.</summary>
+    public interface ICompletionItem
+    {
+        string Text { get; }
+
+        /// <summary>What the item stands for (such as the resolved variable or parameter).</summary>
+        object Tag { get; set; }
+    }
+
+    /// <summary>A filter of a completion list (one of its tabs).</summary>
+    public interface ICompletionFilter
+    {
+        bool IsActive { get; set; }
+    }
+
+    /// <summary>How the typed text is matched with the items.</summary>
+    [Flags]
+    public enum CompletionMatchOptions
+    {
+        None = 0,
+        IgnoreCase = 1
+    }
+}
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation
+{
+    /// <summary>A completion list: its items, filters and how it matches the typed text.</summary>
+    public class CompletionSession : ICompletionSession
+    {
+        public IList<ICompletionItem> Items { get; } = new List<ICompletionItem>();
+
+        public IList<ICompletionFilter> Filters { get; } = new List<ICompletionFilter>();
+
+        public IEditorView View { get; set; }
+
+        public CompletionMatchOptions MatchOptions { get; set; }
+
+        /// <summary>Whether the items that don't match the typed text are hidden.</summary>
+        public bool CanFilterUnmatchedItems { get; set; }
+
+        public void SortItems()
+        {
+            var sorted = Items.OrderBy(item => item.Text, StringComparer.OrdinalIgnoreCase).ToList();
+            Items.Clear();
+            foreach (var item in sorted)
+            {
+                Items.Add(item);
+            }
+        }
     }
 }

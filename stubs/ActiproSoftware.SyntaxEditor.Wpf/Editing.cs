@@ -195,7 +195,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementatio
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation
 {
     /// <summary>An item of a completion list: its text, the text that accepting it inserts, and its image.</summary>
-    public class CompletionItem
+    public class CompletionItem : ICompletionItem
     {
         public CompletionItem(string text, IImageSourceProvider imageSourceProvider)
         {
@@ -209,6 +209,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementa
         public string AutoCompletePreText { get; set; }
 
         public IImageSourceProvider ImageSourceProvider { get; set; }
+
+        public object Tag { get; set; }
     }
 
     /// <summary>The quick info of the indicators (breakpoints) in the margin: a language registers it as a service.</summary>

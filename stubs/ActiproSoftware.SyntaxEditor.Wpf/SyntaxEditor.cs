@@ -151,6 +151,25 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         /// <summary>The number of columns of a tab.</summary>
         public int TabSize { get; set; } = 4;
 
+        public ActiproSoftware.Text.ITextChange CreateTextChange(string type, object options) =>
+            new ActiproSoftware.Text.Implementation.TextChange(() => Text, text =>
+            {
+                if (IsReadOnly)
+                {
+                    return false;
+                }
+
+                Text = text;
+                return true;
+            });
+
+        public bool ReplaceText(string type, TextRange textRange, string text)
+        {
+            var change = CreateTextChange(type, null);
+            change.ReplaceText(textRange, text);
+            return change.Apply();
+        }
+
         /// <summary>Parses the text now (no background dispatcher here) when the language has a parser.</summary>
         public void QueueParseRequest()
         {
