@@ -23,7 +23,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.ViewModels
         private int _targetLine;
         private int _insertionOffset;
         private readonly IEditorView _view;
-        private readonly CodeGenerationRequestSource _requestSource = CodeGenerationRequestSource.Button;
+        private readonly CodeGenerationRequestSource _requestSource = CodeGenerationRequestSource.ToolWindow;
 
 
         public CodeGenerationViewModel(ICommandFactory commandFactory, IEditorView view, ICodeGenerationService codeGenerationService, ICodeAnalysisService codeAnalysisService, DesignTimeAssemblyCompilationCache designTimeAssemblyCache)
@@ -37,11 +37,11 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.ViewModels
             // reach the prompt.
             PromptText = _view.SelectedText.TrimStart();
             TargetLine = _view.Selection.LastPosition.Line;
-            // A non-empty selection marks the request as coming from the keyboard; otherwise it
-            // stays Button.
+            // A non-empty selection marks the request as made with the selected text; otherwise it
+            // stays a plain tool window request.
             if (!_view.SelectedText.IsNullOrEmpty())
             {
-                _requestSource = CodeGenerationRequestSource.Keyboard;
+                _requestSource = CodeGenerationRequestSource.ToolWindowWithSelectedText;
                 // With a selection, code goes below it: a selection ending on line 4 targets line
                 // 5, so the prompt text itself is kept.
                 TargetLine = _view.Selection.LastPosition.Line + 1;

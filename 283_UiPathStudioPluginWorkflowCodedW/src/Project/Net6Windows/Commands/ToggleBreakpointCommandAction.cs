@@ -47,13 +47,14 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Comma
                     var snapshot = view.CurrentViewLine;
                     // The current view line is cleared first. ToggleBreakpoint is called only when
                     // RemoveBreakpoints returns true.
-                    var removed = await _breakpointDebuggingService.RemoveBreakpoints(document, snapshot);
+                    // The plug-in's breakpoint service works synchronously and makes the enabled
+                    // breakpoint's indicator tag itself.
+                    var removed = _breakpointDebuggingService.RemoveBreakpoints(document, snapshot);
                     if (removed)
                     {
-                        await _breakpointDebuggingService.ToggleBreakpoint(
+                        _breakpointDebuggingService.ToggleBreakpoint(
                             document, 
                             new(view.CurrentSnapshot, snapshot.FirstNonWhitespaceOffset),
-                            new ExtendedBreakpointIndicatorTag(_resourceIconsService),
                             true);
                     }
                 }

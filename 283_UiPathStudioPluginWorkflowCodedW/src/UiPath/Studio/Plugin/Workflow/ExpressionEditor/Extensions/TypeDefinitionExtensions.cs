@@ -265,9 +265,9 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions
         {
             if (isSetter)
             {
-                return typeMemberDefinition.Access == typeMemberDefinition.SetterAccess ? string.Empty : typeMemberDefinition.SetterAccess.Access();
+                return typeMemberDefinition.Access == typeMemberDefinition.SetterAccess ? string.Empty : Access(typeMemberDefinition.SetterAccess);
             }
-            return typeMemberDefinition.Access == typeMemberDefinition.GetterAccess ? string.Empty : typeMemberDefinition.GetterAccess.Access();
+            return typeMemberDefinition.Access == typeMemberDefinition.GetterAccess ? string.Empty : Access(typeMemberDefinition.GetterAccess);
         }
 
         public static bool IsValid(this TypeMemberAccess typeMemberDefinition)
@@ -312,7 +312,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions
             }
 
             var namespaces = fullyQualifiedNamespace.Split('.');
-            foreach (var ns in namespaces.Reverse())
+            foreach (var ns in Enumerable.Reverse(namespaces))
             {
                 code = $"namespace {ns}{{{Endl} {code}}}{Endl}";
             }
