@@ -52,7 +52,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities
         /// All edits are applied as one replace change against the current snapshot. Their
         /// positions are expected to refer to the text as it was before any of these edits.
         /// </summary>
-        public static void ApplyChangesToDocument(IEditorDocument document, List<TextChange> changes)
+        public static void ApplyChangesToDocument(this IEditorDocument document, List<TextChange> changes)
         {
             if (document != null)
             {

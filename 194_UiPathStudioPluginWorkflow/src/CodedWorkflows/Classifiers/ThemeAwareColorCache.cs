@@ -30,6 +30,12 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers
         /// </summary>
         public static Color DefaultKeywordColor { get => Color.FromArgb(255, 0, 0, 255); }
 
+        /// <summary>
+        /// Opaque teal, readable on both themes, used for an identifier classification that the theme
+        /// has no entry for.
+        /// </summary>
+        public static Color DefaultIdentifierColor { get => Color.FromArgb(255, 43, 145, 175); }
+
         public static Color Black { get => Colors.Black; }
 
         public static Color White { get => Colors.White; }
