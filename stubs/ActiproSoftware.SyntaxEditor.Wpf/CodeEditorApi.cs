@@ -637,9 +637,17 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
         public override string ToString() => string.Join(".", Identifiers);
     }
 
+    /// <summary>A named thing of the reflection data (a type, a member).</summary>
+    public interface IReflectionDefinition
+    {
+        string Name { get; }
+    }
+
     public interface ITypeReference
     {
         IQualifiedName QualifiedName { get; }
+
+        bool IsGenericType { get; }
     }
 
     public interface ITypeReferenceCollection : IReadOnlyList<ITypeReference>
@@ -708,11 +716,12 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
         string Name { get; }
     }
 
-    public interface ITypeMemberDefinition
+    public interface ITypeMemberDefinition : IReflectionDefinition
     {
-        string Name { get; }
-
         TypeMemberDefinitionKind Kind { get; }
+
+        /// <summary>Where the member is declared in source (null for a member of a compiled assembly).</summary>
+        SourceFileLocation? SourceFileLocation { get; }
 
         ITypeDefinition DeclaringType { get; }
 
@@ -749,18 +758,27 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
     {
     }
 
-    /// <summary>Where a type is declared in a source file (the offset of its declaration).</summary>
-    public class SourceFileLocation
+    /// <summary>Where a type or member is declared in a source file (the offset of its declaration, and its text range when known).</summary>
+    public struct SourceFileLocation
     {
         public SourceFileLocation(string sourceFileKey, int offset)
+            : this(sourceFileKey, offset, null)
+        {
+        }
+
+        public SourceFileLocation(string sourceFileKey, int offset, TextRange? textRange)
         {
             SourceFileKey = sourceFileKey;
             Offset = offset;
+            TextRange = textRange;
         }
 
         public string SourceFileKey { get; }
 
         public int Offset { get; }
+
+        /// <summary>The range of the whole declaration (null when not known).</summary>
+        public TextRange? TextRange { get; }
     }
 
     /// <summary>A using directive of a namespace declaration.</summary>
@@ -780,14 +798,10 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
         public IList<UsingDirectiveInfo> UsingDirectives { get; } = new List<UsingDirectiveInfo>();
     }
 
-    public interface ITypeDefinition
+    public interface ITypeDefinition : IReflectionDefinition, ITypeReference
     {
-        string Name { get; }
-
         /// <summary>The full name of the namespace the type is declared in.</summary>
         string Namespace { get; }
-
-        IQualifiedName QualifiedName { get; }
 
         TypeDefinitionKind Kind { get; }
 
@@ -800,8 +814,6 @@ namespace ActiproSoftware.Text.Languages.DotNet.Reflection
         ITypeDefinition DeclaringType { get; }
 
         bool IsNested { get; }
-
-        bool IsGenericType { get; }
 
         bool IsAbstract { get; }
 
@@ -1776,6 +1788,21 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementat
         {
             Foreground = foreground;
         }
+
+        /// <summary>A style with its colours (null: the default), weight, italic (null: the default) and underline.</summary>
+        public HighlightingStyle(Color? foreground, Color? background, bool isBold, bool? isItalic, ActiproSoftware.Windows.Controls.Rendering.LineKind underlineKind)
+            : this(foreground, background)
+        {
+            IsBold = isBold;
+            IsItalic = isItalic;
+            UnderlineKind = underlineKind;
+        }
+
+        public bool IsBold { get; }
+
+        public bool? IsItalic { get; }
+
+        public ActiproSoftware.Windows.Controls.Rendering.LineKind UnderlineKind { get; }
 
         /// <summary>A style that draws a background behind its text.</summary>
         public HighlightingStyle(Color? foreground = null, Color? backColor = null)
