@@ -149,6 +149,16 @@ namespace ActiproSoftware.Text.Utility
     {
         string Key { get; }
     }
+
+    /// <summary>Text helpers.</summary>
+    public static class StringHelper
+    {
+        /// <summary>The text's lines, split at each line end (CR LF, LF or CR), without the line ends.</summary>
+        public static string[] ConvertTextToLines(string text)
+        {
+            return (text ?? string.Empty).Split(new[] { "\r\n", "\n", "\r" }, System.StringSplitOptions.None);
+        }
+    }
 }
 
 namespace ActiproSoftware.Text.Parsing

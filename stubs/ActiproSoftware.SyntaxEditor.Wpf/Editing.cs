@@ -101,6 +101,29 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Implementation
         public virtual bool CanExecute(IEditorView view) => view != null;
 
         public abstract void Execute(IEditorView view);
+
+        /// <summary>
+        /// A binding of this command for an editor's command bindings: run on an editor, it acts on the
+        /// editor's active view.
+        /// </summary>
+        public CommandBinding CreateCommandBinding()
+        {
+            return new CommandBinding(
+                this,
+                (sender, e) =>
+                {
+                    if (sender is ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor)
+                    {
+                        Execute(editor.ActiveView);
+                        e.Handled = true;
+                    }
+                },
+                (sender, e) =>
+                {
+                    e.CanExecute = sender is ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor && CanExecute(editor.ActiveView);
+                    e.Handled = true;
+                });
+        }
     }
 }
 
