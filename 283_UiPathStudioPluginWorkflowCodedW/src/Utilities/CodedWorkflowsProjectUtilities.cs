@@ -143,9 +143,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities
             }
 
             return filePath.StartsWith("$metadata$")
+                || filePath.StartsWith(Constants.OmnisharpSourceSymbols, StringComparison.OrdinalIgnoreCase)
                 || filePath.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
-                    .Any(folder => folder.Equals(".nuget", StringComparison.OrdinalIgnoreCase)
-                        || folder.Equals("OmnisharpSourceSymbols", StringComparison.OrdinalIgnoreCase));
+                    .Any(folder => folder.Equals(".nuget", StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
