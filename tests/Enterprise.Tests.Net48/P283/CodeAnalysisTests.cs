@@ -41,7 +41,7 @@ namespace Enterprise.Tests.P283
             public event EventHandler<EventPacket> EventReceived;
             public event EventHandler<OmnisharpStartedEventArgs> OmnisharpStarted { add { } remove { } }
             public bool IsFullyIndexed => true;
-            public OmnisharpStatus OmnisharpStatus => OmnisharpStatus.Started;
+            public OmnisharpStatus OmnisharpStatus { get; set; } = OmnisharpStatus.Started;
             public Task<bool> Initialize() => Task.FromResult(true);
             public Task SendRequest(string command, object request) => SendRequest<object>(command, request);
 
@@ -105,6 +105,37 @@ namespace Enterprise.Tests.P283
 
             Assert.Equal(new[] { OmniSharp.OmniSharpEndpoints.V2.Highlight }, server.Routes);
             Assert.Null(Assert.Single(updates).Fixes);
+        }
+
+        [Fact]
+        public async Task A_code_search_lists_the_servers_symbols_but_source_links_ranked_by_their_order_and_none_before_the_server_starts()
+        {
+            var server = new Server();
+            server.Answers["/findsymbols"] = new FindSymbolsResponse
+            {
+                QuickFixes = new List<OmniSharp.Models.SymbolLocation>
+                {
+                    new OmniSharp.Models.SymbolLocation { FileName = "/project/src/Robot.cs", Line = 3, Column = 8, Text = "Robot" },
+                    new OmniSharp.Models.SymbolLocation { FileName = "$metadata$/Project/RobotBase.cs", Line = 1, Column = 1, Text = "RobotBase" },
+                    new OmniSharp.Models.SymbolLocation { FileName = "/project/Main.cs", Line = 9, Column = 4, Text = "RobotRun" },
+                },
+            };
+            var project = new Mock<IProjectWrapper>();
+            project.Setup(p => p.GetProjectPath()).Returns("/project");
+            var search = new CodeSearchLocationProjectEndpoint(server, project.Object);
+            var parameters = UiPath.Shared.JsonValueFactory.Create(new SearchParameters { SearchString = "Robot" });
+
+            var results = (await search.GetSearchResults(parameters, default)).Unwrap();
+
+            Assert.Equal(new[] { ("Robot", 0.95), ("RobotRun", 0.905) }, results.Select(r => (r.Name, Math.Round(r.Weight, 3))));
+            var id = Assert.IsType<UiPath.Studio.Plugin.Workflow.CodedWorkflows.Models.CodeSearchResultId>(results[0].Id);
+            Assert.Equal(("/project/src/Robot.cs", 3, 8), (id.FilePath, id.Line, id.Column));
+            Assert.Equal(Path.Combine("src", "Robot.cs"), results[0].Description);
+            Assert.All(results, r => Assert.Equal("CodeSearchLocation", r.LocationId));
+
+            server.OmnisharpStatus = OmnisharpStatus.NotStarted;
+            Assert.Empty((await search.GetSearchResults(parameters, default)).Unwrap());
+            Assert.Single(server.Routes);
         }
 
         [Fact]
