@@ -6,9 +6,13 @@ using System.IO.Abstractions.TestingHelpers;
 using System.Linq;
 using System.Threading.Tasks;
 using ActiproSoftware.Text;
+using ActiproSoftware.Text.Languages.DotNet;
+using ActiproSoftware.Text.Parsing;
+using ActiproSoftware.Text.Parsing.Implementation;
 using Moq;
 using Newtonsoft.Json;
 using UiPath.Studio.Contracts;
+using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Adornments;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.V2;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Analysis;
@@ -91,6 +95,33 @@ namespace Enterprise.Tests.P283
             Assert.Equal(new[] { "CS0103" }, analysis.Model.QueryErrors(Doc).Select(f => f.Id));
             Assert.Equal(new[] { "IDE0005" }, analysis.Model.QueryUnusedItems(Doc).Select(f => f.Id));
             Assert.Equal(new[] { "CS0103", "IDE0005" }, analysis.Model.QueryQuickFixes(Doc).Select(f => f.Id));
+        }
+
+        [Fact]
+        public async Task The_editors_parse_takes_the_unused_code_and_errors_of_the_analysis_and_the_places_to_generate_code()
+        {
+            var (_, analysis, _, _) = Create(
+                new QuickFix { FileName = Doc, Id = "IDE0005", LogLevel = "Hidden", Line = 0, Column = 0, EndLine = 0, EndColumn = 13, Text = "unused" },
+                new QuickFix { FileName = Doc, Id = "CS1002", LogLevel = "Error", Line = 1, Column = 10, EndLine = 1, EndColumn = 10, Text = "; expected" });
+            await analysis.UpdateModelForDocumentAsync(Doc, "...");
+            var snapshot = new TextSnapshot(null, "using System;\nclass A { void Run() { } }\n// send an email\n");
+            var wrapped = new Mock<IParser>();
+            wrapped.Setup(p => p.Parse(It.IsAny<IParseRequest>())).Returns(Mock.Of<IDotNetParseData>());
+            var parser = new CustomParser(wrapped.Object, analysis, () => new GenerationCandidateAnalysisService());
+
+            var data = (CustomDotNetParseData)parser.Parse(new ParseRequest(Doc, snapshot));
+
+            var unused = Assert.Single(data.UnusedRanges);
+            Assert.Equal((0, 13), (unused.StartOffset, unused.EndOffset));
+            var error = Assert.Single(data.OmnisharpErrors);
+            Assert.Single(data.Errors);
+            var (start, end) = (error.PositionRange.StartPosition, error.PositionRange.EndPosition);
+            Assert.Equal(("; expected", 1, 9, 1, 10), (error.Description, start.Line, start.Character, end.Line, end.Character));
+            Assert.Collection(data.CodeGenerationCandidates,
+                comment => Assert.Equal(("send an email", 3), (comment.GenerationPrompt, comment.InsertionLine)),
+                method => Assert.IsType<CodeGenerationDeclarationCandidate>(method));
+            wrapped.Setup(p => p.Parse(It.IsAny<IParseRequest>())).Returns(Mock.Of<IParseData>());
+            Assert.Null(parser.Parse(new ParseRequest(Doc, snapshot)));
         }
 
         [Fact]
