@@ -98,11 +98,12 @@ namespace Enterprise.Tests.P283
         }
 
         [Fact]
-        public async Task The_editors_parse_takes_the_unused_code_and_errors_of_the_analysis_and_the_places_to_generate_code()
+        public async Task The_editors_parse_takes_the_unused_code_and_errors_of_the_analysis_and_the_places_to_generate_code_and_the_unused_code_is_faded_where_shown()
         {
             var (_, analysis, _, _) = Create(
                 new QuickFix { FileName = Doc, Id = "IDE0005", LogLevel = "Hidden", Line = 0, Column = 0, EndLine = 0, EndColumn = 13, Text = "unused" },
-                new QuickFix { FileName = Doc, Id = "CS1002", LogLevel = "Error", Line = 1, Column = 10, EndLine = 1, EndColumn = 10, Text = "; expected" });
+                new QuickFix { FileName = Doc, Id = "CS1002", LogLevel = "Error", Line = 1, Column = 10, EndLine = 1, EndColumn = 10, Text = "; expected" },
+                new QuickFix { FileName = Doc, Id = "IDE0051", LogLevel = "Hidden", Line = 1, Column = 15, EndLine = 1, EndColumn = 18, Text = "unused Run" });
             await analysis.UpdateModelForDocumentAsync(Doc, "...");
             var snapshot = new TextSnapshot(null, "using System;\nclass A { void Run() { } }\n// send an email\n");
             var wrapped = new Mock<IParser>();
@@ -111,8 +112,15 @@ namespace Enterprise.Tests.P283
 
             var data = (CustomDotNetParseData)parser.Parse(new ParseRequest(Doc, snapshot));
 
-            var unused = Assert.Single(data.UnusedRanges);
-            Assert.Equal((0, 13), (unused.StartOffset, unused.EndOffset));
+            Assert.Equal(new[] { (0, 13), (29, 32) }, data.UnusedRanges.Select(r => (r.StartOffset, r.EndOffset)));
+            var document = new Mock<ICodeDocument>();
+            document.Setup(d => d.ParseData).Returns(data);
+            Func<int, int, IEnumerable<(int, int)>> faded = (start, end) => new CustomUnusedRegionTagger(document.Object)
+                .GetTags(new NormalizedTextSnapshotRangeCollection(new[] { new TextSnapshotRange(snapshot, start, end) }), null)
+                .Select(t => (t.SnapshotRange.StartOffset, t.SnapshotRange.EndOffset));
+            Assert.Equal(new[] { (29, 32) }, faded(20, 30));
+            Assert.Equal(new[] { (0, 13), (29, 32) }, faded(0, 40));
+            Assert.Empty(faded(14, 29));
             var error = Assert.Single(data.OmnisharpErrors);
             Assert.Single(data.Errors);
             var (start, end) = (error.PositionRange.StartPosition, error.PositionRange.EndPosition);
