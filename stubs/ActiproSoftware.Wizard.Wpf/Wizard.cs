@@ -47,6 +47,16 @@ namespace ActiproSoftware.Windows.Controls.Wizard
             remove => RemoveHandler(CancelEvent, value);
         }
 
+        /// <summary>Raised when another page is selected.</summary>
+        public event EventHandler<WizardSelectedPageChangeEventArgs> SelectedPageChanged;
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            SelectedPageChanged?.Invoke(this, new WizardSelectedPageChangeEventArgs(
+                e.RemovedItems.OfType<WizardPage>().FirstOrDefault(), e.AddedItems.OfType<WizardPage>().FirstOrDefault()));
+        }
+
         /// <summary>The wizard's buttons.</summary>
         public WizardButtonContainer ButtonContainer { get; } = new WizardButtonContainer();
 
@@ -91,6 +101,20 @@ namespace ActiproSoftware.Windows.Controls.Wizard
         protected override bool IsItemItsOwnContainerOverride(object item) => item is WizardPage;
 
         protected override System.Windows.DependencyObject GetContainerForItemOverride() => new WizardPage();
+    }
+
+    /// <summary>The page left and the page selected.</summary>
+    public class WizardSelectedPageChangeEventArgs : EventArgs
+    {
+        public WizardSelectedPageChangeEventArgs(WizardPage oldSelectedPage, WizardPage newSelectedPage)
+        {
+            OldSelectedPage = oldSelectedPage;
+            NewSelectedPage = newSelectedPage;
+        }
+
+        public WizardPage OldSelectedPage { get; }
+
+        public WizardPage NewSelectedPage { get; }
     }
 
     /// <summary>A page of a wizard, known by its name.</summary>

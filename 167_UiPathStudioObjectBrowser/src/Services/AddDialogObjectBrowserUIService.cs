@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UiPath.PackageExplorer.Core.Services;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts;

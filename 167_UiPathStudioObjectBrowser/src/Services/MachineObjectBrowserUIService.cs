@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UiPath.PackageExplorer.Core.Services;
 using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;

@@ -1,4 +1,5 @@
 using System;
+using UiPath.Studio.Contracts;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -6,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
-using UiPath.Studio.Contracts.Desktop.Services.Interfaces;
 using UiPath.Studio.ObjectBrowser.Services.FindReferences;
 using UiPath.Studio.ObjectBrowser.Services.Interfaces;
 

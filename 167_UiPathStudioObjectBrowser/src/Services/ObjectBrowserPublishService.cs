@@ -1,4 +1,5 @@
 using System;
+using UiPath.Studio.App.Desktop.Commands;
 using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Linq;

@@ -1,4 +1,5 @@
 using UiPath.Studio.App.Desktop.MVVM.Commands;
+using UiPath.PackageExplorer.Core.Services;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 

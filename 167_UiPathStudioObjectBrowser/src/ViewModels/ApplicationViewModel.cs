@@ -6,7 +6,6 @@ using System.Windows;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using UiPath.Studio.App.Desktop.Safeguards;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.MVVM.Commands;
 using UiPath.Studio.Contracts.Publish;

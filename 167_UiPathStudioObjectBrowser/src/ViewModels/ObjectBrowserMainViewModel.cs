@@ -1,13 +1,10 @@
 using System;
+using UiPath.PackageExplorer.Core.Services;
 using System.Windows;
 using UiPath.Studio.App;
-using UiPath.Studio.App.Desktop.MVVM.ViewModels;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.Translation;
-using UiPath.Studio.Contracts.DesktopLanguageService;
-using UiPath.Studio.Contracts.Enums;
 using UiPath.Studio.Contracts.MVVM;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
 using UiPath.Studio.ObjectBrowser.ProjectReferences.ViewModels.Interfaces;

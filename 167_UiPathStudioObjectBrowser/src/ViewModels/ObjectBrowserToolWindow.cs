@@ -1,13 +1,10 @@
 using System.Windows;
-using ActiproSoftware.Windows.Controls.Bars;
 using ActiproSoftware.Windows.Controls.Docking;
 using UiPath.Studio.App;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Search;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.Translation;
-using UiPath.Studio.Contracts.DesktopLanguageService;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.Models;

@@ -11,7 +11,6 @@ namespace UiPath.Studio.ObjectBrowser.ProjectReferences.ViewModels
     using App.Desktop.Trees;
     using Contracts;
     using Contracts.Desktop;
-    using DataBaseServer.Shared.Exceptions;
     using Interfaces;
     using LocalizationResources;
     using Models;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using UiPath.Studio.App.Desktop.ContextMenu;
-using UiPath.Studio.App.Desktop.Models;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.Desktop;

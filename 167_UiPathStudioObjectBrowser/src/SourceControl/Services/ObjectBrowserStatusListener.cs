@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Threading.Tasks;
-using UiPath.Studio.Activities.Api.Interactivity;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.Services;

@@ -1,6 +1,7 @@
 namespace UiPath.Studio.ObjectBrowser.ViewModels.Interfaces
 {
     using System;
+    using App.Desktop.TreeNodes;
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Contracts.Desktop.Trees;

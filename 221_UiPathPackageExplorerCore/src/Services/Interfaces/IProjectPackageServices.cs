@@ -17,5 +17,8 @@ namespace UiPath.PackageExplorer.Core.Services
     {
         /// <summary>Opens the package manager searching for the package.</summary>
         void SearchDependency(string packageId);
+
+        /// <summary>Opens the package manager on the project's dependencies.</summary>
+        UiPath.Studio.Contracts.ICommandBase OpenPackageManagerCommand { get; }
     }
 }

@@ -72,7 +72,10 @@ namespace UiPath.Studio.Contracts
         SearchIsContains,
 
         /// <summary>Only the main texts of a result are compared (not its description).</summary>
-        DescriptionNotSupported
+        DescriptionNotSupported,
+
+        /// <summary>No option: a word matches as for <see cref="MatchAnyNGram"/>.</summary>
+        NoSearchOptions
     }
 
     /// <summary>A search location that can give the icons of the results it finds.</summary>

@@ -1,4 +1,5 @@
 using System;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.DashboardControls;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
