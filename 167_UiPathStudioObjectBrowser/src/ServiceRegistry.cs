@@ -11,7 +11,6 @@ using UiPath.Studio.ObjectBrowser.ActivitiesApi;
 using UiPath.Studio.ObjectBrowser.Governance;
 using UiPath.Studio.ObjectBrowser.Interfaces;
 using UiPath.Studio.ObjectBrowser.NodeModels;
-using UiPath.Studio.ObjectBrowser.NodeModels.Interfaces;
 using UiPath.Studio.ObjectBrowser.Platform;
 using UiPath.Studio.ObjectBrowser.Platform.Interfaces;
 using UiPath.Studio.ObjectBrowser.ProjectExplorer;

@@ -206,6 +206,12 @@ namespace UiPath.Studio.Analyzer.Models
 #endif
     }
 
+    /// <summary>A package that the project depends on, by its name.</summary>
+    public interface IDependency
+    {
+        string Name { get; }
+    }
+
     /// <summary>The project as a whole, with its parsed workflows.</summary>
     public interface IProjectModel : IInspectionObject
     {

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.ObjectBrowser.Models;
-using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models;
 
 namespace UiPath.Studio.ObjectBrowser.Interfaces
 {

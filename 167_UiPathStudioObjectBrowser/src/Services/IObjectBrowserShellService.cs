@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.Studio.ObjectBrowser.ActivitiesApi;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 

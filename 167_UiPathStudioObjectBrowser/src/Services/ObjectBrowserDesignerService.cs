@@ -20,7 +20,6 @@ using UiPath.Studio.Contracts.Wrappers.Controls;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.ProjectReferences.Services.Interfaces;
 using UiPath.Studio.ObjectBrowser.Services.Interfaces;
-using UiPath.Studio.ObjectBrowser.Views.ProjectReferences.Behaviors;
 using UiPath.Studio.Plugin.Workflow.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Wrappers;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Studio.Contracts;
-using UiPath.Studio.ObjectBrowser.Core.Interfaces;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.ObjectBrowser.Services;
-using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models;
 
 namespace UiPath.Studio.ObjectBrowser.Validation
 {
