@@ -1,11 +1,9 @@
-// Registered by the workflow domain's host (AppDomainServiceHost); nothing in the sources calls a member.
+// Registered by the workflow domain's host (AppDomainServiceHost). The info bar's interface is the
+// group's (part 194's Services/Interfaces), which the object browser's designer service calls.
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
+
 namespace UiPath.Studio.Plugin.Workflow.Configuration
 {
-    /// <summary>The info bar over the designers' property grids.</summary>
-    public interface IDesignerPropertyGridInfoBarService
-    {
-    }
-
     /// <summary>The designers' property grids.</summary>
     public interface IDesignerPropertyGridRepository
     {

@@ -37,6 +37,9 @@ namespace UiPath.Studio.App.License
 
         /// <summary>A usable registration that covers a studio product.</summary>
         public bool HasActiveStudioLicense() => RegistrationState.IsActiveState() && Products.HasStudioProduct();
+
+        /// <summary>A paid edition (an enterprise licence or a staff one), read from the edition alone.</summary>
+        public bool IsEnterpriseOrUiPathersEdition() => Edition == Edition.Premium;
     }
 
     public static class StudioLicenseExtensions

@@ -12,7 +12,6 @@ using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Utils;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Workflow.Shared.Utilities;
-using UiPath.Studio.Platform.Contracts.Workflow.Interfaces;
 using System.Threading;
 using static Microsoft.CodeAnalysis.CSharp.SyntaxFactory;
 
