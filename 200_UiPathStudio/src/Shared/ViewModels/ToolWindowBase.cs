@@ -15,6 +15,9 @@ namespace UiPath.Studio.Shared.ViewModels
 
         public abstract string DisplayName { get; }
 
+        /// <summary>The tool tip of the window's tab: its name unless the window gives another.</summary>
+        public virtual string TabToolTip => DisplayName;
+
         public FrameworkElement WindowContent
         {
             get => _windowContent;

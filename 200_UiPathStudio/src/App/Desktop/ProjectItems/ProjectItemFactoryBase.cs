@@ -32,7 +32,8 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
                 project?.GetFileSystemEnumerator() ?? new FileSystemBackgroundEnumerator(extendedFileSystem));
         }
 
-        public abstract RootProjectItem CreateRootProjectItem();
+        /// <summary>The project's root item: a plain one over the project's folder unless the kind makes its own.</summary>
+        public virtual RootProjectItem CreateRootProjectItem() => new RootProjectItem(_projectItemEnumerator, this, _extendedFileSystem, _project);
 
         public abstract FileProjectItem CreateFileProjectItem(IProjectItem parent, string path);
 

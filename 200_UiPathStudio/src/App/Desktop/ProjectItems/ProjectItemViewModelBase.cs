@@ -13,7 +13,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
 {
     /// <summary>
     /// Base of the project tree's node view models: a node of the tree over the project's items, with
-    /// the node's model, its icon and name opacity, its context menu (built on first use), and what it
+    /// the node's model, its icon and its opacity, its context menu (built on first use), and what it
     /// does when opened, renamed, deleted or dropped on (nothing by default).
     /// </summary>
     public abstract class ProjectItemViewModelBase : TreeNodeViewModel<IProjectItem>
@@ -21,7 +21,6 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         protected IProjectService _projectService;
         private readonly IResourceIconsService _resourceIconsService;
         private double _iconOpacity = 1;
-        private double _displayNameOpacity = 1;
         private DrawingImage _icon;
 
         /// <param name="icon">The node's icon as the generic tree node holds it (see <see cref="TreeNodeViewModel{T}.Icon"/>).</param>
@@ -42,12 +41,6 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         {
             get => _iconOpacity;
             set => SetIfChanged(value, ref _iconOpacity);
-        }
-
-        public double DisplayNameOpacity
-        {
-            get => _displayNameOpacity;
-            set => SetIfChanged(value, ref _displayNameOpacity);
         }
 
         public new DrawingImage Icon
@@ -106,10 +99,10 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             }
         }
 
-        protected virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);
+        protected override DrawingImage GetIcon() => GetIcon(Model.IconUri);
 
         /// <summary>The icon under the key; null when there is no key or no such icon.</summary>
-        protected DrawingImage GetIcon(string iconUri)
+        protected new DrawingImage GetIcon(string iconUri)
             => string.IsNullOrEmpty(iconUri) ? null : _resourceIconsService?.GetDrawingImageFromKey(iconUri);
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Media;
 using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
@@ -20,6 +21,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         private bool _isVisible = true;
         private bool _isDistinct;
         private double _itemOpacity = 1;
+        private double _displayNameOpacity = 1;
         private bool _alwaysVisible;
         private string _displayName;
         private string _tooltip;
@@ -39,15 +41,26 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Icon = icon;
         }
 
-        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key. (No helper here returns
-        /// the icon: a WPF type in this generic class's signatures breaks the node under Mono.)</param>
+        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key (<see cref="GetIcon(string)"/>);
+        /// without an icon given, the node starts with its own (<see cref="GetIcon()"/>).</param>
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent = null, T model = default, object icon = null, IResourceIconsService resourceIconsService = null)
             : this(parent, model, icon)
         {
             _resourceIconsService = resourceIconsService;
+            if (Icon == null && resourceIconsService != null)
+            {
+                Icon = GetIcon();
+            }
         }
 
         protected readonly IResourceIconsService _resourceIconsService;
+
+        /// <summary>The node's own icon; none by default.</summary>
+        protected virtual DrawingImage GetIcon() => null;
+
+        /// <summary>The icon under the key; null when there is no key, no icons service or no such icon.</summary>
+        protected DrawingImage GetIcon(string key)
+            => string.IsNullOrEmpty(key) ? null : _resourceIconsService?.GetDrawingImageFromKey(key);
 
         public object Icon { get; set; }
 
@@ -57,7 +70,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             set => SetIfChanged(value, ref _tooltip);
         }
 
-        public T Model { get; set; }
+        public virtual T Model { get; set; }
 
         public ITreeNodeViewModel<T> Parent { get; }
 
@@ -108,6 +121,19 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             get => _itemOpacity;
             set => SetIfChanged(value, ref _itemOpacity);
         }
+
+        /// <summary>Whether the node's icon is shown in its colours (else greyed).</summary>
+        public virtual bool ShowColoredIcon => true;
+
+        /// <summary>The opacity of the node's name (1: fully shown).</summary>
+        public virtual double DisplayNameOpacity
+        {
+            get => _displayNameOpacity;
+            set => SetIfChanged(value, ref _displayNameOpacity);
+        }
+
+        /// <summary>The small images shown beside the node's name (such as its source control state).</summary>
+        public ObservableCollection<ImageSource> Badges { get; } = new ObservableCollection<ImageSource>();
 
         /// <summary>Kept shown by the tree's filter even when none of its children is shown.</summary>
         public bool AlwaysVisible
@@ -226,11 +252,29 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        public virtual Task UpdateIconAsync() => Task.CompletedTask;
+        /// <summary>Sets the node's own icon (<see cref="GetIcon()"/>) where it has one.</summary>
+        public virtual Task UpdateIconAsync()
+        {
+            var icon = GetIcon();
+            if (icon != null)
+            {
+                Icon = icon;
+            }
+
+            return Task.CompletedTask;
+        }
 
         public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
 
-        public virtual Task UpdateBadgesAsync() => Task.CompletedTask;
+        /// <summary>Drops the node's badges and adds them again (<see cref="UpdateBadgesAsyncInternal"/>).</summary>
+        public virtual async Task UpdateBadgesAsync()
+        {
+            Badges.Clear();
+            await UpdateBadgesAsyncInternal();
+        }
+
+        /// <summary>Adds the node's badges; none by default.</summary>
+        protected virtual Task UpdateBadgesAsyncInternal() => Task.CompletedTask;
 
         public virtual Task UpdateToolTip() => Task.CompletedTask;
 

@@ -90,6 +90,12 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>Runs the node given (a node of this tree), as a double click on it does.</summary>
         public void ExecuteItem(object item, object context = null) => OnExecuteItem(item as ITreeNodeViewModel<T>, context);
 
+        /// <summary>Deletes the node given (a node of this tree), as the Delete key on it does.</summary>
+        public void DeleteItem(object item) => OnDeleteItem(item as ITreeNodeViewModel<T>);
+
+        /// <summary>Renames the node given (a node of this tree), as F2 on it does.</summary>
+        public void RenameItem(object item) => OnRenameItem(item as ITreeNodeViewModel<T>);
+
         public virtual void SearchFor(string searchString)
         {
             SearchString = searchString;
@@ -148,7 +154,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>Rebuilds the context menu for the selected nodes.</summary>
         public void OnContextMenuOpening() => ContextMenuOpening(GetAllNodes().Where(n => n.IsSelected).Cast<object>().ToList());
 
-        /// <summary>Rebuilds the context menu for the nodes given: one node gets its actions, several or none get none.</summary>
+        /// <summary>Rebuilds the context menu for the nodes given: one node gets its actions, several get theirs, none get none.</summary>
         public void ContextMenuOpening(IList<object> items)
         {
             _contextMenuManager.Clear();
@@ -156,6 +162,10 @@ namespace UiPath.Studio.App.Desktop.Trees
             if (nodes.Count == 1)
             {
                 AddSingleSelectActions(nodes[0]);
+            }
+            else if (nodes.Count > 1)
+            {
+                AddMultiSelectActions(nodes);
             }
         }
 
@@ -169,6 +179,19 @@ namespace UiPath.Studio.App.Desktop.Trees
             foreach (var actionUiService in GetSingleSelectActionUiServices())
             {
                 _contextMenuManager.AddMenuActions(actionUiService.EnumerateActions(item.Model));
+            }
+        }
+
+        protected virtual void AddMultiSelectActions(IEnumerable<TreeNodeViewModel<T>> items)
+        {
+            foreach (var actionUiService in GetMultiSelectVMServices())
+            {
+                _contextMenuManager.AddMenuActions(actionUiService.EnumerateActions(items));
+            }
+
+            foreach (var actionUiService in GetMultiSelectActionUiServices())
+            {
+                _contextMenuManager.AddMenuActions(actionUiService.EnumerateActions(items.Select(item => item.Model)));
             }
         }
 
@@ -207,9 +230,35 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>Shows the help of the node.</summary>
         protected virtual void OnDisplayHelpItem(ITreeNodeViewModel<T> item) => (item as TreeNodeViewModel<T>)?.DisplayHelp();
 
-        protected virtual void OnRenameItem(ITreeNodeViewModel<T> item) => item?.Rename();
+        /// <summary>What renaming a node does: the node's own rename (see the overload over the node class).</summary>
+        protected virtual void OnRenameItem(ITreeNodeViewModel<T> item)
+        {
+            if (item is TreeNodeViewModel<T> node)
+            {
+                OnRenameItem(node);
+            }
+            else
+            {
+                item?.Rename();
+            }
+        }
 
-        protected virtual void OnDeleteItem(ITreeNodeViewModel<T> item) => item?.Delete();
+        protected virtual void OnRenameItem(TreeNodeViewModel<T> item) => item?.Rename();
+
+        /// <summary>What deleting a node does: the node's own delete (see the overload over the node class).</summary>
+        protected virtual void OnDeleteItem(ITreeNodeViewModel<T> item)
+        {
+            if (item is TreeNodeViewModel<T> node)
+            {
+                OnDeleteItem(node);
+            }
+            else
+            {
+                item?.Delete();
+            }
+        }
+
+        protected virtual void OnDeleteItem(TreeNodeViewModel<T> item) => item?.Delete();
 
         /// <summary>Called for each node that <see cref="CreateNode"/> makes.</summary>
         protected virtual void OnNodeCreated(TreeNodeViewModel<T> nodeViewModel)
@@ -297,8 +346,17 @@ namespace UiPath.Studio.App.Desktop.Trees
         /// <summary>What a drag over a node of this tree may do: nothing unless the tree accepts it.</summary>
         public virtual DragDropEffects OnDragOver(IDataObject draggedDataObject, object targetElementViewModel) => DragDropEffects.None;
 
-        /// <summary>A drop on a node of this tree (on the part of it given): nothing unless the tree accepts it.</summary>
-        public virtual Task OnDrop(IDataObject draggedDataObject, object targetElementViewModel, DropTargetArea targetArea) => Task.CompletedTask;
+        /// <summary>A drop on a node of this tree (on the part of it given): the drop on the node (see the overload without the part).</summary>
+        public virtual Task OnDrop(IDataObject draggedDataObject, object targetElementViewModel, DropTargetArea targetArea)
+            => OnDrop(draggedDataObject, targetElementViewModel);
+
+        /// <summary>A drop on a node of this tree: nothing unless the tree accepts it.</summary>
+        public virtual Task OnDrop(IDataObject draggedDataObject, object targetElementViewModel) => Task.CompletedTask;
+
+        /// <summary>The end of a drag that started on this tree (dropped or not): nothing to do by default.</summary>
+        public virtual void OnEndDrag(IDataObject draggedDataObject)
+        {
+        }
 
         /// <summary>
         /// The node of a model under its parent node: made by the overload over the node class
@@ -353,8 +411,14 @@ namespace UiPath.Studio.App.Desktop.Trees
             }
         }
 
-        /// <summary>Whether the node itself matches the search text: its name holds it, ignoring case.</summary>
+        /// <summary>Whether the node itself matches the search text (see the overload over the node class).</summary>
         protected virtual bool FilterBySearchString(ITreeNodeViewModel<T> node)
+            => node is TreeNodeViewModel<T> treeNode ? FilterBySearchString(treeNode) : NameHoldsSearchString(node);
+
+        /// <summary>Whether the node itself matches the search text: its name holds it, ignoring case.</summary>
+        protected virtual bool FilterBySearchString(TreeNodeViewModel<T> node) => NameHoldsSearchString(node);
+
+        private bool NameHoldsSearchString(ITreeNodeViewModel<T> node)
             => (node.DisplayName?.IndexOf(SearchString ?? string.Empty, StringComparison.OrdinalIgnoreCase) ?? -1) >= 0;
 
         /// <summary>
@@ -364,7 +428,7 @@ namespace UiPath.Studio.App.Desktop.Trees
         private bool ApplySearch(TreeNodeViewModel<T> node)
         {
             var anyChildShown = node.Children.ToList().Select(ApplySearch).ToList().Contains(true);
-            node.IsVisible = FilterBySearchString(node) || anyChildShown;
+            node.IsVisible = FilterBySearchString((ITreeNodeViewModel<T>)node) || anyChildShown;
             if (anyChildShown)
             {
                 node.IsExpanded = true;
