@@ -17,5 +17,11 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         {
             return await awaitable;
         }
+
+        /// <summary>Awaits through <see cref="AsTask{R}"/>, continuing on the captured context or not.</summary>
+        public static System.Runtime.CompilerServices.ConfiguredTaskAwaitable<R> ConfigureAwait<R>(this IAppDomainAwaitable<R> awaitable, bool continueOnCapturedContext)
+        {
+            return awaitable.AsTask().ConfigureAwait(continueOnCapturedContext);
+        }
     }
 }

@@ -43,5 +43,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>A new instance on every resolve (the test automation registries' name for Transient).</summary>
         AlwaysNew = Transient,
+
+        /// <summary>One instance for the shell domain's container (the object browser's registries name the domain that keeps it).</summary>
+        InShellDomain = Singleton,
+
+        /// <summary>One instance for the workflow domain's container (the object browser's registries name the domain that keeps it).</summary>
+        InWorkflowDomain = Singleton,
     }
 }
