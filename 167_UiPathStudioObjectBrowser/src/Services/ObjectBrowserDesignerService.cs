@@ -2,6 +2,7 @@ using System;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow;
 using System.Activities;
+using Activity = System.Activities.Activity;
 using System.Activities.Presentation.Model;
 using System.Collections.Generic;
 using System.Diagnostics;

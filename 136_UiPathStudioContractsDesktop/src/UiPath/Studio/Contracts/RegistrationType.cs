@@ -49,5 +49,11 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>One instance for the workflow domain's container (the object browser's registries name the domain that keeps it).</summary>
         InWorkflowDomain = Singleton,
+
+        /// <summary>A new instance on every resolve (the object browser's project explorer registry's name for Transient).</summary>
+        Normal = Transient,
+
+        /// <summary>One instance for the container (the object browser's project explorer registry's name for Singleton).</summary>
+        Single = Singleton,
     }
 }
