@@ -72,7 +72,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             AddMenuItem(menuItems, LocalizationResources.Resources.Delete, _deleteCommand, null, GetIcon(DeleteIconKey), isSeparator: true);
         }
 
-        protected override DrawingImage GetIcon()
+        protected override object GetIcon()
         {
             if (Model.Type == "Element")
             {

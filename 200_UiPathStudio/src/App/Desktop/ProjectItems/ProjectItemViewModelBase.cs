@@ -99,7 +99,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             }
         }
 
-        protected override DrawingImage GetIcon() => GetIcon(Model.IconUri);
+        protected new virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);
 
         /// <summary>The icon under the key; null when there is no key or no such icon.</summary>
         protected new DrawingImage GetIcon(string iconUri)

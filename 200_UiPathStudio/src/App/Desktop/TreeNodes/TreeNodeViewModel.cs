@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Media;
 using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes.Models;
@@ -55,11 +54,12 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         protected readonly IResourceIconsService _resourceIconsService;
 
-        /// <summary>The node's own icon; none by default.</summary>
-        protected virtual DrawingImage GetIcon() => null;
+        /// <summary>The node's own icon; none by default. (Typed object, as GetIcon(string): a WPF type in this generic
+        /// class's members keeps the node from loading without WPF, under Mono.)</summary>
+        protected virtual object GetIcon() => null;
 
         /// <summary>The icon under the key; null when there is no key, no icons service or no such icon.</summary>
-        protected DrawingImage GetIcon(string key)
+        protected object GetIcon(string key)
             => string.IsNullOrEmpty(key) ? null : _resourceIconsService?.GetDrawingImageFromKey(key);
 
         public object Icon { get; set; }
@@ -133,7 +133,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         }
 
         /// <summary>The small images shown beside the node's name (such as its source control state).</summary>
-        public ObservableCollection<ImageSource> Badges { get; } = new ObservableCollection<ImageSource>();
+        public ObservableCollection<object> Badges { get; } = new ObservableCollection<object>();
 
         /// <summary>Kept shown by the tree's filter even when none of its children is shown.</summary>
         public bool AlwaysVisible
