@@ -207,6 +207,9 @@ namespace UiPath.Studio.Contracts.Desktop
     /// an extension.
     /// </summary>
     bool HasDefaultFileSystemOperations { get; }
+
+    /// <summary>Raised when the file system operations in use change (a handler was added or removed).</summary>
+    event System.EventHandler OnFileSystemOperationsChanged;
   }
 
 

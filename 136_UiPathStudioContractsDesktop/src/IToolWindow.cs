@@ -16,7 +16,11 @@ namespace UiPath.Studio.Contracts.Desktop
         /// <summary>The studio's layout with one row of panels per column.</summary>
         OneRowPerColumn,
         /// <summary>The studio's compact layout.</summary>
-        Compact
+        Compact,
+        /// <summary>The studio's default layout.</summary>
+        Default,
+        /// <summary>The layout with the designer and another document side by side.</summary>
+        SideBySide
     }
 
     /// <summary>The panels that layouts address by name.</summary>
@@ -37,7 +41,13 @@ namespace UiPath.Studio.Contracts.Desktop
         /// <summary>The panel the state is given for; None when it names no panel.</summary>
         public PanelName PanelName { get; private set; }
 
+        /// <summary>The position among the panels docked on the same side (0: first); -1 when none is given.</summary>
+        public int Position { get; private set; } = -1;
+
         public static ToolWindowState CreateRight() => new ToolWindowState { Layout = LayoutType.Right };
+
+        /// <summary>Docked on the right, at the position given among the panels there.</summary>
+        public static ToolWindowState CreateRight(int position) => new ToolWindowState { Layout = LayoutType.Right, Position = position };
 
         public static ToolWindowState CreateRightMinimized() => new ToolWindowState { Layout = LayoutType.Right, IsMinimized = true };
 

@@ -130,6 +130,9 @@ namespace ActiproSoftware.Windows.Themes
     /// <summary>The keys of the controls' brushes.</summary>
     public static class AssetResourceKeys
     {
+        public static ComponentResourceKey ButtonBackgroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ButtonBackgroundNormalBrushKey));
+        public static ComponentResourceKey ButtonBackgroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ButtonBackgroundHoverBrushKey));
+        public static ComponentResourceKey ButtonBackgroundPressedBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ButtonBackgroundPressedBrushKey));
         public static ComponentResourceKey ToolBarButtonBackgroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ToolBarButtonBackgroundHoverBrushKey));
         public static ComponentResourceKey ToolBarButtonForegroundHoverBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(ToolBarButtonForegroundHoverBrushKey));
         public static ComponentResourceKey WindowBackgroundNormalBrushKey { get; } = new ComponentResourceKey(typeof(AssetResourceKeys), nameof(WindowBackgroundNormalBrushKey));

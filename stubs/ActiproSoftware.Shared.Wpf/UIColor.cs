@@ -37,6 +37,29 @@ namespace ActiproSoftware.Windows.Media
         /// <summary>Reads "#RGB", "#RRGGBB", "#AARRGGBB" or a colour name.</summary>
         public static UIColor FromWebColor(string webColor) => FromColor((Color)ColorConverter.ConvertFromString(webColor));
 
+        /// <summary>The hue, as a fraction (0 to 1) of the colour wheel.</summary>
+        public double HlsHue => _hue;
+
+        /// <summary>The lightness, 0 (black) to 1 (white).</summary>
+        public double HlsLightness => _lightness;
+
+        /// <summary>The saturation, 0 (grey) to 1.</summary>
+        public double HlsSaturation => _saturation;
+
+        /// <summary>
+        /// Makes the colour stand out on a background of the given hue, lightness and saturation (the background's
+        /// hue and saturation don't change it): a colour on the same side of mid lightness as the background has its
+        /// lightness mirrored (a dark colour on a dark background turns light); with <paramref name="alwaysMirror"/>
+        /// every colour has.
+        /// </summary>
+        public void AdaptToBackground(double backgroundHue, double backgroundLightness, double backgroundSaturation, bool alwaysMirror)
+        {
+            if (alwaysMirror || (_lightness < 0.5) == (backgroundLightness < 0.5))
+            {
+                _lightness = 1 - _lightness;
+            }
+        }
+
         /// <summary>Moves the lightness the given fraction (0 to 1) of the way to white.</summary>
         public void Lighten(double amount) => _lightness += (1 - _lightness) * Clamp(amount);
 

@@ -232,6 +232,15 @@ namespace ActiproSoftware.Windows.Extensions
 {
     public static class CollectionExtensions
     {
+        /// <summary>Adds the items at the end, in their order.</summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
         /// <summary>Inserts the items at the index, in their order.</summary>
         public static void InsertRange<T>(this IList<T> list, int index, IEnumerable<T> items)
         {

@@ -11,5 +11,10 @@ namespace UiPath.Studio.ObjectBrowser.NodeModels
         /// Gets a flag if node is read-only.
         /// </summary>
         bool IsReadOnly { get; }
+
+        /// <summary>
+        /// Gets the node's name (its model's).
+        /// </summary>
+        string Name { get; }
     }
 }

@@ -32,7 +32,10 @@ namespace UiPath.Studio.ObjectBrowser.Platform
             _dispatcherService = dispatcherService;
             _extendedFileSystem = extendedFileSystem;
             // Keeps the client's enabled flag in step with file system operation changes.
-            _extendedFileSystem.OnFileSystemOperationsChanged += OnFileSystemOperationsChanged;
+            if (_extendedFileSystem is IFileSystemOperationsInfo operationsInfo)
+            {
+                operationsInfo.OnFileSystemOperationsChanged += OnFileSystemOperationsChanged;
+            }
         }
 
         public enum ExceptionKeys
@@ -46,7 +49,7 @@ namespace UiPath.Studio.ObjectBrowser.Platform
         /// <summary>
         /// Enabled only when non-default file system operations are installed.
         /// </summary>
-        public bool IsEnabled => !_extendedFileSystem.HasDefaultFileSystemOperations;
+        public bool IsEnabled => !((_extendedFileSystem as IFileSystemOperationsInfo)?.HasDefaultFileSystemOperations ?? true);
 
         public AppDomainAwaitable<bool> DeleteDirectoryAsync(string directory)
         {

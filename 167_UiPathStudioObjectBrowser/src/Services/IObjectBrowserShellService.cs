@@ -63,7 +63,8 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         Task<byte[]> GetImage(LibrarySourceModel source, string imageRef);
 
-        Task<IReadOnlyCollection<string>> GetReferenceAliases(string[] references, bool checkExists, CancellationToken ct);
+        /// <summary>The other references that the ones given are known by (such as a package's file name).</summary>
+        Task<IReadOnlyCollection<string>> GetReferenceAliases(string[] references, bool checkExists = false, CancellationToken ct = default);
 
         /// <summary>The error text when the name is taken under the parent, else null.</summary>
         string NameExists(LibrarySourceModel source, string name, string parentRef);

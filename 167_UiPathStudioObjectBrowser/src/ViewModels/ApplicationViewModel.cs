@@ -136,7 +136,10 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
             Versions.Clear();
             // A missing children factory gives an empty list, which leaves the selection unchanged
             // because null is ignored.
-            Versions.AddRange(_objectBrowserChildrenFactory?.GetChildren(objectModel) ?? new IObjectNodeModel[0]);
+            foreach (var version in _objectBrowserChildrenFactory?.GetChildren(objectModel) ?? new IObjectNodeModel[0])
+            {
+                Versions.Add(version);
+            }
             // "Newest" means the highest name in ordinal string order, so "10" sorts below "9".
             SelectedVersion = Versions.OrderByDescending(v => v.Name).FirstOrDefault();
         }

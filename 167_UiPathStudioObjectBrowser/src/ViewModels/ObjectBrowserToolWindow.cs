@@ -48,7 +48,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
         /// removed, fuzzily matches the search text. It returns false once it passes the root
         /// without a match.
         /// </summary>
-        private bool ParentMatchesSearchCriteria(TreeNodeViewModel<INodeModel> node, string searchText,
+        private bool ParentMatchesSearchCriteria(ITreeNodeViewModel<INodeModel> node, string searchText,
             SearchOptions searchOptions)
         {
             if (node.Parent == null)
@@ -80,7 +80,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
                 // that keyboard focus can land inside it.
                 if (tree is {IsEnabled: true })
                 {
-                    Focus();
+                    this.Focus();
                     tree.FocusSearchControl();
                 }
             }

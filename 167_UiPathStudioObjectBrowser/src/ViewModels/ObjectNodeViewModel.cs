@@ -38,7 +38,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
 
 		public ObjectNodeViewModel(TreeNodeViewModel<INodeModel> parent,
 			INodeModel model, ObjectNodeViewModelServices services)
-			: base(parent, (DrawingImage)null, services.ResourceIconsService)
+			: base(parent, default(INodeModel), (DrawingImage)null, services.ResourceIconsService)
 		{
 			Model = model;
 			_browserService = services.BrowserService;

@@ -380,7 +380,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
             return _browserService.GetLibrarySources().Where(s => s.IsVisible).ToArray();
         }
 
-        protected IEnumerable<ObjectNodeViewModel> CreateRootNodes(IEnumerable<LibrarySourceModel> sources, TreeNodeViewModel<INodeModel> parent)
+        protected IEnumerable<ObjectNodeViewModel> CreateRootNodes(IEnumerable<LibrarySourceModel> sources, TreeNodeViewModel<INodeModel> parent = null)
         {
             return sources.Select(source =>
             {

@@ -10,5 +10,7 @@ namespace UiPath.Studio.App.URL
         public const string FirstRunSignInHelpUrlFormat = "{0}/studio/docs/signing-in";
 
         public const string ModernBehaviorUrl = "{0}/studio/docs/modern-behavior";
+
+        public const string ObjectBrowserHelpUrlFormat = "{0}/studio/docs/object-repository";
     }
 }

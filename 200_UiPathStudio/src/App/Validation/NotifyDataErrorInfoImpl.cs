@@ -22,7 +22,10 @@ namespace UiPath.Studio.App.Validation
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
 
         /// <summary>Whether a rule reports an error; warnings are shown but don't count.</summary>
-        public bool HasErrors => _errors.Count > 0;
+        public bool HasErrors => _errors.Count > 0 || _notValidated.Count > 0;
+
+        /// <summary>The properties that count as invalid until their rules first run (see <see cref="AddRule(ValidationRule, string, bool)"/>).</summary>
+        private readonly HashSet<string> _notValidated = new HashSet<string>();
 
         /// <summary>Whether no rule reports an error.</summary>
         public virtual bool IsValid => !HasErrors;
@@ -74,6 +77,19 @@ namespace UiPath.Studio.App.Validation
             _rules.Add((rule, triggers, triggers, raiseCommandsCanExecuteChanged, false));
         }
 
+        /// <summary>
+        /// Adds a rule run when the property changes, whose errors show on it; without <paramref name="isValid"/>, the
+        /// property counts as invalid (with no message) until its rules first run.
+        /// </summary>
+        public void AddRule(ValidationRule rule, string trigger, bool isValid = true)
+        {
+            AddRule(rule, new List<string> { trigger });
+            if (!isValid)
+            {
+                _notValidated.Add(trigger);
+            }
+        }
+
         /// <summary>Adds a rule run when one of the properties it reads (its arguments) changes.</summary>
         public void AddRule(ValidationRule rule)
         {
@@ -122,6 +138,9 @@ namespace UiPath.Studio.App.Validation
             {
                 return;
             }
+
+            _notValidated.Remove(propertyName);
+            _notValidated.ExceptWith(errorProperties);
 
             var values = GetPropertiesValues();
             foreach (var errorProperty in errorProperties)

@@ -26,6 +26,9 @@ namespace UiPath.Studio.Contracts
         bool CanExecute(T parameter);
 
         System.Threading.Tasks.Task ExecuteAsync(T parameter);
+
+        /// <summary>Raised after the command has run through <see cref="ICommand.Execute"/>.</summary>
+        event System.EventHandler<UiPath.Studio.Contracts.MVVM.Commands.CommandExecutedEventArgs> Executed;
     }
 }
 

@@ -3,6 +3,8 @@ namespace UiPath.Studio.Contracts
     public enum ThemeTypes
     {
         Light,
-        Dark
+        Dark,
+        /// <summary>The earlier dark theme.</summary>
+        DarkLegacy
     }
 }

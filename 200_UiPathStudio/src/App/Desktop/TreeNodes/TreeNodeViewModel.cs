@@ -10,6 +10,7 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
+using UiPath.Studio.Contracts.State;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
 {
@@ -230,6 +231,34 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
         }
 
+        /// <summary>
+        /// Adds an entry running the command with the parameter; at <paramref name="position"/> when it is within the
+        /// menu, else at its end. With <paramref name="isSeparator"/>, a separator line goes before it when entries
+        /// precede it. (The icon, a WPF image, is typed object: see <see cref="Icon"/>.)
+        /// </summary>
+        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, System.Windows.Input.ICommand command, object commandParameter, object icon,
+            string toolTip = null, bool isEnabled = true, int position = -1, bool isDefault = false, bool isSeparator = false)
+        {
+            var item = new ContextMenuItemViewModel
+            {
+                Header = header,
+                Command = command,
+                CommandParameter = commandParameter,
+                Icon = icon as System.Windows.Media.ImageSource,
+                ToolTip = toolTip,
+                IsEnabled = isEnabled,
+                IsDefault = isDefault
+            };
+
+            var index = position >= 0 && position <= menuItems.Count ? position : menuItems.Count;
+            if (isSeparator && index > 0)
+            {
+                menuItems.Insert(index++, new ContextMenuSeparatorViewModel());
+            }
+
+            menuItems.Insert(index, item);
+        }
+
         /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
         public void WalkUp(Action<ITreeNodeViewModel<T>> action)
         {
@@ -287,6 +316,27 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             await UpdateToolTip();
         }
 
+        /// <summary>Makes the node ready once it is in its tree: updates its overlays (<see cref="BeginUpdateOverlays"/>).</summary>
+        public virtual Task InitializeAsync() => BeginUpdateOverlays();
+
+        /// <summary>
+        /// Refreshes the tree that owns the node (its <see cref="Owner"/>, else the nearest parent's) and waits for
+        /// it; a node with no refreshable owner asks as <see cref="EnsureRefresh"/> does.
+        /// </summary>
+        public Task EnsureRefreshAsync()
+        {
+            for (ITreeNodeViewModel<T> node = this; node != null; node = node.Parent)
+            {
+                if ((node as TreeNodeViewModel<T>)?.Owner is IRefreshable tree)
+                {
+                    return tree.RefreshAsync();
+                }
+            }
+
+            EnsureRefresh();
+            return Task.CompletedTask;
+        }
+
         /// <summary>Asks the tree that holds the node to refresh (through <see cref="RefreshRequested"/>).</summary>
         public void EnsureRefresh() => RefreshRequested?.Invoke(this, EventArgs.Empty);
 
@@ -336,10 +386,18 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        /// <summary>Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>).</summary>
-        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        /// <summary>
+        /// Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>);
+        /// without <paramref name="recursive"/>, only the node's own children.
+        /// </summary>
+        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode, bool recursive = true)
         {
             SyncOwnChildren(createNode);
+            if (!recursive)
+            {
+                return;
+            }
+
             foreach (var child in Children.ToList())
             {
                 child.SyncChildrenDepthFirst(createNode);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using UiPath.Studio.App.Collections;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
@@ -52,7 +53,7 @@ namespace UiPath.Studio.App.Desktop.Trees
             set => SetIfChanged(value, ref _selectedItem);
         }
 
-        public ObservableCollection<TreeNodeViewModel<T>> TreeItems { get; } = new ObservableCollection<TreeNodeViewModel<T>>();
+        public ExtendedObservableCollection<TreeNodeViewModel<T>> TreeItems { get; } = new ExtendedObservableCollection<TreeNodeViewModel<T>>();
 
         public IEnumerable Nodes => TreeItems;
 
@@ -114,6 +115,23 @@ namespace UiPath.Studio.App.Desktop.Trees
                 node.IsSelected = true;
                 SelectedItem = node;
             }
+        }
+
+        /// <summary>Selects the node and expands its parents, so that it is shown.</summary>
+        public void SetIsSelected(TreeNodeViewModel<T> node)
+        {
+            if (node == null)
+            {
+                return;
+            }
+
+            for (var parent = node.Parent; parent != null; parent = parent.Parent)
+            {
+                parent.IsExpanded = true;
+            }
+
+            node.IsSelected = true;
+            SelectedItem = node;
         }
 
         public async void Refresh() => await RefreshAsync();
@@ -370,7 +388,7 @@ namespace UiPath.Studio.App.Desktop.Trees
             => new TreeNodeViewModel<T>(parentViewModel, model);
 
         /// <summary>Every node of the tree, parents before their children.</summary>
-        protected IEnumerable<TreeNodeViewModel<T>> GetAllNodes()
+        public IEnumerable<TreeNodeViewModel<T>> GetAllNodes()
         {
             var stack = new Stack<TreeNodeViewModel<T>>(TreeItems.Reverse());
             while (stack.Count > 0)

@@ -18,5 +18,6 @@ namespace UiPath.Studio.App.Desktop.DashboardControls.Interfaces
         public const string Design = "Design";
         public const string GeneralProjectSettings = "GeneralProjectSettings";
         public const string Project = "Project";
+        public const string StudioSettingsDataCollection = "StudioSettingsDataCollection";
     }
 }

@@ -123,7 +123,12 @@ namespace UiPath.Studio.App.Desktop.MVVM.Commands
         {
             if (OnExecuting(parameter))
             {
-                TaskCommandRunner.Run(() => ExecuteAsync(ToParameter<T>(parameter)));
+                // Executed is raised once the task has run (not when it failed).
+                TaskCommandRunner.Run(async () =>
+                {
+                    await ExecuteAsync(ToParameter<T>(parameter));
+                    OnExecuted(parameter);
+                });
             }
         }
     }

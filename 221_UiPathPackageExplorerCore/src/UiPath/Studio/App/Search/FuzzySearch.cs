@@ -19,7 +19,7 @@ namespace UiPath.Studio.App.Search
         /// every word searched must come to <paramref name="fuzzyMatchThreshold"/> with one of the text's words,
         /// and their mean to <paramref name="minMatch"/>. The weight is that mean.
         /// </summary>
-        public static bool IsFuzzyEqual(string text, string search, out double weight, SearchOptions options,
+        public static bool IsFuzzyEqual(this string text, string search, out double weight, SearchOptions options,
             double minMatch = 0.89, double fuzzyMatchThreshold = 0.8)
         {
             weight = 0;
