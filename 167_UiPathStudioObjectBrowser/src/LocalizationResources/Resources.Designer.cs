@@ -816,5 +816,1810 @@ namespace UiPath.Studio.ObjectBrowser.LocalizationResources
                 return ResourceManager.GetString("StudioReadonlyObjectRepositoryMessage", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new application to the Object Repository..
+        /// </summary>
+        internal static string AddApplicationDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("AddApplicationDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Application.
+        /// </summary>
+        internal static string AddApplicationDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("AddApplicationDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Application.
+        /// </summary>
+        internal static string AddApplicationTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddApplicationTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add.
+        /// </summary>
+        internal static string AddDefault_ToolTip
+        {
+            get
+            {
+                return ResourceManager.GetString("AddDefault_ToolTip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new application.
+        /// </summary>
+        internal static string AddNewApplication_ToolTip
+        {
+            get
+            {
+                return ResourceManager.GetString("AddNewApplication_ToolTip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new screen.
+        /// </summary>
+        internal static string AddNewScreen_ToolTip
+        {
+            get
+            {
+                return ResourceManager.GetString("AddNewScreen_ToolTip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new UI element.
+        /// </summary>
+        internal static string AddNewUIElement_Tooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("AddNewUIElement_Tooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new screen to the selected application version..
+        /// </summary>
+        internal static string AddScreenDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Screen.
+        /// </summary>
+        internal static string AddScreenDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Screen.
+        /// </summary>
+        internal static string AddScreenTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select the application version to add the screen to..
+        /// </summary>
+        internal static string AddScreenToLibraryDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenToLibraryDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add Screen to Object Repository.
+        /// </summary>
+        internal static string AddScreenToLibraryDisplayTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenToLibraryDisplayTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select an application version to add the screen to..
+        /// </summary>
+        internal static string AddScreenToLibraryError
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenToLibraryError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The screen is added under the selected application version..
+        /// </summary>
+        internal static string AddScreenToLibraryInfo
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenToLibraryInfo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add Screen.
+        /// </summary>
+        internal static string AddScreenToLibraryWindowTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddScreenToLibraryWindowTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add to Library.
+        /// </summary>
+        internal static string AddToLibrary
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToLibrary", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to There are no applications yet. Create an application to add the screen to..
+        /// </summary>
+        internal static string AddToLibrary_CreateAppHint
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToLibrary_CreateAppHint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to There are no screens yet. Create a screen to add the UI element to..
+        /// </summary>
+        internal static string AddToLibrary_CreateScreenHint
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToLibrary_CreateScreenHint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add to Object Repository.
+        /// </summary>
+        internal static string AddToObjectRepository
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToObjectRepository", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add to Project.
+        /// </summary>
+        internal static string AddToProject
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToProject", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add to Snippets.
+        /// </summary>
+        internal static string AddToSnippets
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToSnippets", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add to UI Objects.
+        /// </summary>
+        internal static string AddToUIObjects
+        {
+            get
+            {
+                return ResourceManager.GetString("AddToUIObjects", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select the screen to add the UI element to..
+        /// </summary>
+        internal static string AddUiElementToLibraryDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add UI Element to Object Repository.
+        /// </summary>
+        internal static string AddUiElementToLibraryDisplayTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryDisplayTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Select a screen to add the UI element to..
+        /// </summary>
+        internal static string AddUiElementToLibraryError
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The UI element is added under the selected screen..
+        /// </summary>
+        internal static string AddUiElementToLibraryInfo
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryInfo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An element with the same name already exists and will be overwritten..
+        /// </summary>
+        internal static string AddUiElementToLibraryWarning
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryWarning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add UI Element.
+        /// </summary>
+        internal static string AddUiElementToLibraryWindowTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddUiElementToLibraryWindowTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new version to the selected application..
+        /// </summary>
+        internal static string AddVersionDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("AddVersionDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Version.
+        /// </summary>
+        internal static string AddVersionDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("AddVersionDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Version.
+        /// </summary>
+        internal static string AddVersionTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("AddVersionTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Application name.
+        /// </summary>
+        internal static string ApplicationName
+        {
+            get
+            {
+                return ResourceManager.GetString("ApplicationName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        internal static string CancelButtonText
+        {
+            get
+            {
+                return ResourceManager.GetString("CancelButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Copy with descendants.
+        /// </summary>
+        internal static string CopyTree_ContextMenu_Header
+        {
+            get
+            {
+                return ResourceManager.GetString("CopyTree_ContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Copy.
+        /// </summary>
+        internal static string Copy_ContextMenu_Header
+        {
+            get
+            {
+                return ResourceManager.GetString("Copy_ContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create {0}.
+        /// </summary>
+        internal static string CreateObject
+        {
+            get
+            {
+                return ResourceManager.GetString("CreateObject", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Add a new UI element to the selected screen..
+        /// </summary>
+        internal static string CreateUiElementDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("CreateUiElementDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create UI Element.
+        /// </summary>
+        internal static string CreateUiElementDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("CreateUiElementDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create UI Element.
+        /// </summary>
+        internal static string CreateUiElementDialogTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("CreateUiElementDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Don't ask again.
+        /// </summary>
+        internal static string DeleteDialog_DontAskAgain_CheckboxMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteDialog_DontAskAgain_CheckboxMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to delete the selected item?.
+        /// </summary>
+        internal static string DeleteMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Deleting {0}.
+        /// </summary>
+        internal static string DeleteObject
+        {
+            get
+            {
+                return ResourceManager.GetString("DeleteObject", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit the selected application..
+        /// </summary>
+        internal static string EditApplicationDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("EditApplicationDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Application.
+        /// </summary>
+        internal static string EditApplicationDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("EditApplicationDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Application.
+        /// </summary>
+        internal static string EditApplicationTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("EditApplicationTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Descriptor.
+        /// </summary>
+        internal static string EditDescriptor
+        {
+            get
+            {
+                return ResourceManager.GetString("EditDescriptor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit {0}.
+        /// </summary>
+        internal static string EditObject
+        {
+            get
+            {
+                return ResourceManager.GetString("EditObject", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit the selected screen..
+        /// </summary>
+        internal static string EditScreenDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("EditScreenDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Screen.
+        /// </summary>
+        internal static string EditScreenDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("EditScreenDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Screen.
+        /// </summary>
+        internal static string EditScreenTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("EditScreenTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit the selected UI element..
+        /// </summary>
+        internal static string EditUiElementDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("EditUiElementDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit UI Element.
+        /// </summary>
+        internal static string EditUiElementDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("EditUiElementDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit UI Element.
+        /// </summary>
+        internal static string EditUiElementDialogTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("EditUiElementDialogTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit the selected application version..
+        /// </summary>
+        internal static string EditVersionDescription
+        {
+            get
+            {
+                return ResourceManager.GetString("EditVersionDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Version.
+        /// </summary>
+        internal static string EditVersionDialogHeading
+        {
+            get
+            {
+                return ResourceManager.GetString("EditVersionDialogHeading", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Version.
+        /// </summary>
+        internal static string EditVersionTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("EditVersionTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element.
+        /// </summary>
+        internal static string ElementDisplayName
+        {
+            get
+            {
+                return ResourceManager.GetString("ElementDisplayName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Name cannot be empty.
+        /// </summary>
+        internal static string EmptyObjectNameValidationMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("EmptyObjectNameValidationMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI descriptors of {0}.
+        /// </summary>
+        internal static string ExtractUIDescriptionFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ExtractUIDescriptionFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The UI library could not be extracted..
+        /// </summary>
+        internal static string Extract_ExtractErrorMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("Extract_ExtractErrorMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Extract as UI Library.
+        /// </summary>
+        internal static string Extract_ExtractErrorTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("Extract_ExtractErrorTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The UI library project {0} was created. Do you want to open it?.
+        /// </summary>
+        internal static string Extract_ExtractSuccessQuestion
+        {
+            get
+            {
+                return ResourceManager.GetString("Extract_ExtractSuccessQuestion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Extract as UI Library.
+        /// </summary>
+        internal static string Extract_ExtractSuccessTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("Extract_ExtractSuccessTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Application.
+        /// </summary>
+        internal static string FinishCreateAppButtonText
+        {
+            get
+            {
+                return ResourceManager.GetString("FinishCreateAppButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Screen.
+        /// </summary>
+        internal static string FinishCreateScreenButtonText
+        {
+            get
+            {
+                return ResourceManager.GetString("FinishCreateScreenButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create Version.
+        /// </summary>
+        internal static string FinishCreateVersionButtonText
+        {
+            get
+            {
+                return ResourceManager.GetString("FinishCreateVersionButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Go to Activity.
+        /// </summary>
+        internal static string GoToActivity
+        {
+            get
+            {
+                return ResourceManager.GetString("GoToActivity", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Go to Descriptor.
+        /// </summary>
+        internal static string GoToDescriptor
+        {
+            get
+            {
+                return ResourceManager.GetString("GoToDescriptor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Show in Object Repository.
+        /// </summary>
+        internal static string GoToObjectBrowser
+        {
+            get
+            {
+                return ResourceManager.GetString("GoToObjectBrowser", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Highlight.
+        /// </summary>
+        internal static string Highlight
+        {
+            get
+            {
+                return ResourceManager.GetString("Highlight", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Index data.
+        /// </summary>
+        internal static string IndexData
+        {
+            get
+            {
+                return ResourceManager.GetString("IndexData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Indicate.
+        /// </summary>
+        internal static string Indicate
+        {
+            get
+            {
+                return ResourceManager.GetString("Indicate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to delete the selected item from this machine?.
+        /// </summary>
+        internal static string MachineDeleteMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("MachineDeleteMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Only one item can be deleted at a time..
+        /// </summary>
+        internal static string MultiDeleteMessageBox_Text
+        {
+            get
+            {
+                return ResourceManager.GetString("MultiDeleteMessageBox_Text", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string MultiDeleteMessageBox_Title
+        {
+            get
+            {
+                return ResourceManager.GetString("MultiDeleteMessageBox_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Multiple applications.
+        /// </summary>
+        internal static string MultipleApps
+        {
+            get
+            {
+                return ResourceManager.GetString("MultipleApps", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No screenshot.
+        /// </summary>
+        internal static string NoScreenshotMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("NoScreenshotMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No UI activity uses the selected descriptor..
+        /// </summary>
+        internal static string NoUiActivityMessage
+        {
+            get
+            {
+                return ResourceManager.GetString("NoUiActivityMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Local Descriptors.
+        /// </summary>
+        internal static string ObjectBrowserProjectUIDescriptorsNodeTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectBrowserProjectUIDescriptorsNodeTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI Libraries.
+        /// </summary>
+        internal static string ObjectBrowserUILibrariesNodeTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectBrowserUILibrariesNodeTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to New {0}.
+        /// </summary>
+        internal static string ObjectBrowser_DefaultNewElementFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectBrowser_DefaultNewElementFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Focus Object Repository.
+        /// </summary>
+        internal static string ObjectBrowser_FocusObjectBrowser
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectBrowser_FocusObjectBrowser", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reference: {0}.
+        /// </summary>
+        internal static string ObjectBrowser_ReferenceFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectBrowser_ReferenceFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Screen name must be shorter than 50 characters.
+        /// </summary>
+        internal static string ObjectNameLengthValidationMessage_Screen
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameLengthValidationMessage_Screen", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element name must be shorter than 50 characters.
+        /// </summary>
+        internal static string ObjectNameLengthValidationMessage_UIElement
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameLengthValidationMessage_UIElement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Screen name can consist of alphanumeric characters only and cannot start with a number.
+        /// </summary>
+        internal static string ObjectNameValidCharactersValidationMessage_Screen
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidCharactersValidationMessage_Screen", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element name can consist of alphanumeric characters only and cannot start with a number.
+        /// </summary>
+        internal static string ObjectNameValidCharactersValidationMessage_UIElement
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidCharactersValidationMessage_UIElement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An application with the same name already exists.
+        /// </summary>
+        internal static string ObjectNameValidationMessage_ApplicationName
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidationMessage_ApplicationName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A version with the same name already exists in this application.
+        /// </summary>
+        internal static string ObjectNameValidationMessage_ApplicationVersion
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidationMessage_ApplicationVersion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A screen with the same name already exists in this version.
+        /// </summary>
+        internal static string ObjectNameValidationMessage_Screen
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidationMessage_Screen", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A UI element with the same name already exists in this screen.
+        /// </summary>
+        internal static string ObjectNameValidationMessage_UIElement
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectNameValidationMessage_UIElement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to discard the captured objects?.
+        /// </summary>
+        internal static string ObjectRecorder_DiscardQuestion
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectRecorder_DiscardQuestion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to save the captured objects?.
+        /// </summary>
+        internal static string ObjectRecorder_SaveQuestion
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectRecorder_SaveQuestion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Capture Elements.
+        /// </summary>
+        internal static string ObjectRecorder_Title
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectRecorder_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Objects.
+        /// </summary>
+        internal static string Objects
+        {
+            get
+            {
+                return ResourceManager.GetString("Objects", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object Repository.
+        /// </summary>
+        internal static string ObjectsPanelName
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectsPanelName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object Repository.
+        /// </summary>
+        internal static string ObjectsPanelTabTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ObjectsPanelTabTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open.
+        /// </summary>
+        internal static string Open
+        {
+            get
+            {
+                return ResourceManager.GetString("Open", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Overwrite element.
+        /// </summary>
+        internal static string OverrideElement
+        {
+            get
+            {
+                return ResourceManager.GetString("OverrideElement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Overwrite the UI element with the same name.
+        /// </summary>
+        internal static string OverrideElementTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("OverrideElementTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Overwrite screen.
+        /// </summary>
+        internal static string OverrideScreen
+        {
+            get
+            {
+                return ResourceManager.GetString("OverrideScreen", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Overwrite the screen with the same name.
+        /// </summary>
+        internal static string OverrideScreenTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("OverrideScreenTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Paste.
+        /// </summary>
+        internal static string Paste_ContextMenu_Header
+        {
+            get
+            {
+                return ResourceManager.GetString("Paste_ContextMenu_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to All workflows in this folder use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_AllChildrenValid_FolderTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_AllChildrenValid_FolderTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to All workflows in this project use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_AllChildrenValid_ProjectTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_AllChildrenValid_ProjectTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to All activities in this workflow use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_AllChildrenValid_WorkflowTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_AllChildrenValid_WorkflowTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The workflow has unsaved changes; save it to update its references.
+        /// </summary>
+        internal static string ProjectReference_DirtyDocument
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_DirtyDocument", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No workflow in this folder uses valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_NoChildrenValid_FolderTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_NoChildrenValid_FolderTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No workflow in this project uses valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_NoChildrenValid_ProjectTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_NoChildrenValid_ProjectTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No activity in this workflow uses valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_NoChildrenValid_WorkflowTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_NoChildrenValid_WorkflowTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The activity does not use a descriptor from the Object Repository.
+        /// </summary>
+        internal static string ProjectReference_NoDescriptorActivityTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_NoDescriptorActivityTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Some workflows in this folder do not use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_SomeChildrenValid_FolderTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_SomeChildrenValid_FolderTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Some workflows in this project do not use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_SomeChildrenValid_ProjectTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_SomeChildrenValid_ProjectTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Some activities in this workflow do not use valid descriptors.
+        /// </summary>
+        internal static string ProjectReference_SomeChildrenValid_WorkflowTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_SomeChildrenValid_WorkflowTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The activity uses a valid descriptor.
+        /// </summary>
+        internal static string ProjectReference_ValidActivityTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectReference_ValidActivityTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Application of the project's descriptors.
+        /// </summary>
+        internal static string ProjectUIDescriptors_ApplicationTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectUIDescriptors_ApplicationTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Screen of the project's descriptors.
+        /// </summary>
+        internal static string ProjectUIDescriptors_ScreenTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectUIDescriptors_ScreenTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element of the project's descriptors.
+        /// </summary>
+        internal static string ProjectUIDescriptors_UIElementTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("ProjectUIDescriptors_UIElementTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This activity is linked to the Object Repository..
+        /// </summary>
+        internal static string PropertyGrid_ObjectBrowser_Infobar
+        {
+            get
+            {
+                return ResourceManager.GetString("PropertyGrid_ObjectBrowser_Infobar", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Record.
+        /// </summary>
+        internal static string Record
+        {
+            get
+            {
+                return ResourceManager.GetString("Record", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to New Application.
+        /// </summary>
+        internal static string Recorder_NewApplication_DefaultName
+        {
+            get
+            {
+                return ResourceManager.GetString("Recorder_NewApplication_DefaultName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Start recording.
+        /// </summary>
+        internal static string Recorder_StartRecording_Tooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("Recorder_StartRecording_Tooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Stop recording.
+        /// </summary>
+        internal static string Recorder_StopRecording_Tooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("Recorder_StopRecording_Tooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save.
+        /// </summary>
+        internal static string SaveButtonText
+        {
+            get
+            {
+                return ResourceManager.GetString("SaveButtonText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to screen.
+        /// </summary>
+        internal static string ScreenDisplayName
+        {
+            get
+            {
+                return ResourceManager.GetString("ScreenDisplayName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Screen name.
+        /// </summary>
+        internal static string ScreenNameLabel
+        {
+            get
+            {
+                return ResourceManager.GetString("ScreenNameLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Search.
+        /// </summary>
+        internal static string SearchBar_Hint
+        {
+            get
+            {
+                return ResourceManager.GetString("SearchBar_Hint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Show.
+        /// </summary>
+        internal static string Show
+        {
+            get
+            {
+                return ResourceManager.GetString("Show", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This element is linked to the Object Repository.
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_Header
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unlink and edit.
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_NoText
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_NoText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Changes made to a linked element apply to every activity that uses it..
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_SubHeader
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_SubHeader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Linked Element.
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_Title
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Edit in Object Repository.
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_YesEditText
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_YesEditText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Indicate in Object Repository.
+        /// </summary>
+        internal static string ShowEditLinkedObjectDialog_YesIndicateText
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowEditLinkedObjectDialog_YesIndicateText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Create new.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_AnswerCreateNew
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_AnswerCreateNew", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Keep in activity.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_AnswerKeepInActivity
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_AnswerKeepInActivity", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Use existing.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_AnswerUseExisting
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_AnswerUseExisting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The element {0} already exists in the Object Repository in application {1}, version {2}, screen {3}..
+        /// </summary>
+        internal static string ShowReuseObjectDialog_ElementHeader
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_ElementHeader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} already exists in the Object Repository..
+        /// </summary>
+        internal static string ShowReuseObjectDialog_Header
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_Header", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The screen {0} already exists in the Object Repository in application {1}, version {2}..
+        /// </summary>
+        internal static string ShowReuseObjectDialog_ScreenHeader
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_ScreenHeader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to use the existing element or create a new one?.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_SubHeaderAddToLibraryElement
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_SubHeaderAddToLibraryElement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to use the existing screen or create a new one?.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_SubHeaderAddToLibraryScreen
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_SubHeaderAddToLibraryScreen", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to use the existing object instead?.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_SubHeaderIndicate
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_SubHeaderIndicate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object Already Exists.
+        /// </summary>
+        internal static string ShowReuseObjectDialog_Title
+        {
+            get
+            {
+                return ResourceManager.GetString("ShowReuseObjectDialog_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Snippet application.
+        /// </summary>
+        internal static string SnippetsDescriptors_ApplicationTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("SnippetsDescriptors_ApplicationTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Snippet application version.
+        /// </summary>
+        internal static string SnippetsDescriptors_ApplicationVersionTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("SnippetsDescriptors_ApplicationVersionTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Snippet screen.
+        /// </summary>
+        internal static string SnippetsDescriptors_ScreenTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("SnippetsDescriptors_ScreenTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Snippet UI element.
+        /// </summary>
+        internal static string SnippetsDescriptors_UIElementTooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("SnippetsDescriptors_UIElementTooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Snippets.
+        /// </summary>
+        internal static string SnippetsUIDescriptorsNodeTitle
+        {
+            get
+            {
+                return ResourceManager.GetString("SnippetsUIDescriptorsNodeTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The UI activities are not available: the project's database is locked..
+        /// </summary>
+        internal static string UIActivitesNotAvailable_DatabaseLocked
+        {
+            get
+            {
+                return ResourceManager.GetString("UIActivitesNotAvailable_DatabaseLocked", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element type.
+        /// </summary>
+        internal static string UIElementType
+        {
+            get
+            {
+                return ResourceManager.GetString("UIElementType", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to UI element name.
+        /// </summary>
+        internal static string UiElementNameLabel
+        {
+            get
+            {
+                return ResourceManager.GetString("UiElementNameLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown descriptor.
+        /// </summary>
+        internal static string UnknownUIDescriptor_Name
+        {
+            get
+            {
+                return ResourceManager.GetString("UnknownUIDescriptor_Name", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The descriptor was not found in the Object Repository.
+        /// </summary>
+        internal static string UnknownUIDescriptor_Tooltip
+        {
+            get
+            {
+                return ResourceManager.GetString("UnknownUIDescriptor_Tooltip", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unlink.
+        /// </summary>
+        internal static string Unlink
+        {
+            get
+            {
+                return ResourceManager.GetString("Unlink", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object Repository.
+        /// </summary>
+        internal static string Validation_DuplicationError_Category
+        {
+            get
+            {
+                return ResourceManager.GetString("Validation_DuplicationError_Category", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to ObjectRepositoryDuplicate.
+        /// </summary>
+        internal static string Validation_DuplicationError_RuleId
+        {
+            get
+            {
+                return ResourceManager.GetString("Validation_DuplicationError_RuleId", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The {0} {1} from {2} and the {3} {4} from {5} have the same reference or id..
+        /// </summary>
+        internal static string Validation_Duplication_Message
+        {
+            get
+            {
+                return ResourceManager.GetString("Validation_Duplication_Message", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object Repository.
+        /// </summary>
+        internal static string Validation_Exception_Category
+        {
+            get
+            {
+                return ResourceManager.GetString("Validation_Exception_Category", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The Object Repository could not be validated:.
+        /// </summary>
+        internal static string Validation_Exception_Message
+        {
+            get
+            {
+                return ResourceManager.GetString("Validation_Exception_Message", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Version name.
+        /// </summary>
+        internal static string VersionName
+        {
+            get
+            {
+                return ResourceManager.GetString("VersionName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Application.
+        /// </summary>
+        internal static string GetObjectType_App
+        {
+            get
+            {
+                return ResourceManager.GetString("GetObjectType_App", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Version.
+        /// </summary>
+        internal static string GetObjectType_AppVersion
+        {
+            get
+            {
+                return ResourceManager.GetString("GetObjectType_AppVersion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Send UI descriptors to improve the Object Repository.
+        /// </summary>
+        internal static string SendObjectBrowserDataButton_Description
+        {
+            get
+            {
+                return ResourceManager.GetString("SendObjectBrowserDataButton_Description", resourceCulture);
+            }
+        }
     }
 }
+

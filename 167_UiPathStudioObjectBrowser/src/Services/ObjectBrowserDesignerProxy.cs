@@ -1,3 +1,4 @@
+using UiPath.Project;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;

@@ -1,3 +1,4 @@
+using UiPath.Project;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts;

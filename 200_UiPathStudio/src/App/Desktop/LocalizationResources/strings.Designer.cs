@@ -518,5 +518,29 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
                 return ResourceManager.GetString("ProjectExplorer_ExtractAsTemplateContextMenu_Header", resourceCulture);
             }
         }
+        
+        public static string CommaListSeparator {
+            get {
+                return ResourceManager.GetString("CommaListSeparator", resourceCulture);
+            }
+        }
+        
+        public static string ExperimentalFormat {
+            get {
+                return ResourceManager.GetString("ExperimentalFormat", resourceCulture);
+            }
+        }
+        
+        public static string TooltipFormat {
+            get {
+                return ResourceManager.GetString("TooltipFormat", resourceCulture);
+            }
+        }
+        
+        public static string Window_Title_ReadOnlyDecorator {
+            get {
+                return ResourceManager.GetString("Window_Title_ReadOnlyDecorator", resourceCulture);
+            }
+        }
     }
 }

@@ -69,7 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
         {
             var sendUiDescriptors = new DashboardToggleSwitchViewModel
             {
-                Label = Resources.SendObjectBrowserDataButton_Description,
+                Label = UiPath.Studio.ObjectBrowser.LocalizationResources.Resources.SendObjectBrowserDataButton_Description,
                 ChangeValueCommand = _commandFactory.CreateCommand<bool>(
                         ChangeSendObjectBrowserData,
                         _ => _objectBrowserGovernanceService.SendUiDescriptors.AllowEdit).WithAnalytics("Change_SendUiDescriptorsSetting"),
