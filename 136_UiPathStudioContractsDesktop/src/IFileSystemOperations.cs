@@ -109,6 +109,8 @@ namespace UiPath.Studio.Contracts.Desktop
   {
     ReadWrite,
     ReadOnly,
+    /// <summary>Access to delete the item (asked before an object's files are removed).</summary>
+    Delete,
     Write = ReadWrite,
     Read = ReadOnly,
     FullAccess = ReadWrite,

@@ -12,6 +12,12 @@ namespace UiPath.Studio.Contracts.Desktop
 
         void UnregisterCommand(ICommand command);
 
+        /// <summary>Drops the command registered under the name.</summary>
+        void UnregisterCommand(string name);
+
+        /// <summary>Whether a command already runs on the gesture.</summary>
+        bool IsKeyRegistered(KeyGesture gesture);
+
         /// <summary>The key gestures registered for the command; none when it has none.</summary>
         System.Collections.Generic.IEnumerable<KeyGesture> GetKeyGestures(ICommand command);
     }

@@ -52,6 +52,8 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         Failed = 25,
         Shelved = 26,
         Removed = 27,
+        /// <summary>Not checked out: held read-only until an edit begins (the object browser's name for a local lock).</summary>
+        Unlocked = LocalLock,
     }
 
     /// <summary>
@@ -73,6 +75,12 @@ namespace UiPath.Studio.SourceControl.Contracts.Interfaces
         /// <summary>The branch's commits were replayed onto another branch.</summary>
         Rebase = 11,
         /// <summary>Another branch was checked out in place.</summary>
-        Switch = 12
+        Switch = 12,
+        /// <summary>Local changes were reverted (the object browser's name for an undo).</summary>
+        Revert = Undo,
+        /// <summary>The changes view was refreshed from the provider.</summary>
+        RefreshingView = 13,
+        /// <summary>Items got pending (not yet committed) changes.</summary>
+        Pending = 14
     }
 }

@@ -9,6 +9,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.ObjectBrowser.Services.FindReferences;
 using UiPath.Studio.ObjectBrowser.Services.Interfaces;
+using UiPath.Shared.Extensions;
 
 namespace UiPath.Studio.ObjectBrowser.Services
 {

@@ -358,6 +358,23 @@ namespace UiPath.Studio.Plugin.Workflow.Extensions
         }
 
         /// <summary>
+        /// The activity that holds the item: the item's own value when it is an activity, else the nearest
+        /// activity above it; null when there is none.
+        /// </summary>
+        public static Activity FindParentActivity(this ModelItem item)
+        {
+            for (var current = item; current != null; current = current.Parent)
+            {
+                if (current.GetCurrentValue() is Activity activity)
+                {
+                    return activity;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// The variables declared on the item and on every item above it, nearest first.
         /// </summary>
         public static IEnumerable<ModelItem> GetAllVariablesToRoot(this ModelItem item)

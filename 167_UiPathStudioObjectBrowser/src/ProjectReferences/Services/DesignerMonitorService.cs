@@ -4,6 +4,8 @@ using System.Activities.Presentation.Model;
 using System.Activities.Presentation.Services;
 using UiPath.Studio.ObjectBrowser.ProjectReferences.Services.Interfaces;
 using UiPath.Studio.ObjectBrowser.Services;
+using UiPath.Studio.Plugin.Workflow.Extensions;
+using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.Extensions;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling;
 using UiPath.Studio.Plugin.Workflow.WorkflowHandling.Interfaces;

@@ -13,6 +13,7 @@ using UiPath.Studio.ObjectBrowser.Services;
 using UiPath.Studio.ObjectBrowser.Services.FindReferences;
 using UiPath.Studio.Plugin.Workflow.Shared.FindReferences.Models;
 using UiPath.Shared.EnumerableExtensions;
+using UiPath.Shared.Extensions;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.ObjectBrowser.ProjectReferences.Models.Interfaces;
 using UiPath.Studio.ObjectBrowser.Models;

@@ -176,12 +176,14 @@ namespace UiPath.Studio.ObjectBrowser.ProjectReferences.ViewModels
         /// <summary>
         /// A closed document is treated as clean, dropping the star even if changes were discarded.
         /// </summary>
-        private void OnDocumentClosed(object sender, DocumentEventArgs e)
+        private Task OnDocumentClosed(object sender, DocumentEventArgs e)
         {
             if (e.Document?.FilePath != null && _workflowNodes.TryGetValue(e.Document.FilePath, out var node))
             {
                 SetDirtyStatus(false, node);
             }
+
+            return Task.CompletedTask;
         }
 
         private void OnDocumentModified(object sender, DocumentEventArgs e)

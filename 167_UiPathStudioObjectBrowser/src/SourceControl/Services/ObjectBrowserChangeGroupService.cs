@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Project;
 using UiPath.Shared.EnumerableExtensions;
+using UiPath.Shared.Extensions;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.ObjectBrowser.Services;

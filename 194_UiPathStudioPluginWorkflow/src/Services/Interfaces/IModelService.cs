@@ -9,4 +9,7 @@ public interface IModelService
     ModelItem Root { get; }
 
     event EventHandler<ModelChangedEventArgs> ModelChanged;
+
+    /// <summary>The items from <paramref name="startingItem"/> down whose type is <paramref name="type"/> or derives from it.</summary>
+    IEnumerable<ModelItem> Find(ModelItem startingItem, Type type);
 }

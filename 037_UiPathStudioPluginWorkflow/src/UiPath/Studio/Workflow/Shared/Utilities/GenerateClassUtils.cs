@@ -42,5 +42,17 @@ namespace UiPath.Studio.Workflow.Shared.Utilities
 
             return builder.ToString();
         }
+
+        /// <summary>As <see cref="GenerateValidIdentifier(string)"/>; tells <paramref name="report"/> when the name had to be changed.</summary>
+        public static string GenerateValidIdentifier(string name, System.Action<string> report)
+        {
+            var identifier = GenerateValidIdentifier(name);
+            if (identifier != name)
+            {
+                report?.Invoke($"'{name}' is not a valid identifier: '{identifier}' is used instead.");
+            }
+
+            return identifier;
+        }
     }
 }
