@@ -35,6 +35,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         IMessageBoxBuilder WithOwner(Window owner);
 
+        /// <summary>The box is owned by the window of the handle (a window of another application domain).</summary>
+        IMessageBoxBuilder WithOwnerHandle(IntPtr owner);
+
         /// <summary>A check box whose state is handed to the callback when one of the given buttons closes the box.</summary>
         IMessageBoxBuilder WithCheckbox(string text, Action<bool?> onClosed, MessageBoxButtonsEnum? forButtons = null, bool isChecked = false);
 

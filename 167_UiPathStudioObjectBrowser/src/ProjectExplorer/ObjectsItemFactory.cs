@@ -20,14 +20,14 @@ namespace UiPath.Studio.ObjectBrowser.ProjectExplorer
         public override FileProjectItem CreateFileProjectItem(IProjectItem parent, string path)
         {
             // Files under the Objects node are plain file items.
-            return new FileProjectItem(_extendedFileSystem, parent, path, _ => false);
+            return new FileProjectItem(parent, path, _ => false);
         }
 
         public override FolderProjectItem CreateFolderProjectItem(IProjectItem parent, string path)
         {
             // Subfolders reuse the base enumerator, so their contents come from the shared folder
             // listing.
-            return new FolderProjectItem(_projectItemEnumerator, _extendedFileSystem, parent, path, _ => false);
+            return new FolderProjectItem(_projectItemEnumerator, this, parent, path, _ => false);
         }
     }
 }

@@ -87,7 +87,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         AppDomainAwaitable<ObjectCreateCriteria> ShowObjectCreateWindowCrossDomain(ObjectCreateCriteria criteria, LibrarySourceModel source = null);
 
-        Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner);
+        Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner = default);
 
         Task<bool?> ShowReuseObjectDialog(string objectReference, bool addingToLibrary);
 

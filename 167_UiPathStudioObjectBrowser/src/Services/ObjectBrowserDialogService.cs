@@ -118,7 +118,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
         /// </summary>
         private async Task GenericShowDialog<TModel, TView>(TreeNodeViewModel<INodeModel> item, Func<TreeNodeViewModel<INodeModel>, TModel> getViewModel)
             where TModel : INotifyPropertyChanged, IObjectEditor
-            where TView : Window
+            where TView : Window, new()
         {
             var viewModel = getViewModel(item);
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.App.Desktop.Utilities;
+using UiPath.Studio.App.FileSystem;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.ObjectBrowser.Platform.Interfaces;
 using UiPath.Studio.ObjectBrowser.Services.Interfaces;

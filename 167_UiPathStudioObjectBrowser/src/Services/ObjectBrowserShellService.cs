@@ -429,7 +429,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
                 source ??= GetLocalSource();
                 // The tree model is disposed when the dialog closes, on both the accept and the
                 // cancel path.
-                using var treeModel = _addElementTreeModelFactory(showLibrariesButtonBar: true, source);
+                using var treeModel = _addElementTreeModelFactory(true, source);
                 var viewModel = _addToLibraryViewModelFactory(source, treeModel, criteria);
                 var selectionFilter = GetSelectionFilter(criteria);
                 treeModel.TriggerRefresh(selectionFilter);
@@ -488,7 +488,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
         /// <param name="contentName">The name of the content to edit, if null or empty all contents will be displayed (but not saved)</param>
         /// <param name="owner">The window handle this dialog will be modal to</param>
         /// <returns>True or False depending on dialog result, null if the dialog is closed in any other way / or updating to this content is not necessary</returns>
-        public async Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner)
+        public async Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner = default)
         {
             // Both the cross-domain waitable and its awaiter are disposed after the await
             // completes, including when it throws.

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UiPath.Studio.Plugin.Workflow.Shared.FindReferences
 {
@@ -23,5 +25,13 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.FindReferences
                 ? normalizedPath.Substring(normalizedRoot.Length)
                 : path;
         }
+
+        /// <summary>The names from the root down, joined as one path ("Main > Sequence > Click"); empty names are left out.</summary>
+        public static string BuildTreePath(IEnumerable<string> names)
+        {
+            return string.Join(TreePathSeparator, (names ?? Enumerable.Empty<string>()).Where(n => !string.IsNullOrEmpty(n)));
+        }
+
+        private const string TreePathSeparator = " > ";
     }
 }

@@ -107,7 +107,7 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl.Services
         /// Depth-first: hidden files go first, then subfolders are cleaned. A hidden folder is
         /// removed only when it ends up empty, so visible content always keeps its folder.
         /// </summary>
-        private void DeleteLocalHiddenFiles(DirectoryInfoBase dir)
+        private void DeleteLocalHiddenFiles(IDirectoryInfo dir)
         {
             if (!dir.Exists)
                 return;

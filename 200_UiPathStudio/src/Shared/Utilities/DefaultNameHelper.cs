@@ -43,5 +43,18 @@ namespace UiPath.Studio.Shared.Utilities
         {
             return GetDefaultName(defaultNameBase, name => Task.FromResult(nameExists(name)), locationExists, format).GetAwaiter().GetResult();
         }
+
+        /// <summary>The first free version of 1.0.0, 2.0.0, ... (as text).</summary>
+        /// <param name="versionExists">Whether an item already has the version.</param>
+        public static string GetDefaultVersion(Func<Version, bool> versionExists)
+        {
+            var version = new Version(1, 0, 0);
+            while (versionExists(version))
+            {
+                version = new Version(version.Major + 1, 0, 0);
+            }
+
+            return version.ToString();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
 {
@@ -14,6 +15,12 @@ namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
         public string PositionalId { get; set; }
 
         public string Type { get; set; }
+
+        /// <summary>The activity's display name.</summary>
+        public string DisplayName { get; set; }
+
+        /// <summary>The display names of the activities that hold it, nearest first.</summary>
+        public List<string> ParentNames { get; set; } = new List<string>();
     }
 
     /// <summary>
@@ -34,6 +41,25 @@ namespace UiPath.Studio.DataBaseServer.Shared.Models.JobArgs
         public bool HasSupportedContentValue => SupportedContent != null && SupportedContent.Length > 0;
 
         public bool IsEmpty() => string.IsNullOrEmpty(ObjectId) || ObjectId == EmptyObjectId;
+    }
+
+    /// <summary>Asks for the activities of the workflows that refer to any of the objects.</summary>
+    [Serializable]
+    public class QueryObjectReferencesArgs
+    {
+        /// <summary>The objects' references (with their aliases).</summary>
+        public string[] References { get; set; }
+
+        public IReadOnlyCollection<string> Workflows { get; set; }
+    }
+
+    /// <summary>The object references found in one workflow (the invoker).</summary>
+    [Serializable]
+    public class QueryObjectReferencesResult
+    {
+        public string InvokerFileName { get; set; }
+
+        public List<ObjectReference> References { get; set; }
     }
 
     /// <summary>A variable or argument that a query found used.</summary>

@@ -47,5 +47,11 @@ namespace UiPath.Studio.Contracts.Desktop
             command.Execute(parameter);
             return System.Threading.Tasks.Task.CompletedTask;
         }
+
+        /// <summary>Whether the command can run without a parameter.</summary>
+        public static bool CanExecute(this ICommandBase command) => command.CanExecute(null);
+
+        /// <summary>Runs the command without a parameter.</summary>
+        public static void Execute(this ICommandBase command) => command.Execute(null);
     }
 }

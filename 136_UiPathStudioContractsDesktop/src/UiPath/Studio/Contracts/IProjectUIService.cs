@@ -9,7 +9,7 @@ namespace UiPath.Studio.Contracts
     public interface IProjectUIService : UiPath.Studio.Contracts.Desktop.IInfoBarService
     {
         /// <summary>Starts a refresh of the project tree; the callback (when given) runs once it is done.</summary>
-        void Refresh(System.Func<Task> afterRefresh);
+        void Refresh(System.Func<Task> afterRefresh = null);
 
         /// <summary>Reads the project's items again.</summary>
         Task RefreshAsync();

@@ -19,5 +19,8 @@ namespace UiPath.Studio.ObjectBrowser.ProjectReferences.ViewModels.Interfaces
         /// this has been called.
         /// </summary>
         void SetInfobar(Studio.Contracts.Desktop.IInfoBarService infoBarService);
+
+        /// <summary>The workflow changed in the designer without being saved: its references are read again at the next refresh.</summary>
+        void NotifyRefreshProjectReferencesRequired(string workflowPath);
     }
 }

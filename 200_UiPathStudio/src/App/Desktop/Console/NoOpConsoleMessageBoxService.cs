@@ -64,6 +64,8 @@ namespace UiPath.Studio.App.Desktop.Console
 
             public IMessageBoxBuilder WithOwner(Window owner) => this;
 
+            public IMessageBoxBuilder WithOwnerHandle(IntPtr owner) => this;
+
             public IMessageBoxBuilder WithCheckbox(string text, Action<bool?> onClosed, MessageBoxButtonsEnum? forButtons = null, bool isChecked = false) => this;
 
             public IMessageBoxBuilder WithReportCommand() => this;

@@ -46,7 +46,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
         public new DrawingImage Icon
         {
             get => _icon;
-            private set => SetIfChanged(value, ref _icon);
+            protected set => SetIfChanged(value, ref _icon);
         }
 
 

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 namespace UiPath.Studio.App.Desktop.Windows
@@ -15,5 +16,8 @@ namespace UiPath.Studio.App.Desktop.Windows
         void Show();
 
         void Close();
+
+        /// <summary>Raised once the window has closed.</summary>
+        event EventHandler Closed;
     }
 }

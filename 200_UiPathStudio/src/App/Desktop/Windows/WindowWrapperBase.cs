@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 namespace UiPath.Studio.App.Desktop.Windows
@@ -28,6 +29,12 @@ namespace UiPath.Studio.App.Desktop.Windows
         public virtual void Show() => _window.Show();
 
         public virtual void Close() => _window.Close();
+
+        public event EventHandler Closed
+        {
+            add => _window.Closed += value;
+            remove => _window.Closed -= value;
+        }
 
         public object Unwrap() => _window;
     }

@@ -62,6 +62,10 @@ namespace UiPath.Studio.Contracts.Configuration
         {
             /// <summary>The folder of the running program.</summary>
             public string ExecutingFolder => System.AppDomain.CurrentDomain.BaseDirectory;
+
+            /// <summary>The product's folder in the user's roaming application data (shared by the user's machines).</summary>
+            public string ProductFolderForRoamingUser => System.IO.Path.Combine(
+                System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "UiPath");
         }
     }
 }

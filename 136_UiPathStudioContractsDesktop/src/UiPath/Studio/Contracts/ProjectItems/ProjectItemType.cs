@@ -26,6 +26,8 @@ namespace UiPath.Studio.Contracts.ProjectItems
         GlobalExceptionHandlerFile,
         /// <summary>The folder that holds the project's mock workflows.</summary>
         MockingFolder,
+        /// <summary>An object of the object library (an application, version, screen or element).</summary>
+        Library,
 
         // The name the workflow plug-in's dependency walk gives the dependencies node.
         Dependencies = ReferenceRootCollection
