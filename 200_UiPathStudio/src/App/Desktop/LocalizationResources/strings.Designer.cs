@@ -519,9 +519,15 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
             }
         }
         
-        public static string Window_Title_ReadOnlyDecorator {
+        public static string CommaListSeparator {
             get {
-                return ResourceManager.GetString("Window_Title_ReadOnlyDecorator", resourceCulture);
+                return ResourceManager.GetString("CommaListSeparator", resourceCulture);
+            }
+        }
+        
+        public static string ExperimentalFormat {
+            get {
+                return ResourceManager.GetString("ExperimentalFormat", resourceCulture);
             }
         }
         
@@ -531,9 +537,9 @@ namespace UiPath.Studio.App.Desktop.LocalizationResources {
             }
         }
         
-        public static string ExperimentalFormat {
+        public static string Window_Title_ReadOnlyDecorator {
             get {
-                return ResourceManager.GetString("ExperimentalFormat", resourceCulture);
+                return ResourceManager.GetString("Window_Title_ReadOnlyDecorator", resourceCulture);
             }
         }
     }
