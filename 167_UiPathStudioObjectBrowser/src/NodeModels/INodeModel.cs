@@ -16,5 +16,10 @@ namespace UiPath.Studio.ObjectBrowser.NodeModels
         /// Gets the node's name (its model's).
         /// </summary>
         string Name { get; }
+
+        /// <summary>
+        /// Gets the node's parent; null for a top node.
+        /// </summary>
+        INodeModel Parent { get; }
     }
 }

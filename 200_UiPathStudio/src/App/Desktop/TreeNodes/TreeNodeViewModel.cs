@@ -14,7 +14,7 @@ using UiPath.Studio.Contracts.State;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
 {
-    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>
+    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>, IOwnable<T>
     {
         private bool _isExpanded;
         private bool _isSelected;
@@ -75,7 +75,7 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
 
         public ITreeNodeViewModel<T> Parent { get; }
 
-        /// <summary>The tree that owns a top node; null for the nodes below it.</summary>
+        /// <summary>The tree that owns a top node (or the node that owns one below it); null when none is set.</summary>
         public IOwnable<T> Owner { get; set; }
 
         /// <summary>The name set last; until one is set, the model's text.</summary>
@@ -320,16 +320,19 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         public virtual Task InitializeAsync() => BeginUpdateOverlays();
 
         /// <summary>
-        /// Refreshes the tree that owns the node (its <see cref="Owner"/>, else the nearest parent's) and waits for
-        /// it; a node with no refreshable owner asks as <see cref="EnsureRefresh"/> does.
+        /// Refreshes the tree that owns the node (through its <see cref="Owner"/>s, else its nearest parent's) and waits
+        /// for it; a node with no refreshable owner asks as <see cref="EnsureRefresh"/> does.
         /// </summary>
         public Task EnsureRefreshAsync()
         {
             for (ITreeNodeViewModel<T> node = this; node != null; node = node.Parent)
             {
-                if ((node as TreeNodeViewModel<T>)?.Owner is IRefreshable tree)
+                for (var owner = (node as TreeNodeViewModel<T>)?.Owner; owner != null; owner = owner.Owner)
                 {
-                    return tree.RefreshAsync();
+                    if (owner is IRefreshable tree)
+                    {
+                        return tree.RefreshAsync();
+                    }
                 }
             }
 

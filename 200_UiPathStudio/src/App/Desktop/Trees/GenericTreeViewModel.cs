@@ -43,6 +43,9 @@ namespace UiPath.Studio.App.Desktop.Trees
             RefreshCommand = commandFactory?.CreateCommand(Refresh, CanRefresh);
         }
 
+        /// <summary>The tree owns its nodes and is owned by none.</summary>
+        IOwnable<T> IOwnable<T>.Owner => null;
+
         /// <summary>Refreshes the tree, while <see cref="CanRefresh"/> allows it.</summary>
         public Command RefreshCommand { get; }
 

@@ -1,7 +1,7 @@
 using System;
 using UiPath.Studio.App.Desktop.TreeNodes;
 
-namespace UiPath.Studio.ObjectBrowser.ViewModels
+namespace UiPath.Studio.ObjectBrowser
 {
     /// <summary>
     /// Operations of the object browser's trees over a node and the nodes below it.
