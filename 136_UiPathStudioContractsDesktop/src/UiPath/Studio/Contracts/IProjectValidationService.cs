@@ -97,9 +97,20 @@ namespace UiPath.Studio.Contracts
             File = file;
         }
 
+        /// <summary>An error found by a rule (its code and category), in the file given (null when none).</summary>
+        public ErrorSource(string description, string code, string category, string file = null)
+            : this(description, file)
+        {
+            Code = code;
+            Category = category;
+        }
+
         public string Description { get; }
 
         public string File { get; }
+
+        /// <summary>The category of the rule that found the error; null when none was given.</summary>
+        public string Category { get; }
 
         /// <summary>How severe the error is; a workflow validation warning stays a warning.</summary>
         public System.Diagnostics.TraceLevel Level { get; set; } = System.Diagnostics.TraceLevel.Error;
