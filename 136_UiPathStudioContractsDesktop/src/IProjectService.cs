@@ -70,6 +70,9 @@ namespace UiPath.Studio.Contracts.Desktop
 
         /// <summary>Asks the project's items for their badges again.</summary>
         Task RefreshBadgesAsync(CancellationToken cancellationToken);
+
+        /// <summary>Creates a project from the template (in its destination) through the registered project factories.</summary>
+        Task<IProject> CreateNewAsync(IProjectTemplate template);
     }
 
     public class ProjectEventArgs : EventArgs

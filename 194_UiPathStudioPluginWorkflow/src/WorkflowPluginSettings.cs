@@ -1,4 +1,5 @@
 using UiPath.Project;
+using UiPath.Studio.ObjectBrowser.SelectionWizard;
 using UiPath.Studio.Plugin.Workflow.Settings.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.ExpressionEditor.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.Settings.Models;
@@ -60,6 +61,9 @@ namespace UiPath.Studio.Plugin.Workflow
         public ExpressionEditorSettings ExpressionEditorSettings { get; set; }
 
         public TemplateOnboardingSettings TemplateOnboardingSettings { get; set; }
+
+        /// <summary>The object recorder window's place, size and options.</summary>
+        public ObjectRecorderSettings ObjectRecorderSettings { get; set; }
 
         /// <summary>The address of the online activity recommendations; null for the built-in one.</summary>
         public string ActivityOnlineRecommendationUrl { get; set; }

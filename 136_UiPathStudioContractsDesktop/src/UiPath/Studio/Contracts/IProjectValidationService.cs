@@ -97,6 +97,14 @@ namespace UiPath.Studio.Contracts
             File = file;
         }
 
+        /// <summary>An error of a rule (its code) in a category, found in the file when one is given.</summary>
+        public ErrorSource(string description, string code, string category, string file = null)
+            : this(description, file)
+        {
+            Code = code;
+            Category = category;
+        }
+
         public string Description { get; }
 
         public string File { get; }
@@ -106,6 +114,9 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The compiler's or analyzer's code of the error.</summary>
         public string Code { get; set; }
+
+        /// <summary>The kind of check that found the error; null for the validation's own errors.</summary>
+        public string Category { get; set; }
 
         /// <summary>Where the error is: the activity, the file and the text shown for it.</summary>
         public IGenericErrorDetails ErrorDetails { get; set; }

@@ -12,6 +12,7 @@ namespace UiPath.Studio.App.Desktop.DashboardControls
     {
         private bool _isChecked;
         private bool _isEnabled;
+        private bool _isVisible = true;
 
         public string Label { get; set; }
 
@@ -44,6 +45,13 @@ namespace UiPath.Studio.App.Desktop.DashboardControls
         {
             get => _isEnabled;
             set => SetIfChanged(value, ref _isEnabled);
+        }
+
+        /// <summary>Whether the page shows the switch.</summary>
+        public bool IsVisible
+        {
+            get => _isVisible;
+            set => SetIfChanged(value, ref _isVisible);
         }
 
         /// <summary>Set by the page (no command runs); <see cref="Toggle"/> is the user's flip.</summary>

@@ -17,6 +17,7 @@ namespace UiPath.Studio.Contracts.Publish
         Project = Process,
         TestAutomation = Tests,
         UiAutomation = Objects,
+        ObjectBrowserPackage = Objects,
         Template = TemplateProject,
         Templates = TemplateProject,
         Package = OutputTypeOfTheProject,

@@ -18,5 +18,7 @@ namespace UiPath.Studio.App.Desktop.DashboardControls.Interfaces
         public const string Design = "Design";
         public const string GeneralProjectSettings = "GeneralProjectSettings";
         public const string Project = "Project";
+        /// <summary>The studio settings' data collection section.</summary>
+        public const string StudioSettingsDataCollection = "StudioSettingsDataCollection";
     }
 }
