@@ -5,16 +5,7 @@ namespace UiPath.Studio.App.Configuration
 {
     public class AppConfiguration : IAppConfiguration
     {
-        private const string TelemetryEnabledKey = "TelemetryEnabled";
-
-        /// <summary>On unless the config file's "TelemetryEnabled" setting is "false" or "0".</summary>
-        public bool TelemetryEnabled
-        {
-            get
-            {
-                var value = ConfigurationManager.AppSettings[TelemetryEnabledKey]?.Trim();
-                return !(value == "0" || string.Equals(value, "false", System.StringComparison.OrdinalIgnoreCase));
-            }
-        }
+        /// <summary>The config file's "TelemetryEnabled" setting; on unless it says false.</summary>
+        public bool TelemetryEnabled => !bool.TryParse(ConfigurationManager.AppSettings["TelemetryEnabled"], out var enabled) || enabled;
     }
 }
