@@ -69,11 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
         {
             var sendUiDescriptors = new DashboardToggleSwitchViewModel
             {
-<<<<<<< HEAD
                 Label = global::UiPath.Studio.ObjectBrowser.LocalizationResources.Resources.SendObjectBrowserDataButton_Description,
-=======
-                Label = UiPath.Studio.ObjectBrowser.LocalizationResources.Resources.SendObjectBrowserDataButton_Description,
->>>>>>> wt167b
                 ChangeValueCommand = _commandFactory.CreateCommand<bool>(
                         ChangeSendObjectBrowserData,
                         _ => _objectBrowserGovernanceService.SendUiDescriptors.AllowEdit).WithAnalytics("Change_SendUiDescriptorsSetting"),
