@@ -97,7 +97,7 @@ namespace UiPath.Studio.Contracts
             File = file;
         }
 
-        /// <summary>An error found by a rule (its code and category), in the file given (null when none).</summary>
+        /// <summary>An error of a rule (its code) in a category, found in the file when one is given.</summary>
         public ErrorSource(string description, string code, string category, string file = null)
             : this(description, file)
         {
@@ -109,14 +109,14 @@ namespace UiPath.Studio.Contracts
 
         public string File { get; }
 
-        /// <summary>The category of the rule that found the error; null when none was given.</summary>
-        public string Category { get; }
-
         /// <summary>How severe the error is; a workflow validation warning stays a warning.</summary>
         public System.Diagnostics.TraceLevel Level { get; set; } = System.Diagnostics.TraceLevel.Error;
 
         /// <summary>The compiler's or analyzer's code of the error.</summary>
         public string Code { get; set; }
+
+        /// <summary>The kind of check that found the error; null for the validation's own errors.</summary>
+        public string Category { get; set; }
 
         /// <summary>Where the error is: the activity, the file and the text shown for it.</summary>
         public IGenericErrorDetails ErrorDetails { get; set; }
