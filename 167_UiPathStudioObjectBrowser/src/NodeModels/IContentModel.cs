@@ -5,6 +5,5 @@ namespace UiPath.Studio.ObjectBrowser.NodeModels
     /// </summary>
     public interface IContentModel : INodeModel
     {
-        string Name { get; }
     }
 }
