@@ -10,5 +10,8 @@ namespace UiPath.Studio.ObjectBrowser.Settings
 
         /// <summary>Deleting from the machine's shared library asks no confirmation.</summary>
         public bool DoNotShowDeleteDialogMachine { get; set; }
+
+        /// <summary>The UI descriptors may be sent with the collected usage data; null: not chosen yet (sent).</summary>
+        public bool? SendUiDescriptors { get; set; }
     }
 }

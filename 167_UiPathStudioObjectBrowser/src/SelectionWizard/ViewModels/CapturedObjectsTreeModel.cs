@@ -6,6 +6,7 @@ using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.Trees;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.Desktop;
+using UiPath.Studio.ObjectBrowser.ViewModels;
 
 namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
 {
