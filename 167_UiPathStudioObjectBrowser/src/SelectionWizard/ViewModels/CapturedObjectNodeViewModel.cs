@@ -38,7 +38,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             if (Parent != null)
             {
                 Parent.Model.RemoveChild(Model);
-                _treeModel.SyncChildren(Parent);
+                _treeModel.SyncChildren((TreeNodeViewModel<CapturedObjectNode>)Parent);
             }
             else
             {

@@ -14,7 +14,7 @@ using UiPath.Studio.Contracts.State;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
 {
-    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>
+    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>, IOwnable<T>
     {
         private bool _isExpanded;
         private bool _isSelected;

@@ -36,6 +36,9 @@ namespace UiPath.Studio.App.Desktop.Trees
         private bool _isLoading;
         private TreeNodeViewModel<T> _selectedItem;
 
+        /// <summary>The tree is the top of its nodes' owner chain.</summary>
+        IOwnable<T> IOwnable<T>.Owner => null;
+
         protected GenericTreeViewModel(ICommandFactory commandFactory)
         {
             _commandFactory = commandFactory;
