@@ -2,11 +2,11 @@ namespace UiPath.Studio.Contracts
 {
     /// <summary>
     /// What owns tree nodes over models of type T: the tree that creates its top nodes hands
-    /// itself to them as their owner; a node can own the nodes below it in turn.
+    /// itself to them as their owner; a node may own the nodes below it.
     /// </summary>
     public interface IOwnable<T>
     {
-        /// <summary>What owns this one; null at the top of the chain.</summary>
+        /// <summary>What owns this one in turn; null for the tree itself.</summary>
         IOwnable<T> Owner { get; }
     }
 }

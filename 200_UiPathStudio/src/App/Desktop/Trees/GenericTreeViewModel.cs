@@ -36,15 +36,15 @@ namespace UiPath.Studio.App.Desktop.Trees
         private bool _isLoading;
         private TreeNodeViewModel<T> _selectedItem;
 
-        /// <summary>The tree is the top of its nodes' owner chain.</summary>
-        IOwnable<T> IOwnable<T>.Owner => null;
-
         protected GenericTreeViewModel(ICommandFactory commandFactory)
         {
             _commandFactory = commandFactory;
             SearchCommand = commandFactory?.CreateCommand<string>(SearchFor);
             RefreshCommand = commandFactory?.CreateCommand(Refresh, CanRefresh);
         }
+
+        /// <summary>The tree owns its nodes and is owned by none.</summary>
+        IOwnable<T> IOwnable<T>.Owner => null;
 
         /// <summary>Refreshes the tree, while <see cref="CanRefresh"/> allows it.</summary>
         public Command RefreshCommand { get; }
