@@ -15,8 +15,5 @@ namespace UiPath.Studio.ObjectBrowser.ActivitiesApi
         {
             _objectBrowserService = objectBrowserService;
         }
-
-        /// <summary>Whether the object library can be used (the object browser is on).</summary>
-        public bool IsAvailable => _objectBrowserService != null;
     }
 }
