@@ -22,7 +22,6 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl
             serviceLocator.RegisterType<IFolderOrganizer, FolderOrganizer>(RegistrationType.Transient);
 
             serviceLocator.RegisterType<IObjectBrowserChangeGroupService, ObjectBrowserChangeGroupService>(RegistrationType.Transient);
-            serviceLocator.RegisterType<IObjectBrowserStatusListener, ObjectBrowserStatusListener>(RegistrationType.Transient);
             serviceLocator.RegisterType<IAccessArgsFactory, AccessArgsFactory>(RegistrationType.Transient);
             serviceLocator.RegisterType<IObjectBrowserSourceControlUiService, SourceControlUiService>(RegistrationType.Transient);
         }
@@ -41,8 +40,6 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl
 
             var groupHandler = serviceResolver.ResolveType<IObjectBrowserChangeGroupService>();
             repo.RegisterChangeGroupService(groupHandler);
-            var statusListener = serviceResolver.ResolveType<IObjectBrowserStatusListener>();
-            repo.RegisterStatusListener(statusListener);
         }
     }
 }
