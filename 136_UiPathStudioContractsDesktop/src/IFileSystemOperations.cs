@@ -109,6 +109,8 @@ namespace UiPath.Studio.Contracts.Desktop
   {
     ReadWrite,
     ReadOnly,
+    /// <summary>Access to delete the item (asked before an object's files are removed).</summary>
+    Delete,
     Write = ReadWrite,
     Read = ReadOnly,
     FullAccess = ReadWrite,
@@ -207,6 +209,9 @@ namespace UiPath.Studio.Contracts.Desktop
     /// an extension.
     /// </summary>
     bool HasDefaultFileSystemOperations { get; }
+
+    /// <summary>Raised when the file system operations in use change (a handler was added or removed).</summary>
+    event System.EventHandler OnFileSystemOperationsChanged;
   }
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.Studio.ObjectBrowser.ActivitiesApi;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.Plugin.Workflow.Services;
 
@@ -52,6 +53,9 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         Task<string[]> GetObjectPaths(LibrarySourceModel source, ObjectModel objectModel);
 
+        /// <summary>The folder of the object that owns the path (the nearest parent folder with a meta file); null when none does.</summary>
+        Task<string> FindMetaFileInParents(LibrarySourceModel source, string path);
+
         ContentModel[] GetContent(LibrarySourceModel source, string reference);
 
         Task<ContentModel[]> GetContentAsync(LibrarySourceModel source, string reference);
@@ -62,7 +66,8 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         Task<byte[]> GetImage(LibrarySourceModel source, string imageRef);
 
-        Task<IReadOnlyCollection<string>> GetReferenceAliases(string[] references, bool checkExists, CancellationToken ct);
+        /// <summary>The other references that the ones given are known by (such as a package's file name).</summary>
+        Task<IReadOnlyCollection<string>> GetReferenceAliases(string[] references, bool checkExists = false, CancellationToken ct = default);
 
         /// <summary>The error text when the name is taken under the parent, else null.</summary>
         string NameExists(LibrarySourceModel source, string name, string parentRef);
@@ -86,7 +91,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         AppDomainAwaitable<ObjectCreateCriteria> ShowObjectCreateWindowCrossDomain(ObjectCreateCriteria criteria, LibrarySourceModel source = null);
 
-        Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner);
+        Task<bool?> ShowContentEditor(string sourceId, string objectReference, string contentName, IntPtr owner = default);
 
         Task<bool?> ShowReuseObjectDialog(string objectReference, bool addingToLibrary);
 

@@ -1,13 +1,10 @@
 using System.Windows;
-using ActiproSoftware.Windows.Controls.Bars;
 using ActiproSoftware.Windows.Controls.Docking;
 using UiPath.Studio.App;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.App.Search;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
-using UiPath.Studio.Contracts.Desktop.Translation;
-using UiPath.Studio.Contracts.DesktopLanguageService;
 using UiPath.Studio.Contracts.MVVM.ViewModel;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.Models;
@@ -51,7 +48,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
         /// removed, fuzzily matches the search text. It returns false once it passes the root
         /// without a match.
         /// </summary>
-        private bool ParentMatchesSearchCriteria(TreeNodeViewModel<INodeModel> node, string searchText,
+        private bool ParentMatchesSearchCriteria(ITreeNodeViewModel<INodeModel> node, string searchText,
             SearchOptions searchOptions)
         {
             if (node.Parent == null)
@@ -83,7 +80,7 @@ namespace UiPath.Studio.ObjectBrowser.ViewModels
                 // that keyboard focus can land inside it.
                 if (tree is {IsEnabled: true })
                 {
-                    Focus();
+                    this.Focus();
                     tree.FocusSearchControl();
                 }
             }

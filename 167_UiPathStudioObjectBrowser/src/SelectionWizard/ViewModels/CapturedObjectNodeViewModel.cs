@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using UiPath.Studio.App.Desktop.ContextMenu;
-using UiPath.Studio.App.Desktop.Models;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
 using UiPath.Studio.App.Desktop.TreeNodes;
 using UiPath.Studio.Contracts.Desktop;
@@ -39,7 +38,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             if (Parent != null)
             {
                 Parent.Model.RemoveChild(Model);
-                _treeModel.SyncChildren(Parent);
+                _treeModel.SyncChildren((TreeNodeViewModel<CapturedObjectNode>)Parent);
             }
             else
             {
@@ -73,7 +72,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             AddMenuItem(menuItems, LocalizationResources.Resources.Delete, _deleteCommand, null, GetIcon(DeleteIconKey), isSeparator: true);
         }
 
-        protected override DrawingImage GetIcon()
+        protected override object GetIcon()
         {
             if (Model.Type == "Element")
             {

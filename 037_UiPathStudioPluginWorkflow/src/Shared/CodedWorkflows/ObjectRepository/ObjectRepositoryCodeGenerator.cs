@@ -8,12 +8,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Shared;
 using UiPath.Studio.ObjectBrowser.Services;
-using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models.Query;
-using UiPath.Studio.Plugin.Workflow.Contracts.ObjectBrowser.Models;
+using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodedWorkflows.Utils;
 using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using UiPath.Studio.Workflow.Shared.Utilities;
-using UiPath.Studio.Platform.Contracts.Workflow.Interfaces;
 using System.Threading;
 using static Microsoft.CodeAnalysis.CSharp.SyntaxFactory;
 

@@ -26,6 +26,9 @@ namespace UiPath.Studio.Contracts
         bool CanExecute(T parameter);
 
         System.Threading.Tasks.Task ExecuteAsync(T parameter);
+
+        /// <summary>Raised after the command has run through <see cref="ICommand.Execute"/>.</summary>
+        event System.EventHandler<UiPath.Studio.Contracts.MVVM.Commands.CommandExecutedEventArgs> Executed;
     }
 }
 
@@ -47,5 +50,11 @@ namespace UiPath.Studio.Contracts.Desktop
             command.Execute(parameter);
             return System.Threading.Tasks.Task.CompletedTask;
         }
+
+        /// <summary>Whether the command can run without a parameter.</summary>
+        public static bool CanExecute(this ICommandBase command) => command.CanExecute(null);
+
+        /// <summary>Runs the command without a parameter.</summary>
+        public static void Execute(this ICommandBase command) => command.Execute(null);
     }
 }

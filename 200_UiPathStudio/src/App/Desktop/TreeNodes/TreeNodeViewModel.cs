@@ -10,16 +10,18 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.BaseClasses;
 using UiPath.Studio.Contracts.Interfaces;
+using UiPath.Studio.Contracts.State;
 
 namespace UiPath.Studio.App.Desktop.TreeNodes
 {
-    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>
+    public class TreeNodeViewModel<T> : NotifyPropertyChangedImpl, ITreeNodeViewModel<T>, IOwnable<T>
     {
         private bool _isExpanded;
         private bool _isSelected;
         private bool _isVisible = true;
         private bool _isDistinct;
         private double _itemOpacity = 1;
+        private double _displayNameOpacity = 1;
         private bool _alwaysVisible;
         private string _displayName;
         private string _tooltip;
@@ -39,15 +41,27 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             Icon = icon;
         }
 
-        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key. (No helper here returns
-        /// the icon: a WPF type in this generic class's signatures breaks the node under Mono.)</param>
+        /// <param name="resourceIconsService">The studio's icons, for nodes that look theirs up by key (<see cref="GetIcon(string)"/>);
+        /// without an icon given, the node starts with its own (<see cref="GetIcon()"/>).</param>
         public TreeNodeViewModel(ITreeNodeViewModel<T> parent = null, T model = default, object icon = null, IResourceIconsService resourceIconsService = null)
             : this(parent, model, icon)
         {
             _resourceIconsService = resourceIconsService;
+            if (Icon == null && resourceIconsService != null)
+            {
+                Icon = GetIcon();
+            }
         }
 
         protected readonly IResourceIconsService _resourceIconsService;
+
+        /// <summary>The node's own icon; none by default. (Typed object, as GetIcon(string): a WPF type in this generic
+        /// class's members keeps the node from loading without WPF, under Mono.)</summary>
+        protected virtual object GetIcon() => null;
+
+        /// <summary>The icon under the key; null when there is no key, no icons service or no such icon.</summary>
+        protected object GetIcon(string key)
+            => string.IsNullOrEmpty(key) ? null : _resourceIconsService?.GetDrawingImageFromKey(key);
 
         public object Icon { get; set; }
 
@@ -57,11 +71,11 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             set => SetIfChanged(value, ref _tooltip);
         }
 
-        public T Model { get; set; }
+        public virtual T Model { get; set; }
 
         public ITreeNodeViewModel<T> Parent { get; }
 
-        /// <summary>The tree that owns a top node; null for the nodes below it.</summary>
+        /// <summary>The tree that owns a top node (or the node that owns one below it); null when none is set.</summary>
         public IOwnable<T> Owner { get; set; }
 
         /// <summary>The name set last; until one is set, the model's text.</summary>
@@ -108,6 +122,19 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             get => _itemOpacity;
             set => SetIfChanged(value, ref _itemOpacity);
         }
+
+        /// <summary>Whether the node's icon is shown in its colours (else greyed).</summary>
+        public virtual bool ShowColoredIcon => true;
+
+        /// <summary>The opacity of the node's name (1: fully shown).</summary>
+        public virtual double DisplayNameOpacity
+        {
+            get => _displayNameOpacity;
+            set => SetIfChanged(value, ref _displayNameOpacity);
+        }
+
+        /// <summary>The small images shown beside the node's name (such as its source control state).</summary>
+        public ObservableCollection<object> Badges { get; } = new ObservableCollection<object>();
 
         /// <summary>Kept shown by the tree's filter even when none of its children is shown.</summary>
         public bool AlwaysVisible
@@ -204,6 +231,34 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
         {
         }
 
+        /// <summary>
+        /// Adds an entry running the command with the parameter; at <paramref name="position"/> when it is within the
+        /// menu, else at its end. With <paramref name="isSeparator"/>, a separator line goes before it when entries
+        /// precede it. (The icon, a WPF image, is typed object: see <see cref="Icon"/>.)
+        /// </summary>
+        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, System.Windows.Input.ICommand command, object commandParameter, object icon,
+            string toolTip = null, bool isEnabled = true, int position = -1, bool isDefault = false, bool isSeparator = false)
+        {
+            var item = new ContextMenuItemViewModel
+            {
+                Header = header,
+                Command = command,
+                CommandParameter = commandParameter,
+                Icon = icon as System.Windows.Media.ImageSource,
+                ToolTip = toolTip,
+                IsEnabled = isEnabled,
+                IsDefault = isDefault
+            };
+
+            var index = position >= 0 && position <= menuItems.Count ? position : menuItems.Count;
+            if (isSeparator && index > 0)
+            {
+                menuItems.Insert(index++, new ContextMenuSeparatorViewModel());
+            }
+
+            menuItems.Insert(index, item);
+        }
+
         /// <summary>Runs the action on this node, then on each of its parents up to the top node.</summary>
         public void WalkUp(Action<ITreeNodeViewModel<T>> action)
         {
@@ -226,11 +281,29 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        public virtual Task UpdateIconAsync() => Task.CompletedTask;
+        /// <summary>Sets the node's own icon (<see cref="GetIcon()"/>) where it has one.</summary>
+        public virtual Task UpdateIconAsync()
+        {
+            var icon = GetIcon();
+            if (icon != null)
+            {
+                Icon = icon;
+            }
+
+            return Task.CompletedTask;
+        }
 
         public virtual Task UpdateDisplayNameOpacity() => Task.CompletedTask;
 
-        public virtual Task UpdateBadgesAsync() => Task.CompletedTask;
+        /// <summary>Drops the node's badges and adds them again (<see cref="UpdateBadgesAsyncInternal"/>).</summary>
+        public virtual async Task UpdateBadgesAsync()
+        {
+            Badges.Clear();
+            await UpdateBadgesAsyncInternal();
+        }
+
+        /// <summary>Adds the node's badges; none by default.</summary>
+        protected virtual Task UpdateBadgesAsyncInternal() => Task.CompletedTask;
 
         public virtual Task UpdateToolTip() => Task.CompletedTask;
 
@@ -241,6 +314,30 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             await UpdateDisplayNameOpacity();
             await UpdateBadgesAsync();
             await UpdateToolTip();
+        }
+
+        /// <summary>Makes the node ready once it is in its tree: updates its overlays (<see cref="BeginUpdateOverlays"/>).</summary>
+        public virtual Task InitializeAsync() => BeginUpdateOverlays();
+
+        /// <summary>
+        /// Refreshes the tree that owns the node (through its <see cref="Owner"/>s, else its nearest parent's) and waits
+        /// for it; a node with no refreshable owner asks as <see cref="EnsureRefresh"/> does.
+        /// </summary>
+        public Task EnsureRefreshAsync()
+        {
+            for (ITreeNodeViewModel<T> node = this; node != null; node = node.Parent)
+            {
+                for (var owner = (node as TreeNodeViewModel<T>)?.Owner; owner != null; owner = owner.Owner)
+                {
+                    if (owner is IRefreshable tree)
+                    {
+                        return tree.RefreshAsync();
+                    }
+                }
+            }
+
+            EnsureRefresh();
+            return Task.CompletedTask;
         }
 
         /// <summary>Asks the tree that holds the node to refresh (through <see cref="RefreshRequested"/>).</summary>
@@ -292,10 +389,18 @@ namespace UiPath.Studio.App.Desktop.TreeNodes
             }
         }
 
-        /// <summary>Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>).</summary>
-        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode)
+        /// <summary>
+        /// Brings the child nodes in line with the model's children, depth first (see <see cref="SyncChildrenDepthFirstAsync"/>);
+        /// without <paramref name="recursive"/>, only the node's own children.
+        /// </summary>
+        public void SyncChildrenDepthFirst(Func<T, TreeNodeViewModel<T>, TreeNodeViewModel<T>> createNode, bool recursive = true)
         {
             SyncOwnChildren(createNode);
+            if (!recursive)
+            {
+                return;
+            }
+
             foreach (var child in Children.ToList())
             {
                 child.SyncChildrenDepthFirst(createNode);

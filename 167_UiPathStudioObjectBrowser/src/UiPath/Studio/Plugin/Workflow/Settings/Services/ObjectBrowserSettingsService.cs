@@ -1,4 +1,5 @@
 using System;
+using UiPath.Studio.App.Desktop.DashboardControls.Interfaces;
 using UiPath.Studio.App.Desktop.Analytics;
 using UiPath.Studio.App.Desktop.DashboardControls;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
@@ -68,7 +69,7 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
         {
             var sendUiDescriptors = new DashboardToggleSwitchViewModel
             {
-                Label = Resources.SendObjectBrowserDataButton_Description,
+                Label = global::UiPath.Studio.ObjectBrowser.LocalizationResources.Resources.SendObjectBrowserDataButton_Description,
                 ChangeValueCommand = _commandFactory.CreateCommand<bool>(
                         ChangeSendObjectBrowserData,
                         _ => _objectBrowserGovernanceService.SendUiDescriptors.AllowEdit).WithAnalytics("Change_SendUiDescriptorsSetting"),
