@@ -12,6 +12,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.CodeGeneration.Utilities
     /// </summary>
     public static class CodeGenerationCandidateExtensions
     {
+        /// <summary>What starts a line comment that asks for code.</summary>
+        public const string CommentPrefix = "//";
+
         /// <summary>A comment is a candidate when it says something once its markers are gone.</summary>
         public static bool IsCommentCandidate(this string comment)
         {

@@ -21,9 +21,6 @@ namespace UiPath.Studio.App.Desktop.Windows
         /// <summary>The given window over the view model, shown as a dialog; its dialog result once it is closed.</summary>
         bool? ShowDialog(Window window, object viewModel);
 
-        /// <summary>A window of the given type over the view model, wrapped by the host but not shown yet.</summary>
-        IWindow CreateWindow<ViewType>(INotifyPropertyChanged vm) where ViewType : Window;
-
         /// <summary>The window that the function creates, wrapped by the host (owner and placement) but not shown yet.</summary>
         IWindow CreateWithWindowFactory(Func<Window> createWindow);
     }

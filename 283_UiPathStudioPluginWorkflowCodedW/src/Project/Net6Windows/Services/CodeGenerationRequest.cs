@@ -24,6 +24,7 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utilities
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows.Generation.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.CodeGeneration.Utilities;
+using CandidateExtensions = UiPath.Studio.Plugin.Workflow.Shared.CodeGeneration.Utilities.CodeGenerationCandidateExtensions;
 
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services;
@@ -130,7 +131,7 @@ internal class CodeGenerationRequest
             HttpMethod.Post,
             requestContent, 
             TimeSpan.FromSeconds(60),
-            new()
+            new Dictionary<string, string>
             {
                 { "X-UIPATH-TenantId", settings?.TenantId }
             },
@@ -324,6 +325,6 @@ internal class CodeGenerationRequest
         // Every line of the prompt becomes its own line comment under the localized prefix line.
         // For example, "a\nb" yields the prefix line, then "// a", then "// b", each ending in
         // "\n".
-        return text.Split("\n").Aggregate(comment, (acc, line) => acc + "// " + line + "\n");
+        return text.Split('\n').Aggregate(comment, (acc, line) => acc + "// " + line + "\n");
     }
 }

@@ -9,6 +9,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utili
 
 public static class SyntaxNodeExtensions
 {
+    /// <summary>All the trivia within the node, that of its structured trivia (such as documentation comments) included.</summary>
+    public static IEnumerable<SyntaxTrivia> GetNestedTrivia(this SyntaxNode node) => node.DescendantTrivia(descendIntoTrivia: true);
+
     public static bool TryAddMembers(this BaseTypeDeclarationSyntax node, IEnumerable<MemberDeclarationSyntax> members, out SyntaxNode? modifiedNode)
     {
         modifiedNode = null;

@@ -28,5 +28,22 @@ public enum CodeGenerationRequestSource
     /// <summary>
     /// Generate a test case.
     /// </summary>
-    TestCaseGeneration
+    TestCaseGeneration,
+
+    /// <summary>
+    /// Generate code for the variables panel's prompt, or refine what it generated.
+    /// </summary>
+    VariablesPanel,
+
+    VariablesPanelRefine,
+
+    /// <summary>
+    /// Generate code for the comment at the cursor, from the editor's light bulb.
+    /// </summary>
+    Lightbulb,
+
+    /// <summary>
+    /// Generate code from an editor action over the method or type at the cursor.
+    /// </summary>
+    Action
 }
