@@ -3,6 +3,7 @@ using System.Threading;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using UiPath.AddIn.Wpf;
+using UiPath.Shared;
 using UiPath.Studio.App.Desktop.MVVM;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop.MVVM;
@@ -16,6 +17,7 @@ using UiPath.Studio.Plugin.Workflow.Autopilot.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Autopilot.Services;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Utilities;
+using UiPath.Studio.Plugin.Workflow.Shared.Interfaces;
 using IFileSystem=System.IO.Abstractions.IFileSystem;
 
 namespace UiPath.Studio.Plugin.Workflow.Autopilot.CodeFix.Services;
@@ -31,7 +33,7 @@ internal class CodeFixService : BaseGenerationService, ICodeFixService
     
     private readonly IProjectWrapper _projectWrapper;
     private readonly Lazy<ICodedTypeDefinitionBuilder> _typeDefinitionBuilder;
-    private readonly Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces.ICodeEditorRepository _codeEditorRepository;
+    private readonly Studio.Plugin.Workflow.CodedWorkflows.Services.ICodeEditorRepository _codeEditorRepository;
     private readonly IDispatcherService _dispatcherService;
     private readonly Studio.Plugin.Workflow.Services.Interfaces.ISimpleDocumentService _simpleDocumentService;
     private readonly IAutopilotAnalyticsService _analyticsService;
@@ -42,7 +44,7 @@ internal class CodeFixService : BaseGenerationService, ICodeFixService
         IObjectModelService objectModelService,
         IProjectWrapper projectWrapper,
         Lazy<ICodedTypeDefinitionBuilder> typeDefinitionBuilder,
-        Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces.ICodeEditorRepository codeEditorRepository,
+        Studio.Plugin.Workflow.CodedWorkflows.Services.ICodeEditorRepository codeEditorRepository,
         IDispatcherService dispatcherService,
         Studio.Plugin.Workflow.Services.Interfaces.ISimpleDocumentService simpleDocumentService,
         IAutopilotAnalyticsService analyticsService,
@@ -91,7 +93,7 @@ internal class CodeFixService : BaseGenerationService, ICodeFixService
                 // line, so the fixed code replaces the full file text. Example: with 10 lines the
                 // span ends on line 9 at that line's end offset.
                 var lastLine = document.CurrentSnapshot.Lines.Count - 1;
-                var lastChange = new OmniSharp.Models.LinePositionSpanTextChange
+                var lastChange = new Studio.Plugin.Workflow.CodedWorkflows.Analysis.Models.TextChange
                 {
                     NewText = fixSuggestion.FixedCode,
                     StartLine = 0,
@@ -102,7 +104,7 @@ internal class CodeFixService : BaseGenerationService, ICodeFixService
 
                 // A single change holding the whole new text, so the edit is applied as one
                 // replacement.
-                CodedWorkflowsProjectUtilities.ApplyChangesToDocument(document, [lastChange], false);
+                CodedWorkflowsProjectUtilities.ApplyChangesToDocument(document, [lastChange]);
 
                 //  If we don't save the file, some changes might be lost
                 await _simpleDocumentService.SaveDocument(suggestionData.CodeSourceFilePath);
