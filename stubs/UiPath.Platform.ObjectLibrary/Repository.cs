@@ -26,7 +26,8 @@ namespace UiPath.Platform.ObjectLibrary
 
     public sealed class ObjectRepository
     {
-        private const string ObjectFile = ".object";
+        /// <summary>The file, in an object's folder, that holds its fields.</summary>
+        public const string ObjectFile = ".object";
         private const string ContentExtension = ".content";
         private readonly IFileSystem _fs;
         private readonly string _root;
@@ -136,6 +137,27 @@ namespace UiPath.Platform.ObjectLibrary
             Set("TaxonomyType", obj.TaxonomyType);
             _fs.File.WriteAllText(_fs.Path.Combine(PathOf(obj.Reference), ObjectFile), x.ToString());
             return Task.FromResult(obj);
+        }
+
+        /// <summary>The folder that holds the object.</summary>
+        public string GetPath(string reference) => PathOf(reference);
+
+        /// <summary>Removes the object with its contents and everything under it.</summary>
+        public Task<bool> Delete(string reference, CancellationToken ct)
+        {
+            var folder = PathOf(reference);
+            if (string.IsNullOrEmpty(reference) || !_fs.Directory.Exists(folder)) return Task.FromResult(false);
+            _fs.Directory.Delete(folder, true);
+            return Task.FromResult(true);
+        }
+
+        /// <summary>The names of the object's contents.</summary>
+        public Task<string[]> GetContentNames(string reference, CancellationToken ct)
+        {
+            var folder = PathOf(reference);
+            return Task.FromResult(_fs.Directory.Exists(folder)
+                ? _fs.Directory.GetFiles(folder, "*" + ContentExtension).Select(f => _fs.Path.GetFileNameWithoutExtension(f)).OrderBy(n => n, StringComparer.Ordinal).ToArray()
+                : new string[0]);
         }
 
         public Task AddContent(string reference, string name, string data, CancellationToken ct)
