@@ -50,6 +50,9 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
 
     private static AppDomainAwaitable<T> Awaitable<T>(Func<CancellationToken, Task<T>> task) => new(task);
 
+    /// <summary>The synchronous forms run the work off the caller's thread, whose dispatcher the work's awaits would wait for.</summary>
+    private static T Sync<T>(Func<Task<T>> task) => Task.Run(task).GetAwaiter().GetResult();
+
     private async Task<ObjectRepository> Repo(LibrarySourceModel source, CancellationToken ct)
     {
         if (source?.Id != null)
@@ -58,7 +61,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
     }
 
     public ObjectRepository GetRepo(LibrarySourceModel source, bool createIfNotExists) =>
-        _core.GetRepo(source, createIfNotExists).GetAwaiter().GetResult();
+        Sync(() => _core.GetRepo(source, createIfNotExists));
 
     // The library's objects
 
@@ -72,7 +75,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
         _core.GetObjectsMetadataRecursiveAsync(source, parent, ct, createIfNotExists);
 
     public ObjectModel[] GetObjects(LibrarySourceModel source, ObjectModel parent) =>
-        _core.GetObjectsAsync(source, parent, CancellationToken.None, true).GetAwaiter().GetResult();
+        Sync(() => _core.GetObjectsAsync(source, parent, CancellationToken.None, true));
 
     public AppDomainAwaitable<ObjectModel[]> GetObjectsAsync(LibrarySourceModel source, ObjectModel parent) =>
         Awaitable(ct => _core.GetObjectsAsync(source, parent, ct, true));
@@ -105,7 +108,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
         });
 
     public string NameExists(LibrarySourceModel source, string name, string parentRef) =>
-        NameExistsInternal(source, name, parentRef, CancellationToken.None).GetAwaiter().GetResult();
+        Sync(() => NameExistsInternal(source, name, parentRef, CancellationToken.None));
 
     public AppDomainAwaitable<string> NameExistsAsync(LibrarySourceModel source, string name, string parentRef) =>
         Awaitable(ct => NameExistsInternal(source, name, parentRef, ct));
@@ -118,7 +121,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
     {
         LibrarySourceModel[] sources;
         lock (_sources) sources = _sources.Values.ToArray();
-        return sources.Any(s => GetRepo(s, true).Get(reference, CancellationToken.None).GetAwaiter().GetResult() != null);
+        return sources.Any(s => Sync(() => GetRepo(s, true).Get(reference, CancellationToken.None)) != null);
     }
 
     /// <summary>A reference names one object in one place here: its aliases are itself (the existing ones when asked).</summary>
@@ -156,7 +159,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
     // Contents
 
     public ContentModel[] GetContent(LibrarySourceModel source, string reference) =>
-        GetContentInternal(source, reference, CancellationToken.None).GetAwaiter().GetResult();
+        Sync(() => GetContentInternal(source, reference, CancellationToken.None));
 
     public AppDomainAwaitable<ContentModel[]> GetContentAsync(LibrarySourceModel source, string reference) =>
         Awaitable(ct => GetContentInternal(source, reference, ct));
