@@ -15,7 +15,13 @@ using UiPath.Studio.ObjectBrowser.ProjectReferences.Models;
 using UiPath.Studio.ObjectBrowser.ProjectReferences.Services;
 using UiPath.Studio.ObjectBrowser.Services;
 using UiPath.Studio.ObjectBrowser.Services.FindReferences;
+using UiPath.Studio.Contracts.Configuration;
+using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.ObjectBrowser.Governance;
+using UiPath.Studio.ObjectBrowser.Interfaces;
+using UiPath.Studio.ObjectBrowser.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Services;
+using UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces;
 using UiPath.Studio.ObjectBrowser.NodeModels;
 using UiPath.Studio.ObjectBrowser.Platform.Interfaces;
 using UiPath.Studio.ObjectBrowser.SourceControl.Services;
@@ -342,5 +348,124 @@ namespace Enterprise.Tests.P167
             var counts = Assert.Single(sent);
             Assert.Equal(new[] { ("App", (object)1), ("Screen", (object)2) }, counts);
         }
+
+        private static AppDomainAwaitable<T> Done<T>(T value) => new AppDomainAwaitable<T>(_ => Task.FromResult(value));
+
+        private sealed class Shell
+        {
+            public readonly Mock<IProject> Project = new Mock<IProject> { DefaultValue = DefaultValue.Mock };
+            public readonly Mock<IProjectService> Projects = new Mock<IProjectService>();
+            public readonly Mock<IObjectBrowserCrossDomain> Inner = new Mock<IObjectBrowserCrossDomain>();
+            public readonly Mock<IObjectBrowserWindowManagementService> Window = new Mock<IObjectBrowserWindowManagementService>();
+            public readonly Mock<IObjectBrowserDesignerRefreshService> Designers = new Mock<IObjectBrowserDesignerRefreshService>();
+            public readonly MockFileSystem Files = new MockFileSystem();
+            public readonly ObjectBrowserShellService Service;
+
+            public Shell()
+            {
+                Project.Setup(p => p.Directory).Returns(ObjectBrowserTests.Project);
+                Projects.Setup(p => p.CurrentProject).Returns(Project.Object);
+                Inner.Setup(i => i.IsSupported()).Returns(true);
+                var domains = new Mock<IAppDomainController>();
+                domains.Setup(d => d.IsChildAppDomainCreated).Returns(true);
+                domains.Setup(d => d.GetService<IObjectBrowserCrossDomain>()).Returns(Inner.Object);
+                var extended = new Mock<IExtendedFileSystem>();
+                extended.Setup(f => f.Path).Returns(Files.Path);
+                Service = new ObjectBrowserShellService(domains.Object, null, new Mock<UiPath.Studio.Contracts.Desktop.MVVM.IDispatcherService>().Object, extended.Object, Projects.Object,
+                    null, Files, new Mock<IPathConstants>().Object, null, null, null, null, Window.Object, Designers.Object, null, null, null,
+                    new Mock<IProjectValidationService>().Object);
+            }
+        }
+
+        [Fact]
+        public void The_libraries_are_the_machines_the_projects_and_each_package_that_holds_objects_while_the_project_is_supported()
+        {
+            var shell = new Shell();
+            var withObjects = Path.Combine(Project, "packages", "Forms");
+            shell.Files.AddDirectory(Path.Combine(withObjects, @"contentFiles\any\any", ".objects"));
+            shell.Project.Setup(p => p.ReferencedPackages).Returns(new[]
+            {
+                new ProjectPackage("Forms", "1.2.0") { FullPath = withObjects },
+                new ProjectPackage("Plain", "2.0.0") { FullPath = Path.Combine(Project, "packages", "Plain") },
+                new ProjectPackage("Unrestored", "1.0.0"),
+            });
+            shell.Projects.Raise(p => p.ProjectOpened += null, new ProjectEventArgs(shell.Project.Object));
+
+            var sources = shell.Service.GetLibrarySources();
+
+            Assert.Equal(3, sources.Length);
+            var machine = sources[0];
+            Assert.Equal(new[] { false, true, true }, sources.Select(s => s.IsVisible));
+            Assert.Equal(new[] { false, false, true }, sources.Select(s => s.ReadOnly));
+            Assert.True(machine.RelativeReferenceBehaviour);
+            Assert.EndsWith("UIDescriptors", machine.FolderPath);
+            Assert.Equal(Path.Combine(Project, ".objects"), sources[1].FolderPath);
+            Assert.Equal("Forms 1.2.0", sources[2].DisplayName);
+            Assert.Equal(ObjectBrowserShellService.GetPackageLibraryPath(withObjects), sources[2].FolderPath);
+            shell.Window.Verify(w => w.EnableObjectBrowser(true));
+
+            // The machine's library is known by its folder, whatever id a rebuilt cache gives it.
+            shell.Service.InvalidateCache();
+            Assert.True(shell.Service.IsMachineSource(machine));
+            Assert.False(shell.Service.IsMachineSource(sources[1]));
+
+            shell.Inner.Setup(i => i.IsSupported()).Returns(false);
+            shell.Service.InvalidateCache();
+            Assert.Empty(shell.Service.GetLibrarySources());
+        }
+
+        [Fact]
+        public async Task Deleting_an_object_refreshes_the_designers_of_it_and_all_it_held_and_a_refused_delete_refreshes_none()
+        {
+            var shell = new Shell();
+            var source = Source("Project");
+            var screen = Obj("screen", "Login", "Screen");
+            shell.Inner.Setup(i => i.GetObjectsRecursiveAsync(source, screen)).Returns(() => Done(new[] { Obj("user", "User"), Obj("pass", "Password") }));
+            shell.Inner.Setup(i => i.Delete(source, "screen")).Returns(() => Done(true));
+            IReadOnlyCollection<string> refreshed = null;
+            shell.Designers.Setup(d => d.RefreshLibraryContent(It.IsAny<IReadOnlyCollection<string>>(), It.IsAny<CancellationToken>()))
+                .Callback<IReadOnlyCollection<string>, CancellationToken>((refs, _) => refreshed = refs).Returns(Task.CompletedTask);
+
+            await shell.Service.Delete(source, screen);
+            Assert.Equal(new[] { "screen", "user", "pass" }, refreshed);
+
+            refreshed = null;
+            shell.Inner.Setup(i => i.Delete(source, "screen")).Returns(() => Done(false));
+            await shell.Service.Delete(source, screen);
+            Assert.Null(refreshed);
+        }
+
+        [Fact]
+        public void An_objects_tree_node_holds_its_sources_children_and_the_app_level_tree_shows_screens_right_under_their_application()
+        {
+            var packages = Source("Pkg", true);
+            var library = new ObjectModel(null, "Lib", "Library", null, null, "lib");
+            var app = Obj("app", "Portal", "App");
+            var version = Obj("v1", "1.0", "AppVersion");
+            var login = Obj("login", "Login", "Screen");
+            var shell = new Mock<IObjectBrowserShellService>();
+            shell.Setup(s => s.GetObjects(packages, library)).Returns(new[] { app });
+            shell.Setup(s => s.GetObjects(packages, app)).Returns(new[] { version, Obj("v2", "2.0", "AppVersion") });
+            shell.Setup(s => s.GetObjects(packages, version)).Returns(new[] { login, Obj("home", "Home", "Screen") });
+            shell.Setup(s => s.GetObjects(packages, login)).Returns(new[] { Obj("ok", "Ok") });
+            shell.Setup(s => s.GetObjects(packages, It.Is<ObjectModel>(o => o.Type == "Element" || o.Reference == "home" || o.Reference == "v2"))).Returns(Array.Empty<ObjectModel>());
+
+            var root = new ObjectNodeModel(new ObjectBrowserChildrenFactory(shell.Object), library, null) { Source = packages };
+            Assert.Equal(new[] { "Portal", "1.0", "Login", "Ok", "Home", "2.0" }, root.GetAllChildren().Select(n => n.Name));
+            Assert.All(root.GetAllChildren(), n => Assert.True(n.IsReadOnly));
+            Assert.Equal(new[] { "Screen" }, Utils_ChildTypes(new ObjectBrowserChildrenFactory(shell.Object), "AppVersion"));
+
+            var skipping = new SkipingObjectBrowserChildrenFactory(shell.Object);
+            var appNode = new ObjectNodeModel(skipping, app, null) { Source = packages };
+            Assert.Equal(new[] { "Login", "Home" }, appNode.GetChildren().Select(n => n.Name));
+            Assert.Equal(new[] { "Screen" }, Utils_ChildTypes(skipping, "App"));
+
+            // A filter set on the node is applied when its children are next built.
+            appNode.IsVisibleChild = m => m.Name != "Home";
+            Assert.Equal(2, appNode.GetChildren().Count);
+            Assert.Equal(new[] { "Login" }, appNode.GetChildren(refresh: true).Select(n => n.Name));
+        }
+
+        private static string[] Utils_ChildTypes(ObjectBrowserChildrenFactory factory, string type) => factory.GetChildTypes(type).ToArray();
     }
 }
