@@ -467,5 +467,48 @@ namespace Enterprise.Tests.P167
         }
 
         private static string[] Utils_ChildTypes(ObjectBrowserChildrenFactory factory, string type) => factory.GetChildTypes(type).ToArray();
+
+        [Fact]
+        public async Task Changed_files_are_grouped_under_the_deepest_object_that_owns_them_with_index_and_leftover_files_apart()
+        {
+            var library = Path.Combine(Project, ".objects");
+            var local = new LibrarySourceModel { Id = "local", FolderPath = library };
+            var app = Obj("app", "Portal", "App");
+            var screen = Obj("login", "Login", "Screen");
+            var element = Obj("ok", "Ok");
+            var shell = new Mock<IObjectBrowserShellService>();
+            shell.Setup(s => s.IsSupported()).Returns(true);
+            shell.Setup(s => s.GetLocalSource()).Returns(local);
+            shell.Setup(s => s.GetObjectsAsync(local, null)).ReturnsAsync(new[] { app });
+            shell.Setup(s => s.GetObjectsAsync(local, app)).ReturnsAsync(new[] { screen });
+            shell.Setup(s => s.GetObjectsAsync(local, screen)).ReturnsAsync(new[] { element });
+            shell.Setup(s => s.GetObjectsAsync(local, element)).ReturnsAsync(Array.Empty<ObjectModel>());
+            shell.Setup(s => s.GetObjectPath(local, app)).ReturnsAsync(Path.Combine(library, "Portal"));
+            shell.Setup(s => s.GetObjectPath(local, screen)).ReturnsAsync(Path.Combine(library, "Portal", "Login"));
+            shell.Setup(s => s.GetObjectPath(local, element)).ReturnsAsync(Path.Combine(library, "Portal", "Login", "Ok"));
+            var groups = new ObjectBrowserChangeGroupService(shell.Object, new UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree.FolderOrganizer());
+            string InLibrary(params string[] parts) => Path.Combine(new[] { library }.Concat(parts).ToArray());
+
+            var result = await groups.GetGroupsAsync(new[]
+            {
+                InLibrary("Portal", "Login", "Ok", ".metadata"), InLibrary("Portal", "Login", ".metadata"), InLibrary("Portal", "Login", "images", "shot.png"),
+                InLibrary(".index", "refs.json"), InLibrary("notes.txt"), Path.Combine(Project, "Main.xaml"),
+            });
+
+            var root = Assert.Single(result);
+            Assert.Equal(new[] { InLibrary("notes.txt") }, root.Paths);
+            Assert.Equal(2, root.Children.Count);
+            var portal = root.Children.First();
+            Assert.Empty(portal.Paths);
+            var login = Assert.Single(portal.Children);
+            Assert.Equal(new[] { InLibrary("Portal", "Login", ".metadata") }, login.Paths);
+            Assert.Equal(new[] { "Ok", "images" }, login.Children.Select(c => c.DisplayName));
+            Assert.Equal(new[] { InLibrary("Portal", "Login", "Ok", ".metadata") }, login.Children.First().Paths);
+            Assert.Equal(new[] { InLibrary("Portal", "Login", "images", "shot.png") }, login.Children.Last().Paths);
+            Assert.Equal(new[] { InLibrary(".index", "refs.json") }, root.Children.Last().Paths);
+
+            Assert.Empty(await groups.GetGroupsAsync(new[] { Path.Combine(Project, "Main.xaml") }));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => groups.GetGroupsAsync(null));
+        }
     }
 }
