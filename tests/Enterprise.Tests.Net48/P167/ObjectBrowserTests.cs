@@ -510,5 +510,42 @@ namespace Enterprise.Tests.P167
             Assert.Empty(await groups.GetGroupsAsync(new[] { Path.Combine(Project, "Main.xaml") }));
             await Assert.ThrowsAsync<ArgumentNullException>(() => groups.GetGroupsAsync(null));
         }
+
+        [Fact]
+        public async Task Publishing_a_version_packs_its_application_as_a_new_objects_project_with_the_projects_packages()
+        {
+            var files = new MockFileSystem();
+            var projectService = ProjectService();
+            var packages = new[] { new ProjectPackage("UiPath.UIAutomation.Activities", "23.10.0") };
+            Mock.Get(projectService.Object.CurrentProject).Setup(p => p.ReferencedPackages).Returns(packages);
+            var template = new UiPath.Studio.Plugin.Workflow.Shared.Project.Templates.ProjectTemplate();
+            var templates = new Mock<ITemplateService>();
+            templates.Setup(t => t.GetTemplate<IProjectTemplate>("ObjectBrowserPackage")).Returns(template);
+            var created = new Mock<IProject>().Object;
+            projectService.Setup(p => p.CreateNewAsync(template)).ReturnsAsync(created);
+            UiPath.Studio.Contracts.Publish.PublishProjectCommand published = null;
+            var publisher = new Mock<IShellServiceProxy<UiPath.Studio.Contracts.Publish.PublishProjectCommand>>();
+            publisher.Setup(p => p.Execute(It.IsAny<UiPath.Studio.Contracts.Publish.PublishProjectCommand>()))
+                .Callback<UiPath.Studio.Contracts.Publish.PublishProjectCommand>(c => published = c).Returns(Task.CompletedTask);
+            (IProject Project, IObjectNodeModel Node) handed = default;
+            var service = new ObjectBrowserPublishService(new Mock<IObjectBrowserShellService>().Object, null, null, projectService.Object, templates.Object,
+                files, null, null, null, (p, n) => { handed = (p, n); return null; }, publisher.Object, null);
+            var app = new ObjectNodeModel(null, Obj("app", "Portal ", "App"), null) { Source = Source("Project") };
+            var version = new ObjectNodeModel(null, Obj("v1", "1.0", "AppVersion", parentRef: "app"), app);
+
+            await service.Publish(version);
+
+            Assert.Equal("Portal.Objects", Path.GetFileName(template.Destination));
+            Assert.True(files.Directory.Exists(template.Destination));
+            Assert.Same(packages, template.PredefinedDependencies);
+            Assert.Same(created, published.Project);
+            Assert.Equal(UiPath.Studio.Contracts.Publish.PublishOutputType.ObjectBrowserPackage, published.PublishOutputType);
+            var settings = Assert.IsType<UiPath.Studio.ProjectPackager.Publish.Models.ProjectPublishSettings>(published.PublishSettings);
+            Assert.Equal("Portal.Objects", settings.PackageName);
+            Assert.Equal(packages, settings.AllPackages);
+            Assert.Equal((created, (IObjectNodeModel)version), handed);
+            Assert.True(service.AcceptsPublish("Library") && service.AcceptsPublish("AppVersion"));
+            Assert.False(service.AcceptsPublish("Screen"));
+        }
     }
 }
