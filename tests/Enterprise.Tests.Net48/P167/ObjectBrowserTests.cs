@@ -547,5 +547,35 @@ namespace Enterprise.Tests.P167
             Assert.True(service.AcceptsPublish("Library") && service.AcceptsPublish("AppVersion"));
             Assert.False(service.AcceptsPublish("Screen"));
         }
+
+        [Fact]
+        public async Task A_registered_selection_offers_indicating_the_objects_of_its_kinds_and_recording_any_object_but_an_element()
+        {
+            var selections = new UiPath.Studio.ObjectBrowser.SelectionWizard.Services.ObjectSelectionService(null, null, null);
+            UiPath.Studio.Activities.Api.ObjectLibrary.ISelectionArgs asked = null;
+            selections.RegisterObjectSelection(new UiPath.Studio.ObjectBrowser.ActivitiesApi.ObjectSelectionDescription
+            {
+                SelectionName = "ui",
+                DisplayName = "Indicate",
+                SupportedObjectTypes = new[] { "Element" },
+                OnIndicate = args => { asked = args; return Task.FromResult<bool?>(true); },
+            });
+            var element = new ObjectModel("ok", "Ok", "Element", null, null, "ok") { SelectionName = "ui" };
+            var screen = new ObjectModel("login", "Login", "Screen", null, null, "login") { SelectionName = "ui" };
+
+            Assert.True(selections.HasObjectSelection(element));
+            Assert.False(selections.HasObjectSelection(screen));
+            Assert.True(await selections.ShowObjectSelection(Source("Project"), element));
+            Assert.Equal(("Project", "ok", "ui"), (asked.SourceId, asked.ObjectReference, asked.SelectionName));
+            Assert.Null(await selections.ShowObjectSelection(Source("Project"), new ObjectModel("x", "X", "Element", null, null, "x")));
+            Assert.False(selections.HasRecordSelection(screen));
+
+            selections.RegisterObjectSelection(new UiPath.Studio.ObjectBrowser.ActivitiesApi.ObjectSelectionDescription { SelectionName = "rec", GetObjectRecorderFactory = () => new object() });
+            Assert.True(selections.HasRecordSelection(screen));
+            Assert.False(selections.HasRecordSelection(element));
+            Assert.True(selections.HasObjectSelection(new ObjectModel { Type = "Screen", SelectionName = "rec" }));
+            var offered = selections.GetAvailableObjectSelections().OrderBy(o => o.SelectionName).ToArray();
+            Assert.Equal(new[] { (true, false), (false, true) }, offered.Select(o => (o.HasRecorder, o.HasIndicate)));
+        }
     }
 }
