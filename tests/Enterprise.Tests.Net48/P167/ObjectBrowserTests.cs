@@ -577,5 +577,38 @@ namespace Enterprise.Tests.P167
             var offered = selections.GetAvailableObjectSelections().OrderBy(o => o.SelectionName).ToArray();
             Assert.Equal(new[] { (true, false), (false, true) }, offered.Select(o => (o.HasRecorder, o.HasIndicate)));
         }
+
+        [Fact]
+        public void Sending_the_ui_descriptors_follows_the_users_setting_until_a_policy_locks_it()
+        {
+            var settings = new UiPath.Studio.ObjectBrowser.Settings.ObjectBrowserSettings();
+            var settingsService = new Mock<ISettingsService>();
+            settingsService.Setup(s => s.GetSettingObject<UiPath.Studio.ObjectBrowser.Settings.ObjectBrowserSettings>()).Returns(settings);
+            var policies = new Mock<UiPath.Studio.Governance.Services.IGovernanceService>();
+            var profile = new Mock<UiPath.Studio.Contracts.Profile.IProfile>();
+            profile.Setup(p => p.ProfileKey).Returns("Development");
+            var generator = new Mock<UiPath.Studio.Governance.Services.IGovernanceGenerator>();
+            var provider = new GovernanceObjectBrowserProvider(settingsService.Object, null, policies.Object);
+            var governance = new ObjectBrowserGovernanceService(policies.Object, generator.Object, provider, null, settingsService.Object, profile.Object);
+            generator.Verify(g => g.RegisterCategoryConfigProvider(provider));
+
+            Assert.True(governance.SendUiDescriptors.Value);
+            governance.SendUiDescriptors.Value = false;
+            Assert.False(settings.SendUiDescriptors);
+
+            var locked = new GovernanceObjectBrowserConfig { SendUiDescriptors = true };
+            locked.SendUiDescriptorsParam.AllowEdit = false;
+            policies.Setup(p => p.GetCategoryConfig<GovernanceObjectBrowserConfig>("Development")).Returns(locked);
+            var changed = 0;
+            governance.GovernanceStateChanged += (_, __) => changed++;
+            policies.Raise(p => p.StateChanged += null, EventArgs.Empty);
+
+            Assert.Equal(1, changed);
+            Assert.True(governance.SendUiDescriptors.Value);
+            Assert.False(governance.SendUiDescriptors.AllowEdit);
+            governance.SendUiDescriptors.Value = false;
+            Assert.False(settings.SendUiDescriptors);
+            Assert.True(governance.SendUiDescriptors.Value);
+        }
     }
 }
