@@ -610,5 +610,32 @@ namespace Enterprise.Tests.P167
             Assert.False(settings.SendUiDescriptors);
             Assert.True(governance.SendUiDescriptors.Value);
         }
+
+        [Fact]
+        public void The_project_explorers_objects_node_lists_the_project_librarys_folders_then_its_files()
+        {
+            var files = new MockFileSystem();
+            var library = Path.Combine(Project, ".objects");
+            files.AddFile(Path.Combine(library, ".metadata"), new MockFileData("{}"));
+            files.AddFile(Path.Combine(library, "Portal", ".metadata"), new MockFileData("{}"));
+            var extended = new Mock<IExtendedFileSystem>();
+            extended.Setup(f => f.DirectoryInfo).Returns(files.DirectoryInfo);
+            extended.Setup(f => f.Path).Returns(files.Path);
+            var shell = new Mock<IObjectBrowserShellService>();
+            shell.Setup(s => s.GetLocalSource()).Returns(new LibrarySourceModel { FolderPath = library });
+            var projectService = ProjectService();
+            var project = projectService.Object.CurrentProject;
+            UiPath.Studio.ObjectBrowser.ProjectExplorer.IObjectsItemFactory Items(IProject p) =>
+                new UiPath.Studio.ObjectBrowser.ProjectExplorer.ObjectsItemFactory(p, extended.Object, null, projectService.Object);
+            var explorer = new UiPath.Studio.ObjectBrowser.ProjectExplorer.ObjectsExplorerService(null,
+                (parent, p, model) => new UiPath.Studio.ObjectBrowser.ProjectExplorer.ObjectProjectItem(parent, p, model, Items, shell.Object, extended.Object));
+
+            var node = explorer.CreateProjectItemTree(null, project, null);
+
+            Assert.True(explorer.Handles(node.Location, project));
+            Assert.True(explorer.Handles(node));
+            Assert.Equal(new[] { "Portal", ".metadata" }, node.GetChildren().Select(c => Path.GetFileName(c.Location)));
+            Assert.IsAssignableFrom<UiPath.Studio.App.Desktop.ProjectItems.FolderProjectItem>(node.GetChildren().First());
+        }
     }
 }
