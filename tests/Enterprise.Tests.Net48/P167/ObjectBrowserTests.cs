@@ -363,6 +363,8 @@ namespace Enterprise.Tests.P167
 
             public Shell()
             {
+                Project.As<UiPath.Studio.Plugin.Workflow.Shared.Services.Interfaces.IWorkflowProjectModel>()
+                    .Setup(p => p.ExpressionLanguage).Returns(UiPath.Project.ExpressionLanguage.CSharp);
                 Project.Setup(p => p.Directory).Returns(ObjectBrowserTests.Project);
                 Projects.Setup(p => p.CurrentProject).Returns(Project.Object);
                 Inner.Setup(i => i.IsSupported()).Returns(true);
@@ -636,6 +638,26 @@ namespace Enterprise.Tests.P167
             Assert.True(explorer.Handles(node));
             Assert.Equal(new[] { "Portal", ".metadata" }, node.GetChildren().Select(c => Path.GetFileName(c.Location)));
             Assert.IsAssignableFrom<UiPath.Studio.App.Desktop.ProjectItems.FolderProjectItem>(node.GetChildren().First());
+        }
+
+        [Fact]
+        public void An_objects_contents_are_marked_by_whether_their_language_is_the_projects_and_fetch_their_icons_when_shown()
+        {
+            var shell = new Shell();
+            var source = Source("Project");
+            shell.Inner.Setup(i => i.GetContent(source, "ok")).Returns(new[]
+            {
+                new ContentModel("Click") { Language = UiPath.Project.ExpressionLanguage.VisualBasic },
+                new ContentModel("Type") { Language = UiPath.Project.ExpressionLanguage.CSharp },
+                new ContentModel("Hover"),
+            });
+            shell.Inner.Setup(i => i.GetContentIcon("Type")).Returns(new byte[] { 1 });
+
+            var contents = shell.Service.GetContent(source, "ok");
+
+            Assert.Equal(new[] { false, true, true }, contents.Select(c => c.SameAsProjectLanguage));
+            shell.Inner.Verify(i => i.GetContentIcon(It.IsAny<string>()), Times.Never());
+            Assert.Equal(new byte[] { 1 }, contents[1].Icon);
         }
     }
 }
