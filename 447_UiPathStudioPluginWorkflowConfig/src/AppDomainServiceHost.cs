@@ -270,8 +270,12 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             // RegisterProfileDependentServices reads the profile again from the same proxy and
             // registers that instance.
             var profile = profileProxy.GetProfile();
-            _serviceLocator.RegisterType<IAppDomainThemeService, IThemeResourceService, AppDomainThemeService>(RegistrationType.Singleton);
+            // The activities' icon finder names the same theme service by its project process interface.
+            _serviceLocator.RegisterType<IAppDomainThemeService, IThemeResourceService, IProjectProcessThemeService, AppDomainThemeService>(RegistrationType.Singleton);
             _serviceLocator.RegisterInstance(_dispatcherService);
+            // The activity loader reads the assemblies of the container that the host's arguments carry.
+            _serviceLocator.RegisterInstance(args.AssemblyContainer);
+            PerformanceLogSingleton.Register(_serviceLocator);
             IAppDomainExceptionService appDomainExceptionService = new AppDomainDispatcherExceptionService(_dispatcherService);
             _serviceLocator.RegisterInstance(appDomainExceptionService);
             ExternalLicenses.Register();
@@ -288,6 +292,10 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IActivityIconFinder, ActivityIconFinder>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IInstanceCreator, ActivatorWrapper>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityLoaderService, ActivityLoaderService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IActivityMetadataInformationService, ActivityMetadataInformationService>(RegistrationType.Singleton);
+            // The activities' registration collects the packages' metadata and hands them the design API through these.
+            _serviceLocator.RegisterType<IActivitiesMetadataService, ActivitiesMetadataService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IMetadataApiRegistrationService, MetadataApiRegistrationService>(RegistrationType.Singleton);
             // The activities' synonyms: the loader fills them, the metadata registration reads them (one service).
             _serviceLocator.RegisterType<Shared.RegistrationContract.IActivitySynonymService, IActivitySynonymLoader, ActivitySynonymService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IDesignerFileService, DesignerFileService>(RegistrationType.Singleton);
