@@ -24,6 +24,11 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         private readonly AssemblyLoadContext _assemblyContext;
         private readonly IAppDomain _appDomain;
 
+        /// <summary>The workflow domain's container, which its app-domain container creates inside that domain.</summary>
+        public AssemblyContainer() : this(new App.Wrappers.AppDomainWrapper())
+        {
+        }
+
         public AssemblyContainer(IAppDomain appDomain)
         {
             _assemblyContext = new AssemblyLoadContext("Activities Assembly Load Context");
