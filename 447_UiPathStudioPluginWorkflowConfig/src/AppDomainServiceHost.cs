@@ -390,7 +390,9 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterInstance(
                 new DesignerBrowsableAssemblyFilter(),
                 typeof(IBrowsableAssemblyFilter),
-                typeof(IBlacklistAssemblyFilter));
+                typeof(IBlacklistAssemblyFilter),
+                // The activities' registration hides and shows assemblies through it under this name.
+                typeof(IDesignerAssemblyFilterService));
             _serviceLocator.RegisterInstance(_dispatcherService);
             _serviceLocator.RegisterType<ITimerFactory, SystemTimerFactory>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<RequestAddActivitySearchBehavior>(RegistrationType.Transient);

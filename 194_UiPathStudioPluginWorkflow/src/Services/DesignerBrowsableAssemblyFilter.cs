@@ -10,7 +10,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
     /// Keeps a list of denied simple assembly names, so every version of an assembly is hidden or
     /// shown together.
     /// </summary>
-    internal class DesignerBrowsableAssemblyFilter : IDenyAssemblyFilter, IBrowsableAssemblyFilter
+    internal class DesignerBrowsableAssemblyFilter : IDenyAssemblyFilter, IBrowsableAssemblyFilter, IDesignerAssemblyFilterService
     {
         private readonly HashSet<string> _deniedAssemblyNames = new();
 
