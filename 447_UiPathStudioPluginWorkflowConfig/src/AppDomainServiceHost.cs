@@ -294,6 +294,7 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IActivityLoaderService, ActivityLoaderService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityMetadataInformationService, ActivityMetadataInformationService>(RegistrationType.Singleton);
             // The activities' registration collects the packages' metadata and hands them the design API through these.
+            _serviceLocator.RegisterType<Project.Models.IActivitiesMetadataReader, Project.Models.ActivitiesMetadataReaderService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivitiesMetadataService, ActivitiesMetadataService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IMetadataApiRegistrationService, MetadataApiRegistrationService>(RegistrationType.Singleton);
             // The activities' synonyms: the loader fills them, the metadata registration reads them (one service).
