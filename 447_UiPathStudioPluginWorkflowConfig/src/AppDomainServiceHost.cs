@@ -293,6 +293,14 @@ namespace UiPath.Studio.Plugin.Workflow.Configuration
             _serviceLocator.RegisterType<IInstanceCreator, ActivatorWrapper>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityLoaderService, ActivityLoaderService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivityMetadataInformationService, ActivityMetadataInformationService>(RegistrationType.Singleton);
+            // The activities' registration, loader and icon finder read the packages' metadata, the types' original
+            // designers, the activities' data ids and their packages through these.
+            _serviceLocator.RegisterType<Presentation.IActivityViewModelService, Presentation.ActivityViewModelService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IDefaultDesignerService, DefaultDesignerService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IActivitiesByDataIdProvider, UiPath.Studio.Activities.Api.IActivityFactoryService, ActivityFactoryService>(RegistrationType.Singleton);
+            _serviceLocator.RegisterType<IPackageHelperService, PackageHelperService>(RegistrationType.Singleton);
+            // The settings asked of the shell, and its change notices, through the shell's settings endpoint.
+            _serviceLocator.RegisterType<ISettingsServiceWrapper, Shared.ExpressionEditor.Models.ISettingsServiceWrapperProjectEndpoint, SettingsServiceWrapper>(RegistrationType.Singleton);
             // The activities' registration collects the packages' metadata and hands them the design API through these.
             _serviceLocator.RegisterType<Project.Models.IActivitiesMetadataReader, Project.Models.ActivitiesMetadataReaderService>(RegistrationType.Singleton);
             _serviceLocator.RegisterType<IActivitiesMetadataService, ActivitiesMetadataService>(RegistrationType.Singleton);
