@@ -18,10 +18,10 @@ namespace UiPath.Studio.Plugin.Workflow.Services
     {
         private readonly ConcurrentDictionary<Type, List<string>> _dataIds = new ConcurrentDictionary<Type, List<string>>();
 
-        /// <summary>The activity type is the one that the factory makes (it is asked for one, with no name).</summary>
+        /// <summary>The activity type is the one that the factory makes (it is asked for one, with an empty name).</summary>
         public void Register(Func<string, Activity> factory, string displayName)
         {
-            var activityType = factory?.Invoke(null)?.GetType();
+            var activityType = factory?.Invoke(string.Empty)?.GetType();
             if (activityType == null || string.IsNullOrEmpty(displayName))
             {
                 return;
