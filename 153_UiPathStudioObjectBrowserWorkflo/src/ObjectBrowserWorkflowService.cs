@@ -143,19 +143,6 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
             return paths.ToArray();
         });
 
-    public AppDomainAwaitable<string> FindMetaFileInParents(LibrarySourceModel source, string path) =>
-        Awaitable(async ct =>
-        {
-            var fs = new FileSystem();
-            var root = fs.Path.GetFullPath(source.FolderPath);
-            for (var dir = path == null ? null : fs.Path.GetFullPath(path); dir != null && dir.StartsWith(root, StringComparison.OrdinalIgnoreCase);
-                 dir = fs.Path.GetDirectoryName(dir))
-            {
-                if (fs.File.Exists(fs.Path.Combine(dir, ObjectRepository.ObjectFile))) return dir;
-            }
-            return await Task.FromResult<string>(null);
-        });
-
     // Contents
 
     public ContentModel[] GetContent(LibrarySourceModel source, string reference) =>
@@ -264,6 +251,10 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
         type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && typeof(IObjectReference).IsAssignableFrom(p.PropertyType));
 
+    /// <summary>The library objects that the activity's reference properties name (those with a reference).</summary>
+    private static IEnumerable<IObjectReference> ReferencesOf(Activity activity) =>
+        ReferenceProperties(activity.GetType()).Select(p => p.GetValue(activity)).OfType<IObjectReference>().Where(r => !string.IsNullOrEmpty(r.Reference));
+
     private static Activity ActivityOf(DependencyObject designer) => (designer as WorkflowViewElement)?.ModelItem?.GetCurrentValue() as Activity;
 
     public bool IsObjectReferencesDesigner(DependencyObject designer) =>
@@ -274,8 +265,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
     public string[] GetObjectReferences(Activity activity) =>
         activity == null
             ? Array.Empty<string>()
-            : ReferenceProperties(activity.GetType()).Select(p => (p.GetValue(activity) as IObjectReference)?.Reference)
-                .Where(r => !string.IsNullOrEmpty(r)).Distinct().ToArray();
+            : ReferencesOf(activity).Select(r => r.Reference).Distinct().ToArray();
 
     public Task AddToLibrary(DependencyObject designer) => throw new NotSupportedException("Adding an activity's target to the library needs its package's content serializer, which is not in this build.");
 
@@ -288,8 +278,7 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
         if (activity == null) return;
         LibrarySourceModel[] sources;
         lock (_sources) sources = _sources.Values.Concat(_shell?.GetLibrarySources() ?? Array.Empty<LibrarySourceModel>()).ToArray();
-        var references = ReferenceProperties(activity.GetType()).Select(p => p.GetValue(activity)).OfType<IObjectReference>().Where(r => !string.IsNullOrEmpty(r.Reference));
-        foreach (var reference in references)
+        foreach (var reference in ReferencesOf(activity))
         {
             foreach (var source in sources)
             {

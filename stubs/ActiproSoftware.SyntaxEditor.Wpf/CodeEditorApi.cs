@@ -1827,8 +1827,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Highlighting.Implementat
     {
         private readonly System.Collections.Generic.Dictionary<string, HighlightingStyle> _styles = new System.Collections.Generic.Dictionary<string, HighlightingStyle>();
 
-        /// <summary>Sets the type's style; an existing one is kept unless overwrite is true.</summary>
         private readonly System.Collections.Generic.Dictionary<string, ActiproSoftware.Text.IClassificationType> _types = new System.Collections.Generic.Dictionary<string, ActiproSoftware.Text.IClassificationType>();
+
+        /// <summary>Sets the type's style; an existing one is kept unless overwrite is true.</summary>
 
         public void Register(ActiproSoftware.Text.IClassificationType classificationType, HighlightingStyle style, bool overwrite)
         {

@@ -355,7 +355,7 @@ namespace ActiproSoftware.Text.Tagging.Implementation
                 foreach (var snapshotRange in snapshotRanges)
                 {
                     var range = tag.VersionRange.Translate(snapshotRange.Snapshot);
-                    if (range.StartOffset < snapshotRange.EndOffset && range.EndOffset > snapshotRange.StartOffset)
+                    if (range.OverlapsWith(snapshotRange))
                     {
                         yield return new TagSnapshotRange<T>(range, tag.Tag);
                         break;
@@ -381,11 +381,10 @@ namespace ActiproSoftware.Text.Tagging.Implementation
                 foreach (var snapshotRange in snapshotRanges)
                 {
                     var snapshot = snapshotRange.Snapshot;
-                    var start = snapshot.PositionToOffset(error.PositionRange.StartPosition);
-                    var end = snapshot.PositionToOffset(error.PositionRange.EndPosition);
-                    if (start < snapshotRange.EndOffset && end > snapshotRange.StartOffset)
+                    var range = new TextSnapshotRange(snapshot, snapshot.PositionToOffset(error.PositionRange.StartPosition), snapshot.PositionToOffset(error.PositionRange.EndPosition));
+                    if (range.OverlapsWith(snapshotRange))
                     {
-                        yield return new TagSnapshotRange<ISquiggleTag>(new TextSnapshotRange(snapshot, start, end), new SquiggleTag(error));
+                        yield return new TagSnapshotRange<ISquiggleTag>(range, new SquiggleTag(error));
                         break;
                     }
                 }

@@ -65,9 +65,6 @@ namespace UiPath.Studio.ObjectBrowser.Interfaces
 
         AppDomainAwaitable<string[]> GetObjectPaths(LibrarySourceModel source, ObjectModel model);
 
-        /// <summary>The nearest folder, from the path up to the source's folder, that holds an object's meta file; null when none does.</summary>
-        AppDomainAwaitable<string> FindMetaFileInParents(LibrarySourceModel source, string path);
-
         /// <summary>
         /// Copies the object at sourceRef into destination under destinationData; copyChilds
         /// includes children.

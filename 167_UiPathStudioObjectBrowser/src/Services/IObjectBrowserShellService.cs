@@ -53,9 +53,6 @@ namespace UiPath.Studio.ObjectBrowser.Services
 
         Task<string[]> GetObjectPaths(LibrarySourceModel source, ObjectModel objectModel);
 
-        /// <summary>The folder of the object that owns the path (the nearest parent folder with a meta file); null when none does.</summary>
-        Task<string> FindMetaFileInParents(LibrarySourceModel source, string path);
-
         ContentModel[] GetContent(LibrarySourceModel source, string reference);
 
         Task<ContentModel[]> GetContentAsync(LibrarySourceModel source, string reference);

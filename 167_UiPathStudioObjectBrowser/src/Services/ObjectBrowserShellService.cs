@@ -542,20 +542,6 @@ namespace UiPath.Studio.ObjectBrowser.Services
             return null;
         }
 
-        /// <inheritdoc/>
-        public async Task<string> FindMetaFileInParents(LibrarySourceModel source, string path)
-        {
-            // No path, or no source to look in, finds nothing without crossing into the plugin domain.
-            if (source == null || string.IsNullOrEmpty(path))
-            {
-                return null;
-            }
-
-            using var domainWaitable = InnerService.FindMetaFileInParents(source, path);
-            using var awaiter = domainWaitable.AsAwaitable();
-            return await awaiter.ConfigureAwait(true);
-        }
-
         public string GetMachinePath()
         {
             // The machine library lives in the UIDescriptors folder under the roaming product

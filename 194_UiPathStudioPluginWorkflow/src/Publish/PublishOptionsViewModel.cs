@@ -25,11 +25,6 @@ namespace UiPath.Studio.Plugin.Workflow.Publish
     /// </summary>
     internal class PublishOptionsViewModel : BasePublishWizardPageViewModel, IPublishOptionsViewModel
     {
-        /// <summary>
-        /// The project settings key that the library settings provider keeps the library's publish
-        /// defaults under.
-        /// </summary>
-
         private readonly IPublishSettingsHistoryService _publishSettingsHistoryService;
 
         private string _feedUrl;

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Threading.Tasks;
+using UiPath.Studio.Activities.Api.Interactivity;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.ObjectBrowser.LocalizationResources;
 using UiPath.Studio.ObjectBrowser.Services;
@@ -107,7 +108,7 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl.Services
         /// Depth-first: hidden files go first, then subfolders are cleaned. A hidden folder is
         /// removed only when it ends up empty, so visible content always keeps its folder.
         /// </summary>
-        private void DeleteLocalHiddenFiles(IDirectoryInfo dir)
+        private void DeleteLocalHiddenFiles(DirectoryInfoBase dir)
         {
             if (!dir.Exists)
                 return;

@@ -159,7 +159,7 @@ namespace UiPath.Studio.Plugin.TestManagement.Services
         private bool IsConnected() => !string.IsNullOrEmpty(SettingsService.TestManagerBasePath);
 
         private bool CanLink() => IsConnected() && _applicationStateService.CanEditProject()
-            && TryGetActiveTestCase(out _, out _) && !TryGetActiveIssueKey(out _);
+            && TryGetActiveTestCase(out var testCaseId, out _) && !SettingsService.TryGetTestManagerIssueKey(testCaseId, out _);
 
         /// <summary>The test manager's key of the test case open in the active document, when it is linked.</summary>
         private bool TryGetActiveIssueKey(out string issueKey)

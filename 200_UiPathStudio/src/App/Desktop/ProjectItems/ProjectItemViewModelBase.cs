@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using System.Windows.Media;
 using UiPath.Studio.App.Desktop.ContextMenu;
 using UiPath.Studio.App.Desktop.TreeNodes;
@@ -70,33 +69,6 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
 
         protected override void AddMenuItems(ObservableCollection<IContextMenuItemViewModel> menuItems)
         {
-        }
-
-        /// <summary>
-        /// Adds an entry running the command with the parameter; at <paramref name="position"/> when it
-        /// is within the menu, else at its end.
-        /// </summary>
-        protected void AddMenuItem(ObservableCollection<IContextMenuItemViewModel> menuItems, string header, ICommand command, object commandParameter, ImageSource icon, string toolTip = null, bool isEnabled = true, int position = -1, bool isDefault = false)
-        {
-            var item = new ContextMenuItemViewModel
-            {
-                Header = header,
-                Command = command,
-                CommandParameter = commandParameter,
-                Icon = icon,
-                ToolTip = toolTip,
-                IsEnabled = isEnabled,
-                IsDefault = isDefault
-            };
-
-            if (position >= 0 && position <= menuItems.Count)
-            {
-                menuItems.Insert(position, item);
-            }
-            else
-            {
-                menuItems.Add(item);
-            }
         }
 
         protected new virtual DrawingImage GetIcon() => GetIcon(Model.IconUri);

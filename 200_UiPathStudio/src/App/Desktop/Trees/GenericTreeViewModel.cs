@@ -128,10 +128,7 @@ namespace UiPath.Studio.App.Desktop.Trees
                 return;
             }
 
-            for (var parent = node.Parent; parent != null; parent = parent.Parent)
-            {
-                parent.IsExpanded = true;
-            }
+            node.Parent?.WalkUp(parent => parent.IsExpanded = true);
 
             node.IsSelected = true;
             SelectedItem = node;

@@ -1,18 +1,17 @@
 using ActiproSoftware.Text;
 using ActiproSoftware.Text.Languages.CSharp.Implementation;
 using ActiproSoftware.Text.Lexing;
-using ClassifiersConstants = UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers.ClassifiersConstants;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Providers;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Classifiers;
 
 /// <summary>
-/// The C# token tagger of the code editor: control keywords get their own classification, and identifiers
-/// are classified by the code analysis' semantic model (method, class, interface, struct, parameter); every
+/// The C# token tagger of the code editor: the plug-in's tagger (control keywords get their own classification),
+/// with identifiers classified by the code analysis' semantic model (method, class, interface, struct, parameter); every
 /// other token keeps the base classification.
 /// </summary>
-internal class ExtendedCSharpTokenTagger : CSharpTokenTagger
+internal class ExtendedCSharpTokenTagger : UiPath.Studio.Plugin.Workflow.CodedWorkflows.Classifiers.ExtendedCSharpTokenTagger
 {
     private readonly ICodeDocument _document;
     private readonly ExtendedDotNetClassificationTypeProvider _classificationTypeProvider;
@@ -28,13 +27,6 @@ internal class ExtendedCSharpTokenTagger : CSharpTokenTagger
 
     public override IClassificationType ClassifyToken(IToken token)
     {
-        if (CSharpTokenId.IsKeywordClassificationType(token.Id))
-        {
-            return ClassifiersConstants.ControlKeywords.Contains(token.Key)
-                ? _classificationTypeProvider.KeywordControl
-                : _classificationTypeProvider.Keyword;
-        }
-
         // A null analysis service is accepted by the provider: identifiers then keep the base classification.
         if (token.Id == CSharpTokenId.Identifier && _codeAnalysisService != null)
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Input;
 
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Commands;
@@ -26,9 +25,6 @@ public class MultiKeyGesture : KeyGesture
     {
         _keys = keys;
     }
-
-    /// <summary>The chord's keys, in the order they are pressed.</summary>
-    public IReadOnlyList<Key> Keys => _keys;
 
     /// <summary>
     /// True when the key completes the chord. A key that goes on with the chord is handled (so no

@@ -22,6 +22,11 @@ public class HighlightReferencesTagger : CollectionTagger<IClassificationTag>
         base(nameof(HighlightReferencesTagger), null, document, true)
     { }
 
+    /// <summary>A tagger of the same highlight tags under its own key.</summary>
+    protected HighlightReferencesTagger(string key, ICodeDocument document) :
+        base(key, null, document, true)
+    { }
+
     /// <summary>
     /// Adds a range to be highlighted.
     /// </summary>

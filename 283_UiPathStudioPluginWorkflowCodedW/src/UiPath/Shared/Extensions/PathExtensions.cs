@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace UiPath.Shared.Extensions
 {
     /// <summary>
@@ -9,8 +7,6 @@ namespace UiPath.Shared.Extensions
     {
         /// <summary>The path with each alternate directory separator ('/') turned into the primary one.</summary>
         public static string EnforcePrimaryDirectorySeparator(this string filePath)
-        {
-            return filePath?.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
-        }
+            => UiPath.Studio.Plugin.Workflow.StringPathExtensions.EnforcePrimaryDirectorySeparator(filePath);
     }
 }
