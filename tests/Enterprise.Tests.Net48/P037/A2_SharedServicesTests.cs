@@ -156,7 +156,7 @@ namespace Enterprise.Tests.P037
 
 namespace UiPath.Tests.P037Fixtures
 {
-    /// <summary>A UiPath activity factory type, as the toolbox lists them.</summary>
+    /// <summary>An activity factory type, as the toolbox lists them.</summary>
     public sealed class ForEachWithBodyFactory<T>
     {
     }

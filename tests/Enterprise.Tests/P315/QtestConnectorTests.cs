@@ -448,8 +448,8 @@ public class QtestConnectorTests
     }
 
     /// <summary>
-    /// The automation task writes the assignment, or its clearing, into the test case's "UiPath
-    /// Automation" field; without that field in the project nothing is written, and a connection
+    /// The automation task writes the assignment, or its clearing, into the test case's automation
+    /// field (named by the connector); without that field in the project nothing is written, and a connection
     /// that is gone ends the task.
     /// </summary>
     [Fact]

@@ -5,7 +5,7 @@ using System.IO;
 namespace UiPath.Studio.App.Logging
 {
     /// <summary>
-    /// Sends a studio process's traces to its log file, &lt;local application data&gt;/UiPath/Logs/&lt;name&gt;.log.
+    /// Sends a studio process's traces to its log file, &lt;name&gt;.log in the logs folder under the local application data folder.
     /// </summary>
     public static class StudioLogManager
     {
