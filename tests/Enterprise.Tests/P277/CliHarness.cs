@@ -6,14 +6,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using CommandLine;
-using UiPath.CommandLine.Core;
-using Console = UiPath.CommandLine.Core.Utils.Impl.Console;
 
 namespace Enterprise.Tests.P277
 {
     /// <summary>
-    /// Runs a command line through the tool's own command runner and container, and makes the
+    /// Runs a command line through the tool's start, and makes the
     /// temporary project folders that the commands work on.
     /// </summary>
     internal sealed class CliHarness : IDisposable
@@ -22,12 +19,8 @@ namespace Enterprise.Tests.P277
 
         public void Dispose() => Directory.Delete(Dir, true);
 
-        public static Task<int> Run(params string[] args)
-        {
-            var builder = new AppContainerBuilder(new Console(System.Console.Out, System.Console.Error));
-            var runner = new CommandRunner(new Parser(s => s.HelpWriter = null), builder.Build(), builder.SearchAssemblies.ToArray());
-            return runner.Run(args);
-        }
+        /// <summary>Runs the program's start; a failing command ends with its exit code 1.</summary>
+        public static Task<int> Run(params string[] args) => Task.Run(() => UiPath.CommandLine.Core.Program.Main(args));
 
         public string Project(string name = "Proj", string version = "1.0.0", string dependencies = "{}", string main = "Main.xaml", string mainXaml = "<Activity />")
         {

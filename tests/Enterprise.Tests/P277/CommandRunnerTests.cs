@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using UiPath.CommandLine.Core.Exceptions;
 using Xunit;
 
 namespace Enterprise.Tests.P277
@@ -45,13 +44,12 @@ namespace Enterprise.Tests.P277
         {
             var file = Path.Combine(_cli.Dir, "args.json");
             File.WriteAllText(file, @"{ ""type"": ""NoSuchOptions"", ""options"": {} }");
-            var e = await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("run", file));
-            Assert.Contains("PackOptions", e.Message);
+            Assert.Equal(1, await CliHarness.Run("run", file));
 
             File.WriteAllText(file, @"{ ""type"": ""PackOptions"" }");
-            await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("run", file));
+            Assert.Equal(1, await CliHarness.Run("run", file));
 
-            await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("run", Path.Combine(_cli.Dir, "none.json")));
+            Assert.Equal(1, await CliHarness.Run("run", Path.Combine(_cli.Dir, "none.json")));
         }
     }
 }

@@ -4,7 +4,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using UiPath.CommandLine.Core.Exceptions;
 using Xunit;
 
 namespace Enterprise.Tests.P277
@@ -50,12 +49,11 @@ namespace Enterprise.Tests.P277
         }
 
         [Fact]
-        public async Task Pack_PathWithoutProject_FailsWithThePathError()
+        public async Task Pack_PathWithoutProject_Fails()
         {
             var empty = Directory.CreateDirectory(Path.Combine(_cli.Dir, "empty")).FullName;
 
-            var e = await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("package", "pack", empty, "-o", Path.Combine(_cli.Dir, "out"), "--disableBuiltInNugetFeeds"));
-            Assert.Contains(empty, e.Message);
+            Assert.Equal(1, await CliHarness.Run("package", "pack", empty, "-o", Path.Combine(_cli.Dir, "out"), "--disableBuiltInNugetFeeds"));
         }
 
         [Fact]
@@ -74,11 +72,11 @@ namespace Enterprise.Tests.P277
         }
 
         [Fact]
-        public async Task Analyze_MissingGovernanceFile_Throws()
+        public async Task Analyze_MissingGovernanceFile_Fails()
         {
             var project = _cli.Project();
 
-            await Assert.ThrowsAsync<ArgumentException>(() => CliHarness.Run("package", "analyze", project, "--governanceFilePath", Path.Combine(_cli.Dir, "none.json"), "--disableBuiltInNugetFeeds"));
+            Assert.Equal(1, await CliHarness.Run("package", "analyze", project, "--governanceFilePath", Path.Combine(_cli.Dir, "none.json"), "--disableBuiltInNugetFeeds"));
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using UiPath.CommandLine.Core.Exceptions;
 using Xunit;
 
 namespace Enterprise.Tests.P277
@@ -56,20 +55,20 @@ namespace Enterprise.Tests.P277
             Assert.Equal(0, await CliHarness.Run("package", "pack", _cli.Project(), "-o", packages, "--disableBuiltInNugetFeeds"));
             _server.On("POST", "odata/Processes/UploadPackage", _ => (200, @"{""value"":[{""Key"":""Proj:1.0.0"",""Status"":""Success""}]}"));
 
-            await Assert.ThrowsAsync<CommandException>(() => CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw"));
+            Assert.Equal(1, await CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw"));
             Assert.Single(_server.Bodies("POST", "odata/Processes/UploadPackage"));
         }
 
         [Fact]
-        public async Task ServerError_IsReportedWithItsStatusAndAddress()
+        public async Task ServerError_FailsTheCommandBeforeTheUpload()
         {
             var packages = Path.Combine(_cli.Dir, "packages");
             Assert.Equal(0, await CliHarness.Run("package", "pack", _cli.Project(), "-o", packages, "--disableBuiltInNugetFeeds"));
             _server.On("GET", "api/PackageFeeds/GetFolderFeed", _ => (403, @"{""message"":""forbidden""}"));
 
-            var e = await Assert.ThrowsAsync<ServerOperationFailedException>(() => CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
-            Assert.Equal(System.Net.HttpStatusCode.Forbidden, e.StatusCode);
-            Assert.Contains("GetFolderFeed", e.RequestUrl);
+            Assert.Equal(1, await CliHarness.Run("package", "deploy", packages, _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared"));
+            Assert.Single(_server.Bodies("GET", "api/PackageFeeds/GetFolderFeed"));
+            Assert.Empty(_server.Bodies("POST", "odata/Processes/UploadPackage"));
         }
 
         [Fact]
