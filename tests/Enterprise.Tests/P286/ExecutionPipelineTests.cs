@@ -7,10 +7,21 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using DataAccess.Ledger;
+using DataAccess.Ledger.Common;
+using DataAccess.Ledger.Model;
+using Enterprise.Tests.P104;
+using Enterprise.Tests.P277;
+using Enterprise.Tests.P297;
+using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UiPath.Orchestrator.SQL.Client;
 using UiPath.Orchestrator.Web.Client20191.Models;
 using UiPath.Orchestrator.Webhook.Client;
 using UiPath.Orchestrator.Webhooks.Serialization;
@@ -26,8 +37,8 @@ namespace Enterprise.Tests.P286
 {
     /// <summary>
     /// Part 286: the webhook service's pipeline: subscribers from the server (filtered, cached),
-    /// the bounded event buffer, the worker that hands events to the request executor, signed
-    /// deliveries with retries, and the per-subscriber circuit breaker.
+    /// the bounded event buffer, signed deliveries with retries, the per-subscriber circuit breaker,
+    /// and the service's start, from ledger events on Redis to the subscribers' endpoints.
     /// </summary>
     public class ExecutionPipelineTests
     {
@@ -173,13 +184,8 @@ namespace Enterprise.Tests.P286
         [Fact]
         public void The_client_is_chosen_by_the_subscribers_ssl_setting()
         {
-            var services = new ServiceCollection();
-            services.AddSingleton(Config());
-            services.SetupDefaultHttpClient();
-            services.SetupUnsecureHttpClient();
-            services.AddSingleton<IWebhookHttpClientFactory, DefaultHttpClientFactory>();
-            using var provider = services.BuildServiceProvider();
-            var factory = provider.GetRequiredService<IWebhookHttpClientFactory>();
+            using var host = Program.CreateHostBuilder(Array.Empty<string>()).Build();
+            var factory = host.Services.GetRequiredService<IWebhookHttpClientFactory>();
 
             var secure = factory.GetHttpClient(new EventSubscriber("1", "https://127.0.0.1/", false, null));
             var insecure = factory.GetHttpClient(new EventSubscriber("2", "https://127.0.0.1/", true, null));
@@ -189,66 +195,52 @@ namespace Enterprise.Tests.P286
             Assert.Contains("Webhooks", secure.DefaultRequestHeaders.UserAgent.ToString());
         }
 
-        private sealed class Executed : IWebhookRequestExecutor
+        [Fact]
+        public async Task Ledger_events_reach_their_tenants_webhooks_through_the_service()
         {
-            public readonly TaskCompletionSource<IEnumerable<IWebhookSubscriber>> Sent = new TaskCompletionSource<IEnumerable<IWebhookSubscriber>>();
-
-            public Task<WebhookRequest[]> SendRequestsAsync(IEnumerable<IWebhookSubscriber> subscribers, IEvent webhookEvent, CancellationToken cancellationToken = default)
+            var tenant = Random.Shared.Next(1000, int.MaxValue);
+            using var receiver = new FakeServer().On("POST", "hook", _ => (200, "{}"));
+            using var connection = new SqliteConnection("Data Source=:memory:");
+            connection.Open();
+            using (var context = new SqliteWebhooksContext(connection))
             {
-                Sent.TrySetResult(subscribers.ToList());
-                webhookEvent.Complete();
-                return Task.FromResult(Array.Empty<WebhookRequest>());
+                context.Database.EnsureCreated();
+                context.Webhooks.Add(new Webhooks { TenantId = tenant, Url = receiver.Url + "hook", Enabled = true, SubscribeToAllEvents = true, CreationTime = DateTime.UtcNow });
+                context.SaveChanges();
             }
-        }
 
-        private sealed class Subscribers : IEventSubscribersStore
-        {
-            public IWebhookSubscriber[] List = Array.Empty<IWebhookSubscriber>();
+            const string ledger = "LedgerConfiguration:";
+            var builder = Program.CreateHostBuilder(new[]
+            {
+                $"--{ledger}Enabled=true",
+                $"--{ledger}Subscribers:0:ComponentId={LedgerEventListener.SubscriberId}", $"--{ledger}Subscribers:0:Enabled=true",
+                $"--{ledger}Subscribers:0:ConnectionString={LedgerHost.Redis}", $"--{ledger}Subscribers:0:LedgerComponentClassType=LedgerSubscriberRedis",
+                $"--{ledger}Publishers:0:ComponentId=pub", $"--{ledger}Publishers:0:Enabled=true", $"--{ledger}Publishers:0:LedgerPublisherReliability=Wait",
+                $"--{ledger}Publishers:0:ConnectionString={LedgerHost.Redis}", $"--{ledger}Publishers:0:LedgerComponentClassType=LedgerRedisPublisher",
+            });
+            builder.Services.AddSingleton<UiPathContext>(new SqliteWebhooksContext(connection));
+            using var host = builder.Build();
+            await host.StartAsync();
+            var publisher = host.Services.GetRequiredService<LedgerFactory>().GetNewLedgerPublisher("pub");
+            await publisher.StartAsync(CancellationToken.None);
+            var first = Random.Shared.NextInt64(1, long.MaxValue - 3);
 
-            public Task<IEnumerable<IWebhookSubscriber>> GetSubscribersAsync(int tenantId, string eventType, long? eventSourceId, CancellationToken cancellationToken) =>
-                Task.FromResult<IEnumerable<IWebhookSubscriber>>(List);
-        }
+            // The tenant's event, one of a tenant without webhooks, and one with no tenant (its lookup fails).
+            foreach (var (id, tenantId) in new[] { (first, (int?)tenant), (first + 1, tenant + 1), (first + 2, null) })
+            {
+                var payload = JsonConvert.SerializeObject(new EventDto { Type = "job.created", TenantId = tenantId });
+                await publisher.PublishAsync(new LedgerMessage { Entity = new UiLedger { LedgerId = id, EntityName = "job.created", CustomData = payload, CreationTime = DateTime.UtcNow } });
+            }
 
-        [Fact]
-        public async Task The_worker_sends_each_buffered_event_to_its_subscribers_and_completes_one_that_has_none()
-        {
-            var config = Config();
-            var subscribers = new Subscribers();
-            var executor = new Executed();
-            using var buffer = new InMemoryWebhookEventBuffer(config);
-            using var worker = new DefaultWebhookWorker(subscribers, buffer, executor, NullLogger<DefaultWebhookWorker>.Instance, config);
-            await worker.StartAsync(default);
-            await Assert.ThrowsAsync<InvalidOperationException>(() => worker.StartAsync(default));
+            var health = (ServiceHealthDto)host.Services.GetRequiredService<IServiceHealth>();
+            for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline && (health.TotalProcessedEvents < 2 || health.TotalFailedEvents < 1);)
+                await Task.Delay(50);
+            Assert.Equal(first.ToString(), JObject.Parse(receiver.Bodies("POST", "hook").Single())["EventId"]!.ToString());
+            Assert.Equal(2, health.TotalProcessedEvents);
+            Assert.True(health.TotalFailedEvents >= 1);
 
-            var noSubscribers = Event();
-            buffer.Append(noSubscribers);
-            Assert.True(await noSubscribers.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
-            Assert.False(executor.Sent.Task.IsCompleted);
-
-            subscribers.List = new IWebhookSubscriber[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) };
-            var sent = Event();
-            buffer.Append(sent);
-            Assert.Equal("1", (await executor.Sent.Task.WaitAsync(TimeSpan.FromSeconds(5))).Single().Id);
-            Assert.True(await sent.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
-
-            await worker.StopAsync(default);
-            worker.WaitToStop();
-            Assert.False(worker.IsRunning);
-        }
-
-        [Fact]
-        public async Task A_subscriber_lookup_error_fails_the_event()
-        {
-            var config = Config();
-            using var buffer = new InMemoryWebhookEventBuffer(config);
-            using var worker = new DefaultWebhookWorker(null, buffer, new Executed(), NullLogger<DefaultWebhookWorker>.Instance, config);
-            await worker.StartAsync(default);
-
-            var failed = Event();
-            buffer.Append(failed);
-
-            Assert.False(await failed.Completion.WaitAsync(TimeSpan.FromSeconds(5)));
-            await worker.StopAsync(default);
+            await publisher.StopAsync(CancellationToken.None);
+            await host.StopAsync();
         }
 
         [Theory]
