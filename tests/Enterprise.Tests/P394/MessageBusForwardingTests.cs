@@ -7,17 +7,16 @@ using CloudNative.CloudEvents;
 using Enterprise.Tests.P017;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
-using UiPath.ConfigCrypto.Provider;
 using UiPath.Platform.Ledger.Common;
 using UiPath.Platform.Ledger.Interfaces;
 using UiPath.Platform.Ledger.Model;
 using UiPath.Platform.Ledger.SubscriberForwarders;
-using UiPath.Platform.Ledger.SubscriberForwarders.Partitions;
 using UiPath.ResourceCatalogService.Core.Ledger;
 using UiPath.ResourceCatalogService.MessageBus.Forwarder;
-using UiPath.ResourceCatalogService.Web.Api.Configuration;
+using UiPath.ResourceCatalogService.Web.Api;
 using UiPath.ResourceCatalogService.Web.Api.Extensions;
 using UiPath.ResourceCatalogService.Web.Api.Ledger;
 using Xunit;
@@ -25,8 +24,8 @@ using Xunit;
 namespace Enterprise.Tests.P394;
 
 /// <summary>
-/// The tag events of the catalog's SQL ledger forwarded to the message bus, joined as the web API's host
-/// joins them; the ledger is part 017's in-memory queue and the bus a recording publisher.
+/// The tag events of the catalog's SQL ledger forwarded to the message bus through the service's start; the
+/// ledger is part 017's in-memory queue and the bus a recording publisher, or the program's own over Event Hubs.
 /// </summary>
 public sealed class MessageBusForwardingTests
 {
@@ -59,19 +58,22 @@ public sealed class MessageBusForwardingTests
         return row;
     }
 
-    private static ServiceProvider Host(LedgerQueue queue, Bus bus, bool enabled)
+    /// <summary>The program's host, with the queue as its SQL ledger and the recording bus.</summary>
+    private static IHost Host(LedgerQueue queue, Bus bus, bool enabled)
     {
-        var services = queue.Services(ComponentId);
-        services.AddSingleton<ILedgerTopicFactory, LedgerTopicFactory>();
-        services.AddSingleton<IPartitionKeyStrategy, TenantKeyPartitionStrategy>();
-        services.AddSingleton<IMessageBusPublisherFactory>(bus);
-        services.AddSingleton<ILedgerForwarder, ResourceCatalogMessageBusForwarder>();
-        services.AddConfigCrypto(new ConfigurationBuilder().Build());
-        services.AddSingleton<LedgerSqlSubscriberMessageBusForwarderFactory>();
-        services.AddSingleton<ILedgerSubscriberForwarder>(sp => sp.GetRequiredService<LedgerSqlSubscriberMessageBusForwarderFactory>().Create());
-        services.AddSingleton(new ResourceCatalogServiceSettings { MessageBusForwarderEnabled = enabled });
-        services.AddSingleton<EventsForwarderService>();
-        return services.BuildServiceProvider();
+        var builder = Program.CreateHostBuilder(new[]
+        {
+            $"--ResourceCatalogServiceSettings:MessageBusForwarderEnabled={enabled}",
+            $"--ForwarderLedgerConfiguration:ComponentId={ComponentId}",
+            "--ForwarderLedgerConfiguration:Enabled=true",
+            "--ForwarderLedgerConfiguration:ConnectionString=Server=sql.local;Database=Ledger",
+            "--ForwarderLedgerConfiguration:LedgerSubscriberDeliveryType=BatchAnyOrder",
+            "--ForwarderLedgerConfiguration:LedgerSubscriberReliability=AckOnSuccess",
+            "--ForwarderLedgerConfiguration:PollInterval=00:00:00.020",
+        });
+        builder.Services.AddSingleton<ILedgerSqlManager>(queue);
+        builder.Services.AddSingleton<IMessageBusPublisherFactory>(bus);
+        return builder.Build();
     }
 
     [Fact]
@@ -84,7 +86,7 @@ public sealed class MessageBusForwardingTests
         var bus = new Bus();
         using var host = Host(queue, bus, true);
 
-        Assert.Equal(new long[] { 1, 2, 3 }, await queue.ForwardAsync(host.GetRequiredService<ILedgerSubscriberForwarder>()));
+        Assert.Equal(new long[] { 1, 2, 3 }, await queue.ForwardAsync(host.Services.GetRequiredService<ILedgerSubscriberForwarder>()));
 
         Assert.Equal(("RCS.Tags", "MB.Publisher.ResourceCatalog", "MB_S2S_Client"), Assert.Single(bus.Publishers));
         var created = bus.Published.Single(p => p.Event.Id == "E1");
@@ -112,6 +114,16 @@ public sealed class MessageBusForwardingTests
     }
 
     [Fact]
+    public async Task A_tag_event_that_the_event_hub_does_not_take_stays_unsent()
+    {
+        using var host = Program.CreateHostBuilder(new[] { "--MessageBus:ConnectionString=Endpoint=sb://127.0.0.1/;SharedAccessKeyName=k;SharedAccessKey=a2V5" }).Build();
+
+        var sent = await host.Services.GetRequiredService<ILedgerForwarder>().SendMessagesAsync(new[] { new LedgerMessage { Entity = Row(1, "a", LedgerTopics.TagsCreate, "{}") } });
+
+        Assert.Empty(sent);
+    }
+
+    [Fact]
     public void The_topic_factory_knows_only_the_message_bus_subscriber()
     {
         var topics = new LedgerTopicFactory().Create(ComponentId).ToList();
@@ -127,7 +139,7 @@ public sealed class MessageBusForwardingTests
         var disabledQueue = new LedgerQueue();
         using (var host = Host(disabledQueue, new Bus(), false))
         {
-            var service = host.GetRequiredService<EventsForwarderService>();
+            var service = host.Services.GetServices<IHostedService>().OfType<EventsForwarderService>().Single();
             await service.StartAsync(CancellationToken.None);
             await service.StopAsync(CancellationToken.None);
         }
@@ -136,7 +148,7 @@ public sealed class MessageBusForwardingTests
         var queue = new LedgerQueue();
         using (var host = Host(queue, new Bus(), true))
         {
-            var service = host.GetRequiredService<EventsForwarderService>();
+            var service = host.Services.GetServices<IHostedService>().OfType<EventsForwarderService>().Single();
             await service.StartAsync(CancellationToken.None);
             await service.StopAsync(CancellationToken.None);
         }

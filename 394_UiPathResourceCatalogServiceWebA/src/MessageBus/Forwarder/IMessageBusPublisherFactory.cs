@@ -5,8 +5,8 @@ using CloudNative.CloudEvents;
 namespace UiPath.ResourceCatalogService.MessageBus.Forwarder
 {
     /// <summary>
-    /// Creates the publisher of one message bus topic, calling the bus through the named HTTP client
-    /// with a token of the given scope. The host registers it.
+    /// Creates the publisher of one message bus topic; the forwarder also names the token scope and the
+    /// HTTP client of a gateway, which the program's publisher over Event Hubs does not need.
     /// </summary>
     public interface IMessageBusPublisherFactory
     {
