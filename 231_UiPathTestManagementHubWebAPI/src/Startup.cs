@@ -88,6 +88,11 @@ namespace UiPath.TestManagementHub.WebAPI
         private const string DefaultPage = @"index.html";
 
         /// <summary>
+        /// The end of the version-1 API, as the version-1 actions name it, for cloud and on-premises
+        /// </summary>
+        private const string ApiSunsetTime = "31st March 2023";
+
+        /// <summary>
         /// The configuration
         /// </summary>
         private readonly IConfiguration _configuration;
@@ -370,7 +375,8 @@ namespace UiPath.TestManagementHub.WebAPI
             services.AddCustomHealthChecks();
             services.AddScoped<ISqlCommandExecutor, SqlCommandExecutor>();
 
-            services.AddScoped<ApiSunsetFilterAttribute>();
+            services.AddScoped(sp => new ApiSunsetFilterAttribute(
+                sp.GetRequiredService<IOptions<PlatformConfiguration>>(), ApiSunsetTime, ApiSunsetTime));
 
             services.AddMemoryCache();
 

@@ -76,9 +76,10 @@ public class WebApiProgramTests
         };
         var response = await host.Client.SendAsync(request);
 
-        // The upload itself needs the hub's database; the token passed the IsTaskCapture policy.
-        Assert.NotEqual(HttpStatusCode.Unauthorized, response.StatusCode);
-        Assert.NotEqual(HttpStatusCode.Forbidden, response.StatusCode);
+        // Past the IsTaskCapture policy and the version-1 sunset filter, the action refuses the
+        // upload that lacks its extrainfo header.
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        Assert.True(response.Headers.Contains("Sunset"));
     }
 
     [Fact]
