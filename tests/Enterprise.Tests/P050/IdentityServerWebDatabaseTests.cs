@@ -155,6 +155,25 @@ namespace Enterprise.Tests.P050
             Assert.False((bool)login["enableBasicAuth"]);
         }
 
+        /// <summary>
+        /// No client or resource is stored, so the package's entity mappers (which fail here, see the
+        /// README) are not reached.
+        /// </summary>
+        [Fact]
+        public async Task Discovery_NamesTheTokenEndpoint_WhichRefusesAnUnknownClient()
+        {
+            var discovery = JObject.Parse(await _client.GetStringAsync("/identity/.well-known/openid-configuration"));
+            var tokenEndpoint = new Uri((string)discovery["token_endpoint"]).AbsolutePath;
+
+            var token = await _client.PostAsync(tokenEndpoint, new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["grant_type"] = "client_credentials", ["client_id"] = "nobody", ["client_secret"] = "wrong"
+            }));
+
+            Assert.Equal(System.Net.HttpStatusCode.BadRequest, token.StatusCode);
+            Assert.Equal(IdentityModel.OidcConstants.TokenErrors.InvalidClient, (string)JObject.Parse(await token.Content.ReadAsStringAsync())["error"]);
+        }
+
         [Fact]
         public async Task PasswordReset_AnswersAlikeForUnknownUsers()
         {
