@@ -186,10 +186,13 @@ namespace UiPath.UIAutomationNext.Activities.Design.Designers
 
 namespace UiPath.UIAutomationNext.Activities.Design.Services
 {
+    using UiPath.UIAutomationNext.Services;
+
     /// <summary>
     /// The designer packages' one service container; each package registers its services into it. The library's own
-    /// services that work here are there from the start: the file system, the environment, the loggers, the window
-    /// placement and the UI thread's dispatcher (the driver's services come from a host that has a driver).
+    /// services are there from the start: the file system, the environment, the loggers, the window placement, the UI
+    /// thread's dispatcher, the host services (HostServices.cs of both stand-ins), Win32, and the driver's services,
+    /// which throw where no driver runs.
     /// </summary>
     public static class ServiceResolver
     {
@@ -203,6 +206,43 @@ namespace UiPath.UIAutomationNext.Activities.Design.Services
             container.RegisterSingleton<UiPath.UIAutomationNext.Logger.ITaggedLoggerFactory>(r => new UiPath.UIAutomationNext.Logger.TaggedLoggerFactory(r.Get<UiPath.UIAutomationNext.Contracts.IEnvironmentService>()));
             container.RegisterSingleton<Contracts.IWindowPositionService>(_ => new WindowPositionService());
             container.RegisterSingleton<UiPath.Shared.Activities.Design.Contracts.IDispatcherService>(_ => new DispatcherService());
+            container.RegisterSingleton<UiPath.UIAutomationNext.Logger.ITaggedLogger>(r => r.Get<UiPath.UIAutomationNext.Logger.ITaggedLoggerFactory>().Create("UIAutomationNext"));
+            container.RegisterSingleton<UiPath.UIAutomationNext.Logger.IBaseLogger>(r => r.Get<UiPath.UIAutomationNext.Logger.ITaggedLogger>());
+            container.RegisterSingleton<IWindowsRegistryService>(_ => new WindowsRegistryService());
+            container.RegisterSingleton<IApplicationFilterService>(_ => new ApplicationFilterService());
+            container.RegisterSingleton<IUrlFilterService>(_ => new UrlFilterService());
+            container.RegisterSingleton<IDomainParserService>(_ => new DomainParserService());
+            container.RegisterSingleton<IEmbeddedResourceService>(_ => new EmbeddedResourceService());
+            container.RegisterSingleton<IImageService>(_ => new ImageService());
+            container.RegisterSingleton<IVisionService>(_ => new ImageService());
+            container.RegisterSingleton<IDocumentUnderstandingProjectService>(_ => new DocumentUnderstandingProjectService());
+            container.RegisterSingleton<IProjectService>(_ => new ProjectService());
+            container.RegisterSingleton<ISynchronizationContextService>(_ => new SynchronizationContextService());
+            container.RegisterSingleton<StandaloneHostService>(_ => new StandaloneHostService());
+            container.RegisterSingleton<IStudioService>(r => r.Get<StandaloneHostService>());
+            container.RegisterSingleton<IWebViewService>(r => r.Get<StandaloneHostService>());
+            container.RegisterSingleton<IUserSettingsService>(r => r.Get<StandaloneHostService>());
+            container.RegisterSingleton<IAccessProviderService>(_ => new AccessProviderService());
+            container.RegisterSingleton<IWin32Service>(_ => new UiPath.UIAutomationNext.Win32.Win32Service());
+            container.RegisterSingleton<NoDriverService>(_ => new NoDriverService());
+            container.RegisterSingleton<IDriverService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IDriverAsyncService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IDriverBrowserService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IDriverApplicationService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<UiPath.UIAutomationNext.Contracts.ActivityActions.IActivityActionService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IUiHighlightService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IUiInputService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IUiSystemService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IDataExtractionService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IEventMonitorFactory>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<IApplicationWindowsService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<ICvClientService>(r => r.Get<NoDriverService>());
+            container.RegisterSingleton<Contracts.IWindowService>(r => new WindowService(r.GetLazy<Contracts.IMessageBoxService>()));
+            container.RegisterSingleton<Contracts.IWindowBuilderService>(_ => new WindowBuilderService());
+            container.RegisterSingleton<NoSelectionService>(_ => new NoSelectionService());
+            container.RegisterSingleton<Contracts.IUISelectionService>(r => r.Get<NoSelectionService>());
+            container.RegisterSingleton<Contracts.ISelectionBuilder>(r => r.Get<NoSelectionService>());
+            container.RegisterSingleton<UiPath.Shared.Recorder.Services.Contracts.IUiDpiService>(_ => new UiDpiService());
             return container;
         }
 

@@ -86,8 +86,8 @@ namespace UiPath.UIAutomationNext.Utils
         public static Task<T> DoAsync(Func<Task<T>> action, int timeout, int tryCount = 0, int delay = 0, bool throwAfterMaxRetry = true) =>
             RunAsync(action, timeout, tryCount, delay, throwAfterMaxRetry);
 
-        /// <summary>Three tries, a second apart; the last failure is thrown.</summary>
-        public static Task<T> DoAsync(Func<Task<T>> action) => RunAsync(action, 0, 3, 1000, true);
+        /// <summary>Three tries, a second apart; after the last failure, the default result (its caller falls back).</summary>
+        public static Task<T> DoAsync(Func<Task<T>> action) => RunAsync(action, 0, 3, 1000, false);
 
         /// <summary>
         /// Up to the tries (or the time), the given delay apart; a default result counts as a failure where

@@ -128,6 +128,9 @@ namespace UiPath.Semantic.Activities.Configuration
                 r.Get<IUserSettingsProvider>()
             ));
 
+            // The settings list a document understanding server's projects and extractors through this client.
+            register.RegisterSingleton<IDocumentUnderstandingDiscoveryService>(_ => new DocumentUnderstandingDiscoveryService(HttpClientUtils.CreateHttpClient()));
+
             register.RegisterSingleton<IQuestionAnswerService>(r => new QuestionAnswerService(
                 r.Get<IHttpClientBuilder>(),
                 r.Get<IIndicatedDataService>()
