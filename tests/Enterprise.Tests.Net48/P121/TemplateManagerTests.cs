@@ -1,10 +1,12 @@
 extern alias P084;
 
 using System;
+using System.Collections;
 using System.Collections.Immutable;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using Enterprise.Tests.P201;
@@ -226,6 +228,16 @@ namespace Enterprise.Tests.P121
         {
             var folder = Path.Combine(_folder, name);
             return (new FormTemplateStorage(folder, "persistence-" + name, new PersistedTemplates()), new FileTaxonomyProvider(Path.Combine(folder, "taxonomy.json")));
+        }
+
+        [Fact]
+        public void The_light_theme_that_the_start_merges_is_compiled_at_the_address_it_is_loaded_from()
+        {
+            // CustomThemeBehavior loads pack://application:,,,/UiPath.TorvaVio.WPF;component/Theme/LightThemeColors.xaml.
+            var assembly = typeof(UiPath.TorvaVio.WPF.Theme.ApplicationThemeService).Assembly;
+            using var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources"));
+
+            Assert.Contains("theme/lightthemecolors.baml", reader.Cast<DictionaryEntry>().Select(e => (string)e.Key));
         }
 
         [Fact]
