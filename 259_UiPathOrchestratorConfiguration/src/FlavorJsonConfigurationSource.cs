@@ -24,7 +24,8 @@ namespace UiPath.Orchestrator.Configuration
             if (path == null || !File.Exists(path))
                 return new EmptyConfigurationProvider();
 
-            FileProvider = new PhysicalFileProvider(System.IO.Path.GetDirectoryName(path));
+            // A relative path is read from the working folder.
+            FileProvider = new PhysicalFileProvider(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)));
             Path = System.IO.Path.GetFileName(path);
             Optional = true;
 
