@@ -1,26 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Abp.Dependency;
+using Abp.Threading;
+using UiPath.Orchestrator.Application.BackgroundJobs;
 using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.BackgroundJobs.System;
+using UiPath.Orchestrator.Core.Interfaces;
+using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations;
 using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData;
+using UiPath.Orchestrator.Scheduling.Validators;
 using UiPath.Orchestrator.Setup.DatabaseMigration.Helpers;
+using UiPath.Orchestrator.Setup.DatabaseMigration.Validation;
 
 namespace UiPath.Orchestrator.Setup.DatabaseMigration
 {
     /// <summary>
-    /// The migrator of the main ("Default") database, which also holds the seed's admin passwords
-    /// and the internal jobs.
+    /// The migrator of the main ("Default") database: its migrations and seed, its internal
+    /// (system) jobs and its validation.
     /// </summary>
-    public class DatabaseMigrator : SqlServerDatabaseMigrator
+    public class DatabaseMigrator : DatabaseMigratorBase<DatabaseSqlMigrator, DbConfiguration>
     {
-        public DatabaseMigrator(ISettingsProvider settingsProvider) : base(settingsProvider, "Default")
+        private const string InvalidCronWarning = "InvalidCron";
+
+        /// <summary>
+        /// The internal jobs and their schedules (Quartz cron): the tenant clean-up's is its own, the
+        /// sources give none for the others.
+        /// </summary>
+        private static readonly ISystemJobDescriptor[] InternalJobs =
         {
+            new SystemJobDescriptor<AggregateLicenseUsageStatsJob>("0 0 * * * ?"),
+            new SystemJobDescriptor<DetectNotRespondingRobotsJob>("0 * * * * ?"),
+            new SystemJobDescriptor<GenerateReportsJob>("0 0 * * * ?"),
+            new SystemJobDescriptor<NotificationDistributerJob>("0 * * * * ?"),
+            new SystemJobDescriptor<PurgeOldErrorLogsJob>("0 0 0 * * ?"),
+            new SystemJobDescriptor<SendDailyAlertMailJob>("0 0 0 * * ?"),
+            new SystemJobDescriptor<SendLicenseExpirationAlertMailJob>("0 0 0 * * ?"),
+            new SystemJobDescriptor<SendPeriodicErrorMailAsync>("0 0/10 * * * ?"),
+            new SystemJobDescriptor<UpdateUncompletedItemsJob>("0 0/10 * * * ?"),
+            new SystemJobDescriptor<TenantsCleanupJob>(TenantsCleanupJob.DefaultCron),
+        };
+
+        private readonly IIocResolver _iocResolver;
+
+        public DatabaseMigrator(ISettingsProvider settingsProvider, IIocResolver iocResolver)
+        {
+            SqlMigrator = new DatabaseSqlMigrator(settingsProvider);
+            _iocResolver = iocResolver;
         }
 
-        public InitialSeedArguments SeedArguments { get; } = new InitialSeedArguments();
+        protected override DatabaseSqlMigrator SqlMigrator { get; }
 
-        public void InitializeInternalJobs() => throw InternalJobsNotAvailable();
+        public string ConnectionString => SqlMigrator.ConnectionString;
 
-        public void ClearInternalJobs() => throw InternalJobsNotAvailable();
+        /// <summary>
+        /// The seed's values, read when the database is updated to its latest migration.
+        /// </summary>
+        public InitialSeedArguments SeedArguments => MigrationConfiguration.SeedArguments;
 
-        private static System.NotSupportedException InternalJobsNotAvailable() =>
-            new System.NotSupportedException("The scheduler of the internal jobs is not available to this migrator.");
+        /// <summary>
+        /// The scheduler is made only here, so the other operations don't need its configuration.
+        /// </summary>
+        public void InitializeInternalJobs() => AsyncHelper.RunSync(() => _iocResolver.Resolve<ISystemJobsManager>().SetupSystemJobsAsync(InternalJobs));
+
+        public void ClearInternalJobs() => AsyncHelper.RunSync(() => _iocResolver.Resolve<ISystemJobsManager>().ClearSystemJobsAsync());
+
+        /// <summary>
+        /// Disables the enabled schedules whose cron the scheduler can't read, one warning each; a
+        /// check that can't run is a warning with its exception.
+        /// </summary>
+        public override List<DatabaseValidationWarning> ValidateDatabase()
+        {
+            try
+            {
+                return SchedulesCronExpressionValidator.DisableSchedulesWithInvalidQuartzCronExpressions(ConnectionString)
+                    .Select(schedule => new DatabaseValidationWarning { Code = InvalidCronWarning, Details = schedule })
+                    .ToList();
+            }
+            catch (Exception exception)
+            {
+                return new List<DatabaseValidationWarning> { new DatabaseValidationWarning { Code = InvalidCronWarning, Details = exception } };
+            }
+        }
     }
 }

@@ -8,9 +8,9 @@ using UiPath.Orchestrator.Setup.DatabaseMigration.Validation;
 namespace UiPath.Orchestrator.Setup.DatabaseMigration.Helpers
 {
     /// <summary>
-    /// The migrator of one SQL Server database, named by its connection string. Its state and its
-    /// applied migrations are read from the server. The migrations themselves belong to the
-    /// database's data layer, which is not available here, so applying or listing them is refused.
+    /// The migrator of a SQL Server database that has no migrations configuration (Insights,
+    /// TestAutomation). Its state and its applied migrations are read from the server; applying or
+    /// listing migrations is refused.
     /// </summary>
     public abstract class SqlServerDatabaseMigrator : IDatabaseMigrator
     {
@@ -97,7 +97,7 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration.Helpers
         public virtual List<DatabaseValidationWarning> ValidateDatabase() => new List<DatabaseValidationWarning>();
 
         protected NotSupportedException MigrationsNotAvailable() =>
-            new NotSupportedException($"The migrations of the '{ConnectionStringName}' database are not available to this migrator.");
+            new NotSupportedException($"The '{ConnectionStringName}' database has no migrations configuration.");
 
         private string GetConnectionString() =>
             string.IsNullOrWhiteSpace(ConnectionString)

@@ -1,8 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Migrations;
+using System.Data.SQLite;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Enterprise.Tests.P126;
+using Microsoft.AspNetCore.Identity;
+using UiPath.Orchestrator.Core.Model.Authentication;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.DataAccess.Common.Helpers;
 using UiPath.Orchestrator.Setup.DatabaseMigration;
@@ -38,22 +45,43 @@ public sealed class SetupDatabaseMigrationTests : IDisposable
     }
 
     [Fact]
-    public void The_factory_wrapper_hands_the_seed_passwords_and_connection_string_overrides_to_its_migrators()
+    public void The_default_migrator_runs_126_s_migrations_and_seeds_the_host_and_default_tenant_admins_with_the_given_passwords()
     {
         File.WriteAllText(_webConfig, "<configuration><connectionStrings><add name=\"Default\" connectionString=\"Server=configured\" /><add name=\"Insights\" connectionString=\"Server=insights\" /></connectionStrings></configuration>");
 
         using (var configured = new DatabaseMigratorFactoryWrapper(null, _webConfig))
         {
-            Assert.Equal("Server=insights", configured.CreateAnalyticsDbMigrator().ConnectionString);
+            var insights = configured.CreateAnalyticsDbMigrator();
+            Assert.Equal("Server=insights", insights.ConnectionString);
+            Assert.Throws<NotSupportedException>(() => insights.GetPendingMigrations());
         }
 
         using var wrapper = new DatabaseMigratorFactoryWrapper("Server=given", _webConfig);
-        var migrator = wrapper.Create("host-pass", true, "tenant-pass", false);
-
-        Assert.Equal("Server=given", migrator.ConnectionString);
-        Assert.Equal(("host-pass", true, "tenant-pass", false),
-            (migrator.SeedArguments.HostAdminPassword, migrator.SeedArguments.IsHostPassOneTime, migrator.SeedArguments.DefaultTenantAdminPassword, migrator.SeedArguments.IsDefaultTenantPassOneTime));
+        var migrator = wrapper.Create("Host-pass1", true, "Tenant-pass1", false);
+        Assert.Equal("given", new SqlConnectionStringBuilder(migrator.ConnectionString).DataSource);
         Assert.Equal("Server=analytics", wrapper.CreateAnalyticsDbMigrator("Server=analytics").ConnectionString);
+
+        // The seed that the update to the latest migration runs, on the orchestrator's tables.
+        var database = $"FullUri=file:p340-{Guid.NewGuid():N}?mode=memory&cache=shared";
+        using var keepAlive = new SQLiteConnection(database);
+        keepAlive.Open();
+        using var db = new SqliteOrchestratorContext(database);
+        OrchestratorDataAccessTests.CreateTables(db);
+        var seed = typeof(DbMigrationsConfiguration<UiPathDbContext>).GetMethod("Seed", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        seed.Invoke(migrator.MigrationConfiguration, new object[] { db });
+        seed.Invoke(migrator.MigrationConfiguration, new object[] { db });
+
+        var tenant = db.Tenants.Single();
+        Assert.Equal("Default", tenant.TenancyName);
+        var admins = db.Users.Where(u => u.UserName == "admin").ToList();
+        Assert.Equal(new int?[] { null, tenant.Id }, admins.Select(u => u.TenantId).OrderBy(id => id));
+        var hasher = new PasswordHasher<UiUser>();
+        foreach (var (admin, password, oneTime) in new[] { (admins.Single(u => u.TenantId == null), "Host-pass1", true), (admins.Single(u => u.TenantId != null), "Tenant-pass1", false) })
+        {
+            Assert.NotEqual(PasswordVerificationResult.Failed, hasher.VerifyHashedPassword(admin, admin.Password, password));
+            Assert.Equal(oneTime, admin.IsFirstLogin);
+        }
+        Assert.Single(db.OrganizationUnits.Where(o => o.TenantId == tenant.Id));
     }
 
     [Fact]

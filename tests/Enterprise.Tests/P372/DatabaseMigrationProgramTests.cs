@@ -69,19 +69,18 @@ namespace Enterprise.Tests.P372
             Assert.Contains("Invalid arguments.", result.Errors);
         }
 
+        // The Default database's migrator waits at least two minutes for a server, so the commands
+        // are shown on Insights, whose connection string keeps its own timeout.
         [Theory]
         [InlineData("get-latest-migration")]
         [InlineData("get-pending-migrations", "--with-downtime")]
-        [InlineData("upgrade-database", "--host-admin-password", "h", "--change-host-admin-password")]
         [InlineData("upgrade-database", "-m", "201901011200000_AddJobs")]
-        [InlineData("recreate-internal-jobs")]
-        [InlineData("clear-internal-jobs")]
         [InlineData("validate-database")]
         public void Each_command_goes_to_the_configured_server_and_fails_with_its_error_when_it_cannot_be_reached(params string[] command)
         {
-            WriteWebConfig($"<add name=\"Default\" connectionString=\"{UnreachableServer}\" />");
+            WriteWebConfig($"<add name=\"Insights\" connectionString=\"{UnreachableServer}\" />");
 
-            AssertServerNotReached(Run([.. command, "-c", WebConfig]));
+            AssertServerNotReached(Run([.. command, "-d", "Insights", "-c", WebConfig]));
         }
 
         [Fact]
@@ -104,7 +103,8 @@ namespace Enterprise.Tests.P372
             var flavors = Path.Combine(_dir, "Flavors.json");
             File.WriteAllText(flavors, $"{{\"Dev\":{{\"connectionStrings\":{{\"TestAutomation\":\"{UnreachableServer}\"}}}}}}");
 
-            AssertServerNotReached(Run("get-latest-migration", "-d", "TestAutomation", "-c", WebConfig, "-f", "Dev", "--flavors-path", flavors));
+            // A relative path (as the README writes it) is read from the working folder.
+            AssertServerNotReached(Run("get-latest-migration", "-d", "TestAutomation", "-c", WebConfig, "-f", "Dev", "--flavors-path", Path.GetRelativePath(Environment.CurrentDirectory, flavors)));
         }
 
         [Fact]
