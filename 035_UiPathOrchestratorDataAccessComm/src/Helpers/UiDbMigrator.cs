@@ -13,17 +13,26 @@ namespace UiPath.Orchestrator.DataAccess.Common.Helpers
     public class UiDbMigrator : DbMigrator
     {
         public UiDbMigrator(DbMigrationsConfiguration configuration, ISettingsProvider settingsProvider, string connectionString)
-            : base(configuration)
+            : base(RegisterSettings(configuration, settingsProvider))
         {
             ConnectionString = connectionString;
+        }
+
+        public string ConnectionString { get; }
+
+        /// <summary>
+        /// Before the base constructor, which already creates the context through its factory.
+        /// </summary>
+        private static DbMigrationsConfiguration RegisterSettings(DbMigrationsConfiguration configuration, ISettingsProvider settingsProvider)
+        {
             var iocManager = IocManager.Instance;
             if (settingsProvider != null && !iocManager.IsRegistered<ISettingsProvider>())
             {
                 iocManager.IocContainer.Register(Component.For<ISettingsProvider>().Instance(settingsProvider));
             }
-        }
 
-        public string ConnectionString { get; }
+            return configuration;
+        }
 
         /// <summary>
         /// The migrations that are not applied yet, in the order they apply.
