@@ -1,7 +1,11 @@
 using System;
 using System.Diagnostics;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Topshelf;
+using UiPath.CoreIpc;
+using UiPath.Service.Api;
+using UiPath.Service.Core;
 using UiPath.Shared;
 
 namespace UiPath.Service.Host
@@ -18,7 +22,15 @@ namespace UiPath.Service.Host
         {
             try
             {
-                _host = new HostBuilder().Build();
+                _host = new HostBuilder()
+                    .ConfigureServices(services => services.AddFrameworkRobotServices()
+                        .AddNamedPipe(Communication.RobotServicesPipe(), host => host
+                            .AddExecutorEndpoint()
+                            .AddAttendedServiceEndpoint()
+                            .AddSettingsEndpoint()))
+                    .Build();
+                // The robot service's own stop (a single job's end, a termination signal) ends the service's run.
+                _host.Services.GetRequiredService<IHostApplicationLifetime>().ApplicationStopping.Register(() => hostControl?.Stop());
                 _host.StartAsync().GetAwaiter().GetResult();
                 Trace.TraceInformation($"{ServiceBootstrapper.RobotServiceName} started");
                 return true;

@@ -1,7 +1,5 @@
 using System;
-using System.Configuration.Install;
 using System.Diagnostics;
-using System.ServiceProcess;
 using Topshelf;
 using UiPath.Robot.Core;
 using UiPath.Shared;

@@ -17,7 +17,7 @@ namespace UiPath.Service.Messages
     /// methods marked with MessageHandlerAttribute and keyed by the exact runtime type of the
     /// message.
     /// </summary>
-    public class MessageDispatcher : IMessageDispatcher, IHostedService
+    public class MessageDispatcher : IMessageDispatcher, IHostedService, IDisposable
     {
         private readonly object _registrationLock = new object();
         /// <summary>
@@ -323,10 +323,16 @@ namespace UiPath.Service.Messages
 
         async Task IHostedService.StopAsync(System.Threading.CancellationToken cancellationToken)
         {
-            // Gives handlers up to two minutes to react to ShutdownMsg before the thread is torn
-            // down.
+            // Gives handlers up to two minutes to react to ShutdownMsg; the thread is torn down
+            // when the container is disposed, after the services that are disposed on it.
             await DispatchMessage(new Execution.ShutdownMsg()).WithTimeout(TimeSpan.FromMinutes(2));
-            Shutdown();
+        }
+
+        /// <summary>Shuts the dispatcher down unless that was done already (the container may dispose it twice).</summary>
+        public void Dispose()
+        {
+            if (Volatile.Read(ref _shutdownCalled) == 0)
+                Shutdown();
         }
 
         private class DispatchTarget

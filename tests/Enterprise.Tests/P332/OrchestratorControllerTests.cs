@@ -208,6 +208,8 @@ namespace Enterprise.Tests.P332
             public Task DisconnectAsync(CancellationToken ct) => throw new NotSupportedException();
             public Task<bool> HeartbeatAsync(CancellationToken ct) => throw new NotSupportedException();
             public Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default) => throw new NotSupportedException();
+            public Task<IReadOnlyCollection<UiPath.Models.PublishedProcess>> GetProcessesAsync(CancellationToken ct = default) => throw new NotSupportedException();
+            public Task<string> GetAccessTokenAsync(string scope, CancellationToken ct = default) => throw new NotSupportedException();
             public Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default) => throw new NotSupportedException();
         }
 

@@ -33,6 +33,8 @@ namespace Enterprise.Tests.P332
             public Task SubmitLogsWithMachineToken(IEnumerable<string> logs, CancellationToken ct) => throw new NotSupportedException();
             public Task SubmitLogsWithRobotKey(IEnumerable<string> logs, Guid robotKey, CancellationToken ct) => throw new NotSupportedException();
             public Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default) => Task.FromResult("");
+            public Task<IReadOnlyCollection<UiPath.Models.PublishedProcess>> GetProcessesAsync(CancellationToken ct = default) => throw new NotSupportedException();
+            public Task<string> GetAccessTokenAsync(string scope, CancellationToken ct = default) => throw new NotSupportedException();
 
             public Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default)
             {

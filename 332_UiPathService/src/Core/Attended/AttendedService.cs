@@ -16,8 +16,8 @@ namespace UiPath.Service.Core
     /// </summary>
     public interface IAttendedService
     {
-        /// <summary>Completes once the service accepts this user host.</summary>
-        Task Connect();
+        /// <summary>Completes once the service accepts this user host; the host's callbacks are kept.</summary>
+        Task Connect(Message message = null);
 
         /// <summary>Tells the service which process hosts the user's robot services.</summary>
         Task RegisterUserService(int processId);

@@ -10,9 +10,11 @@ namespace UiPath.Service.Core
     /// </summary>
     public static class UserHostRegistration
     {
-        /// <summary>The robot service's own services, hosted in the user's process.</summary>
+        /// <summary>The robot service's own services with the attended and settings operations of its pipe (the service's, or the user's process's).</summary>
         public static IServiceCollection AddFrameworkRobotServices(this IServiceCollection services) =>
-            services.AddCoreRobotServices();
+            services.AddCoreRobotServices()
+                .AddSingleton<IAttendedService, AttendedService>()
+                .AddSingleton<ISettingsOperations, SettingsOperations>();
 
         /// <summary>The attended service's endpoint on the robot services pipe, with its callbacks to the user's host.</summary>
         public static ServiceHostBuilder AddAttendedServiceEndpoint(this ServiceHostBuilder host) =>

@@ -93,6 +93,18 @@ namespace UiPath.Service.Orchestrator.Clients
             return await response.Content.ReadAsStringAsync(ct);
         }
 
+        public async Task<IReadOnlyCollection<UiPath.Models.PublishedProcess>> GetProcessesAsync(CancellationToken ct = default)
+        {
+            using var response = await SendAsync(HttpMethod.Get, "processes", null, ct);
+            return JsonConvert.DeserializeObject<UiPath.Models.PublishedProcess[]>(await response.Content.ReadAsStringAsync(ct));
+        }
+
+        public async Task<string> GetAccessTokenAsync(string scope, CancellationToken ct = default)
+        {
+            using var response = await SendAsync(HttpMethod.Get, $"token?scope={Uri.EscapeDataString(scope ?? "")}", null, ct);
+            return await response.Content.ReadAsStringAsync(ct);
+        }
+
         public async Task UploadScreenshotsAsync(Stream zip, string robotIdentifier, Guid jobId, CancellationToken ct = default) =>
             (await SendAsync(HttpMethod.Post, $"jobs/{jobId}/screenshots?robot={Uri.EscapeDataString(robotIdentifier)}", new StreamContent(zip), ct)).Dispose();
 

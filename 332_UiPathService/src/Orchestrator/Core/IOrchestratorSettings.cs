@@ -45,6 +45,12 @@ namespace UiPath.Service.Orchestrator.Core
 
         Task<string> GetUserAuthenticationTokenAsync(Guid robotKey, CancellationToken ct = default);
 
+        /// <summary>The processes that the server publishes to this robot.</summary>
+        Task<IReadOnlyCollection<UiPath.Models.PublishedProcess>> GetProcessesAsync(CancellationToken ct = default);
+
+        /// <summary>The server's access token of the robot for the scope.</summary>
+        Task<string> GetAccessTokenAsync(string scope, CancellationToken ct = default);
+
         /// <summary>
         /// Sends a zip of a job's screenshots for the robot.
         /// </summary>

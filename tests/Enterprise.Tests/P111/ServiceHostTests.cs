@@ -1,0 +1,88 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using UiPath.CoreIpc;
+using UiPath.Robot.Core;
+using UiPath.Service.Host;
+using UiPath.Service.UserHost;
+using Xunit;
+
+namespace Enterprise.Tests.P111
+{
+    [Collection("robot pipes")]
+    public class ServiceHostTests
+    {
+        /// <summary>
+        /// The program runs in a terminal (script gives it one), as Ctrl+C reaches a console
+        /// program only there; exec leaves no shell between to take it.
+        /// </summary>
+        [Fact]
+        public void Service_host_runs_the_robot_service_in_the_console_until_ctrl_c()
+        {
+            var program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.Service.Host.dll");
+            var start = new ProcessStartInfo("script", $"-qfec \"exec dotnet '{program}'\" /dev/null")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            var output = new StringBuilder();
+            var started = new ManualResetEventSlim();
+            using (var process = Process.Start(start))
+            {
+                process.OutputDataReceived += (_, e) =>
+                {
+                    lock (output)
+                        output.AppendLine(e.Data);
+                    if (e.Data?.Contains(ServiceBootstrapper.RobotServiceName + " started") == true)
+                        started.Set();
+                };
+                process.BeginOutputReadLine();
+
+                Assert.True(started.Wait(30000), output.ToString());
+                process.StandardInput.Write("\u0003");
+                process.StandardInput.Flush();
+
+                Assert.True(process.WaitForExit(30000), output.ToString());
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+            lock (output)
+            {
+                Assert.Contains("UiPathServiceHost starting", output.ToString());
+                Assert.Contains("UiRobotSvc stopped", output.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The user host's proxy reaches the service's attended operations on the robot pipe: the
+        /// service tells it the connection when it connects, and refuses a session while no
+        /// server is connected. Stop and shutdown may both come.
+        /// </summary>
+        [Fact]
+        public async Task Robot_service_answers_the_user_hosts_calls_on_its_pipe_and_can_be_stopped_twice()
+        {
+            var service = new RobotNTService();
+            Assert.True(service.Start(null));
+            try
+            {
+                var provider = new ServiceCollection().AddSingleton(TaskScheduler.Default).BuildServiceProvider();
+                var proxy = new AttendedServiceProxy(TaskScheduler.Default, provider);
+                await ((ISingleThreadedHostedService)proxy).StartAsync(CancellationToken.None);
+
+                var refused = await Assert.ThrowsAsync<RemoteException>(() => proxy.BeginOrUpdateSession());
+                Assert.True(refused.IsNoUserSessionException());
+                Assert.True(proxy.OrchestratorInfo.LastConnectionSucceeded);
+            }
+            finally
+            {
+                Assert.True(service.Stop(null));
+                Assert.True(service.Stop(null));
+            }
+        }
+    }
+}
