@@ -1,6 +1,10 @@
+#if WINDOWS
 extern alias ChildSession;
+#endif
 using System;
+#if WINDOWS
 using System.Windows.Forms;
+#endif
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
@@ -15,7 +19,9 @@ using UiPath.Service.Core;
 using UiPath.Service.Settings;
 using UiPath.Shared.Configuration;
 using UiPath.Shared;
+#if WINDOWS
 using ChildSession::UiPath.ChildSession.Client;
+#endif
 using UiPath.Shared.Threading;
 
 namespace UiPath.Service.UserHost
@@ -39,8 +45,10 @@ namespace UiPath.Service.UserHost
                 .AddSingleton<IStudioOperations, StudioOperations>()
                 .AddHostedSingleton<IAgentOperations, AgentOperations>()
                 .AddSingleton<IAssistantTelemetryOperations, AssistantTelemetryOperations>()
+#if WINDOWS
                 .AddSingleton<WindowsFormsApplicationHost>()
                 .AddChildSessionClient()
+#endif
                 .AddHostedSingleton<AttendedServiceProxy>()
                 .AddSingleton<ProjectCache>()
                 .AddNamedPipe(Communication.UserServicesPipe(),
@@ -78,10 +86,13 @@ namespace UiPath.Service.UserHost
 
         public static ServiceHostBuilder AddPublicRobotEndpoint(this ServiceHostBuilder host) => host.AddEndpoint<IRobotOperations, IRobotEvents>();
 
+#if WINDOWS
         private static IServiceCollection AddChildSessionClient(this IServiceCollection services)
             => services.AddSingleton<IChildSessionClient>(s => new ChildSessionClient(s.GetRequiredService<WindowsFormsApplicationHost>().Scheduler));
+#endif
     }
 
+#if WINDOWS
     /// <summary>
     /// Runs a background STA message-loop thread and exposes a scheduler that queues work onto it.
     /// </summary>
@@ -134,4 +145,5 @@ namespace UiPath.Service.UserHost
             _thread.Join();
         }
     }
+#endif
 }

@@ -1,10 +1,16 @@
 // Stand-in for the robot's client API: the processes the robot can start and the runs of their jobs.
-// The robot service that the client talks to is not on this machine, so every call fails with
-// that reason; callers that need a robot are given their own IRobotClient.
+// The client calls the robot's user host (part 106) on the user's pipe, over the IPC stand-in: its
+// robot operations, with the job statuses sent back during a run, and the user operations for
+// tokens. Before each connection the user host named by UIPATH_USER_SERVICE_PATH is started when
+// none of it runs.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using UiPath.CoreIpc.NamedPipe;
+using UiPath.Robot.Api.Shared;
 
 namespace UiPath.Robot.Api
 {
@@ -16,18 +22,89 @@ namespace UiPath.Robot.Api
         Task<JobOutput> RunJob(Job job, CancellationToken cancellationToken = default);
     }
 
-    public class RobotClient : IRobotClient
+    public class RobotClient : IRobotClient, IRobotEvents
     {
-        private static Task<T> Unavailable<T>() =>
-            Task.FromException<T>(new InvalidOperationException("The robot service is not available on this machine."));
+        private readonly Dictionary<Guid, Job> _jobs = new Dictionary<Guid, Job>();
+        private readonly IRobotOperations _operations;
+        private readonly IUserOperations _userOperations;
+
+        public RobotClient()
+        {
+            var pipeName = PipeUtils.GetPipeName("RobotUserServices");
+            var connectTimeout = TimeSpan.FromSeconds(40);
+            _operations = new NamedPipeClientBuilder<IRobotOperations, IRobotEvents>(pipeName, null)
+                .CallbackInstance(this).OnConnecting(StartUserHost).RequestTimeout(connectTimeout).Build();
+            _userOperations = new NamedPipeClientBuilder<IUserOperations>(pipeName)
+                .OnConnecting(StartUserHost).RequestTimeout(connectTimeout).Build();
+        }
 
         public Task<IReadOnlyCollection<ProcessInfo>> GetProcesses(GetProcessesParameters parameters = null) =>
-            Unavailable<IReadOnlyCollection<ProcessInfo>>();
+            _operations.GetProcesses(new GetProcessesDto { ClientPid = EnvironmentUtils.CurrentProcessId });
 
-        public Task<JobOutput> RunJob(Job job, CancellationToken cancellationToken = default) => Unavailable<JobOutput>();
+        public async Task<JobOutput> RunJob(Job job, CancellationToken cancellationToken = default)
+        {
+            using (cancellationToken.Register(() => _operations.StopJob(new StopJobDto { ClientPid = EnvironmentUtils.CurrentProcessId, JobId = job.Id })))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                lock (_jobs)
+                    _jobs[job.Id] = job;
+                try
+                {
+                    return await _operations.RunJob(new RunJobDto
+                    {
+                        ClientPid = EnvironmentUtils.CurrentProcessId,
+                        ProcessKey = job.ProcessKey,
+                        JobId = job.Id,
+                        Arguments = job.InputArguments,
+                    });
+                }
+                finally
+                {
+                    lock (_jobs)
+                        _jobs.Remove(job.Id);
+                }
+            }
+        }
 
         /// <summary>The robot's access token for the signed-in user (refreshed when asked).</summary>
-        public Task<string> GetAccessToken(bool refresh, CancellationToken cancellationToken = default) => Unavailable<string>();
+        public Task<string> GetAccessToken(bool refresh, CancellationToken cancellationToken = default) =>
+            _userOperations.GetAccessToken(new AccessTokenArgs { ClientPid = EnvironmentUtils.CurrentProcessId, Refresh = refresh }, cancellationToken);
+
+        Task IRobotEvents.OnJobStatusChanged(JobStatusChangedDto args)
+        {
+            Job job;
+            lock (_jobs)
+                _jobs.TryGetValue(args.JobId, out job);
+            job?.OnStatusChanged(args.Status);
+            return Task.CompletedTask;
+        }
+
+        private static Task StartUserHost(CancellationToken ct)
+        {
+            var path = Environment.GetEnvironmentVariable("UIPATH_USER_SERVICE_PATH");
+            if (File.Exists(path))
+            {
+                var running = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(path));
+                foreach (var process in running)
+                    process.Dispose();
+                if (running.Length == 0)
+                    Process.Start(path)?.Dispose();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The user host's user operations, as far as the client calls them.</summary>
+        public interface IUserOperations
+        {
+            Task<string> GetAccessToken(AccessTokenArgs args, CancellationToken ct = default);
+        }
+
+        public class AccessTokenArgs : ClientDto
+        {
+            public string Scope { get; set; }
+
+            public bool Refresh { get; set; }
+        }
     }
 
     public class GetProcessesParameters
@@ -69,6 +146,8 @@ namespace UiPath.Robot.Api
 
         /// <summary>Raised with each status that the running job reports.</summary>
         public event EventHandler<JobStatusChangedArgs> StatusChanged;
+
+        internal void OnStatusChanged(string status) => StatusChanged?.Invoke(this, new JobStatusChangedArgs(status));
     }
 
     public class JobStatusChangedArgs : EventArgs
