@@ -129,7 +129,7 @@ namespace Enterprise.Tests.P080
         [Fact]
         public void Program_serves_port_requests_until_ctrl_c() => MonoExit.Twice(() =>
         {
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.BrowserInvocation.PortDiscoveryService.exe");
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.RobotJS.ServiceHost.exe");
             var start = new ProcessStartInfo("script", $"-qfec \"exec mono '{exe}'\" /dev/null")
             {
                 UseShellExecute = false,
