@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Windows.Threading;
 
 namespace UiPath.Agent
 {
@@ -14,6 +16,8 @@ namespace UiPath.Agent
         {
             var app = new App();
             app.InitializeComponent();
+            // The bootstrapper's proxy takes the current context's scheduler: the application's dispatcher.
+            SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(app.Dispatcher));
             new AgentAppBootstrapper().Execute().Wait();
             return app.Run();
         }
