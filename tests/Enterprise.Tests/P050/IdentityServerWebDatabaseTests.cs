@@ -7,6 +7,8 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using IdentityServer4.EntityFramework.DbContexts;
+using IdentityServer4.EntityFramework.StandIn;
+using IdentityServer4.Models;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.TestHost;
@@ -16,6 +18,7 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Newtonsoft.Json.Linq;
+using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Web;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
@@ -55,11 +58,16 @@ namespace Enterprise.Tests.P050
             _application.Open();
             _configuration.Open();
             _grants.Open();
+            // The program's API checks bearer tokens against its own address, so the port is known before the start.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
 
             var settings = new Dictionary<string, string>
             {
                 ["ConnectionStrings__DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
-                ["AppSettings__IdentityServerAddress"] = "http://127.0.0.1/identity",
+                ["AppSettings__IdentityServerAddress"] = address + "/identity",
                 ["AppSettings__WebServer__PathBase"] = "/identity",
                 ["AppSettings__WebServer__EnableHttpsRedirect"] = "false",
                 ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__FilePath"] = pfx,
@@ -75,7 +83,7 @@ namespace Enterprise.Tests.P050
                     Environment.SetEnvironmentVariable(pair.Key, pair.Value);
                 }
 
-                _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" })
+                _host = Program.CreateWebHostBuilder(new[] { "--urls", address })
                     .ConfigureTestServices(services =>
                     {
                         UseSqlite<ApplicationDbContext>(services, _application);
@@ -105,7 +113,8 @@ namespace Enterprise.Tests.P050
         }
 
         /// <summary>
-        /// The host and "default" tenants, and an exclusive Google sign-in of the host partition.
+        /// The host and "default" tenants, an exclusive Google sign-in of the host partition, the
+        /// program's identity and API resources, and a client that manages clients.
         /// </summary>
         private static void Seed(IServiceProvider services)
         {
@@ -128,7 +137,24 @@ namespace Enterprise.Tests.P050
                 IsActive = true, IsExclusive = true
             });
             application.SaveChanges();
+
+            var configuration = services.GetRequiredService<IdentityServerConfigurationDbContext>();
+            configuration.IdentityResources.AddRange(IdentityServerResources.GetIdentityResources().Select(r => r.ToEntity()));
+            configuration.ApiResources.AddRange(IdentityServerResources.GetApiResources().Select(r => r.ToEntity()));
+            configuration.Clients.Add(new Client
+            {
+                ClientId = "manager", ClientSecrets = { new Secret("manager-secret".Sha256()) },
+                AllowedGrantTypes = GrantTypes.ClientCredentials, AllowedScopes = { "IdentityServerApi", "IdentityServerClientManagement" }
+            }.ToEntity());
+            configuration.SaveChanges();
         }
+
+        private Task<HttpResponseMessage> RequestTokenAsync(string secret) =>
+            _client.PostAsync("/identity/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["grant_type"] = "client_credentials", ["client_id"] = "manager", ["client_secret"] = secret,
+                ["scope"] = "IdentityServerApi IdentityServerClientManagement"
+            }));
 
         public async Task DisposeAsync()
         {
@@ -155,20 +181,39 @@ namespace Enterprise.Tests.P050
             Assert.False((bool)login["enableBasicAuth"]);
         }
 
-        /// <summary>
-        /// No client or resource is stored, so the package's entity mappers (which fail here, see the
-        /// README) are not reached.
-        /// </summary>
         [Fact]
-        public async Task Discovery_NamesTheTokenEndpoint_WhichRefusesAnUnknownClient()
+        public async Task Discovery_ListsTheStoredScopes()
         {
             var discovery = JObject.Parse(await _client.GetStringAsync("/identity/.well-known/openid-configuration"));
-            var tokenEndpoint = new Uri((string)discovery["token_endpoint"]).AbsolutePath;
 
-            var token = await _client.PostAsync(tokenEndpoint, new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["grant_type"] = "client_credentials", ["client_id"] = "nobody", ["client_secret"] = "wrong"
-            }));
+            var scopes = discovery["scopes_supported"].Values<string>().ToList();
+            Assert.Contains("tenant", scopes);
+            Assert.Contains("IdentityServerClientManagement", scopes);
+        }
+
+        [Fact]
+        public async Task StoredClientsToken_CreatesAClient_ThatTheApiReturns()
+        {
+            var token = await RequestTokenAsync("manager-secret");
+            Assert.Equal(System.Net.HttpStatusCode.OK, token.StatusCode);
+            _client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                "Bearer", (string)JObject.Parse(await token.Content.ReadAsStringAsync())["access_token"]);
+
+            var created = await _client.PostAsync("/identity/api/Client", new StringContent(
+                "{\"clientId\":\"Robot-Two\",\"clientSecrets\":[\"s\"],\"allowedGrantTypes\":[\"client_credentials\"],\"allowedScopes\":[\"Robot\"]}",
+                System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(System.Net.HttpStatusCode.Created, created.StatusCode);
+
+            var client = JObject.Parse(await _client.GetStringAsync("/identity/api/Client/robot-two"));
+            Assert.Equal("robot-two", (string)client["clientId"]);
+            Assert.Equal(new[] { "Robot" }, client["allowedScopes"].Values<string>());
+            Assert.Equal(new[] { "client_credentials" }, client["allowedGrantTypes"].Values<string>());
+        }
+
+        [Fact]
+        public async Task Token_WithAWrongSecret_IsAnInvalidClient()
+        {
+            var token = await RequestTokenAsync("wrong");
 
             Assert.Equal(System.Net.HttpStatusCode.BadRequest, token.StatusCode);
             Assert.Equal(IdentityModel.OidcConstants.TokenErrors.InvalidClient, (string)JObject.Parse(await token.Content.ReadAsStringAsync())["error"]);

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Web.Application.Commands.ApiResource;
 using UiPath.IdentityServer.Web.Attributes;
-using IdentityServer4.EntityFramework.Mappers;
+using IdentityServer4.EntityFramework.StandIn;
 
 namespace UiPath.IdentityServer.Web.Controllers.API
 {

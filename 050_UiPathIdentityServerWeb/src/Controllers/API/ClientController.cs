@@ -6,7 +6,7 @@ using Swashbuckle.AspNetCore.Annotations;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using IdentityServer4.EntityFramework.Mappers;
+using IdentityServer4.EntityFramework.StandIn;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using static UiPath.IdentityServer.Common.IdentityServerResources;
 using UiPath.IdentityServer.Web.Application.Commands.Client;

@@ -1,5 +1,6 @@
 using IdentityServer4.Configuration;
 using IdentityServer4.EntityFramework.Options;
+using IdentityServer4.EntityFramework.StandIn;
 using IdentityServer4.Extensions;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Azure.KeyVault;
@@ -68,6 +69,10 @@ namespace UiPath.IdentityServer.Web.Extensions.Configuration
                 {
                     options.DefaultSchema = "identity";
                 })
+                // The package's own stores map with an AutoMapper that runs on no served version here.
+                .AddClientStore<ClientStore>()
+                .AddResourceStore<ResourceStore>()
+                .AddPersistedGrantStore<PersistedGrantStore>()
                 .AddAspNetIdentity<Infrastructure.Data.Entities.ApplicationUser>()
                 .AddSigningCredential(appSettings.SigningCredentialSettings, configuration)
                 .AddExtensionGrantValidator<Services.IdentityServer.AccessTokenExtensionGrant>()
