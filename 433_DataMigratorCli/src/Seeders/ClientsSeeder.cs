@@ -7,6 +7,7 @@ using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Infrastructure.Data;
 using DataMigrator.Cli.Utils;
 using IdentityServer4.EntityFramework.Entities;
+using IdentityServer4.EntityFramework.StandIn;
 using IdentityServer4.Models;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
