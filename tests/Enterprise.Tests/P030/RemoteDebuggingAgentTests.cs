@@ -128,11 +128,13 @@ public class RemoteDebuggingAgentTests : IDisposable
     }
 
     [Fact]
-    public async Task Enable_agent_refuses_a_wrong_password_and_an_unshared_protocol_and_connects_a_designer()
+    public async Task Enable_agent_refuses_a_wrong_password_and_its_start_and_an_unshared_protocol_and_connects_a_designer()
     {
         using var designer = await EnableAsync("--password", "secret");
 
         Assert.Contains("Incorrect password", (string)(await designer.ConnectAsync("wrong", "2.0.0"))["Error"]);
+        // A refused connection runs nothing.
+        Assert.Contains("Incorrect password", (string)(await designer.CallAsync("StartAsync", new { MasterJobId = Guid.NewGuid() }))["Error"]);
         Assert.Contains("not compatible with requested protocol version", (string)(await designer.ConnectAsync("secret", "1.0.1"))["Error"]);
         var connected = await designer.ConnectAsync("secret", "1.0.1", "2.0.0");
         Assert.Null(connected["Error"]);

@@ -35,6 +35,7 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
         private readonly IFileSystem _fileSystem;
         private readonly IDebugProtocolVersionChecker _debugProtocolVersionChecker;
         private readonly ICallbackFactory _callbackFactory;
+        private bool _connected;
 
         public static readonly string[] ProtocolVersions = { "2.0.0" };
 
@@ -60,9 +61,8 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
 
         public async Task<DebugParticipant> ConnectAsync(TcpDebugOptions debugOptions)
         {
-            // A fresh token per connection, so a cancellation from an earlier session does not
-            // stop the new one.
-            GenerateCancellationToken();
+            // Until this connection passes the checks, no operation runs.
+            _connected = false;
 
             SetCulture(debugOptions.Culture);
 
@@ -82,39 +82,48 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
                 throw new InvalidOperationException(strings.Agent_IncompatibleProtocolVersions);
             }
 
+            // A fresh token per accepted connection, so a cancellation from an earlier session does
+            // not stop the new one.
+            GenerateCancellationToken();
+            _connected = true;
+
             return DebugParticipant.Create(version);
         }
 
+        /// <summary>Refuses every operation unless the last connection passed the checks.</summary>
+        private IRobotExecutorProxy ConnectedExecutor =>
+            _connected ? _executor : throw new System.Security.Authentication.AuthenticationException(strings.Agent_IncorrectPassword);
+
         #region LocalExecutorProxy
 
-        public Task BreakAsync() => _executor.BreakAsync();
+        public Task BreakAsync() => ConnectedExecutor.BreakAsync();
 
-        public Task CancelSuspendedAsync(Guid persistenceId) => _executor.CancelSuspendedAsync(persistenceId);
+        public Task CancelSuspendedAsync(Guid persistenceId) => ConnectedExecutor.CancelSuspendedAsync(persistenceId);
 
-        public Task ContinueAsync(Activities.Contracts.ErrorAction errorAction) => _executor.ContinueAsync(errorAction);
+        public Task ContinueAsync(Activities.Contracts.ErrorAction errorAction) => ConnectedExecutor.ContinueAsync(errorAction);
 
-        public Task<ExpressionResult> EvaluateAssignmentExpressionAsync(string toExpression, string fromExpression, CancellationToken cancellationToken = default) => _executor.EvaluateAssignmentExpressionAsync(toExpression, fromExpression, cancellationToken);
+        public Task<ExpressionResult> EvaluateAssignmentExpressionAsync(string toExpression, string fromExpression, CancellationToken cancellationToken = default) => ConnectedExecutor.EvaluateAssignmentExpressionAsync(toExpression, fromExpression, cancellationToken);
 
-        public Task<ExpressionResult> EvaluateExpressionAsync(string expression, CancellationToken cancellationToken = default) => _executor.EvaluateExpressionAsync(expression, cancellationToken);
+        public Task<ExpressionResult> EvaluateExpressionAsync(string expression, CancellationToken cancellationToken = default) => ConnectedExecutor.EvaluateExpressionAsync(expression, cancellationToken);
 
         /// <summary>
         /// Locals are converted by the data adapter before they go back to the remote client.
         /// </summary>
         public async Task<LocalsArgs> GetLocalsAsync(CancellationToken cancellationToken = default)
         {
-            var localsArgs = await _executor.GetLocalsAsync(cancellationToken);
+            var localsArgs = await ConnectedExecutor.GetLocalsAsync(cancellationToken);
             return _dataAdapter.CreateRemoteLocalsArgs(localsArgs);
         }
 
-        public Task<IReadOnlyCollection<Executor.Debugger.Client.CallStack.Models.ExecutionLocationDetails>> GetCallstackAsync(CancellationToken cancellationToken = default) => _executor.GetCallstackAsync(cancellationToken);
+        public Task<IReadOnlyCollection<Executor.Debugger.Client.CallStack.Models.ExecutionLocationDetails>> GetCallstackAsync(CancellationToken cancellationToken = default) => ConnectedExecutor.GetCallstackAsync(cancellationToken);
 
-        public Task SetBreakpointsAsync(ReadOnlyDictionary<string, IEnumerable<Studio.Plugin.Workflow.Debugger.Breakpoints.Models.Breakpoint>> breakpointsDictionary) => _executor.SetBreakpointsAsync(breakpointsDictionary);
+        public Task SetBreakpointsAsync(ReadOnlyDictionary<string, IEnumerable<Studio.Plugin.Workflow.Debugger.Breakpoints.Models.Breakpoint>> breakpointsDictionary) => ConnectedExecutor.SetBreakpointsAsync(breakpointsDictionary);
 
         public Task SetPauseRuleAsync(PauseRule pauseRule)
         {
             pauseRule = _dataAdapter.CreateLocalPauseRule(pauseRule);
 
-            return _executor.SetPauseRuleAsync(pauseRule);
+            return ConnectedExecutor.SetPauseRuleAsync(pauseRule);
         }
 
         /// <summary>
@@ -124,6 +133,7 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
         /// </summary>
         public Task<bool> StartAsync(ExecutionStartOptions startOptions)
         {
+            _ = ConnectedExecutor;
             _startOptions = startOptions;
 
             // This method is expected to return right away.
@@ -132,20 +142,25 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
             return Task.FromResult(true);
         }
 
-        public Task StepIntoAsync() => _executor.StepIntoAsync();
+        public Task StepIntoAsync() => ConnectedExecutor.StepIntoAsync();
 
-        public Task StepOutAsync() => _executor.StepOutAsync();
+        public Task StepOutAsync() => ConnectedExecutor.StepOutAsync();
 
-        public Task StepOverAsync() => _executor.StepOverAsync();
+        public Task StepOverAsync() => ConnectedExecutor.StepOverAsync();
 
-        public Task StopAsync() => StopExecutorAsync();
+        public Task StopAsync()
+        {
+            _ = ConnectedExecutor;
+            return StopExecutorAsync();
+        }
 
-        public Task ResumeAsync() => _executor.ResumeAsync();
+        public Task ResumeAsync() => ConnectedExecutor.ResumeAsync();
 
-        public Task SetSlowSteppingAsync(bool value) => _executor.SetSlowSteppingAsync(value);
+        public Task SetSlowSteppingAsync(bool value) => ConnectedExecutor.SetSlowSteppingAsync(value);
 
         public Task<Stream?> GetProfilingResultsAsync(CancellationToken cancellationToken = default)
         {
+            _ = ConnectedExecutor;
             // Any null link in the option chain counts as profiling disabled.
             var collectProfilingData = _startOptions?.JobModel?.ProfilingOptions?.ProfilingCollectionOptions?.CollectProfilingData == true;
 
