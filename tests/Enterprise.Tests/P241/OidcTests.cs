@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
+using System.Web;
 using System.Threading;
 using System.Threading.Tasks;
 using UiPath.Oidc;
@@ -47,6 +51,94 @@ namespace Enterprise.Tests.P241
         {
             Assert.True(new AccessToken("t", DateTime.UtcNow.AddMinutes(1)).IsNotExpired);
             Assert.False(new AccessToken("t", DateTime.UtcNow.AddSeconds(-1)).IsNotExpired);
+        }
+
+        /// <summary>
+        /// The authority (discovery, authorize, token) on loopback; its token endpoint refuses the
+        /// second refresh. The browser is a script named as the system's opener, which follows the
+        /// authorize redirect back to the service.
+        /// </summary>
+        [Fact]
+        public async Task A_user_signs_in_through_the_browser_and_the_session_refreshes_then_expires()
+        {
+            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}";
+            port.Stop();
+            using var authority = new HttpListener();
+            authority.Prefixes.Add(url + "/");
+            authority.Start();
+            string nonce = null;
+            var refreshes = 0;
+            _ = Task.Run(async () =>
+            {
+                while (authority.IsListening)
+                {
+                    var context = await authority.GetContextAsync();
+                    var path = context.Request.Url.AbsolutePath;
+                    NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+                    string body = null;
+                    if (path == "/connect/authorize")
+                    {
+                        var query = context.Request.QueryString;
+                        nonce = query["nonce"];
+                        context.Response.Redirect($"{query["redirect_uri"]}?code=c1&state={Uri.EscapeDataString(query["state"])}");
+                    }
+                    else if (path == "/connect/token" && form["grant_type"] == "authorization_code" && form["code"] == "c1")
+                        body = $"{{\"access_token\":\"a1\",\"refresh_token\":\"r1\",\"expires_in\":3600,\"token_type\":\"Bearer\",\"id_token\":\"{IdToken(url, nonce)}\"}}";
+                    else if (path == "/connect/token" && form["grant_type"] == "refresh_token" && ++refreshes == 1)
+                        body = "{\"access_token\":\"a2\",\"expires_in\":3600,\"token_type\":\"Bearer\"}";
+                    else if (path == "/connect/token")
+                        (context.Response.StatusCode, body) = (400, "{\"error\":\"invalid_grant\"}");
+                    else if (path == "/.well-known/openid-configuration")
+                        body = $"{{\"issuer\":\"{url}\",\"authorization_endpoint\":\"{url}/connect/authorize\",\"token_endpoint\":\"{url}/connect/token\",\"jwks_uri\":\"{url}/jwks\"}}";
+                    else
+                        body = "{\"keys\":[]}";
+                    if (body != null)
+                    {
+                        context.Response.ContentType = "application/json";
+                        var bytes = Encoding.UTF8.GetBytes(body);
+                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    }
+                    context.Response.Close();
+                }
+            });
+            var browser = Directory.CreateTempSubdirectory("p241").FullName;
+            File.WriteAllText(Path.Combine(browser, "xdg-open"), "#!/bin/sh\ncurl -s -L \"$1\" > /dev/null\n");
+            File.SetUnixFileMode(Path.Combine(browser, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
+            try
+            {
+                using var service = new OidcService(new OidcSettings { LoadProfileDisabled = true }, new Authority(url, "studio"));
+                var signedIn = false;
+
+                var user = await service.SignIn(null, () => signedIn = true);
+
+                Assert.True(signedIn);
+                Assert.Equal(("u1", "ana@example.com"), (user.Id, user.EmailAddress));
+                Assert.Equal("a1", await service.GetAccessToken(false));
+                Assert.Equal("a2", await service.GetAccessToken(true));
+                // The authority refuses the next refresh: the session has expired, its user kept.
+                await Assert.ThrowsAsync<InvalidOperationException>(() => service.GetAccessToken(true));
+                var expired = await service.GetSessionInfo(false);
+                Assert.Equal((SessionState.Expired, "u1"), (expired.State, expired.User.Id));
+
+                await service.SignOut(false);
+                Assert.Equal(SessionState.LoggedOut, (await service.GetSessionInfo(true)).State);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(browser, true);
+            }
+        }
+
+        private static string IdToken(string issuer, string nonce)
+        {
+            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return Part("{\"alg\":\"none\"}") + "." + Part($"{{\"iss\":\"{issuer}\",\"aud\":\"studio\",\"sub\":\"u1\",\"email\":\"ana@example.com\",\"nonce\":\"{nonce}\",\"iat\":{now},\"exp\":{now + 3600}}}") + ".";
         }
     }
 }
