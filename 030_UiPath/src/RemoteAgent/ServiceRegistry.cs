@@ -49,6 +49,7 @@ using DebugSignalrProtocolAdapterV22 = UiPath.RemoteDebugging.Agent.SignalR.Debu
 using DebugSignalrProtocolAdapterLatest = UiPath.RemoteDebugging.Agent.SignalR.DebugSignalrProtocolAdapterLatest;
 using ISignalrCommandNameResolver = UiPath.Robot.Activities.Api.ISignalrCommandNameResolver;
 using SignalrDebugCommandHandler = UiPath.RemoteAgent.Executor.Signalr.Services.SignalrDebugCommandHandler;
+using PackagerHub = UiPath.OrchestratorSignalrHub.Client.Services;
 
 namespace UiPath.RemoteAgent;
 public static class ServiceRegistry
@@ -111,7 +112,7 @@ public static class ServiceRegistry
                 services
                     .AddPackagerServices(packagerOptions!)
                     .AddStudioWebServices()
-                    .AddSingleton<IPackagerProxyClient, PackagerProxyClient>()
+                    .AddSingleton<IPackagerProxyClient, PackagerSignalrClient>()
                     .AddSingleton<IStudioWebAccessTokenProvider, PackagerAccessTokenProvider>();
                 break;
 
@@ -138,6 +139,10 @@ public static class ServiceRegistry
             .AddSingleton<IPackagerWebProjectSetupService, PackagerWebProjectSetupService>()
             .AddSingleton<IStartOptionsBuilder, StartOptionsBuilder>()
             .AddSingleton<IRobotLogger<PackJobResult>, RobotPackagerLogger>()
+            // The hub connection to the server, for the packager's commands.
+            .AddSingleton<PackagerHub.IDebugHubConnection>(x => new PackagerHub.DebugHubConnection(
+                refresh => x.GetRequiredService<IAccessTokenProvider>().GetTokenAsync(refresh), Enum.GetNames(typeof(PackagerSignalrCommandType))))
+            .AddSingleton<PackagerHub.ISignalrCommandExecutor, PackagerHub.SignalrCommandExecutor>()
             .AddSingleton(typeof(ISettingsOperations), SettingsProxyFactory.Create())
             .AddTransient<ILocalStorageService, LocalStorageService>();
 

@@ -26,7 +26,7 @@ namespace Enterprise.Tests.P030;
 /// </summary>
 public class PackagerExecutorIpcProxyTests
 {
-    private sealed class Packer : IPackagerIpcService
+    internal sealed class Packer : IPackagerIpcService
     {
         public List<AnalyzeIpcMessage> AnalyzerMessages { get; init; } = new();
         public List<string> Calls { get; } = new();
@@ -58,7 +58,8 @@ public class PackagerExecutorIpcProxyTests
         }
     }
 
-    private static async Task<PackJobResult> Pack(Packer packer)
+    /// <summary>The packing program where the agent looks for it: a script that only exits.</summary>
+    internal static void WritePackingProgram()
     {
         var program = Path.Combine(AppContext.BaseDirectory, "UiPath.Studio.ProjectPackager");
         if (!File.Exists(program))
@@ -66,12 +67,14 @@ public class PackagerExecutorIpcProxyTests
             File.WriteAllText(program, "#!/bin/sh\nexit 0\n");
             File.SetUnixFileMode(program, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
         }
+    }
 
-        var proxy = new PackagerExecutorIpcProxy(new GovernancePolicyService(), new AnalyticsProvider(new AnalyticsContextProvider()), new FileSystem());
+    /// <summary>Serves the packer on the pipe that the proxy tells the packing program; gives the host once it runs.</summary>
+    internal static Func<ServiceHost> ServeOnItsPipe(PackagerExecutorIpcProxy proxy, Packer packer)
+    {
         ServiceHost host = null;
         proxy.LogReceived += (_, n) =>
         {
-            // The packing program is told its pipe: the test serves it there.
             var endpoint = Regex.Match(n.Argument.Message, "--endpoint (\\S+)");
             if (endpoint.Success && host == null)
             {
@@ -81,6 +84,14 @@ public class PackagerExecutorIpcProxyTests
             }
             return Task.CompletedTask;
         };
+        return () => host;
+    }
+
+    private static async Task<PackJobResult> Pack(Packer packer)
+    {
+        WritePackingProgram();
+        var proxy = new PackagerExecutorIpcProxy(new GovernancePolicyService(), new AnalyticsProvider(new AnalyticsContextProvider()), new FileSystem());
+        var host = ServeOnItsPipe(proxy, packer);
         var completed = new TaskCompletionSource<PackJobResult>();
         proxy.ExecutionCompleted += (_, n) => { completed.TrySetResult(n.Argument); return Task.CompletedTask; };
 
@@ -96,7 +107,7 @@ public class PackagerExecutorIpcProxyTests
         {
             await Task.Delay(100);
         }
-        host?.Dispose();
+        host()?.Dispose();
         return result;
     }
 

@@ -3,12 +3,14 @@ using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using UiPath.Executor.Debugger.Client.Models;
 using UiPath.OrchestratorSignalrHub.Client.Models;
 using UiPath.OrchestratorSignalrHub.Client.Services;
 using UiPath.RemoteAgent.Executor.Signalr.Services;
 using UiPath.RemoteAgent.Packager.Models;
 using UiPath.RemoteAgent.Services;
+using UiPath.RemoteDebugging.Agent.SignalR;
 using UiPath.Shared;
 
 namespace UiPath.RemoteAgent.Packager.Services;

@@ -24,6 +24,9 @@ namespace UiPath.Executor.Debugger.Client.Models
         public LogLevel Level { get; set; }
         public string Message { get; set; }
         public LogSourceType LogSourceType { get; set; }
+
+        /// <summary>Writes the line to the agent's trace.</summary>
+        public void TraceMessage() => System.Diagnostics.Trace.WriteLine($"{Level}: {Message}");
     }
 
     /// <summary>An activity of a workflow file, as the executor reports it.</summary>
