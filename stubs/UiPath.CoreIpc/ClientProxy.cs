@@ -1,11 +1,16 @@
 // Stand-in for the IPC library's named-pipe client, the proxy of NamedPipeClientBuilder and of
-// NamedPipeClient.CreateProxy. Each call on the built proxy connects to the
-// pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
-// reads lines until the reply with its Id; callback lines that come first are run on the callback
-// instance. CancellationToken and plain Message parameters are not sent; the call's token, and the
-// connect timeout where one is given, end the wait for the pipe. On .NET Framework a remoting proxy;
-// elsewhere a DispatchProxy, which is also an IpcProxy whose Connection tells when a call's pipe closes.
+// NamedPipeClient.CreateProxy. A proxy keeps one connection to the pipe, opened by its first call
+// and opened anew by the call after it closes; each call writes one request line
+// {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and waits for the reply with its Id.
+// Callback lines that the server sends on the connection are run on the callback instance, one
+// after the other, and those with a CallbackId are answered on it. CancellationToken and plain
+// Message parameters are not sent; the call's token, and the connect timeout where one is given,
+// end the wait for the pipe, and the token the wait for the reply. On .NET Framework a remoting
+// proxy; elsewhere a DispatchProxy, which is also an IpcProxy whose Connection tells when the
+// server closes the connection.
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
@@ -69,6 +74,7 @@ namespace UiPath.CoreIpc.NamedPipe
         {
             if (method.DeclaringType == typeof(IDisposable))
             {
+                Dispose();
                 return null;
             }
 
@@ -106,6 +112,11 @@ namespace UiPath.CoreIpc.NamedPipe
         {
             var call = (IMethodCallMessage)msg;
             var method = (MethodInfo)call.MethodBase;
+            if (method.DeclaringType == typeof(IDisposable))
+            {
+                Dispose();
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
             var ct = call.InArgs.OfType<CancellationToken>().FirstOrDefault();
             var request = Request(method, call.InArgs);
             var resultType = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
@@ -126,9 +137,12 @@ namespace UiPath.CoreIpc.NamedPipe
         /// <summary>Run before each call; told whether the call opens the client's connection anew.</summary>
         public Func<CallInfo, CancellationToken, Task> BeforeCall { get; set; }
 
-        // Each call has its own pipe here: the client counts as connected from its first call
-        // until a call fails to reach the server.
+        // The client counts as connected from its first call until its connection closes or a call
+        // fails to reach the server.
         private bool _connected;
+        private readonly SemaphoreSlim _opening = new SemaphoreSlim(1, 1);
+        private PipeConnection _pipe;
+        private bool _disposed;
 
         private async Task<object> CallAsync(JObject request, Type resultType, CancellationToken ct)
         {
@@ -148,7 +162,14 @@ namespace UiPath.CoreIpc.NamedPipe
             }
             try
             {
-                return await CallCoreAsync(request, resultType, ct);
+                var reply = await (await ConnectAsync(ct)).CallAsync(request, ct);
+                if (reply["Error"] != null)
+                {
+                    throw new UiPath.CoreIpc.RemoteException((string)reply["Error"], (string)reply["ErrorType"]);
+                }
+
+                var result = reply["Result"];
+                return resultType == null || result == null || result.Type == JTokenType.Null ? null : result.ToObject(resultType, ServiceHost.Json);
             }
             catch (Exception e) when (e is IOException || e is TimeoutException)
             {
@@ -157,52 +178,187 @@ namespace UiPath.CoreIpc.NamedPipe
             }
         }
 
-        private async Task<object> CallCoreAsync(JObject request, Type resultType, CancellationToken ct)
+        /// <summary>The open connection, else a new one (after the connecting hook).</summary>
+        private async Task<PipeConnection> ConnectAsync(CancellationToken ct)
         {
-            using (var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
+            await _opening.WaitAsync(ct);
+            try
             {
-                if (OnConnecting != null)
+                if (_pipe == null || _pipe.IsClosed)
                 {
-                    await OnConnecting(ct);
-                }
-                await pipe.ConnectAsync(_connectTimeout, ct);
-                using (var reader = new StreamReader(pipe))
-                using (var writer = new StreamWriter(pipe) { AutoFlush = true })
-                {
-                    await writer.WriteLineAsync(request.ToString(Formatting.None));
-                    string line;
-                    while ((line = await reader.ReadLineAsync()) != null)
+                    var pipe = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
+                    try
                     {
-                        var reply = JObject.Parse(line);
-                        if (reply["Callback"] != null)
+                        if (OnConnecting != null)
                         {
-                            var answer = await RunCallback(reply);
-                            if (reply["CallbackId"] != null)
-                            {
-                                await writer.WriteLineAsync(answer.ToString(Formatting.None));
-                            }
-
-                            continue;
+                            await OnConnecting(ct);
                         }
-
-                        if ((int)reply["Id"] != (int)request["Id"])
-                        {
-                            continue;
-                        }
-
-                        if (reply["Error"] != null)
-                        {
-                            throw new UiPath.CoreIpc.RemoteException((string)reply["Error"], (string)reply["ErrorType"]);
-                        }
-
-                        var result = reply["Result"];
-                        return resultType == null || result == null || result.Type == JTokenType.Null ? null : result.ToObject(resultType, ServiceHost.Json);
+                        await pipe.ConnectAsync(_connectTimeout, ct);
                     }
+                    catch
+                    {
+                        pipe.Dispose();
+                        throw;
+                    }
+                    _pipe = new PipeConnection(this, pipe);
+                }
+                return _pipe;
+            }
+            finally
+            {
+                _opening.Release();
+            }
+        }
+
+        /// <summary>No longer tells of the connection's close; the calls sent go on (the server ends the connection).</summary>
+#if NETFRAMEWORK
+        public void Dispose()
+#else
+        public override void Dispose()
+#endif
+        {
+            _disposed = true;
+        }
+
+        private void OnConnectionClosed()
+        {
+            _connected = false;
+            if (!_disposed)
+            {
+                OnPipeClosed();
+            }
+        }
+
+        /// <summary>One open pipe: the calls that wait for their replies, and the callbacks the server sends.</summary>
+        private sealed class PipeConnection
+        {
+            private readonly ClientProxy _owner;
+            private readonly Stream _stream;
+            private readonly StreamWriter _writer;
+            private readonly SemaphoreSlim _writing = new SemaphoreSlim(1, 1);
+            private readonly ConcurrentDictionary<int, TaskCompletionSource<JObject>> _replies = new ConcurrentDictionary<int, TaskCompletionSource<JObject>>();
+            private Task _callbacks = Task.CompletedTask;
+            private int _closed;
+
+            public PipeConnection(ClientProxy owner, Stream stream)
+            {
+                _owner = owner;
+                _stream = stream;
+                _writer = new StreamWriter(stream) { AutoFlush = true };
+                Task.Run(ReadAsync);
+            }
+
+            public bool IsClosed => _closed != 0;
+
+            public async Task<JObject> CallAsync(JObject request, CancellationToken ct)
+            {
+                var id = (int)request["Id"];
+                var reply = new TaskCompletionSource<JObject>(TaskCreationOptions.RunContinuationsAsynchronously);
+                _replies[id] = reply;
+                try
+                {
+                    if (IsClosed)
+                    {
+                        throw Lost();
+                    }
+                    using (ct.Register(() => reply.TrySetCanceled()))
+                    {
+                        await WriteAsync(request);
+                        return await reply.Task;
+                    }
+                }
+                finally
+                {
+                    _replies.TryRemove(id, out _);
                 }
             }
 
-            OnPipeClosed();
-            throw new IOException("The server closed the connection before it answered.");
+            private async Task WriteAsync(JObject line)
+            {
+                await _writing.WaitAsync();
+                try
+                {
+                    await _writer.WriteLineAsync(line.ToString(Formatting.None));
+                }
+                finally
+                {
+                    _writing.Release();
+                }
+            }
+
+            private async Task ReadAsync()
+            {
+                try
+                {
+                    using (var reader = new StreamReader(_stream))
+                    {
+                        string line;
+                        while ((line = await reader.ReadLineAsync()) != null)
+                        {
+                            if (line.Trim().Length == 0)
+                            {
+                                continue;
+                            }
+                            var message = JObject.Parse(line);
+                            if (message["Callback"] != null)
+                            {
+                                // Run after the earlier callbacks, while the replies go on being read:
+                                // a callback may wait for a call of its own.
+                                _callbacks = RunCallbackAsync(_callbacks, message);
+                            }
+                            else if (message["Id"] != null && _replies.TryRemove((int)message["Id"], out var reply))
+                            {
+                                reply.TrySetResult(message);
+                            }
+                        }
+                    }
+                }
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+                {
+                    // The pipe is gone.
+                }
+                finally
+                {
+                    Close();
+                }
+            }
+
+            private async Task RunCallbackAsync(Task previous, JObject line)
+            {
+                await previous;
+                try
+                {
+                    var answer = await _owner.RunCallback(line);
+                    if (line["CallbackId"] != null)
+                    {
+                        await WriteAsync(answer);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Trace.TraceWarning($"Callback {line["Callback"]} failed: {e.Message}");
+                }
+            }
+
+            private static IOException Lost() => new IOException("The server closed the connection before it answered.");
+
+            /// <summary>The calls still waiting fail; the proxy is told once.</summary>
+            public void Close()
+            {
+                if (Interlocked.Exchange(ref _closed, 1) != 0)
+                {
+                    return;
+                }
+                _stream.Dispose();
+                foreach (var id in _replies.Keys.ToList())
+                {
+                    if (_replies.TryRemove(id, out var reply))
+                    {
+                        reply.TrySetException(Lost());
+                    }
+                }
+                _owner.OnConnectionClosed();
+            }
         }
 
 #if NETFRAMEWORK

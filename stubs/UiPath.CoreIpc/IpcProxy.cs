@@ -1,5 +1,5 @@
 // Stand-in for the IPC library's client proxy base: the proxy a client is built as, and its
-// connection, whose Closed event tells that the server dropped the pipe during a call.
+// connection, whose Closed event tells that the server closed it.
 using System;
 using System.Reflection;
 
@@ -11,9 +11,8 @@ namespace UiPath.CoreIpc
 
         protected void OnPipeClosed() => Connection.OnClosed(this);
 
-        public void Dispose()
-        {
-        }
+        /// <summary>The proxy is done with: its connection's close is no longer told.</summary>
+        public abstract void Dispose();
     }
 
     public class IpcConnection

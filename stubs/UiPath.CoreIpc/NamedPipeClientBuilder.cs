@@ -1,8 +1,7 @@
-// Stand-in for the IPC library's named-pipe client. Each call on the built proxy connects to the
-// pipe, writes one request line {"Id":1,"Endpoint":"IContract","Method":"Name","Args":[...]} and
-// reads lines until the reply with its Id; callback lines that come first are run on the callback
-// instance (on the given task scheduler, where one is set). CancellationToken and plain Message
-// parameters are not sent. A connecting hook runs before each connection.
+// Stand-in for the IPC library's named-pipe client builder. The built proxy keeps one connection to
+// the pipe and sends its requests on it (see ClientProxy); callback lines that the server sends
+// are run on the callback instance (on the given task scheduler, where one is set). A connecting
+// hook runs before each connection is opened.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

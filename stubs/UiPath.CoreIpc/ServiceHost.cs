@@ -60,11 +60,13 @@ namespace UiPath.CoreIpc
                     {
                         connection = await _listener.AcceptAsync(_stop.Token);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
                         if (_stop.IsCancellationRequested)
                             return;
-                        continue;
+                        // A transport that can't take connections (a pipe that can't be made) ends the run.
+                        System.Diagnostics.Trace.TraceError($"The IPC host stopped: it could not accept a connection: {e.Message}");
+                        throw;
                     }
                     _ = Task.Run(() => ServeConnection(connection));
                 }
@@ -74,6 +76,8 @@ namespace UiPath.CoreIpc
         private async Task ServeConnection(Stream stream)
         {
             var connection = new Connection(stream, _listener.RequestTimeout);
+            // Disposing the host closes its connections.
+            using (_stop.Token.Register(stream.Dispose))
             using (stream)
             using (var reader = new StreamReader(stream))
             {
@@ -91,9 +95,9 @@ namespace UiPath.CoreIpc
                             _ = Task.Run(async () => await connection.Send(await Task.Factory.StartNew(() => Invoke(message, connection), CancellationToken.None, TaskCreationOptions.None, _scheduler).Unwrap()));
                     }
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException)
                 {
-                    // The client went away.
+                    // The client went away, or the host was disposed.
                 }
                 finally
                 {

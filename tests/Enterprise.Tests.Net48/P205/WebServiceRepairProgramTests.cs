@@ -60,11 +60,15 @@ namespace Enterprise.Tests.P205
                     await Task.Delay(1500);
                     await adapter.ConnectToServer(endpoint, "Studio", ownsServerInstance: false);
 
+                    var progress = new TaskCompletionSource<string>();
                     var assemblies = (await adapter.StartServicesRepair(
                         new WebServiceRepairServerInitArgs { ProjectPath = project, Assemblies = new string[0], InitiatedBy = "test" },
-                        new WebServiceRepairServiceCallArgs { OnProgressChanged = p => { } })).ToList();
+                        new WebServiceRepairServiceCallArgs { OnProgressChanged = p => progress.TrySetResult(p.WebServiceName) })).ToList();
 
                     Assert.Equal(new[] { AssemblyPath(_folder) }, assemblies);
+                    // The helper's progress comes back on the connection that shook hands.
+                    Assert.Same(progress.Task, await Task.WhenAny(progress.Task, Task.Delay(10000)));
+                    Assert.Equal("Weather", progress.Task.Result);
                     var types = System.Reflection.Assembly.Load(File.ReadAllBytes(assemblies[0])).GetTypes().Select(t => t.FullName).OrderBy(n => n);
                     Assert.Equal(new[] { "Weather.GetAlerts", "Weather.GetForecast" }, types);
                     Assert.False(program.HasExited);
