@@ -89,7 +89,7 @@ public class LaunchDarklyFeatureCheckerTests
     {
         using var bootstrapper = Start(Settings(("LaunchDarkly.OfflineInitialization", "true")));
 
-        Assert.False(bootstrapper.IocManager.IsRegistered<IUiFeatureChecker>());
+        Assert.False(bootstrapper.IocManager.IsRegistered<ILaunchDarklyClient>());
         Assert.False(bootstrapper.IocManager.IsRegistered<ILaunchDarklyClientProvider>());
     }
 

@@ -11,7 +11,6 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.OData;
-using Microsoft.AspNetCore.OData.Routing.Conventions;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -25,21 +24,12 @@ using Xunit;
 namespace Enterprise.Tests.P446
 {
     /// <summary>
-    /// The skills and skill versions OData endpoints, on the model that AllConfigurations adds, with
-    /// the skills service and client as the program joins them; the service they call is a listener.
+    /// The skills and skill versions OData endpoints, on the model that AllConfigurations adds and the
+    /// program's routing convention, with the skills service and client as the program joins them; the
+    /// service they call is a listener.
     /// </summary>
     public class MLSkillsControllersTests
     {
-        /// <summary>
-        /// The served OData routes an action by the first convention that takes it, and
-        /// "GetMLSkillVersions" reads as the entity-set action of MLSkillVersions too: the host
-        /// tries the bound functions first, as the per-request routing of the older OData did.
-        /// </summary>
-        private sealed class FunctionsFirstRoutingConvention : FunctionRoutingConvention
-        {
-            public override int Order => 0;
-        }
-
         private const string Skill = "{\"id\":\"s1\",\"name\":\"view_skill\",\"currentVersion\":2,\"status\":\"AVAILABLE\"}";
 
         private static async Task<(IHost Host, HttpClient Client)> StartAsync(AiFabricConfig config)
@@ -58,7 +48,7 @@ namespace Enterprise.Tests.P446
                     services.AddAuthorization();
                     services.AddControllers().AddApplicationPart(typeof(MLSkillsController).Assembly)
                         .AddOData(o => o.AddRouteComponents("odata", model).Filter().OrderBy().Count().SetMaxTop(100)
-                            .Conventions.Add(new FunctionsFirstRoutingConvention()));
+                            .Conventions.Add(new UiPath.Orchestrator.Program.FunctionsFirstRoutingConvention()));
                 })
                 .Configure(app =>
                 {

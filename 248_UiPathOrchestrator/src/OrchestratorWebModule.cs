@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Abp.AspNetCore;
+using Abp.Authorization;
+using Abp.AutoMapper;
+using Abp.Modules;
+using Castle.MicroKernel.Registration;
+using Microsoft.AspNetCore.Mvc;
+using UiPath.Orchestrator.AiFabric.Configuration;
+using UiPath.Orchestrator.AiFabric.Services;
+using UiPath.Orchestrator.Analytics;
+using UiPath.Orchestrator.Analytics.Core;
+using UiPath.Orchestrator.Application;
+using UiPath.Orchestrator.Application.Filters;
+using UiPath.Orchestrator.Application.Interfaces.Filters;
+using UiPath.Orchestrator.AutomationOps.Core;
+using UiPath.Orchestrator.AutomationSolutions;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.SecureStores;
+using UiPath.Orchestrator.Core.Settings;
+using UiPath.Orchestrator.FeatureFlag.LaunchDarkly;
+using UiPath.Orchestrator.Logs.MongoDb;
+using UiPath.Orchestrator.NuGet3.Packages;
+using UiPath.Orchestrator.NuGet3.Server;
+using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.PluginBootstrap;
+using UiPath.Orchestrator.Retention;
+using UiPath.Orchestrator.Scheduling;
+using UiPath.Orchestrator.Security.IdentityProvider;
+using UiPath.Orchestrator.Security.IdentityProvider.Services;
+using UiPath.Orchestrator.TenantMigrations;
+using UiPath.Orchestrator.Web.Authorization;
+using UiPath.Orchestrator.Web.Common.Authorization;
+using UiPath.Orchestrator.Webhooks;
+
+namespace UiPath.Orchestrator
+{
+    /// <summary>
+    /// The web program's module: the orchestrator's modules, and what they leave to the host (the web
+    /// assemblies' filters and controllers, the application's exception filter and authorization
+    /// helper and the service-token check, the identity provider's token service and its mapping, the
+    /// plug-in register, the machine learning skills' configuration and services).
+    /// </summary>
+    [DependsOn(
+        typeof(AbpAspNetCoreModule),
+        typeof(UiPathCoreModule),
+        typeof(UiPathApplicationModule),
+        typeof(OrchestratorPackagesModule),
+        typeof(NuGet3CoreModule),
+        typeof(NuGet3PackagesModule),
+        typeof(UiPathWebhooksModule),
+        typeof(UiPathAbpQuartzModule),
+        typeof(UiPathRetentionModule),
+        typeof(AutomationSolutionsModule),
+        typeof(TenantMigrationsModule),
+        typeof(AutomationOpsModule),
+        typeof(UiPathAnalyticsCoreModule),
+        typeof(UiPathAnalyticsWebModule),
+        typeof(LaunchDarklyFeatureCheckerModule),
+        typeof(OrchestratorMongoLogsModule),
+        typeof(PluginBootstrapModule))]
+    public class OrchestratorWebModule : UiAbpModule
+    {
+        /// <summary>
+        /// The assemblies whose API controllers the program serves (the analytics module registers its own).
+        /// </summary>
+        public static readonly IReadOnlyList<Assembly> ControllerAssemblies = new[]
+        {
+            typeof(OrchestratorWebModule).Assembly,
+            typeof(UiAuthorizationFilter).Assembly,
+            typeof(ITokenService).Assembly,
+            typeof(UiPathAnalyticsWebModule).Assembly,
+            typeof(ResourceCatalog.TagsManagementService).Assembly,
+            typeof(AiFabricConfig).Assembly,
+        };
+
+        public override void PreInitialize() =>
+            Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
+
+        public override void Initialize()
+        {
+            // The web assemblies' filters and services by the framework's conventions (the analytics
+            // module registers its own), and their controllers, which the framework's activator resolves.
+            foreach (var assembly in ControllerAssemblies)
+            {
+                if (assembly != typeof(UiPathAnalyticsWebModule).Assembly)
+                {
+                    IocManager.RegisterAssemblyByConvention(assembly);
+                }
+
+                IocManager.IocContainer.Register(Classes.FromAssembly(assembly).BasedOn<ControllerBase>()
+                    .If(type => !IocManager.IsRegistered(type)).LifestyleTransient());
+            }
+
+            IocManager.IocContainer.Register(
+                Component.For<IAuthorizationHelper>().ImplementedBy<UiAuthorizationHelper>().Named("UiPath.Orchestrator.AuthorizationHelper").IsDefault().LifestyleTransient(),
+                Component.For<IS2SAccessTokenApiAuthorizationHelper>().ImplementedBy<S2SAccessTokenApiAuthorizationHelper>().LifestyleTransient(),
+                Component.For<ITokenService>().ImplementedBy<TokenService>().LifestyleTransient(),
+                Component.For<IUiApiExceptionFilter>().ImplementedBy<UiApiExceptionFilter>().LifestyleTransient(),
+                Component.For<ISecureStoreManager>().ImplementedBy<SecureStoreManager>().LifestyleSingleton(),
+                Component.For<IPluginRegister>().ImplementedBy<SecureStorePluginRegister>().LifestyleSingleton(),
+                Component.For<AiFabricConfig>().Instance(new AiFabricConfig
+                {
+                    OrganizationUri = SettingsProvider.GetUri("AiFabric.OrganizationUri"),
+                    MLSkillUrl = SettingsProvider.GetUri("AiFabric.MLSkillUrl"),
+                    S2SClientId = SettingsProvider.Get("AiFabric.S2SClientId"),
+                    S2SClientSecret = SettingsProvider.Get("AiFabric.S2SClientSecret"),
+                    UseMockAiFabricClient = SettingsProvider.GetBool("AiFabric.UseMockAiFabricClient"),
+                }),
+                Component.For<IMLSkillsService>().ImplementedBy<MLSkillsService>().LifestyleTransient());
+        }
+    }
+}

@@ -1,0 +1,169 @@
+using System.Linq;
+using Abp;
+using Abp.AspNetCore;
+using Abp.AspNetCore.Dependency;
+using Abp.AspNetCore.Mvc.Authorization;
+using Abp.Dependency;
+using Castle.Facilities.Logging;
+using Castle.MicroKernel.Registration;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.OData;
+using Microsoft.AspNetCore.OData.Routing.Conventions;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using Microsoft.OData.ModelBuilder;
+using UiPath.Orchestrator.AiFabric;
+using UiPath.Orchestrator.Application.Robot.Interfaces;
+using UiPath.Orchestrator.Authorization.DataSyncing.BackgroundWorker;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Settings;
+using UiPath.Orchestrator.Filters;
+using UiPath.Orchestrator.Helpers;
+using UiPath.Orchestrator.Monitoring;
+using UiPath.Orchestrator.ResourceCatalog;
+using UiPath.Orchestrator.Scheduling.Configuration;
+using UiPath.Orchestrator.Security.Auth.Common.Configuration;
+using UiPath.Orchestrator.Security.IdentityProvider;
+using UiPath.Orchestrator.Security.Windows.Authentication;
+using UiPath.Orchestrator.Startup;
+using UiPath.Orchestrator.Tasks.DataAccess;
+using UiPath.Orchestrator.Web.ApplicationInsights;
+using UiPath.Orchestrator.Web.Authentication;
+using UiPath.Orchestrator.Web.Authorization;
+using UiPath.Orchestrator.Web.SignalR.BackwardsCompatibility;
+using UiPath.Platform.Ledger.Interfaces;
+
+namespace UiPath.Orchestrator
+{
+    /// <summary>
+    /// The orchestrator web program: its settings from the program's config file, the framework's
+    /// modules (<see cref="OrchestratorWebModule"/>), the authentication schemes, the API controllers
+    /// of the web parts with their filters, the OData route, the legacy feed routes, the NuGet v3 feeds
+    /// and the robots' long-polling endpoint.
+    /// </summary>
+    public class Program
+    {
+        public static void Main(string[] args) => Build(CreateBuilder(args)).Run();
+
+        public static WebApplicationBuilder CreateBuilder(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            var configFile = typeof(Program).Assembly.Location + ".config";
+            builder.Configuration.AddConfigurations(configFile);
+            var settingsProvider = new ConfigurationSettingsProvider(builder.Configuration);
+            var services = builder.Services;
+
+            services.AddSingleton<ISettingsProvider>(settingsProvider);
+            services.ConfigureSettings();
+            services.AddSingleton<IConfigureOptions<SystemOpenIdConnectSettings>, ConfigureSystemOpenIdConnectSettings>();
+            services.AddSingleton<IConfigureOptions<IdentityProviderSettings>, ConfigureIdentityProviderSettings>();
+            services.ConfigureIISOptions();
+            services.AddAuthentication(IdentityConstants.ApplicationScheme).AddIdentityCookies();
+            services.ConfigureCookieAuthentication(builder.Environment, settingsProvider);
+            if (settingsProvider.WindowsAuthSettingsEnabled())
+            {
+                services.AddUiPathWindows();
+            }
+
+            services.AddAntiforgery();
+            services.AddAutomationSolutions();
+            services.AddFrontEndHelpers();
+            services.AddAspNetSignalRCompatibility();
+
+            // The ledger's forwarders and the resource catalog's ingester run where the ledger is on (the
+            // monitoring forwarder with the monitoring module, the actions' with the tasks module; the
+            // ingester asks for its own flag as it starts).
+            services.AddSingleton<ILedgerTopicFactory, LedgerTopicFactory>();
+            if (settingsProvider.LedgerEnabled())
+            {
+                services.AddHostedService<ResourceCatalogIngesterService>();
+                if (settingsProvider.IsMonitoringModuleEnabled())
+                {
+                    services.AddHostedService<MonitoringJobsForwarderBackgroundWorker>();
+                }
+
+                if (settingsProvider.IsTasksModuleEnabled())
+                {
+                    services.AddHostedService<ActionForwarderBackgroudWorker>();
+                }
+
+                services.AddHostedService<AuthorizationDataSyncingBackgroundWorker>();
+                services.AddHostedService<ResourceCatalogForwarderBackgroundWorker>();
+            }
+
+            var modelBuilder = new ODataConventionModelBuilder();
+            new AllConfigurations().Apply(modelBuilder, new ApiVersion(1, 0));
+            var mvc = services.AddControllers()
+                .AddOData(options => options.AddRouteComponents("odata", modelBuilder.GetEdmModel())
+                    .Select().Expand().Filter().OrderBy().Count().SetMaxTop(null)
+                    .Conventions.Add(new FunctionsFirstRoutingConvention()));
+            foreach (var assembly in OrchestratorWebModule.ControllerAssemblies)
+            {
+                mvc.AddApplicationPart(assembly);
+            }
+
+            services.AddAbpWithoutCreatingServiceProvider<OrchestratorWebModule>(options =>
+            {
+                options.IocManager.IocContainer.AddFacility<LoggingFacility>(f => f.LogUsing<Castle.Core.Logging.TraceLoggerFactory>());
+                // What the modules read as they start: the settings, the log target that robot logs are
+                // read back from, and the schedulers' configuration from the program's config file.
+                var robotLogsReadTarget = settingsProvider.RobotLogsReadTarget();
+                options.IocManager.IocContainer.Register(
+                    Component.For<ISettingsProvider>().Instance(settingsProvider),
+                    Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<Castle.MicroKernel.Resolvers.LazyOfTComponentLoader>(),
+                    Component.For<LogReaderConfiguration>().Instance(new LogReaderConfiguration
+                    {
+                        ReadTarget = robotLogsReadTarget == null ? null : NLog.LogManager.Configuration?.FindTargetByName(robotLogsReadTarget),
+                    }),
+                    Component.For<IUiPathAbpQuartzConfiguration>().Instance(new FileAbpQuartzConfiguration(settingsProvider, configFile)));
+                options.AddTelemetryInstrumentationFacility();
+            });
+            builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
+
+            // The orchestrator's authentication and authorization filters take the framework's place
+            // (they answer the actions' authorization attributes, which no middleware reads); failed API
+            // calls are answered by the application's exception filter.
+            services.Configure<RouteOptions>(options => options.SuppressCheckForUnhandledSecurityMetadata = true);
+            services.PostConfigure<MvcOptions>(options =>
+            {
+                var frameworkAuthorization = options.Filters.OfType<ServiceFilterAttribute>().First(f => f.ServiceType == typeof(AbpAuthorizationFilter));
+                var index = options.Filters.IndexOf(frameworkAuthorization);
+                options.Filters[index] = new ServiceFilterAttribute(typeof(UiAuthorizationFilter));
+                options.Filters.Insert(index, new ServiceFilterAttribute(typeof(UiApiAuthenticationFilter)));
+                options.Filters.AddService<ApiExceptionFilter>(order: 1);
+            });
+            return builder;
+        }
+
+        public static WebApplication Build(WebApplicationBuilder builder)
+        {
+            var app = builder.Build();
+            app.UseAbp();
+            app.UseRouting();
+            app.UseAuthentication();
+            // The robots' long-polling endpoint signs robots in with the robot authenticator: it is
+            // mapped once one is registered.
+            if (app.Services.GetService<IRobotAuthenticator>() != null)
+            {
+                app.UseAspNetSignalRCompatibility();
+            }
+
+            app.MapControllers();
+            return app;
+        }
+
+        /// <summary>
+        /// The served OData routes an action by the first convention that takes it, and a bound
+        /// function such as MLSkillVersions' "GetMLSkillVersions" reads as an entity-set action too:
+        /// the bound functions are tried first, as the per-request routing of the older OData did.
+        /// </summary>
+        internal sealed class FunctionsFirstRoutingConvention : FunctionRoutingConvention
+        {
+            public override int Order => 0;
+        }
+    }
+}

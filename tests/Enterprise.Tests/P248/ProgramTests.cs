@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.TestHost;
+using UiPath.Orchestrator;
+using Xunit;
+
+namespace Enterprise.Tests.P248
+{
+    /// <summary>
+    /// The orchestrator web program as its start builds it (its config file, modules, controllers,
+    /// filters and routes), on a test server; one per test run, since the framework's container is
+    /// the process's.
+    /// </summary>
+    public static class ProgramHost
+    {
+        private static readonly Lazy<Task<WebApplication>> App = new(async () =>
+        {
+            var builder = Program.CreateBuilder(Array.Empty<string>());
+            builder.WebHost.UseTestServer();
+            var app = Program.Build(builder);
+            await app.StartAsync();
+            return app;
+        });
+
+        public static async Task<HttpClient> ClientAsync() => (await App.Value).GetTestClient();
+    }
+
+    public class ProgramTests
+    {
+        [Fact]
+        public async Task The_program_serves_its_pages_API_OData_and_robot_endpoints()
+        {
+            var client = await ProgramHost.ClientAsync();
+
+            var token = await client.GetAsync("/AntiForgery/Token");
+            Assert.Equal(HttpStatusCode.NoContent, token.StatusCode);
+            Assert.Contains(token.Headers.GetValues("Set-Cookie"), c => c.StartsWith("XSRF-TOKEN=") && c.EndsWith("; path=/"));
+
+            // Endpoints that need a user answer 401 without one: an API action, an OData entity set and
+            // an OData bound function (routed before the entity set's actions).
+            foreach (var path in new[] { "/api/UserProvision/GetTenants", "/odata/MLSkills", "/odata/MLSkillVersions/Default.GetMLSkillVersions(mlSkillId='s1')" })
+            {
+                Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync(path)).StatusCode);
+            }
+
+            // The robots' long-polling endpoint is off while its flag is.
+            Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/signalr/hubs/signalr/negotiate")).StatusCode);
+        }
+    }
+}
