@@ -72,6 +72,7 @@ namespace UiPath.Orchestrator
             typeof(ITokenService).Assembly,
             typeof(UiPathAnalyticsWebModule).Assembly,
             typeof(ResourceCatalog.TagsManagementService).Assembly,
+            typeof(CloudRobots.Controllers.HypervisorController).Assembly,
             typeof(AiFabricConfig).Assembly,
         };
 

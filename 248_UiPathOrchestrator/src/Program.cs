@@ -24,6 +24,8 @@ using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Filters;
 using UiPath.Orchestrator.Helpers;
 using UiPath.Orchestrator.Monitoring;
+using UiPath.Orchestrator.NuGet3.Server;
+using UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility;
 using UiPath.Orchestrator.ResourceCatalog;
 using UiPath.Orchestrator.Scheduling.Configuration;
 using UiPath.Orchestrator.Security.Auth.Common.Configuration;
@@ -153,6 +155,9 @@ namespace UiPath.Orchestrator
             }
 
             app.MapControllers();
+            app.ConfigureOData();
+            app.MapNuGet2Server();
+            app.MapNuGet3Server();
             return app;
         }
 

@@ -11,7 +11,7 @@ namespace UiPath.Orchestrator.Packages
 
         /// <summary>
         /// The address a client gives to reach the feed: an external feed's own URL, else the
-        /// server's NuGet endpoint for the feed's id under the given root URL.
+        /// service index of the server's NuGet v3 routes for the feed's id under the given root URL.
         /// </summary>
         public static string GetFeedAddress(this IFeed feed, string rootUrl)
         {
@@ -20,7 +20,7 @@ namespace UiPath.Orchestrator.Packages
                 return external.Url.AbsoluteUri;
             }
 
-            return $"{rootUrl?.TrimEnd('/')}/nuget/{feed.FeedInfo.Id}/";
+            return $"{rootUrl?.TrimEnd('/')}/v3/{feed.FeedInfo.Id}/index.json";
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-#if !ODATA7
 using System.Collections.Generic;
 using Abp.Runtime.Session;
 using Microsoft.AspNetCore.Mvc;
@@ -7,21 +6,14 @@ using Microsoft.AspNetCore.OData.Query;
 using Microsoft.AspNetCore.OData.Query.Validator;
 using Microsoft.AspNetCore.OData.Routing.Controllers;
 using UiPath.Orchestrator.Application.OData;
-#endif
 
 namespace UiPath.Orchestrator.Web.Common.Controllers
 {
     /// <summary>
-    /// Base of the OData API controllers. A part that routes with the 7.x OData package's attributes
-    /// (ODATA7) takes the plain API controller base: the build's OData package is 9.x.
+    /// Base of the OData API controllers.
     /// </summary>
-#if ODATA7
-    public abstract class BaseODataController : UiApiController
-#else
     public abstract class BaseODataController : ODataController
-#endif
     {
-#if !ODATA7
         /// <summary>
         /// The caller's session; the container sets it.
         /// </summary>
@@ -76,6 +68,5 @@ namespace UiPath.Orchestrator.Web.Common.Controllers
         /// The answer to a delete: 204 with no body.
         /// </summary>
         protected IActionResult Deleted() => NoContent();
-#endif
     }
 }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Abp.Application.Features;
 using Abp.Domain.Uow;
-using Microsoft.AspNet.OData.Routing;
 using UiPath.Orchestrator.CloudRobots.AutoScale;
 using UiPath.Orchestrator.CloudRobots.Events;
 using UiPath.Orchestrator.CloudRobots.Model;
@@ -56,7 +55,7 @@ namespace UiPath.Orchestrator.CloudRobots.Controllers
         [HttpPost]
         [Permissions("Alerts.Create")]
         [SwaggerResponse(200)]
-        [ODataRoute("RequestHypervisorMaintenance")]
+        [Route("odata/RequestHypervisorMaintenance")]
         [UnitOfWork(isTransactional: false)]
         public async Task RequestHypervisorMaintenance([FromBody] HypervisorMaintenanceRequest parameters)
         {

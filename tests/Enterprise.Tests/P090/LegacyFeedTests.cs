@@ -5,6 +5,13 @@ using System.Linq;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using System.Net;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using UiPath.Orchestrator.NuGet3.Server;
 using Abp.Domain.Uow;
 using Abp.Runtime.Security;
 using Microsoft.AspNetCore.Http;
@@ -137,6 +144,32 @@ namespace Enterprise.Tests.P090
             Assert.Equal("http://server.test/v3/0f8fad5bd9cb469fa16570867728950e/packages/foo.bar/1.0.0-beta/foo.bar.1.0.0-beta.nupkg",
                 entry.Element(atom + "content").Attribute("src").Value);
             Assert.Equal("Foo.Bar", entry.Descendants(d + "Id").Single().Value);
+        }
+
+        [Fact]
+        public async Task Legacy_listing_applies_the_OData_query_and_refuses_one_beyond_its_limits()
+        {
+            using var feeds = new FeedServerHost();
+            var feed = feeds.AddFeed(StandardFeeds.ProcessesNormalized, configure: f => f.IsPublic = true);
+            foreach (var version in new[] { "1.0.0", "2.0.0", "3.0.0" })
+            {
+                await feeds.Protocol(feed).PushAsync(null, FeedServerHost.Nupkg("Contoso.Tools", version));
+            }
+
+            using var host = await new HostBuilder().ConfigureWebHost(web => web.UseTestServer()
+                .ConfigureServices(services => services.AddRouting().AddSingleton<IFeedsManager>(feeds.Feeds)
+                    .AddSingleton(feeds.Ioc.Resolve<IUnitOfWorkManager>()).AddSingleton(feeds.Ioc.Resolve<InternalNuGetClientFactory>()))
+                .Configure(app => app.UseRouting().UseEndpoints(endpoints =>
+                {
+                    endpoints.ConfigureOData();
+                    endpoints.MapNuGet2Server();
+                }))).StartAsync();
+            var client = host.GetTestClient();
+
+            var listing = XDocument.Parse(await client.GetStringAsync("/feed/acme/Packages?$filter=Version ne '2.0.0'&$orderby=Version desc&$top=1"));
+            XNamespace d = "http://schemas.microsoft.com/ado/2007/08/dataservices";
+            Assert.Equal("3.0.0", Assert.Single(listing.Descendants(d + "Version")).Value);
+            Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("/feed/acme/Packages?$top=1001")).StatusCode);
         }
     }
 }

@@ -28,7 +28,7 @@ public class PackageFeedsServiceTests
         Assert.Equal(processes.Id, feeds[0].Id);
         Assert.Equal("https://server/odata/Processes/UploadPackage", feeds[0].PublishUrl);
         Assert.Equal("https://server/odata/Libraries/UploadPackage", feeds[1].PublishUrl);
-        Assert.Equal($"https://server/nuget/{personal.Id}/", feeds[2].FeedUrl);
+        Assert.Equal($"https://server/v3/{personal.Id}/index.json", feeds[2].FeedUrl);
         Assert.Equal(feeds[2].FeedUrl, feeds[2].PublishUrl);
         Assert.Equal(4, feeds[2].FolderId);
     }

@@ -146,7 +146,7 @@ public class FeedsTests
 
         var current = await host.Request(() => manager.GetAccessibleFeedsAsync(7, "https://server/", new Version(21, 10)));
         Assert.Equal(new[] { "Tenant Processes", "Tenant Libraries", "Folder Finance/Invoices", "My Workspace" }, current.Select(x => x.Feed.Name));
-        Assert.Equal($"https://server/nuget/{granted.Id}/", current.ElementAt(2).FeedUrl);
+        Assert.Equal($"https://server/v3/{granted.Id}/index.json", current.ElementAt(2).FeedUrl);
 
         var older = await host.Request(() => manager.GetAccessibleFeedsAsync(7, "https://server/", new Version(20, 4)));
         Assert.Equal(new[] { "Tenant Processes", "Tenant Libraries", "My Workspace" }, older.Select(x => x.Feed.Name));

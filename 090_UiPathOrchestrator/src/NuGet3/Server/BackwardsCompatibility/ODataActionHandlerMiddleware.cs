@@ -1,10 +1,9 @@
 using System.Linq.Expressions;
 using AutoMapper;
-using Microsoft.AspNet.OData;
-using Microsoft.AspNet.OData.Query;
-using Microsoft.AspNet.OData.Routing;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Extensions;
+using Microsoft.AspNetCore.OData.Extensions;
+using Microsoft.AspNetCore.OData.Query;
+using Microsoft.AspNetCore.OData.Query.Validator;
 using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.Orchestrator.Core.Extensions.Queryable;
@@ -90,16 +89,13 @@ namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
 
         private static ODataQueryOptions<ODataPackage> GetODataQueryOptions(HttpContext httpContext)
         {
-            var perRouteContainer = httpContext.RequestServices.GetRequiredService<IPerRouteContainer>() ?? throw new InvalidOperationException("OData services not registered");
-            // Conventional routing uses the root container that is registered under a null route
-            // name.
-            var serviceProvider = perRouteContainer.GetODataRootContainer(null); // odataRoute == null for conventional routes
+            var serviceProvider = ODataSetup.RouteServices ?? throw new InvalidOperationException("OData services not registered");
 
-            var pathHandler = serviceProvider.GetRequiredService<IODataPathHandler>();
             var model = serviceProvider.GetRequiredService<Microsoft.OData.Edm.IEdmModel>();
-            // The full request URL is parsed, so the query options come straight from the client's
-            // query string.
-            var path = pathHandler.Parse(httpContext.Request.GetDisplayUrl(), string.Empty, serviceProvider);
+            // The query options come straight from the client's query string, read with these
+            // services; the path is the service root, which the request's own URL names.
+            httpContext.ODataFeature().Services = serviceProvider;
+            var path = new Microsoft.OData.UriParser.ODataPath();
 
             return new ODataQueryOptions<ODataPackage>(
                 new ODataQueryContext(model, typeof(ODataPackage), path),

@@ -1,35 +1,32 @@
-using System.Linq.Expressions;
-using Microsoft.AspNet.OData.Builder;
-using Microsoft.AspNet.OData.Extensions;
-using Microsoft.AspNet.OData.Routing;
+using Microsoft.AspNetCore.OData;
 using Microsoft.AspNetCore.Routing;
-using Microsoft.OData;
 using Microsoft.OData.Edm;
-using Microsoft.OData.UriParser;
+using Microsoft.OData.ModelBuilder;
 
 namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
 {
     internal static class ODataSetup
     {
         /// <summary>
-        /// Registers the OData services that GetODataQueryOptions resolves from the root container.
+        /// The OData services that GetODataQueryOptions resolves; set by ConfigureOData.
+        /// </summary>
+        public static IServiceProvider RouteServices { get; private set; }
+
+        /// <summary>
+        /// Builds the OData services that GetODataQueryOptions resolves: the package's defaults over
+        /// the legacy model with filtering, sorting and paging on (the actions validate the query's
+        /// limits), for routes that are not OData routes of the program.
         /// </summary>
         public static void ConfigureOData(this IEndpointRouteBuilder endpoints)
         {
-            endpoints.EnableDependencyInjection(containerBuilder =>
-            {
-                containerBuilder.AddDefaultODataServices();
-                containerBuilder.AddService(ServiceLifetime.Singleton, BuildOdataModel);
-                containerBuilder.AddService<ODataUriResolver>(ServiceLifetime.Singleton);
-                containerBuilder.AddService(ServiceLifetime.Singleton, typeof(IODataPathHandler), typeof(DefaultODataPathHandler));
-            });
+            RouteServices = new ODataOptions().Filter().OrderBy().SetMaxTop(null).AddRouteComponents(BuildOdataModel()).GetRouteServices(string.Empty);
         }
 
         /// <summary>
         /// The "Packages" entity set and the two actions must match the route names, or path
         /// parsing fails.
         /// </summary>
-        private static IEdmModel BuildOdataModel(System.IServiceProvider sp)
+        private static IEdmModel BuildOdataModel()
         {
             var builder = new ODataConventionModelBuilder();
             builder.EntitySet<ODataPackage>("Packages");
