@@ -26,6 +26,8 @@ namespace Enterprise.Tests.P248
             return app;
         });
 
+        public static Task<WebApplication> AppAsync() => App.Value;
+
         public static async Task<HttpClient> ClientAsync() => (await App.Value).GetTestClient();
     }
 

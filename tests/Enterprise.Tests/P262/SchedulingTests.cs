@@ -24,6 +24,7 @@ using UiPath.Orchestrator.Scheduling.Jobs;
 using UiPath.Orchestrator.Scheduling.Listeners;
 using UiPath.Orchestrator.Scheduling.Manager;
 using UiPath.Orchestrator.Scheduling.Validators;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using Calendar = UiPath.Orchestrator.Core.Scheduling.Calendar;
 
@@ -337,54 +338,31 @@ public sealed class SchedulingTests : IDisposable
     }
 }
 
-[Abp.Modules.DependsOn(typeof(UiPath.Orchestrator.Scheduling.UiPathAbpQuartzModule))]
-public class SchedulingTestModule : Abp.Modules.AbpModule
-{
-}
-
 public class SchedulingModuleTests
 {
     [Fact]
-    public async Task TheModule_RegistersTheJobManagers_WiresTheListeners_AndStartsBothSchedulers()
+    public async Task The_program_registers_the_job_managers_wires_the_listeners_and_starts_both_schedulers()
     {
-        var quartz = new QuartzConfiguration();
-        var bootstrapper = Abp.AbpBootstrapper.Create<SchedulingTestModule>(options => options.IocManager = new IocManager());
-        // What the host registers: the schedulers' configuration, its settings, a logger and the
-        // container's lazy loader (the listeners take their managers as Lazy<T>).
-        bootstrapper.IocManager.IocContainer.Register(
-            Castle.MicroKernel.Registration.Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<Castle.MicroKernel.Resolvers.LazyOfTComponentLoader>(),
-            Castle.MicroKernel.Registration.Component.For<IUiPathAbpQuartzConfiguration>().Instance(quartz),
-            Castle.MicroKernel.Registration.Component.For<ISettingsProvider>().Instance(new SettingsProvider()),
-            Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-        try
+        var ioc = (await Enterprise.Tests.P248.ProgramHost.AppAsync()).Services;
+        var quartz = ioc.GetRequiredService<IUiPathAbpQuartzConfiguration>();
+
+        var recurring = ioc.GetRequiredService<IRecurringJobManager>();
+        Assert.IsType<QuartzRecurringJobManager>(recurring);
+        Assert.Same(recurring, ioc.GetRequiredService<IBackgroundJobManager>());
+        Assert.IsType<QuartzSystemJobsManager>(ioc.GetRequiredService<UiPath.Orchestrator.Core.Interfaces.ISystemJobsManager>());
+        Assert.IsType<QuartzCalendarManager>(ioc.GetRequiredService<IQuartzCalendarManager>());
+
+        foreach (var scheduler in new[] { quartz.Scheduler, quartz.SystemScheduler })
         {
-            bootstrapper.Initialize();
-            var ioc = bootstrapper.IocManager;
-
-            var recurring = ioc.Resolve<IRecurringJobManager>();
-            Assert.IsType<QuartzRecurringJobManager>(recurring);
-            Assert.Same(recurring, ioc.Resolve<IBackgroundJobManager>());
-            Assert.IsType<QuartzSystemJobsManager>(ioc.Resolve<UiPath.Orchestrator.Core.Interfaces.ISystemJobsManager>());
-            Assert.IsType<QuartzCalendarManager>(ioc.Resolve<IQuartzCalendarManager>());
-
-            foreach (var scheduler in new[] { quartz.Scheduler, quartz.SystemScheduler })
-            {
-                Assert.NotNull(scheduler.ListenerManager.GetTriggerListener("Orchestrator trigger listener"));
-            }
-
-            Assert.True(quartz.Scheduler.IsStarted);
-            for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
-            {
-                await Task.Delay(20);
-            }
-            Assert.True(quartz.SystemScheduler.IsStarted);
+            Assert.NotNull(scheduler.ListenerManager.GetTriggerListener("Orchestrator trigger listener"));
         }
-        finally
+
+        Assert.True(quartz.Scheduler.IsStarted);
+        for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
         {
-            bootstrapper.Dispose();
-            await quartz.Scheduler.Shutdown(false);
-            await quartz.SystemScheduler.Shutdown(false);
+            await Task.Delay(20);
         }
+        Assert.True(quartz.SystemScheduler.IsStarted);
     }
 }
 
