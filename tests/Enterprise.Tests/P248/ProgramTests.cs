@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.TestHost;
@@ -12,11 +13,15 @@ namespace Enterprise.Tests.P248
 {
     /// <summary>
     /// The orchestrator web program as its start builds it (its config file, modules, controllers,
-    /// filters and routes), on a test server; one per test run, since the framework's container is
-    /// the process's.
+    /// filters and routes), on a test server; one per test run, since the framework's container and
+    /// the schedulers' names are the process's (the tests that start it, or build schedulers of
+    /// those names, are of one collection).
     /// </summary>
+    [CollectionDefinition(Collection)]
     public static class ProgramHost
     {
+        public const string Collection = "Orchestrator program";
+
         private static readonly Lazy<Task<WebApplication>> App = new(async () =>
         {
             var builder = Program.CreateBuilder(Array.Empty<string>());
@@ -31,6 +36,7 @@ namespace Enterprise.Tests.P248
         public static async Task<HttpClient> ClientAsync() => (await App.Value).GetTestClient();
     }
 
+    [Collection(ProgramHost.Collection)]
     public class ProgramTests
     {
         [Fact]
@@ -42,12 +48,14 @@ namespace Enterprise.Tests.P248
             Assert.Equal(HttpStatusCode.NoContent, token.StatusCode);
             Assert.Contains(token.Headers.GetValues("Set-Cookie"), c => c.StartsWith("XSRF-TOKEN=") && c.EndsWith("; path=/"));
 
-            // Endpoints that need a user answer 401 without one: an API action, an OData entity set and
-            // an OData bound function (routed before the entity set's actions).
+            // Endpoints that need a user answer 401 without one: an API action, an OData entity set, an
+            // OData bound function (routed before the entity set's actions) and the hypervisor's action.
             foreach (var path in new[] { "/api/UserProvision/GetTenants", "/odata/MLSkills", "/odata/MLSkillVersions/Default.GetMLSkillVersions(mlSkillId='s1')" })
             {
                 Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync(path)).StatusCode);
             }
+
+            Assert.Equal(HttpStatusCode.Unauthorized, (await client.PostAsync("/odata/RequestHypervisorMaintenance", JsonContent.Create(new { request = new { } }))).StatusCode);
 
             // The robots' long-polling endpoint is off while its flag is.
             Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/signalr/hubs/signalr/negotiate")).StatusCode);

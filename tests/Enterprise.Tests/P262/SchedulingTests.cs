@@ -83,6 +83,7 @@ internal sealed class SettingsProvider : ISettingsProvider
     public IEnumerable<KeyValuePair<string, string>> GetAppSettings() => Array.Empty<KeyValuePair<string, string>>();
 }
 
+[Collection(Enterprise.Tests.P248.ProgramHost.Collection)]
 public sealed class SchedulingTests : IDisposable
 {
     private readonly QuartzConfiguration _quartz = new();
@@ -304,6 +305,11 @@ public sealed class SchedulingTests : IDisposable
         var path = Path.Combine(Path.GetTempPath(), $"quartz-{Guid.NewGuid()}.config");
         var settings = new SettingsProvider();
         settings.ConnectionStrings["Default"] = "Server=127.0.0.1;Database=none";
+        // The program's schedulers (when a test has started it) bear the same names: they are set
+        // aside while the file's are built.
+        var repository = SchedulerRepository.Instance;
+        var program = new[] { "UiPathQuartzScheduler", "UiPathQuartzSchedulerSystem" }.Select(repository.Lookup).Where(s => s != null).ToList();
+        program.ForEach(s => repository.Remove(s.SchedulerName));
         try
         {
             File.WriteAllText(path, """
@@ -334,10 +340,12 @@ public sealed class SchedulingTests : IDisposable
         finally
         {
             File.Delete(path);
+            program.ForEach(repository.Bind);
         }
     }
 }
 
+[Collection(Enterprise.Tests.P248.ProgramHost.Collection)]
 public class SchedulingModuleTests
 {
     [Fact]
