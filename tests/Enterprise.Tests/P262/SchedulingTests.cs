@@ -24,6 +24,7 @@ using UiPath.Orchestrator.Scheduling.Jobs;
 using UiPath.Orchestrator.Scheduling.Listeners;
 using UiPath.Orchestrator.Scheduling.Manager;
 using UiPath.Orchestrator.Scheduling.Validators;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using Calendar = UiPath.Orchestrator.Core.Scheduling.Calendar;
 
@@ -82,6 +83,7 @@ internal sealed class SettingsProvider : ISettingsProvider
     public IEnumerable<KeyValuePair<string, string>> GetAppSettings() => Array.Empty<KeyValuePair<string, string>>();
 }
 
+[Collection(Enterprise.Tests.P248.ProgramHost.Collection)]
 public sealed class SchedulingTests : IDisposable
 {
     private readonly QuartzConfiguration _quartz = new();
@@ -303,6 +305,11 @@ public sealed class SchedulingTests : IDisposable
         var path = Path.Combine(Path.GetTempPath(), $"quartz-{Guid.NewGuid()}.config");
         var settings = new SettingsProvider();
         settings.ConnectionStrings["Default"] = "Server=127.0.0.1;Database=none";
+        // The program's schedulers (when a test has started it) bear the same names: they are set
+        // aside while the file's are built.
+        var repository = SchedulerRepository.Instance;
+        var program = new[] { "UiPathQuartzScheduler", "UiPathQuartzSchedulerSystem" }.Select(repository.Lookup).Where(s => s != null).ToList();
+        program.ForEach(s => repository.Remove(s.SchedulerName));
         try
         {
             File.WriteAllText(path, """
@@ -333,58 +340,37 @@ public sealed class SchedulingTests : IDisposable
         finally
         {
             File.Delete(path);
+            program.ForEach(repository.Bind);
         }
     }
 }
 
-[Abp.Modules.DependsOn(typeof(UiPath.Orchestrator.Scheduling.UiPathAbpQuartzModule))]
-public class SchedulingTestModule : Abp.Modules.AbpModule
-{
-}
-
+[Collection(Enterprise.Tests.P248.ProgramHost.Collection)]
 public class SchedulingModuleTests
 {
     [Fact]
-    public async Task TheModule_RegistersTheJobManagers_WiresTheListeners_AndStartsBothSchedulers()
+    public async Task The_program_registers_the_job_managers_wires_the_listeners_and_starts_both_schedulers()
     {
-        var quartz = new QuartzConfiguration();
-        var bootstrapper = Abp.AbpBootstrapper.Create<SchedulingTestModule>(options => options.IocManager = new IocManager());
-        // What the host registers: the schedulers' configuration, its settings, a logger and the
-        // container's lazy loader (the listeners take their managers as Lazy<T>).
-        bootstrapper.IocManager.IocContainer.Register(
-            Castle.MicroKernel.Registration.Component.For<Castle.MicroKernel.Resolvers.ILazyComponentLoader>().ImplementedBy<Castle.MicroKernel.Resolvers.LazyOfTComponentLoader>(),
-            Castle.MicroKernel.Registration.Component.For<IUiPathAbpQuartzConfiguration>().Instance(quartz),
-            Castle.MicroKernel.Registration.Component.For<ISettingsProvider>().Instance(new SettingsProvider()),
-            Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-        try
+        var ioc = (await Enterprise.Tests.P248.ProgramHost.AppAsync()).Services;
+        var quartz = ioc.GetRequiredService<IUiPathAbpQuartzConfiguration>();
+
+        var recurring = ioc.GetRequiredService<IRecurringJobManager>();
+        Assert.IsType<QuartzRecurringJobManager>(recurring);
+        Assert.Same(recurring, ioc.GetRequiredService<IBackgroundJobManager>());
+        Assert.IsType<QuartzSystemJobsManager>(ioc.GetRequiredService<UiPath.Orchestrator.Core.Interfaces.ISystemJobsManager>());
+        Assert.IsType<QuartzCalendarManager>(ioc.GetRequiredService<IQuartzCalendarManager>());
+
+        foreach (var scheduler in new[] { quartz.Scheduler, quartz.SystemScheduler })
         {
-            bootstrapper.Initialize();
-            var ioc = bootstrapper.IocManager;
-
-            var recurring = ioc.Resolve<IRecurringJobManager>();
-            Assert.IsType<QuartzRecurringJobManager>(recurring);
-            Assert.Same(recurring, ioc.Resolve<IBackgroundJobManager>());
-            Assert.IsType<QuartzSystemJobsManager>(ioc.Resolve<UiPath.Orchestrator.Core.Interfaces.ISystemJobsManager>());
-            Assert.IsType<QuartzCalendarManager>(ioc.Resolve<IQuartzCalendarManager>());
-
-            foreach (var scheduler in new[] { quartz.Scheduler, quartz.SystemScheduler })
-            {
-                Assert.NotNull(scheduler.ListenerManager.GetTriggerListener("Orchestrator trigger listener"));
-            }
-
-            Assert.True(quartz.Scheduler.IsStarted);
-            for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
-            {
-                await Task.Delay(20);
-            }
-            Assert.True(quartz.SystemScheduler.IsStarted);
+            Assert.NotNull(scheduler.ListenerManager.GetTriggerListener("Orchestrator trigger listener"));
         }
-        finally
+
+        Assert.True(quartz.Scheduler.IsStarted);
+        for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
         {
-            bootstrapper.Dispose();
-            await quartz.Scheduler.Shutdown(false);
-            await quartz.SystemScheduler.Shutdown(false);
+            await Task.Delay(20);
         }
+        Assert.True(quartz.SystemScheduler.IsStarted);
     }
 }
 
