@@ -67,11 +67,12 @@ internal class NoOpProjectWrapper : IProjectWrapper
     }
 
     /// <summary>
-    /// Returns a fixed placeholder string rather than a real directory.
+    /// The folder the host runs from: the studio starts it from its own install folder, which holds the
+    /// execution's core assemblies.
     /// </summary>
     public string GetExecutionInstallDirectory()
     {
-        return "GetExecutionInstallDirectory";
+        return AppDomain.CurrentDomain.BaseDirectory;
     }
 
     public UiPath.Project.ExpressionLanguage GetExpressionLanguage()
