@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Windows;
 using System.Windows.Media;
 using Designer.BackEnd;
 using UiPath.Studio.Plugin.Workflow.Project.Models;
@@ -17,12 +18,15 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
     /// activities' registration hands it each such assembly with its resource assembly; each
     /// activity type found in the assembly keeps its information, and that information the resource
     /// manager of its texts (the first of the assembly's resource manager names that the resource
-    /// assembly holds). The metadata of this version names no icons, colors or factories.
+    /// assembly holds), its assembly's defaults (color, icon) and the assembly that holds its icons.
     /// </summary>
     internal class ActivityViewModelService : IActivityViewModelService
     {
         private readonly ConcurrentDictionary<Type, ActivityInformation> _metadata = new ConcurrentDictionary<Type, ActivityInformation>();
         private readonly ConcurrentDictionary<ActivityInformation, IResourceManager> _resourceManagers = new ConcurrentDictionary<ActivityInformation, IResourceManager>();
+        private readonly ConcurrentDictionary<ActivityInformation, (ActivitiesAssemblyInformation Assembly, Assembly Resources)> _sources =
+            new ConcurrentDictionary<ActivityInformation, (ActivitiesAssemblyInformation, Assembly)>();
+        private readonly ConcurrentDictionary<Assembly, ResourceDictionary> _icons = new ConcurrentDictionary<Assembly, ResourceDictionary>();
 
         public void ProcessActivities(ActivitiesContext context, Assembly activitiesAssembly, Assembly resourcesAssembly, ActivitiesAssemblyInformation activitiesAssemblyInformation)
         {
@@ -41,6 +45,7 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
                 }
 
                 _metadata[activityType] = activityInformation;
+                _sources[activityInformation] = (activitiesAssemblyInformation, resourcesAssembly ?? activitiesAssembly);
                 if (resourceManager != null)
                 {
                     _resourceManagers[activityInformation] = resourceManager;
@@ -59,24 +64,74 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
             => activityInformation != null && _resourceManagers.TryGetValue(activityInformation, out var resourceManager) ? resourceManager : null;
 
         /// <summary>The view model type that the metadata names, from the activity's assembly.</summary>
-        public Type ResolveViewModelType(Type activityType)
+        public Type ResolveViewModelType(Type activityType) => ResolveType(activityType, GetActivityMetadata(activityType)?.ViewModelType);
+
+        /// <summary>The factory type that the metadata names, from the activity's assembly.</summary>
+        public Type ResolveFactoryType(Type activityType) => ResolveType(activityType, GetActivityMetadata(activityType)?.DefaultFactory);
+
+        private static Type ResolveType(Type activityType, string typeName)
+            => string.IsNullOrEmpty(typeName) ? null : activityType.Assembly.GetType(typeName, false) ?? Type.GetType(typeName, false);
+
+        /// <summary>A new instance of the activity's factory; null when the metadata names none (or no factory type).</summary>
+        public IActivityFactory GetFactoryForActivityType(Type activityType, Activity parent)
+            => ResolveFactoryType(activityType) is Type factoryType && typeof(IActivityFactory).IsAssignableFrom(factoryType)
+                ? (IActivityFactory)Activator.CreateInstance(factoryType)
+                : null;
+
+        /// <summary>The properties that the factory asks for before it builds the activity.</summary>
+        public List<object> GetRequiredValuesForActivity(IActivityFactory factoryInstance)
+            => factoryInstance?.GetRequiredProperties()?.Cast<object>().ToList() ?? new List<object>();
+
+        /// <summary>The activity's icon, else its assembly's default icon.</summary>
+        public DrawingImage GetIcon(Type activityType)
         {
-            var viewModelType = GetActivityMetadata(activityType)?.ViewModelType;
-            return string.IsNullOrEmpty(viewModelType) ? null : activityType.Assembly.GetType(viewModelType, false) ?? Type.GetType(viewModelType, false);
+            var information = GetActivityMetadata(activityType);
+            return information == null ? null : GetIconByActivityTypeAndKey(activityType, information.IconKey ?? Source(information).Assembly?.DefaultActivityIconKey);
         }
 
-        // The metadata of this version names no factory, icon or color: the designer's own sources give them.
-        public Type ResolveFactoryType(Type activityType) => null;
+        /// <summary>The icon of that key in the themed icons of the assembly that holds the activity's texts.</summary>
+        public DrawingImage GetIconByActivityTypeAndKey(Type activityType, string key)
+        {
+            var information = GetActivityMetadata(activityType);
+            if (information == null || string.IsNullOrEmpty(key) || !(Source(information).Resources is Assembly resources))
+            {
+                return null;
+            }
 
-        public IActivityFactory GetFactoryForActivityType(Type activityType, Activity parent) => null;
+            var resource = _icons.GetOrAdd(resources, LoadIcons)?[key];
+            var image = resource as DrawingImage ?? ((resource as DrawingBrush)?.Drawing is Drawing drawing ? new DrawingImage(drawing) : null);
+            if (image?.CanFreeze == true)
+            {
+                image.Freeze();
+            }
 
-        public List<object> GetRequiredValuesForActivity(IActivityFactory factoryInstance) => new List<object>();
+            return image;
+        }
 
-        public DrawingImage GetIcon(Type activityType) => null;
+        /// <summary>The activity's color, else its assembly's default color.</summary>
+        public string GetColor(Type activityType)
+        {
+            var information = GetActivityMetadata(activityType);
+            return information == null ? null : information.ActivityColor ?? Source(information).Assembly?.DefaultActivityColor;
+        }
 
-        public DrawingImage GetIconByActivityTypeAndKey(Type activityType, string key) => null;
+        private (ActivitiesAssemblyInformation Assembly, Assembly Resources) Source(ActivityInformation information)
+            => _sources.TryGetValue(information, out var source) ? source : default;
 
-        public string GetColor(Type activityType) => null;
+        /// <summary>The assembly's themes/icons.xaml; null when it has none.</summary>
+        private static ResourceDictionary LoadIcons(Assembly assembly)
+        {
+            try
+            {
+                _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
+                return new ResourceDictionary { Source = new Uri($"pack://application:,,,/{assembly.GetName().Name};component/themes/icons.xaml") };
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.TraceWarning(e.ToString());
+                return null;
+            }
+        }
 
         /// <summary>The activity's category path (its text, segments split at the dots); empty without metadata.</summary>
         public List<string> GetOrderedCategories(Type activityType)

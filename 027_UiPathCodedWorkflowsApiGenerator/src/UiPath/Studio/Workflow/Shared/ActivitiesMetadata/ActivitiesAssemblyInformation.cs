@@ -16,6 +16,12 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
         public string DesignerRegistrationType { get; set; }
 
         public List<ActivityInformation> Activities { get; set; } = new List<ActivityInformation>();
+
+        /// <summary>The color of the activities that name none.</summary>
+        public string DefaultActivityColor { get; set; } = "#526069";
+
+        /// <summary>The icon of the activities that name none.</summary>
+        public string DefaultActivityIconKey { get; set; }
     }
 
     /// <summary>
@@ -30,6 +36,14 @@ namespace UiPath.Studio.Workflow.Shared.ActivitiesMetadata
         public string DisplayNameKey { get; set; }
 
         public string ViewModelType { get; set; }
+
+        /// <summary>The type (full or assembly-qualified name) of the activity's factory.</summary>
+        public string DefaultFactory { get; set; }
+
+        /// <summary>The key of the activity's icon in its package's icons.</summary>
+        public string IconKey { get; set; }
+
+        public string ActivityColor { get; set; }
 
         public List<PropertyInformation> Properties { get; set; }
 
