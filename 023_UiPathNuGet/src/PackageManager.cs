@@ -25,12 +25,23 @@ namespace UiPath.NuGet
     {
         public async Task<InstallPackagesResult> InstallPackages(InstallPackageCommand command)
         {
+            var result = await Install(command);
+            return new InstallPackagesResult(result.AllPackages.SelectMany(p => p.Assemblies).ToList(), result.AllPackages.Select(p => p.Package).ToList(),
+                command.DestinationFolder, result.Success);
+        }
+
+        /// <summary>
+        /// The same install, with what it put in place per package, the requested packages among them, the packages new in
+        /// the folder, the version each id resolved to and the conflicts of the packages' dependencies (cycles, requested
+        /// packages that a dependency needs in a higher version, ranges that the installed version misses).
+        /// </summary>
+        public async Task<InstallResult> Install(InstallPackageCommand command)
+        {
             var framework = NuGetFramework.Parse(command.TargetFramework.Moniker());
             var repositories = command.Sources.Select(source => Repository.Factory.GetCoreV3(source)).ToList();
-            var packages = new List<Package>();
-            var assemblies = new List<string>();
+            var result = new InstallResult();
+            var dependencies = new Dictionary<string, IReadOnlyList<PackageDependency>>(StringComparer.OrdinalIgnoreCase);
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            var success = true;
             var pending = new Queue<(string Id, VersionRange Range)>(command.Packages.Select(p => (p.Id, VersionRange.Parse(p.Version))));
 
             using (var cacheContext = new SourceCacheContext())
@@ -43,20 +54,88 @@ namespace UiPath.NuGet
                         continue;
                     }
 
-                    var dependencies = await Install(command, repositories, cacheContext, framework, id, range, packages, assemblies);
-                    success &= dependencies != null;
-                    foreach (var dependency in dependencies ?? Enumerable.Empty<PackageDependency>())
+                    var packageDependencies = await Install(command, repositories, cacheContext, framework, id, range, result);
+                    result.Success &= packageDependencies != null;
+                    foreach (var dependency in packageDependencies ?? new List<PackageDependency>())
                     {
                         pending.Enqueue((dependency.Id, dependency.VersionRange));
+                    }
+
+                    if (packageDependencies != null)
+                    {
+                        dependencies[id] = packageDependencies;
                     }
                 }
             }
 
-            return new InstallPackagesResult(assemblies, packages, command.DestinationFolder, success);
+            var versions = result.AllPackages.ToDictionary(p => p.Package.Id, p => NuGetVersion.Parse(p.Package.Version), StringComparer.OrdinalIgnoreCase);
+            var roots = new HashSet<string>(command.Packages.Select(p => p.Id), StringComparer.OrdinalIgnoreCase);
+            result.ResolvedDependencies = versions.ToDictionary(v => v.Key, v => v.Value.ToNormalizedString(), StringComparer.OrdinalIgnoreCase);
+            result.Packages = result.AllPackages.Where(p => roots.Contains(p.Package.Id)).ToList();
+            result.Conflicts = Conflicts(result.AllPackages, dependencies, versions, roots);
+            return result;
         }
 
-        private static async Task<IEnumerable<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,
-            SourceCacheContext cacheContext, NuGetFramework framework, string id, VersionRange range, List<Package> packages, List<string> assemblies)
+        private static List<InstallConflict> Conflicts(List<PackageAssemblies> installed, Dictionary<string, IReadOnlyList<PackageDependency>> dependencies,
+            Dictionary<string, NuGetVersion> versions, HashSet<string> roots)
+        {
+            var conflicts = new List<InstallConflict>();
+            Package Installed(string id) => installed.First(p => string.Equals(p.Package.Id, id, StringComparison.OrdinalIgnoreCase)).Package;
+            IEnumerable<PackageDependency> Dependencies(string id) =>
+                dependencies.TryGetValue(id, out var found) ? found.Where(d => versions.ContainsKey(d.Id)) : Enumerable.Empty<PackageDependency>();
+
+            foreach (var package in installed)
+            {
+                foreach (var dependency in Dependencies(package.Package.Id).Where(d => !d.VersionRange.Satisfies(versions[d.Id])))
+                {
+                    var needed = dependency.VersionRange.MinVersion;
+                    var downgrade = roots.Contains(dependency.Id) && needed != null && versions[dependency.Id] < needed;
+                    conflicts.Add(new InstallConflict
+                    {
+                        CausingPackage = Installed(dependency.Id),
+                        AffectedPackages = downgrade
+                            ? new List<Package> { package.Package, new Package(Installed(dependency.Id).Id, needed.ToNormalizedString()) }
+                            : new List<Package> { package.Package },
+                        IsDowngrade = downgrade,
+                        IsConflict = !downgrade,
+                    });
+                }
+            }
+
+            // A depth-first walk: a dependency that is still on the walked path closes a cycle.
+            var path = new List<string>();
+            var done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            void Walk(string id)
+            {
+                path.Add(id);
+                foreach (var dependency in Dependencies(id))
+                {
+                    var start = path.FindIndex(p => string.Equals(p, dependency.Id, StringComparison.OrdinalIgnoreCase));
+                    if (start >= 0)
+                    {
+                        var cycle = path.Skip(start).Select(Installed).ToList();
+                        conflicts.Add(new InstallConflict { CausingPackage = cycle[0], AffectedPackages = cycle, IsCycle = true });
+                    }
+                    else if (!done.Contains(dependency.Id))
+                    {
+                        Walk(dependency.Id);
+                    }
+                }
+
+                path.RemoveAt(path.Count - 1);
+                done.Add(id);
+            }
+
+            foreach (var package in installed.Where(p => !done.Contains(p.Package.Id)))
+            {
+                Walk(package.Package.Id);
+            }
+
+            return conflicts;
+        }
+
+        private static async Task<List<PackageDependency>> Install(InstallPackageCommand command, IEnumerable<SourceRepository> repositories,
+            SourceCacheContext cacheContext, NuGetFramework framework, string id, VersionRange range, InstallResult result)
         {
             foreach (var repository in repositories.Where(r => command.SourceServes(r.PackageSource, id)))
             {
@@ -83,6 +162,11 @@ namespace UiPath.NuGet
                             var identity = reader.GetIdentity();
                             var package = new Package(identity.Id, identity.Version.ToNormalizedString());
                             var folder = InstallPackageCommand.GetPackageFolder(package, command.DestinationFolder);
+                            if (!Directory.Exists(folder))
+                            {
+                                result.NewPackages.Add(package);
+                            }
+
                             reader.CopyFiles(folder, reader.GetFiles(), ExtractFile, command.Logger, CancellationToken.None);
                             var nupkg = InstallPackageCommand.GetNupkgFileName(folder, package.Id, package.Version);
                             var bytes = stream.ToArray();
@@ -94,11 +178,16 @@ namespace UiPath.NuGet
 
                             var libGroups = reader.GetLibItems().ToList();
                             var nearestLib = new FrameworkReducer().GetNearest(framework, libGroups.Select(g => g.TargetFramework));
-                            assemblies.AddRange(libGroups.Where(g => !command.ContentOnly && g.TargetFramework.Equals(nearestLib))
-                                .SelectMany(g => g.Items)
-                                .Where(item => item.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
-                                .Select(item => Path.Combine(folder, item.Replace('/', Path.DirectorySeparatorChar))));
-                            packages.Add(package);
+                            result.AllPackages.Add(new PackageAssemblies
+                            {
+                                Package = package,
+                                Path = folder,
+                                Assemblies = libGroups.Where(g => !command.ContentOnly && g.TargetFramework.Equals(nearestLib))
+                                    .SelectMany(g => g.Items)
+                                    .Where(item => item.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
+                                    .Select(item => Path.Combine(folder, item.Replace('/', Path.DirectorySeparatorChar)))
+                                    .ToList(),
+                            });
                             command.Logger.LogInformation($"{command.ProjectName}: installed {identity} from {repository.PackageSource.Source}");
 
                             var dependencyGroups = reader.GetPackageDependencies().ToList();

@@ -38,6 +38,12 @@ namespace UiPath.NuGet
                 ProjectFolder = projectFolder;
             }
 
+            /// <summary>The same for the legacy framework, from the given feeds alone.</summary>
+            public ConfigurationInstallPackageCommand(string projectName, string projectFolder, IEnumerable<PackageSource> sources, IEnumerable<Package> packages)
+                : this(null, projectName, projectFolder, sources, packages, includeConfiguredSources: false)
+            {
+            }
+
             public string ProjectFolder { get; }
 
             public CancellationToken CancellationToken { get; set; }

@@ -23,8 +23,11 @@ namespace UiPath.Studio.Contracts.Desktop
         public static void ShowInformation(this IMessageBoxService service, string message, string caption = null)
             => service.Information(message, caption).Show();
 
+        public static IMessageBoxBuilder Warning(this IMessageBoxService service, string message, string caption = null)
+            => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Warning);
+
         public static void ShowWarning(this IMessageBoxService service, string message, string caption = null)
-            => service.GetBuilder(message, caption).WithImage(MessageBoxImage.Warning).Show();
+            => service.Warning(message, caption).Show();
 
         public static IMessageBoxBuilder GetBuilder(this IMessageBoxService service, string message)
             => service.GetBuilder(message, null);

@@ -24,5 +24,9 @@ namespace UiPath.PackageExplorer.Core.Models
         public Exception Error { get; }
 
         public string FeedName { get; }
+
+        public bool HasError => Error != null;
+
+        public string ErrorMessage => Error?.Message;
     }
 }

@@ -9,15 +9,16 @@ using UiPath.Studio.Contracts.Packaging;
 namespace UiPath.PackageExplorer.Core.Services
 {
     /// <summary>
-    /// The dependencies of the open project as the packages folder resolves them: a dependency
-    /// resolves to the lowest version there that its range accepts, as a restore picks it; a
-    /// package's own dependencies are read from its .nuspec in that folder.
+    /// The dependencies of the open project as the last restore resolved them, else as the packages
+    /// folder resolves them: a dependency resolves to the lowest version there that its range accepts,
+    /// as a restore picks it; a package's own dependencies are read from its .nuspec in that folder.
     /// </summary>
     public sealed class PackageDependenciesService : IPackageDependenciesService
     {
         private readonly IProjectService _projectService;
         private readonly IFileSystem _fileSystem;
         private readonly string _packagesFolder;
+        private IReadOnlyDictionary<string, string> _restored = new Dictionary<string, string>();
 
         public PackageDependenciesService(IProjectService projectService, IFileSystem fileSystem)
             : this(projectService, fileSystem, InstallPackageCommand.DefaultPackagesFolder)
@@ -85,6 +86,11 @@ namespace UiPath.PackageExplorer.Core.Services
                 .ToList();
         }
 
+        public void PublishRestoredLibraries(IReadOnlyDictionary<string, string> resolvedDependencies)
+            => _restored = resolvedDependencies == null
+                ? new Dictionary<string, string>()
+                : new Dictionary<string, string>(resolvedDependencies.ToDictionary(d => d.Key, d => d.Value), StringComparer.OrdinalIgnoreCase);
+
         private static bool TryGetRange(string version, RuntimeBehavior runtimeBehavior, out VersionRange range)
         {
             range = null;
@@ -92,9 +98,14 @@ namespace UiPath.PackageExplorer.Core.Services
                 && VersionRange.TryParse(runtimeBehavior == RuntimeBehavior.Exact && !version.StartsWith("[") ? $"[{version}]" : version, out range);
         }
 
-        /// <summary>The lowest version in the packages folder that the range accepts; null when none does.</summary>
+        /// <summary>The restored version when the range accepts it, else the lowest version in the packages folder that the range accepts; null when none does.</summary>
         private NuGetVersion Resolve(string packageId, VersionRange range)
         {
+            if (_restored.TryGetValue(packageId, out var restored) && NuGetVersion.TryParse(restored, out var restoredVersion) && range.Satisfies(restoredVersion))
+            {
+                return restoredVersion;
+            }
+
             var folder = _fileSystem.Path.Combine(_packagesFolder, packageId.ToLowerInvariant());
             if (!_fileSystem.Directory.Exists(folder))
             {

@@ -391,6 +391,7 @@ namespace Enterprise.Tests.P167
                 new ProjectPackage("Plain", "2.0.0") { FullPath = Path.Combine(Project, "packages", "Plain") },
                 new ProjectPackage("Unrestored", "1.0.0"),
             });
+            shell.Project.Setup(p => p.AllPackages).Returns(shell.Project.Object.ReferencedPackages);
             shell.Projects.Raise(p => p.ProjectOpened += null, new ProjectEventArgs(shell.Project.Object));
 
             var sources = shell.Service.GetLibrarySources();
@@ -520,6 +521,7 @@ namespace Enterprise.Tests.P167
             var projectService = ProjectService();
             var packages = new[] { new ProjectPackage("UiPath.UIAutomation.Activities", "23.10.0") };
             Mock.Get(projectService.Object.CurrentProject).Setup(p => p.ReferencedPackages).Returns(packages);
+            Mock.Get(projectService.Object.CurrentProject).Setup(p => p.AllPackages).Returns(packages);
             var template = new UiPath.Studio.Plugin.Workflow.Shared.Project.Templates.ProjectTemplate();
             var templates = new Mock<ITemplateService>();
             templates.Setup(t => t.GetTemplate<IProjectTemplate>("ObjectBrowserPackage")).Returns(template);

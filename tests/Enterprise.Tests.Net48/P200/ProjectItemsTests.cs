@@ -37,6 +37,9 @@ namespace Enterprise.Tests.P200
             public IProjectItem DefaultEntryPoint { get; set; }
             public List<ProjectPackage> Packages { get; } = new List<ProjectPackage>();
             public IEnumerable<ProjectPackage> ReferencedPackages => Packages;
+            public IEnumerable<ProjectPackage> AllPackages => ReferencedPackages;
+            public void SetReferences(IEnumerable<ProjectPackage> packages) { }
+            public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) { }
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public List<IWebServiceReference> Services { get; } = new List<IWebServiceReference>();
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Services;
@@ -74,6 +77,8 @@ namespace Enterprise.Tests.P200
                 new PackageDependencyState { Id = "Core", VersionRange = ">= 1.0", MinVersion = "1.0.0", ResolvedVersion = "1.0.0", State = PackageDependencyResolvedState.Resolved },
                 new PackageDependencyState { Id = "Missing", VersionRange = ">= 9.0", MinVersion = "9.0.0", State = PackageDependencyResolvedState.Unresolved }
             };
+
+            public void PublishRestoredLibraries(IReadOnlyDictionary<string, string> resolvedDependencies) { }
         }
 
         private sealed class Factory : IProjectItemFactory

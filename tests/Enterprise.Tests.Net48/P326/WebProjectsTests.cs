@@ -197,6 +197,9 @@ namespace Enterprise.Tests.P326
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => Array.Empty<ProjectPackage>();
+            public IEnumerable<ProjectPackage> AllPackages => ReferencedPackages;
+            public void SetReferences(IEnumerable<ProjectPackage> packages) { }
+            public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) { }
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }

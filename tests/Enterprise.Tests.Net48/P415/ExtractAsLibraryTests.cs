@@ -176,6 +176,7 @@ namespace Enterprise.Tests.P415
             var project = new Mock<IWorkflowProjectModel> { DefaultValue = DefaultValue.Mock };
             project.SetupGet(p => p.Root).Returns(Item("Root", ProjectItemType.Root, Item("Main.xaml", ProjectItemType.File), dependencies));
             project.SetupGet(p => p.ReferencedPackages).Returns(new[] { new ProjectPackage { Id = "A" }, new ProjectPackage { Id = "B" } });
+            project.SetupGet(p => p.AllPackages).Returns(project.Object.ReferencedPackages);
             project.SetupGet(p => p.DisplayName).Returns("Proc");
 
             var data = ProjectWrapperDataFactory.Wrap(project.Object);

@@ -42,5 +42,27 @@ namespace Enterprise.Tests.P023
             Assert.True(File.Exists(Path.Combine(destination, "App.Lib", "1.0.0", "App.Lib.nuspec")));
             Assert.False(Directory.Exists(Path.Combine(destination, "Dep.Lib", "1.5.0")));
         }
-    }
+
+        [Fact]
+        public async Task A_requested_package_that_a_dependency_needs_higher_is_a_downgrade_and_packages_that_need_each_other_a_cycle()
+        {
+            using var temp = new TempFolder();
+            var feed = temp.Sub("feed");
+            Nupkg.Make(feed, "App.Lib", "1.0.0", dependencies: ("Dep.Lib", "[2.0.0, )"));
+            Nupkg.Make(feed, "Dep.Lib", "1.0.0");
+            Nupkg.Make(feed, "Dep.Lib", "2.0.0");
+            Nupkg.Make(feed, "Ping", "1.0.0", dependencies: ("Pong", "1.0.0"));
+            Nupkg.Make(feed, "Pong", "1.0.0", dependencies: ("Ping", "1.0.0"));
+            var command = new InstallPackageCommand(TargetFramework.Legacy, "Test", Path.Combine(temp.Path, "install"), new[] { new PackageSource(feed) },
+                new[] { new Package("App.Lib", "1.0.0"), new Package("Dep.Lib", "[1.0.0]"), new Package("Ping", "1.0.0") });
+
+            var result = await new PackageManager().Install(command);
+
+            var downgrade = Assert.Single(result.Conflicts, c => c.IsDowngrade);
+            Assert.Equal(new Package("Dep.Lib", "1.0.0"), downgrade.CausingPackage);
+            Assert.Equal(new[] { new Package("App.Lib", "1.0.0"), new Package("Dep.Lib", "2.0.0") }, downgrade.AffectedPackages);
+            Assert.Equal(new[] { "Ping", "Pong" }, Assert.Single(result.Conflicts, c => c.IsCycle).AffectedPackages.Select(p => p.Id));
+            Assert.Equal(new[] { "App.Lib", "Dep.Lib", "Ping" }, result.Packages.Select(p => p.Package.Id));
+        }
+}
 }

@@ -48,6 +48,9 @@ namespace Enterprise.Tests.P183
             public string DisplayName => "project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => Array.Empty<ProjectPackage>();
+            public IEnumerable<ProjectPackage> AllPackages => ReferencedPackages;
+            public void SetReferences(IEnumerable<ProjectPackage> packages) { }
+            public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) { }
             public TargetFramework TargetFramework => default;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }
@@ -184,6 +187,9 @@ namespace Enterprise.Tests.P183
             public string DisplayName => null;
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages => null;
+            public IEnumerable<ProjectPackage> AllPackages => null;
+            public void SetReferences(IEnumerable<ProjectPackage> packages) { }
+            public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) { }
             public TargetFramework TargetFramework => default;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => null;
             public void ReloadWebServices() { }

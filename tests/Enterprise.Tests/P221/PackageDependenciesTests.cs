@@ -34,6 +34,9 @@ namespace Enterprise.Tests.P221
             public string DisplayName => "Project";
             public IProjectItem DefaultEntryPoint { get; set; }
             public IEnumerable<ProjectPackage> ReferencedPackages { get; set; }
+            public IEnumerable<ProjectPackage> AllPackages => ReferencedPackages;
+            public void SetReferences(IEnumerable<ProjectPackage> packages) { }
+            public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) { }
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public IEnumerable<IWebServiceReference> ReferencedWebServices => Array.Empty<IWebServiceReference>();
             public void ReloadWebServices() { }

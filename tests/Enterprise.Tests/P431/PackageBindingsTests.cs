@@ -86,6 +86,9 @@ namespace Enterprise.Tests.P431
             public string DisplayName => null;
             public IProjectItem DefaultEntryPoint { get; set; }
             public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => null;
+            public System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> AllPackages => ReferencedPackages;
+            public void SetReferences(System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> packages) { }
+            public void SetInstalledPackages(System.Collections.Generic.IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> packages) { }
             public UiPath.Shared.TargetFramework TargetFramework => UiPath.Shared.TargetFramework.Windows;
             public System.Collections.Generic.IEnumerable<IWebServiceReference> ReferencedWebServices => null;
             public void ReloadWebServices() { }

@@ -21,4 +21,12 @@ namespace UiPath.PackageExplorer.Core.Services.Interfaces
         /// </summary>
         bool CredentialChanged(ICredential credential);
     }
+
+    public static class SingleFeedSearchServiceExtensions
+    {
+        /// <summary>A search of the feed for the term: a page of take packages after skip.</summary>
+        public static Task<PackagesSearchResult> SearchAsync(this ISingleFeedSearchService searchService, string searchTerm, bool includePrerelease,
+            int skip, int take, CancellationToken ct) =>
+            searchService.SearchAsync(new FeedSearchParams { SearchTerm = searchTerm, IncludePrerelease = includePrerelease, Skip = skip, Take = take }, ct);
+    }
 }

@@ -109,6 +109,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
         public void SetTargetFramework(TargetFramework targetFramework, IEnumerable<ProjectPackage> dependencies)
         {
             _targetFramework = targetFramework;
+            _references = null;
             var projectDependencies = InternalProject.Dependencies;
             if (projectDependencies == null)
             {
@@ -162,8 +163,23 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.ProjectTypes
         /// <summary>Whether the project holds objects; asked of whoever handles <see cref="HasObjectsNeeded"/>.</summary>
         public bool HasObjects => HasObjectsNeeded?.Invoke() ?? false;
 
-        public IEnumerable<ProjectPackage> ReferencedPackages =>
+        public IEnumerable<ProjectPackage> ReferencedPackages => _references ??
             (InternalProject.Dependencies ?? new Dictionary<string, string>()).Select(d => new ProjectPackage(d.Key, d.Value));
+
+        public IEnumerable<ProjectPackage> AllPackages => _installedPackages ?? ReferencedPackages;
+
+        /// <summary>The packages (as installed: their assemblies and folders) become the project's dependencies.</summary>
+        public void SetReferences(IEnumerable<ProjectPackage> packages)
+        {
+            var references = packages.ToList();
+            SetTargetFramework(TargetFramework, references);
+            _references = references;
+        }
+
+        public void SetInstalledPackages(IEnumerable<ProjectPackage> packages) => _installedPackages = packages?.ToList();
+
+        private IReadOnlyList<ProjectPackage> _references;
+        private IReadOnlyList<ProjectPackage> _installedPackages;
 
         /// <summary>
         /// The assemblies that the project's code compiles against besides its packages: the generated assemblies of

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using NuGet.Configuration;
 using UiPath.NuGet;
-using UiPath.NuGet.UiPathUtils;
+using static UiPath.NuGet.UiPathUtils;
 using UiPath.PackageExplorer.Core;
 using UiPath.PackageExplorer.Core.Models.Interfaces;
 using UiPath.PackageExplorer.Core.Services;
@@ -28,7 +28,6 @@ using UiPath.Studio.Contracts.Logs;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Core.CommonServices.Packaging;
 using UiPath.Studio.Core.CommonServices.Packaging.Interfaces;
-using UnhandledExceptionEventArgs = UiPath.Studio.Contracts.Desktop.UnhandledExceptionEventArgs;
 using UiPath.Studio.Shared.Utilities;
 using UiPath.Studio.Shared.Utilities.Packaging;
 using Trace = System.Diagnostics.Trace;
@@ -215,7 +214,7 @@ namespace UiPath.Studio.Core.Services.Packaging
 
         protected virtual Task<bool> ValidatePackagesLicensesAsync(IEnumerable<Package> packages, CancellationToken ct)
         {
-            return _packageLicensesValidator.ValidatePackagesLicensesAsync(packages, ct);
+            return _packageLicensesValidator.ValidatePackagesLicensesAsync(packages, null, ct);
         }
 
         protected virtual string GetSpecificInstallVersion(string packageId, string originalVersion)
@@ -426,6 +425,9 @@ namespace UiPath.Studio.Core.Services.Packaging
         public IEnumerable<ProjectPackage> AllRestoredPackages { get; set; }
 
         public IEnumerable<PackageConflict> Conflicts { get; set; }
+
+        /// <summary>The requested packages that the user (or a conflict that allows no choice) refused.</summary>
+        public IEnumerable<ProjectPackage> RefusedPackages { get; set; } = Enumerable.Empty<ProjectPackage>();
 
         public bool Retry { get; set; }
 

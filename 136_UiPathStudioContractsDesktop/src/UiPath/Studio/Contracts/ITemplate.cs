@@ -66,6 +66,15 @@ namespace UiPath.Studio.Contracts
 
         IEnumerable<ProjectPackage> ReferencedPackages { get; }
 
+        /// <summary>All the packages that the project depends on, its packages' dependencies too once they are installed.</summary>
+        IEnumerable<ProjectPackage> AllPackages { get; }
+
+        /// <summary>The project's packages become these (saved with the project).</summary>
+        void SetReferences(IEnumerable<ProjectPackage> packages);
+
+        /// <summary>The packages that the last install put in place, the dependencies of the project's packages with them.</summary>
+        void SetInstalledPackages(IEnumerable<ProjectPackage> packages);
+
         /// <summary>The framework the project targets.</summary>
         UiPath.Shared.TargetFramework TargetFramework { get; }
 
@@ -112,14 +121,5 @@ namespace UiPath.Studio.Contracts
 
         /// <summary>The item's path is kept by the project's source control.</summary>
         bool IsItemPathTracked(IProjectItem item);
-    }
-
-    public static class ProjectExtensions
-    {
-        extension(IProject project)
-        {
-            /// <summary>All the packages that the project depends on.</summary>
-            public IEnumerable<ProjectPackage> AllPackages => project.ReferencedPackages ?? new ProjectPackage[0];
-        }
     }
 }

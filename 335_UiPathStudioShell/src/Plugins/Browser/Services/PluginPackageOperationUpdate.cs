@@ -7,7 +7,6 @@ using UiPath.PackageExplorer.Core.Models.Interfaces;
 using UiPath.PackageExplorer.Core.Services.Interfaces;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App.Plugins.Models;
-using UiPath.Studio.App.Plugins.Utils;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
@@ -15,7 +14,6 @@ using UiPath.Studio.Contracts.Interfaces;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Core.CommonServices.Packaging.Interfaces;
 using UiPath.Studio.Core.Services.Packaging;
-using UiPath.Studio.Shell.Utils;
 
 namespace UiPath.Studio.Shell.Plugins.Browser.Services;
 

@@ -16,6 +16,9 @@ namespace UiPath.Studio.Contracts.Interfaces
 
         /// <summary>The dependencies of a package's version, each with the version it resolves to.</summary>
         IEnumerable<PackageDependencyState> GetPackageDepenciesState(string packageId, string version);
+
+        /// <summary>The versions (by package id) that the last restore resolved the dependencies to; they go before the packages folder's.</summary>
+        void PublishRestoredLibraries(IReadOnlyDictionary<string, string> resolvedDependencies);
     }
 
     public enum PackageDependencyResolvedState

@@ -21,7 +21,9 @@ namespace UiPath.Studio.Contracts.Packaging
         /// <summary>The project runs for its author alone.</summary>
         Personal,
         /// <summary>The package is used at design and build time only (a library extracted from the project).</summary>
-        BuildOnly
+        BuildOnly,
+        /// <summary>A dependency that the project did not ask for itself: it runs apart, at the version its dependents resolved.</summary>
+        StrictIsolation
     }
 
     /// <summary>
@@ -38,6 +40,21 @@ namespace UiPath.Studio.Contracts.Packaging
             Id = id;
             Version = version;
             RuntimeBehavior = runtimeBehavior;
+        }
+
+        /// <summary>The package at that version with the paths of its assemblies.</summary>
+        public ProjectPackage(string id, string version, System.Collections.Generic.IEnumerable<string> assemblies, RuntimeBehavior runtimeBehavior = RuntimeBehavior.NotSet)
+            : this(id, version, runtimeBehavior)
+        {
+            Assemblies = assemblies ?? new string[0];
+        }
+
+        /// <summary>A copy of the package (its version, behavior, folder and validity) with these assemblies.</summary>
+        public ProjectPackage(ProjectPackage package, System.Collections.Generic.IEnumerable<string> assemblies)
+            : this(package.Id, package.Version, assemblies, package.RuntimeBehavior)
+        {
+            FullPath = package.FullPath;
+            IsValid = package.IsValid;
         }
 
         public string Id { get; set; }

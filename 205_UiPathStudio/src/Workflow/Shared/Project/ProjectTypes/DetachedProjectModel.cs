@@ -42,6 +42,15 @@ namespace UiPath.Studio.Workflow.Shared.Project.ProjectTypes
 
         public IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> ReferencedPackages => Enumerable.Empty<UiPath.Studio.Contracts.Packaging.ProjectPackage>();
 
+        public IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> AllPackages => _installedPackages ?? ReferencedPackages;
+
+        /// <summary>Written into the project file's data, as a change of dependencies is.</summary>
+        public void SetReferences(IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> packages) => SetTargetFramework(_project.TargetFramework, packages);
+
+        public void SetInstalledPackages(IEnumerable<UiPath.Studio.Contracts.Packaging.ProjectPackage> packages) => _installedPackages = packages?.ToList();
+
+        private List<UiPath.Studio.Contracts.Packaging.ProjectPackage> _installedPackages;
+
         public TargetFramework TargetFramework => default;
 
         public IEnumerable<IWebServiceReference> ReferencedWebServices => _webServices;
