@@ -1,10 +1,13 @@
 using System.Activities;
 using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
 using System.IO.Abstractions;
 using System.Reflection;
 using System.Windows;
+using System.Xaml;
 using UiPath.Platform.ObjectLibrary;
 using UiPath.Studio.Contracts.Application;
+using UiPath.Studio.ObjectBrowser.ActivitiesApi;
 using UiPath.Studio.ObjectBrowser.Interfaces;
 using UiPath.Studio.ObjectBrowser.Models;
 using UiPath.Studio.ObjectBrowser.Platform.Interfaces;
@@ -267,9 +270,48 @@ public sealed class ObjectBrowserWorkflowService : MarshalByRefServiceBase, IObj
             ? Array.Empty<string>()
             : ReferencesOf(activity).Select(r => r.Reference).Distinct().ToArray();
 
-    public Task AddToLibrary(DependencyObject designer) => throw new NotSupportedException("Adding an activity's target to the library needs its package's content serializer, which is not in this build.");
+    private static IEnumerable<ModelItem> TargetsOf(DependencyObject designer) =>
+        (designer as WorkflowViewElement)?.ModelItem is ModelItem item
+            ? ReferenceProperties(item.ItemType).Select(p => item.Properties.Find(p.Name)?.Value).Where(t => t?.GetCurrentValue() is IObjectReference).ToList()
+            : Enumerable.Empty<ModelItem>();
 
-    public Task UnlinkFromLibrary(DependencyObject designer) => throw new NotSupportedException("Unlinking an activity's target needs its package's object reference editor, which is not in this build.");
+    /// <summary>
+    /// Each target of the activity becomes an object of the local library: the shell's add dialog names it (or picks the
+    /// object it overrides), the object keeps the target as the activity holds it (its XAML) under the target's content
+    /// kind, and the target refers to the object from then on.
+    /// </summary>
+    public async Task AddToLibrary(DependencyObject designer)
+    {
+        var source = _shell?.GetLocalSource();
+        var activity = ActivityOf(designer);
+        foreach (var target in source == null ? Enumerable.Empty<ModelItem>() : TargetsOf(designer))
+        {
+            var reference = (IObjectReference)target.GetCurrentValue();
+            var contentName = reference.GetSerializationInfo()?.DataContentName;
+            var criteria = new ObjectCreateCriteria { Type = "Element", Name = activity?.DisplayName, Content = contentName == null ? Array.Empty<string>() : new[] { contentName } };
+            using var awaitable = _shell.ShowObjectCreateWindowCrossDomain(criteria, source);
+            using var dialog = awaitable.AsAwaitable();
+            if (await dialog is not ObjectCreateCriteria created)
+                return;
+
+            var saved = await _core.SaveAsync(source, new ObjectModel(created.ObjectRef, created.Name, created.Type, created.Description, created.ParentRef, null)
+                { TaxonomyType = created.TaxonomyType }, CancellationToken.None);
+            var data = XamlServices.Save(reference);
+            if (contentName != null)
+                await (await Repo(source, CancellationToken.None)).AddContent(saved.Reference, contentName, data, CancellationToken.None);
+            target.Properties.Find(nameof(IObjectReference.Reference))?.SetValue(saved.Reference);
+            UiPath.Platform.ObjectLibrary.ObjectLibrary.Add(saved.Reference, data);
+            _shell.OnContentChanged(source.Id);
+        }
+    }
+
+    /// <summary>The activity's targets stop referring to library objects; they keep what they hold.</summary>
+    public Task UnlinkFromLibrary(DependencyObject designer)
+    {
+        foreach (var target in TargetsOf(designer))
+            target.Properties.Find(nameof(IObjectReference.Reference))?.SetValue(null);
+        return Task.CompletedTask;
+    }
 
     /// <summary>Loads again, from the library that holds each object the activity refers to, the content it is kept as.</summary>
     public async Task RefreshLibraryContent(DependencyObject designer)
