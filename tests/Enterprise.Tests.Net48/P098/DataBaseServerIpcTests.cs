@@ -101,6 +101,34 @@ namespace Enterprise.Tests.P098
             Assert.Same(running, await Task.WhenAny(running, Task.Delay(10000)));
         }
 
+        [Fact]
+        public async Task The_adapter_connects_to_the_database_server_hands_it_the_project_and_asks_it_queries()
+        {
+            var endpoint = "p098-" + Guid.NewGuid().ToString("N");
+            var exe = System.IO.Path.Combine(AppContext.BaseDirectory, UiPath.Studio.DataBaseServer.Shared.Services.DataBaseIpcFactory.ServerAppName);
+            using (var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"\"{exe}\" -e {endpoint}") { UseShellExecute = false }))
+            {
+                try
+                {
+                    var adapter = new UiPath.Studio.DataBaseServer.Shared.Services.DataBaseServerAdapter();
+
+                    await adapter.ConnectToServer(endpoint, "Studio");
+                    await adapter.Init(new DataBaseServerInitArgs { ProjectFolder = "/work/project" }, new UiPath.Studio.DataBaseServer.Shared.Services.DataBaseServiceCallArgs());
+                    await adapter.Query(new QueryActivityReferencesArgs { Workflows = new[] { "Main.xaml" } },
+                        new UiPath.Studio.DataBaseServer.Shared.Services.DataBaseServiceCallArgs<QueryActivityReferencesResult>());
+
+                    Assert.True(adapter.IsAvailble);
+                    await adapter.Close();
+                    Assert.False(adapter.IsAvailble);
+                    MonoExit.Exited(server, 20000);
+                }
+                finally
+                {
+                    if (!server.HasExited) server.Kill();
+                }
+            }
+        }
+
         public sealed class HandshakeService : IHandshakeService
         {
             public System.Collections.Concurrent.ConcurrentQueue<string> Clients { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();

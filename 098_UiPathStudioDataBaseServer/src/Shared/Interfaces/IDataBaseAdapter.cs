@@ -14,9 +14,10 @@ namespace UiPath.Studio.DataBaseServer.Shared.Interfaces
         event EventHandler OnProcessTerminated;
 
         /// <summary>
-        /// Connects to the server at that endpoint, starting it first when this adapter owns it.
+        /// Connects to the server at that endpoint, starting it first when this adapter owns it (else the server is
+        /// another process's, such as the studio's).
         /// </summary>
-        Task ConnectToServer(string endPoint, string friendlyName, bool ownsServerInstance = true, string exeLocation = null);
+        Task ConnectToServer(string endPoint, string friendlyName, bool ownsServerInstance = false, string exeLocation = null);
 
         /// <summary>
         /// Loads the project (its folder and assemblies) into the server.

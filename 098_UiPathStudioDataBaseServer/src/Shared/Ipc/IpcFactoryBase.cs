@@ -25,6 +25,9 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
 
         protected abstract string AppName { get; }
 
+        /// <summary>How long the client waits for the server's pipe (the server's own request timeout).</summary>
+        public static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(30);
+
         protected IpcFactoryBase(string friendlyName, TCallbackInterface callback, IProcessObserver processObserver, IFileSystem fileSystem)
         {
             _friendlyName = friendlyName;
@@ -41,7 +44,8 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
             }
 
             var testProvider = IpcHelpers.BasicIpcServiceProvider();
-            var testProxy = new NamedPipeClientBuilder<TInterface, TCallbackInterface>(endpoint, testProvider).CallbackInstance(_callback).Build();
+            var testProxy = new NamedPipeClientBuilder<TInterface, TCallbackInterface>(endpoint, testProvider).CallbackInstance(_callback)
+                .RequestTimeout(ConnectTimeout).Build();
             try
             {
                 await testProxy.Handshake(new Message<HandshakeArgs>(new HandshakeArgs
@@ -52,7 +56,9 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
             }
             catch (Exception e)
             {
+                // No server answered on the pipe: there is no proxy.
                 Trace.TraceError(e.ToString());
+                return null;
             }
 
             return testProxy;
