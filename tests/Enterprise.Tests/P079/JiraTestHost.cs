@@ -175,7 +175,7 @@ internal sealed class JiraTestHost : IAsyncDisposable
     /// Records what the plug-in registers; its database is the test's SQLite connection, one
     /// context per scope that the units of work save.
     /// </summary>
-    private sealed class Builder(IServiceCollection services, SqliteConnection connection) : IPluginBuilder
+    internal sealed class Builder(IServiceCollection services, SqliteConnection connection) : IPluginBuilder
     {
         public IServiceCollection Services => services;
         public List<Type> Profiles { get; } = new();

@@ -97,7 +97,7 @@ public class RedmineConnectorTests
         using (host.AsTenant())
         using (var scope = host.Provider.CreateScope())
         {
-            var handler = ActivatorUtilities.CreateInstance<RedmineConnectionHandler>(scope.ServiceProvider);
+            var handler = scope.ServiceProvider.GetRequiredService<RedmineConnectionHandler>();
             await handler.Handle(new ConnectorCreated { Id = Guid.NewGuid(), Type = "Jira", ProjectId = host.ProjectId });
             await handler.Handle(new ConnectorCreated { Id = id, Type = "Redmine", ProjectId = host.ProjectId });
         }
@@ -111,7 +111,7 @@ public class RedmineConnectorTests
         using (host.AsTenant())
         using (var scope = host.Provider.CreateScope())
         {
-            await ActivatorUtilities.CreateInstance<RedmineConnectionHandler>(scope.ServiceProvider).Handle(new ConnectorDeleted { Id = id, Type = "Redmine" });
+            await scope.ServiceProvider.GetRequiredService<RedmineConnectionHandler>().Handle(new ConnectorDeleted { Id = id, Type = "Redmine" });
         }
 
         Assert.Equal((0, 0), Read(host, db => (db.Connections.IgnoreQueryFilters().Count(), db.Requirements.IgnoreQueryFilters().Count())));
@@ -217,7 +217,7 @@ public class RedmineConnectorTests
         var defectId = Guid.NewGuid();
         using (host.Accessor.SetScoped(c => c.WithTenant(host.TenantId, "acme").WithCorrelationId(correlationId)))
         {
-            var handler = ActivatorUtilities.CreateInstance<RedmineDefectHandler>(host.Provider, host.TaskService);
+            var handler = host.Provider.GetRequiredService<RedmineDefectHandler>();
             await handler.Handle(new UiPath.TestManagementHub.Connectors.ConnectorContract.Commands.CreateConnectorDefect { Id = defectId, ProjectId = host.ProjectId, Name = "Login fails", LinkedRequirements = new[] { Guid.NewGuid() } });
         }
 
@@ -237,7 +237,7 @@ public class RedmineConnectorTests
         await AddRequirementAsync(host, Guid.NewGuid(), 41, linked);
         host.DefectConnections.Add(connection.Id);
         host.Attachments.Add(new AttachmentContentDto { FileName = "log.txt", ContentType = "text/plain", Base64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("trace")) });
-        var handler = ActivatorUtilities.CreateInstance<RedmineCreateDefectBackgroundTaskHandler>(host.Provider);
+        var handler = host.Provider.GetRequiredService<RedmineCreateDefectBackgroundTaskHandler>();
 
         using var tenant = host.AsTenant();
         var result = await handler.ExecuteAsync(new RedmineCreateDefectBackgroundTaskArgs
@@ -314,7 +314,7 @@ public class RedmineConnectorTests
         BackgroundTaskResult result;
         using (host.AsTenant())
         {
-            result = await ActivatorUtilities.CreateInstance<RedmineRequirementsSyncBackgroundTaskHandler>(host.Provider)
+            result = await host.Provider.GetRequiredService<RedmineRequirementsSyncBackgroundTaskHandler>()
                 .ExecuteAsync(new RedminePollingSyncArgs { ConnectionId = connection.Id }, new RedmineBackgroundTask { TenantId = host.TenantId });
         }
 
@@ -340,7 +340,7 @@ public class RedmineConnectorTests
         await using var host = new RedmineTestHost();
         var connection = await AddConnectionAsync(host);
         var withoutTrackers = await AddConnectionAsync(host, requirementTypes: "[{\"Id\":-1,\"Name\":\"None\"}]");
-        var handler = ActivatorUtilities.CreateInstance<RedmineRequirementsSyncBackgroundTaskHandler>(host.Provider);
+        var handler = host.Provider.GetRequiredService<RedmineRequirementsSyncBackgroundTaskHandler>();
         Task<BackgroundTaskResult> Poll(Guid id) => handler.ExecuteAsync(new RedminePollingSyncArgs { ConnectionId = id }, new RedmineBackgroundTask());
 
         var missing = await Poll(Guid.NewGuid());
@@ -374,7 +374,7 @@ public class RedmineConnectorTests
         var removedInApp = await AddConnectionAsync(host);
         var withoutTrackers = await AddConnectionAsync(host, requirementTypes: "[]");
         host.CoreConnectors.AddRange(new[] { polled, withoutTrackers }.Select(c => new ConnectorDto { Id = c.Id, TypeAsString = "Redmine" }));
-        var scheduler = ActivatorUtilities.CreateInstance<RedmineBackgroundTaskSchedulerService>(host.Provider, host.TaskService);
+        var scheduler = host.Provider.GetRequiredService<RedmineBackgroundTaskSchedulerService>();
 
         await scheduler.ExecuteAsync(new RedmineTaskSchedulerArgs(), new RedmineBackgroundTask());
         await scheduler.ExecuteAsync(new RedmineTaskSchedulerArgs(), new RedmineBackgroundTask());
@@ -401,7 +401,7 @@ public class RedmineConnectorTests
         var due = new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc);
         var done = new RedmineBackgroundTask { Id = 1, CorrelationId = connection.Id, ScheduledTime = due, HandlerType = RedmineRequirementsSyncBackgroundTaskHandler.HandlerName, Arguments = "{}" };
         using var scope = host.Provider.CreateScope();
-        var interceptor = ActivatorUtilities.CreateInstance<RedmineRequirementsSyncServiceInterceptor>(scope.ServiceProvider, host.TaskService);
+        var interceptor = scope.ServiceProvider.GetServices<IBackgroundTaskInterceptor<RedmineBackgroundTask>>().OfType<RedmineRequirementsSyncServiceInterceptor>().Single();
 
         await interceptor.HandleTaskCompletedAsync(Completed(host, done, BackgroundTaskResult.Ok));
         await interceptor.HandleTaskCompletedAsync(Completed(host, done, BackgroundTaskResult.Failed(new HttpRequestException("down"))));
@@ -424,7 +424,7 @@ public class RedmineConnectorTests
     {
         await using var host = new RedmineTestHost();
         using var scope = host.Provider.CreateScope();
-        var initializer = ActivatorUtilities.CreateInstance<RedmineTasksInitializer>(scope.ServiceProvider, host.TaskService);
+        var initializer = scope.ServiceProvider.GetServices<UiPath.TestManagementHub.Common.BackgroundTasks.IBackgroundTaskInitializer>().OfType<RedmineTasksInitializer>().Single();
 
         await initializer.InitializeAsync(default);
         await initializer.InitializeAsync(default);
@@ -433,7 +433,7 @@ public class RedmineConnectorTests
         Assert.Equal("RedmineBackgroundTaskScheduler", first.HandlerType);
         Assert.InRange(first.ScheduledTime, DateTime.UtcNow.AddSeconds(110), DateTime.UtcNow.AddSeconds(121));
 
-        var interceptor = ActivatorUtilities.CreateInstance<RedmineBackgroundTaskSchedulerServiceInterceptor>(scope.ServiceProvider, host.TaskService);
+        var interceptor = scope.ServiceProvider.GetServices<IBackgroundTaskInterceptor<RedmineBackgroundTask>>().OfType<RedmineBackgroundTaskSchedulerServiceInterceptor>().Single();
         var context = Completed(host, first, BackgroundTaskResult.Failed(new InvalidOperationException("broken")));
         context.Arguments = new RedmineTaskSchedulerArgs();
         await interceptor.HandleTaskCompletedAsync(context);
@@ -460,7 +460,7 @@ public class RedmineConnectorTests
         var tmRequirement = Guid.NewGuid();
         using var tenant = host.AsTenant();
         using var scope = host.Provider.CreateScope();
-        var handler = ActivatorUtilities.CreateInstance<RedmineRequirementHandler>(scope.ServiceProvider);
+        var handler = scope.ServiceProvider.GetRequiredService<RedmineRequirementHandler>();
 
         await handler.Handle(new RequirementCreated { Id = Guid.NewGuid() });
         await handler.Handle(new RequirementCreated { Id = tmRequirement, ConnectorRequirementId = requirement.Id });

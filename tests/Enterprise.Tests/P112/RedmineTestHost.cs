@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
+using AutoMapper;
 using Enterprise.Tests.P036;
+using Enterprise.Tests.P079;
 using Enterprise.Tests.P091;
 using Enterprise.Tests.P344;
 using Microsoft.AspNetCore.Http;
@@ -23,12 +25,7 @@ using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.ServiceInterfaces;
 using UiPath.TestManagementHub.Redmine.Connector;
 using UiPath.TestManagementHub.Redmine.Connector.BackgroundTasks;
-using UiPath.TestManagementHub.Redmine.Connector.Converters;
 using UiPath.TestManagementHub.Redmine.Connector.Persistence;
-using UiPath.TestManagementHub.Redmine.Connector.Services;
-using UiPath.TestManagementHub.Redmine.Connector.Services.Impl;
-using UiPath.TestManagementHub.RedmineApi;
-using UiPath.TestManagementHub.RedmineApi.Impl;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.SimpleServiceBus.Messages;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -42,8 +39,8 @@ using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 
 namespace Enterprise.Tests.P112;
 
-// Test helpers: the connector's services as the program's host (not in the build) registers them,
-// on a SQLite database in memory, with Redmine as a loopback server and the app's own services
+// Test helpers: the connector's services as its plug-in initializer registers them in the program's
+// host, on a SQLite database in memory, with Redmine as a loopback server and the app's own services
 // (core connectors, capabilities, attachments, masking, telemetry) answered in memory.
 
 /// <summary>
@@ -82,19 +79,14 @@ internal sealed class RedmineTestHost : IAsyncDisposable
     public RedmineTestHost()
     {
         _connection.Open();
-        var services = TmhTestServices.Create(mc => mc.AddMaps(typeof(RedmineConnector).Assembly));
-        services.AddScoped(s => new RedmineConnectorDbContext(s.GetRequiredService<IContextPropertiesProvider>(), new DbContextOptionsBuilder().UseSqlite(_connection).Options));
+        var services = TmhTestServices.Create();
+        var plugin = new JiraTestHost.Builder(services, _connection);
+        new RedminePluginInitializer().Initialize(plugin);
+        services.AddSingleton(new MapperConfiguration(mc => plugin.Profiles.ForEach(p => mc.AddProfile(p))).CreateMapper());
+        services.AddSingleton<IBackgroundTaskService<RedmineBackgroundTask>>(_ => TaskService);
         services.AddScoped<IUnitOfWorkProvider, ContextUnitsOfWork>();
         services.AddSingleton<IHttpClientFactory, Clients>();
         services.AddSingleton<IDataProtectionService, ReversingProtection>();
-        services.AddTransient<IRedmineApiClient, RedmineApiClient>();
-        services.AddTransient<IRedmineApiClientFactory, RedmineApiClientFactory>();
-        services.AddSingleton<RedmineConnectorFactory>().AddSingleton<IRedmineConnectorFactory, RedmineConnectorFactory>();
-        services.AddScoped<IRedmineConnectionService, RedmineConnectionService>();
-        services.AddScoped<IRedmineRequirementService, RedmineRequirementService>();
-        services.AddScoped<IRedmineConfigurationService, RedmineConfigurationService>();
-        services.AddScoped<IRedmineRestService, RedmineRestService>();
-        services.AddTransient<RedmineDefectDescriptionConverter>();
         services.AddSingleton<ITenantInfoService>(Tenants);
         services.AddSingleton(Fake<IMaintenanceStateCache>.Create((m, _) => Maintenance).Service);
         (var telemetry, Telemetry) = Fake<ITmhTelemetry>.Create();

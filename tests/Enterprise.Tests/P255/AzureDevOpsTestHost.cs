@@ -6,6 +6,8 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using AutoMapper;
+using Enterprise.Tests.P079;
 using Enterprise.Tests.P091;
 using Enterprise.Tests.P112;
 using Enterprise.Tests.P344;
@@ -17,15 +19,9 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.Scheduler.Core.Transactions;
-using UiPath.TestManagementHub.AzureDevOps.Api;
 using UiPath.TestManagementHub.AzureDevOps.Connector;
 using UiPath.TestManagementHub.AzureDevOps.Connector.BackgroundTasks;
-using UiPath.TestManagementHub.AzureDevOps.Connector.Converters;
-using UiPath.TestManagementHub.AzureDevOps.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.AzureDevOps.Connector.Persistence;
-using UiPath.TestManagementHub.AzureDevOps.Connector.Services;
-using UiPath.TestManagementHub.AzureDevOps.Connector.Services.Impl;
-using UiPath.TestManagementHub.AzureDevOps.Connector.Validators;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Security.DataProtection;
@@ -44,7 +40,7 @@ using UiPath.TestManagementHub.WebApiCommon.BackgroundServices;
 namespace Enterprise.Tests.P255;
 
 // Test helpers: the connector's services as its plugin initializer registers them in the program's
-// host (not in the build), on a SQLite database in memory, with Azure DevOps answered in process
+// host, on a SQLite database in memory, with Azure DevOps answered in process
 // and the app's own services (capabilities, attachments, test manager, orchestrator) in memory.
 
 internal sealed class AzureDevOpsTestHost : IAsyncDisposable
@@ -58,24 +54,13 @@ internal sealed class AzureDevOpsTestHost : IAsyncDisposable
     public AzureDevOpsTestHost()
     {
         _connection.Open();
-        var services = TmhTestServices.Create(mc => mc.AddMaps(typeof(AzureDevOpsConnector).Assembly));
-        services.AddScoped(s => new AzureDevOpsConnectorDbContext(s.GetRequiredService<IContextPropertiesProvider>(), new DbContextOptionsBuilder().UseSqlite(_connection).Options));
+        var services = TmhTestServices.Create();
+        var plugin = new JiraTestHost.Builder(services, _connection);
+        new AzureDevOpsPluginInitializer().Initialize(plugin);
+        services.AddSingleton(new MapperConfiguration(mc => plugin.Profiles.ForEach(p => mc.AddProfile(p))).CreateMapper());
         services.AddScoped<IUnitOfWorkProvider, ContextUnitsOfWork>();
         services.AddSingleton<IHttpClientFactory>(AzureDevOps);
         services.AddSingleton<IDataProtectionService, ReversingProtection>();
-        // As AzureDevOpsPluginInitializer registers them.
-        services.AddTransient<IAzureDevOpsConnectionService, AzureDevOpsConnectionService>()
-            .AddTransient<IAzureDevOpsConfigurationService, AzureDevOpsConfigurationService>()
-            .AddTransient<IAzureDevOpsRequirementService, AzureDevOpsRequirementService>()
-            .AddTransient<IAzureDevOpsTestCaseService, AzureDevOpsTestCaseService>()
-            .AddTransient<IAzureDevOpsTestExecutionFacade, AzureDevOpsTestExecutionFacade>()
-            .AddTransient<IAzureDevOpsApiClient, AzureDevOpsApiClient>()
-            .AddTransient<IAzureDevOpsApiClientFactory, AzureDevOpsApiClientFactory>()
-            .AddTransient<ITestManagerExecutionFacade, TestManagerExecutionFacade>()
-            .AddTransient<IAttachmentFacade, AttachmentFacade>()
-            .AddScoped<IValidator<UpdateAzureDevOpsConfiguration>, AzureDevOpsConfigurationValidator>()
-            .AddScoped<IDefectKPIService, AzureDevOpsDefectKPIService>()
-            .AddSingleton<DescriptionToHtmlConverter>();
         services.AddScoped<IValidationService>(s => new FluentValidationService(new Validators(s)));
         services.AddSingleton<IMaskingService, TokenMask>();
         services.AddSingleton<IServiceProxy<IConnectorCapabilityService>>(new ServiceProxy<IConnectorCapabilityService>(Fake<IConnectorCapabilityService>.Create((method, _) =>
