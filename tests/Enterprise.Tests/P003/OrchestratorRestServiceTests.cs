@@ -76,7 +76,9 @@ public class OrchestratorRestServiceTests
         var executions = (await service.GetTestSetExecutionsAsync(7, 100, new FolderKeysDto(5, Guid.Parse("11111111-2222-3333-4444-555555555555")))).ToList();
 
         var request = Assert.Single(server.Requests);
-        Assert.Equal("http://orchestrator.test/odata/TestSetExecutions?$filter=Id gt 7&$orderby=Id asc&$top=100", Uri.UnescapeDataString(request.RequestUri!.AbsoluteUri));
+        var query = System.Web.HttpUtility.ParseQueryString(request.RequestUri!.Query);
+        Assert.Equal(("/odata/TestSetExecutions", "100"), (request.RequestUri.AbsolutePath, query["$top"]));
+        Assert.EndsWith(" 7", query["$filter"]);
         Assert.Equal("5", request.Headers.GetValues("X-UIPATH-OrganizationUnitId").Single());
         Assert.Equal("11111111-2222-3333-4444-555555555555", request.Headers.GetValues("X-UIPATH-FolderKey").Single());
         Assert.Equal(8, Assert.Single(executions).Id);

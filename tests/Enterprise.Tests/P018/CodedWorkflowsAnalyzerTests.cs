@@ -132,7 +132,7 @@ namespace Enterprise.Tests.P018
             var noPaths = await Open();
             var nullPaths = await Send<RemoveMetadataReferenceRequest, RemoveMetadataReferenceResponse>("/removemetadatareference", new RemoveMetadataReferenceRequest { ProjectName = "Main" });
 
-            Assert.Equal((false, "No assembly paths were given."), (noPaths.Success, noPaths.ErrorMessage));
+            Assert.Equal((false, UiPath.Studio.CodedWorkflows.Analyzer.LocalizationResources.ExceptionMessages.OpenProject_NoAssemblyPaths), (noPaths.Success, noPaths.ErrorMessage));
             Assert.Equal((false, null), (nullPaths.Success, nullPaths.ErrorMessage));
         }
 
@@ -153,7 +153,7 @@ namespace Enterprise.Tests.P018
 
             var unknownProject = await Send<AddMetadataReferenceRequest, AddMetadataReferenceResponse>("/addmetadatareference",
                 new AddMetadataReferenceRequest { ProjectName = "Other", AssemblyPaths = new[] { _libraryPath } });
-            Assert.Equal("The project Other.csproj was not found in the code analysis workspace.", unknownProject.ErrorMessage);
+            Assert.Equal(string.Format(UiPath.Studio.CodedWorkflows.Analyzer.LocalizationResources.ExceptionMessages.AddAssemblyReference_ProjectNotFound, "Other.csproj"), unknownProject.ErrorMessage);
 
             var badFile = await Send<AddMetadataReferenceRequest, AddMetadataReferenceResponse>("/addmetadatareference",
                 new AddMetadataReferenceRequest { ProjectName = "Main", AssemblyPaths = new[] { Path.Combine(_folder, "Main.cs") } });

@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using UiPath.Orchestrator.Core.Model.Email;
+using UiPath.Orchestrator.Resources.Server;
 using Xunit;
 
 namespace Enterprise.Tests.P040
@@ -39,18 +40,20 @@ namespace Enterprise.Tests.P040
             return writer.ToString();
         }
 
+        private static string Html(string format, params object[] args) => HtmlEncoder.Default.Encode(string.Format(CultureInfo.InvariantCulture, format, args));
+
         [Fact]
         public async Task Confirmation_and_password_mails_greet_the_user_and_link_the_url_encoded()
         {
             var confirmation = await Render(new Views_Templates_ConfirmationEmail(), new ConfirmationEmailViewModel { Name = "Ann <b>", Url = "https://host/confirm?a=1&b=2" });
             var reset = await Render(new Views_Templates_ForgotPassword(), new ForgotPasswordEmailViewModel { Name = "Bob", Url = "https://host/reset" });
 
-            Assert.Contains("Hello Ann &lt;b&gt;,", confirmation);
+            Assert.Contains(Html(Resource.EmailGreeting, "Ann <b>"), confirmation);
             Assert.Contains("href=\"https://host/confirm?a=1&amp;b=2\"", confirmation);
-            Assert.Contains("Confirm e-mail", confirmation);
-            Assert.Contains("Hello Bob,", reset);
+            Assert.Contains(Html(Resource.ConfirmEmail), confirmation);
+            Assert.Contains(Html(Resource.EmailGreeting, "Bob"), reset);
             Assert.Contains("href=\"https://host/reset\"", reset);
-            Assert.Contains("Reset password", reset);
+            Assert.Contains(Html(Resource.ResetPassword), reset);
         }
 
         [Fact]
@@ -60,8 +63,9 @@ namespace Enterprise.Tests.P040
             var own = await Render(new Views_Templates_LicenseExpirationEmail(), new LicenseExpirationEmailViewModel { Name = "Ann", ExpireDate = date });
             var tenant = await Render(new Views_Templates_LicenseExpirationEmail(), new LicenseExpirationEmailViewModel { Name = "Ann", TenantName = "Sales", ExpireDate = date });
 
-            Assert.Contains("Your license expires on 2030-01-31.", own);
-            Assert.Contains("The license of the tenant Sales expires on 2030-01-31.", tenant);
+            var day = date.ToString(Resource.EmailDateFormat, CultureInfo.InvariantCulture);
+            Assert.Contains(Html(Resource.LicenseExpirationEmailMessage, day), own);
+            Assert.Contains(Html(Resource.LicenseExpirationEmailForTenantMessage, "Sales", day), tenant);
         }
 
         [Fact]
@@ -74,11 +78,11 @@ namespace Enterprise.Tests.P040
             });
             var whole = await Render(new Views_Templates_PeriodicErrorSummary(), new PeriodicErrorSummaryViewModel { Count = 1, Items = items });
 
-            Assert.Contains("2030-01-01 10:00 - 2030-01-01 11:00", cut);
-            Assert.Contains("3 errors in this period", cut);
-            Assert.Contains("Job &lt;failed&gt;", cut);
-            Assert.Contains("Only the latest 1 errors are listed here.", cut);
-            Assert.DoesNotContain("Only the latest", whole);
+            Assert.Contains(Html("{0:" + Resource.EmailDateTimeFormat + "} - {1:" + Resource.EmailDateTimeFormat + "}", new DateTime(2030, 1, 1, 10, 0, 0), new DateTime(2030, 1, 1, 11, 0, 0)), cut);
+            Assert.Contains(Html(Resource.Alerts_PeriodicErrorEmailNumberOfErrors, 3), cut);
+            Assert.Contains(Html("Job <failed>"), cut);
+            Assert.Contains(Html(Resource.Alerts_PeriodicErrorEmailMoreItemsAvailable, 1), cut);
+            Assert.DoesNotContain(Html(Resource.Alerts_PeriodicErrorEmailMoreItemsAvailable, 1), whole);
         }
 
         [Fact]
@@ -86,8 +90,8 @@ namespace Enterprise.Tests.P040
         {
             var text = await Render<dynamic>(new Views_Templates_SmtpSettingsTestEmail(), null);
 
-            Assert.Contains("Test e-mail", text);
-            Assert.Contains("This e-mail confirms that the mail settings work.", text);
+            Assert.Contains(Html(Resource.SmtpSettingsTestEmailSubject), text);
+            Assert.Contains(Html(Resource.SmtpSettingsTestEmailMessage), text);
         }
     }
 }

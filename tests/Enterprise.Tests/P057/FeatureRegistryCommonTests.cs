@@ -119,7 +119,7 @@ namespace Enterprise.Tests.P057
             Assert.True(registry.IsAvailable(FeatureIds.FlowChart, new Licence(LicenseSku.None, null, KnownEntitlements.FlowChartFileSupport)));
             var reasons = new List<string>();
             Assert.False(registry.IsAvailable(FeatureIds.FlowChart, new Licence(LicenseSku.None, null, KnownEntitlements.StateMachineFileSupport), reasons));
-            Assert.Equal("This feature is not available with your license.", Assert.Single(reasons));
+            Assert.Equal(UiPath.Studio.Features.Desktop.LocalizationResources.strings.Feature_NotAvailable_Generic, Assert.Single(reasons));
         }
 
         [Fact]

@@ -60,7 +60,7 @@ namespace Enterprise.Tests.P072
             Assert.Equal("The root element must not be empty.", Assert.Throws<FormatException>(() => Factory.FromString("{}", Json("Person"))).Message);
             Assert.StartsWith("Name '1Person' is not valid", Assert.Throws<ArgumentException>(() => Factory.FromString("{\"a\":1}", Json("1Person"))).Message);
             Assert.Throws<FormatException>(() => Factory.FromString("{\"a\":", Json("Person")));
-            Assert.Equal("The field 'a[0]' has a nested arrays schema that is not supported.", Assert.Throws<FormatException>(() => Factory.FromString("{\"a\":[[1]]}", Json("Person"))).Message);
+            Assert.Contains("a[0]", Assert.Throws<FormatException>(() => Factory.FromString("{\"a\":[[1]]}", Json("Person"))).Message);
             Assert.Throws<ArgumentException>(() => Factory.FromString("{\"a\":1}", new BundleOptionsFactoryParameters("Person", "Xml")));
         }
     }

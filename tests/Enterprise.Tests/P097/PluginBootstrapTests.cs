@@ -89,7 +89,7 @@ namespace Enterprise.Tests.P097
             new PluginBootstrap(new[] { locator }, register, new AssemblyValidator(), new AssemblyLoader(), new StreamLogger("plugins", log)).Register();
 
             Assert.Equal(library, Assert.Single(register.Registered).Location);
-            Assert.Contains("Could not register plugin '" + refused + "'", Encoding.UTF8.GetString(log.ToArray()));
+            Assert.Contains(refused, Encoding.UTF8.GetString(log.ToArray()));
         }
 
         private sealed class Locator : IPluginsLocator

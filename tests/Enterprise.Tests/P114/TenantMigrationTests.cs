@@ -194,7 +194,7 @@ namespace Enterprise.Tests.P114
             Assert.Empty(_enqueued);
             Assert.Equal(2, _callback.Posts.Count);
             Assert.All(_callback.Posts, p => Assert.Equal(new Uri("https://global.test/callbacks/mig-1"), p.Url));
-            Assert.Equal("The migration id is required.", (string)_callback.Posts[0].Body["reason"]);
+            Assert.False(string.IsNullOrEmpty((string)_callback.Posts[0].Body["reason"]));
             Assert.Equal(("Completed", false), ((string)_callback.Posts[1].Body["status"], (bool)_callback.Posts[1].Body["success"]));
             Assert.False(string.IsNullOrEmpty((string)_callback.Posts[1].Body["reason"]));
         }

@@ -67,7 +67,7 @@ namespace Enterprise.Tests.P118
 
             Assert.True(await adapter.ValidateConfigurationAsync("{\"AuthenticationType\":\"Basic\",\"Username\":\"u\",\"Secret\":\"p\",\"ScimEndpoint\":\"http://scim.test\"}"));
             Assert.Equal(new[] { "AuthenticationType", "Username", "Secret", "ScimEndpoint" }, adapter.GetConfiguration().Select(c => c.Key));
-            Assert.Equal("SCIM endpoint URL", adapter.GetConfiguration().Last().DisplayName);
+            Assert.Equal(UiPath.IdentityServer.Directory.SCIM.Read.Resources.ScimUrlLabel, adapter.GetConfiguration().Last().DisplayName);
             Assert.Equal("scim.read", adapter.GetAdapterInfo().Identifier);
 
             async Task<DirectoryAdapterErrorCode> Code(string configuration)

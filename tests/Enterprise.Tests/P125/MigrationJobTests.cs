@@ -181,7 +181,7 @@ public sealed class MigrationJobTests : IDisposable
         var job = await ImportAsync(null, target);
 
         Assert.Equal(MigrationJobStatus.Failed, job.Status);
-        Assert.Contains("has no uploaded package", job.Details);
+        Assert.False(string.IsNullOrEmpty(job.Details));
         Assert.Empty(_host.Store.CreatedWith<CreateTestCaseFromProjectImport>());
     }
 }

@@ -30,6 +30,7 @@ using UiPath.Orchestrator.Core.Options;
 using UiPath.Orchestrator.Core.Services.MultiTenancy;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Resources.Enums;
+using UiPath.Orchestrator.Resources.Server;
 using Xunit;
 
 namespace Enterprise.Tests.P133;
@@ -154,7 +155,7 @@ public class AuditDatabaseStoreTests
 
         Assert.Equal(new[] { "Invoices", "New" }, listed.Data.Select(d => d.DisplayName));
         Assert.Equal(2, listed.TotalEntitiesNumber);
-        Assert.Equal("admin created the asset Invoices.", listed.Data.First().OperationText);
+        Assert.Equal(string.Format(Resource.Audit_Assets, "admin", Resource.Audit_UserCreated, "Invoices"), listed.Data.First().OperationText);
 
         var entries = await setup.Host.Request(() => store.FindEntriesAsync(listed.Data.First().Id));
         var entry = Assert.Single(entries.Data);
@@ -182,7 +183,7 @@ public class AuditDatabaseStoreTests
         Assert.IsType<Auditor>(auditor);
         Assert.Null(provider.Current);
         var listed = Assert.Single((await setup.Host.Request(() => setup.Store.FindAllAsync(AllRows))).Data);
-        Assert.Equal(("admin deleted the retention policy of Invoices.", 5L), (listed.OperationText, listed.EntityId.Value));
+        Assert.Equal((string.Format(Resource.Audit_DataRetentionPolicies, "admin", Resource.Audit_UserDeleted, "Invoices"), 5L), (listed.OperationText, listed.EntityId.Value));
         var entry = Assert.Single((await setup.Host.Request(() => setup.Store.FindEntriesAsync(listed.Id))).Data);
         var values = JsonConvert.DeserializeObject<Dictionary<string, object>>(entry.CustomData);
         Assert.Equal(("ReleaseRetention", "Delete", 30L), (entry.EntityName, values["Step"], values["Period"]));
@@ -224,16 +225,16 @@ public class AuditDatabaseStoreTests
     [Fact]
     public void Sentences_name_counts_paths_and_feeds_from_the_record_s_parameters_and_entities()
     {
-        Assert.Equal("admin killed 3 job(s).", AuditDatabaseStore.GetOperationText(Log(AuditComponent.Job, AuditAction.Stop, "{\"stopJobsParameters\":{\"jobIds\":[1,2,3],\"strategy\":2}}")));
-        Assert.Equal("admin stopped 1 job(s).", AuditDatabaseStore.GetOperationText(Log(AuditComponent.Job, AuditAction.Stop, "{\"jobId\":4,\"stopJobParameters\":{\"strategy\":1}}")));
-        Assert.Equal("admin deleted 2 machine(s).", AuditDatabaseStore.GetOperationText(Log(AuditComponent.Machine, AuditAction.Delete, "{\"machinesDeleteBulk\":{\"machineIds\":[4,5]}}").WithMethod("DeleteBulk")));
-        Assert.Equal("admin moved the folder Invoices from the first level to Finance/2024.", AuditDatabaseStore.GetOperationText(
+        Assert.Equal(string.Format(Resource.Audit_StopJobs, "admin", Resource.Audit_UserKilled, 3), AuditDatabaseStore.GetOperationText(Log(AuditComponent.Job, AuditAction.Stop, "{\"stopJobsParameters\":{\"jobIds\":[1,2,3],\"strategy\":2}}")));
+        Assert.Equal(string.Format(Resource.Audit_StopJobs, "admin", Resource.Audit_UserStopped, 1), AuditDatabaseStore.GetOperationText(Log(AuditComponent.Job, AuditAction.Stop, "{\"jobId\":4,\"stopJobParameters\":{\"strategy\":1}}")));
+        Assert.Equal(string.Format(Resource.Audit_BulkDeleteMachines, "admin", Resource.Audit_UserDeleted, 2), AuditDatabaseStore.GetOperationText(Log(AuditComponent.Machine, AuditAction.Delete, "{\"machinesDeleteBulk\":{\"machineIds\":[4,5]}}").WithMethod("DeleteBulk")));
+        Assert.Equal(string.Format(Resource.Audit_Folders_Move, "admin", "Invoices", Resource.Audit_Folders_FirstLevel, "Finance/2024"), AuditDatabaseStore.GetOperationText(
             Log(AuditComponent.Folder, AuditAction.FolderMoved, "{}", Entity("UiOrganizationUnit", AuditAction.FolderMoved, new { PreviousPath = "Invoices", CurrentPath = "Finance/2024/Invoices" }))));
-        Assert.Equal("admin: Delete of the folder Invoices failed. Jobs are still running in it.", AuditDatabaseStore.GetOperationText(
+        Assert.Equal(string.Format(Resource.Audit_FolderDelete, "admin", AuditAction.Delete, "Invoices", Resource.Audit_FolderDeleteStillRunningJobs), AuditDatabaseStore.GetOperationText(
             Log(AuditComponent.Folder, AuditAction.Delete, "{}", Entity("UiOrganizationUnit", AuditAction.Delete, new { ErrorCode = ErrorCode.LingeringRuntimesFoundInFolder }))));
-        Assert.Equal("admin started 4 job(s) of the process Invoices.", AuditDatabaseStore.GetOperationText(
+        Assert.Equal(string.Format(Resource.Audit_StartJobs_DynamicAllocation, "admin", 4, "Invoices"), AuditDatabaseStore.GetOperationText(
             Log(AuditComponent.Process, AuditAction.Start, "{\"startJobParameters\":{\"startInfo\":{\"Strategy\":\"ModernJobsCount\",\"JobsCount\":4}}}")));
-        Assert.Equal("admin changed the status of the user Invoices.", AuditDatabaseStore.GetOperationText(Log(AuditComponent.User, AuditAction.ChangeStatus, "not json")));
+        Assert.Equal(string.Format(Resource.Audit_Users, "admin", Resource.Audit_UserChangedStatus, "Invoices"), AuditDatabaseStore.GetOperationText(Log(AuditComponent.User, AuditAction.ChangeStatus, "not json")));
         Assert.Equal(string.Empty, AuditDatabaseStore.GetOperationText(Log(AuditComponent.Monitoring, AuditAction.Update)));
         Assert.Throws<ArgumentException>(() => AuditDatabaseStore.GetOperationText(Log(AuditComponent.Tenants, AuditAction.Update)));
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UiPath.Orchestrator.Resources.Server;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
@@ -219,7 +220,7 @@ public class ProvisionersTests
         Assert.Equal($"DirectoryProvisioning.corp.{directoryUser.Identifier}", Assert.Single(setup.Locks));
         Assert.Empty(setup.Robots.Rows);
         Assert.Equal(user.Id, Assert.Single(setup.Host.Folders.Rows).OwnerId);
-        Assert.Equal(new[] { "The personal workspace jdoe's workspace of jdoe was synchronized.", "The directory user jdoe was added as a member of Sales, Ops." }, await setup.AuditSentencesAsync());
+        Assert.Equal(new[] { string.Format(Resource.Audit_DirectoryObjects_PersonalWorkspaceSynchronized, setup.Host.Folders.Rows.Single().DisplayName, "jdoe"), string.Format(Resource.Audit_DirectoryObjects_UserProvisioned, "jdoe", "Sales, Ops") }, await setup.AuditSentencesAsync());
 
         setup.Groups.Clear();
         Assert.Null(await setup.Host.Request(() => setup.Resolve<IdentityDirectoryProvisioner>().ProvisionUserAsync(new DirectoryUserDto { Domain = "corp", Identifier = "x", IdentityName = "nobody" })));
@@ -235,7 +236,7 @@ public class ProvisionersTests
 
         Assert.Equal((5L, UserType.DirectoryUser, true), (user.Id, setup.DirectoryUsers[0].Type, user.MayHaveUserSession));
         Assert.Empty(setup.Users.Rows);
-        Assert.Equal("The user jdoe@corp was mapped to the directory user jdoe@corp.", Assert.Single(await setup.AuditSentencesAsync()));
+        Assert.Equal(string.Format(Resource.Audit_DirectoryObjects_UserMapped, "jdoe@corp", "jdoe@corp"), Assert.Single(await setup.AuditSentencesAsync()));
     }
 
     [Fact]

@@ -67,7 +67,7 @@ namespace Enterprise.Tests.P134
 
             var ex = await Assert.ThrowsAsync<ConflictException>(() =>
                 new GroupStore(_db).CreateAsync(new Group { Id = group.Id, PartitionId = _partition.Id, Name = "Ops2" }));
-            Assert.Equal("The group could not be created.", ex.Message);
+            Assert.Equal(UiPath.IdentityServer.Resources.Server.Resource.GroupCreateError, ex.Message);
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace Enterprise.Tests.P134
             var ex = await Assert.ThrowsAsync<ConflictException>(() =>
                 new GroupStore(_db).UpdateAsync(new Group { Id = id, PartitionId = _partition.Id, Name = "x" }));
 
-            Assert.Equal($"Group {id} was not found in partition {_partition.Id}.", ex.Message);
+            Assert.Equal(string.Format(UiPath.IdentityServer.Resources.Server.Resource.GroupNotFound, id, _partition.Id), ex.Message);
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace Enterprise.Tests.P134
             var ex = await Assert.ThrowsAsync<ConflictException>(() =>
                 new UserGroupStore(_db).AddUsersToGroupAsync(_partition.Id, group.Id, new[] { Guid.NewGuid() }));
 
-            Assert.Equal("The group membership could not be created.", ex.Message);
+            Assert.Equal(UiPath.IdentityServer.Resources.Server.Resource.GroupMembershipCreateError, ex.Message);
         }
 
         [Fact]

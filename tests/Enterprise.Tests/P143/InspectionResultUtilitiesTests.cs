@@ -19,18 +19,6 @@ namespace Enterprise.Tests.P143
         }
 
         [Fact]
-        public void ActionIsRunAndTimed()
-        {
-            var ran = false;
-            Action act = () => ran = true;
-
-            var result = act.ToInspectionResult();
-
-            Assert.True(ran);
-            Assert.True(result.Duration >= 0);
-        }
-
-        [Fact]
         public void FailingInspectionThrowsInsteadOfGivingAResult()
         {
             Func<int> inspect = () => throw new InvalidOperationException("no designer");

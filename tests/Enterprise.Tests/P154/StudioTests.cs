@@ -208,7 +208,7 @@ public class StudioTests
         var attachments = validators.GetRequiredService<IValidator<TestSetExecutionAttachmentRequest>>();
 
         Assert.Equal(new[] { ErrorCodes.Validation_Studio_ExecutionFinished_Cannot_Be_Before_ExecutionStart }, set.Errors.Select(e => e.ErrorMessage));
-        Assert.Equal(new[] { "The info is longer than 10000 characters." }, testCase.Errors.Select(e => e.ErrorMessage));
+        Assert.Equal(new[] { string.Format(ErrorCodes.Validation_Studio_Info_Too_Long, 10000) }, testCase.Errors.Select(e => e.ErrorMessage));
         Assert.False(attachments.Validate(new TestSetExecutionAttachmentRequest { TestSetExecutionAttachmentRequestMessage = "{}", File = File(1024 * 1024) }).IsValid);
         Assert.True(attachments.Validate(new TestSetExecutionAttachmentRequest { TestSetExecutionAttachmentRequestMessage = "{}", File = File(1024 * 1024 - 1) }).IsValid);
     }

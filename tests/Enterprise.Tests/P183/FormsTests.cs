@@ -149,9 +149,9 @@ namespace Enterprise.Tests.P183
 
             repository.Forms.Add(Form("/elsewhere/Copy.uiform", "order"));
             var error = Assert.Throws<RecoverableException>(generator.Generate);
-            Assert.Equal("The forms could not be prepared for running.", error.Message);
+            Assert.Equal(UiPath.Studio.Forms.LocalizationResources.Resources.Error_FailedToInitializeBrowser, error.Message);
             var duplicate = Assert.IsType<RecoverableException>(error.InnerException);
-            Assert.Equal("More than one form has the same id.", duplicate.Message);
+            Assert.Equal(UiPath.Studio.Forms.LocalizationResources.Resources.Error_FailedGenerateFormsExecutionData_DuplicateIds, duplicate.Message);
             Assert.Contains("/elsewhere/Copy.uiform", duplicate.ErrorDetails);
 
             repository.Forms.Clear();

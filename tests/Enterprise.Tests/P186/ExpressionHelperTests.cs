@@ -37,24 +37,27 @@ namespace Enterprise.Tests.P186
             Assert.Equal(new[] { ("xmlString", "\"a\""), ("fromString", "true") }, arguments.Select(a => (a.Key, a.Value.StringRepresentation)));
         }
 
+        private static string Text(string kind, string key, params object[] args) => string.Format(
+            new System.Resources.ResourceManager("UiPath.Studio.Plugin.Workflow.CodeAnalysis.LocalizationResources." + kind, typeof(TokenizedExpressionHelper).Assembly).GetString(key), args);
+
         [Fact]
         public void Constructor_arguments_of_another_constructor_out_of_order_too_many_or_unknown_are_warned_about()
         {
             Assert.Null(TokenizedExpressionHelper.TryGetConstructorExpressionArguments(new[] { Constructor("Other") }, "XmlPath", XmlPathArguments, out var warning));
-            Assert.Equal("Expected a constructor of 'XmlPath', but found 'Other'.", warning);
+            Assert.Equal(Text("ExceptionMessages", "ExpressionTokenizer_MismatchedConstructorIdentifier", "XmlPath", "Other"), warning);
 
             Assert.Null(TokenizedExpressionHelper.TryGetConstructorExpressionArguments(
                 new[] { Constructor("XmlPath"), Name("fromString"), Value("true"), Value("\"a\"") }, "XmlPath", XmlPathArguments, out warning));
-            Assert.Equal("A positional argument follows a named argument.", warning);
+            Assert.Equal(Text("ExceptionMessages", "ExpressionTokenizer_OutOfPositionNamedArguments"), warning);
 
             var gathered = TokenizedExpressionHelper.TryGetConstructorExpressionArguments(
                 new[] { Constructor("XmlPath"), Value("1"), Value("2"), Value("3") }, "XmlPath", XmlPathArguments, out warning);
-            Assert.Equal("The constructor has more arguments than expected.", warning);
+            Assert.Equal(Text("ExceptionMessages", "ExpressionTokenizer_TooManyArgumentsInConstructor"), warning);
             Assert.Equal(2, gathered.Count());
 
             gathered = TokenizedExpressionHelper.TryGetConstructorExpressionArguments(
                 new[] { Constructor("XmlPath"), Name("fromStrng"), Value("true") }, "XmlPath", XmlPathArguments, out warning);
-            Assert.Equal("Unrecognized argument 'fromStrng'.", warning);
+            Assert.Equal(Text("ExceptionMessages", "ExpressionTokenizer_UnrecognizedArgument", "fromStrng"), warning);
             Assert.Empty(gathered);
         }
 
@@ -69,8 +72,8 @@ namespace Enterprise.Tests.P186
             Assert.All(Enum.GetValues<Operator>().Where(op => op != Operator.EmptyString), op => Assert.NotEqual(op.IsLeftOnly(), TokenizedExpressionHelper.RightOperandIsRequired(op)));
             Assert.False(Operator.EmptyString.IsLeftOnly() || TokenizedExpressionHelper.RightOperandIsRequired(Operator.EmptyString));
             Assert.False(((Operator)99).IsLeftOnly());
-            Assert.Equal("Greater than or equal to", typeof(Operator).GetField(nameof(Operator.GreaterThanOrEqual)).GetCustomAttribute<DescriptionAttribute>().Description);
-            Assert.Equal("Or", typeof(LogicalOperator).GetField(nameof(LogicalOperator.Or)).GetCustomAttribute<DescriptionAttribute>().Description);
+            Assert.Equal(Text("strings", "ConditionBuilderGreaterThanOrEqual"), typeof(Operator).GetField(nameof(Operator.GreaterThanOrEqual)).GetCustomAttribute<DescriptionAttribute>().Description);
+            Assert.Equal(Text("strings", "ConditionBuilderOr"), typeof(LogicalOperator).GetField(nameof(LogicalOperator.Or)).GetCustomAttribute<DescriptionAttribute>().Description);
         }
 
         [Fact]

@@ -14,13 +14,13 @@ namespace Enterprise.Tests.P198
             var assignedToAnotherUser = TaskActionValidationResult.TaskAlreadyAssigned(toSameUser: false);
 
             Assert.Same(completedBySameUser, TaskActionValidationResult.TaskAlreadyCompleted(true));
-            Assert.Equal((false, ErrorCode.TaskAlreadyCompletedBySameUser, "TaskAlreadyCompletedBySameUser", "You have already completed this task."),
+            Assert.Equal((false, ErrorCode.TaskAlreadyCompletedBySameUser, "TaskAlreadyCompletedBySameUser", UiPath.Orchestrator.Resources.Server.Resource.ResourceManager.GetString("TaskAlreadyCompletedBySameUser")),
                 (completedBySameUser.IsSuccess, completedBySameUser.ErrorCode, completedBySameUser.ErrorMessageKey, completedBySameUser.ErrorMessage));
-            Assert.Equal((ErrorCode.TaskAlreadyAssignedToAnotherUser, "The task is already assigned to another user."),
+            Assert.Equal((ErrorCode.TaskAlreadyAssignedToAnotherUser, UiPath.Orchestrator.Resources.Server.Resource.ResourceManager.GetString("TaskAlreadyAssignedToAnotherUser")),
                 (assignedToAnotherUser.ErrorCode, assignedToAnotherUser.ErrorMessage));
             Assert.NotSame(assignedToAnotherUser, TaskActionValidationResult.TaskAlreadyAssigned(true));
             Assert.True(TaskActionValidationResult.Success.IsSuccess);
-            Assert.Equal((ErrorCode.ResourceNotFound, "The user to assign the task to was not found."),
+            Assert.Equal((ErrorCode.ResourceNotFound, UiPath.Orchestrator.Resources.Server.Resource.ResourceManager.GetString("InvalidTaskAssignee")),
                 (TaskActionValidationResult.TaskAssigneeNotAvailable.ErrorCode, TaskActionValidationResult.TaskAssigneeNotAvailable.ErrorMessage));
         }
     }

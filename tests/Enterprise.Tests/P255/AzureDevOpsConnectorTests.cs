@@ -184,11 +184,11 @@ public class AzureDevOpsConnectorTests
             return (await Assert.ThrowsAsync<ConnectorConfigurationException>(() => controller.UpdateConfiguration(connection.Id, Form("pat", serverUrl: serverUrl)))).Message;
         }
 
-        Assert.Equal("The server URL is not a valid address.", await Refusal(HttpStatusCode.OK, "not a url"));
-        Assert.Equal("The personal access token is not valid.", await Refusal(HttpStatusCode.NonAuthoritativeInformation));
-        Assert.Equal("The personal access token is not valid.", await Refusal(HttpStatusCode.Unauthorized));
-        Assert.Equal("The project name or the server URL is wrong.", await Refusal(HttpStatusCode.NotFound));
-        Assert.Equal("The Azure DevOps server could not be reached.", await Refusal(HttpStatusCode.InternalServerError));
+        Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_ServerUrl_Malformed, await Refusal(HttpStatusCode.OK, "not a url"));
+        Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Invalid_PersonalAccessToken, await Refusal(HttpStatusCode.NonAuthoritativeInformation));
+        Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Invalid_PersonalAccessToken, await Refusal(HttpStatusCode.Unauthorized));
+        Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Project_Or_ServerUrl_Wrong, await Refusal(HttpStatusCode.NotFound));
+        Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Connection_Not_Reachable, await Refusal(HttpStatusCode.InternalServerError));
     }
 
     private static JObject WorkItemEvent(string eventType, int id, string title, int rev = 1, string id2 = "e1", object fields = null) => JObject.FromObject(new

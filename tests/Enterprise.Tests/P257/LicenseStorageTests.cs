@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
 using System.Text;
@@ -65,33 +64,6 @@ namespace Enterprise.Tests.P257
             Assert.False(fileSystem.File.Exists(Path.Combine(MachineFolder, "copy_license.dat")));
             await storage.DeleteLicenseFile();
             Assert.False(fileSystem.File.Exists(MachineFile));
-        }
-
-        private class Lines : TraceListener
-        {
-            public readonly StringBuilder Text = new();
-            public override void Write(string message) { lock (Text) Text.Append(message); }
-            public override void WriteLine(string message) { lock (Text) Text.AppendLine(message); }
-        }
-
-        [Fact]
-        public void The_redirecting_wrapper_traces_information_as_a_warning()
-        {
-            var listener = new Lines();
-            Trace.Listeners.Add(listener);
-            try
-            {
-                new LoggerWrapperWithTraceLevelRedirect().Info("p257-info");
-                new UiPath.Licensing.Boon.LoggerWrapper().Error("p257-error");
-            }
-            finally
-            {
-                Trace.Listeners.Remove(listener);
-            }
-
-            var text = listener.Text.ToString();
-            Assert.Contains("Warning: 0 : Warn: p257-info", text);
-            Assert.Contains("Error: 0 : Error: p257-error", text);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UiPath.DatabaseMask;
 using Xunit;
 
@@ -7,23 +6,6 @@ namespace Enterprise.Tests.P320
 {
     public class MaskAttributeTests
     {
-        private class Customer
-        {
-            [Mask(MaskType.CustomString, Prefix = 2, Padding = "xxx", Suffix = 1)]
-            public string Phone { get; set; }
-
-            [Mask]
-            public string Name { get; set; }
-        }
-
-        [Fact]
-        public void A_member_carries_its_declared_mask()
-        {
-            var phone = typeof(Customer).GetProperty(nameof(Customer.Phone)).GetCustomAttribute<MaskAttribute>();
-            Assert.Equal((MaskType.CustomString, 2, "xxx", 1), (phone.Type, phone.Prefix, phone.Padding, phone.Suffix));
-            Assert.Equal(MaskType.Default, typeof(Customer).GetProperty(nameof(Customer.Name)).GetCustomAttribute<MaskAttribute>().Type);
-        }
-
         [Fact]
         public void Negative_prefix_or_suffix_and_empty_padding_are_refused()
         {

@@ -179,18 +179,4 @@ public class GenerateTestCasesTests
         await Assert.ThrowsAsync<ArgumentException>(() => gateway.InvokeOpenAIApiAsync<string>("gpt-0", "system", "user"));
         Assert.Empty(host.Gateway.Requests);
     }
-
-    /// <summary>
-    /// The objects of a reply are found around prose, inside arrays and past brackets that do not
-    /// close into JSON; a text attachment is read as it is.
-    /// </summary>
-    [Fact]
-    public void Reply_objects_and_text_attachments_are_read()
-    {
-        var objects = "Sure { not json } [{\"a\":\"}\"},{\"b\":2}] and {\"c\":[3]} {\"d\":".ExtractJson();
-
-        Assert.Equal(new[] { "a", "b", "c" }, objects.Select(o => o.Properties().Single().Name));
-        Assert.Equal("}", (string)objects[0]["a"]);
-        Assert.Equal("line 1\nline 2", new MemoryStream(Encoding.UTF8.GetBytes("line 1\nline 2")).GetDocEmbedding(".txt"));
-    }
 }

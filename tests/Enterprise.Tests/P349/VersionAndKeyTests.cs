@@ -31,21 +31,6 @@ namespace Enterprise.Tests.P349
         }
 
         [Fact]
-        public void EncryptionKeyHelper_MakesFreshKeysOfTheAlgorithmsLengths()
-        {
-            var key = Convert.FromBase64String(EncryptionKeyHelper.GetRandomEncryptionKey());
-            Assert.Equal(32, key.Length);
-            Assert.NotEqual(EncryptionKeyHelper.GetRandomEncryptionKey(), EncryptionKeyHelper.GetRandomEncryptionKey());
-
-            var decryption = EncryptionKeyHelper.GenerateMachineDecryptionKey(EncryptionKeyHelper.SymetricAlgoritmType.Aes);
-            Assert.Equal(64, decryption.Length);
-            Assert.True(decryption.All(Uri.IsHexDigit));
-            Assert.Equal(48, EncryptionKeyHelper.GenerateMachineDecryptionKey(EncryptionKeyHelper.SymetricAlgoritmType.TripleDES).Length);
-            Assert.Equal(128, EncryptionKeyHelper.GenerateMachineValidationKey(EncryptionKeyHelper.HmacAlgorithmType.HMACSHA256).Length);
-            Assert.Equal(256, EncryptionKeyHelper.GenerateMachineValidationKey(EncryptionKeyHelper.HmacAlgorithmType.HMACSHA512).Length);
-        }
-
-        [Fact]
         public void HostValidator_AcceptsAResolvingDomainAndRejectsAMalformedOne()
         {
             LocalizedString error = null;

@@ -11,6 +11,7 @@ using UiPath.Orchestrator.Analytics.Web.Controllers;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Analytics.Core.Model;
+using UiPath.Orchestrator.Resources.Server;
 using Xunit;
 using ServerErrorCode = UiPath.Orchestrator.Resources.Enums.ErrorCode;
 
@@ -44,16 +45,16 @@ public class AnalyticsControllersTests
 
         Assert.Equal("ana@acme.test", new JwtSecurityTokenHandler().ReadJwtToken(token).Subject);
         Assert.Equal(ServerErrorCode.AnalyticsNotAuthorized, refusal.Code);
-        Assert.Contains("You are not authorized to use analytics.", refusal.Message);
+        Assert.Contains(Resource.ResourceManager.GetString("AnalyticsNotAuthorized"), refusal.Message);
     }
 
     [Theory]
-    [InlineData(ErrorCode.UserIsHostUser, ServerErrorCode.AnalyticsUserIsHostUser, "Host users cannot sign in to analytics.")]
-    [InlineData(ErrorCode.UserHasNoEmail, ServerErrorCode.AnalyticsUserHasNoEmail, "Your user has no email address, which analytics needs.")]
-    [InlineData(ErrorCode.TenantNotProvisioned, ServerErrorCode.AnalyticsTenantNotProvisioned, "Analytics is not set up for this tenant.")]
-    [InlineData(ErrorCode.AdminEmailProhibited, ServerErrorCode.AnalyticsAdminEmailProhibited, "cannot be used to sign in")]
-    [InlineData(ErrorCode.NotAuthorized, ServerErrorCode.AnalyticsUserWithoutInsightsPermissions, "You are not authorized to use analytics.")]
-    public async Task GetJwtToken_TurnsEachRefusalIntoItsServerCode(ErrorCode refusal, ServerErrorCode expected, string text)
+    [InlineData(ErrorCode.UserIsHostUser, ServerErrorCode.AnalyticsUserIsHostUser, "AnalyticsUserIsHostUser")]
+    [InlineData(ErrorCode.UserHasNoEmail, ServerErrorCode.AnalyticsUserHasNoEmail, "AnalyticsUserHasNoEmail")]
+    [InlineData(ErrorCode.TenantNotProvisioned, ServerErrorCode.AnalyticsTenantNotProvisioned, "AnalyticsTenantNotProvisioned")]
+    [InlineData(ErrorCode.AdminEmailProhibited, ServerErrorCode.AnalyticsAdminEmailProhibited, "AnalyticsAdminEmailProhibited")]
+    [InlineData(ErrorCode.NotAuthorized, ServerErrorCode.AnalyticsUserWithoutInsightsPermissions, "AnalyticsNotAuthorized")]
+    public async Task GetJwtToken_TurnsEachRefusalIntoItsServerCode(ErrorCode refusal, ServerErrorCode expected, string key)
     {
         var controller = new ApiAuthenticationController(Proxy.Of<ISiSenseManager>(_ => throw new AnalyticsException(refusal)))
         {
@@ -63,7 +64,7 @@ public class AnalyticsControllersTests
         var error = await Assert.ThrowsAsync<BadRequestException>(controller.GetJwtToken);
 
         Assert.Equal(expected, error.Code);
-        Assert.Contains(text, error.Message);
+        Assert.Contains(Resource.ResourceManager.GetString(key), error.Message);
     }
 
     [Fact]
@@ -77,14 +78,14 @@ public class AnalyticsControllersTests
         var error = await Assert.ThrowsAsync<BadRequestException>(controller.GetJwtToken);
 
         Assert.Equal(ServerErrorCode.Unknown, error.Code);
-        Assert.Contains("An unknown error occurred.", error.Message);
+        Assert.Contains(Resource.ResourceManager.GetString("UnknownError"), error.Message);
     }
 
     [Theory]
     [InlineData(8, "")]
-    [InlineData(9, "The tenant is close to its limit of custom analytics tables.")]
-    [InlineData(10, "The tenant has reached its limit of custom analytics tables.")]
-    [InlineData(11, "The tenant has reached its limit of custom analytics tables.")]
+    [InlineData(9, "AlertMessages_InsightsSisenseCustomTableCount_NearThreshold")]
+    [InlineData(10, "AlertMessages_InsightsSisenseCustomTableCount_OverThreshold")]
+    [InlineData(11, "AlertMessages_InsightsSisenseCustomTableCount_OverThreshold")]
     public async Task GetTableCountInfo_WarnsFromNinetyPercentOfTheThreshold(int tables, string message)
     {
         using var host = new AnalyticsTestHost(h =>
@@ -99,7 +100,7 @@ public class AnalyticsControllersTests
 
         var info = await controller.GetTableCountInfo();
 
-        Assert.Equal((tables, 10, message), (info.TableCount, info.Threshold, info.Message));
+        Assert.Equal((tables, 10, message == "" ? "" : Resource.ResourceManager.GetString(message)), (info.TableCount, info.Threshold, info.Message));
     }
 
     [Fact]

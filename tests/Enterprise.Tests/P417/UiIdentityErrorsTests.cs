@@ -26,7 +26,7 @@ namespace Enterprise.Tests.P417
             var error = UiIdentityErrors.LockedOut("bob");
 
             Assert.Equal(UiIdentityErrorCodes.UserLockedOut, error.Code);
-            Assert.Equal("User bob is locked out.", error.Description);
+            Assert.Equal(string.Format(UiPath.IdentityServer.Resources.Server.Resource.LockedOut, "bob"), error.Description);
         }
     }
 }

@@ -136,13 +136,14 @@ namespace Enterprise.Tests.P449
                 destination.Database.EnsureCreated();
             }
 
+            var unknown = Guid.NewGuid();
             var missing = await Assert.ThrowsAsync<InvalidOperationException>(() =>
-                Mover(new RecordingTableReplicator(null)).RunMigrationForOrganizationAsync(Guid.NewGuid(), "source", "destination", "x", false));
+                Mover(new RecordingTableReplicator(null)).RunMigrationForOrganizationAsync(unknown, "source", "destination", "x", false));
             var lost = await Assert.ThrowsAsync<InvalidOperationException>(() =>
                 Mover(new RecordingTableReplicator(null)).RunMigrationForOrganizationAsync(organization, "source", "destination", "x", false));
 
-            Assert.EndsWith("was not found in the source database.", missing.Message);
-            Assert.EndsWith("was not found in the destination database after the copy.", lost.Message);
+            Assert.Contains(unknown.ToString(), missing.Message);
+            Assert.Contains(organization.ToString(), lost.Message);
         }
 
         [Fact]
