@@ -110,7 +110,6 @@ namespace Abp.Configuration
         string GetSettingValueForTenant(string name, int tenantId);
         string GetSettingValueForUser(string name, int? tenantId, long userId);
         IReadOnlyList<ISettingValue> GetAllSettingValues();
-        IReadOnlyList<ISettingValue> GetAllSettingValuesForApplication();
         IReadOnlyList<ISettingValue> GetAllSettingValuesForTenant(int tenantId);
         Task ChangeSettingForApplicationAsync(string name, string value);
         Task ChangeSettingForTenantAsync(int tenantId, string name, string value);
@@ -169,11 +168,6 @@ namespace Abp.Configuration
         public IReadOnlyList<ISettingValue> GetAllSettingValues()
         {
             return _definitions.GetAllSettingDefinitions().Select(d => (ISettingValue)new SettingValueObject(d.Name, GetSettingValue(d.Name))).ToList();
-        }
-
-        public IReadOnlyList<ISettingValue> GetAllSettingValuesForApplication()
-        {
-            return _application.Select(p => (ISettingValue)new SettingValueObject(p.Key, p.Value)).ToList();
         }
 
         public IReadOnlyList<ISettingValue> GetAllSettingValuesForTenant(int tenantId)

@@ -73,7 +73,6 @@ namespace Abp.Domain.Uow
         IDisposable DisableFilter(params string[] filterNames);
         IDisposable EnableFilter(params string[] filterNames);
         bool IsFilterEnabled(string filterName);
-        IDisposable SetFilterParameter(string filterName, string parameterName, object value);
         IDisposable SetTenantId(int? tenantId);
         int? GetTenantId();
     }
@@ -125,7 +124,6 @@ namespace Abp.Domain.Uow
     public class UnitOfWork : IUnitOfWork
     {
         private readonly HashSet<string> _disabledFilters = new HashSet<string>();
-        private readonly Dictionary<string, Dictionary<string, object>> _filterParameters = new Dictionary<string, Dictionary<string, object>>();
         private int? _tenantId;
         private bool _completed;
 
@@ -160,21 +158,6 @@ namespace Abp.Domain.Uow
         }
 
         public bool IsFilterEnabled(string filterName) => !_disabledFilters.Contains(filterName);
-
-        public IDisposable SetFilterParameter(string filterName, string parameterName, object value)
-        {
-            if (!_filterParameters.TryGetValue(filterName, out var parameters))
-                _filterParameters[filterName] = parameters = new Dictionary<string, object>();
-            parameters.TryGetValue(parameterName, out var old);
-            bool had = parameters.ContainsKey(parameterName);
-            parameters[parameterName] = value;
-            return new DisposeAction(() => { if (had) parameters[parameterName] = old; else parameters.Remove(parameterName); });
-        }
-
-        public object GetFilterParameter(string filterName, string parameterName)
-        {
-            return _filterParameters.TryGetValue(filterName, out var parameters) && parameters.TryGetValue(parameterName, out var value) ? value : null;
-        }
 
         public IDisposable SetTenantId(int? tenantId)
         {

@@ -246,10 +246,7 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementa
     {
         public HtmlContentProvider(string htmlSnippet)
         {
-            HtmlSnippet = htmlSnippet;
         }
-
-        public string HtmlSnippet { get; }
     }
 }
 

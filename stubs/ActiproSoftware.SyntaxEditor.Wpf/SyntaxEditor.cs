@@ -107,10 +107,6 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public ISyntaxLanguage Language { get; set; }
 
-        public string HeaderText { get; private set; } = string.Empty;
-
-        public string FooterText { get; private set; } = string.Empty;
-
         public string Text
         {
             get => _editor.Text;
@@ -235,8 +231,6 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public void SetHeaderAndFooterText(string headerText, string footerText)
         {
-            HeaderText = headerText ?? string.Empty;
-            FooterText = footerText ?? string.Empty;
         }
     }
 }

@@ -40,13 +40,6 @@ namespace EntityFramework.DynamicFilters
         public static void DisableFilter(this DbContext context, string filterName)
             => GetState(context).Disabled[filterName] = true;
 
-        public static void EnableAllFilters(this DbContext context)
-        {
-            var state = GetState(context);
-            state.AllDisabled = false;
-            state.Disabled.Clear();
-        }
-
         /// <summary>
         /// Disables every filter for the context, also those that a context model declares later.
         /// </summary>

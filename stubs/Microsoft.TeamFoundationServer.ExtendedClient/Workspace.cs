@@ -79,15 +79,6 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             }).ToArray();
         }
 
-        /// <summary>Pends an add of each file or folder (folders with their contents) not yet versioned.</summary>
-        public int PendAdd(string path)
-        {
-            var paths = Directory.Exists(path) ? new[] { path }.Concat(Directory.GetFileSystemEntries(path, "*", SearchOption.AllDirectories)) : new[] { path };
-            return paths.Count(p => Pend(p, ChangeType.Add | ChangeType.Edit, Directory.Exists(p) ? ItemType.Folder : ItemType.File, requireVersioned: false));
-        }
-
-        public int PendEdit(string path) => Pend(path, ChangeType.Edit, ItemType.File, requireVersioned: true) ? 1 : 0;
-
         public int PendDelete(string[] paths, RecursionType recursion, LockLevel lockLevel, bool updateDisk)
         {
             var count = 0;
@@ -105,21 +96,6 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 }
             }
             return count;
-        }
-
-        public int PendRename(string oldPath, string newPath)
-        {
-            var source = TryGetServerItemForLocalItem(oldPath);
-            var target = TryGetServerItemForLocalItem(newPath);
-            if (source == null || target == null || !HasLocalVersion(source)) return 0;
-            if (File.Exists(oldPath)) File.Move(oldPath, newPath);
-            var change = new PendingChange
-            {
-                ChangeType = ChangeType.Rename, ItemType = ItemType.File, LocalItem = Path.GetFullPath(newPath), ServerItem = target,
-                SourceLocalItem = Path.GetFullPath(oldPath), SourceServerItem = source, Version = LocalVersionOf(source)
-            };
-            AddPending(change);
-            return 1;
         }
 
         /// <summary>Undoes the changes: edits and deletes get the workspace version back, renames move back.</summary>

@@ -75,8 +75,6 @@ namespace System.Activities.Presentation.Metadata
             return copy;
         }
 
-        public Collections.Generic.IEnumerable<Type> AttributedTypes => Linq.Enumerable.Distinct(Linq.Enumerable.Select(_attributes.Keys, k => k.Item1));
-
         public Collections.IEnumerable GetCustomAttributes(Type type) => GetCustomAttributes(type, null);
 
         public Collections.IEnumerable GetCustomAttributes(Type ownerType, string memberName) =>
@@ -152,11 +150,5 @@ namespace System.Activities.Presentation.Annotations
 
         public static string GetAnnotationText(object instance) =>
             AttachablePropertyServices.TryGetProperty(instance, AnnotationTextProperty, out string text) ? text : null;
-
-        public static void SetAnnotationText(object instance, string value)
-        {
-            if (value is null) AttachablePropertyServices.RemoveProperty(instance, AnnotationTextProperty);
-            else AttachablePropertyServices.SetProperty(instance, AnnotationTextProperty, value);
-        }
     }
 }

@@ -401,10 +401,6 @@ namespace UiPath.UIAutomationNext.Recorder.Contracts
         /// <summary>No driver backs this provider, so no element is found at a point.</summary>
         public Task<INodeAtPositionResponse> GetNodeAtPositionAsync(NodeAtPositionRequest request, CancellationToken token)
             => Task.FromResult<INodeAtPositionResponse>(null);
-
-        public void RaiseMouseMove(Point position) => MouseMove?.Invoke(this, new MouseMoveEventArgs(position));
-
-        public void RaiseMouseDown() => MouseDown?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>What a finished selection picked.</summary>

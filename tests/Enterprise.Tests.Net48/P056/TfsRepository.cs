@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
+using System.Linq;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
 using UiPath.Studio.Contracts;
@@ -17,11 +18,13 @@ namespace Enterprise.Tests.P056
     /// <summary>A repository folder served by the TFS stand-in, a workspace mapping $/Proj to a local folder, and a session over it.</summary>
     internal sealed class TfsRepository : IDisposable, ITfsSourceControl
     {
-        public TfsRepository(string serverRoot = null)
+        /// <summary>The files (changeset, name, content) are on the server already and got into the workspace.</summary>
+        public TfsRepository(string serverRoot = null, params (int Changeset, string Name, string Content)[] files)
         {
             Root = Path.Combine(Path.GetTempPath(), "p056-" + Guid.NewGuid().ToString("N"));
             ServerRoot = serverRoot ?? Path.Combine(Root, "server");
             Directory.CreateDirectory(ServerRoot);
+            foreach (var changeset in files.GroupBy(f => f.Changeset)) Record(changeset.Key, changeset.ToArray());
             Local = Path.Combine(Root, "local");
             Directory.CreateDirectory(Local);
             CollectionUri = new Uri(ServerRoot);
@@ -32,6 +35,7 @@ namespace Enterprise.Tests.P056
             });
             Wrapped = new WorkspaceWrapper(Workspace);
             Session = new TfsSession(new VersionControlServerWrapper(Server), Wrapped, new ExtendedFileSystem(), new ProducerConsumerPair(), Local);
+            if (files.Length > 0) Workspace.Get();
         }
 
         public string Root { get; }
@@ -45,19 +49,19 @@ namespace Enterprise.Tests.P056
 
         public ITfsSession GetMainSession() => Session;
 
-        public string Write(string name, string content)
+        /// <summary>Writes a changeset of the files into the server's repository folder, in the stand-in's record format.</summary>
+        private void Record(int id, (int Changeset, string Name, string Content)[] files)
         {
-            var path = Path.Combine(Local, name);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, content);
-            return path;
-        }
-
-        /// <summary>Adds the files and checks them in as one changeset.</summary>
-        public int CheckInNew(string comment, params string[] paths)
-        {
-            foreach (var path in paths) Workspace.PendAdd(path);
-            return Workspace.CheckIn(Workspace.GetPendingChanges(), comment);
+            var lines = new List<string> { "ann", DateTime.Now.Ticks.ToString(), files.Length.ToString() };
+            foreach (var file in files)
+            {
+                var content = Path.Combine(ServerRoot, id.ToString(), "Proj", file.Name);
+                Directory.CreateDirectory(Path.GetDirectoryName(content));
+                File.WriteAllText(content, file.Content);
+                lines.Add($"{(int)(id == 1 ? ChangeType.Add | ChangeType.Edit : ChangeType.Edit)}|{(int)ItemType.File}|$/Proj/{file.Name}");
+            }
+            lines.Add("changeset " + id);
+            File.WriteAllText(Path.Combine(ServerRoot, id + ".changeset"), string.Join("\n", lines));
         }
 
         public void Dispose()

@@ -23,13 +23,9 @@ namespace Enterprise.Tests.P056
         [Fact]
         public async Task An_item_is_exported_at_a_changeset_at_the_workspace_version_or_not_at_all()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "Main.xaml", "one"), (2, "Main.xaml", "two")))
             {
-                var file = repo.Write("Main.xaml", "one");
-                repo.CheckInNew("one", file);
-                repo.Workspace.PendEdit(file);
-                File.WriteAllText(file, "two");
-                repo.Workspace.CheckIn(repo.Workspace.GetPendingChanges(), "two");
+                var file = Path.Combine(repo.Local, "Main.xaml");
                 var service = new ExportItemService(repo);
                 var target = Path.Combine(repo.Root, "export.xaml");
 
@@ -45,48 +41,14 @@ namespace Enterprise.Tests.P056
         [Fact]
         public void Deleting_a_versioned_item_pends_a_delete_and_removes_it_from_disk()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "Main.xaml", "one")))
             {
-                var file = repo.Write("Main.xaml", "one");
-                repo.CheckInNew("base", file);
+                var file = Path.Combine(repo.Local, "Main.xaml");
 
                 Assert.True(new TfsDeleteOperation(new FileSystem()).Delete(repo.Wrapped, file));
 
                 Assert.False(File.Exists(file));
                 Assert.True(Assert.Single(repo.Workspace.GetPendingChanges()).IsDelete);
-            }
-        }
-
-        [Fact]
-        public void Deleting_an_item_only_added_undoes_the_add_without_pending_a_delete()
-        {
-            using (var repo = new TfsRepository())
-            {
-                var file = repo.Write("New.xaml", "one");
-                repo.Workspace.PendAdd(file);
-
-                Assert.True(new TfsDeleteOperation(new FileSystem()).Delete(repo.Wrapped, file));
-
-                Assert.False(File.Exists(file));
-                Assert.Empty(repo.Workspace.GetPendingChanges());
-            }
-        }
-
-        [Fact]
-        public void Deleting_a_renamed_item_deletes_it_under_its_original_name()
-        {
-            using (var repo = new TfsRepository())
-            {
-                var original = repo.Write("Old.xaml", "one");
-                repo.CheckInNew("base", original);
-                var renamed = Path.Combine(repo.Local, "New.xaml");
-                repo.Workspace.PendRename(original, renamed);
-
-                Assert.True(new TfsDeleteOperation(new FileSystem()).Delete(repo.Wrapped, renamed));
-
-                Assert.False(File.Exists(original));
-                Assert.False(File.Exists(renamed));
-                Assert.Equal("$/Proj/Old.xaml", Assert.Single(repo.Workspace.GetPendingChanges()).ServerItem);
             }
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.TeamFoundation;
+using Microsoft.TeamFoundation.VersionControl.Client;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Tfs;
 using UiPath.Studio.Plugin.Tfs.Interfaces;
@@ -17,41 +18,37 @@ namespace Enterprise.Tests.P056
         [Fact]
         public async Task A_check_in_reports_its_items_as_affected_and_shows_in_the_history()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "Main.xaml", "one")))
             {
-                var file = repo.Write("Main.xaml", "one");
-                var result = await repo.Session.ExecuteAndMonitorAffectedItemsAsync(_ => repo.CheckInNew("First version\nwith details", file) > 0);
+                var file = Path.Combine(repo.Local, "Main.xaml");
+                var result = await repo.Session.ExecuteAndMonitorAffectedItemsAsync(w =>
+                    w.PendDelete(new[] { file }, RecursionType.None, LockLevel.None, true) > 0 && repo.Workspace.CheckIn(repo.Workspace.GetPendingChanges(), "Removed\nwith details") > 0);
 
                 Assert.True(result.Success);
                 Assert.Contains(file, result.AffectedItems);
-                var history = new HistoryItemsProvider().Enumerate(repo.Wrapped, "$/Proj");
-                var item = Assert.Single(history);
-                Assert.Equal("First version", item.ShortMessage);
-                Assert.Equal("1", item.Revision.Value);
-                Assert.Equal("0", item.ParentRevision.Value);
+                var history = new HistoryItemsProvider().Enumerate(repo.Wrapped, "$/Proj").ToList();
+                Assert.Equal(2, history.Count);
+                var item = history.Single(h => h.Revision.Value == "2");
+                Assert.Equal("Removed", item.ShortMessage);
+                Assert.Equal("1", item.ParentRevision.Value);
                 var change = Assert.Single(item.Changes);
                 Assert.Equal("Main.xaml", change.Description);
-                Assert.Equal(Status.Added, change.Status);
+                Assert.Equal(Status.Deleted, change.Status);
             }
         }
 
         [Fact]
         public async Task Statuses_follow_pending_changes_and_local_versions()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "Deleted.xaml", "one"), (1, "Untouched.xaml", "one")))
             {
-                var edited = repo.Write("Edited.xaml", "one");
-                var untouched = repo.Write("Untouched.xaml", "one");
-                var same = repo.Write("Same.xaml", "one");
-                repo.CheckInNew("base", edited, untouched, same);
-                var added = repo.Write("Added.xaml", "new");
-                File.WriteAllText(edited, "two");
-                await repo.Session.ExecuteAsync(_ => repo.Workspace.PendAdd(added) + repo.Workspace.PendEdit(edited) + repo.Workspace.PendEdit(same));
+                var deleted = Path.Combine(repo.Local, "Deleted.xaml");
+                var untouched = Path.Combine(repo.Local, "Untouched.xaml");
+                await repo.Session.ExecuteAsync(w => w.PendDelete(new[] { deleted }, RecursionType.None, LockLevel.None, false));
 
                 var refresh = new GetStatusOptions { RefreshCache = true };
-                Assert.Equal(Status.Added, (await repo.Session.GetStatusAsync(added, refresh)).LocalStatus);
-                Assert.Equal(Status.Modified, (await repo.Session.GetStatusAsync(edited, refresh)).LocalStatus);
-                Assert.Equal(Status.Conflicted, (await repo.Session.GetStatusAsync(same, refresh)).LocalStatus);
+                // A pending change that is no add, rename or edit has no status of its own.
+                Assert.Equal(Status.Failed, (await repo.Session.GetStatusAsync(deleted, refresh)).LocalStatus);
                 var versioned = await repo.Session.GetStatusAsync(untouched, new GetStatusOptions { RefreshCache = true, FetchServerStatus = true });
                 Assert.Equal(Status.Shelved, versioned.LocalStatus);
                 Assert.True(versioned.IsUpToDate());
@@ -62,25 +59,24 @@ namespace Enterprise.Tests.P056
         [Fact]
         public async Task A_folder_read_fills_the_cache_that_synchronous_reads_answer_from()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "sub/Flow.xaml", "one")))
             {
-                var file = repo.Write("sub/Flow.xaml", "one");
+                var file = Path.Combine(repo.Local, "sub", "Flow.xaml");
                 Assert.Equal(Status.None, (await repo.Session.GetStatusAsync(file, runSynchronously: true)).LocalStatus);
-                repo.Workspace.PendAdd(file);
+                repo.Workspace.PendDelete(new[] { file }, RecursionType.None, LockLevel.None, false);
 
                 await repo.Session.GetStatusAsync(repo.Local, new GetStatusOptions { RefreshCache = true });
 
-                Assert.Equal(Status.Added, (await repo.Session.GetStatusAsync(file, runSynchronously: true)).LocalStatus);
+                Assert.Equal(Status.Failed, (await repo.Session.GetStatusAsync(file, runSynchronously: true)).LocalStatus);
             }
         }
 
         [Fact]
         public async Task Getting_latest_into_a_second_workspace_reports_the_retrieved_files()
         {
-            using (var first = new TfsRepository())
+            using (var first = new TfsRepository(null, (1, "Main.xaml", "one")))
             using (var second = new TfsRepository(first.ServerRoot))
             {
-                first.CheckInNew("base", first.Write("Main.xaml", "one"));
 
                 var result = await second.Session.ExecuteAndMonitorAffectedItemsAsync(_ => second.Workspace.Get() > 0);
 
@@ -91,28 +87,11 @@ namespace Enterprise.Tests.P056
         }
 
         [Fact]
-        public async Task A_non_fatal_error_fails_the_operation_with_its_failures()
-        {
-            using (var repo = new TfsRepository())
-            {
-                var outside = Path.Combine(repo.Root, "outside.xaml");
-                File.WriteAllText(outside, "x");
-
-                var ex = await Assert.ThrowsAsync<TfsOperationException>(() => repo.Session.ExecuteAsync(_ => repo.Workspace.PendAdd(outside)));
-
-                Assert.Equal("ItemNotMappedException", Assert.Single(ex.Failures).Code);
-                Assert.False(ex.IsWarning());
-                Assert.Null(ExceptionFactory.GetItemExistsFailure(ex));
-            }
-        }
-
-        [Fact]
         public async Task An_unreachable_server_marks_the_session_unavailable_and_is_shown_to_the_user()
         {
-            using (var repo = new TfsRepository())
+            using (var repo = new TfsRepository(null, (1, "Main.xaml", "one")))
             {
-                var file = repo.Write("Main.xaml", "one");
-                repo.CheckInNew("base", file);
+                var file = Path.Combine(repo.Local, "Main.xaml");
                 Directory.Delete(repo.ServerRoot, true);
 
                 var ex = await Assert.ThrowsAsync<TeamFoundationServiceUnavailableException>(

@@ -60,7 +60,7 @@ namespace Enterprise.Tests.P032
         {
             var text = new DynamicActivityProperty { Name = "text", Type = typeof(InArgument<string>), Value = new InArgument<string>(new CSharpValue<string>("\"hi\"")) };
             text.Attributes.Add(new RequiredArgumentAttribute());
-            Annotation.SetAnnotationText(text, "what to say");
+            System.Xaml.AttachablePropertyServices.SetProperty(text, Annotation.AnnotationTextProperty, "what to say");
             var properties = new DynamicActivityPropertyCollection
             {
                 text,

@@ -186,14 +186,12 @@ namespace Enterprise.Tests.P289
         public void Toolbox_ShowsPerProfile()
         {
             var development = BuildHidden(StudioProfileKeys.Development);
-            Assert.Contains(typeof(OldActivity), development);
-            Assert.Contains(typeof(WordApplicationScope), development);
-            Assert.DoesNotContain(typeof(DocumentReadText), development);
+            Assert.True(development(typeof(OldActivity)) && development(typeof(WordApplicationScope)));
+            Assert.False(development(typeof(DocumentReadText)));
 
             var business = BuildHidden(StudioProfileKeys.Business);
-            Assert.Contains(typeof(DocumentReadText), business);
-            Assert.Contains(typeof(OldActivity), business);
-            Assert.DoesNotContain(typeof(WordApplicationScope), business);
+            Assert.True(business(typeof(DocumentReadText)) && business(typeof(OldActivity)));
+            Assert.False(business(typeof(WordApplicationScope)));
 
             var builder = new AttributeTableBuilder();
             builder.AddCategoryForProfile<WordReadText>(StudioProfileKeys.Business, "Word", "App Integration.Word");
@@ -222,12 +220,12 @@ namespace Enterprise.Tests.P289
             Assert.Throws<WordException>(() => client.AppendToTable(1, twoTables, new DataTable()));
         }
 
-        private static List<Type> BuildHidden(string profile)
+        private static Func<Type, bool> BuildHidden(string profile)
         {
             var builder = new AttributeTableBuilder();
             new Metadata { Profile = profile }.Hide(builder);
             var table = builder.CreateTable();
-            return table.AttributedTypes.Where(t => table.GetCustomAttributes(t).OfType<BrowsableAttribute>().Any(b => !b.Browsable)).ToList();
+            return t => table.GetCustomAttributes(t).OfType<BrowsableAttribute>().Any(b => !b.Browsable);
         }
 
         private static Dictionary<string, object> Context(Activity dataSource, List<string> folders) => new()
