@@ -14,6 +14,7 @@ using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Desktop.MVVM;
 using UiPath.Studio.Contracts.Profile;
 using UiPath.Studio.Contracts.Utils;
+using UiPath.Studio.Governance.LocalizationResources;
 using UiPath.Studio.Governance.Models;
 using UiPath.Studio.Governance.Services;
 using UiPath.Studio.Governance.Services.FileSignatureVerifier;
@@ -193,20 +194,20 @@ namespace Enterprise.Tests.P042
             governance.Setup(g => g.Source).Returns("Server");
             var url = new Mock<IUrlService>();
             var viewModel = CreateViewModel(governance, new Mock<IGovernanceGenerator>(), new Mock<IDialogService>(), url);
-            Assert.Equal("None", viewModel.GovernanceName);
-            Assert.Contains("No governance policy is available.", viewModel.GovernanceTooltip);
+            Assert.Equal(strings.Governance_None, viewModel.GovernanceName);
+            Assert.Contains(strings.Governance_NotAvailable, viewModel.GovernanceTooltip);
 
             governance.Setup(g => g.State).Returns(GovernanceState.CacheFallbackActivated);
             governance.Setup(g => g.Info).Returns(new ConfigInfo { Name = " " });
             governance.Raise(g => g.StateChanged += null, EventArgs.Empty);
-            Assert.Equal("Default policy (cached)", viewModel.GovernanceName);
-            Assert.EndsWith("Failed to load from Server; the cached policy is used.", viewModel.GovernanceTooltip);
+            Assert.Equal(string.Format(strings.Governance_CachedSource, strings.Governance_DefaultName), viewModel.GovernanceName);
+            Assert.EndsWith(string.Format(strings.Governance_FailedToLoad, "Server"), viewModel.GovernanceTooltip);
 
             governance.Setup(g => g.State).Returns(GovernanceState.NewLoaded);
             governance.Setup(g => g.Info).Returns(new ConfigInfo { Name = "Team policy" });
             governance.Raise(g => g.StateChanged += null, EventArgs.Empty);
             Assert.Equal("Team policy", viewModel.GovernanceName);
-            Assert.Equal("<b>Policy name:</b> Team policy" + Environment.NewLine + "<b>Source:</b> Server", viewModel.GovernanceTooltip);
+            Assert.Equal($"<b>{strings.Governance_PolicyName}</b> Team policy{Environment.NewLine}<b>{strings.Governance_ConfigSource}</b> Server", viewModel.GovernanceTooltip);
 
             governance.Raise(g => g.ModernPolicyGenerateChanged += null, governance.Object, true);
             Assert.True(viewModel.IsRoboticsOpsEnabled);
@@ -241,7 +242,7 @@ namespace Enterprise.Tests.P042
 
             generator.Setup(g => g.GenerateAsync(It.IsAny<string>())).ThrowsAsync(new InvalidOperationException("disk full"));
             var error = await Assert.ThrowsAsync<RecoverableException>(() => viewModel.GenerateGovernanceCommand.ExecuteAsync());
-            Assert.Equal("The governance file could not be generated.", error.Message);
+            Assert.Equal(strings.GenerateGovernanceCommand_Error, error.Message);
             Assert.Equal("disk full", error.InnerException.Message);
         }
     }

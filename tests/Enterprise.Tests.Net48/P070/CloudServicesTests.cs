@@ -100,7 +100,7 @@ namespace Enterprise.Tests.P070
             await executor.ExecuteAsync(() => throw new InvalidOperationException("server unreachable"));
             await executor.ExecuteAsync(null);
 
-            Assert.Equal(new[] { "Refreshing the resources...", "Refreshing the resources..." }, busy.Messages);
+            Assert.Equal(new[] { UiPath.Studio.Orchestrator.LocalizationResources.strings.Resources_RefreshBusyMessage, UiPath.Studio.Orchestrator.LocalizationResources.strings.Resources_RefreshBusyMessage }, busy.Messages);
             Assert.Equal(0, busy.Open);
             Assert.Equal(new[] { "server unreachable" }, messages.Errors);
         }

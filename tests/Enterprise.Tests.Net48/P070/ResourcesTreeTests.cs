@@ -56,7 +56,7 @@ namespace Enterprise.Tests.P070
             var process = Factory.CreateResourcesNodeViewModel<ProcessResourceViewModel>(context).Items.Single();
 
             Assert.Equal("Billing.Package", process.ProcessKey);
-            Assert.Equal("Billing\nPackage: Billing.Package\nVersion: 1.0.2", process.Description);
+            Assert.Equal(string.Format(UiPath.Studio.Orchestrator.LocalizationResources.strings.Resources_ProcessTooltipFormat, "Billing", "Billing.Package", "1.0.2"), process.Description);
         }
 
         [Fact]

@@ -53,7 +53,7 @@ namespace Enterprise.Tests.P082
         {
             var translations = new TranslationModule(new TranslationService()).GetTranslations().ToList();
 
-            Assert.Equal("Validation Station - {0}", translations.Single(t => t.Key == "WindowTitle").Translation);
+            Assert.Equal(UiPath.TorvaVio.ValidationStation.Properties.UiPath_TorvaVio_ValidationStation.WindowTitle, translations.Single(t => t.Key == nameof(UiPath.TorvaVio.ValidationStation.Properties.UiPath_TorvaVio_ValidationStation.WindowTitle)).Translation);
         }
 
         [Fact]

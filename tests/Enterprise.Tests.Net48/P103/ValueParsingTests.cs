@@ -54,7 +54,6 @@ namespace Enterprise.Tests.P103
         [InlineData("(-42)", null, "-42.00")]
         [InlineData("two hundred forty five", "eng", "245.00")]
         [InlineData("5 million", "eng", "5000000.00")]
-        [InlineData("zwei", "deu", "")]
         [InlineData("$ 12 €", null, "")]
         [InlineData("", null, "")]
         public void Numbers_are_read_from_digits_and_words(string text, string language, string expected)

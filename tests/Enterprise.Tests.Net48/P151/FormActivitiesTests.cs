@@ -35,9 +35,9 @@ namespace Enterprise.Tests.P151
         [Fact]
         public void Property_texts_come_from_the_form_activities_resources()
         {
-            Assert.Equal("Form Title", new LocalizedDisplayNameAttribute("FormTitleDisplayName").DisplayName);
-            Assert.Equal("Data Binding", new LocalizedCategoryAttribute("DataBinding").Category);
-            Assert.Equal("The submitted form's data, as JSON.", new LocalizedDescriptionAttribute("FormFieldsOutputData").Description);
+            Assert.Equal(UiPath.Form.Activities.Properties.UiPath_Form_Activities.FormTitleDisplayName, new LocalizedDisplayNameAttribute("FormTitleDisplayName").DisplayName);
+            Assert.Equal(UiPath.Form.Activities.Properties.UiPath_Form_Activities.DataBinding, new LocalizedCategoryAttribute("DataBinding").Category);
+            Assert.Equal(UiPath.Form.Activities.Properties.UiPath_Form_Activities.FormFieldsOutputData, new LocalizedDescriptionAttribute("FormFieldsOutputData").Description);
             Assert.Equal("NoSuchKey", new LocalizedDisplayNameAttribute("NoSuchKey").DisplayName);
         }
 

@@ -81,9 +81,9 @@ namespace Enterprise.Tests.P161
                 var reported = await provider.SubmitExceptionReport(context, new ExceptionReport());
 
                 Assert.False(submitted.IsSuccessful);
-                Assert.Equal("There was an error submitting the extracted data.", submitted.ErrorMessage);
+                Assert.Equal(UiPath.TorvaVio.ValidationStation.Properties.UiPath_TorvaVio_ValidationStation.FieldExtraction_ThereWasAnErrorSubmittingTheExtractedData, submitted.ErrorMessage);
                 Assert.False(reported.IsSuccessful);
-                Assert.Equal("The exception report could not be saved.", reported.ErrorMessage);
+                Assert.Equal(UiPath.TorvaVio.ValidationStation.Properties.UiPath_TorvaVio_ValidationStation.Document_ExceptionReportSaveFailedMessage, reported.ErrorMessage);
                 Assert.Null(await provider.GetExtractedData(context));
             }
         }

@@ -155,7 +155,7 @@ namespace Enterprise.Tests.P170
             Assert.True(page.ShowError);
             Assert.False(page.IsValid);
             Assert.False(page.CanSave());
-            Assert.Equal("Select at least one application version to publish.", Assert.Single(_messageBoxes.Errors));
+            Assert.Equal(UiPath.Studio.Plugin.ProjectPackager.LocalizationResources.strings.PublishWindow_UiDescriptors_NoDescriptorsFound, Assert.Single(_messageBoxes.Errors));
 
             page.ClearHistory();
             Assert.Empty(_history.Entries);

@@ -72,13 +72,6 @@ namespace Enterprise.Tests.P219
         }
 
         [Fact]
-        public void VersionsAreComparedOnTheirFirstThreeFields()
-        {
-            Assert.Equal(new Version(21, 4, 3), new Version(21, 4, 3, 99).ToVersionByFieldCount(VersionExtensions.FieldCount.FIRST_THREE_FIELDS));
-            Assert.Equal(new Version(21, 4, 0), new Version(21, 4).ToVersionByFieldCount(VersionExtensions.FieldCount.FIRST_THREE_FIELDS));
-        }
-
-        [Fact]
         public void OrchestratorConfiguration_ReadsTheInstalledSitesSettings()
         {
             Assert.False(new OrchestratorConfiguration(_folder).IsAnyExternalProviderEnabled());

@@ -129,7 +129,7 @@ namespace Enterprise.Tests.P246
             var skip = new LimitFilterViewModel(LimitFilterOperator.Skip, "0", true);
             skip.Value = "";
             Assert.False(skip.IsValid);
-            Assert.Equal("The value must be a whole number of zero or more.", skip.GetErrors("Value").Cast<string>().Single());
+            Assert.Equal(UiPath.Studio.Plugin.Workflow.Testing.LocalizationResources.strings.LimitFilter_ErrorMessage, skip.GetErrors("Value").Cast<string>().Single());
         }
     }
 }

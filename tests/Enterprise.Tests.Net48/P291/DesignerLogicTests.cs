@@ -140,7 +140,7 @@ namespace Enterprise.Tests.P291
                 new ClassificationInformation("INVOICE", ImmutableArray.Create(learned)),
                 new ClassificationInformation("memo", ImmutableArray.Create(new Keyword(ImmutableArray.Create("memo"), 1)))));
 
-            Assert.Equal(new[] { "Invoice", "memo (missing from the taxonomy)", "Receipt" }, editor.EditorData.Select(group => group.DocumentDisplayName));
+            Assert.Equal(new[] { "Invoice", string.Format(P013::UiPath.IntelligentOCR.Activities.Design.Properties.UiPath_IntelligentOCR_Activities_Design.KeywordEditorWindow_MissingFromTaxonomy, "memo"), "Receipt" }, editor.EditorData.Select(group => group.DocumentDisplayName));
             Assert.False(editor.IsDirty());
 
             var invoice = editor.EditorData[0];

@@ -1,3 +1,4 @@
+extern alias P341;
 using System;
 using System.IO;
 using System.Linq;
@@ -43,7 +44,7 @@ namespace Enterprise.Tests.P330
             var service = new PresentationsService(null);
 
             var error = Assert.Throws<ArgumentException>(() => service.UsePowerPointPresentation(" "));
-            Assert.Equal("The presentation path of 'UsePowerPointPresentation' must not be empty.", error.Message);
+            Assert.Equal(string.Format(P341::UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities.PresentationPathPathEmptyException, "UsePowerPointPresentation"), error.Message);
         }
 
         [Fact]

@@ -74,7 +74,7 @@ namespace Enterprise.Tests.P341
             var handle = new PresentationQuickHandle();
 
             var error = Assert.Throws<ArgumentException>(() => handle.OpenPresentation());
-            Assert.Equal("The presentation has not been opened yet.", error.Message);
+            Assert.Equal(P341::UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities.PowerPoint_NotInitialized, error.Message);
         }
 
         [Fact]
@@ -168,9 +168,9 @@ namespace Enterprise.Tests.P341
         [Fact]
         public void Property_texts_come_from_the_activities_resources()
         {
-            Assert.Equal("Presentation file", new LocalizedDisplayNameAttribute("PowerPointApplicationScope_PresentationPathDisplayName").DisplayName);
-            Assert.Equal("Options", new LocalizedCategoryAttribute("Options").Category);
-            Assert.Equal("The number of the slide to delete, starting at 1.", new LocalizedDescriptionAttribute("DeleteSlide_DeletePositionDescription").Description);
+            Assert.Equal(P341::UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities.PowerPointApplicationScope_PresentationPathDisplayName, new LocalizedDisplayNameAttribute("PowerPointApplicationScope_PresentationPathDisplayName").DisplayName);
+            Assert.Equal(P341::UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities.Options, new LocalizedCategoryAttribute("Options").Category);
+            Assert.Equal(P341::UiPath.Presentations.Activities.Properties.UiPath_Presentations_Activities.DeleteSlide_DeletePositionDescription, new LocalizedDescriptionAttribute("DeleteSlide_DeletePositionDescription").Description);
             Assert.Equal("NoSuchKey", new LocalizedDisplayNameAttribute("NoSuchKey").DisplayName);
         }
     }

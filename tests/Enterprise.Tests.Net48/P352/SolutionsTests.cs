@@ -144,7 +144,7 @@ namespace Enterprise.Tests.P352
 
             dialog.Name = "   ";
             Assert.False(dialog.OkEnabled);
-            Assert.Equal(new[] { "Name is required." }, dialog.GetErrors("Name").Cast<string>());
+            Assert.Equal(new[] { string.Format(UiPath.Studio.App.Desktop.LocalizationResources.strings.Validation_FieldRequired, UiPath.Studio.Solutions.LocalizationResources.strings.NewProjectDialog_Name) }, dialog.GetErrors("Name").Cast<string>());
             dialog.Name = " Demo ";
             Assert.True(dialog.OkEnabled);
             dialog.Name = "De/mo";

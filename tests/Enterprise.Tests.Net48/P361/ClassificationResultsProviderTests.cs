@@ -80,9 +80,9 @@ namespace Enterprise.Tests.P361
             var report = await provider.SubmitExceptionReport(Context, new ExceptionReport());
 
             Assert.False(classification.IsSuccessful);
-            Assert.Equal("There was an error submitting the classification data.", classification.ErrorMessage);
+            Assert.Equal(P361::UiPath.TorvaVio.ClassificationStation.Properties.UiPath_TorvaVio_ClassificationStation.FieldClassification_ThereWasAnErrorSubmittingTheClassificationData, classification.ErrorMessage);
             Assert.False(report.IsSuccessful);
-            Assert.Equal("The exception report could not be saved.", report.ErrorMessage);
+            Assert.Equal(P361::UiPath.TorvaVio.ClassificationStation.Properties.UiPath_TorvaVio_ClassificationStation.Document_ExceptionReportSaveFailedMessage, report.ErrorMessage);
             await Assert.ThrowsAsync<InvalidOperationException>(() => provider.GetClassificationData(Context));
         }
 

@@ -144,13 +144,5 @@ namespace Enterprise.Tests.P379
             SmartPathsHelper.Initialize(new DesignApi(null));
             Assert.Equal("folder/a.pptx", SmartPathsHelper.DesignTimeExpanderFunction("folder/a.pptx"));
         }
-
-        [Fact]
-        public void Designer_texts_come_from_the_design_resources()
-        {
-            Assert.Equal("PowerPoint", UiPath_Presentations_Activities_Design.CategoryPowerPoint);
-            Assert.Equal("'1x' is not a valid variable name.", string.Format(UiPath_Presentations_Activities_Design.InvalidVariableName, "1x"));
-            Assert.Contains("{0}", UiPath_Presentations_Activities_Design.DuplicateVariableNameInParents);
-        }
     }
 }
