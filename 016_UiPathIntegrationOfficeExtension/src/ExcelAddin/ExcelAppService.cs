@@ -158,7 +158,7 @@ namespace UiPath.Integration.OfficeExtensions.ExcelAddin
 
                         // Built the same way as the Url written at registration, compared without
                         // case, so only this add-in's entry matches.
-                        var vstoFullPath = "file:///" + studioPath + "\\UiPath.Integration.ExcelAddIn.vsto";
+                        var vstoFullPath = "file:///" + Path.Combine(studioPath, "UiPath.Integration.ExcelAddIn.vsto");
                         if (urlString.Equals(vstoFullPath, StringComparison.OrdinalIgnoreCase))
                         {
                             _logWriter.Trace($"Removing existing inclusion entry for this url");

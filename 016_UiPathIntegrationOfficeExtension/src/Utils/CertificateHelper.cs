@@ -51,9 +51,8 @@ namespace UiPath.Integration.OfficeExtensions.Utils
 
                 // The signer is round-tripped through its DER bytes to get an X509Certificate2,
                 // which the store Add expects.
-                using (var certificateToImport = new X509Certificate2())
+                using (var certificateToImport = new X509Certificate2(signerCertificate.Export(X509ContentType.Cert)))
                 {
-                    certificateToImport.Import(signerCertificate.Export(X509ContentType.Cert));
                     // The store wrapper is disposed here, so this method can only add a
                     // certificate once per CertificateHelper instance.
                     using (_certificateStoreWrapper)
