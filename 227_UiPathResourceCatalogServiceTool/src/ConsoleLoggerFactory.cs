@@ -5,9 +5,11 @@ namespace UiPath.ResourceCatalogService.Tools.Core;
 
 public static class ConsoleLoggerFactory
 {
+    // The console logger writes from a queue; disposing the factory at exit flushes what is queued.
+    static ConsoleLoggerFactory() => AppDomain.CurrentDomain.ProcessExit += (_, _) => Instance.Dispose();
+
     /// <summary>
-    /// A single factory shared by the whole process. It is never disposed here, so log lines that
-    /// are still buffered may be lost if the process exits abruptly.
+    /// A single factory shared by the whole process, disposed when the process exits.
     /// </summary>
     public static ILoggerFactory Instance { get; } = LoggerFactory.Create(builder =>
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
@@ -61,7 +62,7 @@ namespace UiPath.ResourceCatalogService.CLI.Database
                 {
                     var config = new ConfigurationBuilder()
                         .AddEnvironmentVariables()
-                        .AddKeyPerFile(options.ConfigFile)
+                        .AddKeyPerFile(Path.GetFullPath(options.ConfigFile))
                         .Build();
 
                     rcsConnectionString = config.GetValue<string>("rcsConnectionString");

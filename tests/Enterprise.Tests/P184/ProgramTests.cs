@@ -69,9 +69,9 @@ public sealed class ProgramTests : IDisposable
     {
         Assert.Equal(Program.DefaultErrorCode, await Program.Main(Array.Empty<string>()));
 
-        // No verb is migrate; with a config folder the connection comes from its rcsConnectionString file.
+        // No verb is migrate; with a config folder (relative here) the connection comes from its rcsConnectionString file.
         File.WriteAllText(Path.Combine(_dir, "rcsConnectionString"), NoServer);
-        Assert.Equal(-30, await Program.Main(new[] { "-f", _dir }));
+        Assert.Equal(-30, await Program.Main(new[] { "-f", Path.GetRelativePath(Environment.CurrentDirectory, _dir) }));
         Assert.Equal(-30, await Program.Main(new[] { "migrate", "-c", NoServer }));
     }
 
