@@ -115,7 +115,7 @@ namespace ConfigProtector
         private static ConfigCryptoProvider InitConfigDecryptor(string appsettingsFileName)
         {
             IConfigurationRoot configuration = new ConfigurationBuilder()
-                .AddJsonFile(appsettingsFileName, optional: false, reloadOnChange: false)
+                .AddJsonFile(Path.GetFullPath(appsettingsFileName), optional: false, reloadOnChange: false)
                 .Build();
 
             var configSettings = new SigningCredentialSettings();
