@@ -245,9 +245,9 @@ public class ConfigCryptoProvider : IConfigCryptoProvider
     {
         if (isEncrypt)
         {
-            // Needs at least one prior non-empty SymmetricEncrypt call, since that is what creates
-            // the generated key.
-            var keyString = Convert.ToBase64String(_generatedKey!);
+            // The key of this instance's SymmetricEncrypt calls; with no value encrypted a key is
+            // still made, so the document is marked encrypted as with values.
+            var keyString = Convert.ToBase64String(_generatedKey ??= GenerateEncryptKey());
             var encryptString = EncryptKey(keyString);
 
             configObj["ConfigEncryptionSettings"] = JToken.FromObject(new ConfigEncryptionSettings

@@ -76,5 +76,15 @@ namespace Enterprise.Tests.P425
             Assert.Equal(-1, RunProgram("--de", "-f", Path.Combine(_dir, "missing.json")));
             Assert.Equal(encrypted, File.ReadAllText(Input));
         }
+
+        [Fact]
+        public void Encrypting_a_file_with_none_of_the_keys_still_marks_it_encrypted()
+        {
+            var signingOnly = new JObject { ["AppSettings"] = new JObject { ["SigningCredentialSettings"] = JObject.Parse(File.ReadAllText(Input))["AppSettings"]!["SigningCredentialSettings"] } };
+            File.WriteAllText(Input, signingOnly.ToString());
+
+            Assert.Equal(0, RunProgram("--pe", "-f", Input));
+            Assert.NotNull(JObject.Parse(File.ReadAllText(Input))["ConfigEncryptionSettings"]);
+        }
     }
 }
