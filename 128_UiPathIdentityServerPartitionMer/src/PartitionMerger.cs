@@ -75,13 +75,14 @@ public class PartitionMerger : IPartitionMerger
         try
         {
             // Commit runs only after every table step has finished. Any exception rolls everything
-            // back, which leaves both organizations as they were.
+            // back, which leaves both organizations as they were, and reaches the caller.
             await MigrateTablesAsync(connection, transaction, applicationDbContext, sourcePartition, targetPartition);
             await transaction.CommitAsync(cancellationToken);
         }
         catch (Exception)
         {
             await transaction.RollbackAsync(cancellationToken);
+            throw;
         }
 
         watch.Stop();
