@@ -13,6 +13,10 @@ public static class ProcessUtils
     public static async Task RunCompilerProcessAsync(string tempFile, string currentPath)
     {
         var workingDirectory = Path.Combine(currentPath, CompilerExecutable);
+        if (!File.Exists(workingDirectory))
+        {
+            throw new FileNotFoundException($"The activity compiler {CompilerExecutable} is not in {currentPath}, so the generated workflows are not compiled.", workingDirectory);
+        }
 
         var arguments = $"studio --optionsFile \"{tempFile}\"";
 

@@ -6,10 +6,10 @@ namespace UiPath.CodedWorkflowsApiGenerator.Utils
     public static class WorkflowXamlUtils
     {
         /// <summary>
-        /// Resolved against the process working directory once, when the class is first used.
+        /// In the program's folder, where the build copies the template.
         /// </summary>
         public static readonly string TemplateWorkflowPath =
-            Path.GetFullPath(Path.Combine("Utils", "WorkflowTemplates", "TemplateWorkflow.xaml"));
+            Path.Combine(System.AppContext.BaseDirectory, "Utils", "WorkflowTemplates", "TemplateWorkflow.xaml");
 
         public static string GetWorkflowContentFromPath(string workflowPath)
         {

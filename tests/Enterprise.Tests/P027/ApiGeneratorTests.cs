@@ -108,8 +108,8 @@ namespace UiPath.Demo.Activities
                 var service = CodedWorkflowsApiGeneratorServiceFactory.CreateApiGeneratorService();
                 var assemblies = new Dictionary<string, Assembly> { { "/packages/UiPath.Demo.Activities.dll", DemoActivities.Value } };
 
-                // The activity compiler program is not beside the generator here, so its start fails last.
-                await Assert.ThrowsAnyAsync<Exception>(() => service.GenerateAsync(
+                // The activity compiler program is not beside the generator here, so that last step stops.
+                await Assert.ThrowsAsync<FileNotFoundException>(() => service.GenerateAsync(
                     new LoggingScope(null, new LoggingScopeOptions()),
                     new ApiGeneratorOptions { OutputPath = output, PackageName = "UiPath.Demo.Activities", PackageVersion = "1.0.0" },
                     assemblies));
