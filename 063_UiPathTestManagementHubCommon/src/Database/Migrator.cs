@@ -57,11 +57,13 @@ namespace UiPath.TestManagementHub.Common.Database
 
         /// <summary>
         /// Dynamic assemblies are skipped because GetExportedTypes throws on them; only assemblies
-        /// loaded at call time are scanned.
+        /// loaded at call time are scanned. The runner's own assembly (its version-table
+        /// migrations) is no source: its exported conventions interface would be taken as the
+        /// source's conventions.
         /// </summary>
         protected virtual Assembly[] GetMigrationAssemblies() =>
             AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => !a.IsDynamic && a.GetExportedTypes().Any(t => !t.IsInterface && !t.IsAbstract && typeof(IMigration).IsAssignableFrom(t)))
+                .Where(a => !a.IsDynamic && a != typeof(IMigrationRunner).Assembly && a.GetExportedTypes().Any(t => !t.IsInterface && !t.IsAbstract && typeof(IMigration).IsAssignableFrom(t)))
                 .Select(a => a).ToArray();
     }
 }

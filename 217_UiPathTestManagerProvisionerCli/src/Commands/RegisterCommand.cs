@@ -114,30 +114,46 @@ public class RegisterCommand : ICommandProvider
 
 
     /// <summary>
-    /// Has no try/catch, so failures from Validate or the identity calls propagate out of the
-    /// handler instead of being mapped to error codes.
+    /// Failures from Validate or the identity calls are mapped to error codes, as for the
+    /// third-party client.
     /// </summary>
     private async Task<int> RegisterIdentityResourcesAsync(RegisterIdentityResourcesParameters parameters)
     {
-        parameters.Validate();
-
-        // A blank or whitespace token counts as absent and is replaced by one fetched with the
-        // master credentials.
-        if (string.IsNullOrWhiteSpace(parameters.IdentityInstallationToken))
+        try
         {
-            parameters.IdentityInstallationToken = await _identityServerApi.GetInstallationTokenAsync(parameters.IdentityUrl,
-                                                                                                      parameters.IdentityMasterClientId,
-                                                                                                      parameters.IdentityMasterClientSecret);
+            parameters.Validate();
+
+            // A blank or whitespace token counts as absent and is replaced by one fetched with the
+            // master credentials.
+            if (string.IsNullOrWhiteSpace(parameters.IdentityInstallationToken))
+            {
+                parameters.IdentityInstallationToken = await _identityServerApi.GetInstallationTokenAsync(parameters.IdentityUrl,
+                                                                                                          parameters.IdentityMasterClientId,
+                                                                                                          parameters.IdentityMasterClientSecret);
+            }
+
+            // The API resource is registered first, then each client in turn; a failure stops later
+            // registrations while earlier ones stay in place.
+            await _identityServerApi.RegisterApiResourceAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
+            await _identityServerApi.RegisterOrUpdateInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerUrl, parameters.TestManagerOidcClientSecret);
+            await _identityServerApi.RegisterOrUpdateTestManagerS2SClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerS2SClientSecret);
+            await _identityServerApi.RegisterOrUpdateSapSolmanInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
+
+            return 0;
         }
-
-        // The API resource is registered first, then each client in turn; a failure stops later
-        // registrations while earlier ones stay in place.
-        await _identityServerApi.RegisterApiResourceAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
-        await _identityServerApi.RegisterOrUpdateInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerUrl, parameters.TestManagerOidcClientSecret);
-        await _identityServerApi.RegisterOrUpdateTestManagerS2SClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerS2SClientSecret);
-        await _identityServerApi.RegisterOrUpdateSapSolmanInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
-
-        return 0;
+        catch (ErrorCodeException ex)
+        {
+            return ex.WriteOutputAndReturn();
+        }
+        catch (UnauthorizedAccessException)
+        {
+            return new ErrorCodeException(ErrorCodes.IDENTITY_ERROR_UNAUTHORIZED).WriteOutputAndReturn();
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine($"Uncaught exception: {ex.Message}.");
+            return new ErrorCodeException(ErrorCodes.ERR_UNCAUGHT).WriteOutputAndReturn();
+        }
     }
 
     private async Task<int> RegisterThirdPartyApiClientAsync(RegisterThirdPartyClientCommandParameters parameters)

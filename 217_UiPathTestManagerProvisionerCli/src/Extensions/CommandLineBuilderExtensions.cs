@@ -17,28 +17,23 @@ namespace UiPath.TestManager.Provisioner.Cli.Extensions
 				// global option --language
 				if (context.ParseResult.HasOption("--language"))
 				{
-					// validate culture
-					int langId = context.ParseResult.ValueForOption<int>("--language");
-
 					try
 					{
-						// Unknown culture ids throw here and become the language error. Because
-						// next runs inside this try, exceptions from the command itself are also
-						// reported as that error.
+						// validate culture: an id that is no number or no known culture becomes
+						// the language error, and the command does not run.
+						int langId = context.ParseResult.ValueForOption<int>("--language");
 						CultureInfo cultureInfo = CultureInfo.GetCultureInfo(langId);
 						CultureInfo.CurrentCulture = cultureInfo;
 						CultureInfo.CurrentUICulture = cultureInfo;
-						await next(context);
 					}
 					catch (Exception e)
 					{
 						context.ResultCode = new ErrorCodeException(ErrorCodes.ARG_ERR_LANG_ID_NOT_FOUND, e).WriteOutputAndReturn();
+						return;
 					}
 				}
-				else
-				{
-					await next(context);
-				}
+
+				await next(context);
 			});
 		}
 	}

@@ -384,9 +384,7 @@ namespace UiPath.TestManager.Provisioner.Cli.LocalizationResources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unauthorized.
-        ///
-        ///[Agent: check translations for placeholders].
+        ///   Looks up a localized string similar to Unauthorized..
         /// </summary>
         internal static string IDENTITY_ERROR_UNAUTHORIZED {
             get {

@@ -258,7 +258,7 @@ namespace UiPath.TestManager.Provisioner.Cli.Services
             });
 
             // Assemblies already in the AppDomain are not loaded a second time. The rest are read
-            // as bytes from the working directory.
+            // as bytes from the program's folder, where the build puts them.
             var currentLoadedAssemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
             // remove the ones that are already loaded
             projectWithMigrations.RemoveAll(p => currentLoadedAssemblies.Any(a => a.GetName().Name == p));
@@ -266,7 +266,7 @@ namespace UiPath.TestManager.Provisioner.Cli.Services
             {
                 try
                 {
-                    AppDomain.CurrentDomain.Load(_fileSystem.File.ReadAllBytes(projectWithMigration + ".dll"));
+                    AppDomain.CurrentDomain.Load(_fileSystem.File.ReadAllBytes(_fileSystem.Path.Combine(AppContext.BaseDirectory, projectWithMigration + ".dll")));
                 }
                 catch (Exception e)
                 {

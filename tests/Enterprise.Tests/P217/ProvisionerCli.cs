@@ -19,6 +19,8 @@ internal static class ProvisionerCli
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,
+            // Started away from its own folder, as from an installer's.
+            WorkingDirectory = home,
         };
         startInfo.ArgumentList.Add(ProgramPath);
         foreach (var arg in args)

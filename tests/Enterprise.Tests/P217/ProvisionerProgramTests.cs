@@ -86,7 +86,11 @@ public sealed class ProvisionerProgramTests : IDisposable
         var languageError = Run("encryptor", "encrypt", _appSettingsPath, "--language", "-3");
         Assert.Equal(21, languageError.ExitCode);
         Assert.Contains("ARG_ERR_LANG_ID_NOT_FOUND", languageError.Error);
+        Assert.Equal(21, Run("encryptor", "encrypt", _appSettingsPath, "--language", "abc").ExitCode);
         Assert.Null(AppSettings["EncryptionType"]);
+        // With a known language the command's own failure keeps its code.
+        Assert.Equal(1, Run("encryptor", "encrypt", missing, "--language", "1033").ExitCode);
+        Assert.Equal(26, Run("register", "identity-resources", "-iu", "https://id.test", "-tmu", "https://tm.test", "-iit", "token").ExitCode);
     }
 
     [Fact]
@@ -102,10 +106,15 @@ public sealed class ProvisionerProgramTests : IDisposable
 
         // A server that can't be reached: the command's own catch-all error (11000, which the
         // system cuts to its low byte as an exit code).
-        var unreachable = Run("database", "get-lastmigration", "-cs", "Server=127.0.0.1,1;Database=tm;Connect Timeout=1;Encrypt=false");
+        const string unreachableServer = "Server=127.0.0.1,1;Database=tm;Connect Timeout=1;Encrypt=false";
+        var unreachable = Run("database", "get-lastmigration", "-cs", unreachableServer);
         Assert.Equal(11000 & 0xFF, unreachable.ExitCode);
         Assert.Contains("Error 11000 (ERR_UNCAUGHT)", unreachable.Error);
-        Assert.Contains("Uncaught exception", unreachable.Output);
+        // The migration runner is built (its assemblies from the program's folder: only the one
+        // that no part holds is missing) and fails on the server itself.
+        Assert.Single(unreachable.Output.Split('\n'), line => line.StartsWith("Cannot load assembly"));
+        using var connection = new Microsoft.Data.SqlClient.SqlConnection(unreachableServer);
+        Assert.Contains($"Uncaught exception: {Assert.Throws<Microsoft.Data.SqlClient.SqlException>(() => connection.Open()).Message}", unreachable.Output);
     }
 
     [Fact]

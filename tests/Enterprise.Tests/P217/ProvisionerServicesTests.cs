@@ -194,6 +194,10 @@ public class ProvisionerServicesTests
             Assert.Throws<ErrorCodeException>(() => _appSettingsService.ReadAppSettingsFromFile<AppSettings>("/tm/broken.json")).ErrorCode);
     }
 
+    [Fact]
+    public void EveryErrorCodeHasItsText() =>
+        Assert.All(Enum.GetValues<ErrorCodes>(), code => Assert.NotEqual(code.ToString(), new ErrorCodeException(code).Message));
+
     private sealed class RecordingDatabaseService : IDatabaseService
     {
         public bool HasFullTextSearch { get; set; }
