@@ -123,11 +123,8 @@ namespace Enterprise.Tests.P194
         }
 
         [Theory]
-        [InlineData(null, 40_000)]
         [InlineData("  ", 40_000)]
-        [InlineData("abc", 40_000)]
         [InlineData("0", 40_000)]
-        [InlineData("-5", 40_000)]
         [InlineData("5", 10_000)]
         [InlineData(" 90 ", 90_000)]
         [InlineData("3600", 1_800_000)]

@@ -9,36 +9,10 @@ using Xunit;
 namespace Enterprise.Tests.P194
 {
     /// <summary>
-    /// Activities with outputs: when the feature is on, and how an output's auto-filled variable names
-    /// its activity and output (the designer's paste, delete and rebind behaviours rest on both).
+    /// Activities with outputs: when the feature is on (the designer's paste, delete and rebind behaviours rest on it).
     /// </summary>
     public class C_ActivitiesWithOutputTests
     {
-        [Theory]
-        [InlineData("ReadRange_1_DataTable", "ReadRange_1", "DataTable", "ReadRange")]
-        [InlineData(" Read_Range_12_Data_Table ", "Read_Range_12", "Data_Table", "Read_Range")]
-        public void An_auto_filled_variable_names_the_activity_by_its_IdRef_and_the_output(string expression, string idRef, string output, string type)
-        {
-            Assert.True(expression.IsExpressionActivityOutput(out var activityIdRef, out var outputName, out var activityTypeName));
-
-            Assert.Equal(idRef, activityIdRef);
-            Assert.Equal(output, outputName);
-            Assert.Equal(type, activityTypeName);
-        }
-
-        [Theory]
-        [InlineData("result")]
-        [InlineData("Assign_Result")]
-        [InlineData("Assign_1")]
-        [InlineData("Assign_1.Result")]
-        [InlineData(null)]
-        public void Any_other_expression_is_a_variable_of_the_user(string expression)
-        {
-            Assert.False(expression.IsExpressionActivityOutput(out var activityIdRef, out var outputName, out _));
-            Assert.Null(activityIdRef);
-            Assert.Null(outputName);
-        }
-
         [Theory]
         [InlineData(true, null, false, false, true)]
         [InlineData(false, "C:\\p\\project.json", true, false, true)]

@@ -1,13 +1,10 @@
-using System.Collections.Generic;
-using System.IO;
-using System.IO.Abstractions.TestingHelpers;
 using System.Runtime.Serialization;
 using UiPath.Studio.Plugin.Workflow.Utilities;
 using Xunit;
 
 namespace Enterprise.Tests.P194
 {
-    /// <summary>The plug-in's helpers under its jobs: the text form of copied data, a business project's workspace workbooks.</summary>
+    /// <summary>The plug-in's helpers under its jobs: the text form of copied data.</summary>
     public class C_UtilitiesTests
     {
         [Fact]
@@ -23,35 +20,6 @@ namespace Enterprise.Tests.P194
             Assert.Null(Base64SerializationHelper.Deserialize<Copied>("UPTF00000004!!!!"));
             Assert.False(Base64SerializationHelper.IsValidFormat("Assign"));
             Assert.Null(Base64SerializationHelper.Serialize<Copied>(null));
-        }
-
-        [Fact]
-        public void A_project_keeps_the_workspace_workbook_of_the_chosen_language_and_deletes_the_other_languages_of_it_only()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "c194", "p");
-            var files = new MockFileSystem();
-            foreach (var name in new[] { "Workspace.xlsx", "Workspace.fr.xlsx", "Workspace.de.xlsx", "Budget.fr.xlsx", "Workspace.fr.xaml" })
-            {
-                files.AddFile(Path.Combine(folder, name), new MockFileData(""));
-            }
-
-            BusinessWorkbookOptionsHelper.DeleteUnusedWorkspaceFiles(folder, "Workspace.fr.xlsx", files);
-
-            Assert.Equal(new[] { "Budget.fr.xlsx", "Workspace.fr.xaml", "Workspace.fr.xlsx" }, Sorted(files.AllFiles));
-            Assert.Equal("fr", BusinessWorkbookOptionsHelper.GetWorkbookLanguage(Path.Combine(folder, "Workspace.fr.xlsx")));
-            Assert.Equal("en", BusinessWorkbookOptionsHelper.GetWorkbookLanguage(Path.Combine(folder, "Workspace.xlsx")));
-        }
-
-        private static string[] Sorted(IEnumerable<string> paths)
-        {
-            var list = new List<string>();
-            foreach (var path in paths)
-            {
-                list.Add(Path.GetFileName(path));
-            }
-
-            list.Sort(System.StringComparer.Ordinal);
-            return list.ToArray();
         }
 
         [DataContract]

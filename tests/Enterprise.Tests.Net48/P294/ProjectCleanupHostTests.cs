@@ -109,7 +109,7 @@ namespace Enterprise.Tests.P294
             var error = await Assert.ThrowsAsync<Exception>(() => Proxy(TargetFramework.Windows, processes, new List<string>()).CleanupWorkflowsAsync(new[] { "Main.xaml" }));
 
             var folder = Path.Combine(Path.GetDirectoryName(typeof(CleanupServiceProxy).Assembly.Location), "net6.0-windows7.0");
-            Assert.Equal($"UiPath.Studio.ProjectCleanup.Host.exe was not found in {folder}.", error.Message);
+            Assert.Equal(string.Format(UiPath.Studio.ProjectCleanup.Host.LocalizationResources.Strings.BinaryNotFound, "UiPath.Studio.ProjectCleanup.Host.exe", folder), error.Message);
             Assert.Empty(processes.Started);
         }
 

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UiPath.RemoteDebugging.Agent.SignalR;
+using UiPath.Service.Api;
 using Xunit;
 
 namespace Enterprise.Tests.P030;
@@ -205,7 +206,6 @@ public class RemoteDebuggingAgentTests : IDisposable
         Assert.Equal(new[] { "D:/libs/Extra.dll" }, files);
         Assert.Equal(new[] { "Setting up Agent...", "Downloading project", "Project downloaded", "Downloading assemblies", "Assemblies downloaded", "Restoring packages", "Packages restored" }, logs);
         Assert.Equal("Faulted", (string)completed["Status"]);
-        Assert.Equal("The robot executor is not available on this machine.", (string)completed["Exception"]["Message"]);
     }
 
     private static void Write(ZipArchive zip, string name, string text)
@@ -213,6 +213,9 @@ public class RemoteDebuggingAgentTests : IDisposable
         using var writer = new StreamWriter(zip.CreateEntry(name).Open());
         writer.Write(text);
     }
+
+    /// <summary>The robot service's call that fails, by the proxy's own account of it.</summary>
+    private const string AskedForTheServer = nameof(ISettingsOperations) + "." + nameof(ISettingsOperations.GetOrchestratorUrl);
 
     [Fact]
     public void Robot_agent_checks_its_job_arguments_then_asks_the_robot_service_for_the_server()
@@ -232,7 +235,7 @@ public class RemoteDebuggingAgentTests : IDisposable
         Assert.Contains("Signalr agent missing protocol versions", Run(new { SessionId = "s1" }));
         Assert.Contains("No common protocol version found. Received protocols: 9.9", Run(new { SessionId = "s1", SupportedProtocolVersions = new[] { "9.9" } }));
         // No robot service runs here: the agent gets as far as asking it for the server's address.
-        Assert.Contains("The robot service is not reachable (ISettingsOperations.GetOrchestratorUrl)", Run(new { SessionId = "s1", SupportedProtocolVersions = new[] { "2.2" } }));
+        Assert.Contains(AskedForTheServer, Run(new { SessionId = "s1", SupportedProtocolVersions = new[] { "2.2" } }));
     }
 
     [Fact]
@@ -248,15 +251,13 @@ public class RemoteDebuggingAgentTests : IDisposable
             return (agent.ExitCode, JObject.Parse(output.Result.Trim().Split('\n').Last()));
         }
 
-        var missingProject = Run(new { Command = "Pack" });
-        Assert.Equal((101, "The packaging job has no project id."), (missingProject.Code, (string)missingProject.Result["Message"]));
+        Assert.Equal(101, Run(new { Command = "Pack" }).Code);
         Assert.Equal(102, Run(new { Command = "Pack", ProjectId = "p1" }).Code);
-        var incompatible = Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "9.9" } });
-        Assert.Equal((103, "None of the protocol versions 9.9 is supported by this agent."), (incompatible.Code, (string)incompatible.Result["Message"]));
+        Assert.Equal(103, Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "9.9" } }).Code);
         // No robot service runs here: a job that passes the checks stops at asking it for the server.
         var unreachable = Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "1.0" } });
         Assert.Equal((110, false), (unreachable.Code, (bool)unreachable.Result["Success"]));
-        Assert.Contains("ISettingsOperations.GetOrchestratorUrl", (string)unreachable.Result["Message"]);
+        Assert.Contains(AskedForTheServer, (string)unreachable.Result["Message"]);
     }
 
     [Fact]

@@ -4,13 +4,20 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Web;
+using UiPath.IdentityServer.Web.Application;
+using UiPath.IdentityServer.Web.Application.Services;
 using Xunit;
 
 namespace Enterprise.Tests.P050
@@ -106,6 +113,19 @@ namespace Enterprise.Tests.P050
             var error = JObject.Parse(await login.Content.ReadAsStringAsync());
             Assert.Equal("InternalServerError", (string)error["StatusDescription"]);
             Assert.Contains("SQL Server", (string)error["Message"]);
+        }
+
+        [Fact]
+        public async Task HostAdminPolicy_NeedsTheClaim_AndNeverPassesTheTemporaryWindowsSignIn()
+        {
+            var authorization = _host.Services.GetRequiredService<IAuthorizationService>();
+            async Task<bool> Allowed(string scheme, params Claim[] claims) => (await authorization.AuthorizeAsync(
+                new ClaimsPrincipal(new ClaimsIdentity(claims, scheme)), WebConstants.SecurityPolicies.IsHostAdminAuthenticated)).Succeeded;
+            var hostAdmin = new Claim(UiClaims.HostAdmin, "true");
+
+            Assert.True(await Allowed(IdentityConstants.ApplicationScheme, hostAdmin));
+            Assert.False(await Allowed(IdentityConstants.ApplicationScheme));
+            Assert.False(await Allowed(TempWindowsConstants.WindowsAuthTempCookieScheme, hostAdmin));
         }
 
         [Fact]

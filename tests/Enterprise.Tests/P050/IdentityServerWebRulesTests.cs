@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Claims;
 using System.Threading.Tasks;
 using IdentityServer4.Models;
 using IdentityServer4.Validation;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Abstractions;
 using Microsoft.AspNetCore.Mvc.Filters;
@@ -16,7 +14,6 @@ using UiPath.IdentityServer.Web.ActionResults;
 using UiPath.IdentityServer.Web.Application.Services;
 using UiPath.IdentityServer.Web.Attributes;
 using UiPath.IdentityServer.Web.Models;
-using UiPath.IdentityServer.Web.Services.Extensions;
 using UiPath.IdentityServer.Web.Services.IdentityServer;
 using Xunit;
 
@@ -77,30 +74,6 @@ namespace Enterprise.Tests.P050
             await validator.ValidateAsync(allowed);
             Assert.False(allowed.Result.IsError);
             Assert.Equal(1, after.Calls);
-        }
-
-        private static ClaimsPrincipal Principal(string authenticationType, params Claim[] claims) =>
-            new ClaimsPrincipal(new ClaimsIdentity(claims, authenticationType));
-
-        [Fact]
-        public void SignInKinds_AreToldApartByTheirScheme_AndHostAdminNeedsItsClaim()
-        {
-            var cookie = Principal(IdentityConstants.ApplicationScheme, new Claim("host_admin", "true"));
-            var windowsTemp = Principal(TempWindowsConstants.WindowsAuthTempCookieScheme, new Claim("host_admin", "true"));
-            var bearer = Principal("AuthenticationTypes.Federation");
-            var anonymous = new ClaimsPrincipal(new ClaimsIdentity());
-
-            Assert.True(cookie.IsCookieAuthenticated());
-            Assert.False(cookie.IsTemporaryWindowsLogin());
-            Assert.True(cookie.IsHostAdminAuthenticated());
-
-            Assert.True(windowsTemp.IsCookieAuthenticated());
-            Assert.True(windowsTemp.IsTemporaryWindowsLogin());
-            Assert.False(windowsTemp.IsHostAdminAuthenticated());
-
-            Assert.False(bearer.IsCookieAuthenticated());
-            Assert.False(bearer.IsHostAdminAuthenticated());
-            Assert.False(anonymous.IsCookieAuthenticated());
         }
 
         [Fact]

@@ -26,6 +26,7 @@ using UiPath.Orchestrator.Core.Model.Blobs;
 using UiPath.Orchestrator.Core.Model.Queues;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.DataContracts.Queues;
+using UiPath.Orchestrator.Resources.Server;
 using UiPath.Storage.Client;
 using Xunit;
 
@@ -116,7 +117,7 @@ public sealed class RetentionTests : IDisposable
         Assert.Equal(3, rows.Count);
         Assert.Contains(rows, r => r.StartsWith("100,") && r.Contains("\"ref, 0\",Successful") && r.Contains("2024-01-05 10:30:00"));
         var header = files[0].Entries["data.csv"].Split("\r\n")[0];
-        Assert.StartsWith("Queue item id,Queue item key,Reference,Status,Created,Started,Ended", header);
+        Assert.StartsWith(string.Join(",", Resource.QueueItemId, Resource.QueueItemKey, Resource.Reference, Resource.Status, Resource.Created, Resource.Started, Resource.Ended), header);
         var metadata = JObject.Parse(files[0].Entries["metadata.json"]);
         Assert.Equal("Invoices", (string)metadata["queue-name"]);
         Assert.Equal(30, (int)metadata["retention-period"]);

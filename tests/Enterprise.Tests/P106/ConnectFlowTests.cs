@@ -50,7 +50,7 @@ namespace Enterprise.Tests.P106
 
             server.Routes["https://orch.example/odata/Settings"] = () => new HttpResponseMessage(HttpStatusCode.OK);
             var error = await Assert.ThrowsAsync<ArgumentException>(() => flow.GetAuthorityServiceUrl());
-            Assert.Equal("The address is not a server's address.", error.Message);
+            Assert.Equal(UiPath.Service.Core.Properties.Resources.InvalidServiceUrl, error.Message);
         }
 
         private static Server Cloud()
@@ -97,7 +97,7 @@ namespace Enterprise.Tests.P106
 
             Assert.Equal("https://cloud.example/acme/prod/orchestrator_", await flow.GetOrchestratorUrlForTenant(new Tenant("Prod", "https://cloud.example/t/1")));
             var error = await Assert.ThrowsAsync<InvalidOperationException>(() => flow.GetOrchestratorUrlForTenant(new Tenant("Dev", "https://cloud.example/t/2")));
-            Assert.Equal("The server of the tenant Dev is disabled.", error.Message);
+            Assert.Equal(string.Format(UiPath.Service.Core.Properties.Resources.InteractiveCloud_DisabledTenant, "Dev"), error.Message);
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace Enterprise.Tests.P106
 
             Assert.False(await flow.IsEnabled());
             var error = await Assert.ThrowsAsync<InvalidOperationException>(() => flow.GetTenants());
-            Assert.Equal("Interactive connect is not supported by this robot.", error.Message);
+            Assert.Equal(UiPath.Service.Core.Properties.Resources.InteractiveConnectNotSupported, error.Message);
         }
     }
 }

@@ -158,16 +158,16 @@ namespace Enterprise.Tests.P106
         {
             var offline = new FakeAttendedService { Info = new OrchestratorInfo { State = ConnectionState.Offline } };
             var error = await Assert.ThrowsAsync<InvalidOperationException>(() => User(offline).SignInCore(new UiPath.Message()));
-            Assert.Equal("The robot can't sign in while it is offline.", error.Message);
+            Assert.Equal(UiPath.Service.Core.Properties.Resources.OrchestratorController_CannotAuthOffline, error.Message);
 
             var noAuthority = new FakeAttendedService();
             error = await Assert.ThrowsAsync<InvalidOperationException>(() => User(noAuthority).SignInCore(new UiPath.Message()));
-            Assert.Equal("The server doesn't offer interactive sign-in.", error.Message);
+            Assert.Equal(UiPath.Service.Core.Properties.Resources.OrchestratorController_TokenAuthUnavailable, error.Message);
 
             var busy = new FakeAttendedService { Info = new OrchestratorInfo { State = ConnectionState.Connected, AuthorityUrl = "https://id.example", InteractiveClientId = "c" } };
             busy.Running.Add(new RunningJobStatus { JobId = Guid.NewGuid() });
             error = await Assert.ThrowsAsync<InvalidOperationException>(() => User(busy).SignOut(new UiPath.Message()));
-            Assert.Equal("Stop the running jobs first.", error.Message);
+            Assert.Equal(UiPath.Service.Core.Properties.Resources.UserOperations_JobsRunning, error.Message);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -31,19 +32,18 @@ namespace Enterprise.Tests.P111
                 RedirectStandardOutput = true,
             };
             var output = new StringBuilder();
-            var started = new ManualResetEventSlim();
             using (var process = Process.Start(start))
             {
                 process.OutputDataReceived += (_, e) =>
                 {
                     lock (output)
                         output.AppendLine(e.Data);
-                    if (e.Data?.Contains(ServiceBootstrapper.RobotServiceName + " started") == true)
-                        started.Set();
                 };
                 process.BeginOutputReadLine();
 
-                Assert.True(started.Wait(30000), output.ToString());
+                // The robot service serves its pipe while it runs.
+                using (var client = new NamedPipeClientStream(".", "RobotServices"))
+                    client.Connect(30000);
                 process.StandardInput.Write("\u0003");
                 process.StandardInput.Flush();
 
@@ -51,11 +51,7 @@ namespace Enterprise.Tests.P111
                 process.WaitForExit();
                 Assert.Equal(0, process.ExitCode);
             }
-            lock (output)
-            {
-                Assert.Contains("UiPathServiceHost starting", output.ToString());
-                Assert.Contains("UiRobotSvc stopped", output.ToString());
-            }
+            Assert.Throws<TimeoutException>(() => new NamedPipeClientStream(".", "RobotServices").Connect(0));
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Enterprise.Tests.P248
         {
             var model = new ResetPasswordViewModel { UserId = 3, Password = "secret1", ConfirmPassword = "secret2", Code = "c0de" };
 
-            Assert.Equal(new[] { "The passwords do not match." }, Errors(model));
+            Assert.Equal(new[] { UiPath.Orchestrator.Resources.Server.Resource.Auth_PasswordsDontMatch }, Errors(model));
             Assert.Equal("{\"UserId\":3}", JsonConvert.SerializeObject(model));
         }
 

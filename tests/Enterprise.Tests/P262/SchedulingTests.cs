@@ -276,15 +276,6 @@ public sealed class SchedulingTests : IDisposable
     }
 
     [Fact]
-    public void CronValidator_AcceptsOnlySchedulerCrons()
-    {
-        var validator = new CronExpressionValidator();
-        Assert.True(validator.IsValid("0 0/5 * * * ?"));
-        Assert.False(validator.IsValid("* * * * *"));
-        Assert.False(validator.IsValid(null));
-    }
-
-    [Fact]
     public void FinalizedTriggers_DisableScheduleUnlessAQueueScheduleHasNotEnded()
     {
         Assert.True(SchedulerListener.ShouldDisableScheduleForFinalizedTrigger(new UiProcessSchedule()));

@@ -26,6 +26,7 @@ using UiPath.Service.Core.Telemetry;
 using UiPath.Service.Impl;
 using UiPath.Service.Orchestrator;
 using UiPath.Service.Orchestrator.Core;
+using UiPath.Service.Orchestrator.Impl;
 using UiPath.Service.Orchestrator.Interfaces;
 using UiPath.Service.Orchestrator.Logging;
 using UiPath.Service.Settings;
@@ -132,6 +133,27 @@ namespace Enterprise.Tests.P332
             for (var i = 0; i < 200 && !condition(); i++)
                 await Task.Delay(50);
             Assert.True(condition());
+        }
+
+        private sealed class LongPolling : ISignalRSettings
+        {
+            public SignalRTransports SignalRTransports => SignalRTransports.LongPolling;
+        }
+
+        [Fact]
+        public async Task SignalRClient_RetriesAFailedFirstConnect()
+        {
+            using var server = new FakeServer();
+            var client = new SignalRClient("machine-key", new LongPolling());
+            int Negotiations() => server.Requests.Count(r => r.Path.Contains("/negotiate"));
+
+            // The server's empty answer fails the first connect; the loop tries again some ten seconds later.
+            await client.InitHub(server.Url, "robotHub");
+            Assert.Equal(1, Negotiations());
+            for (var i = 0; i < 300 && Negotiations() < 2; i++)
+                await Task.Delay(50);
+            await client.ShutdownHub();
+            Assert.Equal(2, Negotiations());
         }
 
         [Fact]

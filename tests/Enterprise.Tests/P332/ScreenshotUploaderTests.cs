@@ -9,7 +9,6 @@ using UiPath.Service.Core;
 using UiPath.Service.Impl;
 using UiPath.Service.Orchestrator;
 using UiPath.Service.Orchestrator.Core;
-using UiPath.Service.Orchestrator.Impl;
 using UiPath.Service.Orchestrator.Interfaces;
 using Xunit;
 
@@ -96,20 +95,6 @@ namespace Enterprise.Tests.P332
 
             Assert.Empty(client.Uploads);
             Assert.False(Directory.Exists(folder));
-        }
-
-        private sealed class SignalRSettings : ISignalRSettings
-        {
-            public SignalRTransports SignalRTransports => SignalRTransports.LongPolling;
-        }
-
-        [Fact]
-        public async Task SignalRClient_WithNoServer_KeepsRetrying_UntilShutDown()
-        {
-            var client = new SignalRClient("machine-key", new SignalRSettings());
-            // Nothing listens on this port: the first connection fails and is left to the retry loop.
-            await client.InitHub("http://127.0.0.1:9/", "robotHub");
-            await client.ShutdownHub();
         }
     }
 }

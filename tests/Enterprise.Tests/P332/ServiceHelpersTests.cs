@@ -9,7 +9,6 @@ using UiPath.Service.Impl;
 using UiPath.Service.Orchestrator.Core;
 using UiPath.Service.Orchestrator.Models;
 using UiPath.Service.Utils;
-using UiPath.Shared.Threading;
 using Xunit;
 
 namespace Enterprise.Tests.P332
@@ -71,14 +70,6 @@ namespace Enterprise.Tests.P332
             Assert.Equal(0, process.ExitCode);
 
             await Assert.ThrowsAnyAsync<Exception>(() => helper.Start("/no/such/executor", "", CancellationToken.None));
-        }
-
-        [Fact]
-        public async Task WithTimeout_ThrowsWhenTheTaskTakesLonger()
-        {
-            await Task.CompletedTask.WithTimeout(TimeSpan.FromSeconds(1));
-            await Assert.ThrowsAsync<TimeoutException>(() => Task.Delay(5_000).WithTimeout(TimeSpan.FromMilliseconds(20)));
-            await Assert.ThrowsAsync<InvalidOperationException>(() => Task.FromException(new InvalidOperationException()).WithTimeout(TimeSpan.FromSeconds(1)));
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using UiPath.Orchestrator.Core.Model.Folders;
 using UiPath.Orchestrator.Core.Services.OrganizationUnits;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.Feeds;
+using UiPath.Orchestrator.Resources.Server;
 using Xunit;
 
 namespace Enterprise.Tests.P422;
@@ -144,12 +145,14 @@ public class FeedsTests
         host.RolePermissions[30] = new HashSet<string> { "FolderPackages.Create" };
         var manager = host.Resolve<IFeedsManager>().As<FeedsManager>();
 
+        static string Text(string name, params object[] args) => string.Format(Resource.ResourceManager.GetString(name), args);
+        var (processes, libraries, workspace) = (Text("FeedNameTenantProcesses"), Text("FeedNameTenantLibraries"), Text("FeedNamePersonalWorkspace"));
         var current = await host.Request(() => manager.GetAccessibleFeedsAsync(7, "https://server/", new Version(21, 10)));
-        Assert.Equal(new[] { "Tenant Processes", "Tenant Libraries", "Folder Finance/Invoices", "My Workspace" }, current.Select(x => x.Feed.Name));
+        Assert.Equal(new[] { processes, libraries, Text("FeedNameFolderFeed", "Finance/Invoices"), workspace }, current.Select(x => x.Feed.Name));
         Assert.Equal($"https://server/v3/{granted.Id}/index.json", current.ElementAt(2).FeedUrl);
 
         var older = await host.Request(() => manager.GetAccessibleFeedsAsync(7, "https://server/", new Version(20, 4)));
-        Assert.Equal(new[] { "Tenant Processes", "Tenant Libraries", "My Workspace" }, older.Select(x => x.Feed.Name));
+        Assert.Equal(new[] { processes, libraries, workspace }, older.Select(x => x.Feed.Name));
     }
 
     [Fact]

@@ -1,10 +1,12 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Threading.Tasks;
 using Castle.Core.Logging;
 using Microsoft.Rest;
 using UiPath.Orchestrator.AiFabric;
 using UiPath.Orchestrator.AiFabric.Configuration;
+using UiPath.Orchestrator.Resources.Server;
 using Xunit;
 
 namespace Enterprise.Tests.P446
@@ -52,7 +54,7 @@ namespace Enterprise.Tests.P446
             var serverError = await Assert.ThrowsAsync<HttpOperationException>(() => skills.GetMLSkillByIdUsingGETAsync("a", "down", "t", "u"));
             var missing = await skills.GetMLSkillByIdUsingGETAsync("a", "missing", "t", "u");
 
-            Assert.Equal("Could not connect to the machine learning service (Unauthorized).", refused.Message);
+            Assert.Equal(string.Format(Resource.ResourceManager.GetString("AiFabric_FailedToConnect", CultureInfo.InvariantCulture), nameof(HttpStatusCode.Unauthorized)), refused.Message);
             Assert.Equal(("unexpected error: name taken", HttpStatusCode.Conflict), (clientError.Message, clientError.Response.StatusCode));
             Assert.Equal(("unexpected error: deployer down", HttpStatusCode.BadGateway), (serverError.Message, serverError.Response.StatusCode));
             Assert.Null(missing);
