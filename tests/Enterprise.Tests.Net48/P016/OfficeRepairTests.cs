@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using UiPath.Integration.OfficeExtensions.OfficeRepair;
 using UiPath.Integration.OfficeExtensions.OfficeRepair.OfficeRepairActions;
+using UiPath.Integration.OfficeExtensions.Properties;
 using UiPath.Integration.OfficeExtensions.Utils;
 using Xunit;
 
@@ -63,7 +64,7 @@ namespace Enterprise.Tests.P016
 
             Classes.Create(OfficeTypeLib + @"\2.8\0");
             Assert.DoesNotContain("2.8", repair.GenerateScript());
-            Assert.Contains(_console.Lines, l => l.Contains("Skype for Business"));
+            Assert.Contains(_console.Lines, l => l.Contains(string.Format(Resources.ExcelRepair_Skype2016InstalledWarning, OfficeVersion.Office2013)));
         }
 
         [Fact]
@@ -71,7 +72,7 @@ namespace Enterprise.Tests.P016
         {
             var excel = new OfficeAppInfo(OfficeAppType.Excel) { Version = OfficeVersion.Office2016_2019_365 };
             var error = Assert.Throws<RepairActionException>(() => new ExcelInteropRepair(excel, _console, _registry, new Bitness()).GenerateScript());
-            Assert.Equal("Could not find the type library registration of Excel.", error.Message);
+            Assert.Equal(string.Format(Resources.InteropRepair_CannotFindTypeLibKeyTemplate, OfficeAppType.Excel), error.Message);
 
             var word = new OfficeAppInfo(OfficeAppType.Word);
             Assert.Throws<RepairActionException>(() => new WordInteropRepair(word, _console, _registry, new Bitness()).GenerateScript());
@@ -101,7 +102,7 @@ namespace Enterprise.Tests.P016
                 "Creating registry key: " + typeLib + @"\8.7\0\Win32",
                 "Setting registry value for key: " + typeLib + @"\8.7\0\Win32\ to " + Path.Combine("/opt", "office") + @"\MSWORD.OLB",
             }, _console.Lines.Where(l => l.StartsWith("Deleting ") || l.StartsWith("Creating ") || l.StartsWith("Setting ")));
-            Assert.Contains(_console.Lines, l => l.Contains("4 repair action(s) planned"));
+            Assert.Contains(_console.Lines, l => l.Contains(string.Format(Resources.ExcelInteropRepair_WriteExecutionPlanToConsole_ActionsPerformed, 4)));
         }
 
         [Fact]
