@@ -19,6 +19,15 @@ namespace UiPath.Orchestrator.Core
             Configuration.Notifications.Providers.Add<UiAlertProvider>();
             Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MustHaveOrganizationUnitFilter, true);
             Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MayHaveOrganizationUnitFilter, true);
+
+            // The session and the host's license are served by the classes that
+            // hold them under other names; registered before the framework's own (at its
+            // initialization), so that theirs are not the defaults.
+            IocManager.IocContainer.Register(
+                Castle.MicroKernel.Registration.Component.For<Abp.Runtime.Session.IAbpSession, Application.Interfaces.IUiSession, UiPathSession.UiClaimsAbpSession>()
+                    .ImplementedBy<UiPathSession.UiClaimsAbpSession>().Named("UiPath.Orchestrator.Core.UiSession").LifestyleSingleton(),
+                Castle.MicroKernel.Registration.Component.For<Services.Licenses.IHostLicenseManager>()
+                    .ImplementedBy<Services.Licenses.LicenseManager>().Named("UiPath.Orchestrator.Core.HostLicenseManager").LifestyleTransient());
         }
 
         public override void Initialize()

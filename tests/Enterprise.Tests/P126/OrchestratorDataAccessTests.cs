@@ -112,7 +112,7 @@ public class SqliteOrchestratorContext : UiPathDbContext
 {
     static SqliteOrchestratorContext() => Database.SetInitializer<SqliteOrchestratorContext>(null);
 
-    public SqliteOrchestratorContext(string connectionString) : base(connectionString) { }
+    public SqliteOrchestratorContext(string nameOrConnectionString) : base(nameOrConnectionString) { }
 
     protected override void OnModelCreating(DbModelBuilder modelBuilder)
     {
@@ -142,7 +142,7 @@ public sealed class OrchestratorDataAccessTests : IDisposable
     /// <summary>
     /// The SQLite provider writes no DDL: the tables come from the context's store model.
     /// </summary>
-    private static void CreateTables(DbContext db)
+    internal static void CreateTables(DbContext db)
     {
         var sets = ((IObjectContextAdapter)db).ObjectContext.MetadataWorkspace
             .GetItems<EntityContainer>(DataSpace.SSpace).SelectMany(c => c.EntitySets);

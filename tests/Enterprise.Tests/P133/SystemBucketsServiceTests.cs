@@ -42,7 +42,7 @@ public class SystemBucketsServiceTests : IDisposable
         _storage = new FileSystemStorageClient(_root);
         _host.Resolve<IIocManager>().IocContainer.Register(
             Component.For<IStorageManager>().Instance(new StorageManager(_storage)).IsDefault(),
-            Component.For<IOrganizationUnitsRepository>().Instance(_folders),
+            Component.For<IOrganizationUnitsRepository>().Instance(_folders).IsDefault(),
             Component.For<IUiBackgroundTaskService<UiBackgroundTask>>().Instance(Proxy.Of<IUiBackgroundTaskService<UiBackgroundTask>>(call =>
             {
                 if (call.Method.Name == nameof(IUiBackgroundTaskService<UiBackgroundTask>.BulkEnqueueAsync))

@@ -17,14 +17,21 @@ using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Services.MultiTenancy;
+using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.DataAccess.EntityFramework;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
+using Enterprise.Tests.P126;
+using System.Data.SQLite;
+using Abp.Domain.Uow;
 
 namespace Enterprise.Tests.P358;
 
 // Test helpers: the core module started as the host starts it (ABP bootstrapper, the core's
-// conventional registrations), with what the data layer (part 126, not in the build) would register
-// kept in memory.
+// conventional registrations) with the data layer's module (part 126) over an in-memory SQLite
+// database that lives as long as the host (the context's SQLite form, which leaves out the SQL
+// Server row version).
 
-[DependsOn(typeof(UiPathCoreModule))]
+[DependsOn(typeof(UiPathDataModule))]
 public class CoreTestModule : AbpModule
 {
     public override void PreInitialize() => Configuration.Settings.Providers.Add<TestSettingProvider>();
@@ -44,39 +51,53 @@ public class TestSettingProvider : SettingProvider
 internal sealed class CoreTestHost : IDisposable
 {
     private readonly AbpBootstrapper _bootstrapper;
+    private readonly SQLiteConnection _database;
 
     public CoreTestHost(Action<IIocManager> register = null)
     {
+        var connectionString = $"FullUri=file:p358-{Guid.NewGuid():N}?mode=memory&cache=shared";
+        _database = new SQLiteConnection(connectionString);
+        _database.Open();
+        using (var db = new SqliteOrchestratorContext(connectionString))
+        {
+            OrchestratorDataAccessTests.CreateTables(db);
+        }
+
+        var settings = new P126.SettingsProvider();
+        settings.ConnectionStrings["Default"] = connectionString;
         _bootstrapper = AbpBootstrapper.Create<CoreTestModule>(options => options.IocManager = new IocManager());
         _bootstrapper.IocManager.IocContainer.Register(
-            Component.For<IUiSettingRepository, IRepository<Setting, long>>().Instance(Settings),
-            Component.For<ITenantManager>().Instance(new TenantManagerStub()),
-            Component.For<ITenantStore>().Instance(new TenantStoreStub()),
+            Component.For<ISettingsProvider>().Instance(settings),
+            Component.For<UiPathDbContext>().ImplementedBy<SqliteOrchestratorContext>().LifestyleTransient(),
             Component.For<Castle.Core.Logging.ILogger>().Instance(Castle.Core.Logging.NullLogger.Instance));
         register?.Invoke(_bootstrapper.IocManager);
         _bootstrapper.Initialize();
     }
 
-    public MemorySettingRepository Settings { get; } = new MemorySettingRepository();
+    /// <summary>
+    /// Runs the work in a unit of work of the host that sees every tenant's rows.
+    /// </summary>
+    public T InUnitOfWork<T>(Func<T> work)
+    {
+        var unitOfWorkManager = Resolve<IUnitOfWorkManager>();
+        using var unitOfWork = unitOfWorkManager.Begin();
+        using var allTenants = unitOfWorkManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant);
+        var result = work();
+        unitOfWork.Complete();
+        return result;
+    }
+
+    public void Add<TEntity, TKey>(params TEntity[] rows) where TEntity : class, IEntity<TKey>
+        => InUnitOfWork(() => rows.Select(Resolve<IRepository<TEntity, TKey>>().Insert).ToList());
+
+    public List<Setting> StoredSettings() => InUnitOfWork(() => Resolve<IRepository<Setting, long>>().GetAllList());
 
     public T Resolve<T>() => _bootstrapper.IocManager.Resolve<T>();
 
-    public void Dispose() => _bootstrapper.Dispose();
-
-    private sealed class TenantManagerStub : ITenantManager
+    public void Dispose()
     {
-        public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> GetByIdAsync(int id) => Task.FromResult(new UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant { Id = id });
-
-        public Task<bool> IsActiveAsync(int tenantId) => Task.FromResult(true);
-
-        public Task<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant> FindByTenantNameAsync(string tenantName) => Task.FromResult<UiPath.Orchestrator.Core.Model.MultiTenancy.UiTenant>(null);
-    }
-
-    private sealed class TenantStoreStub : ITenantStore
-    {
-        public TenantInfo Find(int tenantId) => new TenantInfo(tenantId, "tenant" + tenantId);
-
-        public TenantInfo Find(string tenancyName) => null;
+        _bootstrapper.Dispose();
+        _database.Dispose();
     }
 }
 

@@ -2,6 +2,10 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Abp.Domain.Uow;
+using Abp.MultiTenancy;
+using UiPath.Orchestrator.Application.Interfaces;
+using UiPath.Orchestrator.Core.Caching;
+using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using Abp.Runtime.Session;
 using Enterprise.Tests.P007;
 using UiPath.Orchestrator.Core.BackgroundTasks;
@@ -90,6 +94,28 @@ public class MultiTenancyTests
 
             Assert.Equal(5, unitOfWorkManager.Current.GetTenantId());
         }
+    }
+
+    [Fact]
+    public async Task StoredTenants_AreFoundByIdAndName_AsCacheItemsWithTheirKeys_AndTheSessionSwitchesFolders()
+    {
+        using var host = new CoreTestHost();
+        host.Add<UiTenant, int>(new UiTenant { TenancyName = "acme", Name = "Acme", Key = "acme-key" }, new UiTenant { TenancyName = "old", Name = "Old", IsActive = false });
+        var tenants = host.Resolve<ITenantManager>();
+
+        Assert.True(await tenants.IsActiveAsync(1));
+        Assert.False(await tenants.IsActiveAsync(2));
+        Assert.False(await tenants.IsActiveAsync(3));
+        Assert.Equal("acme-key", ((UiTenantCacheItem)host.Resolve<ITenantCache>().GetOrNull("acme")).Key);
+        Assert.Null(host.Resolve<ITenantStore>().Find("nobody"));
+
+        var session = host.Resolve<IUiSession>();
+        using (session.UseOrganizationUnit(7))
+        {
+            Assert.Equal(7, session.OrganizationUnitId);
+        }
+
+        Assert.Empty(session.OrganizationUnitIds);
     }
 
     private sealed class RecordingTaskHandler : TenantBackgroundTaskHandlerBase<string, IUiBackgroundTaskRuntimeInfoBase>

@@ -26,7 +26,7 @@ public class SettingsTests
     private static CoreTestHost HostWith(params Setting[] stored)
     {
         var host = new CoreTestHost();
-        host.Settings.Rows.AddRange(stored);
+        host.Add<Setting, long>(stored);
         return host;
     }
 
@@ -52,7 +52,7 @@ public class SettingsTests
         await settings.ChangeSettingForTenantAsync(1, "Jobs.MaxRetries", "9");
 
         Assert.Equal("9", await settings.GetSettingValueAsync("Jobs.MaxRetries", 1, true));
-        Assert.Equal("9", Assert.Single(host.Settings.Rows).Value);
+        Assert.Equal("9", Assert.Single(host.StoredSettings()).Value);
     }
 
     [Fact]

@@ -40,3 +40,31 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
         }
     }
 }
+
+namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Repositories
+{
+    /// <summary>
+    /// Repository of the orchestrator's entities of any key type, over the orchestrator's context.
+    /// </summary>
+    public class UiPathRepository<TEntity, TPrimaryKey> : UiPathRepositoryBase<UiPathDbContext, TEntity, TPrimaryKey>, IUiPathRepository<TEntity, TPrimaryKey>
+        where TEntity : class, IEntity<TPrimaryKey>
+    {
+        public UiPathRepository(IDbContextProvider<UiPathDbContext> dbContextProvider)
+            : base(dbContextProvider)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Repository of the entities keyed by an int id (tenants, editions), as the framework's
+    /// default repository type names them.
+    /// </summary>
+    public class UiPathIntRepository<TEntity> : UiPathRepository<TEntity, int>, Abp.Domain.Repositories.IRepository<TEntity>
+        where TEntity : class, IEntity<int>
+    {
+        public UiPathIntRepository(IDbContextProvider<UiPathDbContext> dbContextProvider)
+            : base(dbContextProvider)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Threading.Tasks;
+using Abp.Dependency;
+using UiPath.Orchestrator.Core.Model.License;
+
+namespace UiPath.Orchestrator.Core.Services.Licenses
+{
+    /// <summary>
+    /// The host's and the tenants' licenses. A license is issued and signed by the licensing
+    /// service, whose verification key is not in the sources, so no license can be shown valid
+    /// here: every tenant and the host answer as having none, and every license check refuses.
+    /// </summary>
+    public class LicenseManager : ILicenseManager, IHostLicenseManager, ITransientDependency
+    {
+        public Task<LicenseModel> GetLicenseAsync(int tenantId) => Task.FromResult<LicenseModel>(null);
+
+        public Task<LicenseModel> GetActiveHostLicenseAsync() => Task.FromResult<LicenseModel>(null);
+    }
+}
