@@ -5,6 +5,7 @@ using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure;
 using System.Data.SQLite;
 using System.Linq;
+using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.EntityFramework;
 using Abp.MultiTenancy;
@@ -392,5 +393,25 @@ public sealed class OrchestratorDataAccessTests : IDisposable
         db.IngestionMarkers.Add(new UiPath.Orchestrator.Analytics.Core.Model.UiIngestionMarker { TenantId = 3, Value = 7 });
         db.SaveChanges();
         Assert.Equal(7, db.IngestionMarkers.AsNoTracking().Single().Value);
+    }
+}
+
+public sealed class EventsLedgerTests
+{
+    private sealed class JobCreated : UiPath.Orchestrator.DataContracts.LedgerBaseEvent
+    {
+        public string Job { get; set; }
+    }
+
+    [Fact]
+    public async Task A_published_event_is_written_to_the_ledger_with_its_unit_of_work()
+    {
+        using var host = new P358.CoreTestHost();
+
+        await host.Resolve<IEventsLedgerProvider>().AddEventToLedgerAsync(new JobCreated { Type = "job.created", EventId = "e1", TenantId = 3, Job = "j1" });
+
+        var row = Assert.Single(host.InUnitOfWork(() => host.Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Ledger.ToList()));
+        Assert.Equal(("e1", "job.created", 3), (row.EntityId, row.EventName, row.TenantId));
+        Assert.Contains("\"j1\"", row.CustomData);
     }
 }

@@ -53,6 +53,11 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public virtual DbSet<UiPackageFeed> PackageFeeds { get; set; }
 
+        /// <summary>
+        /// The events ledger (its table named by the ledger's row type).
+        /// </summary>
+        public virtual DbSet<UiPath.Platform.Ledger.Model.UiLedger> Ledger { get; set; }
+
         public static UiPathDbContext Create(string connectionString, ISettingsProvider settingsProvider)
             => new UiPathDbContext(connectionString) { SettingsProvider = settingsProvider };
 
