@@ -57,7 +57,7 @@ public class ProvisionersTests
                 Component.For<IUiPathRepository<UiAuditLog>>().Instance(AuditLogs),
                 Component.For<IUiPathRepository<UiAuditLogEntity>>().Instance(AuditEntities),
                 Component.For<IOptions<MaintenanceModeOptions>>().Instance(Options.Create(new MaintenanceModeOptions())),
-                Component.For<IUserService>().Instance(Users),
+                Component.For<IUserService>().Instance(Users).IsDefault(),
                 Component.For<IPersonalWorkspaceFeatureChecker>().Instance(Proxy.Of<IPersonalWorkspaceFeatureChecker>(call =>
                     call.Method.Name == nameof(IPersonalWorkspaceFeatureChecker.IsPWFeatureEnabledAsync) ? Task.FromResult(WorkspacesEnabled) : Task.CompletedTask)).Named("workspaces").IsDefault(),
                 Component.For<IDatabaseCommands>().Instance(Proxy.Of<IDatabaseCommands>(call => { Locks.Add((string)call.Arguments[0]); return Task.CompletedTask; })),

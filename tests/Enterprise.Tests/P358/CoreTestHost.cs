@@ -53,7 +53,7 @@ internal sealed class CoreTestHost : IDisposable
     private readonly AbpBootstrapper _bootstrapper;
     private readonly SQLiteConnection _database;
 
-    public CoreTestHost(Action<IIocManager> register = null)
+    public CoreTestHost(Action<IIocManager> register = null, Type startupModule = null)
     {
         var connectionString = $"FullUri=file:p358-{Guid.NewGuid():N}?mode=memory&cache=shared";
         _database = new SQLiteConnection(connectionString);
@@ -65,7 +65,7 @@ internal sealed class CoreTestHost : IDisposable
 
         var settings = new P126.SettingsProvider();
         settings.ConnectionStrings["Default"] = connectionString;
-        _bootstrapper = AbpBootstrapper.Create<CoreTestModule>(options => options.IocManager = new IocManager());
+        _bootstrapper = AbpBootstrapper.Create(startupModule ?? typeof(CoreTestModule), options => options.IocManager = new IocManager());
         _bootstrapper.IocManager.IocContainer.Register(
             Component.For<ISettingsProvider>().Instance(settings),
             Component.For<UiPathDbContext>().ImplementedBy<SqliteOrchestratorContext>().LifestyleTransient(),
@@ -84,6 +84,19 @@ internal sealed class CoreTestHost : IDisposable
         using var allTenants = unitOfWorkManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant);
         var result = work();
         unitOfWork.Complete();
+        return result;
+    }
+
+    /// <summary>
+    /// Runs the work in a unit of work of the tenant (null: the host), as a request of its session would.
+    /// </summary>
+    public async Task<T> InTenantAsync<T>(int? tenantId, Func<Task<T>> work)
+    {
+        var unitOfWorkManager = Resolve<IUnitOfWorkManager>();
+        using var unitOfWork = unitOfWorkManager.Begin();
+        using var tenant = unitOfWorkManager.Current.SetTenantId(tenantId);
+        var result = await work();
+        await unitOfWork.CompleteAsync();
         return result;
     }
 

@@ -120,7 +120,8 @@ namespace UiPath.Orchestrator.Core.Services.Users
         /// </summary>
         public async Task<IdentityResult> SetRolesAsync(UiUser user, string[] roleNames)
         {
-            var roles = await _roleRepository.GetAllListAsync(r => roleNames.Contains(r.Name));
+            var names = roleNames.ToList();
+            var roles = await _roleRepository.GetAllListAsync(r => names.Contains(r.Name));
             var unknown = roleNames.Where(name => roles.All(r => r.Name != name)).ToList();
             if (unknown.Count > 0)
             {
