@@ -9,6 +9,7 @@ public static class ClaimHelper
     public const string SubjectClaimType = "sub";
     public const string ScopeClaimType = "scope";
     public const string PartitionClaimType = "partition_id";
+    public const string GroupClaimType = "uip_grp";
 
     /// <summary>
     /// A token issued to a user names its subject; one issued to a client alone doesn't.

@@ -7,6 +7,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Abstractions;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.Kms.Infrastructure;
 using UiPath.KMS.Controllers;
@@ -20,17 +22,26 @@ namespace Enterprise.Tests.P147
         private static readonly Guid Partition = Guid.NewGuid();
         private static readonly Guid KnownKey = Guid.NewGuid();
 
-        private sealed class Deks : IKmsDekService
+        // The service's database in memory, holding the known key's DEK.
+        private static readonly SqliteConnection Database = Open();
+
+        private static SqliteConnection Open()
         {
-            public Task<KmsDek> GetKmsDekByKmsKeyIdAsync(Guid kmsKeyId) =>
-                Task.FromResult(kmsKeyId == KnownKey ? new KmsDek { PartitionId = Partition } : null);
+            var connection = new SqliteConnection("DataSource=:memory:");
+            connection.Open();
+            using var db = new KmsDbContext(new DbContextOptionsBuilder<KmsDbContext>().UseSqlite(connection).Options);
+            db.Database.EnsureCreated();
+            db.KmsDeks.Add(new KmsDek { KmsKeyId = KnownKey, PartitionId = Partition });
+            db.SaveChanges();
+            return connection;
         }
 
         private static ActionExecutingContext Context(string subType, string prtId, string argumentName, Guid argument, bool check = true)
         {
             var services = new ServiceCollection();
             services.Configure<KmsFeatureFlags>(f => f.KmsUserTokenPartitionCheck = check);
-            services.AddSingleton<IKmsDekService, Deks>();
+            services.AddDbContext<KmsDbContext>(options => options.UseSqlite(Database));
+            services.AddScoped<IKmsDekService, KmsDekService>();
 
             var claims = new List<Claim>();
             if (subType != null) claims.Add(new Claim("sub_type", subType));

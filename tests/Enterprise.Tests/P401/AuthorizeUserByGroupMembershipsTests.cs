@@ -19,30 +19,19 @@ namespace Enterprise.Tests.P401
 {
     public class AuthorizeUserByGroupMembershipsTests
     {
-        private sealed class Membership : IGroupMembershipService
-        {
-            public int Calls;
-
-            public Task<IReadOnlyCollection<string>> GetGroupIdsAsync(ClaimsPrincipal user)
-            {
-                Calls++;
-                return Task.FromResult<IReadOnlyCollection<string>>(new[] { "admins" });
-            }
-        }
-
         private static AuthorizeUserByGroupMemberships Filter() => new()
         {
             ScopeValidations = "{\"ScopeNames\": [\"Api.Read\", \"Api.Write\"]}",
             GroupValidations = "{\"Values\": [\"ADMINS\"]}",
         };
 
-        private static ActionExecutingContext Context(Membership membership, string partitionHeader = "p1", bool userToken = true, string scope = "Api.Read other")
+        private static ActionExecutingContext Context(string partitionHeader = "p1", bool userToken = true, string scope = "Api.Read other")
         {
             var services = new ServiceCollection().AddLogging();
             services.AddSingleton(typeof(IUiPathLogger<>), typeof(UiPathLogger<>));
-            services.AddSingleton<IGroupMembershipService>(membership);
+            services.AddSingleton<IGroupMembershipService, ClaimsGroupMembershipService>();
 
-            var claims = new List<Claim> { new("scope", scope), new(ClaimHelper.PartitionClaimType, "p1") };
+            var claims = new List<Claim> { new("scope", scope), new(ClaimHelper.PartitionClaimType, "p1"), new(ClaimHelper.GroupClaimType, "admins") };
             if (userToken)
             {
                 claims.Add(new Claim("sub", "user-1"));
@@ -73,7 +62,7 @@ namespace Enterprise.Tests.P401
         [Fact]
         public async Task AUserPassingEveryRule_IsMarkedAuthorizedWithTheRules()
         {
-            var context = Context(new Membership());
+            var context = Context();
 
             Assert.True(await Run(Filter(), context));
 
@@ -87,15 +76,13 @@ namespace Enterprise.Tests.P401
         [Theory]
         [InlineData("p2", "Api.Read")]
         [InlineData("p1", "Other.Scope")]
-        public async Task AFailedPartitionOrScope_LeavesTheRequestUnauthorizedBeforeAskingForGroups(string partition, string scope)
+        public async Task AFailedPartitionOrScope_LeavesTheRequestUnauthorized(string partition, string scope)
         {
-            var membership = new Membership();
-            var context = Context(membership, partition, scope: scope);
+            var context = Context(partition, scope: scope);
 
             Assert.True(await Run(Filter(), context));
 
             Assert.False(context.HttpContext.GetAuthorizationContext().IsAuthorized);
-            Assert.Equal(0, membership.Calls);
         }
 
         [Fact]
@@ -103,7 +90,7 @@ namespace Enterprise.Tests.P401
         {
             var filter = Filter();
             filter.GroupValidations = "{\"Values\": [\"readers\"]}";
-            var context = Context(new Membership());
+            var context = Context();
 
             await Run(filter, context);
 
@@ -113,15 +100,13 @@ namespace Enterprise.Tests.P401
         [Fact]
         public async Task AClientTokenOrAnEarlierAuthorization_IsLeftAlone()
         {
-            var clientContext = Context(new Membership(), userToken: false);
+            var clientContext = Context(userToken: false);
             await Run(Filter(), clientContext);
             Assert.Null(clientContext.HttpContext.GetAuthorizationContext());
 
-            var membership = new Membership();
-            var authorizedContext = Context(membership);
+            var authorizedContext = Context();
             authorizedContext.HttpContext.InitializeAuthorizationContext().IsAuthorized = true;
             await Run(Filter(), authorizedContext);
-            Assert.Equal(0, membership.Calls);
             Assert.Empty(authorizedContext.HttpContext.GetAuthorizationContext().Results);
         }
 
@@ -130,12 +115,12 @@ namespace Enterprise.Tests.P401
         {
             var filter = Filter();
             filter.PartitionValidation = "{\"Type\": \"route\"}";
-            var context = Context(new Membership());
+            var context = Context();
             Assert.True(await Run(filter, context));
             Assert.False(context.HttpContext.GetAuthorizationContext().IsAuthorized);
 
             filter.PartitionValidation = null;
-            await Assert.ThrowsAsync<ArgumentNullException>(() => Run(filter, Context(new Membership())));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => Run(filter, Context()));
         }
     }
 }

@@ -12,5 +12,10 @@ namespace UiPath.Kms.Infrastructure
             : base(options)
         {
         }
+
+        public DbSet<UiPath.KMS.Services.KmsDek> KmsDeks { get; set; }
+
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
+            => modelBuilder.Entity<UiPath.KMS.Services.KmsDek>().HasKey(dek => dek.KmsKeyId);
     }
 }

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace UiPath.KMS.Services
 {
     /// <summary>
-    /// Data encryption keys of the service; the host registers the implementation.
+    /// Data encryption keys of the service.
     /// </summary>
     public interface IKmsDekService
     {

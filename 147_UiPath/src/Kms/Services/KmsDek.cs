@@ -7,6 +7,8 @@ namespace UiPath.KMS.Services
     /// </summary>
     public class KmsDek
     {
+        public Guid KmsKeyId { get; set; }
+
         public Guid PartitionId { get; set; }
     }
 }
