@@ -55,7 +55,8 @@ internal sealed class CoreTestHost : IDisposable
 
     public CoreTestHost(Action<IIocManager> register = null, Type startupModule = null)
     {
-        var connectionString = $"FullUri=file:p358-{Guid.NewGuid():N}?mode=memory&cache=shared";
+        // Keys kept as text: the SQLite provider binds a query's key parameter as text.
+        var connectionString = $"FullUri=file:p358-{Guid.NewGuid():N}?mode=memory&cache=shared;BinaryGUID=False";
         _database = new SQLiteConnection(connectionString);
         _database.Open();
         using (var db = new SqliteOrchestratorContext(connectionString))

@@ -6,10 +6,12 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
 using Abp.MultiTenancy;
 using Abp.Runtime.Session;
 using Enterprise.Tests.P007;
+using Enterprise.Tests.P358;
 using Enterprise.Tests.P446;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
@@ -21,6 +23,7 @@ using Newtonsoft.Json.Linq;
 using UiPath.Orchestrator.Core.Caching;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.FeatureFlags;
+using UiPath.Orchestrator.Core.Model.Tags;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.ResourceCatalog;
 using UiPath.Orchestrator.ResourceCatalog.Client;
@@ -145,35 +148,20 @@ public class ResourceCatalogTests
         Assert.Equal(HttpStatusCode.Conflict, conflict.Response.StatusCode);
     }
 
-    private sealed class RecordingTagsManager : ITagsManager
+    private static ResourceCatalogIngesterService Ingester(CoreTestHost host, bool ingestionOn, List<string> unitsOfWork)
     {
-        public List<string> Calls { get; } = new();
-
-        public Task UpdateTagAsync(TagModel oldTag, TagModel newTag)
-        {
-            Calls.Add($"update {oldTag.Name}->{newTag.Name}");
-            return Task.CompletedTask;
-        }
-
-        public Task DeleteTagAsync(TagModel tag)
-        {
-            Calls.Add($"delete {tag.Name}");
-            return Task.CompletedTask;
-        }
-    }
-
-    private static ResourceCatalogIngesterService Ingester(RecordingTagsManager tags, bool ingestionOn, List<string> unitsOfWork)
-    {
-        var services = new ServiceCollection().AddScoped<ITagsManager>(_ => tags).BuildServiceProvider();
-        var activeUnitOfWork = Proxy.Of<IActiveUnitOfWork>(call => call.Method.Name == nameof(IActiveUnitOfWork.DisableFilter) ? Proxy.Of<IDisposable>(_ => null) : null);
+        var services = new ServiceCollection().AddScoped<ITagsManager>(_ => new TagsManager(host.Resolve<IRepository<UiTag, long>>())).BuildServiceProvider();
+        // The host's units of work, with their beginnings and completions recorded.
         var unitOfWorkManager = Proxy.Of<IUnitOfWorkManager>(call =>
         {
-            if (call.Method.Name == "get_Current") return activeUnitOfWork;
+            var real = host.Resolve<IUnitOfWorkManager>();
+            if (call.Method.Name == "get_Current") return real.Current;
             unitsOfWork.Add("begin");
-            return Proxy.Of<IUnitOfWorkCompleteHandle>(handle =>
+            var handle = real.Begin();
+            return Proxy.Of<IUnitOfWorkCompleteHandle>(handleCall =>
             {
-                if (handle.Method.Name == nameof(IUnitOfWorkCompleteHandle.CompleteAsync)) unitsOfWork.Add("complete");
-                return handle.Method.ReturnType == typeof(Task) ? Task.CompletedTask : null;
+                if (handleCall.Method.Name == nameof(IUnitOfWorkCompleteHandle.CompleteAsync)) unitsOfWork.Add("complete");
+                return handleCall.Method.Invoke(handle, handleCall.Arguments);
             });
         });
         var features = Proxy.Of<IUiFeatureChecker>(call => Task.FromResult(ingestionOn && (string)call.Arguments[0] == "ResourceCatalogService.Ingestion.Enabled"));
@@ -188,29 +176,31 @@ public class ResourceCatalogTests
     [Fact]
     public async Task Ingester_AppliesTagEventsInOrder_EachInItsUnitOfWork_AndStopsAtTheFirstFailure()
     {
-        var tags = new RecordingTagsManager();
+        using var host = new CoreTestHost();
+        var (red, blue, teal) = (Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid());
+        host.Add<UiTag, long>(new UiTag { TenantId = 1, Key = red, Name = "red" }, new UiTag { TenantId = 2, Key = blue, Name = "blue" }, new UiTag { TenantId = 1, Key = teal, Name = "teal" });
         var unitsOfWork = new List<string>();
-        var ingester = Ingester(tags, true, unitsOfWork);
+        var ingester = Ingester(host, true, unitsOfWork);
         var handler = typeof(ResourceCatalogIngesterService).GetMethod("OnMessageReceivedAsync", BindingFlags.NonPublic | BindingFlags.Instance)!;
         var messages = new[]
         {
-            Message(1, "Tags.Update", new { Old = new { name = "red" }, New = new { name = "crimson" } }),
-            Message(2, "tags.delete", new { name = "blue" }),
+            Message(1, "Tags.Update", new { Old = new { key = red, name = "red" }, New = new { key = red, name = "crimson" } }),
+            Message(2, "tags.delete", new { key = blue, name = "blue" }),
             Message(3, "tags.create", new { name = "green" }),
-            Message(4, "tags.delete", new { name = "teal" }),
+            Message(4, "tags.delete", new { key = teal, name = "teal" }),
         };
 
         var processed = await (Task<IEnumerable<long>>)handler.Invoke(ingester, new object[] { messages })!;
 
         Assert.Equal(new long[] { 1, 2 }, processed);
-        Assert.Equal(new[] { "update red->crimson", "delete blue" }, tags.Calls);
+        Assert.Equal(new[] { "crimson", "teal" }, host.InUnitOfWork(() => host.Resolve<IRepository<UiTag, long>>().GetAllList().Select(t => t.Name).ToArray()));
         Assert.Equal(new[] { "begin", "complete", "begin", "complete", "begin" }, unitsOfWork);
     }
 
     [Fact]
     public async Task Ingester_WithIngestionOff_StartsNoSubscriber()
     {
-        var ingester = Ingester(new RecordingTagsManager(), false, new List<string>());
+        var ingester = Ingester(null, false, new List<string>());
 
         await ingester.StartAsync(CancellationToken.None);
         await ingester.StopAsync(CancellationToken.None);

@@ -53,6 +53,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public virtual DbSet<UiPackageFeed> PackageFeeds { get; set; }
 
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.Tags.UiTag> Tags { get; set; }
+
         /// <summary>
         /// The events ledger (its table named by the ledger's row type).
         /// </summary>
@@ -101,6 +103,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
             modelBuilder.Entity<UiMachine>().ToTable("Machines");
             modelBuilder.Entity<UiPackageFeed>().ToTable("PackageFeeds");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Tags.UiTag>().ToTable("Tags");
         }
     }
 }
