@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using UiPath.Orchestrator.Core.BackgroundJobs.Process;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model;
 using UiPath.Orchestrator.Core.Scheduling;
@@ -7,8 +10,9 @@ using UiPath.Orchestrator.Core.Scheduling;
 namespace UiPath.Orchestrator.Core.Services
 {
     /// <summary>
-    /// The process schedules: read over their repository; switching a schedule off deletes its job
-    /// from the scheduler and saves it disabled.
+    /// The process schedules: read over their repository; switching a schedule on adds its
+    /// recurring start of the process to the scheduler (a fresh key is kept), switching it off
+    /// deletes that job; either way it is saved.
     /// </summary>
     public class ProcessSchedulesManager : EntityManager<UiProcessSchedule>, Abp.Dependency.ITransientDependency
     {
@@ -21,8 +25,7 @@ namespace UiPath.Orchestrator.Core.Services
         }
 
         /// <summary>
-        /// Only schedules whose state changes touch the scheduler. Switching one on again needs its
-        /// start-process job, which the application layer builds (not in the sources), so it is refused.
+        /// Only schedules whose state changes touch the scheduler.
         /// </summary>
         public async Task SetEnabledAsync(long[] scheduleIds, bool enabled)
         {
@@ -33,7 +36,7 @@ namespace UiPath.Orchestrator.Core.Services
 
             foreach (var scheduleId in scheduleIds)
             {
-                var schedule = await GetInstanceAsync(scheduleId, null, false);
+                var schedule = await GetInstanceAsync(scheduleId, new[] { nameof(UiProcessSchedule.Release), nameof(UiProcessSchedule.ExecutorRobots) }, false);
                 if (schedule.Enabled == enabled)
                 {
                     continue;
@@ -41,13 +44,43 @@ namespace UiPath.Orchestrator.Core.Services
 
                 if (enabled)
                 {
-                    throw new NotSupportedException("Enabling a schedule needs the start-process job of the application layer.");
+                    schedule.ExternalJobKey = await _jobManager.AddRecurringJobAsync<StartProcessJob, StartProcessJobArgs>(
+                        CreateStartProcessArgs(schedule),
+                        new TriggerArgs
+                        {
+                            CronExpression = schedule.StartProcessCron,
+                            TimeZone = string.IsNullOrEmpty(schedule.TimeZoneId) ? TimeZoneInfo.Utc : TimeZoneInfo.FindSystemTimeZoneById(schedule.TimeZoneId),
+                            Description = $"StartProcessJob for release {schedule.Release?.Name}[{schedule.ReleaseId}]",
+                        });
+                }
+                else
+                {
+                    await _jobManager.DeleteRecurringJobAsync(schedule.ExternalJobKey);
                 }
 
-                await _jobManager.DeleteRecurringJobAsync(schedule.ExternalJobKey);
-                schedule.Enabled = false;
+                schedule.Enabled = enabled;
                 await MainRepo.UpdateAsync(schedule);
             }
         }
+
+        /// <summary>
+        /// The schedule's start strategy: 0 runs on its robots, -1 on all the environment's robots,
+        /// any other number is the count of jobs.
+        /// </summary>
+        private static StartProcessJobArgs CreateStartProcessArgs(UiProcessSchedule schedule) => new StartProcessJobArgs
+        {
+            ScheduleId = schedule.Id,
+            ReleaseKey = schedule.Release.Key,
+            Source = DataContracts.JobSource.Schedule,
+            Strategy = schedule.StartStrategy switch
+            {
+                0 => DataContracts.StartStrategy.Specific,
+                -1 => DataContracts.StartStrategy.All,
+                _ => DataContracts.StartStrategy.RobotCount,
+            },
+            NoOfRobots = schedule.StartStrategy,
+            RobotIds = schedule.ExecutorRobots?.Select(robot => robot.Id).ToList() ?? new List<long>(),
+            StopStrategy = schedule.StopStrategy ?? DataContracts.StopStrategy.Kill,
+        };
     }
 }

@@ -27,5 +27,12 @@ namespace UiPath.Orchestrator.Core.Model.Jobs
         public long? RobotId { get; set; }
 
         public virtual Robot.UiRobot Robot { get; set; }
+
+        /// <summary>
+        /// The schedule that started the job, if one did.
+        /// </summary>
+        public long? StartingScheduleId { get; set; }
+
+        public StopStrategy? StopStrategy { get; set; }
     }
 }

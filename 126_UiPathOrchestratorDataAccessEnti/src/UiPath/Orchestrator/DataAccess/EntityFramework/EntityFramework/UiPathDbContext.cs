@@ -55,6 +55,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public virtual DbSet<UiPath.Orchestrator.Core.Model.Tags.UiTag> Tags { get; set; }
 
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.UiProcessSchedule> ProcessSchedules { get; set; }
+
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.Jobs.UiJob> Jobs { get; set; }
+
         /// <summary>
         /// The events ledger (its table named by the ledger's row type).
         /// </summary>
@@ -104,6 +108,14 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiMachine>().ToTable("Machines");
             modelBuilder.Entity<UiPackageFeed>().ToTable("PackageFeeds");
             modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Tags.UiTag>().ToTable("Tags");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Jobs.UiJob>().ToTable("Jobs");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiRelease>().ToTable("Releases");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiEnvironment>().ToTable("Environments")
+                .HasMany(e => e.Robots).WithMany().Map(m => m.ToTable("RobotsXEnvironments").MapLeftKey("EnvironmentId").MapRightKey("RobotId"));
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Robot.UiRobot>().ToTable("Robots")
+                .HasOptional(r => r.Machine).WithMany().Map(m => m.MapKey("MachineId"));
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiProcessSchedule>().ToTable("ProcessSchedules")
+                .HasMany(s => s.ExecutorRobots).WithMany().Map(m => m.ToTable("ProcessSchedulesXRobots").MapLeftKey("ProcessScheduleId").MapRightKey("RobotId"));
         }
     }
 }
