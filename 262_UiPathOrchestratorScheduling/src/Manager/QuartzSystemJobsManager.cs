@@ -168,7 +168,7 @@ namespace UiPath.Orchestrator.Scheduling.Manager
                         }
 
                         // Add the new job to the Scheduler
-                        JobDataMap jobData = QuartzJobDataWrapper.WrapJobType(jobToAdd.JobType, null);
+                        JobDataMap jobData = QuartzJobDataWrapper.WrapJobType(jobToAdd.JobType, new BaseSystemJobArgs());
 
                         // Job and trigger share the descriptor Id and the internal group. Deletion
                         // finds triggers by that group, and the lookups by job key depend on the

@@ -9,6 +9,10 @@ using Castle.MicroKernel.Resolvers;
 using Enterprise.Tests.P262;
 using UiPath.Orchestrator.Core.BackgroundJobs;
 using UiPath.Orchestrator.Core.BackgroundJobs.Process;
+using UiPath.Orchestrator.Core.BackgroundJobs.System;
+using UiPath.Orchestrator.Core.Interfaces.Repositories;
+using UiPath.Orchestrator.Scheduling.Jobs;
+using Quartz;
 using UiPath.Orchestrator.Core.Model;
 using UiPath.Orchestrator.Core.Model.Jobs;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
@@ -57,6 +61,34 @@ public class ScheduledProcessTests
 
             Assert.Equal(BackgroundJobAction.Delete, await host.Resolve<StopProcessJob>().ExecuteAsync(new StopProcessJobArgs { ScheduleId = 1, Strategy = StopStrategy.Kill }));
             Assert.All(host.InUnitOfWork(() => host.Resolve<IRepository<UiJob, long>>().GetAllList()), job => Assert.Equal(JobState.Stopped, job.State));
+        }
+        finally
+        {
+            await quartz.Scheduler.Shutdown(false);
+            await quartz.SystemScheduler.Shutdown(false);
+        }
+    }
+
+    [Fact]
+    public async Task A_system_job_runs_through_the_scheduler_s_job_wrapper_with_the_system_jobs_arguments()
+    {
+        var quartz = new QuartzConfiguration();
+        var calculated = 0;
+        using var host = new CoreTestHost(ioc => ioc.IocContainer.Register(
+            Component.For<ILazyComponentLoader>().ImplementedBy<LazyOfTComponentLoader>(),
+            Component.For<IUiPathAbpQuartzConfiguration>().Instance(quartz),
+            Component.For<IQueueProcessingRecordsRepository>().Instance(P007.Proxy.Of<IQueueProcessingRecordsRepository>(_ => Task.FromResult(++calculated)))), typeof(ScheduledProcessTestModule));
+        try
+        {
+            var context = new SyncJobExecutionContext
+            {
+                JobDetail = JobBuilder.Create<QuartzJob>().SetJobData(Abp.Quartz.QuartzJobDataWrapper.WrapJobType(typeof(GenerateReportsJob), new BaseSystemJobArgs())).Build(),
+            };
+
+            await host.Resolve<QuartzJob>().Execute(context);
+
+            Assert.Null(context.Result);
+            Assert.Equal(1, calculated);
         }
         finally
         {

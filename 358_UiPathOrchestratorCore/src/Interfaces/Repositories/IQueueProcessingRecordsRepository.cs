@@ -15,5 +15,11 @@ namespace UiPath.Orchestrator.Core.Interfaces.Repositories
         Task<int> CalculateStatsAsync();
 
         Task<int> CleanupAsync(long queueId);
+
+        /// <summary>
+        /// Abandons the items of every queue that have been in progress longer than the minutes
+        /// given; answers how many.
+        /// </summary>
+        Task<int> UpdateUncompletedItemsAsync(int inProgressMaxMinutes);
     }
 }

@@ -220,6 +220,13 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
             return Task.FromResult(0);
         }
 
+        public Task<int> UpdateUncompletedItemsAsync(int inProgressMaxMinutes)
+        {
+            return Context.Database.ExecuteSqlCommandAsync(
+                $"EXEC {Constants.UpdateUncompletedItemsProcedureName} @InProgressMaxTime",
+                new SqlParameter("@InProgressMaxTime", SqlDbType.Int) { Value = inProgressMaxMinutes });
+        }
+
         /// <summary>
         /// All inserts and the table switch share one new transaction. If any step fails, staging
         /// and the live table are left as they were before the call.
