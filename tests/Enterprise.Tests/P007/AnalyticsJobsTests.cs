@@ -31,7 +31,7 @@ public class AnalyticsJobsTests
 
         await host.Resolve<AnalyticsTableCreationJob>().Execute(null);
 
-        var dataset = Assert.Single(host.Datasets.Rows);
+        var dataset = Assert.Single(host.Rows<UiAnalyticsDataset>());
         Assert.Equal(("Process-Invoice-3", "Invoice", 3L, 1, "c1"), (dataset.TableName, dataset.ProcessName, dataset.OrganizationUnitId, dataset.TenantId, dataset.CubeId));
 
         var added = Assert.Single(host.Server.AddedDatasets).Parameters;
@@ -61,14 +61,14 @@ public class AnalyticsJobsTests
             disabled.AppSettings.Remove("Insights.ModuleEnabled");
             var job = disabled.Resolve<AnalyticsTableCreationJob>();
             await job.Execute(null);
-            Assert.Empty(disabled.Datasets.Rows);
+            Assert.Empty(disabled.Rows<UiAnalyticsDataset>());
         }
 
         using (var unlicensed = HostWithProcessTables())
         {
             unlicensed.License.HostLicensedFeatures.Clear();
             await unlicensed.Resolve<AnalyticsTableCreationJob>().Execute(null);
-            Assert.Empty(unlicensed.Datasets.Rows);
+            Assert.Empty(unlicensed.Rows<UiAnalyticsDataset>());
         }
 
         using var building = HostWithProcessTables();

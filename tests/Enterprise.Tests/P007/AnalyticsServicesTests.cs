@@ -10,6 +10,7 @@ using Microsoft.IdentityModel.Tokens;
 using UiPath.Orchestrator.Analytics.Core.Enums;
 using UiPath.Orchestrator.Analytics.Core.Exceptions;
 using UiPath.Orchestrator.Analytics.Core.Interfaces;
+using UiPath.Orchestrator.Analytics.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Analytics.Core.Model;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Common;
@@ -172,15 +173,20 @@ public class AnalyticsServicesTests
         using var host = new AnalyticsTestHost(h =>
         {
             h.JobEvents.Rows.AddRange(new[] { new UiJobEvent { Id = 4, TenantId = 1 }, new UiJobEvent { Id = 9, TenantId = 1 }, new UiJobEvent { Id = 12, TenantId = 2 } });
-            h.Markers.Rows.Add(new UiIngestionMarker { Id = 1, TenantId = 0, IngestionEventType = IngestionEventType.QueueItemEvent, Value = 50 });
         });
+        using (var unitOfWork = host.Resolve<IUnitOfWorkManager>().Begin())
+        {
+            host.Resolve<IUiPathAnalyticsRepository<UiIngestionMarker>>().Insert(new UiIngestionMarker { TenantId = 0, IngestionEventType = IngestionEventType.QueueItemEvent, Value = 50 });
+            unitOfWork.Complete();
+        }
+
         var markers = host.Resolve<IngestionMarkersManager>();
 
         var jobMarker = await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.JobEvent, 1);
         var queueMarker = await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.QueueItemEvent, 1);
         var licenseMarker = await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.LicenseLogs, 1);
         Assert.Equal((9L, 50L, 0L), (jobMarker.PerTenantValue, queueMarker.PerTenantValue, licenseMarker.PerTenantValue));
-        Assert.Same(jobMarker, await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.JobEvent, 1));
+        Assert.Equal(jobMarker.Id, (await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.JobEvent, 1)).Id);
 
         using (var unitOfWork = host.Resolve<IUnitOfWorkManager>().Begin())
         {
@@ -188,7 +194,7 @@ public class AnalyticsServicesTests
             await unitOfWork.CompleteAsync();
         }
 
-        Assert.Equal(15, jobMarker.PerTenantValue);
-        Assert.Equal(4, host.Markers.Rows.Count);
+        Assert.Equal(15, (await markers.GetOrCreateIngestionMarkerAsync(IngestionEventType.JobEvent, 1)).PerTenantValue);
+        Assert.Equal(4, host.Rows<UiIngestionMarker>().Count);
     }
 }

@@ -8,6 +8,9 @@ using Abp.Configuration;
 using Abp.Dependency;
 using Abp.Domain.Entities;
 using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
+using System.Data.SQLite;
+using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using Abp.MultiTenancy;
 using Castle.DynamicProxy;
 using Castle.MicroKernel.Registration;
@@ -36,22 +39,35 @@ using UiPath.Orchestrator.Telemetry.Abstractions;
 namespace Enterprise.Tests.P007;
 
 // Test helpers: the analytics module started as the host starts it (ABP bootstrapper, convention
-// registration), with the services that the host and the Insights database layer (part 146, not in
-// the build) would register kept in memory, and a reporting server that keeps cubes in memory.
+// registration) with its Insights data layer (part 146) over an in-memory SQLite database, the
+// other services of the host kept in memory, and a reporting server that keeps cubes in memory.
 
 internal sealed class AnalyticsTestHost : IDisposable
 {
     private readonly AbpBootstrapper _bootstrapper;
+    private readonly SQLiteConnection _insights;
 
     public AnalyticsTestHost(Action<AnalyticsTestHost> arrange = null)
     {
         arrange?.Invoke(this);
-        _bootstrapper = AbpBootstrapper.Create<UiPathAnalyticsCoreModule>(options => options.IocManager = new IocManager());
+        var insights = $"FullUri=file:p007-{Guid.NewGuid():N}?mode=memory&cache=shared;BinaryGUID=False";
+        _insights = new SQLiteConnection(insights);
+        _insights.Open();
+        using (var db = new UiPathAnalyticsDbContext(insights))
+        {
+            P126.OrchestratorDataAccessTests.CreateTables(db);
+        }
+
+        _bootstrapper = AbpBootstrapper.Create<UiPathAnalyticsDataModule>(options => options.IocManager = new IocManager());
         var container = _bootstrapper.IocManager.IocContainer;
         container.Register(
             Component.For<ISiSenseClient>().Instance(Server),
-            Component.For<ISettingsProvider>().Instance(Proxy.Of<ISettingsProvider>(call =>
-                call.Method.Name == nameof(ISettingsProvider.GetAppSettingsValue) && AppSettings.TryGetValue((string)call.Arguments[0], out var value) ? value : null)),
+            Component.For<ISettingsProvider>().Instance(Proxy.Of<ISettingsProvider>(call => call.Method.Name switch
+            {
+                nameof(ISettingsProvider.GetAppSettingsValue) => AppSettings.GetValueOrDefault((string)call.Arguments[0]),
+                nameof(ISettingsProvider.GetConnectionString) => (string)call.Arguments[0] == "Insights" ? insights : null,
+                _ => null,
+            })),
             Component.For<IUiSettingManager>().Instance(Proxy.Of<IUiSettingManager>(call => Task.FromResult(
                 Settings.TryGetValue((string)call.Arguments[0], out var value) ? value : null))),
             Component.For<IPermissionChecker>().Instance(Proxy.Of<IPermissionChecker>(call => Task.FromResult(
@@ -77,8 +93,6 @@ internal sealed class AnalyticsTestHost : IDisposable
                 call.Method.Name == nameof(IAnalyticsQueueNameRepository.GetQueueGroupsAsync) ? Task.FromResult(QueueGroups) : Task.FromResult(PerQueueTables))),
             Component.For<IAnalyticsSettingsRepository>().Instance(Proxy.Of<IAnalyticsSettingsRepository>(call => Task.FromResult(
                 AnalyticsSettings.TryGetValue((string)call.Arguments[1], out var value) ? new UiAnalyticsSetting { Value = value } : null))),
-            Component.For<IUiPathAnalyticsRepository<UiAnalyticsDataset>>().Instance(Datasets),
-            Component.For<IUiPathAnalyticsRepository<UiIngestionMarker>>().Instance(Markers),
             Component.For<IUiPathRepository<UiJobEvent>>().Instance(JobEvents),
             Component.For<IUiPathRepository<UiQueueItemEvent>>().Instance(new ListRepository<UiQueueItemEvent>()),
             Component.For<IUiPathRepository<UiLicenseLog>>().Instance(new ListRepository<UiLicenseLog>()),
@@ -118,9 +132,16 @@ internal sealed class AnalyticsTestHost : IDisposable
 
     public List<UiPerQueueTablesView> PerQueueTables { get; } = new List<UiPerQueueTablesView>();
 
-    public ListRepository<UiAnalyticsDataset> Datasets { get; } = new ListRepository<UiAnalyticsDataset>();
-
-    public ListRepository<UiIngestionMarker> Markers { get; } = new ListRepository<UiIngestionMarker>();
+    /// <summary>
+    /// The stored rows of an Insights entity.
+    /// </summary>
+    public List<T> Rows<T>() where T : class, IEntity<long>
+    {
+        using var unitOfWork = Resolve<IUnitOfWorkManager>().Begin();
+        var rows = Resolve<IUiPathAnalyticsRepository<T>>().GetAllList();
+        unitOfWork.Complete();
+        return rows;
+    }
 
     public ListRepository<UiJobEvent> JobEvents { get; } = new ListRepository<UiJobEvent>();
 
@@ -128,7 +149,11 @@ internal sealed class AnalyticsTestHost : IDisposable
 
     public IIocManager IocManager => _bootstrapper.IocManager;
 
-    public void Dispose() => _bootstrapper.Dispose();
+    public void Dispose()
+    {
+        _bootstrapper.Dispose();
+        _insights.Dispose();
+    }
 }
 
 /// <summary>
