@@ -53,6 +53,17 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public virtual DbSet<UiPackageFeed> PackageFeeds { get; set; }
 
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.Tags.UiTag> Tags { get; set; }
+
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.UiProcessSchedule> ProcessSchedules { get; set; }
+
+        public virtual DbSet<UiPath.Orchestrator.Core.Model.Jobs.UiJob> Jobs { get; set; }
+
+        /// <summary>
+        /// The events ledger (its table named by the ledger's row type).
+        /// </summary>
+        public virtual DbSet<UiPath.Platform.Ledger.Model.UiLedger> Ledger { get; set; }
+
         public static UiPathDbContext Create(string connectionString, ISettingsProvider settingsProvider)
             => new UiPathDbContext(connectionString) { SettingsProvider = settingsProvider };
 
@@ -96,6 +107,15 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
             modelBuilder.Entity<UiMachine>().ToTable("Machines");
             modelBuilder.Entity<UiPackageFeed>().ToTable("PackageFeeds");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Tags.UiTag>().ToTable("Tags");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Jobs.UiJob>().ToTable("Jobs");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiRelease>().ToTable("Releases");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiEnvironment>().ToTable("Environments")
+                .HasMany(e => e.Robots).WithMany().Map(m => m.ToTable("RobotsXEnvironments").MapLeftKey("EnvironmentId").MapRightKey("RobotId"));
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Robot.UiRobot>().ToTable("Robots")
+                .HasOptional(r => r.Machine).WithMany().Map(m => m.MapKey("MachineId"));
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiProcessSchedule>().ToTable("ProcessSchedules")
+                .HasMany(s => s.ExecutorRobots).WithMany().Map(m => m.ToTable("ProcessSchedulesXRobots").MapLeftKey("ProcessScheduleId").MapRightKey("RobotId"));
         }
     }
 }
