@@ -10,8 +10,10 @@ public interface IGovernancePolicyService
 }
 
 /// <summary>
-/// Stand-in: the policies are served by the governance server, which is not here; no policy applies,
-/// so the analyzer runs with its own rules.
+/// Stand-in: no file says where the agent gets a job's policy (neither its job arguments, its start
+/// command nor the robot's settings carry one, and the policy route that the studio reads needs the
+/// tenant, organisation, licence and product, which the agent doesn't have); no policy applies, so the
+/// analyzer runs with its own rules.
 /// </summary>
 public class GovernancePolicyService : IGovernancePolicyService
 {
