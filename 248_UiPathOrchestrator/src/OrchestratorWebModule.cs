@@ -10,6 +10,7 @@ using UiPath.Orchestrator.AiFabric.Configuration;
 using UiPath.Orchestrator.AiFabric.Services;
 using UiPath.Orchestrator.Analytics;
 using UiPath.Orchestrator.Analytics.Core;
+using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Application;
 using UiPath.Orchestrator.Application.Filters;
 using UiPath.Orchestrator.Application.Interfaces.Filters;
@@ -19,6 +20,7 @@ using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.Core.SecureStores;
 using UiPath.Orchestrator.Core.Settings;
+using UiPath.Orchestrator.DataAccess.EntityFramework;
 using UiPath.Orchestrator.FeatureFlag.LaunchDarkly;
 using UiPath.Orchestrator.Logs.MongoDb;
 using UiPath.Orchestrator.NuGet3.Packages;
@@ -27,6 +29,7 @@ using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.PluginBootstrap;
 using UiPath.Orchestrator.Retention;
 using UiPath.Orchestrator.Scheduling;
+using UiPath.Orchestrator.Security.Auth.Common.UserMapping;
 using UiPath.Orchestrator.Security.IdentityProvider;
 using UiPath.Orchestrator.Security.IdentityProvider.Services;
 using UiPath.Orchestrator.TenantMigrations;
@@ -38,13 +41,14 @@ namespace UiPath.Orchestrator
 {
     /// <summary>
     /// The web program's module: the orchestrator's modules, and what they leave to the host (the web
-    /// assemblies' filters and controllers, the application's exception filter and authorization
-    /// helper and the service-token check, the identity provider's token service and its mapping, the
+    /// assemblies' filters and controllers, the directory user mapper, the application's exception
+    /// filter and authorization helper and the service-token check, the identity provider's token service and its mapping, the
     /// plug-in register, the machine learning skills' configuration and services).
     /// </summary>
     [DependsOn(
         typeof(AbpAspNetCoreModule),
         typeof(UiPathCoreModule),
+        typeof(UiPathDataModule),
         typeof(UiPathApplicationModule),
         typeof(OrchestratorPackagesModule),
         typeof(NuGet3CoreModule),
@@ -56,6 +60,7 @@ namespace UiPath.Orchestrator
         typeof(TenantMigrationsModule),
         typeof(AutomationOpsModule),
         typeof(UiPathAnalyticsCoreModule),
+        typeof(UiPathAnalyticsDataModule),
         typeof(UiPathAnalyticsWebModule),
         typeof(LaunchDarklyFeatureCheckerModule),
         typeof(OrchestratorMongoLogsModule),
@@ -93,6 +98,9 @@ namespace UiPath.Orchestrator
                 IocManager.IocContainer.Register(Classes.FromAssembly(assembly).BasedOn<ControllerBase>()
                     .If(type => !IocManager.IsRegistered(type)).LifestyleTransient());
             }
+
+            // The directory user mapper of the auth settings' part, which has no module.
+            IocManager.RegisterAssemblyByConvention(typeof(DirectoryUserMapper).Assembly);
 
             IocManager.IocContainer.Register(
                 Component.For<IAuthorizationHelper>().ImplementedBy<UiAuthorizationHelper>().Named("UiPath.Orchestrator.AuthorizationHelper").IsDefault().LifestyleTransient(),

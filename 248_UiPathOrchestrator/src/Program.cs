@@ -16,7 +16,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Microsoft.OData.ModelBuilder;
 using UiPath.Orchestrator.AiFabric;
-using UiPath.Orchestrator.Application.Robot.Interfaces;
 using UiPath.Orchestrator.Authorization.DataSyncing.BackgroundWorker;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core;
@@ -147,13 +146,7 @@ namespace UiPath.Orchestrator
             app.UseAbp();
             app.UseRouting();
             app.UseAuthentication();
-            // The robots' long-polling endpoint signs robots in with the robot authenticator: it is
-            // mapped once one is registered.
-            if (app.Services.GetService<IRobotAuthenticator>() != null)
-            {
-                app.UseAspNetSignalRCompatibility();
-            }
-
+            app.UseAspNetSignalRCompatibility();
             app.MapControllers();
             app.ConfigureOData();
             app.MapNuGet2Server();

@@ -23,13 +23,13 @@ namespace Enterprise.Tests.P305
         public const string LicenseKey = "ROBOT-KEY-1";
         public const string HubData = "[{\"Name\":\"SignalrEventHub\"}]";
 
-        public static Task<IHost> StartAsync(IRedisConnector redis = null, bool enabled = true,
+        public static Task<IHost> StartAsync(IRedisConnector redis = null,
             Action<AspNetSignalRCompatibilityOptions> options = null) =>
             new HostBuilder().ConfigureWebHost(web => web.UseTestServer()
                 .ConfigureServices(services =>
                 {
                     services.AddSingleton<IDataProtectionProvider>(new EphemeralDataProtectionProvider());
-                    services.AddSingleton<IUiFeatureChecker>(new FeatureChecker(enabled));
+                    services.AddSingleton<IUiFeatureChecker>(new FeatureChecker());
                     services.AddSingleton<IRobotAuthenticator>(new RobotAuthenticator());
                     if (redis != null)
                     {
@@ -62,10 +62,10 @@ namespace Enterprise.Tests.P305
             return "transport=longPolling&connectionData=" + Uri.EscapeDataString(HubData) + "&connectionToken=" + Uri.EscapeDataString(token);
         }
 
-        private sealed class FeatureChecker(bool enabled) : IUiFeatureChecker
+        private sealed class FeatureChecker : IUiFeatureChecker
         {
             public Task<bool> IsApplicationFeatureEnabledAsync(string featureName) =>
-                Task.FromResult(enabled && featureName == "Scalability.SignalR.AspNetSignalRCompatibility.Enabled");
+                Task.FromResult(featureName == "Scalability.SignalR.AspNetSignalRCompatibility.Enabled");
 
             public Task<bool> IsEnabledAsync(string featureName) => throw new NotSupportedException();
 

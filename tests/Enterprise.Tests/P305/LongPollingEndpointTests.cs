@@ -14,6 +14,7 @@ namespace Enterprise.Tests.P305
     /// <summary>
     /// The long-polling endpoint of one server, over the in-process message bus.
     /// </summary>
+    [Collection(Enterprise.Tests.P248.ProgramHost.Collection)]
     public class LongPollingEndpointTests
     {
         private const string Message = "{\"C\":\"1\",\"M\":[{\"H\":\"SignalrEventHub\",\"M\":\"ROBOT-KEY-1\",\"A\":[{\"id\":\"00000000-0000-0000-0000-000000000000\",\"type\":\"RetrieveConfiguration\"}]}]}";
@@ -83,12 +84,12 @@ namespace Enterprise.Tests.P305
         }
 
         [Fact]
-        public async Task EveryPathAnswersNotSupportedWhileTheFlagIsOff()
+        public async Task TheProgramAnswersNotSupportedWhileTheFlagIsOff()
         {
-            using var host = await CompatibilityServer.StartAsync(enabled: false);
+            var response = await (await Enterprise.Tests.P248.ProgramHost.ClientAsync()).SendAsync(
+                CompatibilityServer.Request(HttpMethod.Get, "/negotiate?connectionData=" + Uri.EscapeDataString(CompatibilityServer.HubData)));
 
-            Assert.Equal((HttpStatusCode.NotFound, "ASP.NET SignalR protocol is not supported"),
-                await SendAsync(host, CompatibilityServer.Request(HttpMethod.Get, "/negotiate?connectionData=" + Uri.EscapeDataString(CompatibilityServer.HubData))));
+            Assert.Equal((HttpStatusCode.NotFound, "ASP.NET SignalR protocol is not supported"), (response.StatusCode, await response.Content.ReadAsStringAsync()));
         }
 
         [Fact]
