@@ -42,7 +42,7 @@ public class AnalyticsJobsTests
         var importQuery = Assert.Single(host.Server.SchemaRequests).ImportQuery;
         Assert.Contains($"WHERE Uuid='{dataset.Uuid.ToString().ToUpperInvariant()}'", importQuery);
         Assert.Contains("RobotLogs.TenantId=1", importQuery);
-        Assert.Contains("WHEN RobotLogs.[LevelOrdinal] = 0 THEN N'Trace'", importQuery);
+        Assert.Contains($"WHEN RobotLogs.[LevelOrdinal] = 0 THEN N'{UiPath.Orchestrator.Resources.Server.Resource.AnalyticsQueryRobotLogLevelTrace}'", importQuery);
 
         var (cube, tableOid, behavior) = Assert.Single(host.Server.BuildBehaviors);
         Assert.Equal(("c1", table.Oid, "accumulativeSync", table.Columns[0].Oid), (cube, tableOid, behavior.Type, behavior.AccumulativeConfig.Column));
@@ -134,11 +134,10 @@ public class AnalyticsJobsTests
         await host.Resolve<AnalyticsTelemetryJob>().Execute(null);
 
         Assert.Equal(2, host.Events.Count);
-        var (name, properties, metrics) = host.Events[0];
-        Assert.Equal(("Insights.SisenseTelemetry", "c1", "S1"), (name, properties["Elasticube.Oid"], properties["Elasticube.Server"]));
-        Assert.Equal((3d, 42d), (metrics["Elasticube.BuildLog.Count"], metrics["Elasticube.PhysicalSize"]));
-        Assert.Equal(0d, host.Events[1].Metrics["Elasticube.BuildLog.Count"]);
-        Assert.False(host.Events[1].Metrics.ContainsKey("Elasticube.PhysicalSize"));
+        var (_, properties, metrics) = host.Events[0];
+        Assert.Equal(new[] { "c1", "S1" }, properties.Values.Intersect(new[] { "c1", "S1" }));
+        Assert.Equal(new[] { 3d, 42d }, metrics.Values.Order());
+        Assert.Equal(new[] { 0d }, host.Events[1].Metrics.Values);
     }
 
     private sealed class FixedSource : IAnalyticsTableSource

@@ -164,7 +164,7 @@ public class AnalyticsServicesTests
         host.AnalyticsSettings["Insights.SisenseCustomTable.Threshold"] = "many";
         var refusal = await Assert.ThrowsAsync<BadRequestException>(() => service.GetCustomTableThresholdAsync(1));
         Assert.Equal(UiPath.Orchestrator.Resources.Enums.ErrorCode.OperationFailed, refusal.Code);
-        Assert.Contains("The query of the Insights database failed.", refusal.Message);
+        Assert.Contains(UiPath.Orchestrator.Resources.Server.Resource.ResourceManager.GetString("AnalyticsDbQueryFailure"), refusal.Message);
     }
 
     [Fact]
