@@ -54,19 +54,18 @@ namespace UiPath.Service.Impl
                 JobDefinition.WorkflowFile = items.NuGetPackage;
                 _startCancellation.Token.ThrowIfCancellationRequested();
                 _executor = _executorFactory.Create(new CreateExecutorArgs(JobDefinition, credential, _session));
-                _executor.Exited += (_, result) => Complete(result.Completed ? JobState.Successful : JobState.Faulted,
-                    result.Error?.Message, result.OutputArguments);
+                _executor.Exited += (_, result) => Complete(result.Completed ? JobState.Successful : JobState.Faulted, result);
                 _state = JobState.Running;
                 await _executor.Start();
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException ex)
             {
-                Complete(JobState.Stopped, null);
+                Complete(JobState.Stopped, JobResult.CanceledResult(Id, ex));
             }
             catch (Exception ex)
             {
                 Trace.TraceError($"Job {JobDefinition.NameAndId} failed to start: {ex}");
-                Complete(JobState.Faulted, ex.Message);
+                Complete(JobState.Faulted, new JobResult { JobId = Id, Error = ex });
             }
         }
 
@@ -102,7 +101,7 @@ namespace UiPath.Service.Impl
 
         public IntPtr OpenFile(FileStream stream) => stream.SafeFileHandle.DangerousGetHandle();
 
-        private void Complete(JobState state, string info, System.Collections.Generic.IDictionary<string, object> outputArguments = null)
+        private void Complete(JobState state, JobResult result)
         {
             if (Interlocked.Exchange(ref _completed, 1) == 1)
             {
@@ -110,7 +109,11 @@ namespace UiPath.Service.Impl
             }
 
             _state = state;
-            Completed?.Invoke(this, new EndedJobStatus { JobId = Id, State = state, Info = info, OutputArguments = outputArguments });
+            Completed?.Invoke(this, new EndedJobStatus
+            {
+                JobId = Id, State = state, Info = result.Error?.Message, OutputArguments = result.OutputArguments,
+                Status = result.Status, Result = result, Process = JobDefinition.Process, ProjectName = JobDefinition.ProjectName,
+            });
         }
     }
 }

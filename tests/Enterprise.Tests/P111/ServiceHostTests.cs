@@ -7,6 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using UiPath.CoreIpc;
+using UiPath.Models;
+using UiPath.Service.Api;
 using UiPath.Robot.Core;
 using UiPath.Service.Host;
 using UiPath.Service.UserHost;
@@ -66,9 +68,7 @@ namespace Enterprise.Tests.P111
             Assert.True(service.Start(null));
             try
             {
-                var provider = new ServiceCollection().AddSingleton(TaskScheduler.Default).BuildServiceProvider();
-                var proxy = new AttendedServiceProxy(TaskScheduler.Default, provider);
-                await ((ISingleThreadedHostedService)proxy).StartAsync(CancellationToken.None);
+                var proxy = await UserHostProxy();
 
                 var refused = await Assert.ThrowsAsync<RemoteException>(() => proxy.BeginOrUpdateSession());
                 Assert.True(refused.IsNoUserSessionException());
@@ -79,6 +79,38 @@ namespace Enterprise.Tests.P111
                 Assert.True(service.Stop(null));
                 Assert.True(service.Stop(null));
             }
+        }
+
+        /// <summary>
+        /// A user's job runs through the service's execution manager and its end comes back with
+        /// the job's status and result: a job that names no process can't be installed and faults.
+        /// </summary>
+        [Fact]
+        public async Task A_users_job_run_through_the_robot_service_ends_with_its_status_and_error()
+        {
+            var service = new RobotNTService();
+            Assert.True(service.Start(null));
+            try
+            {
+                var job = new JobModel { Id = Guid.NewGuid(), ProjectName = "P" };
+
+                var result = await (await UserHostProxy()).RunJob(job).WaitAsync(TimeSpan.FromSeconds(30));
+
+                Assert.Equal((job.Id, CompletedStatus.Faulted), (result.JobId, result.Status));
+                Assert.NotNull(result.Exception);
+            }
+            finally
+            {
+                service.Stop(null);
+            }
+        }
+
+        private static async Task<AttendedServiceProxy> UserHostProxy()
+        {
+            var provider = new ServiceCollection().AddSingleton(TaskScheduler.Default).BuildServiceProvider();
+            var proxy = new AttendedServiceProxy(TaskScheduler.Default, provider);
+            await ((ISingleThreadedHostedService)proxy).StartAsync(CancellationToken.None);
+            return proxy;
         }
     }
 }
