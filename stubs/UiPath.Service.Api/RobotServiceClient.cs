@@ -1,10 +1,13 @@
 // Stand-in for the robot service's client API (not served here): the log levels of its models, a
 // job's result, the settings operations and the proxies of the agent, settings and user operations that a
-// client process gets. No robot service runs here: a proxy's call fails with the service's
-// "not reachable" error.
+// client process gets. The settings proxy calls the robot service (part 111) on its pipe over the IPC
+// stand-in; the other proxies' calls fail with the service's "not reachable" error.
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
+using UiPath.CoreIpc;
+using UiPath.CoreIpc.NamedPipe;
 
 namespace UiPath.Models
 {
@@ -62,7 +65,20 @@ namespace UiPath.Service.Api
 
     public static class SettingsProxyFactory
     {
-        public static ISettingsOperations Create() => RobotServiceProxy<ISettingsOperations>.Create();
+        private const string RobotServicesPipeName = "RobotServices";
+
+        /// <summary>
+        /// The robot service's settings operations on its pipe, as the user host makes them; a robot
+        /// service that doesn't run is not waited for.
+        /// </summary>
+        public static ISettingsOperations Create() =>
+            IpcHelpers.CreateProxy<ISettingsOperations>(new NamedPipeSettings(RobotServicesPipeName), b => b.OnConnecting(_ => PipeExists()
+                ? Task.CompletedTask
+                : Task.FromException(new IOException($"The pipe {RobotServicesPipeName} does not exist."))));
+
+        private static bool PipeExists() => Path.DirectorySeparatorChar == '\\'
+            ? File.Exists(@"\\.\pipe\" + RobotServicesPipeName)
+            : File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + RobotServicesPipeName));
     }
 
     public static class StudioOperationsProxyFactory

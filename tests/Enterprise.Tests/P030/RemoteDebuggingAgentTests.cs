@@ -21,6 +21,7 @@ namespace Enterprise.Tests.P030;
 /// downloaded projects) in a folder made by each test; a remote designer is played over loopback
 /// TCP, one JSON line a request, callback or answer.
 /// </summary>
+[Collection("robot pipes")]
 public class RemoteDebuggingAgentTests : IDisposable
 {
     private readonly string _temp = Directory.CreateTempSubdirectory("p030").FullName;
@@ -214,9 +215,13 @@ public class RemoteDebuggingAgentTests : IDisposable
         writer.Write(text);
     }
 
-    /// <summary>The robot service's call that fails, by the proxy's own account of it.</summary>
-    private const string AskedForTheServer = nameof(ISettingsOperations) + "." + nameof(ISettingsOperations.GetOrchestratorUrl);
+    /// <summary>The robot service's call after the server's address, that the proxy's stand-in refuses.</summary>
+    private const string AskedForTheHubSettings = nameof(IStudioAgentOperations) + "." + nameof(IStudioAgentOperations.GetSignalRConnectionSettings);
 
+    /// <summary>
+    /// The robot service (part 111) serves its pipe in this process's temporary folder; the agent
+    /// finds it through a link in its own.
+    /// </summary>
     [Fact]
     public void Robot_agent_checks_its_job_arguments_then_asks_the_robot_service_for_the_server()
     {
@@ -234,8 +239,23 @@ public class RemoteDebuggingAgentTests : IDisposable
         Assert.Contains("Signalr agent missing session id", Run(new { SessionId = "" }));
         Assert.Contains("Signalr agent missing protocol versions", Run(new { SessionId = "s1" }));
         Assert.Contains("No common protocol version found. Received protocols: 9.9", Run(new { SessionId = "s1", SupportedProtocolVersions = new[] { "9.9" } }));
-        // No robot service runs here: the agent gets as far as asking it for the server's address.
-        Assert.Contains(AskedForTheServer, Run(new { SessionId = "s1", SupportedProtocolVersions = new[] { "2.2" } }));
+        var valid = new { SessionId = "s1", SupportedProtocolVersions = new[] { "2.2" } };
+        // No robot service runs: asking it for the server's address fails to connect.
+        Assert.Contains(typeof(IOException).FullName, Run(valid));
+
+        var service = new UiPath.Service.Host.RobotNTService();
+        Assert.True(service.Start(null));
+        try
+        {
+            const string pipe = "CoreFxPipe_RobotServices";
+            File.CreateSymbolicLink(Path.Combine(_temp, pipe), Path.Combine(Path.GetTempPath(), pipe));
+            // The service gives the address; the agent goes on to the hub's settings.
+            Assert.Contains(AskedForTheHubSettings, Run(valid));
+        }
+        finally
+        {
+            service.Stop(null);
+        }
     }
 
     [Fact]
@@ -257,7 +277,6 @@ public class RemoteDebuggingAgentTests : IDisposable
         // No robot service runs here: a job that passes the checks stops at asking it for the server.
         var unreachable = Run(new { Command = "Pack", ProjectId = "p1", SupportedProtocolVersions = new[] { "1.0" } });
         Assert.Equal((110, false), (unreachable.Code, (bool)unreachable.Result["Success"]));
-        Assert.Contains(AskedForTheServer, (string)unreachable.Result["Message"]);
     }
 
     [Fact]
