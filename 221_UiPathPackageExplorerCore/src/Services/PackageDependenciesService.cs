@@ -89,7 +89,7 @@ namespace UiPath.PackageExplorer.Core.Services
         public void PublishRestoredLibraries(IReadOnlyDictionary<string, string> resolvedDependencies)
             => _restored = resolvedDependencies == null
                 ? new Dictionary<string, string>()
-                : new Dictionary<string, string>(resolvedDependencies.ToDictionary(d => d.Key, d => d.Value), StringComparer.OrdinalIgnoreCase);
+                : resolvedDependencies.ToDictionary(d => d.Key, d => d.Value, StringComparer.OrdinalIgnoreCase);
 
         private static bool TryGetRange(string version, RuntimeBehavior runtimeBehavior, out VersionRange range)
         {
