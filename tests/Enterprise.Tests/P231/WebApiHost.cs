@@ -71,6 +71,8 @@ internal sealed class WebApiHost
             ["IdentityServer:IdentityServerClientId"] = "TestManager",
             ["LaunchDarkly:Enabled"] = "false",
             ["TmhTelemetry:Enabled"] = "false",
+            ["Storage:Location"] = Path.GetTempPath(),
+            ["Storage:UploadSizeLimit"] = "10",
             ["ThirdPartyApplications:0:ApplicationId"] = Guid.NewGuid().ToString(),
             ["ThirdPartyApplications:0:ApplicationName"] = "TaskCapture",
             ["ThirdPartyApplications:0:Key"] = TaskCaptureKey,

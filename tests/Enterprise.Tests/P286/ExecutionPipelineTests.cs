@@ -184,7 +184,7 @@ namespace Enterprise.Tests.P286
         [Fact]
         public void The_client_is_chosen_by_the_subscribers_ssl_setting()
         {
-            using var host = Program.CreateHostBuilder(Array.Empty<string>()).Build();
+            using var host = Program.CreateHostBuilder(new[] { ProgramFolder.ContentRootArgument("286_UiPathWebhookServiceExecutionPip") }).Build();
             var factory = host.Services.GetRequiredService<IWebhookHttpClientFactory>();
 
             var secure = factory.GetHttpClient(new EventSubscriber("1", "https://127.0.0.1/", false, null));
@@ -212,6 +212,7 @@ namespace Enterprise.Tests.P286
             const string ledger = "LedgerConfiguration:";
             var builder = Program.CreateHostBuilder(new[]
             {
+                ProgramFolder.ContentRootArgument("286_UiPathWebhookServiceExecutionPip"),
                 $"--{ledger}Enabled=true",
                 $"--{ledger}Subscribers:0:ComponentId={LedgerEventListener.SubscriberId}", $"--{ledger}Subscribers:0:Enabled=true",
                 $"--{ledger}Subscribers:0:ConnectionString={LedgerHost.Redis}", $"--{ledger}Subscribers:0:LedgerComponentClassType=LedgerSubscriberRedis",

@@ -63,6 +63,7 @@ public sealed class MessageBusForwardingTests
     {
         var builder = Program.CreateHostBuilder(new[]
         {
+            ProgramFolder.ContentRootArgument("394_UiPathResourceCatalogServiceWebA"),
             $"--ResourceCatalogServiceSettings:MessageBusForwarderEnabled={enabled}",
             $"--ForwarderLedgerConfiguration:ComponentId={ComponentId}",
             "--ForwarderLedgerConfiguration:Enabled=true",
@@ -116,7 +117,7 @@ public sealed class MessageBusForwardingTests
     [Fact]
     public async Task A_tag_event_that_the_event_hub_does_not_take_stays_unsent()
     {
-        using var host = Program.CreateHostBuilder(new[] { "--MessageBus:ConnectionString=Endpoint=sb://127.0.0.1/;SharedAccessKeyName=k;SharedAccessKey=a2V5" }).Build();
+        using var host = Program.CreateHostBuilder(new[] { ProgramFolder.ContentRootArgument("394_UiPathResourceCatalogServiceWebA"), "--MessageBus:ConnectionString=Endpoint=sb://127.0.0.1/;SharedAccessKeyName=k;SharedAccessKey=a2V5" }).Build();
 
         var sent = await host.Services.GetRequiredService<ILedgerForwarder>().SendMessagesAsync(new[] { new LedgerMessage { Entity = Row(1, "a", LedgerTopics.TagsCreate, "{}") } });
 
