@@ -63,21 +63,12 @@ namespace UiPath.Orchestrator.Core.Services
             }
         }
 
-        /// <summary>
-        /// The schedule's start strategy: 0 runs on its robots, -1 on all the environment's robots,
-        /// any other number is the count of jobs.
-        /// </summary>
         private static StartProcessJobArgs CreateStartProcessArgs(UiProcessSchedule schedule) => new StartProcessJobArgs
         {
             ScheduleId = schedule.Id,
             ReleaseKey = schedule.Release.Key,
             Source = DataContracts.JobSource.Schedule,
-            Strategy = schedule.StartStrategy switch
-            {
-                0 => DataContracts.StartStrategy.Specific,
-                -1 => DataContracts.StartStrategy.All,
-                _ => DataContracts.StartStrategy.RobotCount,
-            },
+            Strategy = StartProcessArgs.GetStartStrategy(schedule.StartStrategy),
             NoOfRobots = schedule.StartStrategy,
             RobotIds = schedule.ExecutorRobots?.Select(robot => robot.Id).ToList() ?? new List<long>(),
             StopStrategy = schedule.StopStrategy ?? DataContracts.StopStrategy.Kill,
