@@ -44,7 +44,7 @@ namespace UiPath.Orchestrator.Core.UiPathSession
         /// </summary>
         public ITenantStore TenantStore { get; set; }
 
-        public long? OrganizationUnitId => OrganizationUnitIds.Count == 1 ? OrganizationUnitIds.First() : null;
+        public long? OrganizationUnitId => OrganizationUnitIds is { Count: 1 } ids ? ids.First() : null;
 
         public IReadOnlyCollection<long> OrganizationUnitIds
         {
