@@ -19,8 +19,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             throw new NotSupportedException($"The work of {GetType().Name} is not part of this build.");
     }
 
-    public class AggregateLicenseUsageStatsJob : UnavailableSystemJob { }
-
     public class DetectNotRespondingRobotsJob : UnavailableSystemJob { }
 
     /// <summary>
@@ -38,8 +36,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
     }
 
     public class NotificationDistributerJob : UnavailableSystemJob { }
-
-    public class PurgeOldErrorLogsJob : UnavailableSystemJob { }
 
     public class SendDailyAlertMailJob : UnavailableSystemJob { }
 
