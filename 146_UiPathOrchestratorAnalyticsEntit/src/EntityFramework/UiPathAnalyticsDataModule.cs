@@ -9,6 +9,7 @@ using Abp.Modules;
 using Castle.MicroKernel.Registration;
 using UiPath.Orchestrator.Analytics.Core;
 using UiPath.Orchestrator.Analytics.Core.Interfaces.Repositories;
+using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework.Repositories;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core;
 
@@ -16,7 +17,8 @@ namespace UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework
 {
     /// <summary>
     /// The analytics data layer: its context over the "Insights" connection string of the host's
-    /// configuration, opened by the units of work, and the repositories of its entities.
+    /// configuration, opened by the units of work, the repositories of its entities and its reads
+    /// of processes, queues and settings.
     /// </summary>
     [DependsOn(typeof(AbpEntityFrameworkModule), typeof(UiPathAnalyticsCoreModule))]
     public class UiPathAnalyticsDataModule : UiAbpModule
@@ -30,6 +32,9 @@ namespace UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework
         {
             IocManager.Register<UiPathAnalyticsDbContext>(DependencyLifeStyle.Transient);
             IocManager.IocContainer.Register(Component.For(typeof(IUiPathAnalyticsRepository<>)).ImplementedBy(typeof(UiPathAnalyticsRepository<>)).LifestyleTransient());
+            IocManager.Register<IAnalyticsProcessNameRepository, AnalyticsProcessNameRepository>(DependencyLifeStyle.Transient);
+            IocManager.Register<IAnalyticsQueueNameRepository, AnalyticsQueueNameRepository>(DependencyLifeStyle.Transient);
+            IocManager.Register<IAnalyticsSettingsRepository, AnalyticsSettingsRepository>(DependencyLifeStyle.Transient);
         }
     }
 

@@ -22,6 +22,15 @@ namespace UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework
 
         public virtual DbSet<UiIngestionMarker> IngestionMarkers { get; set; }
 
+        /// <summary>
+        /// The datasets' table is the one the cubes' import queries join (Datasets).
+        /// </summary>
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        {
+            base.OnModelCreating(modelBuilder);
+            modelBuilder.Entity<UiAnalyticsDataset>().ToTable("Datasets");
+        }
+
         public static UiPathAnalyticsDbContext Create(string connectionString) => new UiPathAnalyticsDbContext(connectionString);
     }
 }

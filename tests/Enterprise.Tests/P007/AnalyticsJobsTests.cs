@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UiPath.Orchestrator.Analytics.Core.BackgroundJobs;
 using UiPath.Orchestrator.Analytics.Core.Interfaces;
+using UiPath.Orchestrator.Analytics.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Analytics.Core.Model;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Responses;
@@ -34,7 +35,7 @@ public class AnalyticsJobsTests
         var dataset = Assert.Single(host.Rows<UiAnalyticsDataset>());
         Assert.Equal(("Process-Invoice-3", "Invoice", 3L, 1, "c1"), (dataset.TableName, dataset.ProcessName, dataset.OrganizationUnitId, dataset.TenantId, dataset.CubeId));
 
-        var added = Assert.Single(host.Server.AddedDatasets).Parameters;
+        var added = Assert.Single(host.Server.AddedDatasets);
         var table = Assert.Single(added.Tables);
         Assert.Equal(("c1", "Process-Invoice-3", "sync"), (added.ElasticubeOid, table.Name, table.BuildBehavior.Type));
         Assert.Equal(new[] { "Id", "Message" }, table.Columns.Select(c => c.Name));
@@ -47,6 +48,7 @@ public class AnalyticsJobsTests
         var (cube, tableOid, behavior) = Assert.Single(host.Server.BuildBehaviors);
         Assert.Equal(("c1", table.Oid, "accumulativeSync", table.Columns[0].Oid), (cube, tableOid, behavior.Type, behavior.AccumulativeConfig.Column));
         Assert.Equal(new[] { "c1" }, host.Server.Builds);
+        Assert.Equal("Payroll", Assert.Single(await host.Resolve<IAnalyticsProcessNameRepository>().GetProcessesRequiringTablesAsync(1)).ProcessName);
 
         var telemetry = Assert.Single(host.Events);
         Assert.Equal("Insights.TableProvision", telemetry.Name);

@@ -29,7 +29,6 @@ public class AnalyticsServicesTests
     {
         host.Users.Add(new UiUser { Id = 5, TenantId = 1, EmailAddress = "ana@acme.test" });
         host.Settings["Insights.Portal.AdminUser"] = "Admin@Acme.test";
-        host.Settings["Insights.Portal.BaseUrl"] = "https://reports.example.test/";
         host.Server.GroupIds["Acme-Editor"] = "g-edit";
         host.Server.GroupIds["Acme-Consumer"] = "g-view";
         arrange?.Invoke(host);
@@ -66,7 +65,7 @@ public class AnalyticsServicesTests
             ValidateLifetime = false,
         }, out var validated);
         Assert.Equal("ana@acme.test", ((JwtSecurityToken)validated).Subject);
-        Assert.Equal(new Uri("https://reports.example.test/jwt?jwt=abc&return_to=/home"), await manager.JwtAuthenticationReplyUri("abc", "/home"));
+        Assert.Equal(new Uri(host.Server.Address + "jwt?jwt=abc&return_to=/home"), await manager.JwtAuthenticationReplyUri("abc", "/home"));
     }
 
     [Fact]
@@ -111,6 +110,23 @@ public class AnalyticsServicesTests
         var refusal = await Assert.ThrowsAsync<AnalyticsException>(() => host.Resolve<ISiSenseManager>().GetJwtTokenAsync(5));
         Assert.Equal(ErrorCode.NotAuthorized, refusal.ErrorCode);
         Assert.Equal(new[] { "delete u5" }, host.Server.Calls);
+    }
+
+    [Fact]
+    public async Task ReportingServerClient_SignsInAgainWhenItsTokenIsRefused_AndAFailedSignInThrows()
+    {
+        using var host = SignInHost(h => h.Server.AddCube("c1", "Acme-Cube", "S1"));
+        var client = host.Resolve<ISiSenseClient>();
+
+        Assert.Equal("c1", Assert.Single(await client.GetElasticubesAsync()).Oid);
+        host.Server.Token = "t-renewed";
+        Assert.Equal("Acme-Cube", (await client.GetElasticubeByOidAsync("c1")).Title);
+        Assert.Equal(2, host.Server.SignIns);
+
+        host.Server.Token = "t-other";
+        host.Settings["Insights.Portal.AdminPassword"] = "wrong";
+        var refusal = await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(client.GetElasticubesAsync);
+        Assert.Equal(System.Net.HttpStatusCode.Unauthorized, refusal.StatusCode);
     }
 
     [Fact]
@@ -161,7 +177,7 @@ public class AnalyticsServicesTests
         Assert.Equal(4, await service.GetCustomTableCountAsync(1));
         Assert.Equal(120, await service.GetCustomTableThresholdAsync(1));
 
-        host.AnalyticsSettings["Insights.SisenseCustomTable.Threshold"] = "many";
+        host.Insights("UPDATE [Settings] SET [Value] = 'many'");
         var refusal = await Assert.ThrowsAsync<BadRequestException>(() => service.GetCustomTableThresholdAsync(1));
         Assert.Equal(UiPath.Orchestrator.Resources.Enums.ErrorCode.OperationFailed, refusal.Code);
         Assert.Contains(UiPath.Orchestrator.Resources.Server.Resource.ResourceManager.GetString("AnalyticsDbQueryFailure"), refusal.Message);

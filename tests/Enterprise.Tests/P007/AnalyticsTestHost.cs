@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using Abp;
 using Abp.Authorization;
@@ -14,6 +17,8 @@ using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using Abp.MultiTenancy;
 using Castle.DynamicProxy;
 using Castle.MicroKernel.Registration;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UiPath.Orchestrator.Analytics.Core;
 using UiPath.Orchestrator.Analytics.Core.Interfaces;
 using UiPath.Orchestrator.Analytics.Core.Interfaces.Repositories;
@@ -40,17 +45,22 @@ namespace Enterprise.Tests.P007;
 
 // Test helpers: the analytics module started as the host starts it (ABP bootstrapper, convention
 // registration) with its Insights data layer (part 146) over an in-memory SQLite database, the
-// other services of the host kept in memory, and a reporting server that keeps cubes in memory.
+// other services of the host kept in memory, and a reporting server on this machine that keeps
+// cubes in memory.
 
 internal sealed class AnalyticsTestHost : IDisposable
 {
     private readonly AbpBootstrapper _bootstrapper;
     private readonly SQLiteConnection _insights;
 
+    private readonly string _insightsConnection;
+
     public AnalyticsTestHost(Action<AnalyticsTestHost> arrange = null)
     {
+        Settings["Insights.Portal.BaseUrl"] = Server.Address;
+        Settings["Insights.Portal.AdminPassword"] = Server.AdminPassword;
         arrange?.Invoke(this);
-        var insights = $"FullUri=file:p007-{Guid.NewGuid():N}?mode=memory&cache=shared;BinaryGUID=False";
+        var insights = _insightsConnection = $"FullUri=file:p007-{Guid.NewGuid():N}?mode=memory&cache=shared;BinaryGUID=False";
         _insights = new SQLiteConnection(insights);
         _insights.Open();
         using (var db = new UiPathAnalyticsDbContext(insights))
@@ -58,10 +68,24 @@ internal sealed class AnalyticsTestHost : IDisposable
             P126.OrchestratorDataAccessTests.CreateTables(db);
         }
 
+        // The Insights database's own tables and views that the analytics reads name.
+        Insights("CREATE TABLE [RobotLogs] ([TenantId] integer, [ProcessName] text, [OrganizationUnitId] integer)");
+        Insights("CREATE TABLE [QueueItems] ([TenantId] integer, [QueueName] text, [OrganizationUnitId] integer)");
+        Insights("CREATE TABLE [vwProcessGroups] ([TenantId] integer, [Cube] text, [GroupName] text)");
+        Insights("CREATE TABLE [vwQueueGroups] ([TenantId] integer, [Cube] text, [GroupName] text)");
+        Insights("CREATE TABLE [Settings] ([TenantId] integer, [Name] text, [Value] text)");
+        PerProcessTables.ForEach(p => Insights("INSERT INTO [RobotLogs] VALUES (1, {0}, {1})", p.ProcessName, p.OrganizationUnitId));
+        PerQueueTables.ForEach(q => Insights("INSERT INTO [QueueItems] VALUES (1, {0}, {1})", q.QueueName, q.OrganizationUnitId));
+        ProcessGroups.ForEach(g => Insights("INSERT INTO [vwProcessGroups] VALUES (1, {0}, {1})", g.Cube, g.GroupName));
+        QueueGroups.ForEach(g => Insights("INSERT INTO [vwQueueGroups] VALUES (1, {0}, {1})", g.Cube, g.GroupName));
+        foreach (var setting in AnalyticsSettings)
+        {
+            Insights("INSERT INTO [Settings] VALUES (1, {0}, {1})", setting.Key, setting.Value);
+        }
+
         _bootstrapper = AbpBootstrapper.Create<UiPathAnalyticsDataModule>(options => options.IocManager = new IocManager());
         var container = _bootstrapper.IocManager.IocContainer;
         container.Register(
-            Component.For<ISiSenseClient>().Instance(Server),
             Component.For<ISettingsProvider>().Instance(Proxy.Of<ISettingsProvider>(call => call.Method.Name switch
             {
                 nameof(ISettingsProvider.GetAppSettingsValue) => AppSettings.GetValueOrDefault((string)call.Arguments[0]),
@@ -87,12 +111,6 @@ internal sealed class AnalyticsTestHost : IDisposable
                 Events.Add(((string)call.Arguments[0], (IDictionary<string, string>)call.Arguments[1], (IDictionary<string, double>)call.Arguments[2]));
                 return null;
             })),
-            Component.For<IAnalyticsProcessNameRepository>().Instance(Proxy.Of<IAnalyticsProcessNameRepository>(call =>
-                call.Method.Name == nameof(IAnalyticsProcessNameRepository.GetProcessGroupsAsync) ? Task.FromResult(ProcessGroups) : Task.FromResult(PerProcessTables))),
-            Component.For<IAnalyticsQueueNameRepository>().Instance(Proxy.Of<IAnalyticsQueueNameRepository>(call =>
-                call.Method.Name == nameof(IAnalyticsQueueNameRepository.GetQueueGroupsAsync) ? Task.FromResult(QueueGroups) : Task.FromResult(PerQueueTables))),
-            Component.For<IAnalyticsSettingsRepository>().Instance(Proxy.Of<IAnalyticsSettingsRepository>(call => Task.FromResult(
-                AnalyticsSettings.TryGetValue((string)call.Arguments[1], out var value) ? new UiAnalyticsSetting { Value = value } : null))),
             Component.For<IUiPathRepository<UiJobEvent>>().Instance(JobEvents),
             Component.For<IUiPathRepository<UiQueueItemEvent>>().Instance(new ListRepository<UiQueueItemEvent>()),
             Component.For<IUiPathRepository<UiLicenseLog>>().Instance(new ListRepository<UiLicenseLog>()),
@@ -110,6 +128,10 @@ internal sealed class AnalyticsTestHost : IDisposable
 
     public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>();
 
+    /// <summary>
+    /// Rows of the Insights database's settings, processes (their robot logs), queues (their
+    /// items) and groups of tenant 1, stored as the host starts.
+    /// </summary>
     public Dictionary<string, string> AnalyticsSettings { get; } = new Dictionary<string, string>();
 
     public HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
@@ -149,8 +171,15 @@ internal sealed class AnalyticsTestHost : IDisposable
 
     public IIocManager IocManager => _bootstrapper.IocManager;
 
+    public void Insights(string sql, params object[] parameters)
+    {
+        using var db = new UiPathAnalyticsDbContext(_insightsConnection);
+        db.Database.ExecuteSqlCommand(sql, parameters);
+    }
+
     public void Dispose()
     {
+        Server.Dispose();
         _bootstrapper.Dispose();
         _insights.Dispose();
     }
@@ -230,11 +259,37 @@ internal sealed class ListRepository<T> : AbpRepositoryBase<T, long>, IUiPathAna
 }
 
 /// <summary>
-/// A reporting server with cubes in memory: added datasets join their cube (their columns get
-/// oids), builds are recorded, and the data sources of a server are whatever the test sets.
+/// A reporting server over HTTP on this machine with cubes in memory: it answers the client's
+/// routes once it is signed in (password <see cref="AdminPassword"/>); added datasets join their
+/// cube (their columns get oids), builds are recorded, and the data sources of a server are
+/// whatever the test sets.
 /// </summary>
-internal sealed class InMemoryReportingServer : ISiSenseClient
+internal sealed class InMemoryReportingServer : IDisposable
 {
+    private readonly HttpListener _listener = new HttpListener();
+
+    public InMemoryReportingServer()
+    {
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        Address = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
+        port.Stop();
+        _listener.Prefixes.Add(Address);
+        _listener.Start();
+        _ = Task.Run(ServeAsync);
+    }
+
+    public string Address { get; }
+
+    public string AdminPassword => "p-admin";
+
+    /// <summary>
+    /// The token the sign-in answers and the calls must carry; a new one refuses the old.
+    /// </summary>
+    public string Token { get; set; } = "t-admin";
+
+    public int SignIns { get; private set; }
+
     public List<GetElasticubesResponse> Elasticubes { get; } = new List<GetElasticubesResponse>();
 
     public Dictionary<string, Elasticube> Cubes { get; } = new Dictionary<string, Elasticube>();
@@ -245,7 +300,7 @@ internal sealed class InMemoryReportingServer : ISiSenseClient
 
     public List<string> SchemaColumns { get; } = new List<string> { "Id", "Message" };
 
-    public List<AddDatasetToElasticubeRequest> AddedDatasets { get; } = new List<AddDatasetToElasticubeRequest>();
+    public List<AddDatasetToElasticubeRequestParameters> AddedDatasets { get; } = new List<AddDatasetToElasticubeRequestParameters>();
 
     public List<TableSchemaDetailsConnection> SchemaRequests { get; } = new List<TableSchemaDetailsConnection>();
 
@@ -274,23 +329,121 @@ internal sealed class InMemoryReportingServer : ISiSenseClient
         };
     }
 
-    public Task<GetElasticubesResponse[]> GetElasticubesAsync() => Task.FromResult(Elasticubes.ToArray());
+    public void Dispose() => _listener.Close();
 
-    public Task<Elasticube> GetElasticubeByOidAsync(string elasticubeOid) => Task.FromResult(Cubes.GetValueOrDefault(elasticubeOid));
-
-    public Task<ConnectionSchemaResponse> GetLiveConnectionSchemaAsync(string provider, string table, string schema, TableSchemaDetailsConnection connection)
+    private async Task ServeAsync()
     {
-        SchemaRequests.Add(connection);
-        return Task.FromResult(new ConnectionSchemaResponse
+        while (_listener.IsListening)
         {
-            Columns = SchemaColumns.Select((name, index) => new ConnectorSchemaResponseTableColumn { ColumnName = name, ColumnOrder = index, DbType = 8 }).ToList(),
-        });
+            HttpListenerContext context;
+            try
+            {
+                context = await _listener.GetContextAsync();
+            }
+            catch (Exception) when (!_listener.IsListening)
+            {
+                return;
+            }
+
+            var request = context.Request;
+            var body = await new System.IO.StreamReader(request.InputStream).ReadToEndAsync();
+            var path = request.Url!.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+            object answer;
+            var status = 200;
+            if (string.Join("/", path) == "api/v1/authentication/login")
+            {
+                var form = System.Web.HttpUtility.ParseQueryString(body);
+                SignIns++;
+                (status, answer) = form["password"] == AdminPassword ? (200, new { access_token = Token }) : (401, null);
+            }
+            else if (request.Headers["Authorization"] != "Bearer " + Token)
+            {
+                (status, answer) = (401, null);
+            }
+            else
+            {
+                lock (this)
+                {
+                    answer = Answer(request.HttpMethod, path, request.QueryString, body == "" ? null : JToken.Parse(body));
+                }
+            }
+
+            context.Response.StatusCode = status;
+            var json = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+            await context.Response.OutputStream.WriteAsync(json);
+            context.Response.Close();
+        }
     }
 
-    public Task<string> AddDatasetToElasticubeAsync(AddDatasetToElasticubeRequest addDatasetRequest)
+    private object Answer(string method, string[] path, System.Collections.Specialized.NameValueCollection query, JToken body)
     {
-        AddedDatasets.Add(addDatasetRequest);
-        var parameters = addDatasetRequest.Parameters;
+        string Record(string call)
+        {
+            Calls.Add(call);
+            return null;
+        }
+
+        switch (method, string.Join("/", path.Take(3)), path.Length)
+        {
+            case ("GET", "api/v1/users", 3):
+                return UserIds.TryGetValue(query["email"]!, out var userId) ? new[] { new { _id = userId } } : Array.Empty<object>();
+            case ("GET", "api/v1/groups", 3):
+                return GroupIds.TryGetValue(query["name"]!, out var groupId) ? new[] { new { _id = groupId } } : Array.Empty<object>();
+            case ("GET", "api/roles/contributor" or "api/roles/consumer", 3):
+                return new { _id = "role-" + path[2] };
+            case ("POST", "api/v1/users", 3):
+                UserIds[(string)body["email"]] = "u-new";
+                Record($"create {body["email"]} {(string)body["roleId"] == "role-contributor"} {body["preferences"]["language"]}");
+                return new { _id = "u-new" };
+            case ("PATCH", "api/v1/users", 4):
+                return Record($"edit {path[3]} {body["email"]} {(string)body["roleId"] == "role-contributor"} {body["preferences"]["language"]}");
+            case ("DELETE", "api/v1/users", 4):
+                return Record($"delete {path[3]}");
+            case ("GET", "api/v1/users", 4):
+                return new { groups = UserGroups.GetValueOrDefault(path[3]) };
+            case ("POST" or "DELETE", _, 4) when path[1] == "groups" && path[3] == "users":
+                return Record($"{(method == "POST" ? "join" : "leave")} {path[2]} {body[0]}");
+            case ("GET", "api/v1/settings", _):
+                return new { sharedSecret = SharedSecret };
+            case ("GET", "api/v1/elasticubes", 4) when path[3] == "getElasticubes":
+                return Elasticubes;
+            case ("POST", "api/v1/elasticubes", 5) when path[4] == "startBuild":
+                Builds.Add(path[3]);
+                return null;
+            case ("GET", "api/elasticubes/servers", 5):
+                return DataSources.GetValueOrDefault(path[3]) ?? new GetDataSourceResponse[0];
+            case ("POST", "api/v1/live_connectors", 4):
+                SchemaRequests.Add(body["connectionData"]["connection"].ToObject<TableSchemaDetailsConnection>());
+                return new { columns = SchemaColumns.Select((name, index) => new ConnectorSchemaResponseTableColumn { ColumnName = name, ColumnOrder = index, DbType = 8 }) };
+            case ("POST", "api/v2/ecm", 3):
+                return new { data = Ecm(body) };
+            default:
+                throw new InvalidOperationException($"{method} {string.Join("/", path)}");
+        }
+    }
+
+    private object Ecm(JToken request)
+    {
+        var variables = request["variables"];
+        var query = (string)request["query"];
+        if (query.Contains("elasticubeByOid"))
+        {
+            return new { elasticube = Cubes.GetValueOrDefault((string)variables["cubeOid"]) };
+        }
+
+        if (query.Contains("getRecentBuildLogs"))
+        {
+            return new { getRecentBuildLogs = BuildLogs.GetValueOrDefault((string)variables["elasticubeOid"]) };
+        }
+
+        if (query.Contains("setTableBuildBehavior"))
+        {
+            BuildBehaviors.Add(((string)variables["elasticubeOid"], (string)variables["tableOid"], variables["buildBehavior"].ToObject<TableBuildBehavior>()));
+            return new { table = new { oid = (string)variables["tableOid"] } };
+        }
+
+        var parameters = variables.ToObject<AddDatasetToElasticubeRequestParameters>();
+        AddedDatasets.Add(parameters);
         foreach (var column in parameters.Tables.SelectMany(t => t.Columns))
         {
             column.Oid = Guid.NewGuid().ToString();
@@ -298,63 +451,6 @@ internal sealed class InMemoryReportingServer : ISiSenseClient
 
         var cube = Cubes[parameters.ElasticubeOid];
         cube.Datasets = cube.Datasets.Append(new Dataset { Oid = parameters.SuggestedOid, Schema = new DatasetSchema { Tables = parameters.Tables.Cast<Table>().ToList() } }).ToArray();
-        return Task.FromResult(parameters.SuggestedOid);
-    }
-
-    public Task SetTableBuildBehaviorAsync(string elasticubeOid, string tableOid, TableBuildBehavior buildBehavior)
-    {
-        BuildBehaviors.Add((elasticubeOid, tableOid, buildBehavior));
-        return Task.CompletedTask;
-    }
-
-    public Task<GetDataSourceResponse[]> GetDataSourceAsync(string serverName) =>
-        Task.FromResult(DataSources.GetValueOrDefault(serverName) ?? new GetDataSourceResponse[0]);
-
-    public Task BuildElasticubeAsync(string elasticubeOid)
-    {
-        Builds.Add(elasticubeOid);
-        return Task.CompletedTask;
-    }
-
-    public Task<GetBuildLogResponse[]> GetBuildLogAsync(string elasticubeOid) => Task.FromResult(BuildLogs.GetValueOrDefault(elasticubeOid));
-
-    public Task<string> GetUserIdAsync(string sisenseUserEmail) => Task.FromResult(UserIds.GetValueOrDefault(sisenseUserEmail));
-
-    public Task<string> GetGroupIdAsync(string sisenseGroupName) => Task.FromResult(GroupIds.GetValueOrDefault(sisenseGroupName));
-
-    public Task EditUserAsync(string sisenseUserId, string sisenseUserEmail, bool hasAnalyticsEditPermission, string cultureName) =>
-        Record($"edit {sisenseUserId} {sisenseUserEmail} {hasAnalyticsEditPermission} {cultureName}");
-
-    public Task<string> CreateUserAsync(string sisenseUserEmail, bool hasAnalyticsEditPermission, string cultureName)
-    {
-        Calls.Add($"create {sisenseUserEmail} {hasAnalyticsEditPermission} {cultureName}");
-        UserIds[sisenseUserEmail] = "u-new";
-        return Task.FromResult("u-new");
-    }
-
-    public Task DeleteUserAsync(string sisenseUserId) => Record($"delete {sisenseUserId}");
-
-    public Task<string[]> GetUserGroups(string sisenseUserId) => Task.FromResult(UserGroups.GetValueOrDefault(sisenseUserId));
-
-    public Task DeleteUserFromGroup(string groupId, string sisenceUserId) => Record($"leave {groupId} {sisenceUserId}");
-
-    public Task AddUserToGroup(string sisenseGroupId, string sisenseUserId) => Record($"join {sisenseGroupId} {sisenseUserId}");
-
-    public Task<string> GetSSOSharedSecretAsync() => Task.FromResult(SharedSecret);
-
-    public Task<CreateGroupResponse[]> CreateGroupsBulkAsync(Dictionary<string, string> namePermissionMap) => throw new NotSupportedException();
-
-    public Task<GetDatasetsResponse[]> GetDatasetsAsync() => throw new NotSupportedException();
-
-    public Task<DatasetConnection> GetConnectionById(string connectionId) => throw new NotSupportedException();
-
-    public Task<string> GetDatasetIdByFullName(string fullName) => throw new NotSupportedException();
-
-    public Task<GetTablesForDatasetResponse[]> GetTablesForDatasetAsync(string datasetId) => throw new NotSupportedException();
-
-    private Task Record(string call)
-    {
-        Calls.Add(call);
-        return Task.CompletedTask;
+        return new { dataset = new { oid = parameters.SuggestedOid } };
     }
 }

@@ -33,7 +33,6 @@ public class AnalyticsControllersTests
         {
             h.Users.Add(new UiUser { Id = 5, TenantId = 1, EmailAddress = "ana@acme.test" });
             h.Settings["Insights.Portal.AdminUser"] = "admin@acme.test";
-            h.Settings["Insights.Portal.BaseUrl"] = "https://reports.example.test/";
             h.Server.GroupIds["Acme-Consumer"] = "g-view";
             h.GrantedPermissions.Add("Analytics.View");
         });
