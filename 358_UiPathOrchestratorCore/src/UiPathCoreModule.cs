@@ -35,6 +35,8 @@ namespace UiPath.Orchestrator.Core
             IocManager.RegisterAssemblyByConvention(typeof(UiPathCoreModule).GetAssembly());
             // The clients of the credentials proxies that the credential store hosts name.
             IocManager.Register<Services.CredentialStoreHosts.IHostedSecureStoreClientFactory, Services.CredentialStoreHosts.HostedSecureStoreClientFactory>(Abp.Dependency.DependencyLifeStyle.Transient);
+            // The user module's store of the alerts, their subscriptions and the users' alerts.
+            IocManager.Register<Abp.Notifications.INotificationStore, Abp.Notifications.NotificationStore>(Abp.Dependency.DependencyLifeStyle.Transient);
             // The bucket files are stored by the buckets manager, which the conventions register
             // under its own name only.
             IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<Interfaces.IBlobFileStorage>()

@@ -12,8 +12,10 @@ namespace UiPath.Orchestrator.Core.Alerts
 
         public const string ReleaseRetentionFailed = "Processes.RetentionFailed";
 
-        public static readonly string[] All = { InsightsSisenseCustomTableCountOverThreshold, QueueRetentionFailed, ReleaseRetentionFailed };
+        public const string RobotNotResponding = "Robot.StatusChanged.NotResponding";
 
-        public static readonly string[] AllSubscribable = { InsightsSisenseCustomTableCountOverThreshold };
+        public static readonly string[] All = { InsightsSisenseCustomTableCountOverThreshold, QueueRetentionFailed, ReleaseRetentionFailed, RobotNotResponding };
+
+        public static readonly string[] AllSubscribable = { InsightsSisenseCustomTableCountOverThreshold, RobotNotResponding };
     }
 }

@@ -16,7 +16,6 @@ using UiPath.Orchestrator.Core.Model.Authorization.Roles;
 using UiPath.Orchestrator.Core.Services.Alerts;
 using UiPath.Orchestrator.Core.Services.Users;
 using UiPath.Orchestrator.DataContracts;
-using Enterprise.Tests.P007;
 using Xunit;
 
 namespace Enterprise.Tests.P358;
@@ -112,12 +111,7 @@ public class DirectoryTests
                 Component.For<IRepository<UserLogin, long>>().Instance(Logins),
                 Component.For<IRepository<UiRole, int>>().Instance(Roles),
                 Component.For<IRepository<UserRole, long>>().Instance(UserRoles),
-                Component.For<IRepository<UserOrganizationUnit, long>>().Instance(OrganizationUnits),
-                Component.For<INotificationStore>().Instance(Proxy.Of<INotificationStore>(call =>
-                {
-                    Subscriptions.Add((NotificationSubscriptionInfo)call.Arguments[0]);
-                    return Task.CompletedTask;
-                }))));
+                Component.For<IRepository<UserOrganizationUnit, long>>().Instance(OrganizationUnits)));
         }
 
         public MemoryRepository<UiUser> Users { get; } = new MemoryRepository<UiUser>();
@@ -130,7 +124,7 @@ public class DirectoryTests
 
         public MemoryRepository<UserOrganizationUnit> OrganizationUnits { get; } = new MemoryRepository<UserOrganizationUnit>();
 
-        public List<NotificationSubscriptionInfo> Subscriptions { get; } = new List<NotificationSubscriptionInfo>();
+        public List<NotificationSubscriptionInfo> Subscriptions => _host.InUnitOfWork(() => _host.Resolve<IRepository<NotificationSubscriptionInfo, Guid>>().GetAllList());
 
         public DirectoryClient Client { get; } = new DirectoryClient();
 

@@ -135,8 +135,8 @@ public class StoresAndManagersTests
         using var host = new CoreTestHost();
 
         Assert.NotNull(host.Resolve<INotificationDefinitionManager>().GetOrNull("Insights.SisenseCustomTableCountOverThreshold"));
-        var subscription = Assert.Single(AlertSubscriptionsManager.GetAllNotificationSubscriptions(7, 2));
-        Assert.Equal((2, 7L, "Insights.SisenseCustomTableCountOverThreshold"), (subscription.TenantId, subscription.UserId, subscription.NotificationName));
+        Assert.Contains(AlertSubscriptionsManager.GetAllNotificationSubscriptions(7, 2),
+            s => (s.TenantId, s.UserId, s.NotificationName) == (2, 7L, "Insights.SisenseCustomTableCountOverThreshold"));
     }
 
     [Fact]

@@ -21,8 +21,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
     public class AggregateLicenseUsageStatsJob : UnavailableSystemJob { }
 
-    public class DetectNotRespondingRobotsJob : UnavailableSystemJob { }
-
     /// <summary>
     /// Aggregates the queues' processing records into their minute and hour statistics.
     /// </summary>
@@ -36,8 +34,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             Logger.Debug($"{inserted} queue statistics rows calculated.");
         }
     }
-
-    public class NotificationDistributerJob : UnavailableSystemJob { }
 
     public class PurgeOldErrorLogsJob : UnavailableSystemJob { }
 

@@ -102,6 +102,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiUser>().ToTable("Users");
             modelBuilder.Entity<UiMessageTemplate>().ToTable("MessageTemplates");
             modelBuilder.Entity<NotificationSubscriptionInfo>().ToTable("NotificationSubscriptions");
+            modelBuilder.Entity<NotificationInfo>().ToTable("Notifications");
+            modelBuilder.Entity<TenantNotificationInfo>().ToTable("TenantNotifications");
+            modelBuilder.Entity<UserNotificationInfo>().ToTable("UserNotifications");
+            modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Sessions.UiSession>().ToTable("Sessions");
             modelBuilder.Entity<UiQueueItemView>().ToTable("QueueItems");
             modelBuilder.Entity<UiOrganizationUnit>().ToTable("OrganizationUnits");
             modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
