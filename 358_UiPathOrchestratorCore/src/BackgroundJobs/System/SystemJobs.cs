@@ -19,8 +19,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             throw new NotSupportedException($"The work of {GetType().Name} is not part of this build.");
     }
 
-    public class DetectNotRespondingRobotsJob : UnavailableSystemJob { }
-
     /// <summary>
     /// Aggregates the queues' processing records into their minute and hour statistics.
     /// </summary>
@@ -34,8 +32,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             Logger.Debug($"{inserted} queue statistics rows calculated.");
         }
     }
-
-    public class NotificationDistributerJob : UnavailableSystemJob { }
 
     public class SendDailyAlertMailJob : UnavailableSystemJob { }
 
