@@ -41,12 +41,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
     public class PurgeOldErrorLogsJob : UnavailableSystemJob { }
 
-    public class SendDailyAlertMailJob : UnavailableSystemJob { }
-
-    public class SendLicenseExpirationAlertMailJob : UnavailableSystemJob { }
-
-    public class SendPeriodicErrorMailAsync : UnavailableSystemJob { }
-
     /// <summary>
     /// Abandons the queue items left in progress longer than the configured number of minutes.
     /// </summary>

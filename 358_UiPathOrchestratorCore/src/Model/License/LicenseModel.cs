@@ -15,5 +15,10 @@ namespace UiPath.Orchestrator.Core.Model.License
         public bool Unregistred { get; set; } = true;
 
         public bool IsExpired { get; set; }
+
+        /// <summary>
+        /// The day the license ends; its administrators are mailed as it nears.
+        /// </summary>
+        public System.DateTime? ExpireDate { get; set; }
     }
 }

@@ -102,6 +102,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiUser>().ToTable("Users");
             modelBuilder.Entity<UiMessageTemplate>().ToTable("MessageTemplates");
             modelBuilder.Entity<NotificationSubscriptionInfo>().ToTable("NotificationSubscriptions");
+            modelBuilder.Entity<TenantNotificationInfo>().ToTable("TenantNotifications");
+            modelBuilder.Entity<UserNotificationInfo>().ToTable("UserNotifications");
             modelBuilder.Entity<UiQueueItemView>().ToTable("QueueItems");
             modelBuilder.Entity<UiOrganizationUnit>().ToTable("OrganizationUnits");
             modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
