@@ -1,10 +1,7 @@
-// The orchestrator's recurring system jobs, under the type names that the scheduler's stored job
+// The orchestrator's queue system jobs, under the type names that the scheduler's stored job
 // data names (the scheduler data migration maps the older type names to these). Part 262's
-// system jobs manager runs them. The queue jobs run the queue statistics and the timeout of items
-// left in progress; the others' work (licence usage statistics, robot heartbeats, notifications,
-// error-log purge, alert mails) belongs to services that are not in the sources: run here, they
-// say so.
-using System;
+// system jobs manager runs them: the queue statistics and the timeout of items left in progress.
+// The other system jobs have files of their own in this folder.
 using System.Threading.Tasks;
 using Abp.Dependency;
 using UiPath.Orchestrator.Configuration;
@@ -13,12 +10,6 @@ using UiPath.Orchestrator.Core.Settings;
 
 namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 {
-    public abstract class UnavailableSystemJob : BaseSystemJob
-    {
-        protected override Task ExecuteInternalAsync() =>
-            throw new NotSupportedException($"The work of {GetType().Name} is not part of this build.");
-    }
-
     /// <summary>
     /// Aggregates the queues' processing records into their minute and hour statistics.
     /// </summary>
@@ -32,12 +23,6 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             Logger.Debug($"{inserted} queue statistics rows calculated.");
         }
     }
-
-    public class SendDailyAlertMailJob : UnavailableSystemJob { }
-
-    public class SendLicenseExpirationAlertMailJob : UnavailableSystemJob { }
-
-    public class SendPeriodicErrorMailAsync : UnavailableSystemJob { }
 
     /// <summary>
     /// Abandons the queue items left in progress longer than the configured number of minutes.
