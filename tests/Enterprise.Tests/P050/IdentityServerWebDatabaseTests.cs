@@ -75,30 +75,15 @@ namespace Enterprise.Tests.P050
                 ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
                 ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
             };
-            var previous = settings.Keys.ToDictionary(k => k, Environment.GetEnvironmentVariable);
-            try
-            {
-                foreach (var pair in settings)
+            // Given as arguments, not as the process's environment, which other tests' hosts read at the same time.
+            _host = Program.CreateWebHostBuilder(settings.Select(s => $"--{s.Key.Replace("__", ":")}={s.Value}").Concat(new[] { "--urls", address }).ToArray())
+                .ConfigureTestServices(services =>
                 {
-                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-                }
-
-                _host = Program.CreateWebHostBuilder(new[] { "--urls", address })
-                    .ConfigureTestServices(services =>
-                    {
-                        UseSqlite<ApplicationDbContext>(services, _application);
-                        UseSqlite<IdentityServerConfigurationDbContext>(services, _configuration);
-                        UseSqlite<PersistedGrantDbContext>(services, _grants);
-                    })
-                    .Build();
-            }
-            finally
-            {
-                foreach (var pair in previous)
-                {
-                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-                }
-            }
+                    UseSqlite<ApplicationDbContext>(services, _application);
+                    UseSqlite<IdentityServerConfigurationDbContext>(services, _configuration);
+                    UseSqlite<PersistedGrantDbContext>(services, _grants);
+                })
+                .Build();
 
             using (var scope = _host.Services.CreateScope())
             {

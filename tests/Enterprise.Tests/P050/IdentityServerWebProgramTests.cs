@@ -55,24 +55,8 @@ namespace Enterprise.Tests.P050
                 ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
                 ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
             };
-            // Read once, when the host is built; put back right after.
-            var previous = settings.Keys.ToDictionary(k => k, Environment.GetEnvironmentVariable);
-            try
-            {
-                foreach (var pair in settings)
-                {
-                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-                }
-
-                _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" }).Build();
-            }
-            finally
-            {
-                foreach (var pair in previous)
-                {
-                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-                }
-            }
+            // Given as arguments, not as the process's environment, which other tests' hosts read at the same time.
+            _host = Program.CreateWebHostBuilder(settings.Select(s => $"--{s.Key.Replace("__", ":")}={s.Value}").Concat(new[] { "--urls", "http://127.0.0.1:0" }).ToArray()).Build();
 
             await _host.StartAsync();
             var address = _host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First();
