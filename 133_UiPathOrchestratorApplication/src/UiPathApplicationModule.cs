@@ -63,6 +63,9 @@ namespace UiPath.Orchestrator.Application
             IocManager.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<Interfaces.IAuditStore>()
                 .ImplementedBy<Audit.AuditDatabaseStore>().Named("UiPath.Orchestrator.Application.AuditStore").LifestyleTransient(),
                 Castle.MicroKernel.Registration.Component.For<Core.Audit.IAuditor>().ImplementedBy<Audit.Auditor>().LifestyleTransient());
+
+            // The typed webhook events that the scheduler's trigger listener raises.
+            IocManager.Register<Core.Webhooks.ITypedWebhookEvents, Webhooks.TypedWebhookEvents>(Abp.Dependency.DependencyLifeStyle.Transient);
         }
     }
 }
