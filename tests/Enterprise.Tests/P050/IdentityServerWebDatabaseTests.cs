@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.TestHost;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Newtonsoft.Json.Linq;
@@ -75,8 +76,10 @@ namespace Enterprise.Tests.P050
                 ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
                 ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
             };
-            // Given as arguments, not as the process's environment, which other tests' hosts read at the same time.
-            _host = Program.CreateWebHostBuilder(settings.Select(s => $"--{s.Key.Replace("__", ":")}={s.Value}").Concat(new[] { "--urls", address }).ToArray())
+            // Added after the program's own sources (its settings files come after the arguments), not
+            // through the process's environment, which other tests' hosts read at the same time.
+            _host = Program.CreateWebHostBuilder(new[] { "--urls", address })
+                .ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(settings.ToDictionary(s => s.Key.Replace("__", ":"), s => s.Value)))
                 .ConfigureTestServices(services =>
                 {
                     UseSqlite<ApplicationDbContext>(services, _application);

@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using UiPath.IdentityServer.Common;
@@ -55,8 +56,10 @@ namespace Enterprise.Tests.P050
                 ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
                 ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
             };
-            // Given as arguments, not as the process's environment, which other tests' hosts read at the same time.
-            _host = Program.CreateWebHostBuilder(settings.Select(s => $"--{s.Key.Replace("__", ":")}={s.Value}").Concat(new[] { "--urls", "http://127.0.0.1:0" }).ToArray()).Build();
+            // Added after the program's own sources (its settings files come after the arguments), not
+            // through the process's environment, which other tests' hosts read at the same time.
+            _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" })
+                .ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(settings.ToDictionary(s => s.Key.Replace("__", ":"), s => s.Value))).Build();
 
             await _host.StartAsync();
             var address = _host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First();
