@@ -117,67 +117,60 @@ public class RegisterCommand : ICommandProvider
     /// Failures from Validate or the identity calls are mapped to error codes, as for the
     /// third-party client.
     /// </summary>
-    private async Task<int> RegisterIdentityResourcesAsync(RegisterIdentityResourcesParameters parameters)
+    private Task<int> RegisterIdentityResourcesAsync(RegisterIdentityResourcesParameters parameters) => MapFailuresToErrorCodesAsync(async () =>
+    {
+        parameters.Validate();
+
+        // A blank or whitespace token counts as absent and is replaced by one fetched with the
+        // master credentials.
+        if (string.IsNullOrWhiteSpace(parameters.IdentityInstallationToken))
+        {
+            parameters.IdentityInstallationToken = await _identityServerApi.GetInstallationTokenAsync(parameters.IdentityUrl,
+                                                                                                      parameters.IdentityMasterClientId,
+                                                                                                      parameters.IdentityMasterClientSecret);
+        }
+
+        // The API resource is registered first, then each client in turn; a failure stops later
+        // registrations while earlier ones stay in place.
+        await _identityServerApi.RegisterApiResourceAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
+        await _identityServerApi.RegisterOrUpdateInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerUrl, parameters.TestManagerOidcClientSecret);
+        await _identityServerApi.RegisterOrUpdateTestManagerS2SClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerS2SClientSecret);
+        await _identityServerApi.RegisterOrUpdateSapSolmanInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
+
+        return 0;
+    });
+
+    private Task<int> RegisterThirdPartyApiClientAsync(RegisterThirdPartyClientCommandParameters parameters) => MapFailuresToErrorCodesAsync(async () =>
+    {
+        ValidateInputArguments(parameters.IdentityUrl);
+
+        var (clientId, clientName, clientSecret) =
+            await _identityServerApi.RegisterThirdPartyS2SClientAsync(parameters.IdentityUrl,
+                                                                      parameters.IdentityInstallationToken,
+                                                                      parameters.ClientScopes,
+                                                                      parameters.ClientName,
+                                                                      parameters.ClientId,
+                                                                      parameters.ClientSecret);
+
+        // The secret is printed only once here, as the message to the user states that it
+        // cannot be retrieved later.
+        Console.WriteLine("Client created sucessfully. Please note the data below right away. You will not be able to retrieve the secret afterwards.");
+        Console.WriteLine($"ClientId: {clientId}");
+        Console.WriteLine($"ClientName: {clientName}");
+        Console.WriteLine($"ClientSecret: {clientSecret}");
+
+        return 0;
+    });
+
+    /// <summary>
+    /// Runs a registration; its failures become error codes (an unauthorized call the identity
+    /// error's, any other exception the uncaught one's).
+    /// </summary>
+    private static async Task<int> MapFailuresToErrorCodesAsync(Func<Task<int>> register)
     {
         try
         {
-            parameters.Validate();
-
-            // A blank or whitespace token counts as absent and is replaced by one fetched with the
-            // master credentials.
-            if (string.IsNullOrWhiteSpace(parameters.IdentityInstallationToken))
-            {
-                parameters.IdentityInstallationToken = await _identityServerApi.GetInstallationTokenAsync(parameters.IdentityUrl,
-                                                                                                          parameters.IdentityMasterClientId,
-                                                                                                          parameters.IdentityMasterClientSecret);
-            }
-
-            // The API resource is registered first, then each client in turn; a failure stops later
-            // registrations while earlier ones stay in place.
-            await _identityServerApi.RegisterApiResourceAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
-            await _identityServerApi.RegisterOrUpdateInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerUrl, parameters.TestManagerOidcClientSecret);
-            await _identityServerApi.RegisterOrUpdateTestManagerS2SClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken, parameters.TestManagerS2SClientSecret);
-            await _identityServerApi.RegisterOrUpdateSapSolmanInteractiveClientAsync(parameters.IdentityUrl, parameters.IdentityInstallationToken);
-
-            return 0;
-        }
-        catch (ErrorCodeException ex)
-        {
-            return ex.WriteOutputAndReturn();
-        }
-        catch (UnauthorizedAccessException)
-        {
-            return new ErrorCodeException(ErrorCodes.IDENTITY_ERROR_UNAUTHORIZED).WriteOutputAndReturn();
-        }
-        catch (Exception ex)
-        {
-            Console.WriteLine($"Uncaught exception: {ex.Message}.");
-            return new ErrorCodeException(ErrorCodes.ERR_UNCAUGHT).WriteOutputAndReturn();
-        }
-    }
-
-    private async Task<int> RegisterThirdPartyApiClientAsync(RegisterThirdPartyClientCommandParameters parameters)
-    {
-        try
-        {
-            ValidateInputArguments(parameters.IdentityUrl);
-
-            var (clientId, clientName, clientSecret) =
-                await _identityServerApi.RegisterThirdPartyS2SClientAsync(parameters.IdentityUrl,
-                                                                          parameters.IdentityInstallationToken,
-                                                                          parameters.ClientScopes,
-                                                                          parameters.ClientName,
-                                                                          parameters.ClientId,
-                                                                          parameters.ClientSecret);
-
-            // The secret is printed only once here, as the message to the user states that it
-            // cannot be retrieved later.
-            Console.WriteLine("Client created sucessfully. Please note the data below right away. You will not be able to retrieve the secret afterwards.");
-            Console.WriteLine($"ClientId: {clientId}");
-            Console.WriteLine($"ClientName: {clientName}");
-            Console.WriteLine($"ClientSecret: {clientSecret}");
-
-            return 0;
+            return await register();
         }
         catch (ErrorCodeException ex)
         {
