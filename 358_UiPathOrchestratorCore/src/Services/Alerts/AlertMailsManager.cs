@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
@@ -160,6 +161,7 @@ namespace UiPath.Orchestrator.Core.Services.Alerts
                               join notification in _tenantNotifications.GetAll() on userNotification.TenantNotificationId equals notification.Id
                               where notification.CreationTime >= since && notification.CreationTime < endDate && notification.Severity >= minimumSeverity
                               select new { userNotification.UserId, notification }).ToList();
+                var messageProviders = _iocResolver.ResolveAll<INotificationMessageProvider>().OrderBy(p => p.IsFallback).ToList();
                 foreach (var userAlerts in alerts.GroupBy(a => a.UserId))
                 {
                     var user = await _users.FirstOrDefaultAsync(userAlerts.Key);
@@ -169,7 +171,7 @@ namespace UiPath.Orchestrator.Core.Services.Alerts
                     }
 
                     var items = userAlerts.Select(a => a.notification).OrderByDescending(n => n.CreationTime).Take(MaxListedAlerts)
-                        .Select(n => new PeriodicErrorSummaryItem { CreationTime = n.CreationTime, Message = GetMessage(n) }).ToList();
+                        .Select(n => new PeriodicErrorSummaryItem { CreationTime = n.CreationTime, Message = GetMessage(n, messageProviders) }).ToList();
                     var model = new PeriodicErrorSummaryViewModel { StartDate = since, EndDate = endDate, Count = userAlerts.Count(), Items = items };
                     await SendAsync(user, Resource.Alerts_PeriodicErrorEmailTitle, "PeriodicErrorSummary", model);
                 }
@@ -179,16 +181,16 @@ namespace UiPath.Orchestrator.Core.Services.Alerts
         }
 
         /// <summary>
-        /// The alert's text from the message providers (the fallback last); its name where none
-        /// formats it.
+        /// The alert's text from the message providers (in order: the fallback last); its name where
+        /// none formats it.
         /// </summary>
-        private string GetMessage(TenantNotificationInfo notification)
+        private static string GetMessage(TenantNotificationInfo notification, IEnumerable<INotificationMessageProvider> messageProviders)
         {
             var type = notification.DataTypeName == null ? null : Type.GetType(notification.DataTypeName);
             if (type != null && notification.Data != null)
             {
                 var data = JObject.Parse(notification.Data);
-                foreach (var provider in _iocResolver.ResolveAll<INotificationMessageProvider>().OrderBy(p => p.IsFallback))
+                foreach (var provider in messageProviders)
                 {
                     var message = provider.GetLocalizedMessage(data, type, null);
                     if (message != null)
