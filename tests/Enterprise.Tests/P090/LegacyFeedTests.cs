@@ -88,7 +88,7 @@ namespace Enterprise.Tests.P090
         {
             using var host = new FeedServerHost();
 
-            var (context, nextRan) = await Run(host, new ResolveFeedById(), new Dictionary<string, object> { ["feedId"] = Guid.NewGuid() });
+            var (context, nextRan) = await Run(host, new ResolveFeedById(), new Dictionary<string, object> { ["feedId"] = Guid.NewGuid().ToString() });
 
             Assert.False(nextRan);
             Assert.Equal(404, context.Response.StatusCode);
@@ -103,7 +103,7 @@ namespace Enterprise.Tests.P090
             using var host = new FeedServerHost();
             var feed = host.AddFeed("main", tenantId: 1);
             var hostLibraries = host.AddFeed("hostlib", tenantId: null, configure: f => f.Purpose = FeedType.Library);
-            var byId = new Dictionary<string, object> { ["feedId"] = feed.Id };
+            var byId = new Dictionary<string, object> { ["feedId"] = feed.Id.ToString() };
 
             var (anonymous, _) = await Run(host, new ResolveFeedById(), byId);
             Assert.Equal(401, anonymous.Response.StatusCode);
@@ -116,7 +116,7 @@ namespace Enterprise.Tests.P090
             var (_, sameTenantRan) = await Run(host, new ResolveFeedById(), byId, User(1));
             Assert.True(sameTenantRan);
 
-            var (_, hostFeedRan) = await Run(host, new ResolveFeedById(), new Dictionary<string, object> { ["feedId"] = hostLibraries.Id }, User(2));
+            var (_, hostFeedRan) = await Run(host, new ResolveFeedById(), new Dictionary<string, object> { ["feedId"] = hostLibraries.Id.ToString() }, User(2));
             Assert.True(hostFeedRan);
         }
 

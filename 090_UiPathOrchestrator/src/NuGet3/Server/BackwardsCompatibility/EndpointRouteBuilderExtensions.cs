@@ -35,7 +35,8 @@ namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
 
             MapFeed("feed/{tenant}/",           new ResolveFeedByName(StandardFeeds.ProcessesNormalized));
 
-            // The guid constraint makes the route value a Guid, which ResolveFeedById depends on.
+            // The guid constraint lets only a Guid's text through (the route value stays text), which
+            // ResolveFeedById parses.
             MapFeed("{feedId:guid}/",           new ResolveFeedById());
         }
     }

@@ -10,7 +10,7 @@ namespace UiPath.Orchestrator.NuGet3.Server.BackwardsCompatibility
     {
         public Task<IFeed> FindFeedAsync(IFeedsManager feedsManager, RouteData routeData, CancellationToken token = default)
         {
-            if (routeData.Values.TryGetValue("feedId", out var feedObj) && feedObj is Guid feedId)
+            if (routeData.Values.TryGetValue("feedId", out var feedObj) && Guid.TryParse(feedObj?.ToString(), out var feedId))
             {
                 return feedsManager.GetFeedAsync(feedId, token);
             }
