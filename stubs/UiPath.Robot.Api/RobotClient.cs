@@ -43,9 +43,9 @@ namespace UiPath.Robot.Api
 
         public async Task<JobOutput> RunJob(Job job, CancellationToken cancellationToken = default)
         {
+            cancellationToken.ThrowIfCancellationRequested();
             using (cancellationToken.Register(() => _operations.StopJob(new StopJobDto { ClientPid = EnvironmentUtils.CurrentProcessId, JobId = job.Id })))
             {
-                cancellationToken.ThrowIfCancellationRequested();
                 lock (_jobs)
                     _jobs[job.Id] = job;
                 try
