@@ -162,10 +162,11 @@ namespace UiPath.Orchestrator.Core.Services.Alerts
                               where notification.CreationTime >= since && notification.CreationTime < endDate && notification.Severity >= minimumSeverity
                               select new { userNotification.UserId, notification }).ToList();
                 var messageProviders = _iocResolver.ResolveAll<INotificationMessageProvider>().OrderBy(p => p.IsFallback).ToList();
+                var userIds = alerts.Select(a => a.UserId).Distinct().ToList();
+                var users = (await _users.GetAllListAsync(u => userIds.Contains(u.Id))).ToDictionary(u => u.Id);
                 foreach (var userAlerts in alerts.GroupBy(a => a.UserId))
                 {
-                    var user = await _users.FirstOrDefaultAsync(userAlerts.Key);
-                    if (user == null || !HasValidEmail(user) || !await _permissionChecker.IsGrantedAsync(new UserIdentifier(user.TenantId, user.Id), AlertsViewPermission))
+                    if (!users.TryGetValue(userAlerts.Key, out var user) || !HasValidEmail(user) || !await _permissionChecker.IsGrantedAsync(new UserIdentifier(user.TenantId, user.Id), AlertsViewPermission))
                     {
                         continue;
                     }
