@@ -4,13 +4,11 @@ using System.Threading.Tasks;
 using Abp.Domain.Repositories;
 using Abp.Modules;
 using Abp.Notifications;
-using Abp.Quartz;
 using Abp.Timing;
 using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.Resolvers;
 using Enterprise.Tests.P262;
 using Newtonsoft.Json;
-using Quartz;
 using UiPath.Orchestrator.Core.Alerts;
 using UiPath.Orchestrator.Core.Alerts.Model;
 using UiPath.Orchestrator.Core.BackgroundJobs.System;
@@ -20,7 +18,6 @@ using UiPath.Orchestrator.Core.Services.Alerts;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Scheduling;
 using UiPath.Orchestrator.Scheduling.Configuration;
-using UiPath.Orchestrator.Scheduling.Jobs;
 using Xunit;
 
 namespace Enterprise.Tests.P358;
@@ -47,8 +44,8 @@ public class AlertJobsTests
                 new UiSession { TenantId = 1, RobotId = 2, State = RobotState.Available, ReportingTime = Clock.Now },
                 new UiSession { TenantId = 2, RobotId = 2, State = RobotState.Disconnected, ReportingTime = Clock.Now.AddMinutes(-10) });
 
-            await RunAsync<DetectNotRespondingRobotsJob>(host);
-            await RunAsync<DetectNotRespondingRobotsJob>(host);
+            await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
+            await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
 
             var sessions = host.InUnitOfWork(() => host.Resolve<IRepository<UiSession, long>>().GetAllList());
             Assert.Equal(new[] { true, false, false }, sessions.OrderBy(s => s.Id).Select(s => s.IsUnresponsive));
@@ -71,7 +68,7 @@ public class AlertJobsTests
             await host.InTenantAsync(1, async () => { await host.Resolve<AlertsManager>().PublishAsync(new RobotNotRespondingNotificationData { RobotId = 1 }, 1, null); return 0; });
             host.Add<NotificationInfo, Guid>(new NotificationInfo(Guid.NewGuid()) { NotificationName = NotificationNames.RobotNotResponding, TenantIds = "1", CreationTime = Clock.Now.AddHours(-1) });
 
-            await RunAsync<NotificationDistributerJob>(host);
+            await ScheduledProcessTests.RunSystemJobAsync<NotificationDistributerJob>(host);
 
             var received = Assert.Single(host.InUnitOfWork(() => host.Resolve<IRepository<UserNotificationInfo, Guid>>().GetAllList()));
             var notification = Assert.Single(host.InUnitOfWork(() => host.Resolve<IRepository<TenantNotificationInfo, Guid>>().GetAllList()));
@@ -96,15 +93,5 @@ public class AlertJobsTests
             await quartz.Scheduler.Shutdown(false);
             await quartz.SystemScheduler.Shutdown(false);
         }
-    }
-
-    private static async Task RunAsync<TJob>(CoreTestHost host)
-    {
-        var context = new SyncJobExecutionContext
-        {
-            JobDetail = JobBuilder.Create<QuartzJob>().SetJobData(QuartzJobDataWrapper.WrapJobType(typeof(TJob), new BaseSystemJobArgs())).Build(),
-        };
-        await host.Resolve<QuartzJob>().Execute(context);
-        Assert.Null(context.Result);
     }
 }

@@ -5,20 +5,17 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Threading.Tasks;
 using Abp.EntityFramework;
-using Abp.Quartz;
 using Abp.Timing;
 using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.Resolvers;
 using Enterprise.Tests.P126;
 using Enterprise.Tests.P262;
-using Quartz;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core.BackgroundJobs.System;
 using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Scheduling;
 using UiPath.Orchestrator.Scheduling.Configuration;
-using UiPath.Orchestrator.Scheduling.Jobs;
 using Xunit;
 
 namespace Enterprise.Tests.P358;
@@ -66,8 +63,8 @@ public sealed class LicenseUsageAndErrorLogJobsTests : IDisposable
         Sql("CREATE TABLE RobotLicenseStats (Id integer PRIMARY KEY, Timestamp datetime, RobotType int, MachineId bigint, TenantId int, UNIQUE (Timestamp, RobotType, TenantId))");
         Sql($"INSERT INTO RobotLicenses (RobotType, Slots, TenantId) VALUES ({(int)RobotType.Unattended}, 2, 1), ({(int)RobotType.Unattended}, 1, 1), ({(int)RobotType.NonProduction}, 1, 1), ({(int)RobotType.Unattended}, 4, 2)");
 
-        await RunAsync<AggregateLicenseUsageStatsJob>();
-        await RunAsync<AggregateLicenseUsageStatsJob>();
+        await ScheduledProcessTests.RunSystemJobAsync<AggregateLicenseUsageStatsJob>(_host);
+        await ScheduledProcessTests.RunSystemJobAsync<AggregateLicenseUsageStatsJob>(_host);
 
         Assert.Equal(
             new[] { $"1:{(int)RobotType.NonProduction}:1", $"1:{(int)RobotType.Unattended}:3", $"2:{(int)RobotType.Unattended}:4" },
@@ -80,7 +77,7 @@ public sealed class LicenseUsageAndErrorLogJobsTests : IDisposable
         Sql("CREATE TABLE stats.ErrorLogs (Id integer PRIMARY KEY, TimeStamp datetime)");
         Sql("INSERT INTO stats.ErrorLogs (TimeStamp) VALUES (@p0), (@p1)", Clock.Now.AddDays(-2), Clock.Now.AddHours(-1));
 
-        await RunAsync<PurgeOldErrorLogsJob>();
+        await ScheduledProcessTests.RunSystemJobAsync<PurgeOldErrorLogsJob>(_host);
 
         Assert.Equal(new[] { 2L }, Query<long>("SELECT Id FROM stats.ErrorLogs"));
     }
@@ -91,21 +88,6 @@ public sealed class LicenseUsageAndErrorLogJobsTests : IDisposable
         _quartz.SystemScheduler.Shutdown(false).Wait();
         _host.Dispose();
         _stats.Dispose();
-    }
-
-    /// <summary>
-    /// Runs the system job as the scheduler's job wrapper runs it.
-    /// </summary>
-    private async Task RunAsync<TJob>()
-    {
-        var context = new SyncJobExecutionContext
-        {
-            JobDetail = JobBuilder.Create<QuartzJob>().SetJobData(QuartzJobDataWrapper.WrapJobType(typeof(TJob), new BaseSystemJobArgs())).Build(),
-        };
-
-        await _host.Resolve<QuartzJob>().Execute(context);
-
-        Assert.Null(context.Result);
     }
 
     private void Sql(string sql, params object[] values) => _host.InUnitOfWork(() => Database.ExecuteSqlCommand(sql, values));

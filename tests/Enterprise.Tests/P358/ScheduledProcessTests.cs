@@ -80,14 +80,8 @@ public class ScheduledProcessTests
             Component.For<IQueueProcessingRecordsRepository>().Instance(P007.Proxy.Of<IQueueProcessingRecordsRepository>(_ => Task.FromResult(++calculated)))), typeof(ScheduledProcessTestModule));
         try
         {
-            var context = new SyncJobExecutionContext
-            {
-                JobDetail = JobBuilder.Create<QuartzJob>().SetJobData(Abp.Quartz.QuartzJobDataWrapper.WrapJobType(typeof(GenerateReportsJob), new BaseSystemJobArgs())).Build(),
-            };
+            await RunSystemJobAsync<GenerateReportsJob>(host);
 
-            await host.Resolve<QuartzJob>().Execute(context);
-
-            Assert.Null(context.Result);
             Assert.Equal(1, calculated);
         }
         finally
@@ -95,5 +89,20 @@ public class ScheduledProcessTests
             await quartz.Scheduler.Shutdown(false);
             await quartz.SystemScheduler.Shutdown(false);
         }
+    }
+
+    /// <summary>
+    /// Runs the system job as the scheduler's job wrapper runs it.
+    /// </summary>
+    internal static async Task RunSystemJobAsync<TJob>(CoreTestHost host)
+    {
+        var context = new SyncJobExecutionContext
+        {
+            JobDetail = JobBuilder.Create<QuartzJob>().SetJobData(Abp.Quartz.QuartzJobDataWrapper.WrapJobType(typeof(TJob), new BaseSystemJobArgs())).Build(),
+        };
+
+        await host.Resolve<QuartzJob>().Execute(context);
+
+        Assert.Null(context.Result);
     }
 }
