@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Channels;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -33,18 +32,6 @@ public class PackagingJobTests
         public Task SendCommand(string name, string json) => commands.Writer.WriteAsync((name, json)).AsTask();
     }
 
-    public class Robot : DispatchProxy
-    {
-        public string Url;
-
-        protected override object Invoke(MethodInfo method, object[] args) => method.Name switch
-        {
-            "GetOrchestratorUrl" => Task.FromResult(Url),
-            "GetAccessToken" => Task.FromResult("token"),
-            _ => throw new NotSupportedException(method.Name),
-        };
-    }
-
     [Fact]
     public async Task A_job_started_by_the_peer_packs_the_downloaded_project_and_reports_over_the_hub()
     {
@@ -68,9 +55,13 @@ public class PackagingJobTests
             var url = server.Urls.First();
             var options = new PackagerOptions { Command = "Pack", ProjectId = "p1", SessionId = "s1", SupportedProtocolVersions = ["1.0"], BackendUrl = url, MasterJobId = Guid.NewGuid() };
             var services = UiPath.RemoteAgent.ServiceRegistry.RegisterPackagerServices(options).services;
-            var robot = DispatchProxy.Create<ISettingsOperations, Robot>();
-            ((Robot)(object)robot).Url = url;
-            services.AddSingleton(robot).AddSingleton((IStudioAgentOperations)DispatchProxy.Create<IStudioAgentOperations, Robot>());
+            object Robot(Castle.DynamicProxy.IInvocation call) => call.Method.Name switch
+            {
+                "GetOrchestratorUrl" => Task.FromResult(url),
+                "GetAccessToken" => Task.FromResult("token"),
+                _ => throw new NotSupportedException(call.Method.Name),
+            };
+            services.AddSingleton(P007.Proxy.Of<ISettingsOperations>(Robot)).AddSingleton(P007.Proxy.Of<IStudioAgentOperations>(Robot));
             var provider = services.BuildServiceProvider();
             PackagerExecutorIpcProxyTests.WritePackingProgram();
             var packer = new PackagerExecutorIpcProxyTests.Packer();
