@@ -1,13 +1,13 @@
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Web;
 using System.Threading;
 using System.Threading.Tasks;
+using Enterprise.Tests.P036;
+using Microsoft.AspNetCore.Http;
 using UiPath.Oidc;
 using UiPath.Oidc.ClientCredentials;
 using Xunit;
@@ -61,48 +61,36 @@ namespace Enterprise.Tests.P241
         [Fact]
         public async Task A_user_signs_in_through_the_browser_and_the_session_refreshes_then_expires()
         {
-            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}";
-            port.Stop();
-            using var authority = new HttpListener();
-            authority.Prefixes.Add(url + "/");
-            authority.Start();
-            string nonce = null;
+            string url = null, nonce = null;
             var refreshes = 0;
-            _ = Task.Run(async () =>
+            await using var authority = await LoopbackHttpServer.StartAsync(async context =>
             {
-                while (authority.IsListening)
+                var path = context.Request.Path.Value;
+                var form = context.Request.HasFormContentType ? await context.Request.ReadFormAsync() : FormCollection.Empty;
+                string body = null;
+                if (path == "/connect/authorize")
                 {
-                    var context = await authority.GetContextAsync();
-                    var path = context.Request.Url.AbsolutePath;
-                    NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
-                    string body = null;
-                    if (path == "/connect/authorize")
-                    {
-                        var query = context.Request.QueryString;
-                        nonce = query["nonce"];
-                        context.Response.Redirect($"{query["redirect_uri"]}?code=c1&state={Uri.EscapeDataString(query["state"])}");
-                    }
-                    else if (path == "/connect/token" && form["grant_type"] == "authorization_code" && form["code"] == "c1")
-                        body = $"{{\"access_token\":\"a1\",\"refresh_token\":\"r1\",\"expires_in\":3600,\"token_type\":\"Bearer\",\"id_token\":\"{IdToken(url, nonce)}\"}}";
-                    else if (path == "/connect/token" && form["grant_type"] == "refresh_token" && ++refreshes == 1)
-                        body = "{\"access_token\":\"a2\",\"expires_in\":3600,\"token_type\":\"Bearer\"}";
-                    else if (path == "/connect/token")
-                        (context.Response.StatusCode, body) = (400, "{\"error\":\"invalid_grant\"}");
-                    else if (path == "/.well-known/openid-configuration")
-                        body = $"{{\"issuer\":\"{url}\",\"authorization_endpoint\":\"{url}/connect/authorize\",\"token_endpoint\":\"{url}/connect/token\",\"jwks_uri\":\"{url}/jwks\"}}";
-                    else
-                        body = "{\"keys\":[]}";
-                    if (body != null)
-                    {
-                        context.Response.ContentType = "application/json";
-                        var bytes = Encoding.UTF8.GetBytes(body);
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    }
-                    context.Response.Close();
+                    var query = context.Request.Query;
+                    nonce = query["nonce"];
+                    context.Response.Redirect($"{query["redirect_uri"]}?code=c1&state={Uri.EscapeDataString(query["state"])}");
+                }
+                else if (path == "/connect/token" && form["grant_type"] == "authorization_code" && form["code"] == "c1")
+                    body = $"{{\"access_token\":\"a1\",\"refresh_token\":\"r1\",\"expires_in\":3600,\"token_type\":\"Bearer\",\"id_token\":\"{IdToken(url, nonce)}\"}}";
+                else if (path == "/connect/token" && form["grant_type"] == "refresh_token" && ++refreshes == 1)
+                    body = "{\"access_token\":\"a2\",\"expires_in\":3600,\"token_type\":\"Bearer\"}";
+                else if (path == "/connect/token")
+                    (context.Response.StatusCode, body) = (400, "{\"error\":\"invalid_grant\"}");
+                else if (path == "/.well-known/openid-configuration")
+                    body = $"{{\"issuer\":\"{url}\",\"authorization_endpoint\":\"{url}/connect/authorize\",\"token_endpoint\":\"{url}/connect/token\",\"jwks_uri\":\"{url}/jwks\"}}";
+                else
+                    body = "{\"keys\":[]}";
+                if (body != null)
+                {
+                    context.Response.ContentType = "application/json";
+                    await context.Response.WriteAsync(body);
                 }
             });
+            url = authority.Url;
             var browser = Directory.CreateTempSubdirectory("p241").FullName;
             File.WriteAllText(Path.Combine(browser, "xdg-open"), "#!/bin/sh\ncurl -s -L \"$1\" > /dev/null\n");
             File.SetUnixFileMode(Path.Combine(browser, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
