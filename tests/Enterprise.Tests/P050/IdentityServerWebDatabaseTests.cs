@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using IdentityServer4.EntityFramework.DbContexts;
 using IdentityServer4.EntityFramework.StandIn;
@@ -15,13 +13,11 @@ using Microsoft.AspNetCore.TestHost;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Newtonsoft.Json.Linq;
 using UiPath.IdentityServer.Common;
 using UiPath.IdentityServer.Infrastructure.Data;
-using UiPath.IdentityServer.Web;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using Xunit;
 
@@ -50,12 +46,6 @@ namespace Enterprise.Tests.P050
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(_folder);
-            using var rsa = RSA.Create(2048);
-            var certificate = new CertificateRequest("CN=p050-signing", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-                .CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
-            var pfx = Path.Combine(_folder, "signing.pfx");
-            File.WriteAllBytes(pfx, certificate.Export(X509ContentType.Pfx, ""));
             _application.Open();
             _configuration.Open();
             _grants.Open();
@@ -65,21 +55,8 @@ namespace Enterprise.Tests.P050
             var address = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            var settings = new Dictionary<string, string>
-            {
-                ["ConnectionStrings__DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
-                ["AppSettings__IdentityServerAddress"] = address + "/identity",
-                ["AppSettings__WebServer__PathBase"] = "/identity",
-                ["AppSettings__WebServer__EnableHttpsRedirect"] = "false",
-                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__FilePath"] = pfx,
-                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__Password"] = "",
-                ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
-                ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
-            };
-            // Added after the program's own sources (its settings files come after the arguments), not
-            // through the process's environment, which other tests' hosts read at the same time.
-            _host = Program.CreateWebHostBuilder(new[] { "--urls", address })
-                .ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(settings.ToDictionary(s => s.Key.Replace("__", ":"), s => s.Value)))
+            Directory.CreateDirectory(_folder);
+            _host = IdentityServerWebProgramTests.HostBuilder(_folder, address, address).Builder
                 .ConfigureTestServices(services =>
                 {
                     UseSqlite<ApplicationDbContext>(services, _application);

@@ -39,31 +39,41 @@ namespace Enterprise.Tests.P050
         public async Task InitializeAsync()
         {
             Directory.CreateDirectory(_folder);
-            using var rsa = RSA.Create(2048);
-            var request = new CertificateRequest("CN=p050-signing", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-            _certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
-            var pfx = Path.Combine(_folder, "signing.pfx");
-            File.WriteAllBytes(pfx, _certificate.Export(X509ContentType.Pfx, ""));
-
-            var settings = new Dictionary<string, string>
-            {
-                ["ConnectionStrings__DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
-                ["AppSettings__IdentityServerAddress"] = "http://127.0.0.1/identity",
-                ["AppSettings__WebServer__PathBase"] = "/identity",
-                ["AppSettings__WebServer__EnableHttpsRedirect"] = "false",
-                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__FilePath"] = pfx,
-                ["AppSettings__SigningCredentialSettings__FileLocation__SigningCredential__Password"] = "",
-                ["EncryptionSettings__EncryptionKeyPerTenant"] = "false",
-                ["EncryptionSettings__EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
-            };
-            // Added after the program's own sources (its settings files come after the arguments), not
-            // through the process's environment, which other tests' hosts read at the same time.
-            _host = Program.CreateWebHostBuilder(new[] { "--urls", "http://127.0.0.1:0" })
-                .ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(settings.ToDictionary(s => s.Key.Replace("__", ":"), s => s.Value))).Build();
+            (var builder, _certificate) = HostBuilder(_folder, "http://127.0.0.1", "http://127.0.0.1:0");
+            _host = builder.Build();
 
             await _host.StartAsync();
             var address = _host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First();
             _client = new HttpClient { BaseAddress = new Uri(address) };
+        }
+
+        /// <summary>
+        /// The program's host as its start command builds it, with a signing certificate (written
+        /// into the folder) and a settings key made here, the server's address and a SQL Server
+        /// address where none listens. The settings are added after the program's own sources (its
+        /// settings files come after the arguments), not through the process's environment, which
+        /// other tests' hosts read at the same time.
+        /// </summary>
+        internal static (IWebHostBuilder Builder, X509Certificate2 Certificate) HostBuilder(string folder, string address, string urls)
+        {
+            using var rsa = RSA.Create(2048);
+            var request = new CertificateRequest("CN=p050-signing", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            var pfx = Path.Combine(folder, "signing.pfx");
+            File.WriteAllBytes(pfx, certificate.Export(X509ContentType.Pfx, ""));
+
+            var settings = new Dictionary<string, string>
+            {
+                ["ConnectionStrings:DefaultConnection"] = "Server=127.0.0.1,1;Database=UiPathIdentity;User Id=u;Password=p;Connect Timeout=1;TrustServerCertificate=True",
+                ["AppSettings:IdentityServerAddress"] = address + "/identity",
+                ["AppSettings:WebServer:PathBase"] = "/identity",
+                ["AppSettings:WebServer:EnableHttpsRedirect"] = "false",
+                ["AppSettings:SigningCredentialSettings:FileLocation:SigningCredential:FilePath"] = pfx,
+                ["AppSettings:SigningCredentialSettings:FileLocation:SigningCredential:Password"] = "",
+                ["EncryptionSettings:EncryptionKeyPerTenant"] = "false",
+                ["EncryptionSettings:EncryptionKey"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
+            };
+            return (Program.CreateWebHostBuilder(new[] { "--urls", urls }).ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(settings)), certificate);
         }
 
         public async Task DisposeAsync()
