@@ -22,8 +22,9 @@ namespace Enterprise.Tests.P030;
 /// <summary>
 /// A packaging job as the registry joins it: the server's hub and the web backend are served on
 /// loopback, the robot service (the server's address, the tokens) is played by the test; the peer
-/// starts the job over the hub, the project comes from the backend, the packing program packs and
-/// publishes, and the result goes back over the hub and out as the job's code.
+/// starts the job over the hub, the project comes from the backend, the packing program packs that
+/// copy (removed as the job ends) and publishes, and the result goes back over the hub and out as the
+/// job's code.
 /// </summary>
 public class PackagingJobTests
 {
@@ -88,7 +89,10 @@ public class PackagingJobTests
             Assert.Equal(new[] { "Start", "SetExecutionStarted" }, sent.Where(n => n != "SetLogMessage").Take(2));
             Assert.Equal(0, (int)completed["Argument1"]["ErrorCode"]);
             Assert.Contains(UiPath.RemoteDebugging.Agent.LocalizationResources.strings.Agent_ProjectDownloaded, logs);
-            Assert.Equal(new[] { "pack /projects/Invoices 1.0.1", "publish Invoices" }, packer.Calls.Take(2));
+            // The downloaded copy is packed, not the peer's folder, and it is gone once the job ends.
+            var downloaded = logs.Single(l => l.StartsWith("Downloading project to ")).Substring("Downloading project to ".Length);
+            Assert.Equal(new[] { $"pack {downloaded} 1.0.1", "publish Invoices" }, packer.Calls.Take(2));
+            Assert.False(Directory.Exists(downloaded));
             packingHost()?.Dispose();
         }
         finally

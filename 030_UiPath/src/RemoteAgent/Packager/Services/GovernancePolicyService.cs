@@ -10,10 +10,8 @@ public interface IGovernancePolicyService
 }
 
 /// <summary>
-/// Stand-in: no file says where the agent gets a job's policy (neither its job arguments, its start
-/// command nor the robot's settings carry one, and the policy route that the studio reads needs the
-/// tenant, organisation, licence and product, which the agent doesn't have); no policy applies, so the
-/// analyzer runs with its own rules.
+/// Stand-in for the job's governance policy: it gives no policy (null) for every job, so the analyze
+/// step writes no policy file and the analyzer runs with its own rules.
 /// </summary>
 public class GovernancePolicyService : IGovernancePolicyService
 {

@@ -121,6 +121,8 @@ internal class PackagerCommandHandler : IAgentCommandHandler
             result = new PackJobResult(ErrorCode.Exception, e);
         }
 
+        // The downloaded project's folder goes as the job ends, whatever its result.
+        _projectSetupService.Cleanup();
         await _packagerClient.WriteJobResultAsync(result);
 
         // Ties the result to the telemetry scope before it is disposed at method exit.

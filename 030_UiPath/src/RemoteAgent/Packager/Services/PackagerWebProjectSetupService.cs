@@ -44,6 +44,12 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
     public async Task SetupAsync(IExecutionStartOptions startOptions, CancellationToken cancellationToken = default)
     {
         await DownloadProjectAsync(startOptions.ProjectStorage, cancellationToken);
+        // The packing program packs the downloaded copy, not the peer's folder.
+        if (startOptions is StartPackagerOptions packOptions)
+        {
+            packOptions.ProjectLocation = _projectStorageService.LocalProjectFolder;
+        }
+
         _startOptions = startOptions;
     }
 

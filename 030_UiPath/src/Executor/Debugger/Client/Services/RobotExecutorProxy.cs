@@ -45,12 +45,10 @@ namespace UiPath.Executor.Debugger.Client.Services
     }
 
     /// <summary>
-    /// Stand-in for the robot's executor host: the sources hold no contract by which the agent hands
-    /// its job to the robot (the agent's robot operations only give tokens, hub settings and feeds) nor
-    /// one by which the executor sends the run's notifications and breaks back (the debug host's
-    /// members are in no part). A start sets the project up (ExecutionStarting), then ends the job
-    /// faulted; logs go out as numbered notifications; debugging calls on a job that does not run are
-    /// refused.
+    /// Stand-in for the robot's executor host: it runs no workflow. A start sets the project up
+    /// (ExecutionStarting), then ends the job Faulted with ExecutorNotAvailable (or with the setup's
+    /// error); logs go out as numbered notifications; stop does nothing, and the debugging calls fail
+    /// with ExecutorNotAvailable.
     /// </summary>
     public class RobotExecutorProxy : IRobotExecutorProxy
     {
