@@ -1,11 +1,14 @@
 // Stand-in for the robot service's client API (not served here): the log levels of its models, a
 // job's result, the settings operations and the proxies of the agent, settings and user operations that a
-// client process gets. The settings proxy calls the robot service (part 111) on its pipe over the IPC
-// stand-in; the other proxies' calls fail with the service's "not reachable" error.
+// client process gets. The settings proxy calls the robot's settings over the IPC stand-in, on the pipe
+// of the robot service (part 111) or of the user host (part 106); the other proxies' calls fail with the
+// service's "not reachable" error.
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using Microsoft.Win32;
 using UiPath.CoreIpc;
 using UiPath.CoreIpc.NamedPipe;
 
@@ -67,18 +70,38 @@ namespace UiPath.Service.Api
     {
         private const string RobotServicesPipeName = "RobotServices";
 
-        /// <summary>
-        /// The robot service's settings operations on its pipe, as the user host makes them; a robot
-        /// service that doesn't run is not waited for.
-        /// </summary>
-        public static ISettingsOperations Create() =>
-            IpcHelpers.CreateProxy<ISettingsOperations>(new NamedPipeSettings(RobotServicesPipeName), b => b.OnConnecting(_ => PipeExists()
-                ? Task.CompletedTask
-                : Task.FromException(new IOException($"The pipe {RobotServicesPipeName} does not exist."))));
+        private static string UserServicesPipeName => "RobotUserServices_" + Environment.UserName;
 
-        private static bool PipeExists() => Path.DirectorySeparatorChar == '\\'
-            ? File.Exists(@"\\.\pipe\" + RobotServicesPipeName)
-            : File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + RobotServicesPipeName));
+        /// <summary>
+        /// The robot's settings operations where the running robot serves them: the robot service's pipe
+        /// where the service is installed, else the user host's pipe (the user host then runs the robot
+        /// services itself and serves their settings on its own pipe); a pipe that no one serves is not
+        /// waited for.
+        /// </summary>
+        public static ISettingsOperations Create()
+        {
+            var pipeName = SettingsPipeName();
+            return IpcHelpers.CreateProxy<ISettingsOperations>(new NamedPipeSettings(pipeName), b => b.OnConnecting(_ => PipeExists(pipeName)
+                ? Task.CompletedTask
+                : Task.FromException(new IOException($"The pipe {pipeName} does not exist."))));
+        }
+
+        /// <summary>
+        /// The user host's check on Windows: the robot's Windows service is registered. Elsewhere the user
+        /// host proxies the robot service (part 111) when that runs at its start, so the settings are on its
+        /// pipe whenever it runs (its own, or the service's through it), else on the service's.
+        /// </summary>
+        private static string SettingsPipeName()
+        {
+            if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                return PipeExists(UserServicesPipeName) ? UserServicesPipeName : RobotServicesPipeName;
+            using var service = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\UiRobotSvc");
+            return service != null ? RobotServicesPipeName : UserServicesPipeName;
+        }
+
+        private static bool PipeExists(string pipeName) => Path.DirectorySeparatorChar == '\\'
+            ? File.Exists(@"\\.\pipe\" + pipeName)
+            : File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + pipeName));
     }
 
     public static class StudioOperationsProxyFactory

@@ -25,8 +25,8 @@ namespace UiPath.Service.Core
             host.AddEndpoint<ISettingsOperations>();
 
         /// <summary>
-        /// The sign-in's own endpoint on the pipe. Its contract is not in the sources: the user's
-        /// sign-in is served by the user operations' endpoint, and nothing is added here.
+        /// The sign-in's own endpoint on the pipe: adds nothing, as the user's sign-in is served by
+        /// the user operations' endpoint on the same pipe.
         /// </summary>
         public static ServiceHostBuilder AddOidcEndpoint(this ServiceHostBuilder host, string pipeName) => host;
     }

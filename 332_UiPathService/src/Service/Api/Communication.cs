@@ -28,8 +28,11 @@ namespace UiPath.Service.Api
         /// waited for.
         /// </summary>
         public static Task RobotServicesPipeMustExist(CancellationToken ct) =>
-            PipeExists(RobotServicesPipeName) ? Task.CompletedTask
+            RobotServicesPipeExists ? Task.CompletedTask
             : Task.FromException(new IOException($"The pipe {RobotServicesPipeName} does not exist."));
+
+        /// <summary>True while a process serves the robot services' pipe.</summary>
+        public static bool RobotServicesPipeExists => PipeExists(RobotServicesPipeName);
 
         private static bool PipeExists(string name) => OperatingSystem.IsWindows()
             ? File.Exists(@"\\.\pipe\" + name)

@@ -10,13 +10,16 @@ namespace UiPath.Shared.Configuration
     {
         public const string RobotServiceName = "UiRobotSvc";
 
-        /// <summary>True when the robot's Windows service is registered; never on other systems.</summary>
+        /// <summary>
+        /// True when the robot's Windows service is registered; on other systems, which have no service
+        /// manager, when the robot service runs (its program, part 111, started by hand): its pipe exists.
+        /// </summary>
         public static bool IsServiceInstalled
         {
             get
             {
                 if (!OperatingSystem.IsWindows())
-                    return false;
+                    return UiPath.Service.Api.Communication.RobotServicesPipeExists;
                 using var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + RobotServiceName);
                 return key != null;
             }
