@@ -2,9 +2,11 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Hosting;
 using UiPath.CoreIpc;
 using UiPath.Robot.Api;
+using UiPath.Service.Api;
 using UiPath.Service.Orchestrator.Core;
 using UiPath.Service.UserHost;
 using Xunit;
+using LogLevel = UiPath.Models.LogLevel;
 
 namespace Enterprise.Tests.P106
 {
@@ -14,7 +16,8 @@ namespace Enterprise.Tests.P106
         /// <summary>
         /// The user host as its start builds it serves the robot API's client on the user's pipe;
         /// the call reaches the robot service that the host runs itself (no service is installed
-        /// here), which refuses a session while no server is connected.
+        /// here: no robot service runs), which refuses a session while no server is connected. The
+        /// robot's settings are served on that pipe too.
         /// </summary>
         [Fact]
         public async Task RobotClient_reaches_the_robot_service_through_the_user_host()
@@ -25,6 +28,8 @@ namespace Enterprise.Tests.P106
             {
                 var refused = await Assert.ThrowsAsync<RemoteException>(() => new RobotClient().GetProcesses());
                 Assert.Contains(nameof(NoUserSessionException), refused.Message);
+                // The settings as the agents reach them (the robot services' pipe here serves no settings).
+                Assert.Equal(LogLevel.Info, await SettingsProxyFactory.Create().GetLogLevel());
             }
             finally
             {
