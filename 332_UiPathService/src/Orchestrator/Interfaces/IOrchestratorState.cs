@@ -46,13 +46,20 @@ namespace UiPath.Service.Orchestrator.Interfaces
 namespace UiPath.Service.Orchestrator
 {
     using UiPath.Service.Orchestrator.Interfaces;
+    using UiPath.Shared.Threading;
 
     /// <summary>
-    /// The connection state that the server controller moves: pending while it tries to connect,
-    /// connected with a client, or not connected (a failure keeps trying, so it stays pending).
+    /// The connection state that the server controller moves: pending from the controller's start
+    /// until that start has run, then not connected, which the controller's loop connects (at its
+    /// first look, with the saved connection, and every 30 s while a try fails); connected with a
+    /// client; not connected again after a disconnect.
     /// </summary>
     public sealed class OrchestratorState : IOrchestratorState
     {
+        private readonly TaskScheduler _scheduler;
+
+        public OrchestratorState(TaskScheduler scheduler = null) => _scheduler = scheduler ?? TaskScheduler.Default;
+
         public ConnectionState State { get; private set; }
         public IOrchestratorClient Client { get; private set; }
         public IOrchestratorSettings Settings => Client?.Settings;
@@ -63,9 +70,18 @@ namespace UiPath.Service.Orchestrator
         /// </summary>
         public bool DeviceUnknown { get; private set; }
 
+        /// <summary>
+        /// The move to not connected is queued on the service's scheduler, so it runs after the
+        /// start that set pending and before the loop that the start queued next.
+        /// </summary>
         public void SetPending()
         {
             State = ConnectionState.Pending;
+            _scheduler.Run(() =>
+            {
+                if (State == ConnectionState.Pending)
+                    State = ConnectionState.NotConnected;
+            });
         }
 
         public void SetConnected(IOrchestratorClient client)

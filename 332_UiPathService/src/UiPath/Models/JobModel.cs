@@ -86,11 +86,8 @@ namespace UiPath.Models
     /// </summary>
     public class WorkflowFileInfo
     {
-        public WorkflowFileInfo(string packageId, string version) : this(packageId, version, null)
-        {
-        }
-
-        public WorkflowFileInfo(string packageId, string version, string directory)
+        /// <summary>One constructor, so the IPC's serializer builds the model from its properties' names.</summary>
+        public WorkflowFileInfo(string packageId, string version, string directory = null)
         {
             PackageId = packageId;
             Version = version;
