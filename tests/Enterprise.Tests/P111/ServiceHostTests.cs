@@ -10,8 +10,10 @@ using UiPath.CoreIpc;
 using UiPath.Models;
 using UiPath.Service.Api;
 using UiPath.Robot.Core;
+using UiPath.Service.Core;
 using UiPath.Service.Host;
 using UiPath.Service.UserHost;
+using Enterprise.Tests.P221;
 using Xunit;
 
 namespace Enterprise.Tests.P111
@@ -82,26 +84,35 @@ namespace Enterprise.Tests.P111
         }
 
         /// <summary>
-        /// A user's job runs through the service's execution manager and its end comes back with
-        /// the job's status and result: a job that names no process can't be installed and faults.
+        /// A user's job, built as the user host builds it, runs through the service's execution
+        /// manager: its process is installed from its feed and its executor started; no executor
+        /// program is here, so the job comes back Faulted with that start's error.
         /// </summary>
         [Fact]
         public async Task A_users_job_run_through_the_robot_service_ends_with_its_status_and_error()
         {
+            using var feed = new TempFolder();
+            var id = "P111Job" + Guid.NewGuid().ToString("N");
+            Enterprise.Tests.P332.ProjectInstallerTests.MakeProcess(feed.Path, id, "1.0.0", id + ".Lib");
+            Nupkg.Make(feed.Path, id + ".Lib", "1.0.0", framework: "net6.0");
+            var process = new PublishedProcess { ProcessKey = "k", PackageId = id, PackageVersion = "1.0.0", FeedUrl = feed.Path, ProcessName = id };
             var service = new RobotNTService();
             Assert.True(service.Start(null));
             try
             {
-                var job = new JobModel { Id = Guid.NewGuid(), ProjectName = "P" };
+                var job = AgentOperations.BuildJobModelForProcess(process, JobSource.API);
 
-                var result = await (await UserHostProxy()).RunJob(job).WaitAsync(TimeSpan.FromSeconds(30));
+                var result = await (await UserHostProxy()).RunJob(job).WaitAsync(TimeSpan.FromSeconds(60));
 
                 Assert.Equal((job.Id, CompletedStatus.Faulted), (result.JobId, result.Status));
-                Assert.NotNull(result.Exception);
+                Assert.Contains("UiPath.Executor", result.Exception.Message);
             }
             finally
             {
                 service.Stop(null);
+                // The made packages leave the robot's packages folder.
+                foreach (var folder in Directory.GetDirectories(UiPath.NuGet.InstallPackageCommand.DefaultPackagesFolder, id + "*", new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive }))
+                    Directory.Delete(folder, true);
             }
         }
 

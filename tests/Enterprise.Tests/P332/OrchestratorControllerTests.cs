@@ -185,6 +185,33 @@ namespace Enterprise.Tests.P332
             await Assert.ThrowsAsync<NotSupportedException>(() => controller.FlushLogs());
         }
 
+        /// <summary>
+        /// The robot service as the program registers it connects the saved connection when it
+        /// starts, without a connect call.
+        /// </summary>
+        [Fact]
+        public async Task AtStart_TheSavedConnectionIsConnected()
+        {
+            using var server = new FakeServer();
+            var path = Path.Combine(_folder, "RobotSettings.json");
+            new RobotSettings(path).ConnectionSettings = new ConnectionSettings { OrchestratorUrl = server.Url, MachineKey = "machine-key" };
+            using var host = new HostBuilder()
+                .ConfigureServices(services => services.AddFrameworkRobotServices().AddSingleton<IRobotSettings>(new RobotSettings(path)))
+                .Build();
+
+            await host.StartAsync();
+            try
+            {
+                var state = host.Services.GetRequiredService<IOrchestratorState>();
+                await Until(() => state.IsConnected());
+                Assert.Contains(server.Requests, r => r.Path == "/api/robot/connect" && r.MachineKey == "machine-key");
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
         [Fact]
         public async Task UnknownDevice_AtHeartbeat_DisconnectsAndClearsTheSavedConnection()
         {
