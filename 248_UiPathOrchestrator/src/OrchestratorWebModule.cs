@@ -5,6 +5,8 @@ using Abp.Authorization;
 using Abp.AutoMapper;
 using Abp.Modules;
 using Castle.MicroKernel.Registration;
+using Microsoft.ApplicationInsights;
+using Microsoft.ApplicationInsights.Extensibility;
 using Microsoft.AspNetCore.Mvc;
 using UiPath.Orchestrator.AiFabric.Configuration;
 using UiPath.Orchestrator.AiFabric.Services;
@@ -32,6 +34,8 @@ using UiPath.Orchestrator.Scheduling;
 using UiPath.Orchestrator.Security.Auth.Common.UserMapping;
 using UiPath.Orchestrator.Security.IdentityProvider;
 using UiPath.Orchestrator.Security.IdentityProvider.Services;
+using UiPath.Orchestrator.Telemetry.Abstractions;
+using UiPath.Orchestrator.Telemetry.AppInsight;
 using UiPath.Orchestrator.TenantMigrations;
 using UiPath.Orchestrator.Web.Authorization;
 using UiPath.Orchestrator.Web.Common.Authorization;
@@ -118,6 +122,13 @@ namespace UiPath.Orchestrator
                     UseMockAiFabricClient = SettingsProvider.GetBool("AiFabric.UseMockAiFabricClient"),
                 }),
                 Component.For<IMLSkillsService>().ImplementedBy<MLSkillsService>().LifestyleTransient());
+
+            // The orchestrator's telemetry provider (the analytics jobs, the governance handler, the
+            // ledger's ingester): Application Insights over its default configuration, whose address a
+            // deployment gives (APPLICATIONINSIGHTS_CONNECTION_STRING); without one nothing is sent.
+            IocManager.IocContainer.Register(
+                Component.For<TelemetryClient>().UsingFactoryMethod(() => new TelemetryClient(TelemetryConfiguration.CreateDefault())).LifestyleSingleton(),
+                Component.For<ITelemetryProvider>().ImplementedBy<AppInsightProvider>().LifestyleSingleton());
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Abp;
 using Abp.AspNetCore;
@@ -13,12 +14,15 @@ using Microsoft.AspNetCore.OData;
 using Microsoft.AspNetCore.OData.Routing.Conventions;
 using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Microsoft.OData.ModelBuilder;
 using UiPath.Orchestrator.AiFabric;
 using UiPath.Orchestrator.Authorization.DataSyncing.BackgroundWorker;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Ledger;
 using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.Filters;
 using UiPath.Orchestrator.Helpers;
@@ -36,7 +40,13 @@ using UiPath.Orchestrator.Web.ApplicationInsights;
 using UiPath.Orchestrator.Web.Authentication;
 using UiPath.Orchestrator.Web.Authorization;
 using UiPath.Orchestrator.Web.SignalR.BackwardsCompatibility;
+using UiPath.Platform.Ledger.Common;
+using UiPath.Platform.Ledger.Config;
 using UiPath.Platform.Ledger.Interfaces;
+using UiPath.Platform.Ledger.Managers;
+using UiPath.Platform.Ledger.SubscriberForwarders;
+using UiPath.Platform.Ledger.SubscriberForwarders.Partitions;
+using UiPath.Platform.Ledger.SubscriberForwarders.Sql.EventHub;
 
 namespace UiPath.Orchestrator
 {
@@ -81,19 +91,50 @@ namespace UiPath.Orchestrator
             services.AddSingleton<ILedgerTopicFactory, LedgerTopicFactory>();
             if (settingsProvider.LedgerEnabled())
             {
+                // Each forwarder is the SQL ledger's subscriber of its component (the component's topics,
+                // in the orchestrator's database) sending to the component's event hub
+                // (EventHubOptions:<component>), one partition per tenant; the ingester reads the ledger as its own component.
+                services.AddOptions<LedgerSubscriberSqlConfiguration>().Configure(c => LedgerSubscriber(c, "ResourceCatalogIngester"));
+                services.AddSingleton<IPartitionKeyStrategy, TenantKeyPartitionStrategy>();
+                services.AddSingleton<IEventHubForwarderClientFactory, EventHubForwarderClientFactory>();
+                void AddForwarder<T>(string componentId, Func<ILedgerSubscriberForwarder, Castle.Core.Logging.ILogger, T> worker) where T : class, IHostedService
+                {
+                    services.Configure<EventHubOptions>(componentId, builder.Configuration.GetSection(nameof(EventHubOptions) + ":" + componentId));
+                    services.AddHostedService(sp => worker(
+                        new LedgerSqlSubscriberEventHubForwarder(
+                            sp.GetRequiredService<ILoggerFactory>(),
+                            new LedgerManagerSql(sp.GetRequiredService<ILogger<LedgerManagerSql>>()),
+                            sp.GetRequiredService<IOptionsMonitor<EventHubOptions>>(),
+                            Options.Create(LedgerSubscriber(new LedgerSubscriberSqlConfiguration(), componentId)),
+                            sp.GetRequiredService<ILedgerTopicFactory>(),
+                            sp.GetRequiredService<IEventHubForwarderClientFactory>(),
+                            sp.GetRequiredService<IPartitionKeyStrategy>()),
+                        sp.GetRequiredService<Castle.Core.Logging.ILogger>()));
+                }
+
+                LedgerSubscriberSqlConfiguration LedgerSubscriber(LedgerSubscriberSqlConfiguration config, string componentId)
+                {
+                    config.ComponentId = componentId;
+                    config.Enabled = true;
+                    config.ConnectionString = settingsProvider.GetConnectionString("Default");
+                    config.LedgerSubscriberDeliveryType = LedgerSubscriberDeliveryType.BatchInOrder;
+                    config.LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess;
+                    return config;
+                }
+
                 services.AddHostedService<ResourceCatalogIngesterService>();
                 if (settingsProvider.IsMonitoringModuleEnabled())
                 {
-                    services.AddHostedService<MonitoringJobsForwarderBackgroundWorker>();
+                    AddForwarder("Monitoring", (forwarder, logger) => new MonitoringJobsForwarderBackgroundWorker(forwarder, logger));
                 }
 
                 if (settingsProvider.IsTasksModuleEnabled())
                 {
-                    services.AddHostedService<ActionForwarderBackgroudWorker>();
+                    AddForwarder("Action", (forwarder, logger) => new ActionForwarderBackgroudWorker(forwarder, logger));
                 }
 
-                services.AddHostedService<AuthorizationDataSyncingBackgroundWorker>();
-                services.AddHostedService<ResourceCatalogForwarderBackgroundWorker>();
+                AddForwarder("AuthorizationDataSyncing", (forwarder, logger) => new AuthorizationDataSyncingBackgroundWorker(forwarder, logger));
+                AddForwarder("ResourceCatalog", (forwarder, logger) => new ResourceCatalogForwarderBackgroundWorker(forwarder, logger));
             }
 
             var modelBuilder = new ODataConventionModelBuilder();
