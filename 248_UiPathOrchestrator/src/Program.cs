@@ -91,9 +91,11 @@ namespace UiPath.Orchestrator
             services.AddSingleton<ILedgerTopicFactory, LedgerTopicFactory>();
             if (settingsProvider.LedgerEnabled())
             {
-                // Each forwarder is the SQL ledger's subscriber of its component (the component's topics,
-                // in the orchestrator's database) sending to the component's event hub
-                // (EventHubOptions:<component>), one partition per tenant; the ingester reads the ledger as its own component.
+                // Each forwarder is the SQL ledger's subscriber of its component (the component's topics, in
+                // the orchestrator's database) sending to the component's event hub (the named options
+                // EventHubOptions:<component>), a partition per tenant; the ingester reads the ledger as its
+                // own component. Both subscribe batches, which need a batch delivery, in order, and complete
+                // what was handled.
                 services.AddOptions<LedgerSubscriberSqlConfiguration>().Configure(c => LedgerSubscriber(c, "ResourceCatalogIngester"));
                 services.AddSingleton<IPartitionKeyStrategy, TenantKeyPartitionStrategy>();
                 services.AddSingleton<IEventHubForwarderClientFactory, EventHubForwarderClientFactory>();
