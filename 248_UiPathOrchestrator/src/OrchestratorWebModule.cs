@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Reflection;
 using Abp.AspNetCore;
 using Abp.Authorization;
@@ -6,6 +7,8 @@ using Abp.AutoMapper;
 using Abp.Modules;
 using Castle.MicroKernel.Registration;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UiPath.IdentityServer.Client;
 using UiPath.Orchestrator.AiFabric.Configuration;
 using UiPath.Orchestrator.AiFabric.Services;
 using UiPath.Orchestrator.Analytics;
@@ -14,19 +17,24 @@ using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Application;
 using UiPath.Orchestrator.Application.Filters;
 using UiPath.Orchestrator.Application.Interfaces.Filters;
+using UiPath.Orchestrator.Application.Services.Logs;
 using UiPath.Orchestrator.AutomationOps.Core;
 using UiPath.Orchestrator.AutomationSolutions;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.IdentityServer;
+using UiPath.Orchestrator.Core.Interfaces;
 using UiPath.Orchestrator.Core.SecureStores;
 using UiPath.Orchestrator.Core.Settings;
 using UiPath.Orchestrator.DataAccess.EntityFramework;
 using UiPath.Orchestrator.FeatureFlag.LaunchDarkly;
+using UiPath.Orchestrator.Logs.Elasticsearch;
 using UiPath.Orchestrator.Logs.MongoDb;
 using UiPath.Orchestrator.NuGet3.Packages;
 using UiPath.Orchestrator.NuGet3.Server;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.PluginBootstrap;
+using UiPath.Orchestrator.ResourceCatalog.Client;
 using UiPath.Orchestrator.Retention;
 using UiPath.Orchestrator.Scheduling;
 using UiPath.Orchestrator.Security.Auth.Common.UserMapping;
@@ -118,6 +126,22 @@ namespace UiPath.Orchestrator
                     UseMockAiFabricClient = SettingsProvider.GetBool("AiFabric.UseMockAiFabricClient"),
                 }),
                 Component.For<IMLSkillsService>().ImplementedBy<MLSkillsService>().LifestyleTransient());
+
+            // The log dashboard's manager where the settings name the search server and its dashboard,
+            // else the one that answers the integration as off; the resource catalog's client and address;
+            // the identity service's API client at the identity service's address.
+            var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
+            IocManager.IocContainer.Register(
+                elasticLoggingSettings.KibanaConfigured
+                    ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
+                    : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),
+                Component.For<ResourceCatalogServiceApiConfig>().Instance(new ResourceCatalogServiceApiConfig
+                {
+                    ServiceUrlTemplate = SettingsProvider.Get("ResourceCatalogService.ServiceUrlTemplate"),
+                }),
+                Component.For<IResourceCatalogServiceClientFactory>().ImplementedBy<ResourceCatalogServiceClientFactory>().LifestyleSingleton(),
+                Component.For<IdentityServerClient>().UsingFactoryMethod(kernel => new IdentityServerClient(new IdentityServerApi(
+                    new HttpClient(), kernel.Resolve<IOptions<IdentityServerConfiguration>>().Value.Authority, null, true))).LifestyleSingleton());
         }
     }
 }

@@ -98,6 +98,7 @@ namespace UiPath.Orchestrator
 
             var modelBuilder = new ODataConventionModelBuilder();
             new AllConfigurations().Apply(modelBuilder, new ApiVersion(1, 0));
+            new CloudRobots.CloudRobotsModelConfiguration().Apply(modelBuilder, new ApiVersion(1, 0));
             var mvc = services.AddControllers()
                 .AddOData(options => options.AddRouteComponents("odata", modelBuilder.GetEdmModel())
                     .Select().Expand().Filter().OrderBy().Count().SetMaxTop(null)

@@ -35,6 +35,19 @@ namespace UiPath.Orchestrator.Core
             IocManager.RegisterAssemblyByConvention(typeof(UiPathCoreModule).GetAssembly());
             // The clients of the credentials proxies that the credential store hosts name.
             IocManager.Register<Services.CredentialStoreHosts.IHostedSecureStoreClientFactory, Services.CredentialStoreHosts.HostedSecureStoreClientFactory>(Abp.Dependency.DependencyLifeStyle.Transient);
+            // The directory's users and groups over the Active Directory client (its domain resolver as
+            // the directory settings say), the personal workspace feature and the identity service's
+            // integration (its API client is the host's).
+            IocManager.IocContainer.Register(
+                Castle.MicroKernel.Registration.Component.For<DirectoryService.IDirectoryUserManager>().ImplementedBy<DirectoryService.DirectoryUserManager>().LifestyleTransient(),
+                Castle.MicroKernel.Registration.Component.For<DirectoryService.IDirectoryClient>().ImplementedBy<ActiveDirectory.ActiveDirectoryClient>().LifestyleSingleton(),
+                Castle.MicroKernel.Registration.Component.For<DirectoryService.IDirectoryProtocol>().ImplementedBy<ActiveDirectory.ActiveDirectoryProtocol>().LifestyleSingleton(),
+                Castle.MicroKernel.Registration.Component.For<DirectoryService.IDomainResolver>().UsingFactoryMethod(kernel =>
+                    kernel.Resolve<Microsoft.Extensions.Options.IOptions<DirectoryService.DirectorySettings>>().Value.UseNativeDomainResolver
+                        ? new ActiveDirectory.NativeDomainResolver()
+                        : (DirectoryService.IDomainResolver)new ActiveDirectory.LdapDomainResolver(kernel.Resolve<Castle.Core.Logging.ILogger>())).LifestyleSingleton(),
+                Castle.MicroKernel.Registration.Component.For<FeatureFlags.IPersonalWorkspaceFeatureChecker>().ImplementedBy<FeatureFlags.PersonalWorkspaceFeatureChecker>().LifestyleTransient(),
+                Castle.MicroKernel.Registration.Component.For<IdentityServer.IIdentityServerClient>().ImplementedBy<IdentityServer.IdentityServerIntegration>().LifestyleTransient());
             // The user module's store of the alerts, their subscriptions and the users' alerts.
             IocManager.Register<Abp.Notifications.INotificationStore, Abp.Notifications.NotificationStore>(Abp.Dependency.DependencyLifeStyle.Transient);
             // The bucket files are stored by the buckets manager, which the conventions register
