@@ -110,6 +110,22 @@ namespace UiPath.Orchestrator
             // The directory user mapper of the auth settings' part, which has no module.
             IocManager.RegisterAssemblyByConvention(typeof(DirectoryUserMapper).Assembly);
 
+            // The log dashboard's manager where the settings name the search server and its dashboard,
+            // else the one that answers the integration as off; the resource catalog's client and address;
+            // the identity service's API client at the identity service's address.
+            var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
+            IocManager.IocContainer.Register(
+                elasticLoggingSettings.KibanaConfigured
+                    ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
+                    : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),
+                Component.For<ResourceCatalogServiceApiConfig>().Instance(new ResourceCatalogServiceApiConfig
+                {
+                    ServiceUrlTemplate = SettingsProvider.Get("ResourceCatalogService.ServiceUrlTemplate"),
+                }),
+                Component.For<IResourceCatalogServiceClientFactory>().ImplementedBy<ResourceCatalogServiceClientFactory>().LifestyleSingleton(),
+                Component.For<IdentityServerClient>().UsingFactoryMethod(kernel => new IdentityServerClient(new IdentityServerApi(
+                    new HttpClient(), kernel.Resolve<IOptions<IdentityServerConfiguration>>().Value.Authority, null, true))).LifestyleSingleton());
+
             IocManager.IocContainer.Register(
                 Component.For<IAuthorizationHelper>().ImplementedBy<UiAuthorizationHelper>().Named("UiPath.Orchestrator.AuthorizationHelper").IsDefault().LifestyleTransient(),
                 Component.For<IS2SAccessTokenApiAuthorizationHelper>().ImplementedBy<S2SAccessTokenApiAuthorizationHelper>().LifestyleTransient(),
@@ -126,22 +142,6 @@ namespace UiPath.Orchestrator
                     UseMockAiFabricClient = SettingsProvider.GetBool("AiFabric.UseMockAiFabricClient"),
                 }),
                 Component.For<IMLSkillsService>().ImplementedBy<MLSkillsService>().LifestyleTransient());
-
-            // The log dashboard's manager where the settings name the search server and its dashboard,
-            // else the one that answers the integration as off; the resource catalog's client and address;
-            // the identity service's API client at the identity service's address.
-            var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
-            IocManager.IocContainer.Register(
-                elasticLoggingSettings.KibanaConfigured
-                    ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
-                    : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),
-                Component.For<ResourceCatalogServiceApiConfig>().Instance(new ResourceCatalogServiceApiConfig
-                {
-                    ServiceUrlTemplate = SettingsProvider.Get("ResourceCatalogService.ServiceUrlTemplate"),
-                }),
-                Component.For<IResourceCatalogServiceClientFactory>().ImplementedBy<ResourceCatalogServiceClientFactory>().LifestyleSingleton(),
-                Component.For<IdentityServerClient>().UsingFactoryMethod(kernel => new IdentityServerClient(new IdentityServerApi(
-                    new HttpClient(), kernel.Resolve<IOptions<IdentityServerConfiguration>>().Value.Authority, null, true))).LifestyleSingleton());
         }
     }
 }

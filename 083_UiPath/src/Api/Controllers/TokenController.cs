@@ -96,7 +96,7 @@ namespace UiPath.Api.Controllers
 
             if (!_settings.Enabled)
             {
-                throw new BadRequestException(ErrorCode.BadRequest, LocalizableMessage.Create("Identity_FeatureNotEnabled").ToString(System.Globalization.CultureInfo.InvariantCulture));
+                throw new BadRequestException(ErrorCode.BadRequest, LocalizableMessage.Create("Identity_FeatureNotEnabled"));
             }
 
             return await _tokenService.GetAccessTokenAsync(tokenServiceDto);
