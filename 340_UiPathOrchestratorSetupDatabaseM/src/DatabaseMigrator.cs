@@ -41,15 +41,20 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration
             new SystemJobDescriptor<TenantsCleanupJob>(TenantsCleanupJob.DefaultCron),
         };
 
+        private readonly ISettingsProvider _settingsProvider;
         private readonly IIocResolver _iocResolver;
+        private DatabaseSqlMigrator _sqlMigrator;
 
         public DatabaseMigrator(ISettingsProvider settingsProvider, IIocResolver iocResolver)
         {
-            SqlMigrator = new DatabaseSqlMigrator(settingsProvider);
+            _settingsProvider = settingsProvider;
             _iocResolver = iocResolver;
         }
 
-        protected override DatabaseSqlMigrator SqlMigrator { get; }
+        /// <summary>
+        /// Made on first use, so a missing connection string is refused by the operation itself.
+        /// </summary>
+        protected override DatabaseSqlMigrator SqlMigrator => _sqlMigrator ??= new DatabaseSqlMigrator(_settingsProvider);
 
         public string ConnectionString => SqlMigrator.ConnectionString;
 

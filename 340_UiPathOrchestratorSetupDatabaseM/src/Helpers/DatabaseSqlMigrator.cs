@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UiPath.Orchestrator.Configuration;
@@ -13,7 +14,7 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration.Helpers
     public class DatabaseSqlMigrator : SqlDatabaseMigratorBase<DbConfiguration>
     {
         public DatabaseSqlMigrator(ISettingsProvider settingsProvider)
-            : base(settingsProvider, settingsProvider.GetConnectionString("Default"))
+            : base(settingsProvider, GetConnectionString(settingsProvider))
         {
             Configuration.SettingsProvider = settingsProvider;
         }
@@ -31,6 +32,14 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration.Helpers
             }
 
             return errors;
+        }
+
+        private static string GetConnectionString(ISettingsProvider settingsProvider)
+        {
+            var connectionString = settingsProvider.GetConnectionString("Default");
+            return string.IsNullOrWhiteSpace(connectionString)
+                ? throw new InvalidOperationException("No connection string 'Default' is configured.")
+                : connectionString;
         }
     }
 }
