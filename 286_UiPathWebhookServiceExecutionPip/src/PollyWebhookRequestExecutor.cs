@@ -146,7 +146,7 @@ namespace UiPath.WebhookService.ExecutionPipeline
 			{
 				retryPolicy = withRetryConditions.WaitAndRetryAsync(
 					retryCount: this._config.MaxRetryRequests,
-					sleepDurationProvider: i => this._config.RetryAfter[i],
+					sleepDurationProvider: i => this._config.RetryAfter[Math.Min(i, this._config.RetryAfter.Length) - 1],
 					onRetry: (result, retryAfter, retryCount, ctx) =>
 					{
 						ctx[RetryAttemptsKey] = retryCount;

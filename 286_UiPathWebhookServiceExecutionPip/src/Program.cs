@@ -34,8 +34,9 @@ namespace UiPath.WebhookService.ExecutionPipeline
 			services.AddMemoryCache();
 
 			services.AddAutoMapper(_ => { }, typeof(WebhookDtoMaps));
-			services.AddSingleton<UiPathContext>();
-			services.AddSingleton<IOrchestratorWebhookClientContract, OrchestratorWebhookSqlClient>();
+			services.AddScoped<UiPathContext>();
+			services.AddScoped<OrchestratorWebhookSqlClient>();
+			services.AddSingleton<IOrchestratorWebhookClientContract, ScopedOrchestratorWebhookClient>();
 			services.AddSingleton<IEventSubscribersCache, EventSubscribersCache>();
 			services.AddSingleton<IEventSubscribersStore, DefaultEventSubscribersStore>();
 
