@@ -24,8 +24,8 @@ namespace UiPath.Orchestrator.Setup.DatabaseMigration
         private const string InvalidCronWarning = "InvalidCron";
 
         /// <summary>
-        /// The internal jobs and their schedules (Quartz cron): the tenant clean-up's is its own, the
-        /// sources give none for the others.
+        /// The internal jobs and their schedules (Quartz cron): the tenant clean-up on its own default
+        /// cron; the others hourly, every minute, daily at midnight or every ten minutes.
         /// </summary>
         private static readonly ISystemJobDescriptor[] InternalJobs =
         {

@@ -54,7 +54,7 @@ namespace UiPath.Orchestrator.Core.Services.Alerts
         public static readonly TimeSpan PeriodicErrorMailPeriod = TimeSpan.FromMinutes(10);
 
         /// <summary>
-        /// How long before its end a licence is mailed about (no setting or source names it).
+        /// How long before its end a licence is mailed about: 30 days, fixed (no setting changes it).
         /// </summary>
         public static readonly TimeSpan LicenseExpirationWarningPeriod = TimeSpan.FromDays(30);
 

@@ -6,8 +6,8 @@ namespace UiPath.Orchestrator.Core.Services.Licenses
 {
     /// <summary>
     /// The host's and the tenants' licenses. A license is issued and signed by the licensing
-    /// service, whose verification key is not in the sources, so no license can be shown valid
-    /// here: every tenant and the host answer as having none, and every license check refuses.
+    /// service; this manager verifies none, so every tenant and the host answer as having no
+    /// license, and every license check refuses.
     /// </summary>
     public class LicenseManager : ILicenseManager, IHostLicenseManager, ITransientDependency
     {
