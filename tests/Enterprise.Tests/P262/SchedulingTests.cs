@@ -135,6 +135,7 @@ public sealed class SchedulingTests : IDisposable
         var invalid = await Assert.ThrowsAsync<BadRequestException>(() => _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(
             new RecordingArgs(), new TriggerArgs { CronExpression = "not a cron", TimeZone = TimeZoneInfo.Utc }));
         Assert.Equal(ErrorCode.InvalidCron, invalid.Code);
+        Assert.Contains("'The cron expression is not valid.'", invalid.Message);
 
         var ended = Daily();
         ended.EndAt = DateTimeOffset.UtcNow.AddDays(-1);

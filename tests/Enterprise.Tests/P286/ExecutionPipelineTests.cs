@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -14,6 +15,8 @@ using Enterprise.Tests.P104;
 using Enterprise.Tests.P277;
 using Enterprise.Tests.P297;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -167,18 +170,19 @@ namespace Enterprise.Tests.P286
         public async Task A_subscriber_that_keeps_failing_is_counted_as_failed_and_an_oversized_payload_is_skipped()
         {
             var handler = new Recorder { Status = _ => HttpStatusCode.InternalServerError };
-            var (executor, store) = Executor(handler, Config());
+            // More retries than delays: the last delay serves the retries past the list.
+            var (executor, store) = Executor(handler, Config(c => c.MaxRetryRequests = 5));
 
             var requests = await executor.SendRequestsAsync(new[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) }, Event());
             Assert.Equal(WebhookRequestOutcome.Failed, requests.Single().Outcome);
-            Assert.Equal((3, 1L), (handler.Requests.Count, store.FailedRequests));
+            Assert.Equal((6, 1L), (handler.Requests.Count, store.FailedRequests));
             Assert.False(handler.Requests[0].Request.Headers.Contains(CustomHttpHeaders.RequestSignature));
 
             var (small, _) = Executor(handler, Config(c => c.MaxPayloadSize = 10));
             var skipped = Event();
             Assert.Empty(await small.SendRequestsAsync(new[] { new EventSubscriber("1", "http://127.0.0.1/hook", false, null) }, skipped));
             Assert.True(await skipped.Completion);
-            Assert.Equal(3, handler.Requests.Count);
+            Assert.Equal(6, handler.Requests.Count);
         }
 
         [Fact]
@@ -241,6 +245,49 @@ namespace Enterprise.Tests.P286
             Assert.True(health.TotalFailedEvents >= 1);
 
             await publisher.StopAsync(CancellationToken.None);
+            await host.StopAsync();
+        }
+
+        /// <summary>The program's context over a shared in-memory database whose queries answer late, as a server's do.</summary>
+        private sealed class LateWebhooksContext : SqliteWebhooksContext
+        {
+            public LateWebhooksContext(string database) : base(new SqliteConnection(database)) { }
+
+            protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder) => base.OnConfiguring(optionsBuilder.AddInterceptors(new LateAnswers()));
+
+            private sealed class LateAnswers : DbCommandInterceptor
+            {
+                public override async ValueTask<InterceptionResult<DbDataReader>> ReaderExecutingAsync(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result, CancellationToken ct = default)
+                {
+                    await Task.Delay(200, ct);
+                    return result;
+                }
+            }
+        }
+
+        [Fact]
+        public async Task Several_workers_look_up_their_events_subscribers_at_once_each_in_its_own_context()
+        {
+            using var receiver = new FakeServer().On("POST", "hook", _ => (200, "{}"));
+            var database = $"Data Source=p286-{Guid.NewGuid():N};Mode=Memory;Cache=Shared";
+            using var keep = new SqliteConnection(database);
+            keep.Open();
+            using (var context = new SqliteWebhooksContext(keep))
+            {
+                context.Database.EnsureCreated();
+                context.Webhooks.AddRange(Enumerable.Range(1, 4).Select(tenant => new Webhooks { TenantId = tenant, Url = receiver.Url + "hook", Enabled = true, SubscribeToAllEvents = true, CreationTime = DateTime.UtcNow }));
+                context.SaveChanges();
+            }
+
+            var builder = Program.CreateHostBuilder(new[] { ProgramFolder.ContentRootArgument("286_UiPathWebhookServiceExecutionPip"), "--WebhookServiceConfig:MaxWorkerCount=4" });
+            builder.Services.AddScoped<UiPathContext>(_ => new LateWebhooksContext(database));
+            using var host = builder.Build();
+            await host.StartAsync();
+            var events = Enumerable.Range(1, 4).Select(tenant => Event(tenant)).ToList();
+            events.ForEach(e => host.Services.GetRequiredService<IWebhookEventBuffer>().Append(e));
+
+            await Task.WhenAll(events.Select(e => e.Completion)).WaitAsync(TimeSpan.FromSeconds(20));
+            Assert.Equal(4, receiver.Bodies("POST", "hook").Count());
             await host.StopAsync();
         }
 

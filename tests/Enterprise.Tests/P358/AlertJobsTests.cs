@@ -57,6 +57,27 @@ public class AlertJobsTests
     }
 
     [Fact]
+    public async Task A_run_marks_and_alerts_at_most_the_capped_number_of_sessions_and_leaves_the_others_for_the_next()
+    {
+        await InHostAsync(async host =>
+        {
+            ((P126.SettingsProvider)host.Resolve<UiPath.Orchestrator.Configuration.ISettingsProvider>()).AppSettings["SystemJobs.DetectNotRespondingRobots.MaxAlertCount"] = "1";
+            host.Add<UiRobot, long>(new UiRobot { Name = "r1" }, new UiRobot { Name = "r2" });
+            host.Add<UiSession, long>(
+                new UiSession { TenantId = 1, RobotId = 1, State = RobotState.Busy, ReportingTime = Clock.Now.AddMinutes(-10) },
+                new UiSession { TenantId = 1, RobotId = 2, State = RobotState.Available, ReportingTime = Clock.Now.AddMinutes(-20) });
+            string Marked() => string.Join(",", host.InUnitOfWork(() => host.Resolve<IRepository<UiSession, long>>().GetAllList()).OrderBy(s => s.Id).Select(s => s.IsUnresponsive));
+            int Alerts() => host.InUnitOfWork(() => host.Resolve<IRepository<NotificationInfo, Guid>>().Count());
+
+            await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
+            Assert.Equal(("False,True", 1), (Marked(), Alerts()));
+
+            await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
+            Assert.Equal(("True,True", 2), (Marked(), Alerts()));
+        });
+    }
+
+    [Fact]
     public async Task A_distribution_pass_gives_a_published_alert_to_its_tenants_subscribers_and_drops_stale_ones()
     {
         await InHostAsync(async host =>
