@@ -91,6 +91,7 @@ namespace Enterprise.Tests.P372
             var withoutOption = Run("get-latest-migration", "-d", "Insights", "-c", WebConfig);
             Assert.Equal(-1, withoutOption.ExitCode);
             Assert.StartsWith("Migration failed: No connection string 'Insights' is configured.", withoutOption.Errors);
+            Assert.StartsWith("Migration failed: No connection string 'Default' is configured.", Run("get-latest-migration", "-c", WebConfig).Errors);
 
             AssertServerNotReached(Run("get-latest-migration", "-d", "Insights", "-c", WebConfig, "--connection-string", UnreachableServer));
             AssertServerNotReached(Run("get-latest-migration", "-d", "TestAutomation", "-c", WebConfig, "--connection-string", UnreachableServer));
