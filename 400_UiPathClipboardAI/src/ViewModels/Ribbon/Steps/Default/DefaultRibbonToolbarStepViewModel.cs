@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using UiPath.ClipboardAI.Enums;
 using UiPath.ClipboardAI.Models;
 using UiPath.ClipboardAI.Services.Contracts;
 using UiPath.ClipboardAI.ViewModels.Ribbon.Contracts;
@@ -61,6 +62,7 @@ internal class DefaultRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMode
         IndicateSourceCommand = new Command(() => IndicateAsync(new IndicateRequest { IsSource = true }).DoNotAwait());
         IndicateRegionCommand = new Command(() => IndicateAsync(new IndicateRequest { IsSource = true, Mode = IndicateMode.RegionSelect }).DoNotAwait());
         IndicateDestinationCommand = new Command(() => IndicateAsync(new IndicateRequest { IsSource = false }).DoNotAwait());
+        IndicateDestinationWithMapperCommand = new Command(() => IndicateDestinationWithMapperAsync().DoNotAwait());
         CancelIndicateCommand = new Command(() => _wizardManager.CancelIndicateAsync().DoNotAwait());
         CopyFromHistoryCommand = new Command<HistoryEntryPreviewViewModel>(CopyFromHistory);
         HoverCommand = new Command(() => IsHovered = true);
@@ -85,6 +87,7 @@ internal class DefaultRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMode
     public ICommand IndicateSourceCommand { get; }
     public ICommand IndicateRegionCommand { get; }
     public ICommand IndicateDestinationCommand { get; }
+    public ICommand IndicateDestinationWithMapperCommand { get; }
     public ICommand CancelIndicateCommand { get; }
     public ICommand CopyFromHistoryCommand { get; }
     public ICommand HoverCommand { get; }
@@ -108,6 +111,21 @@ internal class DefaultRibbonToolbarStepViewModel : BaseRibbonToolbarStepViewMode
     {
         // A busy wizard (an operation already running) takes no new indication.
         return _wizardManager.IsBusy ? Task.CompletedTask : _wizardManager.IndicateAsync(request);
+    }
+
+    /// <summary>
+    /// The paste popup's "paste with mapper", as its shortcut does it: with a copied source and an idle wizard, the
+    /// mapper is requested, then the destination is indicated.
+    /// </summary>
+    private Task IndicateDestinationWithMapperAsync()
+    {
+        if (_wizardManager.State != WizardState.Idle || _schemaProvider.Source is null)
+        {
+            return Task.CompletedTask;
+        }
+
+        _schemaMatchingProvider.RequestMapper();
+        return _wizardManager.IndicateAsync(new IndicateRequest { IsSource = false });
     }
 
     /// <summary>
