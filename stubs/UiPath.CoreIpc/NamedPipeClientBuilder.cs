@@ -17,7 +17,8 @@ namespace UiPath.CoreIpc.NamedPipe
         private Func<CancellationToken, Task> _onConnecting;
         private Func<CallInfo, CancellationToken, Task> _beforeCall;
         private TaskScheduler _scheduler;
-        private int _connectTimeout = Timeout.Infinite;
+        // The request timeout (40 s unless set, as for a client without callbacks) also bounds the wait for the pipe.
+        private int _connectTimeout = (int)TimeSpan.FromSeconds(40).TotalMilliseconds;
 
         public NamedPipeClientBuilder(string pipeName, IServiceProvider serviceProvider)
         {

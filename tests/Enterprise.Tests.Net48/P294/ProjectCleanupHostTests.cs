@@ -41,7 +41,7 @@ namespace Enterprise.Tests.P294
             public IProcess GetCurrentProcess() => _processService.GetCurrentProcess();
         }
 
-        private static CleanupServiceProxy Proxy(TargetFramework targetFramework, IProcessService processService, List<string> logged)
+        private static CleanupServiceProxy Proxy(TargetFramework targetFramework, IProcessService processService, List<string> logged, string dataBaseEndpoint = null)
         {
             var project = new Mock<IWorkflowProjectModel>();
             project.SetupGet(p => p.FilePath).Returns(Path.Combine(Path.GetTempPath(), "project.json"));
@@ -50,7 +50,7 @@ namespace Enterprise.Tests.P294
             project.SetupGet(p => p.ExpressionLanguage).Returns(ExpressionLanguage.CSharp);
             var logger = new Mock<IOutputLoggerService>();
             logger.Setup(l => l.Log(It.IsAny<LogEventArgs>())).Callback<LogEventArgs>(e => logged.Add(e.Message));
-            return new CleanupServiceProxy(project.Object, null, Mock.Of<IWorkflowCleanupFactory>(), new FileSystem(), logger.Object, processService);
+            return new CleanupServiceProxy(project.Object, dataBaseEndpoint, Mock.Of<IWorkflowCleanupFactory>(), new FileSystem(), logger.Object, processService);
         }
 
         private static (int ExitCode, string Output) Run(string arguments)
@@ -111,6 +111,19 @@ namespace Enterprise.Tests.P294
             var folder = Path.Combine(Path.GetDirectoryName(typeof(CleanupServiceProxy).Assembly.Location), "net6.0-windows7.0");
             Assert.Equal(string.Format(UiPath.Studio.ProjectCleanup.Host.LocalizationResources.Strings.BinaryNotFound, "UiPath.Studio.ProjectCleanup.Host.exe", folder), error.Message);
             Assert.Empty(processes.Started);
+        }
+
+        [Fact]
+        public async Task A_request_ends_when_the_host_ends_before_serving()
+        {
+            // The host waits 30 s for a database server that nobody serves, then ends; the studio's connect gives up
+            // after its request timeout (40 s) and the request fails instead of waiting for ever.
+            var request = Proxy(TargetFramework.Legacy, new RecordingProcessService(), new List<string>(), "p294-nobody-" + Guid.NewGuid().ToString("N"))
+                .CleanupWorkflowsAsync(new[] { "Main.xaml" });
+
+            Assert.Same(request, await Task.WhenAny(request, Task.Delay(90000)));
+            var error = await Assert.ThrowsAsync<InvalidOperationException>(() => request);
+            Assert.Equal("Failed to initialize the process", error.Message);
         }
 
         [Fact]
