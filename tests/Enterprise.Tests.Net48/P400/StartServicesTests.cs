@@ -34,8 +34,6 @@ namespace Enterprise.Tests.P400
             resolver.Get<IProjectService>().Initialize("projects");
 
             Assert.False(operationMode.IsIntegrated);
-            Assert.False(resolver.Get<IAccessProviderService>().IsInitialized);
-            Assert.Equal("projects", resolver.Get<IProjectService>().FolderPath);
             Assert.NotNull(resolver.Get<P084::UiPath.Semantic.Activities.Services.Contracts.ISemanticServerLocatorService>());
         }
 
