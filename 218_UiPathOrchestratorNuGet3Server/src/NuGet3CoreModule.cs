@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 using Abp.Modules;
@@ -9,6 +10,7 @@ using Castle.MicroKernel.Registration;
 using UiPath.Orchestrator.Core;
 using UiPath.Orchestrator.NuGet3.Packages;
 using UiPath.Orchestrator.NuGet3.Protocol;
+using UiPath.Orchestrator.NuGet3.Server.Stores;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Storage;
 
@@ -34,7 +36,10 @@ namespace UiPath.Orchestrator.NuGet3.Server
 
 			IocManager.IocContainer.Register(
 				Component.For<IFeedFactory>().ImplementedBy<NuGet3FeedFactory>().LifestyleSingleton().IsDefault(),
-				Component.For<HttpNuGetClientFactory>().LifestyleSingleton()
+				Component.For<HttpNuGetClientFactory>().LifestyleSingleton(),
+				// The stores of a feed, made by the typed factory for each feed the server is asked about.
+				Component.For<Func<InternalFeedInfo, IPackageDefinitionStore>>().AsFactory(),
+				Component.For<Func<InternalFeedInfo, IPackageContentStore>>().AsFactory()
 			);
 		}
 	}

@@ -36,6 +36,8 @@ using UiPath.Orchestrator.TenantMigrations;
 using UiPath.Orchestrator.Web.Authorization;
 using UiPath.Orchestrator.Web.Common.Authorization;
 using UiPath.Orchestrator.Webhooks;
+using UiPath.DatabaseOperations.DataMigration.Storage;
+using UiPath.Storage.Client;
 
 namespace UiPath.Orchestrator
 {
@@ -118,6 +120,11 @@ namespace UiPath.Orchestrator
                     UseMockAiFabricClient = SettingsProvider.GetBool("AiFabric.UseMockAiFabricClient"),
                 }),
                 Component.For<IMLSkillsService>().ImplementedBy<MLSkillsService>().LifestyleTransient());
+
+            // The storage of the feeds' packages and of the buckets: the client of the configured
+            // storage type ("Storage.Type", the file system when unset) over "Storage.Location".
+            IocManager.IocContainer.Register(Component.For<IStorageClient>().UsingFactoryMethod(() => new DefaultStorageHandlerFactory()
+                .CreateClient(SettingsProvider.Get("Storage.Type", "FileSystem"), SettingsProvider.Get("Storage.Location"))).LifestyleSingleton());
         }
     }
 }

@@ -1,6 +1,7 @@
 using Castle.MicroKernel.Registration;
 using Newtonsoft.Json.Serialization;
 using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Services.OrganizationUnits;
 using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Metadata;
 using UiPath.Orchestrator.Packages.Metadata.Arguments;
@@ -48,7 +49,8 @@ namespace UiPath.Orchestrator.Packages
                 RegisterSingletonService<IPackageMetadataValidator, PackageMetadataValidator>(),
                 RegisterSingletonService<IPackageMetadataExtractor, PackageMetadataExtractor>(),
                 RegisterSingletonService<IPackageQueryFilterFactory, PackageQueryFilterFactory>(),
-                RegisterSingletonService<IFeedPermissionChecker, FeedPermissionChecker>()
+                RegisterSingletonService<IFeedPermissionChecker, FeedPermissionChecker>(),
+                RegisterSingletonService<IOrganizationUnitCache, OrganizationUnitCache>()
             );
         }
     }

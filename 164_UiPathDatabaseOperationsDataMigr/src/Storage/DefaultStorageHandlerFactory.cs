@@ -48,6 +48,20 @@ namespace UiPath.DatabaseOperations.DataMigration.Storage
             return new JsonStorageHandler(storageClient);
         }
 
+        /// <summary>
+        /// The storage client of the type over the connection string, as the reader and the writer
+        /// get it.
+        /// </summary>
+        public IStorageClient CreateClient(string type, string connectionString)
+        {
+            if (!_providers.TryGetValue(type, out var provider))
+            {
+                throw new NotImplementedException();
+            }
+
+            return provider.Invoke(connectionString);
+        }
+
         private void Initialize()
         {
             // The file system client is given null as its second constructor argument.

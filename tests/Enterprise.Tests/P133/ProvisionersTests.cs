@@ -61,7 +61,7 @@ public class ProvisionersTests
                 Component.For<IUserService>().Instance(Users).IsDefault(),
                 Component.For<IPersonalWorkspaceFeatureChecker>().Instance(Proxy.Of<IPersonalWorkspaceFeatureChecker>(call =>
                     call.Method.Name == nameof(IPersonalWorkspaceFeatureChecker.IsPWFeatureEnabledAsync) ? Task.FromResult(WorkspacesEnabled) : Task.CompletedTask)).Named("workspaces").IsDefault(),
-                Component.For<IDatabaseCommands>().Instance(Proxy.Of<IDatabaseCommands>(call => { Locks.Add((string)call.Arguments[0]); return Task.CompletedTask; })),
+                Component.For<IDatabaseCommands>().Instance(Proxy.Of<IDatabaseCommands>(call => { Locks.Add((string)call.Arguments[0]); return Task.CompletedTask; })).Named("locks").IsDefault(),
                 Component.For<IDirectoryUserManager>().Instance(Proxy.Of<IDirectoryUserManager>(call => call.Method.Name switch
                 {
                     "get_Protocol" => new ActiveDirectoryProtocol(),

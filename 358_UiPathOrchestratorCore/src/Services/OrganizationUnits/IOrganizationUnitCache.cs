@@ -32,7 +32,7 @@ namespace UiPath.Orchestrator.Core.Services.OrganizationUnits
         /// <summary>The owner of a personal workspace; null for other folders.</summary>
         public long? OwnerId { get; set; }
 
-        /// <summary>The folder's own package feed and its kind (none when it uses the tenant's).</summary>
+        /// <summary>The folder's package feed and its kind: its own, else its tenant's processes feed.</summary>
         public Guid FeedId { get; set; }
 
         public UiPath.Orchestrator.Packages.Feeds.FeedType? FeedType { get; set; }

@@ -53,6 +53,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
 
         public virtual DbSet<UiPackageFeed> PackageFeeds { get; set; }
 
+        public virtual DbSet<UiOrganizationUnitPackageFeed> OrganizationUnitPackageFeeds { get; set; }
+
+        public virtual DbSet<UiPath.Orchestrator.Packages.Storage.UiPackageDefinition> PackageDefinitions { get; set; }
+
         public virtual DbSet<UiPath.Orchestrator.Core.Model.Tags.UiTag> Tags { get; set; }
 
         public virtual DbSet<UiPath.Orchestrator.Core.Model.UiProcessSchedule> ProcessSchedules { get; set; }
@@ -111,6 +115,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework
             modelBuilder.Entity<UiUserOrganizationUnitRole>().ToTable("UserOrganizationUnits");
             modelBuilder.Entity<UiMachine>().ToTable("Machines");
             modelBuilder.Entity<UiPackageFeed>().ToTable("PackageFeeds");
+            modelBuilder.Entity<UiOrganizationUnitPackageFeed>().ToTable("OrganizationUnitPackageFeeds");
+            modelBuilder.Entity<UiPath.Orchestrator.Packages.Storage.UiPackageDefinition>().ToTable("PackageDefinitions");
             modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Tags.UiTag>().ToTable("Tags");
             modelBuilder.Entity<UiPath.Orchestrator.Core.Model.Jobs.UiJob>().ToTable("Jobs");
             modelBuilder.Entity<UiPath.Orchestrator.Core.Model.UiRelease>().ToTable("Releases");
