@@ -26,12 +26,15 @@ namespace UiPath.Orchestrator.Packages
                 .LifestyleSingleton();
         }
 
+        public override void PreInitialize() => Configuration.Settings.Providers.Add<PackagesSettingProvider>();
+
         /// <summary>
         /// Every manager here is a singleton, so none of them may hold per-request state; the
         /// setting handler is transient and gets a fresh instance per event.
         /// </summary>
         public override void Initialize()
         {
+            IocManager.Register<PackagesSettingProvider>();
             IocManager.IocContainer.Register(
                 Component.For<OnSettingUpdatingEventHandler>().LifestyleTransient(),
                 RegisterSingletonService<IFeedsManager, FeedsManager>(),

@@ -94,9 +94,10 @@ namespace Enterprise.Tests.P248
                 Assert.Equal(id, reader.GetIdentity().Id);
             }
 
-            // The legacy routes list the tenant's processes feed by the tenant's name and a feed by its id.
+            // The legacy routes find the tenant's feeds by the tenant's name, and a feed by its id.
             Assert.Contains("<p2:Id>Contoso.Invoices</p2:Id>", await anonymous.GetStringAsync("/feed/feeds/Packages"));
-            Assert.Contains("<p2:Id>Contoso.Activities</p2:Id>", await anonymous.GetStringAsync($"/{libraries.Id}/Packages"));
+            Assert.Contains("<p2:Id>Contoso.Activities</p2:Id>", await anonymous.GetStringAsync("/activities/feeds/Search()?searchTerm='contoso'"));
+            Assert.Contains("<p2:Id>Contoso.Invoices</p2:Id>", await anonymous.GetStringAsync($"/{processes.Id}/FindPackagesById()?id='Contoso.Invoices'"));
         }
     }
 }

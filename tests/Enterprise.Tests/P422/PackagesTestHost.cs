@@ -37,22 +37,6 @@ namespace Enterprise.Tests.P422;
 [DependsOn(typeof(OrchestratorPackagesModule), typeof(CoreTestModule))]
 public class PackagesTestModule : AbpModule
 {
-    public override void PreInitialize() => Configuration.Settings.Providers.Add<PackagesTestSettingProvider>();
-
-    public override void Initialize() => IocManager.Register<PackagesTestSettingProvider>();
-}
-
-public class PackagesTestSettingProvider : SettingProvider
-{
-    private static readonly string[] Names =
-    {
-        "InternalDeployment", "DeploymentUrl", "Deployment.Processes.AuthenticationType", "NuGet.Packages.ApiKey",
-        "Deployment.Libraries.Internal", "Deployment.Libraries.Url", "Deployment.Libraries.AuthenticationType", "NuGet.Activities.ApiKey",
-    };
-
-    public override IEnumerable<SettingDefinition> GetSettingDefinitions(SettingDefinitionProviderContext context) =>
-        Names.Select(name => new SettingDefinition(name, null, scopes: SettingScopes.Application | SettingScopes.Tenant))
-            .Append(new SettingDefinition("Deployment.Libraries.UseSharedFeed", "false", scopes: SettingScopes.Application | SettingScopes.Tenant));
 }
 
 /// <summary>
