@@ -6,6 +6,7 @@ using Abp.AutoMapper;
 using Abp.Modules;
 using Castle.MicroKernel.Registration;
 using Microsoft.AspNetCore.Mvc;
+using UiPath.DatabaseOperations.DataMigration.Storage;
 using UiPath.Orchestrator.AiFabric.Configuration;
 using UiPath.Orchestrator.AiFabric.Services;
 using UiPath.Orchestrator.Analytics;
@@ -36,7 +37,6 @@ using UiPath.Orchestrator.TenantMigrations;
 using UiPath.Orchestrator.Web.Authorization;
 using UiPath.Orchestrator.Web.Common.Authorization;
 using UiPath.Orchestrator.Webhooks;
-using UiPath.DatabaseOperations.DataMigration.Storage;
 using UiPath.Storage.Client;
 
 namespace UiPath.Orchestrator
