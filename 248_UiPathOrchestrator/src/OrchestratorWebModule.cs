@@ -10,6 +10,7 @@ using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.Extensibility;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
+using UiPath.DatabaseOperations.DataMigration.Storage;
 using UiPath.IdentityServer.Client;
 using UiPath.Orchestrator.AiFabric.Configuration;
 using UiPath.Orchestrator.AiFabric.Services;
@@ -48,6 +49,7 @@ using UiPath.Orchestrator.TenantMigrations;
 using UiPath.Orchestrator.Web.Authorization;
 using UiPath.Orchestrator.Web.Common.Authorization;
 using UiPath.Orchestrator.Webhooks;
+using UiPath.Storage.Client;
 
 namespace UiPath.Orchestrator
 {
@@ -153,6 +155,11 @@ namespace UiPath.Orchestrator
             IocManager.IocContainer.Register(
                 Component.For<TelemetryClient>().UsingFactoryMethod(() => new TelemetryClient(TelemetryConfiguration.CreateDefault())).LifestyleSingleton(),
                 Component.For<ITelemetryProvider>().ImplementedBy<AppInsightProvider>().LifestyleSingleton());
+
+            // The storage of the feeds' packages and of the buckets: the client of the configured
+            // storage type ("Storage.Type", the file system when unset) over "Storage.Location".
+            IocManager.IocContainer.Register(Component.For<IStorageClient>().UsingFactoryMethod(() => new DefaultStorageHandlerFactory()
+                .CreateClient(SettingsProvider.Get("Storage.Type", "FileSystem"), SettingsProvider.Get("Storage.Location"))).LifestyleSingleton());
         }
     }
 }

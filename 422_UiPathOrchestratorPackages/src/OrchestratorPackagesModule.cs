@@ -1,6 +1,7 @@
 using Castle.MicroKernel.Registration;
 using Newtonsoft.Json.Serialization;
 using UiPath.Orchestrator.Core;
+using UiPath.Orchestrator.Core.Services.OrganizationUnits;
 using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Packages.Metadata;
 using UiPath.Orchestrator.Packages.Metadata.Arguments;
@@ -25,12 +26,15 @@ namespace UiPath.Orchestrator.Packages
                 .LifestyleSingleton();
         }
 
+        public override void PreInitialize() => Configuration.Settings.Providers.Add<PackagesSettingProvider>();
+
         /// <summary>
         /// Every manager here is a singleton, so none of them may hold per-request state; the
         /// setting handler is transient and gets a fresh instance per event.
         /// </summary>
         public override void Initialize()
         {
+            IocManager.Register<PackagesSettingProvider>();
             IocManager.IocContainer.Register(
                 Component.For<OnSettingUpdatingEventHandler>().LifestyleTransient(),
                 RegisterSingletonService<IFeedsManager, FeedsManager>(),
@@ -48,7 +52,8 @@ namespace UiPath.Orchestrator.Packages
                 RegisterSingletonService<IPackageMetadataValidator, PackageMetadataValidator>(),
                 RegisterSingletonService<IPackageMetadataExtractor, PackageMetadataExtractor>(),
                 RegisterSingletonService<IPackageQueryFilterFactory, PackageQueryFilterFactory>(),
-                RegisterSingletonService<IFeedPermissionChecker, FeedPermissionChecker>()
+                RegisterSingletonService<IFeedPermissionChecker, FeedPermissionChecker>(),
+                RegisterSingletonService<IOrganizationUnitCache, OrganizationUnitCache>()
             );
         }
     }
