@@ -1,8 +1,8 @@
 namespace UiPath.Orchestrator.Resources.Enums
 {
     /// <summary>
-    /// Error codes that the server's exceptions carry to clients. The numbers of the codes are not
-    /// in the sources; only the codes used here are listed.
+    /// Error codes that the server's exceptions carry to clients, numbered in the order listed; only
+    /// the codes used here are listed.
     /// </summary>
     public enum ErrorCode
     {
