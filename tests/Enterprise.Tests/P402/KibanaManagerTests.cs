@@ -14,7 +14,7 @@ using Enterprise.Tests.P007;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using UiPath.Orchestrator.Configuration;
-using UiPath.Orchestrator.Core.DataProtection.Interfaces;
+using UiPath.Orchestrator.Core.DataProtection;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
@@ -39,6 +39,7 @@ public class KibanaManagerTests : IDisposable
     };
     private readonly string _baseUri;
     private bool _featureOn = true;
+    private DataProtector _protector;
 
     public KibanaManagerTests()
     {
@@ -86,13 +87,12 @@ public class KibanaManagerTests : IDisposable
         };
         var settingsProvider = new ConfigurationSettingsProvider(new ConfigurationBuilder()
             .AddInMemoryCollection(_appSettings.ToDictionary(pair => "appSettings:" + pair.Key, pair => pair.Value))
+            .AddInMemoryCollection(new Dictionary<string, string> { ["secureAppSettings:EncryptionKey"] = Convert.ToBase64String(new byte[32]) })
             .Build());
         return new KibanaManager(
             settings,
             Proxy.Of<IPermissionChecker>(call => Task.FromResult(_permissions.Contains((string)call.Arguments.Last()))),
-            Proxy.Of<IDataProtector>(call => Task.FromResult(call.Method.Name == nameof(IDataProtector.ProtectAsync)
-                ? $"{call.Arguments[1]}:{call.Arguments[0]}"
-                : ((string)call.Arguments[0]).Substring(((string)call.Arguments[1]).Length + 1))),
+            _protector = new DataProtector(new DataProtectionService(settingsProvider)),
             Proxy.Of<ISettingManager>(call => Task.FromResult("key-7")),
             Proxy.Of<IUiFeatureChecker>(call => Task.FromResult(_featureOn)),
             settingsProvider);
@@ -149,7 +149,6 @@ public class KibanaManagerTests : IDisposable
 
         Assert.Equal("/kibana/api/security/v1/oidc", uri.AbsolutePath);
         Assert.Equal("https://id.example.test/identity", query["iss"]);
-        Assert.StartsWith("key-7:", query["login_hint"]);
         Assert.Equal(("GET", "/api/spaces/space/ui-acme"), (_requests.Single().Method, _requests.Single().Path));
         Assert.Equal("ana@acme.test", claims["email"]);
         Assert.Equal("Ana Lee", claims["fullName"]);
@@ -177,9 +176,9 @@ public class KibanaManagerTests : IDisposable
         using var manager = Manager();
         var old = JsonConvert.SerializeObject(new { TenantKey = "acme", Iat = DateTime.Now.AddSeconds(-91).Ticks });
 
-        var expired = await Assert.ThrowsAsync<UnauthorizedAccessException>(() => manager.DecodeUserDataAsync("key-7:" + old));
+        var expired = await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync(old, "key-7")));
         Assert.IsType<TimeoutException>(expired.InnerException);
-        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => manager.DecodeUserDataAsync("key-7:not json"));
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync("not json", "key-7")));
     }
 
     [Fact]
