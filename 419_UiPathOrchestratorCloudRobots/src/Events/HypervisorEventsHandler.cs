@@ -5,8 +5,8 @@ using Castle.Core.Logging;
 namespace UiPath.Orchestrator.CloudRobots.Events
 {
     /// <summary>
-    /// Stand-in for the hypervisor's events: the hypervisor service and its client are not in the
-    /// sources, so a pool change is logged (tenant and pool) and told to no one.
+    /// Stand-in for the hypervisor service's events: a pool change is logged (tenant and pool) and
+    /// told to no one.
     /// </summary>
     public class HypervisorEventsHandler : IHypervisorEventsHandler, ITransientDependency
     {
