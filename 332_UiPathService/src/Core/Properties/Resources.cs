@@ -4,8 +4,7 @@ using System.Resources;
 namespace UiPath.Service.Core.Properties
 {
     /// <summary>
-    /// The robot service's messages, from Resources.resx. The product's own texts are not in the sources: these are
-    /// plain English texts.
+    /// The robot service's messages, from Resources.resx: plain English texts.
     /// </summary>
     public static class Resources
     {

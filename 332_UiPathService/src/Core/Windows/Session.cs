@@ -1,4 +1,4 @@
-// Stands in for the robot's native session library (not in the sources): the logon of a user
+// Stands in for the robot's native session library (an outside library): the logon of a user
 // without a desktop ("headless") and the options of a Remote Desktop or console session. The
 // native library exists only on Windows; here a headless logon is refused.
 using System;

@@ -36,8 +36,7 @@ namespace UiPath.Service.Orchestrator.Core
 namespace UiPath.Service.Orchestrator.Models
 {
     /// <summary>
-    /// A notification the server pushes to the robot; its fields come with the server's
-    /// notifications, which are not in the sources.
+    /// A notification the server pushes to the robot; it carries no field that the robot reads.
     /// </summary>
     public class SignalRNotification
     {

@@ -9,16 +9,16 @@ namespace UiPath.Service.Orchestrator.Models
     }
 
     /// <summary>
-    /// A command the server sends to the robot with a heartbeat answer; its fields come with the
-    /// heartbeat exchange, which is not in the sources.
+    /// A command the server sends to the robot with a heartbeat answer; it carries no field that the
+    /// robot reads.
     /// </summary>
     public class RobotCommand
     {
     }
 
     /// <summary>
-    /// What the robot posts to the server with each heartbeat; its fields come with the heartbeat
-    /// exchange, which is not in the sources.
+    /// What the robot posts to the server with each heartbeat; it carries no field that the robot
+    /// sets.
     /// </summary>
     public class HeartbeatPayload
     {

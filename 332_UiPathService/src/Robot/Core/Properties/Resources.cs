@@ -4,8 +4,7 @@ using System.Resources;
 namespace UiPath.Robot.Core.Properties
 {
     /// <summary>
-    /// The robot's job messages, from Resources.resx. The product's own texts are not in the sources: these are
-    /// plain English texts.
+    /// The robot's job messages, from Resources.resx: plain English texts.
     /// </summary>
     internal static class Resources
     {
