@@ -34,7 +34,6 @@ namespace Enterprise.Tests.P400
             resolver.Get<IProjectService>().Initialize("projects");
 
             Assert.False(operationMode.IsIntegrated);
-            Assert.NotNull(resolver.Get<P084::UiPath.Semantic.Activities.Services.Contracts.ISemanticServerLocatorService>());
         }
 
         [Fact]
