@@ -512,7 +512,7 @@ namespace UiPath.Service.Orchestrator
 		{
 			if (_orchestratorState.State != ConnectionState.Connected)
 			{
-				if (_orchestratorState.State == ConnectionState.Pending && persistent)
+				if (persistent)
 				{
 					ClearLocalSettings();
 				}

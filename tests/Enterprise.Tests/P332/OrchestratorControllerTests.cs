@@ -212,6 +212,34 @@ namespace Enterprise.Tests.P332
             }
         }
 
+        /// <summary>A persistent disconnect while the saved connection fails at start drops it, so it is not tried again.</summary>
+        [Fact]
+        public async Task AtStart_AFailingSavedConnection_IsDroppedByADisconnect()
+        {
+            string url;
+            using (var gone = new FakeServer())
+                url = gone.Url;
+            var settings = new RobotSettings(Path.Combine(_folder, "RobotSettings.json"));
+            settings.ConnectionSettings = new ConnectionSettings { OrchestratorUrl = url, MachineKey = "machine-key" };
+            using var host = new HostBuilder()
+                .ConfigureServices(services => services.AddFrameworkRobotServices().AddSingleton<IRobotSettings>(settings))
+                .Build();
+
+            await host.StartAsync();
+            try
+            {
+                var state = host.Services.GetRequiredService<IOrchestratorState>();
+                await Until(() => state.LastError != null);
+                await host.Services.GetRequiredService<IOrchestratorController>().DisconnectFromServer(RunningJobHandling.Cancel);
+
+                Assert.Equal("", settings.ConnectionSettings.MachineKey);
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
         [Fact]
         public async Task UnknownDevice_AtHeartbeat_DisconnectsAndClearsTheSavedConnection()
         {
