@@ -25,35 +25,25 @@ namespace UiPath.DatabaseOperations.DataMigration.Storage
         /// <inheritdoc />
         public IStorageReader CreateReader(string type, string connectionString)
         {
-            // Type names are matched case-sensitively, and an unknown name throws
-            // NotImplementedException.
-            if (!_providers.TryGetValue(type, out var provider))
-            {
-                throw new NotImplementedException();
-            }
-
-            var source = provider.Invoke(connectionString);
+            var source = CreateClient(type, connectionString);
             return new JsonStorageHandler(source);
         }
 
         /// <inheritdoc />
         public IStorageWriter CreateWriter(string type, string connectionString)
         {
-            if (!_providers.TryGetValue(type, out var provider))
-            {
-                throw new NotImplementedException();
-            }
-
-            var storageClient = provider.Invoke(connectionString);
+            var storageClient = CreateClient(type, connectionString);
             return new JsonStorageHandler(storageClient);
         }
 
         /// <summary>
-        /// The storage client of the type over the connection string, as the reader and the writer
-        /// get it.
+        /// The storage client of the type over the connection string, which the reader and the writer
+        /// wrap.
         /// </summary>
         public IStorageClient CreateClient(string type, string connectionString)
         {
+            // Type names are matched case-sensitively, and an unknown name throws
+            // NotImplementedException.
             if (!_providers.TryGetValue(type, out var provider))
             {
                 throw new NotImplementedException();
