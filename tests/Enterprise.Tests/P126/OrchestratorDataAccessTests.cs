@@ -156,6 +156,9 @@ public sealed class OrchestratorDataAccessTests : IDisposable
                 : $"[{p.Name}] {p.TypeName}");
             db.Database.ExecuteSqlCommand($"CREATE TABLE IF NOT EXISTS [{set.Table}] ({string.Join(", ", columns)})");
         }
+
+        // The permissions table, which no entity maps (the roles' rows are read by RolePermissionsCache).
+        db.Database.ExecuteSqlCommand("CREATE TABLE IF NOT EXISTS [Permissions] ([Id] integer PRIMARY KEY AUTOINCREMENT, [TenantId] int, [Name] nvarchar, [IsGranted] bit, [CreationTime] datetime, [RoleId] int, [UserId] bigint, [Discriminator] nvarchar)");
     }
 
     private T CreateThroughFactory<T, TContext>() where T : DbContextFactory<TContext>, new() where TContext : DbContext

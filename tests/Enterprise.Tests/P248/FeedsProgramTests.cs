@@ -78,7 +78,8 @@ namespace Enterprise.Tests.P248
             Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync($"/v3/{processes.Id}/query")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await anonymous.GetAsync($"/v3/{Guid.NewGuid()}/index.json")).StatusCode);
 
-            // The tenant's user, signed in with the program's application cookie, finds and downloads each package.
+            // The tenant's user, whose role may view packages, signed in with the program's application cookie, finds and downloads each package.
+            await PermissionsProgramTests.GrantAsync(tenantId, 1, "Packages.View");
             var user = app.GetTestClient();
             var cookie = app.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(IdentityConstants.ApplicationScheme);
             var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(AbpClaimTypes.TenantId, tenantId.ToString()) }, IdentityConstants.ApplicationScheme);

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Abp.Authorization.Users;
 using Abp.Configuration;
+using Abp.EntityFramework;
 using Abp.Net.Mail;
 using Abp.Net.Mail.Smtp;
 using Abp.Notifications;
@@ -15,6 +16,7 @@ using UiPath.Orchestrator.Core.Interfaces;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Authorization.Roles;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Resources.Server;
 using UiPath.Orchestrator.Views;
 using Xunit;
@@ -38,7 +40,13 @@ public sealed class AlertMailJobsTests : IDisposable
             Component.For<IEmailTemplateRenderer>().ImplementedBy<EmailTemplateRenderer>().LifestyleTransient()));
         _host.Add<Setting, long>(new Setting(null, null, EmailSettingNames.Smtp.Host, "localhost"), new Setting(null, null, EmailSettingNames.DefaultFromAddress, "orchestrator@example.com"));
         _host.Add<UiTenant, int>(new UiTenant { TenancyName = "acme", Name = "Acme" });
-        _host.Add<UiUser, long>(User("ann@example.com"), User("no address"));
+        _host.Add<UiUser, long>(User("ann@example.com"), User("no address"), User("bob@example.com"));
+
+        // Ann's role may view alerts; Bob holds no role.
+        _host.Add<UiRole, int>(new UiRole(1, "Viewer", "Viewer"));
+        _host.Add<UserRole, long>(new UserRole(1, 1, 1));
+        _host.InUnitOfWork(() => _host.Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Database
+            .ExecuteSqlCommand("INSERT INTO [Permissions] ([Name], [IsGranted], [RoleId]) VALUES ('Alerts.View', 1, 1)"));
     }
 
     public void Dispose()
@@ -62,7 +70,7 @@ public sealed class AlertMailJobsTests : IDisposable
 
     /// <summary>
     /// An error alert of now, an information alert of now and an error alert of two days ago, all
-    /// stored for both users.
+    /// stored for every user.
     /// </summary>
     private void AddAlerts()
     {
@@ -70,7 +78,7 @@ public sealed class AlertMailJobsTests : IDisposable
             .Select((a, i) => new TenantNotificationInfo { Id = Guid.NewGuid(), TenantId = 1, NotificationName = "Alert" + i, Severity = a.Item1, CreationTime = DateTime.Now.AddDays(a.Item2).AddMinutes(-1) })
             .ToArray();
         _host.Add<TenantNotificationInfo, Guid>(alerts);
-        _host.Add<UserNotificationInfo, Guid>(alerts.SelectMany(a => new[] { 1L, 2L }, (a, user) => new UserNotificationInfo(Guid.NewGuid()) { TenantId = 1, UserId = user, TenantNotificationId = a.Id }).ToArray());
+        _host.Add<UserNotificationInfo, Guid>(alerts.SelectMany(a => new[] { 1L, 2L, 3L }, (a, user) => new UserNotificationInfo(Guid.NewGuid()) { TenantId = 1, UserId = user, TenantNotificationId = a.Id }).ToArray());
     }
 
     /// <summary>
@@ -79,7 +87,7 @@ public sealed class AlertMailJobsTests : IDisposable
     private string[] Mails() => Directory.GetFiles(_pickup).Select(file => Regex.Replace(File.ReadAllText(file), "=\r?\n", "")).ToArray();
 
     [Fact]
-    public async Task The_periodic_error_mail_lists_the_recent_error_alerts_to_the_users_with_an_address()
+    public async Task The_periodic_error_mail_lists_the_recent_error_alerts_to_the_users_with_an_address_who_may_view_alerts()
     {
         AddAlerts();
 
@@ -110,7 +118,7 @@ public sealed class AlertMailJobsTests : IDisposable
     public async Task No_licence_expiration_mail_goes_out_as_the_licence_manager_shows_no_licence()
     {
         _host.Add<UiRole, int>(new UiRole(1, "Administrator", "Administrator"));
-        _host.Add<UserRole, long>(new UserRole(1, 1, 1));
+        _host.Add<UserRole, long>(new UserRole(1, 1, 2));
 
         await _host.Resolve<SendLicenseExpirationAlertMailJob>().ExecuteAsync(new BaseSystemJobArgs());
 

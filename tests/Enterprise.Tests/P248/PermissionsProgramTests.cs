@@ -1,0 +1,103 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using Abp.Authorization.Users;
+using Abp.Dependency;
+using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
+using Abp.EntityFramework;
+using Abp.Runtime.Security;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using UiPath.Orchestrator.Core.Caching;
+using UiPath.Orchestrator.Core.Model.Authorization.Roles;
+using UiPath.Orchestrator.Core.Model.MultiTenancy;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
+using UiPath.Orchestrator.Packages;
+using UiPath.Orchestrator.Packages.Feeds;
+using Xunit;
+
+namespace Enterprise.Tests.P248
+{
+    [Collection(ProgramHost.Collection)]
+    public class PermissionsProgramTests
+    {
+        /// <summary>
+        /// Gives the user (or directory group) of the tenant a new role that has the permissions granted.
+        /// </summary>
+        internal static async Task GrantAsync(int? tenantId, long userId, params string[] permissions)
+        {
+            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+            using var uow = uowManager.Begin();
+            using (uowManager.Current.SetTenantId(tenantId))
+            {
+                var roleName = "Role" + Guid.NewGuid().ToString("N");
+                var roleId = await IocManager.Instance.Resolve<IRepository<UiRole>>().InsertAndGetIdAsync(new UiRole(tenantId, roleName, roleName));
+                await IocManager.Instance.Resolve<IRepository<UserRole, long>>().InsertAsync(new UserRole(tenantId, userId, roleId));
+                foreach (var permission in permissions)
+                {
+                    IocManager.Instance.Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Database
+                        .ExecuteSqlCommand("INSERT INTO [Permissions] ([Name], [IsGranted], [RoleId]) VALUES (@p0, 1, @p1)", permission, roleId);
+                }
+
+                await uow.CompleteAsync();
+            }
+        }
+
+        /// <summary>
+        /// A client signed in as the user of the tenant (null: the host) with the program's application cookie.
+        /// </summary>
+        internal static HttpClient SignedIn(WebApplication app, int? tenantId, long userId)
+        {
+            var client = app.GetTestClient();
+            var cookie = app.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(IdentityConstants.ApplicationScheme);
+            var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, userId.ToString()) }, IdentityConstants.ApplicationScheme);
+            if (tenantId != null)
+            {
+                identity.AddClaim(new Claim(AbpClaimTypes.TenantId, tenantId.ToString()));
+            }
+
+            var ticket = new AuthenticationTicket(new ClaimsPrincipal(identity), new AuthenticationProperties { IssuedUtc = DateTimeOffset.UtcNow }, IdentityConstants.ApplicationScheme);
+            client.DefaultRequestHeaders.Add("Cookie", cookie.Cookie.Name + "=" + cookie.TicketDataFormat.Protect(ticket));
+            return client;
+        }
+
+        [Fact]
+        public async Task A_tenant_user_reads_a_feed_through_a_role_of_its_own_or_of_its_directory_group_that_has_the_permission_and_is_refused_without_it()
+        {
+            var app = await ProgramHost.AppAsync();
+            var feed = new UiPackageFeed { Id = Guid.NewGuid(), Name = StandardFeeds.Processes, NormalizedName = StandardFeeds.ProcessesNormalized, Purpose = FeedType.Processes, ApiKey = "permissions-key" };
+            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+            int tenantId;
+            using (var uow = uowManager.Begin())
+            using (uowManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant))
+            {
+                tenantId = await IocManager.Instance.Resolve<IRepository<UiTenant>>().InsertAndGetIdAsync(new UiTenant { TenancyName = "permissions", Name = "permissions", IsActive = true, Key = "permissions-key" });
+                feed.TenantId = tenantId;
+                await IocManager.Instance.Resolve<IRepository<UiPackageFeed, Guid>>().InsertAsync(feed);
+                await uow.CompleteAsync();
+            }
+
+            // User 21's own role and the role of user 22's directory group 30 grant the feed's read;
+            // user 23's role grants only another permission.
+            await GrantAsync(tenantId, 21, "Packages.View");
+            await GrantAsync(tenantId, 30, "Packages.View");
+            await GrantAsync(tenantId, 23, "Packages.Create");
+            IocManager.Instance.Resolve<DirectoryObjectsCache>().SetUserGroupIds(22, new long[] { 30 });
+
+            foreach (var userId in new[] { 21, 22 })
+            {
+                Assert.Equal(HttpStatusCode.OK, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+            }
+
+            Assert.Equal(HttpStatusCode.Unauthorized, (await SignedIn(app, tenantId, 23).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+        }
+    }
+}
