@@ -57,7 +57,7 @@ public class AlertJobsTests
     }
 
     [Fact]
-    public async Task A_run_marks_and_alerts_at_most_the_capped_number_of_sessions_and_leaves_the_others_for_the_next()
+    public async Task A_run_marks_every_timed_out_session_and_alerts_at_most_the_capped_number_the_oldest_first()
     {
         await InHostAsync(async host =>
         {
@@ -67,13 +67,11 @@ public class AlertJobsTests
                 new UiSession { TenantId = 1, RobotId = 1, State = RobotState.Busy, ReportingTime = Clock.Now.AddMinutes(-10) },
                 new UiSession { TenantId = 1, RobotId = 2, State = RobotState.Available, ReportingTime = Clock.Now.AddMinutes(-20) });
             string Marked() => string.Join(",", host.InUnitOfWork(() => host.Resolve<IRepository<UiSession, long>>().GetAllList()).OrderBy(s => s.Id).Select(s => s.IsUnresponsive));
-            int Alerts() => host.InUnitOfWork(() => host.Resolve<IRepository<NotificationInfo, Guid>>().Count());
 
             await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
-            Assert.Equal(("False,True", 1), (Marked(), Alerts()));
-
-            await ScheduledProcessTests.RunSystemJobAsync<DetectNotRespondingRobotsJob>(host);
-            Assert.Equal(("True,True", 2), (Marked(), Alerts()));
+            Assert.Equal("True,True", Marked());
+            var alert = Assert.Single(host.InUnitOfWork(() => host.Resolve<IRepository<NotificationInfo, Guid>>().GetAllList()));
+            Assert.Equal(2L, JsonConvert.DeserializeObject<RobotNotRespondingNotificationData>(alert.Data).RobotId);
         });
     }
 

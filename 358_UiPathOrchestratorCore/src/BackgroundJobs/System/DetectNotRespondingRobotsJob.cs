@@ -17,9 +17,8 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
     /// <summary>
     /// The robots' sessions, of every tenant, that are available or busy but have not reported for
     /// the not-responding timeout are marked unresponsive, and each becomes an alert to its tenant
-    /// and folder, the oldest reports first, up to the configured number of alerts a run: the
-    /// others are left unmarked for a later run. A session already marked is left alone until it
-    /// reports again.
+    /// and folder, the oldest reports first, up to the configured number of alerts a run. A session
+    /// already marked is left alone until it reports again.
     /// </summary>
     public class DetectNotRespondingRobotsJob : BaseSystemJob, ITransientDependency
     {
@@ -41,13 +40,13 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
                     && (s.State == RobotState.Available || s.State == RobotState.Busy) && s.ReportingTime < limit))
                 .OrderBy(s => s.ReportingTime)
                 .ToList();
-            var alerted = sessions.Take(SettingsProvider.DetectNotRespondingRobotsMaxAlertCount()).ToList();
-            foreach (var session in alerted)
+            foreach (var session in sessions)
             {
                 session.IsUnresponsive = true;
                 await Sessions.UpdateAsync(session);
             }
 
+            var alerted = sessions.Take(SettingsProvider.DetectNotRespondingRobotsMaxAlertCount()).ToList();
             var robotIds = alerted.Select(s => s.RobotId.Value).ToList();
             var robotNames = (await Robots.GetAllListAsync(r => robotIds.Contains(r.Id))).ToDictionary(r => r.Id, r => r.Name);
             foreach (var session in alerted)
@@ -63,7 +62,7 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
             }
 
             await unitOfWork.CompleteAsync();
-            Logger.Debug($"{sessions.Count} robot sessions stopped responding; {alerted.Count} marked and alerted.");
+            Logger.Debug($"{sessions.Count} robot sessions stopped responding; {alerted.Count} alerts published.");
         }
     }
 }
