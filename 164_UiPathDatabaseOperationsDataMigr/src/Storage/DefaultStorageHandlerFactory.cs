@@ -25,25 +25,35 @@ namespace UiPath.DatabaseOperations.DataMigration.Storage
         /// <inheritdoc />
         public IStorageReader CreateReader(string type, string connectionString)
         {
-            var source = CreateClient(type, connectionString);
+            // Type names are matched case-sensitively, and an unknown name throws
+            // NotImplementedException.
+            if (!_providers.TryGetValue(type, out var provider))
+            {
+                throw new NotImplementedException();
+            }
+
+            var source = provider.Invoke(connectionString);
             return new JsonStorageHandler(source);
         }
 
         /// <inheritdoc />
         public IStorageWriter CreateWriter(string type, string connectionString)
         {
-            var storageClient = CreateClient(type, connectionString);
+            if (!_providers.TryGetValue(type, out var provider))
+            {
+                throw new NotImplementedException();
+            }
+
+            var storageClient = provider.Invoke(connectionString);
             return new JsonStorageHandler(storageClient);
         }
 
         /// <summary>
-        /// The storage client of the type over the connection string, which the reader and the writer
-        /// wrap.
+        /// The storage client of the type over the connection string, as the reader and the writer
+        /// get it.
         /// </summary>
         public IStorageClient CreateClient(string type, string connectionString)
         {
-            // Type names are matched case-sensitively, and an unknown name throws
-            // NotImplementedException.
             if (!_providers.TryGetValue(type, out var provider))
             {
                 throw new NotImplementedException();
