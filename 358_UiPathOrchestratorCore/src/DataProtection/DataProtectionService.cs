@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Abp.Dependency;
 using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core.DataProtection.Interfaces;
+using UiPath.Orchestrator.Core.Settings;
 
 namespace UiPath.Orchestrator.Core.DataProtection
 {
@@ -19,8 +20,8 @@ namespace UiPath.Orchestrator.Core.DataProtection
 
         public DataProtectionService(ISettingsProvider settingsProvider)
         {
-            _key = new Lazy<byte[]>(() => Convert.FromBase64String(settingsProvider.GetSecureAppSettingsValue("EncryptionKey")
-                ?? throw new InvalidOperationException("The EncryptionKey setting is missing.")));
+            _key = new Lazy<byte[]>(() => settingsProvider.EncryptionKeyToByteArray()
+                ?? throw new InvalidOperationException("The EncryptionKey setting is missing."));
         }
 
         public Task<string> ProtectAsync(string plainText, int? tenantId = null) => Task.FromResult(Aes256Encryptor.Protect(plainText, _key.Value));

@@ -7,7 +7,7 @@ namespace UiPath.Orchestrator.Core.DataProtection
     /// <summary>
     /// Protects texts under the key that an identifier names (the log dashboard's sign-on hint):
     /// the config file's one key of <see cref="DataProtectionService"/>, as no other key is kept, so
-    /// the identifier names that key (as part 010's config-file key provider ignores it).
+    /// the identifier names that key (as the config-file key providers of parts 052 and 359 ignore it).
     /// </summary>
     public class DataProtector : IDataProtector, ISingletonDependency
     {
