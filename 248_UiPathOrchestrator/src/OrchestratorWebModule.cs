@@ -116,6 +116,9 @@ namespace UiPath.Orchestrator
             // The directory user mapper of the auth settings' part, which has no module.
             IocManager.RegisterAssemblyByConvention(typeof(DirectoryUserMapper).Assembly);
 
+            // The hypervisor controller's events handler: the stand-in for the hypervisor service.
+            IocManager.RegisterAssemblyByConvention(typeof(CloudRobots.Events.HypervisorEventsHandler).Assembly);
+
             // The log dashboard's manager where the settings name the search server and its dashboard,
             // else the one that answers the integration as off; the resource catalog's client and address;
             // the identity service's API client at the identity service's address.

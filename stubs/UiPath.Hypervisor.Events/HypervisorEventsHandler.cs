@@ -1,13 +1,11 @@
+// Stand-in for the outside hypervisor service: a cloud pool's change, which part 419's hypervisor
+// controller reports through IHypervisorEventsHandler, is logged (tenant and pool) and told to no one.
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Castle.Core.Logging;
 
 namespace UiPath.Orchestrator.CloudRobots.Events
 {
-    /// <summary>
-    /// Stand-in for the hypervisor service's events: a pool change is logged (tenant and pool) and
-    /// told to no one.
-    /// </summary>
     public class HypervisorEventsHandler : IHypervisorEventsHandler, ITransientDependency
     {
         public ILogger Logger { get; set; } = NullLogger.Instance;
