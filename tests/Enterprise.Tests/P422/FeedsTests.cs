@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Abp.Configuration;
 using Abp.Events.Bus;
 using UiPath.Orchestrator.Core.Caching;
+using UiPath.Orchestrator.Core.DataProtection.Interfaces;
 using UiPath.Orchestrator.Core.Model.Authorization.Folders;
 using UiPath.Orchestrator.Core.Model.Folders;
 using UiPath.Orchestrator.Core.Services.OrganizationUnits;
@@ -77,8 +78,9 @@ public class FeedsTests
     public async Task A_feed_of_an_inactive_tenant_or_an_external_feed_without_its_credentials_is_refused()
     {
         using var host = new PackagesTestHost();
+        var password = await host.Resolve<IDataProtectionService>().ProtectAsync("secret", 1);
         var inactive = host.AddFeed("Processes", FeedType.Processes, 2);
-        var basic = host.AddFeed("Ext", FeedType.Library, 1, f => { f.IsExternal = true; f.ExternalUrl = "https://ext.example/"; f.AuthenticationType = FeedAuthenticationType.BasicAuthentication; f.BasicUserName = "ann"; f.BasicPassword = "protected"; });
+        var basic = host.AddFeed("Ext", FeedType.Library, 1, f => { f.IsExternal = true; f.ExternalUrl = "https://ext.example/"; f.AuthenticationType = FeedAuthenticationType.BasicAuthentication; f.BasicUserName = "ann"; f.BasicPassword = password; });
         var windows = host.AddFeed("Win", FeedType.Library, 1, f => { f.IsExternal = true; f.ExternalUrl = "https://win.example/"; f.AuthenticationType = FeedAuthenticationType.WindowsAuthentication; });
         var manager = host.Resolve<IFeedsManager>();
 
@@ -87,8 +89,7 @@ public class FeedsTests
         host.Session.TenantId = 1;
         var external = Assert.IsType<ExternalFeedInfo>((await host.Request(() => manager.GetFeedAsync(basic.Id))).FeedInfo);
         Assert.Equal("ann", external.UserName);
-        Assert.Equal("protected", external.EncryptedPassword);
-        Assert.Equal("clear:protected", external.ClearTextPassword);
+        Assert.Equal((password, "secret"), (external.EncryptedPassword, external.ClearTextPassword));
         Assert.Equal("https://ext.example/", (await host.Request(() => manager.GetFeedAsync(basic.Id))).GetFeedAddress("https://server"));
         await Assert.ThrowsAsync<InvalidOperationException>(() => host.Request(() => manager.GetFeedAsync(windows.Id)));
     }

@@ -16,16 +16,15 @@ using Abp.Runtime.Session;
 using Castle.MicroKernel.Registration;
 using Enterprise.Tests.P007;
 using Enterprise.Tests.P358;
+using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core.Services.MultiTenancy;
 using UiPath.Orchestrator.Core.Audit;
 using UiPath.Orchestrator.Core.Audit.Configuration;
 using UiPath.Orchestrator.Core.Caching;
-using UiPath.Orchestrator.Core.DataProtection.Interfaces;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model.Authorization.Folders;
 using UiPath.Orchestrator.Core.Model.Folders;
-using UiPath.Orchestrator.Core.Services.OrganizationUnits;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.EntryPoints;
 using UiPath.Orchestrator.Packages.Feeds;
@@ -65,14 +64,13 @@ internal sealed class PackagesTestHost : IDisposable
             Component.For<IPackageMetadataRepository>().Instance(Metadata),
             Component.For<IUiPathRepository<UiPackageEntryPoint>>().Instance(EntryPoints),
             Component.For<IUiPathRepository<UiPackageEntryPointDataVariation>>().Instance(new MemoryRepository<UiPackageEntryPointDataVariation>()),
-            Component.For<IDataProtectionService>().Instance(Proxy.Of<IDataProtectionService>(call => Task.FromResult("clear:" + call.Arguments[0]))),
+            Component.For<ISettingsProvider>().Instance(new P126.SettingsProvider { AppSettings = { ["EncryptionKey"] = Convert.ToBase64String(new byte[32]) } }),
             Component.For<ITenantCache>().Instance(Proxy.Of<ITenantCache>(call => call.Arguments[0] switch
             {
                 int id => Tenants.FirstOrDefault(t => t.Id == id),
                 string name => Tenants.FirstOrDefault(t => t.TenancyName == name),
                 _ => null,
             })),
-            Component.For<IOrganizationUnitCache>().Instance(FolderCache),
             Component.For<IFeedFactory>().Instance(Proxy.Of<IFeedFactory>(call => new MemoryFeed((FeedInfo)call.Arguments[0], PackagesOf(((FeedInfo)call.Arguments[0]).Id)))),
             Component.For<IRolePermissionsCache>().Instance(Proxy.Of<IRolePermissionsCache>(call => Task.FromResult(new RolePermissionsCacheItem
             {
@@ -109,8 +107,6 @@ internal sealed class PackagesTestHost : IDisposable
         new UiTenantCacheItem { Id = 1, TenancyName = "acme", Key = "acme-key", IsActive = true },
         new UiTenantCacheItem { Id = 2, TenancyName = "gone", Key = "gone-key", IsActive = false },
     };
-
-    public FolderCacheStub FolderCache { get; } = new FolderCacheStub();
 
     public Dictionary<int, HashSet<string>> RolePermissions { get; } = new Dictionary<int, HashSet<string>>();
 
@@ -204,18 +200,6 @@ internal sealed class MemoryMetadata : MemoryRepository<UiPackageMetadata, long>
     public Task SoftDeleteFromFoldersAsync(IUnitOfWorkManager unitOfWorkManager, IEnumerable<long> organizationUnitIds, IEnumerable<(Type type, string organizationUnitIdPath)> childEntities, int batchSize) => Task.CompletedTask;
 
     public Task<int> GetCountByFoldersAsync(IEnumerable<long> organizationUnitIds) => Task.FromResult(0);
-}
-
-internal sealed class FolderCacheStub : IOrganizationUnitCache
-{
-    public List<OrganizationUnitCacheItem> Items { get; } = new List<OrganizationUnitCacheItem>();
-
-    public Task<IEnumerable<OrganizationUnitCacheItem>> GetAsync(IEnumerable<long> organizationUnitIds)
-        => Task.FromResult<IEnumerable<OrganizationUnitCacheItem>>(Items.Where(x => organizationUnitIds.Contains(x.Id)).ToList());
-
-    public Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId) => Task.FromResult(Items.FirstOrDefault(x => x.Id == organizationUnitId));
-
-    public Task<OrganizationUnitCacheItem> GetAsync(long organizationUnitId, int tenantId) => GetAsync(organizationUnitId);
 }
 
 internal sealed class AuditorProvider : IAuditorProvider
