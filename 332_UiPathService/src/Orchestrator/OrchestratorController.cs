@@ -505,8 +505,8 @@ namespace UiPath.Service.Orchestrator
 
 		/// <summary>
 		/// Only a live connection has running jobs, heartbeats and logs to settle; otherwise just
-		/// the state changes. A pending connection's settings are cleared only on a persistent
-		/// disconnect, so a shutdown keeps them for the next start.
+		/// the state changes. A connection that isn't live has its saved settings cleared only on a
+		/// persistent disconnect, so a shutdown keeps them for the next start.
 		/// </summary>
 		private async Task PerformDisconnectCoreAsync(RunningJobHandling option, bool persistent)
 		{

@@ -111,7 +111,7 @@ namespace Enterprise.Tests.P332
         }
 
         [Fact]
-        public async Task AJobWhoseProcessCannotBeInstalledEndsFaulted()
+        public async Task AJobWhoseProcessIsInNoFeedEndsFaultedWithTheInstallTextAndMarksTheFolderFailed()
         {
             using var temp = new TempFolder();
             var (manager, factory) = Manager(temp);
@@ -122,6 +122,8 @@ namespace Enterprise.Tests.P332
 
             var status = manager.GetJobStatus(job.Id);
             Assert.Equal(JobState.Faulted, status.State);
+            Assert.Equal(string.Format(UiPath.Service.Core.Properties.Resources.Robot_FailedInstallPackage, "Invoice", "1.0.0"), status.Info);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(temp.Path, "installed", "Invoice", "1.0.0", ".fail")));
             Assert.False(factory.Created.Task.IsCompleted);
         }
 

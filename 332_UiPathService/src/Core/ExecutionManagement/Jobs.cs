@@ -225,6 +225,8 @@ namespace UiPath.Service.Core
                 TargetFramework = job.TargetFramework,
                 CancellationToken = cancellationToken,
             };
+            // The installer marks this folder, which the package manager makes only when it finds the package.
+            Directory.CreateDirectory(command.DestinationFolder);
             return _projectInstaller.Install(command);
         }
     }
