@@ -28,8 +28,11 @@ namespace Enterprise.Tests.P106
             {
                 var refused = await Assert.ThrowsAsync<RemoteException>(() => new RobotClient().GetProcesses());
                 Assert.Contains(nameof(NoUserSessionException), refused.Message);
-                // The settings as the agents reach them (the robot services' pipe here serves no settings).
-                Assert.Equal(LogLevel.Info, await SettingsProxyFactory.Create().GetLogLevel());
+                // A level set on the user host's pipe, read back as the agents reach the settings
+                // (the robot services' pipe here serves no settings).
+                await IpcHelpers.CreateProxy<ISettingsOperations>(new UiPath.CoreIpc.NamedPipe.NamedPipeSettings("RobotUserServices_" + System.Environment.UserName))
+                    .SetLogLevel(new SetValueParameters<LogLevel>(LogLevel.Warn));
+                Assert.Equal(LogLevel.Warn, await SettingsProxyFactory.Create().GetLogLevel());
             }
             finally
             {
