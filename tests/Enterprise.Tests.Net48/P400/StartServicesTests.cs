@@ -26,14 +26,15 @@ namespace Enterprise.Tests.P400
             ServiceResolver.Register(UiPath.ClipboardAI.Configuration.ServiceRegistry.Register);
             var resolver = ServiceResolver.Instance;
             var commandLine = new CommandLineManager();
-            Assert.True(commandLine.Parse(new string[0]));
+            Assert.True(commandLine.Parse(new[] { "--mode", "integrated" }));
 
             var operationMode = resolver.Get<IOperationModeService>();
             ((IServiceInitializer)operationMode).Initialize(new ServiceInitializerContext { CommandLine = commandLine });
             resolver.Get<ISynchronizationContextService>().Initialize();
             resolver.Get<IProjectService>().Initialize("projects");
 
-            Assert.False(operationMode.IsIntegrated);
+            // The services that the start's later steps resolve see the mode it initialized.
+            Assert.True(resolver.Get<IOperationModeService>().IsIntegrated);
         }
 
         [Fact]
