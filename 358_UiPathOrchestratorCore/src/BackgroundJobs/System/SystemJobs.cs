@@ -19,8 +19,12 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
         protected override async Task ExecuteInternalAsync()
         {
-            var inserted = await QueueProcessingRecords.CalculateStatsAsync();
-            Logger.Debug($"{inserted} queue statistics rows calculated.");
+            using (var unitOfWork = UnitOfWorkManager.Begin())
+            {
+                var inserted = await QueueProcessingRecords.CalculateStatsAsync();
+                await unitOfWork.CompleteAsync();
+                Logger.Debug($"{inserted} queue statistics rows calculated.");
+            }
         }
     }
 
@@ -35,8 +39,12 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
         protected override async Task ExecuteInternalAsync()
         {
-            var abandoned = await QueueProcessingRecords.UpdateUncompletedItemsAsync(SettingsProvider.QueueItemInProgressMaxMinutes());
-            Logger.Debug($"{abandoned} queue items left in progress were abandoned.");
+            using (var unitOfWork = UnitOfWorkManager.Begin())
+            {
+                var abandoned = await QueueProcessingRecords.UpdateUncompletedItemsAsync(SettingsProvider.QueueItemInProgressMaxMinutes());
+                await unitOfWork.CompleteAsync();
+                Logger.Debug($"{abandoned} queue items left in progress were abandoned.");
+            }
         }
     }
 }
