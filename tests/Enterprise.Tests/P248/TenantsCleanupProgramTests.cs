@@ -39,6 +39,17 @@ namespace Enterprise.Tests.P248
             return context.Result;
         }
 
+        private static Exception Innermost(object result)
+        {
+            var error = Assert.IsType<JobExecutionException>(result).InnerException;
+            while (error.InnerException != null)
+            {
+                error = error.InnerException;
+            }
+
+            return error;
+        }
+
         /// <summary>
         /// The program resolves the clean-up job with its repositories; the test database has no SQL
         /// Server catalog, so the run ends at the catalog's query for the tables.
@@ -46,15 +57,17 @@ namespace Enterprise.Tests.P248
         [Fact]
         public async Task The_tenants_cleanup_job_resolves_in_the_program_and_reads_the_tables_from_the_SQL_Server_catalog()
         {
-            var result = Assert.IsType<JobExecutionException>(await RunSystemJobAsync(typeof(TenantsCleanupJob)));
+            Assert.Contains("no such table: sys.tables", Assert.IsType<SQLiteException>(Innermost(await RunSystemJobAsync(typeof(TenantsCleanupJob)))).Message);
+        }
 
-            var error = result.InnerException;
-            while (error is not SQLiteException && error?.InnerException != null)
-            {
-                error = error.InnerException;
-            }
-
-            Assert.Contains("no such table: sys.tables", Assert.IsType<SQLiteException>(error).Message);
+        /// <summary>
+        /// The timeout of the queue items left in progress uses the context inside its own unit of
+        /// work: on the test database it ends at the SQL Server parameter of its procedure's call.
+        /// </summary>
+        [Fact]
+        public async Task The_in_progress_items_job_reaches_its_SQL_Server_statement_inside_a_unit_of_work()
+        {
+            Assert.IsType<InvalidCastException>(Innermost(await RunSystemJobAsync(typeof(UpdateUncompletedItemsJob))));
         }
 
         /// <summary>
@@ -70,18 +83,18 @@ namespace Enterprise.Tests.P248
             using var uow = uowManager.Begin();
             var database = IocManager.Instance.Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Database;
             database.ExecuteSqlCommand("INSERT INTO [Tenants] ([Id], [Name]) VALUES (9001, 'gone'), (9002, 'kept')");
-            database.ExecuteSqlCommand("INSERT INTO [Environments] ([Id], [TenantId]) VALUES (9001, 9001), (9002, 9002)");
-            database.ExecuteSqlCommand("INSERT INTO [RobotsXEnvironments] ([EnvironmentId], [RobotId]) VALUES (9001, 1), (9002, 2)");
+            database.ExecuteSqlCommand("INSERT INTO [ProcessSchedules] ([Id], [TenantId]) VALUES (9001, 9001), (9002, 9002)");
+            database.ExecuteSqlCommand("INSERT INTO [ProcessSchedulesXRobots] ([ProcessScheduleId], [RobotId]) VALUES (9001, 1), (9002, 2)");
             var tables = IocManager.Instance.Resolve<ITenantTablesRepository>();
             var gone = new List<int> { 9001 };
 
-            Assert.Equal(1, await tables.HardDeleteTableEntriesForTenantsAsync("[RobotsXEnvironments]", "[Environments]", "EnvironmentId", "Id", gone));
-            Assert.Equal(1, await tables.HardDeleteTableEntriesForTenantsAsync("[Environments]", gone));
+            Assert.Equal(1, await tables.HardDeleteTableEntriesForTenantsAsync("[ProcessSchedulesXRobots]", "[ProcessSchedules]", "ProcessScheduleId", "Id", gone));
+            Assert.Equal(1, await tables.HardDeleteTableEntriesForTenantsAsync("[ProcessSchedules]", gone));
             Assert.Equal(1, await tables.HardDeleteTenantsByIdAsync(gone));
 
             Assert.Equal(new long[] { 9002 }, database.SqlQuery<long>("SELECT [Id] FROM [Tenants] WHERE [Id] > 9000").ToList());
-            Assert.Equal(new long[] { 9002 }, database.SqlQuery<long>("SELECT [Id] FROM [Environments] WHERE [Id] > 9000").ToList());
-            Assert.Equal(new long[] { 9002 }, database.SqlQuery<long>("SELECT [EnvironmentId] FROM [RobotsXEnvironments] WHERE [EnvironmentId] > 9000").ToList());
+            Assert.Equal(new long[] { 9002 }, database.SqlQuery<long>("SELECT [Id] FROM [ProcessSchedules] WHERE [Id] > 9000").ToList());
+            Assert.Equal(new long[] { 9002 }, database.SqlQuery<long>("SELECT [ProcessScheduleId] FROM [ProcessSchedulesXRobots] WHERE [ProcessScheduleId] > 9000").ToList());
         }
     }
 }

@@ -19,12 +19,8 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
         protected override async Task ExecuteInternalAsync()
         {
-            using (var unitOfWork = UnitOfWorkManager.Begin())
-            {
-                var inserted = await QueueProcessingRecords.CalculateStatsAsync();
-                await unitOfWork.CompleteAsync();
-                Logger.Debug($"{inserted} queue statistics rows calculated.");
-            }
+            var inserted = await QueueProcessingRecords.CalculateStatsAsync();
+            Logger.Debug($"{inserted} queue statistics rows calculated.");
         }
     }
 
