@@ -102,6 +102,7 @@ namespace Enterprise.Tests.P332
             Assert.EndsWith(System.IO.Path.Combine("Invoice", "1.0.0", "content"), executor.Job.WorkflowFile.Directory);
             Assert.Equal(JobState.Running, manager.GetJobStatus(job.Id).State);
             Assert.Single(manager.GetRunningJobs(UserIdentity.Current));
+            Assert.NotEmpty(System.IO.Directory.GetFiles(temp.Sub("installed"), "helpers.lib*.nupkg", new System.IO.EnumerationOptions { MatchCasing = System.IO.MatchCasing.CaseInsensitive, RecurseSubdirectories = true }));
 
             executor.Exit(JobResult.CompletedResult(job.Id, null));
 

@@ -220,7 +220,9 @@ namespace UiPath.Service.Core
         {
             var process = job.Process ?? throw new InvalidOperationException($"Job {job.NameAndId} names no process.");
             var command = new InstallProjectCommand(new NuGet.Package(process.PackageId, process.PackageVersion),
-                new ProjectPackageSources(process.FeedUrl, process.FeedUrl), _rootFolder)
+                // The installer maps the process source by name to the process alone: the same feed
+                // serves the dependencies under another name.
+                new ProjectPackageSources(new[] { new global::NuGet.Configuration.PackageSource(process.FeedUrl, process.PackageId) }, new[] { new global::NuGet.Configuration.PackageSource(process.FeedUrl) }), _rootFolder)
             {
                 TargetFramework = job.TargetFramework,
                 CancellationToken = cancellationToken,
