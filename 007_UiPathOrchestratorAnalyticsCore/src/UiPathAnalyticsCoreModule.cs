@@ -2,6 +2,7 @@ using System.Reflection;
 using Abp.Modules;
 using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.Resolvers;
+using UiPath.Orchestrator.Analytics.Core.Settings;
 
 namespace UiPath.Orchestrator.Analytics.Core
 {
@@ -12,6 +13,8 @@ namespace UiPath.Orchestrator.Analytics.Core
     /// </summary>
     public class UiPathAnalyticsCoreModule : AbpModule
     {
+        public override void PreInitialize() => Configuration.Settings.Providers.Add<AnalyticsSettingProvider>();
+
         public override void Initialize()
         {
             if (!IocManager.IsRegistered<ILazyComponentLoader>())

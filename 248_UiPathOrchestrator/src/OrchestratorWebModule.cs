@@ -95,8 +95,12 @@ namespace UiPath.Orchestrator
             typeof(AiFabricConfig).Assembly,
         };
 
-        public override void PreInitialize() =>
+        public override void PreInitialize()
+        {
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
+            // The log dashboard's part has no module: its setting is defined here, where its manager is registered.
+            Configuration.Settings.Providers.Add<KibanaSettingProvider>();
+        }
 
         public override void Initialize()
         {
@@ -121,6 +125,7 @@ namespace UiPath.Orchestrator
             // the identity service's API client at the identity service's address.
             var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
             IocManager.IocContainer.Register(
+                Component.For<KibanaSettingProvider>().LifestyleTransient(),
                 elasticLoggingSettings.KibanaConfigured
                     ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
                     : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),

@@ -14,8 +14,11 @@ namespace UiPath.Orchestrator.FeatureFlag.LaunchDarkly
     {
         private const string LaunchDarklyAppSettingsKey = "FeatureChecker.LaunchDarkly.Enabled";
 
+        public override void PreInitialize() => Configuration.Settings.Providers.Add<LaunchDarklySettingProvider>();
+
         public override void Initialize()
         {
+            IocManager.Register<LaunchDarklySettingProvider>();
             var isEnabled = SettingsProvider.GetBool(LaunchDarklyAppSettingsKey, false);
             if (!isEnabled)
             {

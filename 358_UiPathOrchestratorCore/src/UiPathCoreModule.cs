@@ -8,7 +8,8 @@ namespace UiPath.Orchestrator.Core
 {
     /// <summary>
     /// The orchestrator core's module: tenants on, the alerts' notification definitions, the
-    /// folder data filters, and the core's services registered by the framework's conventions.
+    /// core's setting definitions, the folder data filters, and the core's services registered by
+    /// the framework's conventions.
     /// </summary>
     [DependsOn(typeof(AbpKernelModule))]
     public class UiPathCoreModule : AbpModule
@@ -17,6 +18,7 @@ namespace UiPath.Orchestrator.Core
         {
             Configuration.MultiTenancy.IsEnabled = true;
             Configuration.Notifications.Providers.Add<UiAlertProvider>();
+            Configuration.Settings.Providers.Add<Settings.CoreSettingProvider>();
             Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MustHaveOrganizationUnitFilter, true);
             Configuration.UnitOfWork.RegisterFilter(UnitOfWorkExtensions.MayHaveOrganizationUnitFilter, true);
 

@@ -6,8 +6,9 @@ namespace UiPath.Orchestrator.Packages.Settings
 {
     /// <summary>
     /// The settings that the standard feeds are made from and read by (of the application, or of a
-    /// tenant): the processes and libraries feeds' deployment, their API keys, and whether the
-    /// tenants share the host's libraries feed (not unless a setting says so).
+    /// tenant): the processes and libraries feeds' deployment, their API keys, whether the
+    /// tenants share the host's libraries feed and whether the host lets them publish to it (not
+    /// unless a setting says so).
     /// </summary>
     public class PackagesSettingProvider : SettingProvider
     {
@@ -19,6 +20,7 @@ namespace UiPath.Orchestrator.Packages.Settings
 
         public override IEnumerable<SettingDefinition> GetSettingDefinitions(SettingDefinitionProviderContext context) =>
             FeedSettings.Select(name => new SettingDefinition(name, null, scopes: SettingScopes.Application | SettingScopes.Tenant))
-                .Append(new SettingDefinition("Deployment.Libraries.UseSharedFeed", "false", scopes: SettingScopes.Application | SettingScopes.Tenant));
+                .Append(new SettingDefinition("Deployment.Libraries.UseSharedFeed", "false", scopes: SettingScopes.Application | SettingScopes.Tenant))
+                .Append(new SettingDefinition("Deployment.Libraries.AllowTenantPublish", "false"));
     }
 }
