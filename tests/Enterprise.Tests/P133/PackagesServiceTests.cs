@@ -17,23 +17,11 @@ using Xunit;
 namespace Enterprise.Tests.P133;
 
 /// <summary>
-/// The application module over the packages test host, with the host setting that lets tenants
-/// publish to the shared libraries feed.
+/// The application module over the packages test host.
 /// </summary>
 [DependsOn(typeof(UiPathApplicationModule), typeof(PackagesTestModule))]
 public class ApplicationPackagesTestModule : AbpModule
 {
-    public override void PreInitialize() => Configuration.Settings.Providers.Add<LibraryPublishSettingProvider>();
-
-    public override void Initialize() => IocManager.Register<LibraryPublishSettingProvider>();
-}
-
-public class LibraryPublishSettingProvider : SettingProvider
-{
-    public override IEnumerable<SettingDefinition> GetSettingDefinitions(SettingDefinitionProviderContext context) => new[]
-    {
-        new SettingDefinition("Deployment.Libraries.AllowTenantPublish", "false", scopes: SettingScopes.Application | SettingScopes.Tenant),
-    };
 }
 
 public class PackagesServiceTests

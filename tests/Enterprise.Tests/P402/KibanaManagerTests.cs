@@ -10,7 +10,9 @@ using System.Threading.Tasks;
 using System.Web;
 using Abp.Authorization;
 using Abp.Configuration;
+using Abp.Dependency;
 using Enterprise.Tests.P007;
+using Enterprise.Tests.P248;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using UiPath.Orchestrator.Configuration;
@@ -24,8 +26,10 @@ using Xunit;
 namespace Enterprise.Tests.P402;
 
 /// <summary>
-/// The dashboard manager against a dashboard server played by a listener on 127.0.0.1.
+/// The dashboard manager against a dashboard server played by a listener on 127.0.0.1, reading its
+/// key identifier through the program's setting manager.
 /// </summary>
+[Collection(ProgramHost.Collection)]
 public class KibanaManagerTests : IDisposable
 {
     private readonly HttpListener _listener = new HttpListener();
@@ -77,8 +81,9 @@ public class KibanaManagerTests : IDisposable
         }
     }
 
-    private KibanaManager Manager(string kibanaUri = null)
+    private async Task<KibanaManager> ManagerAsync(string kibanaUri = null)
     {
+        await ProgramHost.AppAsync();
         var settings = new ElasticLoggingSettings("es:9200")
         {
             KibanaUrl = new Uri(kibanaUri ?? _baseUri),
@@ -93,7 +98,7 @@ public class KibanaManagerTests : IDisposable
             settings,
             Proxy.Of<IPermissionChecker>(call => Task.FromResult(_permissions.Contains((string)call.Arguments.Last()))),
             _protector = new DataProtector(new DataProtectionService(settingsProvider)),
-            Proxy.Of<ISettingManager>(call => Task.FromResult("key-7")),
+            IocManager.Instance.Resolve<ISettingManager>(),
             Proxy.Of<IUiFeatureChecker>(call => Task.FromResult(_featureOn)),
             settingsProvider);
     }
@@ -101,7 +106,7 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task CreateSpace_AddsTheTenantsSpaceAndImportsItsDashboards()
     {
-        using var manager = Manager();
+        using var manager = await ManagerAsync();
 
         var result = await manager.CreateSpaceAsync("acme", new Dictionary<string, object> { ["name"] = "Acme", ["color"] = "#00FF00" });
 
@@ -122,13 +127,13 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task CreateSpace_NamesWhatIsMissing_AndSendsNothing()
     {
-        using (var manager = Manager())
+        using (var manager = await ManagerAsync())
         {
             Assert.Equal("name", await manager.CreateSpaceAsync("acme", new Dictionary<string, object>()));
         }
 
         _appSettings.Remove("Logs.Elasticsearch.SharedIndex");
-        using (var manager = Manager())
+        using (var manager = await ManagerAsync())
         {
             Assert.Equal("_sharedIndexSetting", await manager.CreateSpaceAsync("acme", new Dictionary<string, object> { ["name"] = "Acme" }));
         }
@@ -140,7 +145,7 @@ public class KibanaManagerTests : IDisposable
     public async Task SingleSignOn_HandsAProtectedHintThatDecodesIntoTheUsersGroup()
     {
         _permissions.Add("KibanaDashboards.View");
-        using var manager = Manager();
+        using var manager = await ManagerAsync();
         var user = new UiUser { Key = Guid.Parse("11111111-2222-3333-4444-555555555555"), Name = "Ana", Surname = "Lee", EmailAddress = "ana@acme.test" };
 
         var uri = await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" });
@@ -159,7 +164,7 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task SingleSignOn_NeedsAPermissionAndAnExistingSpace()
     {
-        using var manager = Manager();
+        using var manager = await ManagerAsync();
         var user = new UiUser { Key = Guid.NewGuid() };
 
         Assert.Null(await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" }));
@@ -173,18 +178,18 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task DecodeUserData_RefusesAHintOlderThanNinetySecondsOrUnreadable()
     {
-        using var manager = Manager();
+        using var manager = await ManagerAsync();
         var old = JsonConvert.SerializeObject(new { TenantKey = "acme", Iat = DateTime.Now.AddSeconds(-91).Ticks });
 
-        var expired = await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync(old, "key-7")));
+        var expired = await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync(old, null)));
         Assert.IsType<TimeoutException>(expired.InnerException);
-        await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync("not json", "key-7")));
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(async () => await manager.DecodeUserDataAsync(await _protector.ProtectAsync("not json", null)));
     }
 
     [Fact]
     public async Task ValidRedirect_TakesOnlyTheDashboardServersSchemeHostAndPort()
     {
-        using var manager = Manager("https://kibana.example.test:5601/base/");
+        using var manager = await ManagerAsync("https://kibana.example.test:5601/base/");
 
         Assert.True(manager.ValidRedirect("https://KIBANA.example.test:5601/app/home"));
         Assert.False(manager.ValidRedirect("https://kibana.example.test/app/home"));
@@ -195,7 +200,7 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task Integration_IsOnWithADashboardAddressAndTheFeature()
     {
-        using (var manager = Manager())
+        using (var manager = await ManagerAsync())
         {
             Assert.True(await manager.KibanaIntegrationEnabledAsync());
             _featureOn = false;
@@ -204,7 +209,7 @@ public class KibanaManagerTests : IDisposable
 
         _featureOn = true;
         _appSettings.Remove("Logs.Kibana.Uri");
-        using (var manager = Manager())
+        using (var manager = await ManagerAsync())
         {
             Assert.False(await manager.KibanaIntegrationEnabledAsync());
         }
