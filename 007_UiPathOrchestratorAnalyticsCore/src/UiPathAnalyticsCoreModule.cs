@@ -7,7 +7,8 @@ using UiPath.Orchestrator.Analytics.Core.Settings;
 namespace UiPath.Orchestrator.Analytics.Core
 {
     /// <summary>
-    /// Registers the analytics services, table sources and jobs of this assembly by convention.
+    /// Defines the settings that the analytics services read, and registers the analytics services,
+    /// table sources and jobs of this assembly by convention.
     /// They take some of their dependencies as Lazy&lt;T&gt;, so the container is given the lazy
     /// loader unless the host already gave it one.
     /// </summary>
