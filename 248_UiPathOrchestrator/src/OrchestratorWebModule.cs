@@ -9,6 +9,7 @@ using Castle.MicroKernel.Registration;
 using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.Extensibility;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.OData.Routing.Controllers;
 using Microsoft.Extensions.Options;
 using UiPath.DatabaseOperations.DataMigration.Storage;
 using UiPath.IdentityServer.Client;
@@ -55,7 +56,7 @@ namespace UiPath.Orchestrator
 {
     /// <summary>
     /// The web program's module: the orchestrator's modules, and what they leave to the host (the web
-    /// assemblies' filters and controllers, the directory user mapper, the application's exception
+    /// assemblies' filters and controllers, the OData metadata controller, the cloud robots' feature, the directory user mapper, the application's exception
     /// filter and authorization helper and the service-token check, the identity provider's token service and its mapping, the
     /// plug-in register, the machine learning skills' configuration and services).
     /// </summary>
@@ -95,8 +96,11 @@ namespace UiPath.Orchestrator
             typeof(AiFabricConfig).Assembly,
         };
 
-        public override void PreInitialize() =>
+        public override void PreInitialize()
+        {
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
+            Configuration.Features.Providers.Add<CloudRobotsFeatureProvider>();
+        }
 
         public override void Initialize()
         {
@@ -112,6 +116,10 @@ namespace UiPath.Orchestrator
                 IocManager.IocContainer.Register(Classes.FromAssembly(assembly).BasedOn<ControllerBase>()
                     .If(type => !IocManager.IsRegistered(type)).LifestyleTransient());
             }
+
+            // The OData library's metadata controller ("odata/$metadata", "odata"), which the program's
+            // application parts add.
+            IocManager.IocContainer.Register(Component.For<MetadataController>().LifestyleTransient());
 
             // The directory user mapper of the auth settings' part, which has no module.
             IocManager.RegisterAssemblyByConvention(typeof(DirectoryUserMapper).Assembly);

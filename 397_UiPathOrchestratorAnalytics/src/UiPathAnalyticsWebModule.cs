@@ -13,6 +13,8 @@ namespace UiPath.Orchestrator.Analytics
     [DependsOn(typeof(UiPathAnalyticsCoreModule))]
     public class UiPathAnalyticsWebModule : AbpModule
     {
+        public override void PreInitialize() => this.Configuration.Features.Providers.Add<AnalyticsFeatureProvider>();
+
         public override void Initialize()
         {
             // Registers this assembly's controllers and services by naming convention; a type in
