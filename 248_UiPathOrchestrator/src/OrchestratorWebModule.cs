@@ -4,6 +4,7 @@ using System.Reflection;
 using Abp.AspNetCore;
 using Abp.Authorization;
 using Abp.AutoMapper;
+using Abp.Configuration.Startup;
 using Abp.Modules;
 using Castle.MicroKernel.Registration;
 using Microsoft.ApplicationInsights;
@@ -100,6 +101,7 @@ namespace UiPath.Orchestrator
         {
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
             Configuration.Features.Providers.Add<CloudRobotsFeatureProvider>();
+            Configuration.Modules.AbpWebCommon().WrapResultFilters.Add(new Filters.ODataDontWrapResultFilter());
         }
 
         public override void Initialize()

@@ -93,5 +93,17 @@ namespace UiPath.Orchestrator.Web.Authorization
 
             await base.CheckFeaturesAsync(methodInfo, type);
         }
+
+        /// <summary>
+        /// The same for the checks of the framework's interceptor (the calls to a controller that
+        /// requires a feature).
+        /// </summary>
+        protected override void CheckFeatures(MethodInfo methodInfo, System.Type type)
+        {
+            if (AbpSession.TenantId.HasValue)
+            {
+                base.CheckFeatures(methodInfo, type);
+            }
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace Enterprise.Tests.P248
                 OrchestratorDataAccessTests.CreateTables(db);
             }
 
-            var builder = Program.CreateBuilder(Array.Empty<string>());
+            var builder = Program.CreateBuilder(new[] { "--applicationName", "UiPath.Orchestrator" });
             builder.Configuration["connectionStrings:Default"] = Database;
             IocManager.Instance.IocContainer.Register(Component.For<UiPathDbContext>().ImplementedBy<SqliteOrchestratorContext>().LifestyleTransient());
             builder.WebHost.UseTestServer();

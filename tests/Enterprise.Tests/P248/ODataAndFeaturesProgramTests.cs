@@ -1,0 +1,114 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using Abp.Dependency;
+using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
+using Abp.Runtime.Security;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using UiPath.Orchestrator.Core.Model.MultiTenancy;
+using UiPath.Orchestrator.Core.Services.Features;
+using Xunit;
+
+namespace Enterprise.Tests.P248
+{
+    [Collection(ProgramHost.Collection)]
+    public class ODataAndFeaturesProgramTests
+    {
+        [Fact]
+        public async Task The_OData_route_serves_its_metadata_and_service_documents()
+        {
+            var client = await ProgramHost.ClientAsync();
+
+            var metadata = await client.GetAsync("/odata/$metadata");
+            Assert.Equal(HttpStatusCode.OK, metadata.StatusCode);
+            Assert.Contains("<ActionImport Name=\"RequestHypervisorMaintenance\"", await metadata.Content.ReadAsStringAsync());
+
+            var service = await client.GetAsync("/odata");
+            Assert.Equal(HttpStatusCode.OK, service.StatusCode);
+            Assert.Contains("\"url\":\"MLSkills\"", await service.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task A_tenant_without_the_features_is_refused_the_controllers_that_require_them()
+        {
+            var (app, tenantId) = await TenantAsync();
+            var user = UserClient(app, tenantId);
+
+            var analytics = await user.GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+            Assert.Equal(HttpStatusCode.Forbidden, analytics.StatusCode);
+            Assert.Contains("Insights.Enabled", await analytics.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.Forbidden, (await user.PostAsync("/odata/RequestHypervisorMaintenance", JsonContent.Create(new { request = new { PoolKey = Guid.NewGuid() } }))).StatusCode);
+        }
+
+        /// <summary>
+        /// The tenant's stored value turns the feature on, as the analytics provisioning reads it; the
+        /// action then answers from its own code (a token, else its own error), as it does for a host user.
+        /// </summary>
+        [Fact]
+        public async Task A_tenant_whose_value_turns_the_feature_on_reaches_the_action()
+        {
+            var (app, tenantId) = await TenantAsync();
+            var features = IocManager.Instance.Resolve<IUiFeatureValueStore>();
+            await features.SetTenantFeatureValueAsync(tenantId, "Insights.Enabled", bool.TrueString);
+            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+            using (uowManager.Begin())
+            {
+                Assert.Contains(tenantId, await features.GetTenantIdsByFeatureValueAsync("Insights.Enabled", bool.TrueString));
+            }
+
+            var analytics = await UserClient(app, tenantId).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+            Assert.Contains(analytics.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
+
+            // A host user has no tenant whose features could be checked: none is asked.
+            var host = await UserClient(app, null).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+            Assert.Contains(host.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
+        }
+
+        [Fact]
+        public async Task The_tags_list_takes_a_filter_without_its_start_and_offset()
+        {
+            var (app, tenantId) = await TenantAsync();
+            var list = await UserClient(app, tenantId).PostAsync("/api/TagManagement/GetList", JsonContent.Create(new { take = 10 }));
+            Assert.Equal(HttpStatusCode.OK, list.StatusCode);
+        }
+
+        private static async Task<(WebApplication App, int TenantId)> TenantAsync()
+        {
+            var app = await ProgramHost.AppAsync();
+            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+            using var uow = uowManager.Begin();
+            using (uowManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant))
+            {
+                var name = "features" + Guid.NewGuid().ToString("N");
+                var tenantId = await IocManager.Instance.Resolve<IRepository<UiTenant>>().InsertAndGetIdAsync(new UiTenant { TenancyName = name, Name = name, IsActive = true, Key = name });
+                await uow.CompleteAsync();
+                return (app, tenantId);
+            }
+        }
+
+        private static HttpClient UserClient(WebApplication app, int? tenantId)
+        {
+            var client = app.GetTestClient();
+            var cookie = app.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(IdentityConstants.ApplicationScheme);
+            var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "1") }, IdentityConstants.ApplicationScheme);
+            if (tenantId != null)
+            {
+                identity.AddClaim(new Claim(AbpClaimTypes.TenantId, tenantId.ToString()));
+            }
+
+            var ticket = new AuthenticationTicket(new ClaimsPrincipal(identity), new AuthenticationProperties { IssuedUtc = DateTimeOffset.UtcNow }, IdentityConstants.ApplicationScheme);
+            client.DefaultRequestHeaders.Add("Cookie", cookie.Cookie.Name + "=" + cookie.TicketDataFormat.Protect(ticket));
+            return client;
+        }
+    }
+}
