@@ -102,6 +102,8 @@ namespace UiPath.Orchestrator
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
             Configuration.Features.Providers.Add<CloudRobotsFeatureProvider>();
             Configuration.Modules.AbpWebCommon().WrapResultFilters.Add(new Filters.ODataDontWrapResultFilter());
+            // The log dashboard's part has no module: its setting is defined here, where its manager is registered.
+            Configuration.Settings.Providers.Add<KibanaSettingProvider>();
         }
 
         public override void Initialize()
@@ -126,11 +128,15 @@ namespace UiPath.Orchestrator
             // The directory user mapper of the auth settings' part, which has no module.
             IocManager.RegisterAssemblyByConvention(typeof(DirectoryUserMapper).Assembly);
 
+            // The hypervisor controller's events handler: the stand-in for the hypervisor service.
+            IocManager.RegisterAssemblyByConvention(typeof(CloudRobots.Events.HypervisorEventsHandler).Assembly);
+
             // The log dashboard's manager where the settings name the search server and its dashboard,
             // else the one that answers the integration as off; the resource catalog's client and address;
             // the identity service's API client at the identity service's address.
             var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
             IocManager.IocContainer.Register(
+                Component.For<KibanaSettingProvider>().LifestyleTransient(),
                 elasticLoggingSettings.KibanaConfigured
                     ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
                     : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),

@@ -2,19 +2,11 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
-using System.Security.Claims;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
-using Abp.Runtime.Security;
-using Microsoft.AspNetCore.Authentication;
-using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Identity;
-using Microsoft.AspNetCore.TestHost;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Services.Features;
 using Xunit;
@@ -42,7 +34,8 @@ namespace Enterprise.Tests.P248
         public async Task A_tenant_without_the_features_is_refused_the_controllers_that_require_them()
         {
             var (app, tenantId) = await TenantAsync();
-            var user = UserClient(app, tenantId);
+            await PermissionsProgramTests.GrantAsync(tenantId, 1, "Alerts.Create");
+            var user = PermissionsProgramTests.SignedIn(app, tenantId, 1);
 
             var analytics = await user.GetAsync("/analytics/ApiAuthentication/GetJwtToken");
             Assert.Equal(HttpStatusCode.Forbidden, analytics.StatusCode);
@@ -55,22 +48,26 @@ namespace Enterprise.Tests.P248
         /// action then answers from its own code (a token, else its own error), as it does for a host user.
         /// </summary>
         [Fact]
-        public async Task A_tenant_whose_value_turns_the_feature_on_reaches_the_action()
+        public async Task A_tenant_whose_value_turns_the_feature_on_reaches_the_actions()
         {
             var (app, tenantId) = await TenantAsync();
             var features = IocManager.Instance.Resolve<IUiFeatureValueStore>();
             await features.SetTenantFeatureValueAsync(tenantId, "Insights.Enabled", bool.TrueString);
+            await features.SetTenantFeatureValueAsync(tenantId, "Features.CloudRobots.Enabled", bool.TrueString);
+            await PermissionsProgramTests.GrantAsync(tenantId, 1, "Alerts.Create");
             var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
             using (uowManager.Begin())
             {
                 Assert.Contains(tenantId, await features.GetTenantIdsByFeatureValueAsync("Insights.Enabled", bool.TrueString));
             }
 
-            var analytics = await UserClient(app, tenantId).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+            var user = PermissionsProgramTests.SignedIn(app, tenantId, 1);
+            var analytics = await user.GetAsync("/analytics/ApiAuthentication/GetJwtToken");
             Assert.Contains(analytics.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
+            Assert.Equal(HttpStatusCode.OK, (await user.PostAsync("/odata/RequestHypervisorMaintenance", JsonContent.Create(new { request = new { PoolKey = Guid.NewGuid() } }))).StatusCode);
 
             // A host user has no tenant whose features could be checked: none is asked.
-            var host = await UserClient(app, null).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+            var host = await PermissionsProgramTests.SignedIn(app, null, 1).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
             Assert.Contains(host.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
         }
 
@@ -78,7 +75,8 @@ namespace Enterprise.Tests.P248
         public async Task The_tags_list_takes_a_filter_without_its_start_and_offset()
         {
             var (app, tenantId) = await TenantAsync();
-            var list = await UserClient(app, tenantId).PostAsync("/api/TagManagement/GetList", JsonContent.Create(new { take = 10 }));
+            await PermissionsProgramTests.GrantAsync(tenantId, 1, "Tags.View");
+            var list = await PermissionsProgramTests.SignedIn(app, tenantId, 1).PostAsync("/api/TagManagement/GetList", JsonContent.Create(new { take = 10 }));
             Assert.Equal(HttpStatusCode.OK, list.StatusCode);
         }
 
@@ -94,21 +92,6 @@ namespace Enterprise.Tests.P248
                 await uow.CompleteAsync();
                 return (app, tenantId);
             }
-        }
-
-        private static HttpClient UserClient(WebApplication app, int? tenantId)
-        {
-            var client = app.GetTestClient();
-            var cookie = app.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(IdentityConstants.ApplicationScheme);
-            var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "1") }, IdentityConstants.ApplicationScheme);
-            if (tenantId != null)
-            {
-                identity.AddClaim(new Claim(AbpClaimTypes.TenantId, tenantId.ToString()));
-            }
-
-            var ticket = new AuthenticationTicket(new ClaimsPrincipal(identity), new AuthenticationProperties { IssuedUtc = DateTimeOffset.UtcNow }, IdentityConstants.ApplicationScheme);
-            client.DefaultRequestHeaders.Add("Cookie", cookie.Cookie.Name + "=" + cookie.TicketDataFormat.Protect(ticket));
-            return client;
         }
     }
 }

@@ -102,6 +102,7 @@ namespace Enterprise.Tests.P332
             Assert.EndsWith(System.IO.Path.Combine("Invoice", "1.0.0", "content"), executor.Job.WorkflowFile.Directory);
             Assert.Equal(JobState.Running, manager.GetJobStatus(job.Id).State);
             Assert.Single(manager.GetRunningJobs(UserIdentity.Current));
+            Assert.NotEmpty(System.IO.Directory.GetFiles(temp.Sub("installed"), "helpers.lib*.nupkg", new System.IO.EnumerationOptions { MatchCasing = System.IO.MatchCasing.CaseInsensitive, RecurseSubdirectories = true }));
 
             executor.Exit(JobResult.CompletedResult(job.Id, null));
 
@@ -111,7 +112,7 @@ namespace Enterprise.Tests.P332
         }
 
         [Fact]
-        public async Task AJobWhoseProcessCannotBeInstalledEndsFaulted()
+        public async Task AJobWhoseProcessIsInNoFeedEndsFaultedWithTheInstallTextAndMarksTheFolderFailed()
         {
             using var temp = new TempFolder();
             var (manager, factory) = Manager(temp);
@@ -122,6 +123,8 @@ namespace Enterprise.Tests.P332
 
             var status = manager.GetJobStatus(job.Id);
             Assert.Equal(JobState.Faulted, status.State);
+            Assert.Equal(string.Format(UiPath.Service.Core.Properties.Resources.Robot_FailedInstallPackage, "Invoice", "1.0.0"), status.Info);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(temp.Path, "installed", "Invoice", "1.0.0", ".fail")));
             Assert.False(factory.Created.Task.IsCompleted);
         }
 

@@ -35,8 +35,12 @@ namespace UiPath.Orchestrator.Core.BackgroundJobs.System
 
         protected override async Task ExecuteInternalAsync()
         {
-            var abandoned = await QueueProcessingRecords.UpdateUncompletedItemsAsync(SettingsProvider.QueueItemInProgressMaxMinutes());
-            Logger.Debug($"{abandoned} queue items left in progress were abandoned.");
+            using (var unitOfWork = UnitOfWorkManager.Begin())
+            {
+                var abandoned = await QueueProcessingRecords.UpdateUncompletedItemsAsync(SettingsProvider.QueueItemInProgressMaxMinutes());
+                await unitOfWork.CompleteAsync();
+                Logger.Debug($"{abandoned} queue items left in progress were abandoned.");
+            }
         }
     }
 }
