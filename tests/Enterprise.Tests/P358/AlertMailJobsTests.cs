@@ -46,7 +46,7 @@ public sealed class AlertMailJobsTests : IDisposable
         _host.Add<UiRole, int>(new UiRole(1, "Viewer", "Viewer"));
         _host.Add<UserRole, long>(new UserRole(1, 1, 1));
         _host.InUnitOfWork(() => _host.Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Database
-            .ExecuteSqlCommand("INSERT INTO [Permissions] ([Name], [IsGranted], [RoleId]) VALUES ('Alerts.View', 1, 1)"));
+            .ExecuteSqlCommand("INSERT INTO [Permissions] ([Name], [IsGranted], [RoleId]) VALUES (@p0, 1, @p1)", "Alerts.View", 1));
     }
 
     public void Dispose()
