@@ -1,20 +1,13 @@
 using System;
 using System.Net;
 using System.Net.Http;
-using System.Security.Claims;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
-using Abp.Runtime.Security;
 using Enterprise.Tests.P218;
-using Microsoft.AspNetCore.Authentication;
-using Microsoft.AspNetCore.Authentication.Cookies;
-using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.TestHost;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
 using NuGet.Packaging;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.NuGet3.Server;
@@ -80,11 +73,7 @@ namespace Enterprise.Tests.P248
 
             // The tenant's user, whose role may view packages, signed in with the program's application cookie, finds and downloads each package.
             await PermissionsProgramTests.GrantAsync(tenantId, 1, "Packages.View");
-            var user = app.GetTestClient();
-            var cookie = app.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(IdentityConstants.ApplicationScheme);
-            var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(AbpClaimTypes.TenantId, tenantId.ToString()) }, IdentityConstants.ApplicationScheme);
-            var ticket = new AuthenticationTicket(new ClaimsPrincipal(identity), new AuthenticationProperties { IssuedUtc = DateTimeOffset.UtcNow }, IdentityConstants.ApplicationScheme);
-            user.DefaultRequestHeaders.Add("Cookie", cookie.Cookie.Name + "=" + cookie.TicketDataFormat.Protect(ticket));
+            var user = PermissionsProgramTests.SignedIn(app, tenantId, 1);
             foreach (var (feed, id) in new[] { (processes, "Contoso.Invoices"), (libraries, "Contoso.Activities") })
             {
                 using var search = JsonDocument.Parse(await user.GetStringAsync($"/v3/{feed.Id}/query?q=contoso"));
