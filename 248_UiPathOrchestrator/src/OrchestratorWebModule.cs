@@ -100,7 +100,7 @@ namespace UiPath.Orchestrator
         public override void PreInitialize()
         {
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
-            Configuration.Features.Providers.Add<CloudRobotsFeatureProvider>();
+            Configuration.Features.Providers.Add<CloudRobots.CloudRobotsFeatureProvider>();
             Configuration.Modules.AbpWebCommon().WrapResultFilters.Add(new Filters.ODataDontWrapResultFilter());
             // The log dashboard's part has no module: its setting is defined here, where its manager is registered.
             Configuration.Settings.Providers.Add<KibanaSettingProvider>();

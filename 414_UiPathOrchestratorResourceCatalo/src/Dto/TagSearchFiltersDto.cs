@@ -8,10 +8,10 @@ namespace UiPath.Orchestrator.ResourceCatalog.Dto
     /// </summary>
     public class TagSearchFiltersDto
     {
-        public string StartsWith { get; set; }
+        public string? StartsWith { get; set; }
         public int? Skip { get; set; }
         public int? Take { get; set; }
-        public string Offset { get; set; }
+        public string? Offset { get; set; }
         public OrderByDirection? OrderByDirection { get; set; }
         public PageDirection? PageDirection { get; set; }
         public TagType? Type { get; set; }

@@ -13,11 +13,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
     /// </summary>
     public class ManagementService : IManagementService, ITransientDependency
     {
-        private const string ColumnsSql = @"SELECT s.name AS [Schema], t.name AS [Table], c.name AS [Name], ty.name AS [Type], c.is_nullable AS [IsNullable]
+        private const string ColumnsSql = @"SELECT s.name AS [Schema], t.name AS [Table], c.name AS [Name]
             FROM sys.tables t
             JOIN sys.schemas s ON s.schema_id = t.schema_id
             JOIN sys.columns c ON c.object_id = t.object_id
-            JOIN sys.types ty ON ty.user_type_id = c.user_type_id
             ORDER BY s.name, t.name, c.column_id";
 
         /// <summary>
@@ -48,7 +47,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
                 {
                     Schema = g.Key.Schema,
                     Name = g.Key.Table,
-                    Columns = g.Select(c => new ColumnDto { Name = c.Name, Type = c.Type, IsNullable = c.IsNullable }).ToList(),
+                    Columns = g.Select(c => new ColumnDto { Name = c.Name }).ToList(),
                 });
             foreach (var key in database.SqlQuery<ForeignKeyRow>(ForeignKeysSql).ToList())
             {
@@ -63,8 +62,6 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
             public string Schema { get; set; }
             public string Table { get; set; }
             public string Name { get; set; }
-            public string Type { get; set; }
-            public bool IsNullable { get; set; }
         }
 
         private class ForeignKeyRow

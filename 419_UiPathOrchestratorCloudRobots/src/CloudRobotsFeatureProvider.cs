@@ -1,6 +1,6 @@
 using Abp.Application.Features;
 
-namespace UiPath.Orchestrator
+namespace UiPath.Orchestrator.CloudRobots
 {
     /// <summary>
     /// The cloud robots' feature, which the hypervisor's controller requires: off unless a tenant's
