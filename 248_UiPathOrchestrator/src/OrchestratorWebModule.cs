@@ -102,8 +102,9 @@ namespace UiPath.Orchestrator
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<AccessTokenMappingProfile>());
             Configuration.Features.Providers.Add<CloudRobotsFeatureProvider>();
             Configuration.Modules.AbpWebCommon().WrapResultFilters.Add(new Filters.ODataDontWrapResultFilter());
-            // The log dashboard's part has no module: its setting is defined here, where its manager is registered.
+            // The log dashboard's part has no module: its setting and feature are defined here, where its manager is registered.
             Configuration.Settings.Providers.Add<KibanaSettingProvider>();
+            Configuration.Features.Providers.Add<KibanaFeatureProvider>();
         }
 
         public override void Initialize()
@@ -137,6 +138,7 @@ namespace UiPath.Orchestrator
             var elasticLoggingSettings = ElasticLoggingSettings.FromConfig(SettingsProvider);
             IocManager.IocContainer.Register(
                 Component.For<KibanaSettingProvider>().LifestyleTransient(),
+                Component.For<KibanaFeatureProvider>().LifestyleTransient(),
                 elasticLoggingSettings.KibanaConfigured
                     ? Component.For<IKibanaManager>().ImplementedBy<KibanaManager>().DependsOn(Dependency.OnValue<IOptions<ElasticLoggingSettings>>(elasticLoggingSettings)).LifestyleSingleton()
                     : Component.For<IKibanaManager>().ImplementedBy<NullKibanaManager>().LifestyleSingleton(),
