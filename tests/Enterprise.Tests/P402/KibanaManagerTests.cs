@@ -11,7 +11,9 @@ using System.Web;
 using Abp.Authorization;
 using Abp.Configuration;
 using Abp.Dependency;
-using Enterprise.Tests.P007;
+using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
+using Abp.Runtime.Session;
 using Enterprise.Tests.P248;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
@@ -20,6 +22,7 @@ using UiPath.Orchestrator.Core.DataProtection;
 using UiPath.Orchestrator.Core.FeatureFlags;
 using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
+using UiPath.Orchestrator.Core.Services.Features;
 using UiPath.Orchestrator.Logs.Elasticsearch;
 using Xunit;
 
@@ -27,14 +30,15 @@ namespace Enterprise.Tests.P402;
 
 /// <summary>
 /// The dashboard manager against a dashboard server played by a listener on 127.0.0.1, reading its
-/// key identifier through the program's setting manager.
+/// key identifier, permissions and feature through the program's setting manager, permission checker
+/// and feature checker, for user 1 of a tenant of its own.
 /// </summary>
 [Collection(ProgramHost.Collection)]
 public class KibanaManagerTests : IDisposable
 {
+    private const string Feature = "Features.KibanaIntegration.Enabled";
     private readonly HttpListener _listener = new HttpListener();
     private readonly ConcurrentQueue<(string Method, string Path, string Authorization, string Xsrf, string Body)> _requests = new();
-    private readonly HashSet<string> _permissions = new();
     private readonly Dictionary<string, string> _appSettings = new()
     {
         ["Logs.Elasticsearch.SharedIndex"] = "robotlogs",
@@ -42,7 +46,7 @@ public class KibanaManagerTests : IDisposable
         ["IDP.Authority"] = "https://id.example.test/identity",
     };
     private readonly string _baseUri;
-    private bool _featureOn = true;
+    private int? _tenantId;
     private DataProtector _protector;
 
     public KibanaManagerTests()
@@ -84,6 +88,7 @@ public class KibanaManagerTests : IDisposable
     private async Task<KibanaManager> ManagerAsync(string kibanaUri = null)
     {
         await ProgramHost.AppAsync();
+        _tenantId ??= await TenantAsync();
         var settings = new ElasticLoggingSettings("es:9200")
         {
             KibanaUrl = new Uri(kibanaUri ?? _baseUri),
@@ -96,12 +101,32 @@ public class KibanaManagerTests : IDisposable
             .Build());
         return new KibanaManager(
             settings,
-            Proxy.Of<IPermissionChecker>(call => Task.FromResult(_permissions.Contains((string)call.Arguments.Last()))),
+            IocManager.Instance.Resolve<IPermissionChecker>(),
             _protector = new DataProtector(new DataProtectionService(settingsProvider)),
             IocManager.Instance.Resolve<ISettingManager>(),
-            Proxy.Of<IUiFeatureChecker>(call => Task.FromResult(_featureOn)),
+            IocManager.Instance.Resolve<IUiFeatureChecker>(),
             settingsProvider);
     }
+
+    private static async Task<int> TenantAsync()
+    {
+        var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+        using var uow = uowManager.Begin();
+        using (uowManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant))
+        {
+            var name = "kibana" + Guid.NewGuid().ToString("N");
+            var tenantId = await IocManager.Instance.Resolve<IRepository<UiTenant>>().InsertAndGetIdAsync(new UiTenant { TenancyName = name, Name = name, IsActive = true, Key = name });
+            await uow.CompleteAsync();
+            return tenantId;
+        }
+    }
+
+    /// <summary>
+    /// The session of user 1 of the test's tenant, as a request of that user has it.
+    /// </summary>
+    private IDisposable SignedIn() => IocManager.Instance.Resolve<IAbpSession>().Use(_tenantId, 1);
+
+    private Task SetFeatureAsync(bool on) => IocManager.Instance.Resolve<IUiFeatureValueStore>().SetTenantFeatureValueAsync(_tenantId.Value, Feature, on.ToString());
 
     [Fact]
     public async Task CreateSpace_AddsTheTenantsSpaceAndImportsItsDashboards()
@@ -144,11 +169,16 @@ public class KibanaManagerTests : IDisposable
     [Fact]
     public async Task SingleSignOn_HandsAProtectedHintThatDecodesIntoTheUsersGroup()
     {
-        _permissions.Add("KibanaDashboards.View");
         using var manager = await ManagerAsync();
+        await PermissionsProgramTests.GrantAsync(_tenantId, 1, "KibanaDashboards.View");
         var user = new UiUser { Key = Guid.Parse("11111111-2222-3333-4444-555555555555"), Name = "Ana", Surname = "Lee", EmailAddress = "ana@acme.test" };
 
-        var uri = await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" });
+        Uri uri;
+        using (SignedIn())
+        {
+            uri = await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" });
+        }
+
         var query = HttpUtility.ParseQueryString(uri.Query);
         var claims = await manager.DecodeUserDataAsync(query["login_hint"]);
 
@@ -166,11 +196,12 @@ public class KibanaManagerTests : IDisposable
     {
         using var manager = await ManagerAsync();
         var user = new UiUser { Key = Guid.NewGuid() };
+        using var session = SignedIn();
 
         Assert.Null(await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" }));
         Assert.Empty(_requests);
 
-        _permissions.Add("KibanaDashboards.Edit");
+        await PermissionsProgramTests.GrantAsync(_tenantId, 1, "KibanaDashboards.Edit");
         Assert.Null(await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "missing" }));
         Assert.NotNull(await manager.InitiateSingleSignOnAsync(user, new UiTenant { Key = "acme" }));
     }
@@ -202,12 +233,14 @@ public class KibanaManagerTests : IDisposable
     {
         using (var manager = await ManagerAsync())
         {
+            using var session = SignedIn();
+            await SetFeatureAsync(true);
             Assert.True(await manager.KibanaIntegrationEnabledAsync());
-            _featureOn = false;
+            await SetFeatureAsync(false);
             Assert.False(await manager.KibanaIntegrationEnabledAsync());
         }
 
-        _featureOn = true;
+        await SetFeatureAsync(true);
         _appSettings.Remove("Logs.Kibana.Uri");
         using (var manager = await ManagerAsync())
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Abp.Authorization.Users;
 using Abp.Configuration;
 using Abp.Events.Bus;
 using UiPath.Orchestrator.Core.Caching;
@@ -173,7 +174,8 @@ public class FeedsTests
         Assert.True(await host.Request(() => checker.IsGrantedAsync(info, "Packages.Edit")));
         Assert.False(await host.Request(() => checker.IsGrantedAsync(info, "Packages.Delete")));
 
-        host.TenantPermissions.Add("Packages.View");
+        host.RolePermissions[50] = new HashSet<string> { "Packages.View" };
+        host.UserRoles.Rows.Add(new UserRole(1, 7, 50));
         Assert.True(await host.Request(() => checker.IsGrantedAsync(new FeedInfo { Purpose = FeedType.Library }, "Packages.View")));
         host.Session.UserId = null;
         Assert.False(await host.Request(() => checker.IsGrantedAsync(new FeedInfo { Purpose = FeedType.Processes }, "Packages.View")));

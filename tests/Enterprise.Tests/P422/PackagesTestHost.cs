@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Abp;
-using Abp.Authorization;
+using Abp.Authorization.Users;
 using Abp.Configuration;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
@@ -60,6 +60,7 @@ internal sealed class PackagesTestHost : IDisposable
             Component.For<IUiPathRepository<UiOrganizationUnitPackageFeed, long>, IRepository<UiOrganizationUnitPackageFeed, long>>().Instance(FolderFeeds),
             Component.For<IRepository<UiOrganizationUnit, long>>().Instance(Folders),
             Component.For<IRepository<UiUserOrganizationUnitRole, long>>().Instance(FolderRoles),
+            Component.For<IRepository<UserRole, long>>().Instance(UserRoles),
             Component.For<IPackageDefinitionRepository>().Instance(Proxy.Of<IPackageDefinitionRepository>(call => { Calls.Add(call.Method.Name + ":" + call.Arguments.FirstOrDefault()); return Task.CompletedTask; })),
             Component.For<IPackageMetadataRepository>().Instance(Metadata),
             Component.For<IUiPathRepository<UiPackageEntryPoint>>().Instance(EntryPoints),
@@ -77,7 +78,6 @@ internal sealed class PackagesTestHost : IDisposable
                 RoleId = (int)call.Arguments[0],
                 GrantedPermissions = RolePermissions.TryGetValue((int)call.Arguments[0], out var granted) ? granted : new HashSet<string>(),
             }))),
-            Component.For<IPermissionChecker>().Instance(Proxy.Of<IPermissionChecker>(call => Task.FromResult(TenantPermissions.Contains((string)call.Arguments.Last())))).IsDefault(),
             Component.For<IAuditorProvider>().Instance(new AuditorProvider { Current = Auditor }),
             Component.For<IUiFeatureChecker>().Instance(Proxy.Of<IUiFeatureChecker>(call => call.Method.Name.EndsWith("Async") ? Task.FromResult(true) : true)));
         _bootstrapper.Initialize();
@@ -96,6 +96,8 @@ internal sealed class PackagesTestHost : IDisposable
 
     public MemoryRepository<UiUserOrganizationUnitRole, long> FolderRoles { get; } = new MemoryRepository<UiUserOrganizationUnitRole, long>();
 
+    public MemoryRepository<UserRole, long> UserRoles { get; } = new MemoryRepository<UserRole, long>();
+
     public MemoryMetadata Metadata { get; } = new MemoryMetadata();
 
     public MemoryRepository<UiPackageEntryPoint> EntryPoints { get; } = new MemoryRepository<UiPackageEntryPoint>();
@@ -109,8 +111,6 @@ internal sealed class PackagesTestHost : IDisposable
     };
 
     public Dictionary<int, HashSet<string>> RolePermissions { get; } = new Dictionary<int, HashSet<string>>();
-
-    public HashSet<string> TenantPermissions { get; } = new HashSet<string>();
 
     public RecordingAuditor Auditor { get; } = new RecordingAuditor();
 
