@@ -9,6 +9,7 @@ using UiPath.Orchestrator.Analytics.Core.Model;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense;
 using UiPath.Orchestrator.Analytics.Core.Model.SiSense.Responses;
 using UiPath.Orchestrator.Analytics.Core.Services;
+using UiPath.Orchestrator.Core.Services.Features;
 using Xunit;
 
 namespace Enterprise.Tests.P007;
@@ -90,7 +91,7 @@ public class AnalyticsJobsTests
         await Assert.ThrowsAsync<AnalyticsTableServiceException>(() => service.MonitorTableSourceAndCreateMissingTablesAsync(new List<IAnalyticsTableSource> { unknown }));
         Assert.Empty(host.Server.AddedDatasets);
 
-        host.InsightsTenants.Add(7);
+        await host.Resolve<IUiFeatureValueStore>().SetTenantFeatureValueAsync(7, "Insights.Enabled", bool.TrueString);
         var exception = await Assert.ThrowsAsync<AnalyticsTableServiceException>(() => service.MonitorTableSourceAndCreateMissingTablesAsync(
             new List<IAnalyticsTableSource> { new FixedSource("Process", new CubeToTableMappingEntry("Payroll")) }));
         Assert.Equal("No tenant for Id 7.", exception.Message);

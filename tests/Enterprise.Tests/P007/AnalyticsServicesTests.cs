@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Abp.Domain.Uow;
+using Abp.Runtime.Session;
 using Microsoft.IdentityModel.Tokens;
 using UiPath.Orchestrator.Analytics.Core.Enums;
 using UiPath.Orchestrator.Analytics.Core.Exceptions;
@@ -34,22 +35,33 @@ public class AnalyticsServicesTests
         arrange?.Invoke(host);
     });
 
+    /// <summary>
+    /// The user's token, asked for in its session of tenant 1 as its request would.
+    /// </summary>
+    private static async Task<string> TokenAsync(AnalyticsTestHost host, long? userId)
+    {
+        using (host.Resolve<IAbpSession>().Use(1, userId))
+        {
+            return await host.Resolve<ISiSenseManager>().GetJwtTokenAsync(userId);
+        }
+    }
+
     [Fact]
     public async Task SignIn_MovesAnExistingEditorToItsGroupAndSignsTheToken()
     {
         using var host = SignInHost(h =>
         {
-            h.GrantedPermissions.Add("Analytics.Edit");
             h.Server.UserIds["ana@acme.test"] = "u5";
             h.Server.UserGroups["u5"] = new[] { "g-view", "g-old" };
         });
+        await host.GrantAsync(5, "Analytics.Edit");
         var manager = host.Resolve<ISiSenseManager>();
         var culture = CultureInfo.CurrentUICulture;
         CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         string token;
         try
         {
-            token = await manager.GetJwtTokenAsync(5);
+            token = await TokenAsync(host, 5);
         }
         finally
         {
@@ -71,12 +83,13 @@ public class AnalyticsServicesTests
     [Fact]
     public async Task SignIn_CreatesANewViewerWithItsLanguagesSupportedCulture()
     {
-        using var host = SignInHost(h => h.GrantedPermissions.Add("Analytics.View"));
+        using var host = SignInHost();
+        await host.GrantAsync(5, "Analytics.View");
         var culture = CultureInfo.CurrentUICulture;
         CultureInfo.CurrentUICulture = new CultureInfo("fr");
         try
         {
-            await host.Resolve<ISiSenseManager>().GetJwtTokenAsync(5);
+            await TokenAsync(host, 5);
         }
         finally
         {
@@ -91,12 +104,9 @@ public class AnalyticsServicesTests
     {
         async Task<ErrorCode> Refusal(long? userId, Action<AnalyticsTestHost> arrange)
         {
-            using var host = SignInHost(h =>
-            {
-                h.GrantedPermissions.Add("Analytics.View");
-                arrange(h);
-            });
-            return (await Assert.ThrowsAsync<AnalyticsException>(() => host.Resolve<ISiSenseManager>().GetJwtTokenAsync(userId))).ErrorCode;
+            using var host = SignInHost(arrange);
+            await host.GrantAsync(5, "Analytics.View");
+            return (await Assert.ThrowsAsync<AnalyticsException>(() => TokenAsync(host, userId))).ErrorCode;
         }
 
         Assert.Equal(ErrorCode.UserNotFound, await Refusal(null, h => { }));
@@ -107,7 +117,7 @@ public class AnalyticsServicesTests
         Assert.Equal(ErrorCode.TenantNotProvisioned, await Refusal(5, h => h.Server.GroupIds.Clear()));
 
         using var host = SignInHost(h => h.Server.UserIds["ana@acme.test"] = "u5");
-        var refusal = await Assert.ThrowsAsync<AnalyticsException>(() => host.Resolve<ISiSenseManager>().GetJwtTokenAsync(5));
+        var refusal = await Assert.ThrowsAsync<AnalyticsException>(() => TokenAsync(host, 5));
         Assert.Equal(ErrorCode.NotAuthorized, refusal.ErrorCode);
         Assert.Equal(new[] { "delete u5" }, host.Server.Calls);
     }

@@ -6,12 +6,15 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Abp;
-using Abp.Authorization;
+using Abp.Authorization.Users;
 using Abp.Configuration;
 using Abp.Dependency;
 using Abp.Domain.Entities;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
+using Abp.EntityFramework;
+using Abp.Modules;
+using Abp.Threading;
 using System.Data.SQLite;
 using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using Abp.MultiTenancy;
@@ -30,6 +33,7 @@ using UiPath.Orchestrator.Configuration;
 using UiPath.Orchestrator.Core.Interfaces.Model;
 using UiPath.Orchestrator.Core.Interfaces.Repositories;
 using UiPath.Orchestrator.Core.Model.Authentication;
+using UiPath.Orchestrator.Core.Model.Authorization.Roles;
 using UiPath.Orchestrator.Core.Model.Jobs;
 using UiPath.Orchestrator.Core.Model.License;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
@@ -39,19 +43,28 @@ using UiPath.Orchestrator.Core.Services.Licenses;
 using UiPath.Orchestrator.Core.Services.MultiTenancy;
 using UiPath.Orchestrator.Core.Services.Settings;
 using UiPath.Orchestrator.Core.Services.Users;
+using UiPath.Orchestrator.DataAccess.EntityFramework;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Telemetry.Abstractions;
 
 namespace Enterprise.Tests.P007;
 
 // Test helpers: the analytics module started as the host starts it (ABP bootstrapper, convention
 // registration) with its Insights data layer (part 146) over an in-memory SQLite database, the
-// other services of the host kept in memory, and a reporting server on this machine that keeps
-// cubes in memory.
+// core and its data layer (parts 358, 126: the permissions of the users' roles, the tenants'
+// feature values) over another, the other services of the host kept in memory, and a reporting
+// server on this machine that keeps cubes in memory.
+
+[DependsOn(typeof(UiPathAnalyticsDataModule), typeof(UiPathDataModule))]
+public class AnalyticsTestModule : AbpModule
+{
+}
 
 internal sealed class AnalyticsTestHost : IDisposable
 {
     private readonly AbpBootstrapper _bootstrapper;
     private readonly SQLiteConnection _insights;
+    private readonly SQLiteConnection _orchestrator;
 
     private readonly string _insightsConnection;
 
@@ -83,27 +96,32 @@ internal sealed class AnalyticsTestHost : IDisposable
             Insights("INSERT INTO [Settings] VALUES (1, {0}, {1})", setting.Key, setting.Value);
         }
 
-        _bootstrapper = AbpBootstrapper.Create<UiPathAnalyticsDataModule>(options => options.IocManager = new IocManager());
+        var orchestrator = $"FullUri=file:p007-{Guid.NewGuid():N}?mode=memory&cache=shared;BinaryGUID=False";
+        _orchestrator = new SQLiteConnection(orchestrator);
+        _orchestrator.Open();
+        using (var db = new P126.SqliteOrchestratorContext(orchestrator))
+        {
+            P126.OrchestratorDataAccessTests.CreateTables(db);
+        }
+
+        _bootstrapper = AbpBootstrapper.Create<AnalyticsTestModule>(options => options.IocManager = new IocManager());
         var container = _bootstrapper.IocManager.IocContainer;
         container.Register(
             Component.For<ISettingsProvider>().Instance(Proxy.Of<ISettingsProvider>(call => call.Method.Name switch
             {
                 nameof(ISettingsProvider.GetAppSettingsValue) => AppSettings.GetValueOrDefault((string)call.Arguments[0]),
-                nameof(ISettingsProvider.GetConnectionString) => (string)call.Arguments[0] == "Insights" ? insights : null,
+                nameof(ISettingsProvider.GetConnectionString) => (string)call.Arguments[0] switch { "Insights" => insights, "Default" => orchestrator, _ => null },
                 _ => null,
             })),
+            Component.For<UiPathDbContext>().ImplementedBy<P126.SqliteOrchestratorContext>().LifestyleTransient(),
             Component.For<IUiSettingManager>().Instance(Proxy.Of<IUiSettingManager>(call => Task.FromResult(
                 Settings.TryGetValue((string)call.Arguments[0], out var value) ? value : null))),
-            Component.For<IPermissionChecker>().Instance(Proxy.Of<IPermissionChecker>(call => Task.FromResult(
-                call.Arguments.Last() is string permission && GrantedPermissions.Contains(permission)))),
             Component.For<ITenantCache>().Instance(Proxy.Of<ITenantCache>(call =>
                 new TenantCacheItem { Id = (int)call.Arguments[0], TenancyName = Tenants.Single(t => t.Id == (int)call.Arguments[0]).Name })),
             Component.For<ITenantManager>().Instance(Proxy.Of<ITenantManager>(call =>
                 Task.FromResult(Tenants.SingleOrDefault(t => t.Id == (int)call.Arguments[0])))),
             Component.For<IUserManager>().Instance(Proxy.Of<IUserManager>(call =>
                 Task.FromResult(Users.SingleOrDefault(u => u.Id == (long)call.Arguments[0])))),
-            Component.For<IUiFeatureValueStore>().Instance(Proxy.Of<IUiFeatureValueStore>(call =>
-                Task.FromResult<IList<int>>(InsightsTenants))),
             Component.For<IHostLicenseManager>().Instance(Proxy.Of<IHostLicenseManager>(call =>
                 Task.FromResult(License))),
             Component.For<ITelemetryProvider>().Instance(Proxy.Of<ITelemetryProvider>(call =>
@@ -116,6 +134,9 @@ internal sealed class AnalyticsTestHost : IDisposable
             Component.For<IUiPathRepository<UiLicenseLog>>().Instance(new ListRepository<UiLicenseLog>()),
             Component.For<IUiPathRepository<UiRobotLicenseLog>>().Instance(new ListRepository<UiRobotLicenseLog>()));
         _bootstrapper.Initialize();
+
+        // Tenant 1 has the analytics on: its stored value of the feature.
+        AsyncHelper.RunSync(() => Resolve<IUiFeatureValueStore>().SetTenantFeatureValueAsync(1, "Insights.Enabled", bool.TrueString));
     }
 
     public InMemoryReportingServer Server { get; } = new InMemoryReportingServer();
@@ -134,13 +155,9 @@ internal sealed class AnalyticsTestHost : IDisposable
     /// </summary>
     public Dictionary<string, string> AnalyticsSettings { get; } = new Dictionary<string, string>();
 
-    public HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
-
     public List<UiTenant> Tenants { get; } = new List<UiTenant> { new UiTenant { Id = 1, Name = "Acme" } };
 
     public List<UiUser> Users { get; } = new List<UiUser>();
-
-    public List<int> InsightsTenants { get; } = new List<int> { 1 };
 
     public LicenseModel License { get; set; } = new LicenseModel { HostLicensedFeatures = { "ANL" } };
 
@@ -169,6 +186,27 @@ internal sealed class AnalyticsTestHost : IDisposable
 
     public T Resolve<T>() => _bootstrapper.IocManager.Resolve<T>();
 
+    /// <summary>
+    /// Gives the user of tenant 1 a new role that has the permissions granted.
+    /// </summary>
+    public async Task GrantAsync(long userId, params string[] permissions)
+    {
+        var unitOfWorkManager = Resolve<IUnitOfWorkManager>();
+        using var unitOfWork = unitOfWorkManager.Begin();
+        using (unitOfWorkManager.Current.SetTenantId(1))
+        {
+            var roleId = await Resolve<IRepository<UiRole>>().InsertAndGetIdAsync(new UiRole(1, "Analytics", "Analytics"));
+            await Resolve<IRepository<UserRole, long>>().InsertAsync(new UserRole(1, userId, roleId));
+            foreach (var permission in permissions)
+            {
+                Resolve<IDbContextProvider<UiPathDbContext>>().GetDbContext().Database
+                    .ExecuteSqlCommand("INSERT INTO [Permissions] ([Name], [IsGranted], [RoleId]) VALUES (@p0, 1, @p1)", permission, roleId);
+            }
+
+            await unitOfWork.CompleteAsync();
+        }
+    }
+
     public IIocManager IocManager => _bootstrapper.IocManager;
 
     public void Insights(string sql, params object[] parameters)
@@ -182,6 +220,7 @@ internal sealed class AnalyticsTestHost : IDisposable
         Server.Dispose();
         _bootstrapper.Dispose();
         _insights.Dispose();
+        _orchestrator.Dispose();
     }
 }
 

@@ -34,13 +34,22 @@ public class AnalyticsControllersTests
             h.Users.Add(new UiUser { Id = 5, TenantId = 1, EmailAddress = "ana@acme.test" });
             h.Settings["Insights.Portal.AdminUser"] = "admin@acme.test";
             h.Server.GroupIds["Acme-Consumer"] = "g-view";
-            h.GrantedPermissions.Add("Analytics.View");
         });
-        var controller = new ApiAuthenticationController(host.Resolve<ISiSenseManager>()) { AbpSession = Session(5, 1) };
+        await host.GrantAsync(5, "Analytics.View");
+        var session = host.Resolve<IAbpSession>();
+        var controller = new ApiAuthenticationController(host.Resolve<ISiSenseManager>()) { AbpSession = session };
 
-        var token = await controller.GetJwtToken();
-        controller.AbpSession = Session(null, 1);
-        var refusal = await Assert.ThrowsAsync<BadRequestException>(controller.GetJwtToken);
+        string token;
+        using (session.Use(1, 5))
+        {
+            token = await controller.GetJwtToken();
+        }
+
+        BadRequestException refusal;
+        using (session.Use(1, null))
+        {
+            refusal = await Assert.ThrowsAsync<BadRequestException>(controller.GetJwtToken);
+        }
 
         Assert.Equal("ana@acme.test", new JwtSecurityTokenHandler().ReadJwtToken(token).Subject);
         Assert.Equal(ServerErrorCode.AnalyticsNotAuthorized, refusal.Code);
