@@ -151,6 +151,8 @@ namespace UiPath.Orchestrator
                 mvc.AddApplicationPart(assembly);
             }
 
+            // The framework's conventional interceptors stay: a repository or application service called
+            // outside a unit of work (an action with the unit of work disabled) runs in its own.
             services.AddAbpWithoutCreatingServiceProvider<OrchestratorWebModule>(options =>
             {
                 options.IocManager.IocContainer.AddFacility<LoggingFacility>(f => f.LogUsing<Castle.Core.Logging.TraceLoggerFactory>());
@@ -166,7 +168,7 @@ namespace UiPath.Orchestrator
                     }),
                     Component.For<IUiPathAbpQuartzConfiguration>().Instance(new FileAbpQuartzConfiguration(settingsProvider, configFile)));
                 options.AddTelemetryInstrumentationFacility();
-            });
+            }, removeConventionalInterceptors: false);
             builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
 
             // The orchestrator's authentication and authorization filters take the framework's place
