@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
@@ -6,9 +8,14 @@ using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
+using Abp.MultiTenancy;
+using Enterprise.Tests.P007;
 using Microsoft.AspNetCore.Builder;
+using UiPath.Orchestrator.Analytics.Core.Services;
+using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Services.Features;
+using UiPath.Orchestrator.Core.Services.Settings;
 using Xunit;
 
 namespace Enterprise.Tests.P248
@@ -44,8 +51,10 @@ namespace Enterprise.Tests.P248
         }
 
         /// <summary>
-        /// The tenant's stored value turns the feature on, as the analytics provisioning reads it; the
-        /// action then answers from its own code (a token, else its own error), as it does for a host user.
+        /// The tenant's stored value turns the feature on, as the analytics provisioning reads it; a user
+        /// of the tenant with an e-mail and the view permission gets the token from the reporting portal
+        /// (the action runs without a unit of work: each repository call runs in its own). A host user
+        /// has no tenant whose features could be checked: none is asked, and the action refuses it.
         /// </summary>
         [Fact]
         public async Task A_tenant_whose_value_turns_the_feature_on_reaches_the_actions()
@@ -55,20 +64,35 @@ namespace Enterprise.Tests.P248
             await features.SetTenantFeatureValueAsync(tenantId, "Insights.Enabled", bool.TrueString);
             await features.SetTenantFeatureValueAsync(tenantId, "Features.CloudRobots.Enabled", bool.TrueString);
             await PermissionsProgramTests.GrantAsync(tenantId, 1, "Alerts.Create");
-            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
-            using (uowManager.Begin())
+            Assert.Contains(tenantId, await IocManager.Instance.Resolve<AnalyticsTableService>().GetAnalyticsEnabledTenantIds());
+            Assert.Equal(HttpStatusCode.OK, (await PermissionsProgramTests.SignedIn(app, tenantId, 1).PostAsync("/odata/RequestHypervisorMaintenance", JsonContent.Create(new { request = new { PoolKey = Guid.NewGuid() } }))).StatusCode);
+
+            using var portal = new InMemoryReportingServer();
+            portal.GroupIds[IocManager.Instance.Resolve<ITenantCache>().Get(tenantId).TenancyName + "-Consumer"] = "g-view";
+            var userId = await IocManager.Instance.Resolve<IRepository<UiUser, long>>().InsertAndGetIdAsync(UiUser.CreateTenantAdminUser(tenantId, "ana@features.test", "p", false, "Ana", "Lee"));
+            await PermissionsProgramTests.GrantAsync(tenantId, userId, "Analytics.View");
+            var settings = IocManager.Instance.Resolve<IUiSettingManager>();
+            var saved = new Dictionary<string, string> { ["Insights.Portal.BaseUrl"] = portal.Address, ["Insights.Portal.AdminPassword"] = portal.AdminPassword };
+            foreach (var (name, value) in saved.ToList())
             {
-                Assert.Contains(tenantId, await features.GetTenantIdsByFeatureValueAsync("Insights.Enabled", bool.TrueString));
+                saved[name] = await settings.GetSettingValueForApplicationAsync(name);
+                await settings.ChangeSettingForApplicationAsync(name, value);
             }
 
-            var user = PermissionsProgramTests.SignedIn(app, tenantId, 1);
-            var analytics = await user.GetAsync("/analytics/ApiAuthentication/GetJwtToken");
-            Assert.Contains(analytics.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
-            Assert.Equal(HttpStatusCode.OK, (await user.PostAsync("/odata/RequestHypervisorMaintenance", JsonContent.Create(new { request = new { PoolKey = Guid.NewGuid() } }))).StatusCode);
-
-            // A host user has no tenant whose features could be checked: none is asked.
-            var host = await PermissionsProgramTests.SignedIn(app, null, 1).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
-            Assert.Contains(host.StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.BadRequest });
+            try
+            {
+                var analytics = await PermissionsProgramTests.SignedIn(app, tenantId, userId).GetAsync("/analytics/ApiAuthentication/GetJwtToken");
+                Assert.Equal(HttpStatusCode.OK, analytics.StatusCode);
+                Assert.Contains("join g-view u-new", portal.Calls);
+                Assert.Equal(HttpStatusCode.BadRequest, (await PermissionsProgramTests.SignedIn(app, null, 1).GetAsync("/analytics/ApiAuthentication/GetJwtToken")).StatusCode);
+            }
+            finally
+            {
+                foreach (var (name, value) in saved)
+                {
+                    await settings.ChangeSettingForApplicationAsync(name, value);
+                }
+            }
         }
 
         [Fact]
