@@ -1,6 +1,7 @@
 // Stand-in for the module-zero library of the application framework (not served here): the base of
 // a user entity, with its logins and roles.
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using Abp.Domain.Entities;
 using Abp.Domain.Entities.Auditing;
 
@@ -24,8 +25,10 @@ namespace Abp.Authorization.Users
 
         public virtual bool IsActive { get; set; } = true;
 
+        [ForeignKey("UserId")]
         public virtual ICollection<UserLogin> Logins { get; set; }
 
+        [ForeignKey("UserId")]
         public virtual ICollection<UserRole> Roles { get; set; }
     }
 }
