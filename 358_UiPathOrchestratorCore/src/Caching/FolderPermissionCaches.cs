@@ -3,9 +3,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
+using UiPath.Orchestrator.Core.DirectoryService;
 using UiPath.Orchestrator.Core.Extensions.Queryable;
+using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Authorization.Folders;
 using UiPath.Orchestrator.Core.Model.Folders;
+using UiPath.Orchestrator.DataContracts;
 
 namespace UiPath.Orchestrator.Core.Caching
 {
@@ -59,20 +62,37 @@ namespace UiPath.Orchestrator.Core.Caching
     }
 
     /// <summary>
-    /// The directory groups that users belong to, as the directory sync records them; a user
-    /// with none recorded belongs to none.
+    /// The directory groups that a directory user belongs to: the groups the directory gives for
+    /// the user's identifier, as the orchestrator's group users (found by their group logins); any
+    /// other user belongs to none.
     /// </summary>
-    public class DirectoryObjectsCache : ISingletonDependency
+    public class DirectoryObjectsCache : ITransientDependency
     {
-        private readonly System.Collections.Concurrent.ConcurrentDictionary<long, long[]> _userGroups = new();
+        private readonly IRepository<UiUser, long> _users;
+        private readonly IIocResolver _iocResolver;
 
-        public void SetUserGroupIds(long userId, IEnumerable<long> groupIds) => _userGroups[userId] = groupIds.ToArray();
+        public DirectoryObjectsCache(IRepository<UiUser, long> users, IIocResolver iocResolver)
+        {
+            _users = users;
+            _iocResolver = iocResolver;
+        }
 
         /// <summary>
-        /// The user's groups; includeInherited is kept for the directory lookup's form and
-        /// changes nothing for recorded memberships.
+        /// The user's groups; the directory gives a user's groups with those inherited through
+        /// other groups in one lookup, so includeInherited changes nothing. The directory is only
+        /// reached for a directory user.
         /// </summary>
-        public Task<IEnumerable<long>> GetUserGroupIdsAsync(long userId, bool includeInherited)
-            => Task.FromResult<IEnumerable<long>>(_userGroups.TryGetValue(userId, out var ids) ? ids : System.Array.Empty<long>());
+        public async Task<IEnumerable<long>> GetUserGroupIdsAsync(long userId, bool includeInherited)
+        {
+            var user = await _users.GetAllIncluding(u => u.Logins).FirstOrDefaultAsync(u => u.Id == userId);
+            if (user?.Type != UserType.DirectoryUser)
+            {
+                return System.Array.Empty<long>();
+            }
+
+            using var directoryUserManager = _iocResolver.ResolveAsDisposable<IDirectoryUserManager>();
+            var (domain, _) = directoryUserManager.Object.Protocol.ParseUserName(user.UserName);
+            return (await directoryUserManager.Object.GetGroupsByUserIdentifierAsync(domain, user.GetDirectoryIdentifier())).Select(g => g.Id).ToArray();
+        }
     }
 }

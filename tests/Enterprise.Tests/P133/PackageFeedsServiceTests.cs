@@ -20,6 +20,7 @@ public class PackageFeedsServiceTests
         var personal = host.AddFeed("Processes-c", FeedType.ProcessFolder);
         host.Folders.Rows.Add(new UiOrganizationUnit { Id = 4, FullyQualifiedName = "Ann's workspace", Code = "00004", OwnerId = 7 });
         host.FolderFeeds.Rows.Add(new UiOrganizationUnitPackageFeed { OrganizationUnitId = 4, PackageFeedId = personal.Id });
+        FeedsTests.UseDirectory(host);
         var service = host.Resolve<IPackageFeedsService>();
 
         var feeds = (await host.Request(() => service.GetAccessibleFeedsAsync("https://server/", new Version(21, 10)))).ToList();

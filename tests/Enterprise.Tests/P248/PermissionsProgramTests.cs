@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Security.Claims;
@@ -9,6 +10,8 @@ using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
 using Abp.EntityFramework;
 using Abp.Runtime.Security;
+using Castle.MicroKernel.Registration;
+using Enterprise.Tests.P007;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Builder;
@@ -16,10 +19,12 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
-using UiPath.Orchestrator.Core.Caching;
+using UiPath.Orchestrator.Core.DirectoryService;
+using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Authorization.Roles;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
+using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.Feeds;
 using Xunit;
@@ -85,19 +90,41 @@ namespace Enterprise.Tests.P248
                 await uow.CompleteAsync();
             }
 
-            // User 21's own role and the role of user 22's directory group 30 grant the feed's read;
-            // user 23's role grants only another permission.
+            // The directory puts joe, and not ann, in the group admins, whose orchestrator group
+            // user's role grants the feed's read, as user 21's own role does; user 23's role grants
+            // only another permission.
+            var joe = await AddUserAsync(tenantId, "joe@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-22");
+            var ann = await AddUserAsync(tenantId, "ann@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-24");
+            var admins = await AddUserAsync(tenantId, "admins@corp", UserType.Group, DirectoryUserManager.GroupIdentityProviderName, "S-1-5-21-30");
+            IocManager.Instance.IocContainer.Register(Component.For<IDirectoryClient>().Named("P248 directory").IsDefault().Instance(Proxy.Of<IDirectoryClient>(call =>
+                Task.FromResult<IReadOnlyList<DirectoryGroupDto>>(call.Arguments is ["corp", "S-1-5-21-22"] ? new[] { new DirectoryGroupDto { Identifier = "S-1-5-21-30" } } : Array.Empty<DirectoryGroupDto>()))));
             await GrantAsync(tenantId, 21, "Packages.View");
-            await GrantAsync(tenantId, 30, "Packages.View");
+            await GrantAsync(tenantId, admins, "Packages.View");
             await GrantAsync(tenantId, 23, "Packages.Create");
-            IocManager.Instance.Resolve<DirectoryObjectsCache>().SetUserGroupIds(22, new long[] { 30 });
 
-            foreach (var userId in new[] { 21, 22 })
+            foreach (var userId in new[] { 21, joe })
             {
                 Assert.Equal(HttpStatusCode.OK, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
             }
 
-            Assert.Equal(HttpStatusCode.Unauthorized, (await SignedIn(app, tenantId, 23).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+            foreach (var userId in new[] { 23, ann })
+            {
+                Assert.Equal(HttpStatusCode.Unauthorized, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+            }
+        }
+
+        private static async Task<long> AddUserAsync(int tenantId, string userName, UserType type, string loginProvider, string key)
+        {
+            var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
+            using var uow = uowManager.Begin();
+            using (uowManager.Current.SetTenantId(tenantId))
+            {
+                var user = new UiUser { TenantId = tenantId, UserName = userName, Name = userName, Surname = "S", EmailAddress = userName, Password = "-", Type = type };
+                user.Logins = new List<UserLogin> { new UserLogin { TenantId = tenantId, LoginProvider = loginProvider, ProviderKey = key } };
+                var id = await IocManager.Instance.Resolve<IRepository<UiUser, long>>().InsertAndGetIdAsync(user);
+                await uow.CompleteAsync();
+                return id;
+            }
         }
     }
 }

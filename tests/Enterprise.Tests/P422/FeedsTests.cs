@@ -2,13 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Abp.Authorization.Users;
 using Abp.Configuration;
+using Abp.Dependency;
+using Abp.Domain.Repositories;
 using Abp.Events.Bus;
-using UiPath.Orchestrator.Core.Caching;
+using Castle.MicroKernel.Registration;
+using Enterprise.Tests.P007;
+using Enterprise.Tests.P358;
+using Microsoft.Extensions.Options;
 using UiPath.Orchestrator.Core.DataProtection.Interfaces;
+using UiPath.Orchestrator.Core.DirectoryService;
+using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.Authorization.Folders;
 using UiPath.Orchestrator.Core.Model.Folders;
 using UiPath.Orchestrator.Core.Services.OrganizationUnits;
+using UiPath.Orchestrator.DataContracts;
 using UiPath.Orchestrator.Packages;
 using UiPath.Orchestrator.Packages.Feeds;
 using UiPath.Orchestrator.Resources.Server;
@@ -18,6 +27,23 @@ namespace Enterprise.Tests.P422;
 
 public class FeedsTests
 {
+    /// <summary>
+    /// The users (with their logins) in memory, and a directory that puts the user S-1-5-21-7 of corp in the group S-1-5-21-90.
+    /// </summary>
+    internal static void UseDirectory(PackagesTestHost host, params UiUser[] users)
+    {
+        var userRows = new MemoryRepository<UiUser>();
+        var loginRows = new MemoryRepository<UserLogin>();
+        userRows.Rows.AddRange(users);
+        loginRows.Rows.AddRange(users.SelectMany(u => u.Logins));
+        host.Resolve<IIocManager>().IocContainer.Register(
+            Component.For<IRepository<UiUser, long>>().Instance(userRows).IsDefault(),
+            Component.For<IRepository<UserLogin, long>>().Instance(loginRows).IsDefault(),
+            Component.For<IOptions<DirectorySettings>>().Instance(Options.Create(new DirectorySettings())),
+            Component.For<IDirectoryClient>().Instance(Proxy.Of<IDirectoryClient>(call => Task.FromResult<IReadOnlyList<DirectoryGroupDto>>(
+                call.Arguments is ["corp", "S-1-5-21-7"] ? new[] { new DirectoryGroupDto { Identifier = "S-1-5-21-90" } } : Array.Empty<DirectoryGroupDto>()))).IsDefault());
+    }
+
     private static void SetSetting(PackagesTestHost host, string name, string value, int? tenantId = null)
         => host.Settings.Rows.Add(new Setting(tenantId, null, name, value));
 
@@ -144,6 +170,7 @@ public class FeedsTests
         // The user's role on the parent folder counts on its subfolders.
         host.FolderRoles.Rows.Add(new UiUserOrganizationUnitRole { UserId = 7, OrganizationUnitId = 1, RoleId = 30 });
         host.RolePermissions[30] = new HashSet<string> { "FolderPackages.Create" };
+        UseDirectory(host);
         var manager = host.Resolve<IFeedsManager>().As<FeedsManager>();
 
         static string Text(string name, params object[] args) => string.Format(Resource.ResourceManager.GetString(name), args);
@@ -164,12 +191,15 @@ public class FeedsTests
         host.Folders.Rows.Add(new UiOrganizationUnit { Id = 3, FullyQualifiedName = "HR", Code = "00003" });
         host.FolderFeeds.Rows.Add(new UiOrganizationUnitPackageFeed { OrganizationUnitId = 3, PackageFeedId = feed.Id });
         host.RolePermissions[40] = new HashSet<string> { "FolderPackages.Edit" };
+        // The session's user 7 is a directory user whom the directory puts in the group that user 90 stands for.
+        UseDirectory(host,
+            new UiUser { Id = 7, UserName = "ann@corp", Type = UserType.DirectoryUser, Logins = new List<UserLogin> { new UserLogin { UserId = 7, LoginProvider = "Windows", ProviderKey = "S-1-5-21-7" } } },
+            new UiUser { Id = 90, UserName = "hr@corp", Type = UserType.Group, Logins = new List<UserLogin> { new UserLogin { UserId = 90, LoginProvider = DirectoryUserManager.GroupIdentityProviderName, ProviderKey = "S-1-5-21-90" } } });
         var checker = host.Resolve<IFeedPermissionChecker>();
         var info = new FeedInfo { Id = feed.Id, Purpose = FeedType.ProcessFolder };
 
         Assert.False(await host.Request(() => checker.IsGrantedAsync(info, "Packages.Edit")));
         host.FolderRoles.Rows.Add(new UiUserOrganizationUnitRole { UserId = 90, OrganizationUnitId = 3, RoleId = 40 });
-        host.Resolve<DirectoryObjectsCache>().SetUserGroupIds(7, new long[] { 90 });
         Assert.True(await host.Request(() => checker.IsGrantedAsync(info, "Packages.Edit")));
         Assert.False(await host.Request(() => checker.IsGrantedAsync(info, "Packages.Delete")));
 
