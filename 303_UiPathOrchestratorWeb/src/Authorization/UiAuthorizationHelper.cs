@@ -96,11 +96,12 @@ namespace UiPath.Orchestrator.Web.Authorization
 
         /// <summary>
         /// The same for the checks of the framework's interceptor (the calls to a controller that
-        /// requires a feature).
+        /// requires a feature); as for permissions, a method that is not public is no call to check
+        /// (a controller's Dispose(bool), as the request releases it after the answer went out).
         /// </summary>
         protected override void CheckFeatures(MethodInfo methodInfo, System.Type type)
         {
-            if (AbpSession.TenantId.HasValue)
+            if (AbpSession.TenantId.HasValue && methodInfo.IsPublic)
             {
                 base.CheckFeatures(methodInfo, type);
             }

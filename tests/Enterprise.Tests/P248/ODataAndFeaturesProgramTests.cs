@@ -104,7 +104,7 @@ namespace Enterprise.Tests.P248
             Assert.Equal(HttpStatusCode.OK, list.StatusCode);
         }
 
-        private static async Task<(WebApplication App, int TenantId)> TenantAsync()
+        internal static async Task<(WebApplication App, int TenantId)> TenantAsync()
         {
             var app = await ProgramHost.AppAsync();
             var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
