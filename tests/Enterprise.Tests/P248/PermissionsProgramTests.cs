@@ -96,20 +96,34 @@ namespace Enterprise.Tests.P248
             var joe = await AddUserAsync(tenantId, "joe@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-22");
             var ann = await AddUserAsync(tenantId, "ann@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-24");
             var admins = await AddUserAsync(tenantId, "admins@corp", UserType.Group, DirectoryUserManager.GroupIdentityProviderName, "S-1-5-21-30");
+            // The directory (Active Directory, not here) answers corp's group lookups while the test
+            // runs; the run's container keeps the registration, so any other call, and every call
+            // after the test, goes to the program's own client.
+            var program = IocManager.Instance.Resolve<IDirectoryClient>();
+            var answering = true;
             IocManager.Instance.IocContainer.Register(Component.For<IDirectoryClient>().Named("P248 directory").IsDefault().Instance(Proxy.Of<IDirectoryClient>(call =>
-                Task.FromResult<IReadOnlyList<DirectoryGroupDto>>(call.Arguments is ["corp", "S-1-5-21-22"] ? new[] { new DirectoryGroupDto { Identifier = "S-1-5-21-30" } } : Array.Empty<DirectoryGroupDto>()))));
+                answering && call.Method.Name == nameof(IDirectoryClient.GetGroupsByUserIdentifierAsync) && call.Arguments is ["corp", string identifier]
+                    ? Task.FromResult<IReadOnlyList<DirectoryGroupDto>>(identifier == "S-1-5-21-22" ? new[] { new DirectoryGroupDto { Identifier = "S-1-5-21-30" } } : Array.Empty<DirectoryGroupDto>())
+                    : call.Method.Invoke(program, call.Arguments))));
             await GrantAsync(tenantId, 21, "Packages.View");
             await GrantAsync(tenantId, admins, "Packages.View");
             await GrantAsync(tenantId, 23, "Packages.Create");
 
-            foreach (var userId in new[] { 21, joe })
+            try
             {
-                Assert.Equal(HttpStatusCode.OK, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
-            }
+                foreach (var userId in new[] { 21, joe })
+                {
+                    Assert.Equal(HttpStatusCode.OK, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+                }
 
-            foreach (var userId in new[] { 23, ann })
+                foreach (var userId in new[] { 23, ann })
+                {
+                    Assert.Equal(HttpStatusCode.Unauthorized, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+                }
+            }
+            finally
             {
-                Assert.Equal(HttpStatusCode.Unauthorized, (await SignedIn(app, tenantId, userId).GetAsync($"/v3/{feed.Id}/query?q=contoso")).StatusCode);
+                answering = false;
             }
         }
 
