@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
@@ -16,6 +15,7 @@ using UiPath.Orchestrator.Core.Model.Authentication;
 using UiPath.Orchestrator.Core.Model.MultiTenancy;
 using UiPath.Orchestrator.Core.Services.Features;
 using UiPath.Orchestrator.Core.Services.Settings;
+using UiPath.Orchestrator.Core.Settings;
 using Xunit;
 
 namespace Enterprise.Tests.P248
@@ -72,10 +72,9 @@ namespace Enterprise.Tests.P248
             var userId = await IocManager.Instance.Resolve<IRepository<UiUser, long>>().InsertAndGetIdAsync(UiUser.CreateTenantAdminUser(tenantId, "ana@features.test", "p", false, "Ana", "Lee"));
             await PermissionsProgramTests.GrantAsync(tenantId, userId, "Analytics.View");
             var settings = IocManager.Instance.Resolve<IUiSettingManager>();
-            var saved = new Dictionary<string, string> { ["Insights.Portal.BaseUrl"] = portal.Address, ["Insights.Portal.AdminPassword"] = portal.AdminPassword };
-            foreach (var (name, value) in saved.ToList())
+            var portalSettings = new Dictionary<string, string> { ["Insights.Portal.BaseUrl"] = portal.Address, ["Insights.Portal.AdminPassword"] = portal.AdminPassword };
+            foreach (var (name, value) in portalSettings)
             {
-                saved[name] = await settings.GetSettingValueForApplicationAsync(name);
                 await settings.ChangeSettingForApplicationAsync(name, value);
             }
 
@@ -88,9 +87,10 @@ namespace Enterprise.Tests.P248
             }
             finally
             {
-                foreach (var (name, value) in saved)
+                // The program's database is shared by the other tests: the stored values go again.
+                foreach (var name in portalSettings.Keys)
                 {
-                    await settings.ChangeSettingForApplicationAsync(name, value);
+                    await IocManager.Instance.Resolve<UiSettingManager>().ResetSettingValueForApplicationAsync(name);
                 }
             }
         }
