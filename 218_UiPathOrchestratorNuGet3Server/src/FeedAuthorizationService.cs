@@ -8,8 +8,8 @@ namespace UiPath.Orchestrator.NuGet3.Server
     /// Grants a feed permission when the signed-in user holds the package permission behind it on
     /// the feed: reads need Packages.View, an upload Packages.Create, a relist Packages.Edit and a
     /// delete Packages.Delete (folder feeds translate them to their folder names). As on the legacy
-    /// feed routes, a user holds none on another tenant's feed, unless it is the host's libraries
-    /// feed or a read of a public feed.
+    /// feed routes, a user holds none on another tenant's feed, but for a read of the host's
+    /// libraries feed or of a public feed.
     /// </summary>
     public class FeedAuthorizationService : IFeedAuthorizationService
     {
@@ -24,8 +24,8 @@ namespace UiPath.Orchestrator.NuGet3.Server
 
         public virtual Task<bool> IsAuthorizedAsync(InternalFeedInfo feed, FeedPermission permission, string packageId = null)
         {
-            if (feed.Tenant?.Id != AbpSession.TenantId && !FeedExtensions.IsHostLibrariesFeed(feed)
-                && !(feed.IsPublic && (permission == FeedPermission.Metadata || permission == FeedPermission.Download)))
+            if (feed.Tenant?.Id != AbpSession.TenantId
+                && !((FeedExtensions.IsHostLibrariesFeed(feed) || feed.IsPublic) && (permission == FeedPermission.Metadata || permission == FeedPermission.Download)))
             {
                 return Task.FromResult(false);
             }
