@@ -96,7 +96,10 @@ namespace Enterprise.Tests.P248
             var joe = await AddUserAsync(tenantId, "joe@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-22");
             var ann = await AddUserAsync(tenantId, "ann@corp", UserType.DirectoryUser, "Windows", "S-1-5-21-24");
             var admins = await AddUserAsync(tenantId, "admins@corp", UserType.Group, DirectoryUserManager.GroupIdentityProviderName, "S-1-5-21-30");
+            // The answer stays in the shared program's container: its other lookups stay the program's client's.
+            var programClient = IocManager.Instance.Resolve<IDirectoryClient>();
             IocManager.Instance.IocContainer.Register(Component.For<IDirectoryClient>().Named("P248 directory").IsDefault().Instance(Proxy.Of<IDirectoryClient>(call =>
+                call.Method.Name != nameof(IDirectoryClient.GetGroupsByUserIdentifierAsync) ? call.Method.Invoke(programClient, call.Arguments) :
                 Task.FromResult<IReadOnlyList<DirectoryGroupDto>>(call.Arguments is ["corp", "S-1-5-21-22"] ? new[] { new DirectoryGroupDto { Identifier = "S-1-5-21-30" } } : Array.Empty<DirectoryGroupDto>()))));
             await GrantAsync(tenantId, 21, "Packages.View");
             await GrantAsync(tenantId, admins, "Packages.View");
