@@ -11,8 +11,6 @@ using System.Web;
 using Abp.Authorization;
 using Abp.Configuration;
 using Abp.Dependency;
-using Abp.Domain.Repositories;
-using Abp.Domain.Uow;
 using Abp.Runtime.Session;
 using Enterprise.Tests.P248;
 using Microsoft.Extensions.Configuration;
@@ -87,8 +85,7 @@ public class KibanaManagerTests : IDisposable
 
     private async Task<KibanaManager> ManagerAsync(string kibanaUri = null)
     {
-        await ProgramHost.AppAsync();
-        _tenantId ??= await TenantAsync();
+        _tenantId ??= (await ODataAndFeaturesProgramTests.TenantAsync()).TenantId;
         var settings = new ElasticLoggingSettings("es:9200")
         {
             KibanaUrl = new Uri(kibanaUri ?? _baseUri),
@@ -106,19 +103,6 @@ public class KibanaManagerTests : IDisposable
             IocManager.Instance.Resolve<ISettingManager>(),
             IocManager.Instance.Resolve<IUiFeatureChecker>(),
             settingsProvider);
-    }
-
-    private static async Task<int> TenantAsync()
-    {
-        var uowManager = IocManager.Instance.Resolve<IUnitOfWorkManager>();
-        using var uow = uowManager.Begin();
-        using (uowManager.Current.DisableFilter(AbpDataFilters.MayHaveTenant, AbpDataFilters.MustHaveTenant))
-        {
-            var name = "kibana" + Guid.NewGuid().ToString("N");
-            var tenantId = await IocManager.Instance.Resolve<IRepository<UiTenant>>().InsertAndGetIdAsync(new UiTenant { TenancyName = name, Name = name, IsActive = true, Key = name });
-            await uow.CompleteAsync();
-            return tenantId;
-        }
     }
 
     /// <summary>
