@@ -47,22 +47,27 @@ public class PermissionChecker : IPermissionChecker, ITransientDependency
         using var unitOfWork = _unitOfWorkManager.Begin();
         using (_unitOfWorkManager.Current.SetTenantId(user.TenantId))
         {
-            var userIds = (await _directoryObjectsCache.GetUserGroupIdsAsync(user.UserId, false)).Append(user.UserId).ToList();
-            var roleIds = await _userRoles.GetAll().Where(ur => userIds.Contains(ur.UserId)).Select(ur => ur.RoleId).Distinct().ToListAsync();
-            var granted = false;
-            foreach (var roleId in roleIds)
-            {
-                if ((await _rolePermissionsCache.GetAsync(roleId)).GrantedPermissions.Contains(permissionName))
-                {
-                    granted = true;
-                    break;
-                }
-            }
-
+            // The user's own roles first: the directory is asked for its groups only when they don't grant it.
+            var granted = await AnyRoleGrantsAsync(new List<long> { user.UserId }, permissionName)
+                || await AnyRoleGrantsAsync((await _directoryObjectsCache.GetUserGroupIdsAsync(user.UserId, false)).ToList(), permissionName);
             await unitOfWork.CompleteAsync();
             return granted;
         }
     }
 
     public bool IsGranted(UserIdentifier user, string permissionName) => AsyncHelper.RunSync(() => IsGrantedAsync(user, permissionName));
+
+    private async Task<bool> AnyRoleGrantsAsync(List<long> userIds, string permissionName)
+    {
+        var roleIds = await _userRoles.GetAll().Where(ur => userIds.Contains(ur.UserId)).Select(ur => ur.RoleId).Distinct().ToListAsync();
+        foreach (var roleId in roleIds)
+        {
+            if ((await _rolePermissionsCache.GetAsync(roleId)).GrantedPermissions.Contains(permissionName))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
 }
