@@ -19,6 +19,7 @@ using Xunit;
 
 namespace Enterprise.Tests.P340;
 
+[Collection(Enterprise.Tests.P372.FlavorSettingsCollection.Name)]
 public sealed class SetupDatabaseMigrationTests : IDisposable
 {
     private readonly string _webConfig = Path.Combine(Path.GetTempPath(), "p340-" + Guid.NewGuid() + ".config");

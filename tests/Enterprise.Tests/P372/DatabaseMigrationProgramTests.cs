@@ -7,7 +7,9 @@ using Xunit;
 namespace Enterprise.Tests.P372
 {
     // The flavor settings live in the AppDomain's data, which part 259's tests set too; the program's
-    // run swaps the process's console, so the collection runs alone.
+    // run swaps the process's console, and 340's migrator factory swaps the AppDomain's config file (its
+    // DomainConfigReseter empties ConfigurationManager's state, which a parallel reader could see half
+    // rebuilt), so the collection runs alone.
     [CollectionDefinition(Name, DisableParallelization = true)]
     public class FlavorSettingsCollection
     {
