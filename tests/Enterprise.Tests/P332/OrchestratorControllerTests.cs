@@ -85,8 +85,17 @@ namespace Enterprise.Tests.P332
                     else if (path.Contains("openid-configuration") || (path.EndsWith("/heartbeat") && DeviceUnknown))
                         context.Response.StatusCode = 404;
                     var bytes = Encoding.UTF8.GetBytes(answer);
-                    await context.Response.OutputStream.WriteAsync(bytes);
-                    context.Response.Close();
+                    // A caller that has gone (a heartbeat that the robot's stop cancelled) loses only its
+                    // own answer; the server goes on answering the calls after it (the disconnect).
+                    try
+                    {
+                        await context.Response.OutputStream.WriteAsync(bytes);
+                        context.Response.Close();
+                    }
+                    catch (HttpListenerException)
+                    {
+                        context.Response.Abort();
+                    }
                 }
             }
 
