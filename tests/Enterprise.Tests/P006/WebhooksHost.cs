@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Abp;
@@ -128,19 +127,15 @@ namespace Enterprise.Tests.P006
     /// <summary>An HTTP endpoint on 127.0.0.1 that records what it receives and answers with the given statuses.</summary>
     public sealed class WebhookReceiver : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly HttpListener _listener;
         private readonly Queue<int> _statuses;
         private readonly BlockingCollection<(WebHeaderCollection Headers, string Body)> _received = new();
 
         public WebhookReceiver(params int[] statuses)
         {
             _statuses = new Queue<int>(statuses);
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/hook/";
-            port.Stop();
-            _listener.Prefixes.Add(Url);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var url, "hook/");
+            Url = url;
             _ = Task.Run(ServeAsync);
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Abp;
@@ -305,16 +304,12 @@ internal sealed class ListRepository<T> : AbpRepositoryBase<T, long>, IUiPathAna
 /// </summary>
 internal sealed class InMemoryReportingServer : IDisposable
 {
-    private readonly HttpListener _listener = new HttpListener();
+    private readonly HttpListener _listener;
 
     public InMemoryReportingServer()
     {
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        Address = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-        port.Stop();
-        _listener.Prefixes.Add(Address);
-        _listener.Start();
+        _listener = LoopbackPort.Http(out var address);
+        Address = address;
         _ = Task.Run(ServeAsync);
     }
 

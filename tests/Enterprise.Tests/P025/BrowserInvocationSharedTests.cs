@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
@@ -79,21 +78,16 @@ namespace Enterprise.Tests.P025
             public IAuthenticationScheme Scheme(string name) => GetAuthScheme(name);
         }
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public async System.Threading.Tasks.Task Listener_serves_the_browser_prompt_for_the_callers_browser_and_the_consent_image()
         {
-            var uri = "http://127.0.0.1:" + FreePort();
-            var listener = new Listener(uri);
-            listener.Start();
+            string uri = null;
+            var listener = LoopbackPort.Bind(port =>
+            {
+                var started = new Listener(uri = "http://127.0.0.1:" + port);
+                started.Start();
+                return started;
+            }, e => e is HttpListenerException);
             try
             {
                 using var client = new HttpClient();
@@ -198,7 +192,7 @@ namespace Enterprise.Tests.P025
         [Fact]
         public void Auth_scheme_is_custom_by_name_else_windows_integrated()
         {
-            var listener = new Listener("http://127.0.0.1:" + FreePort());
+            var listener = new Listener("http://127.0.0.1:" + LoopbackPort.Free());
             Assert.IsType<CustomProtocol>(listener.Scheme("custom"));
             Assert.Equal(AuthenticationSchemes.Anonymous, listener.Scheme("Custom").Scheme);
             Assert.IsType<WindowsIntegratedProtocol>(listener.Scheme(null));

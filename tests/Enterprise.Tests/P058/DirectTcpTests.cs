@@ -16,7 +16,7 @@ namespace Enterprise.Tests.P058
         {
             public readonly Server Server = new Server(null);
             public readonly Viewer Viewer = new Viewer();
-            public readonly int Port = FreePort();
+            public readonly int Port;
             public readonly DirectTcpListener Listener;
             public readonly DirectTcpConnector Connector = new DirectTcpConnector();
             public readonly System.Threading.Tasks.TaskCompletionSource<Connection> Started = Signal<Connection>(), Ended = Signal<Connection>();
@@ -28,7 +28,7 @@ namespace Enterprise.Tests.P058
                 Server.SetConnectionCallback(new Server.ConnectionCallback((s, c) => Started.TrySetResult(c), (s, c) => Ended.TrySetResult(c)));
                 Viewer.SetConnectionCallback(new Viewer.ConnectionCallback(
                     v => Connecting.TrySetResult(true), v => Connected.TrySetResult(true), (v, reason, flags) => Disconnected.TrySetResult((reason, flags))));
-                Listener = new DirectTcpListener(Port, "127.0.0.1", Server.GetConnectionHandler(), listenerCallback);
+                (Listener, Port) = LoopbackPort.Bind(port => (new DirectTcpListener(port, "127.0.0.1", Server.GetConnectionHandler(), listenerCallback), port), AddressInUse);
             }
 
             public void Authenticate(string user, string password, Server.Permissions permissions)
@@ -191,8 +191,8 @@ namespace Enterprise.Tests.P058
             var connected = Signal<bool>();
             server.SetConnectionCallback(new Server.ConnectionCallback((s, c) => started.TrySetResult(c)));
             viewer.SetConnectionCallback(new Viewer.ConnectionCallback(connected: v => connected.TrySetResult(true)));
-            int port = FreePort();
-            using var listener = new DirectTcpListener(port, "127.0.0.1", viewer.GetConnectionHandler(), null);
+            int port = 0;
+            using var listener = LoopbackPort.Bind(p => new DirectTcpListener(port = p, "127.0.0.1", viewer.GetConnectionHandler(), null), AddressInUse);
             using var connector = new DirectTcpConnector();
             connector.Connect("127.0.0.1", port, server.GetConnectionHandler());
             Wait(connected);
@@ -207,7 +207,7 @@ namespace Enterprise.Tests.P058
             var disconnected = Signal<string>();
             viewer.SetConnectionCallback(new Viewer.ConnectionCallback(v => connecting.TrySetResult(true), null, (v, reason, flags) => disconnected.TrySetResult(reason)));
             using var connector = new DirectTcpConnector();
-            connector.Connect("127.0.0.1", FreePort(), viewer.GetConnectionHandler());
+            connector.Connect("127.0.0.1", LoopbackPort.Free(), viewer.GetConnectionHandler());
             Assert.Equal("ConnectionFailed", Wait(disconnected));
             Assert.True(connecting.Task.IsCompleted);
             Assert.Equal("ConnectionFailed", viewer.GetDisconnectReason());
@@ -218,8 +218,8 @@ namespace Enterprise.Tests.P058
         {
             var server = new Server(null);
             var viewer = new Viewer();
-            int port = FreePort();
-            using (new DirectTcpListener(port, "127.0.0.1", server.GetConnectionHandler(), null))
+            int port = 0;
+            using (LoopbackPort.Bind(p => new DirectTcpListener(port = p, "127.0.0.1", server.GetConnectionHandler(), null), AddressInUse))
                 Assert.Equal("AddressInUse", Assert.Throws<VncException>(() => new DirectTcpListener(port, "127.0.0.1", server.GetConnectionHandler(), null)).ErrorCode);
             using (var connector = new DirectTcpConnector())
             {

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using EldaLio.VncSdk;
 using Xunit;
@@ -35,13 +33,6 @@ namespace Enterprise.Tests.P058
             return signal.Task.Result;
         }
 
-        internal static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
+        internal static bool AddressInUse(Exception e) => e is VncException { ErrorCode: "AddressInUse" };
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.CodeAnalysis;
@@ -58,8 +57,7 @@ public sealed class ProbeSatellite : IAutomationSatellite
             try
             {
                 // The service loads the file itself; the test only needs its type afterwards.
-                using var service = new AutomationGatewayService(new ExtendedFileSystem(), new Locator { Instances = { [typeof(string)] = "!" } }, null);
-                service.Start(FreeUrl());
+                using var service = Started(out _);
                 return service.GetActiveSatellites().Single().GetType();
             }
             finally
@@ -115,22 +113,34 @@ public sealed class ProbeSatellite : IAutomationSatellite
             }
         }
 
-        private static string FreeUrl()
+        /// <summary>A service started on a free port; one whose start found the port taken is disposed and another made.</summary>
+        private static AutomationGatewayService Started(out string url)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return $"http://127.0.0.1:{port}/";
+            string address = null;
+            var service = LoopbackPort.Bind(port =>
+            {
+                var started = new AutomationGatewayService(new ExtendedFileSystem(), new Locator { Instances = { [typeof(string)] = "!" } }, null);
+                try
+                {
+                    started.Start(address = $"http://127.0.0.1:{port}/");
+                }
+                catch (HttpListenerException)
+                {
+                    started.Dispose();
+                    throw;
+                }
+
+                return started;
+            }, e => e is HttpListenerException);
+            url = address;
+            return service;
         }
 
         [Fact]
         public async Task The_gateway_serves_the_routes_of_the_satellites_beside_the_program_in_full_and_simple_form()
         {
             var satelliteType = SatelliteType.Value;
-            var url = FreeUrl();
-            var service = new AutomationGatewayService(new ExtendedFileSystem(), new Locator { Instances = { [typeof(string)] = "!" } }, null);
-            service.Start(url);
+            var service = Started(out var url);
             try
             {
                 Assert.True(service.IsInitialized);

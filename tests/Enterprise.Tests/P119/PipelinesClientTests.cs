@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Castle.Core.Logging;
@@ -28,22 +27,10 @@ namespace Enterprise.Tests.P119
             return (services.BuildServiceProvider().GetRequiredService<IPipelinesClient>(), log);
         }
 
-        private static HttpListener Listen(out string prefix)
-        {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            prefix = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            return listener;
-        }
-
         [Fact]
         public async Task Job_state_is_posted_as_json_to_the_accounts_pipeline_address()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var (client, _) = Client(prefix + "{ACCOUNT-PLACEHOLDER}/pipelines");
             var jobKey = Guid.NewGuid();
 
@@ -64,7 +51,7 @@ namespace Enterprise.Tests.P119
         [Fact]
         public async Task Any_answer_but_200_is_logged_and_thrown_with_its_status()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var (client, log) = Client(prefix + "{ACCOUNT-PLACEHOLDER}");
 
             var send = client.SendJobStatusAsync("acme", Guid.NewGuid(), JobState.Faulted);
@@ -80,7 +67,7 @@ namespace Enterprise.Tests.P119
         [Fact]
         public async Task A_transport_failure_is_logged_and_rethrown_as_it_is()
         {
-            Listen(out var prefix).Close();
+            LoopbackPort.Http(out var prefix).Close();
             var (client, log) = Client(prefix + "{ACCOUNT-PLACEHOLDER}");
 
             await Assert.ThrowsAsync<HttpRequestException>(() => client.SendJobStatusAsync("acme", Guid.NewGuid(), JobState.Running));

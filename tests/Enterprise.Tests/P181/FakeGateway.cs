@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -15,7 +14,7 @@ namespace Enterprise.Tests.P181
     /// </summary>
     internal sealed class FakeGateway : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly HttpListener _listener;
         private readonly Dictionary<string, Queue<string>> _answers = new Dictionary<string, Queue<string>>();
 
         public string Url { get; }
@@ -23,12 +22,8 @@ namespace Enterprise.Tests.P181
 
         public FakeGateway()
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
-            _listener.Prefixes.Add(Url);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var url);
+            Url = url;
             Task.Run(Serve);
         }
 

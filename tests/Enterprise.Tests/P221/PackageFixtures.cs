@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using NuGet.Frameworks;
@@ -81,7 +80,7 @@ namespace Enterprise.Tests.P221
     /// </summary>
     internal sealed class StaticFeedServer : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly HttpListener _listener;
 
         public string BaseUrl { get; }
         public ConcurrentDictionary<string, string> Files { get; } = new();
@@ -90,13 +89,8 @@ namespace Enterprise.Tests.P221
 
         public StaticFeedServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUrl = $"http://127.0.0.1:{port}/";
-            _listener.Prefixes.Add(BaseUrl);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var url);
+            BaseUrl = url;
             _ = Task.Run(ServeAsync);
         }
 

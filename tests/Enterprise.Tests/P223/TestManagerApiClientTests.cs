@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -21,7 +20,7 @@ namespace Enterprise.Tests.P223
     /// </summary>
     public sealed class TestManagerApiClientTests : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly HttpListener _listener;
         private readonly ConcurrentQueue<(string Method, string Url, string Cookie, string Body)> _requests = new();
         private Func<string, (int Status, string Json)> _answer = _ => (200, "{}");
         private readonly TestManagerRequestHandler _handler;
@@ -29,12 +28,7 @@ namespace Enterprise.Tests.P223
 
         public TestManagerApiClientTests()
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            var address = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
-            _listener.Prefixes.Add(address);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var address);
             _ = Task.Run(async () =>
             {
                 while (_listener.IsListening)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -38,15 +37,13 @@ namespace Enterprise.Tests.P277
     /// </summary>
     internal sealed class FakeServer : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly HttpListener _listener;
         private readonly List<(string Method, string Path, Func<string, (int Status, string Body)> Answer)> _routes = new();
 
         public FakeServer()
         {
-            var port = FreePort();
-            Url = $"http://127.0.0.1:{port}/";
-            _listener.Prefixes.Add(Url);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var url);
+            Url = url;
             On("POST", "api/Account/Authenticate", _ => (200, @"{""result"":""token-1""}"));
             On("GET", "odata/Settings/GetAuthenticationSettings", _ => (200, "{}"));
             _ = Task.Run(Serve);
@@ -101,15 +98,6 @@ namespace Enterprise.Tests.P277
                 await context.Response.OutputStream.WriteAsync(bytes);
                 context.Response.Close();
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

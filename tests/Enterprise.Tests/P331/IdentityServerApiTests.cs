@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -15,18 +14,6 @@ namespace Enterprise.Tests.P331
 {
     public class IdentityServerApiTests
     {
-        private static HttpListener Listen(out string prefix)
-        {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            prefix = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            return listener;
-        }
-
         // Answers one request and hands back its method, path and body.
         private static async Task<(string Method, string Path, string Body)> Answer(HttpListener listener, int status, string content = null)
         {
@@ -50,7 +37,7 @@ namespace Enterprise.Tests.P331
         [Fact]
         public async Task Clients_are_listed_read_created_and_updated_on_their_routes()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var service = new ClientService(Handler(prefix));
 
             var list = service.GetClients();
@@ -79,7 +66,7 @@ namespace Enterprise.Tests.P331
         [Fact]
         public async Task Api_resources_are_listed_read_and_created_on_their_routes()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var service = new ApiResourceService(Handler(prefix));
 
             var list = service.GetApiResources();
@@ -101,7 +88,7 @@ namespace Enterprise.Tests.P331
         [Fact]
         public async Task Login_sends_the_tenant_as_partition_then_profile_and_antiforgery_are_read()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var handler = Handler(prefix);
             var account = new AccountService(handler);
 
@@ -127,7 +114,7 @@ namespace Enterprise.Tests.P331
         [Fact]
         public async Task Failed_answers_become_unauthorized_or_http_exceptions()
         {
-            using var listener = Listen(out var prefix);
+            using var listener = LoopbackPort.Http(out var prefix);
             var service = new ClientService(Handler(prefix));
 
             var unauthorized = service.GetClients();
@@ -151,7 +138,7 @@ namespace Enterprise.Tests.P331
         [Fact]
         public async Task A_server_that_cannot_be_reached_gives_an_http_exception_with_the_cause()
         {
-            Listen(out var prefix).Close();
+            LoopbackPort.Http(out var prefix).Close();
 
             var error = await Assert.ThrowsAsync<HttpException>(() => new ClientService(Handler(prefix)).GetClients());
 

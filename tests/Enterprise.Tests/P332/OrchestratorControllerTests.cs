@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -49,20 +48,15 @@ namespace Enterprise.Tests.P332
         /// <summary>A loopback server on a free port that answers the robot's calls and records them.</summary>
         private sealed class FakeServer : IDisposable
         {
-            private readonly HttpListener _listener = new HttpListener();
+            private readonly HttpListener _listener;
             public readonly ConcurrentQueue<(string Path, string MachineKey, string Body)> Requests = new();
             public bool DeviceUnknown;
             public string Url { get; }
 
             public FakeServer()
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                Url = $"http://127.0.0.1:{port}/";
-                _listener.Prefixes.Add(Url);
-                _listener.Start();
+                _listener = LoopbackPort.Http(out var url);
+                Url = url;
                 _ = Task.Run(Serve);
             }
 

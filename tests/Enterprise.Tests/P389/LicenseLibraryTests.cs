@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
@@ -45,13 +44,8 @@ namespace Enterprise.Tests.P389
 
         private static HttpListener Listen(out string url)
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}";
-            port.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add(url + "/");
-            listener.Start();
+            var listener = LoopbackPort.Http(out url);
+            url = url.TrimEnd('/');
             return listener;
         }
 

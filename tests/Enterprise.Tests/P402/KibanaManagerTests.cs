@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -35,7 +34,7 @@ namespace Enterprise.Tests.P402;
 public class KibanaManagerTests : IDisposable
 {
     private const string Feature = "Features.KibanaIntegration.Enabled";
-    private readonly HttpListener _listener = new HttpListener();
+    private readonly HttpListener _listener;
     private readonly ConcurrentQueue<(string Method, string Path, string Authorization, string Xsrf, string Body)> _requests = new();
     private readonly Dictionary<string, string> _appSettings = new()
     {
@@ -49,13 +48,8 @@ public class KibanaManagerTests : IDisposable
 
     public KibanaManagerTests()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        _baseUri = $"http://127.0.0.1:{port}/kibana/";
-        _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        _listener.Start();
+        _listener = LoopbackPort.Http(out var url);
+        _baseUri = url + "kibana/";
         _ = ServeAsync();
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Claims;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -28,16 +27,12 @@ namespace Enterprise.Tests.P446
     /// </summary>
     internal sealed class FakeAiService : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly HttpListener _listener;
 
         public FakeAiService(Func<HttpListenerRequest, (int Status, string Json)> answer)
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            Address = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
-            _listener.Prefixes.Add(Address);
-            _listener.Start();
+            _listener = LoopbackPort.Http(out var address);
+            Address = address;
             _ = Task.Run(async () =>
             {
                 while (_listener.IsListening)
