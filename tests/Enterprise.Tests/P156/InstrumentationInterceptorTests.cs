@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
@@ -21,7 +20,7 @@ namespace Enterprise.Tests.P156
 
         void Fail();
 
-        Task PostAsync();
+        Task PostAsync(Task sent);
     }
 
     [TelemetryInstrumentation(Kind = InstrumentationKinds.Event | InstrumentationKinds.Dependency | InstrumentationKinds.Metric)]
@@ -33,7 +32,8 @@ namespace Enterprise.Tests.P156
 
         public void Fail() => throw new InvalidOperationException("down");
 
-        public async Task PostAsync() => await Task.Yield();
+        // The call's task completes when the caller completes sent.
+        public Task PostAsync(Task sent) => sent;
     }
 
     /// <summary>
@@ -83,13 +83,17 @@ namespace Enterprise.Tests.P156
         [Fact]
         public async Task AsyncCallIsTimedWhenItsTaskCompletes()
         {
-            await _container.Resolve<IPoster>().PostAsync();
-            // The interceptor records the call in a continuation of the returned task.
-            SpinWait.SpinUntil(() =>
-            {
-                _provider.Flush();
-                return _sent.OfType<MetricTelemetry>().Any(m => m.Name == "Poster.PostAsync");
-            }, TimeSpan.FromSeconds(5));
+            var sent = new TaskCompletionSource();
+            var call = _container.Resolve<IPoster>().PostAsync(sent.Task);
+            Assert.Empty(_sent.OfType<DependencyTelemetry>());
+
+            // The interceptor records the call in a continuation that runs on the thread completing
+            // the returned task; a caller on another thread can resume before it is done, and a
+            // flush meanwhile can cycle the SDK's aggregators under the metric's first value, which
+            // is then never sent. Completing the task here runs the continuation before the flush.
+            sent.SetResult();
+            await call;
+            _provider.Flush();
 
             Assert.True(_sent.OfType<DependencyTelemetry>().Single(d => d.Name == "Poster.PostAsync").Success);
             Assert.Contains(_sent.OfType<MetricTelemetry>(), m => m.Name == "Poster.PostAsync");
