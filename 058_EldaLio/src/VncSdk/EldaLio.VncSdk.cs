@@ -789,22 +789,24 @@ namespace EldaLio.VncSdk
         // call to freeNativeCopyBuffers() in this file.
         internal static IntPtr AllocateNativeCopyBuffer (int numBytes)
         {
-            // Every allocation is recorded in one static list with no locking. Callers free it in
-            // a finally block after their native call, and that frees every outstanding buffer,
-            // not only their own.
+            // Every allocation is recorded in the calling thread's list. Callers free it in a
+            // finally block after their native call, and that frees every outstanding buffer of
+            // the thread, not only their own.
             IntPtr _ptr = Marshal.AllocHGlobal (numBytes);
-            CopyBufferStack.Add (_ptr);
+            (CopyBufferStack ??= new List<IntPtr> ()).Add (_ptr);
             return _ptr;
         }
 
-        private static readonly List<IntPtr> CopyBufferStack = new List<IntPtr> ();
+        // One list a thread: callbacks come on the SDK's own thread while other threads call in.
+        [ThreadStatic]
+        private static List<IntPtr> CopyBufferStack;
 
         // Free all buffers created by prior call to native_copy_buffer().
         internal static void FreeNativeCopyBuffers ()
         {
             // Buffers are freed in reverse order of allocation until the list is empty. Calling
             // this with nothing allocated does nothing.
-            while (CopyBufferStack.Count > 0)
+            while (CopyBufferStack != null && CopyBufferStack.Count > 0)
             {
                 IntPtr _frame = CopyBufferStack [CopyBufferStack.Count - 1];
                 CopyBufferStack.RemoveAt (CopyBufferStack.Count - 1);
