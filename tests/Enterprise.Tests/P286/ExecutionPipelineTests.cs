@@ -43,6 +43,9 @@ namespace Enterprise.Tests.P286
     /// the bounded event buffer, signed deliveries with retries, the per-subscriber circuit breaker,
     /// and the service's start, from ledger events on Redis to the subscribers' endpoints.
     /// </summary>
+    // The service's host takes its ledger subscriber from LedgerFactory's one static provider, which
+    // P104's tests replace (ConfigureLedgerDatabase with no ledger types): so it runs in their collection.
+    [Collection("P104 ledger")]
     public class ExecutionPipelineTests
     {
         private static IOptions<WebhookServiceConfig> Config(Action<WebhookServiceConfig> set = null)
