@@ -23,17 +23,23 @@ namespace Enterprise.Tests.P111
     {
         /// <summary>
         /// The program runs in a terminal (script gives it one), as Ctrl+C reaches a console
-        /// program only there; exec leaves no shell between to take it.
+        /// program only there; exec leaves no shell between to take it, and env gives Ctrl+C's
+        /// signal back its default where the tests run in a background job, which ignores it.
+        /// Its temp folder, where its pipe is made, is its own: the name "RobotServices" is
+        /// one for the machine, and the robot's other tests and other runs serve it too.
         /// </summary>
         [Fact]
         public void Service_host_runs_the_robot_service_in_the_console_until_ctrl_c()
         {
             var program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UiPath.Service.Host.dll");
-            var start = new ProcessStartInfo("script", $"-qfec \"exec dotnet '{program}'\" /dev/null")
+            using var temp = new TempFolder();
+            var pipe = Path.Combine(temp.Path, "CoreFxPipe_RobotServices");
+            var start = new ProcessStartInfo("script", $"-qfec \"exec env --default-signal=INT dotnet '{program}'\" /dev/null")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                Environment = { ["TMPDIR"] = temp.Path },
             };
             var output = new StringBuilder();
             using (var process = Process.Start(start))
@@ -46,7 +52,7 @@ namespace Enterprise.Tests.P111
                 process.BeginOutputReadLine();
 
                 // The robot service serves its pipe while it runs.
-                using (var client = new NamedPipeClientStream(".", "RobotServices"))
+                using (var client = new NamedPipeClientStream(".", pipe))
                     client.Connect(30000);
                 process.StandardInput.Write("\u0003");
                 process.StandardInput.Flush();
@@ -55,7 +61,7 @@ namespace Enterprise.Tests.P111
                 process.WaitForExit();
                 Assert.Equal(0, process.ExitCode);
             }
-            Assert.Throws<TimeoutException>(() => new NamedPipeClientStream(".", "RobotServices").Connect(0));
+            Assert.Throws<TimeoutException>(() => new NamedPipeClientStream(".", pipe).Connect(0));
         }
 
         /// <summary>
