@@ -96,6 +96,7 @@ public class RemoteDebuggingAgentTests : IDisposable
         private readonly StreamReader _reader;
         private readonly StreamWriter _writer;
         private int _id;
+        private readonly Queue<JObject> _passed = new();
 
         public Designer(TcpClient client)
         {
@@ -106,19 +107,23 @@ public class RemoteDebuggingAgentTests : IDisposable
 
         public Task SendAsync(JObject line) => _writer.WriteLineAsync(line.ToString(Formatting.None));
 
-        public async Task<JObject> ReadAsync()
+        public async Task<JObject> ReadAsync() => _passed.Count > 0 ? _passed.Dequeue() : await ReadLineAsync();
+
+        private async Task<JObject> ReadLineAsync()
         {
             var line = await _reader.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(20));
             return line == null ? null : JObject.Parse(line);
         }
 
+        /// <summary>The agent's callbacks may come before the answer (a start answers at once, its run goes on): they are kept for ReadAsync.</summary>
         public async Task<JObject> CallAsync(string method, params object[] args)
         {
             var id = ++_id;
             await SendAsync(new JObject { ["Id"] = id, ["Endpoint"] = "IRobotExecutorProxyTcpServer", ["Method"] = method, ["Args"] = JArray.FromObject(args) });
             JObject reply;
-            while ((reply = await ReadAsync()) != null && (int?)reply["Id"] != id)
+            while ((reply = await ReadLineAsync()) != null && (int?)reply["Id"] != id)
             {
+                _passed.Enqueue(reply);
             }
             return reply;
         }
