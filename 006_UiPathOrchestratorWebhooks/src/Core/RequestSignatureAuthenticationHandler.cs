@@ -13,8 +13,8 @@ namespace UiPath.Orchestrator.Webhooks.Core
     public sealed class RequestSignatureAuthenticationHandler : IWebhookAuthenticationHandler
     {
         /// <summary>
-        /// HMAC instances are not thread-safe, yet this one is shared by every request for the
-        /// subscriber.
+        /// HMAC instances are not thread-safe, so every request for the subscriber takes a lock
+        /// on this shared instance while hashing.
         /// </summary>
         private readonly HMAC _hashAlgorithm;
 
@@ -45,7 +45,11 @@ namespace UiPath.Orchestrator.Webhooks.Core
             {
                 var requestStream = await request.Content.ReadAsStreamAsync();
                 // Signs the exact body bytes; a request without content gets no signature header.
-                var signature = _hashAlgorithm.ComputeHash(requestStream);
+                byte[] signature;
+                lock (_hashAlgorithm)
+                {
+                    signature = _hashAlgorithm.ComputeHash(requestStream);
+                }
                 request.Headers.Add("X-UIPATH-Signature", Convert.ToBase64String(signature));
             }
         }
