@@ -77,7 +77,7 @@ namespace UiPath.Orchestrator.Analytics.Core.BackgroundJobs
             _analyticsModuleEnabled = settingsProvider.GetBool("Insights.ModuleEnabled", false);
             _parallelBuildLimit = settingsProvider.GetInt("Insights.ParallelBuildCount", ParallelBuildCount);
             _buildWaitRetryCount = settingsProvider.GetInt("Insights.TableCreationRetryCount", RetryCount);
-            _buildWaitRetryPeriod = TimeSpan.FromSeconds(settingsProvider.GetInt("Insights.TableCreationRetryCount", RetryPeriodSeconds));
+            _buildWaitRetryPeriod = TimeSpan.FromSeconds(settingsProvider.GetInt("Insights.TableCreationRetryPeriod", RetryPeriodSeconds));
         }
 
         /// <summary>
