@@ -2,7 +2,7 @@ namespace UiPath.Platform.Ledger.Managers
 {
     /// <summary>
     /// Caches one SQL builder per schema name so the cleanup text is built once per schema. The
-    /// dictionary has no locking, so concurrent first calls for a new schema may race.
+    /// dictionary is guarded by a lock, so concurrent first calls for a new schema are safe.
     /// </summary>
     public static class LedgerCleanerQueries
     {
@@ -10,13 +10,16 @@ namespace UiPath.Platform.Ledger.Managers
 
         public static LedgerCleanerQueriesSqlBuilder WithDbSchema(string dbSchema)
         {
-            if (!_buildersByDbSchema.TryGetValue(dbSchema, out LedgerCleanerQueriesSqlBuilder builder))
+            lock (_buildersByDbSchema)
             {
-                builder = new LedgerCleanerQueriesSqlBuilder(dbSchema);
-                _buildersByDbSchema[dbSchema] = builder;
-            }
+                if (!_buildersByDbSchema.TryGetValue(dbSchema, out LedgerCleanerQueriesSqlBuilder builder))
+                {
+                    builder = new LedgerCleanerQueriesSqlBuilder(dbSchema);
+                    _buildersByDbSchema[dbSchema] = builder;
+                }
 
-            return builder;
+                return builder;
+            }
         }
     }
 }
