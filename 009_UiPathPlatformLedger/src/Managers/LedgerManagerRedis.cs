@@ -66,13 +66,13 @@ namespace UiPath.Platform.Ledger.Managers
                             {
                                 connection = await ConnectionMultiplexer.ConnectAsync(connectionOptions);
                                 
-                                _logger.LogDebug("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} creating new RedisMultiplexer connection with connection string := {2}", Config.ComponentId, Config.InstanceId, Config.ConnectionString);
+                                _logger.LogDebug("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} creating new RedisMultiplexer connection with connection string := {2}", Config.ComponentId, Config.InstanceId, connectionOptions.ToString(false));
                             }
                             catch (Exception exception)
                             {
                                 // Connection errors are swallowed and turned into a null result,
                                 // which the null check below reports as Fail instead of throwing.
-                                _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed to create new RedisMultiplexer connection with connection string := {2} exception := {3}", Config.ComponentId, Config.InstanceId, Config.ConnectionString, exception);
+                                _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed to create new RedisMultiplexer connection with connection string := {2} exception := {3}", Config.ComponentId, Config.InstanceId, connectionOptions.ToString(false), exception);
                             }
 
                             return connection;
@@ -83,7 +83,7 @@ namespace UiPath.Platform.Ledger.Managers
             {
                 result = LedgerTaskStatus.Fail;
 
-                _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed NULL connection with connection string := {2}", Config.ComponentId, Config.InstanceId, Config.ConnectionString);
+                _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed NULL connection with connection string := {2}", Config.ComponentId, Config.InstanceId, GetSafeConnectionString(Config.ConnectionString));
             }
 
             if (result == LedgerTaskStatus.Success)
@@ -92,11 +92,11 @@ namespace UiPath.Platform.Ledger.Managers
 
                 if (_redisPubSub != null)
                 {
-                    _logger.LogDebug("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} retrieve pub sub interface := {2}", Config.ComponentId, Config.InstanceId, Config.ConnectionString);
+                    _logger.LogDebug("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} retrieve pub sub interface := {2}", Config.ComponentId, Config.InstanceId, GetSafeConnectionString(Config.ConnectionString));
                 }
                 else
                 {
-                    _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed to retrieve pub sub interface := {2}", Config.ComponentId, Config.InstanceId, Config.ConnectionString);
+                    _logger.LogError("LedgerManagerRedis::InitializeAsync - component id := {0} instance id := {1} failed to retrieve pub sub interface := {2}", Config.ComponentId, Config.InstanceId, GetSafeConnectionString(Config.ConnectionString));
                 }
             }
 
@@ -155,6 +155,19 @@ namespace UiPath.Platform.Ledger.Managers
             // RedisTimeoutException and RedisServerException both derive from RedisException, so
             // the last test alone decides the result.
             return e is RedisTimeoutException || e is RedisServerException || e is RedisException;
+        }
+
+        internal static string GetSafeConnectionString(string connectionString)
+        {
+            try
+            {
+                // ToString(false) omits secrets such as the password, so the string can be logged.
+                return ConfigurationOptions.Parse(connectionString).ToString(false);
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
         }
 
         private string GetChannelName(string entityName)
