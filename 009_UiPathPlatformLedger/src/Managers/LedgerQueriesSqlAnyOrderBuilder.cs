@@ -179,18 +179,21 @@ namespace UiPath.Platform.Ledger.Managers
             <string, LedgerQueriesSqlAnyOrderBuilder>();
 
         /// <summary>
-        /// The cache is a plain Dictionary with no locking, so calls from several threads at once
-        /// can race on the check and the insert.
+        /// The cache is a plain Dictionary guarded by a lock, so calls from several threads at once
+        /// do not race on the check and the insert.
         /// </summary>
         public static LedgerQueriesSqlAnyOrderBuilder WithDbSchema(string dbSchema)
         {
-            if (!_buildersByDbSchema.TryGetValue(dbSchema, out var result))
+            lock (_buildersByDbSchema)
             {
-                result = new LedgerQueriesSqlAnyOrderBuilder(dbSchema);
-                _buildersByDbSchema[dbSchema] = result;
-            }
+                if (!_buildersByDbSchema.TryGetValue(dbSchema, out var result))
+                {
+                    result = new LedgerQueriesSqlAnyOrderBuilder(dbSchema);
+                    _buildersByDbSchema[dbSchema] = result;
+                }
 
-            return result;
+                return result;
+            }
         }
     }
 }
