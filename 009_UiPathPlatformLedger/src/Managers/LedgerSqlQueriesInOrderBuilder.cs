@@ -41,8 +41,8 @@ namespace UiPath.Platform.Ledger.Managers
 
         /// <summary>
         /// Same as UpdateAckStatement, followed by a check against the retry limit in {0}. Past the
-        /// limit, the pending batch end is written to LedgerDlq and the cursor is moved one past
-        /// it, so the failing message no longer blocks the ones behind it.
+        /// limit, the message after the last ack is written to LedgerDlq and the cursor is moved
+        /// past it, so the failing message no longer blocks the ones behind it.
         /// </summary>
         public string UpdateAckStatementWithDeadLettering =>
             $@"/* Ledger.UpdateAckStatementWithDeadLettering */
@@ -61,7 +61,7 @@ namespace UiPath.Platform.Ledger.Managers
                 SELECT @retries = [Retries] FROM [{DbSchema}].[LedgerSubscribers] WHERE [ClientId] = @ClientId AND [SubscriberId] = @SubscriberId;
 
                 DECLARE @dlqNextLedgerId AS BIGINT;
-                SELECT @dlqNextLedgerId = [NextLedgerId] FROM [{DbSchema}].[LedgerSubscribers] WHERE [ClientId] = @ClientId AND [SubscriberId] = @SubscriberId;
+                SELECT @dlqNextLedgerId = [LedgerId] + 1 FROM [{DbSchema}].[LedgerSubscribers] WHERE [ClientId] = @ClientId AND [SubscriberId] = @SubscriberId;
                 
                 IF @retries > {{0}}
                 BEGIN
@@ -239,22 +239,27 @@ namespace UiPath.Platform.Ledger.Managers
     }
 
     /// <summary>
-    /// Per-schema cache, like LedgerQueriesSqlAnyOrder, with the same lack of locking.
+    /// Per-schema cache, like LedgerQueriesSqlAnyOrder, guarded by a lock.
     /// </summary>
     public static class LedgerSqlQueriesInOrder
     {
         private static readonly Dictionary<string, LedgerSqlQueriesInOrderBuilder> _buildersByDbSchema = new Dictionary
             <string, LedgerSqlQueriesInOrderBuilder>();
 
+        private static readonly object _buildersLock = new object();
+
         public static LedgerSqlQueriesInOrderBuilder WithDbSchema(string dbSchema)
         {
-            if (!_buildersByDbSchema.TryGetValue(dbSchema, out var result))
+            lock (_buildersLock)
             {
-                result = new LedgerSqlQueriesInOrderBuilder(dbSchema);
-                _buildersByDbSchema[dbSchema] = result;
-            }
+                if (!_buildersByDbSchema.TryGetValue(dbSchema, out var result))
+                {
+                    result = new LedgerSqlQueriesInOrderBuilder(dbSchema);
+                    _buildersByDbSchema[dbSchema] = result;
+                }
 
-            return result;
+                return result;
+            }
         }
     }
 }
