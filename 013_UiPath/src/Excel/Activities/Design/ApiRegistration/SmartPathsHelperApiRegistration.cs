@@ -38,7 +38,7 @@ namespace UiPath.Excel.Activities.Design.ApiRegistration
 
         public override bool CanPerformRegistration(IWorkflowDesignApi api)
         {
-            return api?.HasFeature("DesignTimeExpressionExpanderServiceV1") == true;
+            return api != null;
         }
 
         protected override void PerformRegistration(IWorkflowDesignApi api)
