@@ -31,6 +31,7 @@ namespace UiPath.Excel.Activities.Design.Business
         /// </summary>
         public void SetModelItem(ModelItem activityModelItem)
         {
+            ColumnModelItems.CollectionChanged -= ColumnModelItems_CollectionChanged;
             ColumnModelItems.Clear();
             _activityModelItem = activityModelItem;
             LoadColumns();
