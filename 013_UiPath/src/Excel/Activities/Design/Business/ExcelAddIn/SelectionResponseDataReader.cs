@@ -155,7 +155,11 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                         // allowed.
                         if (!string.IsNullOrEmpty(columnName))
                         {
-                            selectionData.Columns[i].ColumnName = columnName;
+                            var existingIndex = selectionData.Columns.IndexOf(columnName);
+                            if (existingIndex < 0 || existingIndex == i)
+                            {
+                                selectionData.Columns[i].ColumnName = columnName;
+                            }
                         }
                     }
                 }
