@@ -99,7 +99,7 @@ internal class SheetModelItemActivity : StringModelItemActivity
 /// <summary>
 /// Both setters raise PropertyChanged on every assignment, even when the value is unchanged.
 /// </summary>
-internal sealed class UserInputOption
+internal sealed class UserInputOption : INotifyPropertyChanged
 {
     private bool _isSelected;
 
