@@ -21,6 +21,7 @@ namespace UiPath.Excel.Activities.Design.Business
         {
             // Only the first added item is read. A null value, or an item that is not a
             // LocalizedEnum, leaves both panels as they are.
+            if (e.AddedItems.Count == 0) return;
             var parsingType = (e.AddedItems[0] as UiPath.Shared.LocalizedEnum)?.Value;
             if (parsingType == null) return;
 
