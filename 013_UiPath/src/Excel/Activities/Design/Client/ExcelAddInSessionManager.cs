@@ -168,16 +168,16 @@ namespace UiPath.Excel.Activities.Design.Client
 
         private void DoResultRoutine()
         {
+            if (Interlocked.CompareExchange(ref _isTimerRunning, 1, 0) == 1)
+            {
+                return;
+            }
+
             try
             {
                 // The timer is stopped for the whole poll and re-armed in finally, so slow add-in
                 // calls do not stack ticks.
                 DisableTimer();
-
-                if (Interlocked.CompareExchange(ref _isTimerRunning, 1, 0) == 1)
-                {
-                    return;
-                }
 
                 // Keys is a snapshot, and sessions may be removed during the loop; the indexer
                 // throws if another thread already removed one, and the outer catch ends the whole
@@ -245,6 +245,10 @@ namespace UiPath.Excel.Activities.Design.Client
 
                                 SessionEnded?.Invoke(this, addInSessionCancelledEventArgs);
                             }
+                        }
+                        catch (Exception ex) when ((ex as COMException ?? ex.InnerException as COMException)?.HResult == RpcServerCallRetryLater && _sessions.ContainsKey(sessionKey))
+                        {
+                            // The COM server is busy; the session stays open for the next tick.
                         }
                         catch (Exception ex)
                         {
