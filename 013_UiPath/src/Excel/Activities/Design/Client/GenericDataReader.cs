@@ -75,10 +75,10 @@ namespace UiPath.Excel.Activities.Design.Client
                 return ReadKeyValueRange(range, out headerFound);
             }
 
-            // The '|' operators are non-short-circuit ORs with lower precedence than '&&', so this
+            // The '|' operators are non-short-circuit ORs; with the parentheses this
             // reads as (first row or empty row above) OR (range is a table and not inside one) OR
             // insideTableFlag; all three sides are always evaluated.
-            if ((parsedAddress.FirstAddress.RowNumber == 1 || RowAboveIsEmpty(range, parsedAddress)) | rangeIsTable && !rangeIsInsideTable | insideTableFlag)
+            if ((parsedAddress.FirstAddress.RowNumber == 1 || RowAboveIsEmpty(range, parsedAddress)) | (rangeIsTable && !rangeIsInsideTable) | insideTableFlag)
             {
                 return ReadCommonRange(workbookHandle, range, parsedAddress, out writeAddress, out headerFound);
             }
