@@ -332,7 +332,8 @@ namespace UiPath.Excel.Activities.Design.Services
         {
             switch (namedItemType)
             {
-                // A workbook-level named item is indicated as a whole sheet.
+                // A sheet, or a workbook-level named item, is indicated as a whole sheet.
+                case ExcelNamedItemType.Sheet:
                 case ExcelNamedItemType.Workbook:
                     return IndicationScopeType.Sheet;
                 case ExcelNamedItemType.Range:
