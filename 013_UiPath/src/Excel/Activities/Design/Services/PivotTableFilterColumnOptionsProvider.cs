@@ -60,7 +60,8 @@ internal class PivotTableFilterColumnOptionsProvider : BaseOptionsProvider
             .Select(c => new ExcelNamedItem
             {
                 NameExpr = c,
-                Name = c.Split(' ').FirstOrDefault(),
+                // The field name without the area suffix that GetPivotTableFields adds, e.g. " [Filter]".
+                Name = c.LastIndexOf(" [") is var areaStart and > 0 ? c.Substring(0, areaStart) : c,
                 Type = ExcelNamedItemType.ColumnName
             });
     }
