@@ -110,9 +110,9 @@ namespace UiPath.Core.Activities
         {
             if (!File.Exists(fileName))
             {
-                // A missing file gets the system ANSI code page, and AppendAllText then creates
-                // it.
-                return System.Text.Encoding.Default;
+                // A missing file gets UTF-8, and AppendAllText then creates it with a byte order
+                // mark.
+                return System.Text.Encoding.UTF8;
             }
 
             // Only the first 4 bytes are read. A shorter or empty file leaves the rest zero and
@@ -157,7 +157,7 @@ namespace UiPath.Core.Activities
                     encoding = System.Text.Encoding.UTF8;
                     break;
             }
-            return encoding;
+            return encoding ?? System.Text.Encoding.UTF8;
         }
         #endregion
     }
