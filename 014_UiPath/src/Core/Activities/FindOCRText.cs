@@ -163,7 +163,7 @@ namespace UiPath.Core.Activities
             }
             catch
             {
-                if (!ContinueOnError.Get(context))
+                if (!context.GetValueOrDefault(ContinueOnError, false))
                 {
                     throw;
                 }
@@ -196,14 +196,18 @@ namespace UiPath.Core.Activities
                 CheckTimeout(context);
             }
 
-            // When no image was taken nothing is scheduled and the activity completes without a
-            // result.
+            // When no image was taken the screenshot is tried again until cancellation or
+            // timeout.
             if (OCREngine != null
                 && OCREngine.Handler != null
                 && image != null
                 && !CancellationToken.Get(context).IsCancellationRequested)
             {
                 context.ScheduleFunc(OCREngine, (System.Drawing.Image)image, OnScrapeCompleted, OnScrapeFaulted);
+            }
+            else if (image == null && !CancellationToken.Get(context).IsCancellationRequested)
+            {
+                ScheduleScrapeEngine(context);
             }
         }
 
@@ -308,13 +312,16 @@ namespace UiPath.Core.Activities
         private void CheckTimeout(NativeActivityContext context)
         {
             // With no TimeoutMS set, the limit is 30 seconds. When ContinueOnError is true no
-            // timeout is raised, so the search keeps retrying until the text is found or the run
-            // is cancelled.
+            // timeout is raised; the search stops quietly once the limit passes.
             int timeoutMS = context.GetValueOrDefault(Target.TimeoutMS, 30000);
-            if (_waitTextTimer.Get(context).ElapsedMilliseconds > timeoutMS
-                && !ContinueOnError.Get(context))
+            if (_waitTextTimer.Get(context).ElapsedMilliseconds > timeoutMS)
             {
-                throw new ActivityTimeoutException();
+                if (!context.GetValueOrDefault(ContinueOnError, false))
+                {
+                    throw new ActivityTimeoutException();
+                }
+
+                CancellationToken.Get(context).Cancel();
             }
         }
 
