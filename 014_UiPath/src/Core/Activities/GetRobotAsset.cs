@@ -53,9 +53,11 @@ namespace UiPath.Core.Activities
             // O''Brien.
             var url = string.Format(robotConfigurationSettings[ConfigurationSvcUrl].ToString().Trim("/".ToCharArray()) + GetAssetUrl, robotConfigurationSettings[RobotId].ToString(), Uri.EscapeDataString(AssetName.Get(context).Replace("'", "''")));
 
-            CancellationTokenSource = new CancellationTokenSource();
+            var cts = new CancellationTokenSource();
+            context.UserState = cts;
+            CancellationTokenSource = cts;
 
-            client.GetAsync(url, CancellationTokenSource.Token).ContinueWith(t =>
+            client.GetAsync(url, cts.Token).ContinueWith(t =>
             {
                 if (t.IsFaulted)
                 {
@@ -65,7 +67,7 @@ namespace UiPath.Core.Activities
                 {
                     // HttpClient reports its timeout as a cancellation too, so only a cancel we
                     // requested stays a cancel and any other is turned into a TimeoutException.
-                    if (CancellationTokenSource.IsCancellationRequested)
+                    if (cts.IsCancellationRequested)
                     {
                         tcs.TrySetCanceled();
                     }
@@ -91,6 +93,7 @@ namespace UiPath.Core.Activities
         protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)
         {
             RobotAssetModel asset = null;
+            var cts = (CancellationTokenSource)context.UserState;
             try
             {
                 // Result rethrows any fault or timeout stored by BeginExecute, wrapped in an
@@ -107,20 +110,20 @@ namespace UiPath.Core.Activities
             {
                 // HTTP errors and other failures are swallowed after a user cancel, so a cancelled
                 // activity sets no outputs and raises no error.
-                if (!CancellationTokenSource.IsCancellationRequested)
+                if (!cts.IsCancellationRequested)
                     throw;
             }
             catch (Exception e)
             {
                 Trace.TraceWarning(e.ToString());
-                if (!CancellationTokenSource.IsCancellationRequested)
+                if (!cts.IsCancellationRequested)
                     throw new Exception(e.GetBaseException().Message);
             }
         }
 
         protected override void Cancel(AsyncCodeActivityContext context)
         {
-            CancellationTokenSource.Cancel();
+            ((CancellationTokenSource)context.UserState).Cancel();
             base.Cancel(context);
         }
 
@@ -161,14 +164,15 @@ namespace UiPath.Core.Activities
                 {
                     case AssetValueType.Text:
                         // The asset is converted from text through the type converter of the bound
-                        // variable's type, so a mismatched type throws here.
-                        Value.Set(context, TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.StringValue));
+                        // variable's type, so a mismatched type throws here; an object variable
+                        // takes the value as it is.
+                        Value.Set(context, Value.ArgumentType == typeof(object) ? asset.StringValue : TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.StringValue));
                         break;
                     case AssetValueType.Bool:
-                        Value.Set(context, TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.BoolValue.ToString()));
+                        Value.Set(context, Value.ArgumentType == typeof(object) ? asset.BoolValue : TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.BoolValue.ToString()));
                         break;
                     case AssetValueType.Integer:
-                        Value.Set(context, TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.IntValue.ToString()));
+                        Value.Set(context, Value.ArgumentType == typeof(object) ? asset.IntValue : TypeDescriptor.GetConverter(Value.ArgumentType).ConvertFrom(asset.IntValue.ToString()));
                         break;
                     case AssetValueType.DBConnectionString:
                     case AssetValueType.KeyValueList:
