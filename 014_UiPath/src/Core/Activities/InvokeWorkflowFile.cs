@@ -87,6 +87,8 @@ namespace UiPath.Core.Activities
         /// </summary>
         protected override void CacheMetadata(CodeActivityMetadata metadata)
         {
+            base.CacheMetadata(metadata);
+
             foreach (var key in Arguments.Keys)
             {
                 var arg = Arguments[key];
@@ -95,8 +97,6 @@ namespace UiPath.Core.Activities
                 metadata.Bind(arg, runtimeArg);
                 metadata.AddArgument(runtimeArg);
             }
-
-            base.CacheMetadata(metadata);
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace UiPath.Core.Activities
 
             // The child receives this same settings instance, so its nested LogFields dictionary
             // is shared with the caller.
-            wfApplication.Extensions.Add(executionSettings);
+            if (executionSettings != null) wfApplication.Extensions.Add(executionSettings);
                         
             if (testDataResults != null) wfApplication.Extensions.Add(testDataResults);
 
