@@ -75,7 +75,7 @@ namespace UiPath.Core.Activities
                 },
                 Image = new ImageTarget
                 {
-                    TargetImageBase64 = this.Image.TargetImageBase64,
+                    TargetImageBase64 = this.Image?.TargetImageBase64,
                     Image = this.Image != null && this.Image.Image != null
                         ? new InArgument<Image>(this.Image.Image.Expression)
                         : null,
