@@ -68,6 +68,8 @@ namespace UiPath.Core.Activities
             // clears it, Do, After and the loop condition all stop, even when ContinueOnError
             // swallows the error.
             var noException = new Variable<bool>("noException", true);
+            // Holds the RepeatForever result of the current pass, read by After and the loop condition.
+            var repeat = new Variable<bool>("repeat");
             // One delegate argument for each catch handler, so each ActivityAction gets its own.
             var beforeException = new DelegateInArgument<Exception>("exception");
             var afterException = new DelegateInArgument<Exception>("exception");
@@ -78,11 +80,11 @@ namespace UiPath.Core.Activities
             Func<Activity> createImplementation =
                 () => new DoWhile
                 {
-                    Variables = { noException },
+                    Variables = { noException, repeat },
                     Condition =
                         new And<bool, bool, bool>
                         {
-                            Left = RepeatForever,
+                            Left = repeat,
                             Right = noException
                         },
 
@@ -179,13 +181,18 @@ namespace UiPath.Core.Activities
                                     }
                                 }
                             },
+                            new Assign<bool>
+                            {
+                                To = repeat,
+                                Value = RepeatForever
+                            },
                             // Try for Vanish
                             new If
                             {
                                 Condition =
                                     new And<bool, bool, bool>
                                     {
-                                        Left = RepeatForever,
+                                        Left = repeat,
                                         Right = noException
                                     },
                                 Then = new TryCatch
