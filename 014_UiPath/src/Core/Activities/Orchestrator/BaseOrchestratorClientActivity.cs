@@ -56,15 +56,14 @@ namespace UiPath.Core.Activities.Orchestrator
                 // client, goes to the catch below.
                 return ExecuteAsync(orchestratorClient, context, context.GetCT()).ToApm(callback, state, context.GetCTS());
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // When ContinueOnError is true, the error is swallowed and null is returned.
-                // EndExecute then finds no Task and ends without error.
+                // When ContinueOnError is true, the error is carried by a faulted Task.
+                // EndExecute then handles it as it would any other faulted Task.
                 if (ContinueOnError.Get(context) == false)
                     throw;
+                return Task.FromException(e).ToApm(callback, state, context.GetCTS());
             }
-
-            return null;
         }
 
         protected override void Cancel(AsyncCodeActivityContext context)
@@ -78,7 +77,7 @@ namespace UiPath.Core.Activities.Orchestrator
 
         protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)
         {
-            // A null result from a swallowed error ends here with nothing to check.
+            // A null result ends here with nothing to check.
             if (!(result is Task usableTask)) return;
             usableTask.ThrowIfNeeded(ContinueOnError.Get(context));
         }
@@ -125,15 +124,14 @@ namespace UiPath.Core.Activities.Orchestrator
                 
                 return ExecuteAsync(orchestratorClient, context, context.GetCT()).ToApm(callback, state, context.GetCTS());
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 // This follows the same rule as the non-generic class: a swallowed error returns
-                // null.
+                // a faulted Task.
                 if (ContinueOnError.Get(context) == false)
                     throw;
+                return Task.FromException<T>(e).ToApm(callback, state, context.GetCTS());
             }
-
-            return null;
         }
 
         protected override void Cancel(AsyncCodeActivityContext context)
