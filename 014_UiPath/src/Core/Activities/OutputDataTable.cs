@@ -90,8 +90,8 @@ namespace UiPath.Core.Activities
 		}
 
 		/// <summary>
-		/// Field quoting follows the same rules as the header, so names and values escape the same
-		/// way.
+		/// Field quoting follows the same rules as the header, and a value that holds a line break
+		/// is quoted as well.
 		/// </summary>
 		private string GetCsvFileRow(DataRow Row, int NoColumns)
 		{
@@ -106,9 +106,9 @@ namespace UiPath.Core.Activities
 				if (!isFirstColOnRow)
 					sb.Append(delimitator);
 
-				// If the value contains a quote or the delimitator,
+				// If the value contains a quote, the delimitator or a line break,
 				// then it has to be enclosed in quotes to be rendered properly
-				if (value.IndexOfAny(new char[] { '\"', delimitator }) != -1)
+				if (value.IndexOfAny(new char[] { '\"', delimitator, '\r', '\n' }) != -1)
 				{
 					value = String.Format("\"{0}\"", value.Replace("\"", "\"\""));
 				}
