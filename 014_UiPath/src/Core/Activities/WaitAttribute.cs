@@ -65,7 +65,7 @@ namespace UiPath.Core.Activities
                             return;
                         }
                     }
-                    else if (attributeValue.Equals(item))
+                    else if (object.Equals(attributeValue, item))
                     {
                         return;
                     }
