@@ -53,7 +53,8 @@ namespace UiPath.Core.Activities
             var findMethod = Target.GetFindMethod(context, cancellationToken, node, selector, 300);
             return Task.Factory.StartNew(() =>
             {
-                var originalTimeout = node.Timeout;
+                var baseNode = node;
+                var originalTimeout = baseNode.Timeout;
                 try
                 {
                     // Each lookup must be a single attempt; the original timeout is restored in
@@ -107,7 +108,7 @@ namespace UiPath.Core.Activities
                 }
                 finally
                 {
-                    node.Timeout = originalTimeout;
+                    baseNode.Timeout = originalTimeout;
                 }
             });
         }
