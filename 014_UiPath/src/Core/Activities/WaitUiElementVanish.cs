@@ -67,6 +67,7 @@ namespace UiPath.Core.Activities
             return Task.Factory.StartNew(() =>
             {
                 var baseElementTimeout = default(int);
+                var baseElement = node;
                 try
                 {
                     baseElementTimeout = node.Timeout;
@@ -145,7 +146,7 @@ namespace UiPath.Core.Activities
                 }
                 finally
                 {
-                    node.Timeout = baseElementTimeout;
+                    baseElement.Timeout = baseElementTimeout;
                 }
             });
         }
