@@ -89,6 +89,8 @@ namespace UiPath.Models
         {
             lock (ChannelLock)
             {
+                Abort();
+
                 // Both branches are the same here. The flag only matters in the duplex override.
                 if (recreateCallback)
                 {
@@ -222,7 +224,11 @@ namespace UiPath.Models
         /// </summary>
         public void CheckAvailability()
         {
-            if ((Channel as ICommunicationObject).State != CommunicationState.Opened)
+            if (Channel == null)
+            {
+                Initialize();
+            }
+            else if ((Channel as ICommunicationObject).State != CommunicationState.Opened)
             {
                 CreateInnerChannel(true);
             }
