@@ -51,7 +51,7 @@ namespace UiPath.OrchestratorClient.Utilities
                  RetryNo = itemDto.RetryNumber ?? 0,
                  Id = itemDto.Id,
                  ItemKey = itemDto.Key ?? Guid.Empty,
-                 QueueDefinitionId = itemDto.Id ?? 0,
+                 QueueDefinitionId = itemDto.QueueDefinitionId ?? 0,
                  Reference = itemDto.Reference,
                  RowVersion = itemDto.RowVersion,
                  ProcessingException = itemDto.ProcessingException?.ToQueueItemProcessingException(),
