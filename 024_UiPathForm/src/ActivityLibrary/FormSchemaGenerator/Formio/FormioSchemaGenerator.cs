@@ -190,8 +190,8 @@ namespace UiPath.Form.ActivityLibrary.FormSchemaGenerator.Formio
             if (!string.IsNullOrEmpty(newSchemaKeysBuilder?.ToString()))
             {
                 // Appends runtime grid schemas to the existing array the same way as design time:
-                // strip the closing bracket, add a comma, re-close.
-                formSchemaJson = string.IsNullOrEmpty(formSchemaJson) ? $"[{newSchemaKeysBuilder.ToString().TrimEnd(',')}]" : formSchemaJson?.TrimEnd(']') + $",{newSchemaKeysBuilder.ToString().TrimEnd(',')}]";
+                // strip the closing bracket, add a comma unless the array is "[]", re-close.
+                formSchemaJson = string.IsNullOrEmpty(formSchemaJson) ? $"[{newSchemaKeysBuilder.ToString().TrimEnd(',')}]" : formSchemaJson?.TrimEnd(']') + (formSchemaJson.Equals("[]") ? "" : ",") + $"{newSchemaKeysBuilder.ToString().TrimEnd(',')}]";
             }
 
             return formSchemaJson;
