@@ -120,7 +120,16 @@ namespace UiPath.BrowserInvocation.Shared.Impl
 
         private void ListenerCallback(IAsyncResult result)
         {
-            var httpListenerContext = _httpListener.EndGetContext(result);
+            HttpListenerContext httpListenerContext;
+            try
+            {
+                httpListenerContext = _httpListener.EndGetContext(result);
+            }
+            catch (Exception ex)
+            {
+                Log.Error<HttpListenerBase>(ex, "Method:" + MethodBase.GetCurrentMethod().Name);
+                return;
+            }
             var context = new HttpListenerContextWrapper(httpListenerContext);
             _requestDispatcher.DispatchRequest(context);
         }
