@@ -9,7 +9,6 @@ namespace UiPath.BrowserInvocation.Shared.Impl.UserIdentity
         public string Username(IHttpListenerContext context)
         {
             var username = GetUsernameFromHeader(context.Request.Headers["uipathToken"]);
-            username = string.IsNullOrEmpty(username) ? context.Request.QueryString["username"] : username;
             return username;
         }
 
