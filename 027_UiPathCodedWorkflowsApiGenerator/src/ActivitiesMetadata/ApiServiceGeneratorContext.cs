@@ -122,17 +122,15 @@ namespace UiPath.CodedWorkflowsApiGenerator.ActivitiesMetadata
 
         public void AddReference(Type type, bool skipAssemblyReference = false)
         {
-            // Deduplication goes by namespace only. A second type from an already imported
-            // namespace never adds its assembly, even when that assembly differs.
-            if (_usings.ContainsKey(type.Namespace))
+            // Using directives are deduplicated by namespace. The type's assembly is still
+            // added when it differs from those already referenced.
+            if (!_usings.ContainsKey(type.Namespace))
             {
-                return;
+                var nameSyntax = CSharpSyntaxFactory.ParseName(type.Namespace);
+                var syntax = CSharpSyntaxFactory.UsingDirective(nameSyntax);
+
+                _usings.Add(type.Namespace, syntax);
             }
-
-            var nameSyntax = CSharpSyntaxFactory.ParseName(type.Namespace);
-            var syntax = CSharpSyntaxFactory.UsingDirective(nameSyntax);
-
-            _usings.Add(type.Namespace, syntax);
 
             var assembly = type.Assembly;
             if (!_assemblyReferences.ContainsKey(assembly.FullName) && !skipAssemblyReference)
