@@ -78,7 +78,7 @@ public static class MethodInformationBuilderService
 
         // A backtick in the full name marks a generic type. The skip list is checked against the
         // cleaned name.
-        if (activityInformation.FullName.Contains("`") || AutoSkippedActivities.Contains(methodName))
+        if (activityInformation.FullName?.Contains("`") == true || AutoSkippedActivities.Contains(methodName))
         {
             return null!;
         }
