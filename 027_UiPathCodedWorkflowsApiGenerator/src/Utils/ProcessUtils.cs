@@ -39,8 +39,12 @@ public static class ProcessUtils
              StartInfo = processStartInfo
          })
         {
-            // The exit code is not checked here, so a failed compile does not raise an error.
-            await RunProcessAsync(process);
+            // A non-zero exit code means the compile failed, so an error is raised.
+            var exitCode = await RunProcessAsync(process);
+            if (exitCode != 0)
+            {
+                throw new InvalidOperationException($"Compiler process exited with code {exitCode}.");
+            }
         }
     }
 
