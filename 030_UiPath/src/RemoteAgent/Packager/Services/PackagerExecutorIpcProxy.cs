@@ -236,18 +236,24 @@ public class PackagerExecutorIpcProxy : PackagerExecutorProxy, IPackagerIpcCallb
     {
         try
         {
-            // When the proxy is not an IpcProxy, it is left set, and later starts still see a job
-            // in progress.
-            if (_remoteProxy is not IpcProxy proxy) return;
+            // Cleared first, so later starts never see a job in progress.
+            var remoteProxy = _remoteProxy;
+            _remoteProxy = null;
+            if (remoteProxy is not IpcProxy proxy) return;
 
             if (proxy.Connection != null)
             {
                 proxy.Connection.Closed -= Connection_Closed;
             }
 
-            _remoteProxy.Shutdown();
-            proxy.Dispose();
-            _remoteProxy = null;
+            try
+            {
+                remoteProxy.Shutdown();
+            }
+            finally
+            {
+                proxy.Dispose();
+            }
         }
         catch (Exception ex)
         {
@@ -301,6 +307,7 @@ public class PackagerExecutorIpcProxy : PackagerExecutorProxy, IPackagerIpcCallb
 
     private async void ForwardLogs(AnalyzeProjectIpcResult analyzeResult)
     {
+        if (analyzeResult.AnalyzerMessages == null) return;
         await analyzeResult.AnalyzerMessages.ForEachAsync(async m => await OnLog(m.Message, ToLogLevel(m.Level)));
     }
 
