@@ -296,8 +296,9 @@ public class StudioWebDownloadService : IStudioWebDownloadService
 
     private async Task<string> DownloadAssemblyAsync(AssemblyModel assembly, string destinationDirectory, CancellationToken cancellationToken)
     {
-        // The status code is not checked here; the response body is written to the file as it is.
+        // A non-success status throws; otherwise the response body is written to the file as it is.
         var response = await _httpClient.GetAsync(assembly.Location, cancellationToken);
+        response.EnsureSuccessStatusCode();
         cancellationToken.ThrowIfCancellationRequested();
         var assemblyPath = CrossPlatformPath.Combine(destinationDirectory, assembly.Name);
         try
