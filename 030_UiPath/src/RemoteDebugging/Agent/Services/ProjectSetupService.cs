@@ -131,7 +131,7 @@ public class ProjectSetupService : ProjectSetupServiceBase, IProjectSetupService
         foreach (var assembly in compilationAssemblies.Where(a => !string.IsNullOrEmpty(a.RemotePath)))
         {
             Trace.TraceInformation($"Downloading assembly: {CrossPlatformPath.GetFileName(assembly.LocalPath)}");
-            // The target folder may not exist yet, and File.OpenWrite does not create it.
+            // The target folder may not exist yet, and File.Create does not create it.
             Directory.CreateDirectory(CrossPlatformPath.GetDirectoryName(assembly.LocalPath));
 
             await DownloadAssemblyAsync(assembly, cancellationToken);
@@ -151,9 +151,9 @@ public class ProjectSetupService : ProjectSetupServiceBase, IProjectSetupService
 
         using var networkAssemblyStream = await _downloadService!.GetFile(assembly.RemotePath);
 
-        // OpenWrite does not truncate, so an existing longer file keeps its trailing bytes past
+        // Create truncates an existing file, so nothing from an earlier download remains past
         // the new content.
-        using var localAssemblyStream = File.OpenWrite(assembly.LocalPath);
+        using var localAssemblyStream = File.Create(assembly.LocalPath);
 
         await networkAssemblyStream.CopyToAsync(localAssemblyStream, cancellationToken);
     }
