@@ -26,6 +26,9 @@ public class NotificationCommandsRecoveryService : INotificationCommandsRecovery
     {
         // Ids that differ by a multiple of the capacity share a slot, so with 5000 entries id 5003
         // overwrites id 3.
+        if (command == null)
+            return;
+
         var index = command.Id % _maxEntries;
 
         _cache[index] = new NotificationCommandEntry
