@@ -241,6 +241,12 @@ public class StudioWebDownloadService : IStudioWebDownloadService
     {
         var assemblyResponse = await _httpClient.GetAsync(assembly.Location!, cancellationToken);
         cancellationToken.ThrowIfCancellationRequested();
+        if (!assemblyResponse.IsSuccessStatusCode)
+        {
+            var failedToGetErrorTemplate = LocalizationResources.strings.Agent_StudioWeb_FailedToGetAssembliesTemplate;
+            var detail = await assemblyResponse.Content.ReadAsStringAsync(CancellationToken.None);
+            throw new HttpRequestException(string.Format(failedToGetErrorTemplate, detail));
+        }
 
         var assemblyPath = CrossPlatformPath.Combine(destinationDirectory, assembly.Name!);
 
