@@ -195,6 +195,8 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
 
         private async Task<bool> StartExecutionAsync(ExecutionStartOptions startOptions)
         {
+            IRemoteExecutorProxyCallback? studioCallback = null;
+
             try
             {
                 await _startLockAsync.WaitAsync();
@@ -206,7 +208,7 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
                     return true; // Already handled
                 }
 
-                var studioCallback = _callbackFactory.GetCallback<ExecutionStartOptions, IRemoteExecutorProxyCallback>(startOptions);
+                studioCallback = _callbackFactory.GetCallback<ExecutionStartOptions, IRemoteExecutorProxyCallback>(startOptions);
 
                 // Another session still owns the executor, so the new client gets a forced
                 // completion carrying the busy error and the running session is left untouched.
@@ -220,6 +222,7 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
 
                 if (IsCancellationRequested())
                 {
+                    _studioCallback = null;
                     return true; // Already handled
                 }
 
@@ -234,7 +237,19 @@ namespace UiPath.RemoteDebugging.Agent.Tcp.Services
                     LogSourceType = LogSourceType.Executor
                 };
 
-                await _executor.LogAsync(logEntry);
+                try
+                {
+                    await _executor.LogAsync(logEntry);
+                }
+                finally
+                {
+                    // A start that failed after claiming the callback gets no completion event, so the
+                    // callback is released here.
+                    if (studioCallback is not null && ReferenceEquals(_studioCallback, studioCallback))
+                    {
+                        _studioCallback = null;
+                    }
+                }
 
                 return false;
             }
