@@ -62,6 +62,12 @@ public sealed class RabbitMQPublisher : IRabbitMQPublisher
             {
                 // A retry republishes the whole batch, so messages already delivered before a
                 // failure can arrive twice.
+                if (channel.IsClosed)
+                {
+                    using var retryChannel = CreateChannel();
+                    TrySendBatch(ledgerMessages, partitionKey, retryChannel);
+                    return;
+                }
                 TrySendBatch(ledgerMessages, partitionKey, channel);
             }, cancellationToken);
         }
@@ -72,7 +78,10 @@ public sealed class RabbitMQPublisher : IRabbitMQPublisher
         }
         finally
         {
-            channel.Close();
+            if (channel.IsOpen)
+            {
+                channel.Close();
+            }
         }
         return ledgerMessages.Select(x => x.Entity.LedgerId).ToList();
     }
