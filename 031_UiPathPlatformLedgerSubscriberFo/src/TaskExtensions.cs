@@ -10,12 +10,14 @@ public static class TaskExtensions
         using var cts = new CancellationTokenSource();
         using var delayTask = Task.Delay(timeout ?? TimeSpan.FromSeconds(30), cts.Token);
 
-        if (await Task.WhenAny(Task.WhenAll(tasks), delayTask) == delayTask)
+        var allTask = Task.WhenAll(tasks);
+        if (await Task.WhenAny(allTask, delayTask) == delayTask)
         {
             throw new TimeoutException();
         }
 
         // Cancelling stops the pending delay once the tasks finish.
         cts.Cancel();
+        await allTask;
     }
 }
