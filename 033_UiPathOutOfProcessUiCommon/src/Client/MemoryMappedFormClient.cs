@@ -45,7 +45,8 @@ namespace UiPath.OutOfProcessUi.Common.Client
                     _formClosedEvent.Set();
                 };
                 OutOfProcess.EnableRaisingEvents = true;
-                _clientConnected.WaitOne();
+                if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+                    return _formOutputJson;
 
                 SendMessage(new FormRealTimeDataModel { InitialRenderData = parameterJson });
 
@@ -69,7 +70,10 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect");
 
-            _clientConnected.WaitOne();
+            OutOfProcess.Exited += (sender, e) => _formClosedEvent.Set();
+            OutOfProcess.EnableRaisingEvents = true;
+            if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+                return _formOutputJson;
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect - Connected");
 
             ConLog.Write(@"Out Of Proc - RenderForm - Before Pushing New Data To Form");
@@ -95,7 +99,10 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect");
 
-            _clientConnected.WaitOne();
+            OutOfProcess.Exited += (sender, e) => _formClosedEvent.Set();
+            OutOfProcess.EnableRaisingEvents = true;
+            if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+                return _formOutputJson;
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect - Connected");
 
             ConLog.Write(@"Out Of Proc - DesignForm - Before Pushing New Data To Form");
@@ -187,7 +194,15 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             Task.Run(async () =>
             {
-                await _namedPipeClient.ConnectAsync();
+                try
+                {
+                    await _namedPipeClient.ConnectAsync();
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceError(@"ConnectAsync Exception: " + ex.Message);
+                    _formClosedEvent.Set();
+                }
             });
 
             _namedPipeClient.Disconnected += (sender, e) =>
