@@ -247,21 +247,30 @@ namespace UiPath.Callout.Activity
 
                 // This runs after the dispatcher call so that SetParent and Reposition have
                 // already been applied to the window whose handle is read here.
-                WindowHelper.PositionWindowChildAboveParent(targetWindowHandle, new WindowInteropHelper(_callOutController.GetWindow()).Handle);
+                var calloutWindow = _callOutController.GetWindow();
+                WindowHelper.PositionWindowChildAboveParent(targetWindowHandle, calloutWindow.Dispatcher.Invoke(() => new WindowInteropHelper(calloutWindow).Handle));
 
                 // Subscribed after the form is loaded and the close timer started. A close raised
                 // before this line would leave the await waiting forever.
-                _callOutController.CalloutClose += (s, a) => task.SetResult(a);
+                _callOutController.CalloutClose += (s, a) => task.TrySetResult(a);
                 // The result lambda below runs only after this await completes, so
                 // task.Task.Result there never blocks. The handler is attached on every run, and
-                // SetResult throws if the event fires twice for one run.
-                await task.Task;
+                // a later close for an already completed run is ignored.
+                using (cancellationToken.Register(() =>
+                {
+                    task.TrySetCanceled();
+                    calloutWindow.Dispatcher.BeginInvoke(new Action(calloutWindow.Close));
+                }))
+                {
+                    await task.Task;
+                }
             }
             catch (Exception ex)
             {
                 // Covers the validation exceptions as well. ThrowException has already disposed
                 // the operation for those, so status is set a second time.
                 SetTelemetryStatus(operation, telemetryOperation, $"Failed :{ex?.Message}", false);
+                Init();
                 throw;
             }
 
@@ -312,6 +321,7 @@ namespace UiPath.Callout.Activity
                 catch (Exception ex)
                 {
                     SetTelemetryStatus(operation, telemetryOperation, $"Failed :{ex?.Message}", false);
+                    Init();
                     throw;
                 }
             };
