@@ -101,7 +101,8 @@ namespace UiPath.Orchestrator.DataAccess.Common.Helpers
             try
             {
                 // Errors are gathered, not thrown; an empty list means the rollback succeeded.
-                GetMigrator().Update(targetMigration);
+                var migrator = connectionString == ConnectionString ? GetMigrator() : GetMigrator(connectionString);
+                migrator.Update(targetMigration);
             }
             catch (Exception exception)
             {
@@ -122,6 +123,12 @@ namespace UiPath.Orchestrator.DataAccess.Common.Helpers
         private UiDbMigrator GetMigrator()
         {
             return new UiDbMigrator(Configuration, SettingsProvider, ConnectionString);
+        }
+
+        private UiDbMigrator GetMigrator(string connectionString)
+        {
+            var configuration = new TConfigurationClass { TargetDatabase = GetTargetDatabase(connectionString) };
+            return new UiDbMigrator(configuration, SettingsProvider, connectionString);
         }
     }
 }
