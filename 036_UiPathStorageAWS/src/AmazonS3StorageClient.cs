@@ -198,6 +198,9 @@ namespace UiPath.Storage.AWS
                         BucketName = bucket.ToAmazonBucket(),
                         PublicAccessBlockConfiguration = new PublicAccessBlockConfiguration
                         {
+                            BlockPublicAcls = true,
+                            IgnorePublicAcls = true,
+                            BlockPublicPolicy = true,
                             RestrictPublicBuckets = true
                         }
                     }, cancellationToken);
@@ -564,13 +567,17 @@ namespace UiPath.Storage.AWS
 
         public Task<StorageAccessInfo> GetObjectAccessInfoAsync(StorageLocation location, StorageAccessPolicy policy, CancellationToken cancellationToken = default)
         {
+            // The link takes the scheme of the endpoint that signs it; UseHttp counts for a region
+            // endpoint only.
+            var serviceUrl = _presignedUrlClient != null ? _options.ExternalServiceUrl : _options.ServiceUrl;
+            var useHttp = string.IsNullOrEmpty(serviceUrl) ? _options.UseHttp : serviceUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase);
             var request = new GetPreSignedUrlRequest
             {
                 BucketName = location.Bucket.ToAmazonBucket(),
                 Key = location.ToAmazonLocation(),
                 Expires = policy.SharedAccessExpiryTime.Value.UtcDateTime,
                 Verb = policy.AccessPolicyMode.GetHttpVerb(),
-                Protocol = Protocol.HTTPS,
+                Protocol = useHttp ? Protocol.HTTP : Protocol.HTTPS,
                 ContentType = policy.ContentType
             };
 
