@@ -23,7 +23,7 @@ namespace UiPath.Storage.AWS
                     return HttpVerb.PUT;
 
                 case Client.StorageAccessMode.ReadWriteVersions:
-                    return HttpVerb.GET;
+                    return HttpVerb.PUT;
 
                 case Client.StorageAccessMode.Write:
                     return HttpVerb.PUT;
