@@ -122,6 +122,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Project.Templates
             EntryPoints = other.EntryPoints?.ToList();
             EntitiesStores = other.EntitiesStores?.ToList();
             ExceptionHandlerWorkflow = other.ExceptionHandlerWorkflow;
+            CopyStrategy = other.CopyStrategy;
             // After a copy this is a mutable List, no longer the shared immutable default.
             PredefinedDependencies = other.PredefinedDependencies?.ToList();
             PrivateFiles = other.PrivateFiles?.ToList();
