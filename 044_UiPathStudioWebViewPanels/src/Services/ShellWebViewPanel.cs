@@ -218,7 +218,14 @@ internal sealed class ShellWebViewPanel : IShellWebViewPanel
             {
                 // Waits at most 2000 ms; only after the browser exits can its files be deleted.
                 using var cts = new CancellationTokenSource(2000);
-                await webViewProcess.WaitForExitAsync(cts.Token);
+                try
+                {
+                    await webViewProcess.WaitForExitAsync(cts.Token);
+                }
+                catch (OperationCanceledException exc)
+                {
+                    Trace.TraceError($"Timed out waiting for webView process exit: {exc}");
+                }
             }
 
             // Deletes the user data and copied content; a panel never set up with local files has
