@@ -28,8 +28,8 @@ public class XrayServerConnectorController : XRayConnectorControllerBase
     }
 
     /// <summary>
-    /// Although this is the server connector, it reports the plain Xray connector type, so shared
-    /// base logic treats it as Xray.
+    /// This is the server connector, so it reports the Xray Server connector type, and shared
+    /// base logic treats it as Xray Server.
     /// </summary>
-    protected override ConnectorType ConnectorType { get => ConnectorType.Xray; }
+    protected override ConnectorType ConnectorType { get => ConnectorType.XrayServer; }
 }
