@@ -105,7 +105,7 @@ namespace UiPath.Vision.Engines
             var rotation = GetCharacterRotation(ocrResult.Orientation);
             // The service reports text angle in radians; this converts to degrees, e.g. 0.1 rad
             // becomes about 5.73 degrees. Boxes are then skewed by the negative of this angle.
-            var outputAngle = (float)(ocrResult.TextAngle.Value * 180 / Math.PI);
+            var outputAngle = (float)(ocrResult.TextAngle.GetValueOrDefault() * 180 / Math.PI);
             var sb = new StringBuilder();
             int wordOrder = 0;
             var center = WorkingImage.GetCenter();
