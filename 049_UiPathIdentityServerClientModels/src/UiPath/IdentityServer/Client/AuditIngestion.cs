@@ -15,7 +15,7 @@ namespace UiPath.IdentityServer.Client
         /// <summary>
         /// Initializes a new instance of the <see cref="AuditIngestion"/> class.
         /// </summary>
-        public AuditIngestion() : this((string) null)
+        public AuditIngestion() : this(new UiPath.IdentityServer.Client.Configuration())
         {
         }
 
@@ -32,8 +32,7 @@ namespace UiPath.IdentityServer.Client
         public AuditIngestion(string basePath)
         {
             // The global settings are merged with a configuration that holds only the base path. A
-            // null basePath, which the parameterless constructor passes, makes new Uri throw
-            // ArgumentNullException.
+            // null basePath makes new Uri throw ArgumentNullException.
             this.Configuration = UiPath.IdentityServer.Client.Configuration.MergeConfigurations(UiPath.IdentityServer.Client.GlobalConfiguration.Instance, new UiPath.IdentityServer.Client.Configuration {BasePath = new Uri(basePath)});
             // This instance creates and owns its own IdentityServerApi, so Dispose releases it.
             this.ApiClient = new IdentityServerApi {BaseUri = this.Configuration.BasePath };
