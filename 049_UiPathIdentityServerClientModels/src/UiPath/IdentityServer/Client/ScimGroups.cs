@@ -31,9 +31,9 @@ namespace UiPath.IdentityServer.Client
         /// <param name="basePath">The target service's base path without trailing slash.</param>
         public ScimGroups(string basePath)
         {
-            // A null basePath, which the parameterless constructor passes, makes new Uri throw
-            // ArgumentNullException.
-            this.Configuration = UiPath.IdentityServer.Client.Configuration.MergeConfigurations(UiPath.IdentityServer.Client.GlobalConfiguration.Instance, new UiPath.IdentityServer.Client.Configuration {BasePath = new Uri(basePath)});
+            // A null basePath, which the parameterless constructor passes, sets no BasePath of
+            // its own, so the global configuration's base path is kept.
+            this.Configuration = UiPath.IdentityServer.Client.Configuration.MergeConfigurations(UiPath.IdentityServer.Client.GlobalConfiguration.Instance, new UiPath.IdentityServer.Client.Configuration {BasePath = basePath == null ? null : new Uri(basePath)});
             this.ApiClient = new IdentityServerApi {BaseUri = this.Configuration.BasePath };
             this.AsynchronousClient = this.ApiClient;
             this.ExceptionFactory = UiPath.IdentityServer.Client.Configuration.DefaultExceptionFactory;
