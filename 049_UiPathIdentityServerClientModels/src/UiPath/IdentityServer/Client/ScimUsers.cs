@@ -46,13 +46,13 @@ namespace UiPath.IdentityServer.Client
         /// <exception cref="ArgumentException"></exception>
         public ScimUsers(String basePath)
         {
-            // basePath must be an absolute URI string. new Uri throws ArgumentNullException for
-            // null and UriFormatException for a relative path, so this constructor fails before
-            // anything is built. The global settings are merged with a configuration that sets
-            // only BasePath.
+            // basePath must be null or an absolute URI string. A null value leaves BasePath unset,
+            // so the global base path is used; a relative path makes new Uri throw
+            // UriFormatException before anything is built. The global settings are merged with a
+            // configuration that sets only BasePath.
             this.Configuration = UiPath.IdentityServer.Client.Configuration.MergeConfigurations(
                 UiPath.IdentityServer.Client.GlobalConfiguration.Instance,
-                new Configuration { BasePath = new Uri(basePath) }
+                new Configuration { BasePath = basePath == null ? null : new Uri(basePath) }
             );
             // This constructor creates its own IdentityServerApi, so Dispose releases it. Its
             // BaseUri comes from the merged configuration, not straight from the argument.
