@@ -100,7 +100,14 @@ namespace UiPath.IdentityServer.Web.Controllers.API
         [HttpPut("{externalIdentityProviderId}")]
         public async Task<ActionResult> UpdateExternalIdentityProvider(int externalIdentityProviderId, [FromBody] UpdateExternalIdentityProviderCommand updateCommand)
         {
-            return await AuthorizePartitionAsync(async () =>
+            var existing = await _externalIdentityProviderService.GetAsync(externalIdentityProviderId);
+
+            if (existing == null)
+            {
+                return NotFound(ApiError.EntityNotFound());
+            }
+
+            return await AuthorizePartitionAsync(async () => await AuthorizePartitionAsync(async () =>
             {
                 updateCommand.Id = externalIdentityProviderId;
 
@@ -117,7 +124,7 @@ namespace UiPath.IdentityServer.Web.Controllers.API
                 var entity = await _externalIdentityProviderService.UpdateAsync(idp);
 
                 return OkOrNotFound(entity);
-            }, updateCommand.PartitionGlobalId);
+            }, updateCommand.PartitionGlobalId), existing.Partition?.GlobalId);
         }
 
         [HttpDelete("{externalIdentityProviderId}")]
