@@ -224,7 +224,7 @@ namespace UiPath.IdentityServer.Web.Controllers.API
         private IdentityResult ValidatePartition(Partition partition)
         {
             if (partition is not null &&
-                (partition.Type == PartitionType.Any || partition.Type == _appSettings.UserMasterPartitionType))
+                (_appSettings.UserMasterPartitionType == PartitionType.Any || partition.Type == _appSettings.UserMasterPartitionType))
             {
                 return null;
             }
