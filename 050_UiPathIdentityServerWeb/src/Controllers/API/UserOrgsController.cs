@@ -38,9 +38,9 @@ namespace UiPath.IdentityServer.Web.Controllers.API
                     email);
                 return Ok(orgs);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return StatusCode(500, e);
+                return StatusCode(500);
             }
         }
 
