@@ -135,7 +135,7 @@ namespace UiPath.IdentityServer.Web.Controllers.UI
             // build a return URL so the middleware will redirect back to us after external provider authentication
             var callback = Url.Action(nameof(Callback), new
             {
-                partitionId = tenant,
+                partitionGlobalId = tenant,
                 returnUrl
             });
 
