@@ -58,9 +58,13 @@ namespace UiPath.IdentityServer.Web.Extensions.Configuration
             builder.AddJwtBearer("Auth0", options => {
                 options.Authority = Configuration.GetValue<string>("Idp-Auth0-Authority");
                 options.RequireHttpsMetadata = false;
+                // The audience is checked once Idp-Auth0-Audience names it; a deployment that does
+                // not set it keeps accepting the authority's tokens as before.
+                var audience = Configuration.GetValue<string>("Idp-Auth0-Audience");
                 options.TokenValidationParameters = new TokenValidationParameters()
                 {
-                    ValidateAudience = false
+                    ValidateAudience = !string.IsNullOrEmpty(audience),
+                    ValidAudience = audience
                 };
             });
 
