@@ -49,7 +49,7 @@ namespace UiPath.IdentityServer.Web.Middleware
             // This information serves no practical purpose in the backend logs.
             // Since errors raised as exceptions due to client aborted request will probably not have any practical impact for us since the client
             // will not get the response (because they already aborted the request), we opted for an Info log in this scenario.
-            catch (OperationCanceledException ex)
+            catch (OperationCanceledException ex) when (httpContext.RequestAborted.IsCancellationRequested)
             {
                 // The response is left untouched here, and nothing is written because the client
                 // has already gone.
@@ -67,9 +67,9 @@ namespace UiPath.IdentityServer.Web.Middleware
         private Task HandleExceptionAsync(HttpContext context, Exception exception)
         {
             var code = GetHttpStatusCode(exception);
-            // The exception message is returned to the caller as the body, so messages thrown by
-            // endpoints become visible to clients.
-            var result = new ApiError(code, exception.Message);
+            // The exception message is returned to the caller as the body for client errors;
+            // server errors get a generic message.
+            var result = new ApiError(code, code == HttpStatusCode.InternalServerError ? "An error has occurred." : exception.Message);
             context.Response.ContentType = "application/json";
             context.Response.StatusCode = (int)code;
             return context.Response.WriteAsync(result.ToString());
