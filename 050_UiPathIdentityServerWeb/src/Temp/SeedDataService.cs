@@ -340,9 +340,13 @@ namespace UiPath.IdentityServer.Web.Temp
                 MasterPartitionId = partition.Id
             };
 
-            // The result is ignored, so a failed creation still goes on to add the membership row
-            // for an Id that may not exist.
-            await _userManager.CreateAsync(user, password);
+            // Throws with the first Identity error if creation fails, so no membership row is added
+            // for an Id that does not exist.
+            IdentityResult addUserToDb = await _userManager.CreateAsync(user, password);
+            if (!addUserToDb.Succeeded)
+            {
+                throw new Exception(addUserToDb.Errors.First().Description);
+            }
             _applicationDbContext.UserPartitions.Add(new global::Infrastructure.Data.Entities.UserPartition
             {
                 UserId = user.Id,
