@@ -112,7 +112,8 @@ namespace Web.Controllers.API
                 entity.PartitionId = partition.Id;
 
                 var structure = await _groupService.CreateAsync(entity, command.DirectoryUserMemberIDs);
-                return CreatedAtAction(nameof(GetGroupAsync), Mapper.Map<GroupDto>(structure, opts 
+                // MVC drops the Async suffix from action names, so the read action is "GetGroup".
+                return CreatedAtAction("GetGroup", new { partitionGlobalId = command.PartitionGlobalId, groupId = structure.Id }, Mapper.Map<GroupDto>(structure, opts 
                     => DirectoryEntityMap(opts, _useEmailAsIdentityName, _localSourceName)));
             }, command.PartitionGlobalId, !command.DirectoryUserMemberIDs.IsNullOrEmpty());
         }
