@@ -111,6 +111,7 @@ public abstract class InsightsRequestHandlerBase<T>
         // later recorded on the request.
         await Retry.IfThrowsAsync(async () =>
         {
+            insights.Position = 0;
             attachment = await AttachmentService.HandleStreamAsync(attachmentCommand,
                 [".json"],
                 insightsRequest.ProjectId);
