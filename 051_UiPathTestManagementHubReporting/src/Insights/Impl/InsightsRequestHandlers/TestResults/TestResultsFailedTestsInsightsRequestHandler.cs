@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using Microsoft.Extensions.Logging;
 using UiPath.TestManagementHub.Common.Extensions;
 using UiPath.TestManagementHub.Common.Messaging;
@@ -42,15 +43,28 @@ public class TestResultsFailedTestsInsightsRequestHandler
         // heartbeat.
         HeartBeatManager.Start();
 
-        using (OperationContextAccessor.SetScoped(async r =>
+        UserContext? user = null;
+        Exception? userLookupError = null;
+        try
+        {
+            // Both CreatedBy and the user's IdentityProviderId must have values; Value throws on a
+            // null.
+            user = await GetUserContextAsync(request.CreatedBy.Value);
+        }
+        catch (Exception e)
+        {
+            userLookupError = e;
+        }
+
+        using (OperationContextAccessor.SetScoped(r =>
         {
             var scope = r.WithTenant(request.TenantId)
                 .WithProject(request.ProjectId);
-            // Both CreatedBy and the user's IdentityProviderId must have values; Value throws on a
-            // null.
-            var user = await GetUserContextAsync(request.CreatedBy.Value);
-            scope.WithUserContext(user)
-                .WithCorrelationId(request.Id);
+            if (user is not null)
+            {
+                scope.WithUserContext(user);
+            }
+            scope.WithCorrelationId(request.Id);
         }))
         {
             try
@@ -58,6 +72,11 @@ public class TestResultsFailedTestsInsightsRequestHandler
                 // Runs before any processing step so that section builders always find empty
                 // collections rather than null ones.
                 InitializeContextProperties(context);
+
+                if (userLookupError is not null)
+                {
+                    ExceptionDispatchInfo.Capture(userLookupError).Throw();
+                }
 
                 await UpdateExecutionStartedAsync(request);
 
