@@ -39,10 +39,9 @@ namespace UiPath.DataProtection
                 {
                     if (prop.Name == nameof(settings.ActiveEncryptionKeyName))
                     {
-                        // Throws if ActiveEncryptionKeyName is null, because ToString is called on
-                        // the value.
-                        var activeKeyName = prop.GetValue(settings).ToString();
-                        ActiveKeyName = activeKeyName;
+                        // Keeps the default ActiveKeyName if ActiveEncryptionKeyName is null.
+                        var activeKeyName = prop.GetValue(settings)?.ToString();
+                        ActiveKeyName = activeKeyName ?? ActiveKeyName;
                     }
                     else if (prop.Name == nameof(settings.EncryptionKeys))
                     {
@@ -65,11 +64,12 @@ namespace UiPath.DataProtection
                             }
                         }
                     }
-                    else
+                    else if (prop.GetValue(settings) is { } key)
                     {
                         // Entries from EncryptionKeys are added before or after these depending on
-                        // property order, and TryAdd keeps whichever came first.
-                        _keyChain.TryAdd(prop.Name, prop.GetValue(settings).ToString());
+                        // property order, and TryAdd keeps whichever came first; an unset key is
+                        // left out.
+                        _keyChain.TryAdd(prop.Name, key.ToString());
                     }
                 }
             }
