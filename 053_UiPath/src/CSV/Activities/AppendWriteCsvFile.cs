@@ -147,6 +147,8 @@ namespace UiPath.CSV.Activities
                     tacs.TrySetException(task.Exception.InnerExceptions);
                 else if(task.IsCanceled)
                     tacs.TrySetCanceled();
+                else
+                    tacs.TrySetResult(null);
                 callback?.Invoke(tacs.Task);
             });
             return tacs.Task;
