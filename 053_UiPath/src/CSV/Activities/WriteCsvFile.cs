@@ -104,6 +104,10 @@ namespace UiPath.CSV.Activities
                 {
                     tacs.TrySetCanceled();
                 }
+                else
+                {
+                    tacs.TrySetResult(null);
+                }
                 // The callback runs on every outcome, so EndExecute is always reached.
                 callback?.Invoke(tacs.Task);
             });
