@@ -26,9 +26,10 @@ namespace UiPath.Excel.Activities
 
         protected override Task<bool> ExecuteAsync(AsyncCodeActivityContext context, Workbook workbook)
         {
+            var dataTable = _dataTable;
             return Task.Run(() =>
             {
-                AppendRangeInternal(workbook, _dataTable);
+                AppendRangeInternal(workbook, dataTable);
                 return true;
             });
         }
