@@ -1,6 +1,7 @@
 using System;
 using System.Activities;
 using System.ComponentModel;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -119,9 +120,30 @@ namespace UiPath.Excel.Activities.Business
             var destinationWorkbook = destinationRange.AsInternal().Parent.GetWorkbook();
             using var createdDestinationWrapperRange =
                 destinationWorkbook.CreateRange(destinationRange.Worksheet, destinationAddress);
-            // Whether the clipboard holds an image is read here, on the background thread, right
-            // before pasting.
-            destinationWorkbook.PasteFromCliboard(createdDestinationWrapperRange, options, Clipboard.ContainsImage());
+            // Whether the clipboard holds an image is read here, on a single-threaded apartment
+            // thread, right before pasting.
+            destinationWorkbook.PasteFromCliboard(createdDestinationWrapperRange, options, ClipboardContainsImage());
+        }
+
+        private static bool ClipboardContainsImage()
+        {
+            var result = false;
+            Exception error = null;
+            // A failure is handed back to the caller, because one left on this thread would end
+            // the process.
+            var thread = new Thread(() =>
+            {
+                try { result = Clipboard.ContainsImage(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
+            return result;
         }
 
         private static void CopyPaste(IReadRangeRef sourceRange, IReadWriteRangeRef destinationRange, bool transpose, bool excludeSourceHeaders, bool excludeSourceTableHeaders, CopyPasteRangeOptions pasteOptions)
