@@ -87,13 +87,13 @@ namespace UiPath.Excel.Activities.Business
                     var endColumnIndex = range.GetAbsoluteColumnIndexFromColumnName(hasHeaders, column.End, excelProcess);
 
                     // Spans are normalised with Min and Abs, so a span of 3 to 1 adds 1, 2, 3.
-                    // Overlapping spans can add the same index twice.
+                    // Overlapping spans can add the same index twice; it is deleted once below.
                     allIndexesToDelete.AddRange(Enumerable.Range(Math.Min(startColumnIndex, endColumnIndex), Math.Abs(endColumnIndex - startColumnIndex) + 1));
                 }
 
                 // Deleting from the highest index down keeps the lower indexes valid, because
                 // removing a column shifts everything to its right left by one.
-                foreach (var columnIndexToDelete in allIndexesToDelete.OrderByDescending(s => s))
+                foreach (var columnIndexToDelete in allIndexesToDelete.Distinct().OrderByDescending(s => s))
                 {
                     ((Workbook)excelProcess).AddRemoveColumns(columnIndexToDelete, 1, false);
                 }
