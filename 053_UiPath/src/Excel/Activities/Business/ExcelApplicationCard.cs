@@ -33,6 +33,7 @@ namespace UiPath.Excel.Activities.Business
         private const string AuditActivityName = "Use Excel File";
 
         private IWorkbookQuickHandleInternal _workbookQuickHandle;
+        private readonly Variable<IWorkbookQuickHandleInternal> _workbookQuickHandleVariable = new Variable<IWorkbookQuickHandleInternal>();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ExcelApplicationCard"/> class.
@@ -215,6 +216,7 @@ namespace UiPath.Excel.Activities.Business
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
             base.CacheMetadata(metadata);
+            metadata.AddImplementationVariable(_workbookQuickHandleVariable);
             metadata.AddDefaultExtensionProvider(() => new ExcelActivitiesControllerInit());
             WorkbookPath.AddPathValidationErrorIfNeeded(metadata.AddValidationError, UiPath_Excel_Activities.InvalidCharactersInPath_Exception);
             if (UseTemplate)
@@ -294,7 +296,9 @@ namespace UiPath.Excel.Activities.Business
 
                 // Keeps a handle supplied through the internal constructor; otherwise a fresh one
                 // is created per run.
-                _workbookQuickHandle ??= new WorkbookQuickHandle();
+                IWorkbookQuickHandleInternal workbookQuickHandle = _workbookQuickHandle ?? new WorkbookQuickHandle();
+                _workbookQuickHandle = null;
+                _workbookQuickHandleVariable.Set(context, workbookQuickHandle);
                 IExcelLabelObject labelObject;
                 var label = SensitivityLabel.Get(context);
 
@@ -313,15 +317,15 @@ namespace UiPath.Excel.Activities.Business
                     labelObject = null;
                 }
 
-                InitializeQuickHandle(runtimeLogging, _workbookQuickHandle, excelProcess, defaultOptions,
+                InitializeQuickHandle(runtimeLogging, workbookQuickHandle, excelProcess, defaultOptions,
                     workbookPath, Password.Get(context), EditPassword.Get(context), CreateNewFile,
                     KeepExcelFileOpen, ReadFormatting, ReadOnly, ResizeWindow, AutoSave, SensitivityOperation, labelObject);
 
                 // Exposes the handle to UI automation steps inside the body under this fixed key.
-                context.Properties.Add("IRuntimeUiAutomationProvider", _workbookQuickHandle);
+                context.Properties.Add("IRuntimeUiAutomationProvider", workbookQuickHandle);
                 // The handle is released only in OnCompleted or OnFaulted, so it must stay open
                 // until the body finishes.
-                context.ScheduleAction<IWorkbookQuickHandle>(Body, _workbookQuickHandle, OnCompleted, OnFaulted);
+                context.ScheduleAction<IWorkbookQuickHandle>(Body, workbookQuickHandle, OnCompleted, OnFaulted);
             }
         }
 
@@ -430,9 +434,9 @@ namespace UiPath.Excel.Activities.Business
         /// <param name="activityInstance">The activity instance.</param>
         private void OnCompleted(NativeActivityContext context, ActivityInstance activityInstance)
         {
-            // Clearing the field lets a later run start from a fresh handle.
-            _workbookQuickHandle?.Dispose();
-            _workbookQuickHandle = null;
+            // Clearing the variable lets a later run start from a fresh handle.
+            _workbookQuickHandleVariable.Get(context)?.Dispose();
+            _workbookQuickHandleVariable.Set(context, null);
         }
 
         private void OnFaulted(NativeActivityFaultContext faultContext, Exception exception, ActivityInstance source)
@@ -440,8 +444,8 @@ namespace UiPath.Excel.Activities.Business
             // Cancels the body before disposing so child steps stop using the workbook first.
             faultContext.CancelChildren();
 
-            _workbookQuickHandle?.Dispose();
-            _workbookQuickHandle = null;
+            _workbookQuickHandleVariable.Get(faultContext)?.Dispose();
+            _workbookQuickHandleVariable.Set(faultContext, null);
         }
 
         /// <summary>
