@@ -26,6 +26,6 @@ public class BasicFilterArgument : IInnerFilter
     IExcelFilter IInnerFilter.BuildFilter(AsyncCodeActivityContext context)
     {
         // Reads every entry, including unbound ones, in list order.
-        return ExcelFilterFactory.BuildBasicFilter(BasicFilters.Select(x => x.Get(context)).ToList());
+        return ExcelFilterFactory.BuildBasicFilter(BasicFilters.Select(x => x?.Get(context)).ToList());
     }
 }
