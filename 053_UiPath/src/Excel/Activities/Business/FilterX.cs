@@ -83,7 +83,7 @@ namespace UiPath.Excel.Activities.Business
         {
             // Throws before any workbook work when the range is not valid.
             var rangeValue = ExcelActivityArgumentHelper.GetValidRangeOrThrow<IReadWriteRangeRef>(Range, context);
-            var columnName = ColumnName.Get(context);
+            var columnName = ColumnName?.Get(context);
 
             var workBook = rangeValue.AsInternal().Parent.GetWorkbook();
             // The processor is built once and passed to both paths, so clearing and filtering act
