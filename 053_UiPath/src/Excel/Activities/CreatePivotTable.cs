@@ -45,9 +45,12 @@ namespace UiPath.Excel.Activities
                 throw new ArgumentException(Resources.TableNameException);
             }
 
+            string sourceTableName = _sourceTableName;
+            string destination = _destination;
+            string tableName = _tableName;
             return Task.Run(() =>
             {
-                workbook.CreatePivotTable(_sourceTableName, _destination, _tableName);
+                workbook.CreatePivotTable(sourceTableName, destination, tableName);
                 return true;
             });
         }
