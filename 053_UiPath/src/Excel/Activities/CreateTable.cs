@@ -39,9 +39,11 @@ namespace UiPath.Excel.Activities
                 throw new ArgumentNullException(Resources.TableNameException);
             }
 
+            var range = _range;
+            var tableName = _tableName;
             return Task.Run(() =>
             {
-                workbook.CreateTable(_range, _tableName);
+                workbook.CreateTable(range, tableName);
                 return true;
             });
         }
