@@ -17,10 +17,10 @@ namespace UiPath.Excel.Activities
     public class ExcelApplicationScope : NativeActivity
     {
         /// <summary>
-        /// Set only by Execute, then read by the completion and fault callbacks, so one activity
-        /// instance holds one workbook at a time; it stays null if opening failed.
+        /// Set by Execute, then read by the completion and fault callbacks; held per run so
+        /// concurrent runs of one activity instance keep their own workbook. Null if opening failed.
         /// </summary>
-        private WorkbookApplication _workbook;
+        private readonly Variable<WorkbookApplication> _workbookVariable = new Variable<WorkbookApplication>();
 
         /// <summary>
         /// The body of the ExcelApplicationScope represented by a sequence of activities
@@ -159,6 +159,7 @@ namespace UiPath.Excel.Activities
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
             base.CacheMetadata(metadata);
+            metadata.AddImplementationVariable(_workbookVariable);
 
             // Check for negative values.
             if (InstanceCachePeriod?.Expression is Literal<int> literal && literal.Value < 0)
@@ -232,7 +233,7 @@ namespace UiPath.Excel.Activities
                 _ => null
             };
             // try to create or fetch workbook from existing ones
-            _workbook = ExistingWorkbook.Get(context) ?? _createWorkbook(new WorkbookArguments()
+            var workbook = ExistingWorkbook.Get(context) ?? _createWorkbook(new WorkbookArguments()
             {
                 Path = WorkbookPath.Get(context),
                 Password = Password.Get(context),
@@ -248,14 +249,15 @@ namespace UiPath.Excel.Activities
                 SensitivityOperation = SensitivityOperation,
                 SensitivityLabel = excelLabel,
             });
+            _workbookVariable.Set(context, workbook);
             // With no Body the workbook is opened but never closed, and the Workbook output is not
             // set.
             if (Body != null)
             {
-                Workbook.Set(context, _workbook);
+                Workbook.Set(context, workbook);
                 // Closing is deferred to the callbacks so the workbook outlives every child
                 // activity.
-                context.ScheduleAction(Body, _workbook, OnCompleted, OnFaulted);
+                context.ScheduleAction(Body, workbook, OnCompleted, OnFaulted);
             }
         }
 
@@ -277,7 +279,7 @@ namespace UiPath.Excel.Activities
         /// </summary>
         private void OnFaulted(NativeActivityFaultContext faultContext, Exception exception, ActivityInstance source)
         {
-            Workbook.Set(faultContext, _workbook);
+            Workbook.Set(faultContext, _workbookVariable.Get(faultContext));
 
             // close the workbook before moving on to the workflow-level exception handler
             CloseWorkbook(faultContext);
@@ -293,14 +295,15 @@ namespace UiPath.Excel.Activities
         private void CloseWorkbook(NativeActivityContext context)
         {
             // do nothing if error happened before the workbook was created (i.e. could not open the file)
-            if (_workbook == null) { return; }
+            var workbook = _workbookVariable.Get(context);
+            if (workbook == null) { return; }
 
             // only close if the workbook was created new by this scope, and it is not set as output
             if (ExistingWorkbook.Get(context) == null)
             {
                 if (Workbook?.Expression == null)
                 {
-                    _workbook.Dispose();
+                    workbook.Dispose();
                 }
             }
         }
