@@ -43,6 +43,10 @@ namespace UiPath.Excel.Activities
                 {
                     tcs.TrySetCanceled();
                 }
+                else
+                {
+                    tcs.TrySetResult(null);
+                }
 
                 // The callback is invoked in every case, including after failure, so the runtime
                 // always reaches EndExecute.
