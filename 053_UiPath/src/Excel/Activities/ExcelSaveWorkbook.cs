@@ -55,6 +55,10 @@ namespace UiPath.Excel.Activities
                 {
                     tacs.TrySetCanceled();
                 }
+                else
+                {
+                    tacs.TrySetResult(t.Result);
+                }
 
                 callback?.Invoke(tacs.Task);
             });
