@@ -2,6 +2,8 @@ using System;
 using System.Activities;
 using System.ComponentModel;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UiPath.Excel.Activities
 {
@@ -40,18 +42,21 @@ namespace UiPath.Excel.Activities
             var workbookPath = WorkbookPath.Get(context);
             var password = Password.Get(context);
             Func<Workbook> action = () => Execute(workbookPath, password);
-            context.UserState = action;
             // Opening runs on a background delegate. The workbook reaches the Workbook output only
             // in EndExecute.
-            return action.BeginInvoke(callback, state);
+            var task = Task.Factory.StartNew(s => action(), state, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
+            if (callback != null)
+            {
+                task.ContinueWith(t => callback(t), TaskScheduler.Default);
+            }
+            return task;
         }
 
         protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)
         {
-            var action = (Func<Workbook>)context.UserState;
-            // EndInvoke rethrows any exception raised while opening, so the activity faults
+            // Getting the result rethrows any exception raised while opening, so the activity faults
             // instead of setting the output.
-            Workbook workbook = action.EndInvoke(result);
+            Workbook workbook = ((Task<Workbook>)result).GetAwaiter().GetResult();
             Workbook.Set(context, workbook);
         }
     }
