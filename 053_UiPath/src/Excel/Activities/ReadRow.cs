@@ -35,9 +35,10 @@ namespace UiPath.Excel.Activities
         protected override Task<IEnumerable<object>> ExecuteAsync(AsyncCodeActivityContext context, Workbook workbook)
         {
             // An empty starting cell is rejected before any background work starts.
-            CheckParams(_startingCell);
+            var startingCell = _startingCell;
+            CheckParams(startingCell);
 
-            return Task.Run(() => ReadRowInternal(workbook, _startingCell, PreserveFormat));
+            return Task.Run(() => ReadRowInternal(workbook, startingCell, PreserveFormat));
         }
 
         protected override void SetResult(AsyncCodeActivityContext context, IEnumerable<object> result)
