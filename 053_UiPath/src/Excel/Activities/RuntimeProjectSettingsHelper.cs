@@ -23,9 +23,9 @@ internal static class RuntimeProjectSettingsHelper
         {
             defaultOptions.ExcelStartMethod = startMethod;
         }
-        // A missing timeout setting gives 0 here, whereas GetProjectWorbookOptionsAtRuntime and
-        // ApplyExcelRuntimeProjectSettings fall back to 20.
-        defaultOptions.SecondsToWaitForExcel = context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 0);
+        // A missing timeout setting gives 20 here, as in GetProjectWorbookOptionsAtRuntime and
+        // ApplyExcelRuntimeProjectSettings.
+        defaultOptions.SecondsToWaitForExcel = context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20);
 
         return defaultOptions;
     }
