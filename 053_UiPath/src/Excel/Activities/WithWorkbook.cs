@@ -24,8 +24,11 @@ namespace UiPath.Excel.Activities
         [Category("Options")]
         public bool UseExcelApplication { get; set; }
 
+        private Variable<Workbook> openWorkbook = new Variable<Workbook>();
+
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
+            metadata.AddImplementationVariable(openWorkbook);
             metadata.AddChild(Body);
             base.CacheMetadata(metadata);
         }
@@ -54,6 +57,7 @@ namespace UiPath.Excel.Activities
                 // If setting the output throws, the workbook is already open. The catch closes it
                 // before rethrowing so no open workbook is left behind.
                 Workbook.Set(context, workbook);
+                openWorkbook.Set(context, workbook);
             }
             catch (Exception)
             {
@@ -66,9 +70,29 @@ namespace UiPath.Excel.Activities
             }
             if (Body != null)
             {
-                // The workbook is not closed after Body is scheduled. It stays open once Execute
-                // returns.
-                context.ScheduleActivity(Body);
+                // The workbook stays open while Body runs and is closed when Body completes,
+                // faults or is canceled.
+                context.ScheduleActivity(Body, OnBodyCompleted, OnBodyFaulted);
+            }
+        }
+
+        private void OnBodyCompleted(NativeActivityContext context, ActivityInstance completedInstance)
+        {
+            CloseOpenWorkbook(context);
+        }
+
+        private void OnBodyFaulted(NativeActivityFaultContext faultContext, Exception propagatedException, ActivityInstance propagatedFrom)
+        {
+            CloseOpenWorkbook(faultContext);
+        }
+
+        private void CloseOpenWorkbook(NativeActivityContext context)
+        {
+            Workbook workbook = openWorkbook.Get(context);
+            if (workbook != null)
+            {
+                openWorkbook.Set(context, null);
+                workbook.CloseWorkbook();
             }
         }
     }
