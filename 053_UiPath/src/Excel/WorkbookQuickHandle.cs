@@ -123,6 +123,7 @@ namespace UiPath.Excel
             // already closed, so re-initializing a closed handle fails here.
             CloseWorkbook();
             _workbookAppFactory = workbookAppFactory ?? throw new ArgumentNullException(nameof(workbookAppFactory));
+            _closed = false;
         }
 
         public DataTable CustomReadRangeToDataTable(string range, string worksheet, IEnumerable<string> headers, ReadFormattingOptions? readFormattingOptions, bool addHeaders, bool visibleOnly, bool extendSingleCellRange, bool allowDuplicateHeaderNames)
@@ -172,6 +173,7 @@ namespace UiPath.Excel
                 }
 
                 ((Workbook)_workbookApp).CloseWorkbook();
+                ((IDisposable)_workbookApp).Dispose();
                 _workbookApp = null;
                 _closed = true;
             }
@@ -344,21 +346,18 @@ namespace UiPath.Excel
             }
             lock (_workbookAppLock)
             {
+                if (_closed) // usecase: handle.CloseWorkbook() then handle.Sheet[""].Range[""];
+                {
+                    throw new ExcelException(Resources.QuickHandleClosed);
+                }
                 // This must run before the null check so that a dead global process yields a fresh
                 // workbook from the rebuilt factory.
                 RecreateGlobalProcessIfNotAlive();
                 if (_workbookApp == null)
                 {
-                    // Creating a workbook reopens a handle that was closed, because _closed is
-                    // reset here.
+                    // A closed handle is refused above, so creating a workbook only happens on an
+                    // open handle.
                     _workbookApp = _workbookAppFactory.Create(attachOnly);
-                    _closed = false;
-                }
-                // Reached only when the cached workbook is still set while closed. CloseWorkbook
-                // nulls it, so this mainly covers a disposed handle.
-                if (_closed) // usecase: handle.CloseWorkbook() then handle.Sheet[""].Range[""];
-                {
-                    throw new ExcelException(Resources.QuickHandleClosed);
                 }
                 return _workbookApp;
             }
