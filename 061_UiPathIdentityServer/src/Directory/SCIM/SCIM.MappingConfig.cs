@@ -42,7 +42,7 @@ namespace UiPath.IdentityServer.Directory.SCIM
                     {nameof(SCIMUserDTO.Active), nameof(DirectoryUser.IsActive)},
                     {"name.givenName", nameof(DirectoryUser.FirstName)},
                     {"name.familyName", nameof(DirectoryUser.LastName)},
-                    {"name.formatted", nameof(DirectoryUser.Name)},
+                    {"name.formatted", nameof(DirectoryUser.DisplayName)},
                     {"emails[type eq \"work\"].value", nameof(DirectoryUser.Email)},
                 },
                 CreateGroupCommandScimToDirectoryEntity = new Dictionary<string, string>
