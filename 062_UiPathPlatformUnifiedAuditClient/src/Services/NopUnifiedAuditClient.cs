@@ -8,8 +8,8 @@ using UiPath.Platform.UnifiedAudit.Client.Api.Interfaces;
 namespace UiPath.Platform.UnifiedAudit.Client.Api.Services;
 
 /// <summary>
-/// This client never runs the action and never writes an event. The bool overload reports success,
-/// and the generic overload returns default(T).
+/// This client runs the action but never writes an event. Each overload returns the action's own
+/// result.
 /// </summary>
 internal class NopUnifiedAuditClient : IUnifiedAuditClient
 {
@@ -20,7 +20,7 @@ internal class NopUnifiedAuditClient : IUnifiedAuditClient
         IsolationLevel level = IsolationLevel.ReadCommitted,
         CancellationToken token = default)
     {
-        return Task.FromResult(true);
+        return action();
     }
 
     public Task ExecuteAndAuditActionAsync(
@@ -30,7 +30,7 @@ internal class NopUnifiedAuditClient : IUnifiedAuditClient
         IsolationLevel level = IsolationLevel.ReadCommitted,
         CancellationToken token = default)
     {
-        return Task.CompletedTask;
+        return action();
     }
 
     public Task<T?> ExecuteAndAuditActionAsync<T>(
@@ -40,9 +40,8 @@ internal class NopUnifiedAuditClient : IUnifiedAuditClient
         IsolationLevel level = IsolationLevel.ReadCommitted,
         CancellationToken token = default)
     {
-        // The caller gets default(T), for example null, never a real result, because the action is
-        // not invoked.
-        return Task.FromResult<T?>(default);
+        // The caller gets the action's own result; no event is written.
+        return action();
     }
 
     public Task IngestAuditEventAsync(DbContext dbContext, AuditEventDto auditEvent, CancellationToken token = default)
