@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Newtonsoft.Json;
 
 namespace UiPath.TestManagementHub.Common.Configurations;
@@ -11,6 +12,7 @@ public class EntityCleanupConfiguration
     /// </summary>
     public bool IsEmptyOrDefault() => QueryBatchSize == QueryBatchSizeDefaultValue;
 
+    [DefaultValue(QueryBatchSizeDefaultValue)]
     [JsonProperty(nameof(QueryBatchSize), DefaultValueHandling = DefaultValueHandling.Populate)]
     public int QueryBatchSize { get; set; } = QueryBatchSizeDefaultValue;
 }
