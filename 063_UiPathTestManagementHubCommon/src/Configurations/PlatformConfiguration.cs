@@ -49,6 +49,7 @@ public class PlatformConfiguration
     /// Lower camel case JSON key, unlike the other keys here.
     /// </summary>
     [JsonProperty("tokenTimeoutOffsetMinutes", DefaultValueHandling = DefaultValueHandling.Populate)]
+    [DefaultValue(DefaultTokenTimeoutOffsetMinutes)]
     public int TokenTimeoutOffsetMinutes { get; set; } = DefaultTokenTimeoutOffsetMinutes;
 
     /// <summary>
