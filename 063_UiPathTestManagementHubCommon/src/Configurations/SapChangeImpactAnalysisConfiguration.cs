@@ -42,10 +42,10 @@ public class SapChangeImpactAnalysisConfiguration
 
 
     /// <summary>
-    /// Json.NET reuses an existing dictionary by default, so values read here are added into the
-    /// same instance that LabelPrefixMapDefaultValue holds.
+    /// Replace makes Json.NET assign a new dictionary instead of adding values into the same
+    /// instance that LabelPrefixMapDefaultValue holds.
     /// </summary>
-    [JsonProperty("LabelPrefixMap", Required = Required.Always)]
+    [JsonProperty("LabelPrefixMap", Required = Required.Always, ObjectCreationHandling = ObjectCreationHandling.Replace)]
     public Dictionary<string, string> LabelPrefixMap { get; set; } = LabelPrefixMapDefaultValue;
 
     public bool IsEmptyOrDefault()
