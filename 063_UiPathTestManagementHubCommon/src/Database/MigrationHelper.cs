@@ -82,7 +82,7 @@ namespace UiPath.TestManagementHub.Common.Database
         /// </summary>
         public static void CreateConnectionFk(this MigrationBase migration, string schema, string fkName, string fromTable)
         {
-            migration.CreateFk(schema, fkName, fromTable, "ConnectionId", TableConnections, "Id", false, true);
+            migration.CreateFk(schema, fkName, fromTable, "ConnectionId", TableConnections, "Id", true, true);
         }
 
         public static void CreateFk(this MigrationBase migration, string schema, string fkName, string fromTable, string fromColumn, string toTable, string toColumn, bool? cascadeDelete = null, bool cleanupReferencingRows = false, bool createIndex = false)
