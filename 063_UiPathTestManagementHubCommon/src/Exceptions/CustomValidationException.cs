@@ -13,7 +13,7 @@ namespace UiPath.TestManagementHub.Common.Exceptions
         {
             foreach (var validationFailure in validationFailures)
             {
-                Data.Add(validationFailure.ErrorMessage, validationFailure);
+                Data[validationFailure.ErrorMessage] = validationFailure;
             }
         }
     }
