@@ -10,7 +10,7 @@ namespace UiPath.TestManagementHub.Common.Mapping
         {
             // Treats every DateTime as UTC, ignoring its Kind, so a local time keeps its clock
             // value with a zero offset.
-            CreateMap<DateTime, DateTimeOffset>().ConvertUsing(src => new DateTimeOffset(src, TimeSpan.Zero));
+            CreateMap<DateTime, DateTimeOffset>().ConvertUsing(src => new DateTimeOffset(DateTime.SpecifyKind(src, DateTimeKind.Unspecified), TimeSpan.Zero));
         }
     }
 }
