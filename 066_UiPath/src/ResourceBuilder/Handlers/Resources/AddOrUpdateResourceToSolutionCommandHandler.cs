@@ -100,7 +100,6 @@ internal class AddOrUpdateResourceToSolutionCommandHandler : ICommandHandler<Add
 		if (status == ResourceAdditionStatus.Added ||
 			(command.UpdateConfirmation && status == ResourceAdditionStatus.Updated))
 		{
-			await CleanupSolutionAsync(cancellationToken);
 			await SaveAsync(cancellationToken);
 			saved = true;
 		}
@@ -337,7 +336,7 @@ internal class AddOrUpdateResourceToSolutionCommandHandler : ICommandHandler<Add
 		_logger.LogWarning("Processing resource dependencies for resource with key {ResourceKey}.", resource.Key);
 
 		// Find all resources that contain a version of the current resource (resource/ ...  / resource_5 ..). Keep in mind resource name may contain _
-		var regex = new Regex($"^{resource.OriginalName}(_\\d+)?$", RegexOptions.CultureInvariant, RegexMatchTimeout);
+		var regex = new Regex($"^{Regex.Escape(resource.OriginalName)}(_\\d+)?$", RegexOptions.CultureInvariant, RegexMatchTimeout);
 
 		// Only resources from this import, identified by their mapped keys, have their
 		// dependencies renamed. Pre-existing solution resources are handled later by
