@@ -83,7 +83,7 @@ public class CreateVirtualResourceCommandHandler(
         SolutionDefinition solutionDefinition, string kind)
     {
         // get the name of the resource from the spec - should it not be there default to the kind
-        var defaultName = version.Spec.FirstOrDefault(x => String.Equals("name", x.Property, StringComparison.OrdinalIgnoreCase))?.GetDefaultValue()?.ToString()
+        var defaultName = version.Spec.EmptyIfNull().FirstOrDefault(x => String.Equals("name", x.Property, StringComparison.OrdinalIgnoreCase))?.GetDefaultValue()?.ToString()
                        ?? kind.ToUpperFirstChar();
 
         // get all the resource definitions of the specified kind
