@@ -48,9 +48,9 @@ internal class GenerateArtefactResourcesCommandHandler : ICommandHandler<Generat
                 ProjectKey = command.ProjectKey,
             };
 
-            // Only tenant-scoped resources get a folder; when the solution has no root folder, a
+            // Only folder-scoped resources get a folder; when the solution has no root folder, a
             // fixed placeholder name is used instead.
-            if (meta.Value.Version.Scope is ResourceScope.Tenant or ResourceScope.FolderAndTenant)
+            if (meta.Value.Version.Scope is ResourceScope.Folder or ResourceScope.FolderAndTenant)
             {
                 artefactResource.Folders =
                 [
