@@ -33,8 +33,8 @@ public class ImportResourcesToSolutionCommandHandler : ICommandHandler<ImportRes
     }
 
     /// <summary>
-    /// Exceptions from either import path or from saving are logged and swallowed, so callers never
-    /// see a failure; changes are saved only when the import finishes without throwing.
+    /// Exceptions from either import path or from saving are logged and rethrown to the caller;
+    /// changes are saved only when the import finishes without throwing.
     /// </summary>
     public async Task HandleAsync(ImportResourcesToSolutionCommand command, CancellationToken cancellationToken = default)
     {
@@ -58,7 +58,8 @@ public class ImportResourcesToSolutionCommandHandler : ICommandHandler<ImportRes
         }
         catch (Exception ex)
         {
-            this.logger.LogInformation("Failed to import resources to solution {SolutionKey}: {ExceptionMessage}", solution.Key, ex.Message);
+            this.logger.LogError(ex, "Failed to import resources to solution {SolutionKey}: {ExceptionMessage}", solution.Key, ex.Message);
+            throw;
         }
     }
 
