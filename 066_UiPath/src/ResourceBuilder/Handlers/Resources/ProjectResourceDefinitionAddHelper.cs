@@ -15,9 +15,9 @@ internal class ProjectResourceDefinitionAddHelper(UiPath.Solutions.Core.Abstract
 	/// </summary>
 	public (bool added, ResourceDefinition resourceDefinition) TryAddResourceToSolution(SolutionDefinition solution, EnhancedResourceDefinition resource)
 	{
-		// Base for a numbered name; "process_2" gives "process", so numbering restarts from the
-		// part before the first underscore.
-		string resourceName = resource.Name.Split('_')[0];
+		// Base for a numbered name; the whole requested name is kept, so numbering follows the
+		// same names that the regex below searches.
+		string resourceName = resource.Name;
 
 		// The regex is used to search for resources with names that look like {resourceName}_{&Number}
 		// For example, if we have a resource with name "process" and we want to add another one,
@@ -37,16 +37,15 @@ internal class ProjectResourceDefinitionAddHelper(UiPath.Solutions.Core.Abstract
 		{
 
 			HashSet<string> excludedProperties = resource.GetExcludedProperties();
+			// Any matching resource with an equal spec, ignoring excluded properties, is reused
+			// instead of adding a copy; all matches are checked before any rename.
+			ResourceDefinition? equalResource = sameResources.FirstOrDefault((r) => CompareResourceSpecs(r, resource, excludedProperties));
+			if (equalResource is not null)
+			{
+				return (false, equalResource);
+			}
 			foreach (ResourceDefinition sameResource in sameResources)
 			{
-				// Any matching resource with an equal spec, ignoring excluded properties, is
-				// reused instead of adding a copy.
-				if (CompareResourceSpecs(sameResource, resource, excludedProperties))
-				{
-					return (false, sameResource);
-				}
-				// A clash and a reuse can happen across the same loop: the rename breaks out, so
-				// later matches are not checked for equality.
 				if (string.Equals(sameResource.Name, resource.Name, StringComparison.OrdinalIgnoreCase))
 				{
 					// Next number follows the highest suffix among matches, e.g. "process" and
