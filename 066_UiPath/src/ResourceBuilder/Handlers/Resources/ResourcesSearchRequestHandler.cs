@@ -45,7 +45,7 @@ public class ResourcesSearchRequestHandler : IRequestHandler<ResourcesSearchRequ
             availableResources = string.IsNullOrEmpty(request.Cursor.ResourceCatalogCursor) ? null : await GetAvailableResourcesAsync(request, cancellationToken);
             // PageSize is mutated on the request itself, so the later fetch sees only what is
             // left; with 20 requested and 15 catalog items, 5 solution resources are taken.
-            request.PageSize -= availableResources?.TotalCount ?? 0;
+            request.PageSize -= availableResources?.Items?.Count ?? 0;
             solutionResources = await GetSolutionResourcesAsync(request, cancellationToken);
         }
         else
