@@ -151,10 +151,10 @@ public static class ResourcePropertyValidationHelper
     /// </summary>
     private static void ValidateNumericValue(ResourceProperty property, ResourcePropertyMetadata metadata, ResourceType propertyType, object propertyValue, List<ValidationFailure> failures)
     {
-        // A missing bound becomes the int limit, so the range is open on that side. The bounds
-        // stay ints even for long, double and float values.
-        var minimumValue = metadata.Minimum.GetValueOrDefault(int.MinValue);
-        var maximumValue = metadata.Maximum.GetValueOrDefault(int.MaxValue);
+        // A missing bound becomes an infinite limit, so the range is open on that side. The bounds
+        // are held as doubles for int, long, double and float values.
+        double minimumValue = metadata.Minimum ?? double.NegativeInfinity;
+        double maximumValue = metadata.Maximum ?? double.PositiveInfinity;
 
         bool IsValid()
         {
