@@ -372,9 +372,9 @@ public class SolutionDefinitionHelper(IMetadataReader metadataReader, ILogger lo
                     replacement = resource.Name;
                     continue;
                 }
-                // Add throws if two removed duplicates share both name and kind, even across
-                // different key groups.
-                deletedDuplicates.Add((resource.Name, resource.Kind.ToLower()), replacement);
+                // If two removed duplicates share both name and kind, even across different key
+                // groups, the first mapping is kept.
+                deletedDuplicates.TryAdd((resource.Name, resource.Kind.ToLower()), replacement);
                 _logger.LogWarning("Removing duplicate resource key '{groupKey}' with kind '{kind}'", resource.Key, resource.Kind);
                 solution.Resources.Remove(resource);
             }
@@ -419,7 +419,8 @@ public class SolutionDefinitionHelper(IMetadataReader metadataReader, ILogger lo
                 {
                     // Reference properties carry no kind per value, so the property's
                     // ReferenceKind is used to build the lookup key.
-                    if (reference.Name != null && deletedDuplicates.TryGetValue((reference.Name, referenceProperty.ReferenceKind.ToLower()),
+                    if (reference.Name != null && referenceProperty.ReferenceKind != null &&
+                        deletedDuplicates.TryGetValue((reference.Name, referenceProperty.ReferenceKind.ToLower()),
                             out var newName))
                     {
                         reference.Name = newName;
