@@ -30,8 +30,8 @@ namespace UiPath.ResourceBuilder.Localization
 
         public override string ToString()
         {
-            // Uses CurrentCulture, not CurrentUICulture, for the lookup culture.
-            return Translator.TranslateToCulture(CultureInfo.CurrentCulture, _resource, _parameters);
+            // Uses CurrentUICulture for the lookup culture.
+            return Translator.TranslateToCulture(CultureInfo.CurrentUICulture, _resource, _parameters);
         }
     }
 }
