@@ -90,17 +90,15 @@ public static class Folders
         var startIndex = Array.IndexOf(pathParts, oldParts.First());
         var endIndex = Array.LastIndexOf(pathParts, oldParts.Last());
 
-        var mapping = new Dictionary<string, string>();
-        for (int i = 0; i < oldParts.Length; i++)
-            mapping.Add(oldParts[i], newParts[i]);
-
         // This split keeps empty entries so that leading, trailing or doubled "/" survive the
-        // join.
+        // join. Each segment is matched by its position in the old name, so a name repeated in
+        // the old name is renamed only where it stands.
         var newFqnParts = fqn.Split(FullyQualifiedNameDelimiter, StringSplitOptions.None)
             .Select((e, index) => index >= startIndex 
                                   && index <= endIndex
-                                  && mapping.TryGetValue(e, out var replacement)
-                ? replacement
+                                  && index - startIndex < oldParts.Length
+                                  && e == oldParts[index - startIndex]
+                ? newParts[index - startIndex]
                 : e);
 
         return string.Join(FullyQualifiedNameDelimiter, newFqnParts);
