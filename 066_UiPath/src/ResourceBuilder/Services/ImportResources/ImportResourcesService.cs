@@ -114,8 +114,8 @@ public class ImportResourcesService : IImportResourcesService
             AddDependencies(resource);
         }
 
-        // The indexer below throws if the reader returns no entry for an identifier. A resource
-        // reached through two paths is added twice and gets two entries.
+        // The indexer below throws if the reader returns no entry for an identifier. A dependency
+        // reached through two paths is added once.
         var resourceMetadataMap = await _metadataReader.GetResourcesMetadataAsync(
             resourceDefinitions.Select(x => x.ToResourceIdentifier()), cancellationToken);
 
@@ -130,11 +130,13 @@ public class ImportResourcesService : IImportResourcesService
         void AddDependencies(ResourceDefinition resource)
         {
             // Dependencies missing from the source solution are skipped silently. A dependency
-            // cycle would recurse without end, since visited resources are not tracked.
+            // already in the list is not added or visited again.
             foreach (var dependency in resource.Dependencies)
             {
                 var dependencyResource = sourceImportSolution.GetResource(dependency.Name, dependency.Kind);
-                if (dependencyResource is not null && !ShouldSkipResource(dependencyResource.Key))
+                if (dependencyResource is not null &&
+                    !resourceDefinitions.Any(r => r.Key == dependencyResource.Key) &&
+                    !ShouldSkipResource(dependencyResource.Key))
                 {
                     resourceDefinitions.Add(dependencyResource);
 
