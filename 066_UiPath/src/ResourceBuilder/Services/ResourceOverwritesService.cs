@@ -315,13 +315,18 @@ namespace UiPath.ResourceBuilder.Services
             foreach (var newResourceOverwrite in resourceOverwrites)
             {
                 // Matching is by solution resource key, compared case-sensitively.
-                var resourceOverwrite = tenantOverwrites.Resources
-                    .FirstOrDefault(x => x.SolutionResourceKey == newResourceOverwrite.SolutionResourceKey)?.Overwrite;
+                var existingResource = tenantOverwrites.Resources
+                    .FirstOrDefault(x => x.SolutionResourceKey == newResourceOverwrite.SolutionResourceKey);
+                var resourceOverwrite = existingResource?.Overwrite;
 
                 // A new key is appended as the given object.
-                if (resourceOverwrite == null)
+                if (existingResource == null)
                 {
                     tenantOverwrites.Resources.Add(newResourceOverwrite);
+                }
+                else if (resourceOverwrite == null)
+                {
+                    existingResource.Overwrite = newResourceOverwrite.Overwrite;
                 }
                 else
                 {
