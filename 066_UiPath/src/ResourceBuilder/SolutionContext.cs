@@ -136,7 +136,7 @@ public sealed class SolutionContext : ISolutionContext
     /// </summary>
     private Task SaveChanges(SolutionDefinition? solution, CancellationToken cancellationToken = default)
     {
-        if (solution != null)
+        if (solution != null && !IsReadOnly)
         {
             return _definitionProvider.WriteAsync(this, solution, cancellationToken);
         }
@@ -145,6 +145,10 @@ public sealed class SolutionContext : ISolutionContext
 
     private Task DeleteSavedFilesAsync(FileDefinition[] filesToDelete, CancellationToken cancellationToken)
     {
+        if (IsReadOnly)
+        {
+            return Task.CompletedTask;
+        }
         return _definitionProvider.DeleteFilesAsync(this, filesToDelete, cancellationToken);
     }
 
