@@ -198,6 +198,9 @@ public class ResourceProperty : IEquatable<ResourceProperty>
         if (this.Property != other.Property)
             return false;
 
+        if (this.Value.ValueKind == JsonValueKind.Undefined || other.Value.ValueKind == JsonValueKind.Undefined)
+            return this.Value.ValueKind == other.Value.ValueKind;
+
         // Compares raw text, so values that differ only in whitespace or key order are unequal.
         return this.Value.GetRawText() == other.Value.GetRawText();
     }
