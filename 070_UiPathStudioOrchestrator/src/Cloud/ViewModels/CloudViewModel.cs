@@ -245,14 +245,14 @@ namespace UiPath.Studio.Orchestrator.Cloud.ViewModels
             // Collects names of selected entity nodes; other item types are skipped.
             var add = items.Select(o => (o as EntityNodeViewModel)?.Name).Where(o => o != null).ToArray();
             // With entity names, the named entities are added; with none, Install runs with the
-            // empty array. Both need the store node to exist.
+            // empty array. Without a store node neither runs.
             if (add.Length > 0)
             {
-                _entitesStoreViewModel.EntitiesManager.AddCommand.Execute(add);
+                _entitesStoreViewModel?.EntitiesManager.AddCommand.Execute(add);
             }
             else
             {
-                _entitesStoreViewModel.EntitiesManager.InstallCommand.Execute(add);
+                _entitesStoreViewModel?.EntitiesManager.InstallCommand.Execute(add);
             }
         }
 
