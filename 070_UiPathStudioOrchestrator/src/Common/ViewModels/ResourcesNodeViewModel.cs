@@ -42,7 +42,7 @@ namespace UiPath.Studio.Orchestrator.Common.ViewModels
         public virtual string ActionLabel => null;
 
         /// <summary>
-        /// Affects only the direct child nodes, and it does not recurse into their own ExpandAll.
+        /// Affects all descendant nodes, recursing into the ExpandAll of child nodes.
         /// </summary>
         public virtual void ExpandAll(bool isExpanded)
         {
@@ -51,7 +51,7 @@ namespace UiPath.Studio.Orchestrator.Common.ViewModels
             foreach (var item in Items)
             {
                 if (item is ITreeNodeViewModel nodeVM)
-                    nodeVM.IsExpanded = isExpanded;
+                    nodeVM.ExpandAll(isExpanded);
             }
         }
 
