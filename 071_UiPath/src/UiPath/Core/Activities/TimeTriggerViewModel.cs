@@ -483,7 +483,9 @@ namespace UiPath.Core.Activities
         private bool IsMonthlyValid()
         {
             return MonthlyRepeat.Value != null
-                   && ((DaysOfMonthToRunOn.Value?.Count ?? 0) > 0 || (MonthlyDaysToRunOn.Value?.Count ?? 0) > 0)
+                   && (MonthDaySelection.Value == TimeTrigger.MonthDaySelectionType.Weekday
+                       ? (MonthlyDaysToRunOn.Value?.Count ?? 0) > 0
+                       : (DaysOfMonthToRunOn.Value?.Count ?? 0) > 0)
                    && MonthlyStartingTime.Value != null;
         }
 
@@ -495,9 +497,8 @@ namespace UiPath.Core.Activities
                 .WithEveryMonths(MonthlyRepeat.Value.Value);
 
             // The selection type decides which day list is used, because cron day-of-week and
-            // day-of-month are filled in alternately here. IsMonthlyValid only requires one of the
-            // two lists to be non-empty, so the list used here must be the one the selection
-            // points to.
+            // day-of-month are filled in alternately here. IsMonthlyValid requires the list the
+            // selection points to be non-empty, and that is the list used here.
             if (MonthDaySelection.Value == TimeTrigger.MonthDaySelectionType.Weekday)
             {
                 expressionBuilder.WithDaysOfTheWeek((MonthlyDaysToRunOn.Value).ToArray());
