@@ -33,7 +33,7 @@ public class DataSource<T> : IDataSource, INotifyPropertyChanged
         if (_config.Comparer is not null)
         {
             // Sorting happens only in the projected Items; Data keeps the caller's order, so
-            // Search and FindByIds results are unsorted.
+            // FindByIds and non-empty Search results are unsorted.
             items = items.OrderBy(x => x, _config.Comparer);
         }
 
@@ -157,11 +157,11 @@ public class DataSource<T> : IDataSource, INotifyPropertyChanged
 
     public object Search(string text)
     {
-        // An empty search returns all projected, sorted items; otherwise it is a case-insensitive
+        // An empty search returns all raw items in sorted order; otherwise it is a case-insensitive
         // label match on raw data.
         System.Collections.IEnumerable list = !string.IsNullOrEmpty(text)
             ? Data.Where(x => _config.LabelFunction(x)?.ToString()?.Contains(text, StringComparison.InvariantCultureIgnoreCase) ?? false).ToList()
-            : Items;
+            : Items.Select(x => x.Value).ToList();
         return RunItemsConverter(list);
     }
 
