@@ -212,9 +212,9 @@ namespace System.Activities.DesignViewModels
                 }
             }
 
-            // Reached only when no converter handled the text. This calls values.First(), so a
-            // null or empty array throws here instead of returning null.
-            if (property.Converter is null && HasImplicitConversion(property.Type, typeof(string)))
+            // Reached only when no converter handled the text. A null or empty array yields
+            // null here.
+            if (values is { Length: > 0 } && property.Converter is null && HasImplicitConversion(property.Type, typeof(string)))
             {
                 return CastHelper.Cast(values.First(), property.Type);
             }
