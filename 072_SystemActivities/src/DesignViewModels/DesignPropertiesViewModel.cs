@@ -500,9 +500,9 @@ namespace System.Activities.DesignViewModels
 
                 ViewModelLogger.Info?.WriteLine($"{GetType().Name} property changed: {source.PropertyName}");
 
-                // A change from a source that is not a DesignProperty marks nothing dirty. Its
-                // rules only run if marked by other means.
-                if (sender is DesignProperty dp && dp.IsTriggeringRules)
+                // A change from a source that is not a DesignProperty always marks its rules
+                // dirty. A DesignProperty does so only when it is triggering rules.
+                if (sender is not DesignProperty dp || dp.IsTriggeringRules)
                 {
                     _executor.MarkDirtyRules(source, rules);
                 }
