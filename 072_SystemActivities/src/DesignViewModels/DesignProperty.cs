@@ -208,7 +208,7 @@ namespace System.Activities.DesignViewModels
                 if (ReferenceEquals(value, AlwaysUpdate))
                 {
                     OnPropertyChanging("Value");
-                    OnValueChanged(value, value);
+                    OnValueChanged(_value, _value);
                     OnPropertyChanged("Value");
                     return;
                 }
