@@ -96,7 +96,7 @@ public sealed class EntityAttributeArgumentValue : IEquatable<EntityAttributeArg
 			return;
 		}
 
-		CheckType(value.GetType());
+		CheckType(value);
 	}
 
 	private static void CheckType(object? value)
@@ -158,7 +158,7 @@ public sealed class EntityAttributeArgumentValue : IEquatable<EntityAttributeArg
 	private static readonly JsonSerializerSettings Settings = new()
 	{
 		TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple,
-		TypeNameHandling = TypeNameHandling.Auto,
+		TypeNameHandling = TypeNameHandling.None,
 		Formatting = Formatting.Indented
 	};
 
