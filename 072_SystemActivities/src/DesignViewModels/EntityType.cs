@@ -28,12 +28,16 @@ namespace System.Activities.DesignViewModels
             hashCode.Add(Name);
             hashCode.Add(GenerateChangeNotifications);
             hashCode.Add(SkipEqualityCheckForChangeNotifications);
-            // Properties and interfaces are hashed in list order, though Equals compares them as
-            // sets, so equal types with reordered lists hash differently.
-            foreach (var p in _properties)
-                hashCode.Add(p);
-            foreach (var i in _implementedInterfaces)
-                hashCode.Add(i);
+            // Properties and interfaces are hashed independent of order and duplicates, matching
+            // the set comparison in Equals.
+            var propertiesHash = 0;
+            foreach (var p in _properties.ToHashSet())
+                propertiesHash ^= EqualityComparer<EntityProperty>.Default.GetHashCode(p);
+            hashCode.Add(propertiesHash);
+            var interfacesHash = 0;
+            foreach (var i in _implementedInterfaces.ToHashSet())
+                interfacesHash ^= EqualityComparer<EntityTypeReference>.Default.GetHashCode(i);
+            hashCode.Add(interfacesHash);
             hashCode.Add(BaseType);
             return hashCode.ToHashCode();
         }
