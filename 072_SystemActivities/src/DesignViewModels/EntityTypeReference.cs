@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Serialization;
 using System.Text.RegularExpressions;
 using System.Runtime.Serialization;
@@ -160,7 +161,7 @@ namespace System.Activities.DesignViewModels
         /// Comparing ClrType forces lazy resolution, so comparing a deserialized reference loads
         /// its type.
         /// </summary>
-        private bool Equals(EntityTypeReference other) => ClrType == other.ClrType && DefinitionName == other.DefinitionName;
+        private bool Equals(EntityTypeReference other) => ClrType == other.ClrType && DefinitionName == other.DefinitionName && TypeArguments.SequenceEqual(other.TypeArguments);
 
         public override bool Equals(object? obj)
         {
