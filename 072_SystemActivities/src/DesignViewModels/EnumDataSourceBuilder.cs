@@ -247,10 +247,10 @@ namespace System.Activities.DesignViewModels
             public DataSource<object> Build() { _builder.WithData(_data); return _builder.Build(); }
             public IDataSourceConfig GetCurrentConfig() { return _builder.GetCurrentConfig(); }
             /// <summary>
-            /// Returns the inner builder, so calls chained after this skip the wrapper and its
-            /// stored data.
+            /// Forwards the options to the inner builder and returns itself, so calls chained
+            /// after this keep the stored data.
             /// </summary>
-            public IDataSourceConfigured<object> WithOptions(DataSourceOptions options) { return _builder.WithOptions(options); }
+            public IDataSourceConfigured<object> WithOptions(DataSourceOptions options) { _builder.WithOptions(options); return this; }
         }
     }
 }
