@@ -60,14 +60,14 @@ namespace System.Activities.DesignViewModels
         }
 
         /// <summary>
-        /// Order-independent sum, matching the set-based Equals. Duplicates change the sum, so
-        /// [1,1,2] and [1,2] can be equal yet hash differently.
+        /// Order-independent sum, matching the set-based Equals. Duplicates are counted once, so
+        /// [1,1,2] and [1,2] hash the same.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = 19;
 
-            foreach (var value in _values)
+            foreach (var value in _values.Distinct())
             {
                 unchecked
                 {
