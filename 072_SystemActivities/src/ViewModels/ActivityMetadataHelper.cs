@@ -397,7 +397,7 @@ namespace System.Activities.ViewModels
             /// Falls back to the raw key when there is no manager or no translation. A null key
             /// gives null.
             /// </summary>
-            protected virtual string Translate(string key) => _resourceManager?.GetString(key) ?? key;
+            protected virtual string Translate(string key) => key == null ? null : _resourceManager?.GetString(key) ?? key;
         }
     }
 
