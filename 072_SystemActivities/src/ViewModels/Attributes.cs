@@ -38,7 +38,7 @@ namespace System.Activities.ViewModels
 
 namespace System.Activities.ViewModels
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class ViewModelClassAttribute : Attribute
     {
         /// <summary>
@@ -56,6 +56,7 @@ namespace System.Activities.ViewModels
 
         public EditorType EditorType { get; private set; }
         public Type ViewModelType { get; private set; }
+        public override object TypeId => this;
 
         public static Type FindViewModelType(Type activityType,
             EditorType preference = EditorType.All)
