@@ -15,6 +15,11 @@ public abstract class AddPropertyViewModel
         Id = id;
     }
 
+    protected AddPropertyViewModel(Guid id, IDesignServices services) : this(id)
+    {
+        Services = services;
+    }
+
     public Guid Id { get; private set; }
 
     public DesignPropertiesBaseViewModel ActivityViewModel { get; set; }
