@@ -24,7 +24,14 @@ internal static class StringHelper
         }
         catch (FormatException)
         {
-            return SafeFormatInternal(format, parameters);
+            try
+            {
+                return SafeFormatInternal(format, parameters);
+            }
+            catch (Exception)
+            {
+                return format;
+            }
         }
         catch (Exception)
         {
@@ -68,7 +75,7 @@ internal static class StringHelper
 
         AddExtraParameters();
 
-        // A malformed format can still throw here; SafeFormat's general catch then returns the
+        // A malformed format can still throw here; SafeFormat then returns the
         // format.
         return string.Format(format, parameters.Concat(extraParameters).ToArray());
     }
