@@ -24,6 +24,7 @@ namespace System.Activities.ViewModels.Triggers
             MatchingFilterDescription = other.MatchingFilterDescription;
             NonMatchingFilterDescription = other.NonMatchingFilterDescription;
             ResultDescription = other.ResultDescription;
+            FullResultDescription = other.FullResultDescription;
             ArgumentName = other.ArgumentName;
             // The lists are shared with the source, not copied, so both instances see the same
             // items.
