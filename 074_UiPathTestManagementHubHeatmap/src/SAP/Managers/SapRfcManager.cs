@@ -230,13 +230,13 @@ public class SapRfcManager : ISapRfcManager
                                $"User={heatmapSapRfcRequestDto.Username};" +
                                $"Password={heatmapSapRfcRequestDto.Password};" +
                                $"Client={heatmapSapRfcRequestDto.Client};" +
-                               $"SystemId:{heatmapSapRfcRequestDto.SystemName};" +
+                               $"SystemId={heatmapSapRfcRequestDto.SystemName};" +
                                $"Language={"EN"};" +
                                $"AppServerHost={heatmapSapRfcRequestDto.IPAddress};" +
                                $"SystemNumber={heatmapSapRfcRequestDto.SystemNumber};" +
-                               $"MaxPoolSize:{"100"};" +
+                               $"MaxPoolSize={"100"};" +
                                $"PoolSize={"50"};" +
-                               $"IdleTimeout:{"60"};" +
+                               $"IdleTimeout={"60"};" +
                                $"Trace={"0"};";
 
         var client = _serviceProvider.GetRequiredService<IRfcClient>();
