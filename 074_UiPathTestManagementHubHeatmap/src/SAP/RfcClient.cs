@@ -60,7 +60,7 @@ public class RfcClient : IRfcClient
 
     public IRfcTransaction CreateTransaction()
     {
-        using var connection = GetConnection();
+        var connection = GetConnection();
         return connection.CreateTransaction();
     }
     public void ExecuteRfc(string name)
