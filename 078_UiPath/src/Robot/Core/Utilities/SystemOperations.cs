@@ -34,7 +34,14 @@ public static class SystemOperations
     /// </summary>
     public static IDisposable AcquireLock(Mutex writeLock)
     {
-        writeLock.WaitOne();
+        try
+        {
+            writeLock.WaitOne();
+        }
+        catch (AbandonedMutexException)
+        {
+            // Ownership is still acquired when the previous owner exited without releasing.
+        }
         return new Disposable(writeLock.ReleaseMutex);
     }
 
