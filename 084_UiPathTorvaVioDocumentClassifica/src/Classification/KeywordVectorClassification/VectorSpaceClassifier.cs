@@ -133,8 +133,8 @@ namespace UiPath.TorvaVio.DocumentClassification.Classification.KeywordVectorCla
                 // Each candidate page is scored two ways: against the current type, using the
                 // document's first page start index, and as the first page of any type. The join
                 // rule compares the two distances.
-                Parallel.Invoke(async () => currentPageType = await MatchPageToCurrentDocumentType(currentDoc[0].IndexInText, docTypeInformation, currentPage, currentDocType, context).ConfigureAwait(false),
-                                async () => currentPageTypeAsFirstPage = await GetBestPageMatchAsFirstPage(docTypeInformation, currentPage, context).ConfigureAwait(false));
+                currentPageType = await MatchPageToCurrentDocumentType(currentDoc[0].IndexInText, docTypeInformation, currentPage, currentDocType, context).ConfigureAwait(false);
+                currentPageTypeAsFirstPage = await GetBestPageMatchAsFirstPage(docTypeInformation, currentPage, context).ConfigureAwait(false);
 
                 var ignoredPages = new HashSet<int>();
 
@@ -157,8 +157,8 @@ namespace UiPath.TorvaVio.DocumentClassification.Classification.KeywordVectorCla
                     }
 
                     currentPage = remainingPages.First();
-                    Parallel.Invoke(async () => currentPageType = await MatchPageToCurrentDocumentType(currentDoc[0].IndexInText, docTypeInformation, currentPage, currentDocType, context).ConfigureAwait(false),
-                                    async () => currentPageTypeAsFirstPage = await GetBestPageMatchAsFirstPage(docTypeInformation, currentPage, context).ConfigureAwait(false));
+                    currentPageType = await MatchPageToCurrentDocumentType(currentDoc[0].IndexInText, docTypeInformation, currentPage, currentDocType, context).ConfigureAwait(false);
+                    currentPageTypeAsFirstPage = await GetBestPageMatchAsFirstPage(docTypeInformation, currentPage, context).ConfigureAwait(false);
 
                     if (PageShouldBeIgnored(currentPageType, currentPageTypeAsFirstPage))
                     {
