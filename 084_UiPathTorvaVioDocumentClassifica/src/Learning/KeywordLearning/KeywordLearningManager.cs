@@ -67,12 +67,17 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordLearning
                     }
                     else
                     {
+                        // Cleanup existing vector, possibly removing least relevant keywords
+                        var prunedClassificationInfo = existingClassificationInfo.Keywords.Length >= MaxKeywords
+                            ? existingClassificationInfo.DropLeastRelevantKeywords(MaxKeywords)
+                            : existingClassificationInfo;
+
                         // The extracted information always holds exactly one keyword, built in
                         // GetHumanValidatedInformation.
-                        var existingKeyword = existingClassificationInfo.Keywords.SingleOrDefault
+                        var existingKeyword = prunedClassificationInfo.Keywords.SingleOrDefault
                             (k => KeywordUtils.StringSequencesAreEquivalent(k.Values, extractedClassificationInformation.Keywords[0].Values));
 
-                        var updatedKeywords = existingClassificationInfo.Keywords.ToList();
+                        var updatedKeywords = prunedClassificationInfo.Keywords.ToList();
 
                         Keyword updatedKeyword;
 
@@ -82,16 +87,6 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordLearning
                         }
                         else
                         {
-
-                            // Cleanup existing vector, possibly removing least relevant keywords
-                            if (existingClassificationInfo.Keywords.Length >= MaxKeywords)
-                            {
-                                // Reassigning here means the later Remove targets the pruned
-                                // instance, not the stored one. Remove then relies on
-                                // case-insensitive type-id equality.
-                                existingClassificationInfo =
-                                    existingClassificationInfo.DropLeastRelevantKeywords(MaxKeywords);
-                            }
 
                             // The confirmation count goes up by one and the timestamp is reset to
                             // now; confidence is recomputed later.
