@@ -118,7 +118,9 @@ public static class SqlStatementGenerator
         {
             return "[NVARCHAR](200)";
         }
-        return keyColumns.SingleOrDefault().Type.SqlType;
+        string sqlType = keyColumns.SingleOrDefault().Type.SqlType;
+        // A bare nvarchar declares a single character, so it takes the watermark column's length.
+        return sqlType == "nvarchar" ? "[NVARCHAR](200)" : sqlType;
     }
 
     private static string GetKeyColumnNames(IEnumerable<ColumnInfo> keyColumns)
