@@ -24,7 +24,10 @@ namespace UiPath.Platform.Partition.Move.Sql
                     entityTypes.GetEntityTypes().ToList().FindAll(it => it.FindPrimaryKey() != null && it.BaseType == null)
                ))
             {
-                var columnInfos = GetColumnInfos(entityType.GetProperties());
+                // Root types split over one table share its key; their other columns come along.
+                var columnInfos = GetColumnInfos(entityType.GetProperties().Concat(entityTypes.GetEntityTypes()
+                    .Where(it => it != entityType && it.BaseType == null && it.GetTableName() == entityType.GetTableName())
+                    .SelectMany(it => it.GetProperties().Where(p => !p.IsPrimaryKey()))));
                 var tableInfo = new TableInfo
                 {
                     Schema = schemaName,
@@ -87,8 +90,11 @@ namespace UiPath.Platform.Partition.Move.Sql
                 foreach (var relation in table.GetForeignKeys())
                 {
                     // Each foreign key adds an edge and adds one to the dependent's in-degree. A
-                    // self-reference therefore keeps the table at or above one, and it ends up in
-                    // the cycle error.
+                    // self-reference adds no edge, as it does not affect the order between tables.
+                    if (relation.PrincipalEntityType.GetTableName() == table.GetTableName())
+                    {
+                        continue;
+                    }
                     dependencyGraph[relation.PrincipalEntityType.GetTableName()!].Add(table.GetTableName()!);
                     inDegree[table.GetTableName()!]++;
                 }
@@ -120,7 +126,7 @@ namespace UiPath.Platform.Partition.Move.Sql
             }
 
             // Check for circular dependencies
-            if (sortedTables.Count < tables.Count())
+            if (sortedTables.Count < inDegree.Count)
             {
                 throw new System.Exception("Cannot resolve dependency order for all the tables in given DbContext!");
             }
