@@ -50,13 +50,13 @@ public class BackgroundTaskScheduleInitializer<THandler, TArgs, TTask, TSchedule
     public async Task InitializeAsync(CancellationToken ct)
     {   
         _serviceUtilities.Logger.LogInformation("Initializing {PropertiesScheduleWellKnownName}", Properties.ScheduleWellKnownName);
-        // MaxRetries and Timeout are fixed here rather than taken from Properties;
-        // TaskExecutionTimeoutInMinutes is not read by this method.
+        // MaxRetries is fixed here rather than taken from Properties; Timeout comes from
+        // TaskExecutionTimeoutInMinutes, or ten minutes when that is not set.
         var expectedConfiguration = new CronScheduleConfig()
         {
             CronExpression = Properties.ScheduleCronExpression,
             MaxRetries = 0,
-            Timeout = TimeSpan.FromMinutes(10)
+            Timeout = TimeSpan.FromMinutes(Properties.TaskExecutionTimeoutInMinutes > 0 ? Properties.TaskExecutionTimeoutInMinutes : 10)
 
         };
         
