@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.DataProtection.KeyManagement;
+using Microsoft.AspNetCore.DataProtection.Repositories;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
@@ -67,11 +70,11 @@ public static class DataProtectionExtensions
     private static IDataProtectionBuilder PersistKeysToSql(this IDataProtectionBuilder builder)
     {
         builder.Services.AddOptions<KeyManagementOptions>()
-            .Configure<DataProtectionDbContext>((options, context) =>
+            .Configure<IServiceScopeFactory>((options, scopeFactory) =>
             {
-                // The repository keeps the context it was built with for all later reads and
-                // writes.
-                options.XmlRepository = new DataProtectionKeyXmlRepository(context);
+                // Each read and write builds its repository on a new context from its own
+                // scope.
+                options.XmlRepository = new ScopedXmlRepository(scopeFactory);
             });
 
         return builder;
@@ -87,5 +90,26 @@ public static class DataProtectionExtensions
             });
 
         return builder;
+    }
+
+    private sealed class ScopedXmlRepository : IXmlRepository
+    {
+        private readonly IServiceScopeFactory _scopeFactory;
+
+        public ScopedXmlRepository(IServiceScopeFactory scopeFactory) => _scopeFactory = scopeFactory;
+
+        public IReadOnlyCollection<XElement> GetAllElements()
+        {
+            using var scope = _scopeFactory.CreateScope();
+            var context = scope.ServiceProvider.GetRequiredService<DataProtectionDbContext>();
+            return new DataProtectionKeyXmlRepository(context).GetAllElements().ToList();
+        }
+
+        public void StoreElement(XElement element, string friendlyName)
+        {
+            using var scope = _scopeFactory.CreateScope();
+            var context = scope.ServiceProvider.GetRequiredService<DataProtectionDbContext>();
+            new DataProtectionKeyXmlRepository(context).StoreElement(element, friendlyName);
+        }
     }
 }
