@@ -33,7 +33,7 @@ public static class BackgroundTaskServiceBuilderExtensions
             serviceBuilder.Configure(options =>
                 {
                     // The queue name is set first so queueConfigAction can override it.
-                    options.QueueName = "T";
+                    options.QueueName = typeof(T).Name;
                     queueConfigAction?.Invoke(options);
                 })
                 .UseSqlServerStore(new SqlObject(dbTable, dbSchema), connectionString);
