@@ -59,9 +59,9 @@ public class UiForwardedHeadersMiddleware
         {
             // Do not trust the header coming from an unknown proxy
             IPAddress remoteIp = context.Connection.RemoteIpAddress;
-            // With no KnownProxies configured, any non-null remote address is accepted; a null
-            // address is always rejected.
-            if (remoteIp == null || _options.KnownProxies.Any() && !CheckKnownAddress(remoteIp))
+            // With no KnownProxies or KnownNetworks configured, any non-null remote address is
+            // accepted; a null address is always rejected.
+            if (remoteIp == null || (_options.KnownProxies.Any() || _options.KnownNetworks.Any()) && !CheckKnownAddress(remoteIp))
             {
                 _logger.LogDebug($"Unknown proxy: {remoteIp}");
             }
