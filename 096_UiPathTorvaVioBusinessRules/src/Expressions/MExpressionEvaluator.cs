@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UiPath.TorvaVio.BusinessRules.Data;
 using UiPath.TorvaVio.BusinessRules.Rules;
@@ -94,7 +95,7 @@ namespace UiPath.TorvaVio.BusinessRules.Expressions
                         throw new MEvaluatorException("Value for " + expression.Value.Value + " is not number: " + derivedValue);
                     }
                 }
-                else if (decimal.TryParse(expression.Value.Value, out tmp))
+                else if (decimal.TryParse(expression.Value.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out tmp))
                 {
                     return tmp;
                 }
