@@ -7,7 +7,7 @@ namespace UiPath.TorvaVio.BusinessRules.Rules
     public class IsNumericRuleExecutor : RegexRuleExecutor
     {
         public IsNumericRuleExecutor(string numericFormatRegex)
-            : base(numericFormatRegex ?? @"\d+(\.\d+)?")
+            : base(numericFormatRegex ?? @"^\d+(\.\d+)?$")
         {
         }
     }
