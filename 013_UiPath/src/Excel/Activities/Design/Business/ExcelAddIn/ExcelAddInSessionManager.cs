@@ -146,16 +146,17 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
 
         private void DoResultRoutine()
         {
+            var isTimerRunningInitialValue = Interlocked.CompareExchange(ref _isTimerRunning, 1, 0);
+            if (isTimerRunningInitialValue == 1)
+            {
+                return;
+            }
+
             try
             {
                 // The timer is stopped for the whole pass so long COM calls are not re-entered;
                 // the finally block turns it back on when sessions remain.
                 DisableTimer();
-                var isTimerRunningInitialValue = Interlocked.CompareExchange(ref _isTimerRunning, 1, 0);
-                if (isTimerRunningInitialValue == 1)
-                {
-                    return;
-                }
 
                 // Keys is a snapshot, but a key may be removed in between, in which case the
                 // indexer throws and the outer catch ends the whole pass.
@@ -197,6 +198,10 @@ namespace UiPath.Excel.Activities.Design.Business.ExcelAddIn
                         {
                             RemoveAndDisposeSession(session);
                         }
+                    }
+                    catch (Exception exception) when ((exception as System.Runtime.InteropServices.COMException ?? exception.InnerException as System.Runtime.InteropServices.COMException)?.HResult == -2147417846 && _sessions.ContainsKey(sessionId))
+                    {
+                        // The COM server is busy; the session stays open for the next pass.
                     }
                     catch (Exception exception)
                     {
