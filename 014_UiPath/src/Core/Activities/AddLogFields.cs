@@ -28,6 +28,7 @@ namespace UiPath.Core.Activities
         /// </summary>
         protected override void CacheMetadata(CodeActivityMetadata metadata)
         {
+            base.CacheMetadata(metadata);
             foreach (var field in this.Fields.Keys)
             {
                 var arg = this.Fields[field];
@@ -36,7 +37,6 @@ namespace UiPath.Core.Activities
                 metadata.Bind(arg, binding);
                 metadata.AddArgument(binding);
             }
-            base.CacheMetadata(metadata);
         }
 
         protected override void Execute(CodeActivityContext context)
