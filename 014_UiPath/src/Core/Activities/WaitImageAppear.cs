@@ -62,7 +62,8 @@ namespace UiPath.Core.Activities
             {
                 // The node timeout is forced to 0 so each lookup is a single quick attempt; the
                 // loop owns the waiting and restores the value in finally.
-                var originalTimeout = node.Timeout;
+                var baseNode = node;
+                var originalTimeout = baseNode.Timeout;
                 try
                 {
                     node.Timeout = 0;
@@ -125,6 +126,7 @@ namespace UiPath.Core.Activities
                 }
                 finally
                 {
+                    baseNode.Timeout = originalTimeout;
                     node.Timeout = originalTimeout;
                 }
             });
