@@ -89,6 +89,8 @@ namespace UiPath.Models
         {
             lock (ChannelLock)
             {
+                Abort();
+
                 if (recreateCallback)
                 {
                     // The new channel gets a new InstanceContext that still points at this object,
