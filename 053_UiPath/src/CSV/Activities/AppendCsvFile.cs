@@ -89,6 +89,10 @@ namespace UiPath.CSV.Activities
                 {
                     tacs.TrySetCanceled();
                 }
+                else
+                {
+                    tacs.TrySetResult(null);
+                }
                 // The callback runs on every outcome, so the runtime is always told to call
                 // EndExecute.
                 callback?.Invoke(tacs.Task);
