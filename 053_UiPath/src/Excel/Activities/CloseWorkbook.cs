@@ -1,11 +1,13 @@
 using System;
 using System.Activities;
 using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UiPath.Excel.Activities
 {
     /// <summary>
-    /// Closes the workbook on a background delegate so the workflow thread is not held while the
+    /// Closes the workbook on a background task so the workflow thread is not held while the
     /// workbook shuts down.
     /// </summary>
     public class CloseWorkbook : AsyncCodeActivity
@@ -17,16 +19,17 @@ namespace UiPath.Excel.Activities
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)
         {
             var workbook = Workbook.Get(context);
-            Action action = () => workbook.CloseWorkbook();
-            // EndExecute reads the delegate back from UserState to finish this same call.
-            context.UserState = action;
-            return action.BeginInvoke(callback, state);
+            var task = Task.Factory.StartNew(s => workbook.CloseWorkbook(), state, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
+            if (callback != null)
+            {
+                task.ContinueWith(t => callback(t), TaskScheduler.Default);
+            }
+            return task;
         }
 
         protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)
         {
-            var action = (Action)context.UserState;
-            action.EndInvoke(result);
+            ((Task)result).GetAwaiter().GetResult();
         }
     }
 }
