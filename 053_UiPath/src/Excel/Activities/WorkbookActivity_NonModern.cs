@@ -130,8 +130,10 @@ namespace UiPath.Excel.Activities
                 Workbook? workbookFromContext = Workbook.Get(context);
 
                 // Derived arguments are read here on the workflow thread, before any continuation
-                // runs off it.
+                // runs off it. The operation runs on a copy taken now, so it keeps this run's
+                // values when a concurrent run of the same activity sets the fields again.
                 PrepareBeginExecute(context);
+                var run = (WorkbookActivity<T>)MemberwiseClone();
 
                 // resolve workbook path
                 Task resolveTask = Task.CompletedTask;
@@ -178,7 +180,7 @@ namespace UiPath.Excel.Activities
                          Workbook? workbook = WorkbookUtils.InitializeWorkBook(workbookFromContext, workbookPath ?? localResource?.LocalPath, sheetName, password, CreateNew);
 
                          // Execute workbook operation asynchronously and resume execution
-                         return ExecuteAsync(context, workbook);
+                         return run.ExecuteAsync(context, workbook);
                      }).Unwrap().ContinueWith(t =>
                      {
                          // Check if the task has faulted
