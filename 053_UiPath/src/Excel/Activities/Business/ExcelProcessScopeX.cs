@@ -188,11 +188,10 @@ public class ExcelProcessScopeX : NativeActivity
         context.ApplyProjectSettingsToEnumProperty<MacroSetting>(this, nameof(MacroSettings));
 
         // These fill only values still null; a value set on the activity always wins over the
-        // project setting. A timeout left unset here becomes 0, not the 20 used as a fallback in
-        // CreateExcelOptions.
+        // project setting. A timeout left unset here becomes 20, as in CreateExcelOptions.
         DisplayAlerts = DisplayAlerts ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", nameof(DisplayAlerts)), false);
         ShowExcelWindow = ShowExcelWindow ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", nameof(ShowExcelWindow)), false);
-        LaunchTimeout = LaunchTimeout ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 0);
+        LaunchTimeout = LaunchTimeout ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20);
     }
 
     private void OnCompleted(NativeActivityContext context, ActivityInstance activityInstance)
