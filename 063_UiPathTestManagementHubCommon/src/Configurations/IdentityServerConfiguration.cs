@@ -40,7 +40,7 @@ public class IdentityServerConfiguration
         return Scopes is null || !Scopes.SequenceEqual(ScopesDefaultValue);
     }
 
-    [JsonProperty(nameof(Scopes), DefaultValueHandling = DefaultValueHandling.Populate)]
+    [JsonProperty(nameof(Scopes))]
     public string[] Scopes { get; set; } = (string[]) ScopesDefaultValue.Clone();
 
     public bool ShouldSerializePasswordScopes()
@@ -50,7 +50,7 @@ public class IdentityServerConfiguration
         return PasswordScopes is null || !PasswordScopes.SequenceEqual(PasswordScopesDefaultValue);
     }
 
-    [JsonProperty(nameof(PasswordScopes), DefaultValueHandling = DefaultValueHandling.Populate)]
+    [JsonProperty(nameof(PasswordScopes))]
     public string[] PasswordScopes { get; set; } = (string[]) PasswordScopesDefaultValue.Clone();
 
 

@@ -35,6 +35,6 @@ public class LuceneNetConfiguration
     /// <summary>
     /// Each instance gets its own copy so changing one array cannot alter the shared default.
     /// </summary>
-    [JsonProperty(nameof(SearchFields), DefaultValueHandling = DefaultValueHandling.Populate)]
+    [JsonProperty(nameof(SearchFields))]
     public string[] SearchFields { get; set; } = (string[])SearchFieldsDefaultValue.Clone();
 }

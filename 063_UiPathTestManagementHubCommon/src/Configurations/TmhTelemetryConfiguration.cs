@@ -88,7 +88,7 @@ namespace UiPath.TestManagementHub.Common.Configurations
         /// Starts as an empty list so Count is safe to read; an explicit null in the JSON would
         /// still replace it.
         /// </summary>
-        [JsonProperty("PerfCounters", DefaultValueHandling = DefaultValueHandling.Populate)]
+        [JsonProperty("PerfCounters")]
         public List<PerfCounterDefinition> PerfCounters { get; set; } = new();
 
         /// <summary>
