@@ -24,8 +24,8 @@ public class ProjectConfigurationService : IProjectConfigurationService
     {
         var projectsConfiguration = _projectConfigurationReader.GetAll();
 
-        // Display names follow the current thread's culture name, for example "en-US".
-        var language = CultureInfo.CurrentCulture.Name;
+        // Display names follow the current thread's UI culture name, for example "en-US".
+        var language = CultureInfo.CurrentUICulture.Name;
         
         foreach (var (projectType, projectConfiguration) in projectsConfiguration)
         {

@@ -39,7 +39,7 @@ public class GetArtefactResourcesForProjectRequestHandler : IRequestHandler<GetA
     {
         _logger.LogInformation("Getting artefact resources for project {projectKey} from solution {solution}.", command.ProjectKey, command.Context);
 
-        var translationsList = await _translationsReader.GetTranslationsAsync(CultureInfo.CurrentCulture.Name, cancellationToken);
+        var translationsList = await _translationsReader.GetTranslationsAsync(CultureInfo.CurrentUICulture.Name, cancellationToken);
         // ToDictionary throws if two translations share a ResourceKey, so the reader must return
         // at most one entry per key.
         var translations = translationsList.ToDictionary(x => x.ResourceKey);

@@ -41,7 +41,7 @@ public class SolutionGetEntitiesHandler : IRequestHandler<SolutionGetEntitiesReq
 
         var solution = await LoadSolutionDefinitionAsync(request, cancellationToken);
 
-        var translations = await _translationsReader.GetTranslationsAsync(CultureInfo.CurrentCulture.Name, cancellationToken);
+        var translations = await _translationsReader.GetTranslationsAsync(CultureInfo.CurrentUICulture.Name, cancellationToken);
         // ToDictionary throws on a duplicate ResourceKey, so the translations for one culture must
         // have unique keys.
         var translationsDict = translations.ToDictionary(x => x.ResourceKey);
