@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UiPath.TorvaVio.BusinessRules.Data;
 
 namespace UiPath.TorvaVio.BusinessRules.Rules
@@ -16,7 +17,7 @@ namespace UiPath.TorvaVio.BusinessRules.Rules
             {
                 // The length is read as a double, so "5.0" is accepted; a value such as "5.5" can
                 // never match.
-                _lenght = Convert.ToDouble(pattern);
+                _lenght = Convert.ToDouble(pattern, CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
