@@ -320,8 +320,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureRe
         private void Operations_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var selectedExpression = ((ComboBox) sender).Tag as RegExPart;
-            // AddedItems is assumed to hold one item; a selection that only clears the combo box
-            // would throw here.
+            // A selection that only clears the combo box leaves the part as it is.
+            if (e.AddedItems.Count == 0) return;
             var sel = e.AddedItems[0] as RegExPartInfo;
 
             // Picking another operation replaces the part's value with that operation's default
@@ -343,6 +343,7 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureRe
         private void Quantifiers_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var selectedOption = ((ComboBox) sender).Tag as RegExPart;
+            if (e.AddedItems.Count == 0) return;
             var sel = e.AddedItems[0] as RegExQuantifier;
             // Changing the quantifier resets both bound values to that quantifier's defaults; only
             // a real change marks the builder modified.
