@@ -11,8 +11,7 @@ namespace UiPath.Scheduler.Core.DataAccess;
 public static class SqlDbTypeConverter
 {
     /// <summary>
-    /// decimal maps to Money here but to DbType.Decimal in DbTypeMap, and float appears here but
-    /// not in DbTypeMap, so the two maps differ.
+    /// decimal maps to Money here but to DbType.Decimal in DbTypeMap, so the two maps differ.
     /// </summary>
     private static readonly Dictionary<Type, SqlDbType> SqlTypeMap = new()
     {
@@ -46,6 +45,7 @@ public static class SqlDbTypeConverter
         { typeof(DateTime), DbType.DateTime2 },
         { typeof(DateTimeOffset), DbType.DateTimeOffset },
         { typeof(decimal), DbType.Decimal },
+        { typeof(float), DbType.Single },
         { typeof(double), DbType.Double },
         { typeof(TimeSpan), DbType.Time },
         { typeof(Guid), DbType.Guid },
@@ -134,8 +134,7 @@ public static class SqlDbTypeConverter
     public static SqlDbType GetSqlDbType<T>() => GetSqlDbType(GetUnderlyingType(typeof(T)));
 
     /// <summary>
-    /// Throws ArgumentException for unmapped types, for example float passed to GetDbType, or any
-    /// class type.
+    /// Throws ArgumentException for unmapped types, for example any class type.
     /// </summary>
     public static SqlDbType GetSqlDbType(Type type)
     {
