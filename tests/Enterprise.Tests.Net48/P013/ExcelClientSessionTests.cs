@@ -3,6 +3,7 @@ extern alias P053;
 
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Windows;
 using P013::UiPath.Excel.Activities.Design.Business.AddInCommunication;
 using P013::UiPath.Excel.Activities.Design.Business.AddInContract;
@@ -80,6 +81,22 @@ namespace Enterprise.Tests.P013
             Assert.False(_timer.Enabled);
         }
 
+        [Fact]
+        public void A_busy_spreadsheet_keeps_the_session_open_for_the_next_tick()
+        {
+            _client.OpenExcelAddInSession(42, null, ReadRangeMode.ReadHeader);
+            _addIn.Selections.Enqueue(null); // the spreadsheet is busy
+            _timer.Tick();
+
+            Assert.Empty(_ended);
+            Assert.True(_timer.Enabled);
+            Assert.False(_addIn.Disposed);
+
+            _addIn.Selections.Enqueue(new SelectionResponse { Status = SelectionStatus.Ready, Sheet = "Data", Address = "A1:B3" });
+            _timer.Tick();
+            Assert.Equal(ExcelAddInSessionResult.SelectionDone, Assert.Single(_ended).Result);
+        }
+
         private sealed class FakeTimer : ITimer
         {
             public event EventHandler Elapsed;
@@ -105,8 +122,10 @@ namespace Enterprise.Tests.P013
 
             public Response EnterSelectionMode(string request) => Answer(request, new SessionToken { SessionId = "s1" });
 
+            // A null answer stands for a busy spreadsheet: its COM server asks to call again later.
             public Response GetSelection(string request) =>
-                Selections.Count == 0 ? throw new InvalidOperationException("no answer") : Answer(request, Selections.Dequeue());
+                Selections.Count == 0 ? throw new InvalidOperationException("no answer")
+                    : Answer(request, Selections.Dequeue() ?? throw new COMException("busy", unchecked((int)0x8001010A)));
 
             public Response ExitSelectionMode(string request) => Answer(request, "");
 
