@@ -5,6 +5,8 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using UiPath.Core;
 using UiPath.Core.Activities;
+using UiPath.Orchestrator.Client.Models;
+using UiPath.OrchestratorClient.Utilities;
 using UiPath.Shared;
 using UiPath.Vision.OCR;
 using Xunit;
@@ -62,6 +64,13 @@ namespace Enterprise.Tests.P014
             Assert.Equal(new DateTime(2020, 5, 6), "2020-05-06T00:00:00".DeserializeArgument(typeof(DateTime)));
             var dictionary = (Dictionary<string, int>)JObject.Parse("{\"a\":1}").DeserializeArgument(typeof(Dictionary<string, int>));
             Assert.Equal(1, dictionary["a"]);
+        }
+
+        [Fact]
+        public void A_queue_item_from_the_server_keeps_the_id_of_its_queue()
+        {
+            var item = new QueueItemDto { Id = 5, QueueDefinitionId = 7 }.ToQueueItem();
+            Assert.Equal(7, item.QueueDefinitionId);
         }
     }
 }
