@@ -93,6 +93,20 @@ namespace Enterprise.Tests.P033
         }
 
         [Fact]
+        public void Rendering_a_form_ends_when_the_host_process_exits_without_an_answer()
+        {
+            using (var host = Process.Start(new ProcessStartInfo("sleep", "1") { UseShellExecute = false }))
+            {
+                var client = new MemoryMappedFormClient(host, _hostId);
+
+                var render = Task.Run(() => client.RenderForm("{\"schema\":\"{}\"}"));
+                Assert.Equal("{\"schema\":\"{}\"}", Next().InitialRenderData);
+                Assert.True(render.Wait(Wait));
+                Assert.Null(render.Result);
+            }
+        }
+
+        [Fact]
         public void A_form_client_needs_the_host_program_beside_the_library()
         {
             var hostPath = Path.Combine(Path.GetDirectoryName(typeof(OutOfProcessUiCreator).Assembly.Location), ServiceConfig.GetServiceHostProcess());
