@@ -129,6 +129,16 @@ namespace Enterprise.Tests.P037
             Assert.False(clone.ToReference().IsUserSelectable);
         }
 
+        [Fact]
+        public void A_cloned_template_copies_its_project_with_the_templates_own_copy_strategy()
+        {
+            var strategy = new UiPath.Studio.Plugin.Workflow.Shared.Project.Templates.Strategies.ProjectTemplateCopyStrategy();
+
+            var clone = (ProjectTemplate)new ProjectTemplate { CopyStrategy = strategy }.Clone();
+
+            Assert.Same(strategy, clone.CopyStrategy);
+        }
+
         private sealed class ForEachWithBodyFactory<T>
         {
         }
