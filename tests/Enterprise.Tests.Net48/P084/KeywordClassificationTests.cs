@@ -76,6 +76,21 @@ namespace Enterprise.Tests.P084
         }
 
         [Fact]
+        public async Task A_type_full_of_stale_keywords_drops_one_when_a_new_phrase_is_learned()
+        {
+            var file = Path.Combine(_folder, "keywords.json");
+            var stale = string.Join(",", Enumerable.Range(0, 256).Select(i => "{\"Values\":[\"word" + i + "\"],\"NumberOfTimesConfirmed\":1,\"LastUpdated\":\"2020-01-01T00:00:00\"}"));
+            File.WriteAllText(file, "[{\"DocumentTypeId\":\"invoice\",\"Keywords\":[" + stale + "]}]");
+            var training = await Digitized.PlainText("train3", "Tax Invoice 1");
+            using (var learning = new KeywordLearningManager(new FileKeywordProvider(file)))
+                await learning.UpdateLearningInformation(Validated(training.Document, training.Text, "invoice", "Tax Invoice"), training.Document);
+
+            var keywords = (JArray)JArray.Parse(File.ReadAllText(file))[0]["Keywords"];
+            Assert.Equal(256, keywords.Count);
+            Assert.Equal("tax invoice", (string)keywords.Last["Values"][0]);
+        }
+
+        [Fact]
         public async Task Evidence_that_points_at_no_text_is_not_learned()
         {
             var file = Path.Combine(_folder, "keywords.json");
