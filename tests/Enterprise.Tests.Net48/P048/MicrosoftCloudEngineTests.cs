@@ -111,6 +111,26 @@ namespace Enterprise.Tests.P048
         }
 
         [Fact]
+        public async Task Scrape_AnswerWithoutTextAngle_ReadsTheTextUnskewed()
+        {
+            var service = new FakeService
+            {
+                Result = new OcrResults
+                {
+                    Orientation = "Up",
+                    Regions = new[] { new Region { Lines = new[] { new Line { Words = new[] { W("ab", 10, 20, 50, 10) } } } } },
+                },
+            };
+            using (var engine = new MicrosoftCloudEngine(service))
+            {
+                var output = await engine.ScrapeAsync(Image(100, 100), Options(true), CancellationToken.None);
+
+                Assert.Equal("ab " + Environment.NewLine + Environment.NewLine, output.Text);
+                Assert.Equal(new RectangleF(10, 20, 50, 10), output.Words.Single().Box);
+            }
+        }
+
+        [Fact]
         public async Task Scrape_WithoutRegions_GivesEmptyOutput()
         {
             using (var engine = new MicrosoftCloudEngine(new FakeService()))
