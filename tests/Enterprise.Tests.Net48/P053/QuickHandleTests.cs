@@ -47,6 +47,18 @@ namespace Enterprise.Tests.P053
         }
 
         [Fact]
+        public void A_closed_handle_refuses_a_read_instead_of_reopening_and_its_workbook_is_released()
+        {
+            _handle.OpenWorkbook();
+            _handle.CloseWorkbook();
+
+            Assert.Throws<ExcelException>(() => _handle.Sheet["Data"].Cell["B2"]);
+            _factory.Verify(f => f.Create(It.IsAny<bool>()), Times.Once);
+            _workbook.Verify(w => w.CloseWorkbook(), Times.Once);
+            _workbook.Verify(w => w.Dispose(), Times.Once);
+        }
+
+        [Fact]
         public void A_cell_address_must_be_given_before_the_workbook_is_read()
         {
             var sheet = _handle.Sheet["Data"];
