@@ -208,7 +208,7 @@ namespace Enterprise.Tests.P025
         }
 
         [Fact]
-        public void Custom_scheme_takes_the_token_after_the_user_part_and_the_user_from_the_query_when_no_header()
+        public void Custom_scheme_takes_the_token_after_the_user_part_and_no_user_from_the_query_without_a_header()
         {
             var custom = new CustomProtocol();
             Assert.Equal("token-1", custom.Unpack("encrypted-user:token-1"));
@@ -217,7 +217,7 @@ namespace Enterprise.Tests.P025
 
             var context = new FakeContext();
             context.Req.QueryString["username"] = "user";
-            Assert.Equal("user", new CustomProtocolIdentity().Username(context));
+            Assert.Equal(string.Empty, new CustomProtocolIdentity().Username(context));
         }
 
         [Fact]
