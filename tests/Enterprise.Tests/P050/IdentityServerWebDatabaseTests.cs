@@ -111,14 +111,19 @@ namespace Enterprise.Tests.P050
                 ClientId = "manager", ClientSecrets = { new Secret("manager-secret".Sha256()) },
                 AllowedGrantTypes = GrantTypes.ClientCredentials, AllowedScopes = { "IdentityServerApi", "IdentityServerClientManagement" }
             }.ToEntity());
+            configuration.Clients.Add(new Client
+            {
+                ClientId = "tenants", ClientSecrets = { new Secret("tenants-secret".Sha256()) },
+                AllowedGrantTypes = GrantTypes.ClientCredentials, AllowedScopes = { "IdentityServerApi", "TenantAuthorizationFullAccess" }
+            }.ToEntity());
             configuration.SaveChanges();
         }
 
-        private Task<HttpResponseMessage> RequestTokenAsync(string secret) =>
+        private Task<HttpResponseMessage> RequestTokenAsync(string secret, string client = "manager", string scope = "IdentityServerClientManagement") =>
             _client.PostAsync("/identity/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                ["grant_type"] = "client_credentials", ["client_id"] = "manager", ["client_secret"] = secret,
-                ["scope"] = "IdentityServerApi IdentityServerClientManagement"
+                ["grant_type"] = "client_credentials", ["client_id"] = client, ["client_secret"] = secret,
+                ["scope"] = "IdentityServerApi " + scope
             }));
 
         public async Task DisposeAsync()
@@ -173,6 +178,26 @@ namespace Enterprise.Tests.P050
             Assert.Equal("robot-two", (string)client["clientId"]);
             Assert.Equal(new[] { "Robot" }, client["allowedScopes"].Values<string>());
             Assert.Equal(new[] { "client_credentials" }, client["allowedGrantTypes"].Values<string>());
+        }
+
+        [Fact]
+        public async Task CreatedGroup_IsAnsweredWithItsAddress_WhereTheApiReturnsIt()
+        {
+            var token = await RequestTokenAsync("tenants-secret", "tenants", "TenantAuthorizationFullAccess");
+            _client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                "Bearer", (string)JObject.Parse(await token.Content.ReadAsStringAsync())["access_token"]);
+            Guid partition;
+            using (var scope = _host.Services.CreateScope())
+            {
+                partition = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Tenants.Single(t => t.Name == "default").GlobalId;
+            }
+
+            var created = await _client.PostAsync("/identity/api/Group", new StringContent(
+                $"{{\"partitionGlobalId\":\"{partition}\",\"id\":\"{Guid.NewGuid()}\",\"name\":\"Analysts\"}}", System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(System.Net.HttpStatusCode.Created, created.StatusCode);
+
+            var group = JObject.Parse(await _client.GetStringAsync(created.Headers.Location));
+            Assert.Equal("Analysts", (string)group["name"]);
         }
 
         [Fact]

@@ -104,12 +104,13 @@ namespace Enterprise.Tests.P050
             var loggedOut = await _client.GetStringAsync("/identity/ui/account/LoggedOut");
             Assert.Contains("<h1>Logged Out of UiPath services</h1>", loggedOut);
 
-            // The login page's settings need the database: the server's own error body, 500.
+            // The login page's settings need the database: the server's own error body, 500, which
+            // keeps the database's message to the log.
             var login = await _client.GetAsync("/identity/api/Account/Login?returnUrl=%2F");
             Assert.Equal(HttpStatusCode.InternalServerError, login.StatusCode);
             var error = JObject.Parse(await login.Content.ReadAsStringAsync());
             Assert.Equal("InternalServerError", (string)error["StatusDescription"]);
-            Assert.Contains("SQL Server", (string)error["Message"]);
+            Assert.Equal("An error has occurred.", (string)error["Message"]);
         }
 
         [Fact]
