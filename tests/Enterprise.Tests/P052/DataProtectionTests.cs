@@ -133,6 +133,20 @@ namespace Enterprise.Tests.P052
         }
 
         [Fact]
+        public void DatabaseProtection_WithNoActiveKeyName_EncryptsWithTheDefaultKeyFromTheKeyList()
+        {
+            var key2021 = NewKey();
+            var provider = new DatabaseProtectionProvider(new DatabaseProtectionSettings
+            {
+                EncryptionKeys = new Dictionary<string, string> { ["EncryptionKey2021"] = key2021 }
+            });
+
+            var stored = provider.CreateDefaultProtector().Protect("client-secret");
+
+            Assert.Equal("client-secret", new UiPathDataProtector(Convert.FromBase64String(key2021)).Unprotect(stored));
+        }
+
+        [Fact]
         public void DatabaseProtection_UnknownNamesAndMalformedKeysAreKeyErrors()
         {
             var provider = new DatabaseProtectionProvider(new DatabaseProtectionSettings
