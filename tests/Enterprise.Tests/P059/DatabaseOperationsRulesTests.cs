@@ -64,7 +64,7 @@ public class DatabaseOperationsRulesTests
         Assert.Equal(SqlDbType.Int, SqlDbTypeConverter.GetSqlDbType<DayOfWeek?>());
         Assert.Equal(SqlDbType.Money, SqlDbTypeConverter.GetSqlDbType(typeof(decimal)));
         Assert.Equal(DbType.Decimal, SqlDbTypeConverter.GetDbType<decimal?>());
-        Assert.Throws<ArgumentException>(() => SqlDbTypeConverter.GetDbType(typeof(float)));
+        Assert.Equal(DbType.Single, SqlDbTypeConverter.GetDbType(typeof(float?)));
         Assert.Equal(DbType.String, SqlDbTypeConverter.GetDbTypeFromName("NVARCHAR"));
         Assert.Equal(DbType.Object, SqlDbTypeConverter.GetDbTypeFromName(null));
 
