@@ -114,15 +114,16 @@ namespace Enterprise.Tests.P062
         }
 
         [Fact]
-        public async Task An_empty_organization_id_is_refused_and_a_disabled_client_neither_runs_the_action_nor_audits()
+        public async Task An_empty_organization_id_is_refused_and_a_disabled_client_runs_the_action_without_auditing()
         {
             var auditEvent = Event();
             auditEvent.OrganizationId = Guid.Empty;
             await Assert.ThrowsAsync<InvalidAuditEventException>(() => Client().IngestAuditEventAsync(_context, auditEvent));
 
-            Assert.True(await Client(disabled: true).ExecuteAndAuditActionAsync(_context, () => AddNote(false), Event()));
+            Assert.False(await Client(disabled: true).ExecuteAndAuditActionAsync(_context, () => AddNote(false), Event()));
+            Assert.Equal(5, await Client(disabled: true).ExecuteAndAuditActionAsync(_context, () => Task.FromResult(5), Event()));
             await Client(disabled: true).IngestAuditEventAsync(_context, Event());
-            Assert.Empty(_context.Notes);
+            Assert.Single(_context.Notes);
             Assert.Empty(_context.Events);
         }
 
