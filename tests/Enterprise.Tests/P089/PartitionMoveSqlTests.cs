@@ -46,11 +46,13 @@ public sealed class PartitionMoveSqlTests : IDisposable
     }
 
     [Fact]
-    public void A_table_that_references_itself_has_no_order()
+    public void A_table_that_references_itself_or_is_split_is_ordered_once()
     {
         using var context = new SelfReferenceDbContext();
 
-        Assert.Throws<Exception>(() => TableOrderResolver.GetTables(context));
+        var table = Assert.Single(TableOrderResolver.GetTables(context));
+        Assert.Equal("Employees", table.Name);
+        Assert.Equal(new[] { "Code", "Id", "ManagerId" }, table.Columns.Select(c => c.Name).OrderBy(n => n));
     }
 
     [Fact]
@@ -141,6 +143,7 @@ public sealed class PartitionMoveSqlTests : IDisposable
         Assert.Contains("([PartitionId], [Name])", insert);
         Assert.Contains("SELECT @watermark = MAX([Id]) FROM #tmp", insert);
         Assert.Contains("DECLARE @watermark int", insert);
+        Assert.Contains("DECLARE @watermark [NVARCHAR](200)", SqlStatementGenerator.GetInsertSql<string>(Partition, "dbo", "[dbo].[Tags]", new[] { Column("Code", "nvarchar", true) }, columns, "#tmp"));
         Assert.Contains("UPDATE [dbo].[PartitionMoveIntWatermarks]", insert);
 
         var composite = SqlStatementGenerator.GetSelectColumnsSql(Partition, "[dbo].[OrderLines]", new[] { Column("OrderId", "uniqueidentifier", true), Column("LineNo", "int", true) }, partition, columns, 5);
@@ -177,6 +180,12 @@ public class Employee
     public Employee Manager { get; set; }
 }
 
+public class EmployeeBadge
+{
+    public int Id { get; set; }
+    public string Code { get; set; }
+}
+
 public class Event
 {
     public DateTime At { get; set; }
@@ -186,7 +195,11 @@ public class SelfReferenceDbContext : DbContext
 {
     protected override void OnConfiguring(DbContextOptionsBuilder options) => options.UseSqlite("DataSource=:memory:");
 
-    protected override void OnModelCreating(ModelBuilder modelBuilder) => modelBuilder.Entity<Employee>();
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        modelBuilder.Entity<Employee>().ToTable("Employees");
+        modelBuilder.Entity<EmployeeBadge>().ToTable("Employees").HasOne<Employee>().WithOne().HasForeignKey<EmployeeBadge>(b => b.Id);
+    }
 }
 
 public class TimeKeyedDbContext : DbContext
