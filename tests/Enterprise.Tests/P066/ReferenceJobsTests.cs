@@ -102,6 +102,60 @@ public class ReferenceJobsTests
     }
 
     [Fact]
+    public async Task ImportResources_OneByOne_TakesANameWithRegexSignsAndReportsAFailedExport()
+    {
+        var (host, builder, _) = await WithAssetAsync();
+        using var __ = host;
+        var tenantKey = Guid.NewGuid();
+        var items = new ExportableSolutionItems { ExportableItems = [new ExportableSolutionResourceItem { Key = tenantKey.ToString(), Name = "C++ Rates", Kind = "asset", Type = "text", ApiVersion = "orchestrator/v1", FullyQualifiedName = "Shared", FolderKey = FolderKey }] };
+
+        await Assert.ThrowsAnyAsync<Exception>(() => builder.ImportResourcesToSolutionAsync(items, null));
+        host.ServeOrchestratorExport(TenantAsset(tenantKey, "C++ Rates", "5"));
+        await builder.ImportResourcesToSolutionAsync(items, null);
+
+        Assert.Contains((await builder.GetEntitiesAsync()).Resources, r => r.Kind == "asset" && r.Name == "C++ Rates");
+    }
+
+    [Fact]
+    public async Task ImportResources_FromAnotherSolution_NumbersATakenNameWithAnUnderscoreInFull()
+    {
+        var (host, source, asset) = await WithAssetAsync();
+        using var _ = host;
+        var sourceKey = Guid.Parse(host.Storages.Keys.Single());
+        await source.UpdateConfigurationAsync(asset.Key, new Dictionary<string, object> { ["name"] = "Rate_EU", ["value"] = "2" });
+        var target = await host.OpenAsync(Guid.NewGuid());
+        var own = await target.CreateVirtualResourceAsync(new VirtualResourceCreateModel { Kind = "asset", Type = "text" });
+        await target.UpdateConfigurationAsync(own.Key, new Dictionary<string, object> { ["name"] = "Rate_EU", ["value"] = "1" });
+        var items = new ExportableSolutionItems { ExportableItems = [new ExportableSolutionResourceItem { Key = asset.Key, Name = "Rate_EU", Kind = "asset", Type = "text", ApiVersion = "orchestrator/v1" }] };
+
+        await target.ImportResourcesToSolutionAsync(items, sourceKey);
+
+        Assert.Equal(["Rate_EU", "Rate_EU_1"], (await target.GetEntitiesAsync()).Resources.Where(r => r.Kind == "asset").Select(r => r.Name).Order());
+    }
+
+    [Fact]
+    public async Task SearchResources_PagingBackToTheFirstCatalogPage_GivesTheSolutionResourcesAgain()
+    {
+        var (host, builder, asset) = await WithAssetAsync();
+        using var _ = host;
+        object Entity(string name) => new { entityKey = Guid.NewGuid(), entityName = name, entityType = "asset", folderKey = FolderKey, fullyQualifiedName = "Shared" };
+        host.Routes.Add(("GET", "catalog.test/Entities/SearchFolderEntities", request => new HttpResponseMessage(HttpStatusCode.OK)
+        {
+            Content = new StringContent(System.Text.Json.JsonSerializer.Serialize(request.RequestUri!.Query.Contains("pageCursor=c2")
+                ? new { items = new[] { Entity("Y"), Entity("Z") }, totalCount = 3, nextPage = (string?)null, previousPage = (string?)"c1" }
+                : new { items = new[] { Entity("X") }, totalCount = 3, nextPage = (string?)"c2", previousPage = (string?)null }), Encoding.UTF8, "application/json")
+        }));
+
+        var first = await builder.SearchResourcesAsync("asset", pageSize: 2, includeSolutionResources: true);
+        var second = await builder.SearchResourcesAsync("asset", pageCursor: first.NextPage, pageSize: 2, includeSolutionResources: true);
+        var back = await builder.SearchResourcesAsync("asset", pageCursor: second.PreviousPage, pageSize: 2, includeSolutionResources: true);
+
+        Assert.Equal(asset.Key, Assert.Single(first.SolutionResources).Key);
+        Assert.Empty(second.SolutionResources);
+        Assert.Equal(asset.Key, Assert.Single(back.SolutionResources).Key);
+    }
+
+    [Fact]
     public async Task AddResourceToSolution_AddsAndSavesTheExportedResource()
     {
         var (host, builder, _) = await WithAssetAsync();

@@ -2,6 +2,8 @@ using System.Net.Http;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using UiPath.ResourceBuilder;
 using UiPath.ResourceBuilder.Exceptions;
@@ -67,6 +69,37 @@ public class SolutionJobsTests
 
         await builder.DeleteProjectAsync(projectKey);
         Assert.Empty((await builder.GetArtefactResourcesForProjectAsync(projectKey)).Resources);
+    }
+
+    [Fact]
+    public async Task CreateProject_PutsTheFolderScopedProcessInAFolderAndTheTenantPackageInNone()
+    {
+        var (host, solutionKey, _, _) = await WithProjectAsync();
+        using var _ = host;
+
+        var resources = JsonNode.Parse(host.Storage(solutionKey).Read("solutionResourcesDefinition.json"))!["Resources"]!.AsArray();
+
+        Assert.NotEmpty(resources.Single(r => (string?)r!["Kind"] == "process")!["Folders"]!.AsArray());
+        Assert.Empty(resources.Single(r => (string?)r!["Kind"] == "package")!["Folders"]!.AsArray());
+    }
+
+    [Fact]
+    public async Task StoredSolutionWithThreeCopiesOfAResource_OpensWithOneOfThem()
+    {
+        var (host, solutionKey, builder, _) = await WithProjectAsync(connected: true);
+        using var _ = host;
+        var asset = await builder.CreateVirtualResourceAsync(new VirtualResourceCreateModel { Kind = "asset", Type = "text" });
+        var storage = host.Storage(solutionKey);
+        var definition = JsonNode.Parse(storage.Read("solutionResourcesDefinition.json"))!;
+        var resources = definition["Resources"]!.AsArray();
+        var copy = resources.Single(r => (string?)r!["Key"] == asset.Key)!.ToJsonString();
+        resources.Add(JsonNode.Parse(copy));
+        resources.Add(JsonNode.Parse(copy));
+        storage.Files["solutionResourcesDefinition.json"] = Encoding.UTF8.GetBytes(definition.ToJsonString());
+
+        var reopened = await host.OpenAsync(solutionKey);
+
+        Assert.Single((await reopened.GetEntitiesAsync()).Resources, r => r.Key == asset.Key);
     }
 
     [Fact]
