@@ -21,6 +21,8 @@ namespace Enterprise.Tests.P072
             Assert.Equal("Input", to.Category.DisplayName);
             // A key that the resources lack is shown as it is.
             Assert.Equal("SendMail_Body_NotTranslated", properties["Body"].DisplayName);
+            // A property without a tooltip key has no tooltip.
+            Assert.Null(properties["Body"].Tooltip);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Activities;
 using System.Activities.DesignViewModels;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.ComponentModel.DataAnnotations;
@@ -43,6 +44,26 @@ namespace Enterprise.Tests.P072
             }
         }
 
+        /// <summary>A rule that follows a plain notifying object, registered by hand.</summary>
+        public class TagsViewModel : DesignPropertiesViewModel
+        {
+            public TagsViewModel() : base(null) { }
+
+            public ObservableCollection<string> Tags { get; } = new ObservableCollection<string>();
+
+            public DesignProperty<int> TagCount { get; set; } = new DesignProperty<int>();
+
+            protected override void InitializeRules()
+            {
+                Rule("CountTags", () => TagCount.Value = Tags.Count);
+            }
+
+            protected override void ManualRegisterDependencies()
+            {
+                RegisterDependency(Tags, nameof(Tags.Count), "CountTags");
+            }
+        }
+
         [Fact]
         public async Task Initialize_loads_stored_values_and_runs_rules()
         {
@@ -66,6 +87,19 @@ namespace Enterprise.Tests.P072
             Assert.Equal("Hello Bob", vm.Greeting.Value);
             Assert.Contains("Name", result.ChangedPropertyNames);
             Assert.Contains("Greeting", result.ChangedPropertyNames);
+        }
+
+        [Fact]
+        public async Task Accepting_reruns_a_rule_registered_on_a_plain_notifying_object()
+        {
+            var vm = new TagsViewModel();
+            await vm.InitializeAsync();
+
+            vm.Tags.Add("a");
+            vm.Tags.Add("b");
+            await vm.AcceptChangesAsync();
+
+            Assert.Equal(2, vm.TagCount.Value);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Activities.DesignViewModels;
+using System.Collections;
 using System.Linq;
 using Xunit;
 
@@ -20,6 +21,8 @@ namespace Enterprise.Tests.P072
             Assert.Equal(new[] { "Large", "Medium", "Small" }, source.Items.Select(i => i.Label));
             Assert.False(source.IsMultipleChoice);
             Assert.Equal(Size.Medium, source.FindSingleSelection("3"));
+            Assert.Equal(new object[] { Size.Large, Size.Medium, Size.Small }, ((IEnumerable)source.Search("")).Cast<object>());
+            Assert.Equal(new object[] { Size.Small }, ((IEnumerable)source.Search("sm")).Cast<object>());
             Assert.Throws<ArgumentException>(() => source.FindMultipleSelection(new[] { "1", "2" }));
         }
 
@@ -31,6 +34,9 @@ namespace Enterprise.Tests.P072
             Assert.True(source.IsMultipleChoice);
             Assert.Equal(Access.Read | Access.Delete, source.FindMultipleSelection(new[] { "Read", "Delete" }));
             Assert.Equal(new[] { "Read", "Write" }, source.CurrentSelection(Access.Read | Access.Write).Select(i => i.Label));
+
+            var withOptions = EnumDataSourceBuilder.Configure(typeof(Access)).WithOptions(new DataSourceOptions()).Build();
+            Assert.Equal(new[] { "Delete", "None", "Read", "Write" }, withOptions.Items.Select(i => i.Label));
         }
     }
 }
