@@ -81,6 +81,14 @@ namespace Enterprise.Tests.P078
             using (SystemOperations.AcquireLock(mutex))
                 Assert.False(TakenByAnotherThread());
             Assert.True(TakenByAnotherThread());
+
+            // A holder that ends without releasing leaves the mutex abandoned; the lock is still taken.
+            var quitter = new Thread(() => same.WaitOne());
+            quitter.Start();
+            quitter.Join();
+            using (SystemOperations.AcquireLock(mutex))
+                Assert.False(TakenByAnotherThread());
+            Assert.True(TakenByAnotherThread());
         }
 
         [Fact]
