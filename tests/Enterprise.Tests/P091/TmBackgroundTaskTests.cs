@@ -165,7 +165,8 @@ public class TmBackgroundTaskTests
                 provider.GetRequiredService<IServiceUtilities<BackgroundTaskScheduleInitializer<CleanupHandler, CleanupArgs, CoreBackgroundTask, CoreBackgroundSchedule>>>(),
                 new BackgroundTaskScheduleInitializerProperties<CleanupArgs>
                 {
-                    ScheduleWellKnownId = scheduleId, ScheduleWellKnownName = "P091 cleanup", ScheduleCronExpression = cron, ScheduleArgs = new CleanupArgs { KeepDays = 30 }
+                    ScheduleWellKnownId = scheduleId, ScheduleWellKnownName = "P091 cleanup", ScheduleCronExpression = cron, ScheduleArgs = new CleanupArgs { KeepDays = 30 },
+                    TaskExecutionTimeoutInMinutes = 15
                 }).InitializeAsync(default);
 
         await Start("0 0 3 * * ?");
@@ -184,7 +185,8 @@ public class TmBackgroundTaskTests
         await Start("0 0 4 * * ?");
 
         Assert.Equal(1, scheduleStore.Updates);
-        Assert.Equal("0 0 4 * * ?", SerializationHelper.Deserialize<CronScheduleConfig>(scheduleStore.Schedules[scheduleId].Configuration).CronExpression);
+        var configuration = SerializationHelper.Deserialize<CronScheduleConfig>(scheduleStore.Schedules[scheduleId].Configuration);
+        Assert.Equal(("0 0 4 * * ?", (TimeSpan?)TimeSpan.FromMinutes(15)), (configuration.CronExpression, configuration.Timeout));
     }
 
     /// <summary>

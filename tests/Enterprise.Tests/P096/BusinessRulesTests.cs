@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UiPath.DocumentProcessing.Contracts.BusinessRules;
 using UiPath.DocumentProcessing.Contracts.Results;
@@ -105,13 +106,14 @@ namespace Enterprise.Tests.P096
                 F("currency", FieldType.Text, R("set", RuleType.Set, set: new[] { "EUR", "USD" })),
                 // The first rule's operator combines the set: a number that is no date passes under OR.
                 F("amount", FieldType.Text, R("numeric", RuleType.Numeric, op: LogicalOperator.OR), R("date", RuleType.Date)),
-                F("when", FieldType.Text, R("date", RuleType.Date))
+                F("when", FieldType.Text, R("date", RuleType.Date)),
+                F("mixed", FieldType.Text, R("numeric", RuleType.Numeric))
             };
 
             var results = Evaluate(fields,
                 Point("code", FieldType.Text, V("AB-19")), Point("mail", FieldType.Text, V("anna@bücher.example")),
                 Point("badMail", FieldType.Text, V("anna@example")), Point("currency", FieldType.Text, V("eur")),
-                Point("amount", FieldType.Text, V("12.50")), Point("when", FieldType.Text, V("not a date"))).ToDictionary(r => r.FieldId);
+                Point("amount", FieldType.Text, V("12.50")), Point("when", FieldType.Text, V("not a date")), Point("mixed", FieldType.Text, V("AB1"))).ToDictionary(r => r.FieldId);
 
             Assert.True(results["code"].IsValid);
             Assert.True(results["mail"].IsValid);
@@ -119,6 +121,25 @@ namespace Enterprise.Tests.P096
             Assert.False(results["currency"].IsValid);
             Assert.True(results["amount"].IsValid);
             Assert.False(results["when"].IsValid);
+            Assert.False(results["mixed"].IsValid);
+        }
+
+        [Fact]
+        public void Decimal_literals_of_rules_read_the_same_under_a_comma_culture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var evaluator = new MExpressionEvaluator(new ExtractionResultDataContext(new DocumentTaxonomy(), new ExtractionResult()));
+                Assert.True(evaluator.BoolEvaluate(MExpression.Parse("2.5 * 2 = 5")));
+                var fields = new[] { F("code", FieldType.Text, R("five", RuleType.FixedLength, "5.0")) };
+                Assert.True(Evaluate(fields, Point("code", FieldType.Text, V("AB-19"))).Single().IsValid);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
