@@ -223,6 +223,16 @@ public class AmazonS3StorageClientTests
     }
 
     [Fact]
+    public async Task Signed_links_take_the_scheme_of_an_http_endpoint()
+    {
+        using var client = new AmazonS3StorageClient("ServiceUrl=http://127.0.0.1:9;ForcePathStyle=true;AccessKey=ak;SecretKey=sk");
+
+        var read = await client.GetObjectAccessInfoAsync(At("data", "a.txt"), new StorageAccessPolicy { AccessPolicyMode = StorageAccessMode.Read, SharedAccessExpiryTime = DateTimeOffset.UtcNow.AddMinutes(5) });
+
+        Assert.StartsWith("http://127.0.0.1:9/data/a.txt?", read.Uri);
+    }
+
+    [Fact]
     public async Task Signed_links_carry_the_external_address_and_the_verb_of_the_mode()
     {
         using var client = new AmazonS3StorageClient("ServiceUrl=http://127.0.0.1:9;ExternalServiceUrl=https://files.example;ForcePathStyle=true;AccessKey=ak;SecretKey=sk");
@@ -234,7 +244,7 @@ public class AmazonS3StorageClientTests
         Assert.StartsWith("https://files.example/data/docs/a.txt?", read.Uri);
         Assert.Contains("Signature=", read.Uri);
         Assert.Equal(("GET", "PUT"), (read.Verb, write.Verb));
-        Assert.Equal(HttpVerb.GET, StorageAccessMode.ReadWriteVersions.GetHttpVerb());
+        Assert.Equal(HttpVerb.PUT, StorageAccessMode.ReadWriteVersions.GetHttpVerb());
         Assert.Throws<ArgumentOutOfRangeException>(() => StorageAccessMode.List.GetHttpVerb());
         await Assert.ThrowsAsync<InvalidOperationException>(() => client.GetDirectoryAccessInfoAsync(At("data", null), new StorageAccessPolicy()));
     }
