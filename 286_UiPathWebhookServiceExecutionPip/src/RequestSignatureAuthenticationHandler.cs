@@ -31,7 +31,11 @@ namespace UiPath.WebhookService.ExecutionPipeline
 			if (request.Content != null)
 			{
 				var content = await request.Content.ReadAsStreamAsync();
-				var hash = this._hashAlgorithm.ComputeHash(content);
+				byte[] hash;
+				lock (this._hashAlgorithm)
+				{
+					hash = this._hashAlgorithm.ComputeHash(content);
+				}
 
 				request.Headers.Add(RequestSignature, Convert.ToBase64String(hash));
 			}
