@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -49,6 +50,20 @@ namespace Enterprise.Tests.P006
             Assert.Equal((7, "order.created", (long?)42), services.Lookups.Single());
             WaitFor(() => services.Requests.Count == 1);
             Assert.Equal(WebhookRequestOutcome.Successful, services.Requests.Single().Outcome);
+        }
+
+        [Fact]
+        public async Task Requests_signed_at_once_by_one_subscriber_each_carry_their_own_body_signature()
+        {
+            var handler = new RequestSignatureAuthenticationHandler("s3cret");
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("s3cret"));
+            var bodies = Enumerable.Range(0, 10000).Select(i => $"{{\"Number\":\"A-{i}\"}}").ToArray();
+            var requests = bodies.Select(b => new HttpRequestMessage(HttpMethod.Post, "http://localhost/") { Content = new StringContent(b) }).ToArray();
+
+            await Task.WhenAll(requests.Select(r => Task.Run(() => handler.AuthenticateAsync(r))));
+
+            for (var i = 0; i < bodies.Length; i++)
+                Assert.Equal(Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(bodies[i]))), requests[i].Headers.GetValues(CustomHttpHeaders.RequestSignature).Single());
         }
 
         [Fact]
