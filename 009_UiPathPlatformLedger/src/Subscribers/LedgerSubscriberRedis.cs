@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using UiPath.Platform.Ledger.Common;
 using UiPath.Platform.Ledger.Config;
 using UiPath.Platform.Ledger.Interfaces;
+using UiPath.Platform.Ledger.Managers;
 
 namespace UiPath.Platform.Ledger.Subscribers
 {
@@ -29,7 +30,7 @@ namespace UiPath.Platform.Ledger.Subscribers
             // before they are copied into the manager config below.
             await  base.StartAsync(cancellationToken);
 
-            _logger.LogInformation("LedgerSubscriberRedis::StartAsync - Starting Subscriber component id := {0} instance id := {1} topics := {2} connection string := {3} establish new connection := {4}", ComponentId, InstanceId, GetTopicsLog(), ConnectionString, EstablishNewConnection);
+            _logger.LogInformation("LedgerSubscriberRedis::StartAsync - Starting Subscriber component id := {0} instance id := {1} topics := {2} connection string := {3} establish new connection := {4}", ComponentId, InstanceId, GetTopicsLog(), LedgerManagerRedis.GetSafeConnectionString(ConnectionString), EstablishNewConnection);
 
             // Config must be set before InitializeAsync, which throws when it is null.
             _redisManager.Config =
