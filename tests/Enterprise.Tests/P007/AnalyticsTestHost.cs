@@ -144,6 +144,7 @@ internal sealed class AnalyticsTestHost : IDisposable
     {
         ["Insights.ModuleEnabled"] = "true",
         ["Insights.TableCreationRetryCount"] = "1",
+        ["Insights.TableCreationRetryPeriod"] = "1",
     };
 
     public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>();
