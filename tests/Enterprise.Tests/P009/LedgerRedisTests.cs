@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using UiPath.Platform.Ledger.Common;
 using UiPath.Platform.Ledger.Config;
@@ -45,6 +46,28 @@ namespace Enterprise.Tests.P009
 
         private static LedgerMessage Message(string entityId) =>
             new LedgerMessage { Entity = new UiLedger { LedgerId = 7, EntityId = entityId, EntityName = "Order", EventName = "OrderCreated", State = LedgerState.Create } };
+
+        [Fact]
+        public async Task A_connection_that_fails_is_logged_without_its_password()
+        {
+            var log = new ListLogger();
+            var manager = new LedgerManagerRedis(log)
+            {
+                Config = new LedgerManagerRedisConfiguration { ComponentId = "orders", InstanceId = "1", ConnectionString = "127.0.0.1:1,password=s3cret,connectTimeout=500" },
+            };
+
+            Assert.Equal(LedgerTaskStatus.Fail, await manager.InitializeAsync());
+            Assert.NotEmpty(log.Lines);
+            Assert.DoesNotContain(log.Lines, line => line.Contains("s3cret"));
+        }
+
+        private sealed class ListLogger : ILogger<LedgerManagerRedis>
+        {
+            public List<string> Lines { get; } = new();
+            public IDisposable BeginScope<TState>(TState state) => null;
+            public bool IsEnabled(LogLevel logLevel) => true;
+            public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) => Lines.Add(formatter(state, exception));
+        }
 
         [Fact]
         public async Task Published_messages_reach_the_subscriber_started_with_its_options()
