@@ -99,6 +99,17 @@ namespace UiPath.Demo.Activities
         }
 
         [Fact]
+        public void A_type_from_an_imported_namespace_in_another_assembly_adds_its_assembly()
+        {
+            var context = new ApiServiceGeneratorContext(new[] { DemoActivities.Value });
+            Assert.Contains("System", context.Usings.Keys);
+
+            context.AddReference(typeof(Uri));
+
+            Assert.Contains(typeof(Uri).Assembly.FullName, context.AssemblyReferences.Keys);
+        }
+
+        [Fact]
         public async Task GenerateAsync_WritesServiceSourcesMetadataAndWrappers_ThenStartsTheCompiler()
         {
             var output = Path.Combine(Path.GetTempPath(), "p027-" + Guid.NewGuid().ToString("N"));
