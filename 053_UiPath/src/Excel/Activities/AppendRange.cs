@@ -26,10 +26,9 @@ namespace UiPath.Excel.Activities
 
         protected override Task<bool> ExecuteAsync(AsyncCodeActivityContext context, Workbook workbook)
         {
-            var dataTable = _dataTable;
             return Task.Run(() =>
             {
-                AppendRangeInternal(workbook, dataTable);
+                AppendRangeInternal(workbook, _dataTable);
                 return true;
             });
         }

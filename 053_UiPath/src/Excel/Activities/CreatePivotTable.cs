@@ -45,12 +45,9 @@ namespace UiPath.Excel.Activities
                 throw new ArgumentException(Resources.TableNameException);
             }
 
-            string sourceTableName = _sourceTableName;
-            string destination = _destination;
-            string tableName = _tableName;
             return Task.Run(() =>
             {
-                workbook.CreatePivotTable(sourceTableName, destination, tableName);
+                workbook.CreatePivotTable(_sourceTableName, _destination, _tableName);
                 return true;
             });
         }

@@ -39,11 +39,9 @@ namespace UiPath.Excel.Activities
                 throw new ArgumentNullException(Resources.TableNameException);
             }
 
-            var range = _range;
-            var tableName = _tableName;
             return Task.Run(() =>
             {
-                workbook.CreateTable(range, tableName);
+                workbook.CreateTable(_range, _tableName);
                 return true;
             });
         }

@@ -32,12 +32,11 @@ namespace UiPath.Excel.Activities
 
         protected override Task<string> ExecuteAsync(AsyncCodeActivityContext context, Workbook workbook)
         {
-            string table = _table;
             return Task.Run(() =>
             {
                 // IsPivot chooses between the pivot table and regular table lookup by name; the
                 // two share one namespace of input.
-                return GetTableRangeInternal(workbook, table, IsPivot);
+                return GetTableRangeInternal(workbook, _table, IsPivot);
             });
         }
 

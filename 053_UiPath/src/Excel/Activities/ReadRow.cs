@@ -35,10 +35,9 @@ namespace UiPath.Excel.Activities
         protected override Task<IEnumerable<object>> ExecuteAsync(AsyncCodeActivityContext context, Workbook workbook)
         {
             // An empty starting cell is rejected before any background work starts.
-            var startingCell = _startingCell;
-            CheckParams(startingCell);
+            CheckParams(_startingCell);
 
-            return Task.Run(() => ReadRowInternal(workbook, startingCell, PreserveFormat));
+            return Task.Run(() => ReadRowInternal(workbook, _startingCell, PreserveFormat));
         }
 
         protected override void SetResult(AsyncCodeActivityContext context, IEnumerable<object> result)
