@@ -246,11 +246,9 @@ namespace UiPath.Platform.Ledger.Managers
         private static readonly Dictionary<string, LedgerSqlQueriesInOrderBuilder> _buildersByDbSchema = new Dictionary
             <string, LedgerSqlQueriesInOrderBuilder>();
 
-        private static readonly object _buildersLock = new object();
-
         public static LedgerSqlQueriesInOrderBuilder WithDbSchema(string dbSchema)
         {
-            lock (_buildersLock)
+            lock (_buildersByDbSchema)
             {
                 if (!_buildersByDbSchema.TryGetValue(dbSchema, out var result))
                 {
