@@ -32,6 +32,12 @@ namespace UiPath.OutOfProcessUi.Common.Client
             ConLog.Write("Out Of Proc - MemoryMappedFormClient - Ctr");
             OutOfProcess = outOfProcess;
             ProcessId = processId ?? outOfProcess.Id;
+            // The form counts as closed once its process exits, so no wait outlasts the process.
+            OutOfProcess.Exited += (sender, e) =>
+            {
+                _formClosedEvent.Set();
+            };
+            OutOfProcess.EnableRaisingEvents = true;
 
             StartNamedPipeClient();
         }
@@ -40,11 +46,6 @@ namespace UiPath.OutOfProcessUi.Common.Client
         {
             try
             {
-                OutOfProcess.Exited += (sender, e) =>
-                {
-                    _formClosedEvent.Set();
-                };
-                OutOfProcess.EnableRaisingEvents = true;
                 if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
                     return _formOutputJson;
 
@@ -70,8 +71,6 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect");
 
-            OutOfProcess.Exited += (sender, e) => _formClosedEvent.Set();
-            OutOfProcess.EnableRaisingEvents = true;
             if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
                 return _formOutputJson;
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect - Connected");
@@ -99,8 +98,6 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect");
 
-            OutOfProcess.Exited += (sender, e) => _formClosedEvent.Set();
-            OutOfProcess.EnableRaisingEvents = true;
             if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
                 return _formOutputJson;
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect - Connected");
