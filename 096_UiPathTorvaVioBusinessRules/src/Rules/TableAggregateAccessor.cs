@@ -28,8 +28,12 @@ namespace UiPath.TorvaVio.BusinessRules.Rules
 
         public decimal GetValue(IDataContext context)
         {
-            // A missing table leaves tableContext null, and the Count access then throws.
+            // A missing table leaves tableContext null, which is reported as an expression error.
             context.GetTable(TableField, out var tableContext);
+            if (tableContext == null)
+            {
+                throw new MEvaluatorException($"Table not found: {TableField}");
+            }
 
             var values = new List<object>();
             for (int i = 0; i < tableContext.Count; i++)
