@@ -23,10 +23,9 @@ public class NetFrameworkParserBehavior : IWorkflowParserBehavior
             if (property.Name == "Id")
             {
                 // Must ToString because Id can be also a VisualBasicValue.
-                var idValue = property.GetValue(sourceWorkflowElement).ToString();
+                var idValue = property.GetValue(sourceWorkflowElement)?.ToString();
 
-                // If the Id property holds null, the ToString call above throws before this is
-                // reached.
+                // If the Id property holds null, the model id is set to null.
                 model.SetId(idValue);
                 break;
             }
