@@ -9,7 +9,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
 
         public static T Deserialize<T>(byte[] bytes)
         {
-            if (bytes == null) { return default(T); }
+            if (bytes == null || bytes.Length == 0) { return default(T); }
             using (var ms = new MemoryStream(bytes))
             {
                 return (T)_binaryFormatter.Deserialize(ms);
