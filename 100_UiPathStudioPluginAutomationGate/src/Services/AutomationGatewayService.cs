@@ -64,9 +64,8 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Services
 
             _host = null;
             _satelliteServiceLocator = null;
-            // After Stop, GetActiveSatellites returns null, and a later Start would fail when it
-            // adds to the list.
-            _activeSatellites = null;
+            // After Stop, GetActiveSatellites returns an empty list, ready for a later Start.
+            _activeSatellites = new();
         }
 
         public IEnumerable<IAutomationSatellite> GetActiveSatellites() => _activeSatellites;

@@ -166,7 +166,7 @@ public sealed class ProbeSatellite : IAutomationSatellite
             }
 
             Assert.False(service.IsInitialized);
-            Assert.Null(service.GetActiveSatellites());
+            Assert.Empty(service.GetActiveSatellites());
             await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => new HttpGatewayClient(url).GetRawResultAsync("/probe/echo/x", null));
         }
 
