@@ -29,9 +29,11 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing
 
         /// <summary>
         /// Matches two words separated by one space, each from 13 to 99, such as "45 17". Neither
-        /// can be a month, so they cannot both be a day and a month.
+        /// can be a month, so they cannot both be a day and a month. Not matched right after a
+        /// month number, where they are the day and two-digit year of a date.
         /// </summary>
-        private const string Two2DigitNumbersGreaterThan13 = @"\b(?:(?:1[3456789])|[2-9][0-9])\s(?:(?:1[3456789])|[2-9][0-9])\b";
+        private const string Two2DigitNumbersGreaterThan13 =
+            @"(?<!\b(?:0?[1-9]|1[012])\s)\b(?:(?:1[3456789])|[2-9][0-9])\s(?:(?:1[3456789])|[2-9][0-9])\b";
 
         /// <summary>
         /// Only the first match is removed, in RemoveInvalidItems. Input is already lower-cased and
