@@ -12,9 +12,9 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing
             // rather than a guessed split.
             if (string.IsNullOrWhiteSpace(value)) return ImmutableArray<DerivedValue>.Empty;
 
-            // Leading or trailing whitespace produces an empty first or last piece and changes the
-            // count.
-            string[] splits = s_regex.Split(value);
+            // Leading or trailing whitespace is trimmed so it does not produce an empty first or last
+            // piece and change the count.
+            string[] splits = s_regex.Split(value.Trim());
              
             switch (splits.Length)
             {
