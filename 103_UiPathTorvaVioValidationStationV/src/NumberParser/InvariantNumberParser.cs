@@ -25,7 +25,8 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing.NumberParser
                 return false;
             }
 
-            if (charStatistics.NumOfPossibleDecimalSeparators == 1)
+            if (charStatistics.NumOfPossibleDecimalSeparators == 1
+                && (charStatistics.LastDecimalSeparator == ',' || charStatistics.LastDecimalSeparator == '.'))
             {
                 // The single separator must sit one or two places from the end. "1234.5" has it at
                 // 4, which is length 6 minus 2. "1,234" has it three places from the end, so it is
@@ -45,8 +46,9 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing.NumberParser
                 }
             }
 
-            // Reached when there is no separator, or more than one, or one placed too far from the
-            // end. Only plain digits are accepted, so "1,234" and "1.234.567" fail.
+            // Reached when there is no separator, or more than one, or a single one that is not
+            // ',' or '.' or sits too far from the end. Only plain digits are accepted, so "1,234"
+            // and "1.234.567" fail.
             if (charStatistics.NumOfNumbers == length)
                 return double.TryParse(input, NumberStyles.None, s_Invariant, out value);
 
