@@ -46,7 +46,7 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing.NumberParser
             // The sign is applied after parsing because the word parsers ignore '-' (it is
             // replaced with a space when splitting).
             return valueStartWithSign
-                ? new NumberValue(-parsedValue.Value, parsedValue.IsPercent, parsedValue.IsCurrency)
+                ? new NumberValue(-System.Math.Abs(parsedValue.Value), parsedValue.IsPercent, parsedValue.IsCurrency)
                 : parsedValue;
         }
 
@@ -154,7 +154,7 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing.NumberParser
                     // 205000.
                     if (number >= 1000)
                     {
-                        total += previous * number;
+                        total += (previous == 0 ? 1 : previous) * number;
                         previous = 0;
                     }
                     else if (number >= 100)
