@@ -37,6 +37,7 @@ namespace DataAccess.Ledger.Core.Common
                 catch (System.Data.SqlClient.SqlException)
                 {
                     _context.Database.CurrentTransaction.Rollback();
+                    throw;
                 }
             }
         }
