@@ -236,54 +236,68 @@ namespace DataAccess.Ledger.Core.Migrations
         {
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_LedgerId_EntityName",
-                table: "Ledger");
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_EntityName",
-                table: "Ledger");
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_EntityId",
-                table: "Ledger");
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_SubscriberId",
-                table: "LedgerSubscribers");
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_NonClusteredIndex_SubscriberId_ClientId",
-                table: "LedgerSubscribers");
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_NonClusteredIndex_SubscriberId_ClientId_Lease",
-                table: "LedgerSubscribers");
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_Deliveries",
-                table: "LedgerDeliveries");
+                table: "LedgerDeliveries",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerRetriesQueue",
-                table: "LedgerRetriesQueue");
+                table: "LedgerRetriesQueue",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
                 name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerDlq",
-                table: "LedgerDlq");
+                table: "LedgerDlq",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "Ledger");
+                name: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerDeliveries");
+                name: "LedgerDeliveries",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerDlq");
+                name: "LedgerDlq",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerRetriesQueue");
+                name: "LedgerRetriesQueue",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerSubscribers");
+                name: "LedgerSubscribers",
+                schema: _schema);
         }
     }
 }
