@@ -46,6 +46,8 @@ namespace DataAccess.Ledger.Subscribers
                 Topics);
 
             var status = await _manager.InitializeAsync(cancellationToken);
+            if (status != LedgerTaskStatus.Success)
+                return status;
             // Set before the timer exists so the first callback passes the IsStarted check.
             _started = true;
             // Due time zero with an infinite period fires the first scan at once and never repeats
@@ -87,7 +89,7 @@ namespace DataAccess.Ledger.Subscribers
             }
             
             // Disposed only after the wait, so no running scan calls Change on a disposed timer.
-            _timer.Dispose();
+            _timer?.Dispose();
             
             _logger.LogInformation(
                 "LedgerSubscriberSql::StopAsync - Stopped subscriber component id := {0} instance id := {1}",
@@ -97,7 +99,7 @@ namespace DataAccess.Ledger.Subscribers
 
         protected override void DisposeResources()
         {
-            _timer.Dispose();
+            _timer?.Dispose();
         }
 
         private async Task ScanLedgerAsync(object state, CancellationToken cancellationToken = default)
@@ -113,48 +115,60 @@ namespace DataAccess.Ledger.Subscribers
             // actually began.
             Interlocked.Increment(ref _numberOfConcurrentRequests);
 
-            var bContinueReading = false;
-
-            var messages = await _manager.GetLedgerMessageAsync(cancellationToken).ConfigureAwait(false);
-
-            if (messages == null || !messages.Any())
+            try
             {
-                //there's no any new messages to subscribers, rescheduling the scan as per the poll time
-                _logger.LogDebug(
-                    "LedgerSubscriberSql::ScanLedgerAsync -  component id := {0} instance id := {1}, no more messages to read, rescheduling scan for {2}",
-                    ComponentId, InstanceId, _manager.SqlConfig.PollInterval);
+                var bContinueReading = false;
 
-                // An empty batch is the only path that re-arms the timer; a non-empty batch reads
-                // again at once by recursion.
-                _timer?.Change(_manager.SqlConfig.PollInterval, Timeout.InfiniteTimeSpan);
-            }
-            else
-            {
-                if (LedgerSubscriberDeliveryType == LedgerSubscriberDeliveryType.InOrder)
+                var messages = await _manager.GetLedgerMessageAsync(cancellationToken).ConfigureAwait(false);
+
+                if (messages == null || !messages.Any())
                 {
-                    await HandleInOrderMessagesAsync(messages, cancellationToken).ConfigureAwait(false);
+                    //there's no any new messages to subscribers, rescheduling the scan as per the poll time
+                    _logger.LogDebug(
+                        "LedgerSubscriberSql::ScanLedgerAsync -  component id := {0} instance id := {1}, no more messages to read, rescheduling scan for {2}",
+                        ComponentId, InstanceId, _manager.SqlConfig.PollInterval);
+
+                    // An empty batch or a failed scan re-arms the timer; a non-empty batch reads
+                    // again at once by recursion.
+                    _timer?.Change(_manager.SqlConfig.PollInterval, Timeout.InfiniteTimeSpan);
                 }
                 else
                 {
-                    await HandleAnyOrderMessagesAsync(messages, cancellationToken).ConfigureAwait(false);
+                    if (LedgerSubscriberDeliveryType == LedgerSubscriberDeliveryType.InOrder)
+                    {
+                        await HandleInOrderMessagesAsync(messages, cancellationToken).ConfigureAwait(false);
+                    }
+                    else
+                    {
+                        await HandleAnyOrderMessagesAsync(messages, cancellationToken).ConfigureAwait(false);
+                    }
+
+                    _logger.LogDebug(
+                        "LedgerSubscriberSql::ScanLedgerAsync -  component id := {0} instance id := {1}, continue to read more messages",
+                        ComponentId, InstanceId);
+
+                    bContinueReading = true;
                 }
 
-                _logger.LogDebug(
-                    "LedgerSubscriberSql::ScanLedgerAsync -  component id := {0} instance id := {1}, continue to read more messages",
-                    ComponentId, InstanceId);
+                messages?.Clear();
 
-                bContinueReading = true;
+                // Each non-empty batch nests one more call, and the counter is incremented once per
+                // level; every level decrements after the inner call returns, so the count reaches
+                // zero only when the whole chain unwinds.
+                if (bContinueReading)
+                    await ScanLedgerAsync(state, cancellationToken);
             }
-
-            messages?.Clear();
-
-            // Each non-empty batch nests one more call, and the counter is incremented once per
-            // level; every level decrements after the inner call returns, so the count reaches
-            // zero only when the whole chain unwinds.
-            if (bContinueReading)
-                await ScanLedgerAsync(state, cancellationToken);
-
-            Interlocked.Decrement(ref _numberOfConcurrentRequests);
+            catch (Exception ex)
+            {
+                _logger.LogError(ex,
+                    "LedgerSubscriberSql::ScanLedgerAsync -  component id := {0} instance id := {1}, scan failed, rescheduling scan for {2}",
+                    ComponentId, InstanceId, _manager.SqlConfig.PollInterval);
+                _timer?.Change(_manager.SqlConfig.PollInterval, Timeout.InfiniteTimeSpan);
+            }
+            finally
+            {
+                Interlocked.Decrement(ref _numberOfConcurrentRequests);
+            }
         }
 
         private async Task HandleInOrderMessagesAsync(IEnumerable<LedgerMessage> messages,
