@@ -36,7 +36,7 @@ DECLARE @ids TABLE(Id BIGINT);
 
 WITH
     xr AS (
-        SELECT r.[Id] AS [ReleaseId], DATEADD(DAY, ISNULL(-rs.[Period], @defaultDeletePeriod), GETUTCDATE()) AS [CutoffTime]
+        SELECT r.[Id] AS [ReleaseId], DATEADD(DAY, -ISNULL(rs.[Period], @defaultDeletePeriod), GETUTCDATE()) AS [CutoffTime]
         FROM [dbo].[Releases] r
         LEFT JOIN [dbo].[RetentionSettings] rs ON rs.[Discriminator] = 'Release' AND rs.[ReleaseId] = r.[Id] AND rs.[IsDeleted] = 0 AND rs.[TenantId] = @tenantId
         WHERE r.[TenantId] = @tenantId
