@@ -67,12 +67,16 @@ namespace UiPath.Service.UserHost
             var key = parameters.ServiceUrl;
             // A second SignIn for the same service URL joins the pending one instead of starting
             // another; both callers await the same task.
-            var signIn = _signIns.GetOrAdd(key, _ =>
+            OnGoingSignIn signIn;
+            lock (_signIns)
             {
-                var newSignIn = new OnGoingSignIn();
-                newSignIn.Task = SignInCore(newSignIn, parameters);
-                return newSignIn;
-            });
+                signIn = _signIns.GetOrAdd(key, _ =>
+                {
+                    var newSignIn = new OnGoingSignIn();
+                    newSignIn.Task = SignInCore(newSignIn, parameters);
+                    return newSignIn;
+                });
+            }
             try
             {
                 // Each call releases the semaphore once: the first release lets SignInCore open
@@ -89,7 +93,7 @@ namespace UiPath.Service.UserHost
             {
                 // Whichever caller finishes first removes and disposes the shared entry, so a
                 // later call with the same URL starts a fresh sign-in.
-                _signIns.Remove(key);
+                lock (_signIns) _signIns.Remove(key);
                 signIn.Dispose();
             }
         }
