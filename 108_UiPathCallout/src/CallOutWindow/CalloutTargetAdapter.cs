@@ -296,7 +296,7 @@ namespace UiPath.Callout.CallOutWindow
                 return new CalloutPosition
                 {
                     Direction = CalloutDirection.Down,
-                    CalloutRectangle = new Rectangle(_screenRectangle.Width - _calloutWidth, _targetPoints[2].Y,
+                    CalloutRectangle = new Rectangle(_screenRectangle.Right - _calloutWidth, translatedRectTop.Y,
                         _calloutWidth, _calloutHeight),
                     AnchorPoint = new Point(0, _targetPoints[1].Y)
                 };
@@ -347,7 +347,7 @@ namespace UiPath.Callout.CallOutWindow
                 return new CalloutPosition
                 {
                     Direction = CalloutDirection.Up,
-                    CalloutRectangle = new Rectangle(_screenRectangle.Width - _calloutWidth, _targetPoints[2].Y,
+                    CalloutRectangle = new Rectangle(_screenRectangle.Right - _calloutWidth, _targetPoints[3].Y,
                         _calloutWidth, _calloutHeight),
                     AnchorPoint = new Point(0, _targetPoints[3].Y)
                 };
