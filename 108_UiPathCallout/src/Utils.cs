@@ -30,8 +30,8 @@ namespace UiPath.Callout
 
         /// <summary>
         /// Only "rgb(" and "rgba(" prefixes are parsed; anything else, such as a hex or named
-        /// colour, returns DefaultColor. Each channel must parse as a byte (0-255) or byte.Parse
-        /// throws.
+        /// colour, returns DefaultColor. Each colour channel must parse as a byte (0-255) and the
+        /// alpha as a fraction from 0 to 1, or parsing throws.
         /// </summary>
         public static Color ConvertCssColor(string backColor, Color DefaultColor)
         {
@@ -56,8 +56,9 @@ namespace UiPath.Callout
                 var r = byte.Parse(strings[0].Trim());
                 var g = byte.Parse(strings[1].Trim());
                 var b = byte.Parse(strings[2].Trim());
+                var a = double.Parse(strings[3].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 
-                return Color.FromArgb(byte.Parse(strings[2].Trim()), r, g, b);
+                return Color.FromArgb((byte)Math.Round(a * 255), r, g, b);
             }
 
             return DefaultColor;
