@@ -285,8 +285,8 @@ namespace UiPath.Storage.Azure
         {
             // Directory-scoped signatures are only issued for hierarchical-namespace accounts
             // configured that way in the connection string. When the client was built from a
-            // BlobServiceClient, _options is null and this line throws NullReferenceException.
-            if (!_options.IsHnsEnabled)
+            // BlobServiceClient, _options is null and the setting counts as not enabled.
+            if (_options?.IsHnsEnabled != true)
             {
                 throw new InvalidOperationException($"Hierarchical namespaces is not enabled in the storage configuration. It needs to be specified in the connectionstring using parameter IsHnsEnabled.");
             }
@@ -437,8 +437,8 @@ namespace UiPath.Storage.Azure
         {
             // Directory signatures need the shared key, so only connection strings carrying
             // AccountName and AccountKey work here.
-            var accountName = _options.AccountName;
-            var accountKey = _options.AccountKey;
+            var accountName = _options?.AccountName;
+            var accountKey = _options?.AccountKey;
 
             if (string.IsNullOrEmpty(accountName))
             {
