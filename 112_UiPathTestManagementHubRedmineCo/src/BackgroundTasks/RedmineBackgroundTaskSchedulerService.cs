@@ -160,7 +160,7 @@ public class RedmineBackgroundTaskSchedulerService : IBackgroundTaskHandler<Redm
         return connectionsFromRedmineSchema.Where(x => validRedmineConnectionIds.Contains(x.Id));
     }
 
-    private Task<IEnumerable<UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.ConnectorDto>> GetAllConnectionsFromCoreAsync()
+    private async Task<IEnumerable<UiPath.TestManagementHub.TestManagement.Abstractions.DTOs.ConnectorDto>> GetAllConnectionsFromCoreAsync()
     {
         using var scope = _serviceScopeFactory.CreateScope();
         var operationContextAccessor = scope.ServiceProvider.GetRequiredService<IOperationContextAccessor>();
@@ -169,9 +169,8 @@ public class RedmineBackgroundTaskSchedulerService : IBackgroundTaskHandler<Redm
         // current one.
         using (operationContextAccessor.SetScoped(ctx => ctx.WithTenantFilteringDisabled()))
         {
-            // The task is returned without awaiting, so the scope above is disposed before the
-            // query completes.
-            return _connectorService.Service.GetAllByTypeAsync("Redmine");
+            // The query is awaited, so the scope above stays alive until it completes.
+            return await _connectorService.Service.GetAllByTypeAsync("Redmine");
         }
     }
 }
