@@ -74,6 +74,8 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Services.Impl
             // types is saved again.
             entity.LastRequirementsPolling = null;
 
+            await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+            await UpdateConnectorConfigurationAsync(entity, new CreateOrUpdateRedmineConfiguration());
             await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
         }
         public async Task<IEnumerable<FormFieldDto>> GetConfigurationAsync(Guid connectorId)
