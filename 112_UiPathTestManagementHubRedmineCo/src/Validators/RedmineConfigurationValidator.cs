@@ -49,11 +49,11 @@ namespace UiPath.TestManagementHub.Redmine.Connector.Validators
             // Defect type
             RuleFor(x => x.DefectType)
                 .NotNull().WithMessage(ErrorCodes.Validation_DefectType_Cannot_Be_Blank);
-            // If DefectType is null, this rule reads Name from a null object, so it depends on how
-            // the validator handles a null parent when it evaluates.
+            // This rule reads Name only when DefectType is set.
             RuleFor(x => x.DefectType.Name)
                 .NotEmpty().WithMessage(ErrorCodes.Validation_DefectType_Cannot_Be_Blank)
-                .MaximumLength(STRING_MAX_LENGTH).WithMessage(ErrorCodes.Validation_DefectType_Too_Long);
+                .MaximumLength(STRING_MAX_LENGTH).WithMessage(ErrorCodes.Validation_DefectType_Too_Long)
+                .When(x => x.DefectType is not null);
 
             // RequirementTypes and DefectType cannot both not be set
             RuleFor(x => x)
