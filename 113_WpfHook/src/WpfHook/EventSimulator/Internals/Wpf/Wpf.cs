@@ -254,7 +254,7 @@ namespace WpfHook.EventSimulator.Internals.Wpf {
 			return noModifiers.False2Null();
 		}
 		/// <summary>
-		/// Returns false even after setting SelectedIndex, and also when there is no TabControl
+		/// Returns true after setting SelectedIndex, and false when there is no TabControl
 		/// parent or the index is not found.
 		/// </summary>
 		public override bool DoClick(ModifierKeys modifiers) {
@@ -264,6 +264,7 @@ namespace WpfHook.EventSimulator.Internals.Wpf {
 				if(index != null) {
 					// select the tab through its index in the parent TabControl
 					tc.SelectedIndex = (int)index;
+					return true;
 				}
 			}
 			return false;
