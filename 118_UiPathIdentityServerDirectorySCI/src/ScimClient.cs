@@ -427,7 +427,7 @@ public class ScimClient : IScimClient
 
         // Ids are deduplicated ignoring case before being put into the filter, which keeps
         // repeated ids from lengthening the query.
-        return string.Join("or", ids.Distinct(StringComparer.OrdinalIgnoreCase).Select(id => $"(id eq \"{EscapeFilterValue(id)}\")"));
+        return string.Join(" or ", ids.Distinct(StringComparer.OrdinalIgnoreCase).Select(id => $"(id eq \"{EscapeFilterValue(id)}\")"));
     }
 
     private static object BuildBulkNameFilter(IEnumerable<string> names, params string[] nameFields)
@@ -440,11 +440,11 @@ public class ScimClient : IScimClient
             throw new DirectoryAdapterException(DirectoryAdapterErrorCode.MissingName);
         }
 
-        return string.Join("or", names.Distinct(StringComparer.OrdinalIgnoreCase).Select(nameValue =>
+        return string.Join(" or ", names.Distinct(StringComparer.OrdinalIgnoreCase).Select(nameValue =>
         {
             // Each name is compared against every given field, so with one field and names a and b
             // the filter has one term per name.
-            return string.Join("or", nameFields.Select(nameField => $"({nameField} eq \"{EscapeFilterValue(nameValue)}\")"));
+            return string.Join(" or ", nameFields.Select(nameField => $"({nameField} eq \"{EscapeFilterValue(nameValue)}\")"));
         }));
         
     }

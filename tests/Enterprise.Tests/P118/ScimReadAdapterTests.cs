@@ -159,7 +159,7 @@ namespace Enterprise.Tests.P118
             var ids = await ((IDirectoryAdapter)adapter).GetGroupIdsMembershipAsync("u1", new[] { "OPS" });
 
             Assert.Equal(new[] { "ops" }, ids);
-            Assert.Contains("(id eq \"g1\")or(id eq \"g2\")", Uri.UnescapeDataString(endpoint.Requests[1].RequestUri.Query));
+            Assert.Contains("(id eq \"g1\") or (id eq \"g2\")", Uri.UnescapeDataString(endpoint.Requests[1].RequestUri.Query));
         }
 
         [Fact]
