@@ -217,8 +217,7 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models
     }
 
     /// <summary>
-    /// The hash uses the clauses array reference while Equals compares its contents, so rules that
-    /// are equal may hash differently.
+    /// The hash uses variation only, ignoring case, so rules that are equal hash the same.
     /// </summary>
     public class Rule : IEquatable<Rule>
     {
@@ -246,7 +245,7 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(variation, clauses);
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(variation ?? string.Empty);
         }
     }
 
@@ -285,7 +284,10 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(attribute, negate, op, values);
+            return HashCode.Combine(
+                StringComparer.InvariantCultureIgnoreCase.GetHashCode(attribute ?? string.Empty),
+                negate,
+                StringComparer.InvariantCultureIgnoreCase.GetHashCode(op ?? string.Empty));
         }
     }
 }
