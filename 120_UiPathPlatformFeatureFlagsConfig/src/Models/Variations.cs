@@ -86,7 +86,7 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap.Models
     {
         public override int GetHashCode()
         {
-            return HashCode.Combine(value, weight, name);
+            return HashCode.Combine(value == null ? 0 : JToken.EqualityComparer.GetHashCode(value), weight, name);
         }
 
         public override bool Equals(object? obj)
