@@ -86,7 +86,7 @@ namespace UiPath.Platform.FeatureFlags.ConfigMap
         /// </summary>
         private static bool ApplyOpIn(UiPathFFValue execContextValue, object? ffValue)
         {
-            if (ffValue == null)
+            if (execContextValue == null || ffValue == null)
             {
                 return false;
             }
