@@ -57,7 +57,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services.Impor
             // prepare time. Import checks again that this state still holds.
             var existingTemplates = await _storage.GetTemplatesAsync().ConfigureAwait(false);
 
-            using (var zipStream = new FileStream(zipFile, FileMode.Open))
+            using (var zipStream = new FileStream(zipFile, FileMode.Open, FileAccess.Read))
             {
                 using (var archive = new ZipArchive(zipStream, ZipArchiveMode.Read))
                 {
@@ -422,7 +422,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.Services.Impor
             }
 
             // Import the templates.
-            using (var zipStream = new FileStream(importPackage.ZipFile, FileMode.Open))
+            using (var zipStream = new FileStream(importPackage.ZipFile, FileMode.Open, FileAccess.Read))
             {
                 // Open the zip file.
                 using (var archive = new ZipArchive(zipStream, ZipArchiveMode.Read))
