@@ -315,9 +315,10 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
                     }
                 }
 
-                // Any change to the set of document types can change both flags.
+                // Any change to the set of document types can change all three flags.
                 OnPropertyChanged(nameof(HasAtLeastOneTemplate));
                 OnPropertyChanged(nameof(IsAnyTemplateSelected));
+                OnPropertyChanged(nameof(CanAddTemplate));
             };
 
             foreach (var docType in documentTypes)
@@ -376,16 +377,17 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
 
         private void SaveFieldSettings()
         {
-            // Nothing is saved unless the signature feature is on, whatever the handwriting flag
-            // is.
-            if (!_isSignatureFeatureEnabled)
+            // Nothing is saved unless at least one of the signature and handwriting features is
+            // on.
+            if (!_isSignatureFeatureEnabled && !_isHandwritingFeatureEnabled)
             {
                 Trace.TraceError("Operation not supported: SaveSignatureFields");
                 return;
             }
 
-            // Both arrays start empty. When a feature is off, its array is never reassigned, so an
-            // empty list is saved for every document type.
+            // Both arrays start empty. When the handwriting feature is off, its array is never
+            // reassigned, so an empty list is saved for every document type. Signature fields are
+            // saved only when the signature feature is on.
             var signatureFieldIds = Array.Empty<string>();
             var handwritingFieldIds = Array.Empty<string>();
             // Every document type is saved on each change, not just the one that raised
@@ -412,7 +414,10 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
 
                 // Each document type's ids are turned into field records and saved separately
                 // under that type's id.
-                _processingService.SaveSignatureFields(documentType.DocumentTypeId, signatureFieldIds.Select(f => new SignatureField { FieldId = f }).ToArray());
+                if (_isSignatureFeatureEnabled)
+                {
+                    _processingService.SaveSignatureFields(documentType.DocumentTypeId, signatureFieldIds.Select(f => new SignatureField { FieldId = f }).ToArray());
+                }
                 _processingService.SaveHandwritingFields(documentType.DocumentTypeId, handwritingFieldIds.Select(f => new HandwritingField { FieldId = f }).ToArray());
             }
         }
