@@ -30,6 +30,7 @@ namespace UiPath.Executor.Debugger
                 // own entry starts with empty data.
                 CreateContainerBeginProperties(activityId);
                 _containerStack.Push(activityId);
+                Reset();
             }
 
             var candidatePropertiesId = _candidateProperties?.ActivityId;
