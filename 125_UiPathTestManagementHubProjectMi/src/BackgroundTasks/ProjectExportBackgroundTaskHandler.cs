@@ -168,9 +168,14 @@ public class ProjectExportBackgroundTaskHandler : ProjectMigrationBackgroundTask
         // exports of the same project get distinct names. For example,
         // PRJ_Demo_2024_01_02_03_04_05_1234.tmh.
         var timestamp = DateTime.UtcNow.ToString("yyyy_MM_dd_HH_mm_ss_ffff", CultureInfo.InvariantCulture);
-        // Prefix and name are inserted as they are, with no change.
-        var fileName = $"{projectDto.ProjectPrefix}_{projectDto.Name}_{timestamp}.tmh";
+        // Characters that are not valid in a file name are replaced in prefix and name.
+        var fileName = $"{ToFileNamePart(projectDto.ProjectPrefix)}_{ToFileNamePart(projectDto.Name)}_{timestamp}.tmh";
         return fileName;
+    }
+    private static string ToFileNamePart(string value)
+    {
+        var invalidChars = Path.GetInvalidFileNameChars();
+        return new string((value ?? string.Empty).Select(c => invalidChars.Contains(c) || c == '/' || c == '\\' ? '_' : c).ToArray());
     }
     private static List<IProjectMigrationProcessor> GetExportProcessors(IServiceProvider serviceProvider,
         ProjectMigrationJobDto migrationJob)
