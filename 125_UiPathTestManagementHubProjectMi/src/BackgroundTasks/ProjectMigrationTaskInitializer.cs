@@ -52,6 +52,8 @@ public class ProjectMigrationTaskInitializer : IBackgroundTaskInitializer
         await AddProjectMigrationTaskSchedulerService(ct);
         await AddPurgeTempDataTaskSchedulerService(ct);
         await AddPurgeExpiredAttachmentsTaskSchedulerService(ct);
+
+        await unitOfWork.CommitAsync(ct);
     }
 
     private async Task AddProjectMigrationTaskSchedulerService(CancellationToken ct)
