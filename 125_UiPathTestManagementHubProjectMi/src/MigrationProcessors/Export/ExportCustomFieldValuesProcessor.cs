@@ -106,7 +106,7 @@ public class ExportCustomFieldValuesProcessor :
     {
         var options = ProjectMigrationHelper.GetProjectExportJobOptions(migrationJob);
         // One service scope serves all three object types.
-        var scope = ServiceScopeFactory.CreateScope();
+        using var scope = ServiceScopeFactory.CreateScope();
         var customFieldValueService = scope.ServiceProvider.GetRequiredService<ICustomFieldValueService>();
 
         var directoryPath =
