@@ -93,14 +93,10 @@ public class ExportTestCasesProcessor : ExportProcessorBase<ExportTestCasesProce
 
                 SetAutomationInformation(migrationJob, testCases);
 
-                // Skip for the next page is taken from the items actually received, so a short
-                // page does not leave a gap in the Id-ordered paging.
-                recordsFetched += testCases.Items.Count();
-
-                // The counter advances only after a non-empty page, so file numbers stay
+                // The counter advances only after a non-empty page is written, so file numbers stay
                 // contiguous from 1; invariant culture keeps the number format independent of the
                 // host locale.
-                var filePath = Path.Combine(directoryPath, string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex++));
+                var filePath = Path.Combine(directoryPath, string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex));
 
                 // FileMode.Create truncates an existing file, so a retried batch overwrites its
                 // earlier partial output.
@@ -110,6 +106,12 @@ public class ExportTestCasesProcessor : ExportProcessorBase<ExportTestCasesProce
                 var testCasesDto = Mapper.Map<IEnumerable<MigrationTestCaseDto>>(testCases.Items);
                 var testCasesOutputDto = new TestCasesDto { TestCases = testCasesDto };
                 await streamWriter.WriteAsync(SerializeObject(testCasesOutputDto, context.Manifest.SchemaVersion));
+                await streamWriter.FlushAsync();
+
+                // Skip for the next page is taken from the items actually received, so a short
+                // page does not leave a gap in the Id-ordered paging.
+                recordsFetched += testCases.Items.Count();
+                batchIndex++;
             }, Logger, ex => ex.IsAnyRetryableException());
 
             // The loop ends when a page comes back empty (testCases null or no items leaves
