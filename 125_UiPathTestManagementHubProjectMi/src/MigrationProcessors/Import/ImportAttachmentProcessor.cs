@@ -131,7 +131,7 @@ public class ImportAttachmentProcessor : ImportObjectProcessorBase<ImportAttachm
     /// </summary>
     private async Task ImportAttachmentsInternalAsync(ProjectMigrationJobDto migrationJob, AttachmentsDto attachments)
     {
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var attachmentService = scope.ServiceProvider.GetRequiredService<IAttachmentService>();
 
         // If the file deserialized to null or has no attachment list, this foreach throws, which
