@@ -114,8 +114,8 @@ public class ImportDefectProcessor : ImportObjectProcessorBase<ImportDefectProce
             var shouldCreate = await ShouldCreateEntityAsync(migrationJob, MigrationEntityType.Defect, oldObjectIdentifier, defect.Name);
             if (shouldCreate)
             {
-                // Stays empty even on success, so the object log for a defect never records its
-                // new id; the mapping lives only in the cache set below.
+                // Stays empty unless the defect is created, so only a created defect's object log
+                // records its new id.
                 var newObjectIdentifier = string.Empty;
                 var status = MigrationStatus.Pending;
                 var details = string.Empty;
@@ -129,6 +129,7 @@ public class ImportDefectProcessor : ImportObjectProcessorBase<ImportDefectProce
                     // Records old id to new id so later steps in the same job can resolve
                     // references to this defect.
                     SetNewObjectIdInCache(migrationJob, oldObjectIdentifier, defectId);
+                    newObjectIdentifier = defectId.ToString();
                     status = MigrationStatus.Succeeded;
                 }
                 catch (Exception ex)
@@ -170,26 +171,30 @@ public class ImportDefectProcessor : ImportObjectProcessorBase<ImportDefectProce
 
     private async Task<Guid> CreateDefectAsync(ProjectMigrationJobDto migrationJob, DefectDto defect, IDefectService defectService)
     {
-        // The whole body is retried as one unit, so a retry after CreateAsync succeeded creates
-        // another defect with a new correlation id.
+        // The body is retried as one unit, but once CreateAsync has succeeded a retry only
+        // repeats the connector call for the defect already created.
+        // The same correlation id ties the defect and its connector record to one defect.
+        var correlationId = Guid.NewGuid();
+        Guid? createdDefectId = null;
         return await UiPath.TestManagementHub.Common.Helper.Retry.IfThrowsAsync(async () =>
         {
-            // The same correlation id ties the defect and its connector record to one attempt.
-            var correlationId = Guid.NewGuid();
-
-            var defectCommand = _mapper.Map<CreateDefect>(defect);
-            defectCommand.CorrelationId = correlationId;
-            defectCommand.ProjectId = migrationJob.ProjectId;
-            var defectCreated = await defectService.CreateAsync(defectCommand);
+            if (createdDefectId == null)
+            {
+                var defectCommand = _mapper.Map<CreateDefect>(defect);
+                defectCommand.CorrelationId = correlationId;
+                defectCommand.ProjectId = migrationJob.ProjectId;
+                var defectCreated = await defectService.CreateAsync(defectCommand);
+                createdDefectId = defectCreated.Id;
+            }
 
             var connectorDefectCommand = _mapper.Map<CreateConnectorDefect>(defect);
             // The connector record needs the id of the defect just created, so the two calls must
             // stay in this order.
-            connectorDefectCommand.DefectId = defectCreated.Id;
+            connectorDefectCommand.DefectId = createdDefectId.Value;
             connectorDefectCommand.CorrelationId = correlationId;
             await defectService.CreateConnectorDefectAsync(connectorDefectCommand);
 
-            return defectCreated.Id;
+            return createdDefectId.Value;
         }, _logger);
     }
 }
