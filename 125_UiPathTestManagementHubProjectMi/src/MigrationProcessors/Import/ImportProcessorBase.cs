@@ -140,9 +140,9 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
 
             _migrationStepLog = await GetMigrationStepLogAsync(migrationJob, entityType, folder, fileName, orderBy: "", top: 1, skip: 0);
 
-            // A retry re-runs the step unless its log already reached a final state: with no log,
-            // or a log still Started or in any other non-final status, the step runs again.
-            if (_migrationStepLog == null || (MigrationStatus.Failed != _migrationStepLog.Status && MigrationStatus.Completed != _migrationStepLog.Status))
+            // A retry re-runs the step unless its log already reached Completed: with no log,
+            // or a log still Started, Failed or in any other status, the step runs again.
+            if (_migrationStepLog == null || MigrationStatus.Completed != _migrationStepLog.Status)
             {
                 return true;
             }
