@@ -115,7 +115,7 @@ public class ImportTestCaseLogProcessor :
 
     private async Task ImportTestCaseLogsInternalAsync(ProjectMigrationJobDto migrationJob, TestCaseLogsDto? testCaseLogs)
     {
-        var serviceScope = _serviceScopeFactory.CreateScope();
+        using var serviceScope = _serviceScopeFactory.CreateScope();
         var testCaseLogService = serviceScope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
 
         // The null-forgiving operator means a file that deserializes to null, or has no
