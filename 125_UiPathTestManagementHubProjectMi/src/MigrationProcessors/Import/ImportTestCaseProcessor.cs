@@ -117,7 +117,7 @@ public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseP
     {
         var scope = _serviceScopeFactory.CreateScope();
         var testCaseService = scope.ServiceProvider.GetRequiredService<ITestCaseService>();
-        foreach (var testCase in testCases?.TestCases)
+        foreach (var testCase in testCases?.TestCases ?? Enumerable.Empty<TestCaseDto>())
         {
             // Entities that ShouldCreateEntityAsync rejects are skipped without creating an object
             // log entry.
