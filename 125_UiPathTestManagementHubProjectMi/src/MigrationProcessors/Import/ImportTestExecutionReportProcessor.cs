@@ -145,10 +145,12 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
                 return; // Dont generate test execution result for executions which are not finished.
             }
 
-            // Each service is taken from a new scope created per execution; the scopes are never
-            // disposed here.
-            var testCaseLogService = _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestCaseLogQueryService>();
-            var resultWriter = _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<IResultWriter>();
+            // Each service is taken from a new scope created per execution; the scopes are
+            // disposed when this method completes.
+            using var testCaseLogScope = _serviceScopeFactory.CreateScope();
+            using var resultWriterScope = _serviceScopeFactory.CreateScope();
+            var testCaseLogService = testCaseLogScope.ServiceProvider.GetRequiredService<ITestCaseLogQueryService>();
+            var resultWriter = resultWriterScope.ServiceProvider.GetRequiredService<IResultWriter>();
             await UiPath.TestManagementHub.Common.Helper.Retry.IfThrowsAsync(async () =>
             {
                 // The new identifier is parsed inside the retried block, so a malformed value is
