@@ -52,7 +52,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.Persistence.Migrations
             // The FK ties every step log row to an existing ProjectMigrationJobs row, so a job
             // must be written before its step logs.
             MigrationHelper.CreateFk(this, "tmprojectmigration",
-                _fK_ProjectMigrationStepLog_ProjectMigrationJob, nameof(TestManagementHubProjectMigrationContext.ProjectMigrationAttachments),
+                _fK_ProjectMigrationStepLog_ProjectMigrationJob, nameof(TestManagementHubProjectMigrationContext.ProjectMigrationStepLog),
                 nameof(ProjectMigrationStepLog.ProjectMigrationJobId), nameof(TestManagementHubProjectMigrationContext.ProjectMigrationJobs),
                 nameof(ProjectMigrationJob.Id), null, false);
         }
