@@ -53,7 +53,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.Persistence.Migrations
             // Links each object log row to a ProjectMigrationJobs row; deleting a job that still
             // has log rows depends on how the helper configures this FK.
             MigrationHelper.CreateFk(this, "tmprojectmigration",
-                _fK_ObjectMigrationLog_ProjectMigrationJob, nameof(TestManagementHubProjectMigrationContext.ProjectMigrationAttachments),
+                _fK_ObjectMigrationLog_ProjectMigrationJob, nameof(TestManagementHubProjectMigrationContext.ObjectMigrationLog),
                 nameof(ObjectMigrationLog.ProjectMigrationJobId), nameof(TestManagementHubProjectMigrationContext.ProjectMigrationJobs),
                 nameof(ProjectMigrationJob.Id), null, false);
         }
