@@ -50,7 +50,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 .Index(t => t.CredentialStoreId);
 
             this.Sql(SqlCommandsHelpers.GetIndexCreateQuery("DefaultCredentialStores", true, true, new[] { "TenantId", "ResourceType" }));
-            this.Sql("TRUNCATE TABLE dbo.CredentialStores");
+            this.Sql("DELETE FROM dbo.CredentialStores");
 
             var type = CredentialStoreType.Database;
             var configuration = string.Empty;
