@@ -13,7 +13,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
         
         public override void Down()
         {
-            // Drops the six indexes that Up creates, jobs first and then queue items.
+            // Restores the two jobs indexes that Up replaced, then drops the six indexes that Up
+            // creates, jobs first and then queue items.
+            CreateIndex("[dbo].[Jobs]", "State", name: "IX_State");
+            CreateIndex("[dbo].[Jobs]", "ReleaseId", name: "IX_ReleaseId");
             DropIndex("[dbo].[Jobs]", "IX_State_TenantId_OrgUnitId_EndTime");
             DropIndex("[dbo].[Jobs]", "IX_ReleaseId_INCLUDES");
             DropIndex("[dbo].[Jobs]", "IX_EndTime_StartTime");
