@@ -18,7 +18,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 c => new
                     {
                         Id = c.Long(nullable: false, identity: true),
-                        CreatorUserId = c.Int(),
+                        CreatorUserId = c.Long(),
                         ComparableVersion = c.Int(nullable: false),
                         DeleterUserId = c.Long(),
                         CreationTime = c.DateTime(nullable: false),
