@@ -46,7 +46,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
 
             delete p
             from dbo.Packages p
-            join #packages x on p.TenantId = x.TenantId and p.Identifier = x.Identifier and p.Id != x.MinId;
+            join #packages x on p.TenantId = x.TenantId and p.Identifier = x.Identifier and p.Id != x.MinId
+            where p.IsDeleted = 0;
 
             drop table #packages;";
 
