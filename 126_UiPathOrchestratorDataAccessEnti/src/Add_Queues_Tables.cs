@@ -62,7 +62,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations {
                         RetryNumber = c.Int(nullable: false),
                         Reference = c.Long(),
                         ProcessingAttempt = c.Int(nullable: false),
-                        SpecificData = c.String(maxLength: 50),
+                        SpecificData = c.String(),
                         OutputData = c.String(),
                         TenantId = c.Int(nullable: false),
                         LastModificationTime = c.DateTime(),
