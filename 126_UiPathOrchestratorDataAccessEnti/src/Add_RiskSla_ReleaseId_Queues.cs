@@ -23,7 +23,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                     "IX_ReleaseId",
                     false));
 
-            // Renames only; stored values are not converted from hours to minutes.
+            // Stored values are converted from hours to minutes before the column is renamed.
+            Sql("UPDATE dbo.QueueDefinitions SET SlaInHours = SlaInHours * 60");
             RenameColumn("dbo.QueueDefinitions", "SlaInHours", "SlaInMinutes");
         }
 
@@ -35,6 +36,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
             DropColumn("dbo.QueueDefinitions", "ReleaseId");
             DropColumn("dbo.QueueDefinitions", "RiskSlaInMinutes");
 
+            Sql("UPDATE dbo.QueueDefinitions SET SlaInMinutes = SlaInMinutes / 60");
             RenameColumn("dbo.QueueDefinitions", "SlaInMinutes", "SlaInHours");
         }
     }
