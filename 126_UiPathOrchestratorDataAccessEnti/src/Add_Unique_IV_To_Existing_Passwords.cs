@@ -202,9 +202,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 {
                     if (fromEncryptionType == EncryptionType.StaticIV && toEncryptionType == EncryptionType.EmbededIV)
                     {
-                        // If the old ciphertext fails to decrypt, Unprotect returns an empty
-                        // string instead of throwing. That empty string then gets encrypted and
-                        // written as the new password.
+                        // If the old ciphertext fails to decrypt, Unprotect throws, so nothing
+                        // is encrypted or written as the new password.
                         currentPasswordPlain = encryptionProviderBeforeDataProtection.Unprotect(currentPasswordEncrypted);
 
                         newPasswordEncrypted = AsyncHelper.RunSync(() => encryptionHelper.Object.ProtectAsync(currentPasswordPlain));
@@ -213,8 +212,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                     {
                         currentPasswordPlain = AsyncHelper.RunSync(() => encryptionHelper.Object.UnprotectAsync(currentPasswordEncrypted));
 
-                        // Protect also returns an empty string on failure, so Down can quietly
-                        // store blanks.
+                        // Protect also throws on failure, so Down does not store blanks.
                         newPasswordEncrypted = encryptionProviderBeforeDataProtection.Protect(currentPasswordPlain);
                     }
                     else
@@ -322,7 +320,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 }
                 catch
                 {
-                    return string.Empty;
+                    throw;
                 }
             }
 
@@ -353,7 +351,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 }
                 catch
                 {
-                    return string.Empty;
+                    throw;
                 }
             }
 
@@ -361,8 +359,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
             {
                 iv = Convert.FromBase64String(EncodedIV);
 
-                // A missing key throws here, inside the try of the caller. The caller's catch then
-                // turns it into an empty string as well.
+                // A missing key throws here, inside the try of the caller, whose catch rethrows it.
                 if (string.IsNullOrEmpty(_encodedKey))
                 {
                     throw new LocalizedException(ErrorCode.InvalidArgument,
