@@ -132,7 +132,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
         private static readonly string MigrateToMetadata =
             @"
             UPDATE pm
-            SET pm.Identifier = p.Identifier
+            SET pm.Identifier = p.Identifier, pm.Purpose = 1
             FROM dbo.PackageMetadata pm
             JOIN dbo.Packages p on p.Id = pm.PackageId;";
 
