@@ -155,6 +155,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 SET [Value] =
                              CASE
                                WHEN t.[InternalDeployment] = 'true' THEN ''
+                               ELSE s.[Value]
                              END
                 FROM dbo.[Settings] s
                 JOIN #tempSettingsMigrations t
