@@ -131,6 +131,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 JOIN dbo.ProcessingExceptions ON QueueItems.Id = QueueItemId");
 
             DropColumn("dbo.ProcessingExceptions", "QueueItemId");
+            CreateIndex("dbo.QueueItems", "ProcessingExceptionId");
             // Add the key only after the link column is filled, so it is checked against the final
             // values.
             AddForeignKey("dbo.QueueItems", "ProcessingExceptionId", "dbo.ProcessingExceptions", "Id");
