@@ -57,9 +57,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers
                 sqlParts.Add($"SET DEADLOCK_PRIORITY {settings.DeadlockPriority.Value};");
             }
 
-            // If neither setting is given, nothing is pushed and ReadIntent is ignored, so a scope
-            // that only asks for read intent has no effect.
-            if (sqlParts.Any())
+            // If neither setting nor ReadIntent is given, nothing is pushed and the scope has no
+            // effect.
+            if (sqlParts.Any() || settings.ReadIntent != null)
             {
                 PushSettings(sqlParts.ToArray(), settings.ReadIntent, _databaseSettings.HonorReadIntentRequests);
                 // Popping restores whatever the chain held when this scope was pushed. Scopes must
