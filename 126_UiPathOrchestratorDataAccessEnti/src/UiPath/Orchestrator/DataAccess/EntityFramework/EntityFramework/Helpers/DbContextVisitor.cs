@@ -340,7 +340,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers
 				// not copied, because CopyEntityAssociations only walks the context's tables.
 				list.Add(ConvertToTable(externalLogicalFK.Value.TableNode));
 			}
-			return CopyEntityAssociations(list, tables.Values);
+			List<TableInfo> result = CopyEntityAssociations(list, tables.Values);
+			result.AddRange(list.Skip(tables.Count));
+			return result;
 		}
 
 		private TableInfo ConvertToTable(TableNode from)
