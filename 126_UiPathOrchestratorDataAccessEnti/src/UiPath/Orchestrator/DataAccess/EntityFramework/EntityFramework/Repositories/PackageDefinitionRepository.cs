@@ -57,9 +57,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
                 WHERE packages.[IsDeleted] = 0";
 
         /// <summary>
-        /// Same grouping as the absolute query, but the final filter drops prerelease rows. If the
-        /// highest version is a prerelease, no row in that group gets a latest flag from this
-        /// query.
+        /// Same grouping as the absolute query, but the final filter drops prerelease rows. The
+        /// maximum is taken over stable rows only, so the highest stable version gets the latest
+        /// flags even when a prerelease is higher.
         /// </summary>
         private const string _updateAllLatestQuery = @"
                 UPDATE packages
@@ -67,7 +67,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
                     packages.[SemVer2IsLatest] = 1
                 FROM (SELECT [TenantId], [FeedId], [NormalizedId], MAX([ComparableVersion]) AS [Latest]
                     FROM [dbo].[PackageDefinitions]
-                    WHERE [IsDeleted] = 0
+                    WHERE [IsDeleted] = 0 AND [IsPrerelease] = 0
                     GROUP BY [TenantId], [FeedId], [NormalizedId]) latest
                 JOIN [dbo].[PackageDefinitions] packages
                     ON (packages.[TenantId] = latest.[TenantId] OR (packages.[TenantId] IS NULL AND latest.[TenantId] IS NULL))
