@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using Microsoft.SqlServer.Server;
 using UiPath.Orchestrator.DataAccess.Common.Helpers;
 
@@ -24,7 +25,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Reposit
             var result = new SqlParameter(name, SqlDbType.Structured)
             {
                 TypeName = "Int64Int32Tuple",
-                Value = tvpCollection,
+                Value = source.Any() ? tvpCollection : null,
             };
 
             return result;
