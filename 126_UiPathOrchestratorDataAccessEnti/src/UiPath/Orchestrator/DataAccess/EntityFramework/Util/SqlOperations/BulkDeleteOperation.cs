@@ -40,7 +40,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
 
             var deletedEntities = new List<TEntity>();
             var (tableName, schema) = EntityExtensions.GetTableName<TEntity>();
-            var deletedOutput = _options.IsAudited ? $"OUTPUT { EntityExtensions.GetOutputString<TEntity>("deleted") }" : string.Empty;
+            var collectDeleted = _options.IsAudited || _options.TriggerEvents
+                                 || (_context is IUiLedgerDbContext ledgerContext && ledgerContext.IsLedgerEnabled());
+            var deletedOutput = collectDeleted ? $"OUTPUT { EntityExtensions.GetOutputString<TEntity>("deleted") }" : string.Empty;
             var sql = $@"
                 DELETE target
                 { deletedOutput }
@@ -51,7 +53,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
             {
                 var tempParameter = StructuredParameter.CreateAsSqlParameter("@temp", batch, defaultSchema: schema);
 
-                if (_options.IsAudited || _options.TriggerEvents)
+                if (collectDeleted)
                 {
                     var entitiesToDelete = await _context.Database.SqlQuery<TEntity>(sql, tempParameter).ToListAsync(UiCancellationTokenProvider.Current);
                     deletedEntities.AddRange(entitiesToDelete);
