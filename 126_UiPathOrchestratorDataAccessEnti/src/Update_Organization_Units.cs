@@ -48,10 +48,10 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
             // Same as Assets. The Environments index is dropped as IX_Name and created again as
             // IX_Name_Tenant.
             this.DropIndex("dbo.Environments", "IX_Name");
-            // Removes OrganizationUnitId from QueueItems. The annotation call for QueueItems below
-            // still lists this column, but that list only describes the table for the annotation
-            // change; it does not add the column back.
-            this.DropColumn("dbo.QueueItems", "OrganizationUnitId");
+            // Puts back the OrganizationUnitId column on QueueItems as a non-nullable long. The
+            // annotation call for QueueItems below lists this column, but that list only describes
+            // the table for the annotation change; the column is added here.
+            this.AddColumn("dbo.QueueItems", "OrganizationUnitId", c => c.Long(nullable: false));
             
             // Adds the DynamicFilters annotation back to Sessions. The old value is null, meaning
             // no annotation existed before. The new value is the filter definition type name, so
@@ -163,7 +163,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
                 });
             
             // Puts the MustHaveOrganizationUnit filter annotation back on QueueItems. Its filter
-            // refers to OrganizationUnitId, while the column itself was dropped above.
+            // refers to OrganizationUnitId, which is added back above.
             AlterTableAnnotations(
                 "dbo.QueueItems",
                 c => new
