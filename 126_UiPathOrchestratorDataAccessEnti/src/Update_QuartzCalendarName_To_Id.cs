@@ -85,11 +85,12 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
             return @"IF EXISTS(SELECT [SCHEMA_NAME] FROM [INFORMATION_SCHEMA].[SCHEMATA] WHERE [SCHEMA_NAME] = 'QUARTZ')
                           BEGIN
                               BEGIN TRANSACTION
-                                  INSERT INTO dbo.Calendars (TenantId, Name, QuartzCalendarName, CreationTime, IsDeleted)
+                                  INSERT INTO dbo.Calendars (TenantId, Name, QuartzCalendarName, Priority, CreationTime, IsDeleted)
                                   SELECT 
                                        LEFT(CALENDAR_NAME, CHARINDEX('_', CALENDAR_NAME) - 1) AS 'TenantId', 
                                        SUBSTRING(CALENDAR_NAME, CHARINDEX('_', CALENDAR_NAME) + 1, LEN(CALENDAR_NAME)) AS 'Name', 
                                        LEFT(CALENDAR_NAME, CHARINDEX('_', CALENDAR_NAME) - 1) + '_' + CONVERT(NVARCHAR(50), NEWID())  AS 'QuartzCalendarName',
+                                       0 AS 'Priority',
                                        CURRENT_TIMESTAMP,
                                        0
                                    FROM QUARTZ.QRTZ_CALENDARS WITH (NOLOCK)
