@@ -74,13 +74,18 @@ public sealed class IdentityClient : IIdentityClient
         
         var requestContent = GetRequestContent(tenantName, tenantId);
 
-        // The response is returned to the caller whatever its status code.
+        // A non-success status code is raised as an exception.
         var response = await TrySendAsync(HttpMethod.Post, createTenantURL, accessToken, requestContent);
+
+        if (!response.IsSuccessStatusCode)
+        {
+            throw new Exception($"Failed to create tenant. StatusCode={response.StatusCode}");
+        }
 
         var responseContent =
             await response.Content.ReadAsStringAsync();
 
-        // The body is deserialized directly, whatever the status code.
+        // The body of a successful response is deserialized directly.
         var tenantResponse = JsonConvert.DeserializeObject<TenantResponse>(responseContent)!;
 
         // OrganizationId comes from the argument, because the response body has no such field.
