@@ -366,6 +366,10 @@ public class TableWithKeyMerger : TableMergerBase
                 (IsAadDirectoryUser(u["DirectoryId"].ToString()!) && isAadAdapterEnabled ||
                 IsSamlDirectoryUser(u["DirectoryId"].ToString()!) && isSamlAdapterEnabled))
             .ToArray();
+        if (directoryUsers.Length == 0)
+        {
+            directoryUsers = users;
+        }
         if (directoryUsers.Length == 1)
         {
             _logger.LogInformation("Prioritized directory user with Id: {identifier} during prioritization from email", directoryUsers[0]["Id"].ToString()!.AsNotPii());
