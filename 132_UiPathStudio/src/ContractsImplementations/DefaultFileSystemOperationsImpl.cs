@@ -88,7 +88,7 @@ namespace UiPath.Studio.ContractsImplementations
                     if (from.FullName.Equals(to.FullName, StringComparison.OrdinalIgnoreCase))
                     {
                         // handle same-name move
-                        var temporaryName = GetTemporaryDirectoryName();
+                        var temporaryName = GetTemporaryDirectoryName(((DirectoryInfoBase)from).Parent.FullName);
                         _fileSystem.Directory.Move(from.FullName, temporaryName);
                         _fileSystem.Directory.Move(temporaryName, to.FullName);
                     }
@@ -115,12 +115,12 @@ namespace UiPath.Studio.ContractsImplementations
             Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(fileInfo.FullName, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
         }
 
-        private string GetTemporaryDirectoryName()
+        private string GetTemporaryDirectoryName(string parentPath)
         {
             var pathBase = _fileSystem.Path;
-            // A random name under the temp folder gives a target unlikely to collide for the
-            // two-step rename.
-            return pathBase.Combine(pathBase.GetTempPath(), pathBase.GetRandomFileName());
+            // A random name beside the directory keeps the two-step rename on the directory's own
+            // volume and is unlikely to collide.
+            return pathBase.Combine(parentPath, pathBase.GetRandomFileName());
         }
     }
 }
