@@ -56,7 +56,14 @@ namespace UiPath.Studio.Core.CommonServices
         {
             return async (state) =>
             {
-                await action.Invoke(state);
+                try
+                {
+                    await action.Invoke(state);
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceError($"Feed availability check failed: {ex}");
+                }
             };
         }
 
