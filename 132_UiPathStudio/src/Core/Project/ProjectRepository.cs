@@ -89,7 +89,7 @@ public sealed class ProjectRepository(IFileSystem fileSystem) : IProjectReposito
     {
         try
         {
-            var resourcesMap = GeResourcesMap();
+            var resourcesMap = ReadResourcesMap();
             updateMap(resourcesMap);
             _fileSystem.File.WriteAllText(_resourcesMapFilePath, JsonConvert.SerializeObject(resourcesMap, _jsonSettings));
             return true;
@@ -99,6 +99,14 @@ public sealed class ProjectRepository(IFileSystem fileSystem) : IProjectReposito
             e.Trace();
             return false;
         }
+    }
+    private ProjectResourcesMap ReadResourcesMap()
+    {
+        if (!_fileSystem.File.Exists(_resourcesMapFilePath))
+        {
+            return new ProjectResourcesMap();
+        }
+        return JsonConvert.DeserializeObject<ProjectResourcesMap>(_fileSystem.File.ReadAllText(_resourcesMapFilePath), _jsonSettings) ?? new ProjectResourcesMap();
     }
     private string NormalizeProjectPath(string projectPath)
     {
