@@ -774,7 +774,7 @@ namespace UiPath.Orchestrator.Application.Audit
 
             // More than one tenant id is reported as a bulk change without naming a tenant. Zero
             // or one id falls back to the single-tenant sentence using the display name.
-            if (deserializedMethodParameters != null && deserializedMethodParameters.setActiveParameters.tenantIds.Count > 1)
+            if (deserializedMethodParameters?.setActiveParameters?.tenantIds != null && deserializedMethodParameters.setActiveParameters.tenantIds.Count > 1)
             {
                 return string.Format(Resource.Audit_TenantBulk, item.UserName, Resource.Audit_UserUpdated);
             }
