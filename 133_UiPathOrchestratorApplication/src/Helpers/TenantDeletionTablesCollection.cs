@@ -110,6 +110,11 @@ namespace UiPath.Orchestrator.Application.Helpers
                 dependencies.Add(key, tableDependency);
             }
 
+            foreach (TableDependency dependency in dependencies.Values)
+            {
+                dependency.Dependencies.RemoveWhere(name => !dependencies.ContainsKey(name));
+            }
+
             return dependencies;
         }
 
