@@ -260,10 +260,10 @@ namespace UiPath.Orchestrator.Application.Services
             long? folderId = feedId == null ? (long?)null : await _feedsManager.GetFolderIdByFeedAsync(feedId.Value, AbpSession.UserId.Value);
             List<string> packageVersions = await _releasesManager.GetActivePackageVersionsByPackageIdAsync(processId, folderId);
 
-            // With no active versions the IsActive flags stay at their current values.
+            // With no active versions only the latest test automation version is flagged active.
             if (packageVersions == null || !packageVersions.Any())
             {
-                return;
+                packageVersions = new List<string>();
             }
 
             foreach (var item in dtos)
