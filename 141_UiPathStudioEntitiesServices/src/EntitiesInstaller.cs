@@ -90,8 +90,6 @@ namespace UiPath.Studio.Entities.Services
                 // installation when it is deleted.
                 _entitiesSerializer.DeleteInstallation(oldInstallParams);
             }
-            
-            await AsyncEventInvoker.SafeInvokeAsync(NewEntityInstalled, this, installParams);
 
             return true;
         }
