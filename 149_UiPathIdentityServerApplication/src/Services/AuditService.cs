@@ -261,7 +261,8 @@ namespace UiPath.IdentityServer.Application.Services
             }
 
             // IPv6 addresses mapped from IPv4 are shown in their IPv4 form.
-            return context.Connection.RemoteIpAddress?.MapToIPv4()?.ToString();
+            var remoteIpAddress = context.Connection.RemoteIpAddress;
+            return (remoteIpAddress != null && remoteIpAddress.IsIPv4MappedToIPv6 ? remoteIpAddress.MapToIPv4() : remoteIpAddress)?.ToString();
         }
 
         /// <summary>
