@@ -70,7 +70,10 @@ namespace UiPath.IdentityServer.Application.Services
             // This is a soft delete. It saves only if the connection is tracked by this context.
             connection.DeletionTime = System.DateTime.UtcNow;
             connection.IsDeleted = true;
-            return await _dbContext.SaveChangesAsync(CancellationTokenProvider.Current) != 0;
+            RestoreStoredConfiguration(connection);
+            var deleted = await _dbContext.SaveChangesAsync(CancellationTokenProvider.Current) != 0;
+            RedactConnection(connection);
+            return deleted;
         }
 
         /// <inheritdoc />
@@ -124,6 +127,15 @@ namespace UiPath.IdentityServer.Application.Services
         public IEnumerable<ConfigurationEntry> GetDirectoryConnectionConfiguration(string identifier)
         {
             return _directoryAdapterManager.GetDirectoryAdapterConfiguration(identifier);
+        }
+
+        private void RestoreStoredConfiguration(DirectoryConnection connection)
+        {
+            var entry = _dbContext.Entry(connection);
+            if (entry.State != EntityState.Detached)
+            {
+                connection.Configuration = entry.Property(c => c.Configuration).OriginalValue;
+            }
         }
 
         private void UpdateConnection(DirectoryConnection oldConnection, DirectoryConnection newConnection)
