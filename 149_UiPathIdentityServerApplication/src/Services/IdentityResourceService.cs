@@ -95,7 +95,7 @@ namespace UiPath.IdentityServer.Application.Services
                 // SetValues copies only scalar properties. The claims collection is assigned
                 // separately below.
                 _dbContext.Entry(dbIdentityResource).CurrentValues.SetValues(identityResource);
-                identityResource.Updated = DateTime.UtcNow;
+                dbIdentityResource.Updated = DateTime.UtcNow;
                 dbIdentityResource.UserClaims = identityResource.UserClaims;
 
                 await _dbContext.SaveChangesAsync(CancellationTokenProvider.Current);
