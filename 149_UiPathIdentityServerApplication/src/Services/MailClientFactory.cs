@@ -49,10 +49,10 @@ namespace UiPath.IdentityServer.Application.Services
 
         private SecureSocketOptions GetSecureSocketOptions(bool enableSsl)
         {
-            // With EnableSsl, STARTTLS is used only if the server offers it, otherwise the
-            // connection stays plain. Without EnableSsl, no TLS is attempted at all.
+            // With EnableSsl, STARTTLS is required and connecting fails if the server does not
+            // offer it. Without EnableSsl, no TLS is attempted at all.
             return enableSsl
-                ? SecureSocketOptions.StartTlsWhenAvailable
+                ? SecureSocketOptions.StartTls
                 : SecureSocketOptions.None;
         }
     }
