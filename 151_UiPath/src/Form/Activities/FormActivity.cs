@@ -376,6 +376,8 @@ namespace UiPath.Form.Activities
         // Real Time Forms Starts
 
         private bool _isFormClosed { get; set; }
+        private EventHandler<string> _formSubmitedHandler;
+        private EventHandler<string> _formClosedHandler;
         /// <summary>
         /// Carries one string per form event to the workflow thread. Take blocks until the form
         /// thread or an event handler adds an item.
@@ -414,7 +416,8 @@ namespace UiPath.Form.Activities
         {
             // Handlers only queue results. All reading of the queue happens on the workflow
             // thread.
-            _formLibrary.OnFormSubmited += new EventHandler<string>((sender, e) =>
+            _formLibrary.OnFormSubmited -= _formSubmitedHandler;
+            _formLibrary.OnFormSubmited += _formSubmitedHandler = new EventHandler<string>((sender, e) =>
             {
                 ConLog.Write("Form Activity - Received OnFormSubmited inside ");
                 _submittedJsonData.Add(e);
@@ -422,7 +425,8 @@ namespace UiPath.Form.Activities
 
             // The close event also queues its payload, so a waiting Take wakes up. An empty
             // payload is read as a dismissal.
-            _formLibrary.OnFormClosed += new EventHandler<string>((sender, e) =>
+            _formLibrary.OnFormClosed -= _formClosedHandler;
+            _formLibrary.OnFormClosed += _formClosedHandler = new EventHandler<string>((sender, e) =>
             {
                 _isFormClosed = true;
                 _submittedJsonData.Add(e);
@@ -480,7 +484,6 @@ namespace UiPath.Form.Activities
                         _isFormClosed = true;
                         _submittedJsonData.Add(FormExceptionAsData);
                         telemetryHelper.ThrowError(telemetry, customTelemetryOperation, exception, "FormActivty: " + nameof(ExecuteRealTimeForms) + ": formThread Exception ", true);
-                        throw;
                     }
                 });
                 // The form window needs a single-threaded apartment.

@@ -46,7 +46,7 @@ namespace UiPath.ContactCenter.Shared.Telemetry
             telemetry.Dispose();
         }
 
-        /// <summary>Records a failure (the caller rethrows the exception).</summary>
+        /// <summary>Records a failure; it does not throw the exception itself.</summary>
         public void ThrowError(IOperation telemetry, CustomTelemetryOperation operation, Exception ex, string logMessage, bool logTelemetry)
         {
             if (logTelemetry)
