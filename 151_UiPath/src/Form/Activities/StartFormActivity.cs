@@ -93,7 +93,7 @@ namespace UiPath.Form.Activities
             catch (Exception ex)
             {
                 Trace.TraceError("StartFormActivity: Exception : failed to read schema : " + ex.Message);
-                return;
+                throw;
             }
 
             FormProcessId.Set(context, _outOfProcessFormClient.ProcessId);
@@ -149,7 +149,6 @@ namespace UiPath.Form.Activities
                         catch (Exception ex)
                         {
                             telemetryHelper.ThrowError(telemetry: telemetry, operation: telemetryOperation, ex: ex, logMessage: "StartFormActivty: ExecuteRealTimeForms: formThread Exception.", logTelemetry: true);
-                            throw;
                         }
                         finally
                         {
