@@ -48,8 +48,8 @@ namespace UiPath.Form.Activities
         #region namedpipe
             var pipeName = string.Format(NamedPipeFormProcessName, processId);
 
-            var pipeClient = new PipeClient<FormUpdateDataModel>(pipeName, timeout: null, formatter: new BinaryFormatter());
-            var token = new CancellationTokenSource(TimeSpan.FromSeconds(TimeoutForNamedPipeConnectionSec));
+            using var pipeClient = new PipeClient<FormUpdateDataModel>(pipeName, timeout: null, formatter: new BinaryFormatter());
+            using var token = new CancellationTokenSource(TimeSpan.FromSeconds(TimeoutForNamedPipeConnectionSec));
             pipeClient.ConnectAsync(token.Token).GetAwaiter().GetResult();
             if (!pipeClient.IsConnected)
             {
