@@ -91,8 +91,8 @@ namespace UiPath.DriverExtensions.Loader
 
         /// <summary>
         /// The checks run in order and stop at the first failure, so only one warning is logged. An
-        /// empty InstallerName is rejected here even though the property documentation allows it
-        /// when common deployment is off.
+        /// empty InstallerName is rejected only when common deployment is on, as the property
+        /// documentation allows it when common deployment is off.
         /// </summary>
         internal bool IsValid()
         {
@@ -110,7 +110,7 @@ namespace UiPath.DriverExtensions.Loader
                 return false;
             }
 
-            if (string.IsNullOrEmpty(this.InstallerName))
+            if (this.EnableUiPathCommonDeployment && string.IsNullOrEmpty(this.InstallerName))
             {
                 Log.Warning($"The configuration does not contain a valid {nameof(this.InstallerName)}: {this.InstallerName}");
                 return false;
