@@ -68,7 +68,7 @@ public sealed class ObjectBrowserRepositoryCore : IObjectBrowserRepositoryReader
         var repo = fsSource.CreateRepository();
         // Each new repository starts a long-running enumeration to warm its index; the list
         // methods await these tasks before reading.
-        _repoInitTasks.Add(Task.Factory.StartNew(() => InitializeRepo(repo, ct), TaskCreationOptions.LongRunning));
+        _repoInitTasks.Add(Task.Factory.StartNew(() => InitializeRepo(repo, ct), TaskCreationOptions.LongRunning).Unwrap());
         return repo;
     }
 
