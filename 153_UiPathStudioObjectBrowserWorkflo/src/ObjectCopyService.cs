@@ -58,12 +58,12 @@ public sealed class ObjectCopyService
         // parent must be rebuilt this list carries the object as a child of that parent.
         var childRefs = parentsToAdd.Select(a => a.Source.Reference).Concat(new[] { sourceRef }).Concat(children.Select(a => a.Reference)).ToList();
         // Without relative references, a missing first object under an existing App makes the copy
-        // start from the App itself with its Id cleared, and the object being copied joins the
+        // start from the App itself with its Id cleared, and the App joins the front of the
         // child list.
         if (!_destination.RelativeReferenceBehaviour && lastExisting?.Source.Type == "App" &&
             await _destRepo.Get(await _destRepo.GetReference(toCopy.Id, lastExisting.Destination.Reference, ct), ct) is null) 
         {
-            childRefs.Add(toCopy.Reference);
+            childRefs.Insert(0, lastExisting.Source.Reference);
             toCopy = lastExisting.Source;
             toCopy.Id = null;
             lastExisting = null;
