@@ -183,11 +183,11 @@ namespace UiPath.Studio.ObjectBrowser.Workflow.Services
 
                         // This completes the wait in RecordSingleScreen once a screen arrives. The
                         // completion source is set to null only after that wait returns, so a
-                        // second screen that arrives in between would call SetResult on an already
-                        // completed task.
+                        // second screen that arrives in between finds it already completed and
+                        // leaves it as it is.
                         if (_recordSingleScreenOperation != null)
                         {
-                            _recordSingleScreenOperation.SetResult(true);
+                            _recordSingleScreenOperation.TrySetResult(true);
                         }
                         // The recorder is cleared without its application, so the new screen stays
                         // the target for the elements that follow.
