@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Castle.DynamicProxy;
 using UiPath.Platform.Telemetry.Abstractions;
@@ -18,6 +19,20 @@ namespace UiPath.Platform.Telemetry.AppInsights
         }
 
         public void Intercept(IInvocation invocation)
+        {
+            // Task-returning methods run in a copy of the caller's context, so an operation made
+            // current for them does not stay current in the caller once they return.
+            var callerContext = IsAsyncMethod(invocation.MethodInvocationTarget) ? ExecutionContext.Capture() : null;
+            if (callerContext != null)
+            {
+                ExecutionContext.Run(callerContext, _ => InterceptInContext(invocation), null);
+                return;
+            }
+
+            InterceptInContext(invocation);
+        }
+
+        private void InterceptInContext(IInvocation invocation)
         {
             // A method attribute takes precedence over one on the class.
             var attribute = invocation.MethodInvocationTarget.GetCustomAttribute<TelemetryInstrumentationAttribute>()
