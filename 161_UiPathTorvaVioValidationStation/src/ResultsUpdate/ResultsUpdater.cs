@@ -169,6 +169,11 @@
                 return true;
             }
 
+            if (oldDataPoint.Values.Length == 0)
+            {
+                return true;
+            }
+
             // Single throws if an external data point held more than one value.
             var oldValue = oldDataPoint.Values.Single();
             var newValue = newDataPoint.Values.Single();
