@@ -43,9 +43,12 @@ namespace UiPath.DatabaseOperations.DataMigration.Exporter
                 _watermarks.TryAdd(exportIdentifier, exportWatermarks);
             }
 
-            // The inner Dictionary is not thread-safe. Concurrent writes for one export are not
-            // synchronised here.
-            exportWatermarks[tableName] = newValue;
+            // The inner Dictionary is not thread-safe. Writes for one export are serialised by
+            // locking on it.
+            lock (exportWatermarks)
+            {
+                exportWatermarks[tableName] = newValue;
+            }
             return Task.CompletedTask;
         }
 
