@@ -67,7 +67,7 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                 {
                     // The row count and the table record are written in a new transaction of their
                     // own. On resume the stored count is reused rather than counted again.
-                    using (_unitOfWorkProvider.Create(TransactionOption.RequiresNew))
+                    using (var tableTransaction = _unitOfWorkProvider.Create(TransactionOption.RequiresNew))
                     {
                         tableExport = new ExportTableMetadata
                         {
@@ -76,6 +76,7 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                             EntitiesCount = await GetEntitiesCountAsync(table, cancellationToken)
                         };
                         await _exportResiliency.InsertNewExportTableAsync(exportIdentifier, tableExport, cancellationToken);
+                        await tableTransaction.CompleteAsync(cancellationToken);
                     }
                 }
 
@@ -93,7 +94,7 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                 {
                     // Each batch runs in its own suppressed scope, so the watermark and file
                     // records of one batch do not depend on the outcome of any later batch.
-                    var innerTransaction = _unitOfWorkProvider.Create(TransactionOption.Suppress);
+                    using var innerTransaction = _unitOfWorkProvider.Create(TransactionOption.Suppress);
                     records = await ReadNextBatchAsync(exportIdentifier, table, tableExport, cancellationToken);
 
                     if (!records.Any())
@@ -117,12 +118,13 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                     // The file is recorded after the upload succeeds and before the suppressed
                     // scope completes. A batch uploaded but not recorded is read again on resume,
                     // because its watermark was already set in ReadNextBatchAsync.
-                    await _exportResiliency.InsertNewExportFileAsync(location.Key, exportFile, tableExport, cancellationToken);
+                    await _exportResiliency.InsertNewExportFileAsync(exportIdentifier, exportFile, tableExport, cancellationToken);
                     await innerTransaction.CompleteAsync(cancellationToken);
                 }
                 while (records.Any());
 
-                metadata.ExportedData.Add(tableExport);
+                if (!metadata.ExportedData.Contains(tableExport))
+                    metadata.ExportedData.Add(tableExport);
             }
 
             // The summary file is written only when some table data exists. It is written last, so
