@@ -81,13 +81,10 @@ namespace UiPath.DatabaseOperations.DataMigration.Importer
         public int GetValues(object[] values)
         {
             var index = 0;
-            // Copies values in the row dictionary's own order, not by ordinal, and without the
-            // type conversion the typed getters apply.
-            var row = _batch[_currentIndex].Values.ToArray();
-
-            while (index < values.Length && index < row.Length)
+            // Copies values by ordinal, with the type conversion the typed getters apply.
+            while (index < values.Length && index < FieldCount)
             {
-                values[index] = row[index];
+                values[index] = GetValueFromColumnOrdinal(index);
                 index++;
             }
 
