@@ -45,10 +45,11 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 
             var referencedColumn = association?.Reference.Columns.FirstOrDefault(x => x.Name == columnNme);
 
-            // The alias comes from the association count before adding. If this association was
-            // already joined, AddAssociation keeps its first alias, while the filter is built
-            // against this new alias, e.g. "s1" instead of "s0".
-            var tableAlias = $"s{_selectedAssociations.Count}";
+            // A new association takes its alias from the association count before adding. If this
+            // association was already joined, the filter reuses the alias from its first use.
+            var tableAlias = association != null && _selectedAssociations.TryGetValue(association, out var existingAlias)
+                ? existingAlias
+                : $"s{_selectedAssociations.Count}";
             var parameterName = $"p{_parameters.Count}";
 
             // AddAssociation throws ArgumentException when no association references the table,
@@ -75,7 +76,9 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 
             var referencedColumn = association?.Reference.Columns.FirstOrDefault(x => x.Name == columnNme);
 
-            var tableAlias = $"s{_selectedAssociations.Count}";
+            var tableAlias = association != null && _selectedAssociations.TryGetValue(association, out var existingAlias)
+                ? existingAlias
+                : $"s{_selectedAssociations.Count}";
 
             // No value is stored here. The parameter is only registered for validation, so Build
             // throws unless its dictionary supplies this name.
@@ -150,12 +153,13 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
                 }
 
                 // The conversion result is written back into the local value, so each later column
-                // checks the already converted value. The converted value is not stored back, and
-                // FilteredTable receives the original objects.
+                // checks the already converted value. The converted value is stored back, so
+                // FilteredTable receives the converted objects.
                 if (parameterValidation.Value.Any(column => !TryConvertObject(value, column, out value)))
                 {
                     throw new InvalidOperationException("Cannot match value to column type");
                 }
+                _parameters[parameterValidation.Key] = value;
             }
             return new FilteredTable(_targetTable, _columnFilters.Values.ToList(), _selectedAssociations, _parameters);
         }
