@@ -53,8 +53,8 @@ namespace UiPath.DatabaseOperations.DataMigration.Storage
         }
 
         /// <summary>
-        /// Deserializes straight from the checksumming wrapper, so the checksum covers only the
-        /// bytes the JSON reader consumed.
+        /// Deserializes straight from the checksumming wrapper and reads it to the end, so the
+        /// checksum covers every byte of the blob.
         /// </summary>
         public async Task<StorageReaderResult<T>> GetBlobDataAsync<T>(StorageLocation location, CancellationToken cancellationToken)
         {
@@ -64,6 +64,7 @@ namespace UiPath.DatabaseOperations.DataMigration.Storage
             using var jsonTextReader = new JsonTextReader(reader);
             var serializer = new JsonSerializer();
             var result = serializer.Deserialize<T>(jsonTextReader);
+            await reader.ReadToEndAsync();
             return new StorageReaderResult<T>
             {
                 Result = result,
