@@ -31,8 +31,9 @@ namespace UiPath.DatabaseOperations.DataMigration.Streaming
       // consumer must copy it before asking for the next chunk.
       var buffer = new byte[_chunkSize];
 
-      while (!token.IsCancellationRequested)
+      while (true)
       {
+        token.ThrowIfCancellationRequested();
         CheckIfDisposed();
         var read = await _source.ReadAsync(buffer, 0, _chunkSize, token);
 
