@@ -84,9 +84,9 @@ public sealed class ActiveDirectoryClient : IActiveDirectoryClient
     {
         try
         {
-            var user = ActiveDirectoryHelper.GetUserBySid(directoryIdentifier.Domain, directoryIdentifier.Value).Principal;
+            using var user = ActiveDirectoryHelper.GetUserBySid(directoryIdentifier.Domain, directoryIdentifier.Value);
 
-            return Task.FromResult(user?.ToDirectoryUserDto(directoryIdentifier.Domain));
+            return Task.FromResult(user.Principal?.ToDirectoryUserDto(directoryIdentifier.Domain));
         }
         catch (Exception exception)
         {
