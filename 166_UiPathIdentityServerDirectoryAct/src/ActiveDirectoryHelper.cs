@@ -203,7 +203,7 @@ public sealed class PrincipalWrapper<T> : IDisposable where T : Principal?
 
     public void Dispose()
     {
-        Principal?.Dispose();
+        _principal?.Dispose();
         _context?.Dispose();
     }
 }
