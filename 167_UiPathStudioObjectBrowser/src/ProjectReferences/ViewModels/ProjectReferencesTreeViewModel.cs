@@ -169,9 +169,12 @@ namespace UiPath.Studio.ObjectBrowser.ProjectReferences.ViewModels
             }
             catch (OperationCanceledException)
             {
-                // Cancellation comes from Reset. The tree is left as Reset cleared it, and no
-                // follow-up refresh is started.
-                return;
+                // Cancellation comes from Reset. The tree is left as Reset cleared it, and a
+                // follow-up refresh is started only for requests recorded since then.
+                if (!_hasPendingProjectRefresh && _modifiedSavedDocuments.Count == 0)
+                {
+                    return;
+                }
             }
             catch (Exception ex)
             {
