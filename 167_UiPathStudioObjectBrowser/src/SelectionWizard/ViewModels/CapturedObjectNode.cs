@@ -19,7 +19,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
     {
         internal List<CapturedObjectNode> Children { get; set; } = new List<CapturedObjectNode>();
 
-        public bool IsNew { get; }
+        public bool IsNew => Reference == null;
         public string Id { get; set; }
         public string Name {
             get => _name;
@@ -77,8 +77,6 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             _source = browserService.GetLocalSource();
             _validFact = new ValidationRuleFactory((source, name, parentRef) => browserService.NameExists(_source, name, parentRef), _source);
             TaxonomyTypes = browserService.GetTaxonomyTypes().Select(a => new ObjectTypeViewModel(a)).ToList();
-
-            IsNew = Reference == null;
         }
 
         public void AddChild(CapturedObjectNode child)
