@@ -209,7 +209,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.ViewModels
             Close(true);
         }
 
-        public void Close() => Close(true);
+        public void Close() => Close(false);
 
         private void Close(bool result)
         {
