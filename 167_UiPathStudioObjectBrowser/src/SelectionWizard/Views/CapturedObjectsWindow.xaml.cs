@@ -13,6 +13,8 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
 {
     public partial class CapturedObjectsWindow : BaseWindow
     {
+        private bool _closeConfirmed;
+
         private CapturedObjectsViewModel ViewModel
         {
             get => DataContext as CapturedObjectsViewModel;
@@ -47,10 +49,18 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
 
         protected override async void OnClosing(CancelEventArgs e)
         {
+            if (_closeConfirmed)
+            {
+                return;
+            }
+
             var viewModel = ViewModel;
 
             if (viewModel.HasUnsavedChanges)
             {
+                // The close is held while the user is asked; the window is closed again once
+                // confirmed.
+                e.Cancel = true;
                 // With validation errors, saving is not offered; the only choices are discard and
                 // close, or keep the window open.
                 if (viewModel.HasValidationErrors)
@@ -61,6 +71,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
                     if (discardResult == true)
                     {
                         viewModel.OnStopRecording();
+                        _closeConfirmed = true;
                     }
                     else
                     {
@@ -82,6 +93,7 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
                     else if (saveResult == false)
                     {
                         viewModel.OnStopRecording();
+                        _closeConfirmed = true;
                     }
                     else
                     {
@@ -94,13 +106,18 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
                 viewModel.OnStopRecording();
             }
 
-            if (!e.Cancel)
+            if (!e.Cancel || _closeConfirmed)
             {
                 NativeMethods.ShowWindow(viewModel.StudioWindow, ShowWindowCommands.Restore);
             }
 
             // Settings are saved on every close attempt, including cancelled ones.
             viewModel.SaveRecorderSettings();
+
+            if (_closeConfirmed)
+            {
+                Dispatcher.BeginInvoke(new Action(Close));
+            }
         }
 
         private void BaseWindow_SizeChanged(object sender, SizeChangedEventArgs e)
