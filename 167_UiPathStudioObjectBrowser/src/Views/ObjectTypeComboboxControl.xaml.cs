@@ -25,7 +25,7 @@ namespace UiPath.Studio.ObjectBrowser.Views
             typeof(ObjectTypeComboboxControl));       
 
         /// <summary>
-        /// Every change re-resolves SelectedItem and Text from the current filtered list.
+        /// Every change re-resolves SelectedItem and Text from the full list of available items.
         /// </summary>
         public static readonly DependencyProperty SelectedItemTypeProperty = DependencyProperty.Register(
             "SelectedItemType",
@@ -202,9 +202,8 @@ namespace UiPath.Studio.ObjectBrowser.Views
 
         private void SetSelectedItem()
         {
-            // The search runs over the filtered items, so it uses the current Text as the filter;
-            // a type hidden by that filter counts as not found.
-            var item = FilteredItems.FirstOrDefault(x => (x is ObjectTypeViewModel) && (x as ObjectTypeViewModel)?.Type == SelectedItemType) as ObjectTypeViewModel;
+            // The search runs over all available items, so the current Text does not hide the type.
+            var item = _availableItems.FirstOrDefault(x => (x is ObjectTypeViewModel) && (x as ObjectTypeViewModel)?.Type == SelectedItemType) as ObjectTypeViewModel;
 
             if (item == null)
             {
