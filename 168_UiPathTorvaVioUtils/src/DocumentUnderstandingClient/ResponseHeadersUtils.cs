@@ -21,9 +21,9 @@ namespace UiPath.TorvaVio.Utils.DocumentUnderstandingClient
                 headerValue = headerValue.Remove(0, trimPrefix.Length);
             }
 
-            // The suffix check always tests for "-OTP" but cuts at the last trimPostfix; example:
-            // "abc123-OTP" gives "abc123".
-            if (trimPostfix != null && headerValue.EndsWith(CfRayOtpPostfix, StringComparison.CurrentCulture))
+            // The suffix check tests for trimPostfix and cuts at its last occurrence; example:
+            // with "-OTP", "abc123-OTP" gives "abc123".
+            if (trimPostfix != null && headerValue.EndsWith(trimPostfix, StringComparison.CurrentCulture))
             {
                 headerValue = headerValue.Substring(0, headerValue.LastIndexOf(trimPostfix, StringComparison.CurrentCulture));
             }
