@@ -108,6 +108,7 @@ namespace UiPath.TorvaVio.Utils
                 bitmap.SelectActiveFrame(FrameDimension.Page, i);
                 var currentFrameStream = new MemoryStream();
                 bitmap.Save(currentFrameStream, ImageFormat.Tiff);
+                currentFrameStream.Position = 0;
                 builder.Add(currentFrameStream);
             }
             return builder.ToImmutable();
