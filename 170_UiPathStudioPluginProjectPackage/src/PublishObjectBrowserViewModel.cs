@@ -113,8 +113,11 @@ namespace UiPath.Studio.Plugin.ProjectPackager.Publish.ViewModels.ObjectBrowser
                     continue;
                 }
 
-                // Ordering is by name as a string, so "10.0" sorts below "9.0".
-                var highestVersion = libraryVersions.OrderByDescending(x => x.Name).FirstOrDefault();
+                // Ordering is by parsed version where the name parses, then by name as a string.
+                var highestVersion = libraryVersions
+                    .OrderByDescending(x => Version.TryParse(x.Name, out var parsed) ? parsed : null)
+                    .ThenByDescending(x => x.Name)
+                    .FirstOrDefault();
 
                 var versionToPublish = GetHistoryVersions(libraryHistory, libraryVersions, highestVersion, isSingleAppMode);
 
@@ -129,7 +132,8 @@ namespace UiPath.Studio.Plugin.ProjectPackager.Publish.ViewModels.ObjectBrowser
 
                 var application = new ApplicationViewModel(obj.Name, updatedVersions)
                 {
-                    SelectedVersion = updatedVersions.FirstOrDefault(v => v.Reference == versionToPublish?.Reference || v.Reference == highestVersion.Reference),
+                    SelectedVersion = updatedVersions.FirstOrDefault(v => v.Reference == versionToPublish?.Reference)
+                        ?? updatedVersions.FirstOrDefault(v => v.Reference == highestVersion.Reference),
                 };
                 // Field is set directly to avoid IsAllChecked's setter, which would overwrite
                 // every selection.
