@@ -226,47 +226,70 @@ namespace UiPath.Platform.Ledger.Core.Migrations
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_LedgerId_EntityName");
+                name: "IX_Unique_NonClusteredIndex_LedgerId_EntityName",
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_EntityName");
+                name: "IX_Unique_NonClusteredIndex_EntityName",
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_EntityId");
+                name: "IX_Unique_NonClusteredIndex_EntityId",
+                table: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_SubscriberId");
+                name: "IX_Unique_NonClusteredIndex_SubscriberId",
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_NonClusteredIndex_SubscriberId_ClientId");
+                name: "IX_NonClusteredIndex_SubscriberId_ClientId",
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_NonClusteredIndex_SubscriberId_ClientId_Lease");
+                name: "IX_NonClusteredIndex_SubscriberId_ClientId_Lease",
+                table: "LedgerSubscribers",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_Deliveries");
+                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_Deliveries",
+                table: "LedgerDeliveries",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerRetriesQueue");
+                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerRetriesQueue",
+                table: "LedgerRetriesQueue",
+                schema: _schema);
 
             migrationBuilder.DropIndex(
-                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerDlq");
+                name: "IX_Unique_NonClusteredIndex_SubscriberId_LedgerId_LedgerDlq",
+                table: "LedgerDlq",
+                schema: _schema);
 
             // Dropping a table also removes any index still on it.
             migrationBuilder.DropTable(
-                name: "Ledger");
+                name: "Ledger",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerDeliveries");
+                name: "LedgerDeliveries",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerDlq");
+                name: "LedgerDlq",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerRetriesQueue");
+                name: "LedgerRetriesQueue",
+                schema: _schema);
 
             migrationBuilder.DropTable(
-                name: "LedgerSubscribers");
+                name: "LedgerSubscribers",
+                schema: _schema);
         }
         /// <summary>
         /// Snapshot of the model after this migration. EF Core compares it with the next model to
