@@ -20,10 +20,9 @@ namespace UiPath.ResourceCatalogService.CLI.ImportData
 
         public static async Task<int> ImportAsync(ImportDataOptions options)
         {
-            // Fails only when all three options are blank, so passing a source string alone still
-            // continues.
-            if (string.IsNullOrWhiteSpace(options.ConnectionString) &&
-                string.IsNullOrWhiteSpace(options.SourceConnectionString) &&
+            // Fails when the config path is blank and either connection string is also blank.
+            if ((string.IsNullOrWhiteSpace(options.ConnectionString) ||
+                string.IsNullOrWhiteSpace(options.SourceConnectionString)) &&
                 string.IsNullOrWhiteSpace(options.ConfigFilePath))
             {
                 Logger.LogError("Error: Either --connection-string and --source-connection-string or --config-files-path must be specified");
