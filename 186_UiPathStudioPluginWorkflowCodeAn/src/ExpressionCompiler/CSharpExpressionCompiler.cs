@@ -19,6 +19,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
     /// </summary>
     public class CSharpExpressionCompiler : ExpressionCompilerBase
     {
+        private int _tempCounter;
+
         /// <summary>
         /// Single-scope layout: every variable and expression shares one method body, so any
         /// expression can see every declared variable.
@@ -135,7 +137,6 @@ namespace ValidationNamespace
 
         protected override string GetExpressionsString(IEnumerable<string> expressions, int indentation = 0)
         {
-            var i = 0;
             var expressionsBuilder = new StringBuilder();
 
             if (expressions.Any())
@@ -145,9 +146,9 @@ namespace ValidationNamespace
 
             foreach (var expression in expressions)
             {
-                // The counter restarts for every call, so names repeat across sibling blocks; C#
-                // reports a clash if a child block reuses a temp name from an enclosing block.
-                expressionsBuilder.AppendLine($"{GetIndendation(indentation)}var temp{i++} = {expression};");
+                // The counter is shared across calls, so a child block never reuses a temp name
+                // from an enclosing block, which C# would report as a clash.
+                expressionsBuilder.AppendLine($"{GetIndendation(indentation)}var temp{_tempCounter++} = {expression};");
             }
 
             return expressionsBuilder.ToString();
