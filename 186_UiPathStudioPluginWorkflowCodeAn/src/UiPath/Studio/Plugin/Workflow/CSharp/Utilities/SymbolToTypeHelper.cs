@@ -97,7 +97,7 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
             {
                 // A type from a collectible assembly is resolved through the cached instance and
                 // not through the default load context.
-                return cachedAssembly.GetType(typeFullName);
+                return cachedAssembly.GetType(WithoutAssemblyName(typeFullName));
             }
 
             // try to access the type from the default AssemblyLoadContext
@@ -119,7 +119,7 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
                 // Held weakly so the cache does not keep an unloaded assembly alive; once
                 // collected, the next call goes through Type.GetType again.
                 KnownCollectableAssemblyNames[namedType.ContainingAssembly.Name] = new WeakReference<Assembly>(collectibleAssembly);
-                return collectibleAssembly.GetType(typeFullName);
+                return collectibleAssembly.GetType(WithoutAssemblyName(typeFullName));
             }
         }
 
@@ -136,8 +136,8 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
             if (elementType is INamedTypeSymbol namedType)
             {
                 // Resolving the element type first makes collectible and generic element types go
-                // through the same lookup; a null result gives just "[]".
-                arrayTypeName = GetType(namedType)?.FullName;
+                // through the same lookup; a null result gives null.
+                return GetType(namedType)?.MakeArrayType();
             }
             else
             {
@@ -179,6 +179,19 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
             }
 
             return typeFullName;
+        }
+
+        private static string WithoutAssemblyName(string typeName)
+        {
+            int depth = 0;
+            for (int i = 0; i < typeName.Length; i++)
+            {
+                char c = typeName[i];
+                if (c == '[') depth++;
+                else if (c == ']') depth--;
+                else if (c == ',' && depth == 0) return typeName.Substring(0, i);
+            }
+            return typeName;
         }
 
         private static string GetFullNameFromGenericType(INamedTypeSymbol namedType)
