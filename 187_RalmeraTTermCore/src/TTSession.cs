@@ -480,7 +480,7 @@ namespace Ralmera.TTermCore
             if ((rc == TTResult.TT_OK) && (clipText.Length > 0))
             {
                 // Put the selected text on the clipboard.
-                Clipboard.SetText(clipText);
+                RunOnSta(() => Clipboard.SetText(clipText));
             }
 
             // Deselect.
@@ -502,7 +502,7 @@ namespace Ralmera.TTermCore
             if ((rc == TTResult.TT_OK) && (clipText.Length > 0))
             {
                 // Put the selected text on the clipboard.
-                Clipboard.SetText(clipText);
+                RunOnSta(() => Clipboard.SetText(clipText));
             }
 
             // Deselect.
@@ -518,12 +518,37 @@ namespace Ralmera.TTermCore
         {
             TTResult rc = TTResult.TT_OK;
 
-            if (Clipboard.ContainsText(TextDataFormat.Text))
+            string text = null;
+            RunOnSta(() =>
             {
-                string text = Clipboard.GetText(TextDataFormat.Text);
+                if (Clipboard.ContainsText(TextDataFormat.Text))
+                    text = Clipboard.GetText(TextDataFormat.Text);
+            });
+            if (text != null)
+            {
                 rc = TTermMgr.paste(m_sessionId, text);
             }
             return rc;
+        }
+
+        private static void RunOnSta(ThreadStart action)
+        {
+            if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)
+            {
+                action();
+                return;
+            }
+            Exception error = null;
+            Thread t = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { error = ex; }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (error != null)
+                throw error;
         }
 
         public TTResult PasteNext()
@@ -1003,8 +1028,8 @@ namespace Ralmera.TTermCore
         }
 
         /// <summary>
-        /// Called for each WatchString event while a string wait is set up. Only WS_STOP records
-        /// the id and text. Any event ends the wait, and stringFound left null is what
+        /// Called for each WatchString event while a string wait is set up. WS_START is ignored;
+        /// WS_STOP records the id and text and ends the wait, and stringFound left null is what
         /// WaitForString treats as a timeout.
         /// </summary>
         private void Session_watchStringEvent(object sender, WatchStringEventArgs e)
@@ -1012,7 +1037,7 @@ namespace Ralmera.TTermCore
             switch ((WatchScreenStates)e.state)
             {
                 case WatchScreenStates.WS_START: // Watching started.
-                    break;
+                    return;
 
                 case WatchScreenStates.WS_STOP: // Watching done.
                     waitForStringControl.idFound = e.id;
@@ -1098,6 +1123,12 @@ namespace Ralmera.TTermCore
                                     colEnd = col + str.Length - 1;
                                     break;
                                 case WatchScreenFlags.WSF_TO_EOL:
+                                    if (m_screenSize == null)
+                                    {
+                                        ok = false;
+                                        rc = TTResult.TE_FAIL;
+                                        break;
+                                    }
                                     rowEnd = row;
                                     // Indices are zero-based, so the last column is Width - 1. For
                                     // example, an 80-column screen gives 79.
@@ -1105,6 +1136,12 @@ namespace Ralmera.TTermCore
                                     break;
                                 case WatchScreenFlags.WSF_INSCREEN:
                                 case WatchScreenFlags.WSF_TO_EOS:
+                                    if (m_screenSize == null)
+                                    {
+                                        ok = false;
+                                        rc = TTResult.TE_FAIL;
+                                        break;
+                                    }
                                     rowEnd = m_screenSize.Height - 1;
                                     colEnd = m_screenSize.Width - 1;
                                     break;
@@ -1994,11 +2031,17 @@ namespace Ralmera.TTermCore
 
         protected override void Dispose(bool disposing)
         {
-            // Only the designer container is disposed here. The timer and native session are not
-            // touched by this method.
+            // The designer container is disposed here, the polling timer is stopped and the
+            // native session is shut down.
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (m_timer != null))
+            {
+                m_timer.Enabled = false;
+                m_timer.Dispose();
+                TTermMgr.sessionShutdown(m_sessionId);
             }
             base.Dispose(disposing);
         }
