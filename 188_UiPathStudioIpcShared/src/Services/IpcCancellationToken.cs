@@ -7,7 +7,8 @@ namespace UiPath.Studio.Ipc.Shared.Services
     {
         public const string NoneTokenId = "NoneTokenId";
         /// <summary>
-        /// Sources compare by reference, so only this instance means no cancellation.
+        /// Sources compare by Id, so any token with NoneTokenId (this one or a copy received over
+        /// IPC) means no cancellation.
         /// </summary>
         public static readonly IpcCancellationToken None = new IpcCancellationToken(){Id = NoneTokenId};
         public string Id { get; set; }

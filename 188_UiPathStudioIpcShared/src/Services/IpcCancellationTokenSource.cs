@@ -18,7 +18,7 @@ namespace UiPath.Studio.Ipc.Shared.Services
 
             // A null or None token gets no source, so Token stays CancellationToken.None and
             // Cancel does nothing.
-            if (_token != null && _token != IpcCancellationToken.None)
+            if (_token != null && !Equals(_token.Id, IpcCancellationToken.None.Id))
             {
                 _cts = new CancellationTokenSource();
             }
