@@ -57,9 +57,14 @@ namespace UiPath.TestManagementHub.XRay.Connector.Payloads.DTOs
         public ConnectorType Type { get; set; }
 
         /// <summary>
-        /// The serialised text includes Password, Token, CloudApiToken and ClientSecret, so
-        /// anything that logs this object writes them out.
+        /// The text leaves out Password, Token, CloudApiToken and ClientSecret, so
+        /// anything that logs this object does not write them out.
         /// </summary>
-        public override string ToString() => JsonConvert.SerializeObject(this);
+        public override string ToString()
+        {
+            var copy = (XRayConnectionDto)MemberwiseClone();
+            copy.Password = copy.Token = copy.CloudApiToken = copy.ClientSecret = null;
+            return JsonConvert.SerializeObject(copy);
+        }
     }
 }
