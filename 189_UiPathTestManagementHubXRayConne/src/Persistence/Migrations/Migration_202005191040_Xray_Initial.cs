@@ -39,7 +39,7 @@ namespace UiPath.TestManagementHub.XRay.Connector.Persistence.Migrations
         public override void Down()
         {
             // The constraint is dropped before the table, which reverses the order used in Up.
-            Delete.UniqueConstraint().FromTable("Connections").InSchema(XRaySchema).Column("token");
+            Delete.UniqueConstraint("UC_Token").FromTable("Connections").InSchema(XRaySchema);
             Delete.Table("Connections").InSchema(XRaySchema);
         }
     }
