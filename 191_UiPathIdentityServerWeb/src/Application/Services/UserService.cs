@@ -165,12 +165,11 @@ namespace UiPath.IdentityServer.Web.Application.Services
                 }
             }
 
-            // Commit runs on both success and failure. A failed create still commits the deletion
-            // of the previous user done above.
-            transaction.Commit();
-
+            // Commit runs only on success. A failed create leaves the transaction uncommitted, so
+            // the deletion of the previous user done above is rolled back.
             if (result.Succeeded)
             {
+                transaction.Commit();
                 _logger.LogInformation("A new account {User} was created.", user.UserName);
                 // The confirmation email is sent only after commit. A send failure is logged
                 // inside SendConfirmationEmailAsync and does not change the result.
@@ -315,12 +314,17 @@ namespace UiPath.IdentityServer.Web.Application.Services
             }
 
 
-            // The group changes below run even when this update fails. The transaction is
-            // committed regardless, so group changes can persist while the user update did not.
+            // When this update fails, the method returns before the group changes and the
+            // transaction is disposed without commit, so nothing is persisted.
             IdentityResult result = await _userManager.UpdateAsync(user);
 
 
             _logger.LogInformation("Updating {User}. Result :{result}", user.UserName, result.ToString());
+
+            if (!result.Succeeded)
+            {
+                return result;
+            }
 
             if (!groupsToAdd.IsNullOrEmpty())
             {
