@@ -78,6 +78,11 @@ class LocalHostClient : HostClient
                     // _connectionManager mutations may be possible while traversing the available connections
                     lock (_syncObject)
                     {
+                        if (!_connectionManager.AvailableConnections.Contains(proxyId))
+                        {
+                            continue;
+                        }
+                        _connectionManager.UnregisterConnection(proxyId);
                         // The short two-second timeout keeps a dead host from stalling the probe;
                         // the returned proxy is built without it.
                         hostService = new NamedPipeClientBuilder<IHostService>(ServiceConfig.GetServiceHostEndPointAddress(typeof(IHostService), proxyId))
@@ -103,15 +108,6 @@ class LocalHostClient : HostClient
                 {
                     Trace.TraceWarning($"Service {proxyId} not available. {ex}");
                     hostService?.Shutdown();
-                }
-                finally
-                {
-                    // Runs on every path, so even the reused host leaves the available set until
-                    // its proxy is released again.
-                    lock (_syncObject)
-                    {
-                        _connectionManager.UnregisterConnection(proxyId);
-                    }
                 }
             }
         }
