@@ -114,9 +114,12 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics.CrossDomain
             // Cancel comes first so it wakes the blocked TryTake. The wait is capped at 50 ms.
             _disposeSource.Cancel();
             _unloadTask.Wait(50);
-            _unloadTask.Dispose();
-            _disposeSource.Dispose();
-            _evtCollection.Dispose();
+            _unloadTask.ContinueWith(t =>
+            {
+                t.Dispose();
+                _disposeSource.Dispose();
+                _evtCollection.Dispose();
+            });
             base.Dispose(disposing);
         }
     }
