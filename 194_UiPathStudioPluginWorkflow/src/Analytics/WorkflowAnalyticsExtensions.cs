@@ -147,7 +147,7 @@ namespace UiPath.Studio.Plugin.Workflow.Analytics
                 return propertyModel.ComputedValue?.ToString();
             }
 
-            if (propertyModel.PropertyType.IsAssignableFrom(typeof(bool)))
+            if (propertyModel.PropertyType.IsAssignableFrom(typeof(bool)) && propertyModel.ComputedValue is bool)
             {
                 return propertyModel.ComputedValue;
             }
