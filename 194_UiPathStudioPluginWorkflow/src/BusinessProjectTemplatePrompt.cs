@@ -79,8 +79,8 @@ namespace UiPath.Studio.Plugin.Workflow
             template.Destination = Path.Combine(viewModel.Location, viewModel.Name);
             template.Options = viewModel.WorkbookOptions.GetAsTemplateOptions();
             // The template's ProjectDescription is taken from the view model's
-            // TemplateDescription.
-            template.ProjectDescription = viewModel.TemplateDescription;
+            // ProjectDescription.
+            template.ProjectDescription = viewModel.ProjectDescription;
         }
 
         public void Prompt(BusinessProjectTemplate template)
