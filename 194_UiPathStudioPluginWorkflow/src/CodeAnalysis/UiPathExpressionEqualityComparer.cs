@@ -25,8 +25,7 @@ public sealed class UiPathExpressionEqualityComparer : IEqualityComparer<UiPathE
         int hash = unchecked((int)2166136261);
         unchecked
         {
-            hash = (hash * 16777619) ^ obj.ExpressionType?.GetHashCode() ?? 0;
-            hash = (hash * 16777619) ^ obj.RawExpression?.GetHashCode() ?? 0;
+            hash = (hash * 16777619) ^ (obj.RawExpression?.GetHashCode() ?? 0);
         }
         return hash;
     }
