@@ -192,15 +192,19 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
                     _cancellationTokenSource = new();
                 }
                 
-                _compilationTask = Task.Run(async () =>
+                Task compilationTask = null;
+                compilationTask = _compilationTask = Task.Run(async () =>
                 {
                     await CompileInternal();
                     _compilationTask = null;
                 }, _cancellationTokenSource.Token).ContinueWith(t =>
                 {
-                    if (t.IsFaulted)
+                    lock (_compilerLock)
                     {
-                        _compilationTask = null;
+                        if (_compilationTask == compilationTask)
+                        {
+                            _compilationTask = null;
+                        }
                     }
                 });
             }
@@ -233,6 +237,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
             _watcher = (FileSystemWatcherBase)_fileSystem.FileSystemWatcher.New(_projectWrapper.GetProjectPath());
             _watcher.Filter = "*.cs";
             _watcher.Changed += Watcher_Changed;
+            _watcher.Created += Watcher_Changed;
+            _watcher.Deleted += Watcher_Changed;
+            _watcher.Renamed += Watcher_Renamed;
             _watcher.IncludeSubdirectories = true;
             _watcher.EnableRaisingEvents = true;
         }
@@ -265,9 +272,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
             // Names starting with "~" are ignored before any state changes.
             if(e.Name.StartsWith("~")) return;
 
-            // Events are paused while the change is handled and always resumed in the finally
-            // block or on the early return.
-            _watcher.EnableRaisingEvents = false;
+            // Changes are handled one at a time under the lock; events keep being raised meanwhile.
             lock (_watcherLock)
             {
                 var includedInCompilation = _designTimeCodeBuilderService.IsIncludedInCompilation(e.FullPath);
@@ -276,7 +281,6 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
                 // deleted or are not source files.
                 if (!includedInCompilation && (e.ChangeType == System.IO.WatcherChangeTypes.Deleted || !_designTimeCodeBuilderService.IsSourceFile(e.FullPath)))
                 {
-                    _watcher.EnableRaisingEvents = true;
                     return;
                 }
 
@@ -305,13 +309,20 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
                 }
                 finally
                 {
-                    _watcher.EnableRaisingEvents = true;
                     // Every handled change marks the cache dirty and restarts the delay, even when
                     // only a deletion was processed.
                     AssemblyCompilationCache.IsDirty = true;
                     _timer.Start();
                 }
             }
+        }
+
+        private void Watcher_Renamed(object sender, System.IO.RenamedEventArgs e)
+        {
+            Watcher_Changed(sender, new System.IO.FileSystemEventArgs(System.IO.WatcherChangeTypes.Deleted,
+                _fileSystem.Path.GetDirectoryName(e.OldFullPath), _fileSystem.Path.GetFileName(e.OldFullPath)));
+            Watcher_Changed(sender, new System.IO.FileSystemEventArgs(System.IO.WatcherChangeTypes.Created,
+                _fileSystem.Path.GetDirectoryName(e.FullPath), _fileSystem.Path.GetFileName(e.FullPath)));
         }
 
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
