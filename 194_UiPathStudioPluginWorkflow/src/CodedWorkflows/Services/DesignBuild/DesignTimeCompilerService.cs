@@ -42,6 +42,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
         private readonly IFileSystem _fileSystem;
         private readonly IProjectWrapper _projectWrapper;
         private readonly List<MetadataReference> _assemblyReferences = new();
+        private string[] _referencedAssemblyNames = Array.Empty<string>();
+        private Assembly _lastBuiltAssembly;
         private readonly TaskCompletionSource<bool> _waitForCoreAssembliesTaskSource = new();
 
         public DesignTimeAssemblyCompilationCache AssemblyCompilationCache { get; }
@@ -100,8 +102,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
             var stream = new MemoryStream();
             try
             {
-                // References are only rebuilt when the syntax service knows about more assemblies
-                // than are cached. A shrinking set keeps the old list.
+                // References are rebuilt when the set of assemblies known to the syntax service
+                // differs from the one they were last built from, or some could not be resolved.
                 SaveAssembliesReferences();
 
                 var result = GetCompilation(syntaxTrees.Select(t => t.SyntaxTree)).Emit(stream);
@@ -115,7 +117,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
                     {
                         // The previous assembly is kept so it can be unregistered and handed to
                         // the callback as the old value.
-                        var localItemAssembly = AssemblyCompilationCache.Assembly;
+                        var localItemAssembly = _lastBuiltAssembly;
                         if (localItemAssembly != null)
                         {
                             _collectableAssemblyRepository.UnregisterLocalAssembly(localItemAssembly);
@@ -123,6 +125,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
 
                         // Swap the pointer
                         AssemblyCompilationCache.Assembly = assemblyToLoad;
+                        _lastBuiltAssembly = assemblyToLoad;
                         _collectableAssemblyRepository.RegisterLocalAssembly(AssemblyCompilationCache.Assembly);
 
                         // The same bytes are read a second time, this time as Roslyn metadata. The
@@ -242,12 +245,13 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
 
         private void SaveAssembliesReferences()
         {
-            if (_assemblyReferences.Count >= ProjectAssemblies.Count())
+            var assemblyNames = ProjectAssemblies.Select(assembly => assembly.Name).ToArray();
+            if (assemblyNames.SequenceEqual(_referencedAssemblyNames) && _assemblyReferences.Count >= assemblyNames.Length)
             {
                 return;
             }
 
-            var assemblyNames = ProjectAssemblies.Select(assembly => assembly.Name);
+            _referencedAssemblyNames = assemblyNames;
 
             _assemblyReferences.Clear();
             _assemblyReferences.AddRange(MetadataHelper.GetMetadataReferences(assemblyNames).Where(x => x != null));
