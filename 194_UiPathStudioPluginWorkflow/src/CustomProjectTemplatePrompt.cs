@@ -49,7 +49,7 @@ namespace UiPath.Studio.Plugin.Workflow
                 DefaultDescription = projectTemplate.ProjectDescription,
                 DefaultProjectName = projectTemplate.DefaultName
             };
-            var name = projectTemplate.DefaultName ?? projectTemplate.TemplateName;
+            var name = projectTemplate.TemplateName;
             viewModel.Name = name;
 
             new NewTemplateWizardWindow(viewModel) { Owner = System.Windows.Application.Current?.MainWindow }.ShowDialogAndDisableCommands(_commandManager);
