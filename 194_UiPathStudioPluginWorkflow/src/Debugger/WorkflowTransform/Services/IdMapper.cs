@@ -35,7 +35,7 @@ internal sealed class IdMapper : IIdMapper
         IDesignerOwner designer, ModelItem sourceModelItem, string generatedFilePath)
     {
         // Runs on the dispatcher, since model items and designers are accessed inside.
-        return await _dispatcherService.InvokeAsync(() =>
+        return await _dispatcherService.InvokeAsync(async () =>
         {
             // Source ids start from the root id plus 0; generated ids are built with no start, so
             // both sides share comparable positional keys.
@@ -43,7 +43,7 @@ internal sealed class IdMapper : IIdMapper
             var sourceWorkflowIds = new ActivityPositionalIdService()
                 .BuildPath(designer.GetService<IModelService>(), sourceModelItem, rootId);
 
-            var generatedWorkflowIds = GetGeneratedWorkflowIds(generatedFilePath);
+            var generatedWorkflowIds = await GetGeneratedWorkflowIds(generatedFilePath);
             // ToDictionary throws if two generated activities share a positional id.
             var reverseMap = generatedWorkflowIds.ToDictionary(
                 p => p.Value,
@@ -67,12 +67,12 @@ internal sealed class IdMapper : IIdMapper
     /// Loads the generated file into a fresh designer and maps each activity id to its positional
     /// id.
     /// </summary>
-    private IReadOnlyDictionary<ActivityId, ActivityPositionalId> GetGeneratedWorkflowIds(string generatedFilePath)
+    private async Task<IReadOnlyDictionary<ActivityId, ActivityPositionalId>> GetGeneratedWorkflowIds(string generatedFilePath)
     {
         var generatedWorkflowDesigner = _workflowDesignerFactory();
         var generatedDesigner = generatedWorkflowDesigner as IDesignerOwner;
-        // The returned task is not awaited, so the model is read right after the call starts.
-        generatedWorkflowDesigner.LoadAsync(generatedFilePath);
+        // The model is read only after loading has finished.
+        await generatedWorkflowDesigner.LoadAsync(generatedFilePath);
 
         var modelService = generatedWorkflowDesigner.GetService<IModelService>();
         var generatedWorkflowIds = new ActivityPositionalIdService()
