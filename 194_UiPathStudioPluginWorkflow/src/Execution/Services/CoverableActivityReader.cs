@@ -62,7 +62,7 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
                 // No designer is open for this file, so the XAML is loaded into a fresh editing
                 // context just to build a model tree.
                 var loadedActivityBuilder = _xamlReader.LoadFromFile(workflowPath);
-                using var editingContext = new EditingContext();
+                var editingContext = new EditingContext();
 
                 var modelTreeManager = new ModelTreeManager(editingContext);
 
@@ -80,8 +80,8 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
                     error.Trace(null);
                 }
 
-                // The editing context is disposed when this method returns, so the returned
-                // service comes from an already disposed context.
+                // The editing context is left undisposed so the returned service stays usable
+                // while its activities are read.
                 return editingContext.Services.GetService<ModelService>();
             }
         }
