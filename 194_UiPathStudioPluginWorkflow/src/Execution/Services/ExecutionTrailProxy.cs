@@ -145,9 +145,8 @@ namespace UiPath.Studio.Plugin.Workflow.Execution.Services
         protected virtual void UpdateTrailType(IExecutionStateContext context)
         {
             OutputType? outputType = (_projectService.CurrentProject as IWorkflowProjectModel)?.OutputType;
-            // Assumes Config is not null here, since the call sites reach it only after the checks
-            // above.
-            IProjectItem projectItem = _projectService.GetProjectItemForDocument(context.Config.StartDocument);
+            // A missing config has no start document, so coverage is not tracked.
+            IProjectItem projectItem = context.Config == null ? null : _projectService.GetProjectItemForDocument(context.Config.StartDocument);
             _coverageTracked = projectItem is TestCaseFileProjectItem && 
                 outputType != OutputType.TestProject;
         }
