@@ -29,6 +29,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         public TimePickerControl()
         {
             InitializeComponent();
+            SetComponentsViewModel(new TimePickerViewModel(Value));
 
         }
 
