@@ -160,7 +160,13 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         public IEnumerable<AutoCompleteOption> GetAutoCompleteOptions(ExpressionEditorMenuOptions options, IExpressionEditorWrapper editor, string variableName,
             string memberName, string memberNameArgument)
         {
-            var context = GetContextFor(options, editor.GetUnderlyingProperty());
+            var modelProperty = editor.GetUnderlyingProperty();
+            if (modelProperty is null)
+            {
+                yield break;
+            }
+
+            var context = GetContextFor(options, modelProperty);
             var factories = GetFactories(editor, new FakeCallbacks(), context);
             
             foreach (var factory in factories)
