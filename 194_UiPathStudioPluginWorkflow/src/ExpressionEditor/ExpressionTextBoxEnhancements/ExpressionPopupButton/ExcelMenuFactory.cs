@@ -153,10 +153,10 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
                     workspaceMenuItem.IconBrush = Services.IconsService.GetBrushFromKey("ExcelWorkspaceIcon");
                     if (isCompatibleWithExpression)
                     {
-                        // The inserted expression is the display name, which may include the
-                        // auto-save adjustment.
+                        // The inserted expression is the variable name, not the display label,
+                        // which may include the auto-save adjustment.
                         workspaceMenuItem.Command = Services.CommandFactory.CreateCommand(
-                            () => { Callbacks.ExpressionAction(updatedWorkbookDisplayName, workbookType, ExpressionActionType.Expression); });
+                            () => { Callbacks.ExpressionAction(workbookOptions.NameForLater, workbookType, ExpressionActionType.Expression); });
                     }
 
                     yield return workspaceMenuItem;
