@@ -174,26 +174,35 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
 
                 if (hasDate || hasTime)
                 {
-                    if (hasDate && hasTime)
+                    try
                     {
-                        value = new DateTime(yearInt, monthInt, dayInt, hoursInt, minutesInt, secondsInt);
-                    }
-                    else
-                    {
-                        if (hasDate)
+                        if (hasDate && hasTime)
                         {
-                            value = new DateTime(yearInt, monthInt, dayInt, 0, 0, 0);
+                            value = new DateTime(yearInt, monthInt, dayInt, hoursInt, minutesInt, secondsInt);
                         }
                         else
                         {
-                            // With no date, the time is anchored to 1 January of
-                            // ValidMaxYearValue. Callers must rely on hasDate rather than on this
-                            // date.
-                            value = new DateTime(ValidMaxYearValue, 1, 1, hoursInt, minutesInt, secondsInt);
-                        }
+                            if (hasDate)
+                            {
+                                value = new DateTime(yearInt, monthInt, dayInt, 0, 0, 0);
+                            }
+                            else
+                            {
+                                // With no date, the time is anchored to 1 January of
+                                // ValidMaxYearValue. Callers must rely on hasDate rather than on
+                                // this date.
+                                value = new DateTime(ValidMaxYearValue, 1, 1, hoursInt, minutesInt, secondsInt);
+                            }
 
+                        }
+                        return true;
                     }
-                    return true;
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        value = DateTime.MaxValue;
+                        hasDate = hasTime = false;
+                        return false;
+                    }
                 }
             }
 
