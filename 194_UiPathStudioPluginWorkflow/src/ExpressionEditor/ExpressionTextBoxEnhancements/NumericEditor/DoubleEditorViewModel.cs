@@ -1,3 +1,4 @@
+using System.Globalization;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 
 namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhancements.NumericEditor
@@ -16,7 +17,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
         /// </summary>
         protected override string GetValueToSave()
         {
-            return GetValueAsDouble()?.ToString() ?? string.Empty;
+            return GetValueAsDouble()?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
         }
 
         protected double? GetValueAsDouble()
@@ -24,7 +25,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             var value = base.GetValueToSave();
             // Throws on text that does not parse; ApplyRule is expected to reject such text first.
             return !string.IsNullOrEmpty(value)
-                ? double.Parse(value)
+                ? Value
                 : default(double?);
         }
     }
