@@ -151,9 +151,9 @@ namespace GlobalConstantsNamespace
                     if (globalVariable.IsLiteral)
                     {
                         // A literal is stored as text and turned into the typed value at run time
-                        // by the type's TypeConverter; the text is placed between quotes as it is,
-                        // so a quote or backslash inside it changes the generated code.
-                        memberDefinition += $" = ({GetTypeFullName(globalVariable, ExpressionLanguage.CSharp)}) System.ComponentModel.TypeDescriptor.GetConverter(typeof({GetTypeFullName(globalVariable, ExpressionLanguage.CSharp)}))?.ConvertFromString(\"{globalVariable.Expression}\");";
+                        // by the type's TypeConverter; the text is emitted as an escaped C# string
+                        // literal, so quotes and backslashes inside it are kept as written.
+                        memberDefinition += $" = ({GetTypeFullName(globalVariable, ExpressionLanguage.CSharp)}) System.ComponentModel.TypeDescriptor.GetConverter(typeof({GetTypeFullName(globalVariable, ExpressionLanguage.CSharp)}))?.ConvertFromString({SymbolDisplay.FormatLiteral(globalVariable.Expression, true)});";
                     }
                     else
                     {
