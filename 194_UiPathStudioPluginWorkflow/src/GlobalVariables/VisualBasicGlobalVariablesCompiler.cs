@@ -121,9 +121,10 @@ End Namespace
                     if (globalVariable.IsLiteral)
                     {
                         // A literal is converted at run time by the type's TypeConverter and then
-                        // CType; its text is quoted as it is, so a double quote inside it changes
-                        // the generated code.
-                        memberDefinition += $" = CType(System.ComponentModel.TypeDescriptor.GetConverter(GetType({GetTypeFullName(globalVariable, ExpressionLanguage.VisualBasic)}))?.ConvertFromString(\"{globalVariable.Expression}\"), {GetTypeFullName(globalVariable, ExpressionLanguage.VisualBasic)})";
+                        // CType; its text is quoted with each double quote doubled, as VB requires
+                        // inside a string.
+                        var literalText = globalVariable.Expression.Replace("\"", "\"\"");
+                        memberDefinition += $" = CType(System.ComponentModel.TypeDescriptor.GetConverter(GetType({GetTypeFullName(globalVariable, ExpressionLanguage.VisualBasic)}))?.ConvertFromString(\"{literalText}\"), {GetTypeFullName(globalVariable, ExpressionLanguage.VisualBasic)})";
                     }
                     else
                     {
