@@ -38,8 +38,8 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
 
                 var initializers = FilterTokenIntialization(nodes);
 
-                // Deferred Select: item strings are built only when the caller enumerates tokens.
-                tokens = initializers.Select(node => GetStringValue(node));
+                // Item strings are built here, so conversion failures are reported as false.
+                tokens = initializers.Select(node => GetStringValue(node)).ToList();
                 return true;
             }
             catch (Exception)
@@ -57,7 +57,8 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
                 // Items are joined with "," only, e.g. ["1","2"] gives "new
                 // System.Collections.Generic.List<System.Int32>() { 1,2 }" for a non-generic item
                 // type name.
-                return $"new {GetDefault(type)}() {{ {string.Join(",", values)} }}";
+                var parens = type.IsArray ? "" : "()";
+                return $"new {GetDefault(type)}{parens} {{ {string.Join(",", values)} }}";
             }
             
             return $"new {GetDefault(type)}";
