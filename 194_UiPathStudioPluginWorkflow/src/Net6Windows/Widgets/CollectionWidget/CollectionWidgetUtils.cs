@@ -30,11 +30,11 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
             if (originalType is null || !originalType.IsGenericIEnumerable())
                 return false;
 
-            // Only the first generic argument is read, so for a two-argument generic the second is
-            // ignored.
+            // Only the first generic argument is read, and it counts only if the type enumerates
+            // items of that type, so a dictionary does not pass.
             var t = originalType.GenericTypeArguments.First();
 
-            if (t.IsPrimitive || t == typeof(string))
+            if ((t.IsPrimitive || t == typeof(string)) && typeof(IEnumerable<>).MakeGenericType(t).IsAssignableFrom(originalType))
             {
                 collectionType = t;
                 return true;
