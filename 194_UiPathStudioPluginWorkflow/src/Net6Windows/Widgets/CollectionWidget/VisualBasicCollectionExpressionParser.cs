@@ -84,9 +84,8 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
             {
                 return lit.Kind() switch
                 {
-                    SyntaxKind.StringLiteralExpression => lit.Token.Text,
                     SyntaxKind.NothingLiteralExpression => node.ToString(),
-                    _ => lit.Token.Value.ToString(),
+                    _ => lit.Token.Text,
                 };
             }
             if (node.IsKind(SyntaxKind.StringLiteralExpression))
