@@ -176,7 +176,15 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
                 primitiveValue.ErrorsChanged -= ItemValueUpdated;
             }
             KeyValuePairsCollection.Remove(keyValuePair);
-            // Removing a row can clear a duplicate, so the Save state is rechecked.
+            // Removing a row can clear a duplicate, so the remaining keys and the Save state are
+            // rechecked.
+            foreach (var remaining in KeyValuePairsCollection)
+            {
+                if (remaining.Key is PrimitiveItemViewModel remainingKey)
+                {
+                    remainingKey.ValidateItem();
+                }
+            }
             SaveCommand.RaiseCanExecuteChanged();
         }
 
@@ -266,11 +274,11 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
                     // A row with no bound argument gets a new empty argument of the row's type and
                     // direction.
                     var valueArg = keyValuePair.Value.ModelItemForBinding?.Properties[ArgumentName]?.ComputedValue;
-                    // Rows whose key cannot be converted are dropped; duplicate converted keys
-                    // make Add throw.
+                    // Rows whose key cannot be converted are dropped; for duplicate converted keys
+                    // the last row wins.
                     if (key.TryConvertItemValue(out var keyObject))
                     {
-                        results.Add(keyObject, valueArg ?? Argument.Create(keyValuePair.Value.ItemType, keyValuePair.Value.Direction));
+                        results[keyObject] = valueArg ?? Argument.Create(keyValuePair.Value.ItemType, keyValuePair.Value.Direction);
                     }
                 }
             }
@@ -344,7 +352,7 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
                 // without an error.
                 if (keyValuePair.Key is PrimitiveItemViewModel key && key.TryConvertItemValue(out var keyObject) && keyValuePair.Value.TryConvertItemValue(out var valueObject))
                 {
-                    results.Add(keyObject, valueObject);
+                    results[keyObject] = valueObject;
                 }
             }
         }
