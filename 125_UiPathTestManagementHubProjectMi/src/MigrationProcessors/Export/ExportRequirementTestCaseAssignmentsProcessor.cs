@@ -64,7 +64,8 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
 
         private async Task ExportRequirementTestCaseAssignmentsInternalAsync(ProjectMigrationJobDto migrationJob, ProjectMigrationBackgroundTaskContext context)
         {
-            var serviceProvider = ServiceScopeFactory.CreateScope().ServiceProvider;
+            using var scope = ServiceScopeFactory.CreateScope();
+            var serviceProvider = scope.ServiceProvider;
             var requirementService = serviceProvider.GetRequiredService<IRequirementService>();
 
             var directoryPath = Path.Combine(context.MigrationJobTempDirectory, "objects", "requirementtestcaseassignments");

@@ -62,7 +62,8 @@ public class ExportTestCasesProcessor : ExportProcessorBase<ExportTestCasesProce
 
     private async Task ExportTestCasesInternalAsync(ProjectMigrationJobDto migrationJob, ProjectMigrationBackgroundTaskContext context)
     {
-        var testCaseService = ServiceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestCaseService>();
+        using var scope = ServiceScopeFactory.CreateScope();
+        var testCaseService = scope.ServiceProvider.GetRequiredService<ITestCaseService>();
         var directoryPath = Path.Combine(context.MigrationJobTempDirectory, "objects", "testcases");
         FileSystemHelper.CreateDirectory(directoryPath, true);
 

@@ -54,7 +54,8 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
         private async Task ExportTestSetTestCaseAssignmentsInternalAsync(ProjectMigrationJobDto migrationJob,
             ProjectMigrationBackgroundTaskContext context)
         {
-            var testSetService = ServiceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestSetService>();
+            using var scope = ServiceScopeFactory.CreateScope();
+            var testSetService = scope.ServiceProvider.GetRequiredService<ITestSetService>();
             var directoryPath = Path.Combine(context.MigrationJobTempDirectory, "objects", "testsettestcaseassignments");
             // isOverwritten: true is meant to keep leftovers of an earlier run from mixing with this
             // run's numbered batch files.

@@ -67,7 +67,7 @@ public class ExportTestSetsProcessor(IProjectExportUtilities<ExportTestSetsProce
     )
     {
         // Resolves ITestSetService from a new scope instead of the processor's own provider.
-        var scope = ServiceScopeFactory.CreateScope();
+        using var scope = ServiceScopeFactory.CreateScope();
         var testSetService = scope.ServiceProvider.GetRequiredService<ITestSetService>();
 
         var directoryPath = Path.Combine(context.MigrationJobTempDirectory, "objects", "testsets");

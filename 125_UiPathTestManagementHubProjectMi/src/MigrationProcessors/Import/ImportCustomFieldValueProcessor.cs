@@ -116,7 +116,7 @@ public class ImportCustomFieldValueProcessor : ImportObjectProcessorBase<ImportC
 
     private async Task ImportCustomFieldValuesInternalAsync(ProjectMigrationJobDto migrationJob, CustomFieldValuesDto customFieldValues)
     {
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var customFieldValueService = scope.ServiceProvider.GetRequiredService<ICustomFieldValueService>();
 
         // A null file or value list makes this foreach throw, and the caller then marks the file

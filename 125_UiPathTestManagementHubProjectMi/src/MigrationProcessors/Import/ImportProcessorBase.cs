@@ -291,8 +291,9 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
                     };
 
                     // A new scope is created for each attempt so the attachment service gets its
-                    // own scoped dependencies; this code never disposes the scope.
-                    var _attachmentService = _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<IAttachmentService>();
+                    // own scoped dependencies.
+                    using var scope = _serviceScopeFactory.CreateScope();
+                    var _attachmentService = scope.ServiceProvider.GetRequiredService<IAttachmentService>();
 
                     // The file stream stays open until this call completes, because the command
                     // holds it and the using block closes it afterwards.

@@ -105,7 +105,7 @@ public class ImportRequirementProcessor : ImportObjectProcessorBase<ImportRequir
 	
 	private async Task ImportRequirementsInternalAsync(ProjectMigrationJobDto migrationJob, RequirementsDto requirements)
 	{
-		var scope = _serviceScopeFactory.CreateScope();
+		using var scope = _serviceScopeFactory.CreateScope();
 		var requirementService = scope.ServiceProvider.GetRequiredService<IRequirementService>();
 		foreach (var requirement in requirements?.Requirements ?? Enumerable.Empty<RequirementDto>())
 		{

@@ -96,7 +96,7 @@ public class ImportRequirementTestCaseAssignmentProcessor : ImportObjectProcesso
 
 	private async Task ImportRequirementTestCaseAssignmentsInternalAsync(ProjectMigrationJobDto migrationJob, RequirementTestCaseAssignmentsDto requirementTestCaseAssignments)
 	{
-		var scope = _serviceScopeFactory.CreateScope();
+		using var scope = _serviceScopeFactory.CreateScope();
 		var requirementService = scope.ServiceProvider.GetRequiredService<IRequirementService>();
 		foreach (var requirementTestCaseAssignment in requirementTestCaseAssignments?.RequirementTestCaseAssignments ?? Enumerable.Empty<RequirementTestCaseAssignmentDto>())
 		{

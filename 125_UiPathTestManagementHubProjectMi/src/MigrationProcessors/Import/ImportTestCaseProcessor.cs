@@ -115,7 +115,7 @@ public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseP
 
     private async Task ImportTestCasesInternalAsync(ProjectMigrationJobDto migrationJob, TestCasesDto testCases)
     {
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var testCaseService = scope.ServiceProvider.GetRequiredService<ITestCaseService>();
         foreach (var testCase in testCases?.TestCases ?? Enumerable.Empty<TestCaseDto>())
         {
@@ -321,7 +321,7 @@ public class ImportTestCaseProcessor : ImportObjectProcessorBase<ImportTestCaseP
     private async Task<string> AddCustomFieldValuesToTestCaseAsync(Guid testCaseId, string automationId,
         string automationProjectName, string automationTestCaseName)
     {
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var customFieldValueService =
             scope.ServiceProvider.GetRequiredService<ICustomFieldValueService>();
 

@@ -112,7 +112,8 @@ public class ImportTestExecutionProcessor : ImportObjectProcessorBase<ImportTest
     private async Task ImportTestExecutionsInternalAsync(ProjectMigrationJobDto migrationJob, TestExecutionsDto testExecutions)
     {
         // One scope supplies the service for every execution in this file.
-        var testExecutionService = _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestExecutionService>();
+        using var scope = _serviceScopeFactory.CreateScope();
+        var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
         // A null TestExecutions collection makes this loop throw; the exception reaches the
         // per-file handler, which marks the step log Aborted.
         foreach (TestExecutionDto testExecution in testExecutions?.TestExecutions)

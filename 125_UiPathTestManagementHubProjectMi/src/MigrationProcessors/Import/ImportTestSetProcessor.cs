@@ -106,7 +106,8 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
 
         private async Task ImportTestSetsInternalAsync(ProjectMigrationJobDto migrationJob, TestSetsDto testSets)
         {
-            var testSetService = _serviceScopeFactory.CreateScope().ServiceProvider.GetRequiredService<ITestSetService>();
+            using var scope = _serviceScopeFactory.CreateScope();
+            var testSetService = scope.ServiceProvider.GetRequiredService<ITestSetService>();
 
             // A null TestSets collection makes this foreach throw, which the caller turns into a
             // Failed step log and rethrows.

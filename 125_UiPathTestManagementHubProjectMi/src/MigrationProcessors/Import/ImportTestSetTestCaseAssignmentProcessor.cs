@@ -130,7 +130,7 @@ public class ImportTestSetTestCaseAssignmentProcessor :
         TestSetTestCaseAssignmentsDto testSetTestCaseAssignments)
     {
         
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var testSetService = scope.ServiceProvider.GetRequiredService<ITestSetService>();
         foreach (var testSetTestCaseAssignment in testSetTestCaseAssignments?.TestSetTestCaseAssignments
             ?? Enumerable.Empty<TestSetTestCaseAssignmentDto>())

@@ -119,7 +119,7 @@ public class ImportTestStepLogProcessor :
         ProjectMigrationJobDto migrationJob,
         TestStepLogsDto testStepLogs)
     {
-        var scope = _serviceScopeFactory.CreateScope();
+        using var scope = _serviceScopeFactory.CreateScope();
         var testStepLogService = scope.ServiceProvider.GetRequiredService<ITestStepLogService>();
         foreach (var testStepLog in testStepLogs?.TestStepLogs ?? Enumerable.Empty<TestStepLogDto>())
         {

@@ -115,9 +115,9 @@ public class ImportTestStepProcessor : ImportObjectProcessorBase<ImportTestStepP
     /// <param name="testSteps">The IEnumerable list of test steps to import.</param>
     private async Task ImportTestStepsInternalAsync(ProjectMigrationJobDto migrationJob, TestStepsDto testSteps)
     {
-        // The scope is never disposed, so services resolved from it live until the scope is
-        // collected; all test steps of one file share this single service instance.
-        var serviceProvider = _serviceScopeFactory.CreateScope().ServiceProvider;
+        // All test steps of one file share this single service instance.
+        using var scope = _serviceScopeFactory.CreateScope();
+        var serviceProvider = scope.ServiceProvider;
         var testStepService = serviceProvider.GetRequiredService<ITestStepService>();
 
         foreach (var testStep in testSteps?.TestSteps ?? Enumerable.Empty<TestStepDto>())

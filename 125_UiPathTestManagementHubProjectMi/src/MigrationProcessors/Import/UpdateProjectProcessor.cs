@@ -43,9 +43,8 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
 
         private async Task UpdateProjectAsync(ProjectMigrationJobDto migrationJob)
         {
-            // A new scope resolves IProjectService outside this processor's own scope; the scope
-            // is not disposed here.
-            var scope = _serviceScopeFactory.CreateScope();
+            // A new scope resolves IProjectService outside this processor's own scope.
+            using var scope = _serviceScopeFactory.CreateScope();
             var projectService = scope.ServiceProvider.GetRequiredService<IProjectService>();
             // The same command, including its CorrelationId, is reused on every retry attempt.
             var updateCommand = new UpdateProject
