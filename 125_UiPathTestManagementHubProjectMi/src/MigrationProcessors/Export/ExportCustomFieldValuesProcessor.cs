@@ -165,13 +165,9 @@ public class ExportCustomFieldValuesProcessor :
 
                 if (customFieldValues?.Items?.Any() == true)
                 {
-                    // Skip advances by the number of items actually returned, not by the batch
-                    // size, so a short page is not skipped past. With a batch size of 100 and 250
-                    // items, the loop writes files 1, 2 and 3 holding 100, 100 and 50 values.
-                    recordsFetched += customFieldValues.Items.Count();
                     var sourceFile = Path.Combine(directoryPath,
                         string.Format(CultureInfo.InvariantCulture, FileNameTemplate, objectType.ToString().ToLower(),
-                            batchIndex++));
+                            batchIndex));
                     // FileMode.Create overwrites a file left by an earlier run with the same name.
                     await using var fileStream = new FileStream(sourceFile, FileMode.Create, FileAccess.ReadWrite);
                     await using var sw = new StreamWriter(fileStream);
@@ -181,6 +177,13 @@ public class ExportCustomFieldValuesProcessor :
                         CustomFieldValues = result
                     };
                     await sw.WriteAsync(SerializeObject(customFieldValuesDto, context.Manifest.SchemaVersion));
+                    await sw.FlushAsync();
+
+                    // Skip advances by the number of items actually returned, not by the batch
+                    // size, so a short page is not skipped past. With a batch size of 100 and 250
+                    // items, the loop writes files 1, 2 and 3 holding 100, 100 and 50 values.
+                    recordsFetched += customFieldValues.Items.Count();
+                    batchIndex++;
                 }
             })).IfThrowsAsync(Logger, ex => ex.IsAnyRetryableException());
         } while (customFieldValues?.TotalItems > recordsFetched);

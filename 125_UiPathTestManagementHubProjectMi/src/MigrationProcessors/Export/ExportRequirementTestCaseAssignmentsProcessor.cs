@@ -93,13 +93,9 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
                     // An empty or null page writes no file and leaves both counters unchanged.
                     if (requirementTestCaseAssignments?.Items?.Any() == true)
                     {
-                        // The next request's Skip comes from this counter, so it must grow by the
-                        // real number of items returned, not by the batch size.
-                        recordsFetched += requirementTestCaseAssignments.Items.Count();
-
                         // Invariant culture keeps the batch suffix as plain digits whatever the
                         // thread culture is.
-                        var path = Path.Combine(directoryPath, string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex++));
+                        var path = Path.Combine(directoryPath, string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex));
                         // FileMode.Create overwrites a batch file that already exists with the
                         // same index.
                         using var stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
@@ -109,6 +105,12 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
                         var requirementTestCaseAssignmentsDto = new RequirementTestCaseAssignmentsDto { RequirementTestCaseAssignments = requirementTestCaseAssignmentDtos };
 
                         await writer.WriteAsync(SerializeObject(requirementTestCaseAssignmentsDto, context.Manifest.SchemaVersion));
+                        await writer.FlushAsync();
+
+                        // The next request's Skip comes from this counter, so it must grow by the
+                        // real number of items returned, not by the batch size.
+                        recordsFetched += requirementTestCaseAssignments.Items.Count();
+                        batchIndex++;
                     }
                 }, Logger, ex => ex.IsAnyRetryableException());
 

@@ -85,16 +85,11 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
                         // TotalItems still exceeds recordsFetched.
                         if (testSetTestCaseAssignments?.Items?.Any() == true)
                         {
-                            // This advances Skip for the next request by the number of items
-                            // actually returned, not by Top, so a short last page ends paging at
-                            // the true count.
-                            recordsFetched += testSetTestCaseAssignments.Items.Count();
-
                             // Files are numbered from zero in fetch order, so
                             // "testsettestcaseassignments-0.json" holds the lowest Ids. This
                             // relies on the "Id ASC" ordering staying stable between pages.
                             var filePath = Path.Combine(directoryPath,
-                                string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex++));
+                                string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex));
 
                             // FileMode.Create truncates an existing file, so rewriting the same
                             // index never leaves stale bytes behind.
@@ -110,6 +105,13 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export
                             // The serializer is given the manifest's schema version so the output
                             // matches the format the manifest declares.
                             await streamWriter.WriteAsync(SerializeObject(exportedObject, context.Manifest.SchemaVersion));
+                            await streamWriter.FlushAsync();
+
+                            // This advances Skip for the next request by the number of items
+                            // actually returned, not by Top, so a short last page ends paging at
+                            // the true count.
+                            recordsFetched += testSetTestCaseAssignments.Items.Count();
+                            batchIndex++;
                         }
                     },
                     Logger,

@@ -98,13 +98,9 @@ public class ExportTestSetsProcessor(IProjectExportUtilities<ExportTestSetsProce
 
                     if (testSets?.Items?.Any() == true)
                     {
-                        // Incremented before the file is written, so a retry after a failed write
-                        // asks for the next page and skips this one rather than rewriting it; the
-                        // same holds for batchIndex.
-                        recordsFetched += testSets.Items.Count();
                         var filePath = Path.Combine(
                             directoryPath,
-                            string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex++)
+                            string.Format(CultureInfo.InvariantCulture, FileNameTemplate, batchIndex)
                         );
                         // FileMode.Create truncates any existing file with the same batch number.
                         await using FileStream outputStream = new FileStream(
@@ -120,6 +116,12 @@ public class ExportTestSetsProcessor(IProjectExportUtilities<ExportTestSetsProce
                                 context.Manifest.SchemaVersion
                             )
                         );
+                        await writer.FlushAsync();
+
+                        // Advanced only once the file is written, so a retry after a failed write
+                        // asks for this page again and rewrites its file.
+                        recordsFetched += testSets.Items.Count();
+                        batchIndex++;
                     }
                 },
                 Logger,
