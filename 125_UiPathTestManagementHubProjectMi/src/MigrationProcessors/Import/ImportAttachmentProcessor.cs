@@ -134,9 +134,7 @@ public class ImportAttachmentProcessor : ImportObjectProcessorBase<ImportAttachm
         using var scope = _serviceScopeFactory.CreateScope();
         var attachmentService = scope.ServiceProvider.GetRequiredService<IAttachmentService>();
 
-        // If the file deserialized to null or has no attachment list, this foreach throws, which
-        // the caller logs as a failed file.
-        foreach (var attachment in attachments?.Attachments)
+        foreach (var attachment in attachments?.Attachments ?? Enumerable.Empty<AttachmentDto>())
         {
             var shouldCreate = await ShouldCreateEntityAsync(migrationJob, MigrationEntityType.Attachment, attachment.ObjectId, attachment.FileName);
 

@@ -119,9 +119,7 @@ public class ImportCustomFieldValueProcessor : ImportObjectProcessorBase<ImportC
         using var scope = _serviceScopeFactory.CreateScope();
         var customFieldValueService = scope.ServiceProvider.GetRequiredService<ICustomFieldValueService>();
 
-        // A null file or value list makes this foreach throw, and the caller then marks the file
-        // as failed.
-        foreach (var customFieldValue in customFieldValues?.CustomFieldValues)
+        foreach (var customFieldValue in customFieldValues?.CustomFieldValues ?? Enumerable.Empty<CustomFieldValueDto>())
         {
             // The value's Name is passed as the entity name used to decide whether it was already
             // created.

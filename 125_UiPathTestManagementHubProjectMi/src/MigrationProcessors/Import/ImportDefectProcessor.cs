@@ -103,9 +103,7 @@ public class ImportDefectProcessor : ImportObjectProcessorBase<ImportDefectProce
         using var serviceScope = _serviceScopeFactory.CreateScope();
         var defectService = serviceScope.ServiceProvider.GetRequiredService<IDefectService>();
 
-        // A null DefectsDto or null Defects list throws here, which fails the whole file through
-        // the caller's catch.
-        foreach (var defect in defects?.Defects)
+        foreach (var defect in defects?.Defects ?? Enumerable.Empty<DefectDto>())
         {
             var defectJson = defect.ToString();
             var oldObjectIdentifier = defect.Id.ToString();

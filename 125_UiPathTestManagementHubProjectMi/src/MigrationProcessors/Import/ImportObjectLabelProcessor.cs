@@ -103,8 +103,7 @@ public class ImportObjectLabelProcessor : ImportObjectProcessorBase<ImportObject
         using var serviceScope = _serviceScopeFactory.CreateScope();
         var objectLabelService = serviceScope.ServiceProvider.GetRequiredService<IObjectLabelService>();
 
-        // A null ObjectLabelsDto or null list throws here and fails the whole file.
-        foreach (var objectLabel in objectLabels?.ObjectLabels)
+        foreach (var objectLabel in objectLabels?.ObjectLabels ?? Enumerable.Empty<ObjectLabelDto>())
         {
             // The old object id is used as the identity key, so only one label per object is
             // imported for a job.

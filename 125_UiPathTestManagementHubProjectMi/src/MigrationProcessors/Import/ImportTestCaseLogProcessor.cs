@@ -118,9 +118,7 @@ public class ImportTestCaseLogProcessor :
         using var serviceScope = _serviceScopeFactory.CreateScope();
         var testCaseLogService = serviceScope.ServiceProvider.GetRequiredService<ITestCaseLogService>();
 
-        // The null-forgiving operator means a file that deserializes to null, or has no
-        // TestCaseLogs list, throws here and fails the whole file.
-        foreach (var testCaseLog in testCaseLogs?.TestCaseLogs!)
+        foreach (var testCaseLog in testCaseLogs?.TestCaseLogs ?? Enumerable.Empty<TestCaseLogDto>())
         {
             // Logs that already have an object migration entry for this job are skipped, so a
             // resumed job does not create duplicates.

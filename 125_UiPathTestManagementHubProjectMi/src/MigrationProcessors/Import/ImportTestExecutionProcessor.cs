@@ -114,9 +114,7 @@ public class ImportTestExecutionProcessor : ImportObjectProcessorBase<ImportTest
         // One scope supplies the service for every execution in this file.
         using var scope = _serviceScopeFactory.CreateScope();
         var testExecutionService = scope.ServiceProvider.GetRequiredService<ITestExecutionService>();
-        // A null TestExecutions collection makes this loop throw; the exception reaches the
-        // per-file handler, which marks the step log Aborted.
-        foreach (TestExecutionDto testExecution in testExecutions?.TestExecutions)
+        foreach (TestExecutionDto testExecution in testExecutions?.TestExecutions ?? Enumerable.Empty<TestExecutionDto>())
         {
             // Executions already imported, or otherwise excluded, are skipped so reruns do not
             // create duplicates.

@@ -109,9 +109,7 @@ namespace UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Import
             using var scope = _serviceScopeFactory.CreateScope();
             var testSetService = scope.ServiceProvider.GetRequiredService<ITestSetService>();
 
-            // A null TestSets collection makes this foreach throw, which the caller turns into a
-            // Failed step log and rethrows.
-            foreach (var testSet in testSets?.TestSets)
+            foreach (var testSet in testSets?.TestSets ?? Enumerable.Empty<TestSetDto>())
             {
                 // Per-entity check using the old identifier and name, so a rerun does not create
                 // the same test set again.
