@@ -100,7 +100,7 @@ public class ProjectMigrationTaskSchedulerService : IBackgroundTaskHandler<Proje
         foreach (var createdJob in allJobs)
             await startJobAsync(createdJob);
 
-
+        await unitOfWork.CommitAsync(ct);
         return null;
     }
 
