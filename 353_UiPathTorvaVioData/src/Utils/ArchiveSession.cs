@@ -25,7 +25,8 @@ namespace UiPath.TorvaVio.Data.Utils
         /// This session owns the file stream.
         /// </summary>
         public ArchiveSession(string archiveFilePath, System.IO.Compression.ZipArchiveMode archiveMode)
-            : this(new FileStream(archiveFilePath, archiveMode == System.IO.Compression.ZipArchiveMode.Create ? FileMode.Create : FileMode.Open), archiveMode, true)
+            : this(new FileStream(archiveFilePath, archiveMode == System.IO.Compression.ZipArchiveMode.Create ? FileMode.Create : FileMode.Open,
+                archiveMode == System.IO.Compression.ZipArchiveMode.Read ? FileAccess.Read : FileAccess.ReadWrite), archiveMode, true)
         {
         }
 
