@@ -49,7 +49,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
             );
             var userIdParameter = SqlParametersNullSafe.Create<long>(parameterName: "@UserId", value: userId);
 
-            var outputClause = _isAudited ? $"OUTPUT {EntityExtensions.GetOutputString<TEntity>("inserted")}" : string.Empty;
+            var outputClause = _isAudited || _triggerEvents ? $"OUTPUT {EntityExtensions.GetOutputString<TEntity>("inserted")}" : string.Empty;
             var query = $@"
                 UPDATE target
                 SET target.IsDeleted = 1, target.DeleterUserId = @UserId, target.DeletionTime = GETUTCDATE()
