@@ -89,13 +89,13 @@ namespace UiPath.IdentityServer.Application.Services
                 client.ClientId = client.ClientId.ToLowerNameInvariant();
 
                 /* It's important to modify just the database row meant to be updated. */
-                dbClient.Updated = System.DateTime.UtcNow;
                 // Copying the stored key over keeps SetValues from changing the primary key of the
                 // tracked row.
                 client.Id = dbClient.Id;
                 // SetValues copies only scalar properties, so the collections below have to be
                 // assigned one by one.
                 _dbContext.Entry(dbClient).CurrentValues.SetValues(client);
+                dbClient.Updated = System.DateTime.UtcNow;
 
                 // These collections replace the stored ones as a whole rather than merging with
                 // them.
