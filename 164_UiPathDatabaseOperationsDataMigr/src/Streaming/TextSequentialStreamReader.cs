@@ -51,9 +51,7 @@ public class TextSequentialStreamReader : ISequentialReader<char>, IDisposable
         while (true)
         {
             CheckIfDisposed();
-            // Cancellation ends the sequence quietly without throwing, so a caller cannot tell a
-            // cancelled read from one that reached the end.
-            if (token.IsCancellationRequested) break;
+            token.ThrowIfCancellationRequested();
 
             var read = await reader.ReadAsync(buffer, 0, _chunkSize);
 
