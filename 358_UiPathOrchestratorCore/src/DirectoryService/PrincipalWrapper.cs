@@ -26,9 +26,7 @@ public sealed class PrincipalWrapper<T> : IDisposable
 
     public void Dispose()
     {
-        // Reading Principal here runs the creator if nothing was looked up yet, so disposing an
-        // unused wrapper still performs one lookup.
-        Principal?.Dispose();
+        _principal?.Dispose();
         _context?.Dispose();
     }
 }
