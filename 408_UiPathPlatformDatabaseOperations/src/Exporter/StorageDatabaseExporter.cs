@@ -96,7 +96,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                 do
                 {
                     // prepare the unit of work if needed to pass a transaction down to the sql executor
-                    IUnitOfWork uow = _unitOfWorkProvider.Create(TransactionOption.None);
+                    using IUnitOfWork uow = _unitOfWorkProvider.Create(TransactionOption.None);
                     // retrieve the batch to export alongside any inline columns (and transform any external values into external blobs)
                     records = await ReadNextBatchAsync(exportIdentifier, table, tableExport, cancellationToken);
                     if (!records.Any())
@@ -121,7 +121,10 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                     await uow.CompleteAsync(cancellationToken);
                 } while (records.Any());
 
-                metadata.ExportedData.Add(tableExport);
+                if (!metadata.ExportedData.Contains(tableExport))
+                {
+                    metadata.ExportedData.Add(tableExport);
+                }
             }
 
             // The summary file is written only when there is metadata to report; its checksum is
