@@ -76,6 +76,10 @@ namespace UiPath.Platform.Ledger.Subscribers
                 Topics);
 
             var ledgerTaskStatus = await _manager.InitializeAsync(cancellationToken);
+            if (ledgerTaskStatus != LedgerTaskStatus.Success)
+            {
+                return ledgerTaskStatus;
+            }
 
             // _started is set before the loops begin, so their first IsStarted check passes.
             _started = true;
