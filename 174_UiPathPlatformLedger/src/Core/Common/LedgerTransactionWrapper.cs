@@ -34,12 +34,14 @@ namespace UiPath.Platform.Ledger.Core.Common
                 // Note that this is a unique example for MS Sql Server where transaction should be commited or rolled back    
                 try
                 {
-                    // Only a SqlException leads to rollback; other exceptions escape from Dispose.
+                    // Only a SqlException leads to rollback; it is rethrown after the rollback, and
+                    // other exceptions escape from Dispose as they are.
                     _context.Database.CurrentTransaction.Commit();
                 }
                 catch (SqlException)
                 {
                     _context.Database.CurrentTransaction.Rollback();
+                    throw;
                 }
             }
         }
