@@ -115,7 +115,7 @@ public class SapBackgroundTaskSchedulerService(
         return connectionsFromSapSchema.Where(x => validSapConnectionIds.Contains(x.Id));
     }
 
-    private Task<IEnumerable<TestManagement.Abstractions.DTOs.ConnectorDto>> GetAllConnectionsFromCoreAsync(
+    private async Task<IEnumerable<TestManagement.Abstractions.DTOs.ConnectorDto>> GetAllConnectionsFromCoreAsync(
         IServiceScope scope)
     {
         var operationContextAccessor = scope.ServiceProvider.GetRequiredService<IOperationContextAccessor>();
@@ -123,6 +123,6 @@ public class SapBackgroundTaskSchedulerService(
         // Tenant filtering is switched off so connectors of every tenant are returned, not just
         // the current one.
         using (operationContextAccessor.SetScoped(ctx => ctx.WithTenantFilteringDisabled()))
-            return _connectorService.Service.GetAllByTypeAsync("Sap");
+            return await _connectorService.Service.GetAllByTypeAsync("Sap");
     }
 }
