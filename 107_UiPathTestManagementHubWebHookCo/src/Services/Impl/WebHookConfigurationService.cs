@@ -56,6 +56,8 @@ public class WebHookConfigurationService : IWebHookConfigurationService
         entity.EventTypes = EventTypes.None;
         entity.Token = string.Empty;
 
+        await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+        await UpdateConnectorConfigurationAsync(entity, Guid.Empty);
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
     }
 

@@ -72,7 +72,8 @@ public abstract class XRayConfigurationServiceBase : IXRayConfigurationService
         // With an empty token, the next save generates a new one.
         entity.Token = string.Empty;
 
-        // No capability message is sent here.
+        await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+        await UpdateConnectorConfigurationAsync(entity, Guid.Empty);
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
     }
 

@@ -72,6 +72,8 @@ public class AzureDevOpsConfigurationService : IAzureDevOpsConfigurationService
         entity.DefectType = "None";
         entity.Token = string.Empty;
 
+        await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+        await UpdateConnectorConfigurationAsync(entity, Guid.Empty);
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
     }
 

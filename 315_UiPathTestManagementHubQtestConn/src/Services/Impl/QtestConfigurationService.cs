@@ -69,6 +69,8 @@ public class QtestConfigurationService : IQtestConfigurationService
         entity.DefectType = QtestConnectorConstants.DefectTypeNoneObject.ToDefectTypeString();
         entity.ManageTestCasesInQTest = false;
 
+        await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+        await UpdateConnectorConfigurationAsync(entity, new CreateOrUpdateQtestConfiguration());
         // Only CompleteAsync persists the cleared values; an exception before it leaves the stored
         // connection unchanged.
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);

@@ -68,6 +68,8 @@ namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl
             // "None" rather than empty, so a later capability update derives SyncDefects as false.
             entity.DefectType = "None";
 
+            await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+            await UpdateConnectorConfigurationAsync(entity, new CreateOrUpdateJiraConfiguration());
             await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
         }
 

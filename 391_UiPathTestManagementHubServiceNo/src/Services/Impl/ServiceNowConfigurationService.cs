@@ -56,6 +56,8 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Services.Impl
             // switched off.
             entity.DefectType = "None";
             entity.Token = string.Empty;
+            await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
+            await UpdateConnectorConfigurationAsync(entity, Guid.Empty);
             await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
         }
 
