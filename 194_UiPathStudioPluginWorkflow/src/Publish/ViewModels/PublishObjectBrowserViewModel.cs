@@ -108,7 +108,10 @@ namespace UiPath.Studio.Plugin.Workflow.Publish.ViewModels
                 }
 
                 // we don't know what version the history file includes, so we'll try to set the historical entry
-                var highestVersion = versionReferences.OrderByDescending(x => x.Name).FirstOrDefault();
+                var highestVersion = versionReferences
+                    .OrderByDescending(x => Version.TryParse(x.Name, out var parsed) ? parsed : null)
+                    .ThenByDescending(x => x.Name)
+                    .FirstOrDefault();
 
                 if (versionToPublish == null)
                 {
@@ -128,7 +131,8 @@ namespace UiPath.Studio.Plugin.Workflow.Publish.ViewModels
                 }
 
                 // determine which model should use
-                var applicationVersionViewModel = versionViewModels.FirstOrDefault(v => v.Reference == versionToPublish?.Reference || v.Reference == highestVersion.Reference);
+                var applicationVersionViewModel = versionViewModels.FirstOrDefault(v => v.Reference == versionToPublish?.Reference)
+                    ?? versionViewModels.FirstOrDefault(v => v.Reference == highestVersion.Reference);
                 var applicationViewModel = new ApplicationViewModel(app.Name, versionViewModels) { SelectedVersion = applicationVersionViewModel };
                 // IsAllChecked starts true and turns false as soon as any application's shown
                 // version is unchecked; the field is set directly to avoid the setter re-checking
