@@ -17,6 +17,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
     /// </summary>
     public sealed class VisualBasicExpressionCompiler : ExpressionCompilerBase
     {
+        private int _tempCounter;
+
         protected override string ExpressionTemplate =>
             @"<namespaces: { namespace | Imports <namespace>" + Environment.NewLine + @" }>
 Module ValidationModule
@@ -122,7 +124,6 @@ End Module" + Environment.NewLine;
 
         protected override string GetExpressionsString(IEnumerable<string> expressions, int indendation = 0)
         {
-            var i = 0;
             var expressionsBuilder = new StringBuilder();
 
             if (expressions.Any())
@@ -133,7 +134,7 @@ End Module" + Environment.NewLine;
             foreach (var expression in expressions)
             {
                 // Option Infer On types each temp from its expression, as var does in C#.
-                expressionsBuilder.AppendLine($"{GetIndendation(indendation)}Dim temp{i++} = {expression}");
+                expressionsBuilder.AppendLine($"{GetIndendation(indendation)}Dim temp{_tempCounter++} = {expression}");
             }
 
             return expressionsBuilder.ToString();
