@@ -64,7 +64,12 @@ public class RedmineConnectionDto
     public string Name { get; set; }
 
     /// <summary>
-    /// The output includes Password and Token, since they are serialized with the other properties.
+    /// The output leaves out Password and Token.
     /// </summary>
-    public override string ToString() => JsonConvert.SerializeObject(this);
+    public override string ToString()
+    {
+        var copy = (RedmineConnectionDto)MemberwiseClone();
+        copy.Password = copy.Token = null;
+        return JsonConvert.SerializeObject(copy);
+    }
 }

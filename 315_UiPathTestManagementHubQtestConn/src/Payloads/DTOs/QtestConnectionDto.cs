@@ -45,8 +45,9 @@ public class QtestConnectionDto
 
     public override string ToString()
     {
-        // Serializes every property, including Token, Password and AccessToken, so the resulting
-        // string carries credentials in plain form.
-        return JsonConvert.SerializeObject(this);
+        // Token, Password and AccessToken are left out, so the string carries no credentials.
+        var copy = (QtestConnectionDto)MemberwiseClone();
+        copy.Token = copy.Password = copy.AccessToken = null;
+        return JsonConvert.SerializeObject(copy);
     }
 }

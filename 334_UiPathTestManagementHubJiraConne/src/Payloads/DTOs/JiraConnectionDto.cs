@@ -46,11 +46,13 @@ public class JiraConnectionDto
     public string Type { get; set; }
 
     /// <summary>
-    /// The JSON output includes Password, Token and CloudApiToken, so logging this string writes
-    /// those values.
+    /// The JSON output leaves out Password, Token and CloudApiToken, so logging this string does
+    /// not write them.
     /// </summary>
     public override string ToString()
     {
-        return JsonConvert.SerializeObject(this);
+        var copy = (JiraConnectionDto)MemberwiseClone();
+        copy.Password = copy.Token = copy.CloudApiToken = null;
+        return JsonConvert.SerializeObject(copy);
     }
 }

@@ -80,8 +80,13 @@ public class SapConnectionDto
     public int? IntensityRatio { get; set; }
 
     /// <summary>
-    /// The output includes every property serialized here, Password among them.
+    /// The output leaves out Password.
     /// </summary>
-    public override string ToString() => JsonConvert.SerializeObject(this);
+    public override string ToString()
+    {
+        var copy = (SapConnectionDto)MemberwiseClone();
+        copy.Password = null;
+        return JsonConvert.SerializeObject(copy);
+    }
 
 }
