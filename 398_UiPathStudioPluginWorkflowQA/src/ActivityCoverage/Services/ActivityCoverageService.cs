@@ -107,7 +107,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ActivityCoverage.Services
             // execution marking still works.
             if (CanAddTrail(context))
             {
-                var testCasePath = context.Config.StartDocument.FilePath;
+                var testCasePath = context.Config?.StartDocument.FilePath;
                 // Runs before the coverage data is built so listeners see the source workflow path
                 // rather than the mock path.
                 executionTrail = await UpdateExecutionTrailForMocks(executionTrail);
