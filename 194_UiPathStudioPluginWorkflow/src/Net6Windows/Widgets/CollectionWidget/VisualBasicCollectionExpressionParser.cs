@@ -41,7 +41,7 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
                 var filteredValues = FilterTokenIntialization(rawRoslynSyntaxNodes);
                 // Only the first collection initializer is read, so nested initializers stay
                 // inside their parent item's text.
-                tokens = filteredValues.Select(node => GetStringValue(node));
+                tokens = filteredValues.Select(node => GetStringValue(node)).ToList();
 
                 return true;
             }
