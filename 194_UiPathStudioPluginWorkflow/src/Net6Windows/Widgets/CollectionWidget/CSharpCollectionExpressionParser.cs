@@ -75,11 +75,9 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
             }
             else if (node is LiteralExpressionSyntax literal)
             {
-                // String literals keep their quotes and escapes as written, so the text can be
-                // written back as code; other literals use their value.
-                return literal.Kind() == SyntaxKind.StringLiteralExpression
-                    ? literal.Token.Text 
-                    : literal.Token.Value.ToString();
+                // Literals keep their text as written (quotes, escapes, suffixes), so the text can
+                // be written back as code.
+                return literal.Token.Text;
             }
             if (node.IsKind(SyntaxKind.StringLiteralExpression))
             {
