@@ -49,6 +49,13 @@ namespace Enterprise.Tests.P098
         }
 
         [Fact]
+        public void NullValuesUnwrapToNull()
+        {
+            Assert.Null(BinaryValueFactory.Create<object>(null).Unwrap());
+            Assert.Null(BinaryZipValueFactory.Create<object>(null).Unwrap());
+        }
+
+        [Fact]
         public void ServerEndsWhenItsParentIsGone()
         {
             var processes = new Processes();
