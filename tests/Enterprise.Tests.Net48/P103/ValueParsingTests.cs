@@ -50,6 +50,8 @@ namespace Enterprise.Tests.P103
         [Theory]
         [InlineData("1,234", "eng", "1234.00")]
         [InlineData("1.222,5", null, "1222.50")]
+        [InlineData("-1.222,5", null, "-1222.50")]
+        [InlineData("12'5", null, "")]
         [InlineData("0.12345", null, "0.12345")]
         [InlineData("(-42)", null, "-42.00")]
         [InlineData("two hundred forty five", "eng", "245.00")]
