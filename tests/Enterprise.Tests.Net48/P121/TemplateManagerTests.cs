@@ -286,5 +286,26 @@ namespace Enterprise.Tests.P121
             Assert.False(refused.IsValid);
             Assert.Equal(string.Format(Texts.Import_MissingFile, "taxonomy.json"), refused.ErrorMessage);
         }
+
+        [Fact]
+        public async Task A_package_that_another_program_has_open_for_reading_is_imported()
+        {
+            var (source, sourceTaxonomy) = Store("source");
+            var (target, targetTaxonomy) = Store("target");
+            sourceTaxonomy.SaveTaxonomy(Taxonomy());
+            await source.CreateTemplate(OrderTemplate(await Scan()));
+            var zip = Path.Combine(_folder, "export.zip");
+            await new ExportService(source, sourceTaxonomy).Export(new[] { "po-form" }, zip, false, CancellationToken.None);
+
+            var import = new ImportService(target, targetTaxonomy);
+            using (new FileStream(zip, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                var package = await import.PrepareToImport(zip, CancellationToken.None);
+                Assert.True(package.IsValid, package.ErrorMessage);
+                await import.Import(package, false, CancellationToken.None);
+            }
+
+            Assert.Equal("Purchase order", (await target.GetTemplate("po-form")).FormName);
+        }
     }
 }
