@@ -119,6 +119,18 @@ namespace Enterprise.Tests.P132
         }
 
         [Fact]
+        public void ProjectRepositoryLeavesAMapItCannotReadAsItIs()
+        {
+            var fs = new MockFileSystem();
+            var map = Path.Combine(ProductFolder, "LocalRepository.json");
+            fs.AddFile(map, new MockFileData("{ \"ProjectPathsMap\": { \"id1\""));
+            var repository = new ProjectRepository(fs);
+
+            Assert.False(repository.SetSolutionPath("s1", Path.GetTempPath()));
+            Assert.Equal("{ \"ProjectPathsMap\": { \"id1\"", fs.File.ReadAllText(map));
+        }
+
+        [Fact]
         public async Task DiskOperationsGiveReadAccessToReadOnlyFilesAndRenameFoldersByCase()
         {
             var fs = new MockFileSystem();
