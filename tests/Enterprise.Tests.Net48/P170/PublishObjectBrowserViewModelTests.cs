@@ -129,6 +129,21 @@ namespace Enterprise.Tests.P170
         }
 
         [Fact]
+        public async Task The_highest_version_is_found_by_its_number_and_a_remembered_version_is_selected_before_it()
+        {
+            _publisher.Versions["Portal"] = new[] { ("9.0", "p9"), ("10.0", "p10") };
+            _publisher.Versions["Billing"] = new[] { ("2.0", "b2"), ("1.0", "b1") };
+            _history.Entries.Add(new PublishObjectLibraryEntry { LibraryId = "library-1", VersionReferences = new[] { "b1" } });
+
+            var page = await Page();
+
+            var portal = page.Applications.Single(a => a.Name == "Portal");
+            var billing = page.Applications.Single(a => a.Name == "Billing");
+            Assert.Equal(("p10", false), (portal.SelectedVersion.Reference, portal.SelectedVersion.IsSelected));
+            Assert.Equal(("b1", true), (billing.SelectedVersion.Reference, billing.SelectedVersion.IsSelected));
+        }
+
+        [Fact]
         public async Task Saving_remembers_the_checked_versions_and_hands_them_to_the_publisher()
         {
             _publisher.Versions["Portal"] = new[] { ("1.0", "p1") };
