@@ -64,6 +64,16 @@ namespace Enterprise.Tests.P188
         }
 
         [Fact]
+        public void A_none_token_received_from_the_other_process_still_gets_no_cancellable_source()
+        {
+            var worker = new Worker();
+            using (var work = worker.Start(new IpcCancellationToken { Id = IpcCancellationToken.NoneTokenId }))
+            {
+                Assert.Equal(CancellationToken.None, work.Token);
+            }
+        }
+
+        [Fact]
         public void Finished_work_is_no_longer_cancellable()
         {
             var worker = new Worker();
