@@ -94,5 +94,17 @@ namespace Enterprise.Tests.P194
             Assert.Equal(3, assembly.GetType("GlobalVariablesNamespace.GlobalVariables").GetProperty("Retries").GetValue(null));
             Assert.Equal(TimeSpan.FromSeconds(90), assembly.GetType("GlobalConstantsNamespace.GlobalConstants").GetProperty("Timeout").GetValue(null));
         }
+
+        [Fact]
+        public void A_literal_keeps_its_backslashes_and_quotes_as_written()
+        {
+            var folder = new GlobalVariableDefinition { Name = "Folder", TypeFullyQualifiedName = "System.String", Expression = @"C:\temp\reports", IsLiteral = true, Constant = true };
+            Assert.True(_compiler.Run(new[] { folder }, _folder, "GlobalVariables_1", out var path));
+            Assert.Equal(@"C:\temp\reports", Assembly.Load(File.ReadAllBytes(path)).GetType("GlobalConstantsNamespace.GlobalConstants").GetProperty("Folder").GetValue(null));
+
+            var greeting = new GlobalVariableDefinition { Name = "Greeting", TypeFullyQualifiedName = "System.String", Expression = "Say \"hi\"", IsLiteral = true, Constant = true };
+            Assert.True(_vbCompiler.Run(new[] { greeting }, _folder, "GlobalVariables_2", out var vbPath));
+            Assert.Equal("Say \"hi\"", Assembly.Load(File.ReadAllBytes(vbPath)).GetType("GlobalConstantsNamespace.GlobalConstants").GetProperty("Greeting").GetValue(null));
+        }
     }
 }
