@@ -178,5 +178,13 @@ namespace Enterprise.Tests.P096
             var fields = new[] { F("total", FieldType.Number, R("positive", RuleType.BooleanExpression, "0", comparison: ComparisonOperator.GreaterThan)) };
             Assert.False(Evaluate(fields, Point("total", FieldType.Number, V("lots"))).Single().IsValid);
         }
+
+        [Fact]
+        public void A_table_sum_over_a_missing_table_is_an_expression_error()
+        {
+            var evaluator = new MExpressionEvaluator(new ExtractionResultDataContext(new DocumentTaxonomy(), new ExtractionResult()));
+
+            Assert.Contains("items", Assert.Throws<MEvaluatorException>(() => evaluator.Evaluate(MExpression.Parse("items agg_add amount"))).Message);
+        }
     }
 }
