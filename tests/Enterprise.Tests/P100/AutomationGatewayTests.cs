@@ -170,6 +170,19 @@ public sealed class ProbeSatellite : IAutomationSatellite
             await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => new HttpGatewayClient(url).GetRawResultAsync("/probe/echo/x", null));
         }
 
+        [Fact]
+        public void A_stopped_gateway_starts_again_with_its_satellites()
+        {
+            var satelliteType = SatelliteType.Value;
+            using var service = Started(out var url);
+
+            service.Stop();
+            Assert.Empty(service.GetActiveSatellites());
+            service.Start(url);
+
+            Assert.Same(satelliteType, service.GetActiveSatellites().Single().GetType());
+        }
+
         private sealed class Gateway : IAutomationGatewayService
         {
             public List<string> Calls { get; } = new();
