@@ -241,6 +241,26 @@ namespace Enterprise.Tests.P104
             Assert.Equal(6, acked);
         }
 
+        [Fact]
+        public async Task SqlSubscriber_StaysStoppedWhenItsManagerFailsToInitialize()
+        {
+            var manager = new QueueSqlManager(5) { InitializeStatus = LedgerTaskStatus.Fail };
+            var subscriber = new LedgerSubscriberSql(manager, NullLogger<LedgerSubscriberSql>.Instance)
+            {
+                Enabled = true,
+                ComponentId = "sql",
+                LedgerSubscriberDeliveryType = LedgerSubscriberDeliveryType.InOrder,
+                LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess,
+            };
+            subscriber.Subscribe(new[] { new LedgerTopic { TopicName = "Order" } }, m => Task.FromResult(true));
+
+            Assert.Equal(LedgerTaskStatus.Fail, await subscriber.StartAsync(CancellationToken.None));
+            // A started subscriber scans at once and acknowledges the queued row.
+            await Task.Delay(500);
+            Assert.False(manager.Acked.Task.IsCompleted);
+            subscriber.Dispose();
+        }
+
         /// <summary>Hands the subscriber one batch of ledger rows, then nothing.</summary>
         private sealed class QueueSqlManager : ILedgerSqlManager
         {
@@ -251,7 +271,8 @@ namespace Enterprise.Tests.P104
 
             public LedgerSubscriberSqlConfiguration SqlConfig { get; set; } = new LedgerSubscriberSqlConfiguration();
             public void LoadConfig(string componentId, string context, string connectionString, LedgerSubscriberDeliveryType deliveryType, IEnumerable<LedgerTopic> topics) { }
-            public Task<LedgerTaskStatus> InitializeAsync(CancellationToken cancellationToken = default) => Task.FromResult(LedgerTaskStatus.Success);
+            public LedgerTaskStatus InitializeStatus { get; set; } = LedgerTaskStatus.Success;
+            public Task<LedgerTaskStatus> InitializeAsync(CancellationToken cancellationToken = default) => Task.FromResult(InitializeStatus);
 
             public Task<ICollection<LedgerMessage>> GetLedgerMessageAsync(CancellationToken cancellationToken = default)
             {
