@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using UiPath.Scheduler.Core.BackgroundTasks;
 using UiPath.TestManagementHub.Common.DTOs;
 using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Commands;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
@@ -184,6 +185,22 @@ public class RedmineConnectorTests
         Assert.IsType<ConnectorConfigurationException>(unknownProject);
         Assert.Equal("terces", Read(host, db => db.Connections.IgnoreQueryFilters().Single().Password));
         Assert.Empty(host.Messages<UpdateConnectorCapabilities>());
+    }
+
+    [Fact]
+    public async Task Configuration_without_a_defect_type_is_refused_as_invalid()
+    {
+        await using var host = new RedmineTestHost();
+        var connection = await AddConnectionAsync(host);
+        using var tenant = host.AsTenant();
+        using var scope = host.Provider.CreateScope();
+        var form = Form("secret");
+        form["serverUrl"] = "http://redmine.example";
+        form["defectType"] = null;
+
+        var refused = await Assert.ThrowsAsync<CustomValidationException>(() => Controller(scope).UpdateConfiguration(connection.Id, form));
+
+        Assert.True(refused.Data.Contains(ErrorCodes.Validation_DefectType_Cannot_Be_Blank));
     }
 
     [Fact]
