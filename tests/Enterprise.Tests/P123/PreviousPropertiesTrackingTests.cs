@@ -72,6 +72,20 @@ namespace Enterprise.Tests.P123
         }
 
         [Fact]
+        public void AContainerThatStartsTwoChildrenAtOnceIsOpenedOnce()
+        {
+            Track("1", "Executing");
+            Assert.Equal(new[] { Name("1") }, Schedule("1", "1.1"));
+            // A parallel starting its second branch: no step has closed since the first started.
+            Assert.Null(Schedule("1", "1.2"));
+            Track("1.1", "Executing");
+            Track("1.1", "Closed");
+            Track("1.2", "Executing");
+            Track("1.2", "Closed");
+            Assert.Equal(new[] { Argument("1.2"), Name("1.2") }, Track("1", "Closed"));
+        }
+
+        [Fact]
         public void RescheduledStepAndAnotherWorkflowsStepHandOutNothing()
         {
             Track("1", "Executing");
