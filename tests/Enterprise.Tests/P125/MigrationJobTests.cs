@@ -101,6 +101,17 @@ public sealed class MigrationJobTests : IDisposable
         Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), $"TMH-{job.Id}", "objects")));
     }
 
+    [Fact]
+    public async Task A_project_whose_name_holds_a_slash_is_exported()
+    {
+        _host.Store.Of<Tm.ProjectDto>().Single(p => p.Id == _source).Name = "Shop/Web";
+
+        var (_, package) = await ExportAsync();
+
+        using var zip = ZipFile.OpenRead(package);
+        Assert.Equal("Shop/Web", (string)Entry(zip, "manifest.json")["project"]["name"]);
+    }
+
     private async Task<ProjectMigrationJobDto> ImportAsync(string package, Guid target, MigrationJobType type = MigrationJobType.Import)
     {
         var job = await _host.CreateJobAsync(type, target, new ProjectImportJobOptionsDto(),
