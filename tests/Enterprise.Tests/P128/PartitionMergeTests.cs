@@ -72,6 +72,23 @@ namespace Enterprise.Tests.P128
         }
 
         [Fact]
+        public async Task A_refused_tenant_call_fails_instead_of_returning_a_tenant()
+        {
+            await using var server = await LoopbackHttpServer.StartAsync(async context =>
+            {
+                var isToken = context.Request.Path.Value!.EndsWith("/token");
+                if (!isToken)
+                    context.Response.StatusCode = 409;
+                await context.Response.WriteAsync(isToken ? "{\"access_token\":\"tok\"}" : "{\"message\":\"Tenant already exists\"}");
+            });
+            using var client = new IdentityClient(new UiPathLogger<IdentityClient>(NullLoggerFactory.Instance));
+
+            var error = await Assert.ThrowsAsync<Exception>(() => new TenantCreator(client, new UiPathLogger<TenantCreator>(NullLoggerFactory.Instance))
+                .CreateTenantAsync("org-1", Guid.NewGuid(), "Merged", server.Url, "s3cret"));
+            Assert.Contains("Conflict", error.Message);
+        }
+
+        [Fact]
         public void Users_of_the_two_organizations_block_the_merge_only_when_an_email_less_name_clashes()
         {
             var db = new SqliteContexts(_connection).BuildAndGetApplicationDbContext(null);
