@@ -239,6 +239,13 @@ public class AuditDatabaseStoreTests
         Assert.Throws<ArgumentException>(() => AuditDatabaseStore.GetOperationText(Log(AuditComponent.Tenants, AuditAction.Update)));
     }
 
+    [Fact]
+    public void An_ordinary_tenant_update_is_worded_with_the_tenant_s_name()
+    {
+        Assert.Equal(string.Format(Resource.Audit_Tenant, "admin", Resource.Audit_UserUpdated, "Invoices"),
+            AuditDatabaseStore.GetOperationText(Log(AuditComponent.Tenant, AuditAction.Update)));
+    }
+
     [Theory]
     [InlineData("ProcessFolder", null, "admin uploaded the package Invoices to a folder feed.")]
     [InlineData("ProcessFolder", false, "admin uploaded the package Invoices to their personal workspace.")]
