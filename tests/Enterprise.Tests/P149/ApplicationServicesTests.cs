@@ -180,6 +180,19 @@ namespace Enterprise.Tests.P149
         }
 
         [Fact]
+        public async Task ALoginOverIPv6_IsAuditedWithItsIPv6Address()
+        {
+            var context = new DefaultHttpContext();
+            context.Connection.RemoteIpAddress = IPAddress.Parse("2001:db8::10");
+            context.Connection.LocalIpAddress = IPAddress.Parse("2001:db8::1");
+            Get<IHttpContextAccessor>().HttpContext = context;
+
+            await Get<IAuditService>().AuditLoginAttemptAsync(SignInResult.Failed, null, "ann");
+
+            Assert.Equal("2001:db8::10", (await Get<ApplicationDbContext>().UserLoginAttempts.SingleAsync()).ClientIpAddress);
+        }
+
+        [Fact]
         public async Task ExternalLoginOfAnUnknownUser_IsAuditedAsUnknownExternalLogin()
         {
             var audit = Get<IAuditService>();
