@@ -95,6 +95,13 @@ namespace Enterprise.Tests.P152
         }
 
         [Fact]
+        public void Without_common_deployment_an_empty_installer_name_is_a_valid_configuration()
+        {
+            Assert.NotNull(DriverExtensionsServiceFactory.WithConfig(
+                new DriverExtensionsServiceConfig(_driverDir, _setupDir, "") { EnableUiPathCommonDeployment = false }));
+        }
+
+        [Fact]
         public void Legacy_factory_builds_the_service_through_its_older_constructor()
         {
             var host = new Host();
