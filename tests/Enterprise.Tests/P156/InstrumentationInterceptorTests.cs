@@ -99,6 +99,23 @@ namespace Enterprise.Tests.P156
             Assert.Contains(_sent.OfType<MetricTelemetry>(), m => m.Name == "Poster.PostAsync");
         }
 
+        [Fact]
+        public async Task ACallAfterAPendingAsyncCallIsItsOwnDependency()
+        {
+            var poster = _container.Resolve<IPoster>();
+            var sent = new TaskCompletionSource();
+            var call = poster.PostAsync(sent.Task);
+
+            // The pending call's operation must not stay current in this flow, or Post would nest
+            // under it and send no dependency of its own.
+            poster.Post();
+            sent.SetResult();
+            await call;
+            _provider.Flush();
+
+            Assert.True(_sent.OfType<DependencyTelemetry>().Single(d => d.Name == "Poster.Post").Success);
+        }
+
         private sealed class Channel : ITelemetryChannel
         {
             private readonly ConcurrentQueue<ITelemetry> _sent;
