@@ -163,6 +163,24 @@ namespace Enterprise.Tests.P164
         }
 
         [Fact]
+        public void Two_filters_on_one_referenced_table_use_its_one_join_and_the_columns_types()
+        {
+            var owners = new TableDescription { Schema = "main", Name = "Owners" };
+            owners.Columns.AddRange(new[] { Column("Id", "int", typeof(int), key: true), Column("Region", "nvarchar", typeof(string), maxLength: 50) });
+            var items = Items();
+            items.Columns.Add(Column("OwnerId", "int", typeof(int)));
+            items.Associations.Add(new AssociationDescription { Reference = owners, PkColumn = "Id", FkColumn = "OwnerId" });
+
+            var count = QueryBuilder.ForTable(items)
+                .WhereAssociationColumn("Owners", "Region", SimpleColumnFilters.NotEqualTo, "south")
+                .WhereAssociationColumn("Owners", "Id", SimpleColumnFilters.GreaterThan, 1L)
+                .Build().GenerateCountQuery();
+
+            Assert.Equal("SELECT COUNT(*) FROM [main].[Items] AS t INNER JOIN [main].[Owners] AS s0 ON t.[OwnerId] = s0.[Id] WHERE s0.[Region] != @p0 AND s0.[Id] > @p1", count.CommandText);
+            Assert.Equal(new object[] { "south", 1 }, count.CommandParams.Cast<SqlQueryParam>().Select(p => p.Value));
+        }
+
+        [Fact]
         public async Task Import_reads_the_export_summary_and_refuses_a_batch_whose_checksum_changed()
         {
             await ExportAsync("exp3");
