@@ -10,6 +10,8 @@ using Ledger174::UiPath.Platform.Ledger.Core.Common;
 using Ledger174::UiPath.Platform.Ledger.EntityFrameworkCore;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using UiPath.Platform.Ledger.Config;
@@ -119,5 +121,18 @@ public sealed class LedgerEntityFrameworkCoreTests : IDisposable
 
         var off = new ServiceCollection().AddLedger(c => Configure(c, false), ledger => ledger.AddSqlProvider("provider")).BuildServiceProvider();
         Assert.Null(off.GetService<ILedgerProvider>());
+    }
+
+    [Fact]
+    public void LedgerInitial_RollsBackOnSqlServer_FromItsOwnSchema()
+    {
+        // The SQL is only generated; no server is contacted.
+        using var db = new DbContext(new DbContextOptionsBuilder().UseSqlServer("Server=127.0.0.1,1").Options);
+        var sql = string.Join("\n", db.GetService<IMigrationsSqlGenerator>()
+            .Generate(new Ledger174::UiPath.Platform.Ledger.Core.Migrations.LedgerInitial("tenant").DownOperations)
+            .Select(c => c.CommandText));
+
+        Assert.Contains("DROP INDEX [IX_Unique_NonClusteredIndex_EntityId] ON [tenant].[Ledger]", sql);
+        Assert.Contains("DROP TABLE [tenant].[LedgerSubscribers]", sql);
     }
 }
