@@ -88,4 +88,10 @@ public sealed class ProgramTests : IDisposable
         Assert.Equal(Program.DefaultErrorCode, await Program.Main(new[] { "import-data", "-t", "ledger", "-c", NoServer, "-s", NoServer }));
         Assert.Equal(Program.DefaultErrorCode, await Program.Main(new[] { "import-data", "-t", "ORCH", "-c", NoServer, "-s", NoServer }));
     }
+
+    [Fact]
+    public async Task Import_data_with_only_a_source_connection_ends_with_minus_one()
+    {
+        Assert.Equal(Program.DefaultErrorCode, await Program.Main(new[] { "import-data", "-t", "orchestrator", "-s", NoServer }));
+    }
 }
