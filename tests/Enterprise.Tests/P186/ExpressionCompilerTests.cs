@@ -109,5 +109,16 @@ namespace Enterprise.Tests.P186
             Assert.Equal(typeof(int[]), SymbolToTypeHelper.GetType(fields["b"]));
             Assert.Equal(typeof(System.Text.StringBuilder), SymbolToTypeHelper.GetType(fields["c"]));
         }
+
+        [Fact]
+        public void An_array_of_a_type_from_another_assembly_turns_back_into_its_type()
+        {
+            var regex = typeof(System.Text.RegularExpressions.Regex).Assembly.FullName;
+            var tree = CSharpSyntaxTree.ParseText("class C { System.Text.RegularExpressions.Regex[] a; }");
+            var compilation = CSharpCompilation.Create("Types", new[] { tree }, MetadataHelper.GetMetadataReferences(CoreAssemblies.Append(regex)));
+            var field = compilation.GetTypeByMetadataName("C").GetMembers().OfType<IFieldSymbol>().Single();
+
+            Assert.Equal(typeof(System.Text.RegularExpressions.Regex[]), SymbolToTypeHelper.GetType(field.Type));
+        }
     }
 }
