@@ -128,6 +128,15 @@ public class XRayConnectorTests : IDisposable
         BackgroundTaskMigrationValidator.Validate<XRayBackgroundTask>(typeof(XRayConnectorBase).Assembly);
     }
 
+    [Fact]
+    public void Rolling_back_the_first_migration_drops_the_token_constraint_by_its_name()
+    {
+        var context = new MigrationContext(null, null, null);
+        new UiPath.TestManagementHub.XRay.Connector.Persistence.Migrations.Migration_202005191040_Xray_Initial().GetDownExpressions(context);
+
+        Assert.Equal("UC_Token", context.Expressions.OfType<DeleteConstraintExpression>().Single().Constraint.ConstraintName);
+    }
+
     private sealed class FormConnector : XRayConnectorBase
     {
         public override ConnectorType ConnectorType => ConnectorType.XrayServer;
