@@ -12,7 +12,7 @@ namespace UiPath.DatabaseOperations.DataMigration.Exporter
     /// </summary>
     internal class InMemoryExportResiliency : IExportResiliency
     {
-        private readonly ConcurrentDictionary<string, Dictionary<string, TableWatermark>> _watermarks = new();
+        private readonly ConcurrentDictionary<string, ConcurrentDictionary<string, TableWatermark>> _watermarks = new();
 
         public static IExportResiliency Instance { get; } = new InMemoryExportResiliency();
 
@@ -35,20 +35,7 @@ namespace UiPath.DatabaseOperations.DataMigration.Exporter
 
         public Task SetTableWatermarkAsync(string exportIdentifier, string tableName, TableWatermark newValue, CancellationToken cancellationToken = default)
         {
-            // Between TryGetValue and TryAdd another caller may add the same export. TryAdd then
-            // fails, and this write goes to a dictionary that is not stored.
-            if (!_watermarks.TryGetValue(exportIdentifier, out var exportWatermarks))
-            {
-                exportWatermarks = new();
-                _watermarks.TryAdd(exportIdentifier, exportWatermarks);
-            }
-
-            // The inner Dictionary is not thread-safe. Writes for one export are serialised by
-            // locking on it.
-            lock (exportWatermarks)
-            {
-                exportWatermarks[tableName] = newValue;
-            }
+            _watermarks.GetOrAdd(exportIdentifier, _ => new())[tableName] = newValue;
             return Task.CompletedTask;
         }
 
