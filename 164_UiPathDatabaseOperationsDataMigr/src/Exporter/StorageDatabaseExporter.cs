@@ -78,6 +78,7 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                         await _exportResiliency.InsertNewExportTableAsync(exportIdentifier, tableExport, cancellationToken);
                         await tableTransaction.CompleteAsync(cancellationToken);
                     }
+                    metadata.ExportedData.Add(tableExport);
                 }
 
                 // An empty table still gets a metadata entry, so the summary lists it, but no
@@ -85,7 +86,6 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                 if (tableExport.EntitiesCount == 0)
                 {
                     _logger.LogInformation("No entities found. Moving to the next table");
-                    metadata.ExportedData.Add(tableExport);
                     continue;
                 }
 
@@ -122,9 +122,6 @@ internal class StorageDatabaseExporter : IDatabaseExporter
                     await innerTransaction.CompleteAsync(cancellationToken);
                 }
                 while (records.Any());
-
-                if (!metadata.ExportedData.Contains(tableExport))
-                    metadata.ExportedData.Add(tableExport);
             }
 
             // The summary file is written only when some table data exists. It is written last, so

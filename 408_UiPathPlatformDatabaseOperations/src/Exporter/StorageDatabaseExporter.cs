@@ -82,13 +82,13 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                     };
 
                     await _exportResiliency.InsertNewExportTableAsync(exportIdentifier, tableExport, cancellationToken);
+                    metadata.ExportedData.Add(tableExport);
                 }
 
                 // Empty tables are still recorded so the summary lists them, but no batch files
                 // are written.
                 if (tableExport.EntitiesCount == 0)
                 {
-                    metadata.ExportedData.Add(tableExport);
                     continue;
                 }
 
@@ -120,11 +120,6 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                     // make the transaction durable
                     await uow.CompleteAsync(cancellationToken);
                 } while (records.Any());
-
-                if (!metadata.ExportedData.Contains(tableExport))
-                {
-                    metadata.ExportedData.Add(tableExport);
-                }
             }
 
             // The summary file is written only when there is metadata to report; its checksum is
