@@ -106,6 +106,7 @@ public sealed class ProjectRepository(IFileSystem fileSystem) : IProjectReposito
         {
             return new ProjectResourcesMap();
         }
+        // An empty file or a JSON null deserializes to null, which is replaced with an empty map.
         return JsonConvert.DeserializeObject<ProjectResourcesMap>(_fileSystem.File.ReadAllText(_resourcesMapFilePath), _jsonSettings) ?? new ProjectResourcesMap();
     }
     private string NormalizeProjectPath(string projectPath)
@@ -120,21 +121,14 @@ public sealed class ProjectRepository(IFileSystem fileSystem) : IProjectReposito
     }
     private ProjectResourcesMap GeResourcesMap()
     {
-        var map = new ProjectResourcesMap();
         try
         {
-            if (!_fileSystem.File.Exists(_resourcesMapFilePath))
-            {
-                return map;
-            }
-            // An empty file or a JSON null deserializes to null, which is replaced with an empty
-            // map.
-            map = JsonConvert.DeserializeObject<ProjectResourcesMap>(_fileSystem.File.ReadAllText(_resourcesMapFilePath), _jsonSettings) ?? new ProjectResourcesMap();
+            return ReadResourcesMap();
         }
         catch (Exception e)
         {
             e.Trace();
+            return new ProjectResourcesMap();
         }
-        return map;
     }
 }
