@@ -261,7 +261,7 @@ namespace UiPath.Orchestrator.Application.Services
             List<string> packageVersions = await _releasesManager.GetActivePackageVersionsByPackageIdAsync(processId, folderId);
 
             // With no active versions only the latest test automation version is flagged active.
-            if (packageVersions == null || !packageVersions.Any())
+            if (packageVersions == null)
             {
                 packageVersions = new List<string>();
             }
