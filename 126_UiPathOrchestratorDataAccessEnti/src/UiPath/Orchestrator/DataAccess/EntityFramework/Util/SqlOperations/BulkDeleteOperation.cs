@@ -40,8 +40,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
 
             var deletedEntities = new List<TEntity>();
             var (tableName, schema) = EntityExtensions.GetTableName<TEntity>();
-            var collectDeleted = _options.IsAudited || _options.TriggerEvents
-                                 || (_context is IUiLedgerDbContext ledgerContext && ledgerContext.IsLedgerEnabled());
+            var ledgerContext = _context as IUiLedgerDbContext;
+            var ledgerEnabled = ledgerContext?.IsLedgerEnabled() == true;
+            var collectDeleted = _options.IsAudited || _options.TriggerEvents || ledgerEnabled;
             var deletedOutput = collectDeleted ? $"OUTPUT { EntityExtensions.GetOutputString<TEntity>("deleted") }" : string.Empty;
             var sql = $@"
                 DELETE target
@@ -64,9 +65,9 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
                 }
             }
 
-            if (_context is IUiLedgerDbContext ledgerCtx && ledgerCtx.IsLedgerEnabled())
+            if (ledgerEnabled)
             {
-                ledgerCtx.PushToLedger(deletedEntities, Platform.Ledger.Common.LedgerState.Deleted);
+                ledgerContext.PushToLedger(deletedEntities, Platform.Ledger.Common.LedgerState.Deleted);
             }
 
             if (_options.IsAudited)

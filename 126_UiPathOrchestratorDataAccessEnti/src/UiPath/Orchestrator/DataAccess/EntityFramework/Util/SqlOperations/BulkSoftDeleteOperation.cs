@@ -49,7 +49,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
             );
             var userIdParameter = SqlParametersNullSafe.Create<long>(parameterName: "@UserId", value: userId);
 
-            var outputClause = _isAudited || _triggerEvents ? $"OUTPUT {EntityExtensions.GetOutputString<TEntity>("inserted")}" : string.Empty;
+            var readBackRows = _isAudited || _triggerEvents;
+            var outputClause = readBackRows ? $"OUTPUT {EntityExtensions.GetOutputString<TEntity>("inserted")}" : string.Empty;
             var query = $@"
                 UPDATE target
                 SET target.IsDeleted = 1, target.DeleterUserId = @UserId, target.DeletionTime = GETUTCDATE()
@@ -64,7 +65,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Util.SqlOperations
                 ((IUiLedgerDbContext)_context).PushToLedger(entities, LedgerState.Deleted);
             }
 
-            if (_isAudited || _triggerEvents)
+            if (readBackRows)
             {
                 // OUTPUT inserted returns rows after the update, so audit and events see IsDeleted
                 // and the deletion fields as set by the statement.
