@@ -284,74 +284,60 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
 
             public string Protect(string plainText)
             {
-                try
+                using (var aes = new AesCryptoServiceProvider())
                 {
-                    using (var aes = new AesCryptoServiceProvider())
+                    // Key and IV are passed straight to CreateEncryptor, so the configured key
+                    // has to decode to 32 bytes to fit KeySize.
+                    GetKeyIVFromConfiguration(out var key, out var iv);
+
+                    aes.BlockSize = BlockSize;
+                    aes.KeySize = KeySize;
+
+                    var encryptor = aes.CreateEncryptor(key, iv);
+
+                    byte[] bytes;
+
+                    using (var memoryStream = new MemoryStream())
                     {
-                        // Key and IV are passed straight to CreateEncryptor, so the configured key
-                        // has to decode to 32 bytes to fit KeySize.
-                        GetKeyIVFromConfiguration(out var key, out var iv);
-
-                        aes.BlockSize = BlockSize;
-                        aes.KeySize = KeySize;
-
-                        var encryptor = aes.CreateEncryptor(key, iv);
-
-                        byte[] bytes;
-
-                        using (var memoryStream = new MemoryStream())
+                        using (var cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                         {
-                            using (var cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
+                            using (var streamWriter = new StreamWriter(cryptoStream))
                             {
-                                using (var streamWriter = new StreamWriter(cryptoStream))
-                                {
-                                    streamWriter.Write(plainText);
-                                }
+                                streamWriter.Write(plainText);
                             }
-
-                            // The array is taken only after the CryptoStream is disposed, because
-                            // disposing flushes the final padded block. Reading it earlier would
-                            // cut off the last block.
-                            bytes = memoryStream.ToArray();
                         }
 
-                        return Convert.ToBase64String(bytes);
+                        // The array is taken only after the CryptoStream is disposed, because
+                        // disposing flushes the final padded block. Reading it earlier would
+                        // cut off the last block.
+                        bytes = memoryStream.ToArray();
                     }
-                }
-                catch
-                {
-                    throw;
+
+                    return Convert.ToBase64String(bytes);
                 }
             }
 
             public string Unprotect(string encryptedText)
             {
-                try
+                using (var aes = new AesCryptoServiceProvider())
                 {
-                    using (var aes = new AesCryptoServiceProvider())
+                    GetKeyIVFromConfiguration(out var key, out var iv);
+
+                    aes.BlockSize = BlockSize;
+                    aes.KeySize = KeySize;
+
+                    var decryptor = aes.CreateDecryptor(key, iv);
+
+                    using (var memoryStream = new MemoryStream(Convert.FromBase64String(encryptedText)))
                     {
-                        GetKeyIVFromConfiguration(out var key, out var iv);
-
-                        aes.BlockSize = BlockSize;
-                        aes.KeySize = KeySize;
-
-                        var decryptor = aes.CreateDecryptor(key, iv);
-
-                        using (var memoryStream = new MemoryStream(Convert.FromBase64String(encryptedText)))
+                        using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                         {
-                            using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
+                            using (var streamReader = new StreamReader(cryptoStream))
                             {
-                                using (var streamReader = new StreamReader(cryptoStream))
-                                {
-                                    return streamReader.ReadToEnd();
-                                }
+                                return streamReader.ReadToEnd();
                             }
                         }
                     }
-                }
-                catch
-                {
-                    throw;
                 }
             }
 
@@ -359,7 +345,7 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.Migrations
             {
                 iv = Convert.FromBase64String(EncodedIV);
 
-                // A missing key throws here, inside the try of the caller, whose catch rethrows it.
+                // A missing key throws here and reaches the caller of Protect or Unprotect.
                 if (string.IsNullOrEmpty(_encodedKey))
                 {
                     throw new LocalizedException(ErrorCode.InvalidArgument,
