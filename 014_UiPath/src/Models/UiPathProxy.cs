@@ -107,15 +107,13 @@ namespace UiPath.Models
 
         protected void Channel_Faulted(object sender, EventArgs e)
         {
-            // Monitor locks are re-entrant, so Abort and CreateInnerChannel can take ChannelLock
-            // again on this thread.
+            // Monitor locks are re-entrant, so CreateInnerChannel (which aborts the faulted
+            // channel first) can take ChannelLock again on this thread.
             lock (ChannelLock)
             {
                 try
                 {
                     ProxyRecreationLock.Reset();
-
-                    Abort();
 
                     CreateInnerChannel(true);
                 }
