@@ -46,7 +46,7 @@ namespace UiPath.OutOfProcessUi.Common.Client
         {
             try
             {
-                if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+                if (!WaitForClientConnected())
                     return _formOutputJson;
 
                 SendMessage(new FormRealTimeDataModel { InitialRenderData = parameterJson });
@@ -71,7 +71,7 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect");
 
-            if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+            if (!WaitForClientConnected())
                 return _formOutputJson;
             ConLog.Write(@"Out Of Proc - RenderForm - Wait for Client Connect - Connected");
 
@@ -98,7 +98,7 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect");
 
-            if (WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 1)
+            if (!WaitForClientConnected())
                 return _formOutputJson;
             ConLog.Write(@"Out Of Proc - DesignForm - Wait for Client Connect - Connected");
 
@@ -117,6 +117,13 @@ namespace UiPath.OutOfProcessUi.Common.Client
 
             return _formOutputJson;
         }
+        /// <summary>
+        /// Waits until the pipe client connects or the form closes (its process exiting included);
+        /// true means connected.
+        /// </summary>
+        private bool WaitForClientConnected() =>
+            WaitHandle.WaitAny(new WaitHandle[] { _clientConnected, _formClosedEvent }) == 0;
+
         private void SendMessage(FormRealTimeDataModel message)
         {
             _namedPipeClient.WriteAsync(message).GetAwaiter().GetResult();
