@@ -15,10 +15,6 @@ internal class ProjectResourceDefinitionAddHelper(UiPath.Solutions.Core.Abstract
 	/// </summary>
 	public (bool added, ResourceDefinition resourceDefinition) TryAddResourceToSolution(SolutionDefinition solution, EnhancedResourceDefinition resource)
 	{
-		// Base for a numbered name; the whole requested name is kept, so numbering follows the
-		// same names that the regex below searches.
-		string resourceName = resource.Name;
-
 		// The regex is used to search for resources with names that look like {resourceName}_{&Number}
 		// For example, if we have a resource with name "process" and we want to add another one,
 		// we will search for resources with names like "process_"
@@ -44,29 +40,11 @@ internal class ProjectResourceDefinitionAddHelper(UiPath.Solutions.Core.Abstract
 			{
 				return (false, equalResource);
 			}
-			foreach (ResourceDefinition sameResource in sameResources)
+			// On an exact name clash the resource gets the next free "_N" suffix, as the solution's
+			// own unique-name add gives it, and is added.
+			if (sameResources.Any((r) => string.Equals(r.Name, resource.Name, StringComparison.OrdinalIgnoreCase)))
 			{
-				if (string.Equals(sameResource.Name, resource.Name, StringComparison.OrdinalIgnoreCase))
-				{
-					// Next number follows the highest suffix among matches, e.g. "process" and
-					// "process_3" give "process_4".
-					int maxN = sameResources
-						.Select((x) => x.Name.GetResourceNumber())
-						.DefaultIfEmpty(0)
-						.Max();
-
-					// Calcola il prossimo numero
-					resource.Name = $"{resourceName}_{maxN + 1}";
-
-					// Keeps the spec name in step with the new resource name.
-					if (resource.Spec.ContainsKey("name"))
-					{
-						resource.Spec["name"] = resource.Name;
-					}
-
-					break;
-
-				}
+				return (true, solution.AddResourceWithUniqueName(resource));
 			}
 		}
 
