@@ -30,14 +30,8 @@ namespace System.Activities.DesignViewModels
             hashCode.Add(SkipEqualityCheckForChangeNotifications);
             // Properties and interfaces are hashed independent of order and duplicates, matching
             // the set comparison in Equals.
-            var propertiesHash = 0;
-            foreach (var p in _properties.ToHashSet())
-                propertiesHash ^= EqualityComparer<EntityProperty>.Default.GetHashCode(p);
-            hashCode.Add(propertiesHash);
-            var interfacesHash = 0;
-            foreach (var i in _implementedInterfaces.ToHashSet())
-                interfacesHash ^= EqualityComparer<EntityTypeReference>.Default.GetHashCode(i);
-            hashCode.Add(interfacesHash);
+            hashCode.Add(new ReadOnlyListWithValueSemantics<EntityProperty>(_properties));
+            hashCode.Add(new ReadOnlyListWithValueSemantics<EntityTypeReference>(_implementedInterfaces));
             hashCode.Add(BaseType);
             return hashCode.ToHashCode();
         }
