@@ -145,7 +145,18 @@ namespace UiPath.IdentityServer.Web.Temp
                 MasterPartitionId = partition.Id
             };
 
-            IdentityResult addUserToDb = await _userManager.CreateAsync(user, "Pass123$");
+            await CreateUserInPartitionAsync(user, "Pass123$", partition);
+
+            return user;
+        }
+
+        /// <summary>
+        /// Throws with the first Identity error if creation fails, so no membership row is added
+        /// for an Id that does not exist.
+        /// </summary>
+        private async Task CreateUserInPartitionAsync(ApplicationUser user, string password, Partition partition)
+        {
+            IdentityResult addUserToDb = await _userManager.CreateAsync(user, password);
             if (!addUserToDb.Succeeded)
             {
                 throw new Exception(addUserToDb.Errors.First().Description);
@@ -160,8 +171,6 @@ namespace UiPath.IdentityServer.Web.Temp
             });
 
             _applicationDbContext.SaveChanges();
-
-            return user;
         }
 
         private async Task SeedClientsAsync()
@@ -340,20 +349,7 @@ namespace UiPath.IdentityServer.Web.Temp
                 MasterPartitionId = partition.Id
             };
 
-            // Throws with the first Identity error if creation fails, so no membership row is added
-            // for an Id that does not exist.
-            IdentityResult addUserToDb = await _userManager.CreateAsync(user, password);
-            if (!addUserToDb.Succeeded)
-            {
-                throw new Exception(addUserToDb.Errors.First().Description);
-            }
-            _applicationDbContext.UserPartitions.Add(new global::Infrastructure.Data.Entities.UserPartition
-            {
-                UserId = user.Id,
-                PartitionId = partition.Id,
-                CreationTime = DateTime.UtcNow
-            });
-            _applicationDbContext.SaveChanges();
+            await CreateUserInPartitionAsync(user, password, partition);
 
             // Only the host tenant creates the Admin role and records its id, which every later
             // SetHostAdminRoleAsync call relies on.
