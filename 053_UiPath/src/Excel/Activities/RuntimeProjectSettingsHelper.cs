@@ -6,6 +6,10 @@ namespace UiPath.Excel.Activities;
 internal static class RuntimeProjectSettingsHelper
 {
     /// <summary>
+    /// Seconds to wait for Excel to start when no launch timeout is set.
+    /// </summary>
+    internal const int DefaultLaunchExcelTimeout = 20;
+    /// <summary>
     /// Only keys present in the settings override the defaults; ReadFormatting and ExcelStartMethod
     /// keep their WorkbookDefaultOptions values when absent.
     /// </summary>
@@ -23,9 +27,7 @@ internal static class RuntimeProjectSettingsHelper
         {
             defaultOptions.ExcelStartMethod = startMethod;
         }
-        // A missing timeout setting gives 20 here, as in GetProjectWorbookOptionsAtRuntime and
-        // ApplyExcelRuntimeProjectSettings.
-        defaultOptions.SecondsToWaitForExcel = context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20);
+        defaultOptions.SecondsToWaitForExcel = context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), DefaultLaunchExcelTimeout);
 
         return defaultOptions;
     }
@@ -67,8 +69,7 @@ internal static class RuntimeProjectSettingsHelper
 
         if (launchTimeout is null)
         {
-            const int defaultLaunchExcelTimeout = 20;
-            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), defaultLaunchExcelTimeout);
+            var value = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), DefaultLaunchExcelTimeout);
             launchTimeout = value;
         }
 
@@ -112,7 +113,7 @@ internal static class RuntimeProjectSettingsHelper
             ShowExcelWindow = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", "ShowExcelWindow"), true),
             DisplayAlerts = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", "DisplayAlerts"), false),
             ExcelStartMethod = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelMethod"), ExcelStartMethod.Automation),
-            SecondsToWaitForExcel = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20),
+            SecondsToWaitForExcel = executor.GetValueFromSettings(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), DefaultLaunchExcelTimeout),
         };
     }
 }

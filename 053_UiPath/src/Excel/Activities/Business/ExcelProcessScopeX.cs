@@ -188,10 +188,10 @@ public class ExcelProcessScopeX : NativeActivity
         context.ApplyProjectSettingsToEnumProperty<MacroSetting>(this, nameof(MacroSettings));
 
         // These fill only values still null; a value set on the activity always wins over the
-        // project setting. A timeout left unset here becomes 20, as in CreateExcelOptions.
+        // project setting.
         DisplayAlerts = DisplayAlerts ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", nameof(DisplayAlerts)), false);
         ShowExcelWindow = ShowExcelWindow ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("ExcelVisibility", nameof(ShowExcelWindow)), false);
-        LaunchTimeout = LaunchTimeout ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), 20);
+        LaunchTimeout = LaunchTimeout ?? context.GetSettingOrDefault(ArgumentSettingAttribute.GetSettingsKey("StartExcel", "LaunchExcelTimeout"), RuntimeProjectSettingsHelper.DefaultLaunchExcelTimeout);
     }
 
     private void OnCompleted(NativeActivityContext context, ActivityInstance activityInstance)
@@ -232,7 +232,7 @@ public class ExcelProcessScopeX : NativeActivity
         return (
             ExcelOptions: new ExcelStartOptions
             {
-                SecondsToWait = launchTimeout ?? 20,
+                SecondsToWait = launchTimeout ?? RuntimeProjectSettingsHelper.DefaultLaunchExcelTimeout,
                 StartMethod = launchMethod ?? default,
             },
             ProcessOptions: new ExcelProcessOptions
