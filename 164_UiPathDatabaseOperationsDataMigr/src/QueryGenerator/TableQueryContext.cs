@@ -45,17 +45,12 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 
             var referencedColumn = association?.Reference.Columns.FirstOrDefault(x => x.Name == columnNme);
 
-            // A new association takes its alias from the association count before adding. If this
-            // association was already joined, the filter reuses the alias from its first use.
-            var tableAlias = association != null && _selectedAssociations.TryGetValue(association, out var existingAlias)
-                ? existingAlias
-                : $"s{_selectedAssociations.Count}";
             var parameterName = $"p{_parameters.Count}";
 
             // AddAssociation throws ArgumentException when no association references the table,
             // and AddColumnFilter throws when the column is missing. Both run before the value is
             // stored.
-            AddAssociation(association, tableAlias);
+            var tableAlias = AddAssociation(association);
             AddColumnFilter(referencedColumn, tableAlias, filterBuilder, parameterName);
             _parameters.Add(parameterName, value);
             return this;
@@ -76,13 +71,9 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
 
             var referencedColumn = association?.Reference.Columns.FirstOrDefault(x => x.Name == columnNme);
 
-            var tableAlias = association != null && _selectedAssociations.TryGetValue(association, out var existingAlias)
-                ? existingAlias
-                : $"s{_selectedAssociations.Count}";
-
             // No value is stored here. The parameter is only registered for validation, so Build
             // throws unless its dictionary supplies this name.
-            AddAssociation(association, tableAlias);
+            var tableAlias = AddAssociation(association);
             AddColumnFilter(referencedColumn, tableAlias, filterBuilder, parameterName);
 
             return this;
@@ -193,15 +184,23 @@ namespace UiPath.DatabaseOperations.DataMigration.QueryGenerator
             }
             _parameterValidations[parameterName].Add(column);
         }
-        private void AddAssociation(AssociationDescription association, string alias)
+        /// <summary>
+        /// Joins the association once and returns its alias: a new one takes "s" and the count of
+        /// associations before it; one already joined keeps the alias of its first use.
+        /// </summary>
+        private string AddAssociation(AssociationDescription association)
         {
             if (association is null)
             {
                 throw new ArgumentException("Table doesn't contain any association with this name");
             }
             
-            if (!_selectedAssociations.ContainsKey(association))
+            if (!_selectedAssociations.TryGetValue(association, out var alias))
+            {
+                alias = $"s{_selectedAssociations.Count}";
                 _selectedAssociations.Add(association, alias);
+            }
+            return alias;
         }
     }
     
