@@ -2039,9 +2039,8 @@ namespace Ralmera.TTermCore
             }
             if (disposing && (m_timer != null))
             {
-                m_timer.Enabled = false;
+                SessionShutdown();
                 m_timer.Dispose();
-                TTermMgr.sessionShutdown(m_sessionId);
             }
             base.Dispose(disposing);
         }
