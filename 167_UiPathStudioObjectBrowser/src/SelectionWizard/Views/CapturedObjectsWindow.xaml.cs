@@ -73,10 +73,6 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
                         viewModel.OnStopRecording();
                         _closeConfirmed = true;
                     }
-                    else
-                    {
-                        e.Cancel = true;
-                    }
                 }
                 else
                 {
@@ -94,10 +90,6 @@ namespace UiPath.Studio.ObjectBrowser.SelectionWizard.Views
                     {
                         viewModel.OnStopRecording();
                         _closeConfirmed = true;
-                    }
-                    else
-                    {
-                        e.Cancel = true;
                     }
                 }
             }
