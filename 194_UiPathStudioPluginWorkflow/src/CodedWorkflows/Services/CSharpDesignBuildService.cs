@@ -193,11 +193,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services
                 }
                 
                 Task compilationTask = null;
-                compilationTask = _compilationTask = Task.Run(async () =>
-                {
-                    await CompileInternal();
-                    _compilationTask = null;
-                }, _cancellationTokenSource.Token).ContinueWith(t =>
+                compilationTask = _compilationTask = Task.Run(() => CompileInternal(), _cancellationTokenSource.Token).ContinueWith(t =>
                 {
                     lock (_compilerLock)
                     {
