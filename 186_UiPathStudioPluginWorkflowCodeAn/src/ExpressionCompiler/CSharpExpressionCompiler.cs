@@ -19,8 +19,6 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
     /// </summary>
     public class CSharpExpressionCompiler : ExpressionCompilerBase
     {
-        private int _tempCounter;
-
         /// <summary>
         /// Single-scope layout: every variable and expression shares one method body, so any
         /// expression can see every declared variable.
@@ -148,7 +146,7 @@ namespace ValidationNamespace
             {
                 // The counter is shared across calls, so a child block never reuses a temp name
                 // from an enclosing block, which C# would report as a clash.
-                expressionsBuilder.AppendLine($"{GetIndendation(indentation)}var temp{_tempCounter++} = {expression};");
+                expressionsBuilder.AppendLine($"{GetIndendation(indentation)}var temp{NextTempIndex()} = {expression};");
             }
 
             return expressionsBuilder.ToString();

@@ -33,6 +33,14 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
 
         protected abstract string GetExpressionsString(IEnumerable<string> expressions, int indentation = 0);
 
+        private int _tempCounter;
+
+        /// <summary>
+        /// Temps are numbered across every scope this compiler writes, so a child scope never
+        /// reuses a temp name from an enclosing one.
+        /// </summary>
+        protected int NextTempIndex() => _tempCounter++;
+
         /// <summary>
         /// Fills the single-scope ExpressionTemplate; all variables and expressions land in one
         /// method without indentation.

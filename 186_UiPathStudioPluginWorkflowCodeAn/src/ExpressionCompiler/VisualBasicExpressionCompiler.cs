@@ -17,8 +17,6 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis.ExpressionCompiler
     /// </summary>
     public sealed class VisualBasicExpressionCompiler : ExpressionCompilerBase
     {
-        private int _tempCounter;
-
         protected override string ExpressionTemplate =>
             @"<namespaces: { namespace | Imports <namespace>" + Environment.NewLine + @" }>
 Module ValidationModule
@@ -134,7 +132,7 @@ End Module" + Environment.NewLine;
             foreach (var expression in expressions)
             {
                 // Option Infer On types each temp from its expression, as var does in C#.
-                expressionsBuilder.AppendLine($"{GetIndendation(indendation)}Dim temp{_tempCounter++} = {expression}");
+                expressionsBuilder.AppendLine($"{GetIndendation(indendation)}Dim temp{NextTempIndex()} = {expression}");
             }
 
             return expressionsBuilder.ToString();
