@@ -163,12 +163,9 @@ namespace UiPath.IdentityServer.Web.Application.Services
                 {
                     await _userManager.AddToRoleAsync(user, "Admin", user.MasterPartitionId);
                 }
-            }
 
-            // Commit runs only on success. A failed create leaves the transaction uncommitted, so
-            // the deletion of the previous user done above is rolled back.
-            if (result.Succeeded)
-            {
+                // Commit runs only on success. A failed create leaves the transaction uncommitted,
+                // so the deletion of the previous user done above is rolled back.
                 transaction.Commit();
                 _logger.LogInformation("A new account {User} was created.", user.UserName);
                 // The confirmation email is sent only after commit. A send failure is logged
@@ -348,7 +345,7 @@ namespace UiPath.IdentityServer.Web.Application.Services
 
             // Only a successful update with a changed email triggers a new confirmation mail,
             // because EmailConfirmed was cleared during validation.
-            if (result.Succeeded && emailChanged)
+            if (emailChanged)
             {
                 await SendConfirmationEmailAsync(user);
             }
