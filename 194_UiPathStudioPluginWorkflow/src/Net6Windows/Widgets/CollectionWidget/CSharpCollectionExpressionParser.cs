@@ -73,16 +73,8 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
                 var arguments = objectCreation.ArgumentList.Arguments;
                 return arguments.First().ToString();
             }
-            else if (node is LiteralExpressionSyntax literal)
-            {
-                // Literals keep their text as written (quotes, escapes, suffixes), so the text can
-                // be written back as code.
-                return literal.Token.Text;
-            }
-            if (node.IsKind(SyntaxKind.StringLiteralExpression))
-            {
-                return $"\"{node}\"";
-            }
+            // Literals and every other item keep their text as written (quotes, escapes,
+            // suffixes), so the text can be written back as code.
             return node.ToString();
         }
 

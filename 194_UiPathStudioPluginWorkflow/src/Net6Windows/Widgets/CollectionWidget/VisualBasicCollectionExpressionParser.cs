@@ -80,18 +80,7 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.CollectionWidget
             {
                 return objectCreationExpressionSyntax.ArgumentList.Arguments.First().ToString();
             }
-            if (node is Microsoft.CodeAnalysis.VisualBasic.Syntax.LiteralExpressionSyntax lit)
-            {
-                return lit.Kind() switch
-                {
-                    SyntaxKind.NothingLiteralExpression => node.ToString(),
-                    _ => lit.Token.Text,
-                };
-            }
-            if (node.IsKind(SyntaxKind.StringLiteralExpression))
-            {
-                return $"\"{node}\"";
-            }
+            // Literals, Nothing included, and every other item keep their text as written.
             return node.ToString();
         }
 
