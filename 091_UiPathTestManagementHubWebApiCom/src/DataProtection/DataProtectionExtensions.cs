@@ -102,7 +102,7 @@ public static class DataProtectionExtensions
         {
             using var scope = _scopeFactory.CreateScope();
             var context = scope.ServiceProvider.GetRequiredService<DataProtectionDbContext>();
-            return new DataProtectionKeyXmlRepository(context).GetAllElements().ToList();
+            return new DataProtectionKeyXmlRepository(context).GetAllElements();
         }
 
         public void StoreElement(XElement element, string friendlyName)
