@@ -67,10 +67,9 @@ namespace UiPath.TorvaVio.DocumentClassification.Learning.KeywordLearning
                     }
                     else
                     {
-                        // Cleanup existing vector, possibly removing least relevant keywords
-                        var prunedClassificationInfo = existingClassificationInfo.Keywords.Length >= MaxKeywords
-                            ? existingClassificationInfo.DropLeastRelevantKeywords(MaxKeywords)
-                            : existingClassificationInfo;
+                        // Cleanup existing vector, possibly removing least relevant keywords; below
+                        // MaxKeywords the same instance comes back.
+                        var prunedClassificationInfo = existingClassificationInfo.DropLeastRelevantKeywords(MaxKeywords);
 
                         // The extracted information always holds exactly one keyword, built in
                         // GetHumanValidatedInformation.
