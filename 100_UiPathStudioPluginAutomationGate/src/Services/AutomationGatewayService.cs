@@ -188,9 +188,6 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Services
         
         private void DisposeSatellites()
         {
-            if (_activeSatellites is null)
-                return;
-
             foreach (var satellite in _activeSatellites)
             {
                 try
