@@ -28,9 +28,8 @@ namespace UiPath.TorvaVio.BusinessRules.Rules
 
         public decimal GetValue(IDataContext context)
         {
-            // A missing table leaves tableContext null, which is reported as an expression error.
-            context.GetTable(TableField, out var tableContext);
-            if (tableContext == null)
+            // A missing table is reported as an expression error.
+            if (!context.GetTable(TableField, out var tableContext))
             {
                 throw new MEvaluatorException($"Table not found: {TableField}");
             }
