@@ -120,7 +120,7 @@ public static class SqlStatementGenerator
         }
         string sqlType = keyColumns.SingleOrDefault().Type.SqlType;
         // A bare nvarchar declares a single character, so it takes the watermark column's length.
-        return sqlType == "nvarchar" ? "[NVARCHAR](200)" : sqlType;
+        return sqlType == "nvarchar" ? GetWatermarkType<string>() : sqlType;
     }
 
     private static string GetKeyColumnNames(IEnumerable<ColumnInfo> keyColumns)
