@@ -175,7 +175,7 @@ public class ProjectExportBackgroundTaskHandler : ProjectMigrationBackgroundTask
     private static string ToFileNamePart(string value)
     {
         var invalidChars = Path.GetInvalidFileNameChars();
-        return new string((value ?? string.Empty).Select(c => invalidChars.Contains(c) || c == '/' || c == '\\' ? '_' : c).ToArray());
+        return new string((value ?? string.Empty).Select(c => invalidChars.Contains(c) || c == '\\' ? '_' : c).ToArray());
     }
     private static List<IProjectMigrationProcessor> GetExportProcessors(IServiceProvider serviceProvider,
         ProjectMigrationJobDto migrationJob)
