@@ -126,7 +126,7 @@ namespace UiPath.TorvaVio.ValidationStation.ValueParsing.AddressParser
             // tokens with the city at 4 gives iThird 3, first 1 and last 8, which is tokens 1 to
             // 7. The window is widened for extra city words and capped at the token count.
             var iThird = partsToProcess.Length / 3;
-            var cityFirstWord = bestMatch.CityMatch.Value.Name.Split(' ')[0];
+            var cityFirstWord = bestMatch.CityMatch.Value.Parts[0];
             var lastIndexCity = partsToProcess.IndexOf(cityFirstWord, 0, partsToProcess.Length, StringComparer.OrdinalIgnoreCase);
             var firstIndex = lastIndexCity - iThird < 0 ? 0 : lastIndexCity - iThird;
             var lastIndex = firstIndex + 2 * iThird + 1;
