@@ -385,23 +385,24 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
                 return;
             }
 
-            // Both arrays start empty. When the handwriting feature is off, its array is never
+            // The handwriting array starts empty. When the handwriting feature is off, it is never
             // reassigned, so an empty list is saved for every document type. Signature fields are
             // saved only when the signature feature is on.
-            var signatureFieldIds = Array.Empty<string>();
             var handwritingFieldIds = Array.Empty<string>();
             // Every document type is saved on each change, not just the one that raised
-            // FieldSettingsChanged.
+            // FieldSettingsChanged. Each document type's ids are turned into field records and
+            // saved separately under that type's id.
             foreach (var documentType in DocumentTypes)
             {
                 if (_isSignatureFeatureEnabled)
                 {
                     // Only fields with IsChecked == true are kept. False and null both count as
                     // unchecked.
-                    signatureFieldIds = documentType.SignatureFields
+                    var signatureFieldIds = documentType.SignatureFields
                     .Where(f => f.IsChecked == true)
                     .Select(f => f.Id)
                     .ToArray();
+                    _processingService.SaveSignatureFields(documentType.DocumentTypeId, signatureFieldIds.Select(f => new SignatureField { FieldId = f }).ToArray());
                 }
 
                 if (_isHandwritingFeatureEnabled)
@@ -412,12 +413,6 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.TemplateManager.ViewModels
                     .ToArray();
                 }
 
-                // Each document type's ids are turned into field records and saved separately
-                // under that type's id.
-                if (_isSignatureFeatureEnabled)
-                {
-                    _processingService.SaveSignatureFields(documentType.DocumentTypeId, signatureFieldIds.Select(f => new SignatureField { FieldId = f }).ToArray());
-                }
                 _processingService.SaveHandwritingFields(documentType.DocumentTypeId, handwritingFieldIds.Select(f => new HandwritingField { FieldId = f }).ToArray());
             }
         }
