@@ -134,7 +134,7 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.FilterWidget
             
             try
             {
-                wrapper.Value = _condition.Value != null && !_condition.Value?.GetType().Equals(typeVariant) == true
+                wrapper.Value = _condition.Value != null && !_condition.Value?.GetType().Equals(Nullable.GetUnderlyingType(expressionType.ExpressionType) ?? expressionType.ExpressionType) == true
                     ? Convert.ChangeType(_condition.Value, expressionType.ExpressionType)
                     : _condition.Value;
                 
