@@ -90,6 +90,8 @@ namespace UiPath.Studio.Plugin.Workflow.Patches
             using (var sr = new StringReader(text))
             {
                 var schemaContext = new XamlSchemaContext();
+                if (!IsClipboardDataRoot(text, schemaContext))
+                    return false;
                 using (var reader = new XamlXmlReader(sr, schemaContext))
                 {
                     var root = (ClipboardData)XamlServices.Load(reader);
@@ -100,6 +102,20 @@ namespace UiPath.Studio.Plugin.Workflow.Patches
                     return ClipboardDataUtil.TryPutOnClipBoard(data, metadata, designerView.Context);
                 }
             }
+        }
+
+        private static bool IsClipboardDataRoot(string text, XamlSchemaContext schemaContext)
+        {
+            using (var sr = new StringReader(text))
+            using (var reader = new XamlXmlReader(sr, schemaContext))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType == XamlNodeType.StartObject)
+                        return reader.Type?.UnderlyingType == typeof(ClipboardData);
+                }
+            }
+            return false;
         }
     }
 }
