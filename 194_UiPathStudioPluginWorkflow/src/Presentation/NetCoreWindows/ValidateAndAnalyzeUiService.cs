@@ -82,8 +82,8 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation.NetCoreWindows
             _errorsServicesRepositoryFactory = errorsServicesRepositoryFactory;
             _featureHandlerBuilder = featureHandlerBuilder;
             
-            // The proxy is built once, here. Initialize and the analyze paths null-check it, but
-            // the CanAnalyze methods dereference it directly.
+            // The proxy is built once, here. Initialize, the analyze paths and the CanAnalyze
+            // methods all null-check it.
             _workflowAnalyzerServiceProxy = workflowAnalyzerServiceProxyFactory();
             _analyzerResultsPacker = analyzerResultsPacker;
             _errorsService = errorsService;
@@ -368,10 +368,10 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation.NetCoreWindows
         }
 
         private bool CanAnalyzeAndValidateFile() => _validationLock.CanExecute && (ValidateCommand?.CanExecute() ?? false) 
-                                                     && _workflowAnalyzerServiceProxy.AnalyzeActiveFileCommand.CanExecute() && !IsProjectBusy();
+                                                     && (_workflowAnalyzerServiceProxy?.AnalyzeActiveFileCommand.CanExecute() ?? false) && !IsProjectBusy();
 
         private bool CanAnalyzeAndValidateProject() => _validationLock.CanExecute && (ValidateProjectCommand?.CanExecute() ?? false) 
-                                                        && _workflowAnalyzerServiceProxy.AnalyzeProjectCommand.CanExecute() && !IsProjectBusy();
+                                                        && (_workflowAnalyzerServiceProxy?.AnalyzeProjectCommand.CanExecute() ?? false) && !IsProjectBusy();
 
         private void ErrorAddedRaised(object sender, ErrorSource errorSource)
         {
