@@ -114,6 +114,11 @@ public sealed class ResourceSearchTreeViewModel : GenericTreeViewModel<IResource
     {
         if ((viewModel?.WidgetInfo as SolutionResourcesWidget) is { } widget)
         {
+            if (_resourceKind != widget.ResourceType)
+            {
+                _isStale = true;
+            }
+
             _resourceKind = widget.ResourceType;
         }
     }
