@@ -73,7 +73,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project
 
             // This prefix check uses the default string comparison, while the entry-point check
             // below ignores case.
-            if (DefaultEntryPoint?.Location?.StartsWith(relativeFolderPath) == true)
+            if (DefaultEntryPoint?.Location?.MakeRelative(Directory).StartsWith(relativeFolderPath) == true)
             {
                 return true;
             }
