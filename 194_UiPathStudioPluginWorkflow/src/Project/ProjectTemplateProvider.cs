@@ -35,10 +35,10 @@ namespace UiPath.Studio.Plugin.Workflow.Project
         private static readonly Dictionary<string, ProjectTemplate> _userDefinedTemplates = new Dictionary<string, ProjectTemplate>();
         private readonly IFileSystem _fileSystem;
         /// <summary>
-        /// Only loading takes this lock. Save, delete and Reset change the shared dictionary
-        /// without it.
+        /// Shared by all instances, like the dictionary it guards. Loading, save, delete and Reset
+        /// take it before touching the shared dictionary.
         /// </summary>
-        private readonly object _loadLock = new object();
+        private static readonly object _loadLock = new object();
         private readonly IPathConstants _pathConstants;
         private readonly IProfile _profile;
         private readonly IProjectTemplateFactory _projectTemplateFactory;
@@ -64,10 +64,13 @@ namespace UiPath.Studio.Plugin.Workflow.Project
                 // Otherwise they stay cached but are left out of the list.
                 if (_profile.GetFlag("AllowUserTemplates"))
                 {
-                    var userDefinedTemplates = _userDefinedTemplates.Values.Select(cpt => cpt.ToReference());
-                    // Union drops a reference that is equal to one already in the built-in list,
-                    // so duplicates appear once.
-                    return defaultTemplates.Union(userDefinedTemplates).ToArray();
+                    lock (_loadLock)
+                    {
+                        var userDefinedTemplates = _userDefinedTemplates.Values.Select(cpt => cpt.ToReference());
+                        // Union drops a reference that is equal to one already in the built-in list,
+                        // so duplicates appear once.
+                        return defaultTemplates.Union(userDefinedTemplates).ToArray();
+                    }
                 }
                 return defaultTemplates;
             }
@@ -76,9 +79,14 @@ namespace UiPath.Studio.Plugin.Workflow.Project
         public IProjectTemplate GetTemplate(string id)
         {
             ProjectTemplate projectTemplate;
+            bool found;
+            lock (_loadLock)
+            {
+                found = _userDefinedTemplates.TryGetValue(id, out projectTemplate);
+            }
             // User templates take priority over built-in ones with the same id. A clone is
             // returned so that changes made by the caller never reach the cached instance.
-            return _userDefinedTemplates.TryGetValue(id, out projectTemplate) ? projectTemplate.Clone() : _projectTemplateFactory.FromTemplateId(id);
+            return found ? projectTemplate.Clone() : _projectTemplateFactory.FromTemplateId(id);
         }
 
         public IProjectTemplate GenerateTemplate(string fileName)
@@ -188,7 +196,10 @@ namespace UiPath.Studio.Plugin.Workflow.Project
             var templateDestination = _fileSystem.Path.Combine(destinationTemplateFolder, _fileSystem.Path.GetFileName(customProjectTemplate.Destination));
             // The cache entry is removed before the folder is replaced. The next folder scan or
             // load then reads the new template.json instead of returning the old cached data.
-            _userDefinedTemplates.Remove(destinationTemplateFolder);
+            lock (_loadLock)
+            {
+                _userDefinedTemplates.Remove(destinationTemplateFolder);
+            }
             var destinationTemplateFolderInfo = _fileSystem.DirectoryInfo.FromDirectoryName(destinationTemplateFolder);
 
             if (destinationTemplateFolderInfo.Exists)
@@ -273,8 +284,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project
             template.SourceFolderName = templateDirectory;
             template.Source = source;
 
-            // Add cannot hit a duplicate here because the lookup above runs under the same lock.
-            // Save and delete do not take that lock.
+            // Add cannot hit a duplicate here because the lookup above runs under the same lock,
+            // which every instance shares.
             _userDefinedTemplates.Add(templateDirectory, template);
 
             templateReference = template.ToReference();
@@ -318,18 +329,22 @@ namespace UiPath.Studio.Plugin.Workflow.Project
         /// </summary>
         public bool TryDeleteTemplate(string id)
         {
-            if (_userDefinedTemplates.ContainsKey(id))
+            lock (_loadLock)
             {
-                _userDefinedTemplates.Remove(id);
-                _fileSystem.DirectoryInfo.FromDirectoryName(id).DeleteWithReadOnlyContent();
-                return true;
+                if (_userDefinedTemplates.ContainsKey(id))
+                {
+                    _userDefinedTemplates.Remove(id);
+                    _fileSystem.DirectoryInfo.FromDirectoryName(id).DeleteWithReadOnlyContent();
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         public void Reset()
         {
-            _userDefinedTemplates.Clear();
+            lock (_loadLock)
+                _userDefinedTemplates.Clear();
         }
     }
 }
