@@ -221,7 +221,14 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
         public async Task WaitRegistrationAsync()
         {
             await _waitForRegistration.Task;
-            await _registrationTask!;
+            try
+            {
+                await _registrationTask!;
+            }
+            catch (OperationCanceledException)
+            {
+                Trace.TraceWarning("ActivitiesRegistrationService registration cancelled before it started.");
+            }
         }
 
         private void InitializeActivitiesFromAssemblies(TargetFramework projectTargetFramework, CancellationToken token)
