@@ -77,7 +77,8 @@ namespace UiPath.Studio.Plugin.Workflow.Project.Services
             // copy gets its own metadata.
             var copiedFileProjectItems = workflowProject.Root.EnumerateTreeModelItems()
                 .Where(i => (i.ProjectItemType == ProjectItemType.File ||
-                             i.ProjectItemType == ProjectItemType.Workflow) &&
+                             i.ProjectItemType == ProjectItemType.Workflow ||
+                             i.ProjectItemType == ProjectItemType.Folder) &&
                             copiedItems.ContainsKey(i.Location))
                 .SelectMany(i => i.EnumerateTreeModelItems().OfType<FileProjectItem>());
 
