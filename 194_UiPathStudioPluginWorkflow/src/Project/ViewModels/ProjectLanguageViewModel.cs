@@ -36,7 +36,7 @@ namespace UiPath.Studio.Plugin.Workflow.Project.ViewModels
         {
             // Any language other than C#, including a project that is not a workflow model, gets
             // the VB text.
-            if ((project as IWorkflowProjectModel).ExpressionLanguage == UiPath.Project.ExpressionLanguage.CSharp)
+            if ((project as IWorkflowProjectModel)?.ExpressionLanguage == UiPath.Project.ExpressionLanguage.CSharp)
             {
                 Label = UiPath.Studio.Plugin.Workflow.Shared.LocalizationResources.strings.CSharp_ExpressionLanguage_Text;
                 ToolTip = LocalizationResources.strings.Project_CSharpLanguage_Tooltip;
