@@ -123,7 +123,7 @@ public abstract class FileCleaner: IFileCleaner
         {
             // Matching is by simple name only; version and public key are ignored. An assembly is
             // kept if any loaded activities assembly has that name.
-            var projectAssembly = _activitiesAssemblies.FirstOrDefault(asm => asm.GetName().Name == assemblyReference.AssemblyName.Name);
+            var projectAssembly = _activitiesAssemblies.FirstOrDefault(asm => asm.GetName().Name == assemblyReference.AssemblyName?.Name);
             if (projectAssembly == null)
             {
                 assemblyReferencesToRemove.Add(assemblyReference);
