@@ -119,8 +119,8 @@ namespace UiPath.Studio.Plugin.Workflow.Resources.ProjectResources
 			if (((ExpressionResourceServiceBase)_projectResourceFactoryServices).GetResourceNameValidationError(workflowId, name) != null)
 				return;
 
-			// The variable is added to the first open designer, not looked up by workflowId.
-			var designer = _designerRepository.GetAllDesigners().FirstOrDefault() as IDesignerOwner;
+			// The variable is added to the designer looked up by workflowId.
+			var designer = _designerRepository.GetDesigner(workflowId) as IDesignerOwner;
 			var rootModelItem = designer.GetRootModelItem();
 			
 			var newVariable = Variable.Create(name, resourceType, VariableModifiers.None);
