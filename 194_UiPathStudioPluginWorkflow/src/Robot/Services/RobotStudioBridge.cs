@@ -315,10 +315,10 @@ namespace UiPath.Studio.Plugin.Workflow.Robot.Services
 
             OnFirstChanceException?.Invoke(this, exceptionRecord);
 
-            OutputLogger.WriteMessage(new LogEventArgs(DateTime.Now, $"{exceptionRecord.ActivityInfo.Name}: {exceptionRecord.Error.Message}", LogLevel.Error));
+            OutputLogger.WriteMessage(new LogEventArgs(DateTime.Now, $"{exceptionRecord.ActivityInfo?.Name}: {exceptionRecord.Error.Message}", LogLevel.Error));
             _telemetryProvider.FireEvent("RuntimeError", ("RuntimeError", (object)new RuntimeErrorTelemetryObject
             {
-                ActivityType = exceptionRecord.ActivityInfo.TypeName,
+                ActivityType = exceptionRecord.ActivityInfo?.TypeName,
                 Error = exceptionRecord.Error.Type
             }));
         }
