@@ -223,7 +223,7 @@ namespace UiPath.Studio.Plugin.Workflow.Search
             var searchTags = searchParameters.SearchTags;
 
             var properties = new List<SearchResult>();
-            if (searchTags.ShouldSearch("DesignerActivity", "Variable"))
+            if (searchTags.ShouldSearch("DesignerActivity", "Variable", "Property", "Annotation"))
             {
                 // Id refs are refreshed before the walk, because results store the IdRef that the
                 // Focus methods later use to find the activity again.
