@@ -161,7 +161,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             {
                 // Only categories whose Id holds a '/' are kept. For example, "A/B" splits into 2
                 // parts and is kept, while "A" is dropped.
-                try { return pi?.ActivityCategories?.Where(ac => ac?.Id?.Split('/').Length > 1); }
+                try { return pi?.ActivityCategories?.Where(ac => ac?.Id?.Split('/').Length > 1) ?? Enumerable.Empty<ActivityCategory>(); }
                 catch (Exception ex) { ex.Trace(); }
 
                 return Enumerable.Empty<ActivityCategory>();
