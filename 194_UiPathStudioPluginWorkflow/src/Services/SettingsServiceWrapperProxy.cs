@@ -95,8 +95,15 @@ internal sealed class SettingsServiceWrapperProxy : TwoWayShellEndpointBase<ISet
         DeleteActivitiesFile(_pathConstants.FavoriteActivitiesXml);
         DeleteActivitiesFile(_pathConstants.RecentActivitiesXml);
 
-        // Unlike the settings-changed handler, a remote failure here is not caught.
-        await RemoteExecute(s => s.SettingsReset());
+        // As in the settings-changed handler, a remote failure here is only traced.
+        try
+        {
+            await RemoteExecute(s => s.SettingsReset());
+        }
+        catch (Exception ex)
+        {
+            ex.Trace("settings reset remote execute");
+        }
     }
 
     /// <summary>
