@@ -132,7 +132,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
             {
                 MigrateNamespaces(() => TextExpression.GetNamespacesForImplementation(activityBuilder),
                     (references) => TextExpression.SetNamespacesForImplementation(activityBuilder, references),
-                    _namespacesToRemove, _importReferenceToAdd.Select(ir => ir.Namespace).Distinct().ToList());
+                    _namespacesToRemove, _importReferenceToAdd.Select(ir => ir.Namespace).Where(n => n != null).Distinct().ToList());
             }
             catch (Exception ex)
             {
