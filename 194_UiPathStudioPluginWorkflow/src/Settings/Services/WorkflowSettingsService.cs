@@ -110,10 +110,12 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
             // Builds and registers every view model once at construction time, before any
             // governance change can be raised.
             RegisterSettings();
-            ((ICategoryGovernanceService)workflowGovernanceService).GovernanceStateChanged += (s, e) =>
-                {
-                    RegisterSettings();
-                };
+            ((ICategoryGovernanceService)workflowGovernanceService).GovernanceStateChanged += OnGovernanceStateChanged;
+        }
+
+        private void OnGovernanceStateChanged(object sender, EventArgs e)
+        {
+            RegisterSettings();
         }
 
         /// <summary>
@@ -121,6 +123,7 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
         /// </summary>
         public void Dispose()
         {
+            ((ICategoryGovernanceService)_workflowGovernanceService).GovernanceStateChanged -= OnGovernanceStateChanged;
             UnregisterGlobalSettings();
             UnregisterSlimViewSetting();
         }
@@ -636,9 +639,24 @@ namespace UiPath.Studio.Plugin.Workflow.Settings.Services
             _settingsUiService.Unregister(SettingsLocations.Advanced, DefaultProjectPathTextbox);
             _settingsUiService.Unregister(SettingsLocations.Advanced, DefaultPublishProcessPathTextbox);
             _settingsUiService.Unregister(SettingsLocations.Advanced, DefaultPublishLibraryPathTextbox);
+            _settingsUiService.Unregister(SettingsLocations.Advanced, DefaultPublishTemplatePathTextbox);
+            _settingsUiService.Unregister(SettingsLocations.Advanced, DefaultWorkflowAnalyzerPathTextbox);
+            if (_profile.ProfileKey == "StudioPro")
+            {
+                _settingsUiService.Unregister(SettingsLocations.Design, DefaultCSharpProjectToggleSwitch);
+            }
             _settingsUiService.Unregister(SettingsLocations.Design, IsDockedCreatedAnnotationDashboardToggleSwitch);
+            if (!_profile.GetFlag("ForceModernBehavior"))
+            {
+                _settingsUiService.Unregister(SettingsLocations.Design, ModernBehaviorToggleSwitch);
+            }
+            if (_profile.GetFlag("EnableObjectBrowser"))
+            {
+                _settingsUiService.Unregister(SettingsLocations.Design, ObjectRepositoryEnforcedToggleSwitch);
+            }
             _settingsUiService.Unregister(SettingsLocations.Dashboard, RunAnalyzerOnPublishDashboardToggleSwitch);
             _settingsUiService.Unregister(SettingsLocations.Dashboard, RunAnalyzerOnRunDashboardToggleSwitch);
+            _settingsUiService.Unregister(SettingsLocations.Dashboard, AnalyzeRpaXamlOnlyToggleSwitch);
         }
 
         private void UnregisterSlimViewSetting()
