@@ -14,13 +14,15 @@ namespace UiPath.StudioCommon.CustomEntities
 
         /// <summary>
         /// Maps every column to a property name that is unique within the list. Columns whose names
-        /// collide after ToIdentifier get suffixes 1, 2, … in column order. For example, "a b" and
+        /// collide after ToIdentifier get suffixes 1, 2, … in column order, skipping any suffix that
+        /// would repeat a name already in use. For example, "a b" and
         /// "a-b" become "a_b1" and "a_b2".
         /// </summary>
         public static Dictionary<DataColumn, string> GetCuratedPropertyNames(IReadOnlyList<DataColumn> columns)
         {
             var valueTuples = columns.Select(c => (c, ToIdentifier(c.ColumnName)));
             var propertyNames = new Dictionary<DataColumn, string>();
+            var usedNames = new HashSet<string>(valueTuples.Select(t => t.Item2));
             foreach (var group in valueTuples.GroupBy(t => t.Item2))
             {
                 var members = group.ToArray();
@@ -33,10 +35,17 @@ namespace UiPath.StudioCommon.CustomEntities
                     continue;
                 }
 
+                int suffix = 0;
                 for (int i = 0; i < members.Length; i++)
                 {
                     // Add example: `Failed` => `Failed1` and `Failed2`
-                    propertyNames[members[i].Item1] = group.Key + (i + 1).ToString();
+                    string candidate;
+                    do
+                    {
+                        candidate = group.Key + (++suffix).ToString();
+                    }
+                    while (!usedNames.Add(candidate));
+                    propertyNames[members[i].Item1] = candidate;
                 }
             }
             return propertyNames;
