@@ -27,7 +27,8 @@ namespace UiPath.Studio.Plugin.Workflow.Utilities
         }
         public override int GetHashCode(string obj)
         {
-            return obj.GetHashCode();
+            // Equals can match strings of different content, so every string shares one hash.
+            return 0;
         }
     }
 }
