@@ -77,6 +77,9 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
                         compilerCommand.TypedDataTableDto.IdRef, compilerCommand.TypedDataTableDto.Hash,
                         compilerCommand.EntityAssemblyKey.AssemblyName, columns, referencedAssemblies);
 
+                    if (rawAssembly is null)
+                        throw new CompilationErrorException($"Type {kind.Name} code generation failed", ImmutableArray<Diagnostic>.Empty);
+
                     return GenerateAssemblyWrapper(name, compilerCommand.TypedDataTableDto.Hash, rawAssembly);
                 })
                 .ToList();
@@ -85,9 +88,10 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
         await _assemblyRepository.StoreAssembliesAsync(projectDirectory, customTypeAssemblyWrappers);
 
         // Moves the id counter past the restored assemblies so new names do not reuse an id. For
-        // example, 3 restored while the counter is 1 gives a next id of 4. Math.Max keeps a
+        // example, restored ids up to 3 while the counter is 1 give a next id of 4. Math.Max keeps a
         // counter that is already higher.
-        SetNextId(customTypeAssemblyWrappers.Count);
+        SetNextId(Math.Max(customTypeAssemblyWrappers.Count, customTypeAssemblyWrappers
+            .Select(wrapper => GetIdFromAssemblyName(wrapper.Key?.AssemblyName)).DefaultIfEmpty(0).Max()));
     }
 
     public async ValueTask<CustomTypesAssembly> BuildDynamicEntityAssemblyAsync(Type kind, string idRef, string hash,
@@ -213,6 +217,14 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
         {
             return ++_currentId;
         }
+    }
+
+    private static int GetIdFromAssemblyName(string assemblyName)
+    {
+        if (string.IsNullOrEmpty(assemblyName)) return 0;
+        var start = assemblyName.Length;
+        while (start > 0 && char.IsDigit(assemblyName[start - 1])) start--;
+        return int.TryParse(assemblyName.Substring(start), out var id) ? id : 0;
     }
 
     private static void SetNextId(int maxId)
