@@ -108,9 +108,9 @@ internal class TypedDataTableService : ITypedDataTableService
     {
         using (await _storeLock.Acquire())
         {
-            var idRef = WorkflowViewState.GetIdRef((Activity)viewModel.ModelItem.GetCurrentValue());
-            // Morphs only when the store has an entry under this idRef.
-            if (!_store.TryGetValue(idRef, out _)) return;
+            // Morphs only when the activity's type argument comes from an assembly held in the store.
+            var typeArgument = ((Activity)viewModel.ModelItem.GetCurrentValue()).GetType().GetGenericArguments().FirstOrDefault();
+            if (typeArgument is null || !_store.Values.Any(x => x.Assembly == typeArgument.Assembly)) return;
 
             MorphActivity(viewModel.ModelItem, typeof(DataRow));
         }
