@@ -59,6 +59,7 @@ namespace UiPath.Studio.Plugin.Workflow.Windows {
             _projectLoaderService.ProjectLoaded -= _projectLoaderService_ProjectLoaded;
             _documentService.ActiveDocumentChanged -= _documentService_ActiveDocumentChanged;
             _documentService.DocumentClosed -= _documentService_DocumentClosed;
+            SetCurrentDocument(null);
             ClearContentCache();
             base.OnClose();
         }
@@ -129,9 +130,17 @@ namespace UiPath.Studio.Plugin.Workflow.Windows {
                 }
 
                 addInContract = _addInService.Unmarshal(token);
-                // The id is checked absent just above, but GetContent is awaited in between; two
-                // overlapping calls for the same id would both reach Add.
-                _documentContents.Add(document.WorkflowId, addInContract);
+                // The id is checked absent just above, but GetContent is awaited in between; an
+                // overlapping call for the same id may have cached a host already, so it is reused.
+                if (_documentContents.TryGetValue(document.WorkflowId, out var cachedContract))
+                {
+                    addInContract.Close();
+                    addInContract = cachedContract;
+                }
+                else
+                {
+                    _documentContents.Add(document.WorkflowId, addInContract);
+                }
             }
 
             WindowContent = addInContract?.View;
