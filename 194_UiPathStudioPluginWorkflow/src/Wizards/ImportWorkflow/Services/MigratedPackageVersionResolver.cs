@@ -71,6 +71,7 @@ internal sealed class MigratedPackageVersionResolver : IMigratedPackageVersionRe
             {
                 _migrationTelemetryService.MigrateProjectOperation.AddError(package, e);
                 e.Trace();
+                newProjectPackages.Add(package);
             }
         }
 
@@ -89,8 +90,8 @@ internal sealed class MigratedPackageVersionResolver : IMigratedPackageVersionRe
             return (oldVersion, Result.Same);
         }
 
-        // Parse throws on a version string NuGet cannot read; the caller's catch then drops the
-        // package.
+        // Parse throws on a version string NuGet cannot read; the caller's catch then keeps the
+        // package at its old version.
         var oldVer = NuGetVersion.Parse(oldVersion);
 
         var newVersions = packages
