@@ -64,7 +64,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling
             if (activityType.GetInterfaces().Any(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IActivityTemplateFactory<>)))
             {
                 var methodName = nameof(IActivityTemplateFactory<Activity>.Create);
-                return activityType.GetMethod(methodName).Invoke(obj, new object[] { null, null }) as Activity;
+                return obj.GetType().GetMethod(methodName).Invoke(obj, new object[] { null, null }) as Activity;
             }
 
             // State machine and flowchart nodes are accepted even though they are not activities;
