@@ -110,6 +110,10 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowHandling.Business
                 }
 
                 var lineNumbers = GetLineNumbers(activityParent, modelService);
+                if (lineNumbers == null)
+                {
+                    continue;
+                }
 
                 // Line numbers are computed here off the UI thread; applying them to model items
                 // is posted to the dispatcher.
