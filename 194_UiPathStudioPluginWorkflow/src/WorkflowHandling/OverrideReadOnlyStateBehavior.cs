@@ -95,6 +95,11 @@ public sealed class OverrideReadOnlyStateBehavior : WorkflowDesigner_DeleteBehav
 
     public override void Execute(IDesignerOwner designerOwner, ActivityDeletedEventArgs contextObject)
     {
+        if (!_shouldOverride)
+        {
+            return;
+        }
+
         // During a delete-menu action the root designer is briefly editable, then the
         // selection-based state is restored afterwards.
         if (contextObject.EventTrigger == DeleteEventTrigger.OnceBeforeDeleteMenuActionExecuted)
