@@ -166,7 +166,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.Services
                     Type = typeof(string),
                 };
                 return result;
-            });
+            }).ToList();
             return connectionArguments;
         }
 
