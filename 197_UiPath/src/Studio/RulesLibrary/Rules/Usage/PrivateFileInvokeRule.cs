@@ -45,6 +45,11 @@ namespace UiPath.Studio.RulesLibrary.Rules.Usage
                     var argName = rm.GetString(argumentDisplayName);
                     if (arg.DisplayName == argName)
                     {
+                        if (arg.DefinedExpression == null || arg.DefinedExpression.Length < 2)
+                        {
+                            continue;
+                        }
+
                         //removed the double quotes
                         var argFile = arg.DefinedExpression.Substring(1, arg.DefinedExpression.Length - 2);
                         // Without a project context or an ignore list there is nothing to compare,
