@@ -48,6 +48,8 @@ namespace UiPath.Studio.App.Desktop.FileSystem
 
         public void Clear()
         {
+            _cts?.Cancel();
+            _pendingSnapshot = null;
             _currentSnapshot = null;
         }
 
