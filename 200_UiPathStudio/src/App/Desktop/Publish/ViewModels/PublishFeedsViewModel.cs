@@ -65,9 +65,9 @@ namespace UiPath.Studio.App.Desktop.Publish.ViewModels
             // The local folder entry is offered only for libraries, and only when allowed.
             if (publishOutputType == PublishOutputType.Library && allowLocalFeed)
             {
-                // Assigned to the field, so no LocalFeed change notification is raised here,
-                // unlike CustomFeed.
-                _localFeed = CreateLocalFeed(publishOutputType);
+                // Assigned through the property, so a LocalFeed change notification is raised here,
+                // like CustomFeed.
+                LocalFeed = CreateLocalFeed(publishOutputType);
                 Feeds.Add(LocalFeed);
             }
 
