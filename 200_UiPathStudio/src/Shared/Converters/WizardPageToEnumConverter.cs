@@ -25,6 +25,10 @@ namespace UiPath.Studio.Shared.Converters
             var wizPage = Enum.ToObject(enumType, values[0]);
 
             var wizard = values[1] as Wizard;
+            if (wizard == null)
+            {
+                return DependencyProperty.UnsetValue;
+            }
             // Returns null when no page has that name.
             var page = wizard.Items.OfType<WizardPage>().FirstOrDefault(i => i.Name == wizPage.ToString());
             return page;
