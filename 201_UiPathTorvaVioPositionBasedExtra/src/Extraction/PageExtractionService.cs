@@ -120,8 +120,7 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Extraction
                 .Union(pageTemplate.Tables.SelectMany(t => t.Headers).Select(h => h.FieldId))
                 .ToImmutableHashSet(StringComparer.OrdinalIgnoreCase);
 
-            // The comparison ignores case here, while ExtractFields matches plain field ids with
-            // case.
+            // The comparison ignores case here, as ExtractFields does for plain field ids.
             return allSelectedFieldIds.Intersect(allTemplateFieldIds).Any();
         }
 
@@ -131,9 +130,9 @@ namespace UiPath.TorvaVio.PositionBasedExtraction.Extraction
             var fieldDataPoints = new List<DataPoint>();
             foreach (var field in this._pageTemplate.Fields)
             {
-                // Plain fields match capabilities by exact, case-sensitive id, unlike tables and
-                // columns, which ignore case.
-                var fieldCapability = capabilitiesFields.FirstOrDefault(f => string.Equals(f.FieldId, field.Field));
+                // Plain fields match capabilities by id ignoring case, like tables and columns.
+                var fieldCapability = capabilitiesFields.FirstOrDefault(f =>
+                    string.Equals(f.FieldId, field.Field, StringComparison.OrdinalIgnoreCase));
                 if (fieldCapability == null)
                 {
                     System.Diagnostics.Trace.TraceInformation(
