@@ -32,9 +32,8 @@ namespace UiPath.TorvaVio.PositionBasedExtraction
             var pageTemplates = ImmutableArray.CreateBuilder<PageTemplate>();
             foreach (var tokenizedPage in tokenizedDocument.Pages)
             {
-                // Page index 0 always gets empty evidence, and every other page gets evidence
-                // generated with no excluded boxes.
-                var evidence = tokenizedPage.PageIndex == 0 ? ImmutableArray<TokenTemplate>.Empty : _evidenceGenerator.GenerateEvidence(tokenizedPage, ImmutableArray<Box>.Empty);
+                // Every page gets evidence generated with no excluded boxes.
+                var evidence = _evidenceGenerator.GenerateEvidence(tokenizedPage, ImmutableArray<Box>.Empty);
                 var pageTemplate = new PageTemplate(evidence, 
                                                     ImmutableArray<FieldTemplate>.Empty,
                                                     ImmutableArray<TableTemplate>.Empty,
