@@ -105,6 +105,7 @@ namespace UiPath.TorvaVio.PDF.Optimization
                         // The page is drawn from the input document, whose pages keep their
                         // positions while the copy is edited.
                         DrawPageAsImage(inputPdf.Pages[currentPage], bestScale, imageStream);
+                        imageStream.Seek(0, SeekOrigin.Begin);
 
                         using (var image = Image.FromStream(imageStream))
                         {
