@@ -28,7 +28,7 @@ namespace UiPath.TorvaVio.PDF
                     // back from the page height.
                     return Box.CreateUnchecked(rectangleBox.Left, Math.Max(0, page.Height - rectangleBox.Bottom), rectangleBox.Height, rectangleBox.Width);
                 case PdfRotation.Deg180:
-                    return Box.CreateUnchecked(Math.Max(0, page.Height - rectangleBox.Top), Math.Max(0, page.Width - rectangleBox.Left), rectangleBox.Width, rectangleBox.Height);
+                    return Box.CreateUnchecked(Math.Max(0, page.Height - rectangleBox.Bottom), Math.Max(0, page.Width - rectangleBox.Right), rectangleBox.Width, rectangleBox.Height);
                 case PdfRotation.Deg270:
                     return Box.CreateUnchecked(Math.Max(0, page.Width - rectangleBox.Right), rectangleBox.Top, rectangleBox.Height, rectangleBox.Width);
                 default:
