@@ -85,8 +85,8 @@ namespace UiPath.Studio.WebServiceRepair.Services
         
         private async Task<GenerationStatus> RepairServiceAsync(IProject project, string serviceName)
         {
-            // The service is removed first and added back only after a successful generation, so a
-            // failed repair leaves it out of the project.
+            // The service is removed first; a successful generation adds the rebuilt service back,
+            // while a failed repair restores the original reference.
             var webService = project.RemoveWebService(serviceName).ToProjectWebService();
             if (webService == null)
             {
@@ -96,6 +96,7 @@ namespace UiPath.Studio.WebServiceRepair.Services
             var serviceDocument = await TryLoadDocumentAsync(webService, CancellationToken.None);
             if (!serviceDocument.IsSuccess)
             {
+                project.AddWebService(webService.ToIWebServiceReference());
                 return GenerationStatus.DocumentModelMissing;
             }
 
@@ -108,6 +109,10 @@ namespace UiPath.Studio.WebServiceRepair.Services
             if (status == GenerationStatus.Success)
             {
                 project.AddWebService(newService.ToIWebServiceReference());
+            }
+            else
+            {
+                project.AddWebService(webService.ToIWebServiceReference());
             }
 
             return status;
