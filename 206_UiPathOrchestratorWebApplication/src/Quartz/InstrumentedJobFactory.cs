@@ -1,3 +1,5 @@
+using System.Collections.Concurrent;
+
 using Abp.Dependency;
 
 using global::Quartz;
@@ -13,6 +15,8 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.Quartz
 
 		private readonly TelemetryClient _telemetry;
 
+		private readonly ConcurrentDictionary<IJob, object> _resolvedJobs = new ConcurrentDictionary<IJob, object>();
+
 		public InstrumentedJobFactory(IIocResolver resolver, TelemetryClient telemetryClient)
 		{
 			_resolver = resolver;
@@ -23,12 +27,23 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.Quartz
 		{
 			// The resolved job is wrapped so each run is timed and recorded; ReturnJob releases
 			// the job through the same resolver.
-			return new InstrumentedQuartzJob(_resolver.Resolve(bundle.JobDetail.JobType) as IJob, _telemetry);
+			var resolved = _resolver.Resolve(bundle.JobDetail.JobType);
+			var wrapper = new InstrumentedQuartzJob(resolved as IJob, _telemetry);
+			_resolvedJobs[wrapper] = resolved;
+			return wrapper;
 		}
 
 		public void ReturnJob(IJob job)
 		{
-			_resolver.Release(job);
+			object resolved;
+			if (_resolvedJobs.TryRemove(job, out resolved))
+			{
+				_resolver.Release(resolved);
+			}
+			else
+			{
+				_resolver.Release(job);
+			}
 		}
 	}
 }
