@@ -54,6 +54,7 @@ namespace UiPath.BrowserInvocation.RobotAPI.Listener.Impl
         public bool IsApproved(string consentCode, string domain)
         {
             var foundToken = _userConsentToken.Tokens.FirstOrDefault(t => string.Equals(t.Domain, domain, StringComparison.InvariantCultureIgnoreCase)
+                                                                          && !string.IsNullOrEmpty(t.ConsentCode)
                                                                           && string.Equals(t.ConsentCode, consentCode, StringComparison.InvariantCultureIgnoreCase));
             var isApproved = (foundToken != null);
             if (isApproved)
@@ -76,6 +77,7 @@ namespace UiPath.BrowserInvocation.RobotAPI.Listener.Impl
         public bool IsRejected(string consentCode, string domain)
         {
             var foundToken = _userRejectedToken.Tokens.FirstOrDefault(t => string.Equals(t.Domain, domain, StringComparison.InvariantCultureIgnoreCase)
+                                                                          && !string.IsNullOrEmpty(t.ConsentCode)
                                                                           && string.Equals(t.ConsentCode, consentCode, StringComparison.InvariantCultureIgnoreCase));
             if (foundToken != null)
             {
