@@ -23,7 +23,7 @@ namespace UiPath.Scheduler.EntityFramework.CodeGenerationExtensions
                 AnnotationValues annotationValues = column.Annotations[DynamicDefaultValueSql];
                 // The annotation's new value replaces any existing DefaultValueSql, and removing
                 // the annotation stops the base generator from also emitting it as an annotation.
-                column.DefaultValueSql = annotationValues.NewValue.ToString();
+                column.DefaultValueSql = annotationValues.NewValue == null ? null : annotationValues.NewValue.ToString();
                 column.Annotations.Remove(DynamicDefaultValueSql);
             }
 
