@@ -56,8 +56,10 @@ namespace UiPath.Scheduler.EntityFramework.IndexExtensions
                     {
                         Column = aco.Column,
                         Annotation =
-                            JsonConvert.DeserializeObject<ExtendedIndexAnnotation>(
-                                aco.Column.Annotations["IndexExtensions"].NewValue.ToString()),
+                            aco.Column.Annotations["IndexExtensions"].NewValue != null
+                            ? JsonConvert.DeserializeObject<ExtendedIndexAnnotation>(
+                                aco.Column.Annotations["IndexExtensions"].NewValue.ToString())
+                            : null,
                         DroppedAnnotation =
                             aco.Column.Annotations["IndexExtensions"].OldValue != null
                             ? JsonConvert
@@ -111,7 +113,7 @@ namespace UiPath.Scheduler.EntityFramework.IndexExtensions
 
             // Altered and added columns are merged per table so one index spanning both kinds of
             // column becomes a single operation.
-            var columnOperationsGroupedByTable = alteredColumnDefs.Concat(addedColumnDefs)
+            var columnOperationsGroupedByTable = alteredColumnDefs.Where(atco => atco.IndexedColumn.Annotation != null).Concat(addedColumnDefs)
                 .GroupBy(ats => ats.TableName)
                 .Select(g => new TableColumnDef(){ TableName = g.Key, IndexedColumns = g.Select(ge => ge.IndexedColumn)});
 
