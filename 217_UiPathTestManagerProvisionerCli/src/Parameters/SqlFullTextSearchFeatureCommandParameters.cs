@@ -18,7 +18,7 @@ public class SqlFullTextSearchFeatureCommandParameters: DatabaseCommandParameter
         
         // Only the directory is checked, because the file itself is created or overwritten on
         // write.
-        if (string.IsNullOrWhiteSpace(AppSettingsPath) && !string.IsNullOrWhiteSpace(FeatureSettingsPath) && !fileSystem.Directory.Exists(Path.GetDirectoryName(FeatureSettingsPath)))
+        if (string.IsNullOrWhiteSpace(AppSettingsPath) && !string.IsNullOrWhiteSpace(FeatureSettingsPath) && !fileSystem.Directory.Exists(Path.GetDirectoryName(fileSystem.Path.GetFullPath(FeatureSettingsPath))))
         {
             throw new ErrorCodeException(ErrorCodes.ARG_ERR_FEATURE_SETTINGS_PATH_NOT_FOUND);
         }
