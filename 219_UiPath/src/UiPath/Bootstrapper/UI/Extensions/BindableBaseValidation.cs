@@ -184,10 +184,12 @@ namespace UiPath.Bootstrapper.UI.Extensions
         }
 
         /// <summary>
-        /// Requires a non-null InteractionService; returns whether the user accepted the warnings.
+        /// Falls back to a plain message box without InteractionService; returns whether the user accepted the warnings.
         /// </summary>
         private bool ShowValidationWarning()
-            =>  InteractionService.ShowYesNoMessageBox(() => this.ValidationWarningsDisplayMessage, DialogBoxType.Warning, DialogBoxButtons.OkCancel);
+            => InteractionService == null
+                ? System.Windows.Forms.MessageBox.Show(this.ValidationWarningsDisplayMessage, string.Empty, System.Windows.Forms.MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK
+                : InteractionService.ShowYesNoMessageBox(() => this.ValidationWarningsDisplayMessage, DialogBoxType.Warning, DialogBoxButtons.OkCancel);
 
         /// <summary>
         /// For install, this takes every public property carrying any ValidationAttribute.
