@@ -93,8 +93,8 @@ namespace WellaVan.UI
 					Engine.Log(LogLevel.Error, $"{ex.Message} --- {ex.StackTrace}");
 				}
 
-				// Exit code 0 is passed even on failure.
-				Engine.Quit(0);
+				// The exception's HRESULT is passed as the exit code.
+				Engine.Quit(ex.HResult);
 			}
 		}
 
@@ -242,11 +242,14 @@ namespace WellaVan.UI
 				if (!createdNew)
 				{
 					Engine.CloseSplashScreen();
-					DialogBox.Prompt(
-						owner: _mainWindow,
-						message: Resources.InstanceAlreadyRunning,
-						type: DialogBoxType.Error,
-						buttons: DialogBoxButtons.Ok);
+					if (Command.Display == Display.Full || Command.Display == Display.Passive)
+					{
+						DialogBox.Prompt(
+							owner: _mainWindow,
+							message: Resources.InstanceAlreadyRunning,
+							type: DialogBoxType.Error,
+							buttons: DialogBoxButtons.Ok);
+					}
 
 					return;
 				}
