@@ -301,7 +301,16 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                     // Set before the import, because the later identity endpoint check depends on
                     // knowing this is an upgrade.
                     IsConfiguringUpgrade = isUpgrade;
-                    ImportParametersFile();
+                    try
+                    {
+                        ImportParametersFile();
+                    }
+                    catch (Exception ex)
+                    {
+                        InstallManager.LogException(ex);
+                        InteractionService.ShowMessageBox(ex.Message, DialogBoxType.Error);
+                        return;
+                    }
 
                     // Validation may touch databases, so it runs in the background. Only the
                     // add-on settings are always checked, and identity and storage are added when
@@ -925,7 +934,16 @@ namespace WellaVan.UI.ViewModels.Orchestrator
 
             // Set before the import because the import and validation read the scenario.
             DeployScenario = OrchestratorDeployScenario.Secondary;
-            ImportParametersFile();
+            try
+            {
+                ImportParametersFile();
+            }
+            catch (Exception ex)
+            {
+                InstallManager.LogException(ex);
+                InteractionService.ShowMessageBox(ex.Message, DialogBoxType.Error);
+                return;
+            }
 
             RunInBackground(() =>
             {
