@@ -518,7 +518,7 @@ namespace WellaVan.UI.ViewModels
                 { OrchestratorConnectionStringPropertyName,
                     this.IsRobotServiceMode ? this.OrchestratorConnectionString : string.Empty },
                 { NugetOptionsPropertyName, this.DisableOnlineFeeds ? "DisableOnlineFeeds" : string.Empty },
-                { NugetCustomFieldsPropertyName, string.Join(";", this.NugetCustomFields.Select(n => $"{n.Name},{n.Url}"))},
+                { NugetCustomFieldsPropertyName, this.InstallCustomNugetFeeds ? string.Join(";", this.NugetCustomFields.Select(n => $"{n.Name},{n.Url}")) : string.Empty},
                 { EnforceSignedExecutionPropertyName, this.EnforceSignedExecution ? "1" : ""},
                 { DisableSecuredXAMLsPropertyName, this.DisableSecuredXAMLs ? "1" : ""},
                 { TelemetryEnabledPropertyName, this.DisableTelemetry ? "0" : ""},
