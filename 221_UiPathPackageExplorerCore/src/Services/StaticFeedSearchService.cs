@@ -121,10 +121,12 @@ public sealed class StaticFeedSearchService : ISingleFeedSearchService
         }
         catch (OperationCanceledException)
         {
+            _lastSearchSessionId = null;
             throw;
         }
         catch (Exception ex)
         {
+            _lastSearchSessionId = null;
             Trace.WriteLine(ex);
             return new PackagesSearchResult(ex, _feedName);
         }
