@@ -385,9 +385,8 @@ namespace UiPath.Excel
             // axis. Every other chart has a scale only on its value axis.
             bool ChartHasMinMaxScale(XlChartType chartType)
             {
-                // The map is read with its indexer, so a chart type missing from it throws here
-                // instead of falling back to Other.
-                var chartCategory = ExcelChartHelper.GetChartCategory(ExcelChartHelper.InteropChartTypeToChartTypeMap[chartType]);
+                // A chart type missing from the map falls back to Other, as in GetChart.
+                var chartCategory = ExcelChartHelper.GetChartCategory(GetChartType(chartType));
                 if (chartCategory == ExcelChartCategory.Pie)
                 {
                     return false;
