@@ -136,14 +136,15 @@ public static class OfficeCryptography
             access = OLE.STGM.Direct | OLE.STGM.ReadWrite | OLE.STGM.ShareExclusive;
         }
 
+        var streamAccess = openAsReadOnly ? OLE.STGM.Direct | OLE.STGM.ShareExclusive : access;
         using (var file = OLE.Ole32.OpenFile(filePath, access))
         {
             EncryptionInfo encryptionInfo;
-            using (var encryptionInfoStream = file.OpenStream(_encryptionInfoStreamName, OLE.STGM.Direct | OLE.STGM.ReadWrite | OLE.STGM.ShareExclusive))
+            using (var encryptionInfoStream = file.OpenStream(_encryptionInfoStreamName, streamAccess))
             {
                 encryptionInfo = EncryptionInfoFactory.GetEncryptionInfo(encryptionInfoStream);
 
-                using (var encryptedPackageStream = file.OpenStream(_encryptedPackageStreamName, OLE.STGM.Direct | OLE.STGM.ReadWrite | OLE.STGM.ShareExclusive))
+                using (var encryptedPackageStream = file.OpenStream(_encryptedPackageStreamName, streamAccess))
                 {
                     DecryptPackage(encryptedPackageStream, encryptionInfo, password, outputStream);
                 }
@@ -222,7 +223,7 @@ public static class OfficeCryptography
         {
             // The length prefix is the plain size, needed on decryption to drop the zero padding
             // from the last segment.
-            binaryWriter.Write((ulong)stream.Length);
+            binaryWriter.Write((ulong)(stream.Length - stream.Position));
         }
 
 
