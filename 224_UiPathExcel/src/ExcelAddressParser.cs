@@ -38,7 +38,7 @@ namespace UiPath.Excel
             }
 
             /// <summary>
-            /// Used for R1C1 parsing, where row or column may stay null and ColumnIndex stays 0.
+            /// Used for R1C1 parsing, where row or column may stay null and ColumnIndex stays 0 when the column is open.
             /// </summary>
             public ParsedCellAddress()
             {
@@ -236,6 +236,7 @@ namespace UiPath.Excel
                     parsedCellAddress.RowNumber = int.Parse(r1c1Adress.Substring(rIndex + 1, cIndex - 1), NumberStyle, ParseCulture);
                     var colIndex = int.Parse(r1c1Adress.Substring(cIndex + 1, r1c1Adress.Length - cIndex - 1), NumberStyle, ParseCulture);
                     parsedCellAddress.ColumnLetter = ExcelUtilities.ConvertColumnIndexToColumnLetter(colIndex);
+                    parsedCellAddress.ColumnIndex = colIndex;
                 }
                 else
                 {
@@ -256,6 +257,7 @@ namespace UiPath.Excel
                     var colIndex =
                         int.Parse(r1c1Adress.Substring(cIndex + 1, r1c1Adress.Length - 1), NumberStyle, ParseCulture);
                     parsedCellAddress.ColumnLetter = ExcelUtilities.ConvertColumnIndexToColumnLetter(colIndex);
+                    parsedCellAddress.ColumnIndex = colIndex;
                     if (!allowRowOrColOnlyAddresses)
                     {
                         parsedCellAddress.RowNumber = isFirstPart ? ExcelConstants.FirstRowIndex : ExcelConstants.XslxLastRowIndex;
