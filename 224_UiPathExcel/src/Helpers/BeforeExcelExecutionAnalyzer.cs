@@ -35,6 +35,7 @@ internal class BeforeExcelExecutionAnalyzer : IBeforeExcelExecutionAnalyzer
         // unregistered instances may not appear there.
         if (allInstances.Count <= 1)
         {
+            ReleaseAllComObjects(allInstances);
             // Fallback entries carry no Application object, so only their pid is known and no
             // workbooks are listed.
             allInstances = (_processService.GetExcelProcessesIds() ?? new List<int>())
