@@ -38,12 +38,19 @@ namespace UiPath.Excel.Helpers
             try
             {
                 _semaphore.Wait();
+                if (_excelApplication != null)
+                {
+                    excelApplication = _excelApplication;
+                    _numberOfUsagesOfTheCachedComObj++;
+                    return excelApplication;
+                }
                 // Throws when no Excel is running; the catch then starts a new instance.
                 excelApplication = AttachToOpenExcel();
 
                 // Saved so that the setting can be restored before a started instance is quit.
                 _initialSheetsInNewWorkbook = excelApplication.SheetsInNewWorkbook;
                 _alreadyOpened = true;
+                _numberOfUsagesOfTheCachedComObj++;
             }
             catch
             {
@@ -60,13 +67,12 @@ namespace UiPath.Excel.Helpers
                 // Only instances this class started are ever quit; attached instances are left
                 // running.
                 _alreadyOpened = false;
+                _numberOfUsagesOfTheCachedComObj++;
             }
             finally
             {
                 _excelApplication = excelApplication;
 
-                // Counted on both paths, attach and start.
-                _numberOfUsagesOfTheCachedComObj++;
                 _semaphore.Release();
             }
 
