@@ -22,7 +22,7 @@ namespace UiPath.Excel.Helpers
         /// the real value.
         /// </summary>
         private int _sheetsInNewWorkbook = 1;
-        private readonly JobWrapper _jobWrapper;
+        private JobWrapper _jobWrapper;
 
         private ExcelSingleInstanceManager()
         {
@@ -115,6 +115,7 @@ namespace UiPath.Excel.Helpers
             //if Excel is killed from the Task manager, Close would not be able to close the Excel
             //therefore MSI installation would fail and sometimes the 'Excel.exe' file it is still open
             _jobWrapper.Dispose();
+            _jobWrapper = new JobWrapper();
             _excelApplication = null;
         }
     }
