@@ -310,8 +310,8 @@ namespace UiPath.Excel.Helpers
                 {
                     var firstRow = 1;
                     var lastRow = ExcelConstants.XslxLastRowIndex;
-                    // The check runs on the whole address, not on each range within it.
-                    if(!IsColumnAddress(xlA1Address))
+                    // The check runs on each range within the address.
+                    if(!IsColumnAddress(range))
                     {
                         firstRow = int.Parse(rangeExtremities[0].Split('$').Last());
                         lastRow = int.Parse(rangeExtremities[1].Split('$').Last());
