@@ -41,8 +41,15 @@ namespace UiPath.Excel.Helpers
 
         public void TryKill(int pid)
         {
-            // Throws if no process has this pid.
-            Process.GetProcessById(pid).Kill();
+            // Failures, such as no process having this pid, are ignored.
+            try
+            {
+                Process.GetProcessById(pid).Kill();
+            }
+            catch (Exception)
+            {
+                // ignored
+            }
         }
     }
 }
