@@ -123,11 +123,11 @@ namespace UiPath.Excel
                     // and shown in the current culture's date format.
                     name = DateTime.FromOADate(double.Parse(name)).ToString();
                 }
-                // Index is firstCellColumn + i, which is one more than the cell's absolute column,
-                // while the letter in AddressExpr uses i + firstCellColumn - 1. AddressExpr gets a
+                // Index and the letter in AddressExpr both use i + firstCellColumn - 1, the cell's
+                // absolute column. AddressExpr gets a
                 // column letter only when the cell is blank, so blank header cells still have a
                 // usable label.
-                items.Add(new ExcelNamedItem() { Name = name, Address = range.Address[Type.Missing, Type.Missing, XlReferenceStyle.xlA1], AddressExpr = string.IsNullOrWhiteSpace(name) ? ExcelUtilities.ConvertColumnIndexToColumnLetter(i + firstCellColumn - 1) : string.Empty, Index = firstCellColumn + i, Type = ExcelNamedItemType.Cell });
+                items.Add(new ExcelNamedItem() { Name = name, Address = range.Address[Type.Missing, Type.Missing, XlReferenceStyle.xlA1], AddressExpr = string.IsNullOrWhiteSpace(name) ? ExcelUtilities.ConvertColumnIndexToColumnLetter(i + firstCellColumn - 1) : string.Empty, Index = firstCellColumn + i - 1, Type = ExcelNamedItemType.Cell });
             }
             return items;
         }
