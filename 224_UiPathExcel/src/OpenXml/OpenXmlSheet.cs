@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing.Charts;
@@ -77,6 +78,9 @@ namespace UiPath.Excel.OpenXml
             var cellReferences = rowInSheet.Descendants<Cell>().Where(range.ContainsCell);
 
             var values = ReadCellValues(cellReferences, range);
+            var sheetRowNumber = range.FirstAddress.RowNumber + rowNumber - 1;
+            foreach (var cell in values)
+                cell.Address = new OpenXmlCellAddress($"{ExcelUtilities.ConvertColumnIndexToColumnLetter(cell.Address.ColumnNumber)}{sheetRowNumber}");
             return includeEmpty ? values : values.Where(x => x.Value != null);
         }
 
@@ -175,7 +179,7 @@ namespace UiPath.Excel.OpenXml
                     {
                         // Date-styled numbers are stored as OLE Automation day serials. They are
                         // turned into a DateTime and rendered with the current culture's format.
-                        value = DateTime.FromOADate(double.Parse(cell.CellValue?.Text)).ToString();
+                        value = DateTime.FromOADate(double.Parse(cell.CellValue?.Text, CultureInfo.InvariantCulture)).ToString();
                     }
                     else
                     {
