@@ -308,6 +308,7 @@ namespace UiPath.Excel
                 foreach (var fieldsElement in rowFields.OfType<Field>().Where(x => x != null))
                 {
                     var fieldIndex = fieldsElement.Index;
+                    if (fieldIndex < 0) continue;
                     var cacheField = (CacheField)pivotCacheField.ChildElements[fieldIndex];
                     if (cacheField != null)
                     {
@@ -321,6 +322,7 @@ namespace UiPath.Excel
                 foreach (var fieldsElement in colFields.OfType<Field>().Where(x => x != null))
                 {
                     var fieldIndex = fieldsElement.Index;
+                    if (fieldIndex < 0) continue;
                     var cacheField = (CacheField)pivotCacheField.ChildElements[fieldIndex];
                     if (cacheField != null)
                     {
