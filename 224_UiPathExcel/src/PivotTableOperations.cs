@@ -152,7 +152,7 @@ namespace UiPath.Excel
 
         public bool PivotTableExists(string pivotTableName, string sheetName)
         {
-            using (_app.XlObject(() => SearchPivotTableByName(sheetName, pivotTableName), out Excel.PivotTable pivotTable))
+            using (_app.XlObject(() => SearchPivotTableByName(sheetName, pivotTableName, true), out Excel.PivotTable pivotTable))
             {
                 return pivotTable != null;
             }
@@ -431,9 +431,9 @@ namespace UiPath.Excel
             using (_app.CurrentWorkbook.Sheets.DisposeWithReleaseComObject(out var sheets))
                 for (int i = 1; i <= sheets.Count; i++)
                 {
-                    using (_app.XlObject(() => (Excel.Worksheet)sheets[i], out Excel.Worksheet currentSheet))
+                    using (_app.XlObject(() => sheets[i] as Excel.Worksheet, out Excel.Worksheet currentSheet))
                     {
-                        if (currentSheet.Name != sheetName)
+                        if (currentSheet == null || currentSheet.Name != sheetName)
                             continue;
                         using (_app.XlObject(() => (Excel.PivotTables)currentSheet.PivotTables(Type.Missing), out Excel.PivotTables pivotTables))
                         {
