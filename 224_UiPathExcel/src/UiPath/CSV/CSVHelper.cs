@@ -43,6 +43,10 @@ namespace UiPath.CSV
                 // they stand.
                 csv.Configuration.BadDataFound = null;
                 var headers = csv.Read();
+                if (headers == null)
+                {
+                    return dataTable;
+                }
                 int noColumns = headers.Count();
                 // Starts at 1 because the first record has already been read; the loop increments
                 // before each read, so the second record reports line 2.
@@ -312,9 +316,9 @@ namespace UiPath.CSV
                     }
                     break;
                 case 0x2B: //UTF-7
-                    // Only the first byte is tested, so any file starting with '+' is treated as
-                    // UTF-7.
-                    encoding = Encoding.UTF7;
+                    // The full 2B 2F 76 mark is required; any other file starting with '+' gives
+                    // UTF-8.
+                    encoding = (byteOrderMark.Length >= 3 && byteOrderMark[1] == 0x2F && byteOrderMark[2] == 0x76) ? Encoding.UTF7 : Encoding.UTF8;
                     break;
                 default:
                     encoding = Encoding.UTF8;
