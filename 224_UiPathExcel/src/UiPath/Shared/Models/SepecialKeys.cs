@@ -119,6 +119,10 @@ namespace UiPath.Shared.Models
                 }
 
                 keyActionStart = keyCodeEnd + 1;
+                if (keyActionStart < text.Length && text[keyActionStart] == ']')
+                {
+                    break;
+                }
             }
 
             // After the last group the character right after its ")" must start the Suffix, so
