@@ -192,17 +192,16 @@ namespace UiPath.Excel.Windows.Helpers.Interop
             // again for the next `step` in the worst-case
             int step = Math.Max(_minStep, offset);
 
-            // The loop stops at the sheet's last row even if visible rows are still owed, and then
-            // returns -1.
-            while (rowStart < ExcelConstants.XslxLastRowIndex && offsetLeft > 0)
+            // The loop stops after the sheet's last row even if visible rows are still owed, and
+            // then returns -1.
+            while (rowStart <= ExcelConstants.XslxLastRowIndex && offsetLeft > 0)
             {
                 var rowEnd = rowStart + step;
                 var rowEndActual = Math.Min(rowEnd, ExcelConstants.XslxLastRowIndex);
                 var columnAdress = $"{_columnName}{rowStart}:{_columnName}{rowEndActual}";
-                // The next block starts at rowEnd, which was already included in this block's
-                // address, so that row is read twice. A visible row on the boundary is counted
-                // again in the next block.
-                rowStart = rowEnd;
+                // The next block starts right after rowEnd, which was already included in this
+                // block's address, so each row is read once.
+                rowStart = rowEnd + 1;
 
                 using (_app.XlObject(() => _app.CurrentWorksheet.Range[columnAdress], out var fullColumn))
                 using (_app.XlObject(() => fullColumn.GetSpecialCellsOrNull(XlCellType.xlCellTypeVisible), out var visibleRows))
@@ -237,20 +236,20 @@ namespace UiPath.Excel.Windows.Helpers.Interop
             // See the comment in OffsetDown
             int step = Math.Max(_minStep, offset);
 
-            // The row-2 case is settled before any block is read, because the loop condition
-            // rowEnd > 1 would skip it.
+            // The row-2 case is settled before any block is read, from row 1's Hidden flag
+            // rather than a visible-cells read.
             if (OffsetUpSpecialCase(row, offset, out var offsetedRow))
                 return offsetedRow;
-            while (rowEnd > 1 && offsetLeft > 0)
+            while (rowEnd >= 1 && offsetLeft > 0)
             {
                 // The lower bound is clamped to row 1, so rowStartActual always equals rowStart
                 // here.
                 var rowStart = Math.Max(rowEnd - step, 1);
                 int rowStartActual = Math.Max(rowStart, 1);
                 var columnAdress = $"{_columnName}{rowStartActual}:{_columnName}{rowEnd}";
-                // The next block ends at this block's start row, so that row is read by both
-                // blocks.
-                rowEnd = rowStart;
+                // The next block ends just above this block's start row, so each row is read
+                // by one block.
+                rowEnd = rowStart - 1;
 
                 using (_app.XlObject(() => _app.CurrentWorksheet.Range[columnAdress], out var fullColumn))
                 using (_app.XlObject(() => fullColumn.GetSpecialCellsOrNull(XlCellType.xlCellTypeVisible), out var visibleRows))
