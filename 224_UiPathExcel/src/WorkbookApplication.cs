@@ -96,7 +96,10 @@ namespace UiPath.Excel
 
                     if (batch != null)
                     {
-                        WriteDataTable(startRange, startRow, batch, false);
+                        if (batch.Rows.Count > 0)
+                        {
+                            WriteDataTable(startRange, startRow, batch, false);
+                        }
                         batch.Dispose();
                         ReleaseAndClearComObject(ref startRange);
                     }
@@ -939,6 +942,7 @@ namespace UiPath.Excel
                     if (clearFilter)
                     {
                         pivotField.ClearAllFilters();
+                        AutoSaveWorkbook();
                         return;
                     }
 
