@@ -372,7 +372,9 @@ namespace UiPath.Excel
                 // User may intend to select a range from this cell to the rest
                 if (range.Cells().Count() == 1 && address != null && address.Split(':')?.Length == 1)
                 {
-                    var lastCellUsed = CurrentWorksheet.RangeUsed().LastCell().Address.ToString();
+                    var usedRange = CurrentWorksheet.RangeUsed();
+                    ExcelValidation.ThrowIfSheetIsEmpty(usedRange, CurrentWorksheet.Name);
+                    var lastCellUsed = usedRange.LastCell().Address.ToString();
 
                     range = CurrentWorksheet.Range(address, lastCellUsed);
                     isWholeRange = true;
