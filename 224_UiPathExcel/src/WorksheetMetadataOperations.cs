@@ -88,50 +88,50 @@ namespace UiPath.Excel
                     int lastColumnWithContentsIndex = currentSheet.Cells.Find("*", currentSheet.Range["A1"],
                         XlFindLookIn.xlFormulas, XlLookAt.xlPart, XlSearchOrder.xlByColumns, XlSearchDirection.xlPrevious, false)?.Column ?? default;
 
-                    // The leftmost filled column is taken from the first row, starting at the top
-                    // of UsedRange, that holds a value. Rows holding only formatting inside
-                    // UsedRange are skipped until the last row with contents.
+                    // The leftmost filled column is the smallest one found over the rows, starting at
+                    // the top of UsedRange, that hold a value; the walk stops once UsedRange's first
+                    // column is reached. Rows holding only formatting inside UsedRange are skipped
+                    // until the last row with contents.
                     int firstCellColumnIndexWithContent = default;
                     {
                         var found = false;
                         var rowNumber = default(int);
                         using IDisposable _ = _app.XlRange(() => currentSheet.UsedRange.Rows[1], out Range rc);
                         rowNumber = rc.Row;
-                        while (!found && rowNumber <= lastRowWithContentsIndex)
+                        while (rowNumber <= lastRowWithContentsIndex && (!found || firstCellColumnIndexWithContent > rc.Column))
                         {
-                            firstCellColumnIndexWithContent = FindFirstCellColumnIndexInExcelRow(rowNumber);
+                            var columnIndex = FindFirstCellColumnIndexInExcelRow(rowNumber);
 
-                            if (firstCellColumnIndexWithContent == default)
+                            if (columnIndex != default && (!found || columnIndex < firstCellColumnIndexWithContent))
                             {
-                                rowNumber++;
-                            }
-                            else
-                            {
+                                firstCellColumnIndexWithContent = columnIndex;
                                 found = true;
                             }
+
+                            rowNumber++;
                         }
                     }
 
                     // The topmost filled row is found the same way, walking columns from the left
-                    // edge of UsedRange up to the last column with contents.
+                    // edge of UsedRange up to the last column with contents, or until UsedRange's
+                    // first row is reached.
                     int firstCellRowIndexWithContent = default;
                     {
                         var found = false;
                         var columnNumber = default(int);
                         using IDisposable _ = _app.XlRange(() => currentSheet.UsedRange.Columns[1], out Range column);
                         columnNumber = column.Column;
-                        while (!found && columnNumber <= lastColumnWithContentsIndex)
+                        while (columnNumber <= lastColumnWithContentsIndex && (!found || firstCellRowIndexWithContent > column.Row))
                         {
-                            firstCellRowIndexWithContent = FindFirstCellRowIndexInExcelColumn(columnNumber);
+                            var rowIndex = FindFirstCellRowIndexInExcelColumn(columnNumber);
 
-                            if (firstCellRowIndexWithContent == default)
+                            if (rowIndex != default && (!found || rowIndex < firstCellRowIndexWithContent))
                             {
-                                columnNumber++;
-                            }
-                            else
-                            {
+                                firstCellRowIndexWithContent = rowIndex;
                                 found = true;
                             }
+
+                            columnNumber++;
                         }
                     }
 
@@ -171,7 +171,7 @@ namespace UiPath.Excel
                             return firstCell.Column;
                         }
 
-                        Range lastCell = range.Find("*", range.Cells[1,1], XlFindLookIn.xlValues, XlLookAt.xlPart, XlSearchOrder.xlByColumns, XlSearchDirection.xlNext, false);
+                        Range lastCell = entireRow.Find("*", firstCell, XlFindLookIn.xlValues, XlLookAt.xlPart, XlSearchOrder.xlByColumns, XlSearchDirection.xlNext, false);
 
                         return lastCell?.Column ?? default;
                     }
@@ -191,7 +191,7 @@ namespace UiPath.Excel
                             return firstCell.Row;
                         }
 
-                        Range lastCell = range.Find("*", range.Cells[1, 1], XlFindLookIn.xlValues, XlLookAt.xlPart, XlSearchOrder.xlByRows, XlSearchDirection.xlNext, false);
+                        Range lastCell = entireCol.Find("*", firstCell, XlFindLookIn.xlValues, XlLookAt.xlPart, XlSearchOrder.xlByRows, XlSearchDirection.xlNext, false);
 
                         return lastCell?.Row ?? default;
                     }
