@@ -55,7 +55,7 @@ namespace UiPath.Migrators.WebConfigMigrator
 		{
 			// The element name must be an action name such as add or remove, compared ignoring
 			// case.
-			var success = Enum.TryParse(element?.Name.ToString(), true, out action);
+			var success = Enum.TryParse(element?.Name.LocalName, true, out action);
 
 			if (!success)
 			{
