@@ -63,8 +63,9 @@ namespace UiPath.Migrators.WebConfigMigrator
 			}
 			catch (Exception e)
 			{
-				// Errors are logged, not rethrown, so the caller cannot tell failure from success.
+				// Errors are logged and rethrown so the caller can tell failure from success.
 				_logger.Error(e, "Webhook configuration migration failed");
+				throw;
 			}
 		}
 

@@ -35,8 +35,8 @@ namespace UiPath.WebhookService.Migration
             ValidateWebConfigFile(options.WebConfigFile);
 
             var xDocument = System.Xml.Linq.XDocument.Load(options.WebConfigFile);
-            // Migration errors are logged inside the migrator, so this path returns 0 even when
-            // nothing was written.
+            // Migration errors are logged inside the migrator and rethrown, so a failed migration
+            // does not return 0.
             var migrator = new WebhookServiceConfigMigrator(_logger, xDocument, options.AppSettingsFile);
             await migrator.MigrateAsync();
             return DefaultSuccessCode;
