@@ -26,7 +26,10 @@ public class FoldersImporter : BaseOrchestratorImporter
 
         var rcsFolders = await LoggingHelpers.TimedExecution(Logger, "ResourceCatalog: Get folders", async () =>
         {
-            return await GetResourceCatalogFoldersAsync(tagsDbContext);
+            var folders = await GetResourceCatalogFoldersAsync(tagsDbContext);
+            return folders
+                .Where(x => !duplicatedTenants.Contains(x.Value.TenantKey))
+                .ToDictionary(x => x.Key, x => x.Value);
         });
 
         await LoggingHelpers.TimedExecution(Logger, "ResourceCatalog: Deleting folders", async () =>
