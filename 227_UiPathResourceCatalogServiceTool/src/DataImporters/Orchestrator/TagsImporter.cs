@@ -169,9 +169,8 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
             foreach (var orchTag in allOrchTags)
             {
                 // This is a linear scan over all tags, run once per imported tag. Single throws if
-                // no tag matches, and it also throws if more than one matches, for example when
-                // DisplayName variants end up sharing one stored tag. This step relies on the
-                // reload done after AddMissingTagsAsync.
+                // no tag matches; DisplayName variants share one stored tag, so exactly one does.
+                // This step relies on the reload done after AddMissingTagsAsync.
                 var tag = existingTags.Single(
                     t =>
                         t.Key.AccountKey == orchTag.Key.AccountKey &&
@@ -196,8 +195,8 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                         continue;
                     }
 
-                    // Links already stored are skipped. Within this run, however, two TagInfo keys
-                    // that resolve to the same tag and entity would both be queued.
+                    // Links already stored or already queued in this run are skipped, so two
+                    // TagInfo keys that resolve to the same tag and entity are queued once.
                     if (!existingEntityTags.ContainsKey((
                         existingEntity.Id,
                         tag.Id
@@ -210,6 +209,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                             TenantKey = orchTag.Key.TenantKey,
                             TagId = tag.Id,
                         });
+                        existingEntityTags.Add((existingEntity.Id, tag.Id), entityTagsToAdd[^1]);
                     }
                 }
             }
@@ -258,6 +258,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                         Timestamp = DateTime.UtcNow,
                     };
                 })
+                .DistinctBy(t => (t.AccountKey, t.TenantKey, t.NormalizedValue, t.TagLabelId))
                 .Where(t => !existingTagValues.ContainsKey((
                     t.AccountKey,
                     t.TenantKey,
@@ -291,7 +292,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                         TenantKey: Guid.Parse((string)x[1]),
                         NormalizedName: Tag.Normalize((string)x[4]),
                         DisplayName: (string)x[3],
-                        NormalizedValue: Tag.Normalize((string)x[5]),
+                        NormalizedValue: Tag.Normalize(x[5] == DBNull.Value ? string.Empty : (string)x[5]),
                         DisplayValue: x[2] == DBNull.Value ? null : (string)x[2],
                         Type: string.IsNullOrWhiteSpace(x[5] == DBNull.Value ? null : (string)x[5]) ? TagType.Label : TagType.Value))));
 
@@ -339,8 +340,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
             Dictionary<(Guid AccountKey, Guid? TenantKey, string NormalizedName, string NormalizedValue), Tag> existingTags)
         {
             // Tags are matched on account, tenant, normalized name and normalized value only. Two
-            // TagInfo keys that differ only in display text produce two new Tag rows with the same
-            // key in one insert.
+            // TagInfo keys that differ only in display text produce a single new Tag row.
             var tagsToAdd = allOrchTags.Where(t =>
                     !existingTags.ContainsKey((
                         t.Key.AccountKey,
@@ -348,6 +348,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
                         t.Key.NormalizedName,
                         t.Key.NormalizedValue
                     )))
+                .DistinctBy(t => (t.Key.AccountKey, t.Key.TenantKey, t.Key.NormalizedName, t.Key.NormalizedValue))
                 .Select(t => new Tag()
                 {
                     Key = Guid.NewGuid(),
