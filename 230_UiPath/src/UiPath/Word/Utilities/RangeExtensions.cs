@@ -71,9 +71,9 @@ namespace UiPath.Word.Utilities
                 endOfDocumentMinus1 = documentRange.End - 1;
             }
 
-            // Range(start) is called with only a start position; the end argument is left to the
-            // Range method.
-            return document.Range(endOfDocumentMinus1);
+            // Range is called with the same start and end, so the returned range is collapsed
+            // just before the final paragraph mark.
+            return document.Range(endOfDocumentMinus1, endOfDocumentMinus1);
         }
 
         public static Range GetStartOfDocumentRange(this Document document)
