@@ -92,11 +92,11 @@ namespace UiPath.Word.Windows.Utilities
                             if (!replaceAll && localReplaced)
                                 return replaced;
 
-                            previousRangeStart = editable.Start;
                             // Collapsing to the end makes the next GoToEditableRange search start
                             // after the current region.
                             editable.Collapse(WdCollapseDirection.wdCollapseEnd);
                             editable = editable.GoToEditableRange();
+                            previousRangeStart = editable?.Start ?? currentRangeStart;
                         }
                         finally
                         {
