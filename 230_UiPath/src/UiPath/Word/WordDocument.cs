@@ -81,8 +81,14 @@ namespace UiPath.Word
         {
             try
             {
-                AutoSaveDocument();
-                ReleaseComObjects();
+                try
+                {
+                    AutoSaveDocument();
+                }
+                finally
+                {
+                    ReleaseComObjects();
+                }
             }
             catch (Exception ex)
             {
