@@ -171,9 +171,8 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.AppInsights
 
                 if (telemetrySettings.ProcessorSettings.AppInsightsProcessors.HasFlag(AppInsightsProcessors.DependencyFilter))
                 {
-                    // When dependency tracking is off, this processor is still added but drops
-                    // every item, dependency or not, because IsEnabled is checked before the item
-                    // type.
+                    // When dependency tracking is off, this processor is still added but passes
+                    // every item on unfiltered.
                     builder.Use(next => new DependencyTelemetryProcessor(next, new DependencyTelemetryConfiguration
                     {
                         ThresholdDuration = TimeSpan.FromMilliseconds(telemetrySettings.ProcessorSettings.DependencyDurationMSecs),

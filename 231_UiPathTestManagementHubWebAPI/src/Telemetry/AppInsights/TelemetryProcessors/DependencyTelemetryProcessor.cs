@@ -49,7 +49,10 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.AppInsights.TelemetryProcess
         public void Process(ITelemetry item)
         {
             if (!_telemetryConfiguration.IsEnabled)
+            {
+                _next?.Process(item);
                 return;
+            }
 
             if (item is DependencyTelemetry dependencyTelemetry)
             {
