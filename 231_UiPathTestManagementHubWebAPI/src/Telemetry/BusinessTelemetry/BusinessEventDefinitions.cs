@@ -535,9 +535,9 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.BusinessTelemetry
                                      [TenantId] AS [{_tenantIdString}]
                                 FROM (
                                      SELECT [Created], [TenantId] FROM [tmcore].[Requirements] WITH(NOLOCK) {WhereCreatedBeforeMetricsDate}
-                                     UNION 
+                                     UNION ALL
                                      SELECT [Created], [TenantId] FROM [tmcore].[TestCases] WITH(NOLOCK) {WhereCreatedBeforeMetricsDate}
-                                     UNION 
+                                     UNION ALL
                                      SELECT [Created], [TenantId] FROM [tmcore].[TestSets] WITH(NOLOCK) {WhereCreatedBeforeMetricsDate}
                                 ) allObjects GROUP BY [TenantId]",
                     Query_Created_LastDay_From_MetricDate_Count(tableName: "ObjectLabels")
