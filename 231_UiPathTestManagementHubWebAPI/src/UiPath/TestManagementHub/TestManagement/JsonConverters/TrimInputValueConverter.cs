@@ -16,7 +16,7 @@ namespace UiPath.TestManagementHub.TestManagement.JsonConverters
 
         /// <summary>
         /// Matching object as well means members typed as plain object also pass through here;
-        /// non-string tokens come back as the reader's raw value.
+        /// non-string scalar tokens come back as the reader's raw value.
         /// </summary>
         public override bool CanConvert(Type objectType) 
         {
@@ -52,6 +52,8 @@ namespace UiPath.TestManagementHub.TestManagement.JsonConverters
                     json = Regex.Replace(json, @":""\s+", ":\"", RegexOptions.None);
                     json = Regex.Replace(json, @"\s+""", "\"", RegexOptions.None);
                     return JObject.Parse(json);
+
+                case JsonToken.StartArray: return JArray.Load(reader);
 
                 default: return reader.Value;
             }
