@@ -137,10 +137,10 @@ internal class PowerPointClientWrapper
                         foreach (DataRow row in sourceTable.Rows)
                         {
                             var newRow = insertTable.NewRow();
-                            foreach (var sourceTableColumn in sourceTableColumns)
+                            foreach (var sourceTableColumn in sourceTableColumns.Where(x => insertTable.Columns.Contains(x)))
                             {
-                                // Throws if a source column name is not among the slide table's
-                                // header names.
+                                // Source column names not among the slide table's header names
+                                // are skipped.
                                 newRow[sourceTableColumn] = row[sourceTableColumn];
                             }
                             insertTable.Rows.Add(newRow);
