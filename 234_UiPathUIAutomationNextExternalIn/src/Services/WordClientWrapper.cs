@@ -109,7 +109,7 @@ internal class WordClientWrapper
                             foreach (DataRow row in sourceTable.Select())
                             {
                                 var newRow = appendTable.NewRow();
-                                foreach (var sourceTableColumn in sourceTableColumns)
+                                foreach (var sourceTableColumn in sourceTableColumns.Where(x => appendTable.Columns.Contains(x)))
                                 {
                                     newRow[sourceTableColumn] = row[sourceTableColumn];
                                 }
