@@ -32,9 +32,9 @@ namespace UiPath.TorvaVio.TableProcessing
                 return ImmutableArray<int>.Empty;
             }
 
-            // With only one line, both outer local minima of the whole histogram are candidate
-            // borders. Any minimum within 18 px of the line is treated as that line itself and
-            // skipped.
+            // With only one line, the first local minimum of the whole histogram is a border only
+            // if it lies at least 18 px before the line, and the last only if it lies at least
+            // 18 px after it; a nearer minimum is treated as that line itself and skipped.
             if (lines.Length < 2)
             {
                 // find the single detected line
@@ -46,17 +46,18 @@ namespace UiPath.TorvaVio.TableProcessing
                 var first = localMin.First();
                 var last = localMin.Last();
 
-                if (lines[0] - first < 18)
+                var singleLineBorders = ImmutableArray.CreateBuilder<int>();
+                if (lines[0] - first >= 18)
                 {
-                    return ImmutableArray.Create(last);
+                    singleLineBorders.Add(first);
                 }
 
-                if (last - lines[0] < 18)
+                if (last - lines[0] >= 18)
                 {
-                    return ImmutableArray.Create(first);
+                    singleLineBorders.Add(last);
                 }
 
-                return ImmutableArray.Create(first, last);
+                return singleLineBorders.ToImmutable();
             }
 
             var resultBuilder = ImmutableArray.CreateBuilder<int>();
