@@ -12,13 +12,13 @@ namespace UiPath.Studio.SourceControl.Shared.Services.Core
         public IChange[] GetPathRelatedChanges(string path, IChange[] changes)
         {
             // Keeps changes at the path itself or anywhere beneath it; null entries in changes are
-            // skipped here, but selection of related changes then walks the full array.
+            // skipped here and in the selection of related changes.
             var selectedChanges = changes
                 .Where(change => change != null)
                 .Where(change => path.IsPathEqual(change.LocalItemPath) || path.IsPathBaseOf(change.LocalItemPath))
                 .ToArray();
 
-            return WithRelatedChanges(changes, selectedChanges);
+            return WithRelatedChanges(changes.Where(change => change != null).ToArray(), selectedChanges);
         }
 
         public IChange[] WithRelatedChanges(IChange[] changes, IChange[] selectedChanges)
