@@ -20,9 +20,9 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
         public bool PromptAcceptSshCertificate(SshCertificateInfo info)
         {
             // Hash bytes become dash-separated uppercase hex, for example bytes 10 and 255 give
-            // "0A-FF"; this text goes to the trace log only, not into the prompt.
+            // "0A-FF"; this text is shown in the prompt and written to the trace log.
             var hashDisplay = $"{info.HashName} {string.Join("-", info.Hash.Select(c => c.ToString("X2")))}";
-            var promptResult = _messageBoxService.ShowQuestion(string.Format(LocalizationResources.Resources.AcceptSshCertificateQuestion, info.Host), Title);
+            var promptResult = _messageBoxService.ShowQuestion(string.Format(LocalizationResources.Resources.AcceptSshCertificateQuestion, info.Host) + "\n\n" + hashDisplay, Title);
             System.Diagnostics.Trace.WriteLine($"Certificate {(info.Host)} {hashDisplay} prompt result: {promptResult}");
             // ShowQuestion result is compared to true so a null or negative answer rejects the
             // certificate.
