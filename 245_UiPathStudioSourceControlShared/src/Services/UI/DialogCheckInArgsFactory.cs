@@ -49,9 +49,8 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
             var dialogArgs = new CheckInDialogArgs {Changes = allChanges, CommitMessage = args?.CommitMessage, Title = args?.Title};
             var result = _dialogService.ShowCheckInDialog(dialogArgs);
             var dialogResult = result?.DialogResult;
-            // Only a null dialog result counts as cancel for ThrowOnCancel; an explicit false
-            // still returns null without throwing.
-            if (!dialogResult.HasValue && args != null && args.ThrowOnCancel)
+            // A null or false dialog result counts as cancel for ThrowOnCancel.
+            if (dialogResult != true && args != null && args.ThrowOnCancel)
             {
                 throw new OperationCanceledException();
             }
