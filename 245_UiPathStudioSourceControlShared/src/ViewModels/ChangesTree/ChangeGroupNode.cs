@@ -26,9 +26,9 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels.ChangesTree
         private static Status GetGroupStatus(ChangeGroupNode node)
         {
             // The first status comes from the direct changes if that list is set, and otherwise
-            // from each subgroup's first change.
+            // from each subgroup's own status.
             var childrenStatus = node.Changes?.Select(c => c.Change.Status) ??
-                                 node.Children?.Select(c => c.Changes.First().Status);
+                                 node.Children?.Select(c => c.Status);
             var childStatus = childrenStatus?.FirstOrDefault() ?? Status.Unchanged;
             // A single shared status is kept, except that MovedAndChanged is shown as Changed.
             // Mixed statuses become Changed. A node with no entries reports Unchanged.
