@@ -116,8 +116,8 @@ public class QueryBuilderWizardViewModel : DialogViewModelBase, IQueryBuilderWiz
     }
 
     /// <summary>
-    /// Subscribes before adding, so validity changes re-enable OK. For a group, only its current
-    /// children are hooked, not the group itself.
+    /// Subscribes before adding, so validity changes re-enable OK. For a group, the group itself
+    /// and its current children are hooked.
     /// </summary>
     public void AddFilter(IQueryFilterViewModel targetFilter)
     {
@@ -127,6 +127,7 @@ public class QueryBuilderWizardViewModel : DialogViewModelBase, IQueryBuilderWiz
         }
         if (targetFilter is IGroupQueryViewModel queryGroup)
         {
+            queryGroup.PropertyChanged += InnerFilter_PropertyChanged;
             queryGroup.SimpleQueryFilters.ForEach(x => x.PropertyChanged += InnerFilter_PropertyChanged);
         }
 
@@ -151,6 +152,8 @@ public class QueryBuilderWizardViewModel : DialogViewModelBase, IQueryBuilderWiz
             SkipLimitFilter = new LimitFilterViewModel(LimitFilterOperator.Skip, SkipLimitFilter.Value, true),
             FilterName = FilterName
         };
+        copy.SkipLimitFilter.PropertyChanged += copy.LimitFilterViewModel_PropertyChanged;
+        copy.TakeLimitFilter.PropertyChanged += copy.LimitFilterViewModel_PropertyChanged;
         // Only the two concrete filter types are copied; other implementations are skipped.
         foreach (IQueryFilterViewModel queryFilter in QueryFilters ?? Enumerable.Empty<IQueryFilterViewModel>())
         {
@@ -169,7 +172,7 @@ public class QueryBuilderWizardViewModel : DialogViewModelBase, IQueryBuilderWiz
                     // back to "and".
                     copy.AddFilter(new GroupQueryViewModel(_commandFactory, _simpleQueryFilterViewModelFactory, copy, _entitiesMetadataInfo)
                     {
-                        SimpleQueryFilters = nestedGroup.SimpleQueryFilters
+                        SimpleQueryFilters = new ObservableCollection<ISimpleQueryFilterViewModel>(nestedGroup.SimpleQueryFilters
                             .OfType<SimpleQueryFilterViewModel>()
                             .Select(filter => new SimpleQueryFilterViewModel(_commandFactory, copy, _entitiesMetadataInfo)
                             {
@@ -178,7 +181,7 @@ public class QueryBuilderWizardViewModel : DialogViewModelBase, IQueryBuilderWiz
                                 Operator = filter.Operator
                             })
                             .Cast<ISimpleQueryFilterViewModel>()
-                            .ToList()
+                            .ToList())
                     });
                     break;
             }
