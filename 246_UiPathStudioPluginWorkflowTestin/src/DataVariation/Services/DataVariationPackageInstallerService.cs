@@ -32,8 +32,8 @@ internal sealed class DataVariationPackageInstallerService : IDataVariationPacka
     }
 
     /// <summary>
-    /// Does nothing when no project is open. If no candidate is found and onPackageNotFound returns
-    /// false, execution continues with a null package.
+    /// Does nothing when no project is open. If no candidate is found, onPackageNotFound is called
+    /// and nothing is added.
     /// </summary>
     public async Task AddPackageReferenceInCurrentProject(
         Package packageReference,
@@ -48,8 +48,9 @@ internal sealed class DataVariationPackageInstallerService : IDataVariationPacka
         }
 
         var package = await GetCandidatePackage(packageReference, includePreRelease);
-        if (package is null && onPackageNotFound())
+        if (package is null)
         {
+            onPackageNotFound();
             return;
         }
 
