@@ -330,7 +330,7 @@ public class AzureDevOpsApiClient : AzureDevOpsHttpClient, IAzureDevOpsApiClient
         attachment.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
 
         var attachmentReference =
-            await PostAsyncContent<AttachmentReferenceDto>($"{Project}/_apis/wit/attachments?fileName={fileName}&{ApiVersion}",
+            await PostAsyncContent<AttachmentReferenceDto>($"{Project}/_apis/wit/attachments?fileName={Uri.EscapeDataString(fileName)}&{ApiVersion}",
                 attachment, "application/octet-stream");
         return attachmentReference;
     }
