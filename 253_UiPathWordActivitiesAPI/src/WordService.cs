@@ -30,10 +30,12 @@ namespace UiPath.Word.Activities.API
         {
             if(!string.IsNullOrWhiteSpace(documentPath))
             {
-                // Backslashes become forward slashes, then doubled slashes collapse once; for
-                // example "C:\\docs\\a.docx" becomes "C:/docs/a.docx". A run of three or more
-                // slashes can still leave a double slash after the single Replace pass.
-                documentPath = documentPath.Replace('\\', '/').Replace("//", "/");
+                // Backslashes become forward slashes, then doubled slashes after a leading network
+                // share prefix collapse once; for example "C:\\docs\\a.docx" becomes "C:/docs/a.docx".
+                // A run of three or more slashes can still leave a double slash after the single Replace pass.
+                documentPath = documentPath.Replace('\\', '/');
+                var sharePrefix = documentPath.StartsWith("//") ? "//" : string.Empty;
+                documentPath = sharePrefix + documentPath.Substring(sharePrefix.Length).Replace("//", "/");
             }
             // Null or whitespace paths skip normalization and go to FileDocument unchanged.
             return new WordDocumentHandle(new FileDocument(documentPath, createNew));
