@@ -53,16 +53,16 @@ public class CloneTestSetBackgroundTaskHandler : BaseCloneBackgroundTaskHandler<
         try
         {
             var target = await CloneTestSet(args);
-            // Custom fields and labels are stored under ObjectType.TestCase here, while the filter
-            // below uses ObjectType.TestSet.
-            await CloneCustomfieldVaules(args, target.Id, ObjectType.TestCase);
+            // Custom fields and labels are stored under ObjectType.TestSet, the same type the filter
+            // below uses.
+            await CloneCustomfieldVaules(args, target.Id, ObjectType.TestSet);
             // Both kinds of assignment are copied on every run, regardless of include flags.
             await CloneStaticTestCaseAssignmentsAsync(args, target.Id);
             await CloneDynamicTestCaseAssignmentsAsync(args, target.Id);
 
             if (args.Includes.Labels)
             {
-                await CloneLabels(args, target.Id, ObjectType.TestCase);
+                await CloneLabels(args, target.Id, ObjectType.TestSet);
             }
 
             if (args.Includes.Documents)
