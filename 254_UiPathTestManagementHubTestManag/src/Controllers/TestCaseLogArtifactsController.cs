@@ -83,6 +83,7 @@ public class TestCaseLogArtifactsController : AuthorizableControllerBase<TestCas
     [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
+    [HasPermissionOnProject("TestExecution.Read")]
     public async Task<ActionResult<TestCaseLogDto>> GetTestCaseExecution([FromRoute] Guid id)
     {
         var testCaseLogDto = await _testCaseLogArtifactsService.GetTestCaseExecutionByTestCaseLogIdAsync(id);
