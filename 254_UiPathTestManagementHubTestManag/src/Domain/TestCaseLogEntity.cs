@@ -168,8 +168,8 @@ namespace UiPath.TestManagementHub.TestManagement.Domain
         }
 
         /// <summary>
-        /// Sets RunId, but GetLogicPredicate does not compare RunId, so logs from different runs of
-        /// the same case, execution and variation all match.
+        /// Sets RunId, which GetLogicPredicate compares, so only the log of that run of the same
+        /// case, execution and variation matches.
         /// </summary>
         public TestCaseLogKey(Guid testCaseId, Guid testExecutionId, int runId, string variationId)
         {
@@ -186,7 +186,8 @@ namespace UiPath.TestManagementHub.TestManagement.Domain
         {
             if (Id == Guid.Empty)
             {
-                return e => e.TestCaseId == TestCaseId && e.TestExecutionId == TestExecutionId && e.VariationId == VariationId;
+                return e => e.TestCaseId == TestCaseId && e.TestExecutionId == TestExecutionId && e.VariationId == VariationId
+                    && (RunId == 0 || e.RunId == RunId);
             }
 
             return e => e.Id == Id;
