@@ -37,7 +37,7 @@ public class ConnectorDefectHandler : BaseEventHandler,
         using var scope = _serviceScopeFactory.CreateScope();
         var defectService = scope.ServiceProvider.GetRequiredService<IDefectService>();
 
-        // Mapped before the lookup; used only if the defect exists and is not already in progress.
+        // Mapped before the lookup; used only if the defect exists and the event is not a repeated InProgress one.
         var updateSyncStaus = _mapper.Map<UpdateDefectSyncStatus>(message);
         var defect = await defectService.GetAsync(message.Id, false);
         if (defect is null)
@@ -46,9 +46,10 @@ public class ConnectorDefectHandler : BaseEventHandler,
             return;
         }
 
-        // A defect already InProgress is skipped, so a repeated sync event does not update its
+        // An InProgress event for a defect already InProgress is skipped, so a repeated sync event does not update its
         // status or create a second connector defect.
-        if (defect.SyncStatus == Connectors.ConnectorContract.Enums.SyncStatus.InProgress)
+        if (defect.SyncStatus == Connectors.ConnectorContract.Enums.SyncStatus.InProgress &&
+            message.SyncStatus == Connectors.ConnectorContract.Enums.SyncStatus.InProgress)
         {
             _logger.LogInformation("Already external defect details are synced against this defect.");
             return;
