@@ -15,7 +15,6 @@ namespace UiPath.TestManagementHub.TestManagement.Mapping
             // This bridges to the Attachment module: a create command carrying an attachment
             // yields that module's attachment command, with members matched by name.
             CreateMap<CreateTestCaseLogAssertionWithAttachment, CreateAssertionAttachment>();
-            CreateMap<TestCaseLogAssertionEntity, TestCaseLogAssertionDto>();
         }
     }
 }
