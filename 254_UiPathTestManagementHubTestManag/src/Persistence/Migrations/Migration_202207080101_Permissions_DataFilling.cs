@@ -157,7 +157,7 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
         /// </summary>
         public override void Down()
         {
-            Delete.FromTable("RolePermissions").InSchema("rbac");
+            Delete.FromTable("RolePermissions").InSchema("rbac").AllRows();
         }
 
         private void FillRolePermissions()
