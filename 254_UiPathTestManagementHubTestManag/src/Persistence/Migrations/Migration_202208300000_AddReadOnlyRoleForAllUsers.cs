@@ -43,17 +43,17 @@ public class Migration_202208300000_AddReadOnlyRoleForAllUsers : Migration
             return;
         }
 
-        //delete read only role to avoid duplicates
-        ExecuteSql(connection, transaction, $"DELETE FROM [{SchemaName}].[{TableName}] where RoleId = '{EscapeSqlLiteral(readOnlyRoleId)}'");
-
-        // This read must follow the delete. Otherwise existing read-only rows would be read back
-        // as grants and inserted a second time.
+        // This read must precede the delete, so a live read-only grant is read back and re-inserted.
+        // GROUP BY keeps one row per user or group, so no grant is inserted a second time.
         var dataTable = FindResourceUserRolesTable(connection, transaction);
 
         if (dataTable == null || dataTable.Rows.Count == 0)
         {
             return;
         }
+
+        //delete read only role to avoid duplicates
+        ExecuteSql(connection, transaction, $"DELETE FROM [{SchemaName}].[{TableName}] where RoleId = '{EscapeSqlLiteral(readOnlyRoleId)}' and {nameof(UserRoleTable.ResourceType)} = '{ObjectType.Project}'");
 
         var queries = GenerateQueries(dataTable, readOnlyRoleId);
 
