@@ -123,7 +123,8 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
             FROM 
                 rbac.RolePermissions R WITH(NOLOCK)
             WHERE
-                Permission = 'TestExecution.Edit'";
+                Permission = 'TestExecution.Edit'
+                AND IsDeleted = 0";
 
             // The reader is loaded into a DataTable so it is fully consumed and closed before the
             // inserts run on the same connection.
