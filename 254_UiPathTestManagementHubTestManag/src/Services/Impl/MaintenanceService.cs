@@ -108,9 +108,9 @@ public class MaintenanceService(IDbContextProvider<TestManagementDbContext> dbCo
         if (command is MaintenanceEnd)
         {
             var messageToSend = _mapper.Map<MaintenanceEnding>(command);
-            // Sessions must already carry DrainedAt here; if it is null, the null-forgiving .Value
-            // throws InvalidOperationException and the update never happens.
-            messageToSend.MaintenanceStart = entity.DrainedAt!.Value;
+            // A session suspended without a prior drain has no DrainedAt, so its suspend time
+            // is used as the maintenance start instead.
+            messageToSend.MaintenanceStart = entity.DrainedAt ?? entity.SuspendedAt ?? DateTime.UtcNow;
             // Publishing happens before base.OnBeforeUpdate and the save, so a failed publish
             // aborts the end. A publish that succeeds is not undone if the later save fails.
             await _simpleServiceBus.Publish<MaintenanceEnding>(messageToSend);
