@@ -189,8 +189,8 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
         }
 
         // When every requested label already exists on every object, nothing is deleted or tracked
-        // either, even if RemoveOtherLabels is set.
-        if (!toCreate.Any())
+        // either, unless RemoveOtherLabels is set.
+        if (!toCreate.Any() && !command.RemoveOtherLabels)
             return;
 
         // Deleting the other labels, creating the new ones and recording the modifications share
