@@ -42,7 +42,7 @@ public class ProjectPermissionService(
     public async Task EditUserRolesAsync(EditRolesUserRequest editRolesUserRequest)
     {
         var projectOwner = await InternalGetProjectOwnerAsync(editRolesUserRequest.ProjectId);
-        if (projectOwner.Identifier == editRolesUserRequest.DirectoryUser.Identifier)
+        if (projectOwner?.Identifier == editRolesUserRequest.DirectoryUser.Identifier)
         {
             throw new CustomInvalidOperationException(ApplicationErrorCode.PermissionConflict, ErrorCodes.InvalidOperation_ProjectOwner_CannotBeEdited);
         }
@@ -70,7 +70,7 @@ public class ProjectPermissionService(
     public async Task TransferProjectOwnerAsync(TransferOwnershipRequest transferOwnershipRequest)
     {
         var projectOwner = await InternalGetProjectOwnerAsync(transferOwnershipRequest.ProjectId);
-        var alreadyAssignedRolesData = (await RbacService.GetAllUsersAndGroupsByResourceAndUserOrGroupIdAsync(
+        var alreadyAssignedRolesData = projectOwner == null ? null : (await RbacService.GetAllUsersAndGroupsByResourceAndUserOrGroupIdAsync(
             new ResourceUserRoleDto
             {
                 ResourceType = ObjectType.Project.ToString(),
@@ -81,7 +81,7 @@ public class ProjectPermissionService(
         );
         // Keeps every other role the previous owner held, so that after the transfer they drop
         // only the owner role and keep their other access.
-        var rolesToAddBackToPreviousOwner = alreadyAssignedRolesData.Select(r => r.RoleName).Where(r => r != "Project Owner").ToArray();
+        var rolesToAddBackToPreviousOwner = alreadyAssignedRolesData?.Select(r => r.RoleName).Where(r => r != "Project Owner").ToArray() ?? Array.Empty<string>();
 
         // The unit of work is taken from a fresh scope with TransactionOption.New, so the delete,
         // re-add and owner grant run in their own transaction.
@@ -89,7 +89,7 @@ public class ProjectPermissionService(
         var uowProvider = scope.ServiceProvider.GetRequiredService<UiPath.Scheduler.Core.Transactions.IUnitOfWorkProvider>();
         using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.RequiresNew);
         {
-            var deleteEntityPermissionsDto = new DeleteResourceUserDto
+            var deleteEntityPermissionsDto = projectOwner == null ? null : new DeleteResourceUserDto
             {
                 ResourceType = ObjectType.Project.ToString(),
                 ResourceId = transferOwnershipRequest.ProjectId,
@@ -99,7 +99,8 @@ public class ProjectPermissionService(
             // All of the previous owner's roles are removed first and the non-owner ones are
             // re-added below. This avoids deleting a single role, which this service has no call
             // for.
-            await RbacService.DeleteUserFromResourceAsync(deleteEntityPermissionsDto);
+            if (deleteEntityPermissionsDto != null)
+                await RbacService.DeleteUserFromResourceAsync(deleteEntityPermissionsDto);
             // A previous owner who held only the owner role gets nothing re-added and loses all
             // access to the project.
             if (rolesToAddBackToPreviousOwner.Any())
