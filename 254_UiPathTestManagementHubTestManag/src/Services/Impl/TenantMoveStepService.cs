@@ -43,10 +43,9 @@ public class TenantMoveStepService : BaseEntityWithIdService<TestManagementDbCon
         // record are returned.
         var steps = await GetDbContext().TenantMoveSteps
             .Where(x => x.TenantMoveId == move.Id)
-            .Select(x => MapToDto(x))
             .ToListAsync();
 
-        return steps;
+        return steps.Select(x => MapToDto(x)).ToList();
     }
 
     public async Task<TenantMoveStepDto> CreateStepAsync(CreateTenantMoveStep step)
