@@ -70,13 +70,12 @@ public partial class TestCaseService
         var exportDtos = _mapper.Map<List<TestCaseExportDto>>(testCases);
         foreach (var exportDto in exportDtos)
         {
-            // CreatedBy.Value assumes every mapped row has a creator id; a null here throws. An id
-            // with no matching user falls back to the raw id text, so an export never loses the
-            // column.
-            exportDto.CreatedByUsername = usernameMap.ContainsKey(exportDto.CreatedBy.Value)
+            // A missing id, or one with no matching user, falls back to the raw id text (empty
+            // for none), so an export never loses the column.
+            exportDto.CreatedByUsername = exportDto.CreatedBy.HasValue && usernameMap.ContainsKey(exportDto.CreatedBy.Value)
                 ? usernameMap[exportDto.CreatedBy.Value].UserName
                 : exportDto.CreatedBy.ToString();
-            exportDto.UpdatedByUsername = usernameMap.ContainsKey(exportDto.UpdatedBy.Value)
+            exportDto.UpdatedByUsername = exportDto.UpdatedBy.HasValue && usernameMap.ContainsKey(exportDto.UpdatedBy.Value)
                 ? usernameMap[exportDto.UpdatedBy.Value].UserName
                 : exportDto.UpdatedBy.ToString();
             if (customFieldsMap.ContainsKey(exportDto.Id))
