@@ -110,6 +110,7 @@ public class TestStepLogService(
             });
 
             dbContext.TestStepLogs.AttachRange(entities);
+            dbContext.ChangeTracker.DetectChanges();
             await dbContext.SaveChangesAsync(CancellationToken);
         }
         finally
