@@ -13,10 +13,10 @@ namespace UiPath.TestManagementHub.TestManagement.Validators
         public CreateObjectFilterRequestValidator()
         {
             RuleFor(x => x.FilterType).NotEmpty().WithMessage(ErrorCodes.Validation_ObjectFilter_Type_Missing);
-            // The expression is converted to a string array, and the rule fails if any entry is
+            // The expression must be an array; it is converted to a string array, and the rule fails if any entry is
             // null, empty or whitespace.
             RuleFor(x => x.FilterExpression)
-                .Must(filterExpression => !filterExpression.ToObject<string[]>().Any(t => t.IsNullOrWhiteSpace()))
+                .Must(filterExpression => filterExpression is JArray array && !array.ToObject<string[]>().Any(t => t.IsNullOrWhiteSpace()))
                 .WithMessage(ErrorCodes.Validation_ObjectFilter_Label_Invalid);
         }
     }
