@@ -18,7 +18,7 @@ public class UpdateParameterRequestValidator : AbstractValidator<UpdateParameter
 
         // The '^' and '$' anchors reject the word "clipboard" case insensitive
         RuleFor(x => x.Name)
-            .Must(y => !Regex.IsMatch(y, @"[^\p{L}\p{M}0-9 \._-]|^clipboard$", RegexOptions.IgnoreCase, TimeSpan.FromSeconds(1)))
+            .Must(y => y == null || !Regex.IsMatch(y, @"[^\p{L}\p{M}0-9 \._-]|^clipboard$", RegexOptions.IgnoreCase, TimeSpan.FromSeconds(1)))
             .WithMessage(InvalidOperation_Invalid_Parameter_Name);
 
         RuleFor(x => x.DefaultValue).NotNull();
