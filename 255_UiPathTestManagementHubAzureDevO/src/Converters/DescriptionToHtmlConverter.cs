@@ -28,9 +28,9 @@ namespace UiPath.TestManagementHub.AzureDevOps.Connector.Converters
         protected override string ParseVariation(string variation) => AppendBreak(variation);
 
         /// <summary>
-        /// The link URL is inserted without quotes or encoding.
+        /// The link URL is inserted as a quoted attribute, with its double quotes escaped.
         /// </summary>
-        protected override string ParseDetailLinksParts(string leadingText, string source, string linkUrl) => $"<a href={linkUrl}>{leadingText} {source}</a>";
+        protected override string ParseDetailLinksParts(string leadingText, string source, string linkUrl) => $"<a href=\"{linkUrl.Replace("\"", "&quot;")}\">{leadingText} {source}</a>";
 
         protected override string ParseLogsHeader(string logs)
         {
