@@ -115,7 +115,7 @@ namespace UiPath.Orchestrator.Scheduling.Manager
             {
                 try
                 {
-                    _dedicatedSystemScheduler.Shutdown(true);
+                    _dedicatedSystemScheduler.Shutdown(true).GetAwaiter().GetResult();
                 }
                 catch (Exception ex)
                 {
