@@ -253,6 +253,7 @@ public sealed class ShellAutomationSatellite : IAutomationSatellite
         // Two participants: the state-change handler and the waiting request thread; each ending
         // state meets the waiting thread once.
         var executionBarrier = new Barrier(2);
+        var terminalSignalled = 0;
         EventHandler<ExecutionStateChangedEventArgs> _stateChangedHandler = async (sender, e) =>
         {
             var newstate = e.State;
@@ -263,7 +264,10 @@ public sealed class ShellAutomationSatellite : IAutomationSatellite
                 case ExecutionState.None:
                     // Blocks the event-raising thread until the request thread also reaches the
                     // barrier.
-                    executionBarrier.SignalAndWait();
+                    if (Interlocked.Exchange(ref terminalSignalled, 1) == 0)
+                    {
+                        executionBarrier.SignalAndWait();
+                    }
                     break;
             }
         };
@@ -271,19 +275,25 @@ public sealed class ShellAutomationSatellite : IAutomationSatellite
         {
             _executionManager.ErrorReceived += _errorHandler;
             _executionManager.ExecutionStateChanged += _stateChangedHandler;
-            Task startExecutionTask = null;
-            RunOnDispatcher(() => startExecutionTask = _executionManager.ProcessExecutionCommand(ExecutionCommand.Start,
-                _projectService.CurrentProject,
-                new ExecutionParameters { RunInChildSession = pipMode }));
-            // Waits only for the start command; completion is awaited through the barrier below.
-            startExecutionTask?.Wait();
-            // Returns once a terminal state event has signalled, so the result holds any error
-            // raised before then.
-            executionBarrier.SignalAndWait();
-            // Handlers are detached so later runs do not write into this result or signal this
-            // barrier.
-            _executionManager.ErrorReceived -= _errorHandler;
-            _executionManager.ExecutionStateChanged -= _stateChangedHandler;
+            try
+            {
+                Task startExecutionTask = null;
+                RunOnDispatcher(() => startExecutionTask = _executionManager.ProcessExecutionCommand(ExecutionCommand.Start,
+                    _projectService.CurrentProject,
+                    new ExecutionParameters { RunInChildSession = pipMode }));
+                // Waits only for the start command; completion is awaited through the barrier below.
+                startExecutionTask?.Wait();
+                // Returns once a terminal state event has signalled, so the result holds any error
+                // raised before then.
+                executionBarrier.SignalAndWait();
+            }
+            finally
+            {
+                // Handlers are detached so later runs do not write into this result or signal this
+                // barrier.
+                _executionManager.ErrorReceived -= _errorHandler;
+                _executionManager.ExecutionStateChanged -= _stateChangedHandler;
+            }
             return result;
         });
         return inspectionResult;
