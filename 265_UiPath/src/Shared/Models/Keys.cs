@@ -129,6 +129,12 @@ namespace UiPath.Shared.Models
                 }
 
                 keyActionStart = keyNameEnd + 1;
+
+                // stop at the closing ']' of this chain
+                if (keyActionStart < text.Length && text[keyActionStart] == ']')
+                {
+                    break;
+                }
             }
 
             // keyActionStart - 1 is the ')' of the last key, so this checks for ")]" right there.
