@@ -111,9 +111,9 @@ namespace UiPath.Shared.Text
         {
             string text = word.Text + " " + toMerge.Text;
             int y = Math.Min(toMerge.Area.Y, word.Area.Y);
-            // Height runs from the higher top to the merged word's bottom, but is never less than
-            // the phrase's current height.
-            int height = Math.Max(toMerge.Area.Bottom - y, word.Area.Height);
+            // Height runs from the higher top to the lower of the two bottoms, so it covers both
+            // the phrase and the merged word.
+            int height = Math.Max(toMerge.Area.Bottom, word.Area.Bottom) - y;
 
             Rectangle toLeft = new Rectangle(word.Area.X, y, toMerge.Area.Right - word.Area.X, height);
             return new WordInfo(text, toLeft);
