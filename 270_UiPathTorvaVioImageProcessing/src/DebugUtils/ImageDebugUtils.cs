@@ -62,7 +62,7 @@ namespace UiPath.TorvaVio.ImageProcessing.DebugUtils
         public static void DrawRectangles(Bitmap image, IEnumerable<Rectangle> rectangles, string path)
         {
             // Drawn on a 24-bit copy since Graphics cannot draw on indexed formats; the copy is
-            // not saved to path.
+            // saved to path.
             using (var clone = AForgeImaging.Image.Clone(image, PixelFormat.Format24bppRgb))
             using (var graphics = Graphics.FromImage(clone))
             {
@@ -80,6 +80,9 @@ namespace UiPath.TorvaVio.ImageProcessing.DebugUtils
 
                     graphics.DrawPolygon(new Pen(Color.Red, 3), points);
                 }
+
+                graphics.Flush();
+                clone.Save(path, ImageFormat.Png);
             }
         }
     }
