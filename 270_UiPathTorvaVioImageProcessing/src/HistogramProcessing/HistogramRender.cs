@@ -51,8 +51,8 @@ namespace UiPath.TorvaVio.ImageProcessing.HistogramProcessing
             Stream output 
         )
         {
-            // With no +1 here, a histogram whose scaled maximum is 0 yields a zero height.
-            var height = histogram.Values.Max() / 255;
+            // The scaled maximum sets the bar extent along x; +1 keeps the bitmap at least one pixel wide.
+            var height = histogram.Values.Max() / 255 + 1;
             var width = histogram.Values.Length;
 
             // Bars run horizontally, one per row, length scaled by 255.
@@ -64,7 +64,7 @@ namespace UiPath.TorvaVio.ImageProcessing.HistogramProcessing
 
             bool Highlight(Point p) => !intervals.IsDefaultOrEmpty && intervals.Any(t => p.Y >= t.LowerLimit && p.Y <= t.UpperLimit);
 
-            CreateHistogramBitmap(width, height, lines, threshold1, Highlight, output);
+            CreateHistogramBitmap(height, width, lines, threshold1, Highlight, output);
         }
 
         [Conditional("DEBUG")]
