@@ -34,6 +34,11 @@ internal class JsonTypedBagConverter : JsonConverter<TypedBagContainer>
         // the JSON survive.
         existingValue = existingValue ?? new TypedBagContainer();
 
+        if (reader.TokenType == JsonToken.Null)
+        {
+            return existingValue;
+        }
+
         while (reader.Read())
         {
             // The array's closing token ends the bag; any token other than an entry's opening
@@ -150,11 +155,9 @@ internal class JsonTypedBagConverter : JsonConverter<TypedBagContainer>
                 case "Value":
                     if (valueType is null)
                     {
-                        // Skips only one token, so a Value that is an object or array leaves its
-                        // inner tokens to the outer loop, which passes over anything not a
-                        // property name, and stops the entry early at the first nested closing
-                        // object.
+                        // Skips the whole value, including any nested object or array.
                         reader.Read();
+                        reader.Skip();
                         break;
                     }
 
@@ -162,7 +165,7 @@ internal class JsonTypedBagConverter : JsonConverter<TypedBagContainer>
                     result = serializer.Deserialize(reader, valueType);
                     break;
                 default:
-                    // Unknown properties are skipped the same way, one token deep.
+                    // Unknown properties are skipped one token deep.
                     reader.Read();
                     break;
             }
