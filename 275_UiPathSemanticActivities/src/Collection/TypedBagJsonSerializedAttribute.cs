@@ -76,11 +76,20 @@ internal class TypedBagJsonSerializedAttribute : Attribute
         foreach (var assembly in assemblies)
         {
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly fails to
-            // load, which aborts the whole scan.
-            var assemblyTypes = assembly.GetTypes();
+            // load; the types that did load are still scanned.
+            Type[] assemblyTypes;
+            try
+            {
+                assemblyTypes = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                assemblyTypes = ex.Types;
+            }
+
             foreach (var assemblyType in assemblyTypes)
             {
-                if (assemblyType.GetCustomAttribute<TypedBagJsonSerializedAttribute>() is { } attribute)
+                if (assemblyType?.GetCustomAttribute<TypedBagJsonSerializedAttribute>() is { } attribute)
                 {
                     sDecoratedTypes[assemblyType] = attribute;
                 }
