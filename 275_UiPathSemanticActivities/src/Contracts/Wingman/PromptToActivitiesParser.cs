@@ -61,7 +61,8 @@ internal static class PromptToActivitiesParser
         }
 
         // evaluate second case: single string variables
-        if (resolvedPlaceholders.Count == 1 && resolvedPlaceholders[0].Type == typeof(string))
+        if (resolvedPlaceholders.Count == 1 && resolvedPlaceholders[0].Type == typeof(string)
+            && expression.Trim() == resolvedPlaceholders[0].LlMPlaceholder)
         {
             return resolvedPlaceholders[0].Expression;
         }
@@ -69,7 +70,7 @@ internal static class PromptToActivitiesParser
         // Ordering by position makes {0}, {1}... follow the left-to-right order of the references.
         var placeholders = resolvedPlaceholders.OrderBy(x => x.Index).ToArray();
 
-        for (int i = 0; i < placeholders.Length; i++)
+        foreach (int i in Enumerable.Range(0, placeholders.Length).OrderByDescending(i => placeholders[i].LlMPlaceholder.Length))
         {
             var stringIndex = $"{{{i}}}";
             // Replace hits every occurrence, so a repeated variable reuses the same index.
@@ -122,8 +123,8 @@ internal static class PromptToActivitiesParser
         // without "(" throws on the slice.
         var argumentsStartIndex = method.IndexOf("(", StringComparison.Ordinal);
         var methodName = method[..argumentsStartIndex];
-        // Splitting on every comma means a value containing a comma is cut at its first comma.
-        var arguments = method[(argumentsStartIndex + 1)..^1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        // Only the first comma splits, so a value containing a comma is kept whole.
+        var arguments = method[(argumentsStartIndex + 1)..^1].Split(new[] { ',' }, 2, StringSplitOptions.RemoveEmptyEntries);
         var id = int.Parse(arguments[0]);
         var value = arguments.Length > 1 ? ParseStringValue(arguments[1]) : null;
 
