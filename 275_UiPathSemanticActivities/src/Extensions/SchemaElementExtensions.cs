@@ -172,8 +172,12 @@ namespace UiPath.Semantic.Activities.Extensions
                 }
                 else
                 {
+                    var suffixedKey = $"{element.Key} ({duplicateCount})";
+                    while (duplicatesInverted.ContainsKey(suffixedKey.ToLowerInvariant()))
+                        suffixedKey = $"{element.Key} ({++duplicateCount})";
                     duplicatesInverted[lowerCulture] = duplicateCount + 1;
-                    resultKeys.Add($"{element.Key} ({duplicateCount})", element);
+                    duplicatesInverted[suffixedKey.ToLowerInvariant()] = 1;
+                    resultKeys.Add(suffixedKey, element);
                 }
             }
 
