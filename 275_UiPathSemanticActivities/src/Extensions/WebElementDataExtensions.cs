@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 
 using UiPath.Semantic.Activities.Models;
@@ -140,7 +141,7 @@ namespace UiPath.Semantic.Activities.Extensions
                     return false;
                 }
 
-                var positions = e.TextNodePos.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(s => (int)Convert.ToDouble(s)).ToArray();
+                var positions = e.TextNodePos.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(s => (int)Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
 
                 if (positions.Length != 4)
                 {
