@@ -21,7 +21,7 @@ internal static class RadioItemInfoExtensions
         var res = itemsArr[0].RadioDriverArea ?? Rectangle.Empty;
         if (itemsArr[0].LabelDriverArea.HasValue)
         {
-            res = Rectangle.Union(res, itemsArr[0].LabelDriverArea ?? Rectangle.Empty);
+            res = itemsArr[0].RadioDriverArea.HasValue ? Rectangle.Union(res, itemsArr[0].LabelDriverArea.Value) : itemsArr[0].LabelDriverArea.Value;
         }
 
         // Later items without a radio area are skipped entirely, even if they have a label.
