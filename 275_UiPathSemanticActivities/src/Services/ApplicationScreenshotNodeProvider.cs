@@ -105,11 +105,16 @@ namespace UiPath.Semantic.Activities.Services
             foreach (var attribute in definition.Attributes)
             {
                 var nodeAttribute = _driverService.GetAttribute<string>(appNode, UiNodeAttribute.From(attribute.Name));
-                // Requires both sides to be blank, or both non-blank. Two blank sides then fall
-                // through to the checks below.
+                // Requires both sides to be blank, or both non-blank. Two blank sides count as a
+                // match for this attribute.
                 if (nodeAttribute.IsNullOrWhiteSpace() != attribute.Value.IsNullOrWhiteSpace())
                 {
                     return false;
+                }
+
+                if (attribute.Value.IsNullOrWhiteSpace())
+                {
+                    continue;
                 }
                 
                 var endsWith = attribute.Value.EndsWith("*");
@@ -123,7 +128,7 @@ namespace UiPath.Semantic.Activities.Services
                     textToMatch = textToMatch.Substring(0, textToMatch.Length - 1);
                 }
 
-                if (startWith)
+                if (startWith && textToMatch.Length > 0)
                 {
                     textToMatch = textToMatch.Substring(1);
                 }
