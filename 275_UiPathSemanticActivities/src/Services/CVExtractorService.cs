@@ -119,7 +119,7 @@ namespace UiPath.Semantic.Activities.Services
                     ImageArea = request.ImageAreaOnScreen,
                     WindowHandles = request.WindowHandles,
                     IndicatedNode = request.IndicatedNode,
-                    Nodes = words
+                    Nodes = words.ToList()
                 };
 
                 // Passing false resolves only the word nodes; words with no reliable driver node
@@ -355,14 +355,14 @@ namespace UiPath.Semantic.Activities.Services
                 Selector = $"<{"webctrl"} tag='label' {UiNodeAttribute.AutoAnchor}='{sessionId}*'/>"
             };
 
-            // The early returns end the whole method, not just the current iframe, so later
-            // iframes are not searched.
+            // Each iframe group is searched on its own; a group with nothing to match is skipped
+            // and the remaining iframes are still searched.
             foreach (var iframe in iframes)
             {
                 if (iframe.Value.All(n => n.DriverAutoAnchor?.IsNodeRequired != true))
                 {
                     // No label node is required. No need to search driver.
-                    return;
+                    continue;
                 }
 
                 var iframeId = iframe.Key;
@@ -380,7 +380,7 @@ namespace UiPath.Semantic.Activities.Services
                 var uiNodeMatchResponses = await _driverAsyncService.MultiFindAsync(parent, new[] { selectorData }, NWaitForReady.None, NElementVisibility.FullyInView, 0, token);
                 if (uiNodeMatchResponses == null || !uiNodeMatchResponses.TryGetValue(selectorData, out var uiNodeMatchResponse))
                 {
-                    return;
+                    continue;
                 }
 
                 var uiNodes = uiNodeMatchResponse.Matches.Where(m => m.NodeX != null).Select(m => m.NodeX).ToArray();
@@ -559,9 +559,9 @@ namespace UiPath.Semantic.Activities.Services
                 {
                     if (elementData.CategoryType == VisionCategoryType.Checkbox)
                     {
-                        // Unlike GetDriverDataAsync this compares the flag for equality, so a
-                        // checkbox carrying any extra flag reads as "false".
-                        text = elementData.Flag == CvFlagType.Checked ? "true" : "false";
+                        // Like GetDriverDataAsync this checks for the checked flag, so extra
+                        // flags do not change the value.
+                        text = elementData.Flag.HasFlag(CvFlagType.Checked) ? "true" : "false";
                     }
                     else
                     {
