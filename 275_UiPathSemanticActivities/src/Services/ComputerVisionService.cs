@@ -53,8 +53,8 @@ namespace UiPath.Semantic.Activities.Services
             _semanticProxyServer = _httpClientBuilder.SemanticProxyServer;
             _telemetryService = telemetryService;
             _screenshotService = screenshotService;
-            // TryCreate may leave the logger null; the Info?.Write call below only guards the
-            // level, not the logger itself.
+            // TryCreate may leave the logger null; the Info?.Write call below guards both the
+            // logger and the level.
             factory.TryCreate(nameof(ComputerVisionService), out _logger);
         }
 
@@ -88,7 +88,7 @@ namespace UiPath.Semantic.Activities.Services
                         using (var image = _imageService.GetImage(indicateElement.ImageBase64))
                         {
                             token.ThrowIfCancellationRequested();
-                            _logger.Info?.Write($"Run Computer Vision analysis");
+                            _logger?.Info?.Write($"Run Computer Vision analysis");
                             var cvRequest = await CreateCvRequestAsync(image, analysisType, dpi);
                             var response = await _cvClientService.DetectControlsAsync(cvRequest, token);
                             // Cancellation is checked again after the remote call so a late cancel
