@@ -52,8 +52,8 @@ internal class CsvData : IEquatable<CsvData>
         ColumnCount = lines.Any() ? lines.Max(l => l.Length) : 0;
         if (lines.Any())
         {
-            // The hash comes from the first row's text joined with ", ". With no rows it stays 0.
-            _hashCode = string.Join(", ", lines[0]).GetHashCode();
+            // The hash comes from the first row's field lengths joined with ", ". With no rows it stays 0.
+            _hashCode = string.Join(", ", lines[0].Select(f => f.Length)).GetHashCode();
         }
     }
 
