@@ -502,7 +502,7 @@ namespace UiPath.Semantic.Activities.Services
             {
                 number++;
 
-                if (options[i] != number.ToString())
+                if (options[i] != number.ToString() && options[i] != number.ToString("00"))
                 {
                     return false;
                 }
