@@ -43,7 +43,7 @@ namespace UiPath.Semantic.Activities.Services
                 
                 // Grouping by the shared name attribute is tried first; nearest-ancestor grouping
                 // is the fallback.
-                if (TryGetRadioName(radioNode, out var name) && TryGetRadioGroupByName(name, radioNodes, out var group))
+                if (TryGetRadioName(radioNode, out var name) && TryGetRadioGroupByName(name, radioNodes.Where(n => !processed.Contains(n)).ToArray(), out var group))
                 {
                     CreateRadioGroup(radioNode, group, processed);
                 }
