@@ -382,9 +382,9 @@ internal partial class DOMExtractorService : IDOMExtractorService
 
                 if (!IsValidCandidateForCv(candidate, cvElType))
                 {
-                    // This returns from the whole method, so one rejected icon candidate also
-                    // stops every later CV detection in the top-to-bottom, left-to-right order.
-                    return;
+                    // Only this detection is skipped; later CV detections in the top-to-bottom,
+                    // left-to-right order are still processed.
+                    continue;
                 }
 
                 candidate.ElementType = cvElType;
