@@ -504,9 +504,9 @@ namespace UiPath.Semantic.Activities.Services
                 // that already have a type go straight to the label-based date check.
                 if (node.Element.DateTimeInfo?.Type is null or DateTimeType.None)
                 {
-                    // Returning here ends the whole scan, not just this node. Once one component
-                    // element is collected, no later node in the tree is examined in this call.
-                    if (TryCollectDateTimeComponentElement(node)) { return; }
+                    // Once a component element is collected, this node is done and the scan moves
+                    // on to the next node in the tree.
+                    if (TryCollectDateTimeComponentElement(node)) { continue; }
                 }
 
                 TryCollectDateTimeDateElement(node);
