@@ -21,7 +21,7 @@ namespace UiPath.Semantic.Activities.Services
         /// Letters that may appear in a format this class accepts; FilterFormats drops any
         /// candidate containing a letter outside this set.
         /// </summary>
-        private static readonly HashSet<char> s_dateTimeLiterals = new HashSet<char>() { 'F', 'H', 'K', 'M', 'd', 'f', 'g', 'h', 'm', 's', 't', 'y', 'z' };
+        private static readonly HashSet<char> s_dateTimeLiterals = new HashSet<char>() { 'F', 'H', 'K', 'M', 'T', 'd', 'f', 'g', 'h', 'm', 's', 't', 'y', 'z' };
 
         // The next fileds are used for caching purposes: date String -> List of rules -> DateTime Object. As passing a list of
         // rules from the string to DateTime is an automatically initiated process, s_dateTimePattern keeps the current list of rules.
