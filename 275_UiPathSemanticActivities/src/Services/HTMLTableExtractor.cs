@@ -171,11 +171,11 @@ internal static class HTMLTableExtractor
                              .Select(row => cache.GetChildren(row, cell => cell.IsTableCellByTag() || cell.IsTableCellHeaderByTag()).ToList())
                              .ToList();
 
-        var columnsCount = rowsData.Max(cv => cv.Count);
+        var columnsCount = rowsData.Count > 0 ? rowsData.Max(cv => cv.Count) : 0;
 
         // Try and extract header row of the table data (THEAD or TH row)
         var headerRowIndex = rowsData.FindIndex(row => row.Count > 0 && row[0].IsTableCellHeaderByTag());
-        if (headerRowIndex < 0 && settings.UseFirstRowAsHeaderRow)
+        if (headerRowIndex < 0 && settings.UseFirstRowAsHeaderRow && rowsData.Count > 0)
         {
             headerRowIndex = 0;
         }
