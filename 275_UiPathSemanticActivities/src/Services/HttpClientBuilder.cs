@@ -18,8 +18,7 @@ namespace UiPath.Semantic.Activities.Services
 	internal class HttpClientBuilder : IHttpClientBuilder
     {
         /// <summary>
-        /// Lazily filled by Version. Until that getter has run, the version header is sent with a
-        /// null value.
+        /// Lazily filled by Version. The version header reads it through that getter.
         /// </summary>
         private static string s_version;
         private readonly IUserIdService _userIdService;
@@ -85,7 +84,7 @@ namespace UiPath.Semantic.Activities.Services
             {
                 ["X-UIPATH-SEMANTIC-USER-ID"] = id,
                 ["X-UIPATH-SEMANTIC-WUSER"] = _userName,
-                ["X-UIPATH-SEMANTIC-VERSION"] = s_version,
+                ["X-UIPATH-SEMANTIC-VERSION"] = Version,
                 ["X-UIPATH-SEMANTIC-SESSION-ID"] = _sessionId,
                 ["X-UIPATH-SEMANTIC-CONSUMER"] = _consumer ?? "CLIPBOARD-AI",
             };
