@@ -166,9 +166,9 @@ namespace UiPath.Semantic.Activities.Services.Js
         {
             // Shows only the text after the last underscore of the extraction id. For example,
             // "s1_42" is shown as "42". Attributes are joined with commas, and an empty array
-            // makes Aggregate throw.
+            // shows as empty.
             return $"ElementExtractionId={ElementExtractionId.Substring(ElementExtractionId.LastIndexOf('_') + 1)}, " +
-                $"ElType={ElementType}, Tag={Tag}, Type={Type}, IsLeaf={IsLeaf}, IsEditable={IsContentEditable}, IsEmptySize={IsEmptySize}, InnerText={InnerText}, Attributes={Attributes?.Aggregate((s1, s2) => $"{s1}, {s2}")}";
+                $"ElType={ElementType}, Tag={Tag}, Type={Type}, IsLeaf={IsLeaf}, IsEditable={IsContentEditable}, IsEmptySize={IsEmptySize}, InnerText={InnerText}, Attributes={(Attributes == null ? null : string.Join(", ", Attributes))}";
         }
     }
 }
