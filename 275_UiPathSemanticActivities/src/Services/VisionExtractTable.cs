@@ -26,7 +26,7 @@ internal class DOMTableData
     /// <summary>
     /// Prefers the column list, then the labels, then the widest row; zero when none is set.
     /// </summary>
-    public int ColumnsCount => Columns?.Count ?? ColumnLabels?.Count ?? Rows?.Max(r => r.Count) ?? 0;
+    public int ColumnsCount => Columns?.Count ?? ColumnLabels?.Count ?? Rows?.Max(r => (int?)r.Count) ?? 0;
 }
 
 internal class DOMTableExtractionService : IDOMTableExtractionService
