@@ -103,7 +103,7 @@ namespace UiPath.CommandLine.Core.IdentityHandlers.Utils
         {
             // A plain substring test on "identity_/", so any URL that contains it, including a
             // custom authorization URL, counts as cloud.
-            return identityUrl.Contains(DefaultIdentity);
+            return identityUrl != null && identityUrl.Contains(DefaultIdentity);
         }
     }
 }
