@@ -153,9 +153,9 @@ namespace UiPath.CommandLine.Core.Parsers
                 }
                 assetNames.Add(name);
 
-                // The untrimmed type cell is matched here, so surrounding spaces make the type
-                // invalid, while the error message shows the trimmed text.
-                if (!IsValidType(cells[1], out var assetValueType, out var converter))
+                // The trimmed type cell is matched here, so surrounding spaces do not make the
+                // type invalid, and the error message shows the same trimmed text.
+                if (!IsValidType(type, out var assetValueType, out var converter))
                 {
                     errors.Add(
                         $"Invalid type {type} for asset {name.WrapPii()} at line {lineNumber}. Valid types are interger, bool/boolean, credential, text");
