@@ -83,7 +83,7 @@ public class AnalyzeService : ServiceBase<AnalyzeOptions>, IAnalyzeService
         // comma add no blank code. Spaces are not trimmed, so "A, B" ignores "A" and " B".
         string[] ignoredRules = ignoredRulesText.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         // One printer serves all projects, so a JSON result file is rewritten per project and
-        // holds only the last project's messages.
+        // holds the messages of every project analyzed so far.
         IMessagesPrinter messagesPrinter = CreateMessagesPrinter(options.ResultFilePath, options.TreatWarningsAsErrors);
 
         var projectPath = options.ProjectPath.Trim();
@@ -260,6 +260,7 @@ public class AnalyzeService : ServiceBase<AnalyzeOptions>, IAnalyzeService
     {
         private readonly string _jsonOutputFilePath;
         private readonly bool _treatWarningsAsErrors;
+        private readonly List<AnalyzerMessage> _allMessages = new List<AnalyzerMessage>();
 
         public JsonMessagesPrinter(string jsonOutputFilePath, bool treatWarningsAsErrors)
         {
@@ -272,8 +273,9 @@ public class AnalyzeService : ServiceBase<AnalyzeOptions>, IAnalyzeService
             // The error flag is computed from the same sequence that is serialized, so the flag
             // and the file agree.
             hasErrors = analyzerMessages.Any(am => AnalyzerMessageIsError(am, _treatWarningsAsErrors));
-            string json = JsonConvert.SerializeObject(analyzerMessages, Formatting.Indented);
-            // Overwrites the file each call.
+            _allMessages.AddRange(analyzerMessages);
+            string json = JsonConvert.SerializeObject(_allMessages, Formatting.Indented);
+            // Overwrites the file each call with all messages collected so far.
             File.WriteAllText(_jsonOutputFilePath, json);
         }
     }
