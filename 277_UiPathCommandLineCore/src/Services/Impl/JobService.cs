@@ -474,11 +474,11 @@ public class JobService : ServiceBase<RunJobOptions>, IJobService
                 {
                     { "jobId", j.Id },
                     { "machine", j.HostMachineName },
-                    { "robot", j.Robot.Name },
+                    { "robot", j.Robot?.Name },
                     { "logs", $"{jobUrl}{j.Id}/logs?fid={folderId}" },
                     { "state", j.State.ToString()! },
                     { "duration", (j.EndTime - j.StartTime)?.TotalMilliseconds.ToString() ?? "-" },
-                    { "output", JsonConvert.DeserializeObject<JObject>(j.OutputArguments) }
+                    { "output", j.OutputArguments == null ? null : JsonConvert.DeserializeObject<JObject>(j.OutputArguments) }
                 };
 
                 results.Add(o);
