@@ -994,6 +994,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
             // resulting OperationCanceledException makes the method cancel the server-side
             // execution and return false.
             var cts = timeout.HasValue ? new CancellationTokenSource(timeout.Value) : new CancellationTokenSource();
+            var cancellationRequestedFromConsole = false;
             // The console handler is attached only for this execution and removed in finally. This
             // keeps parallel runs from accumulating handlers.
             _console.CancellationRequested += CancelExecutionFromConsole;
@@ -1031,7 +1032,7 @@ namespace UiPath.CommandLine.Core.Services.Impl
                         // wait polling interval
                         await WaitForPollInterval();
                     }
-                    else if (retryCount != 0 && failedOrCanceledTestCases.Count != 0)
+                    else if (retryCount != 0 && failedOrCanceledTestCases.Count != 0 && !cancellationRequestedFromConsole)
                     {
                         // Before terminating the retry mechanism, re-execute failed or canceled test cases
                         _businessTraceSource.TraceInformation(
@@ -1094,13 +1095,14 @@ namespace UiPath.CommandLine.Core.Services.Impl
 
             void CancelExecutionFromConsole(object sender, EventArgs e)
             {
-                // The flag is shared by all parallel test sets in this service, so only the first
-                // console cancel triggers a cancel call. The remaining sets keep running.
-                if (_cancellationRequestedFromConsole)
+                // The flag is kept per test set execution, so each parallel test set sends its
+                // own cancel call once.
+                if (cancellationRequestedFromConsole)
                 {
                     return;
                 }
 
+                cancellationRequestedFromConsole = true;
                 _cancellationRequestedFromConsole = true;
                 _businessTraceSource.TraceError(
                     string.Format(
