@@ -354,16 +354,20 @@ namespace UiPath.CommandLine.Core.Services.Impl
         }
 
         /// <summary>
-        /// When a destination is given, its last path segment becomes the file name, even if that
-        /// destination is a directory. For example "out/reports" yields the file name "reports"
-        /// inside "out/reports".
+        /// When a destination is given and it is treated as a file, its last path segment becomes
+        /// the file name. When it is treated as a directory, the default report name is used
+        /// inside it.
         /// </summary>
         private static string GetTestOutputFileName(RunTestsOptions options, TestSetDescriptor testSetDescriptor)
         {
             string filename = ReportUtil.BuildDefaultReportName(testSetDescriptor.Name);
             string extension = GetReportFileExtension(options.TestReportType);
 
-            return !string.IsNullOrEmpty(options.TestReportDestination) ? Path.GetFileName(options.TestReportDestination) : filename + extension;
+            var destination = options.TestReportDestination;
+            var isFileDestination = !string.IsNullOrEmpty(destination)
+                && (File.Exists(destination) || (!Directory.Exists(destination) && Path.GetExtension(destination) != string.Empty));
+
+            return isFileDestination ? Path.GetFileName(destination) : filename + extension;
         }
 
         private static string GetReportFileExtension(string reportType)
@@ -656,8 +660,9 @@ namespace UiPath.CommandLine.Core.Services.Impl
                     else
                     {
                         // Retries are only considered once the set is neither running nor pending;
-                        // while it is still executing, the loop just waits and polls again.
-                        if (retryCount != 0 && failedOrCanceledTestCases.Any())
+                        // while it is still executing, the loop just waits and polls again. Nothing
+                        // is retried after a cancel from the console.
+                        if (retryCount != 0 && failedOrCanceledTestCases.Any() && !_cancellationRequestedFromConsole)
                         {
                             _businessTraceSource.TraceInformation(
                                 UiPath_Extensions_CommandLine_Core.TestSetRetry,
