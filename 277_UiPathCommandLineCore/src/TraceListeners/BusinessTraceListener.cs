@@ -18,6 +18,9 @@ public class BusinessTraceListener : ColorConsoleTraceListenerBase
         // Trace inline that doesn't create a new line
         if (id == 1)
         {
+            if (Filter != null && !Filter.ShouldTrace(eventCache, source, eventType, id, format, args, null, null))
+                return;
+
             // When args is null, the format text is written as is, without being formatted.
             if(args != null)
                 TraceWithColor(eventType, () => Write(string.Format(CultureInfo.InvariantCulture, format, args)));
