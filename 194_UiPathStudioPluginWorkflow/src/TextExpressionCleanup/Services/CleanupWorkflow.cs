@@ -201,7 +201,7 @@ namespace UiPath.Studio.Plugin.Workflow.TextExpressionCleanup.Services
             }
 
             // Full names for existing references, but the missing ones are passed as given.
-            var allCandidateReferences = _initialReferences.Select(a => a.AssemblyName.FullName)
+            var allCandidateReferences = _initialReferences.Where(a => a.AssemblyName != null).Select(a => a.AssemblyName.FullName)
                 .Union(_missingReferences)
                 .Distinct();
 
