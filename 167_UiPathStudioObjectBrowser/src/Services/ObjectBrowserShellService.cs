@@ -638,7 +638,7 @@ namespace UiPath.Studio.ObjectBrowser.Services
             }
 
             var contentLanguage = content.Language;
-            var projectLanguage = (_projectService.CurrentProject as IWorkflowProjectModel).ExpressionLanguage;
+            var projectLanguage = (_projectService.CurrentProject as IWorkflowProjectModel)?.ExpressionLanguage;
             return contentLanguage == projectLanguage;
         }
 

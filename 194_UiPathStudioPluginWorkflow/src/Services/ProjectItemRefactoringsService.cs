@@ -46,7 +46,7 @@ namespace UiPath.Studio.Plugin.Workflow.Services
         /// C# expressions get a doubled backslash and other languages a single one, so keys built
         /// with it must be compared with values normalized the same way.
         /// </summary>
-        private string PathDelimiter => (_projectService.CurrentProject as IWorkflowProjectModel).ExpressionLanguage != ExpressionLanguage.CSharp ? @"\" : @"\\";
+        private string PathDelimiter => (_projectService.CurrentProject as IWorkflowProjectModel)?.ExpressionLanguage != ExpressionLanguage.CSharp ? @"\" : @"\\";
 
         public ProjectItemRefactoringsService(
             IDocumentService documentService,
