@@ -7,7 +7,7 @@ namespace UiPath.Activities.System.ApiRegistration
     internal abstract class ApiRegistrationBase
     {
         /// <summary>
-        /// A failed capability check is only logged, and registration then still runs.
+        /// A failed capability check is logged, and registration is then skipped.
         /// </summary>
         public void Initialize(IWorkflowDesignApi api)
         {
@@ -21,6 +21,7 @@ namespace UiPath.Activities.System.ApiRegistration
             catch (Exception e)
             {
                 Trace.TraceError(e.ToString());
+                return;
             }
 
             // PerformRegistration is not wrapped here, so its exceptions reach the caller.
