@@ -50,6 +50,7 @@ namespace UiPath.TorvaVio.Digitization.Utils
                     using (var stream = new MemoryStream())
                     {
                         WritePage(content, page.PageIndex, stream);
+                        stream.Seek(0, SeekOrigin.Begin);
                         using (var contentBitmap = new Bitmap(stream))
                         {
                             graphics.DrawImage(contentBitmap, new RectangleF(0, 0, (float)page.Size.Width, (float)page.Size.Height));
