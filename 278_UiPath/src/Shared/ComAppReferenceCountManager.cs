@@ -93,9 +93,17 @@ namespace UiPath.Shared
 				// The semaphore is taken inside the try, so if Wait throws the finally still
 				// releases a slot it never took.
 				_semaphore.Wait();
+				if (!ReferenceEquals(_comApplication, null))
+				{
+					app = _comApplication;
+					_numberOfUsagesOfTheCachedComObj++;
+					wasAlreadyRunning = _alreadyOpened;
+					return app;
+				}
 				app = AttachToOpenApplication();
 				_initialAppState = GetInitialState(app);
 				_alreadyOpened = true;
+				_numberOfUsagesOfTheCachedComObj++;
 			}
 			catch
 			{
@@ -113,15 +121,13 @@ namespace UiPath.Shared
 					_jobWrapper.AddProcess(processId);
 				}
 				_alreadyOpened = false;
+				_numberOfUsagesOfTheCachedComObj++;
 			}
 			finally
 			{
 				try
 				{
-					// Runs even when starting failed, so the counter rises for a failed
-					// acquisition before the exception propagates.
 					_comApplication = app;
-					_numberOfUsagesOfTheCachedComObj = _numberOfUsagesOfTheCachedComObj + 1;
 				}
 				finally
 				{
@@ -153,13 +159,13 @@ namespace UiPath.Shared
 				app = AttachToOpenApplication();
 				_initialAppState = GetInitialState(app);
 				_alreadyOpened = true;
+				_numberOfUsagesOfTheCachedComObj++;
 			}
 			finally
 			{
 				try
 				{
 					_comApplication = app;
-					_numberOfUsagesOfTheCachedComObj = _numberOfUsagesOfTheCachedComObj + 1;
 				}
 				finally
 				{
