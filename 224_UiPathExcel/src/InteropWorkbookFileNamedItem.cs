@@ -304,7 +304,9 @@ namespace UiPath.Excel
                 using var sheetsRelease = _workbook.Sheets.DisposeWithReleaseComObject(out var sheets);
                 for (var i = 1; i <= sheets.Count; i++)
                 {
-                    using var sheetRelease = ((Worksheet)sheets[i]).DisposeWithReleaseComObject(out var sheet);
+                    using var sheetRelease = (sheets[i] as Worksheet).DisposeWithReleaseComObject(out var sheet);
+                    if (sheet == null)
+                        continue;
                     using var listObjectsRelease = sheet.ListObjects.DisposeWithReleaseComObject(out var listObjects);
                     for (var j = 1; j <= listObjects.Count; j++)
                     {
