@@ -252,7 +252,7 @@ namespace UiPath.Shared.Models
         {
             int start;
             // The search begins at keyActionStart + 1, so a single-character action is assumed.
-            // The loop stops when no further "(" follows.
+            // The loop stops at the group's closing "]" or when no further "(" follows.
             while ((start = text.IndexOf("(", keyActionStart + 1)) != -1)
             {
                 if (!IsValidKeyAction(text.Substring(keyActionStart, start - keyActionStart)))
@@ -272,6 +272,10 @@ namespace UiPath.Shared.Models
                 }
 
                 keyActionStart = end + 1;
+                if (keyActionStart < text.Length && text[keyActionStart] == ']')
+                {
+                    break;
+                }
             }
 
             // After the last action, keyActionStart - 1 is the closing ")", so this checks that

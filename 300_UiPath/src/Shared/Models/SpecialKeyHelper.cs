@@ -79,6 +79,7 @@ namespace UiPath.Shared.Models
 
                 // Moves past the ")" so the next action letter starts the following substring.
                 keyActionStart = closeKeyIndex + 1;
+                if (keyActionStart < text.Length && text[keyActionStart] == ']') break;
             }
 
             // After the last ")" the text must continue with "]", checked by comparing two

@@ -91,6 +91,10 @@ namespace UiPath.Shared.Models
                 }
 
                 keyActionStart = closingSeparatorIndex + 1;
+                if (keyActionStart < text.Length && text[keyActionStart] == ']')
+                {
+                    break;
+                }
             }
 
             // After the last group the character just before keyActionStart must start ")]", so
