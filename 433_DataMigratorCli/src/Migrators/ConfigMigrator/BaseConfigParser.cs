@@ -58,7 +58,7 @@ public abstract class BaseConfigParser
         // The element name must match a ConfigurationAction member, compared without regard to
         // case. A null element yields a null name, which fails to parse and is logged instead of
         // throwing.
-        var isActionValid = Enum.TryParse(element?.Name.ToString(), true, out action);
+        var isActionValid = Enum.TryParse(element?.Name.LocalName, true, out action);
         if (!isActionValid)
         {
             Logger.Information("Element [{element}] has an unsupported action.",  element?.ToString());
