@@ -24,8 +24,8 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
         }
 
         /// <summary>
-        /// Tenants in duplicatedTenants are left out of the source side. Their catalog rows then
-        /// count as missing from the source and are removed as stale.
+        /// Tenants in duplicatedTenants are left out on both sides, so their catalog rows are kept
+        /// as they are.
         /// </summary>
         public async Task ImportAsync(EntitiesDbContext tagsDbContext, HashSet<Guid> duplicatedTenants)
         {
@@ -48,9 +48,13 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
             {
                 Logger.LogInformation("ResourceCatalog: Finding differences for {} entities...", entityQuery.Key);
                 var rcsEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Loading {entityQuery.Key} entities",
-                    async () => await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key));
+                    async () => (await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key))
+                        .Where(x => !(x.Value.TenantKey.HasValue && duplicatedTenants.Contains(x.Value.TenantKey.Value)))
+                        .ToDictionary(x => x.Key, x => x.Value));
                 var rcsFolderEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Loading {entityQuery.Key} folder link(s)",
-                    async () => await GetResourceCatalogFolderEntitiesAsync(tagsDbContext, entityQuery.Key));
+                    async () => (await GetResourceCatalogFolderEntitiesAsync(tagsDbContext, entityQuery.Key))
+                        .Where(x => !duplicatedTenants.Contains(x.Value.TenantKey))
+                        .ToDictionary(x => x.Key, x => x.Value));
                 var orchEntities = await LoggingHelpers.TimedExecution(Logger, $"Orchestrator: Getting {entityQuery.Key} entities",
                     async () => await GetOrchestratorEntitiesAsync(entityQuery.Value.EntityQuery, entityQuery.Key, EntityScope.Folder, duplicatedTenants));
                 var orchFolderEntities = await LoggingHelpers.TimedExecution(Logger, $"Orchestrator: Getting {entityQuery.Key} entities folder links",
@@ -149,8 +153,8 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
             {
                 foreach (var ((folderKey, entityKey), entityFolder) in asyncOrchestratorEnumerable)
                 {
-                    // Skipped links are also absent from the result, so a catalog copy of them is
-                    // deleted later as stale.
+                    // Skipped links are left out of the catalog side too, so their catalog copies
+                    // are kept.
                     if (excludedTenants.Contains(entityFolder.TenantKey))
                     {
                         Logger.LogError("Orchestrator: Skipped {EntityType} {Key} folder link of tenant {TenantKey}", entityType, (folderKey, entityKey), entityFolder.TenantKey);
@@ -193,8 +197,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
 
         private async Task DeleteFolderEntitiesAsync(EntitiesDbContext tagsDbContext, Dictionary<(Guid?, Guid?), EntityFolder> orchFolderEntities, Dictionary<(Guid?, Guid?), EntityFolder> rcsFolderEntities, string entityName)
         {
-            // Catalog links whose pair no longer appears in any source are removed, including
-            // those of skipped tenants.
+            // Catalog links whose pair no longer appears in any source are removed.
             var entityFolderForRemoval = rcsFolderEntities.Where(x => !orchFolderEntities.ContainsKey(x.Key))
                 .Select(x => x.Value)
                 .ToList();

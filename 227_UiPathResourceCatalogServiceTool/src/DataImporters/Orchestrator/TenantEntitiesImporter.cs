@@ -38,7 +38,10 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
 
                 var rcsEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Get {entityQuery.Key} entities", async () =>
                 {
-                    return await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key);
+                    var entities = await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key);
+                    return entities
+                        .Where(x => !(x.Value.TenantKey.HasValue && duplicatedTenants.Contains(x.Value.TenantKey.Value)))
+                        .ToDictionary(x => x.Key, x => x.Value);
                 });
 
                 await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Add {entityQuery.Key} entities", async () =>
