@@ -284,7 +284,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
                 throw new NoChangesException();
             }
 
-            if (!result.DialogResult.HasValue && commandArgs?.ThrowOnCancel == true)
+            if (result.DialogResult != true && commandArgs?.ThrowOnCancel == true)
             {
                 throw new OperationCanceledException();
             }
