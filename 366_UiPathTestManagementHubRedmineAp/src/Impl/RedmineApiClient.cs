@@ -262,8 +262,7 @@ namespace UiPath.TestManagementHub.RedmineApi.Impl
         {
             using var byteArrayContent = new ByteArrayContent(content);
             byteArrayContent.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-            // The file name goes into the query string unchanged.
-            return await PostAsyncContent<AttachmentReferenceDto>($"uploads.json?filename={fileName}", byteArrayContent, "application/octet-stream");
+            return await PostAsyncContent<AttachmentReferenceDto>($"uploads.json?filename={Uri.EscapeDataString(fileName)}", byteArrayContent, "application/octet-stream");
         }
 
         public void Initialize(RedmineConfiguration configuration)
