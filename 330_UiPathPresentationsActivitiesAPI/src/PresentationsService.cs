@@ -22,10 +22,12 @@ namespace UiPath.Presentations.Activities.API
         {
             if (!string.IsNullOrWhiteSpace(path))
             {
-                // Backslashes become forward slashes and doubled slashes collapse once, so
-                // "C:\\a\\b.pptx" gives "C:/a/b.pptx". A null or blank path skips this and goes to
-                // the document unchanged.
-                path = path.Replace('\\', '/').Replace("//", "/");
+                // Backslashes become forward slashes and doubled slashes after a leading network
+                // share prefix collapse once, so "C:\\a\\b.pptx" gives "C:/a/b.pptx". A null or
+                // blank path skips this and goes to the document unchanged.
+                path = path.Replace('\\', '/');
+                var sharePrefix = path.StartsWith("//") ? "//" : string.Empty;
+                path = sharePrefix + path.Substring(sharePrefix.Length).Replace("//", "/");
             }
             return new PresentationDocumentHandle(new PptOpenXmlDocument(path));
         }

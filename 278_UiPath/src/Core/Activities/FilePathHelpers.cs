@@ -35,9 +35,12 @@ namespace UiPath.Core.Activities
         {
             if (!path.IsNullOrWhiteSpace())
             {
-                // Each backslash becomes a forward slash, then a pair of slashes collapses once,
-                // so "a\\\\b" becomes "a/b", while three slashes in a row leave two.
-                path = path?.Replace('\\', '/').Replace("//", "/");
+                // Each backslash becomes a forward slash, then a pair of slashes after a leading
+                // network share prefix collapses once, so "a\\\\b" becomes "a/b", while three
+                // slashes in a row leave two.
+                path = path.Replace('\\', '/');
+                var sharePrefix = path.StartsWith("//") ? "//" : string.Empty;
+                path = sharePrefix + path.Substring(sharePrefix.Length).Replace("//", "/");
             }
             return path;
         }
