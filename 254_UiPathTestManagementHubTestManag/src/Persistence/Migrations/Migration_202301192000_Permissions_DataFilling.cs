@@ -124,7 +124,7 @@ public class Migration_202301192000_Permissions_DataFilling : Migration
     public override void Down()
     {
         // Down empties the whole table rather than restoring what the truncate removed.
-        Delete.FromTable("RolePermissions").InSchema("rbac");
+        Delete.FromTable("RolePermissions").InSchema("rbac").AllRows();
     }
 
     private void FillRolePermissions()
