@@ -17,7 +17,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
 {
     /// <summary>
     /// Adds the command's labels to every listed object, skipping names an object already has.
-    /// Nothing is written, and RemoveOtherLabels is ignored, when no new label is needed.
+    /// Nothing is written when no new label is needed, unless RemoveOtherLabels is set.
     /// </summary>
     public async Task BulkAdd(BulkAddLabels command)
     {
@@ -51,7 +51,7 @@ public partial class ObjectLabelService : BaseEntityWithIdService<TestManagement
             AddToCreateLabelCollection(command, labelsToBeAdded, objectId, bulkCreate);
         }
 
-        if (bulkCreate.Any())
+        if (bulkCreate.Any() || command.RemoveOtherLabels)
         {
             using var unitOfWork = CreateTransactionUow();
             // Deletion runs inside the same transaction as the inserts, so a failure in either
