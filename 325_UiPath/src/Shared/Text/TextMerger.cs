@@ -104,7 +104,7 @@ namespace UiPath.Shared.Text
         {
             var text = word.Text + " " + toMerge.Text;
             var y = Math.Min(toMerge.Area.Y, word.Area.Y);
-            var height = Math.Max(toMerge.Area.Bottom - y, word.Area.Height);
+            var height = Math.Max(toMerge.Area.Bottom, word.Area.Bottom) - y;
             var newArea = new Rectangle(word.Area.X, y, toMerge.Area.Right - word.Area.X, height);
             return new WordInfo(text, newArea);
         }

@@ -122,7 +122,7 @@ internal static class TextMerger
         var y = Math.Min(toMerge.Area.Y, word.Area.Y);
 
         // Heights taken into consideration because of slighly uneven text on the same line
-        var height = Math.Max(toMerge.Area.Bottom - y, word.Area.Height);
+        var height = Math.Max(toMerge.Area.Bottom, word.Area.Bottom) - y;
         var rectangle = new Rectangle(
             x: word.Area.X,
             y: y,
