@@ -78,10 +78,11 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing
                         new Point(rectangle.X + rectangle.Width, rectangle.Y + rectangle.Height)
                     };
 
-                    // Rectangles are drawn only on the local clone; the clone is disposed without
-                    // being saved.
                     graphics.DrawPolygon(new Pen(Color.Red, 3), points);
                 }
+
+                graphics.Flush();
+                bitmap.Save(path, ImageFormat.Png);
             }
         }
     }

@@ -69,7 +69,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Hi
                 return intervals.Any(t => p.Y >= t.LowerLimit && p.Y <= t.UpperLimit);
             }
 
-            CreateHistogramBitmap(width, height, lines, themeshold, Highlight, output);
+            CreateHistogramBitmap(height, width, lines, themeshold, Highlight, output);
         }
 
         [Conditional("DEBUG")]
