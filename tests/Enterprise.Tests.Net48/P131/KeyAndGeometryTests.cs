@@ -37,6 +37,7 @@ namespace Enterprise.Tests.P131
         [Theory]
         [InlineData("[d(shift)k(tab)u(shift)]", true)]
         [InlineData("say [k(enter)]", true)]
+        [InlineData("say [k(enter)] (later)", true)]
         [InlineData("[x(shift)]", false)]
         [InlineData("[d(shift)k(nokey)]", false)]
         [InlineData("[d(shift", false)]
