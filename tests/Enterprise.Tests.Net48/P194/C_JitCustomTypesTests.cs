@@ -1,5 +1,7 @@
+using System.Data;
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
+using System.Linq;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes;
 using UiPath.Studio.Plugin.Workflow.Widgets.JitCustomTypes.Interfaces;
 using Xunit;
@@ -36,6 +38,17 @@ namespace Enterprise.Tests.P194
 
             files.AddFile(Path.Combine(Project, ".local", "JitCustomTypes", "JitCustomTypesSchema.v1.json"), new MockFileData("{ not json"));
             Assert.Empty(schema.GetJitAssemblySchema(Project).JitAssemblyCompilerCommands);
+        }
+
+        [Fact]
+        public void Colliding_column_names_get_suffixes_that_no_other_column_already_has()
+        {
+            var columns = new[] { new DataColumn("a b"), new DataColumn("a-b"), new DataColumn("a_b1") };
+
+            var names = UiPath.StudioCommon.CustomEntities.ColumnPropertiesHelper.GetCuratedPropertyNames(columns);
+
+            Assert.Equal(3, names.Values.Distinct().Count());
+            Assert.Equal("a_b1", names[columns[2]]);
         }
     }
 }

@@ -49,11 +49,11 @@ namespace Enterprise.Tests.P194
         }
 
         [Fact]
-        public async Task A_package_whose_versions_cannot_be_read_is_left_out_and_its_error_reported()
+        public async Task A_package_whose_versions_cannot_be_read_keeps_its_version_and_its_error_reported()
         {
             var packages = await Resolver().RetrieveCompatiblePackagesAsync(new[] { new ProjectPackage("D", "1.0.0"), new ProjectPackage("B", "3.0.0") });
 
-            Assert.Equal(new[] { "B" }, packages.Select(p => p.Id));
+            Assert.Equal(new[] { "D 1.0.0", "B 3.0.0" }, packages.Select(p => $"{p.Id} {p.Version}"));
             Assert.Contains(_operation.Errors, e => e.StartsWith("package D"));
             Assert.Null(await Resolver().RetrieveCompatiblePackagesAsync(null));
         }
