@@ -71,6 +71,22 @@ namespace Enterprise.Tests.P200
             Assert.DoesNotContain(P("/project/Later.xaml"), enumerator.GetAllCachedVisibleFilesPaths());
         }
 
+        [Fact]
+        public async Task A_new_root_drops_the_snapshot_pushed_for_the_old_one()
+        {
+            var fileSystem = Project();
+            fileSystem.AddFile("/other/Other.xaml", new MockFileData("other"));
+            var enumerator = new FileSystemBackgroundEnumerator(fileSystem);
+            enumerator.Setup(P("/project"));
+            enumerator.PushRefresh();
+            await enumerator.Task;
+
+            enumerator.Setup(P("/other"));
+            await enumerator.Refresh();
+
+            Assert.Equal(new[] { P("/other/Other.xaml") }, enumerator.GetAllCachedVisibleFilesPaths());
+        }
+
         private sealed class Migration : MigrationService
         {
             public Migration(MockFileSystem fileSystem) : base(fileSystem)
