@@ -123,6 +123,24 @@ namespace Enterprise.Tests.P201
         }
 
         [Fact]
+        public async Task A_field_asked_for_in_another_case_is_still_extracted()
+        {
+            var (template, _) = await Scan("template", s_orderForm);
+            var moved = s_orderForm.Select(w => (w.Item1 == "4711" ? "9052" : w.Item1, w.Item2 + 12, w.Item3 + 8)).ToArray();
+            var (document, content) = await Scan("scan3", moved);
+            using (var storage = Storage())
+            {
+                await storage.CreateTemplate(OrderTemplate(template));
+                var fields = new[] { new Contracts.Field { FieldId = "PURCHASE.ORDER.NUMBER", FieldName = "Number", Type = Contracts.FieldType.Text, Components = new Contracts.Field[0], SetValues = new string[0] } };
+
+                var result = await Processor(storage).ExtractData("purchase.order", document, content, 50, fields, CancellationToken.None);
+
+                var number = Assert.Single(result.DataPoints, d => d.FieldId == "purchase.order.number");
+                Assert.Equal("9052", Assert.Single(number.Values).Value);
+            }
+        }
+
+        [Fact]
         public async Task Templates_are_kept_by_form_id_and_their_document_type_and_file_type_stay_fixed()
         {
             var page = new PageTemplate(ImmutableArray.Create(new TokenTemplate("PURCHASE", Box.CreateUnchecked(40, 60, 160, 24))),
