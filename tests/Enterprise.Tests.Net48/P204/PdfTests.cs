@@ -16,6 +16,7 @@ using P084::UiPath.TorvaVio.PDF.Optimization;
 using P084::UiPath.TorvaVio.PDF.Optimization.Processors;
 using UiPath.DocumentProcessing.Contracts;
 using UiPath.DocumentProcessing.Contracts.Dom;
+using UiPath.TorvaVio.PDF;
 using Xunit;
 
 namespace Enterprise.Tests.P204
@@ -70,6 +71,29 @@ namespace Enterprise.Tests.P204
             }
             using (var scan = new Bitmap(8000, 1))
                 Assert.Equal(0.25f, new DocumentScaling(ScalingConfiguration.Default).DetermineBestScale(scan));
+        }
+
+        [Fact]
+        public void A_box_on_a_page_turned_half_round_is_measured_from_the_opposite_edges()
+        {
+            byte[] bytes;
+            using (var made = new PdfSharp.Pdf.PdfDocument())
+            using (var stream = new MemoryStream())
+            {
+                var page = made.AddPage();
+                page.Width = PdfSharp.Drawing.XUnit.FromPoint(600);
+                page.Height = PdfSharp.Drawing.XUnit.FromPoint(800);
+                page.Rotate = 180;
+                made.Save(stream, false);
+                bytes = stream.ToArray();
+            }
+
+            using (var pdf = new BitMiracle.Docotic.Pdf.PdfDocument(new MemoryStream(bytes), null))
+            {
+                var box = PdfHelper.ToBox(new BitMiracle.Docotic.Pdf.PdfRectangle(10, 20, 30, 40), pdf.Pages[0], new BitMiracle.Docotic.Pdf.PdfRectangle(0, 0, 600, 800));
+
+                Assert.Equal((740d, 560d), (box.Top, box.Left));
+            }
         }
     }
 }
