@@ -64,6 +64,16 @@ namespace Enterprise.Tests.P210
         }
 
         [Fact]
+        public void A_used_code_leaves_no_blank_code_that_an_empty_code_matches()
+        {
+            var site = NewSite();
+            new AssociateConsentToken(Registry()).Handle(Signed($"consentCode=123456&domain={site}", Me));
+            Assert.Equal(200, GetPort(site, "consentCode=123456").StatusCode);
+
+            Assert.Equal(401, GetPort(site, "consentCode=").StatusCode);
+        }
+
+        [Fact]
         public void Code_rejected_by_this_user_is_answered_forbidden_once()
         {
             var site = NewSite();
