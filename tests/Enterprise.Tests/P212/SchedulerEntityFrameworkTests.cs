@@ -279,4 +279,31 @@ public sealed class SchedulerEntityFrameworkTests : IDisposable
         var error = Assert.Throws<ArgumentException>(() => configuration.CodeGenerator.Generate("0_Init", new[] { table }, null, "model", "P212", "Init"));
         Assert.Equal("Index must have an explicit name.", error.Message);
     }
+
+    [Fact]
+    public void A_dropped_dynamic_default_is_scaffolded_as_a_column_without_default()
+    {
+        var column = new ColumnModel(PrimitiveTypeKind.String) { Name = "Id" };
+        column.Annotations["DynamicDefaultValueSql"] = new AnnotationValues("NEWID()", null);
+        var configuration = new DbMigrationsConfiguration();
+        configuration.AddExtendedIndexSupport();
+
+        var code = configuration.CodeGenerator.Generate("1_Drop", new[] { new AlterColumnOperation("dbo.TaskData", column, false) }, null, "model", "P212", "Drop").UserCode;
+
+        Assert.Contains("AlterColumn(\"dbo.TaskData\", \"Id\", c => c.String());", code);
+        Assert.DoesNotContain("defaultValueSql", code);
+    }
+
+    [Fact]
+    public void An_extended_index_removed_from_an_altered_column_is_dropped()
+    {
+        var column = new ColumnModel(PrimitiveTypeKind.String) { Name = "Reference" };
+        column.Annotations["IndexExtensions"] = new AnnotationValues(new ExtendedIndexAnnotation(new ExtendedIndexAttribute("IX_Reference_Active")), null);
+        var configuration = new DbMigrationsConfiguration();
+        configuration.AddExtendedIndexSupport();
+
+        var code = configuration.CodeGenerator.Generate("1_Drop", new[] { new AlterColumnOperation("dbo.TaskData", column, false) }, null, "model", "P212", "Drop").UserCode;
+
+        Assert.Contains("DropIndex(\"dbo.TaskData\", \"IX_Reference_Active\");", code);
+    }
 }
