@@ -159,6 +159,14 @@ public class ProvisionerServicesTests
     }
 
     [Fact]
+    public void FeatureSettingsFileNameAloneIsTakenFromTheCurrentFolder()
+    {
+        _fileSystem.Directory.SetCurrentDirectory("/tm");
+
+        new SqlFullTextSearchFeatureCommandParameters { ConnectionString = "Server=db", FeatureSettingsPath = "search.json" }.Validate(_fileSystem);
+    }
+
+    [Fact]
     public void StorageMoveRewritesOnlyLocationsOutsideTheDestination()
     {
         var rows = new DataTable();
