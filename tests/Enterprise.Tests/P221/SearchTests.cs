@@ -112,6 +112,24 @@ namespace Enterprise.Tests.P221
         }
 
         [Fact]
+        public async Task A_static_feed_refresh_that_failed_is_tried_again_in_the_same_session()
+        {
+            using var server = StaticFeed();
+            var catalog = server.Files["/sleet.packageindex.json"];
+            server.Files.TryRemove("/sleet.packageindex.json", out _);
+            using var search = new StaticFeedSearchService(server.Source, null, "static");
+            var session = Guid.NewGuid();
+
+            var failed = await search.SearchAsync(new FeedSearchParams { SearchSessionId = session, Take = 10 }, CancellationToken.None);
+            server.Files["/sleet.packageindex.json"] = catalog;
+            var retried = await search.SearchAsync(new FeedSearchParams { SearchSessionId = session, Take = 10 }, CancellationToken.None);
+
+            Assert.NotNull(failed.Error);
+            Assert.Null(retried.Error);
+            Assert.Equal(2, retried.Packages.Count);
+        }
+
+        [Fact]
         public async Task Capabilities_are_detected_once_per_new_feed_when_local_pagination_is_on()
         {
             using var temp = new TempFolder();
