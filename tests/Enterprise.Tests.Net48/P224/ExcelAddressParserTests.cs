@@ -1,6 +1,8 @@
 extern alias P053;
 
+using System.Linq;
 using P053::UiPath.Excel;
+using P053::UiPath.Excel.Helpers;
 using Xunit;
 
 namespace Enterprise.Tests.P224
@@ -45,6 +47,23 @@ namespace Enterprise.Tests.P224
             Assert.True(range.IsSingleRow());
             Assert.True(ExcelAddressParser.ParseRangeA1Address("B4").TopLeftCornerInRange(ExcelAddressParser.ParseRangeA1Address("B2:D5")));
             Assert.False(ExcelAddressParser.ParseRangeA1Address("E4").TopLeftCornerInRange(ExcelAddressParser.ParseRangeA1Address("B2:D5")));
+        }
+
+        [Fact]
+        public void An_r1c1_range_over_several_columns_is_not_a_single_cell()
+        {
+            var range = ExcelAddressParser.ParseRangeR1C1Address("R4C3:R4C5");
+
+            Assert.Equal((3, 5), (range.LeftColIndex, range.RightColIndex));
+            Assert.False(range.IsCellAddress());
+        }
+
+        [Fact]
+        public void A_whole_column_area_beside_a_cell_area_spans_every_row()
+        {
+            var rows = ExcelUtilities.GetRowTuple("$A:$C,$A$2:$B$5").Select(r => (r.Start, r.End));
+
+            Assert.Equal(new[] { (1, 1048576), (2, 5) }, rows);
         }
     }
 }

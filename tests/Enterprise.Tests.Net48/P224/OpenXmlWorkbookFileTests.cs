@@ -57,5 +57,17 @@ namespace Enterprise.Tests.P224
                 Assert.Throws<ArgumentException>(() => file.GetRange("Missing", "A1"));
             }
         }
+
+        [Fact]
+        public void A_later_row_of_a_range_carries_its_own_row_in_the_addresses()
+        {
+            using (var file = new OpenXmlWorkbookFile(new SimpleWorkbookFileOptions { FilePath = _path }))
+            {
+                var cells = file.NamedItems.ReadRangeRow("Data", "B2:D3", 2).ToList();
+
+                Assert.Equal("Ana", cells[0].Name);
+                Assert.Equal(new[] { "B3", "C3", "D3" }, cells.Select(c => c.Address));
+            }
+        }
     }
 }

@@ -86,5 +86,27 @@ namespace Enterprise.Tests.P224
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void Appending_to_a_csv_that_starts_with_a_plus_keeps_its_text()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "+40 721,Ana\r\n");
+                var table = new DataTable();
+                table.Columns.Add("Phone");
+                table.Columns.Add("Name");
+                table.Rows.Add("+40 722", "\u0218tefan");
+
+                CSVHelper.AppendCSV(path, table, DelimitatorOptions.Comma, Encoding.Default);
+
+                Assert.Contains("\u0218tefan", File.ReadAllText(path, Encoding.UTF8), System.StringComparison.Ordinal);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
