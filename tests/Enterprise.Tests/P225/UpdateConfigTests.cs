@@ -64,14 +64,27 @@ namespace Enterprise.Tests.P225
         }
 
         [Fact]
-        public void UpdateConfig_MalformedNumber_LogsAndLeavesTheFileAsItWas()
+        public void UpdateConfig_MalformedNumber_FailsAndLeavesTheFileAsItWas()
         {
             WriteWebConfig("ninety");
             const string original = @"{""WebhookServiceConfig"":{""RequestTimeout"":""00:00:10""}}";
             File.WriteAllText(AppSettings, original);
 
-            Assert.Equal(0, RunProgram("update-config", "-w", WebConfig, "-a", AppSettings));
+            Assert.Throws<FormatException>(() => RunProgram("update-config", "-w", WebConfig, "-a", AppSettings));
             Assert.Equal(original, File.ReadAllText(AppSettings));
+        }
+
+        [Fact]
+        public void UpdateConfig_ReadsAWebConfigWithADefaultNamespace()
+        {
+            File.WriteAllText(WebConfig, @"<configuration xmlns=""http://schemas.microsoft.com/.NetConfiguration/v2.0""><appSettings>
+  <add key=""Webhooks.Quotas.MaxParallelRequests"" value=""8"" />
+</appSettings></configuration>");
+            File.WriteAllText(AppSettings, "{}");
+
+            Assert.Equal(0, RunProgram("update-config", "-w", WebConfig, "-a", AppSettings));
+
+            Assert.Equal(8, (int?)JObject.Parse(File.ReadAllText(AppSettings))["WebhookServiceConfig"]!["MaxParallelRequests"]);
         }
     }
 }
