@@ -99,6 +99,28 @@ public sealed class OrchestratorImportersTests : IDisposable
     }
 
     [Fact]
+    public async Task Folders_of_a_duplicated_tenant_stay_in_the_catalog()
+    {
+        await using (var db = NewContext())
+        {
+            db.Folders.Add(new Folder
+            {
+                Key = Guid.NewGuid(), Code = "a", DisplayName = "Shared", FullyQualifiedName = "Shared", Type = FolderType.Standard,
+                Timestamp = DateTime.UtcNow, TenantKey = TenantKey, AccountKey = Account,
+            });
+            await db.SaveChangesAsync();
+        }
+
+        await using (var db = NewContext())
+        {
+            await new FoldersImporter(_noSources, new BulkConfig(), 10).ImportAsync(db, new HashSet<Guid> { TenantKey });
+        }
+
+        await using var check = NewContext();
+        Assert.Single(check.Folders);
+    }
+
+    [Fact]
     public async Task Tenant_entities_gone_from_the_sources_are_removed_whatever_the_case_of_their_type()
     {
         await using (var db = NewContext())
