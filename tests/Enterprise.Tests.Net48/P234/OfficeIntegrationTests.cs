@@ -131,6 +131,20 @@ namespace Enterprise.Tests.P234
         }
 
         [Fact]
+        public async Task PowerPoint_write_into_a_selected_table_skips_source_columns_the_slide_table_lacks()
+        {
+            var ppt = new Mock<IPowerPointClient>();
+            var slideTable = Mock.Of<IPowerPointTableElement>(t => t.Table == Table(new[] { "c1", "c2" }, new[] { "City", "Name" }));
+            DataTable inserted = null;
+            ppt.Setup(p => p.Insert(Window, 3, slideTable, It.IsAny<DataTable>())).Callback((int _, int _, IPowerPointTableElement _, DataTable t) => inserted = t);
+            var selection = new PowerPointDocumentRange { Range = Mock.Of<IPowerPointRange>(r => r.SlideNumber == 3 && r.Elements == new IPowerPointElement[] { slideTable }) };
+
+            await PowerPointService(ppt.Object).WriteSchemaAsync(_node, selection, new[] { Table(new[] { "Name", "Age" }, new[] { "Ann", "30" }) }, CancellationToken.None);
+
+            Assert.Equal(new object[] { DBNull.Value, "Ann" }, inserted.Rows.Cast<DataRow>().Single().ItemArray);
+        }
+
+        [Fact]
         public async Task PowerPoint_write_refuses_a_selection_read_by_another_integration()
         {
             var service = PowerPointService(Mock.Of<IPowerPointClient>());
