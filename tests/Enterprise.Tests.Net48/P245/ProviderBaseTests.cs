@@ -141,6 +141,14 @@ namespace Enterprise.Tests.P245
         }
 
         [Fact]
+        public void A_dialog_closed_by_its_cancel_button_gives_the_cancel_error_when_asked()
+        {
+            _dialogs.Answer = new Result { DialogResult = false };
+
+            Assert.Throws<OperationCanceledException>(() => new DialogCheckInArgsFactory(_dialogs, null).Create(_changes, new CheckInCommandArgs { ThrowOnCancel = true }));
+        }
+
+        [Fact]
         public void Without_changes_the_dialog_is_not_shown_and_the_no_changes_error_comes_when_asked()
         {
             Assert.Throws<NoChangesException>(() => new DialogCheckInArgsFactory(_dialogs, null).Create(new IChange[0], new CheckInCommandArgs { ThrowOnNoChanges = true }));
