@@ -131,6 +131,22 @@ public class ConnectorHandlersTests
     }
 
     [Fact]
+    public async Task A_defect_being_synced_takes_the_final_status_that_follows()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var defects = host.Get<IDefectService>();
+        var defect = (await defects.CreateAsync(new CreateDefect { ProjectId = project, Name = "Card refused" })).Id;
+        var handler = Handler<ConnectorDefectHandler>(host);
+
+        await handler.Handle(new ConnectorDefectSynced { Id = defect, SyncStatus = SyncStatus.InProgress, Key = "BUG-7", ExternalUrl = "https://tracker/BUG-7" });
+        await handler.Handle(new ConnectorDefectSynced { Id = defect, SyncStatus = SyncStatus.Success, Key = "BUG-7", ExternalUrl = "https://tracker/BUG-7" });
+
+        Assert.Equal(SyncStatus.Success, (await defects.GetAsync(defect)).SyncStatus);
+    }
+
+    [Fact]
     public async Task A_capability_change_sent_by_a_connector_is_applied_to_it()
     {
         using var host = new TestManagementHost();

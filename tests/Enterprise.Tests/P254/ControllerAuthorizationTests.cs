@@ -9,6 +9,7 @@ using UiPath.TestManagementHub.Common;
 using UiPath.TestManagementHub.Common.Security;
 using UiPath.TestManagementHub.TestManagement;
 using UiPath.TestManagementHub.WebApiCommon.Authorization;
+using UiPath.TestManagementHub.WebApiCommon.Security;
 using Xunit;
 
 namespace Enterprise.Tests.P254;
@@ -68,5 +69,15 @@ public class ControllerAuthorizationTests
         Assert.NotEmpty(writes);
         Assert.All(writes, m => Assert.Contains(TMHPolicies.TmhPolicyIsLicensedUser,
             m.GetCustomAttributes<UiAuthorizeAttribute>().SelectMany(a => a.Policies)));
+    }
+
+    [Fact]
+    public void Every_test_case_log_artifact_read_needs_a_project_permission()
+    {
+        var controller = Controllers.Single(c => c.Name == "TestCaseLogArtifactsController");
+        var reads = controller.GetMethods().Where(m => m.IsDefined(typeof(HttpGetAttribute))).ToArray();
+
+        Assert.NotEmpty(reads);
+        Assert.All(reads, m => Assert.True(m.IsDefined(typeof(HasPermissionOnProjectAttribute)), m.Name));
     }
 }

@@ -31,6 +31,21 @@ public class LabelsAndFieldsTests
     }
 
     [Fact]
+    public async Task Adding_labels_a_case_already_has_with_RemoveOtherLabels_drops_its_other_labels()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var project = await host.AddProject("PAY");
+        var id = (await host.Get<ITestCaseService>().CreateAsync(new CreateTestCase { ProjectId = project, Name = "a" })).Id;
+        var labels = host.Get<IObjectLabelService>();
+
+        await labels.AddLabelsForObjectIdsAsync(new BulkAddLabels { ProjectId = project, ObjectType = ObjectType.TestCase, ObjectIds = new[] { id }, Labels = new[] { "smoke", "nightly" } });
+        await labels.AddLabelsForObjectIdsAsync(new BulkAddLabels { ProjectId = project, ObjectType = ObjectType.TestCase, ObjectIds = new[] { id }, Labels = new[] { "smoke" }, RemoveOtherLabels = true });
+
+        Assert.Equal("smoke", Assert.Single(await labels.GetLabelsByObjectIdAsync(id)).Name);
+    }
+
+    [Fact]
     public async Task Too_many_objects_or_labels_in_one_request_are_refused()
     {
         using var host = new TestManagementHost();

@@ -4,10 +4,12 @@ using System.Threading.Tasks;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.PagingSortingSearch;
+using UiPath.TestManagementHub.Common.Validators;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
 using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.TestManagement.Services;
+using UiPath.TestManagementHub.TestManagement.Validators;
 using Xunit;
 
 namespace Enterprise.Tests.P254;
@@ -42,6 +44,14 @@ public class ParametersTests
 
         await Assert.ThrowsAsync<CustomNotFoundException>(() => host.Get<IParameterService>().CreateAsync(
             new CreateParameter { ObjectType = ObjectType.TestCase, ObjectId = Guid.NewGuid(), Name = "amount" }));
+    }
+
+    [Fact]
+    public void An_update_without_a_name_is_a_validation_error()
+    {
+        var result = new UpdateParameterRequestValidator().Validate(new UpdateParameterRequest { DefaultValue = "" });
+
+        Assert.Equal(new[] { ErrorCodes.Validation_Common_Name_Blank }, result.Errors.Select(e => e.ErrorMessage));
     }
 
     [Fact]

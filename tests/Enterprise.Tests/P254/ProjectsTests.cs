@@ -61,4 +61,18 @@ public class ProjectRolesTests
         Assert.False(await permissions.IsProjectOwnerAsync(project));
         Assert.True(await permissions.IsProjectAccessible(project));
     }
+
+    [Fact]
+    public async Task Ownership_of_a_project_without_an_owner_can_be_given()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var permissions = host.Get<IProjectPermissionService>();
+        var bob = new DirectoryUserDto { Identifier = TestManagementHost.Bob.IdentityProviderId.Value };
+        var ownerless = Guid.NewGuid();
+
+        await permissions.TransferProjectOwnerAsync(new TransferOwnershipRequest { ProjectId = ownerless, User = bob });
+
+        Assert.True(await permissions.IsProjectOwnerAsync(ownerless, bob.Identifier));
+    }
 }

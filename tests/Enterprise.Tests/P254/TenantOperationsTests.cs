@@ -66,6 +66,20 @@ public class TenantOperationsTests
     }
 
     [Fact]
+    public async Task A_tenant_suspended_without_a_drain_ends_maintenance()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var maintenance = host.Get<IMaintenanceService>();
+        var tenant = TestManagementHost.Tenant;
+
+        await maintenance.StartAsync(MaintenanceState.Suspended, tenant);
+        await maintenance.EndAsync(tenant);
+
+        Assert.Equal(MaintenanceState.None, (await maintenance.GetTenantMaintenanceInfoAsync(tenant)).State);
+    }
+
+    [Fact]
     public async Task A_tenant_move_starts_once_while_running_and_ends_only_in_an_end_state()
     {
         using var host = new TestManagementHost();
@@ -84,6 +98,21 @@ public class TenantOperationsTests
         var ended = await moves.EndAsync(new EndTenantMove { TenantId = tenant, State = TenantMoveState.Succeeded });
         Assert.Equal(TenantMoveState.Succeeded, ended.State);
         await Assert.ThrowsAsync<CustomNotFoundException>(() => moves.EndAsync(new EndTenantMove { TenantId = tenant, State = TenantMoveState.Failed }));
+    }
+
+    [Fact]
+    public async Task The_steps_of_a_tenant_move_are_listed()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        ITenantMoveService moves = ActivatorUtilities.CreateInstance<TenantMoveService>(host.Provider, (ITenantInfoService)Tenants(host, new MemoryCache(new MemoryCacheOptions())));
+        ITenantMoveStepService steps = ActivatorUtilities.CreateInstance<TenantMoveStepService>(host.Provider, moves);
+        var tenant = TestManagementHost.Tenant;
+        await Provision(host);
+        await moves.StartAsync(new StartTenantMove { TenantId = tenant, OperationId = Guid.NewGuid() });
+        await steps.CreateStepAsync(new CreateTenantMoveStep { TenantId = tenant, Name = "copy", State = "Running", Arguments = "{}" });
+
+        Assert.Equal("copy", Assert.Single(await steps.GetStepsAsync(tenant)).Name);
     }
 
     [Fact]

@@ -82,6 +82,26 @@ public class TestSetsTests
     }
 
     [Fact]
+    public async Task A_cloned_test_set_takes_the_custom_field_values_of_its_source()
+    {
+        using var host = new TestManagementHost();
+        using var request = host.Request();
+        var (project, testSet, _) = await TestSetWithCases(host);
+        await host.Get<ICustomFieldValueService>().CreateAsync(new CreateCustomFieldValue { ObjectId = testSet, ObjectType = ObjectType.TestSet, Name = "Owner", Value = "QA" });
+        var handler = ActivatorUtilities.CreateInstance<CloneTestSetBackgroundTaskHandler>(host.Provider);
+
+        await handler.ExecuteAsync(new CloneBackgroundTaskArgs<CloneTestSetBackgroundTaskArgs>
+        {
+            Name = "Smoke copy", SourceId = testSet, ProjectId = project, TenantId = TestManagementHost.Tenant,
+            Includes = new CloneTestSetBackgroundTaskArgs()
+        }, null);
+
+        var copy = (await host.Get<ITestSetService>().GetAllAsync()).Single(t => t.Name == "Smoke copy");
+        var value = Assert.Single(await host.Get<ICustomFieldValueService>().GetCustomFieldValues(copy.Id));
+        Assert.Equal(("Owner", "QA"), (value.Name, value.Value));
+    }
+
+    [Fact]
     public async Task A_result_override_of_a_logged_case_is_changed_found_by_its_log_and_deleted_by_it()
     {
         using var host = new TestManagementHost();
