@@ -411,7 +411,7 @@ public class AzureDevOpsConnectorTests
         var requests = host.AzureDevOps.Requests;
         var bug = JArray.Parse(requests.Single(r => r.Path.Contains("$Bug")).Body).ToDictionary(op => (string)op["path"], op => (string)op["value"]);
         Assert.Equal("Login fails", bug["/fields/System.Title"]);
-        Assert.StartsWith("Login fails<br/>Started: 10:00<br/>Duration: 5s<br/><a href=https://orch.example/x>Details:  Orchestrator</a><br/><table", bug["/fields/Microsoft.VSTS.TCM.ReproSteps"]);
+        Assert.StartsWith("Login fails<br/>Started: 10:00<br/>Duration: 5s<br/><a href=\"https://orch.example/x\">Details:  Orchestrator</a><br/><table", bug["/fields/Microsoft.VSTS.TCM.ReproSteps"]);
         Assert.Contains(">&lt;b&gt;boom&lt;/b&gt;</td></tr></table>", bug["/fields/Microsoft.VSTS.TCM.ReproSteps"]);
         Assert.Contains(requests, r => r.Path.StartsWith("/org/Shop/_apis/wit/workitems/$Issue"));
         var patches = requests.Where(r => r.Method == "PATCH").Select(r => (r.Path, JArray.Parse(r.Body).Single()["value"])).ToList();
