@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using P084::UiPath.Semantic.Activities.Enums;
+using P084::UiPath.Semantic.Activities.Extensions;
 using P084::UiPath.Semantic.Activities.Models;
 using Xunit;
 
@@ -50,6 +51,14 @@ namespace Enterprise.Tests.P275
             Assert.Equal(5, matching.PrefetchCount);
             matching.SourceSchema = Form("a");
             Assert.Equal(1, matching.PrefetchCount);
+        }
+
+        [Fact]
+        public void GetUniqueKeys_SkipsASuffixAlreadyTaken()
+        {
+            var keys = new[] { new SchemaElementTable("A (1)"), new SchemaElementTable("A"), new SchemaElementTable("A") }.GetUniqueKeys().Keys;
+
+            Assert.Equal(new[] { "A (1)", "A", "A (2)" }, keys);
         }
 
         private static string Pair(SchemaMatchingElement mapping) => mapping.SourceElement?.Key + ">" + mapping.TargetElement?.Key;
