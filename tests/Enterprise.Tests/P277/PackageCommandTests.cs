@@ -72,6 +72,17 @@ namespace Enterprise.Tests.P277
         }
 
         [Fact]
+        public async Task Analyze_SeveralProjects_WritesEveryProjectsMessages()
+        {
+            _cli.Project("A", mainXaml: "<Activity>");
+            _cli.Project("B", mainXaml: "<Activity>");
+            var result = Path.Combine(_cli.Dir, "result.json");
+
+            Assert.Equal(0, await CliHarness.Run("package", "analyze", _cli.Dir, "--disableBuiltInNugetFeeds", "--resultPath", result));
+            Assert.Equal(2, JArray.Parse(File.ReadAllText(result)).Count);
+        }
+
+        [Fact]
         public async Task Analyze_MissingGovernanceFile_Fails()
         {
             var project = _cli.Project();

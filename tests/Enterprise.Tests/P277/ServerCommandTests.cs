@@ -153,5 +153,52 @@ namespace Enterprise.Tests.P277
             var xml = System.Xml.Linq.XDocument.Load(report);
             Assert.Contains(xml.Descendants("testcase"), t => t.Descendants("failure").Any());
         }
+
+        [Fact]
+        public async Task TestRun_ReportDestinationIsAFolder_WritesTheDefaultReportInIt()
+        {
+            const string testCase = @"{""Id"":200,""TestCaseId"":100,""Status"":""Failed"",""EntryPointPath"":""Tests/Login.xaml"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:02Z"",""TestCaseAssertions"":[{""Message"":""login works"",""Succeeded"":false}]}";
+            _server
+                .On("GET", "odata/TestSets", _ => (200, @"{""value"":[{""Id"":9,""Name"":""Smoke"",""Packages"":[{""PackageIdentifier"":""Proj"",""VersionMask"":""1.*""}]}]}"))
+                .On("GET", "odata/TestSets(9)", _ => (200, @"{""Id"":9,""Name"":""Smoke"",""TestCases"":[{""Id"":100,""Definition"":{""Name"":""Login""}}]}"))
+                .On("POST", "api/TestAutomation/StartTestSetExecution", _ => (200, "55"))
+                .On("GET", "odata/TestSetExecutions(55)", _ => (200, @"{""Id"":55,""Name"":""Smoke"",""Status"":""Failed"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:03Z"",""TestCaseExecutions"":[" + testCase + "]}"));
+            var reports = Directory.CreateDirectory(Path.Combine(_cli.Dir, "reports")).FullName;
+            var tempFiles = Directory.GetFiles(Path.GetTempPath(), "????????.???").ToHashSet();
+
+            try
+            {
+                Assert.Equal(1, await CliHarness.Run("test", "run", _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared", "-s", "Smoke", "--out", "uipath", "-r", reports + Path.DirectorySeparatorChar));
+            }
+            finally
+            {
+                foreach (var file in Directory.GetFiles(Path.GetTempPath(), "????????.???").Where(f => !tempFiles.Contains(f) && File.ReadAllText(f).Contains("Tests/Login.xaml")))
+                {
+                    File.Delete(file);
+                }
+            }
+
+            Assert.Single(Directory.GetFiles(reports, "*.json"));
+        }
+
+        [Fact]
+        public void ExpandOrchestratorUrl_RefreshTokenWithoutAuthorizationUrl_KeepsTheUrl()
+        {
+            var options = new UiPath.CommandLine.Core.Arguments.ProjectSpecificOptions { OrchestratorUrl = "https://orch.example", RefreshToken = "rt", AccountName = "acc", OrchestratorTenant = "Default" };
+
+            Assert.Equal("https://orch.example/", UiPath.CommandLine.Core.IdentityHandlers.Utils.UiPathUrlExtensions.ExpandOrchestratorUrl(options));
+        }
+
+        [Fact]
+        public void AssetsParser_TypeCellWithSpaces_IsAccepted()
+        {
+            var csv = Path.Combine(_cli.Dir, "assets.csv");
+            File.WriteAllText(csv, "name,type,value\nCounter, integer ,42\n");
+
+            var parsed = new UiPath.CommandLine.Core.Parsers.AssetsParser().GetAssetsFromFile(csv, out var assets, out var errors);
+
+            Assert.True(parsed, string.Join("; ", errors));
+            Assert.Single(assets);
+        }
     }
 }
