@@ -1,5 +1,3 @@
-using System.Collections.Concurrent;
-
 using Abp.Dependency;
 
 using global::Quartz;
@@ -15,8 +13,6 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.Quartz
 
 		private readonly TelemetryClient _telemetry;
 
-		private readonly ConcurrentDictionary<IJob, object> _resolvedJobs = new ConcurrentDictionary<IJob, object>();
-
 		public InstrumentedJobFactory(IIocResolver resolver, TelemetryClient telemetryClient)
 		{
 			_resolver = resolver;
@@ -27,23 +23,13 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.Quartz
 		{
 			// The resolved job is wrapped so each run is timed and recorded; ReturnJob releases
 			// the job through the same resolver.
-			var resolved = _resolver.Resolve(bundle.JobDetail.JobType);
-			var wrapper = new InstrumentedQuartzJob(resolved as IJob, _telemetry);
-			_resolvedJobs[wrapper] = resolved;
-			return wrapper;
+			return new InstrumentedQuartzJob(_resolver.Resolve(bundle.JobDetail.JobType) as IJob, _telemetry);
 		}
 
 		public void ReturnJob(IJob job)
 		{
-			object resolved;
-			if (_resolvedJobs.TryRemove(job, out resolved))
-			{
-				_resolver.Release(resolved);
-			}
-			else
-			{
-				_resolver.Release(job);
-			}
+			// The resolver handed out the wrapped job, so that is the instance it releases.
+			_resolver.Release(job is InstrumentedQuartzJob instrumented ? instrumented.Inner : job);
 		}
 	}
 }

@@ -21,6 +21,8 @@ namespace UiPath.Orchestrator.Web.ApplicationInsights.Quartz
 			_telemetry = telemetry;
 		}
 
+		internal IJob Inner => _inner;
+
 		public async Task Execute(IJobExecutionContext context)
 		{
 			var activity = new System.Diagnostics.Activity($"Quartz/{context.Scheduler.SchedulerName}/{context.JobDetail.Key}");

@@ -77,10 +77,7 @@ namespace UiPath.Excel.OpenXml
 
             var cellReferences = rowInSheet.Descendants<Cell>().Where(range.ContainsCell);
 
-            var values = ReadCellValues(cellReferences, range);
-            var sheetRowNumber = range.FirstAddress.RowNumber + rowNumber - 1;
-            foreach (var cell in values)
-                cell.Address = new OpenXmlCellAddress($"{ExcelUtilities.ConvertColumnIndexToColumnLetter(cell.Address.ColumnNumber)}{sheetRowNumber}");
+            var values = ReadCellValues(cellReferences, range, range.FirstAddress.RowNumber + rowNumber - 1);
             return includeEmpty ? values : values.Where(x => x.Value != null);
         }
 
@@ -149,12 +146,12 @@ namespace UiPath.Excel.OpenXml
         /// </summary>
         /// <param name="cellReferences">List of populated cells in a row.</param>
         /// <param name="range">Range of cells that should be read.</param>
-        private IEnumerable<OpenXmlCell> ReadCellValues(IEnumerable<Cell> cellReferences, OpenXmlRange range)
+        private IEnumerable<OpenXmlCell> ReadCellValues(IEnumerable<Cell> cellReferences, OpenXmlRange range, int currentRowNumber)
         {
-            // The list is pre-filled with one null-valued cell per column of the range. The result
-            // always has the range's width, and missing cells stay null.
+            // The list is pre-filled with one null-valued cell per column of the range, addressed
+            // on the sheet row being read. The result always has the range's width, and missing
+            // cells stay null.
             var cellsValues = new List<OpenXmlCell>();
-            int currentRowNumber = range.FirstAddress.RowNumber;
 
             for (var columnIndex = range.FirstAddress.ColumnNumber; columnIndex <= range.LastAddress.ColumnNumber; columnIndex++)
             {

@@ -77,9 +77,6 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
                         compilerCommand.TypedDataTableDto.IdRef, compilerCommand.TypedDataTableDto.Hash,
                         compilerCommand.EntityAssemblyKey.AssemblyName, columns, referencedAssemblies);
 
-                    if (rawAssembly is null)
-                        throw new CompilationErrorException($"Type {kind.Name} code generation failed", ImmutableArray<Diagnostic>.Empty);
-
                     return GenerateAssemblyWrapper(name, compilerCommand.TypedDataTableDto.Hash, rawAssembly);
                 })
                 .ToList();
@@ -107,11 +104,6 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
 
         var rawAssembly = GenerateAssembly(kind, nextId, idRef, hash, assemblyName,
             columns, referencedAssemblies);
-
-        // A null result means compilation failed. The diagnostics are not passed on here, so the
-        // exception carries an empty list.
-        if (rawAssembly is null)
-            throw new CompilationErrorException($"Type {kind.Name} code generation failed", ImmutableArray<Diagnostic>.Empty);
 
         var customTypeAssembly = GenerateAssemblyWrapper(assemblyName, hash, rawAssembly);
 
@@ -176,7 +168,10 @@ internal class TypedDataTableGenerator : ITypedDataTableGenerator
             {
             }
         var compiler = new TypedDataTableCompiler(_logger, systemReferences);
-        return compiler.Compile(new TypedDataTableCompilerParams() { Code = code, AssemblyName = assemblyName });
+        // A null result means compilation failed. The diagnostics are not passed on here, so the
+        // exception carries an empty list.
+        return compiler.Compile(new TypedDataTableCompilerParams() { Code = code, AssemblyName = assemblyName })
+            ?? throw new CompilationErrorException($"Type {kind.Name} code generation failed", ImmutableArray<Diagnostic>.Empty);
     }
 
     internal static string Render(object data, Type kind)
