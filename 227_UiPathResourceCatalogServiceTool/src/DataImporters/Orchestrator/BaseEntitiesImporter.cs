@@ -13,6 +13,14 @@ public class BaseEntitiesImporter : BaseOrchestratorImporter
     }
 
     /// <summary>
+    /// Leaves out the catalog entities of the given tenants; entities without a tenant stay.
+    /// </summary>
+    protected static Dictionary<Guid, Entity> WithoutTenants(Dictionary<Guid, Entity> entities, HashSet<Guid> tenants) =>
+        entities
+            .Where(x => !(x.Value.TenantKey.HasValue && tenants.Contains(x.Value.TenantKey.Value)))
+            .ToDictionary(x => x.Key, x => x.Value);
+
+    /// <summary>
     /// Columns must come back in the order the mapper reads them: key, tenant, account, timestamp,
     /// name, description, user, search state.
     /// </summary>

@@ -48,9 +48,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
             {
                 Logger.LogInformation("ResourceCatalog: Finding differences for {} entities...", entityQuery.Key);
                 var rcsEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Loading {entityQuery.Key} entities",
-                    async () => (await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key))
-                        .Where(x => !(x.Value.TenantKey.HasValue && duplicatedTenants.Contains(x.Value.TenantKey.Value)))
-                        .ToDictionary(x => x.Key, x => x.Value));
+                    async () => WithoutTenants(await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key), duplicatedTenants));
                 var rcsFolderEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Loading {entityQuery.Key} folder link(s)",
                     async () => (await GetResourceCatalogFolderEntitiesAsync(tagsDbContext, entityQuery.Key))
                         .Where(x => !duplicatedTenants.Contains(x.Value.TenantKey))

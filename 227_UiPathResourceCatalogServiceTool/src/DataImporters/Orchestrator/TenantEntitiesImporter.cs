@@ -38,10 +38,7 @@ namespace UiPath.ResourceCatalogService.Tools.Core.DataImporters.Orchestrator
 
                 var rcsEntities = await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Get {entityQuery.Key} entities", async () =>
                 {
-                    var entities = await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key);
-                    return entities
-                        .Where(x => !(x.Value.TenantKey.HasValue && duplicatedTenants.Contains(x.Value.TenantKey.Value)))
-                        .ToDictionary(x => x.Key, x => x.Value);
+                    return WithoutTenants(await GetResourceCatalogEntitiesAsync(tagsDbContext, entityQuery.Key), duplicatedTenants);
                 });
 
                 await LoggingHelpers.TimedExecution(Logger, $"ResourceCatalog: Add {entityQuery.Key} entities", async () =>

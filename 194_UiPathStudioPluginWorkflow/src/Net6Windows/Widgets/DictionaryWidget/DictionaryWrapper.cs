@@ -65,15 +65,7 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
         {
             if (e.PropertyName == nameof(PrimitiveItemViewModel.ItemValue))
             {
-                // Enumerates the live collection; rows must not be added or removed from inside
-                // validation.
-                foreach (DictionaryKeyValuePair<T> keyValuePair in _dictionaryViewModel.KeyValuePairsCollection)
-                {
-                    if (keyValuePair.Key is PrimitiveItemViewModel primitiveKey)
-                    {
-                        primitiveKey.ValidateItem();
-                    }
-                }
+                _dictionaryViewModel.ValidateKeys();
             }
         }
     }
@@ -178,14 +170,21 @@ namespace UiPath.Studio.Plugin.Workflow.Net6Windows.Widgets.DictionaryWidget
             KeyValuePairsCollection.Remove(keyValuePair);
             // Removing a row can clear a duplicate, so the remaining keys and the Save state are
             // rechecked.
-            foreach (var remaining in KeyValuePairsCollection)
+            ValidateKeys();
+            SaveCommand.RaiseCanExecuteChanged();
+        }
+
+        internal void ValidateKeys()
+        {
+            // Enumerates the live collection; rows must not be added or removed from inside
+            // validation.
+            foreach (var keyValuePair in KeyValuePairsCollection)
             {
-                if (remaining.Key is PrimitiveItemViewModel remainingKey)
+                if (keyValuePair.Key is PrimitiveItemViewModel primitiveKey)
                 {
-                    remainingKey.ValidateItem();
+                    primitiveKey.ValidateItem();
                 }
             }
-            SaveCommand.RaiseCanExecuteChanged();
         }
 
         protected void ItemValueUpdated(object sender, DataErrorsChangedEventArgs e)

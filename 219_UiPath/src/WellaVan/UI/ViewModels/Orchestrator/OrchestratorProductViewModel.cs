@@ -301,14 +301,8 @@ namespace WellaVan.UI.ViewModels.Orchestrator
                     // Set before the import, because the later identity endpoint check depends on
                     // knowing this is an upgrade.
                     IsConfiguringUpgrade = isUpgrade;
-                    try
+                    if (!TryImportParametersFile())
                     {
-                        ImportParametersFile();
-                    }
-                    catch (Exception ex)
-                    {
-                        InstallManager.LogException(ex);
-                        InteractionService.ShowMessageBox(ex.Message, DialogBoxType.Error);
                         return;
                     }
 
@@ -934,14 +928,8 @@ namespace WellaVan.UI.ViewModels.Orchestrator
 
             // Set before the import because the import and validation read the scenario.
             DeployScenario = OrchestratorDeployScenario.Secondary;
-            try
+            if (!TryImportParametersFile())
             {
-                ImportParametersFile();
-            }
-            catch (Exception ex)
-            {
-                InstallManager.LogException(ex);
-                InteractionService.ShowMessageBox(ex.Message, DialogBoxType.Error);
                 return;
             }
 
@@ -1056,6 +1044,24 @@ namespace WellaVan.UI.ViewModels.Orchestrator
         private void NotifyExportMsiParametersFile()
         {
             InteractionService.ShowMessageBox(() => string.Format(Resources.ParametersFileExportSuccess, OutputPatameterFilePath), DialogBoxType.Info, DialogBoxButtons.Ok);
+        }
+
+        /// <summary>
+        /// Imports the parameters file; a failure is logged and shown, and false is returned.
+        /// </summary>
+        private bool TryImportParametersFile()
+        {
+            try
+            {
+                ImportParametersFile();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                InstallManager.LogException(ex);
+                InteractionService.ShowMessageBox(ex.Message, DialogBoxType.Error);
+                return false;
+            }
         }
 
         private void ImportParametersFile()
