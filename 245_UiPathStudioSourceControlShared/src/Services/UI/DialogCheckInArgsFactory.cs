@@ -49,13 +49,14 @@ namespace UiPath.Studio.SourceControl.Shared.Services.UI
             var dialogArgs = new CheckInDialogArgs {Changes = allChanges, CommitMessage = args?.CommitMessage, Title = args?.Title};
             var result = _dialogService.ShowCheckInDialog(dialogArgs);
             var dialogResult = result?.DialogResult;
-            // A null or false dialog result counts as cancel for ThrowOnCancel.
-            if (dialogResult != true && args != null && args.ThrowOnCancel)
+            // A null or false dialog result is a cancel: it throws under ThrowOnCancel and gives
+            // null otherwise.
+            if (dialogResult != true)
             {
-                throw new OperationCanceledException();
-            }
-            if (!dialogResult.HasValue || !dialogResult.Value)
-            {
+                if (args != null && args.ThrowOnCancel)
+                {
+                    throw new OperationCanceledException();
+                }
                 return null;
             }
 

@@ -89,18 +89,19 @@ public class ProjectPermissionService(
         var uowProvider = scope.ServiceProvider.GetRequiredService<UiPath.Scheduler.Core.Transactions.IUnitOfWorkProvider>();
         using var unitOfWork = uowProvider.Create(UiPath.Scheduler.Core.Transactions.TransactionOption.RequiresNew);
         {
-            var deleteEntityPermissionsDto = projectOwner == null ? null : new DeleteResourceUserDto
-            {
-                ResourceType = ObjectType.Project.ToString(),
-                ResourceId = transferOwnershipRequest.ProjectId,
-                UserOrGroupId = projectOwner.Identifier,
-                TenantId = TenantId
-            };
             // All of the previous owner's roles are removed first and the non-owner ones are
             // re-added below. This avoids deleting a single role, which this service has no call
             // for.
-            if (deleteEntityPermissionsDto != null)
-                await RbacService.DeleteUserFromResourceAsync(deleteEntityPermissionsDto);
+            if (projectOwner != null)
+            {
+                await RbacService.DeleteUserFromResourceAsync(new DeleteResourceUserDto
+                {
+                    ResourceType = ObjectType.Project.ToString(),
+                    ResourceId = transferOwnershipRequest.ProjectId,
+                    UserOrGroupId = projectOwner.Identifier,
+                    TenantId = TenantId
+                });
+            }
             // A previous owner who held only the owner role gets nothing re-added and loses all
             // access to the project.
             if (rolesToAddBackToPreviousOwner.Any())

@@ -54,8 +54,6 @@ namespace UiPath.CommandLine.Core.Services.Impl
         private readonly BusinessTraceSource _businessTraceSource;
         private const int TestResultsPollIntervalSeconds = 20;
 
-        private bool _cancellationRequestedFromConsole;
-
         /// <summary>
         /// Initializes a new instance of the <see cref="ParallelTestsService"/> class.
         /// </summary>
@@ -1103,7 +1101,6 @@ namespace UiPath.CommandLine.Core.Services.Impl
                 }
 
                 cancellationRequestedFromConsole = true;
-                _cancellationRequestedFromConsole = true;
                 _businessTraceSource.TraceError(
                     string.Format(
                         UiPath_Extensions_CommandLine_Core.Parallel_TestSetExecutionCanceledFromConsole,

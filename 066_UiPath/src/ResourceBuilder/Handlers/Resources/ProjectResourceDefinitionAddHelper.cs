@@ -3,7 +3,6 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using UiPath.ResourceBuilder.Models;
 using UiPath.ResourceBuilder.Models.FileDefinitions;
-using UiPath.ResourceBuilder.Models.Helpers;
 
 namespace UiPath.ResourceBuilder.Handlers.Resources;
 

@@ -48,13 +48,7 @@ namespace UiPath.TestManagementHub.WebAPI.Telemetry.AppInsights.TelemetryProcess
 
         public void Process(ITelemetry item)
         {
-            if (!_telemetryConfiguration.IsEnabled)
-            {
-                _next?.Process(item);
-                return;
-            }
-
-            if (item is DependencyTelemetry dependencyTelemetry)
+            if (_telemetryConfiguration.IsEnabled && item is DependencyTelemetry dependencyTelemetry)
             {
                 if (SkipReporting(dependencyTelemetry))
                     return;

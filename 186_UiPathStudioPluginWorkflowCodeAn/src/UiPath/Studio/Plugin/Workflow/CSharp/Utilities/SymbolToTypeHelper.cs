@@ -130,7 +130,6 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
         /// <returns></returns>
         public static Type GetType(IArrayTypeSymbol arraySymbol)
         {
-            string arrayTypeName;
             ITypeSymbol elementType = arraySymbol.ElementType;
 
             if (elementType is INamedTypeSymbol namedType)
@@ -139,13 +138,9 @@ namespace UiPath.Studio.Plugin.Workflow.CSharp.Utilities
                 // through the same lookup; a null result gives null.
                 return GetType(namedType)?.MakeArrayType();
             }
-            else
-            {
-                arrayTypeName = GetFullyQualifiedName(elementType);
-            }
 
             // Only single-dimensional arrays are named this way; the rank is not read.
-            return Type.GetType(arrayTypeName + "[]");
+            return Type.GetType(GetFullyQualifiedName(elementType) + "[]");
         }
 
         /// <summary>
