@@ -98,7 +98,8 @@ namespace UiPath.Excel
                         var rowNumber = default(int);
                         using IDisposable _ = _app.XlRange(() => currentSheet.UsedRange.Rows[1], out Range rc);
                         rowNumber = rc.Row;
-                        while (rowNumber <= lastRowWithContentsIndex && (!found || firstCellColumnIndexWithContent > rc.Column))
+                        var usedRangeFirstColumn = rc.Column;
+                        while (rowNumber <= lastRowWithContentsIndex && (!found || firstCellColumnIndexWithContent > usedRangeFirstColumn))
                         {
                             var columnIndex = FindFirstCellColumnIndexInExcelRow(rowNumber);
 
@@ -121,7 +122,8 @@ namespace UiPath.Excel
                         var columnNumber = default(int);
                         using IDisposable _ = _app.XlRange(() => currentSheet.UsedRange.Columns[1], out Range column);
                         columnNumber = column.Column;
-                        while (columnNumber <= lastColumnWithContentsIndex && (!found || firstCellRowIndexWithContent > column.Row))
+                        var usedRangeFirstRow = column.Row;
+                        while (columnNumber <= lastColumnWithContentsIndex && (!found || firstCellRowIndexWithContent > usedRangeFirstRow))
                         {
                             var rowIndex = FindFirstCellRowIndexInExcelColumn(columnNumber);
 

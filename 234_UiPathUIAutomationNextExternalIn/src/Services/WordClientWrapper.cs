@@ -106,10 +106,11 @@ internal class WordClientWrapper
                         {
                             // Select() returns a snapshot array of the rows instead of walking the
                             // live Rows collection.
+                            var commonColumns = sourceTableColumns.Where(x => appendTable.Columns.Contains(x)).ToList();
                             foreach (DataRow row in sourceTable.Select())
                             {
                                 var newRow = appendTable.NewRow();
-                                foreach (var sourceTableColumn in sourceTableColumns.Where(x => appendTable.Columns.Contains(x)))
+                                foreach (var sourceTableColumn in commonColumns)
                                 {
                                     newRow[sourceTableColumn] = row[sourceTableColumn];
                                 }

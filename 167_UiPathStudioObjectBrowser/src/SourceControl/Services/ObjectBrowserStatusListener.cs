@@ -41,13 +41,14 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl.Services
             var localSourceViewModel = mainViewModel.SourceViewModel.SourcesList.Where(s => s is LocalObjectLibrarySourceViewModel).ToList();
             // Without a local source, localObjectsPath is empty. Contains("") would match every
             // path, so the loops below first check that a local source exists.
-            var localObjectsPath = localSourceViewModel.Count > 0 ? localSourceViewModel[0].SourceModel?.FolderPath : "";
+            var hasLocalSource = localSourceViewModel.Count > 0;
+            var localObjectsPath = hasLocalSource ? localSourceViewModel[0].SourceModel?.FolderPath : "";
 
             var changedPaths = new HashSet<string>();
 
             if (operationType == OperationType.Commit || operationType == OperationType.Revert || operationType == OperationType.RefreshingView)
             {
-                foreach (var path in paths.Where(a => localSourceViewModel.Count > 0 && a.ToLower().Contains(localObjectsPath.ToLower()) && !string.IsNullOrEmpty(Path.GetDirectoryName(a))))
+                foreach (var path in paths.Where(a => hasLocalSource && a.ToLower().Contains(localObjectsPath.ToLower()) && !string.IsNullOrEmpty(Path.GetDirectoryName(a))))
                 {
                     // Uses the nearest parent folder that holds a meta file as the object folder;
                     // if none is found, it falls back to the file's own directory.
@@ -66,13 +67,13 @@ namespace UiPath.Studio.ObjectBrowser.SourceControl.Services
                 }
                 // The cleanup runs only after the loop, so the meta file lookups above still see
                 // the hidden files.
-                if (localSourceViewModel.Count > 0)
+                if (hasLocalSource)
                     DeleteLocalHiddenFiles(_fileSystem.DirectoryInfo.FromDirectoryName(localObjectsPath));
                 await mainViewModel.SourceViewModel.RefreshSelectedSourceAsync();
             }
             else if (operationType == OperationType.Pending)
             {
-                foreach (var path in paths.Where(a => localSourceViewModel.Count > 0 && a.ToLower().Contains(localObjectsPath.ToLower())))
+                foreach (var path in paths.Where(a => hasLocalSource && a.ToLower().Contains(localObjectsPath.ToLower())))
                 {
                     var objectInExistingDirectory = _fileSystem.FileInfo.FromFileName(path).Directory;
                     // A pending path may be a deleted file or folder, so the walk climbs to the

@@ -13,12 +13,12 @@ namespace UiPath.Studio.SourceControl.Shared.Services.Core
         {
             // Keeps changes at the path itself or anywhere beneath it; null entries in changes are
             // skipped here and in the selection of related changes.
-            var selectedChanges = changes
-                .Where(change => change != null)
+            var nonNullChanges = changes.Where(change => change != null).ToArray();
+            var selectedChanges = nonNullChanges
                 .Where(change => path.IsPathEqual(change.LocalItemPath) || path.IsPathBaseOf(change.LocalItemPath))
                 .ToArray();
 
-            return WithRelatedChanges(changes.Where(change => change != null).ToArray(), selectedChanges);
+            return WithRelatedChanges(nonNullChanges, selectedChanges);
         }
 
         public IChange[] WithRelatedChanges(IChange[] changes, IChange[] selectedChanges)

@@ -20,7 +20,7 @@ namespace UiPath.StudioCommon.CustomEntities
         /// </summary>
         public static Dictionary<DataColumn, string> GetCuratedPropertyNames(IReadOnlyList<DataColumn> columns)
         {
-            var valueTuples = columns.Select(c => (c, ToIdentifier(c.ColumnName)));
+            var valueTuples = columns.Select(c => (c, ToIdentifier(c.ColumnName))).ToList();
             var propertyNames = new Dictionary<DataColumn, string>();
             var usedNames = new HashSet<string>(valueTuples.Select(t => t.Item2));
             foreach (var group in valueTuples.GroupBy(t => t.Item2))
