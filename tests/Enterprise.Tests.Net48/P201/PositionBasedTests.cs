@@ -102,8 +102,10 @@ namespace Enterprise.Tests.P201
             }
         }
 
-        [Fact]
-        public async Task The_value_under_a_field_box_is_extracted_from_a_matching_scan()
+        [Theory]
+        [InlineData("purchase.order.number")]
+        [InlineData("PURCHASE.ORDER.NUMBER")]
+        public async Task The_value_under_a_field_box_is_extracted_from_a_matching_scan(string fieldId)
         {
             var (template, _) = await Scan("template", s_orderForm);
             var moved = s_orderForm.Select(w => (w.Item1 == "4711" ? "9052" : w.Item1, w.Item2 + 12, w.Item3 + 8)).ToArray();
@@ -111,7 +113,7 @@ namespace Enterprise.Tests.P201
             using (var storage = Storage())
             {
                 await storage.CreateTemplate(OrderTemplate(template));
-                var fields = new[] { new Contracts.Field { FieldId = "purchase.order.number", FieldName = "Number", Type = Contracts.FieldType.Text, Components = new Contracts.Field[0], SetValues = new string[0] } };
+                var fields = new[] { new Contracts.Field { FieldId = fieldId, FieldName = "Number", Type = Contracts.FieldType.Text, Components = new Contracts.Field[0], SetValues = new string[0] } };
 
                 var result = await Processor(storage).ExtractData("purchase.order", document, content, 50, fields, CancellationToken.None);
 
@@ -119,24 +121,6 @@ namespace Enterprise.Tests.P201
                 Assert.Equal("9052", Assert.Single(number.Values).Value);
                 Assert.Equal(1, result.NbOfPagesProcessedForExtraction);
                 Assert.Empty((await Processor(storage).ExtractData("invoice", document, content, 50, fields, CancellationToken.None)).DataPoints);
-            }
-        }
-
-        [Fact]
-        public async Task A_field_asked_for_in_another_case_is_still_extracted()
-        {
-            var (template, _) = await Scan("template", s_orderForm);
-            var moved = s_orderForm.Select(w => (w.Item1 == "4711" ? "9052" : w.Item1, w.Item2 + 12, w.Item3 + 8)).ToArray();
-            var (document, content) = await Scan("scan3", moved);
-            using (var storage = Storage())
-            {
-                await storage.CreateTemplate(OrderTemplate(template));
-                var fields = new[] { new Contracts.Field { FieldId = "PURCHASE.ORDER.NUMBER", FieldName = "Number", Type = Contracts.FieldType.Text, Components = new Contracts.Field[0], SetValues = new string[0] } };
-
-                var result = await Processor(storage).ExtractData("purchase.order", document, content, 50, fields, CancellationToken.None);
-
-                var number = Assert.Single(result.DataPoints, d => d.FieldId == "purchase.order.number");
-                Assert.Equal("9052", Assert.Single(number.Values).Value);
             }
         }
 

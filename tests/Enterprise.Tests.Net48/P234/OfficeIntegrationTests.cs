@@ -116,8 +116,10 @@ namespace Enterprise.Tests.P234
             Assert.Equal((9, 4), (result.PageCount, result.CurrentPage));
         }
 
-        [Fact]
-        public async Task PowerPoint_write_into_a_selected_table_with_a_header_inserts_the_matching_values()
+        [Theory]
+        [InlineData(new[] { "Name" }, new[] { "Ann" })]
+        [InlineData(new[] { "Name", "Age" }, new[] { "Ann", "30" })]
+        public async Task PowerPoint_write_into_a_selected_table_with_a_header_inserts_the_matching_values(string[] sourceColumns, string[] sourceValues)
         {
             var ppt = new Mock<IPowerPointClient>();
             var slideTable = Mock.Of<IPowerPointTableElement>(t => t.Table == Table(new[] { "c1", "c2" }, new[] { "City", "Name" }));
@@ -125,21 +127,8 @@ namespace Enterprise.Tests.P234
             ppt.Setup(p => p.Insert(Window, 3, slideTable, It.IsAny<DataTable>())).Callback((int _, int _, IPowerPointTableElement _, DataTable t) => inserted = t);
             var selection = new PowerPointDocumentRange { Range = Mock.Of<IPowerPointRange>(r => r.SlideNumber == 3 && r.Elements == new IPowerPointElement[] { slideTable }) };
 
-            await PowerPointService(ppt.Object).WriteSchemaAsync(_node, selection, new[] { Table(new[] { "Name" }, new[] { "Ann" }) }, CancellationToken.None);
-
-            Assert.Equal(new object[] { DBNull.Value, "Ann" }, inserted.Rows.Cast<DataRow>().Single().ItemArray);
-        }
-
-        [Fact]
-        public async Task PowerPoint_write_into_a_selected_table_skips_source_columns_the_slide_table_lacks()
-        {
-            var ppt = new Mock<IPowerPointClient>();
-            var slideTable = Mock.Of<IPowerPointTableElement>(t => t.Table == Table(new[] { "c1", "c2" }, new[] { "City", "Name" }));
-            DataTable inserted = null;
-            ppt.Setup(p => p.Insert(Window, 3, slideTable, It.IsAny<DataTable>())).Callback((int _, int _, IPowerPointTableElement _, DataTable t) => inserted = t);
-            var selection = new PowerPointDocumentRange { Range = Mock.Of<IPowerPointRange>(r => r.SlideNumber == 3 && r.Elements == new IPowerPointElement[] { slideTable }) };
-
-            await PowerPointService(ppt.Object).WriteSchemaAsync(_node, selection, new[] { Table(new[] { "Name", "Age" }, new[] { "Ann", "30" }) }, CancellationToken.None);
+            // A source column the slide table lacks ("Age") is skipped.
+            await PowerPointService(ppt.Object).WriteSchemaAsync(_node, selection, new[] { Table(sourceColumns, sourceValues) }, CancellationToken.None);
 
             Assert.Equal(new object[] { DBNull.Value, "Ann" }, inserted.Rows.Cast<DataRow>().Single().ItemArray);
         }

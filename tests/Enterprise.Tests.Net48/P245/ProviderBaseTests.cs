@@ -135,17 +135,10 @@ namespace Enterprise.Tests.P245
             var factory = new DialogCheckInArgsFactory(_dialogs, null);
             _dialogs.Answer = new Result { DialogResult = false };
             Assert.Null(factory.Create(_changes));
+            Assert.Throws<OperationCanceledException>(() => factory.Create(_changes, new CheckInCommandArgs { ThrowOnCancel = true }));
 
             _dialogs.Answer = new Result { DialogResult = null };
             Assert.Throws<OperationCanceledException>(() => factory.Create(_changes, new CheckInCommandArgs { ThrowOnCancel = true }));
-        }
-
-        [Fact]
-        public void A_dialog_closed_by_its_cancel_button_gives_the_cancel_error_when_asked()
-        {
-            _dialogs.Answer = new Result { DialogResult = false };
-
-            Assert.Throws<OperationCanceledException>(() => new DialogCheckInArgsFactory(_dialogs, null).Create(_changes, new CheckInCommandArgs { ThrowOnCancel = true }));
         }
 
         [Fact]

@@ -221,17 +221,20 @@ namespace Enterprise.Tests.P104
             await listener.StopAsync(CancellationToken.None);
         }
 
-        [Fact]
-        public async Task SqlSubscriber_InOrder_AcksUpToTheFirstUnhandledMessage()
-        {
-            var manager = new QueueSqlManager(5, 6, 7, 8);
-            var subscriber = new LedgerSubscriberSql(manager, NullLogger<LedgerSubscriberSql>.Instance)
+        private static LedgerSubscriberSql InOrderSubscriber(QueueSqlManager manager) =>
+            new LedgerSubscriberSql(manager, NullLogger<LedgerSubscriberSql>.Instance)
             {
                 Enabled = true,
                 ComponentId = "sql",
                 LedgerSubscriberDeliveryType = LedgerSubscriberDeliveryType.InOrder,
                 LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess,
             };
+
+        [Fact]
+        public async Task SqlSubscriber_InOrder_AcksUpToTheFirstUnhandledMessage()
+        {
+            var manager = new QueueSqlManager(5, 6, 7, 8);
+            var subscriber = InOrderSubscriber(manager);
             subscriber.Subscribe(new[] { new LedgerTopic { TopicName = "Order" } }, m => Task.FromResult(m.Entity.LedgerId != 7));
 
             await subscriber.StartAsync(CancellationToken.None);
@@ -245,13 +248,7 @@ namespace Enterprise.Tests.P104
         public async Task SqlSubscriber_StaysStoppedWhenItsManagerFailsToInitialize()
         {
             var manager = new QueueSqlManager(5) { InitializeStatus = LedgerTaskStatus.Fail };
-            var subscriber = new LedgerSubscriberSql(manager, NullLogger<LedgerSubscriberSql>.Instance)
-            {
-                Enabled = true,
-                ComponentId = "sql",
-                LedgerSubscriberDeliveryType = LedgerSubscriberDeliveryType.InOrder,
-                LedgerSubscriberReliability = LedgerSubscriberReliability.AckOnSuccess,
-            };
+            var subscriber = InOrderSubscriber(manager);
             subscriber.Subscribe(new[] { new LedgerTopic { TopicName = "Order" } }, m => Task.FromResult(true));
 
             Assert.Equal(LedgerTaskStatus.Fail, await subscriber.StartAsync(CancellationToken.None));

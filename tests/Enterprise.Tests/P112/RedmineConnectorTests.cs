@@ -194,9 +194,8 @@ public class RedmineConnectorTests
         var connection = await AddConnectionAsync(host);
         using var tenant = host.AsTenant();
         using var scope = host.Provider.CreateScope();
-        var form = Form("secret");
+        var form = Form("secret", defectType: null);
         form["serverUrl"] = "http://redmine.example";
-        form["defectType"] = null;
 
         var refused = await Assert.ThrowsAsync<CustomValidationException>(() => Controller(scope).UpdateConfiguration(connection.Id, form));
 

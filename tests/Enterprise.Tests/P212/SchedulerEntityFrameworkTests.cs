@@ -280,15 +280,23 @@ public sealed class SchedulerEntityFrameworkTests : IDisposable
         Assert.Equal("Index must have an explicit name.", error.Message);
     }
 
+    /// <summary>
+    /// The migration code the extended generator scaffolds for an alteration of the column in dbo.TaskData.
+    /// </summary>
+    private static string ScaffoldAlter(ColumnModel column)
+    {
+        var configuration = new DbMigrationsConfiguration();
+        configuration.AddExtendedIndexSupport();
+        return configuration.CodeGenerator.Generate("1_Drop", new[] { new AlterColumnOperation("dbo.TaskData", column, false) }, null, "model", "P212", "Drop").UserCode;
+    }
+
     [Fact]
     public void A_dropped_dynamic_default_is_scaffolded_as_a_column_without_default()
     {
         var column = new ColumnModel(PrimitiveTypeKind.String) { Name = "Id" };
         column.Annotations["DynamicDefaultValueSql"] = new AnnotationValues("NEWID()", null);
-        var configuration = new DbMigrationsConfiguration();
-        configuration.AddExtendedIndexSupport();
 
-        var code = configuration.CodeGenerator.Generate("1_Drop", new[] { new AlterColumnOperation("dbo.TaskData", column, false) }, null, "model", "P212", "Drop").UserCode;
+        var code = ScaffoldAlter(column);
 
         Assert.Contains("AlterColumn(\"dbo.TaskData\", \"Id\", c => c.String());", code);
         Assert.DoesNotContain("defaultValueSql", code);
@@ -299,10 +307,8 @@ public sealed class SchedulerEntityFrameworkTests : IDisposable
     {
         var column = new ColumnModel(PrimitiveTypeKind.String) { Name = "Reference" };
         column.Annotations["IndexExtensions"] = new AnnotationValues(new ExtendedIndexAnnotation(new ExtendedIndexAttribute("IX_Reference_Active")), null);
-        var configuration = new DbMigrationsConfiguration();
-        configuration.AddExtendedIndexSupport();
 
-        var code = configuration.CodeGenerator.Generate("1_Drop", new[] { new AlterColumnOperation("dbo.TaskData", column, false) }, null, "model", "P212", "Drop").UserCode;
+        var code = ScaffoldAlter(column);
 
         Assert.Contains("DropIndex(\"dbo.TaskData\", \"IX_Reference_Active\");", code);
     }

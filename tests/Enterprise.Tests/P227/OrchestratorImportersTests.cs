@@ -45,6 +45,12 @@ public sealed class OrchestratorImportersTests : IDisposable
         Timestamp = DateTime.UtcNow, DisplayName = type, Source = "Orchestrator",
     };
 
+    private static Folder NewFolder() => new()
+    {
+        Key = Guid.NewGuid(), Code = "a", DisplayName = "Shared", FullyQualifiedName = "Shared", Type = FolderType.Standard,
+        Timestamp = DateTime.UtcNow, TenantKey = TenantKey, AccountKey = Account,
+    };
+
     [Fact]
     public async Task Tenants_absent_from_every_source_are_removed_from_the_catalog()
     {
@@ -72,11 +78,7 @@ public sealed class OrchestratorImportersTests : IDisposable
     {
         await using (var db = NewContext())
         {
-            var folder = new Folder
-            {
-                Key = Guid.NewGuid(), Code = "a", DisplayName = "Shared", FullyQualifiedName = "Shared", Type = FolderType.Standard,
-                Timestamp = DateTime.UtcNow, TenantKey = TenantKey, AccountKey = Account,
-            };
+            var folder = NewFolder();
             var asset = NewEntity("Asset", EntityScope.Folder);
             db.AddRange(folder, asset);
             await db.SaveChangesAsync();
@@ -103,11 +105,7 @@ public sealed class OrchestratorImportersTests : IDisposable
     {
         await using (var db = NewContext())
         {
-            db.Folders.Add(new Folder
-            {
-                Key = Guid.NewGuid(), Code = "a", DisplayName = "Shared", FullyQualifiedName = "Shared", Type = FolderType.Standard,
-                Timestamp = DateTime.UtcNow, TenantKey = TenantKey, AccountKey = Account,
-            });
+            db.Folders.Add(NewFolder());
             await db.SaveChangesAsync();
         }
 

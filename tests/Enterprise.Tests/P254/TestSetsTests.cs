@@ -60,6 +60,19 @@ public class TestSetsTests
         await Assert.ThrowsAsync<CustomInvalidOperationException>(() => testSets.BulkDeleteAsync(new BulkDeleteRequestDto { Ids = Enumerable.Range(0, 4).Select(_ => Guid.NewGuid()).ToArray() }));
     }
 
+    /// <summary>
+    /// Clones the test set as "Smoke copy" through the program's background task handler.
+    /// </summary>
+    private static async Task<TestSetDto> Clone(TestManagementHost host, Guid project, Guid testSet, CloneTestSetBackgroundTaskArgs includes)
+    {
+        await ActivatorUtilities.CreateInstance<CloneTestSetBackgroundTaskHandler>(host.Provider).ExecuteAsync(new CloneBackgroundTaskArgs<CloneTestSetBackgroundTaskArgs>
+        {
+            Name = "Smoke copy", SourceId = testSet, ProjectId = project, TenantId = TestManagementHost.Tenant, Includes = includes
+        }, null);
+
+        return (await host.Get<ITestSetService>().GetAllAsync()).Single(t => t.Name == "Smoke copy");
+    }
+
     [Fact]
     public async Task A_cloned_test_set_takes_the_description_coverage_assignments_and_asked_for_labels_of_its_source()
     {
@@ -67,15 +80,7 @@ public class TestSetsTests
         using var request = host.Request();
         var (project, testSet, testCases) = await TestSetWithCases(host);
         await host.Get<IObjectLabelService>().CreateMultipleLabelsForObjectAsync(new CreateMultipleObjectLabels { ObjectId = testSet, ObjectType = ObjectType.TestSet, ProjectId = project, Labels = new[] { "ui" } });
-        var handler = ActivatorUtilities.CreateInstance<CloneTestSetBackgroundTaskHandler>(host.Provider);
-
-        await handler.ExecuteAsync(new CloneBackgroundTaskArgs<CloneTestSetBackgroundTaskArgs>
-        {
-            Name = "Smoke copy", SourceId = testSet, ProjectId = project, TenantId = TestManagementHost.Tenant,
-            Includes = new CloneTestSetBackgroundTaskArgs { Labels = true }
-        }, null);
-
-        var copy = (await host.Get<ITestSetService>().GetAllAsync()).Single(t => t.Name == "Smoke copy");
+        var copy = await Clone(host, project, testSet, new CloneTestSetBackgroundTaskArgs { Labels = true });
         Assert.Equal(("daily", true), (copy.Description, copy.EnableCoverage));
         Assert.Equal(testCases.OrderBy(id => id), (await host.Get<ITestSetService>().GetAssignedTestCaseIdsAsync(copy.Id)).OrderBy(id => id));
         Assert.Equal("ui", Assert.Single(await host.Get<IObjectLabelService>().GetLabelsByObjectIdAsync(copy.Id)).Name);
@@ -88,15 +93,7 @@ public class TestSetsTests
         using var request = host.Request();
         var (project, testSet, _) = await TestSetWithCases(host);
         await host.Get<ICustomFieldValueService>().CreateAsync(new CreateCustomFieldValue { ObjectId = testSet, ObjectType = ObjectType.TestSet, Name = "Owner", Value = "QA" });
-        var handler = ActivatorUtilities.CreateInstance<CloneTestSetBackgroundTaskHandler>(host.Provider);
-
-        await handler.ExecuteAsync(new CloneBackgroundTaskArgs<CloneTestSetBackgroundTaskArgs>
-        {
-            Name = "Smoke copy", SourceId = testSet, ProjectId = project, TenantId = TestManagementHost.Tenant,
-            Includes = new CloneTestSetBackgroundTaskArgs()
-        }, null);
-
-        var copy = (await host.Get<ITestSetService>().GetAllAsync()).Single(t => t.Name == "Smoke copy");
+        var copy = await Clone(host, project, testSet, new CloneTestSetBackgroundTaskArgs());
         var value = Assert.Single(await host.Get<ICustomFieldValueService>().GetCustomFieldValues(copy.Id));
         Assert.Equal(("Owner", "QA"), (value.Name, value.Value));
     }

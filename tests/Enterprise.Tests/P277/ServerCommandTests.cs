@@ -124,8 +124,11 @@ namespace Enterprise.Tests.P277
             Assert.Single(_server.Requests, r => r.Method == "DELETE");
         }
 
-        [Fact]
-        public async Task TestRun_RunsTheNamedTestSetAndWritesAJUnitReport()
+        /// <summary>
+        /// Runs the test set "Smoke", whose one test case fails, with the given report type and
+        /// destination.
+        /// </summary>
+        private async Task<int> RunFailingSmokeTestSet(string reportType, string reportDestination)
         {
             const string testCase = @"{""Id"":200,""TestCaseId"":100,""Status"":""Failed"",""EntryPointPath"":""Tests/Login.xaml"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:02Z"",""TestCaseAssertions"":[{""Message"":""login works"",""Succeeded"":false}]}";
             _server
@@ -133,13 +136,12 @@ namespace Enterprise.Tests.P277
                 .On("GET", "odata/TestSets(9)", _ => (200, @"{""Id"":9,""Name"":""Smoke"",""TestCases"":[{""Id"":100,""Definition"":{""Name"":""Login""}}]}"))
                 .On("POST", "api/TestAutomation/StartTestSetExecution", _ => (200, "55"))
                 .On("GET", "odata/TestSetExecutions(55)", _ => (200, @"{""Id"":55,""Name"":""Smoke"",""Status"":""Failed"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:03Z"",""TestCaseExecutions"":[" + testCase + "]}"));
-            var report = Path.Combine(_cli.Dir, "report.xml");
             var tempFiles = Directory.GetFiles(Path.GetTempPath(), "????????.???").ToHashSet();
 
             // The command keeps its raw results in a file of the temporary folder and leaves it there.
             try
             {
-                Assert.Equal(1, await CliHarness.Run("test", "run", _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared", "-s", "Smoke", "--out", "junit", "-r", report));
+                return await CliHarness.Run("test", "run", _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared", "-s", "Smoke", "--out", reportType, "-r", reportDestination);
             }
             finally
             {
@@ -148,6 +150,14 @@ namespace Enterprise.Tests.P277
                     File.Delete(file);
                 }
             }
+        }
+
+        [Fact]
+        public async Task TestRun_RunsTheNamedTestSetAndWritesAJUnitReport()
+        {
+            var report = Path.Combine(_cli.Dir, "report.xml");
+
+            Assert.Equal(1, await RunFailingSmokeTestSet("junit", report));
 
             Assert.Contains(_server.Requests, r => r.PathAndQuery.StartsWith("api/TestAutomation/StartTestSetExecution") && r.PathAndQuery.Contains("testSetId=9"));
             var xml = System.Xml.Linq.XDocument.Load(report);
@@ -157,26 +167,9 @@ namespace Enterprise.Tests.P277
         [Fact]
         public async Task TestRun_ReportDestinationIsAFolder_WritesTheDefaultReportInIt()
         {
-            const string testCase = @"{""Id"":200,""TestCaseId"":100,""Status"":""Failed"",""EntryPointPath"":""Tests/Login.xaml"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:02Z"",""TestCaseAssertions"":[{""Message"":""login works"",""Succeeded"":false}]}";
-            _server
-                .On("GET", "odata/TestSets", _ => (200, @"{""value"":[{""Id"":9,""Name"":""Smoke"",""Packages"":[{""PackageIdentifier"":""Proj"",""VersionMask"":""1.*""}]}]}"))
-                .On("GET", "odata/TestSets(9)", _ => (200, @"{""Id"":9,""Name"":""Smoke"",""TestCases"":[{""Id"":100,""Definition"":{""Name"":""Login""}}]}"))
-                .On("POST", "api/TestAutomation/StartTestSetExecution", _ => (200, "55"))
-                .On("GET", "odata/TestSetExecutions(55)", _ => (200, @"{""Id"":55,""Name"":""Smoke"",""Status"":""Failed"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:03Z"",""TestCaseExecutions"":[" + testCase + "]}"));
             var reports = Directory.CreateDirectory(Path.Combine(_cli.Dir, "reports")).FullName;
-            var tempFiles = Directory.GetFiles(Path.GetTempPath(), "????????.???").ToHashSet();
 
-            try
-            {
-                Assert.Equal(1, await CliHarness.Run("test", "run", _server.Url, "Default", "-u", "admin", "-p", "pw", "-o", "Shared", "-s", "Smoke", "--out", "uipath", "-r", reports + Path.DirectorySeparatorChar));
-            }
-            finally
-            {
-                foreach (var file in Directory.GetFiles(Path.GetTempPath(), "????????.???").Where(f => !tempFiles.Contains(f) && File.ReadAllText(f).Contains("Tests/Login.xaml")))
-                {
-                    File.Delete(file);
-                }
-            }
+            Assert.Equal(1, await RunFailingSmokeTestSet("uipath", reports + Path.DirectorySeparatorChar));
 
             Assert.Single(Directory.GetFiles(reports, "*.json"));
         }
