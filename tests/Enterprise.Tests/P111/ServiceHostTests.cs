@@ -80,6 +80,11 @@ namespace Enterprise.Tests.P111
 
                 var refused = await Assert.ThrowsAsync<RemoteException>(() => proxy.BeginOrUpdateSession());
                 Assert.True(refused.IsNoUserSessionException());
+                // Start-up waits one second for the connection; on a busy machine the service's
+                // answer to it comes later.
+                var deadline = DateTime.UtcNow.AddSeconds(30);
+                while (!proxy.OrchestratorInfo.LastConnectionSucceeded && DateTime.UtcNow < deadline)
+                    await Task.Delay(50);
                 Assert.True(proxy.OrchestratorInfo.LastConnectionSucceeded);
             }
             finally
