@@ -82,9 +82,7 @@ namespace Enterprise.Tests.P111
                 Assert.True(refused.IsNoUserSessionException());
                 // Start-up waits one second for the connection; on a busy machine the service's
                 // answer to it comes later.
-                var deadline = DateTime.UtcNow.AddSeconds(30);
-                while (!proxy.OrchestratorInfo.LastConnectionSucceeded && DateTime.UtcNow < deadline)
-                    await Task.Delay(50);
+                await Enterprise.Tests.P332.ExecutionManagerTests.WaitFor(() => proxy.OrchestratorInfo.LastConnectionSucceeded);
                 Assert.True(proxy.OrchestratorInfo.LastConnectionSucceeded);
             }
             finally

@@ -76,7 +76,7 @@ namespace Enterprise.Tests.P332
         private static StartJobArgs Args(JobModel job) =>
             new StartJobArgs(job, new PasswordCredential(UserIdentity.Current, null));
 
-        private static async Task WaitFor(Func<bool> condition)
+        internal static async Task WaitFor(Func<bool> condition)
         {
             for (var i = 0; i < 800 && !condition(); i++)
             {
