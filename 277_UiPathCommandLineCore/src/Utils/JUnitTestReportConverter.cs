@@ -118,7 +118,7 @@ namespace UiPath.CommandLine.Core.Utils
                     var assertionDetails = testCaseExecution.Assertions
                                             .ConvertAll(assertion => Regex.Replace(
                                             assertion.Message,
-                                            @"[\uFDD0-\uFDEF]|[\uFFFE\uFFFF]|[\u1FFFE\u1FFFF]|[\u2FFFE\u2FFFF]|[\u3FFFE\u3FFFF]|[\u4FFFE\u4FFFF]|[\u5FFFE\u5FFFF]|[\u6FFFE\u6FFFF]|[\u7FFFE\u7FFFF]|[\u8FFFE\u8FFFF]|[\u9FFFE\u9FFFF]|[\uAFFFE\uAFFFF]|[\uBFFFE\uBFFFF]|[\uCFFFE\uCFFFF]|[\uDFFFE\uDFFFF]|[\uEFFFE\uEFFFF]|[\uFFFFE\uFFFFF]|[\u10FFFE\u10FFFF]",
+                                            @"[\uFDD0-\uFDEF]|[\uFFFE\uFFFF]|\uD83F[\uDFFE\uDFFF]|\uD87F[\uDFFE\uDFFF]|\uD8BF[\uDFFE\uDFFF]|\uD8FF[\uDFFE\uDFFF]|\uD93F[\uDFFE\uDFFF]|\uD97F[\uDFFE\uDFFF]|\uD9BF[\uDFFE\uDFFF]|\uD9FF[\uDFFE\uDFFF]|\uDA3F[\uDFFE\uDFFF]|\uDA7F[\uDFFE\uDFFF]|\uDABF[\uDFFE\uDFFF]|\uDAFF[\uDFFE\uDFFF]|\uDB3F[\uDFFE\uDFFF]|\uDB7F[\uDFFE\uDFFF]|\uDBBF[\uDFFE\uDFFF]|\uDBFF[\uDFFE\uDFFF]",
                                             string.Empty));
 
                     if (assertionDetails.Any())
