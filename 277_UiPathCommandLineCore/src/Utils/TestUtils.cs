@@ -14,8 +14,8 @@ internal static class TestUtils
 {
     /// <summary>
     /// Builds the report entry for one test set run. Cases with status Completed are counted as
-    /// failures when any assertion did not succeed, and as errors when all assertions succeeded, so
-    /// each completed case lands in exactly one of the two.
+    /// failures when any assertion did not succeed; cases with status Failed whose assertions all
+    /// succeeded failed in the run itself and are counted as errors.
     /// </summary>
     public static async Task<UiPathTestReport.TestSetRun> GetTestSetRun(TestSetExecutionDto currentExecution, TestSetDescriptor testSetDescriptor, List<Task<UiPathTestReport.TestCaseRun>> testCases, double time)
     {
@@ -27,7 +27,7 @@ internal static class TestUtils
                 e.Status == TestCaseExecutionStatus.Completed &&
                 e.TestCaseAssertions.Any(a => a.Succeeded is not true)),
             ErrorsCount = currentExecution.TestCaseExecutions.Count(e =>
-                e.Status == TestCaseExecutionStatus.Completed &&
+                e.Status == TestCaseExecutionStatus.Failed &&
                 e.TestCaseAssertions.All(a => a.Succeeded is true)),
             CanceledCount = currentExecution.TestCaseExecutions.Count(e =>
                 e.Status is TestCaseExecutionStatus.Aborted or TestCaseExecutionStatus.Canceled),
