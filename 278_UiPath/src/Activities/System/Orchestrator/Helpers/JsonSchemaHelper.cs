@@ -11,7 +11,7 @@ namespace UiPath.Activities.System.Orchestrator.Helpers
             return type switch
             {
                 "string" => typeof(string),
-                "number" => typeof(int),
+                "number" => typeof(double),
                 "integer" => typeof(int),
                 "object" => typeof(object),
                 "array" => typeof(object[]),
