@@ -145,7 +145,7 @@ namespace UiPath.Activities.System.Workflow.ViewModels
 
             // Sync only if there are differences and SetValue doesn't trigger 
             // another SetValue in the same state
-            var hasDifferences = generatedIterator.Equals(modelIterator);
+            var hasDifferences = string.Equals(generatedIterator, modelIterator);
             if (!hasDifferences)
             {
                 nameProperty?.SetValue(generatedIterator);
