@@ -59,7 +59,7 @@ namespace UiPath.Core.Activities
                             // then pages; for skip 20 and limit 10 it returns the 21st to 30th
                             // matches.
                             AssetNameDataSource.Data =
-                                _assets.Value.Where(_assetFilter)
+                                _assets.Value.Where(_assetFilter ?? (_ => true))
                                     .Where(q => q.Name.Contains(searchText, StringComparison.InvariantCultureIgnoreCase))
                                    .OrderBy(q => q.Name)
                                    .Skip(skip)
