@@ -184,7 +184,7 @@ namespace UiPath.Core.Activities
 
         private static bool ShouldUpdateProperty(JsonSchemaSimplified newJsonSchema, JsonSchemaSimplified oldJsonSchema)
         {
-            if ((object)oldJsonSchema == newJsonSchema)
+            if ((object)oldJsonSchema == newJsonSchema || (oldJsonSchema != null && newJsonSchema != null && JsonConvert.SerializeObject(oldJsonSchema) == JsonConvert.SerializeObject(newJsonSchema)))
             {
                 return false;
             }
