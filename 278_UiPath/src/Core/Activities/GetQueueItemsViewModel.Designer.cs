@@ -29,6 +29,7 @@ internal class GetQueueItemsViewModel : BaseQueuesViewModel
     {
         await base.InitializeAsync(activityProperties);
 
+        ConfigurePriorityDataSource();
         Priority.DataSource = _priorityDataSource;
         Priority.Widget = new DefaultWidget { Type = "Dropdown", Metadata = new Dictionary<string, string>() };
         _priorityDataSource.Data = [.. System.Enum.GetValues<QueueItemPriority>().Select(p => (int?)p)];
