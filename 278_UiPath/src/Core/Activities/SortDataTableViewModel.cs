@@ -82,15 +82,15 @@ namespace UiPath.Core.Activities
         /// </summary>
         private Task MenuActionVisibilityHandler(MenuAction action = null)
         {
-            if (action == _columnNameMenuAction || ColumnName.Value != null)
+            if (action == _columnNameMenuAction || (action == null && ColumnName.Value != null))
             {
                 HandleArgumentSwitch(ColumnName, DataColumn, ColumnIndex);
             }
-            else if (action == _dataColumnMenuAction || DataColumn.Value != null)
+            else if (action == _dataColumnMenuAction || (action == null && DataColumn.Value != null))
             {
                 HandleArgumentSwitch(DataColumn, ColumnName, ColumnIndex);
             }
-            else if (action == _columnIndexMenuAction || ColumnIndex.Value != null)
+            else if (action == _columnIndexMenuAction || (action == null && ColumnIndex.Value != null))
             {
                 HandleArgumentSwitch(ColumnIndex, ColumnName, DataColumn);
             }
