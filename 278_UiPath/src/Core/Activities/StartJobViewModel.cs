@@ -102,7 +102,7 @@ namespace UiPath.Core.Activities
         protected override void UpdateAvailableDynamicProperties(object process)
         {
             var selectedRelease = _processDynamicDataSourceBuilder.DataSource?.CurrentSelection(process).FirstOrDefault()?.Value as ReleaseDto;
-            if (selectedRelease != null && selectedRelease != null)
+            if (selectedRelease != null && selectedRelease.Arguments != null)
             {
                 var inputArguments = new List<ArgumentDto>();
                 var outputArguments = new List<ArgumentDto>();
