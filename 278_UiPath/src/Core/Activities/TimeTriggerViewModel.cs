@@ -157,8 +157,7 @@ namespace UiPath.Core.Activities
                 SetupDailyRules();
                 SetupWeeklyRules();
                 SetupMonthlyRules();
-                // This also clears CronExpression whenever another frequency is picked, which is
-                // what lets GenerateCronExpression build a fresh one afterwards.
+                // This also clears CronExpression whenever another frequency is picked.
                 SetupCronExpressionRules();
             });
 
@@ -327,11 +326,9 @@ namespace UiPath.Core.Activities
 
         private void GenerateCronExpression()
         {
-            // A cron expression that is already present, even one generated earlier, is never
-            // overwritten here. Only a blank or whitespace-only value lets a new expression be
-            // built from the frequency fields.
-            if (Frequency.Value is TimeTrigger.TimeFrequency.CronExpression
-                || !string.IsNullOrEmpty(CronExpression.Value?.Trim()))
+            // A cron expression entered directly by the user is never overwritten here. For the
+            // other frequencies the expression is rebuilt from the frequency fields each time.
+            if (Frequency.Value is TimeTrigger.TimeFrequency.CronExpression)
             {
                 return;
             }
