@@ -124,6 +124,7 @@ namespace UiPath.Shared.RegexBuilder
             {
                 if (pmv?.Expression is Literal<string> l && bpmv != l.Value)
                 {
+                    Pattern = l.Value;
                     wasPatternModified = true;
                 }
             }
