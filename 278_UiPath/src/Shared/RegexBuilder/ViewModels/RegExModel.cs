@@ -27,7 +27,7 @@ namespace UiPath.Shared.RegexBuilder.ViewModels
 
         public static bool operator ==(RegExMatchPosition x, RegExMatchPosition y)
         {
-            return x.Equals(y);
+            return (object)x == null ? (object)y == null : x.Equals(y);
         }
 
         public static bool operator !=(RegExMatchPosition x, RegExMatchPosition y)
