@@ -57,7 +57,7 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.Converters
                     _ when i == 4 => ParseDetailsLink(processedParts[i]),
                     _ when i == 6 => ParseLogsHeader(processedParts[i]),
                     _ when i == 7 => ParseHeaderSeparator(processedParts[i]),
-                    _ => string.IsNullOrWhiteSpace(processedParts[i])? null : ParseLogsRow(processedParts[6], processedParts[i]),
+                    _ => string.IsNullOrWhiteSpace(processedParts[i]) || processedParts.Count <= 6 ? null : ParseLogsRow(processedParts[6], processedParts[i]),
                 };
                 // A null from a step means "emit nothing" and is skipped.
                 if (part != null)
@@ -74,7 +74,7 @@ namespace UiPath.TestManagementHub.Connectors.ConnectorContract.Converters
             // null is inserted so the later lines move to the expected indexes.
             var isVarPresent = lines.Count > VariationIdIndex && lines[VariationIdIndex].StartsWith(VariationStartText);
             
-            if (!isVarPresent)
+            if (!isVarPresent && lines.Count >= VariationIdIndex)
                 lines.Insert(VariationIdIndex, null);
 
             return lines;
