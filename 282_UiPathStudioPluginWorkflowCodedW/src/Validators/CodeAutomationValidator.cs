@@ -85,7 +85,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Validators
             int blockValidationUpdateTimeout = testAsyncOperationTimeout / 72;
 
             var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-            var timeoutTask = Task.Delay(TimeSpan.FromSeconds(testAsyncOperationTimeout), cancellationToken);
+            var timeoutTask = Task.Delay(TimeSpan.FromSeconds(testAsyncOperationTimeout), cts.Token);
 
             int prevDone = 0;
             // Starts the inactivity window before the first update; each update pushes it back by
@@ -118,8 +118,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Validators
             // Handlers must be attached before the analysis starts, or early updates and a fast
             // finish would be missed.
             await _projectAnalyzerEndpoint.AnalyzeProjectAsync();
-            // Both tasks share the caller's token, so cancelling it ends the delay task and takes
-            // this branch too.
+            // The delay task observes the linked token, so cancelling the caller's token or
+            // reaching the inactivity limit ends it and takes this branch too.
             if (await Task.WhenAny(tcs.Task, timeoutTask) == timeoutTask)
             {
                 UnsubscribeFromPreviousHandlers();
