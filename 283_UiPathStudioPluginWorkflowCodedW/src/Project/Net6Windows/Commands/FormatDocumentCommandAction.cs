@@ -69,7 +69,7 @@ internal class FormatDocumentCommandAction : EditActionBase, IOmnisharpCommand
                     Line = 0,
                     Column = 0,
                     EndLine = view.CurrentSnapshot.Lines.Count - 1,
-                    EndColumn = view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1].EndOffset,
+                    EndColumn = view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1].EndOffset - view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1].StartOffset,
                     Buffer = view.SyntaxEditor.Document.CurrentSnapshot.Text,
                     FileName = view.SyntaxEditor.Document.FileName,
                 });
