@@ -197,6 +197,12 @@ internal class RenameCommandAction : EditActionBase, IOmnisharpCommand
 
     private void CallbackAfterContextMenuClose(IEditorView view, Action callback)
     {
+        if (!view.SyntaxEditor.ContextMenu.IsOpen)
+        {
+            callback.Invoke();
+            return;
+        }
+
         // The handler is stored in a field so it can unsubscribe itself after running once.
         _closedEventHandler = (sender, e) =>
         {
@@ -222,9 +228,9 @@ internal class RenameCommandAction : EditActionBase, IOmnisharpCommand
         // the file is written back with LF.
         text = text.Replace("\r\n", "\n");
 
-        // Changes are applied in order against the already modified text, so each change's
-        // positions must already account for earlier ones.
-        foreach (var change in changes)
+        // Changes are applied from last to first, so each change's positions, which refer to the
+        // original text, stay valid.
+        foreach (var change in changes.OrderByDescending(c => c.StartLine).ThenByDescending(c => c.StartColumn))
         {
             var (startOffset, endOffset) = CodedWorkflowsProjectUtilities.OffsetFromChange(text, change.StartLine, change.StartColumn, change.EndLine, change.EndColumn);
 
