@@ -137,7 +137,10 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
                     {
                         // A new pass starts from an empty collection so files fixed since the last
                         // pass do not keep stale errors.
-                        _aggregateErrors.Clear();
+                        lock (_aggregateErrors)
+                        {
+                            _aggregateErrors.Clear();
+                        }
                         _logDiagnosis = true;
                     }
 
@@ -177,15 +180,18 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
 
                             // Files with no remaining non-verbose diagnostics still get an empty
                             // set, so their old errors are removed when results are logged.
-                            if (!_aggregateErrors.ContainsKey(reading.FileName))
+                            lock (_aggregateErrors)
                             {
-                                _aggregateErrors.Add(reading.FileName, new HashSet<QuickFix>(new QuickFixEqualityComparer()));
-                            }
+                                if (!_aggregateErrors.ContainsKey(reading.FileName))
+                                {
+                                    _aggregateErrors.Add(reading.FileName, new HashSet<QuickFix>(new QuickFixEqualityComparer()));
+                                }
 
-                            var fileErrors = _aggregateErrors[reading.FileName];
-                            foreach (var error in errors)
-                            {
-                                fileErrors.Add(error);
+                                var fileErrors = _aggregateErrors[reading.FileName];
+                                foreach (var error in errors)
+                                {
+                                    fileErrors.Add(error);
+                                }
                             }
                         }
                     }
@@ -211,18 +217,21 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
         private Dictionary<string, IReadOnlyCollection<ErrorSource>> CollectErrors()
         {
             var errors = new Dictionary<string, IReadOnlyCollection<ErrorSource>>();
-            foreach (var err in _aggregateErrors)
+            lock (_aggregateErrors)
             {
-                errors.Add(err.Key, err.Value
-                               .Select(x => new ErrorSource(
-                                           x.Text,
-                                           x.Id,
-                                           x.GetErrorMessage(),
-                                           x.FileName,
-                                           x.GetError(),
-                                           x.ErrorDetails()))
-                               .ToList()
-                               .AsReadOnly());
+                foreach (var err in _aggregateErrors)
+                {
+                    errors.Add(err.Key, err.Value
+                                   .Select(x => new ErrorSource(
+                                               x.Text,
+                                               x.Id,
+                                               x.GetErrorMessage(),
+                                               x.FileName,
+                                               x.GetError(),
+                                               x.ErrorDetails()))
+                                   .ToList()
+                                   .AsReadOnly());
+                }
             }
 
             return errors;
