@@ -143,7 +143,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Servi
         {
             return node switch
             {
-                CompilationUnitSyntax syntaxNode when syntaxNode.Members.FirstOrDefault() is NamespaceDeclarationSyntax namespaceDeclarationSyntax
+                CompilationUnitSyntax syntaxNode when syntaxNode.Members.FirstOrDefault() is BaseNamespaceDeclarationSyntax namespaceDeclarationSyntax
                     => namespaceDeclarationSyntax.Members,
                 CompilationUnitSyntax syntaxNode
                     => syntaxNode.Members,
