@@ -180,7 +180,9 @@ internal class CodeGenerationRequest
             sb.AppendLine($"{application.Name}:");
             var applicationCategories = await _objectBrowserWorkflowService.GetObjectsAsync(localSource, application, cancellationToken, false);
             // Only the first category of each application is searched for screens. An application
-            // with no categories throws here.
+            // with no categories is listed without screens.
+            if (applicationCategories?.Any() != true)
+                continue;
             var screens = await _objectBrowserWorkflowService.GetObjectsAsync(localSource, applicationCategories[0], cancellationToken, false);
             if (screens.Any())
             {
