@@ -45,7 +45,7 @@ public static class SyntaxNodeExtensions
         var array = typeDefinitions as MemberDeclarationSyntax[] ?? typeDefinitions.ToArray();
         return node switch
         {
-            NamespaceDeclarationSyntax @namespace => @namespace.AddMembers(array),
+            BaseNamespaceDeclarationSyntax @namespace => @namespace.AddMembers(array),
             CompilationUnitSyntax compilation => compilation.AddMembers(array),
             TypeDeclarationSyntax type => type.AddMembers(array),
             _ => node
@@ -61,13 +61,14 @@ public static class SyntaxNodeExtensions
         }
 
         var currentMethods = type.Members.ToList();
-        // The result keeps only fields, then properties, then methods, each in source order. Every
-        // other member kind, such as constructors, events or nested types, is dropped.
+        // The result holds fields, then properties, then methods, each in source order. Every
+        // other member kind, such as constructors, events or nested types, follows in source order.
         var fields = currentMethods.OfType<FieldDeclarationSyntax>().ToList<MemberDeclarationSyntax>();
         var properties = currentMethods.OfType<PropertyDeclarationSyntax>().ToList<MemberDeclarationSyntax>();
         var methods = currentMethods.OfType<MethodDeclarationSyntax>().ToList<MemberDeclarationSyntax>();
+        var others = currentMethods.Where(m => m is not (FieldDeclarationSyntax or PropertyDeclarationSyntax or MethodDeclarationSyntax)).ToList();
 
-        return type.WithMembers(SyntaxFactory.List(fields.Concat(properties).Concat(methods)));
+        return type.WithMembers(SyntaxFactory.List(fields.Concat(properties).Concat(methods).Concat(others)));
     }
 
     public static CompilationUnitSyntax AddUsingsUnique(this CompilationUnitSyntax node, IEnumerable<UsingDirectiveSyntax> usings)
