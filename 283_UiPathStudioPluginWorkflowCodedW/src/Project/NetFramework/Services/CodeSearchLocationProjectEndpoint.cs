@@ -32,7 +32,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetFramework.Serv
 
         public Task<IEnumerable<string>> FindDefinitions(string filePath, int line, int column)
         {
-            return null;
+            return Task.FromResult(Enumerable.Empty<string>());
         }
 
         /// <summary>
