@@ -5,7 +5,7 @@ using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Services.Interfaces;
 namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetFramework.Services
 {
     /// <summary>
-    /// Every fluent step and Build return null. A chained call such as
+    /// Every fluent step returns null, and Build completes with a null result. A chained call such as
     /// FromPath(p).WithInheritedMembers() therefore needs null checks between steps.
     /// </summary>
     public class CodedTypeDefinitionBuilder : ICodedTypeDefinitionBuilder
@@ -35,7 +35,7 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.NetFramework.Serv
 
         public Task<string> Build()
         {
-            return null;
+            return Task.FromResult<string>(null);
         }
 
         public ICodedTypeDefinitionBuilder IncludeAllTypes()
