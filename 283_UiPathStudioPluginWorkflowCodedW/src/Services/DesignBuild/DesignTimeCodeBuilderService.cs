@@ -181,9 +181,9 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.Services.DesignBuild
                                 return oldNode;
                             }
 
-                            // Extern and interface methods have no body to replace and keep their
-                            // declaration.
-                            if (oldNode.Modifiers.Any(modifier  => modifier.IsKind(SyntaxKind.ExternKeyword)))
+                            // Extern, interface, abstract and bodiless partial methods have no body to
+                            // replace and keep their declaration.
+                            if (oldNode.Body == null || oldNode.Modifiers.Any(modifier  => modifier.IsKind(SyntaxKind.ExternKeyword)))
                             {
                                 return oldNode;
                             }
