@@ -20,8 +20,7 @@ namespace UiPath.Studio.CodedWorkflows.Shared.Models.Utilities
         }
 
         /// <summary>
-        /// Combines FileName while Equals compares Id; two equal diagnostics in different files
-        /// therefore hash differently, and a null FileName or Text throws here.
+        /// Combines the same fields that Equals compares; a null Id or Text hashes as zero.
         /// </summary>
         public int GetHashCode(DiagnosticLocation obj)
         {
@@ -29,8 +28,8 @@ namespace UiPath.Studio.CodedWorkflows.Shared.Models.Utilities
                    obj.EndLine.GetHashCode() ^
                    obj.Column.GetHashCode() ^
                    obj.EndColumn.GetHashCode() ^
-                   obj.FileName.GetHashCode() ^
-                   obj.Text.GetHashCode();
+                   (obj.Id?.GetHashCode() ?? 0) ^
+                   (obj.Text?.GetHashCode() ?? 0);
         }
     }
 }
