@@ -86,8 +86,8 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions
         
         /// <summary>
         /// For a constructor, the name of the declaring type is used. A generic type's reflection
-        /// name carries a backtick and an arity, so "List`1" becomes "List". This slice expects
-        /// that backtick to be present whenever IsGenericType is true.
+        /// name carries a backtick and an arity, so "List`1" becomes "List". A name without a
+        /// backtick, such as that of a type nested in a generic type, is used as it stands.
         /// </summary>
         public static  string TypeName(this ITypeMemberDefinition typeReference)
         {
@@ -96,7 +96,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions
                 var constructorName = ((IReflectionDefinition)typeReference.DeclaringType).Name;
                 var isGenericType = ((ITypeReference)typeReference.DeclaringType).IsGenericType;
 
-                return isGenericType ? constructorName[..constructorName.IndexOf('`')] : constructorName;
+                return isGenericType && constructorName.IndexOf('`') >= 0 ? constructorName[..constructorName.IndexOf('`')] : constructorName;
             }
 
             if (!typeReference.TypeParameters.Any())
