@@ -47,8 +47,10 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.ViewModels
                 TargetLine = _view.Selection.LastPosition.Line + 1;
             }
             // Lines is zero-based, so with a selection ending on the last line, TargetLine + 1 is
-            // past the end of the snapshot.
-            _insertionOffset = _view.CurrentSnapshot.Lines[TargetLine].StartOffset;
+            // past the end of the snapshot; the code then goes at the end of the document.
+            _insertionOffset = TargetLine < _view.CurrentSnapshot.Lines.Count
+                ? _view.CurrentSnapshot.Lines[TargetLine].StartOffset
+                : _view.CurrentSnapshot.Text.Length;
             FilePath = _view.CurrentSnapshot.Document.FileName;
             FileName = Path.GetFileName(FilePath);
         }
