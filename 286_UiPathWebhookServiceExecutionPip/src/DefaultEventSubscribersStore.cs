@@ -67,7 +67,7 @@ namespace UiPath.WebhookService.ExecutionPipeline
 			catch (OrchestratorClientException oex)
 			{
 				_log.LogCritical(oex, oex.Message);
-				return new CachedEventSubscriber[0];
+				throw;
 			}
 		}
 	}
