@@ -45,10 +45,12 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification
 
         /// <summary>
         /// async void because it is an event handler; an exception from Create or deserialization
-        /// is not caught here.
+        /// is caught here and shown in a message box.
         /// </summary>
         private async void ConfigureClassification_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
             // Declared before Create so the save callback can capture it; the callback relies on
             // it being assigned by the time it runs.
             ConfigureClassificationWindow configWindow = null;
@@ -76,6 +78,11 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentClassification
 
             configWindow.TrySetWindowProportionalToParentSize(this, 0.5, 1.0 / 3.0);
             configWindow.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
     }
 }
