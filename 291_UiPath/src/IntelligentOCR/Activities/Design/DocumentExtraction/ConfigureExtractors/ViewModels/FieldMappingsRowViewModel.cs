@@ -182,14 +182,14 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                 if (_children.Any())
                 {
                     // The reference value comes from the first leaf. For a table child that is the
-                    // table's first column, and First throws if that table has no columns.
-                    checkRow = _children.First();
-                    if (checkRow.IsTableMapping)
-                    {
-                        checkRow = checkRow.Children.First();
-                    }
+                    // table's first column; tables with no columns are skipped.
+                    checkRow = _children.SelectMany(child => child.IsTableMapping
+                                                                 ? child.Children
+                                                                 : (IEnumerable<FieldMappingsRowViewModel>)new[] { child })
+                                        .FirstOrDefault();
 
-                    shouldToggleAllCheckboxesBeChecked = checkRow.ExtractorConfig[e.ExtractorId].IsIdMapped;
+                    if (checkRow != null)
+                        shouldToggleAllCheckboxesBeChecked = checkRow.ExtractorConfig[e.ExtractorId].IsIdMapped;
                 }
 
                 foreach (FieldMappingsRowViewModel childRow in _children)
