@@ -160,17 +160,18 @@ namespace UiPath.Shared.Activities.Design.Controls.PropertyEditors
                 ExpressionType = type;
                 foreach (var enumItem in Enum.GetValues(ExpressionType))
                 {
-                    // Unboxing to int requires an enum whose underlying type is int. Any other
-                    // underlying type throws InvalidCastException here.
-                    Enums.Add(new EnumNode(Enum.GetName(ExpressionType, enumItem), (int)enumItem));
+                    // Convert.ToInt32 reads the underlying value of the enum, whatever its
+                    // underlying type.
+                    Enums.Add(new EnumNode(Enum.GetName(ExpressionType, enumItem), Convert.ToInt32(enumItem)));
                 }
             }
         }
 
         /// <summary>
         /// Null clears the selection. A value with no matching member clears the model property,
-        /// and that change comes back through ModelItemPropertyChanged as a null Expression. A
-        /// literal that cannot unbox to int is traced, and the selection is cleared.
+        /// and that change comes back through ModelItemPropertyChanged as a null Expression. An
+        /// enum literal is read by its value; any other literal that cannot unbox to int is traced,
+        /// and the selection is cleared.
         /// </summary>
         private void SetSelectedEnum(object literal)
         {
@@ -182,7 +183,7 @@ namespace UiPath.Shared.Activities.Design.Controls.PropertyEditors
 
             try
             {
-                var literalEnum = (int)literal;
+                var literalEnum = literal is Enum ? Convert.ToInt32(literal) : (int)literal;
                 var selectedEnum = Enums.FirstOrDefault(e => e.Item == literalEnum);
                 if (selectedEnum == null)
                 {
