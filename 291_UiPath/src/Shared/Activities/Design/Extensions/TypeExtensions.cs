@@ -96,7 +96,7 @@ namespace UiPath.Shared.Activities.Design.Extensions
             var typeName = type.AssemblyQualifiedName;
             if (!string.IsNullOrEmpty(typeName))
             {
-                var noCommaVersionOrCulture = typeName.IndexOf(',', typeName.IndexOf(',') + 1);
+                var noCommaVersionOrCulture = typeName.IndexOf(',', type.FullName.Length + 1);
                 return typeName.Substring(0, noCommaVersionOrCulture);
             }
             return null;
