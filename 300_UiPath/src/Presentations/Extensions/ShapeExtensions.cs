@@ -13,12 +13,10 @@ namespace UiPath.Presentations.Extensions
             foundShape = null;
             try
             {
-                // This using scope ends before the method returns, so callers use foundShape after
-                // that scope.
-                using (shapeCollection[shapeName].DisposeWithReleaseComObject(out foundShape))
-                {
-                    return true;
-                }
+                // The shape is not released here, so callers can use foundShape after this method
+                // returns.
+                foundShape = shapeCollection[shapeName];
+                return true;
             }
             catch
             {
