@@ -206,9 +206,9 @@ namespace UiPath.Presentations
                     {
                         var text = tableRow.Elements<TableCell>().ElementAt(j)
                             .GetFirstChild<TextBody>().GetFirstChild<Paragraph>()
-                            .GetFirstChild<Run>().GetFirstChild<Text>();
+                            .GetFirstChild<Run>()?.GetFirstChild<Text>();
 
-                        dt.Columns.Add(text.Text);
+                        dt.Columns.Add(text?.Text);
                     }
                 }
                 else
@@ -230,9 +230,9 @@ namespace UiPath.Presentations
                     {
                         var text = tableRow.Elements<TableCell>().ElementAt(j)
                             .GetFirstChild<TextBody>().GetFirstChild<Paragraph>()
-                            .GetFirstChild<Run>().GetFirstChild<Text>();
+                            .GetFirstChild<Run>()?.GetFirstChild<Text>();
 
-                        row[j] = text.Text;
+                        row[j] = text?.Text ?? string.Empty;
                     }
 
                     dt.Rows.Add(row);
