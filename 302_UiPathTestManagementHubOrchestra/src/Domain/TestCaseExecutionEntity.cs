@@ -20,9 +20,9 @@ public class TestCaseExecutionEntity : BaseGuidEntity, ITenantAware
     [Column("TestSetExecutionId")]
     public Guid TestSetExecutionId { get; set; }
     /// <summary>
-    /// The foreign key is declared on Id, not on TestSetExecutionId.
+    /// The foreign key is declared on TestSetExecutionId.
     /// </summary>
-    [ForeignKey(nameof(Id))]
+    [ForeignKey(nameof(TestSetExecutionId))]
     public virtual TestSetExecutionEntity TestSetExecution { get; set; }
 
     [Column("UniqueId")]
