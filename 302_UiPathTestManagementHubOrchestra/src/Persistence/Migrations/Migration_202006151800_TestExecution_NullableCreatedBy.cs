@@ -132,7 +132,8 @@ namespace UiPath.TestManagementHub.Orchestrator.Persistence.Migrations
                 .Index(UniqueIndexName)
                 .OnTable("LinkedTestSets").InSchema("tmorch")
                 .OnColumn("TestSetId").Ascending()
-                .OnColumn("TmProjectId").Ascending();
+                .OnColumn("TmProjectId").Ascending()
+                .WithOptions().Unique();
         }
     }
 }
