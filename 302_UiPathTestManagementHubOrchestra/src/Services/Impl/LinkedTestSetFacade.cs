@@ -91,6 +91,11 @@ public class LinkedTestSetFacade : ILinkedTestSetFacade
             // same way a delete clears it.
             await SynchronizeTestSetAssignedTestCasesAsync(linkedTestSet, orchTestSet?.TestCases);
 
+            if (orchTestSet == null)
+            {
+                continue;
+            }
+
             UpdateLinkedTestSet? updateCmd = _mapper.Map<UpdateLinkedTestSet?>(orchTestSet).UseCommandContext(_operationContextAccessor);
             updateCmd.Id = linkedTestSet.Id;
 
