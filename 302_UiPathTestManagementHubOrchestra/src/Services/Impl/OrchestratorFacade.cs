@@ -1283,6 +1283,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
     {
         // The reset sets IsReExecutionRunning, which makes regular polling postpone this batch
         // until the re-execution sync handles it.
+        var previousTestSetExecution = await _testSetExecutionService.GetByIdAsync(testSetExecutionId);
         var testSetExecution = await ResetTestSetExecutionAsync(testSetExecutionId);
         var testCaseExecutions = await _testCaseExecutionService.GetByTestSetExecutionId(testSetExecutionId);
 
@@ -1295,8 +1296,22 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
 
         // The remote re-execution is started before local rows are deleted, so a remote failure
         // leaves the local test case executions and logs in place.
-        await ReExecuteTestCaseExecutionsAsync(reExecuteTestCaseExecutions, testSetExecution.Folder.FolderKeys(),
-            command);
+        try
+        {
+            await ReExecuteTestCaseExecutionsAsync(reExecuteTestCaseExecutions, testSetExecution.Folder.FolderKeys(),
+                command);
+        }
+        catch
+        {
+            await _testSetExecutionService.TryResetTestSetExecutionAsync(new ResetTestSetExecution
+            {
+                Id = testSetExecutionId,
+                Status = previousTestSetExecution.Status,
+                SynchronizationComplete = previousTestSetExecution.SynchronizationComplete,
+                IsReExecutionRunning = previousTestSetExecution.IsReExecutionRunning
+            });
+            throw;
+        }
         await _testCaseExecutionService.BulkDeleteAsync(reExecuteTestCaseExecutions.Select(tce => tce.Id));
         await BulkSoftDeleteTestCaseLogsAsync(testCaseLogIds);
 
