@@ -37,7 +37,7 @@ namespace UiPath.TestManagementHub.Orchestrator.Services.Impl
             catch (Exception e) when (e.IsDuplicateKeyException() || e is DbUpdateConcurrencyException)
             {
                 // Only check the DB when there may be a concurrency issue.
-                return await GetOrCreateTestExecutionAsync(orchestratorSyncContext, testSetExecution, projectId);
+                return await GetOrCreateTestExecutionInternalAsync(orchestratorSyncContext, testSetExecution, projectId);
             }
         }
 
