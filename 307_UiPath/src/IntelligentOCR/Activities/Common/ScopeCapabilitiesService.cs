@@ -111,8 +111,8 @@ namespace UiPath.IntelligentOCR.Activities.Common
             catch (Exception exception)
             {
                 Trace.TraceError($"Error getting capabilities for {persistenceId}. Exception: {exception}");
-                // The exception is logged and then rethrown, so HandleModelItemActions and
-                // ultimately the event handler see the failure.
+                // The exception is logged and then rethrown, so HandleModelItemActions sees the
+                // failure.
                 throw;
             }
         }
@@ -198,7 +198,14 @@ namespace UiPath.IntelligentOCR.Activities.Common
                 {
                     if (modelItemAction.Value == NotifyCollectionChangedAction.Add)
                     {
-                        await InitCapabilitiesAsync(new[] { modelItemAction.Key }).ConfigureAwait(false);
+                        try
+                        {
+                            await InitCapabilitiesAsync(new[] { modelItemAction.Key }).ConfigureAwait(false);
+                        }
+                        catch (Exception)
+                        {
+                            // Already logged by InitCapabilities; the entry is dropped so the rest still apply.
+                        }
                     }
 
                     if (modelItemAction.Value == NotifyCollectionChangedAction.Remove)
@@ -206,8 +213,8 @@ namespace UiPath.IntelligentOCR.Activities.Common
                         RemoveActivities(new[] { modelItemAction.Key });
                     }
                 }
-                // The dictionary is cleared only after all actions succeed. If one throws, the
-                // pending actions stay queued for the next pass.
+                // A failed add is logged and dropped. If a remove throws, the pending actions stay
+                // queued for the next pass.
                 _modelItemActions.Clear();
             }
             finally
