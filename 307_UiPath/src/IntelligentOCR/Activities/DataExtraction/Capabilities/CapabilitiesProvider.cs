@@ -26,15 +26,17 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction.Capabilities
             {
                 foreach (var originalField in originalFields)
                 {
-                    // A root field is added on its own when it is mapped itself and is
-                    // extractable.
-                    fields.AddRange(GetMappedFields(new[] { originalField }, mapping.FieldMappings));
-
                     var mappedFields = GetMappedFields(originalField.Components, mapping.FieldMappings);
-                    // When any components map, a second copy of the root is added carrying only
+                    // A root field is added on its own when none of its components map and it is
+                    // mapped itself and is extractable.
+                    if (mappedFields.IsNullOrEmpty())
+                    {
+                        fields.AddRange(GetMappedFields(new[] { originalField }, mapping.FieldMappings));
+                    }
+                    // When any components map, the root is added instead carrying only
                     // those components. This indexer throws if the root field id has no mapping
                     // entry.
-                    if (!mappedFields.IsNullOrEmpty())
+                    else
                     {
                         var mappedRootField = GetMappedField(mapping.FieldMappings[originalField.FieldId], originalField);
                         mappedRootField.Components = mappedFields.ToArray();
