@@ -341,6 +341,7 @@ namespace UiPath.IntelligentOCR.Activities.DocumentClassification
         private void OnFaulted(NativeActivityFaultContext faultContext, Exception propagatedException, ActivityInstance propagatedFrom)
         {
             Trace.TraceError($"Error performing document classification: {propagatedException}");
+            faultContext.HandleFault();
             // A faulted classifier completes its task with null, so the awaited Task.WhenAll still
             // finishes. Its result then counts as empty when picking the output.
             SetResult(faultContext, propagatedFrom, null);
