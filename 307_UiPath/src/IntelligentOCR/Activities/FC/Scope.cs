@@ -20,7 +20,14 @@ namespace UiPath.IntelligentOCR.Activities.FC
         [Browsable(false)]
         public ActivityAction<FCInstance> Body { get; set; }
 
-        private FCInstance _flexiCaptureEngine;
+        // Holds the engine per running instance, since one Scope can run several times at once.
+        private readonly Variable<FCInstance> _engineVariable = new Variable<FCInstance>();
+
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            metadata.AddImplementationVariable(_engineVariable);
+        }
 
         public Scope()
         {
@@ -92,14 +99,14 @@ namespace UiPath.IntelligentOCR.Activities.FC
                     return;
                 }
 
-                // The engine is kept in a field because Close needs it after the body finishes.
-                _flexiCaptureEngine = task.Result;
+                // The engine is kept in a variable because Close needs it after the body finishes.
+                _engineVariable.Set(context, task.Result);
 
                 if (!context.IsCancellationRequested && task.IsCompleted && Body != null && Body.Handler != null)
                 {
                     // If there is no Body or Handler, nothing is scheduled and the loaded engine
                     // is never unloaded.
-                    context.ScheduleAction(Body, _flexiCaptureEngine, OnCompleted, OnFaulted);
+                    context.ScheduleAction(Body, task.Result, OnCompleted, OnFaulted);
                 }
             }
             catch (OperationCanceledException)
@@ -110,14 +117,14 @@ namespace UiPath.IntelligentOCR.Activities.FC
 
         void OnCompleted(NativeActivityContext context, ActivityInstance activityInstance)
         {
-            Close();
+            Close(_engineVariable.Get(context));
         }
 
         void OnFaulted(NativeActivityFaultContext faultContext, Exception exception, ActivityInstance source)
         {
             // Children are cancelled before unloading, so no activity uses the engine after Close.
             faultContext.CancelChildren();
-            Close();
+            Close(_engineVariable.Get(faultContext));
 
             // A fault is handled only when cancellation was requested; otherwise it propagates
             // after cleanup.
@@ -127,12 +134,12 @@ namespace UiPath.IntelligentOCR.Activities.FC
             faultContext.HandleFault();
         }
 
-        private void Close()
+        private void Close(FCInstance engine)
         {
             try
             {
                 // Unload errors are only traced, so cleanup never replaces the body's own outcome.
-                _flexiCaptureEngine.Unload();
+                engine.Unload();
             }
             catch (Exception ex)
             {
