@@ -98,8 +98,9 @@ namespace UiPath.IntelligentOCR.Activities.Training.Filtering
         {
             // Recursion runs through the same mapping dictionary, so column fields inside a table
             // are looked up by their own ids.
+            var hadComponents = resultsValue.Components.Any();
             resultsValue.Components = ProcessDataPoints(resultsValue.Components, fieldMappings);
-            return resultsValue;
+            return hadComponents && !resultsValue.Components.Any() ? null : resultsValue;
         }
        
         private static bool DataPointIsTable(ResultsDataPoint resultsDataPoint) => resultsDataPoint.FieldType == FieldType.Table;
