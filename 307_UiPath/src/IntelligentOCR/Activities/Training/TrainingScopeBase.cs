@@ -307,6 +307,7 @@ public abstract class TrainingScopeBase<T> : AsyncTaskNativeActivity where T : I
         // ExecuteAsync does not block on it.
         Trace.TraceError($"Error encountered during training: {propagatedException}");
 
+        faultContext.HandleFault();
         SetResult(faultContext, propagatedFrom);
     }
 
