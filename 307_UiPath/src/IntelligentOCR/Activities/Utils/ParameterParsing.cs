@@ -33,6 +33,10 @@ namespace UiPath.IntelligentOCR.Activities.Utils
                 // Strips the outer quotes. VB writes an embedded quote as two quotes: "a""b"
                 // becomes a"b.
                 res = res.Substring(1, res.Length - 2);
+                if (res.Replace("\"\"", string.Empty).Contains("\""))
+                {
+                    return (string.Empty, true);
+                }
                 res = res.Replace("\"\"", "\"");
                 return (res, false);
             }
@@ -40,6 +44,10 @@ namespace UiPath.IntelligentOCR.Activities.Utils
             {
                 res = csString.ExpressionText;
                 res = res.Substring(1, res.Length - 2);
+                if (res.Replace("\\\\", string.Empty).Replace("\\\"", string.Empty).Contains("\""))
+                {
+                    return (string.Empty, true);
+                }
                 // Only escaped backslashes and escaped quotes are unescaped; other C# escapes stay
                 // as written.
                 res = res.Replace("\\\\", "\\");
