@@ -14,7 +14,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
         public const string EmailAddress = "mail";
         public const string Company = "company";
         public const string Department = "department";
-        public const string City = "city";
+        public const string City = "l";
         public const string JobTitle = "title";
 
         public const string GroupClass = "group";
