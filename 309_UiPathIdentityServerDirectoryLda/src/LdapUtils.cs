@@ -296,6 +296,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
         private static string DecompressName(byte[] buffer, ref int current)
         {
             int next = 0;
+            int jumps = 0;
             bool first = true;
 
             var result = new StringBuilder();
@@ -328,7 +329,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
                     // Only the low byte of the pointer is used as the offset, so targets beyond
                     // 255 are not reachable.
                     labelSize = buffer[current];
-                    if (labelSize > buffer.Length)
+                    if (labelSize > buffer.Length || ++jumps > buffer.Length)
                     {
                         throw new InvalidOperationException("Label size is not correct.");
                     }
