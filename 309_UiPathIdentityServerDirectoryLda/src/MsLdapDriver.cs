@@ -35,7 +35,7 @@ public class MsLdapDriver : ILdapDriver
     public async Task<T> RetryAsync<T>(string domainName, Func<ILdapClient, Task<T>> action)
     {
         var ldapDomainConfig = _ldapConnectionCache.GetLdapDomainConfig(_ldapConfig, domainName);
-        if (await ldapDomainConfig.Mutex.WaitAsync(_ldapConfig.MaxWaitInSec).ConfigureAwait(false) == false)
+        if (await ldapDomainConfig.Mutex.WaitAsync(TimeSpan.FromSeconds(_ldapConfig.MaxWaitInSec)).ConfigureAwait(false) == false)
         {
             _logger.LogWarning("Too many connections on {domainName}", domainName.AsNotPii());
             throw new DirectoryAdapterException(DirectoryAdapterErrorCode.LdapConnectionCreationFailed);
@@ -113,9 +113,9 @@ public class MsLdapDriver : ILdapDriver
         {
             // A client that failed mid-request is disposed, not pooled, whatever the error code.
             client?.Dispose();
-            // Error code 3 is the only LDAP error that moves on to the next controller; any other
-            // code aborts the whole retry.
-            if (e.ErrorCode == 3)
+            // Error code 81 (server unavailable) is the only LDAP error that moves on to the next
+            // controller; any other code aborts the whole retry.
+            if (e.ErrorCode == 81)
             {
                 _logger.LogError("unable to connect to domain: {domain}", ldapDomainConfig.DomainName.AsNotPii());
             }
