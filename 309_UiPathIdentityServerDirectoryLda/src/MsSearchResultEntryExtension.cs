@@ -79,7 +79,7 @@ public static class MsSearchResultEntryExtension
             LastName = entry.SafeGetAttribute("sn"),
             JobTitle = entry.SafeGetAttribute("title"),
             Department = entry.SafeGetAttribute("department"),
-            City = entry.SafeGetAttribute("city"),
+            City = entry.SafeGetAttribute("l"),
             CompanyName = entry.SafeGetAttribute("company"),
             AccountName = samAccountName,
             DistinguishedName = entry.DistinguishedName,
