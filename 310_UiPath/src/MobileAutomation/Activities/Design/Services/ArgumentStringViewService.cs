@@ -110,6 +110,7 @@ namespace UiPath.MobileAutomation.Activities.Design.Services
             var textExp = sbInput.ToString();
             // In C# projects backslashes are doubled so they survive inside the string literal.
             textExp = EscapeSlashIfRequired(textExp);
+            textExp = EscapeQuotes(textExp);
             var textExpression =
                 $"{TextExpressionStart}{textExp}{TextExpressionTextToVarsSeparator}{varsNoQuotes}{TextExpressionEnd}";
 
@@ -271,6 +272,7 @@ namespace UiPath.MobileAutomation.Activities.Design.Services
 
             try
             {
+                textPart = UnescapeQuotes(textPart);
                 textPart = UnescapeSlashIfRequired(textPart);
                 // string.Format turns the doubled braces back into single ones and fills {n} with
                 // the transformed names; a bad index or bad braces is traced and gives null.
@@ -383,6 +385,16 @@ namespace UiPath.MobileAutomation.Activities.Design.Services
             }
 
             return value;
+        }
+
+        private static string EscapeQuotes(string value)
+        {
+            return value.Replace("\"", ArgumentFactoryHelper.ProjectLanguage == Language.CSharp ? "\\\"" : "\"\"");
+        }
+
+        private static string UnescapeQuotes(string value)
+        {
+            return value.Replace(ArgumentFactoryHelper.ProjectLanguage == Language.CSharp ? "\\\"" : "\"\"", "\"");
         }
 
         private static string UnescapeSlashIfRequired(string value)
