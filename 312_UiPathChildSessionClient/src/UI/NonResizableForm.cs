@@ -36,16 +36,16 @@ namespace UiPath.ChildSession.Client.UI
             var screen = Screen.FromPoint(Location);
             if (Location.IsEmpty || !IsFormVisibleAtLocation(Location, screen))
             {
-                // Coordinates are relative to the working area's size, not its origin, which
-                // matters on a secondary screen.
+                // Coordinates are relative to the working area's bounds, including its origin,
+                // which matters on a secondary screen.
                 Location = ToBottomRightPosition(screen);
             }
         }
 
         private Point ToBottomRightPosition(Screen screen) =>
             new Point(
-                screen.WorkingArea.Width - Width - 10,
-                screen.WorkingArea.Height - Height - 10);
+                screen.WorkingArea.Right - Width - 10,
+                screen.WorkingArea.Bottom - Height - 10);
 
         /// <summary>
         /// Formula for effectively shrinking the workspace rect when this form is moved to the position
