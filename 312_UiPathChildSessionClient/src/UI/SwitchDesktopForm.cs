@@ -132,11 +132,10 @@ namespace UiPath.ChildSession.Client.UI
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             Trace.TraceInformation($"SecondaryDesktop: FormClosing {e.CloseReason}");
-            // Cancel wakes the loop from its waits. Join then waits for the loop to end before the
-            // token source is disposed, because the loop still reads its wait handle.
+            // Cancel wakes the loop from its waits. The token source is disposed only after the loop
+            // ends, because the loop still reads its wait handle; the UI thread does not block on it.
             _ctsStopPreview.Cancel();
-            _previewThread.Join();
-            _ctsStopPreview.Dispose();
+            _previewThread.JoinAsync().ContinueWith(_ => _ctsStopPreview.Dispose());
             SaveSettings();
             base.OnFormClosing(e);
         }
