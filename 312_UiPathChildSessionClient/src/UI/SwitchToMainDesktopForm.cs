@@ -47,9 +47,10 @@ namespace UiPath.ChildSession.Client.UI
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            // Every close request is cancelled whatever its reason, so this form is only ever
-            // hidden through the close path.
-            e.Cancel = true;
+            // A close request from the user is cancelled, so this form is only ever hidden
+            // through that close path; other close reasons are let through.
+            if (e.CloseReason == CloseReason.UserClosing)
+                e.Cancel = true;
             base.OnFormClosing(e);
         }
 
