@@ -222,12 +222,12 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.DOM.NLP
             var averageFontSizeInPage = page.Tokens.Average(t => t.Token.Box.Height);
             var difference = ComputeFontSizeDifference(fontSize, averageFontSizeInPage);
 
-            // Difference is absolute, so text more than 3 units smaller than the page average also
+            // Difference is signed, so only text more than 3 units larger than the page average
             // counts as large.
             return difference > 3;
         }
 
         private static double ComputeFontSizeDifference(double fontSize, double averageFontSizeInPage) =>
-            Math.Abs(fontSize - averageFontSizeInPage);
+            fontSize - averageFontSizeInPage;
     }
 }
