@@ -90,7 +90,7 @@ namespace UiPath.TorvaVio.Digitization.Tokenization.PlainText
             {
                 // Adds two rows per gap between sections, e.g. sections of 3 and 2 lines give 3 +
                 // 2 + 2 = 7.
-                get { return this.Sections.Sum(s => s.Height) + 2 * (this.Sections.Length - 1); }
+                get { return this.Sections.Length == 0 ? 0 : this.Sections.Sum(s => s.Height) + 2 * (this.Sections.Length - 1); }
             }
 
             public static TextPage Read(string page)
