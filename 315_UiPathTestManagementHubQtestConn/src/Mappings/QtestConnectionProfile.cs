@@ -25,11 +25,11 @@ public class QtestConnectionProfile : Profile
             .ForMember(dest => dest.RequirementTypes,
                 opts => opts.MapFrom(src => src.RequirementTypes.ToRequirementTypesObject()));
 
-        // TmProjectId takes the project-aware base ProjectId; the command's own string ProjectId
+        // TmProjectId takes the command's hub project id; the command's own string ProjectId
         // matches the entity by name.
         CreateMap<CreateQtestConnection, QtestConnectionEntity>()
             .ForMember(dest => dest.TmProjectId,
-                opts => opts.MapFrom(src => src.ProjectId));
+                opts => opts.MapFrom(src => src.TmProjectId));
 
         // The event's ProjectId becomes the hub project id on the command.
         CreateMap<ConnectorCreated, CreateQtestConnection>()
