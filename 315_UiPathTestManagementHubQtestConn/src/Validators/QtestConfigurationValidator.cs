@@ -32,13 +32,14 @@ namespace UiPath.TestManagementHub.Qtest.Connector.Validators
                 .MaximumLength(STRING_MAX_LENGTH).WithMessage(ErrorCodes.Validation_ServerUrl_Too_Long);
             RuleFor(x => x.ConnectionId)
             .NotEmpty().WithMessage(ErrorCodes.Validation_Common_Id_Cannot_Be_Blank);
-            // This rule only reports a null defect type; the next rule still reads
-            // DefectType.Name, so a null DefectType also reaches that property access.
+            // This rule only reports a null defect type; the next rule reads
+            // DefectType.Name only when a DefectType is set.
             RuleFor(x => x.DefectType)
                  .NotNull().WithMessage(ErrorCodes.Validation_DefectType_Cannot_Be_Blank);
             RuleFor(x => x.DefectType.Name)
                 .NotEmpty().WithMessage(ErrorCodes.Validation_DefectType_Cannot_Be_Blank)
-                .MaximumLength(STRING_MAX_LENGTH).WithMessage(ErrorCodes.Validation_DefectType_Too_Long);
+                .MaximumLength(STRING_MAX_LENGTH).WithMessage(ErrorCodes.Validation_DefectType_Too_Long)
+                .When(x => x.DefectType != null);
             // Checked on the whole object because it involves three fields at once.
             RuleFor(x => x)
                .Must(x => ValidateRequirementTypesDefectType(x.ManageTestCasesInQTest, x.DefectType, x.RequirementTypes)).WithMessage(ErrorCodes.Validation_Redmine_RequirementTypes_And_DefectType_Not_Defined);
