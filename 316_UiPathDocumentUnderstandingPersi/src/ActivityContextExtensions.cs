@@ -67,9 +67,9 @@ namespace UiPath.DocumentUnderstanding.Persistence
             var value = inArgument.Get(context);
             if (value == null)
                 return null;
-            // Unless allowEmpty is set, anything that is not a non-blank string comes back as
+            // Unless allowEmpty is set, a blank string comes back as
             // null, and whitespace-only text counts as empty.
-            if (!allowEmpty && string.IsNullOrWhiteSpace(value as string))
+            if (!allowEmpty && value is string text && string.IsNullOrWhiteSpace(text))
                 return null;
             return value;
         }
