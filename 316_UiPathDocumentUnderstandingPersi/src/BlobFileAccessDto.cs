@@ -84,7 +84,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
             // The copy starts at the stream's current position. Afterwards the caller's stream is
             // rewound to the start, so it must be seekable or Seek throws NotSupportedException.
             contentStream.Seek(0, SeekOrigin.Begin);
-            using var response = (HttpWebResponse) await req.GetResponseAsync();
+            using var response = await GetResponseIncludingErrorsAsync(req);
             HandlePossibleResponseError(response, bucketId, blobPath);
         }
 
@@ -119,7 +119,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
                 requestStream?.Dispose();
             }
 
-            using var response = (HttpWebResponse) await req.GetResponseAsync();
+            using var response = await GetResponseIncludingErrorsAsync(req);
             HandlePossibleResponseError(response, bucketId, blobPath);
         }
 
@@ -152,7 +152,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
                 requestStream?.Dispose();
             }
 
-            using var response = (HttpWebResponse) await req.GetResponseAsync();
+            using var response = await GetResponseIncludingErrorsAsync(req);
             HandlePossibleResponseError(response, bucketId, blobPath);
         }
 
@@ -170,7 +170,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
                 throw new InvalidOperationException(string.Format(Resources.WrongAccessTypeError,
                     Resources.Download));
 
-            using var response = (HttpWebResponse) await ToWebRequest().GetResponseAsync();
+            using var response = await GetResponseIncludingErrorsAsync(ToWebRequest());
             HandlePossibleResponseError(response, bucketId, blobPath);
             using var responseStream = response.GetResponseStream();
             // The data is appended at content's current position, and content is not rewound
@@ -193,6 +193,23 @@ namespace UiPath.DocumentUnderstanding.Persistence
                 throw new OrchestratorException(
                     string.Format(Resources.UploadResponseError, blobPath, bucketId),
                     response.StatusCode);
+        }
+
+        /// <summary>
+        /// Gets the HttpWebResponse, returning the error response when the server answers with a failure status
+        /// </summary>
+        /// <param name="req"></param>
+        /// <returns></returns>
+        private static async Task<HttpWebResponse> GetResponseIncludingErrorsAsync(HttpWebRequest req)
+        {
+            try
+            {
+                return (HttpWebResponse) await req.GetResponseAsync();
+            }
+            catch (WebException e) when (e.Response is HttpWebResponse errorResponse)
+            {
+                return errorResponse;
+            }
         }
 
         /// <summary>
