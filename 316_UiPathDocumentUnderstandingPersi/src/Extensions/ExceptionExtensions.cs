@@ -16,9 +16,17 @@ namespace UiPath.DocumentUnderstanding.Persistence.Extensions
             // keep the innerexception as the raw http message
             // status code would come from response itself
 
-            var responseContent =
-                JsonConvert.DeserializeObject<HttpResponseContent>(httpOperationException.Response.Content) ??
-                HttpResponseContent.Default;
+            HttpResponseContent responseContent;
+            try
+            {
+                responseContent =
+                    JsonConvert.DeserializeObject<HttpResponseContent>(httpOperationException.Response.Content) ??
+                    HttpResponseContent.Default;
+            }
+            catch (Exception ex) when (ex is JsonException || ex is ArgumentNullException)
+            {
+                responseContent = HttpResponseContent.Default;
+            }
             // A null body from deserialization falls back to the default content, so these reads
             // never see a null root.
             var orchestratorError = responseContent.Error?.InnerError?.Message;
