@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -110,11 +111,14 @@ namespace UiPath.Orchestrator.Setup.PackagesMigration
                     stream = new FileStream(tempFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None, TempFileBuffer, FileOptions.DeleteOnClose);
                 }
 
-                // The response status is not checked, so an error body would be copied as package
+                // A non-success response status throws rather than being copied as package
                 // content.
                 using (var response = await _fetcher._httpClient.GetAsync(ItemInfo.Href, token))
-                using (var contentStream = await response.Content.ReadAsStreamAsync())
-                    await contentStream.CopyToAsync(stream);
+                {
+                    response.EnsureSuccessStatusCode();
+                    using (var contentStream = await response.Content.ReadAsStreamAsync())
+                        await contentStream.CopyToAsync(stream);
+                }
 
                 return stream;
             }
@@ -142,12 +146,9 @@ namespace UiPath.Orchestrator.Setup.PackagesMigration
             foreach (var year in (await ReadUriAsync(GetPackagesUri(tenant, feedName), token)).Where(x => x.IsDirectory()).ToList())
                 foreach (var month in (await ReadUriAsync(year.Href, token)).Where(x => x.IsDirectory()).ToList())
                 {
-                    // Only the first .nupkg created at or after the timestamp is taken from each
-                    // month folder; any others in that folder are skipped.
-                    var package = (await ReadUriAsync(month.Href, token)).Where(x => x.Created >= timestamp).FirstOrDefault(x => x.IsNupkg());
-
-                    if (package != null)
-                        packages.Add(package);
+                    // Every .nupkg created at or after the timestamp is taken from each month
+                    // folder.
+                    packages.AddRange((await ReadUriAsync(month.Href, token)).Where(x => x.Created >= timestamp).Where(x => x.IsNupkg()));
                 }
 
             return packages.Select(x => new Item(this, tenant, feedName, x)).ToList();
@@ -174,6 +175,10 @@ namespace UiPath.Orchestrator.Setup.PackagesMigration
             using (var response = await _httpClient.GetAsync(uri, token))
             using (var content  = response.Content)
             {
+                // A missing folder is empty, as for a local source; other error statuses throw.
+                if (response.StatusCode == HttpStatusCode.NotFound)
+                    return Array.Empty<ItemInfo>();
+                response.EnsureSuccessStatusCode();
                 var json = await content.ReadAsStringAsync();
 
                 try
@@ -184,7 +189,7 @@ namespace UiPath.Orchestrator.Setup.PackagesMigration
                 }
                 catch (JsonSerializationException)
                 {
-                    // A body that is not a JSON array, such as an error page, is treated as an
+                    // A successful body that is not a JSON array is treated as an
                     // empty folder instead of failing the whole walk.
                     return Array.Empty<ItemInfo>();
                 }
