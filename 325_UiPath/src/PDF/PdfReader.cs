@@ -97,17 +97,20 @@ namespace UiPath.PDF
         
         /// <summary>
         /// Masks are numbered on their own across the whole document; the asset index on a page
-        /// skips masks already counted. maskCount is shared by the lazy query, so enumerating it
+        /// skips masks already counted on that page. maskCount is shared by the lazy query, so enumerating it
         /// twice keeps counting on.
         /// </summary>
         public IEnumerable<(Image Image, int PageIndex, int AssetIndex, int MaskIndex)> GetImageAssets() 
         {
             var maskCount = 0;
             return _pdfDoc.Pages.SelectMany((page, pageIndex) =>
-                GetImageAssets(page).Select((asset, assetIndex) =>
+            {
+                var pageMaskStart = maskCount;
+                return GetImageAssets(page).Select((asset, assetIndex) =>
                     asset.isMask
                         ? (Image: asset.Image, PageIndex: pageIndex, AssetIndex: -1, MaskIndex: maskCount++)
-                        : (Image: asset.Image, PageIndex: pageIndex, AssetIndex: assetIndex - maskCount, MaskIndex: -1))); 
+                        : (Image: asset.Image, PageIndex: pageIndex, AssetIndex: assetIndex - (maskCount - pageMaskStart), MaskIndex: -1));
+            }); 
         }
 
         private IEnumerable<(Image Image, bool isMask)> GetImageAssets(PdfPage pdfDocPage)
