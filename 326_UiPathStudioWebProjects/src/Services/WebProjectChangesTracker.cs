@@ -58,7 +58,8 @@ namespace UiPath.Studio.WebProjects.Services
 
         public async Task<List<ProjectBulkUpdateOperationDto>> GetUpdateOperationsFromDifferences(WebProject webProject)
         {
-            var oldFileHashes = webProject?.OriginalFilesHash;
+            // Old keys are relative, so they are joined to the project root to match the tracked paths.
+            var oldFileHashes = webProject?.OriginalFilesHash?.ToDictionary(entry => _fileSystem.Path.Combine(webProject.LocalProjectPath, entry.Key), entry => entry.Value);
             var oldFolders = webProject?.OriginalFolders;
             // Hashes are keyed by the tracked path, and an unreadable file hashes to null, so it
             // never matches an old hash and shows up as an update or an add.
@@ -121,8 +122,13 @@ namespace UiPath.Studio.WebProjects.Services
             foreach(var (filePath, fileHash) in newFileHashes)
             {
                 // A file is matched to an old path by identical content, so a moved file with
-                // unchanged content is seen as a move rather than a remove plus an add.
+                // unchanged content is seen as a move rather than a remove plus an add, unless that
+                // old file is still present.
                 var oldFilePath = GetOldFilePathWithHash(oldFileHashes, fileHash, filePath);
+                if (oldFilePath != null && oldFilePath != filePath && newFileHashes.ContainsKey(oldFilePath))
+                {
+                    oldFilePath = null;
+                }
                 if (oldFilePath is null)
                 {
                     if (oldFileHashes.ContainsKey(filePath)) // existing file has been modified

@@ -65,7 +65,8 @@ namespace UiPath.Studio.Shell.WebProjects.Services
         /// </summary>
         public async Task<List<ProjectBulkUpdateOperationDto>> GetUpdateOperationsFromDifferences(WebProject webProject)
         {
-            var oldFileHashes = webProject?.OriginalFilesHash;
+            // Old keys are relative, so they are joined to the project root to match the tracked paths.
+            var oldFileHashes = webProject?.OriginalFilesHash?.ToDictionary(entry => _fileSystem.Path.Combine(webProject.LocalProjectPath, entry.Key), entry => entry.Value);
             var oldFolders = webProject?.OriginalFolders;
 
             // A file that cannot be read hashes to null, so it compares unequal to any stored hash
