@@ -94,7 +94,7 @@ internal class WorkflowModelCacheService : IWorkflowModelCacheService
         var json = JsonSerializer.Serialize(cacheEntry, _serializerOptions);
         // The cache file mirrors the workflow path under the cache root, e.g.
         // "Workflows/sub/Main.xaml" becomes ".local/.wfoutlines/Workflows/sub/Main.json".
-        var cacheFile = Path.Combine(_cacheFolderRoot, Path.ChangeExtension(workflowPath, ".json"));
+        var cacheFile = Path.Combine(_cacheFolderRoot, Path.ChangeExtension(Path.GetRelativePath(Directory.GetCurrentDirectory(), workflowPath), ".json"));
         Directory.CreateDirectory(Path.GetDirectoryName(cacheFile!)!);
         File.WriteAllText(cacheFile, json);
     }
@@ -176,8 +176,8 @@ internal class WorkflowModelCacheService : IWorkflowModelCacheService
         }
         else
         {
-            // Fallback: use the path as given if it is outside the cache root.
-            relative = outlinePath;
+            // Fallback: use the path relative to the working directory if it is outside the cache root.
+            relative = Path.GetRelativePath(Directory.GetCurrentDirectory(), fullPath);
         }
 
         // Separators become "_sub_" and the extension is dropped, e.g. "Workflows\sub\Main.json"
