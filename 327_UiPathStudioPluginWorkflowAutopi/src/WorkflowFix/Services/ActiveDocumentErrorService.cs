@@ -295,16 +295,21 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
         }
 
         // Fetched outside the lock because the call is awaited, so a designer ErrorsChanged event
-        // may arrive before this assignment and be overwritten.
-        var newErrors = (await _designerErrorsService.GetErrorsAsync(e.NewValue.FilePath))?.ToHashSet()
+        // may arrive before this assignment; its snapshot is reconciled against this one below.
+        var newErrors = (await _designerErrorsService.GetErrorsAsync(e.NewValue.FilePath))?
+                        .Where(p => p.Level == TraceLevel.Error).ToHashSet()
                         ?? [];
+        HashSet<ErrorSource> staleErrors;
         try
         {
             await _semaphore.WaitAsync();
+            var previousErrors = _activeDesignerErrors;
+            staleErrors = previousErrors.Except(newErrors).ToHashSet();
+            _currentErrors.RemoveWhere(staleErrors.Contains);
             _activeDesignerErrors = newErrors;
             // Copied so the set handed to listeners is not the same instance as the stored
             // snapshot.
-            newErrors = new HashSet<ErrorSource>(_activeDesignerErrors);
+            newErrors = new HashSet<ErrorSource>(_activeDesignerErrors.Except(previousErrors));
             _currentErrors.UnionWith(newErrors);
         }
         finally
@@ -312,6 +317,7 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
             _semaphore.Release();
         }
 
+        InvokeErrorsRemoved(staleErrors);
         InvokeErrorsAdded(newErrors);
     }
 
