@@ -190,9 +190,9 @@ namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Services
                 if (_projectWrapper.GetExpressionLanguage() == UiPath.Project.ExpressionLanguage.VisualBasic)
                 {
                     var originalWorkflow = await Deserialize(serializedWorkflow);
-                    // The validator receives the activity through a null-conditional access, so a
-                    // workflow that failed to deserialize reaches it as null.
-                    var valResult = ActivityValidationServices.Validate(originalWorkflow?.Activity, new ValidationSettings()
+                    // A workflow that failed to deserialize has no activity to validate, so no
+                    // validation result is produced for it.
+                    var valResult = originalWorkflow?.Activity == null ? null : ActivityValidationServices.Validate(originalWorkflow.Activity, new ValidationSettings()
                     {
                         SkipValidatingRootConfiguration = true,
                         ForceExpressionCache = false,
@@ -200,7 +200,7 @@ namespace UiPath.Studio.Plugin.Workflow.Autopilot.WorkflowFix.Services
 
                     // Both the deserializer and the activity validator must report zero errors
                     // before the workflow is returned unchanged without calling the service.
-                    if (originalWorkflow is { Errors.Count: 0 } && valResult.Errors.Count == 0)
+                    if (originalWorkflow is { Errors.Count: 0 } && valResult is { Errors.Count: 0 })
                     {
                         response.FixedWorkflow = serializedWorkflow;
                         response.Reasoning = Resources.Autopilot_WorkflowFix_VBSyntaxRelatedIssues;
