@@ -244,12 +244,12 @@ namespace UiPath.Presentations.Activities.API
         }
         
         /// <summary>
-        /// Because this overload also has a defaulted behaivour, a call that passes only the first
-        /// four arguments matches both this one and the one above, and the compiler reports the
-        /// call as ambiguous.
+        /// Because behaivour has no default in this overload, a call that passes only the first
+        /// four arguments matches only the one above, and the compiler resolves the
+        /// call without ambiguity.
         /// </summary>
         public static void AddDataTableToSlide(this IPresentation presentation, int slideNumber, string contentPlaceholder,
-                                               DataTable tableToAdd, TableAppendMode behaivour = TableAppendMode.OverwriteCell, bool excludeSourceHeaders = false)
+                                               DataTable tableToAdd, TableAppendMode behaivour, bool excludeSourceHeaders = false)
         {
             slideNumber.ValidatePositiveIntegerOrThrow(Resources.InsertTextInPresentation_SlideIndexGreaterThanZero);
             contentPlaceholder.ValidateNotNullOrEmptyOrThrow(String.Format(Resources.ArgumentShouldNotBeNullMessage, Resources.ReplaceShapeWithDataTable_ShapeNameDisplayName));
