@@ -11,7 +11,7 @@ namespace UiPath.Service.Core
             Executable = "dotnet";
             // Positional arguments passed to the executor are the dll path, the job id, the trace
             // level and two underscore placeholders.
-            Arguments = string.Format("{0} {1} {2} _ _ --additionalprobingpath {3}", UiPath.Shared.FileHelpers.GetAppPath("UiPath.Executor.NetCore.dll"), id, settings.GetInternalTraceLevel(), NuGet.InstallPackageCommand.DefaultPackagesFolder);
+            Arguments = string.Format("\"{0}\" {1} {2} _ _ --additionalprobingpath \"{3}\"", UiPath.Shared.FileHelpers.GetAppPath("UiPath.Executor.NetCore.dll"), id, settings.GetInternalTraceLevel(), NuGet.InstallPackageCommand.DefaultPackagesFolder);
         }
     }
 }
