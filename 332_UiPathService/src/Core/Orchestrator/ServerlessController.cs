@@ -62,6 +62,7 @@ public sealed class ServerlessController : ISingleThreadedHostedService, IServer
                     { typeof(IServerlessClient), this }
                 };
                 ipcServer.ServiceProvider = _serviceProvider;
+                ipcServer.Scheduler = _scheduler;
             });
             _ipcServer.Start();
             Trace.TraceInformation($"{nameof(ServerlessController)}: Started.");
