@@ -22,8 +22,7 @@ namespace UiPath.Service.Core.Utils
             {
                 // Duplicates the token so that the identity returned here can be disposed
                 // independently of the caller's copy.
-                idc.Identity = idc.Identity.DuplicateIdentity();
-                return idc.Identity;
+                return idc.Identity.DuplicateIdentity();
             }
 
             var identity = await HeadlessIdentity.LogonUser(credential, settings, true);
