@@ -220,6 +220,8 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
 
         _disposed = true;
 
+        _storageQueue.Complete();
+        await _storageTask;
         _cancellation.Cancel();
         // Waits for both loops to stop before the database is touched or disposed.
         await Task.WhenAll(_storageTask, _consumerTask);
@@ -248,7 +250,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
     {
         // Base64 of the key gives a file name per key; padding is trimmed since '=' adds nothing
         // to the name.
-        var fileName = Convert.ToBase64String(Encoding.UTF8.GetBytes(key)).TrimEnd('=');
+        var fileName = Convert.ToBase64String(Encoding.UTF8.GetBytes(key)).TrimEnd('=').Replace('/', '_');
         var batchedLogsPath = UserConfiguration.BatchedLogsPath;
         Directory.CreateDirectory(batchedLogsPath);
         return Path.ChangeExtension(Path.Combine(batchedLogsPath, fileName), ".db");
