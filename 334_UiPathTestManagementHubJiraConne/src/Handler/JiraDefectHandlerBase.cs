@@ -46,9 +46,9 @@ public abstract class JiraDefectHandlerBase<TTask> : IConnectorCommandHandler<Cr
         await ValidateDefectConnectionAsync(message);
 
         var args = _mapper.Map<JiraCreateDefectBackgroundTaskArgs>(message);
-        // The enqueue task is discarded without await, so a failure to queue does not fail this
-        // command and the in-progress event still goes out.
-        _ = _taskService.EnqueueAsync<TTask>(args, new BackgroundTaskOptions().WithContext(_operationContext));
+        // The enqueue task is awaited, so a failure to queue fails this command before the
+        // in-progress event goes out.
+        await _taskService.EnqueueAsync<TTask>(args, new BackgroundTaskOptions().WithContext(_operationContext));
 
         ConnectorDefectSynced defectEvent = new()
         {
