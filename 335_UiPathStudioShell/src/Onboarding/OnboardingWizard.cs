@@ -81,7 +81,7 @@ namespace UiPath.Studio.Shell.Onboarding
 
         private void OnFinishOnboarding(bool? result, bool isFirstRunUsed)
         {
-            if (result == true && !isFirstRunUsed)
+            if (result == true && isFirstRunUsed)
             {
                 _firstRunService.ClearFirstRun();
             }
