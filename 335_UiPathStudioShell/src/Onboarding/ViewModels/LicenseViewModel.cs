@@ -313,7 +313,7 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
 			{
 				// Unhooking the old view model stops a page that is no longer shown from driving
 				// navigation or writing errors into this wizard.
-				if (_currentPageVM != null && value != _currentPageVM)
+				if (_currentPageVM != null && value != null && value != _currentPageVM)
 				{
 					_currentPageVM.PageNavigationChanged -= CurrentPageVM_PageNavigationChanged;
 					_currentPageVM.PageNavigateNextRequested -= CurrentPageVM_NavigateNextRequested;
