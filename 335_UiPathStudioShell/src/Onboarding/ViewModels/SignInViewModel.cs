@@ -193,6 +193,7 @@ namespace UiPath.Studio.Shell.Onboarding.ViewModels
                 ShowError(ex.Message);
             }
 
+            IsBusy = false;
             return false;
         }
 
