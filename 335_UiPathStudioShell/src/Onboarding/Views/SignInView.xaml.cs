@@ -20,6 +20,7 @@ namespace UiPath.Studio.Shell.Onboarding.Views
         private void ToggleButton_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             ExpanderToggleButton.IsChecked = !ExpanderToggleButton.IsChecked;
+            e.Handled = true;
             
             // Solve issue: When using Keyboard to expand the ConnectionInfo and hitting Tab do not focus on the TextBox
             System.Windows.Input.Keyboard.ClearFocus();
