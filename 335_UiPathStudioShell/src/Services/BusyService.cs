@@ -536,8 +536,6 @@ namespace UiPath.Studio.Shell.Services
                          ShowClose = cts != null
                      };
 
-            overlay.AddStatusOverlay(ui);
-
             return ui;
         }
 
