@@ -307,7 +307,7 @@ namespace UiPath.Studio.Shell.Update
                 _registryService.Set(RegistryType.HKCU, s_studioProgIdRegistryKey + @"\DefaultIcon", DefaultKeyName, iconPath);
                 // The file path is quoted with %1 so paths with spaces reach Studio as a single
                 // argument.
-                _registryService.Set(RegistryType.HKCU, s_studioProgIdRegistryKey + @"\shell\open\command", DefaultKeyName, exePath + " \"%1\"");
+                _registryService.Set(RegistryType.HKCU, s_studioProgIdRegistryKey + @"\shell\open\command", DefaultKeyName, "\"" + exePath + "\" \"%1\"");
 
                 // Set FEATURE_BROWSER_EMULATION in HKCU (https://msdn.microsoft.com/en-us/library/ie/ee330741(v=vs.85).aspx#browser_emulation)
 
