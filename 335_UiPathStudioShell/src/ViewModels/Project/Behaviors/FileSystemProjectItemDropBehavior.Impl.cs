@@ -94,8 +94,13 @@ namespace UiPath.Studio.Shell.ViewModels.Project.Behaviors
                 if (item is FileSystemProjectItemViewModelBase draggedItem)
                 {
                     var newPath = _extendedFileSystem.Path.Combine(targetObject.Model.Location, draggedItem.DisplayName);
-                    // Dictionary.Add throws on a duplicate key, so two dropped items with the same
-                    // display name cannot both be queued.
+                    // Two dropped items with the same display name cannot both be queued, so such a
+                    // drop is refused with one error message.
+                    if (itemsToRename.ContainsKey(newPath))
+                    {
+                        _messageBoxService.ShowError(string.Format(LocalizationResources.strings.ProjectExplorer_SameFileName_Error, draggedItem.DisplayName));
+                        return;
+                    }
                     itemsToRename.Add(newPath, draggedItem);
                 }
             }
