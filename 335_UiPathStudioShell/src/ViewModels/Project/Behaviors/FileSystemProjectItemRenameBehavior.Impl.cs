@@ -72,10 +72,22 @@ namespace UiPath.Studio.Shell.ViewModels.Project.Behaviors
 
                 // The path map is filled before the move, while the view model still holds its old
                 // locations.
-                AddItemAndChildrenToDictionary(fileSystemViewModel, itemsToRename.Values, newPathsForModels, newPath);
+                var itemPathsForModels = new Dictionary<string, IProjectItem>();
+                AddItemAndChildrenToDictionary(fileSystemViewModel, itemsToRename.Values, itemPathsForModels, newPath);
                 // Items are moved one at a time and each move is awaited before the next, so a
                 // later failure leaves the earlier moves in place.
-                await RenameOnFileSystem(newPath, fileSystemViewModel);
+                try
+                {
+                    await RenameOnFileSystem(newPath, fileSystemViewModel);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    continue;
+                }
+                foreach (var entry in itemPathsForModels)
+                {
+                    newPathsForModels.Add(entry.Key, entry.Value);
+                }
                 fileSystemViewModel.IsSelected = false;
             }
 
@@ -193,6 +205,7 @@ namespace UiPath.Studio.Shell.ViewModels.Project.Behaviors
             catch (UnauthorizedAccessException)
             {
                 _messageBoxService.ShowError(string.Format(LocalizationResources.strings.ProjectExplorer_MoveFileWithRestrictedPermission_ErrorMessage, fromPath.FullName));
+                throw;
             }
             catch (Exception ex)
             {
