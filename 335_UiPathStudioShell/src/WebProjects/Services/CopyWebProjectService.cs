@@ -69,7 +69,7 @@ namespace UiPath.Studio.Shell.WebProjects.Services
 
             // Checked before the delete below; without it an identical source and destination
             // would delete the source itself.
-            if (source.IsPathEqual(destination))
+            if (source.IsPathEqual(destination) || IsInsideDirectory(source, destination))
             {
                 throw new InvalidOperationException(strings.WebProject_FailedSaveCopy_SameDestination);
             }
@@ -192,6 +192,16 @@ namespace UiPath.Studio.Shell.WebProjects.Services
         /// Only "name" and "description" are replaced; the rest of project.json stays as copied.
         /// The file must exist and hold a JSON object, or the parse throws.
         /// </summary>
+        private bool IsInsideDirectory(string parent, string child)
+        {
+            var parentPath = _fileSystem.Path.GetFullPath(parent)
+                .TrimEnd(_fileSystem.Path.DirectorySeparatorChar, _fileSystem.Path.AltDirectorySeparatorChar)
+                + _fileSystem.Path.DirectorySeparatorChar;
+            var childPath = _fileSystem.Path.GetFullPath(child);
+
+            return childPath.StartsWith(parentPath, StringComparison.OrdinalIgnoreCase);
+        }
+
         private void UpdateCopiedProject(IProjectCopyModel projectCopyModel)
         {
             var projectJsonPath = _fileSystem.Path.Combine(projectCopyModel.Location, projectCopyModel.Name, "project.json");
