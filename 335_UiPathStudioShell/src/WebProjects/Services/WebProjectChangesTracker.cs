@@ -149,8 +149,12 @@ namespace UiPath.Studio.Shell.WebProjects.Services
             foreach (var (filePath, targetHash) in newFileHashes)
             {
                 // A file whose content matches an old file is treated as the same file, possibly
-                // moved or renamed, even when its path changed.
+                // moved or renamed, even when its path changed, unless that old file is still present.
                 var oldPath = GetOldFilePathWithHash(oldFileHashes, targetHash, filePath);
+                if (oldPath != null && oldPath != filePath && newFileHashes.ContainsKey(oldPath))
+                {
+                    oldPath = null;
+                }
 
                 if (oldPath == null)
                 {
