@@ -235,7 +235,14 @@ namespace UiPath.Studio.Shell.WebProjects.ViewModels
 
             if (_webProject == null)
             {
-                // A project that is not linked gets no items, so the button is hidden.
+                // A project that is not linked gets only the create item.
+                MenuItems.Add(new ContextMenuItemViewModel(new NestedMenuItem
+                {
+                    Label = strings.WebProject_SaveToCloud,
+                    Tooltip = strings.WebProject_SaveToCloud,
+                    Command = CreateInCloudCommand,
+                    IconBrush = _resourceIconsService.GetBrushFromKey(SaveInCloudIconKey)
+                }));
                 IsVisible = MenuItems.Count != 0;
                 return;
             }
