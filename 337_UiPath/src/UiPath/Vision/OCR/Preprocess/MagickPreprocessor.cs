@@ -41,6 +41,7 @@ namespace UiPath.Vision.OCR.Preprocess
                     Image = new Bitmap(memoryStream);
                 }
 
+                _magickImage = null;
                 return base.Detach();
             }
         }
