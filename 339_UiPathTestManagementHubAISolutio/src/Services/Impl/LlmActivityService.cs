@@ -61,7 +61,7 @@ namespace UiPath.TestManagementHub.AISolutions.Services.Impl
         {
             var existingActivities = await GetByObjectIdAsync(message.RequirementId);
             // find pending or processing activity
-            var pendingActivity = existingActivities.Find(x => x.ActivityStatus == ActivityStatus.Failed || x.ActivityStatus == ActivityStatus.Pending);
+            var pendingActivity = existingActivities.Find(x => x.ActivityStatus == ActivityStatus.Pending);
             if (pendingActivity != null && pendingActivity.ActivityStatus == ActivityStatus.Pending)
             {
                 // If the status is pending, but there are no jobs, re-kick off the job
