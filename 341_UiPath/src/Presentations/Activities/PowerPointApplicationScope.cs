@@ -24,10 +24,10 @@ namespace UiPath.Presentations.Activities
         private const string AuditFileFieldName = "presentationFile";
         private const string AuditActivityName = "Use Presentation File";
         /// <summary>
-        /// Per-instance field holding the open handle between Execute and the completion or fault
-        /// callback; it is reset to null after disposal.
+        /// Per-execution implementation variable holding the open handle between Execute and the
+        /// completion or fault callback; it is reset to null after disposal.
         /// </summary>
-        private PresentationQuickHandle _presentationQuickHandle;
+        private readonly Variable<PresentationQuickHandle> _presentationQuickHandleVariable = new Variable<PresentationQuickHandle>();
 
         /// <summary>
         /// Internal only; it is forwarded to the presentation arguments as is.
@@ -126,6 +126,7 @@ namespace UiPath.Presentations.Activities
         protected override void CacheMetadata(NativeActivityMetadata metadata)
         {
             base.CacheMetadata(metadata);
+            metadata.AddImplementationVariable(_presentationQuickHandleVariable);
 
             // The template path is checked only when a theme file is used, because otherwise it is
             // ignored.
@@ -222,28 +223,31 @@ namespace UiPath.Presentations.Activities
                         presentationArguments.LoggingService = new RuntimeLoggingService(runtime, context.WorkflowInstanceId);
                     }
 
-                    // Reuses an existing handle if one is still held; otherwise a new handle is
-                    // created.
-                    _presentationQuickHandle = _presentationQuickHandle ?? new PresentationQuickHandle();
-                    _presentationQuickHandle.InitializePresentation(
+                    // A new handle is created for each execution and kept in an implementation
+                    // variable, so each execution has its own handle.
+                    var presentationQuickHandle = new PresentationQuickHandle();
+                    _presentationQuickHandleVariable.Set(context, presentationQuickHandle);
+                    presentationQuickHandle.InitializePresentation(
                         new PresentationApplicationFactory(
                             presentationArguments,
                             PowerPointRefCountInstanceManager.InstanceManager));
 
                     // Opening happens before the property is registered and the body is scheduled,
                     // so children never see a handle that is not open.
-                    _presentationQuickHandle.OpenPresentation();
+                    presentationQuickHandle.OpenPresentation();
 
                     // Registers the handle under this key so UI automation children inside the
                     // scope can reach the open presentation.
-                    context.Properties.Add("IRuntimeUiAutomationProvider", _presentationQuickHandle);
+                    context.Properties.Add("IRuntimeUiAutomationProvider", presentationQuickHandle);
 
-                    context.ScheduleAction<IPresentationQuickHandle>(Body, _presentationQuickHandle, OnCompleted, OnFaulted);
+                    context.ScheduleAction<IPresentationQuickHandle>(Body, presentationQuickHandle, OnCompleted, OnFaulted);
                 }
             }
             catch (Exception e)
             {
                 TelemetryOperation?.SendWithException(e);
+                _presentationQuickHandleVariable.Get(context)?.Dispose();
+                _presentationQuickHandleVariable.Set(context, null);
                 // Rethrown after telemetry, so the fault still propagates to the workflow.
                 throw;
             }
@@ -276,14 +280,16 @@ namespace UiPath.Presentations.Activities
             try
             {
                 // Disposal before telemetry; if it throws, the failure is sent instead of success
-                // and is not rethrown.
-                _presentationQuickHandle?.Dispose();
-                _presentationQuickHandle = null;
+                // and is rethrown.
+                var presentationQuickHandle = _presentationQuickHandleVariable.Get(context);
+                _presentationQuickHandleVariable.Set(context, null);
+                presentationQuickHandle?.Dispose();
                 TelemetryOperation?.Send();
             }
             catch (Exception e)
             {
                 TelemetryOperation?.SendWithException(e);
+                throw;
             }
         }
 
@@ -294,8 +300,8 @@ namespace UiPath.Presentations.Activities
             // Children are cancelled before disposal so none keep using the handle. The fault is
             // not marked handled, so it still propagates.
             faultContext.CancelChildren();
-            _presentationQuickHandle?.Dispose();
-            _presentationQuickHandle = null;
+            _presentationQuickHandleVariable.Get(faultContext)?.Dispose();
+            _presentationQuickHandleVariable.Set(faultContext, null);
         }
 
         /// <summary>
