@@ -65,10 +65,8 @@ namespace UiPath.Presentations.Activities
         protected internal override async Task<Action<AsyncCodeActivityContext>> ExecuteAsync(AsyncCodeActivityContext context, CancellationToken cancellationToken)
         {
             var oldText = SearchFor.GetNotNullOrEmptyOrThrow(context, UiPath_Presentations_Activities.FindAndReplaceTextInPresentation_SearchForCannotBeEmpty);
-            // ReplaceWith has the same non-empty check as SearchFor, so text cannot be removed by
-            // replacing it with an empty string. A failure here reports the SearchFor error
-            // message.
-            var newText = ReplaceWith.GetNotNullOrEmptyOrThrow(context, UiPath_Presentations_Activities.FindAndReplaceTextInPresentation_SearchForCannotBeEmpty);
+            // ReplaceWith may be left unset or empty, in which case the matched text is removed.
+            var newText = ReplaceWith.Get(context) ?? string.Empty;
             var presentation = FilePath.Get(context);
             var presentationResource = PathResource.Get(context);
             if (presentation == null)
