@@ -162,7 +162,7 @@ public class BackgroundTaskResult : AsyncResult
     /// <typeparam name="T">The type of the result value.</typeparam>
     /// <returns>Canceled result</returns>
     public static BackgroundTaskResult Canceled<T>(Exception exception = null, T value = default) => 
-        new BackgroundTaskResult(exception, false, false) 
+        new BackgroundTaskResult(exception, true, false) 
         { 
             Status = TaskResultStatus.Canceled,
             Value = value
