@@ -463,6 +463,7 @@ BEGIN
         BREAK
     END
     ELSE BEGIN
+        SET @ExId = NULL
         SELECT TOP 1 @ExStatus = [Status], @ExScheduledTime = [ScheduledTime], @ExPriority = [Priority], @ExId = [Id]
         FROM
             {GetQueueTableName()} WITH (INDEX(IX_{GetQueueTableName(fullyQualifiedName: false)}_DeduplicationScope_HandlerType))
