@@ -269,7 +269,7 @@ namespace UiPath.Scheduler.Core.BackgroundTasks.DataAccess
             var failedTasks = await ExecuteInTransaction(() => _queryExecutor.LoadListAsync<T>(GetRunningTimeoutSetFailedQuery(failedBatchSize), ct));
             var retryTasks = await ExecuteInTransaction(() => _queryExecutor.LoadListAsync<T>(GetRunningTimeoutSetRetriedQuery(retryBatchSize), ct));
 
-            return (retryTasks, failedTasks);
+            return (failedTasks, retryTasks);
         }
 
         public async Task<BackgroundTaskCount> GetTaskCountByCorrelationIdAsync(Guid correlationId, CancellationToken ct = default)
