@@ -4,6 +4,7 @@ using UiPath.Scheduler.Core.ComponentResolution;
 using UiPath.Scheduler.Core.Runtime;
 using UiPath.Scheduler.Core.Serialization;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UiPath.Scheduler.Core.BackgroundTasks;
@@ -203,7 +204,7 @@ where TTask : class, IBackgroundTaskInfo, new()
                 await this._taskService.EnqueueAsync(schedule.HandlerType,
                     scheduledArgs.Arguments != null ? SerializationHelper.Serialize(scheduledArgs.Arguments) : schedule.Arguments,
                     scheduledArgs,
-                    executionContext.CancellationToken);
+                    CancellationToken.None);
             }
         }
     }
