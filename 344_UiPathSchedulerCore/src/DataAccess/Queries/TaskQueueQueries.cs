@@ -532,6 +532,7 @@ BEGIN
         BREAK
     END
     ELSE BEGIN
+        SET @Ex{Id} = NULL
         SELECT TOP 1 @Ex{Status} = [{Status}], @Ex{ScheduledTime} = [{ScheduledTime}], @Ex{Priority} = [{Priority}], @Ex{Id} = [{Id}]
         FROM
             {GetQueueTableName()} WITH (INDEX(IX_{GetQueueTableName(false)}_{DeduplicationScope}_{HandlerType}))
