@@ -151,7 +151,7 @@ WHERE s.Id = @Id;";
         _qGetLocked = $@"
 SELECT
     s.*
-FROM {GetScheduleTableName()} s WITH(HOLDLOCK)
+FROM {GetScheduleTableName()} s WITH(UPDLOCK, HOLDLOCK)
 WHERE s.Id = @Id;";
 
         _qUpdate = $@"
