@@ -110,8 +110,8 @@ namespace UiPath.Scheduler.Core.Schedulers
                 if (missedDelay > TimeSpan.FromSeconds(misfireThresholdSeconds))
                 {
                     var actualTime = nextScheduledTimeUtc;
-                    // This may be null when the expression has no later occurrence, which would
-                    // make the Value access below throw.
+                    // This may be null when the expression has no later occurrence, in which
+                    // case nothing is scheduled.
                     nextScheduledTimeUtc = expr.GetNextValidTimeAfter(SystemTime.UtcNow);
 
                     // Interceptors are told about the skipped time even though scheduling
@@ -121,6 +121,9 @@ namespace UiPath.Scheduler.Core.Schedulers
                         scheduleArgs.LastScheduledTime,
                         actualTime?.UtcDateTime,
                         nextScheduledTimeUtc?.UtcDateTime));
+
+                    if (nextScheduledTimeUtc == null)
+                        return null;
                 }
             }
 
