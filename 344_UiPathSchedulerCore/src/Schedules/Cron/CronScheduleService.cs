@@ -158,6 +158,11 @@ namespace UiPath.Scheduler.Core.Schedules.Cron
 
                     var misfire = new MisfireInfo(schedule, scheduleArgs.LastScheduledTime, originalNextScheduledTimeUtc?.UtcDateTime, nextScheduledTimeUtc?.UtcDateTime);
                     await HandleMisfiredAsync(misfire, ct);
+
+                    if (nextScheduledTimeUtc == null)
+                    {
+                        return null;
+                    }
                 }
             }
 
