@@ -26,11 +26,11 @@ namespace UiPath.TorvaVio.WPF.Controls
 
         public FileSelectPanel()
         {
-            // The control is its own DataContext, so bindings on the control from outside resolve
-            // against this control, not the parent's data.
-            DataContext = this;
+            // The control's content uses the control as its DataContext, so bindings on the control
+            // from outside still resolve against the parent's data.
             OpenFilesCommand = new RelayCommand(() => { OpenFiles(); });
             InitializeComponent();
+            ((FrameworkElement)Content).DataContext = this;
         }
 
         public string PlaceholderText
