@@ -1,6 +1,7 @@
 using JetBrains.Annotations;
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -100,6 +101,7 @@ namespace UiPath.TorvaVio.WPF
             try
             {
                 IsExecuting = true;
+                var context = SynchronizationContext.Current;
                 // The continuation is not scheduled on the UI thread, so IsExecuting may change
                 // and requery may be raised from a pool thread.
                 _execute(parameter).ContinueWith(result =>
@@ -109,7 +111,14 @@ namespace UiPath.TorvaVio.WPF
                     if (result.IsFaulted && result.Exception != null)
                     {
                         Trace.TraceWarning(result.Exception.Message);
-                        HandleException(result.Exception);
+                        if (context != null)
+                        {
+                            context.Post(_ => HandleException(result.Exception), null);
+                        }
+                        else
+                        {
+                            HandleException(result.Exception);
+                        }
                     }
                 });
             }
