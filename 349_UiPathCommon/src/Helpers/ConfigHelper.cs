@@ -239,12 +239,11 @@ namespace UiPath.Common.Helpers
                         else
                         {
                             // replace inner XML
-                            element.ReplaceWith(XElement.Parse(string.Format(ElementFormat, element.Name, value)));
+                            element.Value = value;
                         }
                     }
 
-                    // After ReplaceWith this reference is detached; the new element sits in the
-                    // document instead.
+                    // The updated element stays in the document and is returned.
                     return element;
                 }
 
