@@ -61,9 +61,9 @@ namespace UiPath.TorvaVio.Data
                 // in CreateContentFromStreamAsync.
                 var len = (int) fs.Length;
                 var buffer = new byte[len];
-                // A single ReadAsync may return fewer bytes than requested; the returned count is
-                // not checked.
-                await fs.ReadAsync(buffer, 0, len).ConfigureAwait(false);
+                // A single ReadAsync may return fewer bytes than requested, so reads repeat until
+                // the buffer is filled.
+                await ReadFullyAsync(fs, buffer, len).ConfigureAwait(false);
                 // The type comes from the extension, and for images from the decoded encoding, so
                 // a ".png" holding JPEG data yields image/jpeg.
                 var contentType = ContentTypeUtilities.GetContentType(path, buffer);
@@ -87,7 +87,9 @@ namespace UiPath.TorvaVio.Data
             {
                 var len = (int)fs.Length;
                 var buffer = new byte[len];
-                fs.Read(buffer, 0, len);
+                int offset = 0, read;
+                while (offset < len && (read = fs.Read(buffer, offset, len - offset)) > 0)
+                    offset += read;
                 var contentType = ContentTypeUtilities.GetContentType(path, buffer);
                 return new Content(documentId, contentType, buffer);
             }
@@ -111,8 +113,22 @@ namespace UiPath.TorvaVio.Data
             stream.Seek(0, SeekOrigin.Begin);
             var len = (int) stream.Length;
             var buffer = new byte[len];
-            await stream.ReadAsync(buffer, 0, len).ConfigureAwait(false);
+            await ReadFullyAsync(stream, buffer, len).ConfigureAwait(false);
             return new Content(context.DocumentId, contentType, buffer);
+        }
+
+        private static async Task ReadFullyAsync(Stream stream, byte[] buffer, int len)
+        {
+            var offset = 0;
+            while (offset < len)
+            {
+                var read = await stream.ReadAsync(buffer, offset, len - offset).ConfigureAwait(false);
+                if (read == 0)
+                {
+                    break;
+                }
+                offset += read;
+            }
         }
     }
 }
