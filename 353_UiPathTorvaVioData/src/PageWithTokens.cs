@@ -35,11 +35,12 @@ namespace UiPath.TorvaVio.Data
 
         private static byte[] ReadFully(Stream input)
         {
-            // Needs a seekable stream with a known Length; a single Read may fill fewer bytes than
-            // the buffer holds.
+            // Needs a seekable stream with a known Length; reads repeat until the buffer is full.
             var buffer = new byte[input.Length];
             input.Seek(0, SeekOrigin.Begin);
-            input.Read(buffer, 0, buffer.Length);
+            int offset = 0, read;
+            while (offset < buffer.Length && (read = input.Read(buffer, offset, buffer.Length - offset)) > 0)
+                offset += read;
 
             return buffer;
         }
