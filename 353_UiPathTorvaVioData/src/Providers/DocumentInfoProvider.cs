@@ -82,9 +82,18 @@ namespace UiPath.TorvaVio.Data.Providers
             {
                 // The buffer is sized from content.Length, so that length must match the stream.
                 var bytes = new byte[content.Length];
-                // The byte count from a single ReadAsync is not checked, so a short read leaves
-                // the rest of the buffer as zeros.
-                await contentStream.ReadAsync(bytes, 0, content.Length).ConfigureAwait(false);
+                // Reads until the buffer is full or the stream ends.
+                var total = 0;
+                while (total < content.Length)
+                {
+                    var read = await contentStream.ReadAsync(bytes, total, content.Length - total).ConfigureAwait(false);
+                    if (read == 0)
+                    {
+                        break;
+                    }
+
+                    total += read;
+                }
 
                 return new StringBuilder("data:")
                     .Append(content.ContentType)
