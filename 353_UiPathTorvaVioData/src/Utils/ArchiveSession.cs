@@ -68,7 +68,7 @@ namespace UiPath.TorvaVio.Data.Utils
             Check.NotEmpty(sourceFilePath, "sourceFilePath");
             Check.Condition(_archive.Mode == System.IO.Compression.ZipArchiveMode.Create, "Archive must be created with ZipArchiveMode.Create when writing to it");
 
-            using (var fs = new FileStream(sourceFilePath, FileMode.Open))
+            using (var fs = new FileStream(sourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 await CopyFileToZipFromStream(destinationFileName, fs);
             }
