@@ -28,7 +28,7 @@ namespace UiPath.TorvaVio.Data.Utils
             {
                 return 0;
             }
-            else if (other.Top > thisBox.Bottom)
+            else if (PrecisionComparer.GreaterOrEqual(other.Top, thisBox.Bottom))
             {
                 return other.Top - thisBox.Bottom;
             }
