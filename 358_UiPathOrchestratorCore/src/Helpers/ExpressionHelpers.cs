@@ -168,9 +168,13 @@ namespace UiPath.Orchestrator.Core.Helpers
         private static string GetSqlWhereClause(Expression ex)
         {
             var unaryExpression = ex as UnaryExpression;
-            // Unwrapping here lets negation and conversions through, so !(x.A == 1) yields the
-            // same text as x.A == 1.
-            if (unaryExpression != null) return GetSqlWhereClause(unaryExpression.Operand);
+            // Conversions are unwrapped; a negation wraps the operand's text in NOT (...).
+            if (unaryExpression != null)
+            {
+                return unaryExpression.NodeType == ExpressionType.Not
+                    ? "NOT (" + GetSqlWhereClause(unaryExpression.Operand) + ")"
+                    : GetSqlWhereClause(unaryExpression.Operand);
+            }
 
             var binaryExpression = ex as BinaryExpression;
             if (binaryExpression != null)
