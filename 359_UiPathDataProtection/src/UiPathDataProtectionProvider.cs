@@ -1,5 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using UiPath.IdentityServer.Application.Services;
 using UiPath.IdentityServer.Infrastructure.Data;
@@ -46,11 +47,17 @@ namespace UiPath.DataProtection
 
         private async Task<string> GetEncryptionKeyIdentifierAsync(int partitionId)
         {
-            // If the partition has no such setting, FirstOrDefaultAsync yields null and reading
-            // Value throws a NullReferenceException.
-            return (await _dbContext.Settings.FirstOrDefaultAsync(st =>
+            // If the partition has no such setting, FirstOrDefaultAsync yields null and a
+            // KeyNotFoundException is thrown.
+            var setting = await _dbContext.Settings.FirstOrDefaultAsync(st =>
                 st.Key == Constants.EncryptionKeyIdentifier && st.PartitionId == partitionId,
-                CancellationTokenProvider.Current)).Value;
+                CancellationTokenProvider.Current);
+            if (setting == null)
+            {
+                throw new KeyNotFoundException(
+                    $"Setting '{Constants.EncryptionKeyIdentifier}' not found for partition {partitionId}.");
+            }
+            return setting.Value;
         }
     }
 }
