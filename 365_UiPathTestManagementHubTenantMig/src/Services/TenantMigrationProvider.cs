@@ -261,7 +261,7 @@ namespace UiPath.TestManagementHub.TenantMigration.Services
             {
                 Id = tenantId,
                 TenantName = tenantName,
-                AccountId = Guid.Parse(accountId),
+                AccountId = string.IsNullOrEmpty(accountId) ? (Guid?)null : Guid.Parse(accountId),
                 AccountName = accountName
             };
             return createTenantCmd;
