@@ -27,7 +27,7 @@ namespace UiPath.BrowserInvocation.Installer.Implementations
                 Set(registryType, protocolHandlerRegistryKey ?? "", "", "URL: UiPath Protocol");
                 Set(registryType, protocolHandlerRegistryKey ?? "", "URL Protocol", "");
                 // The browser substitutes the full URL for %1 when it launches the handler.
-                Set(registryType, protocolHandlerRegistryKey + @"\shell\open\command", "", stubPath + " %1");
+                Set(registryType, protocolHandlerRegistryKey + @"\shell\open\command", "", "\"" + stubPath + "\" \"%1\"");
             });
         }
 
