@@ -153,9 +153,11 @@ namespace UiPath.BrowserInvocation.Installer.Implementations
                     return;
                 }
 
-                // Kills only the first matching process; other instances with the same name keep
-                // running.
-                process.FirstOrDefault()?.Kill();
+                // Kills every matching process so no instance keeps running the old executable.
+                foreach (var p in process)
+                {
+                    Safe(() => p.Kill());
+                }
             });
 
             Safe(() =>
@@ -166,7 +168,10 @@ namespace UiPath.BrowserInvocation.Installer.Implementations
                     return;
                 }
 
-                process.FirstOrDefault()?.Kill();
+                foreach (var p in process)
+                {
+                    Safe(() => p.Kill());
+                }
             });
         }
     }
