@@ -64,13 +64,15 @@ namespace UiPath.TestCaseGenerator.Services
                                 // later is added so that it is translated only once.
                                 if (_advancedRegexRequestCache.TryGetValue(request.Value.ToString(), out var regexExpr))
                                 {
-                                    _solver.Assert(_context.MkInRe((SeqExpr)expression, regexExpr));
+                                    if (regexExpr != null)
+                                        _solver.Assert(_context.MkInRe((SeqExpr)expression, regexExpr));
                                 }
                                 else
                                 {
                                     var regex = _regexExpressionBuilder.BuildRegexExpr(request.Value.ToString());
                                     _advancedRegexRequestCache.Add(request.Value.ToString(), regex);
-                                    _solver.Assert(_context.MkInRe((SeqExpr)expression, regex));
+                                    if (regex != null)
+                                        _solver.Assert(_context.MkInRe((SeqExpr)expression, regex));
                                 }
                                 break;
                         }
