@@ -241,21 +241,21 @@ namespace UiPath.Core.Activities.Design
             builder.AddCustomAttributes(typeof(While), new CategoryAttribute("Workflow.Control Flow"));
 
             // Flowchart
-            builder.AddCustomAttributes(typeof(Flowchart), "Workflow.Flowchart");
-            builder.AddCustomAttributes(typeof(FlowDecision), "Workflow.Flowchart");
-            builder.AddCustomAttributes(typeof(FlowSwitch<>), "Workflow.Flowchart");
+            builder.AddCustomAttributes(typeof(Flowchart), new CategoryAttribute("Workflow.Flowchart"));
+            builder.AddCustomAttributes(typeof(FlowDecision), new CategoryAttribute("Workflow.Flowchart"));
+            builder.AddCustomAttributes(typeof(FlowSwitch<>), new CategoryAttribute("Workflow.Flowchart"));
 
             // State Machines
-            builder.AddCustomAttributes(typeof(StateMachine), "Workflow.State Machine");
-            builder.AddCustomAttributes(typeof(State), "Workflow.State Machine");
-            builder.AddCustomAttributes(typeof(Transition), "Workflow");
-            builder.AddCustomAttributes(typeof(FinalState), "Workflow.State Machine");
+            builder.AddCustomAttributes(typeof(StateMachine), new CategoryAttribute("Workflow.State Machine"));
+            builder.AddCustomAttributes(typeof(State), new CategoryAttribute("Workflow.State Machine"));
+            builder.AddCustomAttributes(typeof(Transition), new CategoryAttribute("Workflow"));
+            builder.AddCustomAttributes(typeof(FinalState), new CategoryAttribute("Workflow.State Machine"));
 
             // Error Handling
-            builder.AddCustomAttributes(typeof(Rethrow), "Workflow.Error Handling");
-            builder.AddCustomAttributes(typeof(TerminateWorkflow), "Workflow.Error Handling");
-            builder.AddCustomAttributes(typeof(Throw), "Workflow.Error Handling");
-            builder.AddCustomAttributes(typeof(TryCatch), "Workflow.Error Handling");
+            builder.AddCustomAttributes(typeof(Rethrow), new CategoryAttribute("Workflow.Error Handling"));
+            builder.AddCustomAttributes(typeof(TerminateWorkflow), new CategoryAttribute("Workflow.Error Handling"));
+            builder.AddCustomAttributes(typeof(Throw), new CategoryAttribute("Workflow.Error Handling"));
+            builder.AddCustomAttributes(typeof(TryCatch), new CategoryAttribute("Workflow.Error Handling"));
 
             // Checkpoints
             builder.AddCustomAttributes(typeof(CheckTrue), new CategoryAttribute("Workflow.Checkpoint"));
