@@ -39,6 +39,7 @@ namespace UiPath.Core.Activities.Design
                             // encoded to PNG in memory.
                             stream = new MemoryStream();
                             Properties.Resources.no_image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                            stream.Position = 0;
                         }
                     } else
                     {
