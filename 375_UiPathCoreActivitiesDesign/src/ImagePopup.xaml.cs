@@ -53,7 +53,8 @@ namespace UiPath.Core.Activities.Design
         }
 
         /// <summary>
-        /// Runs once the native handle exists. It closes the popup when no screenshot was set;
+        /// Runs once the native handle exists. It closes the popup when no screenshot was set
+        /// or its image could not be loaded;
         /// otherwise it sizes the popup and places it at the cursor.
         /// </summary>
         private void ImagePopupWnd_SourceInitialized(object sender, System.EventArgs e)
@@ -61,7 +62,7 @@ namespace UiPath.Core.Activities.Design
             try
             {
 
-                if (!InformativeScreenshotSetting)
+                if (!InformativeScreenshotSetting || informativeImage.Source == null)
                 {
                     this.Close();
                     return;
