@@ -39,8 +39,8 @@ namespace UiPath.Core.Activities.Design
             string propertyValueXml = string.Empty;
             try
             {
-                // A null owner makes BeginEdit throw, and the empty catch then ends the dialog
-                // silently.
+                // A null owner makes BeginEdit throw, and the catch then reports the error to
+                // the user.
                 ModelItem currentActivityModelItem = new ModelPropertyEntryToOwnerActivityConverter().Convert(propertyValue.ParentProperty, typeof(ModelItem), false, null) as ModelItem;
                 //Create edit scope using the property value
                 using (ModelEditingScope editingScope = currentActivityModelItem.BeginEdit())
@@ -48,7 +48,7 @@ namespace UiPath.Core.Activities.Design
                     if (propertyValue != null && propertyValue.Value != null)
                     {
                         // Assumes a literal string argument; any other expression throws and the
-                        // dialog is never shown.
+                        // error is shown instead of the dialog.
                         propertyValueXml = (((propertyValue.Value as InArgument<string>).Expression) as Literal<String>).Value;
                     }
                     //Show modal dialog for code text
@@ -70,7 +70,10 @@ namespace UiPath.Core.Activities.Design
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                NativeMessageBox.ShowError(ex.Message);
+            }
         }
     }
 }
