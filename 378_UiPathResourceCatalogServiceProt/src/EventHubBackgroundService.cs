@@ -146,9 +146,9 @@ public class EventHubBackgroundService : IHostedService
                     // partition is then checkpointed again only after its next event.
                     _lastProccesedArgs.Clear();
                 }
-                catch (InvalidOperationException ex)
+                catch (Exception ex)
                 {
-                    // Only InvalidOperationException is caught. If it happens partway through, the
+                    // Any failure is caught and logged. If it happens partway through, the
                     // entries remain and are retried on the next tick.
                     _logger.LogError(ex, "Error {}: Unable to write checkpoint", ex.Message);
                 }
