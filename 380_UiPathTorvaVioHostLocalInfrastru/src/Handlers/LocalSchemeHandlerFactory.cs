@@ -63,7 +63,9 @@ namespace UiPath.TorvaVio.Host.Local.Infrastructure.Handlers
                 // The full path must stay under the web root, so decoded ".." segments that escape
                 // it are answered with not found. Example: root C:\app\web and path "../x.txt"
                 // resolves to C:\app\x.txt and is refused.
-                if (pathOnDisk.StartsWith(this._webAppRoot, StringComparison.OrdinalIgnoreCase) &&
+                if (pathOnDisk.StartsWith(
+                        this._webAppRoot.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar,
+                        StringComparison.OrdinalIgnoreCase) &&
                     File.Exists(pathOnDisk))
                 {
                     var mimeType = ResourceHandler.GetMimeType(Path.GetExtension(pathOnDisk));
@@ -90,7 +92,7 @@ namespace UiPath.TorvaVio.Host.Local.Infrastructure.Handlers
         {
             // URL decoding turns "%20" back into a space, so "my%20file.js" maps to the file "my
             // file.js".
-            return Path.GetFullPath(Path.Combine(this._webAppRoot, WebUtility.UrlDecode(uriAbsolutePath)));
+            return Path.GetFullPath(Path.Combine(this._webAppRoot, WebUtility.UrlDecode(uriAbsolutePath).TrimStart('/', '\\')));
         }
 
         private string ExtractResourceRelativePath(IRequest request)
