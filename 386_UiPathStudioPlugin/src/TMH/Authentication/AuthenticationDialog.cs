@@ -66,7 +66,7 @@ namespace UiPath.Studio.Plugin.TMH.Authentication
             // failure still throws.
             var cookieInfo = CookieFetcher.GetCookieInternal(e.Uri, false);
             // Turns "a=b; c=d" into {a: b, c: d}, with names and values trimmed.
-            var cookies = cookieInfo?.Split(';').Select(value => value.Split('=')).ToDictionary(pair => pair[0].Trim(), pair => pair[1].Trim());
+            var cookies = cookieInfo?.Split(';').Select(value => value.Split(new[] { '=' }, 2)).Where(pair => pair.Length == 2).ToDictionary(pair => pair[0].Trim(), pair => pair[1].Trim());
             // Subscribers are told on every navigation, even when cookies is null or the session
             // cookie is absent.
             this.CookiesFetchedEvent?.Invoke(cookies);
