@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media;
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls.Editors;
 using ActiproSoftware.Windows.Themes;
@@ -33,8 +34,8 @@ namespace UiPath.Studio.Plugin.TMH.Dialogs
 
         private void AutoCompleteBox_PreviewKeyUp(object sender, KeyEventArgs e)
         {
-            // Marking Escape handled here clears only the search box. Window_KeyDown then skips
-            // TryCancel, so the dialog stays open.
+            // Escape here clears only the search box. Window_KeyDown skips TryCancel for keys
+            // coming from a search box, so the dialog stays open.
             if (e.Key == Key.Escape)
             {
                 ClearSearch(sender as AutoCompleteBox);
@@ -77,10 +78,20 @@ namespace UiPath.Studio.Plugin.TMH.Dialogs
 
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            if (!e.Handled && e.Key == Key.Escape)
+            if (!e.Handled && e.Key == Key.Escape && FindAutoCompleteBox(e.OriginalSource) == null)
             {
                 _viewModel.TryCancel();
             }
+        }
+
+        private static AutoCompleteBox FindAutoCompleteBox(object source)
+        {
+            var current = source as DependencyObject;
+            while (current != null && current is not AutoCompleteBox)
+            {
+                current = current is Visual ? VisualTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current);
+            }
+            return current as AutoCompleteBox;
         }
     }
 }
