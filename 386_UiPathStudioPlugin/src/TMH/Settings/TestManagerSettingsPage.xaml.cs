@@ -69,7 +69,14 @@ namespace UiPath.Studio.Plugin.TMH.Settings
 
         private async void Connect_Click(object sender, RoutedEventArgs e)
         {
-            await _viewModel.Connect();
+            try
+            {
+                await _viewModel.Connect();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void Disconnect_Click(object sender, RoutedEventArgs e)
