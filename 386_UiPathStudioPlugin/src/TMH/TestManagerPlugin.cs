@@ -112,8 +112,7 @@ namespace UiPath.Studio.Plugin.TMH
 
         /// <summary>
         /// Runs only for non-Community editions on the "StudioPro" profile. Otherwise no commands
-        /// are created, and UpdateCommands would dereference null command and button fields if a
-        /// subscribed event fired.
+        /// or buttons are created, so the settings handler skips UpdateCommands.
         /// </summary>
         protected override async void ConstructUI()
         {
@@ -265,7 +264,7 @@ namespace UiPath.Studio.Plugin.TMH
         {
             // Only a change to the issue-key property refreshes commands; other settings changes
             // are ignored.
-            if( e.PropertyName == _testManagerService.SettingsService.NameOfTestManagerIssueKey )
+            if( e.PropertyName == _testManagerService.SettingsService.NameOfTestManagerIssueKey && this._unlinkTestIssueButton != null )
             {
                 this.UpdateCommands();
             }
