@@ -34,9 +34,10 @@ namespace UiPath.Vision.OCR.Preprocess
         {
             var dsc = new DocumentSkewChecker();
 
+            EnsureImageFormat(PixelFormat.Format8bppIndexed);
             var angle = dsc.GetSkewAngle(Image);
-            // A reported angle of -90 is treated as no usable skew, and the image is left as it
-            // is.
+            // A reported angle of -90 is treated as no usable skew, and the image is not
+            // rotated.
             if (Utils.IsApproximatelyEqual(-90, angle, 1e-6))
             {
                 return;
