@@ -43,6 +43,7 @@ namespace UiPath.Vision.OCR.Preprocess
                         Image = new Bitmap(positionStream);
                     }
 
+                    _magickImage = null;
                     return base.Detach();
                 }
             }
