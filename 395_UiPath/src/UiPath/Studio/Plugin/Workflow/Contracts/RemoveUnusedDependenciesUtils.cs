@@ -130,8 +130,9 @@ public static class RemoveUnusedDependenciesUtils
         foreach (var topLevelPackage in packageReferences)
         {
             var flatDependencies = projectRestoreResult.Packages
-                .FirstOrDefault(p => p.Package.Id == topLevelPackage.Name)
-                .Dependencies
+                .Where(p => p.Package.Id == topLevelPackage.Name)
+                .Take(1)
+                .SelectMany(p => p.Dependencies)
                 .Select(d => new SubDependency(d.Name , d.Version, d.Version, !unresolved.Contains(d.Name)))
                 .Concat(new[] { new SubDependency(topLevelPackage.Name, topLevelPackage.Version, topLevelPackage.Version, !unresolved.Contains(topLevelPackage.Name)) })
                 .ToList()
