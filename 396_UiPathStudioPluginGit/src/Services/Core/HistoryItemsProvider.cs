@@ -73,15 +73,15 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
 
         private static IEnumerable<Commit> EnumerateCommitsForPath(IRepository repository, string path)
         {
-            // Walks from the head; the walk stops at the first commit lacking the path, so history
-            // before a file was added or after a delete-and-restore gap is cut off.
+            // Walks from the head; commits lacking the path are skipped and the walk goes on, so
+            // history on merged side branches or before a delete-and-restore gap is kept.
             var filter = new CommitFilter { SortBy = CommitSortStrategies.Topological, IncludeReachableFrom = repository.Head };
             foreach (var current in repository.Commits.QueryBy(filter))
             {
                 var entry = current.Tree[path];
                 if (entry == null)
                 {
-                    break;
+                    continue;
                 }
 
                 // Merge commits, with two or more parents, are never listed.
