@@ -281,18 +281,6 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
             }
         }
 
-        /// <summary>
-        /// Assumes the selected branch still exists; an indexer miss gives a null branch and Tip
-        /// would throw.
-        /// </summary>
-        private IList<string> GetRebaseAffectedItems(IRepository repository, string selectedBranchName)
-        {
-            var selectedBranch = repository.Branches[selectedBranchName];
-            // Files are compared between the selected branch tip and the HEAD tip after the
-            // rebase.
-            return _compareCommitsService.EnumerateChangedFiles(repository, selectedBranch.Tip, repository.Head.Tip).ToList();
-        }
-
         private async Task Merge(IGitSession session, string selectedBranch)
         {
             if (!await _ensureActiveBranchWizard.EnsureHasActiveBranch(session))
@@ -316,8 +304,12 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
                 return;
             }
 
+            // The HEAD tip is captured before rebasing so the changed files can be computed against
+            // it afterwards.
+            var baseCommit = session.Execute(r => r.Head.Tip.AsModel());
+
             await _rebaseUiService.Rebase(session, selectedBranch);
-            var changedItems = await session.ExecuteAsync(r => GetRebaseAffectedItems(r, selectedBranch));
+            var changedItems = await session.ExecuteAsync(r => _compareCommitsService.EnumerateChangedFiles(r, r.Lookup<Commit>(baseCommit.Id), r.Head.Tip).ToList());
             _sourceControl.NotifyContentUpdated(new ProjectItemsEventArgs(changedItems.ToHashSet(), OperationType.PostCheckout));
         }
 
