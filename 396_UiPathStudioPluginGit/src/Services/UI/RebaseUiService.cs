@@ -72,7 +72,7 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
         {
             var signature = repository.Head.Tip.Committer;
             var identity = new Identity(signature.Name, signature.Email);
-            var newReference = repository.Branches[newReferenceName];
+            var newReference = newReferenceName == null ? null : repository.Branches[newReferenceName];
             return _rebaseService.Rebase(repository, identity, newReference);
         }
     }
