@@ -256,7 +256,6 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Document
             {
                 IsValidDataFile = false;
                 Validate(nameof(VariationFile));
-                throw;
             }
 
             AvailableSheets = new ObservableCollection<string>(allSheets);
