@@ -444,7 +444,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.Mocking.Services
         {
             var newMockPath = GetMockFilePath(newWorkflowPath);
             // The old mock file must still exist, otherwise there is nothing to move.
-            if (string.IsNullOrEmpty(newMockPath) || !_extendedFileSystem.File.Exists(mockPath))
+            if (string.IsNullOrEmpty(newMockPath) || !_extendedFileSystem.File.Exists(GetAbsolutePath(mockPath)))
             {
                 return string.Empty;
             }
