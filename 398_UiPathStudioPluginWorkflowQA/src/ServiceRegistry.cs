@@ -166,13 +166,12 @@ namespace UiPath.Studio.Plugin.Workflow.QA
                 return;
             
             serviceLocator.RegisterType<IEditableActivitiesFilter, EditableActivitiesFilter>(RegistrationType.AlwaysNew);
-            serviceLocator.RegisterType<IActivityMockingSyncService, ActivityMockingService>(RegistrationType.AlwaysNew);
+            serviceLocator.RegisterType<IActivityMockingSyncService, IActivityMockingService, ActivityMockingService>(RegistrationType.AlwaysNew);
             
             serviceLocator.RegisterType<IDesignerExecutionTrailService, DesignerActivityCoverageService>(RegistrationType.Transient);
             serviceLocator.RegisterType<IDesignerViewAdornerService, DesignerViewAdornerService>(RegistrationType.Transient);
             
             serviceLocator.RegisterType<IDesignerActivitiesCommandsRepository, MockingActivitiesCommandsRepository>(RegistrationType.Transient);
-            serviceLocator.RegisterType<IActivityMockingService, ActivityMockingService>(RegistrationType.AlwaysNew);
         }
 
         /// <summary>
