@@ -89,14 +89,13 @@ namespace UiPath.TestManagementHub.ServiceNow.Connector.Services.Impl
             // nothing is committed until CompleteAsync; if the ping throws, the transaction is
             // disposed uncompleted.
             await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
-            // The capability message is sent before the connection is proven reachable, so a
-            // failed ping still leaves that message sent even though the entity changes are not
-            // completed.
-            await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
             var password = await DecryptPasswordAsync(entity.Password);
             // Uses the raw server URL and user from the command rather than the mapped entity,
             // with the decrypted password, so the check matches exactly what the caller submitted.
             await PingAsync(configuration.ServerUrl, configuration.UserName, password);
+            // The capability message is sent only after the connection is proven reachable, so a
+            // failed ping leaves no message sent while the entity changes are not completed.
+            await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
             await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
             return ConvertEntityToFormFields(entity, password);
         }
