@@ -94,16 +94,13 @@ public class WebHookConfigurationService : IWebHookConfigurationService
         // never reached, so the changes do not commit.
         await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
 
-        // The capabilities message is sent before the ping. It is dispatched even when the ping
-        // later fails and the transaction is not completed.
-        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
-        
         var connection = _serviceUtilities.Mapper.Map<WebHookConnectionDto>(entity);
         connection.Secret = await DecryptSecretAsync(entity.Secret);
         
         // Sends a test event to the new address. Failures surface as configuration errors to the
         // caller.
         await PingAsync(connection);
+        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
 
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
 

@@ -87,8 +87,8 @@ public abstract class XRayConfigurationServiceBase : IXRayConfigurationService
         Guid connectorId,
         CreateOrUpdateXRayConfiguration configuration)
     {
-        // The transaction spans the save, the capability message and the connection check; if the
-        // check throws, CompleteAsync is never reached.
+        // The transaction spans the save and the connection check; if the check throws,
+        // CompleteAsync is never reached and no capability message is sent.
         using var uow = _serviceUtilities.CreateTransactionUow(_dbContextProvider);
         var entity = await GetConnectionByConnectorIdAsync(connectorId);
 
@@ -107,10 +107,6 @@ public abstract class XRayConfigurationServiceBase : IXRayConfigurationService
         // Changes are flushed so the connection check below uses the stored values, but they
         // commit only at CompleteAsync.
         await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
-
-        // The capability message is sent before the connection check, so it goes out even when the
-        // check then fails.
-        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
 
         var jiraConfiguration = _serviceUtilities.Mapper.Map<JiraConfiguration>(entity);
 
@@ -134,6 +130,7 @@ public abstract class XRayConfigurationServiceBase : IXRayConfigurationService
             throw new ConnectorConfigurationException(ApplicationErrorCode.ConnectorConfigurationForCommonError, ErrorCodes.Validation_JiraApi_Incorrect_ServerUrl, ex);
         }
 
+        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
         return await ConvertEntityToFormFieldsAsync(entity);
     }

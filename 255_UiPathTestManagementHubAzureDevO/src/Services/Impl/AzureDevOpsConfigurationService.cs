@@ -120,18 +120,15 @@ public class AzureDevOpsConfigurationService : IAzureDevOpsConfigurationService
         // afterwards; clearing the configuration empties it, so the next update issues a new one.
         entity.Token = string.IsNullOrEmpty(entity.Token) ? Guid.NewGuid().ToString() : entity.Token;
 
-        // Changes are saved before the capability message is sent and the project is pinged, but
-        // the transaction is committed only by CompleteAsync below, so a failed ping throws before
-        // the commit.
+        // Changes are saved before the project is pinged, but the transaction is committed only by
+        // CompleteAsync below, so a failed ping throws before the commit and the capability message.
         await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
-        // The capability message is sent before the ping, so it goes out even when the ping later
-        // rejects the configuration.
-        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
 
         // The token is decrypted again from the entity because, when "***" was sent, the command
         // holds no usable plaintext.
         var pat = await DecryptPatAsync(entity.PersonalAccessToken);
         await PingProjectAsync(entity.ServerUrl, entity.ProjectName, pat);
+        await UpdateConnectorConfigurationAsync(entity, configuration.CorrelationId);
 
         await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
 

@@ -92,14 +92,12 @@ namespace UiPath.TestManagementHub.Jira.Connector.Services.Impl
 
             await OnBeforeSave(entity, configuration);
 
-            // Changes are saved before the bus message and the connection check, but the
-            // transaction only commits at CompleteAsync; if validation throws, the unit of work is
-            // disposed uncommitted.
+            // Changes are saved before the connection check, but the transaction only commits at
+            // CompleteAsync; if validation throws, the unit of work is disposed uncommitted and no
+            // capability message is sent.
             await uow.SaveChangesAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
-            // The capability message is sent before the connection is verified, so it goes out
-            // even when validation then fails.
-            await UpdateConnectorConfigurationAsync(entity, configuration);
             await ValidateConnection(entity);
+            await UpdateConnectorConfigurationAsync(entity, configuration);
 
             await uow.CompleteAsync(_serviceUtilities.OperationContextAccessor.CancellationToken);
 
