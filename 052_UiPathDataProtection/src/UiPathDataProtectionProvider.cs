@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -44,7 +45,12 @@ namespace UiPath.DataProtection
             // Each partition stores its key identifier as a setting row with this key.
             var setting = await _dbContext.Settings.FirstOrDefaultAsync(st => st.Key == Constants.EncryptionKeyIdentifier && st.PartitionId == partitionId, CancellationTokenProvider.Current);
 
-            // Throws NullReferenceException if the partition has no such setting.
+            if (setting == null)
+            {
+                throw new KeyNotFoundException(
+                    $"Setting '{Constants.EncryptionKeyIdentifier}' not found for partition {partitionId}.");
+            }
+
             return setting.Value;
         }
     }
