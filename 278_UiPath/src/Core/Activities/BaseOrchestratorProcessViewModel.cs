@@ -325,7 +325,7 @@ namespace UiPath.Core.Activities
             // Details are found only if the process is in the page already fetched. If it is
             // missing or the data source is null, no properties are generated.
             var currentSelection = ((IDataSource)_processDynamicDataSourceBuilder.DataSource)?.CurrentSelection(process)?.FirstOrDefault()?.Value;
-            if (currentSelection is ReleaseDto processDetails)
+            if (currentSelection is ReleaseDto processDetails && processDetails.Arguments != null)
             {
 
                 List<ArgumentDto> inputArguments = new();
