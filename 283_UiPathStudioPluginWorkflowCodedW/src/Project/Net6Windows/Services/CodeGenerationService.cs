@@ -131,7 +131,7 @@ internal class CodeGenerationService : ICodeGenerationService
         // Saved again because the request has just changed the buffer, and the formatter is given
         // the same text.
         await _simpleDocumentService.SaveDocument(document.FileName);
-        // Formats from line 0, column 0 to the end offset of the last line, which covers the whole
+        // Formats from line 0, column 0 to the end of the last line, which covers the whole
         // document.
         var format = await _omnisharpService.FormatRange(new FormatRangeRequest
         {
@@ -140,7 +140,7 @@ internal class CodeGenerationService : ICodeGenerationService
             Column = 0,
             // for the end of the file
             EndLine = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].Index,
-            EndColumn = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].EndOffset,
+            EndColumn = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].EndOffset - document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].StartOffset,
             Buffer = document.CurrentSnapshot.Text,
             FileName = document.FileName
         });

@@ -253,7 +253,7 @@ public static class OmnisharpExtensions
 }
 
 /// <summary>
-/// Equals compares Id but not FileName, while GetHashCode mixes in FileName but not Id.
+/// Equals and GetHashCode compare position, Id and Text; a null Id or Text hashes as zero.
 /// </summary>
 public class QuickFixEqualityComparer : IEqualityComparer<QuickFix>
 {
@@ -269,6 +269,6 @@ public class QuickFixEqualityComparer : IEqualityComparer<QuickFix>
     public int GetHashCode([DisallowNull] QuickFix obj)
     {
         return obj.Line.GetHashCode() ^ obj.EndLine.GetHashCode() ^ obj.Column.GetHashCode() ^
-               obj.EndColumn.GetHashCode() ^ obj.FileName.GetHashCode() ^ obj.Text.GetHashCode();
+               obj.EndColumn.GetHashCode() ^ (obj.Id?.GetHashCode() ?? 0) ^ (obj.Text?.GetHashCode() ?? 0);
     }
 }
