@@ -70,6 +70,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
         /// </summary>
         private async void ConfigureExtraction_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
             ConfigureExtractionWindow configWindow = null;
             var extractorTaxonomyConfiguration = _extractorTaxonomyConfigurationService.GetConfiguration();
 
@@ -95,6 +97,11 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
             WindowUtils.TrySetWindowProportionalToParentSize(configWindow, this, 0.5, 1.0 / 3);
 
             configWindow?.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
     }
 }

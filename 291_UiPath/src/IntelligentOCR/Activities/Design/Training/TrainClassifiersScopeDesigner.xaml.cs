@@ -37,6 +37,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
 
         private async void ConfigureClassification_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
             // Declared before the await so the save callback can capture the window that is
             // assigned afterwards.
             ConfigureClassificationWindow configWindow = null;
@@ -60,6 +62,11 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
             // Sizing relative to this designer is done before the blocking ShowDialog call.
             configWindow.TrySetWindowProportionalToParentSize(this);
             configWindow.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
     }
 }

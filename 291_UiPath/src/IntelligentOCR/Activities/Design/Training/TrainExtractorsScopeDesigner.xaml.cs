@@ -56,6 +56,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
 
         private async void ConfigureExtraction_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
             // The variable is declared before the await because the save callback captures it; it
             // is assigned by the time the window can call back.
             ConfigureExtractionWindow configWindow = null;
@@ -81,6 +83,11 @@ namespace UiPath.IntelligentOCR.Activities.Design.Training
             // Size is set before ShowDialog because the call blocks until the window closes.
             configWindow.TrySetWindowProportionalToParentSize(this);
             configWindow.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
     }
 }

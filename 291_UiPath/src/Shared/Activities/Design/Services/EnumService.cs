@@ -14,8 +14,8 @@ namespace UiPath.Shared.Activities.Design.Services
 			{
 				if (literal == null) return null;
 				// Example: for enum Mode with member Fast = 1, a literal 1 gives "Mode.Fast". A
-				// literal that cannot be unboxed to int is traced and gives null.
-				return $"{enumType.Name}.{Enum.GetName(enumType, (int)literal)}";
+				// literal that is no enum and cannot be unboxed to int is traced and gives null.
+				return $"{enumType.Name}.{Enum.GetName(enumType, literal is Enum ? Convert.ToInt32(literal) : (int)literal)}";
 			}
 			catch (Exception ex)
 			{
@@ -34,7 +34,7 @@ namespace UiPath.Shared.Activities.Design.Services
 			if (regex.IsMatch(expressionText.Trim())
 			    && enumType.TryParseEnum(expressionText.Trim(), out var value))
 			{
-				return (int)value;
+				return Convert.ToInt32(value);
 			}
 			return null;
 		}
