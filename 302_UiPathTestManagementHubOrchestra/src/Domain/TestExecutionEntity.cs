@@ -15,7 +15,7 @@ public class TestExecutionEntity : BaseGuidEntity, ICreationTracking, ITenantAwa
     /// </summary>
     [Column("TestSetExecutionId")]
     public Guid? TestSetExecutionId { get; set; }
-    [ForeignKey(nameof(Id))]
+    [ForeignKey(nameof(TestSetExecutionId))]
     public virtual TestSetExecutionEntity TestSetExecution { get; set; }
 
     [Column("BatchExecutionKey")]
