@@ -63,7 +63,7 @@ namespace UiPath.Service.Core
 
             _executionProperties.CopyFrom(_jobModel);
 
-            Arguments = $"--additionalprobingpath {InstallPackageCommand.DefaultPackagesFolder} {_jobModel.WorkflowFile.PackageId}.dll";
+            Arguments = $"--additionalprobingpath \"{InstallPackageCommand.DefaultPackagesFolder}\" {_jobModel.WorkflowFile.PackageId}.dll";
             await base.Start();
             // Asynchronous reads can only begin after the process exists, so these calls must
             // follow base.Start.

@@ -26,7 +26,7 @@ namespace UiPath.Service.Impl
             else
             {
                 Executable = "dotnet";
-                Arguments = $"\"{FileHelpers.GetAppPath("UiPath.Executor.NetCore.dll")}\" {id} \"{projectFileName}\" --additionalprobingpath {NuGet.InstallPackageCommand.DefaultPackagesFolder}";
+                Arguments = $"\"{FileHelpers.GetAppPath("UiPath.Executor.NetCore.dll")}\" {id} \"{projectFileName}\" --additionalprobingpath \"{NuGet.InstallPackageCommand.DefaultPackagesFolder}\"";
             }
         }
 
