@@ -51,9 +51,9 @@ namespace UiPath.Scheduler.Core.BackgroundTasks {
         Task<IEnumerable<IBackgroundTaskInfo>> CheckRecoverFromAcquiredTimeoutAsync(int batchSize, CancellationToken ct = default);
 
         /// <summary>
-        /// Running timeouts split into tasks released for another attempt and tasks marked failed.
+        /// Running timeouts split into tasks marked failed and tasks released for another attempt.
         /// </summary>
-        Task<(IEnumerable<IBackgroundTaskInfo> releasedTasks, IEnumerable<IBackgroundTaskInfo> failedTasks)> CheckRecoverFromRunningTimeoutAsync(int batchSize, CancellationToken ct = default);
+        Task<(IEnumerable<IBackgroundTaskInfo> failed, IEnumerable<IBackgroundTaskInfo> retried)> CheckRecoverFromRunningTimeoutAsync(int batchSize, CancellationToken ct = default);
 
         Task<BackgroundTaskCount> GetTaskCountByCorrelationIdAsync(Guid correlationId, CancellationToken ct = default);
     }
