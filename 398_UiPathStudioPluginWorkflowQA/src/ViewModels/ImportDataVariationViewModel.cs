@@ -199,10 +199,8 @@ namespace UiPath.Studio.Plugin.Workflow.QA.ViewModels
             }
             catch
             {
-                // Disables import for this file, then rethrows so the caller still sees the
-                // failure; AvailableSheets is not updated in that case.
+                // Disables import for this file; AvailableSheets is emptied.
                 this.CanImportFile = false;
-                throw;
             }
 
             this.AvailableSheets = new ObservableCollection<string>(availableSheets);
