@@ -4,6 +4,7 @@ using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services;
 using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.CodedWorkflows.Project.Net6Windows.Utilities;
 using UiPath.Studio.Plugin.Workflow.Contracts.CodedWorkflows.Generation.Models;
 using Xunit;
 
@@ -46,6 +47,24 @@ namespace Enterprise.Tests.P283
             var fallback = await Parse("public class Robot { public void Run() { Go(); } }", "public class Workflow { }", "public void Execute() { }");
             Assert.Equal("Go();\n", fallback.GeneratedCode);
             Assert.Empty(fallback.AdditionalMembers);
+        }
+
+        [Fact]
+        public async Task A_reply_in_a_file_scoped_namespace_gives_the_body_of_the_target_method()
+        {
+            var changes = await Parse("```csharp\nnamespace N;\npublic class Robot\n{\n    public void Execute() { Log(1); }\n}\n```", "public class Robot { }", "public void Execute() { }");
+
+            Assert.Equal("Log(1);\n", changes.GeneratedCode);
+        }
+
+        [Fact]
+        public void Sorting_the_members_of_the_edited_class_keeps_its_constructors_events_and_nested_types()
+        {
+            var type = SyntaxFactory.ParseMemberDeclaration("class A { void M() { } public A() { } int f; event System.Action E; class B { } }");
+
+            var sorted = (TypeDeclarationSyntax)type.SortMembers();
+
+            Assert.Equal(new[] { "int f;", "void M() { }", "public A() { }", "event System.Action E;", "class B { }" }, sorted.Members.Select(m => m.ToString()));
         }
     }
 }

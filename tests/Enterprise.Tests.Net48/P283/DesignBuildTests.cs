@@ -61,6 +61,20 @@ namespace Enterprise.Tests.P283
         }
 
         [Fact]
+        public void Abstract_and_bodiless_partial_methods_keep_their_declarations_in_the_design_build()
+        {
+            var (fileSystem, _, service) = Create(A, Workflow);
+            fileSystem.File.WriteAllText(A, "namespace P { public abstract partial class A { public abstract int Get(int a); partial void Run(); } }");
+            service.MarkDirty(A);
+
+            var code = service.GetSyntaxTrees().Item1.First().SyntaxTree.ToString();
+
+            Assert.Contains("public abstract int Get(int a);", code);
+            Assert.Contains("partial void Run();", code);
+            Assert.DoesNotContain("NotImplementedException", code);
+        }
+
+        [Fact]
         public void A_project_with_only_its_generated_workflow_file_has_no_design_build_and_a_file_added_later_joins_it()
         {
             var (_, assembly, service) = Create(Workflow);

@@ -171,7 +171,11 @@ namespace Enterprise.Tests.P291
             Assert.Equal(5, enums.ParseExpression(typeof(DayOfWeek), " dayofweek.FRIDAY "));
             Assert.Null(enums.ParseExpression(typeof(DayOfWeek), "Friday"));
             Assert.Null(enums.ParseExpression(typeof(DayOfWeek), "DayOfWeek.Holiday"));
+            Assert.Equal("Shade.Dark", enums.GetExpressionTextFromLiteral(typeof(Shade), Shade.Dark));
+            Assert.Equal(1, enums.ParseExpression(typeof(Shade), "Shade.Dark"));
         }
+
+        private enum Shade : byte { Light, Dark }
 
         private static AggregateDocumentKeywordVector Vector(string id, int documents, params string[] termsByScore)
         {

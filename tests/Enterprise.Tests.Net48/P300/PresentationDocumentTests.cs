@@ -1,9 +1,12 @@
+using System.Data;
 using System.IO;
 using System.Linq;
+using DocumentFormat.OpenXml;
 using UiPath.Presentations;
 using UiPath.Presentations.PresentationFile;
 using UiPath.Presentations.PresentationFile.Models;
 using Xunit;
+using A = DocumentFormat.OpenXml.Drawing;
 
 namespace Enterprise.Tests.P300
 {
@@ -34,6 +37,18 @@ namespace Enterprise.Tests.P300
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void SlideTable_WithEmptyCells_IsReadWithEmptyValues()
+        {
+            A.TableCell Cell(string text) => new A.TableCell(new A.TextBody(new A.BodyProperties(),
+                new A.Paragraph(text == null ? new A.EndParagraphRunProperties() : (OpenXmlElement)new A.Run(new A.Text(text)))));
+            var table = new PptOpenXmlTable(new A.Table(new A.TableProperties { FirstRow = true },
+                new A.TableRow(Cell("Name"), Cell(null)), new A.TableRow(Cell("Jo"), Cell(null)))).GetDataTable();
+
+            Assert.Equal(new[] { "Name", "Column1" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new object[] { "Jo", "" }, table.Rows[0].ItemArray);
         }
 
         [Fact]

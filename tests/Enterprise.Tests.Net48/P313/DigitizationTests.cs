@@ -110,6 +110,14 @@ namespace Enterprise.Tests.P313
         }
 
         [Fact]
+        public async Task A_blank_page_is_read_with_no_height()
+        {
+            var (document, _) = await Digitized.PlainText("doc3", "first page\n\n\n \n\n\nthird page");
+
+            Assert.Equal(new[] { 1.0, 0, 1 }, document.Pages.Select(p => p.Size.Height));
+        }
+
+        [Fact]
         public async Task Page_numbers_at_the_foot_of_each_page_are_kept_as_footers()
         {
             var document = await Digitized.Digitize(await Digitized.Text("doc2",

@@ -52,6 +52,8 @@ namespace Enterprise.Tests.P316
 
             Assert.Equal(("Path is too long", HttpStatusCode.BadRequest), (error.Message, error.StatusCode));
             Assert.Equal("Bad request", ((HttpOperationException)fromMessage).ToOrchestratorException().Message);
+            var fromPage = (HttpOperationException)(await FailedCall(404, "<html>gateway</html>")).Exception.InnerException;
+            Assert.Equal(HttpStatusCode.NotFound, fromPage.ToOrchestratorException().StatusCode);
             Assert.Equal("connection refused",
                 new HttpRequestException("send failed", new Exception("connection refused")).ToOrchestratorException().Message);
         }

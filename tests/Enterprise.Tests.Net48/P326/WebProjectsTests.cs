@@ -78,6 +78,26 @@ namespace Enterprise.Tests.P326
         }
 
         [Fact]
+        public async Task Update_operations_match_the_stored_relative_hashes_and_upload_from_the_full_path()
+        {
+            var fileSystem = new MockFileSystem();
+            fileSystem.AddFile(P("/project/Main.xaml"), new MockFileData("main"));
+            fileSystem.AddFile(P("/project/Flows/Sub.xaml"), new MockFileData("sub"));
+            var tracker = await OpenTracker(fileSystem);
+            var webProject = new WebProject
+            {
+                LocalProjectPath = P("/project"),
+                OriginalFilesHash = tracker.GetProjectFilesHash(P("/project")),
+                OriginalFolders = await tracker.GetFreshTrackedProjectFoldersAsync(),
+            };
+            fileSystem.File.WriteAllText(P("/project/Main.xaml"), "edited");
+
+            var update = Assert.Single(await tracker.GetUpdateOperationsFromDifferences(webProject));
+
+            Assert.Equal((ProjectBulkUpdateOperationType.Update, "Main.xaml", ".", P("/project/Main.xaml")), (update.Operation, update.Name, update.Path, update.LocalResourcePath));
+        }
+
+        [Fact]
         public async Task Changes_are_local_when_a_file_differs_and_remote_when_the_snapshot_date_differs()
         {
             var fileSystem = new MockFileSystem();

@@ -110,6 +110,29 @@ namespace Enterprise.Tests.P327
             Assert.Contains(codeError, f.Removed);
         }
 
+        [Fact]
+        public async Task SwitchingDocumentsKeepsOnlyTheFetchedDesignerErrorsOfTheNewFile()
+        {
+            var f = new ErrorsFixture("Main.xaml");
+            var error = Error("E", "Flow.xaml");
+            var stale = Error("S", "Flow.xaml");
+            var fetched = new TaskCompletionSource<IEnumerable<ErrorSource>>();
+            var workflow = new Mock<IDocument>();
+            workflow.SetupGet(d => d.FilePath).Returns("Flow.xaml");
+            f.Designers.Setup(d => d.GetErrorsAsync("Flow.xaml")).Returns(fetched.Task);
+            var oldDocument = f.Documents.Object.ActiveDocument;
+            f.Documents.SetupGet(d => d.ActiveDocument).Returns(workflow.Object);
+
+            f.Documents.Raise(d => d.ActiveDocumentChanged += null, f.Documents.Object, new ChangeEventArgs<IDocument>(oldDocument, workflow.Object));
+            // A designer change arrives while the new file's errors are being fetched.
+            f.Designers.Raise(d => d.ErrorsChanged += null, new ErrorsChangedEventArgs("Flow.xaml", new[] { stale }));
+            fetched.SetResult(new[] { error, Error("W", "Flow.xaml", TraceLevel.Warning) });
+            await Task.Delay(50);
+
+            Assert.Equal(new[] { error }, f.Service.GetErrors());
+            Assert.Equal(new[] { stale }, f.Removed);
+        }
+
         private sealed class CardFixture
         {
             public readonly Mock<IWorkflowFixShellEndpoint> Endpoint = new Mock<IWorkflowFixShellEndpoint>();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions.TestingHelpers;
 using System.Threading;
@@ -73,6 +74,19 @@ namespace Enterprise.Tests.P335
 
             Assert.Equal("mine", fileSystem.File.ReadAllText("/copy/keep.txt"));
             Assert.False(fileSystem.File.Exists("/copy/project.json"));
+        }
+
+        [Fact]
+        public async Task A_copy_of_an_unchanged_file_is_sent_as_an_add_and_its_original_is_kept()
+        {
+            var tracker = new WebProjectChangesTracker(Mock.Of<UiPath.Studio.Contracts.Desktop.IProjectService>(), new MockFileSystem());
+            var folders = new[] { "/p" };
+
+            var operations = await tracker.GetUpdateOperations(new Dictionary<string, string> { ["/p/Main.xaml"] = "h" }, folders,
+                new Dictionary<string, string> { ["/p/Main.xaml"] = "h", ["/p/Copy.xaml"] = "h" }, folders, "/p");
+
+            var add = Assert.Single(operations);
+            Assert.Equal((UiPath.Studio.Shell.WebProjects.Models.ProjectBulkUpdateOperationType.Add, "/p/Copy.xaml"), (add.Operation, add.LocalResourcePath));
         }
 
         private static IWorkflowProjectModel Workflow(OutputType outputType, TargetFramework framework, bool isTemplate = false,

@@ -82,6 +82,22 @@ namespace Enterprise.Tests.P353
             Assert.Equal("data:application/pdf;base64," + Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 optimized")), await info.GetFormattedData(Context("doc1")));
         }
 
+        private sealed class ChunkedStream : MemoryStream
+        {
+            public ChunkedStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 4));
+        }
+
+        [Fact]
+        public async Task A_stream_that_gives_its_bytes_in_chunks_is_stored_whole()
+        {
+            var bytes = Encoding.ASCII.GetBytes("%PDF-1.4 read in chunks");
+
+            var pdf = await Content.CreateContentFromStreamAsync(Context("doc1"), new ChunkedStream(bytes), "application/pdf");
+
+            Assert.Equal("data:application/pdf;base64," + Convert.ToBase64String(bytes), await DocumentInfoProvider.CreateDataUri(pdf));
+        }
+
         [Fact]
         public async Task Stored_results_are_read_back_and_a_shorter_save_replaces_a_longer_one()
         {

@@ -27,10 +27,10 @@ namespace Enterprise.Tests.P369
                     Assert.Equal("URL: UiPath Protocol", key.GetValue(""));
                     Assert.Equal("", key.GetValue("URL Protocol"));
                 }
-                Assert.Equal(@"C:\Studio\Robot JS Add-on\UiPath.RobotWebAccess.exe %1", Command());
+                Assert.Equal(@"""C:\Studio\Robot JS Add-on\UiPath.RobotWebAccess.exe"" ""%1""", Command());
 
                 new BrowserInvocationCustomActions().OnUpdate(@"D:\Studio\", true);
-                Assert.Equal(@"D:\Studio\Robot JS Add-on\UiPath.RobotWebAccess.exe %1", Command());
+                Assert.Equal(@"""D:\Studio\Robot JS Add-on\UiPath.RobotWebAccess.exe"" ""%1""", Command());
 
                 actions.OnUninstall(@"D:\Studio", true);
                 Assert.Null(Registry.CurrentUser.OpenSubKey(ProtocolKey));

@@ -221,6 +221,47 @@ namespace Enterprise.Tests.P396
             }
         }
 
+        private static Commit CommitAll(Repository repository, string message)
+        {
+            Commands.Stage(repository, "*");
+            var author = new Signature("Tester", "tester@example.com", DateTimeOffset.Now);
+            return repository.Commit(message, author, author);
+        }
+
+        [Fact]
+        public void A_lone_commit_counts_every_file_in_its_folders_as_changed()
+        {
+            using (var repo = new TempRepository())
+            using (var repository = new Repository(repo.Root))
+            {
+                var files = new[] { repo.Write(Path.Combine("Flows", "Login.xaml"), "a"), repo.Write("Main.xaml", "b") };
+
+                var changed = new CompareCommitsService(FileSystem).EnumerateChangedFiles(repository, null, CommitAll(repository, "base"));
+
+                Assert.Equal(files, changed.OrderBy(p => p, StringComparer.Ordinal));
+            }
+        }
+
+        [Fact]
+        public void A_file_history_goes_on_past_a_delete_and_restore()
+        {
+            using (var repo = new TempRepository())
+            using (var repository = new Repository(repo.Root))
+            {
+                var main = repo.Write("Main.xaml", "a");
+                CommitAll(repository, "add");
+                Commands.Remove(repository, "Main.xaml");
+                repo.Write("Other.xaml", "o");
+                CommitAll(repository, "delete");
+                repo.Write("Main.xaml", "b");
+                CommitAll(repository, "restore");
+
+                var history = new HistoryItemsProvider().Enumerate(repository, main);
+
+                Assert.Equal(new[] { "restore", "add" }, history.Select(h => h.ShortMessage));
+            }
+        }
+
         [Fact]
         public void Git_file_states_map_to_the_source_control_statuses()
         {

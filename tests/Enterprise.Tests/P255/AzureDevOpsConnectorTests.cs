@@ -189,6 +189,7 @@ public class AzureDevOpsConnectorTests
         Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Invalid_PersonalAccessToken, await Refusal(HttpStatusCode.Unauthorized));
         Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Project_Or_ServerUrl_Wrong, await Refusal(HttpStatusCode.NotFound));
         Assert.Equal(UiPath.TestManagementHub.Common.Validators.ErrorCodes.Validation_AzureDevOpsConnector_Connection_Not_Reachable, await Refusal(HttpStatusCode.InternalServerError));
+        Assert.Empty(host.Messages<UpdateConnectorCapabilities>());
     }
 
     private static JObject WorkItemEvent(string eventType, int id, string title, int rev = 1, string id2 = "e1", object fields = null) => JObject.FromObject(new

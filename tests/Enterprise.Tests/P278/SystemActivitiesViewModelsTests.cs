@@ -189,6 +189,25 @@ namespace Enterprise.Tests.P278
             Assert.Equal(new[] { "Limit", "Token" }, builder.AssetNameDataSource.Data.Select(a => a.Name));
             Assert.Equal(AssetDtoValueType.Credential, builder.GetAssetType("Login"));
             Assert.Equal("3", server.Requests.Single(r => r.Url.StartsWith("/odata/Assets")).Folder);
+
+            var unfiltered = new AssetNameDynamicDataSourceBuilder(new AccessProvider(server.Url), new NoServices(), "Shared/Sales");
+            await unfiltered.GetDynamicDataSourceAsync("", 10, 0);
+            Assert.Equal(new[] { "Limit", "Login", "Token" }, unfiltered.AssetNameDataSource.Data.Select(a => a.Name));
+        }
+
+        [Fact]
+        public async Task Sort_column_menu_switches_from_a_set_column_name_to_another_selector()
+        {
+            var vm = new SortDataTableViewModel { ModelItem = new Model() };
+            await vm.InitializeAsync();
+            vm.ColumnName.Value = new InArgument<string>("Name");
+
+            var toDataColumn = vm.ColumnName.GetMenuActions()[0];
+            await toDataColumn.Handler(toDataColumn);
+
+            Assert.True(vm.DataColumn.IsVisible);
+            Assert.False(vm.ColumnName.IsVisible);
+            Assert.Null(vm.ColumnName.Value);
         }
 
         [Fact]

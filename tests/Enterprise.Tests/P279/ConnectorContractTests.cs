@@ -81,4 +81,12 @@ public class ConnectorContractTests
             + "|Error|Boom|" + NewLine + NewLine, text);
         Assert.Equal("no table here", converter.Convert("no table here"));
     }
+
+    [Theory]
+    [InlineData("Test failed|1", "Test failed|1 ")]
+    [InlineData("Test failed\n2024-01-01\n5s\nDetails: none\n|Info|Boom|", "Test failed 2024-01-01 5s\n\nDetails: none")]
+    public void Defect_description_without_a_log_table_converts_its_lines(string description, string expected)
+    {
+        Assert.Equal(expected.Replace("\n", NewLine), new DefectDescriptionSimpleTextAreaConverter().Convert(description));
+    }
 }

@@ -121,12 +121,15 @@ namespace Enterprise.Tests.P286
         }
 
         [Fact]
-        public async Task A_server_error_gives_no_subscribers()
+        public async Task A_server_error_fails_the_lookup_and_is_not_kept_as_no_subscribers()
         {
             var server = new Server { Answer = () => throw new OrchestratorClientException("down", null) };
             var store = new DefaultEventSubscribersStore(server, new EventSubscribersCache(new MemoryCache(new MemoryCacheOptions())), NullLogger<DefaultEventSubscribersStore>.Instance);
 
-            Assert.Empty(await store.GetSubscribersAsync(3, "job.created", null, default));
+            await Assert.ThrowsAsync<OrchestratorClientException>(() => store.GetSubscribersAsync(3, "job.created", null, default));
+
+            server.Answer = () => new List<WebhookDto> { new WebhookDto { Id = 1, Url = "http://127.0.0.1/all", Enabled = true, SubscribeToAllEvents = true } };
+            Assert.Single(await store.GetSubscribersAsync(3, "job.created", null, default));
         }
 
         [Fact]

@@ -73,6 +73,13 @@ namespace Enterprise.Tests.P309
             internal override Task<bool> LoadDCsFromCacheAsync(LdapConfig ldapConfig) => Task.FromResult(true);
         }
 
+        // One domain served by two controllers in one layer.
+        private sealed class TwoControllers : LdapConnectionCache
+        {
+            public override LdapDomainConfig GetLdapDomainConfig(LdapConfig config, string domainName) =>
+                new() { DomainName = domainName, LdapUrls = { new List<string> { "dc1", "dc2" } }, Mutex = new SemaphoreSlim(1) };
+        }
+
         private sealed class TestAdapter : LdapADAdapter
         {
             public readonly FakeDriver Driver = new();
@@ -113,6 +120,19 @@ namespace Enterprise.Tests.P309
 
             adapter.ClientInit = () => throw new LdapException(81, "server down");
             Assert.Equal(Resource.DomainUnreachable, (await Assert.ThrowsAsync<ArgumentException>(() => contract.ValidateConfigurationAsync(Configuration))).Message);
+        }
+
+        [Fact]
+        public async Task Driver_MovesOnToTheNextControllerWhenOneIsUnavailable()
+        {
+            var driver = new MsLdapDriver(new LdapConfig(), new TwoControllers(), new UiPathLogger<MsLdapDriver>(NullLoggerFactory.Instance));
+            driver._createLdapClient = (_, _, url, _) => new FakeClient { DcUrl = url };
+            var calls = 0;
+
+            var url = await driver.RetryAsync("corp.test", client => calls++ == 0 ? throw new LdapException(81, "server down") : Task.FromResult(client.DcUrl));
+
+            Assert.Equal(2, calls);
+            Assert.StartsWith("dc", url);
         }
 
         [Fact]

@@ -179,6 +179,7 @@ namespace Enterprise.Tests.P309
                 ["givenName"] = new[] { Encoding.UTF8.GetBytes("Jo") },
                 ["sn"] = new[] { Encoding.UTF8.GetBytes("Doe") },
                 ["mail"] = new[] { Encoding.UTF8.GetBytes("jo@corp.test") },
+                ["l"] = new[] { Encoding.UTF8.GetBytes("Berlin") },
                 ["objectSid"] = new[] { JoSid }
             }));
             var domainConfig = new LdapDomainConfig("corp.test", "127.0.0.1");
@@ -190,7 +191,7 @@ namespace Enterprise.Tests.P309
             Assert.Equal("DC=corp,DC=test", domainConfig.DefaultNameContext);
             ConvertDomain toNetbios = (string domain, out string netbios) => { netbios = domain == "corp.test" ? "CORP" : null; return netbios != null; };
             var user = entries.Single().ToDirectoryUser(toNetbios);
-            Assert.Equal(("S-1-5-21-1-2-3-1104@CORP", "Jo", "Doe", "jo@corp.test"), (user.Identifier, user.FirstName, user.LastName, user.Email));
+            Assert.Equal(("S-1-5-21-1-2-3-1104@CORP", "Jo", "Doe", "jo@corp.test", "Berlin"), (user.Identifier, user.FirstName, user.LastName, user.Email, user.City));
             Assert.Equal("CN=Jo Doe,OU=Staff,DC=corp,DC=test", user.DistinguishedName);
             Assert.Empty(await client.SearchAsync<SearchResultEntry>(LdapFilterBuilder.BuildResolveByEntityNameFilter("nobody", DirectoryEntityType.User), Constants.AttributeList, 2));
         }

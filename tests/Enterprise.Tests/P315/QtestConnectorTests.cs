@@ -249,6 +249,9 @@ public class QtestConnectorTests
         using var scope = host.Provider.CreateScope();
 
         var refused = await Assert.ThrowsAsync<CustomValidationException>(() => Controller(host, scope).UpdateConfiguration(connection.Id, Form(host, "secret", defectType: "None", requirements: false)));
+        var noDefectType = Form(host, "secret");
+        noDefectType.Remove("defectType");
+        await Assert.ThrowsAsync<CustomValidationException>(() => Controller(host, scope).UpdateConfiguration(connection.Id, noDefectType));
         Assert.Empty(host.QtestRequests);
         var messages = new List<string>();
         foreach (var code in new[] { 401, 403, 404 })

@@ -108,10 +108,11 @@ public class PackagesMigrationTests : IDisposable
     }
 
     [Fact]
-    public async Task Cloud_source_takes_the_first_new_package_of_each_month_and_syncs_it_to_the_site()
+    public async Task Cloud_source_takes_every_new_package_of_each_month_and_syncs_them_to_the_site()
     {
         var old = Package(Path.Combine(_root, "remote"), "Old", "1.0.0");
         var fresh = Package(Path.Combine(_root, "remote"), "Proc", "3.0.0");
+        var tool = Package(Path.Combine(_root, "remote"), "Tool", "1.0.0");
         string Entry(string name, string mime, string href, string path, string created) =>
             $"{{\"name\":\"{name}\",\"size\":{new FileInfo(fresh).Length},\"mime\":\"{mime}\",\"href\":\"{href}\",\"path\":\"{path}\",\"crtime\":\"{created}\",\"mtime\":\"{created}\"}}";
         var handler = new Listing();
@@ -119,8 +120,10 @@ public class PackagesMigrationTests : IDisposable
         handler.Bodies[tenantRoot] = "[" + Entry("2020", "inode/directory", tenantRoot + "2020/", "", "2020-01-01T00:00:00Z") + "]";
         handler.Bodies[tenantRoot + "2020/"] = "[" + Entry("01", "inode/directory", tenantRoot + "2020/01/", "", "2020-01-01T00:00:00Z") + "]";
         handler.Bodies[tenantRoot + "2020/01/"] = "[" + Entry("Old.1.0.0.nupkg", "application/octet-stream", "http://proc.test/old", old.Replace("\\", "/"), "2019-01-01T00:00:00Z")
-                                                  + "," + Entry("Proc.3.0.0.nupkg", "application/octet-stream", "http://proc.test/fresh", fresh.Replace("\\", "/"), "2020-02-01T00:00:00Z") + "]";
+                                                  + "," + Entry("Proc.3.0.0.nupkg", "application/octet-stream", "http://proc.test/fresh", fresh.Replace("\\", "/"), "2020-02-01T00:00:00Z")
+                                                  + "," + Entry("Tool.1.0.0.nupkg", "application/octet-stream", "http://proc.test/tool/fresh", tool.Replace("\\", "/"), "2020-03-01T00:00:00Z") + "]";
         handler.Bodies["http://proc.test/fresh"] = Convert.ToBase64String(File.ReadAllBytes(fresh));
+        handler.Bodies["http://proc.test/tool/fresh"] = Convert.ToBase64String(File.ReadAllBytes(tool));
         using var http = new HttpClient(new DecodingHandler(handler));
         var site = Path.Combine(_root, "site");
         var output = new Output();
@@ -133,8 +136,9 @@ public class PackagesMigrationTests : IDisposable
         await process.ExecuteAsync();
 
         Assert.Empty(output.Errors);
-        Assert.Equal(1, process.Stats.TotalMigrated);
+        Assert.Equal(2, process.Stats.TotalMigrated);
         Assert.True(File.Exists(Path.Combine(site, "data", "Orchestrator-host", "Processes", "Proc", "Proc.3.0.0.nupkg")));
+        Assert.True(File.Exists(Path.Combine(site, "data", "Orchestrator-host", "Processes", "Tool", "Tool.1.0.0.nupkg")));
         Assert.Equal("Basic", http.DefaultRequestHeaders.Authorization.Scheme);
     }
 

@@ -21,7 +21,8 @@ namespace Enterprise.Tests.P332
 
         private sealed class Settings : IPersistentLogSettings
         {
-            public string LogsDatabaseKey { get; } = "p332-tests-" + Guid.NewGuid();
+            public Settings(string keyPrefix = "p332-tests-") => LogsDatabaseKey = keyPrefix + Guid.NewGuid();
+            public string LogsDatabaseKey { get; }
             public int LogsMaxBatchSize => 3;
             public TimeSpan LogsFlushInterval => TimeSpan.FromMilliseconds(20);
         }
@@ -35,10 +36,12 @@ namespace Enterprise.Tests.P332
             }
         }
 
-        [Fact]
-        public async Task PostedLogs_AreStored_SentInBatches_AndKeptUntilConsumed()
+        [Theory]
+        [InlineData("p332-tests-")]
+        [InlineData("???")] // its Base64 name holds a slash
+        public async Task PostedLogs_AreStored_SentInBatches_AndKeptUntilConsumed(string keyPrefix)
         {
-            var settings = new Settings();
+            var settings = new Settings(keyPrefix);
             var delivered = new ConcurrentQueue<string>();
             var batchSizes = new ConcurrentQueue<int>();
             var refusedOnce = 0;

@@ -104,6 +104,21 @@ public class SchedulerCoreTests
     }
 
     /// <summary>
+    /// A run that ends past the misfire threshold of a cron's last occurrence gets no next run,
+    /// and the schedule ends instead of the rescheduling failing.
+    /// </summary>
+    [Fact]
+    public async Task MissedLastCronOccurrenceGivesNoNextRun()
+    {
+        var ended = new BackgroundTaskExecutionContext(new BackgroundTaskInfo { ScheduledTime = new DateTime(2019, 6, 1, 0, 0, 0, DateTimeKind.Utc) }, _queueStore);
+
+        var next = await new CronScheduler().GetNextExecutionOptionsAsync(new ScheduleInfo { Id = Guid.NewGuid() },
+            new CronScheduleConfig { CronExpression = "0 0 12 1 1 ? 2020", MisfireTresholdSeconds = 60 }, new ScheduleArgs(ended));
+
+        Assert.Null(next);
+    }
+
+    /// <summary>
     /// A handler name that no factory knows fails the task at once, without a retry.
     /// </summary>
     [Fact]

@@ -37,6 +37,19 @@ namespace Enterprise.Tests.P349
             Assert.Equal("plain", config.Document.Root.Element("connectionStrings").Value);
         }
 
+        [Theory]
+        [InlineData("plain")]
+        [InlineData("a & b < c")]
+        public void InsertOrUpdateKey_PutsTextIntoAnExistingElementAndKeepsItsAttributes(string value)
+        {
+            var config = ConfigHelper.FromString(WebConfig);
+
+            config.InsertOrUpdateKey("/configuration/connectionStrings/add[@name='Default']", value);
+
+            Assert.Equal(value, config.Document.Root.Element("connectionStrings").Element("add").Value);
+            Assert.Equal("Server=.", config.GetXmlAttributeValue("/configuration/connectionStrings/add[@name='Default']/@connectionString"));
+        }
+
         [Fact]
         public void InsertNodeIfNotExist_AddsOnlyOnce()
         {

@@ -145,10 +145,12 @@ public sealed class TenantMigrationTests : IDisposable
         Assert.Equal(ErrorCodes.TenantIsInMaintenance, inMaintenance.Reason);
     }
 
-    [Fact]
-    public async Task The_destination_creates_the_tenant_from_the_source_properties_and_refuses_a_move_without_them()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task The_destination_creates_the_tenant_from_the_source_properties_and_refuses_a_move_without_them(bool withAccount)
     {
-        var account = Guid.NewGuid();
+        var account = withAccount ? Guid.NewGuid() : (Guid?)null;
         _tenants.Tenants[_tenantId] = new TenantDto(_tenantId, "tenant", account, "account");
         var properties = (await Migration.GetPeerPropertiesAsync(_tenantId, TenantMigrationRole.Source)).Properties;
         Assert.Empty((await Migration.GetPeerPropertiesAsync(_tenantId, TenantMigrationRole.Destination)).Properties);
@@ -163,7 +165,7 @@ public sealed class TenantMigrationTests : IDisposable
         Assert.Equal(ErrorCodes.Validation_TenantMigration_Invalid_PeerProperties, refused.Reason);
         Assert.True(moved.Success);
         var created = (CreateTenant)_provisioning.Calls.Single(c => c.Method == nameof(ITenantProvisioningService.CreateTenantAsync)).Args[0];
-        Assert.Equal((target, "tenant", (Guid?)account, "account"), (created.Id, created.TenantName, created.AccountId, created.AccountName));
+        Assert.Equal((target, "tenant", account, "account"), (created.Id, created.TenantName, created.AccountId, created.AccountName));
     }
 
     [Fact]

@@ -147,6 +147,19 @@ namespace Enterprise.Tests.P370
         }
 
         [Fact]
+        public void A_rule_with_a_rejected_pattern_leaves_its_argument_unconstrained()
+        {
+            using var path = new PathScope(new Path(Rule("^name$", "[a-c")));
+            var (ctx, p) = (path.P.Context, path.P);
+            p.Solver.Assert(ctx.MkNot(ctx.MkEq((SeqExpr)p.New("name"), ctx.MkString("!"))));
+            var solutions = new HashSet<Dictionary<string, object>>();
+
+            p.Finder.TryFindSolution(p.Node, new Dictionary<SmtNode, int> { [p.Node] = 1 }, new HashSet<SmtNode>(), solutions);
+
+            Assert.Matches("^[a-zA-Z0-9]{10,14}$", (string)Assert.Single(solutions)["name"]);
+        }
+
+        [Fact]
         public void An_unsatisfiable_path_gives_no_solution()
         {
             using var path = new PathScope(new Path());

@@ -118,7 +118,7 @@ public class ServiceNowConnectorTests
     [InlineData(500, "{}", nameof(ErrorCodes.Validation_ServiceNow_Connection_Not_Reachable))]
     [InlineData(200, "<html>login</html>", nameof(ErrorCodes.Validation_ServiceNow_ServerUrl_Wrong))]
     [InlineData(0, "", nameof(ErrorCodes.Validation_ServerUrl_Malformed))]
-    public async Task A_failed_ping_names_the_wrong_setting(int status, string body, string error)
+    public async Task A_failed_ping_names_the_wrong_setting_and_sends_no_capabilities(int status, string body, string error)
     {
         await using var host = new ServiceNowTestHost();
         await host.ServeServiceNowAsync((_, _) => (status, body));
@@ -130,6 +130,7 @@ public class ServiceNowConnectorTests
             host.RunAsync<ServiceNowConnectorController>(c => c.UpdateConfiguration(connection.Id, form)));
 
         Assert.Equal(typeof(ErrorCodes).GetProperty(error).GetValue(null), ex.Message);
+        Assert.Empty(host.Messages<UpdateConnectorCapabilities>());
     }
 
     [Fact]
