@@ -89,7 +89,9 @@ namespace UiPath.TorvaVio.Data
                 var buffer = new byte[len];
                 int offset = 0, read;
                 while (offset < len && (read = fs.Read(buffer, offset, len - offset)) > 0)
+                {
                     offset += read;
+                }
                 var contentType = ContentTypeUtilities.GetContentType(path, buffer);
                 return new Content(documentId, contentType, buffer);
             }
@@ -117,7 +119,7 @@ namespace UiPath.TorvaVio.Data
             return new Content(context.DocumentId, contentType, buffer);
         }
 
-        private static async Task ReadFullyAsync(Stream stream, byte[] buffer, int len)
+        internal static async Task ReadFullyAsync(Stream stream, byte[] buffer, int len)
         {
             var offset = 0;
             while (offset < len)

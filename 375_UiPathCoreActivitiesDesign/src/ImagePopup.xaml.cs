@@ -53,9 +53,8 @@ namespace UiPath.Core.Activities.Design
         }
 
         /// <summary>
-        /// Runs once the native handle exists. It closes the popup when no screenshot was set
-        /// or its image could not be loaded;
-        /// otherwise it sizes the popup and places it at the cursor.
+        /// Runs once the native handle exists. It closes the popup when no screenshot was set or
+        /// its image could not be loaded; otherwise it sizes the popup and places it at the cursor.
         /// </summary>
         private void ImagePopupWnd_SourceInitialized(object sender, System.EventArgs e)
         {

@@ -46,8 +46,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodedWorkflows.ViewModels
                 // 5, so the prompt text itself is kept.
                 TargetLine = _view.Selection.LastPosition.Line + 1;
             }
-            // Lines is zero-based, so with a selection ending on the last line, TargetLine + 1 is
-            // past the end of the snapshot; the code then goes at the end of the document.
+            // Lines is zero-based, so with a selection ending on the last line, TargetLine is past
+            // the end of the snapshot; the code then goes at the end of the document.
             _insertionOffset = TargetLine < _view.CurrentSnapshot.Lines.Count
                 ? _view.CurrentSnapshot.Lines[TargetLine].StartOffset
                 : _view.CurrentSnapshot.Text.Length;

@@ -47,8 +47,8 @@ namespace UiPath.ChildSession.Client.UI
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            // A close request from the user is cancelled, so this form is only ever hidden
-            // through that close path; other close reasons are let through.
+            // A close request from the user is cancelled, so the user only ever hides this form;
+            // other close reasons, such as application exit or shutdown, are let through.
             if (e.CloseReason == CloseReason.UserClosing)
                 e.Cancel = true;
             base.OnFormClosing(e);

@@ -27,8 +27,8 @@ namespace UiPath.DocumentUnderstanding.Persistence.Extensions
             {
                 responseContent = HttpResponseContent.Default;
             }
-            // A null body from deserialization falls back to the default content, so these reads
-            // never see a null root.
+            // A null or unreadable body falls back to the default content, so these reads never
+            // see a null root.
             var orchestratorError = responseContent.Error?.InnerError?.Message;
             var errorMessage = responseContent.ErrorMessage;
             var rawMessage = httpOperationException.Message;

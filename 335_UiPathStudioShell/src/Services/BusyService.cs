@@ -206,7 +206,7 @@ namespace UiPath.Studio.Shell.Services
 
             DisableRibbonWindow(info);
 
-            info.StatusUiElement = GetOverlayStatus(info.Adorner.BusyOverlay, cts, scope);
+            info.StatusUiElement = GetOverlayStatus(cts, scope);
 
             // The overlay status must be added before the adorner is raised to the top, so the new
             // content is part of the refreshed layout.
@@ -527,7 +527,7 @@ namespace UiPath.Studio.Shell.Services
             return Equals(adorner.AdornerLayer, decorator.AdornerLayer);
         }
 
-        private static BusyOverlayStatus GetOverlayStatus(BusyOverlay overlay, CancellationTokenSource cts, IBusyScope scope)
+        private static BusyOverlayStatus GetOverlayStatus(CancellationTokenSource cts, IBusyScope scope)
         {
             var ui = new BusyOverlayStatus
                      {

@@ -26,10 +26,10 @@ namespace UiPath.TorvaVio.WPF.Controls
 
         public FileSelectPanel()
         {
-            // The control's content uses the control as its DataContext, so bindings on the control
-            // from outside still resolve against the parent's data.
             OpenFilesCommand = new RelayCommand(() => { OpenFiles(); });
             InitializeComponent();
+            // The control's content uses the control as its DataContext, so bindings on the control
+            // from outside still resolve against the parent's data.
             ((FrameworkElement)Content).DataContext = this;
         }
 

@@ -339,7 +339,5 @@ namespace UiPath.Common.Helpers
             .Descendants(AddElementName)
             .Where(node => node.Attribute(KeyAttribute).Value == keyValue)
             .FirstOrDefault();
-
-        private const string ElementFormat = "<{0}>{1}</{0}>";
     }
 }

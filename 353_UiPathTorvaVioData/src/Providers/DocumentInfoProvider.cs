@@ -83,17 +83,7 @@ namespace UiPath.TorvaVio.Data.Providers
                 // The buffer is sized from content.Length, so that length must match the stream.
                 var bytes = new byte[content.Length];
                 // Reads until the buffer is full or the stream ends.
-                var total = 0;
-                while (total < content.Length)
-                {
-                    var read = await contentStream.ReadAsync(bytes, total, content.Length - total).ConfigureAwait(false);
-                    if (read == 0)
-                    {
-                        break;
-                    }
-
-                    total += read;
-                }
+                await Content.ReadFullyAsync(contentStream, bytes, content.Length).ConfigureAwait(false);
 
                 return new StringBuilder("data:")
                     .Append(content.ContentType)

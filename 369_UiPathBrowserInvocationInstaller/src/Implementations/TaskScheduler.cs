@@ -2,7 +2,6 @@ using Microsoft.Win32.TaskScheduler;
 using System;
 using System.Security.Principal;
 using System.Diagnostics;
-using System.Linq;
 
 using UiPath.BrowserInvocation.Installer.Utilities;
 

@@ -1295,7 +1295,7 @@ public partial class OrchestratorFacade : IOrchestratorFacade, IOrchestratorShar
             .Select(p => p.Value.TestCaseLogId);
 
         // The remote re-execution is started before local rows are deleted, so a remote failure
-        // leaves the local test case executions and logs in place.
+        // leaves the local test case executions and logs in place; the reset above is undone.
         try
         {
             await ReExecuteTestCaseExecutionsAsync(reExecuteTestCaseExecutions, testSetExecution.Folder.FolderKeys(),

@@ -249,7 +249,7 @@ public sealed class PersistentLogBatching<T> : IMessageBatching<T>, IAsyncDispos
     internal static string GetDatabasePath(string key)
     {
         // Base64 of the key gives a file name per key; padding is trimmed since '=' adds nothing
-        // to the name.
+        // to the name, and '/' becomes '_' so the name is not read as a folder.
         var fileName = Convert.ToBase64String(Encoding.UTF8.GetBytes(key)).TrimEnd('=').Replace('/', '_');
         var batchedLogsPath = UserConfiguration.BatchedLogsPath;
         Directory.CreateDirectory(batchedLogsPath);

@@ -67,8 +67,8 @@ namespace UiPath.Studio.Shell.WebProjects.Services
                     string.Format(strings.WebProject_FailedSaveCopy_InvalidSource, source));
             }
 
-            // Checked before the delete below; without it an identical source and destination
-            // would delete the source itself.
+            // Checked before the delete below; without it a destination equal to the source, or
+            // inside it, would delete or copy into the source itself.
             if (source.IsPathEqual(destination) || IsInsideDirectory(source, destination))
             {
                 throw new InvalidOperationException(strings.WebProject_FailedSaveCopy_SameDestination);
@@ -188,10 +188,6 @@ namespace UiPath.Studio.Shell.WebProjects.Services
             }
         }
 
-        /// <summary>
-        /// Only "name" and "description" are replaced; the rest of project.json stays as copied.
-        /// The file must exist and hold a JSON object, or the parse throws.
-        /// </summary>
         private bool IsInsideDirectory(string parent, string child)
         {
             var parentPath = _fileSystem.Path.GetFullPath(parent)
@@ -202,6 +198,10 @@ namespace UiPath.Studio.Shell.WebProjects.Services
             return childPath.StartsWith(parentPath, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// Only "name" and "description" are replaced; the rest of project.json stays as copied.
+        /// The file must exist and hold a JSON object, or the parse throws.
+        /// </summary>
         private void UpdateCopiedProject(IProjectCopyModel projectCopyModel)
         {
             var projectJsonPath = _fileSystem.Path.Combine(projectCopyModel.Location, projectCopyModel.Name, "project.json");

@@ -63,13 +63,14 @@ internal class FormatDocumentCommandAction : EditActionBase, IOmnisharpCommand
                 await _simpleDocumentService.SaveDocument(view.SyntaxEditor.Document.FileName);
                 // The range covers the whole document, from line 0 column 0 to the last line. With
                 // 10 lines, EndLine is 9.
+                var lastLine = view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1];
                 var result = await _omnisharpService.FormatRange(new FormatRangeRequest
                 {
                     ApplyChangesTogether = false,
                     Line = 0,
                     Column = 0,
                     EndLine = view.CurrentSnapshot.Lines.Count - 1,
-                    EndColumn = view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1].EndOffset - view.CurrentSnapshot.Lines[view.CurrentSnapshot.Lines.Count - 1].StartOffset,
+                    EndColumn = lastLine.EndOffset - lastLine.StartOffset,
                     Buffer = view.SyntaxEditor.Document.CurrentSnapshot.Text,
                     FileName = view.SyntaxEditor.Document.FileName,
                 });

@@ -133,14 +133,15 @@ internal class CodeGenerationService : ICodeGenerationService
         await _simpleDocumentService.SaveDocument(document.FileName);
         // Formats from line 0, column 0 to the end of the last line, which covers the whole
         // document.
+        var lastLine = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1];
         var format = await _omnisharpService.FormatRange(new FormatRangeRequest
         {
             ApplyChangesTogether = false,
             Line = 0,
             Column = 0,
             // for the end of the file
-            EndLine = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].Index,
-            EndColumn = document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].EndOffset - document.CurrentSnapshot.Lines[document.CurrentSnapshot.Lines.Count - 1].StartOffset,
+            EndLine = lastLine.Index,
+            EndColumn = lastLine.EndOffset - lastLine.StartOffset,
             Buffer = document.CurrentSnapshot.Text,
             FileName = document.FileName
         });

@@ -23,12 +23,6 @@ namespace UiPath.IntelligentOCR.Activities.FC
         // Holds the engine per running instance, since one Scope can run several times at once.
         private readonly Variable<FCInstance> _engineVariable = new Variable<FCInstance>();
 
-        protected override void CacheMetadata(NativeActivityMetadata metadata)
-        {
-            base.CacheMetadata(metadata);
-            metadata.AddImplementationVariable(_engineVariable);
-        }
-
         public Scope()
         {
             // The delegate argument is named with FlexiCaptureScopePropertyTag so child activities
@@ -38,6 +32,12 @@ namespace UiPath.IntelligentOCR.Activities.FC
                 Argument = new DelegateInArgument<FCInstance>(FlexiCaptureScopePropertyTag),
                 Handler = new Sequence { DisplayName = Properties.UiPath_IntelligentOCR_Activities.SessionBodyName }
             };
+        }
+
+        protected override void CacheMetadata(NativeActivityMetadata metadata)
+        {
+            base.CacheMetadata(metadata);
+            metadata.AddImplementationVariable(_engineVariable);
         }
 
         protected override IAsyncResult BeginExecute(NativeActivityContext context, AsyncCallback callback, object state)

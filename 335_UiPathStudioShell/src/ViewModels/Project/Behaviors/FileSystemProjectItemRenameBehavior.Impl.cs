@@ -75,7 +75,8 @@ namespace UiPath.Studio.Shell.ViewModels.Project.Behaviors
                 var itemPathsForModels = new Dictionary<string, IProjectItem>();
                 AddItemAndChildrenToDictionary(fileSystemViewModel, itemsToRename.Values, itemPathsForModels, newPath);
                 // Items are moved one at a time and each move is awaited before the next, so a
-                // later failure leaves the earlier moves in place.
+                // later failure leaves the earlier moves in place. An item the user may not move
+                // is skipped, and its paths are not passed on.
                 try
                 {
                     await RenameOnFileSystem(newPath, fileSystemViewModel);

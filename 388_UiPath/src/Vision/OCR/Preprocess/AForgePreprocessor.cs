@@ -43,7 +43,6 @@ namespace UiPath.Vision.OCR.Preprocess
                 return;
             }
 
-            EnsureImageFormat(PixelFormat.Format8bppIndexed);
             using (Image)
             {
                 var rotationFilter = new RotateBilinear(-angle) { FillColor = Color.White };

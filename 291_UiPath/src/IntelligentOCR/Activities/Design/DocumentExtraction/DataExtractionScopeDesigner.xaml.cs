@@ -65,8 +65,8 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction
         }
 
         /// <summary>
-        /// async void is needed for a WPF click handler; an exception thrown after the await is not
-        /// returned to any caller.
+        /// async void is needed for a WPF click handler; an exception is caught here and shown in a
+        /// message box.
         /// </summary>
         private async void ConfigureExtraction_Click(object sender, RoutedEventArgs e)
         {

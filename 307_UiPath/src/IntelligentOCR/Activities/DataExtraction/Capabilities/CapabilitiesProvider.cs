@@ -33,11 +33,10 @@ namespace UiPath.IntelligentOCR.Activities.DataExtraction.Capabilities
                     {
                         fields.AddRange(GetMappedFields(new[] { originalField }, mapping.FieldMappings));
                     }
-                    // When any components map, the root is added instead carrying only
-                    // those components. This indexer throws if the root field id has no mapping
-                    // entry.
                     else
                     {
+                        // When any components map, the root is added instead, carrying only those
+                        // components. This indexer throws if the root field id has no mapping entry.
                         var mappedRootField = GetMappedField(mapping.FieldMappings[originalField.FieldId], originalField);
                         mappedRootField.Components = mappedFields.ToArray();
 
