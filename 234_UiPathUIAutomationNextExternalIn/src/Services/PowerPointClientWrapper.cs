@@ -134,13 +134,14 @@ internal class PowerPointClientWrapper
                     // unchanged.
                     if (sourceTableColumns.Any())
                     {
+                        // Source column names not among the slide table's header names are
+                        // skipped.
+                        var commonColumns = sourceTableColumns.Where(x => insertTable.Columns.Contains(x)).ToList();
                         foreach (DataRow row in sourceTable.Rows)
                         {
                             var newRow = insertTable.NewRow();
-                            foreach (var sourceTableColumn in sourceTableColumns.Where(x => insertTable.Columns.Contains(x)))
+                            foreach (var sourceTableColumn in commonColumns)
                             {
-                                // Source column names not among the slide table's header names
-                                // are skipped.
                                 newRow[sourceTableColumn] = row[sourceTableColumn];
                             }
                             insertTable.Rows.Add(newRow);

@@ -79,7 +79,8 @@ internal static class TypeDefinitionExtensions
             var typeName = typeReference.DeclaringType.Name;
             // A generic type's metadata name carries an arity suffix, so "Dictionary`2" becomes
             // "Dictionary" as the constructor name. A type nested in a generic type has no suffix.
-            return !typeReference.DeclaringType.IsGenericType || typeName.IndexOf('`') < 0 ? typeName : typeName.Substring(0, typeName.IndexOf('`'));
+            var aritySuffix = typeName.IndexOf('`');
+            return !typeReference.DeclaringType.IsGenericType || aritySuffix < 0 ? typeName : typeName.Substring(0, aritySuffix);
         }
 
         if (typeReference.TypeParameters.Count == 0)

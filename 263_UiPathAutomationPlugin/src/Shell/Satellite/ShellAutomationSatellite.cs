@@ -250,8 +250,8 @@ public sealed class ShellAutomationSatellite : IAutomationSatellite
             result.ErrorMessage = e.ErrorMessage;
             result.ErrorDetails = e.ErrorDetails;
         };
-        // Two participants: the state-change handler and the waiting request thread; each ending
-        // state meets the waiting thread once.
+        // Two participants: the state-change handler and the waiting request thread; only the first
+        // ending state meets the waiting thread.
         var executionBarrier = new Barrier(2);
         var terminalSignalled = 0;
         EventHandler<ExecutionStateChangedEventArgs> _stateChangedHandler = async (sender, e) =>

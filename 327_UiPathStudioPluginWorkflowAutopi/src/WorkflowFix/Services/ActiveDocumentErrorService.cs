@@ -148,13 +148,7 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
         try
         {
             _semaphore.Wait();
-            // Diffs against the previous snapshot so only real changes are raised. For example,
-            // old {A,B} and new {B,C} gives added {C} and removed {A}.
-            newErrors = fatalErrors.Except(_activeDesignerErrors).ToHashSet();
-            removedErrors = _activeDesignerErrors.Except(fatalErrors).ToHashSet();
-            _activeDesignerErrors = fatalErrors.ToHashSet();
-            _currentErrors.RemoveWhere(removedErrors.Contains);
-            _currentErrors.UnionWith(newErrors);
+            (newErrors, removedErrors) = ReplaceDesignerErrors(fatalErrors.ToHashSet());
         }
         finally
         {
@@ -303,14 +297,7 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
         try
         {
             await _semaphore.WaitAsync();
-            var previousErrors = _activeDesignerErrors;
-            staleErrors = previousErrors.Except(newErrors).ToHashSet();
-            _currentErrors.RemoveWhere(staleErrors.Contains);
-            _activeDesignerErrors = newErrors;
-            // Copied so the set handed to listeners is not the same instance as the stored
-            // snapshot.
-            newErrors = new HashSet<ErrorSource>(_activeDesignerErrors.Except(previousErrors));
-            _currentErrors.UnionWith(newErrors);
+            (newErrors, staleErrors) = ReplaceDesignerErrors(newErrors);
         }
         finally
         {
@@ -319,6 +306,21 @@ internal sealed class ActiveDocumentErrorService : IActiveDocumentErrorService
 
         InvokeErrorsRemoved(staleErrors);
         InvokeErrorsAdded(newErrors);
+    }
+
+    /// <summary>
+    /// Takes the errors as the new designer snapshot, diffed against the previous one so only real
+    /// changes are raised: old {A,B} and new {B,C} gives added {C} and removed {A}. The caller
+    /// holds the semaphore.
+    /// </summary>
+    private (HashSet<ErrorSource> Added, HashSet<ErrorSource> Removed) ReplaceDesignerErrors(HashSet<ErrorSource> errors)
+    {
+        var added = errors.Except(_activeDesignerErrors).ToHashSet();
+        var removed = _activeDesignerErrors.Except(errors).ToHashSet();
+        _activeDesignerErrors = errors;
+        _currentErrors.RemoveWhere(removed.Contains);
+        _currentErrors.UnionWith(added);
+        return (added, removed);
     }
 
     private bool IsFromActiveDocument(string? filePath)

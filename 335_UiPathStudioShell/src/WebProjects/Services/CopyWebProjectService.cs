@@ -69,7 +69,7 @@ namespace UiPath.Studio.Shell.WebProjects.Services
 
             // Checked before the delete below; without it a destination equal to the source, or
             // inside it, would delete or copy into the source itself.
-            if (source.IsPathEqual(destination) || IsInsideDirectory(source, destination))
+            if (source.IsPathEqual(destination) || source.IsPathBaseOf(destination))
             {
                 throw new InvalidOperationException(strings.WebProject_FailedSaveCopy_SameDestination);
             }
@@ -186,16 +186,6 @@ namespace UiPath.Studio.Shell.WebProjects.Services
             {
                 throw lastEx;
             }
-        }
-
-        private bool IsInsideDirectory(string parent, string child)
-        {
-            var parentPath = _fileSystem.Path.GetFullPath(parent)
-                .TrimEnd(_fileSystem.Path.DirectorySeparatorChar, _fileSystem.Path.AltDirectorySeparatorChar)
-                + _fileSystem.Path.DirectorySeparatorChar;
-            var childPath = _fileSystem.Path.GetFullPath(child);
-
-            return childPath.StartsWith(parentPath, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

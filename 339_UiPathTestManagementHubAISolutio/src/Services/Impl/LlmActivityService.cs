@@ -62,7 +62,7 @@ namespace UiPath.TestManagementHub.AISolutions.Services.Impl
             var existingActivities = await GetByObjectIdAsync(message.RequirementId);
             // find pending or processing activity
             var pendingActivity = existingActivities.Find(x => x.ActivityStatus == ActivityStatus.Pending);
-            if (pendingActivity != null && pendingActivity.ActivityStatus == ActivityStatus.Pending)
+            if (pendingActivity != null)
             {
                 // If the status is pending, but there are no jobs, re-kick off the job
                 var count = await _backgroudTaskService.GetTaskCountByCorrelationIdAsync(pendingActivity.Id, default);

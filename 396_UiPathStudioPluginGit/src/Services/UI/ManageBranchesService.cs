@@ -281,34 +281,24 @@ namespace UiPath.Studio.Plugin.Git.Services.UI
             }
         }
 
-        private async Task Merge(IGitSession session, string selectedBranch)
+        private Task Merge(IGitSession session, string selectedBranch) =>
+            UpdateActiveBranch(session, () => _mergeUiService.Merge(session, selectedBranch));
+
+        private Task Rebase(IGitSession session, string selectedBranch) =>
+            UpdateActiveBranch(session, () => _rebaseUiService.Rebase(session, selectedBranch));
+
+        private async Task UpdateActiveBranch(IGitSession session, Func<Task> update)
         {
             if (!await _ensureActiveBranchWizard.EnsureHasActiveBranch(session))
             {
                 return;
             }
 
-            // The HEAD tip is captured before merging so the changed files can be computed against
-            // it afterwards.
+            // The HEAD tip is captured before the merge or rebase so the changed files can be
+            // computed against it afterwards.
             var baseCommit = session.Execute(r => r.Head.Tip.AsModel());
 
-            await _mergeUiService.Merge(session, selectedBranch);
-            var changedItems = await session.ExecuteAsync(r => _compareCommitsService.EnumerateChangedFiles(r, r.Lookup<Commit>(baseCommit.Id), r.Head.Tip).ToList());
-            _sourceControl.NotifyContentUpdated(new ProjectItemsEventArgs(changedItems.ToHashSet(), OperationType.PostCheckout));
-        }
-
-        private async Task Rebase(IGitSession session, string selectedBranch)
-        {
-            if (!await _ensureActiveBranchWizard.EnsureHasActiveBranch(session))
-            {
-                return;
-            }
-
-            // The HEAD tip is captured before rebasing so the changed files can be computed against
-            // it afterwards.
-            var baseCommit = session.Execute(r => r.Head.Tip.AsModel());
-
-            await _rebaseUiService.Rebase(session, selectedBranch);
+            await update();
             var changedItems = await session.ExecuteAsync(r => _compareCommitsService.EnumerateChangedFiles(r, r.Lookup<Commit>(baseCommit.Id), r.Head.Tip).ToList());
             _sourceControl.NotifyContentUpdated(new ProjectItemsEventArgs(changedItems.ToHashSet(), OperationType.PostCheckout));
         }

@@ -95,8 +95,9 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.Extensions
             {
                 var constructorName = ((IReflectionDefinition)typeReference.DeclaringType).Name;
                 var isGenericType = ((ITypeReference)typeReference.DeclaringType).IsGenericType;
+                var aritySuffix = constructorName.IndexOf('`');
 
-                return isGenericType && constructorName.IndexOf('`') >= 0 ? constructorName[..constructorName.IndexOf('`')] : constructorName;
+                return isGenericType && aritySuffix >= 0 ? constructorName[..aritySuffix] : constructorName;
             }
 
             if (!typeReference.TypeParameters.Any())

@@ -178,19 +178,14 @@ namespace UiPath.IntelligentOCR.Activities.Design.DocumentExtraction.ConfigureEx
                 // Tri-state result: true or false when every child agrees, null when they are
                 // mixed. With no children it stays false.
                 bool? shouldToggleAllCheckboxesBeChecked = false;
-                FieldMappingsRowViewModel checkRow;
-                if (_children.Any())
-                {
-                    // The reference value comes from the first leaf. For a table child that is the
-                    // table's first column; tables with no columns are skipped.
-                    checkRow = _children.SelectMany(child => child.IsTableMapping
+                // The reference value comes from the first leaf. For a table child that is the
+                // table's first column; tables with no columns are skipped.
+                var checkRow = _children.SelectMany(child => child.IsTableMapping
                                                                  ? child.Children
                                                                  : (IEnumerable<FieldMappingsRowViewModel>)new[] { child })
                                         .FirstOrDefault();
-
-                    if (checkRow != null)
-                        shouldToggleAllCheckboxesBeChecked = checkRow.ExtractorConfig[e.ExtractorId].IsIdMapped;
-                }
+                if (checkRow != null)
+                    shouldToggleAllCheckboxesBeChecked = checkRow.ExtractorConfig[e.ExtractorId].IsIdMapped;
 
                 foreach (FieldMappingsRowViewModel childRow in _children)
                 {
