@@ -155,9 +155,7 @@ namespace Enterprise.Tests.P396
                 repo.Write("Old.xaml", "a file that moves along with its content");
                 using (var repository = new Repository(repo.Root))
                 {
-                    Commands.Stage(repository, "*");
-                    var author = new Signature("Tester", "tester@example.com", DateTimeOffset.Now);
-                    repository.Commit("base", author, author);
+                    CommitAll(repository, "base");
                     File.WriteAllText(Path.Combine(repo.Root, "Edited.xaml"), "two");
                     Commands.Move(repository, "Old.xaml", "New.xaml");
                 }

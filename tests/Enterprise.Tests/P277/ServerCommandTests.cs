@@ -128,9 +128,9 @@ namespace Enterprise.Tests.P277
         /// Runs the test set "Smoke", whose one test case fails, with the given report type and
         /// destination.
         /// </summary>
-        private async Task<int> RunFailingSmokeTestSet(string reportType, string reportDestination, string assertion = "login works")
+        private async Task<int> RunFailingSmokeTestSet(string reportType, string reportDestination)
         {
-            var testCase = @"{""Id"":200,""TestCaseId"":100,""Status"":""Failed"",""EntryPointPath"":""Tests/Login.xaml"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:02Z"",""TestCaseAssertions"":[{""Message"":""" + assertion + @""",""Succeeded"":false}]}";
+            const string testCase = @"{""Id"":200,""TestCaseId"":100,""Status"":""Failed"",""EntryPointPath"":""Tests/Login.xaml"",""StartTime"":""2024-01-01T10:00:00Z"",""EndTime"":""2024-01-01T10:00:02Z"",""TestCaseAssertions"":[{""Message"":""Expected FALSE, got TRUE"",""Succeeded"":false}]}";
             _server
                 .On("GET", "odata/TestSets", _ => (200, @"{""value"":[{""Id"":9,""Name"":""Smoke"",""Packages"":[{""PackageIdentifier"":""Proj"",""VersionMask"":""1.*""}]}]}"))
                 .On("GET", "odata/TestSets(9)", _ => (200, @"{""Id"":9,""Name"":""Smoke"",""TestCases"":[{""Id"":100,""Definition"":{""Name"":""Login""}}]}"))
@@ -162,27 +162,18 @@ namespace Enterprise.Tests.P277
             Assert.Contains(_server.Requests, r => r.PathAndQuery.StartsWith("api/TestAutomation/StartTestSetExecution") && r.PathAndQuery.Contains("testSetId=9"));
             var xml = System.Xml.Linq.XDocument.Load(report);
             Assert.Contains(xml.Descendants("testcase"), t => t.Descendants("failure").Any());
-        }
-
-        [Fact]
-        public async Task TestRun_JUnitReport_KeepsTheAssertionMessageWhole()
-        {
-            var report = Path.Combine(_cli.Dir, "report.xml");
-
-            Assert.Equal(1, await RunFailingSmokeTestSet("junit", report, "Expected FALSE, got TRUE"));
-
-            Assert.Contains("Expected FALSE, got TRUE", System.Xml.Linq.XDocument.Load(report).Descendants("testcase").Single().Element("system-out")!.Value);
+            Assert.Contains("Expected FALSE, got TRUE", xml.Descendants("testcase").Single().Element("system-out")!.Value);
         }
 
         [Theory]
-        [InlineData("Completed", true, 0)]
-        [InlineData("Failed", true, 1)]
-        public async Task Parallel_report_counts_as_errors_only_failed_cases_whose_assertions_passed(string status, bool succeeded, int errors)
+        [InlineData("Completed", 0)]
+        [InlineData("Failed", 1)]
+        public async Task Parallel_report_counts_as_errors_only_failed_cases_whose_assertions_passed(string status, int errors)
         {
             var execution = new UiPath.Orchestrator.Web.ClientV3.TestSetExecutionDto
             {
                 Status = UiPath.Orchestrator.Web.ClientV3.TestSetExecutionStatus.Completed,
-                TestCaseExecutions = new() { new() { Status = Enum.Parse<UiPath.Orchestrator.Web.ClientV3.TestCaseExecutionStatus>(status), TestCaseAssertions = new() { new() { Succeeded = succeeded } } } },
+                TestCaseExecutions = new() { new() { Status = Enum.Parse<UiPath.Orchestrator.Web.ClientV3.TestCaseExecutionStatus>(status), TestCaseAssertions = new() { new() { Succeeded = true } } } },
             };
             var utils = typeof(UiPath.CommandLine.Core.Utils.JUnitTestReportConverter).Assembly.GetType("UiPath.CommandLine.Core.Utils.TestUtils")!;
             var descriptor = Activator.CreateInstance(utils.GetNestedType("TestSetDescriptor")!, 9L, "Smoke", "Shared", Array.CreateInstance(utils.GetNestedType("TestPackageDescriptor")!, 0))!;
