@@ -18,7 +18,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.WorkflowHandling
         {
             _forceEditActivityTypes.Add(typeof(UnresolvedActivity));
             // The open generic definition is added alongside the non-generic type; a closed type
-            // compares unequal to it.
+            // matches it through its generic definition.
             _forceEditActivityTypes.Add(typeof(UnresolvedActivity<>));
             _forceEditActivityTypes.Add(typeof(UiPath.Core.UnknownType));
         }

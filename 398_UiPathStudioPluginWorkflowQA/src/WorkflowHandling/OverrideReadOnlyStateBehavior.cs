@@ -121,7 +121,7 @@ namespace UiPath.Studio.Plugin.Workflow.QA.WorkflowHandling
         {
             foreach (var typeFilter in _editableFilter.GetEditableActivities())
             {
-                _forceEditActivityInstances.UnionWith(modelService.GetActivities(t => t == typeFilter));
+                _forceEditActivityInstances.UnionWith(modelService.GetActivities(t => TypeEquals(t, typeFilter)));
                 _forceEditActivityInstances.UnionWith(modelService.GetVariables().Where(v => TypeEquals(v.Properties["Type"].ComputedValue as Type, typeFilter)));
                 _forceEditActivityInstances.UnionWith(modelService.GetVariables().Where(v => v.GetParentOfType(typeFilter) != null));
                 _forceEditActivityInstances.UnionWith(modelService.Root.GetProperties().Where(a => TypeEquals(a.Properties["Type"].ComputedValue as Type, typeFilter)));
