@@ -31,15 +31,20 @@ namespace UiPath.Form.Host.Local.ExternalHandlers
                 }
 
                 var inputMutex = GetMutex(string.Format(Constants.PipeFormInput, outOfProcessId) + Constants.MutexPostfix);
+                try
+                {
+                    var receiverResult = ReadString(mmfName);
 
-                var receiverResult = ReadString(mmfName);
+                    //Reset the check variable
+                    ResetMMStream(mmfNameCheck);
 
-                //Reset the check variable
-                ResetMMStream(mmfNameCheck);
-
-                inputMutex.ReleaseMutex();
-
-                return receiverResult;
+                    return receiverResult;
+                }
+                finally
+                {
+                    inputMutex.ReleaseMutex();
+                    inputMutex.Dispose();
+                }
             }
             catch (FileNotFoundException)
             {
@@ -60,20 +65,26 @@ namespace UiPath.Form.Host.Local.ExternalHandlers
             {
                 if (string.IsNullOrEmpty(formData)) return;
                 var outputMutex = GetMutex(string.Format(Constants.PipeFormOutput, outOfProcessId) + Constants.MutexPostfix);
-
-                using (var mmf = MemoryMappedFile.OpenExisting(string.Format(Constants.PipeFormOutput, outOfProcessId), Constants.GetMappedFileRights()))
+                try
                 {
-
-                    var dataBytes = commonConverters.ObjectToByteArray(formData);
-
-                    using (var accessor = mmf.CreateViewStream())
+                    using (var mmf = MemoryMappedFile.OpenExisting(string.Format(Constants.PipeFormOutput, outOfProcessId), Constants.GetMappedFileRights()))
                     {
-                        var writer = new BinaryWriter(accessor);
-                        byte[] emptyBytes = new byte[dataBytes.Length];
-                        var finalBytes = dataBytes.Concat(emptyBytes).ToArray();
-                        writer.Write(finalBytes);
-                        outputMutex.ReleaseMutex();
+
+                        var dataBytes = commonConverters.ObjectToByteArray(formData);
+
+                        using (var accessor = mmf.CreateViewStream())
+                        {
+                            var writer = new BinaryWriter(accessor);
+                            byte[] emptyBytes = new byte[dataBytes.Length];
+                            var finalBytes = dataBytes.Concat(emptyBytes).ToArray();
+                            writer.Write(finalBytes);
+                        }
                     }
+                }
+                finally
+                {
+                    outputMutex.ReleaseMutex();
+                    outputMutex.Dispose();
                 }
                 //Write new data available..
 
