@@ -34,8 +34,7 @@ namespace UiPath.Form.Host.Local
             var designerWindowTitle = isDesignerWindowForCallout
                 ? Properties.Resources.DesignTimeCalloutTitle
                 : Properties.Resources.DesignTimeFormTitle;
-            var window = CreateWindow(designerWindowTitle, true, null);
-            new WindowInteropHelper(window) {Owner = ownerWindowHandle};
+            CreateWindow(designerWindowTitle, true, null);
         }
 
         public FormWindow(string webAppRootFolder, FormRenderOptions formRenderOptions)
@@ -188,6 +187,11 @@ namespace UiPath.Form.Host.Local
 
             _timer?.Start();
 
+            if (_ownerWindowHandle != IntPtr.Zero)
+            {
+                new WindowInteropHelper(_window) {Owner = _ownerWindowHandle};
+            }
+
             var formStartAsMinimized= formWindowOptions?.StartAsMinimized ?? false;
             var isInitFormAndHide = formRenderOptions?.IsInitOnly;
             var result = ShowWindow(_window, isInitFormAndHide, formStartAsMinimized);
@@ -206,8 +210,9 @@ namespace UiPath.Form.Host.Local
                 try
                 {
                     using (var file = File.OpenRead(customIconPath))
+                    using (var loadedBitmap = new Bitmap(file))
                     {
-                        iconBitmap = new Bitmap(file);
+                        iconBitmap = new Bitmap(loadedBitmap);
                     }
                 }
                 catch
