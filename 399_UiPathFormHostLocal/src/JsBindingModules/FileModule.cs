@@ -62,9 +62,15 @@ namespace UiPath.Form.Host.Local.JsBindingModules
                             {
                                 // Swapping the source root for the destination keeps the relative
                                 // layout, e.g. src\a\b.json becomes dst\a\b.json. Subfolders are
-                                // not created first, so a nested file makes Copy throw, and the
-                                // empty catch ends the whole copy.
-                                File.Copy(dirPath, dirPath.Replace(sourceTemplatesFolderPath, destinationTemplatesFolderPath), true);
+                                // created first, and a hidden existing file is unhidden so it can
+                                // be overwritten.
+                                string destinationFilePath = dirPath.Replace(sourceTemplatesFolderPath, destinationTemplatesFolderPath);
+                                Directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath));
+                                if (File.Exists(destinationFilePath))
+                                {
+                                    File.SetAttributes(destinationFilePath, File.GetAttributes(destinationFilePath) & ~FileAttributes.Hidden);
+                                }
+                                File.Copy(dirPath, destinationFilePath, true);
                             }
                         }
                     }
