@@ -80,7 +80,7 @@ namespace UiPath.Form.Host.Local
             var packageDirName = $"UiPath.WebView2.Runtime.{architectureName}";
             var version = "0.1.0";
             var userDataFilderPath = System.IO.Path.Combine(assemblyDir, $@"..\..\..\..\{packageDirName}\{version}");
-            var envOptions = new CoreWebView2EnvironmentOptions("--disable-web-security");
+            var envOptions = new CoreWebView2EnvironmentOptions();
             var environment = await CoreWebView2Environment.CreateAsync(userDataFilderPath, options: envOptions);
             await webView.EnsureCoreWebView2Async(environment);
             webView.CoreWebView2.Profile.PreferredColorScheme = CoreWebView2PreferredColorScheme.Light;
