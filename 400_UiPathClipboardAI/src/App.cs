@@ -275,7 +275,7 @@ namespace UiPath.ClipboardAI
                 exc.Trace(TraceEventType.Error);
                 // This COM error code is also sent to the exception service; any other exception
                 // is only traced.
-                _serviceResolver.Get<IExceptionService>()?.ProcessException(exc, true);
+                _serviceResolver?.Get<IExceptionService>()?.ProcessException(exc, true);
             }
             catch (Exception exc)
             {
