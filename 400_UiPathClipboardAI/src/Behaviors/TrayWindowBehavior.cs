@@ -215,8 +215,8 @@ internal class TrayWindowBehavior
             _trayIcon.Icon = icon;
             return;
         }
-        // Window.Icon is dereferenced without a check, so a window with no icon throws here.
-        if (TryInferIconFromResource(_window.Icon.ToString(), out icon))
+        // A window with no icon skips this step and falls through to the executable's icon.
+        if (_window.Icon != null && TryInferIconFromResource(_window.Icon.ToString(), out icon))
         {
             _trayIcon.Icon = icon;
             return;
