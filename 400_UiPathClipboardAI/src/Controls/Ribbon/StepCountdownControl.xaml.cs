@@ -34,8 +34,8 @@ namespace UiPath.ClipboardAI.Controls.Ribbon
 
         public CornerRadius CornerRadius
         {
-            get => (CornerRadius)GetValue(Border.CornerRadiusProperty);
-            set => SetValue(Border.CornerRadiusProperty, value);
+            get => (CornerRadius)GetValue(CornerRadiusProperty);
+            set => SetValue(CornerRadiusProperty, value);
         }
     }
 }
