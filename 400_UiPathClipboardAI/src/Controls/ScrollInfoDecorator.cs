@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
+using System.Windows.Threading;
 
 namespace UiPath.ClipboardAI.Controls;
 
@@ -129,7 +130,24 @@ internal class ScrollInfoDecorator : UIElement, IScrollInfo
 
     public Rect MakeVisible(Visual visual, Rect rectangle)
     {
-        return _decoratedScrollInfo.MakeVisible(visual, rectangle);
+        var result = _decoratedScrollInfo.MakeVisible(visual, rectangle);
+        // The wrapped instance moves its own offset; once layout has applied it, adopt that offset
+        // as the new starting point for relative scrolls.
+        Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(SyncOffsetsFromDecorated));
+        return result;
+    }
+
+    private void SyncOffsetsFromDecorated()
+    {
+        if (Math.Abs(VerticalOffset - VerticalScrollOffset) > 0.1)
+        {
+            SetVerticalOffset(VerticalOffset);
+        }
+
+        if (Math.Abs(HorizontalOffset - HorizontalScrollOffset) > 0.1)
+        {
+            SetHorizontalOffset(HorizontalOffset);
+        }
     }
 
     public void LineUp()
