@@ -32,6 +32,10 @@ internal class RobotClientWrapper : IRobot
                  .GetAccessToken(refresh, token)
                  .WaitAsync(TimeSpan.FromSeconds(AccessTokenTimeout));
          }
+         catch (TimeoutException)
+         {
+             throw new RobotAccessTokenTimeoutException();
+         }
          catch (OperationCanceledException)
          {
              // A cancellation not asked for by the caller means the time limit ran out, so it is
