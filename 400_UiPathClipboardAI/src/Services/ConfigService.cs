@@ -59,15 +59,15 @@ namespace UiPath.ClipboardAI.Services
         {
             try
             {
-                var rootObject = GetConfigJsonObject();
+                var rootObject = GetConfigJsonObject() ?? new JObject();
                 var mergedObject = JObject.Parse(jsonConfig);
 
                 // Null values in the incoming JSON do not overwrite existing values, and arrays
                 // are combined as a union rather than replaced.
                 rootObject.Merge(mergedObject, new JsonMergeSettings { MergeNullValueHandling = MergeNullValueHandling.Ignore, MergeArrayHandling = MergeArrayHandling.Union });
 
-                // The result is built from the parsed input object.
-                return ToConfigFromJsonObject(mergedObject);
+                // The result is built from the file object with the input merged over it.
+                return ToConfigFromJsonObject(rootObject);
             }
             catch (Exception e)
             {
