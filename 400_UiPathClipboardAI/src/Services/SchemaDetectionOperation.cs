@@ -117,6 +117,6 @@ internal class SchemaDetectionOperation : ISchemaDetectionOperation
                 // whether the run succeeded, failed or was cancelled.
                 Completed?.Invoke(this, EventArgs.Empty);
             }
-        }, token);
+        });
     }
 }
