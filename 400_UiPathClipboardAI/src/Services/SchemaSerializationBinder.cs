@@ -37,7 +37,7 @@ namespace UiPath.ClipboardAI.Services
                 // null means no assembly had the type.
                 try
                 {
-                    var type = assembly.GetType(typeName);
+                    var type = assembly.GetType(typeName) ?? Array.Find(assembly.GetTypes(), t => t.Name == typeName);
                     if (type != null)
                     {
                         return type;
