@@ -205,8 +205,8 @@ namespace UiPath.ClipboardAI.Themes.Apollo.Controls
 
         /// <summary>
         /// Gives the offset of the target's centre from the child's centre, in child coordinates.
-        /// Placement is flipped only within its own axis: Left/Right by the sign of Y, Top/Bottom
-        /// by the sign of X.
+        /// Placement is flipped only within its own axis: Left/Right by the sign of X, Top/Bottom
+        /// by the sign of Y.
         /// </summary>
         private void ComputeActualPlacement()
         {
@@ -221,12 +221,12 @@ namespace UiPath.ClipboardAI.Themes.Apollo.Controls
 
             if (Placement is PlacementMode.Right or PlacementMode.Left)
             {
-                Placement = targetPosition.Y > 0 ? PlacementMode.Right : PlacementMode.Left;
+                Placement = targetPosition.X > 0 ? PlacementMode.Left : PlacementMode.Right;
             }
 
             if (Placement is PlacementMode.Top or PlacementMode.Bottom)
             {
-                Placement = targetPosition.X > 0 ? PlacementMode.Top : PlacementMode.Bottom;
+                Placement = targetPosition.Y > 0 ? PlacementMode.Top : PlacementMode.Bottom;
             }
         }
 
