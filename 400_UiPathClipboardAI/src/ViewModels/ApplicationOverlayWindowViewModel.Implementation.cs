@@ -91,7 +91,7 @@ internal class ApplicationOverlayWindowViewModel : BaseViewModel, IApplicationOv
             if (!await _attachNodeService.AttachNodeAsync(wHandle, target, info.Area, AttachNodeMode.Application))
             {
                 // A failed attach hides the window again so no stale overlay stays on screen.
-                HideWindow();
+                await _dispatcherService.InvokeAsync(HideWindow);
                 return false;
             }
 
