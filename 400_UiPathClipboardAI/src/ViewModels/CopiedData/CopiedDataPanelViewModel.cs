@@ -110,11 +110,11 @@ namespace UiPath.ClipboardAI.ViewModels.CopiedData
             HasImageViewer = hasImageViewer;
             LoadUserSettings();
 
-            // Even when the caller asks to display the panel, it is forced closed after the
-            // settings load.
+            // When the caller asks to display the panel, it is opened whatever the settings
+            // loaded; otherwise the saved open state is kept.
             if (displayCopiedDataPanel)
             {
-                DisplayingCopiedDataPanel = false;
+                DisplayingCopiedDataPanel = true;
             }
         }
 
