@@ -42,11 +42,11 @@ namespace UiPath.ClipboardAI.ViewModels.CopiedData
             var scaleFactor = GetScaleFactor(schema, imageInfo);
 
             // Elements sharing the same bounds become one box holding all their identifiers, so
-            // overlapping elements are drawn once. The intersect test uses the unscaled bounds.
+            // overlapping elements are drawn once. The intersect test uses the scaled bounds.
             _schemaElementValueBounds = schema.GetAll(element
                     => element.PageIndex == pageIndex
                        && element.Bounds != Rectangle.Empty
-                       && element.Bounds.IntersectsWith(_imageRectangle))
+                       && element.Bounds.Scale(scaleFactor).IntersectsWith(_imageRectangle))
                 .GroupBy(element => element.Bounds)
                 .Select(gr => new BoundedSchemaItemViewModel(gr.Key.Scale(scaleFactor), false,
                     gr.Select(x => x.GetIdentifier()))
@@ -58,7 +58,7 @@ namespace UiPath.ClipboardAI.ViewModels.CopiedData
             _schemaElementKeyBounds = schema.GetAll(element
                     => element.PageIndex == pageIndex
                        && element.KeyBounds != Rectangle.Empty
-                       && element.KeyBounds.IntersectsWith(_imageRectangle))
+                       && element.KeyBounds.Scale(scaleFactor).IntersectsWith(_imageRectangle))
                 .GroupBy(element => element.KeyBounds)
                 .Select(gr => new BoundedSchemaItemViewModel(gr.Key.Scale(scaleFactor), true,
                     gr.Select(x => x.GetIdentifier()))
@@ -71,7 +71,7 @@ namespace UiPath.ClipboardAI.ViewModels.CopiedData
             _schemaElementTableBounds = schema.GetTablesWithBounds().Where(t =>
                     t.Bounds != null
                     && t.Bounds != Rectangle.Empty
-                    && t.Bounds.Value.IntersectsWith(_imageRectangle))
+                    && t.Bounds.Value.Scale(scaleFactor).IntersectsWith(_imageRectangle))
                 .Select(t => new BoundedSchemaItemViewModel(t.Bounds.Value.Scale(scaleFactor), true,
                     t.GetRow(0).Select(e => e.GetIdentifier()))
                 )
