@@ -93,11 +93,16 @@ namespace UiPath.ClipboardAI.ViewModels.CopiedData
         {
             var sourcePages =
                 await _indicatedDataService.GetImagesAsync(schemaContext.IndicateData!, token);
-            // A cancelled or empty result leaves an empty page array, and NumberOfPages and
-            // SelectedPage keep their old values.
+            // A cancelled or empty result leaves an empty page array, with no pages and no
+            // selected page.
             if (sourcePages.IsNullOrEmpty() || token.IsCancellationRequested)
             {
                 Pages = Array.Empty<SchemaDocumentPageViewModel>();
+                NumberOfPages = 0;
+                SelectedPage = null;
+                SetIfChanged(0, ref _selectedPageIndex, nameof(SelectedPageIndex));
+                IncrementPageNumberCommand.RaiseCanExecuteChanged();
+                DecrementPageNumberCommand.RaiseCanExecuteChanged();
                 return;
             }
 
