@@ -58,8 +58,8 @@ namespace UiPath.ClipboardAI.ViewModels
         {
             _context = context;
             _wizardManager = wizardManager;
-            // These handlers are attached to long-lived services and are never detached in this
-            // class, so the services keep this instance alive.
+            // These handlers are attached to long-lived services and are detached in CloseAsync,
+            // so the services do not keep this instance alive after the dialog closes.
             _wizardManager.StateChanged += OnWizardManagerStateChanged;
             _wizardManager.SelectionStatusChanged += OnSelectionStatusChangedChanged;
             _wizardManager.EnableShowHighlightsChanged += OnEnableShowHighlightsChanged;
@@ -205,6 +205,10 @@ namespace UiPath.ClipboardAI.ViewModels
             // The task returned by CancelAsync is not awaited, so closing does not wait for
             // cancellation callbacks to finish.
             _detectionTokenSource.CancelAsync();
+            _wizardManager.StateChanged -= OnWizardManagerStateChanged;
+            _wizardManager.SelectionStatusChanged -= OnSelectionStatusChangedChanged;
+            _wizardManager.EnableShowHighlightsChanged -= OnEnableShowHighlightsChanged;
+            _schemaProvider.SourceSchemaChanged -= OnSourceSchemaChanged;
             // On cancel the wizard receives DetectionTypeData.None instead of the chosen type.
             await _wizardManager.CloseManualSchemaDetectionAsync(isConfirmed ? _context.DetectionTypeData : DetectionTypeData.None);
         }
