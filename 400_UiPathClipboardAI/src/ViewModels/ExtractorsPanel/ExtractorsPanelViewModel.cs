@@ -368,8 +368,8 @@ namespace UiPath.ClipboardAI.ViewModels.ExtractorsPanel
             {
                 // Any other failure shows the error, still ends the update with no matching and
                 // reports it without being rethrown.
-                OnLoadSchemaFailed(exception);
                 EndUpdatingSchemaMatching(null, detectionTypeDetails);
+                OnLoadSchemaFailed(exception);
                 _exceptionService.ProcessException(exception, false);
             }
         }
