@@ -181,7 +181,7 @@ internal class FeedbackWidgetViewModel : BaseViewModel
 		}
 		catch (Exception ex)
 		{
-			_logger.Exception(ex);
+			_logger?.Exception(ex);
 			return false;
 		}
 	}
@@ -195,7 +195,7 @@ internal class FeedbackWidgetViewModel : BaseViewModel
 		}
 		catch (Exception ex)
 		{
-			_logger.Exception(ex);
+			_logger?.Exception(ex);
 			return false;
 		}
 	}
