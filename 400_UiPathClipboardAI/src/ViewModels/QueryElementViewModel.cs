@@ -97,6 +97,7 @@ internal class QueryElementViewModel : BaseViewModel
 
         if (query.IsNullOrWhiteSpace())
         {
+            _queryDebounceOperation.Cancel();
             return;
         }
 
@@ -180,21 +181,21 @@ internal class QueryElementViewModel : BaseViewModel
     {
         // A single entry is classed in order: error, then missing element or empty value, then a
         // normal result.
-        if (AllResults.Count() > 1)
+        if (AllResults?.Count() > 1)
         {
             AutomationNotificationMessage = UiPath_ClipboardAI.ReceivedMultipleResults;
             return;
         }
 
-        var result = AllResults.First();
+        var result = AllResults?.FirstOrDefault();
 
-        if (result.HasError)
+        if (result?.HasError == true)
         {
             AutomationNotificationMessage = UiPath_ClipboardAI.AnErrorIsReceived;
             return;
         }
 
-        if (result.Element == null || result.Value.IsNullOrEmpty())
+        if (result?.Element == null || result.Value.IsNullOrEmpty())
         {
             AutomationNotificationMessage = UiPath_ClipboardAI.ReceivedAnEmptyResult;
             return;
