@@ -106,6 +106,8 @@ internal class SchemaHistoryPopupViewModel : BaseViewModel, ISchemaHistoryPopupV
     protected override void OnDispose()
     {
         base.OnDispose();
+        _schemaHistoryProvider.EntryAdded -= OnEntryAdded;
+        _schemaHistoryProvider.EntryRemoved -= OnEntryRemoved;
         // The rows own their previews, so they are disposed together with the popup.
         History.ForEach(h => h.Dispose());
     }
