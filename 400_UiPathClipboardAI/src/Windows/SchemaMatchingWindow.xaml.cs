@@ -345,8 +345,14 @@ partial class SchemaMatchingWindow : Window, IDialogWindow, IWindow
         _expandWindowAnimation.Duration = duration;
         _expandWindowAnimation.EasingFunction = ease;
         _expandWindowAnimation.FillBehavior = FillBehavior.Stop;
-        // Hooks the size handler again only after the animated height change has finished.
-        _expandWindowAnimation.Completed += (_, _) => SizeChanged += OnWindowSizeChanged;
+        // Keeps the final height and top as local values, then hooks the size handler again only
+        // after the animated height change has finished.
+        _expandWindowAnimation.Completed += (_, _) =>
+        {
+            Height = _expandWindowAnimation.To.Value;
+            Top = _movingWindowAnimation.To.Value;
+            SizeChanged += OnWindowSizeChanged;
+        };
         Storyboard.SetTargetName(_expandWindowAnimation, Name);
         Storyboard.SetTargetProperty(_expandWindowAnimation, new PropertyPath(HeightProperty));
 
