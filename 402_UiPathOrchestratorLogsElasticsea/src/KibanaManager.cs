@@ -64,9 +64,12 @@ namespace UiPath.Orchestrator.Logs.Elasticsearch
             var username = elasticSettings.Value.Username;
             var password = elasticSettings.Value.Password;
 
-            _httpClient.DefaultRequestHeaders.Authorization = new BasicAuthenticationHeaderValue(username, password);
-            _httpClient.DefaultRequestHeaders.Accept.ParseAdd(DefaultContentType);
-            _httpClient.DefaultRequestHeaders.Add("kbn-xsrf", bool.TrueString);
+            if (_httpClient != null)
+            {
+                _httpClient.DefaultRequestHeaders.Authorization = new BasicAuthenticationHeaderValue(username, password);
+                _httpClient.DefaultRequestHeaders.Accept.ParseAdd(DefaultContentType);
+                _httpClient.DefaultRequestHeaders.Add("kbn-xsrf", bool.TrueString);
+            }
             _sharedIndexSetting = settingsProvider.Get("Logs.Elasticsearch.SharedIndex");
         }
 
@@ -183,7 +186,7 @@ namespace UiPath.Orchestrator.Logs.Elasticsearch
 
         public void Dispose()
         {
-            _httpClient.Dispose();
+            _httpClient?.Dispose();
         }
 
         private static string GetSpaceId(string tenantKey)
