@@ -47,23 +47,24 @@ namespace UiPath.Vision.Engines
             using (var pix = Pix.LoadFromMemory(image.ImageData))
             {
                 // The whole image is treated as a single block of text.
-                var page = _engine.Process(pix, PageSegMode.SingleBlock);
-
-                var text = page.GetText();
-                var hocrText = string.Empty;
-
-                if (_extractWords)
+                using (var page = _engine.Process(pix, PageSegMode.SingleBlock))
                 {
-                    var xml = new XmlDocument();
-                    xml.LoadXml(page.GetHOCRText(0));
-                    // Only the body content is kept; the result processor wraps it under its own
-                    // root before querying words.
-                    hocrText = xml.GetElementsByTagName("body").Item(0).InnerXml;
-                }
-                var characters = GetCharacters(page);
-                var pageOrientation = GetPageOrientation(page);
+                    var text = page.GetText();
+                    var hocrText = string.Empty;
 
-                return new TesseractLegacyResult(text, hocrText, characters, pageOrientation);
+                    if (_extractWords)
+                    {
+                        var xml = new XmlDocument();
+                        xml.LoadXml(page.GetHOCRText(0));
+                        // Only the body content is kept; the result processor wraps it under its own
+                        // root before querying words.
+                        hocrText = xml.GetElementsByTagName("body").Item(0).InnerXml;
+                    }
+                    var characters = GetCharacters(page);
+                    var pageOrientation = GetPageOrientation(page);
+
+                    return new TesseractLegacyResult(text, hocrText, characters, pageOrientation);
+                }
             }
         }
 
