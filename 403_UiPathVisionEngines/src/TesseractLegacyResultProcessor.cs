@@ -122,8 +122,8 @@ namespace UiPath.Vision.Engines
 
         private static int GetAverageConfidence(TesseractCharacter[] characters)
         {
-            // Blank separators have non-empty text and confidence 0, so they lower the average.
-            return (int)characters.Where((TesseractCharacter c) => !string.IsNullOrEmpty(c.Text)).Average(ch => ch.Confidence);
+            // Blank separators have whitespace text and confidence 0, so they are left out of the average.
+            return (int)characters.Where((TesseractCharacter c) => !string.IsNullOrWhiteSpace(c.Text)).Average(ch => ch.Confidence);
         }
 
         /// <summary>
