@@ -3,6 +3,7 @@ namespace ConfigProtector
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using CommandLine;
     using Microsoft.Extensions.Configuration;
     using Microsoft.Extensions.Logging;
@@ -34,11 +35,17 @@ namespace ConfigProtector
             // -1.
             try
             {
-                // Parse errors are only logged by HandleParseError, so bad arguments still end
-                // with the success code.
-                Parser.Default.ParseArguments<CryptoOptions>(args)
+                // Parse errors are logged by HandleParseError; bad arguments end with the failure
+                // code, while help and version requests still end with the success code.
+                var parseResult = Parser.Default.ParseArguments<CryptoOptions>(args)
                     .WithNotParsed(HandleParseError)
                     .WithParsed(RunOptions);
+                if (parseResult is NotParsed<CryptoOptions> notParsed
+                    && notParsed.Errors.Any(error => !(error is CommandLine.HelpRequestedError
+                        || error is CommandLine.VersionRequestedError)))
+                {
+                    return DefaultFailureCode;
+                }
             }
             catch (Exception e)
             {

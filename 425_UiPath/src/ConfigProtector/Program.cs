@@ -17,6 +17,7 @@ namespace UiPath.ConfigProtector
         {
             using ILoggerFactory loggerFactory = LoggerFactory.Create(builder => builder.AddConsole());
             Logger = loggerFactory.CreateLogger<Program>();
+            ParseFailed = false;
             // Exceptions from Handle, such as a missing file or already-encrypted input, become
             // exit code -1 with only the message logged.
             try
