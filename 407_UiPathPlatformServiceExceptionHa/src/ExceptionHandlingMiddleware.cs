@@ -73,10 +73,10 @@ public class ExceptionHandlingMiddleware
   {
     var statusCode = GetMappedHttpStatusCode(exception);
 
-    // Zero means no step produced a code, so the answer is 500 with the error message kept.
+    // Zero means no step produced a code, so the answer is 500 with a generic message.
     return statusCode != 0
       ? new(statusCode, exception.Message)
-      : new(HttpStatusCode.InternalServerError, exception.Message);
+      : new(HttpStatusCode.InternalServerError, "An unexpected error occurred.");
   }
 
   /// <summary>
