@@ -31,8 +31,10 @@ public class MetadataSerializer : SequentialJsonSerializer
     /// </summary>
     protected override void InitializeWriterActions()
     {
-        // Version is not written, so it is missing from the serialized metadata.
+        // Version is written first so it is part of the serialized metadata.
         AddWriterAction(x => x.WriteStartObject());
+        AddWriterAction(x => x.WritePropertyName(nameof(ExportMetadata.Version)));
+        AddWriterAction(x => x.WriteValue(_exportMetadata.Version));
         // Reading Checksum computes it from the table checksums when unset, and this happens when
         // the action runs, not when it is queued.
         AddWriterAction(x => x.WritePropertyName(nameof(ExportMetadata.ExportIdentifier)));
