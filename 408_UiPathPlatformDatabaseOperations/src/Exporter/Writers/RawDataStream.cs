@@ -87,7 +87,7 @@ public class RawDataStream : CheckedsummedStream
     /// moves the other forward, and disposing either closes both.
     /// </summary>
     public RawDataStream(RawDataStream inner, string initialContent)
-        : this(inner, initialContent, DefaultValues.Hashing.HashingAlgorithmName, inner._encoding)
+        : this(inner, initialContent, DefaultValues.Hashing.HashingAlgorithmName)
     {
     }
 
@@ -117,7 +117,10 @@ public class RawDataStream : CheckedsummedStream
         // stopped at the limit is read again next call.
         while (_contentPosition < _initialContent.Length)
         {
-            var nextInitialCharacter = _initialContent[_contentPosition].ToString();
+            // A surrogate pair is encoded as one unit.
+            var characterLength = _contentPosition + 1 < _initialContent.Length
+                && char.IsSurrogatePair(_initialContent[_contentPosition], _initialContent[_contentPosition + 1]) ? 2 : 1;
+            var nextInitialCharacter = new string(_initialContent, _contentPosition, characterLength);
             bytesRead += _encoding.GetByteCount(nextInitialCharacter);
             if (bytesRead > count)
             {
@@ -131,7 +134,7 @@ public class RawDataStream : CheckedsummedStream
                 yield return nextByte;
             }
 
-            _contentPosition++;
+            _contentPosition += characterLength;
         }
 
         if (_sourceReader == null)
@@ -148,15 +151,21 @@ public class RawDataStream : CheckedsummedStream
                 yield break;
             }
 
-            // Each UTF-16 char is encoded on its own, so surrogate pairs are not encoded as one
-            // unit.
-            var peekedCharacterLength = _encoding.GetByteCount(((char)peeked).ToString());
+            // A surrogate pair is encoded as one unit, so a high surrogate is measured with a low
+            // one before either is read.
+            var nextCharacter = ((char)peeked).ToString();
+            var peekedCharacterLength = _encoding.GetByteCount(char.IsHighSurrogate((char)peeked) ? nextCharacter + '\uDC00' : nextCharacter);
             if (peekedCharacterLength + bytesRead > count)
             {
                 yield break;
             }
 
-            var nextCharacter = ((char)_sourceReader.Read()).ToString();
+            _sourceReader.Read();
+            if (char.IsHighSurrogate((char)peeked) && char.IsLowSurrogate((char)_sourceReader.Peek()))
+            {
+                nextCharacter += (char)_sourceReader.Read();
+            }
+
             bytesRead += peekedCharacterLength;
             foreach (var nextByte in _encoding.GetBytes(nextCharacter))
             {
