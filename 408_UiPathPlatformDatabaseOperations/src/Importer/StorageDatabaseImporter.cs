@@ -471,10 +471,15 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Importer
                 if (!columnByColumnSql.ContainsKey(column.Name))
                 {
                     string columnSql = $"[{column.Name.Replace("]", "]]")}] {column.Type.DbTypeName}";
-                    // Only nvarchar receives a length; every other type uses just its type name.
-                    if (column.Type.DbTypeName == "nvarchar")
+                    // nvarchar, varchar and varbinary receive a length and decimal and numeric their precision
+                    // and scale; every other type uses just its type name.
+                    if (column.Type.DbTypeName == "nvarchar" || column.Type.DbTypeName == "varchar" || column.Type.DbTypeName == "varbinary")
                     {
                         columnSql += column.Type.MaxLength > 0 ? $"({column.Type.MaxLength})" : "(max)";
+                    }
+                    else if ((column.Type.DbTypeName == "decimal" || column.Type.DbTypeName == "numeric") && column.Type.Precision.HasValue)
+                    {
+                        columnSql += $"({column.Type.Precision},{column.Type.Scale ?? 0})";
                     }
 
                     columnByColumnSql.Add(column.Name, columnSql);
