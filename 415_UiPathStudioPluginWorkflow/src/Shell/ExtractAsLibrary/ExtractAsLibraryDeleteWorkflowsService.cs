@@ -77,11 +77,19 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary
                 var allInvokedWorkflows = new HashSet<string>(PathComparer.OrdinalIgnoreCase);
 
                 // Mock source workflows are the roots of the reference walk; anything they invoke,
-                // directly or transitively, must survive because the mocks still call it.
-                await CollectInvokedWorkflows(
-                    _mockingSettingsReader.GetMockSourcesPaths().Select(path => Path.Combine(sourceProject.Directory, path)).ToList(),
-                    sourceProject.Directory,
-                    allInvokedWorkflows);
+                // directly or transitively, must survive because the mocks still call it. If the
+                // walk fails (already traced), nothing is known to be safe, so nothing is deleted.
+                try
+                {
+                    await CollectInvokedWorkflows(
+                        _mockingSettingsReader.GetMockSourcesPaths().Select(path => Path.Combine(sourceProject.Directory, path)).ToList(),
+                        sourceProject.Directory,
+                        allInvokedWorkflows);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
 
                 // The ignore set is the caller's set and is mutated in place, so after this call
                 // it also holds every transitively invoked workflow.
@@ -158,7 +166,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary
             try
             {
                 // Results arrive in chunks through the callback; a query failure is traced and
-                // whatever chunks already arrived are still returned.
+                // rethrown so partial chunks are never treated as the complete set.
                 await _dataBaseQueryService.Query<QueryReferencedFilesArgs, QueryReferencedFilesResult>(
                     new QueryReferencedFilesArgs { Workflows = queriedFiles },
                     new DataBaseServiceCallArgs<QueryReferencedFilesResult>
@@ -170,6 +178,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary
             catch (Exception ex)
             {
                 ex.Trace();
+                throw;
             }
 
             return results;
@@ -188,14 +197,15 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary
             ICollection<string> results,
             CancellationToken token = default)
         {
-            // The walk stops when a round finds no references. Each round queries only the files
-            // found in the previous round, and already collected files are not filtered out, so a
-            // reference cycle keeps producing non-empty rounds.
+            // The walk stops when a round finds no new references. Each round queries only the
+            // files newly found in the previous round, and already collected files are filtered
+            // out, so a reference cycle ends once no new files appear.
             var invocationResults = await GetInvokedWorkflows(queriedFiles, basePath, token);
-            if (invocationResults.Any())
+            var newResults = invocationResults.Where(r => !results.Contains(r)).ToList();
+            if (newResults.Any())
             {
-                results.AddRange(invocationResults);
-                await CollectInvokedWorkflows(invocationResults.ToList(), basePath, results, token);
+                results.AddRange(newResults);
+                await CollectInvokedWorkflows(newResults, basePath, results, token);
             }
         }
 
