@@ -119,10 +119,16 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
                     $"Group {g[i].Name} already contains a category named {newCategory}");
 
                 var newCategories = g[i].Categories.ToBuilder();
-                // Remove uses the builder's default equality, not the trimming comparer, so
-                // oldCategory must match the stored text exactly or nothing is removed while
-                // newCategory is still added.
-                newCategories.Remove(oldCategory);
+                // Lookup uses the trimming comparer, and a missing oldCategory fails before
+                // newCategory is added.
+                int oldCategoryIndex = newCategories.IndexOf(
+                    oldCategory, 0, newCategories.Count, s_stringComparer);
+
+                Check.Condition(
+                    oldCategoryIndex > -1,
+                    $"Group {g[i].Name} does not contain a category named {oldCategory}");
+
+                newCategories.RemoveAt(oldCategoryIndex);
                 newCategories.Add(newCategory);
                 newCategories.Sort(s_stringComparer);
                 g[i] = new DocumentGroup(g[i].Name, newCategories.ToImmutable());
@@ -141,7 +147,7 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
             var newGroups = EditGroup(groups, groupName, (g, i) =>
             {
                 var newCategories = g[i].Categories.ToBuilder();
-                // Lookup uses the trimming comparer, unlike the removal in EditCategory.
+                // Lookup uses the trimming comparer, as does the removal in EditCategory.
                 int categoryIndex = newCategories.IndexOf(
                     categoryName, 0, newCategories.Count, s_stringComparer);
 
