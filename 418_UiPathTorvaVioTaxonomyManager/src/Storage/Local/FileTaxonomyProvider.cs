@@ -13,17 +13,19 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
     internal class FileTaxonomyProvider : IFileTaxonomyProvider
     {
         /// <summary>
-        /// MemoryCache.Default is shared by every instance, so providers for different file paths
-        /// read and write the same "DocumentTaxonomy" entry.
+        /// MemoryCache.Default is shared by every instance, so each provider keys its
+        /// "DocumentTaxonomy" entry by its file path.
         /// </summary>
         private static readonly ObjectCache s_cache = MemoryCache.Default;
         private const string DocumentTaxonomyKey = "DocumentTaxonomy";
         private readonly string _taxonomyFilePath;
+        private readonly string _cacheKey;
 
         public FileTaxonomyProvider(string taxonomyFileFullPath)
         {
             Check.NotEmpty(taxonomyFileFullPath, nameof(taxonomyFileFullPath));
             _taxonomyFilePath = taxonomyFileFullPath;
+            _cacheKey = DocumentTaxonomyKey + ":" + Path.GetFullPath(taxonomyFileFullPath);
         }
 
         public void SaveTaxonomy(DocumentTaxonomy taxonomy)
@@ -58,7 +60,7 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
 
         public async Task<DocumentTaxonomy> GetCachedTaxonomyAsync(CancellationToken token)
         {
-            var taxonomy = s_cache.Get(DocumentTaxonomyKey) as DocumentTaxonomy;
+            var taxonomy = s_cache.Get(_cacheKey) as DocumentTaxonomy;
 
             if (taxonomy == null)
             {
@@ -66,7 +68,7 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
                 // Add does not overwrite an existing entry. If another caller loaded the taxonomy
                 // at the same time, that caller's entry is kept and this call returns its own
                 // copy.
-                s_cache.Add(DocumentTaxonomyKey, taxonomy, GetFileChangedCachePolicy());
+                s_cache.Add(_cacheKey, taxonomy, GetFileChangedCachePolicy());
             }
 
             return taxonomy;
@@ -74,12 +76,12 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
 
         public DocumentTaxonomy GetCachedTaxonomy()
         {
-            var taxonomy = s_cache.Get(DocumentTaxonomyKey) as DocumentTaxonomy;
+            var taxonomy = s_cache.Get(_cacheKey) as DocumentTaxonomy;
 
             if (taxonomy == null)
             {
                 taxonomy = LoadDocumentTaxonomy();
-                s_cache.Add(DocumentTaxonomyKey, taxonomy, GetFileChangedCachePolicy());
+                s_cache.Add(_cacheKey, taxonomy, GetFileChangedCachePolicy());
             }
 
             return taxonomy;
