@@ -69,10 +69,9 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
         public async Task DeleteGroup(string groupName, CancellationToken token)
         {
             var taxonomy = await GetDocumentTaxonomy(token).ConfigureAwait(false);
-            // Uses plain ordinal equality here, while renames match ignoring case and surrounding
-            // spaces, so the guard only sees document types whose group is spelled exactly as
-            // given.
-            var exists = taxonomy.DocumentTypes.Any(docType => docType.Group == groupName);
+            // Matches ignoring case and surrounding spaces, like renames, so the guard sees every
+            // document type in the group however its name is spelled.
+            var exists = taxonomy.DocumentTypes.Any(docType => OrdinalIgnoreCaseAndTrimSpacesComparer.Instance.Equals(docType.Group, groupName));
             
             // A group still referenced by a document type is refused rather than cascading the
             // delete.
@@ -122,7 +121,8 @@ namespace UiPath.TorvaVio.TaxonomyManager.Storage.Local
             // A category is matched together with its group, so a category of the same name in
             // another group does not block the delete.
             var exists = taxonomy.DocumentTypes.Any(
-                docType => docType.Group == groupName && docType.Category == categoryName);
+                docType => OrdinalIgnoreCaseAndTrimSpacesComparer.Instance.Equals(docType.Group, groupName) &&
+                           OrdinalIgnoreCaseAndTrimSpacesComparer.Instance.Equals(docType.Category, categoryName));
             
             if (exists)
             {
