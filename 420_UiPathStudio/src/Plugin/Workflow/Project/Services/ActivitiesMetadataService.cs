@@ -45,8 +45,8 @@ public class ActivitiesMetadataService : IActivitiesMetadataService
     private readonly IPerformanceLog _performanceLog;
 
     /// <summary>
-    /// Each list is mutated through Add from parallel workers after GetOrAdd, while the dictionary
-    /// itself is only thread-safe for its own operations.
+    /// Each list is mutated through Add from parallel workers after GetOrAdd, under a lock on the
+    /// list, because the dictionary itself is only thread-safe for its own operations.
     /// </summary>
     private readonly ConcurrentDictionary<string, List<ActivityMetadataInfo>> _activityNameToMetadata = new();
 
@@ -110,14 +110,16 @@ public class ActivitiesMetadataService : IActivitiesMetadataService
 
                     // we need this data structure, because we can have multiple versions of assemblies
                     // with the same activities -- we might get the same activity type, but from different assemblies
-                    _activityNameToMetadata
-                        .GetOrAdd(key, _ => [])
-                        .Add(new ActivityMetadataInfo
+                    var metadataInfoList = _activityNameToMetadata.GetOrAdd(key, _ => []);
+                    lock (metadataInfoList)
+                    {
+                        metadataInfoList.Add(new ActivityMetadataInfo
                         {
                             ActivityMetadata = activity,
                             AssemblyMetadata = metadata,
                             OriginAssembly = newAssembly
                         });
+                    }
                 }
                 // Runs even when the metadata lists no activities, as long as metadata could be
                 // parsed.
