@@ -65,7 +65,7 @@ namespace UiPath.IdentityServer.MultiTenant.Identity
 
             await _userManager.UpdateSecurityStampAsync(user);
 
-            await SignInOrTwoFactorAsync(user, isPersistent);
+            result = await SignInOrTwoFactorAsync(user, isPersistent);
             user.LastLoginTime = DateTime.UtcNow;
             await _userManager.UpdateAsync(user);
 
