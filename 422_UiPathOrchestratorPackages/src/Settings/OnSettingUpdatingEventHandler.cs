@@ -125,9 +125,9 @@ namespace UiPath.Orchestrator.Packages.Settings
 
                     break;
                 case "SecureDeployment":
-                    // A value of "true" sets the feed non-public and clears authentication; any
-                    // other value only sets it public.
-                    var isAnonymous = string.Equals("true", setting.Value, StringComparison.OrdinalIgnoreCase);
+                    // A value of "true" only sets the feed public; any other value sets it
+                    // non-public and clears authentication.
+                    var isAnonymous = !string.Equals("true", setting.Value, StringComparison.OrdinalIgnoreCase);
 
                     entity.IsPublic = !isAnonymous;
 
