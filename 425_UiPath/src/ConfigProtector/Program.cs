@@ -13,6 +13,8 @@ namespace UiPath.ConfigProtector
 
         private static ILogger Logger { get; set; }
 
+        private static bool ParseFailed { get; set; }
+
         public static int Main(string[] args)
         {
             using ILoggerFactory loggerFactory = LoggerFactory.Create(builder => builder.AddConsole());
@@ -32,8 +34,8 @@ namespace UiPath.ConfigProtector
                 return DefaultFailureCode;
             }
 
-            // A failed parse also reaches here, so bad arguments still exit with 0.
-            return DefaultSuccessCode; 
+            // A failed parse also reaches here; bad arguments exit with -1, help and version with 0.
+            return ParseFailed ? DefaultFailureCode : DefaultSuccessCode;
         }
 
         private static void HandleParseError(IEnumerable<Error> errors)
@@ -45,6 +47,7 @@ namespace UiPath.ConfigProtector
                 if (error is not (HelpRequestedError or VersionRequestedError))
                 {
                     Logger.LogError(error.ToString());
+                    ParseFailed = true;
                 }
             }
         }
