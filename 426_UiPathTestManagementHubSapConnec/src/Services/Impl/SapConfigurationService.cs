@@ -133,11 +133,11 @@ public class SapConfigurationService : ISapConfigurationService
         SapConnectionEntity entity = await GetSapConnectionEntityByProjectIdAsync(projectId, throwErrorIfNotFound);
         var sapHeatmapSettingsResponse = new SapHeatmapSettingsResponse
         {
-            User = entity.UserRatio.GetValueOrDefault(40),
-            Execution = entity.ExecutionRatio.GetValueOrDefault(10),
-            Time = entity.TimeRatio.GetValueOrDefault(10),
-            Object = entity.ObjectRatio.GetValueOrDefault(10),
-            Intensity = entity.IntensityRatio.GetValueOrDefault(30)
+            User = (entity?.UserRatio).GetValueOrDefault(40),
+            Execution = (entity?.ExecutionRatio).GetValueOrDefault(10),
+            Time = (entity?.TimeRatio).GetValueOrDefault(10),
+            Object = (entity?.ObjectRatio).GetValueOrDefault(10),
+            Intensity = (entity?.IntensityRatio).GetValueOrDefault(30)
         };
         return sapHeatmapSettingsResponse;
     }
