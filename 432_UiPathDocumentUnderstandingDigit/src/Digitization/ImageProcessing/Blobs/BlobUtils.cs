@@ -265,6 +265,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Bl
             catch
             {
                 approxContour?.Dispose();
+                throw;
             }            
 
             return approxContour;
