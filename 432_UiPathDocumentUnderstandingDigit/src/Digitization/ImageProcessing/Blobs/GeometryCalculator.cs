@@ -73,12 +73,14 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Bl
 
             var numberOfParallelLinePairs = 0;
             // Edges 0 and 2 are opposite sides, and so are edges 1 and 3.
-            if (AreAnglesEqual(normalizedAngles[0], normalizedAngles[2]))
+            if (AreAnglesEqual(normalizedAngles[0], normalizedAngles[2]) ||
+                AreAnglesEqual(Math.Abs(normalizedAngles[0] - normalizedAngles[2]), 180))
             {
                 numberOfParallelLinePairs++;
             }
 
-            if (AreAnglesEqual(normalizedAngles[1], normalizedAngles[3]))
+            if (AreAnglesEqual(normalizedAngles[1], normalizedAngles[3]) ||
+                AreAnglesEqual(Math.Abs(normalizedAngles[1] - normalizedAngles[3]), 180))
             {
                 numberOfParallelLinePairs++;
             }
@@ -94,12 +96,12 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing.Bl
                 (p1, p2) = (p2, p1);
             }
 
-            // The result lies between 0 and 90, so a slope and its mirror image give the same
-            // value. For example, slopes at 30° and 150° both map to 30°.
-            var angle = Math.Abs(GetAngle(p1, p2));
-            if (angle > 90)
+            // The result lies between 0 and 180, so only the slope counts and not the direction.
+            // For example, slopes at 30° and 210° both map to 30°, while 150° stays 150°.
+            var angle = GetAngle(p1, p2);
+            if (angle < 0)
             {
-                angle = 180 - angle;
+                angle += 180;
             }
 
             return angle;
