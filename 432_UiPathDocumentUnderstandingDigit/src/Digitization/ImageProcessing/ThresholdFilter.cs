@@ -110,9 +110,8 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing
             int sum = 0;
             for (int i = start; i < end; i++)
             {
-                // For large images this int product can exceed int range and overflow before it is
-                // added to the double.
-                avg += i * histogram[i];
+                // The product is taken in double, as for large images it can exceed int range.
+                avg += (double)i * histogram[i];
                 sum += histogram[i];
             }
 
