@@ -84,8 +84,8 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.Pdf
         private static Rotation MapAngleToRotation(double angle)
         {
             // Angles within 1 degree of a quarter turn snap to it; anything else becomes Invalid.
-            // An angle near 360 is not caught here.
-            if (Math.Abs(angle) < AngleTolerance) return Rotation.None;
+            // An angle near 360 also snaps to None.
+            if (Math.Abs(angle) < AngleTolerance || Math.Abs(angle - 360.0) < AngleTolerance) return Rotation.None;
             if (Math.Abs(angle - 90.0) < AngleTolerance) return Rotation.CW;
             if (Math.Abs(angle - 180.0) < AngleTolerance) return Rotation.Flip;
             if (Math.Abs(angle - 270.0) < AngleTolerance) return Rotation.CCW;
