@@ -271,10 +271,13 @@ namespace BitMiracle.Docotic.Pdf
         }
 
         /// <summary>Writes the document, protected with the passwords set, if any.</summary>
-        public void Save(Stream stream)
+        public void Save(Stream stream) => Save(stream, SaveOptions);
+
+        /// <summary>Writes the document as the options say, protected with the passwords set, if any.</summary>
+        public void Save(Stream stream, PdfSaveOptions options)
         {
             var data = _data;
-            var compress = SaveOptions.Compression == PdfCompression.Flate;
+            var compress = options.Compression == PdfCompression.Flate;
             if (_userPassword != null || _ownerPassword != null || compress)
             {
                 using var document = PdfSharpReader.Open(new MemoryStream(_data), _password, PdfDocumentOpenMode.Modify);

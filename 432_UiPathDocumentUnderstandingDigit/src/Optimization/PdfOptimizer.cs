@@ -49,8 +49,8 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Optimization
                     WriteWithoutFormatting = true,
                     Linearize = true
                 };
-                // The save options built above are not passed to this call.
-                pdf.Save(output);
+                // The save options built above are passed to this call.
+                pdf.Save(output, pdfSaveOptions);
                 output.Seek(0, SeekOrigin.Begin);
             }
             finally
@@ -77,6 +77,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Optimization
                         {
                             var scale = scaling.DetermineBestScale(pdfPage);
                             DrawPageAsImage(inputPdf.Pages[pageIndex], scale, pageAsTiffStream);
+                            pageAsTiffStream.Seek(0, SeekOrigin.Begin);
 
                             // The rendered page is inserted at the same index and the old copy,
                             // now shifted to index+1, is removed, which keeps the page order.
