@@ -57,10 +57,9 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Reader
 
         public void ExtractPages(IEnumerable<int> indexes, string outputPath)
         {
-            // Indexes are passed through as given; File.OpenWrite does not truncate, so a longer
-            // existing file keeps trailing bytes.
+            // Indexes are passed through as given; File.Create truncates any existing file.
             using (IPdfDocument newPdfDoc = _pdfDoc.GeneratePdfDocument(indexes))
-            using (FileStream outputStream = File.OpenWrite(outputPath))
+            using (FileStream outputStream = File.Create(outputPath))
             {
                 newPdfDoc.Save(outputStream);
             }
@@ -127,14 +126,14 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Reader
             for (int pageIdx = 0; pageIdx < _pdfDoc.PageCount; pageIdx++)
             {
                 var page = _pdfDoc.Pages[pageIdx];
+                maskCount = 0;
                 for (int imgIdx = 0; imgIdx < page.EmbeddedImages.Length; imgIdx++)
                 {
                     var pdfDocPage = page.EmbeddedImages[imgIdx];
                     // Non-mask images get their index with the earlier masks on the page
                     // subtracted; mask images get -1 here.
                     var pageLocalMaskIdx = pdfDocPage.IsMask || pdfDocPage.HasMask ? -1 : imgIdx - maskCount;
-                    // maskCount is declared outside the page loop, so it keeps growing across
-                    // pages rather than restarting at zero.
+                    // maskCount is reset at the start of each page, so it counts masks per page.
                     var pageLocalImageIdx = (pdfDocPage.IsMask || pdfDocPage.HasMask) ? maskCount++ : -1;
                     var outputStream = new MemoryStream();
                     pdfDocPage.Save(outputStream);
