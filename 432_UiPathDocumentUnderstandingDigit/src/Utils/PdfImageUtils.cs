@@ -16,6 +16,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Utils
             using(var stream = new MemoryStream())
             {
                 image.Save(stream, ImageFormat.Jpeg);
+                stream.Position = 0;
                 DrawImageInPdf(pdf, page, stream, scale);
             }
         }
