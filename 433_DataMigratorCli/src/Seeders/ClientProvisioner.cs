@@ -72,15 +72,19 @@ namespace DataMigrator.Cli.Seeders
                 // client's detail row.
                 var hostPartition = await SeederHelper.GetHostPartitionAsync(appDbContext);
 
+                // Hashing happens once, outside the retried transaction, so a retry sees the same
+                // hashed values.
+                foreach (var client in _payload)
+                {
+                    HashSecrets(client);
+                }
+
                 // All clients commit or roll back together; a failure on any client leaves none of
                 // this run's changes.
                 await configDbContext.ExecuteResilientTransactionAsync(async () =>
                 {
                     foreach (var client in _payload)
                     {
-                        // Hashing happens inside the retried transaction, so a retry after an
-                        // error would hash already-hashed values a second time.
-                        HashSecrets(client);
                         await SeederHelper.SeedClientAsync(client, configDbContext, false, _logger);
                         // Saved before the detail step, which looks up the client row written
                         // here.
