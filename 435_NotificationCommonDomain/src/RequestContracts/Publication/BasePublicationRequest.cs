@@ -29,11 +29,10 @@ public class BasePublicationRequest : IPublicationRequest
     public string TopicName { get; set; }
 
     /// <summary>
-    /// DefaultValue only documents the default; an unset property still holds Low, the enum's zero
-    /// value.
+    /// DefaultValue only documents the default; the initializer makes an unset property hold Medium.
     /// </summary>
     [DefaultValue(NotificationPriority.Medium)]
-    public NotificationPriority Priority { get; set; }
+    public NotificationPriority Priority { get; set; } = NotificationPriority.Medium;
 
     [StringLength(2000)] public string? Message { get; set; }
     public string? MessageParam { get; set; }
