@@ -111,7 +111,7 @@ namespace UiPath.LanguageModel.Workflow
                     $"Invalid activity delegate model to be set on {targetActivity.GetType().FullName}");
             }
 
-            var targetPropertyInfo = targetActivity.GetType().GetProperty(targetProperty);
+            var targetPropertyInfo = GetPropertyInfo(null, targetActivity, targetProperty);
             if (targetPropertyInfo == null)
             {
                 throw new InvalidOperationException(
@@ -181,11 +181,11 @@ namespace UiPath.LanguageModel.Workflow
                 {
                     // Each step gets a fresh context that extends the outer variables with the
                     // delegate arguments. It shares the same error list. If a delegate argument
-                    // has the same name as an outer variable, ToDictionary throws.
+                    // has the same name as an outer variable, the delegate argument shadows it.
                     TrySetNewActivityFromModel(parameter, targetDelegate.Handler, "Activities",
                         new WorkflowGeneratorContext(
                             context.WorkflowDefinition,
-                            context.Variables.Concat(innerTypes).ToDictionary(d => d.Key, d => d.Value),
+                            context.Variables.Where(v => !innerTypes.ContainsKey(v.Key)).Concat(innerTypes).ToDictionary(d => d.Key, d => d.Value),
                             context.Errors,
                             null));
                 }
@@ -197,7 +197,7 @@ namespace UiPath.LanguageModel.Workflow
                 TrySetNewActivityFromModel(stepModel, ifActivity, "Then",
                     new WorkflowGeneratorContext(
                         context.WorkflowDefinition,
-                        context.Variables.Concat(innerTypes).ToDictionary(d => d.Key, d => d.Value),
+                        context.Variables.Where(v => !innerTypes.ContainsKey(v.Key)).Concat(innerTypes).ToDictionary(d => d.Key, d => d.Value),
                         context.Errors,
                         null));
                 targetDelegate.Handler = ifActivity.Then;
@@ -217,7 +217,7 @@ namespace UiPath.LanguageModel.Workflow
             // collection.
             if (newParam is ParameterListParamModel listParamModel)
             {
-                var targetParameterType = targetActivity.GetType().GetProperty(targetProperty)?.PropertyType;
+                var targetParameterType = GetPropertyInfo(null, targetActivity, targetProperty)?.PropertyType;
 
                 listParamModel.Values = CoalesceConsecutiveInvalidSequences(listParamModel.Values.ToList(), context);
 
