@@ -173,11 +173,11 @@ internal class ArgumentConfigurator : CommonPropertyConfiguration, IArgumentConf
             return false;
         }
 
-        // Closed generic arguments accept expressions and string literals; list models are
+        // Closed generic arguments accept expressions, string literals and object models; list models are
         // accepted only when T is an enumerable that is neither a string nor a dictionary.
         if (targetType.IsConstructedGenericType)
         {
-            return (sourceModel is ExpressionModel or StringLiteralModel) ||
+            return (sourceModel is ExpressionModel or StringLiteralModel or ObjectModel) ||
                    (targetType.GetGenericArguments()[0].IsEnumerableNonStringNonDict() &&
                     sourceModel is ParameterListModel);
         }
