@@ -263,7 +263,7 @@ internal abstract class CommonPropertyConfiguration
         if (model is null) return null;
 
         // Create from ObjectModel
-        if (targetType.IsInstantiable())
+        if (targetType.IsInstantiable() && !(targetType.IsAssignableTo(typeof(Activity)) && model is ActivityModel))
         {
             if (model is ObjectModel objectModel)
             {
