@@ -136,7 +136,7 @@ internal class CoreActivityConfigurator : ICoreActivityConfigurator
 
         var targetPropertyValue = target
             .GetType()
-            .GetProperty(targetProperty)
+            .GetPropertyInfo(targetProperty)
             ?.PropertyType;
 
         // Consecutive invalid sequences are merged before placement, so each merged group becomes
@@ -453,17 +453,17 @@ internal class CoreActivityConfigurator : ICoreActivityConfigurator
             var targetKeyType = targetProperty
                 .PropertyType
                 .GetGenericArguments()[0];
-            // Enum keys are parsed by name from the property name. Enum.Parse throws on an unknown
-            // name rather than returning null.
+            // Enum keys are parsed by name from the property name. An unknown name is reported and
+            // its entry skipped.
             if (targetKeyType.IsEnum)
             {
-                keyValue = Enum.Parse(genericKeyType, (string)keyValue);
-                if (keyValue == null)
+                if (!Enum.TryParse(genericKeyType, (string)keyValue, out keyValue))
                 {
                     WorkflowUtils.ThrowOrAddError(
                         $"Failed to parse the key value for {targetDict.GetType().FullName} from {keyValuePair.Key}.",
                         _deserializationOptions.AbortOnParameterError,
                         _context.Errors);
+                    continue;
                 }
             }
 
@@ -632,6 +632,7 @@ internal class CoreActivityConfigurator : ICoreActivityConfigurator
 
                 if (hasChildArray)
                 {
+                    result ??= (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(targetType))!;
                     yield return ((dynamic)result!).ToArray();
                     continue;
                 }
