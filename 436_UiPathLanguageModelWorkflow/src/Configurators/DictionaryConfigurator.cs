@@ -98,13 +98,17 @@ internal class DictionaryConfigurator(
     )
     {
         // May return null when the dictionary cannot be obtained and errors are only collected;
-        // the later Add call then has no target.
+        // nothing is filled in that case.
         var targetDict = await GetTargetDict(
             target,
             targetProperty,
             targetProperty.PropertyType,
             context
         );
+        if (targetDict is null)
+        {
+            return;
+        }
 
         // The flags are filled by GetUnderlyingEnumerableType while unwrapping the value type;
         // index 1 tells whether the value type was wrapped.
@@ -126,17 +130,17 @@ internal class DictionaryConfigurator(
         {
             object? key = entry.Key;
 
-            // Model keys are always strings, so enum keys are parsed by name; Enum.Parse throws on
-            // an unknown name rather than returning null.
+            // Model keys are always strings, so enum keys are parsed by name; an unknown name is
+            // reported and its entry skipped.
             if (targetProperty.PropertyType.GetGenericArguments()[0].IsEnum)
             {
-                key = Enum.Parse(keyType, (string)key);
-                if (key is null)
+                if (!Enum.TryParse(keyType, (string)key, out key))
                 {
                     context.ThrowOrAddError(
                         $"Failed to parse the key value for {targetDict!.GetType().FullName} from {entry.Key}.",
                         _deserializationOptions.AbortOnParameterError
                     );
+                    continue;
                 }
             }
             else if (key.ToString() == WorkflowUtils.DictionaryNullKey)
