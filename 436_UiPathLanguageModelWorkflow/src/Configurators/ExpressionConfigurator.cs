@@ -180,7 +180,7 @@ internal class ExpressionConfigurator : IExpressionConfigurator
                 variablesToBeUsed.Select(kv => $"{kv.Value.GetClosedGenericTypeName()} {kv.Key}")
             )
             + ") => "
-            + Regex.Unescape(expression);
+            + UnescapeOutsideStringLiterals(expression);
 
         var assemblies = context.GetCurrentScopeAssemblies();
         var references = _assemblyMetadataService.GetAssemblyReferences(assemblies);
@@ -222,6 +222,26 @@ internal class ExpressionConfigurator : IExpressionConfigurator
 
         // Stays null when compiling or evaluating fails and errors are only collected.
         return expressionReturnType;
+    }
+
+    internal static string UnescapeOutsideStringLiterals(string expression)
+    {
+        if (!expression.Contains('"'))
+        {
+            return Regex.Unescape(expression);
+        }
+
+        var resultBuilder = new System.Text.StringBuilder();
+        foreach (Match match in Regex.Matches(expression, StringChunkingPattern))
+        {
+            resultBuilder.Append(
+                match.Value.StartsWith('"') && match.Value.EndsWith('"')
+                    ? match.Value
+                    : Regex.Unescape(match.Value)
+            );
+        }
+
+        return resultBuilder.ToString();
     }
 
     private static bool IsSingleLambdaExpression(string code)
