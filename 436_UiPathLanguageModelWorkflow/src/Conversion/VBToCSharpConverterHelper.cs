@@ -98,7 +98,7 @@ End Namespace";
 
         // Same 16-name limit and comma counting as the C# helper. Beyond it, a generated delegate
         // replaces Func.
-        if (types.Split(',').Length <= 16)
+        if (SplitTopLevel(types).Length <= 16)
             return $@"Public Shared ReadOnly Property MyFunc As Func(Of {types})
     Get
         Return Function({names}) {code}
@@ -127,7 +127,7 @@ End Property
     private static (string DelegateDefinition, string DelegateName) DefineDelegate(string type)
     {
 
-        var variables = type.Split(',');
+        var variables = SplitTopLevel(type);
         var sbTypes = new StringBuilder();
         var sbParameters = new StringBuilder();
         // All entries but the last become In type parameters; e.g. "A, B, C" yields In T0, In T1
@@ -143,5 +143,24 @@ End Property
         var idx = Interlocked.Add(ref DelegateIdx, 1);
         var delegateName = $"Func{idx}";
         return ($"Public Delegate Function {delegateName}(Of {sbTypes} Out TResult)({sbParameters}) As TResult", delegateName);
+    }
+
+    private static string[] SplitTopLevel(string type)
+    {
+        var parts = new List<string>();
+        int depth = 0, start = 0;
+        for (int i = 0; i < type.Length; i++)
+        {
+            var c = type[i];
+            if (c == '(') depth++;
+            else if (c == ')') depth--;
+            else if (c == ',' && depth == 0)
+            {
+                parts.Add(type.Substring(start, i - start));
+                start = i + 1;
+            }
+        }
+        parts.Add(type.Substring(start));
+        return parts.ToArray();
     }
 }
