@@ -100,8 +100,8 @@ namespace UiPath.LanguageModel.Workflow.DynamicActivities
                         // In fields become InArgument<T>, and all other fields become
                         // OutArgument<T>.
                         var argumentType = field.FieldType == DynamicActivityFieldType.In
-                            ? typeof(InArgument<>).MakeGenericType(argClrType)
-                            : typeof(OutArgument<>).MakeGenericType(argClrType);
+                            ? typeof(InArgument<>).MakeGenericType(argClrType ?? typeof(string))
+                            : typeof(OutArgument<>).MakeGenericType(argClrType ?? typeof(string));
                         Argument? argument = null;
 
                         if (param.Value is ExpressionModel expParam)
