@@ -301,7 +301,7 @@ public class LMYamlSerializer : ILMYamlSerializer
         // no "Activities" parameter.
         return serializedActivity.CurrentActivity == true
             ? [serializedActivity]
-            : (serializedActivity.Params["Activities"] as Models.ParameterListParamModel)?.Values.Cast<Models.ActivityModel>() ??
+            : ((serializedActivity.Params.TryGetValue("Activities", out var activitiesParam) ? activitiesParam : null) as Models.ParameterListParamModel)?.Values.Cast<Models.ActivityModel>() ??
               [];
     }
 
