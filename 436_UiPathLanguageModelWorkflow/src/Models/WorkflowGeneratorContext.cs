@@ -68,19 +68,19 @@ namespace UiPath.LanguageModel.Workflow.Models
         }
 
         /// <summary>
-        /// A scope is first chosen by a plain substring match, and then the name is taken by
+        /// A scope is first chosen by ExpressionContainsVar, and then the name is taken by
         /// ExpressionContainsVar.
         /// </summary>
         public bool TryGetRenamedIdentifier(string expression, out string oldIdentifier, out string newIdentifier)
         {
             oldIdentifier = newIdentifier = null;
-            var scope = RenamedVariables.FirstOrDefault(scope => scope.Keys.Any(expression.Contains));
+            var scope = RenamedVariables.FirstOrDefault(scope => scope.Keys.Any(name => ExpressionContainsVar(expression, name)));
             if (scope == null)
             {
                 return false;
             }
-            // First throws if the substring match hit, for example a key that is part of a longer
-            // identifier, but ExpressionContainsVar finds no whole match.
+            // The chosen scope holds at least one key that ExpressionContainsVar matches, so First
+            // finds it.
             oldIdentifier = scope.Keys.Where(name => ExpressionContainsVar(expression, name)).First();
 
             newIdentifier = scope[oldIdentifier];
