@@ -373,16 +373,14 @@ public class TypeDefinitionBuilder
         prop.Name == "ConnectionId";
 
     /// <summary>
-    /// The "Activity" prefix already covers the ActivityFunc, ActivityAction and ActivityDelegate
-    /// checks, so every property whose type name starts with "Activity" is excluded here. As a
-    /// result, the replacement paths in BuildPropertyDefinition are only reached for property lists
-    /// that do not pass through this filter.
+    /// Properties whose type name starts with "Activity" are excluded here, except ActivityFunc,
+    /// ActivityAction, ActivityDelegate and Activity&lt;T&gt; properties, which are kept so the
+    /// replacement paths in BuildPropertyDefinition can handle them.
     /// </summary>
     private static bool IsExcludedActivityMarkup(PropertyInfo prop) =>
-        prop.PropertyType.Name.StartsWith("ActivityFunc") ||
-        prop.PropertyType.Name.StartsWith("Activity") ||
-        prop.PropertyType.Name.StartsWith("ActivityAction") ||
-        prop.PropertyType.Name.StartsWith("ActivityDelegate") ||
+        (prop.PropertyType.Name.StartsWith("Activity") &&
+         !ShouldBeReplacedWithSequence(prop.PropertyType.Name) &&
+         !IsGenericActivity(prop.PropertyType)) ||
         prop.PropertyType.Name.Equals("MailFilterCollection") ||
         prop.GetCustomAttributes(true).Any(a =>
             a is BrowsableAttribute { Browsable: false } ||
