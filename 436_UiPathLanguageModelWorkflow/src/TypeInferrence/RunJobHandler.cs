@@ -30,6 +30,10 @@ internal class RunJobHandler : IRunJobHandler
             var inferenceResult = await _externalTypeInferrer.TryResolveJobTypes(((IValueParameterModel)processNameNode).Value, context);
             if (inferenceResult == null)
             {
+                if (NextHandler != null)
+                {
+                    await NextHandler.Handle(model, context, result);
+                }
                 return;
             }
 
