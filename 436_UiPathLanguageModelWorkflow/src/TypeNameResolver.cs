@@ -176,10 +176,9 @@ internal class TypeNameResolver : ITypeNameResolver
         }
 
         var prefix = m.Groups[1].Value;
-        // Arguments are split on every comma, so a nested argument list like "Dictionary<string,
-        // List<int>>" splits inside the inner brackets. Only flat argument lists resolve as
-        // intended.
-        var args = m.Groups[2].Value.Split(',').Select(arg => arg.Trim()).ToImmutableArray();
+        // Arguments are split only on commas outside nested angle brackets, so a nested argument
+        // list like "Dictionary<string, List<int>>" keeps its inner arguments together.
+        var args = SplitTopLevelArguments(m.Groups[2].Value);
 
         // ReSharper disable once PossibleMultipleEnumeration
         var t = GetTypeFromName(prefix + $"`{args.Length}", namespaceImports, assemblies);
@@ -203,5 +202,34 @@ internal class TypeNameResolver : ITypeNameResolver
         }
 
         return t.MakeGenericType(typeArgs.ToArray());
+    }
+
+    private static ImmutableArray<string> SplitTopLevelArguments(string text)
+    {
+        var result = ImmutableArray.CreateBuilder<string>();
+        var depth = 0;
+        var start = 0;
+
+        for (var i = 0; i < text.Length; i++)
+        {
+            var c = text[i];
+
+            if (c == '<')
+            {
+                depth++;
+            }
+            else if (c == '>')
+            {
+                depth--;
+            }
+            else if (c == ',' && depth == 0)
+            {
+                result.Add(text.Substring(start, i - start).Trim());
+                start = i + 1;
+            }
+        }
+
+        result.Add(text.Substring(start).Trim());
+        return result.ToImmutable();
     }
 }
