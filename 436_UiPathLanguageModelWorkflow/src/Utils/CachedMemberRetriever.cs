@@ -14,14 +14,13 @@ internal class CachedMemberRetriever
 
     public MethodInfo GetCachedMethod(object value, string methodName, System.Type[] typeHints = null)
     {
-        var propertyKey = SerializerUtils.GetClosedGenericTypeName(value.GetType()) + "." + methodName;
-        // The check and the add are separate steps, so two threads can race on a new key and one
-        // Add throws.
+        var propertyKey = SerializerUtils.GetClosedGenericTypeName(value.GetType()) + "." + methodName +
+            (typeHints is null ? string.Empty : "(" + string.Join(",", (object[])typeHints) + ")");
+        // The check and the store are separate steps; concurrent stores of the same key simply overwrite.
         if (!CachedMethodInfos.ContainsKey(propertyKey))
         {
-            // The key omits the type hints, so an overload found first is reused for later calls
-            // with other hints.
-            CachedMethodInfos.Add(propertyKey, typeHints is null ?
+            // The key includes the type hints, so each overload is cached separately.
+            CachedMethodInfos[propertyKey] = (typeHints is null ?
                 value.GetType().GetMethod(methodName) :
                 value.GetType().GetMethod(methodName, typeHints));
         }
