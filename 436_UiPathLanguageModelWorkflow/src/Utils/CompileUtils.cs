@@ -91,9 +91,9 @@ internal static class CompileUtils
 
     public static ICollection<Assembly> GetRequiredAssemblies(this IDictionary<string, Assembly> currentAssemblies, IEnumerable<Type> usedTypes)
     {
-        // One type per assembly is enough to seed the walk, but generic arguments are still
+        // Each distinct type seeds the walk, and generic arguments are still
         // visited, so List<Foo> brings in Foo's assembly as well.
-        var assemblies = GetAllUsedAssemblies(usedTypes.GroupBy(t => t.Assembly.FullName).Select(t => t.First()).ToList());
+        var assemblies = GetAllUsedAssemblies(usedTypes.GroupBy(t => t).Select(t => t.First()).ToList());
 
         // Matching is on simple name against the keys of currentAssemblies; assemblies not listed
         // there are left out before defaults are added.
