@@ -37,11 +37,11 @@ namespace UiPath.LanguageModel.Workflow.Utils
             {
                 // Out and InOut arguments need a location, so the string becomes the default of a
                 // new object variable.
-                return new OutArgument<object>(new Variable<object>(value));
+                return new OutArgument<object>(new Variable<object> { Default = new Literal<object>(value) });
             }
             else if (argumentType == typeof(InOutArgument))
             {
-                return new InOutArgument<object>(new Variable<object>(value));
+                return new InOutArgument<object>(new Variable<object> { Default = new Literal<object>(value) });
             }
             else
             {
@@ -101,8 +101,9 @@ namespace UiPath.LanguageModel.Workflow.Utils
             }
 
             // Enumerable types other than string get their text set as an inner expression,
-            // because FromValue cannot hold an initializer written as text.
-            if (parameterType.IsEnumerableNonString())
+            // because FromValue cannot hold an initializer written as text. Out and in-out types have
+            // no FromValue, so they take the same path.
+            if (parameterType.IsEnumerableNonString() || argumentType.GetMethod("FromValue") == null)
             {
                 Argument arg = (Argument)Activator.CreateInstance(argumentType);
                 WorkflowUtils.SetArgumentInnerExpression(arg, value, expressionLanguage);
@@ -245,7 +246,8 @@ namespace UiPath.LanguageModel.Workflow.Utils
 
         /// <summary>
         /// Returns null when the target is neither assignable from IEnumerable of the element type
-        /// nor instantiable. Every item is quoted as text, for example [1, 2] gives { "1", "2" }.
+        /// nor instantiable. Text items, and every item of a string target, are quoted and escaped;
+        /// other items are written as C# literals, for example [1, 2] gives { 1, 2 }.
         /// </summary>
         public static string ConvertEnumerableToInitializerExpression(IEnumerable enumerable, Type targetType)
         {
@@ -272,10 +274,25 @@ namespace UiPath.LanguageModel.Workflow.Utils
                 initializerExpression.Append($"new {elemType}[] {{ ");
             }
 
-            initializerExpression.Append(string.Join(", ", enumerable.Cast<object>().Select(val => $"\"{val}\"")));
+            initializerExpression.Append(string.Join(", ", enumerable.Cast<object>().Select(val => ToInitializerItem(val, elemType))));
             initializerExpression.Append(" }");
 
             return initializerExpression.ToString();
+        }
+
+        private static string ToInitializerItem(object val, Type elemType)
+        {
+            if (val is string || elemType == typeof(string))
+            {
+                return "\"" + Convert.ToString(val).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+            }
+
+            if (val is bool b)
+            {
+                return b ? "true" : "false";
+            }
+
+            return Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -362,7 +379,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
         /// </summary>
         public static bool ExpressionContainsVar(string expression, string varName)
         {
-            return Regex.Match(expression, $"{varName}(?=\\(|\\)|\\.|\\s|$|]|\\[)").Success;
+            return Regex.Match(expression, $"{varName}(?=\\W|$)").Success;
         }
 
         public static string GetDisplayName(this object target)
@@ -393,8 +410,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
 
         /// <summary>
         /// Only the outermost angle brackets are split, and a top-level comma means more than one
-        /// argument; a nested comma such as List&lt;Dictionary&lt;a,b&gt;&gt; also makes it return
-        /// false.
+        /// argument; a nested comma such as List&lt;Dictionary&lt;a,b&gt;&gt; is not counted.
         /// </summary>
         public static bool HasSingleGenericArg(string typeStr, out string genericType, out string genericArgType)
         {
@@ -409,7 +425,17 @@ namespace UiPath.LanguageModel.Workflow.Utils
             genericType = match.Groups[1].Value;
             genericArgType = match.Groups[2].Value;
 
-            return genericArgType.Split(',').Length == 1;
+            var depth = 0;
+            foreach (var c in genericArgType)
+            {
+                depth += c == '<' ? 1 : c == '>' ? -1 : 0;
+                if (c == ',' && depth == 0)
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         public static async Task<Type> GetExpressionReturnTypeAsync(string expression, WorkflowGeneratorContext context,
@@ -429,8 +455,8 @@ namespace UiPath.LanguageModel.Workflow.Utils
 
             // The expression becomes a lambda body, for example "(System.Int32 x) => x + 1", and
             // its return type is read from the compiled delegate. Regex.Unescape undoes backslash
-            // escapes left in the text.
-            string funcDecl = $"({string.Join(", ", varsFromDict.Select(kv => $"{SerializerUtils.GetClosedGenericTypeName(kv.Value, false)} {kv.Key}"))}) => {Regex.Unescape(expression)}";
+            // escapes left outside string literals.
+            string funcDecl = $"({string.Join(", ", varsFromDict.Select(kv => $"{SerializerUtils.GetClosedGenericTypeName(kv.Value, false)} {kv.Key}"))}) => {Configurators.ExpressionConfigurator.UnescapeOutsideStringLiterals(expression)}";
 
             var contextTypes = context.GetCurrentScopeVariables().Values.ToList();
             // The current activity's type is added so its assembly and namespaces are referenced
