@@ -120,8 +120,8 @@ internal class FlowchartVisitor : IFlowchartVisitor
         // Decision labels live in designer view state, not on FlowDecision; a missing or
         // non-string entry yields null.
         var viewState = WorkflowViewStateService.GetViewState(flowDecision);
-        flowDecisionModel.TrueLabel = viewState["TrueLabel"] as string;
-        flowDecisionModel.FalseLabel = viewState["FalseLabel"] as string;
+        flowDecisionModel.TrueLabel = viewState is not null && viewState.TryGetValue("TrueLabel", out var trueLabel) ? trueLabel as string : null;
+        flowDecisionModel.FalseLabel = viewState is not null && viewState.TryGetValue("FalseLabel", out var falseLabel) ? falseLabel as string : null;
 
         flowDecisionModel.TrueNext = GetReference(flowNodesIdsDictionary, flowDecision.True);
         flowDecisionModel.FalseNext = GetReference(flowNodesIdsDictionary, flowDecision.False);
