@@ -38,7 +38,11 @@ internal class LiteralTruncationVisitor : ILiteralTruncationVisitor
             switch (parameter)
             {
                 case ActivityModel model:
-                    TruncateLiterals(model.Params);
+                    // The activity being worked on keeps its full literals, also when nested.
+                    if (model.CurrentActivity != true)
+                    {
+                        TruncateLiterals(model.Params);
+                    }
                     break;
                 case ObjectModel model:
                     TruncateLiterals(model.Properties);
