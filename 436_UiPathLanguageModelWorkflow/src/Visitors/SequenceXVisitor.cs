@@ -66,12 +66,12 @@ internal class SequenceXVisitor : ISequenceXVisitor
             .Where(@var => @var.Type.FullName == WorkbookQuickHandleTypeName);
 
         Variable wbQuickHandleVar = null;
-        // With more than one workbook handle, only the one named Notes is used; First throws if
+        // With more than one workbook handle, only the one named Notes is used; none is used if
         // none has that name.
         if (workbookQuickHandleVars.Count() > 1)
         {
             wbQuickHandleVar =
-                workbookQuickHandleVars.First(@var => @var.Name == WorkbookQuickHandleDefaultVarName);
+                workbookQuickHandleVars.FirstOrDefault(@var => @var.Name == WorkbookQuickHandleDefaultVarName);
         }
         else if (workbookQuickHandleVars.Any())
         {
