@@ -422,7 +422,7 @@ internal class WorkflowDeserializer : IWorkflowDeserializer
             dynamic d = workflow;
             d.Properties.Add(new DynamicActivityProperty
             {
-                Name = argModel.Name,
+                Name = GetValidVariableName(argModel.Name, options.ExpressionLanguage),
                 Type = argument.GetType(),
                 Value = argument
             });
