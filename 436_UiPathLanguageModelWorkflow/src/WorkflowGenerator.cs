@@ -96,6 +96,11 @@ internal class WorkflowGenerator : IWorkflowGenerator
             }
         }
 
+        // The dynamic activity is built first, so errors it reports are part of the result.
+        DynamicActivity? dynamicActivity = _deserializationOptions.GenerateWorkflow
+            ? BuildDynamicActivity(yamlModel, errors, entrySequence, globalTypes, context.ScopedTypes)
+            : null;
+
         // The result is built with the imports as they stand now. When a workflow is generated,
         // NamespacesToImport is reassigned below to include the namespaces added by
         // BuildDynamicActivity.
@@ -107,12 +112,10 @@ internal class WorkflowGenerator : IWorkflowGenerator
 
         if (_deserializationOptions.GenerateWorkflow)
         {
-            var dynamicActivity = BuildDynamicActivity(yamlModel, errors, entrySequence, globalTypes,
-                context.ScopedTypes);
             // BuildDynamicActivity has already unioned the required namespaces into
             // yamlModel.NamespaceImports, so this list includes them.
             result.NamespacesToImport = yamlModel.NamespaceImports.ToList();
-            result.Activity = dynamicActivity;
+            result.Activity = dynamicActivity!;
         }
 
         return result;
@@ -148,7 +151,7 @@ internal class WorkflowGenerator : IWorkflowGenerator
         var configuredActivity = activity;
         
         //Create the activity if it's generic due to its custom type
-        if (configuredActivity.GetType().IsGenericType)
+        if (configuredActivity == null || configuredActivity.GetType().IsGenericType)
         {
             // It is created as a Sequence so it can allow nested activity placement in TrySetNewActivityFromModelAsync.
             var entrySequence = new Sequence();
@@ -481,7 +484,7 @@ internal class WorkflowGenerator : IWorkflowGenerator
                 var argument = Argument.Create(type, argumentModel.Direction);
                 (workflow as dynamic).Properties.Add(new DynamicActivityProperty
                 {
-                    Name = argumentModel.Name,
+                    Name = GetValidVariableName(argumentModel),
                     Type = argument.GetType(),
                     Value = argument
                 });
