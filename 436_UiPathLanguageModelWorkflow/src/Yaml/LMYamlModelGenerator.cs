@@ -48,9 +48,10 @@ namespace UiPath.LanguageModel.Workflow.Yaml
                 .Build();
             var yamlConfig = deserializer.Deserialize<Dictionary<string, object>>(new StringReader(yamlString));
 
-            // The indexer throws when the "packages" key is absent; a present key whose value is
-            // not a list becomes an empty list.
-            var packagesList = yamlConfig["packages"] as List<object>;
+            // An absent "packages" key, or a present key whose value is
+            // not a list, becomes an empty list.
+            yamlConfig.TryGetValue("packages", out var packagesValue);
+            var packagesList = packagesValue as List<object>;
             if (packagesList == null)
             {
                 packagesList = new List<object>();
