@@ -60,10 +60,10 @@ namespace UiPath.LanguageModel.Workflow.Yaml
                         var expr = ParseExpressionModel(transformed);
                         value = expr;
 
-                        // Text still holding [[...]] after unwrapping is turned into a
-                        // string.Format call. For example "Hi [[name]]!" gives string.Format("Hi
-                        // {0}!", name).
-                        if (expr.Value.Contains(ExpressionStartToken) && expr.Value.Contains(ExpressionEndToken))
+                        // When interpolation is enabled, text still holding [[...]] after unwrapping
+                        // is turned into a string.Format call. For example "Hi [[name]]!" gives
+                        // string.Format("Hi {0}!", name).
+                        if (_translateInterpolated && expr.Value.Contains(ExpressionStartToken) && expr.Value.Contains(ExpressionEndToken))
                         {
                             // Static text between the expressions; the lazy pattern stops each
                             // match at the first "]]".
