@@ -81,10 +81,21 @@ namespace UiPath.LanguageModel.Workflow.YamlTypeConverters
 
                 // Passing GetType() rather than the declared type is what lets the exact-type
                 // dispatch find the concrete model.
-                EmitForParamModel(emitter, value, value.GetType());
+                EmitValue(emitter, value);
             }
 
             emitter.Emit(new MappingEnd());
+        }
+
+        private void EmitValue(IEmitter emitter, ParameterModel? value)
+        {
+            if (value is null)
+            {
+                emitter.Emit(new Scalar(AnchorName.Empty, TagName.Empty, "null", ScalarStyle.Plain, true, false));
+                return;
+            }
+
+            EmitForParamModel(emitter, value, value.GetType());
         }
 
         private void EmitForParameterListParam(IEmitter emitter, ParameterListParamModel model)
@@ -93,7 +104,7 @@ namespace UiPath.LanguageModel.Workflow.YamlTypeConverters
 
             foreach (var value in model.Values)
             {
-                EmitForParamModel(emitter, value, value.GetType());
+                EmitValue(emitter, value);
             }
 
             emitter.Emit(new SequenceEnd());
@@ -122,7 +133,7 @@ namespace UiPath.LanguageModel.Workflow.YamlTypeConverters
                 {
                     emitter.Emit(new Scalar(key));
 
-                    EmitForParamModel(emitter, value, value.GetType());
+                    EmitValue(emitter, value);
                 }
 
                 emitter.Emit(new MappingEnd());
