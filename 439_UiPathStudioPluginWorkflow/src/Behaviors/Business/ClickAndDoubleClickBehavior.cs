@@ -46,15 +46,14 @@ public class ClickAndDoubleClickBehavior : Behavior<Control>
 
     private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
     {
-        // The mouse handler is attached once, on the first Loaded; after Unloaded both handlers
-        // are gone and a later reload does not attach it again.
-        AssociatedObject.Loaded -= AssociatedObject_Loaded;
+        // The mouse handler is attached on every Loaded and removed on every Unloaded, so a
+        // reloaded control keeps handling clicks.
+        AssociatedObject.PreviewMouseLeftButtonDown -= AssociatedObject_PreviewMouseLeftButtonDown;
         AssociatedObject.PreviewMouseLeftButtonDown += AssociatedObject_PreviewMouseLeftButtonDown;
     }
 
     private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
     {
-        AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
         AssociatedObject.PreviewMouseLeftButtonDown -= AssociatedObject_PreviewMouseLeftButtonDown;
     }
 
