@@ -6,12 +6,14 @@ namespace UiPath.Studio.Plugin.Workflow.Business.DataManager.Services;
 public sealed class GlobalVariablesDesignerServiceFactory : IGlobalVariablesDesignerServiceFactory
 {
 	private readonly Lazy<IGlobalVariablesDesignerService> _globalVariablesDesignerService;
+	private readonly IProjectWrapper _projectWrapper;
 
 	public GlobalVariablesDesignerServiceFactory(Func<IGlobalVariablesDesignerService> globalVariablesDesignerService,
 		IProjectWrapper projectWrapper)
 	{
-		// Runs once, on the first GetService call; the result, including null, is cached for good,
-		// so global variables added to the project later never produce a service.
+		_projectWrapper = projectWrapper;
+		// Runs once, on the first GetService call made while the project has global variables;
+		// GetService re-checks the project on every call, so variables added later still produce a service.
 		_globalVariablesDesignerService = new Lazy<IGlobalVariablesDesignerService>(() =>
 		{
 			// No project-wide variables means no service: callers get null rather than a helper.
@@ -26,6 +28,11 @@ public sealed class GlobalVariablesDesignerServiceFactory : IGlobalVariablesDesi
 	
 	public IGlobalVariablesDesignerService GetService()
 	{
+		if (!_projectWrapper.HasGlobalVariables())
+		{
+			return null;
+		}
+
 		return _globalVariablesDesignerService.Value;
 	}
 }
