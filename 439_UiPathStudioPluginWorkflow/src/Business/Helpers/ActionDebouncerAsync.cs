@@ -34,8 +34,8 @@ namespace UiPath.Studio.Plugin.Workflow.Business.Helpers
             {
                 // The last caller wins: each call overwrites the parameter, so the action only
                 // ever sees the most recent value.
-                _latestActionParam = param;
                 _syncUpdateOperations.Wait();
+                _latestActionParam = param;
                 if (_runningActionTask == null)
                 {
                     _runningActionTask = new TaskCompletionSource<bool>();
@@ -68,9 +68,11 @@ namespace UiPath.Studio.Plugin.Workflow.Business.Helpers
             }
             catch (Exception ex)
             {
-                // If the action throws, the pending task is never completed and stays set, so
-                // later calls keep returning that same unfinished task.
+                // If the action throws, the pending task is faulted with the error and cleared, so
+                // later calls start a fresh burst with a new task.
                 ex.Trace("ActionDebouncerAsync");
+                _runningActionTask?.TrySetException(ex);
+                _runningActionTask = null;
             }
             finally
             {
