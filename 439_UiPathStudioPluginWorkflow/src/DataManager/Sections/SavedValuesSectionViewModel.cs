@@ -130,15 +130,15 @@ public class SavedValuesSectionViewModel : DataManagerSectionViewModel
             return base.RestoreExpandedState(newChildren, oldChildren);
 
         var result = new List<bool>();
-        // ToDictionary throws on duplicate keys, so two old nodes with the same model item or the
-        // same display name make this fail.
+        // ToDictionary throws on duplicate keys, so two old nodes with the same model item make
+        // this fail; nodes sharing a display name keep the state of the first of them.
         var oldByModelItem = oldChildren.ToDictionary(
             oldChild => ((WorkflowNodeModel) oldChild.Model).ModelItem,
             oldChild => oldChild.IsExpanded);
 
-        var oldByName = oldChildren.ToDictionary(
-            oldChild => oldChild.DisplayName,
-            oldChild => oldChild.IsExpanded);
+        var oldByName = oldChildren.GroupBy(oldChild => oldChild.DisplayName).ToDictionary(
+            group => group.Key,
+            group => group.First().IsExpanded);
 
         foreach (var newChild in newChildren.Cast<WorkflowNodeModel>())
         {
