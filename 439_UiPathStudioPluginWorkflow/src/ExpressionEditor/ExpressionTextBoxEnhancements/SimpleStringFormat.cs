@@ -56,12 +56,13 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
                             if (knownArgument3 != null && tokens[i + 4].Type == TokenType.Variable)
                             {
                                 var knownArgument4 = GetKnownConstantValue(tokens[i + 4].StringRepresentation);
-                                if (knownArgument4 != null)
+                                if (knownArgument4 != null &&
+                                    (i + 5 >= tokens.Count || tokens[i + 5].DepthLevel < tokens[i + 4].DepthLevel) &&
+                                    TryFormat(tokens[i + 2].StringRepresentation, knownArgument3, knownArgument4, out var formatted))
                                 {
                                     // Mutates the caller's token in place. For "a{0}b{1}" with
                                     // vbCr and vbLf the result is "a\rb\n".
-                                    tokens[i + 2].StringRepresentation = string.Format(
-                                        tokens[i + 2].StringRepresentation, knownArgument3, knownArgument4);
+                                    tokens[i + 2].StringRepresentation = formatted;
                                     // Places the folded token one level below the last token kept,
                                     // standing in for the dropped Format call.
                                     tokens[i + 2].DepthLevel = preceedingDepth + 1;
@@ -80,6 +81,20 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
             }
 
             return result.ToArray();
+        }
+
+        private static bool TryFormat(string format, string argument3, string argument4, out string formatted)
+        {
+            try
+            {
+                formatted = string.Format(format, argument3, argument4);
+                return true;
+            }
+            catch (FormatException)
+            {
+                formatted = null;
+                return false;
+            }
         }
     }
 }
