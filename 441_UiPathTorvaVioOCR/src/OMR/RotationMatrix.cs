@@ -86,9 +86,9 @@ namespace UiPath.TorvaVio.OCR.OMR
                 return ocrWord.Box;
             }
 
-            var pointsArray = ocrWord.Polygon.Points;
+            var pointsArray = ocrWord.Polygon.Points.ToArray();
 
-            // TransformPoints changes the word's own Polygon.Points array in place.
+            // TransformPoints changes a copy of the word's Polygon.Points array.
             return RotateAndCreateBoxFromPoints(pointsArray, rotationType);
         }
 
