@@ -165,6 +165,7 @@ namespace UiPath.TorvaVio.OCR
                     var header = Encoding.UTF8.GetString(headerBytes);
                     if (header != pdfHeader)
                     {
+                        inputData.Seek(0, SeekOrigin.Begin);
                         return false;
                     }
 
