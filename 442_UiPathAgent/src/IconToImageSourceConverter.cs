@@ -18,8 +18,13 @@ namespace UiPath.Agent
             if (value is MessageBoxImage image)
             {
                 // Members such as None and the other MessageBoxImage values fall through to null
-                // in GetSystemIcon, and reading Handle on that null throws here.
-                return Imaging.CreateBitmapSourceFromHIcon(GetSystemIcon(image).Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                // in GetSystemIcon, and then no image is shown.
+                Icon icon = GetSystemIcon(image);
+                if (icon == null)
+                {
+                    return null;
+                }
+                return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
 
             return Binding.DoNothing;
