@@ -146,7 +146,7 @@ namespace UiPath.Agent
 
             if (settingNode != null)
             {
-                settingNode.InnerText = propertyValue.SerializedValue.ToString();
+                settingNode.InnerText = propertyValue.SerializedValue?.ToString() ?? string.Empty;
             }
             else
             {
@@ -154,7 +154,7 @@ namespace UiPath.Agent
                 XmlAttribute nameAttribute = RootDocument.CreateAttribute("name");
                 nameAttribute.Value = propertyValue.Name;
                 settingNode.Attributes.Append(nameAttribute);
-                settingNode.InnerText = propertyValue.SerializedValue.ToString();
+                settingNode.InnerText = propertyValue.SerializedValue?.ToString() ?? string.Empty;
                 existingSettingNode.AppendChild(settingNode);
             }
         }
