@@ -92,8 +92,8 @@ namespace UiPath.Agent.ViewModels
 
             _mainWindow.RefreshAdvised += () => RefreshStatus();
 
-            _proxy.JobCompleted += OnJobCompleted;
-            _proxy.JobStatusChanged += OnJobStatusChanged;
+            _proxy.JobCompleted += args => RunOnDispatcher(() => OnJobCompleted(args));
+            _proxy.JobStatusChanged += args => RunOnDispatcher(() => OnJobStatusChanged(args));
             // The handler is async; TraceError keeps a failure in it from going unobserved.
             _proxy.ProcessListUpdated += args => OnProcessListUpdated(args).TraceError();
             RefreshStatus();
