@@ -187,14 +187,14 @@ public class AttachmentsController : AttachmentsControllerBase
     [ProducesResponseType(typeof(FileStreamResult), 200)]
     [ProducesResponseType(400)]
     [ProducesResponseType(404)]
-    [ResponseCache(Duration = 2592000)] // 30 days expire period
+    [ResponseCache(Duration = 2592000, Location = ResponseCacheLocation.Client)] // 30 days expire period
     public async Task<IActionResult> DownloadAttachment(
         [FromRoute(Name = "id")] Guid id,
         [FromRoute(Name = nameof(objectType))] ObjectType objectType,
         [FromRoute(Name = nameof(projectId))] Guid projectId)
     {
         // The type check and permission check run before the cached file is produced. A response
-        // served from a cache on the way skips them for the 30 days set above.
+        // served from the client's own cache skips them for the 30 days set above.
         if (!_objectTypeToPermissionMapperRead.ContainsKey(objectType))
         {
             return BadRequest(ErrorCodes.InvalidOperation_ObjectType_Not_Supported);
