@@ -111,7 +111,7 @@ public abstract class AttachmentsControllerBase : AuthorizableControllerBase<Att
     [Produces(MediaTypeNames.Application.Octet)]
     [ProducesResponseType(typeof(FileStreamResult), 200)]
     [ProducesResponseType(404)]
-    [ResponseCache(Duration = 2592000)]
+    [ResponseCache(Duration = 2592000, Location = ResponseCacheLocation.Client)]
     public async Task<IActionResult> DownloadAttachment(Guid id)
     {
         // UserContext may be null, in which case the log entry records a null user id instead of
