@@ -137,7 +137,7 @@ public abstract class TaskCaptureAttachmentsControllerBase : ControllerBase
         {
             // based on TaskCapture limitation we must shorten the description
             var extraLength = appUrl.Length - _mAX_URL_LENGTH;
-            if (responseConfig.AuthInfo.Placeholders.Description.Length > extraLength || responseConfig.AuthInfo.Placeholders.Description.Length > _mAX_URL_LENGTH)
+            if (responseConfig.AuthInfo.Placeholders.Description?.Length > extraLength || responseConfig.AuthInfo.Placeholders.Description?.Length > _mAX_URL_LENGTH)
             {
                 var placeholdersLength = Convert.ToBase64String(Encoding.UTF8.GetBytes(responseConfig.AuthInfo.Placeholders.Description)).Length;
                 var appUrlWithoutPlaceholders = appUrl.Length - placeholdersLength;
@@ -151,7 +151,7 @@ public abstract class TaskCaptureAttachmentsControllerBase : ControllerBase
         {
             Base64 = appUrl,
         };
-        _validationService.ValidateAsync(result);
+        _validationService.ValidateAsync(result, true).GetAwaiter().GetResult();
 
         return Ok(result.Base64);
     }
