@@ -29,6 +29,7 @@ public class AttachmentExpirationInfoCleanupFacade : ICleanupFacade<AttachmentEx
     private readonly EntityCleanupConfiguration _entityCleanupConfiguration;
     private readonly IAttachmentExpirationInfoService _attachmentExpirationInfoService;
     private readonly IAttachmentService _attachmentService;
+    private int _recordsNotDeleted;
 
     public AttachmentExpirationInfoCleanupFacade(
         ILogger<AttachmentExpirationInfoCleanupFacade> logger,
@@ -52,21 +53,23 @@ public class AttachmentExpirationInfoCleanupFacade : ICleanupFacade<AttachmentEx
         _logger.LogInformation("{HandlerName} started.", HandlerName);
         try
         {
-            // The paging offset. It grows by the number of items fetched, not by the number
-            // deleted.
+            // The number of expired records seen so far, counting the ones still left in the
+            // result set. The paging offset is the number of records that could not be deleted.
             var recordsFetched = 0;
+            _recordsNotDeleted = 0;
             PagingModel<AttachmentExpirationInfoDto> expiredAttachmentInfos;
             // The loop stops when a page comes back null. With a null result the lifted comparison
             // in the while condition is false.
             do
             {
-                // Oldest expirations come first. For example, with a batch size of 100, the third
-                // request uses Skip = 200.
+                // Oldest expirations come first. Deleted records leave the result set, so only the
+                // records that could not be deleted are skipped.
+                var skip = _recordsNotDeleted;
                 var requestModel = new PagingSortingRequestModel
                 {
                     OrderBy = $"{nameof(AttachmentExpirationInfoDto.ExpirationTimestamp)} ASC",
                     Top = _entityCleanupConfiguration.QueryBatchSize,
-                    Skip = recordsFetched
+                    Skip = skip
                 };
 
                 // Reset before each fetch so the loop condition can never reuse the previous page.
@@ -76,12 +79,13 @@ public class AttachmentExpirationInfoCleanupFacade : ICleanupFacade<AttachmentEx
                 await Retry.IfThrowsAsync(
                     async () =>
                     {
+                        _recordsNotDeleted = skip;
                         expiredAttachmentInfos =
                             await _attachmentExpirationInfoService.GetExpiredAttachmentsAsync(requestModel);
                         // A null or empty page leaves the offset unchanged and handles nothing.
                         if ((expiredAttachmentInfos?.Items?.Any()).GetValueOrDefault())
                         {
-                            recordsFetched += expiredAttachmentInfos.Items.Count();
+                            recordsFetched = skip + expiredAttachmentInfos.Items.Count();
                             await HandleExpiredAttachmentInfosAsync(expiredAttachmentInfos.Items);
                         }
                     },
@@ -145,6 +149,10 @@ public class AttachmentExpirationInfoCleanupFacade : ICleanupFacade<AttachmentEx
         {
             await DeleteExpiredAttachmentInfoAsync(expiredAttachmentInfo);
         }
+        else
+        {
+            _recordsNotDeleted++;
+        }
     }
 
     private async Task<bool> DeleteExpiredAttachmentAsync(AttachmentExpirationInfoDto expiredAttachmentInfo)
@@ -181,6 +189,7 @@ public class AttachmentExpirationInfoCleanupFacade : ICleanupFacade<AttachmentEx
         }
         catch (Exception ex)
         {
+            _recordsNotDeleted++;
             _logger.LogError(ex, "Error in Method: {Method}, throwing...Error: {Error}", $"{nameof(AttachmentExpirationInfoCleanupFacade)}.{nameof(DeleteExpiredAttachmentInfoAsync)}", ex.GetDetails());
         }
     }
