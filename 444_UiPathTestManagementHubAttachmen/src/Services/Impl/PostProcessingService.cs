@@ -100,6 +100,7 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
             StorageLocation blobLocation = null;
             IList<IZipFileStream> extractedFiles = null;
             var dbContext = GetDbContext();
+            var extractionFailed = false;
             try
             {
                 var provider = _storageClientProvider.CreateClient();
@@ -156,14 +157,16 @@ namespace UiPath.TestManagementHub.Attachment.Services.Impl
             catch (Exception e)
             {
                 _logger.LogError($"Failed to PostProcess file {message.Location}. Reason: {e.Message}");
+                extractionFailed = true;
+                throw;
             }
             finally
             {
-                // The finally block also runs after the early return when TryProcess fails and
-                // after a caught exception. In those cases the archive can still be deleted and
-                // the changes saved. CompleteAsync is reached only when the try finishes or its
-                // exception was caught.
-                if (_taskCaptureConfiguration.DeleteZipAfterExtraction && blobLocation != null)
+                // The finally block also runs after the early return when TryProcess fails, where
+                // the archive can still be deleted and the changes saved. After a caught exception
+                // the archive is kept and the exception is rethrown, so CompleteAsync is reached
+                // only when the try finishes.
+                if (_taskCaptureConfiguration.DeleteZipAfterExtraction && blobLocation != null && !extractionFailed)
                 {
                     await storageClient.DeleteObjectAsync(blobLocation);
                     dbContext.Attachments.Remove(attachment);
