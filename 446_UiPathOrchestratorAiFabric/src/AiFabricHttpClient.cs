@@ -91,9 +91,13 @@ namespace UiPath.Orchestrator.AiFabric
             else // private cloud
             {
                 var tenantKey = await _service.GetTenantKeyAsync();
-                // Only the URI is carried over: the private path always sends a GET with no body
-                // and none of the original headers, including the trace ids.
-                var privateRequest = new HttpRequestMessage(System.Net.Http.HttpMethod.Get, request.RequestUri);
+                // The method, body and headers (including the trace ids) are carried over; account,
+                // tenant and user headers are replaced with the values set here.
+                var privateRequest = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                foreach (var header in FilterHeaders(request))
+                {
+                    privateRequest.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
                 privateRequest.Headers.Add("account-id", "host");
                 privateRequest.Headers.Add("tenant-id", tenantKey);
                 privateRequest.Headers.Add(UserIdHeader, user.Key.ToString());
@@ -223,11 +227,11 @@ namespace UiPath.Orchestrator.AiFabric
         }
 
         /// <summary>
-        /// Header names compare case-sensitively, so "Tenant-Id" is not filtered out.
+        /// Header names compare case-insensitively, so "Tenant-Id" is filtered out too.
         /// </summary>
         private static bool MatchAny(string target, params string[] candidates)
         {
-            return candidates.Any(st => st.Equals(target, StringComparison.InvariantCulture));
+            return candidates.Any(st => st.Equals(target, StringComparison.OrdinalIgnoreCase));
         }
 
         #region Nested types
