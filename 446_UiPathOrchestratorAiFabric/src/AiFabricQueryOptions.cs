@@ -65,8 +65,8 @@ namespace UiPath.Orchestrator.AiFabric
             PageSize = queryOptions.Top?.Value ?? DefaultPageSize;
             var skip = queryOptions.Skip?.Value ?? 0;
             // Integer division rounds down, e.g. $skip=25, $top=10 gives page 3; a $top of 0
-            // throws DivideByZeroException.
-            PageNum = PageSize == null ? null : skip / PageSize + 1;
+            // reads page 1.
+            PageNum = PageSize == null ? null : PageSize == 0 ? DefaultPageNum : skip / PageSize + 1;
         }
 
         /// <summary>
