@@ -48,7 +48,7 @@ namespace UiPath.Orchestrator.AiFabric.ODataControllers
 
             // The next-page link is always null; the total count from the service is returned as
             // given and may be null.
-            return new PageResult<MLSkillDto>(mlSkills, null, totalCount);
+            return new PageResult<MLSkillDto>(mlSkills ?? new List<MLSkillDto>(), null, totalCount);
         }
 
         [HttpGet]
