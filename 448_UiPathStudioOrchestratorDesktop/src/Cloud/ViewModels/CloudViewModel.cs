@@ -268,6 +268,10 @@ namespace UiPath.Studio.Orchestrator.Desktop.Cloud.ViewModels
             // Only entity nodes contribute names; other selected tree items and null names are
             // dropped.
             var names = items.Select(o => (o as EntityNodeViewModel)?.Name).Where(o => o is not null).ToArray();
+            if (_entitesStoreViewModel is null)
+            {
+                return;
+            }
             // With no entity names selected, the install command runs with the empty array.
             // Otherwise the selected names go to the add command.
             if (names.Length == 0)
