@@ -264,9 +264,12 @@ public class Program
                 
                 if (migrateOptions.MigrateMsiToSf)
                 {
-                    // This step runs only after every organization has moved. Its int result is
-                    // not checked, so a failure here still ends with a success exit code.
-                    await RunSfMigrateAsync(migrateOptions);
+                    // This step runs only after every organization has moved. A failure here
+                    // ends the run with an error exit code.
+                    if (await RunSfMigrateAsync(migrateOptions) != DefaultSuccessCode)
+                    {
+                        return false;
+                    }
                 }
             }
             else
@@ -311,9 +314,9 @@ public class Program
                                       ).MigrateAsync();
             return 0;
         }
-        catch (Exception)
+        catch (Exception e)
         {
-            Logger.Error("An error occurred while migrating service fabric data.");
+            Logger.Error(e, "An error occurred while migrating service fabric data.");
             return -1;
         }
     }
