@@ -19,10 +19,9 @@ namespace UiPath.Core.Alerts.Model
         public string RobotName { get; set; }
         public string ProcessName { get; set; }
 
-        protected override string CreateMessage()
+        public override void CreateMessage()
         {
             // The message is left empty here.
-            return string.Empty;
         }
 
         public override EntityIdentifier GetEntityIdentifier()
