@@ -75,9 +75,9 @@ namespace UiPath.Core
         /// <returns>The retrieved Region for the specified text (String).</returns>
         public Region GetTextRegion(string text, int occurrence, CancellationToken cancellationToken)
         {
-            // The text is used as a regular expression pattern, so characters like '.' or '(' act
+            // The text is matched literally, so characters like '.' or '(' are not treated
             // as regex syntax. The occurrence index starts at zero.
-            var matches = new System.Text.RegularExpressions.Regex(text).Matches(this.Text);
+            var matches = new System.Text.RegularExpressions.Regex(System.Text.RegularExpressions.Regex.Escape(text)).Matches(this.Text);
             // Returns null when the requested occurrence does not exist, for example occurrence 2
             // when there are only two matches.
             if (matches.Count <= occurrence)
@@ -98,8 +98,8 @@ namespace UiPath.Core
                     break;
                 }
 
-                // Stops once the end of the match is passed. The end uses text.Length, which is
-                // the pattern length, not the matched length.
+                // Stops once the end of the match is passed; as the text is matched literally,
+                // text.Length is the matched length.
                 if (noChars >= matches[occurrence].Index + text.Length)
                 {
                     break;
