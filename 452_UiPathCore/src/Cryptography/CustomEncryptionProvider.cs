@@ -52,7 +52,7 @@ namespace UiPath.Core.Cryptography
                     return Convert.ToBase64String(encryptedBytes);
                 }
             }
-            catch { }
+            catch { throw; }
             return string.Empty;
         }
 
@@ -84,7 +84,7 @@ namespace UiPath.Core.Cryptography
                 }
             }
             catch
-            { }
+            { throw; }
             return string.Empty;
         }
 
