@@ -11,7 +11,7 @@ namespace UiPath.Core.Extensions
         /// </summary>
         private static IEnumerable<JobState> GetCanceling()
         {
-            yield return JobState.Stopping;
+            yield return JobState.Canceling;
             yield return JobState.Terminating;
         }
 
@@ -22,7 +22,7 @@ namespace UiPath.Core.Extensions
         {
             yield return JobState.Successful;
             yield return JobState.Faulted;
-            yield return JobState.Stopped;
+            yield return JobState.Canceled;
         }
 
         public static bool IsFinal(this JobState state)
