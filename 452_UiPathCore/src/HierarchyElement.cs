@@ -94,15 +94,18 @@ namespace UiPath.Core
                 hierarchy = null;
                 return new Exception();
             }
-            if (from != null && to == null)
+            if (from != null && cEl == null)
             {
                 hierarchy = null;
                 return new Exception();
             }
-            // Adds "from" even when it is null, so a top-level hierarchy always begins with a null
-            // Element. For example, with from=null and the chain to→P→Root, the result is [null,
-            // Root, P, to].
-            list.Insert(list.Count, new HierarchyElement() { Element = from });
+            // When "from" is null, a null Element is added, so a top-level hierarchy always begins
+            // with it. For example, with from=null and the chain to→P→Root, the result is [null,
+            // Root, P, to]. A given "from" was already added by the loop.
+            if (cEl == null)
+            {
+                list.Insert(list.Count, new HierarchyElement() { Element = from });
+            }
             list.Reverse();
             hierarchy = list.ToArray();
             return null;
