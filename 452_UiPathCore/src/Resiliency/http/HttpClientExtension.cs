@@ -34,7 +34,7 @@ namespace UiPath.Core.Resiliency.http
         public static IServiceCollection AddNamedHttpClient<THandler>(this IServiceCollection services, string name, System.Action<HttpClient>? configureClient, HttpResiliencySetting httpResiliencySetting) where THandler : DelegatingHandler
         {
             services
-                .AddHttpClient(name, configureClient)
+                .AddHttpClient(name, configureClient ?? (_ => { }))
                 .AddHttpMessageHandler<THandler>()
                 .AddTransientHttpErrorPolicy(policy => RetryPolicyExtension.GetBasicHttpPolicy(httpResiliencySetting))
                 .AddTransientHttpErrorPolicy(policy => CircuitBreakerPolicyExtension.GetBasicHttpPolicy(httpResiliencySetting));
