@@ -93,12 +93,12 @@ namespace UiPath.Core
                     if (repairRespond)
                     {
                         var oldValue = currentSelector.ToString(SelectorSerializationFlags.ID);
-                        string newValue = newTarget.Selector.ToString();
+                        string newValue = newTarget.Selector.ToString(SelectorSerializationFlags.Xml);
                         // For a selector stored relative to a parent, only the part of the new
                         // selector below that parent is kept.
                         if (currentSelector.ParentSelector != null)
                         {
-                            newValue = newTarget.Selector.GetPartialSelector(currentSelector.ParentSelector).ToString();
+                            newValue = newTarget.Selector.GetPartialSelector(currentSelector.ParentSelector).ToString(SelectorSerializationFlags.Xml);
                         }
 
                         if (!string.IsNullOrWhiteSpace(newValue))
