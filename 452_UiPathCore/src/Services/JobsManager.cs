@@ -276,12 +276,11 @@ namespace UiPath.Core.Services
             if (job == null) throw new InvalidOperationException(ErrorMessages.UndefinedJob);
 
             var jobOldState = job.State;
-            // A job already in a final state, or reporting the state it already has, is left
-            // untouched unless the reported info text differs. If the info differs, the update
-            // runs, and a final job can then take the new state.
+            // A job already in a final state is left untouched. A job reporting the state it
+            // already has is left untouched unless the reported info text differs.
             if (jobOldState == newState || IsFinalState(jobOldState) )
             {
-                if (job.Info == info)
+                if (job.Info == info || IsFinalState(jobOldState))
                     return null;
             }
 
