@@ -23,10 +23,9 @@ namespace UiPath.Core.Services
         private readonly ISettingManager _settingManager;
         private IPackageRepository _nugetPackageRepository;
         /// <summary>
-        /// Static, so every instance shares it, and each constructor call overwrites it with its
-        /// own tenant's setting.
+        /// Per instance, set by the constructor from its own tenant's setting.
         /// </summary>
-        private static string s_deploymentPath;
+        private string s_deploymentPath;
 
         public ProcessesManager(ISettingManager settingManager, IAbpSession abpSession)
         {
@@ -344,7 +343,7 @@ namespace UiPath.Core.Services
         }
 
         /// <summary>
-        /// Created once per instance from the shared path; a non-absolute path throws on first use.
+        /// Created once per instance from the instance path; a non-absolute path throws on first use.
         /// </summary>
         private IPackageRepository GetNugetPackageRepository()
         {
