@@ -70,9 +70,8 @@ namespace UiPath.Core.Services
                 new[] { "Versions", "Environment", "Environment.Robots" },
                 noTracking: false);
 
-            // Passing a null newProcessVersion still counts as a change unless the current version
-            // number is itself null, so a new version with a null number gets added.
-            bool processVersionHasChanged = currentRelease.CurrentVersion.VersionNumber != newProcessVersion;
+            // Passing a null newProcessVersion keeps the current version, so no new version is added.
+            bool processVersionHasChanged = newProcessVersion != null && currentRelease.CurrentVersion.VersionNumber != newProcessVersion;
 
             if (processVersionHasChanged)
             {
@@ -265,6 +264,7 @@ namespace UiPath.Core.Services
                 // The notification is built on a separate task and reaches robots only through the
                 // Completed event of the current unit of work, so nothing is sent unless that unit
                 // of work completes.
+                var unitOfWork = UnitOfWorkManager.Current;
                 Task.Factory.StartNew(() =>
                 {
                     var notification = new ProcessChangedNotification(type)
@@ -284,7 +284,7 @@ namespace UiPath.Core.Services
                     // the same serialized message.
                     foreach (var robot in release.Environment.Robots)
                     {
-                        UnitOfWorkManager.Current.Completed += (sender, args) =>
+                        unitOfWork.Completed += (sender, args) =>
                         {
                             EventBus.Trigger(new ReleaseChanged
                             {
@@ -293,7 +293,7 @@ namespace UiPath.Core.Services
                             });
                         };
                     }
-                });
+                }).Wait();
             }
         }
 
