@@ -131,7 +131,9 @@ namespace UiPath.Core.Services.Users
                 // Runs before CreateAsync so properties the principal left unset are filled in
                 // before the user is stored.
                 user.FillInvalidProperties();
-                await CreateAsync(user);
+                var result = await CreateAsync(user);
+                if (!result.Succeeded)
+                    throw new UserFriendlyException(string.Join(" ", result.Errors));
             }
             else
             {
