@@ -14,6 +14,8 @@ namespace UiPath.Core.Settings
 
         public ExecutionSettingsConfiguration(ExecutionSettingsConfigScope scope, Dictionary<string, object> savedGlobalSettings)
         {
+            Scope = scope;
+
             // Builds a new list on every call, so changing the defaults below never touches other
             // instances.
             Configuration = GetInitialConfiguration();
