@@ -13,7 +13,6 @@ namespace UiPath.Core.Settings
         private readonly List<string> _tenantSettings = new List<string>
             {
                 "DeploymentUrl",
-                "NuGet.Packages.ApiKey",
                 "PasswordComplexity",
                 "Alerts.Email.Enabled",
                 "ArchiveItemsIndex",
