@@ -354,9 +354,11 @@ namespace UiPath.Core {
                         }
 
 
-                    // No timeout is checked on this path. Only COM or image exceptions are
-                    // compared against uiNode.timeout, so a search that runs without errors keeps
-                    // looping until its condition is met.
+                    // A search that runs without errors is also bounded by uiNode.timeout, in ms.
+                    if(stopWatch.Elapsed.TotalMilliseconds > this.uiNode.timeout) {
+                        stopWatch.Stop();
+                        throw new ImageOperationException("Wait image timeout reached", null);
+                    }
                     Thread.Sleep(appear ? delayBetween : delayBetweenConsiderForDisappearing);
                 }
                 catch(COMException e) {
