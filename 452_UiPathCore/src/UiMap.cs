@@ -30,7 +30,7 @@ namespace UiPath.Core
         {
             using (var reader = XmlReader.Create(new StringReader(fromString)))
             {
-                reader.ReadStartElement("UiMap");
+                reader.MoveToContent();
                 ReadXml(reader);
             }
         }
@@ -122,7 +122,7 @@ namespace UiPath.Core
             if (reader.IsEmptyElement || reader.NodeType == XmlNodeType.None)
                 return;
 
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (reader.MoveToContent() != XmlNodeType.EndElement)
             {
                 // Each Selector element may contain selector XML and then nested Selector
                 // children. Children become selectors with the outer one as parent.
@@ -197,9 +197,8 @@ namespace UiPath.Core
             {
                 if (k2sPair.Value.ParentSelector != null)
                 {
-                    // Serializing a parent as ID looks up or adds its key in ObjectBrowser, not in
-                    // this map.
-                    string parentKey = k2sPair.Value.ParentSelector.ToString(SelectorSerializationFlags.ID);
+                    // The parent's key is taken from this map, where AddSelector registered it.
+                    string parentKey = _selectorKey[k2sPair.Value.ParentSelector];
 
                     // we've got a parent
                     if (parentChildPresent.ContainsKey(parentKey))
