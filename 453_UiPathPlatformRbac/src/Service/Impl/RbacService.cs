@@ -183,9 +183,7 @@ namespace UiPath.Platform.Rbac.Service.Impl
         }
 
         /// <summary>
-        /// Reassigns the first matching row to a new user or group. The user or group in the DTO is
-        /// not part of the filter, so with several holders of the role on the resource, which one
-        /// changes depends on query order.
+        /// Reassigns the matching row of the DTO's user or group to a new user or group.
         /// </summary>
         public async Task UpdateUserRoleForResourceAsync(ResourceUserRoleDto resourceUserRolesDto, Guid userOrGroupId)
         {
@@ -193,6 +191,8 @@ namespace UiPath.Platform.Rbac.Service.Impl
 
             var query = GetQueryable()
                 .Where(x => x.TenantId == resourceUserRolesDto.TenantId)
+                .Where(x => x.UserOrGroupId == resourceUserRolesDto.UserOrGroupId)
+                .Where(x => x.ResourceType == resourceUserRolesDto.ResourceType)
                 .Where(x => x.ResourceId == resourceUserRolesDto.ResourceId)
                 .Where(x => x.RoleId == role.Id);
             var entity = await query.FirstOrDefaultAsync(CancellationToken);
