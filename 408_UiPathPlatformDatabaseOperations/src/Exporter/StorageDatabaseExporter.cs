@@ -289,6 +289,7 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
             var resultText = new StringBuilder();
             var blockBuffer = new byte[81920];
             var totalBytesRead = 0;
+            var decoder = _encoding.GetDecoder();
 
             int bytesRead;
             do
@@ -312,9 +313,12 @@ namespace UiPath.Platform.DatabaseOperations.DataMigration.Exporter
                     usedBuffer = blockBuffer;
                 }
 
-                // Each block is decoded on its own, so a multi-byte character split across a block
-                // boundary can decode differently than the whole value would.
-                resultText.Append(_encoding.GetString(usedBuffer));
+                // A stateful decoder carries a multi-byte character split across a block boundary
+                // over to the next block.
+                var flush = bytesRead == 0 || totalBytesRead > _options.InlineValueMaxByteSize;
+                var chars = new char[decoder.GetCharCount(usedBuffer, 0, usedBuffer.Length, flush)];
+                decoder.GetChars(usedBuffer, 0, usedBuffer.Length, chars, 0, flush);
+                resultText.Append(chars);
             } while (bytesRead > 0 && totalBytesRead <= _options.InlineValueMaxByteSize);
 
             return (totalBytesRead <= _options.InlineValueMaxByteSize, resultText.ToString());
