@@ -19,10 +19,10 @@ public class BasePublicationRequest : IPublicationRequest
     public string TopicName { get; set; }
 
     /// <summary>
-    /// DefaultValue only documents the default; an unset enum still holds Low, the first member.
+    /// DefaultValue only documents the default; the initializer makes an unset enum hold Medium.
     /// </summary>
     [DefaultValue(NotificationPriority.Medium)]
-    public NotificationPriority Priority { get; set; }
+    public NotificationPriority Priority { get; set; } = NotificationPriority.Medium;
 
     [StringLength(PropertyLength.MessageTemplateLength)]
     public string? Message { get; set; }
