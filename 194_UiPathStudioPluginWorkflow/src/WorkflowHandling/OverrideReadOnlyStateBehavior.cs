@@ -145,7 +145,7 @@ public sealed class OverrideReadOnlyStateBehavior : WorkflowDesigner_DeleteBehav
     {
         foreach (var typeFilter in _editableFilter.GetEditableActivities())
         {
-            _forceEditActivityInstances.UnionWith(modelService.GetActivities(t => t == typeFilter));
+            _forceEditActivityInstances.UnionWith(modelService.GetActivities(t => TypeEquals(t, typeFilter)));
             // A generic type matches its open definition, so List<int> matches List<>.
             _forceEditActivityInstances.UnionWith(modelService.GetVariables().Where(v => TypeEquals(v.Properties["Type"].ComputedValue as Type, typeFilter)));
             _forceEditActivityInstances.UnionWith(modelService.GetVariables().Where(v => v.GetParentOfType(typeFilter) is not null));
