@@ -54,7 +54,7 @@ public class TestCaseLogArtifactsController : AuthorizableControllerBase<TestCas
     [HttpGet("{id}/assertions/{assertionId}/downloadscreenshot")]
     [ProducesResponseType(typeof(FileStreamResult), StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
-    [ResponseCache(Duration = 2592000)] // 30 days
+    [ResponseCache(Duration = 2592000, Location = ResponseCacheLocation.Client)] // 30 days
     [HasPermissionOnProject("TestExecution.Read")]
     public async Task<IActionResult> DownloadScreenshot([FromRoute(Name = "id")] Guid testCaseLogId, [FromRoute(Name = "assertionId")] Guid assertionId)
     {
