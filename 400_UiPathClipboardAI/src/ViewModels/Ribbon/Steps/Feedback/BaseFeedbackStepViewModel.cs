@@ -50,7 +50,7 @@ internal abstract class BaseFeedbackStepViewModel : BaseViewModel, IFeedbackStep
         _shortcutsProvider.ShortcutsStatusUpdated += OnShortcutsStatusUpdated;
         _schemaMatchingProvider.IsMapperRequestedChanged += OnIsMapperRequestedChanged;
 
-        // If creation fails, _logger may be unset when an exception is logged later.
+        // If creation fails, _logger stays unset and exceptions are not logged.
         loggerFactory.TryCreate(nameof(BaseFeedbackStepViewModel), out _logger);
 
         Countdown = stepCountdownView;
@@ -162,7 +162,7 @@ internal abstract class BaseFeedbackStepViewModel : BaseViewModel, IFeedbackStep
         }
         catch (Exception ex)
         {
-            _logger.Exception(ex);
+            _logger?.Exception(ex);
 
             return false;
         }
