@@ -63,7 +63,7 @@ internal partial class ActivityDelegateConfigurator : IActivityDelegateConfigura
             throw new ArgumentException("Invalid activity delegate model to be set on " + target.GetType().FullName + ".");
         }
 
-        var propertyInfo = target.GetType().GetProperty(targetProperty);
+        var propertyInfo = target.GetType().GetPropertyInfo(targetProperty);
         if (propertyInfo == null)
         {
             throw new InvalidOperationException($"Missing {targetProperty} on {target.GetType().FullName}.");

@@ -170,9 +170,9 @@ internal class WorkflowDeserializerContext
     {
         oldIdentifier = newIdentifier = null;
 
-        // A fast substring check picks the first scope with any candidate. A name can then fail
-        // the stricter ExpressionContainsVar check, and outer scopes are not tried.
-        var scopeContainingVariable = GetRenamedVariableScopes().FirstOrDefault(scope => scope.Keys.Any(expression.Contains));
+        // The first scope holding a name that ExpressionContainsVar matches is chosen, so a name
+        // that is only part of a longer identifier does not hide outer scopes.
+        var scopeContainingVariable = GetRenamedVariableScopes().FirstOrDefault(scope => scope.Keys.Any(name => DeserializerUtils.ExpressionContainsVar(expression, name)));
 
         if (scopeContainingVariable == null)
         {
