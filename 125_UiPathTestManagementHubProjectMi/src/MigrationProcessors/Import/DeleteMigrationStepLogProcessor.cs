@@ -61,8 +61,8 @@ public class DeleteMigrationStepLogProcessor : ImportProcessorBase<DeleteMigrati
     /// </summary>
     private async Task DeleteMigrationStepLogsAsync(ProjectMigrationJobDto migrationJob)
     {
-        double totalRecords;
-        var recordsDeleted = 0;
+        double recordsLeft;
+        var recordsNotDeleted = 0;
 
         do
         {
@@ -72,10 +72,9 @@ public class DeleteMigrationStepLogProcessor : ImportProcessorBase<DeleteMigrati
                 ProjectId = migrationJob.ProjectId
             };
             migrationStepLogRequestModel.OrderBy = "Created ASC";
-            // Skip grows by each page size even though those records were just deleted; with 2500
-            // logs, pages start at 0, 1000 and 2000 against a shrinking set, so some records can
-            // be passed over.
-            migrationStepLogRequestModel.Skip = recordsDeleted;
+            // Deleted records leave the result set, so only the records that could not be deleted
+            // are skipped.
+            migrationStepLogRequestModel.Skip = recordsNotDeleted;
             migrationStepLogRequestModel.Top = 1000;
 
             PagingModelDto<ProjectMigrationStepLogDto> pagedResult = await _projectMigrationStepLogService.GetAsync(migrationStepLogRequestModel);
@@ -84,8 +83,6 @@ public class DeleteMigrationStepLogProcessor : ImportProcessorBase<DeleteMigrati
             // pagedResult below.
             if (pagedResult?.Data?.Any() == true)
             {
-                recordsDeleted +=pagedResult.Data.Count;
-                
                 foreach (var migrationStepLog in pagedResult.Data)
                 {
                     try
@@ -96,6 +93,7 @@ public class DeleteMigrationStepLogProcessor : ImportProcessorBase<DeleteMigrati
                     {
                         // A record that fails to delete is logged and skipped, so the loop still
                         // advances past it.
+                        recordsNotDeleted++;
                         _logger.LogError("Error in deleting {ProjectMigrationStepLogDto}, {MigrationStepLog}. {ErrorDetails}", nameof(ProjectMigrationStepLogDto), migrationStepLog.ToString(), ex.GetDetails());
                     }
                 }
@@ -105,10 +103,10 @@ public class DeleteMigrationStepLogProcessor : ImportProcessorBase<DeleteMigrati
                 break;
             }
 
-            // Total is read again on every page, so the loop stops once the running count reaches
-            // the reported total.
-            totalRecords = pagedResult.Paging.Total;
+            // Total is read again on every page, before its records are deleted, so the loop stops
+            // once a page reaches the end of the set.
+            recordsLeft = pagedResult.Paging.Total - migrationStepLogRequestModel.Skip - pagedResult.Data.Count;
 
-        } while (totalRecords > recordsDeleted);
+        } while (recordsLeft > 0);
     }
 }
