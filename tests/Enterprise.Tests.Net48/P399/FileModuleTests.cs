@@ -88,11 +88,14 @@ namespace Enterprise.Tests.P399
             {
                 File.WriteAllText(Path.Combine(source, "version.txt"), "2");
                 File.WriteAllText(Path.Combine(source, "Survey.json"), "first");
+                Directory.CreateDirectory(Path.Combine(source, "Forms"));
+                File.WriteAllText(Path.Combine(source, "Forms", "Intake.json"), "nested");
                 FileModule.SetActivity(_activity);
 
                 await FileModule.CopyTemplates();
                 var copied = Path.Combine(Path.GetFullPath(ActivityFolder + "\\Templates"), "Survey.json");
                 Assert.Equal("first", File.ReadAllText(copied));
+                Assert.Equal("nested", File.ReadAllText(Path.Combine(Path.GetFullPath(ActivityFolder + "\\Templates"), "Forms", "Intake.json")));
 
                 // The same version is not copied again; a new one is.
                 File.WriteAllText(Path.Combine(source, "Survey.json"), "second");

@@ -111,6 +111,22 @@ namespace Enterprise.Tests.P399
                 using (var view = outputCheck.CreateViewAccessor())
                     Assert.Equal(1, view.ReadInt32(0));
             }
+
+            // A write that fails once the maps are gone still frees the output for the other side.
+            Assert.Throws<FileNotFoundException>(() => handler.SetFormSubmissionData("{\"name\":\"Grace\"}", id));
+            var free = false;
+            var otherSide = new Thread(() =>
+            {
+                using (var mutex = new Mutex(false, "formOutput_" + id + "_mutex"))
+                {
+                    free = mutex.WaitOne(0);
+                    if (free)
+                        mutex.ReleaseMutex();
+                }
+            });
+            otherSide.Start();
+            otherSide.Join();
+            Assert.True(free);
         }
 
         [Fact]

@@ -6,8 +6,10 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Enterprise.Tests.P316;
+using Moq;
 using P084::UiPath.Semantic.Activities.Models;
 using P084::UiPath.Semantic.Activities.Services;
+using UiPath.ClipboardAI.Services;
 using UiPath.ClipboardAI.Services.CommandLine;
 using UiPath.ClipboardAI.Services.Contracts;
 using UiPath.UIAutomationNext.Activities.Design.Services;
@@ -16,7 +18,7 @@ using Xunit;
 
 namespace Enterprise.Tests.P400
 {
-    /// <summary>The services that the start resolves from the registries it registers; a document understanding server's projects and extractors.</summary>
+    /// <summary>The services that the start resolves from the registries it registers; the config with a site's override; a document understanding server's projects and extractors.</summary>
     public class StartServicesTests
     {
         [Fact]
@@ -38,6 +40,21 @@ namespace Enterprise.Tests.P400
         }
 
         [Fact]
+        public async Task A_sites_override_is_merged_over_the_config_file_and_is_applied_where_there_is_no_file()
+        {
+            var file = "{ 'settings': { 'enableDebugMode': true } }";
+            var files = new Mock<IFileSystemService>();
+            files.Setup(f => f.TryReadAllText(It.IsAny<string>(), out file)).Returns(true);
+
+            var merged = await new ApplicationConfigProvider(null, new ConfigService(null, files.Object, new AppFolder())).GetConfiguration("telsaren.com");
+            var withoutFile = await new ApplicationConfigProvider(null, new ConfigService(null, Mock.Of<IFileSystemService>(), new AppFolder())).GetConfiguration("telsaren.com");
+
+            Assert.True(merged.Settings.EnableDebugMode);
+            Assert.False(merged.DOMExtractor.EnableDOMRelationsAnchors);
+            Assert.False(withoutFile.DOMExtractor.EnableDOMRelationsAnchors);
+        }
+
+        [Fact]
         public async Task A_servers_projects_and_a_projects_extractors_are_listed_with_the_key_sent_and_a_refusal_throws()
         {
             using var server = new FakeServer(r => r.Path.EndsWith("/projects")
@@ -54,6 +71,11 @@ namespace Enterprise.Tests.P400
             Assert.Equal("e1", extractors.Single().Key);
             Assert.Equal("key", server.Requests.First().Headers["X-UIPATH-License"]);
             await Assert.ThrowsAsync<HttpRequestException>(() => discovery.GetExtractorsAsync(model with { ProjectId = "p2" }, CancellationToken.None));
+        }
+
+        private sealed class AppFolder : IAppLocationProvider
+        {
+            public string AppLocation => "/tmp";
         }
     }
 }

@@ -84,7 +84,8 @@ namespace Enterprise.Tests.P403
                 Assert.Equal("eng", fake.Language);
                 Assert.EndsWith("tessdata", fake.DataPath);
                 Assert.Equal("Hi yo\n", output.Text);
-                Assert.Equal(50, output.Confidence);
+                // The blank separators are left out of the page's confidence.
+                Assert.Equal(75, output.Confidence);
                 Assert.Equal(new[] { "Hi", "yo" }, output.Words.Select(w => w.Text));
                 Assert.Equal(85, output.Words.First().Confidence);
                 Assert.Equal(new RectangleF(0, 0, 20, 10), output.Words.First().Box);

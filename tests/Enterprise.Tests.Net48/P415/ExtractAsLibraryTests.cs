@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Abstractions.TestingHelpers;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,11 +13,15 @@ using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Desktop;
 using UiPath.Studio.Contracts.Packaging;
 using UiPath.Studio.Contracts.ProjectItems;
+using UiPath.Studio.Contracts.Persistance;
 using UiPath.Studio.Core.Services.Packaging;
+using UiPath.Studio.DataBaseServer.Shared.Models.JobArgs;
+using UiPath.Studio.DataBaseServer.Shared.Services;
 using UiPath.Studio.Plugin.Workflow.Project.Services;
 using UiPath.Studio.Plugin.Workflow.Services.Interfaces;
 using UiPath.Studio.Plugin.Workflow.Shared.FileTemplates.Models;
 using UiPath.Studio.Plugin.Workflow.Shared.FileTemplates.Services.Interfaces;
+using UiPath.Studio.Plugin.Workflow.Shared.Mocks;
 using UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary;
 using UiPath.Studio.Plugin.Workflow.Shell.ExtractAsLibrary.ViewModels;
 using UiPath.Studio.Plugin.Workflow.Shell.NewItemWizard;
@@ -23,7 +30,7 @@ using IWorkflowProjectModel = UiPath.Studio.Plugin.Workflow.Shared.Services.Inte
 
 namespace Enterprise.Tests.P415
 {
-    /// <summary>Extract as library: the options dialog, the package install and the execution templates; the new item wizard's choices.</summary>
+    /// <summary>Extract as library: the options dialog, the package install, the deletion of replaced workflows and the execution templates; the new item wizard's choices.</summary>
     public class ExtractAsLibraryTests
     {
         private static ExtractAsLibraryViewModel NewOptions()
@@ -101,6 +108,62 @@ namespace Enterprise.Tests.P415
             var (installed, _) = await service.InstallLibraryPackage("Lib", "1.1.0");
 
             Assert.False(installed);
+        }
+
+        /// <summary>
+        /// A project whose mock source invokes A, where A and B invoke each other and nothing invokes Old; the reference
+        /// query answers from that map (or fails) and counts its rounds.
+        /// </summary>
+        private static async Task<(List<string> deleted, int rounds)> DeleteReplaced(bool queryFails)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "p415", "Proj");
+            var fs = new MockFileSystem();
+            foreach (var name in new[] { "Source.xaml", "A.xaml", "B.xaml", "Old.xaml" })
+            {
+                fs.AddFile(Path.Combine(dir, name), new MockFileData("<Activity />"));
+            }
+
+            var invokes = new Dictionary<string, string> { ["Source.xaml"] = "A.xaml", ["A.xaml"] = "B.xaml", ["B.xaml"] = "A.xaml" };
+            var rounds = 0;
+            var query = new Mock<IDataBaseQueryService>();
+            query.Setup(q => q.Query(It.IsAny<QueryReferencedFilesArgs>(), It.IsAny<DataBaseServiceCallArgs<QueryReferencedFilesResult>>()))
+                 .Returns<QueryReferencedFilesArgs, DataBaseServiceCallArgs<QueryReferencedFilesResult>>((args, call) =>
+                 {
+                     // A walk that does not end is cut off by a failure after ten rounds.
+                     if (queryFails || ++rounds > 10)
+                     {
+                         throw new InvalidOperationException("The reference index is not available.");
+                     }
+
+                     call.OnResultChunkReceived(args.Workflows.Select(w => new QueryReferencedFilesResult { References = new[] { new ReferencedFile { ReferencedFileName = invokes[Path.GetFileName(w)] } } }).ToList());
+                     return Task.CompletedTask;
+                 });
+            var deleted = new List<string>();
+            var strategy = new Mock<IFileOperationsStrategy>();
+            strategy.Setup(s => s.DeleteAsync(It.IsAny<string>())).Callback<string>(p => deleted.Add(Path.GetFileName(p))).Returns(Task.CompletedTask);
+            var mocks = new Mock<IMockingSettingsReader>();
+            mocks.Setup(m => m.GetMockSourcesPaths()).Returns(new[] { "Source.xaml" });
+            mocks.Setup(m => m.HasMocks(It.Is<string>(p => p.EndsWith("Source.xaml")))).Returns(true);
+            var project = Mock.Of<IWorkflowProjectModel>(p => p.Directory == dir);
+            var service = new ExtractAsLibraryDeleteWorkflowsService(
+                fs, Mock.Of<IProjectService>(s => s.CurrentProject == project), Mock.Of<IDocumentService>(),
+                Mock.Of<IFileOperationsStrategyRepository>(r => r.GetStrategy(It.IsAny<string>()) == strategy.Object),
+                mocks.Object, Mock.Of<IProjectUIService>(), query.Object, Mock.Of<IBusyService>());
+
+            await service.DeleteReplacedWorkflows(new HashSet<string>());
+            return (deleted, rounds);
+        }
+
+        [Fact]
+        public async Task Deleting_replaced_workflows_keeps_what_the_mocks_invoke_and_deletes_nothing_when_that_is_unknown()
+        {
+            // The cycle between A and B ends once no new workflow turns up.
+            var (deleted, rounds) = await DeleteReplaced(queryFails: false);
+            Assert.Equal(new[] { "Old.xaml" }, deleted);
+            Assert.Equal(3, rounds);
+
+            (deleted, _) = await DeleteReplaced(queryFails: true);
+            Assert.Empty(deleted);
         }
 
         [Fact]

@@ -19,8 +19,8 @@ namespace Enterprise.Tests.P418
 {
     /// <summary>
     /// The taxonomy manager as its host joins it: the info provider over the editor over the file
-    /// provider. The file provider caches the taxonomy process-wide under one key until the file
-    /// changes, so each test starts from its own file with that entry cleared, makes one edit and
+    /// provider. The file provider caches the taxonomy process-wide under its file's path until the
+    /// file changes, so each test starts from its own file with that entry cleared, makes one edit and
     /// reads the file back uncached.
     /// </summary>
     public sealed class TaxonomyManagerTests : IDisposable
@@ -41,12 +41,12 @@ namespace Enterprise.Tests.P418
                 Directory.Delete(_folder, true);
         }
 
-        /// <summary>Drops the file provider's entry from the process-wide memory cache (System.Runtime.Caching, reached through the provider's own reference).</summary>
-        private static void ClearCachedTaxonomy()
+        /// <summary>Drops the file provider's entry for this test's file from the process-wide memory cache (System.Runtime.Caching, reached through the provider's own reference).</summary>
+        private void ClearCachedTaxonomy()
         {
             var cacheType = Assembly.Load("System.Runtime.Caching, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a").GetType("System.Runtime.Caching.MemoryCache");
             var cache = cacheType.GetProperty("Default").GetValue(null);
-            cacheType.GetMethod("Remove", new[] { typeof(string), typeof(string) }).Invoke(cache, new object[] { "DocumentTaxonomy", null });
+            cacheType.GetMethod("Remove", new[] { typeof(string), typeof(string) }).Invoke(cache, new object[] { "DocumentTaxonomy:" + Path.GetFullPath(_path), null });
         }
 
         private TaxonomyInfoProvider Manager(bool seeded = true)
@@ -151,6 +151,27 @@ namespace Enterprise.Tests.P418
         }
 
         [Fact]
+        public async Task A_group_or_category_with_document_types_is_found_however_its_name_is_spelled()
+        {
+            await Assert.ThrowsAsync<InvalidDocumentTaxonomyException>(() => Manager().DeleteGroup("hr ", CancellationToken.None));
+            await Assert.ThrowsAsync<InvalidDocumentTaxonomyException>(() => Manager().DeleteCategory(" finance", "BILLS", CancellationToken.None));
+
+            var saved = await Saved();
+            Assert.Contains(saved.Groups, g => g.Name == "HR");
+            Assert.Contains("Bills", saved.Groups.Single(g => g.Name == "Finance").Categories);
+        }
+
+        [Fact]
+        public async Task Each_taxonomy_file_is_cached_apart()
+        {
+            Manager();
+            var other = new FileTaxonomyProvider(Path.Combine(_folder, "Other", "taxonomy.json"));
+
+            Assert.Equal(2, (await new FileTaxonomyProvider(_path).GetCachedTaxonomyAsync(CancellationToken.None)).Groups.Length);
+            Assert.Empty((await other.GetCachedTaxonomyAsync(CancellationToken.None)).Groups);
+        }
+
+        [Fact]
         public async Task Renaming_a_group_moves_its_document_types_and_keeps_groups_sorted()
         {
             await Manager().EditGroupName(" finance", "Accounts", CancellationToken.None);
@@ -183,6 +204,8 @@ namespace Enterprise.Tests.P418
             Assert.Throws<ArgumentException>(() => DocumentGroupUpdater.AddCategory(groups, "Finance", "BILLS"));
             Assert.Equal(new[] { "Bills", "Assets" }.OrderBy(c => c), DocumentGroupUpdater.AddCategory(groups, "finance", "Assets")[0].Categories);
             Assert.Throws<InvalidOperationException>(() => DocumentGroupUpdater.AddCategory(groups, "Legal", "Contracts"));
+            Assert.Equal(new[] { "Invoices" }, DocumentGroupUpdater.EditCategory(groups, "Finance", " bills", "Invoices")[0].Categories);
+            Assert.Throws<ArgumentException>(() => DocumentGroupUpdater.EditCategory(groups, "Finance", "Taxes", "Invoices"));
             Assert.Throws<ArgumentException>(() => DocumentGroupUpdater.DeleteCategory(groups, "HR", "Forms"));
             Assert.Empty(DocumentGroupUpdater.DeleteCategory(groups, "Finance", " bills")[0].Categories);
         }

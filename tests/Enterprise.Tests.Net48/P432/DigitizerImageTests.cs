@@ -51,5 +51,17 @@ namespace Enterprise.Tests.P432
                 Assert.Throws<ArgumentOutOfRangeException>(() => HistogramIntervalCalculator.GetIntervals(rows, 0));
             }
         }
+
+        [Fact]
+        public void ThresholdOfAnA4ScanAt300DpiLiesBetweenInkAndPaper()
+        {
+            // 2480 x 3508 pixels: more than 8.4 million of them white.
+            using (var page = Lines(2480, 3508, 200, 400))
+            using (var gray = GrayscaleFilter.Apply(page))
+            {
+                ThresholdFilter.AutoThreshold(gray, out var threshold);
+                Assert.InRange(threshold, 120, 135);
+            }
+        }
     }
 }

@@ -183,6 +183,26 @@ namespace Enterprise.Tests.P432
         }
 
         [Fact]
+        public void Reader_extracts_pages_over_a_longer_file_without_keeping_its_old_bytes()
+        {
+            var input = TempPdf(TextPdf((612, "Invoice 42")));
+            var extracted = Path.ChangeExtension(input, ".part.pdf");
+            try
+            {
+                File.WriteAllBytes(extracted, Enumerable.Repeat((byte)'x', 1 << 20).ToArray());
+                using (var reader = new DocoticPdfReader(input))
+                    reader.ExtractPages(new[] { 0 }, extracted);
+
+                Assert.EndsWith("%%EOF", File.ReadAllText(extracted).TrimEnd());
+            }
+            finally
+            {
+                File.Delete(input);
+                File.Delete(extracted);
+            }
+        }
+
+        [Fact]
         public void Reader_lists_embedded_images_and_refuses_what_is_no_pdf()
         {
             var withImage = TempPdf(ImagePdf());

@@ -1,11 +1,16 @@
+using System;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Abp.Domain.Uow;
+using UiPath.Core;
 using UiPath.Core.Enums;
 using UiPath.Core.Extensions;
 using UiPath.Core.Model;
 using UiPath.Core.Model.Commands;
 using UiPath.Core.Model.License;
+using UiPath.Core.Services;
 using UiPath.Core.Services.Commands;
 using Xunit;
 using CoreImage = UiPath.Core.Image;
@@ -41,6 +46,23 @@ namespace Enterprise.Tests.P452
         }
 
         [Fact]
+        public async Task A_finished_job_keeps_its_final_state_when_the_robot_still_reports_it_running()
+        {
+            var jobs = new InMemoryRepository<UiJob>();
+            var job = jobs.Insert(new UiJob { Key = Guid.NewGuid(), State = JobState.Faulted, Info = "Stopped by error" });
+            var unitOfWorkManager = new UnitOfWorkManager();
+            var manager = new JobsManager(jobs, null, null, null, null) { UnitOfWorkManager = unitOfWorkManager };
+
+            using (unitOfWorkManager.Begin())
+            {
+                await manager.UpdateAsync(new[] { new JobStatus { JobKey = job.Key.ToString(), JobState = JobState.Running, Info = "Running" } }, DateTime.Now);
+            }
+
+            Assert.Equal(JobState.Faulted, job.State);
+            Assert.Equal("Stopped by error", job.Info);
+        }
+
+        [Fact]
         public void A_selector_under_a_parent_is_cut_to_the_tags_below_it_and_compared_in_order()
         {
             var window = new UiPath.Core.Selector("<wnd app='notepad.exe' title='Untitled' /><ctrl name='Text' />");
@@ -55,6 +77,34 @@ namespace Enterprise.Tests.P452
             // The second tag differs, so the selector is not under this parent.
             Assert.Null(full.GetPartialSelector(new UiPath.Core.Selector("<wnd app='notepad.exe' /><ctrl name='Other' />")));
             Assert.Throws<UiPath.Core.InvalidSelectorException>(() => new UiPath.Core.Selector("<wnd app='x'"));
+        }
+
+        [Fact]
+        public void A_map_with_a_selector_under_a_parent_is_read_back_from_its_serialized_text()
+        {
+            var window = new UiPath.Core.Selector("<wnd app='notepad.exe' title='Untitled' />");
+            var button = new UiPath.Core.Selector("<wnd app='notepad.exe' title='Untitled' /><ctrl role='button' name='OK' />").GetPartialSelector(window);
+            var map = new UiMap();
+            var key = map.AddSelector(button);
+
+            var read = new UiMap(map.Serialize());
+
+            Assert.True(read[key].IsEqual(button));
+            Assert.True(read[key].ParentSelector.IsEqual(window));
+        }
+
+        [Fact]
+        public void Ocr_text_with_brackets_and_signs_is_found_as_written()
+        {
+            var infos = new[]
+            {
+                new TextInfo("Total", new Rectangle(0, 0, 40, 10)),
+                new TextInfo("(5+3)", new Rectangle(50, 0, 40, 10)),
+            };
+
+            var region = new ScrapeResult("Total (5+3)", infos).GetTextRegion("(5+3)", 0, CancellationToken.None);
+
+            Assert.Equal(new Rectangle(50, 0, 40, 10), region.Rectangle);
         }
 
         [Fact]

@@ -74,6 +74,7 @@ namespace Enterprise.Tests.P404
             Assert.Equal(-1, RunProgram("-f", Input));
             Assert.Equal(-1, RunProgram("--de", "-f", Input));
             Assert.Equal(-1, RunProgram("--pe", "-f", Path.Combine(_dir, "missing.json")));
+            Assert.Equal(-1, RunProgram("--pe", "--unknown", "-f", Input));
             Assert.Equal(before, File.ReadAllText(Input));
             Assert.False(File.Exists(Output));
 

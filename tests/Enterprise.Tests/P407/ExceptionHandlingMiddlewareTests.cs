@@ -83,7 +83,7 @@ namespace Enterprise.Tests.P407
 
             Assert.Equal(500, sub.Response.StatusCode);
             Assert.Equal(500, plain.Response.StatusCode);
-            Assert.Equal("org 1", body.GetProperty("Message").GetString());
+            Assert.Equal("An unexpected error occurred.", body.GetProperty("Message").GetString());
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Enterprise.Tests.P164;
 using Microsoft.Data.Sqlite;
+using Newtonsoft.Json;
 using UiPath.DatabaseOperations.DataMigration.QueryGenerator;
 using ChecksumBuilder = UiPath.DatabaseOperations.DataMigration.Streaming.ChecksumBuilder;
 using UiPath.Platform.DatabaseOperations.Core.DataAccess;
@@ -72,6 +73,11 @@ namespace Enterprise.Tests.P408
         [Fact]
         public async Task Export_writes_the_filtered_rows_in_key_ordered_batches_with_checksums_and_a_summary()
         {
+            using (var update = _keeper.CreateCommand())
+            {
+                update.CommandText = "UPDATE Items SET Name = 'three 😀' WHERE Id = 3";
+                update.ExecuteNonQuery();
+            }
             var executors = new TopAsLimitExecutorFactory();
             var table = new TableFilterBuilder(Items());
             table.AddFilter("Name", SimpleColumnFilters.NotEqualTo, "skip");
@@ -82,6 +88,7 @@ namespace Enterprise.Tests.P408
             Assert.Equal(("main", "Items", 4, 2), (exported.Schema, exported.TableName, exported.EntitiesCount, exported.ExportFiles.Count));
             var reader = new DefaultStorageHandlerFactory().CreateReader("FileSystem", "RootPath=" + _root);
             var ids = new List<long>();
+            var names = new List<string>();
             foreach (var file in exported.ExportFiles)
             {
                 var bytes = File.ReadAllBytes(Path.Combine(_root, "exports", "exp1", file.Location.Key));
@@ -89,8 +96,11 @@ namespace Enterprise.Tests.P408
                 var batch = await reader.GetBlobDataAsync<List<Dictionary<string, object>>>(file.Location, CancellationToken.None);
                 Assert.Equal(file.Checksum, batch.Checksum);
                 ids.AddRange(batch.Result.Select(r => (long)r["Id"]));
+                names.AddRange(batch.Result.Select(r => (string)r["Name"]));
             }
             Assert.Equal(new long[] { 1, 3, 4, 5 }, ids);
+            // A character outside the basic plane is read back whole.
+            Assert.Equal(new[] { "one", "three 😀", "four", "five" }, names);
 
             // The second batch resumes after the first batch's last key; the filter value and the key are parameters.
             var batches = executors.Queries.Where(q => q.CommandText.StartsWith("SELECT TOP(2)")).ToList();
@@ -99,6 +109,7 @@ namespace Enterprise.Tests.P408
 
             var summary = Assert.Single(Directory.GetFiles(Path.Combine(_root, "exports", "exp1"), "ExportMetadata-exp1"));
             Assert.Contains(exported.ExportFiles[1].Checksum, File.ReadAllText(summary));
+            Assert.Equal("2.0", JsonConvert.DeserializeObject<ExportMetadata>(File.ReadAllText(summary)).Version);
         }
 
         [Fact]

@@ -1,11 +1,17 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
+using Enterprise.Tests.P007;
 using Infrastructure.Data.Entities;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
+using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Infrastructure.Data;
 using UiPath.IdentityServer.Infrastructure.Data.Entities;
 using UiPath.IdentityServer.MultiTenant.Identity;
@@ -14,7 +20,7 @@ using Xunit;
 
 namespace Enterprise.Tests.P421
 {
-    /// <summary>The multi-tenant user store and validator over the program's own context, on SQLite in memory.</summary>
+    /// <summary>The multi-tenant user store, validator and sign-in over the program's own context, on SQLite in memory.</summary>
     public class MultiTenantUserValidatorTests : IDisposable
     {
         private readonly SqliteConnection _connection = new SqliteConnection("DataSource=:memory:");
@@ -56,6 +62,32 @@ namespace Enterprise.Tests.P421
             Assert.Equal("DuplicateUserName", Assert.Single(sameTenant.Errors).Code);
             Assert.True(otherTenant.Succeeded);
             Assert.Equal("InvalidUserName", Assert.Single(badName.Errors).Code);
+        }
+
+        [Fact]
+        public async Task PasswordSignIn_OfAUserWithTwoFactor_AsksForTheSecondFactor()
+        {
+            var alice = _db.Users.Single();
+            alice.TwoFactorEnabled = true;
+            alice.PasswordHash = new PasswordHasher<ApplicationUser>().HashPassword(alice, "Secret1!");
+            _db.SaveChanges();
+            var settings = Proxy.Of<ISettingService>(_ => Task.FromResult<string>(null));
+            var manager = new MultiTenantUserManager(new MultiTenantUserStore(_db), Options.Create(new IdentityOptions()), new PasswordHasher<ApplicationUser>(),
+                Array.Empty<IUserValidator<ApplicationUser>>(), Array.Empty<IPasswordValidator<ApplicationUser>>(), new UpperInvariantLookupNormalizer(),
+                new IdentityErrorDescriber(), null, NullLogger<UserManager<ApplicationUser>>.Instance, settings);
+            manager.RegisterTokenProvider("Authenticator", Proxy.Of<IUserTwoFactorTokenProvider<ApplicationUser>>(_ => Task.FromResult(true)));
+            // No device is remembered for the second factor, and every sign-in cookie is taken.
+            var authentication = Proxy.Of<IAuthenticationService>(call => call.Method.Name == nameof(IAuthenticationService.AuthenticateAsync) ? Task.FromResult(AuthenticateResult.NoResult()) : Task.CompletedTask);
+            var context = new DefaultHttpContext { RequestServices = new ServiceCollection().AddSingleton(authentication).BuildServiceProvider() };
+            var signIn = new MultiTenantSignInManager(manager, new HttpContextAccessor { HttpContext = context },
+                new UserClaimsPrincipalFactory<ApplicationUser>(manager, Options.Create(new IdentityOptions())), Options.Create(new IdentityOptions()),
+                NullLogger<MultiTenantSignInManager>.Instance, new AuthenticationSchemeProvider(Options.Create(new AuthenticationOptions())), settings,
+                Proxy.Of<IPartitionService>(_ => Task.FromResult(new Partition { Status = PartitionStatus.Active })), new DefaultUserConfirmation<ApplicationUser>());
+
+            var result = await signIn.PasswordSignInAsync(alice, "Secret1!", false);
+
+            Assert.False(result.Succeeded);
+            Assert.True(result.RequiresTwoFactor);
         }
     }
 }

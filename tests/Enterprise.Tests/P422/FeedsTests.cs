@@ -224,6 +224,11 @@ public class FeedsTests
         Assert.Equal(FeedAuthenticationType.Basic, processes.AuthenticationType);
         Assert.True(processes.IsPublic);
 
+        // Turning secure deployment on keeps the feed's authentication.
+        await host.Request(() => handler.HandleEventAsync(new Abp.Events.Bus.Entities.EntityUpdatingEventData<Setting>(new Setting(1, null, "SecureDeployment", "true"))));
+        Assert.Equal(FeedAuthenticationType.Basic, processes.AuthenticationType);
+        Assert.True(processes.IsPublic);
+
         await Assert.ThrowsAsync<InvalidOperationException>(() => host.Request(() => handler.HandleEventAsync(new Abp.Events.Bus.Entities.EntityUpdatingEventData<Setting>(new Setting(1, null, "Deployment.Processes.AuthenticationType", "kerberos")))));
         await Assert.ThrowsAsync<InvalidOperationException>(() => host.Request(() => handler.HandleEventAsync(new Abp.Events.Bus.Entities.EntityDeletingEventData<Setting>(new Setting(1, null, "DeploymentUrl", "x")))));
         // The libraries feed of the tenant doesn't exist.

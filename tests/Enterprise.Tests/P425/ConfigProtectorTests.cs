@@ -73,6 +73,7 @@ namespace Enterprise.Tests.P425
 
             Assert.Equal(-1, RunProgram("--pe", "-f", Input));
             Assert.Equal(-1, RunProgram("-f", Input));
+            Assert.Equal(-1, RunProgram("--de", "-f", Input, "--no-such-option"));
             Assert.Equal(-1, RunProgram("--de", "-f", Path.Combine(_dir, "missing.json")));
             Assert.Equal(encrypted, File.ReadAllText(Input));
         }

@@ -147,7 +147,8 @@ public class AttachmentJobsTests
         NullLogger<TaskCaptureAttachmentsController>.Instance,
         AttachmentTestHost.Fake<IAttachmentService>((method, _) => throw new NotSupportedException(method.Name)),
         Options.Create(configuration),
-        AttachmentTestHost.Fake<IValidationService>((_, _) => null),
+        new UiPath.TestManagementHub.Common.Services.Impl.FluentValidationService(
+            AttachmentTestHost.Fake<FluentValidation.IValidatorFactory>((_, _) => new AppUrlValidator(Options.Create(configuration)))),
         accessor,
         AttachmentTestHost.Fake<IContextPropertiesProvider>((method, _) => method.Name == nameof(IContextPropertiesProvider.GetDefaultTenantKey) ? Guid.Empty : null),
         AttachmentTestHost.Fake<IApplicationRoutingService>((_, args) => "https://tm.example" + args[0]))
@@ -181,6 +182,24 @@ public class AttachmentJobsTests
         Assert.Equal(($"/api/{projectId}/publish", "https://tm.example/api", "TaskCapture for TestCase: Login"),
             (settings.AuthInfo.Publish.Endpoint, settings.BaseUrl, settings.AuthInfo.Placeholders.Title));
         Assert.EndsWith(" ...", settings.AuthInfo.Placeholders.Description);
+    }
+
+    /// <summary>
+    /// Without a description there is nothing to shorten: a link still too long for the limit (a long
+    /// token) is refused by the link's validation.
+    /// </summary>
+    [Fact]
+    public void TaskCapture_link_too_long_without_a_description_is_refused()
+    {
+        var controller = Controller(new TaskCaptureConfiguration
+        {
+            AppUrlPrefix = "taskcapture", MaxUrlLength = 2048, PublishEndpointTemplate = "/api/{0}/publish", DownloadEndpointTemplate = "/api/{0}/download"
+        }, new OperationContextAccessor());
+
+        Assert.Throws<CustomValidationException>(() => controller.TaskCaptureConfigurationForTestCase(Guid.NewGuid(), new CreateTaskCaptureConfigurationString
+        {
+            ObjectId = Guid.NewGuid(), TestCaseName = "Login", Token = new string('t', 3000), Mode = "create"
+        }));
     }
 
     [Fact]

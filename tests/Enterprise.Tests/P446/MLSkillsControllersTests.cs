@@ -95,6 +95,21 @@ namespace Enterprise.Tests.P446
         }
 
         [Fact]
+        public async Task A_skill_list_answered_without_its_data_part_or_asked_for_no_items_is_an_empty_page()
+        {
+            using var service = new FakeAiService(_ => (200, "{\"respCode\":200}"));
+            var (host, client) = await StartAsync(Config(service));
+            using (host)
+            {
+                var noData = await JsonAsync(await client.GetAsync("/odata/MLSkills"));
+                var noItems = await JsonAsync(await client.GetAsync("/odata/MLSkills?$top=0"));
+
+                Assert.Empty(noData.GetProperty("value").EnumerateArray());
+                Assert.Empty(noItems.GetProperty("value").EnumerateArray());
+            }
+        }
+
+        [Fact]
         public async Task A_skill_is_read_by_its_key()
         {
             using var service = new FakeAiService(_ => (200, "{\"respCode\":200,\"data\":" + Skill + "}"));
