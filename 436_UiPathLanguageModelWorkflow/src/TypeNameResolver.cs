@@ -204,7 +204,7 @@ internal class TypeNameResolver : ITypeNameResolver
         return t.MakeGenericType(typeArgs.ToArray());
     }
 
-    private static ImmutableArray<string> SplitTopLevelArguments(string text)
+    internal static ImmutableArray<string> SplitTopLevelArguments(string text)
     {
         var result = ImmutableArray.CreateBuilder<string>();
         var depth = 0;

@@ -109,30 +109,7 @@ internal class ExpressionConfigurator : IExpressionConfigurator
 
         // Quoted literals are kept verbatim so their escape sequences are not expanded; only text
         // outside quotes is unescaped.
-        if (expression.Contains('"'))  
-        {
-            // Using regex for more efficient string unescaping
-            var matches = Regex.Matches(expression, StringChunkingPattern);
-            var resultBuilder = new System.Text.StringBuilder();
-            foreach (Match match in matches)
-            {
-                // If a raw string literal or escaped strings this seems to ignore dupplicate quotes
-                if (match.Value.StartsWith('"') && match.Value.EndsWith('"'))
-                {
-                    resultBuilder.Append(match.Value); 
-                }
-                else
-                {
-                    resultBuilder.Append(Regex.Unescape(match.Value));
-                }
-            }
-
-            expression = resultBuilder.ToString();
-        }
-        else
-        {
-            expression = Regex.Unescape(expression);
-        }
+        expression = UnescapeOutsideStringLiterals(expression);
 
         if (evalType != null)
         {

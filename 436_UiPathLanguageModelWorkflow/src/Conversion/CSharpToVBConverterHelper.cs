@@ -79,7 +79,7 @@ public class SimpleClass
         // Up to 16 type names (15 parameters plus the result) use Func; more get a generated
         // delegate. Commas inside generic names are not counted, e.g. Dictionary<string, int>
         // counts as one.
-        if (CountTopLevelTypes(types) <= 16)
+        if (SplitTopLevel(types).Length <= 16)
             return $"public static Expression<Func<{types}>> CreateExpression() => ({names}) => {code};";
         var (delegateWrapper, delegateName) = DefineDelegate(types);
         return $"{delegateWrapper} \n public static Expression<{delegateName}<{types}>> CreateExpression() => ({names}) => {code};";
@@ -94,7 +94,7 @@ public class SimpleClass
     {
         // The last entry is the result type, so one parameter is declared per remaining entry;
         // e.g. 18 entries give T0..T16 plus TResult.
-        var count = CountTopLevelTypes(type);
+        var count = SplitTopLevel(type).Length;
         var sbTypes = new StringBuilder();
         var sbParameters = new StringBuilder();
         for (int i = 0; i < count - 1; i++)
@@ -108,18 +108,6 @@ public class SimpleClass
         var idx = Interlocked.Add(ref DelegateIdx, 1);
         var delegateName = $"Func{idx}";
         return ($"public delegate TResult {delegateName}<{sbTypes} out TResult>({sbParameters});", delegateName);
-    }
-
-    private static int CountTopLevelTypes(string types)
-    {
-        int depth = 0, count = 1;
-        foreach (var c in types)
-        {
-            if (c == '<' || c == '[' || c == '(') depth++;
-            else if (c == '>' || c == ']' || c == ')') depth--;
-            else if (c == ',' && depth == 0) count++;
-        }
-        return count;
     }
 
     protected override string GetTypeName(Type type)

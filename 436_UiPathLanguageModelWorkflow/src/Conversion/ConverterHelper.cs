@@ -77,4 +77,27 @@ internal abstract class ConverterHelper
                 .Where(n => n.RawKind == IdentifierKind)
                 .Select(n => n.ToString()).Distinct(IdentifierNameComparer).ToArray();
     }
+
+    /// <summary>
+    /// Splits a list of type names on the commas outside brackets, so a generic, array or tuple
+    /// name such as Dictionary&lt;string, int&gt; or Dictionary(Of String, Integer) is one entry.
+    /// </summary>
+    protected static string[] SplitTopLevel(string types)
+    {
+        var parts = new List<string>();
+        int depth = 0, start = 0;
+        for (int i = 0; i < types.Length; i++)
+        {
+            var c = types[i];
+            if (c == '<' || c == '[' || c == '(') depth++;
+            else if (c == '>' || c == ']' || c == ')') depth--;
+            else if (c == ',' && depth == 0)
+            {
+                parts.Add(types.Substring(start, i - start));
+                start = i + 1;
+            }
+        }
+        parts.Add(types.Substring(start));
+        return parts.ToArray();
+    }
 }

@@ -144,23 +144,4 @@ End Property
         var delegateName = $"Func{idx}";
         return ($"Public Delegate Function {delegateName}(Of {sbTypes} Out TResult)({sbParameters}) As TResult", delegateName);
     }
-
-    private static string[] SplitTopLevel(string type)
-    {
-        var parts = new List<string>();
-        int depth = 0, start = 0;
-        for (int i = 0; i < type.Length; i++)
-        {
-            var c = type[i];
-            if (c == '(') depth++;
-            else if (c == ')') depth--;
-            else if (c == ',' && depth == 0)
-            {
-                parts.Add(type.Substring(start, i - start));
-                start = i + 1;
-            }
-        }
-        parts.Add(type.Substring(start));
-        return parts.ToArray();
-    }
 }

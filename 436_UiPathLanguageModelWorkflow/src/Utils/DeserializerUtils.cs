@@ -425,17 +425,7 @@ namespace UiPath.LanguageModel.Workflow.Utils
             genericType = match.Groups[1].Value;
             genericArgType = match.Groups[2].Value;
 
-            var depth = 0;
-            foreach (var c in genericArgType)
-            {
-                depth += c == '<' ? 1 : c == '>' ? -1 : 0;
-                if (c == ',' && depth == 0)
-                {
-                    return false;
-                }
-            }
-
-            return true;
+            return TypeNameResolver.SplitTopLevelArguments(genericArgType).Length == 1;
         }
 
         public static async Task<Type> GetExpressionReturnTypeAsync(string expression, WorkflowGeneratorContext context,

@@ -261,39 +261,34 @@ namespace UiPath.Core.Services
         {
             if (release.Environment != null)
             {
-                // The notification is built on a separate task and reaches robots only through the
-                // Completed event of the current unit of work, so nothing is sent unless that unit
-                // of work completes.
-                var unitOfWork = UnitOfWorkManager.Current;
-                Task.Factory.StartNew(() =>
+                // The notification reaches robots only through the Completed event of the current
+                // unit of work, so nothing is sent unless that unit of work completes.
+                var notification = new ProcessChangedNotification(type)
                 {
-                    var notification = new ProcessChangedNotification(type)
-                    {
-                        ProcessName = release.Name,
-                        PackageId = release.ProcessKey,
-                        PackageVersion = release.CurrentVersion.VersionNumber,
-                        ProcessKey = release.Key
-                    };
+                    ProcessName = release.Name,
+                    PackageId = release.ProcessKey,
+                    PackageVersion = release.CurrentVersion.VersionNumber,
+                    ProcessKey = release.Key
+                };
 
-                    string serializedMessage = JsonConvert.SerializeObject(notification, new JsonSerializerSettings()
-                    {
-                        ContractResolver = new CamelCasePropertyNamesContractResolver()
-                    });
+                string serializedMessage = JsonConvert.SerializeObject(notification, new JsonSerializerSettings()
+                {
+                    ContractResolver = new CamelCasePropertyNamesContractResolver()
+                });
 
-                    // One ReleaseChanged event is sent per robot in the environment, all sharing
-                    // the same serialized message.
-                    foreach (var robot in release.Environment.Robots)
+                // One ReleaseChanged event is sent per robot in the environment, all sharing
+                // the same serialized message.
+                foreach (var robot in release.Environment.Robots)
+                {
+                    UnitOfWorkManager.Current.Completed += (sender, args) =>
                     {
-                        unitOfWork.Completed += (sender, args) =>
+                        EventBus.Trigger(new ReleaseChanged
                         {
-                            EventBus.Trigger(new ReleaseChanged
-                            {
-                                RobotKey = robot.Key,
-                                Message = serializedMessage
-                            });
-                        };
-                    }
-                }).Wait();
+                            RobotKey = robot.Key,
+                            Message = serializedMessage
+                        });
+                    };
+                }
             }
         }
 
