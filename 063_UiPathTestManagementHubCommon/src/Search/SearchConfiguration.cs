@@ -11,7 +11,6 @@ public static class SearchConfiguration
     
     // wildcard *
     // see: https://lucene.apache.org/core/5_5_0/queryparser/org/apache/lucene/queryparser/classic/package-summary.html.
-    // see: https://jira.atlassian.com/browse/JST-103
     public const char WildcardChar = '*';
 
     // Search all schema fields regardless of 'stored' configurations

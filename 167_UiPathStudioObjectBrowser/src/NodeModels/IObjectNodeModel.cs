@@ -23,7 +23,7 @@ namespace UiPath.Studio.ObjectBrowser.NodeModels
         ObjectModel GetObjectModel();
 
         /// <summary>
-        /// Related to RPABT-3744 fix, the only possible "magical" value of this is <see cref="ObjectConstants.ObjectBrowserLoadingType"/> where the "..."
+        /// The only possible "magical" value of this is <see cref="ObjectConstants.ObjectBrowserLoadingType"/> where the "..."
         /// is placed for the given node model, use it to decide if a node model is visible or not in an explicit manner
         /// </summary>
         Func<ObjectModel, bool> IsVisibleChild { get; set; }

@@ -17,7 +17,7 @@ internal static class AgentSessionEnvironment
 
     /// <summary>
     /// Markers that let an agent CLI refuse to launch as a nested session of one already running.
-    /// An application launched from a CLI-hosting parent inherits some of these (#369552).
+    /// An application launched from a CLI-hosting parent inherits some of these.
     /// </summary>
     private static readonly string[] NestingMarkers =
     [

@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 namespace UiPath.Studio.Terminal;
 
 /// <summary>
-/// Clipboard → shell-path paste, keyed by terminal id (#368486). Pastes file-copy
+/// Clipboard → shell-path paste, keyed by terminal id. Pastes file-copy
 /// refs as paths, clipboard images as real image bytes written to a managed temp
 /// <c>.png</c>, or plain text unchanged. All path conversion is injected,
 /// keeping this free of shell specifics; the temp images live in a per-user
@@ -37,7 +37,7 @@ internal sealed class ClipboardPasteService : IDisposable
     }
 
     /// <summary>
-    /// Pastes the Windows clipboard into the given terminal (#368486). File-list
+    /// Pastes the Windows clipboard into the given terminal. File-list
     /// refs (file copy from Explorer) are pasted as their shell paths; raw image
     /// data (e.g. a screenshot) is written to a managed temp <c>.png</c> and that
     /// path is pasted instead; otherwise plain text is pasted unchanged. Clipboard
@@ -71,8 +71,8 @@ internal sealed class ClipboardPasteService : IDisposable
     }
 
     /// <summary>
-    /// Pastes OS-dragged <paramref name="paths"/> into the given terminal
-    /// (#368485): converted to the host shell's path convention and
+    /// Pastes OS-dragged <paramref name="paths"/> into the given terminal:
+    /// converted to the host shell's path convention and
     /// quoted exactly as a clipboard file drop is, delivered through
     /// <see cref="_pasteTextToTerminal"/>. No-op when the terminal is unknown
     /// or the set is empty.
@@ -94,7 +94,7 @@ internal sealed class ClipboardPasteService : IDisposable
     }
 
     /// <summary>
-    /// Image interop channel (#368487): writes a bitmap supplied by the caller
+    /// Image interop channel: writes a bitmap supplied by the caller
     /// to the per-user temp PNG folder with the same naming/delete-on-dispose
     /// lifecycle, converts the path to the shell convention (reusing
     /// <see cref="_toShellPath"/>), quotes, and pastes it. Only the path is

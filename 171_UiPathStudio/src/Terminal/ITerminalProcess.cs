@@ -25,7 +25,7 @@ public interface ITerminalProcess : IDisposable
     /// <summary>
     /// Exit code of the foreground process for the still-open session, or
     /// <c>null</c> when the session has no reliable exit code. Implementations
-    /// without an exit code source return null. (#369552)
+    /// without an exit code source return null.
     /// </summary>
     int? GetExitCode();
 }

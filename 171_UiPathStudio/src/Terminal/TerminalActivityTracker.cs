@@ -10,7 +10,7 @@ internal readonly struct SweepResult(bool changed, IReadOnlyList<string> escalat
 }
 
 /// <summary>
-/// Turns terminal signals into an activity indicator (#368395).
+/// Turns terminal signals into an activity indicator.
 ///
 /// Two sources: output cadence, and OSC 133 shell-integration semantics. The
 /// integrated source is preferred because it is richer — it knows a command
@@ -23,8 +23,8 @@ internal readonly struct SweepResult(bool changed, IReadOnlyList<string> escalat
 ///
 /// • Output followed by a lull — output that STOPS after a real burst —
 ///   most likely means the command FINISHED. Once a terminal has reported
-///   command boundaries, cadence is ignored unless a command is running
-///   (#369552), since the tracker then knows whether one actually is.
+///   command boundaries, cadence is ignored unless a command is running,
+///   since the tracker then knows whether one actually is.
 ///
 /// Integrated terminals additionally show a command immediately: a command
 /// started in a tab that is not viewed lights the tab as soon as it starts,
@@ -60,7 +60,7 @@ internal sealed class TerminalActivityTracker
         public DateTimeOffset CommandStarted;
 
         /// <summary>
-        /// An escalation has been declined for this burst (#368873): count the
+        /// An escalation has been declined for this burst: count the
         /// burst as handled from here on.
         /// </summary>
         public bool EscalationRefused;
@@ -77,7 +77,7 @@ internal sealed class TerminalActivityTracker
     /// <summary>
     /// True while the shell says it is RUNNING a command (OSC 133 start, no
     /// end yet). Distinct from <see cref="TerminalActivity.Working"/>: cadence
-    /// raises that with no command behind it (#369552).
+    /// raises that with no command behind it.
     /// </summary>
     public bool IsCommandRunning(string id) =>
         _states.TryGetValue(id, out var state) && state.CommandRunning;
@@ -165,8 +165,8 @@ internal sealed class TerminalActivityTracker
 
         // A finished command counts only when it was running and either ran
         // long OR produced enough output. A quick command that printed
-        // nothing ("cd ..", "pwd") would otherwise signal on every prompt
-        // (#369552). A failing command always counts: "go look, it failed"
+        // nothing ("cd ..", "pwd") would otherwise signal on every prompt.
+        // A failing command always counts: "go look, it failed"
         // is the more useful signal.
         var wasRunning = state.CommandRunning;
         state.CommandRunning = false;
@@ -193,7 +193,7 @@ internal sealed class TerminalActivityTracker
     }
 
     /// <summary>
-    /// The shell is back at its prompt (#368870). Clears a live Working
+    /// The shell is back at its prompt. Clears a live Working
     /// indicator only — a recorded Attention stays, so a command's result
     /// survives the prompt returning before the user has looked at the tab.
     /// </summary>
@@ -220,7 +220,7 @@ internal sealed class TerminalActivityTracker
     }
 
     /// <summary>
-    /// Raises Attention from an external completion signal (#368873). No-op
+    /// Raises Attention from an external completion signal. No-op
     /// when already Attention (idempotent against back-to-back signals).
     /// </summary>
     /// <returns>true when the activity state changed.</returns>
@@ -260,7 +260,7 @@ internal sealed class TerminalActivityTracker
 
     /// <summary>
     /// Closes out bursts that have gone quiet, and escalates the ones that
-    /// were real bursts to Attention (#368867).
+    /// were real bursts to Attention.
     ///
     /// `canEscalate` is consulted once per burst: <c>false</c> marks the burst
     /// as handled (escalation is one-shot per burst) and lets it settle to
@@ -305,7 +305,7 @@ internal sealed class TerminalActivityTracker
 
             // A command actually RUNNING is never downgraded to None on
             // output-quiet: an app that paints a static screen stops
-            // feeding output while the command still runs (#368395).
+            // feeding output while the command still runs.
             // The command's end owns the indicator until it arrives.
             if (state.CommandRunning)
             {

@@ -157,7 +157,6 @@ namespace UiPath.Studio.Shell.Update
         // 3. On uninstall we remove file association
 
         // Note! On AddShortcuts, here we MUST call the AddShortcut with the appUserModelId parameter set
-        // Otherwise you may end up again with bug 440466
         // Older Robot versions created shortcuts without the respective appUserModelId and it registered wrong in taskbar
 
         private bool _isActionTaken;

@@ -26,7 +26,7 @@ namespace UiPath.Core.Activities
                 try
                 {
                     // Clear the clipboard
-                    // IDATA-1561 "set clipboard" seems to not always clean the current content, so other applications may take the old things 
+                    // "set clipboard" seems to not always clean the current content, so other applications may take the old things 
                     Retry.Do(() => {
                         Setup.SetClipboardText("");
                     }, 50, 3);
