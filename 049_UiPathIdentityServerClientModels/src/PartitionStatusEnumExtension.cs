@@ -14,7 +14,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this PartitionStatus? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -43,7 +43,7 @@ namespace UiPath.IdentityServer.Client.Models
                 "active" => PartitionStatus.Active,
                 "deleted" => PartitionStatus.Deleted,
                 "inactive" => PartitionStatus.Inactive,
-                _ => (PartitionStatus?)null
+                _ => null
             };
         }
     }

@@ -13,7 +13,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this PartitionType? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -38,7 +38,7 @@ namespace UiPath.IdentityServer.Client.Models
             {
                 "host" => PartitionType.Host,
                 "organization" => PartitionType.Organization,
-                _ => (PartitionType?)null
+                _ => null
             };
         }
     }

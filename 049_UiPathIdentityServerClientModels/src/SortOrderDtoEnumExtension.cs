@@ -13,7 +13,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this SortOrderDto? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -39,7 +39,7 @@ namespace UiPath.IdentityServer.Client.Models
             {
                 "asc" => SortOrderDto.Asc,
                 "desc" => SortOrderDto.Desc,
-                _ => (SortOrderDto?)null
+                _ => null
             };
         }
     }

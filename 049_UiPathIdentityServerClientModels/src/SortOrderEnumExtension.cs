@@ -13,7 +13,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this SortOrder? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -38,7 +38,7 @@ namespace UiPath.IdentityServer.Client.Models
             {
                 "asc" => SortOrder.Asc,
                 "desc" => SortOrder.Desc,
-                _ => (SortOrder?)null
+                _ => null
             };
         }
     }

@@ -13,7 +13,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this SourceFilter? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -47,7 +47,7 @@ namespace UiPath.IdentityServer.Client.Models
                 "directoryGroups" => SourceFilter.DirectoryGroups,
                 "robotAccounts" => SourceFilter.RobotAccounts,
                 "applications" => SourceFilter.Applications,
-                _ => (SourceFilter?)null
+                _ => null
             };
         }
     }

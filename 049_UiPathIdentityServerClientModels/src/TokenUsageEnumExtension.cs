@@ -13,7 +13,7 @@ namespace UiPath.IdentityServer.Client.Models
         /// </summary>
         internal static string? ToSerializedValue(this TokenUsage? value)
         {
-            return value.HasValue ? value.Value.ToSerializedValue() : (string)null;
+            return value.HasValue ? value.Value.ToSerializedValue() : null;
         }
         
         /// <summary>
@@ -39,7 +39,7 @@ namespace UiPath.IdentityServer.Client.Models
             {
                 "reUse" => TokenUsage.ReUse,
                 "oneTimeOnly" => TokenUsage.OneTimeOnly,
-                _ => (TokenUsage?)null
+                _ => null
             };
         }
     }

@@ -10,7 +10,7 @@ namespace UiPath.Orchestrator.PluginBootstrap
         /// Returns null when the setting is absent.
         /// </summary>
         public static string GetPluginSecureStores(this ISettingsProvider provider) =>
-            provider.Get("Plugins.SecureStores", defaultValue: (string)null);
+            provider.Get("Plugins.SecureStores", defaultValue: null);
 
         /// <summary>
         /// Falls back to the relative folder "plugins" when no path is configured.

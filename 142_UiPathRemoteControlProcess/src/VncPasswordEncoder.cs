@@ -25,7 +25,7 @@ namespace UiPath.RemoteControl.Process
                 byte[] key = {1, 2, 3, 4, 5, 6, 7, 8};
                 // Each key byte is bit-reversed before use, so the DES key is not the literal
                 // bytes 1 to 8.
-                des.Key = key.Select((Func<byte, byte>) ReverseBits).ToArray();
+                des.Key = key.Select(ReverseBits).ToArray();
                 des.IV = new byte[8];
                 // No padding is safe only because exactly one 8-byte block is always written.
                 des.Padding = PaddingMode.None;

@@ -46,7 +46,7 @@ public sealed class ActiveDirectoryClient : IActiveDirectoryClient
             using var group = ActiveDirectoryHelper.GetGroupBySid(directoryIdentifier.Domain, directoryIdentifier.Value);
 
             // Groups that fail IsAllowed are reported as not found (null), not as an error.
-            return Task.FromResult((DirectoryGroup?)(group.Principal.IsAllowed() ? group.Principal.ToDirectoryGroupDto(directoryIdentifier.Domain) : null));
+            return Task.FromResult(group.Principal.IsAllowed() ? group.Principal.ToDirectoryGroupDto(directoryIdentifier.Domain) : null);
         }
         catch (Exception exception)
         {
@@ -66,7 +66,7 @@ public sealed class ActiveDirectoryClient : IActiveDirectoryClient
         {
             using var group = ActiveDirectoryHelper.GetGroupBySam(directoryName.Domain, directoryName.Value);
 
-            return Task.FromResult((DirectoryGroup?)(group.Principal.IsAllowed() ? group.Principal.ToDirectoryGroupDto(directoryName.Domain) : null));
+            return Task.FromResult(group.Principal.IsAllowed() ? group.Principal.ToDirectoryGroupDto(directoryName.Domain) : null);
         }
         catch (Exception exception)
         {

@@ -264,7 +264,7 @@ namespace Ralmera.TTermCore
             {
                 try
                 {
-                    lineData = (LineData)JsonConvert.DeserializeObject<LineData>(jsonStr);
+                    lineData = JsonConvert.DeserializeObject<LineData>(jsonStr);
                 }
                 catch (Exception e)
                 {
@@ -290,7 +290,7 @@ namespace Ralmera.TTermCore
             {
                 try
                 {
-                    screenImageInfo = (ScreenImageInfo)JsonConvert.DeserializeObject<ScreenImageInfo>(jsonStr);
+                    screenImageInfo = JsonConvert.DeserializeObject<ScreenImageInfo>(jsonStr);
                 }
                 catch (Exception e)
                 {
@@ -390,7 +390,7 @@ namespace Ralmera.TTermCore
             TTermMgr.getPalette(m_sessionId, out jsonStr);
             try
             {
-                palette = (Palette)JsonConvert.DeserializeObject<Palette>(jsonStr);
+                palette = JsonConvert.DeserializeObject<Palette>(jsonStr);
             }
             catch (Exception e)
             {
@@ -427,7 +427,7 @@ namespace Ralmera.TTermCore
             TTermMgr.getCursorAttributes(m_sessionId, out jsonStr);
             try
             {
-                ca = (CursorAttributes)JsonConvert.DeserializeObject<CursorAttributes>(jsonStr);
+                ca = JsonConvert.DeserializeObject<CursorAttributes>(jsonStr);
             }
             catch (Exception e)
             {
@@ -452,7 +452,7 @@ namespace Ralmera.TTermCore
             TTermMgr.dispGetCursorPos(m_sessionId, out jsonStr);
             try
             {
-                posn = (ScreenPosition)JsonConvert.DeserializeObject<ScreenPosition>(jsonStr);
+                posn = JsonConvert.DeserializeObject<ScreenPosition>(jsonStr);
             }
             catch (Exception e)
             {
@@ -602,7 +602,7 @@ namespace Ralmera.TTermCore
 
             try
             {
-                selection = (Selection)JsonConvert.DeserializeObject<Selection>(jsonStr);
+                selection = JsonConvert.DeserializeObject<Selection>(jsonStr);
             }
             catch (Exception e)
             {
@@ -660,7 +660,7 @@ namespace Ralmera.TTermCore
                 string jsonStr;
                 rc = TTermMgr.dispReadText(m_sessionId, rowStart, colStart, length, out jsonStr);
 
-                LineText lineData = (LineText)JsonConvert.DeserializeObject<LineText>(jsonStr);
+                LineText lineData = JsonConvert.DeserializeObject<LineText>(jsonStr);
                 chars = lineData.chars;
             }
             catch (Exception)
@@ -683,7 +683,7 @@ namespace Ralmera.TTermCore
                 string jsonStr;
                 rc = TTermMgr.dispReadAttrs(m_sessionId, rowStart, colStart, length, out jsonStr);
 
-                LineCharAttrs lineData = (LineCharAttrs)JsonConvert.DeserializeObject<LineCharAttrs>(jsonStr);
+                LineCharAttrs lineData = JsonConvert.DeserializeObject<LineCharAttrs>(jsonStr);
                 attr = lineData.attr;
             }
             catch (Exception)
@@ -706,7 +706,7 @@ namespace Ralmera.TTermCore
                 string jsonStr;
                 rc = TTermMgr.dispReadColours(m_sessionId, rowStart, colStart, length, out jsonStr);
 
-                LineColors lineData = (LineColors)JsonConvert.DeserializeObject<LineColors>(jsonStr);
+                LineColors lineData = JsonConvert.DeserializeObject<LineColors>(jsonStr);
                 fg = lineData.fg;
                 bg = lineData.bg;
             }
@@ -731,7 +731,7 @@ namespace Ralmera.TTermCore
                 string jsonStr;
                 rc = TTermMgr.readLineAttrs(m_sessionId, rowStart, rowEnd, out jsonStr);
 
-                LineAttrs lineData = (LineAttrs)JsonConvert.DeserializeObject<LineAttrs>(jsonStr);
+                LineAttrs lineData = JsonConvert.DeserializeObject<LineAttrs>(jsonStr);
                 lineAttrs = lineData.lineAttr;
             }
             catch (Exception)
@@ -803,7 +803,7 @@ namespace Ralmera.TTermCore
             {
                 try
                 {
-                    fieldInfo = (EmFieldInfo)JsonConvert.DeserializeObject<EmFieldInfo>(jsonStr);
+                    fieldInfo = JsonConvert.DeserializeObject<EmFieldInfo>(jsonStr);
                 }
                 catch (Exception e)
                 {
@@ -825,7 +825,7 @@ namespace Ralmera.TTermCore
             {
                 try
                 {
-                    fieldInfo = (EmFieldInfo)JsonConvert.DeserializeObject<EmFieldInfo>(jsonStr);
+                    fieldInfo = JsonConvert.DeserializeObject<EmFieldInfo>(jsonStr);
                 }
                 catch (Exception e)
                 {

@@ -56,7 +56,7 @@ namespace UiPath.Studio.Ipc.Shared
                 await proxy.Handshake(new Message<HandshakeArgs>(new HandshakeArgs
                 {
                     ClientFriendlyName = _friendlyName,
-                    ParentProcessId = ownsRemoteProcess ? Process.GetCurrentProcess().Id : (int?)null
+                    ParentProcessId = ownsRemoteProcess ? Process.GetCurrentProcess().Id : null
                 }));
             }
             catch (Exception e)

@@ -107,12 +107,12 @@ public class SimpleServiceBusImpl : ISimpleServiceBus
     {
         // The cast throws InvalidCastException if the handler does not also implement
         // ISubscriber<RawMessage>.
-        _rawMessageSubscribers.TryAdd((ISubscriber<RawMessage>)subscriber, 0);
+        _rawMessageSubscribers.TryAdd(subscriber, 0);
     }
 
     public void UnsubscribeFromRawMessages(IHandle<RawMessage> subscriber)
     {
-        _rawMessageSubscribers.TryRemove((ISubscriber<RawMessage>)subscriber, out _);
+        _rawMessageSubscribers.TryRemove(subscriber, out _);
     }
 
     public void Unsubscribe<T>(object subscriber) where T : IMessage

@@ -30,7 +30,7 @@ namespace UiPath.Testing.Activities.Design
 					// The cast assumes every api object also implements IHasFeature; if not, the
 					// exception lands in the catch below after the two handlers are already
 					// assigned.
-					if (((IHasFeature)api).HasFeature("MockingCapabilitiesV2"))
+					if (api.HasFeature("MockingCapabilitiesV2"))
 						SetMockActivityType(mockService);
 				}
 			}

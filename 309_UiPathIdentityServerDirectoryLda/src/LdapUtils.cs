@@ -256,7 +256,7 @@ namespace UiPath.IdentityServer.Directory.LdapAD
         /// </summary>
         public static (string dnsName, string domainName) ReadBuffer(byte[] buf)
         {
-            byte[] buffer = (byte[])buf;
+            byte[] buffer = buf;
             int current = 24;
             string dnsName = "";
             string netbiosName = "";

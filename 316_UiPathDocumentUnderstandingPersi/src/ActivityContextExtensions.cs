@@ -118,8 +118,8 @@ namespace UiPath.DocumentUnderstanding.Persistence
                 // InvalidCastException. Bearer tokens are used only when AccessProviderV2 is
                 // reported, and V3 adds a cancellable token request.
                 case var runtime when
-                    runtime != null && ((IHasFeature) runtime).HasFeature("AccessProviderV2"):
-                    return ((IHasFeature) runtime).HasFeature("AccessProviderV3")
+                    runtime != null && runtime.HasFeature("AccessProviderV2"):
+                    return runtime.HasFeature("AccessProviderV3")
                         ? new BearerTokenAuthentication(refresh =>
                             runtime.AccessProvider.GetAccessToken("Orchestrator", refresh, cancellationToken))
                         : new BearerTokenAuthentication(refresh =>

@@ -12,7 +12,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
         /// </summary>
         internal static string ToSerializedValue(this TaskCreateRequestPriority? value)
         {
-            return value == null ? (string) null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

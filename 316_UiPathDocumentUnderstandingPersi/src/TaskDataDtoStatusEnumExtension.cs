@@ -9,7 +9,7 @@ namespace UiPath.DocumentUnderstanding.Persistence
     {
         internal static string ToSerializedValue(this TaskDataDtoStatus? value)
         {
-            return value == null ? (string) null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

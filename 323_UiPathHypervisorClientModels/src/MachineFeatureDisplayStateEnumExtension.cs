@@ -12,7 +12,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this MachineFeatureDisplayState? value)
         {
             // A null nullable value gives a null string instead of throwing on .Value.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this MachineFeatureDisplayState value)

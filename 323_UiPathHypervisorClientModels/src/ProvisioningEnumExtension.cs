@@ -16,7 +16,7 @@ namespace UiPath.Hypervisor.Client.Models
         {
             // A null input gives null rather than a string, so callers can pass an unset nullable
             // value through without checking it first.
-            return value == null ? (string) null : ((Provisioning) value).ToSerializedValue();
+            return value == null ? null : ((Provisioning) value).ToSerializedValue();
         }
         
         /// <summary>

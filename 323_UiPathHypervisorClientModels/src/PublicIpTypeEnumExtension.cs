@@ -15,7 +15,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this PublicIpType? value)
         {
             // Null in gives null out, so an unset type is never sent as a default value.
-            return value == null ? (string) null : ((PublicIpType) value).ToSerializedValue();
+            return value == null ? null : ((PublicIpType) value).ToSerializedValue();
         }
         
         /// <summary>

@@ -15,7 +15,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this SizeGroup? value)
         {
             // An unset size gives null rather than a string.
-            return value == null ? (string) null : ((SizeGroup) value).ToSerializedValue();
+            return value == null ? null : ((SizeGroup) value).ToSerializedValue();
         }
         
         /// <summary>

@@ -15,7 +15,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this SnapshotState? value)
         {
             // Null in gives null out.
-            return value == null ? (string) null : ((SnapshotState) value).ToSerializedValue();
+            return value == null ? null : ((SnapshotState) value).ToSerializedValue();
         }
         
         /// <summary>

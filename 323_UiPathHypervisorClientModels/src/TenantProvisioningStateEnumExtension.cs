@@ -15,7 +15,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this TenantProvisioningState? value)
         {
             // Null in gives null out.
-            return value == null ? (string) null : ((TenantProvisioningState) value).ToSerializedValue();
+            return value == null ? null : ((TenantProvisioningState) value).ToSerializedValue();
         }
         
         /// <summary>

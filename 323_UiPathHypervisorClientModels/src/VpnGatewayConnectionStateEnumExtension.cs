@@ -15,7 +15,7 @@ namespace UiPath.Hypervisor.Client.Models
         internal static string ToSerializedValue(this VpnGatewayConnectionState? value)
         {
             // Null in gives null out.
-            return value == null ? (string) null : ((VpnGatewayConnectionState) value).ToSerializedValue();
+            return value == null ? null : ((VpnGatewayConnectionState) value).ToSerializedValue();
         }
         
         /// <summary>

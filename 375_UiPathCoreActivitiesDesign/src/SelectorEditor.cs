@@ -48,7 +48,7 @@ namespace UiPath.Core.Activities.Design
                 {
                     SelectorEditorViewModel viewModel = new SelectorEditorViewModel(_currentActivityModelItem, selectorArg);
                     global::UiPath.SelectorEditor.SelectorEditor editor = new global::UiPath.SelectorEditor.SelectorEditor(viewModel, Application.Current.MainWindow);
-                    ((System.Windows.Window)editor).ShowDialog();
+                    editor.ShowDialog();
                     // Only an explicit save writes back; closing the window any other way leaves
                     // the property unchanged.
                     if (viewModel.SaveChanges)

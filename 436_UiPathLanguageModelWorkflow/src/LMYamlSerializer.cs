@@ -294,7 +294,7 @@ public class LMYamlSerializer : ILMYamlSerializer
     private async Task<IEnumerable<Models.ActivityModel>> TrySerializeSequenceTreeAsync(Sequence entrySequence,
         Models.LMYamlSerializerContext context)
     {
-        Models.ActivityModel serializedActivity = await ConvertToActivityModelAsync((Activity)entrySequence, context);
+        Models.ActivityModel serializedActivity = await ConvertToActivityModelAsync(entrySequence, context);
 
         // When the visitor marks the root as the current activity, the root is returned on its
         // own. Otherwise its child activities are returned flattened, or an empty list if it has
@@ -588,7 +588,7 @@ public class LMYamlSerializer : ILMYamlSerializer
                                 var expression = await ConvertExpressionToParamModel(prop.PropertyType,
                                     runtimeType, prop.Name, propValue, context);
                                 if (expression == null && _options is { SkipNull: true }) continue;
-                                bag.TryAdd(prop.Name, (Models.ParameterModel)expression);
+                                bag.TryAdd(prop.Name, expression);
                                 break;
                             }
                             case not null
@@ -629,7 +629,7 @@ public class LMYamlSerializer : ILMYamlSerializer
                             {
                                 var param = ConvertStringifiableToValueModel(prop.PropertyType, propValue);
                                 if (string.IsNullOrEmpty(param.Value) && _options is { SkipNull: true }) continue;
-                                bag.TryAdd(prop.Name, (Models.ParameterModel)param);
+                                bag.TryAdd(prop.Name, param);
                                 break;
                             }
                             case not null
@@ -999,7 +999,7 @@ public class LMYamlSerializer : ILMYamlSerializer
             // use the runtime type if declared type is not sufficient for reinterpretation
             var param = ConvertStringifiableToValueModel(declaredType, item);
             if (string.IsNullOrEmpty(param.Value) && _options is { SkipNull: true }) return null;
-            return (Models.ParameterModel)param;
+            return param;
         }
 
         if (WorkflowUtils.IsOrWrapsExpression(runtimeType))
@@ -1011,7 +1011,7 @@ public class LMYamlSerializer : ILMYamlSerializer
                 return null;
             }
 
-            return (Models.ParameterModel)param;
+            return param;
         }
 
         if (runtimeType.IsInstantiable())

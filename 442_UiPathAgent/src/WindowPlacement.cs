@@ -49,7 +49,7 @@ namespace UiPath.Agent
             {
                 using (XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8))
                 {
-                    WindowPlacement.serializer.Serialize((XmlWriter)xmlTextWriter, (object)placement);
+                    WindowPlacement.serializer.Serialize(xmlTextWriter, placement);
                     // Bytes are read from the stream while the writer is still open and not
                     // flushed. Decoding uses the same UTF-8 encoding that SetPlacement uses when
                     // reading back.

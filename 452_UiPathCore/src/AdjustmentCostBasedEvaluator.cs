@@ -38,7 +38,7 @@ namespace UiPath.Core
             // Ratio of common value length to Arg1 length, so 4 common characters out of 8 gives
             // 0.5. An empty Arg1 makes the float division return infinity or NaN rather than
             // throw.
-            return (float)myresult.CommonValue.Length / (float)myresult.Arg1.Length;
+            return myresult.CommonValue.Length / (float)myresult.Arg1.Length;
         }
 
         private string GetAttributeValue(UiElement element, string attrName)

@@ -231,7 +231,7 @@ namespace BitMiracle.Docotic.Pdf
                     var encoder = ImageCodecInfo.GetImageEncoders().First(codec => codec.FormatID == ImageFormat.Jpeg.Guid);
                     using (var parameters = new EncoderParameters(1))
                     {
-                        parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+                        parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
                         image.Save(stream, encoder, parameters);
                     }
                 }

@@ -17,7 +17,7 @@ namespace JsonFlatten
                 .Descendants()
                 .Where(token => !token.Children().Any() && token.Type != JTokenType.Property)
                 .Where(token => includeNullAndEmptyValues || !IsNullOrEmpty(token))
-                .ToDictionary(token => token.Path, token => token is JValue value ? value.Value : (object)token.DeepClone());
+                .ToDictionary(token => token.Path, token => token is JValue value ? value.Value : token.DeepClone());
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace JsonFlatten
                 for (var i = 0; i < segments.Count; i++)
                 {
                     var last = i == segments.Count - 1;
-                    var next = last ? (pair.Value is JToken token ? token : new JValue(pair.Value)) : (segments[i + 1] is int ? new JArray() : (JToken)new JObject());
+                    var next = last ? (pair.Value is JToken token ? token : new JValue(pair.Value)) : (segments[i + 1] is int ? new JArray() : new JObject());
                     parent = Step(parent, segments[i], next, last);
                 }
             }

@@ -266,7 +266,7 @@ namespace EldaLio.VncSdk
 
             private Callback ValidateSubclass ()
             {
-                var _bindingAttr = (System.Reflection.BindingFlags)(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                var _bindingAttr = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
                 // Reflection finds the most derived OnLogMessage. If it is still the base one and
                 // no delegate was given, nothing could handle a message, so this is rejected early
                 // rather than failing later on the event loop.
@@ -706,7 +706,7 @@ namespace EldaLio.VncSdk
             for (int _i = CallbackRefs.Count - 1; _i >= 0; _i--)
             {
                 if (CallbackRefs [_i].Target == obj)
-                    return (IntPtr)_i;
+                    return _i;
             }
 
             int _n = CallbackRefs.Count;
@@ -714,7 +714,7 @@ namespace EldaLio.VncSdk
             // strong field (such as CreateCustomLogger_callback), so dropping that field lets the
             // Target become null. Entries are never removed, so the list only grows.
             CallbackRefs.Add (new WeakReference (obj));
-            return (IntPtr)_n;
+            return _n;
         }
 
         // Retrieve a callback object for an SDK call.

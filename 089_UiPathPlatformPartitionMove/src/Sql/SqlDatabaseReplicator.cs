@@ -85,7 +85,7 @@ public class SqlDatabaseReplicator : ISqlDatabaseReplicator
                 OperationId = operationId,
                 PartitionId = partitionId,
                 MaxRowsPerBatch = maxRowsPerBatch,
-                ExcludedColumns = (((excludedColumns == null || !excludedColumns.ContainsKey(table.FullTableName)) ? ((IList<string>)new List<string>()) : excludedColumns[table.FullTableName])),
+                ExcludedColumns = (((excludedColumns == null || !excludedColumns.ContainsKey(table.FullTableName)) ? new List<string>() : excludedColumns[table.FullTableName])),
                 PartitionIdColumn = (partitionIdColumn.ContainsKey(table.FullTableName) ? partitionIdColumn[table.FullTableName] : null),
                 IncludeKeyWhenInsert = false,
                 SqlCommandTimeoutInSeconds = 120

@@ -16,8 +16,8 @@ namespace UiPath.TorvaVio.BusinessRules.Trees
             }
 
             action(tree);
-            PreOrder((IBinaryTree<T, U>)tree.Left, action);
-            PreOrder((IBinaryTree<T, U>)tree.Right, action);
+            PreOrder(tree.Left, action);
+            PreOrder(tree.Right, action);
         }
 
         /// <summary>
@@ -31,9 +31,9 @@ namespace UiPath.TorvaVio.BusinessRules.Trees
                 return;
             }
 
-            InOrder((IBinaryTree<T, U>)tree.Left, action);
+            InOrder(tree.Left, action);
             action(tree);
-            InOrder((IBinaryTree<T, U>)tree.Right, action);
+            InOrder(tree.Right, action);
         }
     }
 }

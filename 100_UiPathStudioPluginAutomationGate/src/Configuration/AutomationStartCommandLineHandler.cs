@@ -23,7 +23,7 @@ namespace UiPath.Studio.Plugin.AutomationGateway.Configuration
             // The handler reports success once Start returns and never waits on the gateway
             // becoming ready.
             _automationService.Start(args.Uri);
-            return Task.FromResult((ICommandLineExecuteResult)CommandLineExecuteResult.Success);
+            return Task.FromResult(CommandLineExecuteResult.Success);
         }
 
         protected override CommandLineAutomationStartOptions GetExampleArguments()

@@ -135,11 +135,11 @@ namespace DataAccess.Ledger.Common
                     LedgerId = reader.GetFieldValue<long>(reader.GetOrdinal(nameof(UiLedger.LedgerId))),
                     EntityName = reader.GetFieldValue<string>(reader.GetOrdinal(nameof(UiLedger.EntityName))),
                     EntityId = reader.GetFieldValue<string>(reader.GetOrdinal(nameof(UiLedger.EntityId))),
-                    CorrelationId = !reader.IsDBNull(reader.GetOrdinal(nameof(UiLedger.CorrelationId)))? reader.GetFieldValue<Guid>(reader.GetOrdinal(nameof(UiLedger.CorrelationId))) : (Guid?)null,
+                    CorrelationId = !reader.IsDBNull(reader.GetOrdinal(nameof(UiLedger.CorrelationId)))? reader.GetFieldValue<Guid>(reader.GetOrdinal(nameof(UiLedger.CorrelationId))) : null,
                     CreationTime = reader.GetFieldValue<DateTime>(reader.GetOrdinal(nameof(UiLedger.CreationTime))),
                     CustomData = reader.IsDBNull(reader.GetOrdinal(nameof(UiLedger.CustomData))) ? "" : reader.GetFieldValue<string>(reader.GetOrdinal(nameof(UiLedger.CustomData))),
                     State = (LedgerState)reader.GetFieldValue<int>(reader.GetOrdinal(nameof(UiLedger.State))),
-                    TenantId = !reader.IsDBNull(reader.GetOrdinal(nameof(UiLedger.TenantId))) ? reader.GetFieldValue<int>(reader.GetOrdinal(nameof(UiLedger.TenantId))) : (int?)null,
+                    TenantId = !reader.IsDBNull(reader.GetOrdinal(nameof(UiLedger.TenantId))) ? reader.GetFieldValue<int>(reader.GetOrdinal(nameof(UiLedger.TenantId))) : null,
                 };                                
 
                 ledgerMessages.Add(new LedgerMessage { SubscriberId = subscriberId, ClientId = instanceId, Entity = ledgerEntity});

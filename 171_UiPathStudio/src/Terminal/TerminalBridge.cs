@@ -211,7 +211,7 @@ namespace UiPath.Studio.Terminal
 
             try
             {
-                ((UIElement)_browser.HostElement).Focus();
+                _browser.HostElement.Focus();
             }
             catch (Exception ex)
             {

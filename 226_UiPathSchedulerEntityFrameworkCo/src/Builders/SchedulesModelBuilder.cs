@@ -53,7 +53,7 @@ namespace UiPath.Scheduler.EntityFrameworkCore.Builders
             // The key constraint name is derived from the table, e.g. table "Schedules" gives
             // "PK_Schedules".
             modelBuilder.Entity<T>()
-                .HasKey(x => ((object)x.Id))
+                .HasKey(x => x.Id)
                 .HasName("PK_" + _tableName);
 
             // The database fills Id on insert from _defaultPK, so new rows need no client-side Id.

@@ -135,7 +135,7 @@ namespace UiPath.Studio.SourceControl.Shared.ViewModels
             base.OkCommand_Execute(parameter);
         }
 
-        internal async Task Refresh() { await ((IRefreshable)Tree).RefreshAsync(); }
+        internal async Task Refresh() { await Tree.RefreshAsync(); }
 
         private ActionControlDescription CreateCompareWithLatest(ChangeNode node)
         {

@@ -71,7 +71,7 @@ namespace UiPath.DocumentProcessing.Contracts.Results
                 {
                     var confidenceName = UniqueColumnName(simple, name + " Confidence");
                     simple.Columns.Add(confidenceName, typeof(float));
-                    row[confidenceName] = values.Length == 0 ? (object)DBNull.Value : values.Min(v => v.Confidence);
+                    row[confidenceName] = values.Length == 0 ? DBNull.Value : values.Min(v => v.Confidence);
                 }
             }
             simple.Rows.Add(row);

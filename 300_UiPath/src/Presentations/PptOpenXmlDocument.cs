@@ -153,7 +153,7 @@ namespace UiPath.Presentations
             if (position == null)
             {
                 var newSlideId = slideIdList.AppendChild(new SlideId());
-                newSlideId.Id = (uint) maxSlideId;
+                newSlideId.Id = maxSlideId;
                 newSlideId.RelationshipId = presentationPart.GetIdOfPart(newSlidePart);
 
                 // The reference handed to the slide wrapper is the 1-based position of the new
@@ -166,7 +166,7 @@ namespace UiPath.Presentations
                 // which moves down by one.
                 var slideCurrent = (slideIdList.ChildElements[(int) position - 1] as SlideId);
                 var slideNew = slideIdList.InsertBefore(new SlideId(), slideCurrent);
-                slideNew.Id = (uint) maxSlideId;
+                slideNew.Id = maxSlideId;
                 slideNew.RelationshipId = presentationPart.GetIdOfPart(newSlidePart);
 
                 createdSlideReference = (int) position;

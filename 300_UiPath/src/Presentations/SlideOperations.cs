@@ -494,7 +494,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             {
                 return currentSlide.SlideIndex;
             }
@@ -622,7 +622,7 @@ namespace UiPath.Presentations
                     using (selectedObjects.TextRange.DisposeWithReleaseComObject(out var textRange))
                     using (selectedObjects.ShapeRange.DisposeWithReleaseComObject(out var shapeRange))
                     using (window.View.DisposeWithReleaseComObject(out var view))
-                    using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+                    using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
                     {
                         if (shapeRange.HasTable.ToBool())
                         {
@@ -683,7 +683,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             using (currentSlide.Shapes.DisposeWithReleaseComObject(out var shapes))
             {
                 Microsoft.Office.Interop.PowerPoint.Shape shape = shapes.FindShapeById(shapeId);
@@ -767,7 +767,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             using (currentSlide.Shapes.DisposeWithReleaseComObject(out var shapes))
             using (currentSlide.CustomLayout.DisposeWithReleaseComObject(out var layout))
             using (shapes.AddTextbox(Microsoft.Office.Core.MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, (float)(layout.Width / 2), 0).DisposeWithReleaseComObject(out var textbox))
@@ -784,7 +784,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             using (currentSlide.Shapes.DisposeWithReleaseComObject(out var shapes))
             using (shapes.FindShapeById(shapeId).DisposeWithReleaseComObject(out var shape))
             {
@@ -881,7 +881,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             using (currentSlide.Shapes.DisposeWithReleaseComObject(out var shapes))
             {
                 Microsoft.Office.Interop.PowerPoint.Shape shape = shapes.FindShapeById(shapeId);
@@ -1016,7 +1016,7 @@ namespace UiPath.Presentations
             using (_application.CurrentPresentation.Windows.DisposeWithReleaseComObject(out var windows))
             using (windows[1].DisposeWithReleaseComObject(out var window))
             using (window.View.DisposeWithReleaseComObject(out var view))
-            using (((Microsoft.Office.Interop.PowerPoint.Slide) view.Slide).DisposeWithReleaseComObject(out var currentSlide))
+            using (view.Slide.DisposeWithReleaseComObject(out var currentSlide))
             using (currentSlide.Shapes.DisposeWithReleaseComObject(out var shapes))
             using (shapes.AddTable(table.Rows.Count, table.Columns.Count, -1, -1, -1, -1).DisposeWithReleaseComObject(out var tableShape))
             using (tableShape.Table.DisposeWithReleaseComObject(out var tableToInsert))

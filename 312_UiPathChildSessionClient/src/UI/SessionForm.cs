@@ -79,11 +79,11 @@ namespace UiPath.ChildSession.Client.UI
             // BeginInvoke needs a live window handle, so a form that is already disposed or
             // disposing is left alone.
             if (IsClosed) return;
-            BeginInvoke((Action)(() =>
+            BeginInvoke(() =>
             {
                 _closeWithoutPrompt = true;
                 base.Close();
-            }));
+            });
         }
 
         /// <summary>

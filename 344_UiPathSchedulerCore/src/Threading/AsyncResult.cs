@@ -27,8 +27,8 @@ namespace UiPath.Scheduler.Core.Threading
 
     public class AsyncResult<T> : AsyncResult
     {
-        public static new AsyncResult<T> Ok { get; } = new AsyncResult<T>((Exception)null, false);
-        public static new AsyncResult<T> Canceled { get; } = new AsyncResult<T>((Exception)null, true);
+        public static new AsyncResult<T> Ok { get; } = new AsyncResult<T>(null, false);
+        public static new AsyncResult<T> Canceled { get; } = new AsyncResult<T>(null, true);
 
         public AsyncResult(Exception exception = null, bool isCanceled = false) : base(exception, isCanceled)
         {

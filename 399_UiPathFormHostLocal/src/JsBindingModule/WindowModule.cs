@@ -62,11 +62,11 @@ namespace UiPath.Form.Host.Local.JsBindingModule
         /// </summary>
         protected virtual void CloseWindow(bool dialogResult)
         {
-            _window.Dispatcher.Invoke((Action)(() =>
+            _window.Dispatcher.Invoke(() =>
             {
                 _browser?.Dispose();
                 _window.DialogResult = dialogResult;
-            }));
+            });
         }
 
         private void WindowOnClosing(object sender, CancelEventArgs e)

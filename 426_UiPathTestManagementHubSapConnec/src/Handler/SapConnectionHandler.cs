@@ -89,7 +89,7 @@ namespace UiPath.TestManagementHub.Sap.Connector.Handler
                         connection.DataSource =  field.DefaultValueAsString;
                         break;
                     case "ipAddress":
-                        connection.IPAddress = (string) field.DefaultValueAsString;
+                        connection.IPAddress = field.DefaultValueAsString;
                         break;
                     case "systemName":
                         connection.SystemName = field.DefaultValueAsString;

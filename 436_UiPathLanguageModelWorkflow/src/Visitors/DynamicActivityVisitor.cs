@@ -52,7 +52,7 @@ internal class DynamicActivityVisitor : IDynamicActivityVisitor
                     context,
                     _serializationOptions.SkipNull))
                 {
-                    result.Params.Add(param.Key, (ParameterModel)param.Value);
+                    result.Params.Add(param.Key, param.Value);
                 }
             }
 
@@ -76,7 +76,7 @@ internal class DynamicActivityVisitor : IDynamicActivityVisitor
                 context,
                 _serializationOptions.SkipNull))
             {
-                result.Params.Add(param.Key, (ParameterModel)param.Value);
+                result.Params.Add(param.Key, param.Value);
             }
         }
     }

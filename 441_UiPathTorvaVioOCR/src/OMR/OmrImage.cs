@@ -243,7 +243,7 @@ namespace UiPath.TorvaVio.OCR.OMR
             var bitsPerPixel = System.Drawing.Image.GetPixelFormatSize(image.PixelFormat);
             // Width * height * bits per pixel, rounded up to whole bytes, e.g. 100x100 at 8 bpp
             // gives 10000.
-            return (long) Math.Ceiling((long) image.Width * image.Height * (long) bitsPerPixel / 8d);
+            return (long) Math.Ceiling((long) image.Width * image.Height * bitsPerPixel / 8d);
         }
 
         ~OmrImage()

@@ -81,7 +81,7 @@ namespace UiPath.TorvaVio.OCR.OMR
 
         internal Box RotateOcrWordAndReturnBox(OcrWord ocrWord, RotationType rotationType)
         {
-            if (!_mustCorrectSkewAngle || (object) ocrWord.Polygon == null)
+            if (!_mustCorrectSkewAngle || ocrWord.Polygon == null)
             {
                 return ocrWord.Box;
             }

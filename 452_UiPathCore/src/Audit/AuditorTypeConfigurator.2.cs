@@ -137,7 +137,7 @@ namespace UiPath.Core.Audit
                 return _includedPropertiesDelegates;
 
             return _ignoredProperties.Any()
-                ? (IReadOnlyCollection<KeyValuePair<string, Delegate>>)_entityTypePropertiesDelegates.Value.Where(x => !_ignoredProperties.Contains(x.Key)).ToList()
+                ? _entityTypePropertiesDelegates.Value.Where(x => !_ignoredProperties.Contains(x.Key)).ToList()
                 : _entityTypePropertiesDelegates.Value;
         }
 

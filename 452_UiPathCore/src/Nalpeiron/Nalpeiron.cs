@@ -703,7 +703,7 @@ namespace UiPath.Core.Nalpeiron
       computerId = string.Empty;
       IntPtr computerIdPointer = IntPtr.Zero;
 
-      int errorCode = (int)NalpeironWrapper.NSLGetComputerID(out computerIdPointer);
+      int errorCode = NalpeironWrapper.NSLGetComputerID(out computerIdPointer);
       if (IntPtr.Zero != computerIdPointer)
       {
         computerId = Marshal.PtrToStringAnsi(computerIdPointer);
@@ -745,7 +745,7 @@ namespace UiPath.Core.Nalpeiron
     {
       licenseCode = string.Empty;
       IntPtr code = IntPtr.Zero;
-      int errorCode = (int)NalpeironWrapper.NSLGetLicenseCode(out code);
+      int errorCode = NalpeironWrapper.NSLGetLicenseCode(out code);
       if (IntPtr.Zero != code)
       {
         licenseCode = Marshal.PtrToStringAnsi(code);
@@ -778,7 +778,7 @@ namespace UiPath.Core.Nalpeiron
     {
       value = string.Empty;
       IntPtr valuePointer = IntPtr.Zero;
-      int errorCode = (int)NalpeironWrapper.NSLGetUDFValue(GetUTF8Bytes(key), out valuePointer);
+      int errorCode = NalpeironWrapper.NSLGetUDFValue(GetUTF8Bytes(key), out valuePointer);
       if (IntPtr.Zero != valuePointer)
       {
         value = Marshal.PtrToStringAnsi(valuePointer);
@@ -818,7 +818,7 @@ namespace UiPath.Core.Nalpeiron
     {
       certificate = string.Empty;
       IntPtr certificatePointer = IntPtr.Zero;
-      int errorCode = (int)NalpeironWrapper.NSLGetDeactivationCertReq(GetUTF8Bytes(licenseCode), out certificatePointer);
+      int errorCode = NalpeironWrapper.NSLGetDeactivationCertReq(GetUTF8Bytes(licenseCode), out certificatePointer);
       if (IntPtr.Zero != certificatePointer)
       {
         certificate = Marshal.PtrToStringAnsi(certificatePointer);

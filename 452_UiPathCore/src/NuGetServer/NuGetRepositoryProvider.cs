@@ -155,7 +155,7 @@ namespace UiPath.Core.NuGetServer
                         {
                             // The cast assumes the repository always raises ServerPackage
                             // instances. Any other type throws here and is only logged.
-                            NotifyPackageAdded(tenantId, (ServerPackage)e.Package);
+                            NotifyPackageAdded(tenantId, e.Package);
                         }
                         catch (Exception ex)
                         {
@@ -167,7 +167,7 @@ namespace UiPath.Core.NuGetServer
                     {
                         try
                         {
-                            NotifyPackageRemoved(tenantId, (ServerPackage)e.Package);
+                            NotifyPackageRemoved(tenantId, e.Package);
                         }
                         catch (Exception ex)
                         {

@@ -126,7 +126,7 @@ namespace UiPath.Core.Services
         public override async Task DeleteAsync(long id)
         {
             var schedule = await mainRepo.GetAsync(id, null, false);
-            var entity = schedule as UiProcessSchedule;
+            var entity = schedule;
             if(entity != null)
             {
                 // Only enabled schedules hold a live job key; disabled ones are removed from the

@@ -43,7 +43,7 @@ namespace UiPath.Core.Activities
         {
             try
             {
-                var fieldExtension = context.GetExtension<Dictionary<string, object>>() as Dictionary<string, object>;
+                var fieldExtension = context.GetExtension<Dictionary<string, object>>();
                 // With no extension or no "LogFields" entry, nothing is written.
                 if (fieldExtension != null && fieldExtension.ContainsKey("LogFields"))
                 {

@@ -128,7 +128,7 @@ namespace UiPath.Core.Activities
 
         protected override void SetResult(NativeActivityContext context, object result)
         {
-            ((Argument)UiBrowser).Set(context, result);
+            UiBrowser.Set(context, result);
         }
     }
 }

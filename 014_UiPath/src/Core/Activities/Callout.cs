@@ -62,7 +62,7 @@ namespace UiPath.Core.Activities
 					System.Drawing.Point centerPoint = new System.Drawing.Point((itemRect.Left + itemRect.Width / 2), (itemRect.Top + itemRect.Height / 2));
 					// The WPF window needs an STA thread. Join keeps the activity running until
 					// the callout closes, either by itself after Timer or, with 0, by the user.
-					var thread = new Thread((ThreadStart)(() =>
+					var thread = new Thread(() =>
 					{
 						Activities.Element.Actions.CalloutWindow calloutWindow = new Activities.Element.Actions.CalloutWindow(title, content, timeout)
 						{
@@ -71,7 +71,7 @@ namespace UiPath.Core.Activities
 							Top = centerPoint.Y,
 						};
 						calloutWindow.ShowDialog();
-					}));
+					});
 					thread.SetApartmentState(ApartmentState.STA);
 					thread.Start();
 					thread.Join();

@@ -57,7 +57,7 @@ namespace UiPath.Core.Activities
         /// </summary>
         protected override void SetResult(NativeActivityContext context, object result)
         {
-            ((Argument)UiElement).Set(context, result);
+            UiElement.Set(context, result);
             // A fresh Anchor is stored under Resources.AnchorName each time the scope sets its
             // result.
             context.SetContextItemValue(Resources.AnchorName, new Anchor());

@@ -38,7 +38,7 @@ namespace UiPath.Core.Activities
 
         protected override void SetResult(NativeActivityContext context, object result)
         {
-            ApplicationWindow.Set(context, _runtimeWindow as Window);
+            ApplicationWindow.Set(context, _runtimeWindow);
         }
         #endregion
 

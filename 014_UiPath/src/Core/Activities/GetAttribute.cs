@@ -114,7 +114,7 @@ namespace UiPath.Core.Activities
 			var node = Element.Get(context);
 			var attributeName = Attribute.Get(context);
 
-			return Task.Factory.StartNew(() => (object)node.Get(attributeName, true));
+			return Task.Factory.StartNew(() => node.Get(attributeName, true));
 		}
 
 		/// <summary>

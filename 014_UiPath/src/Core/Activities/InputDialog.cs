@@ -86,13 +86,13 @@ namespace UiPath.Core.Activities
 			string inputValue = null;
 			// The WPF window needs an STA thread, so it runs on its own thread. Join blocks the
 			// activity until the window closes.
-			Thread thread = new Thread((ThreadStart)(() =>
+			Thread thread = new Thread(() =>
 			{
 				var inputBox = new InputDialogWindow(Title.Get(context), Label.Get(context), Options.Get(context), IsPassword);
 				inputBox.ShowDialog();
 				// This stays null when the window closes without OK or Enter.
 				inputValue = inputBox.InputValue;
-			}));
+			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 			thread.Join();

@@ -82,7 +82,7 @@ namespace UiPath.Core.Activities
         /// </summary>
         protected override void SetResult(NativeActivityContext context, object result)
         {
-            ((Argument)UiBrowser).Set(context, result);
+            UiBrowser.Set(context, result);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace UiPath.Web.Client19_10.Models
         internal static string ToSerializedValue(this DefaultStoreActionParametersEnum? value)
         {
             // A null value maps to a null string instead of throwing on .Value.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

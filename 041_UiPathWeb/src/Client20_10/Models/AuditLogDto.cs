@@ -57,7 +57,7 @@ namespace UiPath.Web.Client20_10.Models
         internal static string ToSerializedValue(this AuditLogDtoComponent? value)
         {
             // A null component serializes as null instead of throwing.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace UiPath.Web.Client20_10.Models
         internal static string ToSerializedValue(this AuditLogEntityDtoAction? value)
         {
             // A null action serializes as null.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

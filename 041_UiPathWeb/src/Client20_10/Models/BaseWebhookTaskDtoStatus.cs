@@ -21,7 +21,7 @@ namespace UiPath.Web.Client20_10.Models
     {
         internal static string ToSerializedValue(this BaseWebhookTaskDtoStatus? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this BaseWebhookTaskDtoStatus value)

@@ -74,7 +74,7 @@ namespace UiPath.Web.Client20_10.Models
         {
             // A null nullable maps to null text rather than throwing. Otherwise this defers to the
             // non-nullable overload.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace UiPath.Web.Client20_10.Models
         /// </summary>
         internal static string ToSerializedValue(this SortDirection? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>
@@ -467,7 +467,7 @@ namespace UiPath.Web.Client20_10.Models
         /// </summary>
         internal static string ToSerializedValue(this StartTenantMoveParametersRole? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>
@@ -664,7 +664,7 @@ namespace UiPath.Web.Client20_10.Models
         /// </summary>
         internal static string ToSerializedValue(this SuspendJobDtoBlobType? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

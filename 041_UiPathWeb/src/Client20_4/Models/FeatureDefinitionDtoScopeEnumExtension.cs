@@ -9,7 +9,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this FeatureDefinitionDtoScope? value)
         {
             // A null input gives null rather than throwing.
-            return value == null ? (string)null : ((FeatureDefinitionDtoScope)value).ToSerializedValue();
+            return value == null ? null : ((FeatureDefinitionDtoScope)value).ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this FeatureDefinitionDtoScope value)

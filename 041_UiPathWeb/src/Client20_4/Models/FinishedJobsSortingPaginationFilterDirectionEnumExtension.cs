@@ -7,7 +7,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this FinishedJobsSortingPaginationFilterDirection? value)
         {
-            return value == null ? (string)null : ((FinishedJobsSortingPaginationFilterDirection)value).ToSerializedValue();
+            return value == null ? null : ((FinishedJobsSortingPaginationFilterDirection)value).ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this FinishedJobsSortingPaginationFilterDirection value)

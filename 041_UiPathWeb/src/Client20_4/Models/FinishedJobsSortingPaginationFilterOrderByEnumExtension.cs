@@ -8,7 +8,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this FinishedJobsSortingPaginationFilterOrderBy? value)
         {
-            return value == null ? (string)null : ((FinishedJobsSortingPaginationFilterOrderBy)value).ToSerializedValue();
+            return value == null ? null : ((FinishedJobsSortingPaginationFilterOrderBy)value).ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this FinishedJobsSortingPaginationFilterOrderBy value)

@@ -8,7 +8,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this FormTaskCreateRequestPriority? value)
         {
-            return value == null ? (string)null : ((FormTaskCreateRequestPriority)value).ToSerializedValue();
+            return value == null ? null : ((FormTaskCreateRequestPriority)value).ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this FormTaskCreateRequestPriority value)

@@ -78,7 +78,7 @@ namespace UiPath.Web.Client20_4.Models
         {
             // A null direction gives a null string and is never passed to the non-nullable
             // overload.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this OrderByClauseDirection value)

@@ -46,7 +46,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this OrderByNodeDirection? value)
         {
             // Null stays null and never reaches the switch.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this OrderByNodeDirection value)

@@ -156,7 +156,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this ProcessAlertDtoSeverity? value)
         {
             // A null severity gives a null string.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessAlertDtoSeverity value)

@@ -186,7 +186,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this ProcessCountsSortingPaginationFilterDirection? value)
         {
             // Null gives a null string.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessCountsSortingPaginationFilterDirection value)
@@ -224,7 +224,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this ProcessCountsSortingPaginationFilterOrderBy? value)
         {
             // A null sort column gives a null string.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessCountsSortingPaginationFilterOrderBy value)

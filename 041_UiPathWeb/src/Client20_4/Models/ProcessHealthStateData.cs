@@ -41,7 +41,7 @@ namespace UiPath.Web.Client20_4.Models
         /// </summary>
         internal static string ToSerializedValue(this ProcessHealthStateDataHealthState? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         /// <summary>

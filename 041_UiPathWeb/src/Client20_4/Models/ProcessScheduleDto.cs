@@ -219,7 +219,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this ProcessScheduleDtoJobPriority? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessScheduleDtoJobPriority value)
@@ -262,7 +262,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this ProcessScheduleDtoRuntimeType? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessScheduleDtoRuntimeType value)
@@ -328,7 +328,7 @@ namespace UiPath.Web.Client20_4.Models
     {
         internal static string ToSerializedValue(this ProcessScheduleDtoStopStrategy? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ProcessScheduleDtoStopStrategy value)

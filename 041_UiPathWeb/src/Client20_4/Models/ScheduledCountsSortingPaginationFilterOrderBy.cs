@@ -33,7 +33,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this ScheduledCountsSortingPaginationFilterOrderBy? value)
         {
             // A null key maps to null instead of throwing.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this ScheduledCountsSortingPaginationFilterOrderBy value)

@@ -41,7 +41,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this SimpleUserDtoLicenseType? value)
         {
             // A null license type maps to null instead of throwing.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this SimpleUserDtoLicenseType value)

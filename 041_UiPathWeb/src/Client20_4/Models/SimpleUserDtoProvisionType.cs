@@ -23,7 +23,7 @@ namespace UiPath.Web.Client20_4.Models
         internal static string ToSerializedValue(this SimpleUserDtoProvisionType? value)
         {
             // A null provision type maps to null instead of throwing.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this SimpleUserDtoProvisionType value)

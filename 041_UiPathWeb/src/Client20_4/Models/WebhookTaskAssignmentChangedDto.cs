@@ -109,7 +109,7 @@ namespace UiPath.Web.Client20_4.Models {
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoPriority? value)
         {
             // A null priority yields null rather than throwing.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoPriority value)
@@ -180,7 +180,7 @@ namespace UiPath.Web.Client20_4.Models {
     {
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoStatus? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoStatus value)
@@ -239,7 +239,7 @@ namespace UiPath.Web.Client20_4.Models {
     {
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoType? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskAssignmentChangedDtoType value)

@@ -108,7 +108,7 @@ namespace UiPath.Web.Client20_4.Models {
         internal static string ToSerializedValue(this WebhookTaskCompletedDtoPriority? value)
         {
             // Null in gives null out.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskCompletedDtoPriority value)
@@ -179,7 +179,7 @@ namespace UiPath.Web.Client20_4.Models {
     {
         internal static string ToSerializedValue(this WebhookTaskCompletedDtoStatus? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskCompletedDtoStatus value)

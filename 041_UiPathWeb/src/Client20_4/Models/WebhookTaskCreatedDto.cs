@@ -90,7 +90,7 @@ namespace UiPath.Web.Client20_4.Models {
         internal static string ToSerializedValue(this WebhookTaskCreatedDtoPriority? value)
         {
             // Null stays null.
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskCreatedDtoPriority value)
@@ -160,7 +160,7 @@ namespace UiPath.Web.Client20_4.Models {
     {
         internal static string ToSerializedValue(this WebhookTaskCreatedDtoStatus? value)
         {
-            return value == null ? (string)null : value.Value.ToSerializedValue();
+            return value == null ? null : value.Value.ToSerializedValue();
         }
 
         internal static string ToSerializedValue(this WebhookTaskCreatedDtoStatus value)

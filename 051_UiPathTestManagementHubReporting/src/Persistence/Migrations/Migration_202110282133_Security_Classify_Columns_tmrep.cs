@@ -19,12 +19,12 @@ namespace UiPath.TestManagementHub.Reporting.Persistence.Migrations
         {
             // The cast picks the overload taking both connection and transaction, so the
             // classification runs inside the migration's transaction.
-            Execute.WithConnection((Action<IDbConnection,IDbTransaction>)AddSensitivityClassificationSql);
+            Execute.WithConnection(AddSensitivityClassificationSql);
         }
         
         public override void Down()
         {
-            Execute.WithConnection((Action<IDbConnection,IDbTransaction>)RemoveSensitivityClassificationSql);
+            Execute.WithConnection(RemoveSensitivityClassificationSql);
         }
 
         private void AddSensitivityClassificationSql(IDbConnection connection, IDbTransaction transaction)

@@ -25,7 +25,7 @@ public class SqlHelper<T>: ISqlHelper<T>
 
             await using SqlCommand command = new(query,connection);
 
-            return await ((DbCommand)command).ExecuteNonQueryAsync();
+            return await command.ExecuteNonQueryAsync();
         }
         );
 
@@ -46,7 +46,7 @@ public class SqlHelper<T>: ISqlHelper<T>
 
             await using SqlCommand command = new(query,connection);
 
-            return await ((DbCommand)command).ExecuteScalarAsync();
+            return await command.ExecuteScalarAsync();
         }
         );
 

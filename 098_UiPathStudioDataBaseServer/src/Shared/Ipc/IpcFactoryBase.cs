@@ -51,7 +51,7 @@ namespace UiPath.Studio.DataBaseServer.Shared.Ipc
                 await testProxy.Handshake(new Message<HandshakeArgs>(new HandshakeArgs
                 {
                     ClientFriendlyName = _friendlyName,
-                    ParentProcessId = ownsRemoteProcess ? Process.GetCurrentProcess().Id : (int?)null
+                    ParentProcessId = ownsRemoteProcess ? Process.GetCurrentProcess().Id : null
                 }));
             }
             catch (Exception e)

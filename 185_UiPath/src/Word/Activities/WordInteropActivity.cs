@@ -43,7 +43,7 @@ namespace UiPath.Word.Activities
 			// The scope publishes its document as a data-context property under
 			// DocumentScopePropertyTag. When the property is absent, Document keeps its current
 			// value.
-			var variable = ((CustomTypeDescriptor)context.DataContext).GetProperties()[WordApplicationScope.DocumentScopePropertyTag];
+			var variable = context.DataContext.GetProperties()[WordApplicationScope.DocumentScopePropertyTag];
 			if (variable is not null)
 			{
 				Document = variable.GetValue(context.DataContext) as WordDocument;

@@ -74,7 +74,7 @@ namespace UiPath.Word.Activities
 		{
 			// Text is read even when pasting relative to the document, where it is not used.
 			var search = Text.Get(context);
-			return TaskUtilities.StartNew<object>(() => (object)PasteFromClipboardInternal(Document, PasteRelativeTo, Position, PasteOption, search));
+			return TaskUtilities.StartNew<object>(() => PasteFromClipboardInternal(Document, PasteRelativeTo, Position, PasteOption, search));
 		}
 
 		protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)

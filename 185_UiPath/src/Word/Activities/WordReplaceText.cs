@@ -61,7 +61,7 @@ namespace UiPath.Word.Activities
 			// touched.
 			CheckParams(search, replace);
 
-			return TaskUtilities.StartNew<object>(() => (object)ReplaceTextInternal(Document, search, replace, ReplaceAll));
+			return TaskUtilities.StartNew<object>(() => ReplaceTextInternal(Document, search, replace, ReplaceAll));
 		}
 
 		protected override void EndExecute(AsyncCodeActivityContext context, IAsyncResult result)

@@ -63,7 +63,7 @@ namespace UiPath.Studio.App.FileSystem
             {
                 using var stream = new FileStream(LockFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
                 using var reader = new StreamReader(stream, Encoding.UTF8);
-                return int.TryParse(reader.ReadToEnd().Trim(), out var id) ? id : (int?)null;
+                return int.TryParse(reader.ReadToEnd().Trim(), out var id) ? id : null;
             }
             catch (IOException)
             {

@@ -57,7 +57,7 @@ public class ThirdPartyAuthService : IThirdPartyAuthService
                         new Claim(ClaimTypes.Role, "TaskCapture"),
                         new Claim("tm.tid", _operationContextAccessor.OperationContext.TenantKey?.ToString())
                     }),
-                    Expires = DateTime.UtcNow.AddDays((double)app.Duration),
+                    Expires = DateTime.UtcNow.AddDays(app.Duration),
                     SigningCredentials = new SigningCredentials(new SymmetricSecurityKey(key),
                         SecurityAlgorithms.HmacSha256Signature)
                 };

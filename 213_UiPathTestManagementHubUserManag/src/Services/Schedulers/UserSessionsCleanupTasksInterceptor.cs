@@ -49,7 +49,7 @@ public class UserSessionsCleanupTasksInterceptor : IBackgroundTaskInterceptor<Co
                 MaxRetries = executionContext.TaskInfo.MaxRetries,
                 Timeout = executionContext.TaskInfo.TimeoutSeconds is not null ? TimeSpan.FromSeconds((double)executionContext.TaskInfo.TimeoutSeconds) : null
             };
-            await ((IBackgroundTaskService)_taskService).EnqueueAsync<UserSessionsCleanupBackgroundTaskHandler>(userSessionsCleanupBackgroundTaskArgs, options, default);
+            await _taskService.EnqueueAsync<UserSessionsCleanupBackgroundTaskHandler>(userSessionsCleanupBackgroundTaskArgs, options, default);
         }
     }
 

@@ -197,7 +197,7 @@ namespace WellaVan.UI
 			else
 			{
 				// Dispatcher.Invoke returns object here, so the cast recovers T.
-				return (T)this._mainWindow.Dispatcher.Invoke(uiThreadAction);
+				return this._mainWindow.Dispatcher.Invoke(uiThreadAction);
 			}
 		}
 

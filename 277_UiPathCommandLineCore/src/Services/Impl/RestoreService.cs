@@ -79,7 +79,7 @@ public class RestoreService : ServiceBase<RestoreOptions>, IRestoreService
                 options.RestoreFolder,
                 options.NugetConfigFilePath,
                 new PackageRestoreContext(packageSourceInfoList, true),
-                (NuGet.Common.ILogger)null),
+                null),
                 CancellationToken.None);
 
             if (!restoreProjectResult)

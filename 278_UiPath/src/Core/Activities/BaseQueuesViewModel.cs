@@ -33,10 +33,10 @@ namespace UiPath.Core.Activities
         public override ValueTask InitializeAsync(IEnumerable<DisplayPropertyValue>? activityProperties = null)
         {
             base.InitializeAsync(activityProperties);
-            ((DesignProperty)FolderPath).TryGetLiteralValue(out object obj);
+            FolderPath.TryGetLiteralValue(out object obj);
             _folderPath = (string)obj;
             _queueDynamicDataSourceBuilder = new QueueDynamicDataSourceBuilder(_tokenProvider, base.Services, _folderPath, true);
-            ((DesignProperty)QueueName).SupportsDynamicDataSourceQuery = true;
+            QueueName.SupportsDynamicDataSourceQuery = true;
             // QueueName and QueueType share one builder, so both always query the same folder.
             QueueName.RegisterService<IDynamicDataSourceBuilder>(_queueDynamicDataSourceBuilder);
             QueueName.Widget = new DefaultWidget
@@ -44,7 +44,7 @@ namespace UiPath.Core.Activities
                 Type = "AutoCompleteForExpression",
                 Metadata = new Dictionary<string, string>()
             };
-            ((DesignProperty)QueueType).SupportsDynamicDataSourceQuery = true;
+            QueueType.SupportsDynamicDataSourceQuery = true;
             QueueType.RegisterService<IDynamicDataSourceBuilder>(_queueDynamicDataSourceBuilder);
             QueueType.Widget = new DefaultWidget
             {
@@ -57,7 +57,7 @@ namespace UiPath.Core.Activities
         public override async ValueTask<UpdateViewModelResult> UpdateAsync(string propertyName, object value)
         {
             UpdateViewModelResult result = await base.UpdateAsync(propertyName, value);
-            ((DesignProperty)FolderPath).TryGetLiteralValue(out object obj);
+            FolderPath.TryGetLiteralValue(out object obj);
             string folderPath = (string)obj;
             // A null folder forces a reload on every update, so suggestions keep being fetched
             // until a folder literal is set.
@@ -73,8 +73,8 @@ namespace UiPath.Core.Activities
                     // text.
                     IDataSource dataSource = await _queueDynamicDataSourceBuilder.GetDynamicDataSourceAsync("", 100, 0, default);
                     _shouldThrowValidationError = false;
-                    ((DesignProperty)QueueName).DataSource = dataSource;
-                    ((DesignProperty)QueueType).DataSource = dataSource;
+                    QueueName.DataSource = dataSource;
+                    QueueType.DataSource = dataSource;
                 }
                 catch (Microsoft.Rest.HttpOperationException ex)
                 {
@@ -119,7 +119,7 @@ namespace UiPath.Core.Activities
         /// </summary>
         protected async ValueTask<QueueDefinitionDto> GetQueueDefinitionByIdAsync(DesignInArgument<string> queueType)
         {
-            ((DesignProperty)queueType).TryGetLiteralValue(out object argumentValue);
+            queueType.TryGetLiteralValue(out object argumentValue);
             if (argumentValue != null)
             {
                 long? num = _queueDynamicDataSourceBuilder?.QueueDataSource?.Data?.FirstOrDefault(q => q.Name.Equals(argumentValue))?.Id;
@@ -184,7 +184,7 @@ namespace UiPath.Core.Activities
 
         private static bool ShouldUpdateProperty(JsonSchemaSimplified newJsonSchema, JsonSchemaSimplified oldJsonSchema)
         {
-            if ((object)oldJsonSchema == newJsonSchema || (oldJsonSchema != null && newJsonSchema != null && JsonConvert.SerializeObject(oldJsonSchema) == JsonConvert.SerializeObject(newJsonSchema)))
+            if (oldJsonSchema == newJsonSchema || (oldJsonSchema != null && newJsonSchema != null && JsonConvert.SerializeObject(oldJsonSchema) == JsonConvert.SerializeObject(newJsonSchema)))
             {
                 return false;
             }

@@ -21,17 +21,17 @@ namespace UiPath.Core.Activities
         public override async ValueTask InitializeAsync(System.Collections.Generic.IEnumerable<System.Activities.DesignViewModels.DisplayPropertyValue>? activityProperties = null)
         {
             await base.InitializeAsync(activityProperties);
-            ((System.Activities.DesignViewModels.DesignProperty)QueueType).IsVisible = false;
+            QueueType.IsVisible = false;
             // Numbering starts at 1 and follows the order the panel shows the fields in; new
             // fields must be inserted here to appear in place.
             int num = 1;
-            ((System.Activities.DesignViewModels.DesignProperty)FolderPath).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)QueueName).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)QueueItemsDataTable).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)CommitType).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)TimeoutMS).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)ContinueOnError).OrderIndex = num++;
-            ((System.Activities.DesignViewModels.DesignProperty)Result).OrderIndex = num++;
+            FolderPath.OrderIndex = num++;
+            QueueName.OrderIndex = num++;
+            QueueItemsDataTable.OrderIndex = num++;
+            CommitType.OrderIndex = num++;
+            TimeoutMS.OrderIndex = num++;
+            ContinueOnError.OrderIndex = num++;
+            Result.OrderIndex = num++;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace UiPath.Core.Activities
             // Normalizes the path already stored, so one loaded with backslashes shows with
             // forward slashes.
             base.InitializeModel();
-            ((DesignProperty<InArgument<string>>)Path).Value = FilePathHelpers.GetNormalizedPath(Path);
+            Path.Value = FilePathHelpers.GetNormalizedPath(Path);
         }
 
         public override ValueTask<UpdateViewModelResult> UpdateAsync(string propertyName, object value)

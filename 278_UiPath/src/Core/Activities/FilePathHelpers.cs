@@ -14,9 +14,9 @@ namespace UiPath.Core.Activities
     {
         public static InArgument<string> GetNormalizedPath(this InArgument<string> argument)
         {
-            if (argument != null && argument.Expression != null && ((ActivityWithResult)argument.Expression).IsLiteral())
+            if (argument != null && argument.Expression != null && argument.Expression.IsLiteral())
             {
-                return ((object)argument.Expression).ToString().GetNormalizedPathInternal();
+                return argument.Expression.ToString().GetNormalizedPathInternal();
             }
             return argument;
         }
@@ -24,7 +24,7 @@ namespace UiPath.Core.Activities
         public static InArgument<string> GetNormalizedPath(this DesignInArgument<string> argument)
         {
             // Non-literal values are returned unchanged.
-            if (!((DesignProperty)argument).TryGetLiteralValue(out object obj))
+            if (!argument.TryGetLiteralValue(out object obj))
             {
                 return argument?.Value;
             }

@@ -31,8 +31,8 @@ namespace UiPath.Core.Activities
         protected override void InitializeModel()
         {
             base.InitializeModel();
-            ((System.Activities.DesignViewModels.DesignProperty)Item).DisplayName = UiPath_System_Activities.UiPath_Metadata_ForEach_Item_DisplayName;
-            ((System.Activities.DesignViewModels.DesignProperty)Item).IsPrincipal = true;
+            Item.DisplayName = UiPath_System_Activities.UiPath_Metadata_ForEach_Item_DisplayName;
+            Item.IsPrincipal = true;
             // Reads the variable name from Body.Argument.Name; if any link is missing, the
             // activity's default row variable name is used.
             Item.Value = (string)base.ModelItem.Properties["Body"]?.Value?.Properties["Argument"]?.Value?.Properties["Name"]?.Value?.GetCurrentValue() ?? ForEachRow.CurrentRowVariableName;

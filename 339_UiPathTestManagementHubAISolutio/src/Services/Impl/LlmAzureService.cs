@@ -43,8 +43,8 @@ public class LlmAzureService : ILlmAzureClient
                 Temperature = _llmAzureOpenAIConfiguration.Temperature,
                 MaxTokens = _llmAzureOpenAIConfiguration.MaxTokens,
                 NucleusSamplingFactor = _llmAzureOpenAIConfiguration.NucleusSamplingFactor,
-                FrequencyPenalty = (float)_llmAzureOpenAIConfiguration.FrequencyPenalty,
-                PresencePenalty = (float)_llmAzureOpenAIConfiguration.PresencePenalty
+                FrequencyPenalty = _llmAzureOpenAIConfiguration.FrequencyPenalty,
+                PresencePenalty = _llmAzureOpenAIConfiguration.PresencePenalty
             });
 
         {

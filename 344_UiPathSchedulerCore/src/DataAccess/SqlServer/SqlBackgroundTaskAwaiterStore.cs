@@ -87,7 +87,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
         public async Task<IAwaiterInfo> GetAsync(Guid id, CancellationToken ct = default(CancellationToken))
         {
             var query = (await _taskAwaiterQueries).GetByIdQuery(id);
-            return (IAwaiterInfo)await _queryExecutor.LoadAsync<TAwaiter>(query, ct);
+            return await _queryExecutor.LoadAsync<TAwaiter>(query, ct);
         }
 
         public Task<Guid> CreateAsync(IAwaiterInfo awaiter, CancellationToken ct = default(CancellationToken))
@@ -113,7 +113,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             var queries = (await _taskAwaiterQueries);
             var query = queries.TrySetAwaiterStatusQuery(awaiterId, awaiterStatus);
 
-            return (IAwaiterInfo)await _executionStrategy.ExecuteWithTransactionAsync(
+            return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TAwaiter>(query, ct),
                 ct: ct);
         }
@@ -163,7 +163,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             var queries = (await _taskAwaiterQueries);
             var query = queries.TrySetGroupReadyOrFinalQuery(groupId, awaiterType);
 
-            return (IAwaiterInfo)await _executionStrategy.ExecuteWithTransactionAsync(
+            return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TAwaiter>(query, ct),
                 ct: ct);
         }
@@ -204,7 +204,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
             var queries = (await _taskAwaiterQueries);
             var query = queries.CheckAwaitedCompletionQuery(awaitedIdentifier, awaitedType, tenantId.AsNotNull(_tenantKeyType));
 
-            return (ITaskDataInfo)await _executionStrategy.ExecuteWithTransactionAsync(
+            return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TTaskData>(query, ct),
                 ct: ct);
         }

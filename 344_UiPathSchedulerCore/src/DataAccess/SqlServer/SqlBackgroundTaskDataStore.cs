@@ -79,7 +79,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
         public async Task<ITaskDataInfo> GetAsync(Guid id, CancellationToken ct = default(CancellationToken))
         {
             var query = (await _taskDataQueries).GetByIdQuery(id);
-            return (ITaskDataInfo)await _queryExecutor.LoadAsync<TTaskData>(query, ct);
+            return await _queryExecutor.LoadAsync<TTaskData>(query, ct);
         }
 
         public async Task<Guid> CreateAsync(ITaskDataInfo taskData, CancellationToken ct = default(CancellationToken))
@@ -111,7 +111,7 @@ namespace UiPath.Scheduler.Core.DataAccess.SqlServer
         {
             var taskDataQueries = await _taskDataQueries;
             var query = taskDataQueries.TrySetStartedQuery(id);
-            return (ITaskDataInfo) await _executionStrategy.ExecuteWithTransactionAsync(
+            return await _executionStrategy.ExecuteWithTransactionAsync(
                 _ => _queryExecutor.LoadAsync<TTaskData>(query, ct),
                 ct: ct);
         }

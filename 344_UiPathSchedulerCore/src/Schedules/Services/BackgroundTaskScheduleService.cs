@@ -240,7 +240,7 @@ public class BackgroundTaskScheduleService<TTask, TSchedule> : IBackgroundTaskSc
         {
             deleted = true;
             repeat = false;
-            var deleteTasks = await ((IBackgroundTaskService)_taskService).GetScheduledTasksAsync(scheduleId, ct);
+            var deleteTasks = await _taskService.GetScheduledTasksAsync(scheduleId, ct);
             if (deleteTasks.Count == 0)
             {
                 return true;
@@ -261,7 +261,7 @@ public class BackgroundTaskScheduleService<TTask, TSchedule> : IBackgroundTaskSc
                     continue;
                 }
 
-                if (!await ((IBackgroundTaskService)_taskService).DeleteAsync(deleteTask.Id, ct))
+                if (!await _taskService.DeleteAsync(deleteTask.Id, ct))
                 {
                     repeat = true;
                 }
@@ -304,7 +304,7 @@ public class BackgroundTaskScheduleService<TTask, TSchedule> : IBackgroundTaskSc
         }
         else
         {
-            await ((IBackgroundTaskService)_taskService).EnqueueAsync(schedule.HandlerType, schedule.Arguments, options, ct);
+            await _taskService.EnqueueAsync(schedule.HandlerType, schedule.Arguments, options, ct);
         }
     }
 

@@ -49,7 +49,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Builder
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)
         {
-            return ContinueWithFlow(taskFlowBuilder, (TaskArguments)null, continuationOptions, flowOptions);
+            return ContinueWithFlow(taskFlowBuilder, null, continuationOptions, flowOptions);
         }
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, object arguments, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)

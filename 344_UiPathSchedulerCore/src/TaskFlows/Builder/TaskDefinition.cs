@@ -54,7 +54,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Builder
         /// <summary>
         /// Before the flow is persisted, Flow.Id is default and this returns null.
         /// </summary>
-        Guid? ITaskDefinition.TaskFlowId => Flow.Id == default ? null : (Guid?)Flow.Id;
+        Guid? ITaskDefinition.TaskFlowId => Flow.Id == default ? null : Flow.Id;
 
         bool ITaskDefinition.IsCancellationRequested => false;
 
@@ -81,7 +81,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Builder
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)
         {
-            return ContinueWithFlow(taskFlowBuilder, (TaskArguments)null, continuationOptions, flowOptions);
+            return ContinueWithFlow(taskFlowBuilder, null, continuationOptions, flowOptions);
         }
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, object arguments, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)

@@ -148,7 +148,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Builder
         /// </summary>
         public IAwaitable RunFlow(Action<ITaskFlow> taskFlowBuilder, TaskFlowOptions flowOptions = null)
         {
-            return this.RunFlow(taskFlowBuilder, arguments: (TaskArguments)null, flowOptions);
+            return this.RunFlow(taskFlowBuilder, arguments: null, flowOptions);
         }
 
         public IAwaitable RunFlow(Action<ITaskFlow> taskFlowBuilder, object arguments, TaskFlowOptions flowOptions = null)
@@ -195,7 +195,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Builder
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)
         {
-            return this.ContinueWithFlow(taskFlowBuilder, arguments: (TaskArguments)null, continuationOptions, flowOptions);
+            return this.ContinueWithFlow(taskFlowBuilder, arguments: null, continuationOptions, flowOptions);
         }
 
         public IAwaitable ContinueWithFlow(Action<ITaskFlow> taskFlowBuilder, object arguments, ContinuationOptions continuationOptions = ContinuationOptions.None, TaskFlowOptions flowOptions = null)

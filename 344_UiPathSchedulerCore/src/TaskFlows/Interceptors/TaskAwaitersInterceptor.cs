@@ -96,7 +96,7 @@ namespace UiPath.Scheduler.Core.TaskFlows.Interceptors
             // An external wait is keyed by its reference string, a task wait by its id; for a
             // task, the identifier must parse as a Guid or Guid.Parse throws.
             var awaiter = new TAwaiter();
-            ((IAwaiterInfo)awaiter).Initialize(
+            awaiter.Initialize(
                 new AwaiterOptions
                 {
                     TenantId = executionContext.TaskInfo.TenantKey,

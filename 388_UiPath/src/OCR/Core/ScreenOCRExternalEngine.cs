@@ -115,7 +115,7 @@ namespace UiPath.OCR.Core
                 (wordsInfo, characters) = CloudWordExtractor.Extract(result.Skip(1).ToList());
             }
 
-            return new OCROutput(allTextInfo.Text, wordsInfo, characters, (float)allTextInfo.Confidence);
+            return new OCROutput(allTextInfo.Text, wordsInfo, characters, allTextInfo.Confidence);
         }
 
         /// <summary>

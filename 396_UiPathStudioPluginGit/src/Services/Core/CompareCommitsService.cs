@@ -36,7 +36,7 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
             }
             else
             {
-                contentRelativeChangedPaths = repository.Diff.Compare<TreeChanges>((Tree)null, (firstCommit ?? secondCommit).Tree).Select(c => c.Path);
+                contentRelativeChangedPaths = repository.Diff.Compare<TreeChanges>(null, (firstCommit ?? secondCommit).Tree).Select(c => c.Path);
             }
 
             var workingDirectory = repository.GetWorkingDirectory();

@@ -18,7 +18,7 @@ namespace UiPath.Form.Host.Local.JsBindingModules.Helper
             string selectedPath = string.Empty;
             // Windows Forms dialogs need a single-threaded apartment, so the dialog runs on its
             // own thread set to STA before it starts.
-            Thread t = new Thread((ThreadStart)(() =>
+            Thread t = new Thread(() =>
             {
                 var dialog = new System.Windows.Forms.OpenFileDialog();
                 // A null filter falls back to all files; FilterIndex is 1-based, so 1 selects the
@@ -30,7 +30,7 @@ namespace UiPath.Form.Host.Local.JsBindingModules.Helper
                 {
                     selectedPath = dialog.FileName;
                 }
-            }));
+            });
             t.SetApartmentState(ApartmentState.STA);
             if (_isTest)
             { 
@@ -48,14 +48,14 @@ namespace UiPath.Form.Host.Local.JsBindingModules.Helper
         public string GetFolderPath()
         {
             string selectedPath = string.Empty;
-            Thread t = new Thread((ThreadStart)(() =>
+            Thread t = new Thread(() =>
             {
                 var dialog = new System.Windows.Forms.FolderBrowserDialog();
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     selectedPath = dialog.SelectedPath;
                 }
-            }));
+            });
             t.SetApartmentState(ApartmentState.STA);
             if (_isTest)
             { 

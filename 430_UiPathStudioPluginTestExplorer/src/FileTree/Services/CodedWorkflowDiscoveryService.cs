@@ -134,8 +134,8 @@ internal class CodedWorkflowDiscoveryService : ICodedWorkflowDiscoveryService
         }
 
         return (
-            codedTestCase.Select(x => x.MakeAbsolute(((IProject)currentProject).Directory)).ToHashSet(),
-            codedWorkflows.Select(x => x.MakeAbsolute(((IProject)currentProject).Directory)).ToHashSet());
+            codedTestCase.Select(x => x.MakeAbsolute(currentProject.Directory)).ToHashSet(),
+            codedWorkflows.Select(x => x.MakeAbsolute(currentProject.Directory)).ToHashSet());
     }
 #pragma warning restore SA1515 // Single-line comment should be preceded by blank line
 

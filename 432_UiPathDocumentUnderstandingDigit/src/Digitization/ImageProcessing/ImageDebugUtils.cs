@@ -45,9 +45,9 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing
 
                             // An all-black image leaves maxColor at 0; 0/0 is NaN and the cast
                             // yields an undefined integer that Color.FromArgb may reject.
-                            int red = (int)((float)pixel.R / (float)maxColor * 255.0f);
-                            int green = (int)((float)pixel.G / (float)maxColor * 255.0f);
-                            int blue = (int)((float)pixel.B / (float)maxColor * 255.0f);
+                            int red = (int)(pixel.R / (float)maxColor * 255.0f);
+                            int green = (int)(pixel.G / (float)maxColor * 255.0f);
+                            int blue = (int)(pixel.B / (float)maxColor * 255.0f);
 
                             var colorResult = Color.FromArgb(red, green, blue);
 

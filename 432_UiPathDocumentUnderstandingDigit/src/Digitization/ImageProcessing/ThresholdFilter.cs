@@ -115,7 +115,7 @@ namespace UiPath.DocumentUnderstanding.Digitizer.Digitization.ImageProcessing
                 sum += histogram[i];
             }
 
-            return sum == 0 ? (double?)null : avg / sum;
+            return sum == 0 ? null : avg / sum;
         }
 
         private static unsafe int[] CalculateHistogram(BitmapData image)

@@ -113,7 +113,7 @@ namespace UiPath.LanguageModel.Workflow.DynamicActivities.Helpers
             {
                 // The value is boxed and turned into a string, so non-string enum values are kept
                 // as their text form; null results are skipped.
-                var value = ((object)fieldEnum.Value).ToString();
+                var value = fieldEnum.Value.ToString();
                 if (value is not null)
                     enums.Add(new DynamicActivityPropertyEnum(value, fieldEnum.Name));
             }

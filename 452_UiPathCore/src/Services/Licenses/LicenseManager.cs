@@ -238,7 +238,7 @@ namespace UiPath.Core.Services.Licenses
             EventBus.Trigger(new LicenseUpdatedEventData(robot.TenantId)
             {
                 RobotId = robot.Id,
-                Timestamp = hasLicense ? (DateTime?)Clock.Now : null,
+                Timestamp = hasLicense ? Clock.Now : null,
                 HasLicense = hasLicense,
             });
         }

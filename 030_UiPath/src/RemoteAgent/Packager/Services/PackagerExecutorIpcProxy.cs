@@ -92,7 +92,7 @@ public class PackagerExecutorIpcProxy : PackagerExecutorProxy, IPackagerIpcCallb
 
         var packResult = await PackProject(startOptions, cancellationToken);
         // A nonzero pack error code makes this result unsuccessful, which skips publishing.
-        var result = new PackJobResult(packResult.ErrorCode, (Exception)null);
+        var result = new PackJobResult(packResult.ErrorCode, null);
 
         return result.Success
             ? await PublishProject(startOptions, packResult, cancellationToken)
@@ -269,7 +269,7 @@ public class PackagerExecutorIpcProxy : PackagerExecutorProxy, IPackagerIpcCallb
     /// </summary>
     private async void Connection_Closed(object sender, EventArgs e)
     {
-        var result = new PackJobResult(114, (Exception)null);
+        var result = new PackJobResult(114, null);
         await StopAsync(result);
     }
 

@@ -55,7 +55,7 @@ public class PackagerWebProjectSetupService : ProjectSetupServiceBase, IPackager
 
     /// <summary>The program's form of the setup call: the start options' project, without a download service.</summary>
     public Task SetupAsync(ExecutionStartOptionsSlim startOptions, IProjectDownloadService downloadService = null, CancellationToken cancellationToken = default) =>
-        SetupAsync((IExecutionStartOptions)startOptions, cancellationToken);
+        SetupAsync(startOptions, cancellationToken);
 
     // Delete projec temp folder after pack job
     public void Cleanup()

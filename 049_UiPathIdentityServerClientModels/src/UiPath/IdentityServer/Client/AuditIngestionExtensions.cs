@@ -27,7 +27,7 @@ namespace UiPath.IdentityServer.Client
                 // The cast assumes every IAuditIngestion also implements IAuditIngestionAsync; any
                 // other implementation fails here with an InvalidCastException before a request is
                 // sent. No custom headers are passed.
-                await ((IAuditIngestionAsync)operations).IngestAuditEventWithHttpMessagesAsync(xUiPathInternalAccountId, auditEventApiDto, null, cancellationToken).ConfigureAwait(false);
+                await operations.IngestAuditEventWithHttpMessagesAsync(xUiPathInternalAccountId, auditEventApiDto, null, cancellationToken).ConfigureAwait(false);
             }
 
     }

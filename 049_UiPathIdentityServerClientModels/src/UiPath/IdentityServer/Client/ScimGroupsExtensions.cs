@@ -30,7 +30,7 @@ namespace UiPath.IdentityServer.Client
                 // The cast assumes the implementation also implements IScimGroupsAsync. Only the
                 // body is returned, so a 400 response comes back as a SCIMGroupDTO built from the
                 // error body, and headers and status are lost.
-                return (await ((IScimGroupsAsync)operations).CreateGroupsWithHttpMessagesAsync(createGroupCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.CreateGroupsWithHttpMessagesAsync(createGroupCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -52,7 +52,7 @@ namespace UiPath.IdentityServer.Client
             {
                 // The cast assumes IScimGroupsAsync is also implemented. A null groupId throws
                 // ApiException before any request is made.
-                await ((IScimGroupsAsync)operations).DeleteGroupWithHttpMessagesAsync(groupId, null, cancellationToken).ConfigureAwait(false);
+                await operations.DeleteGroupWithHttpMessagesAsync(groupId, null, cancellationToken).ConfigureAwait(false);
             }
 
             /// <summary>
@@ -76,7 +76,7 @@ namespace UiPath.IdentityServer.Client
             public static async System.Threading.Tasks.Task<SCIMGroupFilteredResponse> GetAsync(this IScimGroups operations, string excludedAttributes = default(string), string filter = default(string), System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
             {
                 // Passing null for either argument leaves that query parameter out of the request.
-                return (await ((IScimGroupsAsync)operations).GetWithHttpMessagesAsync(excludedAttributes, filter, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.GetWithHttpMessagesAsync(excludedAttributes, filter, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -101,7 +101,7 @@ namespace UiPath.IdentityServer.Client
             {
                 // 400 is an accepted status, so it does not throw; the caller gets the body as a
                 // SCIMGroupDTO.
-                return (await ((IScimGroupsAsync)operations).GetGroupsWithHttpMessagesAsync(groupId, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.GetGroupsWithHttpMessagesAsync(groupId, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -123,7 +123,7 @@ namespace UiPath.IdentityServer.Client
             {
                 // The cast assumes IScimGroupsAsync is also implemented. The body type is
                 // UpdateUserCommandSCIM although the target is a group; it is sent as given.
-                await ((IScimGroupsAsync)operations).UpdateGroupWithHttpMessagesAsync(groupId, updateUserCommandSCIM, null, cancellationToken).ConfigureAwait(false);
+                await operations.UpdateGroupWithHttpMessagesAsync(groupId, updateUserCommandSCIM, null, cancellationToken).ConfigureAwait(false);
             }
 
     }

@@ -159,7 +159,7 @@ namespace UiPath.IdentityServer.Client
 
             // Credentials are passed as null. The request methods add the bearer header themselves
             // from Configuration.AccessToken. ApiClient is set, so Dispose acts on this wrapper.
-            this.ApiClient = new UiPath.IdentityServer.Client.IdentityServerApi(client, (string)null, (Microsoft.Rest.ServiceClientCredentials)null, true, handler, (Configuration)null) { BaseUri = this.Configuration.BasePath };
+            this.ApiClient = new UiPath.IdentityServer.Client.IdentityServerApi(client, null, null, true, handler, null) { BaseUri = this.Configuration.BasePath };
 
             this.AsynchronousClient = this.ApiClient;
 
@@ -201,7 +201,7 @@ namespace UiPath.IdentityServer.Client
 
             // BaseUri comes from the merged configuration; client.BaseAddress is not consulted in
             // this constructor.
-            ApiClient = new UiPath.IdentityServer.Client.IdentityServerApi(client, (string)null, (Microsoft.Rest.ServiceClientCredentials)null, true, handler, (Configuration)null) { BaseUri = this.Configuration.BasePath };
+            ApiClient = new UiPath.IdentityServer.Client.IdentityServerApi(client, null, null, true, handler, null) { BaseUri = this.Configuration.BasePath };
 
             AsynchronousClient = ApiClient;
 

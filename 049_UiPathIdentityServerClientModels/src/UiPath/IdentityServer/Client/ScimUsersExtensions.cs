@@ -45,7 +45,7 @@ namespace UiPath.IdentityServer.Client
                 // IScimUsersAsync as well, or it throws InvalidCastException.
                 // ConfigureAwait(false) keeps the continuation off the caller's synchronization
                 // context.
-                return (await ((IScimUsersAsync)operations).CreateUsersWithHttpMessagesAsync(createUserCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.CreateUsersWithHttpMessagesAsync(createUserCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -76,7 +76,7 @@ namespace UiPath.IdentityServer.Client
                 // A null userId throws ApiException before any request is sent; an empty string is
                 // not rejected here. Nothing is returned, so success is known only by the absence
                 // of an exception, and only a 200 status counts as success.
-                await ((IScimUsersAsync)operations).DeleteUsersWithHttpMessagesAsync(userId, null, cancellationToken).ConfigureAwait(false);
+                await operations.DeleteUsersWithHttpMessagesAsync(userId, null, cancellationToken).ConfigureAwait(false);
             }
 
             /// <summary>
@@ -107,7 +107,7 @@ namespace UiPath.IdentityServer.Client
                 // A null filter sends no filter query parameter at all. An empty string is still
                 // sent, because only null is checked. Any status other than 200 throws
                 // HttpOperationException.
-                return (await ((IScimUsersAsync)operations).GetWithHttpMessagesAsync(filter, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.GetWithHttpMessagesAsync(filter, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -138,7 +138,7 @@ namespace UiPath.IdentityServer.Client
                 // Both 200 and 400 are accepted by the underlying call, so a 400 comes back here
                 // as a returned body rather than an exception. A null userId throws ApiException
                 // before any request is sent.
-                return (await ((IScimUsersAsync)operations).GetUsersWithHttpMessagesAsync(userId, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.GetUsersWithHttpMessagesAsync(userId, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
             /// <summary>
@@ -175,7 +175,7 @@ namespace UiPath.IdentityServer.Client
                 // This is sent as a PATCH. A null updateUserCommandSCIM is passed through
                 // unchanged as the request body. As with GetUsersAsync, 200 and 400 both return a
                 // body instead of throwing.
-                return (await ((IScimUsersAsync)operations).UpdateUsersWithHttpMessagesAsync(userId, updateUserCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
+                return (await operations.UpdateUsersWithHttpMessagesAsync(userId, updateUserCommandSCIM, null, cancellationToken).ConfigureAwait(false)).Body;
             }
 
     }

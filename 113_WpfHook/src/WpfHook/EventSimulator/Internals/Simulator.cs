@@ -41,7 +41,7 @@ namespace WpfHook.EventSimulator.Internals
         /// <summary>True stays true; false becomes null ("not my case").</summary>
         public static bool? False2Null(this bool value)
         {
-            return value ? true : (bool?)null;
+            return value ? true : null;
         }
     }
 }

@@ -88,7 +88,7 @@ internal static class Log
     {
         // The levels are ordered from Off = 0 to Verbose = 5, so an entry passes when the enabled
         // level is at least its own. With Off, every call returns here.
-        if ((LogLevel)EnabledLevel < LogLevel.Info)
+        if (EnabledLevel < LogLevel.Info)
         {
             return;
         }
@@ -112,7 +112,7 @@ internal static class Log
         [CallerMemberName]
         string memberName = "")
     {
-        if ((LogLevel)EnabledLevel < LogLevel.Warning)
+        if (EnabledLevel < LogLevel.Warning)
         {
             return;
         }
@@ -136,7 +136,7 @@ internal static class Log
         [CallerMemberName]
         string memberName = "")
     {
-        if ((LogLevel)EnabledLevel < LogLevel.Error)
+        if (EnabledLevel < LogLevel.Error)
         {
             return;
         }
@@ -160,7 +160,7 @@ internal static class Log
         [CallerMemberName]
         string memberName = "")
     {
-        if ((LogLevel)EnabledLevel < LogLevel.Debug)
+        if (EnabledLevel < LogLevel.Debug)
         {
             return;
         }
@@ -184,7 +184,7 @@ internal static class Log
         [CallerMemberName]
         string memberName = "")
     {
-        if ((LogLevel)EnabledLevel < LogLevel.Verbose)
+        if (EnabledLevel < LogLevel.Verbose)
         {
             return;
         }

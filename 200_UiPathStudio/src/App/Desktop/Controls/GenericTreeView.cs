@@ -68,7 +68,7 @@ namespace UiPath.Studio.App.Desktop.Controls
             return ++_infoBarMessageId;
         }
 
-        public int? CurrentInfoBarMessageId => _infoBar.Visibility == Visibility.Visible ? _infoBarMessageId : (int?)null;
+        public int? CurrentInfoBarMessageId => _infoBar.Visibility == Visibility.Visible ? _infoBarMessageId : null;
 
         public void CloseInfoBar(int? messageId = null)
         {

@@ -28,7 +28,7 @@ namespace UiPath.Studio.App.Desktop.Controls
         }
 
         /// <summary>The id of the message shown now; null when none is.</summary>
-        public int? CurrentMessageId => Visibility == Visibility.Visible ? _messageId : (int?)null;
+        public int? CurrentMessageId => Visibility == Visibility.Visible ? _messageId : null;
 
         public int ShowMessage(InfoBarMessage message)
         {

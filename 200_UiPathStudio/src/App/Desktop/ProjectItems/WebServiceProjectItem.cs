@@ -57,7 +57,7 @@ namespace UiPath.Studio.App.Desktop.ProjectItems
             if (_children == null || refresh)
             {
                 _children =
-                    new List<IProjectItem>() { (IProjectItem)_factory.CreateFileProjectItem(this, _location) };
+                    new List<IProjectItem>() { _factory.CreateFileProjectItem(this, _location) };
             }
 
             return _children;

@@ -98,7 +98,7 @@ namespace UiPath.Studio.App.Desktop.ViewModels
         /// drop is refused.
         /// </summary>
         public override bool CanAcceptDrop(ProjectItemViewModelBase draggedObject)
-            => (Parent as ProjectItemViewModelBase)?.CanAcceptDrop(draggedObject) ?? false;
+            => Parent?.CanAcceptDrop(draggedObject) ?? false;
 
         public override async Task AcceptDrop(System.Collections.Generic.IEnumerable<ProjectItemViewModelBase> droppedObjects)
         {

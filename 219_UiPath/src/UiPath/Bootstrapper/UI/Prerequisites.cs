@@ -96,6 +96,6 @@ namespace UiPath.Bootstrapper.UI
             }
         }
 
-        private static int? ReadInt(string keyPath, string valueName) => ReadValue(keyPath, valueName) is int value ? value : (int?)null;
+        private static int? ReadInt(string keyPath, string valueName) => ReadValue(keyPath, valueName) is int value ? value : null;
     }
 }

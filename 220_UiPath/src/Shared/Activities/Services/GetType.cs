@@ -22,7 +22,7 @@ namespace UiPath.Shared.Activities.Services
         public CodeActivity<T> GetExpression<T>(string expressionText)
         {
             // The cast gives both branches of the conditional the common type CodeActivity<T>.
-            return _isVisualBasic ? new VisualBasicValue<T>(expressionText) : (CodeActivity<T>) new CSharpValue<T>(expressionText); 
+            return _isVisualBasic ? new VisualBasicValue<T>(expressionText) : new CSharpValue<T>(expressionText); 
         }
 
         public OutArgument<T> CreateOutArgumentReference<T>(string name)

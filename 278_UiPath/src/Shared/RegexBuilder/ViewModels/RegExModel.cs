@@ -46,7 +46,7 @@ namespace UiPath.Shared.RegexBuilder.ViewModels
                 return false;
             }
 
-            if ((object)x == (object)y)
+            if (x == (object)y)
             {
                 return true;
             }

@@ -29,7 +29,7 @@ internal sealed partial class ImageCheckboxDetector : IDisposable
     {
         // Skews of half a degree or less count as none, which skips both the image rotation and
         // the mapping back.
-        _skewAngle = IsSmallSkewAngle(skewAngle) ? null : (float?)skewAngle;
+        _skewAngle = IsSmallSkewAngle(skewAngle) ? null : skewAngle;
         _correlationId = correlationId;
         _omrImage = new OmrImage(image, _skewAngle, _correlationId);
         _pagePart = pagePart;

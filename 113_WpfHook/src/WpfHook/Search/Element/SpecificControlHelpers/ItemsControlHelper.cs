@@ -19,7 +19,7 @@ namespace WpfHook.Search.Element.SpecificControlHelpers
             int idx = parent.Items.IndexOf(child);
             if (idx < 0)
                 idx = parent.ItemContainerGenerator.IndexFromContainer(child);
-            return idx < 0 ? (int?)null : idx;
+            return idx < 0 ? null : idx;
         }
 
         /// <summary>

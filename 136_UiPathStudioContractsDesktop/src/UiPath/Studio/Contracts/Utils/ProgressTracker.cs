@@ -24,7 +24,7 @@ namespace UiPath.Studio.Contracts.Utils
             _doneItems++;
             // The division happens in int before the cast, so the fraction is dropped; the
             // callback may be null and is then skipped.
-            _currentProgress?.Invoke((double)(_doneItems * 100 / _totalItems), null);
+            _currentProgress?.Invoke(_doneItems * 100 / _totalItems, null);
         }
     }
 }
