@@ -1,15 +1,49 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace UiPath.Studio.Contracts.Desktop.Solutions;
 
-/// <summary>
-/// Implementations refresh the panel on demand.
-/// </summary>
-public interface ISolutionResourcesPanel
+public sealed class Solution : IPersistableItem
 {
-    void ReloadPanel();
+    /// <summary>
+    /// Defaults to empty, not null, until assigned.
+    /// </summary>
+    public string Id { get; set; } = string.Empty;
+
+    public string Name { get; set; } = string.Empty;
+
+    public string? Description { get; set; }
+
+    public List<SolutionResource> Resources { get; set; } = new();
+
+    public List<SolutionProject> Projects { get; set; } = new();
+
+    /// <summary>
+    /// Excluded from JSON, so it never appears in saved files; it always mirrors Name.
+    /// </summary>
+    [JsonIgnore]
+    public string DisplayName => Name;
+
+    /// <summary>
+    /// Local, online and factory details are JSON-ignored, so they stay null after deserialization
+    /// and must be set again after loading.
+    /// </summary>
+    [JsonIgnore]
+    public string? FilePath { get; set; }
+
+    [JsonIgnore]
+    public string? Url { get; set; }
+
+    [JsonIgnore]
+    public string? FactoryId { get; set; }
 }
 
-public enum SolutionProjectType
+public interface ISolutionInfo
 {
-    Process,
-    WebApp
+    /// <summary>
+    /// Null means no online address is available.
+    /// </summary>
+    Task<string?> GetSolutionUrl(CancellationToken ct);
 }

@@ -1,20 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using UiPath.LanguageModel.Workflow.Models;
-using UiPath.LanguageModel.Workflow.Utils;
+using UiPath.LanguageModel.Workflow.TypeInferrence;
 
-namespace UiPath.LanguageModel.Workflow.Interfaces
+namespace UiPath.LanguageModel.Workflow.Interfaces;
+
+/// <summary>
+/// Resolves types not known statically, such as generic activity types named in the text format.
+/// </summary>
+internal interface IExternalTypeInferrer
 {
     /// <summary>
-    /// The external type inferrer is wrapping a serie of queries towards different resource types
+    /// The property models are passed in, so type arguments may be inferred from them.
     /// </summary>
-    internal interface IExternalTypeInferrer
-    {
-        /// <summary>
-        /// Returns null when no concrete type is found.
-        /// </summary>
-        Task<Type> TryResolveActivityType(string genericActivityTypeStr, IDictionary<string, ParameterModel> props, WorkflowDeserializerContext context);
-        /// <summary>
-        /// A null result means no job types could be inferred.
-        /// </summary>
-        Task<JitUtils.JobTypes?> TryResolveJobTypes(string processName, WorkflowDeserializerContext context);
-    }
+    Task<Type> TryResolveActivityType(string genericActivityTypeStr, IDictionary<string, ParameterModel> props, WorkflowDeserializerContext context);
+
+    /// <summary>
+    /// Returns null when the job types cannot be resolved.
+    /// </summary>
+    Task<JitUtils.JobTypes?> TryResolveJobTypes(string processName, WorkflowDeserializerContext context);
 }
