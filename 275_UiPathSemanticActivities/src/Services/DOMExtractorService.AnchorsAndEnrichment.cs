@@ -294,7 +294,7 @@ internal partial class DOMExtractorService : IDOMExtractorService
                 continue;
             }
 
-            // # WorkItem 283694 - Ignore Non-descriptive elements
+            // Ignore Non-descriptive elements
             // Ignore tag spans and parents
             if (!element.ElementTypeSource.IsDOMOrFrameworkBased()
                 && cache.GetChildren(element, f => f.IsInputFile()).Any())

@@ -188,7 +188,7 @@ public partial class TestCaseService
         switch (command)
         {
             case UpdateTestCase updateTestCase:
-                //TMH-3011 - fix forbidden exception - cannot update external test case
+                // fix forbidden exception - cannot update external test case
                 if (!updateTestCase.AllowExternalEntity && entity.ConnectorTestCaseId is { } connectorTestCaseId && connectorTestCaseId != Guid.Empty)
                 {
                     throw new CustomInvalidOperationException(
@@ -265,7 +265,7 @@ public partial class TestCaseService
     protected override Task OnBeforePatch(TestCaseEntity entity, ICommand command,
         JsonPatchDocument<TestCaseEntity> patch)
     {
-        //TMH-3011 - fix forbidden exception - cannot update external test case
+        // fix forbidden exception - cannot update external test case
         if (!GetContextDataOrDefault(AllowExternalEntityProperty, false)
             && entity.ConnectorTestCaseId is { } connectorTestCaseId
             && connectorTestCaseId != Guid.Empty)

@@ -33,7 +33,7 @@ public partial class TestSetService
     {
         if (entity.ExternalTestSetId.HasValue)
         {
-            //no need to remove x2x link, as the target test set is soft deleted (ADO-48724)
+            //no need to remove x2x link, as the target test set is soft deleted
             await _simpleServiceBus.Send<DeleteExternalTestSet>(new DeleteExternalTestSet
             {
                 Id = entity.Id,
