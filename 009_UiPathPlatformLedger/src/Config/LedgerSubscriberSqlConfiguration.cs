@@ -30,8 +30,6 @@ public class LedgerSubscriberSqlConfiguration : LedgerSubscriberConfig
         DeliveriesBatchSize = _defaultDeliveriesBatchSize;
         VisibleAfter = _defaultVisibleAfter;
         DbSchema = _defaultDbSchema;
-        // All instances built here share one static DlqOptions object, so changing its members on
-        // one config changes them for every config that kept the default.
         DlqOptions = _dlqOptions;
     }
 
@@ -62,7 +60,7 @@ public class LedgerSubscriberSqlConfiguration : LedgerSubscriberConfig
     public int DeliveriesBatchSize { get; set; }
     public string DbSchema { get; set; }
 
-    private static readonly LedgerSqlDlqOptions _dlqOptions = new();
+    private readonly LedgerSqlDlqOptions _dlqOptions = new();
 
     public string ToDebugLog()
     {

@@ -15,7 +15,7 @@ namespace UiPath.Platform.Ledger.Managers
     public class LedgerCleanerSqlBase : LedgerDisposableComponent, ILedgerCleaner
     {
         private readonly ILogger _logger;
-        private readonly CancellationTokenSource _stoppingCts = new CancellationTokenSource();
+        private CancellationTokenSource _stoppingCts = new CancellationTokenSource();
         protected volatile bool _started;
         private PeriodicTimer _timer;
         private Task _scanLedgerTask;
@@ -59,10 +59,12 @@ namespace UiPath.Platform.Ledger.Managers
             LoadConfig(this.ComponentId, Context, ConnectionString);
             _started = true;
 
-            if (_timer == null)
+            if (_timer == null || _stoppingCts.IsCancellationRequested)
             {
-                // The timer and scan loop are created once; the _timer null check keeps a second
-                // start from running a second loop.
+                // The timer and scan loop are created on the first start, and again with a new
+                // token on a start after a stop, whose cancelled token ended the old loop.
+                _timer?.Dispose();
+                _stoppingCts = new CancellationTokenSource();
                 _timer = new PeriodicTimer(CleanerConfig.PollInterval);
                 _scanLedgerTask = ScanLedgerAsync();
             }
@@ -74,15 +76,18 @@ namespace UiPath.Platform.Ledger.Managers
         {
             // Cancelling _stoppingCts makes WaitForNextTickAsync throw OperationCanceledException.
             // Nothing catches it here, so the scan task ends cancelled rather than throwing on
-            // StopAsync.
-            while (!_stoppingCts.IsCancellationRequested && await _timer.WaitForNextTickAsync(_stoppingCts.Token))
+            // StopAsync. The loop keeps its own timer and token, so an old loop still ending does
+            // not take over those of a later start.
+            var timer = _timer;
+            var stoppingToken = _stoppingCts.Token;
+            while (!stoppingToken.IsCancellationRequested && await timer.WaitForNextTickAsync(stoppingToken))
             {
-                if (_stoppingCts.IsCancellationRequested)
+                if (stoppingToken.IsCancellationRequested)
                 {
                     return;
                 }
 
-                await ScanLedgerForOldMessagesAsync(_stoppingCts.Token);
+                await ScanLedgerForOldMessagesAsync(stoppingToken);
             }
         }
 
@@ -200,8 +205,7 @@ namespace UiPath.Platform.Ledger.Managers
             }
 
             _logger.LogInformation("StopAsync - Stopping subscriber component id := {0} instance id := {1}", ComponentId, InstanceId);
-            // _stoppingCts is not replaced, so after a stop the old loop never restarts and _timer
-            // stays set.
+            // A later StartAsync replaces the cancelled _stoppingCts and _timer and starts a new loop.
             _started = false;
             _logger.LogInformation("LedgerCleanerBase::StopAsync - Stopped cleaner component id := {0} instance id := {1}", ComponentId, InstanceId);
             return LedgerTaskStatus.Success;

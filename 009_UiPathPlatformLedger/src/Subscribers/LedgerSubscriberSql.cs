@@ -20,7 +20,7 @@ namespace UiPath.Platform.Ledger.Subscribers
 
         private Task _scanLedgerTask;
         private Task _scanLedgerDlqTask;
-        private readonly CancellationTokenSource _stoppingCts = new CancellationTokenSource();
+        private CancellationTokenSource _stoppingCts = new CancellationTokenSource();
         private readonly ILogger _logger;
         private readonly ILedgerSqlManager _manager;
         /// <summary>
@@ -84,16 +84,24 @@ namespace UiPath.Platform.Ledger.Subscribers
             // _started is set before the loops begin, so their first IsStarted check passes.
             _started = true;
 
-            // The timers and scan loops are created only once. Calling StartAsync again reloads
-            // the config but does not restart the loops.
-            if (_timer == null)
+            // The timers and scan loops are created on the first start, and again with a new token
+            // on a start after a stop, whose cancelled token ended the old loops.
+            var restart = _stoppingCts.IsCancellationRequested;
+            if (restart)
             {
+                _stoppingCts = new CancellationTokenSource();
+            }
+
+            if (_timer == null || restart)
+            {
+                _timer?.Dispose();
                 _timer = new PeriodicTimer(Config.PollInterval);
                 _scanLedgerTask = ScanLedgerTaskAsync();
             }
 
-            if (_timerDlq == null)
+            if (_timerDlq == null || restart)
             {
+                _timerDlq?.Dispose();
                 _timerDlq = new PeriodicTimer(Config.DlqOptions.PollIntervalDlq);
                 _scanLedgerDlqTask = ScanLedgerDqlTaskAsync();
             }
@@ -169,13 +177,17 @@ namespace UiPath.Platform.Ledger.Subscribers
         /// </summary>
         private async Task ScanLedgerDqlTaskAsync()
         {
-            while (!_stoppingCts.IsCancellationRequested && await _timerDlq.WaitForNextTickAsync(_stoppingCts.Token))
+            // The loop keeps its own timer and token, so an old loop still ending does not take
+            // over those of a later start.
+            var timer = _timerDlq;
+            var stoppingToken = _stoppingCts.Token;
+            while (!stoppingToken.IsCancellationRequested && await timer.WaitForNextTickAsync(stoppingToken))
             {
-                if (_stoppingCts.IsCancellationRequested)
+                if (stoppingToken.IsCancellationRequested)
                 {
                     return;
                 }
-                await ScanForFailedMessagesInLedgerAsync(_stoppingCts.Token);
+                await ScanForFailedMessagesInLedgerAsync(stoppingToken);
             }
         }
         /// <summary>
@@ -184,13 +196,16 @@ namespace UiPath.Platform.Ledger.Subscribers
         /// </summary>
         private async Task ScanLedgerTaskAsync()
         {
-            while (!_stoppingCts.IsCancellationRequested && await _timer.WaitForNextTickAsync(_stoppingCts.Token))
+            // Keeps its own timer and token, as the DLQ loop does.
+            var timer = _timer;
+            var stoppingToken = _stoppingCts.Token;
+            while (!stoppingToken.IsCancellationRequested && await timer.WaitForNextTickAsync(stoppingToken))
             {
-                if (_stoppingCts.IsCancellationRequested)
+                if (stoppingToken.IsCancellationRequested)
                 {
                     return;
                 }
-                await ScanLedgerAsync(_stoppingCts.Token);
+                await ScanLedgerAsync(stoppingToken);
             }
         }
         private async Task ScanForFailedMessagesInLedgerAsync(

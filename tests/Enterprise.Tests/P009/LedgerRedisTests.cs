@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using UiPath.Platform.Ledger.Common;
@@ -165,6 +167,44 @@ namespace Enterprise.Tests.P009
 
             await Assert.ThrowsAsync<LedgerInvalidOperation>(() => new LedgerPubSub(NullLogger<LedgerPubSub>.Instance).StartAsync());
             Assert.Equal(LedgerTaskStatus.Fail, await new LedgerPubSub(NullLogger<LedgerPubSub>.Instance) { Enabled = true, Subscriber = subscriber }.StartAsync());
+        }
+
+        [Fact]
+        public void Each_bound_subscriber_config_keeps_its_own_dead_letter_settings()
+        {
+            var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["Orders:DlqOptions:BatchSizeDlq"] = "10",
+                ["Invoices:DlqOptions:BatchSizeDlq"] = "20",
+            }).Build();
+
+            var orders = configuration.GetSection("Orders").Get<LedgerSubscriberSqlConfiguration>();
+            var invoices = configuration.GetSection("Invoices").Get<LedgerSubscriberSqlConfiguration>();
+
+            Assert.Equal(10, orders.DlqOptions.BatchSizeDlq);
+            Assert.Equal(20, invoices.DlqOptions.BatchSizeDlq);
+        }
+
+        [Fact]
+        public async Task A_cleaner_started_again_after_a_stop_scans_again()
+        {
+            var log = new ListLogger();
+            var cleaner = new LedgerCleanerSqlBase(log, SqliteFactory.Instance)
+            {
+                ComponentId = "cleaner",
+                ConnectionString = "Data Source=:memory:",
+                Enabled = true,
+                CleanerConfig = new LedgerCleanerConfig { PollInterval = TimeSpan.FromMilliseconds(20) },
+            };
+
+            await cleaner.StartAsync();
+            await cleaner.StopAsync();
+            log.Lines.Clear();
+            Assert.Equal(LedgerTaskStatus.Success, await cleaner.StartAsync());
+            await Task.Delay(500);
+            await cleaner.StopAsync();
+
+            Assert.Contains(log.Lines, line => line.StartsWith("ScanLedgerForOldMessagesAsync -"));
         }
 
         [Fact]
