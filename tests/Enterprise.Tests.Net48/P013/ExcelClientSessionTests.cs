@@ -3,13 +3,17 @@ extern alias P053;
 
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Runtime.InteropServices;
 using System.Windows;
+using Moq;
 using P013::UiPath.Excel.Activities.Design.Business.AddInCommunication;
 using P013::UiPath.Excel.Activities.Design.Business.AddInContract;
 using P013::UiPath.Excel.Activities.Design.Client;
 using P013::UiPath.Excel.Activities.Design.Services;
 using P053::UiPath.Excel;
+using P053::UiPath.Excel.Activities.QuickHandle;
+using P053::UiPath.Excel.Contract;
 using Xunit;
 
 namespace Enterprise.Tests.P013
@@ -95,6 +99,23 @@ namespace Enterprise.Tests.P013
             _addIn.Selections.Enqueue(new SelectionResponse { Status = SelectionStatus.Ready, Sheet = "Data", Address = "A1:B3" });
             _timer.Tick();
             Assert.Equal(ExcelAddInSessionResult.SelectionDone, Assert.Single(_ended).Result);
+        }
+
+        [Fact]
+        public void A_table_appended_below_a_range_brings_no_second_header_row()
+        {
+            var sheets = new Mock<IWorksheetMetadataOperations>();
+            var workbook = new Mock<IExtendedWorkbook>();
+            workbook.Setup(w => w.WorksheetOperations).Returns(sheets.Object);
+            var factory = new Mock<IExtendedWorkbookFactory>();
+            factory.Setup(f => f.Create(It.IsAny<bool>())).Returns(workbook.Object);
+            var table = new DataTable();
+            table.Columns.Add("Name");
+            table.Rows.Add("Ann");
+
+            new RangeDataWriter(new ExcelClientSettings()).WriteDataTable(new WorkbookQuickHandle(factory.Object), table, "Data", "A1:B3", WriteDataTableMode.AppendRange);
+
+            sheets.Verify(s => s.AppendDataTable(table, It.Is<ExcelRangeInfo>(r => r.WorksheetName == "Data" && r.Address == "A1:B3"), true));
         }
 
         private sealed class FakeTimer : ITimer

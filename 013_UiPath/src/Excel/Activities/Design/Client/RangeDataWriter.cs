@@ -54,7 +54,7 @@ internal class RangeDataWriter : IRangeDataWriter
         }
 
         if (append)
-            workbook.WorksheetOperations.AppendDataTable(dataTable, rangeInfo, excludeHeaders: false); 
+            workbook.WorksheetOperations.AppendDataTable(dataTable, rangeInfo, excludeHeaders: true);
         else
         {
             // The sheet is selected first because WriteRange takes only a local address.

@@ -59,13 +59,6 @@ namespace UiPath.Excel.Activities.Design.Business.ProjectResources
                 // Both validations should be synchronized
                 if (resourceService is not null && string.IsNullOrEmpty(resourceService.GetResourceNameValidationError(_workflowId, _viewModel.NameForLater)))
                 {
-                    // Path and name are written only when the new name passes validation, so a
-                    // rejected rename leaves both untouched.
-                    string dynamicPath = _expressionResourceService.GenerateDynamicString(_viewModel.FilePath);
-
-                    _resource.Definition.Properties["WorkbookPath"]?
-                        .SetValue(ArgumentHelper.CreateInArgument<string>(dynamicPath));
-
                     // Each step is null-conditional, so a card without a body argument simply
                     // skips the name update.
                     var nameProperty = _resource.Definition.Properties["Body"]?.Value?.Properties["Argument"]?.Value?.Properties["Name"];
@@ -79,6 +72,12 @@ namespace UiPath.Excel.Activities.Design.Business.ProjectResources
                     resourceService.RenameResource(_workflowId, _resourceName, _viewModel.NameForLater);
                 }
             }
+
+            // The path is written whether or not the name changed.
+            string dynamicPath = _expressionResourceService.GenerateDynamicString(_viewModel.FilePath);
+
+            _resource.Definition.Properties["WorkbookPath"]?
+                .SetValue(ArgumentHelper.CreateInArgument<string>(dynamicPath));
 
             _resource.Definition.Properties["AutoSave"]?.SetValue(_viewModel.AutoSave);
 

@@ -264,9 +264,9 @@ namespace UiPath.Excel.Activities.Design.Business.ProjectResources.EditUi
 
         private void SetValidState(bool isValid)
         {
+            _isValid = isValid;
             _setIsValid?.Invoke(isValid);
             OnPropertyChanged(nameof(HasErrors));
-            _isValid = isValid;
         }
 
         /// <summary>
