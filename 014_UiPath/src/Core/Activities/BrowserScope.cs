@@ -118,7 +118,7 @@ namespace UiPath.Core.Activities
                             throw;
                         }
                         // update current element
-                        node = node.Find(new Selector(selectorString));
+                        node = node.Find(new Selector().FromString(SelectorSerializationFlags.ID, selectorString));
                     }
                 }
 

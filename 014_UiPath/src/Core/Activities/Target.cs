@@ -294,7 +294,7 @@ namespace UiPath.Core.Activities
                     if (!SelectorImprover.AskImproveSelector(fromSelector))
                         throw;
 
-                    return targetElement.FindFirst(scope, new Selector(fromSelector));                    
+                    return targetElement.FindFirst(scope, new Selector().FromString(SelectorSerializationFlags.ID, fromSelector));                    
                 }
             }
         }

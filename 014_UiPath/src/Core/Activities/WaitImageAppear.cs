@@ -97,8 +97,11 @@ namespace UiPath.Core.Activities
                                     // requested.
                                     node.Cancel += (out bool cancel) => { cancel = cancellationToken.IsCancellationRequested; };
                                     var reg = node.FindImage(image, acc, true);
-                                    node.ClippingRegion = reg;
-                                    return node;
+                                    if (reg != null)
+                                    {
+                                        node.ClippingRegion = reg;
+                                        return node;
+                                    }
                                 }
                             }
                         }

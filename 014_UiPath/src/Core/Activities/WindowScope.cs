@@ -98,7 +98,7 @@ namespace UiPath.Core.Activities
                             throw;
 
                         //If we reach here, it means the selector was improved and we should try again
-                        el = s.FindFirst(findType, new Selector(selectorString));
+                        el = s.FindFirst(findType, new Selector().FromString(SelectorSerializationFlags.ID, selectorString));
                     }
                 }
 
