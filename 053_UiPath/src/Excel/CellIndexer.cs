@@ -41,9 +41,10 @@ namespace UiPath.Excel
                 {
                     throw new ArgumentException(Activities.Properties.UiPath_Excel_Activities.RangeAddressIsNullOrEmpty, nameof(range));
                 }
+                ((Workbook)Parent.GetWorkbook()).SetSheet(_parentSheet);
                 var cell = MetadataOps.ReadCellWithMetadata<object>(range, rowOffset, 0);
-                // The address comes from the cell's metadata after the offset is applied, while
-                // the sheet comes from this indexer.
+                // The read is made on this indexer's sheet; the address comes from the cell's
+                // metadata after the offset is applied.
                 return new ExcelValue(cell.Value, cell.DisplayValue, Parent, new CellAddress(_parentSheet,cell.Metadata.Address));
             }
             set

@@ -47,6 +47,20 @@ namespace Enterprise.Tests.P053
         }
 
         [Fact]
+        public void A_cell_is_read_from_its_own_sheet_after_another_sheet_was_opened()
+        {
+            string current = null;
+            _workbook.Setup(w => w.SetSheet(It.IsAny<string>(), It.IsAny<bool>())).Callback<string, bool>((s, _) => current = s);
+            _cells.Setup(c => c.ReadCellWithMetadata<object>("A1", 0, 0))
+                .Returns(() => new CellValue<object>(current, current, new ExcelMetadata { Address = "A1" }));
+
+            var data = _handle.Sheet["Data"];
+            _ = _handle.Sheet["Other"];
+
+            Assert.Equal("Data", data.Cell["A1"].OriginalValue);
+        }
+
+        [Fact]
         public void A_closed_handle_refuses_a_read_instead_of_reopening_and_its_workbook_is_released()
         {
             _handle.OpenWorkbook();

@@ -36,7 +36,7 @@ public class InsertExcelChartX : ExcelBusinessActivity
     [LocalizedCategory(nameof(Resources.Input))]
     [LocalizedDisplayName(nameof(Resources.InsertExcelChartX_ChartTypeDisplayName))]
     [RequiredArgument]
-    public ExcelChartType ChartType { get; set; } = ExcelChartType.xlBarClustered;
+    public ExcelChartType ChartType { get; set; } = ExcelChartType.xlColumnClustered;
 
     /// <summary>
     /// Sizes and offsets are passed unchanged to the chart insert; only width and height are
