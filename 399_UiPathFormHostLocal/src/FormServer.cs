@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
-using H.Formatters;
+using UiPath.OutOfProcessUi.Common;
 using H.Pipes;
 using H.Pipes.Args;
 using Newtonsoft.Json.Linq;
@@ -52,7 +52,7 @@ namespace UiPath.Form.Host.Local
             _initialRenderDataReceived = new ManualResetEvent(false);
             _formShowReceived = new ManualResetEvent(false);
             var namedPipeName = string.Format(NamedPipeFormName, _processId);
-            _namedPipeServer = new PipeServer<FormRealTimeDataModel>(namedPipeName, new BinaryFormatter());
+            _namedPipeServer = new PipeServer<FormRealTimeDataModel>(namedPipeName, new PipeMessageFormatter<FormRealTimeDataModel>());
 
             _namedPipeServer.ClientConnected += (s, e) =>
             {

@@ -157,7 +157,7 @@ namespace UiPath.OutOfProcessUi.Common.Client
             ConLog.Write(@"Out Of Proc - Before Starting NP Server  - Start");
 
                 var name = String.Format(ServiceConfig.NamedPipeFormName, ProcessId);
-            _namedPipeClient = new PipeClient<FormRealTimeDataModel>(name, ".", null, new BinaryFormatter());
+            _namedPipeClient = new PipeClient<FormRealTimeDataModel>(name, ".", null, new PipeMessageFormatter<FormRealTimeDataModel>());
 
             var currentDomain = AppDomain.CurrentDomain;
             ResolveEventHandler handler =

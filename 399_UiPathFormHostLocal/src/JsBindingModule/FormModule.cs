@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using H.Formatters;
+using UiPath.OutOfProcessUi.Common;
 using H.Pipes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -140,7 +140,7 @@ namespace UiPath.Form.Host.Local.JsBindingModule
             {
                 ConLog.Write("Form Module - Before Creating NP Client - starts");
                 string FormServerPipeName = string.Format(NamedPipeFormProcessName, OutofprocProcessId);
-                _namedPipeServer = new PipeServer<FormUpdateDataModel>(FormServerPipeName, null);
+                _namedPipeServer = new PipeServer<FormUpdateDataModel>(FormServerPipeName, new PipeMessageFormatter<FormUpdateDataModel>());
                 _namedPipeServer.MessageReceived += (sender, e) =>
                 {
                     var msg = e.Message;

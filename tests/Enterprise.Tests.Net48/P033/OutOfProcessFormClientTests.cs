@@ -2,6 +2,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using H.Formatters;
 using H.Pipes;
@@ -104,6 +106,32 @@ namespace Enterprise.Tests.P033
                 Assert.True(render.Wait(Wait));
                 Assert.Null(render.Result);
             }
+        }
+
+        [Fact]
+        public async Task The_client_reads_no_other_type_than_the_form_message_from_the_pipe()
+        {
+            using (var host = new PipeServer<object>(string.Format(ServiceConfig.NamedPipeFormName, _hostId + 1), new BinaryFormatter()))
+            {
+                var connected = new ManualResetEventSlim();
+                host.ClientConnected += (sender, e) => connected.Set();
+                await host.StartAsync();
+                new MemoryMappedFormClient(Process.GetCurrentProcess(), _hostId + 1);
+                Assert.True(connected.Wait(Wait));
+
+                await host.WriteAsync(new OtherMessage());
+
+                Assert.False(OtherMessage.Read.Wait(TimeSpan.FromSeconds(2)));
+            }
+        }
+
+        [Serializable]
+        private sealed class OtherMessage
+        {
+            public static readonly ManualResetEventSlim Read = new ManualResetEventSlim();
+
+            [OnDeserialized]
+            private void OnRead(StreamingContext context) => Read.Set();
         }
 
         [Fact]

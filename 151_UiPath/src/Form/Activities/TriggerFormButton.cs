@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using UiPath.Form.ActivityLibrary.Contracts;
 using ResourcesRoot = UiPath.Form.Activities.Properties.UiPath_Form_Activities;
-using H.Formatters;
+using UiPath.OutOfProcessUi.Common;
 
 namespace UiPath.Form.Activities
 {
@@ -48,7 +48,7 @@ namespace UiPath.Form.Activities
         #region namedpipe
             var pipeName = string.Format(NamedPipeFormProcessName, processId);
 
-            using var pipeClient = new PipeClient<FormUpdateDataModel>(pipeName, timeout: null, formatter: new BinaryFormatter());
+            using var pipeClient = new PipeClient<FormUpdateDataModel>(pipeName, timeout: null, formatter: new PipeMessageFormatter<FormUpdateDataModel>());
             using var token = new CancellationTokenSource(TimeSpan.FromSeconds(TimeoutForNamedPipeConnectionSec));
             pipeClient.ConnectAsync(token.Token).GetAwaiter().GetResult();
             if (!pipeClient.IsConnected)
