@@ -15,7 +15,7 @@ namespace UiPath.Studio.Plugin.Workflow.Shared.Utilities
     /// </summary>
     public static class WorkflowInformationHelper
     {
-        private static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+        private static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None };
 
         /// <summary>
         /// Gives the arguments the display names and argument types that the workflow's information

@@ -225,7 +225,7 @@ namespace UiPath.Studio.Plugin.Workflow.WorkflowInfo.Services
                 {
                     return JsonParser.DeserializeObject<WorkflowInformation>(
                         _fileSystem.File.ReadAllText(jsonPath),
-                        TypeNameHandling.Auto);
+                        TypeNameHandling.None);
                 }
             }
             catch (Exception e)
