@@ -224,5 +224,31 @@ namespace Enterprise.Tests.P050
                 new StringContent($"{{\"userId\":\"{Guid.NewGuid()}\"}}", System.Text.Encoding.UTF8, "application/json"));
             Assert.Equal(System.Net.HttpStatusCode.BadRequest, missingCode.StatusCode);
         }
+
+        [Fact]
+        public async Task LoginAttempts_AreAnsweredOnlyToACallerAllowedOnTheUsersPartition()
+        {
+            var user = new ApplicationUser { Id = Guid.NewGuid(), UserName = "ann", NormalizedUserName = "ANN", Name = "Ann", IsActive = true };
+            using (var scope = _host.Services.CreateScope())
+            {
+                var application = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+                user.MasterPartitionId = application.Tenants.Single(t => t.Name == "default").PartitionId;
+                application.Users.Add(user);
+                application.SaveChanges();
+            }
+
+            foreach (var (client, scope, expected) in new[]
+            {
+                ("manager", "IdentityServerClientManagement", System.Net.HttpStatusCode.Unauthorized),
+                ("tenants", "TenantAuthorizationFullAccess", System.Net.HttpStatusCode.OK)
+            })
+            {
+                var token = await RequestTokenAsync(client + "-secret", client, scope);
+                _client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                    "Bearer", (string)JObject.Parse(await token.Content.ReadAsStringAsync())["access_token"]);
+
+                Assert.Equal(expected, (await _client.GetAsync($"/identity/api/User/{user.Id}/loginAttempts")).StatusCode);
+            }
+        }
     }
 }

@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 using UiPath.IdentityServer.Application.Filtering;
 using UiPath.IdentityServer.Application.Services.Interfaces;
 using UiPath.IdentityServer.Web.Application.Dto;
+using UiPath.IdentityServer.Web.Application.Errors;
 using UiPath.IdentityServer.Web.Application.QueryFilters;
 using UiPath.IdentityServer.Web.Attributes;
 
@@ -15,13 +16,16 @@ namespace UiPath.IdentityServer.Web.Controllers.API
     [ApiController]
     [ValidateModel]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    public class UserLoginAttemptController : BaseApiController
+    public class UserLoginAttemptController : PartitionAuthorizationBaseApiController
     {
         private readonly IAuditService _auditService;
+        private readonly IUserService _userService;
 
-        public UserLoginAttemptController(IAuditService auditService, IMapper mapper) : base(mapper)
+        public UserLoginAttemptController(IAuthorizationService authorizationService, IAuditService auditService, IUserService userService,
+            IPartitionService partitionService, IMapper mapper) : base(authorizationService, partitionService, mapper)
         {
             _auditService = auditService;
+            _userService = userService;
         }
 
         [HttpGet("loginAttempts")]
@@ -42,14 +46,23 @@ namespace UiPath.IdentityServer.Web.Controllers.API
                 };
             }
 
-            var userLoginAttempts = await _auditService.GetLoginAttemptsAsync(
-                userId,
-                userSID,
-                Mapper.Map<PagingOptions>(pagingOptions),
-                Mapper.Map<SortOptions>(sortOptions),
-                since);
+            var user = await _userService.GetUserAsync(userId);
+            if (user is null)
+            {
+                return NotFound(ApiError.EntityNotFound());
+            }
 
-            return OkOrNotFound(Mapper.Map<PagedResultDto<UserLoginAttemptDto>>(userLoginAttempts));
+            return await AuthorizePartitionAsync(async () =>
+            {
+                var userLoginAttempts = await _auditService.GetLoginAttemptsAsync(
+                    userId,
+                    userSID,
+                    Mapper.Map<PagingOptions>(pagingOptions),
+                    Mapper.Map<SortOptions>(sortOptions),
+                    since);
+
+                return OkOrNotFound(Mapper.Map<PagedResultDto<UserLoginAttemptDto>>(userLoginAttempts));
+            }, user.MasterPartitionId);
         }
     }
 }
