@@ -293,4 +293,26 @@ public sealed class RbacTests : IDisposable
         await projectFilter.OnAuthorizationAsync(bypassed);
         Assert.Null(bypassed.Result);
     }
+
+    [Fact]
+    public async Task EarlierServiceSet_ListsOnlyTheCurrentTenantsHoldersOfARole()
+    {
+        var db = new UiPath.Platform.Rbac.Persistance.RbacDbContext(new DbContextOptionsBuilder().UseSqlite(_connection).Options);
+        var role = new UiPath.Platform.Rbac.Domain.RoleEntity { Id = Guid.NewGuid(), Name = "Project Owner", ResourceType = "Project" };
+        db.Add(role);
+        foreach (var tenant in new[] { _context.TenantId, Guid.NewGuid() })
+            db.Add(new UiPath.Platform.Rbac.Domain.ResourceUserRoleEntity
+            {
+                Id = Guid.NewGuid(), RoleId = role.Id, ResourceType = "Project", ResourceId = _project,
+                UserOrGroupId = Guid.NewGuid(), UserType = IdentityObjectType.User, TenantId = tenant
+            });
+        await db.SaveChangesAsync();
+        var mapper = new MapperConfiguration(mc => mc.AddProfile<UiPath.Platform.Rbac.Service.Mapping.RbacMappingProfile>()).CreateMapper();
+        var rbac = new UiPath.Platform.Rbac.Service.Impl.RbacService(_context, db, mapper, null,
+            new UiPath.Platform.Rbac.Service.Impl.RolesService(_context, db, mapper));
+
+        var owners = await rbac.GetEntitiesWithARoleAsync(new[] { _project }, "Project Owner", "Project");
+
+        Assert.Equal(_context.TenantId, Assert.Single(owners).TenantId);
+    }
 }

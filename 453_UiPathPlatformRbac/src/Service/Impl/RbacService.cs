@@ -167,7 +167,7 @@ namespace UiPath.Platform.Rbac.Service.Impl
         }
 
         /// <summary>
-        /// This filter has no tenant condition, so matching rows come from every tenant.
+        /// Only rows of the current tenant are matched.
         /// </summary>
         public async Task<IEnumerable<ResourceUserRoleDto>> GetEntitiesWithARoleAsync(IEnumerable<Guid> entityGuidList, string roleName, string resourceType)
         {
@@ -176,7 +176,8 @@ namespace UiPath.Platform.Rbac.Service.Impl
             var query = GetQueryable()
                 .Where(x => entityGuidList.Contains(x.ResourceId))
                 .Where(x => x.RoleId == role.Id)
-                .Where(x => x.ResourceType == resourceType);
+                .Where(x => x.ResourceType == resourceType)
+                .Where(x => x.TenantId == _rbacContext.TenantId);
 
             var result = await query.ToArrayAsync(CancellationToken);
             return _mapper.Map<IEnumerable<ResourceUserRoleDto>>(result);

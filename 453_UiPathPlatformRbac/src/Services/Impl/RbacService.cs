@@ -298,8 +298,7 @@ public class RbacService : RbacBaseEntityService<ResourceUserRoleEntity, Resourc
     }
 
     /// <summary>
-    /// This query has no tenant filter, so rows from any tenant that match the resource ids are
-    /// returned.
+    /// Rows of other tenants are left out by the context's tenant query filter.
     /// </summary>
     public async Task<IEnumerable<ResourceUserRoleDto>> GetEntitiesWithARoleAsync(IEnumerable<Guid> entityGuidList,
         string roleName, string resourceType)
