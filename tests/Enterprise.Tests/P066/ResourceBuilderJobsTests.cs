@@ -93,6 +93,17 @@ public class ResourceBuilderJobsTests
     }
 
     [Fact]
+    public async Task ValidateResourceDefinition_TellsAReadableResourceFileFromABrokenOne()
+    {
+        using var host = new ResourceBuilderHost();
+        var builder = (UiPath.ResourceBuilder.SolutionBuilder)await host.OpenAsync(Guid.NewGuid());
+        var valid = "{\"key\":\"Finance.asset.Rate\",\"name\":\"Rate\",\"kind\":\"asset\",\"apiVersion\":\"orchestrator/v1\",\"spec\":{}}";
+
+        Assert.True((await builder.ValidateResourceDefinitionAsync(new MemoryStream(Encoding.UTF8.GetBytes(valid)))).IsValid);
+        Assert.False((await builder.ValidateResourceDefinitionAsync(new MemoryStream(Encoding.UTF8.GetBytes("{not json")))).IsValid);
+    }
+
+    [Fact]
     public async Task PublishLocations_AreReadFromTheSolutionsService()
     {
         using var host = new ResourceBuilderHost(connected: true);

@@ -26,7 +26,7 @@ public class ValidateResourceDefinitionRequestHandler(IJsonSerializerFactory jso
             // afterwards.
             using var sr = new StreamReader(request.ResourceFile);
             var solutionContent = await sr.ReadToEndAsync(cancellationToken);
-            var solutionDefinition = _caseInsensitiveSerializer.Deserialize<SolutionDefinition>(solutionContent);
+            var solutionDefinition = _caseInsensitiveSerializer.Deserialize<ResourceDefinition>(solutionContent);
 
             // A parse that yields null counts as invalid, like a parse error.
             if (solutionDefinition is null)
