@@ -48,7 +48,16 @@ namespace System.Activities.DesignViewModels
                 settings.AddSettings(item);
             }
 
-            return CreateDesignFilterBase(settings);
+            var model = CreateDesignFilterBase(settings);
+
+            foreach (var group in _groups)
+            {
+                // The criteria of this builder are not in the groups' clones, so the groups are
+                // built with this filter's settings.
+                model.Groups!.Add(group.CreateDesignFilterBase(settings));
+            }
+
+            return model;
         }
 
         public CriteriaBuilder AddCriteria<T>(T field)
