@@ -65,6 +65,21 @@ namespace Enterprise.Tests.P104
         }
 
         [Fact]
+        public async Task Saving_RollsTheEntityBack_WhenItsLedgerRowFails()
+        {
+            using var host = LedgerHost.Build(LedgerHost.Config());
+            using var connection = LedgerHost.OpenDatabase();
+            using var context = ShopContext.Open(host, connection);
+            // The database refuses the Create row, so the second save inside the transaction fails.
+            context.Database.ExecuteSqlRaw("CREATE TRIGGER RefuseLedger BEFORE INSERT ON Ledger BEGIN SELECT RAISE(ABORT, 'refused'); END");
+
+            context.Orders.Add(new Order { Name = "first" });
+            await Assert.ThrowsAsync<DbUpdateException>(() => context.SaveChangesAsync());
+
+            Assert.Equal(0, await context.Orders.AsNoTracking().CountAsync());
+        }
+
+        [Fact]
         public void Factory_ComposesAPubSubFromItsConfiguredParts()
         {
             using var host = LedgerHost.Build(LedgerHost.Config());

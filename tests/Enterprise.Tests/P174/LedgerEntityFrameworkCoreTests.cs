@@ -88,6 +88,21 @@ public sealed class LedgerEntityFrameworkCoreTests : IDisposable
     }
 
     [Fact]
+    public async Task SaveChanges_RollsTheEntityBack_WhenItsLedgerRowFails()
+    {
+        LedgerFactory.ConfigureLedgerTypes(new ServiceCollection().AddLogging());
+        using var db = NewContext(new LedgerFactory(Options.Create(Config(true))));
+        db.Database.EnsureCreated();
+        // The database refuses the created row, so the second save inside the transaction fails.
+        db.Database.ExecuteSqlRaw("CREATE TRIGGER RefuseLedger BEFORE INSERT ON Ledger BEGIN SELECT RAISE(ABORT, 'refused'); END");
+
+        db.Robots.Add(new Robot { Id = 7, Name = "r7" });
+        await Assert.ThrowsAsync<DbUpdateException>(() => db.SaveChangesAsync());
+
+        Assert.Equal(0, await db.Robots.AsNoTracking().CountAsync());
+    }
+
+    [Fact]
     public void Factory_HandsOutConfiguredComponentsById()
     {
         LedgerFactory.ConfigureLedgerTypes(new ServiceCollection().AddLogging());

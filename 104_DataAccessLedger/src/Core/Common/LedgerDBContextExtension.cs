@@ -124,6 +124,7 @@ namespace DataAccess.Ledger.Core.Common
                 }
                 // This second save stores the Create rows in the same transaction as the entities.
                 await saveChanges.Invoke(cancellationToken);
+                tw.Complete();
             }
             // Publishing starts only after the transaction wrapper is disposed, so subscribers are
             // told only about saved changes.

@@ -10,6 +10,7 @@ namespace DataAccess.Ledger.Core.Common
     {
         DbContext _context;
         bool _ownTrans;
+        bool _completed;
         public LedgerTransactionWrapper(DbContext context)
         {
             this._context = context;
@@ -24,12 +25,26 @@ namespace DataAccess.Ledger.Core.Common
             }
         }
         /// <summary>
-        /// Commit happens on Dispose even when the using block exited through an exception.
+        /// Called at the end of the using block, so that Dispose commits the work.
+        /// </summary>
+        public void Complete()
+        {
+            _completed = true;
+        }
+        /// <summary>
+        /// Commit happens on Dispose only after Complete; a using block that exited through an
+        /// exception has the transaction rolled back.
         /// </summary>
         public void Dispose()
         {
             if (_ownTrans)
             {
+                if (!_completed)
+                {
+                    // Disposing the uncommitted transaction rolls it back.
+                    _context.Database.CurrentTransaction.Dispose();
+                    return;
+                }
                 try
                 {
                     _context.Database.CurrentTransaction.Commit();

@@ -155,6 +155,7 @@ namespace UiPath.Platform.Ledger.Core.Common
                 // The second save writes the ledger rows queued by the provider, inside the same
                 // transaction as the business changes.
                 await saveChanges(cancellationToken);
+                ledgerTransaction.Complete();
             }
 
             // Publishing happens after the transaction scope is disposed, so subscribers only see

@@ -11,6 +11,7 @@ namespace UiPath.Platform.Ledger.Core.Common
     {
         private DbContext _context;
         private bool _ownTrans;
+        private bool _completed;
 
         public LedgerTransactionWrapper(DbContext context)
         {
@@ -27,10 +28,29 @@ namespace UiPath.Platform.Ledger.Core.Common
             }
         }
 
+        /// <summary>
+        /// Called at the end of the using block, so that Dispose commits the work.
+        /// </summary>
+        public void Complete()
+        {
+            _completed = true;
+        }
+
+        /// <summary>
+        /// Commits only after Complete; a using block that exited through an exception has the
+        /// transaction rolled back.
+        /// </summary>
         public void Dispose()
         {
             if (_ownTrans)
             {
+                if (!_completed)
+                {
+                    // Disposing the uncommitted transaction rolls it back.
+                    _context.Database.CurrentTransaction.Dispose();
+                    return;
+                }
+
                 // Note that this is a unique example for MS Sql Server where transaction should be commited or rolled back    
                 try
                 {
