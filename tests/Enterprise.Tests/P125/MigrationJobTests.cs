@@ -7,11 +7,14 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.BackgroundTasks;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Commands;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.DTOs;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.Enums;
+using UiPath.TestManagementHub.ProjectMigration.Abstractions.MigrationProcessorInterfaces;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.RequestModels;
 using UiPath.TestManagementHub.ProjectMigration.Abstractions.ServiceInterfaces;
+using UiPath.TestManagementHub.ProjectMigration.MigrationProcessors.Export;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
 using Xunit;
 using Tm = UiPath.TestManagementHub.TestManagement.Abstractions.DTOs;
@@ -110,6 +113,23 @@ public sealed class MigrationJobTests : IDisposable
 
         using var zip = ZipFile.OpenRead(package);
         Assert.Equal("Shop/Web", (string)Entry(zip, "manifest.json")["project"]["name"]);
+    }
+
+    [Fact]
+    public async Task An_export_job_is_still_running_once_its_test_steps_are_written()
+    {
+        var job = await _host.CreateJobAsync(MigrationJobType.Export, _source, ExportOptions());
+        var context = new ProjectMigrationBackgroundTaskContext
+        {
+            MigrationJobTempDirectory = Path.Combine(_host.StorageRoot, "run"),
+            Manifest = new ManifestDto { ObjectCountDetails = new ObjectCountsDto(), SchemaVersion = "1.0.0" },
+        };
+
+        await _host.Get<IProjectMigrationProcessor<ExportTestStepsProcessor>>().Process(job, context);
+
+        // more steps follow (requirements, manifest, package), so the job is not completed yet
+        Assert.Equal(1, context.Manifest.ObjectCountDetails.TestSteps);
+        Assert.Equal(MigrationJobStatus.InProgress, (await _host.GetJobAsync(job.Id)).Status);
     }
 
     private async Task<ProjectMigrationJobDto> ImportAsync(string package, Guid target, MigrationJobType type = MigrationJobType.Import)

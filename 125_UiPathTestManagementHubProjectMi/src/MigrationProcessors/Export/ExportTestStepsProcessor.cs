@@ -40,7 +40,7 @@ public class ExportTestStepsProcessor(IProjectExportUtilities<ExportTestStepsPro
         await ProjectMigrationJobService.UpdateJobAsync(new UpdateProjectMigrationJob
         {
             Id = migrationJob.Id,
-            Status = MigrationJobStatus.Completed,
+            Status = MigrationJobStatus.InProgress,
         });
 
         try
