@@ -80,7 +80,7 @@ namespace UiPath.Orchestrator.Application.Audit
                 {
                     return;
                 }
-                else if (entry.Action == AuditAction.Update)
+                else if (entry.Action == AuditAction.Update && existingEntry.Action != AuditAction.Create)
                 {
                     // Created followed by Updated stays Created; only a non-Created earlier action
                     // is overwritten by Updated.

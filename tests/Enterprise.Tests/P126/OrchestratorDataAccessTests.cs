@@ -16,11 +16,14 @@ using UiPath.Orchestrator.Analytics.EntityFramework.EntityFramework;
 using UiPath.Orchestrator.Analytics.EntityFramework.Migrations;
 using UiPath.Orchestrator.Application.Interfaces;
 using UiPath.Orchestrator.Configuration;
+using UiPath.Orchestrator.Core.Audit;
+using UiPath.Orchestrator.Core.Audit.Configuration;
 using UiPath.Orchestrator.Core.Exceptions;
 using UiPath.Orchestrator.Core.Model;
 using UiPath.Orchestrator.Core.Model.Templates;
 using UiPath.Orchestrator.DataAccess.Common;
 using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework;
+using UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers;
 using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.Factory;
 using UiPath.Orchestrator.DataAccess.EntityFramework.Migrations.SeedData;
 using UiPath.Orchestrator.Packages;
@@ -380,6 +383,22 @@ public sealed class OrchestratorDataAccessTests : IDisposable
             db.Notes.Add(new FolderNote { Text = "where?" });
             Assert.Throws<BadRequestException>(() => db.SaveChanges());
         }
+    }
+
+    [Fact]
+    public void An_unchanged_primary_entity_is_kept_as_the_audits_context_entry()
+    {
+        using var db = new FolderNotesContext(_connectionString);
+        db.Notes.Attach(new FolderNote { Id = 7, Text = "mine", OrganizationUnitId = 10 });
+        var component = new AuditorComponentConfigurator();
+        component.SetPrimaryEntity<FolderNote>(n => n.Id, n => n.Text);
+
+        var entries = AuditorDbContextParser.GetAuditorUnchangedEntries(AuditorDbContextParser.GetAuditorDbEntityEntries(db),
+            component, new AuditorConfiguration(), new AuditorInfo());
+
+        var entry = Assert.Single(entries);
+        Assert.Equal((UiPath.Orchestrator.DataContracts.AuditAction.None, 7L, true, "mine"), (entry.Action, entry.EntityId.Value, entry.IsPrimary, entry.DisplayName));
+        Assert.Equal(10L, (long)entry.Values["OrganizationUnitId"]);
     }
 
     [Fact]

@@ -75,6 +75,22 @@ public class AuditAndKibanaTests
         Assert.Equal(new long?[] { 3 }, store.Entries[1].Entries.Select(e => e.EntityId));
     }
 
+    [Fact]
+    public async Task An_entity_created_then_updated_in_one_auditor_stays_created_and_a_later_update_stays_updated()
+    {
+        var store = new RecordingAuditStore();
+        var auditor = new Auditor(new AuditorInfo { Action = AuditAction.Update }, new AuditorConfiguration(), store);
+
+        auditor.InsertEntry(Entry(1, AuditAction.Create, "Name", "a"));
+        auditor.InsertEntry(Entry(1, AuditAction.Update, "Name", "b"));
+        auditor.InsertEntry(Entry(2, AuditAction.None, "Name", "x"));
+        auditor.InsertEntry(Entry(2, AuditAction.Update, "Name", "y"));
+        await auditor.CommitAsync();
+
+        var entries = Assert.Single(store.Entries).Entries;
+        Assert.Equal(new[] { (AuditAction.Create, "b"), (AuditAction.Update, "y") }, entries.Select(e => (e.Action, (string)e.Values["Name"])));
+    }
+
     private sealed class KibanaSetup
     {
         public string KibanaUri { get; set; } = "https://kibana.local";

@@ -143,8 +143,6 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers
                 }
 
                 var typeConfigurator = config.GetConfigurationForType(type);
-                // AuditAction.None always makes ToAuditorEntry throw, so this call raises an
-                // exception for every unchanged entry that is not ignored.
                 var auditorEntry = entry.ToAuditorEntry(AuditAction.None, componentConfig, typeConfigurator, info.UseEntityTenantId);
 
                 if (auditorEntry.IsPrimary || !string.IsNullOrWhiteSpace(auditorEntry.DisplayName))
@@ -157,8 +155,8 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers
         }
 
         /// <summary>
-        /// Create and Update read CurrentValues and Delete reads OriginalValues. Any other action
-        /// throws before any values are collected.
+        /// Create, Update and None (an unchanged entry) read CurrentValues and Delete reads
+        /// OriginalValues. Any other action throws before any values are collected.
         /// </summary>
         public static AuditorEntry ToAuditorEntry(this DbEntityEntry entityEntry, AuditAction action, IAuditorComponentConfigurator componentConfigurator = null, IAuditorTypeConfigurator typeConfigurator = null, bool useEntityTenantId = false)
         {
@@ -179,12 +177,12 @@ namespace UiPath.Orchestrator.DataAccess.EntityFramework.EntityFramework.Helpers
             {
                 case AuditAction.Create:
                 case AuditAction.Update:
+                case AuditAction.None:
                     values = entityEntry.CurrentValues;
                     break;
                 case AuditAction.Delete:
                     values = entityEntry.OriginalValues;
                     break;
-                case AuditAction.None:
                 default:
                     throw new LocalizedException(ErrorCode.InvalidArgument, LocalizableMessage.Create("InvalidArgument", "action"));
             }
