@@ -78,8 +78,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
             var predefTypes = invok.Expression.ChildNodes().OfType<PredefinedTypeSyntax>().FirstOrDefault();
             var allIndentifiers = invok.Expression.ChildNodes().OfType<IdentifierNameSyntax>().ToArray();
             string firstIndentifier = allIndentifiers.LastOrDefault()?.Identifier.ValueText;
-            // IsNumeric is matched on the last identifier, so both "IsNumeric(x)" and
-            // "Something.IsNumeric(x)" are caught, and it overrides the first identifier.
+            // The last identifier is the called method's name, so both "IsNumeric(x)" and
+            // "Something.IsNumeric(x)" are caught, as is "x.StartsWith(y)".
             if (allIndentifiers.LastOrDefault()?.Identifier.ValueText == "IsNumeric")
             {
                 firstIndentifier = "IsNumeric";

@@ -96,8 +96,8 @@ namespace UiPath.Studio.Plugin.Workflow.CodeAnalysis
         }
 
         /// <summary>
-        /// An IsNumeric name anywhere at the end of the access wins over the first identifier, so
-        /// x.IsNumeric is classed as IsNumeric, not by its first name.
+        /// The call is classed by the last identifier, the called method's name, so x.Contains(y) is
+        /// classed as Contains and x.IsNumeric as IsNumeric, not by the receiver's name.
         /// </summary>
         public static ConditionNode GetModel(this InvocationExpressionSyntax invok)
         {
