@@ -10,4 +10,7 @@ public interface IModelChangeSubscribeService
 
     /// <summary>Removes every callback registered for the item.</summary>
     void RemoveAllCallbacks(ModelItem parent);
+
+    /// <summary>Removes one callback registered for the item; the item's other callbacks stay.</summary>
+    void RemoveChildModelChangeCallback(ModelItem parent, Action<ModelChangeInfo> callback);
 }

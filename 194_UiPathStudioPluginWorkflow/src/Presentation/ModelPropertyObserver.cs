@@ -89,9 +89,9 @@ namespace UiPath.Studio.Plugin.Workflow.Presentation
         {
             if (_propertyParentModelItem != null)
             {
-                // This removes every callback registered on the parent item, including callbacks
-                // added by other code.
-                _propertyChangedObserver?.RemoveAllCallbacks(_propertyParentModelItem);
+                // Only this observer's callback is removed; other observers of the same parent item
+                // keep theirs.
+                _propertyChangedObserver?.RemoveChildModelChangeCallback(_propertyParentModelItem, HandleChildModelChanged);
                 // Cleared so that a second Dispose does nothing.
                 _propertyParentModelItem = null;
             }

@@ -35,14 +35,13 @@ internal sealed class WorkflowFileValidatorService : IWorkflowFileValidatorServi
         var validateResult = await ValidateWithCaching(filePath, validationSettings, cancellationToken);
         var (valid, errorSources) = validateResult;
 
+        // Stale errors for this file are cleared first, so a now-valid file loses its old ones too.
+        await _errorsService.RemoveErrors(filePath);
+
         if (valid)
         {
             return new ItemValidationResult(true, null, false);
         }
-
-        // Stale errors for this file are cleared only when new ones are about to be added; a valid
-        // result leaves the list untouched.
-        await _errorsService.RemoveErrors(filePath);
         
         errorSources.ForEach(_errorsService.AddError);
 

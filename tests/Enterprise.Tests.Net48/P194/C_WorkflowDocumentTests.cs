@@ -6,6 +6,7 @@ using Moq;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Plugin.Workflow;
 using UiPath.Studio.Plugin.Workflow.Shared.Validation;
+using UiPath.Studio.Plugin.Workflow.Validation;
 using Xunit;
 
 namespace Enterprise.Tests.P194
@@ -57,6 +58,26 @@ namespace Enterprise.Tests.P194
 
             Assert.True(document.IsReadOnly);
             Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public async Task A_file_fixed_since_its_last_validation_leaves_no_old_errors_in_the_list()
+        {
+            var listed = new List<ErrorSource>();
+            var errors = new Mock<IErrorsService>();
+            errors.Setup(e => e.AddError(It.IsAny<ErrorSource>())).Callback<ErrorSource>(listed.Add);
+            errors.Setup(e => e.RemoveErrors(It.IsAny<string>())).Returns<string>(path => Task.FromResult(listed.RemoveAll(e => e.File == path)));
+            var validator = new Mock<IWorkflowFileValidator>();
+            validator.SetupSequence(v => v.Validate(It.IsAny<CancellationToken>()))
+                .ReturnsAsync((false, new[] { new ErrorSource("Missing activity", "Main.xaml") }))
+                .ReturnsAsync((true, new ErrorSource[0]));
+            var service = new WorkflowFileValidatorService(() => errors.Object, (path, settings) => validator.Object, null, new Mock<IValidationCacheService>().Object);
+
+            Assert.False((await service.ValidateFileAsync("Main.xaml", new ValidationSettings(), CancellationToken.None)).IsValid);
+            Assert.Single(listed);
+
+            Assert.True((await service.ValidateFileAsync("Main.xaml", new ValidationSettings(), CancellationToken.None)).IsValid);
+            Assert.Empty(listed);
         }
     }
 }

@@ -41,6 +41,7 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
     }
 
     private void OnLoaded ( object sender, RoutedEventArgs e ) {
+      (this.DataContext as SimpleExpressionTextViewModel)?.Reattach();
       DependencyObject d = sender as DependencyObject;
       int maxLoops = 0;
       // Walks up at most MaxPropertyInspectorParentLookup parents; the pre-increment makes the
@@ -105,7 +106,8 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
     }
 
     /// <summary>
-    /// The view model is disposed on unload so its model-item event handlers do not keep it alive.
+    /// The view model is disposed on unload so its model-item event handlers do not keep it alive;
+    /// OnLoaded adds them back when the view is shown again.
     /// </summary>
     private void OnUnloaded ( object sender, RoutedEventArgs e ) {
       (this.DataContext as IDisposable)?.Dispose();

@@ -193,6 +193,22 @@ namespace UiPath.Studio.Plugin.Workflow.ExpressionEditor.ExpressionTextBoxEnhanc
       if ( _currentTextExpressionModelItem != null ) {
         _currentTextExpressionModelItem.PropertyChanged -= CurrentTextExpressionModelItem_PropertyChanged;
       }
+      _disposed = true;
+    }
+
+    private bool _disposed;
+
+    /// <summary>
+    /// Undoes Dispose when the view is loaded again: the handlers are added back and the preview
+    /// is refreshed for changes made meanwhile.
+    /// </summary>
+    public void Reattach () {
+      if ( !_disposed ) return;
+      _disposed = false;
+      _ownerActivity.PropertyChanged += OwnerActivityPropertyChanged;
+      UpdateCachedProperty();
+      UpdateReferenceToExpression();
+      UpdateText();
     }
   }
 }
