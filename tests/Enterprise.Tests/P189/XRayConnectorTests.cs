@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Enterprise.Tests.P046;
 using Enterprise.Tests.P091;
 using UiPath.Scheduler.FluentMigrator.SqlServer;
 using FluentMigrator;
@@ -10,12 +11,19 @@ using FluentMigrator.Infrastructure;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Enums;
+using UiPath.TestManagementHub.Common.Exceptions;
+using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.Enums;
+using UiPath.TestManagementHub.SimpleServiceBus;
+using UiPath.TestManagementHub.SimpleServiceBus.Messages;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+using UiPath.TestManagementHub.TestManagement.Abstractions.Events;
 using UiPath.TestManagementHub.WebApiCommon;
 using UiPath.TestManagementHub.WebApiCommon.Service;
 using UiPath.TestManagementHub.XRay.Connector;
@@ -25,6 +33,8 @@ using UiPath.TestManagementHub.XRay.Connector.Payloads.Commands;
 using UiPath.TestManagementHub.XRay.Connector.Persistence;
 using UiPath.TestManagementHub.XRay.Connector.Services;
 using UiPath.TestManagementHub.XRay.Connector.Services.Impl;
+using UiPath.TestManagementHub.XrayServer.Connector.Controllers;
+using UiPath.TestManagementHub.XrayServer.Connector.Handler;
 using Xunit;
 
 namespace Enterprise.Tests.P189;
@@ -135,6 +145,35 @@ public class XRayConnectorTests : IDisposable
         new UiPath.TestManagementHub.XRay.Connector.Persistence.Migrations.Migration_202005191040_Xray_Initial().GetDownExpressions(context);
 
         Assert.Equal("UC_Token", context.Expressions.OfType<DeleteConstraintExpression>().Single().Constraint.ConstraintName);
+    }
+
+    /// <summary>
+    /// Settings that Xray refuses are not kept, and the app is not told to turn the connector's
+    /// capabilities on for them.
+    /// </summary>
+    [Fact]
+    public async Task Settings_that_xray_refuses_send_no_capabilities_to_the_app()
+    {
+        await using var host = XrayServerConnectorTests.ServerHost();
+        await host.ServeAsync((_, path) => path.Contains("/raven/") ? (401, "no") : (200, "{\"id\":\"1\",\"key\":\"XR\"}"));
+        var sent = new List<RawMessage>();
+        host.Provider.GetRequiredService<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(sent));
+        var id = Guid.NewGuid();
+        await host.InScopeAsync(s => s.GetRequiredService<XrayServerConnectionHandler>().Handle(new ConnectorCreated { Id = id, Type = "XrayServer", ProjectId = host.ProjectId }));
+
+        await Assert.ThrowsAsync<ConnectorConfigurationException>(() => host.InScopeAsync(s => ActivatorUtilities.CreateInstance<XrayServerConnectorController>(s)
+            .CreateConfiguration(id, JObject.FromObject(new { serverUrl = host.Url, username = "ann", password = "bad", projectKey = "XR" }))));
+
+        Assert.DoesNotContain(sent, m => m.MessageType == typeof(UpdateConnectorCapabilities).ToString());
+    }
+
+    private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
+    {
+        public Task Handle(RawMessage message)
+        {
+            messages.Add(message);
+            return Task.CompletedTask;
+        }
     }
 
     private sealed class FormConnector : XRayConnectorBase
