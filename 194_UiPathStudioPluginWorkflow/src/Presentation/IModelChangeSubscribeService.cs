@@ -8,9 +8,6 @@ public interface IModelChangeSubscribeService
 {
     void AddChildModelChangeCallaback(ModelItem parent, Action<ModelChangeInfo> callback);
 
-    /// <summary>Removes every callback registered for the item.</summary>
-    void RemoveAllCallbacks(ModelItem parent);
-
     /// <summary>Removes one callback registered for the item; the item's other callbacks stay.</summary>
     void RemoveChildModelChangeCallback(ModelItem parent, Action<ModelChangeInfo> callback);
 }
