@@ -57,7 +57,9 @@ namespace Enterprise.Tests.P111
                 process.StandardInput.Write("\u0003");
                 process.StandardInput.Flush();
 
-                Assert.True(process.WaitForExit(30000), output.ToString());
+                var exited = process.WaitForExit(30000);
+                lock (output)
+                    Assert.True(exited, output.ToString());
                 process.WaitForExit();
                 Assert.Equal(0, process.ExitCode);
             }
