@@ -270,7 +270,7 @@ internal sealed class JiraTestHost : IAsyncDisposable
             formFields.Select(f => f.FormFieldValueType == UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs.FormFieldValueType.Password ? f.SetValue("***") : f).ToList();
     }
 
-    private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
+    internal sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
     {
         public Task Handle(RawMessage message)
         {

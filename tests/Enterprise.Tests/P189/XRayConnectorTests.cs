@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Enterprise.Tests.P046;
+using Enterprise.Tests.P079;
 using Enterprise.Tests.P091;
 using UiPath.Scheduler.FluentMigrator.SqlServer;
 using FluentMigrator;
@@ -15,7 +16,6 @@ using Newtonsoft.Json.Linq;
 using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Enums;
 using UiPath.TestManagementHub.Common.Exceptions;
-using UiPath.TestManagementHub.Common.Messaging;
 using UiPath.TestManagementHub.Common.Services;
 using UiPath.TestManagementHub.Common.UnitOfWork;
 using UiPath.TestManagementHub.Connectors.ConnectorContract.DTOs;
@@ -157,7 +157,7 @@ public class XRayConnectorTests : IDisposable
         await using var host = XrayServerConnectorTests.ServerHost();
         await host.ServeAsync((_, path) => path.Contains("/raven/") ? (401, "no") : (200, "{\"id\":\"1\",\"key\":\"XR\"}"));
         var sent = new List<RawMessage>();
-        host.Provider.GetRequiredService<ISimpleServiceBus>().SubscribeToRawMessages(new Monitor(sent));
+        host.Provider.GetRequiredService<ISimpleServiceBus>().SubscribeToRawMessages(new JiraTestHost.Monitor(sent));
         var id = Guid.NewGuid();
         await host.InScopeAsync(s => s.GetRequiredService<XrayServerConnectionHandler>().Handle(new ConnectorCreated { Id = id, Type = "XrayServer", ProjectId = host.ProjectId }));
 
@@ -165,15 +165,6 @@ public class XRayConnectorTests : IDisposable
             .CreateConfiguration(id, JObject.FromObject(new { serverUrl = host.Url, username = "ann", password = "bad", projectKey = "XR" }))));
 
         Assert.DoesNotContain(sent, m => m.MessageType == typeof(UpdateConnectorCapabilities).ToString());
-    }
-
-    private sealed class Monitor(List<RawMessage> messages) : IHandle<RawMessage>
-    {
-        public Task Handle(RawMessage message)
-        {
-            messages.Add(message);
-            return Task.CompletedTask;
-        }
     }
 
     private sealed class FormConnector : XRayConnectorBase
