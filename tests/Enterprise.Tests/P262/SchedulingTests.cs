@@ -369,7 +369,7 @@ public class SchedulingModuleTests
 public class SchedulingListenerTests
 {
     private readonly List<UiProcessSchedule> _schedules = new();
-    private readonly List<string> _calls = new();
+    private readonly ConcurrentQueue<string> _calls = new();
 
     private (Abp.Domain.Uow.IUnitOfWorkManager, Lazy<UiPath.Orchestrator.Core.Services.ProcessSchedulesManager>) Fixture()
     {
@@ -378,7 +378,7 @@ public class SchedulingListenerTests
         var unitOfWork = Enterprise.Tests.P007.Proxy.Of<Abp.Domain.Uow.IUnitOfWorkManager>(call => handle);
         var repository = Enterprise.Tests.P007.Proxy.Of<UiPath.Orchestrator.Core.Interfaces.Repositories.IUiPathRepository<UiProcessSchedule>>(call =>
         {
-            _calls.Add(call.Method.Name);
+            _calls.Enqueue(call.Method.Name);
             return call.Method.Name switch
             {
                 "GetQuery" => _schedules.AsQueryable(),
@@ -389,7 +389,7 @@ public class SchedulingListenerTests
         });
         var jobs = Enterprise.Tests.P007.Proxy.Of<IRecurringJobManager>(call =>
         {
-            _calls.Add($"{call.Method.Name}:{call.Arguments[0]}");
+            _calls.Enqueue($"{call.Method.Name}:{call.Arguments[0]}");
             return Task.CompletedTask;
         });
         return (unitOfWork, new Lazy<UiPath.Orchestrator.Core.Services.ProcessSchedulesManager>(() => new(repository, jobs)));
@@ -453,7 +453,7 @@ public class SchedulingListenerTests
         var listener = new SchedulerListener(unitOfWork, schedules, NullLogger.Instance);
 
         await listener.TriggerFinalized(Trigger("job-5"));
-        await WaitFor(() => !_schedules[0].Enabled);
+        await WaitFor(() => _calls.Contains("UpdateAsync"));
 
         Assert.False(_schedules[0].Enabled);
         Assert.Contains("DeleteRecurringJobAsync:job-5", _calls);
