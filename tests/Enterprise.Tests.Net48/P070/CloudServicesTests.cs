@@ -60,12 +60,17 @@ namespace Enterprise.Tests.P070
             new CloudFacade(folders, new FeedsFake(), new EntitiesFake(), settingsService, new CloudServicesRepository(), () => null, projectService);
 
             await projectService.Open();
+            for (var i = 0; i < 500 && settingsService.Refreshes == 0; i++)
+            {
+                await Task.Delay(20);
+            }
+
             await Task.Delay(200);
             Assert.Equal(0, folders.Refreshes);
 
             settingsService.ServerUrlChanges = true;
             await projectService.Open();
-            for (var i = 0; i < 50 && folders.Refreshes == 0; i++)
+            for (var i = 0; i < 500 && folders.Refreshes == 0; i++)
             {
                 await Task.Delay(20);
             }

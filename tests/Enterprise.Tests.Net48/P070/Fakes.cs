@@ -22,6 +22,11 @@ namespace Enterprise.Tests.P070
 
         public bool? Confirmed { get; private set; }
 
+        private int _refreshes;
+
+        /// <summary>How many refreshes have been asked for (each one reads <see cref="ServerUrlChanges"/> first).</summary>
+        public int Refreshes => Volatile.Read(ref _refreshes);
+
         public event EventHandler<ConnectionStatusEventArgs> ConnectionChanged;
         public event EventHandler<ConnectionStatusEventArgs> StatusChanged;
         public ConnectionStatus Status { get; set; } = ConnectionStatus.Connected;
@@ -35,6 +40,7 @@ namespace Enterprise.Tests.P070
                 Confirmed = confirmNewServerUrl();
             }
 
+            Interlocked.Increment(ref _refreshes);
             return Task.FromResult(Settings);
         }
 

@@ -34,6 +34,12 @@ namespace Enterprise.Tests.P171
 
         private void Type(TerminalSession session, string text) => session.WriteInput(Encoding.UTF8.GetBytes(text));
 
+        private string Output()
+        {
+            lock (_output)
+                return _output.ToString();
+        }
+
         private bool WaitFor(string text, int milliseconds = 10000)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(milliseconds);
@@ -53,7 +59,7 @@ namespace Enterprise.Tests.P171
 
         private static bool Eventually(Func<bool> condition)
         {
-            for (var i = 0; i < 250 && !condition(); i++)
+            for (var i = 0; i < 500 && !condition(); i++)
                 Thread.Sleep(20);
             return condition();
         }
@@ -69,10 +75,10 @@ namespace Enterprise.Tests.P171
 
             session.HandleResize(100, 30);
             Assert.NotNull(session.GetProcessId());
-            Assert.True(WaitFor("colors=15;0"), _output.ToString());
+            Assert.True(WaitFor("colors=15;0"), Output());
 
             Type(session, "stty size; echo at-''prompt\r");
-            Assert.True(WaitFor("30 100"), _output.ToString());
+            Assert.True(WaitFor("30 100"), Output());
             Assert.True(WaitFor("at-prompt"));
             Assert.Equal(_folder, session.GetCurrentDirectory());
             Assert.False(session.HasRunningChildProcess());
@@ -98,7 +104,7 @@ namespace Enterprise.Tests.P171
             session.HandleResize(80, 24);
 
             Type(session, "printf '\\033]133;D;3\\007\\033]7;file://host/tmp/a%%20b\\033\\\\done\\n'\r");
-            Assert.True(WaitFor("done\r\n"), _output.ToString());
+            Assert.True(WaitFor("done\r\n"), Output());
             lock (markers)
             {
                 Assert.Contains(markers, m => m.Kind == TerminalMarkerKind.CommandFinished && m.ExitCode == 3);

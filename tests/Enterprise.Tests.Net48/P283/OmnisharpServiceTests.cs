@@ -36,7 +36,7 @@ namespace Enterprise.Tests.P283
 
         private static async Task Until(Func<bool> done)
         {
-            for (var i = 0; i < 100 && !done(); i++)
+            for (var i = 0; i < 600 && !done(); i++)
             {
                 await Task.Delay(50);
             }

@@ -64,7 +64,8 @@ namespace Enterprise.Tests.P316
             IAsyncResult calledBack = null;
 
             var apm = Task.FromResult<object>("result").ToApm(r => calledBack = r, "state", null);
-            await Task.Delay(50);
+            for (var i = 0; i < 1000 && calledBack == null; i++)
+                await Task.Delay(10);
 
             Assert.Same(apm, calledBack);
             Assert.Equal(("state", "result"), (apm.AsyncState, ((Task<object>)apm).Result));

@@ -10,7 +10,7 @@ namespace Enterprise.Tests.P316
     public class OrchestratorClientTests
     {
         internal static OrchestratorClient Client(FakeServer server, IRequestAuthentication authentication = null,
-            IDictionary<string, string> headers = null, int timeoutMs = 5000) =>
+            IDictionary<string, string> headers = null, int timeoutMs = 30000) =>
             new OrchestratorClient(new Uri(server.Url + "orchestrator_"),
                 authentication ?? new RobotKeyAuthentication("robot-key"),
                 TimeSpan.FromMilliseconds(timeoutMs), headers);

@@ -35,6 +35,12 @@ namespace Enterprise.Tests.P327
         private static ErrorSource Error(string description, string file, TraceLevel level = TraceLevel.Error) =>
             new ErrorSource(description, file) { Level = level, ErrorDetails = new GenericErrorDetails(new ErrorActivityId("Assign_1"), file, description, null, null) };
 
+        private static bool Contains(List<ErrorSource> errors, ErrorSource error)
+        {
+            lock (errors)
+                return errors.Contains(error);
+        }
+
         private sealed class ErrorsFixture
         {
             public readonly Mock<IErrorsServicesRepository> Analyzer = new Mock<IErrorsServicesRepository>();
@@ -51,8 +57,8 @@ namespace Enterprise.Tests.P327
                 document.SetupGet(d => d.FilePath).Returns(activeFile);
                 Documents.SetupGet(d => d.ActiveDocument).Returns(document.Object);
                 Service = new ActiveDocumentErrorService(Analyzer.Object, Documents.Object, ProjectLoader.Object, Designers.Object);
-                Service.ErrorsAdded += (s, e) => Added.AddRange(e);
-                Service.ErrorsRemoved += (s, e) => Removed.AddRange(e);
+                Service.ErrorsAdded += (s, e) => { lock (Added) Added.AddRange(e); };
+                Service.ErrorsRemoved += (s, e) => { lock (Removed) Removed.AddRange(e); };
             }
         }
 
@@ -127,7 +133,11 @@ namespace Enterprise.Tests.P327
             // A designer change arrives while the new file's errors are being fetched.
             f.Designers.Raise(d => d.ErrorsChanged += null, new ErrorsChangedEventArgs("Flow.xaml", new[] { stale }));
             fetched.SetResult(new[] { error, Error("W", "Flow.xaml", TraceLevel.Warning) });
-            await Task.Delay(50);
+            // The fetch's continuation runs on another thread; its last effect is the fetched error's addition.
+            for (var i = 0; i < 500 && !Contains(f.Added, error); i++)
+            {
+                await Task.Delay(20);
+            }
 
             Assert.Equal(new[] { error }, f.Service.GetErrors());
             Assert.Equal(new[] { stale }, f.Removed);

@@ -68,7 +68,11 @@ namespace Enterprise.Tests.P009
             public List<string> Lines { get; } = new();
             public IDisposable BeginScope<TState>(TState state) => null;
             public bool IsEnabled(LogLevel logLevel) => true;
-            public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) => Lines.Add(formatter(state, exception));
+            public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+            {
+                lock (Lines)
+                    Lines.Add(formatter(state, exception));
+            }
         }
 
         [Fact]
@@ -201,7 +205,14 @@ namespace Enterprise.Tests.P009
             await cleaner.StopAsync();
             log.Lines.Clear();
             Assert.Equal(LedgerTaskStatus.Success, await cleaner.StartAsync());
-            await Task.Delay(500);
+            // The scans log from the cleaner's timer loop: wait for one, not a fixed time.
+            bool Scanned()
+            {
+                lock (log.Lines)
+                    return log.Lines.Exists(line => line.StartsWith("ScanLedgerForOldMessagesAsync -"));
+            }
+            for (var deadline = DateTime.UtcNow.AddSeconds(10); !Scanned() && DateTime.UtcNow < deadline;)
+                await Task.Delay(20);
             await cleaner.StopAsync();
 
             Assert.Contains(log.Lines, line => line.StartsWith("ScanLedgerForOldMessagesAsync -"));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -29,31 +30,31 @@ public class PackagerExecutorIpcProxyTests
     internal sealed class Packer : IPackagerIpcService
     {
         public List<AnalyzeIpcMessage> AnalyzerMessages { get; init; } = new();
-        public List<string> Calls { get; } = new();
+        public ConcurrentQueue<string> Calls { get; } = new();
 
         public Task<bool> Handshake(UiPath.CoreIpc.Message<HandshakeArgs> message) => Task.FromResult(true);
 
         public Task<AnalyzeProjectIpcResult> AnalyzeProject(AnalyzeProjectIpcArgs args, CancellationToken ct = default)
         {
-            Calls.Add("analyze " + args.ProjectLocation);
+            Calls.Enqueue("analyze " + args.ProjectLocation);
             return Task.FromResult(new AnalyzeProjectIpcResult(true, AnalyzerMessages));
         }
 
         public Task<PackProjectIpcResult> PackProject(PackProjectIpcArgs args, CancellationToken ct = default)
         {
-            Calls.Add($"pack {args.ProjectFolder} {args.PackageVersion}");
+            Calls.Enqueue($"pack {args.ProjectFolder} {args.PackageVersion}");
             return Task.FromResult(new PackProjectIpcResult(0, new List<IpcNugetPackage> { new("Invoices", args.PackageVersion.ToString(), "/out/Invoices.nupkg") }));
         }
 
         public Task<PublishIpcResult> PublishProject(PublishProjectIpcArgs args, CancellationToken ct = default)
         {
-            Calls.Add("publish " + string.Join(",", args.Packages.Select(p => p.PackageId)));
+            Calls.Enqueue("publish " + string.Join(",", args.Packages.Select(p => p.PackageId)));
             return Task.FromResult(new PublishIpcResult(true, args.Packages.ToList()));
         }
 
         public Task Shutdown()
         {
-            Calls.Add("shutdown");
+            Calls.Enqueue("shutdown");
             return Task.CompletedTask;
         }
     }

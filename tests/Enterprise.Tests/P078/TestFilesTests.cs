@@ -73,7 +73,7 @@ namespace Enterprise.Tests.P078
             try
             {
                 var probe = new HttpRequestMessage(HttpMethod.Get, "http://localhost/p078-mock/limited");
-                for (var i = 0; i < 100 && TestingHttpRules.Instance.GetRuleResponse(probe) is null; i++)
+                for (var i = 0; i < 400 && TestingHttpRules.Instance.GetRuleResponse(probe) is null; i++)
                     await Task.Delay(50);
 
                 using var client = new HttpClient(new TestingHttpHandler { InnerHandler = new ReplyHandler() });

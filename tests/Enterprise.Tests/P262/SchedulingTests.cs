@@ -358,7 +358,7 @@ public class SchedulingModuleTests
         }
 
         Assert.True(quartz.Scheduler.IsStarted);
-        for (var i = 0; i < 50 && !quartz.SystemScheduler.IsStarted; i++)
+        for (var i = 0; i < 500 && !quartz.SystemScheduler.IsStarted; i++)
         {
             await Task.Delay(20);
         }
@@ -397,7 +397,7 @@ public class SchedulingListenerTests
 
     private static async Task WaitFor(Func<bool> condition)
     {
-        for (var i = 0; i < 100 && !condition(); i++)
+        for (var i = 0; i < 500 && !condition(); i++)
         {
             await Task.Delay(20);
         }

@@ -145,9 +145,23 @@ namespace Enterprise.Tests.P277
             }
             finally
             {
-                foreach (var file in Directory.GetFiles(Path.GetTempPath(), "????????.???").Where(f => !tempFiles.Contains(f) && File.ReadAllText(f).Contains("Tests/Login.xaml")))
+                foreach (var file in Directory.GetFiles(Path.GetTempPath(), "????????.???").Where(f => !tempFiles.Contains(f) && HoldsTheResults(f)))
                 {
                     File.Delete(file);
+                }
+            }
+
+            // Tests running meanwhile (each command's telemetry among them) make and delete such
+            // files too: one may be gone by the time it is read.
+            static bool HoldsTheResults(string file)
+            {
+                try
+                {
+                    return File.ReadAllText(file).Contains("Tests/Login.xaml");
+                }
+                catch (IOException)
+                {
+                    return false;
                 }
             }
         }

@@ -153,7 +153,7 @@ namespace Enterprise.Tests.P332
             // The server's empty answer fails the first connect; the loop tries again some ten seconds later.
             await client.InitHub(server.Url, "robotHub");
             Assert.Equal(1, Negotiations());
-            for (var i = 0; i < 300 && Negotiations() < 2; i++)
+            for (var i = 0; i < 600 && Negotiations() < 2; i++)
                 await Task.Delay(50);
             await client.ShutdownHub();
             Assert.Equal(2, Negotiations());

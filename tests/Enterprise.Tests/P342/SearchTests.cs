@@ -174,7 +174,16 @@ public class SearchTests
         await host.Publish(new TestCaseCreated { Id = Guid.NewGuid(), ProjectId = project, Name = "Stale", ObjKey = "PAY-9" });
         var user = Guid.NewGuid();
         using var _ = host.Services.GetRequiredService<IOperationContextAccessor>().SetScoped(c => c.WithTenant(Tenant, "acme").WithUserContext(new UserContext { UserId = user }));
-        var controller = new SearchController(host.Services.GetRequiredService<ISearchServiceRead>(), NullLogger<SearchController>.Instance, host.Services.GetRequiredService<IReindexService>());
+        // The endpoint drops the rebuild's task; it is kept here, to wait for its last write.
+        var reindex = host.Services.GetRequiredService<IReindexService>();
+        Task rebuild = null;
+        var controller = new SearchController(host.Services.GetRequiredService<ISearchServiceRead>(), NullLogger<SearchController>.Instance, Stub<IReindexService>.Of((m, a) =>
+        {
+            var result = m.Invoke(reindex, a);
+            if (m.Name == nameof(IReindexService.RebuildIndexAsync))
+                rebuild = (Task)result;
+            return result;
+        }));
 
         controller.RebuildIndex();
         // The rebuild runs on the test's one database context: its flag is polled first (no query),
@@ -185,7 +194,8 @@ public class SearchTests
             Assert.True(DateTime.UtcNow < deadline, "the rebuild did not finish");
             await Task.Delay(50);
         }
-        await Task.Delay(100);
+        // The flag drops before the record's finish time is written on the same context.
+        await rebuild.WaitAsync(TimeSpan.FromSeconds(10));
         SearchIndexDto last = null;
         for (; last == null; await Task.Delay(50))
         {
