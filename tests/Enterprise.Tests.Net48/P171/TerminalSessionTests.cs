@@ -45,11 +45,8 @@ namespace Enterprise.Tests.P171
             var deadline = DateTime.UtcNow.AddMilliseconds(milliseconds);
             while (DateTime.UtcNow < deadline)
             {
-                lock (_output)
-                {
-                    if (_output.ToString().Contains(text))
-                        return true;
-                }
+                if (Output().Contains(text))
+                    return true;
 
                 Thread.Sleep(20);
             }
