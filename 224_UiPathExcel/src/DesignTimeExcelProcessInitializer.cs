@@ -73,9 +73,14 @@ namespace UiPath.Excel
 
         public IDesignTimeExcelWrapper OpenOrAttachExcelForIndicateInExcel(WorkbookArguments workbookArguments, ExcelStartOptions options)
         {
-            // Stops new options loads first, so no helper process is added after the list is taken
-            // below.
+            // Stops new options loads first, then waits for a running one to finish, so no helper
+            // process is added after the list is taken below.
             _allowLoadOptionsProcess = false;
+
+            // waits for a running options load to finish
+            lock (_syncExcelProcessInitialization)
+            {
+            }
 
             int[] excelProcessIds;
             lock (_syncExcelProcessIds)
@@ -87,11 +92,6 @@ namespace UiPath.Excel
             }
 
             TryKillExistingProcesses(excelProcessIds);
-
-            // waits for a running options load to finish
-            lock (_syncExcelProcessInitialization)
-            {
-            }
 
             // Runs only after any options load that was in progress has released the static lock.
             var designTimeExcelWrapper = _excelWrapperFactory.AutoCompleteAttachOrCreateNew(workbookArguments, options);
