@@ -32,7 +32,7 @@ public class EFUnitOfWork : UnitOfWork, IEFUnitOfWork
         : base(SqlClientFactory.Instance, transactionStrategy, options,
             new Dictionary<string, object?> { ["EFUnitOfWorkConfig"] = config })
     {
-        _dbContextFactory = dbContextFactory!;
+        _dbContextFactory = dbContextFactory ?? new DefaultDbContextFactory();
     }
 
     /// <summary>

@@ -22,8 +22,7 @@ public class EFUnitOfWorkProvider : IUnitOfWorkProvider
     {
         _transactionStrategyFactory = transactionStrategyFactory;
         DefaultOptions = defaultOptions ?? new UnitOfWorkOptions();
-        // Not defaulted like the other arguments; without a factory, creating a context in the
-        // unit of work fails.
+        // Left null when not given; the unit of work then uses DefaultDbContextFactory.
         _dbContextFactory = dbContextFactory;
         Config = config ?? new EFUnitOfWorkConfig();
     }

@@ -160,6 +160,14 @@ public sealed class SchedulerEntityFrameworkCoreTests : IDisposable
     }
 
     [Fact]
+    public void A_provider_built_without_a_context_factory_makes_sql_server_contexts()
+    {
+        using var uow = new EFUnitOfWorkProvider(() => new DbTransactionStrategy()).Create(TransactionOption.None);
+        var db = uow.GetDbContext<SchedulerDbContext>("Server=localhost;Database=scheduler");
+        Assert.Equal("Microsoft.EntityFrameworkCore.SqlServer", db.Database.ProviderName);
+    }
+
+    [Fact]
     public void Task_model_without_a_table_name_is_refused()
     {
         var builder = new BackgroundTasksModelBuilder<BackgroundTaskInfo, Guid?, Guid?>(null);
