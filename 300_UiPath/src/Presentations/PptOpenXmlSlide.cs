@@ -1207,8 +1207,9 @@ internal class PptOpenXmlSlide : IPptOpenXmlSlide
     }
 
     /// <summary>
-    /// The element is detached and then either appended at the end of the shape tree or inserted
-    /// before the tree's first descendant. The reference element is captured before the removal.
+    /// The element is detached and then either appended at the end of the shape tree (drawn last, on
+    /// top) or inserted right after the tree's group properties (drawn first, at the back). The
+    /// reference element is captured before the removal.
     /// </summary>
     private void ChangeElementZOrder(string elementName, ShapeZOrder zOrder)
     {
@@ -1220,15 +1221,15 @@ internal class PptOpenXmlSlide : IPptOpenXmlSlide
 
         var shapeTree = commonSlideData?.Descendants<ShapeTree>().FirstOrDefault();
         var itemToMove = GetElementByName(elementName);
-        var referenceElement = shapeTree?.Descendants<OpenXmlElement>().FirstOrDefault();
+        var referenceElement = shapeTree?.GetFirstChild<DocumentFormat.OpenXml.Presentation.GroupShapeProperties>();
 
         if (shapeTree != null)
         {
             shapeTree.RemoveChild(itemToMove);
 
-            if (zOrder == ShapeZOrder.BringToFront)
+            if (zOrder == ShapeZOrder.SendToBack)
             {
-                shapeTree.InsertBefore(itemToMove, referenceElement);
+                shapeTree.InsertAfter(itemToMove, referenceElement);
             }
             else
             {

@@ -2,11 +2,13 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using UiPath.Presentations;
 using UiPath.Presentations.PresentationFile;
 using UiPath.Presentations.PresentationFile.Models;
 using Xunit;
 using A = DocumentFormat.OpenXml.Drawing;
+using P = DocumentFormat.OpenXml.Presentation;
 
 namespace Enterprise.Tests.P300
 {
@@ -85,6 +87,34 @@ namespace Enterprise.Tests.P300
                 document.DeleteSlide(0); // counted from 0 here
                 Assert.Equal(1, document.CountSlides());
                 Assert.Equal("Office Theme\\Blank", document.GetSlideByPosition(1).GetLayoutName());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void BringToFrontAndSendToBack_DrawTheShapeLastOrFirstAfterTheGroupProperties()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using (var package = PresentationDocument.Open(path, true))
+                {
+                    var tree = package.PresentationPart.SlideParts.Single().Slide.CommonSlideData.ShapeTree;
+                    var box = (P.Shape)tree.GetFirstChild<P.Shape>().CloneNode(true);
+                    box.NonVisualShapeProperties.NonVisualDrawingProperties.Name = "Box 2";
+                    tree.Append(box);
+                }
+
+                using var document = new PptOpenXmlDocument(path);
+                var slide = document.GetSlideByPosition(1);
+
+                slide.BringToFront("Title 1");
+                Assert.Equal(new[] { 2, 3 }, new[] { slide.GetElementZIndex("Box 2"), slide.GetElementZIndex("Title 1") });
+                slide.SendToBack("Title 1");
+                Assert.Equal(new[] { 2, 3 }, new[] { slide.GetElementZIndex("Title 1"), slide.GetElementZIndex("Box 2") });
             }
             finally
             {
