@@ -21,9 +21,9 @@ internal static class ServiceRegistry
             return;
 
         serviceLocator.RegisterType<IDocumentationSearchPanelManager, DocumentationSearchPanelManager>();
-        // Instance registration gives every consumer the same panel view model.
+        // A new panel view model on every resolve: the panel manager disposes each one with its panel.
         serviceLocator.RegisterType<IDocumentationSearchPanelViewModel, ViewModelsDocumentationSearchPanelViewModel>(
-            registrationType: RegistrationType.Instance
+            registrationType: RegistrationType.Transient
         );
         serviceLocator.RegisterType<IDocumentationSearchService, DocumentationSearchService>();
     }

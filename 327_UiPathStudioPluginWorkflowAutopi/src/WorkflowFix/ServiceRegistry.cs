@@ -21,10 +21,10 @@ internal static class ServiceRegistry
 
         serviceLocator.RegisterType<IActiveDocumentErrorService, ActiveDocumentErrorService>();
         serviceLocator.RegisterType<IWorkflowFixPanelManager, WorkflowFixPanelManager>();
-        // The card and panel view models are registered as singletons, so every resolve in the
-        // shell shares one instance.
-        serviceLocator.RegisterType<IWorkflowFixCardViewModel, WorkflowFixCardViewModel>(RegistrationType.Singleton);
-        serviceLocator.RegisterType<IWorkflowFixPanelViewModel, WorkflowFixPanelViewModel>(RegistrationType.Singleton);
+        // The card and panel view models are new on every resolve: a card per error, and a panel per
+        // loaded project, which the panel manager disposes with its panel.
+        serviceLocator.RegisterType<IWorkflowFixCardViewModel, WorkflowFixCardViewModel>(RegistrationType.Transient);
+        serviceLocator.RegisterType<IWorkflowFixPanelViewModel, WorkflowFixPanelViewModel>(RegistrationType.Transient);
         serviceLocator.RegisterType<IWorkflowFixShellEndpoint, WorkflowFixShellEndpoint>();
     }
 

@@ -9,6 +9,7 @@ using Moq;
 using Newtonsoft.Json.Linq;
 using UiPath.Studio.Analytics.Contracts;
 using UiPath.Studio.App.Desktop.MVVM.Commands;
+using UiPath.Studio.App.ServiceLocator;
 using UiPath.Studio.Contracts;
 using UiPath.Studio.Contracts.Governance;
 using UiPath.Studio.Contracts.Profile;
@@ -161,6 +162,25 @@ namespace Enterprise.Tests.P327
             ServiceRegistry.RegisterInShellProcess(locator.Object, profile.Object);
             locator.Verify(l => l.RegisterType<IDocumentationSearchService, DocumentationSearchService>(It.IsAny<RegistrationType>()));
             Assert.Equal(3, locator.Invocations.Count);
+        }
+
+        [Fact]
+        public void EachPanelGetsANewViewModelAfterTheClosedProjectsOneWasDisposed()
+        {
+            var profile = new Mock<IProfile>();
+            profile.Setup(p => p.GetFlag("EnableDocumentationSearch")).Returns(true);
+            using var locator = new ServiceLocatorAutofac();
+            ServiceRegistry.RegisterInShellProcess(locator, profile.Object);
+            locator.RegisterInstance<ICommandFactory>(new CommandFactory(null));
+            locator.RegisterInstance(Mock.Of<IDocumentationSearchService>());
+            locator.RegisterInstance(Mock.Of<IConnectionSettingsService>());
+            locator.RegisterInstance(Mock.Of<IAutopilotAnalyticsService>());
+
+            var factory = locator.ResolveType<Func<UiPath.Studio.Plugin.Workflow.Autopilot.DocumentationSearch.Interfaces.IDocumentationSearchPanelViewModel>>();
+            var closedProjectsViewModel = factory();
+            closedProjectsViewModel.Dispose();
+
+            Assert.NotSame(closedProjectsViewModel, factory());
         }
 
         [Fact]
