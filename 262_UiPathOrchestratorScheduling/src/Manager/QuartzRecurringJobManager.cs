@@ -107,16 +107,16 @@ namespace UiPath.Orchestrator.Scheduling.Manager
             using (UiPathDebugTrace.ScopedTraceDebug("QTZTD", () => GetTraceInfo(trigger)))
             {
 
-                // The old job is deleted before the new trigger is validated, so an invalid cron
-                // or end date here leaves no job under this key; the update never restores it. A
-                // missing job is reported as an error rather than created.
+                // The new trigger is validated before the old job is deleted, so an invalid cron
+                // or end date leaves the existing job in place. A missing job is reported as an
+                // error rather than created.
+                trigger = await BuildAndValidateCronTriggerAsync(triggerArgs);
+
                 bool jobToDeleteExists = await _scheduler.DeleteJob(new JobKey(jobKey));
                 if (!jobToDeleteExists)
                 {
                     throw new LocalizedException(ErrorCode.InternalError, "ErrorUpdatingQuartzJob");
                 }
-
-                trigger = await BuildAndValidateCronTriggerAsync(triggerArgs);
 
                 string result = await AddJob<TJob, TArgs>(args, trigger, jobKey, durable: true);
                 if (result == null)

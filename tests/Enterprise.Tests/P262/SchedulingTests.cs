@@ -183,6 +183,19 @@ public sealed class SchedulingTests : IDisposable
     }
 
     [Fact]
+    public async Task AnUpdateWithAnInvalidCron_KeepsTheExistingJob()
+    {
+        await _jobs.AddRecurringJobAsync<RecordingJob, RecordingArgs>(new RecordingArgs(), Daily(), "kept");
+
+        var invalid = await Assert.ThrowsAsync<BadRequestException>(() => _jobs.UpdateRecurringJobAsync<RecordingJob, RecordingArgs>(
+            "kept", new RecordingArgs(), new TriggerArgs { CronExpression = "not a cron", TimeZone = TimeZoneInfo.Utc }));
+
+        Assert.Equal(ErrorCode.InvalidCron, invalid.Code);
+        var trigger = (ICronTrigger)(await _quartz.Scheduler.GetTriggersOfJob(new JobKey("kept"))).Single();
+        Assert.Equal("0 0 12 * * ?", trigger.CronExpressionString);
+    }
+
+    [Fact]
     public async Task RunRecurringJob_RunsTheWrappedJobWithItsArguments()
     {
         var value = Guid.NewGuid().ToString();
