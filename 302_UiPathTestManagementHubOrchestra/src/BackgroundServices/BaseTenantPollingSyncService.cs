@@ -97,11 +97,19 @@ namespace UiPath.TestManagementHub.Orchestrator.BackgroundServices
                     var uowProvider = scope.ServiceProvider.GetRequiredService<IUnitOfWorkProvider>();
                     // Each tenant gets its own unit of work. If PollTenantDataAsync throws,
                     // CompleteAsync is skipped, that tenant's work is disposed uncompleted, and
-                    // the exception ends the loop for all remaining tenants.
+                    // the failure is logged so the remaining tenants are still polled; once the
+                    // pass is cancelled the exception ends the loop.
                     using var unitOfWork = uowProvider.Create(TransactionOption.Required);
-                    await PollTenantDataAsync(orchestratorFacade);
+                    try
+                    {
+                        await PollTenantDataAsync(orchestratorFacade);
 
-                    await unitOfWork.CompleteAsync();
+                        await unitOfWork.CompleteAsync();
+                    }
+                    catch (Exception ex) when (!ct.IsCancellationRequested)
+                    {
+                        _logger.Log(LogLevel.Error, ex, $"Polling tenant {tenant.Id} failed ({typeof(T).Name})");
+                    }
                 }
             });
         }

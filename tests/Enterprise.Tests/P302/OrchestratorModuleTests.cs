@@ -6,10 +6,12 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
+using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
+using UiPath.Scheduler.Core.Transactions;
 using UiPath.TestManagementHub.Common.Configurations;
 using UiPath.TestManagementHub.Common.Exceptions;
 using UiPath.TestManagementHub.Common.Messaging;
@@ -22,6 +24,7 @@ using UiPath.TestManagementHub.Orchestrator.Abstractions.Enums;
 using UiPath.TestManagementHub.Orchestrator.Abstractions.Events;
 using UiPath.TestManagementHub.Orchestrator.Api;
 using UiPath.TestManagementHub.Orchestrator.Api.DTOs;
+using UiPath.TestManagementHub.Orchestrator.BackgroundServices;
 using UiPath.TestManagementHub.Orchestrator.Extensions;
 using UiPath.TestManagementHub.Orchestrator.ProcessManager;
 using UiPath.TestManagementHub.Orchestrator.Services;
@@ -29,7 +32,12 @@ using UiPath.TestManagementHub.Orchestrator.Services.Impl;
 using UiPath.TestManagementHub.Platform.Abstractions.Services;
 using UiPath.TestManagementHub.SimpleServiceBus;
 using UiPath.TestManagementHub.TestManagement.Abstractions.Commands;
+using UiPath.TestManagementHub.TestManagement.Abstractions.ServiceInterfaces;
 using UiPath.TestManagementHub.WebApiCommon;
+using UiPath.TestManagementHub.WebApiCommon.Abstractions.DTOs;
+using UiPath.TestManagementHub.WebApiCommon.Maintenance;
+using UiPath.TestManagementHub.WebApiCommon.Maintenance.Common;
+using UiPath.TestManagementHub.WebApiCommon.Telemetry;
 using Xunit;
 using TmSource = UiPath.TestManagementHub.TestManagement.Abstractions.Enums.Source;
 
@@ -166,5 +174,39 @@ public class ExecutionSyncContextTests
 
         Assert.Null(accessor.OperationContext.GetTenantExecutionSyncContext());
         Assert.Null(((OperationContext)null).WithTenantExecutionSyncContext(syncContext));
+    }
+}
+
+public class TenantPollingTests
+{
+    [Fact]
+    public async Task A_tenant_whose_poll_fails_does_not_stop_the_others_from_being_polled()
+    {
+        var tenants = new[] { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+        var accessor = new OperationContextAccessor();
+        var polled = new List<Guid>();
+        var services = new ServiceCollection()
+            .AddSingleton<IOperationContextAccessor>(accessor)
+            .AddSingleton(Enterprise.Tests.P007.Proxy.Of<IOrchestratorFacade>(_ =>
+            {
+                var tenant = accessor.OperationContext.TenantKey.Value;
+                polled.Add(tenant);
+                return tenant == tenants[0] ? Task.FromException(new HttpRequestException("unreachable")) : Task.CompletedTask;
+            }))
+            .AddSingleton<IServiceProxy<ITenantService>>(new ServiceProxy<ITenantService>(
+                Enterprise.Tests.P007.Proxy.Of<ITenantService>(_ =>
+                    Task.FromResult<IList<TenantDto>>(tenants.Select(id => new TenantDto(id, "tenant", Guid.NewGuid(), "account")).ToList()))))
+            .AddSingleton<ITmhTelemetry>(new Enterprise.Tests.P254.ServiceFacadeTests.Telemetry())
+            .AddSingleton(Enterprise.Tests.P007.Proxy.Of<IContextPropertiesProvider>(_ => null))
+            .AddSingleton(Enterprise.Tests.P007.Proxy.Of<IAggregatedConfigService>(_ => null))
+            .AddSingleton<IUnitOfWorkProvider>(new UnitOfWorkProvider(SqliteFactory.Instance, () => new DbTransactionStrategy()))
+            .BuildServiceProvider();
+        var maintenance = Enterprise.Tests.P007.Proxy.Of<IMaintenanceStateCache>(_ => MaintenanceModeState.None);
+        var service = new TestSetsSyncService(NullLogger<TestSetsSyncService>.Instance,
+            services.GetRequiredService<IServiceScopeFactory>(), maintenance, Options.Create(new BasicConfiguration()), Options.Create(new PlatformConfiguration()));
+
+        await service.ExecuteAsync(new TestSetsSyncArgs(), null);
+
+        Assert.Equal(tenants, polled);
     }
 }
