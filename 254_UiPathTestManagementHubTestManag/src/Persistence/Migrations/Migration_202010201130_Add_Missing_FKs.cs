@@ -1,3 +1,4 @@
+using System;
 using FluentMigrator;
 using UiPath.TestManagementHub.Common.Database;
 
@@ -54,6 +55,10 @@ namespace UiPath.TestManagementHub.TestManagement.Persistence.Migrations
                 fkName: FK_Connectors_Project, 
                 fromTable: "Connectors"
             );
+
+            // Defects without test case logs got the all-zero project id from the earlier backfill;
+            // no project has it, so they are deleted before the key is created.
+            Delete.FromTable("Defects").InSchema("tmcore").Row(new { ProjectId = Guid.Empty });
 
             this.CreateProjectFk(
                 fkName: FK_Defects_Project, 
