@@ -179,9 +179,9 @@ namespace UiPath.Semantic.Activities.Services
 
                 foreach (var child in children.Where(recursiveFilter))
                 {
-                    // The nested call is given only the filter, so recursiveFilter limits only the
-                    // first level of descent.
-                    foreach (var gChild in GetChildren(child, filter))
+                    // The nested call is given both filters, so recursiveFilter limits the descent
+                    // at every level.
+                    foreach (var gChild in GetChildren(child, filter, recursiveFilter))
                     {
                         yield return gChild;
                     }
