@@ -28,9 +28,10 @@ namespace UiPath.Semantic.Activities.Services
         private static List<ComposedRule> s_dateTimeRules;
         /// <summary>
         /// Null until GetPossibleFormatsBasedOnCultures finds a match, after which later lookups
-        /// reuse that culture's pattern list instead of trying cultures again.
+        /// try that culture's pattern list first, with that culture's format info.
         /// </summary>
         private static List<string> s_dateTimePatterns;
+        private static DateTimeFormatInfo s_dateTimePatternsFormatInfo;
 
         /// <summary>
         /// Method returns a list of all possible date patterns existing for a string.
@@ -442,16 +443,18 @@ namespace UiPath.Semantic.Activities.Services
 
             if (possibleFormats.Length == 0)
             {
-                // The first culture fallback scans the OS culture then invariant and caches the
-                // winning pattern list; later calls only reuse that list.
-                if (s_dateTimePatterns is null)
+                // The culture fallback first tries the cached pattern list of the last winning
+                // culture; when that gives nothing, it scans the OS culture then invariant and
+                // caches the winning pattern list.
+                if (s_dateTimePatterns is not null)
+                {
+                    inferredDateTimeFormatInfo = s_dateTimePatternsFormatInfo;
+                    possibleFormats = DateTimeUtils.GetPossibleFormats(s_dateTimePatterns, dateTimeText, inferredDateTimeFormatInfo).ToArray();
+                }
+                if (possibleFormats.Length == 0)
                 {
                     var dateTimeFormats = new DateTimeFormatInfo[] { OSCultureInfo.CurrentCulture.DateTimeFormat, DateTimeFormatInfo.InvariantInfo };
                     possibleFormats = GetPossibleFormatsBasedOnCultures(dateTimeText, dateTimeFormats, out inferredDateTimeFormatInfo).ToArray();
-                }
-                else
-                {
-                    possibleFormats = DateTimeUtils.GetPossibleFormats(s_dateTimePatterns, dateTimeText, inferredDateTimeFormatInfo).ToArray();
                 }
             }
 
@@ -583,6 +586,7 @@ namespace UiPath.Semantic.Activities.Services
                 if (formats.Count > 0)
                 {
                     inferredDateTimeFormatInfo = formatInfo;
+                    s_dateTimePatternsFormatInfo = formatInfo;
                     s_dateTimePatterns = dateTimePatterns;
                     return formats;
                 }

@@ -6,8 +6,8 @@ namespace UiPath.Semantic.Activities.Services
 {
     /// <summary>
     /// Learns the culture from the first date name that matches and then holds every later check to
-    /// that culture. An instance is therefore stateful, and the shared DefaultFormatHelper carries
-    /// its inferred culture across all callers.
+    /// that culture. An instance is therefore stateful, so DefaultFormatHelper gives each caller a
+    /// new one.
     /// </summary>
     internal class SemaDateTimeFormatHelper : DateTimeFormatHelper
     {
@@ -17,7 +17,7 @@ namespace UiPath.Semantic.Activities.Services
         /// </summary>
         private DateTimeFormatInfo _inferredDateTimeFormatInfo;
 
-        public static readonly SemaDateTimeFormatHelper DefaultFormatHelper = new SemaDateTimeFormatHelper(OSCultureInfo.CurrentCulture.DateTimeFormat);
+        public static SemaDateTimeFormatHelper DefaultFormatHelper => new SemaDateTimeFormatHelper(OSCultureInfo.CurrentCulture.DateTimeFormat);
 
         public SemaDateTimeFormatHelper(DateTimeFormatInfo dateInfo) : base(dateInfo)
         {

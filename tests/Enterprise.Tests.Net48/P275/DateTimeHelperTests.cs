@@ -2,6 +2,7 @@ extern alias P084;
 
 using System;
 using System.Globalization;
+using System.Linq;
 using P084::UiPath.Semantic.Activities.Models;
 using P084::UiPath.Semantic.Activities.Services;
 using Xunit;
@@ -36,6 +37,51 @@ namespace Enterprise.Tests.P275
             Assert.False(DateTimeHelper.TryGetDateStringFromDateTime(date, null, out var none));
             Assert.Null(none);
             Assert.Equal("MM/dd/yyyy hh:mm", DateTimeHelper.ExpandFormat("M/d/yyyy h:m"));
+        }
+
+        [Fact]
+        public void Dates_WithGermanNamesAreReadAfterOneWithEnglishNames()
+        {
+            Assert.Equal(new[] { "2024-03-15", "2024-03-15" }, ReadOnGermanMachine("March 15, 2024", "15 März 2024"));
+        }
+
+        [Fact]
+        public void Dates_InTheGermanPatternsAreReadAfterOneInTheInvariantPatterns()
+        {
+            Assert.Equal(new[] { "2024-03-15", "2024-03-15" }, ReadOnGermanMachine("Friday, 15 March 2024 10:30", "Freitag, 15. März 2024"));
+        }
+
+        /// <summary>Reads the values in turn in a new domain, so the machine culture and the helper's caches start afresh.</summary>
+        private static string[] ReadOnGermanMachine(params string[] values)
+        {
+            var domain = AppDomain.CreateDomain("p275-dates", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("values", values);
+                domain.DoCallBack(ReadDates);
+                return (string[])domain.GetData("dates");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ReadDates()
+        {
+            var domain = AppDomain.CurrentDomain;
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                domain.SetData("dates", ((string[])domain.GetData("values"))
+                    .Select(v => DateTimeHelper.TryGetDateTimeFromDateString(v, null, out var date) ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : v)
+                    .ToArray());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
