@@ -58,6 +58,13 @@ namespace Enterprise.Tests.P288
         }
     }
 
+    public class TestProfileTests
+    {
+        [Fact]
+        public void A_flag_that_the_profile_does_not_set_reads_as_off()
+            => Assert.False(new TestProfile { ProfileKey = "Development" }.GetFlag("EnableWorkflowFix"));
+    }
+
     public class TestDispatcherServiceTests
     {
         [Fact]

@@ -32,8 +32,8 @@ namespace UiPath.Studio.Tests.Common
         /// <inheritdoc />
         public bool GetFlag(string key)
         {
-            // Throws KeyNotFoundException for any key not present in _flags.
-            return _flags[key];
+            // A key not present in _flags is an unset flag, so it reads as off.
+            return _flags.TryGetValue(key, out var value) && value;
         }
 
         /// <inheritdoc />
