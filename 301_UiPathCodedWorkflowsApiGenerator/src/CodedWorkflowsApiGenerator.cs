@@ -28,8 +28,8 @@ namespace UiPath.CodedWorkflowsApiGenerator.CommandLine
         }
 
         /// <summary>
-        /// Logs an error and returns without generating when the package file is missing, so the
-        /// task still completes and the caller maps it to the success exit code.
+        /// Fails without generating when the package file is missing, so the caller logs the error
+        /// and maps it to the error exit code.
         /// </summary>
         public Task Run(LoggingScope parentScope, CommandLineOptions opts)
         {
@@ -38,8 +38,7 @@ namespace UiPath.CodedWorkflowsApiGenerator.CommandLine
                 var packagePath = opts.PackagePath;
                 if (!_fileSystem.File.Exists(packagePath))
                 {
-                    parentScope.Logger.WriteError($"Path {packagePath} does not exist.");
-                    return;
+                    throw new FileNotFoundException($"Path {packagePath} does not exist.", packagePath);
                 }
 
                 var apiGeneratorOptions = CreateApiGeneratorOptions(opts);

@@ -41,13 +41,12 @@ namespace Enterprise.Tests.P301
         }
 
         [Fact]
-        public async Task Run_EndsWithoutInstallingWhenThePackageFileIsMissing()
+        public void Run_FailsWithoutInstallingWhenThePackageFileIsMissing()
         {
             var fileSystem = new MockFileSystem();
-            var options = new CommandLineOptions { PackagePath = "/in/missing.nupkg", OutputPath = "/out", Framework = "net6.0", PackageVersion = "1.0.0", PackageName = "UiPath.Demo.Activities" };
+            var args = new[] { "generate", "-p", "/in/missing.nupkg", "-o", "/out", "-f", "net6.0", "-v", "1.0.0", "-n", "UiPath.Demo.Activities" };
 
-            await new Generator(null, fileSystem).Run(Scope(), options);
-
+            Assert.Equal(-1, Program.RunGenerator(new DefaultTraceListener(), Scope(), new Generator(null, fileSystem), args));
             Assert.False(fileSystem.Directory.Exists("/out"));
         }
 
