@@ -17,7 +17,11 @@ public partial interface IIndexAccessorFactory
     void DropIndex(Guid userId);
 
     //Lucene industry level interfaces (IndexSearch, IndexReader, IndexWriter) are final (unable to create extensions from them) and without interface (unable to produce mocks), so we must wrap everything we need around us for mocking in unit tests.
-    public interface IIndexSearcherWrapper
+    /// <summary>
+    /// Disposing closes the reader the searcher was opened on, so the index files it holds can be
+    /// removed.
+    /// </summary>
+    public interface IIndexSearcherWrapper : IDisposable
     {
         Document GetDocumentById(Guid id);
 		/// <summary>

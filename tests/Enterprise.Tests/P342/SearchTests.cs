@@ -152,6 +152,26 @@ public class SearchTests
     }
 
     /// <summary>
+    /// Each update looks the item up in the index and then replaces it; once replaced, the old
+    /// version's files are removed from the index folder.
+    /// </summary>
+    [Fact]
+    public async Task Repeated_updates_leave_no_files_of_replaced_versions()
+    {
+        using var host = new SearchHost();
+        var id = Guid.NewGuid();
+        var folder = host.Services.GetRequiredService<IOptions<LuceneNetConfiguration>>().Value.IndexPath;
+        await host.Publish(new TestCaseCreated { Id = id, ProjectId = Guid.NewGuid(), Name = "Version 0", ObjKey = "UPD-1" });
+        await host.Publish(new TestCaseUpdated { Id = id, Name = "Version 1", ObjKey = "UPD-1" });
+        var before = Directory.GetFiles(folder).Length;
+
+        for (var i = 2; i < 22; i++)
+            await host.Publish(new TestCaseUpdated { Id = id, Name = "Version " + i, ObjKey = "UPD-1" });
+
+        Assert.InRange(Directory.GetFiles(folder).Length, 0, before + 10);
+    }
+
+    /// <summary>
     /// The rebuild started from the search endpoint drops the index and fills it again from the
     /// test cases, requirements and test sets with their labels, and is then reported as the last
     /// rebuild of the tenant.

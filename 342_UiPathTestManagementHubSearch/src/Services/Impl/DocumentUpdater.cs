@@ -28,7 +28,7 @@ public class DocumentUpdater : IDocumentUpdater
         _logger.LogInformation("UpdateDocument: {DocumentName}", newDoc);
         try
         {
-            var searcher = _searchActorsFactory.CreateSearcher(true);
+            using var searcher = _searchActorsFactory.CreateSearcher(true);
             // Throws if the new document has no Id or it is not a GUID; this is caught below.
             var document = searcher.GetDocumentById(Guid.Parse(newDoc.GetValues("Id").FirstOrDefault()));
             if (document == null)

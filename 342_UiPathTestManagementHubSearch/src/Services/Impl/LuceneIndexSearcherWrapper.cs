@@ -42,4 +42,9 @@ public class LuceneIndexSearcherWrapper : IIndexAccessorFactory.IIndexSearcherWr
     {
         return _searcher.Search(query, numberSearchResults);
     }
+
+    public void Dispose()
+    {
+        _searcher.IndexReader.Dispose();
+    }
 }

@@ -18,9 +18,10 @@ namespace UiPath.TestManagementHub.Search.Services.Impl;
 
 /// <summary>
 /// Answers prefix searches limited to one project. The searcher is opened once in the constructor,
-/// so every search is served from that one searcher for the life of this instance.
+/// so every search is served from that one searcher for the life of this instance, and closed with
+/// it.
 /// </summary>
-public class SearchServiceRead : ISearchServiceRead
+public class SearchServiceRead : ISearchServiceRead, IDisposable
 {
     private readonly IMapper _mapper;
     private readonly ILogger<SearchServiceRead> _logger;
@@ -58,6 +59,8 @@ public class SearchServiceRead : ISearchServiceRead
     private CancellationToken CancellationToken => _operationContextAccessor.OperationContext?.CancellationToken ?? CancellationToken.None;
 
     public bool ServiceAvailable() => _serviceAvailable;
+
+    public void Dispose() => _indexSearcher?.Dispose();
 
     /// <summary>
     /// Hits are mapped lazily as the caller enumerates, through the same searcher that produced the

@@ -191,7 +191,7 @@ public class SearchServiceWrite : ISearchServiceWrite
 
     private Document GetDocumentById(Guid objectId)
     {
-        var writer = _indexAccessorFactory.CreateSearcher(true);
+        using var writer = _indexAccessorFactory.CreateSearcher(true);
         return writer.GetDocumentById(objectId);
     }
 
