@@ -71,8 +71,9 @@ namespace UiPath.Form.Host.Local.JsBindingModule
             string formStyleJSON = JsonConvert.SerializeObject(formStyle);
             string theme = JsonConvert.SerializeObject(formDesignOptions);
 
-            // Not awaited: templates copy in the background. It still throws at once when
-            // SetActivity has not been called, which only happens when formStyle is present.
+            // Not awaited: templates copy in the background. When SetActivity has not been called
+            // (it is called only when formStyle is present) the returned task holds the exception
+            // and nothing is copied; the data below is still returned.
             FileModule.CopyTemplates();
 
             // Order is fixed and read by index in the page: schema, design options, builder

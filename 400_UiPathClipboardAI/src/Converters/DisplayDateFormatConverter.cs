@@ -14,8 +14,8 @@ namespace UiPath.ClipboardAI.Converters
     class DisplayDateFormatConverter : IMultiValueConverter
     {
         /// <summary>
-        /// Returns null when either the date text or the format is null, so the bound element shows
-        /// nothing.
+        /// Returns null when either the date text or the format is null, or the format does not read
+        /// the text, so the bound element shows nothing.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -38,9 +38,11 @@ namespace UiPath.ClipboardAI.Converters
             // output.
             var actualDateFormat = DateTimeHelper.GetDisplayFormat(strSourceDateFormat);
 
-            // The parse result is not checked, so the output is parsedDate formatted whatever the
-            // parse produced.
-            UiPath.UIAutomationNext.Utils.DateTimeUtils.TryParseDate(finalSntanceInput, strSourceDateFormat, out var parsedDate);
+            // A text that the source format does not read gives null too, not the default date.
+            if (!UiPath.UIAutomationNext.Utils.DateTimeUtils.TryParseDate(finalSntanceInput, strSourceDateFormat, out var parsedDate))
+            {
+                return null;
+            }
             
             return parsedDate.ToString(actualDateFormat);
         }
