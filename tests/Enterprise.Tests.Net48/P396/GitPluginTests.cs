@@ -241,6 +241,22 @@ namespace Enterprise.Tests.P396
         }
 
         [Fact]
+        public void Exporting_a_binary_file_from_a_commit_writes_its_bytes_unchanged()
+        {
+            using (var repo = new TempRepository())
+            using (var repository = new Repository(repo.Root))
+            {
+                var bytes = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0xFF, 0xFE, 0x80 };
+                File.WriteAllBytes(Path.Combine(repo.Root, "logo.png"), bytes);
+                CommitAll(repository, "add");
+                var exportPath = Path.Combine(repo.Root, "export", "logo.png");
+
+                Assert.True(new ExportItemService(null, FileSystem).Export(repository, "logo.png", exportPath, UiPath.Studio.SourceControl.Contracts.Models.Revision.Head));
+                Assert.Equal(bytes, File.ReadAllBytes(exportPath));
+            }
+        }
+
+        [Fact]
         public void A_file_history_goes_on_past_a_delete_and_restore()
         {
             using (var repo = new TempRepository())

@@ -121,15 +121,11 @@ namespace UiPath.Studio.Plugin.Git.Services.Core
             EnsureExportDirectory(exportPath);
             using (var stream = blob.GetContentStream())
             {
-                string content = null;
-                // Content is decoded and re-encoded as UTF-8, so binary files are not copied byte
-                // for byte.
-                using (var reader = new StreamReader(stream, Encoding.UTF8))
+                // Content is copied byte for byte, so binary files export unchanged.
+                using (var file = _fileSystem.File.Create(exportPath))
                 {
-                    content = reader.ReadToEnd();
+                    stream.CopyTo(file);
                 }
-
-                _fileSystem.File.WriteAllText(exportPath, content, Encoding.UTF8);
             }
 
             return true;
