@@ -236,7 +236,7 @@ namespace UiPath.Studio.Plugin.TMH.Services
             // Always unsubscribed first, so repeated open requests never attach the read-only
             // handler more than once. It is attached again only for read-only opens.
             _documentService.DocumentOpened -= DocumentService_DocumentOpened;
-            if (UiPath.Project.PathExtensions.IsPathEqual(_fileSystem.Path.GetFullPath(project?.FilePath), _fileSystem.Path.GetFullPath(projectPath)))
+            if (project != null && UiPath.Project.PathExtensions.IsPathEqual(_fileSystem.Path.GetFullPath(project.FilePath), _fileSystem.Path.GetFullPath(projectPath)))
             {
                 var testCase = project.GetAllFileInfo<TestCaseFileInfo>().FirstOrDefault(x => x.TestCaseId == testCaseId);
 
