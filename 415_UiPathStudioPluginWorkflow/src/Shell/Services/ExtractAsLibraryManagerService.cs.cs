@@ -47,9 +47,9 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.Services
         private readonly IProjectValidationService _projectValidationService;
         private readonly IGlobalVariablesSerializer _globalVariablesSerializer;
         /// <summary>
-        /// Set by each Extract call and read later by OnPublishCompleted, so a second extraction
-        /// started before the first publish completes would overwrite the options the first one
-        /// uses.
+        /// Set by each confirmed Extract call and read later by OnPublishCompleted, so a second
+        /// extraction confirmed before the first publish completes would overwrite the options the
+        /// first one uses.
         /// </summary>
         private ExtractAsLibraryOptions _options;
 
@@ -92,14 +92,15 @@ namespace UiPath.Studio.Plugin.Workflow.Shell.Services
         {
             var openResult = OpenExtractLibraryOptionsWindow();
             var dialogResult = openResult.Item1;
-            // Options are stored even when the dialog is cancelled; nothing after the early return
-            // reads them in that case.
-            _options = openResult.Item2;
 
             if (dialogResult is not true)
             {
                 return;
             }
+
+            // Options are stored only once the dialog is confirmed, so a cancelled dialog leaves
+            // those of a pending publish in place.
+            _options = openResult.Item2;
 
             // Heavy validation runs before any project is created, so an invalid process never
             // produces a half-built library.
