@@ -92,9 +92,8 @@ namespace UiPath.IdentityServer.MultiTenant.Identity
 
         public async Task<IList<ApplicationUser>> GetUsersAsync(string startsWith, int skipNumber, int takeNumber, int partitionId)
         {
-            // startsWith is not forwarded to the store, so this overload returns the same page as
-            // the one without a search prefix.
-            return await _store.GetUsersAsync(partitionId, skipNumber, takeNumber, CancellationToken);
+            // The prefix goes to the term search, which normalizes it like a user name.
+            return await FindUsersByTermAsync(startsWith, partitionId, skipNumber, takeNumber);
         }
 
         public virtual async Task<IdentityResult> ValidateUserPasswordAsync(ApplicationUser user, string password)

@@ -65,6 +65,20 @@ namespace Enterprise.Tests.P421
         }
 
         [Fact]
+        public async Task UserSearch_WithAPrefix_ListsOnlyTheUsersWhoseNamesStartWithIt()
+        {
+            _db.Users.Add(new ApplicationUser { UserName = "bob", NormalizedUserName = "BOB", MasterPartitionId = _first.Id, IsActive = true });
+            _db.SaveChanges();
+            var manager = new MultiTenantUserManager(new MultiTenantUserStore(_db), Options.Create(new IdentityOptions()), new PasswordHasher<ApplicationUser>(),
+                Array.Empty<IUserValidator<ApplicationUser>>(), Array.Empty<IPasswordValidator<ApplicationUser>>(), new UpperInvariantLookupNormalizer(),
+                new IdentityErrorDescriber(), null, NullLogger<UserManager<ApplicationUser>>.Instance, Proxy.Of<ISettingService>(_ => Task.FromResult<string>(null)));
+
+            var users = await manager.GetUsersAsync("al", 0, 10, _first.Id);
+
+            Assert.Equal("alice", Assert.Single(users).UserName);
+        }
+
+        [Fact]
         public async Task PasswordSignIn_OfAUserWithTwoFactor_AsksForTheSecondFactor()
         {
             var alice = _db.Users.Single();
