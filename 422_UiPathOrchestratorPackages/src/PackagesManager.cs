@@ -147,13 +147,13 @@ namespace UiPath.Orchestrator.Packages
             // The upload is not cancellable, because stopping halfway would leave a package
             // without its records.
             var package = await feed.Packages.UploadAsync(packageFile, System.Threading.CancellationToken.None);
-            if (package != null)
-            {
-                await EventBus.TriggerAsync(new PackageUploadedEventData(feed.FeedInfo, package));
-            }
-
             try
             {
+                if (package != null)
+                {
+                    await EventBus.TriggerAsync(new PackageUploadedEventData(feed.FeedInfo, package));
+                }
+
                 if (shouldSaveMetadata)
                 {
                     await PackageMetadataManager.SetPackageMetadataAsync(feed.FeedInfo.Id, package, pkgPrjMetadata);

@@ -94,6 +94,17 @@ public class PackagesTests
     }
 
     [Fact]
+    public async Task A_package_whose_upload_event_handler_fails_is_taken_out_of_the_feed_again()
+    {
+        using var host = new PackagesTestHost();
+        var feed = host.AddFeed("Processes", FeedType.Processes);
+        using var handler = host.Resolve<Abp.Events.Bus.IEventBus>().Register<PackageUploadedEventData>(e => { if (e.Feed.Id == feed.Id) throw new InvalidOperationException(); });
+
+        await Assert.ThrowsAsync<InvalidOperationException>(() => host.Request(() => host.Resolve<IProcessPackagesManager>().UploadPackageAsync(TestPackageFile.Write("Invoices:1.0.0", Project()), feed.Id)));
+        Assert.Empty(host.PackagesOf(feed.Id).Items);
+    }
+
+    [Fact]
     public async Task Library_uploads_go_to_the_libraries_feed_and_downloads_only_come_from_internal_feeds()
     {
         using var host = new PackagesTestHost();
