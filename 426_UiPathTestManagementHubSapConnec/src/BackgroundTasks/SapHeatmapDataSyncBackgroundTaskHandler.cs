@@ -118,6 +118,7 @@ public class SapHeatmapDataSyncBackgroundTaskHandler(
             }
             
             await SyncRfcDataAndUpdateLastSyncTime(entity);
+            await uow.CommitAsync();
             return BackgroundTaskResult.Ok;
         }
         catch (Exception ex)

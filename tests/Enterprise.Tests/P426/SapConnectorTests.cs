@@ -14,6 +14,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using UiPath.Scheduler.Core.BackgroundTasks;
+using UiPath.Scheduler.Core.Transactions;
 using UiPath.Scheduler.FluentMigrator.SqlServer;
 using UiPath.TestManagementHub.Attachment.Abstractions.Commands;
 using UiPath.TestManagementHub.Attachment.Abstractions.Enums;
@@ -288,6 +289,46 @@ public class SapConnectorTests
         var fetch = (CreateHeatmap)host.Heatmap.Calls.Single(c => c.Method == "CreateOrUpdateAsync").Args[0];
         Assert.Equal((host.ProjectId, "secret", connection.Id), (fetch.ProjectId, fetch.SapRfcRequest.Password, fetch.SapRfcRequest.ConnectorId));
         Assert.True(host.Read(db => db.Connections.IgnoreQueryFilters().Single().LastRequirementsPolling) >= started.AddSeconds(-1));
+    }
+
+    /// <summary>
+    /// A poll that synced completes the unit of work it began, so the refreshed data and the sync
+    /// time are kept and not rolled back when the unit is disposed.
+    /// </summary>
+    [Fact]
+    public async Task Poll_completes_its_unit_of_work_after_the_sync()
+    {
+        await using var host = new SapTestHost();
+        var connection = await host.AddConnectionAsync();
+        host.Tenants.Tenants[host.TenantId] = new TenantDto(host.TenantId, "acme", Guid.NewGuid(), "acme-account");
+        var (unitOfWork, recorded) = Fake<IUnitOfWork>.Create((method, _) => method.EndsWith("Async") ? Task.CompletedTask : null);
+        var units = Fake<IUnitOfWorkProvider>.Create((method, _) => method == "BeginUnitOfWorkAsync" ? Task.FromResult(unitOfWork) : (object)unitOfWork).Service;
+        var handler = ActivatorUtilities.CreateInstance<SapHeatmapDataSyncBackgroundTaskHandler>(host.Provider, (IServiceScopeFactory)new ScopesWith<IUnitOfWorkProvider>(host.Provider, units));
+
+        var result = await handler.ExecuteAsync(new SapPollingSyncArgs { ConnectionId = connection.Id }, new SapBackgroundTask());
+
+        Assert.Same(BackgroundTaskResult.Ok, result);
+        Assert.Contains(recorded.Calls, c => c.Method is "CompleteAsync" or "CommitAsync");
+    }
+
+    /// <summary>
+    /// Scopes of the host in which one service is the test's.
+    /// </summary>
+    private sealed class ScopesWith<T>(IServiceProvider services, T service) : IServiceScopeFactory, IServiceScope, IServiceProvider
+    {
+        private IServiceScope _inner;
+
+        public IServiceProvider ServiceProvider => this;
+
+        public IServiceScope CreateScope()
+        {
+            _inner = services.CreateScope();
+            return this;
+        }
+
+        public object GetService(Type serviceType) => serviceType == typeof(T) ? service : _inner.ServiceProvider.GetService(serviceType);
+
+        public void Dispose() => _inner.Dispose();
     }
 
     /// <summary>
