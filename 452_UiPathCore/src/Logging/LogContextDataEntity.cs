@@ -39,9 +39,7 @@ namespace UiPath.Core.Logging
 
             while (dictionaryEntries.MoveNext())
             {
-                // Casts each value to string, so a property holding any other type throws
-                // InvalidCastException here.
-                this.Properties.Add(dictionaryEntries.Current.Name, (string)dictionaryEntries.Current.Value);
+                this.Properties.Add(dictionaryEntries.Current.Name, dictionaryEntries.Current.Value);
             }
         }
 

@@ -94,6 +94,20 @@ namespace Enterprise.Tests.P452
         }
 
         [Fact]
+        public void A_log_context_with_a_numeric_tenant_is_read_back_after_serialization()
+        {
+            var entity = new UiPath.Core.Logging.LogContextDataEntity { Properties = { [UiPath.Core.Logging.LogContext.TenantIdProperty] = 5 } };
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new System.IO.MemoryStream();
+
+            formatter.Serialize(stream, entity);
+            stream.Position = 0;
+            var read = (UiPath.Core.Logging.LogContextDataEntity)formatter.Deserialize(stream);
+
+            Assert.Equal(5, read.Properties[UiPath.Core.Logging.LogContext.TenantIdProperty]);
+        }
+
+        [Fact]
         public void Ocr_text_with_brackets_and_signs_is_found_as_written()
         {
             var infos = new[]
