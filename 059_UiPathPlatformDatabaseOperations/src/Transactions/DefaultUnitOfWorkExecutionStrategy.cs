@@ -31,9 +31,8 @@ public class DefaultUnitOfWorkExecutionStrategy : IUnitOfWorkExecutionStrategy
             return await func(current);
         }
 
-        // When no options are given the unit of work requires a transaction. Only the transaction
-        // option is passed to the provider.
-        var uow = UnitOfWorkProvider.Create(options?.TransactionOption ?? TransactionOption.Required);
+        // When no options are given the unit of work requires a transaction.
+        var uow = options != null ? UnitOfWorkProvider.Create(options) : UnitOfWorkProvider.Create(TransactionOption.Required);
         try
         {
             var ret = await func(uow);

@@ -72,9 +72,10 @@ namespace UiPath.Scheduler.Core.Services
                 }
 
                 // ExecuteAsync runs synchronously until its first await, so the CTS exists by the
-                // time the call returns here.
-                this.ExecutorTask = this.ExecuteAsync(ct);
+                // time the call returns here. The flag is set first, so an executor that ends at
+                // once clears it and does not leave the service marked as running.
                 this._running = true;
+                this.ExecutorTask = this.ExecuteAsync(ct);
                 return true;
             }
             finally

@@ -17,7 +17,7 @@ public class DefaultUnitOfWorkExecutionStrategy : IUnitOfWorkExecutionStrategy
     {
         // A null options argument defaults to Required; disposing without completion discards the
         // unit's work.
-        using var uow = UnitOfWorkProvider.Create(options?.TransactionOption ?? TransactionOption.Required);
+        using var uow = options != null ? UnitOfWorkProvider.Create(options) : UnitOfWorkProvider.Create(TransactionOption.Required);
         var ret = await func(uow);
 
         // With autoComplete false the caller must complete the unit inside func, or its work is

@@ -239,6 +239,21 @@ public sealed class SqlQueryExecutorTests : IDisposable
     }
 
     /// <summary>
+    /// A unit of work that the execution strategy makes has the isolation level of the options it
+    /// was given.
+    /// </summary>
+    [Fact]
+    public async Task ExecutionStrategyKeepsTheIsolationLevelOfItsOptions()
+    {
+        var strategy = new DefaultUnitOfWorkExecutionStrategy(_provider);
+
+        var level = await strategy.ExecuteWithUowAsync(uow => Task.FromResult(uow.Options.IsolationLevel),
+            new UnitOfWorkOptions { IsolationLevel = System.Transactions.IsolationLevel.Serializable });
+
+        Assert.Equal(System.Transactions.IsolationLevel.Serializable, level);
+    }
+
+    /// <summary>
     /// Column types come from the declared type names, in any case; unknown names give Object.
     /// (The sized names, such as nvarchar(50) from SQL Server's byte sizes, need SQL Server.)
     /// </summary>

@@ -11,6 +11,7 @@ using UiPath.Scheduler.Core.BackgroundTasks.Services;
 using UiPath.Scheduler.Core.Schedules;
 using UiPath.Scheduler.Core.Schedules.Cron;
 using UiPath.Scheduler.Core.Schedules.Model;
+using UiPath.Scheduler.Core.Services;
 using UiPath.Scheduler.Core.TaskFlows;
 using UiPath.Scheduler.Core.TaskFlows.Extensions;
 using UiPath.Scheduler.Core.TaskFlows.Model;
@@ -47,6 +48,25 @@ public class PublishHandler : IBackgroundTaskHandler<ReportArgs>
 {
     public Task<BackgroundTaskResult> ExecuteAsync(ReportArgs args, IBackgroundTaskRuntimeInfo backgroundTask, CancellationToken ct = default) =>
         Task.FromResult(BackgroundTaskResult.Ok);
+}
+
+public class CountingService : BaseRunnableService
+{
+    public int Runs { get; private set; }
+
+    protected override Task OnExecuteAsync(CancellationToken ct)
+    {
+        Runs++;
+        return Task.CompletedTask;
+    }
+}
+
+/// <summary>
+/// Runs posted continuations at once, so a service's body and cleanup end before its start returns.
+/// </summary>
+public class InlineSynchronizationContext : SynchronizationContext
+{
+    public override void Post(SendOrPostCallback d, object state) => d(state);
 }
 
 public class SchedulerCoreTests
@@ -162,5 +182,44 @@ public class SchedulerCoreTests
         var firstStep = _queueStore.Tasks.Single();
         Assert.Equal(("P344.Report", steps["P344.Report"], flowId), (firstStep.HandlerType, firstStep.UniqueId, firstStep.TaskFlowId.Value));
         Assert.Equal(AwaiterStatus.Completed, awaiterStore.Awaiters.Single(a => a.AwaiterType == AwaiterType.FlowInitializer).Status);
+    }
+
+    /// <summary>
+    /// A service whose body ends before its start returns is not left running, so it can be
+    /// started again.
+    /// </summary>
+    [Fact]
+    public void ServiceWhoseBodyEndsAtOnceCanBeStartedAgain()
+    {
+        var service = new CountingService();
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(new InlineSynchronizationContext());
+        try
+        {
+            service.StartAsync().Wait();
+            service.StartAsync().Wait();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previous);
+        }
+
+        Assert.False(service.IsRunning);
+        Assert.Equal(2, service.Runs);
+    }
+
+    /// <summary>
+    /// The unit of work that the execution strategy makes has the isolation level of the options
+    /// it was given.
+    /// </summary>
+    [Fact]
+    public async Task UnitOfWorkTakesTheIsolationLevelOfItsOptions()
+    {
+        var strategy = new DefaultUnitOfWorkExecutionStrategy(new UnitOfWorkProvider(SqliteFactory.Instance, () => new DbTransactionStrategy()));
+
+        var level = await strategy.ExecuteWithUowAsync(uow => Task.FromResult(uow.Options.IsolationLevel),
+            new UnitOfWorkOptions { IsolationLevel = System.Transactions.IsolationLevel.Serializable });
+
+        Assert.Equal(System.Transactions.IsolationLevel.Serializable, level);
     }
 }

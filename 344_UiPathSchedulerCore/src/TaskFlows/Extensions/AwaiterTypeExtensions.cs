@@ -27,7 +27,8 @@ namespace UiPath.Scheduler.Core.TaskFlows.Extensions
         }
 
         /// <summary>
-        /// Check if awaiter is awaiting on a task (not a child task flow, nor a task flow result)
+        /// Check if awaiter is awaiting on a task or task flow to run its continuation (not one that
+        /// takes a result from a child task or flow, nor a task flow result)
         /// </summary>
         /// <param name="awaiterType"></param>
         /// <returns></returns>
