@@ -65,7 +65,7 @@ namespace UiPath.TorvaVio.Data.Extraction
             // Rotation reaches the value's reference and its component data points, but not
             // derived fields.
             var newValues = Values
-                .Select(v => new ExtractedValue(v.Value, v.Reference.DeRotate(rotation, pageToRotate, pageSize), v.DerivedFields,
+                .Select(v => new ExtractedValue(v.Value, v.UnformattedValue, v.Reference.DeRotate(rotation, pageToRotate, pageSize), v.DerivedFields,
               v.Components.Select(c => c.DeRotate(rotation, pageToRotate, pageSize)).ToImmutableArray(), v.Confidence, v.OperatorConfirmed, v.OcrConfidence, v.TextType))
                 .ToImmutableArray();
 

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using Enterprise.Tests.P313;
 using P084::UiPath.TorvaVio.Data;
 using P084::UiPath.TorvaVio.Data.DocumentModel;
+using P084::UiPath.TorvaVio.Data.Extraction;
 using P084::UiPath.TorvaVio.Data.Providers;
 using P084::UiPath.TorvaVio.Data.Skewing;
 using P084::UiPath.TorvaVio.Data.StringSearch;
@@ -238,6 +239,18 @@ namespace Enterprise.Tests.P353
             Assert.Equal("finance.bills.invoice.items.nested", ids);
             Assert.False(TaxonomyValidator.HasColumnsOfTypeTable(TaxonomyContractMapper.Map(ContractTaxonomy()).DocumentTypes, out ids));
             Assert.Null(ids);
+        }
+
+        [Fact]
+        public void A_data_point_turned_back_upright_keeps_the_unformatted_text_of_its_values()
+        {
+            var value = new ExtractedValue("12.50", "$12.50", ContentReference.Empty, ImmutableArray<DerivedField>.Empty, ImmutableArray<DataPoint>.Empty,
+                0.9f, false, 0.8f, UiPath.DocumentProcessing.Contracts.Dom.TextType.Text);
+            var point = new DataPoint("finance.bills.invoice.total", "Total", Contracts.FieldType.Number, false, false, Results.ResultsDataSource.Automatic, ImmutableArray.Create(value));
+
+            var upright = point.DeRotate(UiPath.DocumentProcessing.Contracts.Dom.Rotation.CCW90, 0, Box.CreateSize(600, 800));
+
+            Assert.Equal("$12.50", upright.Values.Single().UnformattedValue);
         }
     }
 }
