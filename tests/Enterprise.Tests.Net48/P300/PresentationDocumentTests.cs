@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Packaging;
 using UiPath.Presentations;
 using UiPath.Presentations.PresentationFile;
 using UiPath.Presentations.PresentationFile.Models;
+using UiPath.Presentations.PresentationFile.OpenXml;
 using Xunit;
 using A = DocumentFormat.OpenXml.Drawing;
 using P = DocumentFormat.OpenXml.Presentation;
@@ -154,6 +155,30 @@ namespace Enterprise.Tests.P300
                 Assert.Equal("Title 1", shape.Name);
                 Assert.Equal(PresentationNamedItemType.Shape, shape.ItemType);
                 Assert.Equal(new[] { "Blank", "Title Slide" }, file.NamedItems.GetLayoutsNamedItems().Select(x => x.Name).OrderBy(x => x));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void DesignTimeFile_ThatIsMalformed_LeavesTheFileClosed()
+        {
+            var path = PresentationFileBuilder.Create();
+            try
+            {
+                using (var package = PresentationDocument.Open(path, true))
+                {
+                    // The slide entry points at the master instead of a slide.
+                    package.PresentationPart.Presentation.SlideIdList.GetFirstChild<P.SlideId>().RelationshipId = "rId1";
+                }
+
+                Assert.Throws<System.ArgumentException>(() => new OpenXmlPresentationFile(path));
+
+                using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                }
             }
             finally
             {

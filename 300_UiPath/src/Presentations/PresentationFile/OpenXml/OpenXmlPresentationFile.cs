@@ -38,6 +38,7 @@ namespace UiPath.Presentations.PresentationFile.OpenXml
             {
                 FilePath = filePath;
                 OpenFileDirectly(filePath, password);
+                _presentation = new OpenXmlPresentation(_currentPresentationDocument);
             }
             catch
             {
@@ -46,7 +47,6 @@ namespace UiPath.Presentations.PresentationFile.OpenXml
                 Dispose();
                 throw;
             }
-            _presentation = new OpenXmlPresentation(_currentPresentationDocument);
         }
 
         private void OpenFileDirectly(string presentationPath, string? password)
