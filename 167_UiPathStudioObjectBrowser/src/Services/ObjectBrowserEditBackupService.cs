@@ -139,10 +139,11 @@ namespace UiPath.Studio.ObjectBrowser.Services
             catch (Exception exception)
             {
                 exception.Trace();
+                // The backup is kept when the restore fails partway, so the original files are not
+                // lost and a second restore can finish it.
+                return;
             }
 
-            // The backup is discarded even when the restore fails partway, so a second restore is
-            // not possible.
             DiscardBackup();
         }
 

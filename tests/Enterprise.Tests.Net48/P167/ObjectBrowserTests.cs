@@ -270,6 +270,28 @@ namespace Enterprise.Tests.P167
         }
 
         [Fact]
+        public async Task A_restore_that_fails_partway_keeps_the_edit_backup()
+        {
+            var files = new MockFileSystem();
+            var folder = Path.Combine(Project, ".objects", "app");
+            files.AddFile(Path.Combine(folder, ".metadata"), new MockFileData("original"));
+            var source = Source("Project");
+            var model = Obj("app", "App", "App");
+            var shell = new Mock<IObjectBrowserShellService>();
+            shell.Setup(s => s.GetObjectPath(source, model)).ReturnsAsync(folder);
+            var backup = new ObjectBrowserEditBackupService(source, model, new Mock<IPlatformFileSystemProxy>().Object, shell.Object, files);
+
+            await backup.CreateBackupIfNecessary();
+            files.File.WriteAllText(Path.Combine(folder, ".metadata"), "edited");
+            // A file the edit added that cannot be deleted stops the restore before the originals are copied back.
+            files.File.WriteAllText(Path.Combine(folder, "added.png"), "new");
+            files.File.SetAttributes(Path.Combine(folder, "added.png"), FileAttributes.ReadOnly);
+            await backup.RestoreBackup();
+
+            Assert.Equal("original", files.File.ReadAllText(Path.Combine(backup.BackupFolder, ".metadata")));
+        }
+
+        [Fact]
         public async Task A_publish_takes_an_applications_versions_or_the_one_version_chosen_and_packs_the_copied_objects()
         {
             var library = Source("Library");
