@@ -52,19 +52,19 @@ internal static class ServiceRegistry
     }
 
     /// <summary>
-    /// Unlike BuildContextualLocator, these registrations go on the outer serviceLocator passed in,
-    /// not the child locator given to the callback, and no context instance is registered.
+    /// Like BuildContextualLocator, these registrations go on the child locator given to the
+    /// callback, but no context instance is registered.
     /// </summary>
     public static IServiceLocator CreateAccessLocatorForContext(IServiceLocator serviceLocator)
     {
         return serviceLocator.CreateNew(locator =>
         {
-            serviceLocator.RegisterType<IActivityApiGenerator, ActivityApiGenerator>();
-            serviceLocator.RegisterType<IActivityPackageApiGenerator, ActivityPackageApiGenerator>();
-            serviceLocator.RegisterType<IActivityXamlWrapperGenerator, ActivityXamlWrapperGenerator>();
-            serviceLocator.RegisterType<ISyntaxService, SyntaxService>();
-            serviceLocator.RegisterType<IWorkflowActivityBuilderService, WorkflowActivityBuilderService>();
-            serviceLocator.RegisterType<IActivityXamlWrapperGenerator, ActivityXamlWrapperGenerator>();
+            locator.RegisterType<IActivityApiGenerator, ActivityApiGenerator>();
+            locator.RegisterType<IActivityPackageApiGenerator, ActivityPackageApiGenerator>();
+            locator.RegisterType<IActivityXamlWrapperGenerator, ActivityXamlWrapperGenerator>();
+            locator.RegisterType<ISyntaxService, SyntaxService>();
+            locator.RegisterType<IWorkflowActivityBuilderService, WorkflowActivityBuilderService>();
+            locator.RegisterType<IActivityXamlWrapperGenerator, ActivityXamlWrapperGenerator>();
 
             return true;
         });

@@ -224,5 +224,18 @@ namespace UiPath.Demo.Activities
             Assert.NotNull(serializer);
             Assert.Same(child, child.ResolveType<IServiceLocator>());
         }
+
+        [Fact]
+        public void An_access_locator_holds_the_generators_in_its_child_and_leaves_the_given_locator_unchanged()
+        {
+            var root = UiPath.Studio.App.ServiceLocator.ServiceLocator.New();
+            var child = (IServiceLocator)typeof(CodedWorkflowsApiGeneratorServiceFactory).Assembly
+                .GetType("UiPath.CodedWorkflowsApiGenerator.ServiceRegistry")!
+                .GetMethod("CreateAccessLocatorForContext")!.Invoke(null, new object[] { root })!;
+            var context = new ApiServiceGeneratorContext(new[] { DemoActivities.Value });
+
+            Assert.NotNull(child.ResolveType<UiPath.CodedWorkflowsApiGenerator.Interfaces.IWorkflowActivityBuilderService>(context));
+            Assert.Throws<InvalidOperationException>(() => root.ResolveType<UiPath.CodedWorkflowsApiGenerator.Interfaces.IWorkflowActivityBuilderService>(context));
+        }
     }
 }
